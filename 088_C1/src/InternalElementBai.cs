@@ -89,6 +89,8 @@ internal class ConfigToolBarElement : XRibbonElement
 internal class ControlHostRibbonElement : XRibbonElement
 {
     private HostedPanelElement? hostElement;
+    // RibbonControlHost2.ShowInMore: whether the hosted control may go into the More drop-down of the simplified view.
+    internal bool _isShowInMore = true;
     private XView? tooltipView;
     private bool layoutPending;
     private int pendingHeight;

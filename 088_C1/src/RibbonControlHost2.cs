@@ -1202,7 +1202,7 @@ public class RibbonControlHost2 : RibbonItem2
 		if (IsDisposed) return;
 		// A control that cannot be selected cannot take the click itself, so the click is also
 		// passed up to the ribbon element. This happens before subscribers are notified.
-		if (!Control.CanSelect) XRibbonElement.BubbleUpMouseClick();
+		if (!Control.CanSelect) XRibbonElement.OnClickInternal();
         OnClick(e); 
 	}
 	

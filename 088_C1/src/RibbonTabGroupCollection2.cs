@@ -127,7 +127,7 @@ public class RibbonTabGroupCollection2 : CollectionBase
 
 			for (int i = 0; i < saveList.Count; i++)
 			{
-				((ContextualTabGroup)saveList[i]).OnBeforeClear();
+				((ContextualTabGroup)saveList[i]).OnRemoved();
 			}
 
 			this.Clear();

@@ -260,7 +260,7 @@ public class RibbonThemeStyle : IDisposable
 		{
 			foreach (var item in (StyleFont[])Enum.GetValues(typeof(StyleFont)))
 			{
-				FontSet[item].RefreshFontStyle(oldDpi, newDpi);
+				FontSet[item].ApplyScale(oldDpi, newDpi);
 			}
 		}
 		EndUpdate();

@@ -704,7 +704,7 @@ namespace C1.Win.Ribbon
 			// Compares with both the element and its header, so a stale header is also fixed.
 			if (m_tabGroup.Visible != newVisible || m_tabGroup.TopLine.Visible != newVisible)
 			{
-				m_tabs.UpdateParentState();
+				m_tabs.UpdateVisibility();
 				m_tabGroup.Visible = newVisible;
 				m_tabGroup.TopLine.Visible = newVisible;
 				// Without an attached, initialized ribbon only the element state changes; the cast
@@ -712,7 +712,7 @@ namespace C1.Win.Ribbon
 				if ( this.m_initializing )
 					return;
 				RibbonControl2 r = (RibbonControl2)ribbon;
-				RibbonTabGroup rtg = r.TabGroupsImpl;
+				ILicenseStatus rtg = r.RootElement;
 				if ( !rtg.IsHidden )
 				{
 					// On show, a tab is selected only if none is selected yet.

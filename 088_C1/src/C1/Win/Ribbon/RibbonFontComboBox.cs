@@ -60,7 +60,7 @@ using MeasureItemEventArgs = C1.Win.Ribbon.MeasureItemEventArgs;
 					btn.OwnerDraw = true;
 
 					// visible flag will be set in OnDropDown: ((ShouldDrawFontEventArgs)btn.Tag).ShouldDraw
-					itemList.AddDirect(btn);
+					itemList.AddWithoutSync(btn);
 				}
 			}
 			itemList.EndUpdate();

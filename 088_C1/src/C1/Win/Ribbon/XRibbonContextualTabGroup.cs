@@ -234,7 +234,7 @@ namespace C1.Win.Ribbon
 					}
 					// The brush is bounded to the combined rectangle so the gradient spans the
 					// header and the line below it. An unknown colour falls back to None.
-					ds.BackBrushProvider = palette.BrushSet.GetBoundedBrushProvider(brush, GetCombinedBounds(palette));
+					ds.BackBrushProvider = palette.BrushSet.GetRectBrushProvider(brush, GetCombinedBounds(palette));
 					ds.BorderBrush = colors.GetBrush(lineColor);
 					return true;
 
@@ -411,7 +411,7 @@ namespace C1.Win.Ribbon
 					RibbonControl2 ribbon = _ribbonItem.RibbonControl as RibbonControl2;
 					if (ribbon != null)
 					{
-						ribbon.RootElement.TabStrip.HandleRightMouseDown(e);
+						ribbon.RootElement.TabStrip.OnMouseDown(e);
 					}
 				}
 			}
@@ -443,7 +443,7 @@ namespace C1.Win.Ribbon
 					RibbonControl2 ribbon = _ribbonItem.RibbonControl as RibbonControl2;
 					if (ribbon != null)
 					{
-						ribbon.RootElement.TabStrip.HandleRightMouseUp(e);
+						ribbon.RootElement.TabStrip.OnMouseUp(e);
 					}
 				}
 			}

@@ -590,7 +590,7 @@ namespace C1.Win.Ribbon
 		{
 			if ( HasGalleryPanel )
 			{
-				GalleryControl.ControlHostElement.HostElement.UpdateControlBounds();
+				GalleryControl.HostElement.HostElement.UpdateControlBounds();
 			}
 		}
 

@@ -329,7 +329,7 @@ namespace C1.Win.Ribbon
 						PaneLeftWidth -= leftWidths[i];
 						if (e is CollapsibleElement && PaneLeftWidth <= allowablePaneLeftWidth - _ribbonBar.LogicalToDeviceUnits(30))
 						{
-							((CollapsibleElement)e).a.MinWidth = allowablePaneLeftWidth - PaneLeftWidth - _ribbonBar.LogicalToDeviceUnits(6);
+							((CollapsibleElement)e).a.Width = allowablePaneLeftWidth - PaneLeftWidth - _ribbonBar.LogicalToDeviceUnits(6);
 							setDirty = true;
 						}
 						else
