@@ -68,7 +68,7 @@ internal abstract class DropDownForm2 : DropDownFormBase
 
     public override void ApplyStyle(C1.Win.Themes.BaseStyle style, int dpi)
     {
-        cs<DropDownStyle> dropDownStyles = style as cs<DropDownStyle>;
+        IDropDown<DropDownStyle> dropDownStyles = style as IDropDown<DropDownStyle>;
         if (dropDownStyles != null)
         {
             Corners = dropDownStyles.DropDown.Corners;

@@ -79,7 +79,7 @@ internal class ListAutomationProvider : UiaControl,
       ComboBoxItemProvider newItem = new ComboBoxItemProvider(
           srcItems[i],
           combo.ComboBox,
-          combo.ItemMap.c(srcItems[i]) as LabeledButtonElement,
+          combo.ItemMap.FindElement(srcItems[i]) as LabeledButtonElement,
           i);
 
       // 注册事件，确保当前的元素控制器与数据同步。

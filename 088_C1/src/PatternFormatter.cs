@@ -197,7 +197,7 @@ internal class PatternFormatter
 		// gives 2. A bare letter uses the context's default precision. Each builder treats a
 		// negative precision as "use the culture's default". A suffix that is not an integer makes
 		// int.Parse throw.
-		int num = (pattern.Length > 1) ? int.Parse(pattern.Substring(1), CultureInfo.InvariantCulture) : this.context.DefaultPrecision;
+		int num = (pattern.Length > 1) ? int.Parse(pattern.Substring(1), CultureInfo.InvariantCulture) : this.context.DecimalPlaces;
 		switch (pattern[0])
 		{
 		case 'C':

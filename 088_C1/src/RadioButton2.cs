@@ -68,7 +68,7 @@ internal class RadioButton2 : RibbonToggleButton2
         {
             writer.WriteAttributeString("toggleGroupName", ToggleGroupName);
         }
-        this.InternalSaveUIA(writer);
+        ((ButtonControl)this).WriteXmlAttributes(writer);
         ((ImageRibbonItem)this).WriteXmlAttributes(writer);
         // The pressed icon set goes last, after the item and image attributes, under the "Pressed"
         // name.

@@ -11,7 +11,7 @@ using C1.Win.C1Themes;
 /// raises Selected.
 /// </summary>
 internal abstract class SelectionPanel<T0, T1> : ScrollBarPanel, IElementHost<T0>, IComponentBase, IStyleHost, IDpiStyleable, IPreservedElement
-    where T0 : Element, IStyleApplicable
+    where T0 : PressableButton<T1>, IStyleApplicable
     where T1 : BaseC1FrameworkStyle
 {
     private T0 doy;
