@@ -317,6 +317,14 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         }
     }
 
+    // The time picker item's list settings (RibbonTimePicker ShowDropDown, ListWidth, ListHeight): this element is a
+    // spin box without a time list, so the values are only kept for the item's copies.
+    internal bool ShowDropDown { get; set; }
+
+    internal int ListWidth { get; set; }
+
+    internal int ListHeight { get; set; }
+
     internal string EditorMask
     {
         get { return _textElement.Hint; }

@@ -182,7 +182,7 @@ internal sealed class CaptionElement : XRibbonElement
 	{
 		// "AutoWidth" and "AutoHeight" needs to be disabled here.
 		bool enable = true;
-		if (((RibbonControl2)this.RibbonItem).ShowCaptionInTabstrip)
+		if (((RibbonControl2)this.RibbonItem).IsCaptionRowHidden)
 		{
 			enable = false;
 		}

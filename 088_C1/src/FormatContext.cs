@@ -123,6 +123,14 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 
 	public override bool CanBeAddedToQat => true;
 
+	// The numeric box item's ImageIndex, Suffix and LargeChange: this element draws no item image and no suffix and has
+	// no page step, so the values are only kept for the item's copies.
+	internal int ImageIndex { get; set; } = -1;
+
+	internal string Suffix { get; set; } = string.Empty;
+
+	internal int LargeChange { get; set; } = -1;
+
 	internal string Caption
 	{
 		get

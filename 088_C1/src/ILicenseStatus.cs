@@ -390,7 +390,7 @@ internal class ILicenseStatus : ColumnPanel
 
     internal bool ShowQuickAccess
     {
-        get { return hostControl.ShowWindowButtons; }
+        get { return hostControl.Qat.Visible; }
     }
 
     internal bool IsDesignTime
@@ -1222,7 +1222,7 @@ internal class ILicenseStatus : ColumnPanel
             EnsureTabSelection();
         else
         {
-            SelectedTab?.UpdateTabState();
+            SelectedTab?.RefreshGroups();
         }
 
         hostControl.UpdateState(quickAccessToolbar.IsBottomQat || bottomBar.Clicked, true);

@@ -5194,7 +5194,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 		if (currentTab != null)
 		{
 			root.SwitchSelectedTab(null, currentTab);
-			currentTab.UpdateTabState();
+			currentTab.RefreshGroups();
 		}
 	}
 

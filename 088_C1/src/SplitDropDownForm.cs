@@ -89,7 +89,7 @@ internal class SplitDropDownForm : DropDownForm2, ISplitDropDownForm, C1.Framewo
         panel.Height = -1;
         panel.Layout();
 
-        Size dropDownSize = _container.Insets.Inflate(panel.Bounds).Size;
+        Size dropDownSize = ((C1.Framework.Element)_container).Style.Inflate(panel.Bounds).Size;
         _container.Header.Size = dropDownSize;
         width = dropDownSize.Width;
         height = dropDownSize.Height;

@@ -100,7 +100,7 @@ namespace C1.Win.Ribbon
         {
             if (group != null)
             {
-                group.RibbonItemHost.Items.c();
+                group.RibbonItemHost.Items.ClearWithoutSync();
             }
         }
 

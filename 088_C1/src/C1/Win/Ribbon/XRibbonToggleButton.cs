@@ -344,7 +344,7 @@ namespace C1.Win.Ribbon
 							// RibbonToggleButton2, or when both of these item checks come up
 							// empty. Then only the coloured check-mark glyph is drawn, with no box
 							// around it.
-							if (item == null || item.d() == null && item.fj_.d.Length == 0)
+							if (item == null || item.SmallImage == null && item.IconSet.Count == 0)
 							{
 								enabled = false;
 							}
