@@ -305,13 +305,13 @@ namespace C1.Win.Ribbon
                     // is cleared before the results are read.
                     element.IsHoverLocked = true;
                     element.Text = value;
-                    element.DisplayValue();
+                    element.CommitEdit();
                     element.IsHoverLocked = false;
                     // Text set from code never leaves the input-error state set, whatever the
                     // parse produced.
-                    element.InputError = false;
-                    bool nullBackup = element.NullBackup;
-                    Decimal valueBackup = element.ValueBackup;
+                    element.ValueEdited = false;
+                    bool nullBackup = element.IsEmpty;
+                    Decimal valueBackup = element.Value;
                     // Value events fire only for a real change: null to number, number to null, or
                     // one number to a different number. When both before and after are null, the
                     // stored number is not compared.
@@ -635,7 +635,7 @@ namespace C1.Win.Ribbon
                 if (value != this.StandardFormat)
                 {
                     // Prepare to apply a new format
-                    this.RibbonElement.PrepareNumberFormat();
+                    this.RibbonElement.ResetCurrencyPatterns();
 
                     // Every standard kind writes its letter with no precision digits, so switching
                     // from "N2" to Currency gives "c". Custom matches no branch, so Format stays
