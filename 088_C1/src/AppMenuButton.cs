@@ -366,7 +366,7 @@ internal class AppMenuButton : XRibbonDropDownBase
 		ApplicationMenuHandle menu = RibbonItem as ApplicationMenuHandle;
 		if (menu != null)
 		{
-			menu.b();
+			menu.LaunchLicenseManager(); // a re-open within the double-click time is a double click (as XRibbonButton.OnLayoutReset)
 		}
 	}
 }

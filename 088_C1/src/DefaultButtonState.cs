@@ -75,7 +75,8 @@ internal class DefaultButtonState : CheckBoxBase, IExpandableButton, IStyledButt
         base.Invalidate();
     }
 
-    protected override bool UseEllipse => (string.IsNullOrEmpty(base.Text) && base.c);
+    // A radio glyph without text (the focus cue wraps only the glyph) is drawn round, unless the check box looks like a button.
+    protected override bool UseEllipse => (string.IsNullOrEmpty(base.Text) && base.ButtonAppearance != Appearance.Button);
 
     /// <summary>
     /// Bounds of the first child grown by one device-scaled pixel on each side. Empty when the

@@ -1576,6 +1576,12 @@ internal interface IProductLicensing
   void Expand();
 
   void Toggle();
+  // The form's own size grip, as its status bar asks for it (C1StatusBar hit testing and visibility).
+  bool SizeGripStyleFromParent { get; }
+  bool SizeGripVisible { get; }
+  bool SizeGripAutoSize { get; }
+  int SizeGripHeight { get; }
+  void UpdateSizeGrip();
 }
 
 /// <summary>
@@ -1758,6 +1764,10 @@ internal interface IRibbonWindowHost
   void SetActive(bool active);
 
   bool IsChildActivating { get; set; }
+
+  // Whether the host window's virtual top is the ribbon's parent: then a minimized ribbon does not switch tabs
+  // (ILicenseStatus.SwitchSelectedTab). No host of this version sets it.
+  bool VirtualTopIsParent { get; set; }
 }
 
 internal interface ICheckableButton : IStyledButton, IStyledComponent, ITextPresentation, IStylable, System.IDisposable

@@ -410,6 +410,8 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 
 	bool IRibbonWindowHost.IsChildActivating { get; set; }
 
+	bool IRibbonWindowHost.VirtualTopIsParent { get; set; }
+
 	void IRibbonWindowHost.SetIcon(Image logo)
 	{
 		RootElement.FormIconImage = logo;
@@ -3807,7 +3809,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 		}
 		UpdateMinMaxSize();
 		UpdateState(false, true);
-		_backstageView?.LaunchLicenseManager();
+		(_backstageView?.DropDown as AppButtonDropDown)?.CloseDropDownIfOpen();
 		CloseAllPopups();
 	}
 

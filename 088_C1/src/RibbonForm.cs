@@ -445,6 +445,33 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 		}
 	}
 
+	// The form's size grip follows its SizeGripStyle (kept Hide by this form: the status bar's XStatusBar draws the
+	// grip): Auto leaves the grip to the status bar, Show draws it at the system's scroll bar height.
+	bool IProductLicensing.SizeGripStyleFromParent
+	{
+		get { return base.SizeGripStyle == SizeGripStyle.Auto; }
+	}
+
+	bool IProductLicensing.SizeGripVisible
+	{
+		get { return base.SizeGripStyle == SizeGripStyle.Show; }
+	}
+
+	bool IProductLicensing.SizeGripAutoSize
+	{
+		get { return base.SizeGripStyle == SizeGripStyle.Auto; }
+	}
+
+	int IProductLicensing.SizeGripHeight
+	{
+		get { return SystemInformation.HorizontalScrollBarHeight; }
+	}
+
+	void IProductLicensing.UpdateSizeGrip()
+	{
+		Invalidate();
+	}
+
 	bool IProductLicensing.IsPressed2
 	{
 		get { return HasFrame; }

@@ -199,7 +199,7 @@ public class RibbonItemList : RibbonItemCollection2
 			RibbonControl2 ribbon = _owner.Ribbon;
 			if (ribbon != null && !ribbon.Initializing && ribbon.IsRootCreated())
 			{
-				ribbon.Renderer.BeginUpdate();
+				ribbon.RootElement.SetDirty(); // the QAT row is laid out again after the change
 				ribbon.BeginUpdate();
 				_updated = true;
 			}

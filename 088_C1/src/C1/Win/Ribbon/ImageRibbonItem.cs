@@ -186,9 +186,9 @@ namespace C1.Win.Ribbon
             get { return SharedItem.ImageRelation; }
             set
             {
-                // Assignments are silently ignored when the item does not support images or cannot
-                // take style sheet values.
-                if (this.XRibbonElement.SupportsImageProperty() && this.CanApplyStyleSheet())
+                // Assignments are silently ignored when the item does not support images or its
+                // element shows none.
+                if (this.XRibbonElement.SupportsImageProperty() && this.XRibbonElement.ShowsImage())
                 {
                     SharedItem.ImageRelation = value;
                 }
@@ -219,7 +219,7 @@ namespace C1.Win.Ribbon
             get { return InternalGetImage(RibbonConst.Ribbon_LargeImageSize); }
             set
             {
-                if (this.XRibbonElement.SupportsImageProperty() && this.CanApplyStyleSheet())
+                if (this.XRibbonElement.SupportsImageProperty() && this.XRibbonElement.ShowsImage())
                 {
                     InternalSetImage(value, RibbonConst.Ribbon_LargeImageSize);
                 }

@@ -148,6 +148,10 @@ return string.Empty;
 protected override void DoAccDefaultAction()
 {
 }
+// Marks a split button whose drop-down part is laid out with AutoHeight off (read by the drop-down part's
+// layout); nothing in this version sets the mark, so the parts lay out normally.
+internal bool DoNotAutoHeight { get; set; }
+
 internal bool IsToggleMode
 {
 get
