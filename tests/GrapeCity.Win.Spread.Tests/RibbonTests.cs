@@ -1,0 +1,33 @@
+using System;
+using System.ComponentModel;
+using C1.Util.Licensing;
+using GrapeCity.Common;
+using Xunit;
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    /// <summary>
+    /// The ribbon job (a ribbon bar with a tab and buttons raising their commands) starts behind the licence check
+    /// that RibbonControl2's constructor makes first: ProviderInfo4.RequestLicense(typeof(RibbonControl2), this).
+    /// The ribbon types themselves cannot be loaded under Mono, which ships no UIAutomationProvider assembly (their
+    /// UI Automation interfaces), so the test runs the check the constructor runs (see README).
+    /// </summary>
+    public class RibbonTests
+    {
+        [Fact]
+        public void Ribbon_Unlicensed_RefusedOnceThenCachedUnactivated()
+        {
+            // The type is looked up by name: Mono's JIT cannot compile a method that names it (its UIA field types).
+            Type ribbon = typeof(ProviderInfo4).Assembly.GetType("RibbonControl2", true);
+
+            // No licence on this machine: the first request refuses with a LicenseException for the ribbon type (no
+            // dialog in a non-interactive session).
+            var refusal = Assert.Throws<LicenseException>(() => ProviderInfo4.RequestLicense(ribbon, null));
+            Assert.Equal(ribbon, refusal.LicensedType);
+
+            // The refusal is notified once per process; later requests get the cached licence, still not activated.
+            var cached = ProviderInfo4.RequestLicense(ribbon, null);
+            Assert.Equal(ActivationState4.NoLicense, cached.State);
+        }
+    }
+}
