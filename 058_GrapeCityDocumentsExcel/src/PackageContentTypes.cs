@@ -193,7 +193,7 @@ namespace GrapeCity.Documents.Excel
                     // so the check shares that lock with other users of it.
                     lock (RequestHandlerHolder.SyncRoot)
                     {
-                        if (workbook.SheetModel.cu.f > 0)
+                        if (workbook.SheetModel.LazyObjectTable.Count > 0)
                         {
                             WriteOverride(writer, "/xl/richData/rdRichValueWebImage.xml", "application/vnd.ms-excel.rdrichvaluewebimage+xml");
                         }
@@ -379,10 +379,10 @@ namespace GrapeCity.Documents.Excel
                     if (workbook.CustomDocumentProperties.Count > 0)
                         WriteOverride(writer, "/docProps/custom.xml", "application/vnd.openxmlformats-officedocument.custom-properties+xml");
 
-                    AttachedToolbarsPart toolbars = workbook.InsertSheetInternal;
+                    AttachedToolbarsPart toolbars = workbook.AttachedToolbars;
                     if (toolbars != null)
                     {
-                        WriteOverride(writer, toolbars.c, "application/vnd.ms-excel.attachedToolbars");
+                        WriteOverride(writer, toolbars.PartName, "application/vnd.ms-excel.attachedToolbars");
                     }
 
                     writer.WriteEndDocument();

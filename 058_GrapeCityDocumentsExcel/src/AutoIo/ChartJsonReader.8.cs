@@ -71,7 +71,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.Outline = ReadPositiveFixedPercentage(a, c);
+                    b.Outline = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
                   }
                   break;
                 case "shade":
@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.OutlineAlt = ReadPositiveFixedPercentage(a, c);
+                    b.OutlineAlt = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
                   }
                   break;
                 case "inv":
@@ -99,7 +99,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.Shadow = ReadInverseTransform(a, c);
+                    b.Shadow = DrawingJsonReader.ReadInverseTransform(a, c);
                   }
                   break;
                 case "gray":
@@ -113,7 +113,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.Glow = ReadGrayscaleTransform(a, c);
+                    b.Glow = DrawingJsonReader.ReadGrayscaleTransform(a, c);
                   }
                   break;
                 case "alpha":
@@ -127,7 +127,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.OutlineCopy = ReadPositiveFixedPercentage(a, c);
+                    b.OutlineCopy = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
                   }
                   break;
                 case "alphaOff":
@@ -141,7 +141,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.SoftEdge = ReadFixedPercentage(a, c);
+                    b.SoftEdge = DrawingJsonReader.ReadFixedPercentage(a, c);
                   }
                   break;
                 case "alphaMod":
@@ -430,7 +430,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.Outline = ReadPositiveFixedPercentage(a, c);
+                    b.Outline = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
                   }
                   break;
                 case "shade":
@@ -444,7 +444,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.OutlineAlt = ReadPositiveFixedPercentage(a, c);
+                    b.OutlineAlt = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
                   }
                   break;
                 case "inv":
@@ -458,7 +458,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.Shadow = ReadInverseTransform(a, c);
+                    b.Shadow = DrawingJsonReader.ReadInverseTransform(a, c);
                   }
                   break;
                 case "gray":
@@ -472,7 +472,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.Glow = ReadGrayscaleTransform(a, c);
+                    b.Glow = DrawingJsonReader.ReadGrayscaleTransform(a, c);
                   }
                   break;
                 case "alpha":
@@ -486,7 +486,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.OutlineCopy = ReadPositiveFixedPercentage(a, c);
+                    b.OutlineCopy = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
                   }
                   break;
                 case "alphaOff":
@@ -500,7 +500,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.SoftEdge = ReadFixedPercentage(a, c);
+                    b.SoftEdge = DrawingJsonReader.ReadFixedPercentage(a, c);
                   }
                   break;
                 case "alphaMod":
@@ -794,7 +794,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.Outline = ReadPositiveFixedPercentage(a, c);
+                    b.Outline = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
                   }
                   break;
                 case "shade":
@@ -808,7 +808,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.OutlineAlt = ReadPositiveFixedPercentage(a, c);
+                    b.OutlineAlt = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
                   }
                   break;
                 case "inv":
@@ -822,7 +822,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.Shadow = ReadInverseTransform(a, c);
+                    b.Shadow = DrawingJsonReader.ReadInverseTransform(a, c);
                   }
                   break;
                 case "gray":
@@ -836,7 +836,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.Glow = ReadGrayscaleTransform(a, c);
+                    b.Glow = DrawingJsonReader.ReadGrayscaleTransform(a, c);
                   }
                   break;
                 case "alpha":
@@ -850,7 +850,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.OutlineCopy = ReadPositiveFixedPercentage(a, c);
+                    b.OutlineCopy = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
                   }
                   break;
                 case "alphaOff":
@@ -864,7 +864,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.SoftEdge = ReadFixedPercentage(a, c);
+                    b.SoftEdge = DrawingJsonReader.ReadFixedPercentage(a, c);
                   }
                   break;
                 case "alphaMod":
