@@ -25,7 +25,7 @@ namespace GrapeCity.Spreadsheet.Charts
         static LinkedNumberFormat()
         {
             Default.SourceLinked = true;
-            Default._numFmt = new NumberFormat(null);
+            Default._numFmt = new NumberFormat((string)null);
         }
 
         public string FormatCode { get { return _numFmt._formatString; } }
