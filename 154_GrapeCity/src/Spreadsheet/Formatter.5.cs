@@ -247,9 +247,9 @@ namespace GrapeCity.Spreadsheet
                 int index = 0;
                 int endIndex = segments.Length - 1;
 
-                // Finds the first decimal point or integer-after-decimal-point segment. If none is
-                // found, index ends past endIndex.
-                while (index <= endIndex && segments[index].Type != SegmentType.DecimalPoint && segments[index].Type - SegmentType.IntegerAfterDecimalPoint > 1)
+                // Finds the first decimal point or scientific (E+ / E-) segment. If none is found,
+                // index ends past endIndex.
+                while (index <= endIndex && segments[index].Type != SegmentType.DecimalPoint && segments[index].Type - SegmentType.ScientificPositive > 1)
                     index++;
 
                 // Returns true if a number placeholder after the point contains a '0', meaning it
@@ -277,8 +277,8 @@ namespace GrapeCity.Spreadsheet
                 StringBuilder num2 = StringBuilderCache.Acquire();
                 bool outputTextCheck = false;
                 int repeatChar;
-                // Segment types 1 and 2 take the path where the whole section is joined into one
-                // format string at once.
+                // A scientific section (types 1 and 2, E+ and E-) is joined into one format string
+                // and formatted at once.
                 if (index <= endIndex && (uint)(int)(segments[index].Type - 1) <= 1u)
                 {
                     int num4 = -1;

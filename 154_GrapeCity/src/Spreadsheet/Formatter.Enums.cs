@@ -50,5 +50,63 @@ namespace GrapeCity.Spreadsheet
             /// <summary>[&lt;&gt;value]</summary>
             Difference,
         }
+
+        /// <summary>
+        /// The kind of a parsed piece of a format section. The numbers the formatter relies on:
+        /// the scientific pair is 1 and 2 (a section whose first decimal point or E+/E- is one of
+        /// them is formatted in one go), and the literal and currency kinds that may trail a scaling
+        /// comma are 5 to 12 (FormatNumber skips them when it looks for a trailing comma).
+        /// </summary>
+        internal enum SegmentType : byte
+        {
+            None = 0,
+            ScientificPositive = 1,
+            ScientificNegative = 2,
+            DecimalPoint = 3,
+            GroupSeparator = 4,
+            CurrencySymbol = 5,
+            ConstantString = 6,
+            CurrencyString = 7,
+            ConstantChar = 8,
+            ConstantChar2 = 9,
+            ConstantSlash = 10,
+            SingleQuotedLiteralString = 11,
+            LiteralString = 12,
+            Whitespace,
+            Repeat,
+            Space,
+            NumberStringFormat,
+            Align,
+            Integer,
+            Percent,
+            Fraction,
+            General,
+            GeneralLocalized,
+            Text,
+            ColorLocalized,
+            RegionalSetting,
+            Year,
+            Month,
+            Day,
+            BuddhistYear,
+            G_Symbols,
+            E_Symbols,
+            R_Symbols,
+            Hour24,
+            Hour12,
+            Minute,
+            Second,
+            Milisecond,
+            ElapsedHours,
+            ElapsedMinutes,
+            ElapsedSeconds,
+            AmPm,
+            AmPmJapanese,
+            AP,
+            SystemLongDateFormat,
+            SystemTimeFormat,
+            ArabicHijriCalendar,
+            GregorianCalendar,
+        }
     }
 }
