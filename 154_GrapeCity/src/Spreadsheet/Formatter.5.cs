@@ -282,7 +282,7 @@ namespace GrapeCity.Spreadsheet
                 if (index <= endIndex && (uint)(int)(segments[index].Type - 1) <= 1u)
                 {
                     int num4 = -1;
-                    repeatChar = JoinSegments(0, endIndex, ref number, format, ' ', addPositiveSign: false, options, num2, cultureInfo, dbNum, ref outputTextCheck, out _, turnOffPercent: true, ref num4, segments);
+                    repeatChar = JoinSegments(0, endIndex, ref number, format, ' ', isClearGroupSymbol: false, options, num2, cultureInfo, dbNum, ref outputTextCheck, out _, hasDecimalSeparator: true, ref num4, segments);
                     // Values between -0.5 and 0 would round to a "-0" with no digits; the negative
                     // sign is added by hand to the absolute value instead.
                     if (number <= -0.5 || number >= 0.0)
@@ -323,7 +323,7 @@ namespace GrapeCity.Spreadsheet
                     // alone is enough.
                     if (index >= endIndex)
                     {
-                        repeatChar = GetIntegerNumberFormat(number, 0, endIndex, integralPart: false, '0', format, options, cultureInfo, dbNum, num2, ref outputTextCheck, out _, true);
+                        repeatChar = GetIntegerNumberFormat(number, 0, endIndex, alignAtEnd: false, '0', format, options, cultureInfo, dbNum, num2, ref outputTextCheck, out _, true);
                         string stringAndRelease = StringBuilderCache.GetStringAndRelease(num2);
                         result._unformattedText = number.ToString(stringAndRelease, cultureInfo);
                         // Strips the sign from results such as "-0" or "-000" produced by small
@@ -339,7 +339,7 @@ namespace GrapeCity.Spreadsheet
 
                         if (index != 0)
                         {
-                            repeatChar = GetIntegerNumberFormat(num3, 0, index - 1, integralPart: false, '#', format, options, cultureInfo, dbNum, num2, ref outputTextCheck, out num6, true);
+                            repeatChar = GetIntegerNumberFormat(num3, 0, index - 1, alignAtEnd: false, '#', format, options, cultureInfo, dbNum, num2, ref outputTextCheck, out num6, true);
                             // When the integer format produced no digit but the integer part is
                             // nonzero, a '0' is appended so its digits still print.
                             if (num6 && num3 != 0.0)
@@ -398,10 +398,10 @@ namespace GrapeCity.Spreadsheet
                         num2.Append('.');
                         if (repeatChar == -1)
                         {
-                            repeatChar = GetIntegerNumberFormat(num3, index + 1, endIndex, integralPart: true, (num3 == 0.0) ? ' ' : '0', format, options, cultureInfo, dbNum, num2, ref outputTextCheck, out num7, outputText, num8);
+                            repeatChar = GetIntegerNumberFormat(num3, index + 1, endIndex, alignAtEnd: true, (num3 == 0.0) ? ' ' : '0', format, options, cultureInfo, dbNum, num2, ref outputTextCheck, out num7, outputText, num8);
                         }
                         else
-                            GetIntegerNumberFormat(num3, index + 1, endIndex, integralPart: true, (num3 == 0.0) ? ' ' : '0', format, options, cultureInfo, dbNum, num2, ref outputTextCheck, out num7, outputText, num8);
+                            GetIntegerNumberFormat(num3, index + 1, endIndex, alignAtEnd: true, (num3 == 0.0) ? ' ' : '0', format, options, cultureInfo, dbNum, num2, ref outputTextCheck, out num7, outputText, num8);
                         // When neither side produced digits, a zero value has DotSymbol inserted
                         // and the culture decimal separator written over the char after it;
                         // otherwise the point is escaped.
@@ -744,7 +744,7 @@ namespace GrapeCity.Spreadsheet
                 {
                     // Improper form, for example 2 and 1/4 becomes 9/4.
                     double d = (double)number2 * number3 + numerator;
-                    repeatChar = GetIntegerNumberFormat(d, numEnd, numStart, integralPart: false, '0', format, options, cultureInfo, dbNum, sb, ref outputTextCheck, out addDecimalPoint, true);
+                    repeatChar = GetIntegerNumberFormat(d, numEnd, numStart, alignAtEnd: false, '0', format, options, cultureInfo, dbNum, sb, ref outputTextCheck, out addDecimalPoint, true);
 
                     // The helper may fail the result, for example on overflow; the builder is not
                     // released in that case.
@@ -760,9 +760,9 @@ namespace GrapeCity.Spreadsheet
                     string str3 = d.ToString(sb.ToString(), cultureInfo);
                     sb.Clear();
                     if (repeatChar == -1)
-                        repeatChar = GetIntegerNumberFormat(number3, fractionIndex + 1, num8, integralPart: true, '0', format, options, cultureInfo, dbNum, sb, ref outputTextCheck, out addDecimalPoint, true);
+                        repeatChar = GetIntegerNumberFormat(number3, fractionIndex + 1, num8, alignAtEnd: true, '0', format, options, cultureInfo, dbNum, sb, ref outputTextCheck, out addDecimalPoint, true);
                     else
-                        GetIntegerNumberFormat(number3, fractionIndex + 1, num8, integralPart: true, '0', format, options, cultureInfo, dbNum, sb, ref outputTextCheck, out addDecimalPoint, true);
+                        GetIntegerNumberFormat(number3, fractionIndex + 1, num8, alignAtEnd: true, '0', format, options, cultureInfo, dbNum, sb, ref outputTextCheck, out addDecimalPoint, true);
                     if (!result._success)
                         return;
 
@@ -814,9 +814,9 @@ namespace GrapeCity.Spreadsheet
                     sb.Clear();
 
                     if (repeatChar == -1)
-                        repeatChar = GetIntegerNumberFormat(number2, 0, numEnd - 1, integralPart: false, '0', format, options, cultureInfo, dbNum, sb, ref outputTextCheck, out addDecimalPoint, true);
+                        repeatChar = GetIntegerNumberFormat(number2, 0, numEnd - 1, alignAtEnd: false, '0', format, options, cultureInfo, dbNum, sb, ref outputTextCheck, out addDecimalPoint, true);
                     else
-                        GetIntegerNumberFormat(number2, 0, numEnd - 1, integralPart: false, '0', format, options, cultureInfo, dbNum, sb, ref outputTextCheck, out addDecimalPoint, true);
+                        GetIntegerNumberFormat(number2, 0, numEnd - 1, alignAtEnd: false, '0', format, options, cultureInfo, dbNum, sb, ref outputTextCheck, out addDecimalPoint, true);
                     // Decides how to lay out the parts when decimal points appear in the integer
                     // and fraction parts, and whether to collapse to "0" or pad with spaces.
                     if (addDecimalPoint && (endDecimalPoint || decimalPoint))
@@ -904,7 +904,7 @@ namespace GrapeCity.Spreadsheet
                 {
                     sb.Clear();
                     int position = -1;
-                    fractionIndex = JoinSegments(num8, _segments.Length - 1, ref number, format, ' ', addPositiveSign: true, options, sb, cultureInfo, dbNum, ref outputTextCheck, out var a, true, ref position, _segments);
+                    fractionIndex = JoinSegments(num8, _segments.Length - 1, ref number, format, ' ', isClearGroupSymbol: true, options, sb, cultureInfo, dbNum, ref outputTextCheck, out var a, true, ref position, _segments);
                     if (repeatChar == -1)
                         repeatChar = fractionIndex;
                     result._unformattedText += 0.ToString(sb.ToString(), cultureInfo);

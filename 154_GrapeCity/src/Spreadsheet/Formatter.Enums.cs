@@ -108,5 +108,23 @@ namespace GrapeCity.Spreadsheet
             ArabicHijriCalendar,
             GregorianCalendar,
         }
+
+        /// <summary>The outcome of reading a [colour] code: a colour name, a localized one, or neither.</summary>
+        private enum ParsedColorResult : byte
+        {
+            None,
+            Success,
+            SuccessLocalized,
+            Failed,
+        }
+
+        /// <summary>
+        /// The number-system byte of a [$-xxyyzzzz] language code (its top byte; 0 = the culture's
+        /// own digits).
+        /// </summary>
+        internal enum NumberFormatType : byte
+        {
+            Default = 0,
+        }
     }
 }

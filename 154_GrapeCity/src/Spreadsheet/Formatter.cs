@@ -365,7 +365,7 @@ namespace GrapeCity.Spreadsheet
             _languagePackage = languagePackage;
         }
 
-        internal static Formatter GetGeneral(CultureInfo culture, LanguagePackage languagePackage, WorkbookSet? workbookSet)
+        internal static Formatter GetGeneral(CultureInfo culture, LanguagePackage languagePackage, WorkbookSet? workbookSet = null)
         {
             var general = _general;
             // The per-thread cache is rebuilt when the culture or language package differs. The
