@@ -1,0 +1,135 @@
+namespace GrapeCity.Spreadsheet.Drawing
+{
+    /// <summary>
+    /// The drawing-object members whose behaviour follows from the state in DrawingObject.cs and
+    /// from their callers: placement, name and id, the layout caches, cell overlap and the hooks
+    /// the worksheet drawing calls around moves and undo.
+    /// </summary>
+    public abstract partial class DrawingObject
+    {
+        /// <summary>
+        /// Gets or sets how the object moves and sizes with the cells under it (editAs).
+        /// </summary>
+        public Placement Placement
+        {
+            get { return _placement; }
+            set { _placement = value; }
+        }
+
+        /// <summary>Gets whether the object can take a placement; every placement by default.</summary>
+        internal virtual bool AcceptPlacement(Placement placement)
+        {
+            return true;
+        }
+
+        /// <summary>Clears the id, so that the drawing gives a new one (the id clashed).</summary>
+        internal virtual void ResetId()
+        {
+            _cNvPr._id = 0;
+        }
+
+        /// <summary>Clears the name, and the id too unless told to keep it, for GenerateNameID.</summary>
+        internal virtual void ResetNameId(bool includeId = true)
+        {
+            _cNvPr._name = null;
+            if (includeId)
+                _cNvPr._id = 0;
+        }
+
+        /// <summary>
+        /// Gives the object a name and an id from the target drawing where it has none: legacy
+        /// objects (notes, legacy controls) from the drawing's legacy sequence, the others from the
+        /// drawing-object sequence.
+        /// </summary>
+        internal virtual void GenerateNameID(WorksheetDrawing targetWorksheetDrawing)
+        {
+            if (IsLegacy)
+            {
+                if (string.IsNullOrEmpty(_cNvPr._name))
+                    _cNvPr._name = targetWorksheetDrawing.GenerateLegacyUniqueName(this);
+                if (_cNvPr._id == 0)
+                    _cNvPr._id = targetWorksheetDrawing.GenerateLegacyShapeId();
+            }
+            else
+            {
+                if (string.IsNullOrEmpty(_cNvPr._name))
+                    _cNvPr._name = targetWorksheetDrawing.GenerateDrawingUniqueName(this);
+                if (_cNvPr._id == 0)
+                    _cNvPr._id = targetWorksheetDrawing.GenerateDrawingObjectId();
+            }
+        }
+
+        /// <summary>Drops the cached layout and painted bounds; the next pass computes them again.</summary>
+        internal virtual void ResetDrawingCache()
+        {
+            _state &= ~(DrawingObjectState.CachedLayout | DrawingObjectState.CachedPaintingRect);
+        }
+
+        /// <summary>Drops the cached painted bounds only.</summary>
+        internal virtual void ClearCachePaintingLayout()
+        {
+            _state &= ~DrawingObjectState.CachedPaintingRect;
+        }
+
+        /// <summary>
+        /// Gets whether the object's anchor rectangle meets the cell range (columns and rows
+        /// inclusive).
+        /// </summary>
+        internal bool IsOverlapped(int startColumn, int startRow, int endColumn, int endRow)
+        {
+            return _startAnchorPoint.Column <= endColumn && _endAnchorPoint.Column >= startColumn
+                && _startAnchorPoint.Row <= endRow && _endAnchorPoint.Row >= startRow;
+        }
+
+        /// <summary>
+        /// Gets whether the object's anchor rectangle meets the rectangle between two anchor
+        /// points; with includeOffset the offsets inside the edge cells count too, so objects that
+        /// only share an edge cell without meeting do not overlap.
+        /// </summary>
+        internal bool IsOverlapped(ref AnchorPoint startAnchorPoint, ref AnchorPoint endAnchorPoint, bool includeOffset = false)
+        {
+            if (!includeOffset)
+                return IsOverlapped(startAnchorPoint.Column, startAnchorPoint.Row, endAnchorPoint.Column, endAnchorPoint.Row);
+            return Compare(_startAnchorPoint.Column, _startAnchorPoint.ColumnOffset, endAnchorPoint.Column, endAnchorPoint.ColumnOffset) <= 0
+                && Compare(_endAnchorPoint.Column, _endAnchorPoint.ColumnOffset, startAnchorPoint.Column, startAnchorPoint.ColumnOffset) >= 0
+                && Compare(_startAnchorPoint.Row, _startAnchorPoint.RowOffset, endAnchorPoint.Row, endAnchorPoint.RowOffset) <= 0
+                && Compare(_endAnchorPoint.Row, _endAnchorPoint.RowOffset, startAnchorPoint.Row, startAnchorPoint.RowOffset) >= 0;
+        }
+
+        private static int Compare(int index, double offset, int otherIndex, double otherOffset)
+        {
+            if (index != otherIndex)
+                return index < otherIndex ? -1 : 1;
+            return offset.CompareTo(otherOffset);
+        }
+
+        /// <summary>Called before an undo puts this object back; nothing to do by default.</summary>
+        internal virtual void OnBeforeUndoing()
+        {
+        }
+
+        /// <summary>Called after the object moved from one sheet's drawing to another's.</summary>
+        internal virtual void OnMovedToOtherWorksheet(WorksheetDrawing sourceWorksheetDrawing, WorksheetDrawing targetWorksheetDrawing)
+        {
+        }
+
+        /// <summary>Called before the object moves into another workbook.</summary>
+        internal virtual void OnBeforeMoveToOtherWorkbook(Workbook workbook)
+        {
+        }
+
+        /// <summary>
+        /// Gets the object that goes into the target drawing when this one moves there: the object
+        /// itself by default.
+        /// </summary>
+        internal virtual DrawingObject OnBeforeMoveTo(WorksheetDrawing targetWorksheetDrawing)
+        {
+            return this;
+        }
+
+        /// <summary>Releases what the object holds when its drawing is disposed; nothing by default.</summary>
+        internal virtual void Dispose()
+        {
+        }
+    }
+}
