@@ -16,6 +16,18 @@ namespace GrapeCity.Spreadsheet.Drawing
             set { _placement = value; }
         }
 
+        private bool _selected;
+
+        /// <summary>
+        /// Gets whether the object is selected in its drawing; the drawing sets it as the selection
+        /// changes.
+        /// </summary>
+        public virtual bool Selected
+        {
+            get { return _selected; }
+            internal set { _selected = value; }
+        }
+
         /// <summary>Gets whether the object can take a placement; every placement by default.</summary>
         internal virtual bool AcceptPlacement(Placement placement)
         {
@@ -57,6 +69,31 @@ namespace GrapeCity.Spreadsheet.Drawing
                 if (_cNvPr._id == 0)
                     _cNvPr._id = targetWorksheetDrawing.GenerateDrawingObjectId();
             }
+        }
+
+        /// <summary>
+        /// Gets or sets the rectangle of the last layout pass (valid while IsCachedLayout is set),
+        /// in pixels; a chart lays out its inner shapes by setting it.
+        /// </summary>
+        internal GrapeCity.Drawing.Rectangle BoundsCore
+        {
+            get { return new GrapeCity.Drawing.Rectangle(_cachedX, _cachedY, _cachedX + _cachedWidth, _cachedY + _cachedHeight); }
+            set
+            {
+                _cachedX = value.left;
+                _cachedY = value.top;
+                _cachedWidth = value.Width;
+                _cachedHeight = value.Height;
+            }
+        }
+
+        /// <summary>
+        /// Gets the object's rectangle; in a worksheet drawing the layout runs first when it is
+        /// out of date.
+        /// </summary>
+        internal GrapeCity.Drawing.Rectangle Bounds
+        {
+            get { return _worksheetDrawing != null ? _worksheetDrawing.GetBounds(this) : BoundsCore; }
         }
 
         /// <summary>Drops the cached layout and painted bounds; the next pass computes them again.</summary>
