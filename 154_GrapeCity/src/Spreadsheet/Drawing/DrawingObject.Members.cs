@@ -96,6 +96,27 @@ namespace GrapeCity.Spreadsheet.Drawing
             get { return _worksheetDrawing != null ? _worksheetDrawing.GetBounds(this) : BoundsCore; }
         }
 
+        /// <summary>
+        /// Tells the others that the object changed: when its layout changed its caches go; the
+        /// calc engine hears of a painting change over the cells under the object (under its
+        /// top-level group when it is grouped), for formulas that picture those cells;
+        /// the UI manager, when one is attached, draws the object again.
+        /// </summary>
+        internal virtual void NotifyUI(bool layout = true, bool notifyCalcEngine = true, bool notifyUI = true)
+        {
+            if (layout)
+                ResetDrawingCache();
+            DrawingObject root = Root;
+            WorksheetDrawing drawing = root._worksheetDrawing;
+            if (drawing == null)
+                return;
+            Worksheet worksheet = drawing.Worksheet;
+            if (notifyCalcEngine)
+                worksheet.NotifyPaintingChange2CalcEngine(root._startAnchorPoint.Row, root._startAnchorPoint.Column, root._endAnchorPoint.Row, root._endAnchorPoint.Column, layout);
+            if (notifyUI && worksheet._workbookSet._isUIManagerAttached)
+                worksheet._workbookSet._uiManager.Invalidate(worksheet, root);
+        }
+
         /// <summary>Drops the cached layout and painted bounds; the next pass computes them again.</summary>
         internal virtual void ResetDrawingCache()
         {

@@ -107,10 +107,10 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
                     // Notifies before and after the change, with the layout update only on the
                     // second call, once the painting layout cache has been cleared.
-                    s.NotifyUI(needUpdateLayout: false, needUpdateChart: true, needUpdateUI: true);
+                    s.NotifyUI(layout: false, notifyCalcEngine: true, notifyUI: true);
                     SetSoftEdgeFormatInfor(s, updateType, value);
                     s.WorksheetDrawing.ClearCachePaintingLayout(s.Root, false, true, false);
-                    s.NotifyUI(needUpdateLayout: true, needUpdateChart: true, needUpdateUI: true);
+                    s.NotifyUI(layout: true, notifyCalcEngine: true, notifyUI: true);
                 }
 
                 if (++i >= count) break;
