@@ -1,0 +1,98 @@
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using GrapeCity.QuaveRen.Drawing;
+using GrapeCity.QuaveRen.Drawing.Gdi;
+using GrapeCity.QuaveRen.Extensibility.Layout;
+using GrapeCity.QuaveRen.Extensibility.Rendering;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
+using GrapeCity.QuaveRen.Layout;
+using GrapeCity.QuaveRen.Rendering.Export;
+using GrapeCity.QuaveRen.Rendering.Tools;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	/// <summary>
+	/// The classic chart of a page report: laid out with the page and drawn through the GDI+ back end
+	/// (the graphical renderer's chart branch and the chart engine).
+	/// </summary>
+	public class PageChartTests
+	{
+		private const string Rdlx = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Report xmlns=""http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"">
+  <DataSources><DataSource Name=""Orders""><ConnectionProperties><DataProvider>CSV</DataProvider>
+    <ConnectString>Path=orders.csv;Locale=en-US;TextQualifier="";ColumnsSeparator=,;RowsSeparator=&#xD;&#xA;;HasHeaders=True</ConnectString>
+  </ConnectionProperties></DataSource></DataSources>
+  <DataSets><DataSet Name=""OrderLines""><Query><DataSourceName>Orders</DataSourceName><CommandText>Customer,Amount(Double)</CommandText></Query>
+    <Fields><Field Name=""Customer""><DataField>Customer</DataField></Field><Field Name=""Amount""><DataField>Amount</DataField></Field></Fields>
+  </DataSet></DataSets>
+  <Body><ReportItems>
+    <Chart Name=""AmountChart""><DataSetName>OrderLines</DataSetName><Type>Column</Type><Width>4in</Width><Height>2in</Height>
+      <CategoryGroupings><CategoryGrouping><DynamicCategories>
+        <Grouping Name=""ByCustomer""><GroupExpressions><GroupExpression>=Fields!Customer.Value</GroupExpression></GroupExpressions></Grouping>
+        <Label>=Fields!Customer.Value</Label>
+      </DynamicCategories></CategoryGrouping></CategoryGroupings>
+      <ChartData><ChartSeries><DataPoints><DataPoint><DataValues><DataValue><Value>=Sum(Fields!Amount.Value)</Value></DataValue></DataValues></DataPoint></DataPoints></ChartSeries></ChartData>
+    </Chart>
+  </ReportItems><Height>2.5in</Height></Body>
+  <Width>6.5in</Width>
+</Report>";
+
+		private sealed class MemoryLocator : ResourceLocator
+		{
+			public override Resource GetResource(ResourceInfo resourceInfo) =>
+				new Resource(resourceInfo.Name == "orders.csv" ? new MemoryStream(Encoding.UTF8.GetBytes("Customer,Amount\r\nAlice,10\r\nBob,25\r\nBob,5\r\n")) : null, null);
+		}
+
+		private sealed class HostConfiguration : Configuration.IConfigurationProvider
+		{
+			public string Content => string.Empty;
+		}
+
+		private static ILayoutArea FindChart(ILayoutArea area) =>
+			area.ContentRange?.Owner is IChart ? area : area.Children.Select(FindChart).FirstOrDefault(a => a != null);
+
+		[Fact]
+		public void PageChartIsLaidOutAndDrawnThroughTheGdiBackEnd()
+		{
+			using (var report = new PageReport(new StringReader(Rdlx)))
+			{
+				report.ConfigurationProvider = new HostConfiguration();
+				report.ResourceLocator = new MemoryLocator();
+				// The run starts behind the licence check, with the step Render takes next.
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				using (var metrics = new TextMetricsProvider())
+				using (var layout = LayoutEngineFactory.GetLayoutEngine().Layout(run, metrics, PageReportModel.TargetDeviceKind.Paper, InteractivityType.None))
+				{
+					var area = FindChart(layout.Pages.First().BodyArea);
+					var chart = (IChart)area.ContentRange.Owner;
+					Assert.Equal(2, chart.CategoriesCount); // Alice, Bob
+
+					using (var bitmap = new Bitmap(400, 200))
+					{
+						using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+						{
+							graphics.Clear(Color.White);
+							graphics.PageUnit = GraphicsUnit.Point;
+							graphics.PageScale = 0.05f; // twips
+							graphics.TranslateTransform(-area.Left, -area.Top);
+							var context = new GraphicsRenderContext(new TargetDevice(PageReportModel.TargetDeviceKind.Paper, InteractivityType.None, null, true, false),
+								GraphicsCanvasFactory.Create(graphics), metrics, RenderersFactory.Instance, null);
+							RenderersFactory.Instance.GetRenderer<IGraphicsRenderer>(chart).Render(context, area);
+						}
+						var drawn = 0;
+						for (var x = 0; x < bitmap.Width; x += 2)
+							for (var y = 0; y < bitmap.Height; y += 2)
+								if (bitmap.GetPixel(x, y).ToArgb() != Color.White.ToArgb())
+									drawn++;
+						Assert.True(drawn > 500, "chart pixels drawn: " + drawn);
+					}
+				}
+			}
+		}
+	}
+}
