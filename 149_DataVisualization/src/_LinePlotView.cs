@@ -193,7 +193,9 @@ namespace DataVisualization
                         xsys.ys.Add((double.IsNaN(xyValusePoint._yValue()) ? 0 : xyValusePoint._yValue()));
                         break;
                     // A missing y is skipped, so its neighbors are joined directly by one segment.
+                    // None left the null records out of the data, so what remains is joined too.
                     case ShowNulls.Connected:
+                    case ShowNulls.None:
                         if (!double.IsNaN(xyValusePoint._yValue()))
                         {
                             xsys.xs.Add(xNum);

@@ -19,6 +19,7 @@ namespace GrapeCity.Documents.Tests
             private readonly Stack<GraphicsState> _states = new Stack<GraphicsState>();
             public readonly List<RectangleF> Bars = new List<RectangleF>();
             public readonly List<string> Strings = new List<string>();
+            public readonly List<PointF[]> Lines = new List<PointF[]>();
 
             public BitmapEngine(int width, int height)
             {
@@ -47,7 +48,7 @@ namespace GrapeCity.Documents.Tests
                 Shape(p => p.AddRectangle(new RectangleF(x, y, w, h)));
             }
             public void DrawLine(float x1, float y1, float x2, float y2) => Shape(p => p.AddLine(x1, y1, x2, y2));
-            public void DrawLines(PointF[] points) => Shape(p => p.AddLines(points));
+            public void DrawLines(PointF[] points) { Lines.Add(points); Shape(p => p.AddLines(points)); }
             public void DrawSplines(PointF[] points) => Shape(p => p.AddCurve(points));
             public void DrawPolygon(PointF[] points) => Shape(p => p.AddPolygon(points));
             public void DrawPieSegment(float cx, float cy, float radius, float startAngle, float sweepAngle) => Shape(p => p.AddPie(cx - radius, cy - radius, 2 * radius, 2 * radius, startAngle, sweepAngle));
@@ -118,6 +119,30 @@ namespace GrapeCity.Documents.Tests
                 chart.Layout();
                 chart.Render();
                 Assert.Empty(engine.Bars);
+            }
+        }
+
+        [Fact]
+        public void LineValueExcludingNullsJoinsTheRecordsAroundANull()
+        {
+            // Under Gaps a null value breaks the line; a value encoding that excludes nulls leaves
+            // the null record out, so North and East are joined by one segment.
+            const string line = @"{
+                'plots': [ { 'type': 'Line', 'config': { 'showNulls': 'Gaps' }, 'encodings': {
+                    'values': [ { 'field': { 'ValueType': 'System.String', '_Value': 'sales' }, 'excludeNulls': EXCLUDE } ],
+                    'category': { 'field': 'region' } } } ],
+                'data': { 'values': [ { 'region': 'North', 'sales': 30 }, { 'region': 'South', 'sales': null }, { 'region': 'East', 'sales': 10 } ] }
+            }";
+            foreach (var exclude in new[] { false, true })
+            {
+                using (var engine = new BitmapEngine(400, 300))
+                {
+                    var chart = new FlexDV(engine, DVOption.FromJson(line.Replace("EXCLUDE", exclude ? "true" : "false")), new SizeF(400, 300));
+                    chart.Layout();
+                    chart.Render();
+                    var segments = engine.Lines.FindAll(points => points.Length == 2 && points[0].Y != points[1].Y);
+                    Assert.Equal(exclude ? 1 : 0, segments.Count);
+                }
             }
         }
     }

@@ -32,12 +32,7 @@ namespace DataVisualization.models
 
         protected override IValueDefinition _createValueDefinition(IValueAggregateEncodingOption option)
         {
-            var definition = CreateValueDefinition(option);
-            if (definition is _CartesianValueDefinition cartesianDefinition)
-            {
-                cartesianDefinition._excludeNulls = option.excludeNulls;
-            }
-            return definition;
+            return CreateValueDefinition(option);
         }
 
         protected IValueDefinition CreateValueDefinition(IValueAggregateEncodingOption option)

@@ -382,6 +382,7 @@ namespace DataVisualization.models
                     var valueDefinition = _createValueDefinition(option);
                     if (valueDefinition != null)
                     {
+                        valueDefinition._excludeNulls = option.excludeNulls;
                         valueDefinitions.Add(valueDefinition);
                     }
                 }
