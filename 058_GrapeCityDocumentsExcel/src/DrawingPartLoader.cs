@@ -57,9 +57,9 @@ namespace GrapeCity.Documents.Excel
    // The relations dictionary was filled during conversion, keyed by relationship id. This pass
    // resolves each id against the part's relationship list, so it only works after every child has
    // been converted.
-   if (drawing.Info != null && drawing.Info.f != null)
+   if (drawing.Info != null && drawing.Info.Entries != null)
    {
-    foreach (MetadataItem item in drawing.Info.f)
+    foreach (MetadataItem item in drawing.Info.Entries)
     {
      List<object> targets;
      // An id that no converted object asked for is skipped. Several objects can share one id, and
@@ -400,7 +400,7 @@ namespace GrapeCity.Documents.Excel
     StyleOptions = ConvertChartContainer(node.Lock),
     SeriesOptions = ConvertChartArea(node.Alignment),
     ShapeObject = ConvertChartLayout(node.CellFormat),
-    GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions = ConvertLegend(node.CellBorder),
+    LayoutOptions = ConvertLegend(node.CellBorder),
    };
   }
 
@@ -625,11 +625,11 @@ namespace GrapeCity.Documents.Excel
 
    ChartDataBinding binding = null;
    if (node.Value != null)
-    binding = new ChartDataBinding { Label = node.Value?.b };
+    binding = new ChartDataBinding { Label = node.Value?.Value };
 
    ChartFormulaRef formula = null;
    if (node.Effect != null)
-    formula = new ChartFormulaRef { Formula = node.Effect.b };
+    formula = new ChartFormulaRef { Formula = node.Effect.Text };
 
    ChartSeriesBinding r = new ChartSeriesBinding
    {
@@ -838,7 +838,7 @@ namespace GrapeCity.Documents.Excel
    };
   }
 
-  public static NameValueList ConvertPointList(EntryList node)
+  public static NameValueList ConvertPointList(GrapeCity.Documents.Excel.AutoIo.Drawing.EntryList node)
   {
    if (node == null)
     return null;
@@ -992,7 +992,7 @@ namespace GrapeCity.Documents.Excel
     Text = node.FamilyName,
     Kind = AutoIo.ValueConversions.ParseEnum(node.StyleName, GrapeCity.Documents.Excel.Drawing.OOModels.PrintQuality2.none),
     ErrorBar = ConvertTextBullet(node.Size),
-    Border = node.Spacing != null ? ConvertFirstTextStyle(node.Spacing.Paragraphs != null ? node.Spacing.Paragraphs : node.Spacing.TabStops != null ? node.Spacing.TabStops.b : null) : null,
+    Border = node.Spacing != null ? ConvertFirstTextStyle(node.Spacing.Paragraphs != null ? node.Spacing.Paragraphs : node.Spacing.TabStops != null ? node.Spacing.TabStops.Stops : null) : null,
     Options = ConvertTextBulletFont(node.Decoration),
     Padding = ConvertTextBulletColor(node.Emphasis),
     Font = ConvertHyperlinkCollection(node.Theme),
@@ -1129,7 +1129,7 @@ namespace GrapeCity.Documents.Excel
     LineOptions = ConvertSolidFill(node.ShapeName),
     FillOptions = ConvertGradientStops(node.SeriesList),
     MarkerOptions = ConvertGradientFill(node.Fill),
-    GrapeCity.Documents.Excel.Drawing.OOModels.DataOptions = ConvertPatternFill(node.Line),
+    DataOptions = ConvertPatternFill(node.Line),
     BorderOptions = ConvertBlipFill(node.Effect),
    };
   }
@@ -2002,7 +2002,7 @@ namespace GrapeCity.Documents.Excel
    if (node.Value != null)
    {
     var nameInfo = new ShapeNameInfo();
-    nameInfo.Name = node.Value.b;
+    nameInfo.Name = node.Value.Text;
     return new OoTransformModel
     {
      ClassId = node.Name,
@@ -2015,7 +2015,7 @@ namespace GrapeCity.Documents.Excel
     return new OoTextModel
     {
      ClassId = node.Name,
-     Text = node.Detail.b
+     Text = node.Detail.Text
     };
    }
    return new OoModelBase
@@ -2028,7 +2028,7 @@ namespace GrapeCity.Documents.Excel
   {
    if (node == null) return null;
    // A single option and a list of options are both normalised to a list.
-   var items = node.List != null ? node.List.c != null ? node.List.c.Select(r => ConvertHyperlinkAction(r)).ToList() : new List<OoModelBase>() { ConvertHyperlinkAction(node.List.d) } : null;
+   var items = node.List != null ? node.List.Items != null ? node.List.Items.Select(r => ConvertHyperlinkAction(r)).ToList() : new List<OoModelBase>() { ConvertHyperlinkAction(node.List.Current) } : null;
 
    if (items == null)
     return null;
@@ -2075,7 +2075,7 @@ namespace GrapeCity.Documents.Excel
 
   internal static ColorMode ParseBlendMode(string value)
   {
-   return value == null ? ColorMode.Color2 : AutoIo.ValueConversions.ParseEnum(value, ColorMode.Color2);
+   return value == null ? ColorMode.clr : AutoIo.ValueConversions.ParseEnum(value, ColorMode.clr);
   }
 
   internal static ChartModel ConvertRangeAnchor(ChartElementData node)
@@ -2091,7 +2091,7 @@ namespace GrapeCity.Documents.Excel
     LegendDetails = ConvertAxisNode(node.DataLabels),
     TitleText = ConvertAxisTitle(node.LabelStyle),
     Entries = node.SeriesList == null ? null :
-     AutoIo.ValueConversions.SelectList<GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry, ChartSeriesEntry>(node.SeriesList.b, ConvertAxisLabel)
+     AutoIo.ValueConversions.SelectList<GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry, ChartSeriesEntry>(node.SeriesList.Series, ConvertAxisLabel)
    };
   }
 
@@ -2158,7 +2158,7 @@ namespace GrapeCity.Documents.Excel
    return r;
   }
 
-  internal static NameValueList ConvertPointCollection(EntryList node)
+  internal static NameValueList ConvertPointCollection(GrapeCity.Documents.Excel.AutoIo.Drawing.EntryList node)
   {
    if (node == null)
     return null;

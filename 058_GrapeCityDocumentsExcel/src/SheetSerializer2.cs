@@ -12,6 +12,8 @@ namespace GrapeCity.Documents.Excel
     {
         #region member vars
 
+        private static readonly ILogger logger = LogHelper.GetLogger<SheetSerializer2>();
+
         private const string NameKey = "name";
         private const string IsSelectedKey = "isSelected";
         private const string IndexKey = "index";
@@ -1391,9 +1393,9 @@ namespace GrapeCity.Documents.Excel
             {
                 jw.StartObject();
                 // A negative format index means no cell format, so the style object is left out.
-                if (format.FormatIndex >= 0)
+                if (format.DxfId >= 0)
                 {
-                    CellFormat3 xf = s.Workbook2.Styles.CellXfs.GetItem(format.FormatIndex);
+                    CellFormat3 xf = s.Workbook2.Styles.CellXfs.GetItem(format.DxfId);
                     jw.WritePropertyName("style");
                     jw.StartObject();
                     StyleWriter.WriteFormatProperties(s.Workbook2, xf, jw, false, true, null);
@@ -1401,7 +1403,7 @@ namespace GrapeCity.Documents.Excel
                     jw.EndProperty();
                 }
                 jw.WritePropertyName("pivotArea");
-                WritePivotArea(format.PivotTableArea, jw, true);
+                WritePivotArea(format.PivotArea, jw, true);
                 jw.EndProperty();
                 jw.EndObject();
             }

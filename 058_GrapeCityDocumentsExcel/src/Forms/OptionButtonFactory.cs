@@ -49,7 +49,7 @@ namespace GrapeCity.Documents.Excel.Forms
       items.Items.Add((OOModels.OoModelBase) geometryModel);
       definition.LayoutInfo = new OOModels.ChartOptions3();
       OOModels.ChartOptions3 layout = definition.LayoutInfo;
-      layout.ColorMode = OOModels.ColorMode.Auto2;
+      layout.ColorMode = OOModels.ColorMode.auto;
       layout.Title = new OOModels.LineEndSettings();
       OOModels.LineEndSettings lineEnd = layout.Title;
       lineEnd.HeadStyle = new OOModels.OoLongRangeB();
@@ -217,9 +217,9 @@ namespace GrapeCity.Documents.Excel.Forms
       shape.IsEnabled = false;
       shape.StrokeColor = "windowText [64]";
       shape.PositioningMode = "auto";
-      shape.TextBox.f = true;
-      shape.TextBox.g = true;
-      shape.TextBox.h = true;
+      shape.TextBox.AutoSize = true;
+      shape.TextBox.WordWrap = true;
+      shape.TextBox.Locked = true;
       Drawing.LinkInfo textSettings = shape.TextSettings;
       textSettings.Address = "mso-direction-alt:auto";
       textSettings.Notes = "f";

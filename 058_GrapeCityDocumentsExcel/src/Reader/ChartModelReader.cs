@@ -29,16 +29,16 @@ namespace GrapeCity.Documents.Excel.Reader
     private ChartSeriesBinding seriesBinding;
     private Dictionary<string, List<object>> shapeCache;
 
-    public ChartModelReader(ChartSeriesBinding seriesBinding, ReadContext context)
+    public ChartModelReader(ChartSeriesBinding seriesBinding, WorkbookContext context)
     {
       // One shape cache is shared by every conversion this reader makes for a chart. Shapes
       // converted earlier can therefore be reused by later ConvertChartShape and ConvertTableGrid
       // calls.
       shapeCache = new Dictionary<string, List<object>>();
-      this.seriesBinding = seriesBinding; binding = seriesBinding.Binding; base.a = context;
+      this.seriesBinding = seriesBinding; binding = seriesBinding.Binding; base.Context = context;
     }
 
-    public override void ReadChartStream(System.IO.Stream stream)
+    public override void ReadChart(System.IO.Stream stream)
     {
       cuk reader = new cuk();
       reader.ave(stream);
@@ -55,13 +55,13 @@ namespace GrapeCity.Documents.Excel.Reader
       return this.ReadChart(node.Body);
     }
 
-    private ChartPartModel ReadChart(ChartModel node) {
+    private ChartPartModel ReadChart(GrapeCity.Documents.Excel.AutoIo.Chart.ChartModel node) {
       if (node == null) { return null; };
       return new ChartPartModel()
       {
-        TitleModel = (BoolFlag)ValueConversions.IsEnabled(node.TitleFormat?.b, null),
+        TitleModel = (BoolFlag)ValueConversions.IsEnabled(node.TitleFormat?.Text, null),
         Legend = this.ReadCaption(node.Caption),
-        Caption = (BoolFlag)ValueConversions.IsEnabled(node.LegendFormat?.b, null),
+        Caption = (BoolFlag)ValueConversions.IsEnabled(node.LegendFormat?.Text, null),
         ChartArea = this.ReadLegendInfo(node.Legend),
         AxisSet = ReadAxisLabels(node.AxisLabels),
         GridlineSet = ReadSeriesFormats(node.PlotAreaFormats),
@@ -141,13 +141,13 @@ namespace GrapeCity.Documents.Excel.Reader
       };
     }
 
-    private DataSeries ReadAxisGroup(AxisGroup2 node) {
+    private DataSeries ReadAxisGroup(GrapeCity.Documents.Excel.AutoIo.Chart.AxisGroup2 node) {
       if (node == null) { return null; };
       return new DataSeries()
       {
         Position = ReadSeriesLink(node.SeriesLink) ,
         Legend = ReadTrendLineGroup(node.TrendLineGroup),
-        Geometry = (node.AxisFormat != null ? (BoolFlag)ValueConversions.IsEnabled(node.AxisFormat.b, null) : new BoolFlag()),
+        Geometry = (node.AxisFormat != null ? (BoolFlag)ValueConversions.IsEnabled(node.AxisFormat.Text, null) : new BoolFlag()),
         Transform = DrawingPartLoader.ConvertChartShape(node.GridFormat, shapeCache),
         Outline = DrawingPartLoader.ConvertTableGrid(node.TickFormat, shapeCache),
         Format = ReadExtensionList(node.ExtensionItems),
@@ -200,7 +200,7 @@ namespace GrapeCity.Documents.Excel.Reader
       };
       // Data points are appended to the value list the new set already holds. When no points are
       // present, that list is left as created.
-      node.DataPoints?.a(values.Values, ReadDataPoint);
+      node.DataPoints?.ConvertInto(values.Values, ReadDataPoint);
       return values;
     }
 
@@ -227,7 +227,7 @@ namespace GrapeCity.Documents.Excel.Reader
       // Only one payload is ever produced. A shape value of exactly "1" takes precedence over a
       // label formula, so when both are present the formula is ignored. When neither is present,
       // the payload stays null.
-      if (node.LabelShape != null && node.LabelShape.b != null && (node.LabelShape.b.b == "1"))
+      if (node.LabelShape != null && node.LabelShape.Shape != null && (node.LabelShape.Shape.Text == "1"))
       {
         payload = new FlagHolder()
         {
@@ -236,19 +236,19 @@ namespace GrapeCity.Documents.Excel.Reader
             Value = true,
           },
         };
-      } else if (node.LabelFormat?.b?.b != null) {
+      } else if (node.LabelFormat?.Content?.Value != null) {
         payload = new FormulaHolder()
         {
-          Formula = node.LabelFormat.b.b,
+          Formula = node.LabelFormat.Content.Value,
         };
       }
       BoolFlag flag = null;
       // Any caption value other than "0" counts as true, including text such as "true" or "2".
       // When the caption is absent, the flag stays null instead of being false.
-      if (node.LabelCaption?.b != null) {
+      if (node.LabelCaption?.Text != null) {
         flag = new BoolFlag()
         {
-          Value = node.LabelCaption.b != "0",
+          Value = node.LabelCaption.Text != "0",
         };
       }
       return new ExtensionEntry()
@@ -268,9 +268,9 @@ namespace GrapeCity.Documents.Excel.Reader
       };
     }
 
-    private LegendOptions ReadTrendLineGroup(TrendLineGroup node) {
+    private GrapeCity.Documents.Excel.Drawing.OOModels.LegendOptions ReadTrendLineGroup(TrendLineGroup node) {
       if (node == null) { return null; };
-      return new LegendOptions()
+      return new GrapeCity.Documents.Excel.Drawing.OOModels.LegendOptions()
       {
         Body = ReadTrendLineSettings(node.TrendLine),
         Format = ReadExtensionList(node.Extensions),
@@ -528,37 +528,37 @@ namespace GrapeCity.Documents.Excel.Reader
       // reads the same node again and adds it a second time.
       foreach (System.String chartTag in node.ChartTags) {
         if (chartTag == "AreaChart" && node.AreaChart != null) {
-          node.AreaChart.a(container.Items, ReadAreaChart);
+          node.AreaChart.ConvertInto(container.Items, ReadAreaChart);
         } else if (chartTag == "Area3DChart" && node.Area3DChart != null) {
           container.Items.Add(ReadArea3DChart(node.Area3DChart));
         } else if (chartTag == "BarChart" && node.BarChart != null) {
-          node.BarChart.a(container.Items, ReadBarChart);
+          node.BarChart.ConvertInto(container.Items, ReadBarChart);
         } else if (chartTag == "Bar3DChart" && node.Bar3DChart != null) {
           container.Items.Add(ReadBar3DChart(node.Bar3DChart));
         } else if (chartTag == "LineChart" && node.LineChart != null) {
-          node.LineChart.a(container.Items, ReadLineChart);
+          node.LineChart.ConvertInto(container.Items, ReadLineChart);
         } else if (chartTag == "Line3DChart" && node.Line3DChart != null) {
           container.Items.Add(ReadLine3DChart(node.Line3DChart));
         } else if (chartTag == "StockChart" && node.StockChart != null) {
-          node.StockChart.a(container.Items, ReadStockChart);
+          node.StockChart.ConvertInto(container.Items, ReadStockChart);
         } else if (chartTag == "RadarChart" && node.RadarChart != null) {
           container.Items.Add(ReadRadarChart(node.RadarChart));
         } else if (chartTag == "ScatterChart" && node.ScatterChart != null) {
-          node.ScatterChart.a(container.Items, ReadScatterChart);
+          node.ScatterChart.ConvertInto(container.Items, ReadScatterChart);
         } else if (chartTag == "PieChart" && node.PieChart != null) {
-          node.PieChart.a(container.Items, ReadPieChart);
+          node.PieChart.ConvertInto(container.Items, ReadPieChart);
         } else if (chartTag == "Pie3DChart" && node.Pie3DChart != null) {
           container.Items.Add(ReadPie3DChart(node.Pie3DChart));
         } else if (chartTag == "DoughnutChart" && node.DoughnutChart != null) {
-          node.DoughnutChart.a(container.Items, ReadDoughnutChart);
+          node.DoughnutChart.ConvertInto(container.Items, ReadDoughnutChart);
         } else if (chartTag == "OfPieChart" && node.OfPieChart != null) {
-          node.OfPieChart.a(container.Items, ReadOfPieChart);
+          node.OfPieChart.ConvertInto(container.Items, ReadOfPieChart);
         } else if (chartTag == "SurfaceChart" && node.SurfaceChart != null) {
           container.Items.Add(ReadSurfaceChart(node.SurfaceChart));
         } else if (chartTag == "Surface3DChart" && node.Surface3DChart != null) {
           container.Items.Add(ReadSurface3DChart(node.Surface3DChart));
         } else if (chartTag == "BubbleChart" && node.BubbleChart != null) {
-          node.BubbleChart.a(container.Items, ReadBubbleChart);
+          node.BubbleChart.ConvertInto(container.Items, ReadBubbleChart);
         }
       }
 
@@ -706,7 +706,7 @@ namespace GrapeCity.Documents.Excel.Reader
       ((ModelPlotAreaModel)line).SecondaryAxis = ReadUIntValue(node.SecondaryAxis);
       line.PlotFormat = ReadAxisTitle(node.AxisStyle);
       line.Fill = DrawingPartLoader.ConvertChartShape(node.TextFormat, shapeCache);
-      node.Options?.a(line.Labels, ReadSeriesRoot);
+      node.Options?.ConvertInto(line.Labels, ReadSeriesRoot);
       return line;
     }
 
@@ -951,7 +951,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new ResizeModeOption()
       {
-        Mode = ValueConversions.ParseEnum<ErrorBarDirection2>(node.Label, ErrorBarDirection2.Both2),
+        Mode = ValueConversions.ParseEnum<ErrorBarDirection2>(node.Label, ErrorBarDirection2.both),
       };
     }
 
@@ -984,7 +984,7 @@ namespace GrapeCity.Documents.Excel.Reader
       return new ExtensionContent()
       {
         Identifier = formula,
-        GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart = ReadExtensionPart(node.Definition),
+        ExtensionPart = ReadExtensionPart(node.Definition),
         ExtensionItems = ReadExtensionList(node.Extensions),
       };
     }
@@ -1112,7 +1112,7 @@ namespace GrapeCity.Documents.Excel.Reader
       ((ModelPlotAreaModel)text).SecondaryAxis = ReadUIntValue(node.SecondaryMarker);
       text.PlotFormat = ReadAxisTitle(node.NumberStyle);
       text.Fill = DrawingPartLoader.ConvertChartShape(node.Font, shapeCache);
-      node.PlotRegion?.a(text.Labels, ReadSeriesRoot);
+      node.PlotRegion?.ConvertInto(text.Labels, ReadSeriesRoot);
       return text;
     }
 
@@ -1246,7 +1246,7 @@ namespace GrapeCity.Documents.Excel.Reader
       ((ModelPlotAreaModel)text).SecondaryAxis = ReadUIntValue(node.SecondaryMarker);
       text.PlotFormat = ReadAxisTitle(node.NumberStyle);
       text.Fill = DrawingPartLoader.ConvertChartShape(node.Font, shapeCache);
-      node.PlotRegion?.a(text.Labels, ReadSeriesRoot);
+      node.PlotRegion?.ConvertInto(text.Labels, ReadSeriesRoot);
       return text;
     }
 
@@ -1365,7 +1365,7 @@ namespace GrapeCity.Documents.Excel.Reader
       ((ModelPlotAreaModel)body).SecondaryAxis = ReadUIntValue(node.Label);
       body.PlotFormat = ReadAxisTitle(node.Comment);
       body.Fill = DrawingPartLoader.ConvertChartShape(node.Annotation, shapeCache);
-      node.Point?.a(body.Labels, ReadSeriesRoot);
+      node.Point?.ConvertInto(body.Labels, ReadSeriesRoot);
       return body;
     }
 
@@ -1411,7 +1411,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new BoxShapeOption()
       {
-        Shape = ValueConversions.ParseEnum<Bar3DShape>(node.Value, Bar3DShape.Box2),
+        Shape = ValueConversions.ParseEnum<Bar3DShape>(node.Value, Bar3DShape.box),
       };
     }
 
@@ -1473,7 +1473,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new AutoModeOption()
       {
-        Mode = ValueConversions.ParseEnum<ValueSourceType>(node.Value, ValueSourceType.Automatic2),
+        Mode = ValueConversions.ParseEnum<ValueSourceType>(node.Value, ValueSourceType.auto),
       };
     }
 
@@ -1536,12 +1536,12 @@ namespace GrapeCity.Documents.Excel.Reader
       };
     }
 
-    private TickLabelFooter ReadSurface3DChart(ChartSeriesOptions2 node) {
+    private TickLabelFooter ReadSurface3DChart(GrapeCity.Documents.Excel.AutoIo.Chart.ChartSeriesOptions2 node) {
       if (node == null) { return null; };
       var chart = new TickLabelFooter();
       ((ChartGroupBase)chart).Items = ValueConversions.SelectList<IntValue, SeriesValues>(node.Values, ReadIntValue);
       ((ChartGroupBase)chart).Insets = ReadExtensionList(node.Legend);
-      chart.Items = (BoolFlag)ValueConversions.IsEnabled(node.ShapeProperties.b, null);
+      chart.Items = (BoolFlag)ValueConversions.IsEnabled(node.ShapeProperties.Text, null);
       chart.Insets = ValueConversions.SelectList<MarkerNode, ChartDetailSettings>(node.Items, ReadMarkerNode);
       chart.Layout = ReadLinkStyleList(node.Labels);
       return chart;
@@ -1568,7 +1568,7 @@ namespace GrapeCity.Documents.Excel.Reader
       ((ModelPlotAreaModel)group).SecondaryAxis = ReadUIntValue(node.SecondarySeries);
       ((ModelPlotAreaModel)group).PlotFormat = ReadAxisTitle(node.Marker);
       ((ModelPlotAreaModel)group).Fill = DrawingPartLoader.ConvertChartShape(node.TextStyle, shapeCache);
-      node.Trendline?.a(group.Labels, ReadSeriesRoot);
+      node.Trendline?.ConvertInto(group.Labels, ReadSeriesRoot);
       return group;
     }
 
@@ -1608,7 +1608,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new FillAreaOption()
       {
-        Area = ValueConversions.ParseEnum<SizeTarget>(node.Text, SizeTarget.Area2),
+        Area = ValueConversions.ParseEnum<SizeTarget>(node.Text, SizeTarget.area),
       };
     }
 
@@ -1779,7 +1779,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new FormatRef()
       {
-        Value = ValueConversions.ParseEnum<LegendLayoutPosition>(node.Text, LegendLayoutPosition.Right),
+        Value = ValueConversions.ParseEnum<LegendLayoutPosition>(node.Text, LegendLayoutPosition.r),
       };
     }
 
@@ -1845,7 +1845,7 @@ namespace GrapeCity.Documents.Excel.Reader
       {
         Scale = (uint)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node.Frame),
         Zoom = (uint)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node.Background),
-        ViewMode = ValueConversions.ParseEnum(node.Font, PageOrientation2.@default),
+        ViewMode = ValueConversions.ParseEnum(node.Font, GrapeCity.Documents.Excel.Drawing.OOModels.PageOrientation2.@default),
         ShowGrid = ValueConversions.IsEnabled(node.FontName, "0"),
         ShowRuler = ValueConversions.IsEnabled(node.FontSize, "0"),
         ShowHeadings = ValueConversions.IsEnabled(node.Color, "0"),

@@ -69,7 +69,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				this.OY = oy;
 			}
 		}
-		protected override void Render(ProjectedDeviceBase device)
+		protected override void RenderTo(ProjectedDeviceBase device)
 		{
 			using (new ProjectedDeviceBase.StateScope(device))
 			{
@@ -110,7 +110,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 				// Under perspective, faces turned away can still show through transparent fills,
 				// so they are drawn first; under parallel projection they are skipped.
-				if (device.Projection != fnk.ParallelProjection)
+				if (device.Projection != ProjectionType.Orthogonal)
 				{
 					for (int i = 0; i < planes.Length; i++)
 					{

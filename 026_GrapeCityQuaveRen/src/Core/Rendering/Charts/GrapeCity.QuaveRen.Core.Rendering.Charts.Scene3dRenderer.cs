@@ -9,6 +9,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	using TextMeasure = GrapeCity.QuaveRen.Core.Rendering.Charts.TextMeasurement2;
 	internal sealed class Scene3dRenderer : ProjectedDeviceBase
 	{
 		private delegate void PolygonDrawer2(StrokeStyle lineStyle, Backdrop2 fillStyle, PointF[] polygon);
@@ -1343,8 +1344,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 						var startSideLine = new[] { frontLine[0], backLine[backLine.Length - 1] };
 						var endSideLine = new[] { frontLine[frontLine.Length - 1], backLine[0] };
 
-						device._canvas.DrawLines(new StrokeStyle(colors[0]), startSideLine, false, false);
-						device._canvas.DrawLines(new StrokeStyle(colors[colors.Length - 1]), endSideLine, false, false);
+						device._canvas.DrawPolyLine(new StrokeStyle(colors[0]), startSideLine, false, false);
+						device._canvas.DrawPolyLine(new StrokeStyle(colors[colors.Length - 1]), endSideLine, false, false);
 					}
 					catch
 					{
@@ -1576,7 +1577,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 						CylinderShape sector = info.Sector;
 						// A sector with a mouse handler is flushed before and recorded after
 						// drawing, so its clip region covers only its own shapes.
-						if (sector.Handler != null)
+						if (sector.MouseHandler != null)
 						{
 							_device.Flush();
 						}
@@ -1605,9 +1606,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 																			  (float)polygon.StartAngle,
 																			  (float)polygon.SweepAngle);
 
-						if (sector.Handler != null)
+						if (sector.MouseHandler != null)
 						{
-							_device.RenderItem(sector.Handler, sector.HandlerIndex);
+							_device.RenderItem(sector.MouseHandler, sector.ItemIndex);
 						}
 					}
 				}
@@ -1659,7 +1660,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					one = (one + 1) % 2;
 				}
 
-				if (info.Sector.Handler != null)
+				if (info.Sector.MouseHandler != null)
 				{
 					_device.Flush();
 				}
@@ -1710,9 +1711,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					}
 				}
 
-				if (info.Sector.Handler != null)
+				if (info.Sector.MouseHandler != null)
 				{
-					_device.RenderItem(info.Sector.Handler, info.Sector.HandlerIndex);
+					_device.RenderItem(info.Sector.MouseHandler, info.Sector.ItemIndex);
 				}
 			}
 
@@ -1870,7 +1871,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				switch (fillStyle.Style)
 				{
 					case BackdropStyle.Gradient:
-						if (fillStyle.Gradient == GradientType.Radial && element == SectorElement.TopLid)
+						if (fillStyle.Gradient == GradientType.Center && element == SectorElement.TopLid)
 						{
 							return new Backdrop2(fillStyle.Color2, fillStyle.Alpha);
 						}
@@ -1991,7 +1992,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 		}
 
-		protected override void SetAntiAliasMode(AntiAliasMode mode)
+		protected override void ApplyAntiAlias(AntiAliasMode mode)
 		{
 			_canvas.PushAAMode(mode);
 		}
@@ -2267,7 +2268,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			return originalPoints;
 		}
 
-		protected override bool IsNormalFacingObserver(Vector3d planeNormal)
+		protected override bool IsVectorFacingObserver(Vector3d planeNormal)
 		{
 			Vector3d v1;
 			if (planeNormal.X != 0 || planeNormal.Y != 0)
@@ -2450,7 +2451,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					if (fillStyle != null)
 					{
 						Matrix3x2? matrix = null;
-						if (fillStyle.Gradient != GradientType.Default || fillStyle.EffectiveStyle == BackdropStyle.Gradient || fillStyle.EffectiveStyle == BackdropStyle.Picture)
+						if (fillStyle.Gradient != GradientType.None || fillStyle.EffectiveStyle == BackdropStyle.Gradient || fillStyle.EffectiveStyle == BackdropStyle.Picture)
 						{
 							matrix = GetFillTransform(fillStyle);
 						}
@@ -2719,7 +2720,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			if (fillStyle != null)
 			{
 				Matrix3x2? matrix = null;
-				if (fillStyle.Gradient != GradientType.Default || fillStyle.EffectiveStyle == BackdropStyle.Gradient || fillStyle.EffectiveStyle == BackdropStyle.Picture)
+				if (fillStyle.Gradient != GradientType.None || fillStyle.EffectiveStyle == BackdropStyle.Gradient || fillStyle.EffectiveStyle == BackdropStyle.Picture)
 				{
 					matrix = GetFillTransform(fillStyle);
 				}
@@ -2740,7 +2741,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				return;
 			}
 
-			_canvas.DrawLines(lineStyle, polyline, isClosed, isCentered);
+			_canvas.DrawPolyLine(lineStyle, polyline, isClosed, isCentered);
 		}
 
 		private void FillPolygonCore(StrokeStyle lineStyle, Backdrop2 fillStyle, PointF[] polygon)
@@ -2748,7 +2749,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			if (fillStyle != null)
 			{
 				Matrix3x2? matrix = null;
-				if (fillStyle.Gradient != GradientType.Default || fillStyle.EffectiveStyle == BackdropStyle.Gradient || fillStyle.EffectiveStyle == BackdropStyle.Picture)
+				if (fillStyle.Gradient != GradientType.None || fillStyle.EffectiveStyle == BackdropStyle.Gradient || fillStyle.EffectiveStyle == BackdropStyle.Picture)
 				{
 					matrix = GetFillTransform(fillStyle);
 				}
@@ -2759,7 +2760,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 			if (lineStyle != null)
 			{
-				_canvas.DrawLines(lineStyle, polygon, true, false);
+				_canvas.DrawPolyLine(lineStyle, polygon, true, false);
 			}
 		}
 

@@ -8,6 +8,7 @@ using System.Drawing.Drawing2D;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	using LayoutDevice = GrapeCity.QuaveRen.Core.Rendering.Charts.ChartPlane;
     #region Legend
     /// <summary>
     /// Legend that gathers entries from the visible series shown in it and from custom items, and
@@ -81,9 +82,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             else
                 _legendItems = new ArrayList(SeriesViews.Count);
             foreach (SeriesView2 view in SeriesViews)
-                if (view.Visible && view.Component != null && view.Component.Visible && view.DisplayInLegend)
+                if (view.Visible && view.ParentLayer != null && view.ParentLayer.Visible && view.DisplayInLegend)
                 {
-                    var items = view.Component.Renderer.CreateLegendItems(view);
+                    var items = view.ParentLayer.Renderer.CreateLegendItems(view);
                     if (items == null)
                         continue;
                     foreach (var item in items)

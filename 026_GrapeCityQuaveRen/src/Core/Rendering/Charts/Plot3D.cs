@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	using LayoutDevice = GrapeCity.QuaveRen.Core.Rendering.Charts.ChartPlane;
     /// <summary>
     /// Represents the three-dimensional world
     /// in which the data is displayed.
@@ -1042,8 +1043,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         public override void Draw(ProjectedDeviceBase device, MeasurementContext measurementsContext)
         {
             ChartType chartType = Chart.Type;
-            if (chartType == ChartType.Area || chartType == ChartType.StackedArea
-                || chartType == ChartType.Waterfall || chartType == ChartType.Pie)
+            if (chartType == ChartType.Area || chartType == ChartType.Pie)
             {
                 base.Draw(device, measurementsContext);
             }

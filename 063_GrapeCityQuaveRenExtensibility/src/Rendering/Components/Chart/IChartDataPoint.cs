@@ -28,13 +28,17 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart
         /// </summary>
         string DataElementName { get; }
         /// <summary>
+        /// Tooltip text of the point.
+        /// </summary>
+        string ToolTip { get; }
+        /// <summary>
         /// Interaction linked to the data point.
         /// </summary>
         IAction Action { get; }
         /// <summary>
         /// Image map areas for hit-testing the point in chart images.
         /// </summary>
-        ImageMapAreaCollection MapAreas { get; }
+        System.Collections.ObjectModel.Collection<GrapeCity.QuaveRen.Extensibility.Rendering.Interactivity.ImageMapArea> MapAreas { get; }
 
         #endregion properties
 
