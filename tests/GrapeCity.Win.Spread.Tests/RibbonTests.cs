@@ -18,7 +18,14 @@ namespace GrapeCity.Win.Spread.Tests
         public void Ribbon_Unlicensed_RefusedOnceThenCachedUnactivated()
         {
             // The type is looked up by name: Mono's JIT cannot compile a method that names it (its UIA field types).
-            Type ribbon = typeof(ProviderInfo4).Assembly.GetType("RibbonControl2", true);
+            // It is looked up without throwOnError: once a licence resolver of this assembly has scanned its types
+            // (GetTypes + IsSubclassOf on each, e.g. C1ThemeController's check in ThemeTests), Mono caches the classes
+            // implementing UIAutomationProvider interfaces (AppMenuToolBar: IToggleProvider) as broken, and so every
+            // class holding a field of theirs (ILicenseStatus, then RibbonControl2); GetType(name, true) then raises
+            // that cached field-layout failure, GetType(name, false) still hands back the type. The licence check
+            // only names the type, it lays out none of its fields.
+            Type ribbon = typeof(ProviderInfo4).Assembly.GetType("RibbonControl2", false);
+            Assert.Equal("RibbonControl2", ribbon?.FullName);
 
             // No licence on this machine: the first request refuses with a LicenseException for the ribbon type (no
             // dialog in a non-interactive session).
