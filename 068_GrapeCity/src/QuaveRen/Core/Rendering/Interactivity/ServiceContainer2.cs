@@ -21,7 +21,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 
 		public void RemoveService(Type serviceType) => _services.RemoveService(serviceType);
 
-		public object GetService(Type serviceType) => _services.GetService(serviceType);
+		// The container answers for itself: the page information provider (PageInformationProvider.Inject) and the custom
+		// item factory register their services through report.GetService(typeof(IServiceContainer)).
+		public object GetService(Type serviceType) => serviceType == typeof(IServiceContainer) ? this : _services.GetService(serviceType);
 
 		public void SetReport(IReport report)
 		{
