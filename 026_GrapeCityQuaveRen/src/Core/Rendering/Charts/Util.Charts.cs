@@ -1,6 +1,6 @@
-// Chart device, chart style and border renderer contracts, moved unchanged out of Util.cs: they name
-// SeriesPointStyle, Size3D, Backdrop2, StrokeStyle and ChartPartArea (026 chart engine files, not built yet)
-// and come in with them. BorderRendererBase moved on to BorderRendererBase.cs (built with the formatted-text boxes).
+// Chart device and chart style contracts, moved unchanged out of Util.cs: they name
+// SeriesPointStyle, Size3D, Backdrop2, StrokeStyle and ChartPartArea (026 chart engine files).
+// BorderRendererBase moved on to BorderRendererBase.cs (built with the formatted-text boxes).
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
