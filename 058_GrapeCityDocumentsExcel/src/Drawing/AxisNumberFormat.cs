@@ -250,7 +250,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             ShapeTextFrame textFrame = new ShapeTextFrame(doc.Owner, (object)doc.ChartFormat.Font as FontFormat, null);
             if(this.frame != null)
             {
-                ((FontFormat)this.frame.TextBody.TextFormat.Font).b(null);
+                ((FontFormat)this.frame.TextBody.TextFormat.Font).ReparentChildren(null);
             }
             this.frame = textFrame;
         }

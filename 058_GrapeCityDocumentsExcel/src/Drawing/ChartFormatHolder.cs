@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                if(format != null)
                 {
-                    format.b(value);
+                    format.ReparentChildren(value);
                 }
 
                 var previous = format;
@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             if (format != null)
             {
-                format.b(null);
+                format.ReparentChildren(null);
                 format.Parent = null;
                 format = null;
             }

@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             if(cachedFormat != null)
             {
-                cachedFormat.b(null);
+                cachedFormat.ReparentChildren(null);
                 cachedFormat.Parent = null;
                 cachedFormat = null;
             }

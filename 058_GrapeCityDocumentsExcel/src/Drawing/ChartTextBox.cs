@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       var newBody = new TextBody(chartSource, defaults);
       if (body != null)
       {
-        ((FontFormat) body.Font).b((object) newBody.Font as FontFormat);
+        ((FontFormat) body.Font).ReparentChildren((object) newBody.Font as FontFormat);
         newBody.Direction = body.Direction;
       }
       body = newBody;

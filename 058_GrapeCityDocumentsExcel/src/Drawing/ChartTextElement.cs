@@ -84,7 +84,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     {
       ShapeTextFrame frame = new ShapeTextFrame(this.owner.Owner, (object) this.owner.ChartFormat.Font as FontFormat, null);
       if (this.textFrame != null)
-        ((FontFormat) this.textFrame.TextBody.TextFormat.Font).b((object) null);
+        ((FontFormat) this.textFrame.TextBody.TextFormat.Font).ReparentChildren(null);
       this.textFrame = frame;
     }
 

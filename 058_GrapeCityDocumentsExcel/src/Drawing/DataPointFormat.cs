@@ -503,7 +503,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             if (secondaryFormat != null)
             {
-                secondaryFormat.b(null);
+                secondaryFormat.ReparentChildren(null);
                 secondaryFormat.Parent = null;
                 secondaryFormat = null;
             }

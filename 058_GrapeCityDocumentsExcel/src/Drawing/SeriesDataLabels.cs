@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             if (labelData != null)
             {
-                ((FontFormat)labelData.TextBody.TextFormat.Font).SetOwner(null);
+                ((FontFormat)labelData.TextBody.TextFormat.Font).ReparentChildren(null);
             }
 
             var l = new ShapeTextFrame(
