@@ -3553,7 +3553,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 // With the group flag on and no series marker element to inspect, markers are
                 // assumed.
-                if (alterLineChart == null || alterLineChart.e == null)
+                if (alterLineChart == null || alterLineChart.Layout == null)
                 {
                     hasLineMarker = lineChartIsMarkers;
                 }
@@ -3561,14 +3561,14 @@ namespace GrapeCity.Documents.Excel.Drawing
                 {
                     // A missing symbol still counts as having markers. Only an explicit none
                     // removes them.
-                    hasLineMarker = alterLineChart.e.e == null || alterLineChart.e.e.Animation != OOModels.MarkerSymbol.none;
+                    hasLineMarker = alterLineChart.Layout.Animation == null || alterLineChart.Layout.Animation.Animation != OOModels.MarkerSymbol.none;
                 }
             }
             else
             {
                 // With the group flag off, markers are shown only if the series has a marker
                 // element whose symbol is missing or not none.
-                hasLineMarker = alterLineChart != null && alterLineChart.e != null && (alterLineChart.e.e == null || alterLineChart.e.e.Animation != OOModels.MarkerSymbol.none);
+                hasLineMarker = alterLineChart != null && alterLineChart.Layout != null && (alterLineChart.Layout.Animation == null || alterLineChart.Layout.Animation.Animation != OOModels.MarkerSymbol.none);
             }
 
             if (lineChart.Mode != null)
@@ -3654,7 +3654,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             // Markers are hidden only when the series explicitly sets the symbol to none. A null
             // series keeps RadarMarkers.
-            var isNoneMarker = alterRadarChart != null && alterRadarChart.e != null && alterRadarChart.e.e != null && alterRadarChart.e.e.Animation == OOModels.MarkerSymbol.none;
+            var isNoneMarker = alterRadarChart != null && alterRadarChart.Layout != null && alterRadarChart.Layout.Animation != null && alterRadarChart.Layout.Animation.Animation == OOModels.MarkerSymbol.none;
             if (radarChart.Items != null)
             {
                 switch (radarChart.Items.Kind)
@@ -3734,9 +3734,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                     // alterXYScatterChart is non-null in this branch, so the fallback to Items3[0]
                     // is never taken here.
                     OOModels.SeriesText ser = alterXYScatterChart != null ? alterXYScatterChart : xYScatterChart.Items3[0];
-                    OOModels.AnimationHolder lineMarkers = ser != null && ser.e != null ? ser.e.e : null;
+                    OOModels.AnimationHolder lineMarkers = ser != null && ser.Layout != null ? ser.Layout.Animation : null;
                     bool isNoneMarker = lineMarkers != null && lineMarkers.Animation == OOModels.MarkerSymbol.none;
-                    OOModels.ChartSeriesOptions3 dataPoints = ser != null && ser.d != null ? ser.d.y : null;
+                    OOModels.ChartSeriesOptions3 dataPoints = ser != null && ser.Fill != null ? ser.Fill.SoftEdgeFormat : null;
                     bool isSetDataPoints = dataPoints != null && dataPoints.Title != null;
                     // A line-with-markers style becomes marker-only when the series has data-point
                     // settings with a title. Otherwise it becomes line-only when the series marker
