@@ -3547,7 +3547,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             // The group-level marker flag is read first. A series marker element can then override
             // it either way.
-            var lineChartIsMarkers = lineChart.Title != null && lineChart.Title.c;
+            var lineChartIsMarkers = (lineChart as OOModels.ChartAxisElement)?.Title != null && ((OOModels.ChartAxisElement)lineChart).Title.Value;
             var hasLineMarker = false;
             if (lineChartIsMarkers)
             {
