@@ -3315,22 +3315,22 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 // Charts[0] is read without a null check. This step relies on Charts being
                 // non-null, which the Length check above already needs.
-                if (chartSpace.Charts[0].a.Count == 3)
+                if (chartSpace.Charts[0].Children.Count == 3)
                 {
                     return ChartType.StockVHLC;
                 }
-                else if (chartSpace.Charts[0].a.Count == 4)
+                else if (chartSpace.Charts[0].Children.Count == 4)
                 {
                     return ChartType.StockVOHLC;
                 }
             }
             else
             {
-                if (chartSpace.Charts[0].a.Count == 3)
+                if (chartSpace.Charts[0].Children.Count == 3)
                 {
                     return ChartType.StockHLC;
                 }
-                else if (chartSpace.Charts[0].a.Count == 4)
+                else if (chartSpace.Charts[0].Children.Count == 4)
                 {
                     return ChartType.StockOHLC;
                 }
