@@ -355,15 +355,15 @@ namespace GrapeCity.Documents.Excel
             }
             if (plotArea.Frame != null)
             {
-                if (HasShapeName(plotArea.Frame.p, groupName))
+                if (HasShapeName(plotArea.Frame.Transform, groupName))
                 {
-                    copyPasteChartShapeList.Add(plotArea.Frame.p);
+                    copyPasteChartShapeList.Add(plotArea.Frame.Transform);
                 }
-                foreach (GroupShape groupShape in plotArea.Frame.a)
+                foreach (GroupShape groupShape in plotArea.Frame.Children)
                 {
-                    if (HasShapeName(groupShape.p, groupName))
+                    if (HasShapeName(groupShape.Transform, groupName))
                     {
-                        copyPasteChartShapeList.Add(groupShape.p);
+                        copyPasteChartShapeList.Add(groupShape.Transform);
                     }
                 }
             }
