@@ -154,15 +154,15 @@ internal partial class SheetSerializer2
     }
 
     w.WritePropertyName("dataTable");
-    this.WriteCellData(ws, rowCount, colCount, w, yd.dataCells, fileGuid);
+    this.WriteCellData(ws, rowCount, colCount, w, yd.Cells, fileGuid);
     w.EndProperty();
 
     w.WritePropertyName("columnDataArray");
-    this.WriteColumnStyles(ws, colCount, w, yd.columnCells);
+    this.WriteColumnStyles(ws, colCount, w, yd.Columns);
     w.EndProperty();
 
     w.WritePropertyName("rowDataArray");
-    this.WriteRowStyles(ws, rowCount, w, yd.rowCells);
+    this.WriteRowStyles(ws, rowCount, w, yd.Rows);
     w.EndProperty();
 
     w.EndObject();
@@ -1097,9 +1097,9 @@ internal partial class SheetSerializer2
     CellRange4 used = ws.GetUsedRange(UsedRangeType.Data | UsedRangeType.Style | UsedRangeType.Merge, new CellRange4?(CellRange4.EntireSheet), UsedRangeOptions.Json);
     int rowCount = used.EndRow;
     int colCount = used.EndColumn;
-    yd.dataCells = this.CollectRangeTags(ws, pagebreaks, RangeScope.Cell, rowCount, colCount);
-    yd.rowCells = this.CollectRangeTags(ws, pagebreaks, RangeScope.Row, rowCount, colCount);
-    yd.columnCells = this.CollectRangeTags(ws, pagebreaks, RangeScope.Column, rowCount, colCount);
+    yd.Cells = this.CollectRangeTags(ws, pagebreaks, RangeScope.Cell, rowCount, colCount);
+    yd.Rows = this.CollectRangeTags(ws, pagebreaks, RangeScope.Row, rowCount, colCount);
+    yd.Columns = this.CollectRangeTags(ws, pagebreaks, RangeScope.Column, rowCount, colCount);
 
     this.DefaultDataNode = ws.identifier;
     this.Messages = ws.CellValues.Messages;
