@@ -148,7 +148,7 @@ namespace GrapeCity.Documents.Excel
             }
             // data.Owner is dereferenced without a check, so callers must supply a DataLabel whose
             // Owner is set.
-            writer.WriteAttributeString("autoUpdate", data.Owner.c ? "1" : "0");
+            writer.WriteAttributeString("autoUpdate", data.Owner.Value ? "1" : "0");
             writer.WriteEndElement();
         }
 
@@ -436,11 +436,11 @@ namespace GrapeCity.Documents.Excel
         public static void WriteChartTitle(XmlWriter writer, string prefix, string localName, string ns, OOModels.DataSeries title)
         {
             StartElement(writer, prefix, localName, ns);
-            if (title.ArrowType != OOModels.DataLabelAnchor.Top)
+            if (title.ArrowType != OOModels.DataLabelAnchor.t)
             {
                 writer.WriteAttributeString("pos", title.ArrowType.ToString());
             }
-            if (title.Alignment != OOModels.ScaleAnchor.Center)
+            if (title.Alignment != OOModels.ScaleAnchor.ctr)
             {
                 writer.WriteAttributeString("align", title.Alignment.ToString());
             }
@@ -448,7 +448,7 @@ namespace GrapeCity.Documents.Excel
             {
                 // overlay is written only when Geometry is set. Its value follows Geometry's flag,
                 // so the attribute can be explicitly "0".
-                writer.WriteAttributeString("overlay", title.Geometry.c ? "1" : "0");
+                writer.WriteAttributeString("overlay", title.Geometry.Value ? "1" : "0");
             }
             if (title.Position != null)
             {
@@ -1611,7 +1611,7 @@ namespace GrapeCity.Documents.Excel
             if (label.Marker != null)
             {
                 // pos holds the text of the marker's b field.
-                writer.WriteAttributeString("pos", label.Marker.b.ToString());
+                writer.WriteAttributeString("pos", label.Marker.Marker.ToString());
             }
             if (label.TextBody != null)
             {
@@ -1654,7 +1654,7 @@ namespace GrapeCity.Documents.Excel
             StartElement(writer, prefix, localName, ns);
             if (labels.Marker != null)
             {
-                writer.WriteAttributeString("pos", labels.Marker.b.ToString());
+                writer.WriteAttributeString("pos", labels.Marker.Marker.ToString());
             }
             if (labels.TextBody != null)
             {
@@ -1682,7 +1682,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     // A child whose Geometry flag is set is written as dataLabelHidden, carrying
                     // only its index. Its formatting is not written.
-                    if (labels.Children[i].Geometry != null && labels.Children[i].Geometry.c)
+                    if (labels.Children[i].Geometry != null && labels.Children[i].Geometry.Value)
                     {
                         WriteDataLabelIndex(writer, prefix, "dataLabelHidden", ns, labels.Children[i].Paragraph);
                     }
@@ -1801,15 +1801,15 @@ namespace GrapeCity.Documents.Excel
             StartElement(writer, prefix, localName, ns);
             if (legend.Size != null)
             {
-                writer.WriteAttributeString("pos", legend.Size.b.ToString());
+                writer.WriteAttributeString("pos", legend.Size.Value.ToString());
             }
-            if (legend.Mode != OOModels.ScaleAnchor.Center)
+            if (legend.Mode != OOModels.ScaleAnchor.ctr)
             {
                 writer.WriteAttributeString("align", legend.Mode.ToString());
             }
             if (legend.Owner != null)
             {
-                writer.WriteAttributeString("overlay", legend.Owner.c ? "1" : "0");
+                writer.WriteAttributeString("overlay", legend.Owner.Value ? "1" : "0");
             }
             if (legend.Frame != null)
             {

@@ -446,7 +446,7 @@ namespace GrapeCity.Documents.Excel
             return ret;
         }
 
-        private static string WriteChartStylePart(IPackageArchive pdfOutputter, ChartOptions style)
+        private static string WriteChartStylePart(IPackageArchive pdfOutputter, GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions style)
         {
             string ret = "style" + ScratchListC.Count.ToString() + ".xml";
             var target = "xl/charts/" + ret;
@@ -806,9 +806,9 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (ShapeLayers p in rich.Items)
                 {
-                    if (p.PrimaryLayer != null && p.PrimaryLayer.Properties != null)
+                    if (p.PrimaryLayer != null && p.PrimaryLayer.Target != null)
                     {
-                        CollectBlipFromPicture(p.PrimaryLayer.Properties, deps);
+                        CollectBlipFromPicture(p.PrimaryLayer.Target, deps);
                     }
                 }
             }

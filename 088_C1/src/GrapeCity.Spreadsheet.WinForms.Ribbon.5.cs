@@ -1576,6 +1576,12 @@ internal interface IProductLicensing
   void Expand();
 
   void Toggle();
+  // The form's own size grip, as its status bar asks for it (C1StatusBar hit testing and visibility).
+  bool SizeGripStyleFromParent { get; }
+  bool SizeGripVisible { get; }
+  bool SizeGripAutoSize { get; }
+  int SizeGripHeight { get; }
+  void UpdateSizeGrip();
 }
 
 /// <summary>
@@ -1752,6 +1758,16 @@ internal interface IRibbonWindowHost
   void SetLayoutAllowed(bool allowed);
 
   bool IsTransparentHit(int x, int y);
+
+  // The host form's activation (RibbonForm's WM_NCACTIVATE and deactivation) and, on an MDI parent's ribbon, the time an
+  // MDI child is being activated.
+  void SetActive(bool active);
+
+  bool IsChildActivating { get; set; }
+
+  // Whether the host window's virtual top is the ribbon's parent: then a minimized ribbon does not switch tabs
+  // (ILicenseStatus.SwitchSelectedTab). No host of this version sets it.
+  bool VirtualTopIsParent { get; set; }
 }
 
 internal interface ICheckableButton : IStyledButton, IStyledComponent, ITextPresentation, IStylable, System.IDisposable
@@ -2394,6 +2410,9 @@ internal interface IDropDownPart : IStyledComponent, ITextPresentation, IStylabl
   }
 
   C1.Framework.Element GetElement();
+
+  /// <summary>The arrow part was clicked (SplitButtonElement2 raises it; the split button toggles its drop-down).</summary>
+  event System.EventHandler DropDownClick;
 }
 
 internal interface ITextEditorView : IStylable, System.IDisposable, C1.Win.Input.Base.Views.ITextBoxBaseView, C1.Win.Input.Base.Views.IInputEditorViewBase, C1.Framework.Accessibility.IAccessibleElementsHolder

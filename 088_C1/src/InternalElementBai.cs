@@ -89,6 +89,8 @@ internal class ConfigToolBarElement : XRibbonElement
 internal class ControlHostRibbonElement : XRibbonElement
 {
     private HostedPanelElement? hostElement;
+    // RibbonControlHost2.ShowInMore: whether the hosted control may go into the More drop-down of the simplified view.
+    internal bool _isShowInMore = true;
     private XView? tooltipView;
     private bool layoutPending;
     private int pendingHeight;
@@ -122,7 +124,7 @@ internal class ControlHostRibbonElement : XRibbonElement
         // panel that held it.
         if (ContentControl is Control control)
         {
-            ControlHost.ag(control);
+            ControlHost.UnsubscribeControlEvents(control);
             ContentControl = null;
             control.Parent = null;
             control.Dispose();

@@ -302,9 +302,9 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 		RootElement.TabHeaderPanel.SetCaption(headerTitle);
 		RootElement.WindowState = formState;
 		RootElement.FormBorder = formBorderStyle;
-		RootElement.QuickAccess.SetParentFormState(formState);
-		RootElement.BackstageDropDown?.View?.SetParentFormState(formState);
-		RootElement.QuickAccess.SetButtonsEnabled(qatEnabled, backstageButtonEnabled, topToolBarEnabled, configToolBarEnabled, superficialButtonsAreaEnabledButNoButtons, optimizedGroupCaptionSizing, showQatCommandsFirst);
+		RootElement.QuickAccess.SetWindowState(formState);
+		RootElement.BackstageDropDown?.ItemPane?.CaptionButtons.SetWindowState(formState);
+		RootElement.QuickAccess.SetButtonStates(qatEnabled, backstageButtonEnabled, topToolBarEnabled, configToolBarEnabled, superficialButtonsAreaEnabledButNoButtons, optimizedGroupCaptionSizing, showQatCommandsFirst);
 		if (IsHostFrameActive)
 		{
 			RootElement.IsLayoutAllowed = isMdiChild;
@@ -350,7 +350,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 	{
 		get
 		{
-			ButtonElement element = RootElement.QuickAccess.UpButtonElement;
+			ButtonElement element = RootElement.QuickAccess.MinimizeButton;
 			return element.Visible && element.Enabled ? RectangleToScreen(GetBounds((Element)element)) : Rectangle.Empty;
 		}
 	}
@@ -359,7 +359,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 	{
 		get
 		{
-			ButtonElement element = RootElement.QuickAccess.CommandButtonElement;
+			ButtonElement element = RootElement.QuickAccess.MaximizeButton;
 			return element.Visible && element.Enabled ? RectangleToScreen(GetBounds((Element)element)) : Rectangle.Empty;
 		}
 	}
@@ -368,7 +368,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 	{
 		get
 		{
-			ButtonElement element = RootElement.QuickAccess.AdditionalButtonElement;
+			ButtonElement element = RootElement.QuickAccess.CloseButton;
 			return element.Visible && element.Enabled ? RectangleToScreen(GetBounds((Element)element)) : Rectangle.Empty;
 		}
 	}
@@ -379,7 +379,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 		{
 			if (RootElement.IsBackstageDroppedDown)
 			{
-				return RectangleToScreen(GetBounds((Element)RootElement.BackstageDropDown.View.CaptionElement));
+				return RectangleToScreen(GetBounds((Element)RootElement.BackstageDropDown.ItemPane.CaptionRow));
 			}
 			return RectangleToScreen(GetBounds((Element)RootElement.TabHeaderPanel));
 		}
@@ -393,8 +393,24 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 
 	void IRibbonWindowHost.SetButtonsEnabled(bool qatEnabled, bool backstageButtonEnabled, bool topToolBarEnabled, bool configToolBarEnabled, bool superficialButtonsAreaEnabledButNoButtons, bool optimizedGroupCaptionSizing, bool showQatCommandsFirst)
 	{
-		RootElement.QuickAccess.SetButtonsEnabled(qatEnabled, backstageButtonEnabled, topToolBarEnabled, configToolBarEnabled, superficialButtonsAreaEnabledButNoButtons, optimizedGroupCaptionSizing, showQatCommandsFirst);
+		RootElement.QuickAccess.SetButtonStates(qatEnabled, backstageButtonEnabled, topToolBarEnabled, configToolBarEnabled, superficialButtonsAreaEnabledButNoButtons, optimizedGroupCaptionSizing, showQatCommandsFirst);
 	}
+
+	/// <summary>
+	/// An inactive host form shows its title and bottom bars disabled, in the inactive title colours.
+	/// </summary>
+	void IRibbonWindowHost.SetActive(bool active)
+	{
+		if (RootElement.AccessibilityRole != active)
+		{
+			RootElement.AccessibilityRole = active;
+			Invalidate();
+		}
+	}
+
+	bool IRibbonWindowHost.IsChildActivating { get; set; }
+
+	bool IRibbonWindowHost.VirtualTopIsParent { get; set; }
 
 	void IRibbonWindowHost.SetIcon(Image logo)
 	{
@@ -460,8 +476,8 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 	void IRibbonWindowHost.ApplyWindowState(FormWindowState formState, FormBorderStyle formBorderStyle, bool isMdiChild)
 	{
 		RootElement.WindowState = formState;
-		RootElement.QuickAccess.SetParentFormState(formState);
-		RootElement.BackstageDropDown?.View?.SetParentFormState(formState);
+		RootElement.QuickAccess.SetWindowState(formState);
+		RootElement.BackstageDropDown?.ItemPane?.CaptionButtons.SetWindowState(formState);
 		RootElement.FormBorder = formBorderStyle;
 		RootElement.UpdateFormIconVisibility(WindowHost.IsEnabledState && formBorderStyle != FormBorderStyle.FixedDialog);
 		if (IsHostFrameActive)
@@ -480,14 +496,14 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 	void IRibbonWindowHost.SetHostForm(Form form)
 	{
 		RootElement.TabHeaderPanel.SetContextualCaption(form.Text);
-		RootElement.AuxiliaryToolBar.AttachForm(form);
+		RootElement.AuxiliaryToolBar.SetFormButtons(form);
 		UpdateState(true, true);
 	}
 
 	void IRibbonWindowHost.ResetState()
 	{
 		RootElement.TabHeaderPanel.SetContextualCaption(string.Empty);
-		RootElement.AuxiliaryToolBar.DetachForm();
+		RootElement.AuxiliaryToolBar.ClearButtons();
 		UpdateState(true, true);
 	}
 
@@ -3008,7 +3024,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 		{
 			if (control.Tag is EditBox editBox)
 			{
-				return editBox.HostElement.RibbonItem;
+				return (RibbonItem2)editBox.HostElement.RibbonItem;
 			}
 		}
 		return null;
@@ -3236,7 +3252,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 		}
 		else if (element is XRibbonQatGroupButton qatGroupButton)
 		{
-			element = qatGroupButton.MdiGroup;
+			element = qatGroupButton.Group;
 		}
 		else if (element is AppMenuToolBar)
 		{
@@ -3548,15 +3564,15 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 					return;
 				break;
 			case WM_NCLBUTTONUP:
-				if (rs.QuickAccess.NcLButtonUp(ref m))
+				if (rs.QuickAccess.OnNcLeftButtonUp(ref m))
 					return;
 				break;
 			case WM_NCLBUTTONDOWN:
-				if (rs.QuickAccess.NcLButtonDown(ref m))
+				if (rs.QuickAccess.OnNcLeftButtonDown(ref m))
 					return;
 				break;
 			case WM_NCMOUSEMOVE:
-				if (rs.QuickAccess.NcMouseMove(ref m))
+				if (rs.QuickAccess.OnNcMouseMove(ref m))
 					return;
 				break;
 			// When a host frame is active, the caption area (or the backstage caption while the
@@ -3571,12 +3587,12 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 					bool backstageDroppedDown = RootElement.IsBackstageDroppedDown;
 
 					// The input button area of the header panel is never treated as caption.
-					bool inInputButton = !backstageDroppedDown && RectangleToScreen(GetBounds((Element)rs.TabHeaderPanel.InputButtonArea)).Contains(xScreen, yScreen);
+					bool inInputButton = !backstageDroppedDown && RectangleToScreen(GetBounds((Element)rs.TabHeaderPanel.TabGroups)).Contains(xScreen, yScreen);
 
 					Element captionArea = rs.TabHeaderPanel;
 					if (backstageDroppedDown)
 					{
-						captionArea = rs.BackstageDropDown.View.CaptionElement;
+						captionArea = rs.BackstageDropDown.ItemPane.CaptionRow;
 					}
 
 					var captionAreaScreenRect = RectangleToScreen(GetBounds(captionArea));
@@ -3605,7 +3621,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 							return;
 						}
 					}
-					if (rs.QuickAccess.NcHitTest(ref m))
+					if (rs.QuickAccess.OnNcMouseLeave(ref m))
 					{
 						return;
 					}
@@ -3793,7 +3809,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 		}
 		UpdateMinMaxSize();
 		UpdateState(false, true);
-		_backstageView?.LaunchLicenseManager();
+		(_backstageView?.DropDown as AppButtonDropDown)?.CloseDropDownIfOpen();
 		CloseAllPopups();
 	}
 
@@ -4470,7 +4486,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 
 	internal void ResizeContextualGroups()
 	{
-		RootElement.TabHeaderPanel.SpacerElement.Width = 0;
+		RootElement.TabHeaderPanel.LeftPanel.Width = 0;
 		if (HideTabHeaderRow)
 		{
 			TabGroupArea.Width = 0;
@@ -5063,7 +5079,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 	/// </summary>
 	internal static void ResetGroupSizes(RibbonTabCollection2 tabs)
 	{
-		tabs.Cast<RibbonTabItem>().ToList().ForEach(tab => tab.Groups.ClearSizeCaches());
+		tabs.Cast<RibbonTabItem>().ToList().ForEach(tab => tab.Groups.Cast<RibbonGroup2>().ToList().ForEach(group => group.XRibbonGroup.ClearSizeCache()));
 	}
 
 	/// <summary>
@@ -5180,7 +5196,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 		if (currentTab != null)
 		{
 			root.SwitchSelectedTab(null, currentTab);
-			currentTab.UpdateTabState();
+			currentTab.RefreshGroups();
 		}
 	}
 

@@ -445,6 +445,33 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 		}
 	}
 
+	// The form's size grip follows its SizeGripStyle (kept Hide by this form: the status bar's XStatusBar draws the
+	// grip): Auto leaves the grip to the status bar, Show draws it at the system's scroll bar height.
+	bool IProductLicensing.SizeGripStyleFromParent
+	{
+		get { return base.SizeGripStyle == SizeGripStyle.Auto; }
+	}
+
+	bool IProductLicensing.SizeGripVisible
+	{
+		get { return base.SizeGripStyle == SizeGripStyle.Show; }
+	}
+
+	bool IProductLicensing.SizeGripAutoSize
+	{
+		get { return base.SizeGripStyle == SizeGripStyle.Auto; }
+	}
+
+	int IProductLicensing.SizeGripHeight
+	{
+		get { return SystemInformation.HorizontalScrollBarHeight; }
+	}
+
+	void IProductLicensing.UpdateSizeGrip()
+	{
+		Invalidate();
+	}
+
 	bool IProductLicensing.IsPressed2
 	{
 		get { return HasFrame; }
@@ -1682,7 +1709,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 				}
 				if ((keydata & Keys.Alt) != 0 && ribbonhost != null)
 				{
-					ribbonhost.KeyTips.OnAltCombination();
+					ribbonhost.KeyTips.CancelPendingActivation();
 				}
 			}
 		}
@@ -1757,14 +1784,14 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 
 		if (registration != null && ribbonHost1.ProcessShortcut(ref msg, keyData))
 		{
-			registration.KeyTips.OnFocusChanged();
+			registration.KeyTips.HideScopes();
 			return true;
 		}
 
 		if (sb != null && sb.ProcessShortcut(ref msg, keyData))
 		{
 			if (registration != null)
-				registration.KeyTips.OnFocusChanged();
+				registration.KeyTips.HideScopes();
 			return true;
 		}
 
@@ -2625,7 +2652,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 
 		if (test && _ribbonHost != null)
 		{
-			_ribbonHost.UpdateCaptionButtons(HelpButton.IsVisible, MinimizeButton.IsVisible, MinimizeButton.IsEnabled,
+			_ribbonHost.SetButtonsEnabled(HelpButton.IsVisible, MinimizeButton.IsVisible, MinimizeButton.IsEnabled,
 				MaximizeButton.IsVisible, MaximizeButton.IsEnabled, CloseButton.IsVisible, CloseButton.IsEnabled);
 		}
 

@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Excel.Forms
       items.Items.Add(geometryModel);
       definition.LayoutInfo = new ChartOptions3();
       ChartOptions3 chartOptions = definition.LayoutInfo;
-      chartOptions.ColorMode = ColorMode.Auto2;
+      chartOptions.ColorMode = ColorMode.auto;
       chartOptions.Title = new LineEndSettings();
       LineEndSettings lineEnds = chartOptions.Title;
       lineEnds.HeadStyle = new OoLongRangeB();
@@ -225,9 +225,9 @@ namespace GrapeCity.Documents.Excel.Forms
       shape.IsEnabled = false;
       shape.StrokeColor = "windowText [64]";
       shape.PositioningMode = "auto";
-      shape.TextBox.f = true;
-      shape.TextBox.g = true;
-      shape.TextBox.h = true;
+      shape.TextBox.AutoSize = true;
+      shape.TextBox.WordWrap = true;
+      shape.TextBox.Locked = true;
       LinkInfo link = shape.TextStyle;
       link.Address = "mso-direction-alt:auto";
       link.Notes = "f";

@@ -185,7 +185,7 @@ namespace GrapeCity.Documents.Excel.Forms
 			ImageOptions options = binding.ModelShape.Definition.k.c;
 			options.Dpi = bounds.ZIndex;
 			options.Caption = builder.DisplayName() + " " + bounds.Name;
-			OoTextModel textModel = options.Color.b.OfType<OoTextModel>().FirstOrDefault<OoTextModel>();
+			OoTextModel textModel = options.Color.Items.OfType<OoTextModel>().FirstOrDefault<OoTextModel>();
 			// The id string is formed as "_x0000_s" followed by the z-index, e.g. 1025 gives
 			// "_x0000_s1025".
 			string shapeId = "_x0000_s" + bounds.ZIndex.ToString();
@@ -311,9 +311,9 @@ namespace GrapeCity.Documents.Excel.Forms
 			}
 		}
 
-		public AnchoredShape DeserializeControl(AnchoredShape shape, ControlProperties2 properties, List<JsonError> errors)
+		public AnchoredShape DeserializeControl(AnchoredShape shape, ChartOptions2 properties, List<JsonError> errors)
 		{
-			string typeName = properties.e.t;
+			string typeName = properties.Layout.Text01;
 			LegacyControlKind controlKind;
 			if (!Enum.TryParse<LegacyControlKind>(typeName, out controlKind))
 			{
@@ -364,7 +364,7 @@ namespace GrapeCity.Documents.Excel.Forms
 			return result;
 		}
 
-		private void ImportControl(IControl control, AnchoredShape shape, ControlProperties2 properties, List<JsonError> errors)
+		private void ImportControl(IControl control, AnchoredShape shape, ChartOptions2 properties, List<JsonError> errors)
 		{
 			((BaseFormControl)control).ImportProperties(new ControlImportContext(shape, properties, errors));
 		}

@@ -34,13 +34,13 @@ namespace GrapeCity.Documents.Excel.Forms
                 if (value == null)
                 {
                     Context.ControlState.AltText = null;
-                    Context.VmlShape.at.bx = null;
+                    Context.VmlShape.ClientInfo.bx = null;
                 }
                 else
                 {
                     string txtFmla_A1 = ((CellRange)value).GetAddressWithSheet(true, true, ReferenceStyle.A1, null, Collection.Worksheet);
                     Context.ControlState.AltText = txtFmla_A1;
-                    Context.VmlShape.at.bx = txtFmla_A1;
+                    Context.VmlShape.ClientInfo.bx = txtFmla_A1;
                 }
                 // Changing the source discards the cached items and clears the selection, because
                 // old indices may not match the new items.
@@ -48,13 +48,13 @@ namespace GrapeCity.Documents.Excel.Forms
                 sourceItems = null;
                 SelectedIndex = -1;
                 Context.ControlState.SelectedIndices.Clear();
-                Context.VmlShape.at.cl.Clear();
+                Context.VmlShape.ClientInfo.cl.Clear();
             }
         }
 
         public void ImportDefaults(ControlImportContext context)
         {
-            string text = context.Properties.e?.x;
+            string text = context.Properties.Layout?.Text05;
             if (string.IsNullOrEmpty(text))
             {
                 return;
@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Excel.Forms
         private void SetStoredIndex(int index)
         {
             Context.ControlState.Flags = index;
-            Context.VmlShape.at.bp = index;
+            Context.VmlShape.ClientInfo.bp = index;
         }
 
         public int SelectedIndex
@@ -128,7 +128,7 @@ namespace GrapeCity.Documents.Excel.Forms
                 }
                 if (itemCollection == null)
                 {
-                    itemCollection = new SelectorItemCollection<TItem>(Context.ControlState, Context.VmlShape.at);
+                    itemCollection = new SelectorItemCollection<TItem>(Context.ControlState, Context.VmlShape.ClientInfo);
                 }
                 return itemCollection;
             }
@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
         public void ImportVisible(ControlImportContext context)
         {
-            string text = context.Properties.e?.ak;
+            string text = context.Properties.Layout?.Text18;
             if (string.IsNullOrEmpty(text))
             {
                 Display3DShading = true;
@@ -236,7 +236,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
         public void ImportName(ControlImportContext context)
         {
-            string text = context.Properties.e?.w;
+            string text = context.Properties.Layout?.Text04;
             if (string.IsNullOrEmpty(text))
             {
                 return;
@@ -306,7 +306,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
         public virtual void LoadSelectedIndex(ControlImportContext context)
         {
-            string text = context.Properties.e?.ab;
+            string text = context.Properties.Layout?.Text09;
             if (string.IsNullOrEmpty(text))
             {
                 return;

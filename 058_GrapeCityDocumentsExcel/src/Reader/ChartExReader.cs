@@ -16,12 +16,12 @@ namespace GrapeCity.Documents.Excel.Reader
         GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeriesBinding seriesBinding;
         Dictionary<string, List<object>> sharedObjects;
 
-        public ChartExReader(GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeriesBinding chart, ReadContext loadContext)
+        public ChartExReader(GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeriesBinding chart, WorkbookContext loadContext)
         {
             sharedObjects = new Dictionary<string, List<object>>();
             seriesBinding = chart;
             dataBinding = chart.Binding;
-            base.a = loadContext;
+            base.Context = loadContext;
         }
 
         public override void ReadChart(Stream a)
@@ -271,8 +271,8 @@ namespace GrapeCity.Documents.Excel.Reader
 
             return new  GrapeCity.Documents.Excel.Drawing.OOModels.DataSeries
             {
-                ArrowType = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Name, Drawing.OOModels.DataLabelAnchor.Top),
-                Alignment = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Caption, Drawing.OOModels.ScaleAnchor.Center),
+                ArrowType = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Name, Drawing.OOModels.DataLabelAnchor.t),
+                Alignment = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Caption, Drawing.OOModels.ScaleAnchor.ctr),
                 Geometry = (GrapeCity.Documents.Excel.Drawing.OOModels.BoolFlag)GrapeCity.Documents.Excel.AutoIo.ValueConversions.IsEnabled(a.Tag, null),
                 Position = this.ConvertGroupedExtension(a.DataPair),
                 Transform = DrawingPartLoader.ConvertChartShape(a.Layout, sharedObjects),
@@ -455,8 +455,8 @@ namespace GrapeCity.Documents.Excel.Reader
                 Alignment = a.Name == null ? Drawing.OOModels.SideAlignment.Left : GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseNullableEnum<GrapeCity.Documents.Excel.Drawing.OOModels.SideAlignment>(a.Name).Value,
                 Name = GrapeCity.Documents.Excel.AutoIo.ChartEx.NumberOrTextValue.ToDisplayString(a.Start),
                 Description = GrapeCity.Documents.Excel.AutoIo.ChartEx.NumberOrTextValue.ToDisplayString(a.End),
-                Scale =  a.Context == null ? 0.0 : GrapeCity.Documents.Excel.AutoIo.DoubleOrTextValue.ToDouble(a.Context.b),
-                Offset =  a.Source == null ? 0L : GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(a.Source.b),
+                Scale =  a.Context == null ? 0.0 : GrapeCity.Documents.Excel.AutoIo.DoubleOrTextValue.ToDouble(a.Context.Context),
+                Offset =  a.Source == null ? 0L : GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(a.Source.Source),
             };
         }
 
@@ -656,9 +656,9 @@ namespace GrapeCity.Documents.Excel.Reader
             {
                 Size = new GrapeCity.Documents.Excel.Drawing.OOModels.FormatRef
                 {
-                    Value = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Name, Drawing.OOModels.LegendLayoutPosition.Right)
+                    Value = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Name, Drawing.OOModels.LegendLayoutPosition.r)
                 },
-                Mode = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Title, GrapeCity.Documents.Excel.Drawing.OOModels.ScaleAnchor.Center),
+                Mode = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Title, GrapeCity.Documents.Excel.Drawing.OOModels.ScaleAnchor.ctr),
                 Owner = (GrapeCity.Documents.Excel.Drawing.OOModels.BoolFlag)GrapeCity.Documents.Excel.AutoIo.ValueConversions.IsEnabled(a.Description, null),
                 Frame = DrawingPartLoader.ConvertChartShape(a.Drawing, sharedObjects),
                 Style = DrawingPartLoader.ConvertTableGrid(a.Line, sharedObjects),

@@ -29,7 +29,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// </summary>
         private static void CheckCategoryAxis(IChart chart)
         {
-            var categoryAxis = chart.GetService(typeof(Chart)) as Chart;
+            var categoryAxis = chart.GetService(typeof(PageReportModel.Chart)) as PageReportModel.Chart;
             if (categoryAxis == null) return;
             var name = chart.Name;
             if (categoryAxis.CategoryGroupings.Count > 1)
@@ -130,6 +130,31 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         public int DataGeneration => 0;
 
         public int Count => _owner.DataPointCategoryCount;
+
+        /// <summary>
+        /// The point's value as a number: dates as OLE Automation dates (as the category data
+        /// reads its labels), an empty or not convertible value as 0.
+        /// </summary>
+        public double this[int index]
+        {
+            get
+            {
+                var value = _owner.DataPointCollection[_seriesIndex, index].DataValues[_valueIndex];
+                if (value == null) return 0;
+                if (value is DateTime time) return time.ToOADate();
+                try
+                {
+                    return Convert.ToDouble(value);
+                }
+                catch (InvalidCastException)
+                {
+                }
+                catch (FormatException)
+                {
+                }
+                return 0;
+            }
+        }
 
         public bool IsEmpty(int index)
         {
@@ -564,12 +589,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             for (var i = 1; i < ds.Count; i++)
             {
                 var p = ds[i];
-                if (_style.ReversalType == KagiReversalType.Percentage)
+                if (_style.ReversalType == CandlestickStyle2.ReversalAmountType.Percentage)
                 {
                     // In percentage mode the reversal band is recomputed from the last kept price
                     // at every step. For example, p2 = 50 with ReversalAmount 10 gives a band of
                     // 5.
-                    reversalQuantity = p2 * _style.ReversalAmount / 100;
+                    reversalQuantity = (float)(p2 * _style.ReversalAmount / 100);
                 }
                 if (goingUpDef)
                 {
@@ -638,9 +663,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             // In percentage mode the band here is a percentage of ds[0]. For example, ds[0] = 200
             // with ReversalAmount 5 gives 10.
             var reversalQuantity = _style.ReversalAmount;
-            if (_style.ReversalType == KagiReversalType.Percentage)
+            if (_style.ReversalType == CandlestickStyle2.ReversalAmountType.Percentage)
             {
-                reversalQuantity = p * _style.ReversalAmount / 100;
+                reversalQuantity = (float)(p * _style.ReversalAmount / 100);
             }
             for (var i = 0; i < ds.Count; i++)
             {
