@@ -39,6 +39,13 @@ namespace GrapeCity.CalcEngine
       _size = count;
     }
 
+    /// <summary>Gets or sets the item at an index below Length.</summary>
+    public T this[int index]
+    {
+      get { return _innerArray[index]; }
+      set { _innerArray[index] = value; }
+    }
+
     public int Length
     {
       get
