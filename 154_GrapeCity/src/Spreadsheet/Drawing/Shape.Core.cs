@@ -4,7 +4,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 {
     /// <summary>
     /// Shape's own state that the other Shape files and the drawing read: the child shapes of a
-    /// group (or of a chart element), the shape properties (spPr) and the text body (txBody).
+    /// group (or of a chart element), the shape properties (spPr), the text body (txBody), the name and the preset geometry.
     /// </summary>
     public partial class Shape
     {
@@ -18,6 +18,29 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             get { return _shapeProperties; }
             set { _shapeProperties = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets the shape's name; in a drawing the drawing renames it, which keeps names
+        /// unique (a blank name or one another object holds is ignored).
+        /// </summary>
+        public virtual string Name
+        {
+            get { return _cNvPr._name; }
+            set
+            {
+                if (WorksheetDrawing != null)
+                    WorksheetDrawing.Rename(this, value);
+                else
+                    _cNvPr._name = value;
+            }
+        }
+
+        /// <summary>Gets or sets the preset geometry the shape properties hold.</summary>
+        public AutoShapeType AutoShapeType
+        {
+            get { return _shapeProperties == null ? AutoShapeType.Unspecified : _shapeProperties._autoShapeType; }
+            set { _shapeProperties._autoShapeType = value; }
         }
 
         internal int ChildCount

@@ -54,7 +54,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                         // Accent variants sit 3 enum values after their plain counterparts, so
                         // adding or subtracting 3 toggles the accent bar and keeps the segment
                         // count.
-                        s.AutoShapeType = (AutoShapeType)(s.AutoShapeType + (value ? 3 : -3));
+                        s.AutoShapeType = (AutoShapeType)(s.AutoShapeType + (short)(value ? 3 : -3));
                         s.NotifyUI(true, true);
                     }
                     // This exit check is shared by every group loop: a single-shape instance stops
@@ -168,7 +168,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                         // Border variants sit 6 enum values after the borderless ones, so adding
                         // or subtracting 6 toggles the border and keeps the accent and segment
                         // count.
-                        s.AutoShapeType = (AutoShapeType)(s.AutoShapeType + (value ? 6 : -6));
+                        s.AutoShapeType = (AutoShapeType)(s.AutoShapeType + (short)(value ? 6 : -6));
                         s.NotifyUI(true, true);
                         if (_shapes == null || ++i >= _shapes.Length)
                             break;
