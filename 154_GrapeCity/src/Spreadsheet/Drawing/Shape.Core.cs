@@ -4,7 +4,8 @@ namespace GrapeCity.Spreadsheet.Drawing
 {
     /// <summary>
     /// Shape's own state that the other Shape files and the drawing read: the child shapes of a
-    /// group (or of a chart element), the shape properties (spPr), the text body (txBody), the name and the preset geometry.
+    /// group (or of a chart element), the shape properties (spPr), the text body (txBody), the
+    /// name, the preset geometry and the rotation and flips of its transform.
     /// </summary>
     public partial class Shape
     {
@@ -41,6 +42,27 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             get { return _shapeProperties == null ? AutoShapeType.Unspecified : _shapeProperties._autoShapeType; }
             set { _shapeProperties._autoShapeType = value; }
+        }
+
+        /// <summary>Gets or sets the rotation in degrees (the shape properties' transform).</summary>
+        public double Rotation
+        {
+            get { return _shapeProperties == null ? 0d : _shapeProperties._transform2D.Rotation; }
+            set { _shapeProperties._transform2D.Rotation = value; }
+        }
+
+        /// <summary>Gets or sets whether the shape is flipped left to right (xfrm flipH).</summary>
+        public bool HorizontalFlip
+        {
+            get { return _shapeProperties != null && _shapeProperties._transform2D._flipH; }
+            set { _shapeProperties._transform2D._flipH = value; }
+        }
+
+        /// <summary>Gets or sets whether the shape is flipped top to bottom (xfrm flipV).</summary>
+        public bool VerticalFlip
+        {
+            get { return _shapeProperties != null && _shapeProperties._transform2D._flipV; }
+            set { _shapeProperties._transform2D._flipV = value; }
         }
 
         internal int ChildCount
