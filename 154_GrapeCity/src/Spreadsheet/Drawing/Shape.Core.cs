@@ -5,7 +5,7 @@ namespace GrapeCity.Spreadsheet.Drawing
     /// <summary>
     /// Shape's own state that the other Shape files and the drawing read: the child shapes of a
     /// group (or of a chart element), the shape properties (spPr), the text body (txBody), the
-    /// name, the preset geometry and the rotation and flips of its transform.
+    /// name, the preset geometry, the rotation and flips of its transform and the user locks.
     /// </summary>
     public partial class Shape
     {
@@ -63,6 +63,27 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             get { return _shapeProperties != null && _shapeProperties._transform2D._flipV; }
             set { _shapeProperties._transform2D._flipV = value; }
+        }
+
+        /// <summary>Gets or sets whether the user may rotate the shape (spLocks noRot).</summary>
+        public virtual bool CanRotate
+        {
+            get { return _shapeProperties == null || _shapeProperties.CanRotate; }
+            set { _shapeProperties.CanRotate = value; }
+        }
+
+        /// <summary>Gets or sets the directions the user may move the shape in.</summary>
+        public Moving CanMove
+        {
+            get { return _shapeProperties == null ? Moving.HorizontalAndVertical : _shapeProperties.CanMove; }
+            set { _shapeProperties.CanMove = value; }
+        }
+
+        /// <summary>Gets or sets the sides the user may size the shape by.</summary>
+        public Sizing CanSize
+        {
+            get { return _shapeProperties == null ? Sizing.HeightAndWidth : _shapeProperties.CanSize; }
+            set { _shapeProperties.CanSize = value; }
         }
 
         internal int ChildCount
