@@ -86,6 +86,18 @@ namespace GrapeCity.Spreadsheet.Drawing
             set { _shapeProperties.CanSize = value; }
         }
 
+        /// <summary>Gets whether the shape can hold text; groups, connectors and frames say no.</summary>
+        public virtual bool IsSupportedText()
+        {
+            return true;
+        }
+
+        /// <summary>Gets whether the shape's text can be a formula; notes, connectors and groups say no.</summary>
+        public virtual bool IsSupportedFormula()
+        {
+            return true;
+        }
+
         internal int ChildCount
         {
             get { return _childShapes._size; }
