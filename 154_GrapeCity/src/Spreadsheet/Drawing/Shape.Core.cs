@@ -5,12 +5,15 @@ namespace GrapeCity.Spreadsheet.Drawing
     /// <summary>
     /// Shape's own state that the other Shape files and the drawing read: the child shapes of a
     /// group (or of a chart element), the shape properties (spPr), the text body (txBody), the
-    /// name, the preset geometry, the rotation and flips of its transform and the user locks.
+    /// name, the preset geometry, the rotation and flips of its transform, the user locks and
+    /// the connectors attached to it.
     /// </summary>
     public partial class Shape
     {
         /// <summary>The shapes inside this one, in z-order; empty for a shape that holds none.</summary>
         internal DynamicArray<Shape> _childShapes;
+        /// <summary>The connectors whose ends are attached to this shape.</summary>
+        internal DynamicArray<ConnectionShape> _connectors;
         internal ShapeProperties _shapeProperties;
         /// <summary>The shape's text, or null while it has none.</summary>
         internal GrapeCity.Drawing.TextDocument _txBody;
@@ -106,6 +109,26 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal Shape GetChildShape(int index)
         {
             return _childShapes._innerArray[index];
+        }
+
+        int IGroupShapes.Count
+        {
+            get { return _childShapes._size; }
+        }
+
+        IShape IGroupShapes.this[int index]
+        {
+            get { return _childShapes._innerArray[index]; }
+        }
+
+        int IReadonlyArray<ConnectionShape>.Length
+        {
+            get { return _connectors._size; }
+        }
+
+        ConnectionShape IReadonlyArray<ConnectionShape>.this[int index]
+        {
+            get { return _connectors._innerArray[index]; }
         }
     }
 }
