@@ -117,6 +117,22 @@ namespace GrapeCity.Spreadsheet.Drawing
                 worksheet._workbookSet._uiManager.Invalidate(worksheet, root);
         }
 
+        /// <summary>
+        /// Gets the frame of the chart this object is inside (a shape drawn on a chart), or null
+        /// for an object of the sheet itself; without includeProcessing a frame that is being
+        /// processed does not count.
+        /// </summary>
+        internal Shape FindChartShape(bool includeProcessing = true)
+        {
+            for (DrawingObject drawingObject = _parent; drawingObject != null; drawingObject = drawingObject._parent)
+            {
+                GraphicFrame frame = drawingObject as GraphicFrame;
+                if (frame != null && frame.GraphicObject is GrapeCity.Spreadsheet.Charts.ChartObject && (includeProcessing || !frame.Processing))
+                    return frame;
+            }
+            return null;
+        }
+
         /// <summary>Drops the cached layout and painted bounds; the next pass computes them again.</summary>
         internal virtual void ResetDrawingCache()
         {
