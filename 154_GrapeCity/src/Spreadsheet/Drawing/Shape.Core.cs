@@ -1,0 +1,134 @@
+using GrapeCity.CalcEngine;
+
+namespace GrapeCity.Spreadsheet.Drawing
+{
+    /// <summary>
+    /// Shape's own state that the other Shape files and the drawing read: the child shapes of a
+    /// group (or of a chart element), the shape properties (spPr), the text body (txBody), the
+    /// name, the preset geometry, the rotation and flips of its transform, the user locks and
+    /// the connectors attached to it.
+    /// </summary>
+    public partial class Shape
+    {
+        /// <summary>The shapes inside this one, in z-order; empty for a shape that holds none.</summary>
+        internal DynamicArray<Shape> _childShapes;
+        /// <summary>The connectors whose ends are attached to this shape.</summary>
+        internal DynamicArray<ConnectionShape> _connectors;
+        internal ShapeProperties _shapeProperties;
+        /// <summary>The shape's text, or null while it has none.</summary>
+        internal GrapeCity.Drawing.TextDocument _txBody;
+
+        internal ShapeProperties ShapeProperties
+        {
+            get { return _shapeProperties; }
+            set { _shapeProperties = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets the shape's name; in a drawing the drawing renames it, which keeps names
+        /// unique (a blank name or one another object holds is ignored).
+        /// </summary>
+        public virtual string Name
+        {
+            get { return _cNvPr._name; }
+            set
+            {
+                if (WorksheetDrawing != null)
+                    WorksheetDrawing.Rename(this, value);
+                else
+                    _cNvPr._name = value;
+            }
+        }
+
+        /// <summary>Gets or sets the preset geometry the shape properties hold.</summary>
+        public AutoShapeType AutoShapeType
+        {
+            get { return _shapeProperties == null ? AutoShapeType.Unspecified : _shapeProperties._autoShapeType; }
+            set { _shapeProperties._autoShapeType = value; }
+        }
+
+        /// <summary>Gets or sets the rotation in degrees (the shape properties' transform).</summary>
+        public double Rotation
+        {
+            get { return _shapeProperties == null ? 0d : _shapeProperties._transform2D.Rotation; }
+            set { _shapeProperties._transform2D.Rotation = value; }
+        }
+
+        /// <summary>Gets or sets whether the shape is flipped left to right (xfrm flipH).</summary>
+        public bool HorizontalFlip
+        {
+            get { return _shapeProperties != null && _shapeProperties._transform2D._flipH; }
+            set { _shapeProperties._transform2D._flipH = value; }
+        }
+
+        /// <summary>Gets or sets whether the shape is flipped top to bottom (xfrm flipV).</summary>
+        public bool VerticalFlip
+        {
+            get { return _shapeProperties != null && _shapeProperties._transform2D._flipV; }
+            set { _shapeProperties._transform2D._flipV = value; }
+        }
+
+        /// <summary>Gets or sets whether the user may rotate the shape (spLocks noRot).</summary>
+        public virtual bool CanRotate
+        {
+            get { return _shapeProperties == null || _shapeProperties.CanRotate; }
+            set { _shapeProperties.CanRotate = value; }
+        }
+
+        /// <summary>Gets or sets the directions the user may move the shape in.</summary>
+        public Moving CanMove
+        {
+            get { return _shapeProperties == null ? Moving.HorizontalAndVertical : _shapeProperties.CanMove; }
+            set { _shapeProperties.CanMove = value; }
+        }
+
+        /// <summary>Gets or sets the sides the user may size the shape by.</summary>
+        public Sizing CanSize
+        {
+            get { return _shapeProperties == null ? Sizing.HeightAndWidth : _shapeProperties.CanSize; }
+            set { _shapeProperties.CanSize = value; }
+        }
+
+        /// <summary>Gets whether the shape can hold text; groups, connectors and frames say no.</summary>
+        public virtual bool IsSupportedText()
+        {
+            return true;
+        }
+
+        /// <summary>Gets whether the shape's text can be a formula; notes, connectors and groups say no.</summary>
+        public virtual bool IsSupportedFormula()
+        {
+            return true;
+        }
+
+        internal int ChildCount
+        {
+            get { return _childShapes._size; }
+        }
+
+        internal Shape GetChildShape(int index)
+        {
+            return _childShapes._innerArray[index];
+        }
+
+        int IGroupShapes.Count
+        {
+            get { return _childShapes._size; }
+        }
+
+        IShape IGroupShapes.this[int index]
+        {
+            get { return _childShapes._innerArray[index]; }
+        }
+
+        int IReadonlyArray<ConnectionShape>.Length
+        {
+            get { return _connectors._size; }
+        }
+
+        ConnectionShape IReadonlyArray<ConnectionShape>.this[int index]
+        {
+            get { return _connectors._innerArray[index]; }
+        }
+    }
+}
