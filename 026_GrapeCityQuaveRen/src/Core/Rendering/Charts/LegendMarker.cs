@@ -195,7 +195,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			Diamond,
 			Pyramid,
 			Cross,
-			Plus
+			Plus,
+			// Compared by SeriesPointStyleProvider (a scatter point with no marker of its own).
+			Default
 		};
 
 	}

@@ -1043,7 +1043,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         public override void Draw(ProjectedDeviceBase device, MeasurementContext measurementsContext)
         {
             ChartType chartType = Chart.Type;
-            if (chartType == ChartType.Area || chartType == ChartType.Pie)
+            if (chartType == ChartType.Area || chartType == ChartType.StackedArea
+                || chartType == ChartType.Waterfall || chartType == ChartType.Pie)
             {
                 base.Draw(device, measurementsContext);
             }

@@ -292,7 +292,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			if (_chartBuilder.IsPlainScatterChart || _chartBuilder.IsDotPlotChart)
 			{
 				IStyle pointStyle = dataPoint.Style;
-				if (marker.Type == LegendMarker.MarkerType.None)
+				if (marker.Type == LegendMarker.MarkerType.Default)
 				{
 					if (!_chartBuilder.IsDotPlotChart)
 					{

@@ -73,6 +73,14 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart
         /// DotPlot.
         /// </summary>
         DotPlot,
+        /// <summary>
+        /// StackedArea (compared by the chart engine's Plot3D).
+        /// </summary>
+        StackedArea,
+        /// <summary>
+        /// Waterfall (compared by the chart engine's Plot3D).
+        /// </summary>
+        Waterfall,
     }
 
     /// <summary>
