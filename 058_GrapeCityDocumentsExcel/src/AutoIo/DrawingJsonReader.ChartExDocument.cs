@@ -216,5 +216,19 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 return false;
             });
         }
+
+        /// <summary>cx:numFmt: { "formatCode", "sourceLinked" } as escaped strings (ChartExJsonWriter.WriteNumberFormat).</summary>
+        private static ChartEx.SeriesReference ReadNumberFormat(JsonReader reader, UnknownValueHandler handler)
+        {
+            return JsonObjectReader.ReadObject<ChartEx.SeriesReference>(reader, handler, "SjsCxNumberFormat", (r, target, name) =>
+            {
+                switch (name)
+                {
+                    case "formatCode": target.Formula = JsonObjectReader.ReadString(r); return true;
+                    case "sourceLinked": target.CachedText = JsonObjectReader.ReadString(r); return true;
+                }
+                return false;
+            });
+        }
     }
 }
