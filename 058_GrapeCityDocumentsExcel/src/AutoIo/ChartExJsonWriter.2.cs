@@ -207,7 +207,7 @@ a.WriteEndObject();
 /// Combines the keys of WriteTextDataHolder and WriteRichTextHolder. When both members are set,
 /// both keys are written.
 /// </summary>
-private static void WriteTextDataAndRich(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.ChartEx.DataFormatPair b)
+private static void WriteChartExTextContent(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.ChartEx.DataFormatPair b)
 {
 if(b == null)
 {

@@ -925,7 +925,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
         #region ctTextParagraph SjsCtTextParagraph
 
-        private static GrapeCity.Documents.Excel.AutoIo.Drawing.StyleGroup ReadTextParagraph(JsonReader reader, UnknownValueHandler handler)
+        internal static GrapeCity.Documents.Excel.AutoIo.Drawing.StyleGroup ReadTextParagraph(JsonReader reader, UnknownValueHandler handler)
         {
             #region Check if input is object or null
             if (reader.TokenType == JsonToken.None)

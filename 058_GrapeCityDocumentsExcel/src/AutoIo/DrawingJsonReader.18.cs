@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                         // ReadTextParagraph has to finish on the object's EndObject. If it ended
                         // one token later, the loop's Read would skip the next element or step
                         // past this array's EndArray.
-                        item = ReadTextParagraph(reader, objectInfo);
+                        item = ChartJsonReader.ReadTextParagraph(reader, objectInfo);
                         break;
                     case JsonToken.Null:
                         item = null;

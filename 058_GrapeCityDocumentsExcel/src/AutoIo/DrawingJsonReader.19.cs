@@ -197,7 +197,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 					result.ItemList = ReadTextParagraphs(reader, handler);
 					break;
 				case JsonToken.StartObject:
-					result.SingleItem = ReadTextParagraph(reader, handler);
+					result.SingleItem = ChartJsonReader.ReadTextParagraph(reader, handler);
 					break;
 				case JsonToken.Null:
 					break;

@@ -12,6 +12,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// first property or on EndObject. Each JSON key maps to a fixed member of the DataPoint.
         /// An explicit null clears that member, and the nested readers fill it otherwise.
         /// </summary>
+        /// <summary>a:gs, one gradient stop: its position and colour, read by LoadGradientStopColor.</summary>
+        internal static DataPoint ReadGradientStop(JsonReader reader, UnknownValueHandler handler)
+        {
+            if (reader.TokenType == JsonToken.None)
+            {
+                reader.Read();
+            }
+            if (reader.TokenType != JsonToken.StartObject)
+            {
+                handler.SkipUnknownValue("SjsCtGradientStop", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
+                return null;
+            }
+            DataPoint result = new DataPoint();
+            int depth = reader.Depth;
+            if (!reader.Read())
+            {
+                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            }
+            LoadGradientStopColor(reader, result, handler);
+            if (reader.Depth != depth)
+            {
+                throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            }
+            return result;
+        }
+
         private static void LoadGradientStopColor(JsonReader reader, DataPoint target, UnknownValueHandler handler)
         {
             do

@@ -913,7 +913,7 @@ private static void ReadGradientStopItems(
   GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint @do;
   switch(a.TokenType){
    case JsonToken.StartObject:
-    @do = ReadGradientStop(a, c);
+    @do = DrawingJsonReader.ReadGradientStop(a, c);
     break;
    case JsonToken.Null:
     @do = null;

@@ -198,7 +198,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 				{
 				case JsonToken.StartObject:
 					{
-						item = ReadTextParagraph(jr, serializer);
+						item = ChartJsonReader.ReadTextParagraph(jr, serializer);
 						break;
 					}
 
@@ -709,7 +709,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 			case JsonToken.StartObject:
 				{
-					result.SingleItem = ReadTextParagraph(jr, serializer);
+					result.SingleItem = ChartJsonReader.ReadTextParagraph(jr, serializer);
 					break;
 				}
 
