@@ -1143,7 +1143,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.DataPoints = ReadColorChoiceArray(reader, handler);
+							target.DataPoints = DrawingJsonReader.ReadColorChoices(reader, handler);
 						}
 					}
 					else

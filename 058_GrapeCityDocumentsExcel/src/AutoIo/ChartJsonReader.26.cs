@@ -228,7 +228,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 							break;
 						}
 						// "duotone" is read as an array of colour choices, not as a single object.
-						target.DataPoints = ReadColorChoiceArray(reader, handler);
+						target.DataPoints = DrawingJsonReader.ReadColorChoices(reader, handler);
 						break;
 					case "fill":
 						if (!reader.Read())

@@ -921,7 +921,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// Reads one adjustment guide, made of a "name" and an "fmla" formula string.
         /// </summary>
-        private static GrapeCity.Documents.Excel.AutoIo.Drawing.ValueTag ReadGeomGuide(JsonReader reader, UnknownValueHandler handler) {
+        internal static GrapeCity.Documents.Excel.AutoIo.Drawing.ValueTag ReadGeomGuide(JsonReader reader, UnknownValueHandler handler) {
             GrapeCity.Documents.Excel.AutoIo.Drawing.ValueTag result = default(GrapeCity.Documents.Excel.AutoIo.Drawing.ValueTag);
             if (reader.TokenType == JsonToken.PropertyName) {
                 reader.Read();

@@ -865,7 +865,7 @@ private static void ReadGeomGuideItems(
   GrapeCity.Documents.Excel.AutoIo.Drawing.ValueTag @do;
   switch(a.TokenType){
    case JsonToken.StartObject:
-    @do = ReadGeomGuide(a, c);
+    @do = DrawingJsonReader.ReadGeomGuide(a, c);
     break;
    case JsonToken.Null:
     @do = null;

@@ -927,7 +927,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     break;
 
                 case NewUp.JsonToken.StartArray:
-                    result.Paragraphs = ReadColorChoiceArray(reader, err);
+                    result.Paragraphs = DrawingJsonReader.ReadColorChoices(reader, err);
                     break;
 
                 case NewUp.JsonToken.Null:
