@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                         // ReadTextParagraph has to finish on the object's EndObject. If it ended
                         // one token later, the loop's Read would skip the next element or step
                         // past this array's EndArray.
-                        item = ReadTextParagraph(reader, objectInfo);
+                        item = ChartJsonReader.ReadTextParagraph(reader, objectInfo);
                         break;
                     case JsonToken.Null:
                         item = null;
@@ -284,7 +284,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Same contract as ReadTextParagraphs, for an array of colour choices. It returns null for
         /// a non-array value and keeps one entry per element.
         /// </summary>
-        static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Drawing.PartFormats> ReadColorChoices(JsonReader reader, UnknownValueHandler objectInfo)
+        internal static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Drawing.PartFormats> ReadColorChoices(JsonReader reader, UnknownValueHandler objectInfo)
         {
             if (reader.TokenType == JsonToken.None && !reader.Read())
             {
