@@ -3489,7 +3489,7 @@ internal static class PivotPartReader
                                                 break;
 
                                             case "field":
-                                                item.Field = xr.ReadContentAsInt();
+                                                item.FieldIndex = xr.ReadContentAsInt();
                                                 break;
                                         }
                                     }
@@ -3514,12 +3514,12 @@ internal static class PivotPartReader
                                         {
                                             if (xr.NodeType == XmlNodeType.Element && xr.LocalName == "member" && xr.MoveToAttribute("name"))
                                             {
-                                                member.Names.Add(xr.ReadContentAsString());
+                                                member.Members.Add(xr.ReadContentAsString());
                                             }
                                         }
                                     }
 
-                                    pivotHierarchy.Members.Add(member);
+                                    pivotHierarchy.MemberSets.Add(member);
                                     break;
 
                                 case "extLst":

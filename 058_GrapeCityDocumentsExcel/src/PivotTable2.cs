@@ -2130,7 +2130,7 @@ namespace GrapeCity.Documents.Excel
             target.ValueFormats = new List<PivotHierarchy>();
             foreach (PivotHierarchy format in source.ValueFormats)
             {
-                target.ValueFormats.Add(format.a());
+                target.ValueFormats.Add(format.Clone());
             }
             target.ShowEmptyItems = source.ShowEmptyItems;
             target.IsTabular = source.IsTabular;
