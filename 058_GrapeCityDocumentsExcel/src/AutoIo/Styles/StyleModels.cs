@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Styles
     /// <summary>
     /// Null until assigned; a reader must handle entries that have no extension.
     /// </summary>
-    private ColumnLetterParser _extension;
+    private IntegerValue _extension;
 
     public string Key
     {
@@ -39,7 +39,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Styles
       }
     }
 
-    public ColumnLetterParser Extension
+    public IntegerValue Extension
     {
       get
       {
@@ -217,7 +217,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Styles
   {
     private string _key;
     private string _value;
-    private ColumnLetterParser _extension;
+    private IntegerValue _extension;
 
     public string Key
     {
@@ -243,7 +243,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Styles
       }
     }
 
-    public ColumnLetterParser Extension
+    public IntegerValue Extension
     {
       get
       {

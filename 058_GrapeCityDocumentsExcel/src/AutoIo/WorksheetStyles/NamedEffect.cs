@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.WorksheetStyles
 	{
 		private int? level;
 
-		private IntegerHolder decoration;
+		private IntegerValue decoration;
 
 		private FontKey fill;
 
@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.WorksheetStyles
 			}
 		}
 
-		public IntegerHolder Decoration
+		public IntegerValue Decoration
 		{
 			get
 			{
@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.WorksheetStyles
 			NamedEffect other = obj as NamedEffect;
 			return other != null
 				&& Level == other.Level
-				&& EqualityComparer<IntegerHolder>.Default.Equals(Decoration, other.Decoration)
+				&& EqualityComparer<IntegerValue>.Default.Equals(Decoration, other.Decoration)
 				&& EqualityComparer<FontKey>.Default.Equals(Fill, other.Fill)
 				&& Name == other.Name
 				&& Description == other.Description;
@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.WorksheetStyles
 				// An unset Level hashes to 0, and null references also give 0 through the default
 				// comparer.
 				hash = hash * multiplier + Level.GetHashCode();
-				hash = hash * multiplier + EqualityComparer<IntegerHolder>.Default.GetHashCode(Decoration);
+				hash = hash * multiplier + EqualityComparer<IntegerValue>.Default.GetHashCode(Decoration);
 				hash = hash * multiplier + EqualityComparer<FontKey>.Default.GetHashCode(Fill);
 				hash = hash * multiplier + EqualityComparer<string>.Default.GetHashCode(Name);
 				hash = hash * multiplier + EqualityComparer<string>.Default.GetHashCode(Description);
