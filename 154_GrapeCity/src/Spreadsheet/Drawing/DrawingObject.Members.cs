@@ -205,5 +205,47 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal virtual void Dispose()
         {
         }
+
+        /// <summary>
+        /// Calculates the rectangle of a child of this object, given this object's rectangle. In a
+        /// group the child's transform is in the group's child space (chOff/chExt), which is scaled
+        /// onto the group's rectangle; anything else fills the given rectangle. Frames, controls
+        /// and charts override it for their own inner objects.
+        /// </summary>
+        /// <param name="childDrawingObj">The drawing object for which the rect is to be calculated</param>
+        public virtual GrapeCity.Drawing.Rectangle CalculateRect(GrapeCity.Drawing.IDrawingContext context, DrawingObject childDrawingObj, GrapeCity.Drawing.Rectangle rect, double zoomFactor = 1d)
+        {
+            Shape group = this as Shape;
+            Shape child = childDrawingObj as Shape;
+            if (group == null || child == null || ReferenceEquals(child, this) || group.ShapeProperties == null || child.ShapeProperties == null)
+                return rect;
+            Transform2D g = group.ShapeProperties._transform2D;
+            Transform2D c = child.ShapeProperties._transform2D;
+            if (g._childExtents.X == 0d || g._childExtents.Y == 0d)
+                return rect;
+            // For example a group 200 px wide whose child space is 100 wide doubles the child:
+            // a child at child-x 60 of width 10 (chOff.x 50) lands at rect.left + 20, 20 wide.
+            double scaleX = rect.Width / g._childExtents.X;
+            double scaleY = rect.Height / g._childExtents.Y;
+            double x = rect.left + (c._offset.X - g._childOffset.X) * scaleX;
+            double y = rect.top + (c._offset.Y - g._childOffset.Y) * scaleY;
+            return new GrapeCity.Drawing.Rectangle(x, y, x + c._extents.X * scaleX, y + c._extents.Y * scaleY);
+        }
+
+        /// <summary>
+        /// Deletes the object: a child leaves its group (which, with ungroupAuto, dissolves when
+        /// one child is left), a top-level object leaves its worksheet drawing. removeComplete
+        /// false keeps the links that let the object be added again (as Replace does). No event
+        /// of its own is raised here; fireEvent is for the overrides that raise one.
+        /// </summary>
+        internal virtual void Delete(bool notifyUI, bool fireEvent, bool ungroupAuto = true, bool removeComplete = true)
+        {
+            if (notifyUI)
+                NotifyUI(false, true, true);
+            if (_parent is ICompositeShape composite && this is IShape shape)
+                composite.Remove(shape, false, ungroupAuto);
+            else if (_worksheetDrawing != null)
+                _worksheetDrawing.Remove(this, removeComplete);
+        }
     }
 }
