@@ -89,6 +89,26 @@ namespace GrapeCity.Spreadsheet.Drawing
             set { _shapeProperties.CanSize = value; }
         }
 
+        /// <summary>Gets whether the shape is a connector; ConnectionShape says yes.</summary>
+        public virtual bool Connector
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Gets the kind of the shape: a connector is Connector, a line preset Line, any other
+        /// preset an AutoShape. Notes, callouts, groups, frames and controls override it.
+        /// </summary>
+        public virtual ShapeType Type
+        {
+            get
+            {
+                if (Connector)
+                    return ShapeType.Connector;
+                return AutoShapeType == AutoShapeType.Line ? ShapeType.Line : ShapeType.AutoShape;
+            }
+        }
+
         /// <summary>Gets whether the shape can hold text; groups, connectors and frames say no.</summary>
         public virtual bool IsSupportedText()
         {

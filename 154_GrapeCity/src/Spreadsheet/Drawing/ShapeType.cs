@@ -4,6 +4,7 @@ namespace GrapeCity.Spreadsheet.Drawing
     public enum ShapeType
     {
         Unspecified = -2,
+        AutoShape = 1,
         Callout = 2,
         Chart = 3,
         Comment = 4,
@@ -14,5 +15,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         Picture = 13,
         Slicer = 25,
         Graphic = 28,
+        /// <summary>A connector (Office has no number of its own for it; it follows the Office range).</summary>
+        Connector = 29,
     }
 }
