@@ -89,6 +89,35 @@ namespace GrapeCity.Spreadsheet.Drawing
             set { _shapeProperties.CanSize = value; }
         }
 
+        private bool _processing;
+
+        /// <summary>
+        /// Gets or sets whether a command is working on the shape (a camera picture while it is
+        /// refreshed, a chart frame while its chart is laid out); the drawing skips such shapes.
+        /// Groups pass it to their children.
+        /// </summary>
+        internal virtual bool Processing
+        {
+            get { return _processing; }
+            set { _processing = value; }
+        }
+
+        /// <summary>
+        /// Deselects the shape's children and, unless childrenOnly, the shape itself; a shape that
+        /// was selected is drawn again when notifyUI is set.
+        /// </summary>
+        internal virtual void Deselect(bool childrenOnly = false, bool notifyUI = true)
+        {
+            for (int i = 0, n = ChildCount; i < n; i++)
+                _childShapes._innerArray[i].Deselect(false, notifyUI);
+            if (!childrenOnly && Selected)
+            {
+                Selected = false;
+                if (notifyUI)
+                    NotifyUI(false, false, true);
+            }
+        }
+
         /// <summary>Gets whether the shape is a connector; ConnectionShape says yes.</summary>
         public virtual bool Connector
         {
