@@ -118,6 +118,21 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
 
+        /// <summary>
+        /// Gets or sets whether the shape grows to fit its text (the body's spAutoFit). Setting it
+        /// creates the text body when there is none; groups pass it to their children.
+        /// </summary>
+        public virtual bool AutoSize
+        {
+            get { return _txBody != null && _txBody.BodyProperties.AutoFit == ChartDefaults.Rect; }
+            internal set
+            {
+                if (!value && _txBody == null)
+                    return;
+                TextRangeImpl.GetOrCreateTextDocument(this, true).BodyProperties.AutoFit = value ? ChartDefaults.Rect : ChartDefaults.None;
+            }
+        }
+
         /// <summary>Gets whether the shape is a connector; ConnectionShape says yes.</summary>
         public virtual bool Connector
         {
