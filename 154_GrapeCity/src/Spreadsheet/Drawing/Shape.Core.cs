@@ -89,6 +89,70 @@ namespace GrapeCity.Spreadsheet.Drawing
             set { _shapeProperties.CanSize = value; }
         }
 
+        private bool _processing;
+
+        /// <summary>
+        /// Gets or sets whether a command is working on the shape (a camera picture while it is
+        /// refreshed, a chart frame while its chart is laid out); the drawing skips such shapes.
+        /// Groups pass it to their children.
+        /// </summary>
+        internal virtual bool Processing
+        {
+            get { return _processing; }
+            set { _processing = value; }
+        }
+
+        /// <summary>
+        /// Deselects the shape's children and, unless childrenOnly, the shape itself; a shape that
+        /// was selected is drawn again when notifyUI is set.
+        /// </summary>
+        internal virtual void Deselect(bool childrenOnly = false, bool notifyUI = true)
+        {
+            for (int i = 0, n = ChildCount; i < n; i++)
+                _childShapes._innerArray[i].Deselect(false, notifyUI);
+            if (!childrenOnly && Selected)
+            {
+                Selected = false;
+                if (notifyUI)
+                    NotifyUI(false, false, true);
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets whether the shape grows to fit its text (the body's spAutoFit). Setting it
+        /// creates the text body when there is none; groups pass it to their children.
+        /// </summary>
+        public virtual bool AutoSize
+        {
+            get { return _txBody != null && _txBody.BodyProperties.AutoFit == ChartDefaults.Rect; }
+            internal set
+            {
+                if (!value && _txBody == null)
+                    return;
+                TextRangeImpl.GetOrCreateTextDocument(this, true).BodyProperties.AutoFit = value ? ChartDefaults.Rect : ChartDefaults.None;
+            }
+        }
+
+        /// <summary>Gets whether the shape is a connector; ConnectionShape says yes.</summary>
+        public virtual bool Connector
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Gets the kind of the shape: a connector is Connector, a line preset Line, any other
+        /// preset an AutoShape. Notes, callouts, groups, frames and controls override it.
+        /// </summary>
+        public virtual ShapeType Type
+        {
+            get
+            {
+                if (Connector)
+                    return ShapeType.Connector;
+                return AutoShapeType == AutoShapeType.Line ? ShapeType.Line : ShapeType.AutoShape;
+            }
+        }
+
         /// <summary>Gets whether the shape can hold text; groups, connectors and frames say no.</summary>
         public virtual bool IsSupportedText()
         {
