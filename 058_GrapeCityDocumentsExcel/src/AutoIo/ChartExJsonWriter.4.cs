@@ -1170,7 +1170,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (value.Layout != null)
             {
                 writer.WritePropertyName("xfrm");
-                WriteShapeTransform(writer, value.Layout);
+                DrawingJsonWriter.WriteTransform(writer, value.Layout);
             }
             if (value.Fill != null)
             {

@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			if (value.Offset != null)
 			{
 				w.WritePropertyName("blipFill");
-				WriteBlipFillProperties(w, value.Offset);
+				DrawingJsonWriter.WriteBlipFill(w, value.Offset);
 			}
 			if (value.Orientation != null)
 			{
@@ -446,12 +446,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			if (value.PrimaryAxis != null)
 			{
 				w.WritePropertyName("avLst");
-				WriteAdjustValueList(w, value.PrimaryAxis);
+				DrawingJsonWriter.WriteGuideList(w, value.PrimaryAxis);
 			}
 			if (value.SecondaryAxis != null)
 			{
 				w.WritePropertyName("gdLst");
-				WriteAdjustValueList(w, value.SecondaryAxis);
+				DrawingJsonWriter.WriteGuideList(w, value.SecondaryAxis);
 			}
 			if (value.Effects != null)
 			{

@@ -1448,7 +1448,7 @@ internal partial class ChartExJsonWriter
             if (hyperlinkSettings.Link != null)
             {
                 jsonWriter.WritePropertyName("blip");
-                WriteBlipReference(jsonWriter, hyperlinkSettings.Link);
+                DrawingJsonWriter.WriteBlip(jsonWriter, hyperlinkSettings.Link);
             }
             jsonWriter.WriteEndObject();
         }
@@ -1547,7 +1547,7 @@ internal partial class ChartExJsonWriter
             if (shapeSettings.Drawing != null)
             {
                 jsonWriter.WritePropertyName("blipFill");
-                WriteBlipFillProperties(jsonWriter, shapeSettings.Drawing);
+                DrawingJsonWriter.WriteBlipFill(jsonWriter, shapeSettings.Drawing);
             }
             if (shapeSettings.TextBox != null)
             {

@@ -309,8 +309,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
         /// <summary>
         /// Reads an array of text paragraphs into StyleGroup entries. The element loop used here is
-        /// ReadTextParagraphItems, not a matching Fill method, and it must also stop on EndArray to
-        /// pass the depth check.
+        /// DrawingJsonReader.FillTextParagraphs, which stops on EndArray, as the depth check needs.
         /// </summary>
         static IReadOnlyList<StyleGroup> ReadTextParagraphList(
           JsonReader reader,
@@ -335,7 +334,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 throw schemaInfo.CreateException("Error reading from JsonReader. File was truncated.");
             }
 
-            ReadTextParagraphItems(reader, result, schemaInfo);
+            DrawingJsonReader.FillTextParagraphs(reader, result, schemaInfo);
 
             if (reader.Depth != startDepth)
             {

@@ -824,7 +824,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
         #region SjsTextParagraphContent
 
-        private static GrapeCity.Documents.Excel.AutoIo.Drawing.FillSettings ReadTextParagraphContent(JsonReader reader, UnknownValueHandler handler)
+        internal static GrapeCity.Documents.Excel.AutoIo.Drawing.FillSettings ReadTextParagraphContent(JsonReader reader, UnknownValueHandler handler)
         {
             #region Check if input is object or null
             if (reader.TokenType == JsonToken.None)

@@ -2,7 +2,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 {
     using System;
     using GlowHolder = GrapeCity.Documents.Excel.AutoIo.Drawing.GlowHolder; // two imported namespaces hold this name: the one this file means
-    using LayoutHolder = GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutHolder; // two imported namespaces hold this name: the one this file means
+    using LayoutHolder = GrapeCity.Documents.Excel.AutoIo.Chart.LayoutHolder; // two imported namespaces hold this name: the one this file means (area3DChart, as ChartJsonWriter.WriteArea3DChartSelection)
     using GrapeCity.Documents.Excel.AutoIo.Chart;
     using GrapeCity.Documents.Excel.AutoIo.Drawing;
     using Newtonsoft.Json;
@@ -1461,6 +1461,43 @@ namespace GrapeCity.Documents.Excel.AutoIo
             }
 
             return result;
+        }
+
+        /// <summary>
+        /// Only stockChart is recognised (one stock chart or an array of them, as
+        /// ChartJsonWriter.WriteStockChartSelection writes it). Every other key is reported under
+        /// SjsCtPlotAreaPart17.
+        /// </summary>
+        private static void PopulateStockChartPlotArea(JsonReader reader, SeriesGroupHolder target, UnknownValueHandler handler)
+        {
+            do
+            {
+                switch (reader.TokenType)
+                {
+                    case JsonToken.PropertyName:
+                        var propertyName = (string)reader.Value;
+                        if (propertyName == "stockChart")
+                        {
+                            if (!reader.Read())
+                            {
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                            }
+
+                            target.Group = reader.TokenType == JsonToken.Null ? null : ReadValueOrArrayPairA(reader, handler);
+                        }
+                        else
+                        {
+                            handler.SkipUnknownProperty("SjsCtPlotAreaPart17", propertyName, reader);
+                        }
+
+                        break;
+                    case JsonToken.EndObject:
+                        return;
+                    default:
+                        throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                }
+            }
+            while (reader.Read());
         }
     }
 }

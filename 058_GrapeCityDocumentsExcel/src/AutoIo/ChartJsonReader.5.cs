@@ -1176,10 +1176,10 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			{
 				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			// Here the object is filled through ReadBlipProperties rather than a Populate method.
+			// Here the object is filled through DrawingJsonReader.LoadBlip rather than a Populate method.
 			// The depth check below still requires that call to return on the blip's own
 			// EndObject.
-			ReadBlipProperties(reader, result, handler);
+			DrawingJsonReader.LoadBlip(reader, result, handler);
 			if (reader.Depth != startDepth)
 				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			return result;

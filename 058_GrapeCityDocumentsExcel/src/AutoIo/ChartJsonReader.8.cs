@@ -1125,7 +1125,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
       {
         throw b.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      ReadSystemColorBody(a, @do, b);
+      DrawingJsonReader.PopulateSystemColor(a, @do, b);
       if ((a.Depth != @if))
       {
         throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");

@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			if (value.Offset != null)
 			{
 				writer.WritePropertyName("tileRect");
-				WriteRectangleInsets(writer, value.Offset);
+				DrawingJsonWriter.WriteRelativeRect(writer, value.Offset);
 			}
 
 			writer.WriteEndObject();
@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			if (value.Data != null)
 			{
 				writer.WritePropertyName("lin");
-				WriteLinearGradientShade(writer, value.Data);
+				DrawingJsonWriter.WriteLinearShade(writer, value.Data);
 			}
 
 			writer.WriteEndObject();
@@ -134,7 +134,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			if (value.Content != null)
 			{
 				writer.WritePropertyName("lin");
-				WriteLinearGradientShade(writer, value.Content);
+				DrawingJsonWriter.WriteLinearShade(writer, value.Content);
 			}
 			if (value.Image != null)
 			{
@@ -173,12 +173,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			if (value.Layout != null)
 			{
 				writer.WritePropertyName("blip");
-				WriteBlipReference(writer, value.Layout);
+				DrawingJsonWriter.WriteBlip(writer, value.Layout);
 			}
 			if (value.Effects != null)
 			{
 				writer.WritePropertyName("srcRect");
-				WriteRectangleInsets(writer, value.Effects);
+				DrawingJsonWriter.WriteRelativeRect(writer, value.Effects);
 			}
 
 			writer.WriteEndObject();
@@ -202,12 +202,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			if (value.Shape != null)
 			{
 				writer.WritePropertyName("tile");
-				WriteTransformProperties(writer, value.Shape);
+				DrawingJsonWriter.WriteTile(writer, value.Shape);
 			}
 			if (value.Layout != null)
 			{
 				writer.WritePropertyName("stretch");
-				WriteFillRectangle(writer, value.Layout);
+				DrawingJsonWriter.WriteStretch(writer, value.Layout);
 			}
 
 			writer.WriteEndObject();
@@ -758,7 +758,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			if (value.Gridlines != null)
 			{
 				writer.WritePropertyName("biLevel");
-				WriteBlipThreshold(writer, value.Gridlines);
+				DrawingJsonWriter.WriteBiLevel(writer, value.Gridlines);
 			}
 
 			writer.WriteEndObject();
@@ -1002,7 +1002,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			if (value.View != null)
 			{
 				writer.WritePropertyName("lum");
-				WriteBrightnessContrast(writer, value.View);
+				DrawingJsonWriter.WriteLuminance(writer, value.View);
 			}
 
 			writer.WriteEndObject();
@@ -1224,7 +1224,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			if (value.Gridlines != null)
 			{
 				writer.WritePropertyName("biLevel");
-				WriteBlipThreshold(writer, value.Gridlines);
+				DrawingJsonWriter.WriteBiLevel(writer, value.Gridlines);
 			}
 			if (value.TextBody != null)
 			{
@@ -1284,7 +1284,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			if (value.View != null)
 			{
 				writer.WritePropertyName("lum");
-				WriteBrightnessContrast(writer, value.View);
+				DrawingJsonWriter.WriteLuminance(writer, value.View);
 			}
 			if (value.Sheet != null)
 			{

@@ -58,7 +58,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// element and leaves the reader on that element's last token, because the loop condition
         /// advances it.
         /// </summary>
-        static void FillTextParagraphs(JsonReader reader, List<GrapeCity.Documents.Excel.AutoIo.Drawing.StyleGroup> collection, UnknownValueHandler objectInfo)
+        internal static void FillTextParagraphs(JsonReader reader, List<GrapeCity.Documents.Excel.AutoIo.Drawing.StyleGroup> collection, UnknownValueHandler objectInfo)
         {
             do
             {
@@ -96,7 +96,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Same contract as ReadTextParagraphs, for an array of effects. Null means the value was
         /// not an array and was skipped, and the list keeps one entry per element.
         /// </summary>
-        static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeContainer> ReadEffects(JsonReader reader, UnknownValueHandler objectInfo)
+        internal static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeContainer> ReadEffects(JsonReader reader, UnknownValueHandler objectInfo)
         {
             if (reader.TokenType == JsonToken.None && !reader.Read())
             {

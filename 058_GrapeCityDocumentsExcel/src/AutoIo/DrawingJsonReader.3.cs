@@ -1124,7 +1124,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             return result;
         }
 
-        private static void LoadBlip(JsonReader reader, FontSettings target, UnknownValueHandler handler)
+        internal static void LoadBlip(JsonReader reader, FontSettings target, UnknownValueHandler handler)
         {
             do
             {

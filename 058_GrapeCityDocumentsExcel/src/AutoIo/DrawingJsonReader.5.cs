@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 {
 internal partial class DrawingJsonReader
 {
-    private static void PopulateSystemColor(Newtonsoft.Json.JsonReader reader, GrapeCity.Documents.Excel.AutoIo.Drawing.ChartStyle target, UnknownValueHandler handler)
+    internal static void PopulateSystemColor(Newtonsoft.Json.JsonReader reader, GrapeCity.Documents.Excel.AutoIo.Drawing.ChartStyle target, UnknownValueHandler handler)
     {
         do
         {

@@ -230,5 +230,43 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 return false;
             });
         }
+
+        /// <summary>cx:txData: { "f", "v": { "v_" } } (ChartExJsonWriter.WriteFormulaValueRef).</summary>
+        private static ShapeBinding ReadTextDataValue(JsonReader reader, UnknownValueHandler handler)
+        {
+            return JsonObjectReader.ReadObject<ShapeBinding>(reader, handler, "SjsChartExCtTextData", (r, target, name) =>
+            {
+                switch (name)
+                {
+                    case "f": target.Name = ReadFormulaText(r, handler); return true;
+                    case "v":
+                        target.Shape = JsonObjectReader.ReadObject<Drawing.TextRun2>(r, handler, "SjsChartExCtTextValue", (r2, text, key) =>
+                        {
+                            if (key != "v_")
+                                return false;
+                            text.Text = JsonObjectReader.ReadString(r2);
+                            return true;
+                        });
+                        return true;
+                }
+                return false;
+            });
+        }
+
+        /// <summary>cx:plotArea: { "plotAreaRegion", "axis", "spPr", "extLst" } (ChartExJsonWriter.WriteChartExSeries).</summary>
+        private static ChartExPropertyBag ReadPlotArea2(JsonReader reader, UnknownValueHandler handler)
+        {
+            return JsonObjectReader.ReadObject<ChartExPropertyBag>(reader, handler, "SjsChartExCtPlotArea", (r, target, name) =>
+            {
+                switch (name)
+                {
+                    case "plotAreaRegion": target.Axis = ReadPlotAreaRegion(r, handler); return true;
+                    case "axis": target.Text = ReadChartExCtAxis(r, handler); return true;
+                    case "spPr": target.Layout = ReadShapeProperties(r, handler); return true;
+                    case "extLst": target.Meta = ReadExtensionList(r, handler); return true;
+                }
+                return false;
+            });
+        }
     }
 }

@@ -137,7 +137,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 				{
 				case JsonToken.StartObject:
 					{
-						item = ReadTextParagraphContent(jr, serializer);
+						item = ChartJsonReader.ReadTextParagraphContent(jr, serializer);
 						break;
 					}
 

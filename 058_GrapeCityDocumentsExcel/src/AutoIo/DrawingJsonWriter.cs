@@ -1388,7 +1388,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// Shape transform: rot via WriteInteger, flips as strings, then off/ext.
         /// </summary>
-        private static void WriteTransform(JsonWriter jsonWriter, ShapeAnchor2 jsonValue) {
+        internal static void WriteTransform(JsonWriter jsonWriter, ShapeAnchor2 jsonValue) {
             if ((jsonValue == null)) {
                 jsonWriter.WriteNull();
                 return;
@@ -1480,7 +1480,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// Guide: name and formula, both as escaped strings. The formula text is not parsed here.
         /// </summary>
-        private static void WriteGuide(JsonWriter jsonWriter, ValueTag jsonValue) {
+        internal static void WriteGuide(JsonWriter jsonWriter, ValueTag jsonValue) {
             if ((jsonValue == null)) {
                 jsonWriter.WriteNull();
                 return;
@@ -1500,7 +1500,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// Guide list wrapper. Used for both avLst and gdLst.
         /// </summary>
-        private static void WriteGuideList(JsonWriter jsonWriter, EntryList jsonValue) {
+        internal static void WriteGuideList(JsonWriter jsonWriter, EntryList jsonValue) {
             if ((jsonValue == null)) {
                 jsonWriter.WriteNull();
                 return;
@@ -1657,7 +1657,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// Linear shade: ang via WriteInteger, scaled as a string.
         /// </summary>
-        private static void WriteLinearShade(JsonWriter jsonWriter, ContentBlock jsonValue) {
+        internal static void WriteLinearShade(JsonWriter jsonWriter, ContentBlock jsonValue) {
             if ((jsonValue == null)) {
                 jsonWriter.WriteNull();
                 return;
@@ -1698,7 +1698,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Relative rectangle shared by tileRect, fillToRect, srcRect and fillRect. Each edge goes
         /// through WritePercent, so it can be a number, a string or null.
         /// </summary>
-        private static void WriteRelativeRect(JsonWriter jsonWriter, FormatOptions jsonValue) {
+        internal static void WriteRelativeRect(JsonWriter jsonWriter, FormatOptions jsonValue) {
             if ((jsonValue == null)) {
                 jsonWriter.WriteNull();
                 return;
@@ -1727,7 +1727,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Blip fill, used by pictures, spPr and fill overlays. tile and stretch are both written
         /// if both are set.
         /// </summary>
-        private static void WriteBlipFill(JsonWriter jsonWriter, ShapeRun jsonValue) {
+        internal static void WriteBlipFill(JsonWriter jsonWriter, ShapeRun jsonValue) {
             if ((jsonValue == null)) {
                 jsonWriter.WriteNull();
                 return;
@@ -1764,7 +1764,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Blip. "r_" holds a list of nullable integers (see WriteIntList), and "r:embed" keeps its
         /// prefix in the key.
         /// </summary>
-        private static void WriteBlip(JsonWriter jsonWriter, FontSettings jsonValue) {
+        internal static void WriteBlip(JsonWriter jsonWriter, FontSettings jsonValue) {
             if ((jsonValue == null)) {
                 jsonWriter.WriteNull();
                 return;
@@ -1827,7 +1827,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// Duotone colours are nested under "c_" as an array.
         /// </summary>
-        private static void WriteDuotoneColors(JsonWriter jsonWriter, TabStopList jsonValue) {
+        internal static void WriteDuotoneColors(JsonWriter jsonWriter, TabStopList jsonValue) {
             if ((jsonValue == null)) {
                 jsonWriter.WriteNull();
                 return;
@@ -1840,7 +1840,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             jsonWriter.WriteEndObject();
         }
         
-        private static void WriteBiLevel(JsonWriter jsonWriter, FontSize jsonValue) {
+        internal static void WriteBiLevel(JsonWriter jsonWriter, FontSize jsonValue) {
             if ((jsonValue == null)) {
                 jsonWriter.WriteNull();
                 return;
@@ -1865,7 +1865,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             jsonWriter.WriteEndObject();
         }
         
-        private static void WriteLuminance(JsonWriter jsonWriter, EmphasisInfo jsonValue) {
+        internal static void WriteLuminance(JsonWriter jsonWriter, EmphasisInfo jsonValue) {
             if ((jsonValue == null)) {
                 jsonWriter.WriteNull();
                 return;
@@ -1886,7 +1886,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Tile: tx/ty go through WriteInteger and sx/sy through WritePercent, while flip and algn
         /// are strings.
         /// </summary>
-        private static void WriteTile(JsonWriter jsonWriter, ShapeProperties2 jsonValue) {
+        internal static void WriteTile(JsonWriter jsonWriter, ShapeProperties2 jsonValue) {
             if ((jsonValue == null)) {
                 jsonWriter.WriteNull();
                 return;
@@ -1922,7 +1922,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// Stretch contains only fillRect.
         /// </summary>
-        private static void WriteStretch(JsonWriter jsonWriter, LayoutOptions jsonValue) {
+        internal static void WriteStretch(JsonWriter jsonWriter, LayoutOptions jsonValue) {
             if ((jsonValue == null)) {
                 jsonWriter.WriteNull();
                 return;
@@ -2071,7 +2071,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// Dash stop: d (dash) and sp (space), both via WritePercent.
         /// </summary>
-        private static void WriteDashStop(JsonWriter jsonWriter, DataRange jsonValue) {
+        internal static void WriteDashStop(JsonWriter jsonWriter, DataRange jsonValue) {
             if ((jsonValue == null)) {
                 jsonWriter.WriteNull();
                 return;
@@ -3094,7 +3094,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// Extension entry: uri plus the two known payloads. Other payload kinds are not written.
         /// </summary>
-        private static void WriteExtension(JsonWriter jsonWriter, OptionItem jsonValue) {
+        internal static void WriteExtension(JsonWriter jsonWriter, OptionItem jsonValue) {
             if ((jsonValue == null)) {
                 jsonWriter.WriteNull();
                 return;

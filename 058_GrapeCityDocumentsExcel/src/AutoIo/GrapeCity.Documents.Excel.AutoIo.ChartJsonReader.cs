@@ -1055,7 +1055,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     break;
 
                 case NewUp.JsonToken.StartArray:
-                    result.Children = ReadEffectArray(reader, err);
+                    result.Children = DrawingJsonReader.ReadEffects(reader, err);
                     break;
 
                 case NewUp.JsonToken.Null:

@@ -81,7 +81,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 return;
             }
             writer.WriteStartArray();
-            foreach (Drawing.OptionItem item in value) WriteExtensionEntry(writer, item);
+            foreach (Drawing.OptionItem item in value) DrawingJsonWriter.WriteExtension(writer, item);
             writer.WriteEndArray();
         }
         
@@ -97,7 +97,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 return;
             }
             writer.WriteStartArray();
-            foreach (Drawing.DataRange item in value) WriteDashSpacing(writer, item);
+            foreach (Drawing.DataRange item in value) DrawingJsonWriter.WriteDashStop(writer, item);
             writer.WriteEndArray();
         }
         
@@ -113,7 +113,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 return;
             }
             writer.WriteStartArray();
-            foreach (Drawing.ValueTag item in value) WriteGeometryFormula(writer, item);
+            foreach (Drawing.ValueTag item in value) DrawingJsonWriter.WriteGuide(writer, item);
             writer.WriteEndArray();
         }
         
@@ -456,7 +456,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             }
             if (value.TabStops != null)
             {
-                WriteBlipColorChange(writer, value.TabStops);
+                DrawingJsonWriter.WriteDuotoneColors(writer, value.TabStops);
                 return;
             }
             if (value.Paragraphs != null)
@@ -480,7 +480,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             }
             if (value.Current != null)
             {
-                WriteExtensionEntry(writer, value.Current);
+                DrawingJsonWriter.WriteExtension(writer, value.Current);
                 return;
             }
             if (value.Items != null)
