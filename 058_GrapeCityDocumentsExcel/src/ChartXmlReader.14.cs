@@ -451,9 +451,9 @@ namespace GrapeCity.Documents.Excel
         private static bool ContainsChartReference(AnchoredShape t)
         {
             List<OoModelBase> list = null;
-            if (t != null && t.Chart != null && t.Chart.a != null && t.Chart.a.d.e != null && t.Chart.a.d.e.b != null)
+            if (t != null && t.Chart != null && t.Chart.Effect != null && t.Chart.Effect.EffectBody.Color != null && t.Chart.Effect.EffectBody.Color.Items != null)
             {
-                list = t.Chart.a.d.e.b;
+                list = t.Chart.Effect.EffectBody.Color.Items;
             }
             else
             {

@@ -92,20 +92,20 @@ namespace GrapeCity.Documents.Excel
                 }
                 else if (shape.Group != null)
                 {
-                    if (shape.Group.ShapeData != null && shape.Group.ShapeData.r != null && shape.Group.ShapeData.r.a != null)
+                    if (shape.Group.ShapeData != null && shape.Group.ShapeData.Effects != null && shape.Group.ShapeData.Effects.Details != null)
                     {
-                        if (shape.Group.ShapeData.r.a.ap == groupName)
+                        if (shape.Group.ShapeData.Effects.Details.Text == groupName)
                         {
-                            if (shape.Group.ShapeData.r.a.an == null)
+                            if (shape.Group.ShapeData.Effects.Details.Image == null)
                             {
-                                shape.Group.ShapeData.r.a.an = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
+                                shape.Group.ShapeData.Effects.Details.Image = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                             }
-                            imageList.Add(shape.Group.ShapeData.r.a.an);
+                            imageList.Add(shape.Group.ShapeData.Effects.Details.Image);
                         }
-                        if (shape.Group.ShapeData.r.a.ao != null)
+                        if (shape.Group.ShapeData.Effects.Details.Font != null)
                         {
                             OoStyledModel styledChild = null;
-                            foreach (OoModelBase childElement in shape.Group.ShapeData.r.a.ao.b)
+                            foreach (OoModelBase childElement in shape.Group.ShapeData.Effects.Details.Font.Items)
                             {
                                 styledChild = childElement as OoStyledModel;
                                 if (styledChild != null && styledChild.Description == groupName)
@@ -150,7 +150,7 @@ namespace GrapeCity.Documents.Excel
                 // Grouping, Definition, Connector, Chart and Group form one chain. Only the first
                 // source that matches is taken, so a matching Grouping hides a matching Definition
                 // on the same shape.
-                if (shape.Grouping != null && shape.Grouping.Reference != null && shape.Grouping.Reference.Geometry != null && shape.Grouping.Reference.Geometry.Transform != null && shape.Grouping.Reference.Geometry.Transform.c != null && shape.Grouping.Reference.Geometry.Transform.Transform.Crop != null && shape.Grouping.Reference.Geometry.Transform.Transform.Crop.Name == groupName)
+                if (shape.Grouping != null && shape.Grouping.Reference != null && shape.Grouping.Reference.Geometry != null && shape.Grouping.Reference.Geometry.Transform != null && shape.Grouping.Reference.Geometry.Transform.Transform != null && shape.Grouping.Reference.Geometry.Transform.Transform.Crop != null && shape.Grouping.Reference.Geometry.Transform.Transform.Crop.Name == groupName)
                 {
                     textBodyList.Add(shape.Grouping.Reference.Geometry.Transform.Transform.Crop);
                 }
@@ -158,19 +158,19 @@ namespace GrapeCity.Documents.Excel
                 {
                     textBodyList.Add(shape.Definition.TextBoxInfo.TextBox.Crop);
                 }
-                else if (shape.Connector != null && shape.Connector.Line != null && shape.Connector.Line.c != null && shape.Connector.Line.c.j != null && shape.Connector.Line.c.j.n == groupName)
+                else if (shape.Connector != null && shape.Connector.Line != null && shape.Connector.Line.Line != null && shape.Connector.Line.Line.Crop != null && shape.Connector.Line.Line.Crop.Name == groupName)
                 {
-                    textBodyList.Add(shape.Connector.Line.c.j);
+                    textBodyList.Add(shape.Connector.Line.Line.Crop);
                 }
-                else if (shape.Chart != null && shape.Chart.Effect != null && shape.Chart.Effect.EffectBase != null && shape.Chart.Effect.EffectBase.j != null && shape.Chart.Effect.EffectBase.j.n == groupName)
+                else if (shape.Chart != null && shape.Chart.Effect != null && shape.Chart.Effect.EffectBase != null && shape.Chart.Effect.EffectBase.Crop != null && shape.Chart.Effect.EffectBase.Crop.Name == groupName)
                 {
-                    textBodyList.Add(shape.Chart.Effect.EffectBase.j);
+                    textBodyList.Add(shape.Chart.Effect.EffectBase.Crop);
                 }
                 else if (shape.Group != null)
                 {
-                    if (shape.Group.Margin != null && shape.Group.Margin.Margin != null && shape.Group.Margin.Margin.j != null && shape.Group.Margin.Margin.j.n == groupName)
+                    if (shape.Group.Margin != null && shape.Group.Margin.Margin != null && shape.Group.Margin.Margin.Crop != null && shape.Group.Margin.Margin.Crop.Name == groupName)
                     {
-                        textBodyList.Add(shape.Group.Margin.Margin.j);
+                        textBodyList.Add(shape.Group.Margin.Margin.Crop);
                     }
                     List<TextBodyProperties> groupTextBodyList = CollectNamedShapesInGroup(shape.Group, groupName);
                     // The Count guard only avoids an empty AddRange; the result is the same
@@ -215,17 +215,17 @@ namespace GrapeCity.Documents.Excel
                 else if (child is ShapeConnector)
                 {
                     ShapeConnector connector = child as ShapeConnector;
-                    if (connector != null && connector.Line != null && connector.Line.c != null && connector.Line.c.j != null && connector.Line.c.j.n == groupName)
+                    if (connector != null && connector.Line != null && connector.Line.Line != null && connector.Line.Line.Crop != null && connector.Line.Line.Crop.Name == groupName)
                     {
-                        textBodyList.Add(connector.Line.c.j);
+                        textBodyList.Add(connector.Line.Line.Crop);
                     }
                 }
                 else if (child is ShapeChart)
                 {
                     ShapeChart chart = child as ShapeChart;
-                    if (chart != null && chart.Effect != null && chart.Effect.EffectBase != null && chart.Effect.EffectBase.j != null && chart.Effect.EffectBase.j.n == groupName)
+                    if (chart != null && chart.Effect != null && chart.Effect.EffectBase != null && chart.Effect.EffectBase.Crop != null && chart.Effect.EffectBase.Crop.Name == groupName)
                     {
-                        textBodyList.Add(chart.Effect.EffectBase.j);
+                        textBodyList.Add(chart.Effect.EffectBase.Crop);
                     }
                 }
                 else
@@ -234,9 +234,9 @@ namespace GrapeCity.Documents.Excel
                     GroupedShape childGroup = child as GroupedShape;
                     if (childGroup != null)
                     {
-                        if (childGroup.Margin != null && childGroup.Margin.Margin != null && childGroup.Margin.Margin.j != null && childGroup.Margin.Margin.j.n == groupName)
+                        if (childGroup.Margin != null && childGroup.Margin.Margin != null && childGroup.Margin.Margin.Crop != null && childGroup.Margin.Margin.Crop.Name == groupName)
                         {
-                            textBodyList.Add(childGroup.Margin.Margin.j);
+                            textBodyList.Add(childGroup.Margin.Margin.Crop);
                         }
                         List<TextBodyProperties> groupTextBodyList = CollectNamedShapesInGroup(childGroup, groupName);
                         if (groupTextBodyList.Count > 0)

@@ -933,7 +933,7 @@ namespace GrapeCity.Documents.Excel
 			// The hidden attribute is added only when the whole chain of references down to the
 			// frame's drawing properties is non-null and its flag is set. If any link is null, the
 			// frame is written visible.
-			if (model != null && group.Reference != null && group.Reference.Geometry != null && group.Reference.Geometry.Transform != null && group.Reference.Geometry.Transform.Transform != null && group.Reference.Geometry.Transform.Transform.q)
+			if (model != null && group.Reference != null && group.Reference.Geometry != null && group.Reference.Geometry.Transform != null && group.Reference.Geometry.Transform.Transform != null && group.Reference.Geometry.Transform.Transform.IsLinked)
 			{
 				builder.Append(" hidden=\"1\"");
 			}

@@ -182,11 +182,11 @@ namespace GrapeCity.Documents.Excel
         internal static void WriteImageShape(AnchoredShape a, JsonStreamWriter2 b, double c, double d)
         {
             b.StartObject();
-            b.WriteProperty("name", a.Chart.a.c.n);
+            b.WriteProperty("name", a.Chart.Effect.EffectBase.Caption);
             StyleWriter.WriteShapeBounds(a, c, d, b);
 
             b.WriteProperty("typeName", "1");
-            b.WriteProperty("src", StyleWriter.ToDataUri(a.Chart.d.a.an.c, a.Chart.d.a.an.d));
+            b.WriteProperty("src", StyleWriter.ToDataUri(a.Chart.Effects.Details.Image.Bytes, a.Chart.Effects.Details.Image.Format));
             b.EndObject();
         }
 

@@ -43,22 +43,22 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         private static bool HasOutlineData(AnchoredShape shape)
         {
-            return shape != null && shape.Definition != null && shape.Definition.l != null;
+            return shape != null && shape.Definition != null && shape.Definition.LayoutInfo != null;
         }
 
         private static bool HasFillData(AnchoredShape shape)
         {
-            return shape != null && shape.Group != null && shape.Group.a != null && shape.Group.b != null;
+            return shape != null && shape.Group != null && shape.Group.Margin != null && shape.Group.ShapeData != null;
         }
 
         private static bool HasEffectData(AnchoredShape shape)
         {
-            return shape != null && shape.Connector != null && shape.Connector.a != null && shape.Connector.d != null;
+            return shape != null && shape.Connector != null && shape.Connector.Line != null && shape.Connector.LayoutInfo != null;
         }
 
         private static bool HasTextData(AnchoredShape shape)
         {
-            return shape != null && shape.Chart != null && shape.Chart.a != null;
+            return shape != null && shape.Chart != null && shape.Chart.Effect != null;
         }
 
         /// <summary>

@@ -1718,7 +1718,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             else if (AutoShapeType == 0 && this is AutoShape2)
             {
-                vt = ((AutoShape2)this).Extension.l.r;
+                vt = ((AutoShape2)this).Extension.LayoutInfo.ChartModel;
             }
             else
             {

@@ -182,7 +182,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
 		private static void ApplyCopiedBinding(ControlBuilderBase builder, ShapeBounds bounds, ShapeBinding binding)
 		{
-			ImageOptions options = binding.ModelShape.Definition.k.c;
+			ImageOptions options = binding.ModelShape.Definition.TextBoxInfo.TextBox;
 			options.Dpi = bounds.ZIndex;
 			options.Caption = builder.DisplayName() + " " + bounds.Name;
 			OoTextModel textModel = options.Color.Items.OfType<OoTextModel>().FirstOrDefault<OoTextModel>();
@@ -236,7 +236,7 @@ namespace GrapeCity.Documents.Excel.Forms
 				throw new InvalidOperationException("The old name was not found.");
 			}
 			this.controlsByName[name] = control;
-			control.Context.ModelShape.Definition.k.c.Caption = name;
+			control.Context.ModelShape.Definition.TextBoxInfo.TextBox.Caption = name;
 			// Keeps the first id in ab before aa is overwritten; later renames leave it unchanged.
 			if (control.Context.VmlShape.Name == null)
 			{

@@ -58,7 +58,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			long minY = 2147483647L;
 			long maxY = long.MinValue;
 			List<ShapePath> list = this.BuildSegments(shape, this.Geometry, this.Guides, bounds);
-			if (shape.Connector || (shape.Type == AutoShapeTypeInternal.None && shape.AutoShapeType == AutoShapeType.None && ((AutoShape2)shape).Extension.l.s != null))
+			if (shape.Connector || (shape.Type == AutoShapeTypeInternal.None && shape.AutoShapeType == AutoShapeType.None && ((AutoShape2)shape).Extension.LayoutInfo.PlotOptions != null))
 			{
 				// Arrowheads are appended before the rotation pass so they turn and flip together
 				// with the line they sit on.
@@ -236,7 +236,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			ConnectorType connectorType = ConnectorType.Straight;
 			if (!(shape is ConnectorShape))
 			{
-				PlotOptions preset = ((AutoShape2)shape).Extension.l.s;
+				PlotOptions preset = ((AutoShape2)shape).Extension.LayoutInfo.PlotOptions;
 				segmentCount = AutoShapeGeometryMap.GetConnectorSegmentCount(preset.Range);
 				connectorType = AutoShapeGeometryMap.GetConnectorType(preset.Range);
 			}
@@ -740,13 +740,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					}
 					else if (!shape.HasChart)
 					{
-						if (((AutoShape2)shape).Extension.l.s != null)
+						if (((AutoShape2)shape).Extension.LayoutInfo.PlotOptions != null)
 						{
-							geometry = PresetGeometryFactory.Instance.GetConnectorGeometry(((AutoShape2)shape).Extension.l.s.Range);
+							geometry = PresetGeometryFactory.Instance.GetConnectorGeometry(((AutoShape2)shape).Extension.LayoutInfo.PlotOptions.Range);
 						}
 						else
 						{
-							geometry = ((AutoShape2)shape).Extension.l.r;
+							geometry = ((AutoShape2)shape).Extension.LayoutInfo.ChartModel;
 						}
 					}
 				}
