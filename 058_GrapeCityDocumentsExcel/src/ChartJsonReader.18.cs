@@ -839,7 +839,7 @@ namespace GrapeCity.Documents.Excel
 						case "vert":
 							{
 								reader.Read();
-								result.HorizontalAlignment = (TextDirection2)Convert.ToInt32(reader.Value);
+								result.HorizontalAlignment = (Drawing.OOModels.TextDirection2)Convert.ToInt32(reader.Value);
 								break;
 							}
 

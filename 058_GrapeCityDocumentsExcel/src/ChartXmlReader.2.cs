@@ -1322,7 +1322,7 @@ namespace GrapeCity.Documents.Excel
 		/// </summary>
 		public static GrapeCity.Documents.Excel.Drawing.OOModels.TextValue ReadTextValue(XmlReader a)
 		{
-			TextValue @do = new TextValue();
+			Drawing.OOModels.TextValue @do = new Drawing.OOModels.TextValue();
 			if (!a.IsEmptyElement || a.HasAttributes)
 			{
 				while (a.MoveToNextAttribute())

@@ -785,7 +785,7 @@ namespace GrapeCity.Documents.Excel
                             title.Outline = ChartXmlReader.ReadTextBody2(reader);
                             break;
                         case "extLst":
-                            title.Format.c.Add(ChartXmlReader.ReadExtensionItem(reader));
+                            title.Format.Entries.Add(ChartXmlReader.ReadExtensionItem(reader));
                             break;
                     }
                 }
@@ -1778,7 +1778,7 @@ namespace GrapeCity.Documents.Excel
 
         public static GrapeCity.Documents.Excel.Drawing.OOModels.GradientFill ReadGeoDataPointToEntityQueryResult(XmlReader reader)
         {
-            GradientFill result = new GradientFill();
+            Drawing.OOModels.GradientFill result = new Drawing.OOModels.GradientFill();
             if (reader.IsEmptyElement && !reader.HasAttributes)
             {
                 return result;
@@ -2122,7 +2122,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public static GrapeCity.Documents.Excel.Drawing.OOModels.RichTextRun ReadGeoParentEntityData(XmlReader reader)
         {
-            RichTextRun result = new RichTextRun();
+            Drawing.OOModels.RichTextRun result = new Drawing.OOModels.RichTextRun();
             if (reader.IsEmptyElement && !reader.HasAttributes)
             {
                 return result;

@@ -1124,8 +1124,8 @@ namespace GrapeCity.Documents.Excel
             // null.
             if (result.Outline != null)
             {
-                if (result.Outline.d == null)
-                    result.Outline.d = new ShapeTextProperties();
+                if (result.Outline.Shape == null)
+                    result.Outline.Shape = new ShapeTextProperties();
             }
             return result;
         }

@@ -2236,15 +2236,15 @@ namespace GrapeCity.Documents.Excel.Drawing
       // Without an explicit line style, the line defaults to 0.5 pt with flat caps. When no style
       // is present at all, it also gets the color 137,137,137.
       if (a.Style == null
-          || a.Style.y == null
-          || a.Style.y.ad == -1)
+          || a.Style.SoftEdgeFormat == null
+          || a.Style.SoftEdgeFormat.ad == -1)
       {
         this.Format.Line.Weight = 0.5;
         this.Format.Line.CapStyle = LineCapStyle.Flat;
 
         // fill satisfies "default color" unit test.
         if (a.Style == null
-            || a.Style.y == null)
+            || a.Style.SoftEdgeFormat == null)
         {
           this.Format.Line.Color.ColorType = SolidColorType.RGB;
           this.Format.Line.Color.RGB = System.Drawing.Color.FromArgb(255, 137, 137, 137);
@@ -2263,16 +2263,16 @@ namespace GrapeCity.Documents.Excel.Drawing
         this.HasMajorGridlines = true;
         majorGridlines.Apply(a.Entries, b);
         // Gridlines get the same defaults. Minor gridlines use the lighter 188,188,188.
-        if (a.Entries.c == null
-            || a.Entries.c.y == null
-            || a.Entries.c.y.ad == -1)
+        if (a.Entries.Settings == null
+            || a.Entries.Settings.SoftEdgeFormat == null
+            || a.Entries.Settings.SoftEdgeFormat.ad == -1)
         {
           majorGridlines.Format.Line.Weight = .5;
           majorGridlines.Format.Line.CapStyle = LineCapStyle.Flat;
 
           // fill satisfies "default color" unit test.
-          if (a.Entries.c == null
-              || a.Entries.c.y == null)
+          if (a.Entries.Settings == null
+              || a.Entries.Settings.SoftEdgeFormat == null)
           {
             majorGridlines.Format.Line.Color.ColorType = SolidColorType.RGB;
             majorGridlines.Format.Line.Color.RGB = System.Drawing.Color.FromArgb(255, 137, 137, 137);
@@ -2288,16 +2288,16 @@ namespace GrapeCity.Documents.Excel.Drawing
       {
         this.HasMinorGridlines = true;
         minorGridlines.Apply(a.Options, b);
-        if (a.Options.c == null
-            || a.Options.c.y == null
-            || a.Options.c.y.ad == -1)
+        if (a.Options.Settings == null
+            || a.Options.Settings.SoftEdgeFormat == null
+            || a.Options.Settings.SoftEdgeFormat.ad == -1)
         {
           minorGridlines.Format.Line.Weight = 0.5;
           minorGridlines.Format.Line.CapStyle = LineCapStyle.Flat;
 
           // fill satisfies "default color" unit test. 
-          if (a.Options.c == null
-              || a.Options.c.y == null)
+          if (a.Options.Settings == null
+              || a.Options.Settings.SoftEdgeFormat == null)
           {
             minorGridlines.Format.Line.Color.ColorType = SolidColorType.RGB;
             minorGridlines.Format.Line.Color.RGB = System.Drawing.Color.FromArgb(255, 188, 188, 188);

@@ -240,7 +240,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     OOModels.ShapeModel categoryAxis = this.FindCategoryAxis(result.Links);
                     if (categoryAxis != null)
                     {
-                        categoryAxis.Fill2.b = group.GapWidth;
+                        categoryAxis.Fill2.Value = group.GapWidth;
                     }
                 }
             }

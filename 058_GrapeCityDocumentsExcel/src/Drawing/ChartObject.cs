@@ -2176,8 +2176,8 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 			}
 			if (chartModel.Fill != null)
 			{
-				refs.Geometry = chartModel.Fill.ab;
-				refs.Fill = chartModel.Fill.ac;
+				refs.Geometry = chartModel.Fill.ShapeObject;
+				refs.Fill = chartModel.Fill.LayoutOptions;
 			}
 			if (refs.Anchor != null || refs.Fill != null || refs.Geometry != null)
 			{
@@ -2370,14 +2370,14 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 		{
 			GrapeCity.Documents.Excel.Drawing.OOModels.ShapeData shapeData = shapeDataList[i];
 			string text = null;
-			if (shapeData.PrimaryAxis != null && shapeData.PrimaryAxis.Layout != null && shapeData.PrimaryAxis.Layout.c != null)
+			if (shapeData.PrimaryAxis != null && shapeData.PrimaryAxis.Layout != null && shapeData.PrimaryAxis.Layout.Id != null)
 			{
-				text = shapeData.PrimaryAxis.Layout.c.d;
+				text = shapeData.PrimaryAxis.Layout.Id.d;
 			}
 			if (text != null && names.TryGetName(text, out var definedName))
 			{
 				// A formula that already names a defined name is replaced by that name's caption.
-				shapeData.PrimaryAxis.Layout.c.d = definedName.Caption;
+				shapeData.PrimaryAxis.Layout.Id.d = definedName.Caption;
 			}
 			AltTextInfo altText = new AltTextInfo();
 			if (shapeData.AltText != null)

@@ -337,7 +337,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             // The connection site index selects an entry in the shape's preset connection list; it
             // was range-checked by CheckConnectionSite, so an index past the geometry's list only
             // happens if the count table and the geometry disagree.
-            LinkTarget site = geometry.LegendDetails.c[_connectionSiteId].c;
+            LinkTarget site = geometry.LegendDetails.LinkedStyles[_connectionSiteId].c;
             // Address and DisplayText hold the site's x and y expressions, evaluated in EMU
             // against the guide table, then converted to points and offset by the shape's
             // position. The cast to long truncates any fractional EMU before conversion.
@@ -575,7 +575,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             ChartModel geometry = PresetGeometryFactory.Instance.GetAutoShapeGeometry(endShape.AutoShapeType);
             Dictionary<string, double> guideValues = BuildGuideValues(geometry, endShape, endShape.Width, endShape.Height);
-            LinkTarget site = geometry.LegendDetails.c[_connectionSiteId2].c;
+            LinkTarget site = geometry.LegendDetails.LinkedStyles[_connectionSiteId2].c;
             double startX = FormulaUtil.EmuToPoints((long)ResolveOperand(guideValues, site.Address)) + endShape.Left;
             double startY = FormulaUtil.EmuToPoints((long)ResolveOperand(guideValues, site.DisplayText)) + endShape.Top;
             // The connector box spans from the start point already stored in Left/Top to this end

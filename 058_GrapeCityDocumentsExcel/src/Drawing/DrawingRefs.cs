@@ -18,13 +18,13 @@ namespace GrapeCity.Documents.Excel.Drawing
             get => this.fill;
             set => this.fill = value;
         }
-        public ShapeStyle Anchor
+        public OOModels.ShapeStyle Anchor
         {
             get => this.anchor;
             set => this.anchor = value;
         }
 
-        private ShapeStyle anchor;
+        private OOModels.ShapeStyle anchor;
         private ChartSeriesOptions2 geometry;
         private ShapeEffectOptions fill;
     }

@@ -69,8 +69,8 @@ namespace GrapeCity.Documents.Excel.Forms
             plotOptions.Range = AutoShapeType2.Rectangle2;
             plotOptions.Items = new NameValueList();
             layout.LegendOptions = new ChartPlotArea();
-            layout.ReflectionFormat = new ChartSeriesOptions3();
-            var line = layout.ReflectionFormat;
+            layout.SoftEdgeFormat = new ChartSeriesOptions3();
+            var line = layout.SoftEdgeFormat;
             // 9525 is the line width in EMUs, which is 0.75 pt at 12700 EMUs per point.
             line.SeriesIndex = 9525L;
             line.BorderOptions = new BorderOptions();

@@ -62,8 +62,8 @@ namespace GrapeCity.Documents.Excel.Forms
             plotOptions.Range = AutoShapeType2.Rectangle2;
             plotOptions.Items = new NameValueList();
             layout.LegendOptions = new ChartPlotArea();
-            layout.ReflectionFormat = new ChartSeriesOptions3();
-            layout.ReflectionFormat.Title = new ChartPlotArea();
+            layout.SoftEdgeFormat = new ChartSeriesOptions3();
+            layout.SoftEdgeFormat.Title = new ChartPlotArea();
             layout.AnchorOptions = new ShapeItemList();
             var anchorItems = layout.AnchorOptions;
             var border = new OoBorderModel();
@@ -71,7 +71,7 @@ namespace GrapeCity.Documents.Excel.Forms
             border.Border = new ChartElementSet();
             border.Border.PlotArea = new ChartPlotArea();
             // The 0.75 pt line settings sit in a shadow extension here, whereas the group box puts
-            // them on ReflectionFormat.
+            // them on SoftEdgeFormat (a:ln).
             var shadow = new OoShadowModel();
             anchorItems.Items.Add(shadow);
             var line = new ChartSeriesOptions3();

@@ -647,7 +647,7 @@ namespace GrapeCity.Documents.SolvoVio {
           Text = shape.Name
         },
         Extensions = new GrapeCity.Documents.Excel.AutoIo.ChartEx.TextItemList() {
-          Items = shape.GlowPart == null || shape.GlowPart.c == null ? null : System.Linq.Enumerable.ToList<GrapeCity.Documents.Excel.AutoIo.ChartEx.TextItem>(System.Linq.Enumerable.Select<GrapeCity.Documents.Excel.Drawing.OOModels.Series, GrapeCity.Documents.Excel.AutoIo.ChartEx.TextItem>(shape.GlowPart.c, new System.Func<GrapeCity.Documents.Excel.Drawing.OOModels.Series, GrapeCity.Documents.Excel.AutoIo.ChartEx.TextItem>(item => new GrapeCity.Documents.Excel.AutoIo.ChartEx.TextItem() {
+          Items = shape.GlowPart == null || shape.GlowPart.Series == null ? null : System.Linq.Enumerable.ToList<GrapeCity.Documents.Excel.AutoIo.ChartEx.TextItem>(System.Linq.Enumerable.Select<GrapeCity.Documents.Excel.Drawing.OOModels.Series, GrapeCity.Documents.Excel.AutoIo.ChartEx.TextItem>(shape.GlowPart.Series, new System.Func<GrapeCity.Documents.Excel.Drawing.OOModels.Series, GrapeCity.Documents.Excel.AutoIo.ChartEx.TextItem>(item => new GrapeCity.Documents.Excel.AutoIo.ChartEx.TextItem() {
             Text = item.Name
           })))
         }
