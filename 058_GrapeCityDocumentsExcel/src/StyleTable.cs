@@ -88,7 +88,7 @@ namespace GrapeCity.Documents.Excel
 				// sheet property unset and reloading it gives an empty table again.
 				if (names.Count > 0)
 				{
-					sheet.Tables = names.Select(name => { return new TextValue { Text = name }; }).ToList();
+					sheet.Tables = names.Select(name => { return new AutoIo.Styles.TextValue { Text = name }; }).ToList();
 				}
 
 				if (objects.Count > 0)
@@ -198,9 +198,9 @@ namespace GrapeCity.Documents.Excel
 			return sheet;
 		}
 
-		public IReadOnlyList<TextValue> GetNames()
+		public IReadOnlyList<AutoIo.Styles.TextValue> GetNames()
 		{
-			return names.Select(name => { return new TextValue { Text = name }; }).ToList();
+			return names.Select(name => { return new AutoIo.Styles.TextValue { Text = name }; }).ToList();
 		}
 
 		public IReadOnlyList<string> GetTags()

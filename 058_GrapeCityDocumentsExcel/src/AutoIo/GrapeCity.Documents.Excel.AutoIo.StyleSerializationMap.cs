@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             internal void MapStyleFlags(MemberListBuilder<Styles.BorderSettings> builder)
             {
                 builder.Required<int?>((Expression<Func<Styles.BorderSettings, int?>>)((Styles.BorderSettings e) => e.Thickness)).Name("n");
-                builder.Optional<WorksheetStyles.StyleEntry>((Expression<Func<Styles.BorderSettings, WorksheetStyles.StyleEntry?>>)((Styles.BorderSettings e) => e.Border)).a("c").f(StyleSerializationMap.DelegateCache.MapWorksheetStyleAction ?? (StyleSerializationMap.DelegateCache.MapWorksheetStyleAction = new Action<TokenMapBuilder<WorksheetStyles.StyleEntry>>(StyleSerializationMap.DelegateCache.Instance.MapWorksheetStyleEntry)));
+                builder.Optional<WorksheetStyles.StyleEntry>((Expression<Func<Styles.BorderSettings, WorksheetStyles.StyleEntry?>>)((Styles.BorderSettings e) => e.Border)).Name("c").Configure(StyleSerializationMap.DelegateCache.MapWorksheetStyleAction ?? (StyleSerializationMap.DelegateCache.MapWorksheetStyleAction = new Action<TokenMapBuilder<WorksheetStyles.StyleEntry>>(StyleSerializationMap.DelegateCache.Instance.MapWorksheetStyleEntry)));
                 builder.Required<int?>((Expression<Func<Styles.BorderSettings, int?>>)((Styles.BorderSettings e) => e.Color)).Name("json");
             }
 

@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Styles
     /// <summary>
     /// The border entry is held by reference, so it is shared with whoever assigned it.
     /// </summary>
-    private StyleEntry border;
+    private WorksheetStyles.StyleEntry border;
     private int? color;
 
     public int? Thickness
@@ -27,7 +27,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Styles
       }
     }
 
-    public StyleEntry Border
+    public WorksheetStyles.StyleEntry Border
     {
       get
       {
