@@ -86,7 +86,7 @@ namespace GrapeCity.Documents.Excel
 						}
 						else if (name == "style")
 						{
-							style = GrapeCity.Documents.Excel.AutoIo.JsonHelper.ReadJson<GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat>(reader, new Func<Newtonsoft.Json.JsonReader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler, GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat>(GrapeCity.Documents.Excel.AutoIo.StyleJsonReader2.ReadLosslessStyle));
+							style = GrapeCity.Documents.Excel.AutoIo.JsonHelper.ReadJson<GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat>(reader, new Func<Newtonsoft.Json.JsonReader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler, GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat>(GrapeCity.Documents.Excel.AutoIo.StyleJsonReader.ReadLosslessStyle));
 						}
 					}
 					// This check runs after every token once both members are present, so one

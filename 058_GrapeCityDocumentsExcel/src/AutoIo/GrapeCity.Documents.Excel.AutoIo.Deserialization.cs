@@ -40,11 +40,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     // same.
                                     if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     {
-                                        target.NumberFormats = null;
+                                        target.Fonts = null;
                                     }
                                     else 
                                     {
-                                        target.NumberFormats = ReadNumberFormatList(reader, handler);
+                                        target.Fonts = ReadNumberFormatList(reader, handler);
                                     }
 
                                     break;
@@ -56,11 +56,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                                     if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     {
-                                        target.Fonts = null;
+                                        target.Fills = null;
                                     }
                                     else 
                                     {
-                                        target.Fonts = ReadFontList(reader, handler);
+                                        target.Fills = ReadFontList(reader, handler);
                                     }
 
                                     break;
@@ -72,11 +72,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                                     if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     {
-                                        target.Fills = null;
+                                        target.Alignments = null;
                                     }
                                     else 
                                     {
-                                        target.Fills = ReadFillOrIndexList(reader, handler);
+                                        target.Alignments = ReadFillOrIndexList(reader, handler);
                                     }
 
                                     break;
@@ -88,11 +88,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                                     if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     {
-                                        target.BorderItems = null;
+                                        target.Borders = null;
                                     }
                                     else 
                                     {
-                                        target.BorderItems = ReadBorderItemList(reader, handler);
+                                        target.Borders = ReadBorderItemList(reader, handler);
                                     }
 
                                     break;
@@ -104,51 +104,15 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                                     if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     {
-                                        target.Borders = null;
+                                        target.Protections = null;
                                     }
                                     else 
                                     {
-                                        target.Borders = ReadBorderList(reader, handler);
+                                        target.Protections = ReadBorderList(reader, handler);
                                     }
 
                                     break;
                                 case "cellXfs": 
-                                    if (!reader.Read()) 
-                                    {
-                                        throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                    }
-
-                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
-                                    {
-                                        target.CellXfs = null;
-                                    }
-                                    else 
-                                    {
-                                        target.CellXfs = ReadCellXfList(reader, handler);
-                                    }
-
-                                    break;
-                                // Uses the same cell-format list reader as "cellXfs" but keeps the
-                                // result in its own field, so both lists can be present at once.
-                                case "originCellXfs": 
-                                    if (!reader.Read()) 
-                                    {
-                                        throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                    }
-
-                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
-                                    {
-                                        target.OriginCellXfs = null;
-                                    }
-                                    else 
-                                    {
-                                        target.OriginCellXfs = ReadCellXfList(reader, handler);
-                                    }
-
-                                    break;
-                                // Also parsed with the cell-format list reader, so each entry has
-                                // the same shape as a "cellXfs" entry.
-                                case "cellStyleXfs": 
                                     if (!reader.Read()) 
                                     {
                                         throw handler.CreateException("Error reading from JsonReader. File was truncated.");
@@ -164,6 +128,42 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
 
                                     break;
+                                // Uses the same cell-format list reader as "cellXfs" but keeps the
+                                // result in its own field, so both lists can be present at once.
+                                case "originCellXfs": 
+                                    if (!reader.Read()) 
+                                    {
+                                        throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                    }
+
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                    {
+                                        target.CellXfs = null;
+                                    }
+                                    else 
+                                    {
+                                        target.CellXfs = ReadCellXfList(reader, handler);
+                                    }
+
+                                    break;
+                                // Also parsed with the cell-format list reader, so each entry has
+                                // the same shape as a "cellXfs" entry.
+                                case "cellStyleXfs": 
+                                    if (!reader.Read()) 
+                                    {
+                                        throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                    }
+
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                    {
+                                        target.DifferentialFormats = null;
+                                    }
+                                    else 
+                                    {
+                                        target.DifferentialFormats = ReadCellXfList(reader, handler);
+                                    }
+
+                                    break;
                                 // The value is read as a dictionary through ReadIntDictionary.
                                 case "namedStylesMap": 
                                     if (!reader.Read()) 
@@ -173,11 +173,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                                     if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     {
-                                        target.NamedStylesMap = null;
+                                        target.IndexByKey = null;
                                     }
                                     else 
                                     {
-                                        target.NamedStylesMap = ReadIntDictionary(reader, handler);
+                                        target.IndexByKey = ReadIntDictionary(reader, handler);
                                     }
 
                                     break;
@@ -189,11 +189,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                                     if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     {
-                                        target.TableStyles = null;
+                                        target.Theme = null;
                                     }
                                     else 
                                     {
-                                        target.TableStyles = ReadTableStyles(reader, handler);
+                                        target.Theme = ReadTableStyles(reader, handler);
                                     }
 
                                     break;
@@ -205,11 +205,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                                     if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     {
-                                        target.HtmlFonts = null;
+                                        target.Colors = null;
                                     }
                                     else 
                                     {
-                                        target.HtmlFonts = ReadHtmlFontList(reader, handler);
+                                        target.Colors = ReadHtmlFontList(reader, handler);
                                     }
 
                                     break;
@@ -221,11 +221,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                                     if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     {
-                                        target.FontStyles = null;
+                                        target.FontNames = null;
                                     }
                                     else 
                                     {
-                                        target.FontStyles = ReadStringList(reader, handler);
+                                        target.FontNames = ReadStringList(reader, handler);
                                     }
 
                                     break;
@@ -237,11 +237,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                                     if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     {
-                                        target.FontWeights = null;
+                                        target.FillNames = null;
                                     }
                                     else 
                                     {
-                                        target.FontWeights = ReadStringList(reader, handler);
+                                        target.FillNames = ReadStringList(reader, handler);
                                     }
 
                                     break;
@@ -253,11 +253,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                                     if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     {
-                                        target.FontSizes = null;
+                                        target.BorderNames = null;
                                     }
                                     else 
                                     {
-                                        target.FontSizes = ReadStringList(reader, handler);
+                                        target.BorderNames = ReadStringList(reader, handler);
                                     }
 
                                     break;
@@ -269,11 +269,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                                     if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     {
-                                        target.FontFamilies = null;
+                                        target.CellStyleNames = null;
                                     }
                                     else 
                                     {
-                                        target.FontFamilies = ReadStringList(reader, handler);
+                                        target.CellStyleNames = ReadStringList(reader, handler);
                                     }
 
                                     break;
@@ -285,11 +285,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                                     if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     {
-                                        target.FormatStrings = null;
+                                        target.Extensions = null;
                                     }
                                     else 
                                     {
-                                        target.FormatStrings = ReadFormatStringList(reader, handler);
+                                        target.Extensions = ReadFormatStringList(reader, handler);
                                     }
 
                                     break;
@@ -301,11 +301,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                                     if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     {
-                                        target.SharedColors = null;
+                                        target.Tables = null;
                                     }
                                     else 
                                     {
-                                        target.SharedColors = ReadSharedColorList(reader, handler);
+                                        target.Tables = ReadSharedColorList(reader, handler);
                                     }
 
                                     break;
@@ -317,11 +317,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                                     if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     {
-                                        target.SharedObjects = null;
+                                        target.Images = null;
                                     }
                                     else 
                                     {
-                                        target.SharedObjects = ReadStringOrCellTypeList(reader, handler);
+                                        target.Images = ReadStringOrCellTypeList(reader, handler);
                                     }
 
                                     break;
@@ -333,7 +333,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                                     if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     {
-                                        target.DefaultStyleNames = null;
+                                        target.ExtensionData = null;
                                     }
                                     else 
                                     {
@@ -342,7 +342,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                         // default serializer reads the whole value and leaves the
                                         // reader on its last token, which the loop condition
                                         // relies on.
-                                        target.DefaultStyleNames = Newtonsoft.Json.JsonSerializer.CreateDefault().Deserialize<Newtonsoft.Json.Linq.JToken>(reader);
+                                        target.ExtensionData = Newtonsoft.Json.JsonSerializer.CreateDefault().Deserialize<Newtonsoft.Json.Linq.JToken>(reader);
                                     }
 
                                     break;
@@ -354,11 +354,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                                     if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     {
-                                        target.OriginNamedStylesXfs = null;
+                                        target.Tags = null;
                                     }
                                     else 
                                     {
-                                        target.OriginNamedStylesXfs = ReadStringList(reader, handler);
+                                        target.Tags = ReadStringList(reader, handler);
                                     }
 
                                     break;
@@ -370,11 +370,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                                     if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     {
-                                        target.ExtLst = null;
+                                        target.Settings = null;
                                     }
                                     else 
                                     {
-                                        target.ExtLst = ReadStyleExtLst(reader, handler);
+                                        target.Settings = ReadStyleExtLst(reader, handler);
                                     }
 
                                     break;
@@ -386,11 +386,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                                     if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     {
-                                        target.CommonSharedStrings = null;
+                                        target.Comments = null;
                                     }
                                     else 
                                     {
-                                        target.CommonSharedStrings = ReadStringList(reader, handler);
+                                        target.Comments = ReadStringList(reader, handler);
                                     }
 
                                     break;

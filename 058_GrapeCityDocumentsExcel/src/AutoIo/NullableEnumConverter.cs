@@ -482,15 +482,15 @@ namespace GrapeCity.Documents.Excel.AutoIo
         }
     }
 
-    internal class FontNameConverter : ValueConverter<string, TextValue, FontNameConverter>
+    internal class FontNameConverter : ValueConverter<string, Styles.TextValue, FontNameConverter>
     {
-        public override TextValue ConvertTo(string value)
+        public override Styles.TextValue ConvertTo(string value)
         {
             if (value == null) return null;
-            return new TextValue { Text = value };
+            return new Styles.TextValue { Text = value };
         }
 
-        public override string ConvertBack(TextValue value)
+        public override string ConvertBack(Styles.TextValue value)
         {
             if (value == null) return null;
             return value.Text;

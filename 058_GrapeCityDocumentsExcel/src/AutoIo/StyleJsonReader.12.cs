@@ -256,7 +256,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 {
                     case Newtonsoft.Json.JsonToken.StartObject:
                         {
-                            item = ReadDropDown(reader, ctx);
+                            item = StyleJsonReader2.ReadDropDown(reader, ctx);
                             break;
                         }
                     case Newtonsoft.Json.JsonToken.Null:

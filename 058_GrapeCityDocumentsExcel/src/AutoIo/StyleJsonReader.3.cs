@@ -438,7 +438,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               // the scalar fields.
               if( reader.TokenType == JsonToken.Null )
                 target.Items = null;
-              else target.Items = DrawingJsonReader.ReadGradientStopList( reader , context );
+              else target.Items = ReadGradientStopList( reader , context );
               break;
              case "t" :
               if ( ! reader.Read() )
@@ -637,7 +637,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               if ( ! reader.Read() )
               throw context.CreateException( "Error reading from JsonReader. File was truncated." );
               if( reader.TokenType == JsonToken.Null )
-                target.Fonts = (List<int?> )null;
+                target.Fonts = null;
               else target.Fonts = ReadSharedColorList( reader , context );
               break;
              case "slicerCommonSharedStrings" :
@@ -669,7 +669,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               if ( ! reader.Read() )
               throw context.CreateException( "Error reading from JsonReader. File was truncated." );
               if( reader.TokenType == JsonToken.Null )
-                target.Palette = (List<int?> )null;
+                target.Palette = null;
               else target.Palette = ReadSharedColorList( reader , context );
               break;
              case "timelineCommonSharedStrings" :

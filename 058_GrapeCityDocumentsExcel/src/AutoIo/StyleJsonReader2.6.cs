@@ -923,7 +923,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 					{
 						// style is delegated whole to ReadLosslessStyle, which must leave the
 						// reader on the style's closing token.
-						styleList.Font = StyleJsonReader2.ReadLosslessStyle(reader, handler);
+						styleList.Font = StyleJsonReader.ReadLosslessStyle(reader, handler);
 					}
 				}
 				else

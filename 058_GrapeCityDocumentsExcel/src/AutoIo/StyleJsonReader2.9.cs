@@ -1019,7 +1019,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
 
             case JsonToken.StartObject:
-                item.Appearance = ReadLosslessStyle(reader, handler);
+                item.Appearance = StyleJsonReader.ReadLosslessStyle(reader, handler);
                 break;
 
             case JsonToken.Boolean:
