@@ -20,33 +20,33 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 // The nullable value types (int?, bool?, double?) on Required members let a field
                 // be absent or null on load without forcing a default into the model.
-                a.Required<string>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, string>>)(e => e.zt)).a("buttonBackColor");
-                a.Required<string>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, string>>)(e => e.zu)).a("caption");
-                a.Required<string>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, string>>)(e => e.zw)).a("command");
-                a.Required<int?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, int?>>)(e => e.zv)).a("captionAlign");
-                a.Required<bool?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, bool?>>)(e => e.zx)).a("enabled");
-                a.Required<string>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, string>>)(e => e.zz)).a("hoverBackColor");
+                a.Required<string>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, string>>)(e => e.FontName)).Name("buttonBackColor");
+                a.Required<string>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, string>>)(e => e.FontColor)).Name("caption");
+                a.Required<string>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, string>>)(e => e.FontFamily)).Name("command");
+                a.Required<int?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, int?>>)(e => e.FontSize)).Name("captionAlign");
+                a.Required<bool?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, bool?>>)(e => e.IsBold)).Name("enabled");
+                a.Required<string>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, string>>)(e => e.Pattern)).Name("hoverBackColor");
                 // Optional is used for nested object types here and elsewhere, while scalars and
                 // strings go through Required; keep that split when adding members of a new kind.
-                a.Optional<GrapeCity.Documents.Excel.AutoIo.Styles.PointPair>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, GrapeCity.Documents.Excel.AutoIo.Styles.PointPair>>)(e => e.aaa)).a("imageSize");
-                a.Required<int?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, int?>>)(e => e.aac)).a("imageType");
-                a.Required<string>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, string>>)(e => e.aab)).a("imageSrc");
-                a.Required<int?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, int?>>)(e => e.aad)).a("position");
-                a.Required<bool?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, bool?>>)(e => e.aae)).a("useButtonStyle");
-                a.Required<int?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, int?>>)(e => e.aaf)).a("visibility");
-                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, double?>>)(e => e.aag)).a("width");
-                a.Required<bool?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, bool?>>)(e => e.zy)).a("hasOverLay");
-                a.Required<int?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, int?>>)(e => e.aal)).a("type");
-                a.Required<string>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, string>>)(e => e.aam)).a("submitCommand");
-                a.Optional<GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData2>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData2>>)(e => e.aan)).a("option");
-                a.Optional<GrapeCity.Documents.Excel.AutoIo.Styles.StyleKey>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, GrapeCity.Documents.Excel.AutoIo.Styles.StyleKey>>)(e => e.aao)).a("cornerFold");
+                a.Optional<GrapeCity.Documents.Excel.AutoIo.Styles.PointPair>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, GrapeCity.Documents.Excel.AutoIo.Styles.PointPair>>)(e => e.Fill)).Name("imageSize");
+                a.Required<int?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, int?>>)(e => e.IndentLevel)).Name("imageType");
+                a.Required<string>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, string>>)(e => e.NumberFormat)).Name("imageSrc");
+                a.Required<int?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, int?>>)(e => e.Rotation)).Name("position");
+                a.Required<bool?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, bool?>>)(e => e.WrapText)).Name("useButtonStyle");
+                a.Required<int?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, int?>>)(e => e.BorderWeight)).Name("visibility");
+                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, double?>>)(e => e.Opacity)).Name("width");
+                a.Required<bool?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, bool?>>)(e => e.IsItalic)).Name("hasOverLay");
+                a.Required<int?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, int?>>)(e => e.Indent)).Name("type");
+                a.Required<string>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, string>>)(e => e.Text)).Name("submitCommand");
+                a.Optional<GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData2>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData2>>)(e => e.Alignment)).Name("option");
+                a.Optional<GrapeCity.Documents.Excel.AutoIo.Styles.StyleKey>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, GrapeCity.Documents.Excel.AutoIo.Styles.StyleKey>>)(e => e.Border)).Name("cornerFold");
                 // Many maps a read-only list. An empty list and a missing list may serialize
                 // differently, so check the builder before relying on either for round-trips.
-                a.Many<GrapeCity.Documents.Excel.AutoIo.Styles.RangeEntry>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.RangeEntry>>>)(e => e.aap)).a("icons");
-                a.Required<string>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, string>>)(e => e.aah)).a("pattern");
-                a.Required<string>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, string>>)(e => e.aai)).a("placeholder");
-                a.Required<bool?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, bool?>>)(e => e.aaj)).a("excludeLiteral");
-                a.Required<bool?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, bool?>>)(e => e.aak)).a("excludePlaceholder");
+                a.Many<GrapeCity.Documents.Excel.AutoIo.Styles.RangeEntry>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.RangeEntry>>>)(e => e.Borders)).Name("icons");
+                a.Required<string>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, string>>)(e => e.FillColor)).Name("pattern");
+                a.Required<string>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, string>>)(e => e.PatternColor)).Name("placeholder");
+                a.Required<bool?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, bool?>>)(e => e.IsEnabled)).Name("excludeLiteral");
+                a.Required<bool?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle, bool?>>)(e => e.IsHidden)).Name("excludePlaceholder");
             }
             /// <summary>
             /// Maps a shape's grid layout. The row and column counts sit beside per-row and
@@ -57,18 +57,18 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 a.Required<int?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, int?>>)(e => e.Rows)).Name("rowCount");
                 a.Required<int?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, int?>>)(e => e.Columns)).Name("colCount");
-                a.Many<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding>>>)(e => e.k)).a("rowSize");
-                a.Many<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding>>>)(e => e.l)).a("colSize");
+                a.Many<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding>>>)(e => e.Headers)).Name("rowSize");
+                a.Many<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding>>>)(e => e.Footers)).Name("colSize");
                 // The cell style list needs a custom token handler, because each ItemCollection is
                 // written as a bare JSON array, not an object. The handler is created once and
                 // cached in CellStyleListHandler, so later calls reuse the same delegate.
-                a.Many<GrapeCity.Documents.Excel.AutoIo.Styles.ItemCollection>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.ItemCollection>>>)(e => e.m)).a("cellStyleList").f(CellStyleListHandler ?? (CellStyleListHandler = new System.Action<TokenMapBuilder<GrapeCity.Documents.Excel.AutoIo.Styles.ItemCollection>>(Instance.MapCellStyleProperties)));
+                a.Many<GrapeCity.Documents.Excel.AutoIo.Styles.ItemCollection>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.ItemCollection>>>)(e => e.Cells)).Name("cellStyleList").Configure(CellStyleListHandler ?? (CellStyleListHandler = new System.Action<TokenMapBuilder<GrapeCity.Documents.Excel.AutoIo.Styles.ItemCollection>>(Instance.MapCellStyleProperties)));
                 // The sparklines value is kept as a raw JToken, so its contents pass through
                 // without a typed model. The trailing b() applies a further option to this member
                 // that the others do not get.
-                a.Optional<Newtonsoft.Json.Linq.JToken>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, Newtonsoft.Json.Linq.JToken>>)(e => e.n)).a("sparklines").b();
-                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, double?>>)(e => e.o)).a("totalWidth");
-                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, double?>>)(e => e.p)).a("totalHeight");
+                a.Optional<Newtonsoft.Json.Linq.JToken>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, Newtonsoft.Json.Linq.JToken>>)(e => e.Data)).Name("sparklines").Raw();
+                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, double?>>)(e => e.MinValue)).Name("totalWidth");
+                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, double?>>)(e => e.MaxValue)).Name("totalHeight");
             }
             /// <summary>
             /// Reads and writes an ItemCollection as a JSON array token whose elements are

@@ -73,7 +73,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             internal void MapStyleSheet(MemberListBuilder<Styles.StyleLists> builder)
             {
                 builder.OfType<Styles.StyleSheetData>();
-                builder.Ignore<Styles.StyleLists>((Expression<Func<Styles.StyleLists, Styles.StyleLists?>>)((Styles.StyleLists e) => e.ag));
+                builder.Ignore<Styles.StyleLists>((Expression<Func<Styles.StyleLists, Styles.StyleLists?>>)((Styles.StyleLists e) => e.Lists));
                 builder.Many<Styles.ChartAxisOptions>((Expression<Func<Styles.StyleLists, IReadOnlyList<Styles.ChartAxisOptions>?>>)((Styles.StyleLists e) => e.Borders2)).Name("alignments").WithSerializer(EncodedDictionaryGenerator.Instance);
                 builder.Many<Styles.Dimension>((Expression<Func<Styles.StyleLists, IReadOnlyList<Styles.Dimension>?>>)((Styles.StyleLists e) => e.Numbers)).Name("protections").WithSerializer(EncodedDictionaryGenerator.Instance);
                 builder.Many<Styles.ParagraphSettings>((Expression<Func<Styles.StyleLists, IReadOnlyList<Styles.ParagraphSettings>?>>)((Styles.StyleLists e) => e.Fills2)).Name("partFonts").WithSerializer(EncodedDictionaryGenerator.Instance);

@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 				schemaBuilder.Named("CT_SlicerStyleElement");
 				schemaBuilder.Required<string>(e => e.Key).Name("n_").EnumType("unselectedItemWithData", "selectedItemWithData", "unselectedItemWithNoData", "selectedItemWithNoData", "hoveredUnselectedItemWithData", "hoveredSelectedItemWithData", "hoveredUnselectedItemWithNoData", "hoveredSelectedItemWithNoData");
 				schemaBuilder.Required<string>(e => e.Value).Name("type");
-				schemaBuilder.Optional<IntegerValue>(e => e.Extension).a("").f(IndexedColorsCallback ?? (IndexedColorsCallback = Instance.DefineSlicerElementStyle));
+				schemaBuilder.Optional<IntegerValue>(e => e.Extension).Name("").Configure(IndexedColorsCallback ?? (IndexedColorsCallback = Instance.DefineSlicerElementStyle));
 			}
 
 			internal void DefineSlicerElementStyle(TokenMapBuilder<IntegerValue> tokenMap)
@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 				schemaBuilder.Named("CT_TimelineStyleElement");
 				schemaBuilder.Required<string>(e => e.Key).Name("n_");
 				schemaBuilder.Required<string>(e => e.Value).Name("type").EnumType("selectionLabel", "timeLevel", "periodLabel1", "periodLabel2", "selectedTimeBlock", "unselectedTimeBlock", "selectedTimeBlockSpace");
-				schemaBuilder.Optional<IntegerValue>(e => e.Extension).a("").f(MruColorsCallback ?? (MruColorsCallback = Instance.DefineTimelineElementStyle));
+				schemaBuilder.Optional<IntegerValue>(e => e.Extension).Name("").Configure(MruColorsCallback ?? (MruColorsCallback = Instance.DefineTimelineElementStyle));
 			}
 
 			internal void DefineTimelineElementStyle(TokenMapBuilder<IntegerValue> tokenMap)
@@ -85,13 +85,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 			internal void DefineButtonControl(MemberListBuilder<Styles.ChartOptions> schemaBuilder)
 			{
-				schemaBuilder.Required<string>(e => e.Title).a("typeName");
-				schemaBuilder.Required<double?>(e => e.Left).a("marginTop").c(2);
-				schemaBuilder.Required<double?>(e => e.Top).a("marginRight").c(2);
-				schemaBuilder.Required<double?>(e => e.Width).a("marginBottom").c(2);
-				schemaBuilder.Required<double?>(e => e.Height).a("marginLeft").c(2);
-				schemaBuilder.Required<string>(e => e.Caption).a("text").c("");
-				schemaBuilder.Required<string>(e => e.Footer).a("buttonBackColor");
+				schemaBuilder.Required<string>(e => e.Title).Name("typeName");
+				schemaBuilder.Required<double?>(e => e.Left).Name("marginTop").Default(2);
+				schemaBuilder.Required<double?>(e => e.Top).Name("marginRight").Default(2);
+				schemaBuilder.Required<double?>(e => e.Width).Name("marginBottom").Default(2);
+				schemaBuilder.Required<double?>(e => e.Height).Name("marginLeft").Default(2);
+				schemaBuilder.Required<string>(e => e.Caption).Name("text").Default("");
+				schemaBuilder.Required<string>(e => e.Footer).Name("buttonBackColor");
 			}
 
 			internal void DefineListBoxControl(MemberListBuilder<CellFormat> schemaBuilder)
@@ -101,10 +101,10 @@ namespace GrapeCity.Documents.Excel.AutoIo
 				schemaBuilder.Required<bool?>(e => e.Flag).Name("isFlowLayout").Default(true);
 				schemaBuilder.Many<StyleKey2>(e => e.Items).Name("items").Configure(ItemEntryAction ?? (ItemEntryAction = Instance.DefineItemEntry));
 				schemaBuilder.Optional<MarginSize>(e => e.Fill).Name("itemSpacing");
-				schemaBuilder.Required<double?>(e => e.MaxColumnCount).a("maxColumnCount");
-				schemaBuilder.Required<double?>(e => e.MaxRowCount).a("maxRowCount");
-				schemaBuilder.Required<string>(e => e.Padding).a("padding");
-				schemaBuilder.Required<string>(e => e.SelectedBackColor).a("selectedBackColor");
+				schemaBuilder.Required<double?>(e => e.Weight).Name("maxColumnCount");
+				schemaBuilder.Required<double?>(e => e.Scale).Name("maxRowCount");
+				schemaBuilder.Required<string>(e => e.Prefix).Name("padding");
+				schemaBuilder.Required<string>(e => e.Suffix).Name("selectedBackColor");
 				schemaBuilder.Required<string>(e => e.Format).Name("selectedForeColor");
 				schemaBuilder.Required<int?>(e => e.Level).Name("selectionMode").Default(1);
 			}
@@ -117,14 +117,14 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 			internal void DefineCheckBoxControl(MemberListBuilder<ConditionalRule> schemaBuilder)
 			{
-				schemaBuilder.Required<string>(e => e.TypeName).a("typeName");
-				schemaBuilder.Optional<JsonTableData>(e => e.Caption).a("caption").f(CaptionAction ?? (CaptionAction = Instance.DefineCaptionContent));
-				schemaBuilder.Required<string>(e => e.TextTrue).a("textTrue").c("");
-				schemaBuilder.Required<string>(e => e.TextIndeterminate).a("textIndeterminate").c("");
-				schemaBuilder.Required<string>(e => e.TextFalse).a("textFalse").c("");
-				schemaBuilder.Required<int?>(e => e.TextAlign).a("textAlign").c(3);
-				schemaBuilder.Required<bool?>(e => e.IsThreeState).a("isThreeState").c(false);
-				schemaBuilder.Optional<DoubleOrTextValue>(e => e.BoxSize).a("boxSize").f(BoxSizeAction ?? (BoxSizeAction = Instance.DefineBoxSize)).c(12);
+				schemaBuilder.Required<string>(e => e.TypeName).Name("typeName");
+				schemaBuilder.Optional<JsonTableData>(e => e.Caption).Name("caption").Configure(CaptionAction ?? (CaptionAction = Instance.DefineCaptionContent));
+				schemaBuilder.Required<string>(e => e.TextTrue).Name("textTrue").Default("");
+				schemaBuilder.Required<string>(e => e.TextIndeterminate).Name("textIndeterminate").Default("");
+				schemaBuilder.Required<string>(e => e.TextFalse).Name("textFalse").Default("");
+				schemaBuilder.Required<int?>(e => e.TextAlign).Name("textAlign").Default(3);
+				schemaBuilder.Required<bool?>(e => e.IsThreeState).Name("isThreeState").Default(false);
+				schemaBuilder.Optional<DoubleOrTextValue>(e => e.BoxSize).Name("boxSize").Configure(BoxSizeAction ?? (BoxSizeAction = Instance.DefineBoxSize)).Default(12);
 			}
 
 			internal void DefineCaptionContent(TokenMapBuilder<JsonTableData> tokenMap)

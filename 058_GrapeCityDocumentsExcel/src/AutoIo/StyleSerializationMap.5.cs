@@ -18,10 +18,10 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 a.Many<StyleItem2>(e => e.Items/* items */).Name("items").Configure(ConfigureItems);
                 a.Optional<MarginSize>(e => e.Margin/* itemSpacing */).Name("itemSpacing");
                 a.Required<double?>(e => e.Width/* maxColumnCount */).Name("maxColumnCount");
-                a.Required<double?>(e => e.MaxRowCount/* maxRowCount */).a("maxRowCount");
+                a.Required<double?>(e => e.Height/* maxRowCount */).Name("maxRowCount");
                 // The flow-layout map binds the same textAlign key with no value after it, while
                 // this list map gives 3.
-                a.Required<int?>(e => e.TextAlign/* textAlign */).a("textAlign").c(3);
+                a.Required<int?>(e => e.Index/* textAlign */).Name("textAlign").Default(3);
             }
 
             internal void ConfigureBoxSize(TokenMapBuilder<DoubleOrTextValue> a)
@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
             internal void ConfigureDropDownStyle(MemberListBuilder<AxisOptions> a)
             {
-                a.Required<string>(e => e.TypeName/* typeName */).a("typeName");
+                a.Required<string>(e => e.Code/* typeName */).Name("typeName");
                 a.Required<int?>(e => e.Size/* editorValueType */).Name("editorValueType").Default(0);
                 a.Many<ConditionalSpec>(e => e.Rules/* items */).Name("items").Configure(ConfigureDropDownItems);
                 a.Required<int?>(e => e.Weight/* itemHeight */).Name("itemHeight").Default(22);
@@ -62,7 +62,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // Each drop-down item is matched by its JSON token type. Integer and Null tokens
                 // have no entry, so a whole number like 5 does not reach Threshold through the
                 // Float entry.
-                a.AddToken(JTokenType.Array).Many<EmptyOptions>(e => e.Entries);
+                a.AddToken(JTokenType.Array).Many<EmptyOptions>(e => e.Ranges);
                 a.AddToken(JTokenType.Boolean).Required<bool?>(e => e.Flag);
                 a.AddToken(JTokenType.Float).Required<double?>(e => e.Threshold);
                 a.AddToken(JTokenType.Object).Optional<CellDetail>(e => e.Rule);
@@ -99,8 +99,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 a.Many<StyleItem2>(e => e.Runs/* items */).Name("items").Configure(ConfigureFlowItems);
                 a.Optional<MarginSize>(e => e.Padding/* itemSpacing */).Name("itemSpacing");
                 a.Required<double?>(e => e.Scale/* maxColumnCount */).Name("maxColumnCount");
-                a.Required<double?>(e => e.MaxRowCount/* maxRowCount */).a("maxRowCount");
-                a.Required<int?>(e => e.TextAlign/* textAlign */).a("textAlign");
+                a.Required<double?>(e => e.Offset/* maxRowCount */).Name("maxRowCount");
+                a.Required<int?>(e => e.Limit/* textAlign */).Name("textAlign");
             }
 
             internal void ConfigureFlowBoxSize(TokenMapBuilder<DoubleOrTextValue> a)

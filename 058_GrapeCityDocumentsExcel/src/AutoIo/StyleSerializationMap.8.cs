@@ -74,16 +74,16 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // MapPatternRuleMembers. Changing them here without changing them there makes the
                 // two types diverge in their saved form.
                 a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.Caption)).Name("pattern");
-                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.Placeholder)).a("placeholder");
-                a.Required<bool?>((Expression<Func<ExtendedStyle, bool?>>)(e => e.ExcludeLiteral)).a("excludeLiteral");
-                a.Required<bool?>((Expression<Func<ExtendedStyle, bool?>>)(e => e.ExcludePlaceholder)).a("excludePlaceholder");
+                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.Placeholder)).Name("placeholder");
+                a.Required<bool?>((Expression<Func<ExtendedStyle, bool?>>)(e => e.ExcludeLiteral)).Name("excludeLiteral");
+                a.Required<bool?>((Expression<Func<ExtendedStyle, bool?>>)(e => e.ExcludePlaceholder)).Name("excludePlaceholder");
                 // cornerFold and icons are registered with the same strings and types (StyleKey,
                 // RangeEntry) in MapDecorationStyleMembers, so both types share that shape.
                 a.Optional<StyleKey>((Expression<Func<ExtendedStyle, StyleKey>>)(e => e.FontSetting)).Name("cornerFold");
                 a.Many<RangeEntry>((Expression<Func<ExtendedStyle, IReadOnlyList<RangeEntry>>>)(e => e.Items)).Name("icons");
-                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.FormatCached)).a("formatCached");
-                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.CultureName)).a("cultureName");
-                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.TypeName)).a("typeName").c("");
+                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.FormatCached)).Name("formatCached");
+                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.CultureName)).Name("cultureName");
+                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.TypeName)).Name("typeName").Default("");
             }
 
             internal void MapPatternRuleMembers(MemberListBuilder<StyleFlags> a)
@@ -101,8 +101,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // it may stop data already written from matching this type.
                 a.Named("CT_Lossless_Decoration");
                 RuleExtensions.RegisterTypes<StyleRule>(a);
-                a.Optional<StyleKey>((Expression<Func<StyleRule, StyleKey>>)(e => e.CornerFold)).a("cornerFold");
-                a.Many<RangeEntry>((Expression<Func<StyleRule, IReadOnlyList<RangeEntry>>>)(e => e.Icons)).a("icons");
+                a.Optional<StyleKey>((Expression<Func<StyleRule, StyleKey>>)(e => e.CornerFold)).Name("cornerFold");
+                a.Many<RangeEntry>((Expression<Func<StyleRule, IReadOnlyList<RangeEntry>>>)(e => e.Icons)).Name("icons");
             }
 
             internal void MapIconStyleMembers(MemberListBuilder<RangeEntry> a)

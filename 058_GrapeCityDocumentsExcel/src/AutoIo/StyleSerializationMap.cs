@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             builder.AddEntity<BorderSettings>(DelegateCache.FormatStringsCallback ?? (DelegateCache.FormatStringsCallback = DelegateCache.Instance.MapStyleFlags));
             // This adds an entry taken from the registry itself, so it depends on the
             // registrations made above it. Keep it after the first two AddEntity calls.
-            builder.Registry.EntitySet.Add(builder.Registry.Entities[1].Properties[1].Target.Converter.d);
+            builder.Registry.EntitySet.Add(builder.Registry.Entities[1].Properties[1].Target.Converter.Composite);
             builder.AddEntity<SeriesItem>(DelegateCache.FontsCallback ?? (DelegateCache.FontsCallback = DelegateCache.Instance.MapFontInfo));
             builder.AddEntity<SeriesDefinition>(DelegateCache.NumberFormatsCallback ?? (DelegateCache.NumberFormatsCallback = DelegateCache.Instance.MapPivotTableStyle));
             builder.AddEntity<ChartDefinition>(DelegateCache.TableStylesCallback ?? (DelegateCache.TableStylesCallback = DelegateCache.Instance.MapTableStyleSet));

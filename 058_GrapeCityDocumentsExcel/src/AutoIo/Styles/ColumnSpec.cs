@@ -47,11 +47,11 @@ namespace GrapeCity.Documents.Excel.AutoIo.Styles
         public string Suffix { get => cellFormat?.Suffix; set { if (cellFormat == null) cellFormat = new CellFormat(); cellFormat.Suffix = value; } }
         public string Format { get => cellFormat?.Format; set { if (cellFormat == null) cellFormat = new CellFormat(); cellFormat.Format = value; } }
         public int? Level { get => cellFormat?.Level; set { if (cellFormat == null) cellFormat = new CellFormat(); cellFormat.Level = value; } }
-        public JsonTableData Font { get => conditionalRule?.Table; set { if (conditionalRule == null) conditionalRule = new ConditionalRule(); conditionalRule.Table = value; } }
-        public string Color { get => conditionalRule?.Color; set { if (conditionalRule == null) conditionalRule = new ConditionalRule(); conditionalRule.Color = value; } }
-        public string Pattern { get => conditionalRule?.Pattern; set { if (conditionalRule == null) conditionalRule = new ConditionalRule(); conditionalRule.Pattern = value; } }
-        public string Alignment { get => conditionalRule?.Alignment; set { if (conditionalRule == null) conditionalRule = new ConditionalRule(); conditionalRule.Alignment = value; } }
-        public bool? Wrap { get => conditionalRule?.Wrap; set { if (conditionalRule == null) conditionalRule = new ConditionalRule(); conditionalRule.Wrap = value; } }
+        public JsonTableData Font { get => conditionalRule?.Caption; set { if (conditionalRule == null) conditionalRule = new ConditionalRule(); conditionalRule.Caption = value; } }
+        public string Color { get => conditionalRule?.TextTrue; set { if (conditionalRule == null) conditionalRule = new ConditionalRule(); conditionalRule.TextTrue = value; } }
+        public string Pattern { get => conditionalRule?.TextIndeterminate; set { if (conditionalRule == null) conditionalRule = new ConditionalRule(); conditionalRule.TextIndeterminate = value; } }
+        public string Alignment { get => conditionalRule?.TextFalse; set { if (conditionalRule == null) conditionalRule = new ConditionalRule(); conditionalRule.TextFalse = value; } }
+        public bool? Wrap { get => conditionalRule?.IsThreeState; set { if (conditionalRule == null) conditionalRule = new ConditionalRule(); conditionalRule.IsThreeState = value; } }
         /// <summary>
         /// MinValue, MaxValue, Required, Order, Hidden and Cells all share one AxisOptions holder,
         /// so setting any one creates it for the rest.

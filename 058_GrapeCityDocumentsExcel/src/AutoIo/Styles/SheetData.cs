@@ -62,27 +62,27 @@ namespace GrapeCity.Documents.Excel.AutoIo.Styles
     /// </summary>
     internal class ConditionalRule
     {
-        public string Name { get; set; }
-        public JsonTableData Table { get; set; }
-        public string Color { get; set; }
-        public string Pattern { get; set; }
-        public string Alignment { get; set; }
-        public int? Order { get; set; }
-        public bool? Wrap { get; set; }
-        public DoubleOrTextValue Value { get; set; }
+        public string TypeName { get; set; }
+        public JsonTableData Caption { get; set; }
+        public string TextTrue { get; set; }
+        public string TextIndeterminate { get; set; }
+        public string TextFalse { get; set; }
+        public int? TextAlign { get; set; }
+        public bool? IsThreeState { get; set; }
+        public DoubleOrTextValue BoxSize { get; set; }
 
         public override bool Equals(object obj)
         {
             ConditionalRule other = obj as ConditionalRule;
             return other != null
-                && Name == other.Name
-                && EqualityComparer<JsonTableData>.Default.Equals(Table, other.Table)
-                && Color == other.Color
-                && Pattern == other.Pattern
-                && Alignment == other.Alignment
-                && Order == other.Order
-                && Wrap == other.Wrap
-                && EqualityComparer<DoubleOrTextValue>.Default.Equals(Value, other.Value);
+                && TypeName == other.TypeName
+                && EqualityComparer<JsonTableData>.Default.Equals(Caption, other.Caption)
+                && TextTrue == other.TextTrue
+                && TextIndeterminate == other.TextIndeterminate
+                && TextFalse == other.TextFalse
+                && TextAlign == other.TextAlign
+                && IsThreeState == other.IsThreeState
+                && EqualityComparer<DoubleOrTextValue>.Default.Equals(BoxSize, other.BoxSize);
         }
 
         public override int GetHashCode()
@@ -90,14 +90,14 @@ namespace GrapeCity.Documents.Excel.AutoIo.Styles
             unchecked
             {
                 int hashCode = -122698311;
-                hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Name);
-                hashCode = hashCode * -1521134295 + EqualityComparer<JsonTableData>.Default.GetHashCode(Table);
-                hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Color);
-                hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Pattern);
-                hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Alignment);
-                hashCode = hashCode * -1521134295 + Order.GetHashCode();
-                hashCode = hashCode * -1521134295 + Wrap.GetHashCode();
-                hashCode = hashCode * -1521134295 + EqualityComparer<DoubleOrTextValue>.Default.GetHashCode(Value);
+                hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(TypeName);
+                hashCode = hashCode * -1521134295 + EqualityComparer<JsonTableData>.Default.GetHashCode(Caption);
+                hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(TextTrue);
+                hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(TextIndeterminate);
+                hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(TextFalse);
+                hashCode = hashCode * -1521134295 + TextAlign.GetHashCode();
+                hashCode = hashCode * -1521134295 + IsThreeState.GetHashCode();
+                hashCode = hashCode * -1521134295 + EqualityComparer<DoubleOrTextValue>.Default.GetHashCode(BoxSize);
                 return hashCode;
             }
         }
