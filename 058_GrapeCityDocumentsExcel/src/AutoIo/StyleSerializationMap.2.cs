@@ -1,9 +1,11 @@
 using System;
-using GrapeCity.Documents.Excel.AutoIo.Styles;
 using Newtonsoft.Json.Linq;
 
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+	// Inside the namespace, so the style models win over the Excel types of the same names.
+	using GrapeCity.Documents.Excel.AutoIo.Styles;
+
 	internal partial class StyleSerializationMap : SourceGenerator
 	{
 		[Serializable]

@@ -69,21 +69,21 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 // ExtensionData is typed as a raw JObject, so whatever it holds stays as untyped
                 // JSON rather than being mapped to separate fields.
-                a.WithJObject<JObject>((Expression<Func<ExtendedStyle, JObject>>)(e => e.ExtensionData));
+                a.WithJObject<JObject>((Expression<Func<ExtendedStyle, JObject>>)(e => e.Extra));
                 // The same four strings are used again, in the same order, in
                 // MapPatternRuleMembers. Changing them here without changing them there makes the
                 // two types diverge in their saved form.
                 a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.Caption)).Name("pattern");
-                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.Placeholder)).Name("placeholder");
-                a.Required<bool?>((Expression<Func<ExtendedStyle, bool?>>)(e => e.ExcludeLiteral)).Name("excludeLiteral");
-                a.Required<bool?>((Expression<Func<ExtendedStyle, bool?>>)(e => e.ExcludePlaceholder)).Name("excludePlaceholder");
+                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.Tooltip)).Name("placeholder");
+                a.Required<bool?>((Expression<Func<ExtendedStyle, bool?>>)(e => e.Visible)).Name("excludeLiteral");
+                a.Required<bool?>((Expression<Func<ExtendedStyle, bool?>>)(e => e.Enabled)).Name("excludePlaceholder");
                 // cornerFold and icons are registered with the same strings and types (StyleKey,
                 // RangeEntry) in MapDecorationStyleMembers, so both types share that shape.
                 a.Optional<StyleKey>((Expression<Func<ExtendedStyle, StyleKey>>)(e => e.FontSetting)).Name("cornerFold");
                 a.Many<RangeEntry>((Expression<Func<ExtendedStyle, IReadOnlyList<RangeEntry>>>)(e => e.Items)).Name("icons");
-                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.FormatCached)).Name("formatCached");
-                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.CultureName)).Name("cultureName");
-                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.TypeName)).Name("typeName").Default("");
+                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.Name)).Name("formatCached");
+                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.Type)).Name("cultureName");
+                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.Version)).Name("typeName").Default("");
             }
 
             internal void MapPatternRuleMembers(MemberListBuilder<StyleFlags> a)
@@ -101,8 +101,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // it may stop data already written from matching this type.
                 a.Named("CT_Lossless_Decoration");
                 RuleExtensions.RegisterTypes<StyleRule>(a);
-                a.Optional<StyleKey>((Expression<Func<StyleRule, StyleKey>>)(e => e.CornerFold)).Name("cornerFold");
-                a.Many<RangeEntry>((Expression<Func<StyleRule, IReadOnlyList<RangeEntry>>>)(e => e.Icons)).Name("icons");
+                a.Optional<StyleKey>((Expression<Func<StyleRule, StyleKey>>)(e => e.Border)).Name("cornerFold");
+                a.Many<RangeEntry>((Expression<Func<StyleRule, IReadOnlyList<RangeEntry>>>)(e => e.Borders)).Name("icons");
             }
 
             internal void MapIconStyleMembers(MemberListBuilder<RangeEntry> a)
