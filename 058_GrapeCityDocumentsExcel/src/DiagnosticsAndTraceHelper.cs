@@ -132,114 +132,115 @@ internal class CellInfo2
 }
 
 /// <summary>
-/// Index starts at -1 and Level at 10. Visibility starts true and selection and lock start false.
+/// The outline column settings. ColumnIndex starts at -1 (no outline column) and MaxLevel at 10.
+/// ShowIndicator starts true and ShowImage and ShowCheckBox start false.
 /// </summary>
 internal class PictureState
 {
-    private int index = -1;
-    private bool isSelected;
-    private readonly List<Tuple<object, GrapeCity.Documents.Excel.Drawing.ImageType>> entries = new List<Tuple<object, GrapeCity.Documents.Excel.Drawing.ImageType>>();
-    private bool isLocked;
-    private bool isVisible = true;
-    private Tuple<object, GrapeCity.Documents.Excel.Drawing.ImageType> primaryEntry;
-    private Tuple<object, GrapeCity.Documents.Excel.Drawing.ImageType> secondaryEntry;
-    private int level = 10;
-    private readonly System.Collections.Generic.HashSet<int> selectedIndices = new System.Collections.Generic.HashSet<int>();
+    private int columnIndex = -1;
+    private bool showImage;
+    private readonly List<Tuple<object, GrapeCity.Documents.Excel.Drawing.ImageType>> images = new List<Tuple<object, GrapeCity.Documents.Excel.Drawing.ImageType>>();
+    private bool showCheckBox;
+    private bool showIndicator = true;
+    private Tuple<object, GrapeCity.Documents.Excel.Drawing.ImageType> expandIndicator;
+    private Tuple<object, GrapeCity.Documents.Excel.Drawing.ImageType> collapseIndicator;
+    private int maxLevel = 10;
+    private readonly System.Collections.Generic.HashSet<int> checkedItems = new System.Collections.Generic.HashSet<int>();
 
-    public int Index
+    public int ColumnIndex
     {
         get
         {
-            return index;
+            return columnIndex;
         }
         set
         {
-            index = value;
+            columnIndex = value;
         }
     }
 
-    public bool IsSelected
+    public bool ShowImage
     {
         get
         {
-            return isSelected;
+            return showImage;
         }
         set
         {
-            isSelected = value;
+            showImage = value;
         }
     }
 
     /// <summary>
     /// The list itself cannot be replaced, only its contents. Callers holding this reference see
-    /// every later change, and the same holds for SelectedIndices.
+    /// every later change, and the same holds for CheckedItems.
     /// </summary>
-    public List<Tuple<object, GrapeCity.Documents.Excel.Drawing.ImageType>> Entries => entries;
+    public List<Tuple<object, GrapeCity.Documents.Excel.Drawing.ImageType>> Images => images;
 
-    public bool IsLocked
+    public bool ShowCheckBox
     {
         get
         {
-            return isLocked;
+            return showCheckBox;
         }
         set
         {
-            isLocked = value;
+            showCheckBox = value;
         }
     }
 
-    public bool IsVisible
+    public bool ShowIndicator
     {
         get
         {
-            return isVisible;
+            return showIndicator;
         }
         set
         {
-            isVisible = value;
+            showIndicator = value;
         }
     }
 
-    public Tuple<object, GrapeCity.Documents.Excel.Drawing.ImageType> PrimaryEntry
+    public Tuple<object, GrapeCity.Documents.Excel.Drawing.ImageType> ExpandIndicator
     {
         get
         {
-            return primaryEntry;
+            return expandIndicator;
         }
         set
         {
-            primaryEntry = value;
+            expandIndicator = value;
         }
     }
 
-    public Tuple<object, GrapeCity.Documents.Excel.Drawing.ImageType> SecondaryEntry
+    public Tuple<object, GrapeCity.Documents.Excel.Drawing.ImageType> CollapseIndicator
     {
         get
         {
-            return secondaryEntry;
+            return collapseIndicator;
         }
         set
         {
-            secondaryEntry = value;
+            collapseIndicator = value;
         }
     }
 
-    public int Level
+    public int MaxLevel
     {
         get
         {
-            return level;
+            return maxLevel;
         }
         set
         {
-            level = value;
+            maxLevel = value;
         }
     }
 
     /// <summary>
     /// A hash set ignores duplicate indices, so adding the same index twice keeps one entry.
     /// </summary>
-    public System.Collections.Generic.HashSet<int> SelectedIndices => selectedIndices;
+    public System.Collections.Generic.HashSet<int> CheckedItems => checkedItems;
 }
 
 /// <summary>

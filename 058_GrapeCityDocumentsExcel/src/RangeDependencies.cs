@@ -110,15 +110,15 @@ namespace GrapeCity.Documents.Excel
                             }
                         }
                         // The derivation range is only ever moved, never resized.
-                        if (cell.Derivation != null && !cell.Derivation.d.IsEmpty)
+                        if (cell.Derivation != null && !cell.Derivation.Bounds.IsEmpty)
                         {
-                            if (!(cell.Derivation.d.Row <= row && cell.Derivation.d.Row + cell.Derivation.d.RowCount >= row + size))
+                            if (!(cell.Derivation.Bounds.Row <= row && cell.Derivation.Bounds.Row + cell.Derivation.Bounds.RowCount >= row + size))
                             {
-                                if (cell.Derivation.d.Row >= row + size)
+                                if (cell.Derivation.Bounds.Row >= row + size)
                                 {
                                     if (!offsetLocked)
                                     {
-                                        cell.Derivation.d.Offset(0, rowCount);
+                                        cell.Derivation.Bounds.Offset(0, rowCount);
                                     }
                                 }
                             }
@@ -169,15 +169,15 @@ namespace GrapeCity.Documents.Excel
                                 }
                             }
                         }
-                        if (cell.Derivation != null && !cell.Derivation.d.IsEmpty)
+                        if (cell.Derivation != null && !cell.Derivation.Bounds.IsEmpty)
                         {
-                            if (!(cell.Derivation.d.Column <= column && cell.Derivation.d.Column + cell.Derivation.d.ColumnCount >= column + size))
+                            if (!(cell.Derivation.Bounds.Column <= column && cell.Derivation.Bounds.Column + cell.Derivation.Bounds.ColumnCount >= column + size))
                             {
-                                if (cell.Derivation.d.Column >= column + size)
+                                if (cell.Derivation.Bounds.Column >= column + size)
                                 {
                                     if (!offsetLocked)
                                     {
-                                        cell.Derivation.d.Offset(columnCount, 0);
+                                        cell.Derivation.Bounds.Offset(columnCount, 0);
                                     }
                                 }
                             }

@@ -743,48 +743,48 @@ namespace GrapeCity.Documents.Excel
 		private void WriteOutlineColumn(PictureState a, JsonStreamWriter2 b)
 		{
 			b.StartObject();
-			b.WriteProperty("columnIndex", a.Index);
-			if (a.IsSelected)
+			b.WriteProperty("columnIndex", a.ColumnIndex);
+			if (a.ShowImage)
 			{
-				b.WriteProperty("showImage", a.IsSelected);
+				b.WriteProperty("showImage", a.ShowImage);
 			}
-			if (a.IsLocked)
+			if (a.ShowCheckBox)
 			{
-				b.WriteProperty("showCheckBox", a.IsLocked);
+				b.WriteProperty("showCheckBox", a.ShowCheckBox);
 			}
-			if (!a.IsVisible)
+			if (!a.ShowIndicator)
 			{
-				b.WriteProperty("showIndicator", a.IsVisible);
+				b.WriteProperty("showIndicator", a.ShowIndicator);
 			}
-			if (a.Entries.Count > 0)
+			if (a.Images.Count > 0)
 			{
-				WriteImages(a.Entries, b);
+				WriteImages(a.Images, b);
 			}
-			if (a.PrimaryEntry != null)
+			if (a.ExpandIndicator != null)
 			{
-				string text = GetImageSource(a.PrimaryEntry);
+				string text = GetImageSource(a.ExpandIndicator);
 				if (!string.IsNullOrEmpty(text))
 				{
 					b.WriteProperty("expandIndicator", text);
 				}
 			}
-			if (a.SecondaryEntry != null)
+			if (a.CollapseIndicator != null)
 			{
-				string text2 = GetImageSource(a.SecondaryEntry);
+				string text2 = GetImageSource(a.CollapseIndicator);
 				if (!string.IsNullOrEmpty(text2))
 				{
 					b.WriteProperty("collapseIndicator", text2);
 				}
 			}
 			// 10 is treated as the default level and left out.
-			if (a.Level != 10)
+			if (a.MaxLevel != 10)
 			{
-				b.WriteProperty("maxLevel", a.Level);
+				b.WriteProperty("maxLevel", a.MaxLevel);
 			}
-			if (a.SelectedIndices.Count > 0)
+			if (a.CheckedItems.Count > 0)
 			{
 				b.WritePropertyName("data");
-				WriteCheckedItems(a.SelectedIndices, b);
+				WriteCheckedItems(a.CheckedItems, b);
 				b.EndProperty();
 			}
 			b.EndObject();

@@ -515,7 +515,7 @@ namespace GrapeCity.Documents.Excel
                     new PivotAxisSerializer().WriteAxis(s, jw, false);
                     jw.EndProperty();
                 }
-                if (s.OutlineColumn != null && s.OutlineColumn.OutlineLevel != -1)
+                if (s.OutlineColumn != null && s.OutlineColumn.ColumnIndex != -1)
                 {
                     jw.WritePropertyName("outlineColumnOptions");
                     this.WriteOutlineColumn(s.OutlineColumn, jw);

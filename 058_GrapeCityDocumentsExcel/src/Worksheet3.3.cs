@@ -963,7 +963,7 @@ namespace GrapeCity.Documents.Excel
         {
             var _zt = new ImageExportOptions();
 
-            if (OutlineColumn.IsVisible)
+            if (OutlineColumn.ShowIndicator)
             {
                 _zt.KeepAspectRatio = true;
                 // The image applies only to summary rows of a visible outline. One state uses the
@@ -973,32 +973,32 @@ namespace GrapeCity.Documents.Excel
                     if (this.ColumnAxis.IsSummaryIndex(_zd))
                     {
                         _zt.IsCropped = true;
-                        if (OutlineColumn.PrimaryEntry != null && OutlineColumn.PrimaryEntry.Item1 is byte[])
+                        if (OutlineColumn.ExpandIndicator != null && OutlineColumn.ExpandIndicator.Item1 is byte[])
                         {
-                            _zt.ImageData = (byte[])OutlineColumn.PrimaryEntry.Item1;
+                            _zt.ImageData = (byte[])OutlineColumn.ExpandIndicator.Item1;
                         }
                     }
                     else
                     {
                         _zt.IsScaled = true;
-                        if (OutlineColumn.SecondaryEntry != null && OutlineColumn.SecondaryEntry.Item1 is byte[])
+                        if (OutlineColumn.CollapseIndicator != null && OutlineColumn.CollapseIndicator.Item1 is byte[])
                         {
-                            _zt.ImageData = (byte[])OutlineColumn.SecondaryEntry.Item1;
+                            _zt.ImageData = (byte[])OutlineColumn.CollapseIndicator.Item1;
                         }
                     }
                 }
             }
 
-            if (OutlineColumn.PrimaryEntry != null && OutlineColumn.PrimaryEntry.Item1 is byte[] || OutlineColumn.SecondaryEntry != null && OutlineColumn.SecondaryEntry.Item1 is byte[])
+            if (OutlineColumn.ExpandIndicator != null && OutlineColumn.ExpandIndicator.Item1 is byte[] || OutlineColumn.CollapseIndicator != null && OutlineColumn.CollapseIndicator.Item1 is byte[])
             {
                 _zt.IsLinked = false;
             }
 
-            _zt.EmbedImages = OutlineColumn.IsLocked;
-            _zt.IncludeAltText = OutlineColumn.SelectedIndices.Contains(_zd);
+            _zt.EmbedImages = OutlineColumn.ShowCheckBox;
+            _zt.IncludeAltText = OutlineColumn.CheckedItems.Contains(_zd);
 
-            var _ft = OutlineColumn.Entries.Count;
-            if (OutlineColumn.IsSelected && _ft > 0)
+            var _ft = OutlineColumn.Images.Count;
+            if (OutlineColumn.ShowImage && _ft > 0)
             {
                 _zt.IsCompressed = true;
                 // Walks backwards from this column's run index to the first index that fits in the
@@ -1008,10 +1008,10 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (_et < _ft)
                     {
-                        if (OutlineColumn.Entries[_et] == null || !(OutlineColumn.Entries[_et].Item1 is byte[]))
+                        if (OutlineColumn.Images[_et] == null || !(OutlineColumn.Images[_et].Item1 is byte[]))
                             break;
 
-                        _zt.ThumbnailData = (byte[])OutlineColumn.Entries[_et].Item1;
+                        _zt.ThumbnailData = (byte[])OutlineColumn.Images[_et].Item1;
                         break;
                     }
                 }

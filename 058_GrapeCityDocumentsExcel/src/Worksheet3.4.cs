@@ -71,7 +71,7 @@ namespace GrapeCity.Documents.Excel
                                     cell.Value = values[k, 0];
                                 }
 
-                                if (cell.Column == OutlineColumn.Index)
+                                if (cell.Column == OutlineColumn.ColumnIndex)
                                 {
                                     cell.ShapeInfo = GetColumnOutlineInfo(cell.Row);
                                 }
@@ -84,7 +84,7 @@ namespace GrapeCity.Documents.Excel
                                 var cell = cells[columnOffset + offset, rowOffset + k];
                                 cell.Row = rowSpan.Start + k;
                                 cell.Column = columnIndex;
-                                if (cell.Column == OutlineColumn.Index)
+                                if (cell.Column == OutlineColumn.ColumnIndex)
                                 {
                                     cell.ShapeInfo = GetColumnOutlineInfo(cell.Row);
                                 }

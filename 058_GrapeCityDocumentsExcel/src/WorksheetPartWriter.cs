@@ -653,7 +653,7 @@ namespace GrapeCity.Documents.Excel
             }
 
             // An outline column index of -1 means none, and the options block is skipped.
-            if (worksheet.OutlineColumn != null && worksheet.OutlineColumn.Index != -1)
+            if (worksheet.OutlineColumn != null && worksheet.OutlineColumn.ColumnIndex != -1)
             {
                 w.WriteStartPart("outlineColumnOptions");
                 WriteOutlineColumn(worksheet.OutlineColumn, w);
@@ -1088,42 +1088,42 @@ namespace GrapeCity.Documents.Excel
         private void WriteOutlineColumn(PictureState column, XmlWriterBase w)
         {
             w.WriteStartElement();
-            w.WriteProperty("columnIndex", column.Index);
-            if (column.IsSelected)
-                w.WriteProperty("showImage", column.IsSelected);
-            if (column.IsLocked)
-                w.WriteProperty("showCheckBox", column.IsLocked);
-            if (!column.IsVisible)
-                w.WriteProperty("showIndicator", column.IsVisible);
-            if (column.Entries.Count > 0)
+            w.WriteProperty("columnIndex", column.ColumnIndex);
+            if (column.ShowImage)
+                w.WriteProperty("showImage", column.ShowImage);
+            if (column.ShowCheckBox)
+                w.WriteProperty("showCheckBox", column.ShowCheckBox);
+            if (!column.ShowIndicator)
+                w.WriteProperty("showIndicator", column.ShowIndicator);
+            if (column.Images.Count > 0)
             {
-                WriteStrList(column.Entries, w);
+                WriteStrList(column.Images, w);
 
             }
-            if (column.PrimaryEntry != null)
+            if (column.ExpandIndicator != null)
             {
-                string strImage0 = StringifyImageOrValue(column.PrimaryEntry);
+                string strImage0 = StringifyImageOrValue(column.ExpandIndicator);
                 if (!string.IsNullOrEmpty(strImage0))
                 {
                     w.WriteAttribute("expandIndicator", strImage0);
                 }
             }
 
-            if (column.SecondaryEntry != null)
+            if (column.CollapseIndicator != null)
             {
-                string strImage1 = StringifyImageOrValue(column.SecondaryEntry);
+                string strImage1 = StringifyImageOrValue(column.CollapseIndicator);
                 if (!string.IsNullOrEmpty(strImage1))
                 {
                     w.WriteAttribute("collapseIndicator", strImage1);
                 }
 
             }
-            if (column.Level != 10)
-                w.WriteProperty("maxLevel", column.Level);
-            if (column.SelectedIndices.Count > 0)
+            if (column.MaxLevel != 10)
+                w.WriteProperty("maxLevel", column.MaxLevel);
+            if (column.CheckedItems.Count > 0)
             {
                 w.WriteStartPart("data");
-                WriteDataArray(column.SelectedIndices, w);
+                WriteDataArray(column.CheckedItems, w);
             }
             w.WriteEndElement();
         }

@@ -328,10 +328,10 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private static void ShiftFollowingCells(TemplateCell cell, SheetSection section, List<TemplateCell> expanded, int count)
         {
-            if (cell.Derivation == null || cell.Derivation.c != PasteMode.Overwrite)
+            if (cell.Derivation == null || cell.Derivation.Mode != PasteMode.Overwrite)
             {
                 List<TemplateCell> list = new List<TemplateCell>();
-                if (cell.Derivation == null || cell.Derivation.f == null)
+                if (cell.Derivation == null || cell.Derivation.Source == null)
                 {
                     // Without a derivation formula, the cells that may need shifting are the
                     // dependents of the container, or of the section root when there is no
@@ -341,9 +341,9 @@ namespace GrapeCity.Documents.Excel
                 else
                 {
                     List<TemplateCell> parents = new List<TemplateCell>();
-                    parents.Add(cell.Derivation.f.LeftParent);
-                    parents.Add(cell.Derivation.f.RightParent);
-                    RangeDependencies.IntersectDependents(cell.Derivation.f, parents, list);
+                    parents.Add(cell.Derivation.Source.LeftParent);
+                    parents.Add(cell.Derivation.Source.RightParent);
+                    RangeDependencies.IntersectDependents(cell.Derivation.Source, parents, list);
                 }
                 List<TemplateCell> shifted = null;
                 int num = ReportCellExpander.GetMaxRelatedExpansion(cell, section, expanded);

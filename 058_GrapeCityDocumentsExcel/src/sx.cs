@@ -211,23 +211,23 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.worksheet.Core.OutlineColumn.j;
+                return this.worksheet.Core.OutlineColumn.ColumnIndex;
             }
 
             // Setting a different index rebuilds the groups. Setting -1 when the index is already
             // -1 clears the whole sheet's ranges without rebuilding.
             set
             {
-                if (value != this.worksheet.Core.OutlineColumn.j)
+                if (value != this.worksheet.Core.OutlineColumn.ColumnIndex)
                 {
-                    this.worksheet.Core.OutlineColumn.j = value;
+                    this.worksheet.Core.OutlineColumn.ColumnIndex = value;
                     this.Refresh();
                 }
                 else
                 {
                     if (value == -1)
                     {
-                        this.worksheet.Core.OutlineColumn.j = value;
+                        this.worksheet.Core.OutlineColumn.ColumnIndex = value;
                         // The range covers the full sheet grid of 1048576 rows by 16384 columns.
                         this.worksheet.Core.ClearRanges(((IRange)this.worksheet.Range[0, 0, 1048576, 16384] as CellRange).CellRanges);
                     }
@@ -248,7 +248,7 @@ namespace GrapeCity.Documents.Excel
             {
                 return;
             }
-            CellFormat3[,] array = this.worksheet.GetRange(0, this.worksheet.Core.OutlineColumn.j, usedRange.Row + usedRange.RowCount, 1);
+            CellFormat3[,] array = this.worksheet.GetRange(0, this.worksheet.Core.OutlineColumn.ColumnIndex, usedRange.Row + usedRange.RowCount, 1);
             var list = new List<Tuple<int, int>>();
             // The scan stops at the first row that has no format, so rows after a gap are not
             // grouped.
@@ -302,12 +302,12 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.worksheet.Core.OutlineColumn.k;
+                return this.worksheet.Core.OutlineColumn.ShowImage;
             }
 
             set
             {
-                this.worksheet.Core.OutlineColumn.k = value;
+                this.worksheet.Core.OutlineColumn.ShowImage = value;
             }
         }
 
@@ -315,12 +315,12 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.worksheet.Core.OutlineColumn.m;
+                return this.worksheet.Core.OutlineColumn.ShowCheckBox;
             }
 
             set
             {
-                this.worksheet.Core.OutlineColumn.m = value;
+                this.worksheet.Core.OutlineColumn.ShowCheckBox = value;
             }
         }
 
@@ -328,12 +328,12 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.worksheet.Core.OutlineColumn.n;
+                return this.worksheet.Core.OutlineColumn.ShowIndicator;
             }
 
             set
             {
-                this.worksheet.Core.OutlineColumn.n = value;
+                this.worksheet.Core.OutlineColumn.ShowIndicator = value;
             }
         }
 
@@ -341,12 +341,12 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.worksheet.Core.OutlineColumn.q;
+                return this.worksheet.Core.OutlineColumn.MaxLevel;
             }
 
             set
             {
-                this.worksheet.Core.OutlineColumn.q = value;
+                this.worksheet.Core.OutlineColumn.MaxLevel = value;
             }
         }
 
@@ -367,13 +367,13 @@ namespace GrapeCity.Documents.Excel
             get
             {
                 return new ImageSource(
-                    new MemoryStream(this.worksheet.Core.OutlineColumn.o.Item1 as byte[]), this.worksheet.Core.OutlineColumn.o.Item2);
+                    new MemoryStream(this.worksheet.Core.OutlineColumn.ExpandIndicator.Item1 as byte[]), this.worksheet.Core.OutlineColumn.ExpandIndicator.Item2);
             }
 
             set
             {
                 // Stores the source's raw data and type, not the ImageSource instance.
-                this.worksheet.Core.OutlineColumn.o = new Tuple<object, ImageType>(value.Data, value.Type);
+                this.worksheet.Core.OutlineColumn.ExpandIndicator = new Tuple<object, ImageType>(value.Data, value.Type);
             }
         }
 
@@ -382,18 +382,18 @@ namespace GrapeCity.Documents.Excel
             get
             {
                 return new ImageSource(
-                    new MemoryStream(this.worksheet.Core.OutlineColumn.p.Item1 as byte[]), this.worksheet.Core.OutlineColumn.p.Item2);
+                    new MemoryStream(this.worksheet.Core.OutlineColumn.CollapseIndicator.Item1 as byte[]), this.worksheet.Core.OutlineColumn.CollapseIndicator.Item2);
             }
 
             set
             {
-                this.worksheet.Core.OutlineColumn.p = new Tuple<object, ImageType>(value.Data, value.Type);
+                this.worksheet.Core.OutlineColumn.CollapseIndicator = new Tuple<object, ImageType>(value.Data, value.Type);
             }
         }
 
         public bool GetCheckStatus(int index)
         {
-            if (this.worksheet.Core.OutlineColumn.r.Contains(index))
+            if (this.worksheet.Core.OutlineColumn.CheckedItems.Contains(index))
             {
                 return true;
             }
@@ -411,16 +411,16 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (int childIndex in indexes)
                 {
-                    this.worksheet.Core.OutlineColumn.r.Add(childIndex);
+                    this.worksheet.Core.OutlineColumn.CheckedItems.Add(childIndex);
                 }
             }
             else
             {
                 foreach (int childIndex in indexes)
                 {
-                    if (this.worksheet.Core.OutlineColumn.r.Contains(childIndex))
+                    if (this.worksheet.Core.OutlineColumn.CheckedItems.Contains(childIndex))
                     {
-                        this.worksheet.Core.OutlineColumn.r.Remove(childIndex);
+                        this.worksheet.Core.OutlineColumn.CheckedItems.Remove(childIndex);
                     }
                 }
             }
@@ -500,7 +500,7 @@ namespace GrapeCity.Documents.Excel
                     throw new IndexOutOfRangeException();
                 }
                 items[index] = value;
-                worksheet.Core.OutlineColumn.l[index] = new Tuple<object, ImageType>(value.Data, value.Type);
+                worksheet.Core.OutlineColumn.Images[index] = new Tuple<object, ImageType>(value.Data, value.Type);
             }
         }
 
@@ -523,13 +523,13 @@ namespace GrapeCity.Documents.Excel
         public void Add(ImageSource item)
         {
             this.items.Add(item);
-            this.worksheet.Core.OutlineColumn.l.Add(new Tuple<object, ImageType>(item.Data, item.Type));
+            this.worksheet.Core.OutlineColumn.Images.Add(new Tuple<object, ImageType>(item.Data, item.Type));
         }
 
         public void Clear()
         {
             this.items.Clear();
-            this.worksheet.Core.OutlineColumn.l.Clear();
+            this.worksheet.Core.OutlineColumn.Images.Clear();
         }
 
         public bool Contains(ImageSource item)
@@ -555,7 +555,7 @@ namespace GrapeCity.Documents.Excel
         public void Insert(int index, ImageSource item)
         {
             this.items.Insert(index, item);
-            this.worksheet.Core.OutlineColumn.l.Insert(index, new Tuple<object, ImageType>(item.Data, item.Type));
+            this.worksheet.Core.OutlineColumn.Images.Insert(index, new Tuple<object, ImageType>(item.Data, item.Type));
         }
 
         public bool Remove(ImageSource item)
@@ -564,7 +564,7 @@ namespace GrapeCity.Documents.Excel
             if (result)
             {
                 Tuple<object, ImageType> found = null;
-                foreach (Tuple<object, ImageType> imageTuple in this.worksheet.Core.OutlineColumn.l)
+                foreach (Tuple<object, ImageType> imageTuple in this.worksheet.Core.OutlineColumn.Images)
                 {
                     byte[] bytes = imageTuple.Item1 as byte[];
                     // Byte arrays are compared by reference, so only the same array instance
@@ -577,7 +577,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 if (found != null)
                 {
-                    this.worksheet.Core.OutlineColumn.l.Remove(found);
+                    this.worksheet.Core.OutlineColumn.Images.Remove(found);
                 }
             }
             return result;
@@ -589,7 +589,7 @@ namespace GrapeCity.Documents.Excel
             {
                 throw new IndexOutOfRangeException();
             }
-            this.worksheet.Core.OutlineColumn.l.RemoveAt(index);
+            this.worksheet.Core.OutlineColumn.Images.RemoveAt(index);
             this.items.RemoveAt(index);
         }
 
