@@ -182,7 +182,7 @@ namespace GrapeCity.Documents.Excel
 			// column before them; the heavier of the two lines wins through BorderLine2.Max.
 			if (index == BordersIndex.EdgeLeft && column > 0 && range.OwnerSheet.Core.GetColumnHiddenState(column - 1, 1) == true)
 			{
-				var visibleColumn = ((Worksheet3)range.OwnerSheet.Core).ColumnAxis2.bn(column - 1);
+				var visibleColumn = ((Worksheet3)range.OwnerSheet.Core).ColumnAxis2.GetVisibleEnd(column - 1);
 				// A negative result means no visible column exists on that side, so only the
 				// cell's own line is kept.
 				if (visibleColumn >= 0)
@@ -190,19 +190,19 @@ namespace GrapeCity.Documents.Excel
 			}
 			else if (index == BordersIndex.EdgeRight && column < 16384 && range.OwnerSheet.Core.GetColumnHiddenState(column + 1, 1) == true)
 			{
-				var visibleColumn = ((Worksheet3)range.OwnerSheet.Core).ColumnAxis2.bm(column + 1);
+				var visibleColumn = ((Worksheet3)range.OwnerSheet.Core).ColumnAxis2.GetVisibleStart(column + 1);
 				if (visibleColumn >= 0)
 					line = BorderLine2.Max(line, this.GetBorderLine(row, visibleColumn, BordersIndex.EdgeLeft));
 			}
 			else if (index == BordersIndex.EdgeTop && row > 0 && range.OwnerSheet.Core.GetRowHiddenState(row - 1, 1) == true)
 			{
-				var visibleRow = ((Worksheet3)range.OwnerSheet.Core).ColumnAxis.bn(row - 1);
+				var visibleRow = ((Worksheet3)range.OwnerSheet.Core).ColumnAxis.GetVisibleEnd(row - 1);
 				if (visibleRow >= 0)
 					line = BorderLine2.Max(line, this.GetBorderLine(visibleRow, column, BordersIndex.EdgeBottom));
 			}
 			else if (index == BordersIndex.EdgeBottom && column < 1048576 && range.OwnerSheet.Core.GetRowHiddenState(row + 1, 1) == true)
 			{
-				var visibleRow = ((Worksheet3)range.OwnerSheet.Core).ColumnAxis.bm(row + 1);
+				var visibleRow = ((Worksheet3)range.OwnerSheet.Core).ColumnAxis.GetVisibleStart(row + 1);
 				if (visibleRow >= 0)
 					line = BorderLine2.Max(line, this.GetBorderLine(visibleRow, column, BordersIndex.EdgeTop));
 			}

@@ -1177,7 +1177,8 @@ namespace GrapeCity.Documents.Excel
 
 		/// <summary>
 		/// Writes one axis object. rowsHead picks ColumnAxis when true and ColumnAxis2 otherwise;
-		/// the direction is written as 1 for a rows axis and 0 otherwise.
+		/// the direction is the summary side, written as 1 when summaries follow their details
+		/// (IsSummaryAfter) and 0 otherwise.
 		/// </summary>
 		internal void WriteAxis(Worksheet3 sheet, JsonStreamWriter2 gen, bool rowsHead = true)
 		{
@@ -1187,7 +1188,7 @@ namespace GrapeCity.Documents.Excel
 				// indexes line up.
 				var labelsInfo = rowsHead ? sheet.ColumnAxis : sheet.ColumnAxis2;
 
-				gen.WriteProperty(JSON_DIRECTION, labelsInfo.IsRowsAxis ? 1 : 0);
+				gen.WriteProperty(JSON_DIRECTION, labelsInfo.IsSummaryAfter ? 1 : 0);
 
 				gen.WritePropertyName(JSON_ITEMS);
 				{
@@ -1222,16 +1223,16 @@ namespace GrapeCity.Documents.Excel
 		{
 			gen.StartArray();
 
-			var collapsedItems = labelsInfo.CollapsedItems;
-			var labelsRange = labelsInfo.LabelRanges.Clone();
+			var collapsedItems = labelsInfo.SummaryIndexSet;
+			var labelsRange = labelsInfo.GroupLevels.Clone();
 
-			// Assumes LabelRanges is non-empty; an empty axis would index at -1 and throw here.
+			// Assumes GroupLevels is non-empty; an empty axis would index at -1 and throw here.
 			var maxRange = labelsRange[labelsRange.Count - 1];
 
-			// Row axes include the last range's End index and column axes stop one short, so both
-			// sides agree on which index ends a range. For example, a last range ending at 10
-			// writes 11 row entries but 10 column entries.
-			for (int maxIndex = labelsInfo.IsRowsAxis ? maxRange.End : maxRange.End - 1, i = 0; i <= maxIndex; i++)
+			// A summaries-after axis includes the last range's End index (its summary) and a
+			// summaries-before axis stops one short. For example, a last range ending at 10 writes
+			// 11 entries after and 10 before.
+			for (int maxIndex = labelsInfo.IsSummaryAfter ? maxRange.End : maxRange.End - 1, i = 0; i <= maxIndex; i++)
 			{
 				bool isFound = false;
 				int labelItemLevel = labelsRange.ValueAt(i, out isFound);
@@ -1246,7 +1247,7 @@ namespace GrapeCity.Documents.Excel
 					// ReadItemsDataChildInfo adds the 1 back.
 					gen.WriteProperty("level", labelItemLevel - 1);
 					gen.WriteProperty("collapsed", collapsedItems.Contains(i));
-					gen.WriteProperty("viewCollapsed", (object)labelsInfo.IsItemCollapsed(i, 1));
+					gen.WriteProperty("viewCollapsed", (object)labelsInfo.GetHiddenState(i, 1));
 
 					gen.EndObject();
 				}
@@ -1263,7 +1264,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			gen.StartArray();
 
-			var labelsRange = labelsInfo.LabelRanges.Clone();
+			var labelsRange = labelsInfo.GroupLevels.Clone();
 
 			while (labelsRange.Count > 0)
 			{
@@ -1286,14 +1287,14 @@ namespace GrapeCity.Documents.Excel
 				// remove at least one slot.
 				labelsRange.RemoveSlots(0, 1);
 
-				// Same row/column end rule as WriteCollapsedItems: for a range starting at 4 with
-				// length 3, rows check index 7 and columns check 6.
-				var labelIndex = (labelsInfo.IsRowsAxis ? range.End : range.End - 1);
+				// Same end rule as WriteCollapsedItems: for a range starting at 4 with
+				// length 3, a summaries-after axis checks index 7 and a summaries-before axis 6.
+				var labelIndex = (labelsInfo.IsSummaryAfter ? range.End : range.End - 1);
 
 				// A collapsed index just past a range gets its own one-item entry, and its slot is
 				// then removed from the working copy so the loop never emits it again as part of
 				// another range.
-				if (labelsInfo.CollapsedIndexes.Contains(labelIndex))
+				if (labelsInfo.SummaryIndexSet.Contains(labelIndex))
 				{
 					gen.StartObject();
 
@@ -1303,13 +1304,13 @@ namespace GrapeCity.Documents.Excel
 					gen.WritePropertyName("info");
 					gen.StartObject();
 					gen.WriteProperty("collapsed", true);
-					gen.WriteProperty("level", labelsInfo.LabelRanges.ValueAt(labelIndex) - 1);
+					gen.WriteProperty("level", labelsInfo.GroupLevels.ValueAt(labelIndex) - 1);
 					gen.EndObject();
 					gen.EndProperty();
 
 					gen.EndObject();
 
-					// Removing from the clone only; LabelRanges itself is left untouched, which is
+					// Removing from the clone only; GroupLevels itself is left untouched, which is
 					// why the level above is still read from it.
 					labelsRange.RemoveSpan(labelIndex, 1);
 				}
@@ -1324,7 +1325,7 @@ namespace GrapeCity.Documents.Excel
 			// ignored; the first occurrence wins.
 			var stateLabelsInfo = new Dictionary<TaggedSpan<int>, bool>();
 
-			// A null axis leaves the container unchanged, including IsRowsAxis and its label
+			// A null axis leaves the container unchanged, including IsSummaryAfter and its label
 			// ranges.
 			if (p.TokenType == Newtonsoft.Json.JsonToken.Null)
 			{
@@ -1363,7 +1364,7 @@ namespace GrapeCity.Documents.Excel
 								// are not applied either.
 								if (!requireIsRowsAxis)
 								{
-									container.IsRowsAxis = Convert.ToBoolean(p.Value);
+									container.IsSummaryAfter = Convert.ToBoolean(p.Value);
 								}
 							}
 							break;
@@ -1393,14 +1394,14 @@ namespace GrapeCity.Documents.Excel
 					{
 						// Existing ranges are never overwritten; a span that overlaps any current
 						// value is skipped.
-						if (!container.LabelRanges.HasValueIn(labelInfo.Key.Start, labelInfo.Key.Length))
+						if (!container.GroupLevels.HasValueIn(labelInfo.Key.Start, labelInfo.Key.Length))
 						{
-							container.LabelRanges.AddSegment(labelInfo.Key, true);
+							container.GroupLevels.AddSegment(labelInfo.Key, true);
 						}
 
 						if (labelInfo.Value)
 						{
-							container.CollapsedIndexes.Add(labelInfo.Key.Start);
+							container.SummaryIndexSet.Add(labelInfo.Key.Start);
 						}
 					}
 				}

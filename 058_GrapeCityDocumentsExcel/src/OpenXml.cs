@@ -789,7 +789,7 @@ namespace GrapeCity.Documents.Excel
                                     }
                                     if (error == CalcError.Spill || error == CalcError.Calc)
                                     {
-                                        int errorIndex = this.sheet.Workbook2.SheetModel.ErrorValueList.IndexOf(error);
+                                        int errorIndex = this.sheet.Workbook2.SheetModel.Options.GetOrAddIndex(error);
                                         // The error position is written 1-based, so the first
                                         // entry in the list writes 1.
                                         writer.WriteProperty(SheetElementNames.ColumnElement, errorIndex + 1);

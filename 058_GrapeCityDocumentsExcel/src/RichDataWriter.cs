@@ -20,11 +20,11 @@ internal class RichDataWriter
   /// </summary>
   internal static void WriteRichData(IPackageArchive archive, WorkbookDocument workbook)
   {
-    if (workbook.SheetModel.RichData == null || workbook.SheetModel.RichData.Values == null || workbook.SheetModel.RichData.Values.Count == 0)
+    if (workbook.SheetModel.Options == null || workbook.SheetModel.Options.Records == null || workbook.SheetModel.Options.Records.Count == 0)
       return;
-    RichDataWriter.WriteRichValueTypes(archive, workbook.SheetModel.RichData.Types);
-    RichDataWriter.WriteRichValueStructures(archive, workbook.SheetModel.RichData.Structures);
-    RichDataWriter.WriteRichValues(archive, workbook.SheetModel.RichData.Values);
+    RichDataWriter.WriteRichValueTypes(archive, workbook.SheetModel.Options.PropertyGroups);
+    RichDataWriter.WriteRichValueStructures(archive, workbook.SheetModel.Options.Types);
+    RichDataWriter.WriteRichValues(archive, workbook.SheetModel.Options.Records);
     List<DrawingRelation> rels = RichDataWriter.WriteWebImages(archive, workbook);
     // The web image relationships part is written only when image parts produced at least one
     // relationship.

@@ -1124,7 +1124,7 @@ namespace GrapeCity.Documents.Excel
             wrapRuns.Excise(start, count);
         }
 
-        public bool? GetCustomState(int start, int count)
+        public bool? HasDefaultSize(int start, int count)
         {
             return sizes.GetRangeStatus(start, count);
         }

@@ -95,7 +95,7 @@ namespace GrapeCity.Documents.Excel
         void ApplySizeRuns(int start, int count, double size);
         void RemoveFontRuns(int start, int count);
         void RemoveSizeRuns(int start, int count);
-        bool? GetCustomState(int start, int count);
+        bool? HasDefaultSize(int start, int count);
         int SkipHidden(int index);
         int GetOffset(int index);
         int GetIndexAtOffset(int offset);

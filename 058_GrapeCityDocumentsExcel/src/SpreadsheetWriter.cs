@@ -438,14 +438,14 @@ namespace GrapeCity.Documents.Excel
             int metadataIndex = -1;
             if (CalcErrorHelpers.IsRetryableError(error))
             {
-                metadataIndex = workbook.SheetModel.ValueMetadata.IndexOf((object)error);
+                metadataIndex = workbook.SheetModel.Options.GetOrAddIndex((object)error);
             }
             if (value.Kind == ValueKind2.UserDefined)
             {
                 RangeKey userValue = sheet.Workbook2.CalculationEngine.GetCachedValue(value.GetIndex()) as RangeKey;
                 if (userValue != null)
                 {
-                    metadataIndex = workbook.SheetModel.ValueMetadata.IndexOf(userValue);
+                    metadataIndex = workbook.SheetModel.Options.GetOrAddIndex(userValue);
                     writer.WriteBytes(typeE);
                 }
             }

@@ -472,9 +472,9 @@ namespace GrapeCity.Documents.Excel
 
     internal static void LoadRichValues(IPackageArchive package, WorkbookDocument xlsx)
     {
-      // RichValues is cleared first, so a package missing either rich data part leaves it null,
-      // never stale.
-      xlsx.SheetModel.RichValues = null;
+      // The rich value table (Options) is cleared first, so a package missing either rich data
+      // part leaves it null, never stale.
+      xlsx.SheetModel.Options = null;
 
       ValueTable table = new ValueTable();
       table.Records = ReadRichValues(package);
@@ -488,7 +488,7 @@ namespace GrapeCity.Documents.Excel
       // Web images are read only when both the rich value part and the structure part exist.
       ReadWebImages(package, xlsx);
 
-      xlsx.SheetModel.RichValues = table;
+      xlsx.SheetModel.Options = table;
     }
 
     private static List<ValueRecord> ReadRichValues(IPackageArchive package)

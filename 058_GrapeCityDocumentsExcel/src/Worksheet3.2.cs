@@ -530,10 +530,10 @@ namespace GrapeCity.Documents.Excel
             source = ToVisibleRange(source);
             // Each edge of the visible source is moved by the visible offset toward the matching
             // target edge.
-            int firstColumn = source.FirstColumn + ColumnAxis2.GetVisibleOffset(source.FirstColumn, target.FirstColumn);
-            int endColumn = source.EndColumn + ColumnAxis2.GetVisibleOffset(source.EndColumn, target.EndColumn);
-            int firstRow = source.FirstRow + ColumnAxis.GetVisibleOffset(source.FirstRow, target.FirstRow);
-            int endRow = source.EndRow + ColumnAxis.GetVisibleOffset(source.EndRow, target.EndRow);
+            int firstColumn = source.FirstColumn + ColumnAxis2.CountVisibleBetween(source.FirstColumn, target.FirstColumn);
+            int endColumn = source.EndColumn + ColumnAxis2.CountVisibleBetween(source.EndColumn, target.EndColumn);
+            int firstRow = source.FirstRow + ColumnAxis.CountVisibleBetween(source.FirstRow, target.FirstRow);
+            int endRow = source.EndRow + ColumnAxis.CountVisibleBetween(source.EndRow, target.EndRow);
             return new CellRange4(firstRow, firstColumn, endRow - firstRow, endColumn - firstColumn);
         }
 

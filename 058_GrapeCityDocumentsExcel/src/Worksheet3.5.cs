@@ -527,7 +527,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     // With isRow set, only the row span of each range is checked. The column span
                     // is ignored, and the reverse holds for columns.
-                    if (this.ColumnAxis.GetCustomState(item.Row, item.RowCount) == true)
+                    if (this.ColumnAxis.HasDefaultSize(item.Row, item.RowCount) == true)
                         continue;
                     else
                     {
@@ -537,7 +537,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 else
                 {
-                    if (this.ColumnAxis2.GetCustomState(item.Column, item.ColumnCount) == true)
+                    if (this.ColumnAxis2.HasDefaultSize(item.Column, item.ColumnCount) == true)
                         continue;
                     else
                     {
