@@ -118,8 +118,8 @@ namespace GrapeCity.Documents.Excel
                     {
                         rowHidden = sheet.IsRowHidden(row, true);
                         columnHidden = sheet.IsRowHidden(column, false);
-                        rowCustomHeight = sheet.IsRowCustomHeight(row);
-                        columnCustomWidth = sheet.IsColumnCustomWidth(column);
+                        rowCustomHeight = sheet.HasRowHeight(row);
+                        columnCustomWidth = sheet.HasColumnSize(column);
                         rowCollapsed = sheet.IsRowCollapsed(row);
                         columnCollapsed = sheet.IsColumnCollapsed(column);
                         bool isDefault;
