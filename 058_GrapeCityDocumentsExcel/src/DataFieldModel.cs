@@ -72,6 +72,34 @@ namespace GrapeCity.Documents.Excel
         }
 
         /// <summary>
+        /// The data body cells of the data field at index in the owner's DataFields, laid out as
+        /// PivotField2.GetCellRange lays out the values field: the whole body for one data field,
+        /// else the column (or row) strips whose item level is index; level -1 counts for index 0.
+        /// </summary>
+        public IntervalList GetCellRange(int index)
+        {
+            IntervalList result = new IntervalList();
+            CellRange4 body = Owner.DataBodyRange;
+            if (Owner.DataFields.Count <= 1)
+            {
+                result.AddRegion(body);
+                return result;
+            }
+            bool dataOnColumns = !Owner.ColAxisFields.Exists(f => f < 0);
+            System.Collections.Generic.List<PivotFieldSettings> items = dataOnColumns ? Owner.ColItems : Owner.RowItems;
+            for (int i = 0; i < items.Count; i++)
+            {
+                if (items[i].LevelIndex == index || (items[i].LevelIndex == -1 && index == 0))
+                {
+                    result.AddRegion(dataOnColumns
+                        ? new CellRange4(body.Row, body.Column + i, body.RowCount, 1)
+                        : new CellRange4(body.Row + i, body.Column, 1, body.ColumnCount));
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
         /// The calculation's name in the file (showDataAs / pivotShowAs).
         /// </summary>
         public static string ToShowDataAsText(PivotFieldCalculation calculation)

@@ -242,7 +242,7 @@ namespace GrapeCity.Documents.Excel
                         // When the field has no number format of its own, its cache field's stored
                         // format is used.
                         var formatId = field.NumberFormatId == -1 ? Cache.Fields[field.FieldIndex].GroupLevel : field.NumberFormatId;
-                        Sheet.SetRangeSize(range, formatId);
+                        ((IWorksheetRange)Sheet.CellValues).SetRangeSize(range, formatId);
                     }
                 }
             }
@@ -254,7 +254,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     foreach (var range in dataField.GetCellRange(index).EnumerateRegions())
                     {
-                        Sheet.SetRangeSize(range, dataField.NumberFormatId);
+                        ((IWorksheetRange)Sheet.CellValues).SetRangeSize(range, dataField.NumberFormatId);
                     }
                 }
             }
@@ -2723,7 +2723,7 @@ namespace GrapeCity.Documents.Excel
             span.SetBounds(0, nodes.Count);
             // The evaluator returns index spans over the original node order. The kept nodes are
             // rebuilt in span order, which also drops every node outside the spans.
-            var spans = filter.Evaluator.Apply(context, span);
+            var spans = filter.AutoFilter.FilterRange(context, span);
             var original = new List<PivotNode>(nodes);
             nodes.Clear();
             foreach (var result in spans)
