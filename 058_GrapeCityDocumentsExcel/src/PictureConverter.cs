@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using ShapeBase = GrapeCity.Documents.Excel.Drawing.ShapeBase; // two imported namespaces hold this name: the one this file means
+using ShapeBase2 = GrapeCity.Documents.Excel.Drawing.ShapeBase2; // two imported namespaces hold this name: the one this file means
 using HttpUtility = System.Web.HttpUtility;
 
 namespace GrapeCity.Documents.Excel

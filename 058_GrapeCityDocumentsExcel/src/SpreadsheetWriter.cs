@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using GrapeCity.Documents.Excel.Core.Table;
 using GrapeCity.Documents.Excel.Drawing;
+using ItemGroup = GrapeCity.Documents.Excel.Drawing.ItemGroup; // two imported namespaces hold this name: the one this file means
 
 namespace GrapeCity.Documents.Excel
 {

@@ -4,6 +4,9 @@ using GrapeCity.Documents.Excel.AutoIo.Colors;
 
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using StyleSheet = GrapeCity.Documents.Excel.AutoIo.Colors.StyleSheet; // the outer namespace holds this name too: the one this file means
+    using StyleRecord = GrapeCity.Documents.Excel.AutoIo.Colors.StyleRecord; // the outer namespace holds this name too: the one this file means
+    using ColorScheme = GrapeCity.Documents.Excel.AutoIo.Colors.ColorScheme; // the outer namespace holds this name too: the one this file means
     internal class ColorsFile : SourceGenerator
     {
         private const string HexPattern = "^[0-9a-fA-F]*$";

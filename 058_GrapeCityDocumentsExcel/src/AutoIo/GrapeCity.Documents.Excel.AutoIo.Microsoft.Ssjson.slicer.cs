@@ -6,6 +6,7 @@ using Newtonsoft.Json.Linq;
 
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using SlicerItemList = GrapeCity.Documents.Excel.AutoIo.Slicer.SlicerItemList; // the outer namespace holds this name too: the one this file means
 #pragma warning disable 1591
     internal class SlicerSerializer : SourceGenerator
     {

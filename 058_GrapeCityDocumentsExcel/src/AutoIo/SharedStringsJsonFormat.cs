@@ -6,6 +6,7 @@ using Newtonsoft.Json.Linq;
 
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using RichTextRun = GrapeCity.Documents.Excel.AutoIo.SharedStrings.RichTextRun; // the outer namespace holds this name too: the one this file means
     internal class SharedStringsJsonFormat : SourceGenerator
     {
         private IReadOnlyList<SharedStringEntry> sharedStringItems;

@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using CellValue2 = GrapeCity.Documents.Excel.AutoIo.WorksheetControls.CellValue2; // the outer namespace holds this name too: the one this file means
     /// <summary>
     /// Maps the worksheet control types (alternate content, controls, control properties, object
     /// anchors, markers) onto the JSON model used when reading and writing sheets.

@@ -8,6 +8,8 @@ using GrapeCity.Documents.Excel.AutoIo.WorksheetStyles;
 
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using CellFormat = GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat; // the outer namespace holds this name too: the one this file means
+    using DataPoint = GrapeCity.Documents.Excel.AutoIo.Styles.DataPoint; // the outer namespace holds this name too: the one this file means
     internal class WorksheetStylesPart : SourceGenerator
     {
         private StyleSheetHolder styles;

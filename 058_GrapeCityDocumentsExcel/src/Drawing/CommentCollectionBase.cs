@@ -24,6 +24,10 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         string AuthorName { get; }
 
+        IShapeProperties Properties { get; }
+
+        CellRange4 Bounds { get; }
+
         void RemoveFromOwner();
 
         /// <summary>A copy with its own text runs.</summary>

@@ -9,6 +9,9 @@ using GrapeCity.Documents.Excel.AutoIo.Comments;
 using GrapeCity.Documents.Excel.AutoIo.DocumentProperties;
 using GrapeCity.Documents.Excel.AutoIo.Slicer;
 using GrapeCity.Documents.Excel.AutoIo.SlicerCache;
+using CommentOptions = GrapeCity.Documents.Excel.AutoIo.Comments.CommentOptions; // two imported namespaces hold this name: the one this file means
+using SlicerSerializer = GrapeCity.Documents.Excel.AutoIo.SlicerSerializer; // two imported namespaces hold this name: the one this file means
+using SlicerItemList = GrapeCity.Documents.Excel.AutoIo.Slicer.SlicerItemList; // two imported namespaces hold this name: the one this file means
 
 namespace GrapeCity.Documents.SolvoVio
 {
