@@ -108,7 +108,7 @@ namespace GrapeCity.Documents.Excel
 
                 ColumnAxis2.SetSize(span.Start, span.Length, width);
                 // Auto-fitted columns are marked as custom-sized so they keep their width.
-                ColumnAxis2.SetCustomSize(span.Start, span.Length, true);
+                ColumnAxis2.WrapRuns.Add(span.Start, span.Length, true);
             }
         }
 
@@ -274,12 +274,12 @@ namespace GrapeCity.Documents.Excel
                 // marked as custom-sized. All other fitted rows lose that mark.
                 if (includeMerged && result.Item2.ValueAt(span.Start))
                 {
-                    ColumnAxis.CustomSized.Add(span.Start, span.Length);
+                    ColumnAxis.WrapRuns.Add(span.Start, span.Length);
                 }
                 else
                 {
                     // unmark manually resized
-                    ColumnAxis.CustomSized.Remove(span.Start, span.Length);
+                    ColumnAxis.WrapRuns.Remove(span.Start, span.Length);
                 }
             }
             ApplyAxisChange(heights.ToSpanList(), true, EditKind.Resize);
@@ -530,10 +530,10 @@ namespace GrapeCity.Documents.Excel
             source = ToVisibleRange(source);
             // Each edge of the visible source is moved by the visible offset toward the matching
             // target edge.
-            int firstColumn = source.FirstColumn + ColumnAxis2.GetVisibleOffset(source.FirstColumn, target.FirstColumn);
-            int endColumn = source.EndColumn + ColumnAxis2.GetVisibleOffset(source.EndColumn, target.EndColumn);
-            int firstRow = source.FirstRow + ColumnAxis.GetVisibleOffset(source.FirstRow, target.FirstRow);
-            int endRow = source.EndRow + ColumnAxis.GetVisibleOffset(source.EndRow, target.EndRow);
+            int firstColumn = source.FirstColumn + ColumnAxis2.CountVisibleBetween(source.FirstColumn, target.FirstColumn);
+            int endColumn = source.EndColumn + ColumnAxis2.CountVisibleBetween(source.EndColumn, target.EndColumn);
+            int firstRow = source.FirstRow + ColumnAxis.CountVisibleBetween(source.FirstRow, target.FirstRow);
+            int endRow = source.EndRow + ColumnAxis.CountVisibleBetween(source.EndRow, target.EndRow);
             return new CellRange4(firstRow, firstColumn, endRow - firstRow, endColumn - firstColumn);
         }
 
