@@ -47,7 +47,7 @@ namespace C1.Win.Input
 			if (destinationType == typeof(string) && value is IList)
 			{
 				// An int item type gives "Int32[] Array".
-				return (instance.ItemType).Name + "[] Array";
+				return (instance.DataType).Name + "[] Array";
 			}
 			return base.ConvertTo(context, culture, value, destinationType);
 		}
@@ -99,8 +99,8 @@ namespace C1.Win.Input
 			IList list = value as IList;
 			if (list != null)
 			{
-				Type instanceType = instance.ItemType;
-				Type elementType = instance.ItemType;
+				Type instanceType = instance.DataType;
+				Type elementType = instance.DataType;
 				int itemCount = list.Count;
 				// One grid row per element, named "[0]", "[1]" and so on.
 				propertyDescriptors = new PropertyDescriptor[itemCount];
