@@ -47,6 +47,27 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void SavedHolidaysLoadBack()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".ics");
+            try
+            {
+                iCalendarHelper.SaveHolidayToiCalendar(new HolidayBase[] { new Holiday("Foundation; Day", 2, 11) }, path);
+                HolidayBase holiday = Assert.Single(iCalendarHelper.LoadHolidayFromiCalendar(path));
+                Assert.Equal("Foundation; Day", holiday.Name);
+                var holidays = new HolidayCollection(new Weekdays());
+                holidays.Add(holiday);
+                object rule;
+                Assert.Equal(DayType.Holiday, holidays.GetTypeOfDay(new DateTime(2031, 2, 11), out rule));
+                Assert.Equal(DayType.Normal, holidays.GetTypeOfDay(new DateTime(2031, 2, 12), out rule));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void RefusesARecurrenceRuleWithoutFrequency()
         {
             string path = WriteIcs("RRULE:BYMONTH=1;BYDAY=2MO\r\n");

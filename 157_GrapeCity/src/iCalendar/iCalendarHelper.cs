@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using GrapeCity.Win.Spread.InputMan.CellType;
+using GrapeCity.Win.Calendar;
 
 namespace GrapeCity.iCalendar
 {

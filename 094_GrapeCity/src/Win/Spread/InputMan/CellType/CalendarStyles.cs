@@ -602,6 +602,13 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
         }
 
+        /// <summary>A style with the given name and the default colours (iCalendarHelper names one per category).</summary>
+        public HolidayStyle(string name)
+            : this()
+        {
+            _name = name;
+        }
+
         public HolidayStyle(string name, HolidayCollection holidays, SubStyle subStyle)
         {
             _name = name;

@@ -400,5 +400,25 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
 
         #endregion
+
+        /// <summary>
+        /// Returns the first "HolidayStyles" + n name not in use, trying n from 1 to Count + 1
+        /// (157's collection holds the same member; iCalendarHelper names imported styles with it).
+        /// </summary>
+        internal string SafeHolidayStyleName
+        {
+            get
+            {
+                int i = 0;
+                for (i = 1; i <= this.Count; i++)
+                {
+                    if (!this.ContainsKey("HolidayStyles" + i.ToString()))
+                    {
+                        return "HolidayStyles" + i.ToString();
+                    }
+                }
+                return "HolidayStyles" + i.ToString();
+            }
+        }
     }
 }
