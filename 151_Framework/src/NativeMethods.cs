@@ -25,6 +25,9 @@ internal static class NativeMethods
     public const int VERTRES = 10;
     public const int VERTSIZE = 6;
 
+    /// <summary>The low 32 bits of a message parameter (an int posted as WParam/LParam; 094's auto-complete and list controller read them).</summary>
+    public static int LoIntPtrToInt(IntPtr n) => unchecked((int)(long)n);
+
     [DllImport("msimg32.dll")]
     public static extern bool AlphaBlend(IntPtr hdc, int x, int y, int width, int height, IntPtr source, int xSource, int ySource, int widthSource, int heightSource, NativeTypes.BlendFunction blend);
     [DllImport("gdi32.dll")]

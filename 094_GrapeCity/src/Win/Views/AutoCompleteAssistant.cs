@@ -20,7 +20,9 @@ using PaintEventArgs = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Pain
 
 namespace GrapeCity.Win.Views
 {
-	using ScrollBarMode = GrapeCity.Win.Spread.InputMan.CellType.ScrollBarMode;
+	using ScrollBarMode = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ScrollBarMode;
+// the source lists, candidate selectors and completion rules are the framework AutoComplete's static helpers
+using AutoCompleteAssistantHelper = GrapeCity.Framework.Spread.InputMan.CellType.Input.AutoComplete;
 	class AutoCompleteAssistant
 	{
 		internal delegate IEnumerator GetListItemsIEnumeratorDelegate();

@@ -115,7 +115,7 @@ namespace GrapeCity.Win.Views
             }
         }
 
-        void IElementMessageProcessor.Process(ElementMessage message, object arguments, ElementMessageContext context)
+        void IElementMessageProcessor.Process(GrapeCity.Framework.Spread.InputMan.CellType.Views.ElementMessage message, object arguments, ElementMessageContext context)
         {
             // The assistant sees every message, even when the view is disabled. Only dispatch to
             // this view depends on Enabled.

@@ -33,6 +33,32 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         /// <summary>Raised after a field has painted itself.</summary>
         public event EventHandler<FieldPaintEventArgs> FieldPaint;
 
+        /// <summary>Raised when the fields editor spins its value up (spin button, keys or wheel).</summary>
+        public event EventHandler SpinUp;
+
+        /// <summary>Raised when the fields editor spins its value down.</summary>
+        public event EventHandler SpinDown;
+
+        internal override void InitializeComponents()
+        {
+            base.InitializeComponents();
+            if (FieldsEditor != null)
+            {
+                FieldsEditor.SpinUp += (s, e) => OnSpinUp(e);
+                FieldsEditor.SpinDown += (s, e) => OnSpinDown(e);
+            }
+        }
+
+        protected virtual void OnSpinUp(EventArgs e)
+        {
+            SpinUp?.Invoke(this, e);
+        }
+
+        protected virtual void OnSpinDown(EventArgs e)
+        {
+            SpinDown?.Invoke(this, e);
+        }
+
         internal FieldsEditor FieldsEditor
         {
             get { return TextEditor as FieldsEditor; }

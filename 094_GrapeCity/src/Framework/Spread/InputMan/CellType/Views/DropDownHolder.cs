@@ -989,6 +989,9 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views
             }
         }
 
+        /// <summary>Raised when the drop-down's frame has been sized (on opening, or by the size grip).</summary>
+        public event EventHandler FrameSizeChanged;
+
         private void Frame_SizeChanged(object sender, EventArgs e)
         {
             IVisual visual = ((IChaos)Element).Query<IVisual>();
@@ -996,6 +999,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views
             {
                 visual.Size = Frame.Size;
             }
+            FrameSizeChanged?.Invoke(this, EventArgs.Empty);
         }
 
         private void Frame_Process(DispatchingElementMessageProcessUnit unit, DispatchingElementMessage m)

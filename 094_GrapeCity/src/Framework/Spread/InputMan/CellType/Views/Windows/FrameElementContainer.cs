@@ -95,6 +95,12 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
             return _sizeGrip != null && _sizeGrip.Visible ? _sizeGrip.Bounds : Rectangle.Empty;
         }
 
+        /// <summary>The grip's area as a region (empty while the grip is hidden); the caller disposes it.</summary>
+        public Region GetSizeGripRegion()
+        {
+            return new Region(GetSizeGripBounds());
+        }
+
         /// <summary>True while the user drags the size grip.</summary>
         public bool InChangingSizeBySizeGrip => _sizeGrip != null && _sizeGrip.Dragging;
 
