@@ -19,6 +19,12 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Text;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
+using BarCodeStyle = GrapeCity.QuaveRen.SectionReportModel.BarCodeStyle;
+using Rotation = GrapeCity.QuaveRen.SectionReportModel.Rotation;
+using ErrorCorrectionLevel = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode.ErrorCorrectionLevel;
+using Mask = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode.Mask;
+using DataElementStyle = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementStyle;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
 {
