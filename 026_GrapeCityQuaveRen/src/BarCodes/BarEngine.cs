@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Text;
+using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode;
 using ZXing;
 using ZXing.Common;
@@ -15,8 +16,9 @@ namespace GrapeCity.QuaveRen.BarCodes
 	/// symbology and draws the bars (or the modules of a 2D symbol) and the caption on a drawing
 	/// device, in twips. The encoding is ZXing.Net's: Code 39 (ANSI 3 of 9, extended, with the
 	/// optional mod-43 check character), Code 93, Code 128 (and GS1-128), Interleaved 2 of 5 and
-	/// ITF-14, Codabar, MSI, Plessey, EAN-8/13, UPC-A/E, QR code, Data Matrix and PDF417 (each
-	/// also in its GS1 form). Other symbologies are refused with <see cref="BarCodeException"/>.
+	/// ITF-14, Codabar, MSI, Plessey, EAN-8/13, UPC-A/E, GS1 QR code, Data Matrix and PDF417 (each
+	/// also in its GS1 form); QR codes (models 1 and 2) come from the engine's own encoders
+	/// (<see cref="QRCodeEngine"/>). Other symbologies are refused with <see cref="BarCodeException"/>.
 	/// </summary>
 	internal sealed class BarEngine
 	{
@@ -42,6 +44,8 @@ namespace GrapeCity.QuaveRen.BarCodes
 		{
 			encStruct,
 			encBin,
+			/// <summary>The name the barcode renderers use for <see cref="encBin"/>.</summary>
+			Binary = encBin,
 		}
 
 		private const string Code39Alphabet = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%";
@@ -229,6 +233,7 @@ namespace GrapeCity.QuaveRen.BarCodes
 			switch (Style)
 			{
 				case BarStyle.cbsQRCode:
+					return EncodeQRCode(data);
 				case BarStyle.cbsGS1QRCode:
 					hints[EncodeHintType.ERROR_CORRECTION] = QRErrorLevelOf(QRErrorLevel);
 					hints[EncodeHintType.CHARACTER_SET] = (QRCodeEncoding ?? Encoding.UTF8).WebName;
@@ -250,6 +255,22 @@ namespace GrapeCity.QuaveRen.BarCodes
 				default:
 					throw new BarCodeException(BarCodeException.ErrorCodes.ParameterError);
 			}
+		}
+
+		/// <summary>A QR code of the model set, by the report engine's own QR encoders.</summary>
+		private BitMatrix EncodeQRCode(string data)
+		{
+			var qr = QRCodeModel == (int)BarCodes.QRCodeModel.Model1
+				? (QRCodeEngine)new QrCodeEncoder()
+				: new QrCodeSymbol();
+			qr.ErrorLevel = (QRCodeErrorLevel)QRErrorLevel;
+			qr.Version = QRVersion;
+			qr.Mask = (QRCodeMask)QRCodeMask;
+			qr.Encoding = QRCodeEncoding;
+			qr.ForceBinaryMode = Mode == EncodingMode.Binary;
+			qr.Value = data;
+			qr.ConvertCode();
+			return qr.Matrix;
 		}
 
 		private static ZXing.QrCode.Internal.ErrorCorrectionLevel QRErrorLevelOf(int level)

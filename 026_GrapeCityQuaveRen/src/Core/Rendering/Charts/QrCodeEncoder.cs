@@ -34,28 +34,28 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 		public QrCodeEncoder()
 		{
-			this.wzl = QrCodeEncoder.Versions;
-			this.wzw = 10277;
+			this.iErrorLevels = QrCodeEncoder.Versions;
+			this.MaxCodes = 10277;
 		}
 
-		protected override int GetSymbolIndex()
+		protected override int GetMaxVersion()
 		{
-			// Fixed symbol index used by the base engine; it does not depend on the input.
+			// The highest version of this model's table (14 rows).
 			return 14;
 		}
 
-		protected override void EncodeDataCodewords()
+		protected override void AddPaddingCodewords()
 		{
 			// A 4-bit zero prefix comes before the data bits; it is why later counts subtract 4
 			// and why the first codeword places only its low 4 bits.
-			base.xaf(0, 4);
-			base.EncodeDataCodewords();
-			QRCodeEngine.VersionBlockInfo.ErrorInfo errorInfo = this.wzx.xav[(int)this.ErrorLevel];
+			base.SetBitValues(0, 4);
+			base.AddPaddingCodewords();
+			QRCodeEngine.VersionBlockInfo.ErrorInfo errorInfo = this.iErrorInfo.ErrorInfos[(int)this.ErrorLevel];
 			// Terminator bits are added only when data falls short of capacity. A gap above 8
 			// becomes 8 plus the remainder mod 8, so a gap of 21 yields 13 zero bits.
-			if (this.wzv < errorInfo.DataCount * 8)
+			if (this.Position < errorInfo.DataCount * 8)
 			{
-				int num = errorInfo.DataCount * 8 - this.wzv;
+				int num = errorInfo.DataCount * 8 - this.Position;
 				if (num > 8)
 				{
 					num %= 8;
@@ -64,23 +64,23 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 						num += 8;
 					}
 				}
-				base.xaf(0, num);
+				base.SetBitValues(0, num);
 			}
 			// Rounds the bit count, less the prefix, up to whole codewords: 37 bits give 5.
-			int num2 = (this.wzv - 4) / 8;
-			if ((this.wzv - 4) % 8 != 0)
+			int num2 = (this.Position - 4) / 8;
+			if ((this.Position - 4) % 8 != 0)
 			{
 				num2++;
 			}
 			// Pad codewords fill what remains after data and error correction; a negative count
 			// means the input does not fit.
-			int num3 = this.wzx.xay - errorInfo.EccCount - num2;
+			int num3 = this.iErrorInfo.EccCount - errorInfo.EccCount - num2;
 			if (num3 >= 0)
 			{
 				for (int i = 0; i < num3; i++)
 				{
 					// Pad bytes alternate 236 and 17, starting with 236.
-					this.wzt[num2++] = (byte)((i % 2 == 0) ? 236 : 17);
+					this.iCodes[num2++] = (byte)((i % 2 == 0) ? 236 : 17);
 				}
 				return;
 			}
@@ -89,9 +89,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 		protected override void DrawFunctionPatterns(int ModuleCount, byte[,] Base, byte[,] invalid)
 		{
-			this.xao(Base, 0, 0);
-			this.xao(Base, 0, ModuleCount - 7);
-			this.xao(Base, ModuleCount - 7, 0);
+			this.SetBitData(Base, 0, 0);
+			this.SetBitData(Base, 0, ModuleCount - 7);
+			this.SetBitData(Base, ModuleCount - 7, 0);
 			// Single dark modules at fixed positions, placed alongside the three finder patterns.
 			Base[8, ModuleCount - 8] = 1;
 			Base[ModuleCount - 1, ModuleCount - 1] = 1;
@@ -104,38 +104,38 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			// modules further in, and the matching 4x2 area is reserved.
 			for (int i = 1; i < Version; i += 2)
 			{
-				this.xaq(Base, ModuleCount - 12 - i / 2 * 8, ModuleCount - 1, 4, 1, 1);
-				this.xaq(Base, ModuleCount - 1, ModuleCount - 12 - i / 2 * 8, 1, 4, 1);
-				this.xaq(invalid, ModuleCount - 12 - i / 2 * 8, ModuleCount - 2, 4, 2, 1);
-				this.xaq(invalid, ModuleCount - 2, ModuleCount - 12 - i / 2 * 8, 2, 4, 1);
+				this.SetInValidBit(Base, ModuleCount - 12 - i / 2 * 8, ModuleCount - 1, 4, 1, 1);
+				this.SetInValidBit(Base, ModuleCount - 1, ModuleCount - 12 - i / 2 * 8, 1, 4, 1);
+				this.SetInValidBit(invalid, ModuleCount - 12 - i / 2 * 8, ModuleCount - 2, 4, 2, 1);
+				this.SetInValidBit(invalid, ModuleCount - 2, ModuleCount - 12 - i / 2 * 8, 2, 4, 1);
 			}
-			this.xaq(invalid, ModuleCount - 2, ModuleCount - 2, 2, 2, 1);
+			this.SetInValidBit(invalid, ModuleCount - 2, ModuleCount - 2, 2, 2, 1);
 			// Reserves 9x9 or 9x8 areas around each finder pattern, covering format information as
 			// well as the pattern.
-			this.xaq(invalid, 0, 0, 9, 9, 1);
-			this.xaq(invalid, 0, ModuleCount - 8, 9, 8, 1);
-			this.xaq(invalid, ModuleCount - 8, 0, 8, 9, 1);
-			this.xaq(invalid, 8, 6, ModuleCount - 16, 1, 1);
-			this.xaq(invalid, 6, 8, 1, ModuleCount - 16, 1);
+			this.SetInValidBit(invalid, 0, 0, 9, 9, 1);
+			this.SetInValidBit(invalid, 0, ModuleCount - 8, 9, 8, 1);
+			this.SetInValidBit(invalid, ModuleCount - 8, 0, 8, 9, 1);
+			this.SetInValidBit(invalid, 8, 6, ModuleCount - 16, 1, 1);
+			this.SetInValidBit(invalid, 6, 8, 1, ModuleCount - 16, 1);
 		}
 
-		protected override void PlaceDataModules(int ModuleCount, byte[] codes, int[] blocks, byte[,] invalid, byte[,] dataBits)
+		protected override void PlaceDataBits(int ModuleCount, byte[] codes, int[] blocks, byte[,] invalid, byte[,] dataBits)
 		{
-			QRCodeEngine.VersionBlockInfo.ErrorInfo errorInfo = this.wzx.xav[(int)this.ErrorLevel];
+			QRCodeEngine.VersionBlockInfo.ErrorInfo errorInfo = this.iErrorInfo.ErrorInfos[(int)this.ErrorLevel];
 			// Layout: all data codewords, then each block's error-correction codewords in turn,
 			// then any codewords beyond the blocks.
-			byte[] array = new byte[(int)this.wzx.xay];
+			byte[] array = new byte[(int)this.iErrorInfo.EccCount];
 			int num = errorInfo.BlockSize1 - errorInfo.DataCount1;
 			int num2 = errorInfo.DataCount;
-			Array.Copy(this.wzt, 0, array, 0, num2);
+			Array.Copy(this.iCodes, 0, array, 0, num2);
 			for (int i = 0; i < errorInfo.BlockCount1; i++)
 			{
 				Array.Copy(codes, i * errorInfo.BlockSize1 + errorInfo.DataCount1, array, num2, num);
 				num2 += num;
 			}
-			if (errorInfo.AllCount < this.wzx.xay)
+			if (errorInfo.AllCount < this.iErrorInfo.EccCount)
 			{
-				Array.Copy(this.wzt, (int)errorInfo.DataCount, array, num2, this.wzx.xay - errorInfo.AllCount);
+				Array.Copy(this.iCodes, (int)errorInfo.DataCount, array, num2, this.iErrorInfo.EccCount - errorInfo.AllCount);
 			}
 			int num3 = 0;
 			int num4 = ModuleCount - 1;

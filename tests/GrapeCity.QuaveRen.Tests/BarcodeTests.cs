@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using GrapeCity.QuaveRen.Document.Section;
+using GrapeCity.QuaveRen.SectionReportModel;
+using Xunit;
+using ZXing;
+using ZXing.Common;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	/// <summary>
+	/// The barcode control's 2D symbologies: a QR code on a section report page, drawn through
+	/// the GDI+ back end and read back from the pixels with ZXing's reader.
+	/// </summary>
+	public class BarcodeTests
+	{
+		private static Bitmap RunAndDraw(Barcode barcode)
+		{
+			var report = new SectionReport();
+			report.Sections.Add(SectionType.Detail, "Detail");
+			var detail = report.Sections.Cast<Section>().First();
+			detail.Height = 3f;
+			detail.Controls.Add(barcode);
+			// Unlicensed, Run is refused; the test starts behind that check.
+			typeof(SectionReport).GetMethod("RunImpl", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(report, new object[] { false });
+			Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Control Panel\Desktop").Dispose();
+			var bitmap = new Bitmap(850, 1100);
+			bitmap.SetResolution(100, 100);
+			using (var g = Graphics.FromImage(bitmap))
+			{
+				g.Clear(Color.White);
+				report.Document.Pages[0].Draw(g, new RectangleF(0, 0, 8.5f, 11f));
+			}
+			return bitmap;
+		}
+
+		private static string Decode(Bitmap bitmap)
+		{
+			var luminance = new byte[bitmap.Width * bitmap.Height];
+			for (int y = 0; y < bitmap.Height; y++)
+				for (int x = 0; x < bitmap.Width; x++)
+					luminance[y * bitmap.Width + x] = bitmap.GetPixel(x, y).G;
+			var source = new RGBLuminanceSource(luminance, bitmap.Width, bitmap.Height, RGBLuminanceSource.BitmapFormat.Gray8);
+			var hints = new Dictionary<DecodeHintType, object>
+			{
+				{ DecodeHintType.POSSIBLE_FORMATS, new List<BarcodeFormat> { BarcodeFormat.QR_CODE } },
+				{ DecodeHintType.TRY_HARDER, true },
+			};
+			return new MultiFormatReader().decode(new BinaryBitmap(new HybridBinarizer(source)), hints)?.Text;
+		}
+
+		// Job: a QR code (model 2, by the engine's own encoder) drawn on a report page; the
+		// digits take numeric mode, the second value byte mode and version 3 or more.
+		[Theory]
+		[InlineData("4006381333931")]
+		[InlineData("https://example.org/orders?id=2026-0042&lot=7")]
+		public void QRCodeOnAReportPageReadsBack(string value)
+		{
+			var barcode = new Barcode { Name = "Code", Style = BarCodeStyle.QRCode, Text = value, CaptionPosition = BarCodeCaptionPosition.None, Location = new PointF(1f, 1f), Size = new SizeF(2f, 2f) };
+			using (var bitmap = RunAndDraw(barcode))
+			{
+				Assert.True(Enumerable.Range(200, 200).Count(x => bitmap.GetPixel(x, 300).G < 128) > 20, "dark modules");
+				Assert.Equal(value, Decode(bitmap));
+			}
+		}
+	}
+}
