@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Document.Drawing;
 using GrapeCity.Documents.Text;
+using Font = GrapeCity.QuaveRen.Document.Drawing.Font;
 
 namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
 {
