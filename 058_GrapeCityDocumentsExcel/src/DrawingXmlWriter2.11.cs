@@ -773,7 +773,7 @@ namespace GrapeCity.Documents.Excel
             if (point.Frame != null)
             {
                 CollectBlipFromShape(point.Frame.ShapeProperties, deps);
-                foreach (GroupShape item in point.Frame.Items)
+                foreach (Drawing.OOModels.GroupShape item in point.Frame.Items)
                 {
                     CollectBlipFromShape(item.ShapeProperties, deps);
                 }

@@ -490,7 +490,7 @@ namespace GrapeCity.Documents.Excel
 
                 if (!string.IsNullOrEmpty(d.AltText))
                 {
-                    ((ShapeBase2)shape).ShapeData.hp = d.AltText;
+                    ((Drawing.ShapeBase2)shape).ShapeData.hp = d.AltText;
                 }
 
                 // A style that is not recognised leaves the line as it is. "double" sets the

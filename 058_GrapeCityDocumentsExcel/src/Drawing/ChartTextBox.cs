@@ -196,7 +196,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         foreach (TextRange run in paragraph)
         {
           var field = run as TextField2;
-          if (field != null && field.LinkType == TextLinkKind.TxLink)
+          if (field != null && field.LinkType == LinkType.TxLink)
           {
             field.SetAddress(formula, false);
             return;
@@ -216,7 +216,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         foreach (TextRange run in paragraph)
         {
           var field = run as TextField2;
-          if (field != null && field.LinkType == TextLinkKind.TxLink)
+          if (field != null && field.LinkType == LinkType.TxLink)
           {
             field.Hyperlink.UseFirstCellOnly = true;
             field.Hyperlink.CellRangeRef = new CellReference?(range);

@@ -302,7 +302,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       paras.Clear();
 
       var p = new TextParagraph(owner, this);
-      var link = p.AddField(TextLinkKind.TxLink);
+      var link = p.AddField(LinkType.TxLink);
       link.Hyperlink.SetText(newText, reference);
       link.Hyperlink.HasPointCaret = true;
 

@@ -12,9 +12,9 @@ namespace GrapeCity.Documents.Excel.Drawing
         ChartSeriesData? model;
         private readonly ShapeBase? shape;
         private readonly ChartFormulaText formulaText;
-        TextLinkKind linkType;
+        LinkType linkType;
 
-        public TextField2(IShapeInfo shapeInfo, TextLinkKind kind, TextParagraph paragraph) : base(shapeInfo, paragraph)
+        public TextField2(IShapeInfo shapeInfo, LinkType kind, TextParagraph paragraph) : base(shapeInfo, paragraph)
         {
             LinkType = kind;
             shape = shapeInfo as ShapeBase;
@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
 
         internal ChartFormulaText Hyperlink => formulaText;
-        public TextLinkKind LinkType
+        public LinkType LinkType
         {
             get => linkType;
             private set => linkType = value;
@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// kind.
         /// </summary>
         public override string Text =>
-            LinkType == TextLinkKind.TxLink ? 
+            LinkType == LinkType.TxLink ? 
                     formulaText.DisplayText : 
                     ChartTypeHelper.ToDisplayLabel(LinkType);
 

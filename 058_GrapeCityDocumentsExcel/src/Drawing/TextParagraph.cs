@@ -217,7 +217,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       return InsertRun(newText, position);
     }
 
-    public TextField2 AddField(TextLinkKind linkKind)
+    public TextField2 AddField(LinkType linkKind)
     {
       return AppendField(linkKind);
     }
@@ -335,7 +335,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       return run;
     }
 
-    private TextField2 AppendField(TextLinkKind linkKind)
+    private TextField2 AppendField(LinkType linkKind)
     {
       var tlink = new TextField2(owner, linkKind, this);
       m_run_list.Add(tlink);

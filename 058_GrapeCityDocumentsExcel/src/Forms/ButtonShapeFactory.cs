@@ -215,12 +215,12 @@ namespace GrapeCity.Documents.Excel.Forms
             shape.Protection.au = true;
             shape.Anchor.editMode = "edit";
             shape.Anchor.AllowMove = true;
-            LinkInfo e = shape.TextSettings;
+            LinkInfo e = shape.TextStyle;
             e.Address = "mso-direction-alt:auto";
             e.Notes = "f";
-            // The same TextSettings object is fetched again, so the values set just above are
+            // The same TextStyle object is fetched again, so the values set just above are
             // kept.
-            e = shape.TextSettings;
+            e = shape.TextStyle;
             e.SubAddress = "text-align:center";
             // Target is created only when it is missing, so an existing target is reused and its
             // fields are overwritten.

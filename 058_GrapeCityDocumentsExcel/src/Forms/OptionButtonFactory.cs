@@ -220,7 +220,7 @@ namespace GrapeCity.Documents.Excel.Forms
       shape.TextBox.AutoSize = true;
       shape.TextBox.WordWrap = true;
       shape.TextBox.Locked = true;
-      Drawing.LinkInfo textSettings = shape.TextSettings;
+      Drawing.LinkInfo textSettings = shape.TextStyle;
       textSettings.Address = "mso-direction-alt:auto";
       textSettings.Notes = "f";
       textSettings.SubAddress = "text-align:left";

@@ -72,7 +72,37 @@ namespace GrapeCity.Documents.Svg
             }
         }
 
-        public float? FillOpacity => (GetAttr(SvgAttributeType.FillOpacity) as SvgOpacityAttribute)?.Opacity;
+        /// <summary>
+        /// Attributes added by name (for example filter="url(#id)" on the root); written after the
+        /// element's own attributes.
+        /// </summary>
+        internal List<SvgCustomAttribute> CustomAttributes { get; set; }
+
+        public SvgReference ClipPath
+        {
+            get { return (GetAttr(SvgAttributeType.ClipPath) as SvgReferenceAttribute)?.Reference; }
+            set
+            {
+                if (value == null)
+                    RemoveAttribute(SvgAttributeType.ClipPath);
+                else
+                    ((SvgReferenceAttribute)CreateAttr(SvgAttributeType.ClipPath)).Reference = value;
+                c();
+            }
+        }
+
+        public float? FillOpacity
+        {
+            get { return (GetAttr(SvgAttributeType.FillOpacity) as SvgOpacityAttribute)?.Opacity; }
+            set
+            {
+                if (value == null)
+                    RemoveAttribute(SvgAttributeType.FillOpacity);
+                else
+                    ((SvgOpacityAttribute)CreateAttr(SvgAttributeType.FillOpacity)).Opacity = value.Value;
+                c();
+            }
+        }
 
         public SvgPaint Stroke
         {
@@ -87,7 +117,18 @@ namespace GrapeCity.Documents.Svg
             }
         }
 
-        public float? StrokeOpacity => (GetAttr(SvgAttributeType.StrokeOpacity) as SvgOpacityAttribute)?.Opacity;
+        public float? StrokeOpacity
+        {
+            get { return (GetAttr(SvgAttributeType.StrokeOpacity) as SvgOpacityAttribute)?.Opacity; }
+            set
+            {
+                if (value == null)
+                    RemoveAttribute(SvgAttributeType.StrokeOpacity);
+                else
+                    ((SvgOpacityAttribute)CreateAttr(SvgAttributeType.StrokeOpacity)).Opacity = value.Value;
+                c();
+            }
+        }
 
         public List<SvgFontFamily> FontFamily => (GetAttr(SvgAttributeType.FontFamily) as SvgFontFamilyAttribute)?.FontFamilies;
 

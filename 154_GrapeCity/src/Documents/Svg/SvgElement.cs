@@ -487,10 +487,14 @@ namespace GrapeCity.Documents.Svg
         internal void WriteAttributes(Dictionary<string, Func<SvgAttribute>> factories)
         {
             var writer = _writer;
-            if (writer == null || _attributes == null)
+            if (writer == null)
                 return;
-            foreach (var attr in _attributes)
-                attr.WriteTo(writer, this);
+            if (_attributes != null)
+                foreach (var attr in _attributes)
+                    attr.WriteTo(writer, this);
+            if (CustomAttributes != null)
+                foreach (var attr in CustomAttributes)
+                    attr.WriteTo(writer, this);
         }
 
         internal void SaveXmlAttributes(Dictionary<string, Func<SvgAttribute>> factories) => WriteAttributes(factories);
