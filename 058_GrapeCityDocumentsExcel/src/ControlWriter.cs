@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using Newtonsoft.Json;
 
 namespace GrapeCity.Documents.Excel {
 	internal class ControlWriter {
@@ -11,7 +12,7 @@ namespace GrapeCity.Documents.Excel {
 		/// </summary>
 		public static void Serialize(JsonStreamWriter2 writer, ChartOptions2 control) {
 			using (StringWriter stringWriter = new StringWriter()) {
-				using (JsonTextWriter2 jsonWriter = new JsonTextWriter2(stringWriter)) {
+				using (JsonTextWriter jsonWriter = new JsonTextWriter(stringWriter)) {
 					ControlWriter.WriteControl(jsonWriter, control);
 				}
 
@@ -23,363 +24,363 @@ namespace GrapeCity.Documents.Excel {
 		/// Emits only the members that are set. A null control becomes a JSON null rather than an
 		/// empty object.
 		/// </summary>
-		public static void WriteControl(IJsonWriter writer, ChartOptions2 control) {
+		public static void WriteControl(JsonWriter writer, ChartOptions2 control) {
 			if (control == null) {
-				writer.aac();
+				writer.WriteNull();
 				return;
 			}
 
-			writer.zs();
+			writer.WriteStartObject();
 			if (control.Layout != null) {
-				writer.zw("props");
+				writer.WritePropertyName("props");
 				WriteProps(writer, control.Layout);
 			}
 
 			if (control.Scales != null) {
-				writer.zw("anchorInfo");
+				writer.WritePropertyName("anchorInfo");
 				WriteAnchorInfo(writer, control.Scales);
 			}
 
 			if (control.Series != null) {
-				writer.zw("style");
+				writer.WritePropertyName("style");
 				WriteStyle(writer, control.Series);
 			}
 
 			// The value is written under the "disabled" key. It is written only when the nullable
 			// holds a value, so an unset flag leaves the key out.
 			if (control.IsVisible.HasValue) {
-				writer.zw("disabled");
-				writer.aab(control.IsVisible);
+				writer.WritePropertyName("disabled");
+				writer.WriteValue(control.IsVisible);
 			}
 
-			writer.aag();
+			writer.WriteEndObject();
 		}
 
 		/// <summary>
 		/// Every field is written only when it is not null. An object whose fields are all null
 		/// still serializes as "{}", not null.
 		/// </summary>
-		private static void WriteProps(IJsonWriter writer, StringHolder props) {
+		private static void WriteProps(JsonWriter writer, StringHolder props) {
 			if (props == null) {
-				writer.aac();
+				writer.WriteNull();
 				return;
 			}
 
-			writer.zs();
+			writer.WriteStartObject();
 			if (props.Text01 != null) {
-				writer.zw("objectType");
-				writer.aab(props.Text01);
+				writer.WritePropertyName("objectType");
+				writer.WriteValue(props.Text01);
 			}
 
 			if (props.Text02 != null) {
-				writer.zw("seltype");
-				writer.aab(props.Text02);
+				writer.WritePropertyName("seltype");
+				writer.WriteValue(props.Text02);
 			}
 
 			if (props.Text03 != null) {
-				writer.zw("dx");
-				writer.aab(props.Text03);
+				writer.WritePropertyName("dx");
+				writer.WriteValue(props.Text03);
 			}
 
 			if (props.Text04 != null) {
-				writer.zw("fmlaLink");
-				writer.aab(props.Text04);
+				writer.WritePropertyName("fmlaLink");
+				writer.WriteValue(props.Text04);
 			}
 
 			if (props.Text05 != null) {
-				writer.zw("fmlaRange");
-				writer.aab(props.Text05);
+				writer.WritePropertyName("fmlaRange");
+				writer.WriteValue(props.Text05);
 			}
 
 			if (props.Text06 != null) {
-				writer.zw("min");
-				writer.aab(props.Text06);
+				writer.WritePropertyName("min");
+				writer.WriteValue(props.Text06);
 			}
 
 			if (props.Text07 != null) {
-				writer.zw("max");
-				writer.aab(props.Text07);
+				writer.WritePropertyName("max");
+				writer.WriteValue(props.Text07);
 			}
 
 			if (props.Text08 != null) {
-				writer.zw("inc");
-				writer.aab(props.Text08);
+				writer.WritePropertyName("inc");
+				writer.WriteValue(props.Text08);
 			}
 
 			if (props.Text09 != null) {
-				writer.zw("sel");
-				writer.aab(props.Text09);
+				writer.WritePropertyName("sel");
+				writer.WriteValue(props.Text09);
 			}
 
 			if (props.Text10 != null) {
-				writer.zw("multiSel");
-				writer.aab(props.Text10);
+				writer.WritePropertyName("multiSel");
+				writer.WriteValue(props.Text10);
 			}
 
 			if (props.Text11 != null) {
-				writer.zw("page");
-				writer.aab(props.Text11);
+				writer.WritePropertyName("page");
+				writer.WriteValue(props.Text11);
 			}
 
 			if (props.Text12 != null) {
-				writer.zw("dropLines");
-				writer.aab(props.Text12);
+				writer.WritePropertyName("dropLines");
+				writer.WriteValue(props.Text12);
 			}
 
 			if (props.Text13 != null) {
-				writer.zw("dropStyle");
-				writer.aab(props.Text13);
+				writer.WritePropertyName("dropStyle");
+				writer.WriteValue(props.Text13);
 			}
 
 			if (props.Text14 != null) {
-				writer.zw("val");
-				writer.aab(props.Text14);
+				writer.WritePropertyName("val");
+				writer.WriteValue(props.Text14);
 			}
 
 			if (props.Text15 != null) {
-				writer.zw("firstButton");
-				writer.aab(props.Text15);
+				writer.WritePropertyName("firstButton");
+				writer.WriteValue(props.Text15);
 			}
 
 			if (props.Text16 != null) {
-				writer.zw("checked");
-				writer.aab(props.Text16);
+				writer.WritePropertyName("checked");
+				writer.WriteValue(props.Text16);
 			}
 
 			if (props.Text17 != null) {
-				writer.zw("lockText");
-				writer.aab(props.Text17);
+				writer.WritePropertyName("lockText");
+				writer.WriteValue(props.Text17);
 			}
 
 			if (props.Text18 != null) {
-				writer.zw("noThreeD");
-				writer.aab(props.Text18);
+				writer.WritePropertyName("noThreeD");
+				writer.WriteValue(props.Text18);
 			}
 
 			if (props.Text19 != null) {
-				writer.zw("horiz");
-				writer.aab(props.Text19);
+				writer.WritePropertyName("horiz");
+				writer.WriteValue(props.Text19);
 			}
 
-			writer.aag();
+			writer.WriteEndObject();
 		}
 
 		/// <summary>
 		/// Primary maps to "startPoint" and Secondary maps to "endPoint". Either one may be left
 		/// out on its own.
 		/// </summary>
-		private static void WriteAnchorInfo(IJsonWriter writer, AxisScalePair anchor) {
+		private static void WriteAnchorInfo(JsonWriter writer, AxisScalePair anchor) {
 			if (anchor == null) {
-				writer.aac();
+				writer.WriteNull();
 				return;
 			}
 
-			writer.zs();
+			writer.WriteStartObject();
 			if (anchor.Primary != null) {
-				writer.zw("startPoint");
+				writer.WritePropertyName("startPoint");
 				WriteAnchorPoint(writer, anchor.Primary);
 			}
 
 			if (anchor.Secondary != null) {
-				writer.zw("endPoint");
+				writer.WritePropertyName("endPoint");
 				WriteAnchorPoint(writer, anchor.Secondary);
 			}
 
-			writer.aag();
+			writer.WriteEndObject();
 		}
 
 		/// <summary>
 		/// The four nullable numbers map in order to col, colOffset, row and rowOffset. Unset
 		/// values are left out, not written as zero.
 		/// </summary>
-		private static void WriteAnchorPoint(IJsonWriter writer, AxisScale point) {
+		private static void WriteAnchorPoint(JsonWriter writer, AxisScale point) {
 			if (point == null) {
-				writer.aac();
+				writer.WriteNull();
 				return;
 			}
 
-			writer.zs();
+			writer.WriteStartObject();
 			if (point.Minimum.HasValue) {
-				writer.zw("col");
-				writer.aab(point.Minimum);
+				writer.WritePropertyName("col");
+				writer.WriteValue(point.Minimum);
 			}
 
 			if (point.Maximum.HasValue) {
-				writer.zw("colOffset");
-				writer.aab(point.Maximum);
+				writer.WritePropertyName("colOffset");
+				writer.WriteValue(point.Maximum);
 			}
 
 			if (point.MajorUnit.HasValue) {
-				writer.zw("row");
-				writer.aab(point.MajorUnit);
+				writer.WritePropertyName("row");
+				writer.WriteValue(point.MajorUnit);
 			}
 
 			if (point.MinorUnit.HasValue) {
-				writer.zw("rowOffset");
-				writer.aab(point.MinorUnit);
+				writer.WritePropertyName("rowOffset");
+				writer.WriteValue(point.MinorUnit);
 			}
 
-			writer.aag();
+			writer.WriteEndObject();
 		}
 
-		private static void WriteStyle(IJsonWriter writer, SeriesOptions style) {
+		private static void WriteStyle(JsonWriter writer, SeriesOptions style) {
 			if (style == null) {
-				writer.aac();
+				writer.WriteNull();
 				return;
 			}
 
-			writer.zs();
+			writer.WriteStartObject();
 			if (style.Series != null) {
-				writer.zw("fill");
+				writer.WritePropertyName("fill");
 				WriteFill(writer, style.Series);
 			}
 
 			if (style.Axis != null) {
-				writer.zw("line");
+				writer.WritePropertyName("line");
 				WriteLine(writer, style.Axis);
 			}
 
-			writer.aag();
+			writer.WriteEndObject();
 		}
 
 		/// <summary>
 		/// Gradient stops are written last as a nested array, after the scalar fill properties.
 		/// </summary>
-		private static void WriteFill(IJsonWriter writer, SeriesSpec fill) {
+		private static void WriteFill(JsonWriter writer, SeriesSpec fill) {
 			if (fill == null) {
-				writer.aac();
+				writer.WriteNull();
 				return;
 			}
 
-			writer.zs();
+			writer.WriteStartObject();
 			if (fill.Name != null) {
-				writer.zw("color");
-				writer.aab(fill.Name);
+				writer.WritePropertyName("color");
+				writer.WriteValue(fill.Name);
 			}
 
 			if (fill.Size.HasValue) {
-				writer.zw("transparency");
-				writer.aab(fill.Size);
+				writer.WritePropertyName("transparency");
+				writer.WriteValue(fill.Size);
 			}
 
 			if (fill.Format != null) {
-				writer.zw("src");
-				writer.aab(fill.Format);
+				writer.WritePropertyName("src");
+				writer.WriteValue(fill.Format);
 			}
 
 			if (fill.Enabled.HasValue) {
-				writer.zw("tilePictureAsTexture");
-				writer.aab(fill.Enabled);
+				writer.WritePropertyName("tilePictureAsTexture");
+				writer.WriteValue(fill.Enabled);
 			}
 
 			if (fill.Order.HasValue) {
-				writer.zw("type");
-				writer.aab(fill.Order);
+				writer.WritePropertyName("type");
+				writer.WriteValue(fill.Order);
 			}
 
 			if (fill.Count.HasValue) {
-				writer.zw("direction");
-				writer.aab(fill.Count);
+				writer.WritePropertyName("direction");
+				writer.WriteValue(fill.Count);
 			}
 
 			if (fill.Ratio.HasValue) {
-				writer.zw("angle");
-				writer.aab(fill.Ratio);
+				writer.WritePropertyName("angle");
+				writer.WriteValue(fill.Ratio);
 			}
 
 			if (fill.Points != null) {
-				writer.zw("stops");
+				writer.WritePropertyName("stops");
 				WriteStops(writer, fill.Points);
 			}
 
-			writer.aag();
+			writer.WriteEndObject();
 		}
 
-		private static void WriteGradientStop(IJsonWriter writer, DataPoint stop) {
+		private static void WriteGradientStop(JsonWriter writer, DataPoint stop) {
 			if (stop == null) {
-				writer.aac();
+				writer.WriteNull();
 				return;
 			}
 
-			writer.zs();
+			writer.WriteStartObject();
 			if (stop.Label != null) {
-				writer.zw("color");
-				writer.aab(stop.Label);
+				writer.WritePropertyName("color");
+				writer.WriteValue(stop.Label);
 			}
 
 			if (stop.Low.HasValue) {
-				writer.zw("transparency");
-				writer.aab(stop.Low);
+				writer.WritePropertyName("transparency");
+				writer.WriteValue(stop.Low);
 			}
 
 			if (stop.High.HasValue) {
-				writer.zw("position");
-				writer.aab(stop.High);
+				writer.WritePropertyName("position");
+				writer.WriteValue(stop.High);
 			}
 
-			writer.aag();
+			writer.WriteEndObject();
 		}
 
-		private static void WriteLine(IJsonWriter writer, AxisOptions line) {
+		private static void WriteLine(JsonWriter writer, AxisOptions line) {
 			if (line == null) {
-				writer.aac();
+				writer.WriteNull();
 				return;
 			}
 
-			writer.zs();
+			writer.WriteStartObject();
 			if (line.Gap.HasValue) {
-				writer.zw("width");
-				writer.aab(line.Gap);
+				writer.WritePropertyName("width");
+				writer.WriteValue(line.Gap);
 			}
 
 			if (line.Title != null) {
-				writer.zw("color");
-				writer.aab(line.Title);
+				writer.WritePropertyName("color");
+				writer.WriteValue(line.Title);
 			}
 
 			if (line.Minimum.HasValue) {
-				writer.zw("transparency");
-				writer.aab(line.Minimum);
+				writer.WritePropertyName("transparency");
+				writer.WriteValue(line.Minimum);
 			}
 
 			if (line.Maximum.HasValue) {
-				writer.zw("capType");
-				writer.aab(line.Maximum);
+				writer.WritePropertyName("capType");
+				writer.WriteValue(line.Maximum);
 			}
 
 			if (line.Format != null) {
-				writer.zw("dashStyle");
-				writer.aab(line.Format);
+				writer.WritePropertyName("dashStyle");
+				writer.WriteValue(line.Format);
 			}
 
 			if (line.Prefix != null) {
-				writer.zw("lineStyle");
-				writer.aab(line.Prefix);
+				writer.WritePropertyName("lineStyle");
+				writer.WriteValue(line.Prefix);
 			}
 
 			if (line.Suffix != null) {
-				writer.zw("joinStyle");
-				writer.aab(line.Suffix);
+				writer.WritePropertyName("joinStyle");
+				writer.WriteValue(line.Suffix);
 			}
 
-			writer.aag();
+			writer.WriteEndObject();
 		}
 
 		/// <summary>
 		/// A null list becomes a JSON null, while an empty list becomes "[]". A null entry inside
 		/// the list is written as a null element.
 		/// </summary>
-		private static void WriteStops(IJsonWriter writer, IReadOnlyList<DataPoint> stops) {
+		private static void WriteStops(JsonWriter writer, IReadOnlyList<DataPoint> stops) {
 			if (stops == null) {
-				writer.aac();
+				writer.WriteNull();
 				return;
 			}
 
-			writer.zt();
+			writer.WriteStartArray();
 			foreach (DataPoint stop in stops)
 				WriteGradientStop(writer, stop);
 
-			writer.aah();
+			writer.WriteEndArray();
 		}
 	}
 }

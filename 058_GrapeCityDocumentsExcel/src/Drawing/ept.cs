@@ -921,7 +921,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <remarks>The type of returned image is determined by the filename extension. (.jpg, .jpeg, .png, .gif, .bmp, etc.)</remarks>
         public void ToImage(string filename)
         {
-            ((ShapeExporter)ShapeData.OwnerWorksheet.Loader).ToImage(filename, ShapeData, null);
+            ((IImageExporter)ShapeData.OwnerWorksheet.Loader).ToImage(filename, ShapeData, null);
         }
 
         /// <summary>
@@ -932,7 +932,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <remarks>The type of returned image is determined by the filename extension. (.jpg, .jpeg, .png, .gif, .bmp, etc.)</remarks>
         public void ToImage(string filename, ImageSaveOptions options)
         {
-            ((ShapeExporter)ShapeData.OwnerWorksheet.Loader).ToImage(filename, ShapeData, options);
+            ((IImageExporter)ShapeData.OwnerWorksheet.Loader).ToImage(filename, ShapeData, options);
         }
 
         /// <summary>
@@ -942,7 +942,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <param name="type">The image type.</param>
         public void ToImage(System.IO.Stream stream, ImageType type)
         {
-            ((ShapeExporter)ShapeData.OwnerWorksheet.Loader).ToImage(stream, type, ShapeData, null);
+            ((IImageExporter)ShapeData.OwnerWorksheet.Loader).ToImage(stream, type, ShapeData, null);
         }
 
         /// <summary>
@@ -953,7 +953,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <param name="options">Additional options specifying the image resolution and color scheme.</param>
         public void ToImage(System.IO.Stream stream, ImageType type, ImageSaveOptions options)
         {
-            ((ShapeExporter)ShapeData.OwnerWorksheet.Loader).ToImage(stream, type, ShapeData, options);
+            ((IImageExporter)ShapeData.OwnerWorksheet.Loader).ToImage(stream, type, ShapeData, options);
         }
 
         /// <summary>
