@@ -721,7 +721,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     target.Primary = null;
                     continue;
                   }
-                  target.Primary = ChartJsonReader.ReadTransform2d(reader, handler);
+                  target.Primary = DrawingJsonReader.ReadTransform2d(reader, handler);
                   continue;
                 }
                 throw handler.CreateException("Error reading from JsonReader. File was truncated.");
@@ -813,7 +813,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     target.Fill = null;
                     continue;
                   }
-                  target.Fill = ChartJsonReader.ReadTransform2d(reader, handler);
+                  target.Fill = DrawingJsonReader.ReadTransform2d(reader, handler);
                   continue;
                 }
                 throw handler.CreateException("Error reading from JsonReader. File was truncated.");
@@ -1002,7 +1002,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     target.Hyperlink = null;
                     continue;
                   }
-                  target.Hyperlink = ChartJsonReader.ReadCustomGeometry2d(reader, handler);
+                  target.Hyperlink = DrawingJsonReader.ReadCustomGeometry(reader, handler);
                   continue;
                 }
                 throw handler.CreateException("Error reading from JsonReader. File was truncated.");

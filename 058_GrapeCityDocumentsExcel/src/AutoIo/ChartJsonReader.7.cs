@@ -696,7 +696,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             string propertyName = (string) reader.Value;
             switch (propertyName)
             {
-              // The list object knows only "ds". Its array value is read by ReadDashStopArray, and
+              // The list object knows only "ds". Its array value is read by DrawingJsonReader.ReadDashStops, and
               // any other key is skipped.
               case "ds":
                 if (!reader.Read())
@@ -704,7 +704,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (reader.TokenType == JsonToken.Null)
                   target.Items = null;
                 else
-                  target.Items = ChartJsonReader.ReadDashStopArray(reader, handler);
+                  target.Items = DrawingJsonReader.ReadDashStops(reader, handler);
                 break;
               default:
                 handler.SkipUnknownProperty("SjsCtDashStopList", propertyName, reader);
@@ -1048,7 +1048,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (reader.TokenType == JsonToken.Null)
                   target.Items = null;
                 else
-                  target.Items = ChartJsonReader.ReadGuideList(reader, handler);
+                  target.Items = DrawingJsonReader.ReadGeomGuideList(reader, handler);
                 break;
               default:
                 handler.SkipUnknownProperty("SjsCtPresetGeometry2d", propertyName, reader);
@@ -1086,9 +1086,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
       {
         throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      // The body is filled by ReadGeometryGuideBody rather than a Populate method of this file. It
+      // The body is filled by DrawingJsonReader.PopulateGeomGuide, not by a method of this file. It
       // must still stop on the EndObject at the recorded depth, or the check below throws.
-      ChartJsonReader.ReadGeometryGuideBody(reader, result, handler);
+      DrawingJsonReader.PopulateGeomGuide(reader, result, handler);
       if (reader.Depth != depth)
       {
         throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");

@@ -776,7 +776,7 @@ namespace GrapeCity.Documents.Excel.AutoIo {
               break;
             }
             // The "alphaInv" value is read as a colour choice, not as an effect object.
-            aOut.Series = DrawingJsonReader2.ReadEgColorChoice(aIn, aParams);
+            aOut.Series = DrawingJsonReader.ReadColorChoice(aIn, aParams);
             break;
           }
           case JsonToken.EndObject:

@@ -406,7 +406,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Same contract as ReadTextParagraphs, for an array of dash stops. It returns null for a
         /// non-array value and keeps one entry per element.
         /// </summary>
-        static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Drawing.DataRange> ReadDashStops(JsonReader reader, UnknownValueHandler objectInfo)
+        internal static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Drawing.DataRange> ReadDashStops(JsonReader reader, UnknownValueHandler objectInfo)
         {
             if (reader.TokenType == JsonToken.None && !reader.Read())
             {

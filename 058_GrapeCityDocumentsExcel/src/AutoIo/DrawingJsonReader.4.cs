@@ -942,7 +942,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             return result;
         }
         
-        private static void PopulateGeomGuide(JsonReader reader, GrapeCity.Documents.Excel.AutoIo.Drawing.ValueTag target, UnknownValueHandler handler) {
+        internal static void PopulateGeomGuide(JsonReader reader, GrapeCity.Documents.Excel.AutoIo.Drawing.ValueTag target, UnknownValueHandler handler) {
                 do {
                     switch (reader.TokenType) {
                         case JsonToken.PropertyName:

@@ -858,7 +858,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// Reads the percent-size object. Only "val" is kept, as text in ShadowText.Text.
         /// </summary>
-        private static GrapeCity.Documents.Excel.AutoIo.Drawing.ShadowText ReadBulletSizePercent(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
+        internal static GrapeCity.Documents.Excel.AutoIo.Drawing.ShadowText ReadBulletSizePercent(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
         {
             if ((reader.TokenType == JsonToken.None))
             {

@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.Null)
                 jsSetting.Options = null;
               else
-                jsSetting.Options = GrapeCity.Documents.Excel.AutoIo.DrawingJsonReader2.ReadPresetGeometry2d(jsonReader, context);
+                jsSetting.Options = GrapeCity.Documents.Excel.AutoIo.DrawingJsonReader.ReadPresetGeometry2d(jsonReader, context);
               // The nested reader stops on the value's last token, so the Read in the loop
               // condition moves on to the next property name or to EndObject.
               continue;

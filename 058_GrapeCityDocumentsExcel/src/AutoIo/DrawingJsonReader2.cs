@@ -1113,7 +1113,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             }
                             else
                             {
-                                target.Stops = DrawingJsonReader2.ReadPositiveSize2d(reader, handler);
+                                target.Stops = DrawingJsonReader.ReadPositiveSize2d(reader, handler);
                             }
                             break;
                             case
@@ -1447,7 +1447,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             }
                             else
                             {
-                                target.Colors = DrawingJsonReader2.ReadPoint2d(reader, handler);
+                                target.Colors = DrawingJsonReader.ReadPoint2d(reader, handler);
                             }
                             break;
                             // Stored in Stops, the same field the one-cell anchor uses for "ext".
@@ -1475,7 +1475,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             }
                             else
                             {
-                                target.Stops = DrawingJsonReader2.ReadPositiveSize2d(reader, handler);
+                                target.Stops = DrawingJsonReader.ReadPositiveSize2d(reader, handler);
                             }
                             break;
                             case

@@ -878,7 +878,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 { output.StyleLine = null; }
                                 else
-                                { output.StyleLine = DrawingJsonReader2.ReadBulletSizePercent(reader, context); }
+                                { output.StyleLine = DrawingJsonReader.ReadBulletSizePercent(reader, context); }
                                 break;
                             case "buSzPts":
                                 if (!reader.Read()) { throw context.CreateException("Error reading from JsonReader. File was truncated."); }
