@@ -8,6 +8,7 @@ using GrapeCity.Documents.Excel.AutoIo.Comments;
 
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using CommentOptions = GrapeCity.Documents.Excel.AutoIo.Comments.CommentOptions; // the parent namespace holds another CommentOptions: the one this file means
     internal class CommentsPart : SourceGenerator
     {
         private CommentSheet comments;

@@ -900,9 +900,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
             int _p=__r.Depth;
             if(!__r.Read())
                 throw _ctx.CreateException("Error reading from JsonReader. File was truncated.");
-            FillTransform2d(__r, _ret, _ctx);
-            // FillTransform2d must return on the transform's own EndObject, or this check raises
-            // an error.
+            DrawingJsonReader.FillTransform2d(__r, _ret, _ctx);
+            // DrawingJsonReader.FillTransform2d must return on the transform's own EndObject, or this
+            // check raises an error.
             if (__r.Depth != _p) 
                 throw _ctx.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return _ret;

@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
       }
     }
 
-    static void FillTransform2d(Newtonsoft.Json.JsonReader reader, GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeAnchor2 target, UnknownValueHandler handler)
+    internal static void FillTransform2d(Newtonsoft.Json.JsonReader reader, GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeAnchor2 target, UnknownValueHandler handler)
     {
       string propertyName;
       do

@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
     /// unknown value is skipped whole, nested objects and arrays included, so the next Read stands on
     /// the next property name or on the end of the object; a broken input becomes an exception.
     /// </summary>
-    internal class UnknownValueHandler
+    internal partial class UnknownValueHandler
     {
         /// <summary>Where in the input the unknown value was met (the reference argument of SkipUnknownValue).</summary>
         internal static class ReferenceMarkers
