@@ -4,8 +4,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
 {
     /// <summary>
     /// The chart space's own settings as ChartJsonWriter writes them (WriteLanguageSetting,
-    /// WriteStyleSetting, WriteColorScheme, WriteProtectionSettings, WriteChartContent): each key
-    /// into the member its writer reads. Unknown keys are skipped.
+    /// WriteStyleSetting, WriteColorScheme, WriteProtectionSettings, WriteChartContent) and one plot
+    /// area entry (ChartJsonWriter.10 WritePlotArea): each key into the member its writer reads.
+    /// Unknown keys are skipped.
     /// </summary>
     internal partial class ChartJsonReader
     {
@@ -93,6 +94,44 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     case "dispBlanksAs": target.Gridlines = ReadDisplayBlanksAs(r, handler); return true;
                     case "showDLblsOverMax": target.ViewFormat = DrawingJsonReader2.ReadBooleanElement(r, handler); return true;
                     case "extLst": target.ExtensionItems = ReadExtensionEntryList(r, handler); return true;
+                }
+                return false;
+            });
+        }
+
+        /// <summary>
+        /// One plot area entry of a plot area array (ChartJsonWriter.10 WritePlotArea): layout, one
+        /// object per chart group kind, the four axis kinds, spPr and extLst.
+        /// </summary>
+        private static Chart.ChartPartSet2 ReadPlotAreaContent(JsonReader reader, UnknownValueHandler handler)
+        {
+            return JsonObjectReader.ReadObject<Chart.ChartPartSet2>(reader, handler, "SjsCtPlotArea", (r, target, name) =>
+            {
+                switch (name)
+                {
+                    case "layout": target.PlotArea = ReadPlotLayout(r, handler); return true;
+                    case "areaChart": target.ChartArea = ReadAreaChart(r, handler); return true;
+                    case "area3DChart": target.Layout = ReadArea3dChart(r, handler); return true;
+                    case "lineChart": target.Axis = ReadLineChart2(r, handler); return true;
+                    case "line3DChart": target.Gridlines = ReadLine3dChart(r, handler); return true;
+                    case "stockChart": target.Series = ReadStockChart2(r, handler); return true;
+                    case "radarChart": target.DataLabels = ReadRadarChart2(r, handler); return true;
+                    case "scatterChart": target.Category = ReadScatterChart2(r, handler); return true;
+                    case "pieChart": target.Trendline = ReadPieChart3(r, handler); return true;
+                    case "pie3DChart": target.ErrorBars = ReadPie3dChart(r, handler); return true;
+                    case "doughnutChart": target.Marker = ReadDoughnutChart4(r, handler); return true;
+                    case "barChart": target.Fill = ReadBarChart4(r, handler); return true;
+                    case "bar3DChart": target.Frame = ReadBar3dChart(r, handler); return true;
+                    case "ofPieChart": target.Shadow = ReadPieChart4(r, handler); return true;
+                    case "surfaceChart": target.Glow = ReadSurfaceChart3(r, handler); return true;
+                    case "surface3DChart": target.Effect = ReadSurface3dChart(r, handler); return true;
+                    case "bubbleChart": target.Scene = ReadBubbleChart4(r, handler); return true;
+                    case "catAx": target.Caption = ReadCategoryAxis2(r, handler); return true;
+                    case "valAx": target.Outline = ReadValueAxis2(r, handler); return true;
+                    case "dateAx": target.TextFrame = ReadDateAxis2(r, handler); return true;
+                    case "serAx": target.Highlight = ReadSeriesAxis(r, handler); return true;
+                    case "spPr": target.Border = ReadShapeProperties(r, handler); return true;
+                    case "extLst": target.Label = ReadExtensionEntryList(r, handler); return true;
                 }
                 return false;
             });

@@ -39,6 +39,18 @@ namespace GrapeCity.Documents.Excel.AutoIo
             int depth = reader.Depth;
             if (!reader.Read())
                 throw handler.CreateException(Truncated);
+            PopulateObject(reader, handler, typeName, result, readProperty);
+            if (reader.Depth != depth)
+                throw handler.CreateException(UnexpectedPosition);
+            return result;
+        }
+
+        /// <summary>
+        /// Fills target from the properties of an object whose StartObject the caller has read: the
+        /// reader stands on the first property name (or on the EndObject) and is left on the EndObject.
+        /// </summary>
+        public static void PopulateObject<T>(JsonReader reader, UnknownValueHandler handler, string typeName, T target, Func<JsonReader, T, string, bool> readProperty)
+        {
             while (reader.TokenType == JsonToken.PropertyName)
             {
                 string name = (string)reader.Value;
@@ -46,15 +58,14 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (!reader.Read())
                     throw handler.CreateException(Truncated);
                 if (reader.TokenType != JsonToken.Null)
-                    taken = readProperty(reader, result, name);
+                    taken = readProperty(reader, target, name);
                 if (!taken && reader.TokenType != JsonToken.Null)
                     handler.SkipUnknownValue(typeName, name, reader);
                 if (!reader.Read())
                     throw handler.CreateException(Truncated);
             }
-            if (reader.TokenType != JsonToken.EndObject || reader.Depth != depth)
+            if (reader.TokenType != JsonToken.EndObject)
                 throw handler.CreateException(UnexpectedPosition);
-            return result;
         }
 
         /// <summary>Reads an array: one element per item (null for a JSON null). Ends on the EndArray.</summary>

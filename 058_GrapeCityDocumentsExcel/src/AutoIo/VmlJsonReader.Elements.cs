@@ -3,8 +3,9 @@ using Newtonsoft.Json;
 namespace GrapeCity.Documents.Excel.AutoIo
 {
     /// <summary>
-    /// The two VML element objects that the list readers of VmlJsonReader.6 read one element with,
-    /// as VmlDrawingJsonWriter writes them (WriteXml for ShapeEntry and for ShapeDefinition).
+    /// The VML element objects that the list readers of VmlJsonReader.6 read one element with, and
+    /// the shape type element's members, as VmlDrawingJsonWriter writes them (WriteXml for
+    /// ShapeEntry, ShapeDefinition and ShapeOptions).
     /// </summary>
     internal partial class VmlJsonReader
     {
@@ -51,6 +52,46 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             }
             return o;
+        }
+
+        /// <summary>
+        /// The members of a shape type element (VmlDrawingJsonWriter.WriteXml(ShapeOptions)): "v:ext",
+        /// "coordsize", "o:spt", "path", "type", "style", "fillcolor", "filled", "strokecolor",
+        /// "strokeweight", "stroked", "o:insetmode", "o:spid", "id", "n_" as text and "c_" (the child
+        /// elements). Starts on the first property name, ends on the EndObject.
+        /// </summary>
+        private static void PopulateShape(JsonReader a, GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeOptions o, UnknownValueHandler b)
+        {
+            JsonObjectReader.PopulateObject(a, b, "SjsJsonAnonymousType6", o, (r, target, name) =>
+            {
+                if (name == "c_")
+                {
+                    target.ShapeDefinitions = ReadOptionList(r, b);
+                    return true;
+                }
+                if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+                    return false;
+                string text = JsonObjectReader.ReadString(r);
+                switch (name)
+                {
+                    case "v:ext": target.FillColor = text; return true;
+                    case "coordsize": target.LineWeight = text; return true;
+                    case "o:spt": target.LineColor = text; return true;
+                    case "path": target.LineStyle = text; return true;
+                    case "type": target.Title = text; return true;
+                    case "style": target.Subtitle = text; return true;
+                    case "fillcolor": target.Author = text; return true;
+                    case "filled": target.Comments = text; return true;
+                    case "strokecolor": target.Keywords = text; return true;
+                    case "strokeweight": target.Category = text; return true;
+                    case "stroked": target.Company = text; return true;
+                    case "o:insetmode": target.Manager = text; return true;
+                    case "o:spid": target.Created = text; return true;
+                    case "id": target.Alias = text; return true;
+                    case "n_": target.Description = text; return true;
+                }
+                return false;
+            });
         }
     }
 }
