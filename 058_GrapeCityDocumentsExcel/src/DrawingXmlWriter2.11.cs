@@ -508,13 +508,13 @@ namespace GrapeCity.Documents.Excel
             {
                 return deps;
             }
-            if (grid.ShapeData != null && grid.ShapeData.FillProperties != null && grid.ShapeData.FillProperties.BlipFill != null && grid.ShapeData.FillProperties.BlipFill.Image != null && grid.ShapeData.FillProperties.BlipFill.Image.Data != null)
+            if (grid.ShapeData != null && grid.ShapeData.Effects != null && grid.ShapeData.Effects.Details != null && grid.ShapeData.Effects.Details.Image != null && grid.ShapeData.Effects.Details.Image.Bytes != null)
             {
-                deps.Add(new DrawingRelation(ChartPartKind.Blip, grid.ShapeData.FillProperties.BlipFill));
+                deps.Add(new DrawingRelation(ChartPartKind.Blip, grid.ShapeData.Effects.Details));
             }
-            if (grid.Margin != null && grid.Margin.NonVisual != null && grid.Margin.NonVisual.Hyperlink != null && grid.Margin.NonVisual.Hyperlink.Name != string.Empty)
+            if (grid.Margin != null && grid.Margin.Margin != null && grid.Margin.Margin.Crop != null && grid.Margin.Margin.Crop.Name != string.Empty)
             {
-                deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, grid.Margin.NonVisual.Hyperlink));
+                deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, grid.Margin.Margin.Crop));
             }
             foreach (ShapeBase3 kid in grid.Children)
             {
@@ -536,10 +536,10 @@ namespace GrapeCity.Documents.Excel
                     if (shape != null && shape.Effects != null && shape.Effects.Details != null && shape.Effects.Details.Image != null && shape.Effects.Details.Image.Bytes != null)
                     {
                         deps.Add(new DrawingRelation(ChartPartKind.Blip, shape.Effects.Details));
-                        if (shape.Effects.Details.Font != null && shape.Effects.Details.Font.Extensions != null)
+                        if (shape.Effects.Details.Font != null && shape.Effects.Details.Font.Items != null)
                         {
                             OoStyledModel svgFill = null;
-                            foreach (OoModelBase extension in shape.Effects.Details.Font.Extensions)
+                            foreach (OoModelBase extension in shape.Effects.Details.Font.Items)
                             {
                                 svgFill = extension as OoStyledModel;
                                 if (svgFill != null && svgFill.Style != null && svgFill.Style.Bytes != null)
@@ -552,9 +552,9 @@ namespace GrapeCity.Documents.Excel
                             }
                         }
                     }
-                    if (shape != null && shape.Effect != null && shape.Effect.NonVisual != null && shape.Effect.NonVisual.Hyperlink != null && shape.Effect.NonVisual.Hyperlink.Name != string.Empty)
+                    if (shape != null && shape.Effect != null && shape.Effect.EffectBase != null && shape.Effect.EffectBase.Crop != null && shape.Effect.EffectBase.Crop.Name != string.Empty)
                     {
-                        deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, shape.Effect.NonVisual.Hyperlink));
+                        deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, shape.Effect.EffectBase.Crop));
                     }
                     if (shape != null && shape.LayoutInfo != null && shape.LayoutInfo.Format != null && shape.LayoutInfo.Format.Details != null && shape.LayoutInfo.Format.Details.Image != null && shape.LayoutInfo.Format.Details.Image.Bytes != null)
                     {
@@ -581,9 +581,9 @@ namespace GrapeCity.Documents.Excel
                 else if (kid is ShapeConnector)
                 {
                     var connector = kid as ShapeConnector;
-                    if (connector != null && connector.Line != null && connector.Line.NonVisual != null && connector.Line.NonVisual.Hyperlink != null && connector.Line.NonVisual.Hyperlink.Name != string.Empty)
+                    if (connector != null && connector.Line != null && connector.Line.Line != null && connector.Line.Line.Crop != null && connector.Line.Line.Crop.Name != string.Empty)
                     {
-                        deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, connector.Line.NonVisual.Hyperlink));
+                        deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, connector.Line.Line.Crop));
                     }
                 }
             }
@@ -636,7 +636,7 @@ namespace GrapeCity.Documents.Excel
                     deps.Add(new DrawingRelation(ChartPartKind.Blip, kid.Chart.Effects.Details));
                     if (kid.Chart.Effects.Details.Font != null)
                     {
-                        foreach (OoModelBase asub in kid.Chart.Effects.Details.Font.Extensions)
+                        foreach (OoModelBase asub in kid.Chart.Effects.Details.Font.Items)
                         {
                             OoStyledModel fill = asub as OoStyledModel;
                             if (fill != null && fill.Style != null)
@@ -653,7 +653,7 @@ namespace GrapeCity.Documents.Excel
                     deps.Add(new DrawingRelation(ChartPartKind.Blip, kid.Definition.LayoutInfo.Format.Details));
                     if (kid.Definition.LayoutInfo.Format.Details.Font != null)
                     {
-                        foreach (OoModelBase asub in kid.Definition.LayoutInfo.Format.Details.Font.Extensions)
+                        foreach (OoModelBase asub in kid.Definition.LayoutInfo.Format.Details.Font.Items)
                         {
                             OoStyledModel fill = asub as OoStyledModel;
                             if (fill != null && fill.Style != null)
@@ -677,13 +677,13 @@ namespace GrapeCity.Documents.Excel
                 {
                     deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Grouping.Reference.Geometry.Transform.Transform.Crop));
                 }
-                else if (kid.Chart != null && kid.Chart.Effect != null && kid.Chart.Effect.NonVisual != null && kid.Chart.Effect.NonVisual.Hyperlink != null)
+                else if (kid.Chart != null && kid.Chart.Effect != null && kid.Chart.Effect.EffectBase != null && kid.Chart.Effect.EffectBase.Crop != null)
                 {
-                    deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Chart.Effect.NonVisual.Hyperlink));
+                    deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Chart.Effect.EffectBase.Crop));
                 }
-                else if (kid.Connector != null && kid.Connector.Line != null && kid.Connector.Line.NonVisual != null && kid.Connector.Line.NonVisual.Hyperlink != null)
+                else if (kid.Connector != null && kid.Connector.Line != null && kid.Connector.Line.Line != null && kid.Connector.Line.Line.Crop != null)
                 {
-                    deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Connector.Line.NonVisual.Hyperlink));
+                    deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Connector.Line.Line.Crop));
                 }
             }
             // Distinct removes repeated relations using DrawingRelation's own equality. The two
