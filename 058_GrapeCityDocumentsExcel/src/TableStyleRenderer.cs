@@ -1232,10 +1232,10 @@ namespace GrapeCity.Documents.Excel
             Dictionary<TableStyleElementType, IntervalList> elementRanges = BuildElementRanges();
             TableStyleDefinition style = TableStyles.FindStyle(StyleName);
             IntervalList ranges = null;
-            // Elements are visited in the order of TableStyleElements.ktz. Each pass is merged
+            // Elements are visited in the order of TableStyleElements.ElementOrder. Each pass is merged
             // over the result so far with MergeFormats, so later elements combine with earlier
             // ones.
-            foreach (TableStyleElementType elementType in TableStyleElements.ktz)
+            foreach (TableStyleElementType elementType in TableStyleElements.ElementOrder)
             {
                 if (!elementRanges.TryGetValue(elementType, out ranges))
                 {
@@ -1292,7 +1292,7 @@ namespace GrapeCity.Documents.Excel
             Dictionary<TableStyleElementType, IntervalList> elementRanges = BuildElementRanges();
             TableStyleDefinition style = TableStyles.FindStyle(StyleName);
             IntervalList ranges = null;
-            foreach (TableStyleElementType elementType in TableStyleElements.ktz)
+            foreach (TableStyleElementType elementType in TableStyleElements.ElementOrder)
             {
                 if (!elementRanges.TryGetValue(elementType, out ranges))
                 {
@@ -1440,7 +1440,7 @@ namespace GrapeCity.Documents.Excel
             Dictionary<TableStyleElementType, RunList<int>> elementIndexes = BuildElementIndexes();
             TableStyleDefinition style = TableStyles.FindStyle(StyleName);
             RunList<int> indexes = null;
-            foreach (TableStyleElementType elementType in TableStyleElements.ktz)
+            foreach (TableStyleElementType elementType in TableStyleElements.ElementOrder)
             {
                 if (!elementIndexes.TryGetValue(elementType, out indexes))
                 {
@@ -1511,7 +1511,7 @@ namespace GrapeCity.Documents.Excel
             Dictionary<TableStyleElementType, RunList<int>> elementIndexes = BuildElementIndexes();
             TableStyleDefinition style = TableStyles.FindStyle(StyleName);
             RunList<int> indexes = null;
-            foreach (TableStyleElementType elementType in TableStyleElements.ktz)
+            foreach (TableStyleElementType elementType in TableStyleElements.ElementOrder)
             {
                 if (!elementIndexes.TryGetValue(elementType, out indexes))
                 {
