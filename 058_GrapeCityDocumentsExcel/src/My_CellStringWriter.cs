@@ -174,9 +174,9 @@ namespace GrapeCity.Documents.Excel
         GrapeCity.Documents.Excel.AutoIo.Styles.StyleSheet BuildStyleSheet(StyleSheet db, StyleTables ps)
         {
             GrapeCity.Documents.Excel.AutoIo.Styles.StyleSheet ss = new GrapeCity.Documents.Excel.AutoIo.Styles.StyleSheet();
-            ss.Theme = ps.Fallback.GetLists() as GrapeCity.Documents.Excel.AutoIo.Styles.StyleLists;
-            ss.Fonts = ps.Fallback.GetFonts();
-            ss.Names = ps.Fallback.GetNames();
+            ss.Theme = ps.Fallback.CreateStyleSheet() as GrapeCity.Documents.Excel.AutoIo.Styles.StyleLists;
+            ss.Fonts = ps.Fallback.GetNames();
+            ss.Names = ps.Fallback.GetTags();
             // Empty font and name lists become null so they are left out rather than written
             // empty.
             if (ss.Fonts != null && ss.Fonts.Count == 0) ss.Fonts = null;

@@ -95,7 +95,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// </summary>
         public static void RegisterMappings(ModelBuilder builder)
         {
-            builder.AddEntity<CellFormat>(r =>
+            builder.AddEntity<WorksheetStyles.CellFormat>(r =>
             {
                 RuleExtensions.RegisterTypes(r);
                 r.Named("CT_Lossless_Style");
@@ -109,53 +109,53 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 r.Required(e => e.NumberFormat).Name("foreColor");
                 // The alignment enums are carried as nullable ints, so a missing value stays null
                 // instead of becoming the enum's zero member.
-                r.Optional(e => e.HorizontalAlignment).a("hAlign").g<int?, NullableEnumConverter<HorizontalAlignment2>>();
-                r.Optional(e => e.VerticalAlignment).a("vAlign").g<int?, NullableEnumConverter<VerticalAlignment2>>();
+                r.Optional(e => e.HorizontalAlignment).Name("hAlign").WithConverter<int?, NullableEnumConverter<HorizontalAlignment2>>();
+                r.Optional(e => e.VerticalAlignment).Name("vAlign").WithConverter<int?, NullableEnumConverter<VerticalAlignment2>>();
                 r.Optional(e => e.Fill).Name("font").WithConverter<string, FontConverter>();
-                r.Required(e => e.Hyperlink).a("themeFont");
-                r.Optional(e => e.Borders).a("formatter").f(b =>
+                r.Required(e => e.Hyperlink).Name("themeFont");
+                r.Optional(e => e.Borders).Name("formatter").Configure(b =>
                 {
                     b.AddToken(JTokenType.String).Required(e => e.Key);
                     b.AddToken(JTokenType.Object).Optional(e => e.Record);
                 });
-                r.Optional(e => e.LeftBorder).a("borderLeft");
-                r.Optional(e => e.RightBorder).a("borderTop");
-                r.Optional(e => e.TopBorder).a("borderRight");
-                r.Optional(e => e.BottomBorder).a("borderBottom");
-                r.Optional(e => e.DiagonalBorder).a("diagonalUp");
-                r.Optional(e => e.DiagonalUpBorder).a("diagonalDown");
-                r.Required(e => e.Wrap).a("locked");
-                r.Required(e => e.Rotation).a("textIndent");
-                r.Required(e => e.ShrinkToFit).a("hidden");
-                r.Required(e => e.Locked).a("wordWrap");
-                r.Required(e => e.Italic).a("showEllipsis");
-                r.Required(e => e.Strikethrough).a("shrinkToFit");
-                r.Required(e => e.Superscript).a("isVerticalText");
-                r.Required(e => e.Comment).a("backgroundImage");
-                r.Required(e => e.Indent).a("backgroundImageLayout");
-                r.Optional(e => e.Color).a("cellType");
-                r.Required(e => e.bo).a("tabStop");
-                r.Required(e => e.bp).a("name");
-                r.Required(e => e.bq).a("parentName");
+                r.Optional(e => e.LeftBorder).Name("borderLeft");
+                r.Optional(e => e.RightBorder).Name("borderTop");
+                r.Optional(e => e.TopBorder).Name("borderRight");
+                r.Optional(e => e.BottomBorder).Name("borderBottom");
+                r.Optional(e => e.DiagonalBorder).Name("diagonalUp");
+                r.Optional(e => e.DiagonalUpBorder).Name("diagonalDown");
+                r.Required(e => e.Wrap).Name("locked");
+                r.Required(e => e.Rotation).Name("textIndent");
+                r.Required(e => e.ShrinkToFit).Name("hidden");
+                r.Required(e => e.Locked).Name("wordWrap");
+                r.Required(e => e.Italic).Name("showEllipsis");
+                r.Required(e => e.Strikethrough).Name("shrinkToFit");
+                r.Required(e => e.Superscript).Name("isVerticalText");
+                r.Required(e => e.Comment).Name("backgroundImage");
+                r.Required(e => e.Indent).Name("backgroundImageLayout");
+                r.Optional(e => e.Color).Name("cellType");
+                r.Required(e => e.Visible).Name("tabStop");
+                r.Required(e => e.Formula).Name("name");
+                r.Required(e => e.Hint).Name("parentName");
                 // The default is 0, which pairs with the converter's nullable int.
-                r.Optional(e => e.br).a("textDecoration").c(0).g<int?, NullableEnumConverter<TextDecoration>>();
-                r.Optional(e => e.bs).a("decoration");
+                r.Optional(e => e.Underline).Name("textDecoration").Default(0).WithConverter<int?, NullableEnumConverter<TextDecoration>>();
+                r.Optional(e => e.Gradient).Name("decoration");
                 // Many(...) maps JSON arrays. An empty or absent array is handled by the builder's
                 // collection rules, not here.
-                r.Many(e => e.ca).a("cellButtons");
-                r.Many(e => e.cb).a("dropDowns");
-                r.Required(e => e.bu).a("imeMode");
-                r.Required(e => e.bv).a("watermark");
-                r.Required(e => e.bw).a("cellPadding");
-                r.Optional(e => e.bx).a("labelOptions");
-                r.Required(e => e.by).a("quotePrefix");
-                r.Required(e => e.bz).a("textOrientation");
-                r.Required(e => e.cc).a("applyFont");
-                r.Required(e => e.cd).a("applyFill");
-                r.Required(e => e.ce).a("applyAlignment");
-                r.Required(e => e.cf).a("applyBorder");
-                r.Required(e => e.cg).a("applyProtection");
-                r.Required(e => e.ch).a("applyNumberFormat");
+                r.Many(e => e.Runs).Name("cellButtons");
+                r.Many(e => e.Conditions).Name("dropDowns");
+                r.Required(e => e.ColumnWidth).Name("imeMode");
+                r.Required(e => e.Tag).Name("watermark");
+                r.Required(e => e.Label).Name("cellPadding");
+                r.Optional(e => e.TextEffect).Name("labelOptions");
+                r.Required(e => e.Merged).Name("quotePrefix");
+                r.Required(e => e.Height).Name("textOrientation");
+                r.Required(e => e.AllowBlank).Name("applyFont");
+                r.Required(e => e.Printable).Name("applyFill");
+                r.Required(e => e.Embossed).Name("applyAlignment");
+                r.Required(e => e.Outlined).Name("applyBorder");
+                r.Required(e => e.Shadowed).Name("applyProtection");
+                r.Required(e => e.Kerning).Name("applyNumberFormat");
             });
             builder.AddEntity<NameValuePair>(r =>
             {
@@ -175,12 +175,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // The version is stored as an empty string by default rather than null.
                 r.Required(e => e.Version).Name("typeName").Default("");
             });
-            builder.AddEntity<StyleRecord>(r =>
+            builder.AddEntity<WorksheetStyles.StyleRecord>(r =>
             {
                 r.WithJObject(e => e.Extra);
-                r.Required(e => e.Value).a("customerCultureName");
-                r.Required(e => e.Type).a("cultureName");
-                r.Required(e => e.Version).a("typeName").c("");
+                r.Required(e => e.Value).Name("customerCultureName");
+                r.Required(e => e.Type).Name("cultureName");
+                r.Required(e => e.Version).Name("typeName").Default("");
                 r.Required(e => e.Name).Name("formatCached");
             });
             builder.AddEntity<IndexedValue>(r =>
@@ -247,10 +247,10 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 r.Required(e => e.Height).Name("bottom");
                 r.Many(e => e.Segments).Name("stops");
             });
-            builder.AddEntity<DataPoint>(r =>
+            builder.AddEntity<WorksheetStyles.DataPoint>(r =>
             {
                 r.Required(e => e.Label).Name("color");
-                r.Required(e => e.Value).a("position");
+                r.Required(e => e.Value).Name("position");
             });
         }
     }
