@@ -607,7 +607,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
     // ------------------------------ Start IReadOnlyListOfSjsCellButton
 
-    private static IReadOnlyList<GrapeCity.Documents.Excel.CellStyleData> ReadCellButtons(JsonReader reader, UnknownValueHandler binder) {
+    private static IReadOnlyList<Styles.CellStyleData> ReadCellButtons(JsonReader reader, UnknownValueHandler binder) {
       // Unlike the object readers, a failed first read here throws at once instead of falling
       // through to the skip path.
       if (reader.TokenType == JsonToken.None && !reader.Read()) {
@@ -621,7 +621,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
       }
 
       // An empty JSON array still yields a non-null empty list.
-      var array = new List<GrapeCity.Documents.Excel.CellStyleData>();
+      var array = new List<Styles.CellStyleData>();
       var startDepth = reader.Depth;
       // Moves past StartArray onto the first element or onto EndArray.
       if (!reader.Read()) {
@@ -638,11 +638,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
     }
 
 
-    private static void PopulateCellButtons(JsonReader reader, List<GrapeCity.Documents.Excel.CellStyleData> array, UnknownValueHandler binder) {
+    private static void PopulateCellButtons(JsonReader reader, List<Styles.CellStyleData> array, UnknownValueHandler binder) {
       // Each element reader leaves the reader on the element's last token, so the trailing Read
       // moves to the next element or to EndArray.
       do {
-        GrapeCity.Documents.Excel.CellStyleData val;
+        Styles.CellStyleData val;
         switch (reader.TokenType) {
         case JsonToken.StartObject:
           val = ReadCellButton(reader, binder);
@@ -719,7 +719,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
     // ------------------------------ Start IReadOnlyListOfSjsLosslessGradientStop
 
-    private static IReadOnlyList<GrapeCity.Documents.Excel.DataPoint> ReadGradientStops(JsonReader reader, UnknownValueHandler binder) {
+    private static IReadOnlyList<WorksheetStyles.DataPoint> ReadGradientStops(JsonReader reader, UnknownValueHandler binder) {
       if (reader.TokenType == JsonToken.None && !reader.Read()) {
         throw binder.CreateException("Error reading JArray from JsonReader. File was truncated.");
       }
@@ -728,7 +728,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         return null;
       }
 
-      var array = new List<GrapeCity.Documents.Excel.DataPoint>();
+      var array = new List<WorksheetStyles.DataPoint>();
       var startDepth = reader.Depth;
       if (!reader.Read()) {
         throw binder.CreateException("Error reading from JsonReader. File was truncated.");
@@ -742,9 +742,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
     }
 
 
-    private static void PopulateGradientStops(JsonReader reader, List<GrapeCity.Documents.Excel.DataPoint> array, UnknownValueHandler binder) {
+    private static void PopulateGradientStops(JsonReader reader, List<WorksheetStyles.DataPoint> array, UnknownValueHandler binder) {
       do {
-        GrapeCity.Documents.Excel.DataPoint val;
+        WorksheetStyles.DataPoint val;
         switch (reader.TokenType) {
         case JsonToken.StartObject:
           val = ReadLosslessGradientStop(reader, binder);
@@ -768,7 +768,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
     // ------------------------------ Start IReadOnlyListOfSjsStringOrCellTypeItemOption
 
-    private static IReadOnlyList<GrapeCity.Documents.Excel.StyleKey2> ReadStringCellTypeOptions(JsonReader reader, UnknownValueHandler binder) {
+    private static IReadOnlyList<Styles.StyleKey2> ReadStringCellTypeOptions(JsonReader reader, UnknownValueHandler binder) {
       if (reader.TokenType == JsonToken.None && !reader.Read()) {
         throw binder.CreateException("Error reading JArray from JsonReader. File was truncated.");
       }
@@ -777,7 +777,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         return null;
       }
 
-      var array = new List<GrapeCity.Documents.Excel.StyleKey2>();
+      var array = new List<Styles.StyleKey2>();
       var startDepth = reader.Depth;
       if (!reader.Read()) {
         throw binder.CreateException("Error reading from JsonReader. File was truncated.");
@@ -791,9 +791,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
     }
 
 
-    private static void PopulateStringCellTypeOptions(JsonReader reader, List<GrapeCity.Documents.Excel.StyleKey2> array, UnknownValueHandler binder) {
+    private static void PopulateStringCellTypeOptions(JsonReader reader, List<Styles.StyleKey2> array, UnknownValueHandler binder) {
       do {
-        GrapeCity.Documents.Excel.StyleKey2 val;
+        Styles.StyleKey2 val;
         switch (reader.TokenType) {
         case JsonToken.StartObject:
         // Options may be written either as plain strings or as objects, so both token kinds go to

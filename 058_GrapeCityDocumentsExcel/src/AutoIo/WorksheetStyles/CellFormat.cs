@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.WorksheetStyles
     {
         private StyleDefinitionEntry font;
         private string numberFormat;
-        private HorizontalAlignment2? horizontalAlignment;
+        private Styles.HorizontalAlignment2? horizontalAlignment;
         private VerticalAlignment2? verticalAlignment;
         private FontKey fill;
         private string hyperlink;
@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.WorksheetStyles
         /// Runs and Conditions hold lists; Equals and GetHashCode treat each list as one member
         /// through EqualityComparer&lt;IReadOnlyList&lt;T&gt;&gt;.Default.
         /// </summary>
-        private IReadOnlyList<CellStyleData> runs;
+        private IReadOnlyList<Styles.CellStyleData> runs;
         private IReadOnlyList<StyleEntry2> conditions;
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.WorksheetStyles
             }
         }
 
-        public HorizontalAlignment2? HorizontalAlignment
+        public Styles.HorizontalAlignment2? HorizontalAlignment
         {
             get
             {
@@ -491,7 +491,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.WorksheetStyles
             }
         }
 
-        public IReadOnlyList<CellStyleData> Runs
+        public IReadOnlyList<Styles.CellStyleData> Runs
         {
             get
             {
@@ -633,7 +633,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.WorksheetStyles
                 && EqualityComparer<NamedEffect>.Default.Equals(TextEffect, other.TextEffect)
                 && Merged == other.Merged
                 && Height == other.Height
-                && EqualityComparer<IReadOnlyList<CellStyleData>>.Default.Equals(Runs, other.Runs)
+                && EqualityComparer<IReadOnlyList<Styles.CellStyleData>>.Default.Equals(Runs, other.Runs)
                 && EqualityComparer<IReadOnlyList<StyleEntry2>>.Default.Equals(Conditions, other.Conditions)
                 && AllowBlank == other.AllowBlank
                 && Printable == other.Printable
@@ -697,7 +697,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.WorksheetStyles
                 hash = hash * multiplier + EqualityComparer<NamedEffect>.Default.GetHashCode(TextEffect);
                 hash = hash * multiplier + Merged.GetHashCode();
                 hash = hash * multiplier + Height.GetHashCode();
-                hash = hash * multiplier + EqualityComparer<IReadOnlyList<CellStyleData>>.Default.GetHashCode(Runs);
+                hash = hash * multiplier + EqualityComparer<IReadOnlyList<Styles.CellStyleData>>.Default.GetHashCode(Runs);
                 hash = hash * multiplier + EqualityComparer<IReadOnlyList<StyleEntry2>>.Default.GetHashCode(Conditions);
                 hash = hash * multiplier + AllowBlank.GetHashCode();
                 hash = hash * multiplier + Printable.GetHashCode();
