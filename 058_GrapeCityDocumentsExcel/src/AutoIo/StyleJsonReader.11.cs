@@ -604,7 +604,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     // Every object element is passed to ReadListItem. No property is inspected
                     // here to pick a different reader.
                     case JsonToken.StartObject:
-                        item = ReadListItem(reader, handler);
+                        item = StyleJsonReader2.ReadListItem(reader, handler);
                         break;
                     case JsonToken.Null:
                         item = null;
@@ -704,7 +704,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     // Every object element is passed to ReadListOptions, and no other reader is
                     // chosen for object elements.
                     case JsonToken.StartObject:
-                        item = ReadListOptions(reader, handler);
+                        item = StyleJsonReader2.ReadListOptions(reader, handler);
                         break;
                     case JsonToken.Null:
                         item = null;

@@ -351,7 +351,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 				{
 					// The nested reader returns with the reader on the nested EndObject, so the
 					// loop's Read moves on to the next sibling property.
-					style.Alignment = ( StyleJsonReader.ReadDropDownOption(reader, handler));
+					style.Alignment = ( StyleJsonReader2.ReadDropDownOption(reader, handler));
 				}
 				break;
 							case "cornerFold":

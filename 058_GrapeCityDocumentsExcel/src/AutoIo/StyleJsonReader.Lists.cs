@@ -81,6 +81,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
             return ReadArray(reader, handler, "IReadOnlyListOfSjsCtSlicerStyleNode", ReadSlicerStyleNode, JsonToken.StartObject);
         }
 
+        private static IReadOnlyList<Styles.CombinedStyle> ReadCellButtonOrDropDownOrDecorationList(JsonReader reader, UnknownValueHandler handler)
+        {
+            return ReadArray(reader, handler, "IReadOnlyListOfSjsCellButtonOrDropDownOrDecoration", StyleJsonReader2.ReadCellButtonOrDropDownDecoration, JsonToken.StartObject);
+        }
+
         private static IReadOnlyList<Styles.DataPoint> ReadGradientStopList(JsonReader reader, UnknownValueHandler handler)
         {
             return ReadArray(reader, handler, "IReadOnlyListOfSjsGradientStop", ReadGradientStop, JsonToken.StartObject);

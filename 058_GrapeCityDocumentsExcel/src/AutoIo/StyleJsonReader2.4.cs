@@ -155,7 +155,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// returned, and a depth check after the properties. The reader finishes on this object's
         /// EndObject.
         /// </summary>
-        private static CellStyleData2 ReadDropDownOption(JsonReader reader, UnknownValueHandler handler)
+        internal static CellStyleData2 ReadDropDownOption(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None)
             {
@@ -810,7 +810,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads one list item object. The framing is the same as the other object readers, and a
         /// non-object is reported and yields null.
         /// </summary>
-        private static NestedStyleItem ReadListItem(JsonReader reader, UnknownValueHandler handler)
+        internal static NestedStyleItem ReadListItem(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None)
             {
@@ -1033,7 +1033,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads a list-options object into a StyleItem. Its properties are filled by
         /// PopulateListItem, and the framing is the same as the readers above.
         /// </summary>
-        private static StyleItem ReadListOptions(JsonReader reader, UnknownValueHandler handler)
+        internal static StyleItem ReadListOptions(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None)
             {

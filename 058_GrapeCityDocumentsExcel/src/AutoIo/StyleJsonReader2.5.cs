@@ -1114,7 +1114,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// are filled by ReadButtonOrDecorationProperties, which must leave the reader on the
         /// closing EndObject for the depth check to pass.
         /// </summary>
-        private static CombinedStyle ReadCellButtonOrDropDownDecoration(JsonReader reader, UnknownValueHandler handler)
+        internal static CombinedStyle ReadCellButtonOrDropDownDecoration(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None)
             {
