@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel
             reader.Read();
             if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
             {
-                spec = JsonHelper.ReadObject<AutoIo.Styles.ColumnSpec>(reader, AutoIo.StyleJsonReader2.ReadStyles);
+                spec = JsonHelper.ReadObject<AutoIo.Styles.ColumnSpec>(reader, AutoIo.StyleJsonReader.ReadCellTypeChoice);
             }
             return spec;
         }

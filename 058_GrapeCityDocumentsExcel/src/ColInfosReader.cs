@@ -156,7 +156,7 @@ namespace GrapeCity.Documents.Excel
 					}
 					case "cellType":
 					{
-						settings.Style = GrapeCity.Documents.Excel.AutoIo.JsonHelper.ReadJson<GrapeCity.Documents.Excel.AutoIo.Styles.ColumnSpec>(reader, new System.Func<Newtonsoft.Json.JsonReader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler, GrapeCity.Documents.Excel.AutoIo.Styles.ColumnSpec>(GrapeCity.Documents.Excel.AutoIo.StyleJsonReader2.ReadStyles));
+						settings.Style = GrapeCity.Documents.Excel.AutoIo.JsonHelper.ReadJson<GrapeCity.Documents.Excel.AutoIo.Styles.ColumnSpec>(reader, new System.Func<Newtonsoft.Json.JsonReader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler, GrapeCity.Documents.Excel.AutoIo.Styles.ColumnSpec>(GrapeCity.Documents.Excel.AutoIo.StyleJsonReader.ReadCellTypeChoice));
 						continue;
 					}
 					default:

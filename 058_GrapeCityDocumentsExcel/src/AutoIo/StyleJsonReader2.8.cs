@@ -517,7 +517,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
     // ^^^^^^^^^^^^^^^^^^^^^^^^ End SjsFileUploadCellType
 
     // ------------------------------ Start SjsProjectTaskbarTextStyle
-    private static IndexedRef ReadTaskbarTextStyle(JsonReader reader, UnknownValueHandler binder) {
+    internal static IndexedRef ReadTaskbarTextStyle(JsonReader reader, UnknownValueHandler binder) {
       if (reader.TokenType == JsonToken.None) {
         reader.Read();
       }
