@@ -15,45 +15,45 @@ namespace GrapeCity.Documents.Excel.AutoIo
             /// </summary>
             internal void RegisterProperties(MemberListBuilder<CellStyleData2> builder)
             {
-                builder.Required<double?>(e => e.ColorBlockSize).NamedAs("colorBlockSize");
-                builder.Many<StyleSection>(e => e.Groups).NamedAs("groups");
-                builder.Required<bool?>(e => e.ShowTime).NamedAs("showTime");
+                builder.Required<double?>(e => e.FontSize).Name("colorBlockSize");
+                builder.Many<StyleSection>(e => e.TabStops).Name("groups");
+                builder.Required<bool?>(e => e.Italic).Name("showTime");
                 // The enum travels in JSON as a nullable integer and NullableEnumConverter
                 // converts it to and from the enum.
-                builder.Optional<DatePart?>(e => e.CalendarPage).NamedAs("calendarPage").AccessorBy<int?, NullableEnumConverter<DatePart>>();
-                builder.Optional<WeekStartDay?>(e => e.StartDay).NamedAs("startDay").AccessorBy<int?, NullableEnumConverter<WeekStartDay>>();
+                builder.Optional<DatePart?>(e => e.HorizontalAlignment).Name("calendarPage").WithConverter<int?, NullableEnumConverter<DatePart>>();
+                builder.Optional<WeekStartDay?>(e => e.VerticalAlignment).Name("startDay").WithConverter<int?, NullableEnumConverter<WeekStartDay>>();
                 // Each delegate is created once and kept in its field, so later registrations
                 // reuse it instead of binding a new one.
-                builder.Optional<StyleSize>(e => e.Max).NamedAs("max").Configure(IndexedColorsAltCallback ?? (IndexedColorsAltCallback = Instance.MapMaxValue));
-                builder.Optional<StyleSize>(e => e.Min).NamedAs("min").Configure(MinSetter ?? (MinSetter = Instance.MapMinValue));
-                builder.Optional<StyleSize>(e => e.Step).NamedAs("step").Configure(StepSetter ?? (StepSetter = Instance.MapStepValue));
-                builder.Required<string>(e => e.FormatString).NamedAs("formatString");
-                builder.Required<double?>(e => e.Height).NamedAs("height");
-                builder.Required<double?>(e => e.StartYear).NamedAs("startYear");
-                builder.Required<double?>(e => e.StopYear).NamedAs("stopYear");
-                builder.Required<string>(e => e.Text).NamedAs("text");
-                builder.Optional<StyleOptions>(e => e.Layout).NamedAs("layout");
-                builder.Required<bool?>(e => e.MultiSelect).NamedAs("multiSelect");
-                builder.Optional<JsonValueKind?>(e => e.ValueType).NamedAs("valueType").AccessorBy<int?, NullableEnumConverter<JsonValueKind>>();
-                builder.Required<bool?>(e => e.ScaleVisible).NamedAs("scaleVisible");
-                builder.Required<bool?>(e => e.TooltipVisible).NamedAs("tooltipVisible");
-                builder.Required<double?>(e => e.Width).NamedAs("width");
+                builder.Optional<StyleSize>(e => e.LeftBorder).Name("max").Configure(IndexedColorsAltCallback ?? (IndexedColorsAltCallback = Instance.MapMaxValue));
+                builder.Optional<StyleSize>(e => e.RightBorder).Name("min").Configure(MinSetter ?? (MinSetter = Instance.MapMinValue));
+                builder.Optional<StyleSize>(e => e.TopBorder).Name("step").Configure(StepSetter ?? (StepSetter = Instance.MapStepValue));
+                builder.Required<string>(e => e.NumberFormat).Name("formatString");
+                builder.Required<double?>(e => e.Rotation).Name("height");
+                builder.Required<double?>(e => e.MarginLeft).Name("startYear");
+                builder.Required<double?>(e => e.MarginRight).Name("stopYear");
+                builder.Required<string>(e => e.Prefix).Name("text");
+                builder.Optional<StyleOptions>(e => e.Color).Name("layout");
+                builder.Required<bool?>(e => e.Locked).Name("multiSelect");
+                builder.Optional<JsonValueKind?>(e => e.Wrap).Name("valueType").WithConverter<int?, NullableEnumConverter<JsonValueKind>>();
+                builder.Required<bool?>(e => e.Merged).Name("scaleVisible");
+                builder.Required<bool?>(e => e.Shrink).Name("tooltipVisible");
+                builder.Required<double?>(e => e.Indentation).Name("width");
                 builder.Optional<CellTypeDirection?>(e => e.Direction).Name("direction").WithConverter<int?, NullableEnumConverter<CellTypeDirection>>();
                 // Each mark may arrive as a string or a number, and MapMarks picks the member by
                 // token type.
-                builder.RequiredMany<DoubleOrTextValue>(e => e.Marks).NamedAs("marks").Configure(ExtensionsCallback ?? (ExtensionsCallback = Instance.MapMarks));
-                builder.Many<NestedStyleItem>(e => e.Items).NamedAs("items");
-                builder.Optional<StyleValueSet>(e => e.DataSource).NamedAs("dataSource").Configure(DataSourceSetter ?? (DataSourceSetter = Instance.MapDataSource));
-                builder.Many<StyleDefinition>(e => e.BindingInfos).NamedAs("bindingInfos");
-                builder.Required<string>(e => e.Key).NamedAs("key");
-                builder.Required<int?>(e => e.DropDownDirection).NamedAs("dropDownDirection");
-                builder.Required<int?>(e => e.DropDownAlignment).NamedAs("dropDownAlignment");
-                builder.Required<bool?>(e => e.TextEllipsis).NamedAs("textEllipsis");
-                builder.Required<bool?>(e => e.ShowDateRange).NamedAs("showDateRange");
-                builder.Required<bool?>(e => e.ShowBuiltInDateRange).NamedAs("showBuiltInDateRange");
-                builder.Many<EmptyOptions>(e => e.Masks).NamedAs("masks");
-                builder.Required<bool?>(e => e.ShowNumberRange).NamedAs("showNumberRange");
-                builder.Required<string>(e => e.ValuePath).NamedAs("valuePath");
+                builder.RequiredMany<DoubleOrTextValue>(e => e.Conditions).Name("marks").Configure(ExtensionsCallback ?? (ExtensionsCallback = Instance.MapMarks));
+                builder.Many<NestedStyleItem>(e => e.Fragments).Name("items");
+                builder.Optional<StyleValueSet>(e => e.Drawing).Name("dataSource").Configure(DataSourceSetter ?? (DataSourceSetter = Instance.MapDataSource));
+                builder.Many<Styles.StyleDefinition>(e => e.Images).Name("bindingInfos");
+                builder.Required<string>(e => e.Hyperlink).Name("key");
+                builder.Required<int?>(e => e.OutlineLevel).Name("dropDownDirection");
+                builder.Required<int?>(e => e.RowSpan).Name("dropDownAlignment");
+                builder.Required<bool?>(e => e.IsHidden).Name("textEllipsis");
+                builder.Required<bool?>(e => e.Bold).Name("showDateRange");
+                builder.Required<bool?>(e => e.Underline).Name("showBuiltInDateRange");
+                builder.Many<EmptyOptions>(e => e.Extras).Name("masks");
+                builder.Required<bool?>(e => e.Wrapped).Name("showNumberRange");
+                builder.Required<string>(e => e.Comment).Name("valuePath");
             }
 
             /// <summary>

@@ -96,9 +96,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 map.Named("CT_RichTextItem");
                 map.Required(e => e.Text).Name("text");
                 // "style" is the only optional member of a run; every other run field is required.
-                map.Optional(e => e.Properties).HasName("style");
-                map.Required(e => e.Size).HasName("level");
-                map.Required(e => e.Index).HasName("type");
+                map.Optional(e => e.Properties).Name("style");
+                map.Required(e => e.Size).Name("level");
+                map.Required(e => e.Index).Name("type");
                 // Runs can nest under "richText", so a run's children use this same mapping.
                 map.Many(e => e.Children).Name("richText");
             });
