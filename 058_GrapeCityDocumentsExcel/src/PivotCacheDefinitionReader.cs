@@ -968,21 +968,21 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Any alignment not listed maps to General.
         /// </summary>
-        public static HorizontalAlignment ConvertHorizontalAlign(HorizontalAlignment2 a_horizontalAlignment)
+        public static HorizontalAlignment ConvertHorizontalAlign(AutoIo.Styles.HorizontalAlignment2 a_horizontalAlignment)
         {
             switch (a_horizontalAlignment)
             {
-                case HorizontalAlignment2.Left:
+                case AutoIo.Styles.HorizontalAlignment2.Left:
                     return HorizontalAlignment.Left;
-                case HorizontalAlignment2.Center:
+                case AutoIo.Styles.HorizontalAlignment2.Center:
                     return HorizontalAlignment.Center;
-                case HorizontalAlignment2.Right:
+                case AutoIo.Styles.HorizontalAlignment2.Right:
                     return HorizontalAlignment.Right;
-                case HorizontalAlignment2.General:
+                case AutoIo.Styles.HorizontalAlignment2.General:
                     return HorizontalAlignment.General;
-                case HorizontalAlignment2.CenterContinuous:
+                case AutoIo.Styles.HorizontalAlignment2.CenterContinuous:
                     return HorizontalAlignment.CenterContinuous;
-                case HorizontalAlignment2.Distributed:
+                case AutoIo.Styles.HorizontalAlignment2.Distributed:
                     return HorizontalAlignment.Distributed;
                 default:
                     return HorizontalAlignment.General;

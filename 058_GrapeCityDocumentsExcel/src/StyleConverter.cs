@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Excel
             if (style.Font?.Definition?.Alignment?.Mode == BrushPattern.None)
                 style.Font = null;
 
-            style.HorizontalAlignment = style.HorizontalAlignment ?? HorizontalAlignment2.General;
+            style.HorizontalAlignment = style.HorizontalAlignment ?? AutoIo.Styles.HorizontalAlignment2.General;
             style.VerticalAlignment = style.VerticalAlignment ?? VerticalAlignment2.Bottom;
             style.ColumnWidth = style.ColumnWidth ?? 1;
         }

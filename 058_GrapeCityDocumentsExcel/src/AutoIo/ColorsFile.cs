@@ -82,7 +82,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
         protected override void ApplyConfiguration(ModelBuilder builder)
         {
-            builder.AddEntity<GrapeCity.Documents.Excel.ColorScheme>(m =>
+            builder.AddEntity<ColorScheme>(m =>
             {
                 m.Required(e => e.Tint).a("id");
                 m.Required(e => e.Name).Name("meth").Pattern(HexPattern);

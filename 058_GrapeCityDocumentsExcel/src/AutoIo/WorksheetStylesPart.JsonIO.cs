@@ -9,7 +9,9 @@ using GrapeCity.Documents.Excel.AutoIo.WorksheetStyles;
 namespace GrapeCity.Documents.Excel.AutoIo
 {
     using CellFormat = GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat; // the outer namespace holds this name too: the one this file means
-    using DataPoint = GrapeCity.Documents.Excel.AutoIo.Styles.DataPoint; // the outer namespace holds this name too: the one this file means
+    using DataPoint = GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.DataPoint; // the outer namespace holds this name too: the one this file means
+    using StyleRecord = GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleRecord; // the outer namespace holds this name too: the one this file means
+    using HorizontalAlignment2 = GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2; // the outer namespace holds this name too: the one this file means
     internal class WorksheetStylesPart : SourceGenerator
     {
         private StyleSheetHolder styles;

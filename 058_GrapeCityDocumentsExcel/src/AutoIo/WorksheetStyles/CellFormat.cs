@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 namespace GrapeCity.Documents.Excel.AutoIo.WorksheetStyles
 {
+    using HorizontalAlignment2 = GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2; // the outer namespace holds this name too: the one this file means
     /// <summary>
     /// Value record for one cell's formatting. Every property is optional: null means "not
     /// specified", which is a distinct value from false, zero or an empty string.
