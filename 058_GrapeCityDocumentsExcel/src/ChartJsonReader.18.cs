@@ -552,9 +552,9 @@ namespace GrapeCity.Documents.Excel
 			return result;
 		}
 
-		public static TextDirection2 ReadVerticalTextMode(Newtonsoft.Json.JsonTextReader reader)
+		public static Drawing.OOModels.TextDirection2 ReadVerticalTextMode(Newtonsoft.Json.JsonTextReader reader)
 		{
-			TextDirection2 result = TextDirection2.Horizontal2;
+			Drawing.OOModels.TextDirection2 result = Drawing.OOModels.TextDirection2.Horizontal2;
 			int depth = reader.Depth;
 			while (reader.Read())
 			{
@@ -839,7 +839,7 @@ namespace GrapeCity.Documents.Excel
 						case "vert":
 							{
 								reader.Read();
-								result.HorizontalAlignment = (TextDirection2)Convert.ToInt32(reader.Value);
+								result.HorizontalAlignment = (Drawing.OOModels.TextDirection2)Convert.ToInt32(reader.Value);
 								break;
 							}
 

@@ -735,7 +735,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     case "vert":
                     {
-                        x.HorizontalAlignment = (TextDirection2)Enum.Parse(typeof(TextDirection2), r.ReadContentAsString());
+                        x.HorizontalAlignment = (Drawing.OOModels.TextDirection2)Enum.Parse(typeof(Drawing.OOModels.TextDirection2), r.ReadContentAsString());
                         break;
                     }
                     case "wrap":

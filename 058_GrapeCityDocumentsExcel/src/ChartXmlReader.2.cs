@@ -1322,7 +1322,7 @@ namespace GrapeCity.Documents.Excel
 		/// </summary>
 		public static GrapeCity.Documents.Excel.Drawing.OOModels.TextValue ReadTextValue(XmlReader a)
 		{
-			TextValue @do = new TextValue();
+			var @do = new GrapeCity.Documents.Excel.Drawing.OOModels.TextValue();
 			if (!a.IsEmptyElement || a.HasAttributes)
 			{
 				while (a.MoveToNextAttribute())

@@ -1778,7 +1778,7 @@ namespace GrapeCity.Documents.Excel
 
         public static GrapeCity.Documents.Excel.Drawing.OOModels.GradientFill ReadGeoDataPointToEntityQueryResult(XmlReader reader)
         {
-            GradientFill result = new GradientFill();
+            var result = new GrapeCity.Documents.Excel.Drawing.OOModels.GradientFill();
             if (reader.IsEmptyElement && !reader.HasAttributes)
             {
                 return result;
@@ -2122,7 +2122,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public static GrapeCity.Documents.Excel.Drawing.OOModels.RichTextRun ReadGeoParentEntityData(XmlReader reader)
         {
-            RichTextRun result = new RichTextRun();
+            var result = new GrapeCity.Documents.Excel.Drawing.OOModels.RichTextRun();
             if (reader.IsEmptyElement && !reader.HasAttributes)
             {
                 return result;

@@ -172,7 +172,7 @@ namespace GrapeCity.Documents.Excel
             var images = new List<Tuple<string, object>>();
             var shapexmls = new Dictionary<string, RichText>();
             var xmls = new List<TextBodyProperties>();
-            var chartStyleXmls = new Dictionary<string, ChartOptions>();
+            var chartStyleXmls = new Dictionary<string, Drawing.OOModels.ChartOptions>();
             var chartColorStyleXmls = new Dictionary<string, RichText2>();
             foreach (var item in list)
             {
@@ -234,7 +234,7 @@ namespace GrapeCity.Documents.Excel
                         chartColorStyleXmls.Add(colorFile, colors);
                         break;
                     case ChartPartKind.ChartStyle:
-                        var style = item.Item as ChartOptions;
+                        var style = item.Item as Drawing.OOModels.ChartOptions;
                         var styleFile = WriteChartStylePart(pdfOutputter, style);
                         chartStyleXmls.Add(styleFile, style);
                         break;

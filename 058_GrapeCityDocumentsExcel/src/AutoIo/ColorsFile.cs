@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             "whiteSmoke", "yellow", "yellowGreen"
         };
 
-        public GrapeCity.Documents.Excel.ColorScheme Colors { get; set; }
+        public ColorScheme Colors { get; set; }
 
         public override string FolderName => "Colors";
 
