@@ -1,5 +1,4 @@
 using GrapeCity.Documents.Excel.Drawing.OOModels;
-using GrapeCity.Documents.Excel.UtilityClasses;
 using System;
 using System.Linq;
 

@@ -4,9 +4,7 @@ using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Excel.AutoIo;
 using GrapeCity.Documents.Excel.Core;
 using GrapeCity.Documents.Excel.Drawing;
-using GrapeCity.Documents.Excel.Events;
 using GrapeCity.Documents.Excel.Resources;
-using GrapeCity.Documents.Excel.WebUI;
 using GrapeCity.Drawing;
 
 namespace GrapeCity.Documents.Excel

@@ -1,5 +1,4 @@
 using GrapeCity.Documents.Excel.Drawing;
-using GrapeCity.Documents.Excel.Serialization.Xlsx;
 using System;
 using System.Drawing;
 

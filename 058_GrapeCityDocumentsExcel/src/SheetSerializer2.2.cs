@@ -1,19 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.Documents.Excel.Core.Cg;
-using GrapeCity.Documents.Excel.Core.Data;
-using GrapeCity.Documents.Excel.Core.ExcelR1Hyper;
-using GrapeCity.Documents.Excel.Core.Filter;
-using GrapeCity.Documents.Excel.Core.Formatting;
-using GrapeCity.Documents.Excel.Core.RangeValue;
 using GrapeCity.Documents.Excel.Core.Table;
 using GrapeCity.Documents.Excel.Drawing;
-using GrapeCity.Documents.Excel.Pivot;
-using GrapeCity.Documents.Excel.Pivot.Data;
-using GrapeCity.Documents.Excel.References;
-using GrapeCity.Documents.Excel.Serialization.JS;
-using GrapeCity.Documents.Excel.Xlsx;
 using Newtonsoft.Json.Linq;
 namespace GrapeCity.Documents.Excel
 {

@@ -5,9 +5,7 @@ using System.IO;
 using System.Text;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.DX;
-using GrapeCity.Documents.Excel.Util;
 using Microsoft.Extensions.Logging;
-using GrapeCity.Documents.Excel.SlimJSON;
 using Newtonsoft.Json;
 
 namespace GrapeCity.Documents.Excel

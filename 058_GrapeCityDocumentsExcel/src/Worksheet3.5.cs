@@ -1,10 +1,7 @@
-using GrapeCity.Documents.Excel.Collections;
 using GrapeCity.Documents.Excel.Core;
 using GrapeCity.Documents.Excel.Core.Table;
 using GrapeCity.Documents.Excel.Drawing;
-using GrapeCity.Documents.Excel.Portable;
 using GrapeCity.Documents.Excel.Resources;
-using GrapeCity.Documents.Excel.Sketch;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

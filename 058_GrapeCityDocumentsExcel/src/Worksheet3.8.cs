@@ -1,5 +1,4 @@
 using GrapeCity.Documents.Excel.Core;
-using GrapeCity.Documents.Excel.Core.Conditionalformatting;
 using GrapeCity.Documents.Excel.Core.Table;
 using GrapeCity.Documents.Excel.Drawing;
 using Microsoft.Extensions.Logging;

@@ -5,9 +5,7 @@ using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using Json=Newtonsoft.Json;
-using GrapeCity.Documents.Excel.AutoIo.Shapes;
 using GrapeCity.Documents.Excel.AutoIo.Drawing;
-using GrapeCity.Documents.Excel.AutoIo.Along;
 using GrapeCity.Documents.Excel.AutoIo.ChartEx;
 
 #pragma warning disable 1591

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Concurrent;
 using GrapeCity.Documents.Excel.Core;
-using GrapeCity.Documents.Excel.Core.WorkSheets;
 using GrapeCity.Documents.Excel.Expressions;
 using GrapeCity.Documents.Excel.Functions;
-using GrapeCity.Documents.Excel.Serialization;
-using GrapeCity.Documents.Excel.Utility;
-using GrapeCity.Documents.ExcelTemplate.Utility;
 using Error = GrapeCity.Documents.Excel.Expressions.Error;
 
 namespace GrapeCity.Documents.Excel.Template

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading;
 using GrapeCity.Documents.Excel.Core;
-using GrapeCity.Documents.Excel.Core.WorkSheets;
 using GrapeCity.Documents.Excel.Expressions;
 using GrapeCity.Documents.Excel.Functions;
-using GrapeCity.Documents.Excel.Serialization;
-using GrapeCity.Documents.ExcelTemplate.Utility;
 
 namespace GrapeCity.Documents.Excel.Template
 {

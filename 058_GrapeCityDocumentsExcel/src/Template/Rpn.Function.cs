@@ -1,12 +1,8 @@
 using GrapeCity.Documents.Excel;
 using GrapeCity.Documents.Excel.Core;
-using GrapeCity.Documents.Excel.Core.WorkSheets;
 using GrapeCity.Documents.Excel.Expressions;
 using GrapeCity.Documents.Excel.Functions;
 using System.Collections.Generic;
-using GrapeCity.Documents.Excel.Serialization;
-using GrapeCity.Documents.Excel.Utility;
-using GrapeCity.Documents.ExcelTemplate.Utility;
 
 namespace GrapeCity.Documents.Excel.Template
 {

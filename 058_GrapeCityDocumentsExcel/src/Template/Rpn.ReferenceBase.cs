@@ -1,9 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using GrapeCity.Documents.Excel.Core;
-using GrapeCity.Documents.Excel.Core.WorkSheets;
 using GrapeCity.Documents.Excel.Expressions;
-using GrapeCity.Documents.Excel.Serialization;
 
 namespace GrapeCity.Documents.Excel.Template
 {

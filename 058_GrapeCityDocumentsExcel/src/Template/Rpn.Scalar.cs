@@ -1,10 +1,6 @@
 using GrapeCity.Documents.Excel;
 using GrapeCity.Documents.Excel.Core;
-using GrapeCity.Documents.Excel.Core.WorkSheets;
 using GrapeCity.Documents.Excel.Expressions;
-using GrapeCity.Documents.Excel.OpenXmlFormat;
-using GrapeCity.Documents.Excel.Serialization;
-using GrapeCity.Documents.Excel.Utility;
 
 namespace GrapeCity.Documents.Excel.Template
 {
