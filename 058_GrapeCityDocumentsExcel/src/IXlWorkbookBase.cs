@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using GrapeCity.Documents.Excel.AutoIo;
 using GrapeCity.Documents.Excel.Core;
 using GrapeCity.Documents.Excel.Drawing;
-using Res = GrapeCity.Documents.Excel.Resources.Res;
 
 namespace GrapeCity.Documents.Excel
 {

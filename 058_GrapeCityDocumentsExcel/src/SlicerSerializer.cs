@@ -82,15 +82,15 @@ namespace GrapeCity.Documents.Excel
 
             switch (shape.ShapeData.ObjectPlacement)
             {
-                case Drawing.Placement.MoveAndSize:
+                case Placement.MoveAndSize:
                     serializationData.WriteProperty(pDynamicMove, true);
                     serializationData.WriteProperty(pDynamicSize, true);
                     break;
-                case Drawing.Placement.Move:
+                case Placement.Move:
                     serializationData.WriteProperty(pDynamicMove, true);
                     serializationData.WriteProperty(pDynamicSize, false);
                     break;
-                case Drawing.Placement.FreeFloating:
+                case Placement.FreeFloating:
                     serializationData.WriteProperty(pDynamicMove, false);
                     serializationData.WriteProperty(pDynamicSize, false);
                     break;
@@ -356,7 +356,7 @@ namespace GrapeCity.Documents.Excel
                                     cache.isCustomized = !objectProperties.ShowNoDataItems;
                                     cache.ShowNoDataItems = objectProperties.ShowNoDataItemsInLast;
                                     cache.ApplyFilter = objectProperties.VisuallyNoDataItems;
-                                    sheetView.Workbook2.DrawingObjects.Shapes.Add((Drawing.ShapeItem)cache);
+                                    sheetView.Workbook2.DrawingObjects.Shapes.Add((ShapeItem)cache);
                                 }
                                 objectProperties.SlicerCacheName = cache.Name;
                             }

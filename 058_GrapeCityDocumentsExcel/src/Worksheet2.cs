@@ -2947,7 +2947,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
                     try
                     {
                         Workbook.PdfExporter.SaveImageWithSize(memoryStream, a, value, this, bounds.Width, bounds.Height);
-                        GrapeCity.Documents.Excel.Drawing.IPicture picture = Shapes.AddPicture(Name + "_" + CellAddressing.ToColumnName(column) + (num + 1) + "_Barcode", memoryStream, a, bounds.Left, bounds.Top, bounds.Width, bounds.Height);
+                        GrapeCity.Documents.Excel.Drawing.IShape picture = Shapes.AddPicture(Name + "_" + CellAddressing.ToColumnName(column) + (num + 1) + "_Barcode", memoryStream, a, bounds.Left, bounds.Top, bounds.Width, bounds.Height);
                         picture.Placement = GrapeCity.Documents.Excel.Placement.MoveAndSize;
                         list.Add(range);
                     }

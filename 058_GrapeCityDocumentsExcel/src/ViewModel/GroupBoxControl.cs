@@ -262,7 +262,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             this.model.AlternateContent=this.control.Items.Select(item=>item.Value).ToArray();
             // Single selection stores the index. Other modes store the index of every selected
             // item, and Visible marks which of the two forms is used.
-            if(this.control.SelectionMode==GrapeCity.Documents.Excel.Forms.ListBoxSelectionMode.Single)
+            if(this.control.SelectionMode==GrapeCity.Documents.Excel.Forms.SelectionMode.Single)
             {
                 this.model.Index=this.control.SelectedIndex;
                 this.model.Visible=false;

@@ -103,7 +103,7 @@ namespace GrapeCity.Documents.SolvoVio
             {
                 if (drawingPart.Kind == ChartPartKind.Blip)
                 {
-                    var drawingPicture = drawingPart.Item as Drawing.ShapeOptions;
+                    var drawingPicture = drawingPart.Item as Excel.Drawing.ShapeOptions;
                     // A relation whose geometry or picture has no payload in c gets no id and no
                     // relationship row, so the counter skips nothing for it.
                     if (drawingPicture != null && drawingPicture.Geometry != null && drawingPicture.Geometry.c != null)
@@ -188,7 +188,7 @@ namespace GrapeCity.Documents.SolvoVio
             return vmlGeometryElement;
         }
 
-        private ShapeDefinition BuildFill(Drawing.ShapeOptions options)
+        private ShapeDefinition BuildFill(Excel.Drawing.ShapeOptions options)
         {
             if (options == null)
             {

@@ -293,7 +293,7 @@ namespace GrapeCity.Documents.SolvoVio
             return new CommentEntry2() { Body = ed };
         }
 
-        private CommentOptions Options(Drawing.IShapeProperties properties)
+        private CommentOptions Options(Excel.Drawing.IShapeProperties properties)
         {
             if (properties == null) { return null; }
             // Visibility, opacity, placement, lock state and z-order are copied over as they are.
