@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Excel
                             }
                         }
                     }
-                    b.Features.AutoMergeRanges.Add(z);
+                    b.OutlineHolder.Groups.Add(z);
                 }
             }
         }
@@ -86,7 +86,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         internal static void WriteAutoMergeRanges(Worksheet3 a, JsonStreamWriter2 b)
         {
-            List<AutoMergeRangeInfo> z = a.Features.AutoMergeRanges;
+            List<AutoMergeRangeInfo> z = a.OutlineHolder.Groups;
             if (z.Count == 0)
             {
                 return;

@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Excel
 				}
 				// An entry is added even with members missing, leaving those at the type's
 				// defaults.
-				this.sheet.AutoMerge.RangeInfos.Add(info);
+				this.sheet.OutlineHolder.Groups.Add(info);
 			}
 			return;
 		}

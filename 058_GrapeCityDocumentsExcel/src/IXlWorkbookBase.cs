@@ -253,20 +253,18 @@ namespace GrapeCity.Documents.Excel
     #region IXlMergedCellsTable
 
     /// <summary>
-    /// Row and column outline groups, held as a list; index and count give the run of groups to
-    /// collapse or expand.
+    /// The sheet's auto merge ranges (Worksheet3.OutlineHolder), which follow their cells when rows
+    /// or columns are inserted or deleted.
     /// </summary>
     internal interface IOutlineHolder
     {
         List<AutoMergeRangeInfo> Groups { get; }
 
-        void CollapseGroup(int index, int count);
+        void InsertRows(int row, int count);
 
-        void ExpandGroup(int index, int count);
+        void InsertColumns(int column, int count);
 
-        void SetRowOutline(int row, int count);
-
-        void SetColumnOutline(int column, int count);
+        void DeleteRows(int row, int count);
     }
 
     #endregion IXlMergedCellsTable

@@ -903,7 +903,7 @@ namespace GrapeCity.Documents.Excel
             CellFills.RemoveColumnSpans(row, count);
             Borders.RemoveColumnSpans(row, count);
             ChartObjects.RemoveColumnSpans(row, count);
-            spanTracker.InsertRows(row, count);
+            OutlineHolder.InsertRows(row, count);
             Cache.AddRowBreak(row, count);
             CellLinks.RemoveColumnSpans(row, count);
             Tags2.RemoveColumnSpans(row, count);
@@ -988,7 +988,7 @@ namespace GrapeCity.Documents.Excel
             CellFills.InsertColumnSpans(row, count);
             Borders.InsertColumnSpans(row, count);
             ChartObjects.InsertColumnSpans(row, count);
-            spanTracker.DeleteRows(row, count);
+            OutlineHolder.DeleteRows(row, count);
             Cache.RemoveRowBreak(row, count);
             CellLinks.InsertColumnSpans(row, count);
             Tags2.InsertColumnSpans(row, count);
@@ -1058,7 +1058,7 @@ namespace GrapeCity.Documents.Excel
             CellFills.RemoveRowSpans(column, count);
             Borders.RemoveRowSpans(column, count);
             ChartObjects.RemoveRowSpans(column, count);
-            spanTracker.InsertColumns(column, count);
+            OutlineHolder.InsertColumns(column, count);
             Cache.AddColumnBreak(column, count);
             CellLinks.RemoveRowSpans(column, count);
             Tags2.RemoveRowSpans(column, count);

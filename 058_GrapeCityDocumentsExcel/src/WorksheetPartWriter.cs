@@ -684,7 +684,7 @@ namespace GrapeCity.Documents.Excel
 
             // Auto-merge ranges are written as an object holding one array. Each item has its
             // region followed by enum values stored as integers.
-            var list3 = worksheet.AutoMergeInfo.Ranges;
+            var list3 = worksheet.OutlineHolder.Groups;
             if (list3.Count != 0)
             {
                 w.WriteStartPart("autoMerge");
