@@ -93,6 +93,12 @@ namespace GrapeCity.Documents.Excel
         private RenderOptions exportState;
         public string DefaultDataNode;
         public RunList<string> Messages;
+        // Named styles of the sheet's columns, rows and cells as read, handed on to the caller's
+        // list after the sheet (ReadSheet); styleKeys are the cell style names cached so far.
+        private readonly List<StyleDefinition2> columnStyleNames = new List<StyleDefinition2>();
+        private readonly List<StyleDefinition2> chartNameRefs = new List<StyleDefinition2>();
+        private readonly List<StyleDefinition2> deferredRangesC = new List<StyleDefinition2>();
+        private readonly List<string> styleKeys = new List<string>();
 
         public ExportFlags ExportOptions { set => autoFilterState = value; }
         public RenderOptions ExportState { set => exportState = value; }

@@ -121,7 +121,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             rowRuns = new RunLengthMap(page.GetColumnWidths());
             // Merges must be set before the layouts are built and before ExpandedCells is first
             // read.
-            cells = ((Worksheet3)Host.Core).CellData.MergedRanges;
+            cells = ((Worksheet3)Host.Core).CellData.RangeManager;
             RowData horizontal = new RowData();
             RowData vertical = new RowData();
             this.BuildLayouts(horizontal, vertical, startRow, rowCount);
