@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     : SelectionMode.YAxis,
                 selectedStyle =
                 {
-                    adorners = !((Worksheet3)(object)drawingContext).Workbook.IsExporting || !plot.IsVisible
+                    adorners = !((Worksheet3)(object)drawingContext).Workbook2.IsExporting || !plot.IsVisible
                 },
             };
             if (paletteItems.Count > 0)
