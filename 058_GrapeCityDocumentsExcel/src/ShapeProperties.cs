@@ -7,37 +7,37 @@ using GrapeCity.Documents.Excel.Drawing;
 /// </summary>
 internal class ShapeProperties : IShapeProperties
 {
-    private bool? isVisible;
-    private double? opacity;
-    private string label;
-    private bool? isEnabled;
-    private int? zOrder;
+    private bool? shadowOn;
+    private double? shapeIndicatorSize;
+    private string shapeIndicatorColor;
+    private bool? ignoreDefaultLocation;
+    private int? commentState;
 
-    public bool? IsVisible
+    public bool? ShadowOn
     {
-        get => isVisible;
-        set => isVisible = value;
+        get => shadowOn;
+        set => shadowOn = value;
     }
 
-    public double? Opacity
+    public double? ShapeIndicatorSize
     {
-        get => opacity;
-        set => opacity = value;
+        get => shapeIndicatorSize;
+        set => shapeIndicatorSize = value;
     }
 
-    public string Label
+    public string ShapeIndicatorColor
     {
-        get => label;
-        set => label = value;
+        get => shapeIndicatorColor;
+        set => shapeIndicatorColor = value;
     }
 
-    public bool? IsEnabled
+    public bool? IgnoreDefaultLocation
     {
-        get => isEnabled;
-        set => isEnabled = value;
+        get => ignoreDefaultLocation;
+        set => ignoreDefaultLocation = value;
     }
 
-    public int? ZOrder { get => zOrder; set => zOrder = value; }
+    public int? CommentState { get => commentState; set => commentState = value; }
 
     /// <summary>
     /// Returns a new instance with the same values, so changing the copy does not alter the
@@ -47,11 +47,11 @@ internal class ShapeProperties : IShapeProperties
     {
         return new ShapeProperties()
         {
-            IsVisible = this.IsVisible,
-            Opacity = this.Opacity,
-            Label = this.Label,
-            IsEnabled = this.IsEnabled,
-            ZOrder = this.ZOrder
+            ShadowOn = this.ShadowOn,
+            ShapeIndicatorSize = this.ShapeIndicatorSize,
+            ShapeIndicatorColor = this.ShapeIndicatorColor,
+            IgnoreDefaultLocation = this.IgnoreDefaultLocation,
+            CommentState = this.CommentState
         };
     }
 }

@@ -1,21 +1,21 @@
 namespace GrapeCity.Documents.Excel.Drawing
 {
     /// <summary>
-    /// A note's shape settings (Comment2.Properties; ShapeProperties implements it). Null means
-    /// "not set". The comment writers read these five under other names (CommentState, ShadowOn,
-    /// ... / Visible, Placement, Locked ...): not yet joined.
+    /// A note's lossless comment settings (Comment2.Properties; ShapeProperties implements it):
+    /// showShadow, indicatorSize, indicatorColor, ignoreDefaultLocation and commentState of the
+    /// comment JSON. Null means "not set".
     /// </summary>
     internal interface IShapeProperties
     {
-        bool? IsVisible { get; set; }
+        bool? ShadowOn { get; set; }
 
-        double? Opacity { get; set; }
+        double? ShapeIndicatorSize { get; set; }
 
-        string Label { get; set; }
+        string ShapeIndicatorColor { get; set; }
 
-        bool? IsEnabled { get; set; }
+        bool? IgnoreDefaultLocation { get; set; }
 
-        int? ZOrder { get; set; }
+        int? CommentState { get; set; }
 
         /// <summary>A copy with the same values.</summary>
         IShapeProperties by();

@@ -296,8 +296,8 @@ namespace GrapeCity.Documents.SolvoVio
         private CommentOptions Options(Excel.Drawing.IShapeProperties properties)
         {
             if (properties == null) { return null; }
-            // Visibility, opacity, placement, lock state and z-order are copied over as they are.
-            return new CommentOptions() { Visible = properties.Visible, Opacity = properties.Opacity, Placement = properties.Placement, Locked = properties.Locked, ZOrder = properties.ZOrder };
+            // The five lossless comment settings are copied over as they are.
+            return new CommentOptions() { Visible = properties.ShadowOn, Opacity = properties.ShapeIndicatorSize, Placement = properties.ShapeIndicatorColor, Locked = properties.IgnoreDefaultLocation, ZOrder = properties.CommentState };
         }
     }
 
