@@ -368,11 +368,11 @@ namespace GrapeCity.Documents.Excel
 
             return new ShapeProperties
             {
-                IsVisible = xl.Visible,
-                Opacity = xl.Opacity,
-                Label = xl.Placement,
-                IsEnabled = xl.Locked,
-                ZOrder = xl.ZOrder
+                ShadowOn = xl.Visible,
+                ShapeIndicatorSize = xl.Opacity,
+                ShapeIndicatorColor = xl.Placement,
+                IgnoreDefaultLocation = xl.Locked,
+                CommentState = xl.ZOrder
             };
         }
     }
