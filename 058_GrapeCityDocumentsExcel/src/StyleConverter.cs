@@ -184,25 +184,25 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// A missing alignment maps to General; unknown values map to null.
         /// </summary>
-        public static HorizontalAlignment2? ToHorizontalAlign(HorizontalAlignment? alignment)
+        public static AutoIo.Styles.HorizontalAlignment2? ToHorizontalAlign(HorizontalAlignment? alignment)
         {
             if (!alignment.HasValue)
-                return HorizontalAlignment2.General;
+                return AutoIo.Styles.HorizontalAlignment2.General;
 
             switch (alignment.Value)
             {
                 case HorizontalAlignment.General:
-                    return HorizontalAlignment2.General;
+                    return AutoIo.Styles.HorizontalAlignment2.General;
                 case HorizontalAlignment.Left:
-                    return HorizontalAlignment2.Left;
+                    return AutoIo.Styles.HorizontalAlignment2.Left;
                 case HorizontalAlignment.Center:
-                    return HorizontalAlignment2.Center;
+                    return AutoIo.Styles.HorizontalAlignment2.Center;
                 case HorizontalAlignment.Right:
-                    return HorizontalAlignment2.Right;
+                    return AutoIo.Styles.HorizontalAlignment2.Right;
                 case HorizontalAlignment.CenterContinuous:
-                    return HorizontalAlignment2.CenterContinuous;
+                    return AutoIo.Styles.HorizontalAlignment2.CenterContinuous;
                 case HorizontalAlignment.Distributed:
-                    return HorizontalAlignment2.Distributed;
+                    return AutoIo.Styles.HorizontalAlignment2.Distributed;
                 default:
                     return null;
             }
