@@ -1322,7 +1322,7 @@ namespace GrapeCity.Documents.Excel
 
             var po = new RangeSet();
             po.InsertMerge(start, count);
-            sheet.ApplyAxisChange(po, !isColumn, hidden ? EditKind.Hide : EditKind.Show);
+            sheet.ApplyAxisChange(po, !isColumn, hidden ? EditKind.Hidden : EditKind.UnHidden);
 
             // When flag is set, summary indexes are rebuilt for all groups, not just the given
             // span. Only groups that are fully hidden are counted as collapsed.
@@ -1352,7 +1352,7 @@ namespace GrapeCity.Documents.Excel
 
             effectiveSizes = null;
 
-            sheet.ApplyAxisChange(new RangeSet(spans), !isColumn, hidden ? EditKind.Hide : EditKind.Show);
+            sheet.ApplyAxisChange(new RangeSet(spans), !isColumn, hidden ? EditKind.Hidden : EditKind.UnHidden);
         }
 
         private void ResetSummaryIndexes(int start, int count)
