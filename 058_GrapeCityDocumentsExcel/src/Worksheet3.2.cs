@@ -700,7 +700,7 @@ namespace GrapeCity.Documents.Excel
             if (!IsProtected2)
                 return true;
 
-            IEnumerable<CellRange4> merges = GetMergesIn(range);
+            IEnumerable<CellRange4> merges = GetMergesIntersecting(range);
             // No merges in the range means nothing can be split, so the shift is allowed.
             if (merges.Count() == 0)
                 return true;
@@ -742,7 +742,7 @@ namespace GrapeCity.Documents.Excel
                     if (hidden == true)
                         indices.Add(row + i);
                 }
-                foreach (CellRange4 merge in GetMergesIn(new CellRange4(row, column, rowCount, columnCount)))
+                foreach (CellRange4 merge in GetMergesIntersecting(new CellRange4(row, column, rowCount, columnCount)))
                 {
                     // Starts at offset 1 so the first row of each merge stays sortable while its
                     // trailing rows stay fixed.
@@ -761,7 +761,7 @@ namespace GrapeCity.Documents.Excel
                     else if (ColumnAxis2.FindRunIndex(i + column) > 0)
                         indices.Add(index);
                 }
-                foreach (CellRange4 merge in GetMergesIn(new CellRange4(row, column, rowCount, columnCount)))
+                foreach (CellRange4 merge in GetMergesIntersecting(new CellRange4(row, column, rowCount, columnCount)))
                 {
                     // Starts at offset 1 so the first column of each merge stays sortable while
                     // its trailing columns stay fixed.
@@ -903,7 +903,7 @@ namespace GrapeCity.Documents.Excel
             CellFills.RemoveColumnSpans(row, count);
             Borders.RemoveColumnSpans(row, count);
             ChartObjects.RemoveColumnSpans(row, count);
-            spanTracker.InsertRows(row, count);
+            OutlineHolder.InsertRows(row, count);
             Cache.AddRowBreak(row, count);
             CellLinks.RemoveColumnSpans(row, count);
             Tags2.RemoveColumnSpans(row, count);
@@ -988,7 +988,7 @@ namespace GrapeCity.Documents.Excel
             CellFills.InsertColumnSpans(row, count);
             Borders.InsertColumnSpans(row, count);
             ChartObjects.InsertColumnSpans(row, count);
-            spanTracker.DeleteRows(row, count);
+            OutlineHolder.DeleteRows(row, count);
             Cache.RemoveRowBreak(row, count);
             CellLinks.InsertColumnSpans(row, count);
             Tags2.InsertColumnSpans(row, count);
@@ -1058,7 +1058,7 @@ namespace GrapeCity.Documents.Excel
             CellFills.RemoveRowSpans(column, count);
             Borders.RemoveRowSpans(column, count);
             ChartObjects.RemoveRowSpans(column, count);
-            spanTracker.InsertColumns(column, count);
+            OutlineHolder.InsertColumns(column, count);
             Cache.AddColumnBreak(column, count);
             CellLinks.RemoveRowSpans(column, count);
             Tags2.RemoveRowSpans(column, count);
