@@ -42,7 +42,7 @@ internal class MaskedTextBoxControl : C1TextBoxBase, ITextEditor, IMaskedInputOp
 		SetView(_view);
 		// This cast works only after SetView has created the inner text box. If the inner box is
 		// not an IMaskHost, the field stays null and EditMask and the ITextEditor calls will fail.
-		_maskedtexboxview = InnerTextBox as IMaskHost;
+		_maskedtexboxview = HostedTextBox as IMaskHost;
 
 		ApplyStyle();
 	}
