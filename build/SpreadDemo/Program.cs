@@ -40,7 +40,7 @@ namespace SpreadDemo
 
             // input controls: the quarter picked in the combo box becomes the active cell; the check box shows row headers
             var inputs = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 32 };
-            var quarter = new GcComboBox { Width = 80 };
+            var quarter = new GcComboBox { Width = 80, DropDownStyle = ComboBoxStyle.DropDownList };
             quarter.Items.AddRange(quarters);
             quarter.SelectedIndexChanged += (s, e) => sheet.SetActiveCell(2, quarter.SelectedIndex);
             inputs.Controls.Add(new GcLabel { Text = "Quarter", AutoSize = true });
