@@ -185,6 +185,6 @@ internal class FontFamilyDropDownView : C1.Framework.XView, IFontPickerView, INa
 
 	protected override AccessibleObject CreateAccessibilityInstance()
 	{
-		return new DropDownAccessibleObject(this);
+		return new C1.Framework.Accessibility.DropDownAccessibleObject(this);
 	}
 }

@@ -72,5 +72,5 @@ internal class PickerDefaults
 
 	public static Color FrameHalfLight = ControlPaint.Light(SystemColors.WindowFrame, 0.5f);
 
-	public static string SampleText = "A1Q2jd";
+	public static string OpaqueValue = "A1Q2jd";
 }
