@@ -11,7 +11,7 @@ internal class FontPickerAccessibleObject : C1ControlAccessibleObject
   {
     // Stored at construction; ElementsHolder returns this reference instead of reading the control
     // again.
-    this.elementsHolder = control.c;
+    this.elementsHolder = control.DropDownView;
   }
 
   protected override string DefaultName => "Font picker";

@@ -73,7 +73,7 @@ internal class FontPickerControl : C1PickerBase, IFontPicker, ISpinnableText
 	public FontPickerControl()
 		: base(new FontPickerThemeProvider())
 	{
-		ProviderInfo3.GetRuntimeLicense(typeof(FontPickerControl), this);
+		ProviderInfo2.RequestLicense(typeof(FontPickerControl), this);
 
 		_pm = new FontPickerModel(_fm);
 		_view = new FontPickerView();

@@ -7,6 +7,8 @@ using C1.Win.Input.Pickers.Localization;
 
 namespace C1.Win.Input.Pickers.FontPicker
 {
+	using DesignStrings = C1.Win.Input.Pickers.Localization.DesignStrings;
+
 	/// <summary>
 	/// A value that determines whether the user can set an incorrect string as 
 	/// <see cref="FontPickerControl.SelectedFontFamily"/> or not and provides additional settings for processing incorrect input.
