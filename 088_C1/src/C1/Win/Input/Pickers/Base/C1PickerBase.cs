@@ -25,14 +25,14 @@ namespace C1.Win.Input.Pickers.Base
 		{
 		}
 
-		/// <summary>
-		/// The view must be a text box view; its text box becomes the hosted control.
-		/// </summary>
 		internal TextBox HostedTextBox
 		{
 			get { return HostedControl as TextBox; }
 		}
 
+		/// <summary>
+		/// The view must be a text box view; its text box becomes the hosted control.
+		/// </summary>
 		protected override void InitilizeView(IDropDownControlViewBase view)
 		{
 			base.InitilizeView(view);
@@ -44,6 +44,7 @@ namespace C1.Win.Input.Pickers.Base
 		{
 			base.SetHostedControl(control);
 			HostedTextBox.TextAlignChanged += OnInnerTextBoxTextAlignChanged;
+			HostedTextBox.Validating += OnInnerTextBoxValidating;
 		}
 
 		protected override void DisposeHostedControl()
@@ -51,6 +52,7 @@ namespace C1.Win.Input.Pickers.Base
 			if (HostedTextBox != null && !HostedTextBox.IsDisposed)
 			{
 				HostedTextBox.TextAlignChanged -= OnInnerTextBoxTextAlignChanged;
+				HostedTextBox.Validating -= OnInnerTextBoxValidating;
 			}
 			base.DisposeHostedControl();
 		}
@@ -58,6 +60,14 @@ namespace C1.Win.Input.Pickers.Base
 		private void OnInnerTextBoxTextAlignChanged(object sender, EventArgs e)
 		{
 			OnTextAlignChanged(e);
+		}
+
+		private void OnInnerTextBoxValidating(object sender, CancelEventArgs e)
+		{
+			if (!IsEditorValid)
+			{
+				e.Cancel = true;
+			}
 		}
 
 		[C1Category("Behavior")]
@@ -92,20 +102,11 @@ namespace C1.Win.Input.Pickers.Base
 		public ValidationBehavior ValidationBehavior { get; set; }
 
 		/// <summary>
-		/// Read when the control validates; false keeps the focus in the control.
+		/// Read once each time the inner text box validates; false cancels it, so the focus stays in the control.
 		/// </summary>
 		protected virtual bool IsEditorValid
 		{
 			get { return true; }
-		}
-
-		protected override void OnValidating(CancelEventArgs e)
-		{
-			base.OnValidating(e);
-			if (!e.Cancel && !IsEditorValid)
-			{
-				e.Cancel = true;
-			}
 		}
 
 		public abstract void SpinUp();
