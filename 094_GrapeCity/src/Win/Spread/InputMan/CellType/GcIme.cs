@@ -15,6 +15,7 @@ using GrapeCity.Win.Text.Filters;
 using GrapeCity.Win.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Input;
 using GrapeCity.Framework.Spread.InputMan.CellType;
+using GrapeCity.Framework.Input;
 using InputScopeNameValue = FarPoint.Win.InputScopeNameValue;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
