@@ -56,6 +56,15 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         internal const int TOP_PADDING = 1;
         internal const int BOTTOM_PADDING = 1;
 
+        /// <summary>The automatic item height: one line of the (inherited) font plus TOP_PADDING and BOTTOM_PADDING.</summary>
+        private int CalculateAutoItemHeight()
+        {
+            using (var fontHeight = new GrapeCity.Win.Views.MeasuredFontHeightCache(Font))
+            {
+                return fontHeight.FontHeightInPixel + TOP_PADDING + BOTTOM_PADDING;
+            }
+        }
+
         internal static readonly Color DEFAULT_BACK_COLOR = Color.Transparent;
         internal static readonly Color DEFAULT_FORE_COLOR = SystemColors.ControlText;
         internal static readonly Font DEFAULT_FONT = Control.DefaultFont;

@@ -89,6 +89,15 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         /// The bottom padding of template item
         /// </summary>
         internal const int BOTTOM_PADDING = 1;
+
+        /// <summary>The automatic item height: one line of the (inherited) font plus TOP_PADDING and BOTTOM_PADDING.</summary>
+        private int CalculateAutoItemHeight()
+        {
+            using (var fontHeight = new GrapeCity.Win.Views.MeasuredFontHeightCache(Font))
+            {
+                return fontHeight.FontHeightInPixel + TOP_PADDING + BOTTOM_PADDING;
+            }
+        }
         #endregion
 
         #region Constructors
