@@ -108,7 +108,7 @@ namespace GrapeCity.QuaveRen.Rendering
             var expressionServices = GetExpressionServices(report);
             
             var rir = expressionServices.GetService<Extensibility.Rendering.IReportInformationService>();
-            var pis = expressionServices.GetService<Layout.IPageInformationService>();
+            var pis = expressionServices.GetService<QuaveRen.Layout.IPageInformationService>();
             var parameters = expressionServices.GetService<Expressions.Remote.GlobalDataTypes.Parameters>();
             // The parameters are captured before the evaluator is built; the Lazy only wraps that
             // captured value.
@@ -122,9 +122,9 @@ namespace GrapeCity.QuaveRen.Rendering
             var ss = expressionServices.GetExpressionServices(report);
             // A paging service from the base provider takes precedence; without one, page
             // functions get fixed values from the report's start page.
-            var pageInfoService = _baseProvider.GetService(typeof (Layout.IPageInformationService)) as Layout.IPageInformationService ??
+            var pageInfoService = _baseProvider.GetService(typeof (QuaveRen.Layout.IPageInformationService)) as QuaveRen.Layout.IPageInformationService ??
                                 new UnpaginatedPageInformationService(report);
-            ss.AddService(typeof (Layout.IPageInformationService), pageInfoService);
+            ss.AddService(typeof (QuaveRen.Layout.IPageInformationService), pageInfoService);
             
             return ss;
         }
@@ -132,7 +132,7 @@ namespace GrapeCity.QuaveRen.Rendering
         /// <summary>
         /// Обеспечивает стандартные возвращаемые значения функций, извлекающих информацию, связанную со страницами в предварительном просмотре.
         /// </summary>
-        internal sealed class UnpaginatedPageInformationService : Layout.IPageInformationService
+        internal sealed class UnpaginatedPageInformationService : QuaveRen.Layout.IPageInformationService
         {
             private readonly int _startPageNumber;
 
@@ -142,41 +142,41 @@ namespace GrapeCity.QuaveRen.Rendering
                 _startPageNumber = report?.StartPageNumber ?? 1;
             }
 
-            public Layout.PageInfoResult GetPageNumber()
+            public QuaveRen.Layout.PageInfoResult GetPageNumber()
             {
-                return new Layout.PageInfoResult(_startPageNumber, Layout.PageInfoStatus.Valid, true);
+                return new QuaveRen.Layout.PageInfoResult(_startPageNumber, QuaveRen.Layout.PageInfoStatus.Valid, true);
             }
 
-            public Layout.PageInfoResult GetPageCount()
+            public QuaveRen.Layout.PageInfoResult GetPageCount()
             {
                 // Without paging everything counts as one page, so the count equals the start page
                 // number; a start of 5 gives both number and count 5.
-                return new Layout.PageInfoResult(_startPageNumber, Layout.PageInfoStatus.Valid, true);
+                return new QuaveRen.Layout.PageInfoResult(_startPageNumber, QuaveRen.Layout.PageInfoStatus.Valid, true);
             }
 
-            public Layout.PageInfoResult GetReportItemsOnCurrentPage(string reportItemName)
+            public QuaveRen.Layout.PageInfoResult GetReportItemsOnCurrentPage(string reportItemName)
             {
                 // Which items sit on a page is unknowable without paging, so this is always
                 // reported as invalid.
-                return Layout.PageInfoResult.Invalid;
+                return QuaveRen.Layout.PageInfoResult.Invalid;
             }
 
-            public Layout.PageInfoResult GetPageNumberInSection()
+            public QuaveRen.Layout.PageInfoResult GetPageNumberInSection()
             {
                 return GetPageNumber();
             }
 
-            public Layout.PageInfoResult GetPageCountInSection()
+            public QuaveRen.Layout.PageInfoResult GetPageCountInSection()
             {
                 return GetPageCount();
             }
 
-            public Layout.PageInfoResult GetCumulativePageNumber()
+            public QuaveRen.Layout.PageInfoResult GetCumulativePageNumber()
             {
                 return GetPageNumber();
             }
 
-            public Layout.PageInfoResult GetCumulativePageCount()
+            public QuaveRen.Layout.PageInfoResult GetCumulativePageCount()
             {
                 return GetPageCount();
             }
