@@ -11,8 +11,8 @@ using ZXing.Common;
 namespace GrapeCity.QuaveRen.Tests
 {
 	/// <summary>
-	/// The barcode control's 2D symbologies: a QR code on a section report page, drawn through
-	/// the GDI+ back end and read back from the pixels with ZXing's reader.
+	/// The barcode control's 2D symbologies: QR code and Data Matrix on a section report page,
+	/// drawn through the GDI+ back end and read back from the pixels with ZXing's reader.
 	/// </summary>
 	public class BarcodeTests
 	{
@@ -36,16 +36,18 @@ namespace GrapeCity.QuaveRen.Tests
 			return bitmap;
 		}
 
-		private static string Decode(Bitmap bitmap)
+		private static string Decode(Bitmap bitmap, BarcodeFormat format)
 		{
-			var luminance = new byte[bitmap.Width * bitmap.Height];
-			for (int y = 0; y < bitmap.Height; y++)
-				for (int x = 0; x < bitmap.Width; x++)
-					luminance[y * bitmap.Width + x] = bitmap.GetPixel(x, y).G;
-			var source = new RGBLuminanceSource(luminance, bitmap.Width, bitmap.Height, RGBLuminanceSource.BitmapFormat.Gray8);
+			// The barcode (pixels 200 to 400) with a white margin; the page's other marks stay out.
+			const int size = 400;
+			var luminance = new byte[size * size];
+			for (int y = 0; y < size; y++)
+				for (int x = 0; x < size; x++)
+					luminance[y * size + x] = bitmap.GetPixel(100 + x, 100 + y).G;
+			var source = new RGBLuminanceSource(luminance, size, size, RGBLuminanceSource.BitmapFormat.Gray8);
 			var hints = new Dictionary<DecodeHintType, object>
 			{
-				{ DecodeHintType.POSSIBLE_FORMATS, new List<BarcodeFormat> { BarcodeFormat.QR_CODE } },
+				{ DecodeHintType.POSSIBLE_FORMATS, new List<BarcodeFormat> { format } },
 				{ DecodeHintType.TRY_HARDER, true },
 			};
 			return new MultiFormatReader().decode(new BinaryBitmap(new HybridBinarizer(source)), hints)?.Text;
@@ -62,8 +64,17 @@ namespace GrapeCity.QuaveRen.Tests
 			using (var bitmap = RunAndDraw(barcode))
 			{
 				Assert.True(Enumerable.Range(200, 200).Count(x => bitmap.GetPixel(x, 300).G < 128) > 20, "dark modules");
-				Assert.Equal(value, Decode(bitmap));
+				Assert.Equal(value, Decode(bitmap, BarcodeFormat.QR_CODE));
 			}
+		}
+
+		// Job: a Data Matrix (ECC 200, by the engine's own encoder) drawn on a report page.
+		[Fact]
+		public void DataMatrixOnAReportPageReadsBack()
+		{
+			var barcode = new Barcode { Name = "Code", Style = BarCodeStyle.DataMatrix, Text = "LOT 2026-0042", CaptionPosition = BarCodeCaptionPosition.None, Location = new PointF(1f, 1f), Size = new SizeF(2f, 2f) };
+			using (var bitmap = RunAndDraw(barcode))
+			Assert.Equal("LOT 2026-0042", Decode(bitmap, BarcodeFormat.DATA_MATRIX));
 		}
 	}
 }

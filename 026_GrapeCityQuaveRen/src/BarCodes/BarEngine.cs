@@ -17,8 +17,8 @@ namespace GrapeCity.QuaveRen.BarCodes
 	/// device, in twips. The encoding is ZXing.Net's: Code 39 (ANSI 3 of 9, extended, with the
 	/// optional mod-43 check character), Code 93, Code 128 (and GS1-128), Interleaved 2 of 5 and
 	/// ITF-14, Codabar, MSI, Plessey, EAN-8/13, UPC-A/E, GS1 QR code, Data Matrix and PDF417 (each
-	/// also in its GS1 form); QR codes (models 1 and 2) come from the engine's own encoders
-	/// (<see cref="QRCodeEngine"/>). Other symbologies are refused with <see cref="BarCodeException"/>.
+	/// also in its GS1 form); QR codes (models 1 and 2) and ECC 200 Data Matrix come from the
+	/// engine's own encoders (<see cref="QRCodeEngine"/>, <see cref="DataMatrixEncoder"/>). Other symbologies are refused with <see cref="BarCodeException"/>.
 	/// </summary>
 	internal sealed class BarEngine
 	{
@@ -257,6 +257,29 @@ namespace GrapeCity.QuaveRen.BarCodes
 			}
 		}
 
+		/// <summary>
+		/// The report engine's own encoder where it draws the symbol itself (Data Matrix ECC 200,
+		/// with its symbol size, encoding mode and structured append); null where the modules come
+		/// from <see cref="Encode"/>.
+		/// </summary>
+		private BarcodeBase CreateSymbolEngine(string data)
+		{
+			if (Style != BarStyle.cbsDataMatrix || DataMatrixEccMode != DataMatrixEccMode.ECC200 || string.IsNullOrEmpty(data))
+				return null;
+			return new DataMatrixEncoder
+			{
+				Ecc200SymbolSize = DataMatrixEcc200SymbolSize,
+				Ecc200EncodingMode = DataMatrixEcc200EncodingMode,
+				FileIdentifier = (byte)DataMatrixFileIdentifier,
+				StructuredAppend = DataMatrixStructuredAppend,
+				StructureNumber = DataMatrixStructureNumber,
+				Encoding = DataMatrixEncoding,
+				IsAutoModuleSize = IsAutoModuleSize || FixedModuleSize <= 0,
+				FixedMoudleSize = FixedModuleSize,
+				Value = data,
+			};
+		}
+
 		/// <summary>A QR code of the model set, by the report engine's own QR encoders.</summary>
 		private BitMatrix EncodeQRCode(string data)
 		{
@@ -331,6 +354,12 @@ namespace GrapeCity.QuaveRen.BarCodes
 		{
 			if (string.IsNullOrEmpty(data))
 				return SizeF.Empty;
+			var engine = CreateSymbolEngine(data);
+			if (engine != null)
+			{
+				engine.ClipSize = maxSize;
+				return engine.CalculateSize();
+			}
 			var symbol = Encode(data);
 			if (symbol.Height == 1)
 				return new SizeF(BarWidth > 0 ? symbol.Width * BarWidth : maxSize.Width, maxSize.Height);
@@ -368,14 +397,21 @@ namespace GrapeCity.QuaveRen.BarCodes
 		/// <summary>Draws the symbol and its caption in the bounds (twips).</summary>
 		public void DrawEx(IDrawingDevice dc, RectangleF bounds, string data)
 		{
-			var symbol = Encode(data);
+			var engine = CreateSymbolEngine(data);
+			var symbol = engine == null ? Encode(data) : null;
 			string caption = CaptionPos == BarCodeCaptionPosition.None ? null : GetCaption(data);
 			float captionHeight = string.IsNullOrEmpty(caption) ? 0 : dc.MeasureString(caption).Height;
 			var bars = new RectangleF(bounds.Left, bounds.Top, bounds.Width, Math.Max(0, bounds.Height - captionHeight));
 			if (CaptionPos == BarCodeCaptionPosition.Above)
 				bars.Y += captionHeight;
 
-			if (symbol.Height == 1)
+			if (engine != null)
+			{
+				engine.ClipSize = bars.Size;
+				var size = engine.CalculateSize();
+				engine.Render(dc, new PointF(bars.Left + Math.Max(0, (bars.Width - size.Width) / 2), bars.Top));
+			}
+			else if (symbol.Height == 1)
 			{
 				float module = BarWidth > 0 ? BarWidth : bars.Width / symbol.Width;
 				float left = bars.Left + Math.Max(0, (bars.Width - module * symbol.Width) / 2);

@@ -1686,9 +1686,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 		}
 
-		protected override void CreateMappingMatrix()
+		protected override void EncodeCodeWords()
 		{
-			base.CreateMappingMatrix();
+			base.EncodeCodeWords();
 			int regions = symbolSize.Regions;
 			int regionsTier = GetRegionsTier(symbolSize.Regions);
 			// Each tier of regions adds two rows of finder and clock pattern, and each region
