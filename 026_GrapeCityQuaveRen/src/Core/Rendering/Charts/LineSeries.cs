@@ -20,19 +20,19 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			var axisControl = Layer.AxisY;
 			// A point is filled only when both series have a value there. Otherwise the marker is
 			// empty and nothing is drawn.
-			if (ahun[0].IsNull(i) || ahun[1].IsNull(i))
+			if (seriesData[0].IsNull(i) || seriesData[1].IsNull(i))
 				markerPoint = PointF.Empty;
 			else {
-				var y1 = axisControl.ToWorldFromValue((float)(ahun[0][i]));
-				var y2 = axisControl.ToWorldFromValue((float)(ahun[1][i]));
+				var y1 = axisControl.ToWorldFromValue((float)(seriesData[0][i]));
+				var y2 = axisControl.ToWorldFromValue((float)(seriesData[1][i]));
 				ohlcDrawer.SetValues(x, y1, y2, 0, 0);
 
-				// The style is looked up by offset index ahrs + i. The open and close lines are
+				// The style is looked up by offset index startPoint + i. The open and close lines are
 				// cleared so only the span between the two values is drawn.
-				ohlcDrawer.DrawStyle = currentSeriesView.Point[ahrs + i].SeriesStyle as global::GrapeCity.QuaveRen.Core.Rendering.Charts.OhlcStyle;
+				ohlcDrawer.DrawStyle = currentSeriesView.Point[startPoint + i].SeriesStyle as global::GrapeCity.QuaveRen.Core.Rendering.Charts.OhlcStyle;
 				ohlcDrawer.DrawStyle.OpenLine = null;
 				ohlcDrawer.DrawStyle.CloseLine = null;
-				ohlcDrawer.__n3114c4ff5dc468eb97abec67(device);
+				ohlcDrawer.Draw(device);
 				// The marker sits on the first series' value.
 				markerPoint = new PointF(x, (float)y1);
 			}
