@@ -36,7 +36,7 @@ namespace GrapeCity.QuaveRen.Tests
 			return bitmap;
 		}
 
-		private static string Decode(Bitmap bitmap, BarcodeFormat format)
+		private static Result Decode(Bitmap bitmap, BarcodeFormat format)
 		{
 			// The barcode (pixels 200 to 400) with a white margin; the page's other marks stay out.
 			const int size = 400;
@@ -50,7 +50,7 @@ namespace GrapeCity.QuaveRen.Tests
 				{ DecodeHintType.POSSIBLE_FORMATS, new List<BarcodeFormat> { format } },
 				{ DecodeHintType.TRY_HARDER, true },
 			};
-			return new MultiFormatReader().decode(new BinaryBitmap(new HybridBinarizer(source)), hints)?.Text;
+			return new MultiFormatReader().decode(new BinaryBitmap(new HybridBinarizer(source)), hints);
 		}
 
 		// Job: a QR code (model 2, by the engine's own encoder) drawn on a report page; the
@@ -64,7 +64,7 @@ namespace GrapeCity.QuaveRen.Tests
 			using (var bitmap = RunAndDraw(barcode))
 			{
 				Assert.True(Enumerable.Range(200, 200).Count(x => bitmap.GetPixel(x, 300).G < 128) > 20, "dark modules");
-				Assert.Equal(value, Decode(bitmap, BarcodeFormat.QR_CODE));
+				Assert.Equal(value, Decode(bitmap, BarcodeFormat.QR_CODE)?.Text);
 			}
 		}
 
@@ -74,7 +74,18 @@ namespace GrapeCity.QuaveRen.Tests
 		{
 			var barcode = new Barcode { Name = "Code", Style = BarCodeStyle.DataMatrix, Text = "LOT 2026-0042", CaptionPosition = BarCodeCaptionPosition.None, Location = new PointF(1f, 1f), Size = new SizeF(2f, 2f) };
 			using (var bitmap = RunAndDraw(barcode))
-			Assert.Equal("LOT 2026-0042", Decode(bitmap, BarcodeFormat.DATA_MATRIX));
+			Assert.Equal("LOT 2026-0042", Decode(bitmap, BarcodeFormat.DATA_MATRIX)?.Text);
+		}
+
+		// The error correction level set is the one encoded (the level enum's values are the
+		// format bits, not the table order).
+		[Fact]
+		public void QRCodeKeepsItsErrorCorrectionLevel()
+		{
+			var barcode = new Barcode { Name = "Code", Style = BarCodeStyle.QRCode, Text = "ORDER 42", CaptionPosition = BarCodeCaptionPosition.None, Location = new PointF(1f, 1f), Size = new SizeF(2f, 2f) };
+			barcode.QRCode.ErrorLevel = BarCodes.QRCodeErrorLevel.H;
+			using (var bitmap = RunAndDraw(barcode))
+				Assert.Equal("H", Decode(bitmap, BarcodeFormat.QR_CODE)?.ResultMetadata[ResultMetadataType.ERROR_CORRECTION_LEVEL]);
 		}
 	}
 }

@@ -300,9 +300,9 @@ namespace GrapeCity.QuaveRen.BarCodes
 		{
 			switch (level)
 			{
-				case 0: return ZXing.QrCode.Internal.ErrorCorrectionLevel.L;
-				case 2: return ZXing.QrCode.Internal.ErrorCorrectionLevel.Q;
-				case 3: return ZXing.QrCode.Internal.ErrorCorrectionLevel.H;
+				case (int)QRCodeErrorLevel.L: return ZXing.QrCode.Internal.ErrorCorrectionLevel.L;
+				case (int)QRCodeErrorLevel.Q: return ZXing.QrCode.Internal.ErrorCorrectionLevel.Q;
+				case (int)QRCodeErrorLevel.H: return ZXing.QrCode.Internal.ErrorCorrectionLevel.H;
 				default: return ZXing.QrCode.Internal.ErrorCorrectionLevel.M;
 			}
 		}
