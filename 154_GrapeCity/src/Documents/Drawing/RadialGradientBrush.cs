@@ -24,6 +24,13 @@ namespace GrapeCity.Documents.Drawing
             ExtendEndCircle = true;
         }
 
+        public RadialGradientBrush(Color startColor, Color endColor, PointF center, bool coverRectangle)
+            : this(startColor, endColor)
+        {
+            CenterOfEndCircle = center;
+            CoverRectangle = coverRectangle;
+        }
+
         public RadialGradientBrush(RadialGradientBrush source)
         {
             if (source.gradientStops != null && source.gradientStops.Count > 0)
