@@ -28,7 +28,7 @@ internal class ColorChannelHost : ControlHostElement, IStyleHost, IDpiStyleable
 		base.Style = new Style();
 	}
 
-	public int Style2
+	public int Value
 	{
 		get
 		{

@@ -8,7 +8,7 @@ using C1.Win.Themes;
 
 /// <summary>
 /// Wraps a ColorPickerPanel element in a focusable view. It forwards its color, state and keys to
-/// the panel and re-raises its color changes as ColorChanged2.
+/// the panel and re-raises its color changes as SelectedColorChanged.
 /// </summary>
 internal class ColorPickerPanel2 : XView, IColorSource, IColorValue, IVisibilityToggle, IDpiStyleable
 {
@@ -112,12 +112,12 @@ internal class ColorPickerPanel2 : XView, IColorSource, IColorValue, IVisibility
 
 	protected override AccessibleObject CreateAccessibilityInstance()
 	{
-		return new DropDownAccessibleObject(this);
+		return new C1.Framework.Accessibility.DropDownAccessibleObject(this);
 	}
 
 	private void _host_ColorChanged(object sender, EventArgs e)
 	{
-		EventHandler colorChanged = this.ColorChanged2;
+		EventHandler colorChanged = this.SelectedColorChanged;
 		if (colorChanged == null)
 		{
 			return;
@@ -125,7 +125,7 @@ internal class ColorPickerPanel2 : XView, IColorSource, IColorValue, IVisibility
 		colorChanged(this, e);
 	}
 
-	public event EventHandler ColorChanged2;
+	public event EventHandler SelectedColorChanged;
 
 	private ColorPickerPanel _host;
 

@@ -29,7 +29,7 @@ internal class ColorSwatchPanel : ColorPanelBase<ColorSwatch, PickerButtonStyle>
 
 	// Methods
 	public ColorSwatchPanel()
-		: this(PaletteStore.Standard.Colors)
+		: this(PaletteStore.Instance.PaletteColors)
 	{
 	}
 

@@ -32,7 +32,7 @@ internal class CustomColorButtons : StackPanel, IStyleHost, IDpiStyleable
 		base.Children.Add(this._apply);
 	}
 
-	public ButtonElement ApplyButton
+	public ButtonElement AddButton
 	{
 		get
 		{

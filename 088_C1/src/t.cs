@@ -19,7 +19,7 @@ internal class ColorPickerPanel : C1.Framework.ColumnPanel, IStyleHost, IDpiStyl
         // PaletteStore indexes that keyboard navigation relies on.
         PaletteStore.Instance.SystemColors.ForEach(this.systemColorList.SelectColor);
         this.SubscribeColorList(this.webColorList = new ColorSwatchList());
-        PaletteStore.Instance.WebColors.ForEach(this.webColorList.SelectColor);
+        PaletteStore.Instance.NamedColors.ForEach(this.webColorList.SelectColor);
         this.SubscribeColorSource(this.customColorsPanel = new CustomColorsPanel());
         this.SubscribeTabs(this.tabsPanel = new TabsPanel());
         this.tabsPanel.AttachElement22222(this.systemTab = new ColorPickerTabButton("System"));
@@ -223,7 +223,7 @@ internal class ColorPickerPanel : C1.Framework.ColumnPanel, IStyleHost, IDpiStyl
         }
         else if (this.tabsPanel.DefaultValue == this.webTab)
         {
-            result = PaletteStore.Instance.WebColors;
+            result = PaletteStore.Instance.NamedColors;
         }
         return result;
     }
