@@ -10,7 +10,7 @@ internal class ColorPickerAccessibleObject : C1ControlAccessibleObject
     : base(control)
   {
     // Read once here; ElementsHolder always returns this stored reference.
-    this.elementsHolder = control.c;
+    this.elementsHolder = control.DropDownView;
   }
 
   protected override string DefaultName => "Color picker";
