@@ -9,21 +9,18 @@ namespace GrapeCity.Win.Spread.Tests
     /// <summary>
     /// The ribbon job (a ribbon bar with a tab and buttons raising their commands) starts behind the licence check
     /// that RibbonControl2's constructor makes first: ProviderInfo4.RequestLicense(typeof(RibbonControl2), this).
-    /// The ribbon types themselves cannot be loaded under Mono, which ships no UIAutomationProvider assembly (their
-    /// UI Automation interfaces), so the test runs the check the constructor runs (see README).
+    /// The ribbon's constructor cannot run under Mono (it calls Control.LogicalToDeviceUnits, which Mono's Windows
+    /// Forms lacks), so the test runs the check the constructor runs (see README).
     /// </summary>
     public class RibbonTests
     {
         [Fact]
         public void Ribbon_Unlicensed_RefusedOnceThenCachedUnactivated()
         {
-            // The type is looked up by name: Mono's JIT cannot compile a method that names it (its UIA field types).
-            // It is looked up without throwOnError: once a licence resolver of this assembly has scanned its types
-            // (GetTypes + IsSubclassOf on each, e.g. C1ThemeController's check in ThemeTests), Mono caches the classes
-            // implementing UIAutomationProvider interfaces (AppMenuToolBar: IToggleProvider) as broken, and so every
-            // class holding a field of theirs (ILicenseStatus, then RibbonControl2); GetType(name, true) then raises
-            // that cached field-layout failure, GetType(name, false) still hands back the type. The licence check
-            // only names the type, it lays out none of its fields.
+            // The type is looked up by name, without throwOnError: without the UI Automation stand-ins in the output
+            // folder Mono caches the classes implementing UIAutomationProvider interfaces as broken once a licence
+            // resolver has scanned this assembly's types, and GetType(name, true) would raise that failure. The
+            // licence check only names the type, it lays out none of its fields.
             Type ribbon = typeof(ProviderInfo4).Assembly.GetType("RibbonControl2", false);
             Assert.Equal("RibbonControl2", ribbon?.FullName);
 
