@@ -115,7 +115,7 @@ namespace GrapeCity.QuaveRen.Drawing.Core
 			// Alignment only moves lines inside the box and does not change what fits, so
 			// measuring uses Near.
 			measurementFormat.Alignment = StringAlignmentEx.Near;
-			measurementFormat.LineAlignment = StringAlignmentEx.Near;
+			measurementFormat.LineAlignment = StringLineAlignmentEx.Near;
 			measurementFormat.FormatFlags &= ~StringFormatFlagsEx.LineLimit; // for native behavior GdiPlus version
 			measurementFormat.IsJustified = false; // it's legacy flag
 			// Tab stops keep position and type but lose their leader text, giving fresh copies.

@@ -113,7 +113,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering
       {
         using (var g = DrawingGraphics.FromImage(image))
         {
-          var canvas = GraphicsCanvasFactory.Create(g, DrawingGraphicsUnit.Point, null);
+          var canvas = Drawing.Gdi.GraphicsCanvasFactory.Create(g, DrawingGraphicsUnit.Point);
           var metricsProvider = new TextMetricsProvider(FontsFactory.Instance, true);
 
           using (BrushEx backBrush = canvas.CreateSolidBrush(Color.Transparent))

@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using BackgroundRepeatOption = GrapeCity.QuaveRen.Rendering.GraphicalRenderers.BackgroundRepeatOption;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Tools
 {
@@ -29,7 +30,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Tools
 
 				using (Graphics graphics = Graphics.FromImage(image))
 				{
-					IDrawingCanvas canvas = GraphicsCanvasFactory.Create(graphics, GraphicsUnit.Point, FontsFactory.Instance);
+					IDrawingCanvas canvas = Drawing.Gdi.GraphicsCanvasFactory.Create(graphics, GraphicsUnit.Point);
 					// The layout rectangle is in twips: 1440 per inch, so 200 px at 96 dpi gives
 					// 3000.
 					DataVisualizerRenderer.Render(buffer, canvas, new RectangleF(0, 0, width * 1440 / dpiX, height * 1440 / dpiY), repeatOption);

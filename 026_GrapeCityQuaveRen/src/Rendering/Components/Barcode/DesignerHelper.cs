@@ -93,7 +93,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
             // is the text used when the barcode does not fit.
             BarcodeGraphicalRenderer.RenderBarcode(barcodeItem, rect,
                 new RectangleF(PointF.Empty, size),
-                GraphicsCanvasFactory.Create(graphics, GraphicsUnit.Point, null),
+                Drawing.Gdi.GraphicsCanvasFactory.Create(graphics, GraphicsUnit.Point),
                 new TextMetricsProvider(FontsFactory.Instance, true),
                 CommonResources.ErrBarcodeFit);
       }

@@ -89,7 +89,7 @@ namespace GrapeCity.QuaveRen.Rendering.IO.Mht
 
 			if (outputFileNamePrefix == null)
 				outputFileNamePrefix = String.Empty;
-			_mimeMultipartDocument = new MimeMessage(outputFileNamePrefix, Resources.CreatedBy);
+			_mimeMultipartDocument = new MimeMessage(outputFileNamePrefix, Properties.Resources.CreatedBy);
 			_secondaryStreams = new List<StreamInfo>();
 			_secondaryStreamsCache = new HashSet<string>();
 		}

@@ -9,6 +9,7 @@ using Font = GrapeCity.Documents.Text.Font;
 using FontStyle = GrapeCity.QuaveRen.Drawing.FontStyle;
 using TabStop = GrapeCity.Documents.Text.TabStop;
 using TextAlignment = GrapeCity.Documents.Text.TextAlignment;
+using DrawingFontWeight = GrapeCity.QuaveRen.Drawing.FontWeight;
 
 namespace GrapeCity.QuaveRen.Core.Drawing.Gc.Pooling
 {
@@ -77,12 +78,12 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gc.Pooling
             // the columns instead.
             if (isVert)
             {
-                tl.FlowDirection = isRtol ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
+                tl.FlowDirection = isRtol ? FlowDirection.VerticalRightToLeft : FlowDirection.VerticalLeftToRight;
                 tl.RightToLeft = false; //does not work in vertical mode
             }
             else
             {
-                tl.FlowDirection = FlowDirection.TopToBottom;
+                tl.FlowDirection = FlowDirection.HorizontalTopToBottom;
                 tl.RightToLeft = isRtol;
             }
             tl.MaxWidth = GrapeCity.QuaveRen.Drawing.Core.Canvas.Converter.ToValue(bounds.Width, _resolution);
@@ -163,7 +164,7 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gc.Pooling
                 }
                 tl.TabStops = format.TabStops.Select(ts =>
                 {
-                    var tabValue = GrapeCity.QuaveRen.Drawing.Core.Canvas.Converter.ToValue(ts.Position, _resolution) ;
+                    var tabValue = GrapeCity.QuaveRen.Drawing.Core.Canvas.Converter.ToValue(ts.Position.ToTwips(), _resolution) ;
                     // Stops are clamped to MaxWidth so that no stop lies outside the box. With no
                     // width limit they are left as they are.
                     return new TabStop(Math.Min(tabValue, tl.MaxWidth ?? float.MaxValue), ConvertTabAlignment(ts.Type));
@@ -376,7 +377,7 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gc.Pooling
         {
             TextDecorations textDecorations = 0;
             // Both flags can be set together. Any other decoration bits are dropped.
-            if ((fontDecoration & FontDecoration.Strikeout) != 0)
+            if ((fontDecoration & FontDecoration.Linethrough) != 0)
                 textDecorations |= TextDecorations.Strikethrough;
             if ((fontDecoration & FontDecoration.Underline) != 0)
                 textDecorations |= TextDecorations.Underline;
@@ -384,13 +385,13 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gc.Pooling
             return textDecorations;
         }
 
-        private static GrapeCity.Documents.Text.ParagraphAlignment GetParagraphAlignment(StringAlignmentEx alignment)
+        private static GrapeCity.Documents.Text.ParagraphAlignment GetParagraphAlignment(StringLineAlignmentEx alignment)
         {
             switch (alignment)
             {
-                case StringAlignmentEx.Near:
+                case StringLineAlignmentEx.Near:
                     return GrapeCity.Documents.Text.ParagraphAlignment.Near;
-                case StringAlignmentEx.Center:
+                case StringLineAlignmentEx.Center:
                     return GrapeCity.Documents.Text.ParagraphAlignment.Center;
             }
             // Far and any unrecognised value map to Far.
