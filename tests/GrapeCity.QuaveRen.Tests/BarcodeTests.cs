@@ -2,7 +2,19 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
+using GrapeCity.QuaveRen.Document;
 using GrapeCity.QuaveRen.Document.Section;
+using GrapeCity.QuaveRen.Drawing.Gdi;
+using GrapeCity.QuaveRen.Extensibility.Layout;
+using GrapeCity.QuaveRen.Extensibility.Rendering;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
+using GrapeCity.QuaveRen.Layout;
+using GrapeCity.QuaveRen.Rendering.Export;
+using GrapeCity.QuaveRen.Rendering.Tools;
+using System.IO;
+using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
+using IGraphicsRenderer = GrapeCity.QuaveRen.Drawing.IGraphicsRenderer;
+using GraphicsRenderContext = GrapeCity.QuaveRen.Drawing.GraphicsRenderContext;
 using GrapeCity.QuaveRen.SectionReportModel;
 using Xunit;
 using ZXing;
@@ -86,6 +98,50 @@ namespace GrapeCity.QuaveRen.Tests
 			barcode.QRCode.ErrorLevel = BarCodes.QRCodeErrorLevel.H;
 			using (var bitmap = RunAndDraw(barcode))
 				Assert.Equal("H", Decode(bitmap, BarcodeFormat.QR_CODE)?.ResultMetadata[ResultMetadataType.ERROR_CORRECTION_LEVEL]);
+		}
+
+		private sealed class HostConfiguration : Configuration.IConfigurationProvider
+		{
+			public string Content => string.Empty;
+		}
+
+		private static IEnumerable<ILayoutArea> Areas(ILayoutArea area) => new[] { area }.Concat(area.Children.SelectMany(Areas));
+
+		// Job: a page report's barcode item (QR code) laid out and drawn by its renderer.
+		[Fact]
+		public void PageReportBarcodeItemDrawsAQRCode()
+		{
+			const string rdlx = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Report xmlns=""http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"">
+  <Body><ReportItems>
+    <CustomReportItem Name=""Code""><Type>Barcode</Type><Left>2in</Left><Top>2in</Top><Width>2in</Width><Height>2in</Height>
+      <CustomProperties>
+        <CustomProperty><Name>dd:Symbology</Name><Value>QRCode</Value></CustomProperty>
+        <CustomProperty><Name>dd:Value</Name><Value>INVOICE 2026-0042</Value></CustomProperty>
+      </CustomProperties>
+    </CustomReportItem>
+  </ReportItems><Height>4in</Height></Body>
+  <Width>6in</Width>
+</Report>";
+			using (var report = new PageReport(new StringReader(rdlx)))
+			using (var metrics = new TextMetricsProvider())
+			using (var bitmap = new Bitmap(850, 1100))
+			{
+				bitmap.SetResolution(100, 100);
+				report.ConfigurationProvider = new HostConfiguration();
+				// Unlicensed, rendering the document is refused; the test starts behind that check.
+				var run = (IReport)typeof(PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				using (var layout = LayoutEngineFactory.GetLayoutEngine().Layout(run, metrics, TargetDeviceKind.Paper, InteractivityType.None))
+				using (var graphics = Graphics.FromImage(bitmap))
+				{
+					graphics.Clear(Color.White);
+					var area = Areas(layout.Pages.First().BodyArea).First(a => a.ContentRange?.Owner?.GetType().Name == "Barcode");
+					var renderer = RenderersFactory.Instance.GetRenderer<IGraphicsRenderer>(area.ContentRange.Owner);
+					renderer.Render(new GraphicsRenderContext(null, GraphicsCanvasFactory.Create(graphics, GraphicsUnit.Inch), metrics, RenderersFactory.Instance, null), area);
+				}
+				Assert.Equal("INVOICE 2026-0042", Decode(bitmap, BarcodeFormat.QR_CODE)?.Text);
+			}
 		}
 	}
 }
