@@ -1,19 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.Documents.Excel.Core.Cg;
-using GrapeCity.Documents.Excel.Core.Data;
-using GrapeCity.Documents.Excel.Core.ExcelR1Hyper;
-using GrapeCity.Documents.Excel.Core.Filter;
-using GrapeCity.Documents.Excel.Core.Formatting;
-using GrapeCity.Documents.Excel.Core.RangeValue;
 using GrapeCity.Documents.Excel.Core.Table;
 using GrapeCity.Documents.Excel.Drawing;
-using GrapeCity.Documents.Excel.Pivot;
-using GrapeCity.Documents.Excel.Pivot.Data;
-using GrapeCity.Documents.Excel.References;
-using GrapeCity.Documents.Excel.Serialization.JS;
-using GrapeCity.Documents.Excel.Xlsx;
 using Newtonsoft.Json.Linq;
 namespace GrapeCity.Documents.Excel
 {
@@ -743,48 +732,48 @@ namespace GrapeCity.Documents.Excel
 		private void WriteOutlineColumn(PictureState a, JsonStreamWriter2 b)
 		{
 			b.StartObject();
-			b.WriteProperty("columnIndex", a.Index);
-			if (a.IsSelected)
+			b.WriteProperty("columnIndex", a.ColumnIndex);
+			if (a.ShowImage)
 			{
-				b.WriteProperty("showImage", a.IsSelected);
+				b.WriteProperty("showImage", a.ShowImage);
 			}
-			if (a.IsLocked)
+			if (a.ShowCheckBox)
 			{
-				b.WriteProperty("showCheckBox", a.IsLocked);
+				b.WriteProperty("showCheckBox", a.ShowCheckBox);
 			}
-			if (!a.IsVisible)
+			if (!a.ShowIndicator)
 			{
-				b.WriteProperty("showIndicator", a.IsVisible);
+				b.WriteProperty("showIndicator", a.ShowIndicator);
 			}
-			if (a.Entries.Count > 0)
+			if (a.Images.Count > 0)
 			{
-				WriteImages(a.Entries, b);
+				WriteImages(a.Images, b);
 			}
-			if (a.PrimaryEntry != null)
+			if (a.ExpandIndicator != null)
 			{
-				string text = GetImageSource(a.PrimaryEntry);
+				string text = GetImageSource(a.ExpandIndicator);
 				if (!string.IsNullOrEmpty(text))
 				{
 					b.WriteProperty("expandIndicator", text);
 				}
 			}
-			if (a.SecondaryEntry != null)
+			if (a.CollapseIndicator != null)
 			{
-				string text2 = GetImageSource(a.SecondaryEntry);
+				string text2 = GetImageSource(a.CollapseIndicator);
 				if (!string.IsNullOrEmpty(text2))
 				{
 					b.WriteProperty("collapseIndicator", text2);
 				}
 			}
 			// 10 is treated as the default level and left out.
-			if (a.Level != 10)
+			if (a.MaxLevel != 10)
 			{
-				b.WriteProperty("maxLevel", a.Level);
+				b.WriteProperty("maxLevel", a.MaxLevel);
 			}
-			if (a.SelectedIndices.Count > 0)
+			if (a.CheckedItems.Count > 0)
 			{
 				b.WritePropertyName("data");
-				WriteCheckedItems(a.SelectedIndices, b);
+				WriteCheckedItems(a.CheckedItems, b);
 				b.EndProperty();
 			}
 			b.EndObject();

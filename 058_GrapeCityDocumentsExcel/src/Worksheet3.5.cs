@@ -1,10 +1,7 @@
-using GrapeCity.Documents.Excel.Collections;
 using GrapeCity.Documents.Excel.Core;
 using GrapeCity.Documents.Excel.Core.Table;
 using GrapeCity.Documents.Excel.Drawing;
-using GrapeCity.Documents.Excel.Portable;
 using GrapeCity.Documents.Excel.Resources;
-using GrapeCity.Documents.Excel.Sketch;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -527,7 +524,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     // With isRow set, only the row span of each range is checked. The column span
                     // is ignored, and the reverse holds for columns.
-                    if (this.ColumnAxis.GetCustomState(item.Row, item.RowCount) == true)
+                    if (this.ColumnAxis.HasDefaultSize(item.Row, item.RowCount) == true)
                         continue;
                     else
                     {
@@ -537,7 +534,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 else
                 {
-                    if (this.ColumnAxis2.GetCustomState(item.Column, item.ColumnCount) == true)
+                    if (this.ColumnAxis2.HasDefaultSize(item.Column, item.ColumnCount) == true)
                         continue;
                     else
                     {

@@ -5,9 +5,7 @@ using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using Json=Newtonsoft.Json;
-using GrapeCity.Documents.Excel.AutoIo.Shapes;
 using GrapeCity.Documents.Excel.AutoIo.Drawing;
-using GrapeCity.Documents.Excel.AutoIo.Along;
 using GrapeCity.Documents.Excel.AutoIo.ChartEx;
 
 #pragma warning disable 1591
@@ -16,7 +14,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 {
 internal partial class DrawingJsonReader
 {
-    private static void PopulateSystemColor(Newtonsoft.Json.JsonReader reader, GrapeCity.Documents.Excel.AutoIo.Drawing.ChartStyle target, UnknownValueHandler handler)
+    internal static void PopulateSystemColor(Newtonsoft.Json.JsonReader reader, GrapeCity.Documents.Excel.AutoIo.Drawing.ChartStyle target, UnknownValueHandler handler)
     {
         do
         {

@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             internal void MapStyleFlags(MemberListBuilder<Styles.BorderSettings> builder)
             {
                 builder.Required<int?>((Expression<Func<Styles.BorderSettings, int?>>)((Styles.BorderSettings e) => e.Thickness)).Name("n");
-                builder.Optional<WorksheetStyles.StyleEntry>((Expression<Func<Styles.BorderSettings, WorksheetStyles.StyleEntry?>>)((Styles.BorderSettings e) => e.Border)).a("c").f(StyleSerializationMap.DelegateCache.MapWorksheetStyleAction ?? (StyleSerializationMap.DelegateCache.MapWorksheetStyleAction = new Action<TokenMapBuilder<WorksheetStyles.StyleEntry>>(StyleSerializationMap.DelegateCache.Instance.MapWorksheetStyleEntry)));
+                builder.Optional<WorksheetStyles.StyleEntry>((Expression<Func<Styles.BorderSettings, WorksheetStyles.StyleEntry?>>)((Styles.BorderSettings e) => e.Border)).Name("c").Configure(StyleSerializationMap.DelegateCache.MapWorksheetStyleAction ?? (StyleSerializationMap.DelegateCache.MapWorksheetStyleAction = new Action<TokenMapBuilder<WorksheetStyles.StyleEntry>>(StyleSerializationMap.DelegateCache.Instance.MapWorksheetStyleEntry)));
                 builder.Required<int?>((Expression<Func<Styles.BorderSettings, int?>>)((Styles.BorderSettings e) => e.Color)).Name("json");
             }
 
@@ -73,7 +73,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             internal void MapStyleSheet(MemberListBuilder<Styles.StyleLists> builder)
             {
                 builder.OfType<Styles.StyleSheetData>();
-                builder.Ignore<Styles.StyleLists>((Expression<Func<Styles.StyleLists, Styles.StyleLists?>>)((Styles.StyleLists e) => e.ag));
+                builder.Ignore<Styles.StyleLists>((Expression<Func<Styles.StyleLists, Styles.StyleLists?>>)((Styles.StyleLists e) => e.Lists));
                 builder.Many<Styles.ChartAxisOptions>((Expression<Func<Styles.StyleLists, IReadOnlyList<Styles.ChartAxisOptions>?>>)((Styles.StyleLists e) => e.Borders2)).Name("alignments").WithSerializer(EncodedDictionaryGenerator.Instance);
                 builder.Many<Styles.Dimension>((Expression<Func<Styles.StyleLists, IReadOnlyList<Styles.Dimension>?>>)((Styles.StyleLists e) => e.Numbers)).Name("protections").WithSerializer(EncodedDictionaryGenerator.Instance);
                 builder.Many<Styles.ParagraphSettings>((Expression<Func<Styles.StyleLists, IReadOnlyList<Styles.ParagraphSettings>?>>)((Styles.StyleLists e) => e.Fills2)).Name("partFonts").WithSerializer(EncodedDictionaryGenerator.Instance);
