@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Imports.Access;
 using GrapeCity.QuaveRen.Imports.Access.AccessWrapper;
 using GrapeCity.QuaveRen.SectionReportModel;
+using FontStyle = System.Drawing.FontStyle;
 
 namespace GrapeCity.QuaveRen.Serializer.Internal
 {
@@ -1138,10 +1139,10 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 				case "max": return SummaryFunc.Max;
 				case "stdev":
 				case "dstdev":
-					return SummaryFunc.StDev;
+					return SummaryFunc.StdDev;
 				case "stdevp":
 				case "dstdevp":
-					return SummaryFunc.StDevP;
+					return SummaryFunc.StdDevP;
 				case "davg": return SummaryFunc.DAvg;
 				case "dcount": return SummaryFunc.DCount;
 				case "dsum": return SummaryFunc.DSum;
