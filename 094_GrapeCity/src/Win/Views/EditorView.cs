@@ -304,11 +304,13 @@ namespace GrapeCity.Win.Views
 
         public void NotifyEnter()
         {
+            UpdateEditingState(true, false);
             Invalidate();
         }
 
         public void NotifyLeave()
         {
+            UpdateEditingState(false, false);
             Invalidate();
         }
 
@@ -362,6 +364,7 @@ namespace GrapeCity.Win.Views
             base.Text = text;
             Select(selectionStart, selectionLength);
             Modified = true;
+            UpdateEditingState(_entered, true);
             return true;
         }
     }
