@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using GrapeCity.Documents.Excel.Core.Table;
 using GrapeCity.Documents.Excel.Drawing;
+using ItemGroup = GrapeCity.Documents.Excel.Drawing.ItemGroup; // two imported namespaces hold this name: the one this file means
 
 namespace GrapeCity.Documents.Excel
 {
@@ -438,14 +439,14 @@ namespace GrapeCity.Documents.Excel
             int metadataIndex = -1;
             if (CalcErrorHelpers.IsRetryableError(error))
             {
-                metadataIndex = workbook.SheetModel.ValueMetadata.IndexOf((object)error);
+                metadataIndex = workbook.SheetModel.Options.GetOrAddIndex((object)error);
             }
             if (value.Kind == ValueKind2.UserDefined)
             {
                 RangeKey userValue = sheet.Workbook2.CalculationEngine.GetCachedValue(value.GetIndex()) as RangeKey;
                 if (userValue != null)
                 {
-                    metadataIndex = workbook.SheetModel.ValueMetadata.IndexOf(userValue);
+                    metadataIndex = workbook.SheetModel.Options.GetOrAddIndex(userValue);
                     writer.WriteBytes(typeE);
                 }
             }

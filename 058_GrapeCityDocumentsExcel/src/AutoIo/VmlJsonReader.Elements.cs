@@ -1,0 +1,97 @@
+using Newtonsoft.Json;
+
+namespace GrapeCity.Documents.Excel.AutoIo
+{
+    /// <summary>
+    /// The VML element objects that the list readers of VmlJsonReader.6 read one element with, and
+    /// the shape type element's members, as VmlDrawingJsonWriter writes them (WriteXml for
+    /// ShapeEntry, ShapeDefinition and ShapeOptions).
+    /// </summary>
+    internal partial class VmlJsonReader
+    {
+        /// <summary>One list element: { "eqn", "style", "c_" (child items), "n_" }.</summary>
+        private static GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeEntry ReadShapeExtension(JsonReader a, UnknownValueHandler b)
+        {
+            return JsonObjectReader.ReadObject<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeEntry>(a, b, "SjsJsonAnonymousType204", (r, o, name) =>
+            {
+                switch (name)
+                {
+                    case "eqn": o.Hue = JsonObjectReader.ReadString(r); return true;
+                    case "style": o.Saturation = JsonObjectReader.ReadString(r); return true;
+                    case "c_": o.Shapes = ReadFormulaList(r, b); return true;
+                    case "n_": o.Label = JsonObjectReader.ReadString(r); return true;
+                }
+                return false;
+            });
+        }
+
+        /// <summary>
+        /// One list element whose members ReadShapeProperties fills ("data", "gradientshapeok", ...).
+        /// Null, after the handler skips it, when the value is not an object.
+        /// </summary>
+        private static GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeDefinition ReadGroup(JsonReader a, UnknownValueHandler b)
+        {
+            if (a.TokenType == JsonToken.None)
+            {
+                a.Read();
+            }
+            if (a.TokenType != JsonToken.StartObject)
+            {
+                b.SkipUnknownValue("SjsJsonAnonymousType207", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+                return null;
+            }
+            var o = new GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeDefinition();
+            int depth = a.Depth;
+            if (!a.Read())
+            {
+                throw b.CreateException("Error reading from JsonReader. File was truncated.");
+            }
+            ReadShapeProperties(a, o, b);
+            if (a.Depth != depth)
+            {
+                throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            }
+            return o;
+        }
+
+        /// <summary>
+        /// The members of a shape type element (VmlDrawingJsonWriter.WriteXml(ShapeOptions)): "v:ext",
+        /// "coordsize", "o:spt", "path", "type", "style", "fillcolor", "filled", "strokecolor",
+        /// "strokeweight", "stroked", "o:insetmode", "o:spid", "id", "n_" as text and "c_" (the child
+        /// elements). Starts on the first property name, ends on the EndObject.
+        /// </summary>
+        private static void PopulateShape(JsonReader a, GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeOptions o, UnknownValueHandler b)
+        {
+            JsonObjectReader.PopulateObject(a, b, "SjsJsonAnonymousType6", o, (r, target, name) =>
+            {
+                if (name == "c_")
+                {
+                    target.ShapeDefinitions = ReadOptionList(r, b);
+                    return true;
+                }
+                if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+                    return false;
+                string text = JsonObjectReader.ReadString(r);
+                switch (name)
+                {
+                    case "v:ext": target.FillColor = text; return true;
+                    case "coordsize": target.LineWeight = text; return true;
+                    case "o:spt": target.LineColor = text; return true;
+                    case "path": target.LineStyle = text; return true;
+                    case "type": target.Title = text; return true;
+                    case "style": target.Subtitle = text; return true;
+                    case "fillcolor": target.Author = text; return true;
+                    case "filled": target.Comments = text; return true;
+                    case "strokecolor": target.Keywords = text; return true;
+                    case "strokeweight": target.Category = text; return true;
+                    case "stroked": target.Company = text; return true;
+                    case "o:insetmode": target.Manager = text; return true;
+                    case "o:spid": target.Created = text; return true;
+                    case "id": target.Alias = text; return true;
+                    case "n_": target.Description = text; return true;
+                }
+                return false;
+            });
+        }
+    }
+}
