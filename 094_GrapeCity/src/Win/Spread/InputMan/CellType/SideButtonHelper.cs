@@ -12,6 +12,13 @@ using GrapeCity.Win.Views;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    // 151's global theme types of the same names hide the framework ones this file draws with.
+    using ClassicTheme = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.ClassicTheme;
+    using Office2007BlackSkin = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Office2007BlackSkin;
+    using Office2007BlueSkin = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Office2007BlueSkin;
+    using Office2007SilverSkin = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Office2007SilverSkin;
+    using ThemeState = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.ThemeState;
+
     class SideButtonHelper
     {
         #region 获取控件布局
@@ -609,7 +616,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             if (state != ComponentState.Normal && (state & ComponentState.Disabled) != ComponentState.Disabled)
             {
                 Office2007ThemeHelper.DrawSideButtonBorder(theme,
-                    graphics, rectangle, state, sideButton.Position, innerPosition);
+                    graphics, rectangle, state, sideButton.Position == LeftRightAlignment.Left ? ButtonPosition.Left : ButtonPosition.Right, innerPosition);
             }
         }
 
@@ -687,7 +694,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
             if (state != ComponentState.Normal && (state & ComponentState.Disabled) != ComponentState.Disabled)
             {
-                Office2007ThemeHelper.DrawSideButtonBorder(theme, graphics, bounds, state, symbolButton.Position, innerPosition);
+                Office2007ThemeHelper.DrawSideButtonBorder(theme, graphics, bounds, state, symbolButton.Position == LeftRightAlignment.Left ? ButtonPosition.Left : ButtonPosition.Right, innerPosition);
             }
             Office2007ThemeHelper.DrawSymbol(theme, graphics, bounds, state, (Symbols)symbolButton.Symbol, (SymbolDirection)symbolButton.SymbolDirection);
         }
