@@ -18,6 +18,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     using Office2007BlueSkin = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Office2007BlueSkin;
     using Office2007SilverSkin = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Office2007SilverSkin;
     using ThemeState = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.ThemeState;
+    // The renders take the framework Drawing enums; this namespace's own enums of the same names hide them.
+    using DrawingAttachAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.AttachAlignment;
+    using DrawingSymbolDirection = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.SymbolDirection;
+    using DrawingSymbols = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Symbols;
 
     class SideButtonHelper
     {
@@ -514,7 +518,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 AttachAlignment attachAlignment = sideButton.TextAlignment == LeftRightAlignment.Left ?
                     AttachAlignment.Near : AttachAlignment.Far;
                 ImageTextRender.Draw(graphics, textBound, image, sideButton.Text, font, textFormat,
-                                    foreColor, sideButton.ContentAlignment, attachAlignment, 2);
+                                    foreColor, sideButton.ContentAlignment, (DrawingAttachAlignment)attachAlignment, 2);
                 if (!isButtonEnable && image != null)
                 {
                     image.Dispose();
@@ -636,9 +640,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 DrawOffice2007SymbolButton(graphics, symbolButton, rectangle, state, flatStyle, office2007Style);
                 return;
             }
-            Symbols symbol = (Symbols)symbolButton.Symbol;
+            DrawingSymbols symbol = (DrawingSymbols)symbolButton.Symbol;
 
-            SymbolDirection direction = (SymbolDirection)symbolButton.SymbolDirection;
+            DrawingSymbolDirection direction = (DrawingSymbolDirection)symbolButton.SymbolDirection;
             Theme theme = GetTheme(symbolButton, flatStyle, office2007Style);
             Rectangle bounds = rectangle;
             ButtonRender buttonRender = CreatButtonRender(symbolButton, state, flatStyle, office2007Style) as ButtonRender;
@@ -696,7 +700,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             {
                 Office2007ThemeHelper.DrawSideButtonBorder(theme, graphics, bounds, state, symbolButton.Position == LeftRightAlignment.Left ? ButtonPosition.Left : ButtonPosition.Right, innerPosition);
             }
-            Office2007ThemeHelper.DrawSymbol(theme, graphics, bounds, state, (Symbols)symbolButton.Symbol, (SymbolDirection)symbolButton.SymbolDirection);
+            Office2007ThemeHelper.DrawSymbol(theme, graphics, bounds, state, (DrawingSymbols)symbolButton.Symbol, (DrawingSymbolDirection)symbolButton.SymbolDirection);
         }
 
         /// <summary>
@@ -954,7 +958,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             Theme theme = GetTheme(button, flatStyle, office2007Style);
             if (button is DropDownButtonInfo)
             {
-                return new DropDownButtonRender(theme, state, SymbolDirection.Down);
+                return new DropDownButtonRender(theme, state, DrawingSymbolDirection.Down);
             }
             else if (button is SpinButtonInfo)
             {
@@ -965,7 +969,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             {
                 return new ButtonRender(theme, state, false, false);
             }
-            return new DropDownButtonRender(theme, state, SymbolDirection.Down);
+            return new DropDownButtonRender(theme, state, DrawingSymbolDirection.Down);
         }
 
         /// <summary>
