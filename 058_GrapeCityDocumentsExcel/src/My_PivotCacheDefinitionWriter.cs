@@ -581,7 +581,7 @@ namespace GrapeCity.Documents.Excel
                 writer.WriteProperty("collapsedLevelsAreSubtotals", true);
             // The axis is left out for values and none axes unless the caller forces it with
             // writeAxis.
-            if (writeAxis || (area.Kind != PivotFieldAxis.AxisValues && area.Kind != PivotFieldAxis.AxisNone))
+            if (writeAxis || (area.Kind != PivotFieldAxis.AxisValues && area.Kind != PivotFieldAxis.Hidden))
                 writer.WriteAttribute("axis", StringHelper.ToCamelCase(area.Kind.ToString()));
             if (area.Index >= 0)
                 writer.WriteProperty("fieldPosition", area.Index);

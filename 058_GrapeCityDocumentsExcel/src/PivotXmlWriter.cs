@@ -1368,7 +1368,7 @@ namespace GrapeCity.Documents.Excel
             }
             // Without writeAxis, the values axis and no axis are both omitted. Any other axis is
             // written as a camel-cased token.
-            if (writeAxis || (area.Kind != PivotFieldAxis.AxisValues && area.Kind != PivotFieldAxis.AxisNone))
+            if (writeAxis || (area.Kind != PivotFieldAxis.AxisValues && area.Kind != PivotFieldAxis.Hidden))
             {
                 writer.WriteAttributeString("axis", StringHelper.ToCamelCase(area.Kind.ToString()));
             }
@@ -2132,7 +2132,7 @@ namespace GrapeCity.Documents.Excel
                 writer.WriteAttributeString("name", field.CustomName);
             }
             // The values axis and no axis both mean "no axis attribute".
-            if (field.Axis != PivotFieldAxis.AxisValues && field.Axis != PivotFieldAxis.AxisNone)
+            if (field.Axis != PivotFieldAxis.AxisValues && field.Axis != PivotFieldAxis.Hidden)
             {
                 writer.WriteAttributeString("axis", StringHelper.ToCamelCase(field.Axis.ToString()));
             }

@@ -360,14 +360,14 @@ namespace GrapeCity.Documents.Excel
         }
 
         /// <summary>
-        /// This reports a value only for a pane in state None. Frozen panes report 0 here.
+        /// This reports a value only for a split (not frozen) pane. Frozen panes report 0 here.
         /// </summary>
         public int SplitRow
         {
             get
             {
                 var pane = this.SheetView.PaneState;
-                if (pane != null && pane.State == PaneState.None)
+                if (pane != null && pane.State == PaneState.Split)
                 {
                     // This reverses SplitPanes, which stores row heights times 20 in ColumnOffset.
                     // Dividing by 20 gives the height back, and the row found there, minus one, is
@@ -383,7 +383,7 @@ namespace GrapeCity.Documents.Excel
             get
             {
                 var pane = this.SheetView.PaneState;
-                if (pane != null && pane.State == PaneState.None)
+                if (pane != null && pane.State == PaneState.Split)
                 {
                     // This reads RowOffset, which SplitPanes fills with the horizontal split
                     // position. Unlike SplitRow, it subtracts nothing from the index found.
