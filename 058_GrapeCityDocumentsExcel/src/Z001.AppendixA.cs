@@ -557,8 +557,8 @@ namespace GrapeCity.Documents.Excel
             }
             else if (row < rowIndex + rowCount)
             {
-                // A deletion that starts inside the range shrinks it by the deleted count.
-                rowCount -= count;
+                // A deletion that starts inside the range shrinks it by the deleted rows it holds.
+                rowCount -= System.Math.Min(count, rowIndex + rowCount - row);
             }
         }
 
@@ -600,7 +600,7 @@ namespace GrapeCity.Documents.Excel
             }
             else if (column < columnIndex + columnCount)
             {
-                columnCount -= count;
+                columnCount -= System.Math.Min(count, columnIndex + columnCount - column);
             }
         }
 
