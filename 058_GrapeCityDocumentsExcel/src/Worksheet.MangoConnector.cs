@@ -510,7 +510,7 @@ namespace GrapeCity.Documents.Excel
             CellData.TrackRange(range);
         }
 
-        public IEnumerable<CellRange4> GetMergesIntersecting(CellRange4 range)
+        public IEnumerable<CellRange4> GetAllMerges(CellRange4 range)
         {
             return CellData.GetRangesIntersecting(range);
         }

@@ -700,7 +700,7 @@ namespace GrapeCity.Documents.Excel
             if (!IsProtected2)
                 return true;
 
-            IEnumerable<CellRange4> merges = GetMergesIntersecting(range);
+            IEnumerable<CellRange4> merges = GetAllMerges(range);
             // No merges in the range means nothing can be split, so the shift is allowed.
             if (merges.Count() == 0)
                 return true;
@@ -742,7 +742,7 @@ namespace GrapeCity.Documents.Excel
                     if (hidden == true)
                         indices.Add(row + i);
                 }
-                foreach (CellRange4 merge in GetMergesIntersecting(new CellRange4(row, column, rowCount, columnCount)))
+                foreach (CellRange4 merge in GetAllMerges(new CellRange4(row, column, rowCount, columnCount)))
                 {
                     // Starts at offset 1 so the first row of each merge stays sortable while its
                     // trailing rows stay fixed.
@@ -761,7 +761,7 @@ namespace GrapeCity.Documents.Excel
                     else if (ColumnAxis2.FindRunIndex(i + column) > 0)
                         indices.Add(index);
                 }
-                foreach (CellRange4 merge in GetMergesIntersecting(new CellRange4(row, column, rowCount, columnCount)))
+                foreach (CellRange4 merge in GetAllMerges(new CellRange4(row, column, rowCount, columnCount)))
                 {
                     // Starts at offset 1 so the first column of each merge stays sortable while
                     // its trailing columns stay fixed.
