@@ -344,7 +344,7 @@ internal partial class SheetSerializer2
       double rowSize = ws.ColumnAxis.SizeRuns.ValueAt(i, out isDefaultHeight);
 
       bool isDefaultRow = ws.ColumnAxis.HiddenRuns.Contains(i);
-      bool isHidden = ws.ColumnAxis.UserHidden.Contains(i);
+      bool isHidden = ws.ColumnAxis.HiddenMarkRuns.Contains(i);
 
       if (!isDefaultHeight || isDefaultRow || isHidden)
       {
