@@ -183,11 +183,11 @@ namespace GrapeCity.Documents.Excel
         internal static void WriteImageShape(AnchoredShape a, JsonStreamWriter2 b, double c, double d)
         {
             b.StartObject();
-            b.WriteProperty("name", a.Chart.a.c.n);
+            b.WriteProperty("name", a.Chart.Effect.EffectBase.Caption);
             StyleWriter.WriteShapeBounds(a, c, d, b);
 
             b.WriteProperty("typeName", "1");
-            b.WriteProperty("src", StyleWriter.ToDataUri(a.Chart.d.a.an.c, a.Chart.d.a.an.d));
+            b.WriteProperty("src", StyleWriter.ToDataUri(a.Chart.Effects.Details.Image.Bytes, a.Chart.Effects.Details.Image.Format));
             b.EndObject();
         }
 
@@ -491,7 +491,7 @@ namespace GrapeCity.Documents.Excel
 
                 if (!string.IsNullOrEmpty(d.AltText))
                 {
-                    ((ShapeBase2)shape).ShapeData.hp = d.AltText;
+                    ((Drawing.ShapeBase2)shape).ShapeData.hp = d.AltText;
                 }
 
                 // A style that is not recognised leaves the line as it is. "double" sets the
