@@ -895,7 +895,7 @@ internal partial class SheetSerializer2
     ObjectSlot cellValue = null;
     RunList<int> linkIndexes = ws.CellData2.LinkIndexes;
     bool hasLinks = !linkIndexes.IsEmpty;
-    ItemSet formulas = ws.CellData.GetFormulas();
+    ItemSet formulas = ws.CellData.GetSpillInfo();
     EntryList sharedFormulas = null;
     if (ShouldRecalculate())
     {
@@ -1166,7 +1166,7 @@ internal partial class SheetSerializer2
     ObjectSlot n = null;
     RunList<int> linkIndexes = ws.CellData2.LinkIndexes;
     bool hasLinks = !linkIndexes.IsEmpty;
-    ItemSet formulas = ws.CellData.GetFormulas();
+    ItemSet formulas = ws.CellData.GetSpillInfo();
 
     foreach (TextSpan cell in k)
     {

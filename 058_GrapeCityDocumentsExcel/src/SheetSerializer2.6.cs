@@ -621,7 +621,7 @@ namespace GrapeCity.Documents.Excel
                         {
                             columnIndex = Convert.ToInt32(jsonReader.Value);
 
-                            if (columnIndex >= sheet.Calculator.CopyRangeTiled.Count)
+                            if (columnIndex >= sheet.Calculator.Columns.Count)
                             {
                                 sheet.Calculator.ColumnCount = columnIndex + 1;
                             }
@@ -704,7 +704,7 @@ namespace GrapeCity.Documents.Excel
                                 brk = true;
                                 break;
                             }
-                            if (columnIndex >= sheet.Calculator.CopyRangeTiled.Count)
+                            if (columnIndex >= sheet.Calculator.Columns.Count)
                             {
                                 sheet.Calculator.ColumnCount = columnIndex + 1;
                             }

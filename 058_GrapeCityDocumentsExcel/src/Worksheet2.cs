@@ -2919,7 +2919,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     public void AddBarcodes(GrapeCity.Documents.Excel.Drawing.ImageType a)
     {
         List<CellRange4> list = new List<CellRange4>();
-        foreach (CellRunStore item in Core.CellData.CopyRangeTiled)
+        foreach (CellRunStore item in Core.CellData.Columns)
         {
             for (int i = 0; i < item.RunCount; i++)
             {

@@ -693,7 +693,7 @@ namespace GrapeCity.Documents.Excel
         /// axis have inner edges to clear.
         /// </summary>
         private void TrimBorderSegments(RangeMap3<BorderLine2> borders, CellRange4 range, bool horizontal) {
-            var mergeIndexes = CellData.CanInsertRows.Clone();
+            var mergeIndexes = CellData.ArrayRangeIndex.Clone();
             mergeIndexes.RemoveRegion(range);
 
             foreach (var q in mergeIndexes) {
@@ -875,7 +875,7 @@ namespace GrapeCity.Documents.Excel
             resultBorders.Assign(ixsToChkForTchBorders);
 
             // include excluded ranges
-            var mergeIndexes = CellData.CanInsertRows.Clone();
+            var mergeIndexes = CellData.ArrayRangeIndex.Clone();
             mergeIndexes.RemoveRegion(range);
 
             // Border rules are applied last so they override cell borders.
@@ -996,7 +996,7 @@ namespace GrapeCity.Documents.Excel
             resultBorders.Assign(ixsToChkForTchBorders);
 
             // include excluded ranges
-            var mergeIndexes = CellData.CanInsertRows.Clone();
+            var mergeIndexes = CellData.ArrayRangeIndex.Clone();
             mergeIndexes.RemoveRegion(range);
 
             var exclusions = Cells2.GetBorderRules(range, mergeIndexes, CellData.ArrayRanges);

@@ -2506,7 +2506,7 @@ namespace GrapeCity.Documents.Excel
 					}
 					// Counts grow as cells are read, so a missing or too small dimension element
 					// is tolerated.
-					if (column >= sheet.Calculator.CopyRangeTiled.Count)
+					if (column >= sheet.Calculator.Columns.Count)
 					{
 						sheet.Calculator.ColumnCount = column + 1;
 					}
