@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Excel
 			writer.WriteStartElement();
 			writer.WriteAttribute(XmlNames.NumberPrefix, "sheetData");
 			writer.WriteProperty("sheetId", sheetIndex);
-			var usedRanges = sheet.CellData.p().aq();
+			var usedRanges = sheet.CellData.GetFormulaIds().ToRanges();
 			// Rebuilt before enumeration so the row and column spans reflect current cell data.
 			usedRanges.Rebuild();
 			writer.WriteStartPart(XmlNames.ColorPrefix);

@@ -76,7 +76,7 @@ namespace GrapeCity.Documents.Excel
         {
             b.WritePropertyName(a.Name);
             b.StartObject();
-            var ao = a.CellData.GetRuns().ToRanges();
+            var ao = a.CellData.GetFormulaIds().ToRanges();
             // The ranges are rebuilt before they are iterated. Start is inclusive and End is
             // exclusive.
             ao.Rebuild();

@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Excel
                 IntervalList styledCells = worksheet.CellValues.GetStyleIntervals();
                 IntervalList cells = styledCells == null ? new IntervalList() : styledCells;
                 cells.UnionWith(worksheet.Filters.GetCellIntervals());
-                RunList<int> styleRuns = worksheet.CellData.GetStyleRuns();
+                RunList<int> styleRuns = worksheet.CellData.GetFormulaIds();
                 cells.UnionWith(styleRuns.ToRanges());
                 RunList<int> formatRuns = worksheet.CellValues.GetFormatRuns();
                 if (formatRuns != null)
