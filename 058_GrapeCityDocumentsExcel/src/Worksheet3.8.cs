@@ -326,7 +326,7 @@ namespace GrapeCity.Documents.Excel
 				}
 				// The table is sized to the source's row and column counts before any values are
 				// written.
-				this.fa(p, tableDataSource.GetRowCount(), tableDataSource.GetColumnCount());
+				this.ResizeTable(p, tableDataSource.GetRowCount(), tableDataSource.GetColumnCount());
 				for (int i = 0; i < tableDataSource.GetRowCount(); i++)
 				{
 					int columnIndex = tableDataSource.GetColumnIndex(c);
@@ -355,7 +355,7 @@ namespace GrapeCity.Documents.Excel
 					{
 						readOnlyCollection = LateBinder.GetMemberNames(obj2.GetType());
 					}
-					this.fa(p, ((IList)obj).Count, readOnlyCollection.Count);
+					this.ResizeTable(p, ((IList)obj).Count, readOnlyCollection.Count);
 					for (int j = 0; j < ((IList)obj).Count; j++)
 					{
 						List<KeyCountPair> list = new List<KeyCountPair>();
@@ -392,7 +392,7 @@ namespace GrapeCity.Documents.Excel
 						return;
 					}
 					JsonObject obj5 = (JsonObject)list2[0];
-					this.fa(p, list2.Count, obj5.GetColumnNames().Count);
+					this.ResizeTable(p, list2.Count, obj5.GetColumnNames().Count);
 					string[][] jsonIdentifier = new string[1][]
 					{
 						c.Split(new char[1]
@@ -429,7 +429,7 @@ namespace GrapeCity.Documents.Excel
 				{
 					return;
 				}
-				this.fa(p, tableDataSource.GetRowCount(), tableDataSource.GetColumnCount());
+				this.ResizeTable(p, tableDataSource.GetRowCount(), tableDataSource.GetColumnCount());
 				// The header names are rewritten from the source only when IsVisible is true.
 				// Otherwise the names already stored in each column's CalculatedFormula decide
 				// which source column feeds it.
@@ -474,7 +474,7 @@ namespace GrapeCity.Documents.Excel
 					{
 						readOnlyCollection = LateBinder.GetMemberNames(obj2.GetType());
 					}
-					this.fa(p, ((IList)obj).Count, readOnlyCollection.Count);
+					this.ResizeTable(p, ((IList)obj).Count, readOnlyCollection.Count);
 					if (p.IsVisible)
 					{
 						int num = -1;
@@ -529,7 +529,7 @@ namespace GrapeCity.Documents.Excel
 						return;
 					}
 					JsonObject obj5 = (JsonObject)list2[0];
-					this.fa(p, list2.Count, obj5.GetColumnNames().Count);
+					this.ResizeTable(p, list2.Count, obj5.GetColumnNames().Count);
 					if (p.IsVisible)
 					{
 						int num2 = 0;
@@ -540,7 +540,7 @@ namespace GrapeCity.Documents.Excel
 							num2++;
 						}
 					}
-					this.ez(p, list2);
+					this.FillTableFromJson(p, list2);
 				}
 			}
 		}
