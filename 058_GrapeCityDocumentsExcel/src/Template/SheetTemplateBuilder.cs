@@ -577,7 +577,7 @@ namespace GrapeCity.Documents.Excel.Template
                         for (int k2 = 1; k2 < num; k2++) {
                             int num2 = row + k2 * a.Changes.RowSpan;
                             if (a.Changes.Items != null && !a.Changes.IsRepeated)
-                                ((Worksheet3)b).g(num2, column, a.Changes.Items);
+                                ((Worksheet3)b).SetRichTextRuns(num2, column, a.Changes.Items);
                             else
                                 b.SetValue(num2, column, a.Value, false);
                             TemplateSection.FillRange(a, b, num2, column);
@@ -589,7 +589,7 @@ namespace GrapeCity.Documents.Excel.Template
                         for (int l2 = 1; l2 < num; l2++) {
                             int num3 = column + l2 * a.Changes.ColumnSpan;
                             if (a.Changes.Items != null && !a.Changes.IsRepeated)
-                                ((Worksheet3)b).g(row, num3, a.Changes.Items);
+                                ((Worksheet3)b).SetRichTextRuns(row, num3, a.Changes.Items);
                             else
                                 b.SetValue(row, num3, a.Value, false);
                             TemplateSection.FillRange(a, b, row, num3);
@@ -697,7 +697,7 @@ namespace GrapeCity.Documents.Excel.Template
                     if (text3 != null && a.Changes.IsCollapsed)
                         b.SetFormula(row, column, text3.Substring(1), true, true, a.Changes.IsFrozen);
                     else if (a.Changes.Items != null && !a.Changes.IsRepeated)
-                        ((Worksheet3)b).g(row, column, a.Changes.Items);
+                        ((Worksheet3)b).SetRichTextRuns(row, column, a.Changes.Items);
                     else
                         b.SetValue(row, column, a.Value, false);
                 }
@@ -1405,7 +1405,7 @@ namespace GrapeCity.Documents.Excel.Template
                                 continue;
                             int num2 = row + i * a.Changes.RowSpan;
                             if (a.Changes.Items != null && !a.Changes.IsRepeated)
-                                ((Worksheet3)b).g(num2, column, a.Changes.Items);
+                                ((Worksheet3)b).SetRichTextRuns(num2, column, a.Changes.Items);
                             else
                                 b.SetValue(num2, column, a.Value, false);
                             TemplateSection.FillRange(a, b, num2, column);
@@ -1419,7 +1419,7 @@ namespace GrapeCity.Documents.Excel.Template
                                 continue;
                             int num3 = column + j * a.Changes.ColumnSpan;
                             if (a.Changes.Items != null && !a.Changes.IsRepeated)
-                                ((Worksheet3)b).g(row, num3, a.Changes.Items);
+                                ((Worksheet3)b).SetRichTextRuns(row, num3, a.Changes.Items);
                             else
                                 b.SetValue(row, num3, a.Value, false);
                             TemplateSection.FillRange(a, b, row, num3);
@@ -1436,7 +1436,7 @@ namespace GrapeCity.Documents.Excel.Template
                     b.SetFormula(row, column, text.Substring(1), true, true, null);
                 }
                 else if (a.Changes.Items != null && !a.Changes.IsRepeated)
-                    ((Worksheet3)b).g(row, column, a.Changes.Items);
+                    ((Worksheet3)b).SetRichTextRuns(row, column, a.Changes.Items);
                 else
                     b.SetValue(row, column, a.Value, false);
             }

@@ -567,7 +567,7 @@ namespace GrapeCity.Documents.Excel.Template
           }
           else if (cell.Changes.Items != null && !cell.Changes.IsRepeated)
           {
-            ((Worksheet3)sheet).g(row, column, cell.Changes.Items);
+            ((Worksheet3)sheet).SetRichTextRuns(row, column, cell.Changes.Items);
           }
           else
           {
