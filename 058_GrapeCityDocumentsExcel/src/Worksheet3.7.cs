@@ -369,7 +369,7 @@ namespace GrapeCity.Documents.Excel
         topSheet.cache = null;
       // Clears state the memberwise clone would otherwise share with the source before the other
       // parts are cloned.
-      topSheet.e(null, null);
+      topSheet.SetDispColRowToNone(null, null);
       if (this.calculator != null)
       {
         topSheet.calculator = this.CellValues.GetRangeInfo(targetWorkbook);

@@ -1129,14 +1129,14 @@ namespace GrapeCity.Documents.Excel
         {
             if (rowArea != null)
             {
-                ColumnAxis.DisplayAreas.Clear();
-                ColumnAxis.DisplayAreas.UnionWith(rowArea);
+                ColumnAxis.GroupLevels.Clear();
+                ColumnAxis.GroupLevels.UnionWith(rowArea);
                 ColumnAxis.Invalidate();
             }
             if (columnArea != null)
             {
-                ColumnAxis2.DisplayAreas.Clear();
-                ColumnAxis2.DisplayAreas.UnionWith(columnArea);
+                ColumnAxis2.GroupLevels.Clear();
+                ColumnAxis2.GroupLevels.UnionWith(columnArea);
                 ColumnAxis2.Invalidate();
             }
         }

@@ -249,7 +249,7 @@ namespace GrapeCity.Documents.Excel.Template
                 // copied styles.
                 ApplyInsertions(page, sheet);
 
-                ((Worksheet3)sheet).e(page.RootNode.Changes is PageNode ? ((PageNode)page.RootNode.Changes).RowIndex : null, page.RootNode.Changes is PageNode ? ((PageNode)page.RootNode.Changes).ColumnIndex : null);
+                ((Worksheet3)sheet).SetDispColRowToNone(page.RootNode.Changes is PageNode ? ((PageNode)page.RootNode.Changes).RowIndex : null, page.RootNode.Changes is PageNode ? ((PageNode)page.RootNode.Changes).ColumnIndex : null);
                 if (string.IsNullOrEmpty(page.Label) == false && sheet.Name != page.Label)
                 {
                     string sheetRealName;
