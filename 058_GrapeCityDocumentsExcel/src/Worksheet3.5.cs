@@ -908,7 +908,7 @@ namespace GrapeCity.Documents.Excel
 
         string IFormulaContext.GetDisplayText(int row, int column)
         {
-            return GetStringAt(this.h(), row, column);
+            return GetStringAt(this.GetWorksheetRange(), row, column);
         }
 
         /// <summary>
@@ -934,7 +934,7 @@ namespace GrapeCity.Documents.Excel
 
         RunList<string> IFormulaContext.GetStrings(CellRange4 a)
         {
-            return GetRichText(this.h(), a);
+            return GetRichText(this.GetWorksheetRange(), a);
         }
 
         /// <summary>
