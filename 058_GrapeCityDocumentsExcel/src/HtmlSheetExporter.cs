@@ -3063,7 +3063,7 @@ namespace GrapeCity.Documents.Excel
             }
             else
             {
-              color = sheet.vu;
+              color = sheet.GridlineColor;
             }
           }
           else
