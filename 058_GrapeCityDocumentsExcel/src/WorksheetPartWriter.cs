@@ -615,9 +615,9 @@ namespace GrapeCity.Documents.Excel
             // written, even when the worksheet holds its own value.
             if (worksheet.PreviousSheet != null)
             {
-                if (worksheet.PreviousSheet.HeaderColumnCount.HasValue)
+                if (worksheet.PreviousSheet.MaxColumnCount.HasValue)
                 {
-                    w.WriteProperty("rowHeaderColCount", worksheet.PreviousSheet.HeaderColumnCount.Value);
+                    w.WriteProperty("rowHeaderColCount", worksheet.PreviousSheet.MaxColumnCount.Value);
                 }
             }
             else if (worksheet.RowHeaderColumnCount.HasValue)
@@ -627,9 +627,9 @@ namespace GrapeCity.Documents.Excel
 
             if (worksheet.NextSheet != null)
             {
-                if (worksheet.NextSheet.HeaderRowCount.HasValue)
+                if (worksheet.NextSheet.MaxRowCount.HasValue)
                 {
-                    w.WriteProperty("colHeaderRowCount", worksheet.NextSheet.HeaderRowCount.Value);
+                    w.WriteProperty("colHeaderRowCount", worksheet.NextSheet.MaxRowCount.Value);
                 }
             }
             else if (worksheet.ColumnHeaderRowCount.HasValue)
