@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Excel
             {
                 // Anchors a single cell at the break row and its first column, on the print area's
                 // sheet.
-                return new CellRange(this._pageSetup.PrintArea.Worksheet as Worksheet2, _pageBreakModel.Index, _pageBreakModel.FirstColumn, 1, 1, false);
+                return new CellRange(this._pageSetup.PrintArea.Loader as Worksheet2, _pageBreakModel.Index, _pageBreakModel.FirstColumn, 1, 1, false);
             }
         }
         /// <inheritdoc cref="GrapeCity.Documents.Excel.IHPageBreak.Extent"/>

@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Excel
             {
                 // The first argument takes the model's FirstColumn and the second its Index, the
                 // reverse of the horizontal case.
-                return new CellRange(this._pageSetup.PrintArea.Worksheet as Worksheet2, _pageBreakModel.FirstColumn, _pageBreakModel.Index, 1, 1, false);
+                return new CellRange(this._pageSetup.PrintArea.Loader as Worksheet2, _pageBreakModel.FirstColumn, _pageBreakModel.Index, 1, 1, false);
             }
         }
         /// <inheritdoc cref="GrapeCity.Documents.Excel.IVPageBreak.Extent"/>
