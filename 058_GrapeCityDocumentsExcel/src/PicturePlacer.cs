@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Excel
             int index = node.Order;
             // Negative order values are clamped to 0 before looking up the alignment.
             index = ((index > 0) ? index : 0);
-            CellAlignment2 alignment = sheet.to(index) as CellAlignment2;
+            CellAlignment2 alignment = sheet.GetTable(index) as CellAlignment2;
             CellFormat3 format = (CellFormat3)sheet.GetRangeValues(node.StartRow, node.StartColumn, true, true, true);
             double borderWidth = 0d;
             if (format.Border != null)

@@ -2921,8 +2921,8 @@ namespace GrapeCity.Documents.Excel
 
         internal double GetVerticalOffset(Worksheet3 sheet, int index, double offset)
         {
-            double position = sheet.asa(ExportFormat.Screen, 0, index);
-            if (sheet.asa(ExportFormat.Screen, index, 1) > 0d)
+            double position = sheet.MeasureRowHeight(ExportFormat.Screen, 0, index);
+            if (sheet.MeasureRowHeight(ExportFormat.Screen, index, 1) > 0d)
             {
                 position += offset;
             }

@@ -654,7 +654,7 @@ namespace GrapeCity.Documents.Excel.Template
                     double num9 = b.SumRowHeights(0, row, false);
                     int num10 = a.Changes.Order;
                     num10 = ((num10 > 0) ? num10 : 0);
-                    var s = b.to(num10) as CellAlignment2;
+                    var s = b.GetTable(num10) as CellAlignment2;
                     var ruleDetail = (CellFormat3)b.GetRangeValues(row, column, true, true, true);
                     double num11 = 0.0;
                     if (ruleDetail.Border != null) {

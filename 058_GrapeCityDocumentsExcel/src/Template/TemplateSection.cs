@@ -615,7 +615,7 @@ namespace GrapeCity.Documents.Excel.Template
 
         int num1 = cell.Changes.Order;
         num1 = num1 > 0 ? num1 : 0;
-        var cellDescriptor = workbook.to(num1) as CellAlignment2;
+        var cellDescriptor = workbook.GetTable(num1) as CellAlignment2;
 
         CellFormat3 grid = (CellFormat3)workbook.GetRangeValues(row, column, true, true, true);
         double gridLineMaxWidth = 0;
