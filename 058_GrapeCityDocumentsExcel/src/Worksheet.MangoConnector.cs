@@ -493,6 +493,21 @@ namespace GrapeCity.Documents.Excel
             return ColumnAxis2.IsSummaryRow(index);
         }
 
+        /// <summary>
+        /// A row or column is collapsed when it is the summary of a collapsed outline group.
+        /// </summary>
+        public bool IsRowCollapsed(int row)
+        {
+            var group = ColumnAxis.FindGroupBySummary(row);
+            return group != null && group.Collapsed;
+        }
+
+        public bool IsColumnCollapsed(int column)
+        {
+            var group = ColumnAxis2.FindGroupBySummary(column);
+            return group != null && group.Collapsed;
+        }
+
         public void SetAxisFlag(CellRange4 range, bool value)
         {
             if (!range.IsEntireRow)

@@ -181,6 +181,8 @@ namespace GrapeCity.Documents.Excel
         bool HasColumnSize(int index);
         bool IsRowVisible(int index);
         bool IsColumnVisible(int index);
+        bool IsRowCollapsed(int index);
+        bool IsColumnCollapsed(int index);
         void ResetRowHeight(int index);
         void ResetColumnSize(int index);
         /// <summary>
