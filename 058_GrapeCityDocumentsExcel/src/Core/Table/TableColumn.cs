@@ -101,7 +101,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
         // EndRow is exclusive, so the totals row is EndRow - 1.
         int row = this.Table.Range.EndRow - 1;
         int column = this.Table.Range.FirstColumn + this.Index;
-        int formulaId = this.Table.Sheet.go(row, column);
+        int formulaId = ((Worksheet5)this.Table.Sheet.CellData).GetFormulaId(row, column);
         // A negative id means the totals cell holds no formula.
         if (formulaId < 0)
           return TotalsRowFunction.none;
