@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Excel
 
             List<SpanContext> objModelList = new List<SpanContext>();
 
-            SparklineCollection drawObj = (SparklineCollection)p.DrawingObject;
+            SparklineCollection drawObj = (SparklineCollection)p.Sparklines;
             // Every sparkline in every group is snapshotted before any expansion, so clones added
             // later are not visited again.
             foreach (SparklineGroup2 item in drawObj.Groups)
