@@ -461,7 +461,7 @@ namespace GrapeCity.Documents.Excel
             return this.CellValues.gr(range);
         }
 
-        public void SetRangeIndex(CellRange4 range, int index)
+        public void SetFormulaIndex(CellRange4 range, int index)
         {
             this.CellValues.rt(range, index);
         }
