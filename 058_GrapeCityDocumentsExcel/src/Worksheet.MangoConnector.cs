@@ -530,6 +530,8 @@ namespace GrapeCity.Documents.Excel
             return CellData.GetRangesIntersecting(range);
         }
 
+        IEnumerable<CellRange4> IWorksheet2.EnumerateOverlapping(CellRange4 range) => GetAllMerges(range);
+
         public IEnumerable<CellRange4> GetAllMerges()
         {
             return CellData.ArrayRanges;

@@ -231,7 +231,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 }
                 int originalStart = startColumn;
                 int originalEnd = endColumn;
-                foreach (CellRange4 merge in page.Sheet.Core.GetMergesInRange(new CellRange4(label.Indent, startColumn, 1, endColumn - startColumn + 1)))
+                foreach (CellRange4 merge in page.Sheet.Core.EnumerateOverlapping(new CellRange4(label.Indent, startColumn, 1, endColumn - startColumn + 1)))
                 {
                     // A merge to the right stops overflow before it, and a merge to the left stops
                     // overflow after it.
@@ -373,7 +373,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 int originalStart = startColumn;
                 int originalEnd = endColumn;
                 bool merged = false;
-                foreach (CellRange4 merge in page.Sheet.Core.GetMergesInRange(new CellRange4(label.Indent, startColumn, 1, endColumn - startColumn + 1)))
+                foreach (CellRange4 merge in page.Sheet.Core.EnumerateOverlapping(new CellRange4(label.Indent, startColumn, 1, endColumn - startColumn + 1)))
                 {
                     if (merge.FirstColumn > label.RotationAngle)
                     {
