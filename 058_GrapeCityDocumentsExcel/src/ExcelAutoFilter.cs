@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Excel
 
         public void ShowAllData()
         {
-            worksheet.Core.sx(_table);
+            worksheet.Core.RefreshTable(_table);
         }
     }
 }

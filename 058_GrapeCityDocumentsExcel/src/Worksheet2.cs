@@ -1832,7 +1832,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
                 if (((CellRange)table.Range).CellRanges[0].Contains(((CellRange)ActiveCell).CellRanges[0]))
                 {
                     TableModel tableModel = ((ExcelTable)table).CoreTable;
-                    Core.sx(tableModel);
+                    Core.RefreshTable(tableModel);
                     tableModel.AutoFilter.AutoFilterMode = false;
                     flag = true;
                     break;

@@ -870,6 +870,11 @@ namespace GrapeCity.Documents.Excel
             this.ClearTableFilter(autoFilterOwner as TableModel);
         }
 
+        void IWorksheet2.RefreshTable(TableModel table)
+        {
+            this.ClearTableFilter(table);
+        }
+
         /// <summary>
         /// Allowed when the area lies wholly inside a table, or touches no table at all. Tables are
         /// checked in order, and the first one that contains or intersects the area decides the
