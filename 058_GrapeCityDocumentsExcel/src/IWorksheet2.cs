@@ -214,6 +214,7 @@ namespace GrapeCity.Documents.Excel
         void ApplyAutoFilterField(GrapeCity.Documents.Excel.CellRange4 range, int ndx, GrapeCity.Documents.Excel.IPivotFilter2 a, bool toTop, bool add);
 
         void ClearAutoFilter();
+        void ApplyAutoFilter();
         void ClearAutoFilterField(GrapeCity.Documents.Excel.CellRange4 filterArea, int colIndex);
 
         void Sort();

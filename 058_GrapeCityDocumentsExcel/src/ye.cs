@@ -51,11 +51,11 @@ namespace GrapeCity.Documents.Excel
 
         public void ApplyFilter()
         {
-            this.worksheet.Core.tt();
+            this.worksheet.Core.ApplyAutoFilter();
         }
         public void ShowAllData()
         {
-            this.worksheet.Core.sw();
+            this.worksheet.Core.ClearAutoFilter();
         }
     }
 
@@ -248,7 +248,7 @@ namespace GrapeCity.Documents.Excel
             {
                 ((StyleBase)this.filterColumn.Criteria.Value).Merge(format.Fill, true);
                 ((ColorFilter)(object)this.filterColumn.Criteria).FormatIndex = -1;
-                this.worksheet.Core.tt();
+                this.worksheet.Core.ApplyAutoFilter();
             }
         }
 
