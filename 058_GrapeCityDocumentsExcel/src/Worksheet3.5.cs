@@ -144,14 +144,14 @@ namespace GrapeCity.Documents.Excel
 
         public void SetRangeValue(IEnumerable<CellRange4> ranges, CellBorders style, bool sharedStyle = true)
         {
-            this.CellValues.SetRangeValues(ranges, style, sharedStyle, this.Workbook2.tk);
+            this.CellValues.SetRangeValues(ranges, style, sharedStyle, this.Workbook2.RecalcOnOpen);
         }
 
         public void SetValueWithContext(int row, int column, CellBorders style, bool sharedStyle = true)
         {
             if (this.calculator == null)
                 this.calculator = this.Workbook2.RenderContext.GetCellStyle(this);
-            this.calculator.SetCellValueWithFlags(row, column, style, sharedStyle, this.Workbook2.tk);
+            this.calculator.SetCellValueWithFlags(row, column, style, sharedStyle, this.Workbook2.RecalcOnOpen);
         }
 
         #endregion
