@@ -2163,7 +2163,7 @@ namespace GrapeCity.Documents.Excel
             get
             {
                 int textId = ((Worksheet3)OwnerSheet.Core).CellData.GetTextId(Row, Column);
-                return ((WorkbookDocument)OwnerSheet.Book.WorkbookModel).CellFormats.f(textId);
+                return ((WorkbookDocument)OwnerSheet.Book.WorkbookModel).CellFormats.HasRuns(textId);
             }
         }
 

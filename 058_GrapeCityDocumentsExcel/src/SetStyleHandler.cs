@@ -67,14 +67,14 @@ namespace GrapeCity.Documents.Excel
             )
                 return;
 
-            // Only an explicit false runs tk on the single cell before the style is set. Null or
+            // Only an explicit false clears the single cell's style before the style is set. Null or
             // true skips it.
             if (apply == false)
             {
-                workbook.Sheets[sheet].tk(new CellRange4[] { new CellRange4(row.Value, column.Value, 1, 1) });
+                workbook.Sheets[sheet].RefreshRangeStyles(new CellRange4[] { new CellRange4(row.Value, column.Value, 1, 1) });
             }
 
-            workbook.Sheets[sheet].akz(row.Value, column.Value, style, true);
+            workbook.Sheets[sheet].ApplyCellUpdate(row.Value, column.Value, style, true);
         }
 
         private static CellFormat3 ReadStyle(Newtonsoft.Json.JsonTextReader reader)

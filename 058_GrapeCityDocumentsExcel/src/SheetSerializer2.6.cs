@@ -1243,7 +1243,7 @@ namespace GrapeCity.Documents.Excel
                 // The string index is looked up first with both flags false. If that index is
                 // caught by CellFormats.f, the lookup is repeated with both flags true.
                 idx = sheet.Workbook2.FormulaTable.i(s, false, false);
-                if (sheet.Workbook2.CellFormats.f(idx))
+                if (sheet.Workbook2.CellFormats.HasRuns(idx))
                 {
                     idx = sheet.Workbook2.FormulaTable.i(s, true, true);
                 }
@@ -1266,7 +1266,7 @@ namespace GrapeCity.Documents.Excel
             else
             {
                 idx = sheet.Workbook2.FormulaTable.i(s, false, false);
-                if (sheet.Workbook2.CellFormats.f(idx))
+                if (sheet.Workbook2.CellFormats.HasRuns(idx))
                 {
                     idx = sheet.Workbook2.FormulaTable.i(s, true, true);
                 }

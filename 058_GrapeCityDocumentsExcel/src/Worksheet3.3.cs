@@ -250,8 +250,8 @@ namespace GrapeCity.Documents.Excel
 
                     // A registered text id takes precedence over the cell's own value for what
                     // gets drawn.
-                    if (Workbook2.CellFormats.f(_vlu))
-                        _cksp.Value = Workbook2.CellFormats.d(_vlu);
+                    if (Workbook2.CellFormats.HasRuns(_vlu))
+                        _cksp.Value = Workbook2.CellFormats.GetRuns(_vlu);
                     else if (_flex_obj)
                         _cksp.Value = this.GetValue(var3, _sorg, false, true);
                     else
@@ -394,9 +394,9 @@ namespace GrapeCity.Documents.Excel
 
                             var _fsh = CellData.GetTextId(var3, _sorg);
 
-                            if (Workbook2.CellFormats.f(_fsh))
+                            if (Workbook2.CellFormats.HasRuns(_fsh))
                             {
-                                _rckm.Value = Workbook2.CellFormats.d(_fsh);
+                                _rckm.Value = Workbook2.CellFormats.GetRuns(_fsh);
                             }
                             else if (_overflow && _ot is double)
                             {
@@ -461,8 +461,8 @@ namespace GrapeCity.Documents.Excel
 
                     var _vlu = CellData.GetTextId(var3, _sorg);
 
-                    if (Workbook2.CellFormats.f(_vlu))
-                        _cksp.Value = Workbook2.CellFormats.d(_vlu);
+                    if (Workbook2.CellFormats.HasRuns(_vlu))
+                        _cksp.Value = Workbook2.CellFormats.GetRuns(_vlu);
                     else if (mrgNeed || !(_ot is double) || Workbook2.NumberFitMode == NumbersFitMode.Overflow)
                         _cksp.Value = this.GetValue(var3, _sorg, false, true);
                     else
@@ -612,8 +612,8 @@ namespace GrapeCity.Documents.Excel
 
                             var _fsh = CellData.GetTextId(var3, _sorg);
 
-                            if (Workbook2.CellFormats.f(_fsh))
-                                _rckm.Value = Workbook2.CellFormats.d(_fsh);
+                            if (Workbook2.CellFormats.HasRuns(_fsh))
+                                _rckm.Value = Workbook2.CellFormats.GetRuns(_fsh);
                             else if (_overflow && _ot is double)
                                 _rckm.Value = _ot;
                             else

@@ -108,10 +108,10 @@ namespace GrapeCity.Documents.Excel
             if ((style.AppliedFlags & StyleParts.Font) == StyleParts.Font)
             {
                 var gp = this.CellData.GetTextId(row, column);
-                if (this.Workbook2.af.f(gp))
+                if (this.Workbook2.CellFormats.HasRuns(gp))
                 {
                     //apply the font to the rich text runs of the cell
-                    foreach (RichTextRun item in this.Workbook2.af.d(gp))
+                    foreach (RichTextRun item in this.Workbook2.CellFormats.GetRuns(gp))
                     {
                         // A run can be null, so each one is checked before it is given the font.
                         if (item != null)
