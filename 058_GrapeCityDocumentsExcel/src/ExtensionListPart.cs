@@ -84,7 +84,7 @@ namespace GrapeCity.Documents.Excel
             bool bTimeSlicer = false;
             foreach (var slicer in worksheet.SlicerContext.oi)
             {
-                var cache = worksheet.Workbook2.iu.od[slicer.CacheName] as SlicerCache3;
+                var cache = worksheet.Workbook2.DrawingObjects.Shapes[slicer.CacheName] as SlicerCache3;
                 if (cache == null)
                 {
                     continue;

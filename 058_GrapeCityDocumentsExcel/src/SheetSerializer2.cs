@@ -603,7 +603,7 @@ namespace GrapeCity.Documents.Excel
 
                     foreach (SlicerCache4 sli in scc)
                     {
-                        foreach (SlicerCache3 sc in s.Workbook2.SlicerCaches.Items)
+                        foreach (SlicerCache3 sc in s.Workbook2.DrawingObjects.Shapes)
                         {
                             if (sli.CacheName == sc.Name)
                             {
