@@ -653,9 +653,9 @@ namespace GrapeCity.Documents.Excel
                     case "color":
                     {
                         reader.Read();
-                        // The color is mapped to the nearest theme palette index, passing 64. A
+                        // The color is mapped to the nearest palette index, passing 64. A
                         // result of 64 is then recorded as the default gridline color.
-                        int colorIndex = sheet.Workbook2.Theme.Palette.GetNearestIndex(Color2.FromArgb(StyleWriter.ParseColorInfo((string)reader.Value).Value), 64);
+                        int colorIndex = sheet.Workbook2.RenderContext.Layout.FindNearestPaletteIndex(Color2.FromArgb(StyleWriter.ParseColorInfo((string)reader.Value).Value), 64);
                         sheet.SheetView.DefaultRowHeight = colorIndex;
                         sheet.SheetView.ShowObjects = colorIndex == 64;
                         break;
