@@ -320,7 +320,7 @@ namespace GrapeCity.Documents.Excel
 
                                     if (isShared)
                                     {
-                                        value = sheet.CellData.GetFormulaInfo(i, j).CachedValue; // cached value
+                                        value = sheet.CellData.GetCellInfo(i, j).Value; // cached value
                                     }
                                     else
                                     {
