@@ -491,7 +491,7 @@ namespace GrapeCity.Documents.Excel
 
 		private void ResetCache(Worksheet3 sheet)
 		{
-			sheet.Calculator.ej();
+			sheet.Calculator.ResetSpillCache();
 		}
 
 		/// <summary>
