@@ -2585,7 +2585,7 @@ namespace GrapeCity.Documents.Excel.Template
                             node.RowSpan = merged.Value.RowCount;
                             node.ColumnSpan = merged.Value.ColumnCount;
                         }
-                        node.Items = (sheet as Worksheet3).f(i, j);
+                        node.Items = (sheet as Worksheet3).GetRichTextRuns(i, j);
                         this.ApplyLayout(node, sheet);
                     }
                 }
