@@ -717,7 +717,7 @@ namespace GrapeCity.Documents.Excel
 
         public string GetText(int row, int column, bool flag)
         {
-            return this.ay(row, column, 1, 1, flag);
+            return this.GetDisplayString(row, column, 1, 1, flag);
         }
 
         public string GetText(int row, int column)
