@@ -2015,7 +2015,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		internal void FillSeriesFromSheet(string sheetName, List<CellRange4> ranges, RowCol? rowCol, bool? hasSeriesNames, bool? hasCategories, List<ChartSeries> existing = null)
 		{
 			bool linked = Extension.LinkedTable != null;
-			var tables = ((PivotTableManager)chart.Owner.OwnerWorksheet.WorkbookModel.Worksheets[sheetName].jm).Tables;
+			var tables = ((PivotTableManager)chart.Owner.OwnerWorksheet.WorkbookModel.Worksheets[sheetName].DataTables).Tables;
 			// Automatic pivot linking happens only for a new, empty, unlinked chart. Any range
 			// inside a table's bounds or filter area links the chart to that table.
 			if (!linked && SeriesItems.Count == 0)
