@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					hiddenRegions.AddRegion(item);
 				}
 			}
-			RunList<int> mergedCells = this.Page.Sheet.Core.@is.z;
+			RunList<int> mergedCells = this.Page.Sheet.Core.CellData.ArrayRangeIndex;
 			IntervalList extraHiddenRegions = new IntervalList();
 			foreach (CellStyleData label2 in extraLabels)
 			{
