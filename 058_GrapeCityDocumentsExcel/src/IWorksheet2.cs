@@ -50,6 +50,7 @@ namespace GrapeCity.Documents.Excel
         /// blockEvent defaults to true, so events are suppressed unless asked for.
         /// </summary>
         void Rename(string newName, bool blockEvent = true);
+        void RenameSheet(string oldName, string newName);
 
         GrapeCity.Documents.Excel.IWorkbook2 Workbook { get; }
 

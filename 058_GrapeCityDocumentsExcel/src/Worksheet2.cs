@@ -2847,11 +2847,11 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         {
             model.UpdateSheetIndex();
         }
-        // When the loaded name equals the current name, core.ark is called with the old name and
+        // When the loaded name equals the current name, core.RenameSheet is called with the old name and
         // the loaded name. Otherwise the loaded name is assigned through the Name setter.
         if (name2.Equals(Name))
         {
-            core.ark(name, name2);
+            core.RenameSheet(name, name2);
         }
         else
         {
