@@ -302,7 +302,7 @@ namespace GrapeCity.Documents.Excel
                                 }
                                 else
                                 {
-                                    int formulaId = this.sheet.Calculator.dd.jg(sharedFormulaIndex, true);
+                                    int formulaId = this.sheet.Calculator.Calculator.GetRowIndex(sharedFormulaIndex, true);
                                     this.sheet.Calculator.SetCellValue(rowIndex, colIndex, formulaId, cellValue, valueKind, this.sheet.Calculator.RowCount, new bool?(!hasValue));
                                 }
                             }

@@ -1378,7 +1378,7 @@ namespace GrapeCity.Documents.Excel
                 // entry instead of getting its own formula.
                 if (sharedFormula >= 0)
                 {
-                    int charIndex = sheet.Calculator.dd.jg(sharedFormula, true);
+                    int charIndex = sheet.Calculator.Calculator.GetRowIndex(sharedFormula, true);
                     sheet.Calculator.SetCellValue(rowIndex, columnIndex, charIndex, curValue, valueKind, sheet.Calculator.RowCount, saveFormulaInfo);
                 }
                 else

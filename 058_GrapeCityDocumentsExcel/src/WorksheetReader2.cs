@@ -2544,7 +2544,7 @@ namespace GrapeCity.Documents.Excel
 								{
 									// A shared formula follower (si without text) reuses the
 									// formula id registered by the shared group's anchor cell.
-									int formulaId = sheet.Calculator.dd.jg(sharedIndex, true);
+									int formulaId = sheet.Calculator.Calculator.GetRowIndex(sharedIndex, true);
 									sheet.Calculator.SetCellValue(row, column, formulaId, 0.0, ValueKind2.Empty, sheet.Calculator.RowCount, true);
 								}
 								sharedIndex = -1;
@@ -2639,7 +2639,7 @@ namespace GrapeCity.Documents.Excel
 									}
 									else
 									{
-										int formulaId = sheet.Calculator.dd.jg(sharedIndex, true);
+										int formulaId = sheet.Calculator.Calculator.GetRowIndex(sharedIndex, true);
 										sheet.Calculator.SetCellValue(row, column, formulaId, value, kind, sheet.Calculator.RowCount, false);
 									}
 								}
