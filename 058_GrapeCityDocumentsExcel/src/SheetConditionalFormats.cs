@@ -487,7 +487,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     // Changes for the target workbook get the source sheet, so that format ids can
                     // be mapped across workbooks.
-                    if (this.workbook.@is == item.Key.Workbook)
+                    if (this.workbook.Model == item.Key.Workbook)
                     {
                         ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].ConditionalFormats).ApplyChanges(item.Value);
                     }
@@ -512,7 +512,7 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (var item in changes)
                 {
-                    if (this.workbook.@is == item.Key.Workbook)
+                    if (this.workbook.Model == item.Key.Workbook)
                     {
                         ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].ConditionalFormats).ApplyChanges(item.Value);
                     }
@@ -537,7 +537,7 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (var item in changes)
                 {
-                    if (this.workbook.@is == item.Key.Workbook)
+                    if (this.workbook.Model == item.Key.Workbook)
                     {
                         ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].ConditionalFormats).ApplyChanges(item.Value);
                     }
