@@ -88,7 +88,7 @@ namespace GrapeCity.Documents.Excel
                                     // Each picture is only queued on the workbook here, not built.
                                     // The closure captures imageByte as read now, so the bytes
                                     // must already be in place before this loop runs.
-                                    ws.Workbook2.at.Add(
+                                    ws.Workbook2.PendingActions.Add(
                                         () => ws.Shapes.bm(PictureShape2.FromVmlShape(ws, vmlDrawing, imageByte)));
                                 }
                             }
