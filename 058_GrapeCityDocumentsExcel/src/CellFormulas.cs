@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Excel
     {
       // The store is created with the workbook's shared context, so it needs the sheet's Workbook2
       // to be set.
-      values = new CellStoreSet<CellValue3>(a.Workbook2.aq);
+      values = new CellStoreSet<CellValue3>(a.Workbook2.OtherValues);
       sheet = a;
     }
 
