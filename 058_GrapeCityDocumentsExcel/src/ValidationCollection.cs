@@ -493,7 +493,7 @@ using System.Linq;
 									int newIndex;
 									if (!dc.TryGetValue(item.SheetIndex, out newIndex))
 									{
-										newIndex = this.Sheet.Workbook.qe(item.SheetIndex, newSheet.Workbook);
+										newIndex = ((Workbook3)this.Sheet.Workbook).MapExternalId(item.SheetIndex, newSheet.Workbook);
 										dc.Add(item.SheetIndex, newIndex);
 									}
 								}
@@ -514,7 +514,7 @@ using System.Linq;
 									int newIndex;
 									if (!dc.TryGetValue(item.SheetIndex, out newIndex))
 									{
-										newIndex = this.Sheet.Workbook.qe(item.SheetIndex, newSheet.Workbook);
+										newIndex = ((Workbook3)this.Sheet.Workbook).MapExternalId(item.SheetIndex, newSheet.Workbook);
 										dc.Add(item.SheetIndex, newIndex);
 									}
 								}
