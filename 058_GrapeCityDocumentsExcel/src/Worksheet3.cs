@@ -188,6 +188,18 @@ namespace GrapeCity.Documents.Excel
             set { this.lastRowIndex = value; }
         }
 
+        int? IWorksheet2.RowLimit
+        {
+            get { return this.MaxRowCount; }
+            set { this.MaxRowCount = value; }
+        }
+
+        int? IWorksheet2.ColumnLimit
+        {
+            get { return this.MaxColumnCount; }
+            set { this.MaxColumnCount = value; }
+        }
+
         internal int? RowHeaderColumnCount
         {
             get { return this.cachedRow2; }
