@@ -397,6 +397,12 @@ namespace GrapeCity.Documents.Excel
             set { this.CellLinks.DefaultValue = value; }
         }
 
+        ElementStyle IWorksheet2.DefaultElementStyle
+        {
+            get { return this.LinkStyle; }
+            set { this.LinkStyle = value; }
+        }
+
         public ProtectionOptions Protection
         {
             get
@@ -1546,6 +1552,11 @@ namespace GrapeCity.Documents.Excel
                     this.autoFilter = new SlicerSheetContext(this);
                 return this.autoFilter;
             }
+        }
+
+        IPivotCache2 IWorksheet2.PivotCache
+        {
+            get { return this.SlicerCache; }
         }
 
         /// <summary>
