@@ -636,7 +636,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             FontStyle2 font = renderer.X.Font;
             if (font != null)
             {
-                double width = this.page.Sheet.Core.tm(this.ValueFactory.Metrics, renderer.ColumnIndex, renderer.RowSpan, false);
+                double width = this.page.Sheet.Core.GetRowsHeight(this.ValueFactory.Metrics, renderer.ColumnIndex, renderer.RowSpan, false);
                 double charWidth = this.ValueFactory.CreateNumberValue(font.Name, font.Size, font.Bold, font.Italic).Width;
                 // Subtracting 0.5 before truncating means a width of 10.4 characters gives 9, so
                 // the number never reaches the exact edge.
