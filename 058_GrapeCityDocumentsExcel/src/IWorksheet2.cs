@@ -50,6 +50,7 @@ namespace GrapeCity.Documents.Excel
         /// blockEvent defaults to true, so events are suppressed unless asked for.
         /// </summary>
         void Rename(string newName, bool blockEvent = true);
+        void RenameSheet(string oldName, string newName);
 
         GrapeCity.Documents.Excel.IWorkbook2 Workbook { get; }
 
@@ -214,6 +215,7 @@ namespace GrapeCity.Documents.Excel
         void ApplyAutoFilterField(GrapeCity.Documents.Excel.CellRange4 range, int ndx, GrapeCity.Documents.Excel.IPivotFilter2 a, bool toTop, bool add);
 
         void ClearAutoFilter();
+        void ApplyAutoFilter();
         void ClearAutoFilterField(GrapeCity.Documents.Excel.CellRange4 filterArea, int colIndex);
 
         void Sort();

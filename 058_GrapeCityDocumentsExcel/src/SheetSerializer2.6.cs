@@ -621,7 +621,7 @@ namespace GrapeCity.Documents.Excel
                         {
                             columnIndex = Convert.ToInt32(jsonReader.Value);
 
-                            if (columnIndex >= sheet.Calculator.CopyRangeTiled.Count)
+                            if (columnIndex >= sheet.Calculator.Columns.Count)
                             {
                                 sheet.Calculator.ColumnCount = columnIndex + 1;
                             }
@@ -704,7 +704,7 @@ namespace GrapeCity.Documents.Excel
                                 brk = true;
                                 break;
                             }
-                            if (columnIndex >= sheet.Calculator.CopyRangeTiled.Count)
+                            if (columnIndex >= sheet.Calculator.Columns.Count)
                             {
                                 sheet.Calculator.ColumnCount = columnIndex + 1;
                             }
@@ -1243,7 +1243,7 @@ namespace GrapeCity.Documents.Excel
                 // The string index is looked up first with both flags false. If that index is
                 // caught by CellFormats.f, the lookup is repeated with both flags true.
                 idx = sheet.Workbook2.FormulaTable.i(s, false, false);
-                if (sheet.Workbook2.CellFormats.f(idx))
+                if (sheet.Workbook2.CellFormats.HasRuns(idx))
                 {
                     idx = sheet.Workbook2.FormulaTable.i(s, true, true);
                 }
@@ -1266,7 +1266,7 @@ namespace GrapeCity.Documents.Excel
             else
             {
                 idx = sheet.Workbook2.FormulaTable.i(s, false, false);
-                if (sheet.Workbook2.CellFormats.f(idx))
+                if (sheet.Workbook2.CellFormats.HasRuns(idx))
                 {
                     idx = sheet.Workbook2.FormulaTable.i(s, true, true);
                 }
@@ -1378,7 +1378,7 @@ namespace GrapeCity.Documents.Excel
                 // entry instead of getting its own formula.
                 if (sharedFormula >= 0)
                 {
-                    int charIndex = sheet.Calculator.dd.jg(sharedFormula, true);
+                    int charIndex = sheet.Calculator.Calculator.GetRowIndex(sharedFormula, true);
                     sheet.Calculator.SetCellValue(rowIndex, columnIndex, charIndex, curValue, valueKind, sheet.Calculator.RowCount, saveFormulaInfo);
                 }
                 else

@@ -1832,7 +1832,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
                 if (((CellRange)table.Range).CellRanges[0].Contains(((CellRange)ActiveCell).CellRanges[0]))
                 {
                     TableModel tableModel = ((ExcelTable)table).CoreTable;
-                    Core.sx(tableModel);
+                    Core.RefreshTable(tableModel);
                     tableModel.AutoFilter.AutoFilterMode = false;
                     flag = true;
                     break;
@@ -2847,11 +2847,11 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         {
             model.UpdateSheetIndex();
         }
-        // When the loaded name equals the current name, core.ark is called with the old name and
+        // When the loaded name equals the current name, core.RenameSheet is called with the old name and
         // the loaded name. Otherwise the loaded name is assigned through the Name setter.
         if (name2.Equals(Name))
         {
-            core.ark(name, name2);
+            core.RenameSheet(name, name2);
         }
         else
         {
@@ -2919,7 +2919,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     public void AddBarcodes(GrapeCity.Documents.Excel.Drawing.ImageType a)
     {
         List<CellRange4> list = new List<CellRange4>();
-        foreach (CellRunStore item in Core.CellData.CopyRangeTiled)
+        foreach (CellRunStore item in Core.CellData.Columns)
         {
             for (int i = 0; i < item.RunCount; i++)
             {

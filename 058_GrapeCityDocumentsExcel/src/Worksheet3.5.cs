@@ -108,10 +108,10 @@ namespace GrapeCity.Documents.Excel
             if ((style.AppliedFlags & StyleParts.Font) == StyleParts.Font)
             {
                 var gp = this.CellData.GetTextId(row, column);
-                if (this.Workbook2.af.f(gp))
+                if (this.Workbook2.CellFormats.HasRuns(gp))
                 {
                     //apply the font to the rich text runs of the cell
-                    foreach (RichTextRun item in this.Workbook2.af.d(gp))
+                    foreach (RichTextRun item in this.Workbook2.CellFormats.GetRuns(gp))
                     {
                         // A run can be null, so each one is checked before it is given the font.
                         if (item != null)
@@ -144,14 +144,14 @@ namespace GrapeCity.Documents.Excel
 
         public void SetRangeValue(IEnumerable<CellRange4> ranges, CellBorders style, bool sharedStyle = true)
         {
-            this.CellValues.SetRangeValues(ranges, style, sharedStyle, this.Workbook2.tk);
+            this.CellValues.SetRangeValues(ranges, style, sharedStyle, this.Workbook2.RecalcOnOpen);
         }
 
         public void SetValueWithContext(int row, int column, CellBorders style, bool sharedStyle = true)
         {
             if (this.calculator == null)
                 this.calculator = this.Workbook2.RenderContext.GetCellStyle(this);
-            this.calculator.SetCellValueWithFlags(row, column, style, sharedStyle, this.Workbook2.tk);
+            this.calculator.SetCellValueWithFlags(row, column, style, sharedStyle, this.Workbook2.RecalcOnOpen);
         }
 
         #endregion
@@ -360,14 +360,14 @@ namespace GrapeCity.Documents.Excel
         }
 
         /// <summary>
-        /// This reports a value only for a pane in state None. Frozen panes report 0 here.
+        /// This reports a value only for a split (not frozen) pane. Frozen panes report 0 here.
         /// </summary>
         public int SplitRow
         {
             get
             {
                 var pane = this.SheetView.PaneState;
-                if (pane != null && pane.State == PaneState.None)
+                if (pane != null && pane.State == PaneState.Split)
                 {
                     // This reverses SplitPanes, which stores row heights times 20 in ColumnOffset.
                     // Dividing by 20 gives the height back, and the row found there, minus one, is
@@ -383,7 +383,7 @@ namespace GrapeCity.Documents.Excel
             get
             {
                 var pane = this.SheetView.PaneState;
-                if (pane != null && pane.State == PaneState.None)
+                if (pane != null && pane.State == PaneState.Split)
                 {
                     // This reads RowOffset, which SplitPanes fills with the horizontal split
                     // position. Unlike SplitRow, it subtracts nothing from the index found.
@@ -908,7 +908,7 @@ namespace GrapeCity.Documents.Excel
 
         string IFormulaContext.GetDisplayText(int row, int column)
         {
-            return GetStringAt(this.h(), row, column);
+            return GetStringAt(this.GetWorksheetRange(), row, column);
         }
 
         /// <summary>
@@ -934,7 +934,7 @@ namespace GrapeCity.Documents.Excel
 
         RunList<string> IFormulaContext.GetStrings(CellRange4 a)
         {
-            return GetRichText(this.h(), a);
+            return GetRichText(this.GetWorksheetRange(), a);
         }
 
         /// <summary>

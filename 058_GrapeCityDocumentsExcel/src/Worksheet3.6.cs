@@ -461,7 +461,7 @@ namespace GrapeCity.Documents.Excel
             return this.CellValues.gr(range);
         }
 
-        public void SetRangeIndex(CellRange4 range, int index)
+        public void SetFormulaIndex(CellRange4 range, int index)
         {
             this.CellValues.rt(range, index);
         }
@@ -717,7 +717,7 @@ namespace GrapeCity.Documents.Excel
 
         public string GetText(int row, int column, bool flag)
         {
-            return this.ay(row, column, 1, 1, flag);
+            return this.GetDisplayString(row, column, 1, 1, flag);
         }
 
         public string GetText(int row, int column)

@@ -188,6 +188,18 @@ namespace GrapeCity.Documents.Excel
             set { this.lastRowIndex = value; }
         }
 
+        int? IWorksheet2.RowLimit
+        {
+            get { return this.MaxRowCount; }
+            set { this.MaxRowCount = value; }
+        }
+
+        int? IWorksheet2.ColumnLimit
+        {
+            get { return this.MaxColumnCount; }
+            set { this.MaxColumnCount = value; }
+        }
+
         internal int? RowHeaderColumnCount
         {
             get { return this.cachedRow2; }
@@ -383,6 +395,12 @@ namespace GrapeCity.Documents.Excel
         {
             get { return this.CellLinks.DefaultValue; }
             set { this.CellLinks.DefaultValue = value; }
+        }
+
+        ElementStyle IWorksheet2.DefaultElementStyle
+        {
+            get { return this.LinkStyle; }
+            set { this.LinkStyle = value; }
         }
 
         public ProtectionOptions Protection
@@ -870,6 +888,11 @@ namespace GrapeCity.Documents.Excel
             this.ClearTableFilter(autoFilterOwner as TableModel);
         }
 
+        void IWorksheet2.RefreshTable(TableModel table)
+        {
+            this.ClearTableFilter(table);
+        }
+
         /// <summary>
         /// Allowed when the area lies wholly inside a table, or touches no table at all. Tables are
         /// checked in order, and the first one that contains or intersects the area decides the
@@ -1129,14 +1152,14 @@ namespace GrapeCity.Documents.Excel
         {
             if (rowArea != null)
             {
-                ColumnAxis.DisplayAreas.Clear();
-                ColumnAxis.DisplayAreas.UnionWith(rowArea);
+                ColumnAxis.GroupLevels.Clear();
+                ColumnAxis.GroupLevels.UnionWith(rowArea);
                 ColumnAxis.Invalidate();
             }
             if (columnArea != null)
             {
-                ColumnAxis2.DisplayAreas.Clear();
-                ColumnAxis2.DisplayAreas.UnionWith(columnArea);
+                ColumnAxis2.GroupLevels.Clear();
+                ColumnAxis2.GroupLevels.UnionWith(columnArea);
                 ColumnAxis2.Invalidate();
             }
         }
@@ -1529,6 +1552,11 @@ namespace GrapeCity.Documents.Excel
                     this.autoFilter = new SlicerSheetContext(this);
                 return this.autoFilter;
             }
+        }
+
+        IPivotCache2 IWorksheet2.PivotCache
+        {
+            get { return this.SlicerCache; }
         }
 
         /// <summary>

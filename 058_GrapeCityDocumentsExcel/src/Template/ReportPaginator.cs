@@ -249,7 +249,7 @@ namespace GrapeCity.Documents.Excel.Template
                 // copied styles.
                 ApplyInsertions(page, sheet);
 
-                ((Worksheet3)sheet).e(page.RootNode.Changes is PageNode ? ((PageNode)page.RootNode.Changes).RowIndex : null, page.RootNode.Changes is PageNode ? ((PageNode)page.RootNode.Changes).ColumnIndex : null);
+                ((Worksheet3)sheet).SetDispColRowToNone(page.RootNode.Changes is PageNode ? ((PageNode)page.RootNode.Changes).RowIndex : null, page.RootNode.Changes is PageNode ? ((PageNode)page.RootNode.Changes).ColumnIndex : null);
                 if (string.IsNullOrEmpty(page.Label) == false && sheet.Name != page.Label)
                 {
                     string sheetRealName;
@@ -2585,7 +2585,7 @@ namespace GrapeCity.Documents.Excel.Template
                             node.RowSpan = merged.Value.RowCount;
                             node.ColumnSpan = merged.Value.ColumnCount;
                         }
-                        node.Items = (sheet as Worksheet3).f(i, j);
+                        node.Items = (sheet as Worksheet3).GetRichTextRuns(i, j);
                         this.ApplyLayout(node, sheet);
                     }
                 }
