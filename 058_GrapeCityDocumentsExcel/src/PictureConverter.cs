@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using ShapeBase = GrapeCity.Documents.Excel.Drawing.ShapeBase; // two imported namespaces hold this name: the one this file means
+using ShapeBase2 = GrapeCity.Documents.Excel.Drawing.ShapeBase2; // two imported namespaces hold this name: the one this file means
 using HttpUtility = System.Web.HttpUtility;
 
 namespace GrapeCity.Documents.Excel
@@ -182,11 +183,11 @@ namespace GrapeCity.Documents.Excel
         internal static void WriteImageShape(AnchoredShape a, JsonStreamWriter2 b, double c, double d)
         {
             b.StartObject();
-            b.WriteProperty("name", a.Chart.a.c.n);
+            b.WriteProperty("name", a.Chart.Effect.EffectBase.Caption);
             StyleWriter.WriteShapeBounds(a, c, d, b);
 
             b.WriteProperty("typeName", "1");
-            b.WriteProperty("src", StyleWriter.ToDataUri(a.Chart.d.a.an.c, a.Chart.d.a.an.d));
+            b.WriteProperty("src", StyleWriter.ToDataUri(a.Chart.Effects.Details.Image.Bytes, a.Chart.Effects.Details.Image.Format));
             b.EndObject();
         }
 
@@ -490,7 +491,7 @@ namespace GrapeCity.Documents.Excel
 
                 if (!string.IsNullOrEmpty(d.AltText))
                 {
-                    ((ShapeBase2)shape).ShapeData.hp = d.AltText;
+                    ((Drawing.ShapeBase2)shape).ShapeData.hp = d.AltText;
                 }
 
                 // A style that is not recognised leaves the line as it is. "double" sets the

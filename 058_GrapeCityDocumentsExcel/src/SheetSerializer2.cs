@@ -93,6 +93,12 @@ namespace GrapeCity.Documents.Excel
         private RenderOptions exportState;
         public string DefaultDataNode;
         public RunList<string> Messages;
+        // Named styles of the sheet's columns, rows and cells as read, handed on to the caller's
+        // list after the sheet (ReadSheet); styleKeys are the cell style names cached so far.
+        private readonly List<StyleDefinition2> columnStyleNames = new List<StyleDefinition2>();
+        private readonly List<StyleDefinition2> chartNameRefs = new List<StyleDefinition2>();
+        private readonly List<StyleDefinition2> deferredRangesC = new List<StyleDefinition2>();
+        private readonly List<string> styleKeys = new List<string>();
 
         public ExportFlags ExportOptions { set => autoFilterState = value; }
         public RenderOptions ExportState { set => exportState = value; }
@@ -515,7 +521,7 @@ namespace GrapeCity.Documents.Excel
                     new PivotAxisSerializer().WriteAxis(s, jw, false);
                     jw.EndProperty();
                 }
-                if (s.OutlineColumn != null && s.OutlineColumn.OutlineLevel != -1)
+                if (s.OutlineColumn != null && s.OutlineColumn.ColumnIndex != -1)
                 {
                     jw.WritePropertyName("outlineColumnOptions");
                     this.WriteOutlineColumn(s.OutlineColumn, jw);

@@ -5,19 +5,10 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text;
-using GrapeCity.Documents.Drawing.Common;
 using GrapeCity.Documents.Excel.AutoIo.Styles;
-using GrapeCity.Documents.Excel.Compatibility.CSS;
 using GrapeCity.Documents.Excel.Core;
-using GrapeCity.Documents.Excel.Core.Comments;
-using GrapeCity.Documents.Excel.Core.Data;
-using GrapeCity.Documents.Excel.Core.Drawing;
-using GrapeCity.Documents.Excel.Core.FloatingObject;
-using GrapeCity.Documents.Excel.Core.FloatingObject.ZOrder;
-using GrapeCity.Documents.Excel.Core.SparkLine;
 using GrapeCity.Documents.Excel.Core.Style;
 using GrapeCity.Documents.Excel.Core.Table;
-using GrapeCity.Documents.Excel.CS2JConverter;
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using GrapeCity.Documents.Excel.Forms;
@@ -2956,7 +2947,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
                     try
                     {
                         Workbook.PdfExporter.SaveImageWithSize(memoryStream, a, value, this, bounds.Width, bounds.Height);
-                        GrapeCity.Documents.Excel.Drawing.IPicture picture = Shapes.AddPicture(Name + "_" + CellAddressing.ToColumnName(column) + (num + 1) + "_Barcode", memoryStream, a, bounds.Left, bounds.Top, bounds.Width, bounds.Height);
+                        GrapeCity.Documents.Excel.Drawing.IShape picture = Shapes.AddPicture(Name + "_" + CellAddressing.ToColumnName(column) + (num + 1) + "_Barcode", memoryStream, a, bounds.Left, bounds.Top, bounds.Width, bounds.Height);
                         picture.Placement = GrapeCity.Documents.Excel.Placement.MoveAndSize;
                         list.Add(range);
                     }

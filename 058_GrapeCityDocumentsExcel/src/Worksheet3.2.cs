@@ -108,7 +108,7 @@ namespace GrapeCity.Documents.Excel
 
                 ColumnAxis2.SetSize(span.Start, span.Length, width);
                 // Auto-fitted columns are marked as custom-sized so they keep their width.
-                ColumnAxis2.SetCustomSize(span.Start, span.Length, true);
+                ColumnAxis2.WrapRuns.Add(span.Start, span.Length, true);
             }
         }
 
@@ -274,12 +274,12 @@ namespace GrapeCity.Documents.Excel
                 // marked as custom-sized. All other fitted rows lose that mark.
                 if (includeMerged && result.Item2.ValueAt(span.Start))
                 {
-                    ColumnAxis.CustomSized.Add(span.Start, span.Length);
+                    ColumnAxis.WrapRuns.Add(span.Start, span.Length);
                 }
                 else
                 {
                     // unmark manually resized
-                    ColumnAxis.CustomSized.Remove(span.Start, span.Length);
+                    ColumnAxis.WrapRuns.Remove(span.Start, span.Length);
                 }
             }
             ApplyAxisChange(heights.ToSpanList(), true, EditKind.Resize);
@@ -530,10 +530,10 @@ namespace GrapeCity.Documents.Excel
             source = ToVisibleRange(source);
             // Each edge of the visible source is moved by the visible offset toward the matching
             // target edge.
-            int firstColumn = source.FirstColumn + ColumnAxis2.GetVisibleOffset(source.FirstColumn, target.FirstColumn);
-            int endColumn = source.EndColumn + ColumnAxis2.GetVisibleOffset(source.EndColumn, target.EndColumn);
-            int firstRow = source.FirstRow + ColumnAxis.GetVisibleOffset(source.FirstRow, target.FirstRow);
-            int endRow = source.EndRow + ColumnAxis.GetVisibleOffset(source.EndRow, target.EndRow);
+            int firstColumn = source.FirstColumn + ColumnAxis2.CountVisibleBetween(source.FirstColumn, target.FirstColumn);
+            int endColumn = source.EndColumn + ColumnAxis2.CountVisibleBetween(source.EndColumn, target.EndColumn);
+            int firstRow = source.FirstRow + ColumnAxis.CountVisibleBetween(source.FirstRow, target.FirstRow);
+            int endRow = source.EndRow + ColumnAxis.CountVisibleBetween(source.EndRow, target.EndRow);
             return new CellRange4(firstRow, firstColumn, endRow - firstRow, endColumn - firstColumn);
         }
 
@@ -700,7 +700,7 @@ namespace GrapeCity.Documents.Excel
             if (!IsProtected2)
                 return true;
 
-            IEnumerable<CellRange4> merges = GetMergesIn(range);
+            IEnumerable<CellRange4> merges = GetMergesIntersecting(range);
             // No merges in the range means nothing can be split, so the shift is allowed.
             if (merges.Count() == 0)
                 return true;
@@ -742,7 +742,7 @@ namespace GrapeCity.Documents.Excel
                     if (hidden == true)
                         indices.Add(row + i);
                 }
-                foreach (CellRange4 merge in GetMergesIn(new CellRange4(row, column, rowCount, columnCount)))
+                foreach (CellRange4 merge in GetMergesIntersecting(new CellRange4(row, column, rowCount, columnCount)))
                 {
                     // Starts at offset 1 so the first row of each merge stays sortable while its
                     // trailing rows stay fixed.
@@ -761,7 +761,7 @@ namespace GrapeCity.Documents.Excel
                     else if (ColumnAxis2.FindRunIndex(i + column) > 0)
                         indices.Add(index);
                 }
-                foreach (CellRange4 merge in GetMergesIn(new CellRange4(row, column, rowCount, columnCount)))
+                foreach (CellRange4 merge in GetMergesIntersecting(new CellRange4(row, column, rowCount, columnCount)))
                 {
                     // Starts at offset 1 so the first column of each merge stays sortable while
                     // its trailing columns stay fixed.
@@ -903,7 +903,7 @@ namespace GrapeCity.Documents.Excel
             CellFills.RemoveColumnSpans(row, count);
             Borders.RemoveColumnSpans(row, count);
             ChartObjects.RemoveColumnSpans(row, count);
-            spanTracker.InsertRows(row, count);
+            OutlineHolder.InsertRows(row, count);
             Cache.AddRowBreak(row, count);
             CellLinks.RemoveColumnSpans(row, count);
             Tags2.RemoveColumnSpans(row, count);
@@ -988,7 +988,7 @@ namespace GrapeCity.Documents.Excel
             CellFills.InsertColumnSpans(row, count);
             Borders.InsertColumnSpans(row, count);
             ChartObjects.InsertColumnSpans(row, count);
-            spanTracker.DeleteRows(row, count);
+            OutlineHolder.DeleteRows(row, count);
             Cache.RemoveRowBreak(row, count);
             CellLinks.InsertColumnSpans(row, count);
             Tags2.InsertColumnSpans(row, count);
@@ -1058,7 +1058,7 @@ namespace GrapeCity.Documents.Excel
             CellFills.RemoveRowSpans(column, count);
             Borders.RemoveRowSpans(column, count);
             ChartObjects.RemoveRowSpans(column, count);
-            spanTracker.InsertColumns(column, count);
+            OutlineHolder.InsertColumns(column, count);
             Cache.AddColumnBreak(column, count);
             CellLinks.RemoveRowSpans(column, count);
             Tags2.RemoveRowSpans(column, count);
