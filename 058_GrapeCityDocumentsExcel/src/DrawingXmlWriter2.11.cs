@@ -172,7 +172,7 @@ namespace GrapeCity.Documents.Excel
             var images = new List<Tuple<string, object>>();
             var shapexmls = new Dictionary<string, RichText>();
             var xmls = new List<TextBodyProperties>();
-            var chartStyleXmls = new Dictionary<string, ChartOptions>();
+            var chartStyleXmls = new Dictionary<string, Drawing.OOModels.ChartOptions>();
             var chartColorStyleXmls = new Dictionary<string, RichText2>();
             foreach (var item in list)
             {
@@ -234,7 +234,7 @@ namespace GrapeCity.Documents.Excel
                         chartColorStyleXmls.Add(colorFile, colors);
                         break;
                     case ChartPartKind.ChartStyle:
-                        var style = item.Item as ChartOptions;
+                        var style = item.Item as Drawing.OOModels.ChartOptions;
                         var styleFile = WriteChartStylePart(pdfOutputter, style);
                         chartStyleXmls.Add(styleFile, style);
                         break;
@@ -767,20 +767,20 @@ namespace GrapeCity.Documents.Excel
                 CollectBlipFromShape(bub.Transform, deps);
                 if (bub.Line != null)
                 {
-                    CollectBlipFromShape(bub.Line.ShapeProperties, deps);
+                    CollectBlipFromShape(bub.Line.Transform, deps);
                 }
             }
             if (point.Frame != null)
             {
-                CollectBlipFromShape(point.Frame.ShapeProperties, deps);
-                foreach (Drawing.OOModels.GroupShape item in point.Frame.Items)
+                CollectBlipFromShape(point.Frame.Transform, deps);
+                foreach (Drawing.OOModels.GroupShape item in point.Frame.Children)
                 {
-                    CollectBlipFromShape(item.ShapeProperties, deps);
+                    CollectBlipFromShape(item.Transform, deps);
                 }
             }
             if (point.Layout != null)
             {
-                CollectBlipFromShape(point.Layout.ShapeProperties, deps);
+                CollectBlipFromShape(point.Layout.Transform, deps);
             }
         }
 
@@ -790,7 +790,7 @@ namespace GrapeCity.Documents.Excel
             CollectImageFillItems(title.Outline, deps);
             if (title.Position != null)
             {
-                CollectImageFillItems(title.Position.TextBody, deps);
+                CollectImageFillItems(title.Position.Font, deps);
             }
         }
 
