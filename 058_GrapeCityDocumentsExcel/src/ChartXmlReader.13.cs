@@ -131,8 +131,8 @@ namespace GrapeCity.Documents.Excel {
 			if(reader.IsEmptyElement) return result;
 			// The floor is created only for a non-empty element. An empty fontRef leaves
 			// TextContent.ba untouched.
-			result.TextContent.ba = new ChartFloor();
-			ChartFloor floor = result.TextContent.ba;
+			result.TextContent.LineFormat = new ChartFloor();
+			ChartFloor floor = result.TextContent.LineFormat;
 			int depth = reader.Depth;
 			bool skipRead = false;
 			while(skipRead || reader.Read()) {

@@ -142,7 +142,7 @@ namespace GrapeCity.Documents.Excel
    // content.Content as its identifier.
    if (node.Text != null)
    {
-    Io.TextStyle content = node.Text.c;
+    Io.TextStyle content = node.Text.Style;
 
     if (content != null)
     {
@@ -184,7 +184,7 @@ namespace GrapeCity.Documents.Excel
    if (node == null)
     return null;
 
-   var content = node.Text?.c;
+   var content = node.Text?.Style;
 
    TwoCellAnchor r = new TwoCellAnchor
    {
@@ -235,7 +235,7 @@ namespace GrapeCity.Documents.Excel
    if (node == null)
     return null;
 
-   var content = node.Text?.c;
+   var content = node.Text?.Style;
 
    OneCellAnchor r = new OneCellAnchor
    {
@@ -264,7 +264,7 @@ namespace GrapeCity.Documents.Excel
    if (node == null)
     return null;
 
-   var content = node.Text?.c;
+   var content = node.Text?.Style;
 
    AbsoluteAnchor r = new AbsoluteAnchor
    {
@@ -1258,13 +1258,13 @@ namespace GrapeCity.Documents.Excel
 
    // The six effect parts are stored twice: on the style itself and on a new ChartFloor under
    // TextContent. Both hold the same object references and are not copies.
-   style.TextContent.ba = new ChartFloor();
-   style.TextContent.ba.Glow = style.Glow;
-   style.TextContent.ba.Fill = style.Fill;
-   style.TextContent.ba.SoftEdge = style.Effect;
-   style.TextContent.ba.ThreeD = style.Reflection;
-   style.TextContent.ba.Shadow = style.Shadow;
-   style.TextContent.ba.Line = style.Line;
+   style.TextContent.LineFormat = new ChartFloor();
+   style.TextContent.LineFormat.Glow = style.Glow;
+   style.TextContent.LineFormat.Fill = style.Fill;
+   style.TextContent.LineFormat.SoftEdge = style.Effect;
+   style.TextContent.LineFormat.ThreeD = style.Reflection;
+   style.TextContent.LineFormat.Shadow = style.Shadow;
+   style.TextContent.LineFormat.Line = style.Line;
 
    return style;
   }
@@ -1678,7 +1678,7 @@ namespace GrapeCity.Documents.Excel
    return new DrawingNamedOptions
    {
     Options = ConvertCellTextBody(node.Color, relations),
-    Name = node.Stops == null ? null : node.Stops.c == null ? node.Stops.d : node.Stops.c.b
+    Name = node.Stops == null ? null : node.Stops.Run == null ? node.Stops.Position : node.Stops.Run.Text
    };
   }
 
@@ -1706,7 +1706,7 @@ namespace GrapeCity.Documents.Excel
     Description = node.Path,
     Options = ConvertCellTextBody(node.Color, relations),
     ChartOptions = ConvertCellProperties(node.Paint, relations),
-    Name = node.Stop == null ? null : node.Stop.c == null ? node.Stop.d : node.Stop.c.b,
+    Name = node.Stop == null ? null : node.Stop.Run == null ? node.Stop.Position : node.Stop.Run.Text,
    };
   }
 

@@ -456,7 +456,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				return null;
 			}
-			ChartFloor bounds = style.TextContent.ba;
+			ChartFloor bounds = style.TextContent.LineFormat;
 			if (bounds == null)
 			{
 				return null;

@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Excel
 			// this call has to come first.
 			WriteStartElementWithNamespace(writer, prefix, localName, ns);
 			writer.WriteAttributeString("idx", model.BodyProperties.ToString());
-			ChartFloor colors = model.TextContent.ba;
+			ChartFloor colors = model.TextContent.LineFormat;
 			// Each color kind is checked on its own, so a single model can emit several color
 			// children in this fixed order: scrgbClr, srgbClr, hslClr, sysClr, schemeClr, prstClr.
 			// When the color holder is null, the reference is written with its index only.

@@ -242,9 +242,9 @@ namespace GrapeCity.Documents.Excel
                         // present.
                         case "TextCharacterProperties":
                             result.TextContent = ReadRunProperties(reader);
-                            if (result.TextContent != null && result.TextContent.ba != null)
+                            if (result.TextContent != null && result.TextContent.LineFormat != null)
                             {
-                                result.Effect = result.TextContent.ba.SoftEdge;
+                                result.Effect = result.TextContent.LineFormat.SoftEdge;
                             }
                             break;
                         case "idx":

@@ -2429,14 +2429,14 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             if (HasBracketGeometry())
             {
-                d.TextContent.ba.acc = new DrawingContainerLite
+                d.TextContent.LineFormat.acc = new DrawingContainerLite
                 {
                     Theme = ColorSchemeKind.tx1
                 };
             }
             else
             {
-                d.TextContent.ba.acc = new DrawingContainerLite
+                d.TextContent.LineFormat.acc = new DrawingContainerLite
                 {
                     Theme = ColorSchemeKind.lt1
                 };
