@@ -290,11 +290,11 @@ namespace GrapeCity.Documents.SolvoVio
             return new CommentEntry2() { Body = ed };
         }
 
-        private CommentOptions Options(Drawing.IShapeProperties properties)
+        private GrapeCity.Documents.Excel.AutoIo.Comments.CommentOptions Options(Drawing.IShapeProperties properties)
         {
             if (properties == null) { return null; }
             // Visibility, opacity, placement, lock state and z-order are copied over as they are.
-            return new CommentOptions() { Visible = properties.Visible, Opacity = properties.Opacity, Placement = properties.Placement, Locked = properties.Locked, ZOrder = properties.ZOrder };
+            return new GrapeCity.Documents.Excel.AutoIo.Comments.CommentOptions() { Visible = properties.Visible, Opacity = properties.Opacity, Placement = properties.Placement, Locked = properties.Locked, ZOrder = properties.ZOrder };
         }
     }
 
