@@ -513,26 +513,26 @@ namespace GrapeCity.Documents.Excel.Drawing
           if (effects.Line.Notes != null && effects.Line.Notes.Count > 0)
             this.SetTransparency(effects.Line.Notes[0].Setting.Value);
 
-          if (effects.Line.Guides != null && effects.Line.Guides.Count > 0)
-            this.SetLightenTint(effects.Line.Guides[0].Setting.Value);
+          if (effects.Line.Anchors != null && effects.Line.Anchors.Count > 0)
+            this.SetLightenTint(effects.Line.Anchors[0].Setting.Value);
 
-          if (effects.Line.Connectors != null && effects.Line.Connectors.Count > 0)
-            this.SetDarkenTint(effects.Line.Connectors[0].Setting.Value);
+          if (effects.Line.Guides != null && effects.Line.Guides.Count > 0)
+            this.SetDarkenTint(effects.Line.Guides[0].Setting.Value);
         }
         else if (effects.Fill != null)
         {
-          this.Rgb = Color2.FromRgb(effects.Fill.Red.Value, effects.Fill.Green.Value, effects.Fill.Blue.Value);
+          this.Rgb = Color2.FromRgb(effects.Fill.SettingAf.Value, effects.Fill.SettingAg.Value, effects.Fill.SettingAh.Value);
 
-          this.Brightness = this.ReadBrightness(effects.Fill.LumMod, effects.Fill.LumOff);
+          this.Brightness = this.ReadBrightness(effects.Fill.ValuesS, effects.Fill.ValuesT);
 
-          if (effects.Fill.Alpha != null && effects.Fill.Alpha.Count > 0)
-            this.SetTransparency(effects.Fill.Alpha[0].Setting.Value);
+          if (effects.Fill.AnchorOffsets != null && effects.Fill.AnchorOffsets.Count > 0)
+            this.SetTransparency(effects.Fill.AnchorOffsets[0].Setting.Value);
 
-          if (effects.Fill.Tint != null && effects.Fill.Tint.Count > 0)
-            this.SetLightenTint(effects.Fill.Tint[0].Setting.Value);
+          if (effects.Fill.ShapeAnchors != null && effects.Fill.ShapeAnchors.Count > 0)
+            this.SetLightenTint(effects.Fill.ShapeAnchors[0].Setting.Value);
 
-          if (effects.Fill.Shade != null && effects.Fill.Shade.Count > 0)
-            this.SetDarkenTint(effects.Fill.Shade[0].Setting.Value);
+          if (effects.Fill.ShapeOffsets != null && effects.Fill.ShapeOffsets.Count > 0)
+            this.SetDarkenTint(effects.Fill.ShapeOffsets[0].Setting.Value);
         }
         else if (effects.Glow != null)
         {
@@ -553,12 +553,12 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
         else if (effects.ThreeD != null)
         {
-          this.Rgb = Color2.FromArgb(ChartTypeHelper.GetNamedColorValue(effects.ThreeD.PresetColor));
+          this.Rgb = Color2.FromArgb(ChartTypeHelper.GetNamedColorValue(effects.ThreeD.ThemeSettings));
 
-          this.Brightness = this.ReadBrightness(effects.ThreeD.LumMod, effects.ThreeD.LumOff);
+          this.Brightness = this.ReadBrightness(effects.ThreeD.QuadSegments, effects.ThreeD.CloseSegments);
 
-          if (effects.ThreeD.Alpha != null && effects.ThreeD.Alpha.Count > 0)
-            this.SetTransparency(effects.ThreeD.Alpha[0].Setting.Value);
+          if (effects.ThreeD.FrameEntries != null && effects.ThreeD.FrameEntries.Count > 0)
+            this.SetTransparency(effects.ThreeD.FrameEntries[0].Setting.Value);
         }
       }
 
@@ -741,7 +741,7 @@ namespace GrapeCity.Documents.Excel.Drawing
           {
             if (this.TintAndShade > 0.0)
             {
-              result.Line.Guides = new List<OoSettingGroupC>
+              result.Line.Anchors = new List<OoSettingGroupC>
               {
                 new OoSettingGroupC
                 {
@@ -754,7 +754,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             else if (this.TintAndShade < 0.0)
             {
-              result.Line.Connectors = new List<OoSettingGroupC>
+              result.Line.Guides = new List<OoSettingGroupC>
               {
                 new OoSettingGroupC
                 {
