@@ -70,7 +70,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
       // The id and name are read from the binding, so _control, its ModelShape and the nested text
       // box info must be non-null here.
-      ShapeId = _control.ClientAnchor.f;
+      ShapeId = _control.ClientAnchor.ItemValue;
       Name = _control.ModelShape.Definition.TextBoxInfo.TextBox.Caption;
     }
 
@@ -81,14 +81,14 @@ namespace GrapeCity.Documents.Excel.Drawing
       {
         // The client anchor flag and the frame flag are kept in step. True is stored as 1 and
         // false as 0.
-        binding.ClientAnchor.i.m = value ? 1 : 0;
+        binding.ClientAnchor.Data.m = value ? 1 : 0;
         binding.VmlShape.ClientInfo.HasFrame = value;
       }
     }
 
     Placement GetPlacement()
     {
-      var anchor = binding.ClientAnchor.i.u;
+      var anchor = binding.ClientAnchor.Data.u;
       // Size takes precedence over move, matching ApplyPlacement, which sets both to 1 for
       // MoveAndSize. Any value other than 1, including null, counts as unset.
       if (anchor.SizeWithCells == 1)
@@ -279,7 +279,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
     void ApplyPlacement()
     {
-      var anchor = binding.ClientAnchor.i.u;
+      var anchor = binding.ClientAnchor.Data.u;
       var nvsp = binding.VmlShape.ClientInfo;
       var a = binding.ModelShape as OOModels.TwoCellAnchor;
       // Placement is mirrored in three places: the drawing anchor type, the frame's movable and

@@ -68,13 +68,13 @@ namespace GrapeCity.Documents.Excel.Forms
 			get
 			{
 				// A control counts as enabled only while StartColumnOffset is unset or zero.
-				return Context.ClientAnchor.i.StartColumnOffset.GetValueOrDefault() == 0;
+				return Context.ClientAnchor.Data.StartColumnOffset.GetValueOrDefault() == 0;
 			}
 			set
 			{
 				// Disabled is stored as 1, enabled clears the value to null; the VML flag is kept
 				// in step.
-				Context.ClientAnchor.i.StartColumnOffset = ((!value) ? new int?(1) : null);
+				Context.ClientAnchor.Data.StartColumnOffset = ((!value) ? new int?(1) : null);
 				Context.VmlShape.ClientInfo.Active = !value;
 			}
 		}
@@ -115,11 +115,11 @@ namespace GrapeCity.Documents.Excel.Forms
 			get
 			{
 				// Locked maps to a non-zero EndRowOffset; unset reads as unlocked.
-				return Context.ClientAnchor.i.EndRowOffset.GetValueOrDefault() != 0;
+				return Context.ClientAnchor.Data.EndRowOffset.GetValueOrDefault() != 0;
 			}
 			set
 			{
-				Context.ClientAnchor.i.EndRowOffset = new int?(value ? 1 : 0);
+				Context.ClientAnchor.Data.EndRowOffset = new int?(value ? 1 : 0);
 				Context.VmlShape.ClientInfo.Visible = value;
 			}
 		}

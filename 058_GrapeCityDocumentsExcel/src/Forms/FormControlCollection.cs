@@ -103,7 +103,7 @@ namespace GrapeCity.Documents.Excel.Forms
 			{
 				// Links the control to the drawing shape whose id equals the anchor's id; if none
 				// matches, Shape stays null.
-				if (shape.Type == ShapeType.FormControl && shape.ShapeId == binding.ClientAnchor.f)
+				if (shape.Type == ShapeType.FormControl && shape.ShapeId == binding.ClientAnchor.ItemValue)
 				{
 					control.Shape = (FormControlShape)shape;
 					control.Shape.SyncBounds();
@@ -193,8 +193,8 @@ namespace GrapeCity.Documents.Excel.Forms
 			{
 				textModel.Text = shapeId;
 			}
-			binding.ClientAnchor.f = bounds.ZIndex;
-			binding.ClientAnchor.h = options.Caption;
+			binding.ClientAnchor.ItemValue = bounds.ZIndex;
+			binding.ClientAnchor.Tooltip = options.Caption;
 			binding.VmlShape.Id = shapeId;
 			binding.VmlShape.Name = null;
 		}
@@ -245,7 +245,7 @@ namespace GrapeCity.Documents.Excel.Forms
 			// Spaces are stored escaped as "_x0020_", so "Check Box 1" becomes
 			// "Check_x0020_Box_x0020_1".
 			control.Context.VmlShape.Id = name.Replace(" ", "_x0020_");
-			control.Context.ClientAnchor.h = name;
+			control.Context.ClientAnchor.Tooltip = name;
 			control.Shape.Name = name;
 		}
 
