@@ -81,14 +81,14 @@ namespace GrapeCity.Documents.Excel.Drawing
       {
         // The client anchor flag and the frame flag are kept in step. True is stored as 1 and
         // false as 0.
-        binding.ClientAnchor.Data.m = value ? 1 : 0;
+        binding.ClientAnchor.Data.StartColumn = value ? 1 : 0;
         binding.VmlShape.ClientInfo.HasFrame = value;
       }
     }
 
     Placement GetPlacement()
     {
-      var anchor = binding.ClientAnchor.Data.u;
+      var anchor = binding.ClientAnchor.Data.Style;
       // Size takes precedence over move, matching ApplyPlacement, which sets both to 1 for
       // MoveAndSize. Any value other than 1, including null, counts as unset.
       if (anchor.SizeWithCells == 1)
@@ -231,7 +231,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       options.Layout = texts;
       // Visibility is written only when the client anchor provides the value, and any non-zero
       // value means visible.
-      int? locked = binding.ClientAnchor?.i?.q;
+      int? locked = binding.ClientAnchor?.Data?.q;
       if (locked.HasValue)
         options.IsVisible = locked.Value != 0;
     }
@@ -279,7 +279,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
     void ApplyPlacement()
     {
-      var anchor = binding.ClientAnchor.Data.u;
+      var anchor = binding.ClientAnchor.Data.Style;
       var nvsp = binding.VmlShape.ClientInfo;
       var a = binding.ModelShape as OOModels.TwoCellAnchor;
       // Placement is mirrored in three places: the drawing anchor type, the frame's movable and
