@@ -4,6 +4,9 @@ using GrapeCity.Documents.Excel.AutoIo.Colors;
 
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using StyleSheet = GrapeCity.Documents.Excel.AutoIo.Colors.StyleSheet; // the outer namespace holds this name too: the one this file means
+    using StyleRecord = GrapeCity.Documents.Excel.AutoIo.Colors.StyleRecord; // the outer namespace holds this name too: the one this file means
+    using ColorScheme = GrapeCity.Documents.Excel.AutoIo.Colors.ColorScheme; // the outer namespace holds this name too: the one this file means
     internal class ColorsFile : SourceGenerator
     {
         private const string HexPattern = "^[0-9a-fA-F]*$";
@@ -50,7 +53,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             "whiteSmoke", "yellow", "yellowGreen"
         };
 
-        public GrapeCity.Documents.Excel.ColorScheme Colors { get; set; }
+        public ColorScheme Colors { get; set; }
 
         public override string FolderName => "Colors";
 
@@ -79,7 +82,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
         protected override void ApplyConfiguration(ModelBuilder builder)
         {
-            builder.AddEntity<GrapeCity.Documents.Excel.ColorScheme>(m =>
+            builder.AddEntity<ColorScheme>(m =>
             {
                 m.Required(e => e.Tint).a("id");
                 m.Required(e => e.Name).Name("meth").Pattern(HexPattern);

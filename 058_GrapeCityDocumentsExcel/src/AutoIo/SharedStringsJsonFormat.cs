@@ -6,6 +6,7 @@ using Newtonsoft.Json.Linq;
 
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using RichTextRun = GrapeCity.Documents.Excel.AutoIo.SharedStrings.RichTextRun; // the outer namespace holds this name too: the one this file means
     internal class SharedStringsJsonFormat : SourceGenerator
     {
         private IReadOnlyList<SharedStringEntry> sharedStringItems;
@@ -96,9 +97,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 map.Named("CT_RichTextItem");
                 map.Required(e => e.Text).Name("text");
                 // "style" is the only optional member of a run; every other run field is required.
-                map.Optional(e => e.Properties).HasName("style");
-                map.Required(e => e.Size).HasName("level");
-                map.Required(e => e.Index).HasName("type");
+                map.Optional(e => e.Properties).Name("style");
+                map.Required(e => e.Size).Name("level");
+                map.Required(e => e.Index).Name("type");
                 // Runs can nest under "richText", so a run's children use this same mapping.
                 map.Many(e => e.Children).Name("richText");
             });

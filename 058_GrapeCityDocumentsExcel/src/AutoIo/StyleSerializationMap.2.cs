@@ -1,9 +1,11 @@
 using System;
-using GrapeCity.Documents.Excel.AutoIo.Styles;
 using Newtonsoft.Json.Linq;
 
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+	// Inside the namespace, so the style models win over the Excel types of the same names.
+	using GrapeCity.Documents.Excel.AutoIo.Styles;
+
 	internal partial class StyleSerializationMap : SourceGenerator
 	{
 		[Serializable]
@@ -123,45 +125,45 @@ namespace GrapeCity.Documents.Excel.AutoIo
 				var fillsEntry = builder;
 				fillsEntry.Many(e => e.Alignments).Name("fills").Configure(FillsCallback ?? (FillsCallback = Instance.MapFillStyle));
 				var borderItemsEntry = builder;
-				borderItemsEntry.Many(e => e.BorderItems).a("borderItems").h(EncodedJObjectGenerator.Instance);
+				borderItemsEntry.Many(e => e.Borders).Name("borderItems").WithSerializer(EncodedJObjectGenerator.Instance);
 				var bordersEntry = builder;
-				bordersEntry.Many(e => e.Borders).Name("borders").WithSerializer(EncodedDictionaryGenerator.Instance);
+				bordersEntry.Many(e => e.Protections).Name("borders").WithSerializer(EncodedDictionaryGenerator.Instance);
 				var cellXfsEntry = builder;
-				cellXfsEntry.Many(e => e.CellXfs).Name("cellXfs").WithSerializer(EncodedDictionaryGenerator.Instance);
+				cellXfsEntry.Many(e => e.CellStyleXfs).Name("cellXfs").WithSerializer(EncodedDictionaryGenerator.Instance);
 				var originCellXfsEntry = builder;
-				originCellXfsEntry.Many(e => e.OriginCellXfs).a("originCellXfs").h(EncodedDictionaryGenerator.Instance);
+				originCellXfsEntry.Many(e => e.CellXfs).Name("originCellXfs").WithSerializer(EncodedDictionaryGenerator.Instance);
 				var cellStyleXfsEntry = builder;
-				cellStyleXfsEntry.Many(e => e.CellStyleXfs).Name("cellStyleXfs").WithSerializer(EncodedDictionaryGenerator.Instance);
+				cellStyleXfsEntry.Many(e => e.DifferentialFormats).Name("cellStyleXfs").WithSerializer(EncodedDictionaryGenerator.Instance);
 				var namedStylesMapEntry = builder;
-				namedStylesMapEntry.Optional(e => e.NamedStylesMap).a("namedStylesMap").h(DictionaryConverter<string, int>.Instance);
+				namedStylesMapEntry.Optional(e => e.IndexByKey).Name("namedStylesMap").WithSerializer(DictionaryConverter<string, int>.Instance);
 				var dxfsEntry = builder;
-				dxfsEntry.Optional(e => e.Dxfs).a("dxfs");
+				dxfsEntry.Optional(e => e.Lists).Name("dxfs");
 				var tableStylesEntry = builder;
-				tableStylesEntry.Optional(e => e.TableStyles).a("tableStyles");
+				tableStylesEntry.Optional(e => e.Theme).Name("tableStyles");
 				var htmlFontsEntry = builder;
-				htmlFontsEntry.Many(e => e.HtmlFonts).a("htmlFonts").g<string, FontConverter>();
+				htmlFontsEntry.Many(e => e.Colors).Name("htmlFonts").WithConverter<string, FontConverter>();
 				var fontStylesEntry = builder;
-				fontStylesEntry.RequiredMany(e => e.FontStyles).a("fontStyles");
+				fontStylesEntry.RequiredMany(e => e.FontNames).Name("fontStyles");
 				var fontWeightsEntry = builder;
-				fontWeightsEntry.RequiredMany(e => e.FontWeights).a("fontWeights");
+				fontWeightsEntry.RequiredMany(e => e.FillNames).Name("fontWeights");
 				var fontSizesEntry = builder;
-				fontSizesEntry.RequiredMany(e => e.FontSizes).a("fontSizes");
+				fontSizesEntry.RequiredMany(e => e.BorderNames).Name("fontSizes");
 				var fontFamiliesEntry = builder;
-				fontFamiliesEntry.RequiredMany(e => e.FontFamilies).a("fontFamilies");
+				fontFamiliesEntry.RequiredMany(e => e.CellStyleNames).Name("fontFamilies");
 				var formatStringsEntry = builder;
-				formatStringsEntry.Many(e => e.FormatStrings).a("formatStrings").h(EncodedJObjectGenerator.Instance);
+				formatStringsEntry.Many(e => e.Extensions).Name("formatStrings").WithSerializer(EncodedJObjectGenerator.Instance);
 				var sharedColorsEntry = builder;
-				sharedColorsEntry.Many(e => e.SharedColors).a("sharedColors").g<string, FontNameConverter>();
+				sharedColorsEntry.Many(e => e.Tables).Name("sharedColors").WithConverter<string, FontNameConverter>();
 				var sharedObjectsEntry = builder;
-				sharedObjectsEntry.Many(e => e.SharedObjects).a("sharedObjects").f(SharedObjectsCallback ?? (SharedObjectsCallback = Instance.MapStyleSheetEntry));
+				sharedObjectsEntry.Many(e => e.Images).Name("sharedObjects").Configure(SharedObjectsCallback ?? (SharedObjectsCallback = Instance.MapStyleSheetEntry));
 				var defaultStyleNamesEntry = builder;
-				defaultStyleNamesEntry.Optional(e => e.DefaultStyleNames).a("defaultStyleNames").b();
+				defaultStyleNamesEntry.Optional(e => e.ExtensionData).Name("defaultStyleNames").Raw();
 				var originNamedStylesXfsEntry = builder;
-				originNamedStylesXfsEntry.RequiredMany(e => e.OriginNamedStylesXfs).a("originNamedStylesXfs");
+				originNamedStylesXfsEntry.RequiredMany(e => e.Tags).Name("originNamedStylesXfs");
 				var extLstEntry = builder;
-				extLstEntry.Optional(e => e.ExtensionList).a("extLst");
+				extLstEntry.Optional(e => e.Settings).Name("extLst");
 				var commonSharedStringsEntry = builder;
-				commonSharedStringsEntry.RequiredMany(e => e.CommonSharedStrings).a("commonSharedStrings");
+				commonSharedStringsEntry.RequiredMany(e => e.Comments).Name("commonSharedStrings");
 			}
 		}
 	}
