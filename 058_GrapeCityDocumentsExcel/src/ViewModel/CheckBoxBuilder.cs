@@ -18,10 +18,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // Page settings are applied to the model first. The kind, content and format fields
             // are then set on top of that.
             this.ApplyPageSettings(model,container);
-            model.az=FormControlKind.CheckBox;
-            model.ak=this.definition.AltContent;
-            model.al=this.definition.Content;
-            model.bg=this.definition.Format;
+            model.Type=FormControlKind.CheckBox;
+            model.AlternateContent=this.definition.AltContent;
+            model.Content=this.definition.Content;
+            model.CheckStyle=this.definition.Format;
             container.Elements.Add(model);
             Content=container;
         }

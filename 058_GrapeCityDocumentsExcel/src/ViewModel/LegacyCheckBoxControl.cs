@@ -28,8 +28,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
             };
             var checkModel=new CheckableFieldModel()
             {
-                az=FormControlKind.CheckBox,
-                bg=CheckMarkStyle.Check
+                Type=FormControlKind.CheckBox,
+                CheckStyle=CheckMarkStyle.Check
             };
             // The default style is set only once, here. Each refresh copies the name and flags,
             // but not these style values.

@@ -36,52 +36,52 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             // Here the kind is set before page settings are applied, the reverse of the other
             // builders.
-            model.az=FormControlKind.TextBox;
+            model.Type=FormControlKind.TextBox;
             this.ApplyPageSettings(model,container);
-            model.ak=this.definition.AltContent;
+            model.AlternateContent=this.definition.AltContent;
             // The cast to ElementStyle reads that type's Content. Line 80 reads Content without
             // the cast.
-            model.al=((ElementStyle)this.definition).Content;
-            model.bt=this.definition.Label;
-            model.bu=this.definition.Required;
-            model.bv=this.definition.ReadOnly;
-            model.bm=this.definition.Multiline;
-            model.bh=this.definition.Password;
-            model.bw=this.definition.Placeholder;
-            model.bi=this.definition.Checked;
-            model.bj=this.definition.Focusable;
-            model.bk=this.definition.Expanded;
-            model.bl=this.definition.Selected;
-            model.bn=this.definition.Border;
-            model.ca=this.definition.Wrap;
-            model.cb=this.definition.Prefix;
-            model.cc=this.definition.Suffix;
-            model.cl=this.definition.Unit;
-            model.cm=this.definition.Rows;
-            model.cn=this.definition.Columns;
-            model.co=this.definition.Content;
-            model.cp=this.definition.Title;
-            model.cq=this.definition.Description;
-            model.cr=this.definition.Footer;
-            model.cs=this.definition.Compact;
+            model.Content=((ElementStyle)this.definition).Content;
+            model.autocomplete=this.definition.Label;
+            model.autofocus=this.definition.Required;
+            model.disabled=this.definition.ReadOnly;
+            model.Multiline=this.definition.Multiline;
+            model.Password=this.definition.Password;
+            model.placeholder=this.definition.Placeholder;
+            model.SpellCheck=this.definition.Checked;
+            model.Scrollable=this.definition.Focusable;
+            model.RichText=this.definition.Expanded;
+            model.Comb=this.definition.Selected;
+            model.TextAlign=this.definition.Border;
+            model.autoinit=this.definition.Wrap;
+            model.dataCharset=this.definition.Prefix;
+            model.dataValidExample=this.definition.Suffix;
+            model.type=this.definition.Unit;
+            model.MaxLength=this.definition.Rows;
+            model.MinLength=this.definition.Columns;
+            model.max=this.definition.Content;
+            model.min=this.definition.Title;
+            model.pattern=this.definition.Description;
+            model.validationMessage=this.definition.Footer;
+            model.validateOnInput=this.definition.Compact;
             // This chain mirrors the one above. Each cast to a model subtype holds only because
             // that subtype was created for the same options type.
             if(this.definition is IndexOptions)
             {
                 var indexOptions=(IndexOptions)this.definition;
-                ((NumberFieldModel)model).cu=indexOptions.Label;
+                ((NumberFieldModel)model).step=indexOptions.Label;
             }
             else if(this.definition is PaddingOptions)
             {
                 var paddingOptions=(PaddingOptions)this.definition;
                 var listModel=(ListFieldModel)model;
-                listModel.cx=paddingOptions.Label;
-                listModel.cy=paddingOptions.Required;
+                listModel.multiple=paddingOptions.Label;
+                listModel.size=paddingOptions.Required;
             }
             else if(this.definition is WidthOptions)
             {
                 var widthOptions=(WidthOptions)this.definition;
-                ((SizedFieldModel)model).cy=widthOptions.Label;
+                ((SizedFieldModel)model).size=widthOptions.Label;
             }
             container.Elements.Add(model);
             Content=container;
