@@ -10,8 +10,6 @@ namespace GrapeCity.Documents.Excel.ViewModel
         public FormControlKind Type;
         public string Name;
         public string AlternateName;
-        public object Content;
-        public object AlternateContent;
         public string Tooltip;
 
         public bool Enabled = true;
@@ -58,6 +56,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
         // The value a field shows and the one it resets to (text, a check state, list choices).
         public object Value;
         public object DefaultValue;
+
+        /// <summary>The builders hand the value in as AlternateContent (list choices, check state, text) and the reset value as Content.</summary>
+        public object AlternateContent { get => Value; set => Value = value; }
+        public object Content { get => DefaultValue; set => DefaultValue = value; }
         public FontStyle2 Font;
         public TextAlignment2 Alignment;
         public BorderLineStyle2 BorderStyle;

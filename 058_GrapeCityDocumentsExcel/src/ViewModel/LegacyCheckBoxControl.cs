@@ -57,8 +57,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
             base.ReadControlState();
             // GetValueOrDefault turns a null value into false, so a mixed state is drawn as
             // unchecked here.
-            this.model.ak=this.control.Value.GetValueOrDefault();
-            this.model.al=this.control.Value.GetValueOrDefault();
+            this.model.AlternateContent=this.control.Value.GetValueOrDefault();
+            this.model.Content=this.control.Value.GetValueOrDefault();
             // Refreshes the name and the enabled, print, locked and visible flags on every layout
             // pass.
             ControlStyleHelper.CopyControlProperties(this.model,this.control);
