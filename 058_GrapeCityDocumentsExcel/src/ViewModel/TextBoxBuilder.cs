@@ -45,13 +45,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
             model.autocomplete=this.definition.Label;
             model.autofocus=this.definition.Required;
             model.disabled=this.definition.ReadOnly;
-            model.Multiline=this.definition.Multiline;
+            model.Comb=this.definition.Multiline;
             model.Password=this.definition.Password;
             model.placeholder=this.definition.Placeholder;
             model.SpellCheck=this.definition.Checked;
             model.Scrollable=this.definition.Focusable;
             model.RichText=this.definition.Expanded;
-            model.Comb=this.definition.Selected;
+            model.Multiline=this.definition.Selected;
             model.TextAlign=this.definition.Border;
             model.autoinit=this.definition.Wrap;
             model.dataCharset=this.definition.Prefix;

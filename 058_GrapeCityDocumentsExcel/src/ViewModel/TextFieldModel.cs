@@ -10,8 +10,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
         public bool SpellCheck;
         public bool Scrollable;
         public bool RichText;
-        public bool Comb;
         public bool Multiline;
+        public bool Comb;
         public TextAlignment2 TextAlign;
 
         // Form properties of the field, written as they are.
