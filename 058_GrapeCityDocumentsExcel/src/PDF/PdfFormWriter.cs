@@ -26,6 +26,7 @@ using System.Text.RegularExpressions;
 using System.Web;
 using PictureShape = GrapeCity.Documents.Excel.ViewModel.PictureShape; // ambiguity: the form-field button model, as the widget code reads it
 using GroupShape = GrapeCity.Documents.Excel.ViewModel.GroupShape; // the text shape the renderer base draws
+using TextAlignment2 = GrapeCity.Documents.Excel.TextAlignment2; // the field justification FormFieldParser fills (OOModels holds another)
 
 internal class PdfFormWriter : ViewModelRendererBase
 {
@@ -203,11 +204,11 @@ internal class PdfFormWriter : ViewModelRendererBase
   {
     switch (textAlignment)
     {
-      case TextAlignment2.l:
+      case TextAlignment2.Left:
         return VariableTextJustification.LeftJustified;
-      case TextAlignment2.ctr:
+      case TextAlignment2.Center:
         return VariableTextJustification.Centered;
-      case TextAlignment2.r:
+      case TextAlignment2.Right:
         return VariableTextJustification.RightJustified;
       default:
         return VariableTextJustification.LeftJustified;
