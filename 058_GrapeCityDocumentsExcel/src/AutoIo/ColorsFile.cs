@@ -1,9 +1,11 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using GrapeCity.Documents.Excel.AutoIo.Colors;
 
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    // Inside the namespace, so this part's models win over the Excel types of the same names.
+    using GrapeCity.Documents.Excel.AutoIo.Colors;
+
     internal class ColorsFile : SourceGenerator
     {
         private const string HexPattern = "^[0-9a-fA-F]*$";
@@ -50,7 +52,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             "whiteSmoke", "yellow", "yellowGreen"
         };
 
-        public GrapeCity.Documents.Excel.ColorScheme Colors { get; set; }
+        public ColorScheme Colors { get; set; }
 
         public override string FolderName => "Colors";
 
@@ -79,12 +81,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
         protected override void ApplyConfiguration(ModelBuilder builder)
         {
-            builder.AddEntity<GrapeCity.Documents.Excel.ColorScheme>(m =>
+            builder.AddEntity<ColorScheme>(m =>
             {
-                m.Required(e => e.Tint).a("id");
+                m.Required(e => e.Tint).Name("id");
                 m.Required(e => e.Name).Name("meth").Pattern(HexPattern);
-                m.Required(e => e.Id).a("n_").d(HexPattern);
-                m.Many<ColorChoice>(e => e.Colors).a("c_");
+                m.Required(e => e.Id).Name("n_").Pattern(HexPattern);
+                m.Many<ColorChoice>(e => e.Colors).Name("c_");
             });
 
             builder.AddEntity<ColorChoice>(m =>
@@ -158,23 +160,23 @@ namespace GrapeCity.Documents.Excel.AutoIo
             builder.AddEntity<StyleSheet>(m =>
             {
                 m.Named("CT_SRgbColor");
-                m.Required(e => e.Label).a("val");
-                m.Optional(e => e.LeftBorder).a("tint");
-                m.Optional(e => e.RightBorder).a("shade");
-                m.Optional(e => e.TopBorder).a("inv");
-                m.Optional(e => e.BottomBorder).a("gray");
-                m.Optional(e => e.DiagonalBorder).a("alpha");
-                m.Optional(e => e.PatternFill).a("alphaOff");
-                m.Optional(e => e.GradientFill).a("alphaMod");
-                m.Optional(e => e.EffectFill).a("hue");
-                m.Optional(e => e.ShadeFill).a("hueOff");
-                m.Optional(e => e.AlignFill).a("hueMod");
-                m.Optional(e => e.Bold).a("sat");
-                m.Optional(e => e.Italic).a("satOff");
-                m.Optional(e => e.Underline).a("satMod");
-                m.Optional(e => e.Strike).a("lum");
-                m.Optional(e => e.Wrap).a("lumOff");
-                m.Optional(e => e.Shrink).a("lumMod");
+                m.Required(e => e.Label).Name("val");
+                m.Optional(e => e.LeftBorder).Name("tint");
+                m.Optional(e => e.RightBorder).Name("shade");
+                m.Optional(e => e.TopBorder).Name("inv");
+                m.Optional(e => e.BottomBorder).Name("gray");
+                m.Optional(e => e.DiagonalBorder).Name("alpha");
+                m.Optional(e => e.PatternFill).Name("alphaOff");
+                m.Optional(e => e.GradientFill).Name("alphaMod");
+                m.Optional(e => e.EffectFill).Name("hue");
+                m.Optional(e => e.ShadeFill).Name("hueOff");
+                m.Optional(e => e.AlignFill).Name("hueMod");
+                m.Optional(e => e.Bold).Name("sat");
+                m.Optional(e => e.Italic).Name("satOff");
+                m.Optional(e => e.Underline).Name("satMod");
+                m.Optional(e => e.Strike).Name("lum");
+                m.Optional(e => e.Wrap).Name("lumOff");
+                m.Optional(e => e.Shrink).Name("lumMod");
             });
 
             builder.AddEntity<ColorPair>(m =>
@@ -214,24 +216,24 @@ namespace GrapeCity.Documents.Excel.AutoIo
             builder.AddEntity<StyleRecord>(m =>
             {
                 m.Named("CT_SystemColor");
-                m.Required(e => e.FirstName).a("val").e(SystemColorNames);
-                m.Required(e => e.SecondName).a("lastClr");
-                m.Optional(e => e.LeftBorder).a("tint");
-                m.Optional(e => e.RightBorder).a("shade");
-                m.Optional(e => e.TopBorder).a("inv");
-                m.Optional(e => e.BottomBorder).a("gray");
-                m.Optional(e => e.DiagonalBorder).a("alpha");
-                m.Optional(e => e.PatternFill).a("alphaOff");
-                m.Optional(e => e.GradientFill).a("alphaMod");
-                m.Optional(e => e.EffectFill).a("hue");
-                m.Optional(e => e.ShadeFill).a("hueOff");
-                m.Optional(e => e.AlignFill).a("hueMod");
-                m.Optional(e => e.Bold).a("sat");
-                m.Optional(e => e.Italic).a("satOff");
-                m.Optional(e => e.Underline).a("satMod");
-                m.Optional(e => e.Strike).a("lum");
-                m.Optional(e => e.Wrap).a("lumOff");
-                m.Optional(e => e.Shrink).a("lumMod");
+                m.Required(e => e.FirstName).Name("val").EnumType(SystemColorNames);
+                m.Required(e => e.SecondName).Name("lastClr");
+                m.Optional(e => e.LeftBorder).Name("tint");
+                m.Optional(e => e.RightBorder).Name("shade");
+                m.Optional(e => e.TopBorder).Name("inv");
+                m.Optional(e => e.BottomBorder).Name("gray");
+                m.Optional(e => e.DiagonalBorder).Name("alpha");
+                m.Optional(e => e.PatternFill).Name("alphaOff");
+                m.Optional(e => e.GradientFill).Name("alphaMod");
+                m.Optional(e => e.EffectFill).Name("hue");
+                m.Optional(e => e.ShadeFill).Name("hueOff");
+                m.Optional(e => e.AlignFill).Name("hueMod");
+                m.Optional(e => e.Bold).Name("sat");
+                m.Optional(e => e.Italic).Name("satOff");
+                m.Optional(e => e.Underline).Name("satMod");
+                m.Optional(e => e.Strike).Name("lum");
+                m.Optional(e => e.Wrap).Name("lumOff");
+                m.Optional(e => e.Shrink).Name("lumMod");
             });
 
             builder.AddEntity<ValueHolder>(m =>

@@ -4,10 +4,12 @@ using System.Linq.Expressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using GrapeCity.Documents.Excel.AutoIo;
-using GrapeCity.Documents.Excel.AutoIo.Comments;
 
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    // Inside the namespace, so this part's models win over the Excel types of the same names.
+    using GrapeCity.Documents.Excel.AutoIo.Comments;
+
     internal class CommentsPart : SourceGenerator
     {
         private CommentSheet comments;
@@ -92,7 +94,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     t.AddToken(JTokenType.String).Required<string>(v => v.TextValue);
                 });
                 m.Many<CommentReply>(e => e.Replies).Name("c_");
-                m.Optional<CommentOptions>(e => e.Options).a("lossless");
+                m.Optional<CommentOptions>(e => e.Options).Name("lossless");
             });
             a.AddEntity<CommentReply>(m =>
             {
@@ -237,11 +239,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
             a.AddEntity<CommentOptions>(m =>
             {
                 m.Named("CT_Lossless_Comment");
-                m.Required<bool?>(e => e.Visible).a("showShadow").c(false);
-                m.Required<double?>(e => e.Opacity).a("indicatorSize");
-                m.Required<string>(e => e.Placement).a("indicatorColor");
-                m.Required<bool?>(e => e.Locked).a("ignoreDefaultLocation");
-                m.Required<int?>(e => e.ZOrder).a("commentState");
+                m.Required<bool?>(e => e.Visible).Name("showShadow").Default(false);
+                m.Required<double?>(e => e.Opacity).Name("indicatorSize");
+                m.Required<string>(e => e.Placement).Name("indicatorColor");
+                m.Required<bool?>(e => e.Locked).Name("ignoreDefaultLocation");
+                m.Required<int?>(e => e.ZOrder).Name("commentState");
                 TypeExclusionExtensions.ExcludeTypeOf<CommentOptions>(m);
             });
             a.AddEntity<CommentBody2>(m =>
@@ -294,7 +296,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     t.AddToken(JTokenType.Integer).Required<long?>(v => v.LongValue);
                     t.AddToken(JTokenType.String).Required<string>(v => v.TextValue);
                 });
-                m.Optional<CommentOptions>(e => e.Size).a("lossless");
+                m.Optional<CommentOptions>(e => e.Size).Name("lossless");
                 m.Many<CommentNote>(e => e.Notes).Name("c_").Configure(t =>
                 {
                     t.AddToken(JTokenType.String).Required<string>(v => v.Text);

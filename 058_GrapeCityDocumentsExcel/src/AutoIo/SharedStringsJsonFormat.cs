@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using System.IO;
-using GrapeCity.Documents.Excel.AutoIo.SharedStrings;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    // Inside the namespace, so this part's models win over the Excel types of the same names.
+    using GrapeCity.Documents.Excel.AutoIo.SharedStrings;
+
     internal class SharedStringsJsonFormat : SourceGenerator
     {
         private IReadOnlyList<SharedStringEntry> sharedStringItems;
