@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Excel
             {
                 this.exportHelper = new PdfExportHelper();
             }
-            (this.exportHelper as PdfExportHelper).w(stream, workbook, options, printRange);
+            (this.exportHelper as PdfExportHelper).SaveWorkbookAsPdf(stream, workbook, options, printRange);
         }
 
         public void SaveToPdfWithPrintOptions(Stream stream, Workbook workbook, PrintOutOptions options, float dpiX, float dpiY, int? printRange = default)
@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Excel
             {
                 this.exportHelper = new PdfExportHelper();
             }
-            (this.exportHelper as PdfExportHelper).x(stream, workbook, options, dpiX, dpiY, printRange);
+            (this.exportHelper as PdfExportHelper).PrintWorkbook(stream, workbook, options, dpiX, dpiY, printRange);
         }
 
         public void SaveWorkbooksToPdf(Stream stream, IEnumerable<Workbook> workbooks)
@@ -42,7 +42,7 @@ namespace GrapeCity.Documents.Excel
             {
                 this.exportHelper = new PdfExportHelper();
             }
-            (this.exportHelper as PdfExportHelper).v(stream, workbooks);
+            (this.exportHelper as PdfExportHelper).SaveWorkbooksAsPdf(stream, workbooks);
         }
 
         public void SaveRangeAsImage(Stream stream, Worksheet2 worksheet, ImageType format, IRange range = null, bool includeHeadings = false, bool includeGridlines = true, ImageSaveOptions exportOptions = null)
@@ -51,7 +51,7 @@ namespace GrapeCity.Documents.Excel
             {
                 this.exportHelper = new PdfExportHelper();
             }
-            (this.exportHelper as PdfExportHelper).a(stream, worksheet, format, range, includeHeadings, includeGridlines, exportOptions);
+            (this.exportHelper as PdfExportHelper).SaveSheetImage(stream, worksheet, format, range, includeHeadings, includeGridlines, exportOptions);
         }
 
         public void SaveShapeAsImage(Stream stream, ShapeBase shape, ImageType format, ImageSaveOptions options)
@@ -60,7 +60,7 @@ namespace GrapeCity.Documents.Excel
             {
                 this.exportHelper = new PdfExportHelper();
             }
-            (this.exportHelper as PdfExportHelper).e(stream, shape, format, options);
+            (this.exportHelper as PdfExportHelper).SaveShapeAsImage(stream, shape, format, options);
         }
 
         public void SaveShapeAsPdf(Stream stream, ShapeBase shape)
@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Excel
             {
                 this.exportHelper = new PdfExportHelper();
             }
-            (this.exportHelper as PdfExportHelper).d(stream, shape);
+            (this.exportHelper as PdfExportHelper).SaveShapeAsPng(stream, shape);
         }
 
         public void SaveWorkbookPageSetup(Stream stream, object viewModel)
@@ -80,7 +80,7 @@ namespace GrapeCity.Documents.Excel
                 // argument throws InvalidCastException before the helper runs.
                 this.exportHelper = new PdfExportHelper();
             }
-            (this.exportHelper as PdfExportHelper).m(stream, viewModel as ViewModel.CellRenderer, ((ViewModel.CellRenderer)viewModel).BuildDataBarOnly());
+            (this.exportHelper as PdfExportHelper).SaveViewAsPng(stream, viewModel as ViewModel.CellRenderer, ((ViewModel.CellRenderer)viewModel).BuildDataBarOnly());
         }
 
         public void SaveWorkbookSheetRange(Stream stream, object viewModel)
@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Excel
             {
                 this.exportHelper = new PdfExportHelper();
             }
-            (this.exportHelper as PdfExportHelper).m(stream, viewModel as ViewModel.CellRenderer, ((ViewModel.CellRenderer)viewModel).BuildSparklineOnly());
+            (this.exportHelper as PdfExportHelper).SaveViewAsPng(stream, viewModel as ViewModel.CellRenderer, ((ViewModel.CellRenderer)viewModel).BuildSparklineOnly());
         }
 
         public void SaveWorkbookSheets(Stream stream, object viewModel)
@@ -98,7 +98,7 @@ namespace GrapeCity.Documents.Excel
             {
                 this.exportHelper = new PdfExportHelper();
             }
-            (this.exportHelper as PdfExportHelper).m(stream, viewModel as ViewModel.CellRenderer, ((ViewModel.CellRenderer)viewModel).BuildDropdownOnly());
+            (this.exportHelper as PdfExportHelper).SaveViewAsPng(stream, viewModel as ViewModel.CellRenderer, ((ViewModel.CellRenderer)viewModel).BuildDropdownOnly());
         }
 
         public void SaveDocumentViewModel(Stream stream, object viewModel)
@@ -107,7 +107,7 @@ namespace GrapeCity.Documents.Excel
             {
                 this.exportHelper = new PdfExportHelper();
             }
-            (this.exportHelper as PdfExportHelper).m(stream, viewModel as ViewModel.BarcodeRenderer, ((ViewModel.BarcodeRenderer)viewModel).CreateElement());
+            (this.exportHelper as PdfExportHelper).SaveViewAsPng(stream, viewModel as ViewModel.BarcodeRenderer, ((ViewModel.BarcodeRenderer)viewModel).CreateElement());
         }
 
         public void SaveChartViewModel(Stream stream, object viewModel)
@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.Excel
             {
                 this.exportHelper = new PdfExportHelper();
             }
-            (this.exportHelper as PdfExportHelper).m(stream, viewModel as ViewModel.PictureCellLayout, ((ViewModel.PictureCellLayout)viewModel).InvalidateChildren());
+            (this.exportHelper as PdfExportHelper).SaveViewAsPng(stream, viewModel as ViewModel.PictureCellLayout, ((ViewModel.PictureCellLayout)viewModel).InvalidateChildren());
         }
 
         public void SaveCanvasViewModel(Stream stream, double dpiX, double dpiY, object renderModel)
@@ -125,7 +125,7 @@ namespace GrapeCity.Documents.Excel
             {
                 this.exportHelper = new PdfExportHelper();
             }
-            (this.exportHelper as PdfExportHelper).n(stream, dpiX, dpiY, (ViewModel.DrawingContainer)renderModel);
+            (this.exportHelper as PdfExportHelper).SaveViewAsSvg(stream, dpiX, dpiY, (ViewModel.DrawingContainer)renderModel);
         }
 
         public void SaveImageWithSize(Stream stream, ImageType format, object renderModel, object worksheet, double dpiX, double dpiY)
@@ -134,7 +134,7 @@ namespace GrapeCity.Documents.Excel
             {
                 this.exportHelper = new PdfExportHelper();
             }
-            (this.exportHelper as PdfExportHelper).o(stream, format, renderModel as BarcodeOptions2, worksheet as Worksheet2, dpiX, dpiY);
+            (this.exportHelper as PdfExportHelper).SaveRangeImage(stream, format, renderModel as BarcodeOptions2, worksheet as Worksheet2, dpiX, dpiY);
         }
 
         public void SaveTableViewModel(Stream stream, object viewModel)
@@ -143,7 +143,7 @@ namespace GrapeCity.Documents.Excel
             {
                 this.exportHelper = new PdfExportHelper();
             }
-            (this.exportHelper as PdfExportHelper).m(stream, viewModel as ViewModel.SparklineRenderer, ((ViewModel.SparklineRenderer)viewModel).CreateElement());
+            (this.exportHelper as PdfExportHelper).SaveViewAsPng(stream, viewModel as ViewModel.SparklineRenderer, ((ViewModel.SparklineRenderer)viewModel).CreateElement());
         }
 
         public void SaveWorkbookViewModel(Stream stream, object viewModel)
@@ -152,7 +152,7 @@ namespace GrapeCity.Documents.Excel
             {
                 this.exportHelper = new PdfExportHelper();
             }
-            (this.exportHelper as PdfExportHelper).m(stream, viewModel as ViewModel.CellRenderer, ((ViewModel.CellRenderer)viewModel).BuildFullCell());
+            (this.exportHelper as PdfExportHelper).SaveViewAsPng(stream, viewModel as ViewModel.CellRenderer, ((ViewModel.CellRenderer)viewModel).BuildFullCell());
         }
 
         public void SaveSlicerViewModel(Stream stream, object viewModel)
@@ -163,7 +163,7 @@ namespace GrapeCity.Documents.Excel
                 // the object must satisfy both casts or the call throws.
                 this.exportHelper = new PdfExportHelper();
             }
-            (this.exportHelper as PdfExportHelper).m(stream, viewModel as ViewModel.CellRenderer, ((ViewModel.JsonSheetPrinter)viewModel).InvalidateLayout());
+            (this.exportHelper as PdfExportHelper).SaveViewAsPng(stream, viewModel as ViewModel.CellRenderer, ((ViewModel.JsonSheetPrinter)viewModel).InvalidateLayout());
         }
 
         /// <summary>
