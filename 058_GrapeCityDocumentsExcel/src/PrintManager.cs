@@ -82,7 +82,7 @@ namespace GrapeCity.Documents.Excel
         {
             using (Stream stream = File.Create(fileName))
             {
-                PdfExportHelper.ae(this, stream, pages, options);
+                PdfExportHelper.WritePdfPages(this, stream, pages, options);
             }
         }
 
@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public void SavePDF(Stream stream, IList<PageInfo> pages, PdfSaveOptions options = null)
         {
-            PdfExportHelper.ae(this, stream, pages, options);
+            PdfExportHelper.WritePdfPages(this, stream, pages, options);
         }
 
         /// <summary>
@@ -176,7 +176,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public void UpdatePageNumberAndPageSettings(IList<PageInfo> pages)
         {
-            PdfExportHelper.ac(pages);
+            PdfExportHelper.ApplyPageNumbering(pages);
         }
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public void UpdatePageNumberAndPageSettings(IList<PageInfo> pages, int firstPageNumber, int pageCount)
         {
-            PdfExportHelper.ad(pages, firstPageNumber, pageCount);
+            PdfExportHelper.ApplyPageNumberingRange(pages, firstPageNumber, pageCount);
         }
 
         /// <summary>
@@ -267,9 +267,9 @@ namespace GrapeCity.Documents.Excel
         {
             if (orientation == PaginationOrientation.Horizontal)
             {
-                return PdfExportHelper.@as(GetWorksheetContext(worksheet));
+                return PdfExportHelper.GetColumnPageIndexes(GetWorksheetContext(worksheet));
             }
-            return PdfExportHelper.at(GetWorksheetContext(worksheet));
+            return PdfExportHelper.GetRowPageIndexes(GetWorksheetContext(worksheet));
         }
 
         /// <summary>
@@ -347,7 +347,7 @@ namespace GrapeCity.Documents.Excel
         /// <returns>the list of <see cref="Excel.PageInfo"/> objects, each of them representing a page information.</returns>
         public IList<PageInfo> Paginate(IRange printArea)
         {
-            var pages = PdfExportHelper.ab(this.GetWorksheetContext(printArea.Worksheet), printArea);
+            var pages = PdfExportHelper.PaginateRange(this.GetWorksheetContext(printArea.Worksheet), printArea);
             UpdatePageNumberAndPageSettings(pages);
             return pages;
         }
@@ -737,7 +737,7 @@ namespace GrapeCity.Documents.Excel
         /// <returns>the list of <see cref="RowPageBreak"/> objects, each of them representing a rows information.</returns>
         internal IList<RowPageBreak> GetManualRowBreaks(IRange printArea)
         {
-            return PdfExportHelper.aq(this.GetWorksheetContext(printArea.Worksheet), ((CellRange)printArea).CellRanges[0]);
+            return PdfExportHelper.GetRowPageInfos(this.GetWorksheetContext(printArea.Worksheet), ((CellRange)printArea).CellRanges[0]);
         }
 
         /// <summary>
@@ -811,7 +811,7 @@ namespace GrapeCity.Documents.Excel
         /// <returns>the list of <see cref="ColumnPageBreak"/> objects, each of them representing a columns information.</returns>
         internal IList<ColumnPageBreak> GetManualColumnBreaks(IRange printArea)
         {
-            return PdfExportHelper.ar(this.GetWorksheetContext(printArea.Worksheet), ((CellRange)printArea).CellRanges[0]);
+            return PdfExportHelper.GetColumnPageInfos(this.GetWorksheetContext(printArea.Worksheet), ((CellRange)printArea).CellRanges[0]);
         }
 
         /// <summary>
@@ -1035,16 +1035,16 @@ namespace GrapeCity.Documents.Excel
             bool printTransparentCell = (options != null && options.PrintTransparentCell);
             gridView.Initialize(wsPrintInfo, range.Row, range.Column, range.LastRow, range.LastColumn, pageSetting, printTransparentCell, true, null, false);
 
-            PdfExportHelper.ak(page.Doc, wsPrintInfo.Context.Workbook);
+            PdfExportHelper.ApplyWorkbookProperties(page.Doc, wsPrintInfo.Context.Workbook);
             if (options != null)
             {
                 if (options.DocumentProperties != null)
                 {
-                    PdfExportHelper.al(page.Doc, options.DocumentProperties);
+                    PdfExportHelper.ApplyDocumentProperties(page.Doc, options.DocumentProperties);
                 }
                 if (options.SecurityOptions != null)
                 {
-                    PdfExportHelper.an(page.Doc, options.SecurityOptions);
+                    PdfExportHelper.ApplySecurity(page.Doc, options.SecurityOptions);
                 }
                 if (options.ViewerPreferences != null)
                 {
@@ -1069,7 +1069,7 @@ namespace GrapeCity.Documents.Excel
                 paintingView.Elements.Add(bgPic);
             }
 
-            PdfFormWriter painter = new PdfFormWriter(page, PdfExportHelper.aw(), options, null, wsPrintInfo.Context.Workbook.FormatCulture.cg);
+            PdfFormWriter painter = new PdfFormWriter(page, PdfExportHelper.GetFontCollection(), options, null, wsPrintInfo.Context.Workbook.FormatCulture.cg);
 
             paintingView.Elements.Add(gridView.a());
 
@@ -1123,12 +1123,12 @@ namespace GrapeCity.Documents.Excel
             pageInfo.PageSettings.LeftMargin = 0;
             pageInfo.PageSettings.RightMargin = 0;
 
-            PdfExportHelper.av(this.GetWorksheetContext(pageContent.Range.Worksheet), page, rect, pageInfo, options);
+            PdfExportHelper.DrawSheetIntoPage(this.GetWorksheetContext(pageContent.Range.Worksheet), page, rect, pageInfo, options);
         }
 
         internal void DrawPageInfoInRectangle(GrapeCity.Documents.Pdf.Page page, RectangleF rect, PageInfo pageInfo, PdfSaveOptions options = null)
         {
-            PdfExportHelper.av(this.GetWorksheetContext(pageInfo.PageContent.Range.Worksheet), page, rect, pageInfo, options);
+            PdfExportHelper.DrawSheetIntoPage(this.GetWorksheetContext(pageInfo.PageContent.Range.Worksheet), page, rect, pageInfo, options);
         }
 
         internal void DrawPageContentAtPoint(GrapeCity.Documents.Pdf.Page page, PointF location, PageContentInfo pageContent)

@@ -38,7 +38,7 @@ namespace GrapeCity.Documents.Excel
             // HardMarginY is passed as dpiX and HardMarginX as dpiY.
             exporter.SaveToPdfWithPrintOptions(stream, workbook, options, printService.q.HardMarginY, printService.q.HardMarginX, printRange);
 
-            var doc = new EldeRaDocument(PdfExportHelper.js_);
+            var doc = new EldeRaDocument(PdfExportHelper.LicenseKey);
             // The exporter writes to the stream, and it is loaded here without rewinding.
             doc.Load(stream);
             printService.n = doc;

@@ -48,11 +48,11 @@ namespace GrapeCity.Documents.Excel
                 // measurements follow the current fonts folder.
                 if (measureStringImpl == null || !IsFontsFolderUnchanged())
                 {
-                    var page = new EldeRaDocument(PdfExportHelper.js_).Pages.Add();
-                    measureStringImpl = new PdfFormWriter(page, PdfExportHelper.aw(), null, null, false);
+                    var page = new EldeRaDocument(PdfExportHelper.LicenseKey).Pages.Add();
+                    measureStringImpl = new PdfFormWriter(page, PdfExportHelper.GetFontCollection(), null, null, false);
                     // Records the folder the measurer was built with, so the next access can
                     // detect a change.
-                    fontsFolderPath = PdfExportHelper.h;
+                    fontsFolderPath = PdfExportHelper.FontsFolder;
                 }
                 return measureStringImpl;
             }
