@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Excel
 	public class PageInfo
 	{
 		private bool _isMarked;
-		internal bool IsMarked
+		internal bool IsSkippedInPaginate
 		{
 			get { return _isMarked; }
 			set { _isMarked = value; }

@@ -1660,7 +1660,7 @@ namespace GrapeCity.Documents.Excel.PDF
             // Only pages not flagged during pagination are printed.
             foreach (PageInfo page in pages)
             {
-                if (!page.f /* IsSkippedInPaginate */)
+                if (!page.IsSkippedInPaginate)
                 {
                     targetPages.Add(page);
                 }
@@ -1715,7 +1715,7 @@ namespace GrapeCity.Documents.Excel.PDF
         {
             var pages = new System.Collections.Generic.List<PageInfo>();
 
-            foreach (var sheet in context.Pages /* totalSheets */.a())
+            foreach (var sheet in context.Pages /* totalSheets */)
             {
                 // Hidden and very hidden sheets are left out of workbook output.
                 if (sheet.Sheet.Visible == Visibility.Visible)
@@ -1777,7 +1777,7 @@ namespace GrapeCity.Documents.Excel.PDF
             // events can have gaps.
             for (int i = 0; i < pages.Count; i++)
             {
-                if (!pages[i].f /* IsSkippedInPaginate */)
+                if (!pages[i].IsSkippedInPaginate)
                 {
                     // Page number and page count cover every entry of the list, including skipped
                     // ones.

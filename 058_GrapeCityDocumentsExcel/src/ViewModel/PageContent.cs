@@ -141,7 +141,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             bool fillBackground = sheetPage.Context.Workbook.v_.tq.av.Kind != ColorKind.Auto;
             if (fillBackground)
             {
-                using (IEnumerator<PrintSheetPage> sheets = sheetPage.Context.Pages.a())
+                using (IEnumerator<PrintSheetPage> sheets = sheetPage.Context.Pages.GetEnumerator())
                 {
                     while (sheets.MoveNext())
                     {
