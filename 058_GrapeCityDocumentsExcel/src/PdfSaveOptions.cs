@@ -17,6 +17,9 @@ namespace GrapeCity.Documents.Excel
 
         public DocumentProperties DocumentProperties { get; set; }
 
+        /// <summary>The font size the last shrink-to-fit drawing used (PrintManager.GetShrinkToFitFontSize).</summary>
+        internal double ShrinkToFitFontSize { get; set; }
+
         /// <summary>Occurs before each page is written; a handler can skip the page.</summary>
         public event System.EventHandler<PagePrintingEventArgs> PagePrinting;
 

@@ -30,9 +30,9 @@ namespace GrapeCity.Documents.Excel
                 range = range.Cells[0, 0];
             }
             DrawRangeAtPoint(page, new PointF(0f, 0f), range, options);
-            // bp_ only changes when drawing gave a font size above zero; otherwise the value
-            // already in options is returned.
-            return options.bp_;
+            // ShrinkToFitFontSize only changes when drawing gave a font size above zero; otherwise
+            // the value already in options is returned.
+            return options.ShrinkToFitFontSize;
         }
 
         /// <summary>
@@ -193,7 +193,7 @@ namespace GrapeCity.Documents.Excel
         public void AppendPage(EldeRaDocument doc, PageInfo pageInfo, PdfSaveOptions options = null)
         {
             GrapeCity.Documents.Pdf.Page page = doc.NewPage();
-            PageSettings pageSetting = pageInfo.a();
+            PageSettings pageSetting = pageInfo.GetPageSettings();
             float pageWidth = (float)pageSetting.PaperWidth;
             float pageHeight = (float)pageSetting.PaperHeight;
             page.Size = new SizeF(pageWidth, pageHeight);
@@ -245,7 +245,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public SizeF GetSize(PageContentInfo contentInfo)
         {
-            return contentInfo.k(GetWorksheetContext(contentInfo.Range.Worksheet)).ToSizeF();
+            return contentInfo.GetPageSize(GetWorksheetContext(contentInfo.Range.Worksheet)).ToSizeF();
         }
 
         /// <summary>
@@ -1097,13 +1097,13 @@ namespace GrapeCity.Documents.Excel
                 // The scaled content is centred in the target rectangle.
                 paintingView.Translate(rect.X + (rect.Width - sheetrangewidth) /2, rect.Y + (rect.Height - sheetrangeheight) / 2);
                 paintingView.Prepare();
-                // The font size is reset before drawing so that bp_ only takes a value from this
-                // draw.
+                // The font size is reset before drawing so that ShrinkToFitFontSize only takes a value
+                // from this draw.
                 painter.LastFontSize = -1;
                 painter.DrawElement(paintingView);
                 if (painter.LastFontSize > 0 && options != null)
                 {
-                    options.bp_ = painter.LastFontSize;
+                    options.ShrinkToFitFontSize = painter.LastFontSize;
                 }
             }
         }
@@ -1138,7 +1138,7 @@ namespace GrapeCity.Documents.Excel
 
         internal void DrawPageInfoAtPoint(GrapeCity.Documents.Pdf.Page page, PointF location, PageInfo pageInfo)
         {
-            PageSettings pageSetting = pageInfo.a();
+            PageSettings pageSetting = pageInfo.GetPageSettings();
             DrawPageInfoInRectangle(page, new RectangleF(location.X, location.Y, (float)pageSetting.PaperWidth, (float)pageSetting.PaperHeight), pageInfo, null);
         }
 
