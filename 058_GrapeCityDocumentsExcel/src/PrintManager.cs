@@ -547,7 +547,7 @@ namespace GrapeCity.Documents.Excel
                 // Example: last row index 12345 gives 5 digit widths plus a fraction of the
                 // default style's size.
                 int repeatColumns = Math.Max(worksheetPrintArea.LastRow.ToString().Length, 3);
-                headingWidth = wb.MeasureValue(ExportFormat.Pdf) * repeatColumns + 0.36363636363636365 * wb.GetDefinedStyle(0).Font.r;
+                headingWidth = wb.MeasureValue(ExportFormat.Pdf) * repeatColumns + 0.36363636363636365 * wb.GetDefinedStyle(0).Font.Size;
             }
 
             while (true)
@@ -1071,7 +1071,7 @@ namespace GrapeCity.Documents.Excel
 
             PdfFormWriter painter = new PdfFormWriter(page, PdfExportHelper.GetFontCollection(), options, null, wsPrintInfo.Context.Workbook.FormatCulture.cg);
 
-            paintingView.Elements.Add(gridView.a());
+            paintingView.Elements.Add(gridView.CreateElement());
 
             if (paintingView != null)
             {
