@@ -2644,8 +2644,8 @@ namespace GrapeCity.Documents.Excel
             // is used up. For example, top 25 with 20pt rows gives row 1, offset 5pt.
             if (startRow.HasValue && startRowOffset.HasValue)
             {
-                anchor.Geometry.g = startRow.Value;
-                anchor.Geometry.h = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(startRowOffset.Value, -1));
+                anchor.Geometry.RowIndex = startRow.Value;
+                anchor.Geometry.RowOffset = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(startRowOffset.Value, -1));
             }
             else
             {
@@ -2671,8 +2671,8 @@ namespace GrapeCity.Documents.Excel
                         remaining -= size;
                         if (remaining < 0d)
                         {
-                            anchor.Geometry.g = row;
-                            anchor.Geometry.h = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(remaining + size, -1));
+                            anchor.Geometry.RowIndex = row;
+                            anchor.Geometry.RowOffset = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(remaining + size, -1));
                             break;
                         }
                     }
@@ -2680,8 +2680,8 @@ namespace GrapeCity.Documents.Excel
             }
             if (startColumn.HasValue && startColumnOffset.HasValue)
             {
-                anchor.Geometry.e = startColumn.Value;
-                anchor.Geometry.f = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(startColumnOffset.Value, -1));
+                anchor.Geometry.ColIndex = startColumn.Value;
+                anchor.Geometry.ColOffset = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(startColumnOffset.Value, -1));
             }
             else
             {
@@ -2696,8 +2696,8 @@ namespace GrapeCity.Documents.Excel
                         remaining -= size;
                         if (remaining < 0d)
                         {
-                            anchor.Geometry.e = column;
-                            anchor.Geometry.f = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(remaining + size, -1));
+                            anchor.Geometry.ColIndex = column;
+                            anchor.Geometry.ColOffset = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(remaining + size, -1));
                             break;
                         }
                     }
@@ -2705,8 +2705,8 @@ namespace GrapeCity.Documents.Excel
             }
             if (endRow.HasValue && endRowOffset.HasValue)
             {
-                anchor.Chart.g = endRow.Value;
-                anchor.Chart.h = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(endRowOffset.Value, -1));
+                anchor.Chart.RowIndex = endRow.Value;
+                anchor.Chart.RowOffset = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(endRowOffset.Value, -1));
             }
             else
             {
@@ -2728,8 +2728,8 @@ namespace GrapeCity.Documents.Excel
                         remaining -= size;
                         if (remaining < 0d)
                         {
-                            anchor.Chart.g = row;
-                            anchor.Chart.h = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(remaining + size, -1));
+                            anchor.Chart.RowIndex = row;
+                            anchor.Chart.RowOffset = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(remaining + size, -1));
                             break;
                         }
                     }
@@ -2740,15 +2740,15 @@ namespace GrapeCity.Documents.Excel
                 {
                     foreach (RangeSegment segment in chart.Text.c.c)
                     {
-                        segment.Geometry.d = segment.Geometry.d / height.Value;
-                        segment.Connector.d = segment.Connector.d / height.Value;
+                        segment.Geometry.Height = segment.Geometry.Height / height.Value;
+                        segment.Connector.Height = segment.Connector.Height / height.Value;
                     }
                 }
             }
             if (endColumn.HasValue && endColumnOffset.HasValue)
             {
-                anchor.Chart.e = endColumn.Value;
-                anchor.Chart.f = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(endColumnOffset.Value, -1));
+                anchor.Chart.ColIndex = endColumn.Value;
+                anchor.Chart.ColOffset = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(endColumnOffset.Value, -1));
                 // An explicit end column returns early, so width is not normalized.
                 return;
             }
@@ -2763,8 +2763,8 @@ namespace GrapeCity.Documents.Excel
                     remainingWidth -= size;
                     if (remainingWidth < 0d)
                     {
-                        anchor.Chart.e = column;
-                        anchor.Chart.f = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(remainingWidth + size, -1));
+                        anchor.Chart.ColIndex = column;
+                        anchor.Chart.ColOffset = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(remainingWidth + size, -1));
                         break;
                     }
                 }
@@ -2773,8 +2773,8 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (RangeSegment segment in chart.Text.c.c)
                 {
-                    segment.Geometry.c = segment.Geometry.c / width.Value;
-                    segment.Connector.c = segment.Connector.c / width.Value;
+                    segment.Geometry.Width = segment.Geometry.Width / width.Value;
+                    segment.Connector.Width = segment.Connector.Width / width.Value;
                 }
             }
         }
