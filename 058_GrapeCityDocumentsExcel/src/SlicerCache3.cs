@@ -418,7 +418,7 @@ namespace GrapeCity.Documents.Excel
         {
             TableModel t = LinkedTable;
 
-            TableColumn col = t.Columns.f(tableState.ColumnIndex);
+            TableColumn col = t.Columns.FindByOrdinal(tableState.ColumnIndex);
 
             Dictionary<string, object> cs = col.GetValueMap();
 
@@ -710,7 +710,7 @@ namespace GrapeCity.Documents.Excel
             // value list.
             if (items.Count == 0)
             {
-                LinkedTable.Sheet.ClearAutoFilterField(LinkedTable.Range, LinkedTable.Columns.f(tableState.ColumnIndex).Index);
+                LinkedTable.Sheet.ClearAutoFilterField(LinkedTable.Range, LinkedTable.Columns.FindByOrdinal(tableState.ColumnIndex).Index);
                 return;
             }
 
@@ -721,7 +721,7 @@ namespace GrapeCity.Documents.Excel
             // operator.
             var oper = true;
 
-            var colIndex = LinkedTable.Columns.f(tableState.ColumnIndex).Index;
+            var colIndex = LinkedTable.Columns.FindByOrdinal(tableState.ColumnIndex).Index;
 
             foreach (FilterColumn aic in LinkedTable.AutoFilter.AutoFilter.Cells)
             {
@@ -732,7 +732,7 @@ namespace GrapeCity.Documents.Excel
                 }
             }
 
-            LinkedTable.Sheet.ApplyAutoFilterField(cell, LinkedTable.Columns.f(tableState.ColumnIndex).Index, values, oper);
+            LinkedTable.Sheet.ApplyAutoFilterField(cell, LinkedTable.Columns.FindByOrdinal(tableState.ColumnIndex).Index, values, oper);
         }
 
         private void ApplyPivotSelection()
@@ -787,7 +787,7 @@ namespace GrapeCity.Documents.Excel
                 if (LinkedTable != null)
                 {
                     tableFound = false;
-                    if (LinkedTable.Columns.f(tableState.ColumnIndex) != null)
+                    if (LinkedTable.Columns.FindByOrdinal(tableState.ColumnIndex) != null)
                     {
                         colFound = false;
                     }

@@ -727,7 +727,7 @@ namespace GrapeCity.Documents.Excel
                     TableModel table = idToTables[slicerCache.tableState.TableId];
                     // Caches whose table or column cannot be found are left out. Key and Label are
                     // refreshed to the current names before writing.
-                    TableColumn column = table.Columns.f(slicerCache.tableState.ColumnIndex);
+                    TableColumn column = table.Columns.FindByOrdinal(slicerCache.tableState.ColumnIndex);
 
                     if (column != null)
                     {
@@ -1059,7 +1059,7 @@ namespace GrapeCity.Documents.Excel
                 writer.WriteProperty("missingItemsLimit", pivotCache.version);
             if (pivotCache.isRefreshable)
                 writer.WriteProperty("optimizeMemory", true);
-            writer.WriteProperty("recordCount", pivotCache.ItemIndexTable.ktb.Count);
+            writer.WriteProperty("recordCount", pivotCache.ItemIndexTable.Groups.Count);
             if (pivotCache.isSharedCache)
                 writer.WriteProperty("refreshOnLoad", true);
             if (pivotCache.autoRefresh)
@@ -1109,7 +1109,7 @@ namespace GrapeCity.Documents.Excel
         {
             writer.WritePropertyName("pivotCacheRecords");
             writer.StartArray();
-            foreach (List<int> row in pivotCache.ItemIndexTable.ktb)
+            foreach (List<int> row in pivotCache.ItemIndexTable.Groups)
             {
                 writer.StartArray();
                 int fieldIndex = 0;
@@ -3778,7 +3778,7 @@ namespace GrapeCity.Documents.Excel
                         }
                         j++;
                     }
-                    pivotCache.ItemIndexTable.ktb.Add(row);
+                    pivotCache.ItemIndexTable.Groups.Add(row);
                 }
             }
         }
