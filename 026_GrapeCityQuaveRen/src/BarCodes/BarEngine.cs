@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Text;
+using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode;
 using ZXing;
 using ZXing.Common;
@@ -15,8 +16,9 @@ namespace GrapeCity.QuaveRen.BarCodes
 	/// symbology and draws the bars (or the modules of a 2D symbol) and the caption on a drawing
 	/// device, in twips. The encoding is ZXing.Net's: Code 39 (ANSI 3 of 9, extended, with the
 	/// optional mod-43 check character), Code 93, Code 128 (and GS1-128), Interleaved 2 of 5 and
-	/// ITF-14, Codabar, MSI, Plessey, EAN-8/13, UPC-A/E, QR code, Data Matrix and PDF417 (each
-	/// also in its GS1 form). Other symbologies are refused with <see cref="BarCodeException"/>.
+	/// ITF-14, Codabar, MSI, Plessey, EAN-8/13, UPC-A/E, GS1 QR code, Data Matrix and PDF417 (each
+	/// also in its GS1 form); QR codes (models 1 and 2) and ECC 200 Data Matrix come from the
+	/// engine's own encoders (<see cref="QRCodeEngine"/>, <see cref="DataMatrixEncoder"/>). Other symbologies are refused with <see cref="BarCodeException"/>.
 	/// </summary>
 	internal sealed class BarEngine
 	{
@@ -42,6 +44,8 @@ namespace GrapeCity.QuaveRen.BarCodes
 		{
 			encStruct,
 			encBin,
+			/// <summary>The name the barcode renderers use for <see cref="encBin"/>.</summary>
+			Binary = encBin,
 		}
 
 		private const string Code39Alphabet = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%";
@@ -229,6 +233,7 @@ namespace GrapeCity.QuaveRen.BarCodes
 			switch (Style)
 			{
 				case BarStyle.cbsQRCode:
+					return EncodeQRCode(data);
 				case BarStyle.cbsGS1QRCode:
 					hints[EncodeHintType.ERROR_CORRECTION] = QRErrorLevelOf(QRErrorLevel);
 					hints[EncodeHintType.CHARACTER_SET] = (QRCodeEncoding ?? Encoding.UTF8).WebName;
@@ -252,13 +257,52 @@ namespace GrapeCity.QuaveRen.BarCodes
 			}
 		}
 
+		/// <summary>
+		/// The report engine's own encoder where it draws the symbol itself (Data Matrix ECC 200,
+		/// with its symbol size, encoding mode and structured append); null where the modules come
+		/// from <see cref="Encode"/>.
+		/// </summary>
+		private BarcodeBase CreateSymbolEngine(string data)
+		{
+			if (Style != BarStyle.cbsDataMatrix || DataMatrixEccMode != DataMatrixEccMode.ECC200 || string.IsNullOrEmpty(data))
+				return null;
+			return new DataMatrixEncoder
+			{
+				Ecc200SymbolSize = DataMatrixEcc200SymbolSize,
+				Ecc200EncodingMode = DataMatrixEcc200EncodingMode,
+				FileIdentifier = (byte)DataMatrixFileIdentifier,
+				StructuredAppend = DataMatrixStructuredAppend,
+				StructureNumber = DataMatrixStructureNumber,
+				Encoding = DataMatrixEncoding,
+				IsAutoModuleSize = IsAutoModuleSize || FixedModuleSize <= 0,
+				FixedMoudleSize = FixedModuleSize,
+				Value = data,
+			};
+		}
+
+		/// <summary>A QR code of the model set, by the report engine's own QR encoders.</summary>
+		private BitMatrix EncodeQRCode(string data)
+		{
+			var qr = QRCodeModel == (int)BarCodes.QRCodeModel.Model1
+				? (QRCodeEngine)new QrCodeEncoder()
+				: new QrCodeSymbol();
+			qr.ErrorLevel = (QRCodeErrorLevel)QRErrorLevel;
+			qr.Version = QRVersion;
+			qr.Mask = (QRCodeMask)QRCodeMask;
+			qr.Encoding = QRCodeEncoding;
+			qr.ForceBinaryMode = Mode == EncodingMode.Binary;
+			qr.Value = data;
+			qr.ConvertCode();
+			return qr.Matrix;
+		}
+
 		private static ZXing.QrCode.Internal.ErrorCorrectionLevel QRErrorLevelOf(int level)
 		{
 			switch (level)
 			{
-				case 0: return ZXing.QrCode.Internal.ErrorCorrectionLevel.L;
-				case 2: return ZXing.QrCode.Internal.ErrorCorrectionLevel.Q;
-				case 3: return ZXing.QrCode.Internal.ErrorCorrectionLevel.H;
+				case (int)QRCodeErrorLevel.L: return ZXing.QrCode.Internal.ErrorCorrectionLevel.L;
+				case (int)QRCodeErrorLevel.Q: return ZXing.QrCode.Internal.ErrorCorrectionLevel.Q;
+				case (int)QRCodeErrorLevel.H: return ZXing.QrCode.Internal.ErrorCorrectionLevel.H;
 				default: return ZXing.QrCode.Internal.ErrorCorrectionLevel.M;
 			}
 		}
@@ -310,6 +354,12 @@ namespace GrapeCity.QuaveRen.BarCodes
 		{
 			if (string.IsNullOrEmpty(data))
 				return SizeF.Empty;
+			var engine = CreateSymbolEngine(data);
+			if (engine != null)
+			{
+				engine.ClipSize = maxSize;
+				return engine.CalculateSize();
+			}
 			var symbol = Encode(data);
 			if (symbol.Height == 1)
 				return new SizeF(BarWidth > 0 ? symbol.Width * BarWidth : maxSize.Width, maxSize.Height);
@@ -347,14 +397,21 @@ namespace GrapeCity.QuaveRen.BarCodes
 		/// <summary>Draws the symbol and its caption in the bounds (twips).</summary>
 		public void DrawEx(IDrawingDevice dc, RectangleF bounds, string data)
 		{
-			var symbol = Encode(data);
+			var engine = CreateSymbolEngine(data);
+			var symbol = engine == null ? Encode(data) : null;
 			string caption = CaptionPos == BarCodeCaptionPosition.None ? null : GetCaption(data);
 			float captionHeight = string.IsNullOrEmpty(caption) ? 0 : dc.MeasureString(caption).Height;
 			var bars = new RectangleF(bounds.Left, bounds.Top, bounds.Width, Math.Max(0, bounds.Height - captionHeight));
 			if (CaptionPos == BarCodeCaptionPosition.Above)
 				bars.Y += captionHeight;
 
-			if (symbol.Height == 1)
+			if (engine != null)
+			{
+				engine.ClipSize = bars.Size;
+				var size = engine.CalculateSize();
+				engine.Render(dc, new PointF(bars.Left + Math.Max(0, (bars.Width - size.Width) / 2), bars.Top));
+			}
+			else if (symbol.Height == 1)
 			{
 				float module = BarWidth > 0 ? BarWidth : bars.Width / symbol.Width;
 				float left = bars.Left + Math.Max(0, (bars.Width - module * symbol.Width) / 2);

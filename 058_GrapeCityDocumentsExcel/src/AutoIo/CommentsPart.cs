@@ -10,6 +10,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
     // Inside the namespace, so this part's models win over the Excel types of the same names.
     using GrapeCity.Documents.Excel.AutoIo.Comments;
 
+    using CommentOptions = GrapeCity.Documents.Excel.AutoIo.Comments.CommentOptions; // the outer namespace holds this name too: the one this file means
     internal class CommentsPart : SourceGenerator
     {
         private CommentSheet comments;

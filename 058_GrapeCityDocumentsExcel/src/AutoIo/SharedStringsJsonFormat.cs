@@ -8,6 +8,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
     // Inside the namespace, so this part's models win over the Excel types of the same names.
     using GrapeCity.Documents.Excel.AutoIo.SharedStrings;
 
+    using RichTextRun = GrapeCity.Documents.Excel.AutoIo.SharedStrings.RichTextRun; // the outer namespace holds this name too: the one this file means
     internal class SharedStringsJsonFormat : SourceGenerator
     {
         private IReadOnlyList<SharedStringEntry> sharedStringItems;
