@@ -2437,7 +2437,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.Weight.HasValue)
                 {
                     writer.WritePropertyName("width");
-                    writer.WriteValue(new int?(value.Weight.Value));
+                    writer.WriteValue(new double?(value.Weight.Value));
                 }
                 writer.WriteEndObject();
             }

@@ -10,6 +10,6 @@ namespace GrapeCity.Documents.Excel.AutoIo.Styles
 
         public string Value { get; set; }
 
-        public int? Weight { get; set; }
+        public double? Weight { get; set; }
     }
 }
