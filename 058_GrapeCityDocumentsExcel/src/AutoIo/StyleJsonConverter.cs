@@ -972,7 +972,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.Ordinal.HasValue)
                 {
                     writer.WritePropertyName("direction");
-                    writer.WriteValue(new bool?(value.Ordinal.Value));
+                    writer.WriteValue(new int?(value.Ordinal.Value));
                 }
                 if (value.Selected.HasValue)
                 {
@@ -994,7 +994,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.X.HasValue)
                 {
                     writer.WritePropertyName("maxColumnCount");
-                    writer.WriteValue(new int?(value.X.Value));
+                    writer.WriteValue(new double?(value.X.Value));
                 }
                 if (value.Y.HasValue)
                 {
@@ -1108,7 +1108,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.Rotation.HasValue)
                 {
                     writer.WritePropertyName("maxSize");
-                    writer.WriteValue(new int?(value.Rotation.Value));
+                    writer.WriteValue(new double?(value.Rotation.Value));
                 }
                 if (value.TextAlignment != null)
                 {
@@ -1209,8 +1209,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.FontSize.HasValue)
                 {
                     writer.WritePropertyName("captionAlign");
-                    // The caption alignment is written as a boolean here.
-                    writer.WriteValue(new bool?(value.FontSize.Value));
+                    writer.WriteValue(new int?(value.FontSize.Value));
                 }
                 if (value.IsBold.HasValue)
                 {
@@ -1255,7 +1254,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.Opacity.HasValue)
                 {
                     writer.WritePropertyName("width");
-                    writer.WriteValue(new int?(value.Opacity.Value));
+                    writer.WriteValue(new double?(value.Opacity.Value));
                 }
                 if (value.IsItalic.HasValue)
                 {
