@@ -597,7 +597,7 @@ namespace GrapeCity.Documents.Excel
                 GrapeCity.Documents.Excel.CellStyleData item = null;
                 if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
-                    item = JsonHelper.ReadObject<GrapeCity.Documents.Excel.CellStyleData>(jsonReader, (reader, handler) => StyleJsonReader2.ReadCellButton(reader, handler));
+                    item = JsonHelper.ReadObject<GrapeCity.Documents.Excel.CellStyleData>(jsonReader, (reader, handler) => StyleJsonReader.ReadCellButton(reader, handler));
                 }
                 else
                 {
@@ -637,7 +637,7 @@ namespace GrapeCity.Documents.Excel
                 StyleRule item = null;
                 if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
-                    item = JsonHelper.ReadObject<StyleRule>(jsonReader, (reader, handler) => StyleJsonReader2.ReadDecoration(reader, handler));
+                    item = JsonHelper.ReadObject<StyleRule>(jsonReader, (reader, handler) => StyleJsonReader.ReadDecoration(reader, handler));
                 }
                 else
                 {
@@ -672,7 +672,7 @@ namespace GrapeCity.Documents.Excel
                     o = ReadMaskArray(jsonReader);
                     break;
                 case Newtonsoft.Json.JsonToken.StartObject:
-                    o = new List<StyleFlags>() { JsonHelper.ReadObject<StyleFlags>(jsonReader, (reader, handler) => StyleJsonReader2.ReadMask(reader, handler)) };
+                    o = new List<StyleFlags>() { JsonHelper.ReadObject<StyleFlags>(jsonReader, (reader, handler) => StyleJsonReader.ReadMask(reader, handler)) };
                     break;
                 case Newtonsoft.Json.JsonToken.Null:
                     o = null;
@@ -702,7 +702,7 @@ namespace GrapeCity.Documents.Excel
                     o = ReadDecorationList(jsonReader);
                     break;
                 case Newtonsoft.Json.JsonToken.StartObject:
-                    o = new List<StyleRule>() { JsonHelper.ReadObject<StyleRule>(jsonReader, (reader, handler) => StyleJsonReader2.ReadDecoration(reader, handler)) };
+                    o = new List<StyleRule>() { JsonHelper.ReadObject<StyleRule>(jsonReader, (reader, handler) => StyleJsonReader.ReadDecoration(reader, handler)) };
                     break;
                 case Newtonsoft.Json.JsonToken.Null:
                     o = null;
@@ -753,7 +753,7 @@ namespace GrapeCity.Documents.Excel
                 switch (jsonReader.TokenType)
                 {
                     case Newtonsoft.Json.JsonToken.StartObject:
-                        item = JsonHelper.ReadObject<StyleFlags>(jsonReader, (reader, handler) => StyleJsonReader2.ReadMask(reader, handler));
+                        item = JsonHelper.ReadObject<StyleFlags>(jsonReader, (reader, handler) => StyleJsonReader.ReadMask(reader, handler));
                         break;
                     case Newtonsoft.Json.JsonToken.Null:
                         break;

@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads an image size object into a PointPair: "width" goes to Horizontal and "height" to
         /// Vertical. Returns null when the current value is not an object.
         /// </summary>
-        private static GrapeCity.Documents.Excel.AutoIo.Styles.PointPair ReadImageSize(JsonReader reader, UnknownValueHandler handler)
+        internal static GrapeCity.Documents.Excel.AutoIo.Styles.PointPair ReadImageSize(JsonReader reader, UnknownValueHandler handler)
         {
             // None means nothing has been read yet, so a fresh reader is moved once onto its first
             // token. A reader already positioned inside a document is used where it stands.
@@ -649,7 +649,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads one icon entry into RangeEntry: "src" goes to Label, "width" and "height" to
         /// Minimum and Maximum, and "position" to Order. Returns null for a non-object value.
         /// </summary>
-        private static GrapeCity.Documents.Excel.AutoIo.Styles.RangeEntry ReadLosslessIcon(JsonReader reader, UnknownValueHandler handler)
+        internal static GrapeCity.Documents.Excel.AutoIo.Styles.RangeEntry ReadLosslessIcon(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None)
                 reader.Read();
@@ -746,7 +746,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads a corner fold item into StyleKey: "size" goes to Size, "color" to Name, and
         /// "position" to Weight. Returns null for a non-object value.
         /// </summary>
-        private static GrapeCity.Documents.Excel.AutoIo.Styles.StyleKey ReadDecorationItem(JsonReader reader, UnknownValueHandler handler)
+        internal static GrapeCity.Documents.Excel.AutoIo.Styles.StyleKey ReadDecorationItem(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None)
                 reader.Read();

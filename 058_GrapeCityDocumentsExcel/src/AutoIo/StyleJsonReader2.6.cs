@@ -180,7 +180,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 					{
 						// Object values are delegated without the StartObject/StartArray guard,
 						// because ReadImageSize handles a wrong shape itself through the handler.
-						target.Fill = StyleJsonReader2.ReadImageSize(reader, handler);
+						target.Fill = StyleJsonReader.ReadImageSize(reader, handler);
 					}
 				}
 				else if (text == "imageType")
@@ -385,7 +385,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 					}
 					else
 					{
-						target.Border = StyleJsonReader2.ReadDecorationItem(reader, handler);
+						target.Border = StyleJsonReader.ReadDecorationItem(reader, handler);
 					}
 				}
 				else if (text == "icons")

@@ -645,7 +645,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         Styles.CellStyleData val;
         switch (reader.TokenType) {
         case JsonToken.StartObject:
-          val = ReadCellButton(reader, binder);
+          val = StyleJsonReader.ReadCellButton(reader, binder);
           break;
         case JsonToken.Null:
           // Null elements are kept as null entries so that list positions match the JSON array.

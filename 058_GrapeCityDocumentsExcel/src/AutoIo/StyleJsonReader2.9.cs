@@ -211,7 +211,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 switch (reader.TokenType)
                 {
                 case JsonToken.StartObject:
-                    item = ReadLosslessIcon(reader, handler);
+                    item = StyleJsonReader.ReadLosslessIcon(reader, handler);
                     break;
 
                 case JsonToken.Null:
