@@ -242,7 +242,7 @@ private static void ReadEmptyStyleContent(JsonReader jsonReader, Styles.EmptyOpt
                                 }
                                 else
                                 {
-                                  jsonObject.Value = ReadNumber(jsonReader, si);
+                                  jsonObject.Value = StyleJsonReader.ReadNumber(jsonReader, si);
                                 }
 
                                 break;
@@ -902,7 +902,7 @@ private static void ReadEmptyStyleContent(JsonReader jsonReader, Styles.EmptyOpt
                                     // Arrays are allowed for caption, so there is no array/object
                                     // screen here. ReadStringOrAnyArray receives every non-null
                                     // token.
-                                    jsonObject.Caption = ReadStringOrAnyArray(jsonReader, si);
+                                    jsonObject.Caption = StyleJsonReader.ReadStringOrAnyArray(jsonReader, si);
                                 }
 
                                 break;
@@ -1020,7 +1020,7 @@ private static void ReadEmptyStyleContent(JsonReader jsonReader, Styles.EmptyOpt
                                 }
                                 else
                                 {
-                                    jsonObject.BoxSize = ReadNumber(jsonReader, si);
+                                    jsonObject.BoxSize = StyleJsonReader.ReadNumber(jsonReader, si);
                                 }
 
                                 break;
@@ -1115,7 +1115,7 @@ private static void ReadEmptyStyleContent(JsonReader jsonReader, Styles.EmptyOpt
                                 }
                                 else
                                 {
-                                    jsonObject.Fill = ReadNumber(jsonReader, si);
+                                    jsonObject.Fill = StyleJsonReader.ReadNumber(jsonReader, si);
                                 }
 
                                 break;

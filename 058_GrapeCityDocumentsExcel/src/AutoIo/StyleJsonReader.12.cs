@@ -600,7 +600,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Integer and float tokens both become double, so integers above 2^53 lose precision; for
         /// example 9007199254740993 becomes 9007199254740992.
         /// </summary>
-        private static DoubleOrTextValue ReadNumber(JsonReader reader, UnknownValueHandler ctx)
+        internal static DoubleOrTextValue ReadNumber(JsonReader reader, UnknownValueHandler ctx)
         {
             if (reader.TokenType == JsonToken.None)
             {
@@ -642,7 +642,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// A string name or an item-option object; the object case uses the same reader as
         /// ReadCheckBoxListItem.
         /// </summary>
-        private static Styles.StyleKey2 ReadStringOrCellTypeItemOption(JsonReader reader, UnknownValueHandler ctx)
+        internal static Styles.StyleKey2 ReadStringOrCellTypeItemOption(JsonReader reader, UnknownValueHandler ctx)
         {
             if (reader.TokenType == JsonToken.None)
             {
@@ -683,7 +683,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// An array is loaded whole into a JArray, which consumes it through its EndArray and so
         /// keeps the depth check satisfied.
         /// </summary>
-        private static Styles.JsonTableData ReadStringOrAnyArray(JsonReader reader, UnknownValueHandler ctx)
+        internal static Styles.JsonTableData ReadStringOrAnyArray(JsonReader reader, UnknownValueHandler ctx)
         {
             if (reader.TokenType == JsonToken.None)
             {
@@ -720,7 +720,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             return obj;
         }
 
-        private static Styles.StyleItem2 ReadCheckBoxListItem(JsonReader reader, UnknownValueHandler ctx)
+        internal static Styles.StyleItem2 ReadCheckBoxListItem(JsonReader reader, UnknownValueHandler ctx)
         {
             if (reader.TokenType == JsonToken.None)
             {
@@ -761,7 +761,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Accepts five token kinds. Integer and Float both go to Threshold as double, so the
         /// original token kind is not kept.
         /// </summary>
-        private static Styles.ConditionalSpec ReadAnyCellTypeItemChoice(JsonReader reader, UnknownValueHandler ctx)
+        internal static Styles.ConditionalSpec ReadAnyCellTypeItemChoice(JsonReader reader, UnknownValueHandler ctx)
         {
             if (reader.TokenType == JsonToken.None)
             {
@@ -819,7 +819,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// A number goes to Width; an object is read as a time-picker value into Margin.
         /// </summary>
-        private static Styles.StyleSize ReadDoubleOrTimePickerValue(JsonReader reader, UnknownValueHandler ctx)
+        internal static Styles.StyleSize ReadDoubleOrTimePickerValue(JsonReader reader, UnknownValueHandler ctx)
         {
             if (reader.TokenType == JsonToken.None)
             {
@@ -861,7 +861,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// A three-way choice: a string name, a raw JArray of values, or an object read as a
         /// data-source value.
         /// </summary>
-        private static Styles.StyleValueSet ReadMultiColumnOptionDataSource(JsonReader reader, UnknownValueHandler ctx)
+        internal static Styles.StyleValueSet ReadMultiColumnOptionDataSource(JsonReader reader, UnknownValueHandler ctx)
         {
             if (reader.TokenType == JsonToken.None)
             {
@@ -907,7 +907,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Only an array or null is accepted; any other token, including a lone string, goes to the
         /// unknown-value handler.
         /// </summary>
-        private static Styles.StringCollectionData ReadStringArray(JsonReader reader, UnknownValueHandler ctx)
+        internal static Styles.StringCollectionData ReadStringArray(JsonReader reader, UnknownValueHandler ctx)
         {
             if (reader.TokenType == JsonToken.None)
             {
@@ -942,7 +942,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// Only an array or null is accepted; the array is read as a list of cell style lists.
         /// </summary>
-        private static Styles.ItemCollection ReadCellStyleList2(JsonReader reader, UnknownValueHandler ctx)
+        internal static Styles.ItemCollection ReadCellStyleList2(JsonReader reader, UnknownValueHandler ctx)
         {
             if (reader.TokenType == JsonToken.None)
             {
@@ -1017,7 +1017,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// An integer is converted to a BrushPattern mode; a string is kept as text.
         /// </summary>
-        private static WorksheetStyles.TextAlignmentSettings ReadBrushSubType(JsonReader reader, UnknownValueHandler ctx)
+        internal static WorksheetStyles.TextAlignmentSettings ReadBrushSubType(JsonReader reader, UnknownValueHandler ctx)
         {
             if (reader.TokenType == JsonToken.None)
             {

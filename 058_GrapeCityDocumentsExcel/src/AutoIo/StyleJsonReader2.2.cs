@@ -715,7 +715,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.Font = ReadNumber(reader, handler);
+                                    target.Font = StyleJsonReader.ReadNumber(reader, handler);
                                 }
                                 break;
                             // The direction value is stored in Size as an integer.

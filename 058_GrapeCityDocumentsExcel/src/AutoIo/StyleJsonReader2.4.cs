@@ -307,7 +307,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     // "max", "min" and "step" may carry either a number or a
                                     // time-picker value. ReadDoubleOrTimePickerValue decides
                                     // which, so there is no container check here.
-                                    target.LeftBorder = ReadDoubleOrTimePickerValue(reader, handler);
+                                    target.LeftBorder = StyleJsonReader.ReadDoubleOrTimePickerValue(reader, handler);
                                 }
                                 break;
                             case "min":
@@ -321,7 +321,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.RightBorder = ReadDoubleOrTimePickerValue(reader, handler);
+                                    target.RightBorder = StyleJsonReader.ReadDoubleOrTimePickerValue(reader, handler);
                                 }
                                 break;
                             case "step":
@@ -335,7 +335,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.TopBorder = ReadDoubleOrTimePickerValue(reader, handler);
+                                    target.TopBorder = StyleJsonReader.ReadDoubleOrTimePickerValue(reader, handler);
                                 }
                                 break;
                             case "formatString":
@@ -610,7 +610,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     // The data source and binding infos of multi-column options
                                     // are structured values, and their readers handle null-free
                                     // shapes.
-                                    target.Drawing = ReadMultiColumnOptionDataSource(reader, handler);
+                                    target.Drawing = StyleJsonReader.ReadMultiColumnOptionDataSource(reader, handler);
                                 }
                                 break;
                             case "bindingInfos":

@@ -421,7 +421,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                         }
                                         else
                                         {
-                                            target.Format = ReadNumber(reader, handler);
+                                            target.Format = StyleJsonReader.ReadNumber(reader, handler);
                                         }
 
                                         break;
@@ -974,7 +974,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                         }
                                         else
                                         {
-                                            target.Value = ReadNumber(reader, handler);
+                                            target.Value = StyleJsonReader.ReadNumber(reader, handler);
                                         }
 
                                         break;

@@ -799,7 +799,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         // Options may be written either as plain strings or as objects, so both token kinds go to
         // the same element reader.
         case JsonToken.String:
-          val = ReadStringOrCellTypeItemOption(reader, binder);
+          val = StyleJsonReader.ReadStringOrCellTypeItemOption(reader, binder);
           break;
         case JsonToken.Null:
           val = null;
@@ -851,7 +851,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         // Items may be a bare string or an object. Both are passed to the item reader, which
         // decides how to interpret each form.
         case JsonToken.String:
-          val = ReadCheckBoxListItem(reader, binder);
+          val = StyleJsonReader.ReadCheckBoxListItem(reader, binder);
           break;
         case JsonToken.Null:
           val = null;

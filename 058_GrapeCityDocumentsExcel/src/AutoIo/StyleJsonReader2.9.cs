@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                 case JsonToken.String:
                 case JsonToken.Boolean:
-                    item = ReadAnyCellTypeItemChoice(reader, handler);
+                    item = StyleJsonReader.ReadAnyCellTypeItemChoice(reader, handler);
                     break;
 
                 case JsonToken.Null:
@@ -343,7 +343,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 case JsonToken.Float:
 
                 case JsonToken.String:
-                    item = ReadNumber(reader, handler);
+                    item = StyleJsonReader.ReadNumber(reader, handler);
                     break;
 
                 case JsonToken.Null:
@@ -596,7 +596,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 switch (reader.TokenType)
                 {
                 case JsonToken.StartArray:
-                    item = ReadStringArray(reader, handler);
+                    item = StyleJsonReader.ReadStringArray(reader, handler);
                     break;
 
                 case JsonToken.Null:
@@ -787,7 +787,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 switch (reader.TokenType)
                 {
                 case JsonToken.StartArray:
-                    item = ReadListOfCellStyleList(reader, handler);
+                    item = StyleJsonReader.ReadCellStyleList2(reader, handler);
                     break;
 
                 case JsonToken.Null:

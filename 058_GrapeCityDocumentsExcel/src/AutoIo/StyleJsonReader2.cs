@@ -758,7 +758,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    b.Alignment = ReadBrushSubType(a, c);
+                                    b.Alignment = StyleJsonReader.ReadBrushSubType(a, c);
                                 }
 
                                 break;
