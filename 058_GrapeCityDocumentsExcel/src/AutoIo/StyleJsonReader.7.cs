@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// style member untouched. An explicit JSON null sets the member to null. If a key appears
 		/// twice, the later value overwrites the earlier one.
 		/// </summary>
-		private static void PopulateCellButtonStyle(Newtonsoft.Json.JsonReader reader, GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle style, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler )
+		internal static void PopulateCellButtonStyle(Newtonsoft.Json.JsonReader reader, GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle style, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler )
 		{
 			// This is a do/while and not a while because the caller has already read the first
 			// token. Checking Read first would skip that token.
@@ -489,7 +489,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// null, so callers must allow a null result. An empty object {} yields a layout with every
 		/// member left at its default.
 		/// </summary>
-		private static GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData ReadTemplateLayout(Newtonsoft.Json.JsonReader reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler )
+		internal static GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData ReadTemplateLayout(Newtonsoft.Json.JsonReader reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler )
 		{
 			// None means the reader has not started yet. One Read moves it onto the first token so
 			// a top-level call also works.
@@ -697,7 +697,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Reads one row or column size entry of the form {start, size}. A non-object value yields
 		/// null after the handler sees it. The reader finishes on the entry's EndObject.
 		/// </summary>
-		private static GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding ReadCellLayoutInfo(Newtonsoft.Json.JsonReader reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler )
+		internal static GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding ReadCellLayoutInfo(Newtonsoft.Json.JsonReader reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler )
 		{
 			if ( ( reader.TokenType == Newtonsoft.Json.JsonToken.None ) )
 			{
@@ -797,7 +797,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Reads one cell style entry. The contract is the same as for the other Read methods: a
 		/// null result for a non-object, an exception for truncation or a mismatch in nesting.
 		/// </summary>
-		private static GrapeCity.Documents.Excel.AutoIo.Styles.CellAppearance ReadCellStyleList(Newtonsoft.Json.JsonReader reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler )
+		internal static GrapeCity.Documents.Excel.AutoIo.Styles.CellAppearance ReadCellStyleList(Newtonsoft.Json.JsonReader reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler )
 		{
 			if ( ( reader.TokenType == Newtonsoft.Json.JsonToken.None ) )
 			{
@@ -1089,7 +1089,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// rules as the other Read methods. The properties are filled by
 		/// PopulateTemplateDataResolverInfo.
 		/// </summary>
-		private static GrapeCity.Documents.Excel.AutoIo.Styles.ListGroup ReadTemplateDataResolver(Newtonsoft.Json.JsonReader reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler )
+		internal static GrapeCity.Documents.Excel.AutoIo.Styles.ListGroup ReadTemplateDataResolver(Newtonsoft.Json.JsonReader reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler )
 		{
 			if ( ( reader.TokenType == Newtonsoft.Json.JsonToken.None ) )
 			{

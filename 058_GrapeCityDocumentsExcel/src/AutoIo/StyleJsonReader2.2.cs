@@ -949,7 +949,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.Mode = ReadTemplateLayout(reader, handler);
+                                    target.Mode = StyleJsonReader.ReadTemplateLayout(reader, handler);
                                 }
                                 break;
                             // The resolver value fills Primary.
@@ -965,7 +965,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.Primary = ReadTemplateDataResolver(reader, handler);
+                                    target.Primary = StyleJsonReader.ReadTemplateDataResolver(reader, handler);
                                 }
                                 break;
                             // The resolvor value fills Secondary with the same nested reader. When
@@ -982,7 +982,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.Secondary = ReadTemplateDataResolver(reader, handler);
+                                    target.Secondary = StyleJsonReader.ReadTemplateDataResolver(reader, handler);
                                 }
                                 break;
                             default:

@@ -1134,7 +1134,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 throw handler.CreateException("Error reading from JsonReader. File was truncated.");
             }
 
-            ReadButtonOrDecorationProperties(reader, result, handler);
+            StyleJsonReader.PopulateCellButtonStyle(reader, result, handler);
             if (reader.Depth != depth)
             {
                 throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");

@@ -723,7 +723,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 switch (reader.TokenType)
                 {
                 case JsonToken.StartObject:
-                    item = ReadCellLayoutInfo(reader, handler);
+                    item = StyleJsonReader.ReadCellLayoutInfo(reader, handler);
                     break;
 
                 case JsonToken.Null:
@@ -850,7 +850,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 switch (reader.TokenType)
                 {
                 case JsonToken.StartObject:
-                    item = ReadCellStyleList(reader, handler);
+                    item = StyleJsonReader.ReadCellStyleList(reader, handler);
                     break;
 
                 case JsonToken.Null:
