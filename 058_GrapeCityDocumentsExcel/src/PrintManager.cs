@@ -30,9 +30,9 @@ namespace GrapeCity.Documents.Excel
                 range = range.Cells[0, 0];
             }
             DrawRangeAtPoint(page, new PointF(0f, 0f), range, options);
-            // bp_ only changes when drawing gave a font size above zero; otherwise the value
-            // already in options is returned.
-            return options.bp_;
+            // ShrinkToFitFontSize only changes when drawing gave a font size above zero; otherwise
+            // the value already in options is returned.
+            return options.ShrinkToFitFontSize;
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace GrapeCity.Documents.Excel
         {
             using (Stream stream = File.Create(fileName))
             {
-                PdfExportHelper.ae(this, stream, pages, options);
+                PdfExportHelper.WritePdfPages(this, stream, pages, options);
             }
         }
 
@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public void SavePDF(Stream stream, IList<PageInfo> pages, PdfSaveOptions options = null)
         {
-            PdfExportHelper.ae(this, stream, pages, options);
+            PdfExportHelper.WritePdfPages(this, stream, pages, options);
         }
 
         /// <summary>
@@ -176,7 +176,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public void UpdatePageNumberAndPageSettings(IList<PageInfo> pages)
         {
-            PdfExportHelper.ac(pages);
+            PdfExportHelper.ApplyPageNumbering(pages);
         }
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public void UpdatePageNumberAndPageSettings(IList<PageInfo> pages, int firstPageNumber, int pageCount)
         {
-            PdfExportHelper.ad(pages, firstPageNumber, pageCount);
+            PdfExportHelper.ApplyPageNumberingRange(pages, firstPageNumber, pageCount);
         }
 
         /// <summary>
@@ -193,7 +193,7 @@ namespace GrapeCity.Documents.Excel
         public void AppendPage(EldeRaDocument doc, PageInfo pageInfo, PdfSaveOptions options = null)
         {
             GrapeCity.Documents.Pdf.Page page = doc.NewPage();
-            PageSettings pageSetting = pageInfo.a();
+            PageSettings pageSetting = pageInfo.GetPageSettings();
             float pageWidth = (float)pageSetting.PaperWidth;
             float pageHeight = (float)pageSetting.PaperHeight;
             page.Size = new SizeF(pageWidth, pageHeight);
@@ -245,7 +245,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public SizeF GetSize(PageContentInfo contentInfo)
         {
-            return contentInfo.k(GetWorksheetContext(contentInfo.Range.Worksheet)).ToSizeF();
+            return contentInfo.GetPageSize(GetWorksheetContext(contentInfo.Range.Worksheet)).ToSizeF();
         }
 
         /// <summary>
@@ -267,9 +267,9 @@ namespace GrapeCity.Documents.Excel
         {
             if (orientation == PaginationOrientation.Horizontal)
             {
-                return PdfExportHelper.@as(GetWorksheetContext(worksheet));
+                return PdfExportHelper.GetColumnPageIndexes(GetWorksheetContext(worksheet));
             }
-            return PdfExportHelper.at(GetWorksheetContext(worksheet));
+            return PdfExportHelper.GetRowPageIndexes(GetWorksheetContext(worksheet));
         }
 
         /// <summary>
@@ -347,7 +347,7 @@ namespace GrapeCity.Documents.Excel
         /// <returns>the list of <see cref="Excel.PageInfo"/> objects, each of them representing a page information.</returns>
         public IList<PageInfo> Paginate(IRange printArea)
         {
-            var pages = PdfExportHelper.ab(this.GetWorksheetContext(printArea.Worksheet), printArea);
+            var pages = PdfExportHelper.PaginateRange(this.GetWorksheetContext(printArea.Worksheet), printArea);
             UpdatePageNumberAndPageSettings(pages);
             return pages;
         }
@@ -547,7 +547,7 @@ namespace GrapeCity.Documents.Excel
                 // Example: last row index 12345 gives 5 digit widths plus a fraction of the
                 // default style's size.
                 int repeatColumns = Math.Max(worksheetPrintArea.LastRow.ToString().Length, 3);
-                headingWidth = wb.MeasureValue(ExportFormat.Pdf) * repeatColumns + 0.36363636363636365 * wb.GetDefinedStyle(0).Font.r;
+                headingWidth = wb.MeasureValue(ExportFormat.Pdf) * repeatColumns + 0.36363636363636365 * wb.GetDefinedStyle(0).Font.Size;
             }
 
             while (true)
@@ -737,7 +737,7 @@ namespace GrapeCity.Documents.Excel
         /// <returns>the list of <see cref="RowPageBreak"/> objects, each of them representing a rows information.</returns>
         internal IList<RowPageBreak> GetManualRowBreaks(IRange printArea)
         {
-            return PdfExportHelper.aq(this.GetWorksheetContext(printArea.Worksheet), ((CellRange)printArea).CellRanges[0]);
+            return PdfExportHelper.GetRowPageInfos(this.GetWorksheetContext(printArea.Worksheet), ((CellRange)printArea).CellRanges[0]);
         }
 
         /// <summary>
@@ -811,7 +811,7 @@ namespace GrapeCity.Documents.Excel
         /// <returns>the list of <see cref="ColumnPageBreak"/> objects, each of them representing a columns information.</returns>
         internal IList<ColumnPageBreak> GetManualColumnBreaks(IRange printArea)
         {
-            return PdfExportHelper.ar(this.GetWorksheetContext(printArea.Worksheet), ((CellRange)printArea).CellRanges[0]);
+            return PdfExportHelper.GetColumnPageInfos(this.GetWorksheetContext(printArea.Worksheet), ((CellRange)printArea).CellRanges[0]);
         }
 
         /// <summary>
@@ -1035,16 +1035,16 @@ namespace GrapeCity.Documents.Excel
             bool printTransparentCell = (options != null && options.PrintTransparentCell);
             gridView.Initialize(wsPrintInfo, range.Row, range.Column, range.LastRow, range.LastColumn, pageSetting, printTransparentCell, true, null, false);
 
-            PdfExportHelper.ak(page.Doc, wsPrintInfo.Context.Workbook);
+            PdfExportHelper.ApplyWorkbookProperties(page.Doc, wsPrintInfo.Context.Workbook);
             if (options != null)
             {
                 if (options.DocumentProperties != null)
                 {
-                    PdfExportHelper.al(page.Doc, options.DocumentProperties);
+                    PdfExportHelper.ApplyDocumentProperties(page.Doc, options.DocumentProperties);
                 }
                 if (options.SecurityOptions != null)
                 {
-                    PdfExportHelper.an(page.Doc, options.SecurityOptions);
+                    PdfExportHelper.ApplySecurity(page.Doc, options.SecurityOptions);
                 }
                 if (options.ViewerPreferences != null)
                 {
@@ -1069,9 +1069,9 @@ namespace GrapeCity.Documents.Excel
                 paintingView.Elements.Add(bgPic);
             }
 
-            PdfFormWriter painter = new PdfFormWriter(page, PdfExportHelper.aw(), options, null, wsPrintInfo.Context.Workbook.FormatCulture.cg);
+            PdfFormWriter painter = new PdfFormWriter(page, PdfExportHelper.GetFontCollection(), options, null, wsPrintInfo.Context.Workbook.FormatCulture.cg);
 
-            paintingView.Elements.Add(gridView.a());
+            paintingView.Elements.Add(gridView.CreateElement());
 
             if (paintingView != null)
             {
@@ -1097,13 +1097,13 @@ namespace GrapeCity.Documents.Excel
                 // The scaled content is centred in the target rectangle.
                 paintingView.Translate(rect.X + (rect.Width - sheetrangewidth) /2, rect.Y + (rect.Height - sheetrangeheight) / 2);
                 paintingView.Prepare();
-                // The font size is reset before drawing so that bp_ only takes a value from this
-                // draw.
+                // The font size is reset before drawing so that ShrinkToFitFontSize only takes a value
+                // from this draw.
                 painter.LastFontSize = -1;
                 painter.DrawElement(paintingView);
                 if (painter.LastFontSize > 0 && options != null)
                 {
-                    options.bp_ = painter.LastFontSize;
+                    options.ShrinkToFitFontSize = painter.LastFontSize;
                 }
             }
         }
@@ -1123,12 +1123,12 @@ namespace GrapeCity.Documents.Excel
             pageInfo.PageSettings.LeftMargin = 0;
             pageInfo.PageSettings.RightMargin = 0;
 
-            PdfExportHelper.av(this.GetWorksheetContext(pageContent.Range.Worksheet), page, rect, pageInfo, options);
+            PdfExportHelper.DrawSheetIntoPage(this.GetWorksheetContext(pageContent.Range.Worksheet), page, rect, pageInfo, options);
         }
 
         internal void DrawPageInfoInRectangle(GrapeCity.Documents.Pdf.Page page, RectangleF rect, PageInfo pageInfo, PdfSaveOptions options = null)
         {
-            PdfExportHelper.av(this.GetWorksheetContext(pageInfo.PageContent.Range.Worksheet), page, rect, pageInfo, options);
+            PdfExportHelper.DrawSheetIntoPage(this.GetWorksheetContext(pageInfo.PageContent.Range.Worksheet), page, rect, pageInfo, options);
         }
 
         internal void DrawPageContentAtPoint(GrapeCity.Documents.Pdf.Page page, PointF location, PageContentInfo pageContent)
@@ -1138,7 +1138,7 @@ namespace GrapeCity.Documents.Excel
 
         internal void DrawPageInfoAtPoint(GrapeCity.Documents.Pdf.Page page, PointF location, PageInfo pageInfo)
         {
-            PageSettings pageSetting = pageInfo.a();
+            PageSettings pageSetting = pageInfo.GetPageSettings();
             DrawPageInfoInRectangle(page, new RectangleF(location.X, location.Y, (float)pageSetting.PaperWidth, (float)pageSetting.PaperHeight), pageInfo, null);
         }
 
