@@ -2,6 +2,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.QuaveRen.Extensibility.Data;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Subreports;
+using Report = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Report;
 
 namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 {
@@ -15,7 +16,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 			IfNotNull(x => x.Subreports);
 
 			reportStore = reportStore ?? new ReportStore(report.Report, report.ResourceLocator);
-			var subreportService = new SubreportService(report.Report, reportStore, reportSubreports);
+			var subreportService = new SubreportService(report.Report, reportStore, reportSubreports?.ToTuple());
 			var context = new ReportBuilder.Context(report.Report, report.ResourceLocator, reportStore, subreportService);
 			return ReportBuilder.Build(context, report.Report, true);
 		}

@@ -22,7 +22,7 @@ namespace DataDynamics.Shared
             // alone decides the answer.
             if ((image.PixelFormat & PixelFormat.Indexed) != 0)
             {
-                if ((image.Palette.Flags & PaletteFlags.HasAlpha) != 0)
+                if ((image.Palette.Flags & (int)PaletteFlags.HasAlpha) != 0)
                     return true;
                 else
                     return false;
