@@ -24,7 +24,7 @@ namespace C1.Win.C1Themes
 	[ProvideProperty("Theme",typeof(object))]
 	[ProvideProperty("ThemeSettings",typeof(object))]
 	[C1Description("C1ThemeController", "Represents a component used to load and apply themes to controls at design and runtime.")]
-	[Designer("C1.Win.C1Themes.Design.C1ThemeControllerDesigner")] // by name, as 088's ThemeController names its editors: the designer and the theme editor (Design/) wait for their Visual Studio project helpers
+	[Designer("C1.Win.C1Themes.Design.C1ThemeControllerDesigner")] // by name, as 088's ThemeController names its editors (Design/C1ThemeController.Designer.cs)
 	[ToolboxBitmap(typeof(C1ThemeController), "C1ThemeController.png")]
 	[LicenseProvider]
 	public partial class C1ThemeController : Component, IExtenderProvider, System.ComponentModel.ISupportInitialize

@@ -26,6 +26,8 @@ internal class ColorPickerControl : C1PickerBase, IColorPickerOptions2
 	private readonly ColorPickerModel _model;
 	private readonly ColorPickerEditorView _view;
 	private ColorPickerPanel2 _popup;
+	private Padding _imagePadding;
+	private Color _imageTransparentColor = Color.Empty;
 
 	[C1Category("Property Changed")]
 	[C1Description("C1ColorPicker.ColorChanged", "Fires when the Color property changes.")]
@@ -141,6 +143,60 @@ internal class ColorPickerControl : C1PickerBase, IColorPickerOptions2
 	/// <summary>
 	/// The drop-down's colour lists, created on first use with the current Allow flags.
 	/// </summary>
+	/// <summary>
+	/// Space around the image shown in the control (Image, ImageList): the shown icon's padding.
+	/// </summary>
+	[C1Category("Appearance")]
+	[DefaultValue(typeof(Padding), "0, 0, 0, 0")]
+	public Padding ImagePadding
+	{
+		get { return _imagePadding; }
+		set
+		{
+			_imagePadding = value;
+			UpdateIcon();
+		}
+	}
+
+	/// <summary>
+	/// The colour drawn transparent in the image shown in the control; Empty draws the image as it is.
+	/// </summary>
+	[C1Category("Appearance")]
+	[DefaultValue(typeof(Color), "Empty")]
+	public Color ImageTransparentColor
+	{
+		get { return _imageTransparentColor; }
+		set
+		{
+			_imageTransparentColor = value;
+			UpdateIcon();
+		}
+	}
+
+	/// <summary>
+	/// Shows a copy of the icon with ImagePadding and, for an image, ImageTransparentColor applied; the icon the
+	/// image settings hold is left as it is.
+	/// </summary>
+	protected override void UpdateIcon()
+	{
+		base.UpdateIcon();
+		C1Icon icon = _view?.Icon;
+		if (IsDisposed || icon == null || (_imagePadding == Padding.Empty && _imageTransparentColor.IsEmpty))
+		{
+			return;
+		}
+		C1Icon shown = (C1Icon)icon.Clone();
+		shown.Padding = new Thickness(_imagePadding.Left, _imagePadding.Top, _imagePadding.Right, _imagePadding.Bottom);
+		C1BitmapIcon bitmapIcon = shown as C1BitmapIcon;
+		if (bitmapIcon != null && bitmapIcon.Source != null && !_imageTransparentColor.IsEmpty)
+		{
+			Bitmap transparent = new Bitmap(bitmapIcon.Source);
+			transparent.MakeTransparent(_imageTransparentColor);
+			bitmapIcon.Source = transparent;
+		}
+		_view.Icon = shown;
+	}
+
 	private ColorPickerPanel2 PopupPanel
 	{
 		get

@@ -81,6 +81,14 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void UnlicensedThemeSettingsDialogIsRefused()
+        {
+            // the controller editor's settings dialog holds two colour pickers; unlicensed, the first one refuses
+            var e = Assert.Throws<System.ComponentModel.LicenseException>(() => new C1.Win.C1Themes.Design.ThemeSettingsForm());
+            Assert.Equal(typeof(ColorPickerControl), e.LicensedType);
+        }
+
+        [Fact]
         public void ThemeOfANewerFormatIsRefused()
         {
             var xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?><C1Theme DocVersion=\"9.0 9.9.99999.1\" Name=\"Future\">"

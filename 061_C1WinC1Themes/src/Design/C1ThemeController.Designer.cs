@@ -208,24 +208,24 @@ namespace C1.Win.C1Themes.Design
 
 		internal SourceControl GetSourceControl()
 		{
-			DTE dte;
-			if (!DTE.Initialize(this, out dte))
+			DTE dte = default(DTE);
+			if (!DTE.Initialize(this, ref dte))
 				return SourceControl.Empty;
 			return dte.SourceControl;
 		}
 
 		internal Project GetStartupProject()
 		{
-			DTE dte;
-			if (!DTE.Initialize(this, out dte))
+			DTE dte = default(DTE);
+			if (!DTE.Initialize(this, ref dte))
 				return Project.Empty;
 			return FindStartupProject(dte);
 		}
 
 		internal Project GetActiveProject()
 		{
-			DTE dte;
-			if (!DTE.Initialize(this, out dte))
+			DTE dte = default(DTE);
+			if (!DTE.Initialize(this, ref dte))
 				return Project.Empty;
 			return dte.ActiveProject;
 		}
@@ -251,7 +251,7 @@ namespace C1.Win.C1Themes.Design
           {
             string newRegisteredTheme = C1ThemeController.RegisterTheme(ti.File.FileName);
             C1ThemeController.ThemeEntry missing;
-            if (C1ThemeController.Themes.TryGetValue(newRegisteredTheme, out missing)) 
+            if (C1ThemeController.Themes.TryGetTheme(newRegisteredTheme, out missing)) 
               missing.DesignTime = true;
           }
           catch {}
@@ -369,7 +369,7 @@ namespace C1.Win.C1Themes.Design
       for (int i = 1, count = items.Count; i <= count; i++ )
       {
         ProjectItem item = items[i];
-        if (item.BuildAction == VsixNative.ProjectItemBuildActionNative.None)
+        if ((VsixNative.ProjectItemBuildActionNative)item.BuildAction == VsixNative.ProjectItemBuildActionNative.None)
         {
           string fname = item.Name.ToLower();
           if (fname.EndsWith(@".config"))
@@ -648,8 +648,8 @@ namespace C1.Win.C1Themes.Design {
               MessageBoxButtons.OK, MessageBoxIcon.Error);
             return;
           }
-          DTE dte;
-          if (DTE.Initialize(this._designer, out dte))
+          DTE dte = default(DTE);
+          if (DTE.Initialize(this._designer, ref dte))
           {
             Project prj = dte.ActiveProject;
             if (prj.IsValid)
@@ -719,7 +719,7 @@ namespace C1.Win.C1Themes.Design {
 
           ProjectItem item2 = projectItems.AddFromFileCopy(toCopy);
           if (item2.IsValid)
-            item2.BuildAction = VsixNative.ProjectItemBuildActionNative.Content;
+            item2.BuildAction = (int)VsixNative.ProjectItemBuildActionNative.Content;
 
           C1ThemeControllerDesigner.RegisterDesignTimeThemes(project);
         }

@@ -33,8 +33,8 @@ namespace C1.Win.C1Themes.Design
             this.lblNote = new System.Windows.Forms.Label();
             this.dataGridViewTextBoxColumn1 = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.dataGridViewTextBoxColumn2 = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            this.tcbTheme = new C1.Win.C1Themes.Design.ThemesComboBox();
-            this.tcbApplicationTheme = new C1.Win.C1Themes.Design.ThemesComboBox();
+            this.tcbTheme = new C1.Win.C1Themes.Design.ThemeComboBox();
+            this.tcbApplicationTheme = new C1.Win.C1Themes.Design.ThemeComboBox();
             this.btnSettingsApp = new System.Windows.Forms.Button();
             this.btnSettingsDefault = new System.Windows.Forms.Button();
             this.m_gbControls.SuspendLayout();
@@ -217,7 +217,7 @@ namespace C1.Win.C1Themes.Design
             this.tcbTheme.IntegralHeight = false;
             this.tcbTheme.Location = new System.Drawing.Point(160, 39);
             this.tcbTheme.Name = "tcbTheme";
-            this.tcbTheme.ShowDefaultOption = true;
+            this.tcbTheme.SetShowDefaultTheme(true);
             this.tcbTheme.Size = new System.Drawing.Size(193, 21);
             this.tcbTheme.TabIndex = 3;
             this.tcbTheme.SelectedIndexChanged += new System.EventHandler(this.tcbTheme_SelectedIndexChanged);
@@ -293,8 +293,8 @@ namespace C1.Win.C1Themes.Design
     private System.Windows.Forms.ToolStrip tsControls;
     private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
     private System.Windows.Forms.DataGridView dgvControls;
-    private ThemesComboBox tcbApplicationTheme;
-    private ThemesComboBox tcbTheme;
+    private ThemeComboBox tcbApplicationTheme;
+    private ThemeComboBox tcbTheme;
     private DataGridViewTextBoxColumn dgvcName;
     private DataGridViewTextBoxColumn dgvcComponentType;
     protected Label m_lblApplicationTheme;

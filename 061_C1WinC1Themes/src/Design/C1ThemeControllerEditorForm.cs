@@ -59,7 +59,7 @@ namespace C1.Win.C1Themes.Design
     private List<ObjInfo> _objects = new List<ObjInfo>();
     ObjInfo _appThemeInfo = new ObjInfo(), _defaultThemeInfo = new ObjInfo();
 
-    private ThemesToolStripComboBox _tstcbSelectedControlsTheme;
+    private ThemeComboHost _tstcbSelectedControlsTheme;
     private bool _disableControlsTheme;
     Image _settingsIcon;
 
@@ -80,11 +80,11 @@ namespace C1.Win.C1Themes.Design
       btnCol.Width = 24;
 
       // define additional controls
-      _tstcbSelectedControlsTheme = new ThemesToolStripComboBox();
-      _tstcbSelectedControlsTheme.ComboBox.ShowDefaultOption = true;
+      _tstcbSelectedControlsTheme = new ThemeComboHost();
+      _tstcbSelectedControlsTheme.GetComboBox().SetShowDefaultTheme(true);
       _tstcbSelectedControlsTheme.AutoSize = false;
       _tstcbSelectedControlsTheme.Width = 190;
-      _tstcbSelectedControlsTheme.SelectedIndexChanged += new EventHandler(OnSelectedControlsThemeChanged);
+      _tstcbSelectedControlsTheme.AddSelectionChanged(new EventHandler(OnSelectedControlsThemeChanged));
       _tstcbSelectedControlsTheme.ToolTipText = m_tslSelectedObjects.ToolTipText;
 
       tsControls.Items.Add(_tstcbSelectedControlsTheme);
@@ -102,10 +102,10 @@ namespace C1.Win.C1Themes.Design
       // The sentinel names have no settings to edit. Settings are replaced only on OK, so Cancel
       // leaves them untouched.
       if (s != "(none)" && s != "(default)") {
-        using (var dlg = new ThemeSettingsEditorForm()) {
-          dlg.Init(oi.Settings);
+        using (var dlg = new ThemeSettingsForm()) {
+          dlg.SetSettings(oi.Settings);
           if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
-            oi.Settings = dlg.CreateSettings();
+            oi.Settings = dlg.GetSettings();
           }
         }
       }
@@ -113,7 +113,7 @@ namespace C1.Win.C1Themes.Design
     private void OnSelectedControlsThemeChanged(object sender, EventArgs e) {
       if (_disableControlsTheme)
         return;
-      string name = _tstcbSelectedControlsTheme.SelectedTheme;
+      string name = _tstcbSelectedControlsTheme.GetSelectedTheme();
       // An empty selection in the toolbar combo leaves the rows unchanged.
       if (!string.IsNullOrEmpty(name)) {
         foreach (DataGridViewRow selRow in this.dgvControls.SelectedRows) {
@@ -161,14 +161,14 @@ namespace C1.Win.C1Themes.Design
         UpdateGridButton(oi);
 
       // setup App theme
-      tcbApplicationTheme.SelectedTheme = _designer.ApplicationTheme;
+      tcbApplicationTheme.SetSelectedTheme(_designer.ApplicationTheme);
       // This must come after SelectedTheme is set. Selecting a theme raises SelectedIndexChanged,
       // which recomputes Settings from the theme name, and this line then replaces that result
       // with the stored settings.
       _appThemeInfo.Settings = _designer.ApplicationThemeSettings;
 
       // setup default ThemeController theme
-      tcbTheme.SelectedTheme = _designer.ThemeController.Theme;
+      tcbTheme.SetSelectedTheme(_designer.ThemeController.Theme);
       // Same ordering as for the application theme: the stored settings overwrite the ones derived
       // from the selection.
       _defaultThemeInfo.Settings = _designer.ThemeController.ThemeSettings;
@@ -241,10 +241,10 @@ namespace C1.Win.C1Themes.Design
       foreach (var oi in _objects)
         oi.ThemeName = "(default)";
       if (dgvControls.EditingControl != null) {
-        var tcbe = (ThemesComboBox)dgvControls.EditingControl;
+        var tcbe = (ThemeComboBox)dgvControls.EditingControl;
         // Setting SelectedTheme here does not raise the grid's value push, so the editor is
         // updated by hand to match the rows.
-        tcbe.SelectedTheme = "(default)"; // no event-handling, explictly set
+        tcbe.SetSelectedTheme("(default)"); // no event-handling, explictly set
       }
       dgvControls.Invalidate();
     }
@@ -253,8 +253,8 @@ namespace C1.Win.C1Themes.Design
       foreach (var oi in _objects)
         oi.ThemeName = "(none)";
       if (dgvControls.EditingControl != null) {
-        var tcbe = (ThemesComboBox)dgvControls.EditingControl;
-        tcbe.SelectedTheme = "(none)"; // no event-handling, explictly set
+        var tcbe = (ThemeComboBox)dgvControls.EditingControl;
+        tcbe.SetSelectedTheme("(none)"); // no event-handling, explictly set
       }
       dgvControls.Invalidate();
     }
@@ -273,11 +273,11 @@ namespace C1.Win.C1Themes.Design
       }
 
       // save app theme
-      _designer.ApplicationTheme = tcbApplicationTheme.SelectedTheme;
+      _designer.ApplicationTheme = tcbApplicationTheme.GetSelectedTheme();
       _designer.ApplicationThemeSettings = _appThemeInfo.Settings;
 
       // save default theme
-      _designer.ThemeController.Theme = tcbTheme.SelectedTheme;
+      _designer.ThemeController.Theme = tcbTheme.GetSelectedTheme();
       _designer.ThemeController.ThemeSettings = _defaultThemeInfo.Settings;
 
       foreach (var oi in _objects) {
@@ -325,7 +325,7 @@ namespace C1.Win.C1Themes.Design
       // Setting the toolbar combo raises SelectedIndexChanged. The flag keeps
       // OnSelectedControlsThemeChanged from writing this value back into the selected rows.
       _disableControlsTheme = true;
-      _tstcbSelectedControlsTheme.SelectedTheme = val;
+      _tstcbSelectedControlsTheme.SetSelectedTheme(val);
       _disableControlsTheme = false;
     }
 
@@ -364,14 +364,14 @@ namespace C1.Win.C1Themes.Design
     }
 
     private void tcbApplicationTheme_SelectedIndexChanged(object sender, EventArgs e) {
-      _appThemeInfo.ThemeName = tcbApplicationTheme.SelectedTheme;
+      _appThemeInfo.ThemeName = tcbApplicationTheme.GetSelectedTheme();
       // Settings are editable only for a named theme, because the sentinel names leave Settings
       // null.
       btnSettingsApp.Enabled = _appThemeInfo.Settings != null;
     }
 
     private void tcbTheme_SelectedIndexChanged(object sender, EventArgs e) {
-      _defaultThemeInfo.ThemeName = tcbTheme.SelectedTheme;
+      _defaultThemeInfo.ThemeName = tcbTheme.GetSelectedTheme();
       btnSettingsDefault.Enabled = _defaultThemeInfo.Settings != null;
     }
 
@@ -398,7 +398,7 @@ namespace C1.Win.C1Themes.Design
   internal class ThemeComboBoxCell : DataGridViewTextBoxCell {
     public override Type EditType {
       get {
-        return typeof(ThemesComboBox);
+        return typeof(ThemeComboBox);
       }
     }
     public override Type ValueType {
@@ -409,12 +409,12 @@ namespace C1.Win.C1Themes.Design
     }
     public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle) {
       base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
-      var p = this.DataGridView.EditingControl as ThemesComboBox;
+      var p = this.DataGridView.EditingControl as ThemeComboBox;
       if (p != null) {
-        p.ShowDefaultOption = true;
+        p.SetShowDefaultTheme(true);
         // The editor opens on the cell's current theme name, and the "(default)" choice stays
         // available in the list.
-        p.SelectedTheme = initialFormattedValue as string;
+        p.SetSelectedTheme(initialFormattedValue as string);
       }
     }
   }

@@ -14,8 +14,8 @@ namespace C1.Win.C1Themes.Design
 		protected Button cancelButton;
 		protected Button okButton;
 		private Label primaryColorLabel;
-		private C1.Win.C1Input.C1ColorPicker primaryColorPicker;
-		private C1.Win.C1Input.C1ColorPicker secondaryColorPicker;
+		private ColorPickerControl primaryColorPicker;
+		private ColorPickerControl secondaryColorPicker;
 		private Label secondaryColorLabel;
 
 		public ThemeSettingsForm()
@@ -72,8 +72,8 @@ namespace C1.Win.C1Themes.Design
 			this.cancelButton = new System.Windows.Forms.Button();
 			this.okButton = new System.Windows.Forms.Button();
 			this.primaryColorLabel = new System.Windows.Forms.Label();
-			this.primaryColorPicker = new C1.Win.C1Input.C1ColorPicker();
-			this.secondaryColorPicker = new C1.Win.C1Input.C1ColorPicker();
+			this.primaryColorPicker = new ColorPickerControl();
+			this.secondaryColorPicker = new ColorPickerControl();
 			this.secondaryColorLabel = new System.Windows.Forms.Label();
 			((System.ComponentModel.ISupportInitialize)(this.primaryColorPicker)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.secondaryColorPicker)).BeginInit();

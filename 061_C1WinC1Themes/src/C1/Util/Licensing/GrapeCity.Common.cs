@@ -219,36 +219,39 @@ namespace C1.Util.Design
 
 namespace GrapeCity.Common
 {
-    internal class DefaultProduct : ProductBase
+    internal class DefaultProduct : LicensedProduct3
     {
         /// <summary>
         /// Generates identifier of a product.
         /// </summary>
         /// <returns>Returns product identifier</returns>
-        public override Guid GetProductId()
+        public override Guid ProductId
         {
-            return Guid.Empty;
+            get { return Guid.Empty; }
         }
 
         /// <summary>
         /// Returns name of a product used in different informative dialogs.
         /// </summary>
         /// <returns>Returns the name of a product.</returns>
-        public override string GetProductName()
+        public override string ProductName
         {
-            return string.Empty;
+            get { return string.Empty; }
         }
 
         /// <summary>
         /// Generates version of a product used in different informative dialogs.
         /// </summary>
         /// <returns>Returns version of a product.</returns>
-        public override Version GetProductVersion()
+        public override Version ProductVersion
         {
-            // The version comes from the assembly that contains this code, so every edition
-            // reports the same version.
-            AssemblyName name = Assembly.GetExecutingAssembly().GetName();
-            return name.Version;
+            get
+            {
+                // The version comes from the assembly that contains this code, so every edition
+                // reports the same version.
+                AssemblyName name = Assembly.GetExecutingAssembly().GetName();
+                return name.Version;
+            }
         }
 
         /// <summary>
