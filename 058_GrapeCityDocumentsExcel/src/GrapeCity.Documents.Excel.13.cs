@@ -24,43 +24,43 @@ namespace GrapeCity.Documents.Excel
             // Every dependent store is told about the removal in the same call. If a store is
             // skipped, its content stays at the old indices and falls out of step with the cells.
             this.CellData.DeleteColumns(index, count);
-            this.CellLayout.i(index, count);
-            this.DirtyFlags.RemoveRowSpans(index, count);
-            this.CellValues.HideRowAt(index, count);
-            this.Filters.alm(index, count);
-            this.Pivots.RemoveRowSpans(index, count);
-            this.Sparklines.RemoveRowSpans(index, count);
-            this.CellStyles.RemoveRowSpans(index, count);
-            this.CellFills.RemoveRowSpans(index, count);
-            this.Borders.RemoveRowSpans(index, count);
-            this.ChartObjects.RemoveRowSpans(index, count);
-            dp_.aig(index, count);
-            this.Cache.aik(index, count);
-            this.CellLinks.RemoveRowSpans(index, count);
-            this.Tags2.RemoveRowSpans(index, count);
-            this.Bindings.RemoveRowSpans(index, count);
+            this.CellLayout.ShiftRangeDown(index, count);
+            this.DirtyFlags.InsertRowSpans(index, count);
+            this.CellValues.ShowColumnAt(index, count);
+            this.Filters.ClearSelection(index, count);
+            this.Pivots.InsertRowSpans(index, count);
+            this.Sparklines.InsertRowSpans(index, count);
+            this.CellStyles.InsertRowSpans(index, count);
+            this.CellFills.InsertRowSpans(index, count);
+            this.Borders.InsertRowSpans(index, count);
+            this.ChartObjects.InsertRowSpans(index, count);
+            this.OutlineHolder.DeleteColumns(index, count);
+            this.Cache.RemoveColumnBreak(index, count);
+            this.CellLinks.InsertRowSpans(index, count);
+            this.Tags2.InsertRowSpans(index, count);
+            this.Bindings.InsertRowSpans(index, count);
             this.Shapes2.DeleteColumns(index, count);
             this.Cells2.NotifyColumnsDeleted(index, count);
             this.ColumnAxis2.DeleteAt(index, count);
             this.Tables.DeleteColumns(index, count);
-            this.CellData2.DeleteRows(index, count);
-            this.Pictures.DeleteRows(index, count);
-            this.Groups.DeleteRows(index, count);
-            this.DataTables.lw(index, count);
+            this.CellData2.DeleteColumns(index, count);
+            this.Pictures.DeleteColumns(index, count);
+            this.Groups.DeleteColumns(index, count);
+            this.DataTables.CollapseTablesDownward(index, count);
             this.PageSetup.RemoveColumnBreaks(index, count);
-            this.Workbook2.ObjectHelper.acs(index, count, this);
+            this.Workbook2.ObjectHelper.DeleteRows(index, count, this);
             // A pending edit is shifted along with the cells. It is dropped once its state flag
             // reports it is no longer valid, which keeps a stale edit from being committed against
             // moved cells.
             if (!Object.ReferenceEquals(this.PendingEdit, null))
             {
-                this.PendingEdit.e(index, count);
-                if (this.PendingEdit.ej.s)
+                this.PendingEdit.DeleteColumns(index, count);
+                if (this.PendingEdit.Range.IsEmpty)
                 {
                     this.PendingEdit = null;
                 }
             }
-            this.NamedRanges.cg(index, count, this);
+            this.NamedRanges.ClearFilterAt(index, count, this);
             foreach (SheetView2 view in this.ColumnStore.Views)
             {
                 if (Object.ReferenceEquals(view.PaneState, null))
@@ -100,7 +100,7 @@ namespace GrapeCity.Documents.Excel
             {
                 this.NextSheet.AdjustLayoutAt(index, count, force);
             }
-            this.Workbook2.apc();
+            this.Workbook2.ApplyLayout();
         }
 
         public CellRange4 ResolveRange(Int32 row, Int32 column, Int32 rowCount, Int32 columnCount, Boolean byColumn)
@@ -211,10 +211,10 @@ namespace GrapeCity.Documents.Excel
             this.Cells2.NotifyRangeInserted(row, column, rowCount, columnCount, shiftRight);
             this.Shapes2.InsertCells(row, column, rowCount, columnCount, shiftRight);
             spansChanged = (this.CellData.InsertCells(row, column, rowCount, columnCount, shiftRight));
-            this.CellLayout.j(row, column, rowCount, columnCount, shiftRight);
+            this.CellLayout.ShiftRangeUp(row, column, rowCount, columnCount, shiftRight);
             this.DirtyFlags.InsertCells(row, column, rowCount, columnCount, shiftRight);
             this.CellValues.ApplyRangeVisibility(row, column, rowCount, columnCount, shiftRight);
-            this.Filters.aln(row, column, rowCount, columnCount, shiftRight);
+            this.Filters.IsRangeSelected(row, column, rowCount, columnCount, shiftRight);
             this.Pivots.InsertCells(row, column, rowCount, columnCount, shiftRight);
             this.Sparklines.InsertCells(row, column, rowCount, columnCount, shiftRight);
             this.CellStyles.InsertCells(row, column, rowCount, columnCount, shiftRight);
@@ -230,11 +230,11 @@ namespace GrapeCity.Documents.Excel
             this.Errors.ApplySparklineRange(row, column, rowCount, columnCount, shiftRight);
             this.DataTables.ShiftTablesInRange(row, column, rowCount, columnCount, shiftRight);
             this.PageSetup.SetPrintRange(row, column, rowCount, columnCount, shiftRight);
-            this.Workbook2.ObjectHelper.act(row, column, rowCount, columnCount, shiftRight, this);
+            this.Workbook2.ObjectHelper.ShiftRangesForCellInsert(row, column, rowCount, columnCount, shiftRight, this);
             if (!Object.ReferenceEquals(this.PendingEdit, null))
             {
-                this.PendingEdit.f(new CellRange4(row, column, rowCount, columnCount), shiftRight);
-                if (this.PendingEdit.ej.s)
+                this.PendingEdit.InsertRange(new CellRange4(row, column, rowCount, columnCount), shiftRight);
+                if (this.PendingEdit.Range.IsEmpty)
                 {
                     this.PendingEdit = null;
                 }
@@ -266,7 +266,7 @@ namespace GrapeCity.Documents.Excel
             // Otherwise it is skipped, unlike AdjustLayoutAt, which always calls it.
             if (spansChanged)
             {
-                this.Workbook2.apc();
+                this.Workbook2.ApplyLayout();
             }
         }
 
@@ -298,10 +298,10 @@ namespace GrapeCity.Documents.Excel
             this.Cells2.NotifyRangeDeleted(row, column, rowCount, columnCount, shiftLeft);
             this.Shapes2.DeleteCells(row, column, rowCount, columnCount, shiftLeft);
             spansChanged = (this.CellData.DeleteCells(row, column, rowCount, columnCount, shiftLeft));
-            this.CellLayout.k(row, column, rowCount, columnCount, shiftLeft);
+            this.CellLayout.ShiftRangeLeft(row, column, rowCount, columnCount, shiftLeft);
             this.DirtyFlags.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
             this.CellValues.GetVisibleRanges(row, column, rowCount, columnCount, shiftLeft);
-            this.Filters.alo(row, column, rowCount, columnCount, shiftLeft);
+            this.Filters.HasSelectionIn(row, column, rowCount, columnCount, shiftLeft);
             this.Pivots.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
             this.Sparklines.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
             this.CellStyles.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
@@ -316,11 +316,11 @@ namespace GrapeCity.Documents.Excel
             this.CellData2.MoveBlock(row, column, rowCount, columnCount, shiftLeft);
             this.DataTables.CollapseTablesInRange(row, column, rowCount, columnCount, shiftLeft);
             this.PageSetup.SetPrintTitles(row, column, rowCount, columnCount, shiftLeft);
-            this.Workbook2.ObjectHelper.acu(row, column, rowCount, columnCount, shiftLeft, this);
+            this.Workbook2.ObjectHelper.ShiftRangesForCellDelete(row, column, rowCount, columnCount, shiftLeft, this);
             if (!Object.ReferenceEquals(this.PendingEdit, null))
             {
-                this.PendingEdit.g(new CellRange4(row, column, rowCount, columnCount), shiftLeft);
-                if (this.PendingEdit.ej.s)
+                this.PendingEdit.DeleteRange(new CellRange4(row, column, rowCount, columnCount), shiftLeft);
+                if (this.PendingEdit.Range.IsEmpty)
                 {
                     this.PendingEdit = null;
                 }
@@ -333,7 +333,7 @@ namespace GrapeCity.Documents.Excel
             this.DrawingObjects.ApplyToCell(new CellRange4(row, column, rowCount, columnCount), shiftLeft, false);
             if (spansChanged)
             {
-                this.Workbook2.apc();
+                this.Workbook2.ApplyLayout();
             }
         }
 
@@ -396,7 +396,7 @@ namespace GrapeCity.Documents.Excel
             // This step runs even when one of those checks then throws.
             if (!Object.ReferenceEquals(this.shapes, null))
             {
-                this.shapes.ar(enumerable);
+                this.shapes.ResetRangeOverlap(enumerable);
             }
             // Only pure row, pure column or pure cell selections are accepted. A mix throws, and
             // so does any overlap between ranges. Delete throws NotSupportedException where Insert
@@ -529,7 +529,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     continue;
                 }
-                if (!this.Tables.lz(range, direction == InsertShiftDirection.Right))
+                if (!this.Tables.TryAddTable(range, direction == InsertShiftDirection.Right))
                 {
                     throw new InvalidOperationException(WorkbookMessages.InsertCellsInTableExceptionFor(this.Workbook2.Culture.cc));
                 }
@@ -593,7 +593,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     continue;
                 }
-                if (!this.Tables.ma(range, direction == DeleteShiftDirection.Left))
+                if (!this.Tables.TryRemoveTable(range, direction == DeleteShiftDirection.Left))
                 {
                     throw new InvalidOperationException(WorkbookMessages.DeleteCellsInTableExceptionFor(this.Workbook2.Culture.cc));
                 }
@@ -746,7 +746,7 @@ namespace GrapeCity.Documents.Excel
             if (pasteFormats)
             {
                 this.CellValues.Copy(source, destination, target.CellValues);
-                this.Filters.alq(source, destination, target.Filters);
+                this.Filters.CopySelectionRange(source, destination, target.Filters);
                 this.Pivots.CopyTiled(source, destination, target.Pivots);
                 this.Sparklines.CopyTiled(source, destination, target.Sparklines);
                 this.CellStyles.CopyTiled(source, destination, target.CellStyles);
@@ -755,7 +755,7 @@ namespace GrapeCity.Documents.Excel
                 this.Tags2.CopyTiled(source, destination, target.Tags2);
                 this.Bindings.CopyTiled(source, destination, target.Bindings);
                 this.DataTables.Copy(source, destination, target.DataTables);
-                this.Workbook2.ObjectHelper.acv(source, destination, (Worksheet4)this);
+                this.Workbook2.ObjectHelper.ResetRange(source, destination, (Worksheet4)this);
                 this.Tables.Copy(source, destination, target.Tables);
                 this.NamedRanges.Copy(source, destination, target.NamedRanges);
                 this.Errors.Copy(source, destination, target.Errors);
@@ -772,7 +772,7 @@ namespace GrapeCity.Documents.Excel
                 RunList<String> formats = (this.GetNumberFormats(source));
                 RunList<String> copied = (new RunList<String>());
                 formats.CopyRegionInto(source, destination, copied);
-                target.CellValues.akx(copied);
+                target.CellValues.SetNames(copied);
             }
             // Row heights are copied either when formats are pasted from whole rows or when row
             // heights are asked for explicitly. Column widths follow the same rule for whole
@@ -805,7 +805,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (!Object.ReferenceEquals(this.shapes, null) && pasteFormats)
             {
-                this.shapes.@as(source, destination, target, false);
+                this.shapes.TileShapesAcrossRange(source, destination, target, false);
             }
             if (!sameWorkbook)
             {
@@ -868,17 +868,17 @@ namespace GrapeCity.Documents.Excel
             if (pasteFormats)
             {
                 this.CellValues.Copy(source, row, column, target.CellValues);
-                this.Filters.alq(source, row, column, target.Filters);
-                this.Pivots.CopyTiled(source, row, column, target.Pivots);
-                this.Sparklines.CopyTiled(source, row, column, target.Sparklines);
-                this.CellStyles.CopyTiled(source, row, column, target.CellStyles);
-                this.CellFills.CopyTiled(source, row, column, target.CellFills);
-                this.CellLinks.CopyTiled(source, row, column, target.CellLinks);
-                this.Tags2.CopyTiled(source, row, column, target.Tags2);
-                this.Bindings.CopyTiled(source, row, column, target.Bindings);
+                this.Filters.CopySelectionAt(source, row, column, target.Filters);
+                this.Pivots.CopyRectTo(source, row, column, target.Pivots);
+                this.Sparklines.CopyRectTo(source, row, column, target.Sparklines);
+                this.CellStyles.CopyRectTo(source, row, column, target.CellStyles);
+                this.CellFills.CopyRectTo(source, row, column, target.CellFills);
+                this.CellLinks.CopyRectTo(source, row, column, target.CellLinks);
+                this.Tags2.CopyRectTo(source, row, column, target.Tags2);
+                this.Bindings.CopyRectTo(source, row, column, target.Bindings);
                 this.Tables.Copy(source, row, column, target.Tables);
                 this.DataTables.Copy(source, row, column, target.DataTables);
-                this.Workbook2.ObjectHelper.acv(source, row, column, (Worksheet4)this);
+                this.Workbook2.ObjectHelper.ResetRange(source, row, column, (Worksheet4)this);
                 this.NamedRanges.Copy(source, row, column, target.NamedRanges);
                 this.Errors.Copy(source, row, column, target.Errors);
                 this.CellData.CopyCellsTo(source, row, column, target.CellData);
@@ -891,7 +891,7 @@ namespace GrapeCity.Documents.Excel
                 // target cell. For example, source row 5 pasted at row 8 moves each format 3 rows
                 // down.
                 formats.OffsetRows(row - source.Row, column - source.Column);
-                target.CellValues.akx(formats);
+                target.CellValues.SetNames(formats);
             }
             if ((pasteFormats && source.IsEntireRow) || (pasteType & PasteType.RowHeights) == PasteType.RowHeights)
             {
@@ -919,7 +919,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (!Object.ReferenceEquals(this.shapes, null) && pasteFormats)
             {
-                this.shapes.at(source, row, column, target, false);
+                this.shapes.PasteShapesAt(source, row, column, target, false);
             }
             this.RowIndexMap = null;
             this.sharedStrings = null;
@@ -969,27 +969,27 @@ namespace GrapeCity.Documents.Excel
                 // other store are still pasted.
                 if (!this.HasTableConflict(source, new CellRange4(row, column, source.RowCount, source.ColumnCount), target))
                 {
-                    this.CellValues.fp(source, row, column, target.CellValues);
-                    this.Filters.alp(source, row, column, target.Filters);
+                    this.CellValues.CopyRangeStyles(source, row, column, target.CellValues);
+                    this.Filters.CopySelection(source, row, column, target.Filters);
                 }
                 this.Tables.Move(source, row, column, target.Tables);
-                this.Pivots.CopyRectTo(source, row, column, target.Pivots);
-                this.Sparklines.CopyRectTo(source, row, column, target.Sparklines);
-                this.CellStyles.CopyRectTo(source, row, column, target.CellStyles);
-                this.CellFills.CopyRectTo(source, row, column, target.CellFills);
-                this.CellLinks.CopyRectTo(source, row, column, target.CellLinks);
-                this.Tags2.CopyRectTo(source, row, column, target.Tags2);
-                this.Bindings.CopyRectTo(source, row, column, target.Bindings);
+                this.Pivots.CutRectTo(source, row, column, target.Pivots);
+                this.Sparklines.CutRectTo(source, row, column, target.Sparklines);
+                this.CellStyles.CutRectTo(source, row, column, target.CellStyles);
+                this.CellFills.CutRectTo(source, row, column, target.CellFills);
+                this.CellLinks.CutRectTo(source, row, column, target.CellLinks);
+                this.Tags2.CutRectTo(source, row, column, target.Tags2);
+                this.Bindings.CutRectTo(source, row, column, target.Bindings);
                 this.DataTables.MoveRange(source, row, column, target.DataTables);
-                this.Workbook2.ObjectHelper.acw(source, row, column, this);
+                this.Workbook2.ObjectHelper.ClearRange(source, row, column, this);
                 this.NamedRanges.CopyFilterSettings(source, row, column, this, target);
-                this.Errors.fp(source, row, column, target.Errors);
+                this.Errors.CopySparklineSettings(source, row, column, target.Errors);
                 this.CellData.CopyFormats(source, row, column, target.CellData);
-                this.SheetComments.h(source, row, column, target.SheetComments);
+                this.SheetComments.OnRangeMoved(source, row, column, target.SheetComments);
             }
             if (!Object.ReferenceEquals(this.shapes, null) && pasteFormats)
             {
-                this.shapes.at(source, row, column, target, true);
+                this.shapes.PasteShapesAt(source, row, column, target, true);
             }
             if ((pasteFormats && source.IsEntireRow) || (pasteType & PasteType.RowHeights) == PasteType.RowHeights)
             {
@@ -1036,7 +1036,7 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
                 // The workbook-scope fallback applies only when no sheet-scoped copy was made.
-                if (!copied && !target.Workbook2.CalculationEngine.Workbook.kq(name))
+                if (!copied && !target.Workbook2.CalculationEngine.Workbook.Contains(name))
                 {
                     ViewState2 workbookName = this.Workbook2.CalculationEngine.Workbook[name];
                     if (!Object.ReferenceEquals(workbookName, null))
@@ -1104,18 +1104,18 @@ namespace GrapeCity.Documents.Excel
                 // formatted cell in those rows is taken into account.
                 area.AddRegion(new CellRange4(span.Start, 0, span.Length, 16384));
             }
-            formats = (this.CellValues.aep());
+            formats = (this.CellValues.CloneSpans());
             formats.IntersectWithRanges(area);
             area.Rebuild();
             heights = (new RunList<Int32>());
             // Every row in the area starts at the height of format 0. The formatted runs then
             // overwrite that height cell by cell.
-            heights.SetFromRanges(area, (this.CellValues.adg(0).mao));
+            heights.SetFromRanges(area, (this.CellValues.GetCellStyleAt(0).FontId));
             foreach (TypedTextSpan<Int32> run in formats)
             {
                 foreach (TaggedSpan<Int32> cell in (IEnumerable<TaggedSpan<Int32>>)run.Values)
                 {
-                    heights.SetRegion(new CellRange4(run.Start, cell.Start, run.Length, cell.Length), (this.CellValues.adg(cell.Tag).mao));
+                    heights.SetRegion(new CellRange4(run.Start, cell.Start, run.Length, cell.Length), (this.CellValues.GetCellStyleAt(cell.Tag).FontId));
                 }
             }
             foreach (TypedTextSpan<Int32> run in formats)
@@ -1123,7 +1123,7 @@ namespace GrapeCity.Documents.Excel
                 Double height = 0.0;
                 foreach (TaggedSpan<Int32> cell in (IEnumerable<TaggedSpan<Int32>>)run.Values)
                 {
-                    Double cellHeight = this.CellValues.aks(cell.Tag);
+                    Double cellHeight = this.CellValues.GetRowHeight(cell.Tag);
                     if (height < cellHeight)
                     {
                         height = cellHeight;

@@ -265,6 +265,8 @@ namespace GrapeCity.Documents.Excel
         void InsertColumns(int column, int count);
 
         void DeleteRows(int row, int count);
+
+        void DeleteColumns(int column, int count);
     }
 
     #endregion IXlMergedCellsTable

@@ -442,7 +442,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private bool IsShowingAll(Worksheet2 ws, int i)
         {
-            var com = ws.Core.CellValues.adg(i);
+            var com = ws.Core.CellValues.GetCellStyleAt(i);
             if (com.Fill != null)
             {
                 if (com.Fill is PatternFillStyle vfdPart && vfdPart.PatternType != aadq.aaen)

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 namespace GrapeCity.Documents.Excel
 {
     /// <summary>
-    /// A sheet's auto merge ranges (Worksheet3.OutlineHolder): inserting rows or columns or
-    /// deleting rows moves or resizes each range with its cells; a range whose rows are all
-    /// deleted goes.
+    /// A sheet's auto merge ranges (Worksheet3.OutlineHolder): inserting or deleting rows or
+    /// columns moves or resizes each range with its cells; a range whose rows or columns are
+    /// all deleted goes.
     /// </summary>
     internal class SheetDrawingHost : IOutlineHolder
     {
@@ -43,6 +43,17 @@ namespace GrapeCity.Documents.Excel
             {
                 CellRange4 range = info.Range;
                 range.ShiftRowsOnDelete(row, count);
+                info.Range = range;
+            }
+            groups.RemoveAll(info => info.Range.IsEmpty);
+        }
+
+        public void DeleteColumns(int column, int count)
+        {
+            foreach (AutoMergeRangeInfo info in groups)
+            {
+                CellRange4 range = info.Range;
+                range.ShiftColumnsOnDelete(column, count);
                 info.Range = range;
             }
             groups.RemoveAll(info => info.Range.IsEmpty);

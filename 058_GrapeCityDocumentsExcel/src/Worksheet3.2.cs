@@ -918,7 +918,7 @@ namespace GrapeCity.Documents.Excel
             Errors.ExtendDown(row, count);
             DataTables.RowCount(row, count);
             PageSetup.ShiftRowBreaks(row, count);
-            Workbook2.ObjectHelper.OnRowsInserted(row, count, this);
+            Workbook2.ObjectHelper.InsertColumns(row, count, this);
             if (PendingEdit != null)
             {
                 PendingEdit.InsertRows(row, count);
@@ -1001,7 +1001,7 @@ namespace GrapeCity.Documents.Excel
             Groups.DeleteRows(row, count);
             DataTables.ColumnCount(row, count);
             PageSetup.RemoveRowBreaks(row, count);
-            Workbook2.ObjectHelper.OnRowsDeleted(row, count, this);
+            Workbook2.ObjectHelper.DeleteColumns(row, count, this);
             if (PendingEdit != null)
             {
                 PendingEdit.DeleteRows(row, count);
@@ -1074,7 +1074,7 @@ namespace GrapeCity.Documents.Excel
             Errors.ExtendRight(column, count);
             DataTables.ShiftTablesDownward(column, count);
             PageSetup.ShiftColumnBreaks(column, count);
-            Workbook2.ObjectHelper.OnColumnsInserted(column, count, this);
+            Workbook2.ObjectHelper.InsertRows(column, count, this);
             if (PendingEdit != null)
             {
                 PendingEdit.InsertColumns(column, count);

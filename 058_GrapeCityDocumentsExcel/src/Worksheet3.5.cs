@@ -656,7 +656,7 @@ namespace GrapeCity.Documents.Excel
                     this.ChartObjects.ClearRects(calcRanges);
                     this.CellFills.ClearRects(calcRanges);
                     this.CellLinks.ClearRects(calcRanges);
-                    this.Filters.als(calcRanges);
+                    this.Filters.DeselectRanges(calcRanges);
                 }
             }
         }
@@ -1211,7 +1211,7 @@ namespace GrapeCity.Documents.Excel
         {
             // Sheet-wide style bounds come from Filters.alt. They follow the same -1 rule and the
             // same widening as the format bounds.
-            var ur2 = this.Filters.alt(usedRange);
+            var ur2 = this.Filters.GetSelectedRange(usedRange);
             //last row
             if (ur2.Row == -1)
                 ur.StartColumn = Math.Max(1, ur.StartColumn);
