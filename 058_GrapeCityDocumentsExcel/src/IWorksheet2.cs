@@ -20,7 +20,6 @@ namespace GrapeCity.Documents.Excel
         int? MaxRowCount { get; set; }
         int? MaxColumnCount { get; set; }
         ICalcEngine CalculationOptions { get; }
-        ProtectionOptions Protection { get; }
 
         GrapeCity.Documents.Excel.CellFormulas CellLayout { get; }
 
@@ -146,7 +145,7 @@ namespace GrapeCity.Documents.Excel
 
         GrapeCity.Documents.Excel.ProtectionOptions Protection { get; }
 
-        bool IsProtected { get; set; }
+        bool IsProtected { get; }
 
         object Tag { get; set; }
 

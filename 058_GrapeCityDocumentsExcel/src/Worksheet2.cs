@@ -1774,20 +1774,20 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         {
             // The password is stored only when it is non-empty. Otherwise the sheet is protected
             // with no password.
-            core.Protection.c(a);
-            core.Protection.ab = true;
+            core.Protection.SetPassword(a);
+            core.Protection.UsePasswordHash = true;
         }
     }
 
     public void Unprotect(string a = null)
     {
-        // With a password set (ab), an empty or wrong password throws. Without one, any value
+        // With a password set (UsePasswordHash), an empty or wrong password throws. Without one, any value
         // unprotects.
-        if (core.Protection.ab && (string.IsNullOrEmpty(a) || !core.Protection.b(a)))
+        if (core.Protection.UsePasswordHash && (string.IsNullOrEmpty(a) || !core.Protection.Verify(a)))
         {
             throw new ArgumentException(ResourceStrings.ExceptionEncryptInvalidPassword2);
         }
-        core.Protection.d();
+        core.Protection.Reset();
     }
 
     public IAutoFilter AutoFilter
@@ -2072,16 +2072,16 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     {
         get
         {
-            return core.Protection.mke;
+            return core.Protection.AllowSelectLockedCells;
         }
         set
         {
-            core.Protection.mke = value;
-            // The second flag (e) follows the protection flag only for worksheets, not for chart
+            core.Protection.AllowSelectLockedCells = value;
+            // The second flag (PasswordHashed) follows the protection flag only for worksheets, not for chart
             // sheets.
             if (Type == SheetType.Worksheet)
             {
-                core.Protection.e = value;
+                core.Protection.PasswordHashed = value;
             }
         }
     }

@@ -1375,6 +1375,14 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         object Worksheet4.CellLinks => this.CellLinks;
 
+        string Worksheet4.GetUniqueTableName(string name) => this.GetUniqueLinkName(name);
+
+        string Worksheet4.CodeName
+        {
+            get { return this.SheetData.CodeName; }
+            set { this.SheetData.CodeName = value; }
+        }
+
         /// <summary>
         /// Builds a field name that no cell link on any sheet of the workbook uses yet. A null name
         /// starts from "field 1". Names are compared with ==, so the match is ordinal and

@@ -23,9 +23,9 @@ namespace GrapeCity.Documents.Excel
         int Scale { get; set; }
         int VisibleCount { get; }
         bool AutoRecalc2 { get; set;  }
-        bool IsProtected { get; set;  }
+        bool IsProtected { get; }
         string CodeName { get; set;  }
-        string Tag { get; set;  }
+        object Tag { get; set; }
         string Description { get; set; }
         bool IsRightToLeft { get; set; }
         DoubleSize GetDefaultCellSize();
@@ -237,12 +237,12 @@ namespace GrapeCity.Documents.Excel
         Worksheet4 CopyToSheet(Workbook2 workbook, int index);
 
 
-        object GetComment(int row, int column);
+        string GetComment(int row, int column);
 
         void CopyImagesFrom(Worksheet4 source);
 
 
-        object GetHyperlink(int row, int column);
+        string GetHyperlink(int row, int column);
         void CenterCell(CellRange4 range);
         void AddMerge(CellRange4 range);
         void UpdateCells(int row, int column, int rowCount, int columnCount, int value);
