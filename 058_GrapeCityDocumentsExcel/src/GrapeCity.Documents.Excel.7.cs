@@ -663,7 +663,7 @@ namespace GrapeCity.Documents.Excel
     	{
     		int relId = 1;
     		int sheetNumber = 1;
-    		foreach (Worksheet3 sheet in this.workbook.ChildLists(false))
+    		foreach (Worksheet3 sheet in this.workbook.EnumerateSheets(false))
     		{
     			// The sheet number advances only when a relationship is written, so the sheet part
     			// names stay contiguous: the first emitted sheet is sheet1, the next sheet2, and
@@ -979,7 +979,7 @@ namespace GrapeCity.Documents.Excel
     		// loop there.
     		if (this.context.SaveOptions2.IncludeStyles)
     		{
-    			foreach (Worksheet3 sheet in this.workbook.ChildLists(false))
+    			foreach (Worksheet3 sheet in this.workbook.EnumerateSheets(false))
     			{
     				if (sheet.BackgroundPictures.e > 0)
     				{

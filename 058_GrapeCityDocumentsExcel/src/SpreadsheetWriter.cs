@@ -45,18 +45,18 @@ namespace GrapeCity.Documents.Excel
         {
             int wsNumber = 1;
             int csNumber = 1;
-            foreach (Worksheet3 worksheet in workbook.ChildLists(false))
+            foreach (Worksheet3 worksheet in workbook.EnumerateSheets(false))
             {
                 if (worksheet.IsVisible)
                 {
                     continue;
                 }
-                IntervalList styledCells = worksheet.CellValues.GetStyleIntervals();
+                IntervalList styledCells = worksheet.CellValues.GetCellSet();
                 IntervalList cells = styledCells == null ? new IntervalList() : styledCells;
-                cells.UnionWith(worksheet.Filters.GetCellIntervals());
+                cells.UnionWith(worksheet.Filters.GetSelectionSet());
                 RunList<int> styleRuns = worksheet.CellData.GetFormulaIds();
                 cells.UnionWith(styleRuns.ToRanges());
-                RunList<int> formatRuns = worksheet.CellValues.GetFormatRuns();
+                RunList<int> formatRuns = worksheet.CellValues.GetNormalizedSpans();
                 if (formatRuns != null)
                 {
                     formatRuns.IntersectWithRanges(cells);
@@ -100,7 +100,7 @@ namespace GrapeCity.Documents.Excel
                         writer.WriteBytes(Encoding.UTF8.GetBytes(header));
                     }
                     WriteSheetProperties(writer, worksheet);
-                    RangeMap<int> rowStyles = worksheet.CellValues.GetRowStyles();
+                    RangeMap<int> rowStyles = worksheet.CellValues.GetColumnBlocks();
                     RangeSet rowSet = rowStyles == null ? new RangeSet() : rowStyles.ToSpanList();
                     RangeMap<double> rowSizes = worksheet.ColumnAxis.SizeRunsSnapshot.Clone();
                     rowSizes.Normalize();
@@ -344,7 +344,7 @@ namespace GrapeCity.Documents.Excel
                                                 }
                                                 break;
                                         }
-                                        if (worksheet.Filters.HasPhonetic(row, col))
+                                        if (worksheet.Filters.IsCellSelected(row, col))
                                         {
                                             writer.WriteBytes(attrPh);
                                         }
@@ -427,9 +427,9 @@ namespace GrapeCity.Documents.Excel
                         writer.WriteBytes(worksheetEnder);
                     }
                 }
-                if (worksheet.BackgroundPicture != null && worksheet.BackgroundPicture.Data != null)
+                if (worksheet.BackgroundPicture != null && worksheet.BackgroundPicture.Geometry != null)
                 {
-                    worksheet.BackgroundPicture.PartName = ImageStore.SaveImage(archive, worksheet.BackgroundPicture.Data);
+                    worksheet.BackgroundPicture.Name = ImageStore.SaveImage(archive, worksheet.BackgroundPicture.Geometry);
                 }
             }
         }
@@ -1162,12 +1162,12 @@ namespace GrapeCity.Documents.Excel
             if (sheet.PrintSettings != null)
             {
                 writer.WriteBytes(cellWatchesStart);
-                if (sheet.PrintSettings.HasDummy)
+                if (sheet.PrintSettings.IsEnabled)
                 {
                     writer.WriteBytes(dumyAttr);
                 }
                 writer.WriteBytes(closer);
-                foreach (string cell in sheet.PrintSettings.Cells)
+                foreach (string cell in sheet.PrintSettings.Names)
                 {
                     writer.WriteBytes(cellWatchStart);
                     writer.WriteBytes(rAttr);
@@ -1182,10 +1182,10 @@ namespace GrapeCity.Documents.Excel
 
         private static void WriteIgnoredErrors(XmlByteWriter writer, Worksheet3 sheet)
         {
-            if (!sheet.Borders.IgnoredErrors.Runs.IsEmpty)
+            if (!sheet.Borders.Cells.Spans.IsEmpty)
             {
                 writer.WriteBytes(ignoredErrorsStart);
-                foreach (KeyValuePair<int, IntervalList> group in sheet.Borders.IgnoredErrors.Runs.GroupByValue())
+                foreach (KeyValuePair<int, IntervalList> group in sheet.Borders.Cells.Spans.GroupByValue())
                 {
                     writer.WriteBytes(ignoredErrorStart);
                     writer.WriteBytes(sqrefAttr);
@@ -1200,7 +1200,7 @@ namespace GrapeCity.Documents.Excel
                         needsSeparator = true;
                     }
                     writer.WriteBytes(attrQuote);
-                    int flags = sheet.Borders.IgnoredErrors.GetFlags(group.Key);
+                    int flags = sheet.Borders.Cells.ValueAt(group.Key);
                     if ((flags & 64) == 64)
                     {
                         writer.WriteBytes(evalError);
@@ -3161,11 +3161,11 @@ namespace GrapeCity.Documents.Excel
 
         private static void WriteProtectedRanges(XmlByteWriter writer, Worksheet3 sheet)
         {
-            if (sheet.ConditionalFormats.Ranges.Count > 0)
+            if (sheet.ConditionalFormats.Items.Count > 0)
             {
                 var builder = new StringBuilder();
                 builder.Append("<protectedRanges>");
-                foreach (FilterItem3 range in sheet.ConditionalFormats.Ranges)
+                foreach (FilterItem3 range in sheet.ConditionalFormats.Items)
                 {
                     builder.Append("<protectedRange");
                     if (range.Key != null)
@@ -3186,7 +3186,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     builder.Append("/>");
                 }
-                if (sheet.ConditionalFormats.HasDummy)
+                if (sheet.ConditionalFormats.HasFilter)
                 {
                     writer.WriteString("<dumy>1</dumy>");
                 }
@@ -3616,10 +3616,10 @@ namespace GrapeCity.Documents.Excel
             {
                 builder.Append(" caseSensitive=\"1\"");
             }
-            if (sortState.SortMethod != TextSortMethod.none)
+            if (sortState.Parent != TextSortMethod.none)
             {
                 builder.Append(" sortMethod=\"");
-                builder.Append(sortState.SortMethod.ToString());
+                builder.Append(sortState.Parent.ToString());
                 builder.Append("\"");
             }
             if (!sortState.Range.IsEmpty)

@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Excel
             // of the second sheet follows the last table of the first; parts are named table1.xml,
             // table2.xml and so on in that visiting order.
             int index = 1;
-            foreach (Worksheet3 worksheet in document.ChildLists(false))
+            foreach (Worksheet3 worksheet in document.EnumerateSheets(false))
             {
                 foreach (TableModel table in worksheet.Tables.Tables)
                 {

@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Excel
         int chartsheetIndex = 1;
         // Only sheets with IsVisible false get a relationship, matching WriteSheets, which gives
         // an r:id only to those same sheets in the same enumeration order.
-        foreach (var sheet in workbook.ChildLists(false))
+        foreach (var sheet in workbook.EnumerateSheets(false))
         {
           if (sheet.IsVisible == false)
           {

@@ -1579,11 +1579,11 @@ namespace GrapeCity.Documents.Excel
 									break;
 							}
 						}
-						sheet.ConditionalFormats.mkf.Add(range);
+						sheet.ConditionalFormats.Items.Add(range);
 					}
 					else if (reader.Value == "dumy")
 					{
-						sheet.ConditionalFormats.b = reader.IsZeroText();
+						sheet.ConditionalFormats.HasFilter = reader.IsZeroText();
 					}
 				}
 			}
