@@ -92,8 +92,8 @@ internal partial class SheetSerializer2
   {
     if (ws.Selection != null)
     {
-      w.WriteProperty("activeRow", ws.Selection.ActiveCell.Row);
-      w.WriteProperty("activeCol", ws.Selection.ActiveCell.Column);
+      w.WriteProperty("activeRow", ws.Selection.Region.First);
+      w.WriteProperty("activeCol", ws.Selection.Region.Second);
       w.WritePropertyName("selections");
       w.StartObject();
       w.WriteProperty("activeSelectedRangeIndex", ws.Selection.Index);
@@ -121,9 +121,9 @@ internal partial class SheetSerializer2
       {
         w.WriteProperty("selectionPolicy", (int)ws.Selection.Mode);
       }
-      if (ws.Selection.SelectionUnit != SelectionUnit.Cell)
+      if (ws.Selection.ActivePane != RangeUnit.Cell)
       {
-        w.WriteProperty("selectionUnit", (int)ws.Selection.SelectionUnit);
+        w.WriteProperty("selectionUnit", (int)ws.Selection.ActivePane);
       }
       w.EndObject();
       w.EndProperty();
@@ -448,7 +448,7 @@ internal partial class SheetSerializer2
     if (ws.SheetView.ShowHorizontalGridlines.HasValue ||
       ws.SheetView.ShowVerticalGridlines.HasValue ||
       !ws.SheetView.ShowGridlines ||
-      !ws.SheetView.ShowAutomaticGridline)
+      !ws.SheetView.ShowObjects)
     {
       w.WritePropertyName("gridline");
       w.StartObject();
@@ -473,7 +473,7 @@ internal partial class SheetSerializer2
         w.WriteProperty("showVerticalGridline", false);
       }
 
-      if (!ws.SheetView.ShowAutomaticGridline)
+      if (!ws.SheetView.ShowObjects)
       {
         Color2 c = ws.GridlineColor;
         w.WriteProperty("color", StyleWriter.ToCssRgb(c, 0d));
@@ -491,7 +491,7 @@ internal partial class SheetSerializer2
 
     // The sheet format has all parts except protection marked as applied, so each of them is
     // written out as part of the default style.
-    CellFormat3 font = ws.CellValues.GetSheetFormat(0);
+    CellFormat3 font = ws.CellValues.GetCellStyleAt(0);
     font.SetAllExceptProtection();
     w.WritePropertyName("style");
 
@@ -620,7 +620,7 @@ internal partial class SheetSerializer2
   {
     RunList<int> result = new RunList<int>();
     formats = new List<CellFormat3>();
-    CellFormat3 defaultFormat = ws.CellValues.GetSheetFormat(0);
+    CellFormat3 defaultFormat = ws.CellValues.GetCellStyleAt(0);
     defaultFormat.SetAllFeatures();
     formats.Add(defaultFormat);
 
@@ -738,15 +738,15 @@ internal partial class SheetSerializer2
     RunList<int> result;
     if (area == RangeScope.Row)
     {
-      result = ws.CellStyles.Rows.Values.Clone();
+      result = ws.CellStyles.Rows.Spans.Clone();
     }
     else if (area == RangeScope.Column)
     {
-      result = ws.CellStyles.Columns.Values.Clone();
+      result = ws.CellStyles.Columns.Spans.Clone();
     }
     else
     {
-      result = ws.CellStyles.Cells.Values.Clone();
+      result = ws.CellStyles.Cells.Spans.Clone();
     }
     foreach (TypedTextSpan<int> span in result)
     {
@@ -763,15 +763,15 @@ internal partial class SheetSerializer2
     RunList<int> result;
     if (area == RangeScope.Row)
     {
-      result = ws.CellFills.Rows.Values.Clone();
+      result = ws.CellFills.Rows.Spans.Clone();
     }
     else if (area == RangeScope.Column)
     {
-      result = ws.CellFills.Columns.Values.Clone();
+      result = ws.CellFills.Columns.Spans.Clone();
     }
     else
     {
-      result = ws.CellFills.Cells.Values.Clone();
+      result = ws.CellFills.Cells.Spans.Clone();
     }
     foreach (TypedTextSpan<int> span in result)
     {
@@ -855,12 +855,12 @@ internal partial class SheetSerializer2
           }
         }
 
-        IntervalList cellTypeArea = ws.CellStyles.Cells.Values.ToRanges();
+        IntervalList cellTypeArea = ws.CellStyles.Cells.Spans.ToRanges();
         if (cellTypeArea != null && cellTypeArea.Count > 0)
         {
           area.UnionWith(cellTypeArea);
         }
-        IntervalList optionArea = ws.CellFills.Cells.Values.ToRanges();
+        IntervalList optionArea = ws.CellFills.Cells.Spans.ToRanges();
         if (optionArea != null && optionArea.Count > 0)
         {
           area.UnionWith(optionArea);
@@ -873,17 +873,17 @@ internal partial class SheetSerializer2
       }
     }
 
-    IntervalList tagArea = ws.Pivots.Cells.Values.ToRanges();
+    IntervalList tagArea = ws.Pivots.Cells.Spans.ToRanges();
     if (tagArea != null && tagArea.Count > 0)
     {
       area.UnionWith(tagArea);
     }
-    IntervalList altTextArea = ws.Sparklines.Cells.Values.ToRanges();
+    IntervalList altTextArea = ws.Sparklines.Cells.Spans.ToRanges();
     if (altTextArea != null && altTextArea.Count > 0)
     {
       area.UnionWith(altTextArea);
     }
-    IntervalList bindingArea = ws.Tags2.Cells.Values.ToRanges();
+    IntervalList bindingArea = ws.Tags2.Cells.Spans.ToRanges();
     if (bindingArea != null && bindingArea.Count > 0)
     {
       area.UnionWith(bindingArea);
@@ -972,7 +972,7 @@ internal partial class SheetSerializer2
                 string bindingPath = ws.Tags2.Cells.GetValueAt(i, j);
                 bool hasBindingPath = !string.IsNullOrEmpty(bindingPath);
                 bool uses = hasCellType || hasTag || hasBindingPath || altText != null;
-                bool isDirty = ws.DirtyFlags.Contains(i, j, false);
+                bool isDirty = ws.DirtyFlags.ResolveValue(i, j, false);
 
                 if (cellValue != null || uses || data)
                 {

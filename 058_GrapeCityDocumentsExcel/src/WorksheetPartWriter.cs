@@ -388,9 +388,9 @@ namespace GrapeCity.Documents.Excel
                 w.WriteProperty("selectionPolicy", (int)worksheet.Selection.Mode);
             }
 
-            if (worksheet.Selection.SelectionUnit != MouseSelectionUnit.Cell)
+            if (worksheet.Selection.ActivePane != RangeUnit.Cell)
             {
-                w.WriteProperty("selectionUnit", (int)worksheet.Selection.SelectionUnit);
+                w.WriteProperty("selectionUnit", (int)worksheet.Selection.ActivePane);
             }
 
             if (Link.SaveOptions2.IncludeStyles)
