@@ -2019,7 +2019,7 @@ namespace GrapeCity.Documents.Excel
       return jj;
     }
 
-    public void ApplyCellStrings(int a, RunList<string> b) => this.Sheets[a].CellValues.vk(b, true);
+    public void ApplyCellStrings(int a, RunList<string> b) => this.Sheets[a].CellValues.SetNames(b, true);
 
     private static int FindColumnIndex(TableModel a, string b)
     {

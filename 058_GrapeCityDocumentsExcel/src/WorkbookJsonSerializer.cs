@@ -2369,7 +2369,7 @@ namespace GrapeCity.Documents.Excel
                 // Every loaded sheet has an entry, because Read_Sheets adds empty lists for
                 // placeholders.
                 RunList<string> sheetVisual = sheetToVisual[sheet.Name];
-                sheet.CellValues.vk(sheetVisual, false);
+                sheet.CellValues.SetNames(sheetVisual, false);
             }
             foreach (var vpair in saveNamedStyle)
             {
@@ -3073,7 +3073,7 @@ namespace GrapeCity.Documents.Excel
                     if ((nameInfo.ApplyTo & StyleScope.NameStyle) == StyleScope.NameStyle && !nameInfo.DisplayName.StartsWith(HiddenNamePrefix, StringComparison.Ordinal))
                     {
                         FormatRecord customNameCell = sheet.Workbook2.RenderContext.GetStyleByName(nameInfo.DisplayName);
-                        sheet.CellValues.akj(loc, customNameCell == null ? "Normal" : nameInfo.DisplayName);
+                        sheet.CellValues.SetCellText(loc, customNameCell == null ? "Normal" : nameInfo.DisplayName);
                     }
                     else
                     {
@@ -3084,7 +3084,7 @@ namespace GrapeCity.Documents.Excel
                             // Index 0 is the Normal format and is not assigned here.
                             if (index > 0)
                                 namedStyle.styleResult.StyleId = index;
-                            sheet.CellValues.aki(loc, namedStyle.styleResult);
+                            sheet.CellValues.SetCellFormat(loc, namedStyle.styleResult);
 
                             if (nameInfo.Name != null)
                             {
@@ -3102,14 +3102,14 @@ namespace GrapeCity.Documents.Excel
                                 // style, with their fields cleared first.
                                 if (!locations.IsEmpty)
                                 {
-                                    RangeMap3<CellFormat3> formats = sheet.Tables.adg(locations, scope != StyleScope.CellStyle, true);
+                                    RangeMap3<CellFormat3> formats = sheet.Tables.GetBuffer(locations, scope != StyleScope.CellStyle, true);
                                     formats.AddSpan(loc);
 
                                     foreach (KeyValuePair<CellFormat3, IntervalList> lc in formats.ToDictionary())
                                     {
                                         CellFormat3 format = lc.Key.Clone();
                                         format.ClearFields();
-                                        sheet.CellValues.akh(lc.Value, format, scope != StyleScope.CellStyle, false);
+                                        sheet.CellValues.SetCellStyle(lc.Value, format, scope != StyleScope.CellStyle, false);
                                     }
                                 }
                             }

@@ -533,7 +533,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     internal int GetDimension(bool a)
     {
-        CellRange4 usedRange = Core.GetUsedRange(UsedRangeType.Data | UsedRangeType.Style | UsedRangeType.Axis | UsedRangeType.Comment | UsedRangeType.ConditionalFormatting | UsedRangeType.DataValidation | UsedRangeType.Shape | UsedRangeType.Sparkline | UsedRangeType.Table);
+        CellRange4 usedRange = Core.GetUsedRange(UsedRangeType.Data | UsedRangeType.Style | UsedRangeType.Axis | UsedRangeType.Comment | UsedRangeType.ConditionalFormatting | UsedRangeType.DataValidation | UsedRangeType.Shape | UsedRangeType.Sparkline | UsedRangeType.Table, null);
         Tuple<int, int> item = Core.CellStyles.GetExtent();
         Tuple<int, int> item2 = Core.Pivots.GetExtent();
         Tuple<int, int> item3 = Core.Sparklines.GetExtent();
@@ -610,7 +610,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
             // The active sheet's view is deactivated before removal, and the sheet that becomes
             // active afterwards is activated.
             workbook.DeactivateSheetView(this);
-            workbook.RemoveSheet(workbook.Worksheets.IndexOf(this));
+            workbook.RemoveSheet(((WorksheetCollection)workbook.Worksheets).IndexOf(this));
             if (workbook.ActiveSheet != null)
             {
                 workbook.ActivateSheetView(workbook.ActiveSheet as Worksheet2);
@@ -618,7 +618,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         }
         else
         {
-            workbook.RemoveSheet(Book.Worksheets.IndexOf(this));
+            workbook.RemoveSheet(((WorksheetCollection)Book.Worksheets).IndexOf(this));
         }
         workbook.WorkbookModel.UpdateSheetIndex();
     }
@@ -1858,7 +1858,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         {
             autoFilter = new SheetAutoFilter(this);
         }
-        IList<TableModel> list = Core.Tables.auj(new List<CellRange4> { a });
+        IList<TableModel> list = Core.Tables.FindTables(new List<CellRange4> { a });
         // A filter range that overlaps a table must lie inside the first table found.
         if (list.Count > 0 && !list[0].Range.Contains(a))
         {
@@ -2107,7 +2107,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
             int a = 0;
             if (core.SheetView.PaneState != null)
             {
-                switch (core.SheetView.PaneState.d)
+                switch (core.SheetView.PaneState.Corner)
                 {
                     case PaneRegion.BottomRight:
                         {
@@ -2451,7 +2451,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         if (NeedsChangeEvents)
         {
             // Raises Changed with the region collected since BeginChange.
-            this.RaiseChanged(new RangeEventArgs(new CellRange(this, Core.Selection2.ac(), ResizeUnit.Cell)));
+            this.RaiseChanged(new RangeEventArgs(new CellRange(this, Core.Selection2.Bounds, ResizeUnit.Cell)));
         }
     }
 
