@@ -1186,16 +1186,16 @@ namespace GrapeCity.Documents.Excel
             if (usedRange.HasValue)
             {
                 var u = usedRange.Value;
-                u.IntersectWith(this.CellStyles.Cells.GetValueAt.n);
+                u.IntersectWith(this.CellStyles.Cells.Spans.Bounds);
                 var u2 = usedRange.Value;
-                u2.IntersectWith(this.CellFills.Cells.GetValueAt.n);
+                u2.IntersectWith(this.CellFills.Cells.Spans.Bounds);
                 ur3.ExpandToInclude(u);
                 ur3.ExpandToInclude(u2);
             }
             else
             {
-                ur3.ExpandToInclude(this.CellStyles.Cells.GetValueAt.n);
-                ur3.ExpandToInclude(this.CellFills.Cells.GetValueAt.n);
+                ur3.ExpandToInclude(this.CellStyles.Cells.Spans.Bounds);
+                ur3.ExpandToInclude(this.CellFills.Cells.Spans.Bounds);
             }
             // An empty combined extent leaves the bounds unchanged.
             if (!ur3.IsEmpty)

@@ -205,7 +205,7 @@ namespace GrapeCity.Documents.Excel
                 if (PendingEdit == null)
                 {
                     var provider = new AutoFilter();
-                    provider.Parent = this;
+                    ((TreeNode)provider).Parent = this;
                     PendingEdit = provider;
                 }
 
@@ -458,12 +458,12 @@ namespace GrapeCity.Documents.Excel
 
         int Worksheet4.GetFormulaIndex(CellRange4 range)
         {
-            return this.CellValues.gr(range);
+            return this.CellValues.GetRangeCount(range);
         }
 
         public void SetFormulaIndex(CellRange4 range, int index)
         {
-            this.CellValues.rt(range, index);
+            this.CellValues.SetRangeSize(range, index);
         }
 
         public System.Collections.Generic.IList<SpanKey> GetRangeRecords(System.Collections.Generic.IEnumerable<CellRange4> ranges, bool flag)
@@ -1106,7 +1106,7 @@ namespace GrapeCity.Documents.Excel
                 throw new System.ArgumentNullException("stream");
             }
 
-            this.CellValues.ajs(this.CellData.ColumnCount);
+            this.CellValues.SetRowOffset(this.CellData.ColumnCount);
             // ArrayPool may return a larger array than requested. FillReadBuffer uses
             // buffer.Length, so the whole array is used.
             var buffer = System.Buffers.ArrayPool<char>.Shared.Rent(Worksheet3.MaxIndex);
@@ -1120,7 +1120,7 @@ namespace GrapeCity.Documents.Excel
                 System.Buffers.ArrayPool<char>.Shared.Return(buffer);
             }
 
-            this.CellValues.ajr(false);
+            this.CellValues.SetVisible(false);
         }
 
         /// <summary>

@@ -51,7 +51,7 @@ namespace GrapeCity.Documents.Excel
 				num = tableDataSource.GetRowCount();
 				if (this.autoFit && num > 0)
 				{
-					this.Bindings.Columns.GetValueAt.Clear();
+					this.Bindings.Columns.Spans.Clear();
 					for (int i = 0; i < tableDataSource.GetColumnCount(); i++)
 					{
 						this.SetHeaderCell(tableDataSource.GetColumnName(i), i);
@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Excel
 					num = list.Count;
 					if (this.autoFit && num > 0)
 					{
-						this.Bindings.Columns.GetValueAt.Clear();
+						this.Bindings.Columns.Spans.Clear();
 						object obj = list[0];
 						IReadOnlyCollection<string> readOnlyCollection = null;
 						if (obj is IColumnNameProvider)
@@ -115,7 +115,7 @@ namespace GrapeCity.Documents.Excel
 				}
 				if (AutoGenerateColumns && num > 0)
 				{
-					this.Bindings.Columns.GetValueAt.Clear();
+					this.Bindings.Columns.Spans.Clear();
 					for (int j = 0; j < array.Length; j++)
 					{
 						this.SetHeaderCell(array[j], j);
@@ -130,7 +130,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			// Each bound column run stores its source column name in the Format of the settings at
 			// row 0, as written by SetHeaderCell.
-			RunList<int> c = this.Bindings.Columns.GetValueAt;
+			RunList<int> c = this.Bindings.Columns.Spans;
 			for (int k = 0; k < num; k++)
 			{
 				foreach (TypedTextSpan<int> item3 in c)
