@@ -571,7 +571,7 @@ namespace GrapeCity.Documents.Excel
             // Data tables are notified only when content is being cleared.
             if ((copyOptions & WorksheetUpdateParts.Content) == WorksheetUpdateParts.Content)
             {
-                this.DataTables.adc(ranges);
+                this.DataTables.ValidateNoPartialOverlap(ranges);
             }
         }
 
@@ -604,8 +604,8 @@ namespace GrapeCity.Documents.Excel
                         // through as AddRangeRegion's updateDirty flag.
                         this.AddRangeRegion(item.Row, item.Column, item.RowCount, item.ColumnCount, suspendNotification);
                     }
-                    this.Tables.aum(ranges, suspendNotification, false);
-                    this.DataTables.gd(ranges);
+                    this.Tables.ApplyTables(ranges, suspendNotification, false);
+                    this.DataTables.RemoveTablesIntersecting(ranges);
                     this.CellData2.Remove(ranges);
                 }
 
@@ -616,7 +616,7 @@ namespace GrapeCity.Documents.Excel
                     this.CellLinks.ClearRects(calcRanges);
                     this.CellFills.ClearRects(calcRanges);
                     if (this.cellStore2 != null)
-                        this.cellStore2.gf(ranges);
+                        this.cellStore2.RemoveRulesIn(ranges);
                 }
 
                 if ((clearOptions & WorksheetUpdateParts.Span) == WorksheetUpdateParts.Span)
@@ -649,7 +649,7 @@ namespace GrapeCity.Documents.Excel
                     if (this.dataService != null)
                         this.dataService.RemoveRanges(ranges);
                     if (this.filters != null)
-                        this.filters.afq(ranges);
+                        this.filters.RemoveSparklinesIn(ranges);
                     this.Pivots.ClearRects(calcRanges);
                     this.Sparklines.ClearRects(calcRanges);
                     this.CellStyles.ClearRects(calcRanges);
@@ -666,7 +666,7 @@ namespace GrapeCity.Documents.Excel
         public void NotifyFormatChanged(IEnumerable<CellRange4> ranges)
         {
             if (this.cellStore2 != null)
-                this.cellStore2.gf(ranges);
+                this.cellStore2.RemoveRulesIn(ranges);
         }
 
         public void RefreshRangeStyles(IEnumerable<CellRange4> ranges)
@@ -713,7 +713,7 @@ namespace GrapeCity.Documents.Excel
                 default:
                     throw new NotSupportedException(ResourceStrings.ExceptionJsonInvalidImageFormat2 + type.ToLowerInvariant());
             }
-            this.Shapes.be(
+            this.Shapes.AddPictureFromStream(
                 bitmap, imageType, left, top, width, height, false);
         }
 
@@ -793,7 +793,7 @@ namespace GrapeCity.Documents.Excel
             IList<int> tableIds = new List<int>();
             for (int i = 0, c = this.Cells2.Rules.Count; i < c; i++)
             {
-                foreach (CellRange4 item in this.Cells2.Rules[i].bp)
+                foreach (CellRange4 item in this.Cells2.Rules[i].AppliesTo)
                 {
                     // The break stops after the first hit, so each index is added at most once.
                     if (cell.Intersects(item))
@@ -807,7 +807,7 @@ namespace GrapeCity.Documents.Excel
             if (tableIds.Count == 0)
                 return null;
 
-            var table = this.Cells2.ct(tableIds, row, column, this.GetValue(row, column, false, true));
+            var table = this.Cells2.GetCellFormatFromRules(tableIds, row, column, this.GetValue(row, column, false, true));
             if (table.Parts == crw.Unknown)
                 return null;
             return table;
@@ -849,7 +849,7 @@ namespace GrapeCity.Documents.Excel
 
         string IFormulaContext.GetFormula(int table, int column)
         {
-            return this.Tables.gk(table, column);
+            return this.Tables.GetDisplayValue(table, column);
         }
 
         /// <summary>
