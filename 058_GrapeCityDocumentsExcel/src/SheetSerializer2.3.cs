@@ -230,8 +230,8 @@ internal partial class SheetSerializer2
       int index = keys[i];
       int next = keys[i + 1];
 
-      bool isDefaultWidth = ws.ColumnAxis2.IsDefaultSize(index, 1).Value;
-      double colSize = ws.ColumnAxis2.GetSize(ExportFormat.Screen, index, true);
+      bool isDefaultWidth = ws.ColumnAxis2.HasDefaultSize(index, 1).Value;
+      double colSize = ws.ColumnAxis2.GetRenderedSize(ExportFormat.Screen, index, true);
       bool isHiddenColumn = ws.ColumnAxis2.HiddenRuns.Contains(index);
 
       // The whole run is recorded at once. A hidden column is stored as -1 rather than as its

@@ -399,7 +399,7 @@ namespace GrapeCity.Documents.Excel
                                             {
                                                 bool? hidden = ColumnAxis2.GetHiddenState(index, 1);
                                                 if (!hidden.HasValue || !hidden.Value)
-                                                    width += ColumnAxis2.GetSize(ExportFormat.Pdf, index, false);
+                                                    width += ColumnAxis2.GetRenderedSize(ExportFormat.Pdf, index, false);
                                             }
 
                                             // The loop skips the columns already used as this
@@ -408,7 +408,7 @@ namespace GrapeCity.Documents.Excel
                                         }
                                         else
                                         {
-                                            width += ColumnAxis2.GetSize(ExportFormat.Pdf, column, false);
+                                            width += ColumnAxis2.GetRenderedSize(ExportFormat.Pdf, column, false);
                                         }
                                         if (format.Alignment != null)
                                         {

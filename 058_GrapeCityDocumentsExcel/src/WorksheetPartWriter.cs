@@ -966,7 +966,7 @@ namespace GrapeCity.Documents.Excel
                 int start = sorted[x];
                 int end = sorted[x + 1];
                 bool isDefaultSize = worksheet.ColumnAxis2.HasDefaultSize(start, 1).Value;
-                double size = worksheet.ColumnAxis2.GetSize(ExportFormat.Screen, start, true);
+                double size = worksheet.ColumnAxis2.GetRenderedSize(ExportFormat.Screen, start, true);
                 bool hasHidden = worksheet.ColumnAxis2.HiddenRuns.Contains(start);
                 for (int i = start; i < end; i++)
                 {
