@@ -24,8 +24,8 @@ namespace GrapeCity.Documents.Excel
         public bool AreRowsLocked { get => ColumnAxis2.HasCustomSizes; }
         public double RowMinSize
         {
-            get => ColumnAxis2.MinimumSize;
-            set => ColumnAxis2.MinimumSize = value;
+            get => ColumnAxis2.SizeValue;
+            set => ColumnAxis2.SizeValue = value;
         }
         public double DefaultColumnWidth2
         {
@@ -34,8 +34,8 @@ namespace GrapeCity.Documents.Excel
         }
         public double RowPadding
         {
-            get => ColumnAxis2.Padding;
-            set => ColumnAxis2.Padding = value;
+            get => ColumnAxis2.SizeInPixels;
+            set => ColumnAxis2.SizeInPixels = value;
         }
         public double ColumnSize
         {
@@ -46,8 +46,8 @@ namespace GrapeCity.Documents.Excel
         public double DefaultRowHeight { get => rowHeightDefault; set => rowHeightDefault = value; }
         public bool ColumnsAutoFit
         {
-            get => ColumnAxis.AutoFitEnabled;
-            set => ColumnAxis.AutoFitEnabled = value;
+            get => ColumnAxis.UsesCustomDefault;
+            set => ColumnAxis.UsesCustomDefault = value;
         }
 
         public bool IsLocked5 { get => dirty; set => dirty = value; }
@@ -269,7 +269,7 @@ namespace GrapeCity.Documents.Excel
                 // Row heights are written and then refreshed span by span, and one axis change
                 // covering all spans is raised at the end.
                 ColumnAxis.SizeRuns.AssignAt(span.Start, span.Length, span.Tag);
-                ColumnAxis.RefreshSizes(span.Start, span.Length);
+                ColumnAxis.RemoveFontRuns(span.Start, span.Length);
                 // With includeMerged, rows whose tallest cell was in a merge across columns stay
                 // marked as custom-sized. All other fitted rows lose that mark.
                 if (includeMerged && result.Item2.ValueAt(span.Start))
