@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Excel
 						bool dynamicStateCleared = true;
 						// The out flag is true when the cell has no dynamic-array entry; only when
 						// it is false is the index valid for state.Items.
-						int dynamicStateIndex = state.Indices.b(row, col, out dynamicStateCleared);
+						int dynamicStateIndex = state.Indices.GetValueFlagged(row, col, out dynamicStateCleared);
 						if (!dynamicStateCleared)
 						{
 							range = state.Items[dynamicStateIndex];
@@ -71,7 +71,7 @@ namespace GrapeCity.Documents.Excel
 						// The lookup stores shared-formula indices shifted by one so that zero
 						// means no entry; the written si subtracts one, so a stored 3 is written
 						// as si 2.
-						var si = dynamicArray.Lookup.c(row, col);
+						var si = dynamicArray.Lookup.GetValue(row, col);
 						if (si > 0)
 						{
 							writer.WritePropertyName("formula");
@@ -947,7 +947,7 @@ namespace GrapeCity.Documents.Excel
 							jreader.Read();
 							if (string.IsNullOrEmpty(jreader.Value as string))
 								continue;
-							sheet.SheetData.Headings = StyleWriter.ParseColorInfo(jreader.Value as string);
+							sheet.SheetData.Layout = StyleWriter.ParseColorInfo(jreader.Value as string);
 							break;
 						case "selections":
 							this.ReadSelection(sheet, jreader, out hasSelection);

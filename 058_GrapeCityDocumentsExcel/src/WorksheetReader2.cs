@@ -773,17 +773,17 @@ namespace GrapeCity.Documents.Excel
 						switch (reader.AttributeName())
 						{
 							case "autoPageBreaks":
-								sheet.SheetData.m.mjq = reader.AttributeAsBool();
+								sheet.SheetData.PageSetupProperties.AutoPageBreaks = reader.AttributeAsBool();
 								break;
 							case "fitToPage":
-								sheet.SheetData.m.b = reader.AttributeAsBool();
+								sheet.SheetData.PageSetupProperties.FitToPage = reader.AttributeAsBool();
 								break;
 						}
 					}
 				}
 				else if (reader.Value == "tabColor")
 				{
-					sheet.SheetData.Headings = ReadColor(reader);
+					sheet.SheetData.Layout = ReadColor(reader);
 				}
 			}
 		}
@@ -1389,7 +1389,7 @@ namespace GrapeCity.Documents.Excel
 						using (Stream stream = part.OpenStream())
 						{
 							sheet.BackgroundPicture = new ShapeInfo();
-							sheet.BackgroundPicture.Geometry = new ImageData
+							sheet.BackgroundPicture.Geometry = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData
 							{
 								Bytes = XmlHelper.ReadAllBytes(stream)
 							};
@@ -2132,7 +2132,7 @@ namespace GrapeCity.Documents.Excel
 					RangeMap<double> widths = sheet.ColumnAxis2.SizeRuns;
 					// Appending is used when the run lies wholly after the last stored run.
 					// Otherwise the range is assigned over existing runs.
-					if (widths.Count == 0 || widths[widths.Count - 1].iee < first)
+					if (widths.Count == 0 || widths[widths.Count - 1].End - 1 < first)
 					{
 						widths.AddRange(first, count, width, false);
 					}
@@ -2157,7 +2157,7 @@ namespace GrapeCity.Documents.Excel
 				if (outlineLevel > 0)
 				{
 					RangeMap<int> levels = sheet.ColumnAxis2.GroupLevels;
-					if (levels.Count == 0 || levels[levels.Count - 1].iee < first)
+					if (levels.Count == 0 || levels[levels.Count - 1].End - 1 < first)
 					{
 						levels.AddRange(first, count, outlineLevel, true);
 					}
@@ -2189,8 +2189,8 @@ namespace GrapeCity.Documents.Excel
 				return;
 			}
 			RangeMap<int> outline = sheet.ColumnAxis2.GroupLevels;
-			int startColumn = outline[0].ied;
-			int endColumn = outline[outline.Count - 1].iee + 1;
+			int startColumn = outline[0].Start;
+			int endColumn = outline[outline.Count - 1].End;
 			// Collapsed columns outside the outline span are dropped, except one column just past
 			// its end. For example, levels on 2..5 keep collapsed columns 2..6.
 			sheet.ColumnAxis2.SummaryIndexSet.RemoveWhere(column => column < startColumn || column > endColumn);
