@@ -388,8 +388,8 @@ namespace GrapeCity.Documents.Excel
                     WriteConditionalFormatting(writer, worksheet);
                     WriteDataValidations(writer, worksheet.Shapes2);
                     WriteHyperlinks(writer, worksheet, ref relationId);
-                    WritePrintOptions(writer, worksheet.PageSetup.HeaderFooter);
-                    WritePageMargins(writer, worksheet.PageSetup.Margins);
+                    WritePrintOptions(writer, worksheet.PageSetup.Margins);
+                    WritePageMargins(writer, worksheet.PageSetup.HeaderFooter2);
                     WritePageSetup(writer, worksheet.PageSetup.Setup, ref relationId);
                     WriteHeaderFooter(writer, worksheet.PageSetup.HeaderFooter);
                     WriteBreaks(writer, worksheet.PageSetup.RowBreaks, true);

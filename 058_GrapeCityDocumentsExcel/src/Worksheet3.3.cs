@@ -646,21 +646,21 @@ namespace GrapeCity.Documents.Excel
                 isDraw.SetRegion(item, 10);
             }
 
-            if (!CellStyles.Cells.GetValueAt.IsEmpty)
+            if (!CellStyles.Cells.Spans.IsEmpty)
             {
-                var _hclp = CellStyles.Cells.GetValueAt.ToRanges();
+                var _hclp = CellStyles.Cells.Spans.ToRanges();
                 isDraw.SetFromRanges(_hclp, 10);
             }
 
-            if (!CellFills.Cells.GetValueAt.IsEmpty)
+            if (!CellFills.Cells.Spans.IsEmpty)
             {
-                var _hclp = CellFills.Cells.GetValueAt.ToRanges();
+                var _hclp = CellFills.Cells.Spans.ToRanges();
                 isDraw.SetFromRanges(_hclp, 10);
             }
 
-            if (!CellLinks.Cells.GetValueAt.IsEmpty)
+            if (!CellLinks.Cells.Spans.IsEmpty)
             {
-                var _hclp = CellLinks.Cells.GetValueAt.ToRanges();
+                var _hclp = CellLinks.Cells.Spans.ToRanges();
                 isDraw.SetFromRanges(_hclp, 10);
             }
 

@@ -68,12 +68,12 @@ namespace GrapeCity.Documents.Excel
             Children.Add(new MergeCellsElement(worksheet));
             Children.Add(new DataValidationsPart(worksheet) { Link = Link });
             Children.Add(new DataValidationStep(worksheet));
-            Children.Add(new HyperlinkStep(worksheet.PageSetup.HyperlinkData));
-            Children.Add(new PrintStep(worksheet.PageSetup.HeaderFooter, worksheet.PageSetup.HeaderFooter));
-            Children.Add(new HeaderFooterStep(worksheet.PageSetup.HeaderFooter));
-            if (worksheet.PageSetup.Background != null)
+            Children.Add(new HyperlinkStep(worksheet.PageSetup.Margins));
+            Children.Add(new PrintStep(worksheet.PageSetup.HeaderFooter2, worksheet.PageSetup.Setup));
+            Children.Add(new HeaderFooterStep(worksheet.PageSetup.Setup));
+            if (worksheet.PageSetup.HeaderFooter != null)
             {
-                Children.Add(new BackgroundStep(worksheet.PageSetup.Background));
+                Children.Add(new BackgroundStep(worksheet.PageSetup.HeaderFooter));
             }
 
             Children.Add(new ThemeStep(worksheet));
@@ -316,7 +316,7 @@ namespace GrapeCity.Documents.Excel
             w.WriteStartPart(XmlNames.LosslessMode);
             w.WriteStartElement();
             w.WriteProperty(XmlNames.AllowCellOverflow, true);
-            if (worksheet.CalculationOptions.Workbook.NameCount > 0)
+            if (worksheet.CalculationOptions.Workbook.Count > 0)
             {
                 // Defined names are written inline. The flag is reset after the list closes, so
                 // later output is unaffected.
@@ -748,12 +748,12 @@ namespace GrapeCity.Documents.Excel
                 w.WriteEndElement();
             }
 
-            RunList<int> columns = worksheet.CellLayout.Columns.Data.Values;
+            RunList<int> columns = worksheet.CellLayout.Cells.Columns.Spans;
             if (columns != null && !columns.IsEmpty)
             {
                 // Only the occupied column range from the layout data is serialized into
                 // defaultData.
-                Tuple<int, int> range = worksheet.CellLayout.Columns.Data.GetRange();
+                Tuple<int, int> range = worksheet.CellLayout.Cells.Columns.GetExtent();
                 w.WriteStartPart("defaultData");
                 w.WriteRawValue2(SheetSerializer2.SerializeCells(worksheet, range.Item1, range.Item2));
             }
@@ -929,8 +929,8 @@ namespace GrapeCity.Documents.Excel
             // Zero and the ends of both header ranges are always boundaries. Duplicate values
             // collapse in the set.
             boundaries.Add(0);
-            boundaries.Add(worksheet.Bindings.Columns.GetBounds().Item2);
-            boundaries.Add(worksheet.Pivots.Columns.GetBounds().Item2);
+            boundaries.Add(worksheet.Bindings.Columns.GetExtent().Item2);
+            boundaries.Add(worksheet.Pivots.Columns.GetExtent().Item2);
             foreach (TaggedSpan<string> span in worksheet.ColumnAxis2.TextRuns)
             {
                 boundaries.Add(span.Start);
@@ -1191,8 +1191,8 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private void WriteCellStates(XmlWriterBase w)
         {
-            Dictionary<int, Dictionary<int, List<StyleKey>>> cellStates = worksheet.Cache.States;
-            if (this.worksheet.Cache.States.Count == 0) { return; }
+            Dictionary<int, Dictionary<int, List<StyleKey>>> cellStates = worksheet.Cache.PageBreaks;
+            if (this.worksheet.Cache.PageBreaks.Count == 0) { return; }
 
             w.WriteStartPart("cellStates");
             w.WriteStartElement();
