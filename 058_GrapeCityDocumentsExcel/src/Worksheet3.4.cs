@@ -774,7 +774,7 @@ namespace GrapeCity.Documents.Excel
                 return;
             }
 
-            var extent = CellLayout.Cells.Cells.e();
+            var extent = CellLayout.Cells.Cells.GetExtent();
             for (int column = range.Column; column < extent.Item2; column++)
             {
                 for (int row = range.Row; row < extent.Item1; row++)
@@ -842,7 +842,7 @@ namespace GrapeCity.Documents.Excel
         IEnumerable<CellRange4> ExpandRange(IEnumerable<CellRange4> ranges)
         {
             var dependents = CellData.GetDependencyRanges(ranges);
-            var dirty = DirtyFlags.Cells.d(ranges, true);
+            var dirty = DirtyFlags.Cells.FindRectsOf(ranges, true);
             return dependents.Union(dirty);
         }
 

@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Excel
       target.Name2 = (string) null;
       // The sheet is inserted before names and other parts are cloned, because later steps read
       // the target sheet's workbook and name, which are set by the insert.
-      targetWorkbook.InsertSheetAt(position, (TreeNode) target);
+      targetWorkbook.InsertSheetAt(position, target);
       if (!flag && copyNamedRange)
       {
         INameCollection sourceNames = this.Workbook2.CalculationEngine.Workbook;
@@ -320,7 +320,7 @@ namespace GrapeCity.Documents.Excel
         topSheet.sheetModel = this.CellData.CopyToWorkbook(targetWorkbook);
         topSheet.sheetModel.Owner = topSheet;
       }
-      targetWorkbook.InsertSheetAt(position, (TreeNode) topSheet);
+      targetWorkbook.InsertSheetAt(position, topSheet);
       if (!flag)
       {
         INameCollection sourceNames = this.Workbook2.CalculationEngine.Workbook;
@@ -764,7 +764,7 @@ namespace GrapeCity.Documents.Excel
 
     private void BindTemplate()
     {
-      foreach (TypedTextSpan<int> columnSpan in this.Tags2.Cells.GetValueAt)
+      foreach (TypedTextSpan<int> columnSpan in this.Tags2.Cells.Spans)
       {
         foreach (TaggedSpan<int> rowSpan in (IEnumerable<TaggedSpan<int>>) columnSpan.Values)
         {

@@ -505,7 +505,7 @@ namespace GrapeCity.Documents.Excel
         }
 
         public CellAlignment2 GetCellFormat(int index) {
-            return CellValues.GetRowFormat(index).meo;
+            return CellValues.GetRowFormat(index).Extensions;
         }
 
         /// <summary>
@@ -1105,9 +1105,9 @@ namespace GrapeCity.Documents.Excel
             for (int i = 0, ioi = ruleSegments.Segments.Count; i < ioi; ++i) {
                 var overwrites = ruleSegments.Segments[i];
                 for (int j = 0, joj = overwrites.Segments.Count; j < joj; ++j) {
-                    var firstColInRow = overwrites.Segments[j].ieg;
-                    var nCols = overwrites.Segments[j].d;
-                    var rangeIxs = overwrites.Segments[j].iei.f();
+                    var firstColInRow = overwrites.Segments[j].Start;
+                    var nCols = overwrites.Segments[j].Length;
+                    var rangeIxs = overwrites.Segments[j].Values.Items;
                     var values = GetValues(firstColInRow, overwrites.Start, nCols, overwrites.Length, false);
                     for (int n = 0, non = overwrites.Length; n < non; ++n) {
                         var i1 = overwrites.Start + n;
@@ -1143,7 +1143,7 @@ namespace GrapeCity.Documents.Excel
             var calcExclus = new IntervalList();
             var ixs = new HashSet<int>();
             for (int i = 0, ioi = (Cells2.Rules.Count); i < ioi; ++i) {
-                var range1 = Cells2.Rules[i].c.Clone();
+                var range1 = Cells2.Rules[i].Range.Clone();
                 var intersect = ranges.Clone();
                 intersect.IntersectWith(range1);
                 if (!intersect.IsEmpty) {
@@ -1196,7 +1196,7 @@ namespace GrapeCity.Documents.Excel
             var calcExclus = new IntervalList();
             var ixs = new HashSet<int>();
             for (int i = 0, ioi = (Cells2.Rules.Count); i < ioi; ++i) {
-                var range1 = Cells2.Rules[i].c.Clone();
+                var range1 = Cells2.Rules[i].Range.Clone();
                 range1.KeepOnly(range);
                 if (!range1.IsEmpty) {
                     ixs.Add(i);
