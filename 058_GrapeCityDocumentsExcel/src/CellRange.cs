@@ -6222,7 +6222,7 @@ namespace GrapeCity.Documents.Excel
             public override IRange FindCells(CellRange range, SpecialCellsValue? value)
             {
                 Worksheet2 sheet = range.OwnerSheet;
-                IntervalList ranges = sheet.Core.Pivots.Cells.c.aq();
+                IntervalList ranges = sheet.Core.Pivots.Cells.Spans.ToRanges();
                 AddExcludedRanges(range, ranges);
                 return CreateResult(sheet, ranges, false);
             }

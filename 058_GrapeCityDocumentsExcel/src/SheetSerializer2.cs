@@ -266,7 +266,7 @@ namespace GrapeCity.Documents.Excel
             }
             else
             {
-                var aReg = s.Bindings.Columns.Cells.ToRanges();
+                var aReg = s.Bindings.Columns.Spans.ToRanges();
                 // Column header data is written when either raw JSON exists or bound header cells
                 // exist; bound cells take priority and their text is merged into the stored JSON.
                 if (!string.IsNullOrEmpty(s.ColumnHeaderData) || !aReg.IsEmpty)
@@ -292,7 +292,7 @@ namespace GrapeCity.Documents.Excel
                                 for (int c1 = rr.Start; c1 < rr.Length; c1++)
                                 {
                                     var f = s.Bindings.Columns.GetValueAt(0, c1);
-                                    var str = f.Text;
+                                    var str = f.Format;
                                     // Empty header text is skipped, leaving any existing value for
                                     // that column untouched.
                                     if (!string.IsNullOrEmpty(str))
@@ -444,7 +444,7 @@ namespace GrapeCity.Documents.Excel
                 SparklineSerializer.WriteSparklineGroups(s, jw);
 
                 //////////////////////conditional formats////////////////////////////
-                if (s.Cells2.FormatRules.Count > 0)
+                if (s.Cells2.Rules.Count > 0)
                 {
                     jw.WritePropertyName("conditionalFormats");
                     // Formula errors in conditional formats are rethrown with a message that names
@@ -677,7 +677,7 @@ namespace GrapeCity.Documents.Excel
                 }
             }
 
-            var dSheetConf = s.CellLayout.DefaultData.Values.Runs;
+            var dSheetConf = s.CellLayout.Cells.Columns.Spans;
             if (dSheetConf != null && !dSheetConf.IsEmpty)
             {
                 jw.WritePropertyName("defaultData");
@@ -1307,9 +1307,9 @@ namespace GrapeCity.Documents.Excel
             // when the filter list holds exactly one entry.
             if (filter.Kind == PivotFilterKind.Count || filter.Kind == PivotFilterKind.Sum || filter.Kind == PivotFilterKind.Percent)
             {
-                if (filter.AutoFilter.FilterList != null && filter.AutoFilter.FilterList.Count == 1)
+                if (filter.AutoFilter.Cells != null && filter.AutoFilter.Cells.Count == 1)
                 {
-                    Top10FilterCriteria customFilter = filter.AutoFilter.FilterList[0].Filter as Top10FilterCriteria;
+                    Top10FilterCriteria customFilter = filter.AutoFilter.Cells[0].Criteria as Top10FilterCriteria;
                     int j = customFilter.isTop ? 1 : -1;
                     jw.WriteProperty("type", j);
                     jw.WriteProperty("expected", customFilter.itemCount);
