@@ -410,11 +410,11 @@ namespace GrapeCity.Documents.Excel
             }
             writer.WriteStartPart("dialogVisibleInfo");
             writer.WriteStartElement();
-            writer.WriteProperty("sortByValue", this.autoFilter.Options.ShowSortByValue);
-            writer.WriteProperty("sortByColor", this.autoFilter.Options.ShowSortByColor);
-            writer.WriteProperty("filterByColor", this.autoFilter.Options.ShowFilterByColor);
-            writer.WriteProperty("filterByValue", this.autoFilter.Options.ShowFilterByValue);
-            writer.WriteProperty("listFilterArea", this.autoFilter.Options.ListFilterArea);
+            writer.WriteProperty("sortByValue", this.autoFilter.Options.ShowFilterOptions);
+            writer.WriteProperty("sortByColor", this.autoFilter.Options.ShowSearchBox);
+            writer.WriteProperty("filterByColor", this.autoFilter.Options.ShowDropdown);
+            writer.WriteProperty("filterByValue", this.autoFilter.Options.ShowSortOptions);
+            writer.WriteProperty("listFilterArea", this.autoFilter.Options.ShowSelectAll);
             writer.WriteEndElement();
             writer.WriteEndElement();
         }

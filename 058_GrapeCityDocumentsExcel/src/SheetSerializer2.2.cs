@@ -496,11 +496,11 @@ namespace GrapeCity.Documents.Excel
 		{
 			JObject jObject = new JObject();
 			List<JProperty> list = new List<JProperty>();
-			foreach (TextSpan span in a.Bindings.Columns.Segments.GetSpans())
+			foreach (TextSpan span in a.Bindings.Columns.Spans.ToRanges())
 			{
 				for (int i = span.Start; i < span.Length; i++)
 				{
-					string text = a.Bindings.Columns.GetValueAt(0, i).Text;
+					string text = a.Bindings.Columns.GetValueAt(0, i).Format;
 					list.Add(new JProperty(i.ToString(), new JObject(new JProperty("value", text))));
 				}
 			}
@@ -861,13 +861,13 @@ namespace GrapeCity.Documents.Excel
 			b.WriteProperty("colCount", k ? 0 : autoFilter.Range.ColumnCount);
 			b.EndObject();
 			b.EndProperty();
-			if (autoFilter.SortState != null && autoFilter.SortState.Conditions != null && autoFilter.SortState.Conditions.Count > 0)
+			if (autoFilter.SortState != null && autoFilter.SortState.Columns != null && autoFilter.SortState.Columns.Count > 0)
 			{
 				b.WritePropertyName("sortInfo");
 				b.StartObject();
 				// The viewer takes a single sort key, so only the first sort condition is sent.
-				b.WriteProperty("index", autoFilter.SortState.Conditions[0].Key.Column);
-				b.WriteProperty("ascending", !autoFilter.SortState.Conditions[0].Descending);
+				b.WriteProperty("index", autoFilter.SortState.Columns[0].Range.Column);
+				b.WriteProperty("ascending", !autoFilter.SortState.Columns[0].IsValueFilter);
 				b.EndObject();
 				b.EndProperty();
 			}
@@ -893,11 +893,11 @@ namespace GrapeCity.Documents.Excel
 				b.EndProperty();
 				b.WritePropertyName("dialogVisibleInfo");
 				b.StartObject();
-				b.WriteProperty("sortByValue", autoFilter.Options.SortByValue);
-				b.WriteProperty("sortByColor", autoFilter.Options.SortByColor);
-				b.WriteProperty("filterByColor", autoFilter.Options.FilterByColor);
-				b.WriteProperty("filterByValue", autoFilter.Options.FilterByValue);
-				b.WriteProperty("listFilterArea", autoFilter.Options.ListFilterArea);
+				b.WriteProperty("sortByValue", autoFilter.Options.ShowFilterOptions);
+				b.WriteProperty("sortByColor", autoFilter.Options.ShowSearchBox);
+				b.WriteProperty("filterByColor", autoFilter.Options.ShowDropdown);
+				b.WriteProperty("filterByValue", autoFilter.Options.ShowSortOptions);
+				b.WriteProperty("listFilterArea", autoFilter.Options.ShowSelectAll);
 				b.EndObject();
 				b.EndProperty();
 			}
