@@ -272,6 +272,22 @@ namespace GrapeCity.Documents.Excel
             get { return this.Errors; }
         }
 
+        object Worksheet4.Hyperlinks
+        {
+            get { return this.CellData2; }
+        }
+
+        object Worksheet4.Comments
+        {
+            get { return this.Comments; }
+        }
+
+        bool Worksheet4.IsRightToLeft
+        {
+            get { return this.SheetView.IsRightToLeft; }
+            set { this.SheetView.IsRightToLeft = value; }
+        }
+
         object Worksheet4.SlicerContext
         {
             get { return this.SlicerContext; }
