@@ -652,22 +652,22 @@ namespace GrapeCity.Documents.Excel
             if (sheet.DataValidation != null)
             {
                 writer.WriteBytes(phoneticPrStart);
-                if (sheet.DataValidation.Alignment != 0)
+                if (sheet.DataValidation.Source != 0)
                 {
                     writer.WriteBytes(alignmentAttr);
-                    writer.WriteString(StringHelper.ToCamelCase(sheet.DataValidation.Alignment.ToString()));
+                    writer.WriteString(StringHelper.ToCamelCase(sheet.DataValidation.Source.ToString()));
                     writer.WriteBytes(attrQuote);
                 }
-                if (sheet.DataValidation.FontId >= 0)
+                if (sheet.DataValidation.Index >= 0)
                 {
                     writer.WriteBytes(fontIdAttr);
-                    writer.WriteString(sheet.DataValidation.FontId.ToString(InvariantFormats.Culture));
+                    writer.WriteString(sheet.DataValidation.Index.ToString(InvariantFormats.Culture));
                     writer.WriteBytes(attrQuote);
                 }
-                if (sheet.DataValidation.Type != 0)
+                if (sheet.DataValidation.Target != 0)
                 {
                     writer.WriteBytes(typeAttrPpr);
-                    writer.WriteString(StringHelper.ToCamelCase(sheet.DataValidation.Type.ToString()));
+                    writer.WriteString(StringHelper.ToCamelCase(sheet.DataValidation.Target.ToString()));
                     writer.WriteBytes(attrQuote);
                 }
                 writer.WriteBytes(valueOnlyEnder);
