@@ -119,23 +119,23 @@ namespace GrapeCity.Documents.Excel
 
       IPackageEntry signature = package.OpenEntry("xl/vbaProjectSignature.bin");
       if (signature != null)
-        workbook.NextSheetIndex = ReadPartBytes(signature);
+        workbook.ThumbnailBytes = ReadPartBytes(signature);
 
       IPackageEntry signatureAgile = package.OpenEntry("xl/vbaProjectSignatureAgile.bin");
       if (signatureAgile != null)
-        workbook.CountSheets = ReadPartBytes(signatureAgile);
+        workbook.PreviewBytes = ReadPartBytes(signatureAgile);
 
       IPackageEntry signatureV3 = package.OpenEntry("xl/vbaProjectSignatureV3.bin");
       if (signatureV3 != null)
-        workbook.NextSheetName = ReadPartBytes(signatureV3);
+        workbook.AuxiliaryBytes = ReadPartBytes(signatureV3);
     }
 
     private static void ReadEmbeddings(IPackageArchive package, WorkbookDocument workbook)
     {
-      workbook.InsertSheetAt = new List<KeyValuePair<string, byte[]>>();
+      workbook.ExtraParts2 = new List<KeyValuePair<string, byte[]>>();
       foreach (IPackageEntry entry in EnumeratePartsWithPrefix(package, "xl/embeddings/"))
       {
-        workbook.InsertSheetAt.Add(new KeyValuePair<string, byte[]>(entry.Name, ReadPartBytes(entry)));
+        workbook.ExtraParts2.Add(new KeyValuePair<string, byte[]>(entry.Name, ReadPartBytes(entry)));
       }
     }
 

@@ -73,7 +73,7 @@ namespace GrapeCity.Documents.Excel
 
                     // Embedded OLE members that are not .bin files are declared by extension here;
                     // .bin members get Overrides further down.
-                    if (workbook.InsertSheetAt != null)//Added for OLE Save As
+                    if (workbook.ExtraParts2 != null)//Added for OLE Save As
                     {
                         WriteOleDefaults(workbook, writer);
                     }
@@ -347,23 +347,23 @@ namespace GrapeCity.Documents.Excel
                             WriteOverride(writer, "/xl/vbaProject.bin", "application/vnd.ms-office.vbaProject");
                         }
 
-                        if (workbook.NextSheetIndex != null)
+                        if (workbook.ThumbnailBytes != null)
                         {
                             WriteOverride(writer, "/xl/vbaProjectSignature.bin", "application/vnd.ms-office.vbaProjectSignature");
                         }
 
-                        if (workbook.CountSheets != null)
+                        if (workbook.PreviewBytes != null)
                         {
                             WriteOverride(writer, "/xl/vbaProjectSignatureAgile.bin", "application/vnd.ms-office.vbaProjectSignatureAgile");
                         }
 
-                        if (workbook.NextSheetName != null)
+                        if (workbook.AuxiliaryBytes != null)
                         {
                             WriteOverride(writer, "/xl/vbaProjectSignatureV3.bin", "application/vnd.ms-office.vbaProjectSignatureV3");
                         }
                     }
 
-                    if (workbook.InsertSheetAt != null)//Added for OLE Save As
+                    if (workbook.ExtraParts2 != null)//Added for OLE Save As
                     {
                         WriteOleObjectOverrides(workbook, writer);
                     }
@@ -398,7 +398,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private static void WriteOleObjectOverrides(WorkbookDocument wb, XmlWriter writer)
         {
-            foreach (KeyValuePair<string, byte[]> kv in wb.InsertSheetAt)
+            foreach (KeyValuePair<string, byte[]> kv in wb.ExtraParts2)
             {
                 var extension = "application/vnd.openxmlformats-officedocument.oleObject";
                 if (kv.Key.EndsWith(".bin", System.StringComparison.Ordinal))
@@ -416,7 +416,7 @@ namespace GrapeCity.Documents.Excel
         {
             Dictionary<string, EmbeddingInfo> contentTypes = new Dictionary<string, EmbeddingInfo>();
             Dictionary<string, EmbeddingInfo> defaultContentTypes = wb.NamedStyles;
-            foreach (KeyValuePair<string, byte[]> kv in wb.InsertSheetAt)
+            foreach (KeyValuePair<string, byte[]> kv in wb.ExtraParts2)
             {
                 if (!kv.Key.EndsWith(".bin", System.StringComparison.Ordinal))
                 {

@@ -57,16 +57,16 @@ namespace GrapeCity.Documents.Excel
         if (workbook.HasContentBytes)
           WritePart(package, "xl/vbaProject.bin", workbook.ContentBytes);
         if (workbook.HasThumbnailBytes)
-          WritePart(package, "xl/vbaProjectSignature.bin", workbook.NextSheetIndex);
+          WritePart(package, "xl/vbaProjectSignature.bin", workbook.ThumbnailBytes);
         if (workbook.HasPreviewBytes)
-          WritePart(package, "xl/vbaProjectSignatureAgile.bin", workbook.CountSheets);
-        if (workbook.ApplyZoom)
-          WritePart(package, "xl/vbaProjectSignatureV3.bin", workbook.NextSheetName);
+          WritePart(package, "xl/vbaProjectSignatureAgile.bin", workbook.PreviewBytes);
+        if (workbook.HasAuxiliaryBytes)
+          WritePart(package, "xl/vbaProjectSignatureV3.bin", workbook.AuxiliaryBytes);
       }
 
-      if (workbook.InsertSheetAt != null)
+      if (workbook.ExtraParts2 != null)
       {
-        foreach (KeyValuePair<string, byte[]> pair in workbook.InsertSheetAt)
+        foreach (KeyValuePair<string, byte[]> pair in workbook.ExtraParts2)
         {
           WritePart(package, pair.Key, pair.Value);
         }
