@@ -1242,10 +1242,10 @@ namespace GrapeCity.Documents.Excel
             {
                 // The string index is looked up first with both flags false. If that index is
                 // caught by CellFormats.f, the lookup is repeated with both flags true.
-                idx = sheet.Workbook2.FormulaTable.i(s, false, false);
+                idx = sheet.Workbook2.FormulaTable.Add(s, false, false);
                 if (sheet.Workbook2.CellFormats.HasRuns(idx))
                 {
-                    idx = sheet.Workbook2.FormulaTable.i(s, true, true);
+                    idx = sheet.Workbook2.FormulaTable.Add(s, true, true);
                 }
                 sheet.CellData.SetTextCell(rowIndex, columnIndex, idx, sheet.CellData.RowCount);
             }
@@ -1265,10 +1265,10 @@ namespace GrapeCity.Documents.Excel
             }
             else
             {
-                idx = sheet.Workbook2.FormulaTable.i(s, false, false);
+                idx = sheet.Workbook2.FormulaTable.Add(s, false, false);
                 if (sheet.Workbook2.CellFormats.HasRuns(idx))
                 {
-                    idx = sheet.Workbook2.FormulaTable.i(s, true, true);
+                    idx = sheet.Workbook2.FormulaTable.Add(s, true, true);
                 }
             }
             return idx;

@@ -250,7 +250,7 @@ namespace GrapeCity.Documents.Excel
         {
             // The run list is cloned so that Rebuild below works on a copy and does not change the
             // sheet's own row index.
-            RunList<int> rows = sheet.CellLayout.CellStore.Index.RowRuns.Clone();
+            RunList<int> rows = sheet.CellLayout.Cells.Cells.Spans.Clone();
             writer.StartObject();
             rows.Rebuild();
             CellValue3 cell = null;
@@ -285,7 +285,7 @@ namespace GrapeCity.Documents.Excel
                                 break;
                             }
 
-                            cell = sheet.CellLayout.CellStore.GetCell(i, j, createNew: false);
+                            cell = sheet.CellLayout.Cells.Cells.GetValueAt(i, j);
                             if (cell == null)
                             {
                                 continue;

@@ -677,7 +677,7 @@ namespace GrapeCity.Documents.Excel
                 }
             }
 
-            var dSheetConf = s.CellLayout.Cells.Columns.Spans;
+            var dSheetConf = s.CellLayout.Cells.Cells.Spans;
             if (dSheetConf != null && !dSheetConf.IsEmpty)
             {
                 jw.WritePropertyName("defaultData");
