@@ -799,7 +799,7 @@ namespace GrapeCity.Documents.Excel
             // Reads Value once before the checks, so the cell's current result exists before the
             // spill formula is read.
             _ = Value;
-            string spillFormula = OwnerSheet.Core.CellData.SpillManager.w(Row, Column);
+            string spillFormula = OwnerSheet.Core.CellData.SpillManager.GetOwnerText(Row, Column);
             if (Cells.Count > 1 || changingCell.Cells.Count > 1)
             {
                 throw new ArgumentException(CellMessages.MustBeASingleCell);
@@ -5122,7 +5122,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 if (value is CalcError)
                 {
-                    return formatCache.GetFormatter("General", culture).ahp(value);
+                    return formatCache.GetFormatter("General", culture).FormatText(value);
                 }
                 var text = value as string;
                 if (text != null)
@@ -5737,7 +5737,7 @@ namespace GrapeCity.Documents.Excel
             protected static void RemoveFormatRanges(IntervalList ranges, Worksheet2 sheet, bool include)
             {
                 IRangeEditor mergeRanges = ((Worksheet3)sheet.Core).CellData.RangeManager;
-                if (!mergeRanges.Index.ae(ranges))
+                if (!mergeRanges.Index.IntersectsAny(ranges))
                 {
                     return;
                 }
@@ -6431,7 +6431,7 @@ namespace GrapeCity.Documents.Excel
                 CellValue4 formula = store.Formulas[formulaIndex];
                 if (formula.State == default(CalcState))
                 {
-                    var sheetRange = new SheetRange { a = cellData, b = row, c = store.Index, d = formulaIndex };
+                    var sheetRange = new SheetRange { Sheet = cellData, Row = row, Column = store.Index, FormulaIndex = formulaIndex };
                     cellData.FormulaStore.CalculateCell(sheetRange);
                     formula = store.Formulas[formulaIndex];
                 }

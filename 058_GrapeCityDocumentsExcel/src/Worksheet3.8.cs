@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Excel
 
 		private bool IsNamedRange(CellRange4 a)
 		{
-			return this.CalculationOptions.CellIndex.ad(a);
+			return this.CalculationOptions.CellIndex.Intersects(a);
 		}
 
 		private bool OverlapsAnyRange(CellRange4 a)
