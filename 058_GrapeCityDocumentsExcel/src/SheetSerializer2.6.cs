@@ -444,7 +444,7 @@ namespace GrapeCity.Documents.Excel
         {
             // The header sheet is always newly created, so anything already attached on that side
             // of the sheet is replaced, even when the JSON object is empty.
-            Worksheet3 info = new Worksheet3(isRow ? CellKind.TrueValue : CellKind.FalseValue);
+            Worksheet3 info = new Worksheet3(isRow ? CellKind.RowHeader : CellKind.ColumnHeader);
             if (isRow)
             {
                 sheet.PreviousSheet = info;

@@ -86,7 +86,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
     protected override void OnItemRemoved(TableModel item)
     {
       // Auto-filter state is cleared on the sheet before removal, then listeners are notified.
-      item.AutoFilter.sw(item.Sheet);
+      item.AutoFilter.SortRange(item.Sheet);
       base.OnItemRemoved(item);
       item.NotifyListeners();
     }
@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
       // manager and workbook are present.
       if (this.Manager == null)
         return false;
-      return this.Manager.Worksheet.Workbook.CalculationEngine != null && this.Manager.Worksheet.Workbook.CalculationEngine.Workbook.kq(name);
+      return this.Manager.Worksheet.Workbook.CalculationEngine != null && this.Manager.Worksheet.Workbook.CalculationEngine.Workbook.Contains(name);
     }
   }
 }

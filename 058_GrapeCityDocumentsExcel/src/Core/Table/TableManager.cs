@@ -894,8 +894,8 @@ namespace GrapeCity.Documents.Excel.Core.Table
 		/// </summary>
 		private void OffsetAutoFilter(TableModel table, int columnOffset, int rowOffset)
 		{
-			table.CellFormats.ej = table.DataBodyRange;
-			foreach (AutoFilterColumn2 filterColumn in table.CellFormats.a)
+			table.CellFormats.Range = table.DataBodyRange;
+			foreach (AutoFilterColumn2 filterColumn in table.CellFormats.Columns)
 			{
 				filterColumn.Range.Offset(columnOffset, rowOffset);
 			}

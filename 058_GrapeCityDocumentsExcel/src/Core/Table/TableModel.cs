@@ -470,7 +470,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 						// Default functions are skipped when ResizeTo re-adds the totals row, so
 						// existing choices are kept.
 						if (!suppressTotalsDefaults) {
-							if (Columns[Columns.Count - 1].TotalsFunction == TotalsRowFunction.None) {
+							if (Columns[Columns.Count - 1].TotalsFunction == TotalsRowFunction.none) {
 								// The last column sums when all its non-empty values are numbers
 								// and counts otherwise. An empty column counts.
 								if (IsLastColumnNumeric())
@@ -480,7 +480,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 							}
 							// The first column gets the label "Total" only when it has no function
 							// and no label of its own.
-							if (Columns[0].TotalsFunction == TotalsRowFunction.None) {
+							if (Columns[0].TotalsFunction == TotalsRowFunction.none) {
 								if (Columns[0].TotalsLabel == null) {
 									Columns[0].TotalsLabel = "Total";
 								}
@@ -1960,7 +1960,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 							format.ResetDefaults();
 							// The edited format is looked up or added in the value list, and the
 							// covered ranges are pointed at that index.
-							int index = result.Values.b(format);
+							int index = result.Values.IndexOfOrAdd(format);
 							result.Ranges.SetFromRanges(pair.Value, index);
 						}
 						// Shifting one column left reaches the cells to the left of the line,
@@ -1975,7 +1975,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 							}
 							format.Border.RightBorder = ToBorderEdge(line.Key);
 							format.ResetDefaults();
-							int index = result.Values.b(format);
+							int index = result.Values.IndexOfOrAdd(format);
 							result.Ranges.SetFromRanges(pair.Value, index);
 						}
 					}
@@ -1995,7 +1995,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 							// bottom border.
 							format.Border.TopBorder = ToBorderEdge(line.Key);
 							format.ResetDefaults();
-							int index = result.Values.b(format);
+							int index = result.Values.IndexOfOrAdd(format);
 							result.Ranges.SetFromRanges(pair.Value, index);
 						}
 						lineCells.Offset(-1, 0);
@@ -2008,7 +2008,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 							}
 							format.Border.BottomBorder = ToBorderEdge(line.Key);
 							format.ResetDefaults();
-							int index = result.Values.b(format);
+							int index = result.Values.IndexOfOrAdd(format);
 							result.Ranges.SetFromRanges(pair.Value, index);
 						}
 					}
