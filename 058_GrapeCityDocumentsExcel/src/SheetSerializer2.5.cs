@@ -1297,9 +1297,9 @@ namespace GrapeCity.Documents.Excel
             }
             criteria.ParseCriteria(text);
             // ParseCriteria is expected to append a criterion, and its comparison is then
-            // overwritten on the last entry. A NotEqual comparison also sets the g flag.
-            criteria.Criteria[criteria.Criteria.Count - 1].h = comparison;
-            criteria.Criteria[criteria.Criteria.Count - 1].g = comparison == FilterComparison.NotEqual;
+            // overwritten on the last entry. A NotEqual comparison also sets IsLiteral.
+            criteria.Criteria[criteria.Criteria.Count - 1].Operator = comparison;
+            criteria.Criteria[criteria.Criteria.Count - 1].IsLiteral = comparison == FilterComparison.NotEqual;
         }
     }
 }
