@@ -666,7 +666,7 @@ namespace GrapeCity.Documents.Excel
 			// Walks backwards so RemoveAt does not shift entries that have not been visited yet.
 			for (int i = comments.Comments.Comments.Count - 1; i >= 0; i--)
 			{
-				if (!shapes.ContainsKey(comments.Comments.Comments[i].h.ToString()))
+				if (!shapes.ContainsKey(comments.Comments.Comments[i].Range.ToString()))
 				{
 					comments.Comments.Comments.RemoveAt(i);
 				}
@@ -681,7 +681,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			for (int i = notes.Threads.Threads.Count - 1; i >= 0; i--)
 			{
-				if (((SheetThreadedCommentManager)notes).FindShape(notes.Threads.Threads[i].j) == null)
+				if (((SheetThreadedCommentManager)notes).FindShape(notes.Threads.Threads[i].Address) == null)
 				{
 					notes.Threads.Threads.RemoveAt(i);
 				}
@@ -2741,7 +2741,7 @@ namespace GrapeCity.Documents.Excel
 										// further normalization.
 										formula = formula.Substring(1);
 									}
-									formula = pi.b(formula.Replace("\r\n", "\n"));
+									formula = XmlHelper.DecodeEscapes(formula.Replace("\r\n", "\n"));
 								}
 								// An empty f element does not leave a pending formula.
 								if (formula == string.Empty)
@@ -2771,12 +2771,12 @@ namespace GrapeCity.Documents.Excel
 										// Several t elements are concatenated, and the result is
 										// normalized after each one.
 										text += inlineReader.ReadElementContentAsString();
-										text = pi.b(text);
+										text = XmlHelper.DecodeEscapes(text);
 										break;
 									case "r":
 										{
 											RichTextRun run = SharedStringsReader.ReadRichTextRun(inlineReader);
-											run.Text = pi.b(EntityPattern.Replace(run.Text, ConvertCodePointMatch));
+											run.Text = XmlHelper.DecodeEscapes(EntityPattern.Replace(run.Text, ConvertCodePointMatch));
 											runs.Add(run);
 											break;
 										}
