@@ -311,11 +311,11 @@ namespace GrapeCity.Documents.Excel
                                     // A cell found in DirtyFlags is written with the cached value
                                     // from its formula info. Every other formula is evaluated
                                     // again from its formatted text.
-                                    var isShared = sheet.DirtyFlags.Contains(i, j, false);
-                                    string text = ((IFormulaValues)sheet.CalculationOptions).GetFormattedCellText(cell.FormulaValue.Spec, i, j, null, FormulaFormat.General, keepExternalLink: true);
+                                    var isShared = sheet.DirtyFlags.ResolveValue(i, j, false);
+                                    string text = ((IFormulaValues)sheet.CalculationOptions).GetFormattedCellText(cell.FormulaValue.Spec, i, j, null, FormulaFormat.General, true);
                                     if (!string.IsNullOrEmpty(text))
                                     {
-                                        writer.WriteStringProperty("f", text);
+                                        writer.WriteProperty("f", text);
                                     }
 
                                     if (isShared)
