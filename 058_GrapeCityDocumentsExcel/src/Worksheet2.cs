@@ -2893,7 +2893,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     {
         // Pivot tables loaded without a cache definition are matched to this workbook's caches by
         // position (CachedIndex).
-        foreach (PivotCache2 cache in Book.WorkbookModel.ObjectHelper.ng)
+        foreach (PivotCache2 cache in Book.WorkbookModel.ObjectHelper.TrackedRanges)
         {
             int position = cache.Position;
             foreach (IWorksheet2 worksheet in a.Worksheets)

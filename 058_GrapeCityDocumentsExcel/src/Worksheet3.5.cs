@@ -1235,8 +1235,8 @@ namespace GrapeCity.Documents.Excel
 
         private void AccumulateMergeBounds(RangeBounds ur, CellRange4? usedRange)
         {
-            // Without a limit, the merge bounds are read from CellData.CanInsertColumnRange.
-            var ur2 = usedRange.HasValue ? this.CellData.GetUsedRangeIn(usedRange.Value) : this.CellData.CanInsertColumnRange;
+            // Without a limit, the merge bounds are read from CellData.TrackedUsedRange.
+            var ur2 = usedRange.HasValue ? this.CellData.GetUsedRangeIn(usedRange.Value) : this.CellData.TrackedUsedRange;
             //last row
             if (ur2.Row == -1)
                 ur.StartColumn = Math.Max(1, ur.StartColumn);

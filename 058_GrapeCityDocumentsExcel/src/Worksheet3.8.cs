@@ -651,7 +651,7 @@ namespace GrapeCity.Documents.Excel
 
 		public bool IsHidden3(int row, int column)
 		{
-			return this.CellValues.GetCellFormatAt(row, column).Protection.f;
+			return this.CellValues.GetCellFormatAt(row, column).Protection.IsLocked;
 		}
 
 		public bool IsLocked4(int row, int column)
