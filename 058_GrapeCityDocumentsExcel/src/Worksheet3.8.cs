@@ -570,7 +570,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			if (index >= 0)
 			{
-				this.CellStyles.Cells.Add(ranges, this.Workbook2.StyleValues.a(index));
+				this.CellStyles.Cells.Add(ranges, this.Workbook2.StyleValues.GetItem(index));
 			}
 		}
 
@@ -578,7 +578,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			if (index >= 0)
 			{
-				this.CellFills.Cells.Add(ranges, this.Workbook2.ColumnValues.a(index));
+				this.CellFills.Cells.Add(ranges, this.Workbook2.ColumnValues.GetItem(index));
 			}
 		}
 
