@@ -778,7 +778,7 @@ namespace GrapeCity.Documents.Excel
                                 {
                                     // Cells flagged here have neither their formula nor their
                                     // value written, but their spill and error markers still are.
-                                    bool isSkipped = this.sheet.DirtyFlags.Contains(row, column, false);
+                                    bool isSkipped = this.sheet.DirtyFlags.ResolveValue(row, column, false);
                                     if (spills != null)
                                     {
                                         spills.Indices.GetValueFlagged(row, column, out bool isDefault);
@@ -854,7 +854,7 @@ namespace GrapeCity.Documents.Excel
                                                         // Plain strings are turned into a string-table index
                                                         // first. Any value already numeric is written as it
                                                         // stands.
-                                                        cellValue = this.sheet.Workbook2.FormulaTable.GetStringIndex(text, false, false);
+                                                        cellValue = this.sheet.Workbook2.FormulaTable.Add(text, false, false);
                                                     }
                                                     writer.WriteProperty(SheetElementNames.ValueName, System.Convert.ToInt32(cellValue));
                                                     break;
