@@ -176,7 +176,7 @@ namespace GrapeCity.Documents.Excel
                         var version = pair.Value as TableJsonNode;
                         // Producer and version are taken only when both "proName" and "proVer" are
                         // present. Non-string values become null.
-                        if (version != null && version.Properties.a("proName") && version.Properties.a("proVer"))
+                        if (version != null && version.Properties.ContainsName("proName") && version.Properties.ContainsName("proVer"))
                         {
                             var prodName = version.Properties["proName"] is string ? version.Properties["proName"] as string : null;
                             var prodVer = version.Properties["proVer"] is string ? version.Properties["proVer"] as string : null;
@@ -213,7 +213,7 @@ namespace GrapeCity.Documents.Excel
                                 && this.Workbook.FormatVersion != null
                                 && this.Workbook.FormatVersion < new Version(7, 1, 0)))
                             {
-                                this.Workbook.CalcOptions.b = false;
+                                this.Workbook.CalcOptions.Enabled = false;
                             }
                         }
                     }
@@ -392,12 +392,12 @@ namespace GrapeCity.Documents.Excel
                             int commaIdx = val.LastIndexOf(",", StringComparison.Ordinal);
                             if (commaIdx != -1 && val.Contains("base64"))
                             {
-                                this.Workbook.y.a = new MemoryStream(Convert.FromBase64String(val.Substring(commaIdx + 1)));
-                                this.Workbook.y.b = ChartTypeHelper.FromModelImageType(StyleWriter.ParseImageFormat(val));
-                                // The bitmap is built over the same stream that is kept in y.a, so
+                                this.Workbook.Image.data = new MemoryStream(Convert.FromBase64String(val.Substring(commaIdx + 1)));
+                                this.Workbook.Image.Kind = ChartTypeHelper.FromModelImageType(StyleWriter.ParseImageFormat(val));
+                                // The bitmap is built over the same stream that is kept in Image.data, so
                                 // that stream must stay open for as long as the image is used.
-                                this.Workbook.y.d = new GcBitmap(this.Workbook.y.a);
-                                this.Workbook.y.d.ApplyLicenseKey(GrapeCity.Documents.Excel.Drawing.PictureFormat.LicenseKey);
+                                this.Workbook.Image.Bitmap = new GcBitmap(this.Workbook.Image.data);
+                                this.Workbook.Image.Bitmap.ApplyLicenseKey(GrapeCity.Documents.Excel.Drawing.PictureFormat.LicenseKey);
                             }
                         }
                     }
@@ -409,10 +409,10 @@ namespace GrapeCity.Documents.Excel
                             // unchanged.
                             switch (System.Convert.ToInt32(pair.Value))
                             {
-                                case 0: this.Workbook.y.c = ImageLayout.Stretch; break;
-                                case 1: this.Workbook.y.c = ImageLayout.Center; break;
-                                case 2: this.Workbook.y.c = ImageLayout.Zoom; break;
-                                case 3: this.Workbook.y.c = ImageLayout.None; break;
+                                case 0: this.Workbook.Image.Layout = ImageLayout.Stretch; break;
+                                case 1: this.Workbook.Image.Layout = ImageLayout.Center; break;
+                                case 2: this.Workbook.Image.Layout = ImageLayout.Zoom; break;
+                                case 3: this.Workbook.Image.Layout = ImageLayout.None; break;
                             }
                         }
                     }
