@@ -146,11 +146,11 @@ namespace GrapeCity.Documents.Excel
 
             // When a background image was read, it is added to every sheet; if the image has no
             // size, 100 by 100 is used.
-            if (context?.Image?.a != null)
+            if (context?.Image?.data != null)
             {
                 foreach (Worksheet3 sheet in workbook.Sheets)
                 {
-                    ((Drawing.PictureFormat)sheet.BackgroundPictures.bt(context.Image.a, context.Image.b, 0, 0, (object)context.Image.d == null ? 100 : context.Image.d.PixelWidth, (object)context.Image.d == null ? 100 : context.Image.d.PixelHeight, true).PictureFormat).Layout = context.Image.c;
+                    ((Drawing.PictureFormat)sheet.BackgroundPictures.AddPictureFromStream(context.Image.data, context.Image.Kind, 0, 0, (object)context.Image.Bitmap == null ? 100 : context.Image.Bitmap.PixelWidth, (object)context.Image.Bitmap == null ? 100 : context.Image.Bitmap.PixelHeight, true).PictureFormat).Layout = context.Image.Layout;
                 }
             }
 

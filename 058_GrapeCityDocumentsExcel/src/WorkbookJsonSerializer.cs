@@ -2062,7 +2062,7 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (Worksheet3 ws in book.Sheets)
                 {
-                    ((Drawing.PictureFormat)ws.BackgroundPictures.bt(imgStream, imgType, 0d, 0d, (object)backImg == null ? 100 : backImg.PixelWidth,
+                    ((Drawing.PictureFormat)ws.BackgroundPictures.AddPictureFromStream(imgStream, imgType, 0d, 0d, (object)backImg == null ? 100 : backImg.PixelWidth,
                         (object)backImg == null ? 100 : backImg.PixelHeight, true).PictureFormat).Layout = imageLayout;
                 }
             }
