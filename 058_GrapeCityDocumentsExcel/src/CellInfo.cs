@@ -171,7 +171,7 @@ namespace GrapeCity.Documents.Excel
 				{
 					int from = Math.Max(segmentStart, first);
 					int to = Math.Min(segmentEnd - 1, last);
-					total += map[index].ief * (to - from + 1);
+					total += map[index].Tag * (to - from + 1);
 				}
 				segmentStart = segmentEnd;
 				// Runs are in order, so once the span is passed no later run can overlap.

@@ -1103,7 +1103,7 @@ namespace GrapeCity.Documents.Excel
                 return text;
             IFormatCache cache = CellValues.Sheet;
             InvariantFormats culture = Workbook2.Culture;
-            return cache.GetFormatterOrDefault(format, culture).ahp(value, width);
+            return cache.GetFormatterOrDefault(format, culture).FormatNumber(value, width);
         }
 
         public bool TryParseValue(string format, object value, out string text)
@@ -1142,7 +1142,7 @@ namespace GrapeCity.Documents.Excel
             string text;
             if (TryParseValue(format, value, out text))
                 return text;
-            return CellValues.Sheet.GetFormatterOrDefault(format, culture).ahp(value);
+            return CellValues.Sheet.GetFormatterOrDefault(format, culture).FormatText(value);
         }
 
         public string FormatWithIndex(int index, object value)

@@ -1067,7 +1067,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
 			}
 			else
 			{
-				result = map.Values[map.Ranges[0].e[0].ief];
+				result = map.Values[map.Ranges[0].Values[0].Tag];
 			}
 			return result;
 		}
