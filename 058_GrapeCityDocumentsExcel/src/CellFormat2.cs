@@ -215,7 +215,7 @@ namespace GrapeCity.Documents.Excel
 			// The cell is widened to the merged area that contains it, so edges inside a merge
 			// report no line.
 			CellRange4 cell = new CellRange4(row, column, 1, 1);
-			foreach (var merged in this.range.OwnerSheet.av(cell))
+			foreach (var merged in this.range.OwnerSheet.GetCellsInRange(cell))
 				cell = merged;
 
 			BorderLine2 line = null;

@@ -1204,7 +1204,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     internal IEnumerable<CellRange4> GetCellsInRange(CellRange4 a)
     {
-        return core.lq(a);
+        return core.EnumerateOverlapping(a);
     }
 
     internal object[,] GetDisplayValues(int a, int b, int c, int d)

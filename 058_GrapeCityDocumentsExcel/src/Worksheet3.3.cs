@@ -827,7 +827,7 @@ namespace GrapeCity.Documents.Excel
                 }
             }
 
-            var drawObjectRanges = this.lq(_ar);
+            var drawObjectRanges = this.GetAllMerges(_ar);
 
             RangeMap3<CellFormat3> _fbs = null;
             if (drawObjectRanges != null && drawObjectRanges.Count() > 0)
