@@ -51,6 +51,7 @@ namespace GrapeCity.Documents.Excel
         }
 
         public bool IsLocked5 { get => dirty; set => dirty = value; }
+        bool IWorksheet2.IsDirty => dirty;
 
         public IntervalList Selection2
         {
