@@ -51,7 +51,6 @@ namespace GrapeCity.Documents.Excel
         }
 
         public bool IsLocked5 { get => dirty; set => dirty = value; }
-        bool IWorksheet2.IsDirty => dirty;
 
         public IntervalList Selection2
         {
