@@ -250,7 +250,7 @@ namespace GrapeCity.Documents.Excel
         {
             // The run list is cloned so that Rebuild below works on a copy and does not change the
             // sheet's own row index.
-            RunList<int> rows = sheet.CellLayout.CellStore.Index.RowRuns.Clone();
+            RunList<int> rows = sheet.CellLayout.Cells.Cells.Spans.Clone();
             writer.StartObject();
             rows.Rebuild();
             CellValue3 cell = null;
@@ -285,7 +285,7 @@ namespace GrapeCity.Documents.Excel
                                 break;
                             }
 
-                            cell = sheet.CellLayout.CellStore.GetCell(i, j, createNew: false);
+                            cell = sheet.CellLayout.Cells.Cells.GetValueAt(i, j);
                             if (cell == null)
                             {
                                 continue;
@@ -311,11 +311,11 @@ namespace GrapeCity.Documents.Excel
                                     // A cell found in DirtyFlags is written with the cached value
                                     // from its formula info. Every other formula is evaluated
                                     // again from its formatted text.
-                                    var isShared = sheet.DirtyFlags.Contains(i, j, false);
-                                    string text = ((IFormulaValues)sheet.CalculationOptions).GetFormattedCellText(cell.FormulaValue.Spec, i, j, null, FormulaFormat.General, keepExternalLink: true);
+                                    var isShared = sheet.DirtyFlags.ResolveValue(i, j, false);
+                                    string text = ((IFormulaValues)sheet.CalculationOptions).GetFormattedCellText(cell.FormulaValue.Spec, i, j, null, FormulaFormat.General, true);
                                     if (!string.IsNullOrEmpty(text))
                                     {
-                                        writer.WriteStringProperty("f", text);
+                                        writer.WriteProperty("f", text);
                                     }
 
                                     if (isShared)

@@ -571,7 +571,7 @@ namespace GrapeCity.Documents.Excel
             // Data tables are notified only when content is being cleared.
             if ((copyOptions & WorksheetUpdateParts.Content) == WorksheetUpdateParts.Content)
             {
-                this.DataTables.adc(ranges);
+                this.DataTables.ValidateNoPartialOverlap(ranges);
             }
         }
 
@@ -604,8 +604,8 @@ namespace GrapeCity.Documents.Excel
                         // through as AddRangeRegion's updateDirty flag.
                         this.AddRangeRegion(item.Row, item.Column, item.RowCount, item.ColumnCount, suspendNotification);
                     }
-                    this.Tables.aum(ranges, suspendNotification, false);
-                    this.DataTables.gd(ranges);
+                    this.Tables.ApplyTables(ranges, suspendNotification, false);
+                    this.DataTables.RemoveTablesIntersecting(ranges);
                     this.CellData2.Remove(ranges);
                 }
 
@@ -616,7 +616,7 @@ namespace GrapeCity.Documents.Excel
                     this.CellLinks.ClearRects(calcRanges);
                     this.CellFills.ClearRects(calcRanges);
                     if (this.cellStore2 != null)
-                        this.cellStore2.gf(ranges);
+                        this.cellStore2.RemoveRulesIn(ranges);
                 }
 
                 if ((clearOptions & WorksheetUpdateParts.Span) == WorksheetUpdateParts.Span)
@@ -649,14 +649,14 @@ namespace GrapeCity.Documents.Excel
                     if (this.dataService != null)
                         this.dataService.RemoveRanges(ranges);
                     if (this.filters != null)
-                        this.filters.afq(ranges);
+                        this.filters.RemoveSparklinesIn(ranges);
                     this.Pivots.ClearRects(calcRanges);
                     this.Sparklines.ClearRects(calcRanges);
                     this.CellStyles.ClearRects(calcRanges);
                     this.ChartObjects.ClearRects(calcRanges);
                     this.CellFills.ClearRects(calcRanges);
                     this.CellLinks.ClearRects(calcRanges);
-                    this.Filters.als(calcRanges);
+                    this.Filters.DeselectRanges(calcRanges);
                 }
             }
         }
@@ -666,7 +666,7 @@ namespace GrapeCity.Documents.Excel
         public void NotifyFormatChanged(IEnumerable<CellRange4> ranges)
         {
             if (this.cellStore2 != null)
-                this.cellStore2.gf(ranges);
+                this.cellStore2.RemoveRulesIn(ranges);
         }
 
         public void RefreshRangeStyles(IEnumerable<CellRange4> ranges)
@@ -713,7 +713,7 @@ namespace GrapeCity.Documents.Excel
                 default:
                     throw new NotSupportedException(ResourceStrings.ExceptionJsonInvalidImageFormat2 + type.ToLowerInvariant());
             }
-            this.Shapes.be(
+            this.Shapes.AddPictureFromStream(
                 bitmap, imageType, left, top, width, height, false);
         }
 
@@ -793,7 +793,7 @@ namespace GrapeCity.Documents.Excel
             IList<int> tableIds = new List<int>();
             for (int i = 0, c = this.Cells2.Rules.Count; i < c; i++)
             {
-                foreach (CellRange4 item in this.Cells2.Rules[i].bp)
+                foreach (CellRange4 item in this.Cells2.Rules[i].AppliesTo)
                 {
                     // The break stops after the first hit, so each index is added at most once.
                     if (cell.Intersects(item))
@@ -807,7 +807,7 @@ namespace GrapeCity.Documents.Excel
             if (tableIds.Count == 0)
                 return null;
 
-            var table = this.Cells2.ct(tableIds, row, column, this.GetValue(row, column, false, true));
+            var table = this.Cells2.GetCellFormatFromRules(tableIds, row, column, this.GetValue(row, column, false, true));
             if (table.Parts == crw.Unknown)
                 return null;
             return table;
@@ -849,7 +849,7 @@ namespace GrapeCity.Documents.Excel
 
         string IFormulaContext.GetFormula(int table, int column)
         {
-            return this.Tables.gk(table, column);
+            return this.Tables.GetDisplayValue(table, column);
         }
 
         /// <summary>
@@ -1186,16 +1186,16 @@ namespace GrapeCity.Documents.Excel
             if (usedRange.HasValue)
             {
                 var u = usedRange.Value;
-                u.IntersectWith(this.CellStyles.Cells.GetValueAt.n);
+                u.IntersectWith(this.CellStyles.Cells.Spans.Bounds);
                 var u2 = usedRange.Value;
-                u2.IntersectWith(this.CellFills.Cells.GetValueAt.n);
+                u2.IntersectWith(this.CellFills.Cells.Spans.Bounds);
                 ur3.ExpandToInclude(u);
                 ur3.ExpandToInclude(u2);
             }
             else
             {
-                ur3.ExpandToInclude(this.CellStyles.Cells.GetValueAt.n);
-                ur3.ExpandToInclude(this.CellFills.Cells.GetValueAt.n);
+                ur3.ExpandToInclude(this.CellStyles.Cells.Spans.Bounds);
+                ur3.ExpandToInclude(this.CellFills.Cells.Spans.Bounds);
             }
             // An empty combined extent leaves the bounds unchanged.
             if (!ur3.IsEmpty)
@@ -1211,7 +1211,7 @@ namespace GrapeCity.Documents.Excel
         {
             // Sheet-wide style bounds come from Filters.alt. They follow the same -1 rule and the
             // same widening as the format bounds.
-            var ur2 = this.Filters.alt(usedRange);
+            var ur2 = this.Filters.GetSelectedRange(usedRange);
             //last row
             if (ur2.Row == -1)
                 ur.StartColumn = Math.Max(1, ur.StartColumn);
@@ -1235,8 +1235,8 @@ namespace GrapeCity.Documents.Excel
 
         private void AccumulateMergeBounds(RangeBounds ur, CellRange4? usedRange)
         {
-            // Without a limit, the merge bounds are read from CellData.CanInsertColumnRange.
-            var ur2 = usedRange.HasValue ? this.CellData.GetUsedRangeIn(usedRange.Value) : this.CellData.CanInsertColumnRange;
+            // Without a limit, the merge bounds are read from CellData.TrackedUsedRange.
+            var ur2 = usedRange.HasValue ? this.CellData.GetUsedRangeIn(usedRange.Value) : this.CellData.TrackedUsedRange;
             //last row
             if (ur2.Row == -1)
                 ur.StartColumn = Math.Max(1, ur.StartColumn);

@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Excel
 
 		private bool IsNamedRange(CellRange4 a)
 		{
-			return this.CalculationOptions.CellIndex.ad(a);
+			return this.CalculationOptions.CellIndex.Intersects(a);
 		}
 
 		private bool OverlapsAnyRange(CellRange4 a)
@@ -51,7 +51,7 @@ namespace GrapeCity.Documents.Excel
 				num = tableDataSource.GetRowCount();
 				if (this.autoFit && num > 0)
 				{
-					this.Bindings.Columns.GetValueAt.Clear();
+					this.Bindings.Columns.Spans.Clear();
 					for (int i = 0; i < tableDataSource.GetColumnCount(); i++)
 					{
 						this.SetHeaderCell(tableDataSource.GetColumnName(i), i);
@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Excel
 					num = list.Count;
 					if (this.autoFit && num > 0)
 					{
-						this.Bindings.Columns.GetValueAt.Clear();
+						this.Bindings.Columns.Spans.Clear();
 						object obj = list[0];
 						IReadOnlyCollection<string> readOnlyCollection = null;
 						if (obj is IColumnNameProvider)
@@ -115,7 +115,7 @@ namespace GrapeCity.Documents.Excel
 				}
 				if (AutoGenerateColumns && num > 0)
 				{
-					this.Bindings.Columns.GetValueAt.Clear();
+					this.Bindings.Columns.Spans.Clear();
 					for (int j = 0; j < array.Length; j++)
 					{
 						this.SetHeaderCell(array[j], j);
@@ -130,7 +130,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			// Each bound column run stores its source column name in the Format of the settings at
 			// row 0, as written by SetHeaderCell.
-			RunList<int> c = this.Bindings.Columns.GetValueAt;
+			RunList<int> c = this.Bindings.Columns.Spans;
 			for (int k = 0; k < num; k++)
 			{
 				foreach (TypedTextSpan<int> item3 in c)
@@ -570,7 +570,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			if (index >= 0)
 			{
-				this.CellStyles.Cells.Add(ranges, this.Workbook2.StyleValues.a(index));
+				this.CellStyles.Cells.Add(ranges, this.Workbook2.StyleValues.GetItem(index));
 			}
 		}
 
@@ -578,7 +578,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			if (index >= 0)
 			{
-				this.CellFills.Cells.Add(ranges, this.Workbook2.ColumnValues.a(index));
+				this.CellFills.Cells.Add(ranges, this.Workbook2.ColumnValues.GetItem(index));
 			}
 		}
 
@@ -651,7 +651,7 @@ namespace GrapeCity.Documents.Excel
 
 		public bool IsHidden3(int row, int column)
 		{
-			return this.CellValues.GetCellFormatAt(row, column).Protection.f;
+			return this.CellValues.GetCellFormatAt(row, column).Protection.IsLocked;
 		}
 
 		public bool IsLocked4(int row, int column)

@@ -666,7 +666,7 @@ namespace GrapeCity.Documents.Excel
 			// Walks backwards so RemoveAt does not shift entries that have not been visited yet.
 			for (int i = comments.Comments.Comments.Count - 1; i >= 0; i--)
 			{
-				if (!shapes.ContainsKey(comments.Comments.Comments[i].h.ToString()))
+				if (!shapes.ContainsKey(comments.Comments.Comments[i].Range.ToString()))
 				{
 					comments.Comments.Comments.RemoveAt(i);
 				}
@@ -681,7 +681,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			for (int i = notes.Threads.Threads.Count - 1; i >= 0; i--)
 			{
-				if (((SheetThreadedCommentManager)notes).FindShape(notes.Threads.Threads[i].j) == null)
+				if (((SheetThreadedCommentManager)notes).FindShape(notes.Threads.Threads[i].Address) == null)
 				{
 					notes.Threads.Threads.RemoveAt(i);
 				}
@@ -773,17 +773,17 @@ namespace GrapeCity.Documents.Excel
 						switch (reader.AttributeName())
 						{
 							case "autoPageBreaks":
-								sheet.SheetData.m.mjq = reader.AttributeAsBool();
+								sheet.SheetData.PageSetupProperties.AutoPageBreaks = reader.AttributeAsBool();
 								break;
 							case "fitToPage":
-								sheet.SheetData.m.b = reader.AttributeAsBool();
+								sheet.SheetData.PageSetupProperties.FitToPage = reader.AttributeAsBool();
 								break;
 						}
 					}
 				}
 				else if (reader.Value == "tabColor")
 				{
-					sheet.SheetData.Headings = ReadColor(reader);
+					sheet.SheetData.Layout = ReadColor(reader);
 				}
 			}
 		}
@@ -1389,7 +1389,7 @@ namespace GrapeCity.Documents.Excel
 						using (Stream stream = part.OpenStream())
 						{
 							sheet.BackgroundPicture = new ShapeInfo();
-							sheet.BackgroundPicture.Geometry = new ImageData
+							sheet.BackgroundPicture.Geometry = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData
 							{
 								Bytes = XmlHelper.ReadAllBytes(stream)
 							};
@@ -1579,11 +1579,11 @@ namespace GrapeCity.Documents.Excel
 									break;
 							}
 						}
-						sheet.ConditionalFormats.mkf.Add(range);
+						sheet.ConditionalFormats.Items.Add(range);
 					}
 					else if (reader.Value == "dumy")
 					{
-						sheet.ConditionalFormats.b = reader.IsZeroText();
+						sheet.ConditionalFormats.HasFilter = reader.IsZeroText();
 					}
 				}
 			}
@@ -2132,7 +2132,7 @@ namespace GrapeCity.Documents.Excel
 					RangeMap<double> widths = sheet.ColumnAxis2.SizeRuns;
 					// Appending is used when the run lies wholly after the last stored run.
 					// Otherwise the range is assigned over existing runs.
-					if (widths.Count == 0 || widths[widths.Count - 1].iee < first)
+					if (widths.Count == 0 || widths[widths.Count - 1].End - 1 < first)
 					{
 						widths.AddRange(first, count, width, false);
 					}
@@ -2157,7 +2157,7 @@ namespace GrapeCity.Documents.Excel
 				if (outlineLevel > 0)
 				{
 					RangeMap<int> levels = sheet.ColumnAxis2.GroupLevels;
-					if (levels.Count == 0 || levels[levels.Count - 1].iee < first)
+					if (levels.Count == 0 || levels[levels.Count - 1].End - 1 < first)
 					{
 						levels.AddRange(first, count, outlineLevel, true);
 					}
@@ -2189,8 +2189,8 @@ namespace GrapeCity.Documents.Excel
 				return;
 			}
 			RangeMap<int> outline = sheet.ColumnAxis2.GroupLevels;
-			int startColumn = outline[0].ied;
-			int endColumn = outline[outline.Count - 1].iee + 1;
+			int startColumn = outline[0].Start;
+			int endColumn = outline[outline.Count - 1].End;
 			// Collapsed columns outside the outline span are dropped, except one column just past
 			// its end. For example, levels on 2..5 keep collapsed columns 2..6.
 			sheet.ColumnAxis2.SummaryIndexSet.RemoveWhere(column => column < startColumn || column > endColumn);
@@ -2741,7 +2741,7 @@ namespace GrapeCity.Documents.Excel
 										// further normalization.
 										formula = formula.Substring(1);
 									}
-									formula = pi.b(formula.Replace("\r\n", "\n"));
+									formula = XmlHelper.DecodeEscapes(formula.Replace("\r\n", "\n"));
 								}
 								// An empty f element does not leave a pending formula.
 								if (formula == string.Empty)
@@ -2771,12 +2771,12 @@ namespace GrapeCity.Documents.Excel
 										// Several t elements are concatenated, and the result is
 										// normalized after each one.
 										text += inlineReader.ReadElementContentAsString();
-										text = pi.b(text);
+										text = XmlHelper.DecodeEscapes(text);
 										break;
 									case "r":
 										{
 											RichTextRun run = SharedStringsReader.ReadRichTextRun(inlineReader);
-											run.Text = pi.b(EntityPattern.Replace(run.Text, ConvertCodePointMatch));
+											run.Text = XmlHelper.DecodeEscapes(EntityPattern.Replace(run.Text, ConvertCodePointMatch));
 											runs.Add(run);
 											break;
 										}

@@ -894,8 +894,8 @@ namespace GrapeCity.Documents.Excel.Core.Table
 		/// </summary>
 		private void OffsetAutoFilter(TableModel table, int columnOffset, int rowOffset)
 		{
-			table.CellFormats.ej = table.DataBodyRange;
-			foreach (AutoFilterColumn2 filterColumn in table.CellFormats.a)
+			table.CellFormats.Range = table.DataBodyRange;
+			foreach (AutoFilterColumn2 filterColumn in table.CellFormats.Columns)
 			{
 				filterColumn.Range.Offset(columnOffset, rowOffset);
 			}
@@ -1067,7 +1067,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
 			}
 			else
 			{
-				result = map.Values[map.Ranges[0].e[0].ief];
+				result = map.Values[map.Ranges[0].Values[0].Tag];
 			}
 			return result;
 		}
