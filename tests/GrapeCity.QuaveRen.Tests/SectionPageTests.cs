@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.IO;
 using GrapeCity.QuaveRen.Document.Section;
+using GrapeCity.QuaveRen.Document.Section.Annotations;
 using Xunit;
 
 namespace GrapeCity.QuaveRen.Tests
@@ -78,6 +79,28 @@ namespace GrapeCity.QuaveRen.Tests
 					using (var a = Render(page))
 					using (var b = Render(loaded))
 						Assert.Equal(DarkPixels(a, new Rectangle(0, 0, 850, 400)), DarkPixels(b, new Rectangle(0, 0, 850, 400)));
+				}
+			}
+		}
+
+		[Fact]
+		public void LineAnnotationDrawsItsLine()
+		{
+			using (var page = new Page())
+			{
+				page.Annotations.Add(new AnnotationLine { X = 1f, Y = 5f, Width = 4f, Height = 0.5f, LineWidth = 3f, LineLocation = AnnotationLine.LinePlacement.Middle });
+				using (var bitmap = Render(page))
+				{
+					int red = 0;
+					for (int x = 110; x < 490; x++)
+						for (int y = 515; y < 535; y++)
+						{
+							var c = bitmap.GetPixel(x, y);
+							if (c.R > 200 && c.G < 100 && c.B < 100)
+								red++;
+						}
+					// The default red line, about 3 pixels thick, across the middle of the annotation.
+					Assert.True(red > 700, red.ToString());
 				}
 			}
 		}

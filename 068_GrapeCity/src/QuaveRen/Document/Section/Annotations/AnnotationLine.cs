@@ -488,6 +488,14 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
 			}
 		}
 
+		/// <summary>
+		/// Draws the line, its text and its border.
+		/// </summary>
+		internal override void Render(Graphics graphics, PointF location, bool printing, bool evaluation)
+		{
+			new GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Annotations.LineAnnotationRenderer(this).Paint(graphics, location, printing, evaluation);
+		}
+
 		#region Serialization
 
 		/// <summary>

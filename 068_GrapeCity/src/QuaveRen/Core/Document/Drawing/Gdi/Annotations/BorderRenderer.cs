@@ -16,7 +16,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Annotations
         /// <param name="g">The Graphics object to draw the border with.</param>
         /// <param name="pt">The border point.</param>
         /// <param name="isAnnotationGroup">if set to <c>true</c> the annotation is part of the annotation group.</param>
-        public static void DrawBorder(this Border brd, Graphics g, PointF pt, bool isAnnotationGroup)
+        public static void DrawBorder(this GrapeCity.QuaveRen.Document.Section.Annotations.Border brd, Graphics g, PointF pt, bool isAnnotationGroup)
         {
             // Only circle and rectangle borders draw; any other border type does nothing.
             switch (brd)
