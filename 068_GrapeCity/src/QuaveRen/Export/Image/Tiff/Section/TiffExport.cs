@@ -269,13 +269,13 @@ namespace GrapeCity.QuaveRen.Export.Image.Tiff.Section
 				{
 					try
 					{
-						((GrapeCity.QuaveRen.Core.Document.Page)document.Pages.GetPageByIdentifier(page.PageIdentifier)).Draw(
+						document.Pages.GetPageByIdentifierInternal(page.PageIdentifier).Draw(
 							pageGraphics,
 							new RectangleF(new PointF(0, 0), currentPageSize),
 							System.Drawing.Text.TextRenderingHint.SingleBitPerPixelGridFit,
 							pageSizeInfo.ScaleFactorX,
 							pageSizeInfo.ScaleFactorY,
-							DrawOptions.DrawAll);
+							GrapeCity.QuaveRen.Document.Section.Page.DrawOptions.DrawAll);
 					}
 					catch (Exception exception)
 					{
