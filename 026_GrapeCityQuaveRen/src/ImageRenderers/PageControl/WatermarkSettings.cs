@@ -159,7 +159,7 @@ namespace GrapeCity.QuaveRen.ImageRenderers.PageControl
                 var stringFormat = new StringFormatEx()
                 {
                     Alignment = StringAlignmentEx.Center,
-                    LineAlignment = StringAlignmentEx.Center
+                    LineAlignment = StringLineAlignmentEx.Center
                 };
                 var prevMatrix = canvas.Transform;
                 var transform = System.Numerics.Matrix3x2.Identity;
