@@ -2,7 +2,7 @@ using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.ImageRenderers.PageControl;
-using GrapeCity.QuaveRen.ImageRenderers.PageControl.PageController;
+using static GrapeCity.QuaveRen.ImageRenderers.PageControl.PageController;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using System.Diagnostics;
