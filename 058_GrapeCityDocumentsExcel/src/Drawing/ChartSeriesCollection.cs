@@ -1973,7 +1973,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			}
 		}
 
-		internal void UpdateFirstSeriesData(IEnumerable<CellRange4> ranges, FormattedCell format)
+		internal void UpdateFirstSeriesData(IEnumerable<CellRange4> ranges, CellFormat3 format)
 		{
 			if (ChartTypeHelper.GetChartTypeKind(chart.ChartKind) == 1)
 			{

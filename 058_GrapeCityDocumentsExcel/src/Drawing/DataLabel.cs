@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Excel.Drawing
   internal class DataLabel : DataLabelBase, IConverter<OOModels.GroupShape>
   {
     int pointIndex;
-    readonly NumberFormatter numberFormatter;
+    readonly NumberFormatFactory numberFormatter = new NumberFormatFactory();
 
     /// <summary>
     /// Builds the label for the point at the given index, with the series' label collection as its
@@ -39,10 +39,10 @@ namespace GrapeCity.Documents.Excel.Drawing
     {
       // A fresh frame drops every local font setting; the old font is detached from its parent
       // first so it no longer follows the series labels' font.
-      ShapeTextFrame frame = new ShapeTextFrame(chartSource.ChartGroup.Chart.Owner, chartSource.DataLabels.Font as FontFormat, null);
+      ShapeTextFrame frame = new ShapeTextFrame(chartSource.ChartGroup.Extension.Owner, chartSource.DataLabels.Font as FontFormat, null);
       if (labelData != null)
       {
-        ((FontFormat)labelData.TextBody.TextFormat.Font).SetParentFont(null);
+        ((FontFormat)labelData.TextBody.TextFormat.Font).Parent = null;
       }
       labelData = frame;
     }
@@ -150,7 +150,7 @@ namespace GrapeCity.Documents.Excel.Drawing
           chartSource.FindCellByIndex(chartSource.ValueReferences, pointIndex, out sheet, out row, out column);
           if (sheet != null && row != -1 && column != -1)
           {
-            FormattedCell cell = sheet.GetCellFormat(row, column);
+            CellFormat3 cell = sheet.GetCellFormat(row, column);
             if (cell != null)
               nf = cell.FormatCode;
           }
@@ -334,14 +334,14 @@ namespace GrapeCity.Documents.Excel.Drawing
               }
               else
               {
-                if (identitySeries.Identity.Body.Outline != null)
-                  model.Legend.Body.Outline = identitySeries.Identity.Body.Outline;
-                if (identitySeries.Identity.Body.Marker != null)
-                  model.Legend.Body.Marker = identitySeries.Identity.Body.Marker;
-                if (identitySeries.Identity.Body.Fill != null)
-                  model.Legend.Body.Fill = identitySeries.Identity.Body.Fill;
-                if (identitySeries.Identity.Body.Line != null)
-                  model.Legend.Body.Line = identitySeries.Identity.Body.Line;
+                if (identitySeries.Identity.Body.Wall != null)
+                  model.Legend.Body.Wall = identitySeries.Identity.Body.Wall;
+                if (identitySeries.Identity.Body.Floor != null)
+                  model.Legend.Body.Floor = identitySeries.Identity.Body.Floor;
+                if (identitySeries.Identity.Body.Ribbon != null)
+                  model.Legend.Body.Ribbon = identitySeries.Identity.Body.Ribbon;
+                if (identitySeries.Identity.Body.Shadow != null)
+                  model.Legend.Body.Shadow = identitySeries.Identity.Body.Shadow;
               }
             }
           }
@@ -352,13 +352,13 @@ namespace GrapeCity.Documents.Excel.Drawing
       // written with a single range marker entry and the automatic/fixed choice below is skipped.
       if (ParentLabels != null && ParentLabels.ShowDataLabelsRange)
       {
-        if (ParentLabels.LabelFormat.CustomTextFlag.HasValue || ParentLabels.LabelFormat.RichText != null)
+        if (ParentLabels.LabelFormat.CellRangeRef.HasValue || ParentLabels.LabelFormat.DataRef != null)
         {
           GroupedExtension extension = LabelFormat.Create(context, all);
           model.Position = extension;
           model.Outline = null;
           model.GlowPart = new GrapeCity.Documents.Excel.Drawing.OOModels.SeriesCollection();
-          Series rangeSeries = new Series();
+          OOModels.Series rangeSeries = new OOModels.Series();
           rangeSeries.Name = "{CE6537A1-D6FC-4f65-9D91-7224C49458BB}";
           rangeSeries.Points = new ReferenceList();
           rangeSeries.Format = (BoolFlag)true;
@@ -376,7 +376,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         GroupedExtension extension = LabelFormat.Create(context, all);
         // Custom text keeps only the group part in the position block and writes the font in the
         // outline part.
-        if (LabelFormat.CustomTextFlag.HasValue)
+        if (LabelFormat.CellRangeRef.HasValue)
         {
           model.Position = new GroupedExtension();
           model.Position.Group = extension.Group;

@@ -412,7 +412,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             get
             {
-                return chartSource.ChartGroup.Chart;
+                return chartSource.ChartGroup.Extension;
             }
         }
 

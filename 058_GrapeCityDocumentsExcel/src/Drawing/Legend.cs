@@ -161,7 +161,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             ShapeTextFrame frame = new ShapeTextFrame(this.chart.Owner, this.chart.ChartFormat.Font as FontFormat, null);
             if (this.textFrame != null)
             {
-                ((FontFormat)this.textFrame.TextBody.TextFormat.Font).SetParentFont(null);
+                ((FontFormat)this.textFrame.TextBody.TextFormat.Font).Parent = null;
             }
             this.textFrame = frame;
         }

@@ -101,7 +101,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             ShapeTextFrame frame = new ShapeTextFrame(this.legend.Chart.Owner, this.legend.Extension as FontFormat, null);
             if (this.textFrame != null)
             {
-                ((FontFormat)this.textFrame.TextBody.TextFormat.Font).SetParentFont(null);
+                ((FontFormat)this.textFrame.TextBody.TextFormat.Font).Parent = null;
             }
             this.textFrame = frame;
         }

@@ -239,7 +239,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (sheet != null)
             {
                 CellReference reference = chartSource.ValueReferences[0];
-                FormattedCell cell = sheet.GetCellFormat(reference.Row, reference.Column);
+                CellFormat3 cell = sheet.GetCellFormat(reference.Row, reference.Column);
                 if (cell != null)
                 {
                     formatCode = cell.FormatCode;
