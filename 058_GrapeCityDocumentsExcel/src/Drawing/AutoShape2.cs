@@ -398,7 +398,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
                     CellReference cv = shape.ApplyFormula(formula);
 
-                    shape.TextFrameFormat.TextBody.d(formula, cv);
+                    shape.TextFrameFormat.TextBody.AddFormula(formula, cv);
                 }
             }
 

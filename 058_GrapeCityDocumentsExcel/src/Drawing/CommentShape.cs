@@ -137,14 +137,14 @@ namespace GrapeCity.Documents.Excel.Drawing
 
     internal void ClearText()
     {
-      ((ShapeTextFrame)base.TextFrame).TextBody.ApplyDefaultText("");
+      ((ShapeTextFrame)base.TextFrame).TextBody.SetText("");
     }
 
     private void SetCommentText(string text)
     {
       // The text goes in first. When there is an author, the bold "Author\n" run is inserted at
       // position 0, in front of it.
-      TextParagraph paragraph = ((ShapeTextFrame)base.TextFrame).TextBody.Paragraphs.Add(text, -1);
+      TextParagraph paragraph = ((ShapeTextFrame)base.TextFrame).TextBody.TextFormat.AddParagraph(text, -1);
       if (!string.IsNullOrEmpty(m_comment.AuthorName))
       {
         paragraph.AddRun(string.Concat(m_comment.AuthorName, "\n"), 0).Font.Bold = true;

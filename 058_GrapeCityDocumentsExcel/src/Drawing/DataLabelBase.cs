@@ -482,7 +482,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     format.Parent = ((ChartFormatHolder<DataLabelProperty>)this.parentLabel).Format;
 
                 if (format2 != null)
-                    ((ShapeFormat)format2.Format).Parent = this.parentLabel.Format3.Format as IHierarchyNode<ShapeFormatProperty>;
+                    ((ShapeFormat)format2.Format).Parent = this.parentLabel.Format3.Format as IHierarchyNode<ShapeFormatFlags>;
             }
         }
 

@@ -921,11 +921,11 @@ namespace GrapeCity.Documents.Excel.Drawing
                         else
                             lineFormatModel.BorderOptions = new OD.BorderOptions();
                         if(_readFormatModel?.BorderOptions != null && !useDefaultValue)
-                            lineFormatModel.BorderOptions.Border.Limit = _readFormatModel.BorderOptions.Border.Limit;
+                            lineFormatModel.BorderOptions.Border.Value = _readFormatModel.BorderOptions.Border.Value;
                         else
                         {
                             // This is the default miter limit when none was read.
-                            lineFormatModel.BorderOptions.Border.Limit = 800000;
+                            lineFormatModel.BorderOptions.Border.Value = 800000;
                         }
                         break;
                 }

@@ -145,7 +145,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     {
                         // clear shape formula but keep the value
                         var r = ShapeBase.EvaluateFormula(Sheet, this.Formula);
-                        this.TextFrameFormat.TextBody.e = this.Sheet.rd(r.Row, r.Column);
+                        this.TextFrameFormat.TextBody.Text2 = this.Sheet.rd(r.Row, r.Column);
                         this.ReleaseFormulaReference();
                         // Cloning the frame keeps the margins, anchors and text, and resets the
                         // font to minor theme at size 11.
@@ -159,7 +159,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 if (value.StartsWith("=", StringComparison.Ordinal))
                     value = value.Substring(1);
                 var rc = ApplyFormula(value);
-                this.TextFrameFormat.TextBody.c(value, rc);
+                this.TextFrameFormat.TextBody.AddText(value, rc);
 
                 // update font attr
                 var cellStyle = Sheet.GetCellFormat(rc.Row, rc.Column);
@@ -209,7 +209,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         ShapeTextFrame CloneTextFrame(ShapeTextFrame a)
         {
-            string text = a.TextBody.e;
+            string text = a.TextBody.Text2;
             ShapeTextFrame eo = new ShapeTextFrame(this, null, null);
             eo.MarginBottom = a.MarginBottom;
             eo.MarginTop = a.MarginTop;
@@ -217,7 +217,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             eo.MarginRight = a.MarginRight;
             eo.HorizontalAnchor = a.HorizontalAnchor;
             eo.VerticalAnchor = a.VerticalAnchor;
-            eo.TextBody.e = text;
+            eo.TextBody.Text2 = text;
 
             // fix the theme font and color which may changes during serialization process
             if (this.HasBracketGeometry())

@@ -31,14 +31,14 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		public VerticalAnchor VerticalAnchor
 		{
-			get => TextBody.TextFormat.VAnchor;
-			set => TextBody.TextFormat.VAnchor = value; 
+			get => TextBody.TextFormat.Anchor;
+			set => TextBody.TextFormat.Anchor = value; 
 		}
 
 		public HorizontalAnchor HorizontalAnchor
 		{
-			get => (TextBody.TextFormat.HCentered == true) ? HorizontalAnchor.Center : HorizontalAnchor.None;
-			set => TextBody.TextFormat.HCentered = value == HorizontalAnchor.Center; 
+			get => (TextBody.TextFormat.Wrap == true) ? HorizontalAnchor.Center : HorizontalAnchor.None;
+			set => TextBody.TextFormat.Wrap = value == HorizontalAnchor.Center; 
 		}
 
 		public ChartTextBox TextBody
@@ -58,43 +58,43 @@ namespace GrapeCity.Documents.Excel.Drawing
 		public float MarginBottom {
 			// Insets are stored as whole EMUs and returned in points rounded to 5 places, so a
 			// value set in points may read back slightly different after the Int32 conversion.
-			get => (float)Math.Round(FormulaUtil.EmuToPoints(TextBody.TextFormat.AnchorBottomInset.Value), 5); 
+			get => (float)Math.Round(FormulaUtil.EmuToPoints(TextBody.TextFormat.RightMargin.Value), 5); 
 			set
 			{
 				// Negative margins are rejected before anything is stored, so a failing set leaves
 				// the inset and the group children unchanged.
 				ValidateMargin(value);
-				TextBody.TextFormat.AnchorBottomInset = Convert.ToInt32(FormulaUtil.PointsToEmu(value));
+				TextBody.TextFormat.RightMargin = Convert.ToInt32(FormulaUtil.PointsToEmu(value));
 				OnMarginChanged();
 			}
 		}
 
 		public float MarginLeft {
-			get => (float)Math.Round(FormulaUtil.EmuToPoints(TextBody.TextFormat.AnchorLeftInset.Value), 5); 
+			get => (float)Math.Round(FormulaUtil.EmuToPoints(TextBody.TextFormat.TopMargin.Value), 5); 
 			set
 			{
 				ValidateMargin(value);
-				TextBody.TextFormat.AnchorLeftInset = Convert.ToInt32(FormulaUtil.PointsToEmu(value));
+				TextBody.TextFormat.TopMargin = Convert.ToInt32(FormulaUtil.PointsToEmu(value));
 				OnMarginChanged();
 			}
 		}
 
 		public float MarginRight {
-			get => (float)Math.Round(FormulaUtil.EmuToPoints(TextBody.TextFormat.AnchorRightInset.Value), 5);
+			get => (float)Math.Round(FormulaUtil.EmuToPoints(TextBody.TextFormat.BottomMargin.Value), 5);
 			set
 			{
 				ValidateMargin(value);
-				TextBody.TextFormat.AnchorRightInset = Convert.ToInt32(FormulaUtil.PointsToEmu(value));
+				TextBody.TextFormat.BottomMargin = Convert.ToInt32(FormulaUtil.PointsToEmu(value));
 				OnMarginChanged();
 			}
 		}
 
 		public float MarginTop {
-			get => (float)Math.Round(FormulaUtil.EmuToPoints(TextBody.TextFormat.AnchorTopInset.Value), 5);
+			get => (float)Math.Round(FormulaUtil.EmuToPoints(TextBody.TextFormat.LeftMargin.Value), 5);
 			set
 			{
 				ValidateMargin(value);
-				TextBody.TextFormat.AnchorTopInset = Convert.ToInt32(FormulaUtil.PointsToEmu(value));
+				TextBody.TextFormat.LeftMargin = Convert.ToInt32(FormulaUtil.PointsToEmu(value));
 				OnMarginChanged();
 			}
 		}
@@ -185,7 +185,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 				return;
 			}
 
-			var endRun = TextBody.TextFormat.CreateEndRunProperties(null, -1);
+			var endRun = TextBody.TextFormat.AddParagraph(null, -1);
 			var firstRun = paragraphs[0];
 			(endRun.Font as IConverter<FontStyle2>).Apply(firstRun.Font, workbook); // copies from first run
 

@@ -303,8 +303,8 @@ namespace GrapeCity.Documents.Excel.Drawing
 
       var p = new TextParagraph(owner, this);
       var link = p.AddField(LinkType.TxLink);
-      link.Hyperlink.SetText(newText, reference);
-      link.Hyperlink.HasPointCaret = true;
+      link.Hyperlink.SetReference(newText, reference);
+      link.Hyperlink.UseFirstCellOnly = true;
 
       paras.Add(p);
     }

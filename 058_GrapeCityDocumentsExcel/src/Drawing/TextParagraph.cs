@@ -159,7 +159,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       foreach (var run in m_run_list)
       {
         if (run is TextField2)
-          (run as TextField2).Hyperlink.SetText(text, reference);
+          (run as TextField2).Hyperlink.SetReference(text, reference);
       }
     }
 

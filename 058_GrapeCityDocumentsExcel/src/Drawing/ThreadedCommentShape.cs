@@ -144,12 +144,12 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		public void ClearText()
 		{
-			((ShapeTextFrame)TextFrame).TextBody.f("");
+			((ShapeTextFrame)TextFrame).TextBody.SetText("");
 		}
 
 		private void FillAuthorName(string text)
 		{
-			TextParagraph textRange = ((ShapeTextFrame)TextFrame).TextBody.a.c(text, -1);
+			TextParagraph textRange = ((ShapeTextFrame)TextFrame).TextBody.TextFormat.AddParagraph(text, -1);
 			if (!string.IsNullOrEmpty(comment.DisplayName))
 			{
 				textRange.AddRun(comment.DisplayName + "\n", 0).Font.Bold = true;

@@ -746,7 +746,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 {
                     return _defaultFormatter(value);
                 }
-                return formatFactory.CreateFormatter(NumberFormat, trendline.Owner.GetNumberFormatCulture(), false).FormatValue(value);
+                return formatFactory.CreateFormatter(NumberFormat, trendline.Owner.GetNumberFormatCulture(), false).FormatText(value);
             }
             return _defaultFormatter(value);
         }
@@ -821,7 +821,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             ApplyFormat(trendlabel.Transform, size);
             // A line colour with a weight of -1 means no weight was given, so 0.75 pt is used.
-            if (trendlabel.Transform != null && trendlabel.Transform.Line != null && Format5.Line.Color.ColorType != default && Format5.Line.Weight == -1.0)
+            if (trendlabel.Transform != null && trendlabel.Transform.SoftEdgeFormat != null && Format5.Line.Color.ColorType != default && Format5.Line.Weight == -1.0)
             {
                 Format5.Line.Weight = 0.75;
             }
@@ -862,7 +862,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             ShapeTextFrame newTextFrame = new ShapeTextFrame(defaultStyle.Context.Owner, defaultStyle.Font as FontFormat, null);
             if (textFrame != null)
             {
-                ((FontFormat)textFrame.TextBody.TextFormat.Font).SetParent(null);
+                ((FontFormat)textFrame.TextBody.TextFormat.Font).Parent = null;
             }
             textFrame = newTextFrame;
         }

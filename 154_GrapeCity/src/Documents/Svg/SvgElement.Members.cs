@@ -130,6 +130,45 @@ namespace GrapeCity.Documents.Svg
             }
         }
 
+        public SvgLength? StrokeWidth
+        {
+            get { return (GetAttr(SvgAttributeType.StrokeWidth) as SvgLengthAttribute)?.Length; }
+            set
+            {
+                if (value == null)
+                    RemoveAttribute(SvgAttributeType.StrokeWidth);
+                else
+                    ((SvgLengthAttribute)CreateAttr(SvgAttributeType.StrokeWidth)).Length = value.Value;
+                c();
+            }
+        }
+
+        internal SvgStrokeLineCap? StrokeLineCap
+        {
+            get { return (GetAttr(SvgAttributeType.StrokeLineCap) as PushButtonAppearanceRenderer<SvgStrokeLineCap>)?.Value; }
+            set
+            {
+                if (value == null)
+                    RemoveAttribute(SvgAttributeType.StrokeLineCap);
+                else
+                    ((PushButtonAppearanceRenderer<SvgStrokeLineCap>)CreateAttr(SvgAttributeType.StrokeLineCap)).Value = value.Value;
+                c();
+            }
+        }
+
+        public List<SvgLength> StrokeDashArray
+        {
+            get { return (GetAttr(SvgAttributeType.StrokeDashArray) as SvgDashArrayAttribute)?.DashArray; }
+            set
+            {
+                if (value == null)
+                    RemoveAttribute(SvgAttributeType.StrokeDashArray);
+                else
+                    ((SvgDashArrayAttribute)CreateAttr(SvgAttributeType.StrokeDashArray)).DashArray = value;
+                c();
+            }
+        }
+
         public List<SvgFontFamily> FontFamily => (GetAttr(SvgAttributeType.FontFamily) as SvgFontFamilyAttribute)?.FontFamilies;
 
         public SvgFontWeight? FontWeight => (GetAttr(SvgAttributeType.FontWeight) as PushButtonAppearanceRenderer<SvgFontWeight>)?.Value;
