@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     internal class ChartGroup : ChartObjectHolder
     {
         ChartObject _chart;
-        ChartGroupType _chartGroupType;
+        ChartGroupKind _chartGroupType;
         AxisGroup _axisGroup;
 
         int _gapDepth = 75;
@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// The histogram series is found before the defaults are applied, and it is never looked up
         /// again, so a histogram series added later is not seen by the Histogram properties.
         /// </summary>
-        public ChartGroup(ChartObject chart, ChartGroupType chartGroupType, AxisGroup axisGroup)
+        public ChartGroup(ChartObject chart, ChartGroupKind chartGroupType, AxisGroup axisGroup)
         {
             _chart = chart;
             _chartGroupType = chartGroupType;
@@ -634,7 +634,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         public override int GetHashCode()
         {
             int chartHash = EqualityComparer<ChartObject>.Default.GetHashCode(_chart);
-            int typeHash = EqualityComparer<ChartGroupType>.Default.GetHashCode(_chartGroupType);
+            int typeHash = EqualityComparer<ChartGroupKind>.Default.GetHashCode(_chartGroupType);
             // The shift binds tighter than the xor, so this is chartHash ^ (typeHash << 13).
             return chartHash ^ typeHash << 13;
         }
@@ -698,7 +698,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             get { return GetSeries().ToList<ChartSeries>().Count; }
         }
 
-        public ChartGroupType GroupType
+        public ChartGroupKind GroupType
         {
             get { return _chartGroupType; }
         }
@@ -723,7 +723,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             ChartType chartType = _chart.ChartKind;
             switch (_chartGroupType)
             {
-                case ChartGroupType.BarGroup:
+                case ChartGroupKind.BarGroup:
                     if (ChartTypeHelper.IsStackedType(chartType) || ContainsNonStandardSeries())
                     {
                         _gapWidth = 150;
@@ -735,9 +735,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                         _overlap = 0;
                     }
                     break;
-                case ChartGroupType.Bar3DGroup:
-                case ChartGroupType.Column3DGroup:
-                case ChartGroupType.ColumnGroup:
+                case ChartGroupKind.Bar3DGroup:
+                case ChartGroupKind.Column3DGroup:
+                case ChartGroupKind.ColumnGroup:
                     if (ChartTypeHelper.IsStackedType(chartType) || ContainsNonStandardSeries())
                     {
                         _gapWidth = 150;
@@ -749,10 +749,10 @@ namespace GrapeCity.Documents.Excel.Drawing
                         _overlap = -27;
                     }
                     break;
-                case ChartGroupType.LineGroup:
+                case ChartGroupKind.LineGroup:
                     _gapWidth = 150;
                     break;
-                case ChartGroupType.PieGroup:
+                case ChartGroupKind.PieGroup:
                     // The series-lines flag set here is overwritten by the IsPieSplitType
                     // assignment below; only the gap width of 100 remains in effect.
                     if (ChartTypeHelper.IsOfPieType(chartType))
@@ -763,7 +763,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     else
                         _hasSeriesLines = false;
                     break;
-                case ChartGroupType.OtherGroup:
+                case ChartGroupKind.OtherGroup:
                     if (ChartTypeHelper.IsFunnel(chartType))
                         _gapWidth = 6;
                     else if (ChartTypeHelper.IsWaterfall(chartType))
@@ -789,7 +789,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             _upBars = _hasUpDownBars ? new ChartUpDownBars(this, ChartBarKind.Up) : null;
             _downBars = _hasUpDownBars ? new ChartUpDownBars(this, ChartBarKind.Down) : null;
             // Vary-colors is on by default only for the pie, 3D pie and doughnut groups.
-            _varyColorsByPoint = _chartGroupType == ChartGroupType.PieGroup || _chartGroupType == ChartGroupType.Pie3DGroup || _chartGroupType == ChartGroupType.DoughnutGroup;
+            _varyColorsByPoint = _chartGroupType == ChartGroupKind.PieGroup || _chartGroupType == ChartGroupKind.Pie3DGroup || _chartGroupType == ChartGroupKind.DoughnutGroup;
         }
 
         /// <summary>
@@ -800,31 +800,31 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             switch (_chartGroupType)
             {
-                case ChartGroupType.Area3DGroup:
+                case ChartGroupKind.Area3DGroup:
                     ConvertFromFormatArea3DDataToChartGroup(model, context);
                     break;
-                case ChartGroupType.AreaGroup:
+                case ChartGroupKind.AreaGroup:
                     ConvertFromFormatAreaDataToChartGroup(model, context);
                     break;
-                case ChartGroupType.Bar3DGroup:
+                case ChartGroupKind.Bar3DGroup:
                     ConvertFromFormatBar3DDataToChartGroup(model);
                     break;
-                case ChartGroupType.BarGroup:
+                case ChartGroupKind.BarGroup:
                     ConvertFromFormatBarDataToChartGroup(model, true, context);
                     break;
-                case ChartGroupType.Column3DGroup:
+                case ChartGroupKind.Column3DGroup:
                     ConvertFromFormatBar3DDataToChartGroup(model);
                     break;
-                case ChartGroupType.ColumnGroup:
+                case ChartGroupKind.ColumnGroup:
                     ConvertFromFormatBarDataToChartGroup(model, false, context);
                     break;
-                case ChartGroupType.DoughnutGroup:
+                case ChartGroupKind.DoughnutGroup:
                     ConvertFromFormatDonutDataToChartGroup(model);
                     break;
-                case ChartGroupType.Line3DGroup:
+                case ChartGroupKind.Line3DGroup:
                     ConvertFromFormat3DChartDataToChartGroup(model, context);
                     break;
-                case ChartGroupType.LineGroup:
+                case ChartGroupKind.LineGroup:
                     // Stock charts read both the stock element and a column-direction bar element,
                     // because the volume columns share this line group.
                     if (ChartTypeHelper.IsStockType(_chart.ChartKind))
@@ -835,21 +835,21 @@ namespace GrapeCity.Documents.Excel.Drawing
                     else
                         ConvertFromFormatLineDataToChartGroup(model, context);
                     break;
-                case ChartGroupType.Pie3DGroup:
+                case ChartGroupKind.Pie3DGroup:
                     ConvertFromFormatPie3DDataToChartGroup(model);
                     break;
-                case ChartGroupType.PieGroup:
+                case ChartGroupKind.PieGroup:
                     ConvertFromFormatPieChartDataToChartGroup(model);
                     ConvertFromFormatPieDataToChartGroup(model, context);
                     break;
-                case ChartGroupType.RadarGroup:
+                case ChartGroupKind.RadarGroup:
                     ConvertALLFormatRadarDataToChartGroup(model);
                     break;
-                case ChartGroupType.XYGroup:
+                case ChartGroupKind.XYGroup:
                     ConvertFromFormatScatterDataToChartGroup(model);
                     ConvertFromFormatBubbleDataToChartGroup(model);
                     break;
-                case ChartGroupType.OtherGroup:
+                case ChartGroupKind.OtherGroup:
                     ConvertDefaultProperties(model);
                     break;
             }
@@ -899,10 +899,10 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 if (isBarChart)
                 {
-                    if (item.Sizing != null && item.Sizing.Direction == BarDirection.bar)
+                    if (item.Sizing != null && item.Sizing.Sizing == BarDirection.bar)
                         result.Add(item);
                 }
-                else if (item.Sizing == null || item.Sizing.Direction == BarDirection.col)
+                else if (item.Sizing == null || item.Sizing.Sizing == BarDirection.col)
                     result.Add(item);
             }
             return result;
@@ -925,8 +925,8 @@ namespace GrapeCity.Documents.Excel.Drawing
                 if (line.Insets != null)
                 {
                     HasUpDownBars = true;
-                    _upBars.Apply(line.Insets.UpBars, context);
-                    _downBars.Apply(line.Insets.DownBars, context);
+                    _upBars.Apply(line.Insets.Border, context);
+                    _downBars.Apply(line.Insets.Shadow, context);
                 }
                 else
                     HasUpDownBars = false;
@@ -969,12 +969,12 @@ namespace GrapeCity.Documents.Excel.Drawing
                 if (formatStock.Frame != null)
                 {
                     HasUpDownBars = true;
-                    _upBars.Apply(formatStock.Frame.UpBars, context);
-                    _downBars.Apply(formatStock.Frame.DownBars, context);
+                    _upBars.Apply(formatStock.Frame.Border, context);
+                    _downBars.Apply(formatStock.Frame.Shadow, context);
                     // Here the gap width comes from the up/down bar element and replaces any value
                     // set earlier for this stock group.
-                    if (formatStock.Frame.GapWidth != null)
-                        GapWidth = formatStock.Frame.GapWidth.Value;
+                    if (formatStock.Frame.Fill != null)
+                        GapWidth = formatStock.Frame.Fill.Value;
                 }
                 else
                     HasUpDownBars = false;
@@ -1022,7 +1022,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 if (bubble.Offset != null)
                     IsBubble3D = bubble.Offset.Value;
                 if (bubble.Bounds != null)
-                    BubbleSizeRepresents = ChartTypeHelper.FromModelSizeRepresents(bubble.Bounds.Value);
+                    BubbleSizeRepresents = ChartTypeHelper.FromModelSizeRepresents(bubble.Bounds.Area);
             }
         }
 
@@ -1093,22 +1093,22 @@ namespace GrapeCity.Documents.Excel.Drawing
                 // The split type and value are written to the fields directly, so the per-type
                 // defaults in SplitType are not applied and HandleChange is not raised.
                 if (pie.Scale != null)
-                    _splitType = ChartTypeHelper.FromModelSplitType(pie.Scale.Value);
+                    _splitType = ChartTypeHelper.FromModelSplitType(pie.Scale.Mode);
                 if (pie.Alignment != null)
-                    _splitValue = (int)pie.Alignment.Value;
+                    _splitValue = (int)pie.Alignment.Number;
 
                 // With a custom split, each point is placed on the secondary plot exactly when its
                 // index is in the saved list. If the list is empty, the points are left as they
                 // are.
                 if (_splitType == ChartSplitType.SplitByCustomSplit)
                 {
-                    if (pie.Items7 != null && pie.Items7.Points != null && pie.Items7.Points.Count > 0)
+                    if (pie.Items7 != null && pie.Items7.Items != null && pie.Items7.Items.Count > 0)
                     {
                         foreach (var aSeries in GetSeries())
                         {
                             foreach (var aPoint in aSeries.DataPoints)
                             {
-                                aPoint.SetSecondaryPlot(pie.Items7.Points.Exists(p => p.Index == aPoint.Index));
+                                aPoint.SetSecondaryPlot(pie.Items7.Items.Exists(p => p.Index == aPoint.Index));
                             }
                         }
                     }
@@ -1214,7 +1214,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 if (bar3D.Items != null)
                     _chart.GapWidth = bar3D.Items.Value;
                 if (bar3D.Insets != null)
-                    _chart.SetBarShape(ChartTypeHelper.FromModelBarShape(bar3D.Insets.Value));
+                    _chart.SetBarShape(ChartTypeHelper.FromModelBarShape(bar3D.Insets.Shape));
             }
         }
 

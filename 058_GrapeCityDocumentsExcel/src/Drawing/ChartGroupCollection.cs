@@ -9,11 +9,11 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// </summary>
     internal class ChartGroupCollection : ChartObjectHolder, IEnumerable<ChartGroup>
     {
-        ChartGroupType _chartGroupType;
+        ChartGroupKind _chartGroupType;
         private ChartObject _chart;
         private object tag;
         List<ChartGroup> _chartGroups = new List<ChartGroup>();
-        public ChartGroupCollection(ChartObject chart, ChartGroupType chartGroupType)
+        public ChartGroupCollection(ChartObject chart, ChartGroupKind chartGroupType)
         {
             _chart = chart;
             _chartGroupType = chartGroupType;

@@ -307,31 +307,31 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             // Names are drawn from the sheet's shape name pool with the chart's SeriesNames passed
             // in, so new shapes keep names unique among those.
-            var shape = new AutoShape2(ChartObj.Owner.OwnerWorksheet, ChartObj, ChartObj.Owner.OwnerSheet.Shapes.NextAutoShapeName(shapeType, ChartObj.SeriesNames), shapeType, left, top, width, height, true);
+            var shape = new AutoShape2(ChartObj.Owner.OwnerWorksheet, ChartObj, ChartObj.Owner.OwnerSheet.Shapes.NextAutoShapeNameIn(shapeType, ChartObj.SeriesNames), shapeType, left, top, width, height, true);
             return GetOrCreateExtension<AutoShape3>(shape);
         }
 
         public IShape AddChart(ChartType chartType, double left, double top, double width, double height)
         {
-            ShapeBase shape = new ChartShape(ChartObj.Owner.OwnerWorksheet, ChartObj, ChartObj.Owner.OwnerSheet.Shapes.NextName("Chart ", ChartObj.SeriesNames), chartType, left, top, width, height, true);
+            ShapeBase shape = new ChartShape(ChartObj.Owner.OwnerWorksheet, ChartObj, ChartObj.Owner.OwnerSheet.Shapes.NextUniqueName("Chart ", ChartObj.SeriesNames), chartType, left, top, width, height, true);
             return GetOrCreateExtension<ChartShape2>(shape);
         }
 
         public IShape AddConnector(ConnectorType connectorType, double left, double top, double width, double height)
         {
-            ShapeBase shape = new ConnectorShape(ChartObj.Owner.OwnerWorksheet, ChartObj, ChartObj.Owner.OwnerSheet.Shapes.NextConnectorName(connectorType, ChartObj.SeriesNames), connectorType, left, top, width, height, true);
+            ShapeBase shape = new ConnectorShape(ChartObj.Owner.OwnerWorksheet, ChartObj, ChartObj.Owner.OwnerSheet.Shapes.NextConnectorNameIn(connectorType, ChartObj.SeriesNames), connectorType, left, top, width, height, true);
             return GetOrCreateExtension<AutoShapeConnector>(shape);
         }
 
         public IShape AddPicture(string filePath, double left, double top, double width, double height)
         {
-            ShapeBase shape = new PictureShape(ChartObj.Owner.OwnerWorksheet, ChartObj, ChartObj.Owner.OwnerSheet.Shapes.NextName("Picture ", ChartObj.SeriesNames), filePath, left, top, width, height, true);
+            ShapeBase shape = new PictureShape(ChartObj.Owner.OwnerWorksheet, ChartObj, ChartObj.Owner.OwnerSheet.Shapes.NextUniqueName("Picture ", ChartObj.SeriesNames), filePath, left, top, width, height, true);
             return GetOrCreateExtension<PictureShape3>(shape);
         }
 
         public IShape AddPicture(System.IO.Stream stream, ImageType type, double left, double top, double width, double height)
         {
-            ShapeBase shape = new PictureShape(ChartObj.Owner.OwnerWorksheet, ChartObj, ChartObj.Owner.OwnerSheet.Shapes.NextName("Picture ", ChartObj.SeriesNames), stream, type, left, top, width, height, true);
+            ShapeBase shape = new PictureShape(ChartObj.Owner.OwnerWorksheet, ChartObj, ChartObj.Owner.OwnerSheet.Shapes.NextUniqueName("Picture ", ChartObj.SeriesNames), stream, type, left, top, width, height, true);
             return GetOrCreateExtension<PictureShape3>(shape);
         }
 

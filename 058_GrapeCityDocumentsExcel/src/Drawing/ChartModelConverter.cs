@@ -105,7 +105,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             // routine.
             if (ChartTypeHelper.HasExtendedChartKind(model))
             {
-                this.chart.Axes.g(model, context);
+                this.chart.Axes.ApplyCategoryAxes(model, context);
                 if (model.Palette.OutlineGroup != null)
                 {
                     this.ApplyFormat(model.Palette.OutlineGroup.Outline, context);
@@ -113,7 +113,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             else
             {
-                this.chart.Axes.h(model, context);
+                this.chart.Axes.ApplyAxes(model, context);
                 this.ApplyFormat(model.Theme, context);
             }
             // A non-null Style marks the chart as having user shapes and replaces any existing
@@ -255,7 +255,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             OOModels.ShapeModel result = null;
             foreach (var axis in axes)
             {
-                if (axis.Visibility == OOModels.few.catAx)
+                if (axis.Visibility == OOModels.AxisType2.Category)
                 {
                     result = axis as OOModels.ShapeModel;
                     break;
@@ -589,14 +589,14 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             target.Links = source.Links;
             OOModels.LinkStyleList noteStyles = null;
-            if (target.Note != null && target.Note.d != null)
+            if (target.Note != null && target.Note.Layout != null)
             {
-                noteStyles = target.Note.d;
+                noteStyles = target.Note.Layout;
             }
             OOModels.LinkStyleList formStyles = null;
-            if (target.Form != null && target.Form.d != null)
+            if (target.Form != null && target.Form.Layout != null)
             {
-                formStyles = target.Form.d;
+                formStyles = target.Form.Layout;
             }
             // Items, Root and Style are assigned by reference, so target and source share these
             // objects after the copy.
@@ -605,11 +605,11 @@ namespace GrapeCity.Documents.Excel.Drawing
             target.Style = source.Style;
             if (target.Note != null && noteStyles != null)
             {
-                target.Note.d = noteStyles;
+                target.Note.Layout = noteStyles;
             }
             if (target.Form != null && formStyles != null)
             {
-                target.Form.d = formStyles;
+                target.Form.Layout = formStyles;
             }
         }
 

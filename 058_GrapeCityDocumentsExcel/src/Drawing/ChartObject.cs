@@ -78,7 +78,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 
 	private bool autoUpdate;
 
-	private readonly Dictionary<ChartGroupType, ChartGroupCollection> groups;
+	private readonly Dictionary<ChartGroupKind, ChartGroupCollection> groups;
 
 	private readonly ChartLineCollection chartGroups;
 
@@ -126,7 +126,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 		hasTitle = true;
 		shapes = new List<ShapeBase>();
 		shapeNames = new List<string>();
-		groups = new Dictionary<ChartGroupType, ChartGroupCollection>();
+		groups = new Dictionary<ChartGroupKind, ChartGroupCollection>();
 		this.owner = owner;
 		if (chartType == ChartType.Combo)
 		{
@@ -1103,7 +1103,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 				{
 					// Legend entries are rebuilt each time the legend is turned on, so they match
 					// the current series.
-					legend.Entries.b(false);
+					legend.Entries.Rebuild(false);
 				}
 			}
 		}
@@ -1219,35 +1219,35 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 	/// Each 3D group getter returns the first group of its type, or null. GetGroup creates and
 	/// caches an empty collection on first access.
 	/// </summary>
-	public ChartGroup Area3DChartGroup => GetFirstGroup(ChartGroupType.Area3DGroup);
+	public ChartGroup Area3DChartGroup => GetFirstGroup(ChartGroupKind.Area3DGroup);
 
-	public ChartGroup Bar3DChartGroup => GetFirstGroup(ChartGroupType.Bar3DGroup);
+	public ChartGroup Bar3DChartGroup => GetFirstGroup(ChartGroupKind.Bar3DGroup);
 
-	public ChartGroup Column3DChartGroup => GetFirstGroup(ChartGroupType.Column3DGroup);
+	public ChartGroup Column3DChartGroup => GetFirstGroup(ChartGroupKind.Column3DGroup);
 
-	public ChartGroup Line3DChartGroup => GetFirstGroup(ChartGroupType.Line3DGroup);
+	public ChartGroup Line3DChartGroup => GetFirstGroup(ChartGroupKind.Line3DGroup);
 
-	public ChartGroup Pie3DChartGroup => GetFirstGroup(ChartGroupType.Pie3DGroup);
+	public ChartGroup Pie3DChartGroup => GetFirstGroup(ChartGroupKind.Pie3DGroup);
 
-	public ChartGroup SurfaceChartGroup => GetFirstGroup(ChartGroupType.SurfaceGroup);
+	public ChartGroup SurfaceChartGroup => GetFirstGroup(ChartGroupKind.SurfaceGroup);
 
-	public ChartGroupCollection AreaSeriesGroups => GetGroup(ChartGroupType.AreaGroup);
+	public ChartGroupCollection AreaSeriesGroups => GetGroup(ChartGroupKind.AreaGroup);
 
-	public ChartGroupCollection BarSeriesGroups => GetGroup(ChartGroupType.BarGroup);
+	public ChartGroupCollection BarSeriesGroups => GetGroup(ChartGroupKind.BarGroup);
 
-	public ChartGroupCollection ColumnSeriesGroups => GetGroup(ChartGroupType.ColumnGroup);
+	public ChartGroupCollection ColumnSeriesGroups => GetGroup(ChartGroupKind.ColumnGroup);
 
-	public ChartGroupCollection DoughnutSeriesGroups => GetGroup(ChartGroupType.DoughnutGroup);
+	public ChartGroupCollection DoughnutSeriesGroups => GetGroup(ChartGroupKind.DoughnutGroup);
 
-	public ChartGroupCollection LineSeriesGroups => GetGroup(ChartGroupType.LineGroup);
+	public ChartGroupCollection LineSeriesGroups => GetGroup(ChartGroupKind.LineGroup);
 
-	public ChartGroupCollection PieSeriesGroups => GetGroup(ChartGroupType.PieGroup);
+	public ChartGroupCollection PieSeriesGroups => GetGroup(ChartGroupKind.PieGroup);
 
-	public ChartGroupCollection RadarSeriesGroups => GetGroup(ChartGroupType.RadarGroup);
+	public ChartGroupCollection RadarSeriesGroups => GetGroup(ChartGroupKind.RadarGroup);
 
-	public ChartGroupCollection XYSeriesGroups => GetGroup(ChartGroupType.XYGroup);
+	public ChartGroupCollection XYSeriesGroups => GetGroup(ChartGroupKind.XYGroup);
 
-	public ChartGroupCollection OtherSeriesGroups => GetGroup(ChartGroupType.OtherGroup);
+	public ChartGroupCollection OtherSeriesGroups => GetGroup(ChartGroupKind.OtherGroup);
 
 	public ChartLineCollection NonEmptyChartGroups
 	{
@@ -1345,7 +1345,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 
 	public ChartGroup GetChartGroup(ChartType type, AxisGroup axisGroup)
 	{
-		ChartGroupType groupType = ChartTypeHelper.GetChartGroup(type);
+		ChartGroupKind groupType = ChartTypeHelper.GetChartGroup(type);
 		using (IEnumerator<ChartGroup> enumerator = chartGroups.GetEnumerator2())
 		{
 			while (enumerator.MoveNext())
@@ -1420,7 +1420,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 			UpdateMinMax();
 			if (HasLegend)
 			{
-				legend.Entries.b(false);
+				legend.Entries.Rebuild(false);
 			}
 			UpdateMultiLevelLabels();
 			break;
@@ -1430,7 +1430,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 			UpdateMinMax();
 			// Unlike "Collection", a restore rebuilds the legend entries even when the legend is
 			// hidden.
-			legend.Entries.b(false);
+			legend.Entries.Rebuild(false);
 			UpdateMultiLevelLabels();
 			break;
 		}
@@ -2029,7 +2029,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 		return -1;
 	}
 
-	internal ChartGroupCollection GetGroup(ChartGroupType groupType)
+	internal ChartGroupCollection GetGroup(ChartGroupKind groupType)
 	{
 		if (!groups.TryGetValue(groupType, out var value))
 		{
@@ -2039,7 +2039,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 		return value;
 	}
 
-	private ChartGroup GetFirstGroup(ChartGroupType groupType)
+	private ChartGroup GetFirstGroup(ChartGroupKind groupType)
 	{
 		ChartGroupCollection collection = GetGroup(groupType);
 		if (collection != null && collection.Count > 0)
@@ -2099,7 +2099,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 		}
 		if (model.Stylesheet != null && legend != null)
 		{
-			legend.Entries.h(model.Stylesheet, context);
+			legend.Entries.ApplyDataChanges(model.Stylesheet, context);
 		}
 		if (model.Text != null)
 		{
@@ -2236,13 +2236,13 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 			chartModel.DataTable = null;
 		}
 		chartModel.Background = CreateDrawingModel(context, reuse);
-		if (legend != null && legend.Entries.b > 0)
+		if (legend != null && legend.Entries.EntryList.Count > 0)
 		{
 			int num2 = 0;
 			List<ShapeStyleReference> list = new List<ShapeStyleReference>();
 			// Each format keeps the legend entry's position as its index even when earlier entries
 			// export no format, so indices can skip numbers.
-			foreach (LegendEntry item in legend.Entries.d())
+			foreach (LegendEntry item in legend.Entries.EnumerateEntries())
 			{
 				ChartOptions3 format = item.ExportFormat(context, reuse);
 				if (format != null)

@@ -306,9 +306,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 				if (Chart == null)
 					return null;
 				ChartGroupKind kind = ChartTypeHelper.GetChartGroup(EffectiveChartType);
-				if (!Enum.TryParse(kind.ToString(), out ChartGroupType type))
+				if (kind == ChartGroupKind.UnKnown)
 					return null;
-				return Chart.GetGroup(type).GetOrAddGroup(AxisGroup);
+				return Chart.GetGroup(kind).GetOrAddGroup(AxisGroup);
 			}
 		}
 

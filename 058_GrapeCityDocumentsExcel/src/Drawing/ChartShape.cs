@@ -65,17 +65,17 @@ namespace GrapeCity.Documents.Excel.Drawing
 
     public override IFillFormat Fill
     {
-      get { return m_chartContainer.ChartFormat.Format.Fill; }
+      get { return m_chartContainer.ChartFormat.ChartFormat.Fill; }
     }
 
     public override ILineFormat Line
     {
-      get { return m_chartContainer.ChartFormat.Format.Line; }
+      get { return m_chartContainer.ChartFormat.ChartFormat.Line; }
     }
 
     public override IExtendedPictureFormat PictureFormat
     {
-      get { return ((FillFormat)m_chartContainer.ChartFormat.Format.Fill).PictureFill; }
+      get { return ((FillFormat)m_chartContainer.ChartFormat.ChartFormat.Fill).PictureFill; }
     }
 
     public override ShapeType Type
@@ -205,17 +205,17 @@ namespace GrapeCity.Documents.Excel.Drawing
       {
         // Scale is the group's size in EMU divided by its child extents. For example, a 100 pt
         // wide group (1,270,000 EMU) with child Cx 2,540,000 gives a ScaleX of 0.5.
-        this.ScaleX = ((double)FormulaUtil.PointsToEmu(this.ParentGroup.Width)) / (double)this.ParentGroup.GroupModel.Group.Transform.ChildExtents.Cx;
-        this.ScaleY = ((double)FormulaUtil.PointsToEmu(this.ParentGroup.Height)) / (double)this.ParentGroup.GroupModel.Group.Transform.ChildExtents.Cy;
+        this.ScaleX = ((double)FormulaUtil.PointsToEmu(this.ParentGroup.Width)) / (double)this.ParentGroup.IsFullSheet.ShapeData.RootNode.EndTail.Low;
+        this.ScaleY = ((double)FormulaUtil.PointsToEmu(this.ParentGroup.Height)) / (double)this.ParentGroup.IsFullSheet.ShapeData.RootNode.EndTail.High;
 
-        if (container.DataSource.Offset != null)
+        if (container.DataSource.HeadStyle != null)
         {
           // The child offset is mapped into group space: subtract the group's child offset, scale,
           // convert to points, then add the group's own Left.
-          Left = FormulaUtil.EmuToPoints((long)((container.DataSource.Offset.X - this.ParentGroup.GroupModel.Group.Transform.ChildOffset.X) * this.ScaleX)) + this.ParentGroup.Left;
-          Top = FormulaUtil.EmuToPoints((long)((container.DataSource.Offset.Y - this.ParentGroup.GroupModel.Group.Transform.ChildOffset.Y) * this.ScaleY)) + this.ParentGroup.Top;
+          Left = FormulaUtil.EmuToPoints((long)((container.DataSource.HeadStyle.Low - this.ParentGroup.IsFullSheet.ShapeData.RootNode.EndHead.Low) * this.ScaleX)) + this.ParentGroup.Left;
+          Top = FormulaUtil.EmuToPoints((long)((container.DataSource.HeadStyle.High - this.ParentGroup.IsFullSheet.ShapeData.RootNode.EndHead.High) * this.ScaleY)) + this.ParentGroup.Top;
         }
-        ApplySize(container.DataSource.Extents);
+        ApplySize(container.DataSource.TailStyle);
       }
 
       this.m_chartContainer.Apply(container.Content.Series.Binding.Value as ChartPartModel, context);
@@ -246,7 +246,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       ImageOptions cd = null;
       if (container != null && container.Transform != null && container.Transform.Transform != null)
       {
-        cd = isX2007 ? container.Transform.Transform : container.Transform.Transform.Clone();
+        cd = isX2007 ? container.Transform.Transform : container.Transform.Transform.DeepClone();
       }
       else
       {

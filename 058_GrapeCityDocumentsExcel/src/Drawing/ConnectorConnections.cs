@@ -51,7 +51,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
                 // The connector stores the shape by name and resolves it on every read, so a
                 // renamed or removed shape is not followed.
-                return m_sheet.Shapes.ai(_beginShapeName);
+                return m_sheet.Shapes.FindShapeByName(_beginShapeName);
             }
         }
 
@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     return null;
                 }
 
-                return m_sheet.Shapes.ai(_endShapeName);
+                return m_sheet.Shapes.FindShapeByName(_endShapeName);
             }
         }
 
@@ -337,7 +337,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             // The connection site index selects an entry in the shape's preset connection list; it
             // was range-checked by CheckConnectionSite, so an index past the geometry's list only
             // happens if the count table and the geometry disagree.
-            LinkTarget site = geometry.LegendDetails.LinkedStyles[_connectionSiteId].c;
+            LinkTarget site = geometry.LegendDetails.LinkedStyles[_connectionSiteId].Link;
             // Address and DisplayText hold the site's x and y expressions, evaluated in EMU
             // against the guide table, then converted to points and offset by the shape's
             // position. The cast to long truncates any fractional EMU before conversion.
@@ -575,7 +575,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             ChartModel geometry = PresetGeometryFactory.Instance.GetAutoShapeGeometry(endShape.AutoShapeType);
             Dictionary<string, double> guideValues = BuildGuideValues(geometry, endShape, endShape.Width, endShape.Height);
-            LinkTarget site = geometry.LegendDetails.LinkedStyles[_connectionSiteId2].c;
+            LinkTarget site = geometry.LegendDetails.LinkedStyles[_connectionSiteId2].Link;
             double startX = FormulaUtil.EmuToPoints((long)ResolveOperand(guideValues, site.Address)) + endShape.Left;
             double startY = FormulaUtil.EmuToPoints((long)ResolveOperand(guideValues, site.DisplayText)) + endShape.Top;
             // The connector box spans from the start point already stored in Left/Top to this end
@@ -602,7 +602,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (oox.Primary != null)
             {
                 _connectionSiteId = oox.Primary.Height;
-                ShapeBase begShape = m_sheet.Shapes.aj(oox.Primary.Width);
+                ShapeBase begShape = m_sheet.Shapes.FindShapeByZOrder(oox.Primary.Width);
                 if (begShape != null)
                 {
                     _beginShapeName = begShape.Name;
@@ -611,7 +611,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (oox.Secondary != null)
             {
                 _connectionSiteId2 = oox.Secondary.Height;
-                ShapeBase endShape = m_sheet.Shapes.aj(oox.Secondary.Width);
+                ShapeBase endShape = m_sheet.Shapes.FindShapeByZOrder(oox.Secondary.Width);
                 if (endShape != null)
                 {
                     _endShapeName = endShape.Name;
@@ -653,7 +653,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 result.Primary = new SizePair();
                 result.Primary.Height = _connectionSiteId;
-                ShapeBase begShape = m_sheet.Shapes.ai(_beginShapeName);
+                ShapeBase begShape = m_sheet.Shapes.FindShapeByName(_beginShapeName);
                 if (begShape != null)
                 {
                     result.Primary.Width = begShape.ShapeId;
@@ -663,7 +663,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 result.Secondary = new SizePair();
                 result.Secondary.Height = _connectionSiteId2;
-                ShapeBase endShape = m_sheet.Shapes.ai(_endShapeName);
+                ShapeBase endShape = m_sheet.Shapes.FindShapeByName(_endShapeName);
                 if (endShape != null)
                 {
                     result.Secondary.Width = endShape.ShapeId;

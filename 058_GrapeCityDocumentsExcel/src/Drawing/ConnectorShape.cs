@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			ImageOptions options = null;
 			if (model != null && model.Line != null && model.Line.Line != null)
 			{
-				options = isValuesOnly ? model.Line.Line : model.Line.Line.a();
+				options = isValuesOnly ? model.Line.Line : model.Line.Line.DeepClone();
 			}
 			else
 			{

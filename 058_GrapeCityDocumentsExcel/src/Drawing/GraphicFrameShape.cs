@@ -35,14 +35,14 @@ namespace GrapeCity.Documents.Excel.Drawing
                     LineEndSettings layout = textlink.Reference.Geometry.DataSource;
                     // Scale maps the group's child extent onto its real size, e.g. a 200 pt wide
                     // group (2540000 EMU) with child width 1270000 gives ScaleX 2.0.
-                    ScaleX = (double)FormulaUtil.PointsToEmu(ParentGroup.Width) / (double)ParentGroup.b.b.n.k.c;
-                    ScaleY = (double)FormulaUtil.PointsToEmu(ParentGroup.Height) / (double)ParentGroup.b.b.n.k.d;
+                    ScaleX = (double)FormulaUtil.PointsToEmu(ParentGroup.Width) / (double)ParentGroup.IsFullSheet.ShapeData.RootNode.EndTail.Low;
+                    ScaleY = (double)FormulaUtil.PointsToEmu(ParentGroup.Height) / (double)ParentGroup.IsFullSheet.ShapeData.RootNode.EndTail.High;
                     if (layout.HeadStyle != null)
                     {
                         // Child offset is taken relative to the group's child origin, scaled,
                         // converted to points, then shifted by the group's own Left.
-                        Left = FormulaUtil.EmuToPoints((long)((layout.HeadStyle.Low - ParentGroup.b.b.n.j.c) * ScaleX)) + ParentGroup.Left;
-                        Top = FormulaUtil.EmuToPoints((long)((layout.HeadStyle.High - ParentGroup.b.b.n.j.d) * ScaleY)) + ParentGroup.Top;
+                        Left = FormulaUtil.EmuToPoints((long)((layout.HeadStyle.Low - ParentGroup.IsFullSheet.ShapeData.RootNode.EndHead.Low) * ScaleX)) + ParentGroup.Left;
+                        Top = FormulaUtil.EmuToPoints((long)((layout.HeadStyle.High - ParentGroup.IsFullSheet.ShapeData.RootNode.EndHead.High) * ScaleY)) + ParentGroup.Top;
                     }
                     ApplySize(layout.TailStyle);
                 }

@@ -296,7 +296,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			ImageOptions options = null;
 			if (this.groupModel != null && this.groupModel.Margin != null && this.groupModel.Margin.Margin != null)
 			{
-				options = (reuse ? this.groupModel.Margin.Margin : this.groupModel.Margin.Margin.a());
+				options = (reuse ? this.groupModel.Margin.Margin : this.groupModel.Margin.Margin.DeepClone());
 			}
 			else
 			{

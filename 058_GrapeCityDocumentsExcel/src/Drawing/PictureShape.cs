@@ -444,7 +444,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             ImageOptions ck = null;
             if (this.pictureModel != null && this.pictureModel.Effect != null && this.pictureModel.Effect.EffectBase != null)
-                ck = a ? this.pictureModel.Effect.EffectBase : this.pictureModel.Effect.EffectBase.Clone();
+                ck = a ? this.pictureModel.Effect.EffectBase : this.pictureModel.Effect.EffectBase.DeepClone();
             else
                 ck = new ImageOptions();
 

@@ -488,7 +488,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // Bar plot group
             if (group != null)
             {
-                if (group.GroupType == ChartGroupType.BarGroup || group.GroupType == ChartGroupType.ColumnGroup)
+                if (group.GroupType == ChartGroupKind.BarGroup || group.GroupType == ChartGroupKind.ColumnGroup)
                 {
                     var bar = this.CreateBarOption(group);
                     IPlotBarOption b1 = null;
