@@ -2237,7 +2237,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       // is present at all, it also gets the color 137,137,137.
       if (a.Style == null
           || a.Style.SoftEdgeFormat == null
-          || a.Style.SoftEdgeFormat.ad == -1)
+          || a.Style.SoftEdgeFormat.SeriesIndex == -1)
       {
         this.Format.Line.Weight = 0.5;
         this.Format.Line.CapStyle = LineCapStyle.Flat;
@@ -2265,7 +2265,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         // Gridlines get the same defaults. Minor gridlines use the lighter 188,188,188.
         if (a.Entries.Settings == null
             || a.Entries.Settings.SoftEdgeFormat == null
-            || a.Entries.Settings.SoftEdgeFormat.ad == -1)
+            || a.Entries.Settings.SoftEdgeFormat.SeriesIndex == -1)
         {
           majorGridlines.Format.Line.Weight = .5;
           majorGridlines.Format.Line.CapStyle = LineCapStyle.Flat;
@@ -2290,7 +2290,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         minorGridlines.Apply(a.Options, b);
         if (a.Options.Settings == null
             || a.Options.Settings.SoftEdgeFormat == null
-            || a.Options.Settings.SoftEdgeFormat.ad == -1)
+            || a.Options.Settings.SoftEdgeFormat.SeriesIndex == -1)
         {
           minorGridlines.Format.Line.Weight = 0.5;
           minorGridlines.Format.Line.CapStyle = LineCapStyle.Flat;

@@ -74,11 +74,11 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			get
 			{
-				return Axis.ResolveLabelFlags;
+				return Axis.AxisScaleType;
 			}
 			set
 			{
-				Axis.ResolveLabelFlags = value;
+				Axis.AxisScaleType = value;
 			}
 		}
 

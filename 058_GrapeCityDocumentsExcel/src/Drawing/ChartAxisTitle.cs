@@ -7,8 +7,8 @@ namespace GrapeCity.Documents.Excel.Drawing
 	/// </summary>
 	internal class ChartAxisTitle : ChartTitleBase, IAxisTitle, IChartTitle
 	{
-		public override string DefaultText => Model.aau;
+		public override string DefaultText => Model.DefaultText;
 
-		public override int Index => Model.aav;
+		public override int Index => Model.DefaultFontSize;
 	}
 }

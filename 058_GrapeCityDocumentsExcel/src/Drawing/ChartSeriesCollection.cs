@@ -232,10 +232,10 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			if (visibleOnly)
 			{
-				int startRow = chart.Owner.iq_;
-				int endRow = chart.Owner.iu_;
-				int startColumn = chart.Owner.is_;
-				int endColumn = chart.Owner.iw_;
+				int startRow = chart.Owner.FromRowIndex;
+				int endRow = chart.Owner.ToRowIndex;
+				int startColumn = chart.Owner.FromColumnIndex;
+				int endColumn = chart.Owner.ToColumnIndex;
 				if (startRow >= 0 && endRow >= 0 && startColumn >= 0 && endColumn >= 0)
 				{
 					var range = chart.Owner.OwnerWorksheet.Range[
@@ -346,7 +346,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		private List<AnchorEnd> BuildSeriesRanges(CellReference[] ranges, RowCol? rowCol = null, bool? hasSeriesNames = null, bool? hasCategories = null)
 		{
-			var sheet = chart.Owner.g.aem(ranges[0]);
+			var sheet = chart.Owner.OwnerSheet.GetSheetDrawingContext(ranges[0]);
 			var area = new CellRange4(ranges[0].Row, ranges[0].Column, ranges[0].RowCount, ranges[0].ColumnCount);
 			CellRange4? nameRange = null;
 			CellRange4? categoryRange = null;
@@ -1524,7 +1524,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			bool found = false;
 			var dataAnchors = new List<AnchorEnd>();
 			int count = anchors.Count;
-			DrawingContext sheet = chart.Owner.g;
+			DrawingContext sheet = chart.Owner.OwnerSheet;
 			// The category area starts from the first category reference of the last anchor. It is
 			// then widened by each non-numeric series that lies next to it, which makes those
 			// series extra label levels.
@@ -1985,7 +1985,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 					{
 						// Re-evaluates whether the first series' categories are numeric only. Only
 						// category-type charts, meaning kind 1, use that flag.
-						first.HasNumericCategories = ChartTypeHelper.IsNumericDataOnly(Extension.Owner.g, first.XValueReferences, first.PlotVisibleOnly);
+						first.HasNumericCategories = ChartTypeHelper.IsNumericDataOnly(Extension.Owner.OwnerSheet, first.XValueReferences, first.PlotVisibleOnly);
 					}
 				}
 			}
@@ -2069,7 +2069,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		private void ApplyPivotChartDefaults()
 		{
-			chart.Legend.e = LegendPosition.Right;
+			chart.Legend.Position = LegendPosition.Right;
 			foreach (var axis in chart.Axes)
 			{
 				axis.ShowLabels = false;

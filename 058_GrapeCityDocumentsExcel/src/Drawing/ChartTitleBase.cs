@@ -451,7 +451,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		/// </summary>
 		public new WorkbookContext3 Model3
 		{
-			get => context ?? DefaultDataLabelModel.d;
+			get => context ?? CultureProviders.Default;
 			set
 			{
 				context = value;
@@ -960,7 +960,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			// line is left behind without its histogram.
 			if (ChartType == ChartType.Histogram)
 			{
-				using (var e = Model.ChartGroup.c())
+				using (var e = Model.ChartGroup.GetSeriesEnumerator())
 				{
 					while (e.MoveNext())
 					{

@@ -7,6 +7,6 @@ namespace GrapeCity.Documents.Excel.Drawing
     {
         public override string DefaultText => Model.DefaultText;
 
-        public override int Index => Model.Index;
+        public override int Index => Model.DefaultFontSize;
     }
 }

@@ -641,7 +641,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			{
 				if (base.Extension != null)
 				{
-					base.Extension.a.Remove(this);
+					base.Extension.Extension.Remove(this);
 					this.OnDeleted();
 				}
 			}

@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     {
       // When the chart's fs_ is set, adding series is silently skipped rather than raising an
       // error.
-      if (Core.Extension.fs_ != null) return;
+      if (Core.Extension.LinkedTable != null) return;
       // Each area of a multi-area source becomes one CellRange4 of (row, column, row count, column
       // count). All areas are resolved against the source worksheet's name only.
       var areas = new List<CellRange4>();
@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
     public void Add(IRange source, RowCol rowCol)
     {
-      if (Core.Extension.fs_ != null) return;
+      if (Core.Extension.LinkedTable != null) return;
       var areas = new List<CellRange4>();
       foreach (var srca in source.Areas)
       {
@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
     public void Add(IRange source, RowCol rowCol, bool seriesLabels, bool categoryLabels)
     {
-      if (Core.Extension.fs_ != null) return;
+      if (Core.Extension.LinkedTable != null) return;
       var areas = new List<CellRange4>();
       foreach (var srca in source.Areas)
       {
@@ -76,7 +76,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// </summary>
     public void Extend(IRange source, RowCol rowCol, bool seriesLabels)
     {
-      if (Core.Extension.fs_ != null) return;
+      if (Core.Extension.LinkedTable != null) return;
       var areas = new List<CellRange4>();
       foreach (var srca in source.Areas)
       {
@@ -140,7 +140,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       get
       {
         // Falls back to the shared default model when none has been assigned.
-        if (context == null) return DefaultDataLabelModel.d;
+        if (context == null) return CultureProviders.Default;
         return context;
       }
       set

@@ -512,7 +512,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         private ShapeBase FindInChart(ChartShape chart, string name)
         {
-            foreach (var shape in chart.Extension.a)
+            foreach (var shape in chart.Extension.Extension)
             {
                 if (shape.Name == name)
                     return shape;
@@ -788,20 +788,20 @@ namespace GrapeCity.Documents.Excel.Drawing
                 if (fill.FillType == 0 || fill.FillType == 1000)
                 {
                     var x = (SolidColorFormat)fill.FillFormat.Color;
-                    x.aww();
+                    x.Detach();
                     fill.FillFormat.Color.ColorType = SolidColorType.None;
-                    x.awx();
+                    x.Reset();
                 }
                 else if (styles != null)
                 {
                     if (fill.FillType < 1000 && fill.FillType != 1)
                     {
-                        fill.FillFormat.g((styles.FillStyles[fill.FillType - 1] as ChartElement2), context, true);
+                        fill.FillFormat.ApplyShapeFill((styles.FillStyles[fill.FillType - 1] as ChartElement2), context, true);
                     }
                     if (fill.FillType > 1001)
                     {
                         var tm = fill.FillType - 1000;
-                        fill.FillFormat.g((styles.EffectStyles[tm - 1] as ChartElement2), context, true);
+                        fill.FillFormat.ApplyShapeFill((styles.EffectStyles[tm - 1] as ChartElement2), context, true);
                     }
                 }
 
@@ -809,25 +809,25 @@ namespace GrapeCity.Documents.Excel.Drawing
                 if (cc == 0)
                 {
                     var x = (SolidColorFormat)fill.LineFormat.Color;
-                    x.aww();
+                    x.Detach();
                     fill.LineFormat.Color.ColorType = SolidColorType.None;
-                    x.awx();
+                    x.Reset();
                     return;
                 }
                 else if (styles != null)
                 {
-                    fill.LineFormat.e((styles.LineStyles[cc - 1] as ChartSeriesOptions3).Clone(), context, true);
+                    fill.LineFormat.ApplyFormatOptionally((styles.LineStyles[cc - 1] as ChartSeriesOptions3).Clone(), context, true);
                 }
             }
         }
 
         private Comment2 FindComment(int row, int column)
         {
-            foreach (var xc in sheet.Comments)
+            foreach (Comment2 xc in sheet.Comments)
             {
-                if (xc.bh.Row == row)
+                if (xc.Range.Row == row)
                 {
-                    if (xc.bh.Column == column)
+                    if (xc.Range.Column == column)
                     {
                         return xc;
                     }
@@ -839,11 +839,11 @@ namespace GrapeCity.Documents.Excel.Drawing
         private Dictionary<string, Comment2> BuildCommentMap()
         {
             var cd = new Dictionary<string, Comment2>();
-            foreach (var xc in sheet.Comments)
+            foreach (Comment2 xc in sheet.Comments)
             {
-                if (!cd.ContainsKey(xc.bh.ToString()))
+                if (!cd.ContainsKey(xc.Range.ToString()))
                 {
-                    cd.Add(xc.bh.ToString(), xc);
+                    cd.Add(xc.Range.ToString(), xc);
                 }
             }
             return cd;
