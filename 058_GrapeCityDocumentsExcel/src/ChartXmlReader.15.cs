@@ -360,7 +360,7 @@ namespace GrapeCity.Documents.Excel
                     // Only the rPr child is read; every other child is skipped by the loop.
                     if ((reader.NodeType == XmlNodeType.Element) && (reader.LocalName == "rPr"))
                     {
-                        body.b = ReadRunProperties(reader);
+                        body.Options = ReadRunProperties(reader);
                     }
                     if (reader.Depth <= depth)
                     {
@@ -608,7 +608,7 @@ namespace GrapeCity.Documents.Excel
                     switch (reader.LocalName)
                     {
                         case "rPr":
-                            data.b = ReadRunProperties(reader);
+                            data.Options = ReadRunProperties(reader);
                             break;
 
                         case "pPr":
@@ -655,7 +655,7 @@ namespace GrapeCity.Documents.Excel
                         switch (reader.LocalName)
                         {
                             case "rPr":
-                                run.b = ReadRunProperties(reader);
+                                run.Options = ReadRunProperties(reader);
                                 break;
 
                             case "t":
@@ -994,9 +994,9 @@ namespace GrapeCity.Documents.Excel
                     }
                     // Direct child geometries of a group are also checked, but only one level
                     // deep.
-                    if (current.Group != null && current.Group.c != null)
+                    if (current.Group != null && current.Group.Children != null)
                     {
-                        foreach (var child in current.Group.c)
+                        foreach (var child in current.Group.Children)
                         {
                             if (child is ShapeGeometry geometry)
                             {
@@ -1034,15 +1034,15 @@ namespace GrapeCity.Documents.Excel
                     if (current is ShapeDefinition)
                     {
                         ShapeDefinition definition = current as ShapeDefinition;
-                        if ((((definition != null) && (definition.LayoutInfo != null)) && ((definition.LayoutInfo.acf != null) && (definition.LayoutInfo.acf.a != null))) && (definition.LayoutInfo.acf.a.ap == relationId))
+                        if ((((definition != null) && (definition.LayoutInfo != null)) && ((definition.LayoutInfo.Format != null) && (definition.LayoutInfo.Format.Details != null))) && (definition.LayoutInfo.Format.Details.Text == relationId))
                         {
                             // The slot is created on demand so the returned reference is the one
                             // stored on the shape.
-                            if (definition.LayoutInfo.acf.a.an == null)
+                            if (definition.LayoutInfo.Format.Details.Image == null)
                             {
-                                definition.LayoutInfo.acf.a.an = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
+                                definition.LayoutInfo.Format.Details.Image = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                             }
-                            list1.Add(definition.LayoutInfo.acf.a.an);
+                            list1.Add(definition.LayoutInfo.Format.Details.Image);
                         }
                         continue;
                     }

@@ -166,7 +166,7 @@ namespace GrapeCity.Documents.Excel
 						{
 							// Images are deduplicated by their media key. Two shapes using the
 							// same picture share one rId and one relationship entry.
-							string imageKey = context.MediaStore2.a(formatting.Image);
+							string imageKey = context.MediaStore2.AddImage(formatting.Image);
 							if (!images.TryGetValue(imageKey, out var imageId))
 							{
 								imageId = "rId" + NextRelId++;
@@ -180,7 +180,7 @@ namespace GrapeCity.Documents.Excel
 					}
 					else if (relation.Item is OoStyledModel styled && styled.Style != null && styled.Style.Bytes != null)
 					{
-						string styleKey = context.MediaStore2.a(styled.Style);
+						string styleKey = context.MediaStore2.AddImage(styled.Style);
 						if (!images.TryGetValue(styleKey, out var styleId))
 						{
 							styleId = "rId" + NextRelId++;

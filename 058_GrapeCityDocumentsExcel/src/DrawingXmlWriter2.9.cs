@@ -943,14 +943,14 @@ namespace GrapeCity.Documents.Excel
 			// flags is set, so an empty lock element never appears. Each flag adds its own
 			// attribute.
 			if (model != null && group.Reference != null && group.Reference.Geometry != null && group.Reference.Geometry.Transform != null && group.Reference.Geometry.Transform.TransformData != null && group.Reference.Geometry.Transform.TransformData.Flags != null
-				&& (group.Reference.Geometry.Transform.TransformData.Flags.m || group.Reference.Geometry.Transform.TransformData.Flags.n))
+				&& (group.Reference.Geometry.Transform.TransformData.Flags.Ligatures || group.Reference.Geometry.Transform.TransformData.Flags.Numbered))
 			{
 				builder.Append("<a:graphicFrameLocks");
-				if (group.Reference.Geometry.Transform.TransformData.Flags.m)
+				if (group.Reference.Geometry.Transform.TransformData.Flags.Ligatures)
 				{
 					builder.Append(" noMove=\"1\"");
 				}
-				if (group.Reference.Geometry.Transform.TransformData.Flags.n)
+				if (group.Reference.Geometry.Transform.TransformData.Flags.Numbered)
 				{
 					builder.Append(" noResize=\"1\"");
 				}

@@ -64,7 +64,7 @@ namespace GrapeCity.Documents.Excel
                             // When the worksheet is protected and this part's path is in
                             // HiddenNames, the drawing is stored on the chart collection. The test
                             // below still runs afterwards, so the images are bound either way.
-                            ws.Charts.c = vml;
+                            ws.Charts.DrawingPart = vml;
                         }
                         else if (ws.HasFilters && ws.ExcludedNames.Contains(vmlPicPath))
                         {
@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Excel
                                     // The closure captures imageByte as read now, so the bytes
                                     // must already be in place before this loop runs.
                                     ws.Workbook2.PendingActions.Add(
-                                        () => ws.Shapes.bm(PictureShape2.FromVmlShape(ws, vmlDrawing, imageByte)));
+                                        () => ws.Shapes.AddShape(PictureShape2.FromVmlShape(ws, vmlDrawing, imageByte)));
                                 }
                             }
                         }
@@ -1126,9 +1126,9 @@ namespace GrapeCity.Documents.Excel
         /// Called while positioned on a div attribute, so it first returns to the element. It then
         /// appends the inner markup of every font element below the div, in document order.
         /// </summary>
-        private static LinkTarget ReadFont(XmlReader xr)
+        private static LinkTarget2 ReadFont(XmlReader xr)
         {
-            var a = new LinkTarget();
+            var a = new LinkTarget2();
             xr.MoveToElement();
             var elementDepth = xr.Depth;
             if (xr.IsEmptyElement && !xr.HasAttributes)

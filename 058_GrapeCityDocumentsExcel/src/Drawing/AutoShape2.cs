@@ -277,7 +277,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 // never overwritten.
                 if (CustomData == null && altText.Flags != null)
                 {
-                    CustomData = altText.Flags.q ? (object)0 : true;
+                    CustomData = altText.Flags.AutoSize ? (object)0 : true;
                 }
             }
         }

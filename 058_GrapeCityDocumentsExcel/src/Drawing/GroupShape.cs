@@ -319,7 +319,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			this.ApplyNonVisualProperties(margin.Margin);
 			if (this.CustomData == null && margin != null && margin.MarginData != null && margin.MarginData.Flags != null)
 			{
-				this.CustomData = (margin.MarginData.Flags.n ? 0 : (object)true);
+				this.CustomData = (margin.MarginData.Flags.AllCaps ? 0 : (object)true);
 			}
 		}
 

@@ -327,9 +327,9 @@ namespace GrapeCity.Documents.Excel.Reader
 
             return new  GrapeCity.Documents.Excel.Drawing.OOModels.ChartEntryList
             {
-                f = this.ConvertGroupedExtension(a.Data),
-                g = DrawingPartLoader.ConvertChartShape(a.Position, sharedObjects),
-                h = DrawingPartLoader.ConvertTableGrid(a.Format, sharedObjects),
+                Marker = this.ConvertGroupedExtension(a.Data),
+                Style = DrawingPartLoader.ConvertChartShape(a.Position, sharedObjects),
+                Shadow = DrawingPartLoader.ConvertTableGrid(a.Format, sharedObjects),
                 Entries = this.ConvertExtensionList(a.Options)?.Entries
             };
         }

@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Excel.Reader
             // has filters.
             if (_sheet.IsProtected)
             {
-              _sheet.Charts.c = _vmlDrawing;
+              _sheet.Charts.DrawingPart = _vmlDrawing;
             }
             else if (_sheet.HasFilters)
             {
@@ -460,13 +460,13 @@ namespace GrapeCity.Documents.Excel.Reader
           case "LockText":
             if (HasItems(entry.Shapes))
             {
-              clientData.IsEnabled = ValueConversions.IsEnabled(entry.Shapes.FirstOrDefault()?.TextValue);
+              clientData.IsEnabled = ValueConversions.IsTrueValue(entry.Shapes.FirstOrDefault()?.TextValue);
             }
             break;
           case "AutoFill":
             if (HasItems(entry.Shapes))
             {
-              clientData.AutoSize = ValueConversions.IsEnabled(entry.Shapes.FirstOrDefault()?.TextValue);
+              clientData.AutoSize = ValueConversions.IsTrueValue(entry.Shapes.FirstOrDefault()?.TextValue);
             }
             break;
           case "TextHAlign":
@@ -497,7 +497,7 @@ namespace GrapeCity.Documents.Excel.Reader
             // An empty "Visible" entry counts as true.
             if (HasItems(entry.Shapes))
             {
-              clientData.Bold = ValueConversions.IsEnabled(entry.Shapes.FirstOrDefault()?.TextValue);
+              clientData.Bold = ValueConversions.IsTrueValue(entry.Shapes.FirstOrDefault()?.TextValue);
             }
             else
             {
@@ -507,7 +507,7 @@ namespace GrapeCity.Documents.Excel.Reader
           case "PrintObject":
             if (HasItems(entry.Shapes))
             {
-              clientData.HasFrame = ValueConversions.IsEnabled(entry.Shapes.FirstOrDefault()?.TextValue);
+              clientData.HasFrame = ValueConversions.IsTrueValue(entry.Shapes.FirstOrDefault()?.TextValue);
             }
             break;
           case "FmlaMacro":
@@ -519,7 +519,7 @@ namespace GrapeCity.Documents.Excel.Reader
           case "AutoLine":
             if (HasItems(entry.Shapes))
             {
-              clientData.IsReadOnly = ValueConversions.IsEnabled(entry.Shapes.FirstOrDefault()?.TextValue);
+              clientData.IsReadOnly = ValueConversions.IsTrueValue(entry.Shapes.FirstOrDefault()?.TextValue);
             }
             break;
           case "FmlaLink":

@@ -368,9 +368,9 @@ namespace GrapeCity.Documents.SolvoVio {
         return (null);
       }
       return new GrapeCity.Documents.Excel.AutoIo.ChartEx.DataPointSet() {
-        Data = ConvertDataFormatPair(entryList.f),
-        Position = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertShapeProperties(entryList.g, null, false),
-        Format = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertTextBody(entryList.h, null),
+        Data = ConvertDataFormatPair(entryList.Marker),
+        Position = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertShapeProperties(entryList.Style, null, false),
+        Format = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertTextBody(entryList.Shadow, null),
         Options = ConvertExtensionList(new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList() {
           Entries = entryList.Entries
         })

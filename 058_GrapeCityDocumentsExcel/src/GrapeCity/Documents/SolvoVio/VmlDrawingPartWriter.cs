@@ -106,11 +106,11 @@ namespace GrapeCity.Documents.SolvoVio
                     var drawingPicture = drawingPart.Item as Excel.Drawing.ShapeOptions;
                     // A relation whose geometry or picture has no payload in c gets no id and no
                     // relationship row, so the counter skips nothing for it.
-                    if (drawingPicture != null && drawingPicture.Geometry != null && drawingPicture.Geometry.c != null)
+                    if (drawingPicture != null && drawingPicture.Geometry != null && drawingPicture.Geometry.Bytes != null)
                     {
                         // The same MediaStore2 lookup is used for both kinds, so the relationship
                         // target is always the media part name prefixed with "../".
-                        var partNumber = this.context.MediaStore2.a(drawingPicture.Geometry);
+                        var partNumber = this.context.MediaStore2.AddImage(drawingPicture.Geometry);
                         // Ids follow encounter order across both kinds of blip, but all
                         // ShapeOptions entries are listed before all ShapeImageData entries. For
                         // example, image data first and then a picture gives rId1 to the image
@@ -121,7 +121,7 @@ namespace GrapeCity.Documents.SolvoVio
                     var drawingImage = drawingPart.Item as ShapeImageData;
                     if (drawingImage != null && drawingImage.picture != null && drawingImage.picture.Bytes != null)
                     {
-                        var partNumber = this.context.MediaStore2.a(drawingImage.picture);
+                        var partNumber = this.context.MediaStore2.AddImage(drawingImage.picture);
                         var key = "rId" + this.RelationIdCounter++;
                         list2.Add(new Tuple<string, string>(partNumber, key));
                     }
@@ -619,7 +619,7 @@ namespace GrapeCity.Documents.SolvoVio
             foreach (string text in clientInfo.Lines)
             {
                 list2.Add(
-                    new JsonShapeItem { d = text }
+                    new JsonShapeItem { TextValue = text }
                 );
             }
             // The ListItem entry is added only when there is at least one line, and its items keep
