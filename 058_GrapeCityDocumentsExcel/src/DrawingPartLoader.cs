@@ -1626,10 +1626,10 @@ namespace GrapeCity.Documents.Excel
    List<ShapeLayers> items;
    if (node.Styles != null)
    {
-    if (node.Styles.zn != null)
-     items = node.Styles.zn.Select(r => ConvertCellGroup(r, relations)).ToList();
+    if (node.Styles.ItemList != null)
+     items = node.Styles.ItemList.Select(r => ConvertCellGroup(r, relations)).ToList();
     else
-     items = new List<ShapeLayers>() { ConvertCellGroup(node.Styles.zm, relations) };
+     items = new List<ShapeLayers>() { ConvertCellGroup(node.Styles.SingleItem, relations) };
    }
    else
    {
@@ -1656,7 +1656,7 @@ namespace GrapeCity.Documents.Excel
     Rotation = node.AnchorMeasure?.ToNullableInt(),
     HorizontalOverflow = AutoIo.ValueConversions.ParseNullableEnum<TextOverflowMode>(node.Title),
     VerticalOverflow = AutoIo.ValueConversions.ParseNullableEnum<TextClipMode>(node.Description),
-    HorizontalAlignment = AutoIo.ValueConversions.ParseNullableEnum<TextDirection2>(node.AltText),
+    HorizontalAlignment = AutoIo.ValueConversions.ParseNullableEnum<Oo.TextDirection2>(node.AltText),
     Capitalization = AutoIo.ValueConversions.ParseNullableEnum<TextWrapMode>(node.Caption),
     LeftInset = node.WidthMeasure?.ToNullableInt(),
     TopInset = node.HeightMeasure?.ToNullableInt(),

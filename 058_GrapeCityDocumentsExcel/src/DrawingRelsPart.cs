@@ -6,7 +6,7 @@ using MarkerFormat = GrapeCity.Documents.Excel.AutoIo.Drawing.MarkerFormat; // t
 using PlotArea = GrapeCity.Documents.Excel.AutoIo.Drawing.PlotArea; // two imported namespaces hold this name: the one this file means
 using FlagSet = GrapeCity.Documents.Excel.AutoIo.Drawing.FlagSet; // two imported namespaces hold this name: the one this file means
 using SeriesList = GrapeCity.Documents.Excel.AutoIo.Drawing.SeriesList; // two imported namespaces hold this name: the one this file means
-using FormatHolder = GrapeCity.Documents.Excel.AutoIo.Drawing.FormatHolder; // two imported namespaces hold this name: the one this file means
+using FormatHolder = GrapeCity.Documents.Excel.Drawing.OOModels.FormatHolder; // two imported namespaces hold this name: the one this file means
 using FormatOptions = GrapeCity.Documents.Excel.AutoIo.Drawing.FormatOptions; // two imported namespaces hold this name: the one this file means
 using ChartSeries = GrapeCity.Documents.Excel.AutoIo.Drawing.ChartSeries; // two imported namespaces hold this name: the one this file means
 using ShapeLink = GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeLink; // two imported namespaces hold this name: the one this file means
@@ -483,7 +483,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				ShapeProperties = ConvertTextProperties(container.Shape),
 				PictureFill = ConvertStyleLayers(container.Binding, formatEntry),
-				Styles = new StyleCollection
+				Styles = new GrapeCity.Documents.Excel.AutoIo.Drawing.StyleCollection
 				{
 					ItemList = ConvertParagraphs(container.Items, formatEntry)
 				}
@@ -2132,7 +2132,7 @@ namespace GrapeCity.Documents.Excel
 			string color = null;
 			if (model.Payload != null && model.Payload.Length >= 3)
 			{
-				color = ColorParser.c(model.Payload[0], model.Payload[1], model.Payload[2]);
+				color = ValueConversions.ToHexColor(model.Payload[0], model.Payload[1], model.Payload[2]);
 			}
 			return new TextStyleSet
 			{
@@ -2203,7 +2203,7 @@ namespace GrapeCity.Documents.Excel
 			// null.
 			if (container.Payload != null && container.Payload.Length >= 3)
 			{
-				color = ColorParser.c(container.Payload[0], container.Payload[1], container.Payload[2]);
+				color = ValueConversions.ToHexColor(container.Payload[0], container.Payload[1], container.Payload[2]);
 			}
 			return new Io.ChartStyle
 			{

@@ -494,8 +494,8 @@ namespace GrapeCity.Documents.Excel
                 writer.WriteAttributeString("strike", model.Crop.ToString());
             if (model.Rotation != null)
                 writer.WriteAttributeString("kern", model.Rotation.Value.ToString(InvariantFormats.e));
-            // A value of flw.none omits cap.
-            if (model.Alignment != flw.none)
+            // A value of CapsStyle.none omits cap.
+            if (model.Alignment != CapsStyle.none)
                 writer.WriteAttributeString("cap", model.Alignment.ToString());
             if (model.Margin != null)
                 writer.WriteAttributeString("spc", model.Margin.Value.ToString(InvariantFormats.e));
@@ -663,8 +663,8 @@ namespace GrapeCity.Documents.Excel
             writer.WriteAttributeString("rtl", model.Visible ? "1" : "0");
             if (model.Enabled)
                 writer.WriteAttributeString("eaLnBrk", model.Enabled ? "1" : "0");
-            // A value of flx.none omits fontAlgn.
-            if (model.Mode != flx.none)
+            // The default value (auto) omits fontAlgn.
+            if (model.Mode != FontBaseline.auto)
                 writer.WriteAttributeString("fontAlgn", model.Mode.ToString());
             if (model.Locked)
                 writer.WriteAttributeString("latinLnBrk", model.Locked ? "1" : "0");

@@ -179,8 +179,8 @@ namespace GrapeCity.Documents.Excel
     public static void WriteEffectContainer(XmlWriter writer, string prefix, string localName, string namespaceUri, ShapeObject container, FormatEntry entry)
     {
       DrawingXmlWriter2.WriteStartElementWithNamespace(writer, prefix, localName, namespaceUri);
-      // none means the container type is left at the reader's default and is not written.
-      if (container.DefaultKind != fma.none)
+      // The default type (sib) is left at the reader's default and is not written.
+      if (container.DefaultKind != HierarchyLayout.sib)
       {
         writer.WriteAttributeString("type", container.DefaultKind.ToString());
       }
@@ -802,7 +802,7 @@ namespace GrapeCity.Documents.Excel
     public static void WriteLineEnd(XmlWriter writer, string prefix, string localName, string namespaceUri, ValueTracker lineEnd)
     {
       DrawingXmlWriter2.WriteStartElementWithNamespace(writer, prefix, localName, namespaceUri);
-      if (lineEnd.Value != fnh.none)
+      if (lineEnd.Value != LineEndType.none)
       {
         writer.WriteAttributeString("type", lineEnd.Value.ToString());
       }
@@ -878,13 +878,13 @@ namespace GrapeCity.Documents.Excel
       {
         writer.WriteAttributeString("cap", line.Kind.Value.ToString());
       }
-      // none stands for "not set" for the compound, alignment and line-end enums, so these
-      // attributes are omitted at that value.
-      if (line.Mode != fnt.none)
+      // The default compound (sng) and alignment (ctr) are not written, as the JSON writer skips
+      // them at 0.
+      if (line.Mode != LineCompoundType.Single2)
       {
         writer.WriteAttributeString("cmpd", line.Mode.ToString());
       }
-      if (line.AxisKind != fnu.none)
+      if (line.AxisKind != PenAlignment.Center2)
       {
         writer.WriteAttributeString("algn", line.AxisKind.ToString());
       }

@@ -208,8 +208,8 @@ namespace GrapeCity.Documents.Excel
                 return;
             if (anchor.Definition.ExtraData != null)
             {
-                bool isBuiltin = anchor.Definition.ExtraData.Shape.ay.HasValue;
-                switch (anchor.Definition.ExtraData.Shape.ax)
+                bool isBuiltin = anchor.Definition.ExtraData.Shape.Italic.HasValue;
+                switch (anchor.Definition.ExtraData.Shape.Anchor)
                 {
                     case VerticalAnchor2.Top2: vAlign = 0; break;
                     case VerticalAnchor2.Center2: vAlign = 1; break;
@@ -220,9 +220,9 @@ namespace GrapeCity.Documents.Excel
                 {
                     hAlign = 1;
                 }
-                else if (anchor.Definition.ExtraData.Items.Count > 0 && anchor.Definition.ExtraData.Items[0].d != null)
+                else if (anchor.Definition.ExtraData.Items.Count > 0 && anchor.Definition.ExtraData.Items[0].PrimaryLayer != null)
                 {
-                    switch (anchor.Definition.ExtraData.Items[0].d.ax)
+                    switch (anchor.Definition.ExtraData.Items[0].PrimaryLayer.Kind)
                     {
                         case ParagraphAlignment2.Left2: hAlign = 0; break;
                         case ParagraphAlignment2.Center2: hAlign = 1; break;

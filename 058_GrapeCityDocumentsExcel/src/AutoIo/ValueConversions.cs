@@ -40,6 +40,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
             }
         }
 
+        /// <summary>The text ParseHexColor reads: six hex digits, red, green, blue, no "#".</summary>
+        public static string ToHexColor(byte red, byte green, byte blue)
+        {
+            return red.ToString("X2", CultureInfo.InvariantCulture) + green.ToString("X2", CultureInfo.InvariantCulture) + blue.ToString("X2", CultureInfo.InvariantCulture);
+        }
+
         public static List<T> ToList<T>(T item) where T : class
         {
             // A null item becomes an empty list, never a list holding null.

@@ -167,11 +167,11 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             if(this.axis.DisplayUnitKind == DisplayUnit.Custom)
             {
-                model.e = (DoubleValue)this.axis.CustomDisplayUnit;
+                model.Appearance = (DoubleValue)this.axis.CustomDisplayUnit;
             }
             else
             {
-                model.f = (UnitValue)ChartTypeHelper.ToModelDisplayUnit(this.axis.DisplayUnitKind);
+                model.Unit = (UnitValue)ChartTypeHelper.ToModelDisplayUnit(this.axis.DisplayUnitKind);
             }
             // Container is left as it was when the label is hidden. It is not cleared.
             if(this.Axis.ShowDisplayUnitLabel)

@@ -124,7 +124,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             ShapeOffset2 line = _model != null && _model.Origin != null ? _model.Origin : new ShapeOffset2();
             // A no-fill line is saved as an empty fill model instead of going through
             // LineFormat.Fill.
-            if (LineFormat.Color.ColorType == ExdColorType.NoFill)
+            if (LineFormat.Color.ColorType == SolidColorType.None)
             {
                 line.Bounds = new ChartFloor();
                 line.Bounds.Fill = new OoDrawingModel();
@@ -150,7 +150,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             // reused model already had.
             if (FillFormat.Type == GrapeCity.Documents.Excel.Drawing.FillType.Solid)
             {
-                if (FillFormat.Color.ColorType == ExdColorType.NoFill)
+                if (FillFormat.Color.ColorType == SolidColorType.None)
                 {
                     fill.Bounds = new ChartFloor();
                     fill.Bounds.Fill = new OoDrawingModel();
