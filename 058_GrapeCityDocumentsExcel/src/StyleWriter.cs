@@ -2931,10 +2931,10 @@ namespace GrapeCity.Documents.Excel
                 return null;
             }
 
-            double left = shape.Style.n.c;
-            double width = shape.Style.p.c;
-            double top = shape.Style.o.c;
-            double height = shape.Style.q.c;
+            double left = shape.Style.MarginLeft.Value;
+            double width = shape.Style.Width.Value;
+            double top = shape.Style.MarginTop.Value;
+            double height = shape.Style.Height.Value;
             int col = sheet.FindRowIndex(top + height, ExportFormat.Screen) + 1;
             int row = sheet.FindColumnIndex(left + width, ExportFormat.Screen) + 1;
             return new Tuple<int, int>(col, row);

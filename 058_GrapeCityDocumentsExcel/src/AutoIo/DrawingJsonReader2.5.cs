@@ -685,16 +685,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     {
                                         if(!__r.Read())
                                             throw _ctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                        // Lowercase style and text are members separate from
-                                        // Style, which extLst fills. C# names are case-sensitive,
-                                        // so renaming either side to match the other would merge
-                                        // two keys into one member.
                                         if(__r.TokenType==JsonToken.Null)
-                                            _ret.style=null;
+                                            _ret.Second=null;
                                         else if(__r.TokenType==JsonToken.StartObject||__r.TokenType==JsonToken.StartArray)
                                             _ctx.SkipUnknownValue("SjsCtPictureLocking", _k, __r);
                                         else
-                                            _ret.style=ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(__r.Value));
+                                            _ret.Second=ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(__r.Value));
                                         break;
                                     }
                                 case "noChangeArrowheads":
@@ -702,11 +698,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                         if(!__r.Read())
                                             throw _ctx.CreateException("Error reading from JsonReader. File was truncated.");
                                         if(__r.TokenType==JsonToken.Null)
-                                            _ret.text=null;
+                                            _ret.Third=null;
                                         else if(__r.TokenType==JsonToken.StartObject||__r.TokenType==JsonToken.StartArray)
                                             _ctx.SkipUnknownValue("SjsCtPictureLocking", _k, __r);
                                         else
-                                            _ret.text=ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(__r.Value));
+                                            _ret.Third=ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(__r.Value));
                                         break;
                                     }
                                 case "noChangeShapeType":

@@ -2372,12 +2372,12 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 			string text = null;
 			if (shapeData.PrimaryAxis != null && shapeData.PrimaryAxis.Layout != null && shapeData.PrimaryAxis.Layout.Id != null)
 			{
-				text = shapeData.PrimaryAxis.Layout.Id.d;
+				text = shapeData.PrimaryAxis.Layout.Id.Value;
 			}
 			if (text != null && names.TryGetName(text, out var definedName))
 			{
 				// A formula that already names a defined name is replaced by that name's caption.
-				shapeData.PrimaryAxis.Layout.Id.d = definedName.Caption;
+				shapeData.PrimaryAxis.Layout.Id.Value = definedName.Caption;
 			}
 			AltTextInfo altText = new AltTextInfo();
 			if (shapeData.AltText != null)
@@ -2738,7 +2738,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 				}
 				else if (drawing.Line.Transform == null)
 				{
-					drawing.Line.Transform = ((ChartNodeBase)backWall).Extension.a(context, reuse);
+					drawing.Line.Transform = ((ChartNodeBase)backWall).Extension.Create(context, reuse);
 				}
 				if (drawing.Shadow == null)
 				{
@@ -2746,7 +2746,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 				}
 				else if (drawing.Shadow.Transform == null)
 				{
-					drawing.Shadow.Transform = ((ChartNodeBase)backWall).Extension.a(context, reuse);
+					drawing.Shadow.Transform = ((ChartNodeBase)backWall).Extension.Create(context, reuse);
 				}
 			}
 		}
