@@ -426,12 +426,12 @@ namespace GrapeCity.Documents.Excel.Drawing
     private void ApplyLineStyle(LineFormat2 style)
     {
       // Default enum values mean "not set" and leave the current line properties as they are.
-      if (style.CompoundStyle != default(VmlLineStyle))
+      if (style.CompoundStyle != default(LineCompoundStyle))
       {
         Line.Style = AutoShapeGeometryMap.ToLineStyle(style.CompoundStyle);
       }
 
-      if (style.DashStyle != default(VmlDashStyle))
+      if (style.DashStyle != default(LineDashStyle2))
       {
         Line.DashStyle = AutoShapeGeometryMap.ToLineDashStyle(style.DashStyle);
       }

@@ -19,13 +19,13 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// <summary>
     /// Returns null when no start shape is attached.
     /// </summary>
-    public IShape BeginConnectedShape => Core.StartShape == null ? null : Core.StartShape.Extension as ShapeBase2;
+    public IShape BeginConnectedShape => Core.StartShape == null ? null : ((ChartObjectHolder)Core.StartShape).Extension as ShapeBase2;
 
     public int BeginConnectionSite { get => Core.StartSite; internal set => Core.StartSite = value; }
 
     public bool EndConnected => Core.HasEndShape;
 
-    public IShape EndConnectedShape => Core.EndShape == null ? null : Core.EndShape.Extension as IShape;
+    public IShape EndConnectedShape => Core.EndShape == null ? null : ((ChartObjectHolder)Core.EndShape).Extension as IShape;
 
     public int EndConnectionSite { get => Core.EndSite; internal set => Core.EndSite = value; }
 

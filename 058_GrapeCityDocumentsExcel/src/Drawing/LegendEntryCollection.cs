@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                             ChartSeries current = series.Current;
                             if (current.Trendlines != null && current.Trendlines.Count > 0)
                             {
-                                using (IEnumerator<Trendline> trendlines = current.Trendlines.GetTrendlineEnumerator())
+                                using (IEnumerator<Trendline> trendlines = current.Trendlines.GetEnumerator())
                                 {
                                     while (trendlines.MoveNext())
                                     {

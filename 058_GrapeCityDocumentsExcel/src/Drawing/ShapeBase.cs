@@ -2429,14 +2429,14 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             if (HasBracketGeometry())
             {
-                d.TextContent.LineFormat.acc = new DrawingContainerLite
+                d.TextContent.LineFormat.SoftEdge = new DrawingContainerLite
                 {
                     Theme = ColorSchemeKind.tx1
                 };
             }
             else
             {
-                d.TextContent.LineFormat.acc = new DrawingContainerLite
+                d.TextContent.LineFormat.SoftEdge = new DrawingContainerLite
                 {
                     Theme = ColorSchemeKind.lt1
                 };

@@ -8,8 +8,8 @@ namespace GrapeCity.Documents.Excel.Drawing
 		internal GroupModel Model
 		{
 			// Returns null when the stored model is of another type.
-			get => qsp as GroupModel;
-			set => qsp = value;
+			get => owner as GroupModel;
+			set => owner = value;
 		}
 
 		public override ShapeType Type => ShapeType.Slicer;
@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		public override IShape Duplicate()
 		{
 			// The copy wraps a duplicated model, so it does not share the original's model.
-			return a<SlicerShape>(Model.Duplicate());
+			return GetOrCreateExtension<SlicerShape>(Model.Duplicate());
 		}
 	}
 }
