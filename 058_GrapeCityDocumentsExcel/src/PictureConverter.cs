@@ -455,7 +455,7 @@ namespace GrapeCity.Documents.Excel
                 if (e != null)
                 {
                     ((PictureShape)e).Reinitialize(e.OwnerWorksheet, d.Name, stream, imageType, location, c, b);
-                    shape = ((ShapeCollection3)((IWorksheet)a.Sheets[d.ShapeName].Loader).Shapes).a<PictureShape3>(e);
+                    shape = ((ShapeCollection3)((IWorksheet)a.Sheets[d.ShapeName].Loader).Shapes).GetOrCreateExtension<PictureShape3>(e);
                 }
                 else
                 {

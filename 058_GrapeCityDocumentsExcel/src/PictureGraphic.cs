@@ -188,9 +188,9 @@ namespace GrapeCity.Documents.Excel
 
         void SetGraphicAttributesValue(ImageType type)
         {
-            _graphic.ImageData.Reference.ImageFormat = GetImageDataRelId(type);
-            _graphic.Style.Left.Value = 0;
-            _graphic.Style.Top.Value = 0;
+            _graphic.ImageData.picture.Format = GetImageDataRelId(type);
+            _graphic.Style.MarginLeft.Value = 0;
+            _graphic.Style.MarginTop.Value = 0;
 
             var isVmlExist = false;
             if (_book.PageSetup.Picture.Format.ShapeGroups.Count > 0)

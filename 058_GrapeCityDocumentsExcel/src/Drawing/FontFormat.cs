@@ -215,6 +215,16 @@ namespace GrapeCity.Documents.Excel.Drawing
         public FontFormat Clone() //独立したインスタンスを作成して返す
         {
             FontFormat res = new(shapeInfo);
+            CopyTo(res);
+            return res;
+        }
+
+        /// <summary>
+        /// Copies the flagged properties onto res as Clone does (TextBody hands the copy over to a new
+        /// font when it reloads).
+        /// </summary>
+        internal void CopyTo(FontFormat res)
+        {
             foreach (FontPropertyKind key in System.Enum.GetValues(typeof(FontPropertyKind)))
             {
                 if (HasFlag(key))
@@ -251,7 +261,6 @@ namespace GrapeCity.Documents.Excel.Drawing
                     }
                 }
             }
-            return res;
         }
 
 
