@@ -69,8 +69,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 
 		/// <summary>
-		/// The inner WritePathGradient call takes value.Values, a different type, so it picks
-		/// another overload and this method does not recurse into itself.
+		/// The path shade itself (value.Values) goes through WritePathShade.
 		/// </summary>
 		static void WritePathGradient(JsonWriter writer, ValuesHolder value)
 		{
@@ -85,9 +84,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			if (value.Values != null)
 			{
 				writer.WritePropertyName("path");
-				// Overload chosen by the type of value.Values; this is not a call back into this
-				// method.
-				WritePathGradient(writer, value.Values);
+				WritePathShade(writer, value.Values);
 			}
 
 			writer.WriteEndObject();
@@ -139,7 +136,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			if (value.Image != null)
 			{
 				writer.WritePropertyName("path");
-				WritePathGradient(writer, value.Image);
+				WritePathShade(writer, value.Image);
 			}
 
 			writer.WriteEndObject();
@@ -942,7 +939,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			if (value.ChartArea != null)
 			{
 				writer.WritePropertyName("grayscl");
-				WriteGrayscale(writer, value.ChartArea);
+				WriteGrayscaleEffect(writer, value.ChartArea);
 			}
 
 			writer.WriteEndObject();
@@ -1269,7 +1266,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			if (value.ChartArea != null)
 			{
 				writer.WritePropertyName("grayscl");
-				WriteGrayscale(writer, value.ChartArea);
+				WriteGrayscaleEffect(writer, value.ChartArea);
 			}
 			if (value.Layout != null)
 			{
