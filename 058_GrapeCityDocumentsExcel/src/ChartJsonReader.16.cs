@@ -828,9 +828,9 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Skips the object and always returns pct5. The JSON content is read past but not used.
     /// </summary>
-    public static PatternFillStyle ReadPresetPattern(Newtonsoft.Json.JsonTextReader reader)
+    public static Drawing.OOModels.PatternFillStyle ReadPresetPattern(Newtonsoft.Json.JsonTextReader reader)
     {
-        PatternFillStyle result = PatternFillStyle.pct5;
+        Drawing.OOModels.PatternFillStyle result = Drawing.OOModels.PatternFillStyle.pct5;
         int depth = reader.Depth;
         while (reader.Read())
         {
@@ -947,7 +947,7 @@ namespace GrapeCity.Documents.Excel
                                 // before the cast. For example, 1 gives member 0 and 55 wraps back
                                 // to 0. 0 gives -1, because the C# remainder keeps the sign of the
                                 // left operand.
-                                axisLink.Scale = (PatternFillStyle)((Convert.ToInt32(reader.Value) - 1) % 54);
+                                axisLink.Scale = (Drawing.OOModels.PatternFillStyle)((Convert.ToInt32(reader.Value) - 1) % 54);
                             }
                         }
                         else

@@ -514,7 +514,7 @@ namespace GrapeCity.Documents.Excel
 					// null.
 					result.LegendOptions = new ChartPlotArea();
 				}
-				result.SeriesOptions = series;
+				result.SoftEdgeFormat = series;
 				return result;
 			}
 		}

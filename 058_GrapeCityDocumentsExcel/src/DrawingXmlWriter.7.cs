@@ -986,7 +986,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			if (eh.Marker != null)
 			{
-				w.WriteProperty("pos", (int)eh.Marker.Value);
+				w.WriteProperty("pos", (int)eh.Marker.Marker);
 			}
 			if (eh.AltText != null)
 			{

@@ -986,7 +986,7 @@ namespace GrapeCity.Documents.Excel
 				w.WriteAttributeString("link", model.Caption);
 			}
 			// The compression state is left out at none.
-			if (model.Kind != PrintQuality2.none)
+			if (model.Kind != Drawing.OOModels.PrintQuality2.none)
 			{
 				w.WriteAttributeString("cstate", model.Kind.ToString());
 			}

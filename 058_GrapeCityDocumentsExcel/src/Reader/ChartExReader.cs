@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Excel.Reader
             chartModel = this.ConvertDataHolder(d.b);
             if (chartModel.Background != null && GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.HasExtendedChartKind(chartModel.Background.Container))
             {
-                ChartXmlReaders.ApplySeriesColors(chartModel.Background.Container.Palette.Shapes, chartModel.ColorScheme.DataSets);
+                ChartXmlReaders.ApplySeriesColors(chartModel.Background.Container.Palette.Shapes, chartModel.DataLabels.DataSets);
             }
             
             dataBinding.Value = chartModel;
@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Excel.Reader
 
             return new  GrapeCity.Documents.Excel.Drawing.OOModels.ChartPartModel
             {
-                ColorScheme = ConvertChartData(a.Sheet),
+                DataLabels = ConvertChartData(a.Sheet),
                 Background = ConvertDrawingModel(a.Workbook),
                 Fill = DrawingPartLoader.ConvertChartShape(a.Drawing, sharedObjects),
                 Effects = DrawingPartLoader.ConvertTableGrid(a.Chart, sharedObjects),
@@ -452,7 +452,7 @@ namespace GrapeCity.Documents.Excel.Reader
 
             return new  GrapeCity.Documents.Excel.Drawing.OOModels.LayoutMetrics
             {
-                Alignment = a.Name == null ? Drawing.OOModels.SideAlignment.Left : GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseNullableEnum<GrapeCity.Documents.Excel.Drawing.OOModels.SideAlignment>(a.Name).Value,
+                Alignment = a.Name == null ? Drawing.OOModels.SideAlignment.l : GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseNullableEnum<GrapeCity.Documents.Excel.Drawing.OOModels.SideAlignment>(a.Name).Value,
                 Name = GrapeCity.Documents.Excel.AutoIo.ChartEx.NumberOrTextValue.ToDisplayString(a.Start),
                 Description = GrapeCity.Documents.Excel.AutoIo.ChartEx.NumberOrTextValue.ToDisplayString(a.End),
                 Scale =  a.Context == null ? 0.0 : GrapeCity.Documents.Excel.AutoIo.DoubleOrTextValue.ToDouble(a.Context.Context),
