@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Excel
 			// anchors leave no entry in the "charts" array.
 			foreach (Drawing.IShape shape in ((IWorksheet)worksheet.Loader).Shapes)
 			{
-				AnchoredShape anchoredShape = ((Drawing.ShapeBase2)shape).ShapeData.ToAnchoredShape(worksheet.Workbook2, true);
+				AnchoredShape anchoredShape = ((Drawing.ShapeBase2)shape).ShapeData.Create(worksheet.Workbook2, true);
 				// Shapes whose grouping is a ShapeGroupInfo are skipped here, so a grouped member
 				// is not written a second time as a top-level chart.
 				if (anchoredShape.Grouping != null && anchoredShape.Grouping is ShapeGroupInfo)
