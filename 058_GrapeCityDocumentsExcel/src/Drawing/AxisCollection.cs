@@ -263,15 +263,15 @@ namespace GrapeCity.Documents.Excel.Drawing
                     }
                     if(crossModel.Series != null)
                     {
-                        // A value of 0 turns ApplyInitialState on, and any other value turns it
+                        // A value of 0 turns AxisBetweenCategories on, and any other value turns it
                         // off.
                         if((int)crossModel.Series.Alignment == 0)
                         {
-                            axis.ApplyInitialState = true;
+                            axis.AxisBetweenCategories = true;
                         }
                         else
                         {
-                            axis.ApplyInitialState = false;
+                            axis.AxisBetweenCategories = false;
                         }
                     }
                 }

@@ -41,6 +41,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     private AxisCrosses? crosses;
     private double? crossesAt;
     private bool visible = true;
+    private bool axisBetweenCategories = true;
     private double logBase = 10;
     private bool isReversed;
     private DisplayUnit displayUnit;
@@ -185,6 +186,16 @@ namespace GrapeCity.Documents.Excel.Drawing
     {
       get => visible;
       set => visible = value;
+    }
+
+    /// <summary>
+    /// Whether the value axis crosses between categories (the value axis model's crossBetween:
+    /// 0 = between).
+    /// </summary>
+    internal bool AxisBetweenCategories
+    {
+      get => axisBetweenCategories;
+      set => axisBetweenCategories = value;
     }
 
     /// <summary>

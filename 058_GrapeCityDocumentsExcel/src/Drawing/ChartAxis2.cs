@@ -21,11 +21,11 @@ namespace GrapeCity.Documents.Excel.Drawing
 			{
 				// Several members below forward to members whose names differ from the public
 				// property; the mapping itself is what keeps the public meaning.
-				return Axis.ApplyInitialState;
+				return Axis.AxisBetweenCategories;
 			}
 			set
 			{
-				Axis.ApplyInitialState = value;
+				Axis.AxisBetweenCategories = value;
 			}
 		}
 

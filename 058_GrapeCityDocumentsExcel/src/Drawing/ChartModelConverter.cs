@@ -1081,9 +1081,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                         valueData.AxisPosition = OOModels.LegendPosition2.r;
                     }
                 }
-                valueData.Series = new OOModels.AlignmentHolder
+                ((OOModels.ChartBinding)valueData).Series = new OOModels.AlignmentHolder
                 {
-                    Alignment = (OOModels.AxisPositionType)(categoryAxis.ApplyInitialState ? 0 : 1)
+                    Alignment = (OOModels.AxisPositionType)(categoryAxis.AxisBetweenCategories ? 0 : 1)
                 };
             }
             // Each axis points to the other through Extensions; both must exist before they are

@@ -2901,9 +2901,9 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (range is FunctionToken)
             {
                 var unionRange = range as FunctionToken;
-                // Function tokens with an Invalid operator add nothing. Any other operator goes to
-                // FlattenUnion, which throws ArgumentException unless the operator is Union.
-                if (unionRange.Operator != BinaryOperatorKind.Invalid)
+                // Function tokens with no operator (None, a function call) add nothing. Any other
+                // operator goes to FlattenUnion, which throws ArgumentException unless it is Union.
+                if (unionRange.Operator != BinaryOperatorKind.None)
                 {
                     ranges.AddRange(FlattenUnion(unionRange, supportInvalidRangeAddress));
                 }
