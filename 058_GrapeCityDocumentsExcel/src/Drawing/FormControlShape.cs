@@ -231,7 +231,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       options.Layout = texts;
       // Visibility is written only when the client anchor provides the value, and any non-zero
       // value means visible.
-      int? locked = binding.ClientAnchor?.Data?.q;
+      int? locked = binding.ClientAnchor?.Data?.StartColumnOffset;
       if (locked.HasValue)
         options.IsVisible = locked.Value != 0;
     }
