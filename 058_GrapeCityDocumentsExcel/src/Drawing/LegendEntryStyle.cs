@@ -48,6 +48,52 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         internal int PointIndex => this.pointIndex;
 
+        // The key's series settings, under the names LegendEntryKey (the public key wrapper) calls
+        // them: IsVisible is the series' InvertIfNegative, LineWidth its PictureUnit, Smooth its
+        // HasDataLabels and Inverted its Smooth.
+        public bool IsVisible
+        {
+            get => this.series.InvertIfNegative;
+            set => this.series.InvertIfNegative = value;
+        }
+
+        public IChartFormat MarkerFormat => this.series.MarkerFormat;
+
+        public int MarkerSize
+        {
+            get => this.series.MarkerSize;
+            set => this.series.MarkerSize = value;
+        }
+
+        public MarkerStyle Marker
+        {
+            get => this.series.MarkerSymbol;
+            set => this.series.MarkerSymbol = value;
+        }
+
+        public double LineWidth
+        {
+            get => this.series.PictureUnit;
+            set => this.series.PictureUnit = value;
+        }
+
+        public bool Smooth
+        {
+            get => this.series.HasDataLabels;
+            set => this.series.HasDataLabels = value;
+        }
+
+        public bool Inverted
+        {
+            get => this.series.Smooth;
+            set => this.series.Smooth = value;
+        }
+
+        /// <summary>
+        /// Clears the key's own format, so it follows the legend's format again.
+        /// </summary>
+        public void Reset() => this.ReleaseFormat();
+
         protected override ShapeFormat CreateFormat()
         {
             // The key format inherits from the legend's format.
