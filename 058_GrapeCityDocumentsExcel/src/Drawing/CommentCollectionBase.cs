@@ -40,6 +40,8 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// </summary>
     internal interface ThreadedCommentCollectionBase : IEnumerable
     {
+        /// <summary>Adds a threaded comment (a copied shape's comment goes to its new sheet so).</summary>
+        void Add(IThreadedCommentData comment);
     }
 
     /// <summary>
