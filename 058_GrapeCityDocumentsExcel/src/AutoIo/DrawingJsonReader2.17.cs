@@ -943,9 +943,5 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			}
 			return result;
 		}
-
-		public DrawingJsonReader2()
-		{
-		}
 	}
 }

@@ -665,7 +665,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 b.Spacing = null;
                                 break;
                             }
-                            b.Spacing = ReadDuotone(a, c);
+                            b.Spacing = ReadDuotone2(a, c);
                             break;
                         case "grayscl":
                             if (!a.Read())
