@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
     using Newtonsoft.Json;
     using DrawingHolder = GrapeCity.Documents.Excel.AutoIo.ChartEx.DrawingHolder; // two imported namespaces hold this name: the one this file means
     using SeriesInfo2 = GrapeCity.Documents.Excel.AutoIo.ChartEx.SeriesInfo2; // two imported namespaces hold this name: the one this file means
-    using OptionsHolder = GrapeCity.Documents.Excel.AutoIo.ChartEx.OptionsHolder; // two imported namespaces hold this name: the one this file means
+    using OptionsHolder = GrapeCity.Documents.Excel.AutoIo.Drawing.OptionsHolder; // two imported namespaces hold this name: the one this file means
     using GrapeCity.Documents.Excel.AutoIo.ChartEx;
     using GrapeCity.Documents.Excel.AutoIo.Drawing;
     internal partial class ChartExJsonWriter
