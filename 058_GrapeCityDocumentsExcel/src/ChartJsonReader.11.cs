@@ -155,7 +155,7 @@ internal partial class ChartJsonReader
                     }
                 case "serLines":
                     {
-                        chart.Legend = (tuple.Item2 as List<EntryList>);
+                        chart.Legend = (tuple.Item2 as List<Drawing.OOModels.EntryList>);
                         continue;
                     }
                 case "varyColors":
