@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ControlItem = GrapeCity.Documents.Excel.Drawing.ControlItem; // two imported namespaces hold this name: the one this file means
 using ShapeBinding = GrapeCity.Documents.Excel.Forms.ShapeBinding; // two imported namespaces hold this name: the one this file means
-using TwoCellAnchor = GrapeCity.Documents.Excel.Drawing.TwoCellAnchor; // two imported namespaces hold this name: the one this file means
+using TwoCellAnchor = GrapeCity.Documents.Excel.Drawing.OOModels.TwoCellAnchor; // two imported namespaces hold this name: the one this file means
 
 namespace GrapeCity.Documents.Excel
 {
