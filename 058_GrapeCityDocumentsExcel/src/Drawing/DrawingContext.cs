@@ -56,6 +56,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         CellFormat3 GetCellFormat(int row, int column);
 
+        /// <summary>The cell's display text (a shape whose formula is cleared keeps it as its text).</summary>
+        string GetText(int row, int column);
+
         /// <summary>True when the row (isRow) or column is hidden.</summary>
         bool IsRowHidden(int index, bool isRow);
 

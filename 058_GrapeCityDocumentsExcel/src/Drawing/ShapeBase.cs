@@ -145,7 +145,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     {
                         // clear shape formula but keep the value
                         var r = ShapeBase.EvaluateFormula(Sheet, this.Formula);
-                        this.TextFrameFormat.TextBody.Text2 = this.Sheet.rd(r.Row, r.Column);
+                        this.TextFrameFormat.TextBody.Text2 = this.Sheet.GetText(r.Row, r.Column);
                         this.ReleaseFormulaReference();
                         // Cloning the frame keeps the margins, anchors and text, and resets the
                         // font to minor theme at size 11.
