@@ -996,7 +996,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// Holder that accepts only "rich". "txData" is skipped here, unlike in ReadChartText.
         /// </summary>
-        private static FormatHolder ReadRichTextHolder(JsonReader a, UnknownValueHandler b)
+        private static GrapeCity.Documents.Excel.AutoIo.Chart.ValueFormatHolder ReadRichTextHolder(JsonReader a, UnknownValueHandler b)
         {
             if (a.TokenType == JsonToken.None)
             {
@@ -1007,7 +1007,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 case JsonToken.StartObject:
                 {
-                    FormatHolder formatHolder = new FormatHolder();
+                    var formatHolder = new GrapeCity.Documents.Excel.AutoIo.Chart.ValueFormatHolder();
                     int depth = a.Depth;
                     if (!a.Read())
                         throw b.CreateException("Error reading from JsonReader. File was truncated.");
@@ -1023,10 +1023,10 @@ namespace GrapeCity.Documents.Excel.AutoIo
         }
 
         /// <summary>
-        /// Stores "rich" into Format through ReadTextBody, matching the rich branch of
+        /// Stores "rich" into ValueFormat through ReadTextBody, matching the rich branch of
         /// ReadChartTextFields.
         /// </summary>
-        private static void ReadRichTextHolderFields(JsonReader a, FormatHolder b, UnknownValueHandler c)
+        private static void ReadRichTextHolderFields(JsonReader a, GrapeCity.Documents.Excel.AutoIo.Chart.ValueFormatHolder b, UnknownValueHandler c)
         {
             while (true)
             {
@@ -1041,10 +1041,10 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             switch (a.TokenType)
                             {
                                 case JsonToken.Null:
-                                    b.Format = null;
+                                    b.ValueFormat = null;
                                     break;
                                 default:
-                                    b.Format = ReadTextBody(a, c);
+                                    b.ValueFormat = ReadTextBody(a, c);
                                     break;
                             }
                         }
@@ -1270,9 +1270,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     int depth = a.Depth;
                     if (!a.Read())
                         throw b.CreateException("Error reading from JsonReader. File was truncated.");
-                    // This must resolve to the overload that takes the set being filled. A
-                    // two-argument call here would recurse into this method instead.
-                    ReadShapeProperties(a, shapeStyleSet, b);
+                    // DrawingJsonReader2 fills the set; a two-argument call here would recurse
+                    // into this method instead.
+                    DrawingJsonReader2.ReadShapeProperties(a, shapeStyleSet, b);
                     if (a.Depth != depth)
                         throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
                     return shapeStyleSet;

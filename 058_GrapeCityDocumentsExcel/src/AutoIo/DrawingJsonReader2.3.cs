@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// inside. The caller must already have moved past StartObject. The method returns with the
 		/// reader on the matching EndObject.
 		/// </summary>
-		private static void ReadShapeProperties(JsonReader reader, ShapeStyleSet target, UnknownValueHandler handler)
+		internal static void ReadShapeProperties(JsonReader reader, ShapeStyleSet target, UnknownValueHandler handler)
 		{
 			do
 			{
