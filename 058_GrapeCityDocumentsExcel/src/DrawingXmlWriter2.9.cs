@@ -924,7 +924,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			// A new shape id is taken from the context counters, so each slicer written uses up
 			// one id.
-			int shapeId = context.Counters.a(context.Owner.Slots);
+			int shapeId = context.Counters.NextIndex(context.Owner.Slots);
 			builder.Append(string.Format("<xdr:graphicFrame macro=\"\"><xdr:nvGraphicFramePr><xdr:cNvPr id=\"{0}\" name=\"", shapeId));
 			// Only newlines are escaped in the name before it is placed inside the quoted
 			// attribute.
