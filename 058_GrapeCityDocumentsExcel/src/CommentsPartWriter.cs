@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Excel
     public static void WriteComments(IPackageArchive a, WorkbookDocument b)
     {
       int num = 1;
-      foreach (Worksheet3 worksheet in b.ChildLists(false))
+      foreach (Worksheet3 worksheet in b.EnumerateSheets(false))
       {
         SheetCommentManager commentManager = (SheetCommentManager) (object) worksheet.Pictures;
         SheetThreadedCommentManager threadManager = (SheetThreadedCommentManager) (object) worksheet.Groups;

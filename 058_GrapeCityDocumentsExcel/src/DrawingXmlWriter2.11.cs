@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Excel
             // read from those lists, so state left over from an earlier save would skew the
             // numbering.
             ResetThreadLists();
-            foreach (Worksheet3 worksheet in sheet.ChildLists(false))
+            foreach (Worksheet3 worksheet in sheet.EnumerateSheets(false))
             {
                 var picture = (DrawingChangeNotifier)worksheet.DrawingObjects;
                 if (picture.HasShapes)
