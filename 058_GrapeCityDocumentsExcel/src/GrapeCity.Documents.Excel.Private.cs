@@ -129,7 +129,7 @@ internal static class XmlSignatureReader
 			foreach (GrapeCity.Documents.Excel.Drawing.ShapeBase shape in item.Shapes)
 			{
 				GrapeCity.Documents.Excel.Drawing.PictureShape2 picture;
-				if ((object)shape is GrapeCity.Documents.Excel.Drawing.PictureShape2 && (picture = (shape as GrapeCity.Documents.Excel.Drawing.PictureShape2)).ClientData != null && picture.ClientData.SetupId == guid)
+				if ((object)shape is GrapeCity.Documents.Excel.Drawing.PictureShape2 && (picture = (shape as GrapeCity.Documents.Excel.Drawing.PictureShape2)).ClientData != null && picture.ClientData.ShapeGuid == guid)
 				{
 					return picture;
 				}

@@ -127,7 +127,7 @@ namespace GrapeCity.Documents.Excel.Cryptography
     }
 
     /// <summary>
-    /// Registers every picture still in the Unchanged state as a signature line and flips it to
+    /// Registers every picture still in the NotAdded state as a signature line and flips it to
     /// Added, which makes repeated calls idempotent.
     /// </summary>
     internal void LoadSignatures()
@@ -139,7 +139,7 @@ namespace GrapeCity.Documents.Excel.Cryptography
           if (shape is PictureShape2)
           {
             PictureShape2 picture = (PictureShape2) shape;
-            if (picture.LifecycleState == PictureShape2.SignaturesCollectionSynchronizationState.Unchanged)
+            if (picture.LifecycleState == PictureShape2.SignaturesCollectionSynchronizationState.NotAdded)
             {
               picture.LifecycleState = PictureShape2.SignaturesCollectionSynchronizationState.Added;
               this.Add(new SignatureShape(this, picture));

@@ -115,7 +115,7 @@ namespace GrapeCity.Documents.Excel.Cryptography
         internal void Delete()
         {
             if(HasShape)
-                Shape.OwnerSheet.Shapes._RemoveShape(Shape);
+                Shape.OwnerSheet.Shapes.RemoveShape(Shape);
             _info = null;
             _container.Remove(this);
             _container.SignaturesToSave.Remove(this);

@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Excel.Cryptography
       SignatureShape signature = this.SignatureStore.Signatures.AddSignatureLine((Worksheet3) ((Worksheet2) worksheet).Core, left, top, width, height);
       // The new picture must also be added to the worksheet's shape collection to appear on the
       // sheet.
-      shapes.NativeCollection.bm(signature.Shape);
+      shapes.NativeCollection.AddShape(signature.Shape);
       return new SignatureItem(this, signature);
     }
 
