@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Excel
                 // show the same text.
                 _comment.TextRuns.Clear();
                 _comment.TextRuns.Add(new DefaultRichTextFormat { Text = value });
-                ((ShapeTextFrame)Shape.TextFrame).TextBody.e = value;
+                ((ShapeTextFrame)Shape.TextFrame).TextBody.Text2 = value;
             }
         }
 

@@ -154,7 +154,7 @@ internal class SheetThreadedCommentManager : INoteCollection, IAutoFilterHost, I
         foreach (var item in Threads.Threads)
         {
             if (rng.Contains(item.Address))
-                result.Add(item.a());
+                result.Add(item.Clone());
         }
         return result;
     }
