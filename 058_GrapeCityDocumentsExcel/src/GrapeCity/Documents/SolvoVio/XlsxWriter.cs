@@ -56,14 +56,14 @@ namespace GrapeCity.Documents.SolvoVio
         private CommentEntry GetAuthors()
         {
             List<CommentAnchor> valuesList = new List<CommentAnchor>();
-            foreach (String author in fCommentsWorkbook.Data.Authors)
+            foreach (String author in fCommentsWorkbook.Comments.Authors)
             {
                 valuesList.Add(AuthorValues(author));
             }
 
             // One extra author is appended per threaded comment, after all workbook authors, in
             // the same order the threads are enumerated again in GetCommentList.
-            foreach (DrawingObject thread in _threadedComments.Threads.Items)
+            foreach (DrawingObject thread in _threadedComments.Threads.Threads)
             {
                 // The author text for a threaded comment is its id wrapped as "tc={id}".
                 valuesList.Add(ThreadAuthorValues(thread.Id));
@@ -88,14 +88,14 @@ namespace GrapeCity.Documents.SolvoVio
         private CommentEntry GetCommentList()
         {
             List<CommentAnchor> valuesList = new List<CommentAnchor>();
-            foreach (Comment2 comment in fCommentsWorkbook.Data.Comments)
+            foreach (Comment2 comment in fCommentsWorkbook.Comments.Comments)
             {
                 valuesList.Add(CommentValues(comment));
             }
 
             // Each threaded comment is also written as a plain comment so readers without
             // threaded-comment support still see the text and its replies.
-            foreach (DrawingObject thread in _threadedComments.Threads.Items)
+            foreach (DrawingObject thread in _threadedComments.Threads.Threads)
             {
                 Comment2 legacyComment = new Comment2();
                 // The plain copy always points at author index 0.
@@ -124,7 +124,7 @@ namespace GrapeCity.Documents.SolvoVio
             // Lines are joined with CRLF; the comment text is indented by five spaces and each
             // reply by four.
             sb.Append("     ").Append(threadedComment.Text);
-            foreach (DrawingObject reply in threadedComment.Format.Items)
+            foreach (DrawingObject reply in threadedComment.Format.Threads)
             {
                 sb.Append("\r\nReply:\r\n");
                 sb.Append("    ").Append(reply.Text);
@@ -143,7 +143,7 @@ namespace GrapeCity.Documents.SolvoVio
             // The author index is written as the comment's author reference.
             data.FontColor = IntegerValue.FromInt(comment.AuthorIndex);
             // A comment with no shape id writes no shape id.
-            data.Alignment = IntegerValue.FromNullableInt(comment.ShapeId);
+            data.BackColor = IntegerValue.FromNullableInt(comment.ShapeId);
             data.Notes = GetTextList(comment);
             // Shape options are written only when the comment has shape properties; otherwise this
             // is null.
@@ -221,7 +221,7 @@ namespace GrapeCity.Documents.SolvoVio
                 }
             }
             // Baseline is the default and is not written.
-            if (font.VertAlign != FontVerticalAlignment.Baseline) { valuesList.Add(new CommentEntry2() { Body = new CommentBody2() { Note = "vertAlign", Visual = new CommentTiming() { Origin = StringHelper.ToCamelCase(font.VertAlign.ToString()) } } }); }
+            if (font.VertAlign != ScriptPosition.Baseline) { valuesList.Add(new CommentEntry2() { Body = new CommentBody2() { Note = "vertAlign", Visual = new CommentTiming() { Origin = StringHelper.ToCamelCase(font.VertAlign.ToString()) } } }); }
             // Size, family and charset are written only when positive, using invariant formatting
             // so the decimal separator does not depend on culture.
             if (font.Size > 0) { valuesList.Add(new CommentEntry2() { Body = new CommentBody2() { Note = "sz", Visual = new CommentTiming() { Origin = font.Size.ToString(InvariantFormats.Invariant) } } }); }
