@@ -179,7 +179,7 @@ namespace GrapeCity.Documents.Excel
 
         public void RemoveFromShapes()
         {
-            ((ShapeCollection3)_worksheet.Shapes).NativeCollection.ak(((ShapeBase2)this.Shape).ShapeData);
+            ((ShapeCollection3)_worksheet.Shapes).NativeCollection.RemoveShape(((ShapeBase2)this.Shape).ShapeData);
         }
 
         public void DetachAndDelete()

@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Excel
             ((Workbook)_workbook).WorkbookModel.apu();
             Worksheet2 sheet = (Worksheet2)worksheet;
             SlicerCache4 slicerInfo = (SlicerCache4)sheet.Core.SlicerContext.oi.Add(name, caption, _slicerCache.Name);
-            sheet.Core.Shapes.bp(slicerInfo, left, top, width, height);
+            sheet.Core.Shapes.AddTextBox(slicerInfo, left, top, width, height);
             return new Slicer2(worksheet, slicerInfo);
         }
     }
