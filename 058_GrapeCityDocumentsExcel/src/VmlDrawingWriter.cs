@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Excel
         {
             List<VmlDrawing2> list = new List<VmlDrawing2>();
             StyleRegistry registry = new StyleRegistry();
-            foreach (Worksheet3 sheet in workbook.ChildLists(false))
+            foreach (Worksheet3 sheet in workbook.EnumerateSheets(false))
             {
                 PageLayout pageLayout = sheet.PageSetup as PageLayout;
                 VmlDrawing2 drawing = BuildSheetVmlPart(sheet, registry);
