@@ -553,16 +553,16 @@ namespace GrapeCity.Documents.Excel
             var k = 0;
             foreach (var chart in key.ChartEntries2)
             {
-                switch (chart.c)
+                switch (chart.Kind)
                 {
                     case ChartPartKind.Chart:
                         j++;
-                        var chartItem = (Drawing.OOModels.ChartDataBinding)chart.d;
+                        var chartItem = (Drawing.OOModels.ChartDataBinding)chart.Item;
                         list.Add(new PackageEntry("chart" + j.ToString(), new ChartPartSerializer(chartItem)));
                         break;
                     case ChartPartKind.ChartEx:
                         k++;
-                        var chartEx = (Drawing.OOModels.ChartDataBinding)chart.d;
+                        var chartEx = (Drawing.OOModels.ChartDataBinding)chart.Item;
                         list.Add(new PackageEntry("chartEx" + k.ToString(), new ChartExWriter("chartEx", chartEx.Value as Drawing.OOModels.ChartPartModel)));
                         break;
                     case ChartPartKind.ChartStyle:
