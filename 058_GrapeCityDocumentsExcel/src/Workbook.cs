@@ -1931,7 +1931,7 @@ namespace GrapeCity.Documents.Excel
         }
         else if (shapeModel.Group != null)
         {
-          List<ShapeBase3> c = shapeModel.Group.Items;
+          List<ShapeBase3> c = shapeModel.Group.Children;
           bool flag = false;
           for (int index1 = c.Count - 1; index1 >= 0; --index1)
           {
@@ -1945,7 +1945,7 @@ namespace GrapeCity.Documents.Excel
           }
           if (flag && c.Count == 0)
           {
-            string name = shapeModel.Group.NonVisualProperties?.DrawingProperties?.Name;
+            string name = shapeModel.Group.Margin?.Margin?.Caption;
             b.Add(name);
             shapeModels.RemoveAt(index);
           }
