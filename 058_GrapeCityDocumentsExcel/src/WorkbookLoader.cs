@@ -701,11 +701,11 @@ namespace GrapeCity.Documents.Excel
                     shape.IsSelected = true;
                     if (shape.Data != null)
                     {
-                        var dLink = relations[shape.Data.t];
+                        var dLink = relations[shape.Data.Label];
                         if (dLink != null)
                         {
                             string temp = "xl" + dLink.Substring(2);
-                            shape.Data.v = ControlPartWriter.ReadPartBytes(fileSource.OpenEntry(temp));
+                            shape.Data.Payload = ControlPartWriter.ReadPartBytes(fileSource.OpenEntry(temp));
                         }
 
                     }
