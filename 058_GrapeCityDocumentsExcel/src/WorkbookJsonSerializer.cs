@@ -2738,7 +2738,7 @@ namespace GrapeCity.Documents.Excel
                 // when the end row was computed from height.
                 if (chart.Text != null && height.HasValue)
                 {
-                    foreach (RangeSegment segment in chart.Text.Runs.c)
+                    foreach (RangeSegment segment in chart.Text.Runs.RangeSegments)
                     {
                         segment.Geometry.Height = segment.Geometry.Height / height.Value;
                         segment.Connector.Height = segment.Connector.Height / height.Value;
@@ -2771,7 +2771,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (chart.Text != null && width.HasValue)
             {
-                foreach (RangeSegment segment in chart.Text.Runs.c)
+                foreach (RangeSegment segment in chart.Text.Runs.RangeSegments)
                 {
                     segment.Geometry.Width = segment.Geometry.Width / width.Value;
                     segment.Connector.Width = segment.Connector.Width / width.Value;
