@@ -260,8 +260,8 @@ namespace GrapeCity.Documents.Excel
                 if (dt == null || dt.Body == null)
                     continue;
 
-                var type = dt.Body.o;
-                var property = dt.Body.p;
+                var type = dt.Body.Note;
+                var property = dt.Body.Visual;
                 switch (type)
                 {
                     case "b":
@@ -310,9 +310,9 @@ namespace GrapeCity.Documents.Excel
                     case "color":
                         // Colors come from the body's own field rather than the property, and are
                         // stored as RGB. Color adds no flag.
-                        if ( string.IsNullOrEmpty(dt.Body.l))
+                        if ( string.IsNullOrEmpty(dt.Body.Caption))
                            break;
-                        result.Color = new ExcelColor { Value = ColorParser.a(dt.Body.l), Kind = ColorKind.RGB };
+                        result.Color = new ExcelColor { Value = ExcelColor.ParseHex(dt.Body.Caption), Kind = ColorKind.RGB };
                         break;
                     case "rFont":
                         result.Name = property.Origin;
