@@ -49,11 +49,11 @@ namespace GrapeCity.Documents.Excel
 							// Radar series are read with the area-series reader, which builds the
 							// same node type.
 							GrapeCity.Documents.Excel.Drawing.OOModels.PlaceholderNode ser = ChartJsonReader.ReadAreaSeriesFromPairs(item);
-							// Any marker on the series format is dropped, so radar series built
-							// here never keep a marker. A series with no format is added as it is.
-							if (ser.Format != null && ser.Format.Marker != null)
+							// Any marker on the series (its Layout, the c:marker slot) is dropped, so
+							// radar series built here never keep a marker.
+							if (ser.Layout != null)
 							{
-								ser.Format.Marker = null;
+								ser.Layout = null;
 							}
 							list.Add(ser);
 						}
@@ -684,9 +684,9 @@ namespace GrapeCity.Documents.Excel
 								GrapeCity.Documents.Excel.Drawing.OOModels.LineNode series = ChartJsonReader.ReadPictureSeriesFromPairs(item2);
 								// Markers are stripped from 2D area series. The 3D area builder
 								// below keeps them.
-								if (series.Format != null && series.Format.Marker != null)
+								if (series.Layout != null)
 								{
-									series.Format.Marker = null;
+									series.Layout = null;
 								}
 								list.Add(series);
 							}
