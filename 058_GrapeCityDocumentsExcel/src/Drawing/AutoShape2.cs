@@ -277,7 +277,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 // never overwritten.
                 if (CustomData == null && altText.Flags != null)
                 {
-                    CustomData = altText.Flags.q ? (object)0 : true;
+                    CustomData = altText.Flags.AutoSize ? (object)0 : true;
                 }
             }
         }
@@ -398,7 +398,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
                     CellReference cv = shape.ApplyFormula(formula);
 
-                    shape.TextFrameFormat.TextBody.d(formula, cv);
+                    shape.TextFrameFormat.TextBody.AddFormula(formula, cv);
                 }
             }
 

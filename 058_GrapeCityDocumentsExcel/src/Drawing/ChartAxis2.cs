@@ -21,11 +21,11 @@ namespace GrapeCity.Documents.Excel.Drawing
 			{
 				// Several members below forward to members whose names differ from the public
 				// property; the mapping itself is what keeps the public meaning.
-				return Axis.ApplyInitialState;
+				return Axis.AxisBetweenCategories;
 			}
 			set
 			{
-				Axis.ApplyInitialState = value;
+				Axis.AxisBetweenCategories = value;
 			}
 		}
 
@@ -74,11 +74,11 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			get
 			{
-				return Axis.ResolveLabelFlags;
+				return Axis.AxisScaleType;
 			}
 			set
 			{
-				Axis.ResolveLabelFlags = value;
+				Axis.AxisScaleType = value;
 			}
 		}
 

@@ -137,14 +137,14 @@ namespace GrapeCity.Documents.Excel.Drawing
 
     internal void ClearText()
     {
-      ((ShapeTextFrame)base.TextFrame).TextBody.ApplyDefaultText("");
+      ((ShapeTextFrame)base.TextFrame).TextBody.SetText("");
     }
 
     private void SetCommentText(string text)
     {
       // The text goes in first. When there is an author, the bold "Author\n" run is inserted at
       // position 0, in front of it.
-      TextParagraph paragraph = ((ShapeTextFrame)base.TextFrame).TextBody.Paragraphs.Add(text, -1);
+      TextParagraph paragraph = ((ShapeTextFrame)base.TextFrame).TextBody.TextFormat.AddParagraph(text, -1);
       if (!string.IsNullOrEmpty(m_comment.AuthorName))
       {
         paragraph.AddRun(string.Concat(m_comment.AuthorName, "\n"), 0).Font.Bold = true;
@@ -426,12 +426,12 @@ namespace GrapeCity.Documents.Excel.Drawing
     private void ApplyLineStyle(LineFormat2 style)
     {
       // Default enum values mean "not set" and leave the current line properties as they are.
-      if (style.CompoundStyle != default(VmlLineStyle))
+      if (style.CompoundStyle != default(LineCompoundStyle))
       {
         Line.Style = AutoShapeGeometryMap.ToLineStyle(style.CompoundStyle);
       }
 
-      if (style.DashStyle != default(VmlDashStyle))
+      if (style.DashStyle != default(LineDashStyle2))
       {
         Line.DashStyle = AutoShapeGeometryMap.ToLineDashStyle(style.DashStyle);
       }

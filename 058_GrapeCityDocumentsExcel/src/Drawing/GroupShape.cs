@@ -296,7 +296,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			ImageOptions options = null;
 			if (this.groupModel != null && this.groupModel.Margin != null && this.groupModel.Margin.Margin != null)
 			{
-				options = (reuse ? this.groupModel.Margin.Margin : this.groupModel.Margin.Margin.a());
+				options = (reuse ? this.groupModel.Margin.Margin : this.groupModel.Margin.Margin.DeepClone());
 			}
 			else
 			{
@@ -319,7 +319,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			this.ApplyNonVisualProperties(margin.Margin);
 			if (this.CustomData == null && margin != null && margin.MarginData != null && margin.MarginData.Flags != null)
 			{
-				this.CustomData = (margin.MarginData.Flags.n ? 0 : (object)true);
+				this.CustomData = (margin.MarginData.Flags.AllCaps ? 0 : (object)true);
 			}
 		}
 
@@ -641,7 +641,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			{
 				if (base.Extension != null)
 				{
-					base.Extension.a.Remove(this);
+					base.Extension.Extension.Remove(this);
 					this.OnDeleted();
 				}
 			}
