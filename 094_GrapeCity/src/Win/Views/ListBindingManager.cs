@@ -7,6 +7,7 @@ using System.Drawing.Design;
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Win.Spread.InputMan.CellType;
+using DataDisplayType = GrapeCity.Win.Editors.DataDisplayType;
 namespace GrapeCity.Win.Views
 {
     /// <summary>

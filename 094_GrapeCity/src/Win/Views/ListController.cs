@@ -22,6 +22,7 @@ namespace GrapeCity.Win.Views
 
     using Controller = GrapeCity.Win.Views.MVC.Controller;
     using TextEffect = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextEffect;
+    using DataDisplayType = GrapeCity.Win.Editors.DataDisplayType;
     internal class ListController : Controller, IDisposable
     {
         internal delegate void Process_WM_ACTIVATEAPP_Hide();
@@ -1606,7 +1607,7 @@ namespace GrapeCity.Win.Views
                 }
 
                 // if focus item is not visible, add one row more so that the first item after scroll is focused
-                if (View.ListData.ListSelector.CurrentItem != null && View.ListData.ListSelector.CurrentItem is ListItem && !((ListItem)View.ListData.ListSelector.CurrentItem).ActualVisible)
+                if (View.ListData.ListSelector.Current != null && View.ListData.ListSelector.Current is ListItem && !((ListItem)View.ListData.ListSelector.Current).ActualVisible)
                     offset = offset + 1;
 
                 if (offset <= 0)

@@ -70,7 +70,7 @@ namespace GrapeCity.Win.Views
                         caption.Padding = new Padding(3, 1, 3, 1);
 
                         GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.StatusBarPanel panel = new GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.StatusBarPanel(caption);
-                        panel.AutoSize = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.StatusBarPanelAutoSize.Spring;
+                        panel.AutoSize = System.Windows.Forms.StatusBarPanelAutoSize.Spring;
 
                         statusBars.Panels.Add(panel);
 

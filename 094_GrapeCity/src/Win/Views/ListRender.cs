@@ -128,7 +128,7 @@ namespace GrapeCity.Win.Views
 					if (ListData != null)
 					{
 						ListData.LogicSizeChanged -= Module_LogicSizeChanged;
-						ListData.ListHeaderPane.ObjectChanged -= ListHeaderPane_ModuleChanged;
+						((INotifyObject)ListData.ListHeaderPane).ObjectChanged -= ListHeaderPane_ModuleChanged;
 					}
 
 					// base.Module and InnerListData are kept pointing at the same object. The
@@ -139,7 +139,7 @@ namespace GrapeCity.Win.Views
 					if (ListData != null)
 					{
 						ListData.LogicSizeChanged += Module_LogicSizeChanged;
-						ListData.ListHeaderPane.ObjectChanged += ListHeaderPane_ModuleChanged;
+						((INotifyObject)ListData.ListHeaderPane).ObjectChanged += ListHeaderPane_ModuleChanged;
 					}
 				}
 			}
@@ -929,6 +929,15 @@ namespace GrapeCity.Win.Views
 					return Size.Height;
 				}
 				return 0;
+			}
+		}
+
+		/// <summary>One line of the list's font: the step of the arrow keys, the wheel and drag rolling.</summary>
+		int IScrollable.VerticalSmallChange
+		{
+			get
+			{
+				return new MeasuredFontHeightCache(ListData.Font).FontHeightInPixel;
 			}
 		}
 

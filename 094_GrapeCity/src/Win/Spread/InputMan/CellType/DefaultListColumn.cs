@@ -10,7 +10,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     /// stops.
     /// </summary>
     [TypeConverter(typeof(ExpandableObjectConverter))]
-    public class DefaultListColumn : INotifyObject
+    public partial class DefaultListColumn : INotifyObject
     {
         private ListData _listData;
         private ListHeader _header;

@@ -11,7 +11,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     /// the column with the header as DirtyParts.
     /// </summary>
     [TypeConverter(typeof(ExpandableObjectConverter))]
-    public class ListColumn : INotifyObject
+    public partial class ListColumn : INotifyObject
     {
         private ListData _listData;
         private ListHeader _header;

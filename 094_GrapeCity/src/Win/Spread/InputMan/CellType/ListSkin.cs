@@ -15,6 +15,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     using GrapeCity.Win.Views.MVC;
     using Renders = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
     using HorizontalAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.HorizontalAlignment;
+    using DataDisplayType = GrapeCity.Win.Editors.DataDisplayType;
 
     [System.ComponentModel.TypeConverter(typeof(ListSkinConverter))]
     internal class ListSkin

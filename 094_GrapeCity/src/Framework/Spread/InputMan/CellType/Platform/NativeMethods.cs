@@ -59,6 +59,11 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
         public static int LoWord(IntPtr n) => (int)((long)n & 0xFFFF);
 
         public static int LoWord(int n) => n & 0xFFFF;
+
+        public const int WM_ACTIVATEAPP = 0x001C;
+
+        /// <summary>The low 32 bits of a message parameter.</summary>
+        public static int LoIntPtrToInt(IntPtr n) => unchecked((int)(long)n);
         private static int _msimeReconvert, _atokReconvert;
 
         /// <summary>The registered reconversion message of the Microsoft IME; -1 (no message) where user32 cannot register it.</summary>

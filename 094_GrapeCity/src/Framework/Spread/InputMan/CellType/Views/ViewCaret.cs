@@ -74,10 +74,19 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views
         }
     }
 
-    /// <summary>Shows a tip with some content next to its owner, and hides it.</summary>
+    /// <summary>Where a tip assistant's tip stands: hidden, waiting for its delay, or showing.</summary>
+    internal enum TipState { Hide, Pending, Show }
+
+    /// <summary>
+    /// Shows a tip with some content next to its owner, and hides it. With a DelayInterval the tip
+    /// shows that many milliseconds after Show; with a DisplayInterval it hides itself after
+    /// showing that long (0: at once, and until hidden).
+    /// </summary>
     internal class TipAssistant : Assistant
     {
         private readonly Tip _tip;
+        private System.Windows.Forms.Timer _timer;
+        private TipState _tipState = TipState.Hide;
 
         public TipAssistant(IElement owner, Tip tip) : base(owner)
         {
@@ -88,15 +97,58 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views
 
         public bool IsShowing => _tip.IsShowing;
 
+        public int DelayInterval { get; set; }
+
+        public int DisplayInterval { get; set; }
+
+        public TipState TipState => _tipState;
+
         public void Show(IElement content)
         {
-            _tip.Show(content);
+            StopTimer();
+            _tipState = TipState.Pending;
+            if (DelayInterval > 0)
+                StartTimer(DelayInterval, delegate { ShowNow(content); });
+            else
+                ShowNow(content);
         }
 
         public void Hide()
         {
+            StopTimer();
+            _tipState = TipState.Hide;
             if (_tip.HasFrame)
                 _tip.Hide();
+        }
+
+        private void ShowNow(IElement content)
+        {
+            _tipState = TipState.Show;
+            _tip.Show(content);
+            if (DisplayInterval > 0)
+                StartTimer(DisplayInterval, Hide);
+        }
+
+        private void StartTimer(int interval, Action action)
+        {
+            _timer = new System.Windows.Forms.Timer();
+            _timer.Interval = interval;
+            _timer.Tick += delegate
+            {
+                StopTimer();
+                action();
+            };
+            _timer.Start();
+        }
+
+        private void StopTimer()
+        {
+            if (_timer != null)
+            {
+                _timer.Stop();
+                _timer.Dispose();
+                _timer = null;
+            }
         }
     }
 }

@@ -73,6 +73,17 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
     {
         public CheckState CheckState;
 
+        public CheckBoxRender()
+        {
+        }
+
+        public CheckBoxRender(Theme theme, ComponentState state, CheckState checkState)
+        {
+            Theme = theme;
+            State = state;
+            CheckState = checkState;
+        }
+
         public override void Draw(Graphics graphics, Rectangle bounds)
         {
             Theme.Draw(graphics, new CheckBoxThemeElement((ThemeState)State, CheckState), bounds);

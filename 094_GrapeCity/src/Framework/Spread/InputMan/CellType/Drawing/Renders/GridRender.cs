@@ -16,6 +16,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
         private static readonly LineComparer _comparer = new LineComparer();
         private readonly List<Line> _lines = new List<Line>();
         private Gdi.Graphics _graphics;
+        private Gdi.Graphics _ownedGraphics;
 
         /// <summary>Starts a run of lines drawn on the graphics.</summary>
         public void BeginDraw(Gdi.Graphics graphics)
@@ -24,6 +25,13 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
                 throw new ArgumentNullException("graphics");
             _graphics = graphics;
             _lines.Clear();
+        }
+
+        /// <summary>Starts a run of lines drawn on GDI+ graphics (the list skins); EndDraw gives the graphics back.</summary>
+        public void BeginDraw(Graphics graphics)
+        {
+            _ownedGraphics = Gdi.Graphics.FromGdiplusGraphics(graphics);
+            BeginDraw(_ownedGraphics);
         }
 
         /// <summary>Adds a line; a line whose ends share a row or a column is drawn straight.</summary>
@@ -94,6 +102,11 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
             {
                 _lines.Clear();
                 _graphics = null;
+                if (_ownedGraphics != null)
+                {
+                    _ownedGraphics.Dispose();
+                    _ownedGraphics = null;
+                }
             }
         }
 

@@ -1,0 +1,201 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Windows.Forms;
+using GrapeCity.Win.Views;
+using GrapeCity.Win.Views.MVC;
+using DataDisplayType = GrapeCity.Win.Editors.DataDisplayType;
+
+namespace GrapeCity.Win.Spread.InputMan.CellType
+{
+    /// <summary>
+    /// The column's data and width part: its default sub-item, visibility and width (set, or
+    /// fitted to its content with AutoWidth), the data field it shows in a bound list and how it
+    /// shows it, and the sort a click on its header starts.
+    /// </summary>
+    public partial class ListColumn
+    {
+        /// <summary>The width of a column whose width is neither set nor fitted.</summary>
+        internal static readonly int DEFAULT_WIDTH = GrapeCity.Framework.Spread.InputMan.CellType.Views.DpiHelper.ScaleX(100);
+
+        private DefaultSubItem _defaultSubItem;
+        private bool _visible = true;
+        private int? _width;
+        private int _autoFitWidth;
+        private bool _autoWidth;
+        private string _dataPropertyName = string.Empty;
+        private DataDisplayType _dataDisplayType = DataDisplayType.Text;
+
+        /// <summary>Whether the column comes from the bound data source.</summary>
+        internal bool IsBinding;
+
+        /// <summary>The index of the data source field the column shows; -1 for none.</summary>
+        internal int BindColumnIndex = -1;
+
+        /// <summary>The collection the bound list last put the column in.</summary>
+        internal ListColumnCollection ColumnCollection;
+
+        /// <summary>Compares the column's sub-item values when the list sorts by it; null for the default comparison.</summary>
+        internal IComparer SortComparer;
+
+        /// <summary>The settings the column's sub-items fall back to (and then the list's default column's).</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+        [SRDescription("ListColumn.DefaultSubItem")]
+        public DefaultSubItem DefaultSubItem
+        {
+            get
+            {
+                if (_defaultSubItem == null)
+                {
+                    _defaultSubItem = new DefaultSubItem();
+                    _defaultSubItem.OwnerColumn = this;
+                    _defaultSubItem.Attached = true;
+                    ((INotifyObject)_defaultSubItem).ObjectChanged += Part_ObjectChanged;
+                }
+                return _defaultSubItem;
+            }
+        }
+
+        [DefaultValue(true)]
+        [SRDescription("ListColumn.Visible")]
+        public bool Visible
+        {
+            get { return _visible; }
+            set
+            {
+                if (_visible != value)
+                {
+                    _visible = value;
+                    OnLayoutChanged("Visible");
+                }
+            }
+        }
+
+        /// <summary>The width: the set one, else the fitted one while AutoWidth is on, else DEFAULT_WIDTH.</summary>
+        [SRDescription("ListColumn.Width")]
+        public int Width
+        {
+            get
+            {
+                if (_width.HasValue)
+                {
+                    return _width.Value;
+                }
+                return _autoWidth && _autoFitWidth > 0 ? _autoFitWidth : DEFAULT_WIDTH;
+            }
+            set
+            {
+                if (value < 0)
+                {
+                    throw new ArgumentOutOfRangeException("Width",
+                        SR.GetString("ArgumentOutOfRangeException.InvalidLowBoundArgument", "Width", value, 0));
+                }
+                InternalWidth = value;
+            }
+        }
+
+        /// <summary>The set width (null while none is set); the cell type restores widths through it.</summary>
+        internal int? InternalWidth
+        {
+            get { return _width; }
+            set
+            {
+                if (_width != value)
+                {
+                    _width = value;
+                    OnLayoutChanged("Width");
+                }
+            }
+        }
+
+        /// <summary>The width that fits the column's header and sub-item texts; the list measures it while AutoWidth is on.</summary>
+        internal int AutoFitWidth
+        {
+            get { return _autoFitWidth; }
+            set
+            {
+                _autoFitWidth = value;
+            }
+        }
+
+        /// <summary>Whether the column takes the width that fits its content; turning it on drops a set width.</summary>
+        [DefaultValue(false)]
+        [SRDescription("ListColumn.AutoWidth")]
+        public bool AutoWidth
+        {
+            get { return _autoWidth; }
+            set
+            {
+                if (_autoWidth != value)
+                {
+                    _autoWidth = value;
+                    if (value)
+                    {
+                        _width = null;
+                    }
+                    OnLayoutChanged("AutoWidth");
+                }
+            }
+        }
+
+        [DefaultValue("")]
+        [SRDescription("ListColumn.DataPropertyName")]
+        public string DataPropertyName
+        {
+            get { return _dataPropertyName; }
+            set
+            {
+                value = value ?? string.Empty;
+                if (_dataPropertyName != value)
+                {
+                    _dataPropertyName = value;
+                    if (ListData != null)
+                    {
+                        ListData.OnDataPropertyNameChanged(this);
+                    }
+                }
+            }
+        }
+
+        /// <summary>Whether the column's values show as text or as images.</summary>
+        [DefaultValue(DataDisplayType.Text)]
+        [SRDescription("ListColumn.DataDisplayType")]
+        public DataDisplayType DataDisplayType
+        {
+            get { return _dataDisplayType; }
+            set
+            {
+                if (_dataDisplayType != value)
+                {
+                    _dataDisplayType = value;
+                    OnObjectChanged(new ObjectChangedEventArgs("DataDisplayType", true));
+                }
+            }
+        }
+
+        /// <summary>
+        /// A click on the header: the list sorts by this column, ascending first, then reversing
+        /// at each further click.
+        /// </summary>
+        internal void MouseDownSort()
+        {
+            if (ListData == null)
+            {
+                return;
+            }
+            int index = ListData.Columns.IndexOf(this);
+            SortOrder = SortOrder == SortOrder.Ascending ? SortOrder.Descending : SortOrder.Ascending;
+            ListData.SortColumnIndex = index;
+            ListData.Items.Sort(index, SortOrder, SortComparer);
+        }
+
+        private void OnLayoutChanged(string propertyName)
+        {
+            if (ListData != null)
+            {
+                ListData.PerformLayout();
+            }
+            OnObjectChanged(new ObjectChangedEventArgs(propertyName, true));
+        }
+    }
+}
