@@ -416,20 +416,12 @@ namespace GrapeCity.Win.Views
             OnObjectChanged(new ObjectChangedEventArgs(null, true));
         }
 
-        /// <summary>Forgets the measured item heights, so the next layout measures every item again.</summary>
+        /// <summary>Marks every item's place stale (sorting reorders them, a zoom rescales them); the next layout places every item again.</summary>
         internal void DirtyAllItemLocation()
         {
-            foreach (ListItem item in Items.ClonedItems)
-            {
-                item.AutoHeight = 0;
-            }
-            for (int i = 0; i < Items.Count; i++)
-            {
-                Items.GetExistedListItem(i).AutoHeight = 0;
-            }
             if (_bindingData != null)
             {
-                _bindingData.ItemHeightCollection.Clear();
+                _bindingData.ItemYCoordinates.Clear();
             }
         }
 
@@ -586,6 +578,8 @@ namespace GrapeCity.Win.Views
             switch (dirtyPart)
             {
                 case "Visible":
+                    PerformLayout();
+                    break;
                 case "Height":
                 case "AutoItemHeight":
                 case "Font":
@@ -631,12 +625,21 @@ namespace GrapeCity.Win.Views
             }
         }
 
+        /// <summary>Added items are measured at the next layout; the list is laid out again.</summary>
         private void Items_CollectionChanged(object sender, ListCollectionChangeEventArgs e)
         {
-            if (!IsBinding)
+            if (IsBinding)
             {
-                PerformLayout();
+                return;
             }
+            if (e.Action == ListCollectionChangeAction.Insert)
+            {
+                for (int i = e.Index; i < e.Index + e.Length && i < _items.Count; i++)
+                {
+                    _items.GetExistedListItem(i).AutoHeight = 0;
+                }
+            }
+            PerformLayout();
         }
 
         private void ListHeaderPane_ObjectChanged(object sender, ObjectChangedEventArgs e)
