@@ -8,6 +8,8 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Design;
 
+using DataDisplayType = GrapeCity.Win.Editors.DataDisplayType;
+
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
     /// <summary>
