@@ -32,5 +32,21 @@ namespace GrapeCity.Win.Spread.Tests
             list.Columns.Remove(name);
             Assert.Equal(ContentAlignment.MiddleLeft, name.Header.ContentAlignment);
         }
+
+        [Fact]
+        public void ColumnsTakeTheDefaultColumnsWidthUntilTheySetTheirOwn()
+        {
+            var list = new ListData();
+            var name = new ListColumn();
+            var price = new ListColumn { Width = 30, Visible = true };
+            list.Columns.AddRange(new[] { name, price });
+            list.DefaultColumn.Width = 70;
+            Assert.Equal(70, name.Width);
+            Assert.Equal(30, price.Width);
+            Assert.Equal(new Rectangle(70, 0, 30, price.Header.Bounds.Height), price.Header.Bounds);
+            list.DefaultColumn.Visible = false;
+            Assert.False(name.Visible);
+            Assert.Equal(new Rectangle(0, 0, 30, price.Header.Bounds.Height), price.Header.Bounds);
+        }
     }
 }

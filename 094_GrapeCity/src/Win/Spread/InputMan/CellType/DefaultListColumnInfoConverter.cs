@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Collections;
 
+using DataDisplayType = GrapeCity.Win.Editors.DataDisplayType;
+
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
 	/// <summary>

@@ -19,12 +19,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         internal static readonly int DEFAULT_WIDTH = GrapeCity.Framework.Spread.InputMan.CellType.Views.DpiHelper.ScaleX(100);
 
         private DefaultSubItem _defaultSubItem;
-        private bool _visible = true;
+        private bool? _visible;
         private int? _width;
         private int _autoFitWidth;
-        private bool _autoWidth;
+        private bool? _autoWidth;
         private string _dataPropertyName = string.Empty;
-        private DataDisplayType _dataDisplayType = DataDisplayType.Text;
+        private DataDisplayType? _dataDisplayType;
 
         /// <summary>Whether the column comes from the bound data source.</summary>
         internal bool IsBinding;
@@ -56,11 +56,16 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             }
         }
 
-        [DefaultValue(true)]
+        /// <summary>The list's default column, whose settings a column takes while it sets none itself.</summary>
+        private DefaultListColumn DefaultColumn
+        {
+            get { return ListData == null ? null : ListData.DefaultColumn; }
+        }
+
         [SRDescription("ListColumn.Visible")]
         public bool Visible
         {
-            get { return _visible; }
+            get { return _visible ?? (DefaultColumn == null || DefaultColumn.Visible); }
             set
             {
                 if (_visible != value)
@@ -71,7 +76,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             }
         }
 
-        /// <summary>The width: the set one, else the fitted one while AutoWidth is on, else DEFAULT_WIDTH.</summary>
+        /// <summary>The width: the set one, else the fitted one while AutoWidth is on, else the default column's.</summary>
         [SRDescription("ListColumn.Width")]
         public int Width
         {
@@ -81,7 +86,11 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 {
                     return _width.Value;
                 }
-                return _autoWidth && _autoFitWidth > 0 ? _autoFitWidth : DEFAULT_WIDTH;
+                if (AutoWidth && _autoFitWidth > 0)
+                {
+                    return _autoFitWidth;
+                }
+                return DefaultColumn == null ? DEFAULT_WIDTH : DefaultColumn.Width;
             }
             set
             {
@@ -119,11 +128,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         }
 
         /// <summary>Whether the column takes the width that fits its content; turning it on drops a set width.</summary>
-        [DefaultValue(false)]
         [SRDescription("ListColumn.AutoWidth")]
         public bool AutoWidth
         {
-            get { return _autoWidth; }
+            get { return _autoWidth ?? (DefaultColumn != null && DefaultColumn.AutoWidth); }
             set
             {
                 if (_autoWidth != value)
@@ -136,6 +144,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     OnLayoutChanged("AutoWidth");
                 }
             }
+        }
+
+        /// <summary>The auto width set on the column itself; null while it takes the default column's.</summary>
+        internal bool? InternalAutoWidth
+        {
+            get { return _autoWidth; }
         }
 
         [DefaultValue("")]
@@ -158,11 +172,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         }
 
         /// <summary>Whether the column's values show as text or as images.</summary>
-        [DefaultValue(DataDisplayType.Text)]
         [SRDescription("ListColumn.DataDisplayType")]
         public DataDisplayType DataDisplayType
         {
-            get { return _dataDisplayType; }
+            get { return _dataDisplayType ?? (DefaultColumn == null ? DataDisplayType.Text : DefaultColumn.DataDisplayType); }
             set
             {
                 if (_dataDisplayType != value)
