@@ -68,7 +68,7 @@ namespace GrapeCity.Win.Accessibility
                 if (null != ListBox)
                 {
                     System.Drawing.Rectangle bounds = new System.Drawing.Rectangle(ListBox.ListData.ListHeaderPane.Bounds.Location,
-                        new Drawing.Size(ListBox.ListRender.Size.Width, ListBox.ListData.ListHeaderPane.Height)
+                        new System.Drawing.Size(ListBox.ListRender.Size.Width, ListBox.ListData.ListHeaderPane.Height)
                         );
 
                     bounds.Location = ListBox.ListRender.ViewToScreen(bounds.Location);
@@ -77,7 +77,7 @@ namespace GrapeCity.Win.Accessibility
                 else
                 {
                     return new System.Drawing.Rectangle(
-                            new Drawing.Point(0, 0),
+                            new System.Drawing.Point(0, 0),
                             this.ListBox.ListHeaderPane.Bounds.Size
                             );
                 }

@@ -12,7 +12,7 @@ namespace GrapeCity.Win.Views
     internal abstract class ListIterator
     {
         private readonly IList _innerList;
-        private int _currentIndex = -1;
+        protected int _currentIndex = -1;
 
         protected ListIterator(IList innerList)
         {

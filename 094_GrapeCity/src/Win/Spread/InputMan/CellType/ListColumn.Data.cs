@@ -192,14 +192,21 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         /// </summary>
         internal void MouseDownSort()
         {
+            Sort(SortOrder == SortOrder.Ascending ? SortOrder.Descending : SortOrder.Ascending, SortComparer);
+        }
+
+        /// <summary>Sorts the list by this column in the order (None: back in the order the items were added), with the comparer or the default comparison.</summary>
+        internal void Sort(SortOrder sortOrder, IComparer comparer)
+        {
+            SortOrder = sortOrder;
+            SortComparer = comparer;
             if (ListData == null)
             {
                 return;
             }
             int index = ListData.Columns.IndexOf(this);
-            SortOrder = SortOrder == SortOrder.Ascending ? SortOrder.Descending : SortOrder.Ascending;
             ListData.SortColumnIndex = index;
-            ListData.Items.Sort(index, SortOrder, SortComparer);
+            ListData.Items.Sort(index, sortOrder, comparer);
         }
 
         private void OnLayoutChanged(string propertyName)

@@ -113,6 +113,16 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             OnCollectionChanged(new ListCollectionChangeEventArgs(ListCollectionChangeAction.Clear, 0, count));
         }
 
+        /// <summary>Lets the columns go when the list is disposed: each is detached from the list and from this collection.</summary>
+        internal void Dispose()
+        {
+            foreach (ListColumn column in _columns)
+            {
+                Detach(column);
+            }
+            _columns.Clear();
+        }
+
         public IEnumerator<ListColumn> GetEnumerator()
         {
             return _columns.GetEnumerator();

@@ -22,7 +22,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         /// SelectedIndexCollection クラスの新しいインスタンスを初期化します。
         /// </summary>
         /// <param name="selectedIndices">選択されているアイテムのインデックスのコレクション</param>
-        internal SelectedIndexCollection(SelectedIndicesCollection selectedIndices)
+        internal SelectedIndexCollection(List<int> selectedIndices)
         {
             // Keeps a reference to the selector's collection instead of a snapshot, so Count, the
             // indexer and enumeration always show the current selection.
@@ -63,7 +63,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             // Searches for a list index among the selected indices and returns its position there.
             // For example, if items 3 and 7 are selected, IndexOf(7) returns 1 and IndexOf(5)
             // returns -1.
-            return this._selectedIndices.BackingCollection.IndexOf(item);
+            return this._selectedIndices.IndexOf(item);
         }
 
         #endregion
@@ -110,7 +110,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         /// <summary>
         /// 選択されているアイテムのインデックスのコレクション
         /// </summary>
-        private SelectedIndicesCollection _selectedIndices;
+        private List<int> _selectedIndices;
 
         #endregion
     }

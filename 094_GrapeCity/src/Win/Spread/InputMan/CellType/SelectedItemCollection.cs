@@ -18,7 +18,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         /// SelectedItemCollection クラスの新しいインスタンスを初期化します。
         /// </summary>
         /// <param name="selectedItemCollection">選択されているアイテムのコレクション</param>
-        internal SelectedItemCollection(SelectedItemsCollection selectedItemCollection)
+        internal SelectedItemCollection(List<ListItem> selectedItemCollection)
         {
             // Wraps the selector's own collection rather than copying it, so this view always
             // reflects the current selection without needing to be rebuilt.
@@ -61,7 +61,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             // IndexOf goes to the backing collection, not the wrapper, so the result is a position
             // within the selected items rather than within the whole list; an item that is not
             // selected gives -1.
-            return this._selectedItemCollection.BackingCollection.IndexOf(item);
+            return this._selectedItemCollection.IndexOf(item);
         }
         #endregion
 
@@ -106,7 +106,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         /// <summary>
         /// 選択されているアイテムのコレクション
         /// </summary>
-        private SelectedItemsCollection _selectedItemCollection;
+        private List<ListItem> _selectedItemCollection;
 
         #endregion
 

@@ -411,11 +411,13 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
         }
     }
 
-    /// <summary>Focus messages.</summary>
+    /// <summary>Focus and mouse button messages.</summary>
     internal static class WindowsMessage
     {
         public const int WM_SETFOCUS = 0x0007;
         public const int WM_KILLFOCUS = 0x0008;
+        public const int WM_LBUTTONUP = 0x0202;
+        public const int WM_LBUTTONDBLCLK = 0x0203;
     }
 
     /// <summary>Windows message numbers used with SendMessage.</summary>
@@ -455,6 +457,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
     /// <summary>The gdi32, user32, kernel32, imm32 and uxtheme functions the framework calls.</summary>
     internal partial class UnsafeNativeMethods
     {
+        public const int WM_SETREDRAW = 0x000B;
+
         internal enum RegionType
         {
             Error = 0,
