@@ -27,6 +27,7 @@ namespace GrapeCity.Win.Views
                     _columns = new ListColumnCollection();
                     _columns.Owner = this;
                     ((INotifyObject)_columns).ObjectChanged += Part_ObjectChanged;
+                    _columns.CollectionChanged += Columns_CollectionChanged;
                 }
                 return _columns;
             }

@@ -642,8 +642,22 @@ namespace GrapeCity.Win.Views
             PerformLayout();
         }
 
+        /// <summary>Columns added or removed move the others: the list is laid out again (a bound list's binding data does it).</summary>
+        private void Columns_CollectionChanged(object sender, ListCollectionChangeEventArgs e)
+        {
+            if (!IsBinding)
+            {
+                PerformLayout();
+            }
+        }
+
+        /// <summary>The header pane's height is the column headers' height: they are placed again before the change is passed on.</summary>
         private void ListHeaderPane_ObjectChanged(object sender, ObjectChangedEventArgs e)
         {
+            if (AllowLayout)
+            {
+                LayoutColumns();
+            }
             OnObjectChanged(new ObjectChangedEventArgs(_listHeaderPane, e.IsNeedRedraw));
         }
 
