@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Views;
@@ -41,6 +43,30 @@ namespace GrapeCity.Win.Spread.Tests
             items.IsLocked = true;
             Assert.Throws<InvalidOperationException>(() => items[0].SubItems[0].Value = "fig");
             Assert.Throws<InvalidOperationException>(() => items.Add(new ListItemInfo("fig")));
+        }
+
+        [Fact]
+        public void SavedItemsAndColumnsLoadBackWithTheirLock()
+        {
+            var items = new ListItemCollectionInfo();
+            items.Add(new ListItemInfo("pear", 2) { Checked = true });
+            var columns = new ListColumnCollectionInfo();
+            columns.Add(new ListColumnInfo { Width = 40 });
+            columns[0].Header.Text = "Name";
+            var formatter = new BinaryFormatter();
+            var stream = new MemoryStream();
+            formatter.Serialize(stream, new object[] { items, columns });
+            stream.Position = 0;
+            var loaded = (object[])formatter.Deserialize(stream);
+
+            var loadedItems = (ListItemCollectionInfo)loaded[0];
+            Assert.Equal(2, loadedItems[0].SubItems[1].Value);
+            Assert.True(loadedItems[0].Checked);
+            loadedItems.IsLocked = true;
+            Assert.Throws<InvalidOperationException>(() => loadedItems[0].SubItems[0].Value = "fig");
+            var loadedColumns = (ListColumnCollectionInfo)loaded[1];
+            Assert.Equal(40, loadedColumns[0].Width);
+            Assert.Equal("Name", loadedColumns[0].Header.Text);
         }
     }
 }

@@ -14,13 +14,17 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     /// FieldPropertyChanged.
     /// </summary>
     [Serializable]
-    public class ListColumnCollectionInfo : IList, ISerializable
+    public class ListColumnCollectionInfo : IList, ISerializable, IDeserializationCallback
     {
         internal delegate void FieldPropertyChangeEventHandler(object sender, PropertyChangedEventArgs e);
 
         private List<ListColumnInfo> _columns = new List<ListColumnInfo>();
 
         internal bool IsLocked;
+
+        /// <summary>The columns read back, added once the whole object graph is read (OnDeserialization).</summary>
+        [NonSerialized]
+        private ListColumnInfo[] _loadedColumns;
 
         [NonSerialized]
         private ListCollectionChangeEventHandler _collectionChanged;
@@ -249,10 +253,19 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
             int saveVersion = info.GetInt32("ListColumnCollectionInfo_saveVersion");
             IsLocked = info.GetBoolean("IsLocked");
-            foreach (ListColumnInfo column in (ListColumnInfo[])info.GetValue("_columns", typeof(ListColumnInfo[])))
+            _loadedColumns = (ListColumnInfo[])info.GetValue("_columns", typeof(ListColumnInfo[]));
+        }
+
+        void IDeserializationCallback.OnDeserialization(object sender)
+        {
+            if (_loadedColumns != null)
             {
-                Attach(column);
-                _columns.Add(column);
+                foreach (ListColumnInfo column in _loadedColumns)
+                {
+                    Attach(column);
+                    _columns.Add(column);
+                }
+                _loadedColumns = null;
             }
         }
 

@@ -15,7 +15,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     /// </summary>
     [Serializable]
     [TypeConverter(typeof(ExpandableObjectConverter))]
-    public class ListColumnInfo : ISerializable
+    public class ListColumnInfo : ISerializable, IDeserializationCallback
     {
         private ListHeaderInfo _header = new ListHeaderInfo();
         private DefaultSubItemInfo _defaultSubItem;
@@ -205,7 +205,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
             int saveVersion = info.GetInt32("ListColumnInfo_saveVersion");
             _header = (ListHeaderInfo)info.GetValue("_header", typeof(ListHeaderInfo));
-            DefaultSubItem = (DefaultSubItemInfo)info.GetValue("_defaultSubItem", typeof(DefaultSubItemInfo));
+            _defaultSubItem = (DefaultSubItemInfo)info.GetValue("_defaultSubItem", typeof(DefaultSubItemInfo));
             _sortOrder = (SortOrder)info.GetValue("_sortOrder", typeof(SortOrder));
             _visible = info.GetBoolean("_visible");
             _width = (int?)info.GetValue("_width", typeof(int?));
@@ -216,6 +216,15 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             _dataDisplayType = (DataDisplayType)info.GetValue("_dataDisplayType", typeof(DataDisplayType));
             IsBinding = info.GetBoolean("IsBinding");
             BindColumnIndex = info.GetInt32("BindColumnIndex");
+        }
+
+        /// <summary>The default sub-item does not save its column: it is given back here.</summary>
+        void IDeserializationCallback.OnDeserialization(object sender)
+        {
+            if (_defaultSubItem != null)
+            {
+                DefaultSubItem = _defaultSubItem;
+            }
         }
 
         public void GetObjectData(SerializationInfo info, StreamingContext context)

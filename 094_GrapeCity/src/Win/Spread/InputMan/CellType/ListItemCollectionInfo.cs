@@ -14,11 +14,15 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     /// sorting work as the editing control's collection does, through the ListBoxHelper comparers.
     /// </summary>
     [Serializable]
-    public class ListItemCollectionInfo : IList, ISerializable
+    public class ListItemCollectionInfo : IList, ISerializable, IDeserializationCallback
     {
         private List<ListItemInfo> _items = new List<ListItemInfo>();
 
         internal bool IsLocked;
+
+        /// <summary>The items read back, added once the whole object graph is read (OnDeserialization).</summary>
+        [NonSerialized]
+        private ListItemInfo[] _loadedItems;
 
         /// <summary>Whether the items come from the cell type's data source.</summary>
         internal bool IsBinding;
@@ -352,10 +356,19 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             int saveVersion = info.GetInt32("ListItemCollectionInfo_saveVersion");
             IsLocked = info.GetBoolean("IsLocked");
             IsBinding = info.GetBoolean("IsBinding");
-            foreach (ListItemInfo item in (ListItemInfo[])info.GetValue("_items", typeof(ListItemInfo[])))
+            _loadedItems = (ListItemInfo[])info.GetValue("_items", typeof(ListItemInfo[]));
+        }
+
+        void IDeserializationCallback.OnDeserialization(object sender)
+        {
+            if (_loadedItems != null)
             {
-                item.ItemCollection = this;
-                _items.Add(item);
+                foreach (ListItemInfo item in _loadedItems)
+                {
+                    item.ItemCollection = this;
+                    _items.Add(item);
+                }
+                _loadedItems = null;
             }
         }
 

@@ -17,6 +17,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     public class ListItemInfo : ISerializable, IDeserializationCallback
     {
         private SubItemCollectionInfo _subItems;
+
+        /// <summary>The sub-items read back, put into a new collection once the whole object graph is read (OnDeserialization).</summary>
+        [NonSerialized]
+        private SubItemInfo[] _loadedSubItems;
         private Color? _backColor;
         private Color? _foreColor;
         private Font _font;
@@ -236,7 +240,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         protected ListItemInfo(SerializationInfo info, StreamingContext context)
         {
             int saveVersion = info.GetInt32("ListItemInfo_saveVersion");
-            _subItems = (SubItemCollectionInfo)info.GetValue("_subItems", typeof(SubItemCollectionInfo));
+            _loadedSubItems = (SubItemInfo[])info.GetValue("_subItems", typeof(SubItemInfo[]));
             _backColor = (Color?)info.GetValue("_backColor", typeof(Color?));
             _foreColor = (Color?)info.GetValue("_foreColor", typeof(Color?));
             _font = (Font)info.GetValue("_font", typeof(Font));
@@ -253,19 +257,27 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             OriginalIndex = info.GetInt32("OriginalIndex");
         }
 
-        /// <summary>The sub-items' collection does not save its owner: it is given back here.</summary>
+        /// <summary>
+        /// The sub-items are saved as an array (their collection saves no owner): they go into a
+        /// new collection of this item, so they know their item (and its lock) again.
+        /// </summary>
         void IDeserializationCallback.OnDeserialization(object sender)
         {
-            if (_subItems != null)
+            if (_loadedSubItems != null)
             {
-                _subItems.OwnerItem = this;
+                _subItems = new SubItemCollectionInfo(this);
+                foreach (SubItemInfo subItem in _loadedSubItems)
+                {
+                    _subItems.AddForDataBinding(subItem);
+                }
+                _loadedSubItems = null;
             }
         }
 
         public void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             info.AddValue("ListItemInfo_saveVersion", 1);
-            info.AddValue("_subItems", _subItems);
+            info.AddValue("_subItems", SubItems.ToArray());
             info.AddValue("_backColor", _backColor, typeof(Color?));
             info.AddValue("_foreColor", _foreColor, typeof(Color?));
             info.AddValue("_font", _font);
