@@ -120,6 +120,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             }
         }
 
+        /// <summary>Only a set width is saved (a fitted or default one is not).</summary>
+        internal bool ShouldSerializeWidth()
+        {
+            return _width.HasValue;
+        }
+
         /// <summary>The set width; null while none is set.</summary>
         internal int? InternalWidth
         {

@@ -129,6 +129,20 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             return value == null ? defaultValue : (T)value;
         }
 
+        // Only the settings set on the header are saved; the others go on inheriting from the default column's header.
+        internal bool ShouldSerializeContentAlignment() { return this["ContentAlignment"] != null; }
+        internal bool ShouldSerializeImageTextSpace() { return this["ImageTextSpace"] != null; }
+        internal bool ShouldSerializeTextAttachAlignment() { return this["TextAttachAlignment"] != null; }
+        internal bool ShouldSerializeEllipsis() { return this["Ellipsis"] != null; }
+        internal bool ShouldSerializeAllowResize() { return this["AllowResize"] != null; }
+        internal bool ShouldSerializeBackColor() { return this["BackColor"] != null; }
+        internal bool ShouldSerializeForeColor() { return this["ForeColor"] != null; }
+        internal bool ShouldSerializeClickable() { return this["Clickable"] != null; }
+        internal bool ShouldSerializeImage() { return this["Image"] != null; }
+        internal bool ShouldSerializeText() { return this["Text"] != null; }
+        internal bool ShouldSerializeTextEffect() { return this["TextEffect"] != null; }
+        internal bool ShouldSerializeSortIndicatorAlignment() { return this["SortIndicatorAlignment"] != null; }
+
         internal bool ShouldSerializeSelf()
         {
             foreach (object value in _properties.Values)

@@ -74,6 +74,11 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             set { _gradientEffect = value; }
         }
 
+        internal bool ShouldSerializeHeight()
+        {
+            return _height != -1;
+        }
+
         internal bool ShouldSerializeFont()
         {
             return _font != null;

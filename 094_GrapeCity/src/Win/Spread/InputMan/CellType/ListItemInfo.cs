@@ -64,7 +64,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             }
         }
 
-        /// <summary>The first sub-item's value as text (setting it adds a sub-item when there is none).</summary>
+        /// <summary>The first sub-item's value as text (setting it adds a sub-item when there is none); saved with the sub-items.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public string Text
         {
             get
@@ -184,6 +185,13 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             get { return _toolTipText; }
             set { _toolTipText = value ?? string.Empty; }
         }
+
+        // Only the settings set on the item are saved; the others stay unset (the editing list's apply).
+        internal bool ShouldSerializeBackColor() { return _backColor.HasValue; }
+        internal bool ShouldSerializeForeColor() { return _foreColor.HasValue; }
+        internal bool ShouldSerializeHeight() { return _height.HasValue; }
+        internal bool ShouldSerializeIndent() { return _indent.HasValue; }
+        internal bool ShouldSerializeAutoItemHeight() { return _autoItemHeight.HasValue; }
 
         internal ListItemInfo Clone()
         {
