@@ -7,7 +7,7 @@ namespace C1.Win.C1Themes.Design
 	/// <summary>
 	/// Owner-drawn theme drop-down that also serves as a DataGridView editing control.
 	/// </summary>
-	internal class ThemesComboBox : ComboBox, System.Windows.Forms.IDataGridViewEditingControl
+	internal class ThemeComboBox : ComboBox, System.Windows.Forms.IDataGridViewEditingControl
 	{
 		private const int WM_CTLCOLORLISTBOX = 0x0134;
 		private const uint SWP_NOZORDER = 0x0004;
@@ -22,7 +22,7 @@ namespace C1.Win.C1Themes.Design
 		private int rowIndex;
 		private bool valueChanged;
 
-		public ThemesComboBox()
+		public ThemeComboBox()
 		{
 			this.DrawMode = DrawMode.OwnerDrawVariable;
 			this.DropDownStyle = ComboBoxStyle.DropDownList;
@@ -122,20 +122,6 @@ namespace C1.Win.C1Themes.Design
 
 			// Rebuilding clears the list, so the selection must be set again after this.
 			this.RepopulateItems();
-		}
-
-		/// <summary>The selected theme's name; the editor form reads and sets it as a property.</summary>
-		internal string SelectedTheme
-		{
-			get { return GetSelectedTheme(); }
-			set { SetSelectedTheme(value); }
-		}
-
-		/// <summary>Whether the list offers the default theme entry.</summary>
-		internal bool ShowDefaultOption
-		{
-			get { return GetShowDefaultTheme(); }
-			set { SetShowDefaultTheme(value); }
 		}
 
 		internal string GetSelectedTheme()

@@ -1,14 +1,14 @@
 namespace C1.Win.C1Themes.Design
 {
     /// <summary>
-    /// Hosts a ThemesComboBox in a tool strip and re-raises its SelectedIndexChanged through this
+    /// Hosts a ThemeComboBox in a tool strip and re-raises its SelectedIndexChanged through this
     /// host's own handler list, with the host as sender instead of the combo box.
     /// </summary>
-    internal class ThemesToolStripComboBox : System.Windows.Forms.ToolStripControlHost
+    internal class ThemeComboHost : System.Windows.Forms.ToolStripControlHost
     {
         private System.EventHandler selectionChanged;
 
-        public ThemesToolStripComboBox() : base(new ThemesComboBox())
+        public ThemeComboHost() : base(new ThemeComboBox())
         {
         }
 
@@ -23,7 +23,7 @@ namespace C1.Win.C1Themes.Design
         protected override void OnSubscribeControlEvents(System.Windows.Forms.Control control)
         {
             base.OnSubscribeControlEvents(control);
-            ((ThemesComboBox)control).SelectedIndexChanged += new System.EventHandler(this.RaiseSelectionChanged);
+            ((ThemeComboBox)control).SelectedIndexChanged += new System.EventHandler(this.RaiseSelectionChanged);
         }
 
         /// <summary>
@@ -33,30 +33,12 @@ namespace C1.Win.C1Themes.Design
         protected override void OnUnsubscribeControlEvents(System.Windows.Forms.Control control)
         {
             base.OnUnsubscribeControlEvents(control);
-            ((ThemesComboBox)control).SelectedIndexChanged -= new System.EventHandler(this.RaiseSelectionChanged);
+            ((ThemeComboBox)control).SelectedIndexChanged -= new System.EventHandler(this.RaiseSelectionChanged);
         }
 
-        internal ThemesComboBox GetComboBox()
+        internal ThemeComboBox GetComboBox()
         {
-            return this.Control as ThemesComboBox;
-        }
-
-        /// <summary>The hosted combo box, the selected theme and the selection event as the editor form uses them.</summary>
-        internal ThemesComboBox ComboBox
-        {
-            get { return GetComboBox(); }
-        }
-
-        internal string SelectedTheme
-        {
-            get { return GetSelectedTheme(); }
-            set { SetSelectedTheme(value); }
-        }
-
-        internal event System.EventHandler SelectedIndexChanged
-        {
-            add { AddSelectionChanged(value); }
-            remove { RemoveSelectionChanged(value); }
+            return this.Control as ThemeComboBox;
         }
 
         internal string GetSelectedTheme()
