@@ -72,7 +72,7 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (TemplateCell cell in remaining)
                 {
-                    if (cell.TemplateKind != ExpressionKind.None)
+                    if (cell.TemplateKind != ExpressionKind.Text)
                     {
                         SheetSection single = new SheetSection(cell);
                         regions.AddRegion(cell.CombinedExtent);
@@ -317,7 +317,7 @@ namespace GrapeCity.Documents.Excel
             {
                 ReportLayoutWriter.WriteNormal(sheet, node);
             }
-            else if (node.Layout == DataRegionType.None || node.Layout == DataRegionType.List)
+            else if (node.Layout == DataRegionType.Merge || node.Layout == DataRegionType.List)
             {
                 ReportLayoutWriter.WriteList(sheet, node);
             }
@@ -355,9 +355,9 @@ namespace GrapeCity.Documents.Excel
             if (linked != null)
             {
                 linked.Source = text;
-                if (linked.Binding != null && linked.Binding.y == null)
+                if (linked.Binding != null && linked.Binding.Name == null)
                 {
-                    linked.Binding.y = sourceSheet.GetUniqueTableName(null);
+                    linked.Binding.Name = sourceSheet.GetUniqueTableName(null);
                 }
             }
             ((CellStoreSet<ElementStyle>)sheet.CellLinks).Cells.Add(node.StartRow, node.StartColumn, element);
@@ -572,46 +572,46 @@ namespace GrapeCity.Documents.Excel
         private static void ApplyFormat(Worksheet4 sheet, SheetLayoutNode node)
         {
             // Row and column formatting is applied only when the format's flag is set.
-            if (node.Format == null || !node.Format.mih)
+            if (node.Format == null || !node.Format.IsEnabled)
             {
                 return;
             }
-            sheet.SetColumnHidden(node.StartRow, 1, node.Format.d);
-            sheet.SetRowHidden(node.StartColumn, 1, node.Format.e);
-            if (node.Format.h)
+            sheet.SetColumnHidden(node.StartRow, 1, node.Format.IsAuto);
+            sheet.SetRowHidden(node.StartColumn, 1, node.Format.IsBlank);
+            if (node.Format.IsHidden)
             {
                 sheet.ResetRowHeight(node.StartRow);
             }
-            if (node.Format.i)
+            if (node.Format.IsReadOnly)
             {
                 sheet.ResetColumnSize(node.StartColumn);
             }
             // A negative size means no explicit size was given, so the default call is made
             // instead.
-            if (node.Format.f >= 0d)
+            if (node.Format.Padding >= 0d)
             {
-                if (node.Format.b)
+                if (node.Format.HasMinimum)
                 {
-                    sheet.SetRowHeightRaw(node.StartRow, node.Format.f);
+                    sheet.SetRowHeightRaw(node.StartRow, node.Format.Padding);
                 }
                 else
                 {
-                    sheet.SetRowHeight(node.StartRow, node.Format.f);
+                    sheet.SetRowHeight(node.StartRow, node.Format.Padding);
                 }
             }
             else
             {
                 sheet.UpdateRows(node.StartRow, 1);
             }
-            if (node.Format.g >= 0d)
+            if (node.Format.Spacing >= 0d)
             {
-                if (node.Format.c)
+                if (node.Format.HasMaximum)
                 {
-                    sheet.SetColumnSizeRaw(node.StartColumn, node.Format.g);
+                    sheet.SetColumnSizeRaw(node.StartColumn, node.Format.Spacing);
                 }
                 else
                 {
-                    sheet.SetColumnSize(node.StartColumn, node.Format.g);
+                    sheet.SetColumnSize(node.StartColumn, node.Format.Spacing);
                 }
             }
             else
@@ -668,21 +668,21 @@ namespace GrapeCity.Documents.Excel
             node.Top = cell.ItemIndex;
             node.Left = cell.SeriesIndex;
             node.Order = cell.ParentIndex;
-            if (cell.Binding != null && cell.Binding.a)
+            if (cell.Binding != null && cell.Binding.IsVolatile)
             {
-                node.Changed = cell.Binding.a;
+                node.Changed = cell.Binding.IsVolatile;
             }
             if (cell.Borders != null)
             {
-                if (!cell.Borders.mij)
+                if (!cell.Borders.ShowGrid)
                 {
-                    node.Width = cell.Borders.c;
+                    node.Width = cell.Borders.ScrollX;
                 }
-                if (!cell.Borders.b)
+                if (!cell.Borders.ShowHeaders)
                 {
-                    node.Height = cell.Borders.d;
+                    node.Height = cell.Borders.ScrollY;
                 }
-                node.IsFixed = cell.Borders.e;
+                node.IsFixed = cell.Borders.IsDirty;
             }
             switch (cell.TemplateKind)
             {

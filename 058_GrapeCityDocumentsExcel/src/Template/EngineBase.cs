@@ -25,12 +25,12 @@ namespace GrapeCity.Documents.Excel.Template
 
     string Label { get; set; }
 
-    CellReference2 Scope { get; }
+    Worksheet4 Scope { get; }
 
-    void Recalculate(CellReference2 parentObject, bool removeDependentObjects, bool removeConditionalFormatting, SelectionTarget gridBounds, bool forceReallocateCells, CancellationToken cancellationToken);
+    void Recalculate(Worksheet4 parentObject, bool removeDependentObjects, bool removeConditionalFormatting, SelectionTarget gridBounds, bool forceReallocateCells, CancellationToken cancellationToken);
 
     void Merge(IList<IChangeItem> container);
 
-    void Attach(CellReference2 parentObject);
+    void Attach(Worksheet4 parentObject);
   }
 }

@@ -496,11 +496,11 @@ namespace GrapeCity.Documents.Excel.Template
             var context = new ExpandContext();
             context.Recursive = recursive;
             context.Data = reader;
-            context.Queue.b(rootParameter);
-            while (context.Queue.b > 0)
+            context.Queue.Enqueue(rootParameter);
+            while (context.Queue.Count > 0)
             {
                 cancellationToken.ThrowIfCancellationRequested();
-                context.Queue.a().Expand(context);
+                context.Queue.Dequeue().Expand(context);
             }
             // Calculation runs only after every item has been expanded, so formulas see the
             // complete result.
@@ -1845,7 +1845,7 @@ namespace GrapeCity.Documents.Excel.Template
                                 // A last-page node that belongs to the final section version stays
                                 // on the last page only. Its rows are freed on first and middle
                                 // pages. Any other version is freed everywhere.
-                                if (templateItem.sectionVersion == (templateItem.Section.m - 1))
+                                if (templateItem.sectionVersion == (templateItem.Section.Index - 1))
                                 {
                                     rowsInFirstPage.Add(index);
                                     rowsInMiddlePage.Add(index);
@@ -2214,7 +2214,7 @@ namespace GrapeCity.Documents.Excel.Template
             var ranges = new IntervalList();
             foreach (ConditionalFormatRule2 rule in formats.Rules)
             {
-                ranges.UnionWith(rule.Bounds.aa());
+                ranges.UnionWith(rule.Bounds.Clone());
             }
             foreach (ReportNode node in nodes.Values)
             {
@@ -2235,7 +2235,7 @@ namespace GrapeCity.Documents.Excel.Template
             var ranges = new IntervalList();
             foreach (DataValidation3 rule in validations.Rules)
             {
-                ranges.UnionWith(rule.Range2.c());
+                ranges.UnionWith(rule.Range2.ToSet());
             }
             foreach (ReportNode node in nodes.Values)
             {
@@ -2388,7 +2388,7 @@ namespace GrapeCity.Documents.Excel.Template
         private IntervalList GetDrawingCells(Worksheet4 sheet)
         {
             var result = new IntervalList();
-            foreach (DrawingObject drawing in ((Worksheet3)sheet).Groups.Threads.c)
+            foreach (DrawingObject drawing in ((Worksheet3)sheet).Groups.Threads.Threads)
             {
                 result.AddRegion(drawing.Location);
             }
@@ -2477,7 +2477,7 @@ namespace GrapeCity.Documents.Excel.Template
         {
             CellRange4 usedRange = sheet.GetUsedRange(UsedRangeType.Data | UsedRangeType.Chart | UsedRangeType.Merge | UsedRangeType.Picture | UsedRangeType.Shape, null, UsedRangeOptions.Default);
 
-            foreach (DrawingObject drawing in ((Worksheet3)sheet).Groups.Threads.c)
+            foreach (DrawingObject drawing in ((Worksheet3)sheet).Groups.Threads.Threads)
             {
                 usedRange.ExpandToInclude(new CellRange4(drawing.Location.Row, drawing.Location.Column, 1, 1));
             }
@@ -2851,7 +2851,7 @@ namespace GrapeCity.Documents.Excel.Template
         {
             // The first node with a paste orientation in each branch is split. Its descendants are
             // not searched, because the method returns immediately.
-            if (node.Orientation != PasteMode.None)
+            if (node.Orientation != PasteMode.Insert)
             {
                 if (node.Header == FillMode.None)
                 {
@@ -3663,7 +3663,7 @@ namespace GrapeCity.Documents.Excel.Template
             {
                 node.Index = new ReportIndex();
                 node.Index.Workbook = descriptor.Database;
-                foreach (CellRangeToken token in node.Index.Workbook.k<CellRangeToken>())
+                foreach (CellRangeToken token in node.Index.Workbook.GetNodes<CellRangeToken>())
                 {
                     // Expressions over ranges, or calling anything other than operators, are
                     // marked not valid for the cell-level shortcut.
@@ -3744,7 +3744,7 @@ namespace GrapeCity.Documents.Excel.Template
                     }
                 }
 
-                foreach (FunctionToken function in node.Index.Workbook.k<FunctionToken>())
+                foreach (FunctionToken function in node.Index.Workbook.GetNodes<FunctionToken>())
                 {
                     if (!function.IsOperator)
                     {
@@ -3752,7 +3752,7 @@ namespace GrapeCity.Documents.Excel.Template
                     }
                 }
 
-                foreach (TableReferenceToken tableReference in node.Index.Workbook.k<TableReferenceToken>())
+                foreach (TableReferenceToken tableReference in node.Index.Workbook.GetNodes<TableReferenceToken>())
                 {
                     if (string.IsNullOrEmpty(tableReference.TableName))
                     {
@@ -3930,7 +3930,7 @@ namespace GrapeCity.Documents.Excel.Template
                 }
 
                 // A CountPerPage of "*" cannot be combined with a fill mode other than insert.
-                if (node.Level == -1 && node.Orientation != PasteMode.None)
+                if (node.Level == -1 && node.Orientation != PasteMode.Insert)
                 {
                     throw new InvalidOperationException("When the value of \"CountPerPage\" is \"*\", the FillModel can only be \"Insert\"!");
                 }

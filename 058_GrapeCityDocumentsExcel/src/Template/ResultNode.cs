@@ -383,7 +383,7 @@ namespace GrapeCity.Documents.Excel.Template
 
   internal class ExtendedResultNode : ResultNode
   {
-    public CellReference2 Payload;
+    public Worksheet4 Payload;
 
     public ExtendedResultNode(ReportNode node) : base(node)
     {

@@ -98,9 +98,9 @@ namespace GrapeCity.Documents.Excel.Template
             // Path and Label come from the section value when one exists. Otherwise they fall back
             // to the node's source; a null source gives an empty string, because Convert.ToString
             // returns that for null.
-            if (a.Value != null && a.Value.yx != null)
+            if (a.Value != null && a.Value.Value != null)
             {
-                Path = a.Value.yx.ToString();
+                Path = a.Value.Value.ToString();
                 Label = Path;
             }
             else
@@ -229,7 +229,7 @@ namespace GrapeCity.Documents.Excel.Template
                         var source = ((GrapeCity.Documents.Excel.Core.Table.TableManager)templateSheet.Tables).Tables[i.Key];
                         // The template name is applied only when the guard call on it returns
                         // false. Otherwise the result table keeps its own name.
-                        if (!a.Workbook.CalculationEngine.Workbook.kq(source.Name))
+                        if (!a.Workbook.CalculationEngine.Workbook.Contains(source.Name))
                             table.Name = source.Name;
                         table.SortState = source.SortState.Clone();
                         table.needsRefresh = source.needsRefresh;
@@ -266,7 +266,7 @@ namespace GrapeCity.Documents.Excel.Template
                                 // result table with fewer columns than the template is not indexed
                                 // past its end.
                                 if (table.Columns != null && k < table.Columns.Count)
-                                    table.Columns[k].b(source.Columns[k].h);
+                                    table.Columns[k].SetName(source.Columns[k].Name);
                             }
                         }
                     }
@@ -447,7 +447,7 @@ namespace GrapeCity.Documents.Excel.Template
                 }
                 if (!regions.IsEmpty) {
                     var copy = validation.Clone();
-                    copy.Range2 = RangeList.FromSet(regions);
+                    copy.Range2 = new GrapeCity.Documents.Excel.RangeList(regions.EnumerateRegions());
                     ((ValidationCollection)a.Shapes2).Rules.Add(copy);
                 }
             }
@@ -492,9 +492,9 @@ namespace GrapeCity.Documents.Excel.Template
         {
             // The Filled mark makes a second visit to the same node do nothing. A node can be
             // reached both through children and through links.
-            if (a.Expansion == ExpansionState.Filled)
+            if (a.Expansion == ExpansionState2.Filled)
                 return;
-            a.Expansion = ExpansionState.Filled;
+            a.Expansion = ExpansionState2.Filled;
             // Cancellation is checked once per node, so a large fill can stop between nodes.
             h.ThrowIfCancellationRequested();
             if (a.Changes.HasContent) {
@@ -564,7 +564,7 @@ namespace GrapeCity.Documents.Excel.Template
                 // The area is merged when it exactly matches the template cell's span or when no
                 // data region is set. In Repeat mode the template block is instead stamped again
                 // at each multiple of its span.
-                if ((area.RowCount == a.Changes.RowSpan && area.ColumnCount == a.Changes.ColumnSpan) || a.Changes.Alignment == DataRegionType.None) {
+                if ((area.RowCount == a.Changes.RowSpan && area.ColumnCount == a.Changes.ColumnSpan) || a.Changes.Alignment == DataRegionType.Merge) {
                     b.AddMerge(area);
                 }
                 else if (a.Changes.Alignment == DataRegionType.Repeat) {
@@ -714,13 +714,13 @@ namespace GrapeCity.Documents.Excel.Template
             // A node formula is cloned and its range references are rewritten to the result cells
             // of the referenced nodes. Then it is serialised relative to this node's cell.
             if (a.Changes.Index != null) {
-                var formula = a.Changes.Index.a.Clone();
+                var formula = a.Changes.Index.Workbook.Clone();
                 if (formula.Root is FunctionToken function) {
-                    ExpandFunctionArguments(a, function, a.Changes.Index.c);
+                    ExpandFunctionArguments(a, function, a.Changes.Index.IsValid);
                 }
                 else if (formula.Root is CellRangeToken rangeToken) {
                     var list2 = new List<GrapeCity.Documents.Excel.FormulaToken2>();
-                    ExpandRangeReference(a, rangeToken, list2, a.Changes.Index.c);
+                    ExpandRangeReference(a, rangeToken, list2, a.Changes.Index.IsValid);
                     if (list2.Count == 1)
                         formula.Root = list2[0];
                     else if (list2.Count > 1) {
@@ -729,7 +729,7 @@ namespace GrapeCity.Documents.Excel.Template
                         // C).
                         GrapeCity.Documents.Excel.FormulaToken2 combined = list2[0];
                         for (int num16 = 1; num16 < list2.Count; num16++)
-                            combined = new FunctionToken(BinaryOperatorKind.UNION, 0) { Arguments = { combined, list2[num16] } };
+                            combined = new FunctionToken(BinaryOperatorKind.Union, 0) { Arguments = { combined, list2[num16] } };
                         formula.Root = new ParenthesisToken(0, 0) { Arguments = { combined } };
                     }
                 }
@@ -741,14 +741,14 @@ namespace GrapeCity.Documents.Excel.Template
                         inner = inner.Arguments[0];
 
                     if (inner is FunctionToken innerFunction)
-                        ExpandFunctionArguments(a, innerFunction, a.Changes.Index.c);
+                        ExpandFunctionArguments(a, innerFunction, a.Changes.Index.IsValid);
                 }
 
                 var t = new FormulaCell {
                     RowIndex = row,
                     ColumnIndex = column
                 };
-                var fx = new FormulaParser().ToFormulaString(formula, t);
+                var fx = new GrapeCity.Documents.Excel.FormulaParser().ToFormulaString(formula, t);
                 b.SetFormula(row, column, fx, false, true, null);
             }
 
@@ -802,8 +802,8 @@ namespace GrapeCity.Documents.Excel.Template
 
                 if (item3 is LinkedElement linked) {
                     linked.Source = text4;
-                    if (linked.Binding != null && linked.Binding.y == null)
-                        linked.Binding.y = b.GetUniqueTableName(null);
+                    if (linked.Binding != null && linked.Binding.Name == null)
+                        linked.Binding.Name = b.GetUniqueTableName(null);
                 }
 
                 ((CellStoreSet<ElementStyle>)b.CellLinks).Cells.Add(a.Left, a.Top, item3);
@@ -879,7 +879,7 @@ namespace GrapeCity.Documents.Excel.Template
         {
             var row = a.Left;
             var column = a.Top;
-            if (!a.Changes.Index.b.TryGetValue(b.Reference.ToString(), out var value)) {
+            if (!a.Changes.Index.Lookup.TryGetValue(b.Reference.ToString(), out var value)) {
                 c.Add(b.CloneTree(true));
             }
             else {
@@ -892,13 +892,13 @@ namespace GrapeCity.Documents.Excel.Template
                     int num = row;
                     int num2 = column;
                     if (list.Count > 1) {
-                        if (a.Changes.Index.d.g != -1 && a.Changes.Index.d.h != -1) {
-                            num = a.Changes.Index.d.g;
-                            num2 = a.Changes.Index.d.h;
+                        if (a.Changes.Index.Extent.Row != -1 && a.Changes.Index.Extent.Column != -1) {
+                            num = a.Changes.Index.Extent.Row;
+                            num2 = a.Changes.Index.Extent.Column;
                         }
                         else {
-                            a.Changes.Index.d.g = num;
-                            a.Changes.Index.d.h = num2;
+                            a.Changes.Index.Extent.Row = num;
+                            a.Changes.Index.Extent.Column = num2;
                         }
                     }
 
@@ -1011,7 +1011,7 @@ namespace GrapeCity.Documents.Excel.Template
                     else if (list2.Count > 1) {
                         GrapeCity.Documents.Excel.FormulaToken2 combined = list2[0];
                         for (int j = 1; j < list2.Count; j++)
-                            combined = new FunctionToken(BinaryOperatorKind.UNION, 0) { Arguments = { combined, list2[j] } };
+                            combined = new FunctionToken(BinaryOperatorKind.Union, 0) { Arguments = { combined, list2[j] } };
                         b.Arguments[i] = new ParenthesisToken(0, 0) { Arguments = { combined } };
                     }
                 }
@@ -1036,25 +1036,25 @@ namespace GrapeCity.Documents.Excel.Template
         /// </summary>
         private void ApplyLineStyle(Worksheet4 a, TemplateNode2 b)
         {
-            if (b.Changes.Style != null && b.Changes.Style.mih) {
+            if (b.Changes.Style != null && b.Changes.Style.IsEnabled) {
                 int row = b.Left;
                 int column = b.Top;
                 // IsRowHidden with true reads the row, which is then set through SetColumnHidden
                 // with the row index. The same swapped naming applies to the column below, so the
                 // pair must be kept together.
-                if (a.IsRowHidden(row, true) != b.Changes.Style.d)
-                    a.SetColumnHidden(row, 1, b.Changes.Style.d);
-                if (a.IsRowHidden(column, false) != b.Changes.Style.e)
-                    a.SetRowHidden(column, 1, b.Changes.Style.e);
-                if (b.Changes.Style.h)
+                if (a.IsRowHidden(row, true) != b.Changes.Style.IsAuto)
+                    a.SetColumnHidden(row, 1, b.Changes.Style.IsAuto);
+                if (a.IsRowHidden(column, false) != b.Changes.Style.IsBlank)
+                    a.SetRowHidden(column, 1, b.Changes.Style.IsBlank);
+                if (b.Changes.Style.IsHidden)
                     a.ResetRowHeight(row);
-                if (b.Changes.Style.i)
+                if (b.Changes.Style.IsReadOnly)
                     a.ResetColumnSize(column);
                 // Rows already fixed by an earlier node are not resized again.
                 if (!fixedRows.Contains(row)) {
-                    double height = b.Changes.Style.f;
+                    double height = b.Changes.Style.Padding;
                     if (height >= 0.0) {
-                        if (b.Changes.Style.b) {
+                        if (b.Changes.Style.HasMinimum) {
                             a.SetRowHeightRaw(row, height);
                             fixedRows.InsertMerge(row, 1);
                         }
@@ -1066,9 +1066,9 @@ namespace GrapeCity.Documents.Excel.Template
                 }
 
                 if (!fixedColumns.Contains(column)) {
-                    double width = b.Changes.Style.g;
+                    double width = b.Changes.Style.Spacing;
                     if (width >= 0.0) {
-                        if (b.Changes.Style.c) {
+                        if (b.Changes.Style.HasMaximum) {
                             a.SetColumnSizeRaw(column, width);
                             fixedColumns.InsertMerge(column, 1);
                         }
@@ -1156,7 +1156,7 @@ namespace GrapeCity.Documents.Excel.Template
                 var gw_ = series.NameReference;
                 if (gw_.HasValue) {
                     var value = gw_.Value;
-                    if (!b.Changes.SecondaryIndex.b.TryGetValue(value.ToString(), out var value2))
+                    if (!b.Changes.SecondaryIndex.Lookup.TryGetValue(value.ToString(), out var value2))
                         continue;
                     var list = ReportPaginator.GetRelatedCells(b, value2);
                     bool num = list.Count > 1;
@@ -1203,7 +1203,7 @@ namespace GrapeCity.Documents.Excel.Template
                     int count2 = series.XValueReferences.Count;
                     for (int j = 0; j < count2; j++) {
                         var reference = series.XValueReferences[j];
-                        if (b.Changes.SecondaryIndex.b.TryGetValue(reference.ToString(), out var value4)) {
+                        if (b.Changes.SecondaryIndex.Lookup.TryGetValue(reference.ToString(), out var value4)) {
                             // When the dictionary is empty, no name expansion took place, and the
                             // original series is retargeted to all related cells.
                             if (dictionary.Count == 0) {
@@ -1234,7 +1234,7 @@ namespace GrapeCity.Documents.Excel.Template
                     int count3 = series.ValueReferences.Count;
                     for (int l = 0; l < count3; l++) {
                         var reference2 = series.ValueReferences[l];
-                        if (b.Changes.SecondaryIndex.b.TryGetValue(reference2.ToString(), out var value6)) {
+                        if (b.Changes.SecondaryIndex.Lookup.TryGetValue(reference2.ToString(), out var value6)) {
                             if (dictionary.Count == 0) {
                                 var refs3 = ReportPaginator.GetRelatedCells(b, value6);
                                 var list4 = BuildReferences(refs3, a);
@@ -1264,7 +1264,7 @@ namespace GrapeCity.Documents.Excel.Template
                 int count4 = series.BubbleSizeReferences.Count;
                 for (int m = 0; m < count4; m++) {
                     var reference3 = series.BubbleSizeReferences[m];
-                    if (b.Changes.SecondaryIndex.b.TryGetValue(reference3.ToString(), out var value8)) {
+                    if (b.Changes.SecondaryIndex.Lookup.TryGetValue(reference3.ToString(), out var value8)) {
                         if (dictionary.Count == 0) {
                             var refs5 = ReportPaginator.GetRelatedCells(b, value8);
                             var list6 = BuildReferences(refs5, a);
@@ -1444,15 +1444,15 @@ namespace GrapeCity.Documents.Excel.Template
                 b.AddRangeRegion(row, column, a.Width, a.Height, true);
 
             if (a.Changes.Index != null) {
-                var formula = a.Changes.Index.a.Clone();
+                var formula = a.Changes.Index.Workbook.Clone();
                 if (formula.Root is FunctionToken function) {
-                    ExpandFunctionArguments(a, function, a.Changes.Index.c);
+                    ExpandFunctionArguments(a, function, a.Changes.Index.IsValid);
                 }
                 var t = new FormulaCell {
                     RowIndex = row,
                     ColumnIndex = column
                 };
-                var formulaText = new FormulaParser().ToFormulaString(formula, t);
+                var formulaText = new GrapeCity.Documents.Excel.FormulaParser().ToFormulaString(formula, t);
                 b.SetFormula(row, column, formulaText, false, true, null);
             }
 
