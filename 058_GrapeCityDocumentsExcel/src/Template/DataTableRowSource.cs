@@ -3,7 +3,7 @@ using System.Data;
 
 namespace GrapeCity.Documents.Excel.Template
 {
-  internal class DataTableRowSource : IDynamicSource
+  internal class DataTableRowSource : IColumnNameProvider
   {
     private DataTable _dt;
     private Dictionary<string, int> _dictFieldNameToIndex;
@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Excel.Template
       return _dictFieldNameToIndex.Keys;
     }
 
-    public object GetCellValue(string name)
+    public object GetValue(string name)
     {
       // The value is looked up by column name in the fixed row; an unknown name or an out-of-range
       // row throws.

@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using GrapeCity.Documents.Excel.Core;
 using GrapeCity.Documents.Excel.Expressions;
 using GrapeCity.Documents.Excel.Functions;
-using Error = GrapeCity.Documents.Excel.Expressions.Error;
 
 namespace GrapeCity.Documents.Excel.Template
 {
@@ -15,7 +14,7 @@ namespace GrapeCity.Documents.Excel.Template
   {
     bool Bind(int index, TableSource source, NestedScope scope, INode node);
 
-    CellSlot Bind(TableSource source, NestedScope scope, INode node);
+    RangeSet Bind(TableSource source, NestedScope scope, INode node);
   }
 
   /// <summary>

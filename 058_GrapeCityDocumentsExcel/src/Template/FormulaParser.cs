@@ -958,7 +958,7 @@ namespace GrapeCity.Documents.Excel.Template
             var token = CurrentToken();
             if (token.Kind == TemplateLexemeKind.LeftParenthesis)
             {
-                var bindings = new List<(CellReference, SortOrder2, object[])>();
+                var bindings = new List<(CellReference, SortOrder3, object[])>();
 
                 token = NextToken();
 
@@ -970,7 +970,7 @@ namespace GrapeCity.Documents.Excel.Template
                     }
 
                     var reference = ParseCellReference(token);
-                    var order = SortOrder2.Ascending;
+                    var order = SortOrder3.Asc;
                     object[] customOrder = null;
                     token = CurrentToken();
                     if (token.Kind == TemplateLexemeKind.LeftBrace)
@@ -1025,8 +1025,8 @@ namespace GrapeCity.Documents.Excel.Template
                 reference.Flags = ReferenceFlags.Row | ReferenceFlags.Column;
                 reference.Row = options.RowOffset;
                 reference.Column = options.ColumnOffset;
-                var bindings = new List<(CellReference, SortOrder2, object[])>();
-                bindings.Add((reference, SortOrder2.Ascending, customOrder));
+                var bindings = new List<(CellReference, SortOrder3, object[])>();
+                bindings.Add((reference, SortOrder3.Asc, customOrder));
                 return new ItemListValue() { Bindings = bindings };
             }
             else if (token.Kind == TemplateLexemeKind.Name)
@@ -1045,21 +1045,21 @@ namespace GrapeCity.Documents.Excel.Template
         /// <summary>
         /// Parses an order word in any case. N and NONE give None, and anything else throws.
         /// </summary>
-        SortOrder2 ParseSortOrder(FormulaToken2 token)
+        SortOrder3 ParseSortOrder(FormulaToken2 token)
         {
             var word = GetName(token, false).ToUpper();
 
             if (word == "ASC" || word == "ASCENDING")
             {
-                return SortOrder2.Ascending;
+                return SortOrder3.Asc;
             }
             else if (word == "DESC" || word == "DESCENDING")
             {
-                return SortOrder2.Desc;
+                return SortOrder3.Desc;
             }
             else if (word == "N" || word == "NONE")
             {
-                return SortOrder2.None;
+                return SortOrder3.None;
             }
 
             throw new InvalidTemplateException(new string(text));
@@ -1422,15 +1422,15 @@ namespace GrapeCity.Documents.Excel.Template
             var item = new FillItem();
             if (word == "V" || word == "VERTICAL")
             {
-                item.Kind = AutoFilterMode2.V;
+                item.Kind = Direction2.V;
             }
             else if (word == "H" || word == "HORIZONTAL")
             {
-                item.Kind = AutoFilterMode2.H;
+                item.Kind = Direction2.H;
             }
             else if (word == "N" || word == "NONE")
             {
-                item.Kind = AutoFilterMode2.None;
+                item.Kind = Direction2.None;
             }
             else
             {
@@ -1457,19 +1457,19 @@ namespace GrapeCity.Documents.Excel.Template
             var item = new AlignmentItem();
             if (word == "N" || word == "NORMAL")
             {
-                item.Alignment = ResultMode.Normal;
+                item.Alignment = DataRegionType.Normal;
             }
             else if (word == "R" || word == "REPEAT")
             {
-                item.Alignment = ResultMode.Repeat;
+                item.Alignment = DataRegionType.Repeat;
             }
             else if (word == "L" || word == "LIST")
             {
-                item.Alignment = ResultMode.List;
+                item.Alignment = DataRegionType.List;
             }
             else if (word == "M" || word == "MERGE")
             {
-                item.Alignment = ResultMode.Merge;
+                item.Alignment = DataRegionType.Merge;
             }
             else
             {
@@ -1775,7 +1775,7 @@ namespace GrapeCity.Documents.Excel.Template
                 throw new InvalidTemplateException(new string(text));
             }
 
-            var size = double.Parse(new string(text, token.Start, token.Length), NumberStyles.Float, FormatOptions.Invariant);
+            var size = double.Parse(new string(text, token.Start, token.Length), NumberStyles.Float, InvariantFormats.Invariant);
             // This steps past the number, and past the unit when the Advance call below runs.
             // Without a unit, the extra step only moves past the end of the window.
             token = NextToken();
@@ -1799,7 +1799,7 @@ namespace GrapeCity.Documents.Excel.Template
                 throw new InvalidTemplateException(new string(text));
             }
 
-            var size = double.Parse(new string(text, token.Start, token.Length), NumberStyles.Float, FormatOptions.Invariant);
+            var size = double.Parse(new string(text, token.Start, token.Length), NumberStyles.Float, InvariantFormats.Invariant);
             token = NextToken();
             if (token.Kind == TemplateLexemeKind.Name && GetTokenText(token).ToUpperInvariant() == "PX")
             {

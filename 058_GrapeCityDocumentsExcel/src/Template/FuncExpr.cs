@@ -29,14 +29,14 @@ namespace GrapeCity.Documents.Excel.Template
       options.Value = context.Scope.Target;
       // Explicit sort order applies only on a worksheet node or when auto-filter is off; otherwise
       // sorting is turned off.
-      if (source.Node.NodeKind == NodeKind.Worksheet || source.Node.Flags == AutoFilterMode2.None)
+      if (source.Node.NodeKind == NodeKind.Worksheet || source.Node.Flags == Direction2.None)
         options.SortOrder = context.Scope.Mode;
       else
-        options.SortOrder = new SortOrder2?(SortOrder2.None);
+        options.SortOrder = new SortOrder3?(SortOrder3.None);
       if (context.IsStrict)
         options.Mode = context.Scope.Alignment;
       else
-        options.Mode = ResultMode.List;
+        options.Mode = DataRegionType.List;
       options.RowFilter = context.Scope.RowSizes;
       options.ValueFilter = context.Scope.ColumnSizes;
       options.DataSource = context.Range;
@@ -65,20 +65,20 @@ namespace GrapeCity.Documents.Excel.Template
       }
     }
 
-    private NodeTag FindWorkbook(ReportNode node)
+    private Workbook2 FindWorkbook(ReportNode node)
     {
       PageNode page = node as PageNode;
       if (page != null)
         return page.Note.Workbook;
       if (node.NextSibling != null)
       {
-        NodeTag found = FindWorkbook(node.NextSibling);
+        Workbook2 found = FindWorkbook(node.NextSibling);
         if (found != null)
           return found;
       }
       if (node.Parent != null)
       {
-        NodeTag found = FindWorkbook(node.Parent);
+        Workbook2 found = FindWorkbook(node.Parent);
         if (found != null)
           return found;
       }

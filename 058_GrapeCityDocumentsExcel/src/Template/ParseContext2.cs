@@ -6,20 +6,20 @@ namespace GrapeCity.Documents.Excel.Template
         public char ArrayRowSeparator;
         public bool IsR1C1;
         public bool IsFormula;
-        private FormatOptions options;
-        public FormatOptions Options
+        private InvariantFormats options;
+        public InvariantFormats Options
         {
             get { return options; }
             private set { options = value; }
         }
         /// <summary>
-        /// A null formatOptions falls back to FormatOptions.e. Both separators take the first char
+        /// A null formatOptions falls back to InvariantFormats.e. Both separators take the first char
         /// of their option strings, so those strings must be non-empty.
         /// </summary>
-        public ParseContext2(bool isR1C1 = false, FormatOptions formatOptions = null)
+        public ParseContext2(bool isR1C1 = false, InvariantFormats formatOptions = null)
         {
             IsR1C1 = isR1C1;
-            Options = formatOptions ?? FormatOptions.e;
+            Options = formatOptions ?? InvariantFormats.e;
             ArgumentSeparator = Options.i.c[0];
             ArrayRowSeparator = Options.j.d[0];
         }

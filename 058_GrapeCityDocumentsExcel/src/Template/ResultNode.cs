@@ -259,7 +259,7 @@ namespace GrapeCity.Documents.Excel.Template
       IReadOnlyList<IItem> values = node.Template.ResolveCells(new ConditionContext(this, context.Data, context.Recursive, true));
       // Several values are joined into one item only when auto-filter is off; for example "a",
       // null, "b" gives "a,b".
-      if (values == null || values.Count <= 1 || Node.Flags != AutoFilterMode2.None)
+      if (values == null || values.Count <= 1 || Node.Flags != Direction2.None)
         return values;
 
       string joined = string.Empty;

@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Excel.Template
 
     INode Right { get; set; }
 
-    NodeTag Kind { get; set; }
+    Workbook2 Kind { get; set; }
   }
 
   /// <summary>

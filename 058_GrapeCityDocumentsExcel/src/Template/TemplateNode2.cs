@@ -242,7 +242,7 @@ namespace GrapeCity.Documents.Excel.Template
           return overrideValue;
         if (this.Section != null)
           return Section.DisplayValue;
-        if (this.Changes.Owner == FormulaNodeKind.CalculatedField)
+        if (this.Changes.Owner == FormulaNodeKind.Const)
         {
           // For calculated fields, the source is shown directly unless it is a string on a
           // repeated node.
@@ -1320,7 +1320,7 @@ namespace GrapeCity.Documents.Excel.Template
         }
 
         // Calculated fields leave items unfixed, so they are shown again on later pages.
-        if (this.Changes.Owner != FormulaNodeKind.CalculatedField)
+        if (this.Changes.Owner != FormulaNodeKind.Const)
         {
           foreach (var r31 in r2)
           {

@@ -25,12 +25,12 @@ namespace GrapeCity.Documents.Excel.Template
         /// </summary>
         private bool? GetSortDirection(QueryOptions options)
         {
-            SortOrder2? sortOrder = options.SortOrder;
-            if (sortOrder.HasValue && sortOrder.Value != SortOrder2.None)
+            SortOrder3? sortOrder = options.SortOrder;
+            if (sortOrder.HasValue && sortOrder.Value != SortOrder3.None)
             {
-                return sortOrder.Value == SortOrder2.Ascending;
+                return sortOrder.Value == SortOrder3.Asc;
             }
-            if (!sortOrder.HasValue && options.UseDefaultOrder && options.Mode != ResultMode.List)
+            if (!sortOrder.HasValue && options.UseDefaultOrder && options.Mode != DataRegionType.List)
             {
                 return true;
             }
@@ -106,19 +106,19 @@ namespace GrapeCity.Documents.Excel.Template
                     current.Value = options.Value;
                 }
             }
-            SortOrder2? sortOrder = options.SortOrder;
+            SortOrder3? sortOrder = options.SortOrder;
             if (!sortOrder.HasValue)
             {
-                if (options.UseDefaultOrder && options.Mode != ResultMode.List)
+                if (options.UseDefaultOrder && options.Mode != DataRegionType.List)
                 {
                     items = TableInfo.SortItems(items, true);
                 }
             }
-            else if (sortOrder.Value != SortOrder2.None)
+            else if (sortOrder.Value != SortOrder3.None)
             {
-                items = TableInfo.SortItems(items, sortOrder.Value == SortOrder2.Ascending);
+                items = TableInfo.SortItems(items, sortOrder.Value == SortOrder3.Asc);
             }
-            if (options.Mode == ResultMode.List)
+            if (options.Mode == DataRegionType.List)
             {
                 return items;
             }
@@ -532,7 +532,7 @@ namespace GrapeCity.Documents.Excel.Template
                     // After sorting, equal values sit next to each other, so one linear pass can
                     // group them. Example: values 1,1,2 at rows 4,7,2 become groups 1→{4,7} and
                     // 2→{2}.
-                    if (options.Mode != ResultMode.List)
+                    if (options.Mode != DataRegionType.List)
                     {
                         groups = new List<Tuple<object, List<int>>>();
                         object key = elements[0].Item1;
@@ -555,7 +555,7 @@ namespace GrapeCity.Documents.Excel.Template
                         groups.Add(new Tuple<object, List<int>>(key, indices));
                     }
                 }
-                else if (options.Mode != ResultMode.List)
+                else if (options.Mode != DataRegionType.List)
                 {
                     groups = new List<Tuple<object, List<int>>>();
                     Dictionary<object, int> groupIndices = new Dictionary<object, int>();
@@ -627,7 +627,7 @@ namespace GrapeCity.Documents.Excel.Template
         }
 
         /// <summary>
-        /// Kind codes: 0 marks a leaf value, -1 a ValueNode, -2 an IDynamicSource, and any other
+        /// Kind codes: 0 marks a leaf value, -1 a ValueNode, -2 an IColumnNameProvider, and any other
         /// number is a TypeRegistry id. A leaf element can only be used when the path ends at it.
         /// </summary>
         private object CollectElement(CollectionNode collection, int index, string[] path, int depth, QueryOptions options, out bool handled, List<IItem> items, ref int levels)
@@ -699,7 +699,7 @@ namespace GrapeCity.Documents.Excel.Template
             }
         }
 
-        public NodeTag Kind
+        public Workbook2 Kind
         {
             get
             {
@@ -753,7 +753,7 @@ namespace GrapeCity.Documents.Excel.Template
 
         private INode right;
 
-        private NodeTag kind;
+        private Workbook2 kind;
     }
     /// <summary>
     /// Index 0 is held by a null entry so real type ids start at 1 and never clash with the kind
@@ -937,7 +937,7 @@ namespace GrapeCity.Documents.Excel.Template
                 return cached;
             }
             bool isLeaf = false;
-            IDynamicSource dynamicSource = this.source as IDynamicSource;
+            IColumnNameProvider dynamicSource = this.source as IColumnNameProvider;
             if (dynamicSource != null)
             {
                 value = dynamicSource.GetValue(name);
@@ -1019,7 +1019,7 @@ namespace GrapeCity.Documents.Excel.Template
             bool isLeaf = false;
             if (this.elementKinds[index] == -2)
             {
-                value = (this.elements[index] as IDynamicSource).GetValue(name);
+                value = (this.elements[index] as IColumnNameProvider).GetValue(name);
                 isLeaf = ValueNode.IsLeaf(value);
             }
             else
@@ -1048,7 +1048,7 @@ namespace GrapeCity.Documents.Excel.Template
             {
                 if (current != null)
                 {
-                    if (current is IDynamicSource)
+                    if (current is IColumnNameProvider)
                     {
                         valueList.Add(current);
                         kindList.Add(-2);
