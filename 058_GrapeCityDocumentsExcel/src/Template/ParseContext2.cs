@@ -20,8 +20,8 @@ namespace GrapeCity.Documents.Excel.Template
         {
             IsR1C1 = isR1C1;
             Options = formatOptions ?? InvariantFormats.e;
-            ArgumentSeparator = Options.i.c[0];
-            ArrayRowSeparator = Options.j.d[0];
+            ArgumentSeparator = Options.i.DecimalSeparator[0];
+            ArrayRowSeparator = Options.j.ListSeparator[0];
         }
 
     }

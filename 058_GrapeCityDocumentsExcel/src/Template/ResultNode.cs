@@ -39,6 +39,11 @@ namespace GrapeCity.Documents.Excel.Template
       set { _index = value; }
     }
 
+    /// <summary>
+    /// Numbers the layout nodes made for this section: each gets the current value as its Index.
+    /// </summary>
+    public int NodeCounter;
+
     public int Depth
     {
       get { return _depth; }
@@ -79,7 +84,7 @@ namespace GrapeCity.Documents.Excel.Template
         {
           if (Node.Key != null || Node.Code != null)
           {
-            value = ValueFormatter.FormatValue(value, Node.Comment);
+            value = RangeDependencies.FormatNumberForCulture(value, Node.Comment);
             value = Node.Key + (value != null ? value.ToString() : null) + Node.Code;
           }
         }

@@ -68,7 +68,7 @@ namespace GrapeCity.Documents.Excel.Template
 
         public void DeleteRows(int index, int count)
         {
-            if (Kind == CellRegionKind.ColumnHeader || Kind == CellRegionKind.Corner)
+            if (Kind == CellRegionKind.ColumnHeader || Kind == CellRegionKind.Cell)
             {
                 Host.InsertRows(index, count);
             }
@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Excel.Template
 
         public void DeleteColumns(int index, int count)
         {
-            if (Kind == CellRegionKind.RowHeader || Kind == CellRegionKind.Corner)
+            if (Kind == CellRegionKind.RowHeader || Kind == CellRegionKind.Cell)
             {
                 Host.DeleteRows(index, count);
             }
@@ -115,7 +115,7 @@ namespace GrapeCity.Documents.Excel.Template
 
         public void InsertRows(int index, int count)
         {
-            if (Kind == CellRegionKind.ColumnHeader || Kind == CellRegionKind.Corner)
+            if (Kind == CellRegionKind.ColumnHeader || Kind == CellRegionKind.Cell)
             {
                 Host.InsertColumns(index, count);
             }
@@ -138,7 +138,7 @@ namespace GrapeCity.Documents.Excel.Template
 
         public void InsertColumns(int index, int count)
         {
-            if (Kind == CellRegionKind.RowHeader || Kind == CellRegionKind.Corner)
+            if (Kind == CellRegionKind.RowHeader || Kind == CellRegionKind.Cell)
             {
                 Host.DeleteColumns(index, count);
             }

@@ -1085,7 +1085,7 @@ namespace GrapeCity.Documents.Excel.Template
 		{
 			if (this.Changes.NodeKind != NodeKind.Worksheet && this.Changes.IsDirty && this.Changes.Template != null)
 			{
-				IReadOnlyList<IItem> results = this.Changes.Template.Evaluate(new ConditionContext(this.Changes, change, changes));
+				IReadOnlyList<IItem> results = this.Changes.Template.ResolveCells(new ConditionContext(this.Changes, change, changes));
 				if (results != null && results.Count > 0)
 				{
 					DisplayValue = results[0].Value;

@@ -827,8 +827,8 @@ namespace GrapeCity.Documents.Excel.Template
 
       if (this.Changes.Header == FillMode.Container)
       {
-        this.ColumnSizes = new SizeTable(default(TemplateNode2), true);
-        this.RowSizes = new SizeTable(default(TemplateNode2), false);
+        this.ColumnSizes = new SizeTable(default(Worksheet4), true);
+        this.RowSizes = new SizeTable(default(Worksheet4), false);
         for (int r = 0; r < this.Changes.Bounds.RowCount; r++)
         {
           this.ColumnSizes.Add(r + this.Changes.Bounds.Row, 0d);
@@ -1622,7 +1622,7 @@ namespace GrapeCity.Documents.Excel.Template
         {
           if (this.Changes.Template != null)
           {
-            var r = this.Changes.Template.atj(new ConditionContext(this.Changes, a, b));
+            var r = this.Changes.Template.ResolveCells(new ConditionContext(this.Changes, a, b));
             if (r != null && r.Count > 0)
             {
               object r7 = r[0].Value;

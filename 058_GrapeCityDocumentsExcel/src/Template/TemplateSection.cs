@@ -332,7 +332,7 @@ namespace GrapeCity.Documents.Excel.Template
         shape.FromColumnIndex = j;
         int l = col + shape.ToColumnIndex - cell.Changes.LeftEdge;
         shape.ToColumnIndex = l;
-        sheet.Shapes.ay(shape);
+        sheet.Shapes.AppendShape(shape);
       }
 
       cell.Changes.ShapeCount++;
@@ -427,7 +427,7 @@ namespace GrapeCity.Documents.Excel.Template
         {
           // FirstPage parts stay only on the first sheet copy (Index 0) and LastPage parts only on
           // the last copy; on every other copy they are cut.
-          if ((cell.Changes.Position == RepeatType.FirstPage && root.Index != 0) || (cell.Changes.Position == RepeatType.LastPage && root.Index != root.Context.Section.n - 1))
+          if ((cell.Changes.Position == RepeatType.FirstPage && root.Index != 0) || (cell.Changes.Position == RepeatType.LastPage && root.Index != root.Context.Section.NodeCounter - 1))
           {
             //compute cutted region
             CellRange4 cutRegion = new CellRange4(cell.Bounds.Row, cell.Bounds.Column, cell.Bounds.RowCount, cell.Bounds.ColumnCount);
@@ -704,7 +704,7 @@ namespace GrapeCity.Documents.Excel.Template
     private void MergeCells(TemplateNode node, Worksheet4 sheet, int row, int column, CellRange4 range)
     {
       // An exact-size match or a node without a region type is merged as a single block.
-      if (range.RowCount == node.Changes.RowSpan && range.ColumnCount == node.Changes.ColumnSpan || node.Changes.Alignment == DataRegionType.None)
+      if (range.RowCount == node.Changes.RowSpan && range.ColumnCount == node.Changes.ColumnSpan || node.Changes.Alignment == DataRegionType.Merge)
       {
         sheet.AddMerge(range);
         return;

@@ -177,14 +177,14 @@ namespace GrapeCity.Documents.Excel.Template
             {
                 list.Sort(new Comparison<IItem>((IItem x, IItem y) =>
                 {
-                    return ValueComparer.CompareValues(x.Value, y.Value);
+                    return ValueComparer2.CompareValues(x.Value, y.Value);
                 }));
             }
             else
             {
                 list.Sort(new Comparison<IItem>((IItem x, IItem y) =>
                 {
-                    return -ValueComparer.CompareValues(x.Value, y.Value);
+                    return -ValueComparer2.CompareValues(x.Value, y.Value);
                 }));
             }
             return list;
@@ -519,14 +519,14 @@ namespace GrapeCity.Documents.Excel.Template
                     {
                         elements.Sort(new Comparison<Tuple<object, int>>((Tuple<object, int> x, Tuple<object, int> y) =>
                         {
-                            return ValueComparer.CompareValues(x.Item1, y.Item1);
+                            return ValueComparer2.CompareValues(x.Item1, y.Item1);
                         }));
                     }
                     else
                     {
                         elements.Sort(new Comparison<Tuple<object, int>>((Tuple<object, int> x, Tuple<object, int> y) =>
                         {
-                            return -ValueComparer.CompareValues(x.Item1, y.Item1);
+                            return -ValueComparer2.CompareValues(x.Item1, y.Item1);
                         }));
                     }
                     // After sorting, equal values sit next to each other, so one linear pass can
@@ -1317,8 +1317,8 @@ namespace GrapeCity.Documents.Excel.Template
 
         public void DeleteRows(int index, int count)
         {
-            this.cells.DeleteRowCells(index, count);
-            this.rowHeaders.DeleteRowCells(index, count);
+            this.cells.DeleteColumnCells(index, count);
+            this.rowHeaders.DeleteColumnCells(index, count);
             this.slots.RemoveRowSlots(index, count);
         }
 
