@@ -27,7 +27,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
     public abstract ControlState BuildControlProperties(ShapeBounds bounds);
 
-    public abstract ControlItem BuildClientData(ShapeBounds bounds);
+    public abstract GrapeCity.Documents.Excel.Drawing.ControlItem BuildClientData(ShapeBounds bounds);
 
     public abstract string ClassName();
 

@@ -139,7 +139,7 @@ namespace GrapeCity.Documents.Excel.Forms
                 }
                 else if (range.Value is string text)
                 {
-                    if (!PageSetup.NumberParser.TryParse(text, out value, out string unused, ((Workbook)fsf.Worksheet.Workbook).WorkbookModel.Culture))
+                    if (!new NumberParser().c(text, out value, out string unused, ((Workbook)fsf.Worksheet.Workbook).WorkbookModel.Culture))
                     {
                         value = double.NaN;
                     }
@@ -187,7 +187,7 @@ namespace GrapeCity.Documents.Excel.Forms
             }
             else if (range.Value is string text)
             {
-                have = PageSetup.NumberParser.TryParse(text, out value, out string unused, ((Workbook)fsf.Worksheet.Workbook).WorkbookModel.Culture);
+                have = new NumberParser().c(text, out value, out string unused, ((Workbook)fsf.Worksheet.Workbook).WorkbookModel.Culture);
             }
             else if (range.Value is DateTime dateTime)
             {

@@ -319,7 +319,7 @@ namespace GrapeCity.Documents.Excel.Forms
 			{
 				string message = "Control type '" + typeName + "' is of an unsupported type.";
 				FormControlCollection.logger.LogWarning(message);
-				errors.Add(new ImportMessageError(message));
+				errors.Add(new JsonErrorResult(message));
 				return shape;
 			}
 			switch (controlKind)

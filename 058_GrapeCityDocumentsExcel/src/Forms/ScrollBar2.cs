@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Excel.Forms
             {
                 bool isHorizontal = value == FormControlOrientation.Horizontal;
                 Context.ControlState.TabIndex = isHorizontal ? (int?)1 : null;
-                Context.VmlShape.ClientInfo.ca = isHorizontal;
+                Context.VmlShape.ClientInfo.Underline = isHorizontal;
             }
         }
 

@@ -183,7 +183,7 @@ namespace GrapeCity.Documents.Excel.Forms
                 Context.ControlState.ZIndex = vel;
                 // Writes the same clamped value to both stored copies and then to the linked cell,
                 // so that all three agree.
-                Context.VmlShape.ClientInfo.bt = vel;
+                Context.VmlShape.ClientInfo.MarginLeft = vel;
                 var r_range = FormCellLinkHelper.GetLinkedSingleCell(Context, Collection);
                 if (r_range != null)
                 {

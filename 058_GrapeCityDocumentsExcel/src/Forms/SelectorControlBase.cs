@@ -34,13 +34,13 @@ namespace GrapeCity.Documents.Excel.Forms
                 if (value == null)
                 {
                     Context.ControlState.AltText = null;
-                    Context.VmlShape.ClientInfo.bx = null;
+                    Context.VmlShape.ClientInfo.Suffix = null;
                 }
                 else
                 {
                     string txtFmla_A1 = ((CellRange)value).GetAddressWithSheet(true, true, ReferenceStyle.A1, null, Collection.Worksheet);
                     Context.ControlState.AltText = txtFmla_A1;
-                    Context.VmlShape.ClientInfo.bx = txtFmla_A1;
+                    Context.VmlShape.ClientInfo.Suffix = txtFmla_A1;
                 }
                 // Changing the source discards the cached items and clears the selection, because
                 // old indices may not match the new items.
@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.Excel.Forms
                 sourceItems = null;
                 SelectedIndex = -1;
                 Context.ControlState.SelectedIndices.Clear();
-                Context.VmlShape.ClientInfo.cl.Clear();
+                Context.VmlShape.ClientInfo.Indexes.Clear();
             }
         }
 
@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Excel.Forms
         private void SetStoredIndex(int index)
         {
             Context.ControlState.Flags = index;
-            Context.VmlShape.ClientInfo.bp = index;
+            Context.VmlShape.ClientInfo.Row = index;
         }
 
         public int SelectedIndex
