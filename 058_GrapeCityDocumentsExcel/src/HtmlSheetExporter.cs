@@ -1642,7 +1642,7 @@ namespace GrapeCity.Documents.Excel
           if ((((ViewModel.CellRenderBase)cell).Visible2 is double) && !string.IsNullOrEmpty(text) && text.Contains("#") && !string.IsNullOrEmpty(format.FormatCode)
               && string.Compare(format.FormatCode, "General", true) != 0)
           {
-            var formatted = this._sheet.Workbook2.GetFontMetrics(format.FormatCode).ahp(((ViewModel.CellRenderBase)cell).Visible2);
+            var formatted = this._sheet.Workbook2.GetFontMetrics(format.FormatCode).FormatText(((ViewModel.CellRenderBase)cell).Visible2);
             double textWidth;
             textWidth = ((IValueFactory)this._sheet.Workbook2.CurrentRenderObject).CreateTypedValue(formatted, format.Font, null, false, 0).Width;
 
@@ -2397,7 +2397,7 @@ namespace GrapeCity.Documents.Excel
         var anchor = this._objPainter.GetCellOfShape(shape.ShapeId);
 
         var top = (int)Math.Round(FormulaUtil.PixelsToPoints(this._sheet.SumRowHeights(rowIndex, rowSpan, false)) * anchor.Y);
-        var left = (int)Math.Round(FormulaUtil.PixelsToPoints(this._sheet.GetRowsHeight(ExportFormat.Pdf, columnIndex, colSpan, false)) * anchor.ids);
+        var left = (int)Math.Round(FormulaUtil.PixelsToPoints(this._sheet.GetRowsHeight(ExportFormat.Pdf, columnIndex, colSpan, false)) * anchor.X);
         wrapper.Styles[HtmlNode.MarginLeftProp] = HtmlNode.ToPixels(left);
         wrapper.Styles[HtmlNode.MarginTopProp] = HtmlNode.ToPixels(top);
         wrapper.Styles[HtmlNode.ZIndexProp] = shape.ShapeId.ToString();

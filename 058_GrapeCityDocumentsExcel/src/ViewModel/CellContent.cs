@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 // draws nothing and leaves Content unchanged.
                 if (!string.IsNullOrEmpty(format.FormatCode) && string.Compare(format.FormatCode, "General", System.StringComparison.OrdinalIgnoreCase) != 0)
                 {
-                    displayText = ExcelApplication.bw_.bk(format.FormatCode).ahp(base.Visible2);
+                    displayText = ExcelApplication.bw_.bk(format.FormatCode).FormatText(base.Visible2);
                     if (string.IsNullOrEmpty(displayText))
                         return;
                 }

@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// Computed once and cached; a zero width stands for "not yet computed", so a genuine
     /// quarter-width of zero is recomputed on every read.
     /// </summary>
-    private DoublePoint DefaultOffset { get { if (cachedSize.ids == 0.0) { double single = Workbook.Book.MeasureValue(base.Size.Metrics) / 4.0; if (base.Size.Metrics == 0) { single = Math.Ceiling(single); } cachedSize.ids = single; cachedSize.Y = single; } return cachedSize; } }
+    private DoublePoint DefaultOffset { get { if (cachedSize.X == 0.0) { double single = Workbook.Book.MeasureValue(base.Size.Metrics) / 4.0; if (base.Size.Metrics == 0) { single = Math.Ceiling(single); } cachedSize.X = single; cachedSize.Y = single; } return cachedSize; } }
 
     public bool Visible2 { get { return visible2; } set { visible2 = value; } }
     public bool Bounds { get { return boundsFlag; } set { boundsFlag = value; } }
@@ -136,7 +136,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// </summary>
     public DoubleRect ReserveBorderSpace(DrawingContainer Recti, DoubleRect PicWidth, CellRenderer saveCellDrawEx)
     {
-      if (saveCellDrawEx.Padding == null || saveCellDrawEx.Padding.w == null)
+      if (saveCellDrawEx.Padding == null || saveCellDrawEx.Padding.CellButtons == null)
       {
         return PicWidth;
       }
@@ -151,7 +151,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
           break;
         }
       }
-      List<GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData> list = saveCellDrawEx.Padding.w;
+      List<GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData> list = saveCellDrawEx.Padding.CellButtons;
       DoubleRect leftRect = LayoutSideButtons(Recti, PicWidth, saveCellDrawEx, true, list, selected);
       // The list is reversed so right-side buttons are placed from the outer edge inward, then
       // restored so the shared list keeps its order for the next layout.
@@ -1342,7 +1342,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       string str2 = null;
       if (!String.IsNullOrEmpty(Field.FormatCode) && String.Compare(Field.FormatCode, "General", StringComparison.OrdinalIgnoreCase) != 0)
       {
-        str2 = Workbook.Book.FindNamedItem(Field.FormatCode).ahp((object)text);
+        str2 = Workbook.Book.FindNamedItem(Field.FormatCode).FormatText((object)text);
         if (String.IsNullOrEmpty(str2))
         {
           return null;
@@ -1567,7 +1567,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       string str2 = null;
       if (!String.IsNullOrEmpty(Field.FormatCode) && String.Compare(Field.FormatCode, "General", StringComparison.OrdinalIgnoreCase) != 0)
       {
-        str2 = Workbook.Book.FindNamedItem(Field.FormatCode).ahp((object)text);
+        str2 = Workbook.Book.FindNamedItem(Field.FormatCode).FormatText((object)text);
         if (String.IsNullOrEmpty(str2))
         {
           return null;
@@ -2312,7 +2312,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         if (!String.IsNullOrEmpty(Field.FormatCode) && String.Compare(Field.FormatCode, "General", StringComparison.OrdinalIgnoreCase) != 0)
         {
-          str2 = Workbook.Book.FindNamedItem(Field.FormatCode).ahp(((CellRenderBase)saveCellDrawEx).Visible2);
+          str2 = Workbook.Book.FindNamedItem(Field.FormatCode).FormatText(((CellRenderBase)saveCellDrawEx).Visible2);
         }
         else if (((CellRenderBase)saveCellDrawEx).Visible2 is bool)
         {
@@ -2430,7 +2430,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       string str2 = null;
       if (!String.IsNullOrEmpty(Field2.FormatCode) && String.Compare(Field2.FormatCode, "General", StringComparison.OrdinalIgnoreCase) != 0)
       {
-        str2 = Workbook.Book.FindNamedItem(Field2.FormatCode).ahp((object)Field);
+        str2 = Workbook.Book.FindNamedItem(Field2.FormatCode).FormatText((object)Field);
         if (String.IsNullOrEmpty(str2))
         {
           return null;
@@ -2625,8 +2625,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
         return null;
       }
       CellFormat3 Field = GetFormat(saveCellDrawEx);
-      string text = Padding.y;
-      NamedEffect effect = Padding.aa;
+      string text = Padding.WaterMark;
+      NamedEffect effect = Padding.LabelData;
       if (effect == null)
       {
         effect = new NamedEffect();
@@ -2692,9 +2692,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
         margin = PaddingValues.Parse(effect.Description);
       }
       PaddingValues cellMargin = new PaddingValues(0);
-      if (Padding != null && Padding.z != null)
+      if (Padding != null && Padding.CellPadding != null)
       {
-        cellMargin = PaddingValues.Parse(Padding.z);
+        cellMargin = PaddingValues.Parse(Padding.CellPadding);
       }
       DoubleRect area;
       // A top watermark takes the band between the cell top and the top cell margin; a bottom one
@@ -2990,9 +2990,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
     public void DrawWorksheetBackground(DrawingContainer Recti)
     {
-      if (Padding != null && !String.IsNullOrEmpty(Padding.y))
+      if (Padding != null && !String.IsNullOrEmpty(Padding.WaterMark))
       {
-        NamedEffect Field = Padding.aa;
+        NamedEffect Field = Padding.LabelData;
         if (Field == null)
         {
           Field = new NamedEffect();
@@ -3003,7 +3003,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
           if (IntegerValue.ToIntOrZero(Field.Decoration) == 2 || IntegerValue.ToIntOrZero(Field.Decoration) == 1)
           {
-            base.Visible2 = Padding.y;
+            base.Visible2 = Padding.WaterMark;
             base.X.Font.Color = ExcelColor.FromString("Gray");
             return;
           }
@@ -3023,28 +3023,28 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
     internal void DrawBackgroundImage(DrawingContainer Recti)
     {
-      if (Padding != null && Padding.ab != null)
+      if (Padding != null && Padding.BackgroundImage != null)
       {
-        if (!Padding.ab.e())
+        if (!Padding.BackgroundImage.IsRenderable())
         {
           return;
         }
         ImageShape item = new ImageShape(((ViewModelItem)this).LocalBounds);
         item.Anchor = ((ViewModelItem)this).LocalBounds;
-        if (Padding.ab.e != null)
+        if (Padding.BackgroundImage.Bytes != null)
         {
-          PictureFormat temp1 = Padding.ab.d;
-          byte[] temp2 = Padding.ab.e;
+          PictureFormat temp1 = Padding.BackgroundImage.Format;
+          byte[] temp2 = Padding.BackgroundImage.Bytes;
           // Raster images that are not stretched or zoomed are re-encoded as PNG at the current
           // DPI before use.
-          if (temp1 != PictureFormat.ICO && temp1 != PictureFormat.SVG && Padding.r != BackgroundImageLayout.Stretch && Padding.r != BackgroundImageLayout.Zoom)
+          if (temp1 != PictureFormat.ICO && temp1 != PictureFormat.SVG && Padding.ImageLayout != BackgroundImageLayout.Stretch && Padding.ImageLayout != BackgroundImageLayout.Zoom)
           {
             temp2 = ConvertToPng(temp2);
             temp1 = PictureFormat.PNG;
           }
           item.ImageData = temp2;
           item.ImageKind = ToImageType(temp1);
-          item.Layout = ToImageLayout(Padding.r);
+          item.Layout = ToImageLayout(Padding.ImageLayout);
         }
         Recti.Elements.Add(item);
       }

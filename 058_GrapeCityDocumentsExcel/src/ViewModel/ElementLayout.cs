@@ -2185,7 +2185,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
                 // The clip keeps its position and is resized to the arranged size in pixels. The
                 // shared model object is changed and becomes the visual.
-                this.Clip.PaintingBounds = new DoubleRect(location.ids, location.Y,
+                this.Clip.PaintingBounds = new DoubleRect(location.X, location.Y,
                     FormulaUtil.PointsToPixels(size.Width, -1), FormulaUtil.PointsToPixels(size.Height, -1));
                 this.Visual = this.Clip;
 
@@ -2415,7 +2415,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     {
                         // For horizontal arrows the X and Y coordinates are swapped, turning the
                         // up shape into a left-pointing one.
-                        points[i].Y = Interlocked.Exchange(ref points[i].ids, points[i].Y);
+                        points[i].Y = Interlocked.Exchange(ref points[i].X, points[i].Y);
                     }
                 }
 
@@ -2508,7 +2508,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
                 foreach (var p in this.Points)
                 {
-                    maxx = Math.Max(maxx, p.ids);
+                    maxx = Math.Max(maxx, p.X);
                     maxy = Math.Max(maxy, p.Y);
                 }
 
