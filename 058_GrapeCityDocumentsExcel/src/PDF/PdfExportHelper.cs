@@ -945,7 +945,7 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 // A chart type this check rejects draws nothing. The image then holds only the
                 // background and any watermark.
-                if (GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.SupportsRegularAxes(((GrapeCity.Documents.Excel.Drawing.ChartShape)shape).Extension.i))
+                if (GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.SupportsRegularAxes(((GrapeCity.Documents.Excel.Drawing.ChartShape)shape).Extension.ChartKind))
                 {
                     RenderChart(shape, offsetBounds, renderer);
                 }
@@ -1176,7 +1176,7 @@ namespace GrapeCity.Documents.Excel.PDF
                 chartView.Options = exchart.DvOption;
                 renderer.DrawElement(chartView);
 
-                GrapeCity.Documents.Excel.Drawing.ILineFormat chartLine = ((GrapeCity.Documents.Excel.Drawing.ChartShape)shape).Extension.m.c.Line;
+                GrapeCity.Documents.Excel.Drawing.ILineFormat chartLine = ((GrapeCity.Documents.Excel.Drawing.ChartShape)shape).Extension.ChartFormat.ChartFormat.Line;
 
                 // A border is drawn only for an explicit line color. Automatic lines are left to
                 // the chart view itself.

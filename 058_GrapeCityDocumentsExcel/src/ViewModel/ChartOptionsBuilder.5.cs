@@ -127,7 +127,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			axisOption.plots = plots;
 			axisOption.type = axisType;
 			_FormatOption formatOption = new _FormatOption(null, null);
-			formatOption.value = axis.AxisTitle.d;
+			formatOption.value = axis.AxisTitle.Text;
 			axisOption.format = formatOption;
 			axisOption.majorTicks = TickMarkMap[axis.MajorTickMark];
 			axisOption.minorTicks = TickMarkMap[axis.MinorTickMark];
@@ -150,7 +150,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			{
 				axisOption.minorTickSize *= 2.0;
 			}
-			ChartType chartType = axis.Chart.i;
+			ChartType chartType = axis.Chart.ChartKind;
 			if (ChartTypeHelper.IsCircularType(chartType) || ChartTypeHelper.IsRadarType(chartType))
 			{
 				if (axis.Type == AxisGroup.Primary)
@@ -177,7 +177,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			{
 				axisOption.minorGridStyle = minorGridStyle;
 			}
-			bool isStock = ChartTypeHelper.IsStockType(axis.Chart.i);
+			bool isStock = ChartTypeHelper.IsStockType(axis.Chart.ChartKind);
 			bool isValueAxis = axisOption.type == (AxisType)1;
 			bool isPercentScale = isValueAxis && isPercentStacked;
 			bool hasSeriesOffset = HasSeriesOffset();
@@ -257,9 +257,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			{
 				axisOption.labels = TickLabelPositionMap[axis.LabelPosition];
 			}
-			if (axis.AxisTitle.d != "General" && (ChartTypeHelper.IsScatterType(chartType) || ChartTypeHelper.IsBubbleType(chartType) || isValueAxis))
+			if (axis.AxisTitle.Text != "General" && (ChartTypeHelper.IsScatterType(chartType) || ChartTypeHelper.IsBubbleType(chartType) || isValueAxis))
 			{
-				axisOption.rules = CreateConditionalRules(axis.AxisTitle.d);
+				axisOption.rules = CreateConditionalRules(axis.AxisTitle.Text);
 			}
 			if (axis.DisplayUnitKind != 0)
 			{
@@ -269,7 +269,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				}
 				double displayUnitFactor = axis.DisplayUnitFactor(axis.DisplayUnitKind);
 				_FormatOption unitFormatOption = new _FormatOption(null, null);
-				unitFormatOption.value = string.Join("", new object[] { "{formatter:", axis.AxisTitle.d, ",displayUnitValue:", displayUnitFactor, "}" });
+				unitFormatOption.value = string.Join("", new object[] { "{formatter:", axis.AxisTitle.Text, ",displayUnitValue:", displayUnitFactor, "}" });
 				axisOption.format = unitFormatOption;
 			}
 			bool isTimeScale = axis.IsTimeScale();
@@ -376,7 +376,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					axisOption.axisPadding = 0.5;
 				}
 			}
-			bool isRadar = ChartTypeHelper.IsRadarType(axis.Chart.i);
+			bool isRadar = ChartTypeHelper.IsRadarType(axis.Chart.ChartKind);
 			if (isValueAxis && isStock)
 			{
 				axisOption.max = new _ValueOption(null, null)
@@ -483,7 +483,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			axisOption.textStyle.alignment = (HAlign)1;
 			// The text style is added to textStyles only when a font exists. A size of 0 or less
 			// falls back to 10 times zoom, and 11 pt at zoom 2 gives "22".
-			IFontFormat font = axis.AxisTitle.c;
+			IFontFormat font = axis.AxisTitle.Font;
 			if (font != null)
 			{
 				axisOption.textStyle.color = ChartTypeHelper.ToCssColor(font.Color, false, true, false);
@@ -540,9 +540,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				axisOption.style = new _StyleOption(null, null);
 				axisOption.style.fill = colorOption;
 			}
-			if (axis.AxisTitle.h != 0)
+			if (axis.AxisTitle.Direction != 0)
 			{
-				switch (axis.AxisTitle.h)
+				switch (axis.AxisTitle.Direction)
 				{
 				case TextDirection.Rotate90:
 					axisOption.labelAngle.Add(90.0);
@@ -574,7 +574,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			{
 				axisOption.min = null;
 			}
-			if (axis.Chart.i == ChartType.Sunburst)
+			if (axis.Chart.ChartKind == ChartType.Sunburst)
 			{
 				axisOption.position = (AxisPosition)0;
 				axisOption.max = null;

@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
 #region Axis
 
-        double GetScaleMinimum(ChartAxis pt) { return pt.AxisTitle.g; }
+        double GetScaleMinimum(ChartAxis pt) { return pt.AxisTitle.Interval; }
 
         AxisScaleRange GetBarRange(ChartAxis pt)
         {

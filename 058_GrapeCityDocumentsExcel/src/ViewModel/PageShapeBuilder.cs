@@ -91,7 +91,7 @@ internal class PageShapeBuilder : ViewModelItem
 				}
 				else if (item.Shape is GrapeCity.Documents.Excel.Drawing.ChartShape chart)
 				{
-					if (GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.SupportsRegularAxes(chart.Extension.i))
+					if (GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.SupportsRegularAxes(chart.Extension.ChartKind))
 					{
 						ChartOptionsBuilder options = new ChartOptionsBuilder(item.Shape as GrapeCity.Documents.Excel.Drawing.ChartShape, item.Shape.OwnerWorksheet, bounds.Height);
 						// A chart with zero width or height gets neither the chart nor its
@@ -99,7 +99,7 @@ internal class PageShapeBuilder : ViewModelItem
 						if (bounds.Width > 0 && bounds.Height > 0)
 						{
 							AddChart(group, options, bounds, page.Sheet);
-							GrapeCity.Documents.Excel.Drawing.ILineFormat line = chart.Extension.m.c.Line;
+							GrapeCity.Documents.Excel.Drawing.ILineFormat line = chart.Extension.ChartFormat.ChartFormat.Line;
 							if (line.Color != null && line.Color.ColorType != ColorType.None)
 							{
 								StrokeShape outline = new StrokeShape(bounds, (Color2)line.Color.RGB, line.Weight);
