@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 textElement.Text = displayText;
                 textElement.Format = CellRenderBase.CreateCellInfo(this.X.Font);
                 textElement.FontSize = this.X.Font.Size;
-                textElement.Foreground = this.ApplyBlackAndWhite(base.IsGroup.e.h.ag(this.X.Font.Color));
+                textElement.Foreground = this.ApplyBlackAndWhite(base.IsGroup.Context.Workbook.GetFontInfo(this.X.Font.Color));
                 textElement.OriginalText = this.Children;
                 textElement.HorizontalAlign = this.GetHorizontalAlignment(this.X);
                 textElement.VerticalAlign = GetVerticalAlignment(this.X);
@@ -200,7 +200,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                                 text = System.String.Empty;
                             }
                             else
-                                scale = textRect.Height * base.IsGroup.e.g / (textSize.Height * 1.1 * text.Length);
+                                scale = textRect.Height * base.IsGroup.Context.ScaleFactor / (textSize.Height * 1.1 * text.Length);
                         }
                         else if (format.Alignment.TextRotation == 90.0 || format.Alignment.TextRotation == 180.0)
                         {
@@ -209,9 +209,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
                                 text = System.String.Empty;
                             }
                             else if (vertText)
-                                scale = textRect.Height * base.IsGroup.e.g / (textSize.Height * text.Length);
+                                scale = textRect.Height * base.IsGroup.Context.ScaleFactor / (textSize.Height * text.Length);
                             else
-                                scale = textRect.Height * base.IsGroup.e.g / textSize.Width;
+                                scale = textRect.Height * base.IsGroup.Context.ScaleFactor / textSize.Width;
                         }
                         else
                         {
@@ -316,7 +316,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 {
                     if ((font.Flags & FontParts.Size) != FontParts.Size)
                     {
-                        font.Size = base.IsGroup.e.h.v_.iv.qh.ro[0].r;
+                        font.Size = base.IsGroup.Context.Workbook.v_.iv.qh.ro[0].r;
                         font.Flags |= FontParts.Size;
                     }
                     if ((font.Flags & FontParts.Color) != FontParts.Color)
@@ -362,7 +362,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 if (color.Kind == ColorKind.Auto)
                     rgbColor.Value = ThemeColors.b.fl;
                 else
-                    rgbColor.Value = base.IsGroup.e.h.ag(color).fl;
+                    rgbColor.Value = base.IsGroup.Context.Workbook.GetFontInfo(color).fl;
                 return rgbColor;
             }
         }

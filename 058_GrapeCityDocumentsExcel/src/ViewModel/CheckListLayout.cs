@@ -426,7 +426,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
             foreach (ConditionalSpec result in GetResultOptions())
             {
-                DoubleSize tSize = DrawString(result?.Rule?.b, true);
+                DoubleSize tSize = DrawString(result?.Rule?.Text, true);
                 if (HitTestEnabled.Identifier == "13")
                 {
                     tSize.Width += GetImgPadding().Right;
@@ -482,7 +482,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 List<double> tTMPFontWidthOptions = new List<double>();
                 foreach (ConditionalSpec result in GetResultOptions())
                 {
-                    DoubleSize wordSizeString = DrawString(result?.Rule?.b, false);
+                    DoubleSize wordSizeString = DrawString(result?.Rule?.Text, false);
                     tTMPFontWidthOptions.Add(wordSizeString.Width);
                 }
                 var endOut = PreGetLimitWidths(tTMPFontWidthOptions, cellTypeRectWidth);
@@ -669,7 +669,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         private void DrawText(DoubleRect rect, DrawingContainer group, ConditionalSpec resultOption, CellTypeTextAlign align)
         {
            
-            string str =  resultOption?.Rule?.b;
+            string str =  resultOption?.Rule?.Text;
 
             if (HitTestEnabled.Identifier == "13") 
             {
@@ -692,7 +692,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         object[] tIndex = (object[])resultValue;
                         foreach (object o in tIndex)
                         {
-                            if (Object.Equals(o?.ToString(), resultOption?.Rule?.c?.ToString()))
+                            if (Object.Equals(o?.ToString(), resultOption?.Rule?.Value?.ToString()))
                             {
                                 isExist = true;
                             }
@@ -700,13 +700,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     }
                     else
                     {
-                        if (Object.Equals(resultValue.ToString(), resultOption?.Rule?.c?.ToString()))
+                        if (Object.Equals(resultValue.ToString(), resultOption?.Rule?.Value?.ToString()))
                         {
                             isExist = true;
                         }
                         if (resultValue is ValueType) 
                         {
-                            if (Object.Equals(resultValue.ToString(), resultOption?.Rule?.c?.ToString()))
+                            if (Object.Equals(resultValue.ToString(), resultOption?.Rule?.Value?.ToString()))
                             {
                                 isExist = true;
                             }
@@ -787,12 +787,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     {
                         if (o is string)
                         {
-                            if ((string)o == resultOption?.Rule?.c?.d)
+                            if ((string)o == resultOption?.Rule?.Value?.TextValue)
                             {
                                 isExist = true;
                             }
                         }
-                        if (  JsonConvert.SerializeObject(o) == resultOption?.Rule?.c?.ToString())
+                        if (  JsonConvert.SerializeObject(o) == resultOption?.Rule?.Value?.ToString())
                         {
                             isExist = true;
                         }
@@ -802,22 +802,22 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 {
                     if (resultValue is string)
                     {
-                        if ((string)resultValue == resultOption?.Rule?.c?.ToString())
+                        if ((string)resultValue == resultOption?.Rule?.Value?.ToString())
                         {
                             isExist = true;
                         }
                     }
-                    if (resultOption?.Rule?.c?.ToString() == resultValue.ToString())
+                    if (resultOption?.Rule?.Value?.ToString() == resultValue.ToString())
                     {
                         isExist = true;
                     }
 
-                    if (resultOption?.Rule?.c?.ToString() == JsonConvert.SerializeObject(resultValue))
+                    if (resultOption?.Rule?.Value?.ToString() == JsonConvert.SerializeObject(resultValue))
                     {
                         isExist = true;
                     }
 
-                    if (resultOption?.Rule?.c?.ToString() == JsonConvert.SerializeObject(resultValue.ToString()))
+                    if (resultOption?.Rule?.Value?.ToString() == JsonConvert.SerializeObject(resultValue.ToString()))
                     {
                         isExist = true;
                     }
