@@ -980,7 +980,7 @@ namespace GrapeCity.Documents.Excel
 
               commentText.Append(System.Net.WebUtility.HtmlEncode($"{threads[threadIndex].Text}\r\n"));
 
-              foreach (var reply in threads[threadIndex].Format.c)
+              foreach (var reply in threads[threadIndex].Format.Threads)
               {
                 commentText.Append(System.Net.WebUtility.HtmlEncode("Reply:\r\n"));
                 commentText.Append(System.Net.WebUtility.HtmlEncode($"{reply.Text}\r\n"));
@@ -1113,10 +1113,10 @@ namespace GrapeCity.Documents.Excel
 
       this._printRange = new CellRange3(this._sheet, printArea.Row, printArea.Column, printArea.RowCount, printArea.ColumnCount);
 
-      this._spanTop = this._pageSetup.RowRuns.m(this._printRange.FirstColumnIndex);
-      this._spanLeft = this._pageSetup.ColumnRuns.m(this._printRange.FirstRow);
-      this._spanBottom = this._pageSetup.RowRuns.m(this._printRange.FirstColumnIndex + this._printRange.ColumnCount);
-      this._spanRight = this._pageSetup.ColumnRuns.m(this._printRange.FirstRow + this._printRange.RowCount);
+      this._spanTop = this._pageSetup.RowRuns.ToCompactIndex(this._printRange.FirstColumnIndex);
+      this._spanLeft = this._pageSetup.ColumnRuns.ToCompactIndex(this._printRange.FirstRow);
+      this._spanBottom = this._pageSetup.RowRuns.ToCompactIndex(this._printRange.FirstColumnIndex + this._printRange.ColumnCount);
+      this._spanRight = this._pageSetup.ColumnRuns.ToCompactIndex(this._printRange.FirstRow + this._printRange.RowCount);
 
       var pageSetup = this._sheet.PageSetup.Setup;
 
@@ -1129,9 +1129,9 @@ namespace GrapeCity.Documents.Excel
       pageRenderer.Initialize(this._printer, this._printRange.FirstRow, this._printRange.FirstColumnIndex, this._printRange.FirstRow + this._printRange.RowCount - 1, this._printRange.FirstColumnIndex + this._printRange.ColumnCount - 1, pageSettings, false, true, null, false);
 
       this._cells = pageRenderer.Cells;
-      this._mergeExcelCellRanges = pageRenderer.RowAxis.b.ToRanges().Clone();
+      this._mergeExcelCellRanges = pageRenderer.RowAxis.Metadata.ToRanges().Clone();
       this._mergeExcelCellRanges.Offset(0 - this._spanLeft, 0 - this._spanTop);
-      this._eggIntersect = pageRenderer.ColumnAxis.b.ToRanges().Clone();
+      this._eggIntersect = pageRenderer.ColumnAxis.Metadata.ToRanges().Clone();
       this._eggIntersect.Offset(0 - this._spanLeft, 0 - this._spanTop);
       this._strComment = new RunList<int>();
 
@@ -1521,14 +1521,14 @@ namespace GrapeCity.Documents.Excel
           }
 
           var nRange = CellRange4.Empty;
-          int rowPos = this._pageSetup.ColumnRuns.m(rowIndex);
-          int columnPos = this._pageSetup.RowRuns.m(column);
+          int rowPos = this._pageSetup.ColumnRuns.ToCompactIndex(rowIndex);
+          int columnPos = this._pageSetup.RowRuns.ToCompactIndex(column);
 
           if (scope == RangeScope.Cell)
           {
-            if (this._pageSetup.ExpandedCells.eh != null)
+            if (this._pageSetup.ExpandedCells.Ranges != null)
             {
-              foreach (var merged in this._pageSetup.ExpandedCells.eh)
+              foreach (var merged in this._pageSetup.ExpandedCells.Ranges)
               {
                 if (merged.ContainsCell(columnPos, rowPos))
                 {
@@ -1690,14 +1690,14 @@ namespace GrapeCity.Documents.Excel
         format.Alignment.HorizontalAlign = align;
 
         // cell border
-        var leftBorder = this._border.HorizontalBorders.b(rowOffset, columnOffset);
+        var leftBorder = this._border.HorizontalBorders.GetValue(rowOffset, columnOffset);
 
         if (leftBorder != null)
         {
           element.Styles[HtmlNode.BorderLeftProp] = this.FormatBorderLine(this._sheet, leftBorder);
         }
 
-        var topBorder = this._border.VerticalBorders.b(columnOffset, rowOffset);
+        var topBorder = this._border.VerticalBorders.GetValue(columnOffset, rowOffset);
 
         if (topBorder != null)
         {
@@ -1706,11 +1706,11 @@ namespace GrapeCity.Documents.Excel
 
         if (isBottom)
         {
-          var bottomBorder = this._border.VerticalBorders.b(columnOffset, rowOffset + 1);
+          var bottomBorder = this._border.VerticalBorders.GetValue(columnOffset, rowOffset + 1);
 
           if (!mergedRange.Equals(CellRange4.Empty))
           {
-            bottomBorder = this._border.VerticalBorders.b(columnOffset, mergedRange.EndRow - this._spanLeft);
+            bottomBorder = this._border.VerticalBorders.GetValue(columnOffset, mergedRange.EndRow - this._spanLeft);
           }
 
           if (bottomBorder != null)
@@ -1721,11 +1721,11 @@ namespace GrapeCity.Documents.Excel
 
         if (isRight)
         {
-          var rightBorder = this._border.HorizontalBorders.b(rowOffset, columnOffset + 1);
+          var rightBorder = this._border.HorizontalBorders.GetValue(rowOffset, columnOffset + 1);
 
           if (!mergedRange.Equals(CellRange4.Empty))
           {
-            rightBorder = this._border.HorizontalBorders.b(rowOffset, mergedRange.EndColumn - this._spanTop);
+            rightBorder = this._border.HorizontalBorders.GetValue(rowOffset, mergedRange.EndColumn - this._spanTop);
           }
 
           if (rightBorder != null)
@@ -1822,17 +1822,17 @@ namespace GrapeCity.Documents.Excel
           indent += format.Alignment.IndentLevel * (int)FormulaUtil.PixelsToPoints(this._emValue);
         }
 
-        if (cell.DropdownButton.j)
+        if (cell.DropdownButton.KeepAspectRatio)
         {
           indent += 19;
         }
 
-        if (cell.DropdownButton.l)
+        if (cell.DropdownButton.EmbedImages)
         {
           indent += 19;
         }
 
-        if (cell.DropdownButton.q)
+        if (cell.DropdownButton.IsCompressed)
         {
           indent += 19;
         }
@@ -2059,11 +2059,12 @@ namespace GrapeCity.Documents.Excel
 
     private void AddTextRuns(HtmlNode node, ViewModel.DrawingElement drawing)
     {
-      if (drawing.f != null)
+      var elements = (drawing as ViewModel.DrawingContainer)?.Elements;
+      if (elements != null)
       {
-        for (int i = 0; i < drawing.f.Count; i++)
+        for (int i = 0; i < elements.Count; i++)
         {
-          var child = drawing.f[i];
+          var child = elements[i];
           var textElement = child as ViewModel.TextElement;
           if (textElement != null && !string.IsNullOrEmpty(textElement.Text))
           {
@@ -2216,7 +2217,7 @@ namespace GrapeCity.Documents.Excel
 
         var runStyles = new Dictionary<string, string>();
 
-        if (run.Font != null && run.Font.Flags != StyleParts.None)
+        if (run.Font != null && run.Font.Flags != FontParts.None)
         {
           this.AddFontStyles(run.Font, runStyles);
         }
@@ -2338,7 +2339,7 @@ namespace GrapeCity.Documents.Excel
                       [HtmlNode.TargetAttr] = this.GetTargetName(this._config.HyperLinkTarget)
                   }
           };
-      if (format.Font != null && format.Font.Flags != StyleParts.None)
+      if (format.Font != null && format.Font.Flags != FontParts.None)
       {
         var key = $".{this._config.HtmlFileName}Sheet{this._sheet.Index}r{rowIndex}c{columnIndex}font";
         var fontStyles = new Dictionary<string, string>();

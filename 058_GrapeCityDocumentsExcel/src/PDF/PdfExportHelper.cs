@@ -437,10 +437,10 @@ namespace GrapeCity.Documents.Excel.PDF
 
             if (printRowHeadings)
             {
-                Int32 firstRow = printSheet.ViewModel.m.m(printArea.Row);
+                Int32 firstRow = printSheet.ViewModel.ColumnRuns.ToCompactIndex(printArea.Row);
                 // The last index is taken as the position of the row after the area, minus one.
-                Int32 lastRow = printSheet.ViewModel.m.m(printArea.LastRow + 1) - 1;
-                rowHeadingRenderer.Load(printSheet, printSheet.ViewModel.m.g(firstRow, lastRow), pixelColumnWidth);
+                Int32 lastRow = printSheet.ViewModel.ColumnRuns.ToCompactIndex(printArea.LastRow + 1) - 1;
+                rowHeadingRenderer.Load(printSheet, printSheet.ViewModel.ColumnRuns.GetItems(firstRow, lastRow), pixelColumnWidth);
                 documentRenderer.Children.Add(rowHeadingRenderer);
                 // The sheet body moves right by the heading width, and the image grows by the same
                 // amount.
@@ -450,9 +450,9 @@ namespace GrapeCity.Documents.Excel.PDF
 
             if (printColumnHeadings)
             {
-                Int32 firstColumn = printSheet.ViewModel.n.m(printArea.Column);
-                Int32 lastColumn = printSheet.ViewModel.n.m(printArea.LastColumn + 1) - 1;
-                GrapeCity.Documents.Excel.ViewModel.IndexValuePair[] colLabels = printSheet.ViewModel.n.g(firstColumn, lastColumn);
+                Int32 firstColumn = printSheet.ViewModel.RowRuns.ToCompactIndex(printArea.Column);
+                Int32 lastColumn = printSheet.ViewModel.RowRuns.ToCompactIndex(printArea.LastColumn + 1) - 1;
+                GrapeCity.Documents.Excel.ViewModel.IndexValuePair[] colLabels = printSheet.ViewModel.RowRuns.GetItems(firstColumn, lastColumn);
                 colHeadingRenderer.Load(printSheet, colLabels, printSheet.ViewModel.s, setup.Draft);
                 documentRenderer.Children.Add(colHeadingRenderer);
                 // The sheet body moves down by the heading height, and the image grows by the same

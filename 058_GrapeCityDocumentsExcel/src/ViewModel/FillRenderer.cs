@@ -91,8 +91,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				DoubleRect bounds = layout.GetCellBounds(label.BorderLeft, label.BorderRight);
 				bounds.Offset(-this.origin.X, -this.origin.Y);
 				((ViewModelItem)content).Bounds = bounds;
-				double num2 = layout.RowRuns.j(label.BorderTop) - this.origin.X;
-				double num3 = layout.RowRuns.j(label.BorderBottom + 1) - this.origin.X;
+				double num2 = layout.RowRuns.CumulativeValue(label.BorderTop) - this.origin.X;
+				double num3 = layout.RowRuns.CumulativeValue(label.BorderBottom + 1) - this.origin.X;
 				bounds.X = num2;
 				bounds.Width = num3 - num2;
 				content.Bounds2 = bounds;

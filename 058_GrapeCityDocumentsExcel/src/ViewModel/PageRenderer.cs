@@ -72,8 +72,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
             this.rowBoundaries = new GridBoundary[this.cellRange.RowCount + 1];
             // The row data is read from ColumnRuns and the column data from RowRuns. The names are
             // crossed, so keep this pairing as it stands.
-            int[] indexes = engine.ColumnRuns.h(this.cellRange.Row, this.cellRange.Row + this.cellRange.RowCount - 1);
-            double[] sizes = engine.ColumnRuns.i(this.cellRange.Row, this.cellRange.Row + this.cellRange.RowCount - 1);
+            int[] indexes = engine.ColumnRuns.GetIndices(this.cellRange.Row, this.cellRange.Row + this.cellRange.RowCount - 1);
+            double[] sizes = engine.ColumnRuns.GetValues(this.cellRange.Row, this.cellRange.Row + this.cellRange.RowCount - 1);
             for (int row = 0; row < this.rowBoundaries.Length; row++)
             {
                 // The final entry is only an end marker. It gets an offset but no index or size,
@@ -95,8 +95,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 }
             }
             this.columnBoundaries = new GridBoundary[this.cellRange.ColumnCount + 1];
-            indexes = engine.RowRuns.h(this.cellRange.Column, this.cellRange.Column + this.cellRange.ColumnCount - 1);
-            sizes = engine.RowRuns.i(this.cellRange.Column, this.cellRange.Column + this.cellRange.ColumnCount - 1);
+            indexes = engine.RowRuns.GetIndices(this.cellRange.Column, this.cellRange.Column + this.cellRange.ColumnCount - 1);
+            sizes = engine.RowRuns.GetValues(this.cellRange.Column, this.cellRange.Column + this.cellRange.ColumnCount - 1);
             for (int column = 0; column < this.columnBoundaries.Length; column++)
             {
                 if (column < this.columnBoundaries.Length - 1)
@@ -195,8 +195,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         this.cellRenderers[row, column] = renderer;
                         SetCellText(renderer, records[row, column].Value, renderer.X);
                         DrawingLayoutEngine engine = this.page.ViewModel;
-                        int rowIndex = engine.ColumnRuns.m(renderer.RowIndex);
-                        int columnIndex = engine.RowRuns.m(renderer.ColumnIndex);
+                        int rowIndex = engine.ColumnRuns.ToCompactIndex(renderer.RowIndex);
+                        int columnIndex = engine.RowRuns.ToCompactIndex(renderer.ColumnIndex);
                         DoubleRect cellBounds = engine.GetCellBounds(rowIndex, columnIndex);
                         // Cell bounds come from the sheet, so they are moved by the block's origin
                         // to make them relative to this page block.
