@@ -866,8 +866,8 @@ namespace GrapeCity.Documents.Excel.PDF
             // A null bitmap is ignored. Every pixel is rewritten in place.
             if (bitmap != null)
             {
-                System.Int32 width = bitmap.Width;
-                System.Int32 height = bitmap.Height;
+                System.Int32 width = bitmap.PixelWidth;
+                System.Int32 height = bitmap.PixelHeight;
                 for (Int32 x = 0; x < width; x++)
                 {
                     for (Int32 y = 0; y < height; y++)

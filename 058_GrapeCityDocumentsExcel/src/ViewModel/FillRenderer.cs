@@ -76,12 +76,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			foreach (CellStyleData label in list)
 			{
 				CellContent content = new CellContent();
-				content.e = owner;
+				content.IsGroup = owner;
 				content.HitTestEnabled = label.Text;
 				((CellRenderBase)content).Visible2 = label.Value;
-				content.i = label.Fill;
-				content.f = this.pageSettings;
-				content.h = label.Tag;
+				content.X = label.Fill;
+				content.PageOptions = this.pageSettings;
+				content.Children = label.Tag;
 				if (label.IsWrapped)
 				{
 					content.Bounds = true;
