@@ -281,7 +281,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         }
         else if (options.CorrectionLevel == ErrorCorrectionLevel.Q)
         {
-          a.Options.QRCode.ErrorLevel = GrapeCity.Documents.Barcode.QRCodeErrorLevel.Quartile;
+          a.Options.QRCode.ErrorLevel = GrapeCity.Documents.Barcode.QRCodeErrorLevel.Quality;
         }
         else if (options.CorrectionLevel == ErrorCorrectionLevel.H)
         {
@@ -332,7 +332,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         a.Options.DataMatrix.Ecc200SymbolSize = c200SymbolSize;
       }
 
-      a.Options.DataMatrix.EccMode = options.Type;
+      a.Options.DataMatrix.EccMode = (GrapeCity.Documents.Barcode.DataMatrixEccMode)options.Type;
       a.Options.DataMatrix.StructureNumber = options.Rotation;
       // Label is parsed as an int and then cast to a byte. The cast keeps only the low 8 bits, so
       // 300 becomes 44.
@@ -521,19 +521,19 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// </summary>
     private static bool HasNoQuietZone(BarcodeOptions2 a)
     {
-      if (!a.Sizing.Left.HasValue && !a.Sizing.Right.HasValue && !a.Sizing.Top.HasValue)
+      if (!a.Sizing.MarginLeft.HasValue && !a.Sizing.MarginRight.HasValue && !a.Sizing.MarginTop.HasValue)
       {
-        return !a.Sizing.Bottom.HasValue;
+        return !a.Sizing.MarginBottom.HasValue;
       }
       return false;
     }
 
     private static void ApplyQuietZone(BarcodeShape a, BarcodeOptions2 b)
     {
-      a.Left = b.Sizing.Left.GetValueOrDefault();
-      a.Right = b.Sizing.Right.GetValueOrDefault();
-      a.Top = b.Sizing.Top.GetValueOrDefault();
-      a.Bottom = b.Sizing.Bottom.GetValueOrDefault();
+      a.Left = b.Sizing.MarginLeft.GetValueOrDefault();
+      a.Right = b.Sizing.MarginRight.GetValueOrDefault();
+      a.Top = b.Sizing.MarginTop.GetValueOrDefault();
+      a.Bottom = b.Sizing.MarginBottom.GetValueOrDefault();
     }
 
     private static void ApplyCodabar(BarcodeShape a, BarcodeOptions2 b, Workbook c)

@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             DrawingContainer container = new DrawingContainer();
             DoubleRect bounds = new DoubleRect(0.0, 0.0, Width, Height);
-            SparklineExValueInfo info = ((SparklineExValueInfo)Visible2);
+            SparklineExValueInfo info = ((SparklineExValueInfo)((CellRenderBase)this).Visible2);
             RenderSparkline(container, bounds, info);
             return container;
         }
@@ -33,12 +33,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
             SparklineStyle style;
             switch (info.Owner)
             {
-                case SparklineType.EmptyIndicator:
+                case SparklineType.CASCADESPARKLINE:
                     DrawCascade(container, bounds, (CascadeSparkline)info);
                     return;
-                case SparklineType.LineIndicator:
-                case SparklineType.BarIndicator:
-                case SparklineType.ColorIndicator:
+                case SparklineType.LINESPARKLINE:
+                case SparklineType.COLUMNSPARKLINE:
+                case SparklineType.WINLOSSSPARKLINE:
                     style = CreateSparklineStyle((Sparkline3)info);
                     DrawSparkline(container, bounds, style);
                     break;
