@@ -160,15 +160,15 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			}
 			if (axis.HasGridlinesData)
 			{
-				axisOption.title = (string.IsNullOrEmpty(axis.Gridlines.j) ? axis.Gridlines.aau : TrimTrailingNewlines(axis.Gridlines.j));
+				axisOption.title = (string.IsNullOrEmpty(axis.Gridlines.Text) ? axis.Gridlines.DefaultText : TrimTrailingNewlines(axis.Gridlines.Text));
 				axisOption.titleStyle = CreateAxisLabelStyle(axis, false, zoom, true, false);
 			}
 			else
 			{
 				axisOption.title = "";
 			}
-			IStyleOption majorGridStyle = CreateStrokeStyle(BuildLineOptions((axis.MajorGridlines != null) ? axis.MajorGridlines.b : null, false, true, false));
-			IStyleOption minorGridStyle = CreateStrokeStyle(BuildLineOptions((axis.MinorGridlines != null) ? axis.MinorGridlines.b : null, false, true, false));
+			IStyleOption majorGridStyle = CreateStrokeStyle(BuildLineOptions((axis.MajorGridlines != null) ? axis.MajorGridlines.Format : null, false, true, false));
+			IStyleOption minorGridStyle = CreateStrokeStyle(BuildLineOptions((axis.MinorGridlines != null) ? axis.MinorGridlines.Format : null, false, true, false));
 			if (majorGridStyle != null)
 			{
 				axisOption.majorGridStyle = majorGridStyle;

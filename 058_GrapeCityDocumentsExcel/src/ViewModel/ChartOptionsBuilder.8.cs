@@ -106,17 +106,17 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 return "transparent";
             }
-            if (color.type == ColorOptionType.linear_gradient)
+            if (color.type == ColorOptionType.LinearGradient)
             {
                 // Gradients are reduced to their first stop, so a rule gets one flat color; a
                 // gradient with no stops would fail here.
                 return ((ILinearGradientOption)(object)color).colorStops[0].color;
             }
-            if (color.type == ColorOptionType.radial_gradient)
+            if (color.type == ColorOptionType.RadialGradient)
             {
                 return ((IRadialGradientOption)(object)color).colorStops[0].color;
             }
-            if (color.type == ColorOptionType.css_color)
+            if (color.type == ColorOptionType.CssColor)
             {
                 return ((_CssColorOption)(object)color).color;
             }

@@ -97,9 +97,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             _LabelStyleOption labelStyteOption = new _LabelStyleOption();
             // Zoom multiplies the point size. For example, 11 at zoom 3 becomes "33".
-            string fontSize = ((pt.Gridlines.b.Size <= 0 ? 10 : pt.Gridlines.b.Size) * zoom).ToString();                      
-            labelStyteOption.color = ChartTypeHelper.ToCssColor(pt.Gridlines.b.Color, isAxisLabel, isBarChart, isPrimary);
-            labelStyteOption.fontFamily = pt.Gridlines.b.Name;
+            string fontSize = ((pt.Gridlines.Font.Size <= 0 ? 10 : pt.Gridlines.Font.Size) * zoom).ToString();                      
+            labelStyteOption.color = ChartTypeHelper.ToCssColor(pt.Gridlines.Font.Color, isAxisLabel, isBarChart, isPrimary);
+            labelStyteOption.fontFamily = pt.Gridlines.Font.Name;
             labelStyteOption.fontSize = fontSize;
             // The style is recorded in textStyles so zoom-dependent sizes can be found later.
             textStyles.Add(labelStyteOption);
@@ -357,12 +357,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 if (paras != null && paras.Count > 0)
                 {
                     var runs = title.TextFrame.TextRange.Paragraphs[0].Runs;
-                    if (runs != null && runs.Count > 0 && ((FontFormat)runs[0].Font).awt(FontPropertyKind.Size, false))
+                    if (runs != null && runs.Count > 0 && ((FontFormat)runs[0].Font).Validate(FontPropertyKind.Size, false))
                     {
                         titleSize = runs[0].Font.Size;
                         titleFontSizeIsSet = true;
                     }
-                    else if (((FontFormat)paras[0].Font).awt(FontPropertyKind.Size, false))
+                    else if (((FontFormat)paras[0].Font).Validate(FontPropertyKind.Size, false))
                     {
                         titleSize = paras[0].Font.Size;
                         titleFontSizeIsSet = true;
@@ -370,7 +370,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 }
                 if (!titleFontSizeIsSet)
                 {
-                    if (((FontFormat)title.Font).awt(FontPropertyKind.Size, false))
+                    if (((FontFormat)title.Font).Validate(FontPropertyKind.Size, false))
                         titleSize = title.Font.Size;
                 }
                 // Title size is looked up in order: first run, then first paragraph, then title
