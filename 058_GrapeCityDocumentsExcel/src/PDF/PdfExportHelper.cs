@@ -1018,7 +1018,7 @@ namespace GrapeCity.Documents.Excel.PDF
             foreach (ISignature signature in book.Signatures)
             {
                 GrapeCity.Documents.Excel.Drawing.IShape lineShape = signature.SignatureLineShape;
-                if (lineShape != null && ((GrapeCity.Documents.Excel.Drawing.PictureShape4)lineShape).PictureData.ClientData.m == ((GrapeCity.Documents.Excel.Drawing.PictureShape2)shape).ClientData.m)
+                if (lineShape != null && ((GrapeCity.Documents.Excel.Drawing.PictureShape4)lineShape).PictureData.ClientData.ShapeGuid == ((GrapeCity.Documents.Excel.Drawing.PictureShape2)shape).ClientData.ShapeGuid)
                 {
                     GrapeCity.Documents.Excel.ViewModel.SignatureStatusView data = new GrapeCity.Documents.Excel.ViewModel.SignatureStatusView(signature, baseRectangle, renderer, null, ((Worksheet2)shape.OwnerWorksheet.Loader).Book.GetDefinedStyle(0).Font);
 

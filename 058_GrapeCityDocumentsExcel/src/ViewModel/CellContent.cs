@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 // draws nothing and leaves Content unchanged.
                 if (!string.IsNullOrEmpty(format.FormatCode) && string.Compare(format.FormatCode, "General", System.StringComparison.OrdinalIgnoreCase) != 0)
                 {
-                    displayText = ExcelApplication.bw_.bk(format.FormatCode).FormatText(base.Visible2);
+                    displayText = Workbook.Book.FindNamedItem(format.FormatCode).FormatText(base.Visible2);
                     if (string.IsNullOrEmpty(displayText))
                         return;
                 }
@@ -316,7 +316,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 {
                     if ((font.Flags & FontParts.Size) != FontParts.Size)
                     {
-                        font.Size = base.IsGroup.Context.Workbook.v_.iv.qh.ro[0].r;
+                        font.Size = base.IsGroup.Context.Workbook.GetDefinedStyle(0).Font.Size;
                         font.Flags |= FontParts.Size;
                     }
                     if ((font.Flags & FontParts.Color) != FontParts.Color)

@@ -2906,7 +2906,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
           if ((cellFont.Flags & FontParts.Size) != FontParts.Size)
           {
-            cellFont.Size = base.IsGroup.Context.Workbook.v_.iv.qh.ro[0].r;
+            cellFont.Size = base.IsGroup.Context.Workbook.GetDefinedStyle(0).Font.Size;
             cellFont.Flags |= FontParts.Size;
           }
           if ((cellFont.Flags & FontParts.Color) != FontParts.Color)

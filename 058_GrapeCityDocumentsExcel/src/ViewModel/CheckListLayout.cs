@@ -360,7 +360,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 if (base.X != null)
                     _cellFormat = base.X.Clone();
                 else
-                    _cellFormat = ExcelApplication.bw_.bh(0);
+                    _cellFormat = Workbook.Book.GetDefinedStyle(0);
 
                 var fontSize = _cellFormat.Font.Size - 1;
 
@@ -726,18 +726,18 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 tmpCellTypeText.Format = CellRenderBase.CreateCellInfo(CellFormat.Font);
                 tmpCellTypeText.FontSize = CellFormat.Font.Size;
                 tmpCellTypeText.HorizontalAlign = HorizontalAlignment.Center;
-                tmpCellTypeText.Foreground = ApplyBlackAndWhite(ExcelApplication.bw_.ag(CellFormat.Font.Color));
+                tmpCellTypeText.Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(CellFormat.Font.Color));
 
                 if (isExist) {
                     try
                     {
-                        tmpCellTypeText.Foreground = ExcelApplication.bw_.ag(GetSelectedForeColor());
+                        tmpCellTypeText.Foreground = Workbook.Book.GetFontInfo(GetSelectedForeColor());
                         DoubleRect fillRect = default(DoubleRect);
                         fillRect.X = rect.X;
                         fillRect.Y = rect.Y;
                         fillRect.Height = rect.Height;
                         fillRect.Width = rect.Width - GetCellWidth();
-                        BackgroundFill tmpTextOption = new BackgroundFill(fillRect, ExcelApplication.bw_.ag(GetSelectedBackColor()), null);
+                        BackgroundFill tmpTextOption = new BackgroundFill(fillRect, Workbook.Book.GetFontInfo(GetSelectedBackColor()), null);
                         group.Elements.Add(tmpTextOption);
                     }
                     catch (Exception) { }
@@ -758,7 +758,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 tmpCellTypeText.TextBounds = rect;
                 tmpCellTypeText.Format = CellRenderBase.CreateCellInfo(CellFormat.Font);
                 tmpCellTypeText.FontSize = CellFormat.Font.Size;
-                tmpCellTypeText.Foreground = ApplyBlackAndWhite(ExcelApplication.bw_.ag(CellFormat.Font.Color));
+                tmpCellTypeText.Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(CellFormat.Font.Color));
                 group.Elements.Add(tmpCellTypeText);
             }
         }
@@ -845,7 +845,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             else if (isExist && HitTestEnabled.Identifier == "13") 
             {
-                BackgroundFill cellTypeImage = new BackgroundFill(customRect, ExcelApplication.bw_.ag(GetSelectedBackColor()), null);
+                BackgroundFill cellTypeImage = new BackgroundFill(customRect, Workbook.Book.GetFontInfo(GetSelectedBackColor()), null);
                 group.Elements.Add(cellTypeImage);
             }
         }

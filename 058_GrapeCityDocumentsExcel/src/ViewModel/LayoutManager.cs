@@ -286,12 +286,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
             double width = 0;
             if (first != null)
             {
-                width = BorderStyleProvider.GetBorderStyle(this.customStyles, first, this.isPrinting).Width;
+                width = BorderStyleProvider.GetBorderStyle(this.customStyles, first, this.isPrinting).TotalWidth;
             }
 
             if (second != null)
             {
-                double secondWidth = BorderStyleProvider.GetBorderStyle(this.customStyles, second, this.isPrinting).Width;
+                double secondWidth = BorderStyleProvider.GetBorderStyle(this.customStyles, second, this.isPrinting).TotalWidth;
                 if (secondWidth > width)
                 {
                     width = secondWidth;

@@ -209,7 +209,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             int digits = Math.Max(maxRow.ToString().Length, 3);
             // The width is the digit width times the digit count plus a padding term; 1 / 2.75 is
             // the same factor written as 0.3636... in GetRowPages.
-            return sheetPage.Context.Workbook.MeasureValue(ExportFormat.Pdf) * digits + 1 / 2.75 * sheetPage.Context.Workbook.GetDefinedStyle(0).Font.r;
+            return sheetPage.Context.Workbook.MeasureValue(ExportFormat.Pdf) * digits + 1 / 2.75 * sheetPage.Context.Workbook.GetDefinedStyle(0).Font.Size;
         }
 
         #endregion
@@ -515,7 +515,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
             // Same formula as CalculateRowHeaderWidth, but sized only from this range's own last
             // row.
-            var defaultHeaderWidth = page.Context.Workbook.MeasureValue(ExportFormat.Pdf) * Math.Max((printRange.Row + printRange.RowCount - 1).ToString().Length, 3) + 0.36363636363636365 * page.Context.Workbook.GetDefinedStyle(0).Font.r;
+            var defaultHeaderWidth = page.Context.Workbook.MeasureValue(ExportFormat.Pdf) * Math.Max((printRange.Row + printRange.RowCount - 1).ToString().Length, 3) + 0.36363636363636365 * page.Context.Workbook.GetDefinedStyle(0).Font.Size;
             var printableSize = GetPrintableSize(myPageSetup);
             var scale = CalculateScale(page, printRange, titleRowStart, titleRowEnd, titleColumnStart, titleColumnEnd, tailRowStart, tailRowEnd, tailColumnStart, tailColumnEnd, printableSize, defaultHeaderWidth);
 
@@ -645,7 +645,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// </summary>
         public List<Tuple<int, int>> GetColumnPageRanges(PrintSheetPage page, CellRange4 printRange, Func<int, double> pageWidth)
         {
-            var defaultHeaderWidth = page.Context.Workbook.MeasureValue(ExportFormat.Pdf) * Math.Max((printRange.Row + printRange.RowCount - 1).ToString().Length, 3) + 0.36363636363636365 * page.Context.Workbook.GetDefinedStyle(0).Font.r;
+            var defaultHeaderWidth = page.Context.Workbook.MeasureValue(ExportFormat.Pdf) * Math.Max((printRange.Row + printRange.RowCount - 1).ToString().Length, 3) + 0.36363636363636365 * page.Context.Workbook.GetDefinedStyle(0).Font.Size;
 
             var columnPages = PaginateColumns(page, printRange.Column, printRange.Column + printRange.ColumnCount - 1, -1, -1, 0, -1, -1, 0, 1, false, defaultHeaderWidth, pageWidth);
             var ranges = new List<Tuple<int, int>>();

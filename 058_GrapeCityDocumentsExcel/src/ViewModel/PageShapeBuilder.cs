@@ -131,7 +131,7 @@ internal class PageShapeBuilder : ViewModelItem
 						foreach (ISignature signature in page.Sheet.Book.Signatures)
 						{
 							GrapeCity.Documents.Excel.Drawing.IShape signatureShape = signature.SignatureLineShape;
-							if (signatureShape != null && ((GrapeCity.Documents.Excel.Drawing.PictureShape4)signatureShape).PictureData.ClientData.m == ((GrapeCity.Documents.Excel.Drawing.PictureShape2)item.Shape).ClientData.m)
+							if (signatureShape != null && ((GrapeCity.Documents.Excel.Drawing.PictureShape4)signatureShape).PictureData.ClientData.ShapeGuid == ((GrapeCity.Documents.Excel.Drawing.PictureShape2)item.Shape).ClientData.ShapeGuid)
 							{
 								AddSignature(signature, group, bounds, valueFactory, pageSettings, page.Context.Workbook.GetDefinedStyle(0).Font);
 								// Only the first signature whose line shape has the same client
