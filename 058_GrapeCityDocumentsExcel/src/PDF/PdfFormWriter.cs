@@ -1007,7 +1007,7 @@ internal class PdfFormWriter : ViewModelRendererBase
   private SvgPaint Svg2GrayscaleColor(SvgPaint color)
   {
     if (color == null) return null;
-    if (color.PaintType == SvgPaintType.RGBColor)
+    if (color.PaintType == SvgPaintType.Color)
     {
       var c = color.Color.Rgb;
       // These are the luma weights 0.299, 0.587 and 0.114. For example, pure red (255, 0, 0)

@@ -129,7 +129,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 // The boolean chooses the page order: true walks down the rows first, false walks
                 // across the columns first.
                 var sheetPages = BuildSheetPages(rowPages, columnPages, sheetPage.Sheet.PageSetup.Order == Order.DownThenOver);
-                FieldDefHelper.b<PageInfo>(pages, sheetPages);
+                FieldDefHelper.AddRange<PageInfo>(pages, sheetPages);
 
                 // Numbering is rerun over the whole growing list after each range, so the page
                 // count and the first, odd and even flags reflect every page built so far.
