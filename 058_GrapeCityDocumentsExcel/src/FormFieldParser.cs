@@ -747,10 +747,10 @@ namespace GrapeCity.Documents.Excel { internal class FormFieldParser {
             {
                 for (int i = 0; i < list.Count - 1; i++)
                 {
-                    // Each action's b is set to the action after it, so the returned first action
+                    // Each action's Next is set to the action after it, so the returned first action
                     // heads a chain in the order the properties appear in the JSON. The last
-                    // action's b is left unset, and with a single action the loop does not run.
-                    list[i].b = list[i + 1];
+                    // action's Next is left unset, and with a single action the loop does not run.
+                    list[i].Next = list[i + 1];
                 }
                 firstAction = list[0];
             }
