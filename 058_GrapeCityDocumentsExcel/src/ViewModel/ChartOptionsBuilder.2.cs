@@ -119,7 +119,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 {
                     legend.orientation = GetOrientation(chartModel.Legend.Position);
                     ((ILegendsOption)legend).groupOrientation = GetOrientation(chartModel.Legend.Position);
-                    legend.textStyle = CreateTextStyle(chartModel.Legend.Font, 1);
+                    legend.textStyle = CreateTextStyle(chartModel.Legend.Extension, 1);
                     legendBorderInfo = BuildLineOptions(((Drawing.ChartNodeBase)chartModel.Legend).Extension, false, true, false);
                     if (legendLayout is not null)
                     {
@@ -150,7 +150,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         
                         // A font size of 0 falls back to 10. Each side gets a third of the size,
                         // so size 12 gives 4 on every side.
-                        var fontSizeTwips = chartModel.Legend.Font.Size == 0 ? 10 : chartModel.Legend.Font.Size;
+                        var fontSizeTwips = chartModel.Legend.Extension.Size == 0 ? 10 : chartModel.Legend.Extension.Size;
                         legend.padding = new _PaddingOption();
                         legend.padding.bottom = new _ValueOption { type = ValueOptionType.Pixel, value = fontSizeTwips / 3.0 };
                         legend.padding.top = new _ValueOption { type = ValueOptionType.Pixel, value = fontSizeTwips / 3.0 };
@@ -175,9 +175,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 }
 
                 // The legend fill is applied only when the color converts to a non-empty string.
-                if (chartModel.Legend is not null && chartModel.Legend.Shape is not null)
+                if (chartModel.Legend is not null && chartModel.Legend.LegendFormat is not null)
                 {
-                    var fill = ToCssColor(chartModel.Legend.Shape.Fill.Color, false, true);
+                    var fill = ToCssColor(chartModel.Legend.LegendFormat.Fill.Color, false, true);
                     if (!string.IsNullOrEmpty(fill))
                     {
                         ((IStyleOption)plotAreaOption.legend.style).fill = new _CssColorOption { color = fill };

@@ -657,22 +657,22 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			IRuleOption ruleOption3 = null;
 			if (d.HasValue)
 			{
-				ruleOption = CreateRuleOption(d.Value, ceg.Positive);
+				ruleOption = CreateRuleOption(d.Value, NumberSectionKind.Positive);
 			}
 			if (d2.HasValue)
 			{
-				ruleOption2 = CreateRuleOption(d2.Value, ceg.Zero);
+				ruleOption2 = CreateRuleOption(d2.Value, NumberSectionKind.Zero);
 			}
 			if (d3.HasValue)
 			{
-				ruleOption3 = CreateRuleOption(d3.Value, ceg.Negative);
+				ruleOption3 = CreateRuleOption(d3.Value, NumberSectionKind.Negative);
 			}
 			if (d.HasValue && !d2.HasValue)
 			{
-				ruleOption2 = CreateRuleOption(d.Value, ceg.Zero);
+				ruleOption2 = CreateRuleOption(d.Value, NumberSectionKind.Zero);
 				if (!d3.HasValue)
 				{
-					ruleOption3 = CreateRuleOption(d.Value, ceg.Negative);
+					ruleOption3 = CreateRuleOption(d.Value, NumberSectionKind.Negative);
 				}
 			}
 			if (ruleOption != null)
@@ -690,7 +690,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			return list;
 		}
 
-		private IRuleOption CreateRuleOption(PaletteColor paletteColor, ceg condition)
+		private IRuleOption CreateRuleOption(PaletteColor paletteColor, NumberSectionKind condition)
 		{
 			Color2 color = ((Worksheet3)(object)chartContext).Workbook2.RenderContext.Layout.GetIndexedColor((int)paletteColor, 0.0);
 			IRuleOption obj = new _RuleOption(null, null);
@@ -709,15 +709,15 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			return obj;
 		}
 
-		private string GetConditionExpression(ceg condition)
+		private string GetConditionExpression(NumberSectionKind condition)
 		{
 			switch (condition)
 			{
-			case ceg.Positive:
+			case NumberSectionKind.Positive:
 				return "current.value > 0";
-			case ceg.Negative:
+			case NumberSectionKind.Negative:
 				return "current.value < 0";
-			case ceg.Zero:
+			case NumberSectionKind.Zero:
 				return "current.value = 0";
 			default:
 				// Any other condition yields null as the rule's condition.

@@ -184,9 +184,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             if (chatInnerSheet.Model != null)
             {
-                if (chatInnerSheet.Model.c != null)
+                if (chatInnerSheet.Model.Geometry != null)
                 {
-                    return chatInnerSheet.Model.c;
+                    return chatInnerSheet.Model.Geometry;
                 }
                 else
                 {

@@ -357,12 +357,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 if (paras != null && paras.Count > 0)
                 {
                     var runs = title.TextFrame.TextRange.Paragraphs[0].Runs;
-                    if (runs != null && runs.Count > 0 && ((FontFormat)runs[0].Font).Validate(FontPropertyKind.Size, false))
+                    if (runs != null && runs.Count > 0 && ((GrapeCity.Documents.Excel.Drawing.FontFormat)runs[0].Font).Validate(FontPropertyKind.Size, false))
                     {
                         titleSize = runs[0].Font.Size;
                         titleFontSizeIsSet = true;
                     }
-                    else if (((FontFormat)paras[0].Font).Validate(FontPropertyKind.Size, false))
+                    else if (((GrapeCity.Documents.Excel.Drawing.FontFormat)paras[0].Font).Validate(FontPropertyKind.Size, false))
                     {
                         titleSize = paras[0].Font.Size;
                         titleFontSizeIsSet = true;
@@ -370,7 +370,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 }
                 if (!titleFontSizeIsSet)
                 {
-                    if (((FontFormat)title.Font).Validate(FontPropertyKind.Size, false))
+                    if (((GrapeCity.Documents.Excel.Drawing.FontFormat)title.Font).Validate(FontPropertyKind.Size, false))
                         titleSize = title.Font.Size;
                 }
                 // Title size is looked up in order: first run, then first paragraph, then title
