@@ -151,7 +151,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 return available;
             }
 
-            double charWidth = this.Options.MeasureTextWidth(new string(this.symbolInfo.Symbol, 1));
+            double charWidth = this.Options.ParseText(new string(this.symbolInfo.Symbol, 1));
             // Truncates so the fill never runs past the cell. For example, 50 free units with a
             // 7-unit character gives 7 characters, totalling 49.
             int count = (int)((availableWidth - required) / charWidth);
@@ -231,7 +231,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 {
                     return 0;
                 }
-                double width = measurer.MeasureTextWidth(text);
+                double width = measurer.ParseText(text);
                 this.textWidth = width;
                 return width;
             }
@@ -259,7 +259,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 for (int index = 0; index < items.Count; index++)
                 {
                     FormatPart2 item = items[index];
-                    double width = measurer.MeasureTextWidth(item.Text);
+                    double width = measurer.ParseText(item.Text);
                     this.itemWidths[index] = width;
                     total += width;
                 }

@@ -348,7 +348,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     }
                     else
                     {
-                        var ln = (s0.ChartFormat != null && s0.ChartFormat.Line != null && s0.ChartFormat.Line.Color.ColorType != ColorType.Undefined && s0.ChartFormat.Line.Weight > 0);
+                        var ln = (s0.ChartFormat != null && s0.ChartFormat.Line != null && s0.ChartFormat.Line.Color.ColorType != GrapeCity.Documents.Excel.Drawing.SolidColorType.None && s0.ChartFormat.Line.Weight > 0);
                         lineColor = ln ? ChartTypeHelper.ToCssColor(s0.ChartFormat.Line.Color, false, true, false) : "transparent";
                         lineWidth = ln ? s0.ChartFormat.Line.Weight : 0;
                     }

@@ -79,7 +79,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
           format = Workbook.Book.GetDefinedStyle(0);
         }
-        TextMeasurer.MeasureText(text, format.Font, null, false, 0.0);
+        TextMeasurer.Instance.CreateTypedValue(text, format.Font, null, false, 0.0);
         DoubleSize charSize = this.CreateLayout(format.Font);
         HorizontalAlignment horizontal = HorizontalAlignment.General;
         VerticalAlignment vertical = VerticalAlignment.Bottom;

@@ -91,11 +91,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             if (StartHead != null)
             {
-                StartHead.OffsetBy(dx, dy);
+                StartHead.Translate(dx, dy);
             }
             if (EndHead != null)
             {
-                EndHead.OffsetBy(dx, dy);
+                EndHead.Translate(dx, dy);
             }
             Host.Offset(dx, dy);
             foreach (ShapePath path in Paths)
@@ -162,13 +162,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             if (StartHead != null)
             {
-                StartHead.ScaleBy(scaleX, scaleY);
+                StartHead.ApplyScale(scaleX, scaleY);
             }
             if (EndHead != null)
             {
-                EndHead.ScaleBy(scaleX, scaleY);
+                EndHead.ApplyScale(scaleX, scaleY);
             }
-            Angle = ScaleAlongAngle(FormulaUtil.DegreesToRadians(Rotation + 90d), Angle, scaleX, scaleY);
+            Angle = ScaleLength(FormulaUtil.DegreesToRadians(Rotation + 90d), Angle, scaleX, scaleY);
             Host.Scale(scaleX, scaleY);
             foreach (ShapePath path in Paths)
             {
@@ -186,8 +186,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     {
                         PathArcCommand arc = (PathArcCommand)command;
                         double angle = FormulaUtil.DegreesToRadians(arc.EndAngle);
-                        arc.RadiusX = ScaleAlongAngle(angle, arc.RadiusX, scaleX, scaleY);
-                        arc.RadiusY = ScaleAlongAngle(angle + 1.5707963267948966d, arc.RadiusY, scaleX, scaleY);
+                        arc.RadiusX = ScaleLength(angle, arc.RadiusX, scaleX, scaleY);
+                        arc.RadiusY = ScaleLength(angle + 1.5707963267948966d, arc.RadiusY, scaleX, scaleY);
                     }
                     if (command.Kind == PathCommand2.CubicBezTo || command.Kind == PathCommand2.QuadBezTo)
                     {

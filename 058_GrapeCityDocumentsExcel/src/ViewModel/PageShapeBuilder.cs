@@ -100,7 +100,7 @@ internal class PageShapeBuilder : ViewModelItem
 						{
 							AddChart(group, options, bounds, page.Sheet);
 							GrapeCity.Documents.Excel.Drawing.ILineFormat line = chart.Extension.ChartFormat.ChartFormat.Line;
-							if (line.Color != null && line.Color.ColorType != ColorType.None)
+							if (line.Color != null && line.Color.ColorType != GrapeCity.Documents.Excel.Drawing.SolidColorType.None)
 							{
 								StrokeShape outline = new StrokeShape(bounds, (Color2)line.Color.RGB, line.Weight);
 								outline.CapStyle = line.CapStyle;
@@ -262,7 +262,7 @@ internal class PageShapeBuilder : ViewModelItem
 		{
 		case GrapeCity.Documents.Excel.Drawing.FillType.Solid:
 			// SVG pictures get no solid border.
-			if (picture.Line.Color.ColorType != ColorType.None && format.Type != GrapeCity.Documents.Excel.Drawing.ImageType.SVG)
+			if (picture.Line.Color.ColorType != GrapeCity.Documents.Excel.Drawing.SolidColorType.None && format.Type != GrapeCity.Documents.Excel.Drawing.ImageType.SVG)
 			{
 				StrokeShape solidStroke = new StrokeShape(strokeBounds, ToLineColor((Color2)picture.Line.Color.RGB), picture.Line.Weight);
 				solidStroke.CapStyle = picture.Line.CapStyle;

@@ -166,7 +166,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                             }
                             scaler.Paths = scalerPaths;
 
-                            scaler.Offset(outline.X, outline.Y);
+                            scaler.Translate(outline.X, outline.Y);
                             scaler.IsLocked = true;
 
                             foreach (var point in points)
@@ -212,7 +212,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                             }
                             scaler.Paths = scalerPaths;
 
-                            scaler.Offset(outline.X, outline.Y);
+                            scaler.Translate(outline.X, outline.Y);
                             scaler.IsLocked = true;
 
                             foreach (var point in points)

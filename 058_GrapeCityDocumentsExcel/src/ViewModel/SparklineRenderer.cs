@@ -494,7 +494,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             fontKey.FontName = font.Name;
             HorizontalAlignment horizontal = HorizontalAlignment.Left;
             VerticalAlignment verticalAlignment = VerticalAlignment.Top;
-            DoubleSize size = TextMeasurer.MeasureText(text, font, null, false, 0);
+            DoubleSize size = TextMeasurer.Instance.CreateTypedValue(text, font, null, false, 0);
             // The label goes inside the bar, against its far end, only when it does not fit in the
             // space beyond the bar and that space is smaller than the bar. Otherwise it goes
             // outside, past the bar's end.

@@ -115,7 +115,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         return;
       }
-      measured = TextMeasurer.MeasureText(text, format.Font, null, false, 0.0);
+      measured = TextMeasurer.Instance.CreateTypedValue(text, format.Font, null, false, 0.0);
       bool vertFont = false;
       // A font name starting with "@" is treated as a vertical font. Its run length is taken as
       // character height times the character count.
