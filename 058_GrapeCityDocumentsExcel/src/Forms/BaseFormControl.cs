@@ -214,11 +214,11 @@ namespace GrapeCity.Documents.Excel.Forms
 		{
 			get
 			{
-				return Context.VmlShape.Style.l;
+				return Context.VmlShape.Style.Visible;
 			}
 			set
 			{
-				Context.VmlShape.Style.l = value;
+				Context.VmlShape.Style.Visible = value;
 			}
 		}
 
@@ -338,7 +338,7 @@ namespace GrapeCity.Documents.Excel.Forms
 			FormControlShape current = Shape;
 			if (current != null)
 			{
-				((Worksheet2)Collection.Worksheet).Core.Shapes.ak(current);
+				((Worksheet2)Collection.Worksheet).Core.Shapes.RemoveShape(current);
 			}
 			// Cleared last because the shape removal above still reads Collection.
 			Collection = null;
