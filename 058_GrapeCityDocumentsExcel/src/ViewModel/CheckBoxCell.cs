@@ -56,7 +56,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         protected override void OnUpdateLayout()
         {
             // A missing format falls back to the workbook format at index 0.
-            CellFormat3 format = this.i ?? this.Workbook.Book.GetDefinedStyle(0);
+            CellFormat3 format = this.X ?? this.Workbook.Book.GetDefinedStyle(0);
             string caption = GetCaption();
             DoubleSize textSize = TextMeasurer.Instance.CreateTypedValue(caption, format.Font, null, false, 0);
             DoubleSize fontSize = this.CreateLayout(format.Font);

@@ -202,7 +202,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 {
                     var clipped = new DrawingContainer
                     {
-                        g = new DoubleRect(0d, 0d, FormulaUtil.PointsToPixels(ArrangedSize.Width, -1),
+                        Clip = new DoubleRect(0d, 0d, FormulaUtil.PointsToPixels(ArrangedSize.Width, -1),
                             FormulaUtil.PointsToPixels(ArrangedSize.Height, -1))
                     };
                     clipped.Elements.Add(this.Visual);

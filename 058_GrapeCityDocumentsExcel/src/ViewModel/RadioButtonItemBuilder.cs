@@ -23,9 +23,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if(this.definition.Binding!=null)
             {
                 model.AltText=this.definition.Binding.Name;
-                model.Pinned=this.definition.Binding.a;
-                model.Label=this.definition.Binding.b;
-                model.Description=this.definition.Binding.c;
+                model.Pinned=this.definition.Binding.IsDefault;
+                model.Label=this.definition.Binding.Key;
+                model.Description=this.definition.Binding.Path;
             }
             container.Elements.Add(model);
             Content=container;
