@@ -169,9 +169,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 return;
             }
             // Groups are flattened recursively into their child geometries.
-            if (shape is GroupShape)
+            if (shape is GrapeCity.Documents.Excel.Drawing.GroupShape)
             {
-                ShapeCollection items = ((GroupShape)shape).GroupItems;
+                ShapeCollection items = ((GrapeCity.Documents.Excel.Drawing.GroupShape)shape).GroupItems;
                 for (int i = 0; i < items.ShapeCount; i++)
                 {
                     this.AddShape(list, items[i]);

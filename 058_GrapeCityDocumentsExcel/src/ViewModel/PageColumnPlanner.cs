@@ -35,11 +35,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
         IndexValuePair[] GetOrderedCellRanges(PrintSheetPage pssDoc, int startColumn, int endColum)
         {
-            int startColumnIndex = pssDoc.ViewModel.ActiveWorksheetProvider.GetColumnOrderIndex(startColumn);
+            int startColumnIndex = pssDoc.ViewModel.RowRuns.ToCompactIndex(startColumn);
             // The end is found as the order index of the next column minus one, so a column that
             // spans several order slots is fully included.
-            int endColumnIndex = pssDoc.ViewModel.ActiveWorksheetProvider.GetColumnOrderIndex(endColum + 1) - 1;
-            return pssDoc.ViewModel.ActiveWorksheetProvider.GetColumnsByOrderInfo(startColumnIndex, endColumnIndex);
+            int endColumnIndex = pssDoc.ViewModel.RowRuns.ToCompactIndex(endColum + 1) - 1;
+            return pssDoc.ViewModel.RowRuns.GetItems(startColumnIndex, endColumnIndex);
         }
 
         public void BuildSegments(PrintSheetPage ssDoc, IndexValuePair[][] groups, double pageWidth, bool autoFitColumnWidths)
