@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             // The sub-formatter depends on the value, so the same format string can qualify for
             // one value and not for another.
-            INumberFormatter subFormatter = workbook.FindNamedItem(format).GetFormatter().GetSubFormatter(value);
+            INumberFormatter subFormatter = workbook.FindNamedItem(format).GetSectionInfo().GetSubFormatter(value);
             CellFormatKind kind = subFormatter.Kind;
             if (kind == CellFormatKind.TextLayout || kind == CellFormatKind.DateTimeLayout || kind == CellFormatKind.GeneralLayout)
             {

@@ -1,5 +1,5 @@
 using GrapeCity.DataVisualization.Options;
-using ErrorBarErrorType = GrapeCity.Documents.Excel.Drawing.ErrorBarErrorType; // two imported namespaces hold this name: the one this file means
+using ErrorBarErrorType = GrapeCity.DataVisualization.Options.ErrorBarErrorType; // two imported namespaces hold this name: the overlay option's, which ToErrorBarErrorType returns
 using GrapeCity.Documents.Excel.Drawing;
 using System;
 using System.Collections.Generic;
@@ -618,12 +618,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
             switch (errorBar.ErrorType)
             {
                 case ErrorBarType.Custom:
-                    bar.detailLevel = DetailLevel.Series;
+                    bar.detailLevel = DetailLevel.series;
                     bar.errorValues = CreateErrorValues(errorBar);
                     break;
                 case ErrorBarType.StDev:
                     bar.value = errorBar.Amount;
-                    bar.detailLevel = DetailLevel.Series;
+                    bar.detailLevel = DetailLevel.series;
                     break;
                 case ErrorBarType.FixedValue:
                     bar.value = errorBar.Amount;
@@ -634,7 +634,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     bar.value = errorBar.Amount / 100.0;
                     break;
                 case ErrorBarType.StError:
-                    bar.detailLevel = DetailLevel.Series;
+                    bar.detailLevel = DetailLevel.series;
                     break;
             }
             overlays.Add(bar);
@@ -691,16 +691,16 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 case ErrorBarType.Custom:
                     return ErrorBarErrorType.Custom;
                 case ErrorBarType.FixedValue:
-                    return ErrorBarErrorType.FixedValue;
+                    return ErrorBarErrorType.Fixed;
                 case ErrorBarType.Percentage:
                     return ErrorBarErrorType.Percentage;
                 case ErrorBarType.StDev:
-                    return ErrorBarErrorType.StDev;
+                    return ErrorBarErrorType.StandardDeviation;
                 case ErrorBarType.StError:
-                    return ErrorBarErrorType.StError;
+                    return ErrorBarErrorType.StandardError;
                 // Unknown error types fall back to the standard error type.
                 default:
-                    return ErrorBarErrorType.StError;
+                    return ErrorBarErrorType.StandardError;
             }
         }
 
