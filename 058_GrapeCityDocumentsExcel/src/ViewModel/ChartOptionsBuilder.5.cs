@@ -648,7 +648,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 		private List<IRuleOption> CreateConditionalRules(string format)
 		{
 			List<IRuleOption> list = new List<IRuleOption>();
-			INumberFormatter valueFormat = ((Worksheet3)(object)this.chartContext).Workbook2.app(format).aho();
+			INumberFormatter valueFormat = ((Worksheet3)(object)this.chartContext).Workbook2.GetFontMetrics(format).GetSectionInfo();
 			PaletteColor? d = valueFormat.GetColor(1.0);
 			PaletteColor? d2 = valueFormat.GetColor(0.0);
 			PaletteColor? d3 = valueFormat.GetColor(-1.0);

@@ -130,7 +130,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 {
                     // Assumes the context is a Worksheet3; any other DrawingContext throws
                     // InvalidCastException here.
-                    return ((Worksheet3)context).Workbook2.app("yyyy-mm-dd").aho().ahw(((DateTime)value).ToOADate(), false);
+                    return ((Worksheet3)context).Workbook2.GetFontMetrics("yyyy-mm-dd").GetSectionInfo().FormatWithFlagText(((DateTime)value).ToOADate(), false);
                 }
                 return ((DateTime)value).ToOADate();
             }
