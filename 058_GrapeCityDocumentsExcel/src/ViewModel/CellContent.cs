@@ -429,7 +429,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (alignment == HorizontalAlignment.General)
                 if (format.Alignment.TextRotation > 90 && format.Alignment.TextRotation < 180)
                     alignment = HorizontalAlignment.Right;
-                else if (format.Alignment.TextRotation == 0 && base.Visible2 is double && ExcelApplication.bw_.v_.vm == NumbersFitMode.Overflow)
+                else if (format.Alignment.TextRotation == 0 && base.Visible2 is double && Workbook.Book.WorkbookModel.NumberFitMode == NumbersFitMode.Overflow)
                     alignment = HorizontalAlignment.Right;
                 else
                     alignment = HorizontalAlignment.Left;

@@ -2308,7 +2308,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         str2 = GetErrorText((CalcError)((CellRenderBase)saveCellDrawEx).Visible2);
       }
-      else if (!Workbook.Core.gh(Field.FormatCode, ((CellRenderBase)saveCellDrawEx).Visible2, out str2))
+      else if (!Workbook.Core.TryParseValue(Field.FormatCode, ((CellRenderBase)saveCellDrawEx).Visible2, out str2))
       {
         if (!String.IsNullOrEmpty(Field.FormatCode) && String.Compare(Field.FormatCode, "General", StringComparison.OrdinalIgnoreCase) != 0)
         {

@@ -106,7 +106,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         protected override void OnUpdateLayout()
         {
 
-            var format = context.Workbook.GetCellFormat(0);
+            var format = context.Workbook.GetDefinedStyle(0);
 
             DrawingContainer container = new DrawingContainer();
 
@@ -585,7 +585,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     item.TextBounds = new DoubleRect(left, top + offset, width, height);
                     item.FontSize = runs[index].Item2.Size; // Set font size
 
-                    var color = AdjustColor(context.Workbook.ResolveColor(runs[index].Item2.Color));
+                    var color = AdjustColor(context.Workbook.GetFontInfo(runs[index].Item2.Color));
                     item.Foreground = color;
                     item.Format = CreateFontKey(runs[index].Item2);
                     container.Elements.Add(item);
