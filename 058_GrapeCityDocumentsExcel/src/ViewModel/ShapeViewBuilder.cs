@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			// Connectors and some freeform shapes are painted with the line colour as a solid
 			// fill. This overrides the shape fill set above, and the line transparency is carried
 			// over.
-			if (shape.Connector || (shape.Type == GrapeCity.Documents.Excel.Drawing.ShapeType.FreeForm && shape.AutoShapeType == GrapeCity.Documents.Excel.Drawing.AutoShapeType.ShapeTypeNotPrimitive && ((AutoShape2)shape).Extension.LayoutInfo.PlotOptions != null))
+			if (shape.Connector || (shape.Type == GrapeCity.Documents.Excel.Drawing.ShapeType.AutoShape && shape.AutoShapeType == GrapeCity.Documents.Excel.Drawing.AutoShapeType.ShapeTypeNotPrimitive && ((AutoShape2)shape).Extension.LayoutInfo.PlotOptions != null))
 			{
 				FillFormat lineFill = new FillFormat(shape, null, null, null);
 				lineFill.Type = GrapeCity.Documents.Excel.Drawing.FillType.Solid;
@@ -138,7 +138,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				GroupShape group = new GroupShape();
 				ITextRange textRange = shape.TextFrame.TextRange;
 				ShapeContainer container = ((TextBody)textRange).Create(shape.OwnerWorksheet.Workbook, true);
-				if (textRange.Type == GrapeCity.Documents.Excel.Drawing.TextRangeType.Textbox)
+				if (textRange.Type == GrapeCity.Documents.Excel.Drawing.TextRangeType.Body)
 				{
 					foreach (Tuple<double, int, System.Numerics.Vector2> rotation in geometry.Rotations)
 					{
