@@ -153,7 +153,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			ChartType chartType = axis.Chart.ChartKind;
 			if (ChartTypeHelper.IsCircularType(chartType) || ChartTypeHelper.IsRadarType(chartType))
 			{
-				if (axis.Type == AxisGroup.Primary)
+				if (axis.Group == AxisGroup.Primary)
 				{
 					axisOption.overlappingLabels = (OverlappingLabels)1;
 				}
@@ -728,8 +728,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
 		private IUnitLabelOption CreateUnitLabel(ChartAxis axis, int zoom)
 		{
 			IUnitLabelOption unitLabel = new _UnitLabelOption(null, null);
-			unitLabel.text = axis.DisplayUnitLabel.e;
-			unitLabel.textStyle = CreateLabelStyle(axis.DisplayUnitLabel.c, zoom);
+			unitLabel.text = axis.DisplayUnitLabel.Text;
+			unitLabel.textStyle = CreateLabelStyle(axis.DisplayUnitLabel.Font, zoom);
 			return unitLabel;
 		}
 	}
