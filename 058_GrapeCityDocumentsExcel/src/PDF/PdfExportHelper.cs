@@ -453,7 +453,7 @@ namespace GrapeCity.Documents.Excel.PDF
                 Int32 firstColumn = printSheet.ViewModel.RowRuns.ToCompactIndex(printArea.Column);
                 Int32 lastColumn = printSheet.ViewModel.RowRuns.ToCompactIndex(printArea.LastColumn + 1) - 1;
                 GrapeCity.Documents.Excel.ViewModel.IndexValuePair[] colLabels = printSheet.ViewModel.RowRuns.GetItems(firstColumn, lastColumn);
-                colHeadingRenderer.Load(printSheet, colLabels, printSheet.ViewModel.s, setup.Draft);
+                colHeadingRenderer.Load(printSheet, colLabels, printSheet.ViewModel.DefaultSize, setup.Draft);
                 documentRenderer.Children.Add(colHeadingRenderer);
                 // The sheet body moves down by the heading height, and the image grows by the same
                 // amount.
