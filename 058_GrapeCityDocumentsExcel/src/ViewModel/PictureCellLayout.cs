@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
         private DrawingElement CreateImage()
         {
-            RangeKey imgData = Visible2 as RangeKey;
+            RangeKey imgData = ((CellRenderBase)this).Visible2 as RangeKey;
             ImageShape img = new ImageShape(this.Bounds2);
             NamedBlob image;
 

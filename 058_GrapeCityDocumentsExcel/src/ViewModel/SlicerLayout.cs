@@ -221,7 +221,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// Builds a rounded box and a caption, then adds the shape before the text so the caption
         /// is drawn on top. The 3 and 1 passed to ItemShape match CornerRadius and LineWeight.
         /// </summary>
-        private void AddItem(double columnWidth, out double itemHeight, int row, int column, string text, bool hasData, bool selected, ICollection<LayoutElement> elements)
+        private void AddItem(double columnWidth, out double itemHeight, int row, int column, string text, bool hasData, bool selected, ICollection<DrawingElement> elements)
         {
             GetItemColors(hasData, selected, out var border, out var background, out var foreground);
             CaptionElement caption = new CaptionElement();
