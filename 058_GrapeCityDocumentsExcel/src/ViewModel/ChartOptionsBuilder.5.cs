@@ -49,11 +49,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			double num = double.MinValue;
 			foreach (ChartSeries item in seriesList)
 			{
-				if (item.Trendlines == null || item.Trendlines.b <= 0)
+				if (item.Trendlines == null || item.Trendlines.Count <= 0)
 				{
 					continue;
 				}
-				using (IEnumerator<Trendline> enumerator = item.Trendlines.a())
+				using (IEnumerator<Trendline> enumerator = item.Trendlines.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{

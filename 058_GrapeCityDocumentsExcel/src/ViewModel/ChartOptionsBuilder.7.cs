@@ -358,7 +358,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 // The default name uses the series' position within its chart group, starting at
                 // 1. A circular chart gets just the number, such as "2"; other charts get
                 // "Series2".
-                int index = series.ChartGroup.IndexOf(series);
+                int index = series.ChartGroup.IndexOfSeries(series);
                 if (ChartTypeHelper.IsCircularType(series.ChartType))
                 {
                     name = (index + 1).ToString();

@@ -314,7 +314,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             List<IContentEncodingOption> list = this.BuildContentEncodings(seriesList, detailField, categoryField, valueField, options);
             // A primary category axis adds a label field to the text encodings after the data
             // label fields.
-            if (Chart?.Axes?.a(AxisType.Category, AxisGroup.Primary) != null)
+            if (Chart?.Axes?.GetAxis(AxisType.Category, AxisGroup.Primary) != null)
             {
                 list.Add(new _ContentEncodingOption
                 {
