@@ -112,8 +112,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (ChartTypeHelper.IsFunnel(curPlotType))
             {
                 // Only the first group's series is read, so a funnel chart with no grouped series
-                // would fail here. With g = 5 the scale is 95 / 105, about 0.905.
-                zoomBarParam = percentScale / (100 + groupingResults.Item1[0].Series.g);
+                // would fail here. With GapWidth 5 the scale is 95 / 105, about 0.905.
+                zoomBarParam = percentScale / (100 + groupingResults.Item1[0].Series.GapWidth);
             }
 
             if (ChartTypeHelper.IsStockType(curPlotType))
