@@ -146,7 +146,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             DrawingContainer tCellTypeGroup = new DrawingContainer();
 
-            DoubleRect customRect = LocalBounds;
+            DoubleRect customRect = ((ViewModelItem)this).LocalBounds;
 
             DrawingContainer viewCellTypeRect = new DrawingContainer();
 
