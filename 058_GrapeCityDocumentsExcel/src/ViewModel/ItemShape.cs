@@ -186,7 +186,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             AddArc(commands, 90.0, CornerRadius, CornerRadius);
             AddClose(commands);
             paths.Add(path);
-            shape.SetPosition(X, Y);
+            shape.Translate(X, Y);
             return shape;
         }
 
