@@ -437,10 +437,10 @@ namespace GrapeCity.Documents.Excel.PDF
 
             if (printRowHeadings)
             {
-                Int32 firstRow = printSheet.ViewModel.m.m(printArea.Row);
+                Int32 firstRow = printSheet.ViewModel.ColumnRuns.ToCompactIndex(printArea.Row);
                 // The last index is taken as the position of the row after the area, minus one.
-                Int32 lastRow = printSheet.ViewModel.m.m(printArea.LastRow + 1) - 1;
-                rowHeadingRenderer.Load(printSheet, printSheet.ViewModel.m.g(firstRow, lastRow), pixelColumnWidth);
+                Int32 lastRow = printSheet.ViewModel.ColumnRuns.ToCompactIndex(printArea.LastRow + 1) - 1;
+                rowHeadingRenderer.Load(printSheet, printSheet.ViewModel.ColumnRuns.GetItems(firstRow, lastRow), pixelColumnWidth);
                 documentRenderer.Children.Add(rowHeadingRenderer);
                 // The sheet body moves right by the heading width, and the image grows by the same
                 // amount.
@@ -450,10 +450,10 @@ namespace GrapeCity.Documents.Excel.PDF
 
             if (printColumnHeadings)
             {
-                Int32 firstColumn = printSheet.ViewModel.n.m(printArea.Column);
-                Int32 lastColumn = printSheet.ViewModel.n.m(printArea.LastColumn + 1) - 1;
-                GrapeCity.Documents.Excel.ViewModel.IndexValuePair[] colLabels = printSheet.ViewModel.n.g(firstColumn, lastColumn);
-                colHeadingRenderer.Load(printSheet, colLabels, printSheet.ViewModel.s, setup.Draft);
+                Int32 firstColumn = printSheet.ViewModel.RowRuns.ToCompactIndex(printArea.Column);
+                Int32 lastColumn = printSheet.ViewModel.RowRuns.ToCompactIndex(printArea.LastColumn + 1) - 1;
+                GrapeCity.Documents.Excel.ViewModel.IndexValuePair[] colLabels = printSheet.ViewModel.RowRuns.GetItems(firstColumn, lastColumn);
+                colHeadingRenderer.Load(printSheet, colLabels, printSheet.ViewModel.DefaultSize, setup.Draft);
                 documentRenderer.Children.Add(colHeadingRenderer);
                 // The sheet body moves down by the heading height, and the image grows by the same
                 // amount.
@@ -866,8 +866,8 @@ namespace GrapeCity.Documents.Excel.PDF
             // A null bitmap is ignored. Every pixel is rewritten in place.
             if (bitmap != null)
             {
-                System.Int32 width = bitmap.Width;
-                System.Int32 height = bitmap.Height;
+                System.Int32 width = bitmap.PixelWidth;
+                System.Int32 height = bitmap.PixelHeight;
                 for (Int32 x = 0; x < width; x++)
                 {
                     for (Int32 y = 0; y < height; y++)
@@ -945,7 +945,7 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 // A chart type this check rejects draws nothing. The image then holds only the
                 // background and any watermark.
-                if (GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.SupportsRegularAxes(((GrapeCity.Documents.Excel.Drawing.ChartShape)shape).Extension.i))
+                if (GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.SupportsRegularAxes(((GrapeCity.Documents.Excel.Drawing.ChartShape)shape).Extension.ChartKind))
                 {
                     RenderChart(shape, offsetBounds, renderer);
                 }
@@ -1018,7 +1018,7 @@ namespace GrapeCity.Documents.Excel.PDF
             foreach (ISignature signature in book.Signatures)
             {
                 GrapeCity.Documents.Excel.Drawing.IShape lineShape = signature.SignatureLineShape;
-                if (lineShape != null && ((GrapeCity.Documents.Excel.Drawing.PictureShape4)lineShape).PictureData.ClientData.m == ((GrapeCity.Documents.Excel.Drawing.PictureShape2)shape).ClientData.m)
+                if (lineShape != null && ((GrapeCity.Documents.Excel.Drawing.PictureShape4)lineShape).PictureData.ClientData.ShapeGuid == ((GrapeCity.Documents.Excel.Drawing.PictureShape2)shape).ClientData.ShapeGuid)
                 {
                     GrapeCity.Documents.Excel.ViewModel.SignatureStatusView data = new GrapeCity.Documents.Excel.ViewModel.SignatureStatusView(signature, baseRectangle, renderer, null, ((Worksheet2)shape.OwnerWorksheet.Loader).Book.GetDefinedStyle(0).Font);
 
@@ -1176,7 +1176,7 @@ namespace GrapeCity.Documents.Excel.PDF
                 chartView.Options = exchart.DvOption;
                 renderer.DrawElement(chartView);
 
-                GrapeCity.Documents.Excel.Drawing.ILineFormat chartLine = ((GrapeCity.Documents.Excel.Drawing.ChartShape)shape).Extension.m.c.Line;
+                GrapeCity.Documents.Excel.Drawing.ILineFormat chartLine = ((GrapeCity.Documents.Excel.Drawing.ChartShape)shape).Extension.ChartFormat.ChartFormat.Line;
 
                 // A border is drawn only for an explicit line color. Automatic lines are left to
                 // the chart view itself.

@@ -39,6 +39,11 @@ namespace GrapeCity.Documents.Excel.Template
       set { _index = value; }
     }
 
+    /// <summary>
+    /// Numbers the layout nodes made for this section: each gets the current value as its Index.
+    /// </summary>
+    public int NodeCounter;
+
     public int Depth
     {
       get { return _depth; }
@@ -79,7 +84,7 @@ namespace GrapeCity.Documents.Excel.Template
         {
           if (Node.Key != null || Node.Code != null)
           {
-            value = ValueFormatter.FormatValue(value, Node.Comment);
+            value = RangeDependencies.FormatNumberForCulture(value, Node.Comment);
             value = Node.Key + (value != null ? value.ToString() : null) + Node.Code;
           }
         }
@@ -259,7 +264,7 @@ namespace GrapeCity.Documents.Excel.Template
       IReadOnlyList<IItem> values = node.Template.ResolveCells(new ConditionContext(this, context.Data, context.Recursive, true));
       // Several values are joined into one item only when auto-filter is off; for example "a",
       // null, "b" gives "a,b".
-      if (values == null || values.Count <= 1 || Node.Flags != AutoFilterMode2.None)
+      if (values == null || values.Count <= 1 || Node.Flags != Direction2.None)
         return values;
 
       string joined = string.Empty;
@@ -383,7 +388,7 @@ namespace GrapeCity.Documents.Excel.Template
 
   internal class ExtendedResultNode : ResultNode
   {
-    public CellReference2 Payload;
+    public Worksheet4 Payload;
 
     public ExtendedResultNode(ReportNode node) : base(node)
     {

@@ -242,7 +242,7 @@ namespace GrapeCity.Documents.Excel.Template
           return overrideValue;
         if (this.Section != null)
           return Section.DisplayValue;
-        if (this.Changes.Owner == FormulaNodeKind.CalculatedField)
+        if (this.Changes.Owner == FormulaNodeKind.Const)
         {
           // For calculated fields, the source is shown directly unless it is a string on a
           // repeated node.
@@ -827,8 +827,8 @@ namespace GrapeCity.Documents.Excel.Template
 
       if (this.Changes.Header == FillMode.Container)
       {
-        this.ColumnSizes = new SizeTable(default(TemplateNode2), true);
-        this.RowSizes = new SizeTable(default(TemplateNode2), false);
+        this.ColumnSizes = new SizeTable(default(Worksheet4), true);
+        this.RowSizes = new SizeTable(default(Worksheet4), false);
         for (int r = 0; r < this.Changes.Bounds.RowCount; r++)
         {
           this.ColumnSizes.Add(r + this.Changes.Bounds.Row, 0d);
@@ -1320,7 +1320,7 @@ namespace GrapeCity.Documents.Excel.Template
         }
 
         // Calculated fields leave items unfixed, so they are shown again on later pages.
-        if (this.Changes.Owner != FormulaNodeKind.CalculatedField)
+        if (this.Changes.Owner != FormulaNodeKind.Const)
         {
           foreach (var r31 in r2)
           {
@@ -1622,7 +1622,7 @@ namespace GrapeCity.Documents.Excel.Template
         {
           if (this.Changes.Template != null)
           {
-            var r = this.Changes.Template.atj(new ConditionContext(this.Changes, a, b));
+            var r = this.Changes.Template.ResolveCells(new ConditionContext(this.Changes, a, b));
             if (r != null && r.Count > 0)
             {
               object r7 = r[0].Value;

@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             // The sub-formatter depends on the value, so the same format string can qualify for
             // one value and not for another.
-            INumberFormatter subFormatter = workbook.FindNamedItem(format).GetFormatter().GetSubFormatter(value);
+            INumberFormatter subFormatter = workbook.FindNamedItem(format).GetSectionInfo().GetSubFormatter(value);
             CellFormatKind kind = subFormatter.Kind;
             if (kind == CellFormatKind.TextLayout || kind == CellFormatKind.DateTimeLayout || kind == CellFormatKind.GeneralLayout)
             {
@@ -151,7 +151,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 return available;
             }
 
-            double charWidth = this.Options.MeasureTextWidth(new string(this.symbolInfo.Symbol, 1));
+            double charWidth = this.Options.ParseText(new string(this.symbolInfo.Symbol, 1));
             // Truncates so the fill never runs past the cell. For example, 50 free units with a
             // 7-unit character gives 7 characters, totalling 49.
             int count = (int)((availableWidth - required) / charWidth);
@@ -231,7 +231,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 {
                     return 0;
                 }
-                double width = measurer.MeasureTextWidth(text);
+                double width = measurer.ParseText(text);
                 this.textWidth = width;
                 return width;
             }
@@ -259,7 +259,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 for (int index = 0; index < items.Count; index++)
                 {
                     FormatPart2 item = items[index];
-                    double width = measurer.MeasureTextWidth(item.Text);
+                    double width = measurer.ParseText(item.Text);
                     this.itemWidths[index] = width;
                     total += width;
                 }

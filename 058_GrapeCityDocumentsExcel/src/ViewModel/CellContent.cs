@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 // draws nothing and leaves Content unchanged.
                 if (!string.IsNullOrEmpty(format.FormatCode) && string.Compare(format.FormatCode, "General", System.StringComparison.OrdinalIgnoreCase) != 0)
                 {
-                    displayText = ExcelApplication.bw_.bk(format.FormatCode).ahp(base.Visible2);
+                    displayText = Workbook.Book.FindNamedItem(format.FormatCode).FormatText(base.Visible2);
                     if (string.IsNullOrEmpty(displayText))
                         return;
                 }
@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 textElement.Text = displayText;
                 textElement.Format = CellRenderBase.CreateCellInfo(this.X.Font);
                 textElement.FontSize = this.X.Font.Size;
-                textElement.Foreground = this.ApplyBlackAndWhite(base.IsGroup.e.h.ag(this.X.Font.Color));
+                textElement.Foreground = this.ApplyBlackAndWhite(base.IsGroup.Context.Workbook.GetFontInfo(this.X.Font.Color));
                 textElement.OriginalText = this.Children;
                 textElement.HorizontalAlign = this.GetHorizontalAlignment(this.X);
                 textElement.VerticalAlign = GetVerticalAlignment(this.X);
@@ -200,7 +200,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                                 text = System.String.Empty;
                             }
                             else
-                                scale = textRect.Height * base.IsGroup.e.g / (textSize.Height * 1.1 * text.Length);
+                                scale = textRect.Height * base.IsGroup.Context.ScaleFactor / (textSize.Height * 1.1 * text.Length);
                         }
                         else if (format.Alignment.TextRotation == 90.0 || format.Alignment.TextRotation == 180.0)
                         {
@@ -209,9 +209,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
                                 text = System.String.Empty;
                             }
                             else if (vertText)
-                                scale = textRect.Height * base.IsGroup.e.g / (textSize.Height * text.Length);
+                                scale = textRect.Height * base.IsGroup.Context.ScaleFactor / (textSize.Height * text.Length);
                             else
-                                scale = textRect.Height * base.IsGroup.e.g / textSize.Width;
+                                scale = textRect.Height * base.IsGroup.Context.ScaleFactor / textSize.Width;
                         }
                         else
                         {
@@ -316,7 +316,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 {
                     if ((font.Flags & FontParts.Size) != FontParts.Size)
                     {
-                        font.Size = base.IsGroup.e.h.v_.iv.qh.ro[0].r;
+                        font.Size = base.IsGroup.Context.Workbook.GetDefinedStyle(0).Font.Size;
                         font.Flags |= FontParts.Size;
                     }
                     if ((font.Flags & FontParts.Color) != FontParts.Color)
@@ -362,7 +362,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 if (color.Kind == ColorKind.Auto)
                     rgbColor.Value = ThemeColors.b.fl;
                 else
-                    rgbColor.Value = base.IsGroup.e.h.ag(color).fl;
+                    rgbColor.Value = base.IsGroup.Context.Workbook.GetFontInfo(color).fl;
                 return rgbColor;
             }
         }
@@ -429,7 +429,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (alignment == HorizontalAlignment.General)
                 if (format.Alignment.TextRotation > 90 && format.Alignment.TextRotation < 180)
                     alignment = HorizontalAlignment.Right;
-                else if (format.Alignment.TextRotation == 0 && base.Visible2 is double && ExcelApplication.bw_.v_.vm == NumbersFitMode.Overflow)
+                else if (format.Alignment.TextRotation == 0 && base.Visible2 is double && Workbook.Book.WorkbookModel.NumberFitMode == NumbersFitMode.Overflow)
                     alignment = HorizontalAlignment.Right;
                 else
                     alignment = HorizontalAlignment.Left;

@@ -49,11 +49,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			double num = double.MinValue;
 			foreach (ChartSeries item in seriesList)
 			{
-				if (item.Trendlines == null || item.Trendlines.b <= 0)
+				if (item.Trendlines == null || item.Trendlines.Count <= 0)
 				{
 					continue;
 				}
-				using (IEnumerator<Trendline> enumerator = item.Trendlines.a())
+				using (IEnumerator<Trendline> enumerator = item.Trendlines.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
@@ -127,7 +127,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			axisOption.plots = plots;
 			axisOption.type = axisType;
 			_FormatOption formatOption = new _FormatOption(null, null);
-			formatOption.value = axis.AxisTitle.d;
+			formatOption.value = axis.AxisTitle.Text;
 			axisOption.format = formatOption;
 			axisOption.majorTicks = TickMarkMap[axis.MajorTickMark];
 			axisOption.minorTicks = TickMarkMap[axis.MinorTickMark];
@@ -150,25 +150,25 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			{
 				axisOption.minorTickSize *= 2.0;
 			}
-			ChartType chartType = axis.Chart.i;
+			ChartType chartType = axis.Chart.ChartKind;
 			if (ChartTypeHelper.IsCircularType(chartType) || ChartTypeHelper.IsRadarType(chartType))
 			{
-				if (axis.Type == AxisGroup.Primary)
+				if (axis.Group == AxisGroup.Primary)
 				{
 					axisOption.overlappingLabels = (OverlappingLabels)1;
 				}
 			}
 			if (axis.HasGridlinesData)
 			{
-				axisOption.title = (string.IsNullOrEmpty(axis.Gridlines.j) ? axis.Gridlines.aau : TrimTrailingNewlines(axis.Gridlines.j));
+				axisOption.title = (string.IsNullOrEmpty(axis.Gridlines.Text) ? axis.Gridlines.DefaultText : TrimTrailingNewlines(axis.Gridlines.Text));
 				axisOption.titleStyle = CreateAxisLabelStyle(axis, false, zoom, true, false);
 			}
 			else
 			{
 				axisOption.title = "";
 			}
-			IStyleOption majorGridStyle = CreateStrokeStyle(BuildLineOptions((axis.MajorGridlines != null) ? axis.MajorGridlines.b : null, false, true, false));
-			IStyleOption minorGridStyle = CreateStrokeStyle(BuildLineOptions((axis.MinorGridlines != null) ? axis.MinorGridlines.b : null, false, true, false));
+			IStyleOption majorGridStyle = CreateStrokeStyle(BuildLineOptions((axis.MajorGridlines != null) ? axis.MajorGridlines.Format : null, false, true, false));
+			IStyleOption minorGridStyle = CreateStrokeStyle(BuildLineOptions((axis.MinorGridlines != null) ? axis.MinorGridlines.Format : null, false, true, false));
 			if (majorGridStyle != null)
 			{
 				axisOption.majorGridStyle = majorGridStyle;
@@ -177,7 +177,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			{
 				axisOption.minorGridStyle = minorGridStyle;
 			}
-			bool isStock = ChartTypeHelper.IsStockType(axis.Chart.i);
+			bool isStock = ChartTypeHelper.IsStockType(axis.Chart.ChartKind);
 			bool isValueAxis = axisOption.type == (AxisType)1;
 			bool isPercentScale = isValueAxis && isPercentStacked;
 			bool hasSeriesOffset = HasSeriesOffset();
@@ -257,9 +257,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			{
 				axisOption.labels = TickLabelPositionMap[axis.LabelPosition];
 			}
-			if (axis.AxisTitle.d != "General" && (ChartTypeHelper.IsScatterType(chartType) || ChartTypeHelper.IsBubbleType(chartType) || isValueAxis))
+			if (axis.AxisTitle.Text != "General" && (ChartTypeHelper.IsScatterType(chartType) || ChartTypeHelper.IsBubbleType(chartType) || isValueAxis))
 			{
-				axisOption.rules = CreateConditionalRules(axis.AxisTitle.d);
+				axisOption.rules = CreateConditionalRules(axis.AxisTitle.Text);
 			}
 			if (axis.DisplayUnitKind != 0)
 			{
@@ -269,7 +269,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				}
 				double displayUnitFactor = axis.DisplayUnitFactor(axis.DisplayUnitKind);
 				_FormatOption unitFormatOption = new _FormatOption(null, null);
-				unitFormatOption.value = string.Join("", new object[] { "{formatter:", axis.AxisTitle.d, ",displayUnitValue:", displayUnitFactor, "}" });
+				unitFormatOption.value = string.Join("", new object[] { "{formatter:", axis.AxisTitle.Text, ",displayUnitValue:", displayUnitFactor, "}" });
 				axisOption.format = unitFormatOption;
 			}
 			bool isTimeScale = axis.IsTimeScale();
@@ -376,7 +376,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					axisOption.axisPadding = 0.5;
 				}
 			}
-			bool isRadar = ChartTypeHelper.IsRadarType(axis.Chart.i);
+			bool isRadar = ChartTypeHelper.IsRadarType(axis.Chart.ChartKind);
 			if (isValueAxis && isStock)
 			{
 				axisOption.max = new _ValueOption(null, null)
@@ -483,7 +483,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			axisOption.textStyle.alignment = (HAlign)1;
 			// The text style is added to textStyles only when a font exists. A size of 0 or less
 			// falls back to 10 times zoom, and 11 pt at zoom 2 gives "22".
-			IFontFormat font = axis.AxisTitle.c;
+			IFontFormat font = axis.AxisTitle.Font;
 			if (font != null)
 			{
 				axisOption.textStyle.color = ChartTypeHelper.ToCssColor(font.Color, false, true, false);
@@ -540,9 +540,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				axisOption.style = new _StyleOption(null, null);
 				axisOption.style.fill = colorOption;
 			}
-			if (axis.AxisTitle.h != 0)
+			if (axis.AxisTitle.Direction != 0)
 			{
-				switch (axis.AxisTitle.h)
+				switch (axis.AxisTitle.Direction)
 				{
 				case TextDirection.Rotate90:
 					axisOption.labelAngle.Add(90.0);
@@ -574,7 +574,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			{
 				axisOption.min = null;
 			}
-			if (axis.Chart.i == ChartType.Sunburst)
+			if (axis.Chart.ChartKind == ChartType.Sunburst)
 			{
 				axisOption.position = (AxisPosition)0;
 				axisOption.max = null;
@@ -648,7 +648,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 		private List<IRuleOption> CreateConditionalRules(string format)
 		{
 			List<IRuleOption> list = new List<IRuleOption>();
-			INumberFormatter valueFormat = ((Worksheet3)(object)this.chartContext).Workbook2.app(format).aho();
+			INumberFormatter valueFormat = ((Worksheet3)(object)this.chartContext).Workbook2.GetFontMetrics(format).GetSectionInfo();
 			PaletteColor? d = valueFormat.GetColor(1.0);
 			PaletteColor? d2 = valueFormat.GetColor(0.0);
 			PaletteColor? d3 = valueFormat.GetColor(-1.0);
@@ -657,22 +657,22 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			IRuleOption ruleOption3 = null;
 			if (d.HasValue)
 			{
-				ruleOption = CreateRuleOption(d.Value, ceg.Positive);
+				ruleOption = CreateRuleOption(d.Value, NumberSectionKind.Positive);
 			}
 			if (d2.HasValue)
 			{
-				ruleOption2 = CreateRuleOption(d2.Value, ceg.Zero);
+				ruleOption2 = CreateRuleOption(d2.Value, NumberSectionKind.Zero);
 			}
 			if (d3.HasValue)
 			{
-				ruleOption3 = CreateRuleOption(d3.Value, ceg.Negative);
+				ruleOption3 = CreateRuleOption(d3.Value, NumberSectionKind.Negative);
 			}
 			if (d.HasValue && !d2.HasValue)
 			{
-				ruleOption2 = CreateRuleOption(d.Value, ceg.Zero);
+				ruleOption2 = CreateRuleOption(d.Value, NumberSectionKind.Zero);
 				if (!d3.HasValue)
 				{
-					ruleOption3 = CreateRuleOption(d.Value, ceg.Negative);
+					ruleOption3 = CreateRuleOption(d.Value, NumberSectionKind.Negative);
 				}
 			}
 			if (ruleOption != null)
@@ -690,7 +690,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			return list;
 		}
 
-		private IRuleOption CreateRuleOption(PaletteColor paletteColor, ceg condition)
+		private IRuleOption CreateRuleOption(PaletteColor paletteColor, NumberSectionKind condition)
 		{
 			Color2 color = ((Worksheet3)(object)chartContext).Workbook2.RenderContext.Layout.GetIndexedColor((int)paletteColor, 0.0);
 			IRuleOption obj = new _RuleOption(null, null);
@@ -709,15 +709,15 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			return obj;
 		}
 
-		private string GetConditionExpression(ceg condition)
+		private string GetConditionExpression(NumberSectionKind condition)
 		{
 			switch (condition)
 			{
-			case ceg.Positive:
+			case NumberSectionKind.Positive:
 				return "current.value > 0";
-			case ceg.Negative:
+			case NumberSectionKind.Negative:
 				return "current.value < 0";
-			case ceg.Zero:
+			case NumberSectionKind.Zero:
 				return "current.value = 0";
 			default:
 				// Any other condition yields null as the rule's condition.
@@ -728,8 +728,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
 		private IUnitLabelOption CreateUnitLabel(ChartAxis axis, int zoom)
 		{
 			IUnitLabelOption unitLabel = new _UnitLabelOption(null, null);
-			unitLabel.text = axis.DisplayUnitLabel.e;
-			unitLabel.textStyle = CreateLabelStyle(axis.DisplayUnitLabel.c, zoom);
+			unitLabel.text = axis.DisplayUnitLabel.Text;
+			unitLabel.textStyle = CreateLabelStyle(axis.DisplayUnitLabel.Font, zoom);
 			return unitLabel;
 		}
 	}

@@ -1,5 +1,5 @@
 using GrapeCity.DataVisualization.Options;
-using ErrorBarErrorType = GrapeCity.Documents.Excel.Drawing.ErrorBarErrorType; // two imported namespaces hold this name: the one this file means
+using ErrorBarErrorType = GrapeCity.DataVisualization.Options.ErrorBarErrorType; // two imported namespaces hold this name: the overlay option's, which ToErrorBarErrorType returns
 using GrapeCity.Documents.Excel.Drawing;
 using System;
 using System.Collections.Generic;
@@ -130,7 +130,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 {
                     // Assumes the context is a Worksheet3; any other DrawingContext throws
                     // InvalidCastException here.
-                    return ((Worksheet3)context).Workbook2.app("yyyy-mm-dd").aho().ahw(((DateTime)value).ToOADate(), false);
+                    return ((Worksheet3)context).Workbook2.GetFontMetrics("yyyy-mm-dd").GetSectionInfo().FormatWithFlagText(((DateTime)value).ToOADate(), false);
                 }
                 return ((DateTime)value).ToOADate();
             }
@@ -348,7 +348,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     }
                     else
                     {
-                        var ln = (s0.ChartFormat != null && s0.ChartFormat.Line != null && s0.ChartFormat.Line.Color.ColorType != ColorType.Undefined && s0.ChartFormat.Line.Weight > 0);
+                        var ln = (s0.ChartFormat != null && s0.ChartFormat.Line != null && s0.ChartFormat.Line.Color.ColorType != GrapeCity.Documents.Excel.Drawing.SolidColorType.None && s0.ChartFormat.Line.Weight > 0);
                         lineColor = ln ? ChartTypeHelper.ToCssColor(s0.ChartFormat.Line.Color, false, true, false) : "transparent";
                         lineWidth = ln ? s0.ChartFormat.Line.Weight : 0;
                     }
@@ -618,12 +618,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
             switch (errorBar.ErrorType)
             {
                 case ErrorBarType.Custom:
-                    bar.detailLevel = DetailLevel.Series;
+                    bar.detailLevel = DetailLevel.series;
                     bar.errorValues = CreateErrorValues(errorBar);
                     break;
                 case ErrorBarType.StDev:
                     bar.value = errorBar.Amount;
-                    bar.detailLevel = DetailLevel.Series;
+                    bar.detailLevel = DetailLevel.series;
                     break;
                 case ErrorBarType.FixedValue:
                     bar.value = errorBar.Amount;
@@ -634,7 +634,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     bar.value = errorBar.Amount / 100.0;
                     break;
                 case ErrorBarType.StError:
-                    bar.detailLevel = DetailLevel.Series;
+                    bar.detailLevel = DetailLevel.series;
                     break;
             }
             overlays.Add(bar);
@@ -691,16 +691,16 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 case ErrorBarType.Custom:
                     return ErrorBarErrorType.Custom;
                 case ErrorBarType.FixedValue:
-                    return ErrorBarErrorType.FixedValue;
+                    return ErrorBarErrorType.Fixed;
                 case ErrorBarType.Percentage:
                     return ErrorBarErrorType.Percentage;
                 case ErrorBarType.StDev:
-                    return ErrorBarErrorType.StDev;
+                    return ErrorBarErrorType.StandardDeviation;
                 case ErrorBarType.StError:
-                    return ErrorBarErrorType.StError;
+                    return ErrorBarErrorType.StandardError;
                 // Unknown error types fall back to the standard error type.
                 default:
-                    return ErrorBarErrorType.StError;
+                    return ErrorBarErrorType.StandardError;
             }
         }
 

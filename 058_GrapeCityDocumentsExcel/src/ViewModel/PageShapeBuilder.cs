@@ -91,7 +91,7 @@ internal class PageShapeBuilder : ViewModelItem
 				}
 				else if (item.Shape is GrapeCity.Documents.Excel.Drawing.ChartShape chart)
 				{
-					if (GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.SupportsRegularAxes(chart.Extension.i))
+					if (GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.SupportsRegularAxes(chart.Extension.ChartKind))
 					{
 						ChartOptionsBuilder options = new ChartOptionsBuilder(item.Shape as GrapeCity.Documents.Excel.Drawing.ChartShape, item.Shape.OwnerWorksheet, bounds.Height);
 						// A chart with zero width or height gets neither the chart nor its
@@ -99,8 +99,8 @@ internal class PageShapeBuilder : ViewModelItem
 						if (bounds.Width > 0 && bounds.Height > 0)
 						{
 							AddChart(group, options, bounds, page.Sheet);
-							GrapeCity.Documents.Excel.Drawing.ILineFormat line = chart.Extension.m.c.Line;
-							if (line.Color != null && line.Color.ColorType != ColorType.None)
+							GrapeCity.Documents.Excel.Drawing.ILineFormat line = chart.Extension.ChartFormat.ChartFormat.Line;
+							if (line.Color != null && line.Color.ColorType != GrapeCity.Documents.Excel.Drawing.SolidColorType.None)
 							{
 								StrokeShape outline = new StrokeShape(bounds, (Color2)line.Color.RGB, line.Weight);
 								outline.CapStyle = line.CapStyle;
@@ -131,7 +131,7 @@ internal class PageShapeBuilder : ViewModelItem
 						foreach (ISignature signature in page.Sheet.Book.Signatures)
 						{
 							GrapeCity.Documents.Excel.Drawing.IShape signatureShape = signature.SignatureLineShape;
-							if (signatureShape != null && ((GrapeCity.Documents.Excel.Drawing.PictureShape4)signatureShape).PictureData.ClientData.m == ((GrapeCity.Documents.Excel.Drawing.PictureShape2)item.Shape).ClientData.m)
+							if (signatureShape != null && ((GrapeCity.Documents.Excel.Drawing.PictureShape4)signatureShape).PictureData.ClientData.ShapeGuid == ((GrapeCity.Documents.Excel.Drawing.PictureShape2)item.Shape).ClientData.ShapeGuid)
 							{
 								AddSignature(signature, group, bounds, valueFactory, pageSettings, page.Context.Workbook.GetDefinedStyle(0).Font);
 								// Only the first signature whose line shape has the same client
@@ -262,7 +262,7 @@ internal class PageShapeBuilder : ViewModelItem
 		{
 		case GrapeCity.Documents.Excel.Drawing.FillType.Solid:
 			// SVG pictures get no solid border.
-			if (picture.Line.Color.ColorType != ColorType.None && format.Type != GrapeCity.Documents.Excel.Drawing.ImageType.SVG)
+			if (picture.Line.Color.ColorType != GrapeCity.Documents.Excel.Drawing.SolidColorType.None && format.Type != GrapeCity.Documents.Excel.Drawing.ImageType.SVG)
 			{
 				StrokeShape solidStroke = new StrokeShape(strokeBounds, ToLineColor((Color2)picture.Line.Color.RGB), picture.Line.Weight);
 				solidStroke.CapStyle = picture.Line.CapStyle;
