@@ -304,7 +304,7 @@ namespace GrapeCity.Documents.Excel
                             if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             EnsureCellExtras(node);
-                            node.overrides.LabelData = JsonHelper.ReadObject<NamedEffect>(jsonReader, (reader, handler) => StyleJsonReader2.ReadLabelOptions(reader, handler));
+                            node.overrides.LabelData = JsonHelper.ReadObject<NamedEffect>(jsonReader, (reader, handler) => StyleJsonReader.ReadLabelOptions(reader, handler));
                             break;
                         case "quotePrefix":
                             jsonReader.Read();

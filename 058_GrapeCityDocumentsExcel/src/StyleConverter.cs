@@ -838,7 +838,7 @@ namespace GrapeCity.Documents.Excel
             using (var sw = new StringReader(text))
             using (var json = new JsonTextReader(sw))
             {
-                return StyleJsonReader2.ReadLabelOptions(json, new UnknownValueHandler());
+                return StyleJsonReader.ReadLabelOptions(json, new UnknownValueHandler());
             }
         }
 

@@ -289,7 +289,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads one brush object. Solid, pattern and gradient data all land in the same record,
         /// and the type property is read by its own method.
         /// </summary>
-        private static WorksheetStyles.DrawingStyle ReadBrush(JsonReader reader, UnknownValueHandler handler)
+        internal static WorksheetStyles.DrawingStyle ReadBrush(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None)
                 reader.Read();
@@ -673,7 +673,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads one gradient stop object. The name differs from its populate method, so search for
         /// both when renaming.
         /// </summary>
-        private static WorksheetStyles.DataPoint ReadGradientStop2(JsonReader reader, UnknownValueHandler handler)
+        internal static WorksheetStyles.DataPoint ReadGradientStop2(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None)
                 reader.Read();

@@ -747,7 +747,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         WorksheetStyles.DataPoint val;
         switch (reader.TokenType) {
         case JsonToken.StartObject:
-          val = ReadLosslessGradientStop(reader, binder);
+          val = StyleJsonReader.ReadGradientStop2(reader, binder);
           break;
         case JsonToken.Null:
           val = null;

@@ -1064,7 +1064,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 break;
 
             case JsonToken.StartObject:
-                item.Definition = ReadBrush(reader, handler);
+                item.Definition = StyleJsonReader.ReadBrush(reader, handler);
                 break;
 
             case JsonToken.Null:
@@ -1103,7 +1103,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 break;
 
             case JsonToken.StartObject:
-                item.Record = ReadFormatterChoice(reader, handler);
+                item.Record = StyleJsonReader.ReadFormatterChoice(reader, handler);
                 break;
 
             case JsonToken.Null:

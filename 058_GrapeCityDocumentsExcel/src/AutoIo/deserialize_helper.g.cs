@@ -699,7 +699,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             } while (r.Read());
         }
 
-        private static WorksheetStyles.StyleRecord ReadFormatterChoice(Newtonsoft.Json.JsonReader r, UnknownValueHandler rctx)
+        internal static WorksheetStyles.StyleRecord ReadFormatterChoice(Newtonsoft.Json.JsonReader r, UnknownValueHandler rctx)
         {
             if (r.TokenType == COM.None) r.Read();
             if (r.TokenType != COM.StartObject)
