@@ -682,7 +682,7 @@ private static void ReadEmptyStyleContent(JsonReader jsonReader, Styles.EmptyOpt
                                 {
                               // ReadItemSpacing receives every non-null token, including scalars
                               // and arrays.
-                              jsonObject.Fill = ReadItemSpacing(jsonReader, si);
+                              jsonObject.Fill = StyleJsonReader.ReadItemSpacing(jsonReader, si);
                               }
 
                               break;
@@ -1189,7 +1189,7 @@ private static void ReadEmptyStyleContent(JsonReader jsonReader, Styles.EmptyOpt
                                 }
                                 else
                                 {
-                              jsonObject.Margin = ReadItemSpacing(jsonReader, si);
+                              jsonObject.Margin = StyleJsonReader.ReadItemSpacing(jsonReader, si);
                               }
 
                               break;

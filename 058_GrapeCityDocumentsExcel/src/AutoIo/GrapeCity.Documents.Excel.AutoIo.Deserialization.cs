@@ -225,7 +225,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                     else 
                                     {
-                                        target.FontNames = ReadStringList(reader, handler);
+                                        target.FontNames = StyleJsonReader2.ReadStrings(reader, handler);
                                     }
 
                                     break;
@@ -241,7 +241,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                     else 
                                     {
-                                        target.FillNames = ReadStringList(reader, handler);
+                                        target.FillNames = StyleJsonReader2.ReadStrings(reader, handler);
                                     }
 
                                     break;
@@ -257,7 +257,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                     else 
                                     {
-                                        target.BorderNames = ReadStringList(reader, handler);
+                                        target.BorderNames = StyleJsonReader2.ReadStrings(reader, handler);
                                     }
 
                                     break;
@@ -273,7 +273,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                     else 
                                     {
-                                        target.CellStyleNames = ReadStringList(reader, handler);
+                                        target.CellStyleNames = StyleJsonReader2.ReadStrings(reader, handler);
                                     }
 
                                     break;
@@ -358,7 +358,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                     else 
                                     {
-                                        target.Tags = ReadStringList(reader, handler);
+                                        target.Tags = StyleJsonReader2.ReadStrings(reader, handler);
                                     }
 
                                     break;
@@ -390,7 +390,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                     else 
                                     {
-                                        target.Comments = ReadStringList(reader, handler);
+                                        target.Comments = StyleJsonReader2.ReadStrings(reader, handler);
                                     }
 
                                     break;

@@ -310,7 +310,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// number. Only null, EndArray and other token kinds such as comments or raw values are
         /// handled outside the item reader.
         /// </summary>
-        private static IReadOnlyList<ConditionalSpec> ReadAnyCellTypeItemChoices(JsonReader reader, UnknownValueHandler handler)
+        internal static IReadOnlyList<ConditionalSpec> ReadAnyCellTypeItemChoices(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None && !reader.Read())
                 throw handler.CreateException("Error reading JArray from JsonReader. File was truncated.");
@@ -367,7 +367,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads an array of empty objects. Every element is still stored as an entry, so the count
         /// and order of elements are preserved.
         /// </summary>
-        private static IReadOnlyList<EmptyOptions> ReadEmptyObjects(JsonReader reader, UnknownValueHandler handler)
+        internal static IReadOnlyList<EmptyOptions> ReadEmptyObjects(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None && !reader.Read())
                 throw handler.CreateException("Error reading JArray from JsonReader. File was truncated.");
@@ -469,7 +469,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads an array of drop-down groups in document order, keeping nulls so group indices
         /// match the JSON.
         /// </summary>
-        private static IReadOnlyList<StyleSection> ReadDropDownGroups(JsonReader reader, UnknownValueHandler handler)
+        internal static IReadOnlyList<StyleSection> ReadDropDownGroups(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None && !reader.Read())
                 throw handler.CreateException("Error reading JArray from JsonReader. File was truncated.");
@@ -520,7 +520,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads a list of numbers that may also appear as strings. Each element becomes one
         /// DoubleOrTextValue, and null elements stay null.
         /// </summary>
-        private static IReadOnlyList<DoubleOrTextValue> ReadNumbers(JsonReader reader, UnknownValueHandler handler)
+        internal static IReadOnlyList<DoubleOrTextValue> ReadNumbers(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None && !reader.Read())
                 throw handler.CreateException("Error reading JArray from JsonReader. File was truncated.");
@@ -574,7 +574,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads a list whose elements are all read as list items, even though the list's name
         /// covers more than one element form.
         /// </summary>
-        private static IReadOnlyList<NestedStyleItem> ReadListItemOrListOptionsOrWorkflowItems(JsonReader reader, UnknownValueHandler handler)
+        internal static IReadOnlyList<NestedStyleItem> ReadListItemOrListOptionsOrWorkflowItems(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None && !reader.Read())
                 throw handler.CreateException("Error reading JArray from JsonReader. File was truncated.");
@@ -624,7 +624,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// Reads column binding infos with the shared array, null and depth rules.
         /// </summary>
-        private static IReadOnlyList<StyleDefinition> ReadColumnBindingInfos(JsonReader reader, UnknownValueHandler handler)
+        internal static IReadOnlyList<StyleDefinition> ReadColumnBindingInfos(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None && !reader.Read())
                 throw handler.CreateException("Error reading JArray from JsonReader. File was truncated.");
@@ -674,7 +674,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// Reads a list of list options with the shared array, null and depth rules.
         /// </summary>
-        private static IReadOnlyList<StyleItem> ReadListItemOrListOptions(JsonReader reader, UnknownValueHandler handler)
+        internal static IReadOnlyList<StyleItem> ReadListItemOrListOptions(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None && !reader.Read())
                 throw handler.CreateException("Error reading JArray from JsonReader. File was truncated.");

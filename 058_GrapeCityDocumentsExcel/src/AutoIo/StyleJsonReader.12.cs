@@ -919,7 +919,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 case Newtonsoft.Json.JsonToken.StartArray:
                     {
-                        obj.Items = ReadStringList(reader, ctx);
+                        obj.Items = StyleJsonReader2.ReadStrings(reader, ctx);
                         break;
                     }
                 case Newtonsoft.Json.JsonToken.Null:

@@ -645,7 +645,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               throw context.CreateException( "Error reading from JsonReader. File was truncated." );
               if( reader.TokenType == JsonToken.Null )
                 target.Names = (List<string> )null;
-              else target.Names = ReadStringList( reader , context );
+              else target.Names = StyleJsonReader2.ReadStrings( reader , context );
               break;
              // Slicer nodes are read by a list reader that builds StyleGroup entries, which
              // ReadSlicerStyleNode produces one object at a time.
@@ -677,7 +677,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               throw context.CreateException( "Error reading from JsonReader. File was truncated." );
               if( reader.TokenType == JsonToken.Null )
                 target.Tags = (List<string> )null;
-              else target.Tags = ReadStringList( reader , context );
+              else target.Tags = StyleJsonReader2.ReadStrings( reader , context );
               break;
              case "timelineStyleNodes" :
               if ( ! reader.Read() )

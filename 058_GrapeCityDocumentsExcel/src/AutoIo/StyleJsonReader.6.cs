@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// EndObject, so the caller's depth check passes. An empty object returns at once and
         /// leaves every member of target as it was.
         /// </summary>
-        private static void PopulateListItemOptions(JsonReader reader, StyleItem target, UnknownValueHandler handler)
+        internal static void PopulateListItemOptions(JsonReader reader, StyleItem target, UnknownValueHandler handler)
         {
             do
             {
@@ -131,7 +131,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads one column binding object. Returns null, after letting the handler skip the value,
         /// when the current token is not StartObject.
         /// </summary>
-        private static StyleDefinition ReadColumnBindingInfo(JsonReader reader, UnknownValueHandler handler)
+        internal static StyleDefinition ReadColumnBindingInfo(JsonReader reader, UnknownValueHandler handler)
         {
             // A reader that has not started yet reports None, so it is advanced once to reach the
             // first token. If that fails, the token is still not StartObject, and the value is
@@ -244,7 +244,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads one drop-down group object. A non-object value is skipped and gives null. The
         /// depth check guarantees the reader ends on the group's closing brace.
         /// </summary>
-        private static StyleSection ReadDropDownGroup(JsonReader reader, UnknownValueHandler handler)
+        internal static StyleSection ReadDropDownGroup(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None)
                 reader.Read();
@@ -326,7 +326,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads a drop-down layout object. This method also serves the "layout" property of list
         /// items, so a non-object there yields null and clears the target member.
         /// </summary>
-        private static StyleOptions ReadDropDownLayout(JsonReader reader, UnknownValueHandler handler)
+        internal static StyleOptions ReadDropDownLayout(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None)
                 reader.Read();
@@ -578,7 +578,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads horizontal and vertical spacing into Width and Height. A non-object value is
         /// skipped and gives null.
         /// </summary>
-        private static MarginSize ReadItemSpacing(JsonReader reader, UnknownValueHandler handler)
+        internal static MarginSize ReadItemSpacing(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None)
                 reader.Read();

@@ -155,7 +155,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// token is not StartObject, after the handler has skipped that value. On success the
         /// reader is left on the object's EndObject.
         /// </summary>
-        private static GrapeCity.Documents.Excel.AutoIo.Styles.Thickness ReadTemplateRect(global::Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
+        internal static GrapeCity.Documents.Excel.AutoIo.Styles.Thickness ReadTemplateRect(global::Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
         {
             // With a fresh reader that has not yet produced a token, this advances once so a
             // top-level call works the same as a nested one.
@@ -431,7 +431,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads a single data source column object into a StyleRule2. It returns null after
         /// skipping when the value is not an object.
         /// </summary>
-        private static GrapeCity.Documents.Excel.AutoIo.Styles.StyleRule2 ReadDataSourceColumn(global::Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
+        internal static GrapeCity.Documents.Excel.AutoIo.Styles.StyleRule2 ReadDataSourceColumn(global::Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == global::Newtonsoft.Json.JsonToken.None)
             {

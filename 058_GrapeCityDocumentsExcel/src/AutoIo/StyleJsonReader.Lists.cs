@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
         private static IReadOnlyList<Styles.CombinedStyle> ReadCellButtonOrDropDownOrDecorationList(JsonReader reader, UnknownValueHandler handler)
         {
-            return ReadArray(reader, handler, "IReadOnlyListOfSjsCellButtonOrDropDownOrDecoration", StyleJsonReader2.ReadCellButtonOrDropDownDecoration, JsonToken.StartObject);
+            return ReadArray(reader, handler, "IReadOnlyListOfSjsCellButtonOrDropDownOrDecoration", ReadCellDecorationOptions, JsonToken.StartObject);
         }
 
         private static IReadOnlyList<Styles.DataPoint> ReadGradientStopList(JsonReader reader, UnknownValueHandler handler)

@@ -220,7 +220,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               }
               else
               {
-              v.FontNames = ReadStringList(r, ser);
+              v.FontNames = StyleJsonReader2.ReadStrings(r, ser);
               }
               break;
             case "fontWeights":
@@ -232,7 +232,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               }
               else
               {
-              v.FillNames = ReadStringList(r, ser);
+              v.FillNames = StyleJsonReader2.ReadStrings(r, ser);
               }
               break;
             case "fontSizes":
@@ -244,7 +244,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               }
               else
               {
-              v.BorderNames = ReadStringList(r, ser);
+              v.BorderNames = StyleJsonReader2.ReadStrings(r, ser);
               }
               break;
             case "fontFamilies":
@@ -256,7 +256,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               }
               else
               {
-              v.CellStyleNames = ReadStringList(r, ser);
+              v.CellStyleNames = StyleJsonReader2.ReadStrings(r, ser);
               }
               break;
             case "formatStrings":
@@ -319,7 +319,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               }
               else
               {
-              v.Tags = ReadStringList(r, ser);
+              v.Tags = StyleJsonReader2.ReadStrings(r, ser);
               }
               break;
             case "extLst":
@@ -343,7 +343,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               }
               else
               {
-              v.Comments = ReadStringList(r, ser);
+              v.Comments = StyleJsonReader2.ReadStrings(r, ser);
               }
               break;
             // Unrecognised names go to the handler under the "SjsStyles" tag, and the handler has

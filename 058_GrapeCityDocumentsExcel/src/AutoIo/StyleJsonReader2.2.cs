@@ -214,7 +214,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.Rules = ReadAnyCellTypeItemChoices(reader, handler);
+                                    target.Rules = StyleJsonReader.ReadAnyCellTypeItemChoices(reader, handler);
                                 }
                                 break;
                             // The itemHeight value is stored in Weight as an integer.
@@ -788,7 +788,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.Padding = ReadItemSpacing(reader, handler);
+                                    target.Padding = StyleJsonReader.ReadItemSpacing(reader, handler);
                                 }
                                 break;
                             // The maxColumnCount value is stored in Scale as a double, so

@@ -228,7 +228,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 {
                                     // A scalar under "groups" is not filtered here, so it reaches
                                     // the nested reader unchanged.
-                                    target.TabStops = ReadDropDownGroups(reader, handler);
+                                    target.TabStops = StyleJsonReader.ReadDropDownGroups(reader, handler);
                                 }
                                 break;
                             case "showTime":
@@ -445,7 +445,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 {
                                     // The layout object is parsed by the same reader that list
                                     // items use for their own "layout".
-                                    target.Color = ReadDropDownLayout(reader, handler);
+                                    target.Color = StyleJsonReader.ReadDropDownLayout(reader, handler);
                                 }
                                 break;
                             case "multiSelect":
@@ -576,7 +576,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 {
                                     // "marks" shares ReadNumberValues with the list-item
                                     // "transitions" key.
-                                    target.Conditions = ReadNumberValues(reader, handler);
+                                    target.Conditions = StyleJsonReader.ReadNumbers(reader, handler);
                                 }
                                 break;
                             case "items":
@@ -593,7 +593,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     // Items of the option are read by the combined
                                     // list-item/options/workflow reader. A single nested level of
                                     // list items uses ReadListItemOrOptions instead.
-                                    target.Fragments = ReadListItemOrOptionsOrWorkflowItems(reader, handler);
+                                    target.Fragments = StyleJsonReader.ReadListItemOrListOptionsOrWorkflowItems(reader, handler);
                                 }
                                 break;
                             case "dataSource":
@@ -624,7 +624,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.Images = ReadColumnBindingInfos(reader, handler);
+                                    target.Images = StyleJsonReader.ReadColumnBindingInfos(reader, handler);
                                 }
                                 break;
                             case "key":
@@ -750,7 +750,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 {
                                     // "masks" is parsed by ReadEmptyObjects, and whatever that
                                     // reader yields is stored in Extras.
-                                    target.Extras = ReadEmptyObjects(reader, handler);
+                                    target.Extras = StyleJsonReader.ReadEmptyObjects(reader, handler);
                                 }
                                 break;
                             case "showNumberRange":
@@ -863,7 +863,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 {
                                     // "transitions" holds a list of numbers, and the result is
                                     // stored in Name.
-                                    target.Name = ReadNumberValues(reader, handler);
+                                    target.Name = StyleJsonReader.ReadNumbers(reader, handler);
                                 }
                                 break;
                             case "value":
@@ -954,7 +954,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 {
                                     // The same layout reader as the option's "layout". Only the
                                     // destination member differs.
-                                    target.Border = ReadDropDownLayout(reader, handler);
+                                    target.Border = StyleJsonReader.ReadDropDownLayout(reader, handler);
                                 }
                                 break;
                             case "multiSelect":
@@ -1011,7 +1011,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 {
                                     // Child items recurse through ReadListItemOrOptions, so
                                     // nesting depth is bounded only by the input.
-                                    target.Children = ReadListItemOrOptions(reader, handler);
+                                    target.Children = StyleJsonReader.ReadListItemOrListOptions(reader, handler);
                                 }
                                 break;
                             default:
@@ -1052,7 +1052,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 throw handler.CreateException("Error reading from JsonReader. File was truncated.");
             }
-            PopulateListItem(reader, result, handler);
+            StyleJsonReader.PopulateListItemOptions(reader, result, handler);
             if (reader.Depth != depth)
             {
                 throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");

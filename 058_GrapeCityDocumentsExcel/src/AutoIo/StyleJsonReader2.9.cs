@@ -275,7 +275,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 switch (reader.TokenType)
                 {
                 case JsonToken.StartObject:
-                    item = ReadDropDownGroup(reader, handler);
+                    item = StyleJsonReader.ReadDropDownGroup(reader, handler);
                     break;
 
                 case JsonToken.Null:
@@ -469,7 +469,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 switch (reader.TokenType)
                 {
                 case JsonToken.StartObject:
-                    item = ReadColumnBinding(reader, handler);
+                    item = StyleJsonReader.ReadColumnBindingInfo(reader, handler);
                     break;
 
                 case JsonToken.Null:
@@ -619,7 +619,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads an array of strings; a non-array value is skipped and null is returned, while an
         /// empty array gives an empty list.
         /// </summary>
-        private static IReadOnlyList<string> ReadStrings(JsonReader reader, UnknownValueHandler handler)
+        internal static IReadOnlyList<string> ReadStrings(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None)
             {
@@ -914,7 +914,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 switch (reader.TokenType)
                 {
                 case JsonToken.StartObject:
-                    item = ReadTemplateRect(reader, handler);
+                    item = StyleJsonReader.ReadTemplateRect(reader, handler);
                     break;
 
                 case JsonToken.Null:
@@ -977,7 +977,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 switch (reader.TokenType)
                 {
                 case JsonToken.StartObject:
-                    item = ReadDataSourceColumn(reader, handler);
+                    item = StyleJsonReader.ReadDataSourceColumn(reader, handler);
                     break;
 
                 case JsonToken.Null:
