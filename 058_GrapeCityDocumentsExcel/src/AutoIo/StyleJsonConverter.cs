@@ -547,34 +547,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.Minimum.HasValue)
                 {
                     writer.WritePropertyName("l");
-                    writer.WriteValue(new int?(value.Minimum.Value));
+                    writer.WriteValue(new double?(value.Minimum.Value));
                 }
                 if (value.Maximum.HasValue)
                 {
                     writer.WritePropertyName("r");
-                    writer.WriteValue(new int?(value.Maximum.Value));
+                    writer.WriteValue(new double?(value.Maximum.Value));
                 }
                 if (value.MajorUnit.HasValue)
                 {
                     writer.WritePropertyName("a");
-                    writer.WriteValue(new int?(value.MajorUnit.Value));
+                    writer.WriteValue(new double?(value.MajorUnit.Value));
                 }
                 if (value.MinorUnit.HasValue)
                 {
                     writer.WritePropertyName("c");
-                    writer.WriteValue(new int?(value.MinorUnit.Value));
+                    writer.WriteValue(new double?(value.MinorUnit.Value));
                 }
                 if (value.CrossValue.HasValue)
                 {
                     writer.WritePropertyName("d");
-                    writer.WriteValue(new int?(value.CrossValue.Value));
+                    writer.WriteValue(new double?(value.CrossValue.Value));
                 }
                 if (value.Precision.HasValue)
                 {
                     writer.WritePropertyName("p");
-                    // This member is written as a JSON boolean, unlike the integer members around
-                    // it.
-                    writer.WriteValue(new bool?(value.Precision.Value));
+                    writer.WriteValue(new int?(value.Precision.Value));
                 }
                 if (value.Iteration.HasValue)
                 {
@@ -600,7 +598,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.Value.HasValue)
                 {
                     writer.WritePropertyName("p");
-                    writer.WriteValue(new int?(value.Value.Value));
+                    writer.WriteValue(new double?(value.Value.Value));
                 }
                 if (value.Index.HasValue)
                 {
@@ -1419,12 +1417,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.Minimum.HasValue)
                 {
                     writer.WritePropertyName("width");
-                    writer.WriteValue(new int?(value.Minimum.Value));
+                    writer.WriteValue(new double?(value.Minimum.Value));
                 }
                 if (value.Maximum.HasValue)
                 {
                     writer.WritePropertyName("height");
-                    writer.WriteValue(new int?(value.Maximum.Value));
+                    writer.WriteValue(new double?(value.Maximum.Value));
                 }
                 if (value.Order.HasValue)
                 {
@@ -1515,7 +1513,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.FontSize.HasValue)
                 {
                     writer.WritePropertyName("colorBlockSize");
-                    writer.WriteValue(new int?(value.FontSize.Value));
+                    writer.WriteValue(new double?(value.FontSize.Value));
                 }
                 if (value.TabStops != null)
                 {
@@ -1564,17 +1562,17 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.Rotation.HasValue)
                 {
                     writer.WritePropertyName("height");
-                    writer.WriteValue(new int?(value.Rotation.Value));
+                    writer.WriteValue(new double?(value.Rotation.Value));
                 }
                 if (value.MarginLeft.HasValue)
                 {
                     writer.WritePropertyName("startYear");
-                    writer.WriteValue(new int?(value.MarginLeft.Value));
+                    writer.WriteValue(new double?(value.MarginLeft.Value));
                 }
                 if (value.MarginRight.HasValue)
                 {
                     writer.WritePropertyName("stopYear");
-                    writer.WriteValue(new int?(value.MarginRight.Value));
+                    writer.WriteValue(new double?(value.MarginRight.Value));
                 }
                 if (value.Prefix != null)
                 {
@@ -1609,7 +1607,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.Indentation.HasValue)
                 {
                     writer.WritePropertyName("width");
-                    writer.WriteValue(new int?(value.Indentation.Value));
+                    writer.WriteValue(new double?(value.Indentation.Value));
                 }
                 if (value.Direction.HasValue)
                 {
@@ -1657,8 +1655,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.IsHidden.HasValue)
                 {
                     writer.WritePropertyName("textEllipsis");
-                    // This member is written as an int under "textEllipsis".
-                    writer.WriteValue(new int?(value.IsHidden.Value));
+                    writer.WriteValue(new bool?(value.IsHidden.Value));
                 }
                 if (value.Bold.HasValue)
                 {
@@ -1991,12 +1988,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.Width.HasValue)
                 {
                     writer.WritePropertyName("horizontal");
-                    writer.WriteValue(new int?(value.Width.Value));
+                    writer.WriteValue(new double?(value.Width.Value));
                 }
                 if (value.Height.HasValue)
                 {
                     writer.WritePropertyName("vertical");
-                    writer.WriteValue(new int?(value.Height.Value));
+                    writer.WriteValue(new double?(value.Height.Value));
                 }
                 writer.WriteEndObject();
             }
@@ -2034,7 +2031,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.FontSize.HasValue)
                 {
                     writer.WritePropertyName("captionAlign");
-                    writer.WriteValue(new bool?(value.FontSize.Value));
+                    writer.WriteValue(new int?(value.FontSize.Value));
                 }
                 if (value.IsBold.HasValue)
                 {
@@ -2079,7 +2076,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.Opacity.HasValue)
                 {
                     writer.WritePropertyName("width");
-                    writer.WriteValue(new int?(value.Opacity.Value));
+                    writer.WriteValue(new double?(value.Opacity.Value));
                 }
                 if (value.IsItalic.HasValue)
                 {
@@ -2243,12 +2240,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.Size.HasValue)
                 {
                     writer.WritePropertyName("spanWidth");
-                    writer.WriteValue(new int?(value.Size.Value));
+                    writer.WriteValue(new double?(value.Size.Value));
                 }
                 if (value.Spacing.HasValue)
                 {
                     writer.WritePropertyName("spanHeight");
-                    writer.WriteValue(new int?(value.Spacing.Value));
+                    writer.WriteValue(new double?(value.Spacing.Value));
                 }
                 if (value.Bold.HasValue)
                 {
@@ -2279,22 +2276,22 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.Leading.HasValue)
                 {
                     writer.WritePropertyName("rowOffset");
-                    writer.WriteValue(new int?(value.Leading.Value));
+                    writer.WriteValue(new double?(value.Leading.Value));
                 }
                 if (value.Trailing.HasValue)
                 {
                     writer.WritePropertyName("colOffset");
-                    writer.WriteValue(new int?(value.Trailing.Value));
+                    writer.WriteValue(new double?(value.Trailing.Value));
                 }
                 if (value.Upper.HasValue)
                 {
                     writer.WritePropertyName("rowCount");
-                    writer.WriteValue(new int?(value.Upper.Value));
+                    writer.WriteValue(new double?(value.Upper.Value));
                 }
                 if (value.Lower.HasValue)
                 {
                     writer.WritePropertyName("colCount");
-                    writer.WriteValue(new int?(value.Lower.Value));
+                    writer.WriteValue(new double?(value.Lower.Value));
                 }
                 writer.WriteEndObject();
             }
@@ -2359,22 +2356,22 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.Left.HasValue)
                 {
                     writer.WritePropertyName("row");
-                    writer.WriteValue(new int?(value.Left.Value));
+                    writer.WriteValue(new double?(value.Left.Value));
                 }
                 if (value.Top.HasValue)
                 {
                     writer.WritePropertyName("col");
-                    writer.WriteValue(new int?(value.Top.Value));
+                    writer.WriteValue(new double?(value.Top.Value));
                 }
                 if (value.Right.HasValue)
                 {
                     writer.WritePropertyName("rowCount");
-                    writer.WriteValue(new int?(value.Right.Value));
+                    writer.WriteValue(new double?(value.Right.Value));
                 }
                 if (value.Bottom.HasValue)
                 {
                     writer.WritePropertyName("colCount");
-                    writer.WriteValue(new int?(value.Bottom.Value));
+                    writer.WriteValue(new double?(value.Bottom.Value));
                 }
                 writer.WriteEndObject();
             }
@@ -2527,8 +2524,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.LeftBorder != null)
                 {
                     writer.WritePropertyName("borderLeft");
-                    // Each border is written as {color, style}. The style is written as a boolean
-                    // by WriteIndexedValue.
+                    // Each border is written as {color, style} by WriteIndexedValue.
                     StyleJsonConverter.WriteIndexedValue(writer, value.LeftBorder);
                 }
                 if (value.RightBorder != null)
@@ -2564,7 +2560,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.Rotation.HasValue)
                 {
                     writer.WritePropertyName("textIndent");
-                    writer.WriteValue(new int?(value.Rotation.Value));
+                    writer.WriteValue(new double?(value.Rotation.Value));
                 }
                 if (value.ShrinkToFit.HasValue)
                 {
@@ -2672,7 +2668,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.Height.HasValue)
                 {
                     writer.WritePropertyName("textOrientation");
-                    writer.WriteValue(new int?(value.Height.Value));
+                    writer.WriteValue(new double?(value.Height.Value));
                 }
                 if (value.AllowBlank.HasValue)
                 {
@@ -2775,7 +2771,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.Index.HasValue)
                 {
                     writer.WritePropertyName("style");
-                    writer.WriteValue(new bool?(value.Index.Value));
+                    writer.WriteValue(new int?(value.Index.Value));
                 }
                 writer.WriteEndObject();
             }
@@ -2824,7 +2820,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         }
 
         /// <summary>
-        /// Writes a pattern or gradient fill. The four edge keys are written as booleans.
+        /// Writes a pattern or gradient fill.
         /// </summary>
         private static void WriteDrawingStyle(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.DrawingStyle value)
         {
@@ -2848,27 +2844,27 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (value.Scale.HasValue)
                 {
                     writer.WritePropertyName("degree");
-                    writer.WriteValue(new int?(value.Scale.Value));
+                    writer.WriteValue(new double?(value.Scale.Value));
                 }
                 if (value.OffsetX.HasValue)
                 {
                     writer.WritePropertyName("left");
-                    writer.WriteValue(new bool?(value.OffsetX.Value));
+                    writer.WriteValue(new double?(value.OffsetX.Value));
                 }
                 if (value.OffsetY.HasValue)
                 {
                     writer.WritePropertyName("right");
-                    writer.WriteValue(new bool?(value.OffsetY.Value));
+                    writer.WriteValue(new double?(value.OffsetY.Value));
                 }
                 if (value.Opacity.HasValue)
                 {
                     writer.WritePropertyName("top");
-                    writer.WriteValue(new bool?(value.Opacity.Value));
+                    writer.WriteValue(new double?(value.Opacity.Value));
                 }
                 if (value.Rotation.HasValue)
                 {
                     writer.WritePropertyName("bottom");
-                    writer.WriteValue(new bool?(value.Rotation.Value));
+                    writer.WriteValue(new double?(value.Rotation.Value));
                 }
                 if (value.Items != null)
                 {
@@ -3499,9 +3495,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
             }
             else if (value.Value.HasValue)
             {
-                // The bool branch is checked first, so a value that carries both a bool and
-                // details is written as the bool.
-                writer.WriteValue(new bool?(value.Value.Value));
+                // The index branch is checked first, so a value that carries both an index and
+                // details is written as the index.
+                writer.WriteValue(new int?(value.Value.Value));
             }
             else if (value.Details != null)
             {
