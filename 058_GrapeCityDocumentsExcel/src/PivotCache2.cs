@@ -373,7 +373,7 @@ namespace GrapeCity.Documents.Excel
             {
                 this.ResolveTableSource();
             }
-            TableStyleElements.a(this.Worksheet, this.Range, this);
+            TableStyleElements.UpdateColumns(this.Worksheet, this.Range, this);
             // Calculated fields kept in VisibleFields are re-added after the source fields, so
             // their positions follow the rebuilt columns.
             this.Fields.AddRange(this.VisibleFields);
