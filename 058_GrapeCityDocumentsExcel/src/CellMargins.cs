@@ -1,14 +1,14 @@
 namespace GrapeCity.Documents.Excel
 {
     /// <summary>
-    /// Cell margins, where -1 on a side means not set.
+    /// A pivot cache's x14 pivotCacheDefinition extension settings, where -1 means not set.
     /// </summary>
     internal class CellMargins
     {
-        public int Top = -1;
-        public int Left = -1;
-        public int Bottom = -1;
-        public int Right = -1;
+        public int SupportSubqueryNonVisual = -1;
+        public int SupportSubqueryCalcMem = -1;
+        public int SupportAddCalcMems = -1;
+        public int SlicerData = -1;
 
         public CellMargins Clone()
         {

@@ -277,12 +277,12 @@ namespace GrapeCity.Documents.Excel
         :base("fieldGroup", wf)
         {
             field = d;
-            if (d.Grouping.HasRange)
+            if (d.Grouping.IsAuto)
             {
                 this.Children.Add(new RangePrWriter(d, wf));
             }
 
-            if (d.Grouping.DiscreteItems.Count > 0)
+            if (d.Grouping.Indices.Count > 0)
             {
                 this.Children.Add(new DiscretePrWriter(d, wf));
             }
@@ -295,12 +295,12 @@ namespace GrapeCity.Documents.Excel
 
         public override void WriteAttributes(XmlWriterBase writer)
         {
-            // A ParentIndex of 0 or less writes no par, while BaseIndex writes from 0 upward, so
-            // base 0 is kept.
-            if (field.Grouping.ParentIndex > 0)
-                writer.WriteProperty("par", field.Grouping.ParentIndex);
-            if (field.Grouping.BaseIndex >= 0)
-                writer.WriteProperty("base", field.Grouping.BaseIndex);
+            // A GroupCount (par) of 0 or less writes no par, while ParentIndex (base) writes from 0
+            // upward, so base 0 is kept.
+            if (field.Grouping.GroupCount > 0)
+                writer.WriteProperty("par", field.Grouping.GroupCount);
+            if (field.Grouping.ParentIndex >= 0)
+                writer.WriteProperty("base", field.Grouping.ParentIndex);
         }
     }
 
@@ -317,23 +317,23 @@ namespace GrapeCity.Documents.Excel
         public override void WriteAttributes(XmlWriterBase writer)
         {
             // The GroupBy enum value 0 is treated as unset. Other values are camel-cased.
-            if(field.Grouping.GroupBy != 0)
-                writer.WriteAttribute("groupBy", StringHelper.ToCamelCase(field.Grouping.GroupBy.ToString()));
-            if(field.Grouping.StartNumber > 0)
-                writer.WriteAttribute("startNum", field.Grouping.StartNumber.ToString(InvariantFormats.Provider));
-            if (field.Grouping.EndNumber > 0)
-                writer.WriteAttribute("endNum", field.Grouping.EndNumber.ToString(InvariantFormats.Provider));
+            if(field.Grouping.Unit != 0)
+                writer.WriteAttribute("groupBy", StringHelper.ToCamelCase(field.Grouping.Unit.ToString()));
+            if(field.Grouping.MinimumValue > 0)
+                writer.WriteAttribute("startNum", field.Grouping.MinimumValue.ToString(InvariantFormats.Provider));
+            if (field.Grouping.MaximumValue > 0)
+                writer.WriteAttribute("endNum", field.Grouping.MaximumValue.ToString(InvariantFormats.Provider));
             // Start and end dates are always written, even when the grouping is numeric.
             writer.WriteAttribute("startDate", field.Grouping.StartDate.ToString("s"));
             writer.WriteAttribute("endDate", field.Grouping.EndDate.ToString("s"));
-            if(!field.Grouping.AutoStart)
+            if(!field.Grouping.IsStartIncluded)
                 writer.WriteAttribute("autoStart", "0");
-            if (!field.Grouping.AutoEnd)
+            if (!field.Grouping.IsEndIncluded)
                 writer.WriteAttribute("autoEnd", "0");
             // An interval of 1 is the implicit value and is left out, so 5 writes
             // groupInterval="5".
-            if (field.Grouping.Interval != 1)
-                writer.WriteAttribute("groupInterval", field.Grouping.Interval.ToString(InvariantFormats.Provider));
+            if (field.Grouping.Step != 1)
+                writer.WriteAttribute("groupInterval", field.Grouping.Step.ToString(InvariantFormats.Provider));
         }
     }
 
@@ -349,12 +349,12 @@ namespace GrapeCity.Documents.Excel
 
         public override void WriteAttributes(XmlWriterBase writer)
         {
-            writer.WriteAttribute(PivotTableConstants.CountAttribute, field.Grouping.DiscreteItems.Count.ToString(InvariantFormats.Provider));
+            writer.WriteAttribute(PivotTableConstants.CountAttribute, field.Grouping.Indices.Count.ToString(InvariantFormats.Provider));
             //xml will be like this <discretePr count="2"><x v="0"/><x v="1"/></discretePr>
             writer.WriteStartPart(XmlNames.ColorPrefix);
             writer.WriteStartChildren();
             // Each discrete item writes one x element with its index, in list order.
-            foreach (int e in field.Grouping.DiscreteItems)
+            foreach (int e in field.Grouping.Indices)
             {
                 writer.WriteStartElement();
                 writer.WriteAttribute(XmlNames.NumberPrefix, "x");

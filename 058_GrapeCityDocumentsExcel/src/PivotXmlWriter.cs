@@ -214,18 +214,18 @@ namespace GrapeCity.Documents.Excel
                                     if (current.options != null)
                                     {
                                         xmlWriter.WriteStartElement("consolidation");
-                                        if (!current.options.AutoPage)
+                                        if (!current.options.IsEnabled)
                                         {
                                             xmlWriter.WriteAttributeString("autoPage", "0");
                                         }
                                         // The pages element is written only when there is at least
                                         // one page list. Its count includes every list, even empty
                                         // ones.
-                                        if (current.options.Pages.Count > 0)
+                                        if (current.options.Rows.Count > 0)
                                         {
                                             xmlWriter.WriteStartElement("pages");
-                                            xmlWriter.WriteAttributeString("count", current.options.Pages.Count.ToString(InvariantFormats.Culture));
-                                            foreach (List<string> list in current.options.Pages)
+                                            xmlWriter.WriteAttributeString("count", current.options.Rows.Count.ToString(InvariantFormats.Culture));
+                                            foreach (List<string> list in current.options.Rows)
                                             {
                                                 // Empty page lists are skipped, so the number of
                                                 // <page> children can be lower than the count
@@ -247,11 +247,11 @@ namespace GrapeCity.Documents.Excel
                                         }
                                         // rangeSets is omitted when empty, and its count always
                                         // equals the number of rangeSet children.
-                                        if (current.options.RangeSets.Count > 0)
+                                        if (current.options.Entries.Count > 0)
                                         {
                                             xmlWriter.WriteStartElement("rangeSets");
-                                            xmlWriter.WriteAttributeString("count", current.options.RangeSets.Count.ToString(InvariantFormats.Culture));
-                                            foreach (RangeEntry rangeEntry in current.options.RangeSets)
+                                            xmlWriter.WriteAttributeString("count", current.options.Entries.Count.ToString(InvariantFormats.Culture));
+                                            foreach (RangeEntry rangeEntry in current.options.Entries)
                                             {
                                                 xmlWriter.WriteStartElement("rangeSet");
                                                 // The four index attributes are always written, even
@@ -547,41 +547,41 @@ namespace GrapeCity.Documents.Excel
                     {
                         writer.WriteStartElement("fieldGroup");
                         // The unsigned parent index is omitted at 0.
-                        if (current.Grouping.ParentIndex > 0u)
+                        if (current.Grouping.GroupCount > 0u)
                         {
-                            writer.WriteAttributeString("par", current.Grouping.ParentIndex.ToString(InvariantFormats.Culture));
+                            writer.WriteAttributeString("par", current.Grouping.GroupCount.ToString(InvariantFormats.Culture));
                         }
                         // 0 is a valid base index, so only negative values are skipped.
-                        if (current.Grouping.BaseIndex >= 0)
+                        if (current.Grouping.ParentIndex >= 0)
                         {
-                            writer.WriteAttributeString("base", current.Grouping.BaseIndex.ToString(InvariantFormats.Culture));
+                            writer.WriteAttributeString("base", current.Grouping.ParentIndex.ToString(InvariantFormats.Culture));
                         }
-                        if (current.Grouping.HasRange)
+                        if (current.Grouping.IsAuto)
                         {
                             writer.WriteStartElement("rangePr");
-                            if (!current.Grouping.AutoStart)
+                            if (!current.Grouping.IsStartIncluded)
                             {
                                 writer.WriteAttributeString("autoStart", "0");
                             }
-                            if (!current.Grouping.AutoEnd)
+                            if (!current.Grouping.IsEndIncluded)
                             {
                                 writer.WriteAttributeString("autoEnd", "0");
                             }
                             // Zero is treated as the enum's default and is not written. Other
                             // members are camel-cased into the schema token.
-                            if (current.Grouping.GroupBy != 0)
+                            if (current.Grouping.Unit != 0)
                             {
-                                writer.WriteAttributeString("groupBy", StringHelper.ToCamelCase(current.Grouping.GroupBy.ToString()));
+                                writer.WriteAttributeString("groupBy", StringHelper.ToCamelCase(current.Grouping.Unit.ToString()));
                             }
                             // Only positive numbers are written. A zero or negative start or end
                             // number is dropped.
-                            if (current.Grouping.StartNumber > 0.0)
+                            if (current.Grouping.MinimumValue > 0.0)
                             {
-                                writer.WriteAttributeString("startNum", current.Grouping.StartNumber.ToString(InvariantFormats.Culture));
+                                writer.WriteAttributeString("startNum", current.Grouping.MinimumValue.ToString(InvariantFormats.Culture));
                             }
-                            if (current.Grouping.EndNumber > 0.0)
+                            if (current.Grouping.MaximumValue > 0.0)
                             {
-                                writer.WriteAttributeString("endNum", current.Grouping.EndNumber.ToString(InvariantFormats.Culture));
+                                writer.WriteAttributeString("endNum", current.Grouping.MaximumValue.ToString(InvariantFormats.Culture));
                             }
                             // Both dates are always written in the sortable "s" pattern whenever a
                             // range exists, even for purely numeric grouping.
@@ -590,19 +590,19 @@ namespace GrapeCity.Documents.Excel
                             // The interval is omitted when it equals exactly 1.0, the schema
                             // default. Any other value, such as 0.5, is written with invariant
                             // culture.
-                            if (current.Grouping.GroupInterval != 1.0)
+                            if (current.Grouping.Step != 1.0)
                             {
-                                writer.WriteAttributeString("groupInterval", current.Grouping.GroupInterval.ToString(InvariantFormats.Culture));
+                                writer.WriteAttributeString("groupInterval", current.Grouping.Step.ToString(InvariantFormats.Culture));
                             }
                             writer.WriteEndElement();
                         }
-                        if (current.Grouping.DiscreteItems.Count > 0)
+                        if (current.Grouping.Indices.Count > 0)
                         {
                             writer.WriteStartElement("discretePr");
-                            writer.WriteAttributeString("count", current.Grouping.DiscreteItems.Count.ToString(InvariantFormats.Culture));
+                            writer.WriteAttributeString("count", current.Grouping.Indices.Count.ToString(InvariantFormats.Culture));
                             // Each discrete entry becomes an <x v=.../> index. The count written
                             // above always matches the number of children.
-                            foreach (int value in current.Grouping.DiscreteItems)
+                            foreach (int value in current.Grouping.Indices)
                             {
                                 writer.WriteStartElement("x");
                                 writer.WriteAttributeString("v", value.ToString(InvariantFormats.Culture));
@@ -610,11 +610,11 @@ namespace GrapeCity.Documents.Excel
                             }
                             writer.WriteEndElement();
                         }
-                        if (current.Grouping.GroupItems.Count > 0)
+                        if (current.Grouping.Items.Count > 0)
                         {
                             writer.WriteStartElement("groupItems");
-                            writer.WriteAttributeString("count", current.Grouping.GroupItems.Count.ToString(InvariantFormats.Culture));
-                            foreach (PivotItem2 groupItem in current.Grouping.GroupItems)
+                            writer.WriteAttributeString("count", current.Grouping.Items.Count.ToString(InvariantFormats.Culture));
+                            foreach (PivotItem2 groupItem in current.Grouping.Items)
                             {
                                 PivotXmlWriter.WriteSharedItem(writer, groupItem);
                             }
