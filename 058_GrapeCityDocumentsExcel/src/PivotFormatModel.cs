@@ -21,6 +21,21 @@ namespace GrapeCity.Documents.Excel
     }
 
     /// <summary>
+    /// A chart format of a pivot table (chartFormat): the chart and format it belongs to, whether
+    /// it applies to a series, and its area. -1 = not set.
+    /// </summary>
+    internal class PivotChartFormat
+    {
+        public int ChartIndex = -1;
+
+        public int FormatIndex = -1;
+
+        public bool IsSeries;
+
+        public FilterSettings PivotArea;
+    }
+
+    /// <summary>
     /// A conditional format of a pivot table: its rule, the areas it applies to, scope and type.
     /// </summary>
     internal class ConditionalFormat

@@ -3691,22 +3691,22 @@ internal static class PivotPartReader
     /// </summary>
     private static void ReadChartFormat(XmlReader xr, PivotTable2 pivotTable)
     {
-        var chartFormat = new ChartFormat();
+        var chartFormat = new PivotChartFormat();
 
         while (xr.MoveToNextAttribute())
         {
             switch (xr.LocalName)
             {
                 case "chart":
-                    chartFormat.Chart = xr.ReadContentAsInt();
+                    chartFormat.ChartIndex = xr.ReadContentAsInt();
                     break;
 
                 case "format":
-                    chartFormat.Format = xr.ReadContentAsInt();
+                    chartFormat.FormatIndex = xr.ReadContentAsInt();
                     break;
 
                 case "series":
-                    chartFormat.Series = xr.ReadContentAsBoolean();
+                    chartFormat.IsSeries = xr.ReadContentAsBoolean();
                     break;
 
                 default:

@@ -115,7 +115,7 @@ namespace GrapeCity.Documents.Excel
         public List<DataFieldModel> DataFields;
         public List<PivotFormatModel> ChangedCells;
         public List<ConditionalFormat> SubtotalGroups;
-        public List<ChartFormat> FormatRules;
+        public List<PivotChartFormat> FormatRules;
         public List<PivotHierarchy> ValueFormats;
         public List<int> HiddenRowItems;
         public List<int> HiddenColItems;
@@ -859,7 +859,7 @@ namespace GrapeCity.Documents.Excel
             this.DataFields = new List<DataFieldModel>();
             this.ChangedCells = new List<PivotFormatModel>();
             this.SubtotalGroups = new List<ConditionalFormat>();
-            this.FormatRules = new List<ChartFormat>();
+            this.FormatRules = new List<PivotChartFormat>();
             this.ValueFormats = new List<PivotHierarchy>();
             this.HiddenRowItems = new List<int>();
             this.HiddenColItems = new List<int>();

@@ -1719,7 +1719,7 @@ namespace GrapeCity.Documents.Excel
             }
             // cacheId is always written, and should match a pivotCacheId registered for the
             // workbook.
-            writer.WriteAttributeString("cacheId", pivotTable.CacheId.ToString(InvariantFormats.Culture));
+            writer.WriteAttributeString("cacheId", pivotTable.CacheIndex.ToString(InvariantFormats.Culture));
             if (!pivotTable.ShowColHeaders)
             {
                 writer.WriteAttributeString("applyNumberFormats", "0");
@@ -2794,7 +2794,7 @@ namespace GrapeCity.Documents.Excel
             {
                 writer.WriteStartElement("chartFormats");
                 writer.WriteAttributeString("count", pivotTable.FormatRules.Count.ToString(InvariantFormats.Culture));
-                foreach (ChartFormat chartFormat in pivotTable.FormatRules)
+                foreach (PivotChartFormat chartFormat in pivotTable.FormatRules)
                 {
                     writer.WriteStartElement("chartFormat");
                     if (chartFormat.ChartIndex >= 0)

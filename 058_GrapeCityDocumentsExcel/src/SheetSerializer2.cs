@@ -1345,17 +1345,17 @@ namespace GrapeCity.Documents.Excel
             jw.EndArray();
         }
 
-        private void WriteChartFormats(List<ChartFormat> chartFormats, JsonStreamWriter2 jw)
+        private void WriteChartFormats(List<PivotChartFormat> chartFormats, JsonStreamWriter2 jw)
         {
             jw.WritePropertyName("chartFormats");
             jw.StartArray();
-            foreach (ChartFormat chartFormat in chartFormats)
+            foreach (PivotChartFormat chartFormat in chartFormats)
             {
                 jw.StartObject();
 
                 jw.WriteProperty("chart", chartFormat.ChartIndex);
                 jw.WriteProperty("format", chartFormat.FormatIndex);
-                jw.WriteProperty("series", chartFormat.SeriesIndex);
+                jw.WriteProperty("series", chartFormat.IsSeries);
                 jw.WritePropertyName("pivotArea");
                 WritePivotArea(chartFormat.PivotArea, jw, false);
                 jw.EndProperty();
