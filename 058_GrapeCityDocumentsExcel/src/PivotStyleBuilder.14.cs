@@ -126,22 +126,22 @@ namespace GrapeCity.Documents.Excel
 			// The fill sets the same colour for Background and Foreground. With a solid pattern
 			// this gives one plain colour whichever of the two a renderer uses.
 			totalRow.Fill = new PatternFillStyle();
-			totalRow.Fill.PatternType = FillPattern.Solid;
-			totalRow.Fill.Background = new ExcelColor
+			((PatternFillStyle)totalRow.Fill).PatternType = FillPattern.Solid;
+			((PatternFillStyle)totalRow.Fill).Background = new ExcelColor
 			{
 				Kind = ColorKind.Theme,
 				Value = 0,
 				Tint = 0.0,
 				Flags = ColorParts.All
 			};
-			totalRow.Fill.Foreground = new ExcelColor
+			((PatternFillStyle)totalRow.Fill).Foreground = new ExcelColor
 			{
 				Kind = ColorKind.Theme,
 				Value = 0,
 				Tint = 0.0,
 				Flags = ColorParts.All
 			};
-			totalRow.Fill.Flags = FillParts.All;
+			((PatternFillStyle)totalRow.Fill).Flags = FillParts.All;
 			CellBorders totalRowBorder = new CellBorders();
 			edge = default(BorderEdge);
 			edge.LineStyle = BorderLineStyle.Thin;
@@ -178,22 +178,22 @@ namespace GrapeCity.Documents.Excel
 
 			CellFormat3 rowStripe = new CellFormat3();
 			rowStripe.Fill = new PatternFillStyle();
-			rowStripe.Fill.PatternType = FillPattern.Solid;
-			rowStripe.Fill.Background = new ExcelColor
+			((PatternFillStyle)rowStripe.Fill).PatternType = FillPattern.Solid;
+			((PatternFillStyle)rowStripe.Fill).Background = new ExcelColor
 			{
 				Kind = ColorKind.Theme,
 				Value = 6,
 				Tint = 0.799981688894314,
 				Flags = ColorParts.All
 			};
-			rowStripe.Fill.Foreground = new ExcelColor
+			((PatternFillStyle)rowStripe.Fill).Foreground = new ExcelColor
 			{
 				Kind = ColorKind.Theme,
 				Value = 6,
 				Tint = 0.799981688894314,
 				Flags = ColorParts.All
 			};
-			rowStripe.Fill.Flags = FillParts.All;
+			((PatternFillStyle)rowStripe.Fill).Flags = FillParts.All;
 			CellBorders rowStripeBorder = new CellBorders();
 			edge = default(BorderEdge);
 			edge.LineStyle = BorderLineStyle.Thin;
@@ -231,22 +231,22 @@ namespace GrapeCity.Documents.Excel
 
 			CellFormat3 columnStripe = new CellFormat3();
 			columnStripe.Fill = new PatternFillStyle();
-			columnStripe.Fill.PatternType = FillPattern.Solid;
-			columnStripe.Fill.Background = new ExcelColor
+			((PatternFillStyle)columnStripe.Fill).PatternType = FillPattern.Solid;
+			((PatternFillStyle)columnStripe.Fill).Background = new ExcelColor
 			{
 				Kind = ColorKind.Theme,
 				Value = 6,
 				Tint = 0.799981688894314,
 				Flags = ColorParts.All
 			};
-			columnStripe.Fill.Foreground = new ExcelColor
+			((PatternFillStyle)columnStripe.Fill).Foreground = new ExcelColor
 			{
 				Kind = ColorKind.Theme,
 				Value = 6,
 				Tint = 0.799981688894314,
 				Flags = ColorParts.All
 			};
-			columnStripe.Fill.Flags = FillParts.All;
+			((PatternFillStyle)columnStripe.Fill).Flags = FillParts.All;
 			CellBorders columnStripeBorder = new CellBorders();
 			edge = default(BorderEdge);
 			edge.LineStyle = BorderLineStyle.Thin;
@@ -585,22 +585,22 @@ namespace GrapeCity.Documents.Excel
 			};
 			totalRow.Font.Flags = (FontParts.Color | FontParts.Bold);
 			totalRow.Fill = new PatternFillStyle();
-			totalRow.Fill.PatternType = FillPattern.Solid;
-			totalRow.Fill.Background = new ExcelColor
+			((PatternFillStyle)totalRow.Fill).PatternType = FillPattern.Solid;
+			((PatternFillStyle)totalRow.Fill).Background = new ExcelColor
 			{
 				Kind = ColorKind.Theme,
 				Value = 0,
 				Tint = 0.0,
 				Flags = ColorParts.All
 			};
-			totalRow.Fill.Foreground = new ExcelColor
+			((PatternFillStyle)totalRow.Fill).Foreground = new ExcelColor
 			{
 				Kind = ColorKind.Theme,
 				Value = 0,
 				Tint = 0.0,
 				Flags = ColorParts.All
 			};
-			totalRow.Fill.Flags = FillParts.All;
+			((PatternFillStyle)totalRow.Fill).Flags = FillParts.All;
 			CellBorders totalRowBorder = new CellBorders();
 			edge = default(BorderEdge);
 			edge.LineStyle = BorderLineStyle.Thin;
@@ -636,22 +636,22 @@ namespace GrapeCity.Documents.Excel
 
 			CellFormat3 rowStripe = new CellFormat3();
 			rowStripe.Fill = new PatternFillStyle();
-			rowStripe.Fill.PatternType = FillPattern.Solid;
-			rowStripe.Fill.Background = new ExcelColor
+			((PatternFillStyle)rowStripe.Fill).PatternType = FillPattern.Solid;
+			((PatternFillStyle)rowStripe.Fill).Background = new ExcelColor
 			{
 				Kind = ColorKind.Theme,
 				Value = 7,
 				Tint = 0.799981688894314,
 				Flags = ColorParts.All
 			};
-			rowStripe.Fill.Foreground = new ExcelColor
+			((PatternFillStyle)rowStripe.Fill).Foreground = new ExcelColor
 			{
 				Kind = ColorKind.Theme,
 				Value = 7,
 				Tint = 0.799981688894314,
 				Flags = ColorParts.All
 			};
-			rowStripe.Fill.Flags = FillParts.All;
+			((PatternFillStyle)rowStripe.Fill).Flags = FillParts.All;
 			CellBorders rowStripeBorder = new CellBorders();
 			edge = default(BorderEdge);
 			edge.LineStyle = BorderLineStyle.Thin;
@@ -687,22 +687,22 @@ namespace GrapeCity.Documents.Excel
 
 			CellFormat3 columnStripe = new CellFormat3();
 			columnStripe.Fill = new PatternFillStyle();
-			columnStripe.Fill.PatternType = FillPattern.Solid;
-			columnStripe.Fill.Background = new ExcelColor
+			((PatternFillStyle)columnStripe.Fill).PatternType = FillPattern.Solid;
+			((PatternFillStyle)columnStripe.Fill).Background = new ExcelColor
 			{
 				Kind = ColorKind.Theme,
 				Value = 7,
 				Tint = 0.799981688894314,
 				Flags = ColorParts.All
 			};
-			columnStripe.Fill.Foreground = new ExcelColor
+			((PatternFillStyle)columnStripe.Fill).Foreground = new ExcelColor
 			{
 				Kind = ColorKind.Theme,
 				Value = 7,
 				Tint = 0.799981688894314,
 				Flags = ColorParts.All
 			};
-			columnStripe.Fill.Flags = FillParts.All;
+			((PatternFillStyle)columnStripe.Fill).Flags = FillParts.All;
 			CellBorders columnStripeBorder = new CellBorders();
 			edge = default(BorderEdge);
 			edge.LineStyle = BorderLineStyle.Thin;
