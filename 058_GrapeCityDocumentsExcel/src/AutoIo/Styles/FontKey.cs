@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Styles
   /// Value-equality key for a font. Two keys match when bold, italic, size and the full font-name
   /// sequence agree.
   /// </summary>
-  internal class FontKey : IEquatable<FontKey>, Cloneable<FontKey>
+  internal class FontKey : IEquatable<FontKey>, ICopyable<FontKey>
   {
     private bool bold;
     private bool italic;

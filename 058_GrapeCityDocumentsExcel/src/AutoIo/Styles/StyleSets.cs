@@ -14,6 +14,11 @@ namespace GrapeCity.Documents.Excel.AutoIo.Styles
         public int? Second { get; set; }
 
         public int? Third { get; set; }
+
+        public Triplet Clone()
+        {
+            return (Triplet)MemberwiseClone();
+        }
     }
 
     /// <summary>
