@@ -58,7 +58,7 @@ namespace GrapeCity.Documents.Excel
 				// Only a field bound to a data field has a base field. All show-values-as members
 				// on this adapter throw otherwise.
 				if (currentDataField == null) throw new NotSupportedException(ResourceStrings.ExceptionPivotDataOnly2);
-				return Model.PivotTable.cx[currentDataField.BaseField].CustomName;
+				return Model.PivotTable.PivotFields[currentDataField.BaseField].CustomName;
 			}
 			set
 			{
@@ -66,9 +66,9 @@ namespace GrapeCity.Documents.Excel
 				if (!IsBaseFieldSupported()) throw new NotSupportedException(Calculation + ResourceStrings.ShowValueAsNotSupportSetBaseField2);
 
 				int i = 0;
-				for (; i < Model.PivotTable.cx.Count; i++)
+				for (; i < Model.PivotTable.PivotFields.Count; i++)
 				{
-					var fldx = Model.PivotTable.cx[i];
+					var fldx = Model.PivotTable.PivotFields[i];
 					if (fldx.CustomName == value)
 					{
 						// Items are rebuilt when the list is empty, so a later BaseItem lookup by
@@ -82,7 +82,7 @@ namespace GrapeCity.Documents.Excel
 
 				// The loop ends at Count only when no field name matched, so this throws for an
 				// unknown name.
-				if (i == Model.PivotTable.cx.Count) throw new NotSupportedException();
+				if (i == Model.PivotTable.PivotFields.Count) throw new NotSupportedException();
 			}
 		}
 
@@ -129,7 +129,7 @@ namespace GrapeCity.Documents.Excel
 				else if (currentDataField.BaseItem == NextItemIndex)
 					return NextItemName;
 
-				return Model.PivotTable.cx[currentDataField.BaseField].ItemCollection[currentDataField.BaseItem].Caption;
+				return Model.PivotTable.PivotFields[currentDataField.BaseField].ItemCollection[currentDataField.BaseItem].Caption;
 			}
 			set
 			{
@@ -147,7 +147,7 @@ namespace GrapeCity.Documents.Excel
 					return;
 				}
 
-				var fld = Model.PivotTable.cx[currentDataField.BaseField];
+				var fld = Model.PivotTable.PivotFields[currentDataField.BaseField];
 				int i = 0;
 				for (; i < fld.ItemCollection.Count; i++)
 				{
@@ -195,14 +195,14 @@ namespace GrapeCity.Documents.Excel
 				case PivotFieldCalculation.PercentRunningTotal:
 					// Every percentage calculation gets the "0.00%" format. All other calculations
 					// reset the index to 0.
-					int numFormatIdx = ((IWorksheetRange) Model.PivotTable.dr.iv).Formats.ami("0.00%");
+					int numFormatIdx = ((IWorksheetRange) Model.PivotTable.Sheet.iv).Formats.ami("0.00%");
 					currentDataField.NumberFormatId = numFormatIdx;
 					break;
 				default:
 					currentDataField.NumberFormatId = 0;
 					break;
 			}
-			Model.PivotTable.ay();
+			Model.PivotTable.Recalculate();
 		}
 		public int CurrentPage
 		{
@@ -342,13 +342,13 @@ namespace GrapeCity.Documents.Excel
 					switch (value)
 					{
 						case PivotFieldOrientation.RowField:
-							fieldInfo.CacheField.e(PivotFieldAxis.AxisRow);
+							fieldInfo.CacheField.MoveTotals(PivotFieldAxis.AxisRow);
 							return;
 						case PivotFieldOrientation.ColumnField:
-							fieldInfo.CacheField.e(PivotFieldAxis.AxisCol);
+							fieldInfo.CacheField.MoveTotals(PivotFieldAxis.AxisCol);
 							return;
 						case PivotFieldOrientation.Hidden:
-							fieldInfo.CacheField.e(PivotFieldAxis.Hidden);
+							fieldInfo.CacheField.MoveTotals(PivotFieldAxis.Hidden);
 							return;
 					}
 					throw new InvalidOperationException();
@@ -390,7 +390,7 @@ namespace GrapeCity.Documents.Excel
 
 				// IndexOf runs against the data field held before this assignment.
 				// currentDataField is refreshed only after this call, so that order must stay.
-				Model.PivotTable.z(Model.FieldIndex, Model.PivotTable.dc.IndexOf(currentDataField), oldValue, isDataField, value == PivotFieldOrientation.Hidden);
+				Model.PivotTable.SetFieldAxis(Model.FieldIndex, Model.PivotTable.DataFields.IndexOf(currentDataField), oldValue, isDataField, value == PivotFieldOrientation.Hidden);
 				if (isDataField)
 					currentDataField = FindDataField();
 				else
@@ -400,13 +400,13 @@ namespace GrapeCity.Documents.Excel
 		private DataFieldModel FindDataField()
 		{
 			int fldIdx = Model.FieldIndex;
-			var dataFields = Model.PivotTable.dc;
+			var dataFields = Model.PivotTable.DataFields;
 			// Searches from the end, so the most recently added data field for this field wins.
 			// ConvertToDataField relies on this to pick up the entry it has just added.
 			for (int i = dataFields.Count - 1; i >= 0; i--)
 			{
 				var dataField = dataFields[i];
-				if (dataField.h == fldIdx)
+				if (dataField.FieldIndex == fldIdx)
 					return dataField;
 			}
 			return null;
@@ -416,14 +416,15 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				// For unbound fields, the position is the index of -2 in da for column fields and
-				// in cz otherwise. The result is -1 if -2 is absent.
+				// For unbound fields, the position is the index of -2 in RowAxisFields (the column
+				// fields) for column fields and in ColAxisFields otherwise. The result is -1 if -2
+				// is absent.
 				if (model == null && fieldInfo.IsUnbound)
 				{
 					if (fieldInfo.Orientation == PivotFieldOrientation.ColumnField)
-						return fieldInfo.CacheField.da.IndexOf(-2);
+						return fieldInfo.CacheField.RowAxisFields.IndexOf(-2);
 					else
-						return fieldInfo.CacheField.cz.IndexOf(-2);
+						return fieldInfo.CacheField.ColAxisFields.IndexOf(-2);
 				}
 				else
 					return Model.ItemPosition;
@@ -438,28 +439,28 @@ namespace GrapeCity.Documents.Excel
 						// list. If the value equals the last index, the removal shortens the list
 						// and -2 is appended. For example, with 3 entries and value 2, -2 is
 						// removed and then added at the end.
-						if (value >= 0 && value < fieldInfo.CacheField.da.Count)
+						if (value >= 0 && value < fieldInfo.CacheField.RowAxisFields.Count)
 						{
-							fieldInfo.CacheField.da.Remove(-2);
-							if (value < fieldInfo.CacheField.da.Count)
-								fieldInfo.CacheField.da.Insert(value, -2);
+							fieldInfo.CacheField.RowAxisFields.Remove(-2);
+							if (value < fieldInfo.CacheField.RowAxisFields.Count)
+								fieldInfo.CacheField.RowAxisFields.Insert(value, -2);
 							else
-								fieldInfo.CacheField.da.Add(-2);
-							fieldInfo.CacheField.c();
+								fieldInfo.CacheField.RowAxisFields.Add(-2);
+							fieldInfo.CacheField.GetDescendants();
 						}
 						else
 							throw new IndexOutOfRangeException();
 					}
 					else
 					{
-						if (value >= 0 && value < fieldInfo.CacheField.cz.Count)
+						if (value >= 0 && value < fieldInfo.CacheField.ColAxisFields.Count)
 						{
-							fieldInfo.CacheField.cz.Remove(-2);
-							if (value < fieldInfo.CacheField.cz.Count)
-								fieldInfo.CacheField.cz.Insert(value, -2);
+							fieldInfo.CacheField.ColAxisFields.Remove(-2);
+							if (value < fieldInfo.CacheField.ColAxisFields.Count)
+								fieldInfo.CacheField.ColAxisFields.Insert(value, -2);
 							else
-								fieldInfo.CacheField.cz.Add(-2);
-							fieldInfo.CacheField.c();
+								fieldInfo.CacheField.ColAxisFields.Add(-2);
+							fieldInfo.CacheField.GetDescendants();
 						}
 						else
 							throw new IndexOutOfRangeException();
@@ -483,13 +484,13 @@ namespace GrapeCity.Documents.Excel
 			isDataField = true;
 
 			var newDataField = new DataFieldModel(Model.PivotTable) { FieldIndex = Model.FieldIndex };
-			newDataField.Name = Model.PivotTable.ab(newDataField.Name);
-			Model.PivotTable.dc.Add(newDataField);
+			newDataField.Name = Model.PivotTable.MakeUniqueName(newDataField.Name);
+			Model.PivotTable.DataFields.Add(newDataField);
 
-			// Once a second data field exists, -2 is added to da, but only if neither cz nor da
-			// already holds it. This keeps at most one -2 across the two lists.
-			if (Model.PivotTable.dc.Count > 1 && !Model.PivotTable.cz.Contains(-2) && !Model.PivotTable.da.Contains(-2))
-				Model.PivotTable.da.Add(-2);
+			// Once a second data field exists, -2 is added to the column fields (RowAxisFields),
+			// but only if neither list already holds it. This keeps at most one -2 across the two lists.
+			if (Model.PivotTable.DataFields.Count > 1 && !Model.PivotTable.ColAxisFields.Contains(-2) && !Model.PivotTable.RowAxisFields.Contains(-2))
+				Model.PivotTable.RowAxisFields.Add(-2);
 
 			// This must run after the Add above, so the search finds the new entry.
 			currentDataField = FindDataField();
@@ -529,9 +530,9 @@ namespace GrapeCity.Documents.Excel
 			{
 				// Only the first data field whose name matches, ignoring case, is used. If none
 				// matches, DataField keeps its old value.
-				foreach (var dataField in Model.PivotTable.dc)
+				foreach (var dataField in Model.PivotTable.DataFields)
 				{
-					if (string.Compare(fieldName, dataField.k, StringComparison.OrdinalIgnoreCase) != 0)
+					if (string.Compare(fieldName, dataField.Name, StringComparison.OrdinalIgnoreCase) != 0)
 						continue;
 					Model.DataField = dataField;
 					var filter = new FilterSettings();
@@ -542,7 +543,7 @@ namespace GrapeCity.Documents.Excel
 					filter.Items.Add(filterItem);
 					filterItem.Position = -2;
 					filterItem.IsVisible = false;
-					filterItem.Values.Add(Model.PivotTable.dc.IndexOf(dataField));
+					filterItem.Values.Add(Model.PivotTable.DataFields.IndexOf(dataField));
 					Model.Layout = filter;
 					break;
 				}
@@ -599,25 +600,25 @@ namespace GrapeCity.Documents.Excel
 				Model.ItemCollection.AddRange(otherItems);
 			}
 
-			Model.PivotTable.c();
+			Model.PivotTable.GetDescendants();
 		}
 
 		private int CompareItems(PivotItem3 pa, PivotItem3 pb)
 		{
 			object first = null;
 			if (Model.PivotTable.CacheDefinition.Fields[Model.FieldIndex].Grouping != null)
-				first = Model.PivotTable.CacheDefinition.Fields[Model.FieldIndex].Grouping.Items[pa.Index].s;
+				first = Model.PivotTable.CacheDefinition.Fields[Model.FieldIndex].Grouping.Items[pa.Index].Value;
 			else
-				first = Model.PivotTable.CacheDefinition.Fields[Model.FieldIndex].Entries[pa.Index].s;
+				first = Model.PivotTable.CacheDefinition.Fields[Model.FieldIndex].Entries[pa.Index].Value;
 			// Dates are turned into OLE Automation doubles, so they sort together with numbers.
 			if (first is DateTime)
 				first = ((DateTime)first).ToOADate();
 
 			object second = null;
 			if (Model.PivotTable.CacheDefinition.Fields[Model.FieldIndex].Grouping != null)
-				second = Model.PivotTable.CacheDefinition.Fields[Model.FieldIndex].Grouping.Items[pb.Index].s;
+				second = Model.PivotTable.CacheDefinition.Fields[Model.FieldIndex].Grouping.Items[pb.Index].Value;
 			else
-				second = Model.PivotTable.CacheDefinition.Fields[Model.FieldIndex].Entries[pb.Index].s;
+				second = Model.PivotTable.CacheDefinition.Fields[Model.FieldIndex].Entries[pb.Index].Value;
 			if (second is DateTime)
 				second = ((DateTime)second).ToOADate();
 
@@ -719,13 +720,13 @@ namespace GrapeCity.Documents.Excel
 		{
 			// Calculated items are refused if any cache field in the table is grouped, not only
 			// this one.
-			foreach (var field in Model.PivotTable.CacheDefinition.bb)
+			foreach (var field in Model.PivotTable.CacheDefinition.Fields)
 			{
 				if (field.Grouping != null)
 					throw new NotSupportedException(ResourceStrings.CalculatedItemGroupedField2);
 			}
 
-			var items = Model.PivotTable.bb(Model);
+			var items = Model.PivotTable.GetFieldItems(Model);
 			calculatedItems = new CalculatedItems(items, this);
 			return calculatedItems;
 		}
@@ -750,19 +751,19 @@ namespace GrapeCity.Documents.Excel
 				int fmt;
 				if (isDataField) fmt = currentDataField.NumberFormatId; else fmt = Model.NumberFormatId;
 
-				return ((IWorksheetModel)Model.PivotTable.dr.Workbook.iv).Layout.rr[fmt].g;
+				return ((IWorksheetModel)Model.PivotTable.Sheet.Workbook.iv).Layout.rr[fmt].g;
 			}
 			set
 			{
 				// A null assignment is ignored and keeps the current format.
 				if (value == null) return;
 
-				int fmt = ((IWorksheetRange) Model.PivotTable.dr.iv).Formats.ami(value);
+				int fmt = ((IWorksheetRange) Model.PivotTable.Sheet.iv).Formats.ami(value);
 				if (currentDataField != null)
 					currentDataField.NumberFormatId = fmt;
 				else
 					Model.NumberFormatId = fmt;
-				Model.PivotTable.c();
+				Model.PivotTable.GetDescendants();
 			}
 		}
 
@@ -776,20 +777,20 @@ namespace GrapeCity.Documents.Excel
 			{
 				Model.Formula = value;
 				// Setting a formula recalculates using the table's cache.
-				Model.PivotTable.dx.adm(Model.PivotTable.CacheDefinition);
+				Model.PivotTable.Host.RefreshTablesForCache(Model.PivotTable.CacheDefinition);
 			}
 		}
 
 		public void ClearLabelFilter()
 		{
-			Model.PivotTable.fo.s(Model.FieldIndex);
-			Model.PivotTable.c();
+			Model.PivotTable.Tracker.ClearFieldFilter(Model.FieldIndex);
+			Model.PivotTable.GetDescendants();
 		}
 
 		public void ClearValueFilter()
 		{
-			Model.PivotTable.fo.t(Model.FieldIndex);
-			Model.PivotTable.c();
+			Model.PivotTable.Tracker.RemoveFieldFilter(Model.FieldIndex);
+			Model.PivotTable.GetDescendants();
 		}
 
 		private PivotFilterCollection2 pivotFilters;
@@ -798,7 +799,7 @@ namespace GrapeCity.Documents.Excel
 			get
 			{
 				if (pivotFilters == null)
-					pivotFilters = new PivotFilterCollection2(Model.PivotTable.fo.u(Model.FieldIndex), Model.PivotTable);
+					pivotFilters = new PivotFilterCollection2(Model.PivotTable.Tracker.GetOrCreateFieldFilters(Model.FieldIndex), Model.PivotTable);
 				return pivotFilters;
 			}
 		}
@@ -1019,12 +1020,12 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				// Column lines are read from fl and row lines from fm. GetLineData uses the same
-				// split.
+				// isColumn holds PivotAxis's isRowAxis, so its lines are read from RowItems and the
+				// others from ColItems. GetLineData uses the same split.
 				if (isColumn)
-					return pivotTable.Data.fl.Count;
+					return pivotTable.Data.RowItems.Count;
 				else
-					return pivotTable.Data.fm.Count;
+					return pivotTable.Data.ColItems.Count;
 			}
 		}
 
@@ -1113,9 +1114,9 @@ namespace GrapeCity.Documents.Excel
 		internal PivotFieldSettings GetLineData()
 		{
 			if (isColumn)
-				return pivotTable.Data.fl[position];
+				return pivotTable.Data.RowItems[position];
 			else
-				return pivotTable.Data.fm[position];
+				return pivotTable.Data.ColItems[position];
 		}
 	}
 }
