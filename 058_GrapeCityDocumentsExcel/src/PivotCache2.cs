@@ -154,11 +154,11 @@ namespace GrapeCity.Documents.Excel
                 var found = false;
                 if (location != null)
                 {
-                    found = this.IsCalculatedItem(location.a, location.b);
+                    found = this.IsCalculatedItem(location.FieldIndex, location.ItemIndex);
                 }
                 if (found)
                 {
-                    var index = this.IndexOfCalculatedItem(location.a, location.b);
+                    var index = this.IndexOfCalculatedItem(location.FieldIndex, location.ItemIndex);
                     ret.Add(index);
                 }
             }

@@ -1054,12 +1054,12 @@ namespace GrapeCity.Documents.Excel
             if (cacheField.Grouping != null)
             {
                 System.Collections.Generic.List<int> groupIndexes = new System.Collections.Generic.List<int>();
-                int baseIndex = cacheField.Grouping.ksz;
+                int baseIndex = cacheField.Grouping.ParentIndex;
                 groupIndexes.Add(baseIndex);
                 for (int i = baseIndex - 1; i >= 0; i--)
                 {
                     PivotField other = pivotTable.CacheDefinition.Fields[i];
-                    if (!other.IsVisible && other.Grouping != null && other.Grouping.b == fieldIndex)
+                    if (!other.IsVisible && other.Grouping != null && other.Grouping.ParentIndex == fieldIndex)
                     {
                         groupIndexes.Add(i);
                     }
@@ -1196,7 +1196,7 @@ namespace GrapeCity.Documents.Excel
             {
                 // Grouped fields get one item per group, with Index equal to the group position.
                 // These items are only visible when the cache field has entries.
-                for (int i = 0; i < cacheField.Grouping.m.Count; i++)
+                for (int i = 0; i < cacheField.Grouping.Items.Count; i++)
                 {
                     PivotItem3 groupItem = new PivotItem3(this);
                     // SuppressRefresh is raised around each change so that setting Visible does
@@ -1252,8 +1252,8 @@ namespace GrapeCity.Documents.Excel
             {
                 ResetItemSelection(false);
             }
-            pivotTable.Tracker.s(FieldIndex);
-            pivotTable.Tracker.t(FieldIndex);
+            pivotTable.Tracker.ClearFieldFilter(FieldIndex);
+            pivotTable.Tracker.RemoveFieldFilter(FieldIndex);
             if (refresh)
             {
                 pivotTable.GetDescendants();
@@ -1535,13 +1535,13 @@ namespace GrapeCity.Documents.Excel
                 {
                     value = value.Substring(1);
                 }
-                pivotTable.Sheet.qr(value, pivotTable.CacheDefinition.bh);
+                pivotTable.Sheet.ValidateCalculatedField(value, pivotTable.CacheDefinition.FieldCaptions);
                 pivotTable.CacheDefinition.Fields[fieldIndex].Formula = value;
                 // The parsed form and the item lookup by name are cleared so that they match the
                 // new text.
                 pivotTable.CacheDefinition.Fields[fieldIndex].ParsedFormula = null;
                 pivotTable.CacheDefinition.Fields[fieldIndex].ItemIndexByName.Clear();
-                pivotTable.CacheDefinition.t();
+                pivotTable.CacheDefinition.OrderFields();
             }
         }
 

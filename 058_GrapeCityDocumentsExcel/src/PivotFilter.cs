@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Excel
                 wholeDayFilter = options.WholeDayFilter;
                 isTop10Type = options.IsTop10Type;
             }
-            PivotFilterData filter = this.pivotTable.Tracker.c(type, value1, value2, this.state.FieldId, appliedDataField, name, description, wholeDayFilter, isTop10Type);
+            PivotFilterData filter = this.pivotTable.Tracker.CreateFilter(type, value1, value2, this.state.FieldId, appliedDataField, name, description, wholeDayFilter, isTop10Type);
             // The field's item selection is reset after the filter is created and before
             // GetDescendants runs, so the refresh sees the new filter without the earlier manual
             // selection.
@@ -208,11 +208,11 @@ namespace GrapeCity.Documents.Excel
             // both keyed by the owning field.
             if (FilterMapper.IsValueCondition(this.filter))
             {
-                this.pivotTable.Tracker.t(this.state.FieldId);
+                this.pivotTable.Tracker.RemoveFieldFilter(this.state.FieldId);
             }
             else
             {
-                this.pivotTable.Tracker.s(this.state.FieldId);
+                this.pivotTable.Tracker.ClearFieldFilter(this.state.FieldId);
             }
             // The pivot table is refreshed after removal so its output matches the remaining
             // filters.

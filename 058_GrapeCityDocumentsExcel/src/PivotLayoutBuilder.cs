@@ -2553,7 +2553,7 @@ namespace GrapeCity.Documents.Excel
             ClearPivotArea();
             UpdateLayoutDimensions();
             Cache.BuildItemTable();
-            pivotTable.Tracker.Initialize(RowFieldIds, ColumnFieldIds);
+            pivotTable.Tracker.BuildFieldResults(RowFieldIds, ColumnFieldIds);
             RowAxis = CreateAxisLayout(true);
             ColumnAxis = CreateAxisLayout(false);
             ApplyValueFilters();
@@ -2597,7 +2597,7 @@ namespace GrapeCity.Documents.Excel
 
         private void ApplyAxisFilters(PivotLayout layout, List<int> fieldIds)
         {
-            var filters = pivotTable.Tracker.GetFilters(fieldIds);
+            var filters = pivotTable.Tracker.GetFieldFilters(fieldIds);
             if (filters.Count == 0)
             {
                 return;
@@ -3023,7 +3023,7 @@ namespace GrapeCity.Documents.Excel
             {
                 var record = Cache.ItemTable.Groups[recordIndex];
                 var visible = true;
-                var passesFilters = pivotTable.Tracker.IsRecordVisible(record);
+                var passesFilters = pivotTable.Tracker.EvaluateFieldResults(record);
                 for (var fieldIndex = 0; fieldIndex < record.Count; fieldIndex++)
                 {
                     // A negative item index in a record is treated as "no value" and never hides
@@ -3099,12 +3099,12 @@ namespace GrapeCity.Documents.Excel
             {
                 var itemIndex = Cache.ItemTable.Groups[recordIndex][fieldIndex];
                 var item = Cache.Fields[fieldIndex].Items[itemIndex];
-                if (item.kind == PivotAxisCode.Error2)
+                if (item.kind == PivotAxisCode.Error)
                 {
                     return item.ErrorValue;
                 }
 
-                if (item.kind != PivotAxisCode.Missing)
+                if (item.kind != PivotAxisCode.Multi)
                 {
                     hasValues = true;
                 }
@@ -3229,11 +3229,11 @@ namespace GrapeCity.Documents.Excel
                 var item = Cache.Fields[fieldIndex].Items[itemIndex];
                 // Only numbers and dates count as numeric. Dates enter as OLE automation serials,
                 // so averaging dates yields a serial number. Text and booleans are skipped.
-                if (item.kind == PivotAxisCode.Number2)
+                if (item.kind == PivotAxisCode.None)
                 {
                     values.Add(item.NumberValue);
                 }
-                else if (item.kind == PivotAxisCode.DateTime2)
+                else if (item.kind == PivotAxisCode.Data)
                 {
                     values.Add(item.DateValue.ToOADate());
                 }
@@ -3249,11 +3249,11 @@ namespace GrapeCity.Documents.Excel
             {
                 var itemIndex = Cache.ItemTable.Groups[recordIndex][fieldIndex];
                 var item = Cache.Fields[fieldIndex].Items[itemIndex];
-                if (item.kind == PivotAxisCode.Number2)
+                if (item.kind == PivotAxisCode.None)
                 {
                     values.Add(item.NumberValue);
                 }
-                else if (item.kind == PivotAxisCode.DateTime2)
+                else if (item.kind == PivotAxisCode.Data)
                 {
                     values.Add(item.DateValue.ToOADate());
                 }
@@ -3269,7 +3269,7 @@ namespace GrapeCity.Documents.Excel
             foreach (var recordIndex in indexes)
             {
                 var itemIndex = Cache.ItemTable.Groups[recordIndex][fieldIndex];
-                if (Cache.Fields[fieldIndex].Items[itemIndex].kind != PivotAxisCode.Missing)
+                if (Cache.Fields[fieldIndex].Items[itemIndex].kind != PivotAxisCode.Multi)
                 {
                     count++;
                     hasValues = true;
@@ -3293,7 +3293,7 @@ namespace GrapeCity.Documents.Excel
             foreach (var recordIndex in indexes)
             {
                 var itemIndex = Cache.ItemTable.Groups[recordIndex][fieldIndex];
-                if (Cache.Fields[fieldIndex].Items[itemIndex].kind == PivotAxisCode.Number2)
+                if (Cache.Fields[fieldIndex].Items[itemIndex].kind == PivotAxisCode.None)
                 {
                     count++;
                     hasValues = true;
@@ -3318,7 +3318,7 @@ namespace GrapeCity.Documents.Excel
                 var itemIndex = Cache.ItemTable.Groups[recordIndex][fieldIndex];
                 // Distinctness is decided by cache item index, not by numeric value. Two records
                 // with the same number count once because they share a cache item.
-                if (Cache.Fields[fieldIndex].Items[itemIndex].kind == PivotAxisCode.Number2 && !seen.Contains(itemIndex))
+                if (Cache.Fields[fieldIndex].Items[itemIndex].kind == PivotAxisCode.None && !seen.Contains(itemIndex))
                 {
                     seen.Add(itemIndex);
                     count++;
@@ -3919,7 +3919,7 @@ namespace GrapeCity.Documents.Excel
                 while (position < field.ItemCollection.Count - 1)
                 {
                     var item = field.ItemCollection[position];
-                    if (!item.Selected && pivotTable.Tracker.IsItemVisible(field.FieldIndex, position))
+                    if (!item.Selected && pivotTable.Tracker.IsVisible(field.FieldIndex, position))
                     {
                         var node = new PivotNode(layout)
                         {

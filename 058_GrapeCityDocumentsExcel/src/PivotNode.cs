@@ -396,7 +396,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public void PruneHidden()
         {
-            if (sourceField != null && !sourceField.ItemCollection[position].s)
+            if (sourceField != null && !sourceField.ItemCollection[position].Visible)
             {
                 Children.Clear();
             }
@@ -414,7 +414,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public void AddMissingItems()
         {
-            if (sourceField != null && !sourceField.ItemCollection[position].s)
+            if (sourceField != null && !sourceField.ItemCollection[position].Visible)
             {
                 return;
             }
@@ -457,7 +457,7 @@ namespace GrapeCity.Documents.Excel
                         }
                         // Only plain items get placeholders; existing children are kept as they
                         // are.
-                        if (!found && nextField.ItemCollection[j].n == PivotSubtotalType.Index)
+                        if (!found && nextField.ItemCollection[j].Source == PivotSubtotalType.Index)
                         {
                             var item = new PivotNode(layout);
                             item.sourceField = nextField;
@@ -495,12 +495,12 @@ namespace GrapeCity.Documents.Excel
         {
             if (sourceField != null)
             {
-                var destEx = sourceField.PivotTable.CacheDefinition.b(sourceField.FieldIndex);
+                var destEx = sourceField.PivotTable.CacheDefinition.HasItemsForField(sourceField.FieldIndex);
                 bool selected = false;
                 if (destEx)
                 {
-                    int ex = sourceField.PivotTable.PivotFields[sourceField.FieldIndex].ItemCollection[position].y;
-                    selected = (sourceField.PivotTable.CacheDefinition.bd[sourceField.FieldIndex].FindIndex(x => x.Key == ex) != -1);
+                    int ex = sourceField.PivotTable.PivotFields[sourceField.FieldIndex].ItemCollection[position].Index;
+                    selected = (sourceField.PivotTable.CacheDefinition.ItemsByField[sourceField.FieldIndex].FindIndex(x => x.Key == ex) != -1);
                 }
                 bool currentResult = false;
                 if (this.Parent != null)

@@ -253,8 +253,8 @@ namespace GrapeCity.Documents.Excel
         throw new ArgumentException("The field is already a data field!");
       transportCtx.Field = this.PivotFields[field.Name];
       // Adding a field that already has a data-field entry is refused while the cache has any
-      // entries in ak.
-      if (this.Data.DataFields.Find(new Predicate<DataFieldModel>(transportCtx.MatchesCacheField)) != null && this.Data.CacheDefinition.ak != null && this.Data.CacheDefinition.ak.Count != 0)
+      // calculated items.
+      if (this.Data.DataFields.Find(new Predicate<DataFieldModel>(transportCtx.MatchesCacheField)) != null && this.Data.CacheDefinition.CalculatedItems != null && this.Data.CacheDefinition.CalculatedItems.Count != 0)
         throw new NotSupportedException(ResourceStrings.ExceptionNotSupportCalculatedItem2);
       // Updating stays on during the conversion so the model can batch the changes; the finally
       // block turns it off and updates the layout even if a step throws.
@@ -470,9 +470,9 @@ namespace GrapeCity.Documents.Excel
     {
       get
       {
-        // Rebuilt when none exists yet or when the cache's bc count differs from the cached count;
-        // only fields with a non-empty Formula are included.
-        if (this.calculatedFields == null || this.Data.CacheDefinition.bc.Count != this.calculatedFields.Count)
+        // Rebuilt when none exists yet or when the cache's VisibleFields count differs from the
+        // cached count; only fields with a non-empty Formula are included.
+        if (this.calculatedFields == null || this.Data.CacheDefinition.VisibleFields.Count != this.calculatedFields.Count)
         {
           List<PivotFieldInfo> pfc = new List<PivotFieldInfo>();
           foreach (PivotField2 field in this.table.PivotFields)
@@ -505,7 +505,7 @@ namespace GrapeCity.Documents.Excel
         // stores the new value.
         if (!value)
         {
-          this.Data.Tracker.r();
+          this.Data.Tracker.RemoveEmptyFieldFilters();
           this.Data.GetDescendants();
         }
         this.Data.AutoFit = value;

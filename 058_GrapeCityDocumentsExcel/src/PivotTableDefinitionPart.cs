@@ -65,9 +65,9 @@ namespace GrapeCity.Documents.Excel
 			// Style info is always written, unlike the count-guarded parts before it.
 			Children.Add(new StyleInfoPart(table, context));
 
-			// Filters are added only when the tracker count h is positive; FiltersPart writes the
-			// same h as its count.
-			if (table.Tracker.h > 0)
+			// Filters are added only when the tracker Count is positive; FiltersPart writes the
+			// same Count as its count.
+			if (table.Tracker.Count > 0)
 			{
 				Children.Add(new FiltersPart(table, context));
 			}

@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Excel
 
             var exclude = new IntervalList();
             foreach (PivotTable2 t in Tables)
-                exclude.UnionWith(t.Areas.c());
+                exclude.UnionWith(t.Areas.ToSet());
 
             // Clipping happens before taking bounds, so a table partly outside range only widens
             // the result by its inside part.
@@ -479,7 +479,7 @@ namespace GrapeCity.Documents.Excel
             bool bCouldCopy = true;
             foreach (PivotTable2 sourceTable in sourceTables.Tables)
             {
-                var source_range = sourceTable.Areas.c();
+                var source_range = sourceTable.Areas.ToSet();
                 if (sourceRange.Contains(source_range.Bounds))
                 {
                     if (this == sourceTables && source_range.Intersects(targetRange))
@@ -510,7 +510,7 @@ namespace GrapeCity.Documents.Excel
             bool bCouldCopy = true;
             foreach (PivotTable2 pt in sourceSheetTables.Tables)
             {
-                var apt = pt.Areas.c();
+                var apt = pt.Areas.ToSet();
                 if (targetRange.Contains(apt.Bounds))
                 {
                     if (this == sourceSheetTables && apt.Intersects(sourceRange))
@@ -541,7 +541,7 @@ namespace GrapeCity.Documents.Excel
             bool bCouldCopy = true;
             foreach (PivotTable2 pt in sourceSheetTables.Tables)
             {
-                var apt = pt.Areas.c();
+                var apt = pt.Areas.ToSet();
                 if (targetRange.Contains(apt.Bounds))
                     continue;
                 if (apt.Intersects(targetRange))
@@ -553,7 +553,7 @@ namespace GrapeCity.Documents.Excel
 
             foreach (PivotTable2 pt in Tables)
             {
-                var apt = pt.Areas.c();
+                var apt = pt.Areas.ToSet();
                 if (sourceRange.Contains(apt.Bounds))
                     continue;
                 if (apt.Intersects(sourceRange))
@@ -604,7 +604,7 @@ namespace GrapeCity.Documents.Excel
                 for (int i = sourceSheetTables.Tables.Count - 1; i >= 0; i--)
                 {
                     var pt = sourceSheetTables.Tables[i];
-                    var apt = pt.Areas.c();
+                    var apt = pt.Areas.ToSet();
                     if (targetRange.Contains(apt.Bounds))
                     {
                         // On the same sheet a table that also overlaps the source is kept so it
@@ -625,7 +625,7 @@ namespace GrapeCity.Documents.Excel
                 for (int i = 0; i < Tables.Count; i++)
                 {
                     var pt = Tables[i];
-                    var apt = pt.Areas.c();
+                    var apt = pt.Areas.ToSet();
                     if (sourceRange.Contains(apt.Bounds))
                     {
                         PivotTable2 new_pt = pt.Clone();
@@ -721,7 +721,7 @@ namespace GrapeCity.Documents.Excel
                 for (int i = sourceSheetTables.Tables.Count - 1; i >= 0; i--)
                 {
                     var pt = sourceSheetTables.Tables[i];
-                    var apt = pt.Areas.c();
+                    var apt = pt.Areas.ToSet();
                     // Tables fully covered by the target are dropped first so the moved ones do
                     // not land on them.
                     if (targetRange.Contains(apt.Bounds))
@@ -730,7 +730,7 @@ namespace GrapeCity.Documents.Excel
                 for (int i = Tables.Count - 1; i >= 0; i--)
                 {
                     var pt = Tables[i];
-                    var apt = pt.Areas.c();
+                    var apt = pt.Areas.ToSet();
                     if (sourceRange.Contains(apt.Bounds))
                     {
                         if (this == sourceSheetTables)
@@ -980,13 +980,13 @@ namespace GrapeCity.Documents.Excel
                         if (Double.TryParse(ast.Value, out v) && v >= 0 && field.Grouping != null)
                         {
                             string newstr;
-                            switch (field.Grouping.f)
+                            switch (field.Grouping.Unit)
                             {
                                 case GroupByType.Days: // x-MMM
                                     {
                                         // Day v counts from January 1 of the group start year,
                                         // e.g. v = 32 gives "1-Feb".
-                                        var t = new DateTime(field.Grouping.i.Year, 1, 1).AddDays(v - 1);
+                                        var t = new DateTime(field.Grouping.StartDate.Year, 1, 1).AddDays(v - 1);
                                         newstr = Convert.ToInt32(t.Day) + "-" + monthNames[t.Month - 1];
                                         break;
                                     }

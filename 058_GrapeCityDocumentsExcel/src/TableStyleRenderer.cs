@@ -546,9 +546,9 @@ namespace GrapeCity.Documents.Excel
                             rect = new CellRange4(itemRange.Row, levelColumn, endRow - itemRange.Row, 1);
                             int fieldIndex = ColumnFieldIds[level];
                             // The item counts as shown unless the field's item collection holds
-                            // this index and its s flag is false. Field ids below zero never
+                            // this index and its Visible flag is false. Field ids below zero never
                             // change the flag.
-                            if (allShown && fieldIndex >= 0 && Items[fieldIndex].ItemCollection.Count > item.ItemIndexes[levelOffset] && !Items[fieldIndex].ItemCollection[item.ItemIndexes[levelOffset]].s)
+                            if (allShown && fieldIndex >= 0 && Items[fieldIndex].ItemCollection.Count > item.ItemIndexes[levelOffset] && !Items[fieldIndex].ItemCollection[item.ItemIndexes[levelOffset]].Visible)
                             {
                                 allShown = false;
                             }
@@ -1045,7 +1045,7 @@ namespace GrapeCity.Documents.Excel
                             int levelColumn = DataRange.Column + RowOffsets[level];
                             rect = new CellRange4(itemRange.Row, levelColumn, endRow - itemRange.Row, 1);
                             int fieldIndex = ColumnFieldIds[level];
-                            if (allShown && fieldIndex >= 0 && Items[fieldIndex].ItemCollection.Count > item.ItemIndexes[levelOffset] && !Items[fieldIndex].ItemCollection[item.ItemIndexes[levelOffset]].s)
+                            if (allShown && fieldIndex >= 0 && Items[fieldIndex].ItemCollection.Count > item.ItemIndexes[levelOffset] && !Items[fieldIndex].ItemCollection[item.ItemIndexes[levelOffset]].Visible)
                             {
                                 allShown = false;
                             }
