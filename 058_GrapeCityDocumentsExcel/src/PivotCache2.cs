@@ -642,9 +642,9 @@ namespace GrapeCity.Documents.Excel
                 if (this.fieldCaptions.Count != this.Fields.Count)
                 {
                     this.fieldCaptions.Clear();
-                    foreach (var field in this.Fields)
+                    foreach (var @field in this.Fields)
                     {
-                        this.fieldCaptions.Add(field.Name);
+                        this.fieldCaptions.Add(@field.Name);
                     }
                 }
                 return this.fieldCaptions;
@@ -660,14 +660,14 @@ namespace GrapeCity.Documents.Excel
                 if (this.itemCaptions.Count == 0 || this.isDirty)
                 {
                     this.itemCaptions.Clear();
-                    foreach (var field in this.Fields)
+                    foreach (var @field in this.Fields)
                     {
                         var captions = new List<string>();
-                        for (int i = 0; i < field.Items.Count; i++)
+                        for (int i = 0; i < @field.Items.Count; i++)
                         {
-                            captions.Add(this.FormatItemValue(field, i));
+                            captions.Add(this.FormatItemValue(@field, i));
                         }
-                        this.itemCaptions.Add(field.Name, captions);
+                        this.itemCaptions.Add(@field.Name, captions);
                     }
                 }
                 this.isDirty = false;

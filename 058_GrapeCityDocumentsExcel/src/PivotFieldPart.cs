@@ -41,9 +41,9 @@ namespace GrapeCity.Documents.Excel
 				writer.WriteAttribute("compact", "0");
             }
 			writer.WriteAttribute("name", pivotField.CustomName);
-			// The axis is omitted for values and None; other axis names are camel-cased, e.g.
+			// The axis is omitted for values and Hidden; other axis names are camel-cased, e.g.
 			// "AxisRow" becomes "axisRow".
-			if (pivotField.Axis != PivotFieldAxis.AxisValues && pivotField.Axis != PivotFieldAxis.None)
+			if (pivotField.Axis != PivotFieldAxis.AxisValues && pivotField.Axis != PivotFieldAxis.Hidden)
             {
 				writer.WriteAttribute("axis", StringHelper.ToCamelCase(pivotField.Axis.ToString()));
 			}

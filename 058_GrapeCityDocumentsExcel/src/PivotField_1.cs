@@ -842,12 +842,12 @@ namespace GrapeCity.Documents.Excel
 
         public string GetText(int x, int y)
         {
-            return this.pivot.CacheDefinition.Fields[this.CurrentIndex].Entries[x].Name.ToString();
+            return this.pivot.CacheDefinition.Fields[this.CurrentIndex].Entries[x].Value.ToString();
         }
 
         public object GetValue(int x, int y, bool option1 = false, bool option2 = true)
         {
-            return this.pivot.CacheDefinition.Fields[this.CurrentIndex].Entries[x].Name;
+            return this.pivot.CacheDefinition.Fields[this.CurrentIndex].Entries[x].Value;
         }
 
         public IEnumerable<object> GetRanges(IEnumerable<CellRange4> ranges, bool flag = false)

@@ -157,9 +157,9 @@ namespace GrapeCity.Documents.Excel
             get
             {
                 List<PivotFieldInfo> fields = new List<PivotFieldInfo>();
-                foreach (PivotField2 field in this.pivotTable.PivotFields)
+                foreach (PivotField2 @field in this.pivotTable.PivotFields)
                 {
-                    fields.Add(new PivotFieldInfo(field, (DataFieldModel)null));
+                    fields.Add(new PivotFieldInfo(@field, (DataFieldModel)null));
                 }
                 // When -2 appears on the row or column axis, one extra entry is appended after all
                 // real pivot fields. A stored index n equal to the field count then refers to that

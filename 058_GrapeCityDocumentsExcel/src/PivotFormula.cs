@@ -62,7 +62,7 @@ namespace GrapeCity.Documents.Excel
                 if (_name == null)
                 {
                     // sort
-                    var list = new List<FilterItem>(Items[_index].Filter.Conditions);
+                    var list = new List<FilterItem>(Items[_index].Filter.Items);
                     list.Sort(Compare);
 
                     var builder = new System.Text.StringBuilder();

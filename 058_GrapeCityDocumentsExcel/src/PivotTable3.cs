@@ -288,8 +288,8 @@ namespace GrapeCity.Documents.Excel
         if (this.pivotFields == null || this.table.PivotFields.Count != this.pivotFields.Count || this.table.RowAxisFields.Contains(-2) || this.table.ColAxisFields.Contains(-2))
         {
           List<PivotFieldInfo> pfc = new List<PivotFieldInfo>();
-          foreach (PivotField2 field in this.table.PivotFields)
-            pfc.Add(new PivotFieldInfo(field, (DataFieldModel) null));
+          foreach (PivotField2 @field in this.table.PivotFields)
+            pfc.Add(new PivotFieldInfo(@field, (DataFieldModel) null));
           // A -2 on an axis adds one extra synthetic field built from the table itself, with the
           // orientation chosen from which axis holds the -2.
           if (this.table.RowAxisFields.Contains(-2) || this.table.ColAxisFields.Contains(-2))
@@ -475,10 +475,10 @@ namespace GrapeCity.Documents.Excel
         if (this.calculatedFields == null || this.Data.CacheDefinition.VisibleFields.Count != this.calculatedFields.Count)
         {
           List<PivotFieldInfo> pfc = new List<PivotFieldInfo>();
-          foreach (PivotField2 field in this.table.PivotFields)
+          foreach (PivotField2 @field in this.table.PivotFields)
           {
-            if (!string.IsNullOrEmpty(field.Formula))
-              pfc.Add(new PivotFieldInfo(field, (DataFieldModel) null));
+            if (!string.IsNullOrEmpty(@field.Formula))
+              pfc.Add(new PivotFieldInfo(@field, (DataFieldModel) null));
           }
           this.calculatedFields = new CalculatedFields(pfc, this.table);
         }
