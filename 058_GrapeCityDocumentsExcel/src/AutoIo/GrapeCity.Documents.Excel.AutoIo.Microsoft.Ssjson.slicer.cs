@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             builder.AddEntity((MemberListBuilder<SlicerItemList> e) =>
             {
                 e.Named("CT_Slicers");
-                e.Many((SlicerItemList list) => list.Items).a("slicer");
+                e.Many((SlicerItemList list) => list.Items).Name("slicer");
             });
 
             builder.AddEntity((MemberListBuilder<SlicerDefinition> e) =>

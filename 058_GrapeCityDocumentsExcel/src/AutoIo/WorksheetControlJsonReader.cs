@@ -2000,15 +2000,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     break;
                 case Newtonsoft.Json.JsonToken.Integer:
                     result = new GrapeCity.Documents.Excel.AutoIo.WorksheetControls.ClientAnchor();
-                    // Integer tokens go to cell, which is a separate member from Cell above
-                    // because C# names are case-sensitive. Convert.ToInt64 is applied to the raw
-                    // value.
-                    result.cell = new System.Nullable<long>(System.Convert.ToInt64(reader.ReadRaw()));
+                    // Integer tokens go to LongValue. Convert.ToInt64 is applied to the raw value.
+                    result.LongValue = new System.Nullable<long>(System.Convert.ToInt64(reader.ReadRaw()));
                     break;
                 case Newtonsoft.Json.JsonToken.String:
                     result = new GrapeCity.Documents.Excel.AutoIo.WorksheetControls.ClientAnchor();
-                    // Strings are not parsed as numbers. "7" lands in TextValue as text, and cell
-                    // stays unset.
+                    // Strings are not parsed as numbers. "7" lands in TextValue as text, and
+                    // LongValue stays unset.
                     result.TextValue = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                     break;
                 case Newtonsoft.Json.JsonToken.Null:

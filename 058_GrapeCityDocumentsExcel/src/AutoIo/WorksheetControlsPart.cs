@@ -102,10 +102,10 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
             a.AddEntity<CellValue2>(m =>
             {
-                m.Required(e => e.Content).a("n_");
+                m.Required(e => e.Content).Name("n_");
                 // Marker values may be integers or strings, so the child list accepts both token
                 // kinds, each bound to its own property.
-                m.Many(e => e.Anchors).a("c_").f(t =>
+                m.Many(e => e.Anchors).Name("c_").Configure(t =>
                 {
                     t.AddToken(JTokenType.Integer).Required(e => e.LongValue);
                     t.AddToken(JTokenType.String).Required(e => e.TextValue);

@@ -2168,7 +2168,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 case JsonToken.Integer:
                     // An integer that does not fit in a long throws here, as it does in
                     // ReadInteger, instead of going to ctx.
-                    result.cell = Convert.ToInt64(reader.Value);
+                    result.LongValue = Convert.ToInt64(reader.Value);
                     break;
                 case JsonToken.String:
                     result.TextValue = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
