@@ -771,7 +771,7 @@ namespace GrapeCity.Documents.Excel
 							break;
 
 						case JSON_COMP_CONFIG_STYLE:
-							style.Style = SheetSerializer2.ReadCellStyle(p, null).CellFormat;
+							style.Style = SheetSerializer2.ReadCellStyle(p, null).styleResult;
 							break;
 					}
 				}

@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Excel
         // otherwise it is an item.
         if (settings.Placement == PivotSubtotalType.Index)
           return ((PivotFieldAdapter) this.PivotField).Model == null || this.PivotField.Orientation == PivotFieldOrientation.DataField ? PivotCellType.DataField : PivotCellType.PivotItem;
-        if (settings.Placement == PivotSubtotalType.Subtotal)
+        if (settings.Placement == PivotSubtotalType.Default)
           return PivotCellType.Subtotal;
         if (settings.Placement == PivotSubtotalType.Grand)
           return PivotCellType.GrandTotal;

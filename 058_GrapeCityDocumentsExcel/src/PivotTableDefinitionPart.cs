@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel
 				writer.WriteAttribute("name", pivotTable.DataHeader);
             }
 			// Numbers use the invariant format so output does not vary with the current culture.
-			writer.WriteAttribute("cacheId", pivotTable.c.ToString(InvariantFormats.e));
+			writer.WriteAttribute("cacheId", pivotTable.CacheIndex.ToString(InvariantFormats.e));
 			if (!pivotTable.ShowColHeaders)
             {
 				writer.WriteAttribute("applyNumberFormats", "0");
