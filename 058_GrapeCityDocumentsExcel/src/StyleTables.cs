@@ -51,17 +51,17 @@ namespace GrapeCity.Documents.Excel
       // over.
       if (data.Settings != null)
       {
-        fallback.Names.a();
-        if (data.Settings.j != null)
+        fallback.Names.Clear();
+        if (data.Settings.Fonts != null)
         {
-          foreach (TextValue value in data.Settings.j)
-            fallback.Names.e((value != null ? value.Text : (dbo) null));
+          foreach (TextValue value in data.Settings.Fonts)
+            fallback.Names.Append((value != null ? value.Text : (string) null));
         }
-        fallback.Tags.a();
-        if (data.Settings.k != null)
-          fallback.Tags.d(data.Settings.k);
-        if (data.Settings.i != null)
-          fallback.LoadStyleSheet(data.Settings.i);
+        fallback.Tags.Clear();
+        if (data.Settings.Names != null)
+          fallback.Tags.SetItems(data.Settings.Names);
+        if (data.Settings.Theme != null)
+          fallback.LoadStyleSheet(data.Settings.Theme);
       }
     }
 
