@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Excel
         fallback.Names.Clear();
         if (data.Settings.Fonts != null)
         {
-          foreach (TextValue value in data.Settings.Fonts)
+          foreach (AutoIo.Styles.TextValue value in data.Settings.Fonts)
             fallback.Names.Append((value != null ? value.Text : (string) null));
         }
         fallback.Tags.Clear();
