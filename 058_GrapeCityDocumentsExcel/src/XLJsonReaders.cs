@@ -465,10 +465,10 @@ namespace GrapeCity.Documents.Excel
                 break;
             case "cacheId":
                 Workbook.CachedIndex = reader.ReadInt();
-                // cacheId is an index in the document, not a position in PivotCaches. It is
+                // cacheId is an index in the document, not a position in TrackedRanges. It is
                 // translated through cacheIndexes, and an id with no entry in that map throws
                 // KeyNotFoundException.
-                Workbook.CacheDefinition = document.ObjectHelper.PivotCaches[cacheIndexes[Workbook.CachedIndex]];
+                Workbook.CacheDefinition = document.ObjectHelper.TrackedRanges[cacheIndexes[Workbook.CachedIndex]];
                 break;
             case "chartFormat":
                 Workbook.PageOrder = reader.ReadInt();
@@ -655,10 +655,10 @@ namespace GrapeCity.Documents.Excel
             switch (reader.ReadRawString())
             {
             case "fillDownLabels":
-                Workbook.Extensions.FillDownLabels = new Nullable<bool>(reader.ReadBool());
+                Workbook.Flags.SecondFlag = new Nullable<bool>(reader.ReadBool());
                 break;
             case "enableDataValueEditing":
-                Workbook.Extensions.EnableDataValueEditing = new Nullable<bool>(reader.ReadBool());
+                Workbook.Flags.FirstFlag = new Nullable<bool>(reader.ReadBool());
                 break;
             case "views":
                 Workbook.Description = JsonModelHelper.ReadJsonText(reader);
