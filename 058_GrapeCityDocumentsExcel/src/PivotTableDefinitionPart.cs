@@ -427,9 +427,9 @@ namespace GrapeCity.Documents.Excel
 
 		public override void WriteExtras(XmlWriterBase writer)
         {
-			// Both values are read from the same source b.d, so they are always equal.
-			bool? dataValueEditing = pivotTable.b.d;
-			bool? fillDownLabels = pivotTable.b.d;
+			// Both values are read from the same source Flags.SecondFlag, so they are always equal.
+			bool? dataValueEditing = pivotTable.Flags.SecondFlag;
+			bool? fillDownLabels = pivotTable.Flags.SecondFlag;
 			// Nothing is written unless at least one of the three values is set.
 			if (pivotTable.Description == null && dataValueEditing == null && fillDownLabels == null)
             {
