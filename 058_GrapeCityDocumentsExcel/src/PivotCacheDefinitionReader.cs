@@ -658,7 +658,7 @@ namespace GrapeCity.Documents.Excel
                     this.sharedStrings.SetString(idx++, item.Key);
                 else if (item.Item != null)
                 {
-                    List<RichTextRun> richTextRuns = item.Item.a();
+                    List<RichTextRun> richTextRuns = item.Item.BuildRuns();
                     if (richTextRuns.Count > 0)
                         this.richTexts.Add(idx++, richTextRuns);
                 }
@@ -770,7 +770,7 @@ namespace GrapeCity.Documents.Excel
                 var item = items[(int)xf.Columns];
                 if (item == null)
                     continue;
-                var numStr = item.Border?.c ?? "General";
+                var numStr = item.Border?.Key ?? "General";
                 bool ok = false;
                 if(item.Thickness != null)
                 {
@@ -799,7 +799,7 @@ namespace GrapeCity.Documents.Excel
                     // A new format goes at the current end. For example, with 164 formats present,
                     // the new code gets index 164 and the count becomes 165.
                     ctx.ColumnIndexMap[i] = a_styles.NumberFormatCount;
-                    a_styles.SetNumberFormat(a_styles.NumberFormatCount, new NumberFormatState() { FormatCode = item.Border?.c });
+                    a_styles.SetNumberFormat(a_styles.NumberFormatCount, new NumberFormatState() { FormatCode = item.Border?.Key });
                 }
             }
             return;
@@ -826,9 +826,9 @@ namespace GrapeCity.Documents.Excel
                 if (element.Title != null)
                     style.Name = element.Title;
                 if (element.Enabled != null)
-                    style.ShowRowStripes = (int)element.Enabled;
+                    style.ShowRowStripes = (bool)element.Enabled;
                 if (element.Hidden != null)
-                    style.IsPivot = (int)element.Hidden;
+                    style.IsPivot = (bool)element.Hidden;
 
                 if (element.Entries != null)
                 {
@@ -867,9 +867,9 @@ namespace GrapeCity.Documents.Excel
         {
             if (a_doc.Settings == null)
                 return;
-            if (a_doc.Settings.l != null)
+            if (a_doc.Settings.Groups != null)
             {
-                foreach (var item in a_doc.Settings.l)
+                foreach (var item in a_doc.Settings.Groups)
                 {
                     if (string.IsNullOrEmpty(item.Name))
                         continue;
