@@ -820,7 +820,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     // Value is left null, so only the version, type, name and extra data of the
                     // style data reach the formatter.
-                    var formatterEntry = new StyleEntry
+                    var formatterEntry = new GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleEntry
                     {
                         Record = new GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleRecord
                         {
@@ -2517,9 +2517,9 @@ namespace GrapeCity.Documents.Excel
                     // Reaching a property name, an end token or an undefined token here means the
                     // reader is not at the start of a value, so the method throws instead of
                     // guessing.
-                    throw aoc.a(jostReader,
-                        arv.a("Unexpected state: {0}.", System.Globalization.CultureInfo.InvariantCulture,
-                            jostReader.TokenType));
+                    throw new Newtonsoft.Json.JsonReaderException(
+                        string.Format(System.Globalization.CultureInfo.InvariantCulture, "Unexpected state: {0}.",
+                            jostReader.TokenType), jostReader.Path, jostReader.LineNumber, jostReader.LinePosition, null);
                 case Newtonsoft.Json.JsonToken.String:
                 case Newtonsoft.Json.JsonToken.Date:
                     stringBuilder.Append("\"");
