@@ -688,12 +688,12 @@ namespace GrapeCity.Documents.Excel
             var ctx = this.Workbook;
             var io_reader = new GrapeCity.Documents.Excel.AutoIo.StyleSerializationMap();
             io_reader.Write(a_stream);
-            this.Workbook.Layout.f.b(io_reader.StyleSheet);
+            this.Workbook.Layout.Converters.Load(io_reader.StyleSheet);
 
             // Register styles
             var hs = new List<FormatRecord>();
             var idx = 0;
-            foreach (var item in this.Workbook.Layout.f.d.e())
+            foreach (var item in this.Workbook.Layout.Converters.Plain.GetNamedStyles())
             {
                 // A style whose key was already registered is skipped. `idx` counts only the
                 // styles that were added, so the stored indexes stay contiguous from 0.
@@ -704,9 +704,9 @@ namespace GrapeCity.Documents.Excel
             }
             this.Workbook.Host.RenderContext.Layout.SetNamedStyles(hs);
 
-            for (int i = 0; i < this.Workbook.Layout.f.e.y; i++)
+            for (int i = 0; i < this.Workbook.Layout.Converters.Extended.Count; i++)
             {
-                CellFormat format = this.Workbook.Layout.f.e.g(i);
+                CellFormat format = this.Workbook.Layout.Converters.Extended.GetStyle(i);
 
                 int styleIndex = this.Workbook.Host.RenderContext.Layout.AddColumnStyle(ProjectWorkbookStyles.ToCellFormat(format, ctx));
 
@@ -720,9 +720,9 @@ namespace GrapeCity.Documents.Excel
 
             // `map` translates a dxf position in the file into the index returned by AddRowStyle.
             Dictionary<int, int> map = new Dictionary<int, int>();
-            for (int i = 0; i < this.Workbook.Layout.f.f.y; i++)
+            for (int i = 0; i < this.Workbook.Layout.Converters.Fallback.Count; i++)
             {
-                CellFormat format = this.Workbook.Layout.f.f.g(i);
+                CellFormat format = this.Workbook.Layout.Converters.Fallback.GetStyle(i);
                 int dxfIndex = this.Workbook.Host.RenderContext.Layout.AddRowStyle(ProjectWorkbookStyles.ToCellFormat(format, ctx), false);
                 map.Add(i, dxfIndex);
             }

@@ -80,7 +80,7 @@ namespace GrapeCity.Documents.Excel
                 // Add throws if a context for this name already exists, for example one created
                 // earlier by GetSheet.
                 Sheets.Add(sheet.Name, sheetContext);
-                sheetContext.Diff.c(context, sheet.CellValues as RangeFormatStore);
+                sheetContext.Diff.Compute(context, sheet.CellValues as RangeFormatStore);
             }
 
             // Column and row styles go into separate tables, Extended and Fallback. Their index
@@ -95,7 +95,7 @@ namespace GrapeCity.Documents.Excel
             {
                 CellFormat3 format = Book.RenderContext.Layout.GetColumnStyle(i);
                 var style = ConvertFormat(context, format, null, null, false);
-                var index = Converters.Extended.h(style, false);
+                var index = Converters.Extended.AddStyle(style, false);
                 context.Extras.FillMap.Add(i, index);
             }
         }
@@ -106,7 +106,7 @@ namespace GrapeCity.Documents.Excel
             {
                 CellFormat3 format = Book.RenderContext.Layout.GetRowStyle(i);
                 var style = ConvertFormat(context, format, null, null, false);
-                var index = Converters.Fallback.h(style, false);
+                var index = Converters.Fallback.AddStyle(style, false);
                 context.Extras.BorderMap.Add(i, index);
             }
         }
@@ -129,13 +129,13 @@ namespace GrapeCity.Documents.Excel
                 var style = ConvertFormat(context, record.Format, null, null, false);
                 // Cell styles are reserved with true as the second argument. Column and row styles
                 // pass false.
-                var styleIndex = Converters.Plain.h(style, true);
+                var styleIndex = Converters.Plain.AddStyle(style, true);
                 dict.Add(i, styleIndex);
             }
             context.Extras.StyleMap = dict;
             ISheetCore core = Book.RenderContext.Layout;
             // DefaultStyleIndex is used as the count of leading named styles. When it is 0,
-            // Plain.u is left unchanged.
+            // Plain.NamedIndices is left unchanged.
             int namedStyleCount = core.DefaultStyleIndex;
             if (namedStyleCount == 0)
                 return;
@@ -158,7 +158,7 @@ namespace GrapeCity.Documents.Excel
                     namedStyleIndexes[bs.Name] = intValue;
                 }
             }
-            Converters.Plain.u = namedStyleIndexes;
+            Converters.Plain.NamedIndices = namedStyleIndexes;
         }
 
         /// <summary>
