@@ -232,11 +232,11 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private static StyleEntry CreateNumberFormat(string formatCode)
+        private static AutoIo.WorksheetStyles.StyleEntry CreateNumberFormat(string formatCode)
         {
             if (formatCode == null) return null;
 
-            return new StyleEntry { Key = formatCode };
+            return new AutoIo.WorksheetStyles.StyleEntry { Key = formatCode };
         }
 
         private static string GetFontColor(FontStyle2 font, WorkbookDocument document)
@@ -381,9 +381,9 @@ namespace GrapeCity.Documents.Excel
             return null;
         }
 
-        private static DataPoint[] ToGradientStops(WorkbookDocument document, GradientFillStyle gradient)
+        private static AutoIo.WorksheetStyles.DataPoint[] ToGradientStops(WorkbookDocument document, GradientFillStyle gradient)
         {
-            return gradient.Stops.Select(op => new DataPoint
+            return gradient.Stops.Select(op => new AutoIo.WorksheetStyles.DataPoint
             {
                 Label = StylesheetWriter.GetColorText(op.Color, false, document), Value = op.Position
             }).ToArray();
