@@ -154,8 +154,8 @@ namespace GrapeCity.Documents.Excel
             writer.WriteAttributeString("xmlns", "x14", null, "http://schemas.microsoft.com/office/spreadsheetml/2009/9/main");
             writer.WriteStartElement("x14", "slicerStyles", null);
             // defaultSlicerStyle is written as the value found on the table, whatever it holds.
-            writer.WriteAttributeString("defaultSlicerStyle", layout.NameStyleTable.sy.o);
-            if (layout.NameStyleTable.sy.j != null)
+            writer.WriteAttributeString("defaultSlicerStyle", layout.NameStyleTable.DefaultStyleTable.SlicerStyle);
+            if (layout.NameStyleTable.DefaultStyleTable.Context != null)
             {
                 // Only these eight element types are valid inside a slicer style. Any other
                 // element on the definition is left out.
@@ -170,7 +170,7 @@ namespace GrapeCity.Documents.Excel
                     TableStyleElementType.HoveredUnselectedItemWithNoData,
                     TableStyleElementType.HoveredSelectedItemWithNoData
                 };
-                foreach (TableStyleDefinition item in layout.NameStyleTable.sy.j.d()["Slicer"])
+                foreach (TableStyleDefinition item in layout.NameStyleTable.DefaultStyleTable.Context.GetByCategory()["Slicer"])
                 {
                     // Definitions that are visible, or that have ShowColumnStripes off, produce no
                     // slicerStyle entry.
@@ -223,7 +223,7 @@ namespace GrapeCity.Documents.Excel
             IWorksheetModel context = document.RenderContext;
             // The empty strings are passed as the prefix and namespace arguments, so tableStyles
             // is written in the default main namespace.
-            TableXmlWriter.WriteTableStyles(writer, "", "tableStyles", "", context.Layout.NameStyleTable.sy);
+            TableXmlWriter.WriteTableStyles(writer, "", "tableStyles", "", context.Layout.NameStyleTable.DefaultStyleTable);
         }
 
         private static void WriteColors(global::System.Xml.XmlWriter writer, WorkbookDocument document)

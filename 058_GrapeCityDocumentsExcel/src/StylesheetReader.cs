@@ -275,7 +275,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (reader.LocalName == "defaultSlicerStyle")
                     {
-                        sheet.NameStyleTable.TableStyles.DefaultSlicerStyle = reader.ReadContentAsString();
+                        sheet.NameStyleTable.DefaultStyleTable.SlicerStyle = reader.ReadContentAsString();
                     }
                 }
             }
@@ -307,7 +307,7 @@ namespace GrapeCity.Documents.Excel
                     if (reader.LocalName == "name")
                     {
                         string name = reader.ReadContentAsString();
-                        style = sheet.NameStyleTable.TableStyles.StylesByName[name];
+                        style = sheet.NameStyleTable.DefaultStyleTable.Context[name];
                     }
                 }
                 // Without a name attribute the style stays null and the element's children are not
