@@ -196,7 +196,7 @@ namespace GrapeCity.Documents.Excel
 
         public bool IsTabular => pivotTable.ShowAxisData;
 
-        public CultureInfo Culture => Sheet.Workbook.Culture.Info;
+        public CultureInfo Culture => Sheet.Workbook.Culture.cc;
 
         public void ClearPivotArea()
         {
