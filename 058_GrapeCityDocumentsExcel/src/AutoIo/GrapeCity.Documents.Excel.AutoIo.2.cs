@@ -241,7 +241,7 @@ namespace GrapeCity.Documents.Excel.AutoIo {
                 }
             } while (reader.Read());
         }
-        private static GrapeCity.Documents.Excel.AutoIo.Styles.EmptyOptions ReadEmptyObjectStyle(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler) {
+        internal static GrapeCity.Documents.Excel.AutoIo.Styles.EmptyOptions ReadEmptyObjectStyle(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler) {
             if (reader.TokenType == Newtonsoft.Json.JsonToken.None) {
                 reader.Read();
             }

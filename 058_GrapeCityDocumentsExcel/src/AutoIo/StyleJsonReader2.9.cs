@@ -147,7 +147,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 switch (reader.TokenType)
                 {
                 case JsonToken.StartObject:
-                    item = ReadEmptyStyle(reader, handler);
+                    item = StyleJsonReader.ReadEmptyObjectStyle(reader, handler);
                     break;
 
                 case JsonToken.Null:
