@@ -257,7 +257,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads check box list items, where each element can be an object or a bare string, and
         /// gives null for a non-array value.
         /// </summary>
-        private static IReadOnlyList<StyleItem2> ReadCheckBoxListItems(JsonReader reader, UnknownValueHandler handler)
+        internal static IReadOnlyList<StyleItem2> ReadCheckBoxListItems(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None && !reader.Read())
                 throw handler.CreateException("Error reading JArray from JsonReader. File was truncated.");

@@ -772,7 +772,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.Runs = ReadCheckBoxItems(reader, handler);
+                                    target.Runs = StyleJsonReader.ReadCheckBoxListItems(reader, handler);
                                 }
                                 break;
                             // The itemSpacing value is stored in Padding through ReadItemSpacing.
