@@ -480,7 +480,7 @@ namespace GrapeCity.Documents.Excel
                 // lookups have used null.
                 if (text == null)
                 {
-                    text = ResourceStrings.SlicerEmptyItem(workbook.Culture);
+                    text = ResourceStrings.SlicerEmptyItem(workbook.Culture.cc);
                 }
 
                 bb.Label = text;
@@ -892,7 +892,7 @@ namespace GrapeCity.Documents.Excel
                         {
                             if (t1.DataHeader == tn)
                             {
-                                t.sortState.CacheId = t1.c;
+                                t.sortState.CacheId = t1.CacheIndex;
                                 isSet = true;
                                 break;
                             }
