@@ -187,7 +187,7 @@ namespace GrapeCity.Documents.Excel
             this._slicer.Presentation = null;
             Worksheet2 sheet = (Worksheet2)_worksheet;
             sheet.Core.SlicerContext.oi.Remove(this._slicer);
-            if (SlicerCache.SlicerList.Count == 0)
+            if (SlicerCache.Slicers.Count == 0)
             {
                 SlicerCache.Delete();
             }
