@@ -154,11 +154,11 @@ namespace GrapeCity.Documents.Excel
                 var found = false;
                 if (location != null)
                 {
-                    found = this.IsCalculatedItem(location.a, location.b);
+                    found = this.IsCalculatedItem(location.FieldIndex, location.ItemIndex);
                 }
                 if (found)
                 {
-                    var index = this.IndexOfCalculatedItem(location.a, location.b);
+                    var index = this.IndexOfCalculatedItem(location.FieldIndex, location.ItemIndex);
                     ret.Add(index);
                 }
             }
@@ -373,7 +373,7 @@ namespace GrapeCity.Documents.Excel
             {
                 this.ResolveTableSource();
             }
-            TableStyleElements.a(this.Worksheet, this.Range, this);
+            TableStyleElements.UpdateColumns(this.Worksheet, this.Range, this);
             // Calculated fields kept in VisibleFields are re-added after the source fields, so
             // their positions follow the rebuilt columns.
             this.Fields.AddRange(this.VisibleFields);
@@ -642,9 +642,9 @@ namespace GrapeCity.Documents.Excel
                 if (this.fieldCaptions.Count != this.Fields.Count)
                 {
                     this.fieldCaptions.Clear();
-                    foreach (var field in this.Fields)
+                    foreach (var @field in this.Fields)
                     {
-                        this.fieldCaptions.Add(field.Name);
+                        this.fieldCaptions.Add(@field.Name);
                     }
                 }
                 return this.fieldCaptions;
@@ -660,14 +660,14 @@ namespace GrapeCity.Documents.Excel
                 if (this.itemCaptions.Count == 0 || this.isDirty)
                 {
                     this.itemCaptions.Clear();
-                    foreach (var field in this.Fields)
+                    foreach (var @field in this.Fields)
                     {
                         var captions = new List<string>();
-                        for (int i = 0; i < field.Items.Count; i++)
+                        for (int i = 0; i < @field.Items.Count; i++)
                         {
-                            captions.Add(this.FormatItemValue(field, i));
+                            captions.Add(this.FormatItemValue(@field, i));
                         }
-                        this.itemCaptions.Add(field.Name, captions);
+                        this.itemCaptions.Add(@field.Name, captions);
                     }
                 }
                 this.isDirty = false;

@@ -658,7 +658,7 @@ namespace GrapeCity.Documents.Excel
                     this.sharedStrings.SetString(idx++, item.Key);
                 else if (item.Item != null)
                 {
-                    List<RichTextRun> richTextRuns = item.Item.a();
+                    List<RichTextRun> richTextRuns = item.Item.BuildRuns();
                     if (richTextRuns.Count > 0)
                         this.richTexts.Add(idx++, richTextRuns);
                 }
@@ -688,12 +688,12 @@ namespace GrapeCity.Documents.Excel
             var ctx = this.Workbook;
             var io_reader = new GrapeCity.Documents.Excel.AutoIo.StyleSerializationMap();
             io_reader.Write(a_stream);
-            this.Workbook.Layout.f.b(io_reader.StyleSheet);
+            this.Workbook.Layout.Converters.Load(io_reader.StyleSheet);
 
             // Register styles
             var hs = new List<FormatRecord>();
             var idx = 0;
-            foreach (var item in this.Workbook.Layout.f.d.e())
+            foreach (var item in this.Workbook.Layout.Converters.Plain.GetNamedStyles())
             {
                 // A style whose key was already registered is skipped. `idx` counts only the
                 // styles that were added, so the stored indexes stay contiguous from 0.
@@ -704,9 +704,9 @@ namespace GrapeCity.Documents.Excel
             }
             this.Workbook.Host.RenderContext.Layout.SetNamedStyles(hs);
 
-            for (int i = 0; i < this.Workbook.Layout.f.e.y; i++)
+            for (int i = 0; i < this.Workbook.Layout.Converters.Extended.Count; i++)
             {
-                CellFormat format = this.Workbook.Layout.f.e.g(i);
+                CellFormat format = this.Workbook.Layout.Converters.Extended.GetStyle(i);
 
                 int styleIndex = this.Workbook.Host.RenderContext.Layout.AddColumnStyle(ProjectWorkbookStyles.ToCellFormat(format, ctx));
 
@@ -720,9 +720,9 @@ namespace GrapeCity.Documents.Excel
 
             // `map` translates a dxf position in the file into the index returned by AddRowStyle.
             Dictionary<int, int> map = new Dictionary<int, int>();
-            for (int i = 0; i < this.Workbook.Layout.f.f.y; i++)
+            for (int i = 0; i < this.Workbook.Layout.Converters.Fallback.Count; i++)
             {
-                CellFormat format = this.Workbook.Layout.f.f.g(i);
+                CellFormat format = this.Workbook.Layout.Converters.Fallback.GetStyle(i);
                 int dxfIndex = this.Workbook.Host.RenderContext.Layout.AddRowStyle(ProjectWorkbookStyles.ToCellFormat(format, ctx), false);
                 map.Add(i, dxfIndex);
             }
@@ -770,7 +770,7 @@ namespace GrapeCity.Documents.Excel
                 var item = items[(int)xf.Columns];
                 if (item == null)
                     continue;
-                var numStr = item.Border?.c ?? "General";
+                var numStr = item.Border?.Key ?? "General";
                 bool ok = false;
                 if(item.Thickness != null)
                 {
@@ -799,7 +799,7 @@ namespace GrapeCity.Documents.Excel
                     // A new format goes at the current end. For example, with 164 formats present,
                     // the new code gets index 164 and the count becomes 165.
                     ctx.ColumnIndexMap[i] = a_styles.NumberFormatCount;
-                    a_styles.SetNumberFormat(a_styles.NumberFormatCount, new NumberFormatState() { FormatCode = item.Border?.c });
+                    a_styles.SetNumberFormat(a_styles.NumberFormatCount, new NumberFormatState() { FormatCode = item.Border?.Key });
                 }
             }
             return;
@@ -826,9 +826,9 @@ namespace GrapeCity.Documents.Excel
                 if (element.Title != null)
                     style.Name = element.Title;
                 if (element.Enabled != null)
-                    style.ShowRowStripes = (int)element.Enabled;
+                    style.ShowRowStripes = (bool)element.Enabled;
                 if (element.Hidden != null)
-                    style.IsPivot = (int)element.Hidden;
+                    style.IsPivot = (bool)element.Hidden;
 
                 if (element.Entries != null)
                 {
@@ -867,9 +867,9 @@ namespace GrapeCity.Documents.Excel
         {
             if (a_doc.Settings == null)
                 return;
-            if (a_doc.Settings.l != null)
+            if (a_doc.Settings.Groups != null)
             {
-                foreach (var item in a_doc.Settings.l)
+                foreach (var item in a_doc.Settings.Groups)
                 {
                     if (string.IsNullOrEmpty(item.Name))
                         continue;

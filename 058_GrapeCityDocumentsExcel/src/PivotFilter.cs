@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Excel
                 wholeDayFilter = options.WholeDayFilter;
                 isTop10Type = options.IsTop10Type;
             }
-            PivotFilterData filter = this.pivotTable.Tracker.c(type, value1, value2, this.state.FieldId, appliedDataField, name, description, wholeDayFilter, isTop10Type);
+            PivotFilterData filter = this.pivotTable.Tracker.CreateFilter(type, value1, value2, this.state.FieldId, appliedDataField, name, description, wholeDayFilter, isTop10Type);
             // The field's item selection is reset after the filter is created and before
             // GetDescendants runs, so the refresh sees the new filter without the earlier manual
             // selection.
@@ -157,9 +157,9 @@ namespace GrapeCity.Documents.Excel
             get
             {
                 List<PivotFieldInfo> fields = new List<PivotFieldInfo>();
-                foreach (PivotField2 field in this.pivotTable.PivotFields)
+                foreach (PivotField2 @field in this.pivotTable.PivotFields)
                 {
-                    fields.Add(new PivotFieldInfo(field, (DataFieldModel)null));
+                    fields.Add(new PivotFieldInfo(@field, (DataFieldModel)null));
                 }
                 // When -2 appears on the row or column axis, one extra entry is appended after all
                 // real pivot fields. A stored index n equal to the field count then refers to that
@@ -208,11 +208,11 @@ namespace GrapeCity.Documents.Excel
             // both keyed by the owning field.
             if (FilterMapper.IsValueCondition(this.filter))
             {
-                this.pivotTable.Tracker.t(this.state.FieldId);
+                this.pivotTable.Tracker.RemoveFieldFilter(this.state.FieldId);
             }
             else
             {
-                this.pivotTable.Tracker.s(this.state.FieldId);
+                this.pivotTable.Tracker.ClearFieldFilter(this.state.FieldId);
             }
             // The pivot table is refreshed after removal so its output matches the remaining
             // filters.

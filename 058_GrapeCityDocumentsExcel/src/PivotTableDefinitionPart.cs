@@ -65,9 +65,9 @@ namespace GrapeCity.Documents.Excel
 			// Style info is always written, unlike the count-guarded parts before it.
 			Children.Add(new StyleInfoPart(table, context));
 
-			// Filters are added only when the tracker count h is positive; FiltersPart writes the
-			// same h as its count.
-			if (table.Tracker.h > 0)
+			// Filters are added only when the tracker Count is positive; FiltersPart writes the
+			// same Count as its count.
+			if (table.Tracker.Count > 0)
 			{
 				Children.Add(new FiltersPart(table, context));
 			}
@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel
 				writer.WriteAttribute("name", pivotTable.DataHeader);
             }
 			// Numbers use the invariant format so output does not vary with the current culture.
-			writer.WriteAttribute("cacheId", pivotTable.c.ToString(InvariantFormats.e));
+			writer.WriteAttribute("cacheId", pivotTable.CacheIndex.ToString(InvariantFormats.e));
 			if (!pivotTable.ShowColHeaders)
             {
 				writer.WriteAttribute("applyNumberFormats", "0");
@@ -427,9 +427,9 @@ namespace GrapeCity.Documents.Excel
 
 		public override void WriteExtras(XmlWriterBase writer)
         {
-			// Both values are read from the same source b.d, so they are always equal.
-			bool? dataValueEditing = pivotTable.b.d;
-			bool? fillDownLabels = pivotTable.b.d;
+			// Both values are read from the same source Flags.SecondFlag, so they are always equal.
+			bool? dataValueEditing = pivotTable.Flags.SecondFlag;
+			bool? fillDownLabels = pivotTable.Flags.SecondFlag;
 			// Nothing is written unless at least one of the three values is set.
 			if (pivotTable.Description == null && dataValueEditing == null && fillDownLabels == null)
             {

@@ -480,7 +480,7 @@ namespace GrapeCity.Documents.Excel
                 // lookups have used null.
                 if (text == null)
                 {
-                    text = ResourceStrings.SlicerEmptyItem(workbook.Culture);
+                    text = ResourceStrings.SlicerEmptyItem(workbook.Culture.cc);
                 }
 
                 bb.Label = text;
@@ -892,7 +892,7 @@ namespace GrapeCity.Documents.Excel
                         {
                             if (t1.DataHeader == tn)
                             {
-                                t.sortState.CacheId = t1.c;
+                                t.sortState.CacheId = t1.CacheIndex;
                                 isSet = true;
                                 break;
                             }
@@ -962,7 +962,7 @@ namespace GrapeCity.Documents.Excel
 
         public List<SlicerItemState> ItemStates = new();
 
-        public string Tag;
+        public string ExtensionXml;
 
         public SlicerSortState Clone()
         {
@@ -1020,7 +1020,7 @@ namespace GrapeCity.Documents.Excel
     }
     internal class SlicerFilterGroups
     {
-        public List<SlicerFilterColumn> Columns = new();
+        public List<SlicerFilterColumn> Levels = new();
 
         public SlicerFilterGroups Clone()
         {
@@ -1028,12 +1028,12 @@ namespace GrapeCity.Documents.Excel
             // fields to carry over.
             SlicerFilterGroups t = new();
 
-            if (Columns != null)
+            if (Levels != null)
             {
-                t.Columns = new List<SlicerFilterColumn>();
-                foreach (var s in Columns)
+                t.Levels = new List<SlicerFilterColumn>();
+                foreach (var s in Levels)
                 {
-                    t.Columns.Add(s.Clone());
+                    t.Levels.Add(s.Clone());
                 }
             }
 

@@ -214,7 +214,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.Rules = ReadAnyCellTypeItemChoices(reader, handler);
+                                    target.Rules = StyleJsonReader.ReadAnyCellTypeItemChoices(reader, handler);
                                 }
                                 break;
                             // The itemHeight value is stored in Weight as an integer.
@@ -772,7 +772,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.Runs = ReadCheckBoxItems(reader, handler);
+                                    target.Runs = StyleJsonReader.ReadCheckBoxListItems(reader, handler);
                                 }
                                 break;
                             // The itemSpacing value is stored in Padding through ReadItemSpacing.
@@ -788,7 +788,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.Padding = ReadItemSpacing(reader, handler);
+                                    target.Padding = StyleJsonReader.ReadItemSpacing(reader, handler);
                                 }
                                 break;
                             // The maxColumnCount value is stored in Scale as a double, so
