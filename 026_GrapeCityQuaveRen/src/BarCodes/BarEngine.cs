@@ -17,8 +17,8 @@ namespace GrapeCity.QuaveRen.BarCodes
 	/// device, in twips. The encoding is ZXing.Net's: Code 39 (ANSI 3 of 9, extended, with the
 	/// optional mod-43 check character), Code 93, Code 128 (and GS1-128), Interleaved 2 of 5 and
 	/// ITF-14, Codabar, MSI, Plessey, EAN-8/13, UPC-A/E, GS1 QR code, Data Matrix and PDF417 (each
-	/// also in its GS1 form); QR codes (models 1 and 2) and ECC 200 Data Matrix come from the
-	/// engine's own encoders (<see cref="QRCodeEngine"/>, <see cref="DataMatrixEncoder"/>). Other symbologies are refused with <see cref="BarCodeException"/>.
+	/// also in its GS1 form); QR codes (models 1 and 2), Micro QR and ECC 200 Data Matrix come from the
+	/// engine's own encoders (<see cref="QRCodeEngine"/>, <see cref="MicroQRCodeEngine"/>, <see cref="DataMatrixEncoder"/>). Other symbologies are refused with <see cref="BarCodeException"/>.
 	/// </summary>
 	internal sealed class BarEngine
 	{
@@ -259,11 +259,22 @@ namespace GrapeCity.QuaveRen.BarCodes
 
 		/// <summary>
 		/// The report engine's own encoder where it draws the symbol itself (Data Matrix ECC 200,
-		/// with its symbol size, encoding mode and structured append); null where the modules come
+		/// with its symbol size, encoding mode and structured append; Micro QR); null where the modules come
 		/// from <see cref="Encode"/>.
 		/// </summary>
 		private BarcodeBase CreateSymbolEngine(string data)
 		{
+			if (Style == BarStyle.cbsMicroQRCode && !string.IsNullOrEmpty(data))
+				return new MicroQRCodeEngine
+				{
+					ErrorLevel = (MicroQRCodeErrorLevel)microQRErrorLevel,
+					Version = (MicroQRVersion)microQRVersion,
+					Mask = (MicroQRCodeMask)microQRMask,
+					EncodingCodePage = microQREncoding,
+					IsAutoModuleSize = IsAutoModuleSize || FixedModuleSize <= 0,
+					FixedMoudleSize = FixedModuleSize,
+					Value = data,
+				};
 			if (Style != BarStyle.cbsDataMatrix || DataMatrixEccMode != DataMatrixEccMode.ECC200 || string.IsNullOrEmpty(data))
 				return null;
 			return new DataMatrixEncoder
