@@ -16,9 +16,11 @@ namespace GrapeCity.QuaveRen.BarCodes
 	/// symbology and draws the bars (or the modules of a 2D symbol) and the caption on a drawing
 	/// device, in twips. The encoding is ZXing.Net's: Code 39 (ANSI 3 of 9, extended, with the
 	/// optional mod-43 check character), Code 93, Code 128 (and GS1-128), Interleaved 2 of 5 and
-	/// ITF-14, Codabar, MSI, Plessey, EAN-8/13, UPC-A/E, GS1 QR code, Data Matrix and PDF417 (each
-	/// also in its GS1 form); QR codes (models 1 and 2), Micro QR and ECC 200 Data Matrix come from the
-	/// engine's own encoders (<see cref="QRCodeEngine"/>, <see cref="MicroQRCodeEngine"/>, <see cref="DataMatrixEncoder"/>). Other symbologies are refused with <see cref="BarCodeException"/>.
+	/// ITF-14, Codabar, MSI, Plessey, EAN-8/13, UPC-A/E, Data Matrix (also in its GS1 form) and PDF417;
+	/// QR codes (models 1 and 2, GS1), Micro QR, ECC 200 Data Matrix and GS1 DataBar Expanded (also
+	/// stacked) come from the engine's own encoders (<see cref="QRCodeEngine"/>, <see cref="Gs1QrCode"/>,
+	/// <see cref="MicroQRCodeEngine"/>, <see cref="DataMatrixEncoder"/>, <see cref="BarcodeRendererBase"/>,
+	/// <see cref="CompositeBarcodeRenderer"/>). Other symbologies are refused with <see cref="BarCodeException"/>.
 	/// </summary>
 	internal sealed class BarEngine
 	{
@@ -233,15 +235,8 @@ namespace GrapeCity.QuaveRen.BarCodes
 			switch (Style)
 			{
 				case BarStyle.cbsQRCode:
-					return EncodeQRCode(data);
 				case BarStyle.cbsGS1QRCode:
-					hints[EncodeHintType.ERROR_CORRECTION] = QRErrorLevelOf(QRErrorLevel);
-					hints[EncodeHintType.CHARACTER_SET] = (QRCodeEncoding ?? Encoding.UTF8).WebName;
-					if (QRVersion > 0)
-						hints[EncodeHintType.QR_VERSION] = QRVersion;
-					if (Style == BarStyle.cbsGS1QRCode)
-						hints[EncodeHintType.GS1_FORMAT] = true;
-					return new MultiFormatWriter().encode(data, BarcodeFormat.QR_CODE, 0, 0, hints);
+					return EncodeQRCode(data);
 				case BarStyle.cbsDataMatrix:
 				case BarStyle.cbsGS1DataMatrix:
 					if (Style == BarStyle.cbsGS1DataMatrix)
@@ -275,6 +270,18 @@ namespace GrapeCity.QuaveRen.BarCodes
 					FixedMoudleSize = FixedModuleSize,
 					Value = data,
 				};
+			if ((Style == BarStyle.cbsRSSExpanded || Style == BarStyle.cbsRSSExpandedStacked) && !string.IsNullOrEmpty(data))
+			{
+				var expanded = Style == BarStyle.cbsRSSExpanded
+					? new BarcodeRendererBase()
+					: new CompositeBarcodeRenderer { MinHeight = 1, RowCount = RSSRowCount };
+				expanded.GS1CompositeType = GS1CompositeType;
+				expanded.Encoding = Encoding.ASCII;
+				expanded.IsAutoModuleSize = IsAutoModuleSize || FixedModuleSize <= 0;
+				expanded.FixedMoudleSize = FixedModuleSize;
+				expanded.Value = data;
+				return expanded;
+			}
 			if (Style != BarStyle.cbsDataMatrix || DataMatrixEccMode != DataMatrixEccMode.ECC200 || string.IsNullOrEmpty(data))
 				return null;
 			return new DataMatrixEncoder
@@ -294,7 +301,8 @@ namespace GrapeCity.QuaveRen.BarCodes
 		/// <summary>A QR code of the model set, by the report engine's own QR encoders.</summary>
 		private BitMatrix EncodeQRCode(string data)
 		{
-			var qr = QRCodeModel == (int)BarCodes.QRCodeModel.Model1
+			var qr = Style == BarStyle.cbsGS1QRCode ? new Gs1QrCode()
+				: QRCodeModel == (int)BarCodes.QRCodeModel.Model1
 				? (QRCodeEngine)new QrCodeEncoder()
 				: new QrCodeSymbol();
 			qr.ErrorLevel = (QRCodeErrorLevel)QRErrorLevel;
@@ -305,17 +313,6 @@ namespace GrapeCity.QuaveRen.BarCodes
 			qr.Value = data;
 			qr.ConvertCode();
 			return qr.Matrix;
-		}
-
-		private static ZXing.QrCode.Internal.ErrorCorrectionLevel QRErrorLevelOf(int level)
-		{
-			switch (level)
-			{
-				case (int)QRCodeErrorLevel.L: return ZXing.QrCode.Internal.ErrorCorrectionLevel.L;
-				case (int)QRCodeErrorLevel.Q: return ZXing.QrCode.Internal.ErrorCorrectionLevel.Q;
-				case (int)QRCodeErrorLevel.H: return ZXing.QrCode.Internal.ErrorCorrectionLevel.H;
-				default: return ZXing.QrCode.Internal.ErrorCorrectionLevel.M;
-			}
 		}
 
 		/// <summary>Adds the mod-43 check character when the check sum is on.</summary>
@@ -352,6 +349,12 @@ namespace GrapeCity.QuaveRen.BarCodes
 		/// <summary>The width in twips the bars take with the narrow bar width set.</summary>
 		public float MeasureBarWidth(ITextMeasurer dc, RectangleF bounds, string data)
 		{
+			var engine = CreateSymbolEngine(data);
+			if (engine != null)
+			{
+				engine.ClipSize = bounds.Size;
+				return engine.CalculateSize().Width;
+			}
 			var symbol = Encode(data);
 			return BarWidth > 0 ? symbol.Width * BarWidth : bounds.Width;
 		}

@@ -1,3 +1,5 @@
+using GrapeCity.QuaveRen.BarCodes;
+
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
 	/// <summary>
@@ -18,7 +20,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			int segmentLength = 21;
 			int segments = this.ElementWidths.Length / segmentLength;
 			var n = this.GS1CompositeType;
-			if (n == GS1CompositeType.NONE)
+			if (n == GS1CompositeType.None)
 			{
 				if (this.RowCount > segments)
 					this.RowCount = segments;
@@ -28,7 +30,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			// rows gives 3.
 			var rowHeight = segments / this.RowCount;
 			rowHeight += segments % this.RowCount == 0 ? 0 : 1;
-			if (n != GS1CompositeType.NONE)
+			if (n != GS1CompositeType.None)
 			{
 				if (this.RowCount == 1 || segments <= 2)
 					return 0;
@@ -53,17 +55,17 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		/// Fits the module size to the clip area; a row count of zero from GetRowModuleCount means
 		/// the composite layout does not apply, so the base sizing is used.
 		/// </summary>
-		protected override void AdjustModuleSize()
+		protected override void ComputeModules()
 		{
 			var mh = this.GetRowModuleCount();
 			if (mh == 0)
 			{
-				base.AdjustModuleSize();
+				base.ComputeModules();
 				return;
 			}
 			this.InnerModuleSize = 250;
 			if (DpiX != -1)
-				this.ApplyDpi();
+				this.ApplyDpiScaling();
 			double moduleSize = this.ClipSize.Width < 0 ? 0 : this.ClipSize.Width;
 			double str = this.ClipSize.Height < 0 ? 0 : this.ClipSize.Height;
 			// The width limit is the clip width divided by the modules in one row, and -1 means no
@@ -86,28 +88,28 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			InnerModuleSize = moduleSize;
 		}
 
-		protected override System.Drawing.SizeF MeasureBarcode()
+		protected override System.Drawing.SizeF ComputeBarcodeSize()
 		{
-			var size = (GS1CompositeType == GS1CompositeType.NONE) ? 0 : 1;
+			var size = (GS1CompositeType == GS1CompositeType.None) ? 0 : 1;
 			double r = this.GetRowModuleCount();
 			if (r == 0)
-				return base.MeasureBarcode();
-			this.BarcodeWidth = r * InnerModuleSize;
-			double wobTmp = this.BarcodeWidth;
-			this.VerticalModuleSize = this.InnerModuleSize;
+				return base.ComputeBarcodeSize();
+			this.NominalBarWidth = r * InnerModuleSize;
+			double wobTmp = this.NominalBarWidth;
+			this.BarHeight = this.InnerModuleSize;
 			if (DpiX != -1)
-				this.VerticalModuleSize = (this.VerticalModuleSize * this.DpiY) / this.DpiX;
-			if (this.VerticalModuleSize < 1)
-				this.VerticalModuleSize = 1;
-			double mh = this.VerticalModuleSize * 34;
-			double smh = this.VerticalModuleSize * ((this.GS1CompositeType == GS1CompositeType.NONE) ? 10 : 34);
+				this.BarHeight = (this.BarHeight * this.DpiY) / this.DpiX;
+			if (this.BarHeight < 1)
+				this.BarHeight = 1;
+			double mh = this.BarHeight * 34;
+			double smh = this.BarHeight * ((this.GS1CompositeType == GS1CompositeType.None) ? 10 : 34);
 			if (this.MinHeight == -1)
 				this.MinHeight = mh;
 			if (this.MinHeight < smh)
 				this.MinHeight = smh;
 			// The height is the row heights plus 3 vertical modules between each pair of rows,
 			// plus one module reserved above for the composite component.
-			double hh = this.MinHeight * this.RowCount + (this.RowCount - 1) * 3 * this.VerticalModuleSize + (this.VerticalModuleSize * size);
+			double hh = this.MinHeight * this.RowCount + (this.RowCount - 1) * 3 * this.BarHeight + (this.BarHeight * size);
 			return new System.Drawing.SizeF((int)wobTmp, (int)hh);
 		}
 
@@ -118,9 +120,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			int woaLen = 21;
 			int rowHeight = ((this.ElementWidths.Length / woaLen) / this.RowCount);
 			rowHeight += ((this.ElementWidths.Length / woaLen) % this.RowCount) == 0 ? 0 : 1;
-			double extraH = (this.GS1CompositeType == GS1CompositeType.NONE) ? 0 :
-				this.AdjustSize(InnerModuleSize);
-			if (this.GS1CompositeType != GS1CompositeType.NONE)
+			double extraH = (this.GS1CompositeType == GS1CompositeType.None) ? 0 :
+				this.ApplyBarRatio(InnerModuleSize);
+			if (this.GS1CompositeType != GS1CompositeType.None)
 			{
 				if (this.RowCount == 1 || this.ElementWidths.Length / woaLen <= 2)
 				{
@@ -148,15 +150,15 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 				if (flag)
 				{
-					drawLine(dc, startX + x + extraH, startY,
-						startX + x + AdjustSize(mv), startY + MinHeight + extraH);
+					DrawBar(dc, startX + x + extraH, startY,
+						startX + x + ApplyBarRatio(mv), startY + MinHeight + extraH);
 				}
 				flag = !flag;
 				x += mv;
 				if (flag)
 				{
-					drawLine(dc, startX + x, startY + extraH,
-						startX + x + AdjustSize(mv), startY + MinHeight + extraH);
+					DrawBar(dc, startX + x, startY + extraH,
+						startX + x + ApplyBarRatio(mv), startY + MinHeight + extraH);
 				}
 				flag = !flag;
 				x += mv;
@@ -166,8 +168,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					xv = this.ElementWidths[i];
 					if (flag)
 					{
-						drawLine(dc, startX + x, startY + extraH,
-							startX + x + AdjustSize(mv * xv), startY + MinHeight + extraH);
+						DrawBar(dc, startX + x, startY + extraH,
+							startX + x + ApplyBarRatio(mv * xv), startY + MinHeight + extraH);
 					}
 					else
 					{
@@ -183,15 +185,15 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 							{
 								if (i1 + 1 < RowCount)
 								{
-									drawLine(dc, startX + x3, startY + MinHeight + extraH,
-										startX + x3 + mv, startY + MinHeight + (this.VerticalModuleSize) + extraH);
-									if (this.GS1CompositeType != GS1CompositeType.NONE)
-										drawLine(dc, startX + x3, startY + extraH - this.AdjustSize(InnerModuleSize),
+									DrawBar(dc, startX + x3, startY + MinHeight + extraH,
+										startX + x3 + mv, startY + MinHeight + (this.BarHeight) + extraH);
+									if (this.GS1CompositeType != GS1CompositeType.None)
+										DrawBar(dc, startX + x3, startY + extraH - this.ApplyBarRatio(InnerModuleSize),
 											startX + x3 + mv, startY + extraH);
 								}
 								if (i1 > 0)
 								{
-									drawLine(dc, startX + x3, startY + (this.VerticalModuleSize * -1) + extraH,
+									DrawBar(dc, startX + x3, startY + (this.BarHeight * -1) + extraH,
 										startX + x3 + mv, startY + extraH);
 								}
 								x3 += mv * 2;
@@ -221,15 +223,15 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 							{
 								if (i1 + 1 < RowCount)
 								{
-									drawLine(dc, startX + ny1, startY + MinHeight + extraH,
-										startX + ty1, startY + MinHeight + (this.VerticalModuleSize) + extraH);
-									if (this.GS1CompositeType != GS1CompositeType.NONE)
-										drawLine(dc, startX + ny1, startY - this.AdjustSize(InnerModuleSize) + extraH,
+									DrawBar(dc, startX + ny1, startY + MinHeight + extraH,
+										startX + ty1, startY + MinHeight + (this.BarHeight) + extraH);
+									if (this.GS1CompositeType != GS1CompositeType.None)
+										DrawBar(dc, startX + ny1, startY - this.ApplyBarRatio(InnerModuleSize) + extraH,
 											startX + ty1, startY + extraH);
 								}
 								if (i1 > 0)
 								{
-									drawLine(dc, startX + ny1, startY + (this.VerticalModuleSize * -1) + extraH,
+									DrawBar(dc, startX + ny1, startY + (this.BarHeight * -1) + extraH,
 										startX + ty1, startY + extraH);
 								}
 							}
@@ -240,10 +242,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				}
 				if (!flag)
 					x += mv;
-				drawLine(dc, startX + x, startY + extraH,
-					startX + x + AdjustSize(mv), startY + MinHeight + extraH);
+				DrawBar(dc, startX + x, startY + extraH,
+					startX + x + ApplyBarRatio(mv), startY + MinHeight + extraH);
 
-				startY += MinHeight + this.VerticalModuleSize;
+				startY += MinHeight + this.BarHeight;
 				if (i1 + 1 < RowCount)
 				{
 					// The separator between rows alternates modules, starting one module after the
@@ -254,15 +256,15 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					{
 						if (System.Math.Round(x, 3) < System.Math.Round(rx, 3))
 						{
-							drawLine(dc, startX + x, startY + extraH,
-								startX + x + InnerModuleSize, startY + this.VerticalModuleSize + extraH);
+							DrawBar(dc, startX + x, startY + extraH,
+								startX + x + InnerModuleSize, startY + this.BarHeight + extraH);
 							x += InnerModuleSize * 2;
 							continue;
 						}
 						break;
 					}
 				}
-				startY += 2 * this.VerticalModuleSize;
+				startY += 2 * this.BarHeight;
 			}
 		}
 	}

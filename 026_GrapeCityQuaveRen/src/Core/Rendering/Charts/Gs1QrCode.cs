@@ -29,7 +29,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 		private static volatile Regex[] cachedRegexes;
 
-		protected override void NormalizeAndValidate()
+		protected override void PrepareValue()
 		{
 			if (!string.IsNullOrEmpty(this.Value))
 			{
@@ -42,7 +42,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				}
 				this.Value = strVal;
 			}
-			base.NormalizeAndValidate();
+			base.PrepareValue();
 		}
 
 		internal static bool IsValidValue(string strVal)
@@ -97,7 +97,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		protected override void AddPaddingCodewords()
 		{
 			// Writes mode value 5 in 4 bits before the base padding runs.
-			base.xaf(5, 4);
+			base.SetBitValues(5, 4);
 			base.AddPaddingCodewords();
 		}
 
