@@ -23,12 +23,13 @@ using ZXing.Common;
 namespace GrapeCity.QuaveRen.Tests
 {
 	/// <summary>
-	/// The barcode control's 2D symbologies: QR code and Data Matrix on a section report page,
+	/// The barcode control's symbologies drawn by the engine's own encoders (QR code, GS1 QR, Data Matrix,
+	/// GS1 DataBar Expanded) on a section report page,
 	/// drawn through the GDI+ back end and read back from the pixels with ZXing's reader.
 	/// </summary>
 	public class BarcodeTests
 	{
-		private static Bitmap RunAndDraw(Barcode barcode)
+		private static Bitmap RunAndDraw(Barcode barcode, int dpi = 100)
 		{
 			var report = new SectionReport();
 			report.Sections.Add(SectionType.Detail, "Detail");
@@ -38,8 +39,8 @@ namespace GrapeCity.QuaveRen.Tests
 			// Unlicensed, Run is refused; the test starts behind that check.
 			typeof(SectionReport).GetMethod("RunImpl", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(report, new object[] { false });
 			Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Control Panel\Desktop").Dispose();
-			var bitmap = new Bitmap(850, 1100);
-			bitmap.SetResolution(100, 100);
+			var bitmap = new Bitmap(dpi * 17 / 2, dpi * 11);
+			bitmap.SetResolution(dpi, dpi);
 			using (var g = Graphics.FromImage(bitmap))
 			{
 				g.Clear(Color.White);
@@ -48,15 +49,16 @@ namespace GrapeCity.QuaveRen.Tests
 			return bitmap;
 		}
 
-		private static Result Decode(Bitmap bitmap, BarcodeFormat format)
+		private static Result Decode(Bitmap bitmap, BarcodeFormat format, int width = 400)
 		{
-			// The barcode (pixels 200 to 400) with a white margin; the page's other marks stay out.
-			const int size = 400;
-			var luminance = new byte[size * size];
+			// The barcode (from pixel 200) with a white margin; the page's other marks stay out.
+			int scale = bitmap.Width / 850, size = 400 * scale;
+			width *= scale;
+			var luminance = new byte[width * size];
 			for (int y = 0; y < size; y++)
-				for (int x = 0; x < size; x++)
-					luminance[y * size + x] = bitmap.GetPixel(100 + x, 100 + y).G;
-			var source = new RGBLuminanceSource(luminance, size, size, RGBLuminanceSource.BitmapFormat.Gray8);
+				for (int x = 0; x < width; x++)
+					luminance[y * width + x] = bitmap.GetPixel(100 * scale + x, 100 * scale + y).G;
+			var source = new RGBLuminanceSource(luminance, width, size, RGBLuminanceSource.BitmapFormat.Gray8);
 			var hints = new Dictionary<DecodeHintType, object>
 			{
 				{ DecodeHintType.POSSIBLE_FORMATS, new List<BarcodeFormat> { format } },
@@ -98,6 +100,31 @@ namespace GrapeCity.QuaveRen.Tests
 			barcode.QRCode.ErrorLevel = BarCodes.QRCodeErrorLevel.H;
 			using (var bitmap = RunAndDraw(barcode))
 				Assert.Equal("H", Decode(bitmap, BarcodeFormat.QR_CODE)?.ResultMetadata[ResultMetadataType.ERROR_CORRECTION_LEVEL]);
+		}
+
+		// Job: a GS1 QR code (the engine's own QR encoder in FNC1 mode); a new line ends a variable-length field.
+		[Fact]
+		public void GS1QRCodeIsEncodedInFnc1Mode()
+		{
+			var barcode = new Barcode { Name = "Code", Style = BarCodeStyle.GS1QRCode, Text = "010950110153000310AB-123\n21778", CaptionPosition = BarCodeCaptionPosition.None, Location = new PointF(1f, 1f), Size = new SizeF(2f, 2f) };
+			using (var bitmap = RunAndDraw(barcode))
+			{
+				var result = Decode(bitmap, BarcodeFormat.QR_CODE);
+				Assert.Equal("010950110153000310AB-123\u001d21778", result?.Text);
+				Assert.Equal("]Q3", result.ResultMetadata[ResultMetadataType.SYMBOLOGY_IDENTIFIER]);
+			}
+		}
+
+		// Job: GS1 DataBar Expanded (the engine's own encoder), in one row and stacked in two.
+		[Theory]
+		[InlineData(BarCodeStyle.RSSExpanded)]
+		[InlineData(BarCodeStyle.RSSExpandedStacked)]
+		public void RssExpandedReadsBack(BarCodeStyle style)
+		{
+			const string value = "(01)09501101530003(10)AB1234";
+			var barcode = new Barcode { Name = "Code", Style = style, Text = value, CaptionPosition = BarCodeCaptionPosition.None, Location = new PointF(0.5f, 1f), Size = new SizeF(4f, 2f) };
+			using (var bitmap = RunAndDraw(barcode, 200))
+				Assert.Equal(value, Decode(bitmap, BarcodeFormat.RSS_EXPANDED, 700)?.Text);
 		}
 
 		private sealed class HostConfiguration : Configuration.IConfigurationProvider
