@@ -33,7 +33,7 @@ namespace DataDynamics.QuaveRen.Export.InternalC
 		/// Wraps one page in a new SectionDocument so the document filter can run on it. Any page
 		/// count other than one throws.
 		/// </summary>
-		internal static IFilteredPage ConvertToFilteredPage(GrapeCity.QuaveRen.Document.Section.Page page)
+		internal static IFilteredPage ConvertToFilteredPage(global::GrapeCity.QuaveRen.Document.Section.Page page)
 		{
 			IFilteredDocument filtDoc = FilteredDocumentFactory.ConvertToFilteredDocument(new SectionDocument {Pages = {page}});
 			if (filtDoc.PagesCount != 1)
@@ -792,17 +792,17 @@ namespace DataDynamics.QuaveRen.Export.InternalC
 			outLineHeightInches = fsPt + lineSpacingInInches;
 			// Trailing empty lines are not drawn and do not count toward the block height used for
 			// vertical alignment.
-			var nLinesToDraw = allLines.Reverse().SkipWhile(s => string.IsNullOrEmpty(s)).Count();
+			var nLinesToDraw = Enumerable.Reverse(allLines).SkipWhile(s => string.IsNullOrEmpty(s)).Count();
 			float horzOffset = 0, heightOfAllLines = nLinesToDraw * fsPt;
 			if (nLinesToDraw > 1) heightOfAllLines += (nLinesToDraw - 1) * lineSpacingInInches;
 			switch (context.VerticalTextAlignment)
 			{
-				case GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Middle:
+				case global::GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Middle:
 					// Despite its name, horzOffset is the vertical offset of the text block inside
 					// the control.
 					horzOffset = (controlRect.Height - heightOfAllLines) / 2f;
 					break;
-				case GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Bottom:
+				case global::GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Bottom:
 					horzOffset = controlRect.Height - heightOfAllLines - context.Padding.Vertical / 72f;
 					break;
 			}

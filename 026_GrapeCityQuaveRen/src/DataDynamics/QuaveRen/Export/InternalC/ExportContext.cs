@@ -100,7 +100,7 @@ namespace DataDynamics.QuaveRen.Export.InternalC
 
     private readonly IFilteredPage m_page;
 
-    private GrapeCity.QuaveRen.Border border;
+    private global::GrapeCity.QuaveRen.Border border;
 
     /// <summary>
     /// Select font by index
