@@ -23,30 +23,32 @@ using ZXing.Common;
 namespace GrapeCity.QuaveRen.Tests
 {
 	/// <summary>
-	/// The barcode control's symbologies drawn by the engine's own encoders (QR code, GS1 QR, Data Matrix,
-	/// GS1 DataBar Expanded) on a section report page,
+	/// The barcode control's symbologies drawn by the engine's own encoders (QR code, GS1 QR, Micro QR,
+	/// Data Matrix, GS1 DataBar Expanded) on a section report page,
 	/// drawn through the GDI+ back end and read back from the pixels with ZXing's reader.
 	/// </summary>
 	public class BarcodeTests
 	{
 		private static Bitmap RunAndDraw(Barcode barcode, int dpi = 100)
 		{
-			var report = new SectionReport();
-			report.Sections.Add(SectionType.Detail, "Detail");
-			var detail = report.Sections.Cast<Section>().First();
-			detail.Height = 3f;
-			detail.Controls.Add(barcode);
-			// Unlicensed, Run is refused; the test starts behind that check.
-			typeof(SectionReport).GetMethod("RunImpl", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(report, new object[] { false });
-			Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Control Panel\Desktop").Dispose();
-			var bitmap = new Bitmap(dpi * 17 / 2, dpi * 11);
-			bitmap.SetResolution(dpi, dpi);
-			using (var g = Graphics.FromImage(bitmap))
+			using (var report = new SectionReport())
 			{
-				g.Clear(Color.White);
-				report.Document.Pages[0].Draw(g, new RectangleF(0, 0, 8.5f, 11f));
+				report.Sections.Add(SectionType.Detail, "Detail");
+				var detail = report.Sections.Cast<Section>().First();
+				detail.Height = 3f;
+				detail.Controls.Add(barcode);
+				// Unlicensed, Run is refused; the test starts behind that check.
+				typeof(SectionReport).GetMethod("RunImpl", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(report, new object[] { false });
+				Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Control Panel\Desktop").Dispose();
+				var bitmap = new Bitmap(dpi * 17 / 2, dpi * 11);
+				bitmap.SetResolution(dpi, dpi);
+				using (var g = Graphics.FromImage(bitmap))
+				{
+					g.Clear(Color.White);
+					report.Document.Pages[0].Draw(g, new RectangleF(0, 0, 8.5f, 11f));
+				}
+				return bitmap;
 			}
-			return bitmap;
 		}
 
 		private static Result Decode(Bitmap bitmap, BarcodeFormat format, int width = 400)
@@ -125,6 +127,31 @@ namespace GrapeCity.QuaveRen.Tests
 			var barcode = new Barcode { Name = "Code", Style = style, Text = value, CaptionPosition = BarCodeCaptionPosition.None, Location = new PointF(0.5f, 1f), Size = new SizeF(4f, 2f) };
 			using (var bitmap = RunAndDraw(barcode, 200))
 				Assert.Equal(value, Decode(bitmap, BarcodeFormat.RSS_EXPANDED, 700)?.Text);
+		}
+
+		// Job: a Micro QR code (the engine's own encoder; five digits with error detection only take M1):
+		// an 11 x 11 symbol with its timing pattern and the format information of M1, BCH-checked.
+		[Fact]
+		public void MicroQRCodeDrawsAnM1Symbol()
+		{
+			var barcode = new Barcode { Name = "Code", Style = BarCodeStyle.MicroQRCode, Text = "12345", CaptionPosition = BarCodeCaptionPosition.None, Location = new PointF(1f, 1f), Size = new SizeF(2f, 2f) };
+			barcode.MicroQRCode.ErrorLevel = BarCodes.MicroQRCodeErrorLevel.None;
+			using (var bitmap = RunAndDraw(barcode))
+			{
+				var dark = (from x in Enumerable.Range(150, 300) from y in Enumerable.Range(150, 300) where bitmap.GetPixel(x, y).G < 128 select new Point(x, y)).ToList();
+				int left = dark.Min(p => p.X), top = dark.Min(p => p.Y), size = dark.Max(p => p.X) - left + 1;
+				System.Func<int, int, int> module = (row, column) => bitmap.GetPixel(left + (2 * column + 1) * size / 22, top + (2 * row + 1) * size / 22).G < 128 ? 1 : 0;
+				Assert.Equal(size, dark.Max(p => p.Y) - top + 1);
+				Assert.Equal(new[] { 1, 0, 1 }, new[] { module(0, 8), module(0, 9), module(0, 10) });
+				int format = 0;
+				for (int column = 1; column <= 8; column++)
+					format = format << 1 | module(8, column);
+				for (int row = 7; row >= 1; row--)
+					format = format << 1 | module(row, 8);
+				format ^= 0x4445;
+				Assert.Equal(0, format >> 12);
+				Assert.Equal(ZXing.QrCode.Internal.MatrixUtil.calculateBCHCode(format >> 10, 0x537), format & 0x3FF);
+			}
 		}
 
 		private sealed class HostConfiguration : Configuration.IConfigurationProvider
