@@ -1,0 +1,98 @@
+using System;
+using System.Drawing;
+using GrapeCity.Win.Spread.InputMan.CellType;
+using GrapeCity.Win.Views.Documents;
+
+namespace GrapeCity.Win.Views
+{
+    /// <summary>
+    /// The editor's lines: the line, password and ellipsis settings and the line/char-index queries the text box asks
+    /// the editor for are the text editor document's; the document takes the editor's text and font before it is asked.
+    /// </summary>
+    internal partial class EditorView
+    {
+        private TextEditorDocument _document;
+
+        internal TextEditorDocument Document
+        {
+            get
+            {
+                if (_document == null)
+                    _document = new TextEditorDocument();
+                if (!Equals(_document.Font, Font))
+                    _document.Font = Font;
+                if (_document.ViewWidth != ClientSize.Width)
+                    _document.ViewWidth = ClientSize.Width;
+                if (_document.Text != Text)
+                    _document.SetText(Text, false);
+                return _document;
+            }
+        }
+
+        public int LineHeight { get { return Document.LineHeight; } }
+        public int LineSpace { get { return Document.LineSpace; } set { Document.LineSpace = value; Invalidate(); } }
+        public bool MultiLine { get { return Document.MultiLine; } set { Document.MultiLine = value; Invalidate(); } }
+        public WrapMode WrapMode { get { return Document.WrapMode; } set { Document.WrapMode = value; Invalidate(); } }
+        public int MaxLineCount { get { return Document.MaxLineCount; } set { Document.MaxLineCount = value; } }
+        public bool CountWrappedLine { get { return Document.CountWrappedLine; } set { Document.CountWrappedLine = value; } }
+        public EllipsisMode EllipsisMode { get { return Document.EllipsisMode; } set { Document.EllipsisMode = value; Invalidate(); } }
+        public string Ellipsis { get { return Document.Ellipsis; } set { Document.Ellipsis = value; Invalidate(); } }
+        public DisplayAlignment DisplayHAlign { get { return Document.DisplayHAlign; } set { Document.DisplayHAlign = value; Invalidate(); } }
+        public Line GridLine { get { return Document.GridLine; } set { Document.GridLine = value; Invalidate(); } }
+        public char PasswordChar { get { return Document.PasswordChar; } set { Document.PasswordChar = value; Invalidate(); } }
+        public bool UseSystemPasswordChar { get { return Document.UseSystemPasswordChar; } set { Document.UseSystemPasswordChar = value; Invalidate(); } }
+        public PasswordRevelationMode PasswordRevelationMode { get { return Document.PasswordRevelationMode; } set { Document.PasswordRevelationMode = value; } }
+
+        /// <summary>The text's lines, split at its line breaks as a text box's are.</summary>
+        public string[] Lines
+        {
+            get { return Text.Split(new[] { "\r\n", "\r", "\n" }, StringSplitOptions.None); }
+            set { Text = value == null ? string.Empty : string.Join("\r\n", value); }
+        }
+
+        public int GetLineCount()
+        {
+            return Document.LineCount;
+        }
+
+        public int GetLineFromCharIndex(int index)
+        {
+            return Document.PositionCharToLine(Math.Max(0, Math.Min(index, Text.Length))).LineIndex;
+        }
+
+        /// <summary>The index of a line's first character; -1 past the last line.</summary>
+        public int GetFirstCharIndexFromLine(int lineNumber)
+        {
+            if (lineNumber < 0)
+                throw new ArgumentOutOfRangeException("lineNumber");
+            TextEditorDocument document = Document;
+            return lineNumber < document.LineCount ? document.GetLineRange(lineNumber).Start : -1;
+        }
+
+        public int GetFirstCharIndexOfCurrentLine()
+        {
+            return GetFirstCharIndexFromLine(GetLineFromCharIndex(SelectionStart));
+        }
+
+        public Point GetPositionFromCharIndex(int index)
+        {
+            TextEditorDocument document = Document;
+            return document.PositionToPixel(document.PositionCharToLine(Math.Max(0, Math.Min(index, Text.Length))));
+        }
+
+        public int GetCharIndexFromPosition(Point point)
+        {
+            TextEditorDocument document = Document;
+            return document.PositionLineToChar(document.PixelToPosition(point));
+        }
+
+        /// <summary>The character nearest the point; '\0' when the text is empty.</summary>
+        public char GetCharFromPosition(Point point)
+        {
+            string text = Text;
+            if (text.Length == 0)
+                return '\0';
+            return text[Math.Min(GetCharIndexFromPosition(point), text.Length - 1)];
+        }
+    }
+}
