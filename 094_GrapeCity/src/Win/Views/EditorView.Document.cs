@@ -1,5 +1,7 @@
 using System;
 using System.Drawing;
+using System.Windows.Forms;
+using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Views.Documents;
 
@@ -8,10 +10,15 @@ namespace GrapeCity.Win.Views
     /// <summary>
     /// The editor's lines: the line, password and ellipsis settings and the line/char-index queries the text box asks
     /// the editor for are the text editor document's; the document takes the editor's text and font before it is asked.
+    /// The editor scrolls over the document's lines (IScrollable: a drag past its edge rolls it, DragRollController).
     /// </summary>
-    internal partial class EditorView
+    internal partial class EditorView : IScrollable
     {
         private TextEditorDocument _document;
+        private Point _viewPortLocation;
+
+        public event EventHandler LogicSizeChanged;
+        public event EventHandler LogicViewPortChanged;
 
         internal TextEditorDocument Document
         {
@@ -24,7 +31,10 @@ namespace GrapeCity.Win.Views
                 if (_document.ViewWidth != ClientSize.Width)
                     _document.ViewWidth = ClientSize.Width;
                 if (_document.Text != Text)
+                {
                     _document.SetText(Text, false);
+                    LogicSizeChanged?.Invoke(this, EventArgs.Empty);
+                }
                 return _document;
             }
         }
@@ -77,12 +87,15 @@ namespace GrapeCity.Win.Views
         public Point GetPositionFromCharIndex(int index)
         {
             TextEditorDocument document = Document;
-            return document.PositionToPixel(document.PositionCharToLine(Math.Max(0, Math.Min(index, Text.Length))));
+            Point point = document.PositionToPixel(document.PositionCharToLine(Math.Max(0, Math.Min(index, Text.Length))));
+            point.Offset(-_viewPortLocation.X, -_viewPortLocation.Y);
+            return point;
         }
 
         public int GetCharIndexFromPosition(Point point)
         {
             TextEditorDocument document = Document;
+            point.Offset(_viewPortLocation);
             return document.PositionLineToChar(document.PixelToPosition(point));
         }
 
@@ -93,6 +106,61 @@ namespace GrapeCity.Win.Views
             if (text.Length == 0)
                 return '\0';
             return text[Math.Min(GetCharIndexFromPosition(point), text.Length - 1)];
+        }
+
+        /// <summary>The document's size: its widest line by its lines' height.</summary>
+        public Size LogicSize
+        {
+            get
+            {
+                TextEditorDocument document = Document;
+                return new Size(document.Width, document.Height);
+            }
+        }
+
+        /// <summary>The part of the document shown: the client area scrolled to a point of the document.</summary>
+        public Rectangle LogicViewPort
+        {
+            get { return new Rectangle(_viewPortLocation, ClientSize); }
+            set
+            {
+                if (_viewPortLocation == value.Location)
+                    return;
+                _viewPortLocation = value.Location;
+                Invalidate();
+                LogicViewPortChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>One page less one line, at least one line, in whole lines.</summary>
+        int IScrollable.VerticalLargeChange
+        {
+            get
+            {
+                int lineHeight = LineHeight;
+                int change = Math.Max(ClientSize.Height - lineHeight, lineHeight);
+                return change - change % lineHeight;
+            }
+        }
+
+        int IScrollable.VerticalSmallChange
+        {
+            get { return LineHeight; }
+        }
+
+        int IScrollable.HorizonalLargeChange
+        {
+            get { return Math.Max(ClientSize.Width, 0); }
+        }
+
+        int IScrollable.HorizonalSmallChange
+        {
+            get { return 1; }
+        }
+
+        int IScrollable.MouseWheelChange
+        {
+            get { return LineHeight * SystemInformation.MouseWheelScrollLines; }
         }
     }
 }
