@@ -16,6 +16,8 @@ namespace GrapeCity.Win.Views
     {
         private TextEditorDocument _document;
         private Point _viewPortLocation;
+        private bool _acceptsTab;
+        private bool _acceptsReturn;
 
         public event EventHandler LogicSizeChanged;
         public event EventHandler LogicViewPortChanged;
@@ -52,6 +54,24 @@ namespace GrapeCity.Win.Views
         public char PasswordChar { get { return Document.PasswordChar; } set { Document.PasswordChar = value; Invalidate(); } }
         public bool UseSystemPasswordChar { get { return Document.UseSystemPasswordChar; } set { Document.UseSystemPasswordChar = value; Invalidate(); } }
         public PasswordRevelationMode PasswordRevelationMode { get { return Document.PasswordRevelationMode; } set { Document.PasswordRevelationMode = value; } }
+
+        /// <summary>Whether Tab is typed into the text rather than leaving the editor (ComboEditorView asks).</summary>
+        public bool AcceptsTab { get { return _acceptsTab; } set { _acceptsTab = value; } }
+
+        /// <summary>Whether Enter is typed into a multi-line text rather than taken by the form.</summary>
+        public bool AcceptsReturn { get { return _acceptsReturn; } set { _acceptsReturn = value; } }
+
+        /// <summary>Whether the text is shown masked by a password character.</summary>
+        public bool UsePassword()
+        {
+            return Document.HasPasswordChar;
+        }
+
+        /// <summary>Types a line break over the selection.</summary>
+        public void InputNewLine()
+        {
+            SelectedText = "\r\n";
+        }
 
         /// <summary>The text's lines, split at its line breaks as a text box's are.</summary>
         public string[] Lines
