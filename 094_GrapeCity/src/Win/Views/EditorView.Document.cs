@@ -18,6 +18,8 @@ namespace GrapeCity.Win.Views
         private Point _viewPortLocation;
         private bool _acceptsTab;
         private bool _acceptsReturn;
+        private bool _highlightText;
+        private bool _movingFocus;
 
         public event EventHandler LogicSizeChanged;
         public event EventHandler LogicViewPortChanged;
@@ -60,6 +62,12 @@ namespace GrapeCity.Win.Views
 
         /// <summary>Whether Enter is typed into a multi-line text rather than taken by the form.</summary>
         public bool AcceptsReturn { get { return _acceptsReturn; } set { _acceptsReturn = value; } }
+
+        /// <summary>The text box's highlight setting, kept as the char mask editor keeps its own.</summary>
+        public bool HighlightText { get { return _highlightText; } set { _highlightText = value; } }
+
+        /// <summary>Set while the combo view moves the focus on an exit key, so the text box does not move it again.</summary>
+        internal bool MovingFocus { get { return _movingFocus; } set { _movingFocus = value; } }
 
         /// <summary>Whether the text is shown masked by a password character.</summary>
         public bool UsePassword()
