@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Text;
 using System.Windows.Forms;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Win.Spread.InputMan.CellType;
@@ -20,6 +21,9 @@ namespace GrapeCity.Win.Views
         private bool _acceptsReturn;
         private bool _highlightText;
         private bool _movingFocus;
+        private int _maxLength;
+        private LengthUnit _lengthUnit = LengthUnit.Char;
+        private Encoding _maxLengthEncoding;
 
         public event EventHandler LogicSizeChanged;
         public event EventHandler LogicViewPortChanged;
@@ -79,6 +83,35 @@ namespace GrapeCity.Win.Views
         public void InputNewLine()
         {
             SelectedText = "\r\n";
+        }
+
+        /// <summary>The most characters (or bytes, by LengthUnit) the text takes; 0 for no limit. A smaller limit cuts the text.</summary>
+        public int MaxLength { get { return _maxLength; } set { _maxLength = value; Text = Text; } }
+
+        public LengthUnit LengthUnit { get { return _lengthUnit; } set { _lengthUnit = value; Text = Text; } }
+
+        /// <summary>The encoding bytes are counted in; none counts a full-width character as two bytes.</summary>
+        public Encoding MaxLengthEncoding { get { return _maxLengthEncoding; } set { _maxLengthEncoding = value; Text = Text; } }
+
+        private int MeasureLength(string text)
+        {
+            if (_lengthUnit == LengthUnit.Char)
+                return text.Length;
+            return _maxLengthEncoding != null ? _maxLengthEncoding.GetByteCount(text) : GrapeCity.Framework.Spread.InputMan.CellType.StringHelper.GetByteLength(text);
+        }
+
+        /// <summary>The longest start of a text that fits in MaxLength beside the text kept; a line break is not split.</summary>
+        private string LimitLength(string text, string kept)
+        {
+            if (_maxLength == 0 || MeasureLength(kept + text) <= _maxLength)
+                return text;
+            int room = _maxLength - MeasureLength(kept);
+            int length = 0;
+            while (length < text.Length && MeasureLength(text.Substring(0, length + 1)) <= room)
+                length++;
+            if (length > 0 && text[length - 1] == '\r' && length < text.Length && text[length] == '\n')
+                length--;
+            return text.Substring(0, length);
         }
 
         /// <summary>The text's lines, split at its line breaks as a text box's are.</summary>

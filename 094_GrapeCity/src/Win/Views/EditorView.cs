@@ -100,7 +100,7 @@ namespace GrapeCity.Win.Views
         public override string Text
         {
             get { return base.Text; }
-            set { ReplaceText(UpdateStringWithTabCharMode(UpdateCrLfString(value ?? string.Empty, _acceptsCrLf), _acceptsTabChar), 0, 0); }
+            set { ReplaceText(LimitLength(UpdateStringWithTabCharMode(UpdateCrLfString(value ?? string.Empty, _acceptsCrLf), _acceptsTabChar), string.Empty), 0, 0); }
         }
 
         public Color DisabledBackColor { get { return _disabledBackColor; } set { _disabledBackColor = value; Invalidate(); } }
@@ -183,6 +183,7 @@ namespace GrapeCity.Win.Views
                     return;
                 string text = UpdateStringWithTabCharMode(UpdateCrLfString(value ?? string.Empty, _acceptsCrLf), _acceptsTabChar);
                 string current = Text;
+                text = LimitLength(text, current.Remove(_selectionStart, _selectionLength));
                 ReplaceText(current.Substring(0, _selectionStart) + text + current.Substring(_selectionStart + _selectionLength), _selectionStart + text.Length, 0);
             }
         }
@@ -225,7 +226,7 @@ namespace GrapeCity.Win.Views
 
         public void AppendText(string text)
         {
-            string appended = Text + UpdateStringWithTabCharMode(UpdateCrLfString(text ?? string.Empty, _acceptsCrLf), _acceptsTabChar);
+            string appended = Text + LimitLength(UpdateStringWithTabCharMode(UpdateCrLfString(text ?? string.Empty, _acceptsCrLf), _acceptsTabChar), Text);
             ReplaceText(appended, appended.Length, 0);
         }
 
@@ -277,7 +278,7 @@ namespace GrapeCity.Win.Views
         /// <summary>Sets the text as typed; a refused change raises InvalidInput when fireInvalidEvent is set.</summary>
         public void SetText(string displayText, bool fireInvalidEvent)
         {
-            string text = displayText ?? string.Empty;
+            string text = LimitLength(displayText ?? string.Empty, string.Empty);
             if (!ReplaceText(text, text.Length, 0) && fireInvalidEvent)
                 InvalidInput?.Invoke(this, EventArgs.Empty);
         }
