@@ -1074,6 +1074,38 @@ namespace GrapeCity.Documents.Excel
 		}
 
 		/// <summary>
+		/// Reads "sharedFormulas" as WriteSharedFormulas writes it: index -> formula, baseRow,
+		/// baseColumn (lastRow and lastColumn give the extent, which the cells' si carry). Each
+		/// formula is parsed at its base cell and its id kept under the index, where the cells' si
+		/// find it (ICalcEngine.GetRowIndex). A formula that does not parse goes to errors.
+		/// </summary>
+		private void gy(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader jreader, IList<JsonError> errors, bool keepRowHeader)
+		{
+			jreader.Read();
+			JObject sharedFormulas = JObject.Load(jreader);
+			WorksheetCalc engine = (WorksheetCalc)sheet.Calculator.Calculator;
+			foreach (JProperty item in sharedFormulas.Properties())
+			{
+				string formula = (string)item.Value["formula"];
+				int row = (int)item.Value["baseRow"];
+				int column = (int)item.Value["baseColumn"];
+				try
+				{
+					int id = engine.ParseFormulaIntoIndex(formula, new IntPair { First = row, Second = column }, false, false, false, true);
+					engine.SetSharedFormulaId(Convert.ToInt32(item.Name, CultureInfo.InvariantCulture), id);
+				}
+				catch (InvalidFormulaException e)
+				{
+					logger.LogWarning(e, "Catch InvalidFormulaException in: sheet[" + sheet.Name + "], shared formula[" + item.Name + "], formula[" + formula + "].");
+					if (errors != null)
+					{
+						errors.Add(new FormulaJsonError("Invalid formula", sheet.Name, row, column, formula));
+					}
+				}
+			}
+		}
+
+		/// <summary>
 		/// Reads an attachments object whose property values are attachment objects; null values
 		/// are skipped. Throws when the token is not an object or when the depth at the end differs
 		/// from the start.

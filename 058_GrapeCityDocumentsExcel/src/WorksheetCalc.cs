@@ -255,10 +255,25 @@ namespace GrapeCity.Documents.Excel
             return body.FormatCell(sheet, 0, 0, false, FormulaFormat.File);
         }
 
-        /// <summary>The row of this sheet that row stands for: itself, or -1 outside the sheet.</summary>
+        /// <summary>Shared-formula index (a cell's si) → formula id, as the sheet's shared formulas were read.</summary>
+        private readonly Dictionary<int, int> sharedFormulaIds = new Dictionary<int, int>();
+
+        public void SetSharedFormulaId(int index, int id)
+        {
+            sharedFormulaIds[index] = id;
+        }
+
+        /// <summary>
+        /// The formula id a shared-formula index was read as. Not read yet: with flag, the index
+        /// plus 9437183, which Worksheet5.UpdateFormulaIds translates once the sheet is read;
+        /// without, -1.
+        /// </summary>
         public int GetRowIndex(int row, bool flag)
         {
-            return row >= 0 && row < sheet.RowCount ? row : -1;
+            int id;
+            if (sharedFormulaIds.TryGetValue(row, out id))
+                return id;
+            return flag ? row + 9437183 : -1;
         }
 
         public CalcValue GetCellCalcValue(int id, int row, int column, CellRange4 range, out bool isArray, bool flag = false, object state = null)
@@ -584,7 +599,11 @@ namespace GrapeCity.Documents.Excel
             return false;
         }
 
-        /// <summary>The sheet's formulas with the areas that hold them.</summary>
+        /// <summary>
+        /// The sheet's formulas with the areas that hold them, each named by its text at the area's
+        /// first cell (as the JSON cells write it); Lookup tags each area with its entry's position
+        /// + 1 (0 = none).
+        /// </summary>
         public EntryList BuildDependencyGraph(bool force)
         {
             if (force)
@@ -594,8 +613,9 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (CellRange4 region in entry.Cells.EnumerateRegions())
                 {
-                    list.Entries.Add(new EntryList.Entry { Name = entry.Body.FormulaTextValue, Index = entry.Id, Value = region, Length = region.RowCount * region.ColumnCount });
-                    list.Lookup.SetRegion(region, entry.Id);
+                    string text = GetFormattedCellTextById(entry.Id, region.Row, region.Column, false, FormulaFormat.Json, false, false);
+                    list.Entries.Add(new EntryList.Entry { Name = text, Index = entry.Id, Value = region, Length = region.RowCount * region.ColumnCount });
+                    list.Lookup.SetRegion(region, list.Entries.Count);
                 }
             }
             return list;
