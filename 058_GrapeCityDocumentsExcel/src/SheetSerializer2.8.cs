@@ -6,6 +6,7 @@ using System.Text;
 using GrapeCity.Documents.Excel.AutoIo;
 using GrapeCity.Documents.Excel.AutoIo.Styles;
 using GrapeCity.Documents.Excel.AutoIo.WorksheetStyles;
+using StyleEntry = GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleEntry;
 using GrapeCity.Documents.Excel.Drawing;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
@@ -399,7 +400,7 @@ namespace GrapeCity.Documents.Excel
                 return;
 
             object code = null;
-            StyleRecord jsonPattern = used?.Record;
+            AutoIo.WorksheetStyles.StyleRecord jsonPattern = used?.Record;
             if (jsonPattern != null)
             {
                 if (used == autoFormatter && jsonPattern.Name != null)

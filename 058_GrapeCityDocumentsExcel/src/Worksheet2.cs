@@ -1876,7 +1876,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     internal IPivotFilter2 CreateFilterCriteria(object a, AutoFilterOperator b, object c)
     {
-        return core.NamedRanges.AutoFilter.Range(a, b, c);
+        return core.NamedRanges.AutoFilter.CreateFilter(a, b, c);
     }
 
     internal CellRange4 GetRangeFromInts(int a, int b, int c, int d)
