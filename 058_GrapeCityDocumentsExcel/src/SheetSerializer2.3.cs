@@ -1102,7 +1102,7 @@ internal partial class SheetSerializer2
     yd.Columns = this.CollectRangeTags(ws, pagebreaks, RangeScope.Column, rowCount, colCount);
 
     this.DefaultDataNode = ws.identifier;
-    this.Messages = ws.CellValues.Messages;
+    this.Messages = ws.CellValues.Name;
     // ClipToBounds is forced to false while the data is written. A state created here is dropped
     // again, and a state passed in gets true restored.
     if (this.exportState == null || this.exportState.ClipToBounds)

@@ -459,7 +459,7 @@ namespace GrapeCity.Documents.Excel
             RunList<string> sp = new RunList<string>();
             IList<JsonError> errors = new List<JsonError>();
             // Messages is replaced on every call. ReadCell sees this same instance while the
-            // dataTable is read, and it ends up as the header's CellValues.rj.
+            // dataTable is read, and it ends up as the header's CellValues.Name.
             Messages = new RunList<string>();
             int depth = jsonReader.Depth;
             while (jsonReader.Read())
@@ -495,7 +495,7 @@ namespace GrapeCity.Documents.Excel
 
             // This runs after the read loop, so the header sheet keeps every style text that
             // ReadCell stored in Messages for this object.
-            info.CellValues.rj = Messages;
+            info.CellValues.Name = Messages;
 
             // A stored index takes priority. If it is missing or negative, the fallback value
             // minus one is used, and if that is missing too, zero is used. For example, a stored

@@ -385,7 +385,7 @@ namespace GrapeCity.Documents.Excel
                                                 {
                                                     endColumn++;
                                                     nextFormat = formats.GetValue(row, endColumn);
-                                                    if (nextFormat == null || GetCellInfo(row, endColumn) != ValueTypeFlags.Empty)
+                                                    if (nextFormat == null || GetCellInfo(row, endColumn) != ValueTypeFlags.None)
                                                         break;
                                                 }
                                             }
