@@ -273,7 +273,7 @@ namespace GrapeCity.Documents.Excel
                                         CalcError error;
                                         if (worksheet.namedValues != null)
                                         {
-                                            string text = worksheet.namedValues.GetText(row, col);
+                                            string text = worksheet.namedValues.GetValue(row, col);
                                             if (text != null)
                                             {
                                                 valueBytes = Encoding.UTF8.GetBytes(XmlEscaper.UnescapeXmlText(text));
@@ -1403,7 +1403,7 @@ namespace GrapeCity.Documents.Excel
 
         private static void WriteLegacyDrawingHF(XmlByteWriter writer, Worksheet3 sheet, ref int relationId)
         {
-            if (sheet.PageSetup.HeaderFooterDrawing != null && sheet.PageSetup.HeaderFooterDrawing.Content.HasItems)
+            if (sheet.PageSetup.Picture != null && sheet.PageSetup.Picture.Format.HasGraphics)
             {
                 string text = "<legacyDrawingHF r:id=\"rId" + (relationId++).ToString() + "\"/>";
                 writer.WriteString(text);

@@ -1476,7 +1476,7 @@ namespace GrapeCity.Documents.Excel
                         this.CellData.ColumnCount = column + 1;
                     }
 
-                    this.CellData.Columns[column].e(row, 1, (double)number);
+                    this.CellData.Columns[column].SetNumberAt(row, (double)number, 1);
                 }
                 else if (options.AlwaysQuote && this.DateParser.Parse(buffer, start, end, out number, out numberFormat, culture))
                 {
@@ -1485,7 +1485,7 @@ namespace GrapeCity.Documents.Excel
                         this.CellData.ColumnCount = column + 1;
                     }
 
-                    this.CellData.Columns[column].e(row, 1, (double)number);
+                    this.CellData.Columns[column].SetNumberAt(row, (double)number, 1);
                 }
                 else if (upperText == "TRUE")
                 {
@@ -1528,7 +1528,7 @@ namespace GrapeCity.Documents.Excel
                         // as doubles.
                         if (value is double || value is int || value is short || value is sbyte || value is long || value is uint || value is ushort || value is byte || value is ulong || value is float || value is decimal)
                         {
-                            this.CellData.Columns[column].e(row, 1, System.Convert.ToDouble(value));
+                            this.CellData.Columns[column].SetNumberAt(row, System.Convert.ToDouble(value), 1);
                         }
                         else if (value is bool)
                         {

@@ -97,8 +97,8 @@ namespace GrapeCity.Documents.Excel
 
             // Header and footer shapes get their own VML relationship, separate from the sheet VML
             // above.
-            needTextVmlDrawingRelationship = worksheet.PageSetup.LegacyDrawing != null
-                && worksheet.PageSetup.LegacyDrawing.Shapes.HasItems;
+            needTextVmlDrawingRelationship = worksheet.PageSetup.Picture != null
+                && worksheet.PageSetup.Picture.Format.HasGraphics;
             if (needTextVmlDrawingRelationship)
             {
                 Children.Add(new LegacyDrawingStep());
