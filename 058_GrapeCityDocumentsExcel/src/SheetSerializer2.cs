@@ -387,7 +387,7 @@ namespace GrapeCity.Documents.Excel
 
             jw.WritePropertyName("names");
 
-            WorkbookJsonSerializer.WriteDefinedNames(s.Calculator.Book.DefinedNames, jw);
+            WorkbookJsonSerializer.WriteDefinedNames(s.CalculationOptions.Workbook, jw);
 
             jw.EndProperty();// end "names"
 
@@ -1401,7 +1401,7 @@ namespace GrapeCity.Documents.Excel
                 // A negative format index means no cell format, so the style object is left out.
                 if (format.DxfId >= 0)
                 {
-                    CellFormat3 xf = s.Workbook2.Styles.CellXfs.GetItem(format.DxfId);
+                    CellFormat3 xf = (s.Workbook2.RenderContext as WorkbookStyleManager).SheetStyleTable.GetColumnStyle(format.DxfId);
                     jw.WritePropertyName("style");
                     jw.StartObject();
                     StyleWriter.WriteFormatProperties(s.Workbook2, xf, jw, false, true, null);
