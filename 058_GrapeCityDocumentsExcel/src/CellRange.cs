@@ -5139,7 +5139,7 @@ namespace GrapeCity.Documents.Excel
                         string formatted = GeneralNumberFormatter.FormatDouble(number, info.CurrencyDecimalSeparator, info.CurrencyGroupSeparator);
                         if (formatted == null)
                         {
-                            formatted = formatCache.GetFormatter("General", culture).aho().FormatText(number);
+                            formatted = formatCache.GetFormatter("General", culture).GetSectionInfo().FormatText(number);
                         }
                         return formatted;
                     }
@@ -5161,7 +5161,7 @@ namespace GrapeCity.Documents.Excel
                                 dateFormat = culture.ci[(int)InvariantFormats.SpecialNumberFormatId.ShortDateFormat];
                                 dateFormat = dateFormat + "  " + culture.ci[(int)InvariantFormats.SpecialNumberFormatId.LongTime12HoursFormat];
                             }
-                            INumberFormatter dateFormatter = formatCache.GetFormatterOrDefault(dateFormat, culture).aho();
+                            INumberFormatter dateFormatter = formatCache.GetFormatterOrDefault(dateFormat, culture).GetSectionInfo();
                             double serial = DateSerial.DateTimeToSerialRounded(dateTime);
                             return dateFormatter.FormatWithFlagText(serial, false);
                         case TypeCode.String:
@@ -5175,7 +5175,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     var timeSpan = (TimeSpan)value;
                     string timeFormat = culture.ci[(int)InvariantFormats.SpecialNumberFormatId.LongTime24HoursFormat];
-                    INumberFormatter timeFormatter = formatCache.GetFormatterOrDefault(timeFormat, culture).aho();
+                    INumberFormatter timeFormatter = formatCache.GetFormatterOrDefault(timeFormat, culture).GetSectionInfo();
                     return timeFormatter.FormatWithFlagText(timeSpan.TotalDays, false);
                 }
                 var chars = value as char[];
@@ -6438,7 +6438,7 @@ namespace GrapeCity.Documents.Excel
                 ValueKind2 kind = formula.Kind;
                 if (kind == ValueKind2.Array)
                 {
-                    kind = store.GetFormulaResult(row, formulaIndex, false, false, false).Type;
+                    kind = store.GetFormulaResult(row, formulaIndex, false, false, false).Kind;
                 }
                 switch (kind)
                 {

@@ -954,7 +954,7 @@ namespace GrapeCity.Documents.Excel
             // The format is parsed with the workbook's culture. The zero test comes first, so a
             // value that is zero under this format and below 1 is a TimeSpan even if the negative
             // test would also match.
-            var fType = this.calculator.Sheet.GetFormatter(formatCode, this.Workbook2.Culture).aho();
+            var fType = this.calculator.Sheet.GetFormatter(formatCode, this.Workbook2.Culture).GetSectionInfo();
             if (fType.IsZero(value) && value < 1d)
             {
                 return ParsedValueKind.TimeSpan;
