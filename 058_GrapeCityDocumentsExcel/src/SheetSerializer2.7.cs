@@ -328,7 +328,7 @@ namespace GrapeCity.Documents.Excel
                                         // keeps what cell.GetValue() returned.
                                         try
                                         {
-                                            value = ((IFormulaValues)sheet.CalculationOptions).EvaluateFormula(text, i, j, FormulaContext3.General).ToValue();
+                                            value = ((IFormulaValues)sheet.CalculationOptions).EvaluateFormula(text, i, j, FormulaContext3.General).ToObject();
                                         }
                                         catch (Exception ex)
                                         {

@@ -621,7 +621,7 @@ namespace GrapeCity.Documents.Excel
 
 		public object EvaluateWithArgs(object value, Dictionary<string, object> args)
 		{
-			return this.CellData.Calculator.iy(value, args);
+			return this.CellData.Calculator.EvaluateWithParameters(value, args);
 		}
 
 		public void SetNameValues(string name, List<string> values)
@@ -796,7 +796,7 @@ namespace GrapeCity.Documents.Excel
 
 		public object Calculate(object value, int row, int col, bool fitCol = false)
 		{
-			return ((IFormulaValues)this.CellData.Calculator).EvaluateCell(value, row, col, fitCol).e();
+			return ((IFormulaValues)this.CellData.Calculator).EvaluateCell(value, row, col, fitCol).ToObject();
 		}
 
 		public IEnumerable<double> GetNumbers(IEnumerable<CellRange4> ranges)
