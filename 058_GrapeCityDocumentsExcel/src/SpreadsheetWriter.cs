@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 cells.Rebuild();
                 ResetFormulas(worksheet);
-                var formulaWriter = new FormulaCellWriter(worksheet.CalculationOptions);
+                var formulaWriter = new CellWriter(worksheet.CalculationOptions);
                 IPackageEntry entry;
                 if (worksheet.IsChartSheet)
                 {
@@ -1776,7 +1776,7 @@ namespace GrapeCity.Documents.Excel
                         {
                             if (!formulaCell.IsFormula)
                             {
-                                double? number = ValueConverter.ToNullableDouble(text, InvariantFormats.Culture);
+                                double? number = ValueConverter.ToNullableDouble(text, InvariantFormats.e);
                                 if (number.HasValue)
                                 {
                                     text = number.Value.ToString(CultureInfo.InvariantCulture);
