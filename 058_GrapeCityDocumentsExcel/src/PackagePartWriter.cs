@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Excel
       int ctrlCount = 1;
       foreach (Worksheet3 sheet in workbook.Sheets)
       {
-        foreach (ShapeBinding ctrl in sheet.Events.Controls)
+        foreach (ShapeBinding ctrl in sheet.Events.ControlLinks)
         {
           string entryName = "xl/ctrlProps/ctrlProp" + ctrlCount++ + ".xml";
           using (var stream = package.GetEntry(entryName).OpenStream())

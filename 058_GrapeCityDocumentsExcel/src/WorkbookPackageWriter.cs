@@ -297,7 +297,7 @@ namespace GrapeCity.Documents.Excel
             int i = 1;
             foreach (var sheet in author.EnumerateSheets(false))
             {
-                foreach (var prop in sheet.Events.bz)
+                foreach (var prop in sheet.Events.ControlLinks)
                 {
                     if (prop.ControlState != null)
                     {

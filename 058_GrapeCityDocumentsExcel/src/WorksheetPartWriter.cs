@@ -241,7 +241,7 @@ namespace GrapeCity.Documents.Excel
 
             // Each form control gets one ctrlProp relationship and one part number, in enumeration
             // order.
-            foreach (ShapeBinding ctrlProp in this.worksheet.Events.Controls)
+            foreach (ShapeBinding ctrlProp in this.worksheet.Events.ControlLinks)
             {
                 w.WriteStartElement();
                 w.WriteAttribute("n_", "Relationship");
