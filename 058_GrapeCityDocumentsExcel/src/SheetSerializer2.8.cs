@@ -1153,5 +1153,21 @@ namespace GrapeCity.Documents.Excel
                 output.OutlineColumn.Images.Add(image);
             }
         }
+
+        /// <summary>
+        /// Reads an outline image as GetImageSource writes it: a base64 data URI becomes its bytes
+        /// with the type of its MIME subtype (StyleWriter.ParseImageFormat, png by default); other
+        /// text, a link, is kept as the string. Null or empty text gives null.
+        /// </summary>
+        static Tuple<object, ImageType> ParseOutlineImage(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return null;
+            ImageType type = ChartTypeHelper.FromModelImageType(StyleWriter.ParseImageFormat(text));
+            int num = text.LastIndexOf(",", StringComparison.Ordinal);
+            if (num != -1 && text.Contains("base64"))
+                return new Tuple<object, ImageType>(Convert.FromBase64String(text.Substring(num + 1)), type);
+            return new Tuple<object, ImageType>(text, type);
+        }
     }
 }
