@@ -1155,6 +1155,24 @@ namespace GrapeCity.Documents.Excel
         }
 
         /// <summary>
+        /// Reads the outline column's "data" as WriteCheckedItems writes it: each property is an
+        /// item index whose object holds "checked"; the checked ones go to CheckedItems.
+        /// </summary>
+        void ReadOutlineData(Worksheet3 output, Newtonsoft.Json.JsonTextReader jsonReader)
+        {
+            Newtonsoft.Json.Linq.JObject data = Newtonsoft.Json.Linq.JObject.Load(jsonReader);
+            if (HasFilterState())
+                return;
+            foreach (Newtonsoft.Json.Linq.JProperty item in data.Properties())
+            {
+                if ((bool?)item.Value["checked"] == true)
+                {
+                    output.OutlineColumn.CheckedItems.Add(Convert.ToInt32(item.Name, CultureInfo.InvariantCulture));
+                }
+            }
+        }
+
+        /// <summary>
         /// Reads an outline image as GetImageSource writes it: a base64 data URI becomes its bytes
         /// with the type of its MIME subtype (StyleWriter.ParseImageFormat, png by default); other
         /// text, a link, is kept as the string. Null or empty text gives null.
