@@ -2099,16 +2099,16 @@ namespace GrapeCity.Documents.Excel
           {
             // Slicers bound to a table by id get the table and column names filled in. Names
             // already set are kept, and the search stops there.
-            if (slicerCache.tableState != null && slicerCache.tableState.lmg == table.UniqueId)
+            if (slicerCache.tableState != null && slicerCache.tableState.TableId == table.UniqueId)
             {
-              if (!string.IsNullOrEmpty(slicerCache.tableState.b))
+              if (!string.IsNullOrEmpty(slicerCache.tableState.Key))
                 break;
-              slicerCache.tableState.b = table.Name;
+              slicerCache.tableState.Key = table.Name;
               foreach (TableColumn column in table.Columns)
               {
-                if (slicerCache.tableState.c == column.Position)
+                if (slicerCache.tableState.ColumnIndex == column.Position)
                 {
-                  slicerCache.tableState.d = column.Name;
+                  slicerCache.tableState.Label = column.Name;
                   break;
                 }
               }
@@ -2119,16 +2119,16 @@ namespace GrapeCity.Documents.Excel
         if (slicerCache.tableState != null)
         {
           // These string and enum values switch filtering or empty-item display off.
-          if (slicerCache.tableState.f == "none")
+          if (slicerCache.tableState.Filter == "none")
             slicerCache.ApplyFilter = false;
-          if (slicerCache.tableState.f == "showItemsWithNoData")
+          if (slicerCache.tableState.Filter == "showItemsWithNoData")
             slicerCache.ShowNoDataItems = false;
         }
         if (slicerCache.sortState != null)
         {
-          if (slicerCache.sortState.e == PivotEmptyItemMode.None)
+          if (slicerCache.sortState.NoDataMode == PivotEmptyItemMode.None)
             slicerCache.ApplyFilter = false;
-          if (slicerCache.sortState.e == PivotEmptyItemMode.ShowItemsWithNoData)
+          if (slicerCache.sortState.NoDataMode == PivotEmptyItemMode.ShowItemsWithNoData)
             slicerCache.ShowNoDataItems = false;
         }
       }
