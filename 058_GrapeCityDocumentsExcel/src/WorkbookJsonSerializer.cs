@@ -244,7 +244,7 @@ namespace GrapeCity.Documents.Excel
             // background image.
             foreach (Worksheet3 sheet in book.Sheets)
             {
-                if (sheet.BackgroundPictures.e > 0)
+                if (sheet.BackgroundPictures.Count > 0)
                 {
                     ShapeBase picture = sheet.BackgroundPictures[0];
                     IExtendedPictureFormat pFormat = picture.PictureFormat;

@@ -1054,7 +1054,7 @@ namespace GrapeCity.Documents.Excel
             // Fill markers are removed so that the formatted text has no padding that depends on
             // width.
             format = FormatPatternCleaner.RemoveFillMarkers(format);
-            text = this.bc(format, value, culture);
+            text = this.FormatWithCulture(format, value, culture);
             switch (quoteType)
             {
                 case ValueQuoteType.Normal:
