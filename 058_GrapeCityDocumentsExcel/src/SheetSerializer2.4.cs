@@ -970,7 +970,7 @@ namespace GrapeCity.Documents.Excel
 							oleHandlers.AddRange(sd);
 							break;
 						case "charts":
-							chartHandlers.AddRange(UserShapeWriter.d(sheet, jreader, this.HasFilterState()));
+							chartHandlers.AddRange(UserShapeWriter.ReadSheetShapes(sheet, jreader, this.HasFilterState()));
 							break;
 						case "shapes":
 							shapeHandlers.AddRange(ShapeJsonConverter.ReadShapes(sheet, jreader, this.HasFilterState()));

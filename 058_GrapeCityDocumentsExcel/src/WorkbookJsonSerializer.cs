@@ -2433,7 +2433,7 @@ namespace GrapeCity.Documents.Excel
             this.ApplyShapeAnchors(shapeAnchors);
             book.ApplyZoom(null);
             PictureConverter.RestorePictures(book, pictures, rowSizes, columnSizes);
-            UserShapeWriter.g(book);
+            UserShapeWriter.RefreshAllShapes(book);
             BuildSlicerFromCache(book, slicerCaches, rowSizes, columnSizes);
             CommentWriter.ApplyComments(book, comments, rowSizes, columnSizes);
             foreach (Worksheet3 ws in book.Sheets)

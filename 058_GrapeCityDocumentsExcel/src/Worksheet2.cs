@@ -3014,7 +3014,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
                 }
             case GrapeCity.Documents.Excel.Drawing.ShapeType.Chart:
                 {
-                    AnchoredShape chartModel = UserShapeWriter.e(b, properties);
+                    AnchoredShape chartModel = UserShapeWriter.ReadAnchorFromJson(b, properties);
                     properties.Properties.Add(new Tuple<string, object>("sheet", Core as Worksheet3));
                     WorkbookJsonSerializer.ApplyShapeAnchor(properties, true);
                     a.Apply(chartModel, Book);
@@ -3052,7 +3052,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
                 ShapeJsonConverter.WriteShape(a, writer);
                 break;
             case GrapeCity.Documents.Excel.Drawing.ShapeType.Chart:
-                UserShapeWriter.b(a, writer, null, null);
+                UserShapeWriter.WriteChartShape(a, writer, null, null);
                 break;
             case GrapeCity.Documents.Excel.Drawing.ShapeType.Picture:
                 if (a.HasPictureReference)
