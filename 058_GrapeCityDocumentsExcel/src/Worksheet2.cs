@@ -2751,7 +2751,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         // AutoFlush makes sure the text reaches the stream, because the writer is never disposed
         // here.
         streamWriter.AutoFlush = true;
-        string value = Workbook.HtmlExporter.ab(Core as Worksheet3, b, c, d.Options);
+        string value = Workbook.HtmlExporter.FormatShapeText(Core as Worksheet3, b, c, d.Options);
         streamWriter.Write(value);
     }
 
