@@ -6,6 +6,7 @@ using System.Text;
 using GrapeCity.Documents.Excel.AutoIo;
 using GrapeCity.Documents.Excel.AutoIo.Styles;
 using GrapeCity.Documents.Excel.AutoIo.WorksheetStyles;
+using StyleEntry = GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleEntry;
 using GrapeCity.Documents.Excel.Drawing;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
@@ -399,7 +400,7 @@ namespace GrapeCity.Documents.Excel
                 return;
 
             object code = null;
-            StyleRecord jsonPattern = used?.Record;
+            AutoIo.WorksheetStyles.StyleRecord jsonPattern = used?.Record;
             if (jsonPattern != null)
             {
                 if (used == autoFormatter && jsonPattern.Name != null)
@@ -1151,6 +1152,40 @@ namespace GrapeCity.Documents.Excel
                     continue;
                 output.OutlineColumn.Images.Add(image);
             }
+        }
+
+        /// <summary>
+        /// Reads the outline column's "data" as WriteCheckedItems writes it: each property is an
+        /// item index whose object holds "checked"; the checked ones go to CheckedItems.
+        /// </summary>
+        void ReadOutlineData(Worksheet3 output, Newtonsoft.Json.JsonTextReader jsonReader)
+        {
+            Newtonsoft.Json.Linq.JObject data = Newtonsoft.Json.Linq.JObject.Load(jsonReader);
+            if (HasFilterState())
+                return;
+            foreach (Newtonsoft.Json.Linq.JProperty item in data.Properties())
+            {
+                if ((bool?)item.Value["checked"] == true)
+                {
+                    output.OutlineColumn.CheckedItems.Add(Convert.ToInt32(item.Name, CultureInfo.InvariantCulture));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads an outline image as GetImageSource writes it: a base64 data URI becomes its bytes
+        /// with the type of its MIME subtype (StyleWriter.ParseImageFormat, png by default); other
+        /// text, a link, is kept as the string. Null or empty text gives null.
+        /// </summary>
+        static Tuple<object, ImageType> ParseOutlineImage(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return null;
+            ImageType type = ChartTypeHelper.FromModelImageType(StyleWriter.ParseImageFormat(text));
+            int num = text.LastIndexOf(",", StringComparison.Ordinal);
+            if (num != -1 && text.Contains("base64"))
+                return new Tuple<object, ImageType>(Convert.FromBase64String(text.Substring(num + 1)), type);
+            return new Tuple<object, ImageType>(text, type);
         }
     }
 }

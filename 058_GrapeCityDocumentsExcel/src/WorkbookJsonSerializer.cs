@@ -244,7 +244,7 @@ namespace GrapeCity.Documents.Excel
             // background image.
             foreach (Worksheet3 sheet in book.Sheets)
             {
-                if (sheet.BackgroundPictures.e > 0)
+                if (sheet.BackgroundPictures.Count > 0)
                 {
                     ShapeBase picture = sheet.BackgroundPictures[0];
                     IExtendedPictureFormat pFormat = picture.PictureFormat;
@@ -2433,7 +2433,7 @@ namespace GrapeCity.Documents.Excel
             this.ApplyShapeAnchors(shapeAnchors);
             book.ApplyZoom(null);
             PictureConverter.RestorePictures(book, pictures, rowSizes, columnSizes);
-            UserShapeWriter.g(book);
+            UserShapeWriter.RefreshAllShapes(book);
             BuildSlicerFromCache(book, slicerCaches, rowSizes, columnSizes);
             CommentWriter.ApplyComments(book, comments, rowSizes, columnSizes);
             foreach (Worksheet3 ws in book.Sheets)

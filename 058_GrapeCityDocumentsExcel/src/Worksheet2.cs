@@ -1876,7 +1876,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     internal IPivotFilter2 CreateFilterCriteria(object a, AutoFilterOperator b, object c)
     {
-        return core.NamedRanges.AutoFilter.Range(a, b, c);
+        return core.NamedRanges.AutoFilter.CreateFilter(a, b, c);
     }
 
     internal CellRange4 GetRangeFromInts(int a, int b, int c, int d)
@@ -2751,7 +2751,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         // AutoFlush makes sure the text reaches the stream, because the writer is never disposed
         // here.
         streamWriter.AutoFlush = true;
-        string value = Workbook.HtmlExporter.ab(Core as Worksheet3, b, c, d.Options);
+        string value = Workbook.HtmlExporter.FormatShapeText(Core as Worksheet3, b, c, d.Options);
         streamWriter.Write(value);
     }
 
@@ -3014,7 +3014,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
                 }
             case GrapeCity.Documents.Excel.Drawing.ShapeType.Chart:
                 {
-                    AnchoredShape chartModel = UserShapeWriter.e(b, properties);
+                    AnchoredShape chartModel = UserShapeWriter.ReadAnchorFromJson(b, properties);
                     properties.Properties.Add(new Tuple<string, object>("sheet", Core as Worksheet3));
                     WorkbookJsonSerializer.ApplyShapeAnchor(properties, true);
                     a.Apply(chartModel, Book);
@@ -3052,7 +3052,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
                 ShapeJsonConverter.WriteShape(a, writer);
                 break;
             case GrapeCity.Documents.Excel.Drawing.ShapeType.Chart:
-                UserShapeWriter.b(a, writer, null, null);
+                UserShapeWriter.WriteChartShape(a, writer, null, null);
                 break;
             case GrapeCity.Documents.Excel.Drawing.ShapeType.Picture:
                 if (a.HasPictureReference)

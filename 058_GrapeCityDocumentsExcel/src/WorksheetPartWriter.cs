@@ -97,8 +97,8 @@ namespace GrapeCity.Documents.Excel
 
             // Header and footer shapes get their own VML relationship, separate from the sheet VML
             // above.
-            needTextVmlDrawingRelationship = worksheet.PageSetup.LegacyDrawing != null
-                && worksheet.PageSetup.LegacyDrawing.Shapes.HasItems;
+            needTextVmlDrawingRelationship = worksheet.PageSetup.Picture != null
+                && worksheet.PageSetup.Picture.Format.HasGraphics;
             if (needTextVmlDrawingRelationship)
             {
                 Children.Add(new LegacyDrawingStep());
@@ -241,7 +241,7 @@ namespace GrapeCity.Documents.Excel
 
             // Each form control gets one ctrlProp relationship and one part number, in enumeration
             // order.
-            foreach (ShapeBinding ctrlProp in this.worksheet.Events.Controls)
+            foreach (ShapeBinding ctrlProp in this.worksheet.Events.ControlLinks)
             {
                 w.WriteStartElement();
                 w.WriteAttribute("n_", "Relationship");
