@@ -224,7 +224,7 @@ namespace GrapeCity.Documents.Excel {
 		/// </summary>
 		static void WriteStyle(WorkbookDocument context, int index, JsonStreamWriter2 writer, FontStyle2 reStyle = null) {
 			writer.StartObject();
-			CellFormat3 style = context.RenderContext.Formats.GetAtIndex(index);
+			CellFormat3 style = context.RenderContext.Layout.GetColumnStyle(index);
 			if (style == null) {
 				return;
 			}
@@ -232,7 +232,7 @@ namespace GrapeCity.Documents.Excel {
 			// The font flag and a non-null Font are both required. A flag without an object, or an
 			// object without the flag, writes no font.
 			if ((style.AppliedFlags & StyleParts.Font) == StyleParts.Font && style.Font != null) {
-				StyleWriter.WriteFontProperties(context.RenderContext.Formats, style.Font, writer, true
+				StyleWriter.WriteFontProperties(context.RenderContext.Layout, style.Font, writer, true
 					, true, reStyle, false, false);
 				// The font color is written only when the font's own Color flag is set. This
 				// matches ClearUnusedFontFlags, which keeps Color on read.
@@ -803,7 +803,7 @@ namespace GrapeCity.Documents.Excel {
 			WriteIconSet(iSet.IconSet, writer);
 			writer.EndProperty();
 			writer.WritePropertyName(iconIndex);
-			writer.WriteValue(iSet.Id);
+			writer.WriteValue(iSet.IconIndex);
 			writer.EndProperty();
 			writer.EndObject();
 		}
@@ -895,7 +895,7 @@ namespace GrapeCity.Documents.Excel {
 				writer.WriteString(aa as string);
 			}
 			else {
-				double? val = ValueConverter.ToNullableDouble(aa, InvariantFormats.Instance);
+				double? val = ValueConverter.ToNullableDouble(aa, InvariantFormats.e);
 				if (val.HasValue) {
 					writer.WriteValue(val.Value);
 				}
@@ -1137,7 +1137,7 @@ namespace GrapeCity.Documents.Excel {
 					var format = new CellFormat3();
 					SheetSerializer2.ApplyCellStyle(context, format, pair.Value as Dictionary<string, object>, default(CellRange4));
 					ClearUnusedFontFlags(format);
-					rule.DxfId = context.Workbook2.RenderContext.Formats.GetIndex(format);
+					rule.DxfId = context.Workbook2.RenderContext.Layout.AddColumnStyle(format);
 					break;
 				case "stopIfTrue":
 					rule.StopIfTrue = Convert.ToBoolean(pair.Value);
@@ -1170,7 +1170,7 @@ namespace GrapeCity.Documents.Excel {
 					var format = new CellFormat3();
 					SheetSerializer2.ApplyCellStyle(context, format, pair.Value as Dictionary<string, object>, default(CellRange4));
 					ClearUnusedFontFlags(format);
-					rule.DxfId = context.Workbook2.RenderContext.Formats.GetIndex(format);
+					rule.DxfId = context.Workbook2.RenderContext.Layout.AddColumnStyle(format);
 					break;
 				case "rank":
 					rule.PriorityIndex = Convert.ToInt32(pair.Value);
@@ -1392,7 +1392,7 @@ namespace GrapeCity.Documents.Excel {
 					var format = new CellFormat3();
 					SheetSerializer2.ApplyCellStyle(context, format, pair.Value as Dictionary<string, object>, default(CellRange4));
 					ClearUnusedFontFlags(format);
-					rule.DxfId = context.Workbook2.RenderContext.Formats.GetIndex(format);
+					rule.DxfId = context.Workbook2.RenderContext.Layout.AddColumnStyle(format);
 					break;
 				case "stopIfTrue":
 					rule.StopIfTrue = Convert.ToBoolean(pair.Value);
@@ -1509,7 +1509,7 @@ namespace GrapeCity.Documents.Excel {
 					var format = new CellFormat3();
 					SheetSerializer2.ApplyCellStyle(context, format, pair.Value as Dictionary<string, object>, default(CellRange4));
 					ClearUnusedFontFlags(format);
-					rule.DxfId = context.Workbook2.RenderContext.Formats.GetIndex(format);
+					rule.DxfId = context.Workbook2.RenderContext.Layout.AddColumnStyle(format);
 					break;
 				case "stopIfTrue":
 					rule.StopIfTrue = Convert.ToBoolean(pair.Value);
@@ -1518,7 +1518,7 @@ namespace GrapeCity.Documents.Excel {
 					rule.PriorityIndex = Convert.ToInt32(pair.Value);
 					break;
 				case "value1":
-					rule.Formulas.Add(new ValidationCell(pair.Value, InvariantFormats.Instance,
+					rule.Formulas.Add(new ValidationCell(pair.Value, InvariantFormats.e,
 						ValidationType.Custom));
 					break;
 				case "value2":
@@ -1527,7 +1527,7 @@ namespace GrapeCity.Documents.Excel {
 					if (rule.Operator == CellIsOperator.Between
 						|| rule.Operator == CellIsOperator.NotBetween) {
 						if (pair.Value != null) {
-							rule.Formulas.Add(new ValidationCell(pair.Value, InvariantFormats.Instance,
+							rule.Formulas.Add(new ValidationCell(pair.Value, InvariantFormats.e,
 							ValidationType.Custom));
 						}
 					}
@@ -1554,7 +1554,7 @@ namespace GrapeCity.Documents.Excel {
 					var format = new CellFormat3();
 					SheetSerializer2.ApplyCellStyle(context, format, pair.Value as Dictionary<string, object>, default(CellRange4));
 					ClearUnusedFontFlags(format);
-					rule.DxfId = context.Workbook2.RenderContext.Formats.GetIndex(format);
+					rule.DxfId = context.Workbook2.RenderContext.Layout.AddColumnStyle(format);
 					break;
 				case "stopIfTrue":
 					rule.StopIfTrue = Convert.ToBoolean(pair.Value);
@@ -1582,7 +1582,7 @@ namespace GrapeCity.Documents.Excel {
 					var format = new CellFormat3();
 					SheetSerializer2.ApplyCellStyle(context, format, pair.Value as Dictionary<string, object>, default(CellRange4));
 					ClearUnusedFontFlags(format);
-					rule.DxfId = context.Workbook2.RenderContext.Formats.GetIndex(format);
+					rule.DxfId = context.Workbook2.RenderContext.Layout.AddColumnStyle(format);
 					break;
 				case "stopIfTrue":
 					rule.StopIfTrue = Convert.ToBoolean(pair.Value);
@@ -1613,7 +1613,7 @@ namespace GrapeCity.Documents.Excel {
 					var format = new CellFormat3();
 					SheetSerializer2.ApplyCellStyle(context, format, pair.Value as Dictionary<string, object>, default(CellRange4));
 					ClearUnusedFontFlags(format);
-					rule.DxfId = context.Workbook2.RenderContext.Formats.GetIndex(format);
+					rule.DxfId = context.Workbook2.RenderContext.Layout.AddColumnStyle(format);
 					break;
 				case "stopIfTrue":
 					rule.StopIfTrue = Convert.ToBoolean(pair.Value);
@@ -1625,10 +1625,10 @@ namespace GrapeCity.Documents.Excel {
 					// A formula is stored with exactly one leading "=": it is added when missing,
 					// which reverses ResolveFormula on write.
 					if (pair.Value != null && pair.Value.ToString().StartsWith("=", StringComparison.Ordinal)) {
-						rule.PriorityIndex = new ValidationCell(pair.Value, InvariantFormats.Instance, ValidationType.Custom);
+						rule.PriorityIndex = new ValidationCell(pair.Value, InvariantFormats.e, ValidationType.Custom);
 					}
 					else {
-						rule.PriorityIndex = new ValidationCell("=" + pair.Value?.ToString(), InvariantFormats.Instance, ValidationType.Custom);
+						rule.PriorityIndex = new ValidationCell("=" + pair.Value?.ToString(), InvariantFormats.e, ValidationType.Custom);
 					}
 					break;
 				}
@@ -1652,14 +1652,14 @@ namespace GrapeCity.Documents.Excel {
 							var format = new CellFormat3();
 							SheetSerializer2.ApplyCellStyle(context, format, values[i] as Dictionary<string, object>, default(CellRange4));
 							ClearUnusedFontFlags(format);
-							rule.PriorityIndex.Add(context.Workbook2.RenderContext.Formats.GetIndex(format));
+							rule.PriorityIndex.Add(context.Workbook2.RenderContext.Layout.AddColumnStyle(format));
 						}
 					}
 					else {
 						var format = new CellFormat3();
 						SheetSerializer2.ApplyCellStyle(context, format, pair.Value as Dictionary<string, object>, default(CellRange4));
 						ClearUnusedFontFlags(format);
-						rule.DxfId = context.Workbook2.RenderContext.Formats.GetIndex(format);
+						rule.DxfId = context.Workbook2.RenderContext.Layout.AddColumnStyle(format);
 
 					}
 					break;
@@ -1726,7 +1726,7 @@ namespace GrapeCity.Documents.Excel {
 					var format = new CellFormat3();
 					SheetSerializer2.ApplyCellStyle(context, format, pair.Value as Dictionary<string, object>, default(CellRange4));
 					ClearUnusedFontFlags(format);
-					rule.DxfId = context.Workbook2.RenderContext.Formats.GetIndex(format);
+					rule.DxfId = context.Workbook2.RenderContext.Layout.AddColumnStyle(format);
 					break;
 				case "stopIfTrue":
 					rule.StopIfTrue = Convert.ToBoolean(pair.Value);
@@ -1855,18 +1855,18 @@ namespace GrapeCity.Documents.Excel {
 				}
 				temp = null;
 				if (icon.TryGetValue(iconIndex, out temp)) {
-					iconSet.Id = Convert.ToInt32(temp);
+					iconSet.IconIndex = Convert.ToInt32(temp);
 				}
 
 				// Tracks whether the icon indexes run consecutively. For example, 2, 3, 4 stays
 				// standard, but 2, 4 or 3, 2 marks the set as custom.
 				if (i == 0) {
-					tempIndex = iconSet.Id;
+					tempIndex = iconSet.IconIndex;
 				}
 				else {
 					if (!differentIcons) {
-						if (iconSet.Id - tempIndex == 1) {
-							tempIndex = iconSet.Id;
+						if (iconSet.IconIndex - tempIndex == 1) {
+							tempIndex = iconSet.IconIndex;
 						}
 						else {
 							differentIcons = true;

@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.Excel
       {
         SerializeStyleValue(serializer, jw, "headerStyle", table.HeaderOffset);
       }
-      else if (table.HeaderFormat != null && serializer.Workbook2.Styles.HasStyle(table.HeaderFormat))
+      else if (table.HeaderFormat != null && serializer.Workbook2.RenderContext.GetStyleByName(table.HeaderFormat) != null)
       {
         jw.WriteProperty("headerStyle", table.HeaderFormat);
       }
@@ -129,7 +129,7 @@ namespace GrapeCity.Documents.Excel
       {
         SerializeStyleValue(serializer, jw, "dataStyle", table.RowSize);
       }
-      else if (table.TotalFormat != null && serializer.Workbook2.Styles.HasStyle(table.TotalFormat))
+      else if (table.TotalFormat != null && serializer.Workbook2.RenderContext.GetStyleByName(table.TotalFormat) != null)
       {
         jw.WriteProperty("dataStyle", table.TotalFormat);
       }
@@ -138,7 +138,7 @@ namespace GrapeCity.Documents.Excel
       {
         SerializeStyleValue(serializer, jw, "footerStyle", table.TotalRowOffset);
       }
-      else if (table.RowFormat != null && serializer.Workbook2.Styles.HasStyle(table.RowFormat))
+      else if (table.RowFormat != null && serializer.Workbook2.RenderContext.GetStyleByName(table.RowFormat) != null)
       {
         jw.WriteProperty("footerStyle", table.RowFormat);
       }
@@ -151,7 +151,7 @@ namespace GrapeCity.Documents.Excel
     {
       // A format id that resolves to null writes nothing, so the property is left out rather than
       // written empty.
-      var style = serializer.Workbook2.Styles.Formats.GetFormat(id);
+      var style = serializer.Workbook2.RenderContext.Layout.GetColumnStyle(id);
       if (style != null)
       {
         jw.WritePropertyName(name);
@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Excel
         {
           SerializeStyleValue(serializer, jw, "headerStyle", column.RowOffset);
         }
-        else if (column.Caption != null && serializer.Workbook2.Styles.HasStyle(column.Caption))
+        else if (column.Caption != null && serializer.Workbook2.RenderContext.GetStyleByName(column.Caption) != null)
         {
           jw.WriteProperty("headerStyle", column.Caption);
         }
@@ -321,7 +321,7 @@ namespace GrapeCity.Documents.Excel
         {
           SerializeStyleValue(serializer, jw, "dataStyle", column.SortIndex);
         }
-        else if (column.Comment != null && serializer.Workbook2.Styles.HasStyle(column.Comment))
+        else if (column.Comment != null && serializer.Workbook2.RenderContext.GetStyleByName(column.Comment) != null)
         {
           jw.WriteProperty("dataStyle", column.Comment);
         }
@@ -330,7 +330,7 @@ namespace GrapeCity.Documents.Excel
         {
           SerializeStyleValue(serializer, jw, "footerStyle", column.ColumnOffset);
         }
-        else if (column.Description != null && serializer.Workbook2.Styles.HasStyle(column.Description))
+        else if (column.Description != null && serializer.Workbook2.RenderContext.GetStyleByName(column.Description) != null)
         {
           jw.WriteProperty("footerStyle", column.Description);
         }
@@ -393,7 +393,7 @@ namespace GrapeCity.Documents.Excel
         serializer.CellData.RenameReferences(kvp.Key, kvp.Value);
         try
         {
-          serializer.CalculationOptions.Workbook.RenameName(kvp.Key, kvp.Value);
+          serializer.CalculationOptions.Workbook.RenameReferences(kvp.Key, kvp.Value);
         }
         catch (InvalidFormulaException ex)
         {
@@ -561,19 +561,19 @@ namespace GrapeCity.Documents.Excel
       {
         // Inline styles are added to the workbook formats, and the new id replaces any named style
         // so the writer prefers it.
-        var styleId = serializer.Workbook2.Styles.Formats.AddFormat(dataStyle.styleResult);
+        var styleId = serializer.Workbook2.RenderContext.Layout.AddColumnStyle(dataStyle.styleResult);
         table.RowSize = styleId;
       }
 
       if (footerStyle != null)
       {
-        var styleId = serializer.Workbook2.Styles.Formats.AddFormat(footerStyle.styleResult);
+        var styleId = serializer.Workbook2.RenderContext.Layout.AddColumnStyle(footerStyle.styleResult);
         table.TotalRowOffset = styleId;
       }
 
       if (headerStyle != null)
       {
-        var styleId = serializer.Workbook2.Styles.Formats.AddFormat(headerStyle.styleResult);
+        var styleId = serializer.Workbook2.RenderContext.Layout.AddColumnStyle(headerStyle.styleResult);
         table.HeaderOffset = styleId;
       }
 
@@ -591,7 +591,7 @@ namespace GrapeCity.Documents.Excel
         // A clash with an existing defined name is resolved by adding "_" and the sheet name.
         // Example: "Sales" on sheet "Q1" becomes "Sales_Q1". The old-to-new pair is recorded so
         // formulas can be renamed later.
-        if (definedNames != null && definedNames.Workbook.ContainsName(table.Name))
+        if (definedNames != null && definedNames.Workbook.Contains(table.Name))
         {
           var name = table.Name;
           var newName = table.Name + "_" + serializer.Name;
@@ -794,19 +794,19 @@ namespace GrapeCity.Documents.Excel
       }
       if (dataStyle != null)
       {
-        var styleId = serializer.Workbook2.Styles.Formats.AddFormat(dataStyle.styleResult);
+        var styleId = serializer.Workbook2.RenderContext.Layout.AddColumnStyle(dataStyle.styleResult);
         table.RowSize = styleId;
       }
 
       if (footerStyle != null)
       {
-        var styleId = serializer.Workbook2.Styles.Formats.AddFormat(footerStyle.styleResult);
+        var styleId = serializer.Workbook2.RenderContext.Layout.AddColumnStyle(footerStyle.styleResult);
         table.TotalRowOffset = styleId;
       }
 
       if (headerStyle != null)
       {
-        var styleId = serializer.Workbook2.Styles.Formats.AddFormat(headerStyle.styleResult);
+        var styleId = serializer.Workbook2.RenderContext.Layout.AddColumnStyle(headerStyle.styleResult);
         table.HeaderOffset = styleId;
       }
 
@@ -938,17 +938,17 @@ namespace GrapeCity.Documents.Excel
           table.Columns.Add(column);
           if (dataStyle != null)
           {
-            var styleId = serializer.Workbook2.Styles.Formats.AddFormat(dataStyle.styleResult);
+            var styleId = serializer.Workbook2.RenderContext.Layout.AddColumnStyle(dataStyle.styleResult);
             column.SortIndex = styleId;
           }
           if (footerStyle != null)
           {
-            var styleId = serializer.Workbook2.Styles.Formats.AddFormat(footerStyle.styleResult);
+            var styleId = serializer.Workbook2.RenderContext.Layout.AddColumnStyle(footerStyle.styleResult);
             column.ColumnOffset = styleId;
           }
           if (headerStyle != null)
           {
-            var styleId = serializer.Workbook2.Styles.Formats.AddFormat(headerStyle.styleResult);
+            var styleId = serializer.Workbook2.RenderContext.Layout.AddColumnStyle(headerStyle.styleResult);
             column.RowOffset = styleId;
           }
           // Without a map, the formula is put straight on the column. With a map, it is saved by
