@@ -66,69 +66,69 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public double LeftMargin
         {
-            get => ws.PageSetup.HeaderFooter2.mko * 72;
+            get => ws.PageSetup.HeaderFooter2.Left * 72;
             set
             {
                 // Zero is allowed and negative values are rejected before anything is stored, so a
                 // failed set leaves the old margin unchanged.
                 if (value < 0)
                     throw new ArgumentException(ResourceStrings.ExceptionNegativeArgument2);
-                ws.PageSetup.HeaderFooter2.mko = value / 72;
+                ws.PageSetup.HeaderFooter2.Left = value / 72;
             }
         }
 
         public double RightMargin
         {
-            get => ws.PageSetup.HeaderFooter2.b * 72;
+            get => ws.PageSetup.HeaderFooter2.Right * 72;
             set
             {
                 if (value < 0)
                     throw new ArgumentException(ResourceStrings.ExceptionNegativeArgument2);
-                ws.PageSetup.HeaderFooter2.b = value / 72;
+                ws.PageSetup.HeaderFooter2.Right = value / 72;
             }
         }
 
         public double TopMargin
         {
-            get => ws.PageSetup.HeaderFooter2.c * 72;
+            get => ws.PageSetup.HeaderFooter2.Top * 72;
             set
             {
                 if (value < 0)
                     throw new ArgumentException(ResourceStrings.ExceptionNegativeArgument2);
-                ws.PageSetup.HeaderFooter2.c = value / 72;
+                ws.PageSetup.HeaderFooter2.Top = value / 72;
             }
         }
 
         public double BottomMargin
         {
-            get => ws.PageSetup.HeaderFooter2.d * 72;
+            get => ws.PageSetup.HeaderFooter2.Bottom * 72;
             set
             {
                 if (value < 0)
                     throw new ArgumentException(ResourceStrings.ExceptionNegativeArgument2);
-                ws.PageSetup.HeaderFooter2.d = value / 72;
+                ws.PageSetup.HeaderFooter2.Bottom = value / 72;
             }
         }
 
         public double HeaderMargin
         {
-            get => ws.PageSetup.HeaderFooter2.e * 72;
+            get => ws.PageSetup.HeaderFooter2.Header * 72;
             set
             {
                 if (value < 0)
                     throw new ArgumentException(ResourceStrings.ExceptionNegativeArgument2);
-                ws.PageSetup.HeaderFooter2.e = value / 72;
+                ws.PageSetup.HeaderFooter2.Header = value / 72;
             }
         }
 
         public double FooterMargin
         {
-            get => ws.PageSetup.HeaderFooter2.f * 72;
+            get => ws.PageSetup.HeaderFooter2.Footer * 72;
             set
             {
                 if (value < 0)
                     throw new ArgumentException(ResourceStrings.ExceptionNegativeArgument2);
-                ws.PageSetup.HeaderFooter2.f = value / 72;
+                ws.PageSetup.HeaderFooter2.Footer = value / 72;
             }
         }
 
@@ -346,7 +346,7 @@ namespace GrapeCity.Documents.Excel
         public Order Order
         {
             // An unset order, NA, and DownThenOver all read as DownThenOver.
-            get => ws.PageSetup.Setup == null || ws.PageSetup.Setup.printOrder == PageOrder.NA || ws.PageSetup.Setup.printOrder == PageOrder.DownThenOver ? Order.DownThenOver : Order.OverThenDown;
+            get => ws.PageSetup.Setup == null || ws.PageSetup.Setup.printOrder == PageOrder.Auto || ws.PageSetup.Setup.printOrder == PageOrder.DownThenOver ? Order.DownThenOver : Order.OverThenDown;
             set
             {
                 CreatePrintOptionsIfNeeded();
@@ -407,7 +407,7 @@ namespace GrapeCity.Documents.Excel
 
         public double PaperHeight
         {
-            get => ws.PageSetup.Setup == null ? ws.PageSetup.GetPaperSizeOf(PaperSize.Letter, false).idv : (ws.PageSetup.Setup.paper == PaperSize.User ? ws.PageSetup.Setup.height : ws.PageSetup.GetPaperSizeOf(ws.PageSetup.Setup.paper, false).idv);
+            get => ws.PageSetup.Setup == null ? ws.PageSetup.GetPaperSizeOf(PaperSize.Letter, false).Height : (ws.PageSetup.Setup.paper == PaperSize.User ? ws.PageSetup.Setup.height : ws.PageSetup.GetPaperSizeOf(ws.PageSetup.Setup.paper, false).Height);
         }
 
         public bool PrintGridlines

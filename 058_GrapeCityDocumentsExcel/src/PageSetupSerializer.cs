@@ -721,9 +721,9 @@ namespace GrapeCity.Documents.Excel
                     VmlShape temporaryPicture = new VmlShape();
                     temporaryPicture.Id = dic.Key;
                     temporaryPicture.ImageStream = dic.Value.Stream;
-                    temporaryPicture.ImageData.k.d = (ImageFileFormat)dic.Value.Part;
-                    temporaryPicture.Style.n.c = 0;
-                    temporaryPicture.Style.o.c = 0;
+                    temporaryPicture.ImageData.picture.Format = (ImageFileFormat)dic.Value.Part;
+                    temporaryPicture.Style.MarginLeft.Value = 0;
+                    temporaryPicture.Style.MarginTop.Value = 0;
                     temporaryPicture.ShapeKind = VmlDrawingKind.GraphicVmlDrawing;
                     drawing.Shapes.Add(temporaryPicture);
                 }
@@ -800,7 +800,7 @@ namespace GrapeCity.Documents.Excel
         {
             if (shape != null)
             {
-                writer.WriteProperty(propertyName, StyleWriter.ToDataUri(shape.ImageData.k.c, shape.ImageData.k.d));
+                writer.WriteProperty(propertyName, StyleWriter.ToDataUri(shape.ImageData.picture.Bytes, shape.ImageData.picture.Format));
             }
         }
 
@@ -842,7 +842,7 @@ namespace GrapeCity.Documents.Excel
                 }
 
                 writer.WriteProperty(PaperWidthKey, pageSetup.GetPaperSizeOf(pageSetup.Setup.paper, true).Width);
-                writer.WriteProperty(PaperHeightKey, pageSetup.GetPaperSizeOf(pageSetup.Setup.paper, true).idv);
+                writer.WriteProperty(PaperHeightKey, pageSetup.GetPaperSizeOf(pageSetup.Setup.paper, true).Height);
                 writer.WriteProperty(PaperKindKey, (int)pageSetup.Setup.paper);
             }
 
@@ -1389,9 +1389,9 @@ namespace GrapeCity.Documents.Excel
                 VmlShape temporaryPicture = new VmlShape();
                 temporaryPicture.Id = dic.Key;
                 temporaryPicture.ImageStream = dic.Value.Stream;
-                temporaryPicture.ImageData.k.d = (ImageFileFormat)dic.Value.Part;
-                temporaryPicture.Style.n.c = 0;
-                temporaryPicture.Style.o.c = 0;
+                temporaryPicture.ImageData.picture.Format = (ImageFileFormat)dic.Value.Part;
+                temporaryPicture.Style.MarginLeft.Value = 0;
+                temporaryPicture.Style.MarginTop.Value = 0;
                 temporaryPicture.ShapeKind = VmlDrawingKind.GraphicVmlDrawing;
                 drawing.Shapes.Add(temporaryPicture);
             }
@@ -1438,9 +1438,9 @@ namespace GrapeCity.Documents.Excel
                 VmlShape temporaryPicture = new VmlShape();
                 temporaryPicture.Id = dic.Key;
                 temporaryPicture.ImageStream = dic.Value.Stream;
-                temporaryPicture.ImageData.k.d = (ImageFileFormat)dic.Value.Part;
-                temporaryPicture.Style.n.c = 0;
-                temporaryPicture.Style.o.c = 0;
+                temporaryPicture.ImageData.picture.Format = (ImageFileFormat)dic.Value.Part;
+                temporaryPicture.Style.MarginLeft.Value = 0;
+                temporaryPicture.Style.MarginTop.Value = 0;
                 temporaryPicture.ShapeKind = VmlDrawingKind.GraphicVmlDrawing;
                 drawing.Shapes.Add(temporaryPicture);
             }
@@ -1486,9 +1486,9 @@ namespace GrapeCity.Documents.Excel
                 VmlShape temporaryPicture = new VmlShape();
                 temporaryPicture.Id = dic.Key;
                 temporaryPicture.ImageStream = dic.Value.Stream;
-                temporaryPicture.ImageData.k.d = (ImageFileFormat)dic.Value.Part;
-                temporaryPicture.Style.n.c = 0;
-                temporaryPicture.Style.o.c = 0;
+                temporaryPicture.ImageData.picture.Format = (ImageFileFormat)dic.Value.Part;
+                temporaryPicture.Style.MarginLeft.Value = 0;
+                temporaryPicture.Style.MarginTop.Value = 0;
                 temporaryPicture.ShapeKind = VmlDrawingKind.GraphicVmlDrawing;
                 drawing.Shapes.Add(temporaryPicture);
             }

@@ -161,7 +161,7 @@ namespace GrapeCity.Documents.Excel
             // always set inside the using block above.
             foreach (KeyValuePair<Worksheet3, RunList<string>> pair in context?.nameStrings)
             {
-                pair.Key.CellValues.vk(pair.Value, false);
+                pair.Key.CellValues.SetNames(pair.Value, false);
             }
 
             // Data tables and pending formulas are applied last, after links and sheet caches are

@@ -588,9 +588,9 @@ namespace GrapeCity.Documents.Excel
             writer.StartArray();
             // Cell, row and column tables share one written-key set and are written in that order,
             // so an earlier scope wins on a duplicate key.
-            WriteStyleTable(sheet, ranges.Cells.at(), writer, formats, RangeScope.Cell, written);
-            WriteStyleTable(sheet, ranges.Rows.at(), writer, formats, RangeScope.Row, written);
-            WriteStyleTable(sheet, ranges.Columns.at(), writer, formats, RangeScope.Column, written);
+            WriteStyleTable(sheet, ranges.Cells.GroupByValue(), writer, formats, RangeScope.Cell, written);
+            WriteStyleTable(sheet, ranges.Rows.GroupByValue(), writer, formats, RangeScope.Row, written);
+            WriteStyleTable(sheet, ranges.Columns.GroupByValue(), writer, formats, RangeScope.Column, written);
             writer.EndArray();
         }
 
@@ -820,7 +820,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     // Value is left null, so only the version, type, name and extra data of the
                     // style data reach the formatter.
-                    var formatterEntry = new StyleEntry
+                    var formatterEntry = new GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleEntry
                     {
                         Record = new GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleRecord
                         {
@@ -2517,9 +2517,9 @@ namespace GrapeCity.Documents.Excel
                     // Reaching a property name, an end token or an undefined token here means the
                     // reader is not at the start of a value, so the method throws instead of
                     // guessing.
-                    throw aoc.a(jostReader,
-                        arv.a("Unexpected state: {0}.", System.Globalization.CultureInfo.InvariantCulture,
-                            jostReader.TokenType));
+                    throw new Newtonsoft.Json.JsonReaderException(
+                        string.Format(System.Globalization.CultureInfo.InvariantCulture, "Unexpected state: {0}.",
+                            jostReader.TokenType), jostReader.Path, jostReader.LineNumber, jostReader.LinePosition, null);
                 case Newtonsoft.Json.JsonToken.String:
                 case Newtonsoft.Json.JsonToken.Date:
                     stringBuilder.Append("\"");
@@ -2931,10 +2931,10 @@ namespace GrapeCity.Documents.Excel
                 return null;
             }
 
-            double left = shape.Style.n.c;
-            double width = shape.Style.p.c;
-            double top = shape.Style.o.c;
-            double height = shape.Style.q.c;
+            double left = shape.Style.MarginLeft.Value;
+            double width = shape.Style.Width.Value;
+            double top = shape.Style.MarginTop.Value;
+            double height = shape.Style.Height.Value;
             int col = sheet.FindRowIndex(top + height, ExportFormat.Screen) + 1;
             int row = sheet.FindColumnIndex(left + width, ExportFormat.Screen) + 1;
             return new Tuple<int, int>(col, row);
@@ -3095,7 +3095,7 @@ namespace GrapeCity.Documents.Excel
             // colOffsets receives the row heights.
             rowOffsets.DefaultValue = FormulaUtil.PixelsToPoints(formattingContext.ColumnSize);
             colOffsets.DefaultValue = formattingContext.RowPadding;
-            CellFormat3 format = formattingContext.CellValues.rn.GetCellStyle(0);
+            CellFormat3 format = ((RangeFormatStore)formattingContext.CellValues).Formats.GetCellStyle(0);
             double fontWidth = FormulaUtil.MeasureFontWidth(format.Font.Name, format.Font.Size, ExportFormat.Screen);
             foreach (TaggedSpan<double> item in columnSizes)
             {
