@@ -173,7 +173,7 @@ namespace GrapeCity.Documents.Excel
             maxValue = DoubleExtremes.Max(numbers);
             minValue = DoubleExtremes.Min(numbers);
           }
-          threshold.Value = GetThresholdValue(AppliesTo.FirstRow, AppliesTo.FirstColumn, threshold, sheet.Workbook.Formats);
+          threshold.Value = GetThresholdValue(AppliesTo.FirstRow, AppliesTo.FirstColumn, threshold, sheet.Workbook.Culture);
         }
         if (threshold.IsFormula)
         {

@@ -134,7 +134,7 @@ namespace GrapeCity.Documents.Excel
 				}
 				DateOccurringRule rule = keyValuePair.Key;
 				CellFormat3 format = keyValuePair.Value;
-				rule.DxfId = workbook.RenderContext.Styles.AddFormat(format);
+				rule.DxfId = workbook.RenderContext.Layout.AddColumnStyle(format);
 			}
 			return;
 		}

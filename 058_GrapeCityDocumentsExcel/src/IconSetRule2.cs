@@ -179,7 +179,7 @@ namespace GrapeCity.Documents.Excel
           }
           try
           {
-            threshold.Value = GetThresholdValue(AppliesTo.FirstRow, AppliesTo.FirstColumn, threshold, sheet.Workbook.Formats);
+            threshold.Value = GetThresholdValue(AppliesTo.FirstRow, AppliesTo.FirstColumn, threshold, sheet.Workbook.Culture);
           }
           catch (InvalidFormulaException ex)
           {

@@ -92,14 +92,14 @@ namespace GrapeCity.Documents.Excel
 			// When the format is missing the element is opened but not closed, so output depends
 			// on the writer tolerating that.
 			writer.WriteStartElement();
-			CellFormat3 format = workbook.RenderContext.Styles.GetFormat(styleId);
+			CellFormat3 format = workbook.RenderContext.Layout.GetColumnStyle(styleId);
 			if (format == null)
 			{
 				return;
 			}
 			if ((format.AppliedFlags & StyleParts.Font) == StyleParts.Font && format.Font != null)
 			{
-				JsonModelHelper.WriteFontProperties(workbook.RenderContext.Styles, format.Font, writer, true, true, baseFont, false);
+				JsonModelHelper.WriteFontProperties(workbook.RenderContext.Layout, format.Font, writer, true, true, baseFont, false);
 				if ((format.Font.Flags & FontParts.Color) == FontParts.Color)
 				{
 					JsonModelHelper.WriteColor(workbook, "foreColor", format.Font.Color, writer, false, false, true);
@@ -351,7 +351,7 @@ namespace GrapeCity.Documents.Excel
 									CellFormat3 format = new CellFormat3();
 									SheetSerializer2.ApplyCellStyle(sheet, format, styles[index] as Dictionary<string, object>, default(CellRange4));
 									StateRulesSerializer.ClearUnusedFontFlags(format);
-									rule.PriorityIndex.Add(sheet.Workbook2.RenderContext.Styles.AddFormat(format));
+									rule.PriorityIndex.Add(sheet.Workbook2.RenderContext.Layout.AddColumnStyle(format));
 									index++;
 								}
 							}
@@ -360,7 +360,7 @@ namespace GrapeCity.Documents.Excel
 								CellFormat3 format = new CellFormat3();
 								SheetSerializer2.ApplyCellStyle(sheet, format, keyValuePair.Value as Dictionary<string, object>, default(CellRange4));
 								StateRulesSerializer.ClearUnusedFontFlags(format);
-								rule.DxfId = sheet.Workbook2.RenderContext.Styles.AddFormat(format);
+								rule.DxfId = sheet.Workbook2.RenderContext.Layout.AddColumnStyle(format);
 							}
 							break;
 						}

@@ -502,22 +502,20 @@ namespace GrapeCity.Documents.Excel
                 // new one is appended and its index saved.
                 if (element.DxfIndex >= 0)
                 {
-                    workbook.WorkbookModel.RenderContext.SetItemDifferentialFormat(format, element.DxfIndex);
+                    workbook.WorkbookModel.RenderContext.ApplyColumnStyle(format, element.DxfIndex);
                 }
                 else
                 {
-                    workbook.WorkbookModel.RenderContext.DifferentialFormats.AddItem(format, true);
-                    element.DxfIndex = workbook.WorkbookModel.RenderContext.DifferentialFormats.ItemCount - 1;
+                    element.DxfIndex = workbook.WorkbookModel.RenderContext.Layout.AddRowStyle(format, true);
                 }
             }
             else if (element.DxfIndex >= 0)
             {
-                workbook.WorkbookModel.RenderContext.SetDifferentialFormat(format, element.DxfIndex);
+                workbook.WorkbookModel.RenderContext.ApplyRowStyle(format, element.DxfIndex);
             }
             else
             {
-                workbook.WorkbookModel.RenderContext.DifferentialFormats.Add(format);
-                element.DxfIndex = workbook.WorkbookModel.RenderContext.DifferentialFormats.Count - 1;
+                element.DxfIndex = workbook.WorkbookModel.RenderContext.Layout.AddColumnStyle(format);
             }
         }
 
@@ -539,11 +537,11 @@ namespace GrapeCity.Documents.Excel
             {
                 if (IsItemElement)
                 {
-                    workbook.WorkbookModel.RenderContext.SaveItemBorders(edges, element.DxfIndex);
+                    workbook.WorkbookModel.RenderContext.ClearRangeFormat(edges, element.DxfIndex);
                 }
                 else
                 {
-                    workbook.WorkbookModel.RenderContext.SaveBorders(edges, element.DxfIndex);
+                    workbook.WorkbookModel.RenderContext.SetRangeFormatIndex(edges, element.DxfIndex);
                 }
             }
         }
