@@ -104,14 +104,14 @@ namespace GrapeCity.Documents.Excel
       }
       // When the callback does not allow starting work, nothing is launched and the result is
       // null.
-      if (!callback.hu)
+      if (!callback.IsEnabled)
         return (object) null;
       Task<object> task = this.EvaluateAsync(objArray, (ICalcContext) new CalcContextAdapter(context));
       // A task already complete reports its result at once, without marking the cell busy.
       if (task.IsCompleted)
       {
         CalcReferenceBase completed = this.ToCalcResult(task.Result, context.Context);
-        callback.pi(completed);
+        callback.OnCalculated(completed);
         // task.Result rethrows if the task already faulted, unlike the continuation path below.
         return task.Result;
       }
@@ -122,12 +122,12 @@ namespace GrapeCity.Documents.Excel
       {
         // Faulted or cancelled tasks report #CALC! instead of throwing.
         if (r.Status == TaskStatus.RanToCompletion)
-          callback.pi(this.ToCalcResult(r.Result, calcSettings));
+          callback.OnCalculated(this.ToCalcResult(r.Result, calcSettings));
         else
-          callback.pi(this.ToCalcResult((object) CalcError.Calc, calcSettings));
+          callback.OnCalculated(this.ToCalcResult((object) CalcError.Calc, calcSettings));
       }));
       // The cell is marked pending with #BUSY! until the continuation delivers the value.
-      callback.pj();
+      callback.OnCompleted();
       context.Error = CalcError.Busy;
       return (object) null;
     }

@@ -181,7 +181,7 @@ namespace GrapeCity.Documents.Excel
                             CellReference re;
                             re = default;
                             re.Row = rhs[i].Start;
-                            re.LastRow = rhs[i].Start + rhs[i].c - 1;
+                            re.LastRow = rhs[i].Start + rhs[i].Length - 1;
                             re.Column = 0;
                             re.LastColumn = 16383;
                             re.SheetName = sheet.Name;
@@ -220,7 +220,7 @@ namespace GrapeCity.Documents.Excel
                         CellReference rf;
                         rf = default;
                         rf.Column = chs[i].Start;
-                        rf.LastColumn = chs[i].Start + chs[i].c - 1;
+                        rf.LastColumn = chs[i].Start + chs[i].Length - 1;
                         rf.Row = 0;
                         rf.LastRow = 1048575;
                         rf.SheetName = sheet.Name;
@@ -301,10 +301,10 @@ namespace GrapeCity.Documents.Excel
                     cv.Items = l;
                 }
 
-                cv.Customization = sheet.PageSetup.HeaderFooter2.a();
+                cv.Customization = sheet.PageSetup.HeaderFooter2.Clone();
                 if (sheet.PageSetup.Margins != null)
                 {
-                    cv.PrintLayout = sheet.PageSetup.Margins.a();
+                    cv.PrintLayout = sheet.PageSetup.Margins.Clone();
                 }
 
                 if (sheet.PageSetup.Setup != null)
@@ -315,12 +315,12 @@ namespace GrapeCity.Documents.Excel
                         cv.ShowFormulas = true;
                     }
 
-                    cv.Links = sheet.PageSetup.Setup.a();
+                    cv.Links = sheet.PageSetup.Setup.Clone();
                 }
 
                 if (sheet.PageSetup.HeaderFooter != null)
                 {
-                    cv.Theme = sheet.PageSetup.HeaderFooter.a();
+                    cv.Theme = sheet.PageSetup.HeaderFooter.Clone();
                 }
             }
 

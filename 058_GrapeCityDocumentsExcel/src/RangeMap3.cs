@@ -100,7 +100,7 @@ internal class RangeMap3<T> where T : class, ICopyable<T>, IEquatable<T>
             {
                 for (var index = 0; index < run.Values.Count; index++)
                 {
-                    run.Values.Segments[index].ief = ra[run.Values.Segments[index].ief];
+                    run.Values.Segments[index].Tag = ra[run.Values.Segments[index].Tag];
                 }
             }
 
@@ -145,7 +145,7 @@ internal class RangeMap3<T> where T : class, ICopyable<T>, IEquatable<T>
             {
                 for (var index = 0; index < run.Values.Count; index++)
                 {
-                    run.Values.Segments[index].ief = ra[run.Values.Segments[index].ief];
+                    run.Values.Segments[index].Tag = ra[run.Values.Segments[index].Tag];
                 }
             }
         }
@@ -251,7 +251,7 @@ internal class RangeMap3<T> where T : class, ICopyable<T>, IEquatable<T>
             {
                 for (var index = 0; index < run.Values.Count; index++)
                 {
-                    run.Values.Segments[index].ief = ra[run.Values.Segments[index].ief];
+                    run.Values.Segments[index].Tag = ra[run.Values.Segments[index].Tag];
                 }
             }
 

@@ -471,25 +471,25 @@ namespace GrapeCity.Documents.Excel
         private void AttachDataTracker() {
             if (DataTracker != null)
             {
-                collection.Worksheet.CalculationOptions.ir(DataTracker);
+                collection.Worksheet.CalculationOptions.RemoveWatch(DataTracker);
                 DataTracker.Changed -= OnDataRangeChanged;
             }
             if (DataRange.Flags == ReferenceFlags.Empty)
             {
                 return;
             }
-            DataTracker = collection.Worksheet.CalculationOptions.iq(DataRange.ToA1Reference(), Items[0].Location.Row, Items[0].Location.Column, true, true);
+            DataTracker = collection.Worksheet.CalculationOptions.CreateWatch(DataRange.ToA1Reference(), Items[0].Location.Row, Items[0].Location.Column, true, true);
             DataTracker.Changed += OnDataRangeChanged;
         }
         private void OnDataRangeChanged(object sender, EventArgs args) {
             if (DataTracker.Spec == null)
             {
-                collection.Worksheet.CalculationOptions.ir(DataTracker);
+                collection.Worksheet.CalculationOptions.RemoveWatch(DataTracker);
                 dataRange.Flags = ReferenceFlags.Empty;
             }
             else
             {
-                if (DataTracker.Spec.et.Count() <= 0)
+                if (DataTracker.Spec.RefNodes.Count() <= 0)
                 {
                     dataRange.Flags = ReferenceFlags.Empty;
                 }
@@ -497,7 +497,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (DataTracker.DependentSheet == null || DataTracker.DependentSheet.Name == collection.Worksheet.Name)
                     {
-                        dataRange = DataTracker.Spec.et.ToList()[0];
+                        dataRange = DataTracker.Spec.RefNodes.ToList()[0];
                     }
                 }
             }

@@ -42,14 +42,14 @@ namespace GrapeCity.Documents.Excel
         private void AttachTracker() {
             if (Tracker != null)
             {
-                collection.Worksheet.CalculationOptions.ir(Tracker);
+                collection.Worksheet.CalculationOptions.RemoveWatch(Tracker);
                 Tracker.Changed -= OnTrackerChanged;
             }
             if (DataRange.ToA1Reference() == "")
             {
                 return;
             }
-            Tracker = collection.Worksheet.CalculationOptions.iq(DataRange.ToA1Reference(), Location.Row, Location.Column, true, true);
+            Tracker = collection.Worksheet.CalculationOptions.CreateWatch(DataRange.ToA1Reference(), Location.Row, Location.Column, true, true);
             Tracker.Changed += OnTrackerChanged;
         }
         private void OnTrackerChanged(object sender, EventArgs args) {
@@ -59,7 +59,7 @@ namespace GrapeCity.Documents.Excel
             }
             else
             {
-                if (Tracker.Spec.et.Count() <= 0)
+                if (Tracker.Spec.RefNodes.Count() <= 0)
                 {
                     dataRange.Flags = ReferenceFlags.Empty;
                 }
@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (Tracker.DependentSheet == null || Tracker.DependentSheet.Name == collection.Worksheet.Name)
                     {
-                        dataRange = Tracker.Spec.et.ToList()[0];
+                        dataRange = Tracker.Spec.RefNodes.ToList()[0];
                         location.Row = Tracker.FirstIndex;
                         location.Column = Tracker.LastIndex;
                     }
@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Excel
             {
                 copy.RenameSheet(oldSheetName, newSheetName);
             }
-            copy.Tracker = ((SparklineCollection)sparklines).Worksheet.CalculationOptions.iq(copy.DataRange.ToA1Reference(), copy.Location.Row, copy.Location.Column, true, true);
+            copy.Tracker = ((SparklineCollection)sparklines).Worksheet.CalculationOptions.CreateWatch(copy.DataRange.ToA1Reference(), copy.Location.Row, copy.Location.Column, true, true);
             copy.Tracker.Changed += copy.OnTrackerChanged;
             return copy;
         }

@@ -1006,9 +1006,9 @@ namespace GrapeCity.Documents.Excel
 			// A conditional-format fill on the cell wins over its own format fill, so rows sort by
 			// the colour shown on screen.
 			RangeMap3<ConditionalFormatRule> ruleMap = this.worksheet.GetCellStyles(intervals) as RangeMap3<ConditionalFormatRule>;
-			if (ruleMap.Ranges.k >= 1 && ruleMap.Ranges[0].e.h >= 1)
+			if (ruleMap.Ranges.Count >= 1 && ruleMap.Ranges[0].Values.Count >= 1)
 			{
-				return ruleMap.Values[ruleMap.Ranges[0].e[0].ief].Style.Fill;
+				return ruleMap.Values[ruleMap.Ranges[0].Values[0].Tag].Style.Fill;
 			}
 			return (this.worksheet.GetRangeValues(itemIndex, this.fixedIndex, false, true, true) as CellFormat3).Fill;
 		}
