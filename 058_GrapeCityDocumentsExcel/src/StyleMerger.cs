@@ -192,9 +192,9 @@ namespace GrapeCity.Documents.Excel
       sources.MergeSource(layer);
       layer = new RunList<int>(-1, false);
       layer.SetRegion(new CellRange4(0, 0, 1, 16384), -1);
-      if (this.Owner.SheetData.CellStyles.Columns.GetValueAt != null)
+      if (this.Owner.SheetData.CellStyles.Columns.Spans != null)
       {
-        RunList<int> styles = this.Owner.SheetData.CellStyles.Columns.GetValueAt.Clone();
+        RunList<int> styles = this.Owner.SheetData.CellStyles.Columns.Spans.Clone();
         // The clone removes the band the layer already covers, then overlays the rest onto the
         // layer.
         styles.RemoveRegion(new CellRange4(0, 0, 1, 16384));
@@ -203,9 +203,9 @@ namespace GrapeCity.Documents.Excel
       sources.MergeSource(layer);
       layer = new RunList<int>(-1, false);
       layer.SetRegion(new CellRange4(0, 0, 1, 16384), -1);
-      if (this.Owner.SheetData.CellFills.Columns.GetValueAt != null)
+      if (this.Owner.SheetData.CellFills.Columns.Spans != null)
       {
-        RunList<int> styles = this.Owner.SheetData.CellFills.Columns.GetValueAt.Clone();
+        RunList<int> styles = this.Owner.SheetData.CellFills.Columns.Spans.Clone();
         styles.RemoveRegion(new CellRange4(0, 0, 1, 16384));
         layer.Overlay(styles);
       }
@@ -271,18 +271,18 @@ namespace GrapeCity.Documents.Excel
       sources.MergeSource(layer);
       layer = new RunList<int>(-1, false);
       layer.SetRegion(new CellRange4(0, 0, 1048576, 1), -1);
-      if (this.Owner.SheetData.CellStyles.Rows.GetValueAt != null)
+      if (this.Owner.SheetData.CellStyles.Rows.Spans != null)
       {
-        RunList<int> styles = this.Owner.SheetData.CellStyles.Rows.GetValueAt.Clone();
+        RunList<int> styles = this.Owner.SheetData.CellStyles.Rows.Spans.Clone();
         styles.RemoveRegion(new CellRange4(0, 0, 1048576, 1));
         layer.Overlay(styles);
       }
       sources.MergeSource(layer);
       layer = new RunList<int>(-1, false);
       layer.SetRegion(new CellRange4(0, 0, 1048576, 1), -1);
-      if (this.Owner.SheetData.CellFills.Rows.GetValueAt != null)
+      if (this.Owner.SheetData.CellFills.Rows.Spans != null)
       {
-        RunList<int> styles = this.Owner.SheetData.CellFills.Rows.GetValueAt.Clone();
+        RunList<int> styles = this.Owner.SheetData.CellFills.Rows.Spans.Clone();
         styles.RemoveRegion(new CellRange4(0, 0, 1048576, 1));
         layer.Overlay(styles);
       }
@@ -377,11 +377,11 @@ namespace GrapeCity.Documents.Excel
       sources.MergeSource(baseLayer);
       RunList<int> styleLayer = new RunList<int>(-1, false);
       styleLayer.SetRegion(new CellRange4(0, 0, 1048576, 16384), -1);
-      styleLayer.Overlay(this.Owner.SheetData.CellStyles.Cells.GetValueAt.Clone());
+      styleLayer.Overlay(this.Owner.SheetData.CellStyles.Cells.Spans.Clone());
       sources.MergeSource(styleLayer);
       RunList<int> fillLayer = new RunList<int>(-1, false);
       fillLayer.SetRegion(new CellRange4(0, 0, 1048576, 16384), -1);
-      fillLayer.Overlay(this.Owner.SheetData.CellFills.Cells.GetValueAt.Clone());
+      fillLayer.Overlay(this.Owner.SheetData.CellFills.Cells.Spans.Clone());
       sources.MergeSource(fillLayer);
       // Cell results use a RunList since they cover arbitrary areas rather than whole rows or
       // columns.
@@ -611,7 +611,7 @@ namespace GrapeCity.Documents.Excel
             if (defaultFormat.Border != null)
             {
               if (cellFormat.Border == null)
-                cellFormat.Border = defaultFormat.Border.LeftBorder();
+                cellFormat.Border = defaultFormat.Border.Clone();
               else
                 cellFormat.Border.Merge(defaultFormat.Border, false);
             }
@@ -630,7 +630,7 @@ namespace GrapeCity.Documents.Excel
       if (defaultFormat.Fill != null)
         selectionFormat.Fill = defaultFormat.Fill.Clone();
       if (defaultFormat.Border != null)
-        selectionFormat.Border = defaultFormat.Border.LeftBorder();
+        selectionFormat.Border = defaultFormat.Border.Clone();
       selectionFormat.AppliedFlags |= StyleParts.Font | StyleParts.Fill | StyleParts.Border;
       range.SetCellStyle(remainder, selectionFormat, true, false);
     }
