@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Excel
                 if ((styleType & StyleScope.CellStyle) == StyleScope.CellStyle)
                 {
                     RangeSet cells;
-                    if (item.Styles.cellRects.TryGetValue(rect.Value.Column, out cells))
+                    if (item.Styles.CellStyles.TryGetValue(rect.Value.Column, out cells))
                     {
                         // Cell ranges are grouped per column, each holding a set of row positions
                         // that merges as rows are added.
@@ -45,16 +45,16 @@ namespace GrapeCity.Documents.Excel
                     {
                         cells = new RangeSet();
                         cells.InsertMerge(rect.Value.Row, 1);
-                        item.Styles.cellRects.Add(rect.Value.Column, cells);
+                        item.Styles.CellStyles.Add(rect.Value.Column, cells);
                     }
                 }
                 else if ((styleType & StyleScope.RowStyle) == StyleScope.RowStyle)
                 {
-                    item.Styles.rows.setOccupies(rect.Value);
+                    item.Styles.RowStyles.AddRegion(rect.Value);
                 }
                 else if ((styleType & StyleScope.ColumnStyle) == StyleScope.ColumnStyle)
                 {
-                    item.Styles.cols.setOccupies(rect.Value);
+                    item.Styles.ColumnStyles.AddRegion(rect.Value);
                 }
 
                 // Scope flags only accumulate, so a record never loses a kind of use it already

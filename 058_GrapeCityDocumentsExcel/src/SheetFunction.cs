@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Excel
             // so the third sheet gives 2 + 1 = 3.
             if (er == null)
             {
-                return context.Sheet.Workbook.Sheets.GetSheetIndex(context.Sheet) + 1;
+                return context.Sheet.Workbook.Sheets.IndexOf(context.Sheet) + 1;
             }
             else if (er.RefKind == ReferenceKind2.Reference)
             {
@@ -71,9 +71,9 @@ namespace GrapeCity.Documents.Excel
         public static double GetSheetNumber(EvalContext context, string sheetName)
         {
             var wb = context.Sheet.Workbook;
-            var sheet = wb.sheets[sheetName];
+            var sheet = wb.Sheets[sheetName];
             if (sheet == null) return 0;
-            else return wb.sheets.GetSheetIndex(sheet) + 1;
+            else return wb.Sheets.IndexOf(sheet) + 1;
         }
     }
 }

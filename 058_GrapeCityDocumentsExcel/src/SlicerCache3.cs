@@ -480,7 +480,7 @@ namespace GrapeCity.Documents.Excel
                 // lookups have used null.
                 if (text == null)
                 {
-                    text = ResourceStrings.SlicerEmptyItem(workbook.Culture);
+                    text = ResourceStrings.SlicerEmptyItem(workbook.Culture.cc);
                 }
 
                 bb.Label = text;

@@ -767,7 +767,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public SparklineCollection Clone(Worksheet4 sheet)
         {
-            var clone = new SparklineCollection(sheet.Workbook.WorkbookModel, sheet);
+            var clone = new SparklineCollection(sheet.Workbook.Model, sheet);
             if (sparklineGroups != null)
             {
                 clone.sparklineGroups = new List<SparklineGroup2>();
