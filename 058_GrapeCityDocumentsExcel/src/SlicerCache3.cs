@@ -962,7 +962,7 @@ namespace GrapeCity.Documents.Excel
 
         public List<SlicerItemState> ItemStates = new();
 
-        public string Tag;
+        public string ExtensionXml;
 
         public SlicerSortState Clone()
         {
@@ -1020,7 +1020,7 @@ namespace GrapeCity.Documents.Excel
     }
     internal class SlicerFilterGroups
     {
-        public List<SlicerFilterColumn> Columns = new();
+        public List<SlicerFilterColumn> Levels = new();
 
         public SlicerFilterGroups Clone()
         {
@@ -1028,12 +1028,12 @@ namespace GrapeCity.Documents.Excel
             // fields to carry over.
             SlicerFilterGroups t = new();
 
-            if (Columns != null)
+            if (Levels != null)
             {
-                t.Columns = new List<SlicerFilterColumn>();
-                foreach (var s in Columns)
+                t.Levels = new List<SlicerFilterColumn>();
+                foreach (var s in Levels)
                 {
-                    t.Columns.Add(s.Clone());
+                    t.Levels.Add(s.Clone());
                 }
             }
 

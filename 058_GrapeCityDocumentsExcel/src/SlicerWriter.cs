@@ -100,15 +100,15 @@ internal static class SlicerWriter
     // A value of -1 means the attribute is not set, so it is omitted.
     if (slicerCache.tableState.TableId != -1)
       writer.WriteAttributeString("tableId", slicerCache.tableState.TableId.ToString(InvariantFormats.Provider));
-    if (slicerCache.tableState.Column != -1)
-      writer.WriteAttributeString("column", slicerCache.tableState.Column.ToString(InvariantFormats.Provider));
-    if (slicerCache.tableState.CrossFilter != null)
-      writer.WriteAttributeString("crossFilter", slicerCache.tableState.CrossFilter);
+    if (slicerCache.tableState.ColumnIndex != -1)
+      writer.WriteAttributeString("column", slicerCache.tableState.ColumnIndex.ToString(InvariantFormats.Provider));
+    if (slicerCache.tableState.Filter != null)
+      writer.WriteAttributeString("crossFilter", slicerCache.tableState.Filter);
     // Ascending order is left implicit, so only other orders are written.
-    if (slicerCache.tableState.SortOrder != FilterControlSortOrder.AscendingOrder)
+    if (slicerCache.tableState.SortOrder != SlicerSortOrder.Ascending)
       writer.WriteAttributeString("sortOrder", StringHelper.ToCamelCase(slicerCache.tableState.SortOrder.ToString()));
-    if (slicerCache.tableState.CustomListSort != null)
-      writer.WriteAttributeString("customListSort", slicerCache.tableState.CustomListSort);
+    if (slicerCache.tableState.Caption != null)
+      writer.WriteAttributeString("customListSort", slicerCache.tableState.Caption);
     writer.WriteEndElement();
     writer.WriteEndElement();
   }
@@ -118,13 +118,13 @@ internal static class SlicerWriter
     writer.WriteStartElement("tabular");
     if (state.CacheId >= 0)
       writer.WriteAttributeString("pivotCacheId", state.CacheId.ToString(InvariantFormats.Provider));
-    if (state.SortOrder != GrapeCity.Documents.Excel.SortOrder.ascending)
+    if (state.SortOrder != SlicerSortOrder.Ascending)
       writer.WriteAttributeString("sortOrder", StringHelper.ToCamelCase(state.SortOrder.ToString()));
     if (!state.ShowAllItems)
       writer.WriteAttributeString("customListSort", "0");
     if (!state.ShowSelectedOnly)
       writer.WriteAttributeString("showMissing", "0");
-    if (state.NoDataMode != CrossFilterType.none)
+    if (state.NoDataMode != PivotEmptyItemMode.ShowItemsWithDataAtTop)
       writer.WriteAttributeString("crossFilter", StringHelper.ToCamelCase(state.NoDataMode.ToString()));
     if (state.ItemStates.Count > 0)
     {
@@ -172,9 +172,9 @@ internal static class SlicerWriter
           writer.WriteAttributeString("sourceCaption", level.Caption);
         if (level.Operator >= 0)
           writer.WriteAttributeString("count", level.Operator.ToString(InvariantFormats.Provider));
-        if (level.Condition != SortOrder.ascending)
+        if (level.Condition != PivotSortOrder.Natural)
           writer.WriteAttributeString("sortOrder", StringHelper.ToCamelCase(level.Condition.ToString()));
-        if (level.Mode != CrossFilterType.none)
+        if (level.Mode != PivotEmptyItemMode.ShowItemsWithDataAtTop)
           writer.WriteAttributeString("crossFilter", StringHelper.ToCamelCase(level.Mode.ToString()));
         if (level.Items.Count > 0)
         {
