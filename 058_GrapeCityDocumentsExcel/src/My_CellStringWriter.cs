@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Excel
             for (var i = 0; i < document.FormulaTable.Count; i++)
             {
                 var needValue = true;
-                var v = document.FormulaTable.GetText(i);
+                var v = document.FormulaTable.GetString(i);
                 var richTextList = document.CellFormats.GetRuns(i);
 
                 //handle richText items
@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Excel
                     writer.WriteEndElement();
                 }
 
-                var style = this.document.DataTable.GetPhonetic(i);
+                var style = this.document.DataTable.Get(i);
                 // A phonetic entry also suppresses the plain value, so a string that has both runs
                 // and phonetics writes both forms.
                 if (style != null)

@@ -45,7 +45,7 @@ internal static class SharedStringsWriter
         }
         // A phonetic entry also suppresses the plain text, and its own text is written after any
         // runs.
-        PhoneticEntry rubyInternal = workbook.DataTable.GetPhonetic(index);
+        PhoneticEntry rubyInternal = workbook.DataTable.Get(index);
         if (rubyInternal != null)
         {
           flag = false;
@@ -53,7 +53,7 @@ internal static class SharedStringsWriter
         }
         if (flag)
         {
-          string text = workbook.FormulaTable.GetText(index);
+          string text = workbook.FormulaTable.GetString(index);
           SharedStringsWriter.WriteText(w, text);
         }
         w.WriteEndElement();
@@ -158,7 +158,7 @@ internal static class SharedStringsWriter
         writer.WriteEndElement();
       }
     }
-    if (font.VertAlign != RunVerticalAlignment.baseline)
+    if (font.VertAlign != ScriptPosition.Baseline)
     {
       writer.WriteStartElement("vertAlign");
       writer.WriteAttributeString("val", StringHelper.ToCamelCase(font.VertAlign.ToString()));
@@ -190,7 +190,7 @@ internal static class SharedStringsWriter
       writer.WriteAttributeString("val", font.CharSet.ToString(InvariantFormats.Provider));
       writer.WriteEndElement();
     }
-    if (font.Scheme > FontSchemeKind.none)
+    if (font.Scheme > ThemeFont.None)
     {
       writer.WriteStartElement("scheme");
       writer.WriteAttributeString("val", StringHelper.ToCamelCase(font.Scheme.ToString()));

@@ -290,7 +290,7 @@ namespace GrapeCity.Documents.Excel
 
 
                                 //コメント
-                                if (sheet.Comments3.Collection.Items.Count > 0 || sheet.Groups.ThreadedComments.Items.Count > 0)
+                                if (sheet.Comments3.Comments.Comments.Count > 0 || sheet.Groups.Threads.Threads.Count > 0)
                                 {
                                     // One comments part is linked when the sheet has legacy
                                     // comments, threaded comments, or both. A sheet with only
@@ -302,7 +302,7 @@ namespace GrapeCity.Documents.Excel
 
 
                                 //スレッドコメント
-                                if (sheet.Groups.ThreadedComments.Items.Count > 0)
+                                if (sheet.Groups.Threads.Threads.Count > 0)
                                 {
                                         // Threaded comments add their own part on top of the
                                         // comments part linked just above.

@@ -1184,7 +1184,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return ((Workbook)workbook).FindTableById(cache.LinkedTable.s);
+                return ((Workbook)workbook).FindTableById(cache.LinkedTable.UniqueId);
             }
         }
 
@@ -1255,29 +1255,29 @@ namespace GrapeCity.Documents.Excel
             {
                 if (cache.tableState != null)
                 {
-                    return cache.tableState.e;
+                    return cache.tableState.SortOrder;
                 }
-                return cache.sortState.b;
+                return cache.sortState.SortOrder;
             }
-            // A change of order first calls Items.b(). For a pivot source the stored sortState.f
+            // A change of order first calls Items.ReverseItems(). For a pivot source the stored sortState.ItemStates
             // list is also reversed, so flipping the order flips that list. Setting the same order
             // does nothing.
             set
             {
                 if (cache.tableState != null)
                 {
-                    if (cache.tableState.e != value)
+                    if (cache.tableState.SortOrder != value)
                     {
-                        cache.Items.b();
-                        cache.tableState.e = value;
+                        cache.Items.ReverseItems();
+                        cache.tableState.SortOrder = value;
                         return;
                     }
                 }
-                else if (cache.sortState.b != value)
+                else if (cache.sortState.SortOrder != value)
                 {
-                    cache.Items.b();
-                    cache.sortState.f.Reverse();
-                    cache.sortState.b = value;
+                    cache.Items.ReverseItems();
+                    cache.sortState.ItemStates.Reverse();
+                    cache.sortState.SortOrder = value;
                 }
             }
         }
