@@ -991,7 +991,7 @@ namespace GrapeCity.Documents.Excel
 
             // A constant array is converted element by element and keeps its shape; any other
             // argument uses only its top-left cell.
-            if (arg0.RefKind == ReferenceKind2.Constant && arg0.HasSingleArea)
+            if (arg0.RefKind == ReferenceKind2.Const && arg0.HasSingleArea)
             {
                 CellMatrix source = arg0.GetRange(0, AllocationKind.None);
                 int rowCount = source.GetDimension(0), colCount = source.GetDimension(1);
@@ -1075,7 +1075,7 @@ namespace GrapeCity.Documents.Excel
             }
 
             // A constant array gives 64, checked before its values are looked at.
-            if (arg0.HasSingleArea && arg0.RefKind == ReferenceKind2.Constant)
+            if (arg0.HasSingleArea && arg0.RefKind == ReferenceKind2.Const)
             {
                 return 64;
             }
