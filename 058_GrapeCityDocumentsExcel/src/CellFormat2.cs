@@ -224,24 +224,24 @@ namespace GrapeCity.Documents.Excel
 				// Only the first column of a merged area has a left edge; other columns return
 				// null.
 				if (column == cell.Column)
-					line = ((Worksheet3)range.OwnerSheet.Core).GetVerticalBorderSegments(new CellRange4(row, column, 1, 1), false).b(row, column);
+					line = ((Worksheet3)range.OwnerSheet.Core).GetVerticalBorderSegments(new CellRange4(row, column, 1, 1), false).GetValue(row, column);
 			}
 			else if (index == BordersIndex.EdgeRight)
 			{
 				// EndColumn is exclusive, so the last column of the area is EndColumn - 1. For a
 				// merge over columns 2 to 4, EndColumn is 5 and only column 4 has a right edge.
 				if (column == cell.EndColumn - 1)
-					line = ((Worksheet3)range.OwnerSheet.Core).GetVerticalBorderSegments(new CellRange4(row, column, 1, 1), false).b(row, column + 1);
+					line = ((Worksheet3)range.OwnerSheet.Core).GetVerticalBorderSegments(new CellRange4(row, column, 1, 1), false).GetValue(row, column + 1);
 			}
 			else if (index == BordersIndex.EdgeTop)
 			{
 				if (row == cell.FirstRow)
-					line = ((Worksheet3)range.OwnerSheet.Core).GetHorizontalBorderSegments(new CellRange4(row, column, 1, 1), false).b(row, column);
+					line = ((Worksheet3)range.OwnerSheet.Core).GetHorizontalBorderSegments(new CellRange4(row, column, 1, 1), false).GetValue(row, column);
 			}
 			else if (index == BordersIndex.EdgeBottom)
 			{
 				if (row == cell.EndRow - 1)
-					line = ((Worksheet3)range.OwnerSheet.Core).GetHorizontalBorderSegments(new CellRange4(row, column, 1, 1), false).b(row + 1, column);
+					line = ((Worksheet3)range.OwnerSheet.Core).GetHorizontalBorderSegments(new CellRange4(row, column, 1, 1), false).GetValue(row + 1, column);
 			}
 			return line;
 		}

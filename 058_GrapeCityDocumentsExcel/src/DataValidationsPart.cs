@@ -46,16 +46,16 @@ namespace GrapeCity.Documents.Excel
                     writer.WriteStartElement();
                     writer.WriteAttribute("n_", "dataValidation");
 
-                    if (dataValidation.ErrorStyle != rt.DefaultError)
+                    if (dataValidation.ErrorStyle != ErrorStyle.Stop)
                     {
                         writer.WriteAttribute("errorStyle", StringHelper.ToCamelCase(dataValidation.ErrorStyle.ToString()));
                     }
-                    if (dataValidation.ImeMode != re.Default)
+                    if (dataValidation.ImeMode != IMEModeType.NoControl)
                     {
                         writer.WriteAttribute("imeMode", StringHelper.ToCamelCase(dataValidation.ImeMode.ToString()));
                     }
 
-                    if (dataValidation.Operator != ru.None)
+                    if (dataValidation.Operator != ValidationOperator2.Between)
                     {
                         writer.WriteAttribute("operator", StringHelper.ToCamelCase(dataValidation.Operator.ToString()));
                     }
@@ -139,7 +139,7 @@ namespace GrapeCity.Documents.Excel
                         writer.IsInline = false;
                         writer.WriteStartPart("lossless");
                         writer.WriteStartElement();
-                        writer.WriteAttribute("highlightStyle", dataValidation.Icon.a());
+                        writer.WriteAttribute("highlightStyle", dataValidation.Icon.ToJson());
                         writer.WriteEndElement();
                         writer.IsInline = true;
                     }

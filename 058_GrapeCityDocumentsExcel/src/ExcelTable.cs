@@ -291,7 +291,7 @@ namespace GrapeCity.Documents.Excel
                     CellRange4 oldTotalsRow = CoreTable.TotalsRange;
                     oldTotalsRow.Column = newContentRange.Column;
                     oldTotalsRow.ColumnCount = newContentRange.ColumnCount;
-                    Context.Core.Cells2.gf(new List<CellRange4> { oldTotalsRow });
+                    Context.Core.Cells2.RemoveRulesIn(new List<CellRange4> { oldTotalsRow });
                     return;
                 }
 
@@ -458,15 +458,15 @@ namespace GrapeCity.Documents.Excel
 
             // Formulas inside the table area are recalculated and rewritten as cell values, so no
             // cell keeps a reference to the table name once it is removed.
-            foreach (var cfr in ((Worksheet3)Context.Core).CalculateRanges(oldTableArea, true, false, true, false, false, false).p())
-                Context.Core.CellValues.akh(cfr.Value, cfr.Key, true, false);
+            foreach (var cfr in ((Worksheet3)Context.Core).CalculateRanges(oldTableArea, true, false, true, false, false, false).ToKeyValueArray())
+                Context.Core.CellValues.SetCellStyle(cfr.Value, cfr.Key, true, false);
 
             // The table name is removed from the workbook and from every sheet's name list before
             // the model is dropped.
             this.worksheet.Book.WorkbookModel.CalculationEngine.RemoveFormulaName(Name);
-            foreach (IWorksheet3 ws in this.worksheet.Book.WorkbookModel.CalculationEngine.Workbook3.cr)
-                ws.Calculator.Workbook.le(Name);
-            this.worksheet.Book.WorkbookModel.CalculationEngine.Workbook.le(Name);
+            foreach (IWorksheet3 ws in this.worksheet.Book.WorkbookModel.CalculationEngine.Workbook3.Sheets)
+                ws.Calculator.Workbook.RemoveByName(Name);
+            this.worksheet.Book.WorkbookModel.CalculationEngine.Workbook.RemoveByName(Name);
 
             tables.Tables.Remove(CoreTable);
             this._table = null;

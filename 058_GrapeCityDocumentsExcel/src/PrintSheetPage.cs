@@ -394,7 +394,7 @@ namespace GrapeCity.Documents.Excel
             foreach (DataValidation3 slicer in ((Worksheet3) ws.Core).Shapes2
                 .Rules)
             {
-                if (slicer.HasIcon && slicer.Icon.f == HighlightType.icon && slicer.Icon.e == ArrowPosition.OutsideRight)
+                if (slicer.HasIcon && slicer.Icon.Kind == HighlightType.icon && slicer.Icon.Position == ArrowPosition.OutsideRight)
                 {
                     IntervalList x = new IntervalList();
                     foreach (var item in slicer.Range2)
