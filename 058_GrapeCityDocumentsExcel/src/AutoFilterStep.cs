@@ -179,9 +179,9 @@ namespace GrapeCity.Documents.Excel
                                         {
                                             writer.WriteStartElement();
                                             writer.WriteAttribute(XmlNames.NumberPrefix, "customFilter");
-                                            // An operator of None writes no operator attribute,
-                                            // leaving the reader's default.
-                                            if (item.Operator != AutoFilterOperatorType.None)
+                                            // Equal, the reader's default, writes no operator
+                                            // attribute.
+                                            if (item.Operator != FilterComparison.Equal)
                                             {
                                                 writer.WriteAttribute("operator", StringHelper.ToCamelCase(item.Operator.ToString()));
                                             }
@@ -196,7 +196,7 @@ namespace GrapeCity.Documents.Excel
                                     {
                                         writer.WriteStartElement();
                                         writer.WriteAttribute(XmlNames.NumberPrefix, "dynamicFilter");
-                                        if (autoFilterDynamic.DynamicType != PredefinedFilterType.None)
+                                        if (autoFilterDynamic.DynamicType != DynamicFilterType.None)
                                         {
                                             var nameType = autoFilterDynamic.DynamicType.ToString();
                                             // Names of three characters or fewer are written with
@@ -334,7 +334,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 // Sorting by value writes no sortBy. Any SortOnType other than the three listed
                 // here also writes none.
-                if (sortCondition.FilterOn != SortOnType.Value)
+                if (sortCondition.FilterOn != SortOnType.Values)
                 {
                     if (sortCondition.FilterOn == SortOnType.CellColor)
                     {

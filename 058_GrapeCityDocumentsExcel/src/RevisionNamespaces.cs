@@ -1,10 +1,11 @@
 namespace GrapeCity.Documents.Excel
 {
     /// <summary>
-    /// Namespaces of revision parts.
+    /// Namespace of the revision (xr) attributes, written into part headers and as the xr:uid
+    /// attribute's namespace (the one CommentsPartWriter declares).
     /// </summary>
-    internal enum RevisionNamespaces
+    internal static class RevisionNamespaces
     {
-        Uri,
+        public const string Uri = "http://schemas.microsoft.com/office/spreadsheetml/2014/revision";
     }
 }

@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Excel
             // of the second sheet follows the last table of the first; parts are named table1.xml,
             // table2.xml and so on in that visiting order.
             int index = 1;
-            foreach (Worksheet3 worksheet in document.ChildLists(false))
+            foreach (Worksheet3 worksheet in document.EnumerateSheets(false))
             {
                 foreach (TableModel table in worksheet.Tables.Tables)
                 {
@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Excel
             // with the machine's regional settings.
             writer.WriteAttributeString("id", table.UniqueId.ToString((IFormatProvider)InvariantFormats.Culture));
             if (table.Tag != null)
-                writer.WriteAttributeString("xr", "uid", RevisionNamespace.Uri, table.Tag);
+                writer.WriteAttributeString("xr", "uid", RevisionNamespaces.Uri, table.Tag);
             if (table.Name != null)
                 writer.WriteAttributeString("name", table.Name);
             if (table.DisplayName != null)
@@ -282,7 +282,7 @@ namespace GrapeCity.Documents.Excel
                                     {
                                         writer.WriteStartElement("dynamicFilter");
                                         DynamicFilterCriteria dynamicFilter = (DynamicFilterCriteria)filterColumn.Criteria;
-                                        if (dynamicFilter.DynamicType != DynamicFilterType.Null)
+                                        if (dynamicFilter.DynamicType != DynamicFilterType.None)
                                         {
                                             string str = dynamicFilter.DynamicType.ToString();
                                             // Type names of three characters or fewer are written
@@ -310,7 +310,7 @@ namespace GrapeCity.Documents.Excel
                                     {
                                         writer.WriteStartElement("customFilter");
                                         // Equal is the default operator, so it is left out.
-                                        if (criterion.Operator != CustomFilterOperator.Equal)
+                                        if (criterion.Operator != FilterComparison.Equal)
                                             writer.WriteAttributeString("operator", StringHelper.ToCamelCase(criterion.Operator.ToString()));
                                         writer.WriteAttributeString("val", criterion.Text);
                                         writer.WriteEndElement();
@@ -412,7 +412,7 @@ namespace GrapeCity.Documents.Excel
                 writer.WriteAttributeString("descending", sortCondition.IsValueFilter ? "1" : "0");
             // A plain value sort writes no sortBy; any value without its own case below also
             // writes none.
-            if (sortCondition.FilterOn != SortOnType.Value)
+            if (sortCondition.FilterOn != SortOnType.Values)
             {
                 switch (sortCondition.FilterOn)
                 {
