@@ -294,7 +294,7 @@ namespace GrapeCity.Documents.Excel
                     writer.WriteAttribute("n_", "f");
                     writer.WriteStartPart("c_");
                     writer.WriteStartChildren();
-                    if (sg.DataRange.hzk == null || sg.DataRange.hzk == worksheet.Name)
+                    if (sg.DataRange.SheetName == null || sg.DataRange.SheetName == worksheet.Name)
                     {
                         writer.WriteValue6(worksheet.Name + "!" + group);
                     }
@@ -318,7 +318,7 @@ namespace GrapeCity.Documents.Excel
                     writer.WriteStartPart("c_");
                     writer.WriteStartChildren();
 
-                    if (sparkline.DataRange.hzm != ReferenceFlags.None && sparkline.DataRange.hzm != ReferenceFlags.Error)
+                    if (sparkline.DataRange.Flags != ReferenceFlags.Empty && sparkline.DataRange.Flags != ReferenceFlags.Error)
                     {
                         writer.WriteStartElement();
                         writer.WriteAttribute("n_", "f");
@@ -513,7 +513,7 @@ namespace GrapeCity.Documents.Excel
                         if (db.SolidFill == true)
                         {
                             db.BorderColor.ApplyDefaults();
-                            if (db.BorderColor.Flags != bth.Invalid)
+                            if (db.BorderColor.Flags != ColorParts.None)
                             {
                                 writer.WriteStartElement();
                                 writer.WriteAttribute("n_", "borderColor");
@@ -525,7 +525,7 @@ namespace GrapeCity.Documents.Excel
                         if (db.UseNegativeFill != true)
                         {
                             db.NegativeFill.ApplyDefaults();
-                            if (db.NegativeFill.Flags != bth.Invalid)
+                            if (db.NegativeFill.Flags != ColorParts.None)
                             {
                                 writer.WriteStartElement();
                                 writer.WriteAttribute("n_", "negativeFillColor");
@@ -536,7 +536,7 @@ namespace GrapeCity.Documents.Excel
                         if (db.UseBaseBorder != true)
                         {
                             db.NegativeBorderColor.ApplyDefaults();
-                            if (db.NegativeBorderColor.Flags != bth.Invalid)
+                            if (db.NegativeBorderColor.Flags != ColorParts.None)
                             {
                                 writer.WriteStartElement();
                                 writer.WriteAttribute("n_", "negativeBorderColor");
@@ -548,7 +548,7 @@ namespace GrapeCity.Documents.Excel
                         if (db.AxisPosition != AutoOrNoneMode.None)
                         {
                             db.AxisColor.ApplyDefaults();
-                            if (db.AxisColor.Flags != bth.Invalid)
+                            if (db.AxisColor.Flags != ColorParts.None)
                             {
                                 writer.WriteStartElement();
                                 writer.WriteAttribute("n_", "axisColor");
