@@ -115,6 +115,12 @@ namespace GrapeCity.Documents.Excel
     public bool IncludeStyles { get; set; } = true;
 
     public bool IncludeFormulas { get; set; } = true;
+
+    /// <summary>Cells of styled regions past the used data are written too (ColumnsPart, OpenXml).</summary>
+    public bool IncludeEmptyRegionCells { get; set; } = true;
+
+    /// <summary>Defined names no formula uses are written too.</summary>
+    public bool IncludeUnusedNames { get; set; } = true;
   }
 
   /// <summary>
