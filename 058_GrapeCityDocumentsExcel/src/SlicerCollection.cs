@@ -29,8 +29,8 @@ namespace GrapeCity.Documents.Excel
             get
             {
                 ((Workbook)_workbook).WorkbookModel.apu();
-                IWorksheet worksheet = _workbook.Worksheets[this._slicerCache.Slicers.get_c(name).TargetName];
-                return new Slicer2(worksheet, this._slicerCache.Slicers.get_c(name));
+                IWorksheet worksheet = _workbook.Worksheets[this._slicerCache.Slicers[name].TargetName];
+                return new Slicer2(worksheet, this._slicerCache.Slicers[name]);
             }
         }
 

@@ -71,8 +71,8 @@ namespace GrapeCity.Documents.Excel
 
         public CalculationMode CalculationMode
         {
-            get { return this.workbook.WorkbookModel.tt.b; }
-            set { this.workbook.WorkbookModel.tt.b = value; }
+            get { return this.workbook.WorkbookModel.Styles.CalculationMode; }
+            set { this.workbook.WorkbookModel.Styles.CalculationMode = value; }
         }
 
         internal FormulaOptions(Workbook workbook)
