@@ -166,12 +166,12 @@ namespace GrapeCity.Documents.Excel
 			double total = 0.0;
 			for (int index = 0; index < map.Count; index++)
 			{
-				segmentEnd += map[index].d;
+				segmentEnd += map[index].Length;
 				if (first < segmentEnd && last >= segmentStart)
 				{
 					int from = Math.Max(segmentStart, first);
 					int to = Math.Min(segmentEnd - 1, last);
-					total += map[index].ief * (to - from + 1);
+					total += map[index].Tag * (to - from + 1);
 				}
 				segmentStart = segmentEnd;
 				// Runs are in order, so once the span is passed no later run can overlap.

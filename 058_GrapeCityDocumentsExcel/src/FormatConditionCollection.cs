@@ -317,7 +317,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     // Rules without bounds are skipped; each rule type gets its own wrapper class
                     // below, and unlisted types are left out.
-                    bool flag = current2.Bounds != null && current2.Bounds.r(current1);
+                    bool flag = current2.Bounds != null && current2.Bounds.Intersects(current1);
                     if (flag)
                     {
                         var type = current2.Type;

@@ -99,11 +99,11 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return IconMapping.FromValueKind(this.rule.Thresholds[this.index].hui);
+                return IconMapping.FromValueKind(this.rule.Thresholds[this.index].kind);
             }
             set
             {
-                this.rule.Thresholds[this.index].hui = IconMapping.ToValueKind(value);
+                this.rule.Thresholds[this.index].kind = IconMapping.ToValueKind(value);
                 this.condition.Refresh();
             }
         }

@@ -14,7 +14,7 @@ namespace GrapeCity.Documents.Excel
     public static void WriteThreadedComments(IPackageArchive a, WorkbookDocument b)
     {
       int num = 1;
-      foreach (Worksheet3 worksheet in b.ChildLists(false))
+      foreach (Worksheet3 worksheet in b.EnumerateSheets(false))
       {
         SheetThreadedCommentManager threadManager = (SheetThreadedCommentManager) (object) worksheet.Groups;
         if (threadManager.Threads.Threads.Count > 0)

@@ -108,7 +108,7 @@ namespace GrapeCity.Documents.Excel
     {
       TopBottomRule clone = base.Clone4() as TopBottomRule;
       if (this.criterion != null)
-        clone.criterion = this.criterion.e();
+        clone.criterion = this.criterion.Clone();
       return clone;
     }
   }
