@@ -685,7 +685,7 @@ internal class CsvWriterOptions
     /// </summary>
     public CsvWriterOptions()
     {
-        columnSeparator = InvariantFormats.e.j.d;
+        columnSeparator = InvariantFormats.e.j.ListSeparator;
         rowSeparator = Environment.NewLine;
         // The cell separator defaults to the double quote, which is the character used to wrap
         // values.
@@ -865,7 +865,7 @@ internal class CsvReaderOptions
     /// </summary>
     public CsvReaderOptions()
     {
-        columnSeparator = InvariantFormats.e.j.d;
+        columnSeparator = InvariantFormats.e.j.ListSeparator;
         rowSeparator = Environment.NewLine;
         cellSeparator = '"';
         encoding = System.Text.Encoding.UTF8;

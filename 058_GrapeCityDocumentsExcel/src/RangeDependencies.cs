@@ -409,7 +409,7 @@ namespace GrapeCity.Documents.Excel
         {
             if (value is double)
             {
-                return GeneralNumberFormatter.FormatDouble((double)value, sheet.Workbook.Culture.i.f, sheet.Workbook.Culture.i.j);
+                return GeneralNumberFormatter.FormatDouble((double)value, sheet.Workbook.Culture.i.DecimalSeparator, sheet.Workbook.Culture.i.GroupSeparator);
             }
             return value;
         }

@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                if (_sparkLineGroup.DataRange.Flags == bip.None)
+                if (_sparkLineGroup.DataRange.Flags == ReferenceFlags.Empty)
                 {
                     throw new ArgumentException(GrapeCity.Documents.Excel.Resources.ResourceStrings.ExceptionRangeInvalid2);
                 }
