@@ -79,7 +79,7 @@ namespace GrapeCity.Documents.Excel
 
         private static CellFormat3 ReadStyle(Newtonsoft.Json.JsonTextReader reader)
         {
-            return SheetSerializer2.ReadCellStyle(reader, null).lxa;
+            return SheetSerializer2.ReadCellStyle(reader, null).styleResult;
         }
     }
 }

@@ -280,7 +280,7 @@ namespace GrapeCity.Documents.Excel
             result.Font = styleSheet.CellStyles[FontId].Clone();
             result.FontId = FontId;
             result.Fill = styleSheet.RowStyles2[FillId].Clone();
-            result.map = FillId;
+            result.FillId = FillId;
             // The format code is looked up by CellXfIndex.
             result.FormatCode = styleSheet.NumberFormats[CellXfIndex].FormatCode;
             result.Border = styleSheet.ColumnStyles2[BorderId].Clone();

@@ -569,7 +569,7 @@ namespace GrapeCity.Documents.Excel
                     byte[] bytes = imageTuple.Item1 as byte[];
                     // Byte arrays are compared by reference, so only the same array instance
                     // matches.
-                    if (bytes != null && bytes.Equals(item.c) && imageTuple.Item2 == item.Type)
+                    if (bytes != null && bytes.Equals(item.Data) && imageTuple.Item2 == item.Type)
                     {
                         found = imageTuple;
                         break;
