@@ -124,7 +124,7 @@ internal static class SlicerWriter
       writer.WriteAttributeString("customListSort", "0");
     if (!state.ShowSelectedOnly)
       writer.WriteAttributeString("showMissing", "0");
-    if (state.NoDataMode != PivotEmptyItemMode.ShowItemsWithDataAtTop)
+    if (state.NoDataMode != PivotEmptyItemMode.None)
       writer.WriteAttributeString("crossFilter", StringHelper.ToCamelCase(state.NoDataMode.ToString()));
     if (state.ItemStates.Count > 0)
     {
@@ -172,9 +172,9 @@ internal static class SlicerWriter
           writer.WriteAttributeString("sourceCaption", level.Caption);
         if (level.Operator >= 0)
           writer.WriteAttributeString("count", level.Operator.ToString(InvariantFormats.Provider));
-        if (level.Condition != PivotSortOrder.Natural)
+        if (level.Condition != PivotSortOrder.Ascending)
           writer.WriteAttributeString("sortOrder", StringHelper.ToCamelCase(level.Condition.ToString()));
-        if (level.Mode != PivotEmptyItemMode.ShowItemsWithDataAtTop)
+        if (level.Mode != PivotEmptyItemMode.None)
           writer.WriteAttributeString("crossFilter", StringHelper.ToCamelCase(level.Mode.ToString()));
         if (level.Items.Count > 0)
         {

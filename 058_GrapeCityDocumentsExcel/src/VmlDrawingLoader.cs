@@ -10,7 +10,6 @@ using LineDashStyle2 = GrapeCity.Documents.Excel.Drawing.LineDashStyle2; // two 
 using ShapeImageData = GrapeCity.Documents.Excel.Drawing.ShapeImageData; // two imported namespaces hold this name: the one this file means
 using ShapeOptions = GrapeCity.Documents.Excel.Drawing.ShapeOptions; // two imported namespaces hold this name: the one this file means
 using ShapeStyle = GrapeCity.Documents.Excel.Drawing.ShapeStyle; // two imported namespaces hold this name: the one this file means
-using LinkTarget = GrapeCity.Documents.Excel.Drawing.LinkTarget2; // the VML font run (LinkTarget2); OOModels holds another LinkTarget
 
 namespace GrapeCity.Documents.Excel
 {
