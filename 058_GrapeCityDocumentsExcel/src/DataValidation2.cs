@@ -271,7 +271,7 @@ namespace GrapeCity.Documents.Excel
                 if (rule == null) {
                     return true;
                 }
-                object value = _dataContext.OwnerSheet.GetCellValue(_dataContext.Row, _dataContext.Column, false);
+                object value = _dataContext.OwnerSheet.GetCellValueRaw(_dataContext.Row, _dataContext.Column, false);
                 return rule.Validate((object)_dataContext.OwnerSheet.Core as Worksheet3, _dataContext.Row, _dataContext.Column, value);
             }
         }
@@ -470,7 +470,7 @@ namespace GrapeCity.Documents.Excel
                 else{
                     // For other types, the compiled result is converted to a bool by the
                     // calculation engine, and that bool decides whether the value is invalid.
-                    return _dataContext.OwnerSheet.Workbook.WorkbookModel.CalculationEngine.ValueToBool(result);
+                    return _dataContext.OwnerSheet.Book.WorkbookModel.CalculationEngine.ValueToBool(result);
                 }
             }
             return false;

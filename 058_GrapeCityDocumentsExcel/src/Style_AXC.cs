@@ -154,7 +154,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        public WorkbookContext3 Worksheet => Range.OwnerSheet.Workbook;
+        public WorkbookContext3 Worksheet => Range.OwnerSheet.Book;
 
         internal RangeStyleTarget(CellRange cellRange)
         {
@@ -191,7 +191,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (Range != null)
             {
-                return Range.OwnerSheet.Workbook.GetFontInfo(color);
+                return Range.OwnerSheet.Book.GetFontInfo(color);
             }
             return Color2.Empty;
         }
@@ -668,11 +668,11 @@ namespace GrapeCity.Documents.Excel
             // An id of -1 means no side entry, and null is passed for it.
             if (target.StyleRecord.BorderId != -1)
             {
-                columnSpec = ((WorkbookDocument)target.OwnerWorkbook.WorkbookModel).StyleValues.GetAt(target.StyleRecord.BorderId);
+                columnSpec = ((WorkbookDocument)target.OwnerWorkbook.WorkbookModel).StyleValues.GetItem(target.StyleRecord.BorderId);
             }
             if (target.StyleRecord.FillId != -1)
             {
-                styleOverride = ((WorkbookDocument)target.OwnerWorkbook.WorkbookModel).ColumnValues.GetAt(target.StyleRecord.FillId);
+                styleOverride = ((WorkbookDocument)target.OwnerWorkbook.WorkbookModel).ColumnValues.GetItem(target.StyleRecord.FillId);
             }
             StyleWriter.WriteStyleRecord(target.OwnerWorkbook.WorkbookModel as WorkbookDocument, target.StyleRecord, writer, columnSpec, styleOverride);
             return writer.ToString();
