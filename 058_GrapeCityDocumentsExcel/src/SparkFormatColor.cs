@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.worksheet.Book.ResolveColor(this.color);
+                return this.worksheet.Book.GetFontInfo(this.color);
             }
             set
             {
