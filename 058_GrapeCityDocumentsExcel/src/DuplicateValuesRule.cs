@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Excel
     {
       DuplicateValuesRule clone = base.Clone4() as DuplicateValuesRule;
       if (this.criterion != null)
-        clone.criterion = this.criterion.b();
+        clone.criterion = this.criterion.Clone();
       return clone;
     }
   }

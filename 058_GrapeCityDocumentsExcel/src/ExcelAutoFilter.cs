@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Excel
             // column offset.
             for (var i = 0; i < _table.AutoFilter.AutoFilter.Cells.Count; i++)
             {
-                IPivotFilter2 f = _table.AutoFilter.AutoFilter.Cells[i].lmx;
+                IPivotFilter2 f = _table.AutoFilter.AutoFilter.Cells[i].Criteria;
                 if (f != null)
                     worksheet.ApplyAutoFilter(_table.Range, i, f, true, false);
             }

@@ -137,7 +137,7 @@ namespace GrapeCity.Documents.Excel
       ExpressionRule clone = (ExpressionRule) base.Clone4();
       clone.formulaCell = this.formulaCell.Clone();
       if (this.criterion != null)
-        clone.criterion = this.criterion.a();
+        clone.criterion = this.criterion.Clone();
       return clone;
     }
 

@@ -964,9 +964,9 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (SpanWithItems<int> span in region.Regions)
                 {
-                    // b[0] holds the inherited layer and b[1] the actual one, in the order they
+                    // Items[0] holds the inherited layer and Items[1] the actual one, in the order they
                     // were merged.
-                    if (span.Items.b[0] != span.Items.b[1])
+                    if (span.Items.Items[0] != span.Items.Items[1])
                     {
                         result.AddRegion(new CellRange4(span.Start, region.Start, span.Length, region.Length));
                     }
