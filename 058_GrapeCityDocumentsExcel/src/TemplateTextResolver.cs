@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Excel
                 GrapeCity.Documents.Excel.IWorksheet3 worksheet = (GrapeCity.Documents.Excel.IWorksheet3)sheet.CellData;
                 // A fresh spec is built from the evaluator for each cell, so the remapping below
                 // alters only this cell's formula text.
-                ITableSpec spec = cell.Binding.Evaluator.mm(worksheet, worksheet);
+                ITableSpec spec = cell.Binding.Evaluator.CopyFor(worksheet, worksheet);
                 spec.RemapRanges(ranges, cell.ItemIndex, cell.SeriesIndex, cell.Row, cell.Column);
                 text = spec.FormulaTextValue;
             }

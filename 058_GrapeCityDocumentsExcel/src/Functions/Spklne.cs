@@ -425,7 +425,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         string userText;
                         // User-defined values are formatted by the sheet first; if it declines,
                         // the value's own error is reported.
-                        if (context.Sheet.gh(format, value.GetUserValue(reader.Settings), out userText))
+                        if (context.Sheet.TryConvertValue(format, value.GetUserValue(reader.Settings), out userText))
                         {
                             return userText;
                         }
