@@ -14,7 +14,7 @@ namespace GrapeCity.Documents.Excel
         {
         }
 
-        public Dictionary<int, Dictionary<int, List<StyleKey>>> PageBreaks => pageBreaks;
+        public Dictionary<int, Dictionary<int, List<StyleKey>>> CellStates => pageBreaks;
 
         public void AddRowBreak(int row, int count)
         {

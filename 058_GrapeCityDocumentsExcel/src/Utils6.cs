@@ -55,11 +55,11 @@ namespace GrapeCity.Documents.Excel
                 ExportFormat.Pdf, out left);
 
             CellRange4 containerCellRange = CellRange4.Empty;
-            if (model.ExpandedCells.MergedRanges != null)
+            if (model.ExpandedCells.Ranges != null)
             {
                 // The first merged range that contains the cell wins, and the shape is anchored to
                 // that range's top-left cell.
-                foreach (CellRange4 item in model.ExpandedCells.MergedRanges)
+                foreach (CellRange4 item in model.ExpandedCells.Ranges)
                 {
                     if (item.ContainsCell(colPdf, rowPdf))
                     {
