@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Excel
             // Null is rejected because the target properties are value-type ints.
             if (reader.TokenType == JsonToken.Null)
             {
-                throw new SparklineJsonSerializationException(string.Format("Cannot convert null value to {0}.", objectType));
+                throw new JsonSerializationException(string.Format("Cannot convert null value to {0}.", objectType));
             }
             try
             {
@@ -49,10 +49,10 @@ namespace GrapeCity.Documents.Excel
             }
             catch (Exception)
             {
-                throw new SparklineJsonSerializationException(string.Format("Error converting value {0} to type '{1}'.", reader.Value, objectType));
+                throw new JsonSerializationException(string.Format("Error converting value {0} to type '{1}'.", reader.Value, objectType));
             }
             // Reached for tokens that are neither string nor integer, floats included.
-            throw new SparklineJsonSerializationException(string.Format("Unexpected token {0} when parsing enum.", reader.TokenType));
+            throw new JsonSerializationException(string.Format("Unexpected token {0} when parsing enum.", reader.TokenType));
         }
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
