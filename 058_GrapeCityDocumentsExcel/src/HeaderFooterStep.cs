@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     writer.WriteAttribute("draft", "1");
                 }
-                if (this.pageSetup.commentsMode != PrintLocationType.None)
+                if (this.pageSetup.commentsMode != SpecialCellPlacement.None)
                 {
                     writer.WriteAttribute("cellComments", StringHelper.ToCamelCase(this.pageSetup.commentsMode.ToString()));
                 }

@@ -1398,7 +1398,7 @@ namespace GrapeCity.Documents.Excel
                 // A fill that has no explicit pattern type, reports NoFill and has a nonzero
                 // background value is turned into a solid fill. It is then marked as carrying a
                 // pattern type.
-                if (fill != null && (fill.Flags & FillParts.PatterType) != FillParts.PatterType && fill.PatternType == FillPattern.NoFill && fill.Background.Kind != 0)
+                if (fill != null && (fill.Flags & FillParts.PatterType) != FillParts.PatterType && fill.PatternType == FillPattern.None && fill.Background.Kind != 0)
                 {
                     fill.PatternType = FillPattern.Solid;
                     fill.Flags |= FillParts.PatterType;
