@@ -523,7 +523,7 @@ namespace GrapeCity.Documents.Excel
 
                 if (type == CalendarType.Japanese)
                 {
-                    return new JapaneseCalendar();
+                    return new System.Globalization.JapaneseCalendar();
                 }
 
                 // Calendar types other than Gregorian and Japanese yield null, and callers must
