@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Excel
 					};
 					// Entries are grouped as state, then area, then a list, creating missing
 					// levels on first use; duplicates are appended, not merged.
-					Dictionary<int, Dictionary<int, List<StyleKey>>> states = sheet.Cache.CellStates;
+					Dictionary<int, Dictionary<int, List<StyleKey>>> states = sheet.Cache.PageBreaks;
 					if (!states.ContainsKey(stateKey))
 					{
 						Dictionary<int, List<StyleKey>> areas = new Dictionary<int, List<StyleKey>>()

@@ -15,8 +15,8 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         internal static void WriteCellStates(Worksheet3 a, JsonStreamWriter2 b)
         {
-            System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<StyleKey>>> z = a.Cache.CellStates;
-            if (a.Cache.CellStates.Count == 0)
+            System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<StyleKey>>> z = a.Cache.PageBreaks;
+            if (a.Cache.PageBreaks.Count == 0)
             {
                 return;
             }
@@ -105,7 +105,7 @@ namespace GrapeCity.Documents.Excel
         }
 
         /// <summary>
-        /// Reads one column's array of state entries into the Cache.CellStates list for row d and
+        /// Reads one column's array of state entries into the Cache.PageBreaks list for row d and
         /// column e.
         /// </summary>
         private static void ReadCellStateList(Worksheet3 a, Newtonsoft.Json.JsonTextReader b, int d, int e)
@@ -166,7 +166,7 @@ namespace GrapeCity.Documents.Excel
                             {
                                 item.Format = ff.styleResult;
                             }
-                            System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<StyleKey>>> drs = a.Cache.CellStates;
+                            System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<StyleKey>>> drs = a.Cache.PageBreaks;
 
                             // Creates the row's dictionary and the column's list on first use,
                             // then appends to them.

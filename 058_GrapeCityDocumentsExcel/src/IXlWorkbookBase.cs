@@ -277,7 +277,7 @@ namespace GrapeCity.Documents.Excel
     /// </summary>
     internal interface IBreakLayout
     {
-        Dictionary<int, Dictionary<int, List<StyleKey>>> CellStates { get; }
+        Dictionary<int, Dictionary<int, List<StyleKey>>> PageBreaks { get; }
 
         void AddRowBreak(int row, int count);
 

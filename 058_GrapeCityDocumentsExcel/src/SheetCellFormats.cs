@@ -14,7 +14,7 @@ namespace GrapeCity.Documents.Excel
         {
         }
 
-        public Dictionary<int, Dictionary<int, List<StyleKey>>> CellStates => pageBreaks;
+        public Dictionary<int, Dictionary<int, List<StyleKey>>> PageBreaks => pageBreaks;
 
         public void AddRowBreak(int row, int count)
         {
