@@ -166,7 +166,7 @@ namespace GrapeCity.Documents.Excel
 			double total = 0.0;
 			for (int index = 0; index < map.Count; index++)
 			{
-				segmentEnd += map[index].d;
+				segmentEnd += map[index].Length;
 				if (first < segmentEnd && last >= segmentStart)
 				{
 					int from = Math.Max(segmentStart, first);

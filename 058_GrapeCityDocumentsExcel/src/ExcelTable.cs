@@ -291,7 +291,7 @@ namespace GrapeCity.Documents.Excel
                     CellRange4 oldTotalsRow = CoreTable.TotalsRange;
                     oldTotalsRow.Column = newContentRange.Column;
                     oldTotalsRow.ColumnCount = newContentRange.ColumnCount;
-                    Context.Core.Cells2.gf(new List<CellRange4> { oldTotalsRow });
+                    Context.Core.Cells2.RemoveRulesIn(new List<CellRange4> { oldTotalsRow });
                     return;
                 }
 
@@ -464,9 +464,9 @@ namespace GrapeCity.Documents.Excel
             // The table name is removed from the workbook and from every sheet's name list before
             // the model is dropped.
             this.worksheet.Book.WorkbookModel.CalculationEngine.RemoveFormulaName(Name);
-            foreach (IWorksheet3 ws in this.worksheet.Book.WorkbookModel.CalculationEngine.Workbook3.cr)
-                ws.Calculator.Workbook.le(Name);
-            this.worksheet.Book.WorkbookModel.CalculationEngine.Workbook.le(Name);
+            foreach (IWorksheet3 ws in this.worksheet.Book.WorkbookModel.CalculationEngine.Workbook3.Sheets)
+                ws.Calculator.Workbook.RemoveByName(Name);
+            this.worksheet.Book.WorkbookModel.CalculationEngine.Workbook.RemoveByName(Name);
 
             tables.Tables.Remove(CoreTable);
             this._table = null;

@@ -346,7 +346,7 @@ namespace GrapeCity.Documents.Excel
         public Order Order
         {
             // An unset order, NA, and DownThenOver all read as DownThenOver.
-            get => ws.PageSetup.Setup == null || ws.PageSetup.Setup.printOrder == PageOrder.NA || ws.PageSetup.Setup.printOrder == PageOrder.DownThenOver ? Order.DownThenOver : Order.OverThenDown;
+            get => ws.PageSetup.Setup == null || ws.PageSetup.Setup.printOrder == PageOrder.Auto || ws.PageSetup.Setup.printOrder == PageOrder.DownThenOver ? Order.DownThenOver : Order.OverThenDown;
             set
             {
                 CreatePrintOptionsIfNeeded();
@@ -407,7 +407,7 @@ namespace GrapeCity.Documents.Excel
 
         public double PaperHeight
         {
-            get => ws.PageSetup.Setup == null ? ws.PageSetup.GetPaperSizeOf(PaperSize.Letter, false).idv : (ws.PageSetup.Setup.paper == PaperSize.User ? ws.PageSetup.Setup.height : ws.PageSetup.GetPaperSizeOf(ws.PageSetup.Setup.paper, false).idv);
+            get => ws.PageSetup.Setup == null ? ws.PageSetup.GetPaperSizeOf(PaperSize.Letter, false).Height : (ws.PageSetup.Setup.paper == PaperSize.User ? ws.PageSetup.Setup.height : ws.PageSetup.GetPaperSizeOf(ws.PageSetup.Setup.paper, false).Height);
         }
 
         public bool PrintGridlines

@@ -842,7 +842,7 @@ namespace GrapeCity.Documents.Excel
                 }
 
                 writer.WriteProperty(PaperWidthKey, pageSetup.GetPaperSizeOf(pageSetup.Setup.paper, true).Width);
-                writer.WriteProperty(PaperHeightKey, pageSetup.GetPaperSizeOf(pageSetup.Setup.paper, true).idv);
+                writer.WriteProperty(PaperHeightKey, pageSetup.GetPaperSizeOf(pageSetup.Setup.paper, true).Height);
                 writer.WriteProperty(PaperKindKey, (int)pageSetup.Setup.paper);
             }
 

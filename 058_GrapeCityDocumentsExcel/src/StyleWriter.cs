@@ -588,9 +588,9 @@ namespace GrapeCity.Documents.Excel
             writer.StartArray();
             // Cell, row and column tables share one written-key set and are written in that order,
             // so an earlier scope wins on a duplicate key.
-            WriteStyleTable(sheet, ranges.Cells.at(), writer, formats, RangeScope.Cell, written);
-            WriteStyleTable(sheet, ranges.Rows.at(), writer, formats, RangeScope.Row, written);
-            WriteStyleTable(sheet, ranges.Columns.at(), writer, formats, RangeScope.Column, written);
+            WriteStyleTable(sheet, ranges.Cells.GroupByValue(), writer, formats, RangeScope.Cell, written);
+            WriteStyleTable(sheet, ranges.Rows.GroupByValue(), writer, formats, RangeScope.Row, written);
+            WriteStyleTable(sheet, ranges.Columns.GroupByValue(), writer, formats, RangeScope.Column, written);
             writer.EndArray();
         }
 
@@ -3095,7 +3095,7 @@ namespace GrapeCity.Documents.Excel
             // colOffsets receives the row heights.
             rowOffsets.DefaultValue = FormulaUtil.PixelsToPoints(formattingContext.ColumnSize);
             colOffsets.DefaultValue = formattingContext.RowPadding;
-            CellFormat3 format = formattingContext.CellValues.rn.GetCellStyle(0);
+            CellFormat3 format = ((RangeFormatStore)formattingContext.CellValues).Formats.GetCellStyle(0);
             double fontWidth = FormulaUtil.MeasureFontWidth(format.Font.Name, format.Font.Size, ExportFormat.Screen);
             foreach (TaggedSpan<double> item in columnSizes)
             {
