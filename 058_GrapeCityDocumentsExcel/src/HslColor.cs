@@ -53,6 +53,12 @@ namespace GrapeCity.Documents.Excel
             return Color2.FromArgb(alpha, (int)Math.Round(r * 255), (int)Math.Round(g * 255), (int)Math.Round(b * 255));
         }
 
+        /// <summary>The colour with the luminance multiplied by factor (clamped to 240), opaque; SparklineRenderer's lighter bars.</summary>
+        public Color2 Lighten(float factor)
+        {
+            return e(this.l, (int)Math.Round(this.k * factor), this.m, 255);
+        }
+
         private static int Clamp(int v) => v < 0 ? 0 : v > Range ? Range : v;
 
         private static double HueToRgb(double p, double q, double t)

@@ -74,6 +74,9 @@ namespace GrapeCity.Documents.Excel.PDF
                 case GradientFillElement gradient:
                     DrawGradient(gradient);
                     return;
+                case PatternShape pattern:
+                    Graphics.FillRectangle(ToRectangleF(pattern.Bounds), new HatchBrush(ToHatchStyle(pattern.Pattern)) { ForeColor = ToColor(pattern.Foreground), BackColor = ToColor(pattern.Background) });
+                    return;
                 case TextElement text:
                     DrawTextElement(text);
                     return;
@@ -239,6 +242,7 @@ namespace GrapeCity.Documents.Excel.PDF
             layout.MaxWidth = width;
             layout.MaxHeight = height;
             layout.WrapMode = cmd.IsWrapped ? WrapMode.WordWrap : WrapMode.NoWrap;
+            layout.TrimmingGranularity = cmd.Trimming;
             layout.TextAlignment = ToTextAlignment(cmd.HorizontalAlign, cmd.JustifyLastLine);
             layout.ParagraphAlignment = ToParagraphAlignment(cmd.VerticalAlign);
             if (cmd.Indent > 0)
@@ -720,6 +724,32 @@ namespace GrapeCity.Documents.Excel.PDF
             if (bold)
                 return GrapeCity.Documents.Pdf.StandardFonts.HelveticaBold;
             return italic ? GrapeCity.Documents.Pdf.StandardFonts.HelveticaItalic : GrapeCity.Documents.Pdf.StandardFonts.Helvetica;
+        }
+
+        /// <summary>The hatch of a cell fill pattern (the gray shares are the nearest percent hatches).</summary>
+        public static HatchStyle ToHatchStyle(FillPattern pattern)
+        {
+            switch (pattern)
+            {
+                case FillPattern.DarkGray: return HatchStyle.Percent75;
+                case FillPattern.MediumGray: return HatchStyle.Percent50;
+                case FillPattern.LightGray: return HatchStyle.Percent25;
+                case FillPattern.Gray125: return HatchStyle.Percent12;
+                case FillPattern.Gray0625: return HatchStyle.Percent6;
+                case FillPattern.DarkHorizontal: return HatchStyle.DarkHorizontalStripes;
+                case FillPattern.DarkVertical: return HatchStyle.DarkVerticalStripes;
+                case FillPattern.DarkDown: return HatchStyle.DarkDownwardDiagonalStripes;
+                case FillPattern.DarkUp: return HatchStyle.DarkUpwardDiagonalStripes;
+                case FillPattern.DarkGrid: return HatchStyle.SmallCheckerBoard;
+                case FillPattern.DarkTrellis: return HatchStyle.Trellis;
+                case FillPattern.LightHorizontal: return HatchStyle.LightHorizontal;
+                case FillPattern.LightVertical: return HatchStyle.LightVertical;
+                case FillPattern.LightDown: return HatchStyle.LightDownwardDiagonalStripes;
+                case FillPattern.LightUp: return HatchStyle.LightUpwardDiagonalStripes;
+                case FillPattern.LightGrid: return HatchStyle.SmallGrid;
+                case FillPattern.LightTrellis:
+                default: return HatchStyle.Diagonal;
+            }
         }
 
         /// <summary>The hatch of a spreadsheet fill pattern (Solid and None have none: Horizontal).</summary>

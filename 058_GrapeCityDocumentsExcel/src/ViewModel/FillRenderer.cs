@@ -293,7 +293,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 								backColor = this.Sheet.Book.GetFontInfo(fill.Background);
 							}
 							PatternShape shape = new PatternShape(bounds, fill.PatternType, this.Sheet.Book.GetFontInfo(fill.Foreground), backColor);
-							shape.o = this.mergeTranslucent;
+							shape.MergeTranslucent = this.mergeTranslucent;
 							container.Elements.Add(shape);
 							return;
 					}

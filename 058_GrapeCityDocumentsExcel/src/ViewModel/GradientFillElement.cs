@@ -43,4 +43,43 @@ namespace GrapeCity.Documents.Excel.ViewModel
             Bounds.Scale(sx, sy);
         }
     }
+
+    /// <summary>
+    /// A rectangle filled with a cell's hatch pattern: the pattern colour over the background
+    /// colour. Written from its callers, FillRenderer and CellRenderer (the pattern cases beside
+    /// the gradient); ViewModelRendererBase draws it.
+    /// </summary>
+    internal class PatternShape : DrawingElement
+    {
+        public DoubleRect Bounds;
+        public FillPattern Pattern;
+        public Color2 Foreground;
+        public Color2 Background;
+
+        /// <summary>A translucent fill is blended with what lies below it rather than painted over.</summary>
+        public bool MergeTranslucent;
+
+        public PatternShape(DoubleRect bounds, FillPattern pattern, Color2 foreground, Color2 background) : base(false)
+        {
+            Bounds = bounds;
+            Pattern = pattern;
+            Foreground = foreground;
+            Background = background;
+        }
+
+        public override DrawingElement Clone()
+        {
+            return (PatternShape)MemberwiseClone();
+        }
+
+        protected override void Offset(double dx, double dy)
+        {
+            Bounds.Offset(dx, dy);
+        }
+
+        protected override void Scale(double sx, double sy)
+        {
+            Bounds.Scale(sx, sy);
+        }
+    }
 }

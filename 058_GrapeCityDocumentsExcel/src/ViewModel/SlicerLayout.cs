@@ -224,15 +224,15 @@ namespace GrapeCity.Documents.Excel.ViewModel
         private void AddItem(double columnWidth, out double itemHeight, int row, int column, string text, bool hasData, bool selected, ICollection<DrawingElement> elements)
         {
             GetItemColors(hasData, selected, out var border, out var background, out var foreground);
-            CaptionElement caption = new CaptionElement();
+            TextElement caption = new TextElement();
             caption.Text = text;
             caption.Foreground = foreground;
             caption.FontSize = font.Size;
-            caption.FontStyle = new FontStyleKey
+            caption.Format = new FontStyleKey
             {
                 FontName = font.Name
             };
-            caption.Trimming = TextTrimming.CharacterEllipsis;
+            caption.Trimming = GrapeCity.Documents.Text.TrimmingGranularity.Character;
             ItemShape itemShape = new ItemShape(3.0, 1.0, border, background);
             DoubleSize textSize = MeasureText(caption);
             // The item height is the text height plus the 5 top and 4 bottom text padding. For
@@ -276,19 +276,19 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// The text is measured with the slicer font through the value factory. No width limit is
         /// given, so long text keeps its full width and is cut only by the clip.
         /// </summary>
-        private DoubleSize MeasureText(CaptionElement caption)
+        private DoubleSize MeasureText(TextElement caption)
         {
             return valueFactory.CreateTypedValue(caption.Text, font, null, false, 0.0);
         }
 
-        private static void PlaceCaption(CaptionElement caption, int row, int column, double columnWidth, double itemHeight, DoubleSize textSize)
+        private static void PlaceCaption(TextElement caption, int row, int column, double columnWidth, double itemHeight, DoubleSize textSize)
         {
             double num = columnWidth * (double)column + 10.0;
             double num2 = itemHeight * (double)row + 5.0;
-            caption.SetPosition(num, num2);
+            caption.TextBounds = new DoubleRect(num, num2, textSize.Width, textSize.Height);
             // The clip leaves 10 left, 9 right, 5 top and 4 bottom. Very narrow columns give a
             // negative clip width.
-            caption.Clip = new DoubleRect(num, num2, columnWidth - 10.0 - 9.0, itemHeight - 5.0 - 4.0);
+            caption.ClipBounds = new DoubleRect(num, num2, columnWidth - 10.0 - 9.0, itemHeight - 5.0 - 4.0);
         }
 
         private void GetItemColors(bool hasData, bool selected, out Color2 border, out Color2 background, out Color2 foreground)

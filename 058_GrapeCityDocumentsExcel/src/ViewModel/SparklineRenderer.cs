@@ -10,6 +10,14 @@ namespace GrapeCity.Documents.Excel.ViewModel
         private const string PlusSign = "+";
         private const string EqualsSign = "=";
         private Color2 connectorColor = Color2.FromRgb(220, 220, 220);
+        /// <summary>One cascade bar: where it starts on the value axis, its length, signed value and 1-based position.</summary>
+        private struct BarInfo
+        {
+            public double Start;
+            public double Length;
+            public double Value;
+            public int Index;
+        }
         public SparklineRenderer(PrintSheetPage page, Excel.PageSettings settings) : base(page, settings) { }
         protected override void OnUpdateLayout()
         {

@@ -26,6 +26,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
         public bool JustifyLastLine;
         /// <summary>Characters stacked one under another (as rotation 255).</summary>
         public bool IsVertical;
+        /// <summary>How text too long for its rectangle is cut (with an ellipsis); none by default.</summary>
+        public GrapeCity.Documents.Text.TrimmingGranularity Trimming;
 
         public TextElement() : base(false)
         {
