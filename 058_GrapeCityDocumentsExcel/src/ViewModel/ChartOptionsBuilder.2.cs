@@ -139,7 +139,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                             arguments = new _Option(JsonDocument.Parse("{\"showLegendWithoutOverlappingChart\":" + plugin + ",\"symbolSize\":{\"width\": 28}" + relativePosition + "}").RootElement)
                         };
                         plotAreaOption.plugins.Add(legendPlugin);
-                        ((ILegendsOption)legend).position = LegendPosition.RelativeCorner;
+                        ((ILegendsOption)legend).position = LegendPosition.Relative;
                         ((ILegendsOption)legend).top = legendLayout.BarStyle.Number;
                         ((ILegendsOption)legend).left = legendLayout.LineStyle.Number;
                         options.Add(legendPlugin);
@@ -303,7 +303,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     legends.Add(legendOption);
                     plotAreaOption.legends = legends;
 
-                    // One Features legend is added for the first bubble encoding. The break keeps
+                    // One size legend is added for the first bubble encoding. The break keeps
                     // it to one even when several bubble series exist.
                     foreach (var series in encodings)
                     {
@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                             plotAreaOption.legends.Add(new _LegendOption
                             {
                                 title = "",
-                                type = LegendType.Features,
+                                type = LegendType.Size,
                                 position = LegendPosition.Bottom,
                             });
                             break;

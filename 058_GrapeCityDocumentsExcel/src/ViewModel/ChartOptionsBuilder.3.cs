@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 double value = 10.0;
                 IAxisOption axisOption = (b != null && b.Count > 0) ? b[0] : null;
                 IAxisOption axisOption2 = (b != null && b.Count > 2) ? b[2] : null;
-                if ((axisOption != null && axisOption.position == AxisPosition.Top) || (axisOption2 != null && axisOption2.position != AxisPosition.Top))
+                if ((axisOption != null && axisOption.position == AxisPosition.Far) || (axisOption2 != null && axisOption2.position != AxisPosition.Far))
                 {
                     value = 0.0;
                 }
@@ -199,7 +199,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // Bold combined with italic maps to Bold alone.
             if (a.Bold && a.Italic)
             {
-                _TextStyleOption.fontStyle = new FontStyle?(FontStyle.Bold);
+                _TextStyleOption.fontWeight = "Bold";
             }
             else if (!a.Bold && a.Italic)
             {
@@ -207,7 +207,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             else if (a.Bold && !a.Italic)
             {
-                _TextStyleOption.fontStyle = new FontStyle?(FontStyle.Bold);
+                _TextStyleOption.fontWeight = "Bold";
             }
             else
             {

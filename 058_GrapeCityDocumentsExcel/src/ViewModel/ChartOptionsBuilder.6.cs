@@ -253,9 +253,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
             var style = new List<StringPair>();
             if (!typeOptions.IsPieBased && !typeOptions.HasMarkers && !ChartTypeHelper.IsScatterType(s0.ChartType))
             {
-                // Page clipping is used only for plot types without markers, pies or scatter,
+                // Clipping to the axes is used only for plot types without markers, pies or scatter,
                 // presumably so that markers drawn at the plot edge are not cut off.
-                pc.clippingMode = ClippingMode.Page;
+                pc.clippingMode = ClippingMode.Axis;
             }
             IRuleOption encR = null;
             if (chartType != ChartType.Treemap && chartType != ChartType.Sunburst)
@@ -320,7 +320,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 pc.axisMode = AxisMode.Radar;
                 pc.startAngle = this.GetBubbleScale(s0);
-                pc.showNaNs = ShowNulls.Line;
+                pc.showNaNs = ShowNulls.Connected;
             }
             if (ChartTypeHelper.IsBubbleType(chartType))
             {
@@ -428,7 +428,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             switch (blanksAs)
             {
                 case DisplayBlanksAs.Interpolated:
-                    pc.showNulls = ShowNulls.Line;
+                    pc.showNulls = ShowNulls.Connected;
                     break;
                 case DisplayBlanksAs.NotPlotted:
                     pc.showNulls = ShowNulls.Gaps;
@@ -721,7 +721,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
         /// <summary>
         /// For stacked and clustered bars, columns and areas the overlay is drawn behind the data
-        /// (Bottom); all other types use Auto.
+        /// (afterSeries: the plot list draws those before the series); all other types draw it in
+        /// front (beforeSeries).
         /// </summary>
         private OverlayDisplay GetOverlayDisplay(ChartType chartType)
         {
@@ -729,9 +730,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 chartType == ChartType.BarClustered || chartType == ChartType.BarStacked || chartType == ChartType.BarStacked100 || chartType == ChartType.AreaStacked ||
                 chartType == ChartType.AreaStacked100)
             {
-                return OverlayDisplay.Bottom;
+                return OverlayDisplay.afterSeries;
             }
-            return OverlayDisplay.Auto;
+            return OverlayDisplay.beforeSeries;
         }
 
         /// <summary>

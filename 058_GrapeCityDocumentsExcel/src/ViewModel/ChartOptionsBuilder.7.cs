@@ -81,8 +81,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
 
             //公共的信息
-            trandlineDef.display = OverlayDisplay.BelowSeries;
-            trandlineDef.detailLevel = DetailLevel.Point;
+            trandlineDef.display = OverlayDisplay.afterSeries;
+            trandlineDef.detailLevel = DetailLevel.Group;
             // The type name must match the concrete class created above. Both fall back to linear.
             trandlineDef.type = GetTrendlineTypeName(trendline.Type);
             //设置用到的detailKey
@@ -566,15 +566,15 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 //text.textStyle.position 
                 TextPosition lPosThanBetterValue = TextPosition.Auto;
                 // Maps the spreadsheet label position to the engine's four positions. InsideEnd
-                // and InsideBase both map to Bottom. A position value of 0 maps to Center, like
+                // and InsideBase both map to Inside. A position value of 0 maps to Center, like
                 // Left. Positions not listed stay Auto.
                 if (datalabelDisplayInfo.Position == DataLabelPosition.Above || datalabelDisplayInfo.Position == DataLabelPosition.OutsideEnd)
                 {
-                    lPosThanBetterValue = TextPosition.Top;
+                    lPosThanBetterValue = TextPosition.Outside;
                 }
                 else if (datalabelDisplayInfo.Position == DataLabelPosition.Below || datalabelDisplayInfo.Position == DataLabelPosition.InsideBase || datalabelDisplayInfo.Position == DataLabelPosition.InsideEnd)
                 {
-                    lPosThanBetterValue = TextPosition.Bottom;
+                    lPosThanBetterValue = TextPosition.Inside;
                 }
                 else if (datalabelDisplayInfo.Position == DataLabelPosition.BestFit)
                 {

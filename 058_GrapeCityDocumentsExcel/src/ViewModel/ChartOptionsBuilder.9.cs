@@ -383,11 +383,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
         case ChartType.XYScatterSmooth:
           options.ChartKind = "Line";
           options.HasMarkers = true;
-          options.LineSmoothing = LineAspect.Natural;
+          options.LineSmoothing = LineAspect.Spline;
           break;
         case ChartType.XYScatterSmoothNoMarkers:
           options.ChartKind = "Line";
-          options.LineSmoothing = LineAspect.Natural;
+          options.LineSmoothing = LineAspect.Spline;
           break;
         case ChartType.Bubble:
         case ChartType.Bubble3DEffect:
