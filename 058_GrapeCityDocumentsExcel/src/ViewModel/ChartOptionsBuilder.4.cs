@@ -63,7 +63,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
               var series = chartModel.SeriesCollection.GetSeriesByAxis(AxisGroup.Primary);
               var firstSeries = (series.Count != 0 ? series[0] : null);
-              if (primaryCategory.ApplyInitialState)
+              if (primaryCategory.AxisBetweenCategories)
               {
                 // The category slots are centred on whole numbers, so the range is padded by half
                 // a slot. For example, 5 points give min 0.5 and max 5.5. With no series both
@@ -74,9 +74,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
               }
               else
               {
-                // Without the initial state the range is the exact slot count. For example, 5
-                // points give 1..5. With no points Math.Min keeps min at 0, so min never exceeds
-                // max.
+                // On tick marks (not between categories) the range is the exact slot count. For
+                // example, 5 points give 1..5. With no points Math.Min keeps min at 0, so min never
+                // exceeds max.
                 var length = (double)(firstSeries != null ? firstSeries.XValues.Length : 0);
                 primaryCategoryOption.max = new _ValueOption() { value = length, type = ValueOptionType.Number };
                 primaryCategoryOption.min = new _ValueOption() { value = Math.Min(length, 1), type = ValueOptionType.Number };
@@ -372,7 +372,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
               if (!secondaryScatter && !secondaryLine)
               {
                 var firstSeries = chartModel.SeriesCollection.GetSeriesByAxis(AxisGroup.Secondary)[0];
-                if (secondaryCategory.ApplyInitialState)
+                if (secondaryCategory.AxisBetweenCategories)
                 {
                   secondaryCategoryOption.min = new _ValueOption()
                   {

@@ -321,7 +321,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					};
 				}
 			}
-			if (axisOption.type == (AxisType)0 && axis.ApplyInitialState)
+			if (axisOption.type == (AxisType)0 && axis.AxisBetweenCategories)
 			{
 				double tickSpacing = axis.TickMarkSpacing;
 				if (!ChartTypeHelper.IsScatterType(chartType) && !ChartTypeHelper.IsStockType(chartType) && tickSpacing > 1.0 && !(isBarGroup || isTimeScale))
