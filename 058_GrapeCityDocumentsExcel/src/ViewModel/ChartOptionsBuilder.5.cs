@@ -454,8 +454,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				}
 			}
 			// Percent-stacked bars always get a fixed range from GetBarRange and scale type 3,
-			// replacing any range or scale set earlier. A non-empty format, or the flag e, swaps
-			// the format for "0%".
+			// replacing any range or scale set earlier. A non-empty format, or an automatic one,
+			// is swapped for "0%".
 			if (isPercentScale && isBarGroup)
 			{
 				AxisScaleRange range = GetBarRange(axis);
@@ -469,7 +469,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					value = range.Maximum,
 					type = (ValueOptionType)0
 				};
-				if (!string.IsNullOrEmpty(axisOption.format.value) || axis.AxisTitle.e)
+				if (!string.IsNullOrEmpty(axisOption.format.value) || axis.AxisTitle.IsAuto)
 				{
 					_FormatOption percentFormatOption = new _FormatOption(null, null);
 					percentFormatOption.value = "0%";
