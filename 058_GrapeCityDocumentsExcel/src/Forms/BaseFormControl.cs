@@ -224,7 +224,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
 		public void ImportVisible(ControlImportContext context)
 		{
-			bool? arg = context.Model?.Definition?.TextBoxInfo?.c?.q;
+			bool? arg = context.Model?.Definition?.TextBoxInfo?.TextBox?.IsLinked;
 			if (arg.HasValue)
 			{
 				// The imported flag means hidden, so it is inverted.
@@ -303,7 +303,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
 		public void ImportName(ControlImportContext context)
 		{
-			string name = context.Model?.Definition?.TextBoxInfo?.c?.n;
+			string name = context.Model?.Definition?.TextBoxInfo?.TextBox?.Caption;
 			if (name != null)
 			{
 				Name = name;
