@@ -44,7 +44,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 	/// Clipping control support helper class, stores clipping rectangle, 
 	/// used to determine if process element or not wnen clipping
 	/// </summary>
-	internal class ClippingStack
+	public class ClippingStack
 	{
 		readonly Stack<RectangleF> ClipStack = new Stack<RectangleF>();
 

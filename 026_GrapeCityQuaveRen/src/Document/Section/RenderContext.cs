@@ -15,7 +15,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 	//Struct is internal to hide it from the user
 	//It contains the graphics information used during reporting
 	//The information varies between reporting time and printing time
-	internal struct RenderState
+	internal struct RenderContextState
 	{
 		/// <summary>
 		/// Set only by Reset's caller-facing Printing property; Reset carries it over while
@@ -78,20 +78,20 @@ namespace GrapeCity.QuaveRen.Document.Section
 		public TabStopsItem.TabStop[] TabStops;
 
 		/// <summary>
-		/// Read once when the type is first used, so every RenderState.Empty shares this one Font
+		/// Read once when the type is first used, so every RenderContextState.Empty shares this one Font
 		/// instance.
 		/// </summary>
 		static private readonly Font MenuFont = System.Windows.Forms.SystemInformation.MenuFont;
 		/// <summary>
 		/// Builds a fresh default state on every read. Since val is a plain local struct, each
-		/// field must be assigned below before it is returned, so a new field added to RenderState
+		/// field must be assigned below before it is returned, so a new field added to RenderContextState
 		/// has to be given a default here too.
 		/// </summary>
-		public static RenderState Empty
+		public static RenderContextState Empty
 		{
 			get
 			{
-				RenderState val;
+				RenderContextState val;
 				val.verticalText = false;
 				val.printing = false;
 				val.foreColor = Color.Empty;
@@ -157,7 +157,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 		/// Holds all per-item drawing settings. Reset replaces it in one assignment instead of
 		/// clearing each property.
 		/// </summary>
-		internal RenderState renderState = RenderState.Empty;
+		internal RenderContextState renderState = RenderContextState.Empty;
 		private System.Drawing.Brush brush = null;
 		private System.Drawing.Pen pen = null;
 		internal GraphicsCache graphicsCache = null;
@@ -619,7 +619,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 			// all other settings.
 			bool printingCopy = renderState.printing;
 
-			renderState = RenderState.Empty;
+			renderState = RenderContextState.Empty;
 
 			renderState.printing = printingCopy;
 

@@ -30,7 +30,7 @@ namespace GrapeCity.QuaveRen.Document.Section.CanvasRenderers
 				context.origin.Y += canvas.Bounds.Y;
 
 				// Rows can change render state, so it is saved and restored around row rendering.
-				RenderState saved = context.renderState;
+				RenderContextState saved = context.renderState;
 
 				for( int row = 0; row < count; row++ )
 				{

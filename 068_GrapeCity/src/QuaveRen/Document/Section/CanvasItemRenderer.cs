@@ -1,4 +1,5 @@
 using System.Drawing;
+using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Core.Document;
 
 namespace GrapeCity.QuaveRen.Document.Section

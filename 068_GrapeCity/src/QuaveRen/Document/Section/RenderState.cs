@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using GrapeCity.QuaveRen.Drawing;
 
 namespace GrapeCity.QuaveRen.Document.Section
 {
