@@ -9,7 +9,10 @@ using GrapeCity.Documents.Text;
 using Color = System.Drawing.Color;
 using Font = System.Drawing.Font;
 using FontCollection = GrapeCity.Documents.Text.FontCollection;
-using TextAlignment = GrapeCity.QuaveRen.Document.Section.TextAlignment;
+using TextAlignment = GrapeCity.QuaveRen.Drawing.TextAlignment;
+using TextJustify = GrapeCity.QuaveRen.Drawing.TextJustify;
+using FontStyle = System.Drawing.FontStyle;
+using ResourceStrings = GrapeCity.QuaveRen.Core.Document.Support.ResourceStrings;
 
 namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
 {
@@ -78,9 +81,9 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
 			// falls back to Near and layout is repeated, so the start of the text is not pushed
 			// out of bounds.
 			if (layout.ParagraphAlignment != ParagraphAlignment.Near &&
-				((layout.FlowDirection == FlowDirection.LeftToRight
+				((layout.FlowDirection == FlowDirection.HorizontalTopToBottom
 				&& !layout.ContentHeightFitsInBounds)
-				|| (layout.FlowDirection == FlowDirection.TopToBottom
+				|| (layout.FlowDirection == FlowDirection.VerticalRightToLeft
 				&& !layout.ContentWidthFitsInBounds)))
 			{
 				layout.ParagraphAlignment = ParagraphAlignment.Near;
@@ -104,16 +107,16 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
 
 			if (param.IsVertical)
 			{
-				// Vertical text flows top-to-bottom for RTL and bottom-to-top otherwise; the
+				// Vertical text lays its columns right to left for RTL and left to right otherwise; the
 				// direction is carried by FlowDirection, so RightToLeft stays false.
 				layout.FlowDirection = param.IsRtl
-					? FlowDirection.TopToBottom
-					: FlowDirection.BottomToTop;
+					? FlowDirection.VerticalRightToLeft
+					: FlowDirection.VerticalLeftToRight;
 				layout.RightToLeft = false;
 			}
 			else
 			{
-				layout.FlowDirection = FlowDirection.LeftToRight;
+				layout.FlowDirection = FlowDirection.HorizontalTopToBottom;
 				layout.RightToLeft = param.IsRtl;
 			}
 
@@ -466,7 +469,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
 
 				text = string.Join(
 					ResourceStrings.GetString(8524),
-					result.Strings.Reverse().SkipWhile(s => string.IsNullOrWhiteSpace(s)).Reverse()
+					result.Strings.AsEnumerable().Reverse().SkipWhile(s => string.IsNullOrWhiteSpace(s)).Reverse()
 				);
 			}
 			else

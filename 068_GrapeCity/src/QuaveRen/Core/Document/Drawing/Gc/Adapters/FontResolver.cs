@@ -39,7 +39,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc.Adapters
             {
                 globalFallbackNames = new[] { "MS Mincho", "MS PMincho" };
                 globalFonts = GcText.FontCollection.SystemFonts;
-                FontLinkHelper.UpdateFontLinks();
+                FontLinkHelper.UpdateFontLinks(null, true);
                 // Leaves the system collection and the two Mincho fallbacks in place on Windows
                 // NT; the folder scan below runs only on other platforms.
                 if (Environment.OSVersion.Platform == PlatformID.Win32NT)
@@ -48,7 +48,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc.Adapters
                 // fallbacks stay empty while globalFonts stays the system collection.
                 globalFallbackNames = new string[0];
                 var gfc = new GcText.FontCollection();
-                gfc.AppendFonts(GcText.FontCollection.SystemFonts);
+                gfc.AddRange(GcText.FontCollection.SystemFonts);
                 gfc.AppendFallbackFonts(GcText.FontCollection.SystemFonts.GetFallbackFonts());
                 gfc.AppendEudcFonts(GcText.FontCollection.SystemFonts.GetEudcFonts());
                 if (Directory.Exists(@"c:\Windows\Fonts"))
@@ -195,7 +195,8 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc.Adapters
         private GcText.Font LoadFontFromFile(string filePath, bool bold, bool italic)
         {
             var customFonts = new GcText.FontCollection();
-            int loadedCount = customFonts.RegisterFont(filePath);
+            customFonts.RegisterFont(filePath);
+            int loadedCount = customFonts.Count;
             for (int i = 0; i < loadedCount; i++)
             {
                 var font = customFonts[i];
