@@ -232,7 +232,7 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
             }
-            ((EntryOwner)_ss.Book.WorkbookModel.Extensions).DeleteByName(id);
+            ((WorkbookDocument)_ss.Book.WorkbookModel).Cache.DeleteByName(id);
         }
     }
 }

@@ -524,10 +524,10 @@ namespace GrapeCity.Documents.Excel
                     // per-sheet maps in columnWidths and rowHeights are not changed across
                     // comments.
                     RangeMap<double> columnMap = columnWidths[commentModel.Sheet.Name].Clone();
-                    columnMap.AssignRanges(columnAxis.SizeRuns, 0d);
+                    columnMap.AssignRanges(columnAxis.HiddenRuns, 0d);
                     AxisLayout rowAxis = targetSheet.ColumnAxis2;
                     RangeMap<double> rowMap = rowHeights[commentModel.Sheet.Name].Clone();
-                    rowMap.AssignRanges(rowAxis.SizeRuns, 0d);
+                    rowMap.AssignRanges(rowAxis.HiddenRuns, 0d);
                     IWorksheet owner = (IWorksheet)commentModel.Sheet.Loader;
                     HashSet<string> usedNames = shapeNames[owner.Index];
                     string name = "Comment " + commentNumber.ToString();

@@ -1188,7 +1188,7 @@ namespace GrapeCity.Documents.Excel
 
         private static bool HasGraphicData(GrapeCity.Documents.Excel.Drawing.OOModels.ShapeGeometry model)
         {
-            if (model?.Content?.Data?.Payload != null)
+            if (model?.Content?.Series?.Binding != null)
             {
                 return true;
             }

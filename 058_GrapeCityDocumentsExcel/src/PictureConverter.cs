@@ -491,7 +491,7 @@ namespace GrapeCity.Documents.Excel
 
                 if (!string.IsNullOrEmpty(d.AltText))
                 {
-                    ((Drawing.ShapeBase2)shape).ShapeData.hp = d.AltText;
+                    ((Drawing.ShapeBase2)shape).ShapeData.Caption = d.AltText;
                 }
 
                 // A style that is not recognised leaves the line as it is. "double" sets the

@@ -129,7 +129,7 @@ namespace GrapeCity.Documents.Excel
                 VmlDrawing2 anchoredDrawing = anchored.DrawingPart;
                 text = SavePartVmlDrawingParts(list, text, anchoredDrawing);
             }
-            if (sheet.Shapes.jf_)
+            if (sheet.Shapes.HasVmlPictures)
             {
                 SavePartGraphicVmlDrawingParts(sheet, list);
             }

@@ -281,7 +281,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
           if (j != 0)
             sb.Append(",");
-          sb.Append("\"" + values[i, j].n + "\"");
+          sb.Append("\"" + values[i, j].TextValue + "\"");
         }
         sb.Append("}");
       }

@@ -57,6 +57,9 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <summary>The author's name, written in bold before the text.</summary>
         string DisplayName { get; }
 
+        /// <summary>The comment's id (its shape's envelope keys by it).</summary>
+        string Id { get; }
+
         /// <summary>Takes the comment out of its collection (when its shape is deleted).</summary>
         void RemoveFromOwner();
 

@@ -570,6 +570,19 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
+        /// <summary>True when a shape is a VML picture (a signature line); the writer saves those in their own VML part.</summary>
+        internal bool HasVmlPictures
+        {
+            get
+            {
+                foreach (var x in this)
+                {
+                    if (x is PictureShape2) return true;
+                }
+                return false;
+            }
+        }
+
         /// <summary>
         /// Rebuilds the saved shape items and VML parts from scratch. Parts left at the default
         /// drawing kind are removed first, so repeated saves do not pile up stale parts. Shape ids
@@ -746,7 +759,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     if (tcm != null)
                     {
                         var com = new ThreadedCommentShape(sheet, tcm);
-                        ((IConverter<ThreadedCommentEnvelope>)com).Apply(new ThreadedCommentEnvelope() { Data = ch, Key = tcm.bm }, sheet.Workbook);
+                        ((IConverter<ThreadedCommentEnvelope>)com).Apply(new ThreadedCommentEnvelope() { Data = ch, Key = tcm.Id }, sheet.Workbook);
                         this.InsertShape(com, havech);
                     }
                 }
