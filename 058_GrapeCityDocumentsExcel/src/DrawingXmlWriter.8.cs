@@ -1194,7 +1194,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         if (((GrapeCity.Documents.Excel.Drawing.OOModels.AnchoredShape)i).Geometry != null)
                         {
-                            UserShapeWriter.WriteShape(i, writer, chartWidth, chartHeight);
+                            UserShapeWriter.WriteAnchoredChart(i, writer, chartWidth, chartHeight);
                         }
                         else if (i.Chart != null)
                         {
@@ -1208,7 +1208,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         if (j.Geometry != null)
                         {
-                            UserShapeWriter.WriteShape(j, writer, chartWidth, chartHeight);
+                            UserShapeWriter.WriteAnchoredChart(j, writer, chartWidth, chartHeight);
                         }
                         else if (j.Chart != null)
                         {

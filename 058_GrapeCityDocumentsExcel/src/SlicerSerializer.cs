@@ -103,7 +103,7 @@ namespace GrapeCity.Documents.Excel
             serializationData.WriteProperty("isVisible", shapeInternal.IsVisible);
             serializationData.WriteProperty("isSelected", slicer.IsSelectable);
             serializationData.WriteProperty("multiSelect", slicer.IsFiltered);
-            serializationData.WriteProperty(pIsLocked, shapeInternal.IsLocked);
+            serializationData.WriteProperty(pIsLocked, shapeInternal.Locked);
             serializationData.WriteProperty(pDisableResizingAndMoving, slicer.IsHidden);
 
             if (pivotCache.tableState == null)
@@ -436,7 +436,7 @@ namespace GrapeCity.Documents.Excel
                 shapeInternal.UpdatePosition(shape.OwnerWorksheet, null, objectProperties.Left, objectProperties.Top, objectProperties.Width, objectProperties.Height,
                     offsetXYProc, offsetXYProc2);
                 shape.ObjectPlacement = StyleWriter.ToPlacement(objectProperties.DynamicMove, objectProperties.DynamicSize);
-                shapeInternal.IsLocked = objectProperties.IsLocked;
+                shapeInternal.Locked = objectProperties.IsLocked;
                 shapeInternal.IsVisible = objectProperties.IsVisible;
                 shapeInternal.AllowMove = objectProperties.AllowMove;
                 shapeInternal.AllowResize = objectProperties.AllowResize;

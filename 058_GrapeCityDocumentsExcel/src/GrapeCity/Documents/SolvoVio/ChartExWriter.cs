@@ -13,9 +13,9 @@ namespace GrapeCity.Documents.SolvoVio {
     }
 
     /// <summary>
-    /// Always true, so this part is stored compressed inside the package whatever the chart holds.
+    /// Always true, so the package writes this part through WriteTo whatever the chart holds.
     /// </summary>
-    public override bool IsCompressed {
+    public override bool IsBinary {
       get {
         return true;
       }
@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.SolvoVio {
     /// When chartModel is null, CreateDataHolder returns null, and the document is written with an
     /// empty data holder.
     /// </summary>
-    public override void Write(System.IO.Stream stream) {
+    public override void WriteTo(System.IO.Stream stream) {
       new GrapeCity.Documents.Excel.AutoIo.ChartExDocument() { b = this.CreateDataHolder(chartModel) }.avf(stream);
     }
 
