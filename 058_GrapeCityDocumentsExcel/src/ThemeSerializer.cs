@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Excel
 
         internal static void WriteTheme(IWorkbook2 excel, JsonStreamWriter2 writer)
         {
-            var theme = excel.RenderContext.Styles.CurrentTheme;
+            var theme = excel.RenderContext.Styles.ThemeSettings;
 
             writer.StartObject();
             string name4Json = theme.Name;
@@ -54,22 +54,22 @@ namespace GrapeCity.Documents.Excel
             ColorSchemeSerializer.WriteColorScheme(theme, writer);
             writer.EndProperty();
 
-            writer.WriteProperty(headingFont, theme.FontScheme.MajorFonts.Latin.Typeface);
-            writer.WriteProperty(bodyFont, theme.FontScheme.MinorFonts.Latin.Typeface);
+            writer.WriteProperty(headingFont, theme.FontScheme.MajorFont.Latin.Typeface);
+            writer.WriteProperty(bodyFont, theme.FontScheme.MinorFont.Latin.Typeface);
 
 			// The per-script list is written only when it has entries, which matches GetFontList
 			// returning null for an empty array.
-			if (theme.FontScheme.MajorFonts.Supplements != null && theme.FontScheme.MajorFonts.Supplements.Count != 0)
+			if (theme.FontScheme.MajorFont.Supplements != null && theme.FontScheme.MajorFont.Supplements.Count != 0)
 			{
 				writer.WritePropertyName(headingFontList);
-				Serialize(theme.FontScheme.MajorFonts.Supplements, writer);
+				Serialize(theme.FontScheme.MajorFont.Supplements, writer);
 				writer.EndProperty();
 			}
 
-			if (theme.FontScheme.MinorFonts.Supplements != null && theme.FontScheme.MinorFonts.Supplements.Count != 0)
+			if (theme.FontScheme.MinorFont.Supplements != null && theme.FontScheme.MinorFont.Supplements.Count != 0)
 			{
 				writer.WritePropertyName(bodyFontList);
-				Serialize(theme.FontScheme.MinorFonts.Supplements, writer);
+				Serialize(theme.FontScheme.MinorFont.Supplements, writer);
 				writer.EndProperty();
 			}
 
@@ -345,7 +345,7 @@ namespace GrapeCity.Documents.Excel
             {
                 // Japanese culture selects the Japanese name table; English names containing
                 // spaces are then not mapped and fail to parse.
-                bool isJapanese = context.Workbook2.Culture.IsJapanese;
+                bool isJapanese = context.Workbook2.Culture.l == "ja";
                 string themeName = reader.Value as string;
                 ThemeName builtInTheme;
 
@@ -454,7 +454,7 @@ namespace GrapeCity.Documents.Excel
             {
                 return;
             }
-            context.Workbook2.RenderContext.Styles.CurrentTheme = theme;
+            context.Workbook2.RenderContext.Styles.ThemeSettings = theme;
         }
 
         /// <summary>
