@@ -600,7 +600,7 @@ internal partial class ChartJsonReader
                 // call and is stored in Payload. A repeated "val" overwrites the earlier value.
                 case "val":
                 {
-                    model.Payload = a.ReadAsString();
+                    model.Payload = HexStringToBytes(a.ReadAsString());
                     break;
                 }
             }

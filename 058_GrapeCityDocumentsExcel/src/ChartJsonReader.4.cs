@@ -382,7 +382,7 @@ namespace GrapeCity.Documents.Excel
                         case "lastClr":
                             // ReadAsString advances to the value by itself, so no separate Read
                             // comes before it here, unlike "val".
-                            model.Payload = reader.ReadAsString();
+                            model.Payload = HexStringToBytes(reader.ReadAsString());
                             break;
                     }
                 }
