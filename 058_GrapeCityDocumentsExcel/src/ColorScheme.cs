@@ -14,9 +14,9 @@ namespace GrapeCity.Documents.Excel
 
         public ColorScheme()
         {
-            // Outline's getter creates the BorderSettings on first read, so this line does not
+            // Outline's getter creates the FieldBorder on first read, so this line does not
             // fail on a new instance.
-            Outline.e = System.Drawing.Color.Black;
+            Outline.Color = System.Drawing.Color.Black;
             Color = System.Drawing.Color.LightGray;
         }
 

@@ -77,35 +77,35 @@ namespace GrapeCity.Documents.Excel
         /// The getter creates the fill on first read, so it never returns null. There is no setter,
         /// so callers change the fill through this instance.
         /// </summary>
-        public Fill2 Fill
+        public FieldFont Fill
         {
             get
             {
                 if (this.fill == null)
                 {
-                    this.fill = new Fill2();
+                    this.fill = new FieldFont();
                 }
                 return this.fill;
             }
         }
-        private Fill2 fill;
+        private FieldFont fill;
 
         /// <summary>
         /// The outline is created on first read, like Fill, so it never returns null. ColorScheme's
         /// constructor relies on this when it sets the outline colour.
         /// </summary>
-        public BorderSettings Outline
+        public FieldBorder Outline
         {
             get
             {
                 if (this.outline == null)
                 {
-                    this.outline = new BorderSettings();
+                    this.outline = new FieldBorder();
                 }
                 return this.outline;
             }
         }
-        private BorderSettings outline;
+        private FieldBorder outline;
 
         public System.Drawing.Color Color
         {

@@ -801,7 +801,7 @@ namespace GrapeCity.Documents.Excel { internal class FormFieldParser {
         /// Only keys present in the JSON change the font. Everything else keeps the value it
         /// already had on the field.
         /// </summary>
-        private void ParseFont(JToken token, Fill2 font)
+        private void ParseFont(JToken token, FieldFont font)
         {
             JObject jobject = token as JObject;
             if (!(token is JObject))
@@ -811,7 +811,7 @@ namespace GrapeCity.Documents.Excel { internal class FormFieldParser {
             JToken jtoken = jobject.GetValue("size", StringComparison.OrdinalIgnoreCase);
             if (jtoken != null)
             {
-                font.g = (double)jtoken;
+                font.FontSize = (double)jtoken;
             }
             JToken jtoken2 = jobject.GetValue("color", StringComparison.OrdinalIgnoreCase);
             if (jtoken2 != null)
@@ -819,30 +819,30 @@ namespace GrapeCity.Documents.Excel { internal class FormFieldParser {
                 Color? color = this.ParseColor(jtoken2.ToString());
                 if (color != null)
                 {
-                    font.h = color.Value;
+                    font.FontColor = color.Value;
                 }
             }
             JToken jtoken3 = jobject.GetValue("name", StringComparison.OrdinalIgnoreCase);
             if (jtoken3 != null)
             {
-                font.i = jtoken3.ToString();
+                font.FontName = jtoken3.ToString();
             }
             JToken jtoken4 = jobject.GetValue("bold", StringComparison.OrdinalIgnoreCase);
             if (jtoken4 != null)
             {
-                font.j = (bool)jtoken4;
+                font.Bold = (bool)jtoken4;
             }
             JToken jtoken5 = jobject.GetValue("italic", StringComparison.OrdinalIgnoreCase);
             if (jtoken5 != null)
             {
-                font.k = (bool)jtoken5;
+                font.Italic = (bool)jtoken5;
             }
         }
         /// <summary>
         /// Width, colour and style are each optional. An empty or null colour string keeps the
         /// current border colour.
         /// </summary>
-        private void ParseBorder(JToken token, BorderSettings border)
+        private void ParseBorder(JToken token, FieldBorder border)
         {
             JObject jobject = token as JObject;
             if (!(token is JObject))
@@ -852,7 +852,7 @@ namespace GrapeCity.Documents.Excel { internal class FormFieldParser {
             JToken jtoken = jobject.GetValue("width", StringComparison.OrdinalIgnoreCase);
             if (jtoken != null)
             {
-                border.f = (double)jtoken;
+                border.Width = (double)jtoken;
             }
             JToken jtoken2 = jobject.GetValue("color", StringComparison.OrdinalIgnoreCase);
             if (jtoken2 != null)
@@ -860,13 +860,13 @@ namespace GrapeCity.Documents.Excel { internal class FormFieldParser {
                 Color? color = this.ParseColor(jtoken2.ToString());
                 if (color != null)
                 {
-                    border.e = color.Value;
+                    border.Color = color.Value;
                 }
             }
             JToken jtoken3 = jobject.GetValue("style", StringComparison.OrdinalIgnoreCase);
             if (jtoken3 != null)
             {
-                border.d = (BorderLineStyle2)Enum.Parse(typeof(BorderLineStyle2), jtoken3.ToString(), true);
+                border.Style = (BorderLineStyle2)Enum.Parse(typeof(BorderLineStyle2), jtoken3.ToString(), true);
             }
         }
         private Color? ParseColor(string text)

@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel
 
             UniqueList<ColumnSpec> specs = new UniqueList<ColumnSpec>();
             UniqueList<IReadOnlyList<StyleEntry2>> dropDowns = new UniqueList<IReadOnlyList<StyleEntry2>>();
-            UniqueList<IReadOnlyList<CellStyleData>> cellButtons = new UniqueList<IReadOnlyList<CellStyleData>>();
+            UniqueList<IReadOnlyList<AutoIo.Styles.CellStyleData>> cellButtons = new UniqueList<IReadOnlyList<AutoIo.Styles.CellStyleData>>();
             UniqueList<IReadOnlyList<StyleRule>> decorations = new UniqueList<IReadOnlyList<StyleRule>>();
             UniqueList<IReadOnlyList<StyleFlags>> masks = new UniqueList<IReadOnlyList<StyleFlags>>();
             UniqueList<ImageSource2> images = new UniqueList<ImageSource2>();
@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Excel
                 // A part of -1 was ignored in the key and writes nothing.
                 if (key.Format >= 0)
                 {
-                    this.b(cs, sheet, key.Format);
+                    ReadCellXf(cs, sheet, key.Format);
                 }
 
                 if (key.Font >= 0)
@@ -124,6 +124,27 @@ namespace GrapeCity.Documents.Excel
             this.registry.SlicerStyles = labels.ToList();
             this.registry.StyleNamesC = paddings.ToList();
             this.registry.PivotStyles = overlays.ToList();
+        }
+
+        // The reverse of AddCellXfs: the cell format's parts go into the same state members that
+        // AddCellXfs reads back. Flags are stored only when true, as in Write.
+        private static void ReadCellXf(CellFormatState cs, ISheetCore sheet, int format)
+        {
+            CellStyleKey xf = sheet.CellXfs[format];
+            cs.FormatStyle = xf.Extensions;
+            cs.IsMerged = xf.HasAlignment ? true : (bool?)null;
+            cs.IsQuotePrefix = xf.HasBorder ? true : (bool?)null;
+            cs.IsHidden = xf.HasFill ? true : (bool?)null;
+            cs.IsLocked = xf.HasFont ? true : (bool?)null;
+            cs.IsDistributed = xf.HasFormatCode ? true : (bool?)null;
+            cs.IsJustified = xf.HasProtection ? true : (bool?)null;
+            cs.TextRotation = xf.BorderId;
+            cs.OutlineLevel = xf.FillId;
+            cs.IndentLevel = xf.FontId;
+            cs.LeftBorderColor = xf.CellXfIndex;
+            cs.BorderInfo = xf.Protection;
+            cs.IsStrikethrough = xf.HasQuotePrefix ? true : (bool?)null;
+            cs.DiagonalBorderColor = xf.NumFormatId;
         }
 
         public Dictionary<int, int> WriteAll(ISheetCore sheet)
@@ -288,7 +309,7 @@ namespace GrapeCity.Documents.Excel
                     // Maps through the style-format table, not the number formats.
                     if (styleFormatMap.TryGetValue(state.DiagonalBorderColor.GetValueOrDefault(), out int mapped))
                     {
-                        newXf.NumFmtId = mapped;
+                        newXf.NumFormatId = mapped;
                     }
 
                     if (index == 0 || state.IsDefaultFormat())

@@ -261,7 +261,7 @@ namespace GrapeCity.Documents.Excel
                                 TemplateBinder.ParseTemplateCell(templateText, cell, fixedTemplateContext, dynamicTemplateContext, sheet);
                                 if (!options.EmbedFontForFormFields && cell.Layer != null)
                                 {
-                                    cell.Layer.Font.IsEmbedded = false;
+                                    cell.Layer.Fill.IsEmbedded = false;
                                 }
                                 templateArea.AddRegion(new CellRange4(cell.Row, cell.Column, cell.Width, cell.Height));
                                 // A cell with both an explicit Range and a direction is indexed by
