@@ -534,7 +534,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     // Items are built on first use only, and only for the row, column, page and
                     // hidden axes.
-                    if (ItemCollection.Count == 0 && value != PivotFieldAxis.AxisValues && value != PivotFieldAxis.AxisColumns)
+                    if (ItemCollection.Count == 0 && value != PivotFieldAxis.AxisValues)
                     {
                         RebuildItems();
                     }
