@@ -464,9 +464,9 @@ namespace GrapeCity.Documents.Excel
         private CellRange4 Calc3(Worksheet2 ws, CellRange4? rangeInWsRows)
         {
             var r = ws.Core.CellValues.ajw();
-            var cmts = ws.Core.CellStyles.Cells.GetValueAt.Clone();
-            var rows = ((Worksheet3) ws.Core).CellFills.Cells.GetValueAt.Clone();
-            var fi = ws.Core.CellLinks.Cells.GetValueAt.Clone();
+            var cmts = ws.Core.CellStyles.Cells.Spans.Clone();
+            var rows = ((Worksheet3) ws.Core).CellFills.Cells.Spans.Clone();
+            var fi = ws.Core.CellLinks.Cells.Spans.Clone();
 
             if (r == null && cmts.IsEmpty && fi.IsEmpty && rows.IsEmpty)
                 return CellRange4.Empty;

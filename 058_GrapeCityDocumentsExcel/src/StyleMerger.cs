@@ -192,9 +192,9 @@ namespace GrapeCity.Documents.Excel
       sources.MergeSource(layer);
       layer = new RunList<int>(-1, false);
       layer.SetRegion(new CellRange4(0, 0, 1, 16384), -1);
-      if (this.Owner.SheetData.CellStyles.Columns.GetValueAt != null)
+      if (this.Owner.SheetData.CellStyles.Columns.Spans != null)
       {
-        RunList<int> styles = this.Owner.SheetData.CellStyles.Columns.GetValueAt.Clone();
+        RunList<int> styles = this.Owner.SheetData.CellStyles.Columns.Spans.Clone();
         // The clone removes the band the layer already covers, then overlays the rest onto the
         // layer.
         styles.RemoveRegion(new CellRange4(0, 0, 1, 16384));
@@ -203,9 +203,9 @@ namespace GrapeCity.Documents.Excel
       sources.MergeSource(layer);
       layer = new RunList<int>(-1, false);
       layer.SetRegion(new CellRange4(0, 0, 1, 16384), -1);
-      if (this.Owner.SheetData.CellFills.Columns.GetValueAt != null)
+      if (this.Owner.SheetData.CellFills.Columns.Spans != null)
       {
-        RunList<int> styles = this.Owner.SheetData.CellFills.Columns.GetValueAt.Clone();
+        RunList<int> styles = this.Owner.SheetData.CellFills.Columns.Spans.Clone();
         styles.RemoveRegion(new CellRange4(0, 0, 1, 16384));
         layer.Overlay(styles);
       }
@@ -231,7 +231,7 @@ namespace GrapeCity.Documents.Excel
           // Column formats are diffed against the sheet default only; an empty delta records
           // nothing.
           this.RemoveInherited(false, converted, this.merged, this.merged);
-          if (converted.Entries.Count != 0)
+          if (((PropertyBag)converted).Entries.Count != 0)
           {
             IntervalList columns = new IntervalList();
             int index = this.Owner.Workbook.Converters.IndexOf(converted);
@@ -271,18 +271,18 @@ namespace GrapeCity.Documents.Excel
       sources.MergeSource(layer);
       layer = new RunList<int>(-1, false);
       layer.SetRegion(new CellRange4(0, 0, 1048576, 1), -1);
-      if (this.Owner.SheetData.CellStyles.Rows.GetValueAt != null)
+      if (this.Owner.SheetData.CellStyles.Rows.Spans != null)
       {
-        RunList<int> styles = this.Owner.SheetData.CellStyles.Rows.GetValueAt.Clone();
+        RunList<int> styles = this.Owner.SheetData.CellStyles.Rows.Spans.Clone();
         styles.RemoveRegion(new CellRange4(0, 0, 1048576, 1));
         layer.Overlay(styles);
       }
       sources.MergeSource(layer);
       layer = new RunList<int>(-1, false);
       layer.SetRegion(new CellRange4(0, 0, 1048576, 1), -1);
-      if (this.Owner.SheetData.CellFills.Rows.GetValueAt != null)
+      if (this.Owner.SheetData.CellFills.Rows.Spans != null)
       {
-        RunList<int> styles = this.Owner.SheetData.CellFills.Rows.GetValueAt.Clone();
+        RunList<int> styles = this.Owner.SheetData.CellFills.Rows.Spans.Clone();
         styles.RemoveRegion(new CellRange4(0, 0, 1048576, 1));
         layer.Overlay(styles);
       }
@@ -350,7 +350,7 @@ namespace GrapeCity.Documents.Excel
         {
           // Only cell formats with a non-zero number format id contribute their style record to
           // the accumulated map.
-          int numberFormatId = this.Owner.Workbook.Book.CellValues.qh.CellXfs[group.Key].NumFormatId;
+          int numberFormatId = this.Owner.Workbook.Book.RenderContext.Layout.CellXfs[group.Key].NumFormatId;
           if (numberFormatId > 0)
           {
             IntervalList regions = group.Value;
@@ -360,7 +360,7 @@ namespace GrapeCity.Documents.Excel
               regions.ExceptWith(selection.Clone());
             if (regions != null && !regions.IsEmpty)
             {
-              FormatRecord record = this.Owner.Workbook.Book.CellValues.qh.GetStyleRecord(numberFormatId);
+              FormatRecord record = this.Owner.Workbook.Book.RenderContext.Layout.GetStyleRecord(numberFormatId);
               if (record.Format.Alignment == null)
                 record.Format.Alignment = new CellAlignment2();
               // The whole group is accumulated even though only the unselected regions were
@@ -377,11 +377,11 @@ namespace GrapeCity.Documents.Excel
       sources.MergeSource(baseLayer);
       RunList<int> styleLayer = new RunList<int>(-1, false);
       styleLayer.SetRegion(new CellRange4(0, 0, 1048576, 16384), -1);
-      styleLayer.Overlay(this.Owner.SheetData.CellStyles.Cells.GetValueAt.Clone());
+      styleLayer.Overlay(this.Owner.SheetData.CellStyles.Cells.Spans.Clone());
       sources.MergeSource(styleLayer);
       RunList<int> fillLayer = new RunList<int>(-1, false);
       fillLayer.SetRegion(new CellRange4(0, 0, 1048576, 16384), -1);
-      fillLayer.Overlay(this.Owner.SheetData.CellFills.Cells.GetValueAt.Clone());
+      fillLayer.Overlay(this.Owner.SheetData.CellFills.Cells.Spans.Clone());
       sources.MergeSource(fillLayer);
       // Cell results use a RunList since they cover arbitrary areas rather than whole rows or
       // columns.
@@ -433,7 +433,7 @@ namespace GrapeCity.Documents.Excel
             CellFormat delta = converted.Clone() as CellFormat;
             CellFormat baseFormat = this.localTables.GetStyle(part.Item1);
             this.RemoveInherited(part.Item3, delta, baseFormat, this.merged);
-            if (delta.Entries.Count != 0)
+            if (((PropertyBag)delta).Entries.Count != 0)
             {
               // Selected pieces drop the xf id so they do not inherit from a parent style.
               if (part.Item3)
@@ -539,7 +539,7 @@ namespace GrapeCity.Documents.Excel
         return;
       // Style 0 is marked fully featured so its font, fill and border apply completely when merged
       // into selected cells.
-      CellFormat3 defaultFormat = this.Owner.Workbook.Book.CellValues.qh.GetCellStyle(0);
+      CellFormat3 defaultFormat = this.Owner.Workbook.Book.RenderContext.Layout.GetCellStyle(0);
       if (defaultFormat.Font != null)
         defaultFormat.Font.SetAllFeatures();
       if (defaultFormat.Fill != null)
@@ -611,7 +611,7 @@ namespace GrapeCity.Documents.Excel
             if (defaultFormat.Border != null)
             {
               if (cellFormat.Border == null)
-                cellFormat.Border = defaultFormat.Border.LeftBorder();
+                cellFormat.Border = defaultFormat.Border.Clone();
               else
                 cellFormat.Border.Merge(defaultFormat.Border, false);
             }
@@ -630,7 +630,7 @@ namespace GrapeCity.Documents.Excel
       if (defaultFormat.Fill != null)
         selectionFormat.Fill = defaultFormat.Fill.Clone();
       if (defaultFormat.Border != null)
-        selectionFormat.Border = defaultFormat.Border.LeftBorder();
+        selectionFormat.Border = defaultFormat.Border.Clone();
       selectionFormat.AppliedFlags |= StyleParts.Font | StyleParts.Fill | StyleParts.Border;
       range.SetCellStyle(remainder, selectionFormat, true, false);
     }
