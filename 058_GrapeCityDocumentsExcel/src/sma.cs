@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Excel
             SheetContext passInfo;
             if (context.RootContext.e.TryGetValue(worksheet.Name, out passInfo))
             {
-                hiddenColumns = passInfo.Diff.kca;
+                hiddenColumns = passInfo.Diff.rowDeltas;
             }
 
             if (hiddenColumns == null)
