@@ -588,9 +588,9 @@ namespace GrapeCity.Documents.Excel
             writer.StartArray();
             // Cell, row and column tables share one written-key set and are written in that order,
             // so an earlier scope wins on a duplicate key.
-            WriteStyleTable(sheet, ranges.Cells.at(), writer, formats, RangeScope.Cell, written);
-            WriteStyleTable(sheet, ranges.Rows.at(), writer, formats, RangeScope.Row, written);
-            WriteStyleTable(sheet, ranges.Columns.at(), writer, formats, RangeScope.Column, written);
+            WriteStyleTable(sheet, ranges.Cells.GroupByValue(), writer, formats, RangeScope.Cell, written);
+            WriteStyleTable(sheet, ranges.Rows.GroupByValue(), writer, formats, RangeScope.Row, written);
+            WriteStyleTable(sheet, ranges.Columns.GroupByValue(), writer, formats, RangeScope.Column, written);
             writer.EndArray();
         }
 
