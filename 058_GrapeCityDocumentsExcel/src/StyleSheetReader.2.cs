@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Excel
             WorksheetStylesPart part = new WorksheetStylesPart();
             part.Write(stream);
             StyleSheetHolder holder = part.Styles;
-            this.Workbook.StyleTable = ((holder != null) ? holder.Styles : null)?.b;
+            this.Workbook.StyleTable = ((holder != null) ? holder.Styles : null)?.Format;
         }
     }
 }
