@@ -231,7 +231,7 @@ namespace GrapeCity.Documents.Excel
           // Column formats are diffed against the sheet default only; an empty delta records
           // nothing.
           this.RemoveInherited(false, converted, this.merged, this.merged);
-          if (converted.Entries.Count != 0)
+          if (((PropertyBag)converted).Entries.Count != 0)
           {
             IntervalList columns = new IntervalList();
             int index = this.Owner.Workbook.Converters.IndexOf(converted);
@@ -350,7 +350,7 @@ namespace GrapeCity.Documents.Excel
         {
           // Only cell formats with a non-zero number format id contribute their style record to
           // the accumulated map.
-          int numberFormatId = this.Owner.Workbook.Book.CellValues.qh.CellXfs[group.Key].NumFormatId;
+          int numberFormatId = this.Owner.Workbook.Book.RenderContext.Layout.CellXfs[group.Key].NumFormatId;
           if (numberFormatId > 0)
           {
             IntervalList regions = group.Value;
@@ -360,7 +360,7 @@ namespace GrapeCity.Documents.Excel
               regions.ExceptWith(selection.Clone());
             if (regions != null && !regions.IsEmpty)
             {
-              FormatRecord record = this.Owner.Workbook.Book.CellValues.qh.GetStyleRecord(numberFormatId);
+              FormatRecord record = this.Owner.Workbook.Book.RenderContext.Layout.GetStyleRecord(numberFormatId);
               if (record.Format.Alignment == null)
                 record.Format.Alignment = new CellAlignment2();
               // The whole group is accumulated even though only the unselected regions were
@@ -433,7 +433,7 @@ namespace GrapeCity.Documents.Excel
             CellFormat delta = converted.Clone() as CellFormat;
             CellFormat baseFormat = this.localTables.GetStyle(part.Item1);
             this.RemoveInherited(part.Item3, delta, baseFormat, this.merged);
-            if (delta.Entries.Count != 0)
+            if (((PropertyBag)delta).Entries.Count != 0)
             {
               // Selected pieces drop the xf id so they do not inherit from a parent style.
               if (part.Item3)
@@ -539,7 +539,7 @@ namespace GrapeCity.Documents.Excel
         return;
       // Style 0 is marked fully featured so its font, fill and border apply completely when merged
       // into selected cells.
-      CellFormat3 defaultFormat = this.Owner.Workbook.Book.CellValues.qh.GetCellStyle(0);
+      CellFormat3 defaultFormat = this.Owner.Workbook.Book.RenderContext.Layout.GetCellStyle(0);
       if (defaultFormat.Font != null)
         defaultFormat.Font.SetAllFeatures();
       if (defaultFormat.Fill != null)
