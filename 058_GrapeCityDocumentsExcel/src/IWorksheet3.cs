@@ -75,12 +75,12 @@ namespace GrapeCity.Documents.Excel
         /// error is passed by ref and receives the problem found while resolving the ranges.
         /// </summary>
         List<CellRange4> ResolveRanges(string formula, CellReference reference, Dictionary<string, string> names, ref CalcError error);
-        bool IsFormulaCell(int row, int column);
-        bool IsSpillCell(int row, int column);
-        bool IsArrayCell(int row, int column);
-        string GetFormatString(int row, int column);
-        string GetDisplayFormula(int row, int column);
-        Tuple<double, bool> GetNumericValue(int row, int column);
+        bool GetProtected(int row, int column);
+        bool GetNegativeFormat(int row, int column);
+        bool GetNegativeFormatWithParenthesis(int row, int column);
+        string GetNumberFormat(int row, int column);
+        string GetHAlignment(int row, int column);
+        Tuple<double, bool> GetColWidthAndIsUserDefined(int row, int column);
         /// <summary>
         /// error carries the failure text when the name cannot be evaluated.
         /// </summary>

@@ -5570,12 +5570,12 @@ namespace GrapeCity.Documents.Excel
     void IWorksheet3.SetFormulaId(IntervalList cells, int id) => SetFormulaIds(cells, id);
     bool IWorksheet3.TryConvertValue(string text, object value, out string result) => TryParseValue(text, value, out result);
     List<CellRange4> IWorksheet3.ResolveRanges(string formula, CellReference reference, Dictionary<string, string> names, ref CalcError error) => Evaluate2(formula, reference, names, ref error);
-    bool IWorksheet3.IsFormulaCell(int row, int column) => IsHidden3(row, column);
-    bool IWorksheet3.IsSpillCell(int row, int column) => IsLocked4(row, column);
-    bool IWorksheet3.IsArrayCell(int row, int column) => IsMerged(row, column);
-    string IWorksheet3.GetFormatString(int row, int column) => GetComment(row, column);
-    string IWorksheet3.GetDisplayFormula(int row, int column) => GetHyperlink(row, column);
-    Tuple<double, bool> IWorksheet3.GetNumericValue(int row, int column) => GetRowHeight(row, column);
+    bool IWorksheet3.GetProtected(int row, int column) => IsHidden3(row, column);
+    bool IWorksheet3.GetNegativeFormat(int row, int column) => IsLocked4(row, column);
+    bool IWorksheet3.GetNegativeFormatWithParenthesis(int row, int column) => IsMerged(row, column);
+    string IWorksheet3.GetNumberFormat(int row, int column) => GetComment(row, column);
+    string IWorksheet3.GetHAlignment(int row, int column) => GetHyperlink(row, column);
+    Tuple<double, bool> IWorksheet3.GetColWidthAndIsUserDefined(int row, int column) => GetRowHeight(row, column);
     object IWorksheet3.EvaluateName(string name, out string error) => ParseValue(name, out error);
 
     #endregion
