@@ -1993,9 +1993,9 @@ namespace GrapeCity.Documents.Excel
         }
       }
       foreach (GroupBoxControl groupBox in controls.OfType<GroupBoxControl>())
-        controls.Layout.AttachGroupBox(groupBox, true);
+        controls.Layout.AddGroupBox(groupBox, true);
       foreach (OptionButtonControl optionButton in controls.OfType<OptionButtonControl>())
-        controls.Layout.AttachOptionButton(optionButton, true, false);
+        controls.Layout.PlaceButton(optionButton, true, false);
     }
 
     public IList<JsonError> FromJson(
