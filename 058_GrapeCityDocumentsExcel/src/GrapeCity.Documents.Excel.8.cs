@@ -860,7 +860,7 @@ namespace GrapeCity.Documents.Excel
                 // With n items, the valid range is 0 to n-2 when the field has a subtotal, and 0
                 // to n-1 when it has none. For example, with 5 items that is 0..3 with a subtotal
                 // and 0..4 without. Anything else throws.
-                int i = (this.owner.Subtotal != SubtotalKind.None) ? this.owner.ItemCollection.Count : (this.owner.ItemCollection.Count + 1);
+                int i = (this.owner.Subtotal != SubtotalType.None) ? this.owner.ItemCollection.Count : (this.owner.ItemCollection.Count + 1);
                 if (((value < 0) 
                             || (value >= (i - 1))))
                 {
