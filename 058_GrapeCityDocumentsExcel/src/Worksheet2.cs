@@ -2003,7 +2003,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     public CellReference TryParseReference(string a, TableRegion2 b, string c, string d, out int e, out int f)
     {
-        return core.Workbook.CalculationEngine.Workbook3.dk(a, b, c, d, out e, out f);
+        return core.Workbook.CalculationEngine.Workbook3.ResolveRange(a, b, c, d, out e, out f);
     }
 
     public string GetDisplayText(int a, int b)
