@@ -1649,7 +1649,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     {
         // Form-control placeholders copied with the sheet are turned into real controls, and each
         // one is put back in the same slot so the shape order is kept.
-        List<GrapeCity.Documents.Excel.Drawing.ShapeBase> shapes = ((Worksheet3)core).Shapes.jd_;
+        List<GrapeCity.Documents.Excel.Drawing.ShapeBase> shapes = ((Worksheet3)core).Shapes.ShapeList;
         for (int i = 0; i < shapes.Count; i++)
         {
             GrapeCity.Documents.Excel.Drawing.ShapeBase shape = shapes[i];
