@@ -2793,7 +2793,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     public void FromJson(string a, DeserializationOptions b = null)
     {
-        Workbook workbook = new Workbook(new vx());
+        Workbook workbook = new Workbook(new DefaultViewProvider());
         workbook.AllowDynamicArray = Book.AllowDynamicArray;
         // The single-sheet JSON is wrapped as the only sheet of a temporary workbook, so the
         // workbook loader can read it.
