@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Excel
 		private static bool TryGetArrayFormula(Worksheet3 sheet, int namedStyleIndex, int row, int col, ref CellRange4? range)
 		{
 			List<CellRange4> rngs = null;
-			if (sheet.CalculationOptions.ed.df.TryGetValue(namedStyleIndex, out rngs))
+			if (sheet.CalculationOptions.Sheet.ArrayFormulaMap.TryGetValue(namedStyleIndex, out rngs))
 			{
 				foreach (var rn in rngs)
 				{
