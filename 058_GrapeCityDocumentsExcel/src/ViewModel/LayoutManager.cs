@@ -144,7 +144,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // used. For example, spacing 1 gives an offset of -1.5.
             if (count >= 2)
             {
-                double spacing = BorderStyleProvider.GetBorderStyle(this.customStyles, doubleLine, this.isPrinting).Spacing;
+                double spacing = BorderStyleProvider.GetBorderStyle(this.customStyles, doubleLine, this.isPrinting).SecondaryWidth;
                 offset = -1.5 * spacing;
             }
             else if (count == 1)
@@ -181,7 +181,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// </summary>
         public void GetDiagonalBounds(CellBorderSet cell, int mode, out double x1, out double y1, out double x2, out double y2, out double x3, out double y3, out double x4, out double y4, out double distance)
         {
-            double spacing = BorderStyleProvider.GetBorderStyle(this.customStyles, cell.Center, this.isPrinting).Spacing;
+            double spacing = BorderStyleProvider.GetBorderStyle(this.customStyles, cell.Center, this.isPrinting).SecondaryWidth;
             if (mode == ModeHorizontal)
             {
                 DoubleRect bounds;
