@@ -258,7 +258,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
         /// <summary>
         /// Picks the caption for the checked, unchecked or indeterminate state. When that caption
-        /// is null, it falls back to the spec's Font text value.
+        /// is null, it falls back to the spec's Font caption.
         /// </summary>
         string GetCaption()
         {
@@ -279,7 +279,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 caption = this.spec?.Pattern;
             }
-            return caption ?? this.spec?.Font?.TextValue;
+            return caption ?? this.spec?.Font?.Caption;
         }
 
         /// <summary>

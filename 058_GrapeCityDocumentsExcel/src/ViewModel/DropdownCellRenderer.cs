@@ -142,9 +142,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
           if (item != null && ((CellRenderBase)this).Visible2 != null)
           {
-            if (!object.Equals(item.Rule?.Entry?.Value, ((CellRenderBase)this).Visible2))
+            if (!object.Equals(item.Rule?.Value?.DoubleValue, ((CellRenderBase)this).Visible2))
             {
-              if (!object.Equals(item.Rule?.Entry?.Key, ((CellRenderBase)this).Visible2))
+              if (!object.Equals(item.Rule?.Value?.TextValue, ((CellRenderBase)this).Visible2))
               {
                 continue;
               }
