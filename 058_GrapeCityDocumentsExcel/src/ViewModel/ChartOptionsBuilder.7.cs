@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 if (!trendline.Label.AutoText)
                 {
                     //自定义样式需要设置label的内容；
-                    textOption.equationText = trendline.Label.RichText.Text;
+                    textOption.equationText = trendline.Label.TextFormat.Text2;
                 }
 
                 trandlineDef.text = textOption;
