@@ -310,7 +310,7 @@ internal class PageShapeBuilder : ViewModelItem
 		image.IsTransparent = picture.HasPictureReference;
 		if (picture.Hyperlink != null)
 		{
-			image.Label = picture.Hyperlink.ky;
+			image.Label = picture.Hyperlink.Address;
 		}
 		image.ImageKind = format.Type;
 		group.Elements.Add(image);
