@@ -138,7 +138,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             var container = new DrawingContainer();
             // A non-Auto book background colour fills the region only when no sheet has a
             // background picture.
-            bool fillBackground = sheetPage.Context.Workbook.v_.tq.av.Kind != ColorKind.Auto;
+            bool fillBackground = sheetPage.Context.Workbook.WorkbookModel.Comments2.BackColor.Kind != ColorKind.Auto;
             if (fillBackground)
             {
                 using (IEnumerator<PrintSheetPage> sheets = sheetPage.Context.Pages.GetEnumerator())
