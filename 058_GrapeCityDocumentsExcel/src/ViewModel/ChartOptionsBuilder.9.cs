@@ -78,13 +78,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         DataPointCollection points = series.DataPoints;
 
-        // Each returned index selects a hierarchy node, and that node's e field is the data point
+        // Each returned index selects a hierarchy node, and that node's Index field is the data point
         // index used for the colour.
         List<int> nodeIndexes = series.HierarchyDataModel.GetSortedIndices();
 
         for (int i = 0; i < nodeIndexes.Count; i++)
         {
-          DataPointFormat point = points[series.HierarchyDataModel.Nodes[nodeIndexes[i]].e];
+          DataPointFormat point = points[series.HierarchyDataModel.Nodes[nodeIndexes[i]].Index];
           // A null point is skipped without adding an entry, so the colours of later nodes shift
           // down one position.
           if (point != null)
