@@ -393,14 +393,14 @@ namespace GrapeCity.Documents.Excel.ViewModel
         }
 
         /// <summary>
-        /// Returns false when the signature's shape has been removed from the sheet's drawing, so a
+        /// Returns false when the signature's shape has been removed from the workbook's signatures, so a
         /// detached shape's stale signature info is never used.
         /// </summary>
         private bool TryGetSignatureInfo(ISignature signature, out SignatureInfo info)
         {
             // Both casts assume the concrete SignatureItem and WorksheetSignatureSet types.
             SignatureShape shape = ((SignatureItem)signature).Entry;
-            if (!((WorksheetSignatureSet)signature.Parent).SignatureStore.Drawing.Shapes.Contains(shape))
+            if (!((WorksheetSignatureSet)signature.Parent).SignatureStore.Signatures.Contains(shape))
             {
                 info = null;
                 return false;
