@@ -196,6 +196,36 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             return FirstFormatSource.Validate(key, includeOverride) || SecondFormatSource.Validate(key, includeOverride);
         }
+
+        // The remaining node members follow the getters and setters above: checks read both
+        // layers, and changes go to the base format only.
+        public bool TryAdd(FontPropertyKind key, bool includeParent = false)
+        {
+            return FirstFormatSource.TryAdd(key, includeParent) || SecondFormatSource.TryAdd(key, includeParent);
+        }
+
+        public bool Validate(bool includeParent = false)
+        {
+            return FirstFormatSource.Validate(includeParent) || SecondFormatSource.Validate(includeParent);
+        }
+
+        public void Insert(FontPropertyKind key, bool set) { FirstFormatSource.Insert(key, set); }
+        public void Dirty(FontPropertyKind key) { FirstFormatSource.Dirty(key); }
+        public void Remove(FontPropertyKind key) { FirstFormatSource.Remove(key); }
+        public void Remove() { FirstFormatSource.Remove(); }
+        public void Detach() { FirstFormatSource.Detach(); }
+        public void Reset() { FirstFormatSource.Reset(); }
+        public bool IsRoot { get { return FirstFormatSource.IsRoot; } }
+
+        public IHierarchyNode<FontPropertyKind> Parent
+        {
+            get { return FirstFormatSource.Parent; }
+            set { FirstFormatSource.Parent = value; }
+        }
+
+        public IHierarchyNode<FontPropertyKind>[] Children { get { return FirstFormatSource.Children; } }
+        public void AddChild(IHierarchyNode<FontPropertyKind> child) { FirstFormatSource.AddChild(child); }
+        public void RemoveChild(IHierarchyNode<FontPropertyKind> child) { FirstFormatSource.RemoveChild(child); }
         #endregion
     }
 
@@ -341,6 +371,36 @@ namespace GrapeCity.Documents.Excel.Drawing
             // throws here.
             return FirstFormatSource.Validate(key, includeOverride) || SecondFormatSource.Validate(key, includeOverride);
         }
+
+        // The remaining node members follow the getters and setters above: checks read both
+        // layers, and changes go to the base format only.
+        public bool TryAdd(ColorProperty key, bool includeParent = false)
+        {
+            return FirstFormatSource.TryAdd(key, includeParent) || SecondFormatSource.TryAdd(key, includeParent);
+        }
+
+        public bool Validate(bool includeParent = false)
+        {
+            return FirstFormatSource.Validate(includeParent) || SecondFormatSource.Validate(includeParent);
+        }
+
+        public void Insert(ColorProperty key, bool set) { FirstFormatSource.Insert(key, set); }
+        public void Dirty(ColorProperty key) { FirstFormatSource.Dirty(key); }
+        public void Remove(ColorProperty key) { FirstFormatSource.Remove(key); }
+        public void Remove() { FirstFormatSource.Remove(); }
+        public void Detach() { FirstFormatSource.Detach(); }
+        public void Reset() { FirstFormatSource.Reset(); }
+        public bool IsRoot { get { return FirstFormatSource.IsRoot; } }
+
+        public IHierarchyNode<ColorProperty> Parent
+        {
+            get { return FirstFormatSource.Parent; }
+            set { FirstFormatSource.Parent = value; }
+        }
+
+        public IHierarchyNode<ColorProperty>[] Children { get { return FirstFormatSource.Children; } }
+        public void AddChild(IHierarchyNode<ColorProperty> child) { FirstFormatSource.AddChild(child); }
+        public void RemoveChild(IHierarchyNode<ColorProperty> child) { FirstFormatSource.RemoveChild(child); }
         #endregion
     }
 }
