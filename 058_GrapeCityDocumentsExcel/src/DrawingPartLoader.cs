@@ -197,15 +197,15 @@ namespace GrapeCity.Documents.Excel
    // The long null chain guards the nested formula reference. Only when all of it is present does
    // the anchor take the direct node properties and get a grouping whose series formula carries
    // that reference.
-   if (content != null && content.PatternData != null && content.PatternData.k != null && content.PatternData.k.b != null && content.PatternData.k.b.f != null)
+   if (content != null && content.PatternData != null && content.PatternData.Effects != null && content.PatternData.Effects.Settings != null && content.PatternData.Effects.Settings.Effect != null)
    {
     r.Definition = ConvertGraphicFrame(node.Properties, relations);
     r.Group = ConvertGroupShape(node.Gradient, relations);
     ((AnchoredShape)r).Geometry = ConvertShapeStyle(node.PatternData, relations);
     r.Connector = ConvertGraphicObject(node.Picture, relations);
     ((AnchoredShape)r).Chart = ConvertGraphicFrameEntry(node.Shadow, relations);
-    ShapeGroupInfo grouping = new ShapeGroupInfo { Reference = content.PatternData.k.b.f.b };
-    ((ShapeGroup2)grouping).Reference = new ShapeReference3 { Geometry = new Oo.ShapeGeometry { Content = new ChartSeriesSet { Series = new ChartSeriesBinding { Reference = new ChartFormulaRef { Formula = content.PatternData.k.b.f.b } } } } };
+    ShapeGroupInfo grouping = new ShapeGroupInfo { Reference = content.PatternData.Effects.Settings.Effect.Text };
+    ((ShapeGroup2)grouping).Reference = new ShapeReference3 { Geometry = new Oo.ShapeGeometry { Content = new ChartSeriesSet { Series = new ChartSeriesBinding { Reference = new ChartFormulaRef { Formula = content.PatternData.Effects.Settings.Effect.Text } } } } };
     r.Grouping = grouping;
    }
    else
