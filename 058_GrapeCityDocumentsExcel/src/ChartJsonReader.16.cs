@@ -1276,11 +1276,11 @@ namespace GrapeCity.Documents.Excel
     }
 
     /// <summary>
-    /// Skips the object and always returns Default2.
+    /// Skips the object and always returns sib (the schema default of the container type).
     /// </summary>
     public static HierarchyLayout ReadEffectKind(Newtonsoft.Json.JsonTextReader reader)
     {
-        HierarchyLayout result = HierarchyLayout.Default2;
+        HierarchyLayout result = HierarchyLayout.sib;
         int depth = reader.Depth;
         while (reader.Read())
         {
