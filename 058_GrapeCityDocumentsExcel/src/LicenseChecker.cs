@@ -184,7 +184,7 @@ namespace GrapeCity.Documents.Excel
     {
       private string licenseKey;
 
-      private readonly LicenseValidator validator;
+      private readonly LicenseChecker2 validator;
 
       private IFieldDescriptor result;
 
@@ -284,7 +284,7 @@ namespace GrapeCity.Documents.Excel
         {
           // The status is Neutral (in progress) until a result has been applied.
           if (this.result != null)
-            return result.mx;
+            return result.Operator;
           return SortDirectionSign.Neutral;
         }
       }
@@ -338,8 +338,8 @@ namespace GrapeCity.Documents.Excel
       public LicenseState()
       {
         validator = new
-        LicenseValidator(this, (a) => new
-        LicenseProduct("Sample", "A0"), (a) => new
+        LicenseChecker2(this, (a) => new
+        SymbolCodec("Sample", "A0"), (a) => new
         RsaPublicKey("wE+VWE4exHP+ieziZg+Cgf7sJslBhVzJbPXZQwfGUfU27NqODPzCpizjAPz6NnKw8GCiHpug6D+bUxmutcBmUw==",
         "AQAB"), ApplyResult, a =>
         {
@@ -358,7 +358,7 @@ namespace GrapeCity.Documents.Excel
         result = getResult();
         if (!succeeded)
         {
-          if (result.mx != SortDirectionSign.Negative)
+          if (result.Operator != SortDirectionSign.Negative)
           {
             // A failed, non-negative result with an empty na field clears the result and marks
             // validation as blocked.
@@ -369,8 +369,8 @@ namespace GrapeCity.Documents.Excel
               return;
             }
 
-            // A failed result with my set counts as valid, but the result itself is kept.
-            if (result.my)
+            // A failed result with IsEnabled (expired) set counts as valid, but the result itself is kept.
+            if (result.IsEnabled)
             {
               this.isValid = true;
               return;
@@ -387,12 +387,12 @@ namespace GrapeCity.Documents.Excel
             return;
           }
         }
-        if (result.mz != null)
+        if (result.FirstValue != null)
         {
           var today = DateTime.Today;
-          // The expiry is today plus mz days. Clearing the cache makes IsValidNow compare against
+          // The expiry is today plus FirstValue days. Clearing the cache makes IsValidNow compare against
           // it on the next read.
-          expiry = today.AddDays((double)result.mz.Value);
+          expiry = today.AddDays((double)result.FirstValue.Value);
           isValid = default(bool?);
           return;
         }

@@ -89,10 +89,10 @@ namespace GrapeCity.Documents.Excel
         RsaPublicKey key = keyFactory('s');
         // The signed text is prefix, separator and serialized license, in that order. The
         // signature must cover exactly this string.
-        string text = string.Format(CultureInfo.InvariantCulture, "{0}{1}{2}", value.Prefix, value.Separator, value.License == null ? string.Empty : asj.a(value.License));
+        string text = string.Format(CultureInfo.InvariantCulture, "{0}{1}{2}", value.Prefix, value.Separator, value.License == null ? string.Empty : LicenseJson.ToJson(value.License));
         // The callback runs only when the signature verifies. The descriptor is built only if the
         // callback invokes the func.
-        if (key.a(text, value.Signature))
+        if (key.Verify(text, value.Signature))
         {
           callback(this.IsValid(value.License), () => this.CreateResult(value));
         }
@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.Excel
       }
       string prefix = licenseKey.Substring(0, num);
       string body = licenseKey.Substring(num + separator.Length);
-      LicenseRecord record = asj.b(this.codecFactory('c').Decode(body));
+      LicenseRecord record = LicenseJson.FromJson(this.codecFactory('c').Decode(body));
       record.Separator = separator;
       record.Prefix = prefix;
       return record;
