@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Excel
     /// Wraps one TableColumn; its ranges are worked out from the table range and the column index
     /// each time they are read.
     /// </summary>
-    internal class ExcelTableColumn : ITableColumn, ms
+    internal class ExcelTableColumn : ITableColumn, IFilterValueApplier
     {
         private readonly Worksheet2 worksheet;
 

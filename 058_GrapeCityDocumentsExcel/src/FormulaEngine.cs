@@ -1516,7 +1516,7 @@ namespace GrapeCity.Documents.Excel {
         /// Detects a formula of the form SUBTOTAL(n, Table[column]) with one column and area 0, and
         /// returns n. Any other formula returns -1.
         /// </summary>
-        int ISheetViewState.ResolveSheetIndex(int a, string b, string c) {
+        int ISheetViewState.GetSubtotalFunctionNumber(int a, string b, string c) {
             FunctionToken mc = this.DependencyGraph.GetBody(a).Parsed.Root as FunctionToken;
             if (mc != null) {
                 if (string.Equals(mc.FunctionName, "SUBTOTAL", StringComparison.OrdinalIgnoreCase) && mc.Arguments.Count == 2) {

@@ -68,7 +68,7 @@ namespace GrapeCity.Documents.Excel
         void RemoveSheetReferences(string sheetName);
         void RemoveFormulaName(string name);
         bool IsRegistered(object item);
-        int ResolveSheetIndex(int index, string bookName, string sheetName);
+        int GetSubtotalFunctionNumber(int formulaId, string tableName, string columnName);
         IEnumerable<CellReference> GetReferences(object item);
         IEnumerable<NameDefinition> GetNameDefinitions(object item);
         System.Collections.Generic.Dictionary<StringPairKey, bool> GetUsedNames();

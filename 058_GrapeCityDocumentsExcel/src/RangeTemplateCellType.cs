@@ -133,7 +133,8 @@ namespace GrapeCity.Documents.Excel
 			for (int l = templateRange.Row; l < templateRange.Row + templateRange.RowCount; l++)
 			{
 				ItemCollection rowItem = new ItemCollection();
-				List<CellAppearance> cells = (rowItem.Entries = new List<CellAppearance>());
+				List<CellAppearance> cells = new List<CellAppearance>();
+				rowItem.Entries = cells;
 				for (int m = templateRange.Column; m < templateRange.Column + templateRange.ColumnCount; m++)
 				{
 					CellModel model = new CellModel();
@@ -141,7 +142,7 @@ namespace GrapeCity.Documents.Excel
 					namedStyle.styleResult = sheet.GetCellFormat(l, m);
 					namedStyle.numberFormat = sheet.CellStyles.ResolveValue(l, m, false);
 					namedStyle.overrides = sheet.CellFills.ResolveValue(l, m, false);
-					model.f = namedStyle;
+					model.Style = namedStyle;
 					CellRange4? merge = sheet.FindMerge(l, m);
 					if (merge.HasValue)
 					{
@@ -152,37 +153,37 @@ namespace GrapeCity.Documents.Excel
 						intervals.KeepOnly(merge.Value);
 						if (intervals.Bounds.ColumnCount > 1 || intervals.Bounds.RowCount > 1)
 						{
-							model.g = true;
+							model.IsMerged = true;
 							// Size ratios are recorded only on the first cell of each clipped
 							// merge; other cells in it are flagged but carry no bounds.
 							if (!handledMerges.Contains(intervals.Bounds))
 							{
-								model.i = sheet.SumRowHeights(intervals.Bounds.Row, intervals.Bounds.RowCount) / sheet.SumRowHeights(templateRange.Row, templateRange.RowCount);
-								model.h = sheet.GetRowsHeight(ExportFormat.Screen, intervals.Bounds.Column, intervals.Bounds.ColumnCount, true) / sheet.GetRowsHeight(ExportFormat.Screen, templateRange.Column, templateRange.ColumnCount, true);
-								model.j = intervals.Bounds;
+								model.HeightRatio = sheet.SumRowHeights(intervals.Bounds.Row, intervals.Bounds.RowCount) / sheet.SumRowHeights(templateRange.Row, templateRange.RowCount);
+								model.WidthRatio = sheet.GetRowsHeight(ExportFormat.Screen, intervals.Bounds.Column, intervals.Bounds.ColumnCount, true) / sheet.GetRowsHeight(ExportFormat.Screen, templateRange.Column, templateRange.ColumnCount, true);
+								model.Bounds = intervals.Bounds;
 								handledMerges.Add(intervals.Bounds);
 							}
 						}
 					}
 					CellAppearance appearance = new CellAppearance
 					{
-						Font = StyleConverter.CreateWorksheetStyle(model.f.overrides, model.f.numberFormat, model.f.styleResult, sheet.Workbook2, null)
+						Font = StyleConverter.CreateWorksheetStyle(model.Style.overrides, model.Style.numberFormat, model.Style.styleResult, sheet.Workbook2, null)
 					};
-					if (model.g)
+					if (model.IsMerged)
 					{
 						appearance.Bold = true;
-						appearance.Size = model.h;
-						appearance.Spacing = model.i;
+						appearance.Size = model.WidthRatio;
+						appearance.Spacing = model.HeightRatio;
 						// Only cells holding merge bounds get the extent; rows, columns and origin
 						// are stored in the Insets fields.
-						if (!CellRange4.Empty.Equals(model.j))
+						if (!CellRange4.Empty.Equals(model.Bounds))
 						{
 							appearance.Border = new Insets
 							{
-								Upper = model.j.RowCount,
-								Lower = model.j.ColumnCount,
-								Trailing = model.j.Column,
-								Leading = model.j.Row
+								Upper = model.Bounds.RowCount,
+								Lower = model.Bounds.ColumnCount,
+								Trailing = model.Bounds.Column,
+								Leading = model.Bounds.Row
 							};
 						}
 					}
@@ -204,6 +205,19 @@ namespace GrapeCity.Documents.Excel
 				},
 				Text = worksheet.ToJson((SerializationOptions)null)
 			};
+		}
+
+		/// <summary>
+		/// What one template cell contributes: its style parts and, for a merged cell, whether it is
+		/// merged and (on the first cell of each clipped merge) its size ratios and bounds.
+		/// </summary>
+		private class CellModel
+		{
+			public NamedStyle Style;
+			public bool IsMerged;
+			public double? WidthRatio;
+			public double? HeightRatio;
+			public CellRange4 Bounds;
 		}
 	}
 }

@@ -805,6 +805,62 @@ namespace GrapeCity.Documents.Excel
             return features == CellControlFlags.All;
         }
 
+        public bool Intersects(StyleOverride other)
+        {
+            return CompareFeatures(other, false);
+        }
+
+        public bool Subsumes(StyleOverride other)
+        {
+            return CompareFeatures(other, true);
+        }
+
+        /// <summary>
+        /// As the other styles' Intersects/Subsumes: only features set here are examined; a feature
+        /// "differs" when other does not set it or holds another value (compared as Equals does);
+        /// subsume clears differing features, intersect clears matching ones. Returns true if any
+        /// feature was cleared.
+        /// </summary>
+        private bool CompareFeatures(StyleOverride other, bool subsume)
+        {
+            bool changed = false;
+            for (var flag = CellControlFlags.ShowEllipsis; flag <= CellControlFlags.ImageLayout; flag = (CellControlFlags)((int)flag << 1))
+            {
+                if ((features & flag) != flag)
+                {
+                    continue;
+                }
+
+                bool differs = (other.features & flag) != flag || !HasSameValue(other, flag);
+                if (subsume ? differs : !differs)
+                {
+                    features &= ~flag;
+                    changed = true;
+                }
+            }
+
+            return changed;
+        }
+
+        private bool HasSameValue(StyleOverride other, CellControlFlags flag)
+        {
+            switch (flag)
+            {
+                case CellControlFlags.ShowEllipsis: return isEnabled == other.isEnabled;
+                case CellControlFlags.ShowTip: return showTip == other.showTip;
+                case CellControlFlags.TabStop: return tabStop == other.tabStop;
+                case CellControlFlags.CellButtons: return SequenceComparison.SequenceEqual<GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData>(cellButtons, other.cellButtons);
+                case CellControlFlags.DropDowns: return SequenceComparison.SequenceEqual<GrapeCity.Documents.Excel.AutoIo.Styles.StyleEntry2>(dropDowns, other.dropDowns);
+                case CellControlFlags.LableData: return labelData == other.labelData || labelData != null && labelData.Equals(other.labelData);
+                case CellControlFlags.WaterMark: return waterMark == other.waterMark;
+                case CellControlFlags.CellPadding: return cellPadding == other.cellPadding;
+                case CellControlFlags.Decoration: return SequenceComparison.SequenceEqual<GrapeCity.Documents.Excel.AutoIo.Styles.StyleRule>(decorations, other.decorations);
+                case CellControlFlags.BackgroundImage: return object.Equals(backgroundImage, other.backgroundImage);
+                case CellControlFlags.Mask: return SequenceComparison.SequenceEqual<GrapeCity.Documents.Excel.AutoIo.Styles.StyleFlags>(masks, other.masks);
+                default: return imageLayout == other.imageLayout;
+            }
+        }
+
         /// <summary>
         /// A source with no feature flags set contributes nothing, even if its fields are non-null.
         /// Call ApplyDefaults first to derive flags from content.

@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
   /// One column of a table. Fields ending in Text hold raw formula text until ResolveFormulas
   /// compiles it into the matching Value field.
   /// </summary>
-  internal class TableColumn : TableBase
+  internal class TableColumn : TreeNode
   {
     private string dataFormulaText;
     public object DataFormulaValue;
@@ -105,7 +105,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
         // A negative id means the totals cell holds no formula.
         if (formulaId < 0)
           return TotalsRowFunction.none;
-        switch (this.Table.Sheet.Workbook.CalculationEngine.fo(formulaId, this.Table.Name, this.Name))
+        switch (this.Table.Sheet.Workbook.CalculationEngine.GetSubtotalFunctionNumber(formulaId, this.Table.Name, this.Name))
         {
           // These codes follow the subtotal function numbers that ignore hidden rows, for example
           // 109 is sum; any other code maps to custom.
@@ -237,8 +237,8 @@ namespace GrapeCity.Documents.Excel.Core.Table
       string oldName = this.Name;
       // A clashing name is replaced with an adjusted one, so the stored name may differ from the
       // value passed in.
-      if (this.Table.Columns.b(value))
-        value = this.Table.Columns.c(this.Index, value, false);
+      if (this.Table.Columns.ContainsName(value))
+        value = this.Table.Columns.GenerateName(this.Index, value, false);
       int row = this.Table.Range.Row;
       int column = this.Table.Range.Column + this.Table.Columns.IndexOf(this);
       // The header cell is written only when the table shows a header row; the name is stored
