@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Excel
     {
       AboveAverageRule clone = base.Clone4() as AboveAverageRule;
       if (this.criterion != null)
-        clone.criterion = this.criterion.c();
+        clone.criterion = this.criterion.Clone();
       return clone;
     }
   }

@@ -93,7 +93,7 @@ namespace GrapeCity.Documents.Excel
       BlankOrErrorRule clone = (BlankOrErrorRule) base.Clone4();
       clone.formulaCell = this.formulaCell.Clone();
       if (this.criterion != null)
-        clone.criterion = this.criterion.a();
+        clone.criterion = this.criterion.Clone();
       return clone;
     }
 

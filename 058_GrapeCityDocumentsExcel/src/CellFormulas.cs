@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Excel
       var row = first.Row;
       var column = first.Column;
 
-      var formula = sheet.aeq(text, row, column, true, false);
+      var formula = sheet.CreateWatch(text, row, column, true, false);
       // If the text fails to parse, the cells keep their previous values and no error is reported.
       if (formula != null)
         Cells.Cells.Add(ranges, new CellValue3() { FormulaValue = formula });

@@ -104,9 +104,9 @@ namespace GrapeCity.Documents.Excel
 
         private static CellRange4 GetRangeForAxis(int row, int column, int rowCount, int columnCount, PivotAxisType axis)
         {
-            // Total covers the single row across all columns, for example row 3 with 5 columns
+            // Row covers the single row across all columns, for example row 3 with 5 columns
             // gives (3, 0, 1, 5).
-            if (axis == PivotAxisType.Total)
+            if (axis == PivotAxisType.Row)
             {
                 return new CellRange4(row, 0, 1, columnCount);
             }

@@ -251,7 +251,7 @@ namespace GrapeCity.Documents.Excel
             {
                 // The formula is placed at the top-left of the rule's bounds, so relative
                 // references resolve from that cell.
-                var validation = new ValidationCell("=0", this.Range.Bounds.Row, this.Range.Bounds.Column, sheet.Workbook.cn, ValidationType.Custom);
+                var validation = new ValidationCell("=0", this.Range.Bounds.Row, this.Range.Bounds.Column, sheet.Workbook.Culture, ValidationType.Custom);
 
                 return new List<object> { validation.GetFormula(sheet.Calculator) };
             }

@@ -136,7 +136,7 @@ namespace GrapeCity.Documents.Excel
       DateOccurringRule clone = (DateOccurringRule) base.Clone4();
       clone.formulaCell = this.formulaCell.Clone();
       if (this.criterion != null)
-        clone.criterion = this.criterion.a();
+        clone.criterion = this.criterion.Clone();
       return clone;
     }
 

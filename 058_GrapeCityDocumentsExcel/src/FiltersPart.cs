@@ -1,7 +1,7 @@
 namespace GrapeCity.Documents.Excel
 {
 	/// <summary>
-	/// Writes one filter per tracked entry; count is written from h, which must equal the entries
+	/// Writes one filter per tracked entry; count is written from Filters.Count, which must equal the entries
 	/// enumerated.
 	/// </summary>
 	internal class FiltersPart : XmlPart
@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Excel
 
 		public override void WriteAttributes(XmlWriterBase writer)
 		{
-			writer.WriteAttribute("count", pivotTable.Tracker.h.ToString(InvariantFormats.e));
+			writer.WriteAttribute("count", pivotTable.Tracker.Filters.Count.ToString(InvariantFormats.e));
 		}
 
 		private readonly PivotTable2 pivotTable;

@@ -572,7 +572,7 @@ namespace GrapeCity.Documents.Excel
 
                     if (formula != null)
                     {
-                        foreach (var item1 in this.Worksheet.Workbook.CalculationEngine.hm(formula))
+                        foreach (var item1 in this.Worksheet.Workbook.CalculationEngine.GetNameDefinitions(formula))
                         {
                             if (item1.Name == null)
                             {

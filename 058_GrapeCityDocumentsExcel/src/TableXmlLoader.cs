@@ -921,7 +921,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public static TableStyleOptions ReadTableStyles(XmlReader xr, ISheetCore core)
         {
-            TableStyleOptions br = core.NameStyleTable.sy;
+            TableStyleOptions br = core.NameStyleTable.DefaultStyleTable;
             // Cleared first, so a file without defaultTableStyle leaves no default style from
             // earlier content.
             br.TableStyle = null;

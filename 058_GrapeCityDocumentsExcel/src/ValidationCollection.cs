@@ -474,7 +474,7 @@ using System.Linq;
 					// When copying to another workbook, each sheet index above zero that a formula
 					// references is mapped once through qe and remembered in dc, so repeated
 					// references are not mapped twice.
-					Dictionary<int, int> dc = this.Sheet.Workbook.Model.cw;
+					Dictionary<int, int> dc = this.Sheet.Workbook.Model.IndexRemap;
 					if (dc == null)
 					{
 						dc = new Dictionary<int, int>();

@@ -27,7 +27,7 @@ namespace GrapeCity.Documents.Excel
 
             RangeMap<int> hiddenColumns = null;
             SheetContext passInfo;
-            if (context.RootContext.e.TryGetValue(worksheet.Name, out passInfo))
+            if (context.RootContext.Sheets.TryGetValue(worksheet.Name, out passInfo))
             {
                 hiddenColumns = passInfo.Diff.rowDeltas;
             }

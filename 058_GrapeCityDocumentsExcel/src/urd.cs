@@ -1367,7 +1367,7 @@ namespace GrapeCity.Documents.Excel
         {
             pivotTables.Remove(pivotTable);
             var reference = new SlicerSourceRef();
-            reference.SheetIndex = ((PivotTable3)(object)pivotTable).Data.dr.jb;
+            reference.SheetIndex = ((PivotTable3)(object)pivotTable).Data.Sheet.Scale;
             reference.TableName = pivotTable.Name;
             cache.Sources.Remove(reference); // 解除贯通绑定
         }
