@@ -278,7 +278,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private SparklineItem CreateSparkline(CellReference reference, CellRange4 location)
         {
-            var dataRange = (((CalcReferenceBase)workbook.CalcEngine.ParseFormula(reference.ToAbsoluteAddress(0, 0, null), location.Row, location.Column)).Ranges).ToList()[0];
+            var dataRange = (((CalcReferenceBase)workbook.CalcEngine.EvaluateDefinedName(reference.ToAbsoluteAddress(0, 0, null), location.Row, location.Column)).Ranges).ToList()[0];
             var sl = new SparklineItem(this)
             {
                 DataRange = dataRange,
@@ -328,7 +328,7 @@ namespace GrapeCity.Documents.Excel
         internal List<SparklineItem> BuildSparklines(string sourceData, IList<CellRange4> locations)
         {
             List<SparklineItem> rv = new List<SparklineItem>();
-            CalcReferenceBase source = workbook.CalcEngine.ParseFormula(sourceData, 0, 0) as CalcReferenceBase;
+            CalcReferenceBase source = workbook.CalcEngine.EvaluateDefinedName(sourceData, 0, 0) as CalcReferenceBase;
             ValidateReferences(source, locations);
             // ValidateReferences has already checked that both counts are equal, so both bounds
             // stop together.

@@ -45,7 +45,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public SparklineGroupCollection(IRange range)
         {
-            this.sparklines = ((Worksheet2)range.Worksheet).Core.Sparklines;
+            this.sparklines = ((Worksheet2)range.Worksheet).Core.Errors;
             this.range = range as CellRange;
         }
 

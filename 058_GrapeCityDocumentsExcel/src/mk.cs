@@ -95,7 +95,7 @@ namespace GrapeCity.Documents.Excel
             get { return automaticGroupDateTime; }
             // Writes both the cached copy and the model, keeping the getter consistent with values
             // set through this object.
-            set { automaticGroupDateTime = value; workbook.WorkbookModel.vl = value; }
+            set { automaticGroupDateTime = value; workbook.WorkbookModel.IsWriteEnabled = value; }
         }
 
         internal DataOptions(Workbook workbook)
