@@ -458,7 +458,7 @@ namespace GrapeCity.Documents.Excel
 
             // Formulas inside the table area are recalculated and rewritten as cell values, so no
             // cell keeps a reference to the table name once it is removed.
-            foreach (var cfr in ((Worksheet3)Context.Core).CalculateRanges(oldTableArea, true, false, true, false, false, false).p())
+            foreach (var cfr in ((Worksheet3)Context.Core).CalculateRanges(oldTableArea, true, false, true, false, false, false).ToKeyValueArray())
                 Context.Core.CellValues.SetCellStyle(cfr.Value, cfr.Key, true, false);
 
             // The table name is removed from the workbook and from every sheet's name list before

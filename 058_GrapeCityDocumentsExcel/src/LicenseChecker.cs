@@ -360,9 +360,9 @@ namespace GrapeCity.Documents.Excel
         {
           if (result.Operator != SortDirectionSign.Negative)
           {
-            // A failed, non-negative result with an empty na field clears the result and marks
-            // validation as blocked.
-            if (string.IsNullOrEmpty(result.na))
+            // A failed, non-negative result with an empty Caption (the key names no entry for this
+            // product) clears the result and marks validation as blocked.
+            if (string.IsNullOrEmpty(result.Caption))
             {
               result = null;
               isBlocked = true;
