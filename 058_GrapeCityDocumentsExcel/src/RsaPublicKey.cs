@@ -24,10 +24,13 @@ namespace GrapeCity.Documents.Excel
     }
 
     /// <summary>
-    /// Whether <paramref name="signature"/> (base64) is this key's signature of <paramref name="text"/>.
+    /// Whether <paramref name="signature"/> (base64) is this key's signature of <paramref name="text"/>;
+    /// a key without a signature is not signed.
     /// </summary>
     public bool Verify(string text, string signature)
     {
+      if (string.IsNullOrEmpty(signature))
+        return false;
       using (RSA rsa = RSA.Create())
       {
         rsa.ImportParameters(parameters);
