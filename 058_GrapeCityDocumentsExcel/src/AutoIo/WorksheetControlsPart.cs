@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Newtonsoft.Json;
 using GrapeCity.Documents.Excel.AutoIo.WorksheetControls;
 using Newtonsoft.Json.Linq;
@@ -12,7 +13,27 @@ namespace GrapeCity.Documents.Excel.AutoIo
     /// </summary>
     internal class WorksheetControlsPart : SourceGenerator
     {
+        private OptionGroup content;
+
         public override string FolderName => "WorksheetControls";
+
+        // As the other parts (CommentsPart, VmlDrawingPart): Write loads the JSON, Read writes it.
+        public override void Write(Stream stream)
+        {
+            using (var reader = new JsonTextReader(new StreamReader(stream)))
+            {
+                reader.DateParseHandling = DateParseHandling.None;
+                content = WorksheetControlsReader.ReadAlternateContent(reader, new UnknownValueHandler());
+            }
+        }
+
+        public override void Read(Stream stream)
+        {
+            using (var writer = new JsonTextWriter(new StreamWriter(stream)))
+            {
+                WorksheetControlsJsonWriter.WriteControlGroup(writer, content);
+            }
+        }
 
         protected override void ConfigureSteps(MetadataBuilder a)
         {
