@@ -521,12 +521,12 @@ namespace GrapeCity.Documents.Excel
                     return new GregorianCalendar();
                 }
 
-                if (type == CalendarType.Japanese)
+                if (type == CalendarType.Japan)
                 {
                     return new System.Globalization.JapaneseCalendar();
                 }
 
-                // Calendar types other than Gregorian and Japanese yield null, and callers must
+                // Calendar types other than Gregorian and Japan yield null, and callers must
                 // handle it.
                 return null;
             }
