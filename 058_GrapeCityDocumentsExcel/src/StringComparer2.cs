@@ -10,5 +10,14 @@ namespace GrapeCity.Documents.Excel
         {
             return string.Compare(x, y, true, CultureProviders.Alternate.Culture.cc);
         }
+
+        /// <summary>
+        /// As a sort compares two texts (SortValueComparer): in the sheet's culture, ignoring case
+        /// unless the sort matches case.
+        /// </summary>
+        internal static int Compare(string x, string y, bool ignoreCase, InvariantFormats culture)
+        {
+            return string.Compare(x, y, ignoreCase, culture.cc);
+        }
     }
 }

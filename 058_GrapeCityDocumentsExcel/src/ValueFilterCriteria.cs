@@ -626,9 +626,9 @@ namespace GrapeCity.Documents.Excel
 				}
 				if (y is string)
 				{
-					// The descending flag reaches the string comparer as its third argument,
-					// !descending, separately from Order.
-					return StringComparer2.d((string)x, (string)y, !descending, this.Owner);
+					// The descending flag (the sort's matchCase, as Worksheet3 passes it to
+					// MultiKeySorter) reaches the string comparer as ignoreCase, separately from Order.
+					return StringComparer2.Compare((string)x, (string)y, !descending, this.Owner);
 				}
 				return -1;
 			}
