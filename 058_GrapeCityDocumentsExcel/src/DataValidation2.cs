@@ -468,9 +468,9 @@ namespace GrapeCity.Documents.Excel
                     return true;
                 }
                 else{
-                    // For other types, the compiled result is converted to a bool by the
-                    // calculation engine, and that bool decides whether the value is invalid.
-                    return _dataContext.OwnerSheet.Book.WorkbookModel.CalculationEngine.ValueToBool(result);
+                    // For other types, a formula that is a bare area reference (the engine's
+                    // IsRegistered: its root is an A1:B2-form reference) makes the value invalid.
+                    return _dataContext.OwnerSheet.Book.WorkbookModel.CalculationEngine.IsRegistered(result);
                 }
             }
             return false;

@@ -560,10 +560,10 @@ namespace GrapeCity.Documents.Excel
                     throw new InvalidFormulaException("The condition format's formula in " + new CellRange4(row, column, 1, 1) + " is invalid! [" + ex.Message + "]");
                 }
 
-                var rp = this.Range.OwnerSheet.Book.v_.CalculationOptions;
+                var rp = this.Range.OwnerSheet.Book.WorkbookModel.CalculationEngine;
                 // A formula that compiles can still be rejected here as unsupported for
                 // conditional formatting.
-                if (rp.fn(formula))
+                if (rp.IsRegistered(formula))
                 {
                     return true;
                 }

@@ -195,10 +195,10 @@ namespace GrapeCity.Documents.Excel
                     throw new InvalidFormulaException("The condition format's formula in " + new CellRange4(row, column, 1, 1) + " is invalid! [" + ex.Message + "]");
                 }
 
-                var rp = this.cellRange.OwnerSheet.Book.v_.CalculationOptions;
+                var rp = this.cellRange.OwnerSheet.Book.WorkbookModel.CalculationEngine;
                 // A compiled formula may still use something not allowed in conditional
                 // formatting; that is reported as unsupported.
-                if (rp.fn(formula))
+                if (rp.IsRegistered(formula))
                 {
                     return true;
                 }
