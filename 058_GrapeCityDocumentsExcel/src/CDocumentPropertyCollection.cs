@@ -87,7 +87,7 @@ namespace GrapeCity.Documents.Excel
             object oValue = null;
             // The link target is looked up as a name in the calculation engine's workbook, and its
             // formula text is read without the leading "=".
-            var formula = _workbookModel.CalculationEngine.Workbook[linktarget].FormulaNoLetEqual;
+            var formula = _workbookModel.CalculationEngine.Workbook[linktarget].Text;
             // One pair of surrounding quotes is removed; a closing quote is removed only if an
             // opening one was found.
             if (formula.StartsWith("\""))
@@ -108,7 +108,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (worksheet.Name.Equals(sheetName))
                     {
-                        oValue = worksheet.CellData.GetValue(cr.Row, cr.Column, true);
+                        oValue = worksheet.GetValue(cr.Row, cr.Column, false, true);
                         break;
                     }
                 }

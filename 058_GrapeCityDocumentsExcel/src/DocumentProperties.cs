@@ -485,7 +485,7 @@ namespace GrapeCity.Documents.Excel
                             return customProperty.k;
                         }
 
-                        string strValue = workbook.CalculationEngine.Workbook[LinkSource].m;
+                        string strValue = workbook.CalculationEngine.Workbook[LinkSource].Text;
                         // Any reference error in the name's formula is reported as the literal
                         // text "#REF!" instead of resolving it.
                         if (strValue.Contains("#REF!"))

@@ -78,11 +78,11 @@ namespace GrapeCity.Documents.Excel
             writer.WriteEndElement();
         }
 
-        public void WriteSlicerList(XmlWriterBase writer, SlicerCacheCollection3 slicers)
+        public void WriteSlicerList(XmlWriterBase writer, ekp slicers)
         {
             bool bSlicer = false;
             bool bTimeSlicer = false;
-            foreach (var slicer in worksheet.SlicerContext.oi)
+            foreach (SlicerCache4 slicer in worksheet.SlicerContext.oi)
             {
                 var cache = worksheet.Workbook2.DrawingObjects.Shapes[slicer.CacheName] as SlicerCache3;
                 if (cache == null)
@@ -462,7 +462,7 @@ namespace GrapeCity.Documents.Excel
                             writer.WriteAttribute("gradient", "0");
                         }
 
-                        if (db.Direction != fz.Automatic)
+                        if (db.Direction != TextDirection2.Context)
                         {
                             writer.WriteAttribute("direction", StringHelper.ToCamelCase(db.Direction.ToString()));
                         }

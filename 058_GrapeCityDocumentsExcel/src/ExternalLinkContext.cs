@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Excel
       }
     }
 
-    public List<DefinedName> DefinedNames { get; set; }
+    public List<ExternalDefinedName> DefinedNames { get; set; }
 
     /// <summary>The cached sheets in link order (the sheetId of the cached data).</summary>
     public List<SheetInfo> Sheets { get; } = new List<SheetInfo>();

@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Excel
     {
       ExternalLinkContext book = null;
       
-      List<DefinedName> externalNames = new List<DefinedName>();
+      List<ExternalDefinedName> externalNames = new List<ExternalDefinedName>();
       book = new ExternalLinkContext( new WorkbookDocument( workbook.HostInfo, workbook.Culture ) );
       
       workbook.ExternalLinks.Add( book );
@@ -122,7 +122,7 @@ namespace GrapeCity.Documents.Excel
     /// Registers every external defined name either on the workbook (negative SheetIndex) or on the
     /// sheet at that index.
     /// </summary>
-    private static void PostProcessSheetData( ExternalLinkContext book, List<DefinedName> externalNames, UniqueList<string> sheetNames )
+    private static void PostProcessSheetData( ExternalLinkContext book, List<ExternalDefinedName> externalNames, UniqueList<string> sheetNames )
     {
       book.DefinedNames = externalNames;
 
@@ -289,7 +289,7 @@ namespace GrapeCity.Documents.Excel
     /// Collects each definedName below the current element until the reader climbs back to the
     /// definedNames depth.
     /// </summary>
-    private static void ReadDefinedNames( XmlChunkReader reader, List<DefinedName> names )
+    private static void ReadDefinedNames( XmlChunkReader reader, List<ExternalDefinedName> names )
     {
       if ( reader.IsEmptyElement )
       {
@@ -305,7 +305,7 @@ namespace GrapeCity.Documents.Excel
         }
         else if ( reader.NodeType == XmlNodeType.Element && reader.Value == "definedName" )
         {
-          DefinedName dn = new DefinedName();
+          ExternalDefinedName dn = new ExternalDefinedName();
           if ( reader.MoveToNextAttribute() )
           {
             do
@@ -381,5 +381,17 @@ namespace GrapeCity.Documents.Excel
         }
       }
     }
+  }
+
+  /// <summary>
+  /// One definedName of an external link part as ExternalLinkReader reads it (DefinedName is the
+  /// public wrapper of a name of this workbook instead). A negative SheetIndex, the value when
+  /// sheetId is absent, means workbook scope.
+  /// </summary>
+  internal class ExternalDefinedName
+  {
+    public string Name;
+    public string RefersTo;
+    public int SheetIndex = -1;
   }
 }

@@ -518,44 +518,44 @@ namespace GrapeCity.Documents.Excel { internal class FormFieldParser {
                 JToken jToken68 = jObject.GetValue("caption", StringComparison.OrdinalIgnoreCase);
                 if (jToken68 != null)
                 {
-                    colorScheme.Palette.g = jToken68.ToString();
+                    colorScheme.Palette.Caption = jToken68.ToString();
                 }
                 // Image strings that fail to decode leave the stored image null instead of
                 // throwing.
                 JToken jToken69 = jObject.GetValue("image", StringComparison.OrdinalIgnoreCase);
                 if (jToken69 != null)
                 {
-                    colorScheme.Palette.h = this.ParseImageData(jToken69.ToString());
+                    colorScheme.Palette.Image = this.ParseImageData(jToken69.ToString());
                 }
                 JToken jToken70 = jObject.GetValue("captionImageRelation", StringComparison.OrdinalIgnoreCase);
                 if (jToken70 != null)
                 {
-                    colorScheme.Palette.i = (ButtonCaptionLayout)Enum.Parse(typeof(ButtonCaptionLayout), jToken70.ToString(), true);
+                    colorScheme.Palette.CaptionImageRelation = (ButtonCaptionLayout)Enum.Parse(typeof(ButtonCaptionLayout), jToken70.ToString(), true);
                 }
                 JToken jToken71 = jObject.GetValue("downCaption", StringComparison.OrdinalIgnoreCase);
                 if (jToken71 != null)
                 {
-                    colorScheme.Palette.j.c = jToken71.ToString();
+                    colorScheme.Palette.DownAppearance.Caption = jToken71.ToString();
                 }
                 JToken jToken72 = jObject.GetValue("downImage", StringComparison.OrdinalIgnoreCase);
                 if (jToken72 != null)
                 {
-                    colorScheme.Palette.j.d = this.ParseImageData(jToken72.ToString());
+                    colorScheme.Palette.DownAppearance.Image = this.ParseImageData(jToken72.ToString());
                 }
                 JToken jToken73 = jObject.GetValue("rolloverCaption", StringComparison.OrdinalIgnoreCase);
                 if (jToken73 != null)
                 {
-                    colorScheme.Palette.k.c = jToken73.ToString();
+                    colorScheme.Palette.RolloverAppearance.Caption = jToken73.ToString();
                 }
                 JToken jToken74 = jObject.GetValue("rolloverImage", StringComparison.OrdinalIgnoreCase);
                 if (jToken74 != null)
                 {
-                    colorScheme.Palette.k.d = this.ParseImageData(jToken74.ToString());
+                    colorScheme.Palette.RolloverAppearance.Image = this.ParseImageData(jToken74.ToString());
                 }
                 JToken jToken75 = jObject.GetValue("imageScale", StringComparison.OrdinalIgnoreCase);
                 if (jToken75 != null)
                 {
-                    this.ParseImageScale(jToken75, colorScheme.Palette.l);
+                    this.ParseImageScale(jToken75, colorScheme.Palette.ImageScale);
                 }
             }
             if (iPdfFormField is ListStyle)
@@ -770,14 +770,14 @@ namespace GrapeCity.Documents.Excel { internal class FormFieldParser {
             JToken jtoken = jobject.GetValue("mode", StringComparison.OrdinalIgnoreCase);
             if (jtoken != null)
             {
-                scaling.e = (AutoScaleMode)Enum.Parse(typeof(AutoScaleMode), jtoken.ToString(), true);
+                scaling.Mode = (AutoScaleMode)Enum.Parse(typeof(AutoScaleMode), jtoken.ToString(), true);
             }
             JToken jtoken2 = jobject.GetValue("proportional", StringComparison.OrdinalIgnoreCase);
             if (jtoken2 != null)
             {
-                scaling.f = (bool)jtoken2;
+                scaling.Proportional = (bool)jtoken2;
             }
-            // Missing "x" or "y" stays 0. The point is always written to g, even when the JSON
+            // Missing "x" or "y" stays 0. The point is always written to Position, even when the JSON
             // gives neither coordinate.
             PointF zero = PointF.Empty;
             JToken jtoken3 = jobject.GetValue("x", StringComparison.OrdinalIgnoreCase);
@@ -790,11 +790,11 @@ namespace GrapeCity.Documents.Excel { internal class FormFieldParser {
             {
                 zero.Y = (float)jtoken4;
             }
-            scaling.g = zero;
+            scaling.Position = zero;
             JToken jtoken5 = jobject.GetValue("ignoreBorder", StringComparison.OrdinalIgnoreCase);
             if (jtoken5 != null)
             {
-                scaling.h = (bool)jtoken5;
+                scaling.IgnoreBorder = (bool)jtoken5;
             }
         }
         /// <summary>

@@ -453,7 +453,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     writer.WriteAttribute("activePane", StringHelper.ToCamelCase(this.view.PaneState.Corner.ToString()));
                 }
-                if (this.view.PaneState.State != PaneSplitState.Split)
+                if (this.view.PaneState.State != PaneState.Split)
                 {
                     writer.WriteAttribute("state", StringHelper.ToCamelCase(this.view.PaneState.State.ToString()));
                 }

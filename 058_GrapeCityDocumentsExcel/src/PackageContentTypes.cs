@@ -58,10 +58,10 @@ namespace GrapeCity.Documents.Excel
                         var comments = cinfo.Pictures;
                         var notes = cinfo.Groups;
                         var pageSetup = cinfo.PageSetup;
-                        var shapes = cinfo.Events;
+                        var events = cinfo.Events;
                         var anchored = cinfo.Charts;
                         var drawing = cinfo.DrawingObjects;
-                        if (comments.Comments.Comments.Count > 0 || notes.Threads.Threads.Count > 0 || pageSetup.Picture != null || shapes.VmlDrawing != null || anchored.DrawingPart != null || cinfo.Shapes.jf_ || drawing.Layout.ShapeGroups.Count > 0)
+                        if (comments.Comments.Comments.Count > 0 || notes.Threads.Threads.Count > 0 || pageSetup.Picture != null || events.VmlDrawing != null || anchored.DrawingPart != null || cinfo.Shapes.HasVmlPictures || drawing.Layout.ShapeGroups.Count > 0)
                         {
                             xmlExtension = true;
                             break;
@@ -119,7 +119,7 @@ namespace GrapeCity.Documents.Excel
                     // same number.
                     var pivotCacheNo = 1;
                     var pivotCacheRecordNo = 1;
-                    foreach (PivotCache2 pivotCache in workbook.ObjectHelper.ng)
+                    foreach (PivotCache2 pivotCache in workbook.ObjectHelper.TrackedRanges)
                     {
                         WriteOverride(writer, $"/xl/pivotCache/pivotCacheDefinition{pivotCacheNo++}.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.pivotCacheDefinition+xml");
                         WriteOverride(writer, $"/xl/pivotCache/pivotCacheRecords{pivotCacheRecordNo++}.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.pivotCacheRecords+xml");
@@ -245,7 +245,7 @@ namespace GrapeCity.Documents.Excel
                         }
                     }
 
-                    if (workbook.Cache.Entries.c.Count > 0)
+                    if (workbook.Cache.Entries.Entries.Count > 0)
                     {
                         WriteOverride(writer, "/xl/persons/person.xml", "application/vnd.ms-excel.person+xml");
                     }

@@ -58,7 +58,7 @@ namespace GrapeCity.Documents.Excel
                             && sheet.imageData.Count == 0
                             )
                             {
-                                if (sheet.BackgroundPicture == null || sheet.BackgroundPicture.ImageName == null)
+                                if (sheet.BackgroundPicture == null || sheet.BackgroundPicture.Name == null)
                                 {
                                     // Every test in this nest must be false before the sheet is
                                     // skipped. If a new relationship type is added below without a
@@ -220,17 +220,17 @@ namespace GrapeCity.Documents.Excel
                                     PackageRelationshipsWriter.WriteRelationship(xtw, "rId" + (relationId++), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "../drawings/vmlDrawing" + (vmlDrawingIndex++) + ".vml", null);
                                 }
 
-                                if (pageSetup.Picture != null && pageSetup.Picture.Graphic.HasImage)
+                                if (pageSetup.Picture != null && pageSetup.Picture.Format.HasGraphics)
                                 {
                                     PackageRelationshipsWriter.WriteRelationship(xtw, "rId" + (relationId++), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "../drawings/vmlDrawing" + (vmlDrawingIndex++) + ".vml", null);
                                 }
 
                                 //背景
-                                if (sheet.BackgroundPicture != null && sheet.BackgroundPicture.ImageName != null)
+                                if (sheet.BackgroundPicture != null && sheet.BackgroundPicture.Name != null)
                                 {
                                     // ImageName is used as the file name under media without
                                     // change.
-                                    PackageRelationshipsWriter.WriteRelationship(xtw, "rId" + (relationId++), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", "../media/" + sheet.BackgroundPicture.ImageName, null);
+                                    PackageRelationshipsWriter.WriteRelationship(xtw, "rId" + (relationId++), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", "../media/" + sheet.BackgroundPicture.Name, null);
 
                                 }
 

@@ -2508,7 +2508,7 @@ namespace GrapeCity.Documents.Excel
             }
             else if (rule.Type == ConditionalRuleType.DataBar)
             {
-                string id = ((DataBarRule2)rule).Name;
+                string id = rule.Name;
                 writer.WriteString(" id=\"");
                 if (!id.StartsWith("{", StringComparison.Ordinal))
                 {

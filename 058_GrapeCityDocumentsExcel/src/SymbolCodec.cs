@@ -24,13 +24,14 @@ namespace GrapeCity.Documents.Excel
         return this.tag;
       }
     }
+    // The key body codec is the one 154's KeyTransform (the same class there) uses.
     public string Encode(string value)
     {
-      return ass.a(value);
+      return GrapeCity.Documents.OpenType.KeyCodec.Encode(value);
     }
     public string Decode(string value)
     {
-      return ass.b(value);
+      return GrapeCity.Documents.OpenType.KeyCodec.Decode(value);
     }
 
   }

@@ -216,13 +216,13 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (var table in sheet.Tables.Tables)
                 {
-                    foreach (var column in table.CellFormats.a)
+                    foreach (var column in table.CellFormats.Columns)
                     {
                         _ = column.Owner3;
                     }
                 }
 
-                foreach (var column in sheet.SheetComments.a)
+                foreach (var column in sheet.SheetComments.Columns)
                 {
                     _ = column.Owner3;
                 }
@@ -667,7 +667,7 @@ namespace GrapeCity.Documents.Excel
 
         public static void WriteEntry(IPackageArchive packageWriter, IChildPart part, string destinationUri)
         {
-            using (System.IO.Stream stream = packageWriter.GetEntry(destinationUri).b())
+            using (System.IO.Stream stream = packageWriter.GetEntry(destinationUri).OpenStream())
             {
                 if (part.IsBinary)
                 {

@@ -470,7 +470,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     else if (pair.Name == "tabStripPosition")
                     {
-                        this.Workbook.Host.CurrentSheetView.al.m =(SpreadJSTabStripPosition)System.Convert.ToInt32(pair.Value);
+                        this.Workbook.Host.CurrentSheetView.TabStrip.Position =(SpreadJSTabStripPosition)System.Convert.ToInt32(pair.Value);
                     }
                     else if (pair.Name == "dataManager")
                     {
@@ -707,7 +707,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (item.Value != null && (item.Value is string) && (item.Value as string) == "manual")
                     {
-                        workbook.Styles.b = CalculationMode.Manual;
+                        workbook.Styles.CalculationMode = CalculationMode.Manual;
                     }
                 }
             }

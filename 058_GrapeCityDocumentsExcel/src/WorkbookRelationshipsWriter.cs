@@ -87,7 +87,7 @@ namespace GrapeCity.Documents.Excel
         if (workbook.Parent != null)
           PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/sheetMetadata", "metadata.xml", null);
 
-        if (workbook.Cache.d.c.Count > 0)
+        if (workbook.Cache.Entries.Entries.Count > 0)
         {
           PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId++, "http://schemas.microsoft.com/office/2017/10/relationships/person", "persons/person.xml", null);
         }

@@ -181,7 +181,7 @@ namespace GrapeCity.Documents.Excel
     private static void WriteSheets(XmlWriter writer, WorkbookDocument workbook, ref int relNo)
     {
       writer.WriteStartElement("sheets");
-      foreach (var sheet in workbook.ChildLists(false))
+      foreach (var sheet in workbook.EnumerateSheets(false))
       {
         writer.WriteStartElement("sheet");
         writer.WriteAttributeString("name", XmlHelper.EncodeEscapes(sheet.Name));
@@ -344,7 +344,7 @@ namespace GrapeCity.Documents.Excel
       // have at least one defined name to be saved
       foreach (var sheet in workbook.Sheets)
       {
-        if (sheet.CalculationOptions.Workbook.ef > 0)
+        if (sheet.CalculationOptions.Workbook.Count > 0)
         {
           hasDefName = true;
           break;

@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.Excel.Cryptography
                 var uri = i.SignaturePart.Uri;
                 if (uri.OriginalString == drUri)
                 {
-                    signedXml.Remove(uri);
+                    signedXml.RemoveSignature(uri);
                     break;
                 }
             }

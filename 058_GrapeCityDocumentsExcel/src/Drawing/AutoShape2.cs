@@ -385,7 +385,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 // The formula reference is moved from this sheet to the target sheet before the
                 // text is recomputed.
-                shape.FormulaReference = FormulaReference.CloneFor(OwnerWorksheet.dd.ed, shape.OwnerWorksheet.dd.ed);
+                shape.FormulaReference = FormulaReference.CloneFor(OwnerWorksheet.CalculationOptions.Sheet, shape.OwnerWorksheet.CalculationOptions.Sheet);
 
                 if (!string.IsNullOrEmpty(shape.Formula))
                 {

@@ -238,10 +238,10 @@ namespace GrapeCity.Documents.Excel.Drawing
                 if (pt == null)
                     return null;
 
-                if (pt.PivotTableObj == null)
-                    return (((DrawingContext)ChartObj.ParentSheet).Loader as IWorksheet).PivotTables[pt.ID];
+                if (pt.Tag == null)
+                    return (((DrawingContext)ChartObj.ParentSheet).Loader as IWorksheet).PivotTables[pt.DataHeader];
                 else
-                    return pt.PivotTableObj as IPivotTable;
+                    return pt.Tag as IPivotTable;
             }
         }
 

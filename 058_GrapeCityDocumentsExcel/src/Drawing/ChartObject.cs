@@ -2083,7 +2083,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 			{
 				foreach (PivotTable2 table in ((PivotTableManager)owner.OwnerWorksheet.WorkbookModel.Worksheets[sheetName].DataTables).Tables)
 				{
-					if (string.Equals(table.bl, text))
+					if (string.Equals(table.DataHeader, text))
 					{
 						linkedTable = table;
 						table.Extensions.Add(this);
@@ -2229,7 +2229,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 			// The pivot link is always written with a fixed book prefix, and Apply reads back only
 			// the parts after ']' and '!', so the prefix does not matter when this chart is loaded
 			// again.
-			chartModel.DataTable.Text = string.Format(CultureInfo.InvariantCulture, "[Book1.xlsx]{0}!{1}", linkedTable.Sheet.Name, linkedTable.bl);
+			chartModel.DataTable.Text = string.Format(CultureInfo.InvariantCulture, "[Book1.xlsx]{0}!{1}", linkedTable.Sheet.Name, linkedTable.DataHeader);
 		}
 		else
 		{

@@ -464,6 +464,15 @@ namespace GrapeCity.Documents.Excel.Drawing
         formula = value;
       }
     }
+
+    /// <summary>
+    /// The copy keeps the same control and shifts, so the control is still built on the target
+    /// sheet later (Worksheet2.RestoreFormControls).
+    /// </summary>
+    public override ShapeBase CreateOnSheet(DrawingContext sheet)
+    {
+      return new PlaceholderShape(sheet) { Extension = extension, Index = index, Formula = formula };
+    }
   }
 
   internal class ControlFinder : IShapeValidator

@@ -20,17 +20,17 @@ namespace GrapeCity.Documents.Excel.ViewModel
             model.Fill=this.definition.Mode;
             // Every following read goes through Palette and its nested members. A null palette, or
             // a null nested member, throws before the model is added.
-            model.FillName=this.definition.Palette.g;
-            model.FillData=this.definition.Palette.h;
-            model.PictureName=this.definition.Palette.j.c;
-            model.PictureData=this.definition.Palette.j.d;
-            model.LinkName=this.definition.Palette.k.c;
-            model.LinkData=this.definition.Palette.k.d;
-            model.Border=this.definition.Palette.i;
-            model.ShadowFormat=this.definition.Palette.l.e;
-            model.Offset2=this.definition.Palette.l.g;
-            model.IsVisible=this.definition.Palette.l.f;
-            model.IsLocked=this.definition.Palette.l.h;
+            model.FillName=this.definition.Palette.Caption;
+            model.FillData=this.definition.Palette.Image;
+            model.PictureName=this.definition.Palette.DownAppearance.Caption;
+            model.PictureData=this.definition.Palette.DownAppearance.Image;
+            model.LinkName=this.definition.Palette.RolloverAppearance.Caption;
+            model.LinkData=this.definition.Palette.RolloverAppearance.Image;
+            model.Border=this.definition.Palette.CaptionImageRelation;
+            model.ShadowFormat=this.definition.Palette.ImageScale.Mode;
+            model.Offset2=this.definition.Palette.ImageScale.Position;
+            model.IsVisible=this.definition.Palette.ImageScale.Proportional;
+            model.IsLocked=this.definition.Palette.ImageScale.IgnoreBorder;
             container.Elements.Add(model);
             Content=container;
         }
