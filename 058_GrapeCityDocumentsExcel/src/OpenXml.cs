@@ -549,7 +549,7 @@ namespace GrapeCity.Documents.Excel
             IntervalList cells = new IntervalList();
             RunList<int> formulaIds = this.sheet.CellData.GetFormulaIds();
             cells.UnionWith(formulaIds.ToRanges());
-            RunList<int> cellStyles = this.context.RootContext.GetSheet(this.sheet.Name).Styles.CellStyleMap;
+            RunList<int> cellStyles = this.context.RootContext.GetSheet(this.sheet.Name).Diff.changes;
             if (cellStyles != null)
             {
                 IntervalList styledCells = cellStyles.ToRanges();
@@ -585,7 +585,7 @@ namespace GrapeCity.Documents.Excel
             }
             // The interval list is rebuilt after all unions and before IntervalAt is used per row.
             cells.Rebuild();
-            RangeMap<int> rowStyles = this.context.RootContext.Sheets[this.sheet.Name].Styles.RowStyleMap;
+            RangeMap<int> rowStyles = this.context.RootContext.Sheets[this.sheet.Name].Diff.columnDeltas;
             RangeSet rows = (rowStyles == null) ? new RangeSet() : rowStyles.ToSpanList();
             // The snapshot is cloned before compacting, so the later per-row height lookups still
             // read the unmodified snapshot.
@@ -596,7 +596,7 @@ namespace GrapeCity.Documents.Excel
             rows.UnionWith(this.sheet.ColumnAxis.StyleRuns);
             rows.UnionWith(this.sheet.ColumnAxis.FillRuns);
             rows.UnionWith(this.sheet.ColumnAxis.BorderRuns);
-            rows.UnionWith(this.sheet.ColumnAxis.StyleIndexMap.ToSpanList());
+            rows.UnionWith(this.sheet.ColumnAxis.GroupLevels.ToSpanList());
             // With a custom default height, only wrap runs whose size differs from the default
             // become rows. A run that starts at the default size is skipped as a whole.
             if (this.sheet.ColumnAxis.UsesCustomDefault)
@@ -663,7 +663,7 @@ namespace GrapeCity.Documents.Excel
                     lastRow = row;
                     bool isStyled = this.sheet.ColumnAxis.StyleRuns.Contains(row);
                     bool isFormatted = this.sheet.ColumnAxis.StyleRuns.Contains(row);
-                    int styleIndex = this.sheet.ColumnAxis.StyleIndexMap.ValueAt(row);
+                    int styleIndex = this.sheet.ColumnAxis.GroupLevels.ValueAt(row);
                     bool isMarked = this.sheet.ColumnAxis.SummaryIndexSet.Contains(row);
                     int rowStyle = -1;
                     if (rowStyles != null)

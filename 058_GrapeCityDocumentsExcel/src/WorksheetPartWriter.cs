@@ -1073,7 +1073,7 @@ namespace GrapeCity.Documents.Excel
             w.WriteStartPart("defaultStyle");
             // The value is read only for the effect of the property getter.
             _ = worksheet.CellValues;
-            CellFormat3 defaultstyle = workbook.RenderContext.Styles.GetFormat(0);
+            CellFormat3 defaultstyle = workbook.RenderContext.Layout.GetCellStyle(0);
             defaultstyle.SetAllFeatures();
             AutoIo.WorksheetStyles.CellFormat style = StyleConverter.CreateWorksheetStyle(
                 worksheet.CellFills.DefaultValue, worksheet.CellType, defaultstyle, workbook, null);
