@@ -162,6 +162,15 @@ namespace GrapeCity.Documents.Excel.Drawing
       Core.ResetTextFrame();
     }
 
+    /// <summary>
+    /// A trendline label's model is a LabelBox (TrendlineLabel.CreateModel), not a shape model, so
+    /// like the other members the label does not back, this throws.
+    /// </summary>
+    public override OOModels.ShapeBase GetOOModel()
+    {
+      throw new NotSupportedException(Excel.Resources.TrendlineMessages.TrendLineDataLabelNotSupported);
+    }
+
     internal TrendlineLabel Core
     {
       get => owner as TrendlineLabel;
