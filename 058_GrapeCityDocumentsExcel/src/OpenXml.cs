@@ -840,7 +840,7 @@ namespace GrapeCity.Documents.Excel
                                         {
                                             case ValueTypeFlags.Number:
                                                 {
-                                                    ParsedValueKind parsedKind = (ParsedValueKind)this.sheet.CellValues.ValueKinds.GetValue(row, column);
+                                                    ParsedValueKind parsedKind = (ParsedValueKind)this.sheet.CellValues.ResolvedFormats.GetValue(row, column);
                                                     // Unknown kinds are written like dates and times.
                                                     bool isDateOrTime = parsedKind == ParsedValueKind.TimeSpan || parsedKind == ParsedValueKind.DateTime || parsedKind == ParsedValueKind.Unknown;
                                                     writer.WriteProperty(isDateOrTime ? SheetElementNames.OutputElement : SheetElementNames.NumberElement, System.Convert.ToDouble(cellValue));
