@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 
 namespace GrapeCity.Documents.Excel
 {
@@ -29,34 +31,34 @@ namespace GrapeCity.Documents.Excel
             return KeyValueInfo.Create(type, type.GetConstructor(new Type[] { keyType, valueType }), new string[] { KeyName, ValueName });
         }
 
-        public override void Write(IJsonWriter writer, object value, JsonSerializerCore serializer)
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
             var info = InfoCache.GetOrCreate(value.GetType());
 
-            var resolver = serializer.ContractResolver as JsonContractResolver;
+            var resolver = serializer.ContractResolver as DefaultContractResolver;
 
             writer.WriteStartObject();
 
-            // With a JsonContractResolver, names follow its naming policy; otherwise the literal
+            // With a DefaultContractResolver, names follow its naming policy; otherwise the literal
             // Key and Value are written.
             writer.WritePropertyName(resolver != null ? resolver.GetResolvedPropertyName(KeyName) : KeyName);
-            serializer.SerializeValue(writer, info.GetValue(value, KeyName), info.GetMemberType(KeyName));
+            serializer.Serialize(writer, info.GetValue(value, KeyName), info.GetMemberType(KeyName));
 
             writer.WritePropertyName(resolver != null ? resolver.GetResolvedPropertyName(ValueName) : ValueName);
-            serializer.SerializeValue(writer, info.GetValue(value, ValueName), info.GetMemberType(ValueName));
+            serializer.Serialize(writer, info.GetValue(value, ValueName), info.GetMemberType(ValueName));
 
             writer.WriteEndObject();
         }
 
-        public override object Read(Newtonsoft.Json.JsonReader reader, Type objectType, object existingValue, JsonSerializerCore serializer)
+        public override object ReadJson(Newtonsoft.Json.JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             // A JSON null is accepted only for a Nullable target, which returns null; any other
             // target throws.
             if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
             {
-                if (!ReflectionHelper.IsNullableType(objectType))
+                if (!IsNullableType(objectType))
                 {
-                    throw JsonSerializationError.Create(reader, "Cannot convert null value to KeyValuePair.");
+                    throw new JsonSerializationException("Cannot convert null value to KeyValuePair.");
                 }
                 return null;
             }
@@ -70,7 +72,7 @@ namespace GrapeCity.Documents.Excel
 
             // The nullable wrapper is removed so the cache and the constructor use the
             // KeyValuePair type itself.
-            Type t = (ReflectionHelper.IsNullableType(objectType))
+            Type t = (IsNullableType(objectType))
                      ? Nullable.GetUnderlyingType(objectType)
                      : objectType;
 
@@ -106,9 +108,14 @@ namespace GrapeCity.Documents.Excel
             return info.GetCreator().Invoke(new object[] { key, value });
         }
 
+        private static bool IsNullableType(Type t)
+        {
+            return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Nullable<>);
+        }
+
         public override bool CanConvert(Type type)
         {
-            Type t = (ReflectionHelper.IsNullableType(type))
+            Type t = (IsNullableType(type))
                      ? Nullable.GetUnderlyingType(type)
                      : type;
 
