@@ -45,17 +45,17 @@ namespace GrapeCity.Documents.Excel
             // read end up in one place and are copied to the layout in OnAfterLoad.
             ISheetLayoutState layout = new StyleRangeSet();
             this.layoutState = layout;
-            Children.Add(new agk(this.sheet, layout));
-            Children.Add(new agl(this.sheet, base.Workbook));
-            Children.Add(new agm(this.sheet, base.Workbook));
-            Children.Add(new agq(this.sheet));
-            Children.Add(new agr(this.sheet, workbook, this.layoutState));
+            Children.Add(new DimensionReader(this.sheet, layout));
+            Children.Add(new SheetPropertiesReader(this.sheet, base.Workbook));
+            Children.Add(new SheetViewsReader(this.sheet, base.Workbook));
+            Children.Add(new SheetFormatReader(this.sheet));
+            Children.Add(new ColumnsReader(this.sheet, workbook, this.layoutState));
             // Gets the shared cell text list and layout state, so text written while reading rows
             // is still visible here after the read.
             Children.Add(new SheetDataReader(this.sheet, this.cellTexts, this.layoutState) { Workbook = workbook });
-            Children.Add(new agj(this.sheet));
+            Children.Add(new SheetProtectionReader(this.sheet));
             Children.Add(new agu(this.sheet, base.Workbook) { Workbook = workbook });
-            Children.Add(new ahh(this.sheet));
+            Children.Add(new MergeCellsReader(this.sheet));
             // Fills tablePartIds with relationship ids, which only become usable in OnAfterLoad
             // once the relationships are known.
             Children.Add(new TablePartsReader(this.sheet, this.tablePartIds));
