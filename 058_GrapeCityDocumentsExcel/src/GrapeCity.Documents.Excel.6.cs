@@ -167,7 +167,7 @@ namespace GrapeCity.Documents.Excel
 		public static object DeserializeObject(JsonReaderBase reader, Worksheet3 worksheet, bool isArray)
 		{
 			string text = ReadJsonContainer(reader, isArray);
-			return new JsonSerializer2().a(text, isArray).Deserialize(text);
+			return new JsonSerializer2().Configure(text, isArray).Deserialize(text);
 		}
 		public static string ReadJsonContainer(JsonReaderBase reader, bool isArray)
 		{

@@ -53,7 +53,7 @@ internal class SheetBinding
   /// </summary>
   public static DataBinder ResolveView(Worksheet4 worksheet, string name, string path, object context)
   {
-    TemplateSourceBase source = (TemplateSourceBase) worksheet.Workbook.DataSources.ty(name);
+    TemplateSourceBase source = (TemplateSourceBase) worksheet.Workbook.DataSources.GetDataSource(name);
     if (source == null)
       throw new ArgumentException("Binding failure: Data source '" + name + "' was not found.");
     DataBinder binder;

@@ -311,10 +311,10 @@ namespace GrapeCity.Documents.Excel
             // The layout collected during the read is handed to the workbook layout for this sheet
             // name, and the sheet layout is invalidated after that so it is rebuilt from the new
             // values.
-            var layoutDiff = base.Workbook.Layout.a(this.sheet.Name).Diff;
-            layoutDiff.kby = this.layoutState.RowHeights;
-            layoutDiff.kbz = this.layoutState.ColumnWidths;
-            layoutDiff.kca = this.layoutState.HiddenColumns;
+            var layoutDiff = base.Workbook.Layout.GetSheet(this.sheet.Name).Diff;
+            layoutDiff.changes = this.layoutState.RowHeights;
+            layoutDiff.columnDeltas = this.layoutState.ColumnWidths;
+            layoutDiff.rowDeltas = this.layoutState.HiddenColumns;
             this.sheet.InvalidateLayout();
             // Registered only when some text was produced, so sheets without any keep no entry.
             bool flag14 = !this.cellTexts.IsEmpty;

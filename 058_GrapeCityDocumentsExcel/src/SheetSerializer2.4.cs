@@ -255,11 +255,11 @@ namespace GrapeCity.Documents.Excel
 		{
 			if (value is ExtensionItemBase)
 			{
-				return PrimitiveSerializers.b;
+				return PrimitiveSerializers.ExtensionItem;
 			}
 			if (value is BarcodeInfo || value is CascadeSparklineWrapper)
 			{
-				return ContainerSerializers.b;
+				return ContainerSerializers.Wrapper;
 			}
 
 			IJsonSerializer f = WorkbookDocument.JsonSerializer;
@@ -268,12 +268,12 @@ namespace GrapeCity.Documents.Excel
 				return f;
 			}
 
-			if (ObjectJsonSerializer.d(value))
+			if (ObjectJsonSerializer.CanSerialize(value))
 			{
 				return new ObjectJsonSerializer();
 			}
 
-			return DefaultJsonSerializer.a;
+			return DefaultJsonSerializer.Instance;
 		}
 
 		private static void ValidateJson(string value)

@@ -175,13 +175,13 @@ namespace GrapeCity.Documents.Excel
             // The first sheet's formats are applied against the workbook style sheet before the
             // per-sheet diffs are applied; this needs at least one sheet.
             string sheetName = context.Host.Sheets[0].Name;
-            if (context.Layout.a(sheetName) != null)
+            if (context.Layout.GetSheet(sheetName) != null)
             {
-                context.Layout.a(sheetName).Diff.k(context.Host.RenderContext.Layout as StyleSheet);
+                context.Layout.GetSheet(sheetName).Diff.ApplyDefaults(context.Host.RenderContext.Layout as StyleSheet);
             }
-            foreach (KeyValuePair<string, SheetContext> input in context.Layout.e)
+            foreach (KeyValuePair<string, SheetContext> input in context.Layout.Sheets)
             {
-                input.Value.Diff.j(input.Value.SheetData.iv, context);
+                input.Value.Diff.ApplyToSheet(input.Value.SheetData.CellValues, context);
             }
 
             foreach (Worksheet3 sheet in context.Host.Sheets)
@@ -420,7 +420,7 @@ namespace GrapeCity.Documents.Excel
             }
             
             WorkbookLoader.SelectActiveSheet(workbook);
-            workbook.HasPreviewBytes();
+            workbook.StoreSelectedSheets();
             if (context.OpenOptions.IncludeFormulas && context.ShapeGroups != null && context.ShapeGroups.Count > 0)
             {
                 WorkbookLoader.ApplyDefinedNames(workbook, context.ShapeGroups);

@@ -2999,7 +2999,7 @@ namespace GrapeCity.Documents.Excel
                         Worksheet3 sheet = book.Sheets[slicer.Worksheet.Name];
                         // Slicers whose record already has a shape on the sheet are skipped, so no
                         // duplicate shape is built.
-                        if (!sheet.Shapes.je_.Contains(slicer.Record.a))
+                        if (!sheet.Shapes.ShapeNames.Contains(slicer.Record.Name))
                         {
                             // -1 marks an unset anchor coordinate. Margins are converted from
                             // row/column index plus offset to positions, and the far edge becomes
@@ -3022,7 +3022,7 @@ namespace GrapeCity.Documents.Excel
                             columnMap.AssignRanges(columnAxis.HiddenRuns, 0d);
                             Drawing.IShape sp = ((ShapeCollection3)(object)slicer.Worksheet.Shapes).AddGroupShapeWithBounds(slicer.Record, slicerInfo.MarginLeft, slicerInfo.MarginRight, slicerInfo.MarginBottom, slicerInfo.MarginTop, columnMap, rowMap);
                             GroupModel shapeFormat = ((SlicerShape)(object)sp).Model;
-                            shapeFormat.IsLocked = slicerInfo.Draft;
+                            shapeFormat.Locked = slicerInfo.Draft;
                             shapeFormat.IsVisible = slicerInfo.CenterHorizontally;
                             shapeFormat.AllowMove = slicerInfo.CenterVertically;
                             shapeFormat.AllowResize = slicerInfo.BlackAndWhite;
@@ -3134,7 +3134,7 @@ namespace GrapeCity.Documents.Excel
                                 }
                                 else
                                 {
-                                    FieldDefHelper.b<CellRange4>(exist.Range2, RangeList.FromSet(loc));
+                                    FieldDefHelper.AddRange<CellRange4>(exist.Range2, RangeList.FromSet(loc));
                                 }
                             }
 
