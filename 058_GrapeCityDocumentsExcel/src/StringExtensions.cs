@@ -71,16 +71,16 @@ namespace GrapeCity.Documents.Excel
     }
     /// <summary>
     /// Writes six chars, so buffer needs at least 6 elements. The first two are a backslash and
-    /// 'u', then ari.b of each 4-bit nibble from high to low. 'A' (0x41) gives nibbles 0, 0, 4, 1.
+    /// 'u', then the hex digit of each 4-bit nibble from high to low. 'A' (0x41) gives nibbles 0, 0, 4, 1.
     /// </summary>
     public static void WriteUnicodeEscape(char c, char[] buffer)
     {
       buffer[0] = '\\';
       buffer[1] = 'u';
-      buffer[2] = ari.b((int) c >> 12 & 15);
-      buffer[3] = ari.b((int) c >> 8 & 15);
-      buffer[4] = ari.b((int) c >> 4 & 15);
-      buffer[5] = ari.b((int) c & 15);
+      buffer[2] = GrapeCity.Documents.OpenType.HexHelper.ToHexChar((int) c >> 12 & 15);
+      buffer[3] = GrapeCity.Documents.OpenType.HexHelper.ToHexChar((int) c >> 8 & 15);
+      buffer[4] = GrapeCity.Documents.OpenType.HexHelper.ToHexChar((int) c >> 4 & 15);
+      buffer[5] = GrapeCity.Documents.OpenType.HexHelper.ToHexChar((int) c & 15);
     }
     /// <summary>
     /// The first pass ignores case. If more than one item matches that way, an exact-case pass
