@@ -262,7 +262,7 @@ namespace GrapeCity.Documents.Excel
         {
             // "General" is added first, and id 0 is mapped to itself, so a format id of 0 always
             // resolves.
-            b.Plain.Add(new NumberFormatInfo2 { FormatCode = "General", IsStandard = true });
+            b.Plain.AddCellFormat(new NumberFormatInfo2 { FormatCode = "General", IsStandard = true });
             cpa.ColorMap = new Dictionary<int, int>();
             cpa.ColorMap.Add(0, 0);
 
@@ -273,7 +273,7 @@ namespace GrapeCity.Documents.Excel
                 var c = a.NumberFormats[i];
                 if (!c.IsSet)
                 {
-                    var j = b.Plain.Add(new NumberFormatInfo2 { FormatCode = c.FormatCode, IsStandard = true });
+                    var j = b.Plain.AddCellFormat(new NumberFormatInfo2 { FormatCode = c.FormatCode, IsStandard = true });
                     cpa.ColorMap.Add(i, j);
                 }
             }

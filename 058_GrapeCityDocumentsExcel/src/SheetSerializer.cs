@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Excel
                 // with the local directory separator, so "C:\x" becomes "C:\x\".
                 char t = d.StartsWith("http") ? '/' : FileSystemPaths.PathSeparator;
 
-                d = StringUtil.EndsWithChar(d, t) ? d : d + t;
+                d = StringExtensions.EndsWithChar(d, t) ? d : d + t;
 
                 c.WriteProperty(pathPropName, d);
             }
@@ -170,7 +170,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (cellInfo.TryGetValue(item.Name, out var info))
                 {
-                    item.Sheet.CellValues.Load(info, true);
+                    item.Sheet.CellValues.SetNames(info, true);
                 }
             }
         }

@@ -553,7 +553,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         // Cells that already hold content keep it, so auto text fills only the
                         // gaps left by the JSON.
-                        if (info.GetCellInfo(i, indexZero) == rx.None)
+                        if (info.GetCellInfo(i, indexZero) == ValueTypeFlags.None)
                             info.SetFormula(i, indexZero, val, false, true, null);
                     }
                 }

@@ -579,7 +579,7 @@ namespace GrapeCity.Documents.Excel
         /// Same array protocol as ReadDropDowns: null entries are preserved, and any token other
         /// than an object, null or the end of the array throws.
         /// </summary>
-        static List<GrapeCity.Documents.Excel.CellStyleData> ReadCellButtons(Newtonsoft.Json.JsonTextReader jsonReader)
+        static List<GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData> ReadCellButtons(Newtonsoft.Json.JsonTextReader jsonReader)
         {
             if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.None && !jsonReader.Read())
                 throw new FormatException("Error reading JArray from JsonReader.");
@@ -589,16 +589,16 @@ namespace GrapeCity.Documents.Excel
                 throw new FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             }
 
-            List<GrapeCity.Documents.Excel.CellStyleData> list = new List<GrapeCity.Documents.Excel.CellStyleData>();
+            List<GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData> list = new List<GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData>();
             int depth = jsonReader.Depth;
             if (!jsonReader.Read())
                 throw new FormatException("Error reading from JsonReader. File was truncated.");
             do
             {
-                GrapeCity.Documents.Excel.CellStyleData item = null;
+                GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData item = null;
                 if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
-                    item = JsonHelper.ReadObject<GrapeCity.Documents.Excel.CellStyleData>(jsonReader, (reader, handler) => StyleJsonReader.ReadCellButton(reader, handler));
+                    item = JsonHelper.ReadObject<GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData>(jsonReader, (reader, handler) => StyleJsonReader.ReadCellButton(reader, handler));
                 }
                 else
                 {

@@ -540,7 +540,7 @@ namespace GrapeCity.Documents.Excel
         Name = name,
         Anchors = new[]
         {
-          new ClientAnchor() { Value = value }
+          new ClientAnchor() { LongValue = value }
         }
       };
     }

@@ -142,7 +142,7 @@ namespace GrapeCity.Documents.Excel
 			RangeKey key = new RangeKey();
 			for (int i = 0; i < recordType.Fields.Count; i++)
 			{
-				string fieldName = recordType.Fields[i].a;
+				string fieldName = recordType.Fields[i].Name;
 				if (fieldName == "WebImageIdentifier")
 				{
 					key.First = Convert.ToInt32(record.Fields[i]);
@@ -176,7 +176,7 @@ namespace GrapeCity.Documents.Excel
 			int num = -1;
 			for (int i = 0; i < recordType.Fields.Count; i++)
 			{
-				if (recordType.Fields[i].a == "errorType")
+				if (recordType.Fields[i].Name == "errorType")
 				{
 					num = i;
 					break;

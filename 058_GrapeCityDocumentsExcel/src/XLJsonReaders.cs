@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel
                 // The indexer throws KeyNotFoundException for a sheet that was named in sheetNames
                 // but had no entry in sheetDataSet.
                 RunList<string> values = valuesBySheet[sheet.Name];
-                sheet.Sheet.CellValues.LoadValues(values, true);
+                sheet.Sheet.CellValues.SetNames(values, true);
             }
         }
     }
