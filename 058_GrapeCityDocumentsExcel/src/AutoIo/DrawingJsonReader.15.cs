@@ -411,7 +411,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
     /// property, so more than one can be set if the JSON holds several; nothing here keeps only
     /// one.
     /// </summary>
-    private static void PopulateOuterShadowEffect(
+    internal static void PopulateOuterShadowEffect(
       JsonReader reader,
       ShapeAppearanceWrapper target,
       UnknownValueHandler handler)

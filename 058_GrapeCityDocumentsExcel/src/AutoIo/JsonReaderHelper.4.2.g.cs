@@ -1192,7 +1192,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 throw context.CreateException("Error reading from JsonReader. File was truncated.");
             }
-            ReadOuterShadowEffect(reader, sjsResult, context);
+            DrawingJsonReader.PopulateOuterShadowEffect(reader, sjsResult, context);
             if (reader.Depth != depth)
             {
                 throw context.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
