@@ -3,6 +3,7 @@ namespace GrapeCity.Documents.Excel
     using GrapeCity.Documents.Excel.Reader;
     using System;
     using System.Collections.Generic;
+    using System.Text.RegularExpressions;
 
     /// <summary>
     /// Readers of the worksheet JSON elements written by OpenXml.cs (SheetPrElement, DimensionElement,
@@ -724,4 +725,268 @@ namespace GrapeCity.Documents.Excel
             });
         }
     }
+    /// <summary>
+    /// Reads an "autoFilter" element (the ref and its filterColumn criteria, as AutoFilterStep writes
+    /// them) into one AutoFilterColumn, as the xlsx ReadAutoFilter does: only columns already in the
+    /// filter's Cells take the criteria. Written from its callers (the pivot filter reader of
+    /// XLJsonReaders, SheetJsonLoader through AutoFilterReader); the sortState child is not read.
+    /// </summary>
+    internal class FilterColumnReader : JsonPartReader
+    {
+        private readonly AutoFilterColumn filter;
+
+        public FilterColumnReader(AutoFilterColumn filter)
+        {
+            this.filter = filter;
+            this.PartName = "autoFilter";
+        }
+
+        public override void ReadUnknownProperty(JsonReaderBase reader)
+        {
+            if (reader.ReadRaw() as string == XmlNames.RefAttribute)
+            {
+                string reference = reader.ReadString();
+                if (!string.IsNullOrEmpty(reference))
+                {
+                    this.filter.Range = CellRange4.Parse(reference);
+                }
+            }
+        }
+
+        public override void ReadChildren(JsonReaderBase reader)
+        {
+            FilterColumn column = null;
+            SheetJsonElements.ReadElements(reader, (element, name) =>
+            {
+                if (element != "filterColumn")
+                {
+                    return;
+                }
+                if (name == "colId")
+                {
+                    int columnId = reader.ReadInt();
+                    column = this.filter.Cells.Find(c => c.ColumnId == columnId);
+                }
+                else if (name == XmlNames.ColorPrefix)
+                {
+                    ReadCriteria(reader, column);
+                }
+            });
+        }
+
+        private static void ReadCriteria(JsonReaderBase reader, FilterColumn column)
+        {
+            IPivotFilter2 criteria = null;
+            SheetJsonElements.ReadElements(reader, (element, name) =>
+            {
+                if (name == XmlNames.NumberPrefix)
+                {
+                    switch (element)
+                    {
+                        case "filters":
+                            criteria = new ValueFilterCriteria();
+                            break;
+                        case "colorFilter":
+                            criteria = new ColorFilter(null, AutoFilterOperator.None);
+                            break;
+                        case "customFilters":
+                            criteria = new CriteriaFilter(AutoFilterOperator.Or);
+                            break;
+                        case "dynamicFilter":
+                            criteria = new DynamicFilterCriteria(DynamicFilterType.None);
+                            break;
+                        case "iconFilter":
+                            criteria = new IconFilterCriteria(IconSetType2.IconNoIcons, -1, AutoFilterOperator.Icon);
+                            break;
+                        case "top10":
+                            criteria = new Top10FilterCriteria(-1, false, true);
+                            break;
+                    }
+                    if (column != null && criteria != null)
+                    {
+                        column.Criteria = criteria;
+                    }
+                    return;
+                }
+                if (name == XmlNames.ColorPrefix)
+                {
+                    ReadCriteriaItems(reader, criteria);
+                    return;
+                }
+                switch (criteria)
+                {
+                    case ValueFilterCriteria values:
+                        if (name == "blank")
+                        {
+                            values.MatchBlanks = reader.ReadBool();
+                        }
+                        else if (name == "calendarType")
+                        {
+                            values.Scope = (CalendarType)Enum.Parse(typeof(CalendarType), reader.ReadString(), true);
+                        }
+                        break;
+                    case ColorFilter colorFilter:
+                        if (name == "dxfId")
+                        {
+                            colorFilter.FormatIndex = reader.ReadInt();
+                        }
+                        else if (name == "cellColor")
+                        {
+                            colorFilter.useValueMatching = reader.ReadBool();
+                        }
+                        break;
+                    case CriteriaFilter customFilters:
+                        if (name == "and")
+                        {
+                            customFilters.IsAnd = reader.ReadBool();
+                        }
+                        break;
+                    case DynamicFilterCriteria dynamicFilter:
+                        if (name == "type")
+                        {
+                            dynamicFilter.DynamicType = (DynamicFilterType)Enum.Parse(typeof(DynamicFilterType), reader.ReadString(), true);
+                        }
+                        else if (name == "val")
+                        {
+                            dynamicFilter.Value2 = reader.ReadString();
+                        }
+                        else if (name == "maxVal")
+                        {
+                            dynamicFilter.Value1 = reader.ReadString();
+                        }
+                        break;
+                    case IconFilterCriteria iconFilter:
+                        if (name == "iconId")
+                        {
+                            iconFilter.iconIndex = reader.ReadInt();
+                        }
+                        else if (name == "iconSet")
+                        {
+                            iconFilter.IconSet = IconSetTable.ParseIconSet(reader.ReadString());
+                        }
+                        break;
+                    case Top10FilterCriteria top10:
+                        if (name == "filterVal")
+                        {
+                            top10.Threshold = reader.ReadDouble();
+                        }
+                        else if (name == "percent")
+                        {
+                            top10.isPercent = reader.ReadBool();
+                        }
+                        else if (name == "top")
+                        {
+                            top10.isTop = reader.ReadBool();
+                        }
+                        else if (name == "val")
+                        {
+                            top10.itemCount = reader.ReadInt();
+                        }
+                        break;
+                }
+            });
+        }
+
+        /// <summary>
+        /// The children of "filters" (filter values, dateGroupItems) and of "customFilters"
+        /// (customFilter criteria).
+        /// </summary>
+        private static void ReadCriteriaItems(JsonReaderBase reader, IPivotFilter2 criteria)
+        {
+            ValueFilterCriteria values = criteria as ValueFilterCriteria;
+            CriteriaFilter customFilters = criteria as CriteriaFilter;
+            DateGroupItem dateItem = null;
+            FilterCriterion criterion = null;
+            SheetJsonElements.ReadElements(reader, (element, name) =>
+            {
+                if (element == "filter" && name == "val" && values != null)
+                {
+                    values.Values.Add(reader.ReadString());
+                }
+                else if (element == "filter" && name == "blank" && values != null)
+                {
+                    values.MatchBlanks = reader.ReadBool();
+                }
+                else if (element == "dateGroupItem" && values != null)
+                {
+                    if (name == XmlNames.NumberPrefix)
+                    {
+                        dateItem = new DateGroupItem();
+                        values.DateItems.Add(dateItem);
+                        return;
+                    }
+                    switch (name)
+                    {
+                        case "year":
+                            dateItem.Year = reader.ReadInt();
+                            break;
+                        case "month":
+                            dateItem.Month = reader.ReadInt();
+                            break;
+                        case "day":
+                            dateItem.Day = reader.ReadInt();
+                            break;
+                        case "hour":
+                            dateItem.Hour = reader.ReadInt();
+                            break;
+                        case "minute":
+                            dateItem.Minute = reader.ReadInt();
+                            break;
+                        case "second":
+                            dateItem.Second = reader.ReadInt();
+                            break;
+                        case "dateTimeGrouping":
+                            dateItem.Unit = (DateTimePart)Enum.Parse(typeof(DateTimePart), reader.ReadString(), true);
+                            break;
+                    }
+                }
+                else if (element == "customFilter" && customFilters != null)
+                {
+                    if (name == XmlNames.NumberPrefix)
+                    {
+                        criterion = new FilterCriterion();
+                        customFilters.Criteria.Add(criterion);
+                    }
+                    else if (name == "operator")
+                    {
+                        criterion.Operator = (FilterComparison)Enum.Parse(typeof(FilterComparison), reader.ReadString(), true);
+                    }
+                    else if (name == "val")
+                    {
+                        // A value with * or ? is a wildcard pattern; with NotEqual it is also
+                        // literal. The writer gives the operator before the value.
+                        criterion.Text = reader.ReadString();
+                        if (criterion.Text != null && Regex.Match(criterion.Text, "[*?]", RegexOptions.CultureInvariant).Success)
+                        {
+                            criterion.Pattern = criterion.Text;
+                            criterion.HasWildcard = true;
+                            criterion.IsLiteral = criterion.Operator == FilterComparison.NotEqual;
+                        }
+                    }
+                }
+            });
+        }
+    }
+
+    /// <summary>
+    /// Reads the sheet's "autoFilter" into its AutoFilter and turns the sheet's filter mode on, as
+    /// the xlsx reader does.
+    /// </summary>
+    internal class AutoFilterReader : FilterColumnReader
+    {
+        private readonly Worksheet3 sheet;
+
+        public AutoFilterReader(Worksheet3 sheet, WorkbookContext workbook) : base(sheet.NamedRanges.AutoFilter)
+        {
+            this.sheet = sheet;
+            this.Workbook = workbook;
+            this.Index = 2;
+        }
+
+        public override void OnAfterLoad()
+        {
+            this.sheet.AutoFilterMode = true;
+        }
+    }
+
 }

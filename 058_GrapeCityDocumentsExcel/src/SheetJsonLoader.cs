@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Excel
             // is still visible here after the read.
             Children.Add(new SheetDataReader(this.sheet, this.cellTexts, this.layoutState) { Workbook = workbook });
             Children.Add(new SheetProtectionReader(this.sheet));
-            Children.Add(new agu(this.sheet, base.Workbook) { Workbook = workbook });
+            Children.Add(new AutoFilterReader(this.sheet, base.Workbook) { Workbook = workbook });
             Children.Add(new MergeCellsReader(this.sheet));
             // Fills tablePartIds with relationship ids, which only become usable in OnAfterLoad
             // once the relationships are known.
