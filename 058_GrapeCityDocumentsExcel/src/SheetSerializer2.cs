@@ -1080,9 +1080,9 @@ namespace GrapeCity.Documents.Excel
             {
                 jw.WriteProperty("showRowStripes", true); // default: false
             }
-            if (!string.IsNullOrEmpty(pt.FilterLabel) && !pt.Workbook.IsBuiltInStyleName(pt.FilterLabel))
+            if (!string.IsNullOrEmpty(pt.FilterLabel) && !pt.Workbook.IsBuiltInStyle(pt.FilterLabel))
             {
-                var s = pt.Workbook.PivotStyles.Styles[pt.FilterLabel];
+                var s = pt.Workbook.FindStyle(pt.FilterLabel);
             }
             if (pivotTable.ShowRepeatedLabels) // default:false
             {

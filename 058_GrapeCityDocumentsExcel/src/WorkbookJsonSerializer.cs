@@ -2405,7 +2405,7 @@ namespace GrapeCity.Documents.Excel
             // Otherwise the default is kept.
             if (book.Sheets.Count > activeTabIndex && _readingSheets.TryGetValue(activeTabIndex, out activeSheet))
                 book.ActiveSheet2 = activeSheet;
-            book.s();
+            book.StoreSelectedSheets();
             this.HandleHiddenAutoFilterColumns(book);
             Dictionary<string, RangeMap<double>> rowSizes = new Dictionary<string, RangeMap<double>>();
             Dictionary<string, RangeMap<double>> columnSizes = new Dictionary<string, RangeMap<double>>();
