@@ -729,7 +729,7 @@ namespace GrapeCity.Documents.Excel
     /// Reads an "autoFilter" element (the ref and its filterColumn criteria, as AutoFilterStep writes
     /// them) into one AutoFilterColumn, as the xlsx ReadAutoFilter does: only columns already in the
     /// filter's Cells take the criteria. Written from its callers (the pivot filter reader of
-    /// XLJsonReaders, SheetJsonLoader through AutoFilterReader); the sortState child is not read.
+    /// XLJsonReaders, SheetJsonLoader through AutoFilterReader); its sortState as ReadSortState.
     /// </summary>
     internal class FilterColumnReader : JsonPartReader
     {
@@ -758,6 +758,19 @@ namespace GrapeCity.Documents.Excel
             FilterColumn column = null;
             SheetJsonElements.ReadElements(reader, (element, name) =>
             {
+                if (element == "sortState")
+                {
+                    if (name == XmlNames.NumberPrefix)
+                    {
+                        if (this.filter.SortState == null)
+                        {
+                            this.filter.SortState = new AutoFilter();
+                        }
+                        return;
+                    }
+                    ReadSortState(reader, this.filter.SortState, name);
+                    return;
+                }
                 if (element != "filterColumn")
                 {
                     return;
@@ -772,6 +785,75 @@ namespace GrapeCity.Documents.Excel
                     ReadCriteria(reader, column);
                 }
             });
+        }
+
+        private static void ReadSortState(JsonReaderBase reader, AutoFilter sortState, string name)
+        {
+            switch (name)
+            {
+                case "columnSort":
+                    sortState.IsRowBased = reader.ReadBool();
+                    break;
+                case "caseSensitive":
+                    sortState.IsColumnBased = reader.ReadBool();
+                    break;
+                case "sortMethod":
+                    sortState.Parent = (TextSortMethod)Enum.Parse(typeof(TextSortMethod), reader.ReadString());
+                    break;
+                case "ref":
+                    sortState.Range = CellRange4.Parse(reader.ReadString());
+                    break;
+                case "c_":
+                    AutoFilterColumn2 condition = null;
+                    SheetJsonElements.ReadElements(reader, (element, property) =>
+                    {
+                        if (element != "sortCondition")
+                        {
+                            return;
+                        }
+                        switch (property)
+                        {
+                            case "n_":
+                                condition = new AutoFilterColumn2();
+                                sortState.Columns.Add(condition);
+                                break;
+                            case "descending":
+                                condition.IsValueFilter = reader.ReadBool();
+                                break;
+                            case "sortBy":
+                                string sortBy = reader.ReadString();
+                                if (sortBy == "cellColor")
+                                {
+                                    condition.FilterOn = SortOnType.CellColor;
+                                }
+                                else if (sortBy == "fontColor")
+                                {
+                                    condition.FilterOn = SortOnType.FontColor;
+                                }
+                                else if (sortBy == "icon")
+                                {
+                                    condition.FilterOn = SortOnType.CellIcon;
+                                }
+                                break;
+                            case "ref":
+                                condition.Range = CellRange4.Parse(reader.ReadString());
+                                break;
+                            case "customList":
+                                condition.Values = StringHelper.SplitValues(reader.ReadString(), ',');
+                                break;
+                            case "dxfId":
+                                condition.Owner3 = reader.ReadInt();
+                                break;
+                            case "iconSet":
+                                condition.Children = IconSetTable.ParseIconSet(reader.ReadString());
+                                break;
+                            case "iconId":
+                                condition.ChildLists = reader.ReadInt();
+                                break;
+                        }
+                    });
+                    break;
+            }
         }
 
         private static void ReadCriteria(JsonReaderBase reader, FilterColumn column)
