@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Excel
 					ExternalLinkReader.ReadExternalLinks(archive, workbook, list);
 					foreach (Worksheet3 sheet in workbook.Sheets)
 					{
-						sheet.Tables.aui();
+						sheet.Tables.Recalculate();
 					}
 				}
 				if (options.IsNone)
