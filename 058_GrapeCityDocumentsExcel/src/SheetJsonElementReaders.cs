@@ -16,8 +16,9 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Walks the element objects of a "c_" array (the reader stands on its property name) and
         /// hands each property to <paramref name="read"/> with the element name; read consumes the
-        /// value (a nested "c_" array included). The element's own "n_" comes first and is handed on
-        /// as the property name "n_" with its value already read, so read can start an item there.
+        /// value (a nested "c_" array it does not read is skipped). The element's own "n_" comes first
+        /// and is handed on as the property name "n_" with its value already read, so read can start
+        /// an item there.
         /// </summary>
         public static void ReadElements(JsonReaderBase reader, Action<string, string> read)
         {
@@ -49,6 +50,13 @@ namespace GrapeCity.Documents.Excel
                         element = reader.ReadString();
                     }
                     read(element, name);
+                    // A child list read sits on its EndArray; one nobody read is walked past here,
+                    // so the properties of its elements are not taken for this element's own.
+                    if (name == XmlNames.ColorPrefix && reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName
+                        && reader.ReadRaw() as string == XmlNames.ColorPrefix)
+                    {
+                        ReadElements(reader, (e, n) => { });
+                    }
                 }
             }
         }
