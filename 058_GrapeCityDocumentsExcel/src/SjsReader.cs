@@ -452,7 +452,7 @@ namespace GrapeCity.Documents.Excel
                     int pos = filePath.LastIndexOf('/') + 1;
                     int count = (filePath.LastIndexOf('.') - pos);
                     filePath = "slicerCaches/" + filePath.Substring(pos, count) + ".json";
-                    var reader = new afx(workbook);
+                    var reader = new SlicerCachePartReader(workbook);
                     WritePart(archive, reader, filePath);
                 }
             }
@@ -486,7 +486,7 @@ namespace GrapeCity.Documents.Excel
                     int pos = filePath.LastIndexOf('/') + 1;
                     int count = (filePath.LastIndexOf('.') - pos);
                     filePath = "slicers/" + filePath.Substring(pos, count) + ".json";
-                    var reader = new afy(sheet);
+                    var reader = new SlicerPartReader(sheet);
                     WritePart(archive, reader, filePath);
                 }
             }
