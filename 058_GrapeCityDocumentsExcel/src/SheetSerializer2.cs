@@ -1483,5 +1483,132 @@ namespace GrapeCity.Documents.Excel
 
             jw.EndObject();
         }
+
+        /// <summary>
+        /// Reads a pivot area object as WritePivotArea writes it (the reader stands on the property
+        /// that holds it); the names are those of the xlsx pivotArea, read as WorksheetReader2 does.
+        /// </summary>
+        internal static FilterSettings ReadPivotArea(JsonTextReader reader)
+        {
+            FilterSettings area = new FilterSettings();
+            reader.Read();
+            int depth = reader.Depth;
+            while (reader.Read())
+            {
+                if (reader.TokenType == JsonToken.EndObject && reader.Depth == depth)
+                {
+                    break;
+                }
+                if (reader.TokenType != JsonToken.PropertyName)
+                {
+                    continue;
+                }
+                switch (reader.Value as string)
+                {
+                    case "field":
+                        area.Depth = reader.ReadAsInt32().Value;
+                        break;
+                    case "type":
+                        area.Mode = (PivotViewMode)Enum.Parse(typeof(PivotViewMode), reader.ReadAsString(), true);
+                        break;
+                    case "dataOnly":
+                        area.IsEnabled = reader.ReadAsBoolean().Value;
+                        break;
+                    case "labelOnly":
+                        area.IsHidden = reader.ReadAsBoolean().Value;
+                        break;
+                    case "grandRow":
+                        area.IsCollapsed = reader.ReadAsBoolean().Value;
+                        break;
+                    case "grandCol":
+                        area.IsTotal = reader.ReadAsBoolean().Value;
+                        break;
+                    case "cacheIndex":
+                        area.IsSubtotal = reader.ReadAsBoolean().Value;
+                        break;
+                    case "outline":
+                        area.IsAutoSize = reader.ReadAsBoolean().Value;
+                        break;
+                    case "collapsedLevelsAreSubtotals":
+                        area.IsRepeated = reader.ReadAsBoolean().Value;
+                        break;
+                    case "axis":
+                        area.Kind = (PivotFieldAxis)Enum.Parse(typeof(PivotFieldAxis), reader.ReadAsString(), true);
+                        break;
+                    case "fieldPosition":
+                        area.Index = reader.ReadAsInt32().Value;
+                        break;
+                    case "offset":
+                        area.Caption = reader.ReadAsString();
+                        break;
+                    case "references":
+                        ReadPivotAreaReferences(reader, area.Items);
+                        break;
+                }
+            }
+            return area;
+        }
+
+        private static void ReadPivotAreaReferences(JsonTextReader reader, List<FilterItem> items)
+        {
+            reader.Read();
+            int depth = reader.Depth;
+            while (reader.Read())
+            {
+                if (reader.TokenType == JsonToken.EndArray && reader.Depth == depth)
+                {
+                    break;
+                }
+                if (reader.TokenType != JsonToken.StartObject)
+                {
+                    continue;
+                }
+                FilterItem item = new FilterItem();
+                while (reader.Read() && reader.TokenType != JsonToken.EndObject)
+                {
+                    if (reader.TokenType != JsonToken.PropertyName)
+                    {
+                        continue;
+                    }
+                    string name = reader.Value as string;
+                    if (name == "field")
+                    {
+                        // Written as the unsigned field number, so 4294967294 reads back as -2.
+                        item.Position = (int)(uint)reader.ReadAsDouble().Value;
+                    }
+                    else if (name == "indexes")
+                    {
+                        reader.Read();
+                        while (reader.Read() && reader.TokenType != JsonToken.EndArray)
+                        {
+                            item.Values.Add(Convert.ToInt32(reader.Value));
+                        }
+                    }
+                    else
+                    {
+                        bool value = reader.ReadAsBoolean().Value;
+                        switch (name)
+                        {
+                            case "avgSubtotal": item.IsExcluded = value; break;
+                            case "byPosition": item.IsTop = value; break;
+                            case "countASubtotal": item.IsBottom = value; break;
+                            case "countSubtotal": item.IsFirst = value; break;
+                            case "defaultSubtotal": item.IsLast = value; break;
+                            case "maxSubtotal": item.IsNullable = value; break;
+                            case "minSubtotal": item.IsEmpty = value; break;
+                            case "productSubtotal": item.IsSelected = value; break;
+                            case "relative": item.IsRange = value; break;
+                            case "selected": item.IsVisible = value; break;
+                            case "stdDevPSubtotal": item.IsLocked = value; break;
+                            case "stdDevSubtotal": item.IsDefault = value; break;
+                            case "sumSubtotal": item.IsFixed = value; break;
+                            case "varPSubtotal": item.IsGrouped = value; break;
+                            case "varSubtotal": item.IsExpanded = value; break;
+                        }
+                    }
+                }
+                items.Add(item);
+            }
+        }
     }
 }
