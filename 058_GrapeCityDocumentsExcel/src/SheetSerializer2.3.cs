@@ -631,7 +631,7 @@ internal partial class SheetSerializer2
     // merged format.
     RangeMap3<CellFormat3> merged = ws.MergeCellStyles(wholeSheet, ref overrides, false, true, true, false, false, false);
 
-    IntervalList defaultArea = ws.CellValues.GetDefaultStyleArea();
+    IntervalList defaultArea = ws.CellValues.GetCellSet();
     // Wrapping merged on top of the default area makes cells in that area resolve to the default
     // format, unless a merged style sets them.
     if (defaultArea != null && !defaultArea.IsEmpty)
