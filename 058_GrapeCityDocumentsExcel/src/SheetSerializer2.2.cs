@@ -584,7 +584,7 @@ namespace GrapeCity.Documents.Excel
 				Tuple<int, int> tuple4 = DataValidationSerializer.GetMaxCellBounds(a);
 				Tuple<int, int> tuple5 = CommentWriter.GetCommentOffsets(a);
 				Tuple<int, int> tuple6 = a.CellStyles.GetExtent();
-				IndexResolver indexResolver = new IndexResolver(a.CellValues, a.ColumnAxis.StyleIndexes, AllowsLayoutChange());
+				IndexResolver indexResolver = new IndexResolver(a.CellValues, a.ColumnAxis.RawSizeRuns, AllowsLayoutChange());
 				num = Math.Max(num, indexResolver.LastColumn);
 				num = Math.Max(num, tuple.Item1);
 				num = Math.Max(num, tuple2.Item1);
@@ -616,12 +616,12 @@ namespace GrapeCity.Documents.Excel
 			// LastIndex is zero-based, so adding 1 turns it into a count.
 			num = Math.Max(num, a.ColumnAxis.LastIndex + 1);
 			num2 = Math.Max(num2, a.ColumnAxis2.LastIndex + 1);
-			RangeSet ranges = a.ColumnAxis.Ranges;
+			RangeSet ranges = a.ColumnAxis.StyleRuns;
 			if (ranges != null && ranges.Count > 0)
 			{
 				num = Math.Max(ranges[ranges.Count - 1].End, num);
 			}
-			RangeSet ranges2 = a.ColumnAxis2.Ranges;
+			RangeSet ranges2 = a.ColumnAxis2.StyleRuns;
 			if (ranges2 != null && ranges2.Count > 0)
 			{
 				num2 = Math.Max(ranges2[ranges2.Count - 1].End, num2);

@@ -220,7 +220,7 @@ internal partial class SheetSerializer2
 
     double columnSize = FormulaUtil.RoundToPixels(ws.ColumnAxis2.SizeValue, defaultColumnWidth, false);
     t = new RangeMap<double>(columnSize, true);
-    RangeSet collapsed = ws.ColumnAxis2.Collapsed.ToSpanList();
+    RangeSet collapsed = ws.ColumnAxis2.GroupLevels.ToSpanList();
     CellRange3 usedRange = this.GetUsedRangeOrDefault(ws, UsedRangeType.All);
 
     // Stops one short of the last key because each pass covers the half-open run [keys[i],
@@ -323,7 +323,7 @@ internal partial class SheetSerializer2
     double defaultRowHeight = FormulaUtil.PixelsToPoints(ws.ColumnAxis.SizeValue);
 
     t = new RangeMap<double>(defaultRowHeight, true);
-    RangeSet collapsed = ws.ColumnAxis.Collapsed.ToSpanList();
+    RangeSet collapsed = ws.ColumnAxis.GroupLevels.ToSpanList();
 
     List<int> pb = new List<int>();
     foreach (PageBreak page in ws.PageSetup.RowBreaks)

@@ -583,7 +583,7 @@ namespace GrapeCity.Documents.Excel
 			// converted from pixels to points.
 			if (defaultWidth <= 0)
 			{
-				defaultWidth = FormulaUtil.PixelsToPoints(sheet.ColumnAxis.ad);
+				defaultWidth = FormulaUtil.PixelsToPoints(sheet.ColumnAxis.ScreenDefaultSize);
 			}
 			// Existing segments are saved and re-added after the default is changed, so explicit
 			// sizes survive the new default.
