@@ -45,17 +45,17 @@ namespace GrapeCity.Documents.Excel
             // read end up in one place and are copied to the layout in OnAfterLoad.
             ISheetLayoutState layout = new StyleRangeSet();
             this.layoutState = layout;
-            Children.Add(new agk(this.sheet, layout));
-            Children.Add(new agl(this.sheet, base.Workbook));
-            Children.Add(new agm(this.sheet, base.Workbook));
-            Children.Add(new agq(this.sheet));
-            Children.Add(new agr(this.sheet, workbook, this.layoutState));
+            Children.Add(new DimensionReader(this.sheet, layout));
+            Children.Add(new SheetPropertiesReader(this.sheet, base.Workbook));
+            Children.Add(new SheetViewsReader(this.sheet, base.Workbook));
+            Children.Add(new SheetFormatReader(this.sheet));
+            Children.Add(new ColumnsReader(this.sheet, workbook, this.layoutState));
             // Gets the shared cell text list and layout state, so text written while reading rows
             // is still visible here after the read.
             Children.Add(new SheetDataReader(this.sheet, this.cellTexts, this.layoutState) { Workbook = workbook });
-            Children.Add(new agj(this.sheet));
-            Children.Add(new agu(this.sheet, base.Workbook) { Workbook = workbook });
-            Children.Add(new ahh(this.sheet));
+            Children.Add(new SheetProtectionReader(this.sheet));
+            Children.Add(new AutoFilterReader(this.sheet, base.Workbook) { Workbook = workbook });
+            Children.Add(new MergeCellsReader(this.sheet));
             // Fills tablePartIds with relationship ids, which only become usable in OnAfterLoad
             // once the relationships are known.
             Children.Add(new TablePartsReader(this.sheet, this.tablePartIds));
@@ -311,10 +311,10 @@ namespace GrapeCity.Documents.Excel
             // The layout collected during the read is handed to the workbook layout for this sheet
             // name, and the sheet layout is invalidated after that so it is rebuilt from the new
             // values.
-            var layoutDiff = base.Workbook.Layout.a(this.sheet.Name).Diff;
-            layoutDiff.kby = this.layoutState.RowHeights;
-            layoutDiff.kbz = this.layoutState.ColumnWidths;
-            layoutDiff.kca = this.layoutState.HiddenColumns;
+            var layoutDiff = base.Workbook.Layout.GetSheet(this.sheet.Name).Diff;
+            layoutDiff.changes = this.layoutState.RowHeights;
+            layoutDiff.columnDeltas = this.layoutState.ColumnWidths;
+            layoutDiff.rowDeltas = this.layoutState.HiddenColumns;
             this.sheet.InvalidateLayout();
             // Registered only when some text was produced, so sheets without any keep no entry.
             bool flag14 = !this.cellTexts.IsEmpty;

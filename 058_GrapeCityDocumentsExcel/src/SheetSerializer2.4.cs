@@ -255,11 +255,11 @@ namespace GrapeCity.Documents.Excel
 		{
 			if (value is ExtensionItemBase)
 			{
-				return PrimitiveSerializers.b;
+				return PrimitiveSerializers.ExtensionItem;
 			}
 			if (value is BarcodeInfo || value is CascadeSparklineWrapper)
 			{
-				return ContainerSerializers.b;
+				return ContainerSerializers.Wrapper;
 			}
 
 			IJsonSerializer f = WorkbookDocument.JsonSerializer;
@@ -268,12 +268,12 @@ namespace GrapeCity.Documents.Excel
 				return f;
 			}
 
-			if (ObjectJsonSerializer.d(value))
+			if (ObjectJsonSerializer.CanSerialize(value))
 			{
 				return new ObjectJsonSerializer();
 			}
 
-			return DefaultJsonSerializer.a;
+			return DefaultJsonSerializer.Instance;
 		}
 
 		private static void ValidateJson(string value)
@@ -583,7 +583,7 @@ namespace GrapeCity.Documents.Excel
 			// converted from pixels to points.
 			if (defaultWidth <= 0)
 			{
-				defaultWidth = FormulaUtil.PixelsToPoints(sheet.ColumnAxis.ad);
+				defaultWidth = FormulaUtil.PixelsToPoints(sheet.ColumnAxis.ScreenDefaultSize);
 			}
 			// Existing segments are saved and re-added after the default is changed, so explicit
 			// sizes survive the new default.

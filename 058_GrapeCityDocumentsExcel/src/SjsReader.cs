@@ -62,7 +62,7 @@ namespace GrapeCity.Documents.Excel
                     // The StyleSheetReader pass over the first sheet's part runs before
                     // styles.json is read.
                     WritePart(archive, new StylesheetReader2(context), "styles.json");
-                    WritePart(archive, new afz(workbook.RenderContext.Styles, workbook.Culture.ch, 0), "theme.json");
+                    WritePart(archive, new ThemeJsonReader(workbook.RenderContext.Styles, 0), "theme.json");
                 }
 
                 // Shared strings are read before the sheets, which refer to them.
@@ -175,13 +175,13 @@ namespace GrapeCity.Documents.Excel
             // The first sheet's formats are applied against the workbook style sheet before the
             // per-sheet diffs are applied; this needs at least one sheet.
             string sheetName = context.Host.Sheets[0].Name;
-            if (context.Layout.a(sheetName) != null)
+            if (context.Layout.GetSheet(sheetName) != null)
             {
-                context.Layout.a(sheetName).Diff.k(context.Host.RenderContext.Layout as StyleSheet);
+                context.Layout.GetSheet(sheetName).Diff.ApplyDefaults(context.Host.RenderContext.Layout as StyleSheet);
             }
-            foreach (KeyValuePair<string, SheetContext> input in context.Layout.e)
+            foreach (KeyValuePair<string, SheetContext> input in context.Layout.Sheets)
             {
-                input.Value.Diff.j(input.Value.SheetData.iv, context);
+                input.Value.Diff.ApplyToSheet(input.Value.SheetData.CellValues, context);
             }
 
             foreach (Worksheet3 sheet in context.Host.Sheets)
@@ -420,7 +420,7 @@ namespace GrapeCity.Documents.Excel
             }
             
             WorkbookLoader.SelectActiveSheet(workbook);
-            workbook.HasPreviewBytes();
+            workbook.StoreSelectedSheets();
             if (context.OpenOptions.IncludeFormulas && context.ShapeGroups != null && context.ShapeGroups.Count > 0)
             {
                 WorkbookLoader.ApplyDefinedNames(workbook, context.ShapeGroups);
@@ -452,7 +452,7 @@ namespace GrapeCity.Documents.Excel
                     int pos = filePath.LastIndexOf('/') + 1;
                     int count = (filePath.LastIndexOf('.') - pos);
                     filePath = "slicerCaches/" + filePath.Substring(pos, count) + ".json";
-                    var reader = new afx(workbook);
+                    var reader = new SlicerCachePartReader(workbook);
                     WritePart(archive, reader, filePath);
                 }
             }
@@ -486,7 +486,7 @@ namespace GrapeCity.Documents.Excel
                     int pos = filePath.LastIndexOf('/') + 1;
                     int count = (filePath.LastIndexOf('.') - pos);
                     filePath = "slicers/" + filePath.Substring(pos, count) + ".json";
-                    var reader = new afy(sheet);
+                    var reader = new SlicerPartReader(sheet);
                     WritePart(archive, reader, filePath);
                 }
             }
