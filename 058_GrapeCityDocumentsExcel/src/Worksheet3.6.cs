@@ -257,6 +257,32 @@ namespace GrapeCity.Documents.Excel
             get { return this.Shapes2; }
         }
 
+        object Worksheet4.Validations
+        {
+            get { return this.Shapes2; }
+        }
+
+        object Worksheet4.AutoFilter
+        {
+            get { return this.SheetComments; }
+        }
+
+        string Worksheet4.Description
+        {
+            get { return this.description; }
+            set { this.description = value; }
+        }
+
+        bool IWorksheet2.IsDirty
+        {
+            get { return this.CalculationOptions.IsDirty; }
+        }
+
+        void Worksheet4.RemoveTables(System.Collections.Generic.List<int> indexes)
+        {
+            this.ApplyTableFilter(indexes);
+        }
+
         object Worksheet4.Tables
         {
             get { return this.Tables; }

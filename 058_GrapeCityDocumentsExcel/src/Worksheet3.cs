@@ -116,6 +116,7 @@ namespace GrapeCity.Documents.Excel
         private int version;
         private bool dirty;
         private string alias;
+        private string description;
 
         public string Name2
         {
@@ -864,6 +865,12 @@ namespace GrapeCity.Documents.Excel
             this.SheetData.HasFilter = false;
         }
 
+        // IWorksheet2's Sort pair is the overloaded clear of the first commit's Worksheet2 (ShowAllData
+        // and ApplyFilter(range, column) call it); the bodies below sort through the same names.
+        void IWorksheet2.Sort(CellRange4 filterArea, int colIndex) => this.ClearAutoFilterField(filterArea, colIndex);
+
+        void IWorksheet2.Sort() => this.ClearAutoFilter();
+
         public void ClearTableFilter(TableModel table)
         {
             // Same pattern for a table: listeners are only told when a filter was active, and the
@@ -1043,6 +1050,30 @@ namespace GrapeCity.Documents.Excel
         {
             Workbook2.Sheets.ChangeName(oldName, newName);
             CellData.RenameReferences(oldName, newName);
+        }
+
+        /// <summary>
+        /// With updateReferences the Name setter runs (duplicate check, name index, references);
+        /// without it only the validated name is stored and the sheet collection rebuilt.
+        /// </summary>
+        public void Rename(string name, bool updateReferences = true)
+        {
+            if (updateReferences)
+                this.Name = name;
+            else
+                this.SetSheetName(name, false);
+        }
+
+        /// <summary>
+        /// Defines the sheet-scoped name, or gives an existing one the new formula.
+        /// </summary>
+        public void SetNamedFormula(string name, string formula)
+        {
+            INameCollection names = this.CalculationOptions.Workbook;
+            if (names.Contains(name))
+                names.SetRefersTo(name, formula, false);
+            else
+                names.Add(name, formula);
         }
 
         /// <summary>
