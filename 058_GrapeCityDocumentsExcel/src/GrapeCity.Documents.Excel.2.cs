@@ -702,6 +702,15 @@ namespace GrapeCity.Documents.Excel
 }
 namespace GrapeCity.Documents.Excel
 {
+	/// <summary>
+	/// A sheet data source that hands over its data on demand (Worksheet.DataSource stores what
+	/// GetData returns).
+	/// </summary>
+	internal interface IDataProvider
+	{
+		object GetData();
+	}
+
 	public class JsonDataSource : IDataProvider
 	{
 		private string jsonText;

@@ -18,7 +18,7 @@ using Newtonsoft.Json.Linq;
 
 namespace GrapeCity.Documents.Excel;
 
-internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents.Excel.Drawing.IExcelSheet, GrapeCity.Documents.Excel.Drawing.IShapeInfo, my
+internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents.Excel.Drawing.IExcelSheet, GrapeCity.Documents.Excel.Drawing.IShapeInfo, IImageExporter
 {
     private IWorksheet2 core;
 
@@ -2191,7 +2191,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         {
             foreach (GrapeCity.Documents.Excel.Drawing.IShape shape in Shapes)
             {
-                ((GrapeCity.Documents.Excel.Drawing.ShapeBase2)shape).ShapeData.p(a);
+                ((GrapeCity.Documents.Excel.Drawing.ShapeBase2)shape).ShapeData.DeleteIfOverlaps(a);
             }
         }
         EndChange();
@@ -2364,9 +2364,9 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
                 // A JObject is serialized compactly and wrapped as a JSON data source.
                 value = new JsonDataSource(((JToken)(value as JObject)).ToString(Formatting.None));
             }
-            if (value is qx)
+            if (value is IDataProvider)
             {
-                value = (value as qx).uy();
+                value = (value as IDataProvider).GetData();
             }
             Core.DataSource = value;
         }
@@ -2730,7 +2730,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         }
     }
 
-    public void WriteRangeImage(Stream a, string b, CellRange4 c, bool d)
+    public void SaveRangeToImage(Stream a, string b, CellRange4 c, bool d)
     {
         if (Workbook.PdfExporter != null)
         {
@@ -2912,8 +2912,8 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     public void PrintOut(PrintOutOptions a = null)
     {
         IExcelServices services = ApplicationContext.Services;
-        using IPrintWriter printWriter = (IPrintWriter)services.x;
-        printWriter.PrintToPdf(Book, (IWorkbookExporter)services.v, GetPrintOptions(a), Index);
+        using IPrintWriter printWriter = (IPrintWriter)services.Styles;
+        printWriter.PrintToPdf(Book, (IWorkbookExporter)services.PartSource, GetPrintOptions(a), Index);
     }
 
     public void AddBarcodes(GrapeCity.Documents.Excel.Drawing.ImageType a)

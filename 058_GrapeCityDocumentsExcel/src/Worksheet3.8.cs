@@ -596,12 +596,12 @@ namespace GrapeCity.Documents.Excel
 
 		public Tuple<double, double> GetImageSize(string path)
 		{
-			return (this.Loader as my).MeasureImage(path);
+			return (this.Loader as IImageExporter).MeasureImage(path);
 		}
 
 		public Tuple<double, double> GetImageSizeFromStream(Stream stream)
 		{
-			return (this.Loader as my).MeasureImage(stream);
+			return (this.Loader as IImageExporter).MeasureImage(stream);
 		}
 
 		public void Recalculate()
