@@ -331,6 +331,11 @@ namespace GrapeCity.Documents.Excel
 
     public ShapeHostBase DrawingObjects => this.drawingObjects = this.drawingObjects ?? (ShapeHostBase) new SheetShapeContainer(this);
 
+    /// <summary>
+    /// DigitalSignatureOnly mode: the package is kept as read (SetStream) and saved back from it.
+    /// </summary>
+    bool IWorkbookDrawing.vk => this.HasSheetData;
+
     AutoShapeKind IWorkbookDrawing.aoy(string a)
     {
       ShapeCollectionBase shapeItems = this.DrawingObjects.Shapes;

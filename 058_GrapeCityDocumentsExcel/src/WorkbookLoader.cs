@@ -202,7 +202,7 @@ namespace GrapeCity.Documents.Excel
             // pending links attached only after every sheet is loaded.
             ReadSheets(archive, workbook, sheetReferences, dataModelSource, options, imagesContentType);
             SelectActiveSheet(workbook);
-            workbook.HasPreviewBytes();
+            workbook.StoreSelectedSheets();
             // The definedNames dictionary is never null here. The check mainly skips the work when
             // no names were read.
             if (definedNames != null && definedNames.Count > 0)

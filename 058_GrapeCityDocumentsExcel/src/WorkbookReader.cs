@@ -42,7 +42,7 @@ namespace GrapeCity.Documents.Excel
             {
               // Sheets are collected in workbook.xml order, which sets their order in the
               // workbook.
-              nameOrder.Add( WorkbookLoader.ReadSheetInfo( reader, rel ) );
+              nameOrder.Add( WorkbookLoader.ReadSheet( reader, rel ) );
             }
           }
         }

@@ -16,8 +16,8 @@ namespace GrapeCity.Documents.Excel.Drawing
         AutoShapeKind aoy(string name);
 
         /// <summary>
-        /// True when signature lines can be added without validation
-        /// (SignatureCollection.SkipValidation). WorkbookDocument does not implement it yet.
+        /// True in DigitalSignatureOnly mode (WorkbookDocument.HasSheetData: the package is kept as
+        /// read); SignatureCollection.SkipValidation then refuses new signature lines and countersigning.
         /// </summary>
         bool vk { get; }
 
