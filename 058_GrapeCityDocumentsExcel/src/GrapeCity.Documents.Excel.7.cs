@@ -229,8 +229,8 @@ namespace GrapeCity.Documents.Excel
     		{
     			writer.WriteAttribute("displayName", this.table.DisplayName);
     		}
-    		// The ref attribute is written only when the range's s flag is false.
-    		if (!this.table.Range.s)
+    		// The ref attribute is written only for a non-empty range (as AutoFilterStep does).
+    		if (!this.table.Range.IsEmpty)
     		{
     			writer.WriteAttribute("ref", this.table.Range.ToString());
     		}
@@ -277,9 +277,9 @@ namespace GrapeCity.Documents.Excel
     		{
     			new AutoFilterStep(this.table.AutoFilter.AutoFilter).WriteXml(writer);
     		}
-    		if (this.table.CellFormats.a.Count > 0)
+    		if (this.table.CellFormats.Columns.Count > 0)
     		{
-    			AutoFilterStep.a(writer, this.table.CellFormats);
+    			AutoFilterStep.WriteSortState(writer, this.table.CellFormats);
     		}
     		if (this.table.Columns != null)
     		{
@@ -392,7 +392,7 @@ namespace GrapeCity.Documents.Excel
     			{
     				// The style name written is the one stored on the looked-up definition, not
     				// the key in the table options.
-    				TableStyleDefinition styleDefinition = this.table.StyleSheet.sy.j[styleOptions.Name];
+    				TableStyleDefinition styleDefinition = this.table.StyleSheet.DefaultStyleTable.Context[styleOptions.Name];
     				writer.WriteAttribute("name", styleDefinition.Name);
     			}
     			writer.WriteAttribute("showFirstColumn", styleOptions.ShowHeaderRow ? "1" : "0");
@@ -981,7 +981,7 @@ namespace GrapeCity.Documents.Excel
     		{
     			foreach (Worksheet3 sheet in this.workbook.EnumerateSheets(false))
     			{
-    				if (sheet.BackgroundPictures.e > 0)
+    				if (sheet.BackgroundPictures.Count > 0)
     				{
     					GrapeCity.Documents.Excel.Drawing.ShapeBase shape = sheet.BackgroundPictures[0];
     					GrapeCity.Documents.Excel.Drawing.IExtendedPictureFormat pictureFormat = shape.PictureFormat;

@@ -73,13 +73,13 @@ namespace GrapeCity.Documents.Excel
     public void Render(Workbook2 target, CancellationToken token)
     {
       ReportPaginator paginator = new ReportPaginator(this);
-      paginator.RenderPages(this.workbook, target, this.workbook.DataSources.tz(), token);
+      paginator.RenderPages(this.workbook, target, this.workbook.DataSources.ToDictionary(), token);
     }
 
     public void RenderToStream(Workbook2 target, CancellationToken token)
     {
       ReportPaginator paginator = new ReportPaginator(this);
-      paginator.RenderTemplate(this.workbook, target, this.workbook.DataSources.tz(), token);
+      paginator.RenderTemplate(this.workbook, target, this.workbook.DataSources.ToDictionary(), token);
     }
 
     public void RenderWithData(Workbook2 target, IDictionary<string, object> data, CancellationToken token)

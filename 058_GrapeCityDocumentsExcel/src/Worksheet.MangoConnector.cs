@@ -1127,7 +1127,7 @@ namespace GrapeCity.Documents.Excel
 
         public string FormatValueByIndex(int index, object value, double width)
         {
-            string format = Workbook2.RenderContext.Layout.NumberFormats[index].g;
+            string format = Workbook2.RenderContext.Layout.NumberFormats[index].FormatCode;
             return FormatValue(format, value, width);
         }
 
@@ -1147,7 +1147,7 @@ namespace GrapeCity.Documents.Excel
 
         public string FormatWithIndex(int index, object value)
         {
-            string format = Workbook2.RenderContext.Layout.NumberFormats[index].g;
+            string format = Workbook2.RenderContext.Layout.NumberFormats[index].FormatCode;
             return FormatWithCulture(format, value);
         }
 

@@ -929,7 +929,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (isi <= 0)
                 return sheetTypeName;
-            return styles.Formats.NumberFormats[isi].g;
+            return styles.Formats.NumberFormats[isi].FormatCode;
         }
 
         RunList<string> IFormulaContext.GetStrings(CellRange4 a)
