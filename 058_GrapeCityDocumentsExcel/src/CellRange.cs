@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Excel
         private int _singleColumn;
         private bool _single;
         private RichTextRuns _richText;
-        private ms _formulaListener;
+        private IFilterValueApplier _formulaListener;
         private BaseCellType _cellType;
         private StyleOverride _cellStyle;
         private Worksheet2 _sheet;
@@ -76,7 +76,7 @@ namespace GrapeCity.Documents.Excel
             return prefix + GetAddress(rowAbsolute, columnAbsolute, referenceStyle, relativeTo);
         }
 
-        public ms FormulaListener
+        public IFilterValueApplier FormulaListener
         {
             get
             {
@@ -3075,7 +3075,7 @@ namespace GrapeCity.Documents.Excel
             {
                 useWorksheet = pivotTable.Worksheet.Index == OwnerSheet.Index;
             }
-            return OwnerSheet.Core.DataTables.adi(new CellRange4(Row, Column, 1, 1), useWorksheet);
+            return OwnerSheet.Core.DataTables.GetTableValueText(new CellRange4(Row, Column, 1, 1), useWorksheet);
         }
 
         public IRange Intersect(IRange intersect)

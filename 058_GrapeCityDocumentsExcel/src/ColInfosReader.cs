@@ -82,12 +82,12 @@ namespace GrapeCity.Documents.Excel
 					}
 					case "visible":
 					{
-						// Only false removes a visibility slot; true needs nothing.
+						// Only false hides the column (the writer's "visible": false); true needs nothing.
 						if (reader.ReadBool())
 						{
 							continue;
 						}
-						this.sheet.ColumnAxis2.Visibility.RemoveSlots(column, 1);
+						this.sheet.ColumnAxis2.HiddenRuns.InsertMerge(column, 1);
 						continue;
 					}
 					case "resizable":

@@ -438,20 +438,20 @@ namespace GrapeCity.Documents.Excel
 
         /// <summary>
         /// A style counts as visible when it has any non-pattern fill, a pattern fill of any type
-        /// other than aaen, or a border whose m flag is false.
+        /// other than None, or a border that is not empty.
         /// </summary>
         private bool IsShowingAll(Worksheet2 ws, int i)
         {
             var com = ws.Core.CellValues.GetCellStyleAt(i);
             if (com.Fill != null)
             {
-                if (com.Fill is PatternFillStyle vfdPart && vfdPart.PatternType != aadq.aaen)
+                if (com.Fill is PatternFillStyle vfdPart && vfdPart.PatternType != FillPattern.None)
                     return true;
                 else if (!(com.Fill is PatternFillStyle))
                     return true;
             }
 
-            if (com.Border != null && !com.Border.m)
+            if (com.Border != null && !com.Border.IsEmpty)
                 return true;
 
             return false;
@@ -463,7 +463,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private CellRange4 Calc3(Worksheet2 ws, CellRange4? rangeInWsRows)
         {
-            var r = ws.Core.CellValues.ajw();
+            var r = ws.Core.CellValues.GetNormalizedSpans();
             var cmts = ws.Core.CellStyles.Cells.Spans.Clone();
             var rows = ((Worksheet3) ws.Core).CellFills.Cells.Spans.Clone();
             var fi = ws.Core.CellLinks.Cells.Spans.Clone();
@@ -515,7 +515,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private CellRange4 Calc2(Worksheet2 ws, CellRange4 rangeInWsRows)
         {
-            var r = ws.Core.CellValues.akb();
+            var r = ws.Core.CellValues.GetBottomEdgeSpans();
             if (r == null)
                 return CellRange4.Empty;
             r.Compact();

@@ -165,7 +165,7 @@ namespace GrapeCity.Documents.Excel
                         System.Collections.Generic.IEnumerable<CellReference> rows = sheet.CalculationOptions.EvaluateRanges(rowsFormula);
                         // Hidden items are cleared before the stored ranges are hidden again, so
                         // only the ranges in the name end up hidden.
-                        sheet.ColumnAxis.HiddenItems.Reset();
+                        sheet.ColumnAxis.HiddenRuns.Clear();
                         foreach (CellReference reference in rows)
                         {
                             sheet.ColumnAxis.SetHidden(reference.Row, reference.RowCount, true, false);
@@ -174,7 +174,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 else
                 {
-                    sheet.ColumnAxis.HiddenItems.Reset();
+                    sheet.ColumnAxis.HiddenRuns.Clear();
                 }
 
                 if (view.ShowRowHeaders)
@@ -184,7 +184,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         string colsFormula = sheet.CalculationOptions.Workbook.GetRefersTo(colsName, false, FormulaFormat.General);
                         System.Collections.Generic.IEnumerable<CellReference> columns = sheet.CalculationOptions.EvaluateRanges(colsFormula);
-                        sheet.ColumnAxis2.HiddenItems.Reset();
+                        sheet.ColumnAxis2.HiddenRuns.Clear();
                         foreach (CellReference reference in columns)
                         {
                             sheet.ColumnAxis2.SetHidden(reference.Column, reference.ColumnCount, true, false);
@@ -193,7 +193,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 else
                 {
-                    sheet.ColumnAxis2.HiddenItems.Reset();
+                    sheet.ColumnAxis2.HiddenRuns.Clear();
                 }
             }
 

@@ -698,10 +698,9 @@ namespace GrapeCity.Documents.Excel
 
         public string GetDisplayText(int row, int column, bool? isPrint, bool useCache = false, bool includeRichText = false)
         {
-            // Returns null for a cell that is marked dirty and has a formula, while the flag
-            // checked first is false, so text is never shown for a result that has not been
-            // recalculated.
-            if (!DirtyFlags.Cells.GetValueAt.l && DirtyFlags.Cells.GetValueAt(row, column) &&
+            // Returns null for a cell that is marked dirty and has a formula (when any cell is
+            // marked at all), so text is never shown for a result that has not been recalculated.
+            if (!DirtyFlags.Cells.Spans.IsEmpty && DirtyFlags.Cells.GetValueAt(row, column) &&
                 CellLayout.GetFormula(row, column) != null)
                 return null;
             else
