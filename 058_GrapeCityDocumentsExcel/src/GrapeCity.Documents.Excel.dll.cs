@@ -627,7 +627,7 @@ namespace GrapeCity.Documents.Excel
             CellRange4 usedRange = sheet.GetUsedRange(UsedRangeType.Data, new CellRange4(rows.Start, 0, rows.Length, 16384), UsedRangeOptions.Default);
             if (!usedRange.IsEmpty)
             {
-                sheet.CalculationOptions.it(usedRange);
+                sheet.CalculationOptions.NotifyRectChanged(usedRange);
             }
         }
 

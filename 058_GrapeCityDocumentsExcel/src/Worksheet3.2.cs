@@ -176,13 +176,11 @@ namespace GrapeCity.Documents.Excel
                             {
                                 if (!justified)
                                 {
-                                    // The number format test reads the cell's own format from
-                                    // cellStore2, not the resolved format used for the font.
-                                    if (cellStore2.GetCellFormat(row, column).NumberFormatId.HasValue)
+                                    // The conditional format of the cell (cellStore2) decides: a cell
+                                    // that shows an icon set gets two extra digits added to the text
+                                    // before measuring, which leaves room for the icon.
+                                    if (cellStore2.GetCellFormat(row, column).IconSet.HasValue)
                                     {
-                                        // Cells with a number format get two extra digits added to
-                                        // the text before measuring, which leaves spare room in
-                                        // the width.
                                         text = "00" + text;
                                     }
 
@@ -496,7 +494,7 @@ namespace GrapeCity.Documents.Excel
         private bool calculateOnOpen = true;
         private bool recalcEnabled = true;
         private Visibility visibility = Visibility.Visible;
-        public PageSetup NumberParser = new PageSetup();
+        public NumberParser NumberParser = new NumberParser();
         public DateTimeParser DateParser = new DateTimeParser();
         public Dictionary<string, int> nameIndex = new Dictionary<string, int>();
         internal List<string> Tags = new List<string>();
@@ -559,7 +557,7 @@ namespace GrapeCity.Documents.Excel
                 return false;
             // East Asian cultures also reject the full-width versions of these characters, the yen
             // sign, and full-width or curly apostrophes at either end.
-            bool checkFullWidth = Workbook2.Culture.IsEastAsian;
+            bool checkFullWidth = Workbook2.Culture.cb;
             foreach (char ch in name)
             {
                 switch (ch)

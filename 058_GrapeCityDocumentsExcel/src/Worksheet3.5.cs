@@ -115,7 +115,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         // A run can be null, so each one is checked before it is given the font.
                         if (item != null)
-                            item.Font.anl(style.Font, true);
+                            item.Font.Merge(style.Font, true);
                     }
                     this.calculator.GetCellFormatAt(row, column);
                 }
@@ -808,7 +808,7 @@ namespace GrapeCity.Documents.Excel
                 return null;
 
             var table = this.Cells2.GetCellFormatFromRules(tableIds, row, column, this.GetValue(row, column, false, true));
-            if (table.Parts == crw.Unknown)
+            if (table.Parts == ConditionalFormatKinds.None)
                 return null;
             return table;
         }

@@ -670,7 +670,7 @@ namespace GrapeCity.Documents.Excel
 
         public CellReference ResolveReference(string reference, TableRegion2 region, string sheetName, string tableName, out int row, out int column)
         {
-            return this.Workbook2.CalculationEngine.Workbook3.dk(reference, region, sheetName, tableName, out row, out column);
+            return this.Workbook2.CalculationEngine.Workbook3.ResolveRange(reference, region, sheetName, tableName, out row, out column);
         }
 
         #endregion
@@ -779,7 +779,7 @@ namespace GrapeCity.Documents.Excel
 
         ActiveHost GrapeCity.Documents.Excel.Drawing.IShapeInfo.GetThemeInfo()
         {
-            return WorkbookDocument.cm_;
+            return WorkbookDocument.Host;
         }
 
         #region Drawing.Collection
@@ -1493,7 +1493,7 @@ namespace GrapeCity.Documents.Excel
                 // The uppercased copy makes TRUE/FALSE and error-text matching case-insensitive.
                 // The original case is kept for plain text.
                 string upperText = new string(buffer, start, end - start + 1).ToUpperInvariant();
-                if (options.WriteHeader && this.NumberParser.b(buffer, start, end, out number, out numberFormat, culture))
+                if (options.WriteHeader && this.NumberParser.c(new string(buffer, start, end - start + 1), out number, out numberFormat, culture))
                 {
                     // Numeric values are written straight into a column store. The column count is
                     // grown first so that Columns[column] exists.

@@ -269,8 +269,8 @@ namespace GrapeCity.Documents.Excel
                 foreach (var set in GetDiagonalBorders(range).ToDictionary()) {
                     var tableBuf1 = set.Key.Style.Clone();
                     if (tableBuf1.Font != null) {
-                        //turn off color,themecolor
-                        tableBuf1.Font.Flags &= ~(FontParts.ThemeColor | FontParts.Color);
+                        //turn off color (a theme colour is a Color of theme kind)
+                        tableBuf1.Font.Flags &= ~FontParts.Color;
                     }
                     tableBuf1.ResetDefaults();
                     tableBuf.SetSpan(set.Value, tableBuf1);
