@@ -711,7 +711,7 @@ namespace GrapeCity.Documents.Excel
                 // floor(59.5) = 59, plus 5 is 64, so the width is 64.
                 return System.Math.Ceiling((System.Math.Floor(System.Math.Floor(2158.08) / 256.0 * DPI + 0.5) + d) / 8.0) * 8;
             }
-            if (sheet.Workbook.PdfCompatibility != null && sheet.Workbook.PdfCompatibility.UseScreenPixels)
+            if (sheet.Workbook.Flags != null && sheet.Workbook.Flags.Enabled)
             {
                 DPI = sheet.GetDefaultSize(ExportFormat.Screen);
                 double offset = System.Math.Ceiling(DPI / 4) * 2 + 1;
@@ -900,13 +900,13 @@ namespace GrapeCity.Documents.Excel
                     return GetDefaultPixelSize(format);
 
                 double DPI;
-                if (format == ExportFormat.Pdf && sheet.Workbook.PdfCompatibility != null && sheet.Workbook.PdfCompatibility.UseScreenPixels)
+                if (format == ExportFormat.Pdf && sheet.Workbook.Flags != null && sheet.Workbook.Flags.Enabled)
                     DPI = sheet.GetDefaultSize(ExportFormat.Screen);
                 else
                     DPI = sheet.GetDefaultSize(format);
                 if (format == ExportFormat.Pdf)
                 {
-                    if (sheet.Workbook.PdfCompatibility != null && sheet.Workbook.PdfCompatibility.UseScreenPixels)
+                    if (sheet.Workbook.Flags != null && sheet.Workbook.Flags.Enabled)
                         return FormulaUtil.PointsToPixels(QuantizeSize(w, DPI, false), -1);
                     else
                         return DPI * w;
@@ -927,7 +927,7 @@ namespace GrapeCity.Documents.Excel
                     // row shorter than it is on screen.
                     return System.Math.Ceiling(w * 96.0 / 72.0);
                 }
-                if (sheet.Workbook.PdfCompatibility != null && sheet.Workbook.PdfCompatibility.UseScreenPixels)
+                if (sheet.Workbook.Flags != null && sheet.Workbook.Flags.Enabled)
                 {
                     return FormulaUtil.PointsToPixels(System.Math.Floor(FormulaUtil.PixelsToPoints(w)), -1);
                 }

@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Excel
             // The workbook property "frc" set to 1 makes every formula read by this reader be
             // marked for recalculation. object.Equals compares boxed values, so only an int 1
             // matches, and a long or double 1 does not.
-            bool flag = sheet.Workbook2.tq.bh.TryGetValue("frc", out object value) && object.Equals(value, 1);
+            bool flag = sheet.Workbook2.Comments2.Extras.TryGetValue("frc", out object value) && object.Equals(value, 1);
             if (flag)
             {
                 this.forceRecalc = true;

@@ -22,7 +22,8 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         void ReleaseSheets();
         object Services { get; }
-        string GetSheetNameAt(int index);
+        /// <summary>The name of the font at the index in the workbook's font list (0: the default font).</summary>
+        string GetFontName(int index);
         IDataSourceRegistry DataSources { get; }
         /// <summary>
         /// BeginUpdate and EndUpdate are called as a pair around a batch of changes.

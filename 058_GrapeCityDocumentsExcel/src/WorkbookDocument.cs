@@ -2081,7 +2081,7 @@ namespace GrapeCity.Documents.Excel
       set => this.otherValues = value;
     }
 
-    public string GetSheetNameAt(int a) => this.RenderContext.GetStyleName(a);
+    public string GetFontName(int a) => this.RenderContext.GetStyleName(a);
 
     public void ApplySheetEvents()
     {
