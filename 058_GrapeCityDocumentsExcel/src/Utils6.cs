@@ -21,10 +21,10 @@ namespace GrapeCity.Documents.Excel
         public ShapeAnchorIndex(Worksheet3 pSheetView, List<ShapeBase> pShapes2Render, ViewModel.DrawingLayoutEngine model)
         {
             _sheetView = pSheetView;
-            // Rendering preparation runs before any shape is loaded, because loading reads each
-            // shape's bounding box.
-            _sheetView.Shapes.PrepareRendering();
-            _sheetView.BackgroundPictures.PrepareBackgroundRendering();
+            // Shape ids are assigned before any shape is loaded, because loading keys each shape
+            // by its id; background pictures take the separate block so the ids do not clash.
+            _sheetView.Shapes.AssignZOrderAscending();
+            _sheetView.BackgroundPictures.AssignZOrderDescending();
 
             foreach (var shape in pShapes2Render)
             {
@@ -463,7 +463,7 @@ namespace GrapeCity.Documents.Excel
         {
             foreach (Worksheet3 item in wb.Sheets)
             {
-                ((ShapeCollection3)(object)((IWorksheet)item.Loader).Shapes).NativeCollection.AddPendingShapes(wb);
+                ((ShapeCollection3)(object)((IWorksheet)item.Loader).Shapes).NativeCollection.SyncCommentShapes(wb);
             }
         }
     }

@@ -2089,7 +2089,7 @@ namespace GrapeCity.Documents.Excel
       try
       {
         foreach (Worksheet3 sheet in (IEnumerable<Worksheet3>) this.Sheets)
-          sheet.Shapes.ad(this);
+          sheet.Shapes.SyncCommentShapes(this);
       }
       finally
       {
@@ -2151,7 +2151,7 @@ namespace GrapeCity.Documents.Excel
     public void RefreshShapes()
     {
       foreach (Worksheet3 sheet in (IEnumerable<Worksheet3>) this.Sheets)
-        sheet.Shapes.ac(this, sheet.Scale);
+        sheet.Shapes.UpdateVmlDrawing(this, sheet.Scale);
     }
 
     public IEnumerable<FontInfo> GetUsedFonts() => this.RenderContext.Layout.GetFontInfos();
