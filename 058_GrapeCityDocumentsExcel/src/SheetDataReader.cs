@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Excel
             // Every row from 0 up to 1048576 that was not marked visible is treated as hidden. For
             // example, if only rows 2 and 5 were visible, the symmetric difference leaves 0–1, 3–4
             // and 6 onwards hidden.
-            if (this.sheet.ColumnAxis.ab)
+            if (this.sheet.ColumnAxis.IsUpdating)
             {
                 RangeSet hiddenRows = new RangeSet();
                 hiddenRows.InsertMerge(0, 1048576);

@@ -286,12 +286,13 @@ namespace GrapeCity.Documents.Excel
       get => this.activeSheetName;
       set
       {
-        // Every sheet's pictures are told the new active name.
+        // The workbook author (Workbook.Author, dc:creator) is registered in every sheet's comment
+        // author list.
         this.activeSheetName = value;
         if (this.sheets == null)
           return;
         foreach (Worksheet3 sheet in this.sheets)
-          sheet.Pictures.Comments.a(this.activeSheetName);
+          sheet.Pictures.Comments.GetAuthorIndex(this.activeSheetName);
       }
     }
 

@@ -1370,7 +1370,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
             }
             throw new InvalidOperationException(ResourceStrings.ExceptionAxisNotEntireLine2);
         }
-        core.CalculationOptions.jw(intervals);
+        core.CalculationOptions.NotifyRangesChanged(intervals);
         if (NeedsChangeEvents)
         {
             this.RaiseChanged(new RangeEventArgs(new CellRange(this, a, ResizeUnit.Cell)));

@@ -786,7 +786,7 @@ namespace GrapeCity.Documents.Excel
                         {
                             // SetFormula on a single cell ends in RefreshCell, so each formula
                             // cell found in this walk triggers its own refresh.
-                            SetFormula(row, column, ((IFormulaValues)CalculationOptions).GetFormattedCellText(cellValue.FormulaValue.fh, row, column, null, FormulaFormat.General, true), Workbook2.IsCalculated, true);
+                            SetFormula(row, column, ((IFormulaValues)CalculationOptions).GetFormattedCellText(cellValue.FormulaValue.Spec, row, column, null, FormulaFormat.General, true), Workbook2.IsCalculated, true);
                         }
                         else
                         {

@@ -690,11 +690,11 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return !this.SheetData.Flags.Visible;
+                return !this.SheetView.ShowHeadings;
             }
             set
             {
-                this.SheetData.Flags.Visible = !value;
+                this.SheetView.ShowHeadings = !value;
             }
         }
 
