@@ -1925,7 +1925,7 @@ namespace GrapeCity.Documents.Excel
         AnchoredShape shapeModel = shapeModels[index];
         if (shapeModel.Definition != null && shapeModel.Definition.IsKindSeven)
         {
-          string name = shapeModel.Definition.TextBoxInfo?.DrawingProperties?.Name;
+          string name = shapeModel.Definition.TextBoxInfo?.TextBox?.Caption;
           b.Add(name);
           shapeModels.RemoveAt(index);
         }
@@ -1937,7 +1937,7 @@ namespace GrapeCity.Documents.Excel
           {
             if (c[index1] is ShapeDefinition definition && definition.IsKindSeven)
             {
-              string name = definition.TextBoxInfo?.DrawingProperties?.Name;
+              string name = definition.TextBoxInfo?.TextBox?.Caption;
               b.Add(name);
               c.RemoveAt(index1);
               flag = true;
@@ -1988,7 +1988,7 @@ namespace GrapeCity.Documents.Excel
         if (controlData != null)
         {
           shapeModels[index] = controls.DeserializeControl(shapeModel, controlData, a);
-          string name = shapeModel.Definition.TextBoxInfo?.DrawingProperties?.Name;
+          string name = shapeModel.Definition.TextBoxInfo?.TextBox?.Caption;
           c.Add(name);
         }
       }

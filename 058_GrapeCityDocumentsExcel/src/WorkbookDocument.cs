@@ -1407,10 +1407,14 @@ namespace GrapeCity.Documents.Excel
 
     public bool HasSheetProperty(string a) => this.RenderContext.HasNamedStyle(a);
 
+    /// <summary>
+    /// Runs before the named styles change: each sheet writes its batched cell styles while the old
+    /// styles still resolve, and drops its cached format.
+    /// </summary>
     public void ReleaseSheets()
     {
       foreach (Worksheet3 sheet in (IEnumerable<Worksheet3>) this.Sheets)
-        sheet.i();
+        sheet.ResetRange();
     }
 
     public void ClearCalcState() => this.CalculationEngine.ResetCache();
