@@ -571,7 +571,7 @@ namespace GrapeCity.Documents.Excel
       if (this.shapes != null)
       {
         tv.Shapes = this.shapes.CloneForSheet(tv, false);
-        tv.Workbook2.qd();
+        tv.Workbook2.LoadSignatures();
       }
       this.CopyNameTree(tv.Groups.Threads, tv.Workbook2.Cache);
       if (this.backgroundPictures == null)
