@@ -871,6 +871,17 @@ namespace GrapeCity.Documents.Excel
 
         void IWorksheet2.Sort() => this.ClearAutoFilter();
 
+        // Worksheet4 declares the same filter members under other names: ApplyStyle/ClearStyles pair/
+        // ApplyTheme have the shapes of the letters its callers use (sv(range, column, criteria, bool),
+        // sw()/sw(range, column), sx(table)).
+        void Worksheet4.ApplyStyle(CellRange4 filterArea, int i, object c, bool autoFiltered) => this.ApplyAutoFilterField(filterArea, i, c as IPivotFilter2, autoFiltered, false);
+
+        void Worksheet4.ClearStyles(CellRange4 filterArea, int colIndex) => this.ClearAutoFilterField(filterArea, colIndex);
+
+        void Worksheet4.ClearStyles() => this.ClearAutoFilter();
+
+        void Worksheet4.ApplyTheme(object autoFilterOwner) => this.ClearTableFilter(autoFilterOwner as TableModel);
+
         public void ClearTableFilter(TableModel table)
         {
             // Same pattern for a table: listeners are only told when a filter was active, and the
