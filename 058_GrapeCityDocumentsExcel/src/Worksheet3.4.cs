@@ -629,7 +629,7 @@ namespace GrapeCity.Documents.Excel
                     return;
                 }
 
-                Workbook2.CalculationEngine.hw();
+                Workbook2.CalculationEngine.InvalidateCalc();
                 string numberFormat, functionName;
                 RunList<int> formulaCells = CellData.SetArrayFormula(ranges, formula, calculate, validate, dynamicArray, out numberFormat, out functionName, default(CellRange4));
                 // A number format suggested by the formula is applied only to the cells the store
@@ -666,7 +666,7 @@ namespace GrapeCity.Documents.Excel
                     return;
                 }
 
-                Workbook2.CalculationEngine.hw();
+                Workbook2.CalculationEngine.InvalidateCalc();
                 // The layout store is written before ExpandRange runs, and the first range is
                 // passed as the array anchor.
                 CellLayout.SetFormula(ranges, formula);
