@@ -992,8 +992,8 @@ namespace GrapeCity.Documents.Excel
 
             var ev = new RangeMap<double>();
 
-            // Measuring only runs when the sheet reports it is locked. Rows get autofit heights
-            // and columns get widths measured from content.
+            // Measuring only runs when the page setup asks for it (BestFitRows / BestFitColumns).
+            // Rows get autofit heights and columns get widths measured from content.
             bool doAutoFit = !isColumn && sheet.IsLockedForEdit();
 
             bool repeat = isColumn && sheet.IsLockedForFormat();

@@ -242,14 +242,16 @@ namespace GrapeCity.Documents.Excel
             return value;
         }
 
+        // The print switches IPageSetup.BestFitRows / BestFitColumns (PageSetupAdapter keeps them in
+        // these two fields of the sheet's page setup).
         public bool IsLockedForEdit()
         {
-            return PageSetup.Setup != null && PageSetup.Setup.EditLocked;
+            return PageSetup.Setup != null && PageSetup.Setup.useFirstPageNumber;
         }
 
         public bool IsLockedForFormat()
         {
-            return PageSetup.Setup != null && PageSetup.Setup.FormatLocked;
+            return PageSetup.Setup != null && PageSetup.Setup.fitToPage;
         }
 
         /// <summary>
@@ -605,9 +607,9 @@ namespace GrapeCity.Documents.Excel
 
         public void ShiftRange(int row, int column, int rowCount, int columnCount, RowOrColumn orientation, bool matchCase, SortCondition[] conditions, bool ignoreProtection = false)
         {
-            // Unless ignoreProtection is set, a locked block is rejected before any argument
-            // checks run.
-            if (!ignoreProtection && IsRangeLocked(new CellRange4(row, column, rowCount, columnCount)))
+            // Only a table's own sort (TableSort passes true) may touch a table; any other sort block
+            // that intersects a table is rejected before any argument checks run.
+            if (!ignoreProtection && IntersectsTable(new CellRange4(row, column, rowCount, columnCount)))
                 throw new InvalidOperationException(ResourceStrings.ExceptionInvalidOperation2);
             // CheckShiftArguments can rewrite the block and the conditions through its ref
             // parameters, so the values used below are the ones it leaves.
