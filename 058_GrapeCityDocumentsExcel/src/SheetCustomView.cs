@@ -144,8 +144,10 @@ namespace GrapeCity.Documents.Excel
                     foreach (FilterColumn column in view.Settings.Cells)
                     {
                         // Each stored filter column is applied in turn over the same range; the
-                        // inverted flag is passed negated.
-                        sheet.ApplyAutoFilterField(view.Settings.Range, column.ColumnId, column.Criteria, !column.IsInverted, view.Settings.VisibleDropDown);
+                        // inverted flag is passed negated. The saved Parent flag is the header
+                        // switch the filter was made with (set only for a range at row 0), so the
+                        // stored range comes back unchanged.
+                        sheet.ApplyAutoFilterField(view.Settings.Range, column.ColumnId, column.Criteria, !column.IsInverted, view.Settings.Parent);
                     }
                 }
                 else
