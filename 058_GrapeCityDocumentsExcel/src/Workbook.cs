@@ -2601,11 +2601,11 @@ namespace GrapeCity.Documents.Excel
 
     private void PrepareControlsForSave()
     {
-      // Shapes are refreshed and control layouts flushed, so pending control positions reach the
-      // model before it is serialized.
+      // Shapes are refreshed, and each option button group takes its checked button from its
+      // linked cell (nothing else follows cell changes), before the model is serialized.
       this.WorkbookModel.RefreshShapes();
       foreach (IWorksheet worksheet in (IEnumerable<IWorksheet>) this.Worksheets)
-        ((FormControlCollection) worksheet.Controls).Layout.Flush();
+        ((FormControlCollection) worksheet.Controls).Layout.RefreshAllFromCells();
     }
 
     /// <summary>
