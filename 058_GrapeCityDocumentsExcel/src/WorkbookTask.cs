@@ -88,7 +88,7 @@ namespace GrapeCity.Documents.Excel
       paginator.RenderPages(target, this.workbook, data, token);
     }
 
-    private void BeginProcessing() => this.workbook.Model.cx = true;
+    private void BeginProcessing() => this.workbook.Model.IsCalculating = true;
 
     /// <summary>
     /// Shapes are refreshed only after the processing flag is cleared, and only those whose
@@ -96,7 +96,7 @@ namespace GrapeCity.Documents.Excel
     /// </summary>
     private void EndProcessing()
     {
-      this.workbook.Model.cx = false;
+      this.workbook.Model.IsCalculating = false;
       foreach (Worksheet4 worksheet in this.workbook.Worksheets)
       {
         foreach (ShapeBase shape in (ShapeCollection2) worksheet.Shapes)
