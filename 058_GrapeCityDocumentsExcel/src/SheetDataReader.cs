@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel
                 hiddenRows.SymmetricExceptWith(visibleRows);
                 this.sheet.ColumnAxis.SetHidden(hiddenRows.SegmentArray, true);
             }
-            this.sheet.CellData.aq_.j();
+            this.sheet.CellData.SpillManager.RefreshArrayValues();
         }
 
         /// <summary>

@@ -2820,7 +2820,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			while (reader.depth > sheetDataDepth);
 			// Runs once after all cells are stored.
-			sheet.CellData.aq_.j();
+			sheet.CellData.SpillManager.RefreshArrayValues();
 			// For zeroHeight sheets, every row of the 1048576-row grid that was not marked visible
 			// is hidden. For example, if rows 0 and 2 were listed without hidden, rows 1 and
 			// 3..1048575 become hidden.
