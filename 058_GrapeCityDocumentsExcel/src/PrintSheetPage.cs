@@ -317,7 +317,7 @@ namespace GrapeCity.Documents.Excel
                 UsedRangeType.PivotTable | UsedRangeType.Slicer | UsedRangeType.Shape | UsedRangeType.Sparkline | UsedRangeType.Table,
                 UsedRangeOptions.Graphics);
 
-            if (ws.Book.WorkbookModel.Comments2.au)
+            if (ws.Book.WorkbookModel.Comments2.HighlightInvalidData)
             {
                 ur.ExpandToInclude(this.Calc1(ws, rangeInWsRows));
             }
