@@ -15,7 +15,7 @@ using System.Threading;
 
 namespace GrapeCity.Documents.Excel
 {
-  internal class WorkbookDocument : TreeNode, Workbook2, WorkbookContext3, IWorkbook2, Workbook3, IServiceHost, IWorkbookDrawing, ave
+  internal class WorkbookDocument : TreeNode, Workbook2, WorkbookContext3, IWorkbook2, Workbook3, IServiceHost, IWorkbookDrawing, IShowable
   {
     private static readonly Microsoft.Extensions.Logging.ILogger logger;
     private int nextSheetNumber = 1;
