@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Excel
             // The workbook property "frc" set to 1 makes every formula read by this reader be
             // marked for recalculation. object.Equals compares boxed values, so only an int 1
             // matches, and a long or double 1 does not.
-            bool flag = sheet.Workbook2.tq.bh.TryGetValue("frc", out object value) && object.Equals(value, 1);
+            bool flag = sheet.Workbook2.Comments2.Extras.TryGetValue("frc", out object value) && object.Equals(value, 1);
             if (flag)
             {
                 this.forceRecalc = true;
@@ -78,14 +78,14 @@ namespace GrapeCity.Documents.Excel
             // Every row from 0 up to 1048576 that was not marked visible is treated as hidden. For
             // example, if only rows 2 and 5 were visible, the symmetric difference leaves 0–1, 3–4
             // and 6 onwards hidden.
-            if (this.sheet.ColumnAxis.ab)
+            if (this.sheet.ColumnAxis.IsUpdating)
             {
                 RangeSet hiddenRows = new RangeSet();
                 hiddenRows.InsertMerge(0, 1048576);
                 hiddenRows.SymmetricExceptWith(visibleRows);
                 this.sheet.ColumnAxis.SetHidden(hiddenRows.SegmentArray, true);
             }
-            this.sheet.CellData.aq_.j();
+            this.sheet.CellData.SpillManager.RefreshArrayValues();
         }
 
         /// <summary>

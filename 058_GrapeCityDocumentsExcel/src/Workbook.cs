@@ -1925,7 +1925,7 @@ namespace GrapeCity.Documents.Excel
         AnchoredShape shapeModel = shapeModels[index];
         if (shapeModel.Definition != null && shapeModel.Definition.IsKindSeven)
         {
-          string name = shapeModel.Definition.TextBoxInfo?.DrawingProperties?.Name;
+          string name = shapeModel.Definition.TextBoxInfo?.TextBox?.Caption;
           b.Add(name);
           shapeModels.RemoveAt(index);
         }
@@ -1937,7 +1937,7 @@ namespace GrapeCity.Documents.Excel
           {
             if (c[index1] is ShapeDefinition definition && definition.IsKindSeven)
             {
-              string name = definition.TextBoxInfo?.DrawingProperties?.Name;
+              string name = definition.TextBoxInfo?.TextBox?.Caption;
               b.Add(name);
               c.RemoveAt(index1);
               flag = true;
@@ -1988,7 +1988,7 @@ namespace GrapeCity.Documents.Excel
         if (controlData != null)
         {
           shapeModels[index] = controls.DeserializeControl(shapeModel, controlData, a);
-          string name = shapeModel.Definition.TextBoxInfo?.DrawingProperties?.Name;
+          string name = shapeModel.Definition.TextBoxInfo?.TextBox?.Caption;
           c.Add(name);
         }
       }
@@ -2601,11 +2601,11 @@ namespace GrapeCity.Documents.Excel
 
     private void PrepareControlsForSave()
     {
-      // Shapes are refreshed and control layouts flushed, so pending control positions reach the
-      // model before it is serialized.
+      // Shapes are refreshed, and each option button group takes its checked button from its
+      // linked cell (nothing else follows cell changes), before the model is serialized.
       this.WorkbookModel.RefreshShapes();
       foreach (IWorksheet worksheet in (IEnumerable<IWorksheet>) this.Worksheets)
-        ((FormControlCollection) worksheet.Controls).Layout.Flush();
+        ((FormControlCollection) worksheet.Controls).Layout.RefreshAllFromCells();
     }
 
     /// <summary>

@@ -73,13 +73,13 @@ namespace GrapeCity.Documents.Excel
     public void Render(Workbook2 target, CancellationToken token)
     {
       ReportPaginator paginator = new ReportPaginator(this);
-      paginator.RenderPages(this.workbook, target, this.workbook.DataSources.tz(), token);
+      paginator.RenderPages(this.workbook, target, this.workbook.DataSources.ToDictionary(), token);
     }
 
     public void RenderToStream(Workbook2 target, CancellationToken token)
     {
       ReportPaginator paginator = new ReportPaginator(this);
-      paginator.RenderTemplate(this.workbook, target, this.workbook.DataSources.tz(), token);
+      paginator.RenderTemplate(this.workbook, target, this.workbook.DataSources.ToDictionary(), token);
     }
 
     public void RenderWithData(Workbook2 target, IDictionary<string, object> data, CancellationToken token)
@@ -88,7 +88,7 @@ namespace GrapeCity.Documents.Excel
       paginator.RenderPages(target, this.workbook, data, token);
     }
 
-    private void BeginProcessing() => this.workbook.Model.cx = true;
+    private void BeginProcessing() => this.workbook.Model.IsCalculating = true;
 
     /// <summary>
     /// Shapes are refreshed only after the processing flag is cleared, and only those whose
@@ -96,7 +96,7 @@ namespace GrapeCity.Documents.Excel
     /// </summary>
     private void EndProcessing()
     {
-      this.workbook.Model.cx = false;
+      this.workbook.Model.IsCalculating = false;
       foreach (Worksheet4 worksheet in this.workbook.Worksheets)
       {
         foreach (ShapeBase shape in (ShapeCollection2) worksheet.Shapes)

@@ -176,13 +176,11 @@ namespace GrapeCity.Documents.Excel
                             {
                                 if (!justified)
                                 {
-                                    // The number format test reads the cell's own format from
-                                    // cellStore2, not the resolved format used for the font.
-                                    if (cellStore2.GetCellFormat(row, column).NumberFormatId.HasValue)
+                                    // The conditional format of the cell (cellStore2) decides: a cell
+                                    // that shows an icon set gets two extra digits added to the text
+                                    // before measuring, which leaves room for the icon.
+                                    if (cellStore2.GetCellFormat(row, column).IconSet.HasValue)
                                     {
-                                        // Cells with a number format get two extra digits added to
-                                        // the text before measuring, which leaves spare room in
-                                        // the width.
                                         text = "00" + text;
                                     }
 
@@ -244,14 +242,16 @@ namespace GrapeCity.Documents.Excel
             return value;
         }
 
+        // The print switches IPageSetup.BestFitRows / BestFitColumns (PageSetupAdapter keeps them in
+        // these two fields of the sheet's page setup).
         public bool IsLockedForEdit()
         {
-            return PageSetup.Setup != null && PageSetup.Setup.EditLocked;
+            return PageSetup.Setup != null && PageSetup.Setup.useFirstPageNumber;
         }
 
         public bool IsLockedForFormat()
         {
-            return PageSetup.Setup != null && PageSetup.Setup.FormatLocked;
+            return PageSetup.Setup != null && PageSetup.Setup.fitToPage;
         }
 
         /// <summary>
@@ -496,7 +496,7 @@ namespace GrapeCity.Documents.Excel
         private bool calculateOnOpen = true;
         private bool recalcEnabled = true;
         private Visibility visibility = Visibility.Visible;
-        public PageSetup NumberParser = new PageSetup();
+        public NumberParser NumberParser = new NumberParser();
         public DateTimeParser DateParser = new DateTimeParser();
         public Dictionary<string, int> nameIndex = new Dictionary<string, int>();
         internal List<string> Tags = new List<string>();
@@ -559,7 +559,7 @@ namespace GrapeCity.Documents.Excel
                 return false;
             // East Asian cultures also reject the full-width versions of these characters, the yen
             // sign, and full-width or curly apostrophes at either end.
-            bool checkFullWidth = Workbook2.Culture.IsEastAsian;
+            bool checkFullWidth = Workbook2.Culture.cb;
             foreach (char ch in name)
             {
                 switch (ch)
@@ -607,9 +607,9 @@ namespace GrapeCity.Documents.Excel
 
         public void ShiftRange(int row, int column, int rowCount, int columnCount, RowOrColumn orientation, bool matchCase, SortCondition[] conditions, bool ignoreProtection = false)
         {
-            // Unless ignoreProtection is set, a locked block is rejected before any argument
-            // checks run.
-            if (!ignoreProtection && IsRangeLocked(new CellRange4(row, column, rowCount, columnCount)))
+            // Only a table's own sort (TableSort passes true) may touch a table; any other sort block
+            // that intersects a table is rejected before any argument checks run.
+            if (!ignoreProtection && IntersectsTable(new CellRange4(row, column, rowCount, columnCount)))
                 throw new InvalidOperationException(ResourceStrings.ExceptionInvalidOperation2);
             // CheckShiftArguments can rewrite the block and the conditions through its ref
             // parameters, so the values used below are the ones it leaves.

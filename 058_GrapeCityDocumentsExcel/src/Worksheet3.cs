@@ -116,6 +116,7 @@ namespace GrapeCity.Documents.Excel
         private int version;
         private bool dirty;
         private string alias;
+        private string description;
 
         public string Name2
         {
@@ -689,11 +690,11 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return !this.SheetData.Flags.Visible;
+                return !this.SheetView.ShowHeadings;
             }
             set
             {
-                this.SheetData.Flags.Visible = !value;
+                this.SheetView.ShowHeadings = !value;
             }
         }
 
@@ -863,6 +864,23 @@ namespace GrapeCity.Documents.Excel
             // The sheet's hidden flag is reset even when no filter was active.
             this.SheetData.HasFilter = false;
         }
+
+        // IWorksheet2's Sort pair is the overloaded clear of the first commit's Worksheet2 (ShowAllData
+        // and ApplyFilter(range, column) call it); the bodies below sort through the same names.
+        void IWorksheet2.Sort(CellRange4 filterArea, int colIndex) => this.ClearAutoFilterField(filterArea, colIndex);
+
+        void IWorksheet2.Sort() => this.ClearAutoFilter();
+
+        // Worksheet4 declares the same filter members under other names: ApplyStyle/ClearStyles pair/
+        // ApplyTheme have the shapes of the letters its callers use (sv(range, column, criteria, bool),
+        // sw()/sw(range, column), sx(table)).
+        void Worksheet4.ApplyStyle(CellRange4 filterArea, int i, object c, bool autoFiltered) => this.ApplyAutoFilterField(filterArea, i, c as IPivotFilter2, autoFiltered, false);
+
+        void Worksheet4.ClearStyles(CellRange4 filterArea, int colIndex) => this.ClearAutoFilterField(filterArea, colIndex);
+
+        void Worksheet4.ClearStyles() => this.ClearAutoFilter();
+
+        void Worksheet4.ApplyTheme(object autoFilterOwner) => this.ClearTableFilter(autoFilterOwner as TableModel);
 
         public void ClearTableFilter(TableModel table)
         {
@@ -1043,6 +1061,30 @@ namespace GrapeCity.Documents.Excel
         {
             Workbook2.Sheets.ChangeName(oldName, newName);
             CellData.RenameReferences(oldName, newName);
+        }
+
+        /// <summary>
+        /// With updateReferences the Name setter runs (duplicate check, name index, references);
+        /// without it only the validated name is stored and the sheet collection rebuilt.
+        /// </summary>
+        public void Rename(string name, bool updateReferences = true)
+        {
+            if (updateReferences)
+                this.Name = name;
+            else
+                this.SetSheetName(name, false);
+        }
+
+        /// <summary>
+        /// Defines the sheet-scoped name, or gives an existing one the new formula.
+        /// </summary>
+        public void SetNamedFormula(string name, string formula)
+        {
+            INameCollection names = this.CalculationOptions.Workbook;
+            if (names.Contains(name))
+                names.SetRefersTo(name, formula, false);
+            else
+                names.Add(name, formula);
         }
 
         /// <summary>
