@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Tools
 {
@@ -282,7 +282,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Tools
         newSubreport.Parameters.Add(new Parameter()
         {
           Name = param.Name,
-          Value = new ExpressionInfo("=Parameters!" + newParam.Name + ".Value")
+          Value = ExpressionInfo.FromString("=Parameters!" + newParam.Name + ".Value")
         });
       }
     }
