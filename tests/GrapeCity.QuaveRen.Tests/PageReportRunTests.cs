@@ -117,5 +117,40 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(new[] { "Bob", "30", "Line", "50", "Line", "10" }, pages.Pages[1]);
 			}
 		}
+			private const string OneTextRdlx = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Report xmlns=""http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"">
+  <Body><ReportItems><Textbox Name=""Title""><Value>=""Page image""</Value><Top>0.5in</Top><Left>0.5in</Left><Height>0.5in</Height><Width>3in</Width>
+    <Style><FontSize>24pt</FontSize></Style></Textbox></ReportItems><Height>2in</Height></Body>
+  <Width>4in</Width><PageWidth>4in</PageWidth><PageHeight>2in</PageHeight>
+  <LeftMargin>0in</LeftMargin><RightMargin>0in</RightMargin><TopMargin>0in</TopMargin><BottomMargin>0in</BottomMargin>
+</Report>";
+
+		[Fact]
+		public void ImageExportWritesEachPageAsAPngWithItsText()
+		{
+			using (var report = new PageReport(new StringReader(OneTextRdlx)))
+			{
+				report.ConfigurationProvider = new HostConfiguration();
+				var export = new Export.Image.Page.ImageRenderingExtension();
+				Assert.Throws<LicenseException>(() => report.Document.Render(export, new MemoryStreamProvider()));
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				var streams = new MemoryStreamProvider();
+				export.Render(run, streams, new System.Collections.Specialized.NameValueCollection { { "ImageType", "PNG" } });
+
+				var page = Assert.Single(streams.GetSecondaryStreams());
+				using (var image = new System.Drawing.Bitmap(page.OpenStream()))
+				{
+					Assert.Equal(System.Drawing.Imaging.ImageFormat.Png, image.RawFormat);
+					Assert.Equal(new System.Drawing.Size(800, 400), image.Size); // 4 x 2 in at the export's default 200 dpi
+					var dark = 0;
+					for (var y = 100; y < 200; y++)
+						for (var x = 100; x < 700; x++)
+							if (image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).GetBrightness() < 0.5f)
+								dark++;
+					Assert.True(dark > 100, "the title's text is drawn in its box: " + dark);
+				}
+			}
+		}
 	}
 }

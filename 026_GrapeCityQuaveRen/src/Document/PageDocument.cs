@@ -771,6 +771,11 @@ namespace GrapeCity.QuaveRen.Document
                 {
                     return QuaveRen.ReportsCore.Tools.ImageConverterService.Instance;
                 }
+                if (typeof(Extensibility.Layout.ILayoutEngineFactory) == serviceType)
+                {
+                    // The exports lay the report out through the engine they get here.
+                    return new Layout.LayoutEngineFactory();
+                }
 
                 // Anything not handled here is delegated to the report's site, and null is
                 // returned when there is no site.

@@ -46,7 +46,7 @@ namespace GrapeCity.QuaveRen.Rendering.Export
         pageSettings.PrintLayoutMode != PrintLayoutMode.BookletMode && _generator.IsDelayedContentSupported
           ? new DelayedContentRenderer()
           : null;
-      InteractiveLinkRenderer actionRenderer = _generator.InteractivitySupport != InteractivitySupport.None
+      InteractiveLinkRenderer actionRenderer = _generator.InteractivitySupport != InteractivityType.None
           ? new InteractiveLinkRenderer(_generator, pageController)
           : null;
 
@@ -120,7 +120,8 @@ namespace GrapeCity.QuaveRen.Rendering.Export
           }
 
           var pageSize = new SizeF(page.Width, page.Height);
-          using (var pageCanvas = CreatePageCanvas(pageIndex, pageSize, delayedContentRenderer, actionRenderer))
+          var pageCanvas = CreatePageCanvas(pageIndex, pageSize, delayedContentRenderer, actionRenderer);
+          using ((IDisposable)pageCanvas)
           {
             pageCanvas.PushState();
             // Clipping to the page keeps content outside the laid-out page off the canvas;
@@ -142,7 +143,8 @@ namespace GrapeCity.QuaveRen.Rendering.Export
         {
           // Output page numbers are sequential over combined pages, so they can differ from layout
           // page indexes.
-          using (var pageCanvas = CreatePageCanvas(renderPageNumber++, pageAreaSize, delayedContentRenderer, actionRenderer))
+          var pageCanvas = CreatePageCanvas(renderPageNumber++, pageAreaSize, delayedContentRenderer, actionRenderer);
+          using ((IDisposable)pageCanvas)
             Renderer.RenderPages(new GraphicsRenderContext(targetDevice, pageCanvas, _generator.MetricsProvider, _generator.RenderersFactory, bkmksvc, evalMessageInfo, true, true, true), pageAreaSize, p, watermark);
         }
       }
@@ -223,7 +225,7 @@ namespace GrapeCity.QuaveRen.Rendering.Export
             s => keeper == null || !keeper.IsCancelled(s.LastPage)));
       // Pages are laid out in the background and memoized, so enumerating Pages twice does not lay
       // them out again.
-      var memoizedPages = reportLayout.Pages.ForceInBackground().Memoize();
+      var memoizedPages = reportLayout.Pages.ForceInBackground(System.Threading.CancellationToken.None).Memoize();
 
       tree = new LayoutTree(reportLayout, memoizedPages);
 

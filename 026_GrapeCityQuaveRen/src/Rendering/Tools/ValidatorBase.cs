@@ -176,6 +176,20 @@ namespace GrapeCity.QuaveRen.Rendering.Tools
 				return EmptyResult(value != null, ref state);
 			}
 
+			private static Tuple<bool, string> GreaterThan(TProperty value, double minValue, string errorMessage = null, bool allowEqual = false)
+			{
+				var state = new GreaterThanState { errorMessage = errorMessage, allowEqual = allowEqual, minValue = minValue };
+				var number = Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
+				return GreaterThanResult(allowEqual ? number >= minValue : number > minValue, ref state);
+			}
+
+			private static Tuple<bool, string> LessThan(TProperty value, double maxValue, string errorMessage = null, bool allowEqual = false)
+			{
+				var state = new LessThanState { errorMessage = errorMessage, allowEqual = allowEqual, maxValue = maxValue };
+				var number = Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
+				return LessThanResult(allowEqual ? number <= maxValue : number < maxValue, ref state);
+			}
+
 			private static Tuple<bool, string> Length(TProperty value, int minLength, int maxLength, string errorMessage = null)
 			{
 				var state = new LengthState { errorMessage = errorMessage, minLength = minLength, maxLength = maxLength };

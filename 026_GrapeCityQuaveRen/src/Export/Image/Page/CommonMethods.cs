@@ -6,7 +6,6 @@ using GrapeCity.QuaveRen.Document;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Layout;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Extension;
 using GrapeCity.QuaveRen.ImageRenderers.PageControl;
 using FontStyle = GrapeCity.QuaveRen.Drawing.FontStyle;
 

@@ -6,7 +6,6 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.IO;
 using GrapeCity.QuaveRen.Export.Image;
 using GrapeCity.QuaveRen.Extensibility;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Extension;
 using GrapeCity.QuaveRen.ReportsCore.Tools;
 using GrapeCity.QuaveRen.Drawing.Core;
 using GrapeCity.QuaveRen.Rendering;

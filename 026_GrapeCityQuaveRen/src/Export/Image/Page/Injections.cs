@@ -9,6 +9,7 @@ using GrapeCity.QuaveRen.Rendering.Tools;
 using System.Drawing;
 using System.IO;
 using GrapeCity.QuaveRen.Core.Export.Image.Page.ImageWriters;
+using GrapeCity.QuaveRen.Core.Export.Image.Page.Internal;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Export;
 using GrapeCity.Documents.Imaging.Windows;
@@ -32,7 +33,7 @@ namespace GrapeCity.QuaveRen.Export.Image.Page
       public BitmapRenderersFactory(IFontsFactory fonts = null, IRenderersFactory graphicsFactory = null, IImageConverterService converterService = null)
       {
          _graphicsFactory = graphicsFactory ?? RenderersFactory.Instance;
-         _imageRenderer = new ImageRenderer2(fonts ?? FontsFactory.Instance, _graphicsFactory, converterService);
+         _imageRenderer = new PageImageRenderer(fonts ?? FontsFactory.Instance, _graphicsFactory, converterService);
       }
 
       /// <inheritdoc />

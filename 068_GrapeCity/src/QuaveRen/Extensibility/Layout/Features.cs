@@ -54,5 +54,11 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 		/// Report has native image embeded.
 		/// </summary>
 		NativeImages = 19,
+
+		/// <summary>
+		/// The device lays pages out right to left (asked by the page image export's ItemRenderer; named
+		/// in no other part, so it takes the next value).
+		/// </summary>
+		RightToLeftLayout,
 	}
 }

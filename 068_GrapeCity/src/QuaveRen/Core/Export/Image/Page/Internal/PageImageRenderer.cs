@@ -9,6 +9,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Export;
 using GrapeCity.QuaveRen.Rendering.Image;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using GrapeCity.QuaveRen.Core.Export.Image.Page.ImageWriters;
 
 namespace GrapeCity.QuaveRen.Core.Export.Image.Page.Internal
 {
@@ -44,7 +45,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Image.Page.Internal
             var memoryStream = new MemoryStream();
             // Every page is written into the one memory stream, and the undisposable wrapper keeps
             // the stream open after the writer is disposed so it can be rewound and returned.
-            ImagePageWriter generator = ImagePageWriter.Create(_ => memoryStream.MakeUndisposable(), _factory, _fonts, _converterService);
+            ImageGenerator generator = ImageGenerator.Create(_ => memoryStream.MakeUndisposable(), _factory, _fonts, _converterService);
 
             // Only the PNG and unknown cases change anything: an unrecognised MIME type is
             // rewritten to "image/png", so the returned ImageInfo names the format that was
