@@ -13,5 +13,7 @@ namespace GrapeCity.Documents.Excel
         gif,
         wmf,
         svg,
+        // the writer's "no image" test; last, so no existing value or default changes
+        None,
     }
 }

@@ -51,6 +51,8 @@ namespace GrapeCity.Documents.Excel.Forms
     Single,
     Multi,
     Extended,
-    Extend = Extended
+    Extend = Extended,
+    // a mode FormControlShape names; last, so no existing value or default changes
+    None
   }
 }
