@@ -435,6 +435,15 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
 
         /// <summary>
+        /// Would append the stops of the fill's preset gradient. The preset gradient stop tables
+        /// are not available, so this refuses instead of making stops up.
+        /// </summary>
+        private static void ApplyPresetStops(IShapeInfo shape, FillFormat fill)
+        {
+            throw new NotSupportedException("The preset gradient stop tables are not available: preset gradients cannot be applied.");
+        }
+
+        /// <summary>
         /// Appends stops for a single-color gradient. The plain accent is blended with a tinted
         /// copy of itself. Corner and center styles are sent to their tint helpers, and other
         /// styles are treated as linear.
