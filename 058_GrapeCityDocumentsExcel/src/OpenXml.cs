@@ -1000,8 +1000,12 @@ namespace GrapeCity.Documents.Excel
         private readonly System.Collections.Generic.IDictionary<int, System.Collections.Generic.List<CellRange4>> arrayFormulas;
         private readonly ItemSet spills;
         private readonly ICalcEngine engine;
-        public CellWriter(ICalcEngine engine)
+        private readonly FormulaFormat format;
+        // format: the form of the formula text Locate gives (the xlsx writer's FormulaCellWriter
+        // asks for the file form).
+        public CellWriter(ICalcEngine engine, FormulaFormat format = FormulaFormat.Json)
         {
+            this.format = format;
             // The default key (RangeIndex -1, FormulaId -1) marks cells outside any shared range.
             // Locate relies on that negative RangeIndex.
             this.formulaKeys = new RunList<FormulaKey>(new FormulaKey { RangeIndex = -1, FormulaId = -1 }, true);
@@ -1065,7 +1069,7 @@ namespace GrapeCity.Documents.Excel
                                 {
                                     index = -2;
                                     range = arrayRange;
-                                    formula = ((IFormulaValues)this.engine).GetFormattedCellTextById(current.Key, row, column, false, FormulaFormat.Json, false, false);
+                                    formula = ((IFormulaValues)this.engine).GetFormattedCellTextById(current.Key, row, column, false, this.format, false, false);
                                     return;
                                 }
                                 index = -1;
@@ -1085,7 +1089,7 @@ namespace GrapeCity.Documents.Excel
                 range = this.sharedRanges[formulaKey.RangeIndex];
                 if (row == range.Row && column == range.Column)
                 {
-                    formula = ((IFormulaValues)this.engine).GetFormattedCellTextById(formulaKey.FormulaId, row, column, false, FormulaFormat.Json, false, false);
+                    formula = ((IFormulaValues)this.engine).GetFormattedCellTextById(formulaKey.FormulaId, row, column, false, this.format, false, false);
                 }
                 else
                 {
@@ -1103,7 +1107,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     formulaId = this.engine.Sheet.GetFormulaIdAt(this.engine.Sheet.GetCellReference(row, column));
                 }
-                formula = ((IFormulaValues)this.engine).GetFormattedCellTextById(formulaId, row, column, false, FormulaFormat.Json, false, false);
+                formula = ((IFormulaValues)this.engine).GetFormattedCellTextById(formulaId, row, column, false, this.format, false, false);
                 range = default(CellRange4);
                 index = -1;
             }
@@ -1120,7 +1124,7 @@ namespace GrapeCity.Documents.Excel
                     // id.
                     if (string.IsNullOrEmpty(formula))
                     {
-                        formula = ((IFormulaValues)this.engine).GetFormattedCellTextById(formulaKey.FormulaId, row, column, false, FormulaFormat.Json, false, false);
+                        formula = ((IFormulaValues)this.engine).GetFormattedCellTextById(formulaKey.FormulaId, row, column, false, this.format, false, false);
                     }
                     range = this.spills.Items[spillIndex];
                     index = -2;

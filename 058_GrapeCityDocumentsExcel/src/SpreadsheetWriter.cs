@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 cells.Rebuild();
                 ResetFormulas(worksheet);
-                var formulaWriter = new CellWriter(worksheet.CalculationOptions);
+                var formulaWriter = new FormulaCellWriter(worksheet.CalculationOptions);
                 IPackageEntry entry;
                 if (worksheet.IsChartSheet)
                 {
@@ -4124,5 +4124,63 @@ namespace GrapeCity.Documents.Excel
         private static readonly byte[] pictureStart = Encoding.UTF8.GetBytes("<picture");
         private static readonly byte[] ridAttr = Encoding.UTF8.GetBytes(" r:id=\"");
         private static readonly byte[] attrZeroHeight = Encoding.UTF8.GetBytes(" zeroHeight=\"1\"");
+    }
+
+    /// <summary>
+    /// Writes a formula cell's f element into the sheet part. CellWriter.Locate tells the cases
+    /// apart, with the formula text in the file form: a shared range (its anchor carries the text
+    /// and the range, the other cells only the group index), an array or spill anchor (text and
+    /// range), or a plain formula. The other cells of an array range get no f element.
+    /// </summary>
+    internal class FormulaCellWriter
+    {
+        private static readonly byte[] fStart = Encoding.UTF8.GetBytes("<f");
+        private static readonly byte[] fEnd = Encoding.UTF8.GetBytes("</f>");
+        private readonly CellWriter cells;
+
+        public FormulaCellWriter(ICalcEngine engine)
+        {
+            this.cells = new CellWriter(engine, FormulaFormat.File);
+        }
+
+        public void WriteFormula(int row, int column, CellValue4 value, Worksheet3 sheet, WorkbookDocument workbook, XmlByteWriter writer, bool skipFormulas)
+        {
+            if (skipFormulas)
+            {
+                return;
+            }
+            int index;
+            string formula;
+            CellRange4 range;
+            this.cells.Locate(row, column, out index, out formula, out range);
+            if (formula == null && index < 0)
+            {
+                return;
+            }
+            writer.WriteBytes(fStart);
+            if (index >= 0)
+            {
+                writer.WriteString(" t=\"shared\"");
+                if (formula != null)
+                {
+                    writer.WriteString(" ref=\"" + range.ToString() + "\"");
+                }
+                writer.WriteString(" si=\"");
+                writer.WriteValue(index);
+                writer.WriteString("\"");
+            }
+            else if (index == -2)
+            {
+                writer.WriteString(" t=\"array\" ref=\"" + range.ToString() + "\"");
+            }
+            if (formula == null)
+            {
+                writer.WriteString("/>");
+                return;
+            }
+            writer.WriteString(">");
+            writer.WriteString(StringCleaner.Clean(formula));
+            writer.WriteBytes(fEnd);
+        }
     }
 }
