@@ -48,6 +48,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         IWorkbookDrawing Workbook { get; }
 
+        /// <summary>The workbook's render context (styles and theme); Worksheet3.Palette.</summary>
+        IWorksheetModel Palette { get; }
+
         Workbook2 WorkbookModel { get; }
 
         ISheetDrawingCollection SlicerContext { get; }

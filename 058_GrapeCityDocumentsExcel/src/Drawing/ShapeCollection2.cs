@@ -766,7 +766,8 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
 
             ApplyConnectorFormats(context);
-            var AllThemes = sheet.xr.qi.sv.o.c;
+            // The theme's format scheme styles; a built-in theme here carries no format scheme.
+            var AllThemes = sheet.Palette.Styles.ThemeSettings.FormatScheme?.Styles;
 
             foreach (var f in shapes)
             {
