@@ -156,6 +156,19 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
+		/// <summary>
+		/// As the public range's Hidden: the sheet's hidden state of the first range, true only when
+		/// it is hidden throughout.
+		/// </summary>
+		public bool Hidden
+		{
+			get
+			{
+				bool? hidden = this.Owner.GetBooleanRangeResult(this.ranges);
+				return hidden.HasValue && hidden.Value;
+			}
+		}
+
 		public IRangeCollection Collection
 		{
 			get { return this; }

@@ -245,7 +245,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 						endColumn - startColumn > 1 ? endColumn - startColumn : 1];
 					// A chart anchored over hidden rows or columns disables the visible-only
 					// filter, so hidden-value series are then returned as well.
-					visibleOnly = !range.xf.xl && !range.xe.xl;
+					visibleOnly = !range.EntireRows.Hidden && !range.EntireColumns.Hidden;
 				}
 			}
 			if (visibleOnly)

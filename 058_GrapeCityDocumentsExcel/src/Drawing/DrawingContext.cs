@@ -21,6 +21,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         IRange2 UsedRange { get; }
 
+        /// <summary>The sheet's cells by reference or by row, column and counts.</summary>
+        IRangeFactory Range { get; }
+
         /// <summary>The public worksheet object of this sheet (a Worksheet2; Worksheet3.Loader).</summary>
         object Loader { get; }
 

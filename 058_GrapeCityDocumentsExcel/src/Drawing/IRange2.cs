@@ -21,5 +21,14 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         /// <summary>Cells, or rows/columns for a Rows/Columns view; -1 when the count overflows.</summary>
         int CellCount { get; }
+
+        /// <summary>The whole rows of the range.</summary>
+        IRange2 EntireRows { get; }
+
+        /// <summary>The whole columns of the range.</summary>
+        IRange2 EntireColumns { get; }
+
+        /// <summary>True when the range's rows or columns are all hidden (as the public range's Hidden).</summary>
+        bool Hidden { get; }
     }
 }
