@@ -272,7 +272,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 else if (args.Kind == EditKind.Delete)
                     shape.AdjustForDeletedRanges(args.Items, shape.ObjectPlacement);
 
-                if (!sheet.WorkbookModel.@is.cx)
+                // cx: the template-processing flag WorkbookTask sets on the Model; its EndProcessing
+                // refreshes these shapes once it is cleared.
+                if (!sheet.WorkbookModel.Model.cx)
                 {
                     shape.RefreshPointsAndSize();
                 }
@@ -766,7 +768,8 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
 
             ApplyConnectorFormats(context);
-            var AllThemes = sheet.xr.qi.sv.o.c;
+            // The theme's format scheme styles; a built-in theme here carries no format scheme.
+            var AllThemes = sheet.Palette.Styles.ThemeSettings.FormatScheme?.Styles;
 
             foreach (var f in shapes)
             {
