@@ -62,7 +62,7 @@ namespace GrapeCity.Documents.Excel
                     // The StyleSheetReader pass over the first sheet's part runs before
                     // styles.json is read.
                     WritePart(archive, new StylesheetReader2(context), "styles.json");
-                    WritePart(archive, new ThemeJsonReader(workbook.RenderContext.Styles, 0), "theme.json");
+                    WritePart(archive, new ThemePartJsonReader(workbook.RenderContext.Styles.ThemeSettings, 0), "theme.json");
                 }
 
                 // Shared strings are read before the sheets, which refer to them.
