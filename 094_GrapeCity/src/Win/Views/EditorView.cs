@@ -100,7 +100,7 @@ namespace GrapeCity.Win.Views
         public override string Text
         {
             get { return base.Text; }
-            set { ReplaceText(LimitLength(UpdateStringWithTabCharMode(UpdateCrLfString(value ?? string.Empty, _acceptsCrLf), _acceptsTabChar), string.Empty), 0, 0); }
+            set { ReplaceText(LimitLength(FilterText(UpdateStringWithTabCharMode(UpdateCrLfString(value ?? string.Empty, _acceptsCrLf), _acceptsTabChar)), string.Empty), 0, 0); }
         }
 
         public Color DisabledBackColor { get { return _disabledBackColor; } set { _disabledBackColor = value; Invalidate(); } }
@@ -181,7 +181,7 @@ namespace GrapeCity.Win.Views
             {
                 if (_readOnly)
                     return;
-                string text = UpdateStringWithTabCharMode(UpdateCrLfString(value ?? string.Empty, _acceptsCrLf), _acceptsTabChar);
+                string text = FilterText(UpdateStringWithTabCharMode(UpdateCrLfString(value ?? string.Empty, _acceptsCrLf), _acceptsTabChar));
                 string current = Text;
                 text = LimitLength(text, current.Remove(_selectionStart, _selectionLength));
                 ReplaceText(current.Substring(0, _selectionStart) + text + current.Substring(_selectionStart + _selectionLength), _selectionStart + text.Length, 0);
@@ -226,7 +226,7 @@ namespace GrapeCity.Win.Views
 
         public void AppendText(string text)
         {
-            string appended = Text + LimitLength(UpdateStringWithTabCharMode(UpdateCrLfString(text ?? string.Empty, _acceptsCrLf), _acceptsTabChar), Text);
+            string appended = Text + LimitLength(FilterText(UpdateStringWithTabCharMode(UpdateCrLfString(text ?? string.Empty, _acceptsCrLf), _acceptsTabChar)), Text);
             ReplaceText(appended, appended.Length, 0);
         }
 
@@ -278,7 +278,7 @@ namespace GrapeCity.Win.Views
         /// <summary>Sets the text as typed; a refused change raises InvalidInput when fireInvalidEvent is set.</summary>
         public void SetText(string displayText, bool fireInvalidEvent)
         {
-            string text = LimitLength(displayText ?? string.Empty, string.Empty);
+            string text = LimitLength(FilterText(displayText ?? string.Empty), string.Empty);
             if (!ReplaceText(text, text.Length, 0) && fireInvalidEvent)
                 InvalidInput?.Invoke(this, EventArgs.Empty);
         }
@@ -306,12 +306,14 @@ namespace GrapeCity.Win.Views
         public void NotifyEnter()
         {
             UpdateEditingState(true, false);
+            OnEditSessionChanged(true);
             Invalidate();
         }
 
         public void NotifyLeave()
         {
             UpdateEditingState(false, false);
+            OnEditSessionChanged(false);
             Invalidate();
         }
 
