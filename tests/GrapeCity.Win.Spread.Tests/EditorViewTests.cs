@@ -4,7 +4,8 @@ using Xunit;
 
 namespace GrapeCity.Win.Spread.Tests
 {
-    // 094's plain editor (GcTextBox's): MaxLength in bytes keeps what fits of a typed text, and a smaller limit cuts the text.
+    // 094's plain editor (GcTextBox's): MaxLength in bytes keeps what fits of a typed text, and a smaller limit cuts the text;
+    // the format and space rules keep the accepted characters, converting widths with AutoConvert.
     public class EditorViewTests
     {
         [Fact]
@@ -16,6 +17,17 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal("ab\u3042", editor.Text);
             editor.MaxLength = 3;
             Assert.Equal("ab", editor.Text);
+        }
+
+        [Fact]
+        public void FormatAndAllowSpaceFilterTypedTextConvertingWidths()
+        {
+            var editor = new EditorView { Format = "9", AllowSpace = AllowSpace.Narrow };
+            editor.SelectedText = "1\uff41\uff12\u3000";
+            Assert.Equal("12 ", editor.Text);
+            editor.AutoConvert = false;
+            editor.AllowSpace = AllowSpace.Wide;
+            Assert.Equal("12", editor.Text);
         }
     }
 }

@@ -72,10 +72,11 @@ namespace GrapeCity.Win.Text.Filters
                 return string.Empty;
 
             // Tries the forms of the character together with the next one first (a kana and its
-            // voiced mark), then the character alone.
-            if (index + 1 < text.Length)
+            // voiced mark, when the set takes both as its seed), then the character alone.
+            ConvertedCharSet pair;
+            if (index + 1 < text.Length && (pair = ConvertedCharSet.CreateConvertedCharSet(text[index], text[index + 1])).Seed.Length == 2)
             {
-                string converted = Convert(ConvertedCharSet.CreateConvertedCharSet(text[index], text[index + 1]));
+                string converted = Convert(pair);
                 if (converted.Length != 0)
                 {
                     count = 2;
