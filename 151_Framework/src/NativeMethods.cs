@@ -24,6 +24,10 @@ internal static class NativeMethods
     public const int RGN_XOR = 3;
     public const int VERTRES = 10;
     public const int VERTSIZE = 6;
+    public const int WM_SETFOCUS = 0x0007;
+    public const int WM_MOUSEACTIVATE = 0x0021;
+    public const int WM_NCLBUTTONDOWN = 0x00A1;
+    public const int WM_LBUTTONDOWN = 0x0201;
 
     /// <summary>The low 32 bits of a message parameter (an int posted as WParam/LParam; 094's auto-complete and list controller read them).</summary>
     public static int LoIntPtrToInt(IntPtr n) => unchecked((int)(long)n);

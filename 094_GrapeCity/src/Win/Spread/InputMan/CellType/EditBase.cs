@@ -35,6 +35,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         private CrLfMode _acceptsCrLf = CrLfMode.NoControl;
         private TabCharMode _acceptsTabChar = TabCharMode.NoControl;
         private bool _initializing;
+        private Size _cachedSize;
 
         protected EditBase()
             : this((IContainer)null)
@@ -307,8 +308,13 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 _borderStyle = value;
                 LayoutTopLevelElement();
                 Invalidate();
-                (Events[EventBorderStyleChanged] as EventHandler)?.Invoke(this, EventArgs.Empty);
+                OnBorderStyleChanged(EventArgs.Empty);
             }
+        }
+
+        protected virtual void OnBorderStyleChanged(EventArgs e)
+        {
+            (Events[EventBorderStyleChanged] as EventHandler)?.Invoke(this, e);
         }
 
         [DefaultValue(FlatStyleEx.System)]
@@ -430,6 +436,16 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         public int PreferredHeight
         {
             get { return Font.Height + Padding.Vertical + 2 * BorderWidth + 2; }
+        }
+
+        /// <summary>Whether a height change is the user's and is kept in CachedSize; a control turns it off while it sets a computed height.</summary>
+        internal bool ShouldCacheSize { get; set; } = true;
+
+        /// <summary>The size the user last asked for (a control that sizes itself returns to its height); the current size until one is asked.</summary>
+        internal Size CachedSize
+        {
+            get { return _cachedSize.IsEmpty ? Size : _cachedSize; }
+            set { _cachedSize = value; }
         }
 
         /// <summary>Fits the control to its content where it sizes itself.</summary>
@@ -580,6 +596,17 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         protected internal virtual Dictionary<Keys, string> GetDefaultShortcuts()
         {
             return new Dictionary<Keys, string>();
+        }
+
+        /// <summary>Forgets a key that left the editor before the control took the focus again.</summary>
+        internal void ClearExitKey()
+        {
+            EditorView editor = TextEditor as EditorView;
+            if (editor != null)
+            {
+                editor._lostFocusByExitKeys = false;
+                editor._exitKey = ExitKeys.None;
+            }
         }
 
         protected virtual void OnKeyExit(KeyExitEventArgs e)
