@@ -12,10 +12,14 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
 using GrapeCity.Win.Spread.InputMan.CellType;
+using GrapeCity.Framework.Spread.InputMan.CellType;
+using GrapeCity.Framework.Input;
 
 namespace GrapeCity.Win.Views
 {
     using EditMode = GrapeCity.Win.Spread.InputMan.CellType.EditMode;
+    using ElementMessage = GrapeCity.Framework.Spread.InputMan.CellType.Views.ElementMessage;
+    using ScrollBar = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ScrollBar;
     using ScrollBarMode = GrapeCity.Win.Spread.InputMan.CellType.ScrollBarMode;
     using Control = System.Windows.Forms.Control;
     internal class ComboEditorView : InputComboContainer, IElementMessageProcessor

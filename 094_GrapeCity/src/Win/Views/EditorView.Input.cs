@@ -3,6 +3,7 @@ using System.Text;
 using System.Windows.Forms;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Text.Filters;
+using GrapeCity.Win.Views.Documents;
 
 namespace GrapeCity.Win.Views
 {
@@ -101,6 +102,12 @@ namespace GrapeCity.Win.Views
                 }
             }
             return result.ToString();
+        }
+
+        /// <summary>Whether a character is a narrow or a wide space.</summary>
+        internal static bool IsSpace(char character)
+        {
+            return character == SBCS_SPACE || character == DBCS_SPACE;
         }
 
         /// <summary>Whether a character is a space; with AutoConvert a space of the width not allowed becomes the allowed one.</summary>
@@ -230,6 +237,24 @@ namespace GrapeCity.Win.Views
                         return 0;
                 }
             }
+        }
+
+        /// <summary>The document holding the editor's text and font, its selection set to the editor's (start to end).</summary>
+        internal TextEditorDocument InnerDocument
+        {
+            get
+            {
+                TextEditorDocument document = Document;
+                if (document.SelectionStart != _selectionStart || document.SelectionEnd != _selectionStart + _selectionLength)
+                    document.Select(_selectionStart, _selectionStart + _selectionLength, false);
+                return document;
+            }
+        }
+
+        /// <summary>Selects from start to end, as a document's selection runs (end may come first).</summary>
+        internal void InnerSelect(int start, int end)
+        {
+            Select(Math.Min(start, end), Math.Abs(end - start));
         }
 
         /// <summary>Follows another editor's insert/overwrite state; a fixed or forced mode stays.</summary>

@@ -209,10 +209,16 @@ namespace GrapeCity.Win.Views
             }
         }
 
+        /// <summary>Whether PerformDropDown opens the drop-down: not open yet, enabled, and the settings allow it.</summary>
+        protected bool CanPerformDropDown
+        {
+            get { return !IsDropped && Enabled && (_dropDown == null || _dropDown.AllowDrop); }
+        }
+
         /// <summary>Opens the drop-down, unless the settings forbid it or an Opening handler cancels.</summary>
         public virtual void PerformDropDown()
         {
-            if (IsDropped || !Enabled || (_dropDown != null && !_dropDown.AllowDrop))
+            if (!CanPerformDropDown)
                 return;
             DropDownOpeningEventArgs e = new DropDownOpeningEventArgs();
             OnDropDownOpening(e);

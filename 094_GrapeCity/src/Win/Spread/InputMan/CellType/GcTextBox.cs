@@ -14,6 +14,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     using GrapeCity.Framework.Spread.InputMan.CellType.Views;
     using System.Collections.Generic;
     using System.Security.Permissions;
+    using TextEditor = GrapeCity.Win.Views.EditorView;
 
     /// <summary>
     /// Specifies a control that represents a single-line or multi-line text box.
