@@ -1,3 +1,5 @@
+using System.Windows.Forms;
+using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Views;
 using Xunit;
@@ -5,7 +7,7 @@ using Xunit;
 namespace GrapeCity.Win.Spread.Tests
 {
     // 094's plain editor (GcTextBox's): MaxLength in bytes keeps what fits of a typed text, and a smaller limit cuts the text;
-    // the format and space rules keep the accepted characters, converting widths with AutoConvert.
+    // the format and space rules keep the accepted characters, converting widths with AutoConvert; typed keys go through them.
     public class EditorViewTests
     {
         [Fact]
@@ -28,6 +30,21 @@ namespace GrapeCity.Win.Spread.Tests
             editor.AutoConvert = false;
             editor.AllowSpace = AllowSpace.Wide;
             Assert.Equal("12", editor.Text);
+        }
+
+        [Fact]
+        public void TypedKeysAreRefusedOrTakenByTheFormatAndBackspaceDeletes()
+        {
+            var editor = new EditorView { Format = "9" };
+            int refused = 0;
+            editor.InvalidInput += delegate { refused++; };
+            IInputable input = editor;
+            foreach (char c in "1a\uff12")
+                input.KeyPress(new KeyPressEventArgs(c), new ElementMessageContext { Destination = editor });
+            Assert.Equal("12", editor.Text);
+            Assert.Equal(1, refused);
+            input.KeyDown(new KeyEventArgs(Keys.Back), new ElementMessageContext { Destination = editor });
+            Assert.Equal("1", editor.Text);
         }
     }
 }

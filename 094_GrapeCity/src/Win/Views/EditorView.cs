@@ -174,7 +174,7 @@ namespace GrapeCity.Win.Views
             set { Select(_selectionStart, value); }
         }
 
-        public string SelectedText
+        public virtual string SelectedText
         {
             get { return Text.Substring(_selectionStart, _selectionLength); }
             set
@@ -204,7 +204,7 @@ namespace GrapeCity.Win.Views
             get { return false; }
         }
 
-        public void Select(int start, int length)
+        public virtual void Select(int start, int length)
         {
             int textLength = Text.Length;
             start = Math.Max(0, Math.Min(start, textLength));
@@ -214,29 +214,29 @@ namespace GrapeCity.Win.Views
             Invalidate();
         }
 
-        public void SelectAll()
+        public virtual void SelectAll()
         {
             Select(0, Text.Length);
         }
 
-        public void Clear()
+        public virtual void Clear()
         {
             ReplaceText(string.Empty, 0, 0);
         }
 
-        public void AppendText(string text)
+        public virtual void AppendText(string text)
         {
             string appended = Text + LimitLength(FilterText(UpdateStringWithTabCharMode(UpdateCrLfString(text ?? string.Empty, _acceptsCrLf), _acceptsTabChar)), Text);
             ReplaceText(appended, appended.Length, 0);
         }
 
-        public void Copy()
+        public virtual void Copy()
         {
             if (_selectionLength > 0)
                 Clipboard.SetText(SelectedText);
         }
 
-        public void Cut()
+        public virtual void Cut()
         {
             if (_readOnly || _selectionLength == 0)
                 return;
@@ -244,14 +244,14 @@ namespace GrapeCity.Win.Views
             SelectedText = string.Empty;
         }
 
-        public void Paste()
+        public virtual void Paste()
         {
             if (_readOnly || !Clipboard.ContainsText())
                 return;
             SelectedText = Clipboard.GetText();
         }
 
-        public void Undo()
+        public virtual void Undo()
         {
             if (_undoText == null)
                 return;
@@ -260,7 +260,7 @@ namespace GrapeCity.Win.Views
             _undoText = null;
         }
 
-        public void ClearUndo()
+        public virtual void ClearUndo()
         {
             _undoText = null;
         }
@@ -321,7 +321,7 @@ namespace GrapeCity.Win.Views
         {
         }
 
-        public void NotifyValidated()
+        public virtual void NotifyValidated()
         {
             Modified = false;
         }
