@@ -212,6 +212,7 @@ namespace GrapeCity.Win.Views
             _selectionStart = start;
             _selectionLength = length;
             Invalidate();
+            UpdateCaret();
         }
 
         public virtual void SelectAll()

@@ -265,6 +265,12 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
             set { SetElementVariable(ElementEnvironment.Variables.ContextMenuStrip, value); }
         }
 
+        /// <summary>The system's standard menu for a touch press-and-hold; a control shows none unless it overrides this.</summary>
+        protected virtual ContextMenuStrip SystemTouchContextMenuStrip
+        {
+            get { return null; }
+        }
+
         public virtual FlatStyle FlatStyle
         {
             get { return GetInherited<FlatStyle>(ElementEnvironment.Variables.FlatStyle); }
