@@ -23,6 +23,7 @@ namespace GrapeCity.Win.Views
 {
     using TextChangingEventArgs = GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs;
     using HorizontalAlignment = System.Windows.Forms.HorizontalAlignment;
+    using ElementMessage = GrapeCity.Framework.Spread.InputMan.CellType.Views.ElementMessage;
     internal class ComboPlusEditorView : EditorView, IElementMessageProcessor, ComboBaseElement.IComboBoxTextEditor
     {
         #region fields

@@ -104,6 +104,14 @@ namespace GrapeCity.Win.Views
             return result.ToString();
         }
 
+        /// <summary>As FilterText; textFiltered tells whether anything was dropped or converted.</summary>
+        internal string FilterText(string value, out bool textFiltered)
+        {
+            string result = FilterText(value);
+            textFiltered = result != value;
+            return result;
+        }
+
         /// <summary>Whether a character is a narrow or a wide space.</summary>
         internal static bool IsSpace(char character)
         {

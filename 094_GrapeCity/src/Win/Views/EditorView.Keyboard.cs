@@ -62,7 +62,7 @@ namespace GrapeCity.Win.Views
                     e.Handled = true;
                     return;
                 case Keys.Enter:
-                    if (MultiLine && _acceptsReturn)
+                    if (MultiLine && _acceptsReturn && !IsHolderDroppedDown())
                         command = ProcessEnterKey();
                     break;
                 case Keys.Insert:
@@ -85,6 +85,28 @@ namespace GrapeCity.Win.Views
             Execute(command);
             e.Handled = true;
         }
+
+        /// <summary>Whether the combo view holding the editor has its drop-down open (Enter then belongs to the drop-down).</summary>
+        protected virtual bool IsHolderDroppedDown()
+        {
+            for (GrapeCity.Framework.Spread.InputMan.CellType.Views.IElement parent = Parent; parent != null; parent = parent.Parent)
+            {
+                InputComboContainer combo = parent as InputComboContainer;
+                if (combo != null)
+                    return combo.IsDropped;
+            }
+            return false;
+        }
+
+        /// <summary>The clear shortcut key (F2) clears the text unless it is read-only.</summary>
+        public virtual void ShortcutClear()
+        {
+            if (!_readOnly)
+                Clear();
+        }
+
+        /// <summary>Set (by a combo) to ignore the next mouse-down after a click that gave the focus.</summary>
+        internal bool CeaseMouseSelection { get; set; }
 
         /// <summary>The first character (a surrogate pair as one) of the input replaces the selection, or the next character when overwriting.</summary>
         protected virtual TextDocumentCommand ProcessCharKey(string inputStream, ref int index)

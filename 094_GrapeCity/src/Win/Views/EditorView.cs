@@ -286,7 +286,17 @@ namespace GrapeCity.Win.Views
 
         public void NotifyAutoCompleteComfirmInput()
         {
-            AutoCompleteKeyInput?.Invoke(this, EventArgs.Empty);
+            OnAutoCompleteConfirmInput(EventArgs.Empty);
+        }
+
+        protected virtual void OnAutoCompleteConfirmInput(EventArgs e)
+        {
+            AutoCompleteKeyInput?.Invoke(this, e);
+        }
+
+        protected virtual void OnTextChanging(GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs e)
+        {
+            TextChanging?.Invoke(this, e);
         }
 
         public bool IsCaretAtInputTextEnd()
@@ -357,10 +367,10 @@ namespace GrapeCity.Win.Views
             string old = base.Text;
             if (old == text)
                 return true;
-            if (_needRaiseTextChangingEvent && TextChanging != null)
+            if (_needRaiseTextChangingEvent)
             {
                 GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs e = new GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs(false, text);
-                TextChanging(this, e);
+                OnTextChanging(e);
                 if (e.Cancel)
                     return false;
             }
