@@ -16,6 +16,7 @@ namespace GrapeCity.Win.Views
     internal partial class EditorView : IScrollable
     {
         private TextEditorDocument _document;
+        private bool _pushingToDocument;
         private Point _viewPortLocation;
         private bool _acceptsTab;
         private bool _acceptsReturn;
@@ -33,18 +34,49 @@ namespace GrapeCity.Win.Views
             get
             {
                 if (_document == null)
+                {
                     _document = new TextEditorDocument();
+                    _document.TextChanged += Document_TextChanged;
+                    _document.SelectionChanged += Document_SelectionChanged;
+                }
                 if (!Equals(_document.Font, Font))
                     _document.Font = Font;
                 if (_document.ViewWidth != ClientSize.Width)
                     _document.ViewWidth = ClientSize.Width;
                 if (_document.Text != Text)
                 {
-                    _document.SetText(Text, false);
+                    _pushingToDocument = true;
+                    try
+                    {
+                        _document.SetText(Text, false);
+                    }
+                    finally
+                    {
+                        _pushingToDocument = false;
+                    }
                     LogicSizeChanged?.Invoke(this, EventArgs.Empty);
                 }
                 return _document;
             }
+        }
+
+        /// <summary>Text set on the document itself (a combo editor sets it there) becomes the editor's.</summary>
+        private void Document_TextChanged(object sender, EventArgs e)
+        {
+            if (_pushingToDocument || _document.Text == base.Text)
+                return;
+            base.Text = _document.Text;
+            Select(Math.Min(_selectionStart, base.Text.Length), 0);
+            LogicSizeChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>A selection made on the document itself becomes the editor's.</summary>
+        private void Document_SelectionChanged(object sender, EventArgs e)
+        {
+            if (_pushingToDocument)
+                return;
+            int start = Math.Min(_document.SelectionStart, _document.SelectionEnd);
+            Select(start, Math.Abs(_document.SelectionEnd - _document.SelectionStart));
         }
 
         public int LineHeight { get { return Document.LineHeight; } }

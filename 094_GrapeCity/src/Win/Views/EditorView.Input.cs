@@ -254,7 +254,17 @@ namespace GrapeCity.Win.Views
             {
                 TextEditorDocument document = Document;
                 if (document.SelectionStart != _selectionStart || document.SelectionEnd != _selectionStart + _selectionLength)
-                    document.Select(_selectionStart, _selectionStart + _selectionLength, false);
+                {
+                    _pushingToDocument = true;
+                    try
+                    {
+                        document.Select(_selectionStart, _selectionStart + _selectionLength, false);
+                    }
+                    finally
+                    {
+                        _pushingToDocument = false;
+                    }
+                }
                 return document;
             }
         }
