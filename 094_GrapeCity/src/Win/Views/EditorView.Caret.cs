@@ -13,7 +13,8 @@ namespace GrapeCity.Win.Views
     /// The editor's caret and mouse: the caret stands at the selection's end in the document's lines (moved into the
     /// view by the padding and the scroll point), the IME window follows it; a left click places the caret (Ctrl: as a
     /// click, noted in IsCtrlClick) unless a touch tap on the selection shows the touch tool bar, and press-and-hold shows
-    /// the tool bar instead of the context menu, as the char mask editor does.
+    /// the tool bar instead of the context menu, as the char mask editor does. With ShowOverflowTip, hovering over a text
+    /// the box cuts shows it whole in a tip; taking the focus notes whether the password is empty (the eye's rule).
     /// </summary>
     internal partial class EditorView
     {
@@ -81,8 +82,54 @@ namespace GrapeCity.Win.Views
             return new Point(point.X - Padding.Left + Zoom.Left, point.Y - Padding.Top + Zoom.Top);
         }
 
+        private TipAssistant _overflowTipAssistant;
+
+        /// <summary>The tip that shows the whole text, over the editor's text, as the list shows an item's cut text.</summary>
+        private TipAssistant OverflowTipAssistant
+        {
+            get
+            {
+                if (_overflowTipAssistant == null)
+                {
+                    _overflowTipAssistant = new TipAssistant(this, new OverflowTip(this));
+                    _overflowTipAssistant.DelayInterval = 10;
+                    _overflowTipAssistant.DisplayInterval = 3000;
+                }
+                return _overflowTipAssistant;
+            }
+        }
+
+        protected override void OnMouseHover(EventArgs e)
+        {
+            base.OnMouseHover(e);
+            if (!CheckShowOverflowTipState())
+                return;
+            Size size = LogicSize;
+            GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Caption caption = new GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Caption();
+            caption.Text = Text.Replace("\t", string.Empty).Replace("\r\n", string.Empty);
+            caption.Location = new Point(Padding.Left - 2, Padding.Top - 1);
+            caption.Width = size.Width + 4;
+            caption.Height = Math.Min(size.Height, ClientSize.Height) + 2;
+            caption.TextAlignment = ContentAlignment;
+            caption.Padding = new Padding(2, 1, 2, 1);
+            caption.BackColor = Color.Transparent;
+            caption.ForeColor = SystemColors.InfoText;
+            caption.Font = Font;
+            OverflowTipAssistant.Show(caption);
+        }
+
+        protected override void OnMouseLeave(EventArgs e)
+        {
+            if (_overflowTipAssistant != null && _overflowTipAssistant.TipState != TipState.Hide)
+                _overflowTipAssistant.Hide();
+            base.OnMouseLeave(e);
+        }
+
         protected override void OnGotFocus(EventArgs e)
         {
+            if (_overflowTipAssistant != null && _overflowTipAssistant.TipState != TipState.Hide)
+                _overflowTipAssistant.Hide();
+            CheckIsEmptyPasswordWhenFocus();
             base.OnGotFocus(e);
             if (Container != null && Container.Ime != null)
                 _imeAssistant.Activate();

@@ -201,7 +201,7 @@ namespace GrapeCity.Win.Views
             if (!_showOverflowTip || Text.Length == 0)
                 return false;
             System.Drawing.Size size = LogicSize;
-            return size.Width > ClientSize.Width || (MultiLine && size.Height > ClientSize.Height);
+            return size.Width > ClientSize.Width - Padding.Horizontal || (MultiLine && size.Height > ClientSize.Height - Padding.Vertical);
         }
 
         /// <summary>Notes, as the box takes the focus, whether its password is empty (the eye button is offered only then).</summary>
