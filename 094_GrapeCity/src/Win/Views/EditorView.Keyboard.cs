@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Views.Documents;
@@ -78,6 +79,13 @@ namespace GrapeCity.Win.Views
                 case Keys.Shift | Keys.Home:
                 case Keys.Shift | Keys.End:
                     command = ProcessCaretKey(e.KeyCode, e.Shift);
+                    break;
+                case Keys.Up:
+                case Keys.Down:
+                case Keys.Shift | Keys.Up:
+                case Keys.Shift | Keys.Down:
+                    if (MultiLine)
+                        command = ProcessLineKey(e.KeyCode == Keys.Up, e.Shift);
                     break;
             }
             if (command == null)
@@ -202,6 +210,23 @@ namespace GrapeCity.Win.Views
             {
                 int lineEnd = text.IndexOfAny(new[] { '\r', '\n' }, caret);
                 caret = lineEnd < 0 ? text.Length : lineEnd;
+            }
+            return extend ? new SelectionCommand(Math.Min(anchor, caret), Math.Max(anchor, caret)) : new SelectionCommand(caret);
+        }
+
+        /// <summary>Moves the caret to the line above or below, at the same pixel column of the document's lines; with Shift the selection grows from its start.</summary>
+        private TextDocumentCommand ProcessLineKey(bool up, bool extend)
+        {
+            TextEditorDocument document = Document;
+            int anchor = _selectionStart;
+            int caret = _selectionStart + _selectionLength;
+            LinePosition position = document.PositionCharToLine(caret);
+            int line = position.LineIndex + (up ? -1 : 1);
+            if (line >= 0 && line < document.LineCount)
+            {
+                Point point = document.PositionToPixel(position);
+                point.Y += (up ? -1 : 1) * LineHeight;
+                caret = document.PositionLineToChar(document.PixelToPosition(point));
             }
             return extend ? new SelectionCommand(Math.Min(anchor, caret), Math.Max(anchor, caret)) : new SelectionCommand(caret);
         }
