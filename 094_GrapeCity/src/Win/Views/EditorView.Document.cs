@@ -35,7 +35,7 @@ namespace GrapeCity.Win.Views
             {
                 if (_document == null)
                 {
-                    _document = new TextEditorDocument();
+                    _document = new EditorDocument();
                     _document.TextChanged += Document_TextChanged;
                     _document.SelectionChanged += Document_SelectionChanged;
                 }
@@ -89,7 +89,7 @@ namespace GrapeCity.Win.Views
         public string Ellipsis { get { return Document.Ellipsis; } set { Document.Ellipsis = value; Invalidate(); } }
         public DisplayAlignment DisplayHAlign { get { return Document.DisplayHAlign; } set { Document.DisplayHAlign = value; Invalidate(); } }
         public Line GridLine { get { return Document.GridLine; } set { Document.GridLine = value; Invalidate(); } }
-        public char PasswordChar { get { return Document.PasswordChar; } set { Document.PasswordChar = value; Invalidate(); } }
+        public char PasswordChar { get { return ((EditorDocument)Document).MaskChar; } set { Document.PasswordChar = value; Invalidate(); } }
         public bool UseSystemPasswordChar { get { return Document.UseSystemPasswordChar; } set { Document.UseSystemPasswordChar = value; Invalidate(); } }
         public PasswordRevelationMode PasswordRevelationMode { get { return Document.PasswordRevelationMode; } set { Document.PasswordRevelationMode = value; } }
 
@@ -108,7 +108,7 @@ namespace GrapeCity.Win.Views
         /// <summary>Whether the text is shown masked by a password character.</summary>
         public bool UsePassword()
         {
-            return Document.HasPasswordChar;
+            return ((EditorDocument)Document).MaskChar != '\0';
         }
 
         /// <summary>Types a line break over the selection.</summary>

@@ -1,0 +1,103 @@
+using System;
+using GrapeCity.Framework.Spread.InputMan.CellType.Views;
+using GrapeCity.Win.Spread.InputMan.CellType;
+using GrapeCity.Win.Views.Documents;
+
+namespace GrapeCity.Win.Views
+{
+    /// <summary>
+    /// The password eye (PasswordRevelationMode.ShowEyeButton), as the mask editor drives it: the eye button of the
+    /// RevealButtonContainer holding the editor shows once a password is typed into a box that was empty when it took the
+    /// focus, hides as the focus leaves, and while it is held down the text is drawn unmasked.
+    /// </summary>
+    internal partial class EditorView
+    {
+        private RevealButtonContainer _revealButtonContainer;
+        private bool _showRealPasswordText;
+
+        /// <summary>The editor's document: while the eye is held down it draws the real text (no mask character).</summary>
+        private sealed class EditorDocument : TextEditorDocument
+        {
+            internal bool ShowRealText;
+
+            /// <summary>The mask character set (the system one when UseSystemPasswordChar), whether or not it shows now.</summary>
+            internal char MaskChar
+            {
+                get { return base.PasswordChar; }
+            }
+
+            public override char PasswordChar
+            {
+                get { return ShowRealText ? '\0' : base.PasswordChar; }
+                set { base.PasswordChar = value; }
+            }
+        }
+
+        /// <summary>The eye button's container among the editor's parents (found once).</summary>
+        private RevealButtonContainer RevealButtonContainer
+        {
+            get
+            {
+                if (_revealButtonContainer == null)
+                {
+                    for (IElement parent = Parent; parent != null; parent = parent.Parent)
+                    {
+                        _revealButtonContainer = parent as RevealButtonContainer;
+                        if (_revealButtonContainer != null)
+                        {
+                            _revealButtonContainer.RevealStateChanged += RevealButtonContainer_RevealStateChanged;
+                            break;
+                        }
+                    }
+                }
+                return _revealButtonContainer;
+            }
+        }
+
+        /// <summary>Whether the real password text shows (the eye held down).</summary>
+        internal bool ShowRealPasswordText
+        {
+            get { return _showRealPasswordText; }
+            set
+            {
+                if (_showRealPasswordText == value)
+                    return;
+                _showRealPasswordText = value;
+                EditorDocument document = (EditorDocument)Document;
+                document.ShowRealText = value;
+                document.Layout();
+                Invalidate();
+            }
+        }
+
+        /// <summary>Whether the eye is the revelation mode (read without creating the document: a new one has none).</summary>
+        private bool UsesEyeButton
+        {
+            get { return _document != null && _document.PasswordRevelationMode == PasswordRevelationMode.ShowEyeButton; }
+        }
+
+        private void RevealButtonContainer_RevealStateChanged(object sender, EventArgs e)
+        {
+            ShowRealPasswordText = _revealButtonContainer.IsRevealButtonPressed();
+        }
+
+        protected override void OnTextChanged(EventArgs e)
+        {
+            if (UsesEyeButton && RevealButtonContainer != null)
+            {
+                if (CanShowPasswordEye && Text.Length != 0)
+                    RevealButtonContainer.ShowRevealButton();
+                else if (ContainsFocus)
+                    RevealButtonContainer.HideRevealButton();
+            }
+            base.OnTextChanged(e);
+        }
+
+        protected override void OnFocusOut(EventArgs e)
+        {
+            base.OnFocusOut(e);
+            if (UsesEyeButton && RevealButtonContainer != null)
+                RevealButtonContainer.HideRevealButton();
+        }
+    }
+}
