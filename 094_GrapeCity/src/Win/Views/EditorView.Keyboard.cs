@@ -23,7 +23,9 @@ namespace GrapeCity.Win.Views
             if (e.KeyChar == '\t' && !_acceptsTab)
                 return;
             int index = 0;
-            Execute(ProcessCharKey(e.KeyChar.ToString(), ref index));
+            TextDocumentCommand command = ProcessCharKey(e.KeyChar.ToString(), ref index);
+            Execute(command);
+            RevealLastTypedChar(command.Canceled ? -1 : _selectionStart - 1);
             e.Handled = true;
         }
 
@@ -91,6 +93,7 @@ namespace GrapeCity.Win.Views
             if (command == null)
                 return;
             Execute(command);
+            RevealLastTypedChar(-1);
             e.Handled = true;
         }
 

@@ -8,7 +8,8 @@ namespace GrapeCity.Win.Views
     /// <summary>
     /// The password eye (PasswordRevelationMode.ShowEyeButton), as the mask editor drives it: the eye button of the
     /// RevealButtonContainer holding the editor shows once a password is typed into a box that was empty when it took the
-    /// focus, hides as the focus leaves, and while it is held down the text is drawn unmasked.
+    /// focus, hides as the focus leaves, and while it is held down the text is drawn unmasked; with ShowLastTypedChar
+    /// the character just typed shows for a second.
     /// </summary>
     internal partial class EditorView
     {
@@ -31,6 +32,44 @@ namespace GrapeCity.Win.Views
                 get { return ShowRealText ? '\0' : base.PasswordChar; }
                 set { base.PasswordChar = value; }
             }
+
+            /// <summary>The one character shown unmasked (the last typed, ShowLastTypedChar); -1 for none.</summary>
+            internal int RevealIndex = -1;
+
+            public override string GetDisplayText(int start, int length)
+            {
+                string text = base.GetDisplayText(start, length);
+                if (RevealIndex < start || RevealIndex >= start + length || !HasPasswordChar || text.Length != length || RevealIndex >= Text.Length)
+                    return text;
+                return text.Remove(RevealIndex - start, 1).Insert(RevealIndex - start, Text[RevealIndex].ToString());
+            }
+        }
+
+        private System.Windows.Forms.Timer _lastTypedCharTimer;
+
+        /// <summary>
+        /// ShowLastTypedChar: the character just typed shows unmasked for a second (as the mask editor's timer keeps it);
+        /// -1 masks it again at once.
+        /// </summary>
+        private void RevealLastTypedChar(int index)
+        {
+            if (_document == null || _document.PasswordRevelationMode != PasswordRevelationMode.ShowLastTypedChar)
+                return;
+            EditorDocument document = (EditorDocument)_document;
+            if (_lastTypedCharTimer == null)
+            {
+                _lastTypedCharTimer = new System.Windows.Forms.Timer();
+                _lastTypedCharTimer.Interval = 1000;
+                _lastTypedCharTimer.Tick += delegate { RevealLastTypedChar(-1); };
+            }
+            _lastTypedCharTimer.Stop();
+            if (document.RevealIndex != index)
+            {
+                document.RevealIndex = index;
+                Invalidate();
+            }
+            if (index >= 0)
+                _lastTypedCharTimer.Start();
         }
 
         /// <summary>The eye button's container among the editor's parents (found once).</summary>
