@@ -135,8 +135,17 @@ namespace GrapeCity.Win.Views
         protected override void OnFocusOut(EventArgs e)
         {
             base.OnFocusOut(e);
+            ResetPasswordStateWhenLostFocus();
+        }
+
+        /// <summary>As the focus leaves (the text box also calls it while its drop-down keeps the focus): the eye hides and the password is masked whole again.</summary>
+        internal void ResetPasswordStateWhenLostFocus()
+        {
+            RevealLastTypedChar(-1);
             if (UsesEyeButton && RevealButtonContainer != null)
                 RevealButtonContainer.HideRevealButton();
+            if (_showRealPasswordText)
+                ShowRealPasswordText = false;
         }
     }
 }

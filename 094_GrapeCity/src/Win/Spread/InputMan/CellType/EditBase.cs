@@ -609,6 +609,17 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             }
         }
 
+        /// <summary>The key about to move the focus away (a shortcut's NextControl/PreviousControl): the text editor raises KeyExit with it as it loses the focus.</summary>
+        internal void SetExitKeys(ExitKeys exitKey)
+        {
+            EditorView editor = TextEditor as EditorView;
+            if (editor != null)
+            {
+                editor._lostFocusByExitKeys = true;
+                editor._exitKey = exitKey;
+            }
+        }
+
         protected virtual void OnKeyExit(KeyExitEventArgs e)
         {
             (Events[EventKeyExit] as KeyExitEventHandler)?.Invoke(this, e);
