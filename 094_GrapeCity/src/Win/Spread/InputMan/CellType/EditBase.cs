@@ -208,6 +208,14 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             set { TextEditor.ExitOnLastChar = value; }
         }
 
+        /// <summary>Whether the editor shows its context menu (the editing controls hide it while the clipboard is refused).</summary>
+        [DefaultValue(true)]
+        public bool ShowContextMenu
+        {
+            get { return TextEditor.ShowContextMenu; }
+            set { TextEditor.ShowContextMenu = value; }
+        }
+
         [DefaultValue(ExitOnLeftRightKey.None)]
         public ExitOnLeftRightKey ExitOnLeftRightKey
         {

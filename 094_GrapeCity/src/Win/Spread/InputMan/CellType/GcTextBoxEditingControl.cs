@@ -15,6 +15,7 @@ using GrapeCity.Win.Spread.InputMan.CellType;
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
     using ITouchEditor = FarPoint.Win.ITouchEditor;
+    using TextEditor = GrapeCity.Win.Views.EditorView;
     /// <summary>
     /// 文本编辑器控件
     /// </summary>
@@ -47,7 +48,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
         void IInputScopeSupport.InputScope(InputScopeNameValue inputScopeNameValue)
         {
-            UnsafeNativeMethods.SetInputScope(this.Handle, inputScopeNameValue);
+            FarPoint.Win.NativeMethods.SetInputScope(this.Handle, inputScopeNameValue);
         }
 
         private GcShortcut _gcShortcut = new GcShortcut();
@@ -275,12 +276,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                         // no newline, or starts with one. For "ab\ncd", a selection ending at 2 is
                         // on the first line; one ending at 4 is not.
                         bool caretInFirstLine = !this.Multiline || this.Text.IndexOf("\n") <= 0 || (this.SelectionStart + this.SelectionLength) <= this.Text.IndexOf("\n");
-                        if ((caretInFirstLine && this.ExitOnLeftRightKey != ExitOnLeftRight.None) || keyData != Keys.Up)
+                        if ((caretInFirstLine && this.ExitOnLeftRightKey != ExitOnLeftRightKey.None) || keyData != Keys.Up)
                         {
                             // Down stays with the editor only while a newline lies after the
                             // selection end, or when exiting by arrow keys is off. Otherwise Up
                             // and Down go to the grid.
-                            if ((this.Multiline && this.Text.IndexOf("\n", (this.SelectionStart + this.SelectionLength)) != -1) || this.ExitOnLeftRightKey == ExitOnLeftRight.None)
+                            if ((this.Multiline && this.Text.IndexOf("\n", (this.SelectionStart + this.SelectionLength)) != -1) || this.ExitOnLeftRightKey == ExitOnLeftRightKey.None)
                             {
                                 isInputKey = keyData == Keys.Down;
                             }
