@@ -703,6 +703,24 @@ namespace GrapeCity.Win.Views
             return new CharPosition(count - 1, last.Text.Length);
         }
 
+        /// <summary>
+        /// The field under a point of the host control (its client coordinates) and the character offset the point falls
+        /// on in it (the field's own text layout); Empty when no visible field lies under the point.
+        /// </summary>
+        internal CharPosition PointToCharPosition(Point point)
+        {
+            for (int i = 0; i < Fields.Count; i++)
+            {
+                Field field = Fields[i];
+                if (!field.Visible)
+                    continue;
+                Point fieldPoint = field.PointContainerToField(point);
+                if (fieldPoint.X >= 0 && fieldPoint.X < field.Width && fieldPoint.Y >= 0 && fieldPoint.Y < field.Height)
+                    return ((ITextLayout)field).PointToCharPosition(fieldPoint);
+            }
+            return CharPosition.Empty;
+        }
+
         private static CharPosition MinPosition(CharPosition a, CharPosition b)
         {
             if (a.SegmentIndex != b.SegmentIndex)

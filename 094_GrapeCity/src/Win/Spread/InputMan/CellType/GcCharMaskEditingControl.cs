@@ -25,7 +25,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         #region interface IInputScopeSupport
         void FarPoint.Win.IInputScopeSupport.InputScope(InputScopeNameValue inputScopeNameValue)
         {
-            UnsafeNativeMethods.SetInputScope(Handle, inputScopeNameValue);
+            FarPoint.Win.NativeMethods.SetInputScope(Handle, inputScopeNameValue);
         }
         #endregion
 

@@ -533,7 +533,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
         void IInputScopeSupport.InputScope(InputScopeNameValue inputScopeNameValue)
         {
-            Platform.UnsafeNativeMethods.SetInputScope(this.Handle, inputScopeNameValue);
+            FarPoint.Win.NativeMethods.SetInputScope(this.Handle, inputScopeNameValue);
         }
 
         bool IEditorSupport.ShouldResentMouseEvent(Point location)

@@ -38,7 +38,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
     void IInputScopeSupport.InputScope(InputScopeNameValue inputScopeNameValue)
     {
-      UnsafeNativeMethods.SetInputScope(base.Handle, inputScopeNameValue);
+      FarPoint.Win.NativeMethods.SetInputScope(base.Handle, inputScopeNameValue);
     }
    
 

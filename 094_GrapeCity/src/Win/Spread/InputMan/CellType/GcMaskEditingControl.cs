@@ -510,7 +510,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
             // One input scope is applied to the whole control handle, not to each field; reading
             // Handle creates the window handle if it does not exist yet.
-            GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.SetInputScope(this.Handle, inputScopeNameValue);
+            FarPoint.Win.NativeMethods.SetInputScope(this.Handle, inputScopeNameValue);
         }
 
         #endregion

@@ -31,7 +31,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
         void IInputScopeSupport.InputScope(InputScopeNameValue inputScopeNameValue)
         {
-            GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.SetInputScope(base.Handle, inputScopeNameValue);
+            FarPoint.Win.NativeMethods.SetInputScope(base.Handle, inputScopeNameValue);
         }
 
 
