@@ -363,6 +363,59 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             this.RecommendedValue = TimeSpan.Zero;
         }
 
+        /// <summary>
+        /// Gets or sets the default active field (an input field of this control; null for none), as GcDateTime's.
+        /// </summary>
+        [TypeConverter(typeof(Design.GcTimeSpanDefaultActiveFieldTypeConverter))]
+        [DefaultValue(null)]
+        public TimeSpanField DefaultActiveField
+        {
+            get
+            {
+                GrapeCity.Win.Views.Field @field = InnerEditor.DefaultActiveField;
+                if (@field != null)
+                {
+                    int fieldIndex = InnerEditor.Fields.IndexOf(@field);
+                    if (fieldIndex != -1)
+                        return Fields[fieldIndex];
+                }
+                return null;
+            }
+            set
+            {
+                if (value is GrapeCity.Win.Spread.InputMan.CellType.Fields.TimeSpanInputField)
+                {
+                    if (!Initializing && !InnerEditor.Fields.Contains(value.FieldImp))
+                        throw new ArgumentException(SR.GetString("FieldsEditor.DefaultActiveField"));
+                    InnerEditor.DefaultActiveField = value.FieldImp;
+                }
+                else if (value == null)
+                {
+                    InnerEditor.DefaultActiveField = null;
+                }
+                else
+                {
+                    throw new ArgumentException(SR.GetString("ArgumentException.ValueShouldBe", "TimeSpanInputField"));
+                }
+            }
+        }
+
+        /// <summary>Moves the cursor to the field before the current, or to the previous control from the first field.</summary>
+        [ShortcutAction]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public void PreviousFieldThenControl()
+        {
+            InnerEditor.PreviousFieldThenControl();
+        }
+
+        /// <summary>Moves the cursor to the field after the current, or to the next control from the last field.</summary>
+        [ShortcutAction]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public void NextFieldThenControl()
+        {
+            InnerEditor.NextFieldThenControl();
+        }
+
         public void DoSpinUp(TimeSpan increment)
         {
             this.InnerEditor.DoSpinUp(increment);
