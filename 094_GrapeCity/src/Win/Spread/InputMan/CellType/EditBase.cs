@@ -259,6 +259,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             set { _acceptsTabChar = value; }
         }
 
+        /// <summary>Scrolls the editor to its caret.</summary>
+        public void ScrollToCaret()
+        {
+            TextEditor.ScrollToCaret();
+        }
+
         public virtual void Clear()
         {
             TextEditor.Clear();

@@ -16,6 +16,8 @@ using GrapeCity.Win.Views;
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
     using ITouchEditor = FarPoint.Win.ITouchEditor;
+    using DateMonthField = GrapeCity.Win.Spread.InputMan.CellType.Fields.DateMonthField;
+    using DateEraField = GrapeCity.Win.Spread.InputMan.CellType.Fields.DateEraField;
   /// <summary>
   /// Editing control for date-time cells. It only accepts a spreadsheet (RalraNo) as its parent,
   /// and it hands cell-to-cell focus moves and error reporting to the grid.

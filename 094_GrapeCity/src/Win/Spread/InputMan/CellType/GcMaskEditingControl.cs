@@ -19,6 +19,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     using Visual = GrapeCity.Framework.Spread.InputMan.CellType.Views.Visual;
 
     using ITouchEditor = FarPoint.Win.ITouchEditor;
+    using MaskEnumerationField = GrapeCity.Win.Spread.InputMan.CellType.Fields.MaskEnumerationField;
     /// <summary>
     /// マスク編集コントロール
     /// </summary>
