@@ -5,10 +5,11 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using GrapeCity.Win.Core;
 using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
-using Views = GrapeCity.Framework.Spread.InputMan.CellType.Views;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    // inside the namespace: GrapeCity.Win.Views, an enclosing namespace's member, hid the compile-unit alias
+    using Views = GrapeCity.Framework.Spread.InputMan.CellType.Views;
     /// <summary>
     /// Represents a software keyboard to be used to emulate key input.
     /// </summary>
