@@ -7,7 +7,8 @@ using Xunit;
 namespace GrapeCity.Win.Spread.Tests
 {
     // 094's plain editor (GcTextBox's): MaxLength in bytes keeps what fits of a typed text, and a smaller limit cuts the text;
-    // the format and space rules keep the accepted characters, converting widths with AutoConvert; typed keys go through them.
+    // the format and space rules keep the accepted characters, converting widths with AutoConvert; typed keys go through them
+    // (overwriting replaces the next character, never a line break).
     public class EditorViewTests
     {
         [Fact]
@@ -45,6 +46,17 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal(1, refused);
             input.KeyDown(new KeyEventArgs(Keys.Back), new ElementMessageContext { Destination = editor });
             Assert.Equal("1", editor.Text);
+        }
+
+        [Fact]
+        public void OverwriteReplacesTheNextCharacterButNotALineBreak()
+        {
+            var editor = new EditorView { AcceptsCrLf = CrLfMode.NoControl, Text = "ab\r\nc", EditMode = GrapeCity.Win.Spread.InputMan.CellType.EditMode.Overwrite };
+            IInputable input = editor;
+            editor.Select(1, 0);
+            input.KeyPress(new KeyPressEventArgs('x'), new ElementMessageContext { Destination = editor });
+            input.KeyPress(new KeyPressEventArgs('y'), new ElementMessageContext { Destination = editor });
+            Assert.Equal("axy\r\nc", editor.Text);
         }
     }
 }
