@@ -1,10 +1,14 @@
+using System.Windows.Forms;
+using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Views;
 using Xunit;
 
 namespace GrapeCity.Win.Spread.Tests
 {
-    // 094's plain editor (GcTextBox's): MaxLength in bytes keeps what fits of a typed text, and a smaller limit cuts the text.
+    // 094's plain editor (GcTextBox's): MaxLength in bytes keeps what fits of a typed text, and a smaller limit cuts the text;
+    // the format and space rules keep the accepted characters, converting widths with AutoConvert; typed keys go through them
+    // (overwriting replaces the next character, never a line break).
     public class EditorViewTests
     {
         [Fact]
@@ -16,6 +20,43 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal("ab\u3042", editor.Text);
             editor.MaxLength = 3;
             Assert.Equal("ab", editor.Text);
+        }
+
+        [Fact]
+        public void FormatAndAllowSpaceFilterTypedTextConvertingWidths()
+        {
+            var editor = new EditorView { Format = "9", AllowSpace = AllowSpace.Narrow };
+            editor.SelectedText = "1\uff41\uff12\u3000";
+            Assert.Equal("12 ", editor.Text);
+            editor.AutoConvert = false;
+            editor.AllowSpace = AllowSpace.Wide;
+            Assert.Equal("12", editor.Text);
+        }
+
+        [Fact]
+        public void TypedKeysAreRefusedOrTakenByTheFormatAndBackspaceDeletes()
+        {
+            var editor = new EditorView { Format = "9" };
+            int refused = 0;
+            editor.InvalidInput += delegate { refused++; };
+            IInputable input = editor;
+            foreach (char c in "1a\uff12")
+                input.KeyPress(new KeyPressEventArgs(c), new ElementMessageContext { Destination = editor });
+            Assert.Equal("12", editor.Text);
+            Assert.Equal(1, refused);
+            input.KeyDown(new KeyEventArgs(Keys.Back), new ElementMessageContext { Destination = editor });
+            Assert.Equal("1", editor.Text);
+        }
+
+        [Fact]
+        public void OverwriteReplacesTheNextCharacterButNotALineBreak()
+        {
+            var editor = new EditorView { AcceptsCrLf = CrLfMode.NoControl, Text = "ab\r\nc", EditMode = GrapeCity.Win.Spread.InputMan.CellType.EditMode.Overwrite };
+            IInputable input = editor;
+            editor.Select(1, 0);
+            input.KeyPress(new KeyPressEventArgs('x'), new ElementMessageContext { Destination = editor });
+            input.KeyPress(new KeyPressEventArgs('y'), new ElementMessageContext { Destination = editor });
+            Assert.Equal("axy\r\nc", editor.Text);
         }
     }
 }
