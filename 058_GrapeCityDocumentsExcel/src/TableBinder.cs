@@ -321,8 +321,8 @@ namespace GrapeCity.Documents.Excel
         }
 
         /// <summary>
-        /// Tables must be assigned anchors before expansion, and the final list of table ids is
-        /// then given to the sheet's anchor table.
+        /// Tables must be assigned anchors before expansion; the sheet then re-applies the filters
+        /// of the expanded tables, given by their ids.
         /// </summary>
         public static void ProcessRegions(
             Worksheet4 p,
@@ -339,7 +339,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     anchorList.Add(item.UniqueId);
                 }
-                p.BuildObjectAnchorTable(anchorList);
+                p.RemoveTables(anchorList);
             }
         }
     }

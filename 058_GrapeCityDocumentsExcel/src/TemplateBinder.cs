@@ -128,7 +128,7 @@ namespace GrapeCity.Documents.Excel
                         {
                             rowHeight = -1.0;
                         }
-                        columnWidth = sheet.GetColumnWidth(column, out isDefault);
+                        columnWidth = sheet.GetColumnSize(column, out isDefault);
                         if (isDefault)
                         {
                             columnWidth = -1.0;

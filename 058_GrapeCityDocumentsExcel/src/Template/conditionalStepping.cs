@@ -712,6 +712,16 @@ namespace GrapeCity.Documents.Excel.Template
         }
 
         /// <summary>
+        /// The merge of INode: a composite has no reader and holds no rows of its own, so, as a
+        /// TableRowSet or CompositeRegion given a node of another reader, it takes nothing and
+        /// returns false.
+        /// </summary>
+        public bool Contains(INode node)
+        {
+            return false;
+        }
+
+        /// <summary>
         /// Flattens nested CompositeNodes into a list of leaf nodes ordered left before right,
         /// which ReadItems then scans for regions.
         /// </summary>
