@@ -1558,12 +1558,13 @@ namespace GrapeCity.Documents.Excel.PDF
                 RangeMap<Double> y = null;
                 if (sheet.PageSetup.Setup != null)
                 {
-                    if (sheet.PageSetup.Setup.v)
+                    // bestFitRows/bestFitColumns, held in useFirstPageNumber/fitToPage (PrintStep).
+                    if (sheet.PageSetup.Setup.useFirstPageNumber)
                     {
                         x = sheet.ColumnAxis.SizeRuns.Clone();
                     }
 
-                    if (sheet.PageSetup.Setup.u)
+                    if (sheet.PageSetup.Setup.fitToPage)
                     {
                         y = sheet.ColumnAxis2.SizeRuns.Clone();
                     }

@@ -221,7 +221,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
           // The caption width is measured with the workbook's first font.
           if (!String.IsNullOrEmpty(style.FontColor))
           {
-            Field = Workbook.Book.u_.bk(style.FontColor, Workbook.Book.GetDefinedStyle(0).Font, null, false, 0.0).Width;
+            Field = Workbook.Book.DefaultFormat.CreateTypedValue(style.FontColor, Workbook.Book.GetDefinedStyle(0).Font, null, false, 0.0).Width;
           }
           // An explicit width overrides the computed one: icon plus 2, plus 4 more with a border,
           // plus caption width plus 2.
@@ -2634,7 +2634,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       FontStyle2 font = new FontStyle2();
       if (effect != null && effect.Fill != null)
       {
-        font = effect.Fill.a();
+        font = effect.Fill.ToFontSpec();
         // A watermark font with no positive size falls back to 11 points.
         if (font.Size <= 0.0)
         {

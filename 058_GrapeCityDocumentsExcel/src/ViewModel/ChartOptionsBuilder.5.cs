@@ -181,7 +181,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			bool isValueAxis = axisOption.type == (AxisType)1;
 			bool isPercentScale = isValueAxis && isPercentStacked;
 			bool hasSeriesOffset = HasSeriesOffset();
-			bool clearAutoRange = axis.Chart.SeriesCollection.hf_;
+			bool clearAutoRange = axis.Chart.SeriesCollection.HasVisibleSeries;
 			// The padding object is added to options right away, so it stays listed even if every
 			// side is left unset.
 			axisOption.labelStyle.padding = new _PaddingOption(null, null);

@@ -70,7 +70,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 properties.Add(new _RuleActionPropertyOption
                 {
                     name = "text.template",
-                    value = (object)point.Series.c(null)
+                    value = (object)point.Series.GetText(null)
                 });
             }
             // A rule is produced only when some property was set, so points with no own format and

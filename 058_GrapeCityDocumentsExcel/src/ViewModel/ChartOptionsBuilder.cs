@@ -197,9 +197,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 // Any missing link in the parent chain means there is nothing to search, so this
                 // returns null and does not throw.
-                if (!(chatInnerSheet.Parent != null && chatInnerSheet.Parent.u != null && chatInnerSheet.Parent.u.b != null && chatInnerSheet.Parent.u.b.c != null)) return null;
+                if (!(chatInnerSheet.Parent != null && chatInnerSheet.Parent.Model != null && chatInnerSheet.Parent.Model.Group != null && chatInnerSheet.Parent.Model.Group.Children != null)) return null;
 
-                foreach (var obj in chatInnerSheet.Parent.u.b.c)
+                foreach (var obj in chatInnerSheet.Parent.Model.Group.Children)
                 {
                     if (obj is GrapeCity.Documents.Excel.Drawing.OOModels.ShapeGeometry cgfModel)
                     {

@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     string formatCode = label.Fill.FormatCode;
                     object value = label.Value;
                     Worksheet2 sheet = this.page.Sheet;
-                    IFormatCache formatCache = sheet.Core.CellValues.FormatCache;
+                    IFormatCache formatCache = sheet.Core.CellValues.Sheet;
                     Workbook workbook = sheet.Book;
                     IFormatSectionHolder sections = formatCache.Sections;
                     INumberParser previousSection = sections.Section;

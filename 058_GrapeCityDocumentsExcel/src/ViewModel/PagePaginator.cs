@@ -251,8 +251,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 {
                     var workbook = ws.Core;
                     // A sheet resets the running number only once, on its first page in the list,
-                    // and only when the workbook setting checked here is on.
-                    if (workbook.PageSetup.ww != null && workbook.PageSetup.ww.n && pageSheet.Contains(ws) == false)
+                    // and only when its useFirstPageNumber is on (held in printErrors, as PageSetupReader reads it).
+                    if (workbook.PageSetup.Setup != null && workbook.PageSetup.Setup.printErrors && pageSheet.Contains(ws) == false)
                     {
                         pageSheet.Add(ws);
                         nextPageNumber = pageSetup.FirstPageNumber;
@@ -709,7 +709,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             hbreaks.Add(printRange.Column);
             hbreaks.Add(printRange.Column + printRange.ColumnCount);
 
-            IList<PageBreak> columnBreaks = page.Sheet.Core.PageSetup.xa;
+            IList<PageBreak> columnBreaks = page.Sheet.Core.PageSetup.ColumnBreaks;
 
             // FitToPagesWide <= 0. e.g., has been set Zoom value explicitly.
             if (myPageSetup.IsPercentScale || myPageSetup.FitToPagesWide <= 0)
@@ -932,7 +932,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 {
                     // Every page is hidden first, then only the listed pages are shown again;
                     // numbers are 1-based.
-                    result[i].f = true;
+                    result[i].IsSkippedInPaginate = true;
                 }
 
                 for (int index = 0; index < printPageIndexs.Count; index++)
@@ -945,7 +945,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         break;
                     }
 
-                    result[pageIndex].f = false;
+                    result[pageIndex].IsSkippedInPaginate = false;
                 }
             }
 

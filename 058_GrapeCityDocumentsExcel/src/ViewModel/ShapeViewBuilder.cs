@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			}
 			if (shape.Hyperlink != null)
 			{
-				obj.Name = shape.Hyperlink.ky;
+				obj.Name = shape.Hyperlink.Address;
 			}
 			Content = obj;
 		}
@@ -541,10 +541,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			// resolve through the guide table or as numeric literals.
 			if (model.TitleText != null)
 			{
-				left = FormulaUtil.EmuToPoints((long)ResolveGuide(model.TitleText.f));
-				right = FormulaUtil.EmuToPoints((long)ResolveGuide(model.TitleText.h));
-				top = FormulaUtil.EmuToPoints((long)ResolveGuide(model.TitleText.g));
-				bottom = FormulaUtil.EmuToPoints((long)ResolveGuide(model.TitleText.i));
+				left = FormulaUtil.EmuToPoints((long)ResolveGuide(model.TitleText.Family));
+				right = FormulaUtil.EmuToPoints((long)ResolveGuide(model.TitleText.Color));
+				top = FormulaUtil.EmuToPoints((long)ResolveGuide(model.TitleText.Size));
+				bottom = FormulaUtil.EmuToPoints((long)ResolveGuide(model.TitleText.Style));
 			}
 			foreach (Tuple<double, int, System.Numerics.Vector2> item in group.Points)
 			{
