@@ -211,8 +211,9 @@ namespace GrapeCity.Documents.Excel.Forms
             shape.FillColor = "buttonFace [67]";
             shape.StrokeColor = "windowText [64]";
             shape.PositioningMode = "auto";
-            shape.Protection.ag = "buttonFace [67]";
-            shape.Protection.au = true;
+            // The fill's color2 and o:detectmouseclick (VmlDrawingWriter writes Name and IsVisible so).
+            shape.Protection.Name = "buttonFace [67]";
+            shape.Protection.IsVisible = true;
             shape.Anchor.editMode = "edit";
             shape.Anchor.AllowMove = true;
             LinkInfo e = shape.TextStyle;

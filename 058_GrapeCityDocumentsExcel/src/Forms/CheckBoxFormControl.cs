@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.Excel.Forms
         /// </summary>
         public void ImportPlacement(ControlImportContext a)
         {
-            string val = a.Properties.Attributes?.NoThreeD;
+            string val = a.Properties.Layout?.Text18;
             if (string.IsNullOrEmpty(val))
             {
                 Display3DShading = true;
@@ -137,7 +137,7 @@ namespace GrapeCity.Documents.Excel.Forms
         /// </summary>
         public void ImportPrintObject(ControlImportContext a)
         {
-            string val = a.Properties.Attributes?.FormulaLink;
+            string val = a.Properties.Layout?.Text04;
             if (!string.IsNullOrEmpty(val))
             {
                 IRange iRange = FormCellLinkHelper.ResolveRangeReference(val, Collection);
@@ -155,7 +155,7 @@ namespace GrapeCity.Documents.Excel.Forms
         /// </summary>
         public void ImportVisible(ControlImportContext a)
         {
-            string text = a.Properties.Attributes?.Checked;
+            string text = a.Properties.Layout?.Text16;
             if (string.IsNullOrEmpty(text))
             {
                 // A missing or empty checked attribute means unchecked.

@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
         public void ImportDefaults(ControlImportContext fs)
         {
-            string val = fs.Properties?.Attributes?.LockText;
+            string val = fs.Properties?.Layout?.Text17;
             if (string.IsNullOrEmpty(val))
             {
                 LockedText = false;

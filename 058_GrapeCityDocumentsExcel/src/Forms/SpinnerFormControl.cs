@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Excel.Forms
             // 9525 is the line width; in EMU (12700 per point) that is 0.75 pt.
             line.SeriesIndex = 9525L;
             line.BorderOptions = new BorderOptions();
-            line.BorderOptions.Border.Limit = 800000;
+            line.BorderOptions.Border.Value = 800000;
             line.ValueTrackerA = new ValueTracker();
             line.ValueTrackerB = new ValueTracker();
             sp.Visibility = new ShapeVisibility();

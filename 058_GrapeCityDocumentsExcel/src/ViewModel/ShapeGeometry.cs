@@ -243,7 +243,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			else
 			{
 				segmentCount = ((ConnectorShape)shape).Extension;
-				connectorType = ((ConnectorShape)shape).ConnectorFormat.i;
+				connectorType = ((ConnectorShape)shape).ConnectorFormat.Style;
 			}
 			double angle;
 			OoLongRangeB end;
@@ -735,7 +735,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				{
 					if (shape.Connector)
 					{
-						AutoShapeType2 preset = AutoShapeGeometryMap.GetConnectorPreset(((ConnectorShape)shape).ConnectorFormat.i, ((ConnectorShape)shape).Extension);
+						AutoShapeType2 preset = AutoShapeGeometryMap.GetConnectorPreset(((ConnectorShape)shape).ConnectorFormat.Style, ((ConnectorShape)shape).Extension);
 						geometry = PresetGeometryFactory.Instance.GetConnectorGeometry(preset);
 					}
 					else if (!shape.HasChart)
@@ -791,7 +791,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					// 50000". The same 0.5 at scale 60,000 gives 30000.
 					int scale = AutoShapeGeometryMap.HasAdjustment(shape.AutoShapeType, i) ? 60000 : 100000;
 					// The name comes from a separate counter that moves in step with i.
-					adjustment.Name = shape.Adjustments.d[index];
+					adjustment.Name = shape.Adjustments.Names[index];
 					adjustment.Value = string.Format(CultureInfo.InvariantCulture, "val {0}", Convert.ToInt64(shape.Adjustments[i] * (double)scale));
 					list.Add(adjustment);
 					index++;
