@@ -399,10 +399,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				{
 					double maxValue = axis.MaximumScale;
 					// Time-scale limits arrive as spreadsheet date serials and are converted to
-					// dates before being set as the bound.
+					// dates, then to the engine's time value (Date.getTime, as its option
+					// converter reads a date bound).
 					if (isTimeScale)
 					{
-						maxValue = aqz.i(DateSerial.SerialToDateTime(maxValue));
+						maxValue = new GrapeCity.DataVisualization.TypeScript.Date(DateSerial.SerialToDateTime(maxValue), null).getTime();
 					}
 					axisOption.max = new _ValueOption(null, null)
 					{
@@ -421,7 +422,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					double minValue = axis.MinimumScale;
 					if (isTimeScale)
 					{
-						minValue = aqz.i(DateSerial.SerialToDateTime(minValue));
+						minValue = new GrapeCity.DataVisualization.TypeScript.Date(DateSerial.SerialToDateTime(minValue), null).getTime();
 					}
 					axisOption.min = new _ValueOption(null, null)
 					{
