@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             var hStartColumn = headerRange.Column;
             var hEndColumn = headerRange.Column + headerRange.ColumnCount - 1;
 
-            double pageWidth = pageContentInfo.GetPageWidth(ssDoc);
+            double pageWidth = pageContentInfo.GetColumnHeaderHeight(ssDoc);
 
             List<IndexValuePair[]> hGroups = new List<IndexValuePair[]>();
             // A negative start means the page has no title columns, so that group is skipped.
@@ -60,7 +60,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     offset += this.GetTotalWidth(group);
                 }
             }
-            // Height receives the page width, not a height.
+            // pageWidth holds the column heading height (GetColumnHeaderHeight).
             this.Height = pageWidth;
             this.Width = offset;
         }

@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         private void FitToPage(PrintSheetPage sheetPage, PageInfo pageInfo)
         {
             var pageSettings = pageInfo.GetPageSettings();
-            var contentSize = pageInfo.PageContent.GetContentSize(sheetPage);
+            var contentSize = pageInfo.PageContent.GetPageSize(sheetPage);
             var printableSize = pageSettings.Margins.Size;
             if (contentSize.Width <= printableSize.Width && contentSize.Height <= printableSize.Height)
             {

@@ -17,8 +17,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
             CellRange range = ((CellRange)pageContent.Range);
             int startRow = range.Row;
             int endRow = range.LastRow;
-            // The content width, passed on so each row block is laid out at the same width.
-            double fromLeft = pageContent.h(context);
+            // The row heading width, passed on so each row block is laid out at the same width.
+            double fromLeft = pageContent.GetRowHeaderWidth(context);
             var lstHeaderRow = new List<IndexValuePair[]>();
             if (pageContent.TitleRowStart >= 0)
             {
@@ -51,7 +51,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// </summary>
         /// <param name="context">The pageContext.</param>
         /// <param name="rows">Array of rows to load.</param>
-        /// <param name="fromLeft">The width of the page content.</param>
+        /// <param name="fromLeft">The width of the row headings.</param>
         public void LayoutRows(PrintSheetPage context, IndexValuePair[][] rows, double fromLeft)
         {
             // 录入行至Page，同时直接计算出行TOP
