@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
             lock (RequestHandlerHolder.SyncRoot)
             {
-                image = (NamedBlob)(ExcelApplication.bw_.v_ as WorkbookDocument).SheetModel.cu.b(imgData.First);
+                image = (NamedBlob)(Workbook.Book.WorkbookModel as WorkbookDocument).SheetModel.LazyObjectTable.GetObject(imgData.First);
             }
             ImageType resultimageFormatEnum;
             var tResult = Enum.TryParse(System.IO.Path.GetExtension(image.Name).Substring(1), true, out resultimageFormatEnum);

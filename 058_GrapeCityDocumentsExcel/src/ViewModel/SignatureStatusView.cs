@@ -389,7 +389,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             // A certificate counts as valid only when the chain status is exactly NoError. Any
             // flag set, such as an expired or untrusted root, makes it invalid.
-            return System.IO.Packaging.CertificateChainValidator.GetChainStatus(certificate) == X509ChainStatusFlags.NoError;
+            return System.IO.Packaging.PackageDigitalSignatureManager.VerifyCertificate(certificate) == X509ChainStatusFlags.NoError;
         }
 
         /// <summary>
