@@ -628,7 +628,7 @@ namespace GrapeCity.Documents.Excel.Template
 		{
 			get
 			{
-				return this.Sheet?.Metadata.Report.Worksheet.Region;
+				return this.Sheet?.Metadata.Line.Owner.Owner;
 			}
 		}
 
@@ -984,7 +984,7 @@ namespace GrapeCity.Documents.Excel.Template
 
 		public void Recalculate(int rows, int columns)
 		{
-			this.Sheet.Metadata.Report.Worksheet.Region.MergeCells(Row, Column, rows, columns);
+			this.Sheet.Metadata.Line.Owner.Owner.MergeCells(Row, Column, rows, columns);
 		}
 
 		public object GetCellValue()

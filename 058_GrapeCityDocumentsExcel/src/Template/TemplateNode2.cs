@@ -808,7 +808,7 @@ namespace GrapeCity.Documents.Excel.Template
       get
       {
         var r = this.Context;
-        return r == null ? null : r.Metadata.nck.c.h;
+        return r == null ? null : r.Metadata.Line.Owner.Owner;
       }
     }
 
@@ -1473,7 +1473,7 @@ namespace GrapeCity.Documents.Excel.Template
 
     public void UpdateViewport(int a, int b)
     {
-      this.Context.Metadata.nck.c.h.MergeCells(RowOffset, ColumnOffset, a, b);
+      this.Context.Metadata.Line.Owner.Owner.MergeCells(RowOffset, ColumnOffset, a, b);
     }
 
     public object GetValue()
