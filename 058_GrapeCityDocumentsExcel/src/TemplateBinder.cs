@@ -515,7 +515,9 @@ namespace GrapeCity.Documents.Excel
             TemplateInfo info = new FormulaParser2().Parse(text);
             if (info.Style != null)
             {
-                cell.IsEmpty = info.Style.IsEmpty;
+                // SyntaxNode2's one flag: the expression holds PAGENUMBER/PAGECOUNT (set by the
+                // parsers), so the cell gets no value before pagination.
+                cell.IsEmpty = info.Style.IsFlagged;
             }
             if (info == null)
             {

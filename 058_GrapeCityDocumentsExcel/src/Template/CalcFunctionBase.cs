@@ -842,7 +842,9 @@ namespace GrapeCity.Documents.Excel.Template
                 {
                     var linked = ReportPaginator.GetLinkedCells(node, target);
                     if (linked.Count > 0)
-                        return context.Column is TemplateSection ? linked[0].Section.SectionPageCount : linked[0].Section.SheetPageCount;
+                        // The counts the last-page tests use: NodeCounter in a section (TemplateSection),
+                        // Index on a sheet (SheetTemplateBuilder).
+                        return context.Column is TemplateSection ? linked[0].Section.NodeCounter : linked[0].Section.Index;
                 }
             }
 
