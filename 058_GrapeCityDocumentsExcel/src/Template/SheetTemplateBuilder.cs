@@ -782,8 +782,9 @@ namespace GrapeCity.Documents.Excel.Template
             CopyShapes(b, a, i);
             if (a.Changes.Format != null) {
                 // Before cloning, this sets a flag on the shared template style, so every later
-                // clone carries the current g value.
-                a.Changes.Format.Fill.l = g;
+                // clone carries the current g value (the EmbedFontForFormFields option Recalculate
+                // is given).
+                a.Changes.Format.Fill.IsEmbedded = g;
                 var text4 = ((a.Value != null) ? a.Value.ToString() : null);
                 ElementStyle item3 = a.Changes.Format.Clone();
                 item3.Name = b.GetUniqueTableName(item3.Name);
