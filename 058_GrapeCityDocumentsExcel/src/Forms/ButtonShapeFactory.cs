@@ -93,7 +93,8 @@ namespace GrapeCity.Documents.Excel.Forms
             layers.Add(layer = new ShapeLayers());
             layer.PrimaryLayer = new ChartElementOptions();
             layer.PrimaryLayer.Kind = ParagraphAlignment2.Center2;
-            layer.PrimaryLayer.Visible = this.Context.p;
+            // Visible is the paragraph's rtl flag (DrawingXmlWriter writes it so): the culture's direction.
+            layer.PrimaryLayer.Visible = this.Context.cc.TextInfo.IsRightToLeft;
             layer.PrimaryLayer.Target = new DrawingObjectOptions();
             layer.PrimaryLayer.Target.ZOrder = 1000;
             DrawingNamedOptions namedOptions = new DrawingNamedOptions();
