@@ -212,7 +212,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// </summary>
         private void BuildLayouts(RowData horizontal, RowData vertical, int startRow, int rowCount)
         {
-            double dpiRatio = page.Context.GetDpiRatio();
+            // The digit width (CellRenderBase.DigitWidth): a quarter of it pads each side of the
+            // text (CellRenderer.DefaultOffset) and each indent level is one digit wide.
+            double dpiRatio = page.Context.MeasureValue();
             double halfDpi = dpiRatio / 2;
             List<CellStyleData> horizontalCells = new List<CellStyleData>();
             List<CellStyleData> verticalCells = new List<CellStyleData>();
@@ -264,7 +266,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         label.Value = text;
                     }
                 }
-                // The text width grows by half the dpi ratio plus the indent level scaled by dpi.
+                // The text width grows by the padding (half a digit) plus one digit per indent level.
                 double width = this.page.Context.Settings.CreateTypedValue(label.Text, label.NumberFormat, label.Value, false, 0d).Width;
                 double indent = label.Layer * dpiRatio;
                 width = width + halfDpi + indent;
