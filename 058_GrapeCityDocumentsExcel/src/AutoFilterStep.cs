@@ -85,8 +85,8 @@ namespace GrapeCity.Documents.Excel
                                     {
                                         writer.WriteStartElement();
                                         writer.WriteAttribute(XmlNames.NumberPrefix, "filters");
-                                        // With Scope 0 the calendarType attribute is left out (as SpreadsheetWriter writes it).
-                                        if (autoFilterDateSet.Scope != 0)
+                                        // With Scope None the calendarType attribute is left out.
+                                        if (autoFilterDateSet.Scope != CalendarType.None)
                                         {
                                             writer.WriteAttribute("calendarType", StringHelper.ToCamelCase(autoFilterDateSet.Scope.ToString()));
                                         }
