@@ -553,7 +553,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					break;
 				}
 			}
-			else if (axis.AxisTitle.i)
+			// IsVisible reads the label box's HasRotation: an explicit angle was set.
+			else if (axis.AxisTitle.IsVisible)
 			{
 				// An angle of exactly -90 is never passed on; it becomes -89.99, the same value
 				// the Rotate270 case uses.
