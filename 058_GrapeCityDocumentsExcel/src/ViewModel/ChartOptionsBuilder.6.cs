@@ -281,8 +281,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             foreach (var v in series)
             {
-                // Data-label rules are built only when DataLabels exists and its b flag is false.
-                if (v.DataLabels != null && !v.DataLabels.b)
+                // Data-label rules are built only when DataLabels exists and is not switched off
+                // (HasFormat reads isCustomized: the loaded delete flag, or no labels at creation).
+                if (v.DataLabels != null && !v.DataLabels.HasFormat)
                 {
                     var rule = this.CreateDataPointRule(v.HasDataLabels, v.DataLabels, axisId, valueField, colorField, typeOptions, fontSize, v.GetCategoryCount());
                     if (rule != null)
