@@ -169,8 +169,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 {
                   primaryCategoryOption.origin = new double?(valueCrosses);
                 }
-                else if (primaryValue.CrossesPosition == AxisCrosses.Automatic && primaryValue.ResolveLabelFlags == eci._AUTO)
+                else if (primaryValue.CrossesPosition == AxisCrosses.Automatic && primaryValue.AxisScaleType == GrapeCity.Documents.Excel.ScaleType.Logarithmic)
                 {
+                  // A logarithmic value axis has no 0: the category axis crosses it at 1.
                   primaryCategoryOption.origin = new double?((double)1);
                 }
                 else if (!primaryArea && primaryCategory.CrossesPosition != AxisCrosses.Custom && (primaryValueOption.min != null && primaryValueOption.min.value < 0.0 && primaryValueOption.max.value >= 0.0))
@@ -570,7 +571,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                   {
                     secondaryCategoryOption.origin = new double?(valueCrosses);
                   }
-                  else if (secondaryValue.CrossesPosition == AxisCrosses.Automatic && primaryValue != null && primaryValue.ResolveLabelFlags == eci._AUTO)
+                  else if (secondaryValue.CrossesPosition == AxisCrosses.Automatic && primaryValue != null && primaryValue.AxisScaleType == GrapeCity.Documents.Excel.ScaleType.Logarithmic)
                   {
                     secondaryCategoryOption.origin = new double?((double)1);
                   }

@@ -435,10 +435,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					axisOption.min = null;
 				}
 			}
-			// Switching to scale type 2 drops any min or max that the ApplyScaleModel or
-			// CreateLayoutModel flags mark. It never touches percent-stacked value axes, which get
-			// their own scale below.
-			if (!isPercentScale && ShouldUseValueScale(isValueAxis, chartType) && axis.ResolveLabelFlags == 0)
+			// A logarithmic axis (ApplyScaleModel sets it from the model's logBase) switches to scale
+			// type 2 with its base and drops an automatic min or max. It never touches
+			// percent-stacked value axes, which get their own scale below.
+			if (!isPercentScale && ShouldUseValueScale(isValueAxis, chartType) && axis.AxisScaleType == GrapeCity.Documents.Excel.ScaleType.Logarithmic)
 			{
 				axisOption.scale = new _ValueScaleOption(null, null)
 				{
