@@ -644,7 +644,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             else
             {
-                count = (int)(this.page.Sheet.Core.tl(renderer.ColumnIndex, renderer.ColumnIndex + renderer.RowSpan - 1, false) - 0.5);
+                // The columns' width in characters (GetColumnsWidth sums the character widths of
+                // RowSpan columns from ColumnIndex, the span the font branch measures).
+                count = (int)(this.page.Sheet.Core.GetColumnsWidth(renderer.ColumnIndex, renderer.RowSpan, false) - 0.5);
             }
             return count;
         }
