@@ -369,7 +369,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
         protected override DoubleRect AdjustForAlignment(DoubleRect rect, DoubleSize size, HorizontalAlignment hAlign, VerticalAlignment vAlign, double rotation, int indent, bool reserveButtonSpace)
         {
-            if (ExcelApplication.bw_.v_.ja != null && ExcelApplication.bw_.v_.ja.b)
+            // Pixel-based column widths (WorkbookOptions.PixelBasedColumnWidth, the LayoutFlags
+            // test PrintManager and Worksheet3 make the same way).
+            if (base.IsGroup.Context.Workbook.WorkbookModel.LayoutFlags != null && base.IsGroup.Context.Workbook.WorkbookModel.LayoutFlags.Enabled)
             {
                 size.Width = 4.5;
             }
