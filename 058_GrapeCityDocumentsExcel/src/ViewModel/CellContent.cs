@@ -347,8 +347,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
             return shape;
         }
         /// <summary>
-        /// Non-RGB colours are resolved to RGB; Auto becomes a fixed theme colour, others are
-        /// looked up.
+        /// Non-RGB colours are resolved to RGB; Auto becomes the default text black (Color2.ap, the
+        /// opaque black ShapeViewBuilder also gives an automatic run colour), others are looked up.
         /// </summary>
         private ExcelColor ToRgbColor(ExcelColor color)
         {
@@ -360,7 +360,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 rgbColor.Flags = color.Flags;
                 rgbColor.Kind = ColorKind.RGB;
                 if (color.Kind == ColorKind.Auto)
-                    rgbColor.Value = ThemeColors.b.fl;
+                    rgbColor.Value = Color2.ap.fl;
                 else
                     rgbColor.Value = base.IsGroup.Context.Workbook.GetFontInfo(color).fl;
                 return rgbColor;

@@ -2950,7 +2950,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       hLFont.Kind = ColorKind.RGB;
       if ((byte)color.Kind == 0)
       {
-        hLFont.Value = ThemeColors.b.fl;
+        hLFont.Value = Color2.ap.fl;
       }
       else
       {
