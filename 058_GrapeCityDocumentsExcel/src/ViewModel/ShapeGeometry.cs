@@ -58,7 +58,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			long minY = 2147483647L;
 			long maxY = long.MinValue;
 			List<ShapePath> list = this.BuildSegments(shape, this.Geometry, this.Guides, bounds);
-			if (shape.Connector || (shape.Type == AutoShapeTypeInternal.None && shape.AutoShapeType == AutoShapeType.None && ((AutoShape2)shape).Extension.LayoutInfo.PlotOptions != null))
+			// A connector, or an auto shape (ShapeType.AutoShape, as ShapeViewBuilder's like test) drawn from a line preset.
+			if (shape.Connector || (shape.Type == GrapeCity.Documents.Excel.Drawing.ShapeType.AutoShape && shape.AutoShapeType == AutoShapeType.None && ((AutoShape2)shape).Extension.LayoutInfo.PlotOptions != null))
 			{
 				// Arrowheads are appended before the rotation pass so they turn and flip together
 				// with the line they sit on.
