@@ -60,7 +60,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     IntervalList region = new IntervalList();
                     region.AddRegion(new CellRange4(rowOffset + range.FirstRow, columnOffset + range.FirstColumn, 1, 1));
                     Worksheet3 core = (Worksheet3)((Worksheet2)sheet).Core;
-                    core.CellValues.SetStyle(region, StyleConverter.ToStyleModel(appearance.Font));
+                    // A whole captured cell format, applied as the JSON style loaders apply one
+                    // (SetCellFormat, then the fill overrides).
+                    core.CellValues.SetCellFormat(region, StyleConverter.ToStyleModel(appearance.Font));
                     core.CellFills.Cells.Add(region, StyleConverter.ToStyleRecord(appearance.Font));
                     if (appearance.Border != null)
                     {
