@@ -93,7 +93,8 @@ namespace GrapeCity.Documents.Excel.Forms
             layers.Add(layer = new ShapeLayers());
             layer.PrimaryLayer = new ChartElementOptions();
             layer.PrimaryLayer.Kind = ParagraphAlignment2.Center2;
-            layer.PrimaryLayer.Visible = this.Context.p;
+            // Visible is the paragraph's rtl flag (DrawingXmlWriter writes it so): the culture's direction.
+            layer.PrimaryLayer.Visible = this.Context.cc.TextInfo.IsRightToLeft;
             layer.PrimaryLayer.Target = new DrawingObjectOptions();
             layer.PrimaryLayer.Target.ZOrder = 1000;
             DrawingNamedOptions namedOptions = new DrawingNamedOptions();
@@ -211,8 +212,9 @@ namespace GrapeCity.Documents.Excel.Forms
             shape.FillColor = "buttonFace [67]";
             shape.StrokeColor = "windowText [64]";
             shape.PositioningMode = "auto";
-            shape.Protection.ag = "buttonFace [67]";
-            shape.Protection.au = true;
+            // The fill's color2 and o:detectmouseclick (VmlDrawingWriter writes Name and IsVisible so).
+            shape.Protection.Name = "buttonFace [67]";
+            shape.Protection.IsVisible = true;
             shape.Anchor.editMode = "edit";
             shape.Anchor.AllowMove = true;
             LinkInfo e = shape.TextStyle;

@@ -347,8 +347,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
             return shape;
         }
         /// <summary>
-        /// Non-RGB colours are resolved to RGB; Auto becomes a fixed theme colour, others are
-        /// looked up.
+        /// Non-RGB colours are resolved to RGB; Auto becomes the default text black (Color2.ap, the
+        /// opaque black ShapeViewBuilder also gives an automatic run colour), others are looked up.
         /// </summary>
         private ExcelColor ToRgbColor(ExcelColor color)
         {
@@ -360,7 +360,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 rgbColor.Flags = color.Flags;
                 rgbColor.Kind = ColorKind.RGB;
                 if (color.Kind == ColorKind.Auto)
-                    rgbColor.Value = ThemeColors.b.fl;
+                    rgbColor.Value = Color2.ap.fl;
                 else
                     rgbColor.Value = base.IsGroup.Context.Workbook.GetFontInfo(color).fl;
                 return rgbColor;
@@ -369,7 +369,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
         protected override DoubleRect AdjustForAlignment(DoubleRect rect, DoubleSize size, HorizontalAlignment hAlign, VerticalAlignment vAlign, double rotation, int indent, bool reserveButtonSpace)
         {
-            if (ExcelApplication.bw_.v_.ja != null && ExcelApplication.bw_.v_.ja.b)
+            // Pixel-based column widths (WorkbookOptions.PixelBasedColumnWidth, the LayoutFlags
+            // test PrintManager and Worksheet3 make the same way).
+            if (base.IsGroup.Context.Workbook.WorkbookModel.LayoutFlags != null && base.IsGroup.Context.Workbook.WorkbookModel.LayoutFlags.Enabled)
             {
                 size.Width = 4.5;
             }

@@ -181,7 +181,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			bool isValueAxis = axisOption.type == (AxisType)1;
 			bool isPercentScale = isValueAxis && isPercentStacked;
 			bool hasSeriesOffset = HasSeriesOffset();
-			bool clearAutoRange = axis.Chart.SeriesCollection.hf_;
+			bool clearAutoRange = axis.Chart.SeriesCollection.HasVisibleSeries;
 			// The padding object is added to options right away, so it stays listed even if every
 			// side is left unset.
 			axisOption.labelStyle.padding = new _PaddingOption(null, null);
@@ -399,10 +399,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				{
 					double maxValue = axis.MaximumScale;
 					// Time-scale limits arrive as spreadsheet date serials and are converted to
-					// dates before being set as the bound.
+					// dates, then to the engine's time value (Date.getTime, as its option
+					// converter reads a date bound).
 					if (isTimeScale)
 					{
-						maxValue = aqz.i(DateSerial.SerialToDateTime(maxValue));
+						maxValue = new GrapeCity.DataVisualization.TypeScript.Date(DateSerial.SerialToDateTime(maxValue), null).getTime();
 					}
 					axisOption.max = new _ValueOption(null, null)
 					{
@@ -421,7 +422,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					double minValue = axis.MinimumScale;
 					if (isTimeScale)
 					{
-						minValue = aqz.i(DateSerial.SerialToDateTime(minValue));
+						minValue = new GrapeCity.DataVisualization.TypeScript.Date(DateSerial.SerialToDateTime(minValue), null).getTime();
 					}
 					axisOption.min = new _ValueOption(null, null)
 					{
@@ -434,10 +435,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					axisOption.min = null;
 				}
 			}
-			// Switching to scale type 2 drops any min or max that the ApplyScaleModel or
-			// CreateLayoutModel flags mark. It never touches percent-stacked value axes, which get
-			// their own scale below.
-			if (!isPercentScale && ShouldUseValueScale(isValueAxis, chartType) && axis.ResolveLabelFlags == 0)
+			// A logarithmic axis (ApplyScaleModel sets it from the model's logBase) switches to scale
+			// type 2 with its base and drops an automatic min or max. It never touches
+			// percent-stacked value axes, which get their own scale below.
+			if (!isPercentScale && ShouldUseValueScale(isValueAxis, chartType) && axis.AxisScaleType == GrapeCity.Documents.Excel.ScaleType.Logarithmic)
 			{
 				axisOption.scale = new _ValueScaleOption(null, null)
 				{
@@ -552,7 +553,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					break;
 				}
 			}
-			else if (axis.AxisTitle.i)
+			// IsVisible reads the label box's HasRotation: an explicit angle was set.
+			else if (axis.AxisTitle.IsVisible)
 			{
 				// An angle of exactly -90 is never passed on; it becomes -89.99, the same value
 				// the Rotate270 case uses.

@@ -58,7 +58,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			long minY = 2147483647L;
 			long maxY = long.MinValue;
 			List<ShapePath> list = this.BuildSegments(shape, this.Geometry, this.Guides, bounds);
-			if (shape.Connector || (shape.Type == AutoShapeTypeInternal.None && shape.AutoShapeType == AutoShapeType.None && ((AutoShape2)shape).Extension.LayoutInfo.PlotOptions != null))
+			// A connector, or an auto shape (ShapeType.AutoShape, as ShapeViewBuilder's like test) drawn from a line preset.
+			if (shape.Connector || (shape.Type == GrapeCity.Documents.Excel.Drawing.ShapeType.AutoShape && shape.AutoShapeType == AutoShapeType.None && ((AutoShape2)shape).Extension.LayoutInfo.PlotOptions != null))
 			{
 				// Arrowheads are appended before the rotation pass so they turn and flip together
 				// with the line they sit on.
@@ -243,7 +244,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			else
 			{
 				segmentCount = ((ConnectorShape)shape).Extension;
-				connectorType = ((ConnectorShape)shape).ConnectorFormat.i;
+				connectorType = ((ConnectorShape)shape).ConnectorFormat.Style;
 			}
 			double angle;
 			OoLongRangeB end;
@@ -735,7 +736,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				{
 					if (shape.Connector)
 					{
-						AutoShapeType2 preset = AutoShapeGeometryMap.GetConnectorPreset(((ConnectorShape)shape).ConnectorFormat.i, ((ConnectorShape)shape).Extension);
+						AutoShapeType2 preset = AutoShapeGeometryMap.GetConnectorPreset(((ConnectorShape)shape).ConnectorFormat.Style, ((ConnectorShape)shape).Extension);
 						geometry = PresetGeometryFactory.Instance.GetConnectorGeometry(preset);
 					}
 					else if (!shape.HasChart)
@@ -791,7 +792,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					// 50000". The same 0.5 at scale 60,000 gives 30000.
 					int scale = AutoShapeGeometryMap.HasAdjustment(shape.AutoShapeType, i) ? 60000 : 100000;
 					// The name comes from a separate counter that moves in step with i.
-					adjustment.Name = shape.Adjustments.d[index];
+					adjustment.Name = shape.Adjustments.Names[index];
 					adjustment.Value = string.Format(CultureInfo.InvariantCulture, "val {0}", Convert.ToInt64(shape.Adjustments[i] * (double)scale));
 					list.Add(adjustment);
 					index++;
