@@ -199,7 +199,7 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        private void BuildAutoFilter(PivotFilterData filter, bool isTop, double itemCount)
+        internal void BuildAutoFilter(PivotFilterData filter, bool isTop, double itemCount)
         {
             IPivotFilter2 criteria = null;
             switch (filter.Kind)

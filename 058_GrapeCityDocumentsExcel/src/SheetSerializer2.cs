@@ -1486,12 +1486,16 @@ namespace GrapeCity.Documents.Excel
 
         /// <summary>
         /// Reads a pivot area object as WritePivotArea writes it (the reader stands on the property
-        /// that holds it); the names are those of the xlsx pivotArea, read as WorksheetReader2 does.
+        /// that holds it, or on the object in an array); the names are those of the xlsx pivotArea,
+        /// read as WorksheetReader2 does.
         /// </summary>
         internal static FilterSettings ReadPivotArea(JsonTextReader reader)
         {
             FilterSettings area = new FilterSettings();
-            reader.Read();
+            if (reader.TokenType != JsonToken.StartObject)
+            {
+                reader.Read();
+            }
             int depth = reader.Depth;
             while (reader.Read())
             {
@@ -1609,6 +1613,381 @@ namespace GrapeCity.Documents.Excel
                 }
                 items.Add(item);
             }
+        }
+
+        /// <summary>
+        /// Reads one pivot table object as WritePivotTable writes it (the reader stands on its
+        /// StartObject) and adds it to the sheet's tables. The names are those of the xlsx
+        /// pivotTableDefinition, location and pivotTableStyleInfo, stored as PivotPartReader stores
+        /// them; the cache is attached from CachedIndex once the workbook's caches are read.
+        /// </summary>
+        private void ReadPivotTable(JsonTextReader reader, IPivotTable2 tables)
+        {
+            Worksheet3 sheet = tables.Worksheet as Worksheet3;
+            PivotTable2 pivotTable = new PivotTable2(sheet);
+            pivotTable.SuspendRefresh = true;
+            // Flags the writer leaves out when false, whose constructor default is true.
+            pivotTable.PrintTitles = false;
+            pivotTable.ShowDrillIndicators = false;
+            pivotTable.MergeLabels = false;
+
+            int depth = reader.Depth;
+            while (reader.Read())
+            {
+                if (reader.TokenType == JsonToken.EndObject && reader.Depth == depth)
+                {
+                    break;
+                }
+                if (reader.TokenType != JsonToken.PropertyName)
+                {
+                    continue;
+                }
+                switch (reader.Value as string)
+                {
+                    case "cacheId": pivotTable.CachedIndex = reader.ReadAsInt32().Value; break;
+                    case "name": pivotTable.DataHeader = reader.ReadAsString(); break;
+                    case "styleName": pivotTable.FilterLabel = reader.ReadAsString(); break;
+                    case "ref":
+                        pivotTable.FilterArea = CellRange4.Parse(reader.ReadAsString());
+                        pivotTable.StartCol = pivotTable.FilterArea.Row;
+                        pivotTable.StartRow = pivotTable.FilterArea.Column;
+                        break;
+                    case "firstHeaderRow": pivotTable.TopLeftWidth = reader.ReadAsInt32().Value; break;
+                    case "firstDataRow": pivotTable.RowLabelWidth = reader.ReadAsInt32().Value; break;
+                    case "firstDataCol": pivotTable.ColLabelHeight = reader.ReadAsInt32().Value; break;
+                    case "rowPageCount": pivotTable.RowLevelCount = reader.ReadAsInt32().Value; break;
+                    case "colPageCount": pivotTable.ColLevelCount = reader.ReadAsInt32().Value; break;
+                    case "applyAlignmentFormats": pivotTable.ShowGrandTotalsRow = reader.ReadAsBoolean().Value; break;
+                    case "applyBorderFormats": pivotTable.ShowGrandTotalsCol = reader.ReadAsBoolean().Value; break;
+                    case "applyFontFormats": pivotTable.ShowRowHeaders = reader.ReadAsBoolean().Value; break;
+                    case "applyNumberFormats": pivotTable.ShowColHeaders = reader.ReadAsBoolean().Value; break;
+                    case "applyPatternFormats": pivotTable.ShowFieldButtons = reader.ReadAsBoolean().Value; break;
+                    case "applyWidthHeightFormats": pivotTable.RepeatItemLabels = reader.ReadAsBoolean().Value; break;
+                    case "asteriskTotals": pivotTable.AutoFormat = reader.ReadAsBoolean().Value; break;
+                    case "dataCaption": pivotTable.ValuesCaption = reader.ReadAsString(); break;
+                    case "grandTotalCaption": pivotTable.NumberFormat = reader.ReadAsString(); break;
+                    case "errorCaption": pivotTable.Comment = reader.ReadAsString(); break;
+                    case "showError": pivotTable.AutoResize = reader.ReadAsBoolean().Value; break;
+                    case "missingCaption": pivotTable.Separator = reader.ReadAsString(); break;
+                    case "showMissing": pivotTable.ShowErrors = reader.ReadAsBoolean().Value; break;
+                    case "updatedVersion": pivotTable.MaxItemCount = reader.ReadAsInt32().Value; break;
+                    case "minRefreshableVersion": pivotTable.IndentSpacing = reader.ReadAsInt32().Value; break;
+                    case "printDrill": pivotTable.IsTabular = reader.ReadAsBoolean().Value; break;
+                    case "showDrill": pivotTable.ShowRowGrandTotals = reader.ReadAsBoolean().Value; break;
+                    case "showDataTips": pivotTable.ShowTotalColumn = reader.ReadAsBoolean().Value; break;
+                    case "enableDrill": pivotTable.ShowEmptyRows = reader.ReadAsBoolean().Value; break;
+                    case "preserveFormatting": pivotTable.ShowEmptyItems = reader.ReadAsBoolean().Value; break;
+                    case "useAutoFormatting": pivotTable.IsMultiSelect = reader.ReadAsBoolean().Value; break;
+                    case "pageWrap": pivotTable.Indent = reader.ReadAsInt32().Value; break;
+                    case "pageOverThenDown": pivotTable.CompactRows = reader.ReadAsBoolean().Value; break;
+                    case "rowGrandTotals": pivotTable.ShowSubtotalsAtTop = reader.ReadAsBoolean().Value; break;
+                    case "colGrandTotals": pivotTable.ShowAxisData = reader.ReadAsBoolean().Value; break;
+                    case "itemPrintTitles": pivotTable.IsOutline = reader.ReadAsBoolean().Value; break;
+                    case "fieldPrintTitles": pivotTable.EnableHighlight = reader.ReadAsBoolean().Value; break;
+                    case "mergeItem": pivotTable.ShowFieldNames = reader.ReadAsBoolean().Value; break;
+                    case "createdVersion": pivotTable.PageSize = reader.ReadAsInt32().Value; break;
+                    case "indent":
+                        int indent = reader.ReadAsInt32().Value;
+                        pivotTable.filterPageIndex = indent == 127 ? -1 : indent;
+                        break;
+                    case "autoFormatId": pivotTable.DefaultIndex = reader.ReadAsInt32().Value; break;
+                    case "colHeaderCaption": pivotTable.DataCaption = reader.ReadAsString(); break;
+                    case "compact": pivotTable.SingleValueAxis = reader.ReadAsBoolean().Value; break;
+                    case "compactData": pivotTable.DefaultExpand = reader.ReadAsBoolean().Value; break;
+                    case "disableFieldList": pivotTable.UseCustomSort = reader.ReadAsBoolean().Value; break;
+                    case "editData": pivotTable.RepeatRowLabels = reader.ReadAsBoolean().Value; break;
+                    case "enableFieldProperties": pivotTable.ShowEmptyCols = reader.ReadAsBoolean().Value; break;
+                    case "enableWizard": pivotTable.FillBlankCells = reader.ReadAsBoolean().Value; break;
+                    case "gridDropZones": pivotTable.HasColumnHeaders = reader.ReadAsBoolean().Value; break;
+                    case "immersive": pivotTable.HasRowHeaders = reader.ReadAsBoolean().Value; break;
+                    case "mdxSubqueries": pivotTable.ShowButtonRow = reader.ReadAsBoolean().Value; break;
+                    case "showHeaders": pivotTable.ShowDataCaption = reader.ReadAsBoolean().Value; break;
+                    case "outline": pivotTable.ShowDrillIndicators = reader.ReadAsBoolean().Value; break;
+                    case "outlineData": pivotTable.MergeLabels = reader.ReadAsBoolean().Value; break;
+                    case "multipleFieldFilters": pivotTable.AutoFit = reader.ReadAsBoolean().Value; break;
+                    case "chartFormat": pivotTable.PageOrder = reader.ReadAsInt32().Value; break;
+                    case "fieldListSortAscending": pivotTable.EnableRefresh = reader.ReadAsBoolean().Value; break;
+                    case "customListSort": pivotTable.AutoSort = reader.ReadAsBoolean().Value; break;
+                    case "pageStyle": pivotTable.PageFieldCaption = reader.ReadAsString(); break;
+                    case "showColHeaders": pivotTable.IsHiddenLayout = reader.ReadAsBoolean().Value; break;
+                    case "showColStripes": pivotTable.IsCompactLayout = reader.ReadAsBoolean().Value; break;
+                    case "showLastColumn": pivotTable.ShowPageBreaks = reader.ReadAsBoolean().Value; break;
+                    case "showRowHeaders": pivotTable.HasCustomSort = reader.ReadAsBoolean().Value; break;
+                    case "showRowStripes": pivotTable.KeepAlive = reader.ReadAsBoolean().Value; break;
+                    case "published": pivotTable.ShowRepeatedLabels = reader.ReadAsBoolean().Value; break;
+                    case "rowHeaderCaption": pivotTable.SubtotalCaption = reader.ReadAsString(); break;
+                    case "showCalcMbrs": pivotTable.AllowMultipleFilters = reader.ReadAsBoolean().Value; break;
+                    case "showDataDropDown": pivotTable.ShowTotalRow = reader.ReadAsBoolean().Value; break;
+                    case "showDropZones": pivotTable.ShowColGrandTotals = reader.ReadAsBoolean().Value; break;
+                    case "showEmptyCol": pivotTable.ShowPageFieldList = reader.ReadAsBoolean().Value; break;
+                    case "showEmptyRow": pivotTable.ShowCaption = reader.ReadAsBoolean().Value; break;
+                    case "showItems": pivotTable.ShowTitle = reader.ReadAsBoolean().Value; break;
+                    case "showMemberPropertyTips": pivotTable.ShowAltText = reader.ReadAsBoolean().Value; break;
+                    case "showMultipleLabel": pivotTable.ShowBlankRows = reader.ReadAsBoolean().Value; break;
+                    case "subtotalHiddenItems": pivotTable.ShowBlankCols = reader.ReadAsBoolean().Value; break;
+                    case "tag": pivotTable.DisplayName = reader.ReadAsString(); break;
+                    case "vacatedStyle": pivotTable.EmptyCellText = reader.ReadAsString(); break;
+                    case "visualTotals": pivotTable.ShowEmptyHeaders = reader.ReadAsBoolean().Value; break;
+                    case "fillDownLabelsDefault": pivotTable.PrintHeaders = reader.ReadAsBoolean().Value; break;
+                    case "hideValuesRow": pivotTable.PrintTitles = reader.ReadAsBoolean().Value; break;
+                    case "altText": pivotTable.PageOrderLabel = reader.ReadAsString(); break;
+                    case "altTextSummary": pivotTable.DataSourceName = reader.ReadAsString(); break;
+                    case "fields":
+                        reader.Read();
+                        ReadPivotFields(reader, pivotTable);
+                        break;
+                    // WriteFieldIndexes writes the row axis list as "columnFields" and the column
+                    // axis list as "rowFields".
+                    case "columnFields":
+                        reader.Read();
+                        ReadIntegerArray(reader, pivotTable.RowAxisFields);
+                        break;
+                    case "rowFields":
+                        reader.Read();
+                        ReadIntegerArray(reader, pivotTable.ColAxisFields);
+                        break;
+                    case "pageFields":
+                        ReadPivotObjects(reader, () =>
+                        {
+                            CellLabel pageField = new CellLabel();
+                            pivotTable.PageFilters.Add(pageField);
+                            return name =>
+                            {
+                                if (name == "name") pageField.Title = reader.ReadAsString();
+                                else if (name == "fld") pageField.Primary = reader.ReadAsInt32().Value;
+                            };
+                        });
+                        break;
+                    case "dataFields":
+                        ReadPivotDataFields(reader, pivotTable);
+                        break;
+                    case "rowItems":
+                        pivotTable.RowItems = ReadPivotItemIndexes(reader);
+                        break;
+                    case "columnItems":
+                        pivotTable.ColItems = ReadPivotItemIndexes(reader);
+                        break;
+                    case "formats":
+                        ReadPivotObjects(reader, () =>
+                        {
+                            PivotFormatModel format = new PivotFormatModel();
+                            pivotTable.ChangedCells.Add(format);
+                            return name =>
+                            {
+                                if (name == "pivotArea")
+                                {
+                                    format.PivotArea = ReadPivotArea(reader);
+                                }
+                                else if (name == "style")
+                                {
+                                    // The differential format written by WriteFormatProperties,
+                                    // added to the workbook's formats as the conditional format
+                                    // reader adds a rule's style.
+                                    reader.Read();
+                                    Dictionary<string, object> properties = new Dictionary<string, object>();
+                                    StyleWriter.ReadObjectProperties(properties, reader);
+                                    CellFormat3 style = new CellFormat3();
+                                    ApplyCellStyle(sheet, style, properties, default(CellRange4));
+                                    format.DxfId = sheet.Workbook2.RenderContext.Layout.AddColumnStyle(style);
+                                }
+                            };
+                        });
+                        break;
+                    case "pivotTableConditionFormats":
+                        ReadPivotObjects(reader, () =>
+                        {
+                            ConditionalFormat conditionalFormat = new ConditionalFormat();
+                            pivotTable.SubtotalGroups.Add(conditionalFormat);
+                            return name =>
+                            {
+                                if (name == "rule")
+                                {
+                                    reader.Read();
+                                    int ruleDepth = reader.Depth;
+                                    Dictionary<string, object> rule = new Dictionary<string, object>();
+                                    while (reader.Read() && !(reader.TokenType == JsonToken.EndObject && reader.Depth == ruleDepth))
+                                    {
+                                        ConditionalFormatSerializer.ReadProperty(rule, reader);
+                                    }
+                                    conditionalFormat.Rule = ConditionalFormatSerializer.CreateRule(sheet, rule, reader);
+                                }
+                                else if (name == "pivotAreas")
+                                {
+                                    reader.Read();
+                                    while (reader.Read() && reader.TokenType == JsonToken.StartObject)
+                                    {
+                                        conditionalFormat.PivotAreas.Add(ReadPivotArea(reader));
+                                    }
+                                }
+                            };
+                        });
+                        break;
+                    case "chartFormats":
+                        ReadPivotObjects(reader, () =>
+                        {
+                            PivotChartFormat chartFormat = new PivotChartFormat();
+                            pivotTable.FormatRules.Add(chartFormat);
+                            return name =>
+                            {
+                                switch (name)
+                                {
+                                    case "chart": chartFormat.ChartIndex = reader.ReadAsInt32().Value; break;
+                                    case "format": chartFormat.FormatIndex = reader.ReadAsInt32().Value; break;
+                                    case "series": chartFormat.IsSeries = reader.ReadAsBoolean().Value; break;
+                                    case "pivotArea": chartFormat.PivotArea = ReadPivotArea(reader); break;
+                                }
+                            };
+                        });
+                        break;
+                    case "pivotFilters":
+                        ReadPivotFilters(reader, pivotTable);
+                        break;
+                    case "views":
+                        pivotTable.Description = ReadJsonText(reader);
+                        break;
+                }
+            }
+
+            pivotTable.SuspendRefresh = false;
+            tables.Tables.Add(pivotTable);
+        }
+
+        /// <summary>
+        /// Reads an array of objects (the reader stands on the property that holds it): for each
+        /// object, begin() makes the entry and returns the reader of its properties, which is
+        /// called on each property name at the object's own level.
+        /// </summary>
+        private static void ReadPivotObjects(JsonTextReader reader, Func<Action<string>> begin)
+        {
+            reader.Read();
+            while (reader.Read() && reader.TokenType == JsonToken.StartObject)
+            {
+                int depth = reader.Depth;
+                Action<string> readProperty = begin();
+                while (reader.Read() && !(reader.TokenType == JsonToken.EndObject && reader.Depth == depth))
+                {
+                    if (reader.TokenType == JsonToken.PropertyName && reader.Depth == depth + 1)
+                    {
+                        readProperty(reader.Value as string);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The inverse of WriteDataFields. Base field and item are left out there when 0, so 0 is
+        /// their value when absent.
+        /// </summary>
+        private void ReadPivotDataFields(JsonTextReader reader, PivotTable2 pivotTable)
+        {
+            ReadPivotObjects(reader, () =>
+            {
+                DataFieldModel dataField = new DataFieldModel(pivotTable);
+                dataField.BaseField = 0;
+                dataField.BaseItem = 0;
+                pivotTable.DataFields.Add(dataField);
+                return name =>
+                {
+                    switch (name)
+                    {
+                        case "name": dataField.Name = reader.ReadAsString(); break;
+                        case "fld": dataField.FieldIndex = reader.ReadAsInt32().Value; break;
+                        case "baseField": dataField.BaseField = reader.ReadAsInt32().Value; break;
+                        case "baseItem": dataField.BaseItem = reader.ReadAsInt32().Value; break;
+                        case "numberFormat": dataField.NumberFormatId = ReadNumberFormat(pivotTable, reader.ReadAsString()); break;
+                        case "subtotal": dataField.Function = (ConsolidationFunction)Enum.Parse(typeof(ConsolidationFunction), reader.ReadAsString(), true); break;
+                        case "showDataAs": dataField.ShowDataAs = DataFieldModel.ParseShowDataAs(reader.ReadAsString()); break;
+                    }
+                };
+            });
+        }
+
+        /// <summary>
+        /// The inverse of WritePivotItemIndexes (the reader stands on "rowItems" or "columnItems").
+        /// </summary>
+        private static List<PivotFieldSettings> ReadPivotItemIndexes(JsonTextReader reader)
+        {
+            List<PivotFieldSettings> items = new List<PivotFieldSettings>();
+            ReadPivotObjects(reader, () =>
+            {
+                PivotFieldSettings item = new PivotFieldSettings(null);
+                items.Add(item);
+                return name =>
+                {
+                    switch (name)
+                    {
+                        case "pivotItemIndexes":
+                            reader.Read();
+                            ReadIntegerArray(reader, item.ItemIndexes);
+                            break;
+                        case "dataFieldIndex": item.LevelIndex = reader.ReadAsInt32().Value; break;
+                        case "repeatCount": item.Position = reader.ReadAsInt32().Value; break;
+                        case "type": item.Placement = (PivotSubtotalType)Enum.Parse(typeof(PivotSubtotalType), reader.ReadAsString(), true); break;
+                    }
+                };
+            });
+            return items;
+        }
+
+        /// <summary>
+        /// The inverse of WritePivotFilters: the kind comes back from the condition type and
+        /// operator pair (FilterMapper.ToFilterType undoes GetSlot), and the criteria column is
+        /// rebuilt from the kind and values as the filter collection builds it, with the top/bottom
+        /// direction and item count of a count, sum or percent filter. Unknown kinds are passed
+        /// over, as the xlsx reader does.
+        /// </summary>
+        private static void ReadPivotFilters(JsonTextReader reader, PivotTable2 pivotTable)
+        {
+            ReadPivotObjects(reader, () =>
+            {
+                PivotFilterData filter = new PivotFilterData();
+                int conType = -1;
+                bool isTop = true;
+                double itemCount = -1.0;
+                return name =>
+                {
+                    switch (name)
+                    {
+                        case "fld": filter.FieldIndex = reader.ReadAsInt32().Value; break;
+                        case "mpFld": filter.MemberPropertyFieldIndex = reader.ReadAsInt32().Value; break;
+                        case "evalOrder": filter.EvaluationOrder = reader.ReadAsInt32().Value; break;
+                        case "id": filter.Id = reader.ReadAsInt32().Value; break;
+                        case "iMeasureHier": filter.MeasureHierarchyIndex = reader.ReadAsInt32().Value; break;
+                        case "iMeasureFld": filter.MeasureFieldIndex = reader.ReadAsInt32().Value; break;
+                        case "name": filter.Name = reader.ReadAsString(); break;
+                        case "description": filter.Description = reader.ReadAsString(); break;
+                        case "stringValue1": filter.StringValue1 = reader.ReadAsString(); break;
+                        case "stringValue2": filter.StringValue2 = reader.ReadAsString(); break;
+                        case "conType": conType = reader.ReadAsInt32().Value; break;
+                        case "operator": filter.Kind = FilterMapper.ToFilterType(conType, reader.ReadAsInt32().Value); break;
+                        case "autoFilter":
+                            reader.Read();
+                            int depth = reader.Depth;
+                            while (reader.Read() && !(reader.TokenType == JsonToken.EndObject && reader.Depth == depth))
+                            {
+                                // Only a count, sum or percent filter writes "type" and "expected"
+                                // in its condition; the others' items repeat the string values.
+                                if (reader.TokenType == JsonToken.PropertyName && reader.Depth == depth + 5)
+                                {
+                                    if ((string)reader.Value == "type")
+                                    {
+                                        isTop = reader.ReadAsInt32().Value == 1;
+                                    }
+                                    else if ((string)reader.Value == "expected")
+                                    {
+                                        itemCount = reader.ReadAsDouble().Value;
+                                    }
+                                }
+                            }
+                            pivotTable.Tracker.BuildAutoFilter(filter, isTop, itemCount);
+                            if (filter.Kind != PivotFilterKind.Unknown)
+                            {
+                                pivotTable.Tracker.Add(filter, false);
+                            }
+                            break;
+                    }
+                };
+            });
         }
     }
 }
