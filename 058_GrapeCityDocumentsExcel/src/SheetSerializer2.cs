@@ -1809,7 +1809,18 @@ namespace GrapeCity.Documents.Excel
                                     {
                                         ConditionalFormatSerializer.ReadProperty(rule, reader);
                                     }
-                                    conditionalFormat.Rule = ConditionalFormatSerializer.CreateRule(sheet, rule, reader);
+                                    // The rule is the sheet's own rule of that priority (the
+                                    // sheet's conditional formats are written, so read, before the
+                                    // pivot tables), as the xlsx reader takes it; else the copy.
+                                    object priority;
+                                    if (rule.TryGetValue("priority", out priority))
+                                    {
+                                        conditionalFormat.Rule = sheet.Cells2.Rules.FirstOrDefault(r => r.Priority == Convert.ToInt32(priority));
+                                    }
+                                    if (conditionalFormat.Rule == null)
+                                    {
+                                        conditionalFormat.Rule = ConditionalFormatSerializer.CreateRule(sheet, rule, reader);
+                                    }
                                 }
                                 else if (name == "pivotAreas")
                                 {
