@@ -832,7 +832,7 @@ internal partial class SheetSerializer2
       }
       else
       {
-        RunList<int> extents = ws.CellValues.GetDataExtents();
+        RunList<int> extents = ws.CellValues.GetNormalizedSpans();
         // Columns and rows are widened to the data extents only when the sheet has no fixed count
         // in that direction.
         if (!ws.MaxColumnCount.HasValue && extents != null && extents.Count > 0)
