@@ -23,6 +23,12 @@ namespace GrapeCity.Documents.Excel
         int Scale { get; set; }
         int VisibleCount { get; }
         bool AutoRecalc2 { get; set;  }
+        // The sheet settings a template page copies from its template sheet (ReportPaginator), in
+        // Worksheet3's order after AutoRecalc2: the three print ranges and the gridline switch.
+        string PrintArea { get; set; }
+        string PrintTitleRows { get; set; }
+        string PrintTitleColumns { get; set; }
+        bool HideGridlines { get; set; }
         bool IsProtected { get; }
         string CodeName { get; set;  }
         object Tag { get; set; }

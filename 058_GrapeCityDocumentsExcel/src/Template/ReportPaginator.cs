@@ -114,10 +114,10 @@ namespace GrapeCity.Documents.Excel.Template
                     newSheetsNames.Add(sheet.Name);
                 }
                 sheet.CopyImagesFrom(page.Scope);
-                sheet.ji = page.Scope.ji;
-                sheet.jf = page.Scope.jf;
-                sheet.jg = page.Scope.jg;
-                sheet.jh = page.Scope.jh;
+                sheet.HideGridlines = page.Scope.HideGridlines;
+                sheet.PrintArea = page.Scope.PrintArea;
+                sheet.PrintTitleRows = page.Scope.PrintTitleRows;
+                sheet.PrintTitleColumns = page.Scope.PrintTitleColumns;
                 sheet.AutoRecalc2 = page.Scope.AutoRecalc2;
                 ApplyInsertions(page, sheet);
 
@@ -269,10 +269,10 @@ namespace GrapeCity.Documents.Excel.Template
                     newSheetsNames.Add(sheet.Name);
                 }
                 sheet.CopyImagesFrom(page.Scope);
-                sheet.ji = page.Scope.ji;
-                sheet.jf = page.Scope.jf;
-                sheet.jg = page.Scope.jg;
-                sheet.jh = page.Scope.jh;
+                sheet.HideGridlines = page.Scope.HideGridlines;
+                sheet.PrintArea = page.Scope.PrintArea;
+                sheet.PrintTitleRows = page.Scope.PrintTitleRows;
+                sheet.PrintTitleColumns = page.Scope.PrintTitleColumns;
                 sheet.AutoRecalc2 = page.Scope.AutoRecalc2;
                 ((Worksheet3)sheet).Visible = ((Worksheet3)page.Scope).Visible;
 
