@@ -880,6 +880,23 @@ namespace GrapeCity.Documents.Excel
 
     internal static bool IsTrustedAssembly(object assembly) => LicenseChecker.Instance.IsTrustedAssembly(assembly);
 
+    // Workbook.IsLicenseValid compares these two. The scheme that binds a licence key to the calling
+    // assembly is in no part of the code, so GetLicenseKeyHash has nothing to compute and returns null:
+    // no key ever matches, and the key-taking constructor and SetLicenseKey refuse every key
+    // (ArgumentException). GetAssemblyKey never returns null, so null == null cannot pass the check.
+
+    /// <summary>
+    /// The assembly's public key token as lowercase hex, bytes in the order IsTrustedAssembly folds them;
+    /// empty for an unsigned assembly or none.
+    /// </summary>
+    internal static string GetAssemblyKey(System.Reflection.Assembly assembly)
+    {
+      byte[] token = assembly?.GetName().GetPublicKeyToken();
+      return token == null ? string.Empty : string.Concat(token.Select(b => b.ToString("x2")));
+    }
+
+    internal static string GetLicenseKeyHash(string key) => null;
+
     internal static bool IsInternalLicense(string key) => LicenseChecker.Instance.IsInternalLicense(key);
 
     public void InsertSummarySheet(bool a)
