@@ -703,7 +703,7 @@ namespace GrapeCity.Documents.Excel
             }
             // The final pass over the cell data runs once after all the sections are read, because
             // the rows, columns and defaults can arrive in any order.
-            sheet.CellData.aq_.j();
+            sheet.CellData.SpillManager.RefreshArrayValues();
 
             // ResolveStyleName uses this dictionary later, so it holds whatever was gathered here,
             // including any renamed styles.
