@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                ((Workbook)_workbook).WorkbookModel.apu();
+                ((Workbook)_workbook).WorkbookModel.RefreshFonts();
                 IWorksheet worksheet = _workbook.Worksheets[this._slicerCache.Slicers[index].TargetName];
                 return new Slicer2(worksheet, this._slicerCache.Slicers[index]);
             }
@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                ((Workbook)_workbook).WorkbookModel.apu();
+                ((Workbook)_workbook).WorkbookModel.RefreshFonts();
                 IWorksheet worksheet = _workbook.Worksheets[this._slicerCache.Slicers[name].TargetName];
                 return new Slicer2(worksheet, this._slicerCache.Slicers[name]);
             }
@@ -38,7 +38,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                ((Workbook)_workbook).WorkbookModel.apu();
+                ((Workbook)_workbook).WorkbookModel.RefreshFonts();
                 return this._slicerCache.Slicers.Count;
             }
         }
@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Excel
             {
                 throw new ArgumentException(GrapeCity.Documents.Excel.Resources.ResourceStrings.ExceptionSlicerInvalidName2);
             }
-            ((Workbook)_workbook).WorkbookModel.apu();
+            ((Workbook)_workbook).WorkbookModel.RefreshFonts();
             Worksheet2 sheet = (Worksheet2)worksheet;
             SlicerCache4 slicerInfo = (SlicerCache4)sheet.Core.SlicerContext.oi.Add(name, caption, _slicerCache.Name);
             sheet.Core.Shapes.AddTextBox(slicerInfo, left, top, width, height);
