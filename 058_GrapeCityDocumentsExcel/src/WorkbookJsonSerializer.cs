@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Excel
         internal void WriteWorkbook(WorkbookDocument book, JsonStreamWriter2 writer)
         {
             NormalizeWorkbook(book);
-            book.y();
+            book.CleanupExternalLinks();
             writer.StartObject();
             writer.WriteProperty(DefaultThemeVersion, book.Shapes.DefaultThemeVersion);
             if (!string.IsNullOrEmpty(book.Comments2.Version))

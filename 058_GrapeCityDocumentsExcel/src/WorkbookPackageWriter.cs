@@ -24,7 +24,8 @@ namespace GrapeCity.Documents.Excel
         }
 
         /// <summary>
-        /// Exporting a loaded workbook works on a copy, so the source is never changed. Otherwise a
+        /// Exporting a loaded workbook saves an empty copy holding only the summary sheet (as the xlsx
+        /// save does in that state), so the source is never changed. Otherwise a
         /// summary sheet is appended to the source, and the finally block puts back the active
         /// sheet and the selected names and removes the last sheet, even if the handler throws.
         /// </summary>
@@ -38,7 +39,7 @@ namespace GrapeCity.Documents.Excel
 
             if (source.IsLoaded)
             {
-                var clonedContext = source.g();
+                var clonedContext = source.CloneEmpty();
                 clonedContext.InsertSummarySheet(true);
                 handler(clonedContext);
                 return;
@@ -183,7 +184,7 @@ namespace GrapeCity.Documents.Excel
         /// <param name="book"></param>
         public static void PrepareWorkbook(WorkbookDocument book)
         {
-            book.y();
+            book.CleanupExternalLinks();
             book.SetAutoCalc(true);
             book.ReloadSheets();
             RefreshThreadedCommentShapes(book);
