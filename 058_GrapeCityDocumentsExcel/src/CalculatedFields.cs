@@ -68,7 +68,7 @@ namespace GrapeCity.Documents.Excel
                 formula = formula.Substring(1);
             }
             // Validation runs before AddField, so an invalid formula leaves the cache unchanged.
-            _pivotTableData.Sheet.ValidateCalculatedField(formula, _pivotTableData.CacheDefinition.FieldCaptions);
+            _pivotTableData.Sheet.SetNameValues(formula, _pivotTableData.CacheDefinition.FieldCaptions);
             _pivotTableData.CacheDefinition.AddField(name, formula);
             // The new field is taken as the last pivot field after the reordering and
             // invalidation.

@@ -67,8 +67,8 @@ namespace GrapeCity.Documents.Excel
             {
                 formula = formula.Substring(1);
             }
-            string fieldValue = _pivotField.Model.PivotTable.Sheet.ParseCalculatedItemFormula(formula, _pivotField.Name);
-            _pivotField.Model.PivotTable.Sheet.RegisterCalculatedItem(fieldValue, _pivotField.Name, _pivotCacheDefinition.ItemCaptions);
+            string fieldValue = _pivotField.Model.PivotTable.Sheet.GetNameFormula(formula, _pivotField.Name);
+            _pivotField.Model.PivotTable.Sheet.SetNameReference(fieldValue, _pivotField.Name, _pivotCacheDefinition.ItemCaptions);
 
             _pivotCacheDefinition.AddItem(name, fieldValue, _pivotField.Model.FieldIndex);
             _pivotCacheDefinition.OrderCalculatedItems();

@@ -195,7 +195,7 @@ namespace GrapeCity.Documents.Excel
 				case PivotFieldCalculation.PercentRunningTotal:
 					// Every percentage calculation gets the "0.00%" format. All other calculations
 					// reset the index to 0.
-					int numFormatIdx = ((IWorksheetRange) Model.PivotTable.Sheet.iv).Formats.ami("0.00%");
+					int numFormatIdx = ((IWorksheetRange) Model.PivotTable.Sheet.CellValues).Formats.GetNumberFormatId("0.00%");
 					currentDataField.NumberFormatId = numFormatIdx;
 					break;
 				default:
@@ -751,14 +751,14 @@ namespace GrapeCity.Documents.Excel
 				int fmt;
 				if (isDataField) fmt = currentDataField.NumberFormatId; else fmt = Model.NumberFormatId;
 
-				return ((IWorksheetModel)Model.PivotTable.Sheet.Workbook.iv).Layout.rr[fmt].g;
+				return ((IWorksheetModel)Model.PivotTable.Sheet.Workbook.RenderContext).Layout.NumberFormats[fmt].FormatCode;
 			}
 			set
 			{
 				// A null assignment is ignored and keeps the current format.
 				if (value == null) return;
 
-				int fmt = ((IWorksheetRange) Model.PivotTable.Sheet.iv).Formats.ami(value);
+				int fmt = ((IWorksheetRange) Model.PivotTable.Sheet.CellValues).Formats.GetNumberFormatId(value);
 				if (currentDataField != null)
 					currentDataField.NumberFormatId = fmt;
 				else

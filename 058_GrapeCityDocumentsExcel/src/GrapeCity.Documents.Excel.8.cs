@@ -648,7 +648,7 @@ namespace GrapeCity.Documents.Excel
                             this.owner.IsStale = true;
                             if ((this.owner.Axis == PivotFieldAxis.AxisPage))
                             {
-                                foreach (CellLabel label in this.owner.PivotTable.PageLabels)
+                                foreach (CellLabel label in this.owner.PivotTable.PageFilters)
                                 {
                                     if (label.Primary == this.owner.FieldIndex)
                                     {
@@ -671,7 +671,7 @@ namespace GrapeCity.Documents.Excel
                     this.selected = value;
                     if ((this.SuppressRefresh == false))
                     {
-                        this.owner.PivotTable.Invalidate();
+                        this.owner.PivotTable.GetDescendants();
                     }
                 }
             }
@@ -693,7 +693,7 @@ namespace GrapeCity.Documents.Excel
                     this.visible = value;
                     if ((this.SuppressRefresh == false))
                     {
-                        this.owner.PivotTable.Invalidate();
+                        this.owner.PivotTable.GetDescendants();
                     }
                 }
             }
@@ -729,18 +729,18 @@ namespace GrapeCity.Documents.Excel
             {
                 int fieldIndex = this.owner.FieldIndex;
                 int itemIndex = this.Index;
-                CellFilter filter = this.owner.PivotTable.CacheDefinition.GetCellFilter(fieldIndex, itemIndex);
+                CellFilter filter = this.owner.PivotTable.CacheDefinition.FindCalculatedItem(fieldIndex, itemIndex);
                 if ((filter == null))
                 {
                     return null;
                 }
-                return this.owner.PivotTable.Worksheet.ToDisplayFormula(filter.escapedText, this.owner.CustomName);
+                return this.owner.PivotTable.Sheet.GetNameText(filter.escapedText, this.owner.CustomName);
             }
             set
             {
                 int fieldIndex = this.owner.FieldIndex;
                 int itemIndex = this.Index;
-                CellFilter filter = this.owner.PivotTable.CacheDefinition.GetCellFilter(fieldIndex, itemIndex);
+                CellFilter filter = this.owner.PivotTable.CacheDefinition.FindCalculatedItem(fieldIndex, itemIndex);
                 // Items with no cache filter, and values equal to the stored text, leave
                 // everything unchanged.
                 if (((filter == null) 
@@ -758,21 +758,21 @@ namespace GrapeCity.Documents.Excel
                 // An exception from the retry passes to the caller and nothing is changed.
                 try
                 {
-                    formula = this.owner.PivotTable.Worksheet.ToStoredFormula(value, this.owner.CustomName);
+                    formula = this.owner.PivotTable.Sheet.GetNameFormula(value, this.owner.CustomName);
                 }
                 catch (System.Exception)
                 {
-                    formula = this.owner.PivotTable.Worksheet.ToStoredFormula(FormulaUtil.InsertQuotes(value), this.owner.CustomName);
+                    formula = this.owner.PivotTable.Sheet.GetNameFormula(FormulaUtil.InsertQuotes(value), this.owner.CustomName);
                 }
                 // The order matters. The filter takes the new text and resets, the cache is marked
                 // modified, the formula is registered, then the cache recalculates before every
                 // table on this cache refreshes.
                 filter.escapedText = formula;
                 filter.Reset();
-                this.owner.PivotTable.CacheDefinition.IsModified = true;
-                this.owner.PivotTable.Worksheet.RegisterFormula(formula, this.owner.CustomName, this.owner.PivotTable.CacheDefinition.Source);
-                this.owner.PivotTable.CacheDefinition.Recalculate();
-                (this.owner.PivotTable.Worksheet.PivotTables as IPivotTable2).RefreshTablesForCache(this.owner.PivotTable.CacheDefinition);
+                this.owner.PivotTable.CacheDefinition.isDirty = true;
+                this.owner.PivotTable.Sheet.SetNameReference(formula, this.owner.CustomName, this.owner.PivotTable.CacheDefinition.ItemCaptions);
+                this.owner.PivotTable.CacheDefinition.OrderCalculatedItems();
+                (this.owner.PivotTable.Sheet.DataTables as IPivotTable2).RefreshTablesForCache(this.owner.PivotTable.CacheDefinition);
             }
         }
         
@@ -792,7 +792,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 if ((this.displayText == null))
                 {
-                    this.displayText = GrapeCity.Documents.Excel.Resources.ResourceStrings.PivotBlank(((System.Globalization.CultureInfo)(this.owner.PivotTable.Worksheet.Workbook.Culture)));
+                    this.displayText = GrapeCity.Documents.Excel.Resources.ResourceStrings.PivotBlank(this.owner.PivotTable.Sheet.Workbook.Culture.cc);
                 }
                 return this.displayText;
             }
@@ -836,11 +836,11 @@ namespace GrapeCity.Documents.Excel
                 {
                     if ((this.owner.NumberFormatId > 0))
                     {
-                        this.displayText = this.owner.PivotTable.Worksheet.FormatValue(this.owner.NumberFormatId, fieldValue);
+                        this.displayText = this.owner.PivotTable.Sheet.FormatWithIndex(this.owner.NumberFormatId, fieldValue);
                         return;
                     }
                     // With no number format on the field, format 0 is used.
-                    this.displayText = this.owner.PivotTable.Worksheet.FormatValue(0, fieldValue);
+                    this.displayText = this.owner.PivotTable.Sheet.FormatWithIndex(0, fieldValue);
                 }
             }
         }
@@ -872,7 +872,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     this.owner.ItemCollection.Remove(this);
                     this.owner.ItemCollection.Insert(value, this);
-                    this.owner.PivotTable.Invalidate();
+                    this.owner.PivotTable.GetDescendants();
                 }
             }
         }
@@ -987,7 +987,7 @@ namespace GrapeCity.Documents.Excel
                         }
                         if ((this.SuppressRefresh == false))
                         {
-                            this.owner.PivotTable.Invalidate();
+                            this.owner.PivotTable.GetDescendants();
                         }
                         return;
                     }

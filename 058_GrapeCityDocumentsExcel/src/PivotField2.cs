@@ -1535,7 +1535,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     value = value.Substring(1);
                 }
-                pivotTable.Sheet.ValidateCalculatedField(value, pivotTable.CacheDefinition.FieldCaptions);
+                pivotTable.Sheet.SetNameValues(value, pivotTable.CacheDefinition.FieldCaptions);
                 pivotTable.CacheDefinition.Fields[fieldIndex].Formula = value;
                 // The parsed form and the item lookup by name are cleared so that they match the
                 // new text.

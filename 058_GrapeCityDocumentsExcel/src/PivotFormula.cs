@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Excel
         private List<CellFilter> Items => _cache.CalculatedItems;
 
         /// <inheritdoc />
-        public string Formula => _cache.Worksheet.GetFormulaText(Items[_index].escapedText, null);
+        public string Formula => _cache.Worksheet.GetNameText(Items[_index].escapedText, null);
 
         /// <inheritdoc />
         public int Index

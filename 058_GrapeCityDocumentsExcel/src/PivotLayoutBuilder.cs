@@ -1153,7 +1153,7 @@ namespace GrapeCity.Documents.Excel
             }
 
             // The table bounds are invalidated so that formulas reading pivot cells recalculate.
-            pivotTable.Sheet.CalculationOptions.Invalidate(pivotTable.Bounds);
+            pivotTable.Sheet.CalculationOptions.NotifyRectChanged(pivotTable.Bounds);
         }
 
         private object ApplyCalculation(int row, int column, DataFieldModel dataField, object value)

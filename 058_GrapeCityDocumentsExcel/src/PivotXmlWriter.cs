@@ -1547,7 +1547,7 @@ namespace GrapeCity.Documents.Excel
             int tableIndex = 1;
             // Worksheets and then their tables are walked in the same order as WritePivotTables.
             // That keeps pivotTableN.xml.rels aligned with pivotTableN.xml.
-            foreach (Worksheet3 worksheet in document.ChildLists(false))
+            foreach (Worksheet3 worksheet in document.EnumerateSheets(false))
             {
                 foreach (PivotTable2 pivotTable in ((PivotTableManager)worksheet.DataTables).Tables)
                 {
@@ -1593,7 +1593,7 @@ namespace GrapeCity.Documents.Excel
         public static void WritePivotTables(IPackageArchive archive, WorkbookDocument document)
         {
             int tableIndex = 1;
-            foreach (Worksheet3 worksheet in document.ChildLists(false))
+            foreach (Worksheet3 worksheet in document.EnumerateSheets(false))
             {
                 foreach (PivotTable2 pivotTable in ((PivotTableManager)worksheet.DataTables).Tables)
                 {

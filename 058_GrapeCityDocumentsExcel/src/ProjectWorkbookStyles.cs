@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Excel
         public void LoadSheets(WriteContext context)
         {
             ReserveCellStyles(context);
-            foreach (Worksheet3 sheet in Book.Descendants())
+            foreach (Worksheet3 sheet in Book.EnumerateSheets(false))
             {
                 var sheetContext = new SheetContext(this, sheet);
                 // Add throws if a context for this name already exists, for example one created

@@ -427,7 +427,7 @@ namespace GrapeCity.Documents.Excel
             HashSet<object> noDataItems;
             if (t.AutoFilter.AutoFilterMode)
             {
-                noDataItems = t.AutoFilter.afm(col.Index, t.Sheet, true);
+                noDataItems = t.AutoFilter.FindColumnCells(col.Index, t.Sheet, true);
             }
             else
             {

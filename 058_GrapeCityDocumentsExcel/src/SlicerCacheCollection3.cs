@@ -97,7 +97,7 @@ namespace GrapeCity.Documents.Excel
             // Every cache created here gets the same fixed Id, no matter how many have been added.
             f.Id = 225425L;
             // The new cache takes its style name from the workbook's current layout.
-            f.StyleName = ((IWorksheetModel)workbook.RenderContext).Layout.rw.sy.o;
+            f.StyleName = ((IWorksheetModel)workbook.RenderContext).Layout.NameStyleTable.DefaultStyleTable.SlicerStyle;
             fields.Add(f);
             return f;
         }

@@ -325,7 +325,7 @@ namespace GrapeCity.Documents.Excel
             if (definition.Cells != null)
             {
                 result = result ?? new StyleOverride();
-                result.CellButtons = definition.Cells.ToList<CellStyleData>();
+                result.CellButtons = definition.Cells.ToList<AutoIo.Styles.CellStyleData>();
             }
 
             if (definition.Formula != null)

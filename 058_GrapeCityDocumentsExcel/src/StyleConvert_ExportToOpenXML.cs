@@ -27,7 +27,7 @@ namespace GrapeCity.Documents.Excel
         private readonly List<CellFormat3> namedStyles;
         private List<ColumnSpec> dxfStyles = new List<ColumnSpec>(DefaultCapacity);
         private List<IReadOnlyList<StyleEntry2>> conditionalFormatsA = new List<IReadOnlyList<StyleEntry2>>(DefaultCapacity);
-        private List<IReadOnlyList<CellStyleData>> conditionalFormatsB = new List<IReadOnlyList<CellStyleData>>(DefaultCapacity);
+        private List<IReadOnlyList<AutoIo.Styles.CellStyleData>> conditionalFormatsB = new List<IReadOnlyList<AutoIo.Styles.CellStyleData>>(DefaultCapacity);
         private List<IReadOnlyList<StyleRule>> conditionalFormatsC = new List<IReadOnlyList<StyleRule>>(DefaultCapacity);
         private List<ImageSource2> tableStyles = new List<ImageSource2>(DefaultCapacity);
         private List<string> styleNamesA = new List<string>(DefaultCapacity);
@@ -51,7 +51,7 @@ namespace GrapeCity.Documents.Excel
         public List<CellFormat3> NamedStyles { get { return namedStyles; } }
         public List<ColumnSpec> DxfStyles { get { return dxfStyles; } set { dxfStyles = value; } }
         public List<IReadOnlyList<StyleEntry2>> ConditionalFormatsA { get { return conditionalFormatsA; } set { conditionalFormatsA = value; } }
-        public List<IReadOnlyList<CellStyleData>> ConditionalFormatsB { get { return conditionalFormatsB; } set { conditionalFormatsB = value; } }
+        public List<IReadOnlyList<AutoIo.Styles.CellStyleData>> ConditionalFormatsB { get { return conditionalFormatsB; } set { conditionalFormatsB = value; } }
         public List<IReadOnlyList<StyleRule>> ConditionalFormatsC { get { return conditionalFormatsC; } set { conditionalFormatsC = value; } }
         public List<ImageSource2> TableStyles { get { return tableStyles; } set { tableStyles = value; } }
         public List<string> StyleNamesA { get { return styleNamesA; } set { styleNamesA = value; } }
@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Excel
         public StyleTableContext(ISheetCore sheet, bool copyExisting)
         {
             this.theme = sheet != null ? sheet.NameStyleTable : null;
-            this.palette = sheet != null ? sheet.su : null;
+            this.palette = sheet != null ? sheet.Context : null;
 
             // Only the first LastRow entries are copied. Take stops early if the source is
             // shorter, so the count is an upper bound.
@@ -207,7 +207,32 @@ namespace GrapeCity.Documents.Excel
 
         private CellFormatState FromStyleFormat(CellXfKey key)
         {
-            return this.a(key);
+            return this.CreateFormatState(key);
+        }
+
+        /// <summary>
+        /// The reverse of StyleTableBuilder's AddStyleFormats: each key field goes into the state
+        /// member that AddStyleFormats reads back.
+        /// </summary>
+        private CellFormatState CreateFormatState(CellXfKey key)
+        {
+            CellFormatState state = new CellFormatState
+            {
+                FormatStyle = key.Extensions,
+                IsMerged = new bool?(key.ApplyAlignment),
+                IsQuotePrefix = new bool?(key.ApplyNumberFormat),
+                IsHidden = new bool?(key.ApplyFill),
+                IsLocked = new bool?(key.ApplyBorder),
+                IsDistributed = new bool?(key.ApplyFont),
+                IsJustified = new bool?(key.ApplyProtection),
+                TextRotation = new int?(key.BorderId),
+                OutlineLevel = new int?(key.FillId),
+                IndentLevel = new int?(key.FontId),
+                LeftBorderColor = new int?(key.XfIndex),
+                IsStrikethrough = new bool?(key.ShowPivotButton)
+            };
+            state.BorderInfo = key.Protection;
+            return state;
         }
 
         private CellFormatState FromCellXf(CellStyleKey key)
@@ -234,7 +259,7 @@ namespace GrapeCity.Documents.Excel
         private double? width = null;
         private ColumnSpec format = null;
         private IWorksheetStyleData category = null;
-        private System.Collections.Generic.IReadOnlyList<CellStyleData> cells = null;
+        private System.Collections.Generic.IReadOnlyList<AutoIo.Styles.CellStyleData> cells = null;
         private System.Collections.Generic.IReadOnlyList<StyleEntry2> rows = null;
         private int? level = null;
         private System.Collections.Generic.IReadOnlyList<StyleRule> areas = null;
@@ -253,7 +278,7 @@ namespace GrapeCity.Documents.Excel
         public double? Width { get { return this.width; } set { this.width = value; } }
         public ColumnSpec Format { get { return this.format; } set { this.format = value; } }
         public IWorksheetStyleData Category { get { return this.category; } set { this.category = value; } }
-        public System.Collections.Generic.IReadOnlyList<CellStyleData> Cells { get { return this.cells; } set { this.cells = value; } }
+        public System.Collections.Generic.IReadOnlyList<AutoIo.Styles.CellStyleData> Cells { get { return this.cells; } set { this.cells = value; } }
         public System.Collections.Generic.IReadOnlyList<StyleEntry2> Rows { get { return this.rows; } set { this.rows = value; } }
         public int? Level { get { return this.level; } set { this.level = value; } }
         public System.Collections.Generic.IReadOnlyList<StyleRule> Areas { get { return this.areas; } set { this.areas = value; } }
