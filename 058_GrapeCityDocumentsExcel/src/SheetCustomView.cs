@@ -144,8 +144,10 @@ namespace GrapeCity.Documents.Excel
                     foreach (FilterColumn column in view.Settings.Cells)
                     {
                         // Each stored filter column is applied in turn over the same range; the
-                        // inverted flag is passed negated.
-                        sheet.ApplyAutoFilterField(view.Settings.Range, column.ColumnId, column.Criteria, !column.IsInverted, view.Settings.VisibleDropDown);
+                        // inverted flag is passed negated. The saved Parent flag is the header
+                        // switch the filter was made with (set only for a range at row 0), so the
+                        // stored range comes back unchanged.
+                        sheet.ApplyAutoFilterField(view.Settings.Range, column.ColumnId, column.Criteria, !column.IsInverted, view.Settings.Parent);
                     }
                 }
                 else
@@ -165,7 +167,7 @@ namespace GrapeCity.Documents.Excel
                         System.Collections.Generic.IEnumerable<CellReference> rows = sheet.CalculationOptions.EvaluateRanges(rowsFormula);
                         // Hidden items are cleared before the stored ranges are hidden again, so
                         // only the ranges in the name end up hidden.
-                        sheet.ColumnAxis.HiddenItems.Reset();
+                        sheet.ColumnAxis.HiddenRuns.Clear();
                         foreach (CellReference reference in rows)
                         {
                             sheet.ColumnAxis.SetHidden(reference.Row, reference.RowCount, true, false);
@@ -174,7 +176,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 else
                 {
-                    sheet.ColumnAxis.HiddenItems.Reset();
+                    sheet.ColumnAxis.HiddenRuns.Clear();
                 }
 
                 if (view.ShowRowHeaders)
@@ -184,7 +186,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         string colsFormula = sheet.CalculationOptions.Workbook.GetRefersTo(colsName, false, FormulaFormat.General);
                         System.Collections.Generic.IEnumerable<CellReference> columns = sheet.CalculationOptions.EvaluateRanges(colsFormula);
-                        sheet.ColumnAxis2.HiddenItems.Reset();
+                        sheet.ColumnAxis2.HiddenRuns.Clear();
                         foreach (CellReference reference in columns)
                         {
                             sheet.ColumnAxis2.SetHidden(reference.Column, reference.ColumnCount, true, false);
@@ -193,7 +195,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 else
                 {
-                    sheet.ColumnAxis2.HiddenItems.Reset();
+                    sheet.ColumnAxis2.HiddenRuns.Clear();
                 }
             }
 

@@ -15,7 +15,7 @@ using System.Threading;
 
 namespace GrapeCity.Documents.Excel
 {
-  internal class WorkbookDocument : TreeNode, Workbook2, WorkbookContext3, IWorkbook2, Workbook3, IServiceHost, IWorkbookDrawing, ave
+  internal class WorkbookDocument : TreeNode, Workbook2, WorkbookContext3, IWorkbook2, Workbook3, IServiceHost, IWorkbookDrawing, IShowable
   {
     private static readonly Microsoft.Extensions.Logging.ILogger logger;
     private int nextSheetNumber = 1;
@@ -286,12 +286,13 @@ namespace GrapeCity.Documents.Excel
       get => this.activeSheetName;
       set
       {
-        // Every sheet's pictures are told the new active name.
+        // The workbook author (Workbook.Author, dc:creator) is registered in every sheet's comment
+        // author list.
         this.activeSheetName = value;
         if (this.sheets == null)
           return;
         foreach (Worksheet3 sheet in this.sheets)
-          sheet.Pictures.Comments.a(this.activeSheetName);
+          sheet.Pictures.Comments.GetAuthorIndex(this.activeSheetName);
       }
     }
 
@@ -330,6 +331,11 @@ namespace GrapeCity.Documents.Excel
     public IPivotLayout ObjectHelper => this.objectHelper = this.objectHelper ?? (IPivotLayout) new TableRangeTracker(this);
 
     public ShapeHostBase DrawingObjects => this.drawingObjects = this.drawingObjects ?? (ShapeHostBase) new SheetShapeContainer(this);
+
+    /// <summary>
+    /// DigitalSignatureOnly mode: the package is kept as read (SetStream) and saved back from it.
+    /// </summary>
+    bool IWorkbookDrawing.vk => this.HasSheetData;
 
     AutoShapeKind IWorkbookDrawing.aoy(string a)
     {
@@ -1401,10 +1407,14 @@ namespace GrapeCity.Documents.Excel
 
     public bool HasSheetProperty(string a) => this.RenderContext.HasNamedStyle(a);
 
+    /// <summary>
+    /// Runs before the named styles change: each sheet writes its batched cell styles while the old
+    /// styles still resolve, and drops its cached format.
+    /// </summary>
     public void ReleaseSheets()
     {
       foreach (Worksheet3 sheet in (IEnumerable<Worksheet3>) this.Sheets)
-        sheet.i();
+        sheet.ResetRange();
     }
 
     public void ClearCalcState() => this.CalculationEngine.ResetCache();
@@ -2076,7 +2086,7 @@ namespace GrapeCity.Documents.Excel
       set => this.otherValues = value;
     }
 
-    public string GetSheetNameAt(int a) => this.RenderContext.GetStyleName(a);
+    public string GetFontName(int a) => this.RenderContext.GetStyleName(a);
 
     public void ApplySheetEvents()
     {
@@ -2084,7 +2094,7 @@ namespace GrapeCity.Documents.Excel
       try
       {
         foreach (Worksheet3 sheet in (IEnumerable<Worksheet3>) this.Sheets)
-          sheet.Shapes.ad(this);
+          sheet.Shapes.SyncCommentShapes(this);
       }
       finally
       {
@@ -2146,7 +2156,7 @@ namespace GrapeCity.Documents.Excel
     public void RefreshShapes()
     {
       foreach (Worksheet3 sheet in (IEnumerable<Worksheet3>) this.Sheets)
-        sheet.Shapes.ac(this, sheet.Scale);
+        sheet.Shapes.UpdateVmlDrawing(this, sheet.Scale);
     }
 
     public IEnumerable<FontInfo> GetUsedFonts() => this.RenderContext.Layout.GetFontInfos();

@@ -629,7 +629,7 @@ namespace GrapeCity.Documents.Excel
                     return;
                 }
 
-                Workbook2.CalculationEngine.hw();
+                Workbook2.CalculationEngine.InvalidateCalc();
                 string numberFormat, functionName;
                 RunList<int> formulaCells = CellData.SetArrayFormula(ranges, formula, calculate, validate, dynamicArray, out numberFormat, out functionName, default(CellRange4));
                 // A number format suggested by the formula is applied only to the cells the store
@@ -666,7 +666,7 @@ namespace GrapeCity.Documents.Excel
                     return;
                 }
 
-                Workbook2.CalculationEngine.hw();
+                Workbook2.CalculationEngine.InvalidateCalc();
                 // The layout store is written before ExpandRange runs, and the first range is
                 // passed as the array anchor.
                 CellLayout.SetFormula(ranges, formula);
@@ -786,7 +786,7 @@ namespace GrapeCity.Documents.Excel
                         {
                             // SetFormula on a single cell ends in RefreshCell, so each formula
                             // cell found in this walk triggers its own refresh.
-                            SetFormula(row, column, ((IFormulaValues)CalculationOptions).GetFormattedCellText(cellValue.FormulaValue.fh, row, column, null, FormulaFormat.General, true), Workbook2.IsCalculated, true);
+                            SetFormula(row, column, ((IFormulaValues)CalculationOptions).GetFormattedCellText(cellValue.FormulaValue.Spec, row, column, null, FormulaFormat.General, true), Workbook2.IsCalculated, true);
                         }
                         else
                         {

@@ -100,7 +100,7 @@ namespace GrapeCity.Win.Views
         public override string Text
         {
             get { return base.Text; }
-            set { ReplaceText(LimitLength(UpdateStringWithTabCharMode(UpdateCrLfString(value ?? string.Empty, _acceptsCrLf), _acceptsTabChar), string.Empty), 0, 0); }
+            set { ReplaceText(LimitLength(FilterText(UpdateStringWithTabCharMode(UpdateCrLfString(value ?? string.Empty, _acceptsCrLf), _acceptsTabChar)), string.Empty), 0, 0); }
         }
 
         public Color DisabledBackColor { get { return _disabledBackColor; } set { _disabledBackColor = value; Invalidate(); } }
@@ -174,14 +174,14 @@ namespace GrapeCity.Win.Views
             set { Select(_selectionStart, value); }
         }
 
-        public string SelectedText
+        public virtual string SelectedText
         {
             get { return Text.Substring(_selectionStart, _selectionLength); }
             set
             {
                 if (_readOnly)
                     return;
-                string text = UpdateStringWithTabCharMode(UpdateCrLfString(value ?? string.Empty, _acceptsCrLf), _acceptsTabChar);
+                string text = FilterText(UpdateStringWithTabCharMode(UpdateCrLfString(value ?? string.Empty, _acceptsCrLf), _acceptsTabChar));
                 string current = Text;
                 text = LimitLength(text, current.Remove(_selectionStart, _selectionLength));
                 ReplaceText(current.Substring(0, _selectionStart) + text + current.Substring(_selectionStart + _selectionLength), _selectionStart + text.Length, 0);
@@ -204,7 +204,7 @@ namespace GrapeCity.Win.Views
             get { return false; }
         }
 
-        public void Select(int start, int length)
+        public virtual void Select(int start, int length)
         {
             int textLength = Text.Length;
             start = Math.Max(0, Math.Min(start, textLength));
@@ -212,31 +212,32 @@ namespace GrapeCity.Win.Views
             _selectionStart = start;
             _selectionLength = length;
             Invalidate();
+            UpdateCaret();
         }
 
-        public void SelectAll()
+        public virtual void SelectAll()
         {
             Select(0, Text.Length);
         }
 
-        public void Clear()
+        public virtual void Clear()
         {
             ReplaceText(string.Empty, 0, 0);
         }
 
-        public void AppendText(string text)
+        public virtual void AppendText(string text)
         {
-            string appended = Text + LimitLength(UpdateStringWithTabCharMode(UpdateCrLfString(text ?? string.Empty, _acceptsCrLf), _acceptsTabChar), Text);
+            string appended = Text + LimitLength(FilterText(UpdateStringWithTabCharMode(UpdateCrLfString(text ?? string.Empty, _acceptsCrLf), _acceptsTabChar)), Text);
             ReplaceText(appended, appended.Length, 0);
         }
 
-        public void Copy()
+        public virtual void Copy()
         {
             if (_selectionLength > 0)
                 Clipboard.SetText(SelectedText);
         }
 
-        public void Cut()
+        public virtual void Cut()
         {
             if (_readOnly || _selectionLength == 0)
                 return;
@@ -244,14 +245,14 @@ namespace GrapeCity.Win.Views
             SelectedText = string.Empty;
         }
 
-        public void Paste()
+        public virtual void Paste()
         {
             if (_readOnly || !Clipboard.ContainsText())
                 return;
             SelectedText = Clipboard.GetText();
         }
 
-        public void Undo()
+        public virtual void Undo()
         {
             if (_undoText == null)
                 return;
@@ -260,7 +261,7 @@ namespace GrapeCity.Win.Views
             _undoText = null;
         }
 
-        public void ClearUndo()
+        public virtual void ClearUndo()
         {
             _undoText = null;
         }
@@ -278,14 +279,24 @@ namespace GrapeCity.Win.Views
         /// <summary>Sets the text as typed; a refused change raises InvalidInput when fireInvalidEvent is set.</summary>
         public void SetText(string displayText, bool fireInvalidEvent)
         {
-            string text = LimitLength(displayText ?? string.Empty, string.Empty);
+            string text = LimitLength(FilterText(displayText ?? string.Empty), string.Empty);
             if (!ReplaceText(text, text.Length, 0) && fireInvalidEvent)
                 InvalidInput?.Invoke(this, EventArgs.Empty);
         }
 
         public void NotifyAutoCompleteComfirmInput()
         {
-            AutoCompleteKeyInput?.Invoke(this, EventArgs.Empty);
+            OnAutoCompleteConfirmInput(EventArgs.Empty);
+        }
+
+        protected virtual void OnAutoCompleteConfirmInput(EventArgs e)
+        {
+            AutoCompleteKeyInput?.Invoke(this, e);
+        }
+
+        protected virtual void OnTextChanging(GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs e)
+        {
+            TextChanging?.Invoke(this, e);
         }
 
         public bool IsCaretAtInputTextEnd()
@@ -306,12 +317,14 @@ namespace GrapeCity.Win.Views
         public void NotifyEnter()
         {
             UpdateEditingState(true, false);
+            OnEditSessionChanged(true);
             Invalidate();
         }
 
         public void NotifyLeave()
         {
             UpdateEditingState(false, false);
+            OnEditSessionChanged(false);
             Invalidate();
         }
 
@@ -319,7 +332,7 @@ namespace GrapeCity.Win.Views
         {
         }
 
-        public void NotifyValidated()
+        public virtual void NotifyValidated()
         {
             Modified = false;
         }
@@ -354,10 +367,10 @@ namespace GrapeCity.Win.Views
             string old = base.Text;
             if (old == text)
                 return true;
-            if (_needRaiseTextChangingEvent && TextChanging != null)
+            if (_needRaiseTextChangingEvent)
             {
                 GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs e = new GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs(false, text);
-                TextChanging(this, e);
+                OnTextChanging(e);
                 if (e.Cancel)
                     return false;
             }

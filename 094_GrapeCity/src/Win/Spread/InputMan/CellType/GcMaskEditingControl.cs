@@ -19,6 +19,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     using Visual = GrapeCity.Framework.Spread.InputMan.CellType.Views.Visual;
 
     using ITouchEditor = FarPoint.Win.ITouchEditor;
+    using MaskEnumerationField = GrapeCity.Win.Spread.InputMan.CellType.Fields.MaskEnumerationField;
     /// <summary>
     /// マスク編集コントロール
     /// </summary>
@@ -510,7 +511,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
             // One input scope is applied to the whole control handle, not to each field; reading
             // Handle creates the window handle if it does not exist yet.
-            GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.SetInputScope(this.Handle, inputScopeNameValue);
+            FarPoint.Win.NativeMethods.SetInputScope(this.Handle, inputScopeNameValue);
         }
 
         #endregion
