@@ -16,5 +16,17 @@ namespace GrapeCity.Documents.Tests
             Assert.Contains(Excel.Resources.MarketInfo.TempProductFullName, notice);
             Assert.Contains(Excel.Resources.MarketInfo.TempMail, notice);
         }
+
+        // A key that the maker did not sign (here: an empty body) leaves the checker on the
+        // evaluation path (status 0, notices on); a key without the product tag is refused outright.
+        [Fact]
+        public void UnsignedKeyLeavesTheEvaluationPath()
+        {
+            var checker = new LicenseChecker();
+            Assert.ThrowsAny<System.Exception>(() => checker.SetLicense("no tag", null));
+            checker.SetLicense("Sample#A0" + new SymbolCodec("Sample").Encode("{}"), null);
+            Assert.Equal(0, checker.StatusCode);
+            Assert.True(checker.IsUsable);
+        }
     }
 }
