@@ -29,7 +29,8 @@ namespace GrapeCity.Documents.Excel
 				{
 					NamedStyle style = GrapeCity.Documents.Excel.SheetSerializer2.ReadCellStyle(jsonReader, null);
 					// The layout sheet is found by this sheet's name.
-					this.Workbook.Layout.GetSheet(this.sheet.Name).Settings.DefaultStyle = style;
+					// Settings.DefaultStyle is declared nowhere: taken as Diff.Source, the sheet merger's NamedStyle that ApplyDefaults reads and nothing sets.
+					this.Workbook.Layout.GetSheet(this.sheet.Name).Diff.Source = style;
 				}
 			}
 			return;

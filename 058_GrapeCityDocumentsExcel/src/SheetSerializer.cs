@@ -293,7 +293,8 @@ namespace GrapeCity.Documents.Excel
                         // non-numeric keys are skipped.
                         if (name.Equals("isNew"))
                         {
-                            a.IsNew = b.ReadAsBoolean();
+                            // IsNew is declared nowhere: taken as SummaryFlag, Worksheet3's only bool? (ReadAsBoolean's type), which nothing else sets or reads.
+                            a.SummaryFlag = b.ReadAsBoolean();
                         }
                     }
                 }

@@ -202,7 +202,8 @@ namespace GrapeCity.Documents.Excel
             jw.WriteProperty("columnCount", Math.Max(pColumnCount, maxColCount));
 
             jw.WriteProperty(AllowCellOverflowKey, true);
-            if (s.Workbook2.ColumnHeaderAutoText)
+            // ColumnHeaderAutoText is declared nowhere: taken as IsCalculated, the workbook's R1C1 flag ("referenceStyle" 1), as colHeaderAutoText 1 is numeric column headers.
+            if (s.Workbook2.IsCalculated)
             {
                 jw.WriteProperty(ColHeaderAutoTextKey, 1);
             }

@@ -625,10 +625,11 @@ namespace GrapeCity.Documents.Excel
           }
         }
 
-        // Each listed index gets state 1 on the column axis items.
+        // Each filtered-out row is marked in the row axis's hidden runs (ColumnAxis serves rows), as
+        // ExcelTable does with the same list.
         foreach (var i in filteredOutRows)
         {
-          serializer.ColumnAxis.Items.SetState(i, 1);
+          serializer.ColumnAxis.HiddenRuns.InsertMerge(i, 1);
         }
       }
       else

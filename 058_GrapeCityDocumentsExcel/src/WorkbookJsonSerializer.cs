@@ -1868,7 +1868,8 @@ namespace GrapeCity.Documents.Excel
                             book.DataManager = dataManagerBuilder.ToString();
                             break;
                         case SheetTabCountTag:
-                            book.gn = reader.ReadAsInt32().Value;
+                            // gn is declared nowhere: taken as ReservedIndex, the first of WorkbookDocument's two uncalled settable ints (nothing else tells the pair apart).
+                            book.ReservedIndex = reader.ReadAsInt32().Value;
                             break;
                         case ActiveSheetTabIndexTag:
                             // The tab index of the sheet-tab entries is counted after the regular
