@@ -350,7 +350,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			// The format is computed once and cached; later changes to the range are not seen by
 			// this instance.
-			return cachedFormat ?? (cachedFormat = this.range.OwnerSheet.bm(this.range.CellRanges));
+			return cachedFormat ?? (cachedFormat = this.range.OwnerSheet.GetCellsBuffer(this.range.CellRanges));
 		}
 
 		public void SaveFormatTo(BorderEdges edges)

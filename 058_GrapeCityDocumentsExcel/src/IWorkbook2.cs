@@ -215,6 +215,10 @@ namespace GrapeCity.Documents.Excel
 
         IEnumerable<FontInfo> GetUsedFonts();
 
+        /// <summary>
+        /// Flushes the sheets' pending updates (WorkbookDocument runs RunPendingUpdates); slicers and
+        /// slicer items call it before they are read.
+        /// </summary>
         void RefreshFonts();
 
         bool HasContentBytes { get; }

@@ -79,6 +79,12 @@ namespace GrapeCity.Documents.Excel
             return text != null && this.indexByText.TryGetValue(text, out id) ? id : -1;
         }
 
+        /// <summary>
+        /// The offset used when parsing, kept with the table for IWorkbook2.ParseOffset, its only
+        /// reader and writer (written from that caller: no field of the table holds it).
+        /// </summary>
+        public int ParseOffset { get; set; }
+
         /// <summary>Whether the table holds an empty text, so that empty text cells exist.</summary>
         public bool HasEmptyText => this.indexByText.ContainsKey(string.Empty);
 

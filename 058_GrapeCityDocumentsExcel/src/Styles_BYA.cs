@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Excel
             if (baseOn != null)
             {
                 CellRange obj = (CellRange)baseOn;
-                CellFormat3 format = obj.OwnerSheet.GetCombinedFormat(obj.CellRanges);
+                CellFormat3 format = obj.OwnerSheet.GetCells(obj.CellRanges);
                 record = new FormatRecord();
                 // Each flag is taken from its own format part; the record flag names are mapped as
                 // they stand, matching the Include properties of Style2.

@@ -235,8 +235,9 @@ namespace GrapeCity.Documents.Excel
 
     public int ParseOffset
     {
-      get => SheetModel.StringTable.n;
-      set => SheetModel.StringTable.n = value;
+      // n chosen as ParseOffset, a new int on the table: it holds no settable int (Count is its size).
+      get => SheetModel.StringTable.ParseOffset;
+      set => SheetModel.StringTable.ParseOffset = value;
     }
 
     public bool IsDeferred => this.CalculationEngine.HasVolatileCells;
@@ -1011,7 +1012,7 @@ namespace GrapeCity.Documents.Excel
       });
       GrapeCity.Documents.Excel.Functions.FunctionTable.Register(new FormulaFunction[4]
       {
-        (FormulaFunction) new glf(),
+        (FormulaFunction) new CascadeSparklineFunction(),
         (FormulaFunction) new LineSparklineFunction(),
         (FormulaFunction) new ColumnSparklineFunction(),
         (FormulaFunction) new WinLossSparklineFunction()

@@ -27,8 +27,9 @@ namespace GrapeCity.Documents.Excel
       {
         _workbookTheme = (Theme)theme;
         xl.ThemeSettings = Themes.ToDefinition(theme);
-        // The tp.s field of the workbook model is reset to 0 after each write of the theme.
-        _workbook.WorkbookModel.tp.s = 0;
+        // tp.s chosen as Shapes.DefaultThemeVersion: the workbook's int reset to 0 for a new theme,
+        // as WorkbookLoader and SjsReader reset it before reading one.
+        _workbook.WorkbookModel.Shapes.DefaultThemeVersion = 0;
       }
     }
 

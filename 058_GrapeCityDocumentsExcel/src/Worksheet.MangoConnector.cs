@@ -718,7 +718,9 @@ namespace GrapeCity.Documents.Excel
             // A negative index means there is no entry, so the cell is not highlighted.
             if (index < 0)
                 return false;
-            return Workbook2.CalculationEngine.ho(index).fa;
+            // ho(id).fa chosen as GetCellRecord(id).IsPlainFormula: the engine's only record by formula
+            // id, and its bool that tells a parsed formula (the paginator reads it as "has formula").
+            return Workbook2.CalculationEngine.GetCellRecord(index).IsPlainFormula;
         }
 
         public string GetFormat(IList<CellRange4> ranges)

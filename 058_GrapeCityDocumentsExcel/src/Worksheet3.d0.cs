@@ -324,9 +324,10 @@ namespace GrapeCity.Documents.Excel
                                                     CellFormat3 buf = GetCellFormat(range1.Start + r, ranges.Start + c);
                                                     var defCellData = CellValues.CloneFormat(buf);
                                                     // The cell's own font colour is used only when the
-                                                    // mes flag is off and the cell has no font flags
-                                                    // set.
-                                                    if (!Workbook2.RenderContext.Layout.CellXfs[CellValues.GetColumnIndex(range1.Start + r, ranges.Start + c)].mes) {
+                                                    // style applies no font and the cell has no font
+                                                    // flags set. (mes chosen as HasFont: the font-colour
+                                                    // test, five fields after men as mes is after men.)
+                                                    if (!Workbook2.RenderContext.Layout.CellXfs[CellValues.GetColumnIndex(range1.Start + r, ranges.Start + c)].HasFont) {
                                                         if (defCellData.Font == null || defCellData.Font.Flags == 0) {
                                                             var format = Workbook2.GetColor(buf.Font.Color);
                                                             reMapIxsOfHyperlinkCells.SetRegion(new CellRange4(range1.Start + r, ranges.Start + c, 1, 1), format);
@@ -1054,7 +1055,7 @@ namespace GrapeCity.Documents.Excel
         }
 
         /// <summary>
-        /// Maps each visible cell whose format has a non-zero men value to that value. Cells with 0
+        /// Maps each visible cell whose format has a non-zero border id to that id. Cells with 0
         /// are left out.
         /// </summary>
         public RunList<int> GetColorIndices(int row, int column, int rowCount, int columnCount) {
@@ -1072,7 +1073,8 @@ namespace GrapeCity.Documents.Excel
                 var calcExc = sorted[i];
                 for (var j = 0; j < calcExc.Values.Count; j++) {
                     var xfIndex = calcExc.Values[j].Tag;
-                    var exclusionIdx = Workbook2.RenderContext.Layout.CellXfs[xfIndex].men;
+                    // men chosen as BorderId: an int of the key, declared five fields before HasFont (mes).
+                    var exclusionIdx = Workbook2.RenderContext.Layout.CellXfs[xfIndex].BorderId;
                     if (exclusionIdx != 0) {
                         // Outer runs are columns and inner values are rows, so Column and Row are
                         // set from them as shown.

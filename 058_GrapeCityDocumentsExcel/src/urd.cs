@@ -1225,13 +1225,13 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                // The items and slicers wrappers are created once and cached, but apu runs on
-                // every access.
+                // The items and slicers wrappers are created once and cached, but the pending sheet
+                // updates are flushed on every access.
                 if (items == null)
                 {
                     items = new SlicerItemCollection(cache);
                 }
-                ((Workbook)workbook).WorkbookModel.apu();
+                ((Workbook)workbook).WorkbookModel.RefreshFonts();
                 return items;
             }
         }
@@ -1244,7 +1244,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     slicers = new SlicerCollection(workbook, cache);
                 }
-                ((Workbook)workbook).WorkbookModel.apu();
+                ((Workbook)workbook).WorkbookModel.RefreshFonts();
                 return slicers;
             }
         }

@@ -363,6 +363,95 @@ namespace GrapeCity.Documents.Excel.Functions
       }
     }
     /// <summary>
+    /// CASCADESPARKLINE(points, pointIndex, [labels], [min], [max], [colorPositive],
+    /// [colorNegative], [vertical], [itemTypes], [colorTotal]) (glf, registered first in the
+    /// sparkline group as CASCADESPARKLINE is first in SparklineType): the ten arguments in the
+    /// order 030's CascadeSparklineSettingForm writes them, which is also the order and types of
+    /// CascadeSparkline's ten fields (its two colour defaults are the form's). Any failure gives
+    /// #VALUE!, as in the other sparkline functions.
+    /// </summary>
+    internal class CascadeSparklineFunction : ElementFunction
+    {
+      public CascadeSparklineFunction()
+        : base(new string[1]{ "CASCADESPARKLINE" })
+      {
+        this.FixedArguments = new OperandList(new Operand[10]
+        {
+          new Operand(ArgumentValueFlags.Value),
+          new Operand(ArgumentValueFlags.Number),
+          new Operand(ArgumentValueFlags.Value, (object) null, true, false),
+          new Operand(ArgumentValueFlags.Number, (object) null, true, false),
+          new Operand(ArgumentValueFlags.Number, (object) null, true, false),
+          new Operand(ArgumentValueFlags.Text, (object) null, true, false),
+          new Operand(ArgumentValueFlags.Text, (object) null, true, false),
+          new Operand(ArgumentValueFlags.Logical, (object) null, true, false),
+          new Operand(ArgumentValueFlags.Value, (object) null, true, false),
+          new Operand(ArgumentValueFlags.Text, (object) null, true, false)
+        });
+      }
+
+      protected override CalcValue EvaluateValue(EvalContext context, ArgumentReader reader)
+      {
+        CalcValue result = new CalcValue();
+        try
+        {
+          CellMatrix points = reader.EvaluateAt(context, 0).GetRange(0, AllocationKind.None);
+          double[] values = new double[points.GetDimension(0) * points.GetDimension(1)];
+          for (int i = 0; i < values.Length; ++i)
+          {
+            // Row by row; a cell that holds no number counts as 0, so labels stay in step.
+            CalcValue value = points[i / points.GetDimension(1), i % points.GetDimension(1)];
+            values[i] = value.Type == ValueKind2.Number ? value.NumberValue : 0.0;
+          }
+          CascadeSparkline sparkline = new CascadeSparkline(values, reader.GetNumberAt(context, 1));
+          if (CascadeSparklineFunction.IsGiven(context, reader, 2))
+            sparkline.Owner = CascadeSparklineFunction.ToTexts(reader, reader.EvaluateAt(context, 2));
+          if (CascadeSparklineFunction.IsGiven(context, reader, 3))
+            sparkline.ExtensionName = reader.GetNumberAt(context, 3);
+          if (CascadeSparklineFunction.IsGiven(context, reader, 4))
+            sparkline.MinValue = reader.GetNumberAt(context, 4);
+          if (CascadeSparklineFunction.IsGiven(context, reader, 5))
+            sparkline.PositiveColor = reader.GetTextAt(context, 5);
+          if (CascadeSparklineFunction.IsGiven(context, reader, 6))
+            sparkline.NegativeColor = reader.GetTextAt(context, 6);
+          if (CascadeSparklineFunction.IsGiven(context, reader, 7))
+            sparkline.IncludeTotal = reader.GetLogicalAt(context, 7);
+          if (CascadeSparklineFunction.IsGiven(context, reader, 8))
+            sparkline.DataLabels = CascadeSparklineFunction.ToTexts(reader, reader.EvaluateAt(context, 8));
+          if (CascadeSparklineFunction.IsGiven(context, reader, 9))
+            sparkline.LabelFormat = reader.GetTextAt(context, 9);
+          result.UserValue = (object) sparkline;
+        }
+        catch
+        {
+          result.ErrorValue = CalcError.Value;
+        }
+        return result;
+      }
+
+      /// <summary>An omitted argument (past the end or left empty) keeps the field's default.</summary>
+      private static bool IsGiven(EvalContext context, ArgumentReader reader, int index)
+      {
+        return index < reader.Count && reader.EvaluateAt(context, index) != null;
+      }
+
+      /// <summary>The cells' texts row by row; an empty cell gives null.</summary>
+      private static string[] ToTexts(ArgumentReader reader, CalcReferenceBase reference)
+      {
+        CellMatrix matrix = reference.GetRange(0, AllocationKind.None);
+        int columnCount = matrix.GetDimension(1);
+        string[] texts = new string[matrix.GetDimension(0) * columnCount];
+        for (int i = 0; i < texts.Length; ++i)
+        {
+          CalcValue value = matrix[i / columnCount, i % columnCount];
+          CalcError error = CalcError.None;
+          if (value.Type != ValueKind2.Empty)
+            texts[i] = ValueConversion.ToText(value, ref error, reader.Settings, reader.Formatting);
+        }
+        return texts;
+      }
+    }
+    /// <summary>
     /// TEXT(value, format): formats a scalar with a spreadsheet number format.
     /// </summary>
     internal class TextFormatFunction : GrapeCity.Documents.Excel.TextFunction
