@@ -16,7 +16,8 @@ namespace GrapeCity.Documents.Excel
     {
         internal static void WriteShapes(Worksheet3 sheet, JsonStreamWriter2 writer, RenderOptions forser)
         {
-            sheet.Shapes.t();
+            // t chosen as AssignZOrderAscending: the xlsx writer (UpdateVmlDrawing) numbers the shape ids so before it creates the models.
+            sheet.Shapes.AssignZOrderAscending();
             var shapes = sheet.Shapes.Where(s => s.Type == ShapeType.Chart ||
                                                  s.Type == ShapeType.Slicer ||
                                                  s.Type == ShapeType.Unknown ||

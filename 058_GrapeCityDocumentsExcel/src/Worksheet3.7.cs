@@ -718,6 +718,9 @@ namespace GrapeCity.Documents.Excel
 
     GrapeCity.Documents.Excel.Drawing.IControlsHost GrapeCity.Documents.Excel.Drawing.DrawingContext.xu => (GrapeCity.Documents.Excel.Drawing.IControlsHost) this.Events;
 
+    // xt chosen as pendingMap: the sheet's copy and paste paths clear it before and after copying, as Duplicate does xt.
+    Dictionary<int, int> GrapeCity.Documents.Excel.Drawing.DrawingContext.xt => this.pendingMap;
+
     GrapeCity.Documents.Excel.Drawing.ekf GrapeCity.Documents.Excel.Drawing.DrawingContext.xv
     {
       get => (GrapeCity.Documents.Excel.Drawing.ekf) this.DrawingOptions;

@@ -960,7 +960,8 @@ namespace GrapeCity.Documents.Excel
             FormulaUtil.RoundToPixels(worksheet.ColumnAxis2.SizeValue, defaultHeight, false);
             // Visibility is checked per column, unlike the hidden flag, which is taken only from
             // the segment start.
-            RangeSet visible = worksheet.ColumnAxis2.VisibleRuns.ToRangeSet();
+            // VisibleRuns.ToRangeSet chosen as GroupLevels.ToSpanList: the JSON column writer (SheetSerializer2.3) tests a hidden column against that set at this point.
+            RangeSet visible = worksheet.ColumnAxis2.GroupLevels.ToSpanList();
             for (int x = 0; x < sorted.Count - 1; x++)
             {
                 int start = sorted[x];

@@ -47,6 +47,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         IControlsHost xu { get; }
 
+        /// <summary>The sheet's pending index map (Worksheet3.pendingMap); cleared around a copy of shapes.</summary>
+        System.Collections.Generic.Dictionary<int, int> xt { get; }
+
         ekf xv { get; set; }
 
         IWorkbookDrawing Workbook { get; }

@@ -372,7 +372,8 @@ namespace GrapeCity.Documents.Excel.Drawing
                             if (formattedFromRange.FormatCode != null && IsNumericValue(formulaFromRange))
                             {
                                 var number = formulaFromRange is double ? (double)formulaFromRange : Convert.ToDouble(formulaFromRange);
-                                matchesFormat = FormatFactory.ParseFormat(formattedFromRange.FormatCode, worksheetAccessor.Workbook.Culture).ahz(number);
+                                // ahz chosen as IsNegative: the sheet reads that test as "shown as a date" (CreateValue, MangoConnector); HasDateXValues picks a time scale from it.
+                                matchesFormat = FormatFactory.ParseFormat(formattedFromRange.FormatCode, worksheetAccessor.Workbook.Culture).IsNegative(number);
                             }
 
                             isInvalid = !matchesFormat;
@@ -4067,9 +4068,10 @@ namespace GrapeCity.Documents.Excel.Drawing
             var result = new List<OOModels.ChartSeriesElement>();
             // Groups come first and the pivot is appended last, so its index equals the number of
             // groups.
-            if (chartSpace.Groups != null)
+            // Groups chosen as Connectors: the container's only ChartSeriesElement list, the one GetFirstChartGroup's callers pass.
+            if (chartSpace.Connectors != null)
             {
-                foreach (var chart in chartSpace.Groups)
+                foreach (var chart in chartSpace.Connectors)
                 {
                     result.Add(chart);
                 }

@@ -272,9 +272,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 else if (args.Kind == EditKind.Delete)
                     shape.AdjustForDeletedRanges(args.Items, shape.ObjectPlacement);
 
-                // cx: the template-processing flag WorkbookTask sets on the Model; its EndProcessing
-                // refreshes these shapes once it is cleared.
-                if (!sheet.WorkbookModel.Model.cx)
+                // cx chosen as IsCalculating: the template-processing flag WorkbookTask sets on the
+                // Model; its EndProcessing refreshes these shapes once it is cleared.
+                if (!sheet.WorkbookModel.Model.IsCalculating)
                 {
                     shape.RefreshPointsAndSize();
                 }
