@@ -380,6 +380,10 @@ namespace GrapeCity.Documents.Excel
             set { this.isDirty2 = value; }
         }
 
+        // Declared nowhere; written for OpenXml's SheetDataElement, its one reader (styled cells kept
+        // up to the viewer default of 200 rows by 20 columns). Nothing sets it: the computed size is kept.
+        public bool UseMinimumSize { get; set; }
+
         public object Tag
         {
             get { return this.Pivots.DefaultValue; }

@@ -154,6 +154,15 @@ namespace GrapeCity.Documents.Excel.Forms
             private set { _items = value; }
         }
 
+        // Declared nowhere; written for SheetRelationshipsWriter, its one reader: an ActiveX control
+        // (an activeX relationship, plus its image when Data is set). No reader sets them (ActiveX
+        // parts are kept whole on the workbook), so every control links its ctrlProp part, as the
+        // content types and the ctrlProp part writers count them. Data is the image model type
+        // (ShapeImageData, the one holder of ImageBytes).
+        public bool IsSelected { get; set; }
+
+        public Drawing.OOModels.ShapeImageData Data { get; set; }
+
         /// <summary>
         /// Returns a copy that shares no lists with this instance. MemberwiseClone alone would
         /// leave Items and SelectedIndices pointing at the same lists, so editing the clone would
