@@ -27,8 +27,9 @@ namespace GrapeCity.Documents.Excel
       {
         _workbookTheme = (Theme)theme;
         xl.ThemeSettings = Themes.ToDefinition(theme);
-        // The tp.s field of the workbook model is reset to 0 after each write of the theme.
-        _workbook.WorkbookModel.tp.s = 0;
+        // The default theme version is reset to 0 after each write of the theme.
+        // tp.s chosen as Shapes.DefaultThemeVersion: the model's int field (WorkbookProperties) the readers reset to 0 so.
+        _workbook.WorkbookModel.Shapes.DefaultThemeVersion = 0;
       }
     }
 
