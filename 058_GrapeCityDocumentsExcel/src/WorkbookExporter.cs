@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Excel
 			if (withSummarySheet)
 			{
 				activeSheet = workbook.ActiveSheet2;
-				selectedSheetNames = workbook.SelectedSheetNames;
+				selectedSheetNames = new HashSet<string>(workbook.SelectedSheetNames, System.StringComparer.OrdinalIgnoreCase);
 				workbook.InsertSummarySheet(false);
 			}
 			// A new value table is created for this save and cleared after writing, so nothing

@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Excel
 
             var backupSheet = source.ActiveSheet2;
             // Copied out now because the list is cleared and refilled in the finally block.
-            var backupExternalLinks = source.SelectedSheetNames;
+            var backupExternalLinks = new HashSet<string>(source.SelectedSheetNames, StringComparer.OrdinalIgnoreCase);
 
             source.InsertSummarySheet(false);
             try
