@@ -219,6 +219,20 @@ namespace GrapeCity.Documents.Excel
             ids = null;
         }
 
+        /// <summary>
+        /// The formulas naming the table drop their caches (evaluator, bindings), so their table
+        /// references are resolved afresh on the next pass, which the dirty flag asks for.
+        /// </summary>
+        public void InvalidateTable(string tableName)
+        {
+            foreach (var body in bodies)
+            {
+                if (body != null && body.CollectNames().Contains(tableName))
+                    body.ResetCaches();
+            }
+            IsDirty = true;
+        }
+
         private void EnsureIds()
         {
             if (ids != null)

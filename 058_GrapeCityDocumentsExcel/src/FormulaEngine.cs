@@ -1498,6 +1498,11 @@ namespace GrapeCity.Documents.Excel {
                 this.DependencyGraph.RemoveFormulaName(a);
             }
         }
+        public void InvalidateTable(string a) {
+            if (a != null) {
+                this.DependencyGraph.InvalidateTable(a);
+            }
+        }
         bool ISheetViewState.IsRegistered(object a) {
             return ((FormulaBody)a).IsRootFlagged;
         }

@@ -67,6 +67,8 @@ namespace GrapeCity.Documents.Excel
         void ReplaceReference(string name, string oldText, string newText);
         void RemoveSheetReferences(string sheetName);
         void RemoveFormulaName(string name);
+        /// <summary>Table tableName changed shape: the formulas naming it drop their cached references (TableBinder after a bind).</summary>
+        void InvalidateTable(string tableName);
         bool IsRegistered(object item);
         int GetSubtotalFunctionNumber(int formulaId, string tableName, string columnName);
         IEnumerable<CellReference> GetReferences(object item);

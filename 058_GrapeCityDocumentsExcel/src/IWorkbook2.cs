@@ -76,6 +76,9 @@ namespace GrapeCity.Documents.Excel
 
         global::TemplateSettings TemplateSettingsValue { get; }
 
+        /// <summary>The workbook's settings (JsonSheetPrinter marks its print clone temporary): TemplateSettingsValue, the one settings object the workbook holds.</summary>
+        global::TemplateSettings Settings { get; }
+
         string ActiveSheetName { get; set; }
 
         /// <summary>

@@ -16,4 +16,7 @@ internal class TemplateSettings
     /// read-only; TO VERIFY for the books of external links.
     /// </summary>
     public bool b { get; set; }
+
+    /// <summary>Set on a throw-away clone (JsonSheetPrinter's print workbook).</summary>
+    public bool IsTemporary { get; set; }
 }

@@ -298,6 +298,8 @@ namespace GrapeCity.Documents.Excel
 
     public TemplateSettings TemplateSettingsValue => this.templateSettings = this.templateSettings ?? new TemplateSettings();
 
+    public TemplateSettings Settings => this.TemplateSettingsValue;
+
     public InvariantFormats Culture
     {
       get => this.culture;

@@ -614,7 +614,8 @@ namespace GrapeCity.DataVisualization.Options {
         Simple,
         Category,
         Trend,
-        _xyValue
+        _xyValue,
+        Range
     }
 
 

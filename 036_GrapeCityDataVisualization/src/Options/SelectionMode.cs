@@ -17,6 +17,7 @@ namespace GrapeCity.DataVisualization.Options
         Category,
         Custom,
         Trellis,
-        Node
+        Node,
+        YAxis
     }
 }

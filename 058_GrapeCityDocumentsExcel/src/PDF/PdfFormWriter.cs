@@ -512,9 +512,9 @@ internal class PdfFormWriter : ViewModelRendererBase
     widget.Border.Color = cmd.BorderColor;
     widget.Border.Width = (float)cmd.BorderWidth;
     widget.BackColor = cmd.BackColor;
-    // The border style is parsed by name without regard to case. Solid3D is mapped to Solid.
+    // The border style is parsed by name without regard to case (the model's BorderLineStyle2 names the PDF styles one for one; neither holds a Solid3D).
     BorderStyle borderStyle = (BorderStyle)Enum.Parse(typeof(BorderStyle), cmd.BorderStyle.ToString(), ignoreCase: true);
-    widget.Border.Style = borderStyle == BorderStyle.Solid3D ? BorderStyle.Solid : borderStyle;
+    widget.Border.Style = borderStyle;
     // Helvetica is the default font. It is replaced only when a font name is given, and full
     // embedding then applies to whichever font ended up chosen.
     widget.DefaultAppearance.Font = StandardFonts.Helvetica;

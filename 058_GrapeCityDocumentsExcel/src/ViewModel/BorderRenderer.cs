@@ -143,7 +143,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					}
 				}
 			}
-			this.verticalBorders.Ranges.a();
+			this.verticalBorders.Ranges.Compact(); // "a": RunList's no-argument tidy-up (drops emptied runs, joins equal neighbours) leaves the borders as read
 		}
 		/// <summary>
 		/// The content is rebuilt on every layout pass, so black-and-white and format changes take

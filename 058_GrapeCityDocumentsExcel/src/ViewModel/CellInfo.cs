@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// </summary>
     internal class CellInfo
     {
-        public ZoneKind Zone;
+        public CellArea Zone; // "ZoneKind": CellArea, the ViewModel's "area of the sheet a cell belongs to" (nothing else names a zone)
 
         public int Row;
 

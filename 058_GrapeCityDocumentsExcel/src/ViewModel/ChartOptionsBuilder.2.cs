@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 dvStyle = CreateAreaStyle(chartModel.ChartFormat, false, 1, true, false),
                 textStyle = CreateTextStyle(chartModel.ChartFormat, false, 1, true, false),
                 selectionMode = Drawing.ChartTypeHelper.IsStockType(chartModel.ChartKind)
-                    ? SelectionMode.DataPoints
+                    ? SelectionMode.Points // "DataPoints": the engine's point-by-point selection mode
                     : SelectionMode.YAxis,
                 selectedStyle =
                 {
@@ -276,7 +276,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                             legendOption.merge.Add(new _MergeLegendTypeOption
                             {
                                 plotName = merge[i],
-                                type = LegendType.AggregatedSeries,
+                                type = LegendType.Overlay, // "AggregatedSeries" (trendline entries): the engine draws trendlines as overlays
                             });
                         }
                     }
@@ -295,7 +295,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                             legendOption.merge.Add(new _MergeLegendTypeOption
                             {
                                 plotName = mergeSortOrder[i],
-                                type = LegendType.AggregatedSeries,
+                                type = LegendType.Overlay, // "AggregatedSeries" (trendline entries): the engine draws trendlines as overlays
                             });
                         }
                     }
@@ -389,7 +389,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
             if (Drawing.ChartTypeHelper.IsFunnel(chartModel.ChartKind))
             {
-                config.bar.funnelType = FunnelType.YSpace;
+                config.bar.funnelType = FunnelType.Sloped; // "YSpace": Sloped builds _BarFunnelPointView, the one funnel view that reads bar.width (set next)
                 // The funnel width comes from the caller's subChartDecreseRatio.
                 config.bar.width = subChartDecreseRatio;
             }

@@ -1027,6 +1027,23 @@ namespace GrapeCity.Documents.Excel.ViewModel
     }
   }
 
+  /// <summary>
+  /// Orders GroupSeries' entries by slot (primary line, area, other, then the secondary ones, as
+  /// ChartKind lists them); the sort is SeriesEntry.Slot's only reader.
+  /// </summary>
+  internal sealed class AxisComparers
+  {
+    public static readonly AxisComparers Instance = new AxisComparers();
+
+    /// <summary>Cached by the caller on first use.</summary>
+    public static Comparison<SeriesEntry> SeriesComparison;
+
+    public int CompareEntries(SeriesEntry x, SeriesEntry y)
+    {
+      return ((int)x.Slot).CompareTo((int)y.Slot);
+    }
+  }
+
   internal class StringPair
   {
     private string key;

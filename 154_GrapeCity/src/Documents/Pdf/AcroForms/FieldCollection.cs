@@ -23,6 +23,16 @@ namespace GrapeCity.Documents.Pdf.AcroForms
 			Owner = owner;
 		}
 
+        /// <summary>
+        /// Sorts the fields in place (the PDF exporter orders them by page and position), as
+        /// PdfCollection.Sort does, and marks the collection changed.
+        /// </summary>
+        public void Sort(Comparison<Field> comparison)
+        {
+            ((List<Field>)Items).Sort(comparison);
+            Changed = true;
+        }
+
         private bool m_DisableNameChecking
         {
 			get => BitFlags.GetFlag(m_Flags, c_flgDisableNameChecking);
