@@ -90,4 +90,62 @@ namespace GrapeCity.Documents.Excel
             GC.SuppressFinalize(this);
         }
     }
+    /// <summary>
+    /// Sends a PDF (n) to a printer (p, with page settings q), as PrintPdfRenderer fills it: each page
+    /// is rendered for print to a bitmap and drawn keeping its shape, scaled to the whole paper or,
+    /// with r = FitToPrintableArea, to the area inside the printer's hard margins.
+    /// </summary>
+    internal class gmh
+    {
+        public PrinterSettings p;
+        public System.Drawing.Printing.PageSettings q;
+        public EldeRaDocument n;
+        public PrintScaling r;
+
+        public void i()
+        {
+            int pageIndex = 0;
+            using (var printDocument = new PrintDocument())
+            {
+                printDocument.PrinterSettings = this.p;
+                printDocument.DefaultPageSettings = this.q;
+                printDocument.PrintPage += (sender, e) =>
+                {
+                    using (System.Drawing.Image image = this.RenderPage(pageIndex))
+                    {
+                        // The graphics origin is the corner of the printable area.
+                        System.Drawing.RectangleF bounds;
+                        if (this.r == PrintScaling.FitToPrintableArea)
+                        {
+                            System.Drawing.RectangleF area = e.PageSettings.PrintableArea;
+                            bounds = e.PageSettings.Landscape ? new System.Drawing.RectangleF(0, 0, area.Height, area.Width) : new System.Drawing.RectangleF(0, 0, area.Width, area.Height);
+                        }
+                        else
+                        {
+                            bounds = new System.Drawing.RectangleF(-e.PageSettings.HardMarginX, -e.PageSettings.HardMarginY, e.PageBounds.Width, e.PageBounds.Height);
+                        }
+                        float scale = Math.Min(bounds.Width / image.Width, bounds.Height / image.Height);
+                        e.Graphics.DrawImage(image, bounds.X, bounds.Y, image.Width * scale, image.Height * scale);
+                    }
+                    pageIndex++;
+                    e.HasMorePages = pageIndex < this.n.Pages.Count;
+                };
+                printDocument.Print();
+            }
+        }
+
+        private System.Drawing.Image RenderPage(int pageIndex)
+        {
+            System.Drawing.Image result = null;
+            var options = new SaveAsImageOptions { Print = true };
+            this.n.SaveAsImage(new GrapeCity.Documents.Common.OutputRange(pageIndex + 1, pageIndex + 1), options, (bitmap, page, index) =>
+            {
+                var stream = new MemoryStream();
+                bitmap.SaveAsPng(stream);
+                stream.Position = 0;
+                result = System.Drawing.Image.FromStream(stream);
+            });
+            return result;
+        }
+    }
 }
