@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Excel
         public PageSetupStep(Worksheet3 sheet) : base("sheetProtection")
         {
             this.protection = sheet.Protection;
-            this.usePivotSheetProtection = sheet.UsePivotSheetProtection;
+            this.usePivotSheetProtection = sheet.Protection.PasswordHashed; // "UsePivotSheetProtection": the flag SheetProtectionReader sets from this same sheet="1" (and for chart sheets)
         }
 
         public override void WriteAttributes(XmlWriterBase writer)
