@@ -615,6 +615,7 @@ namespace GrapeCity.DataVisualization.Options {
         Category,
         Trend,
         _xyValue,
+        /// <summary>Added last (no value above moves): the grouping the spreadsheet chart builder tests bars for; nothing sets it yet.</summary>
         Range
     }
 

@@ -18,6 +18,7 @@ namespace GrapeCity.DataVisualization.Options
         Custom,
         Trellis,
         Node,
+        /// <summary>Added last (no value above moves): the mode the spreadsheet chart builder sets for charts other than stock.</summary>
         YAxis
     }
 }
