@@ -614,7 +614,9 @@ namespace GrapeCity.DataVisualization.Options {
         Simple,
         Category,
         Trend,
-        _xyValue
+        _xyValue,
+        /// <summary>Added last (no value above moves): the grouping the spreadsheet chart builder tests bars for; nothing sets it yet.</summary>
+        Range
     }
 
 

@@ -17,6 +17,8 @@ namespace GrapeCity.DataVisualization.Options
         Category,
         Custom,
         Trellis,
-        Node
+        Node,
+        /// <summary>Added last (no value above moves): the mode the spreadsheet chart builder sets for charts other than stock.</summary>
+        YAxis
     }
 }
