@@ -25,6 +25,7 @@ internal static class NativeMethods
     public const int VERTRES = 10;
     public const int VERTSIZE = 6;
     public const int WM_SETFOCUS = 0x0007;
+    public const int WM_KILLFOCUS = 0x0008;
     public const int WM_MOUSEACTIVATE = 0x0021;
     public const int WM_NCLBUTTONDOWN = 0x00A1;
     public const int WM_LBUTTONDOWN = 0x0201;

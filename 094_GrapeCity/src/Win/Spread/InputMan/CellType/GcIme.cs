@@ -59,7 +59,7 @@ internal sealed partial class GcIme : Component, IExtenderProvider
 	/// </summary>
 	public static bool IsActive
 	{
-		get { return UnsafeNativeMethods.ImmIsIME(UnsafeNativeMethods.GetKeyboardLayout(0)); }
+		get { return UnsafeNativeMethods.ImmIsIME(new IntPtr(UnsafeNativeMethods.GetKeyboardLayout(0))); }
 	}
 
 	/// <summary>
@@ -1655,7 +1655,7 @@ internal sealed partial class GcIme : Component, IExtenderProvider
 			if (text[index] == 'ー')
 			{
 				charLength = 1;
-				return TextFilter.Include;
+				return Include;
 			}
 
 			return base.IsValid(text, index, out charLength);
@@ -1885,7 +1885,7 @@ internal sealed partial class GcIme : Component, IExtenderProvider
 			handle = UnsafeNativeMethods.GetFocus();
 
 		// The native call returns zero on success.
-		return UnsafeNativeMethods.SetInputScope(handle, (NativeMethods.InputScope)inputScope) == IntPtr.Zero;
+		return UnsafeNativeMethods.SetInputScope(handle, (int)inputScope) == 0;
 	}
 
 	#endregion

@@ -535,6 +535,11 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
         [DllImport("user32.dll")]
         public static extern IntPtr GetFocus();
         [DllImport("user32.dll")]
+        public static extern bool IsChild(IntPtr hWndParent, IntPtr hWnd);
+        // Returns an HRESULT: zero on success.
+        [DllImport("msctf.dll")]
+        public static extern int SetInputScope(IntPtr hWnd, int inputScope);
+        [DllImport("user32.dll")]
         public static extern IntPtr SetFocus(IntPtr hWnd);
         [DllImport("user32.dll")]
         public static extern bool IsWindow(IntPtr hWnd);
