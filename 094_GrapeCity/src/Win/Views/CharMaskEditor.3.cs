@@ -468,7 +468,7 @@ namespace GrapeCity.Win.Views
 			IWin32Window ownerWindow = Container as IWin32Window;
 			if (ownerWindow != null)
 			{
-				NativeMethods.MSG lpMsg = default(NativeMethods.MSG);
+				GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods.MSG lpMsg = default(GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods.MSG);
 				while (UnsafeNativeMethods.PeekMessage(out lpMsg, ownerWindow.Handle, 256, 258, 0))
 				{
 					if (lpMsg.Message == 258)

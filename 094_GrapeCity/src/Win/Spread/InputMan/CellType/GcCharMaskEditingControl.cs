@@ -83,7 +83,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             // index 1 (left to right) or returns at once (right to left).
             int LastMatchedIndex = 0;
             //Index and Input Type order to be checked, default is L to R 
-            if (this.InputDirection == InputDirection.LeftToRight)
+            if (this.InputDirection == CharMaskInputDirection.LeftToRight)
             {
                 for (int i = 0; i < this.CharBoxes.Count; i++)
                 {
@@ -199,7 +199,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                         break;
 
                     case EditorBaseFocusCursorPosition.FirstInputPosition:
-                        if (this.InputDirection == InputDirection.LeftToRight)
+                        if (this.InputDirection == CharMaskInputDirection.LeftToRight)
                         {
                             Editor.SelectionStart = Editor.SelectionEnd = 0;
                         }

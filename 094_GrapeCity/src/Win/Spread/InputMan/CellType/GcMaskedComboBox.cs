@@ -1384,9 +1384,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 			// In Simple style the height is never fixed, since it has to hold the list; in other
 			// styles it is fixed only while AutoSize is on.
 			if (this.DropDownStyle == ComboBoxStyle.Simple)
-				base.SetStyle(ControlStyles.FixedHeight, false);
+				base.SetStyle(System.Windows.Forms.ControlStyles.FixedHeight, false);
 			else
-				base.SetStyle(ControlStyles.FixedHeight, this.AutoSize);
+				base.SetStyle(System.Windows.Forms.ControlStyles.FixedHeight, this.AutoSize);
 			this.AdjustSize();
 		}
 
