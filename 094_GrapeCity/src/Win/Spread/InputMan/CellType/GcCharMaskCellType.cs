@@ -12,6 +12,7 @@ using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 using GrapeCity.CalcEngine;
 using GrapeCity.Win.Spread.InputMan.CellType.FormatHelper;
+using Appearance = FarPoint.Win.Spread.Appearance;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
@@ -899,9 +900,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				string text;
 				if (value != null)
 				{
-					CalcError error = value as CalcError;
+					CalcError? error = value as CalcError?;
 					if (error != null)
-						text = FormulaEngine.UnparseError(error);				
+						text = FormulaEngine.UnparseError(error.Value);				
 					else
 						text = value.ToString();
 				}
@@ -923,7 +924,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 					editbase.ResumeInnerVisualLayout(true);
 					if (this.CharBoxes.Count > 0)
 					{
-						size2 = GetBoxesSize(editbase.CharBoxes, editbase.CharBoxSpacing, editbase.Padding, appearance.RightToLeft, scaleFactor);
+						size2 = GetBoxesSize(editbase.CharBoxes, editbase.CharBoxSpacing, editbase.Padding, appearance.RightToLeft == RightToLeft.Yes, scaleFactor);
 					}
 					else
 					{
@@ -932,7 +933,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 						{
 							charboxList.Add(editbase.CharBoxes[index]);
 						}
-						size2 = GetBoxesSize(charboxList, editbase.CharBoxSpacing, editbase.Padding, appearance.RightToLeft, scaleFactor);
+						size2 = GetBoxesSize(charboxList, editbase.CharBoxSpacing, editbase.Padding, appearance.RightToLeft == RightToLeft.Yes, scaleFactor);
 					}
 					editbase.SuspendInnerVisualLayout();
 				}

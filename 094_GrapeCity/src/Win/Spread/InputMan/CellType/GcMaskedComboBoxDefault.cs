@@ -18,6 +18,7 @@ using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Views;
 using GrapeCity.Win.Views.MVC;
+using ControlStyles = System.Windows.Forms.ControlStyles;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
