@@ -22,6 +22,7 @@ using ControlStyles = System.Windows.Forms.ControlStyles;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+	using MaskField = GrapeCity.Win.Spread.InputMan.CellType.Fields.MaskField;
 	partial class GcMaskedComboBox : FieldsEditorControl
 	{
 		private string _oldText;
@@ -635,10 +636,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 		{
 			get
 			{
-				Field field = InnerEditor.ActiveField;
-				if (field != null)
+				GrapeCity.Win.Views.Field activeField = InnerEditor.ActiveField;
+				if (activeField != null)
 				{
-					int pos = InnerEditor.Fields.IndexOf(field);
+					int pos = InnerEditor.Fields.IndexOf(activeField);
 					// The position is checked against the wrapper count too, in case the two
 					// collections differ for a moment.
 					if (pos >= 0 && pos < this.Fields.Count)
@@ -659,10 +660,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 		{
 			get
 			{
-				Field field = InnerEditor.DefaultActiveField;
-				if (field != null)
+				GrapeCity.Win.Views.Field activeField = InnerEditor.DefaultActiveField;
+				if (activeField != null)
 				{
-					int pos = InnerEditor.Fields.IndexOf(field);
+					int pos = InnerEditor.Fields.IndexOf(activeField);
 					if (pos != -1)
 					{
 						return this.Fields[pos];
@@ -676,7 +677,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				{
 					this.InnerEditor.DefaultActiveField = null;
 				}
-				else if (value is MaskLiteralField)
+				else if (value is GrapeCity.Win.Spread.InputMan.CellType.Fields.MaskLiteralField)
 				{
 					throw new ArgumentException(SR.GetString("ArgumentException.ValueShouldNotBe", "MaskLiteralField"));
 				}
