@@ -598,10 +598,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             /// </summary>
             private void InstallHook()
             {
-                _mouseHockProc = new HookProc(MouseHookProc);
+                _mouseHockProc = new GrapeCity.Win.Core.HookProc(MouseHookProc);
                 _mouseHook = UnsafeNativeMethods.SetWindowsHookEx(HookType.MouseLowLevel, _mouseHockProc, UnsafeNativeMethods.GetModuleHandle(Process.GetCurrentProcess().MainModule.ModuleName), 0);
 
-                _keyboardHockProc = new HookProc(KeyboardHookProc);
+                _keyboardHockProc = new GrapeCity.Win.Core.HookProc(KeyboardHookProc);
                 _keyboardHook = UnsafeNativeMethods.SetWindowsHookEx(HookType.KeyboardLowLevel, _keyboardHockProc, UnsafeNativeMethods.GetModuleHandle(Process.GetCurrentProcess().MainModule.ModuleName), 0);
             }
 
