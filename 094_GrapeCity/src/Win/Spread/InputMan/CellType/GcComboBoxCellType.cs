@@ -3689,7 +3689,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     System.Windows.Forms.ImageList grayImageList = new ImageList();
                     foreach (Image image in _imageList.Images)
                     {
-                        Image grayImage = FarPoint.Win.ElementWindowless.ToGrayscale(image);
+                        Image grayImage = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ImageRender.GrayImage(image);
                         tempGrayImageList.Add(grayImage);
                         grayImageList.Images.Add(grayImage);
                     }
