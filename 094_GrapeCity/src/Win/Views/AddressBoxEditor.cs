@@ -20,6 +20,8 @@ using GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Views
 {
+    // 151's global KeyboardHook hid the input editors' one (its thread slot name is DataSlotName, as GcShortcut's).
+    using KeyboardHook = GrapeCity.Win.Core.KeyboardHook;
     /// <summary>
     /// Editor for a multi-field address entry: prefecture, city, town and area lists feed one
     /// another, and a block-number part appears only once a postal code can be derived.
