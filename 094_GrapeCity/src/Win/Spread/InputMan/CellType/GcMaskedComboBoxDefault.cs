@@ -83,7 +83,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				return this.BindingContext;
 			};
 
-			maskedComboElement.ListData.CalculateDisplayLengthDelegate = new ListData.GetDropDownDisplayLength(GetDropDownDisplayLength);
+			maskedComboElement.ListData.CalculateDisplayLengthDelegate = GetDropDownDisplayLength;
 
 			// Fields are set up before the ValueChanged subscription, since the wrapper collection
 			// needs the editor's field list.
