@@ -18,9 +18,11 @@ using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Views;
 using GrapeCity.Win.Views.MVC;
+using ControlStyles = System.Windows.Forms.ControlStyles;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+	using MaskField = GrapeCity.Win.Spread.InputMan.CellType.Fields.MaskField;
 	partial class GcMaskedComboBox : FieldsEditorControl
 	{
 		private string _oldText;
@@ -81,7 +83,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				return this.BindingContext;
 			};
 
-			maskedComboElement.ListData.CalculateDisplayLengthDelegate = new ListData.GetDropDownDisplayLength(GetDropDownDisplayLength);
+			maskedComboElement.ListData.CalculateDisplayLengthDelegate = GetDropDownDisplayLength;
 
 			// Fields are set up before the ValueChanged subscription, since the wrapper collection
 			// needs the editor's field list.
@@ -634,10 +636,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 		{
 			get
 			{
-				Field field = InnerEditor.ActiveField;
-				if (field != null)
+				GrapeCity.Win.Views.Field activeField = InnerEditor.ActiveField;
+				if (activeField != null)
 				{
-					int pos = InnerEditor.Fields.IndexOf(field);
+					int pos = InnerEditor.Fields.IndexOf(activeField);
 					// The position is checked against the wrapper count too, in case the two
 					// collections differ for a moment.
 					if (pos >= 0 && pos < this.Fields.Count)
@@ -658,10 +660,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 		{
 			get
 			{
-				Field field = InnerEditor.DefaultActiveField;
-				if (field != null)
+				GrapeCity.Win.Views.Field activeField = InnerEditor.DefaultActiveField;
+				if (activeField != null)
 				{
-					int pos = InnerEditor.Fields.IndexOf(field);
+					int pos = InnerEditor.Fields.IndexOf(activeField);
 					if (pos != -1)
 					{
 						return this.Fields[pos];
@@ -675,7 +677,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				{
 					this.InnerEditor.DefaultActiveField = null;
 				}
-				else if (value is MaskLiteralField)
+				else if (value is GrapeCity.Win.Spread.InputMan.CellType.Fields.MaskLiteralField)
 				{
 					throw new ArgumentException(SR.GetString("ArgumentException.ValueShouldNotBe", "MaskLiteralField"));
 				}
