@@ -1720,6 +1720,19 @@ namespace GrapeCity.Documents.Excel
       return ((WorkbookDocument) b).ExternalLinks.Count;
     }
 
+    /// <summary>
+    /// Written from its one caller, FormCellLinkHelper.ResolveRangeReference, which passes the
+    /// 1-based link number of a reference into another workbook, false and the sheet name, and
+    /// does not use the result: taken as resolving that link to its path through GetLinkName
+    /// (b: bracketed). A number outside the links gives null, as GetSheetAt does.
+    /// </summary>
+    public string ResolveExternalWorkbook(int a, bool b, string c)
+    {
+      if (a < 1 || a > this.ExternalLinks.Count)
+        return (string) null;
+      return this.GetLinkName(a - 1, b, c);
+    }
+
     int Workbook3.GetSheetIndex(string a) => this.FindExternalLink(a, true);
 
     /// <summary>

@@ -63,7 +63,10 @@ namespace GrapeCity.Documents.Excel.Template
             // The span data is cloned and applied before BuildNodeTree runs, so the tree is built
             // against the template's merge state.
             var usedRange = templateSheet.GetUsedRange(UsedRangeType.Data | UsedRangeType.Merge, null, UsedRangeOptions.Default);
-            ((RangeFormatStore)templateSheet.CellValues).CloneSpans().ap().ac(usedRange);
+            // Joined to RunList's own members, from this line's use: the span copy is taken as
+            // ranges and cut to the used range (as Excel.13.cs cuts its CloneSpans copy to the
+            // area). It works on a copy and the result is not kept, so nothing else changes here.
+            ((RangeFormatStore)templateSheet.CellValues).CloneSpans().ToRanges().KeepOnly(usedRange);
             rootNode = BuildNodeTree(a.Node);
             rootNode.ColumnShifts = new List<IndexSpan>();
             rootNode.RowShifts = new List<IndexSpan>();
