@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Excel
 			WorkbookExporter.WriteCustomPropertyParts(archive, workbook);
 			SheetRelationshipsWriter.WriteSheetRelationships(archive, workbook);
 			PackagePartWriter.WriteParts(archive, workbook, flag);
-			abk.a(archive, workbook);
+			MetadataWriter.WriteMetadata(archive, workbook);
 			RichDataWriter.WriteRichData(archive, workbook);
 			PackageContentTypes.WriteContentTypes(archive, workbook, format);
 			// Clears the static drawing and image state so the next save starts empty.
