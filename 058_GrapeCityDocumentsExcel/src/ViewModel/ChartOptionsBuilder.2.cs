@@ -341,7 +341,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         {
                             // The font size is parsed with the invariant culture because it is
                             // stored as text.
-                            double fontSize = ((SheetContext)chartContext.Workbook.FontMetrics).MeasureFontHeight(
+                            double fontSize = chartContext.Workbook.FontMetrics.MeasureFontHeight(
                                 textStyle.fontFamily, double.Parse(textStyle.fontSize, System.Globalization.CultureInfo.InvariantCulture),
                                 false, false).FontLineGap;
                             // The line gap is divided by chartScale so it adds to the margin as a
