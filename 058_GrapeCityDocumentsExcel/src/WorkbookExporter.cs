@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel
 			DocumentPropertiesWriter.WriteDocumentProperties(archive, workbook);
 			CustomXmlPartWriter.WriteCustomXmlParts(archive, workbook);
 			ConnectionsWriter.WriteConnections(archive, workbook);
-			abh.a(archive, workbook);
+			ExternalLinkWriter.WriteExternalLinks(archive, workbook);
 			PrinterSettingsWriter.WritePrinterSettings(archive, workbook);
 			SlicerWriter.WriteSlicerCaches(archive, workbook);
 			SlicerWriter.WriteSlicers(archive, workbook);
