@@ -10,6 +10,9 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         circle,
         dogear,
-        icon
+        icon,
+        // Added at the end for ColorMarker.ToJson, which leaves the position out for a None kind;
+        // the kind is read and written by number and no other part numbers it, so 0-2 stay.
+        None
     }
 }

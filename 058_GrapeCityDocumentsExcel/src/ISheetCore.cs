@@ -135,5 +135,6 @@ namespace GrapeCity.Documents.Excel
         void AddNamedStyleRecord(StyleRecord record);
         void UpdateNamedStyleRecord(StyleRecord record);
         void SetNamedStyles(IEnumerable<FormatRecord> styles);
+        void CreateDefaultCellStyles();
     }
 }

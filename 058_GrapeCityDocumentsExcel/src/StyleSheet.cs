@@ -1212,6 +1212,24 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
+        /// <summary>
+        /// Used when styles.xml has no cellStyles. As in the constructor, the default cell style is
+        /// built-in style 0 (Normal); the file's cell formats already point at style format 0, so
+        /// the record takes that one, and only a file with no style formats gets one made.
+        /// </summary>
+        public void CreateDefaultCellStyles()
+        {
+            if (styleFormatCount == 0)
+            {
+                CellXfKey styleFormat;
+                TryGetBuiltinStyleFormat(0, out styleFormat);
+                return;
+            }
+            StyleRecord record = CreateNamedStyleRecord(FindBuiltinStyle(0, false));
+            record.XfId = 0;
+            AddNamedStyleRecord(record);
+        }
+
         public StyleRecord CreateNamedStyleRecord(FormatRecord style)
         {
             return new StyleRecord
