@@ -180,7 +180,8 @@ namespace GrapeCity.Documents.Excel
 
         /// <summary>
         /// The built-in format table (ids 1 to 49) of the file format, with the short date of id 14
-        /// and the date-time of id 22 taken from the culture's short date pattern.
+        /// and the date-time of id 22 taken from the culture's short date pattern; ids 23 to 36, which
+        /// this culture does not define, read as General.
         /// </summary>
         private static string[] BuildFormats(CultureInfo culture)
         {
@@ -210,6 +211,8 @@ namespace GrapeCity.Documents.Excel
             formats[19] = "h:mm";
             formats[20] = "h:mm:ss";
             formats[21] = shortDate + " h:mm";
+            for (int i = 22; i < 36; i++)
+                formats[i] = "General";
             formats[36] = "#,##0_);(#,##0)";
             formats[37] = "#,##0_);[Red](#,##0)";
             formats[38] = "#,##0.00_);(#,##0.00)";
