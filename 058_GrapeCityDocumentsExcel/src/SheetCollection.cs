@@ -7,9 +7,10 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// The workbook's sheets in tab order (WorkbookDocument.Sheets, and HiddenSheets), found by
     /// position or by name (names compare case-insensitively, as sheet names do). The sheets are
-    /// children of the workbook in its tree.
+    /// children of the workbook in its tree. As a SheetList it gives the sheets' cell models
+    /// (Worksheet3.Calculator), which the calculation side (WorkbookContext4) reads.
     /// </summary>
-    internal class SheetCollection : OwnedList2<Worksheet3>, WorksheetCollection2
+    internal class SheetCollection : OwnedList2<Worksheet3>, WorksheetCollection2, SheetList
     {
         private readonly Dictionary<string, Worksheet3> byName = new Dictionary<string, Worksheet3>(StringComparer.OrdinalIgnoreCase);
 
@@ -84,6 +85,20 @@ namespace GrapeCity.Documents.Excel
         {
             foreach (Worksheet3 sheet in Items)
                 yield return sheet;
+        }
+
+        Worksheet5 SheetList.this[int index] => this[index].Calculator;
+
+        Worksheet5 SheetList.this[string worksheetName] => this[worksheetName]?.Calculator;
+
+        int SheetList.IndexOf(Worksheet5 worksheet) => IndexOf(worksheet?.Owner as Worksheet3);
+
+        bool SheetList.Contains(Worksheet5 worksheet) => worksheet?.Owner is Worksheet3 sheet && Contains(sheet);
+
+        IEnumerator<Worksheet5> IEnumerable<Worksheet5>.GetEnumerator()
+        {
+            foreach (Worksheet3 sheet in Items)
+                yield return sheet.Calculator;
         }
     }
 }
