@@ -8,9 +8,10 @@ namespace GrapeCity.Documents.Excel
     /// The workbook's sheets in tab order (WorkbookDocument.Sheets, and HiddenSheets), found by
     /// position or by name (names compare case-insensitively, as sheet names do). The sheets are
     /// children of the workbook in its tree. As a SheetList it gives the sheets' cell models
-    /// (Worksheet3.Calculator), which the calculation side (WorkbookContext4) reads.
+    /// (Worksheet3.Calculator), which the calculation side (WorkbookContext4) reads; as an
+    /// IList of IWorksheet2 (IWorkbook2.Worksheets) the sheets themselves.
     /// </summary>
-    internal class SheetCollection : OwnedList2<Worksheet3>, WorksheetCollection2, SheetList
+    internal class SheetCollection : OwnedList2<Worksheet3>, WorksheetCollection2, SheetList, IList<IWorksheet2>
     {
         private readonly Dictionary<string, Worksheet3> byName = new Dictionary<string, Worksheet3>(StringComparer.OrdinalIgnoreCase);
 
@@ -99,6 +100,36 @@ namespace GrapeCity.Documents.Excel
         {
             foreach (Worksheet3 sheet in Items)
                 yield return sheet.Calculator;
+        }
+
+        IWorksheet2 IList<IWorksheet2>.this[int index]
+        {
+            get => this[index];
+            set => this[index] = (Worksheet3)value;
+        }
+
+        int IList<IWorksheet2>.IndexOf(IWorksheet2 item) => IndexOf(item as Worksheet3);
+
+        void IList<IWorksheet2>.Insert(int index, IWorksheet2 item) => Insert(index, (Worksheet3)item);
+
+        void ICollection<IWorksheet2>.Add(IWorksheet2 item) => Add((Worksheet3)item);
+
+        bool ICollection<IWorksheet2>.Contains(IWorksheet2 item) => item is Worksheet3 sheet && Contains(sheet);
+
+        void ICollection<IWorksheet2>.CopyTo(IWorksheet2[] array, int arrayIndex)
+        {
+            foreach (Worksheet3 sheet in Items)
+                array[arrayIndex++] = sheet;
+        }
+
+        bool ICollection<IWorksheet2>.Remove(IWorksheet2 item) => item is Worksheet3 sheet && Remove(sheet);
+
+        bool ICollection<IWorksheet2>.IsReadOnly => false;
+
+        IEnumerator<IWorksheet2> IEnumerable<IWorksheet2>.GetEnumerator()
+        {
+            foreach (Worksheet3 sheet in Items)
+                yield return sheet;
         }
     }
 }
