@@ -150,9 +150,10 @@ namespace GrapeCity.Documents.Excel
     public WorkbookContext4 Book { get { return book; } }
 
     /// <summary>
-    /// The sheet whose cells this model holds (set by the sheet that creates or copies it).
+    /// The sheet whose cells this model holds (set by the sheet that creates or copies it): the
+    /// FormulaContext.
     /// </summary>
-    public object Owner { get; set; }
+    public object Owner { get => formulaContext; set => formulaContext = (IFormulaContext)value; }
     public SharedStringSink SharedStrings { get { return book.StringTable; } }
     public UserTable UserObjects { get { return book.ObjectTable; } }
     public ISheetViewState FormulaStore { get { return book.CalcEngine; } }
