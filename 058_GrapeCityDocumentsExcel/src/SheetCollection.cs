@@ -7,9 +7,11 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// The workbook's sheets in tab order (WorkbookDocument.Sheets, and HiddenSheets), found by
     /// position or by name (names compare case-insensitively, as sheet names do). The sheets are
-    /// children of the workbook in its tree.
+    /// children of the workbook in its tree. As a SheetList it gives the sheets' cell models
+    /// (Worksheet3.Calculator), which the calculation side (WorkbookContext4) reads; as an
+    /// IList of IWorksheet2 (IWorkbook2.Worksheets) the sheets themselves.
     /// </summary>
-    internal class SheetCollection : OwnedList2<Worksheet3>, WorksheetCollection2
+    internal class SheetCollection : OwnedList2<Worksheet3>, WorksheetCollection2, SheetList, IList<IWorksheet2>
     {
         private readonly Dictionary<string, Worksheet3> byName = new Dictionary<string, Worksheet3>(StringComparer.OrdinalIgnoreCase);
 
@@ -81,6 +83,50 @@ namespace GrapeCity.Documents.Excel
         bool WorksheetCollection2.Contains(Worksheet4 worksheet) => worksheet is Worksheet3 sheet && Contains(sheet);
 
         IEnumerator<Worksheet4> IEnumerable<Worksheet4>.GetEnumerator()
+        {
+            foreach (Worksheet3 sheet in Items)
+                yield return sheet;
+        }
+
+        Worksheet5 SheetList.this[int index] => this[index].Calculator;
+
+        Worksheet5 SheetList.this[string worksheetName] => this[worksheetName]?.Calculator;
+
+        int SheetList.IndexOf(Worksheet5 worksheet) => IndexOf(worksheet?.Owner as Worksheet3);
+
+        bool SheetList.Contains(Worksheet5 worksheet) => worksheet?.Owner is Worksheet3 sheet && Contains(sheet);
+
+        IEnumerator<Worksheet5> IEnumerable<Worksheet5>.GetEnumerator()
+        {
+            foreach (Worksheet3 sheet in Items)
+                yield return sheet.Calculator;
+        }
+
+        IWorksheet2 IList<IWorksheet2>.this[int index]
+        {
+            get => this[index];
+            set => this[index] = (Worksheet3)value;
+        }
+
+        int IList<IWorksheet2>.IndexOf(IWorksheet2 item) => IndexOf(item as Worksheet3);
+
+        void IList<IWorksheet2>.Insert(int index, IWorksheet2 item) => Insert(index, (Worksheet3)item);
+
+        void ICollection<IWorksheet2>.Add(IWorksheet2 item) => Add((Worksheet3)item);
+
+        bool ICollection<IWorksheet2>.Contains(IWorksheet2 item) => item is Worksheet3 sheet && Contains(sheet);
+
+        void ICollection<IWorksheet2>.CopyTo(IWorksheet2[] array, int arrayIndex)
+        {
+            foreach (Worksheet3 sheet in Items)
+                array[arrayIndex++] = sheet;
+        }
+
+        bool ICollection<IWorksheet2>.Remove(IWorksheet2 item) => item is Worksheet3 sheet && Remove(sheet);
+
+        bool ICollection<IWorksheet2>.IsReadOnly => false;
+
+        IEnumerator<IWorksheet2> IEnumerable<IWorksheet2>.GetEnumerator()
         {
             foreach (Worksheet3 sheet in Items)
                 yield return sheet;
