@@ -751,7 +751,8 @@ namespace GrapeCity.Documents.Excel
         public List<CellReference> GetUnionRanges(string formula)
         {
             var body = (FormulaBody)CompileFormula(formula, 0, 0);
-            return FormulaEngine.GetCellRefs(sheet, body).ToList();
+            var ranges = body.Context.Graph.Values.Where(v => v.RefKind == ReferenceKind2.Reference).SelectMany(v => v.Ranges).ToList();
+            return ranges.Count > 0 ? ranges : null;
         }
 
         public object CompileFormula(string formula, int row, int column, bool? isR1C1 = null, bool localized = false, FormulaContext3 context = FormulaContext3.General, bool validate = true)
