@@ -341,8 +341,9 @@ namespace GrapeCity.Documents.Excel
             var result = new RunList<int>(-1, true);
             try
             {
-                // The sheet parses its array formulas here (SetArrayFormula): a dynamic array when strict is set.
-                var context = strict == true ? FormulaContext3.DynamicArray : FormulaContext3.ArrayFormula;
+                // The sheet parses its formulas here (SetArrayFormula): a dynamic array when strict is set, an
+                // array formula for an anchored array (isArray), else a plain formula (SetFormulaRange).
+                var context = strict == true ? FormulaContext3.DynamicArray : isArray ? FormulaContext3.ArrayFormula : FormulaContext3.General;
                 int id = ParseFormulaIntoIndex(formula, cell, isR1C1, localized, isArray, validate, context);
                 text = CalcEngine.DependencyGraph.GetBody(id).FormatCell(sheet, cell.First, cell.Second, false, FormulaFormat.General);
                 result.SetFromRanges(cells, id);
