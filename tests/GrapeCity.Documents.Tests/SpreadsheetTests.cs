@@ -33,6 +33,32 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(42d, back.Range["A3"].Value);
         }
 
+        // CSV: the sheet's values and the calculated formula value go out as text and come back.
+        [Fact]
+        public void CalculatedSheetRoundTripsThroughCsv()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Value = 2;
+            sheet.Range["A2"].Value = 40;
+            sheet.Range["A3"].Formula = "=SUM(A1:A2)";
+            sheet.Range["B1"].Value = "text";
+            workbook.Calculate();
+
+            var stream = new MemoryStream();
+            workbook.Save(stream, SaveFileFormat.Csv);
+            string csv = new StreamReader(new MemoryStream(stream.ToArray())).ReadToEnd();
+            Assert.Equal("2,text|40,|42,|", csv.Replace(System.Environment.NewLine, "|"));
+            stream.Position = 0;
+
+            var loaded = new Workbook();
+            loaded.Open(stream, OpenFileFormat.Csv);
+            IWorksheet back = loaded.Worksheets[0];
+            Assert.Equal(2d, back.Range["A1"].Value);
+            Assert.Equal("text", back.Range["B1"].Value);
+            Assert.Equal(42d, back.Range["A3"].Value);
+        }
+
         // Open rejects a file format it does not read.
         [Fact]
         public void OpenRejectsAnUnknownFormat()
