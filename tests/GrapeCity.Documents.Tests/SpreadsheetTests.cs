@@ -59,6 +59,29 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(42d, back.Range["A3"].Value);
         }
 
+        // PDF, unlicensed: the cells' text and the calculated value are on the page, under the evaluation notice.
+        [Fact]
+        public void CalculatedSheetSavesAsPdf()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Value = 2;
+            sheet.Range["A2"].Value = 40;
+            sheet.Range["A3"].Formula = "=SUM(A1:A2)";
+            sheet.Range["B1"].Value = "text";
+            workbook.Calculate();
+
+            var stream = new MemoryStream();
+            workbook.Save(stream, SaveFileFormat.Pdf);
+            stream.Position = 0;
+            var pdf = new GrapeCity.Documents.Pdf.EldeRaDocument();
+            pdf.Load(stream);
+            string text = pdf.Pages[0].GetText();
+            Assert.Contains("text", text);
+            Assert.Contains("42", text);
+            Assert.Contains("Unlicensed copy", text);
+        }
+
         // Open rejects a file format it does not read.
         [Fact]
         public void OpenRejectsAnUnknownFormat()
