@@ -3215,7 +3215,7 @@ namespace GrapeCity.Documents.Excel
         var cg = regions.Bounds;
         EnsureWritable(cg.Row, cg.Column, cg.RowCount, cg.ColumnCount, false);
 
-        var fi = Calculator.ParseFormula(formula, new IntPair() { First = rowindex, Second = colindex }, regions, r1c1Style, localized, !anchor.IsEmpty, true, dynamicArray, out parsedText, out errorText);
+        var fi = Calculator.ParseFormula(formula, new IntPair() { First = rowindex, Second = colindex }, regions, r1c1Style, localized, true, true, dynamicArray, out parsedText, out errorText);
         foreach (var pair in fi.GroupByValue())
           SetFormulaIds(pair.Value, pair.Key);
 

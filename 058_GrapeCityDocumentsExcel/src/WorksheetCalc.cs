@@ -341,9 +341,10 @@ namespace GrapeCity.Documents.Excel
             var result = new RunList<int>(-1, true);
             try
             {
-                // The sheet parses its formulas here (SetArrayFormula): a dynamic array when strict is set, an
-                // array formula for an anchored array (isArray), else a plain formula (SetFormulaRange).
-                var context = strict == true ? FormulaContext3.DynamicArray : isArray ? FormulaContext3.ArrayFormula : FormulaContext3.General;
+                // The sheet parses its cell and default formulas here (SetArrayFormula): a dynamic array when
+                // strict is set, else a plain formula; array formulas (CSE, with their recorded range) come
+                // through ParseArrayFormula.
+                var context = strict == true ? FormulaContext3.DynamicArray : FormulaContext3.General;
                 int id = ParseFormulaIntoIndex(formula, cell, isR1C1, localized, isArray, validate, context);
                 text = CalcEngine.DependencyGraph.GetBody(id).FormatCell(sheet, cell.First, cell.Second, false, FormulaFormat.General);
                 result.SetFromRanges(cells, id);

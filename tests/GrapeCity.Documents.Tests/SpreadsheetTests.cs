@@ -82,6 +82,20 @@ namespace GrapeCity.Documents.Tests
             Assert.Contains("Unlicensed copy", text);
         }
 
+        // A default formula (DefaultValue "=...", as a JSON sheet's defaultData loads) reads its
+        // relative references from its own cell, as a plain formula does.
+        [Fact]
+        public void DefaultFormulaReadsFromItsCell()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Value = 2;
+            sheet.Range["A2"].Value = 40;
+            sheet.Range["A3"].DefaultValue = "=SUM(A1:A2)";
+            workbook.Calculate();
+            Assert.Equal(42d, sheet.Range["A3"].Value);
+        }
+
         // Open rejects a file format it does not read.
         [Fact]
         public void OpenRejectsAnUnknownFormat()
