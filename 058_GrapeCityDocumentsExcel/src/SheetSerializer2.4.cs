@@ -611,6 +611,8 @@ namespace GrapeCity.Documents.Excel
 
 			TableSerializer.ApplyDefinedNames(sheet, tableNameDic);
 
+			// Cells read before "sharedFormulas" hold their si as a placeholder id (GetRowIndex).
+			sheet.CellData.UpdateFormulaIds(null);
 			sheet.CalculationOptions.Workbook.ApplySheetName(sheet.Name);
 		}
 

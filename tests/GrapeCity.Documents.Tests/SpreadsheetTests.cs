@@ -96,6 +96,28 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(42d, sheet.Range["A3"].Value);
         }
 
+        // JSON: a plain and an array formula come back as such and calculate anew.
+        [Fact]
+        public void FormulasRoundTripThroughJson()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Value = 2;
+            sheet.Range["A2"].Value = 40;
+            sheet.Range["D3"].Formula = "=SUM(A1:A2)";
+            sheet.Range["E1:E2"].FormulaArray = "=A1:A2*2";
+            workbook.Calculate();
+
+            var loaded = new Workbook();
+            loaded.FromJson(workbook.ToJson());
+            IWorksheet back = loaded.Worksheets[0];
+            back.Range["A1"].Value = 3;
+            loaded.Calculate();
+            Assert.Equal(43d, back.Range["D3"].Value);
+            Assert.True(back.Range["E1"].HasArray);
+            Assert.Equal(6d, back.Range["E1"].Value);
+        }
+
         // Open rejects a file format it does not read.
         [Fact]
         public void OpenRejectsAnUnknownFormat()
