@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Excel
         private SheetDefaults rels;
 
         private readonly string sheetName;
-        private readonly AttachmentStore atw;
+        private readonly AttachmentStore atw = new AttachmentStore();
 
         private int order;
 

@@ -96,9 +96,11 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(42d, sheet.Range["A3"].Value);
         }
 
-        // JSON: a plain and an array formula come back as such and calculate anew.
-        [Fact]
-        public void FormulasRoundTripThroughJson()
+        // JSON and SJS: a plain and an array formula come back as such and calculate anew.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void FormulasRoundTripThroughJson(bool sjs)
         {
             var workbook = new Workbook();
             IWorksheet sheet = workbook.Worksheets[0];
@@ -109,7 +111,15 @@ namespace GrapeCity.Documents.Tests
             workbook.Calculate();
 
             var loaded = new Workbook();
-            loaded.FromJson(workbook.ToJson());
+            if (sjs)
+            {
+                var stream = new MemoryStream();
+                workbook.Save(stream, SaveFileFormat.Sjs);
+                stream.Position = 0;
+                loaded.Open(stream, OpenFileFormat.Sjs);
+            }
+            else
+                loaded.FromJson(workbook.ToJson());
             IWorksheet back = loaded.Worksheets[0];
             back.Range["A1"].Value = 3;
             loaded.Calculate();

@@ -16,9 +16,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
     /// </summary>
     public static Styles.StyleSheetData ReadStyleSheet(JsonReader r, UnknownValueHandler ser)
     {
-    // Accepts being handed either the property name or its value. After this Read the reader sits
-    // on the value in both cases.
-    if(r.TokenType==JsonToken.PropertyName)
+    // Accepts being handed a fresh reader (styles.json: StyleSerializationMap.Write), the property
+    // name or its value. After this Read the reader sits on the value in each case.
+    if(r.TokenType==JsonToken.None || r.TokenType==JsonToken.PropertyName)
     {
       r.Read();
     }
