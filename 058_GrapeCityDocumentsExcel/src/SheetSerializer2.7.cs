@@ -248,11 +248,13 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private static void WriteCellData(Worksheet3 sheet, int rowCount, int columnCount, JsonStreamWriter2 writer)
         {
-            // The run list is cloned so that Rebuild below works on a copy and does not change the
-            // sheet's own row index.
-            RunList<int> rows = sheet.CellLayout.Cells.Cells.Spans.Clone();
+            // The store's spans run by column (each holds its row segments); the walk below goes row
+            // by row, so it takes them transposed: each run a row, its segments the columns.
+            RunList<int> rows = new RunList<int>(-1, true);
+            foreach (TypedTextSpan<int> run in sheet.CellLayout.Cells.Cells.Spans)
+                foreach (TaggedSpan<int> segment in run.Values)
+                    rows.SetRegion(new CellRange4(run.Start, segment.Start, run.Length, segment.Length), segment.Tag);
             writer.StartObject();
-            rows.Rebuild();
             CellValue3 cell = null;
             foreach (TypedTextSpan<int> item in rows)
             {

@@ -82,8 +82,8 @@ namespace GrapeCity.Documents.Tests
             Assert.Contains("Unlicensed copy", text);
         }
 
-        // A default formula (DefaultValue "=...", as a JSON sheet's defaultData loads) reads its
-        // relative references from its own cell, as a plain formula does.
+        // A default formula (DefaultValue "=...") reads its relative references from its own cell,
+        // as a plain formula does, and comes back from JSON (the sheet's defaultData).
         [Fact]
         public void DefaultFormulaReadsFromItsCell()
         {
@@ -94,6 +94,12 @@ namespace GrapeCity.Documents.Tests
             sheet.Range["A3"].DefaultValue = "=SUM(A1:A2)";
             workbook.Calculate();
             Assert.Equal(42d, sheet.Range["A3"].Value);
+
+            var loaded = new Workbook();
+            loaded.FromJson(workbook.ToJson());
+            loaded.Worksheets[0].Range["A1"].Value = 3;
+            loaded.Calculate();
+            Assert.Equal(43d, loaded.Worksheets[0].Range["A3"].Value);
         }
 
         // JSON and SJS: a plain and an array formula come back as such and calculate anew.
