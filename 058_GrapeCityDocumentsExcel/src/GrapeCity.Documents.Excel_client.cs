@@ -534,7 +534,8 @@ namespace GrapeCity.Documents.Excel
 
         /// <summary>
         /// Forwards to EncryptionUtil; each method reports success through its return value and
-        /// leaves the output in result.
+        /// leaves the output in result. ConvertToStream decrypts (Workbook's open), ConvertToMemory
+        /// encrypts (Workbook.TryEncrypt on save).
         /// </summary>
         private class EncryptionHandler : IStreamConverter
         {
@@ -545,7 +546,7 @@ namespace GrapeCity.Documents.Excel
 
             public bool ConvertToMemory(Stream source, out MemoryStream result, string password)
             {
-                return EncryptionUtil.TryDecryptToMemory(source, out result, password);
+                return EncryptionUtil.TryEncrypt(source, out result, password);
             }
 
             public bool IsSupported(Stream source)

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using GrapeCity.Documents.Excel;
 using GrapeCity.Documents.Excel.Encryption;
 using Xunit;
 
@@ -37,27 +38,21 @@ namespace GrapeCity.Documents.Tests
             Assert.Throws<FileFormatException>(() => document.Load(new MemoryStream(new byte[1024])));
         }
 
-        // Opening a password-protected workbook: the encrypted package comes back with the right
-        // password and not with a wrong one.
+        // A workbook saved with a password is an encrypted container; it opens with that password
+        // only.
         [Fact]
-        public void EncryptedPackageDecryptsOnlyWithItsPassword()
+        public void WorkbookSavedWithAPasswordOpensOnlyWithIt()
         {
-            byte[] package = Enumerable.Range(0, 5000).Select(i => (byte)(i % 251)).ToArray();
-            var encryption = new OfficeEncryption();
-            MemoryStream info = encryption.CreateEncryptionInfo("secret");
-            MemoryStream encrypted = encryption.EncryptStream(new MemoryStream(package));
-            var document = new CompoundFileDocument();
-            document.Root.Streams.Add("EncryptionInfo", info.ToArray());
-            document.Root.Streams.Add("EncryptedPackage", encrypted.ToArray());
+            var workbook = new Workbook();
+            workbook.Worksheets[0].Range["A1"].Value = 2;
             var file = new MemoryStream();
-            document.Save(file);
-
+            workbook.Save(file, new XlsxSaveOptions { Password = "secret" });
             Assert.True(EncryptionUtil.IsEncrypted(file));
-            Assert.False(EncryptionUtil.TryDecryptToMemory(file, out MemoryStream wrong, "other"));
-            Assert.Null(wrong);
-            Assert.True(EncryptionUtil.TryDecryptToMemory(file, out MemoryStream result, "secret"));
-            Assert.Equal(package, result.ToArray());
-            Assert.False(EncryptionUtil.IsEncrypted(new MemoryStream(package)));
+
+            Assert.Throws<System.ArgumentException>(() => new Workbook().Open(new MemoryStream(file.ToArray()), new XlsxOpenOptions { Password = "other" }));
+            var loaded = new Workbook();
+            loaded.Open(new MemoryStream(file.ToArray()), new XlsxOpenOptions { Password = "secret" });
+            Assert.Equal(2d, loaded.Worksheets[0].Range["A1"].Value);
         }
     }
 }

@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Excel.Encryption
     using System.Linq;
 
     /// <summary>
-    /// Opens a password-protected workbook: a compound file whose EncryptionInfo stream describes
+    /// Opens and writes a password-protected workbook: a compound file whose EncryptionInfo stream describes
     /// the encryption and whose EncryptedPackage stream holds the encrypted xlsx package.
     /// OfficeEncryption reads the header, checks the password and decrypts the package.
     /// </summary>
@@ -87,22 +87,27 @@ namespace GrapeCity.Documents.Excel.Encryption
             return encryption.VerifyVerifier() && encryption.DecryptStandardStream(package, out result);
         }
 
-        public static bool TryDecryptToMemory(Stream source, out MemoryStream result, string password)
+        /// <summary>
+        /// Encrypts the package with the password into a compound file holding both encryption
+        /// streams: the standard (3.2, 128-bit AES) header OfficeEncryption builds, and the package
+        /// it encrypts under that header's key. Returns false, with a null result, when the header
+        /// refuses the password (null or over 256 characters).
+        /// </summary>
+        public static bool TryEncrypt(Stream source, out MemoryStream result, string password)
         {
             result = null;
-            Stream decrypted;
-            if (!EncryptionUtil.TryDecrypt(source, out decrypted, password))
+            OfficeEncryption encryption = new OfficeEncryption();
+            MemoryStream info = encryption.CreateEncryptionInfo(password);
+            if (info == null)
             {
                 return false;
             }
 
-            result = decrypted as MemoryStream;
-            if (result == null)
-            {
-                result = new MemoryStream();
-                decrypted.CopyTo(result);
-            }
-
+            CompoundFileDocument document = new CompoundFileDocument();
+            document.Root.Streams.Add(EncryptionInfoStream, info.ToArray());
+            document.Root.Streams.Add(EncryptedPackageStream, encryption.EncryptStream(source).ToArray());
+            result = new MemoryStream();
+            document.Save(result);
             result.Position = 0L;
             return true;
         }
