@@ -65,9 +65,9 @@ namespace GrapeCity.Documents.Excel
         {   
             get
             {
-                // Same ordering dependency: the band runs from Add to Single, so it covers
-                // arithmetic kinds as well as the range kinds.
-                return Kind >= FormulaTokenType2.Add && Kind <= FormulaTokenType2.Single;
+                // Same ordering dependency: the band runs from Add to GreaterThanOrEqualto, so it
+                // covers arithmetic, range and comparison kinds (Precedence ranks them all).
+                return Kind >= FormulaTokenType2.Add && Kind <= FormulaTokenType2.GreaterThanOrEqualto;
             }
         }
         public bool IsRangeOperator

@@ -134,6 +134,20 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(6d, back.Range["E1"].Value);
         }
 
+        // Comparison operators are binary operators, below arithmetic: A1+1>2 is (A1+1)>2.
+        [Fact]
+        public void ComparisonFormulaCalculates()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Value = 2;
+            sheet.Range["B1"].Formula = "=IF(A1+1>2,\"big\",\"small\")";
+            sheet.Range["B2"].Formula = "=A1<>2";
+            workbook.Calculate();
+            Assert.Equal("big", sheet.Range["B1"].Value);
+            Assert.Equal(false, sheet.Range["B2"].Value);
+        }
+
         // Open rejects a file format it does not read.
         [Fact]
         public void OpenRejectsAnUnknownFormat()
