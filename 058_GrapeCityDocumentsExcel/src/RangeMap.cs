@@ -660,6 +660,22 @@ namespace GrapeCity.Documents.Excel
     }
 
     /// <summary>
+    /// Delete the positions in the specified range: what lies in it goes, and subsequent segments
+    /// move back by length (the reverse of ClearRange, which opens a gap).
+    /// </summary>
+    public void DeleteSpan(int pos, int length)
+    {
+      RemoveSpan(pos, length);
+      int index = FindSegment(pos);
+      if (index < 0)
+        return;
+      for (int i = index; i < segmentCount; i++)
+      {
+        segments[i].Shift(-length);
+      }
+    }
+
+    /// <summary>
     /// Remove entire segments in the specified range.
     /// </summary>
     public void RemoveRange(int pos, int length)

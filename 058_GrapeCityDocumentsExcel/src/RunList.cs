@@ -454,14 +454,15 @@ internal class RunList<T0> : IEnumerable<TypedTextSpan<T0>>
     }
 
     /// <summary>
-    /// Inserts count default positions into every run's row map at position. Runs whose map ends up with no segments are
+    /// Deletes count positions from every run's row map at position (rows deleted: DeleteShift,
+    /// ShowRowAt; ShiftPayloads opens them). Runs whose map ends up with no segments are
     /// removed. The walk goes from the end, so removals do not shift runs that are still unvisited.
     /// </summary>
     public void InsertSpaceAt(int position, int count = 1)
     {
         for (int index = RunCount - 1; index >= 0; index--)
         {
-            Runs[index].Values.SetRange(position, count, Runs[index].Values.DefaultValue);
+            Runs[index].Values.DeleteSpan(position, count);
             if (Runs[index].Values.Count == 0)
             {
                 RemoveRuns(index, 1);

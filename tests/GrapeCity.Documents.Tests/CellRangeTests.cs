@@ -14,5 +14,20 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(5, range.Row);
             Assert.Equal(3, range.RowCount);
         }
+
+        // Deleting a row moves the cells below up with their formats (the sheet's run lists close
+        // the deleted rows).
+        [Fact]
+        public void DeletedRowTakesTheFormatsBelowUp()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A3"].Value = 1;
+            sheet.Range["A3"].Font.Bold = true;
+            sheet.Range["A2"].EntireRow.Delete();
+            Assert.Equal(1d, sheet.Range["A2"].Value);
+            Assert.True(sheet.Range["A2"].Font.Bold);
+            Assert.False(sheet.Range["A3"].Font.Bold);
+        }
     }
 }
