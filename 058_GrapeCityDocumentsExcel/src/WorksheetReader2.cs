@@ -2732,7 +2732,7 @@ namespace GrapeCity.Documents.Excel
 							}
 							if (reader.nodeKind == TagPosition.Start)
 							{
-								formula = reader.ReadText(false);
+								formula = UnescapeText(reader.ReadText(false));
 								if (formula != null)
 								{
 									if (formula.StartsWith("=", StringComparison.Ordinal))

@@ -17,6 +17,7 @@ namespace GrapeCity.Documents.Tests
             sheet.Range["A2"].Value = 40;
             sheet.Range["A3"].Formula = "=SUM(A1:A2)";
             sheet.Range["B1"].Value = "text";
+            sheet.Range["B3"].Formula = "=IF(A3>40,\"big\",\"small\")";
             workbook.Calculate();
             Assert.Equal(42d, sheet.Range["A3"].Value);
 
@@ -31,6 +32,7 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal("text", back.Range["B1"].Value);
             Assert.Equal("=SUM(A1:A2)", back.Range["A3"].Formula);
             Assert.Equal(42d, back.Range["A3"].Value);
+            Assert.Equal("big", back.Range["B3"].Value);
         }
 
         // CSV: the sheet's values and the calculated formula value go out as text and come back.
