@@ -671,14 +671,14 @@ namespace GrapeCity.Documents.Excel
 
         private bool CheckShiftArguments(ref int row, ref int column, ref int rowCount, ref int columnCount, RowOrColumn orientation, ref SortCondition[] conditions, bool ignoreProtection)
         {
-            // A column-oriented sort must not have keys with row spans, and a row-oriented sort
-            // must not have keys with column spans; either mismatch throws.
+            // A column-oriented sort (rows reordered) takes keys of one column each, and a
+            // row-oriented sort keys of one row each; a key wider than that throws.
             if (orientation == RowOrColumn.Columns)
             {
-                if (conditions.Any(LambdaCache.Instance.HasRowSpan))
+                if (conditions.Any(LambdaCache.Instance.HasColumnSpan))
                     throw new InvalidOperationException(ResourceStrings.ExceptionInvalidOperation2);
             }
-            else if (conditions.Any(LambdaCache.Instance.HasColumnSpan))
+            else if (conditions.Any(LambdaCache.Instance.HasRowSpan))
             {
                 throw new InvalidOperationException(ResourceStrings.ExceptionInvalidOperation2);
             }

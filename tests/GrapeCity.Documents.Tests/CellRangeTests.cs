@@ -15,6 +15,19 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(3, range.RowCount);
         }
 
+        // Sorting rows by a key column (its range spans rows, one column) reorders whole rows.
+        [Fact]
+        public void SortByAKeyColumnReordersRows()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1:B3"].Value = new object[,] { { "b", 2 }, { "c", 3 }, { "a", 1 } };
+            sheet.Range["A1:B3"].Sort(sheet.Range["A1:A3"], SortOrder.Ascending);
+            Assert.Equal("a", sheet.Range["A1"].Value);
+            Assert.Equal(1d, sheet.Range["B1"].Value);
+            Assert.Equal("c", sheet.Range["A3"].Value);
+        }
+
         // Deleting a row moves the cells below up with their formats (the sheet's run lists close
         // the deleted rows).
         [Fact]
