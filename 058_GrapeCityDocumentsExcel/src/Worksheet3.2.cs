@@ -108,7 +108,7 @@ namespace GrapeCity.Documents.Excel
 
                 ColumnAxis2.SetSize(span.Start, span.Length, width);
                 // Auto-fitted columns are marked as custom-sized so they keep their width.
-                ColumnAxis2.WrapRuns.Add(span.Start, span.Length, true);
+                ColumnAxis2.WrapRuns.InsertMerge(span.Start, span.Length);
             }
         }
 
@@ -274,7 +274,7 @@ namespace GrapeCity.Documents.Excel
                 // marked as custom-sized. All other fitted rows lose that mark.
                 if (includeMerged && result.Item2.ValueAt(span.Start))
                 {
-                    ColumnAxis.WrapRuns.Add(span.Start, span.Length);
+                    ColumnAxis.WrapRuns.InsertMerge(span.Start, span.Length);
                 }
                 else
                 {

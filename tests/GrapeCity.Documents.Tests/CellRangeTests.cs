@@ -28,6 +28,18 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal("c", sheet.Range["A3"].Value);
         }
 
+        // AutoFit widens a column to its text and marks it custom-sized.
+        [Fact]
+        public void AutoFitWidensAColumnToItsText()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            double width = sheet.Range["A1"].ColumnWidth;
+            sheet.Range["A1"].Value = "a text longer than the default column";
+            sheet.Range["A:A"].AutoFit();
+            Assert.True(sheet.Range["A1"].ColumnWidth > width);
+        }
+
         // Deleting a row moves the cells below up with their formats (the sheet's run lists close
         // the deleted rows).
         [Fact]
