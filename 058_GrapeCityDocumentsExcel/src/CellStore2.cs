@@ -160,11 +160,11 @@ namespace GrapeCity.Documents.Excel
             ids = null;
         }
 
-        /// <summary>A defined name renamed.</summary>
+        /// <summary>A sheet renamed (Worksheet5.SetName): the formulas' references by sheet name follow.</summary>
         public void RenameReferences(string oldName, string newName)
         {
             foreach (var body in bodies)
-                body?.RenameSheet(oldName, newName);
+                body?.ReplaceSheetName(oldName, newName);
             ids = null;
         }
 

@@ -150,6 +150,20 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(false, sheet.Range["B2"].Value);
         }
 
+        // Renaming a sheet carries the other sheets' references to it along.
+        [Fact]
+        public void RenamedSheetKeepsReferencesToIt()
+        {
+            var workbook = new Workbook();
+            workbook.Worksheets[0].Range["B1"].Value = 2;
+            IWorksheet other = workbook.Worksheets.Add();
+            other.Range["A1"].Formula = "=Sheet1!B1+1";
+            workbook.Worksheets[0].Name = "Data";
+            workbook.Calculate();
+            Assert.Equal("=Data!B1+1", other.Range["A1"].Formula);
+            Assert.Equal(3d, other.Range["A1"].Value);
+        }
+
         // Open rejects a file format it does not read.
         [Fact]
         public void OpenRejectsAnUnknownFormat()
