@@ -89,11 +89,14 @@ namespace GrapeCity.Documents.Excel
 
         public void e() => this.WriteDecimalSeparator();
 
-        /// <summary>Writes exactly <paramref name="digits"/> fraction digits, zeros past the slice.</summary>
+        /// <summary>
+        /// Writes the fraction digits, zero-padded to at least <paramref name="digits"/> (as
+        /// WriteInteger pads): the sections round to their decimals first, General writes them all.
+        /// </summary>
         public void WriteFraction(DecimalNumber.DigitSlice fraction, int digits)
         {
             int length = fraction.PaddedLength;
-            for (int index = digits - 1; index >= 0; --index)
+            for (int index = Math.Max(length, digits) - 1; index >= 0; --index)
                 this.Write((char)('0' + (index < length ? fraction[index] : 0)));
         }
 
