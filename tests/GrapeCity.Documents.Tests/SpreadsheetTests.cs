@@ -17,6 +17,7 @@ namespace GrapeCity.Documents.Tests
             sheet.Range["A2"].Value = 40;
             sheet.Range["A3"].Formula = "=SUM(A1:A2)";
             sheet.Range["B1"].Value = "text";
+            sheet.Range["B3"].Formula = "=IF(A3>40,\"big\",\"small\")";
             workbook.Calculate();
             Assert.Equal(42d, sheet.Range["A3"].Value);
 
@@ -31,6 +32,137 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal("text", back.Range["B1"].Value);
             Assert.Equal("=SUM(A1:A2)", back.Range["A3"].Formula);
             Assert.Equal(42d, back.Range["A3"].Value);
+            Assert.Equal("big", back.Range["B3"].Value);
+        }
+
+        // CSV: the sheet's values and the calculated formula value go out as text and come back.
+        [Fact]
+        public void CalculatedSheetRoundTripsThroughCsv()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Value = 2;
+            sheet.Range["A2"].Value = 40;
+            sheet.Range["A3"].Formula = "=SUM(A1:A2)";
+            sheet.Range["B1"].Value = "text";
+            sheet.Range["B2"].Value = 0.25;
+            workbook.Calculate();
+
+            var stream = new MemoryStream();
+            workbook.Save(stream, SaveFileFormat.Csv);
+            string csv = new StreamReader(new MemoryStream(stream.ToArray())).ReadToEnd();
+            Assert.Equal("2,text|40,0.25|42,|", csv.Replace(System.Environment.NewLine, "|"));
+            stream.Position = 0;
+
+            var loaded = new Workbook();
+            loaded.Open(stream, OpenFileFormat.Csv);
+            IWorksheet back = loaded.Worksheets[0];
+            Assert.Equal(2d, back.Range["A1"].Value);
+            Assert.Equal("text", back.Range["B1"].Value);
+            Assert.Equal(42d, back.Range["A3"].Value);
+        }
+
+        // PDF, unlicensed: the cells' text and the calculated value are on the page, under the evaluation notice.
+        [Fact]
+        public void CalculatedSheetSavesAsPdf()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Value = 2;
+            sheet.Range["A2"].Value = 40;
+            sheet.Range["A3"].Formula = "=SUM(A1:A2)";
+            sheet.Range["B1"].Value = "text";
+            workbook.Calculate();
+
+            var stream = new MemoryStream();
+            workbook.Save(stream, SaveFileFormat.Pdf);
+            stream.Position = 0;
+            var pdf = new GrapeCity.Documents.Pdf.EldeRaDocument();
+            pdf.Load(stream);
+            string text = pdf.Pages[0].GetText();
+            Assert.Contains("text", text);
+            Assert.Contains("42", text);
+            Assert.Contains("Unlicensed copy", text);
+        }
+
+        // A default formula (DefaultValue "=...") reads its relative references from its own cell,
+        // as a plain formula does, and comes back from JSON (the sheet's defaultData).
+        [Fact]
+        public void DefaultFormulaReadsFromItsCell()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Value = 2;
+            sheet.Range["A2"].Value = 40;
+            sheet.Range["A3"].DefaultValue = "=SUM(A1:A2)";
+            workbook.Calculate();
+            Assert.Equal(42d, sheet.Range["A3"].Value);
+
+            var loaded = new Workbook();
+            loaded.FromJson(workbook.ToJson());
+            loaded.Worksheets[0].Range["A1"].Value = 3;
+            loaded.Calculate();
+            Assert.Equal(43d, loaded.Worksheets[0].Range["A3"].Value);
+        }
+
+        // JSON and SJS: a plain and an array formula come back as such and calculate anew.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void FormulasRoundTripThroughJson(bool sjs)
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Value = 2;
+            sheet.Range["A2"].Value = 40;
+            sheet.Range["D3"].Formula = "=SUM(A1:A2)";
+            sheet.Range["E1:E2"].FormulaArray = "=A1:A2*2";
+            workbook.Calculate();
+
+            var loaded = new Workbook();
+            if (sjs)
+            {
+                var stream = new MemoryStream();
+                workbook.Save(stream, SaveFileFormat.Sjs);
+                stream.Position = 0;
+                loaded.Open(stream, OpenFileFormat.Sjs);
+            }
+            else
+                loaded.FromJson(workbook.ToJson());
+            IWorksheet back = loaded.Worksheets[0];
+            back.Range["A1"].Value = 3;
+            loaded.Calculate();
+            Assert.Equal(43d, back.Range["D3"].Value);
+            Assert.True(back.Range["E1"].HasArray);
+            Assert.Equal(6d, back.Range["E1"].Value);
+        }
+
+        // Comparison operators are binary operators, below arithmetic: A1+1>2 is (A1+1)>2.
+        [Fact]
+        public void ComparisonFormulaCalculates()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Value = 2;
+            sheet.Range["B1"].Formula = "=IF(A1+1>2,\"big\",\"small\")";
+            sheet.Range["B2"].Formula = "=A1<>2";
+            workbook.Calculate();
+            Assert.Equal("big", sheet.Range["B1"].Value);
+            Assert.Equal(false, sheet.Range["B2"].Value);
+        }
+
+        // Renaming a sheet carries the other sheets' references to it along.
+        [Fact]
+        public void RenamedSheetKeepsReferencesToIt()
+        {
+            var workbook = new Workbook();
+            workbook.Worksheets[0].Range["B1"].Value = 2;
+            IWorksheet other = workbook.Worksheets.Add();
+            other.Range["A1"].Formula = "=Sheet1!B1+1";
+            workbook.Worksheets[0].Name = "Data";
+            workbook.Calculate();
+            Assert.Equal("=Data!B1+1", other.Range["A1"].Formula);
+            Assert.Equal(3d, other.Range["A1"].Value);
         }
 
         // Open rejects a file format it does not read.
