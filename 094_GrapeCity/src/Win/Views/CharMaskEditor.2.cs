@@ -222,7 +222,7 @@ namespace GrapeCity.Win.Views
         {
             base.OnElementAdded(e);
             // Only char box views change the layout when added. Every removal triggers a layout.
-            if (!(e.Element is CharBoxView))
+            if (!(e.Element is CharBox.CharBoxView))
                 return;
             PerformLayout();
         }

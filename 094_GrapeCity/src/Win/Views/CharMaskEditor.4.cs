@@ -284,8 +284,6 @@ using Text = GrapeCity.Win.Text;
             Refresh();
         }
 
-        private bool _lostFocusByExitKeys;
-        private ExitKeys _exitKey;
 
         /// <summary>
         /// Decides whether a character goes to the editor. Escape is kept only when the form has no
@@ -615,7 +613,6 @@ using Text = GrapeCity.Win.Text;
         }
 
         #region IEditor Members
-        private bool _isEditing;
         public bool IsEditing
         {
             get { return _isEditing; }
@@ -661,6 +658,26 @@ using Text = GrapeCity.Win.Text;
         internal void RaisePreferredSizeChanged(EventArgs e)
         {
             OnPreferredSizeChanged(e);
+        }
+
+        /// <summary>
+        /// Raised when the size the editor's boxes take changed (GcCharMask sizes itself again on it).
+        /// </summary>
+        public event EventHandler PreferredSizeChanged;
+
+        protected override void OnPreferredSizeChanged(EventArgs e)
+        {
+            base.OnPreferredSizeChanged(e);
+            if (PreferredSizeChanged != null)
+                PreferredSizeChanged(this, e);
+        }
+
+        /// <summary>
+        /// Drops the cursor set on the editor, so it shows its default I-beam again.
+        /// </summary>
+        public void ResetCursor()
+        {
+            Cursor = null;
         }
 
         internal void RaiseTripleClick(EventArgs e)
@@ -860,7 +877,6 @@ using Text = GrapeCity.Win.Text;
         }
         #endregion
 
-        private CrLfMode _acceptsCrLf;
 
         public CrLfMode AcceptsCrLf
         {
@@ -879,7 +895,6 @@ using Text = GrapeCity.Win.Text;
             return EditorView.UpdateCrLfString(value.ToString(), AcceptsCrLf);
         }
 
-        private TouchSelectionGripperPackage _touchSelectionGripperPackage;
         /// <summary>
         /// Created on first use. The constructor is given callbacks for swapping the selection
         /// ends, moving a gripper and finding where each gripper sits.
@@ -1045,11 +1060,7 @@ using Text = GrapeCity.Win.Text;
             MouseDragCommand command = new MouseDragCommand(SelectionEnd, SelectionStart);
             command.Execute(this);
         }
-        private TouchToolBar _touchToolBar = null;
 
-        private TouchToolBarDisplayOptions _showTouchToolBar = TouchToolBarDisplayOptions.PressAndHold
-                                                             | TouchToolBarDisplayOptions.TapSelectionInInsertMode
-                                                             | TouchToolBarDisplayOptions.TapGripper;
 
         /// <summary>
         /// Indicate whether to show TouchToolBar or not.
@@ -1152,13 +1163,6 @@ using Text = GrapeCity.Win.Text;
             mdc.Execute(this);
         }
 
-        /// <summary>
-        /// The selection saved at gripper pointer-down. A value of -1 means no gripper drag is in
-        /// progress.
-        /// </summary>
-        private int __selectionStart = -1;
-        private int __selectionEnd = -1;
-        private bool __isSelectionChanged = false;
 
         private void _touchSelectionGripperPackage_PointerDown(object sender, Platform.PointerEventArgsEx e)
         {

@@ -341,7 +341,7 @@ namespace GrapeCity.Win.Views
                         endPosition = endWork;
                     }
 
-                    if (editor.ClipContent == CharMaskClipContent.Data)
+                    if (editor.ClipContent == ClipContent.IncludeLiterals)
                     {
                         this.SetClipboard(editor.GetCharBoxesText(startPosition, endPosition));
                     }

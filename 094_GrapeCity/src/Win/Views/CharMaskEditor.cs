@@ -106,6 +106,7 @@ namespace GrapeCity.Win.Views
         TouchToolBarDisplayOptions _showTouchToolBar = TouchToolBarDisplayOptions.TapGripper;
         TouchToolBar _touchToolBar;
 
+        // The selection saved at gripper pointer-down; -1: no gripper drag in progress.
         bool __isSelectionChanged;
         int __selectionStart = -1;
         int __selectionEnd = -1;
@@ -179,16 +180,16 @@ namespace GrapeCity.Win.Views
         {
             get
             {
-                if (ClipContent == GrapeCity.Win.Spread.InputMan.CellType.ClipContent.Display)
+                if (ClipContent == GrapeCity.Win.Spread.InputMan.CellType.ClipContent.IncludeLiterals)
                 {
                     return this.GetCharBoxesText(SelectionStart, SelectionEnd);
                 }
                 else
                 {
                     int start = NavigateCommand.SelectionPositionToInputPosition(this, this.SelectionStart,
-                        this.InputDirection == Spread.InputMan.CellType.CharMaskInputDirection.RightToLeft ? MappingOption.LowerBound : MappingOption.UpperBound);
+                        this.InputDirection == Spread.InputMan.CellType.CharMaskInputDirection.RightToLeft ? MappingOption.Left : MappingOption.Right);
                     int end = NavigateCommand.SelectionPositionToInputPosition(this, this.SelectionEnd,
-                        this.InputDirection == Spread.InputMan.CellType.CharMaskInputDirection.RightToLeft ? MappingOption.LowerBound : MappingOption.UpperBound);
+                        this.InputDirection == Spread.InputMan.CellType.CharMaskInputDirection.RightToLeft ? MappingOption.Left : MappingOption.Right);
 
                     return this.GetChars(start, end);
                 }
@@ -1048,7 +1049,7 @@ namespace GrapeCity.Win.Views
         #endregion
 
         #region Static methods -------------------------------------------------
-        internal static string FilterSpecialChar(string sourceString, char[] specialChars)
+        internal static string FilterSpecialChar(string sourceString, params char[] specialChars)
         {
             foreach (char ch in specialChars)
             {
@@ -1233,7 +1234,7 @@ namespace GrapeCity.Win.Views
         {
             if (selectionPosition != Int32.MinValue
                 && selectionPosition != Int32.MaxValue
-                && option == MappingOption.LowerBound)
+                && option == MappingOption.Left)
             {
                 selectionPosition -= 1;
             }
@@ -1298,7 +1299,7 @@ namespace GrapeCity.Win.Views
         }
         public int CharIndexToInputPosition(int charIndex, MappingOption option)
         {
-            if (option == MappingOption.LowerBound)
+            if (option == MappingOption.Left)
             {
                 charIndex += 1;
             }
@@ -1326,7 +1327,7 @@ namespace GrapeCity.Win.Views
             {
                 return Int32.MaxValue;
             }
-            if (option == MappingOption.LowerBound)
+            if (option == MappingOption.Left)
             {
                 inputPosition -= 1;
             }

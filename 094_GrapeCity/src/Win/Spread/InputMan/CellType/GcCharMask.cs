@@ -151,7 +151,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     // At runtime the system password character replaces the editor's own when
                     // UseSystemPasswordChar is on. In design mode the editor's character is always
                     // shown.
-                    return DesignMode || !this.UseSystemPasswordChar ? this._editor.PasswordChar : ExtendedSystemInformation.SystemPasswordChar;
+                    return DesignMode || !this.UseSystemPasswordChar ? this._editor.PasswordChar : GrapeCity.Framework.Spread.InputMan.CellType.Drawing.ExtendedSystemInformation.SystemPasswordChar;
                 }
                 return '\0';
             }
