@@ -44,15 +44,24 @@ namespace GrapeCity.Win.Text.Filters
 
         /// <summary>
         /// The accepted text for the character at index, or an empty string. On success index moves
-        /// past the characters taken; on failure it does not move.
+        /// past the characters taken; on failure it does not move (the segments read the refused
+        /// character at index).
         /// </summary>
         public string Check(string text, ref int index)
         {
             int count;
-            return Check(text, ref index, out count);
+            int start = index;
+            string result = Check(text, ref index, out count);
+            if (result.Length == 0)
+                index = start;
+            return result;
         }
 
-        /// <summary>As <see cref="Check(string, ref int)"/>; count is the number of characters of text taken.</summary>
+        /// <summary>
+        /// As <see cref="Check(string, ref int)"/>, but index moves past the character handled
+        /// whether it is taken or refused (the editors' loops step on by it); count is the number
+        /// of characters of text handled.
+        /// </summary>
         public string Check(string text, ref int index, out int count)
         {
             count = 0;
@@ -69,7 +78,7 @@ namespace GrapeCity.Win.Text.Filters
                 return result;
             }
             if (!_autoConvert)
-                return string.Empty;
+                return Refuse(text, ref index, length, out count);
 
             // Tries the forms of the character together with the next one first (a kana and its
             // voiced mark, when the set takes both as its seed), then the character alone.
@@ -85,12 +94,18 @@ namespace GrapeCity.Win.Text.Filters
                 }
             }
             string single = Convert(ConvertedCharSet.CreateConvertedCharSet(text[index]));
-            if (single.Length != 0)
-            {
-                count = 1;
-                index += 1;
-            }
+            if (single.Length == 0)
+                return Refuse(text, ref index, length, out count);
+            count = 1;
+            index += 1;
             return single;
+        }
+
+        private static string Refuse(string text, ref int index, int length, out int count)
+        {
+            count = Math.Max(1, Math.Min(length, text.Length - index));
+            index += count;
+            return string.Empty;
         }
 
         private string Convert(ConvertedCharSet charSet)

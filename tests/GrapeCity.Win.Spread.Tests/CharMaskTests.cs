@@ -1,0 +1,32 @@
+using GrapeCity.Win.Spread.InputMan.CellType;
+using GrapeCity.Win.Views;
+using Xunit;
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    // The char mask control: its boxes and format set through the control, each typed character run through the editor's
+    // key command as its KeyPress runs it (KeyPress itself first peeks the window's queued WM_CHARs through user32, which
+    // Mono lacks); each accepted character lands in the next input box, past the literal box.
+    public class CharMaskTests
+    {
+        [Fact]
+        public void TypedDigitsLandInTheInputBoxesPastTheLiteralAndALetterIsRefused()
+        {
+            // Fixed-size boxes and no Dispose: an input box measures its font through gdi32, and the editor's IME assistant
+            // asks user32 for the focus on Dispose, which Mono lacks.
+            var mask = new GcCharMask();
+            mask.CharBoxes.AddRange(new CharBox[] { new InputBox { AutoSize = false }, new InputBox { AutoSize = false },
+                new LiteralBox { Text = "-", AutoSize = false }, new InputBox { AutoSize = false } });
+            mask.Format = "9";
+            int refused = 0;
+            mask.Editor.InvalidInput += delegate { refused++; };
+            foreach (char c in "1x23")
+                new CharMaskEditor.CharKeyCommand(c.ToString()).Execute(mask.Editor);
+
+            Assert.Equal(1, refused);
+            Assert.Equal("123", mask.Value);
+            Assert.Equal("12-3", mask.Text);
+            Assert.Equal("3", mask.CharBoxes[3].InnerText);
+        }
+    }
+}
