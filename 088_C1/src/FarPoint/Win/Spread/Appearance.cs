@@ -119,7 +119,7 @@ namespace FarPoint.Win.Spread.CellType
     /// <summary>A conditional format that draws a cell's text itself (icons, data bars) and so changes its size.</summary>
     public interface IPrePaintTextConditionalFormattingRule
     {
-        bool ShowConditionalValue { get; }
+        bool ShowConditionalFormatOnly { get; }
 
         Size GetPreferredSize(Graphics g, Size size, Appearance appearance, object value, float zoomFactor, bool showValue);
     }

@@ -892,7 +892,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
 			// Example: a current DPI of 144 with a 96 base gives 1.5, and measured sizes are
 			// divided by 1.5 to get back to cell units.
-			float scaleFactor = (DPIUtils.CurrentDPI.Width / (highDPIMode ? g.DpiX : 96));
+			float scaleFactor = (FarPoint.Win.DPISupporting.DPIUtils.CurrentDPI.Width / (highDPIMode ? g.DpiX : 96));
 
 			if (PaintByControl)
 			{
