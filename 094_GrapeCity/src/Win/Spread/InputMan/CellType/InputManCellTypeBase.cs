@@ -69,6 +69,47 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             return null;
         }
 
+        [NonSerialized]
+        private EditBasePaintHelper _paintHelper;
+
+        /// <summary>
+        /// The text cell renderer the cell types measure their formatted text with (their distributed and justified
+        /// alignments): an <see cref="EditBasePaintHelper"/>, which shows the FormatText it is given.
+        /// </summary>
+        internal EditBaseCellType PaintHelper
+        {
+            get { return _paintHelper ?? (_paintHelper = new EditBasePaintHelper()); }
+        }
+
+        /// <summary>What a conditional format adds to the drawing of the cell being measured; none unless it is set.</summary>
+        [field: NonSerialized]
+        internal ExtraRendererSettings ExtraRendererSettings { get; set; }
+
+        /// <summary>
+        /// The part of a cell's rectangle inside its padding, the padding scaled by the zoom; with rightToLeft the left
+        /// and right padding change sides.
+        /// </summary>
+        internal static Rectangle GetContentRectangle(CellPadding padding, Rectangle rectangle, float zoomFactor, bool rightToLeft)
+        {
+            if (padding == null)
+                return rectangle;
+            int left = (int)Math.Ceiling((rightToLeft ? padding.Right : padding.Left) * zoomFactor);
+            int right = (int)Math.Ceiling((rightToLeft ? padding.Left : padding.Right) * zoomFactor);
+            int top = (int)Math.Ceiling(padding.Top * zoomFactor);
+            int bottom = (int)Math.Ceiling(padding.Bottom * zoomFactor);
+            return new Rectangle(rectangle.X + left, rectangle.Y + top,
+                Math.Max(0, rectangle.Width - left - right), Math.Max(0, rectangle.Height - top - bottom));
+        }
+
+        /// <summary>A content size with the cell's padding, scaled by the zoom, added back.</summary>
+        internal static Size GetIncludeCellPaddingPreferredSize(Size size, CellPadding padding, float zoomFactor)
+        {
+            if (padding == null)
+                return size;
+            return new Size(size.Width + (int)Math.Ceiling(padding.Left * zoomFactor) + (int)Math.Ceiling(padding.Right * zoomFactor),
+                size.Height + (int)Math.Ceiling(padding.Top * zoomFactor) + (int)Math.Ceiling(padding.Bottom * zoomFactor));
+        }
+
         /// <summary>Gives the paint helper the appearance of the cell; the subclasses add their settings and the value.</summary>
         internal virtual void InitialPropertyForPaint(EditBase paintHelper, object value, Appearance appearance, float zoomFactor, bool forText)
         {
