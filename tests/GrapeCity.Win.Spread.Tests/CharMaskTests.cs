@@ -28,5 +28,21 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal("12-3", mask.Text);
             Assert.Equal("3", mask.CharBoxes[3].InnerText);
         }
+
+        [Fact]
+        public void RemovingAnInputBoxCutsTheValueToTheBoxesLeft()
+        {
+            var mask = new GcCharMask();
+            mask.CharBoxes.AddRange(new CharBox[] { new InputBox { AutoSize = false }, new LiteralBox { Text = "-", AutoSize = false },
+                new InputBox { AutoSize = false }, new InputBox { AutoSize = false } });
+            mask.Value = "123";
+            int changed = 0;
+            mask.ValueChanged += delegate { changed++; };
+
+            mask.CharBoxes.RemoveAt(3);
+
+            Assert.Equal("12", mask.Value);
+            Assert.Equal(1, changed);
+        }
     }
 }
