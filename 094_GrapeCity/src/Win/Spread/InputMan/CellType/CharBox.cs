@@ -490,8 +490,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     bounds.Top + Border.Top.LineWidth,
                     bounds.Width - Border.Left.LineWidth - Border.Right.LineWidth,
                     bounds.Height - Border.Top.LineWidth - Border.Bottom.LineWidth);
-                using (System.Windows.Forms.PaintEventArgs args = new System.Windows.Forms.PaintEventArgs(graphics, e.ClipRectangle))
-                    PaintContent(args, innerBounds);
+                // Not disposed: the graphics is the paint context's.
+                PaintContent(new System.Windows.Forms.PaintEventArgs(graphics, e.ClipRectangle), innerBounds);
                 PaintBorder(graphics, bounds);
                 base.OnPaint(e);
             }
