@@ -1,5 +1,13 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
+using GrapeCity.Core;
+using GrapeCity.Drawing;
+using GrapeCity.IO.Packaging;
+using GrapeCity.Spreadsheet.Charts.Data;
+using GrapeCity.Spreadsheet.Charts.Drawing;
+using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 
 namespace GrapeCity.Spreadsheet.Charts
@@ -178,6 +186,946 @@ namespace GrapeCity.Spreadsheet.Charts
             T series = _series[index];
             _series.RemoveAt(index);
             series.Delete(this);
+        }
+    }
+
+    /// <summary>
+    /// The chart-type members of a chart group: what the subclasses override (painting, layout,
+    /// import/export of the group element, styles, data labels, legend) with the behaviour of a
+    /// plain category chart as the default.
+    /// </summary>
+    internal abstract partial class Chart
+    {
+        /// <summary>
+        /// Which ends of an automatic value axis may be pulled in to the data instead of being
+        /// rounded out to zero or a whole major unit.
+        /// </summary>
+        [Flags]
+        internal enum CompactAxis
+        {
+            None = 0,
+            Min = 1,
+            Max = 2,
+            Both = Min | Max
+        }
+
+        #region Group properties
+
+        /// <summary>
+        /// Depth gap between series as a percentage of the data point width; only 3-D groups keep
+        /// their own value, others report the file default of 150 and ignore a set.
+        /// </summary>
+        internal virtual int GapDepth
+        {
+            get { return 150; }
+            set { }
+        }
+
+        /// <summary>
+        /// Overlap of the bars of one category; only bar groups keep one.
+        /// </summary>
+        internal virtual int Overlap
+        {
+            get { return 0; }
+            set { }
+        }
+
+        internal virtual ShapeProperties SeriesLine
+        {
+            get { return null; }
+            set { }
+        }
+
+        internal virtual ShapeProperties DropLines
+        {
+            get { return null; }
+            set { }
+        }
+
+        internal virtual ShapeProperties HiLowLines
+        {
+            get { return null; }
+            set { }
+        }
+
+        internal virtual bool HasHiLowLines
+        {
+            get { return false; }
+            set { }
+        }
+
+        internal virtual UpDownBars UpDownBars
+        {
+            get { return null; }
+            set { }
+        }
+
+        internal virtual bool VaryColors
+        {
+            get { return false; }
+            set { }
+        }
+
+        /// <summary>
+        /// The painting order of the group in a combination chart: lower orders are painted first.
+        /// </summary>
+        internal virtual int ComboOrder
+        {
+            get { return 0; }
+        }
+
+        internal virtual bool Is3D
+        {
+            get { return false; }
+        }
+
+        internal virtual bool Is3DImplemented()
+        {
+            return false;
+        }
+
+        internal virtual bool Use3DPlotArea
+        {
+            get { return Is3D; }
+        }
+
+        internal virtual bool RightAngleAxesAvailable
+        {
+            get { return true; }
+        }
+
+        internal virtual bool Is100PercentChart
+        {
+            get { return false; }
+        }
+
+        internal virtual bool ShowFromZero
+        {
+            get { return false; }
+        }
+
+        internal virtual CompactAxis PreferCompactAxis
+        {
+            get { return CompactAxis.None; }
+        }
+
+        internal virtual bool PaintBeforeAxis
+        {
+            get { return false; }
+        }
+
+        internal virtual bool FillableSeries
+        {
+            get { return false; }
+        }
+
+        internal virtual bool IgnoreDuplicateIndex
+        {
+            get { return false; }
+        }
+
+        internal virtual bool IsHorizontalDataPoint
+        {
+            get { return false; }
+        }
+
+        internal virtual bool IsSupportedMarker
+        {
+            get { return true; }
+        }
+
+        internal virtual bool IsSupportDateAxis
+        {
+            get { return true; }
+        }
+
+        internal virtual bool SupportCategoryDateAxis
+        {
+            get { return false; }
+        }
+
+        internal virtual bool TruncateCategoryDateAxisIndex
+        {
+            get { return true; }
+        }
+
+        internal virtual bool SupportAutoDetectPlotAreaRect
+        {
+            get { return false; }
+        }
+
+        internal virtual bool PreferSquarePlotArea
+        {
+            get { return false; }
+        }
+
+        protected internal virtual bool PreferDataLabelInsidePlotArea
+        {
+            get { return false; }
+        }
+
+        internal virtual bool StickLabelCalloutOnEdge
+        {
+            get { return false; }
+        }
+
+        internal virtual bool SupportOverrideTextColor
+        {
+            get { return true; }
+        }
+
+        internal virtual bool ShouldPickUpVaryColor
+        {
+            get { return true; }
+        }
+
+        internal virtual ChartElement DataPointChartElement
+        {
+            get { return ChartElement.DataPoint; }
+        }
+
+        internal virtual ErrorBarDirection DefaultErrBarDirection
+        {
+            get { return ErrorBarDirection.Y; }
+        }
+
+        internal virtual DataLabelVisibilities SupportedDataLabelVisibilities
+        {
+            get
+            {
+                return DataLabelVisibilities.SeriesName | DataLabelVisibilities.CategoryName | DataLabelVisibilities.Value | DataLabelVisibilities.LegendKey | DataLabelVisibilities.LeaderLines | DataLabelVisibilities.ValueFromCells;
+            }
+        }
+
+        internal virtual bool SupportTrendline()
+        {
+            return false;
+        }
+
+        internal virtual bool SupportAxisTitle()
+        {
+            return true;
+        }
+
+        internal virtual bool IsSupportedAxisTitle()
+        {
+            return SupportAxisTitle();
+        }
+
+        internal virtual bool IsSupportedDataTable()
+        {
+            return true;
+        }
+
+        internal virtual bool IsSupportedUpDownBar()
+        {
+            return false;
+        }
+
+        internal virtual bool IsWidthScaling()
+        {
+            return false;
+        }
+
+        internal virtual bool IsAxisAlignedDataTable(bool hasHorizontalAxis)
+        {
+            return hasHorizontalAxis;
+        }
+
+        internal virtual bool IsPreferredCenterLabelConnector()
+        {
+            return true;
+        }
+
+        internal virtual bool IsSupportedAutoLabelRotation(Axis axis)
+        {
+            return true;
+        }
+
+        internal virtual bool CanSelectDataPoint()
+        {
+            return true;
+        }
+
+        internal virtual bool SupportExportDataLabelPosition()
+        {
+            return true;
+        }
+
+        internal virtual bool SupportChartElementStyle(ChartElement element)
+        {
+            return true;
+        }
+
+        internal virtual bool SupportChartElementStyle(Series series, ChartElement element)
+        {
+            return SupportChartElementStyle(element);
+        }
+
+        /// <summary>
+        /// Whether fill and line may be set on the element. Series lines belong to the groups that
+        /// draw them (stacked bars, bar of pie), so the base supports neither.
+        /// </summary>
+        internal virtual (bool fill, bool line) GetSupportedChartElementStyles(ChartElement element)
+        {
+            if (element == ChartElement.SeriesLine)
+                return (false, false);
+            return ChartObject.GetSupportedChartElementStyles(element);
+        }
+
+        internal virtual ShapeProperties AutoFillSpPr(ShapeProperties spPr, ChartElement element)
+        {
+            var (fill, line) = GetSupportedChartElementStyles(element);
+            return ChartObject.AutoFillSpPr(spPr, fill, line);
+        }
+
+        internal virtual bool IsDisplayNaAsEmpty(ChartObject chartObject)
+        {
+            return false;
+        }
+
+        internal virtual DisplayBlanksAs GetDisplayBlankAs(ChartObject chartObject)
+        {
+            return chartObject.DisplayBlanksAs;
+        }
+
+        internal virtual bool TryGetDefaultChartTitle(out string title)
+        {
+            title = null;
+            return false;
+        }
+
+        #endregion
+
+        #region Axes
+
+        internal virtual void SetCategoryAxis(Axis catAxis)
+        {
+        }
+
+        internal virtual void SetValueAxis(IValueAxis valAxis)
+        {
+        }
+
+        internal virtual void SetSeriesAxis(Axis seriesAxis)
+        {
+        }
+
+        internal virtual bool IsShownInCategoryAxis(PlotArea plotArea, Axis axis)
+        {
+            return CategoryAxisId == axis.Id;
+        }
+
+        internal virtual bool IsShownInValueAxis(IValueAxis axis)
+        {
+            return ValueAxisId == axis.Id;
+        }
+
+        internal virtual bool IsShownInAxis(PlotArea plotArea, Axis axis)
+        {
+            return IsShownInCategoryAxis(plotArea, axis) || (axis is IValueAxis valueAxis && IsShownInValueAxis(valueAxis));
+        }
+
+        internal virtual Position GetAxisPosition(Axis axis, Axis crossAx)
+        {
+            return axis.Position;
+        }
+
+        internal virtual Position GetAxisDisplayPosition(ChartPaintingContext context, Axis axis)
+        {
+            return axis.Position;
+        }
+
+        /// <summary>
+        /// Column layout: the value axis stands left (right for the secondary one) and the
+        /// category axis at the bottom (top); a reversed crossing axis swaps the sides.
+        /// </summary>
+        internal virtual Position GetDefaultAxisPosition(AxisType axisType, bool primary, bool reverseOrder)
+        {
+            if (axisType == AxisType.Value)
+            {
+                if (!(primary ^ reverseOrder))
+                    return Position.Right;
+
+                return Position.Left;
+            }
+
+            if (!(primary ^ reverseOrder))
+                return Position.Top;
+
+            return Position.Bottom;
+        }
+
+        internal virtual int GetDefaultAxisTitleRotation(ChartObject chartObject, Axis axis)
+        {
+            return ChartHelper.GetDefaultAxisTitleRotation(axis is IValueAxis, false);
+        }
+
+        internal virtual Title CreateDefaultAxisTitle(ChartObject chartObject, Axis axis)
+        {
+            return new Title();
+        }
+
+        internal virtual INumberDataSource GetAxisValueSource(int axId, int seriesIndex)
+        {
+            return this[seriesIndex].GetValueSource(false);
+        }
+
+        /// <summary>
+        /// Category charts place the data points at 1, 2, 3 ... along the category axis.
+        /// </summary>
+        internal virtual bool TryGetCategoryAxisValue(ChartPaintingContext context, int seriesIndex, int dataPointIndex, Axis axis, out double value)
+        {
+            value = dataPointIndex + 1;
+            return false;
+        }
+
+        internal virtual bool TryGetCategoryAxisValue(IAxisDataSource axisDataSource, int dataPointIndex, out double value)
+        {
+            value = dataPointIndex + 1;
+            return false;
+        }
+
+        internal virtual void UpdateCategoryDataDirection(FormulaDirection formulaDir)
+        {
+        }
+
+        /// <summary>
+        /// Widens min and max to the values of the shown series plotted on the axis.
+        /// </summary>
+        internal virtual void UpdateAxisMinMaxValues(ChartObject chartObject, ref double min, ref double max, IValueAxis axis, Size chartSize)
+        {
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                Series series = this[i];
+                if (!series.Visible)
+                    continue;
+                UpdateAxisMinMaxValues(chartObject, axis, series.GetNumberValues(), ref min, ref max, series);
+            }
+        }
+
+        /// <summary>
+        /// Widens min and max to the plotted values of valueSource (#N/A, blanks and, on a
+        /// logarithmic axis, values not above zero are left out) and returns the range of those
+        /// values alone; min greater than max when there were none.
+        /// </summary>
+        private protected virtual (double min, double max) UpdateAxisMinMaxValues(ChartObject chartObject, IValueAxis axis, INumericValues valueSource, ref double min, ref double max, Series series)
+        {
+            double localMin = double.MaxValue, localMax = double.MinValue;
+            if (valueSource != null)
+            {
+                bool isLogarithmic = axis.ScaleType == ScaleType.Logarithmic;
+                for (int j = 0, count = valueSource.Count; j < count; j++)
+                {
+                    var valWrapper = valueSource.GetValue(j);
+                    if (valWrapper.IsNotAvailable())
+                        continue;
+                    double value = valWrapper._value;
+                    if (CoreRT.IsInfinityOrNaN(value) || (isLogarithmic && value <= 0))
+                        continue;
+                    localMin = Math.Min(localMin, value);
+                    localMax = Math.Max(localMax, value);
+                }
+                if (localMin <= localMax)
+                {
+                    min = Math.Min(min, localMin);
+                    max = Math.Max(max, localMax);
+                }
+            }
+            return (localMin, localMax);
+        }
+
+        internal virtual void UpdateAxisMinMaxExtra(ChartPaintingContext context, IDrawingContext drawingContext, IValueAxis valueAxis, ref double min, ref double max, double dataMin, double dataMax)
+        {
+        }
+
+        internal virtual Rectangle DetectAxisBoundForUnitShape(ChartPaintingContext context, IDrawingContext drawingContext, AxisShape axisShape)
+        {
+            return axisShape.Bounds;
+        }
+
+        internal virtual Rectangle GetPlotAreaAnchorRect(Rectangle plotAreaRect, Axis axis)
+        {
+            return plotAreaRect;
+        }
+
+        internal virtual Rectangle DetectPlotAreaRect(ChartPaintingContext context, IDrawingContext drawingContext, Rectangle plotAreaRect)
+        {
+            return plotAreaRect;
+        }
+
+        /// <summary>
+        /// Lays the axis out itself; false leaves it to the plot area.
+        /// </summary>
+        internal virtual bool LayoutAxis(ChartPaintingContext context, IDrawingContext drawingSurface, ref Rectangle unionRect, Rectangle plotAreaRect, AxisShape axisShape)
+        {
+            return false;
+        }
+
+        internal virtual bool PaintCategoryAxis(ChartPaintingContext context, IDrawingContext drawingContext, ICategoryAxis axis, out AxisShape axisShape)
+        {
+            axisShape = null;
+            return false;
+        }
+
+        internal virtual bool PaintValueAxis(ChartPaintingContext context, IDrawingContext drawingContext, IValueAxis axis, out AxisShape axisShape)
+        {
+            axisShape = null;
+            return false;
+        }
+
+        internal virtual bool PaintGridlines(ChartPaintingContext context, Axis axis, double zoomScale, out ChartElementShape minorGridlines, out ChartElementShape majorGridlines)
+        {
+            minorGridlines = null;
+            majorGridlines = null;
+            return false;
+        }
+
+        internal virtual double GetDepthSize(ChartPaintingContext context, Rectangle plotAreaRect)
+        {
+            return 0d;
+        }
+
+        #endregion
+
+        #region Series, data points and colours
+
+        internal virtual ChartType GetChartType(ChartObject chartObject = null, Series series = null)
+        {
+            return ChartType.Unspecified;
+        }
+
+        internal virtual int GetGapWidth(ChartObject chartObject, int defaultValue = 150)
+        {
+            return defaultValue;
+        }
+
+        internal virtual void SetGapWidth(ChartObject chartObject, int value)
+        {
+        }
+
+        internal virtual void UpdateOverlap()
+        {
+        }
+
+        /// <summary>
+        /// Colours vary by category only with one shown series.
+        /// </summary>
+        internal virtual bool VaryByCategories(ChartObject chartObject)
+        {
+            return VaryColors && VisibleCount == 1;
+        }
+
+        public virtual bool ShowCategoryInLegend(ChartObject chartObject)
+        {
+            return VaryByCategories(chartObject);
+        }
+
+        internal virtual int GetDataPointCount(Series series)
+        {
+            return series.GetDataPointCount();
+        }
+
+        internal virtual int GetDataPointCount()
+        {
+            int dataPointCount = 0;
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                Series series = this[i];
+                if (series.Visible)
+                    dataPointCount = Math.Max(dataPointCount, GetDataPointCount(series));
+            }
+            return dataPointCount;
+        }
+
+        internal virtual int GetDataLabelCount(Series series)
+        {
+            return GetDataPointCount(series);
+        }
+
+        private protected virtual int GetVaryColorIndex(Series series, int dataPointIndex)
+        {
+            return dataPointIndex;
+        }
+
+        /// <summary>
+        /// Gets the colour index and count of the style palette for a series (its display index
+        /// among all series) or, when colours vary by category, for one of its data points.
+        /// </summary>
+        internal (int, int) GetVaryColor(ChartObject chartObject, Series series, int dataPointIndex = -1)
+        {
+            if (dataPointIndex >= 0 && VaryByCategories(chartObject))
+                return (GetVaryColorIndex(series, dataPointIndex), GetDataPointCount(series));
+
+            PlotArea plotArea = chartObject.PlotArea;
+            return (plotArea.GetSeriesDisplayIndex(this, series), plotArea.GetSeriesCount());
+        }
+
+        internal (int, int) GetVaryColor(ChartObject chartObject, int seriesIndex, int dataPointIndex)
+        {
+            return GetVaryColor(chartObject, this[seriesIndex], dataPointIndex);
+        }
+
+        internal virtual int GetSeriesVaryColorIndexFromLegendIndex(ChartPaintingContext context, Series series, int legendEntryIndex)
+        {
+            return legendEntryIndex;
+        }
+
+        /// <summary>
+        /// Legend entries list the shown series in order.
+        /// </summary>
+        internal virtual (Series Series, int Index) GetSeriesFromLegendEntryIndex(ChartObject chartObject, int legendEntryIndex)
+        {
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                Series series = this[i];
+                if (!series.Visible)
+                    continue;
+                if (legendEntryIndex == 0)
+                    return (series, i);
+                legendEntryIndex--;
+            }
+            return (null, -1);
+        }
+
+        internal virtual Series GetSeriesOwnerOfLegend(int legendEntryIndex)
+        {
+            return GetVisibleSeries(0);
+        }
+
+        internal virtual ShapeProperties GetDefaultDataPointSpPr(ChartObject chartObject, Series series, bool mutable)
+        {
+            return chartObject.GetChartElementSpPr(DataPointChartElement, this, null);
+        }
+
+        /// <summary>
+        /// The shape properties a data point is painted with: the style default in the point's
+        /// palette colour, under the series settings, the point's own settings and
+        /// overrideSeriesSpPr.
+        /// </summary>
+        internal virtual ShapeProperties GetDataPointSpPr(ChartPaintingContext context, Series series, ShapeProperties overrideSeriesSpPr, int dataPointIndex, int valueCount, int varyColorIndex = -1, bool includeSeriesSettings = true)
+        {
+            ChartObject chartObject = context.ChartObject;
+            int colorIndex, colorCount;
+            if (varyColorIndex >= 0)
+            {
+                colorIndex = varyColorIndex;
+                colorCount = valueCount;
+            }
+            else
+            {
+                (colorIndex, colorCount) = GetVaryColor(chartObject, series, dataPointIndex);
+            }
+
+            ShapeProperties spPr = GetDefaultDataPointSpPr(chartObject, series, false).Clone(false).ApplyChartStyleColor(chartObject.ColorStyle, colorIndex, colorCount);
+            if (includeSeriesSettings && series.ShapeProperties != null)
+                spPr = spPr.Composite(series.ShapeProperties);
+            if (dataPointIndex >= 0)
+            {
+                DataPoint dataPoint = series.GetDataPoint(dataPointIndex);
+                if (dataPoint?.ShapeProperties != null)
+                    spPr = spPr.Composite(dataPoint.ShapeProperties);
+            }
+            if (overrideSeriesSpPr != null)
+                spPr = spPr.Composite(overrideSeriesSpPr);
+            return spPr;
+        }
+
+        internal virtual ShapeProperties GetDefaultLegendSpPr(ChartPaintingContext context, Series series, int dataPointIndex)
+        {
+            return GetDataPointSpPr(context, series, null, dataPointIndex, GetDataPointCount(series), dataPointIndex, true);
+        }
+
+        internal virtual ShapeProperties GetLegendEntrySpPr(ChartPaintingContext context, ShapeProperties legendEntrySpPr, Series series, int dataPointIndex = -1)
+        {
+            return legendEntrySpPr;
+        }
+
+        internal virtual ShapeProperties GetDataLabelLegendEntrySpPr(ChartPaintingContext context, IDrawingContext drawingContext, ShapeProperties legendEntrySpPr, Series series, int dataPointIndex)
+        {
+            return legendEntrySpPr;
+        }
+
+        internal virtual ShapeProperties GetPaintingDataLabelSpPr(ChartObject chartObject, ShapeProperties spPr, ChartElement element)
+        {
+            return chartObject.GetChartElementSpPr(element, this, spPr);
+        }
+
+        private protected virtual MarkerLayout GetInitializedMarkerLayout(ChartObject chartObject, ChartStyle chartStyle, ChartType? chartType, int seriesIndex)
+        {
+            return chartStyle.GetMakerLayout(seriesIndex);
+        }
+
+        /// <summary>
+        /// The marker a new series starts with: none for groups without markers, else the style's
+        /// marker for the series (its symbol, size and the style's format).
+        /// </summary>
+        internal Marker GetInitializedMarker(ChartObject chartObject, ChartType? chartType, int seriesIndex)
+        {
+            if (!IsSupportedMarker)
+                return null;
+            return GetInitializedMarker(chartObject, GetInitializedMarkerLayout(chartObject, chartObject.Style, chartType, seriesIndex));
+        }
+
+        internal Marker GetInitializedMarker(ChartObject chartObject, MarkerLayout layout)
+        {
+            if (layout._symbol == MarkerStyle.None)
+                return new Marker(MarkerStyle.None, null);
+            return new Marker(layout._symbol, null, layout._size != 0 ? layout._size : Marker.DEFAULT_SIZE);
+        }
+
+        internal virtual DataLabelPosition GetDataLabelPosition(DataLabelPosition dataLabelPosition, AutoShapeType shapeType)
+        {
+            return dataLabelPosition;
+        }
+
+        internal virtual bool SupportDataLabelPosition(DataLabelPosition position)
+        {
+            return false;
+        }
+
+        internal virtual DataLabelVisibilities GetDefaultDataLabelVisibilitites(bool isCallout)
+        {
+            return isCallout ? DataLabelVisibilities.CategoryName | DataLabelVisibilities.Value : DataLabelVisibilities.Value;
+        }
+
+        internal virtual bool ShouldPaintDataLabel(Series series, int dataPointIndex)
+        {
+            return true;
+        }
+
+        internal virtual bool ShowLabels(PaintableDataLabel dataLabel)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Shows data labels on every series of the group.
+        /// </summary>
+        internal virtual void ShowDataLabels(ChartObject chartObject, Workbook workbook, DataLabelVisibilities dataLabelVisibilities = DataLabelVisibilities.Value, ChartStyle oldStyle = null)
+        {
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                this[i].ShowDataLabels(chartObject, workbook, dataLabelVisibilities, oldStyle);
+            }
+        }
+
+        internal virtual void ResetDataLabelsLayout()
+        {
+        }
+
+        internal virtual string GetCategoryName(ChartPaintingContext context, IDrawingContext drawingContext, int seriesIndex, int axisIndex, int dataPointIndex, bool isCategoryName)
+        {
+            return (axisIndex + 1).ToString(CultureInfo.CurrentCulture);
+        }
+
+        /// <summary>
+        /// The legend text of an entry that the group writes itself; null leaves it to the plot area.
+        /// </summary>
+        internal virtual string GetLegendEntryText(ChartPaintingContext context, IDrawingContext drawingContext, int legendEntryIndex)
+        {
+            return null;
+        }
+
+        internal virtual Size GetLegendSymbolSize(ChartPaintingContext context, IDrawingContext drawingContext, Series series, Size symbolSize, bool includeTrendline)
+        {
+            return symbolSize;
+        }
+
+        internal virtual ChartElementShape PaintLegendSymbol(ChartPaintingContext context, IDrawingContext drawingContext, Series series, int dataPointIndex, ShapeProperties spPr, Rectangle legendEntryRect)
+        {
+            return Legend.PaintLegendSymbol(context, drawingContext, series, dataPointIndex, spPr, legendEntryRect, false);
+        }
+
+        internal virtual Point GetLabelCalloutAnchorPoint(Rectangle dataPointRect)
+        {
+            return new Point(dataPointRect.X + dataPointRect.Width / 2, dataPointRect.Y + dataPointRect.Height / 2);
+        }
+
+        internal virtual string GetTooltipKey(ChartHitTestResult chartHitTestResult)
+        {
+            return null;
+        }
+
+        #endregion
+
+        #region Styles
+
+        /// <summary>
+        /// Applies the chart style to the series of the group; their palette colours follow from
+        /// startFlattenSeriesIndex (the index of the first series across the groups) and
+        /// totalSeriesCount.
+        /// </summary>
+        internal virtual void ApplyChartStyle(ChartObject chartObject, int startFlattenSeriesIndex, int totalSeriesCount)
+        {
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                this[i].ApplyChartStyle(chartObject, this, startFlattenSeriesIndex + i, totalSeriesCount);
+            }
+            _dLbls?.ApplyChartStyle(chartObject, this, _dLbls);
+        }
+
+        /// <summary>
+        /// Applies the style to a data point: its settings are layered over the default.
+        /// </summary>
+        internal virtual void ApplyChartStyle(ChartObject chartObject, DataPoint dataPoint, ShapeProperties dataPointDefaultSpPr)
+        {
+            var spPr = dataPointDefaultSpPr.Composite(dataPoint.ShapeProperties);
+            spPr.Immune();
+            dataPoint.ShapeProperties = spPr;
+        }
+
+        internal virtual void ReplaceChartStyleColor(ChartObject chartObject)
+        {
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                this[i].ReplaceChartStyleColor(chartObject, this);
+            }
+        }
+
+        internal virtual void ClearToMatchStyle(ChartObject chartObject, Series series, bool keepCustomSettingsOnly)
+        {
+            series.ShapeProperties = chartObject.ClearToMatchStyle(series.ShapeProperties, DataPointChartElement, keepCustomSettingsOnly, true, this);
+        }
+
+        internal virtual void Initialize(ChartObject chartObject, ChartType chartType)
+        {
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                this[i].Initialize(chartObject, this, chartType);
+            }
+        }
+
+        /// <summary>
+        /// Sets the 3-D view the chart type starts with; false when the group leaves it to the
+        /// chart.
+        /// </summary>
+        internal virtual bool InitializeView3D(ChartObject chartObject, ChartType oldChartType, ChartType chartType)
+        {
+            return false;
+        }
+
+        internal virtual void ClearContents()
+        {
+        }
+
+        #endregion
+
+        #region Change of chart type
+
+        internal virtual bool ShouldRevertSeriesOrder(ChartObject chartObject)
+        {
+            return false;
+        }
+
+        internal virtual bool ShouldPickUpDataPoint(ChartType newChartType, ChartObject oldChartObject, Chart oldChart)
+        {
+            return oldChart.GetType() == GetType();
+        }
+
+        internal virtual bool PickUpSmooth(Series sourceSeries)
+        {
+            return false;
+        }
+
+        internal virtual void PickUpFrom(ChartObject oldChartObject, ChartObject chartObject, Worksheet worksheet, Chart chart, bool pickUpDataPoint, ChartType chartType, ChartType oldType = ChartType.Unspecified)
+        {
+            PickUpFrom(oldChartObject, chartObject, worksheet, chart, 0, chart.Count, pickUpDataPoint, chartType, oldType);
+        }
+
+        /// <summary>
+        /// Takes over count series of chart from startIndex on (their name, format, labels and,
+        /// with pickUpDataPoint, their point formats) as new series of this group, and the vary
+        /// colours setting where the group keeps one.
+        /// </summary>
+        internal virtual void PickUpFrom(ChartObject oldChartObject, ChartObject chartObject, Worksheet worksheet, Chart chart, int startIndex, int count, bool pickUpDataPoint = false, ChartType chartType = ChartType.Invalid, ChartType oldType = ChartType.Unspecified)
+        {
+            if (ShouldPickUpVaryColor)
+                VaryColors = chart.VaryColors;
+            for (int i = startIndex, end = Math.Min(chart.Count, startIndex + count); i < end; i++)
+            {
+                Series series = AddSeries();
+                series.PickUpFrom(chartObject, oldChartObject, worksheet, chart[i], pickUpDataPoint);
+            }
+        }
+
+        #endregion
+
+        #region Copy, import, export, paint
+
+        internal abstract Chart Clone(ChartObject chartObject, bool includeSeries);
+
+        internal virtual Chart Duplicate(ChartObject chartObject)
+        {
+            Chart chart = Clone(chartObject, false);
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                chart.AddSeries(chartObject, i, this[i].Duplicate(chartObject));
+            }
+            return chart;
+        }
+
+        /// <summary>
+        /// Reads the children of the group element up to its end tag.
+        /// </summary>
+        internal void Import(XmlReader reader, PackagePart packagePart, ImportContext context, ChartObject chartObject)
+        {
+            if (reader.IsEmptyElement)
+                return;
+            while (reader.Read())
+            {
+                switch (reader.NodeType)
+                {
+                    case XmlNodeType.Element:
+                        ImportNode(reader, packagePart, context, chartObject);
+                        break;
+                    case XmlNodeType.EndElement:
+                        return;
+                }
+            }
+        }
+
+        private protected abstract void ImportNode(XmlReader reader, PackagePart packagePart, ImportContext context, ChartObject chartObject);
+
+        internal abstract void Export(XmlWriter writer, PackagePart packagePart, ExportContext context, GraphicFrame parent, ref int rImageId, string prefix = "c");
+
+        /// <summary>
+        /// Writes the group element (name, e.g. barChart) and its children.
+        /// </summary>
+        private protected void ExportCore(XmlWriter writer, PackagePart packagePart, ExportContext context, GraphicFrame parent, ref int rImageId, string name, string prefix)
+        {
+            writer.WriteStartElement(prefix, name, null);
+            ExportNode(writer, packagePart, context, parent, ref rImageId, prefix);
+            writer.WriteEndElement();
+        }
+
+        private protected abstract void ExportNode(XmlWriter writer, PackagePart packagePart, ExportContext context, GraphicFrame parent, ref int rImageId, string prefix = "c");
+
+        internal abstract ChartElementShape Paint(ChartPaintingContext context, IDrawingContext drawingContext);
+
+        #endregion
+    }
+
+    internal abstract partial class Chart<T>
+    {
+        private protected abstract Chart<T> CreateInstance();
+
+        /// <summary>
+        /// A new group of the same kind with the group's data labels and, with includeSeries, clones
+        /// of its series.
+        /// </summary>
+        internal override Chart Clone(ChartObject chartObject, bool includeSeries)
+        {
+            Chart<T> clone = CreateInstance();
+            clone._dLbls = (DataLabels)_dLbls?.Clone(true, true);
+            if (includeSeries)
+            {
+                for (int i = 0, count = Count; i < count; i++)
+                {
+                    clone.AddSeries((T)GetGenericSeries(i).Clone(chartObject));
+                }
+            }
+            return clone;
         }
     }
 }

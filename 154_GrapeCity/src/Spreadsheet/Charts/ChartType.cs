@@ -6,7 +6,11 @@ namespace GrapeCity.Spreadsheet.Charts
     public enum ChartType
     {
         /// <summary>
-        /// No member has an explicit value, so each value is its position in the list. Inserting,
+        /// No chart type (-1), passed where no type applies.
+        /// </summary>
+        Invalid = -1,
+        /// <summary>
+        /// No other member has an explicit value, so each value is its position in the list. Inserting,
         /// removing or reordering members changes the numbers of all later members and any stored
         /// numbers that depend on them.
         /// </summary>

@@ -4491,7 +4491,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		internal void ShowTickMarks(TickMark? majorTickMark, TickMark? minorTickMark)
+		internal void ShowTickMarks(TickMark? majorTickMark = TickMark.None, TickMark? minorTickMark = TickMark.None)
 		{
 			for (int i = 0, count = _axes._size; i < count; ++i)
 			{
@@ -4507,7 +4507,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		internal void ShowPrimaryAxisTickMarks(TickMark primaryCatMajor, TickMark primaryValueMajor, TickMark seriesMajor = TickMark.None, TickMark primaryCatMinor = TickMark.None, TickMark primaryValueMinor = TickMark.None, TickMark seriesMinor = TickMark.None)
+		internal void ShowPrimaryAxisTickMarks(TickMark primaryCatMajor, TickMark primaryValueMajor = TickMark.None, TickMark seriesMajor = TickMark.None, TickMark primaryCatMinor = TickMark.None, TickMark primaryValueMinor = TickMark.None, TickMark seriesMinor = TickMark.None)
 		{
 			Axis primaryCat, primaryVal;
 			SeriesAxis seriesAx;
@@ -4544,7 +4544,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		internal void ApplyAxisLayout(ChartObject chartObject, ChartElement chartElement, AxisType[] axisVisibilities)
+		internal void ApplyAxisLayout(ChartObject chartObject, ChartElement chartElement, params AxisType[] axisVisibilities)
 		{
 			ApplyAxisLayout(chartObject, chartElement, axisVisibilities, false);
 		}
