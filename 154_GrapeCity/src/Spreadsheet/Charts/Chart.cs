@@ -1128,4 +1128,248 @@ namespace GrapeCity.Spreadsheet.Charts
             return clone;
         }
     }
+
+    internal abstract partial class Chart
+    {
+        #region Series collection
+
+        internal bool ContainsSeries(Series series)
+        {
+            return GetSeriesIndex(series) >= 0;
+        }
+
+        /// <summary>
+        /// Gets the plot order of the series: its index in the group.
+        /// </summary>
+        internal int GetPlotOrder(Series series)
+        {
+            return GetSeriesIndex(series);
+        }
+
+        /// <summary>
+        /// Moves count series from index oldIndex on so that they start at newIndex.
+        /// </summary>
+        internal abstract void SetPlotOrder(int oldIndex, int newIndex, int count);
+
+        internal void RemoveAllSeries(ChartObject chartObject)
+        {
+            for (int i = Count - 1; i >= 0; i--)
+            {
+                RemoveSeriesAt(chartObject, i);
+            }
+        }
+
+        /// <summary>
+        /// Releases what the series hold (names, label ranges) when the group is removed.
+        /// </summary>
+        internal void Delete()
+        {
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                this[i].Delete(this);
+            }
+        }
+
+        internal void DetachFromCalcEngine()
+        {
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                this[i].DetachFromCalcEngine();
+            }
+        }
+
+        internal void LoadFormulaBindings(Workbook workbook, ChartObject chartObject)
+        {
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                this[i].LoadFormulaBindings(workbook, chartObject);
+            }
+        }
+
+        internal bool ResetDataPointCache()
+        {
+            bool changed = false;
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                changed |= this[i].ResetDataPointCache();
+            }
+            return changed;
+        }
+
+        internal void HideDataLabels()
+        {
+            _dLbls = null;
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                this[i].DataLabels = null;
+            }
+        }
+
+        #endregion
+
+        #region Axes
+
+        /// <summary>
+        /// An axis id that was never set (a group read without its c:axId elements).
+        /// </summary>
+        internal bool IsInvalidAxisId(int axisId)
+        {
+            return axisId == int.MinValue;
+        }
+
+        /// <summary>
+        /// After the plot area is read, a group whose category axis id is missing is bound to the
+        /// primary category axis.
+        /// </summary>
+        internal void RefineAxisIDs(PlotArea plotArea)
+        {
+            if (IsInvalidAxisId(CategoryAxisId) && plotArea.PrimaryCategoryAxis != null)
+            {
+                SetCategoryAxis(plotArea.PrimaryCategoryAxis);
+            }
+        }
+
+        /// <summary>
+        /// Gets the category (or x) values of the group: those of the first series that has them.
+        /// </summary>
+        internal IAxisDataSource GetAxisDataSource(ChartObject chartObject, Axis axis)
+        {
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                IAxisDataSource axisDataSource = this[i].GetCategoryAxisSource(this, false, false, true);
+                if (axisDataSource != null)
+                    return axisDataSource;
+            }
+            return null;
+        }
+
+        internal IAxisDataSource GetAxisDataSource(ChartObject chartObject, ChartAxisLayout axisLayout)
+        {
+            return GetAxisDataSource(chartObject, axisLayout.Axis);
+        }
+
+        internal IAxisDataSource GetAxisDataSource(PlotArea plotArea, Axis axis, int seriesIndex)
+        {
+            return this[seriesIndex].GetCategoryAxisSource(this, false, false, true);
+        }
+
+        #endregion
+
+        #region Trendlines and markers
+
+        internal int TrendlineCount
+        {
+            get
+            {
+                int trendlineCount = 0;
+                for (int i = 0, count = Count; i < count; i++)
+                {
+                    trendlineCount += this[i].TrendlineCount;
+                }
+                return trendlineCount;
+            }
+        }
+
+        internal int TrendlineVisibleCount
+        {
+            get
+            {
+                int trendlineCount = 0;
+                for (int i = 0, count = Count; i < count; i++)
+                {
+                    Series series = this[i];
+                    if (series.Visible)
+                        trendlineCount += series.TrendlineCount;
+                }
+                return trendlineCount;
+            }
+        }
+
+        internal void ShowTrendline(ChartObject chartObject, bool displayEquation, bool displayRSqure)
+        {
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                this[i].ShowTrendline(chartObject, displayEquation, displayRSqure);
+            }
+        }
+
+        internal void HideTrendline()
+        {
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                this[i].HideTrendline();
+            }
+        }
+
+        /// <summary>
+        /// Gets the largest backward and forward forecast (in categories) of the trendlines of the
+        /// group.
+        /// </summary>
+        internal (int primary, int secondary) GetTrendLineForecastMax()
+        {
+            int backward = 0, forward = 0;
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                Series series = this[i];
+                for (int j = 0, n = series.TrendlineCount; j < n; j++)
+                {
+                    Trendline trendline = series.GetTrendline(j);
+                    backward = Math.Max(backward, trendline.BackwardInt);
+                    forward = Math.Max(forward, trendline.ForwardInt);
+                }
+            }
+            return (backward, forward);
+        }
+
+        /// <summary>
+        /// The marker of the chart style for the series at seriesIndex (by its display order).
+        /// </summary>
+        internal Marker GetChartStyleMarker(ChartObject chartObject, int seriesIndex)
+        {
+            int order = chartObject.PlotArea.GetSeriesDisplayIndex(this, this[seriesIndex]);
+            return GetInitializedMarker(chartObject, chartObject.Style.GetMakerLayout(order));
+        }
+
+        #endregion
+
+        #region Styles
+
+        internal void ClearToMatchColorStyle(ChartObject chartObject)
+        {
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                this[i].ClearToMatchColorStyle(chartObject, this);
+            }
+        }
+
+        /// <summary>
+        /// Only fill and line of the series are taken from the style-matched result.
+        /// </summary>
+        internal virtual void ClearToMatchColorStyle(ChartObject chartObject, Series series)
+        {
+            ShapeProperties spPr = series.ShapeProperties;
+            if (spPr == null)
+                return;
+            ShapeProperties newSpPr = chartObject.ClearToMatchStyle(spPr, DataPointChartElement, false, true, this);
+            if (newSpPr == null)
+            {
+                series.ShapeProperties = null;
+                return;
+            }
+            spPr._fill = newSpPr._fill;
+            spPr._lineProperties = newSpPr._lineProperties;
+        }
+
+        #endregion
+    }
+
+    internal abstract partial class Chart<T>
+    {
+        internal override void SetPlotOrder(int oldIndex, int newIndex, int count)
+        {
+            List<T> moved = _series.GetRange(oldIndex, count);
+            _series.RemoveRange(oldIndex, count);
+            _series.InsertRange(Math.Min(newIndex, _series.Count), moved);
+        }
+    }
 }

@@ -6,6 +6,11 @@ namespace GrapeCity.Spreadsheet.Charts
     /// </summary>
     internal enum ChartElement
     {
+        /// <summary>
+        /// No chart part (-1): a shape that only groups or frames other shapes.
+        /// </summary>
+        None = -1,
+
         AxisTitle,
 
         CategoryAxis,

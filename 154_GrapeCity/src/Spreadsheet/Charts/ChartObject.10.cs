@@ -25,7 +25,7 @@ namespace GrapeCity.Spreadsheet.Charts
       var categoryAxis = plotArea1.GetAxis(chart1.CategoryAxisId);
       // The series axis exists only for 3D layouts. It may be null, so it is checked before use.
       var seriesAxis = plotArea1.GetSeriesAxis();
-      var book = base.DefaultFont;
+      var book = Worksheet.Workbook;
       // Several presets branch on the chart kind. A single preset id then serves bar, scatter,
       // bubble, doughnut, histogram and Pareto charts with different results.
       var actualChartType1 = this.GetChartType();
@@ -449,11 +449,11 @@ namespace GrapeCity.Spreadsheet.Charts
           plotArea1.ShowHideGridlines(this, GridLinesVisibility.PrimaryValMajor | GridLinesVisibility.PrimaryCatMajor, oldStyle != null ? GridLinesVisibility.PrimaryCatMinor : GridLinesVisibility.None);
           break;
         case 251:
-          this.ShowChartTitle(base.DefaultFont);
+          this.ShowChartTitle(Worksheet.Workbook);
           // ShowLegend runs before SetLegendPosition, so the position is applied to an existing
           // legend. The cases that first check _legend for null only reposition a legend that is
           // already there.
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Bottom, true, true);
           // The hole size is set only when the chart is a doughnut. For any other chart kind, the
           // cast to DoughnutChart would give null.
@@ -461,43 +461,43 @@ namespace GrapeCity.Spreadsheet.Charts
             (chart1 as DoughnutChart).HoleSizeInternal = 75;
           break;
         case 252:
-          this.ShowChartTitle(base.DefaultFont);
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowChartTitle(Worksheet.Workbook);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Top, true, true);
           plotArea1.ShowDataLabels(this, DataLabelPosition.BestFit, false, false, DataLabelVisibilities.LeaderLines, false, null, true, oldStyle);
           if (ChartObject.IsDoughnutChartType(actualChartType1))
             (chart1 as DoughnutChart).HoleSizeInternal = 70;
           break;
         case 253:
-          this.ShowChartTitle(base.DefaultFont);
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowChartTitle(Worksheet.Workbook);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Right, true, true);
           plotArea1.ShowDataLabels(this, DataLabelPosition.Center, false, false, DataLabelVisibilities.Percentage | DataLabelVisibilities.LeaderLines, false, null, true, oldStyle);
           break;
         case 254:
         case 255:
         case 257:
-          this.ShowChartTitle(base.DefaultFont);
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowChartTitle(Worksheet.Workbook);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Bottom, true, true);
           if (ChartObject.IsDoughnutChartType(actualChartType1))
             (chart1 as DoughnutChart).HoleSizeInternal = 75;
           break;
         case 256:
-          this.ShowChartTitle(base.DefaultFont);
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowChartTitle(Worksheet.Workbook);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Right, true, true);
           if (ChartObject.IsDoughnutChartType(actualChartType1))
             (chart1 as DoughnutChart).HoleSizeInternal = 70;
           break;
         case 258:
-          this.ShowChartTitle(base.DefaultFont);
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowChartTitle(Worksheet.Workbook);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Top, true, true);
           plotArea1.ShowDataLabels(this, DataLabelPosition.InsideEnd, false, false, DataLabelVisibilities.Percentage | DataLabelVisibilities.LeaderLines, false, null, true, oldStyle);
           break;
         case 259:
-          this.ShowChartTitle(base.DefaultFont);
+          this.ShowChartTitle(Worksheet.Workbook);
           this.HideLegend();
           // View3D is null for 2D charts, so all 3D settings are skipped for them.
           if (this.view3D != null)
@@ -527,8 +527,8 @@ namespace GrapeCity.Spreadsheet.Charts
             this.view3D.SetHeightPercentage(100);
             this.view3D.DepthPercent = 100;
           }
-          this.ShowChartTitle(base.DefaultFont);
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowChartTitle(Worksheet.Workbook);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Bottom, true, true);
           plotArea1.ShowDataLabels(this, DataLabelPosition.InsideEnd, false, false, DataLabelVisibilities.Percentage | DataLabelVisibilities.LeaderLines, false, null, true, oldStyle);
           if (ChartObject.IsDoughnutChartType(actualChartType1))
@@ -549,7 +549,7 @@ namespace GrapeCity.Spreadsheet.Charts
           break;
         case 264:
           plotArea1.ShowDataLabels(this, DataLabelPosition.Center, false, false, DataLabelVisibilities.Percentage | DataLabelVisibilities.LeaderLines, false, null, true, oldStyle);
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Right, true, true);
           if (this.view3D != null)
           {
@@ -562,7 +562,7 @@ namespace GrapeCity.Spreadsheet.Charts
           }
           break;
         case 267:
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Right, true, true);
           if (this.view3D != null)
           {
@@ -1048,13 +1048,13 @@ namespace GrapeCity.Spreadsheet.Charts
           break;
         case 333:
           this.ShowChartTitle(book);
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Bottom, true, true);
           plotArea1.ShowDataLabels(this, DataLabelPosition.BestFit, false, false, DataLabelVisibilities.LeaderLines, false, null, true, oldStyle);
           break;
         case 334:
           this.ShowChartTitle(book);
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Right, true, true);
           plotArea1.ShowDataLabels(this, DataLabelPosition.Center, false, false, DataLabelVisibilities.Percentage, false, null, true, oldStyle);
           break;
@@ -1062,13 +1062,13 @@ namespace GrapeCity.Spreadsheet.Charts
         case 336:
         case 338:
           this.ShowChartTitle(book);
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Bottom, true, true);
           plotArea1.ShowDataLabels(this, DataLabelPosition.BestFit, false, false, DataLabelVisibilities.LeaderLines, false, null, true, oldStyle);
           break;
         case 337:
           this.ShowChartTitle(book);
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Right, true, true);
           plotArea1.ShowDataLabels(this, DataLabelPosition.BestFit, false, false, DataLabelVisibilities.LeaderLines, false, null, true, oldStyle);
           break;
@@ -1090,8 +1090,8 @@ namespace GrapeCity.Spreadsheet.Charts
           plotArea1.ApplyAxisLayout(this, ChartElement.GridlineMinor);
           break;
         case 344:
-          this.ShowChartTitle(base.DefaultFont);
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowChartTitle(Worksheet.Workbook);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Bottom, true, true);
           plotArea1.ShowDataLabels(this, DataLabelPosition.BestFit, false, false, DataLabelVisibilities.LeaderLines, false, null, true, oldStyle);
           break;
@@ -1129,7 +1129,7 @@ namespace GrapeCity.Spreadsheet.Charts
             this.view3D.SetHeightPercentage(100);
             this.view3D.DepthPercent = 100;
           }
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Bottom, true, true);
           break;
         case 347:
@@ -1269,7 +1269,7 @@ namespace GrapeCity.Spreadsheet.Charts
           this.ShowChartTitle(book);
           plotArea1.HideDataLabels();
           plotArea1.ShowTickMarks(new TickMark?(TickMark.None), new TickMark?(TickMark.None));
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Bottom, true, true);
           plotArea1.ApplyAxisLayout(this, ChartElement.Axis, AxisType.Value, AxisType.Category);
           plotArea1.ApplyAxisLayout(this, ChartElement.AxisTitle);
@@ -1293,7 +1293,7 @@ namespace GrapeCity.Spreadsheet.Charts
             plotArea1.SetBoxWhiskerOptions(SeriesElementVisibilities.NonOutliers | SeriesElementVisibilities.Outliers | SeriesElementVisibilities.MeanMarker, SeriesElementVisibilities.MeanLine, new bool?(true));
           else
             plotArea1.SetBoxWhiskerOptions(SeriesElementVisibilities.None, SeriesElementVisibilities.MeanLine, new bool?());
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Top, true, true);
           if (this.view3D != null)
           {
@@ -1360,7 +1360,7 @@ namespace GrapeCity.Spreadsheet.Charts
             plotArea1.SetBoxWhiskerOptions(SeriesElementVisibilities.NonOutliers | SeriesElementVisibilities.Outliers, SeriesElementVisibilities.MeanLine | SeriesElementVisibilities.MeanMarker, new bool?(true));
           else
             plotArea1.SetBoxWhiskerOptions(SeriesElementVisibilities.None, SeriesElementVisibilities.MeanMarker, new bool?());
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Top, true, true);
           plotArea1.ShowTickMarks(new TickMark?(TickMark.None), new TickMark?(TickMark.None));
           plotArea1.ApplyAxisLayout(this, ChartElement.Axis, AxisType.Value, AxisType.Category);
@@ -1375,7 +1375,7 @@ namespace GrapeCity.Spreadsheet.Charts
             plotArea1.SetBoxWhiskerOptions(SeriesElementVisibilities.NonOutliers | SeriesElementVisibilities.Outliers | SeriesElementVisibilities.MeanMarker, SeriesElementVisibilities.MeanLine, new bool?(true));
           else
             plotArea1.SetBoxWhiskerOptions(SeriesElementVisibilities.None, SeriesElementVisibilities.None, new bool?());
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Bottom, true, true);
           plotArea1.ShowTickMarks(new TickMark?(TickMark.None), new TickMark?(TickMark.None));
           plotArea1.ApplyAxisLayout(this, ChartElement.Axis, AxisType.Value, AxisType.Category);
@@ -1386,7 +1386,7 @@ namespace GrapeCity.Spreadsheet.Charts
         case 409:
           this.ShowChartTitle(book);
           plotArea1.HideDataLabels();
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Bottom, true, true);
           plotArea1.ShowTickMarks(new TickMark?(TickMark.None), new TickMark?(TickMark.None));
           plotArea1.ApplyAxisLayout(this, ChartElement.Axis, AxisType.Value, AxisType.Category);
@@ -1431,7 +1431,7 @@ namespace GrapeCity.Spreadsheet.Charts
           plotArea1.ShowTickMarks(new TickMark?(TickMark.None), new TickMark?(TickMark.None));
           break;
         case 423:
-          this.ShowChartTitle(base.DefaultFont);
+          this.ShowChartTitle(Worksheet.Workbook);
           this._title.Overlay = false;
           plotArea1.HideDataLabels();
           this.HideLegend();
@@ -1450,7 +1450,7 @@ namespace GrapeCity.Spreadsheet.Charts
           // Presets 426 to 429 show a top legend. The other ids in this group hide it.
           if (this.Style.Id == 426 || this.Style.Id == 427 || this.Style.Id == 428 || this.Style.Id == 429)
           {
-            this.ShowLegend(base.DefaultFont, true);
+            this.ShowLegend(Worksheet.Workbook, true);
             this.SetLegendPosition(Position.Top, true, true);
             this._legend._layout = null;
           }
@@ -1464,7 +1464,7 @@ namespace GrapeCity.Spreadsheet.Charts
             plotArea1.ShowDataLabels(this, DataLabelPosition.Center, false, false, DataLabelVisibilities.Value, false, null, true, oldStyle);
           else
             plotArea1.HideDataLabels();
-          this.ShowChartTitle(base.DefaultFont);
+          this.ShowChartTitle(Worksheet.Workbook);
           plotArea1.ShowTickMarks(new TickMark?(TickMark.None), new TickMark?(TickMark.None));
           this._title.Overlay = false;
           // Preset 416 leaves the axes as they are. The others show only the category axis.
@@ -1656,7 +1656,7 @@ namespace GrapeCity.Spreadsheet.Charts
           plotArea1.ShowHideGridlines(this, GridLinesVisibility.PrimaryValMajor, oldStyle != null ? GridLinesVisibility.PrimaryCatMajor | GridLinesVisibility.PrimaryValMinor | GridLinesVisibility.PrimaryCatMinor : GridLinesVisibility.None);
           plotArea1.ShowPrimaryAxisTickMarks(TickMark.None, TickMark.Outside, TickMark.None, TickMark.None, TickMark.None, TickMark.None);
           plotArea1.ShowSecondaryCatAxisTickMarks(TickMark.None, TickMark.Outside, TickMark.None, TickMark.None);
-          this.ShowChartTitle(base.DefaultFont);
+          this.ShowChartTitle(Worksheet.Workbook);
           plotArea1.HideDropLines();
           if (this._legend != null)
             this.SetLegendPosition(Position.Bottom, true, true);
@@ -1685,7 +1685,7 @@ namespace GrapeCity.Spreadsheet.Charts
           break;
         case 284:
           plotArea1.ShowTickMarks(new TickMark?(TickMark.None), new TickMark?(TickMark.None));
-          this.ShowChartTitle(base.DefaultFont);
+          this.ShowChartTitle(Worksheet.Workbook);
           plotArea1.ApplyAxisLayout(this, ChartElement.Axis, AxisType.Value, AxisType.Category);
           plotArea1.ShowHideGridlines(this, GridLinesVisibility.PrimaryValMajor, oldStyle != null ? GridLinesVisibility.PrimaryCatMajor | GridLinesVisibility.PrimaryValMinor | GridLinesVisibility.PrimaryCatMinor : GridLinesVisibility.None);
           plotArea1.ShowDataLabels(this, DataLabelPosition.Unspecified, false, false, DataLabelVisibilities.Value | DataLabelVisibilities.LeaderLines, false, null, true, oldStyle);
@@ -1708,18 +1708,18 @@ namespace GrapeCity.Spreadsheet.Charts
           plotArea1.ApplyAxisLayout(this, ChartElement.AxisTitle);
           plotArea1.ApplyAxisLayout(this, ChartElement.GridlineMajor, AxisType.Value);
           plotArea1.ApplyAxisLayout(this, ChartElement.GridlineMinor);
-          this.ShowChartTitle(base.DefaultFont);
+          this.ShowChartTitle(Worksheet.Workbook);
           this._title.Overlay = false;
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Top, true, true);
           this._legend._layout = null;
           plotArea1.ShowDataLabels(this, DataLabelPosition.InsideEnd, false, false, DataLabelVisibilities.Value, false, null, true, oldStyle);
           break;
         case 389:
           plotArea1.ShowTickMarks(new TickMark?(TickMark.None), new TickMark?(TickMark.None));
-          this.ShowChartTitle(base.DefaultFont);
+          this.ShowChartTitle(Worksheet.Workbook);
           this._title.Overlay = false;
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Top, true, true);
           this._legend._layout = null;
           plotArea1.HideDataLabels();
@@ -1732,9 +1732,9 @@ namespace GrapeCity.Spreadsheet.Charts
           plotArea1.ApplyAxisLayout(this, ChartElement.GridlineMinor);
           break;
         case 395:
-          this.ShowChartTitle(base.DefaultFont);
+          this.ShowChartTitle(Worksheet.Workbook);
           this._title.Overlay = false;
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Top, true, true);
           this._legend._layout = null;
           plotArea1.ShowDataLabels(this, DataLabelPosition.OutsideEnd, false, false, DataLabelVisibilities.Value, false, null, true, oldStyle);
@@ -1745,9 +1745,9 @@ namespace GrapeCity.Spreadsheet.Charts
           plotArea1.ApplyAxisLayout(this, ChartElement.GridlineMinor);
           break;
         case 396:
-          this.ShowChartTitle(base.DefaultFont);
+          this.ShowChartTitle(Worksheet.Workbook);
           this._title.Overlay = false;
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Top, true, true);
           this._legend._layout = null;
           plotArea1.ShowDataLabels(this, DataLabelPosition.OutsideEnd, false, false, DataLabelVisibilities.Value, false, null, true, oldStyle);
@@ -1758,9 +1758,9 @@ namespace GrapeCity.Spreadsheet.Charts
           plotArea1.ApplyAxisLayout(this, ChartElement.GridlineMinor);
           break;
         case 397:
-          this.ShowChartTitle(base.DefaultFont);
+          this.ShowChartTitle(Worksheet.Workbook);
           this._title.Overlay = false;
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Top, true, true);
           this._legend._layout = null;
           plotArea1.ShowDataLabels(this, DataLabelPosition.OutsideEnd, false, false, DataLabelVisibilities.Value, false, null, true, oldStyle);
@@ -1772,9 +1772,9 @@ namespace GrapeCity.Spreadsheet.Charts
           plotArea1.ApplyAxisLayout(this, ChartElement.GridlineMinor);
           break;
         case 398:
-          this.ShowChartTitle(base.DefaultFont);
+          this.ShowChartTitle(Worksheet.Workbook);
           this._title.Overlay = false;
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Bottom, true, true);
           this._legend._layout = null;
           plotArea1.ShowDataLabels(this, DataLabelPosition.InsideEnd, false, false, DataLabelVisibilities.Value, false, null, true, oldStyle);
@@ -1785,9 +1785,9 @@ namespace GrapeCity.Spreadsheet.Charts
           plotArea1.ApplyAxisLayout(this, ChartElement.GridlineMinor);
           break;
         case 399:
-          this.ShowChartTitle(base.DefaultFont);
+          this.ShowChartTitle(Worksheet.Workbook);
           this._title.Overlay = false;
-          this.ShowLegend(base.DefaultFont, true);
+          this.ShowLegend(Worksheet.Workbook, true);
           this.SetLegendPosition(Position.Top, true, true);
           this._legend._layout = null;
           plotArea1.HideDataLabels();
@@ -1798,7 +1798,7 @@ namespace GrapeCity.Spreadsheet.Charts
           plotArea1.ApplyAxisLayout(this, ChartElement.GridlineMinor);
           break;
         case 400:
-          this.ShowChartTitle(base.DefaultFont);
+          this.ShowChartTitle(Worksheet.Workbook);
           this._title.Overlay = false;
           this.HideLegend();
           plotArea1.HideDataLabels();

@@ -19,6 +19,11 @@ namespace GrapeCity.Spreadsheet.Charts
 		/// </summary>
 		internal Worksheet Worksheet => WorksheetDrawing.Worksheet;
 
+		/// <summary>
+		/// The size of the chart: that of the frame it is drawn in.
+		/// </summary>
+		internal Size Size => _parent.Bounds.Size;
+
 		#region IShapes.AddXXX methods
 
 		/// <summary>
@@ -174,8 +179,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			{
 				switch (element)
 				{
-					case ChartElement.AxisMajorGridlines:
-					case ChartElement.AxisMinorGridlines:
+					case ChartElement.GridlineMajor:
+					case ChartElement.GridlineMinor:
 						// Gridlines return the shared default document uncloned, so callers must
 						// not modify it.
 						return defaultStyle;

@@ -964,12 +964,12 @@ namespace GrapeCity.Spreadsheet.Charts
         {
             // In modern control mode the chart exposes no shape collection, and the form control
             // collections below are null as well.
-            get { return base.p_a.CompatibleFeatures.IsModernControl ? null : this; }
+            get { return Worksheet.Workbook.CompatibleFeatures.IsModernControl ? null : this; }
         }
 
         private WorksheetDrawing FormControls
         {
-            get { return base.p_a.CompatibleFeatures.IsModernControl ? (WorksheetDrawing)null : WorksheetDrawing; }
+            get { return Worksheet.Workbook.CompatibleFeatures.IsModernControl ? (WorksheetDrawing)null : WorksheetDrawing; }
         }
 
         /// <summary>
@@ -1014,7 +1014,7 @@ namespace GrapeCity.Spreadsheet.Charts
             get
             {
                 // In modern control mode there is no selection range, and the getter returns null.
-                return !base.p_a.CompatibleFeatures.IsModernControl
+                return !Worksheet.Workbook.CompatibleFeatures.IsModernControl
                     ? new ShapeRangeImpl(WorksheetDrawing, 0, ((ICompositeShape)this).GetSelectedChilds())
                     : null;
             }

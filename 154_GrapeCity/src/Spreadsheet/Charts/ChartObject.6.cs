@@ -227,7 +227,7 @@ namespace GrapeCity.Spreadsheet.Charts
     {
       // The style's defaults come first and customSpPr is merged over them. Auto-fill runs after
       // the merge, so it only fills gaps that both left empty.
-      ShapeProperties spPr = Style.GetChartElementSpPr(element, base.p_a?.Theme, false);
+      ShapeProperties spPr = Style.GetChartElementSpPr(element, Worksheet.Workbook?.Theme, false);
       if (customSpPr != null)
         spPr = spPr.Composite(customSpPr, false);
 
@@ -282,7 +282,7 @@ namespace GrapeCity.Spreadsheet.Charts
     internal TextDocument GetChartElementTextDocument(ChartElement element, Workbook workbook,
       TextDocument customTextDoc, bool mutable, double? defaultFontSize = null)
     {
-      TextDocument textDocument = Style.GetDefaultTextFormat(element, workbook ?? base.p_a, this, false, defaultFontSize);
+      TextDocument textDocument = Style.GetDefaultTextFormat(element, workbook ?? Worksheet.Workbook, this, false, defaultFontSize);
       TextBodyProperties bodyProperties = textDocument.BodyProperties;
       if (bodyProperties == null || bodyProperties.IsDefault())
       {
@@ -365,7 +365,7 @@ namespace GrapeCity.Spreadsheet.Charts
         if (!customTextDoc.EditInPlace)
         {
           customTextDoc = customTextDoc.CloneDocument(true, true);
-          customTextDoc.LoadCellReferences(base.p_a, this, true);
+          customTextDoc.LoadCellReferences(Worksheet.Workbook, this, true);
         }
         var textParagraph1 = defaultTextDocument[0];
         var defaultFormat = textParagraph1.DefaultFormat;
@@ -452,7 +452,7 @@ namespace GrapeCity.Spreadsheet.Charts
         autoTitleDeleted = false;
         // Formula bindings in the title text are loaded against this chart's workbook. Title text
         // that refers to cells then updates.
-        title.Text?.LoadFormulaBindings(base.p_a, this, true, null);
+        title.Text?.LoadFormulaBindings(Worksheet.Workbook, this, true, null);
       }
     }
 

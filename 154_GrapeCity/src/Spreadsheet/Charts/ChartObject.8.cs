@@ -43,7 +43,7 @@ namespace GrapeCity.Spreadsheet.Charts
         public void ApplyLayout(int layout, ChartType chartType)
         {
             // Settings below use this value as the workbook for the title and legend font.
-            Workbook workbook = DefaultFont;
+            Workbook workbook = Worksheet.Workbook;
             PlotArea plotArea = PlotArea;
             //we should be concerned with the main chart only
             Chart chart = plotArea.GetChart(0);

@@ -42,7 +42,7 @@ namespace GrapeCity.Spreadsheet.Charts
                         // The replacement line comes from the current chart style for this element
                         // under the workbook theme. If the style gives no line brush, the axis
                         // line is left as it is.
-                        if (Style.GetChartElementSpPr(axisType, p_a.Theme, true) is ShapeProperties spPr2
+                        if (Style.GetChartElementSpPr(axisType, Worksheet.Workbook.Theme, true) is ShapeProperties spPr2
                             && spPr2._lineProperties?.Brush is Brush brush2)
                         {
                             // A NoPen line is a shared instance, so it is replaced as a whole
@@ -211,13 +211,13 @@ namespace GrapeCity.Spreadsheet.Charts
 
         void IChart.ShowLegend()
         {
-            ShowLegend(p_a);
+            ShowLegend(Worksheet.Workbook);
             Repaint();
         }
 
         void IChart.ShowTitle()
         {
-            ShowChartTitle(p_a);
+            ShowChartTitle(Worksheet.Workbook);
             Repaint();
         }
 

@@ -674,7 +674,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					if (dataLabels == null || dataLabels.Deleted)
 					{
 						flag = true;
-						chart.ShowDataLabels(this, DefaultFont, visible, oldStyle);
+						chart.ShowDataLabels(this, Worksheet.Workbook, visible, oldStyle);
 						dataLabels = chart.DataLabels;
 						dataLabels?.ApplyChartStyle(this, chart, dataLabels);
 					}
@@ -772,15 +772,15 @@ namespace GrapeCity.Spreadsheet.Charts
 						// With a source-linked axis format, the number is formatted using the
 						// cell's own format. Otherwise, the axis format is used.
 						if (axis.LinkedNumberFormat.SourceLinked)
-							sharedResult = LinkedNumberFormat.Format(DefaultFont, numberValue._value,
+							sharedResult = LinkedNumberFormat.Format(Worksheet.Workbook, numberValue._value,
 								ref numberValue._numFmt);
 						else
-							sharedResult = axis.LinkedNumberFormat.Format(DefaultFont, numberValue._value);
+							sharedResult = axis.LinkedNumberFormat.Format(Worksheet.Workbook, numberValue._value);
 					}
 					else
 					{
 						NumberFormat numFmt = NumberFormat.General;
-						sharedResult = LinkedNumberFormat.Format(DefaultFont, numberValue._value, ref numFmt);
+						sharedResult = LinkedNumberFormat.Format(Worksheet.Workbook, numberValue._value, ref numFmt);
 					}
 					return "\"" + sharedResult.Text + "\"";
 				}
@@ -807,7 +807,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					return (dataPointIndex + 1).ToString();
 				else
 				{
-					var formatResult = axis.LinkedNumberFormat.Format(DefaultFont, dataPointIndex + 1);
+					var formatResult = axis.LinkedNumberFormat.Format(Worksheet.Workbook, dataPointIndex + 1);
 					return "\"" + formatResult.Text + "\"";
 				}
 			}

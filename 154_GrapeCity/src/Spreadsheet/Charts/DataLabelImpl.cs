@@ -781,7 +781,7 @@ namespace GrapeCity.Spreadsheet.Charts
             var isCallout = PaintableDataLabel.IsCallout(type);
             if (spPr == null)
             {
-                spPr = chartObject.GetChartElementSpPr(isCallout ? ChartElement.Callout : ChartElement.DataLabel, chart);
+                spPr = chartObject.GetChartElementSpPr(isCallout ? ChartElement.DataLabelCallout : ChartElement.DataLabel, chart);
                 spPr.ChangeShapeType(type);
             }
             else
@@ -789,8 +789,8 @@ namespace GrapeCity.Spreadsheet.Charts
                 // Existing properties are first cleared back to the style of their current kind,
                 // then refilled with the defaults of the new kind, so the old kind's defaults do
                 // not carry over.
-                spPr = chartObject.ClearToMatchStyle(spPr, PaintableDataLabel.IsCallout(spPr._autoShapeType) ? ChartElement.Callout : ChartElement.DataLabel, true, true);
-                spPr = chartObject.GetChartElementSpPr(isCallout ? ChartElement.Callout : ChartElement.DataLabel, chart, spPr);
+                spPr = chartObject.ClearToMatchStyle(spPr, PaintableDataLabel.IsCallout(spPr._autoShapeType) ? ChartElement.DataLabelCallout : ChartElement.DataLabel, true, true);
+                spPr = chartObject.GetChartElementSpPr(isCallout ? ChartElement.DataLabelCallout : ChartElement.DataLabel, chart, spPr);
                 spPr.ChangeShapeType(type);
             }
             return spPr;

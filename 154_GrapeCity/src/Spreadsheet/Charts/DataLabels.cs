@@ -65,7 +65,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// </summary>
         internal override void ApplyChartStyle(ChartObject chartObject, Chart chart, BaseDataLabels dataLabels)
         {
-            var chartElement = IsCallout(ShapeProperties) ? ChartElement.DataCallout : ChartElement.DataLabel;
+            var chartElement = IsCallout(ShapeProperties) ? ChartElement.DataLabelCallout : ChartElement.DataLabel;
             var spPr = chartObject.GetChartElementSpPr(chartElement, chart, ShapeProperties);
             // The resolved shape properties are marked immune before being stored on this
             // instance.

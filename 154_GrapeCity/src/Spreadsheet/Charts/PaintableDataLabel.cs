@@ -356,7 +356,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ColorStyle colorStyle = chartObject.ColorStyle;
 
             var isCallout = IsCallout(_spPr);
-            ShapeProperties spPr = chart.GetPaintingDataLabelSpPr(chartObject, _spPr, isCallout ? ChartElement.CalloutDataLabel : ChartElement.DataLabel);
+            ShapeProperties spPr = chart.GetPaintingDataLabelSpPr(chartObject, _spPr, isCallout ? ChartElement.DataLabelCallout : ChartElement.DataLabel);
             // Style colors and the legend key use the point's index in the source data, which can
             // differ from its painted position.
             int dataPointIndex2 = ((valueSource as NumberData)?.GetSourceDataPointIndex(dataPointIndex)) ?? dataPointIndex;
@@ -513,7 +513,7 @@ namespace GrapeCity.Spreadsheet.Charts
             TextDocument paintDoc;
             if (this._txPr != null || this._spPr != null)
             {
-                paintDoc = context.ChartObject.GetChartElementTextDocument(IsCallout(_spPr) ? ChartElement.CalloutDataLabel : ChartElement.DataLabel, workbook, _txPr);
+                paintDoc = context.ChartObject.GetChartElementTextDocument(IsCallout(_spPr) ? ChartElement.DataLabelCallout : ChartElement.DataLabel, workbook, _txPr);
                 var paintPara = paintDoc[0];
                 // A fill already set on the label's own text format wins, so the automatic
                 // contrast color is not applied over it.
@@ -524,7 +524,7 @@ namespace GrapeCity.Spreadsheet.Charts
             else
             {
                 var dataLabels = series.DataLabels ?? chart.DataLabels;
-                paintDoc = context.ChartObject.GetChartElementTextDocument(IsCallout(dataLabels._spPr) ? ChartElement.CalloutDataLabel : ChartElement.DataLabel, workbook, dataLabels._txPr);
+                paintDoc = context.ChartObject.GetChartElementTextDocument(IsCallout(dataLabels._spPr) ? ChartElement.DataLabelCallout : ChartElement.DataLabel, workbook, dataLabels._txPr);
                 if (paintDoc.BodyProperties != null)
                 {
                     // The document is cloned before the insets are reset because it may be shared

@@ -1239,7 +1239,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// A single 3D chart group takes the walls-and-floors style for the plot area instead
 			// of the plot area style.
 			var mainChart3D = ChartCount == 1 && GetChart(0).Use3DPlotArea;
-			var targetSp = chartObject.GetChartElementSpPr(mainChart3D ? ChartElement.WallsAndFloors : ChartElement.PlotArea, null, _spPr);
+			var targetSp = chartObject.GetChartElementSpPr(mainChart3D ? ChartElement.PlotArea3D : ChartElement.PlotArea, null, _spPr);
 			var plotAreaShape = new PlotAreaShape(this, targetSp)
 			{
 				CanMove = Moving.None,
@@ -3978,7 +3978,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 		internal void InitializeSpPr(ChartObject chartObject, ChartType chartType)
 		{
-			_spPr = chartObject.GetChartElementSpPr(ChartHelper.Is3D(chartType) ? ChartElement.WallsAndFloors : ChartElement.PlotArea, null, null);
+			_spPr = chartObject.GetChartElementSpPr(ChartHelper.Is3D(chartType) ? ChartElement.PlotArea3D : ChartElement.PlotArea, null, null);
 
 			Axis primaryCat, primaryVal, secondaryCat, secondaryVal;
 			SeriesAxis seriesAx;
@@ -5560,7 +5560,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				_dataTable.ClearToMatchStyle(chartObject, keepCustomSettingsOnly);
 			}
 
-			this._spPr = chartObject.ClearToMatchStyle(this._spPr, chartObject.Is3D ? ChartElement.WallsAndFloors : ChartElement.PlotArea, keepCustomSettingsOnly, true);
+			this._spPr = chartObject.ClearToMatchStyle(this._spPr, chartObject.Is3D ? ChartElement.PlotArea3D : ChartElement.PlotArea, keepCustomSettingsOnly, true);
 		}
 
 		internal void ReplaceChartStyleColor(ChartObject chartObject)
@@ -5586,7 +5586,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 		private protected virtual ShapeProperties GetDefaultSpPr(ChartObject chartObject)
 		{
-			return chartObject.GetChartElementSpPr(chartObject.Is3D ? ChartElement.WallsAndFloors : ChartElement.PlotArea, null, _spPr);
+			return chartObject.GetChartElementSpPr(chartObject.Is3D ? ChartElement.PlotArea3D : ChartElement.PlotArea, null, _spPr);
 		}
 
 		internal void ApplyChartStyle(ChartObject chartObject)

@@ -234,7 +234,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		private protected virtual void InitDataLabels(DataLabels dataLabels, ChartObject chartObject, bool isCallout, bool keepCustomSettings = false)
 		{
 			var chart = chartObject.PlotArea.GetChartFromSeries(this);
-			var ownerElement = isCallout ? ChartElement.CalloutDataLabel : ChartElement.DataLabel;
+			var ownerElement = isCallout ? ChartElement.DataLabelCallout : ChartElement.DataLabel;
 			dataLabels.ShapeProperties = chartObject.GetChartElementSpPr(ownerElement, chart, keepCustomSettings ? dataLabels.ShapeProperties : null);
 			dataLabels.ShapeProperties.Immune();
 

@@ -27,7 +27,7 @@ namespace GrapeCity.Spreadsheet.Charts
       Theme theme,
       ChartObject chartObject)
     {
-      return ChartElementImpl.GetAutoFormat(theme, this._chartObject, this.Parent, this._upBars ? ChartElement.UpBars : ChartElement.DownBars, (Chart) null);
+      return ChartElementImpl.GetAutoFormat(theme, this._chartObject, this.Parent, this._upBars ? ChartElement.UpBar : ChartElement.DownBar, (Chart) null);
     }
 
     SchemeColor IChartFormatOwner.GetAutoColor(ChartObject chartObject) => SchemeColor.Default;
