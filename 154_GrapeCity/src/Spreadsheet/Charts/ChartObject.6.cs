@@ -223,7 +223,7 @@ namespace GrapeCity.Spreadsheet.Charts
       }
     }
 
-    internal ShapeProperties GetChartElementSpPr(ChartElement element, Chart chart, ShapeProperties customSpPr = null)
+    internal ShapeProperties GetChartElementSpPr(ChartElement element, Chart chart = null, ShapeProperties customSpPr = null)
     {
       // The style's defaults come first and customSpPr is merged over them. Auto-fill runs after
       // the merge, so it only fills gaps that both left empty.
@@ -279,8 +279,8 @@ namespace GrapeCity.Spreadsheet.Charts
       return spPr;
     }
 
-    internal TextDocument GetChartElementTextDocument(ChartElement element, Workbook workbook,
-      TextDocument customTextDoc, bool mutable, double? defaultFontSize = null)
+    internal TextDocument GetChartElementTextDocument(ChartElement element, Workbook workbook = null,
+      TextDocument customTextDoc = null, bool mutable = false, double? defaultFontSize = null)
     {
       TextDocument textDocument = Style.GetDefaultTextFormat(element, workbook ?? Worksheet.Workbook, this, false, defaultFontSize);
       TextBodyProperties bodyProperties = textDocument.BodyProperties;

@@ -533,7 +533,7 @@ namespace GrapeCity.Spreadsheet.Charts
             return txPr;
         }
 
-        internal ShapeProperties ApplyChartStyle(ShapeProperties spPr, ChartElement element, Chart chart)
+        internal ShapeProperties ApplyChartStyle(ShapeProperties spPr, ChartElement element, Chart chart = null)
         {
             // The style default is built with the current spPr passed in and made immune before it
             // is returned, so it replaces the element's properties.

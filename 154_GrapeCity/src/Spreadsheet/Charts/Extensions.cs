@@ -14,7 +14,7 @@ namespace GrapeCity.Spreadsheet.Charts
 	{
 		#region read
 
-		public static BarDirection ReadBarDirection(XmlReader reader)
+		public static BarDirection ReadBarDirection(this XmlReader reader)
 		{
 			var text = reader.GetAttribute("val");
 			// Anything other than "bar", including a missing attribute, reads as a column; unlike
@@ -22,7 +22,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return text == "bar" ? BarDirection.Bar : BarDirection.Column;
 		}
 
-		public static DataLabelPosition ReadDataLabelPosition(XmlReader reader)
+		public static DataLabelPosition ReadDataLabelPosition(this XmlReader reader)
 		{
 			var text = reader.GetValAttributeAsText();
 			return ParseDataLabelPosition(text);
@@ -103,7 +103,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		}
 
 
-		public static BarGrouping ReadBarGrouping(XmlReader reader)
+		public static BarGrouping ReadBarGrouping(this XmlReader reader)
 		{
 			switch (reader.GetValAttributeAsText())
 			{
@@ -119,7 +119,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static ScatterStyle ReadScatterStyle(XmlReader reader)
+		public static ScatterStyle ReadScatterStyle(this XmlReader reader)
 		{
 			switch (reader.GetValAttributeAsText())
 			{
@@ -139,7 +139,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static RadarStyle ReadRadarStyle(XmlReader reader)
+		public static RadarStyle ReadRadarStyle(this XmlReader reader)
 		{
 			switch (reader.GetValAttributeAsText())
 			{
@@ -153,13 +153,13 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static OfPieType ReadOfPieType(XmlReader reader)
+		public static OfPieType ReadOfPieType(this XmlReader reader)
 		{
 			var text = reader.GetValAttributeAsText();
 			return text == "bar" ? OfPieType.Bar : OfPieType.Pie;
 		}
 
-		public static SplitType ReadSplitType(XmlReader reader)
+		public static SplitType ReadSplitType(this XmlReader reader)
 		{
 			switch (reader.GetValAttributeAsText())
 			{
@@ -175,7 +175,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static Grouping ReadGrouping(XmlReader reader)
+		public static Grouping ReadGrouping(this XmlReader reader)
 		{
 			switch (reader.GetValAttributeAsText())
 			{
@@ -189,7 +189,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static MarkerStyle ReadMarkerStyle(XmlReader reader)
+		public static MarkerStyle ReadMarkerStyle(this XmlReader reader)
 		{
 			var text = reader.GetValAttributeAsText();
 			return ParseMarkerStyle(text);
@@ -261,7 +261,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static Position ReadPosition(XmlReader reader)
+		public static Position ReadPosition(this XmlReader reader)
 		{
 			var text = reader.GetValAttributeAsText();
 			return ParsePosition(text);
@@ -298,7 +298,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static TrendlineType ReadTrendlineType(XmlReader reader)
+		public static TrendlineType ReadTrendlineType(this XmlReader reader)
 		{
 			switch (reader.GetValAttributeAsText())
 			{
@@ -318,7 +318,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static TickLabelPosition ReadTickLabelPosition(XmlReader reader)
+		public static TickLabelPosition ReadTickLabelPosition(this XmlReader reader)
 		{
 			switch (reader.GetValAttributeAsText())
 			{
@@ -334,7 +334,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static DisplayUnit ReadBuiltInUnit(XmlReader reader)
+		public static DisplayUnit ReadBuiltInUnit(this XmlReader reader)
 		{
 			var text = reader.GetValAttributeAsText();
 			return ParseBuiltInUnit(text);
@@ -368,14 +368,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static CrossBetween ReadCrossBetween(XmlReader reader)
+		public static CrossBetween ReadCrossBetween(this XmlReader reader)
 		{
 			var text = reader.GetValAttributeAsText();
 			// Only "midCat" gives Midpoint; any other value, or none, reads as Between.
 			return text == "midCat" ? CrossBetween.Midpoint : CrossBetween.Between;
 		}
 
-		public static TimeUnit ReadTimeUnit(XmlReader reader)
+		public static TimeUnit ReadTimeUnit(this XmlReader reader)
 		{
 			switch (reader.GetValAttributeAsText())
 			{
@@ -389,13 +389,13 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static Orientation ReadOrientation(XmlReader reader)
+		public static Orientation ReadOrientation(this XmlReader reader)
 		{
 			// Only "minMax" reads as MinMax; a missing attribute reads as MaxMin.
 			return reader.GetValAttributeAsText() == "minMax" ? Orientation.MinMax : Orientation.MaxMin;
 		}
 
-		public static TickMark ReadTickMark(XmlReader reader)
+		public static TickMark ReadTickMark(this XmlReader reader)
 		{
 			var text = reader.GetValAttributeAsText();
 			return ParseTickMark(text);
@@ -417,7 +417,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static Crosses ReadCrosses(XmlReader reader)
+		public static Crosses ReadCrosses(this XmlReader reader)
 		{
 			switch (reader.GetValAttributeAsText())
 			{
@@ -431,7 +431,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static LegendPosition ReadLegendPosition(XmlReader reader)
+		public static LegendPosition ReadLegendPosition(this XmlReader reader)
 		{
 			var text = reader.GetValAttributeAsText();
 			return ParseLegendPosition(text);
@@ -455,7 +455,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static LabelAlignment ReadLabelAlignment(XmlReader reader)
+		public static LabelAlignment ReadLabelAlignment(this XmlReader reader)
 		{
 			switch (reader.GetValAttributeAsText())
 			{
@@ -469,7 +469,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static BarShape ReadBarShape(XmlReader reader)
+		public static BarShape ReadBarShape(this XmlReader reader)
 		{
 			switch (reader.GetValAttributeAsText())
 			{
@@ -489,12 +489,12 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static SizeRepresents ReadSizeRepresents(XmlReader reader)
+		public static SizeRepresents ReadSizeRepresents(this XmlReader reader)
 		{
 			return reader.GetValAttributeAsText() == "w" ? SizeRepresents.Width : SizeRepresents.Area;
 		}
 
-		public static LinkedNumberFormat ReadNumberFormat(XmlReader reader, ImportContext context)
+		public static LinkedNumberFormat ReadNumberFormat(this XmlReader reader, ImportContext context)
 		{
 			// Emptiness must be captured before moving to attributes, because IsEmptyElement
 			// reflects the attribute node once the reader is positioned on one.
@@ -541,7 +541,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return new LinkedNumberFormat(formatCode, sourceLinked);
 		}
 
-		public static NumberValue ReadNumericValue(XmlReader reader)
+		public static NumberValue ReadNumericValue(this XmlReader reader)
 		{
 			// Both "idx" and the content are parsed with the invariant culture, so a missing or
 			// malformed value throws instead of defaulting.
@@ -550,7 +550,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return new NumberValue(value, index);
 		}
 
-		public static NumberValue ReadNumberValue(XmlReader reader)
+		public static NumberValue ReadNumberValue(this XmlReader reader)
 		{
 			bool emptyElement = reader.IsEmptyElement;
 			string formatCode = null;
@@ -623,7 +623,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return text;
 		}
 
-		public static ShapeProperties ReadShapePropertiesFromSpPrChild(XmlReader reader, GrapeCity.IO.Packaging.PackagePart packagePart, ImportContext context)
+		public static ShapeProperties ReadShapePropertiesFromSpPrChild(this XmlReader reader, GrapeCity.IO.Packaging.PackagePart packagePart, ImportContext context)
 		{
 			// An empty wrapper gives ShapeProperties.Empty, but a non-empty one without an "spPr"
 			// child returns null, so callers must handle both.
@@ -660,7 +660,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return shapePropeties;
 		}
 
-		public static ErrorBarInclude ReadErrorBarType(XmlReader reader)
+		public static ErrorBarInclude ReadErrorBarType(this XmlReader reader)
 		{
 			switch (reader.GetValAttributeAsText())
 			{
@@ -734,13 +734,13 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static StringValue ReadStringValue(XmlReader reader)
+		public static StringValue ReadStringValue(this XmlReader reader)
 		{
 			var index = int.Parse(reader.GetAttribute("idx"), SpreadsheetHelper.InvariantCultureInfo);
 			return new StringValue(index, reader.ReadContentText());
 		}
 
-		public static StringValue ReadStringValueInChild(XmlReader reader)
+		public static StringValue ReadStringValueInChild(this XmlReader reader)
 		{
 			var index = int.Parse(reader.GetAttribute("idx"), SpreadsheetHelper.InvariantCultureInfo);
 			string value = null;
@@ -773,12 +773,12 @@ namespace GrapeCity.Spreadsheet.Charts
 			return stringValue;
 		}
 
-		public static ErrorBarDirection ReadErrorDirection(XmlReader reader)
+		public static ErrorBarDirection ReadErrorDirection(this XmlReader reader)
 		{
 			return reader.GetValAttributeAsText() == "x" ? ErrorBarDirection.X : ErrorBarDirection.Y;
 		}
 
-		public static ErrorBarType ReadErrorValueType(XmlReader reader)
+		public static ErrorBarType ReadErrorValueType(this XmlReader reader)
 		{
 			switch (reader.GetValAttributeAsText())
 			{
@@ -796,7 +796,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static PictureFormat ReadPictureFormat(XmlReader reader)
+		public static PictureFormat ReadPictureFormat(this XmlReader reader)
 		{
 			switch (reader.GetValAttributeAsText())
 			{
@@ -810,7 +810,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static DynamicArray<StringValue> ReadStringData(XmlReader reader)
+		public static DynamicArray<StringValue> ReadStringData(this XmlReader reader)
 		{
 			// Starts as the default array; if no "ptCount" precedes the first point, points are
 			// added to that default instance.
@@ -948,7 +948,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return val;
 		}
 
-		internal static bool GetValAttributeAsBoolean(this XmlReader reader, bool defaultValue)
+		internal static bool GetValAttributeAsBoolean(this XmlReader reader, bool defaultValue = true)
 		{
 			var emptyElement = reader.IsEmptyElement;
 			var val = OpenXmlHelper.ParseBoolean(reader.GetAttribute("val"), defaultValue);
@@ -1258,7 +1258,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		#endregion
 
 		#region Read
-		internal static ManualLayout ReadManualLayout(XmlReader reader)
+		internal static ManualLayout ReadManualLayout(this XmlReader reader)
 		{
 			// An empty element yields a default layout, while a non-empty one with no
 			// "manualLayout" child yields null.
