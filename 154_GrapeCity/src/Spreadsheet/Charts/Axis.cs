@@ -635,7 +635,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return false;
 		}
 
-		internal virtual int GetMajorPaintMax( Workbook workbook, ChartAxisLayout axisLayout, bool betweenTickMarks )
+		internal virtual int GetMajorPaintMax( Workbook workbook, ChartAxisLayout axisLayout, bool betweenTickMarks = false )
 		{
 			double min = axisLayout.Min;
 			double max = axisLayout.Max;
@@ -674,7 +674,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 		// ECMA-376, 21.2.2.95 majorUnit(Major Unit)
 		// Specifies the increment of the axis labels and the gridlines in the plot area along this axis.
-		internal virtual int GetMinorPaintMax( Workbook workbook, ChartAxisLayout axisLayout, bool betweenTickMarks )
+		internal virtual int GetMinorPaintMax( Workbook workbook, ChartAxisLayout axisLayout, bool betweenTickMarks = false )
 		{
 			if ( IsLogarithmicScale )
 			{

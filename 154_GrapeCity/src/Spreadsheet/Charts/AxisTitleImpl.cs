@@ -3,13 +3,9 @@ using GrapeCity.Core;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Charts;
-using GrapeCity.Spreadsheet.Charts.Generated;
 using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Charts.Drawing;
-using GrapeCity.Spreadsheet.Charts.Style;
-using GrapeCity.Spreadsheet.Charts.Style.Appearance;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Expressions;
 using GrapeCity.Spreadsheet.Data;
 
 namespace GrapeCity.Spreadsheet.Charts

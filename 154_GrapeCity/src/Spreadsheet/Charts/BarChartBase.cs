@@ -617,7 +617,7 @@ internal abstract class BarChartBase : Chart<BarSeries>
             var series = this[i];
             var numberValues = series.GetNumberValues();
 
-            var errorBarsCount = series.ErrorBarsList.Count;
+            var errorBarsCount = series.ErrorBarsList.Length;
             if (errorBarsCount > 0)
             {
                 for (var j = 0; j < errorBarsCount; ++j)
@@ -942,7 +942,7 @@ internal abstract class BarChartBase : Chart<BarSeries>
             // and titles.
             seriesShape.ClipToBounds = true; // clip each series so the bars won't exceed plot area
 
-            var errorBars = series.ErrorBarsList.Count > 0 ? series.ErrorBarsList[0] : null;
+            var errorBars = series.ErrorBarsList.Length > 0 ? series.ErrorBarsList[0] : null;
             var hasErrorBars = errorBars != null;
             // Series labels override the chart-wide labels. Labels that cannot be displayed are
             // treated as absent.

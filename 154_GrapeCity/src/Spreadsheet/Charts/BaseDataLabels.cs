@@ -336,7 +336,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// <summary>
         /// Children are updated before the collection's own settings.
         /// </summary>
-        internal override void ApplyDataLabels(ChartObject chartObject, DataLabelVisibilities visible, string separator, ChartStyle oldStyle = null)
+        internal override void ApplyDataLabels(ChartObject chartObject, DataLabelVisibilities visible, string separator = null, ChartStyle oldStyle = null)
         {
             for (int i = 0, n = _dataLabels._size; i < n; i++)
             {

@@ -2,11 +2,7 @@ using GrapeCity.Common;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Charts.Style;
 using GrapeCity.Spreadsheet.Charts.Data;
-using GrapeCity.Spreadsheet.Charts.Style.Appearance;
-using GrapeCity.Spreadsheet.Charts.Generated;
-using GrapeCity.Spreadsheet.Expressions;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

@@ -3,8 +3,8 @@ using GrapeCity.Drawing;
 
 namespace GrapeCity.Spreadsheet.Charts
 {
-  using Drawing;
-  using Drawing.Internals;
+  using GrapeCity.Spreadsheet.Drawing;
+  using GrapeCity.Spreadsheet.Drawing.Internals;
 
   /// <summary>
   /// Border over one or more format owners; reads report a merged pen, writes apply to every owner.

@@ -54,8 +54,8 @@ namespace GrapeCity.Spreadsheet.Charts
 						destSheet.Drawing.GetBoundsForChartSheet(1.0, out width, out height);
 						rect.Width = width;
 						rect.Height = height;
-						graphicFrame._anchor = Placement.Free;
-						anchor = Placement.Free;
+						graphicFrame._anchor = Placement.FreeFloating;
+						anchor = Placement.FreeFloating;
 					}
 					break;
 
@@ -93,8 +93,8 @@ namespace GrapeCity.Spreadsheet.Charts
 						var location = new Point(left, top);
 						rect = new Rectangle(location, new Size(DefaultWidth, DefaultHeight));
 
-						graphicFrame._anchor = Placement.Free;
-						anchor = Placement.Free;
+						graphicFrame._anchor = Placement.FreeFloating;
+						anchor = Placement.FreeFloating;
 					}
 					break;
 

@@ -402,7 +402,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             SetLegendPosition(Position.Right, true, true);
                             plotArea.HideDataTable();
                             plotArea.ResetDataLabels();
-                            plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.InsideCenter, false, true);
+                            plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.Center, false, true);
                             plotArea.HideSeriesLines();
                             chart.Overlap = 0;
                             chart.GapDepth = 300;
@@ -589,7 +589,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             SetLegendPosition(Position.Right, true, true);
                             plotArea.HideDataTable();
                             plotArea.ResetDataLabels();
-                            plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.InsideCenter, false, true);
+                            plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.Center, false, true);
                             plotArea.HideSeriesLines();
                             // A positive overlap of 40 makes the bars of one category partly cover
                             // each other.
@@ -814,7 +814,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             SetLegendPosition(Position.Right, true, true);
                             plotArea.HideDataTable();
                             plotArea.ResetDataLabels();
-                            plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.InsideCenter, false, true);
+                            plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.Center, false, true);
                             plotArea.HideSeriesLines();
                             chart.Overlap = 40;
                             chart.GapDepth = 150;
@@ -1018,7 +1018,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             SetLegendPosition(Position.Right, true, true);
                             plotArea.HideDataTable();
                             plotArea.ResetDataLabels();
-                            plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.InsideCenter, false, true);
+                            plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.Center, false, true);
                             plotArea.HideSeriesLines();
                             plotArea.ShowPrimaryAxisTickMarks(TickMark.None);
                             chart.Overlap = 0;
@@ -1238,7 +1238,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             if (chartType == ChartType.Histogram)
                             {
                                 plotArea.ResetDataLabels();
-                                plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.InsideCenter);
+                                plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.Center);
                                 plotArea.ShowTickMarks(TickMark.Outside);
                             }
                             else

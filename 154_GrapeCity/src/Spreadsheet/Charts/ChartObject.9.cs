@@ -390,7 +390,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
         #region Chart SpPr Utility
 
-        internal virtual ShapeProperties ClearToMatchStyle(ShapeProperties spPr, ChartElement element, bool keepCustomSettingsOnly, bool returnNullIfMatch, Chart chart, bool acceptRGB = false)
+        internal virtual ShapeProperties ClearToMatchStyle(ShapeProperties spPr, ChartElement element, bool keepCustomSettingsOnly, bool returnNullIfMatch = true, Chart chart = null, bool acceptRGB = false)
         {
             ShapeProperties defaultSpPr = GetChartElementSpPr(element, chart);
             return ClearToMatchStyle(spPr, defaultSpPr, keepCustomSettingsOnly, returnNullIfMatch, acceptRGB);

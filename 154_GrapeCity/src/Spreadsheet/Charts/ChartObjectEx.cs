@@ -534,7 +534,7 @@ internal sealed class ChartObjectEx : ChartObject
     {
         // The id attribute is required; parsing throws when it is missing or not an unsigned
         // integer.
-        var id = uint.Parse(reader.GetAttribute(Elements.id), SpreadsheetHelper.InvariantCultureInfo);
+        var id = uint.Parse(reader.GetAttribute(Consts.id), SpreadsheetHelper.InvariantCultureInfo);
 
         var chartData = new ChartData(this, id);
         while (reader.Read())
@@ -599,7 +599,7 @@ internal sealed class ChartObjectEx : ChartObject
             // and cleared afterwards.
             context.ChartContext = null;
 
-            writer.WriteStartElement(PREFIX, Elements.chart, "http://schemas.microsoft.com/office/drawing/2014/chartex");
+            writer.WriteStartElement(PREFIX, Consts.chart, "http://schemas.microsoft.com/office/drawing/2014/chartex");
             writer.WriteAttributeString(Prefix.r, Attr.id, "http://schemas.openxmlformats.org/officeDocument/2006/relationships", rIdString);
             writer.WriteEndElement(); // End of <chart> element
             ExportStyleParts(context, ref rChartId, excelChartIdString, chartExPart);
@@ -613,14 +613,14 @@ internal sealed class ChartObjectEx : ChartObject
         var localData = _chartData._innerArray;
 
         // Export <chartData>
-        writer.WriteStartElement(prefix, Elements.chartData, null); // <chartData>
+        writer.WriteStartElement(prefix, Consts.chartData, null); // <chartData>
         {
             // Data ids are renumbered to their index while writing, so they are sequential from 0
             // in the output. This also changes the ids stored in memory, which GetChartData looks
             // up.
             for (uint i = 0, ii = (uint)_chartData._size; i < ii; i++)
             {
-                writer.WriteStartElement(prefix, Elements.data, null); // <data>
+                writer.WriteStartElement(prefix, Consts.data, null); // <data>
                 {
                     localData[i]._id = i;
                     writer.WriteAttributeString(Attr.id, localData[i]._id.ToString(SpreadsheetHelper.InvariantCultureInfo));
@@ -642,9 +642,9 @@ internal sealed class ChartObjectEx : ChartObject
         }
         writer.WriteEndElement(); // </chartData>
 
-        writer.WriteStartElement(prefix, Elements.chart, null);
+        writer.WriteStartElement(prefix, Consts.chart, null);
         {
-            _title?.Export(writer, packagePart, context, parent, ref rImageId, prefix, Elements.title);
+            _title?.Export(writer, packagePart, context, parent, ref rImageId, prefix, Consts.title);
             _plotArea?.Export(writer, packagePart, context, parent, ref rImageId, prefix);
             _legend?.Export(writer, packagePart, context, parent, prefix);
         }
@@ -653,15 +653,15 @@ internal sealed class ChartObjectEx : ChartObject
         // Export <fmtOvrs>
         if (_formatOverrides != null && _formatOverrides.IsAvailable())
         {
-            writer.WriteStartElement(prefix, Elements.fmtOvrs, null); // <fmtOvrs>
+            writer.WriteStartElement(prefix, Consts.fmtOvrs, null); // <fmtOvrs>
             {
                 foreach (var pair in _formatOverrides)
                 {
                     var (idx, shapeProperties) = pair;
-                    writer.WriteStartElement(prefix, Elements.fmtOvr, null); // <fmtOvr>
+                    writer.WriteStartElement(prefix, Consts.fmtOvr, null); // <fmtOvr>
                     {
                         writer.WriteAttributeString(Attr.idx, idx.ToString(SpreadsheetHelper.InvariantCultureInfo));
-                        shapeProperties.Export(writer, packagePart, context, ref rImageId, parent, false, Elements.spPr, prefix);
+                        shapeProperties.Export(writer, packagePart, context, ref rImageId, parent, false, Consts.spPr, prefix);
                     }
                     writer.WriteEndElement(); // </fmtOvr>
                 }
@@ -671,7 +671,7 @@ internal sealed class ChartObjectEx : ChartObject
         if (!parent.ShapeProperties.IsEmpty())
         {
             parent.ShapeProperties.Export(writer, packagePart, context, ref rImageId, parent,
-                false, Elements.spPr, prefix);
+                false, Consts.spPr, prefix);
         }
     }
 

@@ -7,13 +7,19 @@ namespace GrapeCity.Spreadsheet.Charts
     {
         internal const string axId = "axId";
         internal const string c = "c";
+        internal const string chart = "chart";
+        internal const string chartData = "chartData";
+        internal const string data = "data";
         internal const string dLbls = "dLbls";
         internal const string dPt = "dPt";
         internal const string dropLines = "dropLines";
         internal const string edge = "edge";
+        internal const string fmtOvr = "fmtOvr";
+        internal const string fmtOvrs = "fmtOvrs";
         internal const string grouping = "grouping";
         internal const string h = "h";
         internal const string hMode = "hMode";
+        internal const string id = "id";
         internal const string inner = "inner";
         internal const string layout = "layout";
         internal const string layoutTarget = "layoutTarget";
@@ -22,6 +28,7 @@ namespace GrapeCity.Spreadsheet.Charts
         internal const string ser = "ser";
         internal const string smooth = "smooth";
         internal const string spPr = "spPr";
+        internal const string title = "title";
         internal const string trendline = "trendline";
         internal const string val = "val";
         internal const string varyColors = "varyColors";

@@ -100,7 +100,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// The default text format is created only when none exists, so text formatting already on
         /// the labels is kept.
         /// </summary>
-        internal override void ApplyDataLabels(ChartObject chartObject, DataLabelVisibilities visible, string separator, ChartStyle oldStyle = null)
+        internal override void ApplyDataLabels(ChartObject chartObject, DataLabelVisibilities visible, string separator = null, ChartStyle oldStyle = null)
         {
             ApplyDataLabelsInternal(chartObject, visible, separator, oldStyle);
             if (TextDocument == null)

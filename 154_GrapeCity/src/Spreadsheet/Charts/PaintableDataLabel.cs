@@ -1212,7 +1212,7 @@ namespace GrapeCity.Spreadsheet.Charts
         {
         }
 
-        internal virtual void ApplyDataLabels(ChartObject chartObject, DataLabelVisibilities visible, string separator, ChartStyle oldStyle = null)
+        internal virtual void ApplyDataLabels(ChartObject chartObject, DataLabelVisibilities visible, string separator = null, ChartStyle oldStyle = null)
         {
             if (oldStyle != null)
             {

@@ -32,7 +32,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		{
 			// With no error bars yet, any direction may be added and -1 marks that there is no
 			// existing bar to reuse.
-			if (ErrorBarsList.Count == 0)
+			if (ErrorBarsList.Length == 0)
 			{
 				errorbarIndex = -1;
 				return true;
