@@ -1640,7 +1640,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 		internal Pen GetPen( IDrawingContext context, GrapeCity.Core.Theme theme, bool major )
 		{
-			var ds = Utils.ZoomScaleIncludeDpi( context );
+			var ds = Spreadsheet.Utils.ZoomScaleIncludeDpi( context );
 			var spPr = major ? _majorGridlines : _minorGridlines;
 			// Gridlines without their own format use the axis line format.
 			if ( spPr == null )

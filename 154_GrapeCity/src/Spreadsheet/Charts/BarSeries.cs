@@ -146,7 +146,7 @@ internal class BarSeries : Category2DSeries
 	/// other fill gives the default colour.
 	/// </summary>
 	internal SchemeColor GetInvertColor() {
-		var b = _spPr._fill;
+		var b = seriesShapeProperties._fill;
 		if (b is SolidColorBrush) {
 			var sFill = _invertSolidFillFmt;
 			return sFill == null ? Brushes.Window.GetColor() : sFill._fill.GetColor();
@@ -163,7 +163,7 @@ internal class BarSeries : Category2DSeries
 	/// inversion is switched on.
 	/// </summary>
 	internal void SetInvertColor(SchemeColor color) {
-		var b = _spPr._fill;
+		var b = seriesShapeProperties._fill;
 		if (b is SolidColorBrush) {
 			var sFill = _invertSolidFillFmt;
 			if (sFill == null)
@@ -172,9 +172,9 @@ internal class BarSeries : Category2DSeries
 		} else {
 			var pFill = b as PatternBrush;
 			if (pFill != null) {
-				_spPr._fill = new PatternBrush(pFill.presetType, color, pFill.foregroundColor);
+				seriesShapeProperties._fill = new PatternBrush(pFill.presetType, color, pFill.foregroundColor);
 			} else {
-				_spPr._fill = Brush.Empty;
+				seriesShapeProperties._fill = Brush.Empty;
 			}
 		}
 

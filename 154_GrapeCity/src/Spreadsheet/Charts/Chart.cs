@@ -635,6 +635,32 @@ namespace GrapeCity.Spreadsheet.Charts
             return (localMin, localMax);
         }
 
+        /// <summary>
+        /// Widens min and max to the smallest and largest of the values.
+        /// </summary>
+        private protected static void UpdateMinMaxSortedValues(double[] values, ref double min, ref double max)
+        {
+            for (int i = 0; i < values.Length; i++)
+            {
+                min = Math.Min(min, values[i]);
+                max = Math.Max(max, values[i]);
+            }
+        }
+
+        private protected static void UpdateMinMaxSortedValues(INumericValues values, ref double min, ref double max)
+        {
+            if (values == null)
+                return;
+            for (int i = 0, count = values.Count; i < count; i++)
+            {
+                var value = values.GetValue(i);
+                if (value.IsNotAvailable() || CoreRT.IsInfinityOrNaN(value._value))
+                    continue;
+                min = Math.Min(min, value._value);
+                max = Math.Max(max, value._value);
+            }
+        }
+
         internal virtual void UpdateAxisMinMaxExtra(ChartPaintingContext context, IDrawingContext drawingContext, IValueAxis valueAxis, ref double min, ref double max, double dataMin, double dataMax)
         {
         }
@@ -985,7 +1011,20 @@ namespace GrapeCity.Spreadsheet.Charts
 
         internal virtual void ClearToMatchStyle(ChartObject chartObject, Series series, bool keepCustomSettingsOnly)
         {
-            series.ShapeProperties = chartObject.ClearToMatchStyle(series.ShapeProperties, DataPointChartElement, keepCustomSettingsOnly, true, this);
+            series.ShapeProperties = ClearToMatchStyle(chartObject, series, -1, series.ShapeProperties, keepCustomSettingsOnly);
+        }
+
+        /// <summary>
+        /// Clears from spPr (of the series, or of its data point at dataPointIndex) what equals the
+        /// style default in the series' (or point's) palette colour; null when nothing is left.
+        /// </summary>
+        internal ShapeProperties ClearToMatchStyle(ChartObject chartObject, Series series, int dataPointIndex, ShapeProperties spPr, bool keepCustomSettingsOnly)
+        {
+            if (spPr == null)
+                return null;
+            var (colorIndex, colorCount) = GetVaryColor(chartObject, series, dataPointIndex);
+            ShapeProperties defaultSpPr = GetDefaultDataPointSpPr(chartObject, series, false).Clone(false).ApplyChartStyleColor(chartObject.ColorStyle, colorIndex, colorCount);
+            return chartObject.ClearToMatchStyle(spPr, defaultSpPr, keepCustomSettingsOnly);
         }
 
         internal virtual void Initialize(ChartObject chartObject, ChartType chartType)
@@ -1350,7 +1389,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ShapeProperties spPr = series.ShapeProperties;
             if (spPr == null)
                 return;
-            ShapeProperties newSpPr = chartObject.ClearToMatchStyle(spPr, DataPointChartElement, false, true, this);
+            ShapeProperties newSpPr = ClearToMatchStyle(chartObject, series, -1, spPr, false);
             if (newSpPr == null)
             {
                 series.ShapeProperties = null;

@@ -3181,7 +3181,7 @@ namespace GrapeCity.Spreadsheet.Charts
     
         #endregion
 
-        internal override ChartType GetChartType(ChartObject chartObject, Series series)
+        internal override ChartType GetChartType(ChartObject chartObject = null, Series series = null)
         {
             if (series==null)
             {

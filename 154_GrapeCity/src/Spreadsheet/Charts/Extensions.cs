@@ -28,7 +28,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return ParseDataLabelPosition(text);
 		}
 
-		public static DataLabelPosition ParseDataLabelPosition(string text)
+		public static DataLabelPosition ParseDataLabelPosition(this string text)
 		{
 			switch (text)
 			{
@@ -74,7 +74,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static ParentLabelLayout ParseParentLabelLayout(string text)
+		public static ParentLabelLayout ParseParentLabelLayout(this string text)
 		{
 				switch (text)
 				{
@@ -88,7 +88,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				}
 		}
 
-		public static RegionLabelLayout ParseRegionLabelLayout(string text)
+		public static RegionLabelLayout ParseRegionLabelLayout(this string text)
 		{
 			switch (text)
 			{
@@ -195,7 +195,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return ParseMarkerStyle(text);
 		}
 
-		public static MarkerStyle ParseMarkerStyle(string text)
+		public static MarkerStyle ParseMarkerStyle(this string text)
 		{
 			switch (text)
 			{
@@ -267,7 +267,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return ParsePosition(text);
 		}
 
-		public static PositionAlignment ParsePositionAlignment(string text)
+		public static PositionAlignment ParsePositionAlignment(this string text)
 		{
 			switch (text)
 			{
@@ -282,7 +282,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		}
 
 
-		public static Position ParsePosition(string text)
+		public static Position ParsePosition(this string text)
 		{
 			switch (text)
 			{
@@ -437,7 +437,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return ParseLegendPosition(text);
 		}
 
-		public static LegendPosition ParseLegendPosition(string text)
+		public static LegendPosition ParseLegendPosition(this string text)
 		{
 			switch (text)
 			{
@@ -694,7 +694,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static SeriesLayout ParseSeriesLayout(string text)
+		public static SeriesLayout ParseSeriesLayout(this string text)
 		{
 			switch (text)
 			{
@@ -720,7 +720,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static StringDimensionType ParseStringDimensionType(string text)
+		public static StringDimensionType ParseStringDimensionType(this string text)
 		{
 			switch (text)
 			{
@@ -1030,7 +1030,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return val;
 		}
 
-		internal static void ExportDataLabelPosition(XmlWriter writer, DataLabelPosition dLblPos, string prefix = "c")
+		internal static void ExportDataLabelPosition(this XmlWriter writer, DataLabelPosition dLblPos, string prefix = "c")
 		{
 			string val = GetDataLabelPosition(dLblPos);
 			if (!string.IsNullOrEmpty(val))
@@ -1175,7 +1175,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return "colorVal";
 		}
 
-		internal static void ExportTickMark(XmlWriter writer, TickMark tickMark, string name, string prefix = "c")
+		internal static void ExportTickMark(this XmlWriter writer, TickMark tickMark, string name, string prefix = "c")
 		{
 			string val = GetTickMarkLabel(tickMark);
 			writer.WritePropertyWithVal(name, val, prefix);
@@ -1204,7 +1204,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return val;
 		}
 
-		internal static void ExportTickMarkEx(XmlWriter writer, TickMark tickMark, string name, string prefix = "c")
+		internal static void ExportTickMarkEx(this XmlWriter writer, TickMark tickMark, string name, string prefix = "c")
 		{
 			writer.WriteStartElement(prefix, name, null);
 			// Writes the mark as a "type" attribute instead of the "val" attribute that
@@ -1213,7 +1213,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			writer.WriteEndElement();
 		}
 
-		internal static void ExportTickLabelPosition(XmlWriter writer, TickLabelPosition tickLabelPosition, string prefix = "c")
+		internal static void ExportTickLabelPosition(this XmlWriter writer, TickLabelPosition tickLabelPosition, string prefix = "c")
 		{
 			string val = null;
 			switch (tickLabelPosition)

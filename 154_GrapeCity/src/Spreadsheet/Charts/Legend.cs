@@ -266,7 +266,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // painted without a background instead of with a default fill.
             if (spPr._fill == null || spPr._fill == Brush.Empty)
                 spPr = spPr.ReplaceFill(SolidColorBrush.NoColorBrush);
-            double zoom = Utils.ZoomScaleIncludeDpi(drawingContext);
+            double zoom = Spreadsheet.Utils.ZoomScaleIncludeDpi(drawingContext);
             spPr = ShapeProperties.GetLineAdjustedSpPr(spPr, zoom);
             var shape = new LegendShape(this, spPr, AutoShapeType.Rectangle);
 
@@ -508,7 +508,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// </summary>
         internal static void GetLegendEntrySettings(ChartPaintingContext context, IDrawingContext drawingContext, Chart chart, Series series, bool includeTrendline, TextDocument txDoc, out Size symbolSize, out double leftTextPadding, out double lineHeight, bool includeCustomLinePoint = false)
         {
-            double zoom = Utils.ZoomScaleIncludeDpi(drawingContext);
+            double zoom = Spreadsheet.Utils.ZoomScaleIncludeDpi(drawingContext);
             if (!string.IsNullOrEmpty((txDoc).Text))
             {
                 // A clone with the sample text "c" is measured, so the line height depends on the
@@ -659,7 +659,7 @@ namespace GrapeCity.Spreadsheet.Charts
         {
             var pa = context.ChartObject.PlotArea;
             var bound = new Rectangle(new Point(), symbolSize);
-            spPr = ShapeProperties.GetLineAdjustedSpPr(spPr, Utils.ZoomScaleIncludeDpi(drawingContext));
+            spPr = ShapeProperties.GetLineAdjustedSpPr(spPr, Spreadsheet.Utils.ZoomScaleIncludeDpi(drawingContext));
 
             ChartElementShape symbol;
             if (series != null)
@@ -688,7 +688,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 // A bubble marker's size is the entry height divided by the zoom, rounded to a
                 // whole number.
-                return new BubbleMarker(MarkerStyle.Circle, shapeProperties, (int)(Math.Round(legendEntryRect.Height / (Utils.ZoomScaleIncludeDpi(drawingContext)), MidpointRounding.AwayFromZero)));
+                return new BubbleMarker(MarkerStyle.Circle, shapeProperties, (int)(Math.Round(legendEntryRect.Height / (Spreadsheet.Utils.ZoomScaleIncludeDpi(drawingContext)), MidpointRounding.AwayFromZero)));
             }
 
             var markerSeries = series as IMarkerSeries;
@@ -752,7 +752,7 @@ namespace GrapeCity.Spreadsheet.Charts
                         spPr.Composite(markerShapeProperties);
                     }
 
-                    var zoom = Utils.ZoomScaleIncludeDpi(drawingContext);
+                    var zoom = Spreadsheet.Utils.ZoomScaleIncludeDpi(drawingContext);
                     // The marker size is capped at the entry height, so a large marker stays
                     // inside its row.
                     var sz = Math.Min(LineChart.GetMarkerSize(marker.GetPaintingMarkerSize(chartObject, chart), zoom), legendEntryRect.Height);

@@ -1794,7 +1794,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			OpenXmlHelper.WritePropertyWithVal(writer, "marker", _showMarker ? "1" : "0", prefix);
 			OpenXmlHelper.WritePropertyWithVal(writer, "smooth", _smooth ? "1" : "0", prefix);
 		}
-		internal override ChartType GetChartType(ChartObject chartObject, Series series)
+		internal override ChartType GetChartType(ChartObject chartObject = null, Series series = null)
 		{
 			var lineSeries = (LineSeries)series;
 			// Markers count as shown unless the series has no marker or one with no symbol. A null

@@ -581,7 +581,7 @@ namespace GrapeCity.Spreadsheet.Charts
                         LineChartElementShape line1ChartShape = new LineChartElementShape(revert ? sp.Clone(true) : sp, AutoShapeType.Line, pointIndex, i, ChartElement.SeriesLine);
 
                         var line1ShapeBounds = new Rectangle(Math.Min(lineEndx, sstartX), Math.Min(lineEndY, sstartY), Math.Max(lineEndx, sstartX), Math.Max(lineEndY, sstartY));
-                        double scaleFactor = Utils.DeviceScaleFactor(drawingContext);
+                        double scaleFactor = Spreadsheet.Utils.DeviceScaleFactor(drawingContext);
                         // Keeps horizontal or vertical lines at least one device pixel wide so
                         // they are not dropped.
                         CorrectingBoundsWidthScale(ref line1ShapeBounds, scaleFactor);

@@ -1008,7 +1008,7 @@ namespace GrapeCity.Spreadsheet.Charts
             _catAxId = primaryValueAxis.CrossAx;
         }
 
-        internal override ChartType GetChartType(ChartObject chartObject, Series series)
+        internal override ChartType GetChartType(ChartObject chartObject = null, Series series = null)
         {
             if (_radarStyle == RadarStyle.Filled)
                 return ChartType.RadarFilled;

@@ -190,7 +190,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// A chart with no series, or a series without a marker, has its subtype taken from
         /// ScatterStyle alone.
         /// </summary>
-        internal override ChartType GetChartType(ChartObject chartObject, Series series)
+        internal override ChartType GetChartType(ChartObject chartObject = null, Series series = null)
         {
             if (series == null || series.Marker == null)
             {
