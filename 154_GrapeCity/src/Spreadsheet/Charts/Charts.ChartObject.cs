@@ -734,7 +734,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		internal string GetSeriesDisplayName(ChartHitTestResult chartHitTestResult)
 		{
 			var ty = chartHitTestResult.Type;
-			if (ty == ChartHitTestType.Series || ty == ChartHitTestType.DataPoint || ty == ChartHitTestType.Legend
+			if (ty == ChartHitTestType.DataPoint || ty == ChartHitTestType.Legend
 				|| ty == ChartHitTestType.LeaderLine || ty == ChartHitTestType.DataLabel || ty == ChartHitTestType.ErrorBars || ty == ChartHitTestType.TrendLine)
 			{
 				var series = chartHitTestResult.SeriesHit;
@@ -815,7 +815,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 		internal override string GetToolTipInternal(HitTestResult hitTestResult)
 		{
-			if (hitTestResult is ChartHitTestResult chartHitTestResult && chartHitTestResult.Type != ChartHitTestType.Unspecified)
+			if (hitTestResult is ChartHitTestResult chartHitTestResult && chartHitTestResult.Type != ChartHitTestType.None)
 			{
 				var chart = chartHitTestResult.ChartHit;
 				if (chart != null)

@@ -424,7 +424,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		internal static ChartHitTestResult FromGridLine(ChartObject chartObject, Axis axis, bool isMajor)
 		{
 			var result = new ChartHitTestResult(chartObject);
-			result._type = isMajor ? ChartHitTestType.MajorGridLine : ChartHitTestType.MinorGridLine;
+			result._type = isMajor ? ChartHitTestType.MajorGridlines : ChartHitTestType.MinorGridlines;
 			// The chart index is assigned after construction, so gridline results expose Chart
 			// even though they start as ChartArea.
 			result._dataPointIndex = chartObject.PlotArea.GetIndexOfAxis(axis);

@@ -4753,15 +4753,16 @@ namespace GrapeCity.Spreadsheet.Charts
 							case ChartType.Pie:
 							case ChartType.Doughnut:
 							case ChartType.Pie3D:
-							case ChartType.OfPie:
+							case ChartType.PieOfPie:
+							case ChartType.BarOfPie:
 								label.ApplyDataLabels(chartObject, DataLabelVisibilities.CategoryName | DataLabelVisibilities.Value);
 								break;
 							case ChartType.Bubble:
 							case ChartType.XYScatter:
-							case ChartType.StockHighLowClose:
-							case ChartType.StockOpenHighLowClose:
-							case ChartType.StockVolumeHighLowClose:
-							case ChartType.StockVolumeOpenHighLowClose:
+							case ChartType.StockHLC:
+							case ChartType.StockOHLC:
+							case ChartType.StockVHLC:
+							case ChartType.StockVOHLC:
 								label.ApplyDataLabels(chartObject, DataLabelVisibilities.Value);
 								break;
 							default:
