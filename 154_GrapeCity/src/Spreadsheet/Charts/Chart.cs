@@ -1411,4 +1411,71 @@ namespace GrapeCity.Spreadsheet.Charts
             _series.InsertRange(Math.Min(newIndex, _series.Count), moved);
         }
     }
+
+    internal abstract partial class Chart
+    {
+        /// <summary>
+        /// Rows (or columns) of the data block each generated series takes: a bubble series has
+        /// its y values and its sizes, every other series one row or column.
+        /// </summary>
+        internal int GetGeneratedRowColCount(ChartType chartType)
+        {
+            return chartType == ChartType.Bubble || chartType == ChartType.Bubble3DEffect ? 2 : 1;
+        }
+
+        /// <summary>
+        /// Adds a series for each row (plotByColumns false) or column of dataRef, named by the
+        /// matching cell of seriesNameRef and sharing the categories of categoryRef; the series
+        /// are numbered from seriesIndexOffset + startIndex on (the series taken by an earlier
+        /// group and those already in this one come first).
+        /// </summary>
+        internal void GenerateSeries(ChartObject chartObject, Worksheet worksheet, ChartType chartType, Reference seriesNameRef, Reference dataRef, Reference categoryRef, bool plotByColumns, int seriesIndexOffset, int startIndex)
+        {
+            if (dataRef.IsEmpty())
+                return;
+            int rowColCount = GetGeneratedRowColCount(chartType);
+            ICategoryAxis axis = chartObject.GetAxis(CategoryAxisId) as ICategoryAxis;
+            bool hasName = !seriesNameRef.IsEmpty();
+            bool hasCategory = !categoryRef.IsEmpty();
+            IAxisDataSource axisDataSource = null;
+            int row = dataRef.Row, column = dataRef.Column;
+            int nameRow = seriesNameRef.Row, nameColumn = seriesNameRef.Column;
+            int seriesIndex = seriesIndexOffset + startIndex;
+            while (row <= dataRef.Row2 && column <= dataRef.Column2)
+            {
+                Series series = AddSeries();
+                Reference values;
+                if (plotByColumns)
+                {
+                    values = new Reference(dataRef.Row, column, dataRef.Row2, column + rowColCount - 1);
+                    column += rowColCount;
+                }
+                else
+                {
+                    values = new Reference(row, dataRef.Column, row + rowColCount - 1, dataRef.Column2);
+                    row += rowColCount;
+                }
+                if (hasName)
+                {
+                    if (plotByColumns)
+                        series.SetNameDataSource(chartObject, worksheet, seriesNameRef.Row, nameColumn, seriesNameRef.Row2, nameColumn++);
+                    else
+                        series.SetNameDataSource(chartObject, worksheet, nameRow, seriesNameRef.Column, nameRow++, seriesNameRef.Column2);
+                }
+                series.SetAutoSourceData(chartObject, worksheet, new Reference[] { values }, !plotByColumns);
+                if (hasCategory)
+                {
+                    // One category source is built from the first series and shared by the others.
+                    if (axisDataSource == null)
+                        axisDataSource = ChartHelper.CreateAxisDataSource(chartObject, axis, null, worksheet, new Reference[] { categoryRef }, series.PreferXValuesAsNumeric, true);
+                    series.SetCategorySourceData(chartObject, worksheet, axisDataSource);
+                }
+                else
+                {
+                    series.SetCategorySourceData(chartObject, worksheet, null);
+                }
+                series.Initialize(seriesIndex++, chartObject, this, chartType);
+            }
+        }
+    }
 }
