@@ -142,7 +142,7 @@ namespace GrapeCity.Spreadsheet.Charts
         {
             var date1904 = workbook.Date1904;
             var excelCompatible = workbook.EvaluationContext.ExcelDateTimeCompatible;
-            DateTime date = Min.ToDate(date1904, excelCompatible); // the number i stands for the beginning of the date axis (i is usually the minimal value in the data column, but is also can occur that the value has been changed in the format dialogue)
+            DateTime date = CalcHelper.ToDate(Min, date1904, excelCompatible); // the number i stands for the beginning of the date axis (i is usually the minimal value in the data column, but is also can occur that the value has been changed in the format dialogue)
             // Weeks fall to the default and step by single days, so the index is a day count
             // there.
             switch (BaseTimeUnit)
@@ -238,17 +238,17 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 var date1904 = workbook.Date1904;
                 var excelCompatible = workbook.EvaluationContext.ExcelDateTimeCompatible;
-                DateTime currDate = value.ToDate(date1904, excelCompatible);
-                DateTime minDate = Min.ToDate(date1904, excelCompatible);
+                DateTime currDate = CalcHelper.ToDate(value, date1904, excelCompatible);
+                DateTime minDate = CalcHelper.ToDate(Min, date1904, excelCompatible);
                 switch (MajorTimeUnit)
                 {
                     case TimeUnit.Months:
-                        int months = (value - Min).CalclateTimeUnitStepSize(DateTimeGroupingInternal.Months);
+                        int months = CalcHelper.CalclateTimeUnitStepSize(value - Min, DateTimeGroupingInternal.Months);
                         // The second test rejects dates that only round to a whole month count, so
                         // Jan 31 plus one month must equal the value exactly.
                         return months % MajorUnit == 0 && minDate.AddMonths(months) == currDate;
                     case TimeUnit.Years:
-                        int years = (value - Min).CalclateTimeUnitStepSize(DateTimeGroupingInternal.Years);
+                        int years = CalcHelper.CalclateTimeUnitStepSize(value - Min, DateTimeGroupingInternal.Years);
                         return years % MajorUnit == 0 && minDate.AddYears(years) == currDate;
                 }
             }

@@ -5,6 +5,7 @@ using GrapeCity.Spreadsheet.Drawing.Internals;
 namespace GrapeCity.Spreadsheet.Charts
 {
   using Drawing;
+  using GrapeCity.Spreadsheet.Drawing;
 
   /// <summary>
   /// Format facade over one format owner; each property access builds a new wrapper, so nothing is

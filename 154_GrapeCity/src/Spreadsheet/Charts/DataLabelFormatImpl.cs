@@ -1,6 +1,7 @@
 namespace GrapeCity.Spreadsheet.Charts
 {
     using Drawing;
+    using GrapeCity.Spreadsheet.Drawing;
 
     /// <summary>
     /// Format for data labels whose text frame can insert chart fields such as values or series

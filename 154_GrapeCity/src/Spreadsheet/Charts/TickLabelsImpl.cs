@@ -4,6 +4,7 @@ using GrapeCity.Spreadsheet.Charts.Data;
 namespace GrapeCity.Spreadsheet.Charts
 {
   using Drawing;
+  using GrapeCity.Spreadsheet.Drawing;
 
   /// <summary>
   /// Tick label settings backed directly by an axis.
