@@ -54,7 +54,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// Reads do not allocate; only a caller passing createIfNeed gets a new empty source stored
         /// on this series.
         /// </summary>
-        internal override INumberDataSource GetValueSource(bool createIfNeed)
+        internal override INumberDataSource GetValueSource(bool createIfNeed = false)
         {
             return !createIfNeed ? _val : _val ?? (_val = new NumberDataSource());
         }

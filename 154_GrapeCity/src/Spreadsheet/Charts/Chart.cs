@@ -566,7 +566,7 @@ namespace GrapeCity.Spreadsheet.Charts
             return new Title();
         }
 
-        internal virtual INumberDataSource GetAxisValueSource(int axId, int seriesIndex)
+        internal virtual INumberDataSource GetAxisValueSource(int axId, int seriesIndex = 0)
         {
             return this[seriesIndex].GetValueSource(false);
         }
@@ -819,7 +819,7 @@ namespace GrapeCity.Spreadsheet.Charts
             return GetVisibleSeries(0);
         }
 
-        internal virtual ShapeProperties GetDefaultDataPointSpPr(ChartObject chartObject, Series series, bool mutable)
+        internal virtual ShapeProperties GetDefaultDataPointSpPr(ChartObject chartObject, Series series, bool mutable = false)
         {
             return chartObject.GetChartElementSpPr(DataPointChartElement, this, null);
         }

@@ -994,7 +994,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     {
                         return;
                     }
-                    location = target == null ? ChartLocation.NewSheet : ChartLocation.AsObject;
+                    location = target == null ? ChartLocation.NewSheet : ChartLocation.Object;
                     // An explicit name means the target is not a newly created sheet, even when
                     // the location becomes NewSheet.
                     newSheet = false;

@@ -362,7 +362,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     var pie3DChart = this.PlotArea.GetChart(0) as Pie3DChart;
                     if (pie3DChart != null)
                     {
-                        pie3DChart.SetFirstSliceAngle(this, pie3DChart.GetFirstSliceAngle());
+                        pie3DChart.SetFirstSliceAngle(this, pie3DChart.GetFirstSliceAngle(this));
                     }
                 }
             }

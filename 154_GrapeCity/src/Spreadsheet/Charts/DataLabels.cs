@@ -63,7 +63,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// The callout element is chosen from the current ShapeProperties, so it must be read
         /// before ShapeProperties is replaced below.
         /// </summary>
-        internal override void ApplyChartStyle(ChartObject chartObject, Chart chart, BaseDataLabels dataLabels)
+        internal override void ApplyChartStyle(ChartObject chartObject, Chart chart, BaseDataLabels dataLabels = null)
         {
             var chartElement = IsCallout(ShapeProperties) ? ChartElement.DataLabelCallout : ChartElement.DataLabel;
             var spPr = chartObject.GetChartElementSpPr(chartElement, chart, ShapeProperties);

@@ -73,7 +73,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     var valueAxis = this._chartObject.GetAxis(this._axis.CrossAx) as ValueAxis;
                     if (valueAxis != null)
                     {
-                        valueAxis.CrossBetween = value ? CrossBetween.Between : CrossBetween.MidCat;
+                        valueAxis.CrossBetween = value ? CrossBetween.Between : CrossBetween.Midpoint;
                         this.NotifyUI();
                     }
                 }

@@ -153,7 +153,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			base.ApplyChartStyle(chartObject, startFlattenSeriesIndex, totalSeriesCount);
 			// A style with any marker symbol turns markers on. A style with no symbol never turns
 			// them off here.
-			if (chartObject.Style.MarkerLayout.Symbol != MarkerStyle.None)
+			if (chartObject.Style.MarkerLayout._symbol != MarkerStyle.None)
 				_showMarker = true;
 		}
 		internal static void AddErrorBarsAtBegin(ChartElementShape chartShape, DynamicArray<ChartElementShape> errorBars)

@@ -22,7 +22,7 @@ namespace GrapeCity.Spreadsheet.Charts
         internal LayoutMode _xMode, _yMode, _wMode, _hMode;
         internal double _x, _y, _w, _h;
 
-        internal static ManualLayout CreateFromRect(Rectangle rect, Rectangle parentRect, LayoutMode sizeMode, LayoutTarget layoutTarget = UNSPECIFIED_LAYOUT_TARGET)
+        internal static ManualLayout CreateFromRect(Rectangle rect, Rectangle parentRect, LayoutMode sizeMode = LayoutMode.Factor, LayoutTarget layoutTarget = UNSPECIFIED_LAYOUT_TARGET)
         {
             return new ManualLayout
             {

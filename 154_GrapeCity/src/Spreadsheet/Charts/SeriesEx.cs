@@ -1122,7 +1122,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             var numberFormat = this.GetNumberFormats(null).GetNumberFormat(dataPointIndex);
             var v = GetNumberValues().GetValue(dataPointIndex);
-            return LinkedNumberFormat.Format(chartObject.Worksheet.Workbook, v.Value, ref numberFormat).Text;
+            return LinkedNumberFormat.Format(chartObject.Worksheet.Workbook, v._value, ref numberFormat).Text;
         }
 
         internal override string GetDataPointTooltip(ChartHitTestResult chartHitTestResult)

@@ -57,7 +57,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			base.Initialize(chartObject, chartType);
 		}
 
-		internal override INumberDataSource GetAxisValueSource(int axId, int seriesIndex)
+		internal override INumberDataSource GetAxisValueSource(int axId, int seriesIndex = 0)
 		{
 			var series = this[seriesIndex];
 			if (axId != _catAxId)
@@ -257,7 +257,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				for (int i = 0; i < count; i++)
 				{
 					var er = series.ErrorBarsList._innerArray[i];
-					if (er.ErrorDirection == ErrorBarType.X)
+					if (er.ErrorDirection == ErrorBarDirection.X)
 						er.UpdateAxisMinMaxValues(values,null, null, null, ref min, ref max, false, false, axis.ScaleType == ScaleType.Logarithmic);
 				}
 			}
