@@ -26,20 +26,18 @@ namespace GrapeCity.Spreadsheet.Charts
         IChartFormatOwner Parent { get; }
 
         /// <summary>
-        /// Default implementation: an owner cannot change its shape type unless it overrides this.
+        /// Whether the owner's shape type can change (every owner implements it; most say no).
         /// </summary>
-        public bool CanChangeShapeType => false;
+        bool CanChangeShapeType { get; }
 
         /// <summary>
-        /// Does nothing by default. Owners that return true from CanChangeShapeType are expected to
-        /// override it.
+        /// Changes the shape type; owners that return false from CanChangeShapeType do nothing.
         /// </summary>
-        public void ChangeShapeType(AutoShapeType type) { }
+        void ChangeShapeType(AutoShapeType type);
 
         /// <summary>
-        /// Builds the automatic format from GetAutoTextDocument. That method must return a document
-        /// for this call to succeed.
+        /// The automatic format of the owner.
         /// </summary>
-        public ShapeProperties GetAutoFormat(Theme theme, ChartObject chartObject) => GetAutoTextDocument(chartObject).GetDefaultShapeStyle(theme);
+        ShapeProperties GetAutoFormat(Theme theme, ChartObject chartObject);
     }
 }
