@@ -4,8 +4,6 @@ using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
-using GrapeCity.Spreadsheet.Serialization;
-using GrapeCity.Spreadsheet.Xml;
 using System;
 
 namespace GrapeCity.Spreadsheet.Charts

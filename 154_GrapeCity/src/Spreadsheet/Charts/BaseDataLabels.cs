@@ -4,7 +4,6 @@ using System.Xml;
 using GrapeCity.CalcEngine;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Formulas;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
 

@@ -5,11 +5,8 @@ using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Charts.Drawing;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Formatting;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
-using GrapeCity.Spreadsheet.Data.Csv;
-using GrapeCity.Spreadsheet.Charts.Layouts;
 using GrapeCity.Spreadsheet.Charts.Data;
 
 namespace GrapeCity.Spreadsheet.Charts

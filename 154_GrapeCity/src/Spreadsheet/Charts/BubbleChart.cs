@@ -2,7 +2,6 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Drawing;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet.Charts.Drawing;
-using GrapeCity.Spreadsheet.Charts.Trendlines;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Readers;

@@ -1,7 +1,6 @@
 using System;
 using GrapeCity.Core;
 using GrapeCity.Drawing;
-using GrapeCity.Drawing.Editor;
 using GrapeCity.Spreadsheet.Drawing.Internals;
 
 namespace GrapeCity.Spreadsheet.Charts

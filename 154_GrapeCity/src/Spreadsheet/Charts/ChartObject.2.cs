@@ -6,8 +6,6 @@ using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Charts.Drawing;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Helpers;
-using GrapeCity.Spreadsheet.Resources;
-using GrapeCity.Spreadsheet.Private;
 using GrapeCity.Spreadsheet.Data;
 using SP = GrapeCity.Spreadsheet;
 

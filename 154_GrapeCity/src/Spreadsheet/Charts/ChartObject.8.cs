@@ -3,13 +3,11 @@ using System.ComponentModel;
 using System.Drawing;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Charts.Data;
-using GrapeCity.Spreadsheet.Charts.Serializer;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Json.Comparers;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.Serializer.OpenDoc;
-using GrapeCity.Spreadsheet.Shapes;
 using CalcSerie = GrapeCity.CalcEngine.CalcChartSerie;
 
 namespace GrapeCity.Spreadsheet.Charts

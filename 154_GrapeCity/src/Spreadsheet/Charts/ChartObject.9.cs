@@ -4,8 +4,6 @@ using GrapeCity.Runtime.Licensing.Validation;
 using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Formats;
-using GrapeCity.Spreadsheet.Shapes;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;

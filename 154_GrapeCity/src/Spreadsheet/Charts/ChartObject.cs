@@ -9,7 +9,6 @@ using GrapeCity.Spreadsheet.FormControls;
 using GrapeCity.Spreadsheet.IO;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Readers;
-using GrapeCity.Spreadsheet.Serialization;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

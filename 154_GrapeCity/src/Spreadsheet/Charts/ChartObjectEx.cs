@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using GrapeCity.CalcEngine;
 using GrapeCity.Core;
-using GrapeCity.Diagnostics;
 using GrapeCity.Drawing;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet.Charts.Data;

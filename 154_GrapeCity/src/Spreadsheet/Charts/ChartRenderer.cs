@@ -1,5 +1,4 @@
 using System.Drawing.Drawing2D;
-using GrapeCity.Calc;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

@@ -6,7 +6,6 @@ namespace GrapeCity.Spreadsheet.Charts
 	using GrapeCity.Spreadsheet.Charts.Drawing;
 	using GrapeCity.Spreadsheet.Charts.Data;
 	using GrapeCity.Spreadsheet;
-	using GrapeCity.Spreadsheet.Charts.Formatting;
 	using GrapeCity.Spreadsheet.Drawing;
 	using GrapeCity.CalcEngine;
 

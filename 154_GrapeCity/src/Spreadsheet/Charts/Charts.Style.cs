@@ -1,7 +1,6 @@
 using System;
 using GrapeCity.Core;
 using GrapeCity.Drawing;
-using GrapeCity.Spreadsheet.OpenXmlReaders;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

@@ -1,6 +1,5 @@
 using System.Xml;
 using GrapeCity.IO.Packaging;
-using GrapeCity.Spreadsheet.Chart;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.Charts.Data;

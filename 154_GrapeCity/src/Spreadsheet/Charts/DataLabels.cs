@@ -5,7 +5,6 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Formulas;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
 

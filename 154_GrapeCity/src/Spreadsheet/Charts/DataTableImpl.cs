@@ -1,5 +1,4 @@
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Common;
 using GrapeCity.Spreadsheet.Charts.Drawing;
 
 namespace GrapeCity.Spreadsheet.Charts

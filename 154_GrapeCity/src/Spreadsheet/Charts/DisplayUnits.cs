@@ -7,7 +7,6 @@ using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
 using GrapeCity.Spreadsheet.Charts.Drawing;
 using GrapeCity.Spreadsheet.Charts.Data;
-using GrapeCity.Spreadsheet.Charts.Layouts;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

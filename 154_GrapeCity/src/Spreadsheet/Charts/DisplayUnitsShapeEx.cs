@@ -1,7 +1,5 @@
 using GrapeCity.Drawing;
-using GrapeCity.Drawing.Drawing2D;
 using GrapeCity.Spreadsheet.Charts.Drawing;
-using GrapeCity.Spreadsheet.Charts.Rendering;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Helpers;
 

@@ -1,6 +1,5 @@
 using GrapeCity.Core;
 using GrapeCity.Drawing;
-using GrapeCity.Spreadsheet.Common;
 using GrapeCity.Spreadsheet.Drawing;
 
 namespace GrapeCity.Spreadsheet.Charts

@@ -14,7 +14,6 @@ using System.Xml;
 using Brush = GrapeCity.Drawing.Brush;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet;
-using GrapeCity.Spreadsheet.IO.OpenXml.Lists;
 using Point = GrapeCity.Drawing.Point;
 
 namespace GrapeCity.Spreadsheet.Charts

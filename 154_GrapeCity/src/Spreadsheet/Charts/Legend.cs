@@ -3,7 +3,6 @@ namespace GrapeCity.Spreadsheet.Charts
     using GrapeCity.Spreadsheet.Drawing;
     using GrapeCity.Spreadsheet.Charts.Drawing;
     using GrapeCity.Spreadsheet.IO.OpenXml;
-    using GrapeCity.Spreadsheet.IO.OpenXml.Schemas;
     using GrapeCity.CalcEngine;
     using GrapeCity.Drawing;
     using System;

@@ -2,7 +2,6 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Drawing;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet.Charts.Data;
-using GrapeCity.Spreadsheet.Converters;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
 using GrapeCity.Spreadsheet.Localization;

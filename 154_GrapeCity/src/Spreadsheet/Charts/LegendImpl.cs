@@ -1,7 +1,6 @@
 using GrapeCity.Core;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Charts.Data;
-using GrapeCity.Spreadsheet.Common;
 using GrapeCity.Spreadsheet.Drawing;
 
 namespace GrapeCity.Spreadsheet.Charts

@@ -13,11 +13,9 @@ using GrapeCity.Spreadsheet.API.Drawing;
 using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Charts.Drawing;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Drawing.Charts;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Readers;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
-using GrapeCity.Resources;
 namespace GrapeCity.Spreadsheet.Charts
 {
 	internal sealed class LineChart : LineChartBase

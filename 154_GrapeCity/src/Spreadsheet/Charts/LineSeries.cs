@@ -5,7 +5,6 @@ using GrapeCity.IO.Packaging;
 using System.Xml;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
-using GrapeCity.Lang;
 using GrapeCity.Spreadsheet.Charts.Drawing;
 using GrapeCity.Drawing;
 using GrapeCity.CalcEngine;

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Charts;
-using GrapeCity.Spreadsheet.IO.OpenXml.General;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

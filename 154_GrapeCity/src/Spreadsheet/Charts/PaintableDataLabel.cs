@@ -7,7 +7,6 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Readers;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
-using GrapeCity.Spreadsheet.Common;
 using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Helpers;

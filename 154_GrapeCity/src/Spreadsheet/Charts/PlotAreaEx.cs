@@ -1,5 +1,4 @@
 using GrapeCity.Drawing;
-using GrapeCity.Globalization;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Charts.Drawing;

@@ -12,7 +12,6 @@ using GrapeCity.Spreadsheet.Charts.Drawing;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Helpers;
-using GrapeCity.Spreadsheet.Internal;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Readers;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;

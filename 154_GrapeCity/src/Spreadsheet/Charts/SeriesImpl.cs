@@ -2,7 +2,6 @@ using System;
 using GrapeCity.CalcEngine;
 using GrapeCity.Core;
 using GrapeCity.Spreadsheet.Charts.Data;
-using GrapeCity.Spreadsheet.Data.Internals;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Drawing.Internals;
 

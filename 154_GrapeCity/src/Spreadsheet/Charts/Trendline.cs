@@ -8,17 +8,13 @@ using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
 using GrapeCity.Core;
 using Frangi = GrapeCity.Spreadsheet.API.Drawing;
-using GrapeCity.Spreadsheet.Charts.Utils;
 using GrapeCity.Drawing;
-using GrapeCity.Spreadsheet.Charts.Formulas;
-using GrapeCity.Spreadsheet.Charts.TreeMap;
 using Resource = GrapeCity.Spreadsheet.Localization.Localizer;
 using System.Xml;
 using CF = GrapeCity.Spreadsheet.Utility.ConvertingFunctions;
 using SCI = System.Collections.IEnumerator;
 using HPF = GrapeCity.Spreadsheet.Helpers.ParsingFunctions;
 using GrapeCity.IO.Packaging;
-using GrapeCity.Spreadsheet.Utility;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

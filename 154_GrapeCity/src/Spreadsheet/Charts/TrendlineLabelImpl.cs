@@ -3,8 +3,6 @@ using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Charts.Drawing;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.CalcEngine;
-using GrapeCity.Spreadsheet.Utility;
-using GrapeCity.Calculation;
 
 using GrapeCity.Spreadsheet.Expressions.BuiltinFunction;
 

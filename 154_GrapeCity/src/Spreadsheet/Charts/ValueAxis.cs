@@ -7,7 +7,6 @@ using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Helpers;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
-using GrapeCity.Spreadsheet.Xml;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

@@ -3,12 +3,10 @@ using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO;
-using GrapeCity.Spreadsheet.IO.Internal;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet.Charts.Drawing;
-using GrapeCity.Drawing.Drawing2D;
 namespace GrapeCity.Spreadsheet.Charts
 {
 	/// <summary>

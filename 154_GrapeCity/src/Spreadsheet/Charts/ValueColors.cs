@@ -1,6 +1,5 @@
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO.OpenXml;
-using GrapeCity.Spreadsheet.Xml;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

@@ -1,11 +1,9 @@
 using GrapeCity.CalcEngine;
 using GrapeCity.Core;
-using GrapeCity.Core.DS;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO.OpenXml;
-using GrapeCity.Spreadsheet.Text;
 using GrapeCity.Spreadsheet.Utils;
 using System;
 using System.Xml;
