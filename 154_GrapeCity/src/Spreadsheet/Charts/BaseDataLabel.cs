@@ -7,6 +7,7 @@ using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
 using GrapeCity.IO.Packaging;
 using System.Xml;
+using GrapeCity.Spreadsheet.Drawing;
 
 namespace GrapeCity.Spreadsheet.Charts;
 

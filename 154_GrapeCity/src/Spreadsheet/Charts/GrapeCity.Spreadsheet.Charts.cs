@@ -29,7 +29,7 @@ namespace GrapeCity.Spreadsheet.Charts
     }
 
     // CLASS: AxisImpl
-    internal class AxisImpl : API.Charts.IAxis
+    internal class AxisImpl : IAxis
     {
         private Axis _axis;
 
@@ -227,7 +227,7 @@ namespace GrapeCity.Spreadsheet.Charts
             return !(!MaximumScaleIsAuto && MaximumScale <= 0.0) && !(!MinimumScaleIsAuto && MinimumScale <= 0.0);
         }
 
-        bool API.Charts.IAxis.ReversePlotOrder
+        bool IAxis.ReversePlotOrder
         {
             get
             {
@@ -306,7 +306,7 @@ namespace GrapeCity.Spreadsheet.Charts
             }
         }
 
-        Crosses API.Charts.IAxis.Crosses
+        Crosses IAxis.Crosses
         {
             get
             {
@@ -317,7 +317,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 // The current value comes from the axis this one crosses. The setter does nothing
                 // when the value would not change.
-                Crosses crosses = ((API.Charts.IAxis)this).Crosses;
+                Crosses crosses = ((IAxis)this).Crosses;
                 if (crosses != value)
                 {
                     Axis[] crossAxes = _chartObject.PlotArea.GetCrossAxes(this._axis.Id);

@@ -7,6 +7,7 @@ using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
 using GrapeCity.Spreadsheet.Localization;
 using System;
 using System.Xml;
+using GrapeCity.Spreadsheet.Drawing;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

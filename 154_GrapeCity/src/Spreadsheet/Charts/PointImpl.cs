@@ -210,7 +210,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 var color = MarkerBackgroundColor;
                 // Only indexed colors have an index; others report -1. The public index is
                 // one-based, so stored index 4 reads as 5.
-                if (color.Space != global::ColorDefaults._h)
+                if (color.Space != ColorDefaults.Indexed)
                     return -1;
                 return color.Component1 + 1;
             }
@@ -256,7 +256,7 @@ namespace GrapeCity.Spreadsheet.Charts
             get
             {
                 var color = MarkerForegroundColor;
-                if (color.Space != global::ColorDefaults._h)
+                if (color.Space != ColorDefaults.Indexed)
                     return -1;
                 return color.Component1 + 1;
             }

@@ -1,5 +1,6 @@
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Localization;
+using GrapeCity.Spreadsheet.Commands;
 
 namespace GrapeCity.Spreadsheet.Charts
 {
