@@ -627,9 +627,9 @@ namespace GrapeCity.Spreadsheet.Charts
 
     internal sealed class AxisExTittle : Title
     {
-        private protected override ChartElement ChartElement => ChartElement.AxisTitle;
+        internal override ChartElement ChartElement => ChartElement.AxisTitle;
 
-        private protected override Title CreateInstance()
+        internal override Title CreateInstance()
         {
             return new AxisExTittle();
         }

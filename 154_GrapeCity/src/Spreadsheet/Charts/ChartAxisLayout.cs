@@ -243,12 +243,12 @@ namespace GrapeCity.Spreadsheet.Charts
                 switch (MajorTimeUnit)
                 {
                     case TimeUnit.Months:
-                        int months = CalcHelper.CalclateTimeUnitStepSize(value - Min, DateTimeGroupingInternal.Months);
+                        int months = CalcHelper.CalclateTimeUnitStepSize(value - Min, DateTimeGroupingInternal.Month);
                         // The second test rejects dates that only round to a whole month count, so
                         // Jan 31 plus one month must equal the value exactly.
                         return months % MajorUnit == 0 && minDate.AddMonths(months) == currDate;
                     case TimeUnit.Years:
-                        int years = CalcHelper.CalclateTimeUnitStepSize(value - Min, DateTimeGroupingInternal.Years);
+                        int years = CalcHelper.CalclateTimeUnitStepSize(value - Min, DateTimeGroupingInternal.Year);
                         return years % MajorUnit == 0 && minDate.AddYears(years) == currDate;
                 }
             }

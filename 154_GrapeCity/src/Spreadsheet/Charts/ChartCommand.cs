@@ -1676,7 +1676,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             internal override void ExecuteCoreInternal(ref CommandResult commandResult, bool redo)
             {
-                var newWorkbook = (Workbook)_workbookSet.Workbooks.Add(null);
+                var newWorkbook = (Workbook)_workbookSet.Workbooks.Add((string)null);
                 _newWorkbook = newWorkbook;
                 if (_chart != null)
                 {
@@ -1895,7 +1895,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     return new DeleteChartElementCommand(chartObjectRef);
                 }
             }
-            return new ShapeActionsCommand(new Shape[] { chartObject._parent }, ShapeActionsCommand.Actions.Delete);
+            return new ShapeActionsCommand(new Shape[] { (Shape)chartObject._parent }, ShapeActionsCommand.Actions.Delete);
         }
 
         public static Command Modify(IChart chart, object chartData)

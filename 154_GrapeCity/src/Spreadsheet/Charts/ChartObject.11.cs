@@ -1256,7 +1256,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		internal TextDocument MergeAreaTextFormat( TextDocument textDocument, TextFormat areaTextFormat, ChartElement chartElement )
 		{
 			if ( textDocument == null )
-				textDocument = Style.GetDefaultTextFormat( chartElement, Worksheet, this );
+				textDocument = Style.GetDefaultTextFormat( chartElement, Worksheet.Workbook, this );
 
 			if ( areaTextFormat != null )
 			{

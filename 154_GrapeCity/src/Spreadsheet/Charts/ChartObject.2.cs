@@ -829,7 +829,7 @@ namespace GrapeCity.Spreadsheet.Charts
             if (associatedGraphic != null)
                 associatedGraphic.InflatePaintingRectangle(ref paintingRectangle);
 
-            var shapeProperties = ComposeChartAreaProperties(base.OwnerWorkbook, ((GraphicFrame)_parent).ShapeProperties);
+            var shapeProperties = ComposeChartAreaProperties(Worksheet.Workbook, ((GraphicFrame)_parent).ShapeProperties);
             var lineProperties = shapeProperties._lineProperties;
             if (lineProperties != null)
             {

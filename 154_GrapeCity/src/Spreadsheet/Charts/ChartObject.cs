@@ -217,7 +217,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			if (!HasAssociatedObject)
 			{
-				var workbook = base.OwnerWorkbook;
+				var workbook = Worksheet.Workbook;
 				_title?.LoadFormulaBindings(workbook, this);
 				_plotArea.LoadFormulaBindings(workbook, this);
 				_plotArea.UpdateCategoryDataDirection(this);

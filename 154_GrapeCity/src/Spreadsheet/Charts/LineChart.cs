@@ -165,7 +165,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					chartShape.AddChild(errorBars._innerArray[i], 0);
 			}
 		}
-		internal static ChartElementShape PaintMarker(ChartPaintingContext context, IDrawingContext drawingContext, Marker marker, int chartIndex, int seriesIndex, int dataPointIndex, double x, double y, bool showMarker)
+		internal static ChartElementShape PaintMarker(ChartPaintingContext context, IDrawingContext drawingContext, Marker marker, int chartIndex, int seriesIndex, int dataPointIndex, double x, double y, bool showMarker = true)
 		{
 			var chartObject = context.ChartObject;
 			var markerSpecialScale = Utils.ZoomScaleIncludeDpi(drawingContext);

@@ -157,7 +157,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return -1;
 		}
 
-		internal void ChangeErrorbarDirection(ErrorBarDirection direction, int index)
+		internal void ChangeErrorbarDirection(ErrorBarDirection direction, int index = 0)
 		{
 			// An index past the used size is ignored without error.
 			if (index < _errorBarsList._size)
