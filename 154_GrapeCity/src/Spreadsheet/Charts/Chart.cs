@@ -1478,4 +1478,55 @@ namespace GrapeCity.Spreadsheet.Charts
             }
         }
     }
+
+    internal abstract partial class Chart
+    {
+        /// <summary>
+        /// Gets the index of the last shown series, or -1.
+        /// </summary>
+        internal int GetLastVisibleGenericSeriesIndex()
+        {
+            for (int i = Count - 1; i >= 0; i--)
+            {
+                if (this[i].Visible)
+                    return i;
+            }
+            return -1;
+        }
+
+        /// <summary>
+        /// Gets the number of categories the group plots: the most data points of a shown series.
+        /// </summary>
+        internal int GetCategoryPointCount()
+        {
+            int pointCount = 0;
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                Series series = this[i];
+                if (series.Visible)
+                    pointCount = Math.Max(pointCount, series.GetDataPointCount());
+            }
+            return pointCount;
+        }
+
+        /// <summary>
+        /// The number format a value axis of the group shows when it follows no source: percent
+        /// (built-in 9, 0%) for 100% stacked groups, else General.
+        /// </summary>
+        internal NumberFormat GetPreferredValueAxisNumberFormat()
+        {
+            return Is100PercentChart ? BuiltInNumberFormats.GetBuiltInNumberFormat(9, null) : NumberFormat.General;
+        }
+
+        internal void HideErrorBars()
+        {
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                Series series = this[i];
+                var errorBars = series.ErrorBarsList;
+                errorBars.Clear();
+                series.ErrorBarsList = errorBars;
+            }
+        }
+    }
 }
