@@ -397,6 +397,11 @@ namespace GrapeCity.Spreadsheet.Charts
             }
         }
 
+        /// <summary>
+        /// Trendlines are offered by the groups whose series hold them (area, bar, line: they
+        /// override this; scatter and bubble: XYChart); pie, doughnut, radar, surface, 3-D line
+        /// and the extended charts have none.
+        /// </summary>
         internal virtual bool SupportTrendline()
         {
             return false;
@@ -427,9 +432,13 @@ namespace GrapeCity.Spreadsheet.Charts
             return false;
         }
 
+        /// <summary>
+        /// Whether the data table lines up with the category axis: it does where the categories run
+        /// along the bottom, as in column, line and area groups.
+        /// </summary>
         internal virtual bool IsAxisAlignedDataTable(bool hasHorizontalAxis)
         {
-            return hasHorizontalAxis;
+            return true;
         }
 
         internal virtual bool IsPreferredCenterLabelConnector()

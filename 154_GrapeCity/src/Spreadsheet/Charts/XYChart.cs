@@ -46,6 +46,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			return axis.Id == this._valAxId;
 		}
 
+		/// <summary>
+		/// Scatter and bubble series hold trendlines.
+		/// </summary>
+		internal override bool SupportTrendline()
+		{
+			return true;
+		}
+
 		internal override bool IsShownInAxis(PlotArea plotArea, Axis axis)
 		{
 			return axis.Id == this._catAxId || axis.Id == this._valAxId;
