@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
+using GrapeCity.CalcEngine;
 using GrapeCity.Core;
 using GrapeCity.Drawing;
 using GrapeCity.IO.Packaging;
@@ -1536,6 +1537,49 @@ namespace GrapeCity.Spreadsheet.Charts
                 errorBars.Clear();
                 series.ErrorBarsList = errorBars;
             }
+        }
+    }
+
+    internal abstract partial class Chart
+    {
+        /// <summary>
+        /// Folds the series' references into one for the group: the first and the value
+        /// references of the series are joined (in direction order), the last one must be the same
+        /// for every series; empty references when they cannot be joined.
+        /// </summary>
+        internal virtual (WorksheetReference, WorksheetReference, WorksheetReference) GetDataRange(ref Direction direction)
+        {
+            var result1 = WorksheetReference.Empty;
+            var resultValues = WorksheetReference.Empty;
+            var resultShared = WorksheetReference.Empty;
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                var (ref1, values, shared) = this[i].GetDataRange(ref direction);
+                if (!shared.IsEmpty)
+                {
+                    if (resultShared.IsEmpty)
+                        resultShared = shared;
+                    else if (!resultShared.Equals(shared))
+                        return (WorksheetReference.Empty, WorksheetReference.Empty, WorksheetReference.Empty);
+                }
+                if (resultValues.IsEmpty)
+                    resultValues = values;
+                else
+                {
+                    resultValues = SpreadsheetHelper.CombineReferences(resultValues, values, ref direction);
+                    if (resultValues.IsEmpty)
+                        return (WorksheetReference.Empty, WorksheetReference.Empty, WorksheetReference.Empty);
+                }
+                if (result1.IsEmpty)
+                    result1 = ref1;
+                else if (!ref1.IsEmpty)
+                {
+                    result1 = SpreadsheetHelper.CombineReferences(result1, ref1, ref direction);
+                    if (result1.IsEmpty)
+                        return (WorksheetReference.Empty, WorksheetReference.Empty, WorksheetReference.Empty);
+                }
+            }
+            return (result1, resultValues, resultShared);
         }
     }
 }
