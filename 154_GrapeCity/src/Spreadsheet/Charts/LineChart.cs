@@ -1826,7 +1826,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					return true;
 			}
 		}
-		internal override (bool IsLegendKeySetting, bool IsLineOnlySetting) GetSupportedChartElementStyles(ChartElement element)
+		internal override (bool fill, bool line) GetSupportedChartElementStyles(ChartElement element)
 		{
 			// Data points of a line chart support line-only styling and have no legend key
 			// styling.

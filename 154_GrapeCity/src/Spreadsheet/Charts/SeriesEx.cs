@@ -144,7 +144,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 pr.Set(SeriesElementVisibilities.MeanLine, visible);
         }
 
-        internal override (WorksheetReference seriesName, WorksheetReference values, WorksheetReference xvalues) GetDataRange(ref Direction direction)
+        internal override (WorksheetReference, WorksheetReference, WorksheetReference) GetDataRange(ref Direction direction)
         {
             var chartData = this._chartData;
             if (chartData != null)
