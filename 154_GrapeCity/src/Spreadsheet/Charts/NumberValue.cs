@@ -18,7 +18,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			GrapeCity.Spreadsheet.Charts.NumberValue.Null = new GrapeCity.Spreadsheet.Charts.NumberValue(double.NaN, NumberFormat.Empty, -1);
 		}
 
-		public NumberValue(double value, NumberFormat numFmt, int index)
+		public NumberValue(double value, NumberFormat numFmt, int index = -1)
 		{
 			this._value = value;
 			this._numFmt = numFmt;

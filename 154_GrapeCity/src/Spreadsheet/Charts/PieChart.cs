@@ -261,7 +261,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				var value = val._value;
 				// A missing value is skipped, unless blanks are shown as zero. In that case it
 				// counts as a 0 slice.
-				if (value.IsInfinityOrNaN())
+				if (CoreRT.IsInfinityOrNaN(value))
 				{
 					if (isDisplayZero == false) // 非表示
 					{
