@@ -341,7 +341,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 var chart = chartObject.PlotArea.GetChart(chartIndex);
                 // A null backup restores "no chart-level labels". Each restored label is a fresh
                 // clone, then has its formula bindings reloaded against the workbook.
-                var dataLabels = _backupChartDataLabels != null ? _backupChartDataLabels._innerArray[0]?.Clone(true, true) as DataLabels : null;
+                var dataLabels = _backupChartDataLabels._size > 0 ? _backupChartDataLabels._innerArray[0]?.Clone(true, true) as DataLabels : null;
                 chart.DataLabels = dataLabels;
                 dataLabels?.LoadFormulaBindings(ws, chartObject);
 

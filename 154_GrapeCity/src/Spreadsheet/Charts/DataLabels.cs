@@ -212,7 +212,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 {
                     // The color is chosen by the label's data point index out of the number of
                     // labels that exist, not out of the number of points in the series.
-                    Color newAutoColor = chartObject.ColorStyle.GetSchemeColor(dataLabel.Index, count);
+                    var newAutoColor = chartObject.ColorStyle.GetSchemeColor(dataLabel.Index, count);
                     context.ChartContext.SetAutoColor(newAutoColor);
                 }
 

@@ -722,7 +722,7 @@ namespace GrapeCity.Spreadsheet.Charts
             //選択状態にするためにシェイプを取得する処理
             chartObject.SelectedElement = _hitTestResult;
             //チャート枠を線が選ばれた前回の状態をに戻す
-            chartObject.WorksheetDrawing.Select(chartObject._parent, true, false, false, false, true);
+            chartObject.WorksheetDrawing.Select((Shape)chartObject._parent, true, false, false, false, true);
             //再描画
             chartObject.Repaint();
             this.NotifyUIManager(chartObject);

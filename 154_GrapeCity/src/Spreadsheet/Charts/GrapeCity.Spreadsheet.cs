@@ -46,7 +46,7 @@ public partial class ChartStyle
         GradientBrush gradientBrush = new GradientBrush()
         {
             TileFlipMode = TileFlipMode.None,
-            RotateWithShape = new bool?(true),
+            RotateWithShape = true,
             GradientStops = new SchemeGradientStop[2]
             {
                 new SchemeGradientStop(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), 0),
