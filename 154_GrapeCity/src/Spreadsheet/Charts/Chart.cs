@@ -867,6 +867,15 @@ namespace GrapeCity.Spreadsheet.Charts
             return spPr;
         }
 
+        /// <summary>
+        /// The same outside painting (a series setting up its data points): a context of the chart's
+        /// size.
+        /// </summary>
+        internal ShapeProperties GetDataPointSpPr(ChartObject chartObject, Series series, ShapeProperties overrideSeriesSpPr, int dataPointIndex, int valueCount, int varyColorIndex = -1, bool includeSeriesSettings = true)
+        {
+            return GetDataPointSpPr(new ChartPaintingContext(chartObject, chartObject.Size), series, overrideSeriesSpPr, dataPointIndex, valueCount, varyColorIndex, includeSeriesSettings);
+        }
+
         internal virtual ShapeProperties GetDefaultLegendSpPr(ChartPaintingContext context, Series series, int dataPointIndex)
         {
             return GetDataPointSpPr(context, series, null, dataPointIndex, GetDataPointCount(series), dataPointIndex, true);
