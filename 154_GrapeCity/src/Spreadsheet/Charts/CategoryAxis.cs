@@ -571,7 +571,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             if (v is string)
             {
-                return FormatResult.Create((string)v, DisplayValueStyle.Text, FormatColorEnum.Default);
+                return FormatResult.Create((string)v, DisplayValueStyle.Text, FormatColorEnum.None);
             }
             else if (v is NumberValue)
             {

@@ -972,6 +972,14 @@ namespace GrapeCity.Spreadsheet.Charts
             return null;
         }
 
+        /// <summary>
+        /// Whether the legend lists the entries in reverse order at the given legend position.
+        /// </summary>
+        internal virtual bool ShouldPaintReverseLegend(Position position)
+        {
+            return false;
+        }
+
         internal virtual Size GetLegendSymbolSize(ChartPaintingContext context, IDrawingContext drawingContext, Series series, Size symbolSize, bool includeTrendline)
         {
             return symbolSize;

@@ -599,7 +599,7 @@ internal sealed class ChartObjectEx : ChartObject
             context.ChartContext = null;
 
             writer.WriteStartElement(PREFIX, Consts.chart, "http://schemas.microsoft.com/office/drawing/2014/chartex");
-            writer.WriteAttributeString(Prefix.r, Attr.id, "http://schemas.openxmlformats.org/officeDocument/2006/relationships", rIdString);
+            writer.WriteAttributeString("r", Consts.id, "http://schemas.openxmlformats.org/officeDocument/2006/relationships", rIdString);
             writer.WriteEndElement(); // End of <chart> element
             ExportStyleParts(context, ref rChartId, excelChartIdString, chartExPart);
         }
@@ -607,7 +607,7 @@ internal sealed class ChartObjectEx : ChartObject
         ExportUserShapes(writer, packagePart, context, ref rId);
     }
 
-    internal override void Export(XmlWriter writer, PackagePart packagePart, ExportContext context, GraphicFrame parent, ref int rImageId, string prefix = Prefix.c)
+    internal override void Export(XmlWriter writer, PackagePart packagePart, ExportContext context, GraphicFrame parent, ref int rImageId, string prefix = Consts.c)
     {
         var localData = _chartData._innerArray;
 
@@ -622,7 +622,7 @@ internal sealed class ChartObjectEx : ChartObject
                 writer.WriteStartElement(prefix, Consts.data, null); // <data>
                 {
                     localData[i]._id = i;
-                    writer.WriteAttributeString(Attr.id, localData[i]._id.ToString(SpreadsheetHelper.InvariantCultureInfo));
+                    writer.WriteAttributeString(Consts.id, localData[i]._id.ToString(SpreadsheetHelper.InvariantCultureInfo));
 
                     // All string dimensions of a data entry are written before its numeric
                     // dimensions, whatever order they were read in.
@@ -659,7 +659,7 @@ internal sealed class ChartObjectEx : ChartObject
                     var (idx, shapeProperties) = pair;
                     writer.WriteStartElement(prefix, Consts.fmtOvr, null); // <fmtOvr>
                     {
-                        writer.WriteAttributeString(Attr.idx, idx.ToString(SpreadsheetHelper.InvariantCultureInfo));
+                        writer.WriteAttributeString(OpenXmlAttributes.idx, idx.ToString(SpreadsheetHelper.InvariantCultureInfo));
                         shapeProperties.Export(writer, packagePart, context, ref rImageId, parent, false, Consts.spPr, prefix);
                     }
                     writer.WriteEndElement(); // </fmtOvr>

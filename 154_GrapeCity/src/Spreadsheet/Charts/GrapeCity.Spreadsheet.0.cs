@@ -171,9 +171,9 @@ namespace GrapeCity.Spreadsheet.Charts
             return false;
         }
         
-        internal override bool ShouldPaintReverseLegend(Structures.Position position)
+        internal override bool ShouldPaintReverseLegend(Position position)
         {
-            return position == Structures.Position.Right || position == Structures.Position.Left;
+            return position == Position.Right || position == Position.Left;
         }
 
         /// <summary>

@@ -185,7 +185,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             case ChartTagNames.overlay:
                                 this._overlay = reader.GetValAttributeAsBoolean(false);
                                 break;
-                            case SchemaNames.spPr:
+                            case Consts.spPr:
                                 _spPr = new ShapeProperties(false);
                                 _spPr.Import(reader, packagePart, context, null);
                                 break;
@@ -208,7 +208,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// Writes children in the order legendPos, legendEntry, layout, overlay, spPr, txPr, which
         /// is the order the chart schema expects inside a legend element.
         /// </summary>
-        internal virtual void Export(XmlWriter writer, GrapeCity.IO.Packaging.PackagePart packagePart, GrapeCity.Spreadsheet.IO.OpenXml.ExportContext context, GraphicFrame parent, string prefix = OpenXmlNames.c)
+        internal virtual void Export(XmlWriter writer, GrapeCity.IO.Packaging.PackagePart packagePart, GrapeCity.Spreadsheet.IO.OpenXml.ExportContext context, GraphicFrame parent, string prefix = Consts.c)
         {
             writer.WriteStartChartElement(ChartTagNames.legend, prefix);
 
@@ -233,7 +233,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 // Each exported part that may embed an image gets its own blip id from the export
                 // context.
                 blipId = context.RequestExportedBlipId();
-                this._spPr.Export(writer, packagePart, context, ref blipId, parent, true, SchemaNames.spPr, prefix);
+                this._spPr.Export(writer, packagePart, context, ref blipId, parent, true, Consts.spPr, prefix);
             }
 
             if (this._txPr != null)

@@ -161,7 +161,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Child order follows the chart schema: grouping, varyColors, series, dLbls,
             // dropLines, then the axis ids. Reordering the writes can produce a file that Office
             // rejects.
-            writer.WritePropertyWithVal(Consts.grouping, GetGrouping(_grouping), prefix);
+            writer.WritePropertyWithVal(Consts.grouping, _grouping.GetGrouping(), prefix);
             // varyColors is written only when false. A reader that defaults a missing element to
             // true, as ImportNode does, then reads back the same value.
             if (!_varyColors)
