@@ -157,7 +157,7 @@ internal sealed class ChartObjectEx : ChartObject
         // category axis; a series without an axis is then bound to the value axis, if one exists.
         if (series.AxisId == -1 || plotArea.GetCategoryAxis() == null)
         {
-            ChartHelper.ReinitAxes(AttachedWorkbook, this, new[] { GetChartType() });
+            ChartHelper.ReinitAxes(Worksheet.Workbook, this, new[] { GetChartType() });
             if (series.AxisId == -1)
             {
                 var valueAxis = plotArea.GetValueAxis();
@@ -191,7 +191,7 @@ internal sealed class ChartObjectEx : ChartObject
             {
                 var chart = plotArea.GetChart(0);
                 int originalGapWidth = chart.GetGapWidth(this);
-                ChartHelper.ReinitAxes(AttachedWorkbook, this, new[] { chartType });
+                ChartHelper.ReinitAxes(Worksheet.Workbook, this, new[] { chartType });
                 chart.ChangeTo(this, chartType);
                 if (originalGapWidth >= 0)
                     chart.SetGapWidth(this, originalGapWidth);
