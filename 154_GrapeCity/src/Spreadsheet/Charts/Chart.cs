@@ -980,7 +980,7 @@ namespace GrapeCity.Spreadsheet.Charts
             return false;
         }
 
-        internal virtual Size GetLegendSymbolSize(ChartPaintingContext context, IDrawingContext drawingContext, Series series, Size symbolSize, bool includeTrendline)
+        internal virtual Size GetLegendSymbolSize(ChartPaintingContext context, IDrawingContext drawingContext, Series series, Size symbolSize, bool includeTrendline = false)
         {
             return symbolSize;
         }
