@@ -6,7 +6,6 @@ namespace GrapeCity.Spreadsheet.Charts
 	using GrapeCity.Spreadsheet.Charts.Drawing;
 	using GrapeCity.Spreadsheet.Charts.Data;
 	using GrapeCity.Spreadsheet;
-	using GrapeCity.Spreadsheet.Charts.Formatting;
 	using GrapeCity.Spreadsheet.Drawing;
 	using GrapeCity.CalcEngine;
 
@@ -674,7 +673,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					if (dataLabels == null || dataLabels.Deleted)
 					{
 						flag = true;
-						chart.ShowDataLabels(this, DefaultFont, visible, oldStyle);
+						chart.ShowDataLabels(this, Worksheet.Workbook, visible, oldStyle);
 						dataLabels = chart.DataLabels;
 						dataLabels?.ApplyChartStyle(this, chart, dataLabels);
 					}
@@ -734,7 +733,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		internal string GetSeriesDisplayName(ChartHitTestResult chartHitTestResult)
 		{
 			var ty = chartHitTestResult.Type;
-			if (ty == ChartHitTestType.Series || ty == ChartHitTestType.DataPoint || ty == ChartHitTestType.Legend
+			if (ty == ChartHitTestType.DataPoint || ty == ChartHitTestType.Legend
 				|| ty == ChartHitTestType.LeaderLine || ty == ChartHitTestType.DataLabel || ty == ChartHitTestType.ErrorBars || ty == ChartHitTestType.TrendLine)
 			{
 				var series = chartHitTestResult.SeriesHit;
@@ -772,15 +771,15 @@ namespace GrapeCity.Spreadsheet.Charts
 						// With a source-linked axis format, the number is formatted using the
 						// cell's own format. Otherwise, the axis format is used.
 						if (axis.LinkedNumberFormat.SourceLinked)
-							sharedResult = LinkedNumberFormat.Format(DefaultFont, numberValue._value,
+							sharedResult = LinkedNumberFormat.Format(Worksheet.Workbook, numberValue._value,
 								ref numberValue._numFmt);
 						else
-							sharedResult = axis.LinkedNumberFormat.Format(DefaultFont, numberValue._value);
+							sharedResult = axis.LinkedNumberFormat.Format(Worksheet.Workbook, numberValue._value);
 					}
 					else
 					{
 						NumberFormat numFmt = NumberFormat.General;
-						sharedResult = LinkedNumberFormat.Format(DefaultFont, numberValue._value, ref numFmt);
+						sharedResult = LinkedNumberFormat.Format(Worksheet.Workbook, numberValue._value, ref numFmt);
 					}
 					return "\"" + sharedResult.Text + "\"";
 				}
@@ -807,7 +806,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					return (dataPointIndex + 1).ToString();
 				else
 				{
-					var formatResult = axis.LinkedNumberFormat.Format(DefaultFont, dataPointIndex + 1);
+					var formatResult = axis.LinkedNumberFormat.Format(Worksheet.Workbook, dataPointIndex + 1);
 					return "\"" + formatResult.Text + "\"";
 				}
 			}
@@ -815,7 +814,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 		internal override string GetToolTipInternal(HitTestResult hitTestResult)
 		{
-			if (hitTestResult is ChartHitTestResult chartHitTestResult && chartHitTestResult.Type != ChartHitTestType.Unspecified)
+			if (hitTestResult is ChartHitTestResult chartHitTestResult && chartHitTestResult.Type != ChartHitTestType.None)
 			{
 				var chart = chartHitTestResult.ChartHit;
 				if (chart != null)

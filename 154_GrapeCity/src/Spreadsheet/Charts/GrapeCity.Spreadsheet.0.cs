@@ -14,7 +14,6 @@ using System.Xml;
 using Brush = GrapeCity.Drawing.Brush;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet;
-using GrapeCity.Spreadsheet.IO.OpenXml.Lists;
 using Point = GrapeCity.Drawing.Point;
 
 namespace GrapeCity.Spreadsheet.Charts
@@ -172,9 +171,9 @@ namespace GrapeCity.Spreadsheet.Charts
             return false;
         }
         
-        internal override bool ShouldPaintReverseLegend(Structures.Position position)
+        internal override bool ShouldPaintReverseLegend(Position position)
         {
-            return position == Structures.Position.Right || position == Structures.Position.Left;
+            return position == Position.Right || position == Position.Left;
         }
 
         /// <summary>
