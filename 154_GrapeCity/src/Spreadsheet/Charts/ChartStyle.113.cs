@@ -65,7 +65,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
             // A new ShapeProperties is created here rather than edited, so this entry has only the
             // solid fill and no line.
-            st._spPr = new Drawing.ShapeProperties(false) {
+            st._spPr = new Spreadsheet.Drawing.ShapeProperties(false) {
                 _fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, new double?(0.65), new double?(0.35), new double?(0.75), (double?)null, (double?)null, (double?)null))
             };
             st._defRPr = new TextFormat(true){
@@ -79,7 +79,7 @@ namespace GrapeCity.Spreadsheet.Charts {
                 SpaceFirstLastParagraph = true,
                 VerticalOverflowValue = TextOverflowType.Clip,
                 HorizontalOverflowValue = TextOverflowType.Clip,
-                VerticalText = Drawing.TextOrientation.Horizontal,
+                VerticalText = Spreadsheet.Drawing.TextOrientation.Horizontal,
                 WrapText = true,
                 InsetLeft = 3.8399999999999999,
                 InsetTop = 1.92,
@@ -161,7 +161,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             // The Pen is built by hand, so unlike slot 15 no width, cap, alignment or join is set.
             // Only the brush is given.
-            st._spPr = new Drawing.ShapeProperties(false){
+            st._spPr = new Spreadsheet.Drawing.ShapeProperties(false){
                 _lineProperties = new Pen()
             };
             GradientBrush brush = new GradientBrush();
@@ -189,7 +189,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             styles[18] = st;
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Major, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, new double?(0.75), new double?(0.25), (double?)null, (double?)null, (double?)null, (double?)null)), StyleEntryModifier.None);
             // This entry starts from empty shape properties, so it has a fill only and no line.
-            st._spPr = new Drawing.ShapeProperties(false);
+            st._spPr = new Spreadsheet.Drawing.ShapeProperties(false);
             st._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, new double?(0.95), (double?)null, new double?(0.39), (double?)null, (double?)null, (double?)null));
             st._defRPr = new TextFormat(true){
                 FontSize = 9

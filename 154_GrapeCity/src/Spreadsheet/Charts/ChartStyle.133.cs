@@ -98,7 +98,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.SpaceFirstLastParagraph = true;
             entry._bodyPr.VerticalOverflowValue = TextOverflowType.Clip;
             entry._bodyPr.HorizontalOverflowValue = TextOverflowType.Clip;
-            entry._bodyPr.VerticalText = Drawing.TextOrientation.Horizontal;
+            entry._bodyPr.VerticalText = Spreadsheet.Drawing.TextOrientation.Horizontal;
             entry._bodyPr.WrapText = true;
             // The right inset equals the left and the bottom equals the top. The vertical insets
             // are half the horizontal ones, 1.92 against 3.84.

@@ -2,7 +2,7 @@ using GrapeCity.Core;
 
 namespace GrapeCity.Spreadsheet.Charts
 {
-    using Drawing = GrapeCity.Drawing;
+    using GcDrawing = GrapeCity.Drawing;
 
     public partial class ChartStyle
     {
@@ -23,7 +23,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), default);
             // A kerning value of 1200 is set on every text format in this preset.
-            e._defRPr = new Drawing.TextFormat(true)
+            e._defRPr = new GcDrawing.TextFormat(true)
             { FontSize = 9, Bold = true, Kerning = 1200 };
             a[0] = e;
 
@@ -32,8 +32,8 @@ namespace GrapeCity.Spreadsheet.Charts
             // The two fractions are a colour modulation and offset. For example, 0.15 and 0.85
             // give a Text2 line lightened to a faint tint.
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.Text2, 0.15, 0.85, null,
-                9525, Drawing.LineCap.Flat, Drawing.LineStyle.Single, Drawing.PenAlignment.Center, Drawing.LineJoin.Round);
-            e._defRPr = new Drawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
+                9525, GcDrawing.LineCap.Flat, GcDrawing.LineStyle.Single, GcDrawing.PenAlignment.Center, GcDrawing.LineJoin.Round);
+            e._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
             a[1] = e;
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
@@ -41,27 +41,27 @@ namespace GrapeCity.Spreadsheet.Charts
             // The flags let a caller's no-fill or no-line setting override this entry's own line
             // and Background1 fill.
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.Text2, 0.15, 0.85, null,
-                9525, Drawing.LineCap.Flat, Drawing.LineStyle.Single, Drawing.PenAlignment.Center, Drawing.LineJoin.Round);
-            e._spPr._fill = new Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-            e._defRPr = new Drawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
+                9525, GcDrawing.LineCap.Flat, GcDrawing.LineStyle.Single, GcDrawing.PenAlignment.Center, GcDrawing.LineJoin.Round);
+            e._spPr._fill = new GcDrawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
+            e._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
             a[2] = e;
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), default);
-            e._defRPr = new Drawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
+            e._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
             a[3] = e;
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Major,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark2, 0.75, null, null, null, null, null), default);
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null,
                 null, null, null, null, null);
-            e._spPr._fill = new Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            e._defRPr = new Drawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
-            e._bodyPr = new Drawing.TextBodyProperties();
+            e._spPr._fill = new GcDrawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
+            e._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
+            e._bodyPr = new GcDrawing.TextBodyProperties();
             e._bodyPr.Rotation = 0;
             e._bodyPr.SpaceFirstLastParagraph = true;
-            e._bodyPr.VerticalOverflowValue = Drawing.TextOverflowType.Clip;
-            e._bodyPr.HorizontalOverflowValue = Drawing.TextOverflowType.Clip;
+            e._bodyPr.VerticalOverflowValue = GcDrawing.TextOverflowType.Clip;
+            e._bodyPr.HorizontalOverflowValue = GcDrawing.TextOverflowType.Clip;
             e._bodyPr.VerticalText = GrapeCity.Spreadsheet.Drawing.TextOrientation.Horizontal;
             e._bodyPr.WrapText = true;
             // The left and right insets are twice the top and bottom insets, giving 3.84 by 1.92.
@@ -91,7 +91,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // 31750 EMU is 2.5 pt at 12700 EMU per point. This is the thickest series line in the
             // preset.
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null,
-                31750, Drawing.LineCap.Round, null, null, Drawing.LineJoin.Round);
+                31750, GcDrawing.LineCap.Round, null, null, GcDrawing.LineJoin.Round);
             a[7] = e;
 
             SetStyleEntry(ref e, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), default);
@@ -99,21 +99,21 @@ namespace GrapeCity.Spreadsheet.Charts
             // 12700 EMU is 1 pt. This outline uses Light2 around series that take their fill from
             // the style colour.
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.Light2, null, null, null,
-                12700, null, null, null, Drawing.LineJoin.Round);
+                12700, null, null, null, GcDrawing.LineJoin.Round);
             a[8] = e;
 
             SetStyleEntry(ref e, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), default);
             e._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 9525 EMU is 0.75 pt, the hairline width used by most lines in this preset.
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null,
-                9525, Drawing.LineCap.Round, null, null, Drawing.LineJoin.Round);
+                9525, GcDrawing.LineCap.Round, null, null, GcDrawing.LineJoin.Round);
             a[9] = e;
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), default);
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.Text2, 0.15, 0.85,
                 null, 9525);
-            e._defRPr = new Drawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
+            e._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
             a[10] = e;
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
@@ -122,19 +122,19 @@ namespace GrapeCity.Spreadsheet.Charts
                 null, 9525);
             // The fill and the outline use the same 0.65 and 0.35 pair, so the box and its border
             // come out as one tone. The Dark1 text colour set above reads against that fill.
-            e._spPr._fill = new Drawing.SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null));
+            e._spPr._fill = new GcDrawing.SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null));
             a[11] = e;
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), default);
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.Text2, 0.6, 0.4,
-                null, 9525, null, null, null, null, Drawing.DashStyle.Dash);
+                null, 9525, null, null, null, null, GcDrawing.DashStyle.Dash);
             a[12] = e;
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), default);
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.Text2, 0.75, null,
-                null, 9525, null, null, null, Drawing.LineJoin.Round);
+                null, 9525, null, null, null, GcDrawing.LineJoin.Round);
             a[13] = e;
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
@@ -144,7 +144,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), default);
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.Text2, 0.15, 0.85, null,
-                9525, Drawing.LineCap.Flat, Drawing.LineStyle.Single, Drawing.PenAlignment.Center, Drawing.LineJoin.Round);
+                9525, GcDrawing.LineCap.Flat, GcDrawing.LineStyle.Single, GcDrawing.PenAlignment.Center, GcDrawing.LineJoin.Round);
             a[15] = e;
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
@@ -157,7 +157,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), default);
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.Text2, 0.6, 0.4,
-                null, 9525, null, null, null, null, Drawing.DashStyle.Dash);
+                null, 9525, null, null, null, null, GcDrawing.DashStyle.Dash);
             a[17] = e;
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
@@ -168,7 +168,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), default);
-            e._defRPr = new Drawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
+            e._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
             a[19] = e;
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
@@ -178,20 +178,20 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), default);
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.Text2, 0.15, 0.85, null,
-                9525, Drawing.LineCap.Flat, Drawing.LineStyle.Single, Drawing.PenAlignment.Center, Drawing.LineJoin.Round);
-            e._defRPr = new Drawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
+                9525, GcDrawing.LineCap.Flat, GcDrawing.LineStyle.Single, GcDrawing.PenAlignment.Center, GcDrawing.LineJoin.Round);
+            e._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
             a[22] = e;
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), default);
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.Text2, 0.6, 0.4,
-                null, 9525, null, null, null, null, Drawing.DashStyle.Dash);
+                null, 9525, null, null, null, null, GcDrawing.DashStyle.Dash);
             a[23] = e;
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), default);
             // This is the only 16 pt text in the preset. All other sized text is 9 pt.
-            e._defRPr = new Drawing.TextFormat(true) { FontSize = 16, Bold = true, Kerning = 1200 };
+            e._defRPr = new GcDrawing.TextFormat(true) { FontSize = 16, Bold = true, Kerning = 1200 };
             a[24] = e;
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
@@ -199,24 +199,24 @@ namespace GrapeCity.Spreadsheet.Charts
             e._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 19050 EMU is 1.5 pt, drawn with a system dash and round caps.
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null,
-                19050, Drawing.LineCap.Round, null, null, null, Drawing.DashStyle.SystemDash);
+                19050, GcDrawing.LineCap.Round, null, null, null, GcDrawing.DashStyle.SystemDash);
             a[25] = e;
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), default);
-            e._defRPr = new Drawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
+            e._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
             a[26] = e;
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), default);
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null,
                 9525);
-            e._spPr._fill = new Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
+            e._spPr._fill = new GcDrawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             a[27] = e;
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), default);
-            e._defRPr = new Drawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
+            e._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
             a[28] = e;
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,

@@ -103,7 +103,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SpaceFirstLastParagraph = true,
                 VerticalOverflowValue = TextOverflowType.Clip,
                 HorizontalOverflowValue = TextOverflowType.Clip,
-                VerticalText = Drawing.TextOrientation.Horizontal,
+                VerticalText = Spreadsheet.Drawing.TextOrientation.Horizontal,
                 WrapText = true,
                 InsetLeft = 3.84,
                 InsetTop = 1.92,

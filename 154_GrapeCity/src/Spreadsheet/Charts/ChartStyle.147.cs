@@ -93,7 +93,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.SpaceFirstLastParagraph = true;
             entry._bodyPr.VerticalOverflowValue = GrapeCity.Drawing.TextOverflowType.Clip;
             entry._bodyPr.HorizontalOverflowValue = GrapeCity.Drawing.TextOverflowType.Clip;
-            entry._bodyPr.VerticalText = Drawing.TextOrientation.Horizontal;
+            entry._bodyPr.VerticalText = Spreadsheet.Drawing.TextOrientation.Horizontal;
             entry._bodyPr.WrapText = true;
             entry._bodyPr.InsetLeft = 3.84;
             entry._bodyPr.InsetTop = 1.92;

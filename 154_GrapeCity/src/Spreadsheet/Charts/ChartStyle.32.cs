@@ -87,7 +87,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref tr, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
 			// Replaces the shape properties with a fresh instance before the solid fill is set.
 			// The fill is then the only shape setting on this entry.
-			tr._spPr = new Drawing.ShapeProperties(false);
+			tr._spPr = new Spreadsheet.Drawing.ShapeProperties(false);
 			tr._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, 0.75, null, null, null));
 			tr._defRPr = new TextFormat(true)
 			{
@@ -116,7 +116,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Together they let each series or point substitute its own colour. Slots 6, 8, 7 and
 			// 9 use the same pattern for fill and line.
 			tr._fillRef._color = SchemeColor.CreateStyleColor(-1);
-			tr._spPr = new Drawing.ShapeProperties(false);
+			tr._spPr = new Spreadsheet.Drawing.ShapeProperties(false);
 			tr._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			entries[5] = tr;
 
@@ -172,7 +172,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Shape properties are recreated before ApplyLineProperties. The first colour argument
 			// is null, so the colour of this line comes from the gradient assigned below, not from
 			// a scheme colour.
-			tr._spPr = new Drawing.ShapeProperties(false);
+			tr._spPr = new Spreadsheet.Drawing.ShapeProperties(false);
 			ApplyLineProperties(ref tr._spPr, null, null, null, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Inset, LineJoin.Round, null, null, null, null, null);
 			var grad = new GrapeCity.Drawing.GradientBrush();
 			grad.GradientStops = new SchemeGradientStop[2];
@@ -213,7 +213,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[18] = tr;
 
 			SetStyleEntry(ref tr, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-			tr._spPr = new Drawing.ShapeProperties(false);
+			tr._spPr = new Spreadsheet.Drawing.ShapeProperties(false);
 			tr._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, 0.39, null, null, null));
 			tr._defRPr = new TextFormat(true)
 			{

@@ -109,7 +109,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 se._bodyPr.SpaceFirstLastParagraph = true;
                 se._bodyPr.VerticalOverflowValue = TextOverflowType.Clip;
                 se._bodyPr.HorizontalOverflowValue = TextOverflowType.Clip;
-                se._bodyPr.VerticalText = Drawing.TextOrientation.Horizontal;
+                se._bodyPr.VerticalText = Spreadsheet.Drawing.TextOrientation.Horizontal;
                 se._bodyPr.WrapText = true;
                 se._bodyPr.InsetLeft = 3.84;
                 se._bodyPr.InsetTop = 1.92;

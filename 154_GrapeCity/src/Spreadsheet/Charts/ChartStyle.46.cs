@@ -3,7 +3,7 @@ using System;
 
 namespace GrapeCity.Spreadsheet.Charts
 {
-	using Drawing = GrapeCity.Drawing;
+	using GcDrawing = GrapeCity.Drawing;
 
 	public partial class ChartStyle
 	{
@@ -28,7 +28,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// shade.
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			// The text format is set after SetStyleEntry, so it is not overwritten by that call.
-			entry._defRPr = new Drawing.TextFormat(true)
+			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 10,
 				_r = 1200
@@ -36,25 +36,25 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[0] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
 			// Widths look like DrawingML EMU values at 12700 per point, so 9525 is 0.75 pt.
-			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, new Drawing.LineCap?(Drawing.LineCap.Round), new Drawing.LineStyle?(Drawing.LineStyle.Single), new Drawing.PenAlignment?(Drawing.PenAlignment.Center), new Drawing.LineJoin?(Drawing.LineJoin.Round), null, null, null, null, null);
-			entry._defRPr = new Drawing.TextFormat(true)
+			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, new GcDrawing.LineCap?(GcDrawing.LineCap.Round), new GcDrawing.LineStyle?(GcDrawing.LineStyle.Single), new GcDrawing.PenAlignment?(GcDrawing.PenAlignment.Center), new GcDrawing.LineJoin?(GcDrawing.LineJoin.Round), null, null, null, null, null);
+			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 9,
 				_r = 1200
 			};
 			entries[1] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, new Drawing.LineCap?(Drawing.LineCap.Round), new Drawing.LineStyle?(Drawing.LineStyle.Single), new Drawing.PenAlignment?(Drawing.PenAlignment.Center), new Drawing.LineJoin?(Drawing.LineJoin.Round), null, null, null, null, null);
+			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, new GcDrawing.LineCap?(GcDrawing.LineCap.Round), new GcDrawing.LineStyle?(GcDrawing.LineStyle.Single), new GcDrawing.PenAlignment?(GcDrawing.PenAlignment.Center), new GcDrawing.LineJoin?(GcDrawing.LineJoin.Round), null, null, null, null, null);
 			// The fill is set after the line properties, so ApplyLineProperties cannot replace it.
-			entry._spPr._fill = new Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-			entry._defRPr = new Drawing.TextFormat(true)
+			entry._spPr._fill = new GcDrawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
+			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 10,
 				_r = 1200
 			};
 			entries[2] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-			entry._defRPr = new Drawing.TextFormat(true)
+			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 9,
 				_r = 1200
@@ -64,19 +64,19 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Only the colour and shade are given here. Width, cap, style, alignment and join are
 			// left null.
 			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
-			entry._spPr._fill = new Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-			entry._defRPr = new Drawing.TextFormat(true)
+			entry._spPr._fill = new GcDrawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
+			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 9,
 				_r = 1200
 			};
 			// This entry gets its own body properties, built field by field, instead of the shared
 			// helper used for slots 19 and 24.
-			entry._bodyPr = new Drawing.TextBodyProperties();
+			entry._bodyPr = new GcDrawing.TextBodyProperties();
 			entry._bodyPr.Rotation = 0;
 			entry._bodyPr.SpaceFirstLastParagraph = true;
-			entry._bodyPr.VerticalOverflowValue = Drawing.TextOverflowType.Clip;
-			entry._bodyPr.HorizontalOverflowValue = Drawing.TextOverflowType.Clip;
+			entry._bodyPr.VerticalOverflowValue = GcDrawing.TextOverflowType.Clip;
+			entry._bodyPr.HorizontalOverflowValue = GcDrawing.TextOverflowType.Clip;
 			entry._bodyPr.VerticalText = Spreadsheet.Drawing.TextOrientation.Horizontal;
 			entry._bodyPr.WrapText = true;
 			// The left and right insets are twice the top and bottom insets (3.84 against 1.92).
@@ -94,7 +94,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// This replaces the shape properties left by SetStyleEntry with a fresh object before
 			// the fill is set.
 			entry._spPr = new Spreadsheet.Drawing.ShapeProperties(false);
-			entry._spPr._fill = new Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
+			entry._spPr._fill = new GcDrawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			// The same object goes into both slots, so a later edit to one slot also shows in the
 			// other.
 			StyleEntry filledEntry = entry;
@@ -103,7 +103,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// At 12700 per point, 28575 is 2.25 pt, the widest line in this preset.
-			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, new Drawing.LineCap?(Drawing.LineCap.Flat), null, null, new Drawing.LineJoin?(Drawing.LineJoin.Round), null, null, null, null, null);
+			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, new GcDrawing.LineCap?(GcDrawing.LineCap.Flat), null, null, new GcDrawing.LineJoin?(GcDrawing.LineJoin.Round), null, null, null, null, null);
 			entries[7] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			// Both the line and fill reference colours are set on this entry, matching the line
@@ -111,17 +111,17 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, null, null, null, null, null, null, null, null, null);
-			entry._spPr._fill = new Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
+			entry._spPr._fill = new GcDrawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			entries[8] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
-			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, new Drawing.LineCap?(Drawing.LineCap.Flat), null, null, new Drawing.LineJoin?(Drawing.LineJoin.Round), null, null, null, null, null);
+			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, new GcDrawing.LineCap?(GcDrawing.LineCap.Flat), null, null, new GcDrawing.LineJoin?(GcDrawing.LineJoin.Round), null, null, null, null, null);
 			entries[9] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, new Drawing.LineCap?(Drawing.LineCap.Round), new Drawing.LineStyle?(Drawing.LineStyle.Single), new Drawing.PenAlignment?(Drawing.PenAlignment.Center), new Drawing.LineJoin?(Drawing.LineJoin.Round), null, null, null, null, null);
+			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, new GcDrawing.LineCap?(GcDrawing.LineCap.Round), new GcDrawing.LineStyle?(GcDrawing.LineStyle.Single), new GcDrawing.PenAlignment?(GcDrawing.PenAlignment.Center), new GcDrawing.LineJoin?(GcDrawing.LineJoin.Round), null, null, null, null, null);
 			// This clears the fill that ApplyLineProperties may have left, while keeping the line.
-			entry._spPr._fill = Drawing.Brush.Empty;
-			entry._defRPr = new Drawing.TextFormat(true)
+			entry._spPr._fill = GcDrawing.Brush.Empty;
+			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 9,
 				_r = 1200
@@ -131,32 +131,32 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525, null, null, null, null, null, null, null, null, null);
 			// The fill uses the same 0.65/0.35 shade of Dark1 as the entry's text colour passed to
 			// SetStyleEntry, not a plain theme colour.
-			entry._spPr._fill = new Drawing.SolidColorBrush(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null));
+			entry._spPr._fill = new GcDrawing.SolidColorBrush(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null));
 			entries[11] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, new Drawing.LineCap?(Drawing.LineCap.Round), new Drawing.LineStyle?(Drawing.LineStyle.Single), new Drawing.PenAlignment?(Drawing.PenAlignment.Center), new Drawing.LineJoin?(Drawing.LineJoin.Round), null, null, null, null, null);
+			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, new GcDrawing.LineCap?(GcDrawing.LineCap.Round), new GcDrawing.LineStyle?(GcDrawing.LineStyle.Single), new GcDrawing.PenAlignment?(GcDrawing.PenAlignment.Center), new GcDrawing.LineJoin?(GcDrawing.LineJoin.Round), null, null, null, null, null);
 			entries[12] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525, new Drawing.LineCap?(Drawing.LineCap.Round), new Drawing.LineStyle?(Drawing.LineStyle.Single), new Drawing.PenAlignment?(Drawing.PenAlignment.Center), new Drawing.LineJoin?(Drawing.LineJoin.Round), null, null, null, null, null);
+			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525, new GcDrawing.LineCap?(GcDrawing.LineCap.Round), new GcDrawing.LineStyle?(GcDrawing.LineStyle.Single), new GcDrawing.PenAlignment?(GcDrawing.PenAlignment.Center), new GcDrawing.LineJoin?(GcDrawing.LineJoin.Round), null, null, null, null, null);
 			entries[13] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			// This replaces any shape properties with a no-fill set, so the entry draws no fill.
 			entry._spPr = ChartStyle.CreateNoFillShapeProperties();
 			entries[14] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, new Drawing.LineCap?(Drawing.LineCap.Round), new Drawing.LineStyle?(Drawing.LineStyle.Single), new Drawing.PenAlignment?(Drawing.PenAlignment.Center), new Drawing.LineJoin?(Drawing.LineJoin.Round), null, null, null, null, null);
+			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, new GcDrawing.LineCap?(GcDrawing.LineCap.Round), new GcDrawing.LineStyle?(GcDrawing.LineStyle.Single), new GcDrawing.PenAlignment?(GcDrawing.PenAlignment.Center), new GcDrawing.LineJoin?(GcDrawing.LineJoin.Round), null, null, null, null, null);
 			entries[15] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.05, 0.95, null, 9525, new Drawing.LineCap?(Drawing.LineCap.Round), new Drawing.LineStyle?(Drawing.LineStyle.Single), new Drawing.PenAlignment?(Drawing.PenAlignment.Center), new Drawing.LineJoin?(Drawing.LineJoin.Round), null, null, null, null, null);
+			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.05, 0.95, null, 9525, new GcDrawing.LineCap?(GcDrawing.LineCap.Round), new GcDrawing.LineStyle?(GcDrawing.LineStyle.Single), new GcDrawing.PenAlignment?(GcDrawing.PenAlignment.Center), new GcDrawing.LineJoin?(GcDrawing.LineJoin.Round), null, null, null, null, null);
 			entries[16] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.75, 0.25, null, 9525, new Drawing.LineCap?(Drawing.LineCap.Round), new Drawing.LineStyle?(Drawing.LineStyle.Single), new Drawing.PenAlignment?(Drawing.PenAlignment.Center), new Drawing.LineJoin?(Drawing.LineJoin.Round), null, null, null, null, null);
+			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.75, 0.25, null, 9525, new GcDrawing.LineCap?(GcDrawing.LineCap.Round), new GcDrawing.LineStyle?(GcDrawing.LineStyle.Single), new GcDrawing.PenAlignment?(GcDrawing.PenAlignment.Center), new GcDrawing.LineJoin?(GcDrawing.LineJoin.Round), null, null, null, null, null);
 			entries[17] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, new Drawing.LineCap?(Drawing.LineCap.Round), new Drawing.LineStyle?(Drawing.LineStyle.Single), new Drawing.PenAlignment?(Drawing.PenAlignment.Center), new Drawing.LineJoin?(Drawing.LineJoin.Round), null, null, null, null, null);
+			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, new GcDrawing.LineCap?(GcDrawing.LineCap.Round), new GcDrawing.LineStyle?(GcDrawing.LineStyle.Single), new GcDrawing.PenAlignment?(GcDrawing.PenAlignment.Center), new GcDrawing.LineJoin?(GcDrawing.LineJoin.Round), null, null, null, null, null);
 			entries[18] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			entry._defRPr = new Drawing.TextFormat(true)
+			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 9,
 				_r = 1200
@@ -171,19 +171,19 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[21] = plainEntry;
 			entries[20] = plainEntry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			entry._defRPr = new Drawing.TextFormat(true)
+			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 9,
 				_r = 1200
 			};
 			entries[22] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, new Drawing.LineCap?(Drawing.LineCap.Round), new Drawing.LineStyle?(Drawing.LineStyle.Single), new Drawing.PenAlignment?(Drawing.PenAlignment.Center), new Drawing.LineJoin?(Drawing.LineJoin.Round), null, null, null, null, null);
+			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, new GcDrawing.LineCap?(GcDrawing.LineCap.Round), new GcDrawing.LineStyle?(GcDrawing.LineStyle.Single), new GcDrawing.PenAlignment?(GcDrawing.PenAlignment.Center), new GcDrawing.LineJoin?(GcDrawing.LineJoin.Round), null, null, null, null, null);
 			entries[23] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			// This is the largest text in the preset, at 14, and the only entry with extra text
 			// flags set explicitly.
-			entry._defRPr = new Drawing.TextFormat(true)
+			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 14,
 				Bold = false,
@@ -196,10 +196,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// At 12700 per point, 19050 is 1.5 pt. This is the only dashed line in the preset.
-			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, new Drawing.LineCap?(Drawing.LineCap.Flat), null, null, null, new Drawing.DashStyle?(Drawing.DashStyle.Dash), null, null, null, null);
+			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, new GcDrawing.LineCap?(GcDrawing.LineCap.Flat), null, null, null, new GcDrawing.DashStyle?(GcDrawing.DashStyle.Dash), null, null, null, null);
 			entries[25] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			entry._defRPr = new Drawing.TextFormat(true)
+			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 9,
 				_r = 1200
@@ -207,10 +207,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[26] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, null, null, null, null, null, null, null, null, null);
-			entry._spPr._fill = new Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
+			entry._spPr._fill = new GcDrawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 			entries[27] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			entry._defRPr = new Drawing.TextFormat(true)
+			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 9,
 				_r = 1200

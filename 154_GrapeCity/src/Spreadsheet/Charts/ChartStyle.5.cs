@@ -97,7 +97,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 Direction = _ae.LightRigDirection.Top
             };
             styleEntry._spPr._scene3D = scene3D;
-            styleEntry._spPr._shape3D = new Drawing.Shape3D()
+            styleEntry._spPr._shape3D = new Spreadsheet.Drawing.Shape3D()
             {
                 _prstMaterial = _bd.PresetMaterial.TranslucentPowder,
             };

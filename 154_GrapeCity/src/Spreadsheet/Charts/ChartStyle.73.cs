@@ -75,7 +75,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.SpaceFirstLastParagraph = true;
             entry._bodyPr.VerticalOverflowValue = TextOverflowType.Clip;
             entry._bodyPr.HorizontalOverflowValue = TextOverflowType.Clip;
-            entry._bodyPr.VerticalText = Drawing.TextOrientation.Horizontal;
+            entry._bodyPr.VerticalText = Spreadsheet.Drawing.TextOrientation.Horizontal;
 
             entry._bodyPr.WrapText = true;
             // Left and right insets are twice the top and bottom ones: 3.84 against 1.92.
@@ -105,7 +105,7 @@ namespace GrapeCity.Spreadsheet.Charts
             gsBrush.Scaled = true;
             // The shape properties are created fresh here rather than through ApplyLineProperties,
             // so this slot gets a gradient fill and no line settings.
-            entry._spPr = new Drawing.ShapeProperties(false);
+            entry._spPr = new Spreadsheet.Drawing.ShapeProperties(false);
             entry._spPr._fill = gsBrush;
 
             // Slots 5 and 6 hold the same entry object, so a change made through one slot shows up

@@ -96,7 +96,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			e._bodyPr.SpaceFirstLastParagraph = true;
 			e._bodyPr.VerticalOverflowValue = Ap.TextOverflowType.Clip;
 			e._bodyPr.HorizontalOverflowValue = Ap.TextOverflowType.Clip;
-			e._bodyPr.VerticalText = Drawing.TextOrientation.Horizontal;
+			e._bodyPr.VerticalText = Spreadsheet.Drawing.TextOrientation.Horizontal;
 			e._bodyPr.WrapText = true;
 			// 36576 EMU is 0.04 inch at 914400 EMU per inch. The insets are converted once here
 			// with the default internal converter, so the stored pixel values depend on that
