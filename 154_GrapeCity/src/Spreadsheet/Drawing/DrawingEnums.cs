@@ -308,4 +308,104 @@ namespace GrapeCity.Spreadsheet.Drawing
         Move = 1,
         FreeFloating = 2,
     }
+
+    /// <summary>
+    /// The material of a shape's 3-D surface (a:sp3d prstMaterial). The values after Unspecified
+    /// follow the schema's order (ST_PresetMaterialType); Unspecified is a shape that names none.
+    /// </summary>
+    public enum PresetMaterial
+    {
+        Unspecified = 0,
+        LegacyMatte = 1,
+        LegacyPlastic = 2,
+        LegacyMetal = 3,
+        LegacyWireframe = 4,
+        Matte = 5,
+        Plastic = 6,
+        Metal = 7,
+        WarmMatte = 8,
+        TranslucentPowder = 9,
+        Powder = 10,
+        DarkEdge = 11,
+        SoftEdge = 12,
+        Clear = 13,
+        Flat = 14,
+        SoftMetal = 15,
+    }
+
+    /// <summary>
+    /// How Align lines shapes up: by their left, centre or right edges, or by their top, middle or
+    /// bottom edges.
+    /// </summary>
+    public enum AlignCommand
+    {
+        Lefts = 0,
+        Centers = 1,
+        Rights = 2,
+        Tops = 3,
+        Middles = 4,
+        Bottoms = 5,
+    }
+
+    /// <summary>
+    /// The preset angle of a callout's pointer, within its quadrant (CalloutFormat.Angle).
+    /// </summary>
+    public enum CalloutAngleType
+    {
+        Degrees30 = 0,
+        Degrees45 = 1,
+        Degrees60 = 2,
+        Degrees90 = 3,
+    }
+
+    /// <summary>
+    /// Where a callout's pointer leaves its text box: at the top, centre or bottom, or at a custom
+    /// distance (CalloutFormat.DropType, PresetDrop).
+    /// </summary>
+    public enum CalloutDropType
+    {
+        Top = 0,
+        Center = 1,
+        Bottom = 2,
+        Custom = 3,
+    }
+
+    /// <summary>
+    /// A text's warp (WordArt shape). PresetShape casts TextWarpPreset's numbers to this type, so
+    /// the numbers are TextWarpPreset's; Unspecified is the value past them, for a shape without text.
+    /// </summary>
+    public enum PresetTextEffectShape
+    {
+        Unspecified = 41,
+    }
+
+    /// <summary>
+    /// Whether a shape's shadow falls inside or outside it.
+    /// </summary>
+    public enum ShadowStyle
+    {
+        Inner = 0,
+        Outer = 1,
+    }
+
+    public enum SmartArtNodePosition
+    {
+        Default = 0,
+    }
+
+    public enum SmartArtNodeType
+    {
+        Default = 0,
+    }
+
+    /// <summary>
+    /// How ZOrder moves a shape: to the front or back of all, or one step forward or backward.
+    /// </summary>
+    public enum ZOrderCommand
+    {
+        BringToFront = 0,
+        SendToBack = 1,
+        BringForward = 2,
+        SendBackward = 3,
+    }
 }

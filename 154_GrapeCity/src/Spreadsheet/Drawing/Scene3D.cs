@@ -54,6 +54,15 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
 
+        internal Scene3D Clone()
+        {
+            return new Scene3D
+            {
+                _camera = _camera.Clone(),
+                _lightRig = _lightRig.Clone(),
+            };
+        }
+
         internal void Export(XmlWriter writer)
         {
             writer.WriteStartElement("a", "scene3d", null);
@@ -127,6 +136,11 @@ namespace GrapeCity.Spreadsheet.Drawing
             set { _rotation = value; }
         }
 
+        internal SceneCamera Clone()
+        {
+            return (SceneCamera)MemberwiseClone();
+        }
+
         internal void Import(XmlReader reader)
         {
             if (Scene3D.TryParseSchemaName(reader.GetAttribute("prst"), out PresetCamera preset))
@@ -198,6 +212,11 @@ namespace GrapeCity.Spreadsheet.Drawing
                 case LightRigType.TwoPoint: return "twoPt";
                 default: return Scene3D.ToSchemaName(rig);
             }
+        }
+
+        internal LightRig Clone()
+        {
+            return (LightRig)MemberwiseClone();
         }
 
         internal void Import(XmlReader reader)
