@@ -16,7 +16,7 @@ namespace GrapeCity.Spreadsheet.Charts
         {
             // The style id is fixed per built-in style. Another style built with the same id would
             // be indistinguishable by id.
-            var ret = new ChartStyle(styleId: 319);
+            var ret = new ChartStyle(319);
             // This marker is stored on the style itself rather than in any entry, so it is
             // independent of the thirty slots.
             ret.defaultMarker = new MarkerLayout { _symbol = MarkerStyle.Circle, _size = 4 };

@@ -94,7 +94,7 @@ namespace GrapeCity.Spreadsheet.Charts
             defaultStyle._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ref ShapeProperties shape7 = ref defaultStyle._spPr;
             // 15875 EMU is 1.25 pt, thicker than the 0.75 pt used by most entries.
-            ApplyLineProperties(ref shape7, SchemeThemeColors.PhColor, null, null, null, 15875, LineCap.None, null, null, LineJoin.Bevel, null, null, null, null, null);
+            ApplyLineProperties(ref shape7, SchemeThemeColors.PhColor, null, null, null, 15875, LineCap.Flat, null, null, LineJoin.Bevel, null, null, null, null, null);
             styles[7] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 2, 1, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             defaultStyle._lnRef._color = SchemeColor.CreateStyleColor(-1);
@@ -107,7 +107,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref defaultStyle, 0, 2, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             defaultStyle._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ref ShapeProperties shape9 = ref defaultStyle._spPr;
-            ApplyLineProperties(ref shape9, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.None, null, null, LineJoin.Bevel, null, null, null, null, null);
+            ApplyLineProperties(ref shape9, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, LineJoin.Bevel, null, null, null, null, null);
             styles[9] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             ref ShapeProperties shape10 = ref defaultStyle._spPr;
@@ -179,7 +179,7 @@ namespace GrapeCity.Spreadsheet.Charts
             defaultStyle._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ref ShapeProperties shape25 = ref defaultStyle._spPr;
             // No line join is given here, unlike the other PhColor entries.
-            ApplyLineProperties(ref shape25, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.None, null, null, null, null, null, null, null, null);
+            ApplyLineProperties(ref shape25, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, null, null, null, null, null, null);
             styles[25] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };

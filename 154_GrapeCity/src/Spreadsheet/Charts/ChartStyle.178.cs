@@ -97,7 +97,7 @@ public partial class ChartStyle
         // slots 7, 9 and 25.
         entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
         entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
-        entry._spPr = new ShapeProperties(isImplicit: false);
+        entry._spPr = new ShapeProperties(false);
         // The pattern's foreground is PhColor adjusted by 0.2 and 0.8 and its background is plain
         // PhColor, so the stripes are drawn in two shades of the series colour.
         entry._spPr._fill = new PatternBrush(
@@ -120,7 +120,7 @@ public partial class ChartStyle
         styles[5] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
         entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
-        entry._spPr = new ShapeProperties(isImplicit: false);
+        entry._spPr = new ShapeProperties(false);
         entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
         // A new effect list and shadow are made here instead of reusing those from slot 5, so the
         // two entries never share an effect object.

@@ -107,7 +107,7 @@ namespace GrapeCity.Spreadsheet.Charts
             b._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 28575.0 is three times the 9525.0 width used elsewhere in this style. Entry 25 uses
             // 19050.0, which is twice that width.
-            ApplyLineProperties(ref b._spPr, PhColor, lineWidth: 28575.0, lineCap: LineCap.Round, lineJoin: LineJoin.Round);
+            ApplyLineProperties(ref b._spPr, PhColor, w: 28575.0, capType: LineCap.Round, joinType: LineJoin.Round);
             list[7] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
@@ -122,31 +122,31 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(Dark1), StyleEntryModifier.None);
-            ApplyLineProperties(ref b._spPr, PhColor, lineWidth: 9525.0, lineCap: LineCap.Round, lineJoin: LineJoin.Round);
+            ApplyLineProperties(ref b._spPr, PhColor, w: 9525.0, capType: LineCap.Round, joinType: LineJoin.Round);
             b._lnRef._color = SchemeColor.CreateStyleColor(-1);
             list[9] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(Text1, 0.65, 0.35), StyleEntryModifier.None);
-            ApplyLineProperties(ref b._spPr, Text1, 0.15, 0.85, lineWidth: 9525.0);
+            ApplyLineProperties(ref b._spPr, Text1, 0.15, 0.85, w: 9525.0);
             b._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             list[10] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(Dark1), StyleEntryModifier.None);
-            ApplyLineProperties(ref b._spPr, Text1, 0.5, 0.5, lineWidth: 9525.0);
+            ApplyLineProperties(ref b._spPr, Text1, 0.5, 0.5, w: 9525.0);
             b._spPr._fill = new SolidColorBrush(
                 CreateThemeColorWithTransforms(Dark1, 0.75, 0.25));
             list[11] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(Dark1), StyleEntryModifier.None);
-            ApplyLineProperties(ref b._spPr, Text1, 0.35, 0.65, lineWidth: 9525.0, lineJoin: LineJoin.Round);
+            ApplyLineProperties(ref b._spPr, Text1, 0.35, 0.65, w: 9525.0, joinType: LineJoin.Round);
             list[12] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(Dark1), StyleEntryModifier.None);
-            ApplyLineProperties(ref b._spPr, Text1, 0.5, 0.5, lineWidth: 9525.0, lineJoin: LineJoin.Round);
+            ApplyLineProperties(ref b._spPr, Text1, 0.5, 0.5, w: 9525.0, joinType: LineJoin.Round);
             list[13] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
@@ -167,12 +167,12 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(Dark1), StyleEntryModifier.None);
-            ApplyLineProperties(ref b._spPr, Text1, 0.35, 0.65, lineWidth: 9525.0, lineJoin: LineJoin.Round);
+            ApplyLineProperties(ref b._spPr, Text1, 0.35, 0.65, w: 9525.0, joinType: LineJoin.Round);
             list[17] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(Dark1), StyleEntryModifier.None);
-            ApplyLineProperties(ref b._spPr, Text1, 0.35, 0.65, lineWidth: 9525.0);
+            ApplyLineProperties(ref b._spPr, Text1, 0.35, 0.65, w: 9525.0);
             list[18] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
@@ -193,7 +193,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(Dark1), StyleEntryModifier.None);
-            ApplyLineProperties(ref b._spPr, Text1, 0.35, 0.65, lineWidth: 9525.0, lineJoin: LineJoin.Round);
+            ApplyLineProperties(ref b._spPr, Text1, 0.35, 0.65, w: 9525.0, joinType: LineJoin.Round);
             list[23] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(Dark1), StyleEntryModifier.None);
-            ApplyLineProperties(ref b._spPr, PhColor, lineWidth: 19050.0, lineCap: LineCap.Round);
+            ApplyLineProperties(ref b._spPr, PhColor, w: 19050.0, capType: LineCap.Round);
             b._lnRef._color = SchemeColor.CreateStyleColor(-1);
             list[25] = b;
 
@@ -216,7 +216,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(Dark1), StyleEntryModifier.None);
-            ApplyLineProperties(ref b._spPr, Text1, 0.5, 0.5, lineWidth: 9525.0);
+            ApplyLineProperties(ref b._spPr, Text1, 0.5, 0.5, w: 9525.0);
             b._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(Light1));
             list[27] = b;
 

@@ -599,7 +599,7 @@ namespace GrapeCity.Spreadsheet.Charts
             return SchemeColor.CreateThemeColor(color);
         }
 
-        private static SchemeColor CreateThemeColorWithTransforms(SchemeThemeColors color,double? tint,double? shade, double? alpha = null, double? beveledJoinLimit = null, double? redMod = null,
+        private static SchemeColor CreateThemeColorWithTransforms(SchemeThemeColors color,double? tint = null,double? shade = null, double? alpha = null, double? beveledJoinLimit = null, double? redMod = null,
             double? greenMod = null)
         {
             return ApplyColorTransforms(SchemeColor.CreateThemeColor(color), tint, shade, alpha, beveledJoinLimit, redMod, greenMod);

@@ -31,7 +31,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 10,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[0] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -40,7 +40,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[1] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -50,14 +50,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 10,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[2] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[3] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -68,7 +68,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200
+				Kerning = 1200
 			};
 			// This entry gets its own body properties, built field by field, instead of the shared
 			// helper used for slots 19 and 24.
@@ -124,7 +124,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[10] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -159,7 +159,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200
+				Kerning = 1200
 			};
 			// The shared helper supplies the text body layout. Slot 24 uses it as well.
 			entry._bodyPr = ChartStyle.CreateTextBodyProperties();
@@ -174,7 +174,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[22] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -187,9 +187,9 @@ namespace GrapeCity.Spreadsheet.Charts
 			{
 				FontSize = 14,
 				Bold = false,
-				_r = 1200,
-				_t = 0,
-				_v = 0
+				Kerning = 1200,
+				Spacing = 0,
+				Baseline = 0
 			};
 			entry._bodyPr = ChartStyle.CreateTextBodyProperties();
 			entries[24] = entry;
@@ -202,7 +202,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[26] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -213,7 +213,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new GcDrawing.TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[28] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

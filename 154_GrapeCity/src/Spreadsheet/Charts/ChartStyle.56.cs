@@ -101,7 +101,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // This differs from slots 5, 6 and 8 by width 0x3e03 and no cap, and it leaves line
             // style and alignment unset.
-            ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, 0x3e03L, new LineCap?(LineCap.None), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, 0x3e03L, new LineCap?(LineCap.Flat), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
             entryArray[7] = entry;
             SetStyleEntry(ref entry, 0, 2, 1, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
@@ -112,7 +112,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             // SetStyleEntry gave it, since the third argument is 0.
             SetStyleEntry(ref entry, 0, 2, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
-            ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, 0x2535L, new LineCap?(LineCap.None), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, 0x2535L, new LineCap?(LineCap.Flat), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
             entryArray[9] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), 0.15, 0.85, null, 0x2535L, null, null, null, null, null, null, null, null, null);
@@ -180,7 +180,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             SetStyleEntry(ref entry, 0, 2, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // Like slot 9, but with no line join. The fill reference colour is left unchanged.
-            ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, 0x2535L, new LineCap?(LineCap.None), null, null, null, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, 0x2535L, new LineCap?(LineCap.Flat), null, null, null, null, null, null, null, null);
             entryArray[0x19] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true);

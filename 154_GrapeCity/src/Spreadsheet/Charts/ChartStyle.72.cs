@@ -78,16 +78,13 @@ namespace GrapeCity.Spreadsheet.Charts
 				Underline = TextUnderline.None,
 				Strike = TextStrike.None,
 				Baseline = 0.0,
-				_ak = new TextFont
-				{
-					TypefaceName = "Calibri"
-				}
+				FontName = "Calibri"
 			};
 			array[3] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-			// A fresh ShapeProperties with defaultLine false replaces the one SetStyleEntry made,
+			// A fresh ShapeProperties(false) replaces the one SetStyleEntry made,
 			// so this entry carries only the fill below and no line.
-			_Line2._spPr = new ShapeProperties(defaultLine: false);
+			_Line2._spPr = new ShapeProperties(false);
 			_Line2._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, 0.75));
 			_Line2._defRPr = new TextFormat(isBuiltIn: true)
 			{
@@ -217,7 +214,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			};
 			// The spPr is replaced here after the text format is set. Only the fill set below
 			// stays on this entry's shape.
-			_Line2._spPr = new ShapeProperties(defaultLine: false);
+			_Line2._spPr = new ShapeProperties(false);
 			_Line2._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, 0.39));
 			array[19] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -266,7 +263,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
 			// The shape properties are rebuilt with no default line, and NoPen then makes the
 			// outline explicitly absent.
-			_Line2._spPr = new ShapeProperties(defaultLine: false);
+			_Line2._spPr = new ShapeProperties(false);
 			_Line2._spPr._lineProperties = Pen.NoPen;
 			_Line2._defRPr = new TextFormat(isBuiltIn: true)
 			{

@@ -23,29 +23,29 @@ namespace GrapeCity.Spreadsheet.Charts
             // In every two-number transform call in this method, the two values sum to one, for
             // example 0.5 and 0.5, 0.65 and 0.35, or 0.05 and 0.95.
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.5d, 0.5d, null, null, null, null)), StyleEntryModifier.None);
-            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[0] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.5d, 0.5d, null, null, null, null)), StyleEntryModifier.None);
             // Line widths are in EMUs, where 12700 make one point. 9525 is 0.75 pt, 15875 is 1.25
             // pt and 28575 is 2.25 pt.
             ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.Text1, 0.050000000000000003d, 0.94999999999999996d, null, 9525d, null, null, null, null, null, null, null, null, null);
-            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[1] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Text1)), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
-            ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.Text1, 0.14999999999999999d, 0.84999999999999998d, null, 9525d, GcDrawing.LineCap.Flat, GcDrawing.LineStyle.Simple, GcDrawing.PenAlignment.Center, GcDrawing.LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.Text1, 0.14999999999999999d, 0.84999999999999998d, null, 9525d, GcDrawing.LineCap.Flat, GcDrawing.LineStyle.Single, GcDrawing.PenAlignment.Center, GcDrawing.LineJoin.Round, null, null, null, null, null);
             // The fill is assigned after ApplyLineProperties has set up _spPr, so it lands on the
             // shape properties that call prepared.
             entry._spPr._fill = new GcDrawing.SolidColorBrush(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Background1));
             // Entry 2 uses a text size of 10, while most other text-bearing entries use 9.
-            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 10d, _r = 1200 };
+            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 10d, Kerning = 1200 };
             entries[2] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.5d, 0.5d, null, null, null, null)), StyleEntryModifier.None);
-            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[3] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Dark1, 0.65d, 0.35d, null, null, null, null)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.Dark1, 0.25d, 0.75d, null, null, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new GcDrawing.SolidColorBrush(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Light1));
-            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             // Only entry 4 gets its own text body settings. It keeps unrotated, horizontal,
             // wrapped text, clipped on overflow and anchored at the centre.
             entry._bodyPr = new GcDrawing.TextBodyProperties();
@@ -94,7 +94,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[9] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.5d, 0.5d, null, null, null, null)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.Text1, 0.14999999999999999d, 0.84999999999999998d, null, 9525d, null, null, null, null, null, null, null, null, null);
-            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[10] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.Text1, 0.65d, 0.34999999999999998d, null, 9525d, null, null, null, null, null, null, null, null, null);
@@ -113,7 +113,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
             // Entries 15 and 22 draw the same fully specified line as entry 2: a flat cap, simple
             // style, centre alignment and a round join.
-            ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.Text1, 0.050000000000000003d, 0.94999999999999996d, null, 9525d, GcDrawing.LineCap.Flat, GcDrawing.LineStyle.Simple, GcDrawing.PenAlignment.Center, GcDrawing.LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.Text1, 0.050000000000000003d, 0.94999999999999996d, null, 9525d, GcDrawing.LineCap.Flat, GcDrawing.LineStyle.Single, GcDrawing.PenAlignment.Center, GcDrawing.LineJoin.Round, null, null, null, null, null);
             entries[15] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
             // No width is given here, unlike the neighbouring entries that pass 9525.
@@ -126,29 +126,29 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.Text1, 0.34999999999999998d, 0.65000000000000002d, null, 9525d, null, null, null, null, null, null, null, null, null);
             entries[18] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.5d, 0.5d, null, null, null, null)), StyleEntryModifier.None);
-            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[19] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Text1)), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
             // Entries 20 and 21 share one StyleEntry instance, so editing either one edits both.
             entries[20] = entries[21] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.5d, 0.5d, null, null, null, null)), StyleEntryModifier.None);
-            ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.Text1, 0.050000000000000003d, 0.94999999999999996d, null, 9525d, GcDrawing.LineCap.Flat, GcDrawing.LineStyle.Simple, GcDrawing.PenAlignment.Center, GcDrawing.LineJoin.Round, null, null, null, null, null);
-            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+            ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.Text1, 0.050000000000000003d, 0.94999999999999996d, null, 9525d, GcDrawing.LineCap.Flat, GcDrawing.LineStyle.Single, GcDrawing.PenAlignment.Center, GcDrawing.LineJoin.Round, null, null, null, null, null);
+            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[22] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.Text1, 0.34999999999999998d, 0.65000000000000002d, null, 9525d, null, null, null, GcDrawing.LineJoin.Round, null, null, null, null, null);
             entries[23] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65000000000000002d, 0.34999999999999998d, null, null, null, null)), StyleEntryModifier.None);
             // Entry 24 uses the largest text in the table at 16, sets Bold and Capitalization
-            // explicitly, and also sets _t and _v.
-            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 16d, Bold = false, _r = 1200, Capitalization = GcDrawing.TextCaps.None, _t = 50, _v = 0d };
+            // explicitly, and also sets Spacing and Baseline.
+            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 16d, Bold = false, Kerning = 1200, Capitalization = GcDrawing.TextCaps.None, Spacing = 50, Baseline = 0d };
             entries[24] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             entry._lnRef._color = Core.SchemeColor.CreateStyleColor(-0x1);
             ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.PhColor, null, null, null, 15875d, GcDrawing.LineCap.Round, null, null, null, null, null, null, null, null);
             entries[25] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.5d, 0.5d, null, null, null, null)), StyleEntryModifier.None);
-            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[26] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.Text1, 0.65000000000000002d, 0.34999999999999998d, null, 9525d, null, null, null, null, null, null, null, null, null);
@@ -156,7 +156,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[27] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.5d, 0.5d, null, null, null, null)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.Text1, 0.050000000000000003d, 0.94999999999999996d, null, 9525d, null, null, null, null, null, null, null, null, null);
-            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new GcDrawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[28] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
             // This replaces the shape properties wholesale with a fresh instance that carries only
