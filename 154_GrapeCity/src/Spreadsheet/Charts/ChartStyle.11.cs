@@ -55,14 +55,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 			// ApplyLineProperties takes _spPr by ref and may replace it, so fills and effects for
 			// an entry are set only after this call.
-			ApplyLineProperties(ref entry._spPr, Dark1, 0.75, 0.25, null, 19050d, LC.Round, LS.Solid, PA.Center, LJ.Round, null, null, null, null, null);
+			ApplyLineProperties(ref entry._spPr, Dark1, 0.75, 0.25, null, 19050d, LC.Round, LS.Single, PA.Center, LJ.Round, null, null, null, null, null);
 			entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200, Capitalization = TextCaps.All,Baseline = 0 };
 			entry._defRPr.Effects._innerArray = null;
 			entries[1] =
 				entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CV.CreateThemeColor(Dark1), StyleEntryModifier.None);
-			ApplyLineProperties(ref entry._spPr, Dark1, 0.25, 0.75, null, 9525d, LC.Round, LS.Solid, PA.Center, LJ.Round, null, null, null, null, null);
+			ApplyLineProperties(ref entry._spPr, Dark1, 0.25, 0.75, null, 9525d, LC.Round, LS.Single, PA.Center, LJ.Round, null, null, null, null, null);
 			// This fill is set after ApplyLineProperties so the call cannot overwrite it. Gradient
 			// positions run from 0 to 100000, so the stop at 39000 falls 39% along the path.
 			// Light1 stays flat up to that stop, then shifts to its transformed shade at the end.
@@ -198,12 +198,12 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CV.CreateThemeColor(Dark1), StyleEntryModifier.None);
 			// Entries 15 and 16 differ only in the shading factors: 0.15 and 0.85 against 0.05 and
 			// 0.95.
-			ApplyLineProperties(ref entry._spPr, Dark1, 0.15, 0.85, null, 6350d, LC.Round, LS.Solid, PA.Center, LJ.Round, null, null, null, null, null);
+			ApplyLineProperties(ref entry._spPr, Dark1, 0.15, 0.85, null, 6350d, LC.Round, LS.Single, PA.Center, LJ.Round, null, null, null, null, null);
 			entries[15] =
 				entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CV.CreateThemeColor(Dark1), StyleEntryModifier.None);
-			ApplyLineProperties(ref entry._spPr, Dark1, 0.05, 0.95, null, 6350d, LC.Round, LS.Solid, PA.Center, LJ.Round, null, null, null, null, null);
+			ApplyLineProperties(ref entry._spPr, Dark1, 0.05, 0.95, null, 6350d, LC.Round, LS.Single, PA.Center, LJ.Round, null, null, null, null, null);
 			entries[16] =
 				entry;
 

@@ -550,9 +550,9 @@ namespace GrapeCity.Spreadsheet.Charts
         /// </summary>
         private static void ApplyLineProperties(ref ShapeProperties spPr, 
             SchemeThemeColors? themeColor, 
-            double? tint, 
-            double? shade, 
-            double? alpha, 
+            double? tint = null, 
+            double? shade = null, 
+            double? alpha = null, 
             double? w = null, 
             LineCap? capType = null,
             LineStyle? cmpdLnStyle = null, 

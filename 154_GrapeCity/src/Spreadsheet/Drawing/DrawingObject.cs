@@ -57,6 +57,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal WorksheetDrawing WorksheetDrawing
         {
             get { return _worksheetDrawing; }
+            set { SetWorksheetDrawing(value); }
         }
 
         /// <param name="autoDetectGroupBox">Used by groups, which register their option buttons again.</param>
@@ -68,6 +69,21 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal DrawingObject Parent
         {
             get { return _parent; }
+        }
+
+        /// <summary>
+        /// Puts a child into this object at the index (at the end for -1); groups, chart parts and
+        /// the objects a frame hosts hold children, other objects none.
+        /// </summary>
+        internal virtual void AddChild(DrawingObject child, int index = -1)
+        {
+        }
+
+        /// <summary>
+        /// Takes a child out of this object; objects that hold no children have none to take out.
+        /// </summary>
+        internal virtual void Remove(DrawingObject drawingObject)
+        {
         }
 
         /// <summary>

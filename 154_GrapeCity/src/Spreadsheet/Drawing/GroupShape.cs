@@ -935,7 +935,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 		/// </summary>
 		internal void Add(Shape shape, bool updateRotatable, int zOrder = -1, bool autoDetectGroupBox = true)
 		{
-			m_b(shape, zOrder, autoDetectGroupBox);
+			InsertChild(shape, zOrder, autoDetectGroupBox);
 			WorksheetDrawing worksheetDrawing = this.WorksheetDrawing;
 			if (worksheetDrawing != null)
 			{

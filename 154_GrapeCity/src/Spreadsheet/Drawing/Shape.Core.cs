@@ -18,10 +18,84 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// <summary>The shape's text, or null while it has none.</summary>
         internal GrapeCity.Drawing.TextDocument _txBody;
 
+        // The preset geometries, built on demand by GetBuiltinShapeProperties; indexed by the
+        // preset's AutoShapeType value - 1 (Line .. ChartPlus).
+        private static readonly ShapeProperties[] builtinShapeProperties = new ShapeProperties[(int)AutoShapeType.ChartPlus];
+
+        /// <summary>
+        /// A shape with the given properties; a group or a chart part may start with none.
+        /// </summary>
+        internal Shape(ShapeProperties shapeProperties)
+        {
+            _shapeProperties = shapeProperties;
+            _childShapes = new DynamicArray<Shape>(0);
+            _connectors = new DynamicArray<ConnectionShape>(0);
+        }
+
+        /// <summary>
+        /// A shape of the given kind, with new properties that hold the kind's preset geometry.
+        /// </summary>
+        internal Shape(AutoShapeType type)
+            : this(new ShapeProperties(true), type)
+        {
+        }
+
+        /// <summary>
+        /// A shape with the given properties made the given kind: properties of another kind take
+        /// the kind (and, for a preset, its geometry), so callers pass properties they own.
+        /// </summary>
+        internal Shape(ShapeProperties shapeProperties, AutoShapeType type)
+            : this(shapeProperties)
+        {
+            if (shapeProperties != null && type != AutoShapeType.Unspecified && shapeProperties._autoShapeType != type)
+            {
+                shapeProperties.ChangeShapeType(type);
+                if (type >= AutoShapeType.Line && type <= AutoShapeType.ChartPlus)
+                    GetBuiltInShapeProperties();
+            }
+        }
+
+        /// <summary>
+        /// Lays the preset geometry of the shape's kind onto its properties, with the preset's
+        /// connection sites and adjust handles; chart parts and data labels take fewer.
+        /// </summary>
+        private protected virtual void GetBuiltInShapeProperties()
+        {
+            GetBuiltinShapeProperties(_shapeProperties._autoShapeType, _shapeProperties);
+        }
+
         internal ShapeProperties ShapeProperties
         {
             get { return _shapeProperties; }
             set { _shapeProperties = value; }
+        }
+
+        internal override void AddChild(DrawingObject child, int index = -1)
+        {
+            InsertChild((Shape)child, index, true);
+        }
+
+        /// <summary>
+        /// Puts the child among this shape's children at the z-order given (at the end for -1 or
+        /// one past the last), makes this shape its parent and gives it this shape's drawing. The
+        /// children's z-orders are their indexes here.
+        /// </summary>
+        internal void InsertChild(Shape child, int zOrder, bool autoDetectGroupBox)
+        {
+            int count = _childShapes._size;
+            if (zOrder < 0 || zOrder >= count)
+            {
+                zOrder = count;
+                _childShapes.Add(child);
+            }
+            else
+            {
+                _childShapes.Insert(zOrder, child);
+            }
+            for (int i = zOrder, n = _childShapes._size; i < n; i++)
+                _childShapes._innerArray[i].SetZOrderDirect(i);
+            child._parent = this;
+            child.SetWorksheetDrawing(WorksheetDrawing, autoDetectGroupBox);
         }
 
         /// <summary>
