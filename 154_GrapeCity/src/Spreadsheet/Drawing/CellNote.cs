@@ -148,6 +148,15 @@ namespace GrapeCity.Spreadsheet.Drawing
 			}
 		}
 
+		/// <summary>
+		/// Gets whether the note is shown all the time: its saved visibility (cNvPr hidden), as
+		/// against a hidden note shown for a while (VisibleCore) or on hover.
+		/// </summary>
+		internal bool PermanentVisible
+		{
+			get { return !_cNvPr._hidden; }
+		}
+
 		public bool IsHiddenCommentDisplayed
 		{
 			get { return !PermanentVisible && VisibleCore; }

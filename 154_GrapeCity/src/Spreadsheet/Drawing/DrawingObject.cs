@@ -13,7 +13,7 @@ namespace GrapeCity.Spreadsheet.Drawing
     /// yet (see _WIP_NOTES.md).
     /// </remarks>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public abstract partial class DrawingObject
+    public abstract partial class DrawingObject : System.IEquatable<DrawingObject>
     {
         /// <summary>The cell point of the top-left corner.</summary>
         internal AnchorPoint _startAnchorPoint;
@@ -69,6 +69,14 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal DrawingObject Parent
         {
             get { return _parent; }
+        }
+
+        /// <summary>
+        /// An object is equal only to itself (the drawing's spatial index finds objects by it).
+        /// </summary>
+        public bool Equals(DrawingObject other)
+        {
+            return ReferenceEquals(this, other);
         }
 
         /// <summary>

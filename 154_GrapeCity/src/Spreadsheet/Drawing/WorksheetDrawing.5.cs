@@ -96,7 +96,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 				// The spatial index returns candidate nodes whose bounds touch the range; each hit
 				// is then narrowed by the node test and, except for worksheet copy, by the
 				// object's own test.
-				int[] indexesOfLevel0 = rtree.QueryIndexes(startRow, startColumn, rowEnd, columnEnd, out numIndexes);
+				int[] indexesOfLevel0 = rtree.QueryIndexes(startRow, startColumn, rowEnd, columnEnd, out numIndexes, null);
 				if (numIndexes != 0)
 				{
 					DrawingObject[] values = rtree._values;

@@ -400,7 +400,7 @@ public partial class WorksheetDrawing : IChartObjects, IShapes, IPictures, IButt
         var rtree = spatialIndex;
         int[] s;
         int count;
-        s = rtree.QueryIndexes(column, row, column2, row2, out count);
+        s = rtree.QueryIndexes(column, row, column2, row2, out count, null);
         if (count != 0)
         {
             var selectedShapes = new DynamicArray<Shape>(count);
@@ -494,7 +494,7 @@ public partial class WorksheetDrawing : IChartObjects, IShapes, IPictures, IButt
         var rtree = spatialIndex;
         int[] s;
         int count;
-        s = rtree.QueryIndexes(column, row, column2, row2, out count);
+        s = rtree.QueryIndexes(column, row, column2, row2, out count, null);
         if (count != 0)
         {
             var objects = rtree._values;
@@ -545,7 +545,7 @@ public partial class WorksheetDrawing : IChartObjects, IShapes, IPictures, IButt
             int count;
             // The query reaches int.MaxValue in both directions, so it finds everything from the
             // anchor cell to the sheet's end.
-            s = rtree.QueryIndexes(anchorColumn, anchorRow, int.MaxValue, int.MaxValue, out count);
+            s = rtree.QueryIndexes(anchorColumn, anchorRow, int.MaxValue, int.MaxValue, out count, null);
             if (count != 0)
             {
                 var objects = rtree._values;
@@ -1051,7 +1051,7 @@ public partial class WorksheetDrawing : IChartObjects, IShapes, IPictures, IButt
             startColumn = startAnchorPoint.Column,
             endRow = endAnchorPoint.Row,
             endColumn = endAnchorPoint.Column;
-        int[] s = rtree.QueryIndexes(startColumn, startRow, endColumn, endRow, out int count);
+        int[] s = rtree.QueryIndexes(startColumn, startRow, endColumn, endRow, out int count, null);
         if (count == 0)
         {
             if (includeFreeFloating)
@@ -1116,7 +1116,7 @@ public partial class WorksheetDrawing : IChartObjects, IShapes, IPictures, IButt
     {
         if (queryShapeType != QueryShapeType.Comment)
         {
-            _ = spatialIndex.QueryIndexes(column, row, column2, row2, out int count);
+            _ = spatialIndex.QueryIndexes(column, row, column2, row2, out int count, null);
             if (count != 0)
             {
                 return true;

@@ -102,7 +102,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
         }
 
 
-        public ThreeDGeometryShape(ShapeProperties shapeProperties, AutoShapeType type) :
+        public ThreeDGeometryShape(ShapeProperties shapeProperties, AutoShapeType type = AutoShapeType.Rect) :
             base(shapeProperties, type, (ChartElement)(-1))
         {
             Selectable = false;
@@ -113,7 +113,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
     {
         public GridlineGeometryShape() { }
 
-        public GridlineGeometryShape(ShapeProperties shapeProperties, AutoShapeType type) :
+        public GridlineGeometryShape(ShapeProperties shapeProperties, AutoShapeType type = AutoShapeType.Rect) :
             base(shapeProperties, type)
         {
             Selectable = false;
