@@ -123,6 +123,15 @@ namespace GrapeCity.Spreadsheet.Drawing
             _arrayIndex = zOrder;
         }
 
+        /// <summary>
+        /// Gets whether the object is painted through a bitmap compatible with the screen; notes,
+        /// controls and frames whose content asks for it say yes.
+        /// </summary>
+        internal virtual bool RequireCompatibleBitmap
+        {
+            get { return false; }
+        }
+
         internal bool VisibleCore
         {
             get { return !_notVisibleCore; }

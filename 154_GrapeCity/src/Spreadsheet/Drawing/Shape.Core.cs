@@ -207,6 +207,56 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
 
+        /// <summary>
+        /// Gets or sets whether the user may edit the shape's text (null: the kind decides); the
+        /// shape properties hold it, so it is set on properties of this shape's own.
+        /// </summary>
+        public virtual bool? CanEditText
+        {
+            get { return _shapeProperties?.CanEditText; }
+            set
+            {
+                _shapeProperties = _shapeProperties.GetMutableSpPr();
+                _shapeProperties.CanEditText = value;
+            }
+        }
+
+        /// <summary>Gets whether the rotation handle is shown: when the shape can rotate.</summary>
+        public virtual bool ShowRotation
+        {
+            get { return CanRotate; }
+        }
+
+        /// <summary>Gets whether the shape's adjust handles are shown; chart parts decide per part.</summary>
+        public virtual bool ShowAdjustHandles
+        {
+            get { return true; }
+        }
+
+        /// <summary>Gets whether the shape can be selected together with others; notes and chart parts cannot.</summary>
+        public virtual bool CanMultipleSelect
+        {
+            get { return true; }
+        }
+
+        /// <summary>Gets whether the shape's points can be edited; notes and controls say no.</summary>
+        public virtual bool CanEditPoints
+        {
+            get { return true; }
+        }
+
+        /// <summary>Gets whether the selection is drawn while a command works on the shape; notes say yes.</summary>
+        public virtual bool ShowSelectionOnProcessing
+        {
+            get { return false; }
+        }
+
+        /// <summary>Gets whether the selected shape takes the user's clicks itself; graphic frames do.</summary>
+        public virtual bool IsSelectedInteractionSupported
+        {
+            get { return false; }
+        }
+
         /// <summary>Gets whether the shape is a connector; ConnectionShape says yes.</summary>
         public virtual bool Connector
         {
