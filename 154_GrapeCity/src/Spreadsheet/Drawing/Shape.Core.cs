@@ -257,6 +257,63 @@ namespace GrapeCity.Spreadsheet.Drawing
             get { return false; }
         }
 
+        /// <summary>Gets or sets the shape's text (its txBody), or null while it has none.</summary>
+        internal GrapeCity.Drawing.TextDocument TextDocument
+        {
+            get { return _txBody; }
+            set { _txBody = value; }
+        }
+
+        /// <summary>Gets or sets whether a click selects the shape; chart geometry passes clicks to its parent.</summary>
+        internal bool Selectable { get; set; } = true;
+
+        /// <summary>Gets or sets whether the shape's selection is drawn.</summary>
+        internal bool ShowSelection { get; set; } = true;
+
+        /// <summary>
+        /// Gets or sets whether the bounds are absolute; chart parts keep theirs relative to the
+        /// parent (the unit square fills it).
+        /// </summary>
+        internal bool IsAbsoluteSize { get; set; } = true;
+
+        /// <summary>Gets or sets whether the shape is scaled with the screen's DPI.</summary>
+        internal bool DpiAwareness { get; set; } = true;
+
+        /// <summary>Gets or sets whether the shape's text is drawn for sharpness; chart parts ask for it.</summary>
+        internal bool RequireTextSharpness { get; set; }
+
+        /// <summary>Makes the bounds relative to the parent rectangle (the unit square fills it).</summary>
+        internal virtual void ToRelative(GrapeCity.Drawing.Rectangle parentRect)
+        {
+            BoundsCore = BoundsCore.RelativeTo(parentRect);
+        }
+
+        /// <summary>Makes relative bounds absolute again within the parent rectangle.</summary>
+        internal virtual void FromRelative(GrapeCity.Drawing.Rectangle parentRect)
+        {
+            BoundsCore = parentRect.ApplyRelative(BoundsCore);
+        }
+
+        /// <summary>
+        /// The rectangle that holds <paramref name="rect"/> turned by <paramref name="rotation"/>
+        /// degrees about its centre.
+        /// </summary>
+        internal GrapeCity.Drawing.Rectangle GetRotatedRectangle(GrapeCity.Drawing.Rectangle rect, double rotation)
+        {
+            if (rotation == 0)
+                return rect;
+            var corners = GrapeCity.Drawing.GeometryHelper.Rotate(rect, GrapeCity.Drawing.GeometryHelper.ToRadians(rotation));
+            double left = corners[0].X, top = corners[0].Y, right = left, bottom = top;
+            for (int i = 1; i < corners.Length; i++)
+            {
+                left = System.Math.Min(left, corners[i].X);
+                top = System.Math.Min(top, corners[i].Y);
+                right = System.Math.Max(right, corners[i].X);
+                bottom = System.Math.Max(bottom, corners[i].Y);
+            }
+            return new GrapeCity.Drawing.Rectangle(left, top, right, bottom);
+        }
+
         /// <summary>Gets whether the shape is a connector; ConnectionShape says yes.</summary>
         public virtual bool Connector
         {
