@@ -749,8 +749,8 @@ namespace GrapeCity.Spreadsheet.Drawing
 		#region IShape
 		public override GrapeCity.Drawing.Brush GetDefaultTextFill()
 		{
-			Color backColor = AttachedWorkbook._styles.NormalStyle.Font.Color;
-			var schemeColor = backColor.ToSchemeColor(AttachedWorkbook);
+			Color backColor = AssociatedWorkbook._styles.NormalStyle.Font.Color;
+			var schemeColor = backColor.ToSchemeColor(AssociatedWorkbook);
 			return new SolidColorBrush(schemeColor);
 		}
 		#endregion

@@ -72,6 +72,15 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>
+        /// Gets the workbook of the drawing that holds the object (a grouped object or a chart
+        /// part reaches it through its top-level object), or null while it is in none.
+        /// </summary>
+        internal virtual Workbook AssociatedWorkbook
+        {
+            get { return (WorksheetDrawing ?? Root.WorksheetDrawing)?.Worksheet?.Workbook; }
+        }
+
+        /// <summary>
         /// An object is equal only to itself (the drawing's spatial index finds objects by it).
         /// </summary>
         public bool Equals(DrawingObject other)

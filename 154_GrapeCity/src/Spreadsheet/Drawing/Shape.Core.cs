@@ -76,6 +76,16 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>
+        /// Adds the other shape's children after this shape's own (chart layers laid out apart,
+        /// merged into one).
+        /// </summary>
+        internal void AppendChilds(Shape shape)
+        {
+            for (int i = 0, n = shape._childShapes._size; i < n; i++)
+                AddChild(shape._childShapes._innerArray[i]);
+        }
+
+        /// <summary>
         /// Puts the child among this shape's children at the z-order given (at the end for -1 or
         /// one past the last), makes this shape its parent and gives it this shape's drawing. The
         /// children's z-orders are their indexes here.
@@ -255,6 +265,47 @@ namespace GrapeCity.Spreadsheet.Drawing
         public virtual bool IsSelectedInteractionSupported
         {
             get { return false; }
+        }
+
+        /// <summary>Gets or sets the left edge in pixels.</summary>
+        public double Left
+        {
+            get { return Bounds.Left; }
+            set { var r = Bounds; SetBounds(new GrapeCity.Drawing.Rectangle(value, r.Top, value + r.Width, r.Bottom)); }
+        }
+
+        /// <summary>Gets or sets the top edge in pixels.</summary>
+        public double Top
+        {
+            get { return Bounds.Top; }
+            set { var r = Bounds; SetBounds(new GrapeCity.Drawing.Rectangle(r.Left, value, r.Right, value + r.Height)); }
+        }
+
+        /// <summary>Gets or sets the width in pixels; the left edge stays.</summary>
+        public double Width
+        {
+            get { return Bounds.Width; }
+            set { var r = Bounds; SetBounds(new GrapeCity.Drawing.Rectangle(r.Left, r.Top, r.Left + value, r.Bottom)); }
+        }
+
+        /// <summary>Gets or sets the height in pixels; the top edge stays.</summary>
+        public double Height
+        {
+            get { return Bounds.Height; }
+            set { var r = Bounds; SetBounds(new GrapeCity.Drawing.Rectangle(r.Left, r.Top, r.Right, r.Top + value)); }
+        }
+
+        /// <summary>
+        /// Moves the shape to the rectangle: in a worksheet drawing its cell anchors take the
+        /// rectangle as its placement stores it; otherwise (a chart part) its bounds do.
+        /// </summary>
+        private void SetBounds(GrapeCity.Drawing.Rectangle rect)
+        {
+            if (WorksheetDrawing != null)
+                WorksheetDrawing.UpdateDrawingObjectAnchorPoints(this, ref rect);
+            else
+                BoundsCore = rect;
+            NotifyUI();
         }
 
         /// <summary>Gets or sets the shape's text (its txBody), or null while it has none.</summary>
