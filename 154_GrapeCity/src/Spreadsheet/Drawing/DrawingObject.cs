@@ -45,6 +45,8 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal double _paintX2;
         internal double _paintY2;
         internal WorksheetDrawing _worksheetDrawing;
+        /// <summary>What the user may not do to the object (the a:*Locks element of its non-visual properties).</summary>
+        internal DrawingObjectLocks _locks;
         internal ClientData _clientData = ClientData.Locked | ClientData.Print;
         // Painted visibility; the saved visibility is the cNvPr hidden flag (a hidden note shown
         // while navigating comments turns only this on).
@@ -139,6 +141,28 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal virtual bool RequireCompatibleBitmap
         {
             get { return false; }
+        }
+
+        // The a:*Locks attribute of each DrawingObjectLocks bit, lowest bit first.
+        private static readonly string[] s_lockNames =
+        {
+            "noAdjustHandles", "noChangeArrowheads", "noChangeAspect", "noChangeShapeType", "noEditPoints", "noGrp",
+            "noMove", "noResize", "noRot", "noSelect", "noTextEdit", "noCrop", "noUngrp", "noDrilldown",
+        };
+
+        /// <summary>
+        /// Writes the locks element (a:graphicFrameLocks, a:grpSpLocks ...) with an attribute for
+        /// each lock that is set.
+        /// </summary>
+        internal static void ExportLocks(System.Xml.XmlWriter writer, string localName, DrawingObjectLocks locks)
+        {
+            writer.WriteStartElement("a", localName, null);
+            for (int i = 0; i < s_lockNames.Length; i++)
+            {
+                if (((int)locks & (1 << i)) != 0)
+                    writer.WriteAttributeString(s_lockNames[i], "1");
+            }
+            writer.WriteEndElement();
         }
 
         internal bool VisibleCore

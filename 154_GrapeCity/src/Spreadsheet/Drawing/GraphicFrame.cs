@@ -594,7 +594,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             // graphicFrameLocks is written only when at least one lock flag is set.
             if ((ushort)(_locks) != 0)
             {
-                m_b(writer, "graphicFrameLocks", _locks);
+                ExportLocks(writer, "graphicFrameLocks", _locks);
             }
 
             writer.WriteEndElement();

@@ -1493,7 +1493,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			writer.WriteStartElement(drawingPrefix, "cNvGrpSpPr", null);
 			if (_locks != 0)
 			{
-				m_b(writer, "grpSpLocks", _locks);
+				ExportLocks(writer, "grpSpLocks", _locks);
 			}
 			writer.WriteEndElement();
 			writer.WriteEndElement();

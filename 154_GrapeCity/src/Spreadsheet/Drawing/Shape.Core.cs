@@ -15,6 +15,12 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// <summary>The connectors whose ends are attached to this shape.</summary>
         internal DynamicArray<ConnectionShape> _connectors;
         internal ShapeProperties _shapeProperties;
+        /// <summary>The macro the shape runs when clicked (the macro attribute), or null.</summary>
+        internal string _macro;
+        /// <summary>Whether the shape is published with the sheet (fPublished).</summary>
+        internal bool _published;
+        /// <summary>Whether the text's margins are chosen automatically (a note's inset mode auto).</summary>
+        internal bool _insetAuto;
         /// <summary>The shape's text, or null while it has none.</summary>
         internal GrapeCity.Drawing.TextDocument _txBody;
 
@@ -229,6 +235,13 @@ namespace GrapeCity.Spreadsheet.Drawing
                 _shapeProperties = _shapeProperties.GetMutableSpPr();
                 _shapeProperties.CanEditText = value;
             }
+        }
+
+        /// <summary>Gets or sets whether the text's margins are chosen automatically.</summary>
+        internal virtual bool AutoMargins
+        {
+            get { return _insetAuto; }
+            set { _insetAuto = value; }
         }
 
         /// <summary>Gets whether the rotation handle is shown: when the shape can rotate.</summary>

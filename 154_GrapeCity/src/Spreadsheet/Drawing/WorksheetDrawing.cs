@@ -380,24 +380,39 @@ namespace GrapeCity.Spreadsheet.Drawing
 			}
 			return -1;
 		}
+		/// <summary>
+		/// Returns the control at the position among controls of type T in sheet order (the
+		/// inverse of GetControlIndex).
+		/// </summary>
+		private T GetControlOfType<T>(int index)
+		{
+			var length = this._controlShapes._size;
+			var controlShapes = this._controlShapes._innerArray;
+			for (var i = 0; i != length; ++i)
+			{
+				if (controlShapes[i].Control is T control && index-- == 0)
+					return control;
+			}
+			throw new ArgumentOutOfRangeException(nameof(index));
+		}
 		int IReadonlyArray<IScrollBar>.Length => CountControlsOfType<GrapeCity.Spreadsheet.FormControls.IScrollBar>();
-		IScrollBar IReadonlyArray<IScrollBar>.this[int index] => m_b<GrapeCity.Spreadsheet.FormControls.IScrollBar>(index);
+		IScrollBar IReadonlyArray<IScrollBar>.this[int index] => GetControlOfType<GrapeCity.Spreadsheet.FormControls.IScrollBar>(index);
 		int IReadonlyArray<IButton>.Length => CountControlsOfType<GrapeCity.Spreadsheet.FormControls.IButton>();
-		IButton IReadonlyArray<IButton>.this[int index] => m_b<GrapeCity.Spreadsheet.FormControls.IButton>(index);
+		IButton IReadonlyArray<IButton>.this[int index] => GetControlOfType<GrapeCity.Spreadsheet.FormControls.IButton>(index);
 		int IReadonlyArray<IDropDown>.Length => CountControlsOfType<GrapeCity.Spreadsheet.FormControls.IDropDown>();
-		IDropDown IReadonlyArray<IDropDown>.this[int index] => m_b<GrapeCity.Spreadsheet.FormControls.IDropDown>(index);
+		IDropDown IReadonlyArray<IDropDown>.this[int index] => GetControlOfType<GrapeCity.Spreadsheet.FormControls.IDropDown>(index);
 		int IReadonlyArray<IListBox>.Length => CountControlsOfType<GrapeCity.Spreadsheet.FormControls.IListBox>();
-		IListBox IReadonlyArray<IListBox>.this[int index] => m_b<GrapeCity.Spreadsheet.FormControls.IListBox>(index);
+		IListBox IReadonlyArray<IListBox>.this[int index] => GetControlOfType<GrapeCity.Spreadsheet.FormControls.IListBox>(index);
 		int IReadonlyArray<ISpinner>.Length => CountControlsOfType<GrapeCity.Spreadsheet.FormControls.ISpinner>();
-		ISpinner IReadonlyArray<ISpinner>.this[int index] => m_b<GrapeCity.Spreadsheet.FormControls.ISpinner>(index);
+		ISpinner IReadonlyArray<ISpinner>.this[int index] => GetControlOfType<GrapeCity.Spreadsheet.FormControls.ISpinner>(index);
 		int IReadonlyArray<ILabel>.Length => CountControlsOfType<GrapeCity.Spreadsheet.FormControls.ILabel>();
-		ILabel IReadonlyArray<ILabel>.this[int index] => m_b<GrapeCity.Spreadsheet.FormControls.ILabel>(index);
+		ILabel IReadonlyArray<ILabel>.this[int index] => GetControlOfType<GrapeCity.Spreadsheet.FormControls.ILabel>(index);
 		int IReadonlyArray<ICheckBox>.Length => CountControlsOfType<GrapeCity.Spreadsheet.FormControls.ICheckBox>();
-		ICheckBox IReadonlyArray<ICheckBox>.this[int index] => m_b<GrapeCity.Spreadsheet.FormControls.ICheckBox>(index);
+		ICheckBox IReadonlyArray<ICheckBox>.this[int index] => GetControlOfType<GrapeCity.Spreadsheet.FormControls.ICheckBox>(index);
 		int IReadonlyArray<IOptionButton>.Length => CountControlsOfType<GrapeCity.Spreadsheet.FormControls.IOptionButton>();
-		IOptionButton IReadonlyArray<IOptionButton>.this[int index] => m_b<GrapeCity.Spreadsheet.FormControls.IOptionButton>(index);
+		IOptionButton IReadonlyArray<IOptionButton>.this[int index] => GetControlOfType<GrapeCity.Spreadsheet.FormControls.IOptionButton>(index);
 		int IReadonlyArray<IGroupBox>.Length => CountControlsOfType<GrapeCity.Spreadsheet.FormControls.IGroupBox>();
-		IGroupBox IReadonlyArray<IGroupBox>.this[int index] => m_b<GrapeCity.Spreadsheet.FormControls.IGroupBox>(index);
+		IGroupBox IReadonlyArray<IGroupBox>.this[int index] => GetControlOfType<GrapeCity.Spreadsheet.FormControls.IGroupBox>(index);
 		IScrollBar IScrollBars.Add(double left, double top, double width, double height) => (GrapeCity.Spreadsheet.FormControls.ScrollBar)AddFormControl(FormControl.ScrollBar, left, top, width, height, false).Control;
 		IButton IButtons.Add(double left, double top, double width, double height) => (GrapeCity.Spreadsheet.FormControls.Button)AddFormControl(FormControl.Button, left, top, width, height, false).Control;
 		IDropDown IDropDowns.Add(double left, double top, double width, double height) => (GrapeCity.Spreadsheet.FormControls.DropDown)AddFormControl(FormControl.DropDown, left, top, width, height, false).Control;
