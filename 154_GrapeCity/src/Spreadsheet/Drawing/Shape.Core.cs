@@ -21,6 +21,8 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal bool _published;
         /// <summary>Whether the text's margins are chosen automatically (a note's inset mode auto).</summary>
         internal bool _insetAuto;
+        /// <summary>The formula whose value is the shape's text (the textlink attribute), or null.</summary>
+        internal string _textLink;
         /// <summary>The shape's text, or null while it has none.</summary>
         internal GrapeCity.Drawing.TextDocument _txBody;
 
@@ -79,6 +81,38 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal override void AddChild(DrawingObject child, int index = -1)
         {
             InsertChild((Shape)child, index, true);
+        }
+
+        /// <summary>Gets the connectors attached to the shape.</summary>
+        internal IReadonlyArray<ConnectionShape> Connectors
+        {
+            get { return this; }
+        }
+
+        /// <summary>
+        /// Connects the begin (or end) of the connector to the connection site of this shape and
+        /// lists the connector here.
+        /// </summary>
+        internal void Attach(ConnectionShape connector, bool begin, int connectionSite)
+        {
+            ref var point = ref begin ? ref connector._beginConnectionPoint : ref connector._endConnectionPoint;
+            point._shape = this;
+            point._id = _cNvPr._id;
+            point._index = connectionSite;
+            if (!_connectors.Contains(connector))
+                _connectors.Add(connector);
+        }
+
+        /// <summary>
+        /// Disconnects the begin (or end) of the connector from this shape; the connector stays
+        /// listed while its other end is attached here too.
+        /// </summary>
+        internal void Detach(ConnectionShape connector, bool begin)
+        {
+            connector.DisconnectData(begin);
+            var other = begin ? connector._endConnectionPoint._shape : connector._beginConnectionPoint._shape;
+            if (other != this)
+                _connectors.Remove(connector);
         }
 
         /// <summary>
