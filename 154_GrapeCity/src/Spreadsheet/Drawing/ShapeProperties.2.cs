@@ -399,8 +399,8 @@ namespace GrapeCity.Spreadsheet.Drawing
             transform2D._flipV = shape.VerticalFlip;
 
             transform2D.Rotation = shape.Rotation;
-            transform2D._extents._b = rect.Width;
-            transform2D._extents._c = rect.Height;
+            transform2D._extents.x = rect.Width;
+            transform2D._extents.y = rect.Height;
 
             return transform2D;
         }

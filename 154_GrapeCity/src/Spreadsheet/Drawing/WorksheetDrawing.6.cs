@@ -750,7 +750,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                     // from the anchors: the end offsets when the object is not move-and-size,
                     // otherwise the distance between the anchors. Math.Abs guards against negative
                     // distances.
-                    if (transform2D._extents._b == 0 || transform2D._extents._c == 0)
+                    if (transform2D._extents.x == 0 || transform2D._extents.y == 0)
                     {
                         double columnOffset, rowOffset;
                         if (graphicFrame._placement != Placement.MoveAndSize)
@@ -764,8 +764,8 @@ namespace GrapeCity.Spreadsheet.Drawing
                             out columnOffset, out rowOffset, 1, 1);
 
                         }
-                        transform2D._extents._b = Math.Abs(columnOffset);
-                        transform2D._extents._c = Math.Abs(rowOffset);
+                        transform2D._extents.x = Math.Abs(columnOffset);
+                        transform2D._extents.y = Math.Abs(rowOffset);
                     }
 
                     return true;
@@ -913,16 +913,16 @@ namespace GrapeCity.Spreadsheet.Drawing
                         // When both extents are zero, the transform has never been laid out.
                         // Offset and size are then derived from the cell anchors, taking the sheet
                         // origin as 0,0.
-                        if (transform2D._extents._b == 0 && transform2D._extents._c == 0)
+                        if (transform2D._extents.x == 0 && transform2D._extents.y == 0)
                         {
                             GetDistance(ref AnchorPoint.Origin, ref dw._startAnchorPoint,
-                                out transform2D._offset._b, out transform2D._offset._c, 1, 1);
+                                out transform2D._offset.x, out transform2D._offset.y, 1, 1);
                             GetDistance(ref dw._startAnchorPoint, ref dw._endAnchorPoint,
-                                out transform2D._extents._b, out transform2D._extents._c, 1, 1);
+                                out transform2D._extents.x, out transform2D._extents.y, 1, 1);
                         }
 
-                        GrapeCity.Drawing.Rectangle rect = new GrapeCity.Drawing.Rectangle(transform2D._offset._b, transform2D._offset._c,
-                            transform2D._offset._b + transform2D._extents._b, transform2D._offset._c + transform2D._extents._c);
+                        GrapeCity.Drawing.Rectangle rect = new GrapeCity.Drawing.Rectangle(transform2D._offset.x, transform2D._offset.y,
+                            transform2D._offset.x + transform2D._extents.x, transform2D._offset.y + transform2D._extents.y);
 
                         CorrectDrawingObjectRectangle(dw, ref rect);
 

@@ -207,7 +207,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                 }
                 else
                 {
-                    limitSize = GetRotatedRectangle(new Rectangle { Size = limitSize }, rotate).Size;
+                    limitSize = GetRotatedRectangle(new Rectangle(default(Point), limitSize), rotate).Size;
                 }
                 autoSize = _textShape.GetAutoSize(drawingContext, context.Worksheet.Drawing, limitSize); // 聚类百分比图“Data Label”最大宽高不能超过PlotArea 7_8docs\Defect_ID_List\Defect_ID_List.md 139521
             }
@@ -288,13 +288,13 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             }
 
             Rectangle rotatedRect =
-                GetRotatedRectangle(new Rectangle { Size = dataLabelTextRectSize }, rotate); // 对于文本最大宽高的占用空间（考虑点的外接范围）
+                GetRotatedRectangle(new Rectangle(default(Point), dataLabelTextRectSize), rotate); // 对于文本最大宽高的占用空间（考虑点的外接范围）
             // oldRect is the rotated size moved back to the origin, widened when there is a
             // symbol; it becomes the size the positions below centre on.
             Rectangle oldRect =
-                new Rectangle { Size = dataLabelTextRectSize };
+                new Rectangle(default(Point), dataLabelTextRectSize);
             oldRect = GetRotatedRectangle(oldRect, rotate);
-            oldRect = new Rectangle() { Size = oldRect.Size };
+            oldRect = new Rectangle(default(Point), oldRect.Size);
             double additionWidth = 0;
             if (ss != null)
             {
@@ -583,7 +583,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                 var usePlotArea = context.ChartObject.PlotArea.GetChart(0).PreferDataLabelInsidePlotArea; //当Chart中“数据标签”为周中时，启用PlotArea中的DataLabel尺寸确定逻辑  bug: 136122
                 var plotAreaLimitedRange = usePlotArea // 该尺寸是为了实现数据标签可显示范围为PlotArea
                     ? plotBounds
-                : new Rectangle { Size = chartSize };
+                : new Rectangle(default(Point), chartSize);
                 if (newRect.X < plotAreaLimitedRange.X)
                 {
                     x = plotAreaLimitedRange.X - rotatedRect.Left;
@@ -628,7 +628,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             // shape's bounds are stored relative to this outer box.
             BoundsCore = rotatedBound.ComputeRelativeTo(ref plotBounds);//数据标签区域，包括边框
 
-            var r = _textShape.GetRotatedRectangle(new Rectangle { Size = bound.Size }, rotate);
+            var r = _textShape.GetRotatedRectangle(new Rectangle(default(Point), bound.Size), rotate);
             x = -r.Left;
             y = -r.Top;
             _textShape.BoundsCore = new Rectangle(x, y, x + bound.Width, y + bound.Height).RelativeToSize(r.Size);
@@ -781,7 +781,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
         internal void LayoutPie(ChartPaintingContext context, IDrawingContext drawingContext, DataLabelPosition dataLabelPosition, Rectangle pieChartRect, double centerX, double centerY,
             double startAngle, double endAngle, double holeSize, double absRadius, ManualLayout translateLayout, bool fitInsideChart = true)
         {
-            var plotBounds = new Rectangle { Size = context.ChartSize };
+            var plotBounds = new Rectangle(default(Point), context.ChartSize);
 
             double customWidth = double.NaN;
             double customHeight = double.NaN;
@@ -1039,7 +1039,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                     double.IsNaN(relativeRect.Width) ||
                     double.IsNaN(relativeRect.Height))
                 {
-                    var chartRect = new Rectangle { Size = chartSize };
+                    var chartRect = new Rectangle(default(Point), chartSize);
                     double left = newRect.X;
                     double top = newRect.Y;
                     double width = newRect.Width;
@@ -1067,7 +1067,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                 }
             }
             BoundsCore = _textShape.GetRotatedRectangle(newRect, rotate).ComputeRelativeTo(ref pieChartRect);// 绘图区内
-            Rectangle r1 = _textShape.GetRotatedRectangle(new Rectangle { Size = newRect.Size }, rotate);
+            Rectangle r1 = _textShape.GetRotatedRectangle(new Rectangle(default(Point), newRect.Size), rotate);
             double x = -r1.Left;
             double y = -r1.Top;
             Rectangle textRect = new Rectangle(x, y, x + newRect.Width, y + newRect.Height);

@@ -143,10 +143,10 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             var center = new Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
             // The nearest label corner to the slice center decides if the label sits over the
             // slice, with r as half the slice's smaller side.
-            var distance = center.m_g(labelBound.Location);
-            var distance2 = center.m_g(new Point(labelBound.Right, labelBound.Y));
-            var distance3 = center.m_g(new Point(labelBound.Right, labelBound.Bottom));
-            var distance4 = center.m_g(new Point(labelBound.X, labelBound.Bottom));
+            var distance = GeometryHelper.Distance(center, labelBound.Location);
+            var distance2 = GeometryHelper.Distance(center, new Point(labelBound.Right, labelBound.Y));
+            var distance3 = GeometryHelper.Distance(center, new Point(labelBound.Right, labelBound.Bottom));
+            var distance4 = GeometryHelper.Distance(center, new Point(labelBound.X, labelBound.Bottom));
             double minDistance = Math.Min(Math.Min(distance, distance2), Math.Min(distance3, distance4));
             bool isInEllipse = minDistance < r;
             cSize = Math.Min(plotAreaRect.Width, plotAreaRect.Height);
