@@ -73,10 +73,10 @@ namespace GrapeCity.Spreadsheet.Charts
                 FontSize = 9.0,
                 Kerning = 1200
             };
-            // Only slot 4 gets a text body. Its _ad value is replaced with ChartDefaults.Default2
+            // Only slot 4 gets a text body. Its AutoFit value is replaced with ChartDefaults.Default2
             // after CreateDefaultTextBody builds it.
             styleEntry._bodyPr = CreateDefaultTextBody();
-            styleEntry._bodyPr._ad = ChartDefaults.Rect;
+            styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
             array[4] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             // SchemeColor.m_n(-1) is used as the fill reference colour here and as the line

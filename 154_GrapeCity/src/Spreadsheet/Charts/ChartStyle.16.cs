@@ -50,9 +50,9 @@ namespace GrapeCity.Spreadsheet.Charts {
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
 				entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 			entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
-			// The text body has to exist before its anchor can be set.
+			// The text body has to exist before its autofit can be set.
 			entry._bodyPr = CreateDefaultTextBody();
-			entry._bodyPr._anchor = ChartDefaults.Rect;
+			entry._bodyPr.AutoFit = ChartDefaults.Rect;
 			entries[4] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

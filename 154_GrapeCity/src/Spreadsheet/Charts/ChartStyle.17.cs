@@ -130,7 +130,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					Kerning = 1200,
 				};
 			entry._bodyPr = CreateDefaultTextBody();
-			entry._bodyPr._ad = ChartDefaults.Rect;
+			entry._bodyPr.AutoFit = ChartDefaults.Rect;
 
 			//===================5, 6=================
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,

@@ -70,10 +70,10 @@ namespace GrapeCity.Spreadsheet.Charts
                 FontSize = 9.0,
                 Kerning = 1200
             };
-            // Entry 4 is the only entry with a text body. Its _ad property is set to
+            // Entry 4 is the only entry with a text body. Its AutoFit property is set to
             // ChartDefaults.Default2.
             styleEntry._bodyPr = CreateDefaultTextBody();
-            styleEntry._bodyPr._ad = ChartDefaults.Rect;
+            styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
             entries[4] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 2, 1, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             // The line reference colour is set to SchemeColor.m_n(-1), not a theme colour, and the

@@ -79,10 +79,10 @@ namespace GrapeCity.Spreadsheet.Charts
 				FontSize = 9d,
 				Kerning = 1200
 			};
-			// Only slot 4 gets its own text body. It is created fresh before _ad is set, so the
+			// Only slot 4 gets its own text body. It is created fresh before AutoFit is set, so the
 			// change does not touch any shared default.
 			styleEntry._bodyPr = ChartStyle.CreateDefaultTextBody();
-			styleEntry._bodyPr._ad = ChartDefaults.Rect;
+			styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
 			c[4] = styleEntry;
 			// Arguments 0, 3, 2 mark slots 5 to 9 apart from the 0, 0, 0 used by every other
 			// entry.

@@ -63,8 +63,8 @@ namespace GrapeCity.Spreadsheet.Charts
             b._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(Light1));
             b._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             b._bodyPr = CreateDefaultTextBody();
-            // The body properties are created first, and only then is _ad overridden on them.
-            b._bodyPr._ad = ChartDefaults.Rect;
+            // The body properties are created first, and only then is AutoFit overridden on them.
+            b._bodyPr.AutoFit = ChartDefaults.Rect;
             list[4] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,

@@ -90,9 +90,9 @@ namespace GrapeCity.Spreadsheet.Charts
                 Kerning = 1200
             };
             se._bodyPr = CreateDefaultTextBody();
-            // The text body is created first and then changed, so _ad is set on this entry's own
+            // The text body is created first and then changed, so AutoFit is set on this entry's own
             // body.
-            se._bodyPr._ad = ChartDefaults.Rect;
+            se._bodyPr.AutoFit = ChartDefaults.Rect;
             entries[4] = se;
 
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor,

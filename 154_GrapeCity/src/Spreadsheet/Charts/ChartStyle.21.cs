@@ -56,9 +56,9 @@ namespace GrapeCity.Spreadsheet.Charts
             // text on top is Background1.
             entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null));
             entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
-            // The text body comes from the shared default, and then only _ad is changed on it.
+            // The text body comes from the shared default, and then only AutoFit is changed on it.
             entry._bodyPr = CreateDefaultTextBody();
-            entry._bodyPr._ad = ChartDefaults.Rect;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entries[4] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

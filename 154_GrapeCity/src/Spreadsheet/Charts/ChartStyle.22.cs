@@ -70,7 +70,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // This is the only entry in the table that gets its own text body, and its _defRPr
             // sets a size but no _r, unlike the other 9 pt entries.
             styleEntry._bodyPr = CreateDefaultTextBody();
-            styleEntry._bodyPr._ad = ChartDefaults.Rect;
+            styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
             array[4] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);

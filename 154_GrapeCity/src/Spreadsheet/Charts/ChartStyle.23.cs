@@ -78,10 +78,10 @@ namespace GrapeCity.Spreadsheet.Charts
                 FontSize = 9,
                 Kerning = 1200
             };
-            // The body properties are created before _ad is set on them. Reversing these two lines
-            // would set _ad on a null reference.
+            // The body properties are created before AutoFit is set on them. Reversing these two lines
+            // would set AutoFit on a null reference.
             entry._bodyPr = CreateDefaultTextBody();
-            entry._bodyPr._ad = ChartDefaults.Rect;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entries[4] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // m_n(-1) is applied to the fill reference colour here. The outline entries at slots

@@ -84,7 +84,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				entry._bodyPr = CreateDefaultTextBody();
 				// This override depends on CreateDefaultTextBody returning a non-null body.
 				// _bodyPr is set only in this entry.
-				entry._bodyPr._ad = ChartDefaults.Rect;
+				entry._bodyPr.AutoFit = ChartDefaults.Rect;
 			}
 			entries[4] = entry;
 

@@ -69,9 +69,9 @@ namespace GrapeCity.Spreadsheet.Charts
                 FontSize = 9.0,
                 Kerning = 1200
             };
-            // Only this slot gets a text body. Its wrap mode is taken from ChartDefaults.Default2.
+            // Only this slot gets a text body. Its autofit is ChartDefaults.Rect.
             lineStyle._bodyPr = CreateDefaultTextBody();
-            lineStyle._bodyPr._wrap = ChartDefaults.Rect;
+            lineStyle._bodyPr.AutoFit = ChartDefaults.Rect;
             entries[4] = lineStyle;
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1));
             lineStyle._spPr = CreateSpPr();

@@ -80,10 +80,10 @@ public partial class ChartStyle
             FontSize = 9.0,
             Kerning = 1200
         };
-        // _bodyPr is created before _ad is set on the next line. Reversing the two lines would
+        // _bodyPr is created before AutoFit is set on the next line. Reversing the two lines would
         // dereference a body that does not exist yet.
         entry._bodyPr = CreateDefaultTextBody();
-        entry._bodyPr._ad = ChartDefaults.Rect;
+        entry._bodyPr.AutoFit = ChartDefaults.Rect;
         entries[4] = entry;
         SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
         // Only the fill reference colour is replaced here, while the line reference keeps what

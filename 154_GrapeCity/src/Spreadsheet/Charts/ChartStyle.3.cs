@@ -97,8 +97,8 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             entry._bodyPr = CreateDefaultTextBody();
             // Set after CreateDefaultTextBody so it overrides whatever that default assigns to
-            // _ad.
-            entry._bodyPr._ad = global::ChartDefaults.Rect;
+            // AutoFit.
+            entry._bodyPr.AutoFit = global::ChartDefaults.Rect;
             entries[4] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

@@ -93,7 +93,7 @@ public partial class ChartStyle
             // Of all thirty entries, only entry 4 gets a text body, which it then adjusts. Every
             // other entry leaves _bodyPr as SetStyleEntry set it.
             _seg._bodyPr = CreateDefaultTextBody();
-            _seg._bodyPr._ad = ChartDefaults.Rect;
+            _seg._bodyPr.AutoFit = ChartDefaults.Rect;
             _se[4] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, ThemeFont.Minor, (SchemeColor?) SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             _seg._lnRef._color = SchemeColor.CreateStyleColor(-1);

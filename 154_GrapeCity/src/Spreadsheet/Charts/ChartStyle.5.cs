@@ -70,10 +70,10 @@ namespace GrapeCity.Spreadsheet.Charts
                 Kerning = 12 * 100
             };
             styleEntry._bodyPr = CreateDefaultTextBody();
-            // This is the only slot that also gets a text body, and it sets _ad to
+            // This is the only slot that also gets a text body, and it sets AutoFit to
             // ChartDefaults.Default2 after CreateDefaultTextBody has run. Reversing these two
             // steps would let the defaults overwrite that value.
-            styleEntry._bodyPr._ad = ChartDefaults.Rect;
+            styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
             styles[4] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, _db.SchemeColor.CreateThemeColor(_db.SchemeThemeColors.Text1), StyleEntryModifier.None);
             // Slots that draw in the placeholder colour also override the line and fill reference

@@ -82,7 +82,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			style_entry._bodyPr = CreateDefaultTextBody();
 			// This replaces one setting of the text body built just above, so it must come after
 			// CreateDefaultTextBody.
-			style_entry._bodyPr._ad = ChartDefaults.Rect;
+			style_entry._bodyPr.AutoFit = ChartDefaults.Rect;
 			entries[4] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			style_entry._fillRef._color = SchemeColor.CreateStyleColor(-1);

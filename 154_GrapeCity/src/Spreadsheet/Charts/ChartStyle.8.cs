@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				Kerning = 1200
 			};
 			element._bodyPr = CreateDefaultTextBody();
-			element._bodyPr._insets = ChartDefaults.Rect;
+			element._bodyPr.AutoFit = ChartDefaults.Rect;
 			entries[4] = element;
 			SetStyleEntry(ref element, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			// The fill reference takes a style colour rather than a fixed theme colour. The shape

@@ -497,7 +497,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                             // The value is unboxed as PresetTextEffectShape (see the PresetShape
                             // setter) and cast to TextWarpPreset, so both enums must share their
                             // numeric values.
-                            shape._txBody.BodyProperties._aa = (TextWarpPreset)value;
+                            shape._txBody.BodyProperties.PresetWarp = (TextWarpPreset)value;
                             break;
                         #endregion
 
@@ -786,7 +786,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             get
             {
                 Shape shape = _shapes[0];
-                return shape._txBody != null ? (PresetTextEffectShape)shape._txBody.BodyProperties._aa : PresetTextEffectShape.Unspecified;
+                return shape._txBody != null ? (PresetTextEffectShape)shape._txBody.BodyProperties.PresetWarp : PresetTextEffectShape.Unspecified;
             }
             set
             {
