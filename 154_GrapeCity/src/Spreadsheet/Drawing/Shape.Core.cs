@@ -83,6 +83,30 @@ namespace GrapeCity.Spreadsheet.Drawing
             InsertChild((Shape)child, index, true);
         }
 
+        /// <summary>
+        /// Sets the adjust value at the index (the geometry's avLst guide, in the schema's units);
+        /// with addIfNecessary an index past the last adds adjust guides up to it. The shape gets
+        /// guides of its own (the preset's stay as they are) and their cached results go; a grouped
+        /// shape's group takes its new anchor when updateParentBoundary is set.
+        /// </summary>
+        internal void SetAdjustmentValue(int index, double value, bool updateParentBoundary = true, bool addIfNecessary = false)
+        {
+            var spPr = _shapeProperties.GetMutableSpPr();
+            if (index >= spPr._adjustValues._size && !addIfNecessary)
+                return;
+            spPr._shapeGuideStorage = spPr._shapeGuideStorage.Clone();
+            spPr._adjustValues = spPr._adjustValues.Clone();
+            while (spPr._adjustValues._size <= index)
+                spPr._adjustValues.Add(spPr._shapeGuideStorage.Add(new ShapeGuide("adj" + (spPr._adjustValues._size + 1), ShapeGuide.Formula.val, 0d)));
+            var guides = spPr._shapeGuideStorage._shapeGuides;
+            guides._innerArray[spPr._adjustValues._innerArray[index]]._param1 = new AdjCoordinate(value);
+            for (int i = 0; i < guides._size; i++)
+                guides._innerArray[i].ResetCache();
+            _shapeProperties = spPr;
+            if (updateParentBoundary && _parent is GroupShape group)
+                group.RecalculateAnchorPoint();
+        }
+
         /// <summary>Gets the connectors attached to the shape.</summary>
         internal IReadonlyArray<ConnectionShape> Connectors
         {
