@@ -91,6 +91,14 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>
+        /// Tells the object that its place changed (its anchors, or rows and columns under it when
+        /// changeByRowColumn); connectors, groups, frames and controls lay themselves out again.
+        /// </summary>
+        internal virtual void OnLayoutChanged(bool applyDisplayFormulas, bool changeByRowColumn = false)
+        {
+        }
+
+        /// <summary>
         /// Puts a child into this object at the index (at the end for -1); groups, chart parts and
         /// the objects a frame hosts hold children, other objects none.
         /// </summary>

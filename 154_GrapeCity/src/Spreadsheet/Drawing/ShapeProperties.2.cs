@@ -114,6 +114,18 @@ namespace GrapeCity.Spreadsheet.Drawing
 			return this == Empty;
         }
 
+		internal Brush Fill
+		{
+			get => _fill;
+			set => _fill = value;
+		}
+
+		internal Pen LineProperties
+		{
+			get => _lineProperties;
+			set => _lineProperties = value;
+		}
+
 		internal bool? CanEditText
         {
 			get => _canEditText;

@@ -686,9 +686,9 @@ namespace GrapeCity.Spreadsheet.Drawing
                 var flipHorizontal = transform._flipV != transform._flipH;
                 var rotation = Math.Round(transform.Rotation, MidpointRounding.AwayFromZero);
                 if (flipHorizontal)
-                    rotation = 360 - rotation.ToPositiveDegree();
+                    rotation = 360 - GeometryHelper.ToPositiveDegree(rotation);
 
-                var p = rotation.ToPositiveDegree() / 45;
+                var p = GeometryHelper.ToPositiveDegree(rotation) / 45;
                 if ((1 <= p && p < 3) || (5 <= p && p < 7))
                 {
                     var coordinates = rect.Rotate(Math.PI / 2);//SHAPE的边框Rotate

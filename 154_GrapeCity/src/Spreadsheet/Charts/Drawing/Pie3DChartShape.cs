@@ -154,7 +154,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             // Atan2 gives 0 at the right; adding 90 and the chart rotation turns it into the slice
             // angle, so 90 to 270 means the far half.
             double cAngle = Math.Atan2(cPoint.Y - cSize / 2, cPoint.X - cSize / 2) * 180 / Math.PI + 90 + firstAngle;
-            cAngle = cAngle.ToPositiveDegree();
+            cAngle = GeometryHelper.ToPositiveDegree(cAngle);
             double x = cPoint.X;
             double z = cSize / 2 - cPoint.Y;
             double height = cSize * HEIGHT_RATIO * _hScale;

@@ -44,9 +44,9 @@ internal class TrendLineShape : ChartElementShape
 				// Start and end are fractions of shapeRect, so 0.5 on a 200-wide rect at X 10
 				// gives 110.
 				Point p = new Point(StartPoint.X * shapeRect.Width + shapeRect.X, StartPoint.Y * shapeRect.Height + shapeRect.Y);
-				geometry.MoveTo(in p);
+				geometry.MoveTo(p);
 				p = new Point(EndPoint.X * shapeRect.Width + shapeRect.X, EndPoint.Y * shapeRect.Height + shapeRect.Y);
-				geometry.MoveTo(in p);
+				geometry.MoveTo(p);
 				return visualShape.GetGeometries();
 			}
 		}

@@ -97,13 +97,13 @@ internal class ValueAxisShape : AxisShape
 				{
 					labelShape = labelShape2;
 					Rectangle rectBound = value2;
-					labelShape2.FromRelative(in rectBound);
+					labelShape2.FromRelative(rectBound);
 				}
 			}
 		}
 		ChartElementShape axisUnitShapeLayer = plotAreaShape.AxisUnitShapeLayer;
 		Rectangle rectBound2 = plotAreaRect.ApplyRelative(axisUnitShapeLayer.BoundsCore);
-		LabelUnitShape.FromRelative(in rectBound2);
+		LabelUnitShape.FromRelative(rectBound2);
 		Chart chartFromAxis = context.ChartObject.PlotArea.GetChartFromAxis(axis);
 		Rectangle unionRect = chartFromAxis.DetectAxisBoundForUnitShape(context, drawingContext, this);
 		// Runs in absolute coordinates against the bound found from the axis and its labels. It
@@ -111,12 +111,12 @@ internal class ValueAxisShape : AxisShape
 		LayoutExtra(context, plotAreaRect, ref unionRect);
 		// Uses the same layer bounds as FromRelative so the round trip keeps the layer-relative
 		// position.
-		LabelUnitShape.ToRelative(in rectBound2);
+		LabelUnitShape.ToRelative(rectBound2);
 		if (labelShape != null)
 		{
 			ChartElementShape axisLabelsLayer2 = plotAreaShape.AxisLabelsLayer;
 			Rectangle rectBound3 = plotAreaRect.ApplyRelative(axisLabelsLayer2.BoundsCore);
-			labelShape.ToRelative(in rectBound3);
+			labelShape.ToRelative(rectBound3);
 		}
 	}
 }
