@@ -488,6 +488,22 @@ namespace GrapeCity.Spreadsheet.Drawing
             get { return _childShapes._innerArray[index]; }
         }
 
+        /// <summary>Gets the shape's adjust handles (its geometry's ahLst).</summary>
+        internal IShapeAdjustHandles AdjustHandles
+        {
+            get { return this; }
+        }
+
+        int IShapeAdjustHandles.Count
+        {
+            get { return _shapeProperties == null ? 0 : _shapeProperties._adjustHandles._size; }
+        }
+
+        ShapeAdjustHandle IShapeAdjustHandles.this[int index]
+        {
+            get { return new ShapeAdjustHandle(this, index); }
+        }
+
         int IReadonlyArray<ConnectionShape>.Length
         {
             get { return _connectors._size; }

@@ -26,7 +26,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             for (int i = 0; i != count; ++i)
             {
                 ref var ah = ref innerArray[i];
-                if (ah._type == AdjustmentHandleType.Polar)
+                if (ah._type == ShapeAdjustHandleType.Polar)
                 {
                     if (ah._shapeGuideId1 == adjustmentId || ah._shapeGuideId2 == adjustmentId)
                     {
