@@ -504,6 +504,45 @@ namespace GrapeCity.Spreadsheet.Drawing
             get { return new ShapeAdjustHandle(this, index); }
         }
 
+        /// <summary>Gets the shape's connection sites (its geometry's cxnLst).</summary>
+        internal IShapeConnectionSites ConnectionSites
+        {
+            get { return this; }
+        }
+
+        int IShapeConnectionSites.Count
+        {
+            get { return _shapeProperties == null ? 0 : _shapeProperties._connectionSites._size; }
+        }
+
+        ShapeConnectionSite IShapeConnectionSites.this[int index]
+        {
+            get { return new ShapeConnectionSite(this, index); }
+        }
+
+        /// <summary>
+        /// Gets where the connection site at the index is when the shape fills the rectangle; with
+        /// transform the site is flipped and turned with the shape (about the rectangle's centre).
+        /// </summary>
+        internal GrapeCity.Drawing.Point GetConnectionSiteLocation(int index, GrapeCity.Drawing.Rectangle bounds, bool transform)
+        {
+            ref var site = ref _shapeProperties._connectionSites._innerArray[index];
+            var rect = bounds;
+            double x = site._position._x.Evaluate(this, ref rect, false);
+            double y = site._position._y.Evaluate(this, ref rect, false);
+            if (transform)
+            {
+                double cx = (bounds.Left + bounds.Right) / 2, cy = (bounds.Top + bounds.Bottom) / 2;
+                if (HorizontalFlip)
+                    x = 2 * cx - x;
+                if (VerticalFlip)
+                    y = 2 * cy - y;
+                var p = GrapeCity.Drawing.GeometryHelper.Rotate(new GrapeCity.Drawing.Point(cx, cy), new GrapeCity.Drawing.Point(x, y), GrapeCity.Drawing.GeometryHelper.ToRadians(Rotation));
+                return p;
+            }
+            return new GrapeCity.Drawing.Point(x, y);
+        }
+
         int IReadonlyArray<ConnectionShape>.Length
         {
             get { return _connectors._size; }
