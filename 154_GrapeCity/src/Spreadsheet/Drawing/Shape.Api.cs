@@ -1,0 +1,144 @@
+using GrapeCity.Spreadsheet.Drawing.Internals;
+
+namespace GrapeCity.Spreadsheet.Drawing
+{
+    /// <summary>
+    /// Shape's API formats: each is the format object a shape range of this one shape gives
+    /// (ShapeRangeImpl builds the same ones over several shapes).
+    /// </summary>
+    public partial class Shape
+    {
+        private Shape[] AsArray()
+        {
+            return new[] { this };
+        }
+
+        /// <summary>Gets the shape's fill.</summary>
+        public IFillFormat Fill
+        {
+            get { return new FillFormatImpl(AsArray(), true); }
+        }
+
+        /// <summary>Gets the shape's line.</summary>
+        public ILineFormat Line
+        {
+            get { return new LineFormatImpl(AsArray()); }
+        }
+
+        /// <summary>Gets the shape's glow.</summary>
+        public IGlowFormat Glow
+        {
+            get { return new GlowFormatImpl(AsArray()); }
+        }
+
+        /// <summary>Gets the shape's shadow; notes have none.</summary>
+        public virtual IShadowFormat Shadow
+        {
+            get { return new ShadowFormatImpl(AsArray()); }
+        }
+
+        /// <summary>Gets the shape's reflection.</summary>
+        public IReflectionFormat Reflection
+        {
+            get { return new ReflectionFormatImpl(AsArray()); }
+        }
+
+        /// <summary>Gets the shape's soft edge.</summary>
+        public ISoftEdgeFormat SoftEdge
+        {
+            get { return new SoftEdgeFormatImpl(AsArray()); }
+        }
+
+        /// <summary>Gets the shape's text frame.</summary>
+        public ITextFrame TextFrame
+        {
+            get { return new TextFrameImpl(AsArray()); }
+        }
+
+        /// <summary>Gets the shape's text effect (WordArt) format.</summary>
+        public ITextEffectFormat TextEffect
+        {
+            get { return new TextEffectFormatImpl(AsArray()); }
+        }
+
+        /// <summary>Gets the callout format of a callout, or null for other shapes.</summary>
+        public ICalloutFormat Callout
+        {
+            get { return this is CalloutShape ? new CalloutFormatImpl(this) : null; }
+        }
+
+        /// <summary>Gets the connector format of a connector, or null for other shapes.</summary>
+        public IConnectorFormat ConnectorFormat
+        {
+            get { return this is ConnectionShape connector ? new ConnectorFormatImpl(connector) : null; }
+        }
+
+        /// <summary>Gets the adjust values of the shape's geometry.</summary>
+        public IArray<double> Adjustments
+        {
+            get { return new ShapeAdjustmentsImpl(this); }
+        }
+
+        /// <summary>Gets the shape's 3-D format.</summary>
+        public IThreeDFormat ThreeD
+        {
+            get { return this; }
+        }
+
+        /// <summary>Gets the points of a free-form shape; notes have none.</summary>
+        public virtual IShapeNodes Nodes
+        {
+            get { return new GrapeCity.Spreadsheet.API.Drawing.ShapeNodes(this); }
+        }
+
+        /// <summary>Gets whether the shape is inside a group.</summary>
+        public bool Child
+        {
+            get { return _parent is GroupShape; }
+        }
+
+        /// <summary>Gets the group that holds the shape, or null.</summary>
+        public IGroupShape ParentGroup
+        {
+            get { return _parent as GroupShape; }
+        }
+
+        /// <summary>Gets the shapes of a group (none for other shapes).</summary>
+        public IGroupShapes GroupItems
+        {
+            get { return this; }
+        }
+
+        /// <summary>Gets the shape's id in its drawing (cNvPr id).</summary>
+        public int ID
+        {
+            get { return (int)_cNvPr._id; }
+        }
+
+        /// <summary>Gets or sets the shape's title (cNvPr title).</summary>
+        public string Title
+        {
+            get { return _cNvPr._title; }
+            set { _cNvPr._title = value; }
+        }
+
+        /// <summary>Gets or sets the shape's alternative text (cNvPr descr).</summary>
+        public string AlternativeText
+        {
+            get { return _cNvPr._descr; }
+            set { _cNvPr._descr = value; }
+        }
+
+        /// <summary>Gets the number of the shape's connection sites.</summary>
+        public int ConnectionSiteCount
+        {
+            get { return ConnectionSites.Count; }
+        }
+
+        /// <summary>Gets the control format (a control shape's; the shape's own members otherwise).</summary>
+        public IControlFormat ControlFormat
+        {
+            get { return this; }
+        }
+    }
+}
