@@ -148,6 +148,15 @@ namespace GrapeCity.Spreadsheet.Drawing
 			}
 		}
 
+		/// <summary>
+		/// Gets whether the note is shown all the time: its saved visibility (cNvPr hidden), as
+		/// against a hidden note shown for a while (VisibleCore) or on hover.
+		/// </summary>
+		internal bool PermanentVisible
+		{
+			get { return !_cNvPr._hidden; }
+		}
+
 		public bool IsHiddenCommentDisplayed
 		{
 			get { return !PermanentVisible && VisibleCore; }
@@ -740,8 +749,8 @@ namespace GrapeCity.Spreadsheet.Drawing
 		#region IShape
 		public override GrapeCity.Drawing.Brush GetDefaultTextFill()
 		{
-			Color backColor = AttachedWorkbook._styles.NormalStyle.Font.Color;
-			var schemeColor = backColor.ToSchemeColor(AttachedWorkbook);
+			Color backColor = AssociatedWorkbook._styles.NormalStyle.Font.Color;
+			var schemeColor = backColor.ToSchemeColor(AssociatedWorkbook);
 			return new SolidColorBrush(schemeColor);
 		}
 		#endregion
