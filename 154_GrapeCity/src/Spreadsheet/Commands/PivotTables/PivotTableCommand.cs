@@ -168,7 +168,7 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
         {
             // Only the field index is stored, not the field object, so the command re-resolves the
             // field when it runs.
-            return new UpdatePivotFieldCommand(Actions.Update, pivotTable, pivotField.Index, orientation, keepOnlySelectedItems, subtotals, function, calculation, removeGrandTotals);
+            return new UpdatePivotFieldCommand(UpdatePivotFieldCommand.Actions.Update, pivotTable, pivotField.Index, orientation, keepOnlySelectedItems, subtotals, function, calculation, removeGrandTotals);
         }
 
         /// <summary>
@@ -218,7 +218,7 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
             bool? beginEnd = null, bool? upDown = null, bool? leftRight = null, bool? toRowsColumns = null)
         {
             // A null item becomes index -1.
-            return new UpdatePivotFieldCommand(Actions.Move, pivotTable, pivotField.Index, pivotItem == null? -1: pivotItem.Index, null, orientation, beginEnd, upDown, leftRight, toRowsColumns);
+            return new UpdatePivotFieldCommand(UpdatePivotFieldCommand.Actions.Move, pivotTable, pivotField.Index, pivotItem == null? -1: pivotItem.Index, null, orientation, beginEnd, upDown, leftRight, toRowsColumns);
         }
 
         /// <summary>

@@ -7,6 +7,18 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
 {
     internal class UpdatePivotFieldCommand : PivotTableCommand
     {
+        /// <summary>
+        /// What the command does to the field: update its settings, expand/collapse an item,
+        /// drill to another field, or move it.
+        /// </summary>
+        internal enum Actions
+        {
+            Update,
+            ExpandCollapse,
+            DrillTo,
+            Move
+        }
+
         #region Fields
 
         private int _fieldIndex;
