@@ -47,6 +47,7 @@ namespace GrapeCity.CalcEngine
         Null = Empty,
         Blank = Empty,
         Boolean = Logical,
+        Bool = Logical,
         String = Text,
         Double = Number,
         Date = DateTime,
@@ -71,5 +72,7 @@ namespace GrapeCity.CalcEngine
         PrimitiveArray = 28,
         ArrayFormula = 29,
         FlatArray = 30,
+        RichText = 31,
+        Unassigned = 32,
     }
 }

@@ -648,31 +648,31 @@ namespace GrapeCity.Spreadsheet.Commands
 			{
 				switch (cellValue._valueType)
 				{
-					case CalcEngine.ValueType.Empty:
+					case GrapeCity.CalcEngine.ValueType.Empty:
 						worksheet.SetValue(firstRow, firstColumn, lastRow, lastColumn, null, ignoreCompatibility, includeHyperText, false);
 						break;
-					case CalcEngine.ValueType.Number:
+					case GrapeCity.CalcEngine.ValueType.Number:
 						worksheet.SetValue(firstRow, firstColumn, lastRow, lastColumn, cellValue._number, ignoreCompatibility, true, includeHyperText);
 						break;
-					case CalcEngine.ValueType.Bool:
+					case GrapeCity.CalcEngine.ValueType.Bool:
 						worksheet.SetValue(firstRow, firstColumn, lastRow, lastColumn, cellValue._boolean, ignoreCompatibility, true, includeHyperText);
 						break;
-					case CalcEngine.ValueType.Error:
+					case GrapeCity.CalcEngine.ValueType.Error:
 						worksheet.SetValue(firstRow, firstColumn, lastRow, lastColumn, cellValue._error, ignoreCompatibility, true, includeHyperText);
 						break;
-					case CalcEngine.ValueType.Text:
+					case GrapeCity.CalcEngine.ValueType.Text:
 						worksheet.SetValue(firstRow, firstColumn, lastRow, lastColumn, cellValue._text, ignoreCompatibility, true, includeHyperText);
 						break;
-					case CalcEngine.ValueType.Date:
+					case GrapeCity.CalcEngine.ValueType.Date:
 						worksheet.SetValue(firstRow, firstColumn, lastRow, lastColumn, cellValue._date, ignoreCompatibility, true, includeHyperText);
 						break;
-					case CalcEngine.ValueType.TimeSpan:
+					case GrapeCity.CalcEngine.ValueType.TimeSpan:
 						worksheet.SetValue(firstRow, firstColumn, lastRow, lastColumn, cellValue._timeSpan, ignoreCompatibility, true, includeHyperText);
 						break;
-					case CalcEngine.ValueType.RichText:
+					case GrapeCity.CalcEngine.ValueType.RichText:
 						worksheet.SetValue(firstRow, firstColumn, lastRow, lastColumn, cellValue._object, ignoreCompatibility, true, includeHyperText);
 						break;
-					case CalcEngine.ValueType.Unassigned:
+					case GrapeCity.CalcEngine.ValueType.Unassigned:
 						worksheet.SetValue(firstRow, firstColumn, lastRow, lastColumn, null, ignoreCompatibility, true, includeHyperText);
 						break;
 					default:
@@ -691,7 +691,7 @@ namespace GrapeCity.Spreadsheet.Commands
 			// the sheet's 1904 date system. Otherwise the boxed value is returned unchanged.
 			if (columnType == typeof(System.DateTime))
 			{
-				if (value.Type2 == CalcEngine.ValueType.Number)
+				if (value.Type2 == GrapeCity.CalcEngine.ValueType.Number)
 				{
 					IFormatter fmt = BuiltInNumberFormats.GetBuiltInNumberFormat(numFmtId, null).GetFormatter(wb, wb._workbookSet.Culture);
 					if (fmt.ContainsDateFormat() || fmt.ContainsDateTimeFormat())
@@ -703,7 +703,7 @@ namespace GrapeCity.Spreadsheet.Commands
 			}
 			else if (columnType == typeof(System.TimeSpan))
 			{
-				if (value.Type2 == CalcEngine.ValueType.Number)
+				if (value.Type2 == GrapeCity.CalcEngine.ValueType.Number)
 				{
 					IFormatter fmt = BuiltInNumberFormats.GetBuiltInNumberFormat(numFmtId, null).GetFormatter(wb, wb._workbookSet.Culture);
 					if (fmt.ContainsTimeFormat())

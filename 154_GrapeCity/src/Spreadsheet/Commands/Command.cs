@@ -655,11 +655,11 @@ namespace GrapeCity.Spreadsheet.Commands
             {
                 row2 = row;
             }
-            stringBuilder = GrapeCity.CalcEngine.StringBuilderCache.Acquire(16);
+            stringBuilder = GrapeCity.StringBuilderCache.Acquire(16);
             writer = new StringWriter(stringBuilder);
             csvTransformer = new GrapeCity.Spreadsheet.IO.Csv.CsvTransformer('\t');
             csvTransformer.Save(worksheet, row, column, row2, column2, writer);
-            stringAndRelease = GrapeCity.CalcEngine.StringBuilderCache.GetStringAndRelease(stringBuilder);
+            stringAndRelease = GrapeCity.StringBuilderCache.GetStringAndRelease(stringBuilder);
             // The clipboard is always closed in finally, even if emptying or pushing the text
             // throws. Success and the copied ranges are reported only when the text was pushed.
             if (Clipboard.OpenClipboard(IntPtr.Zero))

@@ -440,7 +440,7 @@ namespace GrapeCity.Spreadsheet.Commands
                 _command = _currentCommand,
                 _worksheet = worksheet,
                 _targetWorksheet = worksheet,
-                _expressions = new List<CalcEngine.Expression> { expression },
+                _expressions = new List<GrapeCity.CalcEngine.Expression> { expression },
                 _row = row,
                 _row2 = row2,
                 _column = column,

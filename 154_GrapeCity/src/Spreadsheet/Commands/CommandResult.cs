@@ -77,7 +77,7 @@ namespace GrapeCity.Spreadsheet.Commands
             _selections = selections;
             // CellValue.Invalid marks that the command produced no resulting value until a command
             // assigns one.
-            _cellValue = CalcEngine.CellValue.Invalid;
+            _cellValue = GrapeCity.CalcEngine.CellValue.Invalid;
             ActiveCell = activeCell;
             _customData = null;
             ActionCategory = UI.ActionCategory.General;
@@ -98,7 +98,7 @@ namespace GrapeCity.Spreadsheet.Commands
             _worksheet = null;
             _selections = null;
             ActiveCell = CellReference.Empty;
-            _cellValue = CalcEngine.CellValue.Invalid;
+            _cellValue = GrapeCity.CalcEngine.CellValue.Invalid;
             _customData = null;
             ActionCategory = UI.ActionCategory.General;
             CopyingRanges = new WorksheetReference[0];

@@ -9,6 +9,28 @@ using static GrapeCity.Spreadsheet.Localization.Localizer;
 namespace GrapeCity.Spreadsheet.Commands
 {
     /// <summary>
+    /// The action details of a cell delete that shifts the rest in: the worksheet codes the action
+    /// observers test for delete-shift-left (65550) and delete-shift-up (65551).
+    /// </summary>
+    internal enum CommandStatus
+    {
+        DeleteShiftCellsLeft = 65550,
+        DeleteShiftCellsUp = 65551
+    }
+
+    /// <summary>
+    /// Event data through which a handler hands a value back to the code that raised the event.
+    /// </summary>
+    [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+    public class ReturnEventArgs<T> : EventArgs
+    {
+        /// <summary>
+        /// Gets or sets the value the handler answers with.
+        /// </summary>
+        public T Result { get; set; }
+    }
+
+    /// <summary>
     /// Represents a <see cref="Command"/> to delete cells.
     /// </summary>
     /// <remarks>
@@ -624,7 +646,7 @@ namespace GrapeCity.Spreadsheet.Commands
                             var tabledActionData = worksheet.WorkbookSet._commandManager.CreateActionData(
                             worksheet, r.Row, tableActionColumn,
                             r.Row2, worksheet.ColumnCount - 1,
-                            r.Row, r.Column, false, GrapeCity.Spreadsheet.Actions.Worksheet, (uint)CommandStatus.DeleteShiftCellsLeft, worksheet, null);
+                            r.Row, r.Column, false, GrapeCity.Spreadsheet.Actions.Worksheet, (int)CommandStatus.DeleteShiftCellsLeft, worksheet, null);
                             if (!worksheet.IsValidMoveInternal(ref tabledActionData))
                             {
                                 commandResult = CommandResult.Failed;
@@ -644,7 +666,7 @@ namespace GrapeCity.Spreadsheet.Commands
                         int tempExcutedColumnCount = worksheet._columnCount - endCol - 1;
                         if (tempExcutedColumnCount != 0) //begin move
                         {
-                            var moveResult = worksheet.MoveInternal(startRow, endCol + 1, startRow, startCol, endRow - startRow + 1, tempExcutedColumnCount, ManipulationOptions.All, ref worksheetActionData, null, true, true, Worksheet.CopyType.NoOptions, (uint)CommandStatus.DeleteShiftCellsLeft);
+                            var moveResult = worksheet.MoveInternal(startRow, endCol + 1, startRow, startCol, endRow - startRow + 1, tempExcutedColumnCount, ManipulationOptions.All, ref worksheetActionData, null, true, true, Worksheet.CopyType.NoOptions, (int)CommandStatus.DeleteShiftCellsLeft);
                             if (!moveResult.Result.Success)
                             {
                                 worksheet._workbookSet._uiManager?.ResumeDataChanged(false, needPerformTreatAsActiveSheet, false);
@@ -692,7 +714,7 @@ namespace GrapeCity.Spreadsheet.Commands
                             var tabledActionData = worksheet.WorkbookSet._commandManager.CreateActionData(
                             worksheet, tableActionRow, r.Column,
                             worksheet.RowCount - 1, r.Column2,
-                            r.Row, r.Column, false, GrapeCity.Spreadsheet.Actions.Worksheet, (uint)CommandStatus.DeleteShiftCellsUp, worksheet, null);
+                            r.Row, r.Column, false, GrapeCity.Spreadsheet.Actions.Worksheet, (int)CommandStatus.DeleteShiftCellsUp, worksheet, null);
                             if (!worksheet.IsValidMoveInternal(ref tabledActionData))
                             {
                                 commandResult = CommandResult.Failed;
@@ -711,7 +733,7 @@ namespace GrapeCity.Spreadsheet.Commands
                         var tempExcutedRowCount = worksheet.RowCount - endRow - 1;
                         if (tempExcutedRowCount != 0)
                         {
-                            var moveResult = worksheet.MoveInternal(endRow + 1, startCol, startRow, startCol, tempExcutedRowCount, r.ColumnCount, ManipulationOptions.All, ref worksheetActionData, null, true, true, Worksheet.CopyType.NoOptions, (uint)CommandStatus.DeleteShiftCellsUp);
+                            var moveResult = worksheet.MoveInternal(endRow + 1, startCol, startRow, startCol, tempExcutedRowCount, r.ColumnCount, ManipulationOptions.All, ref worksheetActionData, null, true, true, Worksheet.CopyType.NoOptions, (int)CommandStatus.DeleteShiftCellsUp);
                             if (!moveResult.Result.Success)
                             {
                                 worksheet._workbookSet._uiManager?.ResumeDataChanged(false, needPerformTreatAsActiveSheet, false);

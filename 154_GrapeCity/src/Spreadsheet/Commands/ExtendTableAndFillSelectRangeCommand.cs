@@ -16,7 +16,7 @@ namespace GrapeCity.Spreadsheet.Commands
     private string _tableName;
     private Reference _fillRange;
     private int _startShiftingRowIndex;
-    private CalcEngine.CellValue _value;
+    private GrapeCity.CalcEngine.CellValue _value;
     private string _formula;
     private CellEditCommand fillRangeCommand;
     private bool _isQuoted;
@@ -44,7 +44,7 @@ namespace GrapeCity.Spreadsheet.Commands
     internal ExtendTableAndFillSelectRangeCommand(
       Worksheet worksheet,
       Table table,
-      CalcEngine.CellValue cellValue,
+      GrapeCity.CalcEngine.CellValue cellValue,
       Reference fillRange,
       int startShiftingRowIndex,
       bool isQuoted,

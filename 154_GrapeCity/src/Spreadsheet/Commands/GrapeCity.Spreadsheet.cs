@@ -242,7 +242,7 @@ namespace GrapeCity.Spreadsheet.Commands {
             int lastHistoricalRow = firstRow + historicalCount;
             GrapeCity.CalcEngine.RangeReference timelineRange = new GrapeCity.CalcEngine.RangeReference(firstRow, 0, GrapeCity.CalcEngine.CellRelation.Absolute, lastHistoricalRow, 0, GrapeCity.CalcEngine.CellRelation.Absolute);
             GrapeCity.CalcEngine.RangeReference valueRange = new GrapeCity.CalcEngine.RangeReference(firstRow, 1, GrapeCity.CalcEngine.CellRelation.Absolute, lastHistoricalRow, 1, GrapeCity.CalcEngine.CellRelation.Absolute);
-            System.Text.StringBuilder builder = GrapeCity.CalcEngine.StringBuilderCache.Acquire(64);
+            System.Text.StringBuilder builder = GrapeCity.StringBuilderCache.Acquire(64);
             string timelineText;
             if (isA1) {
                 GrapeCity.CalcEngine.FormulaEngine.UnparseA1Reference(ref timelineRange, builder);
@@ -463,7 +463,7 @@ namespace GrapeCity.Spreadsheet.Commands {
                     new GrapeCity.Spreadsheet.API.ColumnsRange(sheet, -1, 6, -1, 7).AutoFit(true, true);
                 }
             }
-            GrapeCity.CalcEngine.StringBuilderCache.Release(builder);
+            GrapeCity.StringBuilderCache.Release(builder);
             // The timeline and value columns take the number format of the first source cells; the
             // value format also covers the forecast and bound columns.
             new GrapeCity.Spreadsheet.API.Range(sheet, 1, 0, lastRow, 0, true).ApplyNumberFormat(timelineFmt);
@@ -492,6 +492,15 @@ namespace GrapeCity.Spreadsheet.Commands {
 }
 
 namespace GrapeCity.Spreadsheet.Commands {
+    /// <summary>
+    /// What a CreateHyperlinkCommand does: add a hyperlink or delete one.
+    /// </summary>
+    [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+    public enum HyperLinkAction {
+        Add,
+        Delete
+    }
+    
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
     public sealed class CreateHyperlinkCommand : Command {
         /// <summary>

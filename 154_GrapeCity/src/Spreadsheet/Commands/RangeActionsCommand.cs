@@ -11,10 +11,10 @@ using GrapeCity.Spreadsheet.Aggregators.Serializers;
 using GrapeCity.Spreadsheet.Collections;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Drawing.ConnectionShape;
-using GrapeCity.Spreadsheet.Drawing.GroupShape;
+using static GrapeCity.Spreadsheet.Drawing.ConnectionShape;
+using static GrapeCity.Spreadsheet.Drawing.GroupShape;
 using GrapeCity.Spreadsheet.Drawing.PassiveObjects;
-using GrapeCity.Spreadsheet.Drawing.Shape;
+using static GrapeCity.Spreadsheet.Drawing.Shape;
 using GrapeCity.Spreadsheet.Drawing.SmartArt;
 using GrapeCity.Spreadsheet.Intervals;
 using GrapeCity.Spreadsheet.Localization;
@@ -22,6 +22,16 @@ using GrapeCity.Spreadsheet.PivotTables;
 using GrapeCity.Spreadsheet.UI;
 
 namespace GrapeCity.Spreadsheet.Commands;
+
+/// <summary>
+/// The action details the range commands hand to Worksheet.MoveInternal: the worksheet copy and
+/// move codes the action observers test (65541, 65542).
+/// </summary>
+internal enum BasicActions
+{
+    CopyRange = 65541,
+    MoveRange = 65542
+}
 
 /// <summary>
 /// This command is common command class for the range.

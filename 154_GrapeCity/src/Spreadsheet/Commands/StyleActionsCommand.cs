@@ -6,6 +6,22 @@ using System.ComponentModel;
 
 namespace GrapeCity.Spreadsheet.Commands
 {
+	/// <summary>
+	/// The style part a StyleActionsCommand sets on its ranges.
+	/// </summary>
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	public enum FormatOption
+	{
+		NumberFormat,
+		Fill,
+		BuiltInStyle,
+		Font,
+		WrapText,
+		Alignment,
+		Border,
+		Indent
+	}
+
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	public class StyleActionsCommand : Command
 	{

@@ -382,7 +382,7 @@ namespace GrapeCity.Spreadsheet.Commands
         case TableStyleAction.Add:
         case TableStyleAction.Remove:
         case TableStyleAction.Modify:
-          uiManager.OnStateChanged((StateChangedEventArgs) new WorkbookStateEventArgs()
+          uiManager.OnStateChanged((StateEventArgs) new WorkbookStateEventArgs()
           {
             ThemeColors = true,
             ThemeFonts = true
@@ -390,7 +390,7 @@ namespace GrapeCity.Spreadsheet.Commands
           break;
         case TableStyleAction.Apply:
         case TableStyleAction.Replace:
-          uiManager.OnStateChanged((StateChangedEventArgs) new CellStateEventArgs()
+          uiManager.OnStateChanged((StateEventArgs) new CellStateEventArgs()
           {
             Table = true
           });

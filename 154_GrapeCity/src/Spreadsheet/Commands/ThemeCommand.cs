@@ -100,7 +100,7 @@ namespace GrapeCity.Spreadsheet.Commands
       UIManager uiManager = this._workbook._workbookSet._uiManager;
       if (uiManager == null || !uiManager.ShouldFireStateChanged())
         return;
-      uiManager.OnStateChanged((StateChangedEventArgs) new WorkbookStateEventArgs()
+      uiManager.OnStateChanged((StateEventArgs) new WorkbookStateEventArgs()
       {
         ThemeColors = changeColors,
         ThemeFonts = changeFonts

@@ -10,7 +10,7 @@ namespace GrapeCity.Spreadsheet.FormControls
     using GrapeCity.Spreadsheet.Drawing;
     using GrapeCity.Spreadsheet.Expressions;
     using GrapeCity.Spreadsheet.IO;
-    using GrapeCity.Spreadsheet.Styles;
+    using static GrapeCity.Spreadsheet.Styles;
     using GrapeCity.Spreadsheet.Themes;
 
     /// <summary>

@@ -14,7 +14,7 @@ namespace GrapeCity.Spreadsheet.UI
         /// returns false only in Formula mode when the text is not a formula.
         /// </summary>
         [System.Security.SecuritySafeCritical]
-        internal static bool ParseInput(this Worksheet worksheet, string value, bool? isA1Reference, int row, int column, ref CalcEngine.PrimitiveValue primitiveValue, out CalcEngine.Expression expression, out int builtInNumFmt, ParseInputMode mode, bool isAPICalling, char decimalSeparator = '\0', char groupSeparator = '\0', bool trailingMinusNumbers = false)
+        internal static bool ParseInput(this Worksheet worksheet, string value, bool? isA1Reference, int row, int column, ref GrapeCity.CalcEngine.PrimitiveValue primitiveValue, out GrapeCity.CalcEngine.Expression expression, out int builtInNumFmt, ParseInputMode mode, bool isAPICalling, char decimalSeparator = '\0', char groupSeparator = '\0', bool trailingMinusNumbers = false)
         {
             bool isFormula = false;
             int valLen = value.Length;
@@ -39,7 +39,7 @@ namespace GrapeCity.Spreadsheet.UI
                         // A lone "=", "+" or "-" is stored as text.
                         expression = null;
                         if (primitiveValue is null)
-                            primitiveValue = new CalcEngine.Value();
+                            primitiveValue = new GrapeCity.CalcEngine.Value();
                         primitiveValue.SetValue(value);
                         goto done;
                     }
@@ -87,7 +87,7 @@ namespace GrapeCity.Spreadsheet.UI
                             if (mode == ParseInputMode.Auto)
                             {
                                 if (primitiveValue is null)
-                                    primitiveValue = new CalcEngine.Value();
+                                    primitiveValue = new GrapeCity.CalcEngine.Value();
                                 primitiveValue.SetValue(value);
                                 goto done;
                             }
@@ -100,7 +100,7 @@ namespace GrapeCity.Spreadsheet.UI
 
             expression = null;
             if (primitiveValue is null)
-                primitiveValue = new CalcEngine.Value();
+                primitiveValue = new GrapeCity.CalcEngine.Value();
 
             var culture = worksheet != null ? worksheet._workbookSet.Culture : CultureInfo.CurrentCulture;
             CultureInfo enCulture = null;
@@ -145,11 +145,11 @@ namespace GrapeCity.Spreadsheet.UI
             {
                 var cellValue = worksheet.GetValue(row, column);
                 NumberFormat numFmt;
-                if (cellValue is CalcEngine.FormattedCellValue fv)
+                if (cellValue is GrapeCity.CalcEngine.FormattedCellValue fv)
                 {
                     fmt = fv.Formatter;
                 }
-                else if (cellValue is CalcEngine.IFormattedCellValue f)
+                else if (cellValue is GrapeCity.CalcEngine.IFormattedCellValue f)
                 {
                     numFmt = new NumberFormat(f.Format);
                     fmt = numFmt.FormatterInternal(culture, worksheet._workbookSet.LanguagePackage, NumberFormatConvertMode.Current, worksheet._workbookSet);
@@ -590,7 +590,7 @@ namespace GrapeCity.Spreadsheet.UI
                 var numberFraction = worksheet == null || !fmt.ContainsFraction();
                 ulong intPart, denominator, numerator;
                 bool fractionMinus;
-                if (CalcEngine.EvaluationContext.TryParseFraction(value, culture.NumberFormat.NumberGroupSeparator[0], culture.NumberFormat.CurrencySymbol[0], numberFraction, out intPart, out denominator, out numerator, out fractionMinus))
+                if (GrapeCity.CalcEngine.EvaluationContext.TryParseFraction(value, culture.NumberFormat.NumberGroupSeparator[0], culture.NumberFormat.CurrencySymbol[0], numberFraction, out intPart, out denominator, out numerator, out fractionMinus))
                 {
                     if (isNegative)
                     {
@@ -771,7 +771,7 @@ namespace GrapeCity.Spreadsheet.UI
                                 int minutes;
                                 if (colonIndex == -1 && int.TryParse(value.Substring(0, index), out minutes))
                                 {
-                                    primitiveValue.SetValue(CalcEngine.CalcHelper.ToNumber(new TimeSpan(0, 0, minutes, seconds, (int)milliseconds)));
+                                    primitiveValue.SetValue(GrapeCity.CalcEngine.CalcHelper.ToNumber(new TimeSpan(0, 0, minutes, seconds, (int)milliseconds)));
                                     // Id 47 is the built-in "mm:ss.0" format.
                                     builtInNumFmt = 47;
                                     return true;
@@ -842,7 +842,7 @@ namespace GrapeCity.Spreadsheet.UI
                     var date = DateTime.MinValue;
                     bool hasFractionalSeconds = false;
                     bool isSystemParsed = false;
-                    var a1Ref = default(CalcEngine.RangeReference);
+                    var a1Ref = default(GrapeCity.CalcEngine.RangeReference);
                     if (isDateTime)
                     {
                         isSystemParsed = false;
@@ -854,7 +854,7 @@ namespace GrapeCity.Spreadsheet.UI
                         // value starting with a letter that is also a valid A1 reference, such as
                         // "A1", is not taken as a date.
                         isSystemParsed = DateTime.TryParse(value, out date);
-                        if (isSystemParsed && char.IsLetter(value[0]) && CalcEngine.FormulaEngine.TryParseA1Reference(value, 0, 0, ref a1Ref))
+                        if (isSystemParsed && char.IsLetter(value[0]) && GrapeCity.CalcEngine.FormulaEngine.TryParseA1Reference(value, 0, 0, ref a1Ref))
                         {
                             isSystemParsed = false;
                         }
@@ -876,7 +876,7 @@ namespace GrapeCity.Spreadsheet.UI
                         if (time == TimeSpan.MinValue)
                         {
                             bool workbookDate1904 = worksheet._workbook._date1904;
-                            double dateToNumber = CalcEngine.CalcHelper.ToNumber(date, workbookDate1904, worksheet.LotusCompatible);
+                            double dateToNumber = GrapeCity.CalcEngine.CalcHelper.ToNumber(date, workbookDate1904, worksheet.LotusCompatible);
                             // A system-parsed date below serial 1 is stored as a DateTime, not as
                             // a serial number.
                             if (isSystemParsed && dateToNumber < 1.0)
@@ -1168,7 +1168,7 @@ namespace GrapeCity.Spreadsheet.UI
                             {
                                 // Pure times are stored as the fraction of a day only, dropping
                                 // the date DateTime.TryParse filled in.
-                                primitiveValue.SetValue(CalcEngine.CalcHelper.ToNumber(date.TimeOfDay));
+                                primitiveValue.SetValue(GrapeCity.CalcEngine.CalcHelper.ToNumber(date.TimeOfDay));
                             }
                             if (hasFractionalSeconds)
                             {
@@ -1221,7 +1221,7 @@ namespace GrapeCity.Spreadsheet.UI
                         }
                         else
                         {
-                            primitiveValue.SetValue(CalcEngine.CalcHelper.ToNumber(time));
+                            primitiveValue.SetValue(GrapeCity.CalcEngine.CalcHelper.ToNumber(time));
                             builtInNumFmt = 46;
                             return true;
                         }
@@ -1237,15 +1237,15 @@ namespace GrapeCity.Spreadsheet.UI
                             languagePackage = null;
                         }
                         bool flag;
-                        if (bool.TryParse(value, out flag) || ((languagePackage != null) && ((CalcEngine._ICalcEngineLanguagePackage)languagePackage).TryGetBoolean(value, out flag)))
+                        if (bool.TryParse(value, out flag) || ((languagePackage != null) && ((GrapeCity.CalcEngine._ICalcEngineLanguagePackage)languagePackage).TryGetBoolean(value, out flag)))
                         {
                             primitiveValue.SetValue(flag);
                             builtInNumFmt = 0;
                         }
                         else
                         {
-                            CalcEngine.CalcError calcError;
-                            if ((calcError = CalcEngine.FormulaEngine.ParseCalcError(value, languagePackage)) != CalcEngine.CalcError.None)
+                            GrapeCity.CalcEngine.CalcError calcError;
+                            if ((calcError = GrapeCity.CalcEngine.FormulaEngine.ParseCalcError(value, languagePackage)) != GrapeCity.CalcEngine.CalcError.None)
                             {
                                 primitiveValue.SetValue(calcError);
                             }

@@ -750,7 +750,7 @@ namespace GrapeCity.Spreadsheet.UI
 			var formulaEngine = wb.FormulaEngine;
 			var reference = place.Range;
 
-			var sb = GrapeCity.CalcEngine.StringBuilderCache.Acquire();
+			var sb = GrapeCity.StringBuilderCache.Acquire();
 			if (reference.IsOneCell())
 			{
 				var cell = new GrapeCity.CalcEngine.CellReference(reference.Row, reference.Column, relative ? GrapeCity.CalcEngine.CellRelation.AbsolouteInformation : GrapeCity.CalcEngine.CellRelation.ZeroBased);
@@ -792,10 +792,10 @@ namespace GrapeCity.Spreadsheet.UI
 			}
 			if (includeWorkbook)
 			{
-				return wb.FullName + " - " + GrapeCity.CalcEngine.StringBuilderCache.GetStringAndRelease(sb);
+				return wb.FullName + " - " + GrapeCity.StringBuilderCache.GetStringAndRelease(sb);
 			}
 
-			return GrapeCity.CalcEngine.StringBuilderCache.GetStringAndRelease(sb);
+			return GrapeCity.StringBuilderCache.GetStringAndRelease(sb);
 		}
 
 		public static WorksheetReference GetWorksheetPlace(string address, IWorksheet worksheet, int row, int column, bool navigate, bool? isA1Reference = null)

@@ -141,7 +141,7 @@ namespace GrapeCity.Spreadsheet.UI
 								restart = true;
 								break;
 							}
-							StringBuilder stringBuilder = GrapeCity.CalcEngine.StringBuilderCache.Acquire(maxDisplayLength);
+							StringBuilder stringBuilder = GrapeCity.StringBuilderCache.Acquire(maxDisplayLength);
 							RangeReference range;
 							// A negative row marks a whole-column reference and a negative column
 							// a whole-row one; the relative flags are set only in A1 style, so

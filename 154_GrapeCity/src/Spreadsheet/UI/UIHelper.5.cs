@@ -160,13 +160,13 @@ namespace GrapeCity.Spreadsheet.UI
             // so they always share one style.
             bool a1style = ws._workbookSet._calcEngine.IsA1Reference;
             string result = a1style ?
-                CalcEngine.FormulaEngine.UnparseA1Reference(ref2.Range, ref2.WorksheetInternal, null) :
-                CalcEngine.FormulaEngine.UnparseR1C1Reference(ref2.Range, ref2.WorksheetInternal, null);
+                GrapeCity.CalcEngine.FormulaEngine.UnparseA1Reference(ref2.Range, ref2.WorksheetInternal, null) :
+                GrapeCity.CalcEngine.FormulaEngine.UnparseR1C1Reference(ref2.Range, ref2.WorksheetInternal, null);
             if (ref3.IsEmpty)
                 return result;
             string ssr = a1style ?
-                CalcEngine.FormulaEngine.UnparseA1Reference(ref3.Range, ref3.WorksheetInternal, null) :
-                CalcEngine.FormulaEngine.UnparseR1C1Reference(ref3.Range, ref3.WorksheetInternal, null);
+                GrapeCity.CalcEngine.FormulaEngine.UnparseA1Reference(ref3.Range, ref3.WorksheetInternal, null) :
+                GrapeCity.CalcEngine.FormulaEngine.UnparseR1C1Reference(ref3.Range, ref3.WorksheetInternal, null);
             // The series part goes first, separated by the workbook's list separator, giving text
             // such as "series,data" when the separator is a comma.
             return ssr + ws._workbook._formulaEngine._listSeparator + result;

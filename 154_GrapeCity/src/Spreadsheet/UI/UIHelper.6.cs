@@ -685,7 +685,7 @@ namespace GrapeCity.Spreadsheet.UI
             // series' X values.
             if (iAxis == null || chart.IsShownInCategoryAxis(chartObject.PlotArea, axis.Axis))
             {
-                Axis owner = axis?.Axis;
+                Charts.Axis owner = axis?.Axis;
                 Workbook workbook = chartObject.Worksheet.Workbook;
 
                 IAxisDataSource dataSource = seriesObj.GetCategoryAxisSource(null, false, true, true);

@@ -284,21 +284,21 @@ namespace GrapeCity.Spreadsheet.UI
             bool ddwa = chart.DisplayValueNotAvailableAsBlank;
             bool pvo = chart.PlotVisibleOnly;
             Chart[] oldCharts;
-            Axis[] oldAxes;
+            Charts.Axis[] oldAxes;
             GrapeCity.Spreadsheet.Charts.ChartCommand.ChangeChartTypeCommand.BackupChartsAndAxes(cobj.PlotArea,
                 out oldCharts, out oldAxes, true);
             // The tuple's item order is relied on by RestoreChart: charts, axes, DisplayBlanksAs,
             // DisplayValueNotAvailableAsBlank, PlotVisibleOnly.
-            return new System.Tuple<Chart[], Axis[], DisplayBlanksAs, bool, bool>(oldCharts, oldAxes, dba, ddwa, pvo);
+            return new System.Tuple<Chart[], Charts.Axis[], DisplayBlanksAs, bool, bool>(oldCharts, oldAxes, dba, ddwa, pvo);
         }
 
         public static object RestoreChart(IChart chart, object backupData)
         {
             ChartObject cobj = (ChartObject)chart;
             // Throws InvalidCastException if backupData did not come from BackupCharts.
-            Tuple<Chart[], Axis[], DisplayBlanksAs, bool, bool> data = (Tuple<Chart[], Axis[], DisplayBlanksAs, bool, bool>)backupData;
+            Tuple<Chart[], Charts.Axis[], DisplayBlanksAs, bool, bool> data = (Tuple<Chart[], Charts.Axis[], DisplayBlanksAs, bool, bool>)backupData;
             Chart[] oldCharts = data.Item1;
-            Axis[] oldAxes = data.Item2;
+            Charts.Axis[] oldAxes = data.Item2;
 
             // Charts and axes are put back first, then the three display options are reapplied
             // over them, and the chart repaints last.

@@ -2,7 +2,7 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Document;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.PivotTables;
-using GrapeCity.Spreadsheet.Tables;
+using static GrapeCity.Spreadsheet.Tables;
 using System;
 using System.Collections.Generic;
 

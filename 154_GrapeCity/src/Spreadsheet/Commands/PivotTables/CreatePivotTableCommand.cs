@@ -1,5 +1,5 @@
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.Localization.Localizer;
+using static GrapeCity.Spreadsheet.Localization.Localizer;
 using GrapeCity.Spreadsheet.PivotTables;
 using System;
 

@@ -6,6 +6,15 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
     using PivotTables = global::GrapeCity.Spreadsheet.PivotTables;
 
     /// <summary>
+    /// Field indices that stand for no real pivot field: Data (-2) is the Values pseudo-field
+    /// that holds the data fields.
+    /// </summary>
+    internal enum IndexItemType
+    {
+        Data = -2
+    }
+
+    /// <summary>
     /// Base for undoable pivot table commands. The table is held by name and worksheet, not by
     /// object, so later lookups resolve whatever instance currently carries that name.
     /// </summary>

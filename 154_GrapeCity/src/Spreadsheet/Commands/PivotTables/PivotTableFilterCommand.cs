@@ -1,4 +1,4 @@
-using GrapeCity.Spreadsheet.Localization.Localizer;
+using static GrapeCity.Spreadsheet.Localization.Localizer;
 using GrapeCity.Spreadsheet.PivotTables;
 using System;
 using System.Collections.Generic;

@@ -48,7 +48,7 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
             WorkbookSet workbookSet = ioWorkbook.WorkbookSet;
             // Calculation is switched to manual, and untouched-range processing is suspended,
             // while the backups are built. It is resumed after the loop with all flags false.
-            workbookSet._calcEngine.Calculation = CalcEngine.Calculation.Manual;
+            workbookSet._calcEngine.Calculation = GrapeCity.Spreadsheet.Calculation.Manual;
             var calcEngineState = workbookSet._calcEngine.SuspendProcessingUntouchedExpressionRanges();
             for (int i = 0; i < count; ++i)
             {
