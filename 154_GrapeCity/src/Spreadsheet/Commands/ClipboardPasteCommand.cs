@@ -98,7 +98,7 @@ namespace GrapeCity.Spreadsheet.Commands
 				targetWorksheet,
 				targetReferences[0].Row, targetReferences[0].Column,
 				manipulationOptions,
-				clearSource ? Actions.Cut : Actions.Copy,
+				clearSource ? Actions.Move : Actions.Copy,
 				true)
 		{
 			InitialPasteData();
@@ -124,7 +124,7 @@ namespace GrapeCity.Spreadsheet.Commands
 					sourceWorksheet, row, column, rowCount, columnCount,
 					targetWorksheet, targetRow, targetColumn,
 					manipulationOptions,
-					clearSource ? Actions.Cut : Actions.Copy,
+					clearSource ? Actions.Move : Actions.Copy,
 					addSelection)
 		{
 			InitialPasteData();

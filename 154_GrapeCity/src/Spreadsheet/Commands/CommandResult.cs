@@ -51,7 +51,7 @@ namespace GrapeCity.Spreadsheet.Commands
         /// <param name="commandAction">Hint for subsequent appropriate command action.</param>
         /// <param name="worksheet">Represents the new active worksheet. </param>
         /// <param name="selections">Represents the new selections on the active worksheet.</param>
-        public CommandResult(bool success, CommandActions commandAction, Worksheet worksheet, Reference[] selections) 
+        public CommandResult(bool success, CommandActions commandAction, Worksheet worksheet, Reference[] selections = null) 
             : this(success, commandAction, worksheet, selections, CellReference.Empty)
         {
         }
@@ -142,9 +142,13 @@ namespace GrapeCity.Spreadsheet.Commands
         public GrapeCity.CalcEngine.CellValue Value => _cellValue;
 
         /// <summary>
-        /// Gets a <see cref="System.Object"/> containing custom data associated with a workbook action.
+        /// Gets or sets a <see cref="System.Object"/> containing custom data associated with a workbook action.
         /// </summary>
-        public object CustomData => _customData;
+        public object CustomData
+        {
+            readonly get => _customData;
+            set => _customData = value;
+        }
 
         /// <summary>
         /// Represents the active object on the new selections after this command is performed.

@@ -69,7 +69,7 @@ namespace GrapeCity.Spreadsheet.Commands
                 // while saving undo state, rather than copying ranges one by one.
                 _manipulationOptions |= ManipulationOptions.SheetMoveOrCopy;
                 var command = new RangeActionsCommand(worksheet, new[] { new Reference(-1, -1, -1, -1) }, _manipulationOptions);
-                command.Action = RangeActionsCommand.Actions.WholeSheet;
+                command.Action = RangeActionsCommand.COPY_SHEET_ACTION;
                 // SaveUndoState is what fills _backupTargetWorksheet, so it must run before that
                 // field is read.
                 command.SaveUndoState();

@@ -134,7 +134,7 @@ namespace GrapeCity.Spreadsheet.Commands
             {
                 sourceWs.RowCount = worksheet.RowCount;
                 sourceWs.ColumnCount = worksheet.ColumnCount;
-                sourceWs.CopyInternal(-1, -1, 0, 0, -1, -1, ManipulationOptions.All, worksheet, true, Worksheet.CopyType.LegacyClipboardPaste, PasteType.All);
+                sourceWs.CopyInternal(-1, -1, 0, 0, -1, -1, ManipulationOptions.All, worksheet, true, GrapeCity.Spreadsheet.Worksheet.CopyType.LegacyClipboardPaste, PasteType.All);
                 return sourceWs;
             }
 
@@ -176,7 +176,7 @@ namespace GrapeCity.Spreadsheet.Commands
             Reference originalSelectionRange = selectionRange;
             RangeReference[] arrayRangeCellLocked = null, arrayRangeColumnHeaderLocked = null, arrayRangeRowHeaderLocked = null, arrayRangeColumnFooterLocked = null;
 
-            bool isPivotTableCopied = ((Workbook)sourceWb)._fileVersion.CodeName == Workbook.CODENAME_CLIPBOARD_CUT;
+            bool isPivotTableCopied = ((Workbook)sourceWb)._fileVersion.CodeName == GrapeCity.Spreadsheet.Workbook.CODENAME_CLIPBOARD_CUT;
             // The array-formula areas are collected before any copy. LoopCopy then skips cells
             // inside those areas and writes whole areas only where the target is unlocked. Without
             // protection these arrays stay null and the plain copy path is taken.
@@ -414,7 +414,7 @@ namespace GrapeCity.Spreadsheet.Commands
                             }
                         }
                     }
-                    ActionData data = sourceWs.CopyInternal(curSelectedRow, curSelectedColumn, targetSelectedRow, targetSelectedColumn, rowHeadRowCount, colHeadColCount, manipulationOptions, worksheet, true, isUndo ? Worksheet.CopyType.Undoing : Worksheet.CopyType.LegacyClipboardPaste, PasteType.All);
+                    ActionData data = sourceWs.CopyInternal(curSelectedRow, curSelectedColumn, targetSelectedRow, targetSelectedColumn, rowHeadRowCount, colHeadColCount, manipulationOptions, worksheet, true, isUndo ? GrapeCity.Spreadsheet.Worksheet.CopyType.Undoing : GrapeCity.Spreadsheet.Worksheet.CopyType.LegacyClipboardPaste, PasteType.All);
                     if (isUndo)
                     {
                         int count;

@@ -4046,7 +4046,7 @@ public class RangeActionsCommand : Command
 
             var isClipboardWorkbook = targetWorksheet._workbook._fileVersion.IsClipboardWorkbook();
             // Pasting into a clipboard workbook uses the copy-sheet copy type.
-            var pastingType = isClipboardWorkbook ? Worksheet.CopyType.CopySheet : Worksheet.CopyType.ClipboardPaste;
+            var pastingType = isClipboardWorkbook ? GrapeCity.Spreadsheet.Worksheet.CopyType.CopySheet : GrapeCity.Spreadsheet.Worksheet.CopyType.ClipboardPaste;
 
             ActionData data;
             var expressionData = default(AdjustExpressionData);

@@ -60,7 +60,7 @@ namespace GrapeCity.Spreadsheet.Commands
         /// <param name="action"></param>
         /// <param name="parameter"></param>
         public TableActionsCommand(Table table, TableActions action, bool parameter)
-            : base(table.Worksheet, table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2, Workbook.DEFAULT_MANIPULATIONOPTIONS)
+            : base(table.Worksheet, table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2, GrapeCity.Spreadsheet.Workbook.DEFAULT_MANIPULATIONOPTIONS)
         {
             _tableName = table.Name;
             _tableActions = action;
@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet.Commands
         /// <param name="table"></param>
         /// <param name="newName"></param>
         public TableActionsCommand(Table table, string newName)
-            : base(table.Worksheet, table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2, Workbook.DEFAULT_MANIPULATIONOPTIONS)
+            : base(table.Worksheet, table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2, GrapeCity.Spreadsheet.Workbook.DEFAULT_MANIPULATIONOPTIONS)
         {
             _tableName = table.Name;
             _tableActions = TableActions.Rename;
@@ -84,7 +84,7 @@ namespace GrapeCity.Spreadsheet.Commands
         /// </summary>
         /// <param name="table"></param>
         public TableActionsCommand(Table table)
-            : base(table.Worksheet, table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2, Workbook.DEFAULT_MANIPULATIONOPTIONS)
+            : base(table.Worksheet, table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2, GrapeCity.Spreadsheet.Workbook.DEFAULT_MANIPULATIONOPTIONS)
         {
             _tableName = table.Name;
             _tableActions = TableActions.ConvertToRange;
@@ -96,7 +96,7 @@ namespace GrapeCity.Spreadsheet.Commands
         /// <param name="worksheet"></param>
         /// <param name="range"></param>
         public TableActionsCommand(Worksheet worksheet, Reference range)
-            : base(worksheet, range.Row, range.Column, range.Row2, range.Column2, Workbook.DEFAULT_MANIPULATIONOPTIONS)
+            : base(worksheet, range.Row, range.Column, range.Row2, range.Column2, GrapeCity.Spreadsheet.Workbook.DEFAULT_MANIPULATIONOPTIONS)
         {           
         }
 
@@ -149,7 +149,7 @@ namespace GrapeCity.Spreadsheet.Commands
         /// <param name="rowCount"></param>
         public TableActionsCommand(Table table, int column, int column2, int rowCount = -1)
             : base(table.Worksheet, table.Range.Row, table.Range.Column, table.Range.RowCount, table.Range.ColumnCount, 
-                table.Worksheet, table.Range.Row, table.Range.Column, Workbook.DEFAULT_MANIPULATIONOPTIONS, Actions.Clear, true)
+                table.Worksheet, table.Range.Row, table.Range.Column, GrapeCity.Spreadsheet.Workbook.DEFAULT_MANIPULATIONOPTIONS, Actions.Clear, true)
         {
             _tableName = table.Name;
             _tableActions = TableActions.Resize;
@@ -197,7 +197,7 @@ namespace GrapeCity.Spreadsheet.Commands
         #endregion
         #region Internal      
         internal TableActionsCommand(Table table, bool isShownInvalidCells, TableActions actions = TableActions.ExtendTableRow)
-           : base(table.Worksheet, table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2, Workbook.DEFAULT_MANIPULATIONOPTIONS)
+           : base(table.Worksheet, table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2, GrapeCity.Spreadsheet.Workbook.DEFAULT_MANIPULATIONOPTIONS)
         {
             _tableName = table.Name;
             _tableActions = actions;
@@ -206,7 +206,7 @@ namespace GrapeCity.Spreadsheet.Commands
             UndoSupport = table.Worksheet._workbook._styles.IsFlattenStyles ? UndoSupport.SaveWholeSheet : UndoSupport.All;
         }
         internal TableActionsCommand(Table table, int editingColumn1, int editingColumn2, Expression exprssion)
-            : base(table.Worksheet, table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2, Workbook.DEFAULT_MANIPULATIONOPTIONS)
+            : base(table.Worksheet, table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2, GrapeCity.Spreadsheet.Workbook.DEFAULT_MANIPULATIONOPTIONS)
         {
             _tableName = table.Name;
             _formula = exprssion;
@@ -216,7 +216,7 @@ namespace GrapeCity.Spreadsheet.Commands
         }
 
         internal TableActionsCommand(Table table, int editingRow1, int editingColumn1, int editingRow2, int editingColumn2, Expression exprssion)
-            : base(table.Worksheet, table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2, Workbook.DEFAULT_MANIPULATIONOPTIONS)
+            : base(table.Worksheet, table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2, GrapeCity.Spreadsheet.Workbook.DEFAULT_MANIPULATIONOPTIONS)
         {
             _tableName = table.Name;
             _formula = exprssion;
@@ -234,7 +234,7 @@ namespace GrapeCity.Spreadsheet.Commands
             _tableActions = TableActions.ResizeAndResetFormula;
         }
         internal TableActionsCommand(Table table, int index, int count, TableActions action)
-            : base(table.Worksheet, table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2, Workbook.DEFAULT_MANIPULATIONOPTIONS)
+            : base(table.Worksheet, table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2, GrapeCity.Spreadsheet.Workbook.DEFAULT_MANIPULATIONOPTIONS)
         {
             _tableName = table.Name;
             _tableActions = action;
@@ -255,7 +255,7 @@ namespace GrapeCity.Spreadsheet.Commands
         }
 
         TableActionsCommand(Table table, int[] indices, int[] counts, TableActions actions) : 
-            base(table.Worksheet, table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2, Workbook.DEFAULT_MANIPULATIONOPTIONS)
+            base(table.Worksheet, table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2, GrapeCity.Spreadsheet.Workbook.DEFAULT_MANIPULATIONOPTIONS)
         {
             // Array.Sort(keys, items) reorders counts alongside indices so each count stays paired
             // with its start index; the second sort finds them already ordered. Sorting happens in
@@ -274,7 +274,7 @@ namespace GrapeCity.Spreadsheet.Commands
         }
 
         internal TableActionsCommand(Table table, int index, int index2, int count, TableActions action)
-            : base(table.Worksheet, table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2, Workbook.DEFAULT_MANIPULATIONOPTIONS)
+            : base(table.Worksheet, table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2, GrapeCity.Spreadsheet.Workbook.DEFAULT_MANIPULATIONOPTIONS)
         {
             _tableName = table.Name;
             _tableActions = action;
