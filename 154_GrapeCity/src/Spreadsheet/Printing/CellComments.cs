@@ -18,6 +18,11 @@ namespace GrapeCity.Spreadsheet.Printing
         /// <summary>
         /// 显示批注在工作表中显示的状态。
         /// </summary>
-        AsDisplayed = 2
+        AsDisplayed = 2,
+
+        /// <summary>
+        /// Another name of None.
+        /// </summary>
+        PrintNoComments = None
     }
 }

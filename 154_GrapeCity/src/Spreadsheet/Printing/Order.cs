@@ -6,6 +6,11 @@ namespace GrapeCity.Spreadsheet.Printing
     public enum Order : byte
     {
         /// <summary>
+        /// Not set (the reader makes it DownThenOver).
+        /// </summary>
+        Auto = 0,
+
+        /// <summary>
         /// 自上而下打印，然后从左到右打印页面。
         /// </summary>
         DownThenOver = 1,

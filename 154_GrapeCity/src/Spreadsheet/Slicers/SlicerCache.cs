@@ -176,7 +176,7 @@ namespace GrapeCity.Spreadsheet.Slicers
 
         ISlicers ISlicerCache.Slicers => this;
 
-        int ISlicers.Count => _usingSlicers.Count;
+        int ISlicers.Count => _usingSlicers.Length;
 
         internal virtual SlicerCache Retarget(Workbook workbook) => this;
    
@@ -271,6 +271,8 @@ namespace GrapeCity.Spreadsheet.Slicers
             Filter,
             ItemCount,
             Delete,
+            ClearAllItems,
+            Slicer,
         }
 
         /// <summary>
@@ -505,7 +507,7 @@ namespace GrapeCity.Spreadsheet.Slicers
                 {
                     // When the last slicer leaves, the cache is unregistered but kept in the
                     // cutting collection. A paste can then restore it through FindSlicerCache.
-                    if (_usingSlicers.Count == 0)
+                    if (_usingSlicers.Length == 0)
                     {
                         _slicerCaches.Remove(this);
                         _slicerCaches.AddSlicerCacheToCuttingCollection(this);

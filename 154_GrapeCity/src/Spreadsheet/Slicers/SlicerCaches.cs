@@ -37,7 +37,7 @@ namespace GrapeCity.Spreadsheet.Slicers
 
         internal Workbook Workbook => _workbook;
 
-        public int Count => _caches.Count;
+        public int Count => _caches.Length;
 
         ISlicerCache ISlicerCaches.this[string name] => this[name];
 

@@ -222,12 +222,12 @@ namespace GrapeCity.Spreadsheet.UI
                         }
                         while (true)
                         {
-                            if (!char.IsAsciiDigit(value[index + 1]) || !char.IsAsciiDigit(value[index + 2]) || !char.IsAsciiDigit(value[index + 3]))
+                            if (!IsAsciiDigit(value[index + 1]) || !IsAsciiDigit(value[index + 2]) || !IsAsciiDigit(value[index + 3]))
                                 goto notANumber;
                             index += 4;
                             if (index == valLen)
                                 goto isANumber;
-                            while (char.IsAsciiDigit(ch = value[index]))
+                            while (IsAsciiDigit(ch = value[index]))
                             {
                                 index++;
                                 if (index == valLen)
@@ -284,12 +284,12 @@ namespace GrapeCity.Spreadsheet.UI
                         if (value[sepIndex + 1] == ' ')
                         {
                             index = sepIndex + 2;
-                            if (index < valLen && char.IsAsciiDigit(value[index]))
+                            if (index < valLen && IsAsciiDigit(value[index]))
                             {
                                 index++;
                                 for (; index < valLen; index++)
                                 {
-                                    if (!char.IsAsciiDigit(value[index]))
+                                    if (!IsAsciiDigit(value[index]))
                                     {
                                         do
                                         {
@@ -307,13 +307,13 @@ namespace GrapeCity.Spreadsheet.UI
                                 if (sepIndex > 2)
                                 {
                                     sepIndex--;
-                                    if (char.IsAsciiDigit(value[sepIndex]))
+                                    if (IsAsciiDigit(value[sepIndex]))
                                     {
                                         do
                                         {
                                             sepIndex--;
                                         }
-                                        while (sepIndex >= 0 && char.IsAsciiDigit(value[sepIndex]));
+                                        while (sepIndex >= 0 && IsAsciiDigit(value[sepIndex]));
                                         if (sepIndex > 1 && CoreRT.IsWhiteSpace(value[sepIndex]))
                                         {
                                             sepIndex--;
@@ -1264,6 +1264,9 @@ namespace GrapeCity.Spreadsheet.UI
             builtInNumFmt = 0;
             return true;
         }
+
+        // char.IsAsciiDigit of newer frameworks: '0' to '9' only.
+        private static bool IsAsciiDigit(char c) => c >= '0' && c <= '9';
 
         #endregion
     }
