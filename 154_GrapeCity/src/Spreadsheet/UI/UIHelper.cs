@@ -933,5 +933,50 @@ namespace GrapeCity.Spreadsheet.UI
         #endregion
 
         #endregion
+
+        #region Named style
+
+        /// <summary>
+        /// Gives the cells the built-in named style; nothing happens when the workbook has none.
+        /// </summary>
+        internal static void SetNamedStyle(ISheet sheet, int row, int column, int row2, int column2, BuiltInStyle builtInStyle, bool forcelyApplyingRange)
+        {
+            var namedXfId = ((Worksheet)sheet)._workbook._styles.GetNamedStyleDataID(builtInStyle);
+            if (namedXfId >= 0)
+            {
+                SetNamedStyle(sheet, row, column, row2, column2, namedXfId, forcelyApplyingRange);
+            }
+        }
+
+        /// <summary>
+        /// Gives the cells the named style of that id (a row or column of -1 takes the whole
+        /// sheet's extent). A block of whole rows or columns takes it as their row or column style
+        /// unless forcelyApplyingRange, which applies it to the cells as a range.
+        /// </summary>
+        internal static void SetNamedStyle(ISheet sheet, int row, int column, int row2, int column2, int namedXfId, bool forcelyApplyingRange)
+        {
+            var worksheet = (Worksheet)sheet;
+            var modifier = new API.NamedStyleImpl.NamedStyleModifier(worksheet._styleStorage, namedXfId);
+            if (!forcelyApplyingRange)
+            {
+                modifier.Apply(row, column, row2, column2);
+                return;
+            }
+            if (row < 0)
+            {
+                row = 0;
+                row2 = worksheet.RowCount - 1;
+            }
+            if (column < 0)
+            {
+                column = 0;
+                column2 = worksheet.ColumnCount - 1;
+            }
+            modifier.ApplyRange(row, column, row2, column2);
+            modifier.ApplyRelatedTables(row, column, row2, column2);
+            modifier._workbookStyleStorage.IncreaseVersion();
+        }
+
+        #endregion
     }
 }
