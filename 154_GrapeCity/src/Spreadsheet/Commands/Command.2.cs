@@ -166,7 +166,7 @@ namespace GrapeCity.Spreadsheet.Commands
         }
 
         /// <summary>Executes the command.</summary>
-        public CommandResult Execute(Workbook workbook)
+        public CommandResult Execute(Workbook workbook = null)
         {
             // A command without a worksheet falls back to the workbook's active sheet; a null
             // workbook leaves it null.
