@@ -47,7 +47,6 @@ namespace GrapeCity.CalcEngine
         Null = Empty,
         Blank = Empty,
         Boolean = Logical,
-        Bool = Logical,
         String = Text,
         Double = Number,
         Date = DateTime,
@@ -72,7 +71,5 @@ namespace GrapeCity.CalcEngine
         PrimitiveArray = 28,
         ArrayFormula = 29,
         FlatArray = 30,
-        RichText = 31,
-        Unassigned = 32,
     }
 }

@@ -654,7 +654,7 @@ namespace GrapeCity.Spreadsheet.Commands
 					case GrapeCity.CalcEngine.ValueType.Number:
 						worksheet.SetValue(firstRow, firstColumn, lastRow, lastColumn, cellValue._number, ignoreCompatibility, true, includeHyperText);
 						break;
-					case GrapeCity.CalcEngine.ValueType.Bool:
+					case GrapeCity.CalcEngine.ValueType.Logical:
 						worksheet.SetValue(firstRow, firstColumn, lastRow, lastColumn, cellValue._boolean, ignoreCompatibility, true, includeHyperText);
 						break;
 					case GrapeCity.CalcEngine.ValueType.Error:
