@@ -718,6 +718,7 @@ namespace GrapeCity.Spreadsheet
     [Flags]
     public enum Direction
     {
+        None = 0,
         Down = 0x1,
         Left = 0x2,
         Right = 0x4,

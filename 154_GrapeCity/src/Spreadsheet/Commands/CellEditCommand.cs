@@ -799,7 +799,7 @@ namespace GrapeCity.Spreadsheet.Commands
 					CopyRows(_worksheetBackup, row, length1, ws, false);
 				}
 
-				this._worksheetBackup.CopyInternal(row, column, row, column, length1, length2, so, ws, true, Worksheet.CopyType.Cell, PasteType.All);
+				this._worksheetBackup.CopyInternal(row, column, row, column, length1, length2, so, ws, true, GrapeCity.Spreadsheet.Worksheet.CopyType.Cell, PasteType.All);
 			}
 			if (this._autoFitted && ws.Workbook.CompatibleFeatures.IsModernControl && ws.IsDrawingObjectAvailable())
 			{
@@ -940,7 +940,7 @@ namespace GrapeCity.Spreadsheet.Commands
 				}
 
 				CopyRows(worksheet, row, l3, ws, false);
-				worksheet.CopyInternal(row, column, row, column, l3, l4, so, ws, false, Worksheet.CopyType.Selection, PasteType.All);
+				worksheet.CopyInternal(row, column, row, column, l3, l4, so, ws, false, GrapeCity.Spreadsheet.Worksheet.CopyType.Selection, PasteType.All);
 
 				this._worksheetBackup = ws;
 			}

@@ -666,7 +666,7 @@ namespace GrapeCity.Spreadsheet.Commands
                         int tempExcutedColumnCount = worksheet._columnCount - endCol - 1;
                         if (tempExcutedColumnCount != 0) //begin move
                         {
-                            var moveResult = worksheet.MoveInternal(startRow, endCol + 1, startRow, startCol, endRow - startRow + 1, tempExcutedColumnCount, ManipulationOptions.All, ref worksheetActionData, null, true, true, Worksheet.CopyType.NoOptions, (int)CommandStatus.DeleteShiftCellsLeft);
+                            var moveResult = worksheet.MoveInternal(startRow, endCol + 1, startRow, startCol, endRow - startRow + 1, tempExcutedColumnCount, ManipulationOptions.All, ref worksheetActionData, null, true, true, GrapeCity.Spreadsheet.Worksheet.CopyType.NoOptions, (int)CommandStatus.DeleteShiftCellsLeft);
                             if (!moveResult.Result.Success)
                             {
                                 worksheet._workbookSet._uiManager?.ResumeDataChanged(false, needPerformTreatAsActiveSheet, false);
@@ -733,7 +733,7 @@ namespace GrapeCity.Spreadsheet.Commands
                         var tempExcutedRowCount = worksheet.RowCount - endRow - 1;
                         if (tempExcutedRowCount != 0)
                         {
-                            var moveResult = worksheet.MoveInternal(endRow + 1, startCol, startRow, startCol, tempExcutedRowCount, r.ColumnCount, ManipulationOptions.All, ref worksheetActionData, null, true, true, Worksheet.CopyType.NoOptions, (int)CommandStatus.DeleteShiftCellsUp);
+                            var moveResult = worksheet.MoveInternal(endRow + 1, startCol, startRow, startCol, tempExcutedRowCount, r.ColumnCount, ManipulationOptions.All, ref worksheetActionData, null, true, true, GrapeCity.Spreadsheet.Worksheet.CopyType.NoOptions, (int)CommandStatus.DeleteShiftCellsUp);
                             if (!moveResult.Result.Success)
                             {
                                 worksheet._workbookSet._uiManager?.ResumeDataChanged(false, needPerformTreatAsActiveSheet, false);

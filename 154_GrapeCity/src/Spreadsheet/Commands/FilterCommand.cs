@@ -362,7 +362,7 @@ namespace GrapeCity.Spreadsheet.Commands
                     }
 
                     workingSheet.CopyInternal(row, column, row, column, rowCount, columnCount,
-                        options, backup, false, Worksheet.CopyType.ActualValues, PasteType.All);
+                        options, backup, false, GrapeCity.Spreadsheet.Worksheet.CopyType.ActualValues, PasteType.All);
                 }
             }
 
@@ -426,7 +426,7 @@ namespace GrapeCity.Spreadsheet.Commands
                 result = backup.CopyInternal(references[i].Row, references[i].Column,
                         references[i].Row, references[i].Column, references[i].RowCount, references[i].ColumnCount,
                         options, ref data, workingSheet,
-                        false, false, Worksheet.CopyType.MergeFormattingOnly, null, null, null, PasteType.All, PasteSpecialOperation.None, true).Result;
+                        false, false, GrapeCity.Spreadsheet.Worksheet.CopyType.MergeFormattingOnly, null, null, null, PasteType.All, PasteSpecialOperation.None, true).Result;
 
                 // Once a range fails, success stays false and later entries keep the default
                 // category.

@@ -776,9 +776,9 @@ public class RangeActionsCommand : Command
             Worksheet.CopyType copyType = Action switch
             {
                 Actions.Move or Actions.DragMove or Actions.Clear or Actions.MoveRow or Actions.MoveColumn or Actions.DeleteCells or Actions.RemoveHyperlinks =>
-                    Worksheet.CopyType.SaveStateMoving,
-                COPY_SHEET_ACTION => Worksheet.CopyType.CopySheet,
-                _ => Worksheet.CopyType.General,
+                    GrapeCity.Spreadsheet.Worksheet.CopyType.SaveStateMoving,
+                COPY_SHEET_ACTION => GrapeCity.Spreadsheet.Worksheet.CopyType.CopySheet,
+                _ => GrapeCity.Spreadsheet.Worksheet.CopyType.General,
             };
 
             bool overlapping = false;
@@ -1076,7 +1076,7 @@ public class RangeActionsCommand : Command
                     targetColumn = actionColumnCount = -1;
                 }
 
-                if(BackupTargeRefenrece(targetWorksheet, targetRow, targetColumn, actionRowCount, actionColumnCount, manipulationOptions, backupTargetWorksheet, Worksheet.CopyType.General, out var refs, copiedSparklineGroups))
+                if(BackupTargeRefenrece(targetWorksheet, targetRow, targetColumn, actionRowCount, actionColumnCount, manipulationOptions, backupTargetWorksheet, GrapeCity.Spreadsheet.Worksheet.CopyType.General, out var refs, copiedSparklineGroups))
                 {
                     backupReferences = refs;
                 }
@@ -2986,7 +2986,7 @@ public class RangeActionsCommand : Command
                                               targetWorksheet,
                                               true,
                                               appendDataChange,
-                                              Worksheet.CopyType.Action | Worksheet.CopyType.IncTable, (int)BasicActions.MoveRange);
+                                              GrapeCity.Spreadsheet.Worksheet.CopyType.Action | GrapeCity.Spreadsheet.Worksheet.CopyType.IncTable, (int)BasicActions.MoveRange);
 
             if(result.Result.Success)
             {
@@ -3412,7 +3412,7 @@ public class RangeActionsCommand : Command
                     column += columnCount;
                 }
 
-                var tempResult = worksheet.MoveInternal(-1, column, -1, targetColumn, 1, columnCount, this.ManipulationOptions, ref expressionData, worksheet, false, false, Worksheet.CopyType.Action, (int)BasicActions.MoveRange);
+                var tempResult = worksheet.MoveInternal(-1, column, -1, targetColumn, 1, columnCount, this.ManipulationOptions, ref expressionData, worksheet, false, false, GrapeCity.Spreadsheet.Worksheet.CopyType.Action, (int)BasicActions.MoveRange);
                 bool moved = false;
 
                 if(tempResult.Result.Success)
@@ -3427,7 +3427,7 @@ public class RangeActionsCommand : Command
                     }
                     else
                     {
-                        worksheet.MoveInternal(-1, targetColumn, -1, column, 1, columnCount, this.ManipulationOptions, ref expressionData, worksheet, false, false, Worksheet.CopyType.Action, (int)BasicActions.MoveRange);
+                        worksheet.MoveInternal(-1, targetColumn, -1, column, 1, columnCount, this.ManipulationOptions, ref expressionData, worksheet, false, false, GrapeCity.Spreadsheet.Worksheet.CopyType.Action, (int)BasicActions.MoveRange);
                     }
                 }
 
@@ -3467,7 +3467,7 @@ public class RangeActionsCommand : Command
                     row += rowCount;
                 }
 
-                var tempResult = worksheet.MoveInternal(row, -1, targetRow, -1, rowCount, 1, this.ManipulationOptions, ref expressionData, worksheet, false, false, Worksheet.CopyType.Action, (int)BasicActions.MoveRange);
+                var tempResult = worksheet.MoveInternal(row, -1, targetRow, -1, rowCount, 1, this.ManipulationOptions, ref expressionData, worksheet, false, false, GrapeCity.Spreadsheet.Worksheet.CopyType.Action, (int)BasicActions.MoveRange);
                 bool moved = false;
 
                 if(tempResult.Result.Success)
@@ -3482,7 +3482,7 @@ public class RangeActionsCommand : Command
                     }
                     else
                     {
-                        worksheet.MoveInternal(targetRow, -1, row, -1, rowCount, 1, this.ManipulationOptions, ref expressionData, worksheet, false, false, Worksheet.CopyType.Action, (int)BasicActions.MoveRange);
+                        worksheet.MoveInternal(targetRow, -1, row, -1, rowCount, 1, this.ManipulationOptions, ref expressionData, worksheet, false, false, GrapeCity.Spreadsheet.Worksheet.CopyType.Action, (int)BasicActions.MoveRange);
                     }
                 }
 

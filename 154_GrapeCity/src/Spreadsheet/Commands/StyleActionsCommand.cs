@@ -487,7 +487,7 @@ namespace GrapeCity.Spreadsheet.Commands
 						// would restore only part of a merge.
 						worksheet.CopyInternal(row, column, row, column, rowCount, columnCount,
 							this._manipulationOptions, worksheetBackup,
-							true, Worksheet.CopyType.Normal, PasteType.All);
+							true, GrapeCity.Spreadsheet.Worksheet.CopyType.Normal, PasteType.All);
 
 						//SP-28415
 						int row2 = row + rowCount - 1;

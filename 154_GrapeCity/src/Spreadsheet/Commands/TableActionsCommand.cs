@@ -508,7 +508,7 @@ namespace GrapeCity.Spreadsheet.Commands
                         data1.IsTrackingDependentCells = true;
 
                         ActionResult<object> result = sheetBackup.CopyInternal(row1, col1, row1, col1,
-                            rowCount, columnCount, options | ManipulationOptions.RecordAndErace, ref data1, sheet, false, false, Worksheet.CopyType.Undo,
+                            rowCount, columnCount, options | ManipulationOptions.RecordAndErace, ref data1, sheet, false, false, GrapeCity.Spreadsheet.Worksheet.CopyType.Undo,
                             null, null, null, PasteType.All, PasteSpecialOperation.None, true).Result;
 
                         category |= result.Category | ActionCategory.Selection;
@@ -1074,7 +1074,7 @@ namespace GrapeCity.Spreadsheet.Commands
                     manipuOption = manipuOption | ManipulationOptions.Style | ManipulationOptions.Contents;
 
                 sheet.CopyInternal(row, column, row, column, rowCount, columnCount, manipuOption,
-                    sheet2, false, Worksheet.CopyType.Backup, PasteType.All);
+                    sheet2, false, GrapeCity.Spreadsheet.Worksheet.CopyType.Backup, PasteType.All);
 
                 // An autofilter that overlaps the backed-up range is copied as well, because undo
                 // deletes and recreates the sheet's autofilter from this backup.

@@ -25,7 +25,7 @@ namespace GrapeCity.Spreadsheet.Commands
         /// </summary>
         internal override void ExecuteCoreInternal(ref CommandResult commandResult, bool redo)
         {
-            Worksheet worksheet = _worksheet;
+            Worksheet worksheet = targetWorksheet;
             // Setting the same zoom is reported as a failure, so no change is done for a no-op.
             if (worksheet._view.ZoomScale != _zoomScale)
             {
@@ -43,7 +43,7 @@ namespace GrapeCity.Spreadsheet.Commands
             }
             if (redo)
             {
-                commandResult = new CommandResult(true, CommandActions.Scroll, _worksheet);
+                commandResult = new CommandResult(true, CommandActions.Scroll, targetWorksheet);
             }
         }
         /// <summary>
@@ -52,13 +52,13 @@ namespace GrapeCity.Spreadsheet.Commands
         /// </summary>
         public override CommandResult Undo(bool fireEvent)
         {
-            Worksheet worksheet = _worksheet;
+            Worksheet worksheet = targetWorksheet;
             worksheet.View.ZoomScale = _oldzoomScale;
-            return new CommandResult(true, CommandActions.Scroll, _worksheet);
+            return new CommandResult(true, CommandActions.Scroll, targetWorksheet);
         }
         protected internal override void SaveUndoStateCore()
         {
-            Worksheet worksheet = _worksheet;
+            Worksheet worksheet = targetWorksheet;
             _oldzoomScale = worksheet.View.ZoomScale;
         }
     }

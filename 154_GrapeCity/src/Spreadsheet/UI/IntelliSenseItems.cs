@@ -429,7 +429,7 @@ namespace GrapeCity.Spreadsheet.UI
 
         bool ICollection<Entry>.Contains(Entry a)
         {
-            return _entries.Contains(a);
+            return Array.IndexOf(_entries, a) >= 0;
         }
         public Entry this[int index]
         {
@@ -443,7 +443,7 @@ namespace GrapeCity.Spreadsheet.UI
         {
             if (a is Entry k)
             {
-                return _entries.Contains(k);
+                return Array.IndexOf(_entries, k) >= 0;
             }
             return false;
         }

@@ -58,7 +58,7 @@ namespace GrapeCity.Spreadsheet.UI
 
 					case ValueType.Logical:
 						{
-							bool logical = ((IReadonlyPrimitiveValue)value).GetLogical(context, throwing: true);
+							bool logical = ((IReadonlyPrimitiveValue)value).GetLogical(context, catchError: false);
 							calcError = context.Error;
 							if (calcError != CalcError.None)
 							{
@@ -69,7 +69,7 @@ namespace GrapeCity.Spreadsheet.UI
 						break;
 					case ValueType.Text:
 						{
-							string text = ((IReadonlyPrimitiveValue)value).GetText(context, throwing: false);
+							string text = ((IReadonlyPrimitiveValue)value).GetText(context, catchError: true);
 							formatResult = generalFormatter.Format(text);
 							// In calc-array form text is quoted with embedded quotes doubled, as
 							// in a formula literal: a"b becomes "a""b".
@@ -78,7 +78,7 @@ namespace GrapeCity.Spreadsheet.UI
 						break;
 					case ValueType.Number:
 						{
-							double number = ((IReadonlyPrimitiveValue)value).GetNumber(context, throwing: true);
+							double number = ((IReadonlyPrimitiveValue)value).GetNumber(context, catchError: false);
 							calcError = context.Error;
 							if (calcError != CalcError.None)
 							{
@@ -89,7 +89,7 @@ namespace GrapeCity.Spreadsheet.UI
 						break;
 					case ValueType.DateTime:
 						{
-							DateTime date = ((IReadonlyPrimitiveValue)value).GetDate(context, throwing: true);
+							DateTime date = ((IReadonlyPrimitiveValue)value).GetDate(context, catchError: false);
 							calcError = context.Error;
 
 							if (calcError != CalcError.None)
@@ -101,7 +101,7 @@ namespace GrapeCity.Spreadsheet.UI
 						break;
 					case ValueType.TimeSpan:
 						{
-							TimeSpan time = ((IReadonlyPrimitiveValue)value).GetTime(context, throwing: true);
+							TimeSpan time = ((IReadonlyPrimitiveValue)value).GetTime(context, catchError: false);
 							calcError = context.Error;
 							if (calcError != CalcError.None)
 							{
@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet.UI
 									if (primitiveValue.ValueType == PrimitiveValueType.Text)
 									{
 										stringBuilder.Append('"');
-										stringBuilder.Append(primitiveValue.GetText(null, throwing: true)
+										stringBuilder.Append(primitiveValue.GetText(null, catchError: false)
 											.Replace("\"", "\"\""));
 										stringBuilder.Append('"');
 									}
@@ -242,7 +242,7 @@ namespace GrapeCity.Spreadsheet.UI
 						break;
 					case ValueType.Object:
 						{
-							object obj = ((IReadonlyPrimitiveValue)value).GetObject(context, throwing: true);
+							object obj = ((IReadonlyPrimitiveValue)value).GetObject(context, catchError: false);
 							calcError = context.Error;
 
 							if (calcError != CalcError.None)
@@ -597,7 +597,7 @@ namespace GrapeCity.Spreadsheet.UI
 							{
 								if (rowIndex != selectedRow && objects[arrayIndex] is IReadonlyPrimitiveValue readonlyPrimitiveValue && readonlyPrimitiveValue.ValueType == PrimitiveValueType.Text)
 								{
-									string text = readonlyPrimitiveValue.GetText(null, throwing: true);
+									string text = readonlyPrimitiveValue.GetText(null, catchError: false);
 									if (!set.Contains(text))
 									{
 										set.Add(text);
@@ -638,7 +638,7 @@ namespace GrapeCity.Spreadsheet.UI
 											{
 												continue;
 											}
-											text = objectValue.GetText(null, throwing: true);
+											text = objectValue.GetText(null, catchError: false);
 											break;
 										}
 									case FormulaData.ValueType.SpilledArray:
@@ -659,7 +659,7 @@ namespace GrapeCity.Spreadsheet.UI
 														{
 															continue;
 														}
-														text = spilledObject.GetText(null, throwing: true);
+														text = spilledObject.GetText(null, catchError: false);
 														break;
 													}
 												default:

@@ -461,7 +461,7 @@ namespace GrapeCity.Spreadsheet.UI
             }
 
             // An empty list returns null, as the refusal paths do.
-            return commands.Count > 0 ? commands.ToArray() : null;
+            return commands.Length > 0 ? commands.ToArray() : null;
         }
 
         /// <summary>
