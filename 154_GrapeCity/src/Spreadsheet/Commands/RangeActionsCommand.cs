@@ -6,17 +6,12 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.API.NumberParser;
-using GrapeCity.Spreadsheet.Aggregators.Serializers;
-using GrapeCity.Spreadsheet.Collections;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
 using static GrapeCity.Spreadsheet.Drawing.ConnectionShape;
 using static GrapeCity.Spreadsheet.Drawing.GroupShape;
-using GrapeCity.Spreadsheet.Drawing.PassiveObjects;
 using static GrapeCity.Spreadsheet.Drawing.Shape;
 using GrapeCity.Spreadsheet.Drawing.SmartArt;
-using GrapeCity.Spreadsheet.Intervals;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.PivotTables;
 using GrapeCity.Spreadsheet.UI;

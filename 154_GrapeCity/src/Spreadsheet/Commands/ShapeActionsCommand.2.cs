@@ -2,13 +2,10 @@ using GcDrawing = GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Drawing;
 using System;
 using System.ComponentModel;
-using GrapeCity.Spreadsheet.History;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Charts;
-using GrapeCity.ForeignFormats;
 using GrapeCity.Spreadsheet.Charts.Drawing;
-using GrapeCity.Spreadsheet.Drawing.Animation;
 using GrapeCity.Spreadsheet.API.Drawing;
 using GrapeCity.Spreadsheet.Localization;
 

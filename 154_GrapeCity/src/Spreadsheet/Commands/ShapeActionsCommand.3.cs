@@ -6,7 +6,6 @@ using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.FormControls;
 using GrapeCity.Spreadsheet.Drawing.Internals;
 using GrapeCity.Spreadsheet.UI;
-using GrapeCity.Spreadsheet.Drawing.Charts;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.API.Drawing;
 using Resource = GrapeCity.Spreadsheet.UI.Resources.Resource;

@@ -1,9 +1,6 @@
 using System;
 using GrapeCity.CalcEngine;
-using GrapeCity.CalcEngine.Functions;
-using GrapeCity.StyleEngine;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.ExpressionParser;
 using GrapeCity.Drawing;
 using System.ComponentModel;
 using ValueType = GrapeCity.CalcEngine.ValueType;

@@ -3,15 +3,10 @@ namespace GrapeCity.Spreadsheet.FormControls
     using System.Collections.Generic;
     using System.ComponentModel;
     using GrapeCity.CalcEngine;
-    using GrapeCity.Compatlayer;
     using GrapeCity.Drawing;
-    using GrapeCity.Drawing.Parser;
-    using GrapeCity.Drawing.Utility;
     using GrapeCity.Spreadsheet.Drawing;
-    using GrapeCity.Spreadsheet.Expressions;
     using GrapeCity.Spreadsheet.IO;
     using static GrapeCity.Spreadsheet.Styles;
-    using GrapeCity.Spreadsheet.Themes;
 
     /// <summary>
     /// Specifies the native GroupBox control.

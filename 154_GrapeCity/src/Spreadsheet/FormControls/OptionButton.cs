@@ -1,7 +1,6 @@
 using GrapeCity.CalcEngine;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Drawing.PlatformAdapters;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.UI;
 using System;

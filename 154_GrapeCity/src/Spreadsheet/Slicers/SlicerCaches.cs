@@ -315,7 +315,7 @@ namespace GrapeCity.Spreadsheet.Slicers
                 Names names = Workbook._names;
                 // Each cache is registered as a workbook-parameter defined name whose expression
                 // is the shared slicer marker.
-                DefinedName definedName = (DefinedName)names.CreateInternal(name, (Expression)SlicerExpression.Instance);
+                DefinedName definedName = (DefinedName)names.CreateInternal(name, (Expression)SlicerExpression.Instance, null, null, null);
                 {
                     definedName._flags |= DefinedName.DefinedNameFlags.WorkbookParameter;
 

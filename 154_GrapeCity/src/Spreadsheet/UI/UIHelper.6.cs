@@ -6,7 +6,6 @@ using GrapeCity.Spreadsheet.Charts;
 using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.ExpressionEditor;
 using GrapeCity.Spreadsheet.FormControls;
 using GrapeCity.Spreadsheet.Localization;
 using System;

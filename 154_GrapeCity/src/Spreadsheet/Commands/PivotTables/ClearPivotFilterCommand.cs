@@ -1,5 +1,4 @@
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.Document;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.PivotTables;
 using static GrapeCity.Spreadsheet.Tables;

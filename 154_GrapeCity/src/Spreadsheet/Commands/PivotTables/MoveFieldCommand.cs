@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.PivotTables;
-using GrapeCity.Spreadsheet.PivotTables.Key;
-using GrapeCity.Spreadsheet.UndoRedo;
 using GrapeCity.CalcEngine;
 
 namespace GrapeCity.Spreadsheet.Commands.PivotTables

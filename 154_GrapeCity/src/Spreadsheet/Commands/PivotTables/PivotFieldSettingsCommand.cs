@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.PivotTables;
-using GrapeCity.Spreadsheet.UndoRedo;
 
 namespace GrapeCity.Spreadsheet.Commands.PivotTables
 {

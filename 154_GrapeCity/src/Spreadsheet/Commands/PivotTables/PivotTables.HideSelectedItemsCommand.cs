@@ -4,8 +4,6 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.API;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.FormattedText;
-using GrapeCity.Spreadsheet.InteropServices;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.PivotTables;
 

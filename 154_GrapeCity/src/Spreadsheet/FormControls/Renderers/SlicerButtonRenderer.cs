@@ -1,6 +1,5 @@
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Formatting;
 using Rectangle = GrapeCity.Drawing.Rectangle;
 
 namespace GrapeCity.Spreadsheet.FormControls.Renderers
