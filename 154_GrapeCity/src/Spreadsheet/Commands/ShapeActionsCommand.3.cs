@@ -8,7 +8,6 @@ using GrapeCity.Spreadsheet.Drawing.Internals;
 using GrapeCity.Spreadsheet.UI;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.API.Drawing;
-using Resource = GrapeCity.Spreadsheet.UI.Resources.Resource;
 using Rectangle = GrapeCity.Drawing.Rectangle;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Charts;
