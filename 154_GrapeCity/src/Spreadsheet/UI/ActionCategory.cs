@@ -12,6 +12,10 @@ namespace GrapeCity.Spreadsheet.UI
     public enum ActionCategory
     {
         General = 0,
+        /// <summary>
+        /// Another name of General: no category.
+        /// </summary>
+        None = General,
         DataValidation = 1,
         ConditionalFormatting = 1 << 1,
         Table = 1 << 2,

@@ -26,6 +26,14 @@ namespace GrapeCity.Spreadsheet.UI
         public abstract StateType Type { get; }
 
         /// <summary>
+        /// Gets whether this notice stands for a change of everything (a full update).
+        /// </summary>
+        public bool RefreshAll
+        {
+            get { return _fullUpdate; }
+        }
+
+        /// <summary>
         /// Gets whether the notice may be merged with later ones and applied once (a receiver may defer it).
         /// </summary>
         public virtual bool Combinable
