@@ -322,7 +322,7 @@ namespace GrapeCity.Spreadsheet.Commands
                         // the selected note shape. Only when a single comment shape was selected
                         // does the code fall through to raise the selection state event. Otherwise
                         // it returns without raising it.
-                        bool shouldResetCommentShapeSelection = worksheet.Type == SheetType.Worksheet &&
+                        bool shouldResetCommentShapeSelection = worksheet.Type == _WorksheetType.Worksheet &&
                             worksheet.Drawing.SelectedDrawingObjectCount == 1 &&
                             worksheet.Drawing.SelectedDrawingObjects[0].Type == ShapeType.Comment;
 
@@ -402,7 +402,7 @@ namespace GrapeCity.Spreadsheet.Commands
             for (int i = startIndex; i < worksheetCount; i++)
             {
                 currentWorksheet = worksheetCollecion[i];
-                if (currentWorksheet._visible == Visibility.Visible)
+                if (currentWorksheet._visible == SheetVisibility.Visible)
                 {
                     commentStorage = currentWorksheet.GetCommentStorage();
                     if (commentStorage != null && commentStorage.IsAvailable())
@@ -505,7 +505,7 @@ namespace GrapeCity.Spreadsheet.Commands
             for (int i = startIndex; i >= 0; i--)
             {
                 currentWorksheet = worksheetCollecion[i];
-                if (currentWorksheet._visible == Visibility.Visible)
+                if (currentWorksheet._visible == SheetVisibility.Visible)
                 {
                     commentStorage = currentWorksheet.GetCommentStorage();
                     if (commentStorage != null && commentStorage.IsAvailable())
