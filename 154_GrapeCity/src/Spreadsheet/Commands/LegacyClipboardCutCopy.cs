@@ -87,7 +87,7 @@ namespace GrapeCity.Spreadsheet.Commands
                 targetWorkbook._fileVersion.SetClipboardWorkbook();
                 if (_fromCuting)
                 {
-                    targetWorkbook._fileVersion.CodeName = Workbook.CODENAME_CLIPBOARD_CUT;
+                    targetWorkbook._fileVersion.CodeName = GrapeCity.Spreadsheet.Workbook.CODENAME_CLIPBOARD_CUT;
                 }
                 targetSheet.RowCount = worksheet.RowCount;
                 targetSheet.ColumnCount = worksheet.ColumnCount;

@@ -61,7 +61,7 @@ namespace GrapeCity.Spreadsheet.Commands
                 // is returned in the result's custom data for the caller to use. For example, with
                 // the selection at row 2 and the target at row 10, the row offset is 8, so a table
                 // at source row 3 is looked up at row 11.
-                if (workbook._fileVersion.CodeName == Workbook.CODENAME_CLIPBOARD_CUT)
+                if (workbook._fileVersion.CodeName == GrapeCity.Spreadsheet.Workbook.CODENAME_CLIPBOARD_CUT)
                 {
                     int iActivePane = worksheet._view._activePane;
 
