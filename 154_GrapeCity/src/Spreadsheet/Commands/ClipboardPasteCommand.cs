@@ -2190,7 +2190,7 @@ namespace GrapeCity.Spreadsheet.Commands
 			WorkbookSet newWb = wbset._factory.GetWorkbookSet(wbset.Culture);
 			newWb._calcEngine._CalcFeatures = wbset._calcEngine._CalcFeatures;
 			newWb._calcEngine.ReferenceStyle = wbset._calcEngine.ReferenceStyle;
-			newWb.Workbooks.Add(null);
+			newWb.Workbooks.Add();
 			var temps = (WorksheetCollection)newWb.Workbooks[0].Worksheets;
 			var wsFromClipboard = temps.CreatePureWorksheet(null, WorksheetType.Worksheet);
 			if (converter.Load(wsFromClipboard, row, column, pasteSkipHidden, text, false, out rowCount, out columnCount, acceptEqualAsFormulaOnly))

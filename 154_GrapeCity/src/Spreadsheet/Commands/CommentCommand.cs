@@ -35,7 +35,7 @@ namespace GrapeCity.Spreadsheet.Commands
             {
                 // On the first run a new visible comment is created and made the active object so
                 // the UI starts editing it.
-                var comment = Worksheet.Cells[_row, _column].AddComment(null);
+                var comment = Worksheet.Cells[_row, _column].AddComment();
                 comment.Visible = true;
 
                 commandResult.CommandAction = CommandActions.Edit;
