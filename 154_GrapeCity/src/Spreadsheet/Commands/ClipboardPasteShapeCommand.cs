@@ -187,7 +187,7 @@ namespace GrapeCity.Spreadsheet.Commands
                 {
                     // On a chart sheet the container name is kept only when the first selected
                     // object is a GraphicFrame. On other sheets it is always kept.
-                    if (worksheet.Type != WorksheetType.Chart ||
+                    if (worksheet.Type != _WorksheetType.Chart ||
                         selectedShapes[0] is GraphicFrame)
                     {
                         _selectedContainerName = _targetContainer;
@@ -349,7 +349,7 @@ namespace GrapeCity.Spreadsheet.Commands
                             }
 
                             //如果是chart并且是粘贴进去的shape在drawingobjects里面时，做处理。
-                            if (noShape && worksheet.Type == WorksheetType.Chart && drawing.FindShape(shapeName, false) is Shape legacy
+                            if (noShape && worksheet.Type == _WorksheetType.Chart && drawing.FindShape(shapeName, false) is Shape legacy
                                 && legacy.IsLegacy)
                             {
                                 UndoShape(legacy, _backupShapeDatas);
