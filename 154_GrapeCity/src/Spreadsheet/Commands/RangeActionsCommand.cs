@@ -1729,7 +1729,7 @@ public class RangeActionsCommand : Command
                             actionCategory |= ActionCategory.Selection;
                         }
 
-                        _ = workbookSet._uiManager.QueueInvalidate(book, row < 0 ? -1 : row, column < 0 ? -1 : column, row < 0 ? -1 : reference.Row2,
+                        workbookSet._uiManager.QueueInvalidate(book, row < 0 ? -1 : row, column < 0 ? -1 : column, row < 0 ? -1 : reference.Row2,
                                                                column < 0 ? -1 : reference.Column2, actionCategory | invalidateCategory, null);
                     }
 
@@ -1741,7 +1741,7 @@ public class RangeActionsCommand : Command
                                               ActionCategory.AutoFitChanged
                                               : drawingObjectChanged ? ActionCategory.AutoFilter | ActionCategory.TableHeader : ActionCategory.ColumnSetting;
 
-                        _ = workbookSet._uiManager.QueueInvalidate(this.targetWorksheet, row < 0 ? -1 : row, column < 0 ? -1 : column, row < 0 ? -1 : this._backupSourceRefs[i].Row2,
+                        workbookSet._uiManager.QueueInvalidate(this.targetWorksheet, row < 0 ? -1 : row, column < 0 ? -1 : column, row < 0 ? -1 : this._backupSourceRefs[i].Row2,
                                 column < 0 ? -1 : this._backupSourceRefs[i].Column2, actionCategory | invalidateCategory, null);
                     }
                 }
@@ -2779,7 +2779,7 @@ public class RangeActionsCommand : Command
                     // The selection is only updated when the view does not already show the target
                     // range or its merged area.
                     if((view.SelectionCount != 1 || !view.GetSelection(0).Equals(new Reference(targetRow, targetColumn, targetRow + rowCount - 1, targetColumn + columnCount - 1))) &&
-                       (rowCount != 1 || columnCount != 1 || !targetWorksheet._layoutManager.FindMergedCell(targetRow, targetColumn, out var mergedRange) || !view.GetSelection(0).Equals(ref mergedRange)))
+                       (rowCount != 1 || columnCount != 1 || !targetWorksheet._layoutManager.FindMergedCell(targetRow, targetColumn, out var mergedRange) || !view.GetSelection(0).Equals(mergedRange)))
                     {
                         if(Action == Actions.RemoveDuplicates)
                         {
