@@ -120,7 +120,7 @@ namespace GrapeCity.Spreadsheet.Commands
         internal override void ExecuteCoreInternal(ref CommandResult commandResult, bool redo)
         {
             var sourceRange = _references[0];
-            var worksheet = Worksheet;
+            var worksheet = targetWorksheet;
             var destRange = GetTargetRange(ref _sourceRange, sourceRange.Row, sourceRange.Column, sourceRange.Row2, sourceRange.Column2);
             if (destRange.IsEmpty())
             {
