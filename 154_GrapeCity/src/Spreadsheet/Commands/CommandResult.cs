@@ -51,7 +51,7 @@ namespace GrapeCity.Spreadsheet.Commands
         /// <param name="commandAction">Hint for subsequent appropriate command action.</param>
         /// <param name="worksheet">Represents the new active worksheet. </param>
         /// <param name="selections">Represents the new selections on the active worksheet.</param>
-        public CommandResult(bool success, CommandActions commandAction, Worksheet worksheet, Reference[] selections) 
+        public CommandResult(bool success, CommandActions commandAction, Worksheet worksheet, Reference[] selections = null) 
             : this(success, commandAction, worksheet, selections, CellReference.Empty)
         {
         }
@@ -77,7 +77,7 @@ namespace GrapeCity.Spreadsheet.Commands
             _selections = selections;
             // CellValue.Invalid marks that the command produced no resulting value until a command
             // assigns one.
-            _cellValue = CalcEngine.CellValue.Invalid;
+            _cellValue = GrapeCity.CalcEngine.CellValue.Invalid;
             ActiveCell = activeCell;
             _customData = null;
             ActionCategory = UI.ActionCategory.General;
@@ -98,7 +98,7 @@ namespace GrapeCity.Spreadsheet.Commands
             _worksheet = null;
             _selections = null;
             ActiveCell = CellReference.Empty;
-            _cellValue = CalcEngine.CellValue.Invalid;
+            _cellValue = GrapeCity.CalcEngine.CellValue.Invalid;
             _customData = null;
             ActionCategory = UI.ActionCategory.General;
             CopyingRanges = new WorksheetReference[0];
@@ -142,9 +142,13 @@ namespace GrapeCity.Spreadsheet.Commands
         public GrapeCity.CalcEngine.CellValue Value => _cellValue;
 
         /// <summary>
-        /// Gets a <see cref="System.Object"/> containing custom data associated with a workbook action.
+        /// Gets or sets a <see cref="System.Object"/> containing custom data associated with a workbook action.
         /// </summary>
-        public object CustomData => _customData;
+        public object CustomData
+        {
+            readonly get => _customData;
+            set => _customData = value;
+        }
 
         /// <summary>
         /// Represents the active object on the new selections after this command is performed.

@@ -6,22 +6,27 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.API.NumberParser;
-using GrapeCity.Spreadsheet.Aggregators.Serializers;
-using GrapeCity.Spreadsheet.Collections;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Drawing.ConnectionShape;
-using GrapeCity.Spreadsheet.Drawing.GroupShape;
-using GrapeCity.Spreadsheet.Drawing.PassiveObjects;
-using GrapeCity.Spreadsheet.Drawing.Shape;
+using static GrapeCity.Spreadsheet.Drawing.ConnectionShape;
+using static GrapeCity.Spreadsheet.Drawing.GroupShape;
+using static GrapeCity.Spreadsheet.Drawing.Shape;
 using GrapeCity.Spreadsheet.Drawing.SmartArt;
-using GrapeCity.Spreadsheet.Intervals;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.PivotTables;
 using GrapeCity.Spreadsheet.UI;
 
 namespace GrapeCity.Spreadsheet.Commands;
+
+/// <summary>
+/// The action details the range commands hand to Worksheet.MoveInternal: the worksheet copy and
+/// move codes the action observers test (65541, 65542).
+/// </summary>
+internal enum BasicActions
+{
+    CopyRange = 65541,
+    MoveRange = 65542
+}
 
 /// <summary>
 /// This command is common command class for the range.
@@ -766,9 +771,9 @@ public class RangeActionsCommand : Command
             Worksheet.CopyType copyType = Action switch
             {
                 Actions.Move or Actions.DragMove or Actions.Clear or Actions.MoveRow or Actions.MoveColumn or Actions.DeleteCells or Actions.RemoveHyperlinks =>
-                    Worksheet.CopyType.SaveStateMoving,
-                COPY_SHEET_ACTION => Worksheet.CopyType.CopySheet,
-                _ => Worksheet.CopyType.General,
+                    GrapeCity.Spreadsheet.Worksheet.CopyType.SaveStateMoving,
+                COPY_SHEET_ACTION => GrapeCity.Spreadsheet.Worksheet.CopyType.CopySheet,
+                _ => GrapeCity.Spreadsheet.Worksheet.CopyType.General,
             };
 
             bool overlapping = false;
@@ -1066,7 +1071,7 @@ public class RangeActionsCommand : Command
                     targetColumn = actionColumnCount = -1;
                 }
 
-                if(BackupTargeRefenrece(targetWorksheet, targetRow, targetColumn, actionRowCount, actionColumnCount, manipulationOptions, backupTargetWorksheet, Worksheet.CopyType.General, out var refs, copiedSparklineGroups))
+                if(BackupTargeRefenrece(targetWorksheet, targetRow, targetColumn, actionRowCount, actionColumnCount, manipulationOptions, backupTargetWorksheet, GrapeCity.Spreadsheet.Worksheet.CopyType.General, out var refs, copiedSparklineGroups))
                 {
                     backupReferences = refs;
                 }
@@ -1724,7 +1729,7 @@ public class RangeActionsCommand : Command
                             actionCategory |= ActionCategory.Selection;
                         }
 
-                        _ = workbookSet._uiManager.QueueInvalidate(book, row < 0 ? -1 : row, column < 0 ? -1 : column, row < 0 ? -1 : reference.Row2,
+                        workbookSet._uiManager.QueueInvalidate(book, row < 0 ? -1 : row, column < 0 ? -1 : column, row < 0 ? -1 : reference.Row2,
                                                                column < 0 ? -1 : reference.Column2, actionCategory | invalidateCategory, null);
                     }
 
@@ -1736,7 +1741,7 @@ public class RangeActionsCommand : Command
                                               ActionCategory.AutoFitChanged
                                               : drawingObjectChanged ? ActionCategory.AutoFilter | ActionCategory.TableHeader : ActionCategory.ColumnSetting;
 
-                        _ = workbookSet._uiManager.QueueInvalidate(this.targetWorksheet, row < 0 ? -1 : row, column < 0 ? -1 : column, row < 0 ? -1 : this._backupSourceRefs[i].Row2,
+                        workbookSet._uiManager.QueueInvalidate(this.targetWorksheet, row < 0 ? -1 : row, column < 0 ? -1 : column, row < 0 ? -1 : this._backupSourceRefs[i].Row2,
                                 column < 0 ? -1 : this._backupSourceRefs[i].Column2, actionCategory | invalidateCategory, null);
                     }
                 }
@@ -2774,7 +2779,7 @@ public class RangeActionsCommand : Command
                     // The selection is only updated when the view does not already show the target
                     // range or its merged area.
                     if((view.SelectionCount != 1 || !view.GetSelection(0).Equals(new Reference(targetRow, targetColumn, targetRow + rowCount - 1, targetColumn + columnCount - 1))) &&
-                       (rowCount != 1 || columnCount != 1 || !targetWorksheet._layoutManager.FindMergedCell(targetRow, targetColumn, out var mergedRange) || !view.GetSelection(0).Equals(ref mergedRange)))
+                       (rowCount != 1 || columnCount != 1 || !targetWorksheet._layoutManager.FindMergedCell(targetRow, targetColumn, out var mergedRange) || !view.GetSelection(0).Equals(mergedRange)))
                     {
                         if(Action == Actions.RemoveDuplicates)
                         {
@@ -2976,7 +2981,7 @@ public class RangeActionsCommand : Command
                                               targetWorksheet,
                                               true,
                                               appendDataChange,
-                                              Worksheet.CopyType.Action | Worksheet.CopyType.IncTable, (int)BasicActions.MoveRange);
+                                              GrapeCity.Spreadsheet.Worksheet.CopyType.Action | GrapeCity.Spreadsheet.Worksheet.CopyType.IncTable, (int)BasicActions.MoveRange);
 
             if(result.Result.Success)
             {
@@ -3402,7 +3407,7 @@ public class RangeActionsCommand : Command
                     column += columnCount;
                 }
 
-                var tempResult = worksheet.MoveInternal(-1, column, -1, targetColumn, 1, columnCount, this.ManipulationOptions, ref expressionData, worksheet, false, false, Worksheet.CopyType.Action, (int)BasicActions.MoveRange);
+                var tempResult = worksheet.MoveInternal(-1, column, -1, targetColumn, 1, columnCount, this.ManipulationOptions, ref expressionData, worksheet, false, false, GrapeCity.Spreadsheet.Worksheet.CopyType.Action, (int)BasicActions.MoveRange);
                 bool moved = false;
 
                 if(tempResult.Result.Success)
@@ -3417,7 +3422,7 @@ public class RangeActionsCommand : Command
                     }
                     else
                     {
-                        worksheet.MoveInternal(-1, targetColumn, -1, column, 1, columnCount, this.ManipulationOptions, ref expressionData, worksheet, false, false, Worksheet.CopyType.Action, (int)BasicActions.MoveRange);
+                        worksheet.MoveInternal(-1, targetColumn, -1, column, 1, columnCount, this.ManipulationOptions, ref expressionData, worksheet, false, false, GrapeCity.Spreadsheet.Worksheet.CopyType.Action, (int)BasicActions.MoveRange);
                     }
                 }
 
@@ -3457,7 +3462,7 @@ public class RangeActionsCommand : Command
                     row += rowCount;
                 }
 
-                var tempResult = worksheet.MoveInternal(row, -1, targetRow, -1, rowCount, 1, this.ManipulationOptions, ref expressionData, worksheet, false, false, Worksheet.CopyType.Action, (int)BasicActions.MoveRange);
+                var tempResult = worksheet.MoveInternal(row, -1, targetRow, -1, rowCount, 1, this.ManipulationOptions, ref expressionData, worksheet, false, false, GrapeCity.Spreadsheet.Worksheet.CopyType.Action, (int)BasicActions.MoveRange);
                 bool moved = false;
 
                 if(tempResult.Result.Success)
@@ -3472,7 +3477,7 @@ public class RangeActionsCommand : Command
                     }
                     else
                     {
-                        worksheet.MoveInternal(targetRow, -1, row, -1, rowCount, 1, this.ManipulationOptions, ref expressionData, worksheet, false, false, Worksheet.CopyType.Action, (int)BasicActions.MoveRange);
+                        worksheet.MoveInternal(targetRow, -1, row, -1, rowCount, 1, this.ManipulationOptions, ref expressionData, worksheet, false, false, GrapeCity.Spreadsheet.Worksheet.CopyType.Action, (int)BasicActions.MoveRange);
                     }
                 }
 
@@ -4036,7 +4041,7 @@ public class RangeActionsCommand : Command
 
             var isClipboardWorkbook = targetWorksheet._workbook._fileVersion.IsClipboardWorkbook();
             // Pasting into a clipboard workbook uses the copy-sheet copy type.
-            var pastingType = isClipboardWorkbook ? Worksheet.CopyType.CopySheet : Worksheet.CopyType.ClipboardPaste;
+            var pastingType = isClipboardWorkbook ? GrapeCity.Spreadsheet.Worksheet.CopyType.CopySheet : GrapeCity.Spreadsheet.Worksheet.CopyType.ClipboardPaste;
 
             ActionData data;
             var expressionData = default(AdjustExpressionData);

@@ -6,7 +6,6 @@ using GrapeCity.Spreadsheet.Charts;
 using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.ExpressionEditor;
 using GrapeCity.Spreadsheet.FormControls;
 using GrapeCity.Spreadsheet.Localization;
 using System;
@@ -685,7 +684,7 @@ namespace GrapeCity.Spreadsheet.UI
             // series' X values.
             if (iAxis == null || chart.IsShownInCategoryAxis(chartObject.PlotArea, axis.Axis))
             {
-                Axis owner = axis?.Axis;
+                Charts.Axis owner = axis?.Axis;
                 Workbook workbook = chartObject.Worksheet.Workbook;
 
                 IAxisDataSource dataSource = seriesObj.GetCategoryAxisSource(null, false, true, true);
