@@ -21,15 +21,15 @@ namespace GrapeCity.Spreadsheet.API
 		/// Formulas given to the Add methods are then parsed relative to that union's top-left
 		/// corner.
 		/// </summary>
-		internal API.Reference _reference; // single range
-		internal API.Reference[] _references; // multi-range
+		internal Reference _reference; // single range
+		internal Reference[] _references; // multi-range
 		FormatConditions _formatConditions;
 		internal ConditionCollection _conditions; // valid conditions
 		WorkbookStyleStorage _workbookStyleStorage;
 		#endregion
 
 		#region Constructors
-		public FormatConditionsImpl(FormatConditions formatConditions, WorkbookStyleStorage workbookStyleStorage, ref API.Reference reference)
+		public FormatConditionsImpl(FormatConditions formatConditions, WorkbookStyleStorage workbookStyleStorage, ref Reference reference)
 		{
 			_formatConditions = formatConditions;
 			_workbookStyleStorage = workbookStyleStorage;
@@ -37,7 +37,7 @@ namespace GrapeCity.Spreadsheet.API
 			this.UpdateConditions();
 		}
 
-		public FormatConditionsImpl(FormatConditions formatConditions, WorkbookStyleStorage workbookStyleStorage, API.Reference[] references)
+		public FormatConditionsImpl(FormatConditions formatConditions, WorkbookStyleStorage workbookStyleStorage, Reference[] references)
 		{
 			_formatConditions = formatConditions;
 			_workbookStyleStorage = workbookStyleStorage;
@@ -325,7 +325,7 @@ namespace GrapeCity.Spreadsheet.API
 				default: type = BaseFormatConditionType.BeginsWith; break;
 			}
 
-			API.Reference[] references = _references;
+			Reference[] references = _references;
 			ClassicCfRule classicCfRule = factory.GetRule(type) as ClassicCfRule;
 			// This cast assumes ContainsOperator and Operator share underlying values.
 			classicCfRule._operator = (Operator)@operator;
@@ -406,7 +406,7 @@ namespace GrapeCity.Spreadsheet.API
 
 			ClassicCfRule classicCfRule = factory.GetRule(BaseFormatConditionType.Average) as ClassicCfRule;
 
-			API.Reference[] references = _references;
+			Reference[] references = _references;
 			if (references == null)
 			{
 				_formatConditions.Add(_reference, classicCfRule, false);
@@ -448,7 +448,7 @@ namespace GrapeCity.Spreadsheet.API
 				colorScaleCfRule.ChangeScales(colorScales);
 			}
 
-			API.Reference[] references = _references;
+			Reference[] references = _references;
 			if (references == null)
 			{
 				_formatConditions.Add(_reference, colorScaleCfRule, false);
@@ -496,7 +496,7 @@ namespace GrapeCity.Spreadsheet.API
 
 			ColorScaleCfRule colorScaleCfRule = factory.GetRule(BaseFormatConditionType.ColorScale) as ColorScaleCfRule;
 
-			API.Reference[] references = _references;
+			Reference[] references = _references;
 			if (references == null)
 			{
 				_formatConditions.Add(_reference, colorScaleCfRule, false);
@@ -542,7 +542,7 @@ namespace GrapeCity.Spreadsheet.API
 
 			dataBarCfRule.ApplyDefaultValuesFromAPI();
 
-			API.Reference[] references = _references;
+			Reference[] references = _references;
 			if (references == null)
 			{
 				_formatConditions.Add(_reference, dataBarCfRule, false);
@@ -585,7 +585,7 @@ namespace GrapeCity.Spreadsheet.API
 
 			dataBarCfRule.ApplyDefaultValuesFromAPI();
 
-			API.Reference[] references = _references;
+			Reference[] references = _references;
 			if (references == null)
 			{
 				_formatConditions.Add(_reference, dataBarCfRule, false);
@@ -629,7 +629,7 @@ namespace GrapeCity.Spreadsheet.API
 
 			iconSetCfRule.AutoGenerateValues();
 
-			API.Reference[] references = _references;
+			Reference[] references = _references;
 			if (references == null)
 			{
 				_formatConditions.Add(_reference, iconSetCfRule, false);
@@ -663,7 +663,7 @@ namespace GrapeCity.Spreadsheet.API
 			Worksheet worksheet = _formatConditions._worksheet;
 			IconSetCfRule iconSetCfRule = factory.GetRule(BaseFormatConditionType.IconSet) as IconSetCfRule;
 
-			API.Reference[] references = _references;
+			Reference[] references = _references;
 			if (references == null)
 			{
 				_formatConditions.Add(_reference, iconSetCfRule, false);
@@ -710,7 +710,7 @@ namespace GrapeCity.Spreadsheet.API
 
 			ClassicCfRule classicCfRule = factory.GetRule(BaseFormatConditionType.Top10) as ClassicCfRule;
 
-			API.Reference[] references = _references;
+			Reference[] references = _references;
 			if (references == null)
 			{
 				_formatConditions.Add(_reference, classicCfRule, false);
@@ -738,7 +738,7 @@ namespace GrapeCity.Spreadsheet.API
 
 			ClassicCfRule classicCfRule = factory.GetRule(BaseFormatConditionType.UniqueValues) as ClassicCfRule;
 
-			API.Reference[] references = _references;
+			Reference[] references = _references;
 			if (references == null)
 			{
 				_formatConditions.Add(_reference, classicCfRule, false);
@@ -766,7 +766,7 @@ namespace GrapeCity.Spreadsheet.API
 		/// </summary>
 		public void Delete()
 		{
-			API.Reference[] references = _references;
+			Reference[] references = _references;
 			if (references == null)
 			{
 				_formatConditions.Clear(_reference.Row, _reference.Column, _reference.Row2, _reference.Column2);

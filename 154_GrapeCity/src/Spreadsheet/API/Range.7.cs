@@ -182,10 +182,10 @@ namespace GrapeCity.Spreadsheet.API
                                             }
                                             else if (filterOperator == AutoFilterOperator.Or
                                                 && c1.Operator == CustomFilterOperator.Equals
-                                                && c1._criteria.FilterValueType == CalcEngine.ValueType.Text
+                                                && c1._criteria.FilterValueType == GrapeCity.CalcEngine.ValueType.Text
                                                 && !c1._criteria.StringContainWildCard
                                                 && c2.Operator == CustomFilterOperator.Equals
-                                                && c2._criteria.FilterValueType == CalcEngine.ValueType.Text
+                                                && c2._criteria.FilterValueType == GrapeCity.CalcEngine.ValueType.Text
                                                 && !c2._criteria.StringContainWildCard)
                                             {
                                                 var mulFilter = factory.GetFilter<MultiValuesFilter>(autoFilter);
@@ -206,8 +206,8 @@ namespace GrapeCity.Spreadsheet.API
                                                 autoFilter.AddFilter(columnIndex, customFilter, !filterMode, true);
                                             }
                                         }
-                                        else if ((c1.Operator == CustomFilterOperator.Equals && c1._criteria.FilterValueType == CalcEngine.ValueType.Text && !c1._criteria.StringContainWildCard)
-                                            || c1._criteria.FilterValueType == CalcEngine.ValueType.Error)
+                                        else if ((c1.Operator == CustomFilterOperator.Equals && c1._criteria.FilterValueType == GrapeCity.CalcEngine.ValueType.Text && !c1._criteria.StringContainWildCard)
+                                            || c1._criteria.FilterValueType == GrapeCity.CalcEngine.ValueType.Error)
                                         {
                                             var mulFilter = factory.GetFilter<MultiValuesFilter>(autoFilter);
 
@@ -399,13 +399,13 @@ namespace GrapeCity.Spreadsheet.API
 
                 switch (tmpValue._valueType)
                 {
-                    case CalcEngine.ValueType.Boolean:
-                    case CalcEngine.ValueType.Error:
-                    case CalcEngine.ValueType.Number:
-                    case CalcEngine.ValueType.DateTime:
+                    case GrapeCity.CalcEngine.ValueType.Boolean:
+                    case GrapeCity.CalcEngine.ValueType.Error:
+                    case GrapeCity.CalcEngine.ValueType.Number:
+                    case GrapeCity.CalcEngine.ValueType.DateTime:
                         customFilterCriteria = new CustomFilterCriteria(CustomFilterOperator.Equals, tmpValue);
                         break;
-                    case CalcEngine.ValueType.TimeSpan:
+                    case GrapeCity.CalcEngine.ValueType.TimeSpan:
                         customFilterCriteria = new CustomFilterCriteria(CustomFilterOperator.Equals, tmpValue._timeSpan.ToString());
                         break;
                     default:

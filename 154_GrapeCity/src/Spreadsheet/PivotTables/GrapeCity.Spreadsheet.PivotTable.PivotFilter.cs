@@ -412,7 +412,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                                 return value._valueType == ValueType.Text && String.Compare(checkingValue.Text, value._text, criteria._stringComparison) > 0;
                             }
                         case PivotValueType.Number:
-                            switch (value.ValueType)
+                            switch ((PrimitiveValueType)value.ValueType)
                             {
                                 case PrimitiveValueType.Number:
                                     return checkingValue.Number > criteria.Value._number;
@@ -441,7 +441,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                                 return false;
 
                         case PivotValueType.DateTime:
-                            switch (value.ValueType)
+                            switch ((PrimitiveValueType)value.ValueType)
                             {
                                 case PrimitiveValueType.Number:
                                     return checkingValue.DateTime.ToOADate() > value._number;
@@ -473,7 +473,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                             }
                             return value._valueType == ValueType.Text && String.Compare(checkingValue.Text, value._text, criteria._stringComparison) >= 0;
                         case PivotValueType.Number:
-                            switch (value.ValueType)
+                            switch ((PrimitiveValueType)value.ValueType)
                             {
                                 case PrimitiveValueType.Number:
                                     return checkingValue.Number >= value._number;
@@ -495,7 +495,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                             }
                             return false;
                         case PivotValueType.DateTime:
-                            switch (value.ValueType)
+                            switch ((PrimitiveValueType)value.ValueType)
                             {
                                 case PrimitiveValueType.Number:
                                     return checkingValue.DateTime.ToOADate() >= value._number;
@@ -525,7 +525,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                             }
                             return value._valueType == ValueType.Text && String.Compare(checkingValue.Text, value._text, criteria._stringComparison) < 0;
                         case PivotValueType.Number:
-                            switch (value.ValueType)
+                            switch ((PrimitiveValueType)value.ValueType)
                             {
                                 case PrimitiveValueType.Number:
                                     return checkingValue.Number < value._number;
@@ -547,7 +547,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                             }
                             return false;
                         case PivotValueType.DateTime:
-                            switch (value.ValueType)
+                            switch ((PrimitiveValueType)value.ValueType)
                             {
                                 case PrimitiveValueType.Number:
                                     return checkingValue.DateTime.ToOADate() < value._number;
@@ -580,7 +580,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                                 return value._valueType == ValueType.Text && String.Compare(checkingValue.Text, value._text, criteria._stringComparison) <= 0;
                             }
                         case PivotValueType.Number:
-                            switch (value.ValueType)
+                            switch ((PrimitiveValueType)value.ValueType)
                             {
                                 case PrimitiveValueType.Number:
                                     return checkingValue.Number <= value._number;
@@ -602,7 +602,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                             }
                             return false;
                         case PivotValueType.DateTime:
-                            switch (value.ValueType)
+                            switch ((PrimitiveValueType)value.ValueType)
                             {
                                 case PrimitiveValueType.Number:
                                     return checkingValue.DateTime.ToOADate() <= value._number;
@@ -635,7 +635,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                                     return (checkingValue.Type == PivotValueType.Text) && regex.IsMatch(checkingValue.Text);
                                 }
                             default:
-                                switch (value.ValueType)
+                                switch ((PrimitiveValueType)value.ValueType)
                                 {
                                     case PrimitiveValueType.Empty:
                                         switch (checkingValue.Type)
@@ -764,7 +764,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                                 return (checkingValue.Type == PivotValueType.Text) && !regex.IsMatch(checkingValue.Text);
                             }
                         default:
-                            switch (value.ValueType)
+                            switch ((PrimitiveValueType)value.ValueType)
                             {
                                 case PrimitiveValueType.Empty:
                                     switch (checkingValue.Type)
@@ -878,7 +878,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
             {
                 case CriteriaOperatorType.Equal:
                     {
-                        return (value.ValueType == PrimitiveValueType.Empty) || String.Equals(value._text, EMPTY_VALUE_STRING, StringComparison.CurrentCultureIgnoreCase);
+                        return ((PrimitiveValueType)value.ValueType == PrimitiveValueType.Empty) || String.Equals(value._text, EMPTY_VALUE_STRING, StringComparison.CurrentCultureIgnoreCase);
                     }
                 case CriteriaOperatorType.NotEqual:
                     {

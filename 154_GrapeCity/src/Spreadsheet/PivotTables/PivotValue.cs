@@ -163,31 +163,31 @@ namespace GrapeCity.Spreadsheet.PivotTables
             _text = null;
             switch( cellValue._valueType )
             {
-                case CalcEngine.ValueType.Error:
+                case GrapeCity.CalcEngine.ValueType.Error:
                     _type = PivotValueType.Error;
                     _error = cellValue._error;
                     break;
-                case CalcEngine.ValueType.Logical:
+                case GrapeCity.CalcEngine.ValueType.Logical:
                     _type = PivotValueType.Logical;
                     _logical = cellValue._boolean;
                     break;
-                case CalcEngine.ValueType.Text:
+                case GrapeCity.CalcEngine.ValueType.Text:
                     _type = PivotValueType.Text;
                     _text = cellValue._text;
                     break;
-                case CalcEngine.ValueType.Number:
+                case GrapeCity.CalcEngine.ValueType.Number:
                     _type = PivotValueType.Number;
                     _number = cellValue._number;
                     break;
-                case CalcEngine.ValueType.DateTime:
+                case GrapeCity.CalcEngine.ValueType.DateTime:
                     _type = PivotValueType.DateTime;
                     _dateTime = cellValue._date;
                     break;
-                case CalcEngine.ValueType.TimeSpan:
+                case GrapeCity.CalcEngine.ValueType.TimeSpan:
                     _type = PivotValueType.Number;
                     _number = cellValue._timeSpan.ToNumber();
                     break;
-                case CalcEngine.ValueType.Integer:
+                case GrapeCity.CalcEngine.ValueType.Integer:
                     _type = PivotValueType.Number;
                     _number = cellValue._integer;
                     break;
@@ -485,21 +485,21 @@ namespace GrapeCity.Spreadsheet.PivotTables
         {
             switch( result._valueType )
             {
-                case CalcEngine.ValueType.Empty:
+                case GrapeCity.CalcEngine.ValueType.Empty:
                     return double.IsNaN( result._number ) ? EnforcedEmpty : Empty;
-                case CalcEngine.ValueType.Error:
+                case GrapeCity.CalcEngine.ValueType.Error:
                     return new PivotValue( result._error );
-                case CalcEngine.ValueType.Logical:
+                case GrapeCity.CalcEngine.ValueType.Logical:
                     return new PivotValue( result._boolean ? 1.0 : 0.0 );
-                case CalcEngine.ValueType.Text:
+                case GrapeCity.CalcEngine.ValueType.Text:
                     return new PivotValue( result._text );
-                case CalcEngine.ValueType.Number:
+                case GrapeCity.CalcEngine.ValueType.Number:
                     return new PivotValue( result._number );
-                case CalcEngine.ValueType.DateTime:
+                case GrapeCity.CalcEngine.ValueType.DateTime:
                     return new PivotValue( result._date );
-                case CalcEngine.ValueType.TimeSpan:
+                case GrapeCity.CalcEngine.ValueType.TimeSpan:
                     return new PivotValue( result._timeSpan.ToNumber() );
-                case CalcEngine.ValueType.Integer:
+                case GrapeCity.CalcEngine.ValueType.Integer:
                     return new PivotValue( (double)result._integer );
                 default:
                     return new PivotValue( CalcError.Value );

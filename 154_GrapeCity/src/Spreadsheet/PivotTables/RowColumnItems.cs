@@ -10,11 +10,11 @@ namespace GrapeCity.Spreadsheet.PivotTables
 {
     internal sealed class RowColumnItems
     {
-        private CalcEngine.DynamicArray<PivotItem> _items;
+        private GrapeCity.CalcEngine.DynamicArray<PivotItem> _items;
 
         public RowColumnItems()
         {
-            _items = new CalcEngine.DynamicArray<PivotItem>(0);
+            _items = new GrapeCity.CalcEngine.DynamicArray<PivotItem>(0);
         }
 
         internal void Add( PivotItem item )
@@ -118,7 +118,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
         {
             if( reader.MoveToAttribute( "count" ) )
             {
-                _items = new CalcEngine.DynamicArray<PivotItem>( 0 );
+                _items = new GrapeCity.CalcEngine.DynamicArray<PivotItem>( 0 );
             }
             while( reader.Read() && reader.NodeType == XmlNodeType.Element )
             {
@@ -210,9 +210,9 @@ namespace GrapeCity.Spreadsheet.PivotTables
         /// Rebuilds each item's full key from the repeated prefix carried over from earlier items.
         /// Collects the distinct item indexes at fieldPosition in sorted order.
         /// </summary>
-        internal CalcEngine.DynamicArray<int> GetFilterIndexes( int fieldPosition, PivotField field )
+        internal GrapeCity.CalcEngine.DynamicArray<int> GetFilterIndexes( int fieldPosition, PivotField field )
         {
-            var indexes = new CalcEngine.DynamicArray<int>(0);
+            var indexes = new GrapeCity.CalcEngine.DynamicArray<int>(0);
             var dataFieldItemCount = field.GetDataFieldItemCount();
             var fieldCount = field.Orientation == PivotFieldOrientation.Row ? field.PivotTable.RowFieldCount : field.PivotTable.ColumnFieldCount;
             var keys = new int[fieldCount];

@@ -15,6 +15,7 @@ using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Common;
 using GrapeCity.Documents.Text;
+using TextLayout = GrapeCity.Documents.Text.TextLayout;
 using GrapeCity.Documents.Imaging;
 
 using GrapeCity.Documents.Svg;

@@ -8,6 +8,7 @@ using GrapeCity.Documents.Pdf.MarkedContent;
 using GrapeCity.Documents.Pdf.Metadata;
 using GrapeCity.Documents.Pdf.Structure;
 using GrapeCity.Documents.Text;
+using TextLayout = GrapeCity.Documents.Text.TextLayout;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Core.CalcEngine;
 using GrapeCity.Spreadsheet.Printing;

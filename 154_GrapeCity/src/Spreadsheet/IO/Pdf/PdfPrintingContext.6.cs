@@ -11,6 +11,7 @@ using System.Linq;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Text;
+using TextLayout = GrapeCity.Documents.Text.TextLayout;
 using GrapeCity.Spreadsheet.UI;
 using Color = GrapeCity.Drawing.Color;
 using DashStyle = GrapeCity.Drawing.DashStyle;
