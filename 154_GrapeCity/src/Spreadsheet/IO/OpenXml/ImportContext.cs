@@ -1,5 +1,10 @@
 using System;
+using System.Collections.Generic;
+using GrapeCity.CalcEngine;
+using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.IO.Biff12;
+using GrapeCity.Spreadsheet.IO.OpenXml.Readers;
+using GrapeCity.Spreadsheet.PivotTables;
 
 namespace GrapeCity.Spreadsheet.IO.OpenXml
 {
@@ -37,6 +42,32 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         internal bool _updatingExternalWorkbookValues;
         internal bool IsLegacyClipboard;
         internal Func<string> _passwordRequestDelegate;
+        internal ImportResolver Resolver;
+        internal IFunctionResolver FunctionResolver;
+        internal Formatter CorrectFormatter;
+        internal FontStorage FontStorage;
+        internal FillStorage FillStorage;
+        internal int ExtendDxfsMapperLength;
+        internal int DxfIDReversedArrayLength;
+        /// <summary>Shared string index in the file -> index in the workbook's string storage.</summary>
+        internal int[] SharedStringIndexesMap;
+        internal NamedStyleData[] RawNamedStyleDatas;
+        /// <summary>Cell type of the number format the cell style being read uses.</summary>
+        internal ICellType CustomData;
+        internal int DefaultColumnWidth;
+        internal int PreferredNormalFontHeight;
+        internal int _lastEditedVersion;
+        /// <summary>Used range of the sheet read last, given back in OpenResult.</summary>
+        internal Reference _wsDimension;
+        /// <summary>Row and column count each worksheet's dimension gives.</summary>
+        internal Dictionary<Worksheet, int[]> _dictRowColumnCount;
+        /// <summary>Conditional-format rules that x14 extensions name by id, see Add.</summary>
+        internal Dictionary<Guid, BuiltInCfRule> _cfExtensionRules;
+        /// <summary>Pivot cache definitions read so far, by part URI.</summary>
+        internal Dictionary<string, PivotCacheDefinition> PivotCacheDefs = new Dictionary<string, PivotCacheDefinition>();
+        /// <summary>Formula cells whose value must be calculated once the import is done.</summary>
+        internal DynamicArray<ImportCell> RecalculateCells = new DynamicArray<ImportCell>(0);
+        private Dictionary<Uri, Media> _medias;
 
         public ImportContext()
             : this(null, null)
@@ -51,5 +82,31 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         }
 
         public ImportOptions Options { get => _options; set => _options = value; }
+
+        internal bool IsFlattenStyle() => Workbook._styles.IsFlattenStyles;
+
+        /// <summary>Registers a rule under the id its x14 extension names it by.</summary>
+        internal void Add(Guid id, BuiltInCfRule rule)
+        {
+            if (_cfExtensionRules == null)
+                _cfExtensionRules = new Dictionary<Guid, BuiltInCfRule>();
+            _cfExtensionRules[id] = rule;
+        }
+
+        /// <summary>Media read from a target URI, so a picture part is read only once per import.</summary>
+        internal bool TryGetMedia(Uri uri, out Media media)
+        {
+            if (_medias != null && _medias.TryGetValue(uri, out media))
+                return true;
+            media = default;
+            return false;
+        }
+
+        internal void Push(Uri uri, Media media)
+        {
+            if (_medias == null)
+                _medias = new Dictionary<Uri, Media>();
+            _medias[uri] = media;
+        }
     }
 }
