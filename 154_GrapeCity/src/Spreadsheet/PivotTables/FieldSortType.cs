@@ -7,6 +7,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
     {
         Manual = 0,
         Ascending = 1,
-        Descending = 2
+        Descending = 2,
+        /// <summary>No automatic sort: the items keep their manual order.</summary>
+        None = Manual
     }
 }

@@ -403,7 +403,7 @@ internal class PivotArea : ICloneable<PivotArea>
                         numReferences = 1;
                     }
                     DynamicArray<PivotAreaReference> references = new DynamicArray<PivotAreaReference>(
-                        Math.Clamp(numReferences, 1, 256));
+                        Math.Min(Math.Max(numReferences, 1), 256));
 
                     while (reader.Read() && reader.NodeType == XmlNodeType.Element)
                     {
@@ -607,7 +607,7 @@ internal class PivotArea : ICloneable<PivotArea>
                         {
                             // The item count only guides capacity, clamped to 1..256. The list
                             // grows with however many x elements actually appear.
-                            int arrayCapacity = Math.Clamp(numItemIndexes, 1, 256);
+                            int arrayCapacity = Math.Min(Math.Max(numItemIndexes, 1), 256);
                             DynamicArray<int> itemIndexes = new DynamicArray<int>(arrayCapacity);
 
                             while (reader.Read() && reader.NodeType == XmlNodeType.Element)

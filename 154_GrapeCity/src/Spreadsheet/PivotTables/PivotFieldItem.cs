@@ -40,6 +40,13 @@ namespace GrapeCity.Spreadsheet.PivotTables
 		}
 
 		/// <summary>
+		/// A subtotal or grand-total item: it stands for no cache item.
+		/// </summary>
+		public PivotFieldItem(PivotItemType itemType) : this(itemType, -1)
+		{
+		}
+
+		/// <summary>
 		/// Unlike the other constructors, this one takes the options exactly as given, so omitting
 		/// DrillAcrossAttributes makes Export write e="0".
 		/// </summary>

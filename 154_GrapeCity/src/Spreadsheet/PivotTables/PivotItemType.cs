@@ -20,6 +20,21 @@ namespace GrapeCity.Spreadsheet.PivotTables
         Var=11,
         VarP=12,
         GrandTotalItem=13,
-        BlankPivotItem=14
+        BlankPivotItem=14,
+        // The subtotal items by the number the field's subtotal function list gives them: Total1 is
+        // the default subtotal, Total2 Sum, Total3 CountA, ... Total12 VarP (see
+        // PivotField.GenerateSubtotalItems).
+        Total1=Default,
+        Total2=Sum,
+        Total3=CountA,
+        Total4=Average,
+        Total5=Max,
+        Total6=Min,
+        Total7=Product,
+        Total8=Count,
+        Total9=StdDev,
+        Total10=StdDevP,
+        Total11=Var,
+        Total12=VarP
     }
 }

@@ -1633,13 +1633,13 @@ namespace GrapeCity.Spreadsheet.PivotTables
         {
             get
             {
-                var field = _summationValuesField;
-                if (field == null)
+                var @field = _summationValuesField;
+                if (@field == null)
                 {
                     return _summationValuesField = new SummationValuesPivotField(this);
                 }
 
-                return field;
+                return @field;
             }
         }
 

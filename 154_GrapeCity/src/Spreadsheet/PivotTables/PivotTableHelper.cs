@@ -17,6 +17,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
     public static class PivotTableHelper
     {
         internal const int NAME_LOOKUP_THRESHOLD = 16;
+        /// <summary>The field index that stands for the data (values) field in layouts and pivot areas.</summary>
+        internal const int DATA_FIELD_INDEX = PivotTable.TOTAL_SUM_VALUES_COLUMN_FIELD;
         public const int SHOW_VALUES_AS_PREVIOUS = 1048828;
         public const int SHOW_VALUES_AS_NEXT = 1048829;
 

@@ -378,10 +378,10 @@ namespace GrapeCity.Spreadsheet.API.PivotTables
                                         }
                                     }
 
-                                    PivotField field = node.Field;
-                                    if (field != null)
+                                    PivotField @field = node.Field;
+                                    if (@field != null)
                                     {
-                                        if (field.IsSummationValuesField)
+                                        if (@field.IsSummationValuesField)
                                         {
                                             return PivotCellType.DataField;
                                         }
@@ -389,7 +389,7 @@ namespace GrapeCity.Spreadsheet.API.PivotTables
                                         {
                                             // Any subtotal function other than automatic is
                                             // reported as a custom subtotal.
-                                            return field.Subtotals != ConsolidationFunction.Automatic ? PivotCellType.CustomSubtotal : PivotCellType.Subtotal;
+                                            return @field.Subtotals != ConsolidationFunction.Automatic ? PivotCellType.CustomSubtotal : PivotCellType.Subtotal;
                                         }
                                         else if (node.Range.Row != rw && pl.IsSummationValuesPivotFieldInRow &&
                                             pl.FindRowSummationLayoutNode(node, rw, out parentNode))

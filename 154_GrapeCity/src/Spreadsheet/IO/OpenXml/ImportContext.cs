@@ -32,7 +32,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         internal int[] FontIDMapper;
         internal int[] FillIDMapper;
         internal int[] BorderMapper;
-        internal int[] NumberFormatMapper;
+        /// <summary>Custom number format id in the file -> id in the workbook (filled as the formats are read).</summary>
+        internal Dictionary<int, int> NumberFormatMapper = new Dictionary<int, int>();
         internal int DxfIDMapperLength;
         /// <summary>Major version of the application that wrote the file (appVersion); 0 = not given.</summary>
         internal int _AppVersion;

@@ -56,7 +56,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                     // a 200-pixel bitmap.
                     var shapeBitmapWidth = (int)(textLayout.ContentWidth * 96 / DpiX);
                     var shapeBitmapHeight = (int)(textLayout.ContentHeight * 96 / DpiY);
-                    GcBitmap shapeBitmap = new GcBitmap(shapeBitmapWidth, shapeBitmapHeight);
+                    GcBitmap shapeBitmap = new GcBitmap(shapeBitmapWidth, shapeBitmapHeight, false);
                     shapeBitmap.Clear(Color.Transparent);
                     shapeBitmap.EnsureRendererCreated().DrawTextLayout(textLayout, 0, 0);
                     // The width and height are read back from the bitmap, so the later steps use
@@ -152,7 +152,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
             private GcBitmap CreateSoftEdgeBitmap(SoftEdgeEffect softEdgeEffect, GcBitmap effectBitmap, GcBitmap shapeBitmap, int shapeWidth, int shapeHeight, ref bool shouldPaintOriginShape)
             {
                 int radius = (int)softEdgeEffect.Radius;
-                GcBitmap radiusBitmap = new GcBitmap(shapeWidth, shapeHeight);
+                GcBitmap radiusBitmap = new GcBitmap(shapeWidth, shapeHeight, false);
                 radiusBitmap.Clear(Color.Transparent);
                 BitmapRenderer radiusBitmapRenderer = radiusBitmap.EnsureRendererCreated();
                 radiusBitmapRenderer.DrawBitmap(shapeBitmap, new RectangleF(0, 0, shapeWidth, shapeHeight), 1);
@@ -161,7 +161,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 // the existing edge, not to grow past it.
                 grayScaleBitmap.ApplyGlow(-radius, radius);
                 radiusBitmap.Dispose();
-                radiusBitmap = new GcBitmap(shapeWidth, shapeHeight);
+                radiusBitmap = new GcBitmap(shapeWidth, shapeHeight, false);
                 radiusBitmap.Clear(Color.Transparent);
                 // When an inner shadow ran first, its result is masked instead of the plain shape,
                 // so both effects show.
@@ -192,7 +192,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 shapeBitmap.SaveAsPng(stream);
                 stream.Seek(0, SeekOrigin.Begin);
                 // With a 100 x 40 shape and radius 10, the glow bitmap is 120 x 60.
-                GcBitmap glowBitmap = new GcBitmap(shapeWidth + (2 * radius), shapeHeight + (2 * radius));
+                GcBitmap glowBitmap = new GcBitmap(shapeWidth + (2 * radius), shapeHeight + (2 * radius), false);
                 using (GcBitmapGraphics graphics = glowBitmap.CreateGraphics(Color.Transparent))
                 {
                     var bounds = new Drawing.Rectangle(radius, radius, shapeWidth + radius, shapeHeight + radius);
@@ -264,7 +264,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 // transformed corner and the bounds origin.
                 var rcpath = path.GetBounds(Matrix3x2.Identity);
                 var pts = path.Figures[0].TransformedPoints;
-                GcBitmap shadowBaseBitmap = new GcBitmap((int)rcpath.Width, (int)rcpath.Height);
+                GcBitmap shadowBaseBitmap = new GcBitmap((int)rcpath.Width, (int)rcpath.Height, false);
                 shadowBaseBitmap.Clear(Color.Transparent);
                 using (var graphics = shadowBaseBitmap.CreateGraphics())
                 {
@@ -425,13 +425,13 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 // the shape.
                 shapeFlipBitmap = shapeFlipBitmap.FlipRotate(FlipRotateAction.FlipVertical);
 
-                var reflectionBaseBitmap = new GcBitmap((int)(shapeFlipBitmap.Width + (radius * 2)), (int)(shapeFlipBitmap.Height + (radius * 2)));
+                var reflectionBaseBitmap = new GcBitmap((int)(shapeFlipBitmap.Width + (radius * 2)), (int)(shapeFlipBitmap.Height + (radius * 2)), false);
                 using (GcBitmapGraphics gcBitmapGraphics = reflectionBaseBitmap.CreateGraphics(Color.Transparent))
                 {
                     gcBitmapGraphics.FillRectangle(new RectangleF(0, 0, reflectionBaseBitmap.Width, reflectionBaseBitmap.Height), linearGradientBrush);
                 }
                 var grayScaleBitmap = reflectionBaseBitmap.ToGrayscaleBitmap(ColorChannel.Blue, false);
-                var baseBitmap = new GcBitmap((int)(shapeFlipBitmap.Width + (radius * 2)), (int)(shapeFlipBitmap.Height + (radius * 2)));
+                var baseBitmap = new GcBitmap((int)(shapeFlipBitmap.Width + (radius * 2)), (int)(shapeFlipBitmap.Height + (radius * 2)), false);
                 baseBitmap.Clear(Color.Transparent);
                 baseBitmap.EnsureRendererCreated().DrawBitmap(shapeFlipBitmap, new RectangleF(radius, radius, shapeFlipBitmap.Width, shapeFlipBitmap.Height), 1);
                 baseBitmap.ApplyTransparencyMask(grayScaleBitmap);

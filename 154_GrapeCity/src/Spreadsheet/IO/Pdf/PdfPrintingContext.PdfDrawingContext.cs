@@ -418,7 +418,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
 				int w = (int)(maxX - minX);
 				int h = (int)(maxY - minY);
 
-				var mergedImg = new GcBitmap(w, h);
+				var mergedImg = new GcBitmap(w, h, false);
 				mergedImg.Clear(System.Drawing.Color.Transparent);
 
 				offset = new GrapeCity.Drawing.Point(Math.Min(backOfset.X, forgeOfset.X), Math.Min(backOfset.Y, forgeOfset.Y));
@@ -591,7 +591,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
 						minRect.Union(new Rectangle(new GrapeCity.Drawing.Point(), size.Size));
 
 						var m = Matrix3x2.CreateScale((float)width / w, (float)height / h);
-						var tBitmap = new GcBitmap((int)minRect.Width, (int)minRect.Height);
+						var tBitmap = new GcBitmap((int)minRect.Width, (int)minRect.Height, false);
 						using (GcBitmapGraphics tmpGraphics = tBitmap.CreateGraphics(System.Drawing.Color.Transparent))
 						{
 							tmpGraphics.FillRectangle(new DrawingRectangleF(xOffset, yOffset, (int)width, (int)height),
@@ -611,7 +611,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
 							w = (int)Math.Round(w * scaleX, MidpointRounding.AwayFromZero);
 							h = (int)Math.Round(h * scaleY, MidpointRounding.AwayFromZero);
 
-							var tBitmap = new GcBitmap(w, h);
+							var tBitmap = new GcBitmap(w, h, false);
 
                             tBitmap.Clear(System.Drawing.Color.Transparent, null);
 							using (GcGraphics tmpGraphics = tBitmap.CreateGraphics())

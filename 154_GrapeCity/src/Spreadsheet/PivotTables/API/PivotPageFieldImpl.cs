@@ -86,10 +86,10 @@ namespace GrapeCity.Spreadsheet.PivotTables.API
                 // Negative values are not checked here.
                 if (value < count)
                 {
-                    int field = _pageField.Field;
+                    int @field = _pageField.Field;
                     for (int i = 0; i < count; i++)
                     {
-                        if (pivotTable.GetPageField(i).Field == field)
+                        if (pivotTable.GetPageField(i).Field == @field)
                         {
                             if (i != value)
                             {
@@ -304,8 +304,8 @@ namespace GrapeCity.Spreadsheet.PivotTables.API
             get
             {
                 var pivotField = this.PivotField;
-                var field = pivotField.CacheField;
-                return field == null || field.ParentField < 0 ? null : new PivotFieldImpl(pivotField.PivotTable.GetField(field.ParentField));
+                var @field = pivotField.CacheField;
+                return @field == null || @field.ParentField < 0 ? null : new PivotFieldImpl(pivotField.PivotTable.GetField(@field.ParentField));
             }
         }
 

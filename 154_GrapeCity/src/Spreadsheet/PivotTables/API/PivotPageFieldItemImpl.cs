@@ -49,11 +49,11 @@ namespace GrapeCity.Spreadsheet.PivotTables.API
             get
             {
                 var pivotTable = (SpreadsheetPivotTable)_pivotTable;
-                var field = _pivotTable.GetFieldCore(_pageField.Field);
+                var @field = _pivotTable.GetFieldCore(_pageField.Field);
                 // Caption is the formatted value selected in the page filter, not a fixed item
                 // caption.
-                var selectedValue = PivotTableGenerator.GetFilterSelectedValue(_pageField, field);
-                return WorksheetPivotTableGenerator.FormatValue(pivotTable.Worksheet, field, selectedValue);
+                var selectedValue = PivotTableGenerator.GetFilterSelectedValue(_pageField, @field);
+                return WorksheetPivotTableGenerator.FormatValue(pivotTable.Worksheet, @field, selectedValue);
             }
             set { return; }
         }

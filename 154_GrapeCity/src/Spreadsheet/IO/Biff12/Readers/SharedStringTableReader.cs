@@ -28,7 +28,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff12.Readers
                     case RecordType.BrtBeginSst:
                         int totalCount = record.ReadInt32();
                         int uniqueCount = record.ReadInt32();
-                        refs = new int[Math.Clamp(uniqueCount, 4, 4096)];
+                        refs = new int[Math.Min(Math.Max(uniqueCount, 4), 4096)];
                         break;
                     case RecordType.BrtSSTItem:
                         string str;

@@ -28,7 +28,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
           fixed(char* inputBuffer = inputBufferArray)
             recordsCount = reader.MoveToAttribute("count") ? Converter.ParseUInt32AsInt32Fast(inputBuffer, reader.ReadValueChunk(inputBufferArray, 0, 32767)) : 4;
 
-          recordsCount = Math.Clamp(recordsCount, 1, 65536);
+          recordsCount = Math.Min(Math.Max(recordsCount, 1), 65536);
 
           records = new PivotCacheRecord[recordsCount];
 
