@@ -10,7 +10,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
     /// elements, element text, ST_OnOff booleans, ST_Percentage values and the _xHHHH_ escapes of
     /// ST_Xstring.
     /// </summary>
-    internal static class OpenXmlHelper
+    internal static partial class OpenXmlHelper
     {
         /// <summary>
         /// Skips the element the reader is on with all its content, leaving the reader on its end
