@@ -2,6 +2,7 @@ using System;
 using System.Xml;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.IO.OpenXml;
+using GrapeCity.Spreadsheet.PivotTables;
 
 namespace GrapeCity.Spreadsheet
 {
@@ -101,7 +102,7 @@ namespace GrapeCity.Spreadsheet
     /// <summary>
     /// Pivot table record with its layout, fields, items, formats, filters and style.
     /// </summary>
-    internal sealed class SpreadsheetPivotTable : PivotTableBase
+    internal sealed class SpreadsheetPivotTable : PivotTables.PivotTable
     {
         internal const PivotTableOptions DEFAULT_OPTIONS = PivotTableOptions.ShowMissing | PivotTableOptions.ShowItems | PivotTableOptions.ShowCalcMbrs | PivotTableOptions.VisualTotals | PivotTableOptions.ShowMultipleLabel | PivotTableOptions.ShowDataDropDown | PivotTableOptions.ShowDrill | PivotTableOptions.ShowMemberPropertyTips | PivotTableOptions.ShowDataTips | PivotTableOptions.EnableWizard | PivotTableOptions.EnableDrill | PivotTableOptions.EnableFieldProperties | PivotTableOptions.PreserveFormatting | PivotTableOptions.RowGrandTotals | PivotTableOptions.ColGrandTotals | PivotTableOptions.ShowDropZones | PivotTableOptions.ShowHeaders | PivotTableOptions.Compact | PivotTableOptions.CompactData | PivotTableOptions.Immersive | PivotTableOptions.MultipleFieldFilters | PivotTableOptions.CustomListSort;
         /// <summary>
@@ -169,8 +170,9 @@ namespace GrapeCity.Spreadsheet
         {
         }
 
-        internal SpreadsheetPivotTable(Worksheet worksheet, PivotCacheDefinitionBase pivotCacheDef) : base(pivotCacheDef)
+        internal SpreadsheetPivotTable(Worksheet worksheet)
         {
+            _worksheet = worksheet;
             _indent = 1;
             // Starts with the same flags as DEFAULT_OPTIONS; both lists must be kept the same.
             _options = PivotTableOptions.ShowMissing | PivotTableOptions.ShowItems | PivotTableOptions.ShowCalcMbrs | PivotTableOptions.VisualTotals | PivotTableOptions.ShowMultipleLabel | PivotTableOptions.ShowDataDropDown | PivotTableOptions.ShowDrill | PivotTableOptions.ShowMemberPropertyTips | PivotTableOptions.ShowDataTips | PivotTableOptions.EnableWizard | PivotTableOptions.EnableDrill | PivotTableOptions.EnableFieldProperties | PivotTableOptions.PreserveFormatting | PivotTableOptions.RowGrandTotals | PivotTableOptions.ColGrandTotals | PivotTableOptions.ShowDropZones | PivotTableOptions.ShowHeaders | PivotTableOptions.Compact | PivotTableOptions.CompactData | PivotTableOptions.Immersive | PivotTableOptions.MultipleFieldFilters | PivotTableOptions.CustomListSort;
@@ -178,10 +180,10 @@ namespace GrapeCity.Spreadsheet
 
         internal SpreadsheetPivotCacheDefinition PivotCacheDef
         {
-            // The cast throws InvalidCastException when the base definition is some other cache
-            // definition type.
-            get => (SpreadsheetPivotCacheDefinition)p_a;
-            set => p_a = value;
+            // The cast throws InvalidCastException when the cache is some other cache definition
+            // type.
+            get => (SpreadsheetPivotCacheDefinition)PivotCache;
+            set => Attach(value);
         }
     }
 }
