@@ -134,7 +134,7 @@ namespace GrapeCity.Spreadsheet
         internal string _weightExpression;
         internal PivotAllocationMethod _allocationMethod;
 
-        internal RangeReference _ref;
+        internal RangeReference _location;
         internal int _firstHeaderRow;
         internal int _firstDataRow;
         internal int _firstDataCol;
@@ -177,6 +177,13 @@ namespace GrapeCity.Spreadsheet
             // Starts with the same flags as DEFAULT_OPTIONS; both lists must be kept the same.
             _options = PivotTableOptions.ShowMissing | PivotTableOptions.ShowItems | PivotTableOptions.ShowCalcMbrs | PivotTableOptions.VisualTotals | PivotTableOptions.ShowMultipleLabel | PivotTableOptions.ShowDataDropDown | PivotTableOptions.ShowDrill | PivotTableOptions.ShowMemberPropertyTips | PivotTableOptions.ShowDataTips | PivotTableOptions.EnableWizard | PivotTableOptions.EnableDrill | PivotTableOptions.EnableFieldProperties | PivotTableOptions.PreserveFormatting | PivotTableOptions.RowGrandTotals | PivotTableOptions.ColGrandTotals | PivotTableOptions.ShowDropZones | PivotTableOptions.ShowHeaders | PivotTableOptions.Compact | PivotTableOptions.CompactData | PivotTableOptions.Immersive | PivotTableOptions.MultipleFieldFilters | PivotTableOptions.CustomListSort;
         }
+
+        internal Worksheet Worksheet => _worksheet;
+
+        /// <summary>
+        /// The cells the table takes (its location), under which the action manager keeps it.
+        /// </summary>
+        internal Reference GetTableRange() => new Reference(_location.Row, _location.Column, _location.Row2, _location.Column2);
 
         internal SpreadsheetPivotCacheDefinition PivotCacheDef
         {
