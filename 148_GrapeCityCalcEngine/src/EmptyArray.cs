@@ -203,7 +203,7 @@ namespace GrapeCity.CalcEngine
         /// <param name="array1">第一个数组。</param>
         /// <param name="array2">第二个数组。</param>
         /// <returns>交集。</returns>
-        internal static DynamicArray<int> Intersect(this DynamicArray<int> array1, DynamicArray<int> array2)
+        internal static DynamicArray<int> Intersect(DynamicArray<int> array1, DynamicArray<int> array2)
         {
             // A null inner array acts as "no restriction", so the other operand is returned as it
             // is, not a copy.
@@ -224,7 +224,7 @@ namespace GrapeCity.CalcEngine
         /// <param name="intersectedLength">返回交集的长度。</param>
         /// <returns>交集。</returns>
         [System.Security.SecuritySafeCritical]
-        internal static unsafe int[] Intersect(this int[] array1, int length1, int[] array2, int length2, out int intersectedLength)
+        internal static unsafe int[] Intersect(int[] array1, int length1, int[] array2, int length2, out int intersectedLength)
         {
             // A null array or a length of -1 means "everything", and the other side is handed back
             // unchanged together with its own length.

@@ -1,4 +1,5 @@
 using GrapeCity.CalcEngine;
+using static GrapeCity.CalcEngine.ArrayHelper;
 using GrapeCity.Spreadsheet.FormulaEngine;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.UI;
@@ -2783,7 +2784,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
             {
                 var pageField = pageFields[pageFieldIndex];
                 var filterBitmap = pageField.GetFilterIndexBitmap(this);
-                pageFilterIndexBitmap = pageFilterIndexBitmap.Intersect(filterCount, filterBitmap, filterBitmap == null ? 0 : filterBitmap.Length, out filterCount);
+                pageFilterIndexBitmap = Intersect(pageFilterIndexBitmap, filterCount, filterBitmap, filterBitmap == null ? 0 : filterBitmap.Length, out filterCount);
             }
 
             return new DynamicArray<int>(pageFilterIndexBitmap, filterCount);
@@ -2797,7 +2798,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
             // _filterIndexBitmap._size will change after the following operations
             var (rowFilterIndexBitmap, rowContainsCalculatedItem) = this.GetLabelsFilterIndexBitmap(true);
             var (colFilterIndexBitmap, colContainsCalculatedItem) = this.GetLabelsFilterIndexBitmap(false);
-            _filterIndexBitmap = rowFilterIndexBitmap.Intersect(colFilterIndexBitmap);
+            _filterIndexBitmap = Intersect(rowFilterIndexBitmap, colFilterIndexBitmap);
             return (_filterIndexBitmap, _containsCalculatedItem = rowContainsCalculatedItem || colContainsCalculatedItem);
         }
 
@@ -2824,7 +2825,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                 var fieldIndex = fields[i];
                 var field = GetField(fieldIndex);
                 var bitmap = field.GetFilterIndexBitmap();
-                intersectBitmap = intersectBitmap.Intersect(intersectCount, bitmap, bitmap == null ? 0 : bitmap.Length, out intersectCount);
+                intersectBitmap = Intersect(intersectBitmap, intersectCount, bitmap, bitmap == null ? 0 : bitmap.Length, out intersectCount);
                 if (!containsCalculatedItem)
                     containsCalculatedItem = field.ContainsVisibleCalculatedItem();
 
@@ -2835,14 +2836,14 @@ namespace GrapeCity.Spreadsheet.PivotTables
                     if (baseField != null)
                     {
                         bitmap = baseField.GetFilterIndexBitmap();
-                        intersectBitmap = intersectBitmap.Intersect(intersectCount, bitmap, bitmap == null ? 0 : bitmap.Length, out intersectCount);
+                        intersectBitmap = Intersect(intersectBitmap, intersectCount, bitmap, bitmap == null ? 0 : bitmap.Length, out intersectCount);
                     }
                 }
             }
 
             DynamicArray<int> pageFilterIndexBitmap = this.GetPageFilterIndexBitmap();
             if (pageFilterIndexBitmap._innerArray != null)
-                intersectBitmap = intersectBitmap.Intersect(intersectCount, pageFilterIndexBitmap._innerArray, pageFilterIndexBitmap._size, out intersectCount);
+                intersectBitmap = Intersect(intersectBitmap, intersectCount, pageFilterIndexBitmap._innerArray, pageFilterIndexBitmap._size, out intersectCount);
             return (new DynamicArray<int>(intersectBitmap, intersectCount), containsCalculatedItem);
         }
 
@@ -2850,12 +2851,12 @@ namespace GrapeCity.Spreadsheet.PivotTables
         {
             if (fieldIndex >= 0)
             {
-                _valueFilterIndexBitmap = _valueFilterIndexBitmap.Intersect(valueFilterIndexBitmap);
+                _valueFilterIndexBitmap = Intersect(_valueFilterIndexBitmap, valueFilterIndexBitmap);
                 var field = GetField(fieldIndex);
                 if (field.Orientation == PivotFieldOrientation.Row)
-                    _rowValueFilterIndexBitmap = _rowValueFilterIndexBitmap.Intersect(valueFilterIndexBitmap);
+                    _rowValueFilterIndexBitmap = Intersect(_rowValueFilterIndexBitmap, valueFilterIndexBitmap);
                 else
-                    _columnValueFilterIndexBitmap = _columnValueFilterIndexBitmap.Intersect(valueFilterIndexBitmap);
+                    _columnValueFilterIndexBitmap = Intersect(_columnValueFilterIndexBitmap, valueFilterIndexBitmap);
 
                 if (DataFieldCount > 1 && SummationValuesPivotField.Position == 0)
                 {
