@@ -29,5 +29,12 @@ namespace GrapeCity.CalcEngine
     /// &lt;&gt;
     /// </summary>
     DoesNotEquals = 5, // 0x00000005
+    // Other names the spreadsheet engine (154) gives the operators above, and None for a criteria
+    // that has no operator (the second one of a filter that has only one).
+    None = 0,
+    Equal = Equals,
+    EqualTo = Equals,
+    NotEqual = DoesNotEquals,
+    NotEqualTo = DoesNotEquals,
   }
 }

@@ -168,6 +168,14 @@ namespace GrapeCity.Spreadsheet
         Top = 8,
         InsideHorizontal = 12,
         InsideVertical = 11,
+        // The engine's own markers, outside the values above (Border.BordersIndex_Outline and the
+        // three after it): the four edges, the diagonal line with its flags, top and bottom, left
+        // and right, and the whole border (edges, inside lines and diagonal).
+        All = 0,
+        Diagonal = 252,
+        IntervalHorizontal = 253,
+        IntervalVertical = 254,
+        Full = 255,
     }
 
     public enum BuiltInPivotStyles

@@ -956,7 +956,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                     PivotFieldItem item = pivotField.GetFieldItem(i);
                     // Only data items are tested. Subtotal and other item types are never added to
                     // the visible list.
-                    if (item.Type == PivotFieldItemType.Data)
+                    if (item.Type == PivotItemType.Data)
                     {
                         if (useItemText)
                         {

@@ -2556,7 +2556,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                     {
                         PivotFieldItem item = pivotField.GetFieldItem(itemIndex);
                         // Subtotal and other non-default items are kept as they are.
-                        if (item.Type != PivotFieldItemType.Default)
+                        if (item.Type != PivotItemType.Default)
                         {
                             newFieldItems.Add(item);
                             continue;

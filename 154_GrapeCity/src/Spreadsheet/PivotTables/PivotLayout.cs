@@ -1484,7 +1484,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                     }
                 }
 
-                if (field.SortType != PivotSortType.Manual)
+                if (field.SortType != FieldSortType.Manual)
                     return field.SortItemsByValue(pivotLayout, pivotCache, ref nodes, count);
             }
             return false;

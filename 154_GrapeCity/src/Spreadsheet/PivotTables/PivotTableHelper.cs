@@ -1403,7 +1403,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                                 case PivotFieldOrientation.Row:
                                     if (pt.ShowHeaders && field.Position == 0)
                                     {
-                                        if (field.Index == PivotTableConstants.DataFieldIndex)
+                                        if (field.Index == DATA_FIELD_INDEX)
                                         {
                                             if (field.Orientation == PivotFieldOrientation.Row)
                                             {

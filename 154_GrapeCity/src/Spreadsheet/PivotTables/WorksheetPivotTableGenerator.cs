@@ -696,23 +696,23 @@ internal class WorksheetPivotTableGenerator : PivotTableGenerator
             // rowLayoutNodes and the row nodes in colLayoutNodes. Label merges come before
             // summation merges, so both are applied in the order shown; keep that order.
             var rowLayoutNodes = pivotLayout.ColumnLayoutNodes;
-            int count = rowLayoutNodes.Count;
-            PivotLayoutNode[] nodes = rowLayoutNodes.InnerArray;
+            int count = rowLayoutNodes._size;
+            PivotLayoutNode[] nodes = rowLayoutNodes._innerArray;
             for (int i = 0; i < count; i++)
             {
                 MergeLabel(nodes[i], pivotLayout);
             }
 
             var colLayoutNodes = pivotLayout.RowLayoutNodes;
-            nodes = colLayoutNodes.InnerArray;
-            count = colLayoutNodes.Count;
+            nodes = colLayoutNodes._innerArray;
+            count = colLayoutNodes._size;
             for (int i = 0; i < count; i++)
             {
                 MergeLabel(nodes[i], pivotLayout);
             }
 
-            MergeSummationNode(pivotLayout, colLayoutNodes.InnerArray, colLayoutNodes.Count, true);
-            MergeSummationNode(pivotLayout, rowLayoutNodes.InnerArray, rowLayoutNodes.Count, false);
+            MergeSummationNode(pivotLayout, colLayoutNodes._innerArray, colLayoutNodes._size, true);
+            MergeSummationNode(pivotLayout, rowLayoutNodes._innerArray, rowLayoutNodes._size, false);
 
             if (!pivotLayout.GrandTotalRowRange.IsEmpty() && pivotLayout.IsAllTabularLayoutRowField)
             {

@@ -1094,7 +1094,7 @@ namespace GrapeCity.Spreadsheet.PivotTables.API
                             {
                                 // Items stop at the first one that is not Default, such as a
                                 // subtotal row, so only the leading data items are listed.
-                                if (pivotField.GetFieldItem(i).Type != PivotFieldItemType.Default)
+                                if (pivotField.GetFieldItem(i).Type != PivotItemType.Default)
                                 {
                                     break;
                                 }
@@ -1113,7 +1113,7 @@ namespace GrapeCity.Spreadsheet.PivotTables.API
             {
                 var fieldItem = pivotField.GetFieldItem(i);
 
-                if (fieldItem.Type == PivotFieldItemType.Default)
+                if (fieldItem.Type == PivotItemType.Default)
                 {
                     if (visible == fieldItem.Visible)
                     {

@@ -35,7 +35,7 @@ namespace GrapeCity.Spreadsheet.PivotTables.CalcEngine
         {
             //[フィールド名]の形式でここに来る
             var cache = _pivotCache;
-            for (var i = 0, c = cache.FieldCount; i < c; i++)
+            for (int i = 0, c = cache.FieldCount; i < c; i++)
             {
                 var field = cache[i];
                 // Field names are matched case-insensitively by ordinal comparison, and the first
@@ -54,7 +54,7 @@ namespace GrapeCity.Spreadsheet.PivotTables.CalcEngine
         internal override Expression ResolveIndexer(string name, int index, bool relative)
         {
             var cache = _pivotCache;
-            for (var i = 0, c = cache.FieldCount; i < c; i++)
+            for (int i = 0, c = cache.FieldCount; i < c; i++)
             {
                 var field = cache[i];
                 var fieldName = field.Name;
@@ -79,7 +79,7 @@ namespace GrapeCity.Spreadsheet.PivotTables.CalcEngine
         internal override Expression ResolveIndexer(string name, string itemName, bool quote)
         {
             var cache = _pivotCache;
-            for (var i = 0, c = cache.FieldCount; i < c; i++)
+            for (int i = 0, c = cache.FieldCount; i < c; i++)
             {
                 var field = cache[i];
                 if (field.Name.Equals(name, StringComparison.OrdinalIgnoreCase))
