@@ -30,12 +30,13 @@ namespace GrapeCity.Spreadsheet
 		{
 		}
 
-		public int Row => _row;
-		public int Column => _column;
-		public int Row2 => _row2;
-		public int Column2 => _column2;
-		public int RowCount => _row2 - _row + 1;
-		public int ColumnCount => _column2 - _column + 1;
+		public int Row { get => _row; set => _row = value; }
+		public int Column { get => _column; set => _column = value; }
+		public int Row2 { get => _row2; set => _row2 = value; }
+		public int Column2 { get => _column2; set => _column2 = value; }
+		/// <summary>Setting a count moves the bottom (right) end and keeps the top (left) one.</summary>
+		public int RowCount { get => _row2 - _row + 1; set => _row2 = _row + value - 1; }
+		public int ColumnCount { get => _column2 - _column + 1; set => _column2 = _column + value - 1; }
 		public bool IsWholeRow => _column == -1 && _row >= 0;
 		public bool IsWholeColumn => _row == -1 && _column >= 0;
 
@@ -176,6 +177,12 @@ namespace GrapeCity.Spreadsheet
 			result.Offset(rows, columns);
 			return result;
 		}
+
+		/// <summary>The formula engine's absolute reference to the same block.</summary>
+		public static explicit operator RangeReference(Reference reference) => new RangeReference(reference._row, reference._column, reference._row2, reference._column2);
+
+		/// <summary>The block a formula engine reference covers, as ToReference takes it.</summary>
+		public static explicit operator Reference(RangeReference reference) => reference.IsEmpty() ? Empty : new Reference(reference.Row, reference.Column, reference.Row2, reference.Column2);
 
 		/// <summary>The absolute blocks of the formula engine's references.</summary>
 		public static Reference[] ToReference(IList<RangeReference> references)
