@@ -71,7 +71,7 @@ namespace GrapeCity.Spreadsheet.API
 				}
 			}
 			else
-				_cachedBorderData = API.Border.Empty;
+				_cachedBorderData = Border.Empty;
 		}
 
 		IBorder IBorders.this[BordersIndex index]
@@ -514,7 +514,7 @@ namespace GrapeCity.Spreadsheet.API
 				{
 					if (_differentialFormat != null)
 					{
-						((DifferentialFormat)_differentialFormat).Border = API.Border.Empty;
+						((DifferentialFormat)_differentialFormat).Border = Border.Empty;
 					}
 					else
 						return;
@@ -716,7 +716,7 @@ namespace GrapeCity.Spreadsheet.API
 			{
 				bool isExcelBorder = !workbookStyleStorage._workbook.IsLegacyBorder();
 
-				Border border = (cellStyleData._borderID != int.MinValue) ? workbookStyleStorage._borders.Get(cellStyleData._borderID) : (isExcelBorder ? API.Border.NoBorder : API.Border.Empty);
+				Border border = (cellStyleData._borderID != int.MinValue) ? workbookStyleStorage._borders.Get(cellStyleData._borderID) : (isExcelBorder ? Border.NoBorder : Border.Empty);
 
 				switch (_bordersIndex)
 				{
@@ -854,7 +854,7 @@ namespace GrapeCity.Spreadsheet.API
 					{
 						// Border data equal to NoBorder counts as not applied, so the applyment
 						// flag is cleared even though a border id is stored.
-						if (API.Border.NoBorder.Equals(ref border))
+						if (Border.NoBorder.Equals(ref border))
 						{
 							cellStyleData._applyment &= StyleFormatApplyment.Mask & ~StyleFormatApplyment.Border;
 						}

@@ -68,7 +68,7 @@ namespace GrapeCity.Spreadsheet.API
             workbookSet._uiManager.Invalidate(worksheet, _row, _column, _row2, _column2, ActionCategory.General, null);
         }
 
-        internal void RefreshUI(ref Reference rangeRef, ActionCategory category, object contextData)
+        internal void RefreshUI(ref Reference rangeRef, ActionCategory category, object contextData = null)
         {
             RefreshUI(_worksheet, ref rangeRef, category, contextData);
         }

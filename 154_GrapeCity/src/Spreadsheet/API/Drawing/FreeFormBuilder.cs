@@ -53,7 +53,7 @@ namespace GrapeCity.Spreadsheet.API.Drawing
             _shapes = shapeContainer;
             // Only a WorksheetDrawing or a ChartObject yields a worksheet; any other container
             // leaves it null, and Clone and ModifyShape then fail on the null sheet.
-            _worksheet = _shapes is WorksheetDrawing wd ? wd.Worksheet : (_shapes as Charts.ChartObject)?.WorksheetDrawing.Worksheet;
+            _worksheet = _shapes is WorksheetDrawing wd ? wd.Worksheet : (_shapes as Spreadsheet.Charts.ChartObject)?.WorksheetDrawing.Worksheet;
 
             _paths = new DynamicArray<FreeFormPath>(0);
         }
@@ -978,7 +978,7 @@ namespace GrapeCity.Spreadsheet.API.Drawing
             var graphic = shape.FindChartShape(false);
             // A shape inside a chart uses the chart as its container; otherwise it uses its
             // worksheet drawing.
-            IShapes shapes = graphic != null ? (Charts.ChartObject)((GraphicFrame)graphic).GraphicObject : shape.WorksheetDrawing;
+            IShapes shapes = graphic != null ? (Spreadsheet.Charts.ChartObject)((GraphicFrame)graphic).GraphicObject : shape.WorksheetDrawing;
 
             Worksheet worksheet = shape.WorksheetDrawing.Worksheet;
             var factory = worksheet._workbookSet._factory;
@@ -1785,7 +1785,7 @@ namespace GrapeCity.Spreadsheet.API.Drawing
                 {
                     wd.Add(shape, -1, true, true);
                 }
-                else if(this._shapes is Charts.ChartObject co)
+                else if(this._shapes is Spreadsheet.Charts.ChartObject co)
                 {
                     ((ICompositeShape)co).Add(shape, -1);
                 }
@@ -1864,7 +1864,7 @@ namespace GrapeCity.Spreadsheet.API.Drawing
                 {
                     if(currentSheet.Type == _WorksheetType.Chart)
                     {
-                        ((Charts.ChartObject)((GraphicFrame)chartShape).GraphicObject).UpdateDrawingObjectAnchorPoints(shape, ref moveRect, false, false);
+                        ((Spreadsheet.Charts.ChartObject)((GraphicFrame)chartShape).GraphicObject).UpdateDrawingObjectAnchorPoints(shape, ref moveRect, false, false);
                     }
                     else
                     {
@@ -1964,7 +1964,7 @@ namespace GrapeCity.Spreadsheet.API.Drawing
                     actualGroup.IsDirtyTransform = true;
                     actualGroup.RecalculateAnchorPoint(false, applyDisplayFormulas, true);
                 }
-                else if(this._shapes is Charts.ChartObject chart) // We don't need to have either models to move/resize in the ChartSheet
+                else if(this._shapes is Spreadsheet.Charts.ChartObject chart) // We don't need to have either models to move/resize in the ChartSheet
                 {
                     Rectangle chartRect;
                     if(currentSheet.Type == _WorksheetType.Chart)
@@ -1995,7 +1995,7 @@ namespace GrapeCity.Spreadsheet.API.Drawing
                         currentSheet.Drawing.PullRectangleInsideLayout(ref newScaledRect);
                     }
 
-                    if(shape.Placement == Placement.Move && shape._parent is Charts.ChartObject)
+                    if(shape.Placement == Placement.Move && shape._parent is Spreadsheet.Charts.ChartObject)
                     {
                         newScaledRect.Scale(1 / scaleDimensions.Width, 1 / scaleDimensions.Height);
                         chartRect.Scale(1 / scaleDimensions.Width, 1 / scaleDimensions.Height);

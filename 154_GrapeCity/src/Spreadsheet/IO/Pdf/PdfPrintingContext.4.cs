@@ -9,6 +9,7 @@ using GrapeCity.Documents.Pdf.Metadata;
 using GrapeCity.Documents.Pdf.Structure;
 using GrapeCity.Documents.Text;
 using TextLayout = GrapeCity.Documents.Text.TextLayout;
+using TextFormat = GrapeCity.Documents.Text.TextFormat;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Core.CalcEngine;
 using GrapeCity.Spreadsheet.Printing;
