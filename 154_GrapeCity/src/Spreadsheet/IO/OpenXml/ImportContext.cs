@@ -86,6 +86,79 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 
         internal bool IsFlattenStyle() => Workbook._styles.IsFlattenStyles;
 
+        /// <summary>
+        /// Turns the file's font, fill, border and number format ids of a BIFF12 XF into the
+        /// workbook's, as the xlsx reader does for the xf attributes: built-in number formats (below
+        /// 164) stay as they are when styles are flattened, other ids go through NumberFormatMapper
+        /// (0 when unknown).
+        /// </summary>
+        internal void MapStyleDataIndexesWhenImportBiff12(ref StyleData styleData)
+        {
+            styleData._fontID = FontIDMapper[styleData._fontID];
+            styleData._fillID = FillIDMapper[styleData._fillID];
+            styleData._borderID = BorderMapper[styleData._borderID];
+            int numberFormatId = styleData._numberFormatID;
+            styleData._numberFormatID = numberFormatId < 164 && IsFlattenStyle() ? numberFormatId
+                : NumberFormatMapper.TryGetValue(numberFormatId, out int actual) ? actual : 0;
+        }
+
+        /// <summary>
+        /// The codes the worksheet reader switches on for a row's attributes (names it does not
+        /// read, such as spans, are missing and give 0).
+        /// </summary>
+        internal Dictionary<string, int> GetRowMap() => s_rowMap;
+
+        /// <summary>
+        /// The code of a cell attribute by its first letter (cm, r, s, t); 0 for the ones the
+        /// reader skips.
+        /// </summary>
+        internal char[] GetCellAttributeMap() => s_cellAttributeMap;
+
+        /// <summary>The code of a cell's child element by its first letter (f, is, v).</summary>
+        internal char[] GetCellDataMap() => s_cellDataMap;
+
+        /// <summary>The codes the table reader switches on for the table element's attributes.</summary>
+        internal Dictionary<string, int> GetTableAttributeMap() => s_tableAttributeMap;
+
+        /// <summary>The codes the table reader switches on for a tableColumn's attributes.</summary>
+        internal Dictionary<string, int> GetTableColumnAttributesMap() => s_tableColumnAttributeMap;
+
+        private static readonly Dictionary<string, int> s_rowMap = new Dictionary<string, int>
+        {
+            { "customFormat", 1 }, { "customHeight", 2 }, { "hidden", 3 }, { "ht", 4 }, { "outlineLevel", 5 },
+            { "ph", 6 }, { "r", 7 }, { "s", 8 }, { "thickBot", 9 }, { "thickTop", 10 }, { "collapsed", 11 },
+            { "pinned", 253 }, { "mergePolicy", 254 }, { "resizable", 255 },
+        };
+
+        private static readonly char[] s_cellAttributeMap = CharMap("crst");
+
+        private static readonly char[] s_cellDataMap = CharMap("fiv");
+
+        private static readonly Dictionary<string, int> s_tableAttributeMap = new Dictionary<string, int>
+        {
+            { "connectionId", 1 }, { "dataCellStyle", 2 }, { "dataDxfId", 3 }, { "displayName", 4 },
+            { "headerRowBorderDxfId", 5 }, { "headerRowCellStyle", 6 }, { "headerRowCount", 7 }, { "headerRowDxfId", 8 },
+            { "id", 9 }, { "insertRow", 10 }, { "insertRowShift", 11 }, { "name", 12 }, { "published", 13 }, { "ref", 14 },
+            { "tableBorderDxfId", 15 }, { "tableType", 16 }, { "totalsRowBorderDxfId", 17 }, { "totalsRowCellStyle", 18 },
+            { "totalsRowCount", 19 }, { "totalsRowDxfId", 20 }, { "totalsRowShown", 21 }, { "comment", 22 },
+        };
+
+        private static readonly Dictionary<string, int> s_tableColumnAttributeMap = new Dictionary<string, int>
+        {
+            { "dataCellStyle", 0 }, { "dataDxfId", 1 }, { "headerRowCellStyle", 2 }, { "headerRowDxfId", 3 }, { "id", 4 },
+            { "name", 5 }, { "queryTableFieldId", 6 }, { "totalsRowCellStyle", 7 }, { "totalsRowDxfId", 8 },
+            { "totalsRowFunction", 9 }, { "totalsRowLabel", 10 }, { "uniqueName", 11 },
+        };
+
+        /// <summary>A first-letter table: each of the letters maps to itself, every other character to 0.</summary>
+        private static char[] CharMap(string letters)
+        {
+            var map = new char[128];
+            foreach (char c in letters)
+                map[c] = c;
+            return map;
+        }
+
         /// <summary>Registers a rule under the id its x14 extension names it by.</summary>
         internal void Add(Guid id, BuiltInCfRule rule)
         {
