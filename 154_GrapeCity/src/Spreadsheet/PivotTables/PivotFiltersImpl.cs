@@ -28,13 +28,13 @@ namespace GrapeCity.Spreadsheet.PivotTables
                 case PivotFilterType.TopSum:
                 case PivotFilterType.BottomSum:
                 case PivotFilterType.ValueEquals:
-                case PivotFilterType.ValueNotEquals:
-                case PivotFilterType.ValueGreaterThan:
-                case PivotFilterType.ValueGreaterThanOrEqualTo:
-                case PivotFilterType.ValueLessThan:
-                case PivotFilterType.ValueLessThanOrEqualTo:
-                case PivotFilterType.ValueBetween:
-                case PivotFilterType.ValueNotBetween:
+                case PivotFilterType.ValueDoesNotEqual:
+                case PivotFilterType.ValueIsGreaterThan:
+                case PivotFilterType.ValueIsGreaterThanOrEqualTo:
+                case PivotFilterType.ValueIsLessThan:
+                case PivotFilterType.ValueIsLessThanOrEqualTo:
+                case PivotFilterType.ValueIsBetween:
+                case PivotFilterType.ValueIsNotBetween:
                     isLabelFilter = false;
                     break;
                 default:
