@@ -1,5 +1,10 @@
 using System;
+using System.Collections.Generic;
+using GrapeCity.CalcEngine;
+using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.IO.Biff12;
+using GrapeCity.Spreadsheet.IO.OpenXml.Readers;
+using GrapeCity.Spreadsheet.PivotTables;
 
 namespace GrapeCity.Spreadsheet.IO.OpenXml
 {
@@ -27,7 +32,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         internal int[] FontIDMapper;
         internal int[] FillIDMapper;
         internal int[] BorderMapper;
-        internal int[] NumberFormatMapper;
+        /// <summary>Custom number format id in the file -> id in the workbook (filled as the formats are read).</summary>
+        internal Dictionary<int, int> NumberFormatMapper = new Dictionary<int, int>();
         internal int DxfIDMapperLength;
         /// <summary>Major version of the application that wrote the file (appVersion); 0 = not given.</summary>
         internal int _AppVersion;
@@ -37,6 +43,32 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         internal bool _updatingExternalWorkbookValues;
         internal bool IsLegacyClipboard;
         internal Func<string> _passwordRequestDelegate;
+        internal ImportResolver Resolver;
+        internal IFunctionResolver FunctionResolver;
+        internal Formatter CorrectFormatter;
+        internal FontStorage FontStorage;
+        internal FillStorage FillStorage;
+        internal int ExtendDxfsMapperLength;
+        internal int DxfIDReversedArrayLength;
+        /// <summary>Shared string index in the file -> index in the workbook's string storage.</summary>
+        internal int[] SharedStringIndexesMap;
+        internal NamedStyleData[] RawNamedStyleDatas;
+        /// <summary>Cell type of the number format the cell style being read uses.</summary>
+        internal ICellType CustomData;
+        internal int DefaultColumnWidth;
+        internal int PreferredNormalFontHeight;
+        internal int _lastEditedVersion;
+        /// <summary>Used range of the sheet read last, given back in OpenResult.</summary>
+        internal Reference _wsDimension;
+        /// <summary>Row and column count each worksheet's dimension gives.</summary>
+        internal Dictionary<Worksheet, int[]> _dictRowColumnCount;
+        /// <summary>Conditional-format rules that x14 extensions name by id, see Add.</summary>
+        internal Dictionary<Guid, BuiltInCfRule> _cfExtensionRules;
+        /// <summary>Pivot cache definitions read so far, by part URI.</summary>
+        internal Dictionary<string, PivotCacheDefinition> PivotCacheDefs = new Dictionary<string, PivotCacheDefinition>();
+        /// <summary>Formula cells whose value must be calculated once the import is done.</summary>
+        internal DynamicArray<ImportCell> RecalculateCells = new DynamicArray<ImportCell>(0);
+        private Dictionary<Uri, Media> _medias;
 
         public ImportContext()
             : this(null, null)
@@ -51,5 +83,104 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         }
 
         public ImportOptions Options { get => _options; set => _options = value; }
+
+        internal bool IsFlattenStyle() => Workbook._styles.IsFlattenStyles;
+
+        /// <summary>
+        /// Turns the file's font, fill, border and number format ids of a BIFF12 XF into the
+        /// workbook's, as the xlsx reader does for the xf attributes: built-in number formats (below
+        /// 164) stay as they are when styles are flattened, other ids go through NumberFormatMapper
+        /// (0 when unknown).
+        /// </summary>
+        internal void MapStyleDataIndexesWhenImportBiff12(ref StyleData styleData)
+        {
+            styleData._fontID = FontIDMapper[styleData._fontID];
+            styleData._fillID = FillIDMapper[styleData._fillID];
+            styleData._borderID = BorderMapper[styleData._borderID];
+            int numberFormatId = styleData._numberFormatID;
+            styleData._numberFormatID = numberFormatId < 164 && IsFlattenStyle() ? numberFormatId
+                : NumberFormatMapper.TryGetValue(numberFormatId, out int actual) ? actual : 0;
+        }
+
+        /// <summary>
+        /// The codes the worksheet reader switches on for a row's attributes (names it does not
+        /// read, such as spans, are missing and give 0).
+        /// </summary>
+        internal Dictionary<string, int> GetRowMap() => s_rowMap;
+
+        /// <summary>
+        /// The code of a cell attribute by its first letter (cm, r, s, t); 0 for the ones the
+        /// reader skips.
+        /// </summary>
+        internal char[] GetCellAttributeMap() => s_cellAttributeMap;
+
+        /// <summary>The code of a cell's child element by its first letter (f, is, v).</summary>
+        internal char[] GetCellDataMap() => s_cellDataMap;
+
+        /// <summary>The codes the table reader switches on for the table element's attributes.</summary>
+        internal Dictionary<string, int> GetTableAttributeMap() => s_tableAttributeMap;
+
+        /// <summary>The codes the table reader switches on for a tableColumn's attributes.</summary>
+        internal Dictionary<string, int> GetTableColumnAttributesMap() => s_tableColumnAttributeMap;
+
+        private static readonly Dictionary<string, int> s_rowMap = new Dictionary<string, int>
+        {
+            { "customFormat", 1 }, { "customHeight", 2 }, { "hidden", 3 }, { "ht", 4 }, { "outlineLevel", 5 },
+            { "ph", 6 }, { "r", 7 }, { "s", 8 }, { "thickBot", 9 }, { "thickTop", 10 }, { "collapsed", 11 },
+            { "pinned", 253 }, { "mergePolicy", 254 }, { "resizable", 255 },
+        };
+
+        private static readonly char[] s_cellAttributeMap = CharMap("crst");
+
+        private static readonly char[] s_cellDataMap = CharMap("fiv");
+
+        private static readonly Dictionary<string, int> s_tableAttributeMap = new Dictionary<string, int>
+        {
+            { "connectionId", 1 }, { "dataCellStyle", 2 }, { "dataDxfId", 3 }, { "displayName", 4 },
+            { "headerRowBorderDxfId", 5 }, { "headerRowCellStyle", 6 }, { "headerRowCount", 7 }, { "headerRowDxfId", 8 },
+            { "id", 9 }, { "insertRow", 10 }, { "insertRowShift", 11 }, { "name", 12 }, { "published", 13 }, { "ref", 14 },
+            { "tableBorderDxfId", 15 }, { "tableType", 16 }, { "totalsRowBorderDxfId", 17 }, { "totalsRowCellStyle", 18 },
+            { "totalsRowCount", 19 }, { "totalsRowDxfId", 20 }, { "totalsRowShown", 21 }, { "comment", 22 },
+        };
+
+        private static readonly Dictionary<string, int> s_tableColumnAttributeMap = new Dictionary<string, int>
+        {
+            { "dataCellStyle", 0 }, { "dataDxfId", 1 }, { "headerRowCellStyle", 2 }, { "headerRowDxfId", 3 }, { "id", 4 },
+            { "name", 5 }, { "queryTableFieldId", 6 }, { "totalsRowCellStyle", 7 }, { "totalsRowDxfId", 8 },
+            { "totalsRowFunction", 9 }, { "totalsRowLabel", 10 }, { "uniqueName", 11 },
+        };
+
+        /// <summary>A first-letter table: each of the letters maps to itself, every other character to 0.</summary>
+        private static char[] CharMap(string letters)
+        {
+            var map = new char[128];
+            foreach (char c in letters)
+                map[c] = c;
+            return map;
+        }
+
+        /// <summary>Registers a rule under the id its x14 extension names it by.</summary>
+        internal void Add(Guid id, BuiltInCfRule rule)
+        {
+            if (_cfExtensionRules == null)
+                _cfExtensionRules = new Dictionary<Guid, BuiltInCfRule>();
+            _cfExtensionRules[id] = rule;
+        }
+
+        /// <summary>Media read from a target URI, so a picture part is read only once per import.</summary>
+        internal bool TryGetMedia(Uri uri, out Media media)
+        {
+            if (_medias != null && _medias.TryGetValue(uri, out media))
+                return true;
+            media = default;
+            return false;
+        }
+
+        internal void Push(Uri uri, Media media)
+        {
+            if (_medias == null)
+                _medias = new Dictionary<Uri, Media>();
+            _medias[uri] = media;
+        }
     }
 }
