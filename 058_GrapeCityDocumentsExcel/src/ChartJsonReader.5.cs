@@ -6,6 +6,9 @@ using GrapeCity.Documents.Excel.Drawing.OOModels;
 
 namespace GrapeCity.Documents.Excel
 {
+	// The spreadsheet engine's NamedColor stands in the global namespace, which outranks this file's usings.
+	using NamedColor = GrapeCity.Documents.Excel.Drawing.OOModels.NamedColor;
+
 	internal partial class ChartJsonReader
 	{
 		/// <summary>

@@ -4,6 +4,9 @@ using System.Collections.Generic;
 
 namespace GrapeCity.Documents.Excel
 {
+    // The spreadsheet engine's NamedColor stands in the global namespace, which outranks this file's usings.
+    using NamedColor = GrapeCity.Documents.Excel.Drawing.OOModels.NamedColor;
+
     internal partial class ChartJsonReader
     {
         public static DrawingModelCollections ReadColorChoice(Newtonsoft.Json.JsonTextReader reader)

@@ -4,6 +4,9 @@ using GrapeCity.Documents.Excel.Drawing.OOModels;
 
 namespace GrapeCity.Documents.Excel
 {
+    // The spreadsheet engine's NamedColor stands in the global namespace, which outranks this file's usings.
+    using NamedColor = GrapeCity.Documents.Excel.Drawing.OOModels.NamedColor;
+
     /// <summary>
     /// Reads Office Open XML chart and drawing elements.
     /// </summary>

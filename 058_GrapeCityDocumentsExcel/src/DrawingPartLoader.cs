@@ -21,6 +21,9 @@ using Oo = GrapeCity.Documents.Excel.Drawing.OOModels;
 
 namespace GrapeCity.Documents.Excel
 {
+ // The spreadsheet engine's NamedColor stands in the global namespace, which outranks this file's usings.
+ using NamedColor = GrapeCity.Documents.Excel.Drawing.OOModels.NamedColor;
+
  internal class DrawingPartLoader : JsonPartReader
  {
   private readonly Worksheet3 sheet;

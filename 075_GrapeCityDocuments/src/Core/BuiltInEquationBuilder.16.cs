@@ -5,6 +5,9 @@ using DocumentFormat.OpenXml.Wordprocessing;
 
 namespace GrapeCity.Documents.Core
 {
+    // The spreadsheet engine's ParagraphProperties stands in the global namespace, which outranks this file's usings.
+    using ParagraphProperties = DocumentFormat.OpenXml.Wordprocessing.ParagraphProperties;
+
     internal partial class BuiltInEquationBuilder
     {
         /// <summary>

@@ -8,6 +8,9 @@ using wp = DocumentFormat.OpenXml.Drawing.Wordprocessing;
 
 namespace GrapeCity.Documents.Core
 {
+  // The spreadsheet engine's ParagraphProperties stands in the global namespace, which outranks this file's usings.
+  using ParagraphProperties = DocumentFormat.OpenXml.Wordprocessing.ParagraphProperties;
+
   internal partial class BuiltInEquationBuilder
   {
     private ParagraphProperties ToParagraphProperties(ParagraphFormat pFormat)

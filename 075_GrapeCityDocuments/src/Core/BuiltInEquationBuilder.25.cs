@@ -7,7 +7,6 @@ using DocumentFormat.OpenXml.Wordprocessing;
 using GrapeCity.Documents.Word;
 using Body = GrapeCity.Documents.Word.Body;
 using Paragraph = DocumentFormat.OpenXml.Math.Paragraph;
-using ParagraphProperties = DocumentFormat.OpenXml.Math.ParagraphProperties;
 using Justification = DocumentFormat.OpenXml.Math.Justification;
 using JustificationValues = DocumentFormat.OpenXml.Math.JustificationValues;
 using BooleanValues = DocumentFormat.OpenXml.Math.BooleanValues;
@@ -15,6 +14,9 @@ using OfficeMath = DocumentFormat.OpenXml.Math.OfficeMath;
 
 namespace GrapeCity.Documents.Core
 {
+  // The spreadsheet engine's ParagraphProperties stands in the global namespace, which outranks this file's usings.
+  using ParagraphProperties = DocumentFormat.OpenXml.Math.ParagraphProperties;
+
   internal partial class BuiltInEquationBuilder
   {
     #region Contents

@@ -10,6 +10,9 @@ using WParagraph = DocumentFormat.OpenXml.Wordprocessing.Paragraph;
 
 namespace GrapeCity.Documents.Core
 {
+	// The spreadsheet engine's ParagraphProperties stands in the global namespace, which outranks this file's usings.
+	using ParagraphProperties = DocumentFormat.OpenXml.Wordprocessing.ParagraphProperties;
+
 	internal partial class BuiltInEquationBuilder
 	{
 		private OpenXmlElement AppendCharacter(OpenXmlElement parent, char character, bool isMath)

@@ -8,6 +8,10 @@ using GrapeCity.Documents.Core;
 
 namespace GrapeCity.Documents.Word
 {
+    // The spreadsheet engine's effects of these names stand in the global namespace, which outranks this file's usings.
+    using CutoutEffect = GrapeCity.Documents.Core.CutoutEffect;
+    using GlassEffect = GrapeCity.Documents.Core.GlassEffect;
+
     /// <summary>
     /// Picture data together with its formatting, which lives in Store under RootKey. Equality and
     /// hashing look only at properties that are set directly.

@@ -502,7 +502,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
             }
             switch ((AggregateFunction)(byte)aggregateFunctionNumber)
             {
-                case AggregateFunction.Average:
+                case AggregateFunction.AVERAGE:
                     {
                         options.AllowOnlyReference = true;
                         options.AllowMultiReference = true;
@@ -512,7 +512,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 ref options, rebuild));
                         break;
                     }
-                case AggregateFunction.Count:
+                case AggregateFunction.COUNT:
                     {
                         options.AllowOnlyReference = true;
                         options.AllowMultiReference = true;
@@ -524,7 +524,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 _arguments.Length - firstArgIndex, ref options, rebuild));
                         break;
                     }
-                case AggregateFunction.CountA:
+                case AggregateFunction.COUNTA:
                     {
                         options.AllowOnlyReference = true;
                         options.AllowMultiReference = true;
@@ -534,7 +534,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 _arguments.Length - firstArgIndex, ref options, rebuild));
                         break;
                     }
-                case AggregateFunction.Max:
+                case AggregateFunction.MAX:
                     {
                         options.AllowOnlyReference = true;
                         options.AllowMultiReference = true;
@@ -544,7 +544,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 ref options));
                         break;
                     }
-                case AggregateFunction.Min:
+                case AggregateFunction.MIN:
                     {
                         options.AllowOnlyReference = true;
                         options.AllowMultiReference = true;
@@ -554,7 +554,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 ref options));
                         break;
                     }
-                case AggregateFunction.Product:
+                case AggregateFunction.PRODUCT:
                     {
                         options.AllowOnlyReference = true;
                         result.SetValue(context,
@@ -562,7 +562,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 _arguments.Length - firstArgIndex, ref options));
                         break;
                     }
-                case AggregateFunction.StDev:
+                case AggregateFunction.STDEV_S:
                     {
                         options.AllowOnlyReference = true;
                         result.SetValue(context,
@@ -571,7 +571,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 ref options));
                         break;
                     }
-                case AggregateFunction.StDevP:
+                case AggregateFunction.STDEV_P:
                     {
                         options.AllowOnlyReference = true;
                         result.SetValue(context,
@@ -580,7 +580,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 ref options));
                         break;
                     }
-                case AggregateFunction.Sum:
+                case AggregateFunction.SUM:
                     {
                         options.AllowOnlyReference = true;
                         options.AllowMultiReference = true;
@@ -590,7 +590,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 ref options, rebuild));
                         break;
                     }
-                case AggregateFunction.Var:
+                case AggregateFunction.VAR_S:
                     {
                         options.AllowOnlyReference = true;
                         result.SetValue(context,
@@ -599,7 +599,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 ref options, false));
                         break;
                     }
-                case AggregateFunction.VarP:
+                case AggregateFunction.VAR_P:
                     {
                         options.AllowOnlyReference = true;
                         result.SetValue(context,
@@ -608,7 +608,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 ref options, true));
                         break;
                     }
-                case AggregateFunction.Median:
+                case AggregateFunction.MEDIAN:
                     {
                         options.AllowOnlyReference = true;
                         // Empty cells must not count as zeros when computing the median.
@@ -621,7 +621,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 ref options));
                         break;
                     }
-                case AggregateFunction.Mode:
+                case AggregateFunction.MODE_SNGL:
                     {
                         options.AllowOnlyReference = true;
                         result.SetValue(context,
@@ -631,7 +631,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 ref options));
                       break;
                     }
-                case AggregateFunction.Large:
+                case AggregateFunction.LARGE:
                   {
                     options.AllowMultiReference = true;
                     // The k-based and percentile forms require exactly four arguments: function
@@ -650,7 +650,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         ref options));
                     break;
                   }
-                case AggregateFunction.Small:
+                case AggregateFunction.SMALL:
                   {
                     options.AllowMultiReference = true;
                     if (ExpressionCount != 4)
@@ -666,7 +666,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         ref options));
                     break;
                   }
-                case AggregateFunction.Percentile_Inc:
+                case AggregateFunction.PERCENTILE_INC:
                   {
                     if (ExpressionCount != 4)
                     {
@@ -684,7 +684,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         ref options));
                     break;
                   }
-                case AggregateFunction.Quartile_Inc:
+                case AggregateFunction.QUARTILE_INC:
                   {
                     if (ExpressionCount != 4)
                     {
@@ -701,7 +701,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         ref options));
                     break;
                   }
-                case AggregateFunction.Percentile_Exc:
+                case AggregateFunction.PERCENTILE_EXC:
                   {
                     if (ExpressionCount != 4)
                     {
@@ -718,7 +718,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         ref options));
                     break;
                   }
-                case AggregateFunction.Quartile_Exc:
+                case AggregateFunction.QUARTILE_EXC:
                   {
                     if (ExpressionCount != 4)
                     {
