@@ -601,5 +601,31 @@ namespace GrapeCity.CalcEngine
 		/// </summary>
 		TABLE = 655,
 		EVALUATE = 656,
+		// Other names the spreadsheet engine (154) gives the functions above.
+		Sum = SUM,
+		COMMON_FUNC_SUM = SUM,
+		Subtotal = SUBTOTAL,
+		COMMON_FUNC_SUBTOTAL = SUBTOTAL,
+		COMMON_FUNC_AVERAGE = AVERAGE,
+		COMMON_FUNC_COUNT = COUNT,
+		COMMON_FUNC_MAX = MAX,
+		COMMON_FUNC_MIN = MIN,
+		Aggregate = AGGREGATE,
+		Median = MEDIAN,
+		Trend = TREND,
+		Growth = GROWTH,
+		Lambda = LAMBDA,
+		PERCENTILE_EXCL = PERCENTILE_EXC,
+		PERCENTRANK_EXCL = PERCENTRANK_EXC,
+		DOLLAR_2010 = DOLLAR,
+		// Ids the spreadsheet engine (154) tests for beside the ones above; no function of this engine has them.
+		DOLLAR_2013 = 657,
+		FTEST_EXC = 658,
+		FORECAST_2010 = 659,
+		NETWORKDAYS_2010 = 660,
+		MODE_SNGL_EXL = 661,
+		AGGREGATE_2014 = 662,
+		Channel = 663,
+		ChangeReferenceType = 664,
 	}
 }
