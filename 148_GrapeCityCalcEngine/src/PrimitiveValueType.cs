@@ -20,5 +20,19 @@ namespace GrapeCity.CalcEngine
         //SecondaryData
         Image = ValueType.Image,
         Object = ValueType.Object,
+
+        // Other names the spreadsheet engine (154) gives the kinds above, and kinds of ValueType it tests for.
+        Date = DateTime,
+        Time = TimeSpan,
+        String = Text,
+        Double = Number,
+        Boolean = Logical,
+        Missing = ValueType.Missing,
+        Unknown = ValueType.Unknown,
+        CustomValue = ValueType.CustomValue,
+        // Kinds the spreadsheet engine's (154) callers test for and that no value takes.
+        Any = 200,
+        Void = 201,
+        ConcreteText = 202,
     }
 }

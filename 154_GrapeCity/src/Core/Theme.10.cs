@@ -976,6 +976,25 @@ namespace GrapeCity.Core
       }
     }
 
+    private string themeName;
+    private ThemeColorScheme colorScheme;
+    private ThemeFontScheme fontScheme;
+    private ThemeEffectScheme effectSchemeValue;
+    private bool isMutable;
+
+    /// <summary>
+    /// The built-in themes pass mutable as false; a clone, a grayscale copy and the copy made by
+    /// ChangeFontScheme/ChangeColorScheme are mutable.
+    /// </summary>
+    internal Theme(ThemeColorScheme colorScheme, ThemeFontScheme fontScheme, ThemeEffectScheme effectScheme, string name, bool mutable)
+    {
+      this.colorScheme = colorScheme;
+      this.fontScheme = fontScheme;
+      this.effectSchemeValue = effectScheme;
+      this.themeName = name;
+      this.isMutable = mutable;
+    }
+
     public string Name
     {
       get
