@@ -94,6 +94,32 @@ namespace GrapeCity.CalcEngine
             return result;
         }
 
+        /// <summary>
+        /// Copies one row into items, which holds at least ColumnCount cells.
+        /// </summary>
+        internal void GetRowItems(int row, CellValue[] items)
+        {
+            Array.Copy(_items, row * _columnCount, items, 0, _columnCount);
+        }
+
+        /// <summary>
+        /// Copies one column into items, which holds at least RowCount cells.
+        /// </summary>
+        internal void GetColumnItems(int column, CellValue[] items)
+        {
+            for (int r = 0; r < _rowCount; r++)
+                items[r] = _items[r * _columnCount + column];
+        }
+
+        /// <summary>
+        /// Copies column sourceColumn into column targetColumn of target, row by row.
+        /// </summary>
+        internal void CopyColumn(int sourceColumn, ArrayConstants target, int targetColumn)
+        {
+            for (int r = 0; r < _rowCount; r++)
+                target._items[r * target._columnCount + targetColumn] = _items[r * _columnCount + sourceColumn];
+        }
+
         public IPrimitiveValue this[int row, int column] => new CellValueWrapper(_items, row * _columnCount + column);
 
         internal void SetArrayItem(int row, int column, object value)

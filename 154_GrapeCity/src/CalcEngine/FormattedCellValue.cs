@@ -198,7 +198,7 @@ namespace GrapeCity.CalcEngine
 				// other code without date, time or number parts reports Text.
 				if (HasNumericFormat())
 				{
-					return _value._valueType;
+					return BasicValue.ValueType;
 				}
 
 				return PrimitiveValueType.Text;
@@ -238,7 +238,7 @@ namespace GrapeCity.CalcEngine
 			double num = 0;
 			bool hasNumber = false;
 
-			switch (_value._valueType)
+			switch (BasicValue.ValueType)
 			{
 				case PrimitiveValueType.Date:
 					return _value._date;
@@ -344,7 +344,7 @@ namespace GrapeCity.CalcEngine
 		/// </returns>
 		public CalcError GetError(IEvaluationContext context = null)
 		{
-			switch (_value._valueType)
+			switch (BasicValue.ValueType)
 			{
 				case PrimitiveValueType.Error:
 					return _value._error;
@@ -381,7 +381,7 @@ namespace GrapeCity.CalcEngine
 		public bool GetLogical(IEvaluationContext context = null, bool catchError = true)
 		{
 			// Error and Any values are not converted and reach the failure handling at the end.
-			PrimitiveValueType valueType = _value.ValueType;
+			PrimitiveValueType valueType = BasicValue.ValueType;
 
 			switch (valueType)
 			{
@@ -458,7 +458,7 @@ namespace GrapeCity.CalcEngine
 		/// </returns>
 		public double GetNumber(IEvaluationContext context = null, bool catchError = true)
 		{
-			PrimitiveValueType valueType = _value.ValueType;
+			PrimitiveValueType valueType = BasicValue.ValueType;
 
 			switch (valueType)
 			{
@@ -560,7 +560,7 @@ namespace GrapeCity.CalcEngine
 		{
 			// Empty yields null; every other kind returns its stored field boxed, with no
 			// conversion.
-			switch (_value.ValueType)
+			switch (BasicValue.ValueType)
 			{
 				case PrimitiveValueType.Error:
 					return _value._error;
@@ -605,7 +605,7 @@ namespace GrapeCity.CalcEngine
 		/// </returns>
 		public string GetText(IEvaluationContext context = null, bool catchError = true)
 		{
-			switch (_value.ValueType)
+			switch (BasicValue.ValueType)
 			{
 				case PrimitiveValueType.Empty:
 					return string.Empty;
@@ -676,7 +676,7 @@ namespace GrapeCity.CalcEngine
 		{
 			double num = 0;
 			bool hasNumber = false;
-			PrimitiveValueType valueType = _value.ValueType;
+			PrimitiveValueType valueType = BasicValue.ValueType;
 
 			switch (valueType)
 			{

@@ -113,6 +113,16 @@ namespace GrapeCity.Core
 
         public bool IsAutoColor() => Space == ColorDefaults.Auto || (Space == ColorDefaults.Style && Component1 == -1);
 
+        /// <summary>Opacity 0..255 (51 is 20%), the alpha written as the a:alpha transform.</summary>
+        public byte Alpha { get => InternalAlpha; set => InternalAlpha = value; }
+
+        /// <summary>Transparency 0..1, the complement of <see cref="Alpha"/>.</summary>
+        public double Transparency
+        {
+            get => 1 - InternalAlpha / 255.0;
+            set => InternalAlpha = (byte)Math.Round((1 - value) * 255);
+        }
+
         /// <summary>Luminance 0..1 of an HSL colour.</summary>
         internal double Luminance => Component3 / 100000.0;
 

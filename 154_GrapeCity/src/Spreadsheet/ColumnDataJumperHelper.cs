@@ -18,7 +18,7 @@ namespace GrapeCity.Spreadsheet
         /// and returns calcError unchanged. Text and booleans are left out, and empty cells are
         /// skipped.
         /// </summary>
-        internal static CalcError GetExcelCompatibleError(ref ColumnDataJumper jumper, WorksheetBase worksheet, int row, int column, int row2, int column2, int errorRow, CalcError calcError)
+        internal static CalcError GetExcelCompatibleError(ref this ColumnDataJumper jumper, WorksheetBase worksheet, int row, int column, int row2, int column2, int errorRow, CalcError calcError)
         {
             if (column <= column2 && row <= row2)
             {
