@@ -116,7 +116,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                 switch (actionData._action)
                 {
                     case Actions.Worksheet:
-                        var actionDetails = actionData._actionDetails;
+                        var actionDetails = (StructuredObjectAction)actionData._actionDetails;
                         switch (actionDetails)
                         {
                             case StructuredObjectAction.TableHeader_SingleCellRange_CanPasteByRange:
@@ -316,7 +316,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
 
                         break;
                     case Actions.Table:
-                        var tableActionDetails = actionData._actionDetails;
+                        var tableActionDetails = (StructuredObjectAction)actionData._actionDetails;
                         switch (tableActionDetails)
                         {
                             case StructuredObjectAction.TableShowRows:
@@ -414,7 +414,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
             bool isSpillArrayFormula = arrayFormula._exprType == ExpressionTypes.ArrayFormulaLegacyDynamicArray;
             if (isSpillArrayFormula)
             {
-                switch (actionData._actionDetails)
+                switch ((StructuredObjectAction)actionData._actionDetails)
                 {
                     case StructuredObjectAction.TableColumn_Delete:
                     case StructuredObjectAction.TableCellBindingRangeOverlap:
@@ -473,7 +473,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                                 return OK;
                             }
 
-                            switch (actionData._actionDetails)
+                            switch ((StructuredObjectAction)actionData._actionDetails)
                             {
                                 case StructuredObjectAction.TableColumn_Delete:
                                     if (actionData.IsSourceOverlap(ref tableObjects[i]) || actionData.IsTargetOverlap(ref tableObjects[i]))
@@ -519,7 +519,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                             // Another array formula that a move carries along in full cannot be
                             // broken by it, so it is skipped.
                             if ((ActionData.IsMoveAction(actionData._actionDetails) ||
-                                actionData._actionDetails == StructuredObjectAction.TableHeader_SingleCellMoveBeforeValues) && // Such actions against a larger range.
+                                (StructuredObjectAction)actionData._actionDetails == StructuredObjectAction.TableHeader_SingleCellMoveBeforeValues) && // Such actions against a larger range.
                                (actionData.IsSourceOverlap(ref tableObjects[i]) || actionData.IsTargetOverlap(ref tableObjects[i])))
                             {
                                 continue;
@@ -527,7 +527,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
 
                             // Another formula is broken when the landing area does not fully cover
                             // it and the source does not carry it.
-                            if ((actionData._actionDetails != StructuredObjectAction.TableHeader_SingleCellMoveBeforeValues
+                            if (((StructuredObjectAction)actionData._actionDetails != StructuredObjectAction.TableHeader_SingleCellMoveBeforeValues
                                 && !actionData.IsSourceOverlap(ref tableObjects[i]))
                                 && !tableObjects[i].IsOverlapped(afRef.Row, afRef.Column, afRef.Row2, afRef.Column2))
                                 return CANNOT_CHANGE_PART_OF_ARRAY_FORMULA;

@@ -56,7 +56,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                 // Example with symbol $ and 2 decimals: "$"#,##0.00;\("$"#,##0.00). The negative
                 // section with parentheses is used always for USDOLLAR, and otherwise only when
                 // the culture's negative pattern is 0.
-                if (Function._functionId == FunctionId.USDOLLAR || cultureInfo.NumberFormat.CurrencyNegativePattern == 0)
+                if (Function._functionId == GrapeCity.CalcEngine.BuiltinFunction.USDOLLAR || cultureInfo.NumberFormat.CurrencyNegativePattern == 0)
                 {
                     strBuilder.Append(";\\(\"");
                     strBuilder.Append(cultureInfo.NumberFormat.CurrencySymbol);

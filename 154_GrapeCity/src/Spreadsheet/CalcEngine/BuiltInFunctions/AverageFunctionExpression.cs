@@ -83,7 +83,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 
             FunctionID functionId = _function._functionId;
             // AVERAGEA differs from AVERAGE only by also counting text and logical values.
-            if (functionId == FunctionID.AVERAGEA)
+            if (functionId == GrapeCity.CalcEngine.BuiltinFunction.AVERAGEA)
                 options.IncludeTextAndLogical = true;
             result.SetValue(context, Calculate(context, result, _arguments, 0, ref options, rebuild));
 

@@ -70,7 +70,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
             GettingNumberOptions option = GettingNumberOptions.Default;
             // COUNTA counts every non-empty value, errors included; COUNT counts only numbers and
             // numeric text and skips errors.
-            if (_function._functionId == BuiltInFunctionId.CountA)
+            if (_function._functionId == GrapeCity.CalcEngine.BuiltinFunction.COUNTA)
             {
                 option.IncludeTextAndLogical = true;
                 option.IncludeError = true;

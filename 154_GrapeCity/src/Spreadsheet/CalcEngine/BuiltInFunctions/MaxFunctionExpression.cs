@@ -65,7 +65,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
             GettingNumberOptions options = GettingNumberOptions.Default;
             // Only MAXA switches on text and logical counting; plain MAX keeps the default
             // options.
-            if (_function._functionId == FunctionId.MaxA)
+            if (_function._functionId == GrapeCity.CalcEngine.BuiltinFunction.MAXA)
             {
                 options.IncludeTextAndLogical = true;
             }

@@ -76,7 +76,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
             GettingNumberOptions options = GettingNumberOptions.Default;
             // Only MINA switches on text and logical counting; MIN keeps the default options,
             // which skip them inside references.
-            if (_function._functionId == FunctionId.MINA)
+            if (_function._functionId == GrapeCity.CalcEngine.BuiltinFunction.MINA)
             {
                 options.IncludeTextAndLogical = true;
             }

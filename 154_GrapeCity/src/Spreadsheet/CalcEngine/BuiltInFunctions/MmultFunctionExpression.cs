@@ -79,9 +79,9 @@ sealed class MmultFunctionExpression : TwoArgumentsFunctionExpression
 
         // Anything that is not array-shaped, such as a scalar, an error or a reference, is sized
         // as 1x1 here. Its real contents are checked later in InitializeArrays.
-        if ((resultArg2.PrimitiveValueType == GrapeCity.CalcEngine.ValueType.Array) ||
-            (resultArg2.PrimitiveValueType == GrapeCity.CalcEngine.ValueType.ReferenceSourceArray) ||
-            (resultArg2.PrimitiveValueType == GrapeCity.CalcEngine.ValueType.MultiReferenceSourceArray))
+        if ((resultArg2._valueType == GrapeCity.CalcEngine.ValueType.Array) ||
+            (resultArg2._valueType == GrapeCity.CalcEngine.ValueType.ReferenceSourceArray) ||
+            (resultArg2._valueType == GrapeCity.CalcEngine.ValueType.MultiReferenceSourceArray))
         {
             resultArg2RowCount = resultArg2.GetRowCount(context, false);
             resultArg2ColumnCount = resultArg2.GetColumnCount(context);
@@ -92,9 +92,9 @@ sealed class MmultFunctionExpression : TwoArgumentsFunctionExpression
             resultArg2ColumnCount = 1;
         }
 
-        if ((result.PrimitiveValueType == GrapeCity.CalcEngine.ValueType.Array) ||
-            (result.PrimitiveValueType == GrapeCity.CalcEngine.ValueType.ReferenceSourceArray) ||
-            (result.PrimitiveValueType == GrapeCity.CalcEngine.ValueType.MultiReferenceSourceArray))
+        if ((result._valueType == GrapeCity.CalcEngine.ValueType.Array) ||
+            (result._valueType == GrapeCity.CalcEngine.ValueType.ReferenceSourceArray) ||
+            (result._valueType == GrapeCity.CalcEngine.ValueType.MultiReferenceSourceArray))
         {
             resultRowCount = result.GetRowCount(context, false);
             resultColumnCount = result.GetColumnCount(context);
@@ -199,7 +199,7 @@ sealed class MmultFunctionExpression : TwoArgumentsFunctionExpression
     {
         double[,] returnArray = new double[rowCount, columnCount];
 
-        switch (result.PrimitiveValueType)
+        switch (result._valueType)
         {
             case GrapeCity.CalcEngine.ValueType.Error:
                 context.Error = result._error;

@@ -49,7 +49,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
             var oldIsCalculatingSingleCellFormula = context.RequestSingleCellEvaluating();
             // Both MODE.SNGL and MODE.MULT run here. The last flag picks EvaluateCore for each
             // argument, with spilling allowed.
-            Calculate(context, result, _arguments, 0, ref GettingNumberOptions.Default, _function._functionId == FunctionId.Mode_Sngl, false);
+            Calculate(context, result, _arguments, 0, ref GettingNumberOptions.Default, _function._functionId == GrapeCity.CalcEngine.BuiltinFunction.MODE_SNGL, false);
             context._isCalculatingSingleCellFormula = oldIsCalculatingSingleCellFormula;
         }
 
@@ -57,7 +57,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
         {
             var oldIsCalculatingSingleCellFormula = context.RequestSingleCellEvaluating();
             // The same as EvaluateCore, but each argument is evaluated with EvaluateRebuild.
-            Calculate(context, result, _arguments, 0, ref GettingNumberOptions.Default, _function._functionId == FunctionId.Mode_Sngl, true);
+            Calculate(context, result, _arguments, 0, ref GettingNumberOptions.Default, _function._functionId == GrapeCity.CalcEngine.BuiltinFunction.MODE_SNGL, true);
             context._isCalculatingSingleCellFormula = oldIsCalculatingSingleCellFormula;
         }
 

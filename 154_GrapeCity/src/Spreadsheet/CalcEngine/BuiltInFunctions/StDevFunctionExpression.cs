@@ -48,7 +48,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 
             GettingNumberOptions options = GettingNumberOptions.Default;
             // STDEVA also counts text and logical values, while STDEV uses the default options.
-            if (_function._functionId == GrapeCity.Spreadsheet.FunctionId.STDEVA)
+            if (_function._functionId == GrapeCity.CalcEngine.BuiltinFunction.STDEVA)
             {
                 options.IncludeTextAndLogical = true;
             }

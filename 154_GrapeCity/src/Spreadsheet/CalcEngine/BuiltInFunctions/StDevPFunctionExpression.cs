@@ -46,7 +46,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 
             GettingNumberOptions options = GettingNumberOptions.Default;
             // STDEVPA also counts text and logical values.
-            if (_function._functionId == GrapeCity.Spreadsheet.FunctionId.STDEVPA)
+            if (_function._functionId == GrapeCity.CalcEngine.BuiltinFunction.STDEVPA)
             {
                 options.IncludeTextAndLogical = true;
             }
