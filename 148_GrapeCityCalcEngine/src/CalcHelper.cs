@@ -85,7 +85,7 @@ namespace GrapeCity.CalcEngine
             return TimeSpan.FromMilliseconds(Math.Round(days * 86400000));
         }
 
-        internal static bool IsDateValid(double serial, bool date1904, bool excelDateTimeCompatible)
+        internal static bool IsDateValid(this double serial, bool date1904, bool excelDateTimeCompatible)
         {
             if (double.IsNaN(serial) || serial < 0)
                 return false;

@@ -322,7 +322,7 @@ namespace GrapeCity.Spreadsheet
             return result;
         }
 
-        internal static double ToTimeSpanNumber(long ticks)
+        internal static double ToTimeSpanNumber(this long ticks)
         {
             // Turns ticks (100 ns each) into a fraction of a day. Example: 864,000,000,000 ticks
             // is one day, so the result is 1.0. Rounding to 15 digits removes noise from the

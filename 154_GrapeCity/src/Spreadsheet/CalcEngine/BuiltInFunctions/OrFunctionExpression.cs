@@ -110,15 +110,15 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         set = true;
                         break;
                     // Direct number and text arguments are converted through GetLogical with
-                    // directText set, so the conversion itself sets the context error when the
+                    // catchError set, so the conversion itself sets the context error when the
                     // text cannot be read as a logical.
                     case ValueType.Number:
                     case ValueType.Text:
-                        orResult |= result.GetLogical(context, directText: true);
+                        orResult |= result.GetLogical(context, true);
                         set = true;
                         break;
                     case ValueType.Empty:
-                        orResult |= result.GetLogical(context, directText: true);
+                        orResult |= result.GetLogical(context, true);
                         set = true;
                         break;
                     case ValueType.ReferenceSingle:

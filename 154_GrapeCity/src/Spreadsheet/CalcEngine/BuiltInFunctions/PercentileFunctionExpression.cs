@@ -60,7 +60,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
             gettingOptions.DirectTextAndLogicalAsError = false;
             gettingOptions.DirectEmptyAsError = false;
             context.AddNumbers(op1, ref gettingOptions);
-            double quartile = op2.GetNumber(context, directText: true);
+            double quartile = op2.GetNumber(context, true);
             if (context.Error == CalcError.None)
                 result.SetValue(context, Evaluate(context, quartile));
             context._doubleArray.Restore(ref state);

@@ -49,7 +49,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
             }
 
             // k is read first; when it is bad, the data is never loaded.
-            double quartile = operand2.GetNumber(context, directText: true);
+            double quartile = operand2.GetNumber(context, true);
             if (context.Error == CalcError.None)
             {
                 DoubleArray.State state = context._doubleArray.StartNewSegment();

@@ -1112,14 +1112,14 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                                             goto continueLabel;
 
                                                         case ValueType.Object:
-                                                            if (b._object == null)
+                                                            if (b._obj == null)
                                                             {
                                                                 if (ignoreEmpty)
                                                                 {
                                                                     continue;
                                                                 }
                                                             }
-                                                            textJointem.Append(b._object);
+                                                            textJointem.Append(b._obj);
                                                             goto continueLabel;
 
                                                         default:
@@ -1412,14 +1412,14 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                             break;
 
                         case ValueType.Object:
-                            if (cellValue._object==null)
+                            if (cellValue._obj==null)
                             {
                                 if (ignoreEmpty)
                                 {
                                     continue;
                                 }
                             }
-                            textJointem.Append(cellValue._object);
+                            textJointem.Append(cellValue._obj);
                             break;
                         default:
                             // Value kinds not listed here are skipped entirely, with no delimiter.

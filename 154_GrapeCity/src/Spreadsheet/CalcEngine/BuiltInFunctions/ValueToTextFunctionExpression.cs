@@ -364,7 +364,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 {
                                     // Primitive-string objects become plain strings, so the strict
                                     // check below sees them as String.
-                                    if (result1Val._object is IReadonlyPrimitiveValue primVal && primVal.ValueType == PrimitiveValueType.String)
+                                    if (result1Val._obj is IReadonlyPrimitiveValue primVal && primVal.ValueType == PrimitiveValueType.String)
                                     {
                                         result1Val.SetValue(primVal.GetText(null, false));
                                     }
@@ -1152,7 +1152,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                             // strict encoding treats them as text.
                                             if (result1Val._valueType == ValueType.Object)
                                             {
-                                                if (result1Val._object is IReadonlyPrimitiveValue primVal && primVal.ValueType == PrimitiveValueType.String) 
+                                                if (result1Val._obj is IReadonlyPrimitiveValue primVal && primVal.ValueType == PrimitiveValueType.String) 
                                                 {
                                                     result1Val.SetValue(primVal.GetText(null, false));
                                                 }
@@ -1201,7 +1201,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                         arg1RefObj.GetValue(context, arg1IsRow ? arg1Row : row, arg1IsCol ? arg1Col : col, ref result1Val);
                                         if (result1Val._valueType == ValueType.Object)
                                         {
-                                            if (result1Val._object is IReadonlyPrimitiveValue primVal && primVal.ValueType == PrimitiveValueType.String)
+                                            if (result1Val._obj is IReadonlyPrimitiveValue primVal && primVal.ValueType == PrimitiveValueType.String)
                                             {
                                                 result1Val.SetValue(primVal.GetText(null, false));
                                             }
