@@ -943,6 +943,75 @@ namespace GrapeCity.Spreadsheet
 		}
 
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
+		internal bool IsText(int row)
+		{
+			return _dataBlock.Values[GetDataEntryRawIndex(row)].IsText(this, row);
+		}
+
+		internal DataType GetDataType(int row)
+		{
+			return _dataBlock.Values[GetDataEntryRawIndex(row)].GetDataType(this, row);
+		}
+
+		/// <summary>
+		/// True when every row from row to row2 is empty or lies inside another formula's spill.
+		/// </summary>
+		internal bool IsEmptyOrSpilledArray(int row, int row2)
+		{
+			var values = _dataBlock.Values;
+			for (int rawIndex = GetDataEntryRawIndex(row); rawIndex < values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				ref var entry = ref values[rawIndex];
+				if (entry.RowIndex > row2)
+					break;
+				if (entry.DataType == DataType.Empty || entry.BottomRow <= row)
+					continue;
+				if (entry.DataType != DataType.Formula)
+					return false;
+				for (int r = Math.Max(row, entry.RowIndex), end = Math.Min(row2, entry.EndRowIndex); r <= end; r++)
+					if (!entry.IsEmptyOrSpilledArray(this, r))
+						return false;
+			}
+			return true;
+		}
+
+		internal bool IsEmptyOrSpilledArray(int row) => IsEmptyOrSpilledArray(row, row);
+
+		/// <summary>
+		/// True when every formula from startRow to endRow is calculated; other cells count as
+		/// calculated.
+		/// </summary>
+		internal bool IsCalculated(int startRow, int endRow)
+		{
+			var values = _dataBlock.Values;
+			for (int rawIndex = GetDataEntryRawIndex(startRow); rawIndex < values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				ref var entry = ref values[rawIndex];
+				if (entry.RowIndex > endRow)
+					break;
+				if (entry.DataType == DataType.Formula && entry.BottomRow > startRow
+					&& !entry.IsCalculated(this, Math.Max(startRow, entry.RowIndex), Math.Min(endRow, entry.EndRowIndex)))
+					return false;
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Calculates the formulas from startRow to endRow that are not calculated yet.
+		/// </summary>
+		internal void EnsureCalculated(SpreadEvaluationContext context, int startRow, int endRow)
+		{
+			for (int rawIndex = GetDataEntryRawIndex(startRow); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				// Calculation can move the entries, so the entry is read again on every pass.
+				var entry = _dataBlock.Values[rawIndex];
+				if (entry.RowIndex > endRow)
+					break;
+				if (entry.DataType == DataType.Formula && entry.BottomRow > startRow)
+					entry.EnsureCalculated(this, context, Math.Max(startRow, entry.RowIndex), Math.Min(endRow, entry.EndRowIndex));
+			}
+		}
+
 		internal Expression GetExpression(int row)
 		{
 			DataEntry entry = _dataBlock.Values[GetDataEntryRawIndex(row)];

@@ -32,6 +32,16 @@ namespace GrapeCity.Spreadsheet
 			public DataType DataType;
 
 			/// <summary>
+			/// The row just past the run (RowIndex + Length); a row below it is covered.
+			/// </summary>
+			internal int BottomRow => RowIndex + Length;
+
+			/// <summary>
+			/// The last row of the run.
+			/// </summary>
+			internal int EndRowIndex => RowIndex + Length - 1;
+
+			/// <summary>
 			/// Reads the formula result at slot offset of this run into cellValue, calculating it
 			/// first if needed. An offset past the run resets cellValue.
 			/// </summary>

@@ -104,6 +104,32 @@ namespace GrapeCity.Spreadsheet
         /// </summary>
         internal int LastNonEmptyIndex() => DataLength - 1;
 
+        /// <summary>
+        /// True when no run of a type other than Empty covers a row from row to row2.
+        /// </summary>
+        internal bool IsEmpty(int row, int row2)
+        {
+            var values = _dataBlock.Values;
+            for (int rawIndex = GetDataEntryRawIndex(row); rawIndex < values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+            {
+                ref var entry = ref values[rawIndex];
+                if (entry.RowIndex > row2)
+                    break;
+                if (entry.DataType != DataType.Empty && entry.BottomRow > row)
+                    return false;
+            }
+            return true;
+        }
+
+        internal bool IsEmpty(int row) => IsEmpty(row, row);
+
+        internal bool IsEmpty() => IsEmpty(0, DataLength - 1);
+
+        /// <summary>
+        /// An empty column can go back to the workbook's pool unless PreventCollecting holds it.
+        /// </summary>
+        internal bool IsCollectable() => !PreventCollecting && IsEmpty();
+
         private void RemoveEntry(int entryIndex)
         {
             _dataBlock.Clear(entryIndex, 1);

@@ -704,7 +704,7 @@ namespace GrapeCity.Spreadsheet
                 }
             }
         }
-        string Util.NamedObjectCollection<Worksheet, Workbook>.IItem.Name
+        string NamedObjectCollection<Worksheet, Workbook>.IItem.Name
         {
             get { return base.Name; }
             // This setter writes base.Name directly and does not go through TrySetName.

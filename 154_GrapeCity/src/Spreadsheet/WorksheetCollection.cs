@@ -126,6 +126,36 @@ namespace GrapeCity.Spreadsheet
             return -1;
         }
 
+        /// <summary>
+        /// Creates a sheet of the given type through the workbook set's factory and adds it at
+        /// insertAt (out of range appends). A null or empty name gives "SheetN" or "ChartN"; a
+        /// name another sheet holds gives null.
+        /// </summary>
+        internal Worksheet AddInternal(string worksheetName, int insertAt, WorksheetType sheetType, bool init, bool adjustExpressions, bool createEmptyChart, SheetVisibility visibility)
+        {
+            if (string.IsNullOrEmpty(worksheetName))
+                worksheetName = sheetType == WorksheetType.Chart ? GenerateNewSheetName(ref _generateChartSheetId, sheetType) : GenerateNewSheetName(ref _generatedSheetId, sheetType);
+            else if (ContainsKey(worksheetName))
+                return null;
+
+            var worksheet = _container.CreateWorksheetInternal(worksheetName, sheetType);
+            worksheet._visible = visibility;
+            AddWorksheetCore(worksheet, insertAt, init, adjustExpressions, createEmptyChart);
+            return worksheet;
+        }
+
+        /// <summary>
+        /// Adds a sheet made by the workbook's CreatePureWorksheet (the default factory) at the end.
+        /// </summary>
+        internal Worksheet CreatePureWorksheet(string worksheetName, WorksheetType sheetType)
+        {
+            if (string.IsNullOrEmpty(worksheetName))
+                worksheetName = GenerateNewSheetName(ref _generatedSheetId, sheetType);
+            var worksheet = _container.CreatePureWorksheet(worksheetName, sheetType);
+            AddWorksheetCore(worksheet, -1);
+            return worksheet;
+        }
+
         void AddWorksheetCore(Worksheet worksheet, int insertAt, bool init = true, bool adjustExpressions = true, bool createEmptyChart = true)
         {
             var workbook = _container;
