@@ -11,7 +11,7 @@ using GrapeCity.Spreadsheet.Settings;
 
 namespace GrapeCity.Spreadsheet
 {
-    using ValueType = CalcEngine.ValueType;
+    using ValueType = GrapeCity.CalcEngine.ValueType;
 
     /// <summary>
     /// Represents an conditional format rule of color-scale type.

@@ -147,13 +147,13 @@ namespace GrapeCity.Spreadsheet
 		{
 			if(criteria.Operator == CriteriaOperatorType.NotEqual)
 			{
-				if (criteria.FilterValueType == CalcEngine.ValueType.Empty || (criteria.FilterValueType == CalcEngine.ValueType.String && String.IsNullOrWhiteSpace(criteria.Value._text)))
+				if (criteria.FilterValueType == GrapeCity.CalcEngine.ValueType.Empty || (criteria.FilterValueType == GrapeCity.CalcEngine.ValueType.String && String.IsNullOrWhiteSpace(criteria.Value._text)))
 					return false;
 				else return true;
 			}
 			else if(criteria.Operator == CriteriaOperatorType.Equal)
 			{
-				if (criteria.FilterValueType == CalcEngine.ValueType.Empty)
+				if (criteria.FilterValueType == GrapeCity.CalcEngine.ValueType.Empty)
 					return true;
 				else return false;
 			}

@@ -1770,7 +1770,7 @@ namespace GrapeCity.Spreadsheet
         {
             if (guid.Equals(s_extension2010Key))
             {
-                CalcEngine.FormulaEngine formulaEngine = this._worksheet._workbook._formulaEngine;
+                GrapeCity.CalcEngine.FormulaEngine formulaEngine = this._worksheet._workbook._formulaEngine;
                 bool oldIndexesWrappingEnabled = formulaEngine.IndexesWrappingEnabled;
                 // The setting is turned on for the extension export and set back afterwards. If
                 // Export throws, the old value is not restored and the namespace is not exited.

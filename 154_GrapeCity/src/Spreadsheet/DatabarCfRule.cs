@@ -230,10 +230,10 @@ namespace GrapeCity.Spreadsheet
             double value0;
             switch (val0._valueType)
             {
-                case CalcEngine.ValueType.Empty:
+                case GrapeCity.CalcEngine.ValueType.Empty:
                     value0 = 0;
                     break;
-                case CalcEngine.ValueType.Number:
+                case GrapeCity.CalcEngine.ValueType.Number:
                     value0 = val0._number;
                     break;
                 default:
@@ -245,10 +245,10 @@ namespace GrapeCity.Spreadsheet
             double value1;
             switch (val1._valueType)
             {
-                case CalcEngine.ValueType.Empty:
+                case GrapeCity.CalcEngine.ValueType.Empty:
                     value1 = 0;
                     break;
-                case CalcEngine.ValueType.Number:
+                case GrapeCity.CalcEngine.ValueType.Number:
                     value1 = val1._number;
                     break;
                 default:
@@ -485,7 +485,7 @@ namespace GrapeCity.Spreadsheet
             var cellValue = matchingData._cellValue;
             // Only finite numbers get a bar. Text, errors, blanks, infinities and NaN are not
             // matched.
-            return cellValue._valueType == CalcEngine.ValueType.Number &&
+            return cellValue._valueType == GrapeCity.CalcEngine.ValueType.Number &&
                    !CoreRT.IsInfinityOrNaN(cellValue._number);
         }
 

@@ -24,13 +24,13 @@ namespace GrapeCity.Spreadsheet
 				{
 					switch (value._valueType)
 					{
-						case CalcEngine.ValueType.Error: return FormulaEngine.ERROR_2_STRING_MAP[(byte)value._error];
-						case CalcEngine.ValueType.Boolean: return value._boolean ? "TRUE" : "FALSE";
-						case CalcEngine.ValueType.String: return value._text;
+						case GrapeCity.CalcEngine.ValueType.Error: return FormulaEngine.ERROR_2_STRING_MAP[(byte)value._error];
+						case GrapeCity.CalcEngine.ValueType.Boolean: return value._boolean ? "TRUE" : "FALSE";
+						case GrapeCity.CalcEngine.ValueType.String: return value._text;
 						// Numbers and dates use the current culture's formatting.
-						case CalcEngine.ValueType.Number: return value._number.ToString();
-						case CalcEngine.ValueType.DateTime: return value._date.ToString();
-						case CalcEngine.ValueType.TimeSpan: return value._timeSpan.ToString();
+						case GrapeCity.CalcEngine.ValueType.Number: return value._number.ToString();
+						case GrapeCity.CalcEngine.ValueType.DateTime: return value._date.ToString();
+						case GrapeCity.CalcEngine.ValueType.TimeSpan: return value._timeSpan.ToString();
 					}
 				}
 				return "";

@@ -18,29 +18,29 @@ namespace GrapeCity.Spreadsheet
             {
                 // An empty value clears only the cell's contents. The clear covers a single cell
                 // and is not a cut, so the adjust data can stay default.
-                case CalcEngine.ValueType.Empty:
+                case GrapeCity.CalcEngine.ValueType.Empty:
                     AdjustExpressionData a = default(AdjustExpressionData);
                     Clear(row, column, /*rowCount*/1, /*columnCount*/1, ManipulationOptions.Contents, ref a, notify, /*forCut*/false);
                     break;
-                case CalcEngine.ValueType.Error:
+                case GrapeCity.CalcEngine.ValueType.Error:
                     SetValue(row, column, (object)primitiveValue._error, notify, triggerDependencyTree, true);
                     break;
-                case CalcEngine.ValueType.Boolean:
+                case GrapeCity.CalcEngine.ValueType.Boolean:
                     SetValue(row, column, (object)primitiveValue._boolean, notify, triggerDependencyTree, true);
                     break;
-                case CalcEngine.ValueType.Text:
+                case GrapeCity.CalcEngine.ValueType.Text:
                     SetValue(row, column, primitiveValue._text, notify, triggerDependencyTree);
                     break;
-                case CalcEngine.ValueType.Number:
+                case GrapeCity.CalcEngine.ValueType.Number:
                     SetValue(row, column, primitiveValue._number, notify, triggerDependencyTree);
                     break;
-                case CalcEngine.ValueType.DateTime:
+                case GrapeCity.CalcEngine.ValueType.DateTime:
                     SetValue(row, column, primitiveValue._date, notify, triggerDependencyTree);
                     break;
-                case CalcEngine.ValueType.TimeSpan:
+                case GrapeCity.CalcEngine.ValueType.TimeSpan:
                     SetValue(row, column, (object)primitiveValue._timeSpan, notify, triggerDependencyTree, true);
                     break;
-                case CalcEngine.ValueType.ArrayFormula:
+                case GrapeCity.CalcEngine.ValueType.ArrayFormula:
                     SetValue(row, column, (object)primitiveValue._obj, notify, triggerDependencyTree, true);
                     break;
             }
@@ -55,27 +55,27 @@ namespace GrapeCity.Spreadsheet
         {
             switch (primitiveValue._valueType)
             {
-                case CalcEngine.ValueType.Empty:
+                case GrapeCity.CalcEngine.ValueType.Empty:
                     // The bounds are inclusive, so the count is row2 - row + 1. For example, rows
                     // 3..5 give 3 rows. If row2 is less than row, the count is zero or negative.
                     Clear(row, column, row2 - row + 1, column2 - column + 1, ManipulationOptions.Contents);
                     break;
-                case CalcEngine.ValueType.Error:
+                case GrapeCity.CalcEngine.ValueType.Error:
                     SetValue(row, column, row2, column2, primitiveValue._error);
                     break;
-                case CalcEngine.ValueType.Boolean:
+                case GrapeCity.CalcEngine.ValueType.Boolean:
                     SetValue(row, column, row2, column2, primitiveValue._boolean);
                     break;
-                case CalcEngine.ValueType.Text:
+                case GrapeCity.CalcEngine.ValueType.Text:
                     SetValue(row, column, row2, column2, primitiveValue._text);
                     break;
-                case CalcEngine.ValueType.Number:
+                case GrapeCity.CalcEngine.ValueType.Number:
                     SetValue(row, column, row2, column2, primitiveValue._number);
                     break;
-                case CalcEngine.ValueType.DateTime:
+                case GrapeCity.CalcEngine.ValueType.DateTime:
                     SetValue(row, column, row2, column2, primitiveValue._date);
                     break;
-                case CalcEngine.ValueType.TimeSpan:
+                case GrapeCity.CalcEngine.ValueType.TimeSpan:
                     SetValue(row, column, row2, column2, (object)primitiveValue._timeSpan);
                     break;
             }

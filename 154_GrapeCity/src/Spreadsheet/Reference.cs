@@ -30,10 +30,10 @@ namespace GrapeCity.Spreadsheet
 		{
 		}
 
-		public int Row => _row;
-		public int Column => _column;
-		public int Row2 => _row2;
-		public int Column2 => _column2;
+		public int Row { get => _row; set => _row = value; }
+		public int Column { get => _column; set => _column = value; }
+		public int Row2 { get => _row2; set => _row2 = value; }
+		public int Column2 { get => _column2; set => _column2 = value; }
 		public int RowCount => _row2 - _row + 1;
 		public int ColumnCount => _column2 - _column + 1;
 		public bool IsWholeRow => _column == -1 && _row >= 0;

@@ -398,7 +398,7 @@ namespace GrapeCity.Spreadsheet
                         case "ref":
                             // Row and column stay -1 when the ref attribute is missing or cannot
                             // be parsed as an A1 reference.
-                            if (CalcEngine.FormulaEngine.TryParseA1ReferenceInternal(reader.Value, 0, 0, ref r))
+                            if (GrapeCity.CalcEngine.FormulaEngine.TryParseA1ReferenceInternal(reader.Value, 0, 0, ref r))
                             {
                                 row = r.Row;
                                 column = r.Column;

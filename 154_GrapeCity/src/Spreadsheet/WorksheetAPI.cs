@@ -16,7 +16,7 @@ using GrapeCity.Spreadsheet.IO.OpenXml;
 #pragma warning disable 0618
 namespace GrapeCity.Spreadsheet
 {
-  public partial class Worksheet : WorksheetBase, Charts.IChart, ISheet, IOutline, IProtection, NamedObjectCollection<Worksheet, Workbook>.IItem, IAutoFilterOwner, ISortOwner, CalcEngine.ICalcWorksheet, CalcEngine.IReferenceSource, IComparable, CalcEngine.IStructuredObject, IEquatable<CalcEngine.IStructuredObject>, IWorksheet, IO.Exchangeable.IExtensibleObject<Worksheet>, IO.Exchangeable.IExtension<Worksheet>, IComments, ICommentsThreaded, IHyperlinks, IPanes
+  public partial class Worksheet : WorksheetBase, Charts.IChart, ISheet, IOutline, IProtection, NamedObjectCollection<Worksheet, Workbook>.IItem, IAutoFilterOwner, ISortOwner, GrapeCity.CalcEngine.ICalcWorksheet, GrapeCity.CalcEngine.IReferenceSource, IComparable, GrapeCity.CalcEngine.IStructuredObject, IEquatable<GrapeCity.CalcEngine.IStructuredObject>, IWorksheet, IO.Exchangeable.IExtensibleObject<Worksheet>, IO.Exchangeable.IExtension<Worksheet>, IComments, ICommentsThreaded, IHyperlinks, IPanes
   {
     #region Worksheet
 
@@ -96,14 +96,14 @@ namespace GrapeCity.Spreadsheet
     ActionResult<object> IWorksheet.InsertColumns(int column, int columnCount)
     {
       // The adjustment data is not used after the call.
-      var dummy = new CalcEngine.AdjustExpressionData();
+      var dummy = new GrapeCity.CalcEngine.AdjustExpressionData();
       var result = InsertColumnsInternal(column, columnCount, ref dummy, false, true, true);
       return result;
     }
 
     ActionResult<object> IWorksheet.InsertRows(int row, int rowCount)
     {
-      var dummy = new CalcEngine.AdjustExpressionData();
+      var dummy = new GrapeCity.CalcEngine.AdjustExpressionData();
       var result = InsertRowsInternal(row, rowCount, false, false, ref dummy, true, true);
       return result;
     }
@@ -754,29 +754,29 @@ LargeRangeImage:
     #endregion
 
     #region CalcEngine functions
-    bool CalcEngine.IStructuredObject.IsUndefined() => false;
-    void CalcEngine.IStructuredObject.SetColumnName(int index, string value) { }
-    CalcEngine.RangeReference CalcEngine.IStructuredObject.Range => CalcEngine.RangeReference.EmptyInternal;
-    int CalcEngine.IStructuredObject.HeaderRowCount => this._columnHeader?.RowCount ?? 0;
-    int CalcEngine.IStructuredObject.TotalsRowCount => 0;
-    CalcEngine.IReferenceSource CalcEngine.IStructuredObject.ReferenceSource => this;
-    CalcEngine.IStructuredObject CalcEngine.IStructuredObject.GetReplacedStructuredObj() => null;
-    int CalcEngine.IStructuredObject.GetColumnId(string name) => -1;
-    int CalcEngine.IStructuredObject.GetColumnIndex(int id) => -1;
-    string CalcEngine.IStructuredObject.GetColumnName(int id) => null;
-    string CalcEngine.IReferenceSource.GetText(GrapeCity.CalcEngine.IEvaluationContext context, int row, int column) => this.GetText(row, column, false);
-    GrapeCity.CalcEngine.ICalcWorksheet CalcEngine.ICalcWorksheet.ColumnHeader => _columnHeader;
-    GrapeCity.CalcEngine.ICalcWorksheet CalcEngine.ICalcWorksheet.RowHeader => _rowHeader;
-    GrapeCity.CalcEngine.ICalcWorksheet CalcEngine.ICalcWorksheet.ColumnFooter => _columnFooter;
-    GrapeCity.CalcEngine.ICalcWorksheet CalcEngine.ICalcWorksheet.OwnerWorksheet => this;
-    bool IEquatable<CalcEngine.IStructuredObject>.Equals(CalcEngine.IStructuredObject other) => this == other;
-    GrapeCity.CalcEngine.ICalcWorkbook CalcEngine.ICalcWorksheet.Workbook => _workbook;
-    bool CalcEngine.ICalcWorksheet.IsReferredTo(CalcEngine.ICalcWorksheet precedent) => precedent == this;
-    bool CalcEngine.ICalcWorksheet.IsExternal() => false;
-    CalcEngine.ICalcWorksheet CalcEngine.ICalcWorksheet.AssociatedWorksheet => this;
-    bool CalcEngine.ICalcWorksheet.Visible => _visible == SheetVisibility.Visible;
-    bool CalcEngine.IReferenceSource.Date1904 => _workbook._date1904;
-    GrapeCity.CalcEngine.RangeReference CalcEngine.ICalcWorksheet.TrimDataRange(GrapeCity.CalcEngine.EvaluationContext context, GrapeCity.CalcEngine.RangeReference range)
+    bool GrapeCity.CalcEngine.IStructuredObject.IsUndefined() => false;
+    void GrapeCity.CalcEngine.IStructuredObject.SetColumnName(int index, string value) { }
+    GrapeCity.CalcEngine.RangeReference GrapeCity.CalcEngine.IStructuredObject.Range => GrapeCity.CalcEngine.RangeReference.EmptyInternal;
+    int GrapeCity.CalcEngine.IStructuredObject.HeaderRowCount => this._columnHeader?.RowCount ?? 0;
+    int GrapeCity.CalcEngine.IStructuredObject.TotalsRowCount => 0;
+    GrapeCity.CalcEngine.IReferenceSource GrapeCity.CalcEngine.IStructuredObject.ReferenceSource => this;
+    GrapeCity.CalcEngine.IStructuredObject GrapeCity.CalcEngine.IStructuredObject.GetReplacedStructuredObj() => null;
+    int GrapeCity.CalcEngine.IStructuredObject.GetColumnId(string name) => -1;
+    int GrapeCity.CalcEngine.IStructuredObject.GetColumnIndex(int id) => -1;
+    string GrapeCity.CalcEngine.IStructuredObject.GetColumnName(int id) => null;
+    string GrapeCity.CalcEngine.IReferenceSource.GetText(GrapeCity.CalcEngine.IEvaluationContext context, int row, int column) => this.GetText(row, column, false);
+    GrapeCity.CalcEngine.ICalcWorksheet GrapeCity.CalcEngine.ICalcWorksheet.ColumnHeader => _columnHeader;
+    GrapeCity.CalcEngine.ICalcWorksheet GrapeCity.CalcEngine.ICalcWorksheet.RowHeader => _rowHeader;
+    GrapeCity.CalcEngine.ICalcWorksheet GrapeCity.CalcEngine.ICalcWorksheet.ColumnFooter => _columnFooter;
+    GrapeCity.CalcEngine.ICalcWorksheet GrapeCity.CalcEngine.ICalcWorksheet.OwnerWorksheet => this;
+    bool IEquatable<GrapeCity.CalcEngine.IStructuredObject>.Equals(GrapeCity.CalcEngine.IStructuredObject other) => this == other;
+    GrapeCity.CalcEngine.ICalcWorkbook GrapeCity.CalcEngine.ICalcWorksheet.Workbook => _workbook;
+    bool GrapeCity.CalcEngine.ICalcWorksheet.IsReferredTo(GrapeCity.CalcEngine.ICalcWorksheet precedent) => precedent == this;
+    bool GrapeCity.CalcEngine.ICalcWorksheet.IsExternal() => false;
+    GrapeCity.CalcEngine.ICalcWorksheet GrapeCity.CalcEngine.ICalcWorksheet.AssociatedWorksheet => this;
+    bool GrapeCity.CalcEngine.ICalcWorksheet.Visible => _visible == SheetVisibility.Visible;
+    bool GrapeCity.CalcEngine.IReferenceSource.Date1904 => _workbook._date1904;
+    GrapeCity.CalcEngine.RangeReference GrapeCity.CalcEngine.ICalcWorksheet.TrimDataRange(GrapeCity.CalcEngine.EvaluationContext context, GrapeCity.CalcEngine.RangeReference range)
     {
       return (GrapeCity.CalcEngine.RangeReference)this.TrimDataRange(context, range);
     }
@@ -785,7 +785,7 @@ LargeRangeImage:
     /// A different calc engine needs a deep clone built by the target's formula engine. Its
     /// ReferenceSource is pointed at the target only for the clone and then put back.
     /// </summary>
-    internal CalcEngine.Expression CloneExpression(Worksheet targetWorksheet, CalcEngine.Expression expression)
+    internal GrapeCity.CalcEngine.Expression CloneExpression(Worksheet targetWorksheet, GrapeCity.CalcEngine.Expression expression)
     {
       if(_workbookSet._calcEngine != targetWorksheet._workbookSet._calcEngine)
       {
@@ -798,7 +798,7 @@ LargeRangeImage:
 
       // An expression that uses a defined name needs the name copied to the target first. Only
       // then can the expression be retargeted to it.
-      if((expression._exprFlags & CalcEngine.ExpressionFlags.Defined) == CalcEngine.ExpressionFlags.Defined)
+      if((expression._exprFlags & GrapeCity.CalcEngine.ExpressionFlags.Defined) == GrapeCity.CalcEngine.ExpressionFlags.Defined)
       {
         //Copy Specific defined name.
         var fe = targetWorksheet._workbook._formulaEngine;
@@ -914,7 +914,7 @@ LargeRangeImage:
       WorksheetView.Create(this);
       behaviors = Behaviors.Default;
 
-      _externalWorksheets = new CalcEngine.DynamicArray<ExternalWorksheet>(0);
+      _externalWorksheets = new GrapeCity.CalcEngine.DynamicArray<ExternalWorksheet>(0);
 
       // Runs after all storages and managers exist, because the sub-worksheets and page setup it
       // creates hang off this instance.

@@ -173,10 +173,10 @@ namespace GrapeCity.Spreadsheet
 					}
 
 					if (row < oldRow)
-						CalcEngine.Utils.Swap(ref row, ref oldRow);
+						GrapeCity.CalcEngine.Utils.Swap(ref row, ref oldRow);
 
 					if (column < oldColumn)
-						CalcEngine.Utils.Swap(ref column, ref oldColumn);
+						GrapeCity.CalcEngine.Utils.Swap(ref column, ref oldColumn);
 
 					// When the old and new cells lie within 3 rows and 3 columns after ordering,
 					// the bounding box is repainted in one call. Otherwise the two cells are
@@ -1298,7 +1298,7 @@ namespace GrapeCity.Spreadsheet
 				return result;
 			}
 
-			return CalcEngine.ArrayHelper.Clone(selection._sqref, 0, selection._selectionLength);
+			return GrapeCity.CalcEngine.ArrayHelper.Clone(selection._sqref, 0, selection._selectionLength);
 		}
 
 		internal Reference[] GetExecuteCommandSelections(bool requireAccessibleRefs)

@@ -19,15 +19,15 @@ namespace GrapeCity.Spreadsheet
             : base(true)
         {
             //Core built-in document properties 
-            AddBuiltinPropertyDefinition("Title", DocumentPropertyType.Text, null);
-            AddBuiltinPropertyDefinition("Subject", DocumentPropertyType.Text, null);
-            AddBuiltinPropertyDefinition("Author", DocumentPropertyType.Text, null);
-            AddBuiltinPropertyDefinition("Keywords", DocumentPropertyType.Text, null);
-            AddBuiltinPropertyDefinition("Comments", DocumentPropertyType.Text, null);
-            AddBuiltinPropertyDefinition("Template", DocumentPropertyType.Text, null);
-            AddBuiltinPropertyDefinition("Last author", DocumentPropertyType.Text, null);
-            AddBuiltinPropertyDefinition("Revision number", DocumentPropertyType.Text, null);
-            AddBuiltinPropertyDefinition("Application name", DocumentPropertyType.Text, null);
+            AddBuiltinPropertyDefinition("Title", DocumentPropertyType.String, null);
+            AddBuiltinPropertyDefinition("Subject", DocumentPropertyType.String, null);
+            AddBuiltinPropertyDefinition("Author", DocumentPropertyType.String, null);
+            AddBuiltinPropertyDefinition("Keywords", DocumentPropertyType.String, null);
+            AddBuiltinPropertyDefinition("Comments", DocumentPropertyType.String, null);
+            AddBuiltinPropertyDefinition("Template", DocumentPropertyType.String, null);
+            AddBuiltinPropertyDefinition("Last author", DocumentPropertyType.String, null);
+            AddBuiltinPropertyDefinition("Revision number", DocumentPropertyType.String, null);
+            AddBuiltinPropertyDefinition("Application name", DocumentPropertyType.String, null);
             AddBuiltinPropertyDefinition("Last print date", DocumentPropertyType.Date, DateTime.MinValue);
             AddBuiltinPropertyDefinition("Creation date", DocumentPropertyType.Date, DateTime.Now);
             AddBuiltinPropertyDefinition("Last save time", DocumentPropertyType.Date, DateTime.MinValue);
@@ -38,10 +38,10 @@ namespace GrapeCity.Spreadsheet
             AddBuiltinPropertyDefinition("Security", DocumentPropertyType.Number, 0);
 
             //Extended document properties
-            AddBuiltinPropertyDefinition("Category", DocumentPropertyType.Text, null);
-            AddBuiltinPropertyDefinition("Format", DocumentPropertyType.Text, null);
-            AddBuiltinPropertyDefinition("Manager", DocumentPropertyType.Text, null);
-            AddBuiltinPropertyDefinition("Company", DocumentPropertyType.Text, null);
+            AddBuiltinPropertyDefinition("Category", DocumentPropertyType.String, null);
+            AddBuiltinPropertyDefinition("Format", DocumentPropertyType.String, null);
+            AddBuiltinPropertyDefinition("Manager", DocumentPropertyType.String, null);
+            AddBuiltinPropertyDefinition("Company", DocumentPropertyType.String, null);
             AddBuiltinPropertyDefinition("Number of bytes", DocumentPropertyType.Number, 0);
             AddBuiltinPropertyDefinition("Number of lines", DocumentPropertyType.Number, 0);
             AddBuiltinPropertyDefinition("Number of paragraphs", DocumentPropertyType.Number, 0);
@@ -49,14 +49,14 @@ namespace GrapeCity.Spreadsheet
             AddBuiltinPropertyDefinition("Number of notes", DocumentPropertyType.Number, 0);
             AddBuiltinPropertyDefinition("Number of hidden Slides", DocumentPropertyType.Number, 0);
             AddBuiltinPropertyDefinition("Number of multimedia clips", DocumentPropertyType.Number, 0);
-            AddBuiltinPropertyDefinition("Hyperlink base", DocumentPropertyType.Text, null);
+            AddBuiltinPropertyDefinition("Hyperlink base", DocumentPropertyType.String, null);
             AddBuiltinPropertyDefinition("Number of characters (with spaces)", DocumentPropertyType.Number, 0);
 
             //Extended document properties added in Microsoft Office Excel 2007
-            AddBuiltinPropertyDefinition("Content type", DocumentPropertyType.Text, null);
-            AddBuiltinPropertyDefinition("Content status", DocumentPropertyType.Text, null);  
-            AddBuiltinPropertyDefinition("Language", DocumentPropertyType.Text, null);
-            AddBuiltinPropertyDefinition("Document version", DocumentPropertyType.Text, null);
+            AddBuiltinPropertyDefinition("Content type", DocumentPropertyType.String, null);
+            AddBuiltinPropertyDefinition("Content status", DocumentPropertyType.String, null);  
+            AddBuiltinPropertyDefinition("Language", DocumentPropertyType.String, null);
+            AddBuiltinPropertyDefinition("Document version", DocumentPropertyType.String, null);
         }
 
         /// <summary>
