@@ -2,6 +2,7 @@ using System;
 using System.Xml;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.IO.OpenXml;
+using GrapeCity.Spreadsheet.PivotTables;
 
 namespace GrapeCity.Spreadsheet
 {
