@@ -100,7 +100,7 @@ namespace GrapeCity.Spreadsheet
             /// A clear at the tail shortens it. A clear in the middle splits it into two entries.
             /// entryRawIndex ends on the entry the caller should treat as current.
             /// </summary>
-            private void Clear<T>(ColumnData columnData, ref DataHeap<T> dataRange, int offset, int length, ref int entryRawIndex)
+            internal void Clear<T>(ColumnData columnData, ref DataHeap<T> dataRange, int offset, int length, ref int entryRawIndex)
             {
                 if (offset == 0)
                 {
@@ -171,6 +171,18 @@ namespace GrapeCity.Spreadsheet
                 this.ArrayIndex = dataRange.ExpandLeft(this.ArrayIndex, this.Length, expandSize, columnData);
                 this.RowIndex -= expandSize;
                 this.Length += expandSize;
+                return this.ArrayIndex;
+            }
+
+            /// <summary>
+            /// Grows the entry to newLength rows below its start. The heap may move the block, so
+            /// the returned ArrayIndex replaces the old one; with resetOldValues the added slots are
+            /// cleared.
+            /// </summary>
+            internal int ExpandRight<T>(ColumnData columnData, ref DataHeap<T> dataRange, int newLength, bool resetOldValues)
+            {
+                this.ArrayIndex = dataRange.ExpandRight(this.ArrayIndex, this.Length, newLength, resetOldValues);
+                this.Length = newLength;
                 return this.ArrayIndex;
             }
 

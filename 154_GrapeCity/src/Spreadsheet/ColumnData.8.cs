@@ -31,6 +31,18 @@ namespace GrapeCity.Spreadsheet
 
 			public DataType DataType;
 
+			internal DataEntry(DataType dataType, int rowIndex) : this(dataType, rowIndex, 0, 0)
+			{
+			}
+
+			internal DataEntry(DataType dataType, int rowIndex, int arrayIndex, int length)
+			{
+				RowIndex = rowIndex;
+				Length = length;
+				ArrayIndex = arrayIndex;
+				DataType = dataType;
+			}
+
 			/// <summary>
 			/// The row just past the run (RowIndex + Length); a row below it is covered.
 			/// </summary>

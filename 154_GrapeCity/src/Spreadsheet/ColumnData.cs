@@ -230,6 +230,21 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>
+        /// Empties the column: only the leading empty entry is left and the heaps are dropped.
+        /// </summary>
+        internal void Initialize()
+        {
+            _dataBlock = new ChimeraArray<DataEntry> { Values = (DataEntry[])DefaultDataEntries.Clone(), HeadLength = 1, EmptyLength = 0 };
+            _decimalHeap = default;
+            _doubleHeap = default;
+            _intHeap = default;
+            _shortHeap = default;
+            _byteHeap = default;
+            _objectHeap = default;
+            _formulaDataHeap = default;
+        }
+
+        /// <summary>
         /// This maps each DataType, by position, to the heap type that stores it. Several logical
         /// types share one heap. For example, Boolean, SByte and CalcError all live in the byte
         /// heap. The order must match the DataType enum values.
@@ -364,9 +379,10 @@ namespace GrapeCity.Spreadsheet
 
         /// <summary>
         /// Range version: returns the slot for the first of length rows. The slots for all rows are
-        /// contiguous in the heap.
+        /// contiguous in the heap. A call with five arguments binds to the raw-index overload above,
+        /// so range callers pass the flags.
         /// </summary>
-        internal int PrepareMemorySpaceToStorage<T>(int row, int length, DataType dataType, ref DataHeap<T> dataHeap, bool removeComplete, bool clearReferences, bool resetOldValues)
+        internal int PrepareMemorySpaceToStorage<T>(int row, int length, DataType dataType, ref DataHeap<T> dataHeap, bool removeComplete = true, bool clearReferences = true, bool resetOldValues = true)
         {
             int entryRawIndex = GetDataEntryRawIndex(row);
             DataEntry entry = _dataBlock.Values[entryRawIndex];

@@ -1412,7 +1412,7 @@ namespace GrapeCity.Spreadsheet
 						{
 							var columnData = GetColumn(c);
 							var heap = columnData._doubleHeap;
-							int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.TimeSpan, ref heap, true);
+							int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.TimeSpan, ref heap, true, true, true);
 							for (int r = row; r <= row2; r++)
 							{
 								// The ticks are stored bit for bit inside a double, not converted
@@ -1429,7 +1429,7 @@ namespace GrapeCity.Spreadsheet
 						{
 							var columnData = GetColumn(c);
 							var heap = columnData._doubleHeap;
-							int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.TimeSpan, ref heap, true);
+							int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.TimeSpan, ref heap, true, true, true);
 							for (int r = row; r <= row2; r++)
 							{
 								heap.Values[heapIndex++] = BitConverter.Int64BitsToDouble(((TimeSpan)(object)values[r - row, c - column]).Ticks);
@@ -1491,7 +1491,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._byteHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Boolean, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Boolean, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									// True is stored as 0xFF and false as 0x00.
@@ -1509,7 +1509,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._shortHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Boolean, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Boolean, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									heap.Values[heapIndex++] = (short)values[c - column, r - row].ToChar(null);
@@ -1526,7 +1526,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._byteHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.SByte, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.SByte, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									heap.Values[heapIndex++] = values[c - column, r - row].ToByte(null);
@@ -1543,7 +1543,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._byteHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.CalcError, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.CalcError, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									// CalcError is stored by its underlying byte value.
@@ -1559,7 +1559,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._byteHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Byte, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Byte, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									heap.Values[heapIndex++] = values[c - column, r - row].ToByte(null);
@@ -1680,7 +1680,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._intHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Single, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Single, ref heap, true, true, true);
 								int[] ints = heap.Values;
 								for (int r = row; r <= row2; r++)
 								{
@@ -1702,7 +1702,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._doubleHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Double, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Double, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									heap.Values[heapIndex++] = values[c - column, r - row].ToDouble(null);
@@ -1719,7 +1719,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._decimalHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Decimal, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Decimal, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									heap.Values[heapIndex++] = values[c - column, r - row].ToDecimal(null);
@@ -1736,7 +1736,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._doubleHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.DateTime, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.DateTime, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									// DateTime.ToBinary keeps the Kind, and the result is stored
@@ -1755,7 +1755,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._intHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.String, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.String, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									// Each string is interned with one reference, and the cell
@@ -1775,7 +1775,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._intHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.String, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.String, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									// Rich text ids are stored as their bitwise complement, so a
@@ -1802,7 +1802,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._byteHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Boolean, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Boolean, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									heap.Values[heapIndex++] = values[r - row, c - column].ToBoolean(null) ? (byte)0xFF : (byte)0x00;
@@ -1819,7 +1819,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._shortHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Boolean, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Boolean, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									heap.Values[heapIndex++] = (short)values[r - row, c - column].ToChar(null);
@@ -1836,7 +1836,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._byteHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.SByte, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.SByte, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									heap.Values[heapIndex++] = values[r - row, c - column].ToByte(null);
@@ -1853,7 +1853,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._byteHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.CalcError, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.CalcError, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									heap.Values[heapIndex++] = (byte)(CalcError)(object)values[r - row, c - column];
@@ -1868,7 +1868,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._byteHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Byte, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Byte, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									heap.Values[heapIndex++] = values[r - row, c - column].ToByte(null);
@@ -1987,7 +1987,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._intHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Single, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Single, ref heap, true, true, true);
 								int[] ints = heap.Values;
 								for (int r = row; r <= row2; r++)
 								{
@@ -2007,7 +2007,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._doubleHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Double, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Double, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									heap.Values[heapIndex++] = values[r - row, c - column].ToDouble(null);
@@ -2024,7 +2024,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._decimalHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Decimal, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Decimal, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									heap.Values[heapIndex++] = values[r - row, c - column].ToDecimal(null);
@@ -2041,7 +2041,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._doubleHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.DateTime, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.DateTime, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									heap.Values[heapIndex++] = BitConverter.Int64BitsToDouble(values[r - row, c - column].ToDateTime(null).ToBinary());
@@ -2058,7 +2058,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._intHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.String, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.String, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									heap.Values[heapIndex++] = _worksheet._workbook._sharedStrings._stringStorage
@@ -2076,7 +2076,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._intHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.String, ref heap, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.String, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									heap.Values[heapIndex++] = ~_worksheet._workbook._sharedStrings._richTextStorage
