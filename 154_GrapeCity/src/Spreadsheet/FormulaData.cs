@@ -179,6 +179,55 @@ namespace GrapeCity.Spreadsheet
             _valueType = ValueType.Object;
         }
 
+        // Typed forms of SetValue (values read from the column heaps); every number kind is stored
+        // as a double.
+        internal void SetValue(double value)
+        {
+            SetNumber(value);
+        }
+
+        internal void SetValue(bool value)
+        {
+            ClearReferences();
+            Boolean = value;
+            _valueType = ValueType.Logical;
+        }
+
+        internal void SetValue(CalcError value)
+        {
+            ClearReferences();
+            Error = value;
+            _valueType = ValueType.Error;
+        }
+
+        internal void SetValue(string value)
+        {
+            ClearReferences();
+            if (string.IsNullOrEmpty(value))
+            {
+                _valueType = ValueType.EmptyText;
+            }
+            else
+            {
+                TextValue = value;
+                _valueType = ValueType.Text;
+            }
+        }
+
+        internal void SetValue(DateTime value)
+        {
+            ClearReferences();
+            Date = value;
+            _valueType = ValueType.Date;
+        }
+
+        internal void SetValue(TimeSpan value)
+        {
+            ClearReferences();
+            TimeSpan = value;
+            _valueType = ValueType.TimeSpan;
+        }
+
         /// <summary>
         /// Takes the value (and the calculation state) of another formula cell, keeping this cell's
         /// expression.
