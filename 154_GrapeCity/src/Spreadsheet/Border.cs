@@ -57,7 +57,7 @@ namespace GrapeCity.Spreadsheet
         {
             // NoBorder keeps the four outer sides as explicit "no line", while the inner and
             // diagonal lines stay unset, so it overrides only the outer sides when composited.
-            NoBorder.Left2 = NoBorder._right = NoBorder.Top2 = NoBorder._bottom = BorderLine.NoLine;
+            NoBorder._left = NoBorder._right = NoBorder._top = NoBorder._bottom = BorderLine.NoLine;
             NoBorder._diagonal = NoBorder._vertical = NoBorder._horizontal = BorderLine.Empty;
             // EMPTY_DIAGONAL_DOWN, EMPTY_DIAGONAL_UP and EMPTY_OUTLINE share the value 0xFF, so
             // reusing one constant for all three flags keeps IsEmpty true for them.
@@ -65,7 +65,7 @@ namespace GrapeCity.Spreadsheet
 
             // Every line is Unset with the internal empty colour, and the flags are 0xFF, so
             // Empty.IsEmpty() holds; a default(Border) has flags of 0 and is not empty.
-            Empty.Left2 = Empty._right = Empty.Top2 = Empty._bottom = Empty._vertical = Empty._horizontal = Empty._diagonal = new BorderLine(BorderLineStyle.Unset, Color.EmptyInternal);
+            Empty._left = Empty._right = Empty._top = Empty._bottom = Empty._vertical = Empty._horizontal = Empty._diagonal = new BorderLine(BorderLineStyle.Unset, Color.EmptyInternal);
             Empty._outline = Empty._diagonalDown = Empty._diagonalUp = EMPTY_DIAGONAL_DOWN;
         }
         #endregion
@@ -75,9 +75,9 @@ namespace GrapeCity.Spreadsheet
         /// Field order is not the BIFF12 read order; ImportBiff12 reads top, bottom, left, right
         /// and then diagonal.
         /// </summary>
-        internal BorderLine Left2;
+        internal BorderLine _left;
         internal BorderLine _right;
-        internal BorderLine Top2;
+        internal BorderLine _top;
         internal BorderLine _bottom;
         internal BorderLine _horizontal;
         internal BorderLine _vertical;
@@ -101,7 +101,7 @@ namespace GrapeCity.Spreadsheet
         {
             // The diagonal is left empty because diagonals must be turned on explicitly with
             // DiagonalUp or DiagonalDown.
-            Top2 = _bottom = Left2 = _right = _vertical = _horizontal = borderLine;
+            _top = _bottom = _left = _right = _vertical = _horizontal = borderLine;
             _diagonal = BorderLine.Empty;
             _outline = _diagonalDown = _diagonalUp = EMPTY_DIAGONAL_DOWN;
             _extend = null;
@@ -114,8 +114,8 @@ namespace GrapeCity.Spreadsheet
         /// </summary>
         public BorderLine Left
         {
-            get { return Left2; }
-            set { Left2 = value; }
+            get { return _left; }
+            set { _left = value; }
         }
 
         /// <summary>
@@ -134,11 +134,11 @@ namespace GrapeCity.Spreadsheet
         {
             get
             {
-                return Top2;
+                return _top;
             }
             set
             {
-                Top2 = value;
+                _top = value;
             }
         }
 
@@ -178,15 +178,15 @@ namespace GrapeCity.Spreadsheet
             {
                 // All reports a value only when all six non-diagonal lines match. Otherwise it
                 // returns the unset line, so callers cannot tell "mixed" apart from "all unset".
-                if (Top2.Equals(ref _right) && Top2.Equals(ref _bottom)
-                    && Top2.Equals(ref Left2) && Top2.Equals(ref _vertical)
-                    && Top2.Equals(ref _horizontal))
-                    return Top2;
-                return Empty.Top2;
+                if (_top.Equals(ref _right) && _top.Equals(ref _bottom)
+                    && _top.Equals(ref _left) && _top.Equals(ref _vertical)
+                    && _top.Equals(ref _horizontal))
+                    return _top;
+                return Empty._top;
             }
             set
             {
-                Top2 = _bottom = Left2 = _right = _vertical = _horizontal = value;
+                _top = _bottom = _left = _right = _vertical = _horizontal = value;
             }
         }
 
@@ -196,10 +196,10 @@ namespace GrapeCity.Spreadsheet
             {
                 // Unlike All, this ignores the inner vertical and horizontal lines, so it compares
                 // only the four sides that are drawn on a single cell.
-                if (Top2.Equals(ref _right) && Top2.Equals(ref _bottom)
-                    && Top2.Equals(ref Left2))
-                    return Top2;
-                return Empty.Top2;
+                if (_top.Equals(ref _right) && _top.Equals(ref _bottom)
+                    && _top.Equals(ref _left))
+                    return _top;
+                return Empty._top;
             }
         }
 
@@ -214,9 +214,9 @@ namespace GrapeCity.Spreadsheet
             // and a byte of 0 sets both to 0 rather than 0xFF.
             _diagonalDown = (byte)(diagonalState & 0x01);
             _diagonalUp = (byte)(((diagonalState & 0x02) != 0) ? 1 : 0);
-            Top2.ImportBiff12(record);
+            _top.ImportBiff12(record);
             _bottom.ImportBiff12(record);
-            Left2.ImportBiff12(record);
+            _left.ImportBiff12(record);
             _right.ImportBiff12(record);
             _diagonal.ImportBiff12(record);
         }
@@ -224,25 +224,25 @@ namespace GrapeCity.Spreadsheet
         internal bool IsSimilarCellBorders()
         {
             return
-                Top2.Equals(ref _right)
-                && Top2.Equals(ref _bottom)
-                && Top2.Equals(ref Left2);
+                _top.Equals(ref _right)
+                && _top.Equals(ref _bottom)
+                && _top.Equals(ref _left);
         }
 
         internal bool IsSimilarColorCellBorders()
         {
             return
-                Top2._color.Equals(ref _right._color)
-                && Top2._color.Equals(ref Left2._color)
-                && Top2._color.Equals(ref _bottom._color);
+                _top._color.Equals(ref _right._color)
+                && _top._color.Equals(ref _left._color)
+                && _top._color.Equals(ref _bottom._color);
         }
 
         internal bool IsSimilarLineStyleCellBorders()
         {
             return
-                Top2._style == _right._style
-                && Top2._style == Left2._style
-                && Top2._style == _bottom._style;
+                _top._style == _right._style
+                && _top._style == _left._style
+                && _top._style == _bottom._style;
         }
 
         /// <summary>
@@ -292,9 +292,9 @@ namespace GrapeCity.Spreadsheet
         {
             // Diagonal lines take part only when a diagonal flag is on; otherwise two borders
             // whose hidden diagonal lines differ still compare equal.
-            if (Left2.Equals(ref other.Left2)
+            if (_left.Equals(ref other._left)
                 && _right.Equals(ref other._right)
-                && Top2.Equals(ref other.Top2)
+                && _top.Equals(ref other._top)
                 && _bottom.Equals(ref other._bottom)
                 && _vertical.Equals(ref other._vertical)
                 && _horizontal.Equals(ref other._horizontal)
@@ -336,12 +336,12 @@ namespace GrapeCity.Spreadsheet
             // with Equals because they only narrow equality.
             if (_extend == null || _extend.IsEmpty())
                 return
-                    (Left2.GetHashCode()
-                    ^ _right.GetHashCode() ^ Top2.GetHashCode() ^ _bottom.GetHashCode() ^ _diagonalUp ^ _diagonalDown);
+                    (_left.GetHashCode()
+                    ^ _right.GetHashCode() ^ _top.GetHashCode() ^ _bottom.GetHashCode() ^ _diagonalUp ^ _diagonalDown);
             else
                 return
-                    Left2.GetHashCode()
-                    ^ _right.GetHashCode() ^ Top2.GetHashCode() ^ _bottom.GetHashCode() ^ _diagonalUp ^ _diagonalDown
+                    _left.GetHashCode()
+                    ^ _right.GetHashCode() ^ _top.GetHashCode() ^ _bottom.GetHashCode() ^ _diagonalUp ^ _diagonalDown
                     ^ _extend.GetHashCode();
         }
         #endregion
@@ -369,8 +369,8 @@ namespace GrapeCity.Spreadsheet
         public bool IsEmpty()
         {
             return
-                Top2._style == BorderLineStyle.Unset &&
-                Left2._style == BorderLineStyle.Unset &&
+                _top._style == BorderLineStyle.Unset &&
+                _left._style == BorderLineStyle.Unset &&
                 _right._style == BorderLineStyle.Unset &&
                 _bottom._style == BorderLineStyle.Unset &&
                 _vertical._style == BorderLineStyle.Unset &&
@@ -392,8 +392,8 @@ namespace GrapeCity.Spreadsheet
             // A diagonal counts as displayable only if its style has bits in All7 and at least one
             // flag is non-zero. Note that an unset flag of 0xFF also passes this test.
             return
-                ((Top2._style & BorderLineStyle.All7) != 0 ||
-                (Left2._style & BorderLineStyle.All7) != 0 ||
+                ((_top._style & BorderLineStyle.All7) != 0 ||
+                (_left._style & BorderLineStyle.All7) != 0 ||
                 (_bottom._style & BorderLineStyle.All7) != 0 ||
                 (_right._style & BorderLineStyle.All7) != 0 ||
                 ((((_diagonal._style & BorderLineStyle.All7) != 0) && ((_diagonalDown | _diagonalUp) != 0))));
@@ -402,8 +402,8 @@ namespace GrapeCity.Spreadsheet
         internal bool IsPaintable()
         {
             return
-                Top2._style != BorderLineStyle.Unset ||
-                Left2._style != BorderLineStyle.Unset ||
+                _top._style != BorderLineStyle.Unset ||
+                _left._style != BorderLineStyle.Unset ||
                 _bottom._style != BorderLineStyle.Unset ||
                 _right._style != BorderLineStyle.Unset;
         }
@@ -422,10 +422,10 @@ namespace GrapeCity.Spreadsheet
             // side or the inner horizontal/vertical line of the source is used. For example,
             // without the Top bit, Top takes the source's Horizontal line.
             appliedBorderSides = BorderSides.None;
-            BorderLine line = (borderSides & BorderSides.Top) != 0 ? aboveBorder.Top2 : aboveBorder._horizontal;
+            BorderLine line = (borderSides & BorderSides.Top) != 0 ? aboveBorder._top : aboveBorder._horizontal;
             if (line._style != BorderLineStyle.Unset)
             {
-                Top2 = line;
+                _top = line;
                 appliedBorderSides |= BorderSides.Top;
             }
             line = (borderSides & BorderSides.Bottom) != 0 ? aboveBorder._bottom : aboveBorder._horizontal;
@@ -434,10 +434,10 @@ namespace GrapeCity.Spreadsheet
                 _bottom = line;
                 appliedBorderSides |= BorderSides.Bottom;
             }
-            line = (borderSides & BorderSides.Left) != 0 ? aboveBorder.Left2 : aboveBorder._vertical;
+            line = (borderSides & BorderSides.Left) != 0 ? aboveBorder._left : aboveBorder._vertical;
             if (line._style != BorderLineStyle.Unset)
             {
-                Left2 = line;
+                _left = line;
                 appliedBorderSides |= BorderSides.Left;
             }
             line = (borderSides & BorderSides.Right) != 0 ? aboveBorder._right : aboveBorder._vertical;
@@ -500,10 +500,10 @@ namespace GrapeCity.Spreadsheet
         /// </summary>
         internal void CompositeTableCellBorder(ref Border cellBorder, BorderSides borderSides, ref BorderSides tableBorderSides)
         {
-            BorderLine line = (borderSides & BorderSides.Top) != 0 ? cellBorder.Top2 : cellBorder._horizontal;
+            BorderLine line = (borderSides & BorderSides.Top) != 0 ? cellBorder._top : cellBorder._horizontal;
             if ((line._style & BorderLineStyle.All7) != 0)
             {
-                Top2 = line;
+                _top = line;
                 tableBorderSides |= BorderSides.Top;
             }
             line = (borderSides & BorderSides.Bottom) != 0 ? cellBorder._bottom : cellBorder._horizontal;
@@ -512,10 +512,10 @@ namespace GrapeCity.Spreadsheet
                 _bottom = line;
                 tableBorderSides |= BorderSides.Bottom;
             }
-            line = (borderSides & BorderSides.Left) != 0 ? cellBorder.Left2 : cellBorder._vertical;
+            line = (borderSides & BorderSides.Left) != 0 ? cellBorder._left : cellBorder._vertical;
             if ((line._style & BorderLineStyle.All7) != 0)
             {
-                Left2 = line;
+                _left = line;
                 tableBorderSides |= BorderSides.Left;
             }
             line = (borderSides & BorderSides.Right) != 0 ? cellBorder._right : cellBorder._vertical;
@@ -561,10 +561,10 @@ namespace GrapeCity.Spreadsheet
         /// </summary>
         internal void CompositeTableBorder(ref Border cellBorder, BorderSides borderSides, ref BorderSides tableBorderSides)
         {
-            BorderLine line = (borderSides & BorderSides.Top) != 0 ? cellBorder.Top2 : cellBorder._horizontal;
+            BorderLine line = (borderSides & BorderSides.Top) != 0 ? cellBorder._top : cellBorder._horizontal;
             if ((line._style & BorderLineStyle.All7) != 0)
             {
-                Top2 = line;
+                _top = line;
                 tableBorderSides &= ~BorderSides.Top;
             }
             line = (borderSides & BorderSides.Bottom) != 0 ? cellBorder._bottom : cellBorder._horizontal;
@@ -573,10 +573,10 @@ namespace GrapeCity.Spreadsheet
                 _bottom = line;
                 tableBorderSides &= ~BorderSides.Bottom;
             }
-            line = (borderSides & BorderSides.Left) != 0 ? cellBorder.Left2 : cellBorder._vertical;
+            line = (borderSides & BorderSides.Left) != 0 ? cellBorder._left : cellBorder._vertical;
             if ((line._style & BorderLineStyle.All7) != 0)
             {
-                Left2 = line;
+                _left = line;
                 tableBorderSides &= ~BorderSides.Left;
             }
             line = (borderSides & BorderSides.Right) != 0 ? cellBorder._right : cellBorder._vertical;
@@ -629,12 +629,12 @@ namespace GrapeCity.Spreadsheet
         {
             // Merge only fills sides that are still Unset, so the current border takes priority
             // over belowBorder; this is the reverse of Composite.
-            if (Top2._style == BorderLineStyle.Unset)
-                Top2 = (borderSides & BorderSides.Top) != 0 ? belowBorder.Top2 : belowBorder._horizontal;
+            if (_top._style == BorderLineStyle.Unset)
+                _top = (borderSides & BorderSides.Top) != 0 ? belowBorder._top : belowBorder._horizontal;
             if (_bottom._style == BorderLineStyle.Unset)
                 _bottom = (borderSides & BorderSides.Bottom) != 0 ? belowBorder._bottom : belowBorder._horizontal;
-            if (Left2._style == BorderLineStyle.Unset)
-                Left2 = (borderSides & BorderSides.Left) != 0 ? belowBorder.Left2 : belowBorder._vertical;
+            if (_left._style == BorderLineStyle.Unset)
+                _left = (borderSides & BorderSides.Left) != 0 ? belowBorder._left : belowBorder._vertical;
             if (_right._style == BorderLineStyle.Unset)
                 _right = (borderSides & BorderSides.Right) != 0 ? belowBorder._right : belowBorder._vertical;
             // The diagonal flags are taken from belowBorder only when the diagonal line itself is
@@ -675,16 +675,16 @@ namespace GrapeCity.Spreadsheet
         internal bool HasAtLeastOneSide()
         {
             return
-                (BorderLineStyle)((byte)Top2._style & (byte)_bottom._style &
-                    ((byte)Left2._style & (byte)_right._style)) != BorderLineStyle.Unset;
+                (BorderLineStyle)((byte)_top._style & (byte)_bottom._style &
+                    ((byte)_left._style & (byte)_right._style)) != BorderLineStyle.Unset;
         }
 
         internal void GenerateDisplayColors()
         {
-            if ((Top2._style & BorderLineStyle.All7) != 0 && Top2._color.IsNoDefinedColor())
-                Top2._color = Color.FromIndexedColorInternal(64, 0);
-            if ((Left2._style & BorderLineStyle.All7) != 0 && Left2._color.IsNoDefinedColor())
-                Left2._color = Color.FromIndexedColorInternal(64, 0);
+            if ((_top._style & BorderLineStyle.All7) != 0 && _top._color.IsNoDefinedColor())
+                _top._color = Color.FromIndexedColorInternal(64, 0);
+            if ((_left._style & BorderLineStyle.All7) != 0 && _left._color.IsNoDefinedColor())
+                _left._color = Color.FromIndexedColorInternal(64, 0);
             if ((_bottom._style & BorderLineStyle.All7) != 0 && _bottom._color.IsNoDefinedColor())
                 _bottom._color = Color.FromIndexedColorInternal(64, 0);
             if ((_right._style & BorderLineStyle.All7) != 0 && _right._color.IsNoDefinedColor())

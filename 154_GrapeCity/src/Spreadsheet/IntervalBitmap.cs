@@ -109,6 +109,26 @@ namespace GrapeCity.Spreadsheet
 
 		public int LastNonEmptyIndex() => _elementCount == 0 ? -1 : _endIndexes[_elementCount - 1];
 
+		public int FirstNonEmptyIndex() => _elementCount == 0 ? -1 : _startIndexes[0];
+
+		/// <summary>One past the last set position; 0 when nothing is set.</summary>
+		public int DataLength => _elementCount == 0 ? 0 : _endIndexes[_elementCount - 1] + 1;
+
+		/// <summary>How many positions from index to index2 are set.</summary>
+		public int GetItemCount(int index, int index2)
+		{
+			int run = BinarySearch(index);
+			if (run < 0)
+				run = ~run;
+			int count = 0;
+			for (; run < _elementCount && _startIndexes[run] <= index2; run++)
+				count += Math.Min(_endIndexes[run], index2) - Math.Max(_startIndexes[run], index) + 1;
+			return count;
+		}
+
+		/// <summary>Whether some position from index to index2 is not set.</summary>
+		public bool ContainsEmpty(int index, int index2) => GetItemCount(index, index2) < index2 - index + 1;
+
 		/// <summary>Adds the length positions from index on, joining the runs they touch.</summary>
 		public virtual void Fill(int index, int length)
 		{
