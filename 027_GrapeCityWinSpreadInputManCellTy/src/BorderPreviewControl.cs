@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
+using PaintEventArgs = System.Windows.Forms.PaintEventArgs;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 {
