@@ -17,6 +17,7 @@ namespace GrapeCity.Documents.Excel
         private int count;
         private string decimalSeparator;
         private string groupSeparator;
+        private int groupedDigits;
 
         public DigitWriter2(string decimalSeparator, string groupSeparator)
         {
@@ -33,7 +34,11 @@ namespace GrapeCity.Documents.Excel
             this.groupSeparator = groupSeparator ?? ",";
         }
 
-        public void Clear() => this.count = 0;
+        public void Clear()
+        {
+            this.count = 0;
+            this.groupedDigits = 0;
+        }
 
         public void u() => this.Clear();
 
@@ -71,8 +76,18 @@ namespace GrapeCity.Documents.Excel
 
         public void h(string text) => this.Write(text);
 
-        /// <summary>Writes a digit before the decimal point (the same front-filling write).</summary>
-        public void f(char ch) => this.Write(ch);
+        /// <summary>
+        /// Writes an integer digit of a grouped format (DigitWriter's beforeDot = the format's
+        /// thousand separator): the digits come least significant first, so a group separator goes
+        /// in front of every third one written.
+        /// </summary>
+        public void f(char ch)
+        {
+            if (this.groupedDigits > 0 && this.groupedDigits % 3 == 0)
+                this.Write(this.groupSeparator);
+            this.groupedDigits++;
+            this.Write(ch);
+        }
 
         public void t(string text) => this.Write(text);
 

@@ -46,12 +46,14 @@ namespace GrapeCity.Documents.Tests
             sheet.Range["A3"].Formula = "=SUM(A1:A2)";
             sheet.Range["B1"].Value = "text";
             sheet.Range["B2"].Value = 0.25;
+            sheet.Range["B3"].Value = 1234.5;
+            sheet.Range["B3"].NumberFormat = "#,##0.00";
             workbook.Calculate();
 
             var stream = new MemoryStream();
             workbook.Save(stream, SaveFileFormat.Csv);
             string csv = new StreamReader(new MemoryStream(stream.ToArray())).ReadToEnd();
-            Assert.Equal("2,text|40,0.25|42,|", csv.Replace(System.Environment.NewLine, "|"));
+            Assert.Equal("2,text|40,0.25|42,\"1,234.50\"|", csv.Replace(System.Environment.NewLine, "|"));
             stream.Position = 0;
 
             var loaded = new Workbook();
