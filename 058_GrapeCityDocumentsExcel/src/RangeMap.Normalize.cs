@@ -5,10 +5,12 @@ namespace GrapeCity.Documents.Excel
   internal partial class RangeMap<T0>
   {
     /// <summary>
-    /// Merges touching neighbours that hold equal values and drops the segments that hold the
-    /// default value, which the map leaves implicit.
+    /// Merges touching neighbours that hold equal values and, with dropDefaults, drops the segments
+    /// that hold the default value, which the map leaves implicit (RunList.Compact). Without it the
+    /// default-valued segments stay: RunList.RemoveEmpty keeps them, as a cleared overlay of 0s
+    /// (RangeFormatStore.ClearRanges) must still write over the old values.
     /// </summary>
-    public void Normalize()
+    public void Normalize(bool dropDefaults = true)
     {
       if (segmentCount == 0)
         return;
@@ -16,7 +18,7 @@ namespace GrapeCity.Documents.Excel
       for (int i = 0; i < segmentCount; i++)
       {
         TaggedSpan<T0> segment = segments[i];
-        if (segment.Length <= 0 || SameValue(segment.Tag, defaultValue))
+        if (segment.Length <= 0 || dropDefaults && SameValue(segment.Tag, defaultValue))
           continue;
         if (list.Count > 0)
         {

@@ -565,7 +565,8 @@ internal class RunList<T0> : IEnumerable<TypedTextSpan<T0>>
     }
 
     /// <summary>
-    /// Drops runs whose map has no segments, calls r on each remaining map, and joins touching runs
+    /// Drops runs whose map has no segments, merges equal neighbours in each remaining map (keeping
+    /// default-valued segments), and joins touching runs
     /// with equal maps. Survivors are packed to the front in order.
     /// </summary>
     public void RemoveEmpty()
@@ -579,7 +580,7 @@ internal class RunList<T0> : IEnumerable<TypedTextSpan<T0>>
             {
                 continue;
             }
-            run.Values.Normalize();
+            run.Values.Normalize(false);
             if (previous != null && previous.End == run.Start && previous.Values.Equals(run.Values))
             {
                 previous.Length += run.Length;

@@ -40,6 +40,19 @@ namespace GrapeCity.Documents.Tests
             Assert.True(sheet.Range["A1"].ColumnWidth > width);
         }
 
+        // ClearFormats drops a cell's formats and keeps its value.
+        [Fact]
+        public void ClearFormatsKeepsTheValue()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Value = 1;
+            sheet.Range["A1"].Font.Bold = true;
+            sheet.Range["A1"].ClearFormats();
+            Assert.False(sheet.Range["A1"].Font.Bold);
+            Assert.Equal(1d, sheet.Range["A1"].Value);
+        }
+
         // Deleting a row moves the cells below up with their formats (the sheet's run lists close
         // the deleted rows).
         [Fact]
