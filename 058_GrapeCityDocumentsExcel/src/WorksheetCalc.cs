@@ -390,19 +390,17 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        /// <summary>The id of the formula at cell, when it is the given id's text; else the text is parsed anew.</summary>
+        /// <summary>
+        /// A shared formula's anchor cell (Worksheet5.SetNumberCellRange; id is the group's shared
+        /// index, the file's si): the text is parsed at the cell and its id kept under the index,
+        /// where the group's other cells find it (GetRowIndex).
+        /// </summary>
         public int GetCachedIndex(string formula, int id, IntPair cell, bool isR1C1)
         {
-            if (id > 0 && id < CalcEngine.DependencyGraph.Count)
-            {
-                var body = CalcEngine.DependencyGraph.GetBody(id);
-                if (body.FormatCell(sheet, cell.First, cell.Second, false, FormulaFormat.General, true, isR1C1) == formula)
-                {
-                    IndexCell(cell.First, cell.Second, id);
-                    return id;
-                }
-            }
-            return ParseFormulaIntoIndex(formula, cell, isR1C1, false, false, false);
+            int parsed = ParseFormulaIntoIndex(formula, cell, isR1C1, false, false, false);
+            if (id >= 0)
+                SetSharedFormulaId(id, parsed);
+            return parsed;
         }
 
         public bool InsertRows(int row, int count)

@@ -18,6 +18,7 @@ namespace GrapeCity.Documents.Tests
             sheet.Range["A3"].Formula = "=SUM(A1:A2)";
             sheet.Range["B1"].Value = "text";
             sheet.Range["B3"].Formula = "=IF(A3>40,\"big\",\"small\")";
+            sheet.Range["C1:C2"].Formula = "=A1*10";
             workbook.Calculate();
             Assert.Equal(42d, sheet.Range["A3"].Value);
 
@@ -33,6 +34,7 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal("=SUM(A1:A2)", back.Range["A3"].Formula);
             Assert.Equal(42d, back.Range["A3"].Value);
             Assert.Equal("big", back.Range["B3"].Value);
+            Assert.Equal(400d, back.Range["C2"].Value);
         }
 
         // CSV: the sheet's values and the calculated formula value go out as text and come back.
