@@ -287,12 +287,17 @@ namespace GrapeCity.Documents.Excel
             return result.GetRange(0, AllocationKind.None);
         }
 
+        /// <summary>
+        /// INDIRECT's text: a defined name, else an address (R1C1 when flag is set), compiled as
+        /// GetUnionRanges compiles one; text that is neither throws (the caller gives #REF!).
+        /// </summary>
         public IEnumerable<CellReference> GetFormulaRanges(string name, EvalContext context, bool flag)
         {
             ViewState2 item = FindSheet(name);
-            if (item == null)
-                return Enumerable.Empty<CellReference>();
-            return new[] { CalcEngine.GetNameReference(item) };
+            if (item != null)
+                return new[] { CalcEngine.GetNameReference(item) };
+            var body = (FormulaBody)CompileFormula(name, 0, 0, flag);
+            return body.Context.Graph.Values.Where(v => v.RefKind == ReferenceKind2.Reference).SelectMany(v => v.Ranges).ToList();
         }
 
         /// <summary>Cell → formula id of every formula cell of the sheet.</summary>

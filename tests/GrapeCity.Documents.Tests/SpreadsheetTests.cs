@@ -169,6 +169,19 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(3d, other.Range["A1"].Value);
         }
 
+        // INDIRECT reads the cells its text names (an address, not only a defined name).
+        [Fact]
+        public void IndirectReadsTheAddressedCells()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["B1"].Value = 7;
+            sheet.Range["B2"].Value = 3;
+            sheet.Range["A1"].Formula = "=SUM(INDIRECT(\"B\"&\"1:B2\"))";
+            workbook.Calculate();
+            Assert.Equal(10d, sheet.Range["A1"].Value);
+        }
+
         // Open rejects a file format it does not read.
         [Fact]
         public void OpenRejectsAnUnknownFormat()
