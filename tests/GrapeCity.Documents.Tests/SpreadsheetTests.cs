@@ -18,6 +18,7 @@ namespace GrapeCity.Documents.Tests
             sheet.Range["A3"].Formula = "=SUM(A1:A2)";
             sheet.Range["B1"].Value = "text";
             sheet.Range["B3"].Formula = "=IF(A3>40,\"big\",\"small\")";
+            sheet.Range["C1:C2"].Formula = "=A1*10";
             workbook.Calculate();
             Assert.Equal(42d, sheet.Range["A3"].Value);
 
@@ -33,6 +34,7 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal("=SUM(A1:A2)", back.Range["A3"].Formula);
             Assert.Equal(42d, back.Range["A3"].Value);
             Assert.Equal("big", back.Range["B3"].Value);
+            Assert.Equal(400d, back.Range["C2"].Value);
         }
 
         // CSV: the sheet's values and the calculated formula value go out as text and come back.
@@ -46,12 +48,14 @@ namespace GrapeCity.Documents.Tests
             sheet.Range["A3"].Formula = "=SUM(A1:A2)";
             sheet.Range["B1"].Value = "text";
             sheet.Range["B2"].Value = 0.25;
+            sheet.Range["B3"].Value = 1234.5;
+            sheet.Range["B3"].NumberFormat = "#,##0.00";
             workbook.Calculate();
 
             var stream = new MemoryStream();
             workbook.Save(stream, SaveFileFormat.Csv);
             string csv = new StreamReader(new MemoryStream(stream.ToArray())).ReadToEnd();
-            Assert.Equal("2,text|40,0.25|42,|", csv.Replace(System.Environment.NewLine, "|"));
+            Assert.Equal("2,text|40,0.25|42,\"1,234.50\"|", csv.Replace(System.Environment.NewLine, "|"));
             stream.Position = 0;
 
             var loaded = new Workbook();
@@ -163,6 +167,19 @@ namespace GrapeCity.Documents.Tests
             workbook.Calculate();
             Assert.Equal("=Data!B1+1", other.Range["A1"].Formula);
             Assert.Equal(3d, other.Range["A1"].Value);
+        }
+
+        // INDIRECT reads the cells its text names (an address, not only a defined name).
+        [Fact]
+        public void IndirectReadsTheAddressedCells()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["B1"].Value = 7;
+            sheet.Range["B2"].Value = 3;
+            sheet.Range["A1"].Formula = "=SUM(INDIRECT(\"B\"&\"1:B2\"))";
+            workbook.Calculate();
+            Assert.Equal(10d, sheet.Range["A1"].Value);
         }
 
         // Open rejects a file format it does not read.
