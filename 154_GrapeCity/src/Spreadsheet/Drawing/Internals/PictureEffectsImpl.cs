@@ -3,6 +3,7 @@ using GrapeCity.Spreadsheet.Common;
 
 namespace GrapeCity.Spreadsheet.Drawing.Internals
 {
+	using PictureEffect = global::PictureEffect;
 	/// <summary>
 	/// Wraps the effect list held on one image brush; every change notifies the shape before
 	/// editing and repaints it afterward.

@@ -4,6 +4,7 @@ using System.Windows.Media.Effects;
 
 namespace GrapeCity.Spreadsheet.Drawing.PictureEffects
 {
+    using Color = System.Windows.Media.Color;
     internal class ColorChangeEffect : ShaderEffect
     {
         /// <summary>

@@ -4,6 +4,7 @@ using System.Windows.Media.Effects;
 
 namespace GrapeCity.Spreadsheet.Drawing.PictureEffects
 {
+    using Color = System.Windows.Media.Color;
     internal sealed class DuoToneEffect : ShaderEffect
     {
         static private PixelShader _pixelShader;

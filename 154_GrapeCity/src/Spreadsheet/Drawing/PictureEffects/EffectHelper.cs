@@ -11,6 +11,7 @@ using Rectangle = System.Windows.Shapes.Rectangle;
 
 namespace GrapeCity.Spreadsheet.Drawing.PictureEffects
 {
+    using PictureEffect = global::PictureEffect;
     /// <summary>
     /// Builds WPF effect chains for picture effects and renders them off-screen; every public entry
     /// returns a new PNG-backed brush, or the input brush when there is nothing to apply.
