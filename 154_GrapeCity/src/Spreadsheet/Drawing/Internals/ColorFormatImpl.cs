@@ -139,7 +139,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     color = GetColor(this.Fill, _isForeColor);
                 }
 
-                switch (color.Type)
+                switch (color.Space)
                 {
                     case ColorDefaults.Default:
                         if (!color.IsDefault())
@@ -917,18 +917,18 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
             if (_hasContainer)
             {
-                if (_colorContainer == null || _colorContainer.Color.Type != ColorDefaults.Theme)
+                if (_colorContainer == null || _colorContainer.Color.Space != ColorDefaults.Theme)
                 {
                     return SchemeThemeColors.NotThemeColor;
                 }
-                // The colour's Value is read as the theme slot only after its type has been
+                // The colour's Component1 is read as the theme slot only after its type has been
                 // checked to be Theme.
-                return (SchemeThemeColors)_colorContainer.Color.Value;
+                return (SchemeThemeColors)_colorContainer.Color.Component1;
             }
 
             var color = this.GetColor(this.Fill, isForeColor);
             SchemeThemeColors offset;
-            switch (color.Type)
+            switch (color.Space)
             {
                 case ColorDefaults.Theme:
                     offset = (SchemeThemeColors)color.Component1;

@@ -81,13 +81,13 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
 				if (leaveBlackPartsBlack)
 				{
-					recolor.FirstColor = SchemeColor.CreatePresetColor(SchemePresetColors.Black);
+					recolor.FirstColor = SchemeColor.CreatePresetColor((int)System.Drawing.KnownColor.Black);
 					recolor.SecondColor = color;
 				}
 				else
 				{
 					recolor.FirstColor = color;
-					recolor.SecondColor = SchemeColor.CreatePresetColor(SchemePresetColors.White);
+					recolor.SecondColor = SchemeColor.CreatePresetColor((int)System.Drawing.KnownColor.White);
 				}
 
 				att._blipFill._x.shadow = recolor;

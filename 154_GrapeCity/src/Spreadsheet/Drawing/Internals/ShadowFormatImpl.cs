@@ -375,8 +375,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     outerEffect = new OuterShadowEffect();
                     SchemeColor color = outerEffect.Color;
                     color.InternalAlpha = 102;
-                    color.ThemeColor = ColorDefaults.Text1;
-                    color.LumMod = 35;
+                    color = SchemeColor.CreateThemeColor(SchemeThemeColors.Text1) with { InternalAlpha = color.InternalAlpha };
+                    color.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 35000));
                     outerEffect.Color = color;
                     effects.Add(outerEffect);
                 }
@@ -389,8 +389,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     {
                         color.InternalAlpha = 128;
                     }
-                    color.ThemeColor = ColorDefaults.Text1;
-                    color.LumMod = 35;
+                    color = SchemeColor.CreateThemeColor(SchemeThemeColors.Text1) with { InternalAlpha = color.InternalAlpha };
+                    color.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 35000));
                     effect.Color = color;
                     effects.Add(effect);
                 }
@@ -399,8 +399,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     outerEffect = new OuterShadowEffect();
                     SchemeColor color = outerEffect.Color;
                     color.InternalAlpha = 82;
-                    color.ThemeColor = ColorDefaults.Text1;
-                    color.LumMod = 35;
+                    color = SchemeColor.CreateThemeColor(SchemeThemeColors.Text1) with { InternalAlpha = color.InternalAlpha };
+                    color.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 35000));
                     outerEffect.Color = color;
                     effects.Add(outerEffect);
                 }
@@ -646,7 +646,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                             outerEffect.Alignment = RectAlignment.Bottom;
                             // This overrides the alpha of 82 set above. GetTextShadowType checks
                             // for 64.
-                            outerEffect.Color.Alpha = 64;
+                            outerEffect._e.Alpha = 64;
                         }
                         break;
                     case ShadowType.Shadow42:
@@ -661,7 +661,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                             outerEffect.Alignment = RectAlignment.BottomLeft;
                             // This overrides the alpha of 82 set above. GetTextShadowType checks
                             // for 51.
-                            outerEffect.Color.Alpha = 51;
+                            outerEffect._e.Alpha = 51;
                         }
                         break;
                     case ShadowType.Shadow43:
@@ -676,7 +676,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                             outerEffect.Alignment = RectAlignment.BottomLeft;
                             // This overrides the alpha of 82 set above. GetTextShadowType checks
                             // for 51.
-                            outerEffect.Color.Alpha = 51;
+                            outerEffect._e.Alpha = 51;
                         }
                         break;
                 }
@@ -722,8 +722,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     outerEffect = new OuterShadowEffect();
                     SchemeColor color = outerEffect.Color;
                     color.InternalAlpha = 102;
-                    color.ThemeColor = ColorDefaults.Text1;
-                    color.LumMod = 35;
+                    color = SchemeColor.CreateThemeColor(SchemeThemeColors.Text1) with { InternalAlpha = color.InternalAlpha };
+                    color.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 35000));
                     outerEffect.Color = color;
                     effects.Add(outerEffect);
                 }
@@ -735,8 +735,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     {
                         color.InternalAlpha = 128;
                     }
-                    color.ThemeColor = ColorDefaults.Text1;
-                    color.LumMod = 35;
+                    color = SchemeColor.CreateThemeColor(SchemeThemeColors.Text1) with { InternalAlpha = color.InternalAlpha };
+                    color.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 35000));
                     effect.Color = color;
                     effects.Add(effect);
                 }
@@ -754,8 +754,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     {
                         color.InternalAlpha = 51;
                     }
-                    color.ThemeColor = ColorDefaults.Text1;
-                    color.LumMod = 35;
+                    color = SchemeColor.CreateThemeColor(SchemeThemeColors.Text1) with { InternalAlpha = color.InternalAlpha };
+                    color.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 35000));
                     outerEffect.Color = color;
                     effects.Add(outerEffect);
                 }
@@ -998,7 +998,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                             outerEffect.VerticalScalingFactor = -0.19;
                             outerEffect.VerticalSkew = 0;
                             outerEffect.Alignment = RectAlignment.Bottom;
-                            outerEffect.Color.Alpha = 38;
+                            outerEffect._e.Alpha = 38;
                         }
                         break;
                     case ShadowType.Shadow42:
@@ -1011,7 +1011,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                             outerEffect.VerticalScalingFactor = -0.23;
                             outerEffect.VerticalSkew = 0;
                             outerEffect.Alignment = RectAlignment.BottomRight;
-                            outerEffect.Color.Alpha = 51;
+                            outerEffect._e.Alpha = 51;
                             break;
                         }
                     case ShadowType.Shadow43:
@@ -1024,7 +1024,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                             outerEffect.VerticalScalingFactor = -0.23;
                             outerEffect.VerticalSkew = 0;
                             outerEffect.Alignment = RectAlignment.BottomLeft;
-                            outerEffect.Color.Alpha = 51;
+                            outerEffect._e.Alpha = 51;
                         }
                         break;
                 }
@@ -1232,7 +1232,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 {
                     // When the colour has no alpha transform, it counts as 1, so the transparency
                     // reads as 0. Example: an alpha of 0.6 reads back as a transparency of 0.4.
-                    return 1 - effect.Color.GetKeyValue(ColorTransformType.Alpha, 1d);
+                    return 1 - effect.Color.GetColorTransformValue(ColorTransformType.Alpha, 1d);
                 }
                 return 0D;
             }
