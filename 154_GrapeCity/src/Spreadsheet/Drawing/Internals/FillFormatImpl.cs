@@ -7,6 +7,7 @@ using GrapeCity.CalcEngine;
 
 namespace GrapeCity.Spreadsheet.Drawing.Internals
 {
+    using PatternType = GrapeCity.Drawing.PatternType;
     /// <summary>
     /// Implements IFillFormat over one or more shapes. _isFill picks fill versus outline, _isText
     /// picks the text run's brush versus the shape's own. Every setter loops over all of _shapes,

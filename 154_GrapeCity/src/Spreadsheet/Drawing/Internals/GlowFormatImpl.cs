@@ -83,7 +83,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                         // effect list and never clones inside it.
                         if (groupShape != null && GetEffect(groupShape, ref groupShape.ShapeProperties._effects, false) == glowEffect)
                         {
-                            effects._innerArray[i] = glowEffect = glowEffect.Clone();
+                            effects._innerArray[i] = glowEffect = (GlowEffect)glowEffect.Clone();
                         }
                     }
 
@@ -256,7 +256,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
                 // Reports the inverse of the stored alpha, matching the conversion used by the
                 // setter.
-                return 1 - glowEffect.Color.m_e(GrapeCity.Core.ColorTransformType.Alpha);
+                return 1 - glowEffect.Color.GetColorTransformValue(GrapeCity.Core.ColorTransformType.Alpha, 1d);
             }
 
             set

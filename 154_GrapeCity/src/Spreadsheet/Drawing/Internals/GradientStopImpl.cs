@@ -108,7 +108,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 else
                 {
                     // Converts stored alpha to transparency, so alpha 0.6 reads as 0.4.
-                    return 1 - gradients[_colorStopIndex].Color.m_e(GrapeCity.Core.ColorTransformType.Alpha);
+                    return 1 - gradients[_colorStopIndex].Color.GetColorTransformValue(GrapeCity.Core.ColorTransformType.Alpha, 1d);
                 }
             }
 

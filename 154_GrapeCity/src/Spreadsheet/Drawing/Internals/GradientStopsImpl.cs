@@ -157,7 +157,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             // is set apart from it.
             GrapeCity.Core.SchemeColor c = GrapeCity.Core.SchemeColor.CreateArgbColor(color.R, color.G, color.B, 0xFF);
             if (transparency != 0)
-                c.p_f = transparency;
+                c.Transparency = transparency;
 
             brush.Stops[index] = new SchemeGradientStop(c, position);
 
