@@ -254,7 +254,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
             if (brush == null)
             {
-                brush = ColorFormatImpl.CreateShapeBrush(_workbook, shape, _isText, _isFill);
+                brush = ColorFormatImpl.CreateShapeBrush(_workbook, shape, _isText, _isFill, true);
             }
         }
 
@@ -691,7 +691,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             var pen = sp._lineProperties;
             if (pen == null)
             {
-                pen = new Pen(1.0);
+                pen = new Pen { Width = 1.0 };
                 sp._lineProperties = pen;
                 shape.OnUpdatedLine();
             }
