@@ -1,8 +1,8 @@
 using GrapeCity.Drawing;
-using GrapeCity.Spreadsheet.Common;
 
 namespace GrapeCity.Spreadsheet.Drawing.Internals
 {
+	using PictureEffect = global::PictureEffect;
 	/// <summary>
 	/// Wraps the effect list held on one image brush; every change notifies the shape before
 	/// editing and repaints it afterward.
