@@ -1042,6 +1042,19 @@ namespace GrapeCity.Spreadsheet.Charts
         }
 
         /// <summary>
+        /// Clears what equals the chart style from the group's series (their parts and formats) and
+        /// its data labels.
+        /// </summary>
+        internal void ClearToMatchStyle(ChartObject chartObject, bool keepCustomSettingsOnly)
+        {
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                this[i].ClearToMatchStyle(chartObject, this, keepCustomSettingsOnly);
+            }
+            _dLbls?.ClearToMatchStyle(chartObject, keepCustomSettingsOnly);
+        }
+
+        /// <summary>
         /// Clears from spPr (of the series, or of its data point at dataPointIndex) what equals the
         /// style default in the series' (or point's) palette colour; null when nothing is left.
         /// </summary>

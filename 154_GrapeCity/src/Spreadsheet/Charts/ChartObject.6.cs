@@ -467,8 +467,8 @@ namespace GrapeCity.Spreadsheet.Charts
       var height = Math.Max(0, chartSize.Height - 7.5 * scale * 2);
       switch (legendShape.Position)
       {
-        case Spreadsheet.Position.Right:
-        case Spreadsheet.Position.Left:
+        case Position.Right:
+        case Position.Left:
           // Side legends may use at most a third of the width; all other positions may use a third
           // of the height.
           width /= 3;

@@ -1506,7 +1506,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		internal virtual void ApplyDataLabels(ChartObject chartObject, PaintableDataLabel dataLabel, DataLabelVisibilities visible, string separator, ChartStyle oldStyle = null)
+		internal virtual void ApplyDataLabels(ChartObject chartObject, PaintableDataLabel dataLabel, DataLabelVisibilities visible, string separator = null, ChartStyle oldStyle = null)
 		{
 			// Bubble size is never shown by the base series.
 			visible &= ~DataLabelVisibilities.BubbleSize;
