@@ -1,5 +1,4 @@
 using System.Xml;
-using GrapeCity.TableReader.Table;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO.OpenXml;

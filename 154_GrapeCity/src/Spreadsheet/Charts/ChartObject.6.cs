@@ -234,8 +234,8 @@ namespace GrapeCity.Spreadsheet.Charts
       if (chart == null)
       {
         bool supportsFill, supportsLine;
-        (supportsFill, supportsLine) = this.GetSupportedChartElementStyles(element);
-        spPr = this.AutoFillSpPr(spPr, supportsFill, supportsLine);
+        (supportsFill, supportsLine) = GetSupportedChartElementStyles(element);
+        spPr = AutoFillSpPr(spPr, supportsFill, supportsLine);
       }
       else
       {

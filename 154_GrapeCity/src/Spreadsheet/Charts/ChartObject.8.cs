@@ -5,9 +5,7 @@ using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Json.Comparers;
 using GrapeCity.Spreadsheet.Localization;
-using GrapeCity.Spreadsheet.Serializer.OpenDoc;
 using CalcSerie = GrapeCity.CalcEngine.CalcChartSerie;
 
 namespace GrapeCity.Spreadsheet.Charts

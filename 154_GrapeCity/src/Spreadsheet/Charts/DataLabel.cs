@@ -1,5 +1,4 @@
 using System.Xml;
-using GrapeCity.DataPlot.Chart2D;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Drawing;

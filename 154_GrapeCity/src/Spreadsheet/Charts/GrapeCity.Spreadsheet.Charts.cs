@@ -13,7 +13,7 @@ namespace GrapeCity.Spreadsheet.Charts
             _chartObject = chartObject;
         }
 
-        public IAxis this[AxisType type, AxisGroup group = API.Charts.AxisGroup.Primary]
+        public IAxis this[AxisType type, AxisGroup group = AxisGroup.Primary]
         {
             get
             {

@@ -219,8 +219,9 @@ public partial class ChartStyle
         outerShadowEffect.RotateWithShape = false;
         // The shadow colour is preset colour 35. An Alpha of 102 out of 255 makes it about 40%
         // opaque.
-        outerShadowEffect.Color = SchemeColor.CreatePresetColor(35);
-        outerShadowEffect.Color.Alpha = 102;
+        var shadowColor = SchemeColor.CreatePresetColor(35);
+        shadowColor.Alpha = 102;
+        outerShadowEffect.Color = shadowColor;
         dynamicArray.Add(outerShadowEffect);
         // The shadow is attached to the text run properties, so it applies to the text rather than
         // to the shape outline.
