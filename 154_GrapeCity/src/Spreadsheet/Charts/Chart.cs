@@ -955,6 +955,19 @@ namespace GrapeCity.Spreadsheet.Charts
             }
         }
 
+        /// <summary>
+        /// A series taken over from another chart type keeps its data label position only where
+        /// this group supports it (the rule of PlotArea.ResetDataLabelPositionIfNeeded).
+        /// </summary>
+        internal void UpdatePickUpDataLabelPosition(Series series)
+        {
+            var labels = series.DataLabels;
+            if (labels != null && (!SupportDataLabelPosition(labels.DataLabelPosition) || !SupportExportDataLabelPosition()))
+            {
+                labels.DataLabelPosition = DataLabelPosition.Unspecified;
+            }
+        }
+
         internal virtual void ResetDataLabelsLayout()
         {
         }
