@@ -968,6 +968,30 @@ namespace GrapeCity.Spreadsheet.Charts
             }
         }
 
+        /// <summary>
+        /// The shape properties of a trendline legend entry: the trendlineIndex-th trendline of the
+        /// shown series, in the style's trendline format under its own, in its series' colour.
+        /// </summary>
+        internal ShapeProperties GetTrendlineSpPr(ChartPaintingContext context, int trendlineIndex)
+        {
+            ChartObject chartObject = context.ChartObject;
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                Series series = this[i];
+                if (!series.Visible)
+                    continue;
+                int trendlineCount = series.TrendlineCount;
+                if (trendlineIndex < trendlineCount)
+                {
+                    Trendline trendline = series.GetTrendline(trendlineIndex);
+                    var (colorIndex, colorCount) = GetVaryColor(chartObject, series);
+                    return chartObject.GetChartElementSpPr(ChartElement.Trendline, this, trendline.ShapeProperties).ApplyChartStyleColor(chartObject.ColorStyle, colorIndex, colorCount);
+                }
+                trendlineIndex -= trendlineCount;
+            }
+            return null;
+        }
+
         internal virtual void ResetDataLabelsLayout()
         {
         }
