@@ -996,8 +996,19 @@ namespace GrapeCity.Spreadsheet.Charts
         {
         }
 
+        /// <summary>
+        /// The category text of a point: from the series' category source, else its number (1, 2,
+        /// 3 ...) as the category axis shows it without categories.
+        /// </summary>
         internal virtual string GetCategoryName(ChartPaintingContext context, IDrawingContext drawingContext, int seriesIndex, int axisIndex, int dataPointIndex, bool isCategoryName)
         {
+            IAxisDataSource dataSource = this[seriesIndex].GetCategoryAxisSource(this, false, false, true);
+            if (dataSource != null)
+            {
+                var result = CategoryAxis.GetCategoryText(context.ChartObject, dataSource, -1, axisIndex, ref LinkedNumberFormat.Default);
+                if (result.Success)
+                    return result.Text;
+            }
             return (axisIndex + 1).ToString(CultureInfo.CurrentCulture);
         }
 
