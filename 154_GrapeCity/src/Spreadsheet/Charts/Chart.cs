@@ -380,9 +380,16 @@ namespace GrapeCity.Spreadsheet.Charts
             get { return true; }
         }
 
+        /// <summary>
+        /// The chart style element of the group's data points: the line one for groups whose series
+        /// are lines with markers (line, scatter, radar lines), the filled one for the others.
+        /// </summary>
         internal virtual ChartElement DataPointChartElement
         {
-            get { return ChartElement.DataPoint; }
+            get
+            {
+                return IsSupportedMarker && !FillableSeries && SupportChartElementStyle(ChartElement.DataPointLine) ? ChartElement.DataPointLine : ChartElement.DataPoint;
+            }
         }
 
         internal virtual ErrorBarDirection DefaultErrBarDirection
