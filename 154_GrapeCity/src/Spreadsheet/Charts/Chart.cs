@@ -381,13 +381,16 @@ namespace GrapeCity.Spreadsheet.Charts
         }
 
         /// <summary>
-        /// The chart style element of the group's data points: the line one for groups whose series
-        /// are lines with markers (line, scatter, radar lines), the filled one for the others.
+        /// The chart style element of the group's data points: the 3-D one for 3-D groups, the line
+        /// one for groups whose series are lines with markers (line, scatter, radar lines), the
+        /// filled one for the others.
         /// </summary>
         internal virtual ChartElement DataPointChartElement
         {
             get
             {
+                if (Is3D)
+                    return ChartElement.DataPoint3D;
                 return IsSupportedMarker && !FillableSeries && SupportChartElementStyle(ChartElement.DataPointLine) ? ChartElement.DataPointLine : ChartElement.DataPoint;
             }
         }
