@@ -280,9 +280,12 @@ namespace GrapeCity.Spreadsheet.Charts
             get { return false; }
         }
 
+        /// <summary>
+        /// Whether the group paints in 3-D (the chart's View3D applies only then): the 3-D groups.
+        /// </summary>
         internal virtual bool Is3DImplemented()
         {
-            return false;
+            return Is3D;
         }
 
         internal virtual bool Use3DPlotArea
