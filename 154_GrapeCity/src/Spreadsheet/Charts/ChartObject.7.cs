@@ -406,7 +406,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     WorkbookSet workbookSet = worksheet._workbookSet;
                     if (workbookSet._isUIManagerAttached)
                     {
-                        DrawingObject drawingRoot = LogicalRoot;
+                        DrawingObject drawingRoot = Root;
                         if (drawingRoot.IsCachedPaintingRect)
                         {
                             workbookSet._uiManager.Invalidate(worksheet, this.Parent);
