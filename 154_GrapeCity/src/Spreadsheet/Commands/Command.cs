@@ -472,7 +472,7 @@ namespace GrapeCity.Spreadsheet.Commands
                     // than through the chart object.
                     var isLockedChart = worksheet.Type == _WorksheetType.Chart && chartObject == worksheet.Drawing._chartObjects._innerArray[0];
                     ((isLockedChart ? (Charts.IChart)worksheet : (Charts.IChart)chartObject))
-                        .Location(_isNewSheet ? Charts.ChartLocation.NewWorksheet : Charts.ChartLocation.AsObjectInWorksheet, _targetSheet);
+                        .Location(_isNewSheet ? Charts.ChartLocation.NewSheet : Charts.ChartLocation.Object, _targetSheet);
                     commandResult.Success = true;
                     break;
                 default:

@@ -458,13 +458,13 @@ namespace GrapeCity.Spreadsheet.Commands
             {
                 case FormControl.Button:
                 case FormControl.CheckBox:
-                case FormControl.ComboBox:
+                case FormControl.DropDown:
                 case FormControl.GroupBox:
                 case FormControl.Label:
                 case FormControl.ListBox:
                 case FormControl.OptionButton:
                 case FormControl.ScrollBar:
-                case FormControl.SpinButton:
+                case FormControl.Spinner:
                     return true;
             }
             return false;

@@ -136,9 +136,9 @@ namespace GrapeCity.Spreadsheet.Commands
                     DatabarImpl.SetBarFillTypeInternal(ruleDb, _barFillType);
                     ruleDb.BorderColor = _borderColor;
                     // Border type and negative border color are only applied when a border is
-                    // drawn; with NoBorder the negative border settings are left at the rule's
+                    // drawn; with None the negative border settings are left at the rule's
                     // defaults.
-                    if (_borderType != DatabarBorderType.NoBorder)
+                    if (_borderType != DatabarBorderType.None)
                     {
                         DatabarImpl.SetBorderType(ruleDb, _borderType);
                         if (_negativeBorderColorType != DatabarNegativeColorType.SameAsPositive)

@@ -188,16 +188,16 @@ namespace GrapeCity.Spreadsheet.Commands {
         /// </summary>
         private int ToForecastAggregate(GrapeCity.CalcEngine.AggregateFunction function) {
             switch (function) {
-            case GrapeCity.CalcEngine.AggregateFunction.Average:
-            case GrapeCity.CalcEngine.AggregateFunction.Count:
-            case GrapeCity.CalcEngine.AggregateFunction.CountA:
-            case GrapeCity.CalcEngine.AggregateFunction.Max:
+            case GrapeCity.CalcEngine.AggregateFunction.AVERAGE:
+            case GrapeCity.CalcEngine.AggregateFunction.COUNT:
+            case GrapeCity.CalcEngine.AggregateFunction.COUNTA:
+            case GrapeCity.CalcEngine.AggregateFunction.MAX:
                 return (int)function;
-            case GrapeCity.CalcEngine.AggregateFunction.Median:
+            case GrapeCity.CalcEngine.AggregateFunction.MEDIAN:
                 return 5;
-            case GrapeCity.CalcEngine.AggregateFunction.Min:
+            case GrapeCity.CalcEngine.AggregateFunction.MIN:
                 return 6;
-            case GrapeCity.CalcEngine.AggregateFunction.Sum:
+            case GrapeCity.CalcEngine.AggregateFunction.SUM:
                 return 7;
             default:
                 return -1;

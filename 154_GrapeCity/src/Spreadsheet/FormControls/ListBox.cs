@@ -484,7 +484,7 @@ namespace GrapeCity.Spreadsheet.FormControls
 			if (verticalScrollBar != null)
 			{
 				var factory = this._worksheetDrawing.Worksheet._workbookSet._factory;
-				context ??= factory.CreateDrawingContext(this._workbook, null, false);
+				context ??= factory.CreateDrawingContext(this.AssociatedWorkbook, null, false);
 
 				double itemHeight = this.GetItemHeight(context, rect.Height, zoomFactor, out int visibleCount);
 
@@ -1097,7 +1097,7 @@ namespace GrapeCity.Spreadsheet.FormControls
 				return Rectangle.Empty;
 			}
 
-			var dpiCtx = _worksheetDrawing.Worksheet._workbookSet._factory.CreateDrawingContext(this._workbook);
+			var dpiCtx = _worksheetDrawing.Worksheet._workbookSet._factory.CreateDrawingContext(this.AssociatedWorkbook);
 
 			double itemHeight = GetItemHeight(dpiCtx, rect.Height, zoomFactor, out var visibleCount);
 

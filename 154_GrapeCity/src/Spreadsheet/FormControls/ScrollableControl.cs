@@ -114,10 +114,10 @@ namespace GrapeCity.Spreadsheet.FormControls
         /// </summary>
         internal override void OnLayoutChanged(bool applyDisplayFormulas, bool changeByRowColumn = false)
         {
-            if (this.Workbook._workbookSet._isUIManagerAttached)
+            if (this.AssociatedWorkbook._workbookSet._isUIManagerAttached)
             {
-                var scale = this.Workbook._workbookSet._uiManager.GetScaleDimension(this.Workbook.ActiveSheet);
-                var context = this.Workbook._workbookSet._factory.CreateDrawingContext(this.Workbook, null, false);
+                var scale = this.AssociatedWorkbook._workbookSet._uiManager.GetScaleDimension(this.AssociatedWorkbook.ActiveSheet);
+                var context = this.AssociatedWorkbook._workbookSet._factory.CreateDrawingContext(this.AssociatedWorkbook, null, false);
                 var rect = this.WorksheetDrawing.GetRectangle(context, this, scale.Width, scale.Height, true);
                 Rectangle viewport = this.GetDisplayViewport(context, rect, scale.Height);
                 this.UpdatedVerticalScrollbarInfo(context, ref viewport, scale.Height);

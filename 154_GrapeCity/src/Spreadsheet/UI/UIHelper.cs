@@ -535,7 +535,7 @@ namespace GrapeCity.Spreadsheet.UI
             else if (regDateTime)
             {
                 // Items by period
-                filterData._filterDataType = FilterDataType.DateTime;
+                filterData._filterDataType = FilterDataType.Date;
             }
             return filterData;
         }
@@ -815,7 +815,7 @@ namespace GrapeCity.Spreadsheet.UI
                 default:
                     break;
             }
-            fillType = bDiscretion ? AutoFillType.CopyCells : AutoFillType.FillSeries;
+            fillType = bDiscretion ? AutoFillType.FillCopy : AutoFillType.FillSeries;
             return element;
         }
 

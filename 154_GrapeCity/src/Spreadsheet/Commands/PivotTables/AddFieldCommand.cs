@@ -242,7 +242,7 @@ internal class AddFieldCommand : ChangeLayoutPivotTableCommand
                 {
                     PivotField f = pivotTable.GetField(this._fieldIndex);
                     // Calculated fields default to Average; other fields default to Sum.
-                    ConsolidationFunction func = f.CacheField.IsCalculatedField ? ConsolidationFunction.Avg : ConsolidationFunction.Sum;
+                    ConsolidationFunction func = f.CacheField.IsCalculatedField ? ConsolidationFunction.Average : ConsolidationFunction.Sum;
                     pivotTable.AddDataField(f, func, null, this._position);
                     break;
                 }
