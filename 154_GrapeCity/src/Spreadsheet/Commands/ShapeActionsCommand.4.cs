@@ -729,7 +729,7 @@ namespace GrapeCity.Spreadsheet.Commands
                 {
                     // Unspecified resets the text to plain Text1 with no bold, outline, shadow,
                     // glow or reflection, in place of any preset effect.
-                    if (this.presetTextEffect.GetValueOrDefault() == PresetTextEffect.Unspecified)
+                    if (this.presetTextEffect.GetValueOrDefault() == GrapeCity.Spreadsheet.Drawing.PresetTextEffect.Unspecified)
                     {
                         ITextFont font = shapeRangeImpl.TextFrame.TextRange.Font;
                         font.Bold = false;

@@ -11,7 +11,7 @@ namespace GrapeCity.Spreadsheet.FormControls
     /// Represents a self-rendered CheckBox.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public sealed class CheckBox : Control, ICheckBox
+    public sealed class CheckBox : Control, ICheckBox, IControlFormat
     {
         #region ICheckBox
         CheckState ICheckBox.CheckState

@@ -350,7 +350,7 @@ namespace GrapeCity.Spreadsheet.FormControls
         {
             get
             {
-                return Drawing.Placement.MoveAndSize;
+                return GrapeCity.Spreadsheet.Drawing.Placement.MoveAndSize;
             }
         }
 

@@ -15,7 +15,7 @@ namespace GrapeCity.Spreadsheet.FormControls
     /// Represents the option button (formerly known as OLEOptionButton in Excel 5.0/7.0 in Visual Basic for applications) form control on workbook.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public sealed class OptionButton : Control, IOptionButton, IComparer<OptionButton>
+    public sealed class OptionButton : Control, IOptionButton, IComparer<OptionButton>, IControlFormat
     {
         private const int CHECKBOX_SIZE_96_DPI = 15;
         private const int CHECKBOX_TEXT_GAP_96_DPI = 4;
