@@ -193,7 +193,7 @@ namespace GrapeCity.Spreadsheet.Commands
             out string errorMessage, ref DeleteShiftDirection? direction, Reference[] selections)
         {
             // Only ordinary sheets can have cells deleted. Other types fail without a message.
-            if (sourceWorksheet.Type != WorksheetType.Sheet)
+            if (sourceWorksheet.Type != _WorksheetType.Worksheet)
             {
                 errorMessage = null;
                 return false;

@@ -529,7 +529,7 @@ namespace GrapeCity.Spreadsheet.UI
 		{
 			var sourceSheet = (Worksheet)worksheet;
 			if (ParseRangeReference(sourceSheet, baseRow, baseColumn, reference, isA1Reference, false, out var refer, out var targetSheet))
-				return new WorksheetReference(targetSheet ?? sourceSheet, refer);
+				return new WorksheetReference(targetSheet ?? sourceSheet, (Reference)refer);
 
 			return WorksheetReference.Empty;
 		}

@@ -951,7 +951,7 @@ namespace GrapeCity.Spreadsheet.UI
 			ReferenceSourceExpression referenceSourceExpression = new ReferenceSourceExpression(worksheet);
 			Expression expression = ((!rangeReference.IsOneCell()) ? RangeReferenceExpression.Create(ref rangeReference, null) : CellReferenceExpression.Create(rangeReference.TopLeft, null));
 			Expression expression2 = new SourceConstantOperatorExpression(referenceSourceExpression, expression, worksheet, rangeReference);
-			references[0] = rangeReference;
+			references[0] = (Reference)rangeReference;
 			for (int i = 1; i < references.Length; i++)
 			{
 				rangeReference = (RangeReference)references[i];

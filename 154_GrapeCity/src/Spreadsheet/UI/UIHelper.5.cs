@@ -8,7 +8,6 @@ namespace GrapeCity.Spreadsheet.UI
     /// They are internal and bound to change without notice.
     /// Consider avoiding using this API.
     /// </summary>
-    [EditorBrowsable(EditorBrowsableState.Never)]
     public static partial class UIHelper
     {
 
@@ -160,13 +159,13 @@ namespace GrapeCity.Spreadsheet.UI
             // so they always share one style.
             bool a1style = ws._workbookSet._calcEngine.IsA1Reference;
             string result = a1style ?
-                GrapeCity.CalcEngine.FormulaEngine.UnparseA1Reference(ref2.Range, ref2.WorksheetInternal, null) :
-                GrapeCity.CalcEngine.FormulaEngine.UnparseR1C1Reference(ref2.Range, ref2.WorksheetInternal, null);
+                GrapeCity.CalcEngine.FormulaEngine.UnparseA1Reference((GrapeCity.CalcEngine.RangeReference)ref2.Range, ref2.WorksheetInternal, null) :
+                GrapeCity.CalcEngine.FormulaEngine.UnparseR1C1Reference((GrapeCity.CalcEngine.RangeReference)ref2.Range, ref2.WorksheetInternal, null);
             if (ref3.IsEmpty)
                 return result;
             string ssr = a1style ?
-                GrapeCity.CalcEngine.FormulaEngine.UnparseA1Reference(ref3.Range, ref3.WorksheetInternal, null) :
-                GrapeCity.CalcEngine.FormulaEngine.UnparseR1C1Reference(ref3.Range, ref3.WorksheetInternal, null);
+                GrapeCity.CalcEngine.FormulaEngine.UnparseA1Reference((GrapeCity.CalcEngine.RangeReference)ref3.Range, ref3.WorksheetInternal, null) :
+                GrapeCity.CalcEngine.FormulaEngine.UnparseR1C1Reference((GrapeCity.CalcEngine.RangeReference)ref3.Range, ref3.WorksheetInternal, null);
             // The series part goes first, separated by the workbook's list separator, giving text
             // such as "series,data" when the separator is a comma.
             return ssr + ws._workbook._formulaEngine._listSeparator + result;

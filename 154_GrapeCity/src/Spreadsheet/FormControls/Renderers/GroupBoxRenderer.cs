@@ -43,7 +43,7 @@ namespace GrapeCity.Spreadsheet.FormControls.Renderers
                 // right edge.
                 double taskPaneMargin = System.Math.Round((zoomScale * 15), MidpointRounding.AwayFromZero);
                 context.DrawLine(pen, new Point(left, top + .5), new Point(left + taskPaneMargin, top + .5));
-                left = System.Math.Max(left, System.Math.Min(right - taskPaneMargin, textRect.Right + double.Round(zoomScale * 5, MidpointRounding.AwayFromZero)));
+                left = System.Math.Max(left, System.Math.Min(right - taskPaneMargin, textRect.Right + System.Math.Round(zoomScale * 5, MidpointRounding.AwayFromZero)));
                 context.DrawLine(pen, new Point(left, top + .5), new Point(right, top + .5));
             }
             else
