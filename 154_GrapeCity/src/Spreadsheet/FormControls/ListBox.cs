@@ -353,11 +353,11 @@ namespace GrapeCity.Spreadsheet.FormControls
 				int right = (int)bounds.Right;
 				int bottom = (int)bounds.Bottom;
 
-				var borderPen = new Pen(Brushes.ControlBorder);
-				var borderLightPen = new Pen(Brushes.ControlBorderLight);
+				var borderPen = new Pen(Brushes.ControlBorder, 1);
+				var borderLightPen = new Pen(Brushes.ControlBorderLight, 1);
 
 				drawingContext.DrawRectangle(Brushes.Window,
-					new Pen(Brushes.Control), bounds);
+					new Pen(Brushes.Control, 1), bounds);
 
 				// The 0.5 offsets put one-unit lines on pixel centers, so they stay sharp and do
 				// not spread across two pixels.
@@ -369,7 +369,7 @@ namespace GrapeCity.Spreadsheet.FormControls
 			else
 			{
 				drawingContext.DrawRectangle(Brushes.Window,
-					new Pen(Brushes.WindowText), bounds);
+					new Pen(Brushes.WindowText, 1), bounds);
 			}
 
 			var oldClip = drawingContext.IntersectClip(bounds);
