@@ -33,7 +33,7 @@ namespace GrapeCity.Spreadsheet.FormControls
 			this._selectedIndexes = new DynamicArray<int>(0);
 			this.Value = 0;
 
-			_font = new Font("Tahoma", 8, FontStyle.Regular, Color.FromArgb(0, 0, 0), UnderlineStyle.NotSet, VerticalTextAlignment.NotSet, ThemeFont.None);
+			_font = new Font("Tahoma", 8, FontStyle.Regular, Color.FromArgb(0, 0, 0), Font.FontUnderline_NotSet, Font.VerticalTextAlignment_NotSet, ThemeFont.None);
 		}
 
 		internal override FormControl FormControlType => FormControl.ListBox;
