@@ -227,7 +227,7 @@ namespace GrapeCity.Spreadsheet.Commands
       // PageFieldValues for pivot styles. This relies on the enum order, and the loop stops at the
       // first type past that limit.
       TableStyleElementType tableStyleElementType = tableStyle.ShowAsAvailablePivotTableStyle ? TableStyleElementType.PageFieldValues : TableStyleElementType.LastColumn;
-      foreach (TableStyleElementType tableStyleElementType1 in Enum.GetValues<TableStyleElementType>())
+      foreach (TableStyleElementType tableStyleElementType1 in (TableStyleElementType[])Enum.GetValues(typeof(TableStyleElementType)))
       {
         if (tableStyleElementType1 <= tableStyleElementType)
         {
