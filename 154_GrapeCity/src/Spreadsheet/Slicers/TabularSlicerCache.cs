@@ -1240,7 +1240,7 @@ namespace GrapeCity.Spreadsheet.Slicers
             switch (adjustData.Type)
             {
                 case AdjustType.InsertColumn:
-                case AdjustType.DeleteColumn:
+                case AdjustType.RemoveColumn:
                     SetDirty(ChangeReasons.Data, true);
                     break;
                 default:
