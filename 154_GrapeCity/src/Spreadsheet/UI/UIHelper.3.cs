@@ -811,7 +811,7 @@ namespace GrapeCity.Spreadsheet.UI
 			}
 
 			if (isA1Reference == null)
-				isA1Reference = ws.WorkbookSet.CalculationEngine.ReferenceStyle == GrapeCity.Spreadsheet.API.ReferenceStyle.A1;
+				isA1Reference = ws.WorkbookSet.CalculationEngine.ReferenceStyle == GrapeCity.Spreadsheet.ReferenceStyle.A1;
 
 			// address could be defined name
 			var definedName = ws.Names[address];
