@@ -103,7 +103,7 @@ namespace GrapeCity.Spreadsheet.FormControls
             Workbook book = WorksheetDrawing.Worksheet._workbook;
             Factory factory = WorksheetDrawing.Worksheet._workbookSet._factory;
             if (context == null)
-                context = factory.CreateDrawingContext(AttachedWorkbook, null, false);
+                context = factory.CreateDrawingContext(AssociatedWorkbook, null, false);
 
             return CellNote.GetTextRect(context, shapeRect, this);
         }
@@ -818,7 +818,7 @@ namespace GrapeCity.Spreadsheet.FormControls
 
         public override Brush GetDefaultTextFill()
         {
-            Color color = AttachedWorkbook._styles.NormalStyle.Font.Color;
+            Color color = AssociatedWorkbook._styles.NormalStyle.Font.Color;
             var c = SchemeColor.CreateArgbColor(color.R, color.G, color.B, color.A);
             return new SolidColorBrush(c);
         }

@@ -225,7 +225,7 @@ namespace GrapeCity.Spreadsheet.FormControls
             // still be measured.
             if (context == null)
             {
-                context = factory.CreateDrawingContext(_parent, null, false);
+                context = factory.CreateDrawingContext(AssociatedWorkbook, null, false);
             }
 
             // A null or empty caption font falls back to the workbook's Normal style font.
