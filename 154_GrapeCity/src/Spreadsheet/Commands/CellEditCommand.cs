@@ -250,7 +250,7 @@ namespace GrapeCity.Spreadsheet.Commands
 
 						worksheet.RefineAccessibleRangeReference(ref row, ref column, ref row2, ref column2);
 
-						var isLockedRange = worksheet._styleStorage.ContainsLockedCell(row, column, row2, column2);
+						var isLockedRange = worksheet.ContainsLockedCell(row, column, row2, column2);
 						if (isLockedRange && _isFormula && _arrayFormulaEntry)
 						{
 							commandResult = CommandResult.Fail(
@@ -319,7 +319,7 @@ namespace GrapeCity.Spreadsheet.Commands
 				// message, and no state event is raised afterwards.
 				try
 				{
-					if (worksheet._protection._enabled && worksheet._styleStorage.ContainsLockedCell(row, column, row2, column2))
+					if (worksheet._protection._enabled && worksheet.ContainsLockedCell(row, column, row2, column2))
 					{
 						if (_isFormula && _arrayFormulaEntry)
 						{
