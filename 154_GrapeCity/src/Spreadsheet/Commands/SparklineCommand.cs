@@ -1142,7 +1142,7 @@ namespace GrapeCity.Spreadsheet.Commands
       group.DisplayHidden = displayHidden;
       // The data range is marked dirty because blank and hidden handling change which values are
       // plotted. The union of the group's ranges is then repainted.
-      group.DirtyDataRange();
+      group.DirtyDataRange(true);
       Reference refs = group.GetUnionedRange();
       group._worksheet.NotifyUIManager(refs.Row, refs.Column, refs.Row2, refs.Column2, ActionCategory.General, true);
     }
