@@ -821,7 +821,7 @@ namespace GrapeCity.Spreadsheet.Commands
 			if (isBackupFormula)
 			{
 				var expr = worksheet.ParseFormula((string)backupValue, row, column, false, false);
-				worksheet.SetExpressionInternal(row, column, row, column, ref expr, false);
+				worksheet.SetExpressionInternal(row, column, row, column, ref expr, false, false);
 			}
 			else
 			{
