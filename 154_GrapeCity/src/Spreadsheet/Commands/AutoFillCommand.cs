@@ -140,7 +140,7 @@ namespace GrapeCity.Spreadsheet.Commands
                 return;
             }
             int count;
-            var observerData = worksheet._actionManager.QueryObjects<PivotTables.PivotTable>(destRange.Row, destRange.Column, destRange.Row2, destRange.Column2, true, ActionObserverType.PivotTable, out count);
+            var observerData = worksheet._actionManager.QueryObjects<GrapeCity.Spreadsheet.PivotTables.PivotTable>(destRange.Row, destRange.Column, destRange.Row2, destRange.Column2, true, ActionObserverType.PivotTable, out count);
             if (count > 0)
             {
                 commandResult.Success = false;

@@ -38,7 +38,7 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
         internal PivotTableCommand(PivotTables.IPivotTable pivotTable)
         {
             this._pivotTableName = pivotTable.Name;
-            this._pivotTableWorksheet = ((PivotTables.SpreadsheetPivotTable)pivotTable).Worksheet;
+            this._pivotTableWorksheet = ((SpreadsheetPivotTable)pivotTable).Worksheet;
         }
 
         /// <summary>
