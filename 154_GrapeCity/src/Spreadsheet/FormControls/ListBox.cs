@@ -33,7 +33,7 @@ namespace GrapeCity.Spreadsheet.FormControls
 			this._selectedIndexes = new DynamicArray<int>(0);
 			this.Value = 0;
 
-			_font = new Font("Tahoma", 8, FontStyle.Regular, Color.FromArgb(0, 0, 0), UnderlineStyle.NotSet, VerticalTextAlignment.NotSet, ThemeFont.None);
+			_font = new Font("Tahoma", 8, FontStyle.Regular, Color.FromArgb(0, 0, 0), Font.FontUnderline_NotSet, Font.VerticalTextAlignment_NotSet, ThemeFont.None);
 		}
 
 		internal override FormControl FormControlType => FormControl.ListBox;
@@ -353,11 +353,11 @@ namespace GrapeCity.Spreadsheet.FormControls
 				int right = (int)bounds.Right;
 				int bottom = (int)bounds.Bottom;
 
-				var borderPen = new Pen(Brushes.ControlBorder);
-				var borderLightPen = new Pen(Brushes.ControlBorderLight);
+				var borderPen = new Pen(Brushes.ControlBorder, 1);
+				var borderLightPen = new Pen(Brushes.ControlBorderLight, 1);
 
 				drawingContext.DrawRectangle(Brushes.Window,
-					new Pen(Brushes.Control), bounds);
+					new Pen(Brushes.Control, 1), bounds);
 
 				// The 0.5 offsets put one-unit lines on pixel centers, so they stay sharp and do
 				// not spread across two pixels.
@@ -369,7 +369,7 @@ namespace GrapeCity.Spreadsheet.FormControls
 			else
 			{
 				drawingContext.DrawRectangle(Brushes.Window,
-					new Pen(Brushes.WindowText), bounds);
+					new Pen(Brushes.WindowText, 1), bounds);
 			}
 
 			var oldClip = drawingContext.IntersectClip(bounds);
@@ -484,7 +484,7 @@ namespace GrapeCity.Spreadsheet.FormControls
 			if (verticalScrollBar != null)
 			{
 				var factory = this._worksheetDrawing.Worksheet._workbookSet._factory;
-				context ??= factory.CreateDrawingContext(this._workbook, null, false);
+				context ??= factory.CreateDrawingContext(this.AssociatedWorkbook, null, false);
 
 				double itemHeight = this.GetItemHeight(context, rect.Height, zoomFactor, out int visibleCount);
 
@@ -1097,7 +1097,7 @@ namespace GrapeCity.Spreadsheet.FormControls
 				return Rectangle.Empty;
 			}
 
-			var dpiCtx = _worksheetDrawing.Worksheet._workbookSet._factory.CreateDrawingContext(this._workbook);
+			var dpiCtx = _worksheetDrawing.Worksheet._workbookSet._factory.CreateDrawingContext(this.AssociatedWorkbook);
 
 			double itemHeight = GetItemHeight(dpiCtx, rect.Height, zoomFactor, out var visibleCount);
 
