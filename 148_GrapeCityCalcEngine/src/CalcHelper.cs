@@ -45,7 +45,7 @@ namespace GrapeCity.CalcEngine
             return time.Ticks / (double)TimeSpan.TicksPerDay;
         }
 
-        internal static DateTime ToDate(double serial, bool date1904, bool excelDateTimeCompatible)
+        internal static DateTime ToDate(this double serial, bool date1904, bool excelDateTimeCompatible)
         {
             if (date1904)
                 serial += Offset1904;
@@ -80,12 +80,12 @@ namespace GrapeCity.CalcEngine
             }
         }
 
-        internal static TimeSpan ToTimeSpan(double days)
+        internal static TimeSpan ToTimeSpan(this double days)
         {
             return TimeSpan.FromMilliseconds(Math.Round(days * 86400000));
         }
 
-        internal static bool IsDateValid(double serial, bool date1904, bool excelDateTimeCompatible)
+        internal static bool IsDateValid(this double serial, bool date1904, bool excelDateTimeCompatible)
         {
             if (double.IsNaN(serial) || serial < 0)
                 return false;

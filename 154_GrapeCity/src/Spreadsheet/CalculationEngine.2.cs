@@ -627,7 +627,7 @@ namespace GrapeCity.Spreadsheet
 			return clone;
 		}
 
-		internal static Expression MapIdToTableObject(Expression expression, Workbook workbook, bool convertToError)
+		internal static Expression MapIdToTableObject(Expression expression, Workbook workbook, bool convertToError = false)
 		{
 			return expression;
 		}

@@ -152,7 +152,7 @@ namespace GrapeCity.Spreadsheet
         /// Resumes or continues processing of untouched precedent calc nodes.
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        internal void ResumeProcessingUntouchedExpressionRanges(bool previousState, bool notifyUI,
+        internal void ResumeProcessingUntouchedExpressionRanges(bool previousState, bool notifyUI = true,
             bool processPendingItems = false, bool notifyCircularCells = false)
         {
             // Only the call that started the suspension ends it; nested resumes with previousState

@@ -209,7 +209,7 @@ namespace GrapeCity.Spreadsheet
         /// <summary>
         /// Unlike the overload above, this one does not forward the change to external worksheets.
         /// </summary>
-        internal void NotifyPaintingChange2CalcEngine(int row, int column, int row2, int column2, bool layout)
+        internal void NotifyPaintingChange2CalcEngine(int row, int column, int row2, int column2, bool layout = false)
         {
             if (!IsDisposed)
             {

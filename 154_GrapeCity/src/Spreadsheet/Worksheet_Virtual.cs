@@ -956,7 +956,7 @@ namespace GrapeCity.Spreadsheet
 			return ProtectionMode == ProtectionMode.None || !this.ContainsLockedCell(row, column, row2, column2);
 		}
 
-		internal bool ContainsText(int row, int column, int row2, int column2, bool richTextOnly)
+		internal bool ContainsText(int row, int column, int row2, int column2, bool richTextOnly = false)
 		{
 			ColumnDataJumper cdj = default(ColumnDataJumper);
 			var colData = cdj.Init(this, column, column2, row, row2, true, false);
