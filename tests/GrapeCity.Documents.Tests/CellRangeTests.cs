@@ -14,5 +14,45 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(5, range.Row);
             Assert.Equal(3, range.RowCount);
         }
+
+        // Sorting rows by a key column (its range spans rows, one column) reorders whole rows.
+        [Fact]
+        public void SortByAKeyColumnReordersRows()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1:B3"].Value = new object[,] { { "b", 2 }, { "c", 3 }, { "a", 1 } };
+            sheet.Range["A1:B3"].Sort(sheet.Range["A1:A3"], SortOrder.Ascending);
+            Assert.Equal("a", sheet.Range["A1"].Value);
+            Assert.Equal(1d, sheet.Range["B1"].Value);
+            Assert.Equal("c", sheet.Range["A3"].Value);
+        }
+
+        // AutoFit widens a column to its text and marks it custom-sized.
+        [Fact]
+        public void AutoFitWidensAColumnToItsText()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            double width = sheet.Range["A1"].ColumnWidth;
+            sheet.Range["A1"].Value = "a text longer than the default column";
+            sheet.Range["A:A"].AutoFit();
+            Assert.True(sheet.Range["A1"].ColumnWidth > width);
+        }
+
+        // Deleting a row moves the cells below up with their formats (the sheet's run lists close
+        // the deleted rows).
+        [Fact]
+        public void DeletedRowTakesTheFormatsBelowUp()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A3"].Value = 1;
+            sheet.Range["A3"].Font.Bold = true;
+            sheet.Range["A2"].EntireRow.Delete();
+            Assert.Equal(1d, sheet.Range["A2"].Value);
+            Assert.True(sheet.Range["A2"].Font.Bold);
+            Assert.False(sheet.Range["A3"].Font.Bold);
+        }
     }
 }

@@ -4,8 +4,6 @@ using GrapeCity.Runtime.Licensing.Validation;
 using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Formats;
-using GrapeCity.Spreadsheet.Shapes;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
@@ -42,7 +40,7 @@ namespace GrapeCity.Spreadsheet.Charts
                         // The replacement line comes from the current chart style for this element
                         // under the workbook theme. If the style gives no line brush, the axis
                         // line is left as it is.
-                        if (Style.GetChartElementSpPr(axisType, p_a.Theme, true) is ShapeProperties spPr2
+                        if (Style.GetChartElementSpPr(axisType, Worksheet.Workbook.Theme, true) is ShapeProperties spPr2
                             && spPr2._lineProperties?.Brush is Brush brush2)
                         {
                             // A NoPen line is a shared instance, so it is replaced as a whole
@@ -211,13 +209,13 @@ namespace GrapeCity.Spreadsheet.Charts
 
         void IChart.ShowLegend()
         {
-            ShowLegend(p_a);
+            ShowLegend(Worksheet.Workbook);
             Repaint();
         }
 
         void IChart.ShowTitle()
         {
-            ShowChartTitle(p_a);
+            ShowChartTitle(Worksheet.Workbook);
             Repaint();
         }
 
@@ -390,7 +388,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
         #region Chart SpPr Utility
 
-        internal virtual ShapeProperties ClearToMatchStyle(ShapeProperties spPr, ChartElement element, bool keepCustomSettingsOnly, bool returnNullIfMatch, Chart chart, bool acceptRGB = false)
+        internal virtual ShapeProperties ClearToMatchStyle(ShapeProperties spPr, ChartElement element, bool keepCustomSettingsOnly, bool returnNullIfMatch = true, Chart chart = null, bool acceptRGB = false)
         {
             ShapeProperties defaultSpPr = GetChartElementSpPr(element, chart);
             return ClearToMatchStyle(spPr, defaultSpPr, keepCustomSettingsOnly, returnNullIfMatch, acceptRGB);
@@ -533,7 +531,7 @@ namespace GrapeCity.Spreadsheet.Charts
             return txPr;
         }
 
-        internal ShapeProperties ApplyChartStyle(ShapeProperties spPr, ChartElement element, Chart chart)
+        internal ShapeProperties ApplyChartStyle(ShapeProperties spPr, ChartElement element, Chart chart = null)
         {
             // The style default is built with the current spPr passed in and made immune before it
             // is returned, so it replaces the element's properties.

@@ -9,7 +9,6 @@ using GrapeCity.Spreadsheet.FormControls;
 using GrapeCity.Spreadsheet.IO;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Readers;
-using GrapeCity.Spreadsheet.Serialization;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -218,7 +217,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			if (!HasAssociatedObject)
 			{
-				var workbook = base.OwnerWorkbook;
+				var workbook = Worksheet.Workbook;
 				_title?.LoadFormulaBindings(workbook, this);
 				_plotArea.LoadFormulaBindings(workbook, this);
 				_plotArea.UpdateCategoryDataDirection(this);

@@ -1,12 +1,12 @@
 using System;
 using GrapeCity.Core;
 using GrapeCity.Drawing;
-using GrapeCity.Spreadsheet.OpenXmlReaders;
 
 namespace GrapeCity.Spreadsheet.Charts
 {
 	using Core;
 	using Drawing;
+	using GrapeCity.Spreadsheet.Drawing;
 	using SheetsView;
 	/// <summary>
 	/// Values are powers of two so they can be combined with | as flags, as the entries for slots 2

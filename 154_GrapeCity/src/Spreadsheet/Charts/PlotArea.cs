@@ -1239,7 +1239,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// A single 3D chart group takes the walls-and-floors style for the plot area instead
 			// of the plot area style.
 			var mainChart3D = ChartCount == 1 && GetChart(0).Use3DPlotArea;
-			var targetSp = chartObject.GetChartElementSpPr(mainChart3D ? ChartElement.WallsAndFloors : ChartElement.PlotArea, null, _spPr);
+			var targetSp = chartObject.GetChartElementSpPr(mainChart3D ? ChartElement.PlotArea3D : ChartElement.PlotArea, null, _spPr);
 			var plotAreaShape = new PlotAreaShape(this, targetSp)
 			{
 				CanMove = Moving.None,
@@ -3978,7 +3978,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 		internal void InitializeSpPr(ChartObject chartObject, ChartType chartType)
 		{
-			_spPr = chartObject.GetChartElementSpPr(ChartHelper.Is3D(chartType) ? ChartElement.WallsAndFloors : ChartElement.PlotArea, null, null);
+			_spPr = chartObject.GetChartElementSpPr(ChartHelper.Is3D(chartType) ? ChartElement.PlotArea3D : ChartElement.PlotArea, null, null);
 
 			Axis primaryCat, primaryVal, secondaryCat, secondaryVal;
 			SeriesAxis seriesAx;
@@ -4491,7 +4491,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		internal void ShowTickMarks(TickMark? majorTickMark, TickMark? minorTickMark)
+		internal void ShowTickMarks(TickMark? majorTickMark = TickMark.None, TickMark? minorTickMark = TickMark.None)
 		{
 			for (int i = 0, count = _axes._size; i < count; ++i)
 			{
@@ -4507,7 +4507,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		internal void ShowPrimaryAxisTickMarks(TickMark primaryCatMajor, TickMark primaryValueMajor, TickMark seriesMajor = TickMark.None, TickMark primaryCatMinor = TickMark.None, TickMark primaryValueMinor = TickMark.None, TickMark seriesMinor = TickMark.None)
+		internal void ShowPrimaryAxisTickMarks(TickMark primaryCatMajor, TickMark primaryValueMajor = TickMark.None, TickMark seriesMajor = TickMark.None, TickMark primaryCatMinor = TickMark.None, TickMark primaryValueMinor = TickMark.None, TickMark seriesMinor = TickMark.None)
 		{
 			Axis primaryCat, primaryVal;
 			SeriesAxis seriesAx;
@@ -4544,7 +4544,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		internal void ApplyAxisLayout(ChartObject chartObject, ChartElement chartElement, AxisType[] axisVisibilities)
+		internal void ApplyAxisLayout(ChartObject chartObject, ChartElement chartElement, params AxisType[] axisVisibilities)
 		{
 			ApplyAxisLayout(chartObject, chartElement, axisVisibilities, false);
 		}
@@ -4753,15 +4753,16 @@ namespace GrapeCity.Spreadsheet.Charts
 							case ChartType.Pie:
 							case ChartType.Doughnut:
 							case ChartType.Pie3D:
-							case ChartType.OfPie:
+							case ChartType.PieOfPie:
+							case ChartType.BarOfPie:
 								label.ApplyDataLabels(chartObject, DataLabelVisibilities.CategoryName | DataLabelVisibilities.Value);
 								break;
 							case ChartType.Bubble:
 							case ChartType.XYScatter:
-							case ChartType.StockHighLowClose:
-							case ChartType.StockOpenHighLowClose:
-							case ChartType.StockVolumeHighLowClose:
-							case ChartType.StockVolumeOpenHighLowClose:
+							case ChartType.StockHLC:
+							case ChartType.StockOHLC:
+							case ChartType.StockVHLC:
+							case ChartType.StockVOHLC:
 								label.ApplyDataLabels(chartObject, DataLabelVisibilities.Value);
 								break;
 							default:
@@ -5560,7 +5561,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				_dataTable.ClearToMatchStyle(chartObject, keepCustomSettingsOnly);
 			}
 
-			this._spPr = chartObject.ClearToMatchStyle(this._spPr, chartObject.Is3D ? ChartElement.WallsAndFloors : ChartElement.PlotArea, keepCustomSettingsOnly, true);
+			this._spPr = chartObject.ClearToMatchStyle(this._spPr, chartObject.Is3D ? ChartElement.PlotArea3D : ChartElement.PlotArea, keepCustomSettingsOnly, true);
 		}
 
 		internal void ReplaceChartStyleColor(ChartObject chartObject)
@@ -5586,7 +5587,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 		private protected virtual ShapeProperties GetDefaultSpPr(ChartObject chartObject)
 		{
-			return chartObject.GetChartElementSpPr(chartObject.Is3D ? ChartElement.WallsAndFloors : ChartElement.PlotArea, null, _spPr);
+			return chartObject.GetChartElementSpPr(chartObject.Is3D ? ChartElement.PlotArea3D : ChartElement.PlotArea, null, _spPr);
 		}
 
 		internal void ApplyChartStyle(ChartObject chartObject)

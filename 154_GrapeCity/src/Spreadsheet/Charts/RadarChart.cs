@@ -12,7 +12,6 @@ using GrapeCity.Spreadsheet.Charts.Drawing;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Helpers;
-using GrapeCity.Spreadsheet.Internal;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Readers;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
@@ -1008,7 +1007,7 @@ namespace GrapeCity.Spreadsheet.Charts
             _catAxId = primaryValueAxis.CrossAx;
         }
 
-        internal override ChartType GetChartType(ChartObject chartObject, Series series)
+        internal override ChartType GetChartType(ChartObject chartObject = null, Series series = null)
         {
             if (_radarStyle == RadarStyle.Filled)
                 return ChartType.RadarFilled;

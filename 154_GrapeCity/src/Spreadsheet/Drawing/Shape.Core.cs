@@ -15,13 +15,161 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// <summary>The connectors whose ends are attached to this shape.</summary>
         internal DynamicArray<ConnectionShape> _connectors;
         internal ShapeProperties _shapeProperties;
+        /// <summary>The macro the shape runs when clicked (the macro attribute), or null.</summary>
+        internal string _macro;
+        /// <summary>Whether the shape is published with the sheet (fPublished).</summary>
+        internal bool _published;
+        /// <summary>Whether the text's margins are chosen automatically (a note's inset mode auto).</summary>
+        internal bool _insetAuto;
+        /// <summary>The formula whose value is the shape's text (the textlink attribute), or null.</summary>
+        internal string _textLink;
         /// <summary>The shape's text, or null while it has none.</summary>
         internal GrapeCity.Drawing.TextDocument _txBody;
+
+        // The preset geometries, built on demand by GetBuiltinShapeProperties; indexed by the
+        // preset's AutoShapeType value - 1 (Line .. ChartPlus).
+        private static readonly ShapeProperties[] builtinShapeProperties = new ShapeProperties[(int)AutoShapeType.ChartPlus];
+
+        /// <summary>
+        /// A shape with the given properties; a group or a chart part may start with none.
+        /// </summary>
+        internal Shape(ShapeProperties shapeProperties)
+        {
+            _shapeProperties = shapeProperties;
+            _childShapes = new DynamicArray<Shape>(0);
+            _connectors = new DynamicArray<ConnectionShape>(0);
+        }
+
+        /// <summary>
+        /// A shape of the given kind, with new properties that hold the kind's preset geometry.
+        /// </summary>
+        internal Shape(AutoShapeType type)
+            : this(new ShapeProperties(true), type)
+        {
+        }
+
+        /// <summary>
+        /// A shape with the given properties made the given kind: properties of another kind take
+        /// the kind (and, for a preset, its geometry), so callers pass properties they own.
+        /// </summary>
+        internal Shape(ShapeProperties shapeProperties, AutoShapeType type)
+            : this(shapeProperties)
+        {
+            if (shapeProperties != null && type != AutoShapeType.Unspecified && shapeProperties._autoShapeType != type)
+            {
+                shapeProperties.ChangeShapeType(type);
+                if (type >= AutoShapeType.Line && type <= AutoShapeType.ChartPlus)
+                    GetBuiltInShapeProperties();
+            }
+        }
+
+        /// <summary>
+        /// Lays the preset geometry of the shape's kind onto its properties, with the preset's
+        /// connection sites and adjust handles; chart parts and data labels take fewer.
+        /// </summary>
+        private protected virtual void GetBuiltInShapeProperties()
+        {
+            GetBuiltinShapeProperties(_shapeProperties._autoShapeType, _shapeProperties);
+        }
 
         internal ShapeProperties ShapeProperties
         {
             get { return _shapeProperties; }
             set { _shapeProperties = value; }
+        }
+
+        internal override void AddChild(DrawingObject child, int index = -1)
+        {
+            InsertChild((Shape)child, index, true);
+        }
+
+        /// <summary>
+        /// Sets the adjust value at the index (the geometry's avLst guide, in the schema's units);
+        /// with addIfNecessary an index past the last adds adjust guides up to it. The shape gets
+        /// guides of its own (the preset's stay as they are) and their cached results go; a grouped
+        /// shape's group takes its new anchor when updateParentBoundary is set.
+        /// </summary>
+        internal void SetAdjustmentValue(int index, double value, bool updateParentBoundary = true, bool addIfNecessary = false)
+        {
+            var spPr = _shapeProperties.GetMutableSpPr();
+            if (index >= spPr._adjustValues._size && !addIfNecessary)
+                return;
+            spPr._shapeGuideStorage = spPr._shapeGuideStorage.Clone();
+            spPr._adjustValues = spPr._adjustValues.Clone();
+            while (spPr._adjustValues._size <= index)
+                spPr._adjustValues.Add(spPr._shapeGuideStorage.Add(new ShapeGuide("adj" + (spPr._adjustValues._size + 1), ShapeGuide.Formula.val, 0d)));
+            var guides = spPr._shapeGuideStorage._shapeGuides;
+            guides._innerArray[spPr._adjustValues._innerArray[index]]._param1 = new AdjCoordinate(value);
+            for (int i = 0; i < guides._size; i++)
+                guides._innerArray[i].ResetCache();
+            _shapeProperties = spPr;
+            if (updateParentBoundary && _parent is GroupShape group)
+                group.RecalculateAnchorPoint();
+        }
+
+        /// <summary>Gets the connectors attached to the shape.</summary>
+        internal IReadonlyArray<ConnectionShape> Connectors
+        {
+            get { return this; }
+        }
+
+        /// <summary>
+        /// Connects the begin (or end) of the connector to the connection site of this shape and
+        /// lists the connector here.
+        /// </summary>
+        internal void Attach(ConnectionShape connector, bool begin, int connectionSite)
+        {
+            ref var point = ref begin ? ref connector._beginConnectionPoint : ref connector._endConnectionPoint;
+            point._shape = this;
+            point._id = _cNvPr._id;
+            point._index = connectionSite;
+            if (!_connectors.Contains(connector))
+                _connectors.Add(connector);
+        }
+
+        /// <summary>
+        /// Disconnects the begin (or end) of the connector from this shape; the connector stays
+        /// listed while its other end is attached here too.
+        /// </summary>
+        internal void Detach(ConnectionShape connector, bool begin)
+        {
+            connector.DisconnectData(begin);
+            var other = begin ? connector._endConnectionPoint._shape : connector._beginConnectionPoint._shape;
+            if (other != this)
+                _connectors.Remove(connector);
+        }
+
+        /// <summary>
+        /// Adds the other shape's children after this shape's own (chart layers laid out apart,
+        /// merged into one).
+        /// </summary>
+        internal void AppendChilds(Shape shape)
+        {
+            for (int i = 0, n = shape._childShapes._size; i < n; i++)
+                AddChild(shape._childShapes._innerArray[i]);
+        }
+
+        /// <summary>
+        /// Puts the child among this shape's children at the z-order given (at the end for -1 or
+        /// one past the last), makes this shape its parent and gives it this shape's drawing. The
+        /// children's z-orders are their indexes here.
+        /// </summary>
+        internal void InsertChild(Shape child, int zOrder, bool autoDetectGroupBox)
+        {
+            int count = _childShapes._size;
+            if (zOrder < 0 || zOrder >= count)
+            {
+                zOrder = count;
+                _childShapes.Add(child);
+            }
+            else
+            {
+                _childShapes.Insert(zOrder, child);
+            }
+            for (int i = zOrder, n = _childShapes._size; i < n; i++)
+                _childShapes._innerArray[i].SetZOrderDirect(i);
+            child._parent = this;
+            child.SetWorksheetDrawing(WorksheetDrawing, autoDetectGroupBox);
         }
 
         /// <summary>
@@ -133,6 +281,161 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
 
+        /// <summary>
+        /// Gets or sets whether the user may edit the shape's text (null: the kind decides); the
+        /// shape properties hold it, so it is set on properties of this shape's own.
+        /// </summary>
+        public virtual bool? CanEditText
+        {
+            get { return _shapeProperties?.CanEditText; }
+            set
+            {
+                _shapeProperties = _shapeProperties.GetMutableSpPr();
+                _shapeProperties.CanEditText = value;
+            }
+        }
+
+        /// <summary>Gets or sets whether the text's margins are chosen automatically.</summary>
+        internal virtual bool AutoMargins
+        {
+            get { return _insetAuto; }
+            set { _insetAuto = value; }
+        }
+
+        /// <summary>Gets whether the rotation handle is shown: when the shape can rotate.</summary>
+        public virtual bool ShowRotation
+        {
+            get { return CanRotate; }
+        }
+
+        /// <summary>Gets whether the shape's adjust handles are shown; chart parts decide per part.</summary>
+        public virtual bool ShowAdjustHandles
+        {
+            get { return true; }
+        }
+
+        /// <summary>Gets whether the shape can be selected together with others; notes and chart parts cannot.</summary>
+        public virtual bool CanMultipleSelect
+        {
+            get { return true; }
+        }
+
+        /// <summary>Gets whether the shape's points can be edited; notes and controls say no.</summary>
+        public virtual bool CanEditPoints
+        {
+            get { return true; }
+        }
+
+        /// <summary>Gets whether the selection is drawn while a command works on the shape; notes say yes.</summary>
+        public virtual bool ShowSelectionOnProcessing
+        {
+            get { return false; }
+        }
+
+        /// <summary>Gets whether the selected shape takes the user's clicks itself; graphic frames do.</summary>
+        public virtual bool IsSelectedInteractionSupported
+        {
+            get { return false; }
+        }
+
+        /// <summary>Gets or sets the left edge in pixels.</summary>
+        public double Left
+        {
+            get { return Bounds.Left; }
+            set { var r = Bounds; SetBounds(new GrapeCity.Drawing.Rectangle(value, r.Top, value + r.Width, r.Bottom)); }
+        }
+
+        /// <summary>Gets or sets the top edge in pixels.</summary>
+        public double Top
+        {
+            get { return Bounds.Top; }
+            set { var r = Bounds; SetBounds(new GrapeCity.Drawing.Rectangle(r.Left, value, r.Right, value + r.Height)); }
+        }
+
+        /// <summary>Gets or sets the width in pixels; the left edge stays.</summary>
+        public double Width
+        {
+            get { return Bounds.Width; }
+            set { var r = Bounds; SetBounds(new GrapeCity.Drawing.Rectangle(r.Left, r.Top, r.Left + value, r.Bottom)); }
+        }
+
+        /// <summary>Gets or sets the height in pixels; the top edge stays.</summary>
+        public double Height
+        {
+            get { return Bounds.Height; }
+            set { var r = Bounds; SetBounds(new GrapeCity.Drawing.Rectangle(r.Left, r.Top, r.Right, r.Top + value)); }
+        }
+
+        /// <summary>
+        /// Moves the shape to the rectangle: in a worksheet drawing its cell anchors take the
+        /// rectangle as its placement stores it; otherwise (a chart part) its bounds do.
+        /// </summary>
+        private void SetBounds(GrapeCity.Drawing.Rectangle rect)
+        {
+            if (WorksheetDrawing != null)
+                WorksheetDrawing.UpdateDrawingObjectAnchorPoints(this, ref rect);
+            else
+                BoundsCore = rect;
+            NotifyUI();
+        }
+
+        /// <summary>Gets or sets the shape's text (its txBody), or null while it has none.</summary>
+        internal GrapeCity.Drawing.TextDocument TextDocument
+        {
+            get { return _txBody; }
+            set { _txBody = value; }
+        }
+
+        /// <summary>Gets or sets whether a click selects the shape; chart geometry passes clicks to its parent.</summary>
+        internal bool Selectable { get; set; } = true;
+
+        /// <summary>Gets or sets whether the shape's selection is drawn.</summary>
+        internal bool ShowSelection { get; set; } = true;
+
+        /// <summary>
+        /// Gets or sets whether the bounds are absolute; chart parts keep theirs relative to the
+        /// parent (the unit square fills it).
+        /// </summary>
+        internal bool IsAbsoluteSize { get; set; } = true;
+
+        /// <summary>Gets or sets whether the shape is scaled with the screen's DPI.</summary>
+        internal bool DpiAwareness { get; set; } = true;
+
+        /// <summary>Gets or sets whether the shape's text is drawn for sharpness; chart parts ask for it.</summary>
+        internal bool RequireTextSharpness { get; set; }
+
+        /// <summary>Makes the bounds relative to the parent rectangle (the unit square fills it).</summary>
+        internal virtual void ToRelative(GrapeCity.Drawing.Rectangle parentRect)
+        {
+            BoundsCore = BoundsCore.RelativeTo(parentRect);
+        }
+
+        /// <summary>Makes relative bounds absolute again within the parent rectangle.</summary>
+        internal virtual void FromRelative(GrapeCity.Drawing.Rectangle parentRect)
+        {
+            BoundsCore = parentRect.ApplyRelative(BoundsCore);
+        }
+
+        /// <summary>
+        /// The rectangle that holds <paramref name="rect"/> turned by <paramref name="rotation"/>
+        /// degrees about its centre.
+        /// </summary>
+        internal GrapeCity.Drawing.Rectangle GetRotatedRectangle(GrapeCity.Drawing.Rectangle rect, double rotation)
+        {
+            if (rotation == 0)
+                return rect;
+            var corners = GrapeCity.Drawing.GeometryHelper.Rotate(rect, GrapeCity.Drawing.GeometryHelper.ToRadians(rotation));
+            double left = corners[0].X, top = corners[0].Y, right = left, bottom = top;
+            for (int i = 1; i < corners.Length; i++)
+            {
+                left = System.Math.Min(left, corners[i].X);
+                top = System.Math.Min(top, corners[i].Y);
+                right = System.Math.Max(right, corners[i].X);
+                bottom = System.Math.Max(bottom, corners[i].Y);
+            }
+            return new GrapeCity.Drawing.Rectangle(left, top, right, bottom);
+        }
+
         /// <summary>Gets whether the shape is a connector; ConnectionShape says yes.</summary>
         public virtual bool Connector
         {
@@ -183,6 +486,61 @@ namespace GrapeCity.Spreadsheet.Drawing
         IShape IGroupShapes.this[int index]
         {
             get { return _childShapes._innerArray[index]; }
+        }
+
+        /// <summary>Gets the shape's adjust handles (its geometry's ahLst).</summary>
+        internal IShapeAdjustHandles AdjustHandles
+        {
+            get { return this; }
+        }
+
+        int IShapeAdjustHandles.Count
+        {
+            get { return _shapeProperties == null ? 0 : _shapeProperties._adjustHandles._size; }
+        }
+
+        ShapeAdjustHandle IShapeAdjustHandles.this[int index]
+        {
+            get { return new ShapeAdjustHandle(this, index); }
+        }
+
+        /// <summary>Gets the shape's connection sites (its geometry's cxnLst).</summary>
+        internal IShapeConnectionSites ConnectionSites
+        {
+            get { return this; }
+        }
+
+        int IShapeConnectionSites.Count
+        {
+            get { return _shapeProperties == null ? 0 : _shapeProperties._connectionSites._size; }
+        }
+
+        ShapeConnectionSite IShapeConnectionSites.this[int index]
+        {
+            get { return new ShapeConnectionSite(this, index); }
+        }
+
+        /// <summary>
+        /// Gets where the connection site at the index is when the shape fills the rectangle; with
+        /// transform the site is flipped and turned with the shape (about the rectangle's centre).
+        /// </summary>
+        internal GrapeCity.Drawing.Point GetConnectionSiteLocation(int index, GrapeCity.Drawing.Rectangle bounds, bool transform)
+        {
+            ref var site = ref _shapeProperties._connectionSites._innerArray[index];
+            var rect = bounds;
+            double x = site._position._x.Evaluate(this, ref rect, false);
+            double y = site._position._y.Evaluate(this, ref rect, false);
+            if (transform)
+            {
+                double cx = (bounds.Left + bounds.Right) / 2, cy = (bounds.Top + bounds.Bottom) / 2;
+                if (HorizontalFlip)
+                    x = 2 * cx - x;
+                if (VerticalFlip)
+                    y = 2 * cy - y;
+                var p = GrapeCity.Drawing.GeometryHelper.Rotate(new GrapeCity.Drawing.Point(cx, cy), new GrapeCity.Drawing.Point(x, y), GrapeCity.Drawing.GeometryHelper.ToRadians(Rotation));
+                return p;
+            }
+            return new GrapeCity.Drawing.Point(x, y);
         }
 
         int IReadonlyArray<ConnectionShape>.Length
