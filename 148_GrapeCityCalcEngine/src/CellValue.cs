@@ -19,6 +19,8 @@ namespace GrapeCity.CalcEngine
         internal DateTime _date;
         internal TimeSpan _timeSpan;
         internal object _obj;
+        // the value of an Integer cell (rich value data)
+        internal int _integer;
         internal DelegateValue _delegate;
         internal ArrayConstants _valuesArray;
         // a reference held by an array element (Reference)
@@ -154,6 +156,12 @@ namespace GrapeCity.CalcEngine
         internal void SetZero() => SetValue(0d);
 
         internal void SetValue(int value) => SetValue((double)value);
+
+        internal void SetIntegerValue(int value)
+        {
+            _integer = value;
+            _valueType = ValueType.Integer;
+        }
 
         public void SetValue(double value)
         {

@@ -110,7 +110,7 @@ namespace GrapeCity.Spreadsheet
 				this.ImportFormulaValue(row, cellValue._date);
 				break;
 			case GrapeCity.CalcEngine.ValueType.Object:
-				this.ImportFormulaValue(row, (object)cellValue._object);
+				this.ImportFormulaValue(row, (object)cellValue._obj);
 				break;
 			default:
 				this.ImportFormulaValue(row, 0.0);

@@ -449,7 +449,7 @@ namespace GrapeCity.Spreadsheet
 					SetValue(row, cellValue._timeSpan);
 					break;
 				case ValueType.AnyObject:
-					SetObject(row, row, cellValue._object);
+					SetObject(row, row, cellValue._obj);
 					break;
 				case ValueType.EmbeddedStringId:
 					SetValue(row, CalcError.Value);
@@ -687,15 +687,15 @@ namespace GrapeCity.Spreadsheet
 					formulaData.SetValue(v._timeSpan);
 					return;
 				case ValueType.AnyObject:
-					formulaData.SetCustomValue(v._object);
+					formulaData.SetCustomValue(v._obj);
 					return;
 				case ValueType.SpilledArray:
 					formulaData._valueType = FormulaData.ValueType.SpilledArray;
-					formulaData.ArrayReference = (CellRange)v._object;
+					formulaData.ArrayReference = (CellRange)v._obj;
 					return;
 				case ValueType.SpilledArrayError:
 					formulaData._valueType = FormulaData.ValueType.SpilledArrayError;
-					formulaData.ArrayReference = (CellRange)v._object;
+					formulaData.ArrayReference = (CellRange)v._obj;
 					return;
 				default:
 					formulaData._valueType = FormulaData.ValueType.Null;

@@ -616,7 +616,7 @@ namespace GrapeCity.Spreadsheet
                 ref CellValue firstValue = ref formulaData.ArrayReference.FirstValue;
                 if (firstValue._valueType == ValueType.Object)
                 {
-                  ExportObject(ref exportData, firstValue._object);
+                  ExportObject(ref exportData, firstValue._obj);
                   return;
                 }
                 exportData.ExportCellValue(ref firstValue);
@@ -661,7 +661,7 @@ namespace GrapeCity.Spreadsheet
               // A range result counts as an object cell only if the formula is flagged as
               // returning an object and the first value is an object.
               if ((expressionFlags & ExpressionFlags.ReturnsObject) != 0 && resultRange.FirstValue.Type2 == ValueType.Object)
-                cellObject = resultRange.FirstValue._object;
+                cellObject = resultRange.FirstValue._obj;
             }
             else if (resultObject is CellImage || resultObject is VisualizationData)
             {
@@ -672,7 +672,7 @@ namespace GrapeCity.Spreadsheet
           {
             global::CellRange arrayRange = formulaData.ArrayReference;
             if (arrayRange.FirstValue.Type2 == ValueType.Object)
-              cellObject = arrayRange.FirstValue._object;
+              cellObject = arrayRange.FirstValue._obj;
           }
 
           if (cellObject != null)

@@ -935,14 +935,14 @@ namespace GrapeCity.Spreadsheet
                         break;
 
                     case GrapeCity.CalcEngine.ValueType.Object:
-                        VisualizationData visualizationData = spilledValue._object as VisualizationData;
+                        VisualizationData visualizationData = spilledValue._obj as VisualizationData;
                         if (visualizationData != null)
                         {
                             GetFormatResult(columnData, visualizationData.MainValue, dataFormatter, out result);
                         }
                         else
                         {
-                            result = dataFormatter.Format((object)spilledValue._object, FormatOptions.None);
+                            result = dataFormatter.Format((object)spilledValue._obj, FormatOptions.None);
                         }
 
                         break;

@@ -798,7 +798,7 @@ namespace GrapeCity.Spreadsheet
             // Arbitrary objects reach the formula engine as Anything, with no attempt at
             // conversion.
             cellValue._valueType = GrapeCity.CalcEngine.ValueType.Anything;
-            cellValue._object = anything;
+            cellValue._obj = anything;
             break;
           case DataType.Boolean:
             cellValue._valueType = GrapeCity.CalcEngine.ValueType.Logical;

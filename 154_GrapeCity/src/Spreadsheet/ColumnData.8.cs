@@ -482,7 +482,7 @@ namespace GrapeCity.Spreadsheet
 									// Without directValue, chart-style visualization results show
 									// their main value instead of the object.
 									if (!directValue && formulaDataHeap[arrayIndex].ArrayReference.FirstValue._valueType == GrapeCity.CalcEngine.ValueType.Object
-										&& formulaDataHeap[arrayIndex].ArrayReference.FirstValue._object is VisualizationData visualizationData)
+										&& formulaDataHeap[arrayIndex].ArrayReference.FirstValue._obj is VisualizationData visualizationData)
 									{
 										result.SetValue(visualizationData.MainValue);
 									}

@@ -1060,11 +1060,11 @@ namespace GrapeCity.Spreadsheet
                     break;
 
                 case GrapeCity.CalcEngine.ValueType.Object:
-                    RichText rt = cellValue._object as RichText;
+                    RichText rt = cellValue._obj as RichText;
                     if (rt != null)
                         this.SetValue(row, column, rt);
                     else
-                        this.SetValue(row, column, cellValue._object, notify: true);
+                        this.SetValue(row, column, cellValue._obj, notify: true);
                     break;
 
                 default:

@@ -2826,7 +2826,7 @@ namespace GrapeCity.Spreadsheet
 						// For a table input cell, an injected value is replaced by the override
 						// value it wraps.
 						if (arrayReference.FirstValue._valueType == ValueType.Injected && (columnData.GetFormulaDataRef(row)._flags & FormulaData.FormulaDataFlags.TableInputValue) != 0 
-							&& arrayReference.FirstValue._object is InjectedValue injectedValue)
+							&& arrayReference.FirstValue._obj is InjectedValue injectedValue)
 						{
 							arrayReference.FirstValue = injectedValue._overrideValue;
 						}

@@ -849,7 +849,7 @@ namespace GrapeCity.Spreadsheet
 														var item = spillRef.ArrayValues.GetArrayItemRef(0, 0);
 														if (item._valueType == GrapeCity.CalcEngine.ValueType.Object)
 														{
-															if (item._object is IRichValue rv)
+															if (item._obj is IRichValue rv)
 																v.Add(rv);
 														}
 													}
