@@ -1,3 +1,5 @@
+using System;
+
 namespace GrapeCity.Core
 {
     /// <summary>
@@ -18,5 +20,30 @@ namespace GrapeCity.Core
         public DocumentPropertyType Type { get; set; }
 
         public object Value { get; set; }
+
+        // Typed views of Value for the built-in properties (DocumentProperties).
+        internal string Text
+        {
+            get => Value as string ?? Value?.ToString();
+            set => Value = value;
+        }
+
+        internal long Number
+        {
+            get
+            {
+                // A text value (e.g. a revision number read from a file) counts when it parses.
+                if (Value is string text)
+                    return long.TryParse(text, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out long number) ? number : 0;
+                return Value == null ? 0 : Convert.ToInt64(Value, System.Globalization.CultureInfo.InvariantCulture);
+            }
+            set => Value = value;
+        }
+
+        internal DateTime Date
+        {
+            get => Value is DateTime date ? date : DateTime.MinValue;
+            set => Value = value;
+        }
     }
 }
