@@ -1,6 +1,5 @@
 namespace GrapeCity.Spreadsheet
 {
-    using CalcEngine = GrapeCity.CalcEngine;
     using System;
     using System.Linq;
     using System.Runtime.InteropServices;
@@ -24,7 +23,7 @@ namespace GrapeCity.Spreadsheet
         /// Sets up reading for a range or constant array. RemainCount is rows times columns, and
         /// the buffer is allocated once and reused by every FetchValues call.
         /// </summary>
-        internal BufferLoader(CalcEngine.Value result, CalcEngine.EvaluationContext context)
+        internal BufferLoader(GrapeCity.CalcEngine.Value result, GrapeCity.CalcEngine.EvaluationContext context)
         {
                 switch (result._valueType)
                 {
@@ -43,7 +42,7 @@ namespace GrapeCity.Spreadsheet
                         // context.
                         WorksheetBase sheet = (WorksheetBase)(result.ReferenceSource ?? context._contextRefSource);
                         WorksheetDataStorage dataStorage = sheet._dataStorage;
-                        CalcEngine.RangeReference accessibleReference = result.GetAccessibleReference(context);
+                        GrapeCity.CalcEngine.RangeReference accessibleReference = result.GetAccessibleReference(context);
 
                         // Set jumpers to each columns.
                         Jumpers = new ColumnDataJumper[accessibleReference.Column2 - accessibleReference.Column + 1];
@@ -94,13 +93,13 @@ namespace GrapeCity.Spreadsheet
         /// Fills NumberBufferArray with the next chunk; only the first FetchCount growth of this
         /// call is valid, and other value types leave the buffer unchanged.
         /// </summary>
-        internal void FetchValues(CalcEngine.Value result, CalcEngine.EvaluationContext context)
+        internal void FetchValues(GrapeCity.CalcEngine.Value result, GrapeCity.CalcEngine.EvaluationContext context)
         {
             switch (result._valueType)
             {
                 case GrapeCity.CalcEngine.ValueType.ArrayConstants:
                 {
-                    CalcEngine.ArrayConstants arrayConstants = result.GetValuesArray();
+                    GrapeCity.CalcEngine.ArrayConstants arrayConstants = result.GetValuesArray();
                     FetchValues(context, arrayConstants);
                     break;
                 }
@@ -118,9 +117,9 @@ namespace GrapeCity.Spreadsheet
 
         }
 
-        private void FetchValues(CalcEngine.EvaluationContext context,
+        private void FetchValues(GrapeCity.CalcEngine.EvaluationContext context,
             WorksheetBase sheet,
-            CalcEngine.Value result)
+            GrapeCity.CalcEngine.Value result)
         {
             // Each call fills at most BUFFER_SIZE slots; RemainCount and FetchCount are advanced
             // up front, so later calls resume from the counts even if the loop below ends early.
@@ -129,7 +128,7 @@ namespace GrapeCity.Spreadsheet
             FetchCount = FetchCount + remain;
 
             int index2 = 0;
-            CalcEngine.RangeReference range = result.GetAccessibleReference(context);
+            GrapeCity.CalcEngine.RangeReference range = result.GetAccessibleReference(context);
 
             do
             {
@@ -208,7 +207,7 @@ namespace GrapeCity.Spreadsheet
         /// Converts the cell the jumper points at into a double. Negative infinity means empty or
         /// non-numeric; errors are written to context.Error and also give negative infinity.
         /// </summary>
-        private double GetValueFromDataColumn(ColumnDataJumper jumper, CalcEngine.EvaluationContext context)
+        private double GetValueFromDataColumn(ColumnDataJumper jumper, GrapeCity.CalcEngine.EvaluationContext context)
         {
             int lastIndex = jumper.ArrayIndex;
             ColumnData columnData = jumper.ColumnData;
@@ -287,7 +286,7 @@ namespace GrapeCity.Spreadsheet
                         // Dates are kept as the 64-bit form produced by DateTime.ToBinary, and
                         // converted to a serial number using the workbook's 1904 setting.
                         DateTime date = DateTime.FromBinary(arr[lastIndex]);
-                        return CalcEngine.CalcHelper.ToNumber(date, context._date1904, context.ExcelDateTimeCompatible);
+                        return GrapeCity.CalcEngine.CalcHelper.ToNumber(date, context._date1904, context.ExcelDateTimeCompatible);
                     }
                 case ColumnData.DataType.Formula:
                     {
@@ -319,12 +318,12 @@ namespace GrapeCity.Spreadsheet
 
                             case FormulaData.ValueType.Date:
                                 {
-                                    return CalcEngine.CalcHelper.ToNumber(formulaData[lastIndex].Date, context.Date1904, context.ExcelDateTimeCompatible);
+                                    return GrapeCity.CalcEngine.CalcHelper.ToNumber(formulaData[lastIndex].Date, context.Date1904, context.ExcelDateTimeCompatible);
                                 }
 
                             case FormulaData.ValueType.TimeSpan:
                                 {
-                                    return CalcEngine.CalcHelper.ToNumber(formulaData[lastIndex].TimeSpan);
+                                    return GrapeCity.CalcEngine.CalcHelper.ToNumber(formulaData[lastIndex].TimeSpan);
                                 }
 
                             case FormulaData.ValueType.Zero:
@@ -334,7 +333,7 @@ namespace GrapeCity.Spreadsheet
 
                             case FormulaData.ValueType.SpilledArrayError:
                                 {
-                                    context.Error = CalcEngine.CalcError.SpillError;
+                                    context.Error = GrapeCity.CalcEngine.CalcError.SpillError;
                                     break;
                                 }
 
@@ -354,9 +353,9 @@ namespace GrapeCity.Spreadsheet
                                         case GrapeCity.CalcEngine.ValueType.Number:
                                             return item._number;
                                         case GrapeCity.CalcEngine.ValueType.Date:
-                                            return CalcEngine.CalcHelper.ToNumber(item._date, context.Date1904, context.ExcelDateTimeCompatible);
+                                            return GrapeCity.CalcEngine.CalcHelper.ToNumber(item._date, context.Date1904, context.ExcelDateTimeCompatible);
                                         case GrapeCity.CalcEngine.ValueType.TimeSpan:
-                                            return CalcEngine.CalcHelper.ToNumber(item._timeSpan);
+                                            return GrapeCity.CalcEngine.CalcHelper.ToNumber(item._timeSpan);
                                     }
 
                                     break;
@@ -372,15 +371,15 @@ namespace GrapeCity.Spreadsheet
                         // DoubleToInt64Bits gets the ticks back without any numeric conversion.
                         double value = columnData._doubleHeap.Values[lastIndex];
                         long valueDate = BitConverter.DoubleToInt64Bits(value);
-                        return CalcEngine.CalcHelper.ToNumber(new TimeSpan(valueDate));
+                        return GrapeCity.CalcEngine.CalcHelper.ToNumber(new TimeSpan(valueDate));
                     }
             }
 
             return double.NegativeInfinity;
         }
 
-        private void FetchValues(CalcEngine.EvaluationContext context,
-                                 CalcEngine.ArrayConstants arr)
+        private void FetchValues(GrapeCity.CalcEngine.EvaluationContext context,
+                                 GrapeCity.CalcEngine.ArrayConstants arr)
         {
             int index2 = 0;
             var items = arr.GetArrayItems();
@@ -401,11 +400,11 @@ namespace GrapeCity.Spreadsheet
                         break;
 
                     case GrapeCity.CalcEngine.ValueType.Date:
-                        NumberBufferArray[index2] = CalcEngine.CalcHelper.ToNumber(items[i]._date, context._date1904, context.ExcelDateTimeCompatible);
+                        NumberBufferArray[index2] = GrapeCity.CalcEngine.CalcHelper.ToNumber(items[i]._date, context._date1904, context.ExcelDateTimeCompatible);
                         break;
 
                     case GrapeCity.CalcEngine.ValueType.TimeSpan:
-                        NumberBufferArray[index2] = CalcEngine.CalcHelper.ToNumber(items[i]._timeSpan);
+                        NumberBufferArray[index2] = GrapeCity.CalcEngine.CalcHelper.ToNumber(items[i]._timeSpan);
                         break;
 
                     default:

@@ -11,6 +11,7 @@ using System.Runtime.Serialization.Json;
 using Path = System.IO.Path;
 using System.ComponentModel;
 using GrapeCity.CalcEngine;
+using Expression = GrapeCity.CalcEngine.Expression;
 using GrapeCity.Spreadsheet.Extensibility;
 
 namespace GrapeCity.Spreadsheet;

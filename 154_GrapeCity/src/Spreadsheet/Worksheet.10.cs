@@ -13,6 +13,7 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Documents.Common;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Excel;
+using CalcError = GrapeCity.CalcEngine.CalcError;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Drawing.Internal;
 using GrapeCity.Spreadsheet.IO.Exchangeable.Intl;
