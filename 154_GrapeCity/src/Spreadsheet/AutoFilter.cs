@@ -4,7 +4,6 @@ using System.Xml;
 
 using GrapeCity.CalcEngine;
 using GrapeCity.Common;
-using GrapeCity.Spreadsheet.CompoundFile;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.IO.Biff12;
 using GrapeCity.Spreadsheet.IO.OpenXml;

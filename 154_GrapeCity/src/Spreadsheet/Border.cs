@@ -2,7 +2,6 @@ using System;
 using GrapeCity.Spreadsheet.IO.Biff12;
 using System.Runtime.CompilerServices;
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.Excel;
 
 namespace GrapeCity.Spreadsheet
 {

@@ -1,6 +1,5 @@
 using System;
 using GrapeCity.Spreadsheet.IO.Biff12;
-using GrapeCity.Spreadsheet.Excel;
 
 namespace GrapeCity.Spreadsheet
 {

@@ -5,12 +5,10 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Xml;
 using GrapeCity.CalcEngine;
-using GrapeCity.CalcEngine.Evaluations;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.Conditional;
 using GrapeCity.Spreadsheet.IO;
 using GrapeCity.Spreadsheet.IO.OpenXml;
-using GrapeCity.Spreadsheet.StyleModel;
 using GrapeCity.Spreadsheet.UI;
 
 namespace GrapeCity.Spreadsheet

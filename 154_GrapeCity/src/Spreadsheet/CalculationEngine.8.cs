@@ -9,7 +9,6 @@ using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.UI;
-using GrapeCity.Spreadsheet.Data.XlsSerializer;
 using BindingFlags = System.Reflection.BindingFlags;
 using TripleDouble = System.Runtime.Intrinsics.Vector256<double>;
 using Object = System.Object;

@@ -1,4 +1,3 @@
-using GrapeCity.Spreadsheet.Serialization;
 
 namespace GrapeCity.Spreadsheet
 {

@@ -1,5 +1,4 @@
 using System;
-using GrapeCity.Spreadsheet.Data.Styles;
 using GrapeCity.Spreadsheet.UI;
 
 namespace GrapeCity.Spreadsheet;

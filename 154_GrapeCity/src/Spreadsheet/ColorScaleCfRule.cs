@@ -7,7 +7,6 @@ using GrapeCity.Spreadsheet.Conditional;
 using GrapeCity.Spreadsheet.IO.Biff12;
 using GrapeCity.Spreadsheet.IO.Exchangeable;
 using GrapeCity.Spreadsheet.IO.OpenXml;
-using GrapeCity.Spreadsheet.Settings;
 
 namespace GrapeCity.Spreadsheet
 {

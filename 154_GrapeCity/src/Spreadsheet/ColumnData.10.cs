@@ -6,7 +6,6 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.Extensibility;
 using ValueType = GrapeCity.Spreadsheet.FormulaData.ValueType;
 
 namespace GrapeCity.Spreadsheet

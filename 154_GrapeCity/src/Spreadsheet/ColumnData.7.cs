@@ -1,9 +1,5 @@
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.CalcEngine;
-using GrapeCity.Spreadsheet.ChartsV2;
-using GrapeCity.Spreadsheet.DataAccess;
-using GrapeCity.Spreadsheet.Formula;
-using GrapeCity.Spreadsheet.ManualOperation;
 using System;
 using System.Data;
 using System.Numerics;

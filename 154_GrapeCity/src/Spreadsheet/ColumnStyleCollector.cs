@@ -1,9 +1,6 @@
 using GrapeCity.CalcEngine;
-using GrapeCity.ComponentModel.DataBinding;
-using GrapeCity.Data;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.Conditional;
-using GrapeCity.Spreadsheet.Excel;
 
 #nullable disable
 

@@ -1,10 +1,7 @@
 using System;
 
 using GrapeCity.CalcEngine;
-using GrapeCity.ComponentModel.DataBinding;
-using GrapeCity.Data;
 using GrapeCity.Spreadsheet.CalcEngine;
-using GrapeCity.Spreadsheet.ProcessModel;
 
 #nullable disable
 

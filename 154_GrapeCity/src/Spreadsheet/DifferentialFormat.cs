@@ -1,6 +1,4 @@
 using GrapeCity.Spreadsheet.Extensions;
-using GrapeCity.Spreadsheet.Json;
-using GrapeCity.Spreadsheet.Xlsx;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,7 +1,6 @@
 using GrapeCity.CalcEngine;
 using System;
 using System.Collections.Generic;
-using GrapeCity.Spreadsheet.IO.Xlsx;
 
 #nullable disable
 namespace GrapeCity.Spreadsheet

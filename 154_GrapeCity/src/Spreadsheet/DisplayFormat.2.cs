@@ -1,5 +1,4 @@
 using GrapeCity.Spreadsheet.API;
-using GrapeCity.Spreadsheet.Data.Styles;
 using GrapeCity.Spreadsheet.Printing;
 
 namespace GrapeCity.Spreadsheet;

@@ -1,4 +1,3 @@
-using GrapeCity.Spreadsheet.Data.Styles;
 using GrapeCity.Spreadsheet.UI;
 
 namespace GrapeCity.Spreadsheet;

@@ -1,6 +1,4 @@
 using GrapeCity.CalcEngine;
-using GrapeCity.CalcEngine.Expressions.Networks;
-using GrapeCity.CalcEngine.Functions;
 using GrapeCity.Spreadsheet.CalcEngine;
 
 namespace GrapeCity.Spreadsheet

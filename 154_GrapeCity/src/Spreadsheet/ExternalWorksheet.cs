@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using GrapeCity.CalcEngine;
 using ValueType = GrapeCity.CalcEngine.ValueType;
 using GrapeCity.Spreadsheet.CalcEngine;
-using GrapeCity.Spreadsheet.ExcelIO;
 using GrapeCity.Spreadsheet.IO;
 using GrapeCity.Spreadsheet.Storages;
 

@@ -12,8 +12,6 @@ using System.Linq;
 using GrapeCity.Spreadsheet.Printing;
 using GrapeCity.Spreadsheet.FormControls;
 using GrapeCity.Spreadsheet.Slicers;
-using GrapeCity.Spreadsheet.PivotTables.Filters;
-using GrapeCity.Spreadsheet.PivotTables.Fields;
 using GrapeCity.Spreadsheet.Extensions;
 
 #if !NETFRAMEWORK && !ngcore && !COREFX

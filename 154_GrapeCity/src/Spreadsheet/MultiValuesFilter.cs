@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using GrapeCity.CalcEngine;
 
 using GrapeCity.Spreadsheet.CalcEngine;
-using GrapeCity.Spreadsheet.Consts;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.IO.Biff12;
 using GrapeCity.Spreadsheet.IO.OpenXml;

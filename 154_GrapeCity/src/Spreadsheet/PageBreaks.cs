@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.SaveLoad.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml;
-using GrapeCity.Spreadsheet.Json;
 using GrapeCity.Spreadsheet.Data;
 using System.Runtime.InteropServices;
 using System.ComponentModel;

@@ -1,5 +1,4 @@
 using System;
-using GrapeCity.Spreadsheet.UI.Dialog;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.CalcEngine;
 

@@ -4,7 +4,6 @@ using System;
 using System.Buffers.Binary;
 using System.Security.Cryptography;
 using System.Xml;
-using GrapeCity.Spreadsheet.Cryptography;
 using GrapeCity.Spreadsheet.IO.Biff12;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 

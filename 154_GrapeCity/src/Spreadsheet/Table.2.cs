@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.Execution;
 using GrapeCity.Spreadsheet.Slicers;
 using GrapeCity.Spreadsheet.UI;
 

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Localization;
-using GrapeCity.Spreadsheet.Services.Converters;
 using GrapeCity.Spreadsheet.Slicers;
-using GrapeCity.Spreadsheet.Xlsx.Primitives;
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.FormattedText;
 using GrapeCity.Spreadsheet.UI;
 using System.Linq;
 

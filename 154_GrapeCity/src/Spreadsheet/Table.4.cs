@@ -1,16 +1,11 @@
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.Calculate;
 using GrapeCity.Spreadsheet.Conditional;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.Events;
 using GrapeCity.Spreadsheet.Extensions;
 using GrapeCity.Spreadsheet.Localization;
-using GrapeCity.Spreadsheet.PivotTable;
 using GrapeCity.Spreadsheet.Slicers;
 using GrapeCity.Spreadsheet.Storages;
 using GrapeCity.Spreadsheet.UI;
-using GrapeCity.Spreadsheet.UI.TreeGrid;
-using GrapeCity.Windows.SpreadSheet.Data;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.UI;
-using GrapeCity.Spreadsheet.DocumentStructure;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.Localization;
-using GrapeCity.Spreadsheet.Storage;
 using GrapeCity.Spreadsheet.Slicers;
 using TableColumnCollection = GrapeCity.Spreadsheet.TableColumn[];
 

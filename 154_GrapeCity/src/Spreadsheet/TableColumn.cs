@@ -1,8 +1,6 @@
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.Biff12;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Drawing.Pictures;
-using GrapeCity.Spreadsheet.Drawing.Shapes;
 using Graph = GrapeCity.Spreadsheet.Drawing.Graph;
 using System.Collections.Generic;
 using System.IO;
@@ -12,7 +10,6 @@ using Path = System.IO.Path;
 using System.ComponentModel;
 using GrapeCity.CalcEngine;
 using Expression = GrapeCity.CalcEngine.Expression;
-using GrapeCity.Spreadsheet.Extensibility;
 
 namespace GrapeCity.Spreadsheet;
 

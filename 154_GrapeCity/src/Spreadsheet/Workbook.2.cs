@@ -6,17 +6,13 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.IO;
 using GrapeCity.Spreadsheet.API;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Implementation;
 using OfficeOpenXml=GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.CalcEngine;
 using System.ComponentModel;
 using System.Security;
 using System.Xml;
 using GrapeCity.Spreadsheet.UI;
-using GrapeCity.Spreadsheet.AsyncExecute;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.Extensions.VText;
-using GrapeCity.Spreadsheet.UndoProvider;
 
 namespace GrapeCity.Spreadsheet
 {

@@ -3,8 +3,6 @@
 using System;
 using System.Collections.Generic;
 using GrapeCity.Spreadsheet.IO;
-using GrapeCity.Spreadsheet.Parsing;
-using GrapeCity.Spreadsheet.Utilities;
 
 namespace GrapeCity.Spreadsheet
 {

@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using GrapeCity.Core;
 using GrapeCity.CalcEngine;
 using UI = GrapeCity.Spreadsheet.UI;
-using GrapeCity.Spreadsheet.Data.CellType;
 namespace GrapeCity.Spreadsheet
 {
     internal sealed class WorkbookStyleStorage

@@ -1,4 +1,3 @@
-using GrapeCity.Documents.Drawing.Internal;
 using GrapeCity.Spreadsheet.Axis;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.Charts;
@@ -15,10 +14,6 @@ using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Excel;
 using CalcError = GrapeCity.CalcEngine.CalcError;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Drawing.Internal;
-using GrapeCity.Spreadsheet.IO.Exchangeable.Intl;
-using GrapeCity.Spreadsheet.Translation;
-using GrapeCity.Spreadsheet.Translation.Intl;
 using GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions;
 
 

@@ -1,14 +1,11 @@
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Shapes;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using GrapeCity.Spreadsheet.Internal;
 using GrapeCity.Spreadsheet.Axis;
 using GrapeCity.Spreadsheet.Layout;
 using GrapeCity.Spreadsheet.UI;
 using GrapeCity.Spreadsheet;
-using GrapeCity.Spreadsheet.Accessor;
 
 #if WPF
 using System.Windows;

@@ -5,14 +5,11 @@ using System.Collections.Generic;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Conditional;
 using GrapeCity.Spreadsheet.UI;
-using GrapeCity.Spreadsheet.Conditional.Internal;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Charts;
-using GrapeCity.Spreadsheet.Concepts;
 using GrapeCity.Spreadsheet.Storages;
 using GrapeCity.Spreadsheet.API;
-using NumFmt.Globalization;
 
 namespace GrapeCity.Spreadsheet
 {

@@ -1,25 +1,18 @@
 using GrapeCity.CalcEngine;
 using GrapeCity.Drawing;
-using GrapeCity.Spreadsheet.std;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.Charts;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Drawing.Spreadsheet;
 using GrapeCity.Spreadsheet.IO.Exchangeable;
 using GrapeCity.Spreadsheet.IO;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.PivotTables;
 using GrapeCity.Spreadsheet.Storages;
 using GrapeCity.Spreadsheet.UI;
-using GrapeCity.Spreadsheet.Util;
 using GrapeCity.Spreadsheet.API;
-using GrapeCity.Drawing.Internal;
 using System.Linq;
 using System.Drawing;
 using Formula = GrapeCity.CalcEngine.Expression;
-using GrapeCity.Spreadsheet.Internal.FormatConditions;
-using GrapeCity.Spreadsheet.Json.Exchangeable;
-using GrapeCity.Spreadsheet.Json;
 using System.Collections.Generic;
 
 namespace GrapeCity.Spreadsheet

@@ -4,12 +4,8 @@ using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.IO;
 using GrapeCity.Spreadsheet.IO.Exchangeable;
 using GrapeCity.Spreadsheet.UI;
-using GrapeCity.Spreadsheet.Util;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.API;
-using GrapeCity.Spreadsheet.Collections.Generic.Intervals;
-using GrapeCity.Spreadsheet.Collections.Specialized;
-using GrapeCity.Spreadsheet.Data.FormulaLike;
 using GrapeCity.Spreadsheet.PivotTables;
 
 namespace GrapeCity.Spreadsheet

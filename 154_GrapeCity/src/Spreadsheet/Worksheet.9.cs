@@ -1,14 +1,11 @@
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.Charts;
-using GrapeCity.Spreadsheet.DataBinding.Framework;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO;
 using GrapeCity.Spreadsheet.IO.Exchangeable;
 using GrapeCity.Spreadsheet.PivotTables;
 using GrapeCity.Spreadsheet.UI;
-using GrapeCity.Windows.SpreadSheet.Data;
-using GrapeCity.Windows.SpreadSheet.Sorting;
 using System;
 using System.Collections.Generic;
 

@@ -1,27 +1,18 @@
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.Api;
 using GrapeCity.Spreadsheet.API;
 using GrapeCity.Spreadsheet.Charts;
 using GrapeCity.Spreadsheet.Core;
-using GrapeCity.Spreadsheet.Data.Pictures;
-using GrapeCity.Spreadsheet.Data.Shapes;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.IO.Rendering;
 using GrapeCity.Spreadsheet.PivotTables;
 using GrapeCity.Spreadsheet.Storages;
-using GrapeCity.Spreadsheet.Portability;
-using GrapeCity.Spreadsheet.ThreadedComments;
 using GrapeCity.Spreadsheet.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.Spreadsheet.Storages.AutoRecalc;
 using System.Collections;
 
 using Range = GrapeCity.Spreadsheet.API.Range;
 using System.Runtime.CompilerServices;
-using GrapeCity.Spreadsheet.Data.Charts;
-using GrapeCity.Spreadsheet.Controls;
 using comment = GrapeCity.Spreadsheet.ThreadedComments.Comment;
 using System.IO;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.CalcEngine;
-using GrapeCity.Spreadsheet.IO.WorksheetExporter;
 using ValueType = GrapeCity.CalcEngine.ValueType;
 
 namespace GrapeCity.Spreadsheet

@@ -1,6 +1,5 @@
 #nullable enable
 
-using GrapeCity.Spreadsheet.Parsing;
 
 namespace GrapeCity.Spreadsheet
 {

@@ -1,5 +1,4 @@
 using GrapeCity.Spreadsheet.IO.OpenXml;
-using GrapeCity.Spreadsheet.Utilities;
 
 namespace GrapeCity.Spreadsheet
 {

@@ -1,7 +1,6 @@
 using GrapeCity.Core;
 using System.Collections.Generic;
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.CalcEngine.Values;
 using GrapeCity.Spreadsheet.Data;
 
 #if INTERNAL_COMPILER

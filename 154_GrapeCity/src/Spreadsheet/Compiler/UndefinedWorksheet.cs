@@ -3,7 +3,6 @@ using System;
 using GrapeCity.Core;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.IO;
-using GrapeCity.Spreadsheet.IO.DocumentModel;
 
 #if INTERNAL_COMPILER
 namespace GrapeCity.Spreadsheet.Compiler

@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using GrapeCity.CalcEngine;
-using GrapeCity.CalcEngine.Functions;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Drawing;
-using GrapeCity.Numerics;
-using GrapeCity.Threading;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.PivotTables;
-using GrapeCity.Spreadsheet.Shapes;
 using GrapeCity.Spreadsheet.Drawing;
 #if WPF || MAUI
 using FontWeight = System.Windows.FontWeight;
