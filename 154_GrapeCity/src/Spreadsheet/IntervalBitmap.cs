@@ -126,6 +126,9 @@ namespace GrapeCity.Spreadsheet
 			return count;
 		}
 
+		/// <summary>Whether no position from index to index2 is set.</summary>
+		public bool IsEmpty(int index, int index2) => GetItemCount(index, index2) == 0;
+
 		/// <summary>Whether some position from index to index2 is not set.</summary>
 		public bool ContainsEmpty(int index, int index2) => GetItemCount(index, index2) < index2 - index + 1;
 

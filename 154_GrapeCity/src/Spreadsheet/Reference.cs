@@ -129,6 +129,8 @@ namespace GrapeCity.Spreadsheet
 
 		public void Union(Reference other) => Union(ref other);
 
+		public void Union(int row, int column, int row2, int column2) => Union(new Reference(row, column, row2, column2));
+
 		private static void UnionPart(ref int start, ref int end, int otherStart, int otherEnd)
 		{
 			if (start < 0 || otherStart < 0)
