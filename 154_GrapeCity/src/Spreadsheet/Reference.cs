@@ -34,6 +34,9 @@ namespace GrapeCity.Spreadsheet
 		public int Column { get => _column; set => _column = value; }
 		public int Row2 { get => _row2; set => _row2 = value; }
 		public int Column2 { get => _column2; set => _column2 = value; }
+		/// <summary>The corner cells; an Empty block gives empty corners (its fields are int.MinValue).</summary>
+		public CellReference TopLeft => new CellReference(_row, _column);
+		public CellReference BottomRight => new CellReference(_row2, _column2);
 		/// <summary>Setting a count moves the bottom (right) end and keeps the top (left) one.</summary>
 		public int RowCount { get => _row2 - _row + 1; set => _row2 = _row + value - 1; }
 		public int ColumnCount { get => _column2 - _column + 1; set => _column2 = _column + value - 1; }
@@ -130,6 +133,17 @@ namespace GrapeCity.Spreadsheet
 		public void Union(Reference other) => Union(ref other);
 
 		public void Union(int row, int column, int row2, int column2) => Union(new Reference(row, column, row2, column2));
+
+		/// <summary>Raises maxRow and maxColumn to this block's last row and column where they are lower.</summary>
+		public void MaximizeRange(ref int maxRow, ref int maxColumn)
+		{
+			if (IsEmpty())
+				return;
+			if (_row2 > maxRow)
+				maxRow = _row2;
+			if (_column2 > maxColumn)
+				maxColumn = _column2;
+		}
 
 		private static void UnionPart(ref int start, ref int end, int otherStart, int otherEnd)
 		{

@@ -17,7 +17,7 @@ namespace GrapeCity.Spreadsheet
         {
             // Find out the calculation events is available.
             WorkbookSet workbookSet = this.workbookSet;
-            CalculationEngine calcEngine = workbookSet.CalcEngine;
+            CalculationEngine calcEngine = workbookSet.CalculationEngine;
             bool onDemand = calcEngine.IsCalculationOnDemandDisabled();
             bool notifyAllChanges = workbookSet.IsCellValueChangedEventAvailable();
 
@@ -1004,7 +1004,7 @@ namespace GrapeCity.Spreadsheet
         public bool SetColumnFormula(int index, String formula, bool alwaysFill = true, bool fillIfEmpty = true)
         {
             WorkbookSet workbookSet = this.workbookSet;
-            CalculationEngine calcEngine = workbookSet.CalcEngine;
+            CalculationEngine calcEngine = workbookSet.CalculationEngine;
 
             // Find out the calculation events is available.
             bool onDemand = calcEngine.IsCalculationOnDemandDisabled();
@@ -1073,7 +1073,7 @@ namespace GrapeCity.Spreadsheet
         {
             // Find out the calculation events is available.
             WorkbookSet workbookSet = this.workbookSet;
-            CalculationEngine calcEngine = workbookSet.CalcEngine;
+            CalculationEngine calcEngine = workbookSet.CalculationEngine;
             bool onDemand = calcEngine.IsCalculationOnDemandDisabled();
             bool notifyAllChanges = workbookSet.IsCellValueChangedEventAvailable();
 
@@ -1171,7 +1171,7 @@ namespace GrapeCity.Spreadsheet
                 worksheet.InvalidateDynamicArrayCell(row, column, 1, 1);
 
                 WorkbookSet workbookSet = this.workbookSet;
-                CalculationEngine calcEngine = workbookSet.CalcEngine;
+                CalculationEngine calcEngine = workbookSet.CalculationEngine;
 
                 bool onDemand = calcEngine.IsCalculationOnDemandDisabled();
                 bool notifyAllChanges = workbookSet.IsCellValueChangedEventAvailable();

@@ -111,7 +111,7 @@ namespace GrapeCity.Spreadsheet
 		internal void NotifyUI(UI.ActionCategory category = ActionCategory.Layout)
 		{
 			var ws = this.WorkbookSet;
-			if (ws.IsUIManagerAttached)
+			if (ws._isUIManagerAttached)
 			{
 				ws.UIManager.Invalidate(this.ActiveSheet, -1, -1, -1, -1, category);
 			}
@@ -354,7 +354,7 @@ namespace GrapeCity.Spreadsheet
 					{
 						ws._workbooks.UpdateName(value, this);
 						ws.Link(this, true);
-						if (ws.IsUIManagerAttached) ws.UIManager.OnWorkbookNameChanged(this);
+						if (ws._isUIManagerAttached) ws.UIManager.OnWorkbookNameChanged(this);
 					}
 				}
 			}
@@ -2674,7 +2674,7 @@ namespace GrapeCity.Spreadsheet
 			NotifyVisualChanged();
 			var ws = WorkbookSet;
 
-			if (ws.IsUIManagerAttached)
+			if (ws._isUIManagerAttached)
 			{
 				ws.UIManager.Invalidate(this.ActiveSheet, -1, -1, -1, -1, ActionCategory.Theme | ActionCategory.Layout, theme);
 			}
