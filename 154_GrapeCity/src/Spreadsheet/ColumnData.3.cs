@@ -997,6 +997,37 @@ namespace GrapeCity.Spreadsheet
 		}
 
 		/// <summary>
+		/// Marks the formulas from row to row2 dirty, each formula entry for the rows it covers, and
+		/// pushes the changed rows onto dependentCellsData.
+		/// </summary>
+		internal void SetDirty(int row, int row2, ref DependentCellsData dependentCellsData, bool movingUntouched = false)
+		{
+			for (int rawIndex = GetDataEntryRawIndex(row); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				var entry = _dataBlock.Values[rawIndex];
+				if (entry.RowIndex > row2)
+					break;
+				if (entry.DataType == DataType.Formula && entry.BottomRow > row)
+					entry.SetDirty(this, Math.Max(row, entry.RowIndex), Math.Min(row2, entry.EndRowIndex), ref dependentCellsData, movingUntouched);
+			}
+		}
+
+		/// <summary>
+		/// Marks the formulas from row to row2 dirty straight in the dependency tree.
+		/// </summary>
+		internal void SetDirty(int row, int row2, bool directProcess, bool movingUntouched)
+		{
+			for (int rawIndex = GetDataEntryRawIndex(row); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				var entry = _dataBlock.Values[rawIndex];
+				if (entry.RowIndex > row2)
+					break;
+				if (entry.DataType == DataType.Formula && entry.BottomRow > row)
+					entry.SetDirty(this, Math.Max(row, entry.RowIndex), Math.Min(row2, entry.EndRowIndex), directProcess, movingUntouched);
+			}
+		}
+
+		/// <summary>
 		/// Calculates the formulas from startRow to endRow that are not calculated yet.
 		/// </summary>
 		internal void EnsureCalculated(SpreadEvaluationContext context, int startRow, int endRow)
