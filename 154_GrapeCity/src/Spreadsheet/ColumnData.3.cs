@@ -1119,6 +1119,21 @@ namespace GrapeCity.Spreadsheet
 		/// The formula data of the row, or (available false) a dummy when the row holds no formula.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
+		/// <summary>
+		/// Whether a formula of the entry at entryRawIndex holds a result of the given value type.
+		/// </summary>
+		internal bool ContainsDataType(int entryRawIndex, FormulaData.ValueType valueType)
+		{
+			var entry = _dataBlock.Values[entryRawIndex];
+			if (entry.DataType != DataType.Formula)
+				return false;
+			var formulaDatas = _formulaDataHeap.Values;
+			for (int i = entry.ArrayIndex, end = entry.ArrayIndex + entry.Length; i < end; i++)
+				if (formulaDatas[i]._valueType == valueType)
+					return true;
+			return false;
+		}
+
 		internal ref FormulaData TryGetFormulaDataRef(int row, out bool available)
 		{
 			return ref _dataBlock.Values[GetDataEntryRawIndex(row)].TryGetFormulaDataRef(this, row, out available);
