@@ -1120,6 +1120,20 @@ namespace GrapeCity.Spreadsheet
 		/// </summary>
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
 		/// <summary>
+		/// Calculates the formula at row first when it is not calculated, which can move the formula
+		/// heap; returns the heap's array and sets arrayIndex to the row's slot in it.
+		/// </summary>
+		internal FormulaData[] StartGettingFormulaValue(int row, ref int arrayIndex)
+		{
+			if ((_formulaDataHeap.Values[arrayIndex]._flags & FormulaData.FormulaDataFlags.Calculated) == 0)
+			{
+				EnsureCalculated((SpreadEvaluationContext)_worksheet._workbookSet._calcEngine._evaluationContext, row, row);
+				arrayIndex = GetArrayIndex(row);
+			}
+			return _formulaDataHeap.Values;
+		}
+
+		/// <summary>
 		/// Whether a formula of the entry at entryRawIndex holds a result of the given value type.
 		/// </summary>
 		internal bool ContainsDataType(int entryRawIndex, FormulaData.ValueType valueType)
