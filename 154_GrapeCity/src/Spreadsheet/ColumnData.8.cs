@@ -160,20 +160,20 @@ namespace GrapeCity.Spreadsheet
 											// The tracked range covers the whole spill; for a 3x2
 											// result anchored at row 10, column 4, rows 10..12 and
 											// columns 4..5 are reported.
-											workbookSet.TrackCalculatedCell(worksheet, row, columnIndex, row + rowCount - 1, columnIndex + columnCount - 1);
+											workbookSet.TrackCalculatedCell((Worksheet)worksheet, row, columnIndex, row + rowCount - 1, columnIndex + columnCount - 1);
 										}
 										break;
 									case FormulaData.CalculationResult.CircularReference:
 										if (context.SpilledDynamicArray)
 											goto case FormulaData.CalculationResult.SpilledDynamicArray;
 										if (listenCalculatedCells)
-											workbookSet.TrackCalculatedCell(worksheet, row, columnData.ColumnIndex);
+											workbookSet.TrackCalculatedCell((Worksheet)worksheet, row, columnData.ColumnIndex);
 										break;
 									default:
 										if (context.SpilledDynamicArray)
 											goto case FormulaData.CalculationResult.SpilledDynamicArray;
 										if (listenCalculatedCells)
-											workbookSet.TrackCalculatedCell(worksheet, row, columnData.ColumnIndex);
+											workbookSet.TrackCalculatedCell((Worksheet)worksheet, row, columnData.ColumnIndex);
 										break;
 								}
 							}
@@ -417,14 +417,14 @@ namespace GrapeCity.Spreadsheet
 
 													int rowCount, columnCount;
 													formulaDataHeap[arrayIndex].GetSpilledDynamicArraySize(out rowCount, out columnCount);
-													workbookSet.TrackCalculatedCell(worksheet, row, columnIndex, row + rowCount - 1, columnIndex + columnCount - 1);
+													workbookSet.TrackCalculatedCell((Worksheet)worksheet, row, columnIndex, row + rowCount - 1, columnIndex + columnCount - 1);
 												}
 												break;
 											case FormulaData.CalculationResult.CircularReference:
 												if (context.SpilledDynamicArray)
 													goto case FormulaData.CalculationResult.SpilledDynamicArray;
 												if (listenCalculatedCells)
-													workbookSet.TrackCalculatedCell(worksheet, row, columnData.ColumnIndex);
+													workbookSet.TrackCalculatedCell((Worksheet)worksheet, row, columnData.ColumnIndex);
 												break;
 											case FormulaExpression.EvaluateResult.InvalidReference:
 												// An invalid reference is reported through the
@@ -436,7 +436,7 @@ namespace GrapeCity.Spreadsheet
 												if (context.SpilledDynamicArray)
 													goto case FormulaData.CalculationResult.SpilledDynamicArray;
 												if (listenCalculatedCells)
-													workbookSet.TrackCalculatedCell(worksheet, row, columnData.ColumnIndex);
+													workbookSet.TrackCalculatedCell((Worksheet)worksheet, row, columnData.ColumnIndex);
 												break;
 										}
 
@@ -642,14 +642,14 @@ namespace GrapeCity.Spreadsheet
 
 													int rowCount, columnCount;
 													formulaDataHeap[arrayIndex].GetSpilledDynamicArraySize(out rowCount, out columnCount);
-													workbookSet.TrackCalculatedCell(worksheet, row, columnIndex, row + rowCount - 1, columnIndex + columnCount - 1);
+													workbookSet.TrackCalculatedCell((Worksheet)worksheet, row, columnIndex, row + rowCount - 1, columnIndex + columnCount - 1);
 												}
 												break;
 											default:
 												if (context.SpilledDynamicArray)
 													goto case FormulaData.CalculationResult.SpilledDynamicArray;
 												if (listenCalculatedCells)
-													workbookSet.TrackCalculatedCell(worksheet, row, columnData.ColumnIndex);
+													workbookSet.TrackCalculatedCell((Worksheet)worksheet, row, columnData.ColumnIndex);
 												break;
 										}
 
