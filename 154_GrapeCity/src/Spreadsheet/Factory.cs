@@ -105,7 +105,7 @@ namespace GrapeCity.Spreadsheet
 			return new Tables(worksheet);
 		}
 
-		internal virtual AutoFilter GetAutoFilter(IAutoFilterOwner container, Data.Reference range, IndexBitmap hiddenBitmap )
+		internal virtual AutoFilter GetAutoFilter(IAutoFilterOwner container, Reference range, IndexBitmap hiddenBitmap )
 		{
 			return new AutoFilter(container, range, hiddenBitmap);
 		}
@@ -212,7 +212,7 @@ namespace GrapeCity.Spreadsheet
 
 		internal virtual Sort GetSort(IWorksheet worksheet)
 		{
-			return new Sort(worksheet, new Data.Reference(0, 0, worksheet.RowCount - 1, worksheet.ColumnCount - 1));
+			return new Sort(worksheet, new Reference(0, 0, worksheet.RowCount - 1, worksheet.ColumnCount - 1));
 		}
 
 		internal virtual Sort GetSort(ISortOwner owner)
