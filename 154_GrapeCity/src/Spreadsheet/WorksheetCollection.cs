@@ -444,7 +444,7 @@ namespace GrapeCity.Spreadsheet
         }
         #endregion
 
-        public IEnumerator<IWorksheet> GetEnumerator()
+        IEnumerator<IWorksheet> IEnumerable<IWorksheet>.GetEnumerator()
         {
             for (int count = Count, i = 0; i != count; i++)
                 yield return this[i];
