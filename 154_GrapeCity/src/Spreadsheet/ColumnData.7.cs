@@ -1,9 +1,5 @@
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.CalcEngine;
-using GrapeCity.Spreadsheet.ChartsV2;
-using GrapeCity.Spreadsheet.DataAccess;
-using GrapeCity.Spreadsheet.Formula;
-using GrapeCity.Spreadsheet.ManualOperation;
 using System;
 using System.Data;
 using System.Numerics;
@@ -798,7 +794,7 @@ namespace GrapeCity.Spreadsheet
             // Arbitrary objects reach the formula engine as Anything, with no attempt at
             // conversion.
             cellValue._valueType = GrapeCity.CalcEngine.ValueType.Anything;
-            cellValue._object = anything;
+            cellValue._obj = anything;
             break;
           case DataType.Boolean:
             cellValue._valueType = GrapeCity.CalcEngine.ValueType.Logical;

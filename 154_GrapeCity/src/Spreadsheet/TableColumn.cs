@@ -1,8 +1,6 @@
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.Biff12;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Drawing.Pictures;
-using GrapeCity.Spreadsheet.Drawing.Shapes;
 using Graph = GrapeCity.Spreadsheet.Drawing.Graph;
 using System.Collections.Generic;
 using System.IO;
@@ -11,7 +9,7 @@ using System.Runtime.Serialization.Json;
 using Path = System.IO.Path;
 using System.ComponentModel;
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.Extensibility;
+using Expression = GrapeCity.CalcEngine.Expression;
 
 namespace GrapeCity.Spreadsheet;
 

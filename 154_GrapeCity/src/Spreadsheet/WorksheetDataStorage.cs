@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.CalcEngine;
-using GrapeCity.Spreadsheet.IO.WorksheetExporter;
 using ValueType = GrapeCity.CalcEngine.ValueType;
 
 namespace GrapeCity.Spreadsheet
@@ -2826,7 +2825,7 @@ namespace GrapeCity.Spreadsheet
 						// For a table input cell, an injected value is replaced by the override
 						// value it wraps.
 						if (arrayReference.FirstValue._valueType == ValueType.Injected && (columnData.GetFormulaDataRef(row)._flags & FormulaData.FormulaDataFlags.TableInputValue) != 0 
-							&& arrayReference.FirstValue._object is InjectedValue injectedValue)
+							&& arrayReference.FirstValue._obj is InjectedValue injectedValue)
 						{
 							arrayReference.FirstValue = injectedValue._overrideValue;
 						}

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.Comments;
 using GrapeCity.Spreadsheet.Core;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
@@ -11,11 +10,8 @@ using GrapeCity.Spreadsheet.IO;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.PivotTables;
 using GrapeCity.Spreadsheet.Printing;
-using GrapeCity.Spreadsheet.Ranges;
-using GrapeCity.Spreadsheet.Select;
 using GrapeCity.Spreadsheet.Storages;
 using GrapeCity.Spreadsheet.UI;
-using GrapeCity.Spreadsheet.RTF;
 using GrapeCity.Core;
 using GrapeCity.Spreadsheet.Charts;
 
@@ -849,7 +845,7 @@ namespace GrapeCity.Spreadsheet
 														var item = spillRef.ArrayValues.GetArrayItemRef(0, 0);
 														if (item._valueType == GrapeCity.CalcEngine.ValueType.Object)
 														{
-															if (item._object is IRichValue rv)
+															if (item._obj is IRichValue rv)
 																v.Add(rv);
 														}
 													}
@@ -956,7 +952,7 @@ namespace GrapeCity.Spreadsheet
 			return ProtectionMode == ProtectionMode.None || !this.ContainsLockedCell(row, column, row2, column2);
 		}
 
-		internal bool ContainsText(int row, int column, int row2, int column2, bool richTextOnly)
+		internal bool ContainsText(int row, int column, int row2, int column2, bool richTextOnly = false)
 		{
 			ColumnDataJumper cdj = default(ColumnDataJumper);
 			var colData = cdj.Init(this, column, column2, row, row2, true, false);
