@@ -530,7 +530,7 @@ namespace GrapeCity.CalcEngine
 							{
 								string textValue = formulas[arrayIndex].TextValue;
 								double number = 0.0;
-								if (context.TryConvertToDouble(textValue, out number))
+								if (context.TryConvertToDouble(textValue, ref number))
 								{
 									expression.ProcessValue(context, number);
 									break;
@@ -630,11 +630,11 @@ namespace GrapeCity.CalcEngine
 							// Text is tried as a number first and then as a date, so "1/2" becomes
 							// whatever TryConvertToDouble yields before any date reading is
 							// attempted.
-							if (context.TryConvertToDouble(value, out number))
+							if (context.TryConvertToDouble(value, ref number))
 							{
 								expression.ProcessValue(context, number);
 							}
-							else if (context.TryConvertToDateTime(value, out number))
+							else if (context.TryConvertToDateTime(value, ref number))
 							{
 								expression.ProcessValue(context, number);
 							}
@@ -725,12 +725,12 @@ namespace GrapeCity.CalcEngine
 					if (options.AllowText)
 					{
 						double number = 0.0;
-						if (context.TryConvertToDouble(value._text, out number))
+						if (context.TryConvertToDouble(value._text, ref number))
 						{
 							expression.ProcessValue(context, number);
 							return;
 						}
-						if (context.TryConvertToDateTime(value._text, out number))
+						if (context.TryConvertToDateTime(value._text, ref number))
 						{
 							expression.ProcessValue(context, number);
 							return;
@@ -792,7 +792,7 @@ namespace GrapeCity.CalcEngine
 					if (expression.IsValueTypeAccepted(ValueType.Text))
 					{
 						double number = 0.0;
-						if (context.TryConvertToDouble(arrayItems[i]._text, out number))
+						if (context.TryConvertToDouble(arrayItems[i]._text, ref number))
 						{
 							expression.ProcessValue(context, number);
 						}
@@ -1069,7 +1069,7 @@ namespace GrapeCity.CalcEngine
 							{
 								string textValue = formulas[arrayIndex].TextValue;
 								double number = 0.0;
-								if (context.TryConvertToDouble(textValue, out number))
+								if (context.TryConvertToDouble(textValue, ref number))
 								{
 									expression.ProcessValue(context, number);
 									break;
@@ -1156,7 +1156,7 @@ namespace GrapeCity.CalcEngine
 						double number = 0.0;
 						// Unlike the range walk without a temporary value, text here is only tried
 						// as a number. Text that parses only as a date gives #VALUE!.
-						if (context.TryConvertToDouble(value, out number))
+						if (context.TryConvertToDouble(value, ref number))
 						{
 							expression.ProcessValue(context, number);
 						}

@@ -39,12 +39,11 @@ namespace GrapeCity.Core
                 scene._camera.Preset = PresetCamera.OrthographicFront;
                 scene._lightRig.Rig = LightRigType.Balanced;
                 scene._lightRig.Direction = LightRigDirection.Top;
-                // The rotation is created before its fields are set, because the casts below write
-                // straight into this instance.
+                // The rotation (a struct held in the camera's field) is reset before its fields are set.
                 scene._camera._rotation = new Rotation();
-                ((Rotation)scene._camera._rotation)._lon = 0;
-                ((Rotation)scene._camera._rotation)._lat = 0;
-                ((Rotation)scene._camera._rotation)._rev = 1080000;
+                scene._camera._rotation._lon = 0;
+                scene._camera._rotation._lat = 0;
+                scene._camera._rotation._rev = 1080000;
                 // A theme colour scheme has twelve entries. The first two come from indexes 26 and
                 // 24, and the other ten are fixed ARGB values.
                 ThemeColorScheme themeColors = new ThemeColorScheme();
@@ -555,12 +554,12 @@ namespace GrapeCity.Core
                 scene._camera.Preset = PresetCamera.OrthographicFront;
                 scene._lightRig.Rig = LightRigType.ThreePoint;
                 scene._lightRig.Direction = LightRigDirection.TopLeft;
-                // This Rotation object must exist before the casts below write its latitude,
-                // longitude and revolution.
+                // The rotation (a struct held in the camera's field) is reset before its latitude,
+                // longitude and revolution are set.
                 scene._camera.Rotation = new Rotation();
-                ((Rotation)scene._camera.Rotation)._lat = 0;
-                ((Rotation)scene._camera.Rotation)._lon = 0;
-                ((Rotation)scene._camera.Rotation)._rev = 0;
+                scene._camera._rotation._lat = 0;
+                scene._camera._rotation._lon = 0;
+                scene._camera._rotation._rev = 0;
                 // Twelve colour entries: indexes 26 and 24 first, then ten ARGB values.
                 ThemeColorScheme themeColors = new ThemeColorScheme();
                 themeColors.Name = "Mesh";
