@@ -108,7 +108,7 @@ namespace GrapeCity.Documents.Excel
 
                 ColumnAxis2.SetSize(span.Start, span.Length, width);
                 // Auto-fitted columns are marked as custom-sized so they keep their width.
-                ColumnAxis2.WrapRuns.Add(span.Start, span.Length, true);
+                ColumnAxis2.WrapRuns.InsertMerge(span.Start, span.Length);
             }
         }
 
@@ -274,7 +274,7 @@ namespace GrapeCity.Documents.Excel
                 // marked as custom-sized. All other fitted rows lose that mark.
                 if (includeMerged && result.Item2.ValueAt(span.Start))
                 {
-                    ColumnAxis.WrapRuns.Add(span.Start, span.Length);
+                    ColumnAxis.WrapRuns.InsertMerge(span.Start, span.Length);
                 }
                 else
                 {
@@ -671,14 +671,14 @@ namespace GrapeCity.Documents.Excel
 
         private bool CheckShiftArguments(ref int row, ref int column, ref int rowCount, ref int columnCount, RowOrColumn orientation, ref SortCondition[] conditions, bool ignoreProtection)
         {
-            // A column-oriented sort must not have keys with row spans, and a row-oriented sort
-            // must not have keys with column spans; either mismatch throws.
+            // A column-oriented sort (rows reordered) takes keys of one column each, and a
+            // row-oriented sort keys of one row each; a key wider than that throws.
             if (orientation == RowOrColumn.Columns)
             {
-                if (conditions.Any(LambdaCache.Instance.HasRowSpan))
+                if (conditions.Any(LambdaCache.Instance.HasColumnSpan))
                     throw new InvalidOperationException(ResourceStrings.ExceptionInvalidOperation2);
             }
-            else if (conditions.Any(LambdaCache.Instance.HasColumnSpan))
+            else if (conditions.Any(LambdaCache.Instance.HasRowSpan))
             {
                 throw new InvalidOperationException(ResourceStrings.ExceptionInvalidOperation2);
             }

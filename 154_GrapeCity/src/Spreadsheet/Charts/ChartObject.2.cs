@@ -6,8 +6,6 @@ using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Charts.Drawing;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Helpers;
-using GrapeCity.Spreadsheet.Resources;
-using GrapeCity.Spreadsheet.Private;
 using GrapeCity.Spreadsheet.Data;
 using SP = GrapeCity.Spreadsheet;
 
@@ -831,7 +829,7 @@ namespace GrapeCity.Spreadsheet.Charts
             if (associatedGraphic != null)
                 associatedGraphic.InflatePaintingRectangle(ref paintingRectangle);
 
-            var shapeProperties = ComposeChartAreaProperties(base.OwnerWorkbook, ((GraphicFrame)_parent).ShapeProperties);
+            var shapeProperties = ComposeChartAreaProperties(Worksheet.Workbook, ((GraphicFrame)_parent).ShapeProperties);
             var lineProperties = shapeProperties._lineProperties;
             if (lineProperties != null)
             {

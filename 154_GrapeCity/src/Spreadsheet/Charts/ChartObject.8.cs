@@ -3,13 +3,11 @@ using System.ComponentModel;
 using System.Drawing;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Charts.Data;
-using GrapeCity.Spreadsheet.Charts.Serializer;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Json.Comparers;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.Serializer.OpenDoc;
-using GrapeCity.Spreadsheet.Shapes;
 using CalcSerie = GrapeCity.CalcEngine.CalcChartSerie;
 
 namespace GrapeCity.Spreadsheet.Charts
@@ -43,7 +41,7 @@ namespace GrapeCity.Spreadsheet.Charts
         public void ApplyLayout(int layout, ChartType chartType)
         {
             // Settings below use this value as the workbook for the title and legend font.
-            Workbook workbook = DefaultFont;
+            Workbook workbook = Worksheet.Workbook;
             PlotArea plotArea = PlotArea;
             //we should be concerned with the main chart only
             Chart chart = plotArea.GetChart(0);
@@ -402,7 +400,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             SetLegendPosition(Position.Right, true, true);
                             plotArea.HideDataTable();
                             plotArea.ResetDataLabels();
-                            plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.InsideCenter, false, true);
+                            plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.Center, false, true);
                             plotArea.HideSeriesLines();
                             chart.Overlap = 0;
                             chart.GapDepth = 300;
@@ -589,7 +587,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             SetLegendPosition(Position.Right, true, true);
                             plotArea.HideDataTable();
                             plotArea.ResetDataLabels();
-                            plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.InsideCenter, false, true);
+                            plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.Center, false, true);
                             plotArea.HideSeriesLines();
                             // A positive overlap of 40 makes the bars of one category partly cover
                             // each other.
@@ -814,7 +812,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             SetLegendPosition(Position.Right, true, true);
                             plotArea.HideDataTable();
                             plotArea.ResetDataLabels();
-                            plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.InsideCenter, false, true);
+                            plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.Center, false, true);
                             plotArea.HideSeriesLines();
                             chart.Overlap = 40;
                             chart.GapDepth = 150;
@@ -1018,7 +1016,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             SetLegendPosition(Position.Right, true, true);
                             plotArea.HideDataTable();
                             plotArea.ResetDataLabels();
-                            plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.InsideCenter, false, true);
+                            plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.Center, false, true);
                             plotArea.HideSeriesLines();
                             plotArea.ShowPrimaryAxisTickMarks(TickMark.None);
                             chart.Overlap = 0;
@@ -1238,7 +1236,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             if (chartType == ChartType.Histogram)
                             {
                                 plotArea.ResetDataLabels();
-                                plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.InsideCenter);
+                                plotArea.ShowDataLabels(this, (Is3D || b_anyDataTableNotSupport) ? DataLabelPosition.Unspecified : DataLabelPosition.Center);
                                 plotArea.ShowTickMarks(TickMark.Outside);
                             }
                             else

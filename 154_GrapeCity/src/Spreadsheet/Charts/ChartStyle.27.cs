@@ -550,9 +550,9 @@ namespace GrapeCity.Spreadsheet.Charts
         /// </summary>
         private static void ApplyLineProperties(ref ShapeProperties spPr, 
             SchemeThemeColors? themeColor, 
-            double? tint, 
-            double? shade, 
-            double? alpha, 
+            double? tint = null, 
+            double? shade = null, 
+            double? alpha = null, 
             double? w = null, 
             LineCap? capType = null,
             LineStyle? cmpdLnStyle = null, 
@@ -599,7 +599,7 @@ namespace GrapeCity.Spreadsheet.Charts
             return SchemeColor.CreateThemeColor(color);
         }
 
-        private static SchemeColor CreateThemeColorWithTransforms(SchemeThemeColors color,double? tint,double? shade, double? alpha = null, double? beveledJoinLimit = null, double? redMod = null,
+        private static SchemeColor CreateThemeColorWithTransforms(SchemeThemeColors color,double? tint = null,double? shade = null, double? alpha = null, double? beveledJoinLimit = null, double? redMod = null,
             double? greenMod = null)
         {
             return ApplyColorTransforms(SchemeColor.CreateThemeColor(color), tint, shade, alpha, beveledJoinLimit, redMod, greenMod);

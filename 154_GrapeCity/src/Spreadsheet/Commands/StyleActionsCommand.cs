@@ -6,6 +6,22 @@ using System.ComponentModel;
 
 namespace GrapeCity.Spreadsheet.Commands
 {
+	/// <summary>
+	/// The style part a StyleActionsCommand sets on its ranges.
+	/// </summary>
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	public enum FormatOption
+	{
+		NumberFormat,
+		Fill,
+		BuiltInStyle,
+		Font,
+		WrapText,
+		Alignment,
+		Border,
+		Indent
+	}
+
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	public class StyleActionsCommand : Command
 	{
@@ -471,7 +487,7 @@ namespace GrapeCity.Spreadsheet.Commands
 						// would restore only part of a merge.
 						worksheet.CopyInternal(row, column, row, column, rowCount, columnCount,
 							this._manipulationOptions, worksheetBackup,
-							true, Worksheet.CopyType.Normal, PasteType.All);
+							true, GrapeCity.Spreadsheet.Worksheet.CopyType.Normal, PasteType.All);
 
 						//SP-28415
 						int row2 = row + rowCount - 1;

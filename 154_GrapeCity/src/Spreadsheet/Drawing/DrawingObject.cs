@@ -13,7 +13,7 @@ namespace GrapeCity.Spreadsheet.Drawing
     /// yet (see _WIP_NOTES.md).
     /// </remarks>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public abstract partial class DrawingObject
+    public abstract partial class DrawingObject : System.IEquatable<DrawingObject>
     {
         /// <summary>The cell point of the top-left corner.</summary>
         internal AnchorPoint _startAnchorPoint;
@@ -45,6 +45,8 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal double _paintX2;
         internal double _paintY2;
         internal WorksheetDrawing _worksheetDrawing;
+        /// <summary>What the user may not do to the object (the a:*Locks element of its non-visual properties).</summary>
+        internal DrawingObjectLocks _locks;
         internal ClientData _clientData = ClientData.Locked | ClientData.Print;
         // Painted visibility; the saved visibility is the cNvPr hidden flag (a hidden note shown
         // while navigating comments turns only this on).
@@ -57,6 +59,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal WorksheetDrawing WorksheetDrawing
         {
             get { return _worksheetDrawing; }
+            set { SetWorksheetDrawing(value); }
         }
 
         /// <param name="autoDetectGroupBox">Used by groups, which register their option buttons again.</param>
@@ -68,6 +71,46 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal DrawingObject Parent
         {
             get { return _parent; }
+        }
+
+        /// <summary>
+        /// Gets the workbook of the drawing that holds the object (a grouped object or a chart
+        /// part reaches it through its top-level object), or null while it is in none.
+        /// </summary>
+        internal virtual Workbook AssociatedWorkbook
+        {
+            get { return (WorksheetDrawing ?? Root.WorksheetDrawing)?.Worksheet?.Workbook; }
+        }
+
+        /// <summary>
+        /// An object is equal only to itself (the drawing's spatial index finds objects by it).
+        /// </summary>
+        public bool Equals(DrawingObject other)
+        {
+            return ReferenceEquals(this, other);
+        }
+
+        /// <summary>
+        /// Tells the object that its place changed (its anchors, or rows and columns under it when
+        /// changeByRowColumn); connectors, groups, frames and controls lay themselves out again.
+        /// </summary>
+        internal virtual void OnLayoutChanged(bool applyDisplayFormulas, bool changeByRowColumn = false)
+        {
+        }
+
+        /// <summary>
+        /// Puts a child into this object at the index (at the end for -1); groups, chart parts and
+        /// the objects a frame hosts hold children, other objects none.
+        /// </summary>
+        internal virtual void AddChild(DrawingObject child, int index = -1)
+        {
+        }
+
+        /// <summary>
+        /// Takes a child out of this object; objects that hold no children have none to take out.
+        /// </summary>
+        internal virtual void Remove(DrawingObject drawingObject)
+        {
         }
 
         /// <summary>
@@ -97,6 +140,37 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal void SetZOrderDirect(int zOrder)
         {
             _arrayIndex = zOrder;
+        }
+
+        /// <summary>
+        /// Gets whether the object is painted through a bitmap compatible with the screen; notes,
+        /// controls and frames whose content asks for it say yes.
+        /// </summary>
+        internal virtual bool RequireCompatibleBitmap
+        {
+            get { return false; }
+        }
+
+        // The a:*Locks attribute of each DrawingObjectLocks bit, lowest bit first.
+        private static readonly string[] s_lockNames =
+        {
+            "noAdjustHandles", "noChangeArrowheads", "noChangeAspect", "noChangeShapeType", "noEditPoints", "noGrp",
+            "noMove", "noResize", "noRot", "noSelect", "noTextEdit", "noCrop", "noUngrp", "noDrilldown",
+        };
+
+        /// <summary>
+        /// Writes the locks element (a:graphicFrameLocks, a:grpSpLocks ...) with an attribute for
+        /// each lock that is set.
+        /// </summary>
+        internal static void ExportLocks(System.Xml.XmlWriter writer, string localName, DrawingObjectLocks locks)
+        {
+            writer.WriteStartElement("a", localName, null);
+            for (int i = 0; i < s_lockNames.Length; i++)
+            {
+                if (((int)locks & (1 << i)) != 0)
+                    writer.WriteAttributeString(s_lockNames[i], "1");
+            }
+            writer.WriteEndElement();
         }
 
         internal bool VisibleCore

@@ -935,7 +935,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 		/// </summary>
 		internal void Add(Shape shape, bool updateRotatable, int zOrder = -1, bool autoDetectGroupBox = true)
 		{
-			m_b(shape, zOrder, autoDetectGroupBox);
+			InsertChild(shape, zOrder, autoDetectGroupBox);
 			WorksheetDrawing worksheetDrawing = this.WorksheetDrawing;
 			if (worksheetDrawing != null)
 			{
@@ -1493,7 +1493,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			writer.WriteStartElement(drawingPrefix, "cNvGrpSpPr", null);
 			if (_locks != 0)
 			{
-				m_b(writer, "grpSpLocks", _locks);
+				ExportLocks(writer, "grpSpLocks", _locks);
 			}
 			writer.WriteEndElement();
 			writer.WriteEndElement();

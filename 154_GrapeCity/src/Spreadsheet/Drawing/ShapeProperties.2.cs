@@ -114,6 +114,18 @@ namespace GrapeCity.Spreadsheet.Drawing
 			return this == Empty;
         }
 
+		internal Brush Fill
+		{
+			get => _fill;
+			set => _fill = value;
+		}
+
+		internal Pen LineProperties
+		{
+			get => _lineProperties;
+			set => _lineProperties = value;
+		}
+
 		internal bool? CanEditText
         {
 			get => _canEditText;
@@ -399,8 +411,8 @@ namespace GrapeCity.Spreadsheet.Drawing
             transform2D._flipV = shape.VerticalFlip;
 
             transform2D.Rotation = shape.Rotation;
-            transform2D._extents._b = rect.Width;
-            transform2D._extents._c = rect.Height;
+            transform2D._extents.x = rect.Width;
+            transform2D._extents.y = rect.Height;
 
             return transform2D;
         }
