@@ -133,7 +133,7 @@ internal abstract class TextBody<T> where T : IEquatable<T>, new()
     {
         if (!p.IsEmptyElement)
         {
-            var sb = GrapeCity.CalcEngine.StringBuilderCache.Acquire(16);
+            var sb = GrapeCity.StringBuilderCache.Acquire(16);
             bool flag = false;
             // Reading stops at the first end element at this depth, which is the end of the body
             // element, because each child reader consumes its own subtree.
@@ -182,7 +182,7 @@ internal abstract class TextBody<T> where T : IEquatable<T>, new()
             }
             // The text is rebuilt only when the element has content; an empty body element keeps
             // the previous Text.
-            Text = GrapeCity.CalcEngine.StringBuilderCache.GetStringAndRelease(sb);
+            Text = GrapeCity.StringBuilderCache.GetStringAndRelease(sb);
         }
     }
 

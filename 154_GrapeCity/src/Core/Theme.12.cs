@@ -1,6 +1,5 @@
 using System.Xml;
 using System.IO.Packaging;
-using GrapeCity.Cloning;
 
 using GrapeCity.Drawing;
 using GrapeCity.Drawing.Effects;
@@ -10,7 +9,6 @@ using IOPackage = GrapeCity.IO.Packaging.Package;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.CalcEngine;
-using GrapeCity.Cloning.Deploy;
 namespace GrapeCity.Core
 {
     /// <summary>

@@ -6,8 +6,6 @@ using GrapeCity.Drawing;
 using GrapeCity.Drawing.Effects;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.CalcEngine;
-using GrapeCity.Cloning;
-using GrapeCity.Cloning.Deploy;
 using GrapeCity.Spreadsheet;
 
 namespace GrapeCity.Core

@@ -4,7 +4,6 @@ using GrapeCity.Spreadsheet;
 using GrapeCity.Drawing;
 using GrapeCity.CalcEngine;
 using GrapeCity.Drawing.Effects;
-using GrapeCity.Drawing.Imaging;
 using GrapeCity.Spreadsheet.Drawing;
 
 namespace GrapeCity.Drawing

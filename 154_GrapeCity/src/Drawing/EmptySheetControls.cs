@@ -4,7 +4,6 @@ using GrapeCity.Drawing;
 using GrapeCity.Drawing.Effects;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Drawing.Text;
 using GrapeCity.Spreadsheet.FormControls;
 using GrapeCity.Spreadsheet.Imaging.Filters;
 

@@ -1224,7 +1224,7 @@ namespace GrapeCity.Native
         [System.Security.SecuritySafeCritical]
         unsafe string BuildVerticalString(char* p_pText, int p_textLength)
         {
-            var sb = GrapeCity.CalcEngine.StringBuilderCache.Acquire(16);
+            var sb = GrapeCity.StringBuilderCache.Acquire(16);
             sb.Append(*p_pText);
             for (int i = 1; i < p_textLength; ++i)
             {
@@ -1232,7 +1232,7 @@ namespace GrapeCity.Native
                 sb.Append(p_pText[i]);
             }
 
-            return GrapeCity.CalcEngine.StringBuilderCache.GetStringAndRelease(sb);
+            return GrapeCity.StringBuilderCache.GetStringAndRelease(sb);
         }
 
         protected internal virtual void DrawImage(IGraphic image, Rect r, bool isGrayscale)

@@ -1,13 +1,5 @@
 using GrapeCity.CalcEngine;
-using GrapeCity.CalcEngine.Functions;
-using GrapeCity.ComponentModel.Formats;
-using GrapeCity.DataManagement.Interop;
-using GrapeCity.Spreadsheet.CalcEngine.Expressions;
-using GrapeCity.Spreadsheet.CalcEngine.Functions;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.Data.Charting;
-using GrapeCity.Spreadsheet.Data.Library;
-using GrapeCity.Spreadsheet.Data.Pivot;
 using GrapeCity.Spreadsheet.UI;
 using System;
 using System.Diagnostics;

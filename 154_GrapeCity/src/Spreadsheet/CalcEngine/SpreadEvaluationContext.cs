@@ -1,9 +1,6 @@
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet;
-using GrapeCity.Spreadsheet.CalcEngine.FormulaParsing.Logic;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.Data.Core;
-using GrapeCity.Spreadsheet.Data.DataTable;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;

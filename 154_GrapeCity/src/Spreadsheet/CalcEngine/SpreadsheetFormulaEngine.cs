@@ -1,12 +1,10 @@
 using System;
 using GrapeCity.CalcEngine;
-using GrapeCity.CalcEngine.UnitConversions;
 
 using GC.Util.Collection.Generic;
 using Expression = GrapeCity.CalcEngine.Expression;
 using GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions;
 using StructuredItemSpecifiers = GrapeCity.CalcEngine.StructuredItemSpecifiers;
-using GrapeCity.Spreadsheet.CalcEngine.CalcExpressions;
 
 namespace GrapeCity.Spreadsheet.CalcEngine
 {

@@ -1,7 +1,5 @@
 using System;
 using GrapeCity.CalcEngine;
-using GrapeCity.CalcEngine.Internal;
-using GrapeCity.Spreadsheet.CalcEngine.Hidden;
 using ValueType = GrapeCity.CalcEngine.ValueType;
 
 namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions

@@ -1,5 +1,4 @@
 using GrapeCity.CalcEngine;
-using GrapeCity.CalcEngine.Information;
 
 namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 {

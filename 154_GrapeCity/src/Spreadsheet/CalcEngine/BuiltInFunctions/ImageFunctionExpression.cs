@@ -1,8 +1,5 @@
 using System;
 using GrapeCity.CalcEngine;
-using GrapeCity.Persistence.Utilities;
-using GrapeCity.Spreadsheet.CalcEngine.Functions;
-using GrapeCity.Spreadsheet.Data.Internal;
 using ValueType = GrapeCity.CalcEngine.ValueType;
 
 namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions {
