@@ -87,6 +87,30 @@ namespace GrapeCity.CalcEngine
     /// <summary>
     /// Calculates the kth quartile of a list of values for a specified quartile.
     /// </summary>
-    QUARTILE_EXC
+    QUARTILE_EXC,
+    // Other names the spreadsheet engine (154) gives the functions above.
+    Average = AVERAGE,
+    Avg = AVERAGE,
+    Count = COUNT,
+    CountA = COUNTA,
+    Max = MAX,
+    Min = MIN,
+    Median = MEDIAN,
+    Product = PRODUCT,
+    StdDev = STDEV_S,
+    StdDevP = STDEV_P,
+    Sum = SUM,
+    Var = VAR_S,
+    VarP = VAR_P,
+    PERCENTILE = PERCENTILE_INC,
+    // Functions of its own statistics that AGGREGATE has no number for.
+    Conf = 20,
+    FreqD = 21,
+    GeoMean = 22,
+    HarMean = 23,
+    Kurt = 24,
+    Pctl = 25,
+    Skew = 26,
+    Trim = 27,
   }
 }

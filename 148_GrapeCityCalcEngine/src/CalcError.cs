@@ -136,5 +136,6 @@ namespace GrapeCity.CalcEngine
     WebImageError = 31,
     GeneralFormulaError = 32,
     BadExpression = 33,
+    UnhandledError = 34,
   }
 }

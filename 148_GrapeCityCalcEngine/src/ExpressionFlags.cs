@@ -103,6 +103,10 @@ namespace GrapeCity.CalcEngine
         IsDependent = ContainsDependency,
         HasImplicitIntersectionOperator = ImplicitIntersectionOperatorAdded,
         HasImplicitIntersection = ImplicitIntersectionOperatorAdded,
+        Defined = DefinedName,
+        UNDEFINED_NAMED_EXPRESSION = UndefinedName,
+        HAS_TABLES_COLUMNS = StructuredReference,
+        ExternalSheetName = ExternalReference,
         // Other names it gives the returned value type (one code in bits 59..62, compared with ==).
         ReturnTypeMask = ValueTypeMask,
         ReferenceType = Reference,

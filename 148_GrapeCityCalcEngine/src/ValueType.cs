@@ -203,5 +203,8 @@ namespace GrapeCity.CalcEngine
         XArray = 159,
         // Out of the order above: callers OR it with Reference (18), which must give no kind listed here.
         SpecialStringRange = 161,
+        EmptyCell = 162,
+        Str = 163,
+        Unassigned = 164,
     }
 }
