@@ -96,6 +96,48 @@ namespace GrapeCity.CalcEngine
 
         internal static bool IsLeapYearExcelCompatible(int year) => year == 1900 || DateTime.IsLeapYear(year);
 
+        /// <summary>
+        /// With excelCompatible, 1900 counts as a leap year (the sheets' false 1900-02-29).
+        /// </summary>
+        internal static bool IsLeapYear(int year, bool excelCompatible) => excelCompatible ? IsLeapYearExcelCompatible(year) : DateTime.IsLeapYear(year);
+
+        /// <summary>
+        /// The date of a serial, when the serial is a valid date of the date system.
+        /// </summary>
+        internal static bool TryToDate(double serial, bool date1904, bool excelDateTimeCompatible, out DateTime date)
+        {
+            if (!IsDateValid(serial, date1904, excelDateTimeCompatible))
+            {
+                date = DateTime.MinValue;
+                return false;
+            }
+            date = ToDate(serial, date1904, excelDateTimeCompatible);
+            return true;
+        }
+
+        /// <summary>
+        /// A time in days as ticks rounded to the whole second (halves away from zero).
+        /// </summary>
+        internal static long RoundSecond(double days) => (long)Math.Round(days * 86400, MidpointRounding.AwayFromZero) * TimeSpan.TicksPerSecond;
+
+        /// <summary>
+        /// The 1900-system serial of a date given in ticks, counting the false 1900-02-29 as sheets do.
+        /// </summary>
+        internal static double ToExcelNumber(long ticks) => ToNumber(ticks, true);
+
+        internal static DateTime TruncateMillisecond(DateTime date) => new DateTime(date.Ticks - date.Ticks % TimeSpan.TicksPerSecond, date.Kind);
+
+        internal static DateTime FromOADateWithoutMillisecond(double serial) => TruncateMillisecond(DateTime.FromOADate(serial));
+
+        /// <summary>
+        /// Hermite smoothstep: 0 at or below edge0, 1 at or above edge1, 3t^2 - 2t^3 between.
+        /// </summary>
+        internal static double Smoothstep(double edge0, double edge1, double x)
+        {
+            double t = Math.Min(Math.Max((x - edge0) / (edge1 - edge0), 0.0), 1.0);
+            return t * t * (3.0 - 2.0 * t);
+        }
+
         internal static int GetDaysInMonth(int year, int month) => DateTime.DaysInMonth(year, month);
 
         /// <summary>

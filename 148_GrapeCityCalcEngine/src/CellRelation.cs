@@ -16,5 +16,17 @@ namespace GrapeCity.CalcEngine
     // Other names of the relations above.
     AbsoluteAll = Absolute,
     Row = RowRelative,
+    // Other names the spreadsheet engine (154) gives them (AbsoluteRow: the row absolute, the column relative).
+    None = Absolute,
+    AllAbsolute = Absolute,
+    RelativeRow = RowRelative,
+    RelativeColumn = ColumnRelative,
+    Column = ColumnRelative,
+    RelativeRowAndColumn = Relative,
+    RelativeRowColumn = Relative,
+    RelativeRowAndAbsoluteColumn = RowRelative,
+    RelativeColumnAndAbsoluteRow = ColumnRelative,
+    AbsoluteRow = ColumnRelative,
+    AbsoluteColumn = RowRelative,
   }
 }

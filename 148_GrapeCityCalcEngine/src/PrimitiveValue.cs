@@ -23,6 +23,13 @@ namespace GrapeCity.CalcEngine
         internal ArrayConstants _valuesArray;
         internal IReferenceSource _refSource;
 
+        /// <summary>
+        /// Shared empty value and shared number 0, compared by reference (the spreadsheet engine marks
+        /// "no value" and "minimum/maximum 0" with them); never write to them.
+        /// </summary>
+        internal static readonly PrimitiveValue EMPTY = new PrimitiveValue();
+        internal static readonly PrimitiveValue ZERO = new PrimitiveValue(0.0);
+
         public PrimitiveValue()
         {
         }
