@@ -26,6 +26,10 @@ namespace GrapeCity.CalcEngine
 		/// </summary>
 		None = 0x0,
 
-		Off = None
+		Off = None,
+
+		// The spreadsheet engine (154) names the two bits of Aggressive: ranges cached (On) and their values too.
+		Range = On,
+		RangeValue = 0x2,
 	}
 }

@@ -87,10 +87,10 @@ namespace GrapeCity.Spreadsheet.CalcEngine
 
         /// <summary>
         /// Scans column by column, starting at the given row and column. Columns with no stored
-        /// data still go through MatchValue with an empty value, so a search for an empty cell can
+        /// data still go through AddCache with an empty value, so a search for an empty cell can
         /// find them. Row and column are left at the point where the scan stopped.
         /// </summary>
-        private protected override GrapeCity.CalcEngine.CellReference FindMatchingCell(ref CellValue find, bool xlookupCompatible, EvaluationContext context, ref int row, ref int column)
+        private protected override GrapeCity.CalcEngine.CellReference FindEqualsForRest(ref CellValue find, bool xlookupCompatible, EvaluationContext context, ref int row, ref int column)
         {
             Worksheet worksheet = _source as Worksheet;
             if (worksheet != null)
@@ -113,7 +113,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                 else
                 {
                     expressionResult.Reset();
-                    foundCellRef = MatchValue(ref find, xlookupCompatible, spreadContext, row, column, lookup, ref expressionResult);
+                    foundCellRef = AddCache(ref find, xlookupCompatible, spreadContext, row, column, lookup, ref expressionResult);
                 }
                 // The starting column gave no match, so the scan moves on to the next column. If
                 // it was the last column, the whole range has no match.
@@ -146,7 +146,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                     if(column > previousColumn + 1)
                     {
                         expressionResult.Reset();
-                        foundCellRef = MatchValue(ref find, xlookupCompatible, spreadContext, row, previousColumn + 1, lookup, ref expressionResult);
+                        foundCellRef = AddCache(ref find, xlookupCompatible, spreadContext, row, previousColumn + 1, lookup, ref expressionResult);
                         if (!foundCellRef.IsEmpty())
                             return foundCellRef;
                     }
@@ -161,11 +161,11 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                         return CellReference.Empty;
                 }
             }
-            return base.FindMatchingCell(ref find, xlookupCompatible, context, ref row, ref column);
+            return base.FindEqualsForRest(ref find, xlookupCompatible, context, ref row, ref column);
         }
 
         /// <summary>
-        /// Goes through the column's blocks in row order and returns the first cell that MatchValue
+        /// Goes through the column's blocks in row order and returns the first cell that AddCache
         /// accepts. Returns Empty when the column is used up.
         /// </summary>
         private CellReference ProcessEqualsInColumn(ref CellValue find, bool xlookupCompatible, SpreadEvaluationContext context, Dictionary<CellValue, ulong> lookup, ref ColumnDataJumper jumper, ref int row, ref int column)
@@ -180,7 +180,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                 {
                     case ColumnData.DataType.Empty:
                         cellValue.Reset();
-                        foundCellRef = MatchValue(ref find, xlookupCompatible, context, row, column, lookup, ref cellValue);
+                        foundCellRef = AddCache(ref find, xlookupCompatible, context, row, column, lookup, ref cellValue);
                         if (!foundCellRef.IsEmpty())
                             return foundCellRef;
                         break;
@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                             for (int index = jumper.ArrayIndex; index < endIndex; index++, row++)
                             {
                                 cellValue.SetValue(stringStorage.Get(stringIndexes[index]));
-                                foundCellRef = MatchValue(ref find, xlookupCompatible, context, row, column, lookup, ref cellValue);
+                                foundCellRef = AddCache(ref find, xlookupCompatible, context, row, column, lookup, ref cellValue);
                                 if (!foundCellRef.IsEmpty())
                                     return foundCellRef;
                             }
@@ -220,7 +220,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                                     version = _version;
                                 }
                                 cellValue.SetValue(jumper.GetValue(row));
-                                foundCellRef = MatchValue(ref find, xlookupCompatible, context, row, column, lookup, ref cellValue);
+                                foundCellRef = AddCache(ref find, xlookupCompatible, context, row, column, lookup, ref cellValue);
                                 if (!foundCellRef.IsEmpty())
                                     return foundCellRef;
                             }
@@ -235,7 +235,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                                 // value is read through the jumper.
                                 columnData.GetValue(context, row, ref cellValue);
                                 cellValue.SetValue(jumper.GetValue(row));
-                                foundCellRef = MatchValue(ref find, xlookupCompatible, context, row, column, lookup, ref cellValue);
+                                foundCellRef = AddCache(ref find, xlookupCompatible, context, row, column, lookup, ref cellValue);
                                 if (!foundCellRef.IsEmpty())
                                     return foundCellRef;
                             }
@@ -268,26 +268,26 @@ namespace GrapeCity.Spreadsheet.CalcEngine
         /// Any change to the range clears the whole cache; the row bounds are ignored.
         /// </summary>
         void IExpressionRangeContainer.SetDirty(int startRow, int endRow, bool directProcess, bool movingUntouched) =>
-            Invalidate();
+            Clear();
         void IExpressionRangeContainer.SetDirty(int startRow, int endRow, bool directProcess, bool movingUntouched, ref int nextExprRangeIndex) =>
-            Invalidate();
+            Clear();
         void IExpressionRangeContainer.SetDirty(int startRow, int endRow, ref DependentCellsData dependentCellsData, bool movingUntouched) =>
-            Invalidate();
+            Clear();
         
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         void IExpressionRangeContainer.SetDirtyRebuild(int startRow, int endRow, ref DependentCellsData dependentCellsData) =>
-            Invalidate();
+            Clear();
         void IExpressionRangeContainer.SetDirty4SpillErrorCells(int startRow, int endRow, ref DependentCellsData dependentCellsData, bool movingUntouched) =>
-            Invalidate();
+            Clear();
         void IExpressionRangeContainer.SetDirty(int rowIndex, bool movingUntouched) =>
-            Invalidate();
+            Clear();
         bool IExpressionRangeContainer.SetDirty(int rowIndex, ref DependentCellsData dependentCellsData)
         {
-            Invalidate();
+            Clear();
             return true;
         }
         void IExpressionRangeContainer.SetDirtyOnly(int startRow, int endRow, bool collapseFirstSpilledColumn) =>
-            Invalidate();
+            Clear();
         /// <summary>
         /// When tracking stops on a registered range, it is handed to the dependency tree as a
         /// solid dependency so that cell changes still reach this cache. Index 0 means the range
