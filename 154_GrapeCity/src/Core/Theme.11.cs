@@ -7,6 +7,7 @@ using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO.Exchangeable;
 using GrapeCity.Spreadsheet.IO.OpenXml;
+using KnownColor = System.Drawing.KnownColor;
 
 namespace GrapeCity.Core
 {

@@ -15,6 +15,15 @@ namespace GrapeCity.Core
 
         internal SchemeColor[] _c = new SchemeColor[ColorCount];
 
+        /// <summary>
+        /// The colour of a slot as stored (Theme.ResolveColor swaps the first four slots when it reads).
+        /// </summary>
+        public SchemeColor this[ThemeColors index]
+        {
+            get => _c[(int)index];
+            set => _c[(int)index] = value;
+        }
+
         public ThemeColorScheme Clone() => new ThemeColorScheme { Name = Name, _c = (SchemeColor[])_c.Clone() };
 
         public bool Equals(ThemeColorScheme other)
