@@ -20,6 +20,8 @@ namespace GrapeCity.CalcEngine
             "", "#NULL!", "#DIV/0!", "#VALUE!", "#REF!", "#NAME?", "#NUM!", "#N/A", "#GETTING_DATA", "#SPILL!",
             "#CONNECT!", "#BLOCKED!", "#UNKNOWN!", "#FIELD!", "#CALC!", "#BUSY!", "#SPILL!", "#NAME?", "#N/A", "#EXTERNAL!",
             "#VALUE!", "#VALUE!", "#VALUE!",
+            // 23..34: the errors the spreadsheet engine (154) raises itself show as #VALUE!, as NoValue..Error above do.
+            "#VALUE!", "#VALUE!", "#VALUE!", "#VALUE!", "#VALUE!", "#VALUE!", "#VALUE!", "#VALUE!", "#VALUE!", "#VALUE!", "#VALUE!", "#VALUE!",
         };
 
         private static _ICalcEngineLanguagePackage _defaultLanguagePackage;
