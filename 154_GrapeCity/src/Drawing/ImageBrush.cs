@@ -24,6 +24,9 @@ namespace GrapeCity.Drawing
         // a:tile algn values in RectAlignment order (Unspecified writes none).
         private static readonly string[] AlignmentTexts = { "b", "bl", "br", "ctr", "l", "r", "t", "tl", "tr" };
 
+        // a:tile flip values in TileFlipMode order.
+        private static readonly string[] FlipTexts = { "none", "x", "y", "xy" };
+
         private byte[] _data;
         private Stream _stream;
         private string _contentType;
@@ -110,15 +113,70 @@ namespace GrapeCity.Drawing
             }
         }
 
-        public RectAlignment Alignment { get; set; } = RectAlignment.Unspecified;
+        /// <summary>
+        /// a:tile settings: _b/_c offsets (EMU), _d/_e scales (1/1000 percent), _f flip (-1 when
+        /// not set), _g alignment.
+        /// </summary>
+        internal struct TileInfo
+        {
+            internal long _b;
+            internal long _c;
+            internal int _d;
+            internal int _e;
+            internal TileFlipMode _f;
+            internal RectAlignment _g;
+        }
 
-        public float ScaleX { get; set; } = 1;
+        internal TileInfo _z = new TileInfo { _d = 100000, _e = 100000, _f = (TileFlipMode)(-1), _g = RectAlignment.Unspecified };
 
-        public float ScaleY { get; set; } = 1;
+        /// <summary>
+        /// a:srcRect: the part of the picture cut off at each edge, in 1/1000 percent.
+        /// </summary>
+        internal Rectangle _y;
 
-        public float HorizontalOffset { get; set; }
+        public RectAlignment Alignment
+        {
+            get => _z._g;
+            set => _z._g = value;
+        }
 
-        public float VerticalOffset { get; set; }
+        public float ScaleX
+        {
+            get => _z._d * 1e-05f;
+            set => _z._d = (int)Math.Round(value * 100000d);
+        }
+
+        public float ScaleY
+        {
+            get => _z._e * 1e-05f;
+            set => _z._e = (int)Math.Round(value * 100000d);
+        }
+
+        /// <summary>
+        /// Tile offsets in points.
+        /// </summary>
+        public float HorizontalOffset
+        {
+            get => _z._b / 12700f;
+            set => _z._b = (long)Math.Round(value * 12700d);
+        }
+
+        public float VerticalOffset
+        {
+            get => _z._c / 12700f;
+            set => _z._c = (long)Math.Round(value * 12700d);
+        }
+
+        /// <summary>
+        /// The cropped part at each edge as a fraction of the picture size.
+        /// </summary>
+        internal double LeftOffset => _y.Left * 1e-05;
+
+        internal double TopOffset => _y.Top * 1e-05;
+
+        internal double RightOffset => _y.Right * 1e-05;
+
+        internal double BottomOffset => _y.Bottom * 1e-05;
 
         /// <summary>
         /// true tiles the picture (a:tile); false stretches it over the shape (a:stretch).
@@ -156,11 +214,11 @@ namespace GrapeCity.Drawing
                 && ReferenceEquals(_data, brush._data)
                 && ReferenceEquals(_stream, brush._stream)
                 && Link == brush.Link
-                && Alignment == brush.Alignment
-                && ScaleX == brush.ScaleX
-                && ScaleY == brush.ScaleY
-                && HorizontalOffset == brush.HorizontalOffset
-                && VerticalOffset == brush.VerticalOffset
+                && _z.Equals(brush._z)
+                && _y.Left == brush._y.Left
+                && _y.Top == brush._y.Top
+                && _y.Right == brush._y.Right
+                && _y.Bottom == brush._y.Bottom
                 && TitlePictureAsTexture == brush.TitlePictureAsTexture
                 && _flag == brush._flag;
         }
@@ -198,11 +256,8 @@ namespace GrapeCity.Drawing
             result.Link = Link;
             result._MetaInfo._ImageUrl = _MetaInfo._ImageUrl;
             result.blipInfo = blipInfo;
-            result.Alignment = Alignment;
-            result.ScaleX = ScaleX;
-            result.ScaleY = ScaleY;
-            result.HorizontalOffset = HorizontalOffset;
-            result.VerticalOffset = VerticalOffset;
+            result._z = _z;
+            result._y = _y;
             result.TitlePictureAsTexture = TitlePictureAsTexture;
             return result;
         }
@@ -221,16 +276,19 @@ namespace GrapeCity.Drawing
             if (this._rotatedWithShape.HasValue)
                 writer.WriteAttributeString("rotWithShape", this._rotatedWithShape.Value ? "1" : "0");
             context.ExportImageBrush(writer, part, false, this, false, ref drawingIdCounter, out _);
+            if (!_y.IsEmpty)
+                _y.WriteXml(writer, "a", "srcRect");
             if (TitlePictureAsTexture)
             {
-                // Offsets are in EMU and scales in 1/1000 percent.
                 writer.WriteStartElement("a", "tile", null);
-                writer.WriteAttributeString("tx", ((long)Math.Round(HorizontalOffset * 12700d)).ToString(invariant));
-                writer.WriteAttributeString("ty", ((long)Math.Round(VerticalOffset * 12700d)).ToString(invariant));
-                writer.WriteAttributeString("sx", ((int)Math.Round(ScaleX * 100000d)).ToString(invariant));
-                writer.WriteAttributeString("sy", ((int)Math.Round(ScaleY * 100000d)).ToString(invariant));
-                if (Alignment != RectAlignment.Unspecified)
-                    writer.WriteAttributeString("algn", AlignmentTexts[(int)Alignment]);
+                writer.WriteAttributeString("tx", _z._b.ToString(invariant));
+                writer.WriteAttributeString("ty", _z._c.ToString(invariant));
+                writer.WriteAttributeString("sx", _z._d.ToString(invariant));
+                writer.WriteAttributeString("sy", _z._e.ToString(invariant));
+                if (_z._f >= TileFlipMode.None && _z._f <= TileFlipMode.HorizontalAndVertical)
+                    writer.WriteAttributeString("flip", FlipTexts[(int)_z._f]);
+                if (_z._g != RectAlignment.Unspecified)
+                    writer.WriteAttributeString("algn", AlignmentTexts[(int)_z._g]);
                 writer.WriteEndElement();
             }
             else
