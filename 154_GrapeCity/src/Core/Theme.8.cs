@@ -426,11 +426,11 @@ namespace GrapeCity.Core
                 // These five assignments set the brush's _z values to zero, zero, 100000, 100000
                 // and TopLeft. Changing them changes how the picture is placed inside the filled
                 // shape.
-                blipFill._z._b = 0L;
-                blipFill._z._c = 0L;
-                blipFill._z._d = 100000;
-                blipFill._z._e = 100000;
-                blipFill._z._g = RectAlignment.TopLeft;
+                blipFill.Tile.OffsetX = 0L;
+                blipFill.Tile.OffsetY = 0L;
+                blipFill.Tile.ScaleX = 100000;
+                blipFill.Tile.ScaleY = 100000;
+                blipFill.Tile.Alignment = RectAlignment.TopLeft;
 
                 // Unlike Parcel, the first two slots hold system colours selected by index rather
                 // than fixed ARGB values. These slots therefore follow the system setting, not a

@@ -114,20 +114,19 @@ namespace GrapeCity.Drawing
         }
 
         /// <summary>
-        /// a:tile settings: _b/_c offsets (EMU), _d/_e scales (1/1000 percent), _f flip (-1 when
-        /// not set), _g alignment.
+        /// a:tile settings: offsets in EMU, scales in 1/1000 percent, Flip -1 when not set.
         /// </summary>
         internal struct TileInfo
         {
-            internal long _b;
-            internal long _c;
-            internal int _d;
-            internal int _e;
-            internal TileFlipMode _f;
-            internal RectAlignment _g;
+            internal long OffsetX;
+            internal long OffsetY;
+            internal int ScaleX;
+            internal int ScaleY;
+            internal TileFlipMode Flip;
+            internal RectAlignment Alignment;
         }
 
-        internal TileInfo _z = new TileInfo { _d = 100000, _e = 100000, _f = (TileFlipMode)(-1), _g = RectAlignment.Unspecified };
+        internal TileInfo Tile = new TileInfo { ScaleX = 100000, ScaleY = 100000, Flip = (TileFlipMode)(-1), Alignment = RectAlignment.Unspecified };
 
         /// <summary>
         /// a:srcRect: the part of the picture cut off at each edge, in 1/1000 percent.
@@ -136,20 +135,20 @@ namespace GrapeCity.Drawing
 
         public RectAlignment Alignment
         {
-            get => _z._g;
-            set => _z._g = value;
+            get => Tile.Alignment;
+            set => Tile.Alignment = value;
         }
 
         public float ScaleX
         {
-            get => _z._d * 1e-05f;
-            set => _z._d = (int)Math.Round(value * 100000d);
+            get => Tile.ScaleX * 1e-05f;
+            set => Tile.ScaleX = (int)Math.Round(value * 100000d);
         }
 
         public float ScaleY
         {
-            get => _z._e * 1e-05f;
-            set => _z._e = (int)Math.Round(value * 100000d);
+            get => Tile.ScaleY * 1e-05f;
+            set => Tile.ScaleY = (int)Math.Round(value * 100000d);
         }
 
         /// <summary>
@@ -157,14 +156,14 @@ namespace GrapeCity.Drawing
         /// </summary>
         public float HorizontalOffset
         {
-            get => _z._b / 12700f;
-            set => _z._b = (long)Math.Round(value * 12700d);
+            get => Tile.OffsetX / 12700f;
+            set => Tile.OffsetX = (long)Math.Round(value * 12700d);
         }
 
         public float VerticalOffset
         {
-            get => _z._c / 12700f;
-            set => _z._c = (long)Math.Round(value * 12700d);
+            get => Tile.OffsetY / 12700f;
+            set => Tile.OffsetY = (long)Math.Round(value * 12700d);
         }
 
         /// <summary>
@@ -214,7 +213,7 @@ namespace GrapeCity.Drawing
                 && ReferenceEquals(_data, brush._data)
                 && ReferenceEquals(_stream, brush._stream)
                 && Link == brush.Link
-                && _z.Equals(brush._z)
+                && Tile.Equals(brush.Tile)
                 && _y.Left == brush._y.Left
                 && _y.Top == brush._y.Top
                 && _y.Right == brush._y.Right
@@ -256,7 +255,7 @@ namespace GrapeCity.Drawing
             result.Link = Link;
             result._MetaInfo._ImageUrl = _MetaInfo._ImageUrl;
             result.blipInfo = blipInfo;
-            result._z = _z;
+            result.Tile = Tile;
             result._y = _y;
             result.TitlePictureAsTexture = TitlePictureAsTexture;
             return result;
@@ -281,14 +280,14 @@ namespace GrapeCity.Drawing
             if (TitlePictureAsTexture)
             {
                 writer.WriteStartElement("a", "tile", null);
-                writer.WriteAttributeString("tx", _z._b.ToString(invariant));
-                writer.WriteAttributeString("ty", _z._c.ToString(invariant));
-                writer.WriteAttributeString("sx", _z._d.ToString(invariant));
-                writer.WriteAttributeString("sy", _z._e.ToString(invariant));
-                if (_z._f >= TileFlipMode.None && _z._f <= TileFlipMode.HorizontalAndVertical)
-                    writer.WriteAttributeString("flip", FlipTexts[(int)_z._f]);
-                if (_z._g != RectAlignment.Unspecified)
-                    writer.WriteAttributeString("algn", AlignmentTexts[(int)_z._g]);
+                writer.WriteAttributeString("tx", Tile.OffsetX.ToString(invariant));
+                writer.WriteAttributeString("ty", Tile.OffsetY.ToString(invariant));
+                writer.WriteAttributeString("sx", Tile.ScaleX.ToString(invariant));
+                writer.WriteAttributeString("sy", Tile.ScaleY.ToString(invariant));
+                if (Tile.Flip >= TileFlipMode.None && Tile.Flip <= TileFlipMode.HorizontalAndVertical)
+                    writer.WriteAttributeString("flip", FlipTexts[(int)Tile.Flip]);
+                if (Tile.Alignment != RectAlignment.Unspecified)
+                    writer.WriteAttributeString("algn", AlignmentTexts[(int)Tile.Alignment]);
                 writer.WriteEndElement();
             }
             else
