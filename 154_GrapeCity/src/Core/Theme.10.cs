@@ -706,12 +706,12 @@ namespace GrapeCity.Core
         });
         // Tile offsets of zero with top-left alignment and no flipping anchor the texture at the
         // shape's corner.
-        imageBrush1.Tile.OffsetX = 0L;
-        imageBrush1.Tile.OffsetY = 0L;
+        imageBrush1.Tile.HorizontalOffset = 0L;
+        imageBrush1.Tile.VerticalOffset = 0L;
         // Tile scale values use the same thousandths-of-a-percent units as gradient positions, so
         // 60000 is 60% and 59000 is 59%, giving a slightly non-uniform tile.
-        imageBrush1.Tile.ScaleX = 60000;
-        imageBrush1.Tile.ScaleY = 59000;
+        imageBrush1.Tile.HorizontalRatio = 60000;
+        imageBrush1.Tile.VerticalRatio = 59000;
         imageBrush1.Tile.Alignment = RectAlignment.TopLeft;
         imageBrush1.Tile.Flip = TileFlipMode.None;
         imageBrush1.RotateWithShape = true;
@@ -733,10 +733,10 @@ namespace GrapeCity.Core
         {
           new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.4000000059604645 }
         });
-        imageBrush2.Tile.OffsetX = 0L;
-        imageBrush2.Tile.OffsetY = 0L;
-        imageBrush2.Tile.ScaleX = 60000;
-        imageBrush2.Tile.ScaleY = 59000;
+        imageBrush2.Tile.HorizontalOffset = 0L;
+        imageBrush2.Tile.VerticalOffset = 0L;
+        imageBrush2.Tile.HorizontalRatio = 60000;
+        imageBrush2.Tile.VerticalRatio = 59000;
         imageBrush2.Tile.Alignment = RectAlignment.TopLeft;
         imageBrush2.Tile.Flip = TileFlipMode.None;
         imageBrush2.RotateWithShape = true;

@@ -353,14 +353,14 @@ namespace GrapeCity.Core
                 imageBrush.blip.colorEffect.SecondColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null);
                 // The image is tiled from the top-left without flipping or offset. Scale 100000 on
                 // both axes means 100%.
-                imageBrush.tile = new TileInfo
+                imageBrush.Tile = new TileInfoProperties
                 {
-                    flip = TileFlipMode.None,
-                    alignment = RectAlignment.TopLeft,
-                    offsetX = 0L,
-                    offsetY = 0L,
-                    scaleX = 100000,
-                    scaleY = 100000
+                    Flip = TileFlipMode.None,
+                    Alignment = RectAlignment.TopLeft,
+                    HorizontalOffset = 0L,
+                    VerticalOffset = 0L,
+                    HorizontalRatio = 100000,
+                    VerticalRatio = 100000
                 };
                 // Twelve colour entries in the same layout as the other themes: indexes 26 and 24
                 // first, then ten ARGB values.

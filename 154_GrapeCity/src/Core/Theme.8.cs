@@ -426,10 +426,10 @@ namespace GrapeCity.Core
                 // These five assignments set the brush's _z values to zero, zero, 100000, 100000
                 // and TopLeft. Changing them changes how the picture is placed inside the filled
                 // shape.
-                blipFill.Tile.OffsetX = 0L;
-                blipFill.Tile.OffsetY = 0L;
-                blipFill.Tile.ScaleX = 100000;
-                blipFill.Tile.ScaleY = 100000;
+                blipFill.Tile.HorizontalOffset = 0L;
+                blipFill.Tile.VerticalOffset = 0L;
+                blipFill.Tile.HorizontalRatio = 100000;
+                blipFill.Tile.VerticalRatio = 100000;
                 blipFill.Tile.Alignment = RectAlignment.TopLeft;
 
                 // Unlike Parcel, the first two slots hold system colours selected by index rather

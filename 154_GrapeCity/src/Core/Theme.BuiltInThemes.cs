@@ -48,10 +48,10 @@ namespace GrapeCity.Core
                     new ColorTransform(ColorTransformType.LuminanceModulation, 1.0399999618530273));
                 // Tile offsets of zero with both scales at 100000 keep the picture at its own size
                 // from the top-left corner, with no mirroring between tiles.
-                imageFill.Tile.OffsetX = 0L;
-                imageFill.Tile.OffsetY = 0L;
-                imageFill.Tile.ScaleX = 100000;
-                imageFill.Tile.ScaleY = 100000;
+                imageFill.Tile.HorizontalOffset = 0L;
+                imageFill.Tile.VerticalOffset = 0L;
+                imageFill.Tile.HorizontalRatio = 100000;
+                imageFill.Tile.VerticalRatio = 100000;
                 imageFill.Tile.Alignment = RectAlignment.TopLeft;
                 imageFill.Tile.Flip = TileFlipMode.None;
 

@@ -114,19 +114,9 @@ namespace GrapeCity.Drawing
         }
 
         /// <summary>
-        /// a:tile settings: offsets in EMU, scales in 1/1000 percent, Flip -1 when not set.
+        /// a:tile settings: offsets in EMU, ratios in 1/1000 percent, Flip -1 when not set.
         /// </summary>
-        internal struct TileInfo
-        {
-            internal long OffsetX;
-            internal long OffsetY;
-            internal int ScaleX;
-            internal int ScaleY;
-            internal TileFlipMode Flip;
-            internal RectAlignment Alignment;
-        }
-
-        internal TileInfo Tile = new TileInfo { ScaleX = 100000, ScaleY = 100000, Flip = (TileFlipMode)(-1), Alignment = RectAlignment.Unspecified };
+        internal TileInfoProperties Tile = new TileInfoProperties { HorizontalRatio = 100000, VerticalRatio = 100000, Flip = (TileFlipMode)(-1), Alignment = RectAlignment.Unspecified };
 
         /// <summary>
         /// a:srcRect: the part of the picture cut off at each edge, in 1/1000 percent.
@@ -141,14 +131,14 @@ namespace GrapeCity.Drawing
 
         public float ScaleX
         {
-            get => Tile.ScaleX * 1e-05f;
-            set => Tile.ScaleX = (int)Math.Round(value * 100000d);
+            get => Tile.HorizontalRatio * 1e-05f;
+            set => Tile.HorizontalRatio = (int)Math.Round(value * 100000d);
         }
 
         public float ScaleY
         {
-            get => Tile.ScaleY * 1e-05f;
-            set => Tile.ScaleY = (int)Math.Round(value * 100000d);
+            get => Tile.VerticalRatio * 1e-05f;
+            set => Tile.VerticalRatio = (int)Math.Round(value * 100000d);
         }
 
         /// <summary>
@@ -156,14 +146,14 @@ namespace GrapeCity.Drawing
         /// </summary>
         public float HorizontalOffset
         {
-            get => Tile.OffsetX / 12700f;
-            set => Tile.OffsetX = (long)Math.Round(value * 12700d);
+            get => Tile.HorizontalOffset / 12700f;
+            set => Tile.HorizontalOffset = (long)Math.Round(value * 12700d);
         }
 
         public float VerticalOffset
         {
-            get => Tile.OffsetY / 12700f;
-            set => Tile.OffsetY = (long)Math.Round(value * 12700d);
+            get => Tile.VerticalOffset / 12700f;
+            set => Tile.VerticalOffset = (long)Math.Round(value * 12700d);
         }
 
         /// <summary>
@@ -280,10 +270,10 @@ namespace GrapeCity.Drawing
             if (TitlePictureAsTexture)
             {
                 writer.WriteStartElement("a", "tile", null);
-                writer.WriteAttributeString("tx", Tile.OffsetX.ToString(invariant));
-                writer.WriteAttributeString("ty", Tile.OffsetY.ToString(invariant));
-                writer.WriteAttributeString("sx", Tile.ScaleX.ToString(invariant));
-                writer.WriteAttributeString("sy", Tile.ScaleY.ToString(invariant));
+                writer.WriteAttributeString("tx", Tile.HorizontalOffset.ToString(invariant));
+                writer.WriteAttributeString("ty", Tile.VerticalOffset.ToString(invariant));
+                writer.WriteAttributeString("sx", Tile.HorizontalRatio.ToString(invariant));
+                writer.WriteAttributeString("sy", Tile.VerticalRatio.ToString(invariant));
                 if (Tile.Flip >= TileFlipMode.None && Tile.Flip <= TileFlipMode.HorizontalAndVertical)
                     writer.WriteAttributeString("flip", FlipTexts[(int)Tile.Flip]);
                 if (Tile.Alignment != RectAlignment.Unspecified)
