@@ -251,6 +251,70 @@ namespace GrapeCity.Drawing
             return result;
         }
 
+        /// <summary>
+        /// Reads a:blipFill: the embedded picture (r:embed, through the import's media cache) or
+        /// the linked one (r:link), a:srcRect and a:tile; a:stretch is the default.
+        /// </summary>
+        internal void Import(System.Xml.XmlReader reader, GrapeCity.IO.Packaging.PackagePart packagePart, ImportContext context)
+        {
+            const string relNs = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+            var value = reader.GetAttribute("rotWithShape");
+            if (value != null)
+                this.RotateWithShape = value == "1" || value == "true";
+            if (reader.IsEmptyElement)
+                return;
+
+            int depth = reader.Depth;
+            while (reader.Read() && reader.Depth > depth)
+            {
+                if (reader.NodeType != System.Xml.XmlNodeType.Element)
+                    continue;
+                switch (reader.LocalName)
+                {
+                    case "blip":
+                        var embed = reader.GetAttribute("embed", relNs);
+                        var link = reader.GetAttribute("link", relNs);
+                        if (!string.IsNullOrEmpty(embed))
+                        {
+                            var media = default(Media);
+                            media.Import(packagePart, context, embed);
+                            if (media.Data != null)
+                            {
+                                media.Data.Seek(0L, SeekOrigin.Begin);
+                                _stream = media.Data;
+                                _contentType = media.ContentType;
+                            }
+                        }
+                        if (!string.IsNullOrEmpty(link))
+                        {
+                            var rel = packagePart.GetRelationship(link);
+                            if (rel != null)
+                                Link = rel.TargetUri;
+                        }
+                        break;
+                    case "srcRect":
+                        _y.ReadXml(reader);
+                        break;
+                    case "tile":
+                        TitlePictureAsTexture = true;
+                        var invariant = System.Globalization.CultureInfo.InvariantCulture;
+                        if ((value = reader.GetAttribute("tx")) != null)
+                            Tile.HorizontalOffset = long.Parse(value, invariant);
+                        if ((value = reader.GetAttribute("ty")) != null)
+                            Tile.VerticalOffset = long.Parse(value, invariant);
+                        if ((value = reader.GetAttribute("sx")) != null)
+                            Tile.HorizontalRatio = int.Parse(value, invariant);
+                        if ((value = reader.GetAttribute("sy")) != null)
+                            Tile.VerticalRatio = int.Parse(value, invariant);
+                        if ((value = reader.GetAttribute("flip")) != null && Array.IndexOf(FlipTexts, value) >= 0)
+                            Tile.Flip = (TileFlipMode)Array.IndexOf(FlipTexts, value);
+                        if ((value = reader.GetAttribute("algn")) != null && Array.IndexOf(AlignmentTexts, value) >= 0)
+                            Tile.Alignment = (RectAlignment)Array.IndexOf(AlignmentTexts, value);
+                        break;
+                }
+            }
+        }
+
         // CT_BlipFillProperties
         internal override void WriteXml(System.Xml.XmlWriter writer, GrapeCity.IO.Packaging.PackagePart part, ExportContext context, bool v8Scope, ref int drawingIdCounter, string tag = "a", bool forced = false)
         {
