@@ -315,6 +315,44 @@ namespace GrapeCity.Drawing
             }
         }
 
+        /// <summary>
+        /// Writes the picture as a media part of the package and relates packagePart to it, unless
+        /// rEmbed already holds this part's relationship id. rId is advanced for a new
+        /// relationship; imageType and sourceUri receive the content type and media file name.
+        /// A brush without data (a linked picture) writes no part.
+        /// </summary>
+        internal void WriteEmbedded(GrapeCity.IO.Packaging.PackagePart packagePart, ExportContext context, bool hyperlink, ref string rEmbed, ref string imageType, ref int rId, ref string sourceUri)
+        {
+            if (rEmbed != null)
+                return;
+            var data = this.Data;
+            if (data == null)
+                return;
+            var media = new Media { Data = data, ContentType = _contentType };
+            rEmbed = media.Export(packagePart, context, null, rId++, "image", out string fileName);
+            imageType = _contentType;
+            sourceUri = fileName;
+        }
+
+        /// <summary>
+        /// Writes a:blip with the embedded picture (r:embed) and, for a linked picture, r:link.
+        /// </summary>
+        internal static void WriteEmbedded(System.Xml.XmlWriter writer, GrapeCity.IO.Packaging.PackagePart packagePart, ExportContext context, ImageBrush brush, ref ChartTextStyle blipInfo, ref string rEmbed, ref string imageType, ref int rId, ref string sourceUri)
+        {
+            const string relNs = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+            brush.WriteEmbedded(packagePart, context, false, ref rEmbed, ref imageType, ref rId, ref sourceUri);
+            writer.WriteStartElement("a", "blip", null);
+            if (rEmbed != null)
+                writer.WriteAttributeString("r", "embed", relNs, rEmbed);
+            if (!string.IsNullOrEmpty(brush.Link))
+            {
+                var linkId = "rId" + (rId++).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                packagePart.CreateRelationship(brush.Link, GrapeCity.IO.Packaging.TargetMode.External, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", linkId);
+                writer.WriteAttributeString("r", "link", relNs, linkId);
+            }
+            writer.WriteEndElement();
+        }
+
         // CT_BlipFillProperties
         internal override void WriteXml(System.Xml.XmlWriter writer, GrapeCity.IO.Packaging.PackagePart part, ExportContext context, bool v8Scope, ref int drawingIdCounter, string tag = "a", bool forced = false)
         {
