@@ -332,6 +332,9 @@ namespace GrapeCity.Drawing
             rEmbed = media.Export(packagePart, context, null, rId++, "image", out string fileName);
             imageType = _contentType;
             sourceUri = fileName;
+            // The media file name keys ExportContext's cache (BlipComparer matches named keys by
+            // name), so this picture, and copies of the brush, reuse this part's file.
+            blipInfo.fontName = fileName;
         }
 
         /// <summary>
