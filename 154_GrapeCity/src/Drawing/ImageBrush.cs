@@ -1,0 +1,398 @@
+using System;
+using System.IO;
+using GrapeCity.Core;
+using GrapeCity.Spreadsheet;
+using GrapeCity.Spreadsheet.Imaging;
+using GrapeCity.Spreadsheet.IO.OpenXml;
+
+namespace GrapeCity.Drawing
+{
+    /// <summary>
+    /// Represents a picture fill (a:blipFill). The brush holds the picture bytes and their content
+    /// type, or only a link (file path or URL) that Load reads on demand.
+    /// </summary>
+    public sealed class ImageBrush : Brush, IMedia
+    {
+        /// <summary>
+        /// Extra facts about where the picture came from; a web image keeps its address here.
+        /// </summary>
+        internal sealed class ImageMetaInfo
+        {
+            internal string _ImageUrl;
+        }
+
+        // a:tile algn values in RectAlignment order (Unspecified writes none).
+        private static readonly string[] AlignmentTexts = { "b", "bl", "br", "ctr", "l", "r", "t", "tl", "tr" };
+
+        // a:tile flip values in TileFlipMode order.
+        private static readonly string[] FlipTexts = { "none", "x", "y", "xy" };
+
+        private byte[] _data;
+        private Stream _stream;
+        private string _contentType;
+
+        internal ImageMetaInfo _MetaInfo = new ImageMetaInfo();
+
+        /// <summary>
+        /// Key under which ExportContext caches the written picture of this brush.
+        /// </summary>
+        internal ChartTextStyle blipInfo;
+
+        public ImageBrush()
+        {
+        }
+
+        public ImageBrush(Stream stream) : this(stream, null)
+        {
+        }
+
+        /// <summary>
+        /// The stream is kept as given and read when the picture is needed. A null contentType is
+        /// taken from the stream's signature.
+        /// </summary>
+        public ImageBrush(Stream stream, string contentType) : this(stream, contentType, false)
+        {
+        }
+
+        /// <summary>
+        /// copyData reads the stream into the brush now, for callers that dispose the stream
+        /// right after.
+        /// </summary>
+        public ImageBrush(Stream stream, string contentType, bool copyData)
+        {
+            if (stream != null && contentType == null && stream.CanSeek)
+                contentType = ImagingHelper.GetContentType(stream);
+            _contentType = contentType;
+            if (stream != null && copyData)
+            {
+                using (var ms = new MemoryStream())
+                {
+                    stream.CopyTo(ms);
+                    _data = ms.ToArray();
+                }
+            }
+            else
+            {
+                _stream = stream;
+            }
+        }
+
+        public ImageBrush(byte[] data, string contentType)
+        {
+            _data = data;
+            _contentType = contentType;
+        }
+
+        /// <summary>
+        /// A linked picture: the file path or URL is kept in Link and read by Load.
+        /// </summary>
+        public ImageBrush(string fileOrUrl)
+        {
+            Link = fileOrUrl;
+        }
+
+        /// <summary>
+        /// The path or URL of a linked picture (r:link).
+        /// </summary>
+        public string Link { get; set; }
+
+        public string ContentType => _contentType;
+
+        /// <summary>
+        /// The picture as a stream, or null while a linked picture is not loaded.
+        /// </summary>
+        public Stream Data
+        {
+            get
+            {
+                if (_data != null)
+                    return new MemoryStream(_data, false);
+                if (_stream != null && _stream.CanSeek)
+                    _stream.Seek(0, SeekOrigin.Begin);
+                return _stream;
+            }
+        }
+
+        /// <summary>
+        /// a:tile settings: offsets in EMU, ratios in 1/1000 percent, Flip -1 when not set.
+        /// </summary>
+        internal TileInfoProperties Tile = new TileInfoProperties { HorizontalRatio = 100000, VerticalRatio = 100000, Flip = (TileFlipMode)(-1), Alignment = RectAlignment.Unspecified };
+
+        /// <summary>
+        /// a:srcRect: the part of the picture cut off at each edge, in 1/1000 percent.
+        /// </summary>
+        internal Rectangle _y;
+
+        public RectAlignment Alignment
+        {
+            get => Tile.Alignment;
+            set => Tile.Alignment = value;
+        }
+
+        public float ScaleX
+        {
+            get => Tile.HorizontalRatio * 1e-05f;
+            set => Tile.HorizontalRatio = (int)Math.Round(value * 100000d);
+        }
+
+        public float ScaleY
+        {
+            get => Tile.VerticalRatio * 1e-05f;
+            set => Tile.VerticalRatio = (int)Math.Round(value * 100000d);
+        }
+
+        /// <summary>
+        /// Tile offsets in points.
+        /// </summary>
+        public float HorizontalOffset
+        {
+            get => Tile.HorizontalOffset / 12700f;
+            set => Tile.HorizontalOffset = (long)Math.Round(value * 12700d);
+        }
+
+        public float VerticalOffset
+        {
+            get => Tile.VerticalOffset / 12700f;
+            set => Tile.VerticalOffset = (long)Math.Round(value * 12700d);
+        }
+
+        /// <summary>
+        /// The cropped part at each edge as a fraction of the picture size.
+        /// </summary>
+        internal double LeftOffset => _y.Left * 1e-05;
+
+        internal double TopOffset => _y.Top * 1e-05;
+
+        internal double RightOffset => _y.Right * 1e-05;
+
+        internal double BottomOffset => _y.Bottom * 1e-05;
+
+        /// <summary>
+        /// true tiles the picture (a:tile); false stretches it over the shape (a:stretch).
+        /// </summary>
+        public bool TitlePictureAsTexture { get; set; }
+
+        /// <summary>
+        /// Reads a linked picture (file path or URL) into the brush. Pictures already held are
+        /// kept.
+        /// </summary>
+        internal void Load()
+        {
+            if (_data != null || _stream != null || string.IsNullOrEmpty(Link))
+                return;
+            if (Uri.TryCreate(Link, UriKind.Absolute, out var uri) && !uri.IsFile)
+            {
+                using (var client = new System.Net.Http.HttpClient())
+                    _data = client.GetByteArrayAsync(uri).Result;
+            }
+            else
+            {
+                _data = File.ReadAllBytes(uri != null ? uri.LocalPath : Link);
+            }
+            if (_contentType == null)
+            {
+                using (var ms = new MemoryStream(_data, false))
+                    _contentType = ImagingHelper.GetContentType(ms);
+            }
+        }
+
+        public override bool Equals(Brush other)
+        {
+            var brush = other as ImageBrush;
+            return brush != null
+                && ReferenceEquals(_data, brush._data)
+                && ReferenceEquals(_stream, brush._stream)
+                && Link == brush.Link
+                && Tile.Equals(brush.Tile)
+                && _y.Left == brush._y.Left
+                && _y.Top == brush._y.Top
+                && _y.Right == brush._y.Right
+                && _y.Bottom == brush._y.Bottom
+                && TitlePictureAsTexture == brush.TitlePictureAsTexture
+                && _flag == brush._flag;
+        }
+
+        internal override bool IsSameKind(Brush brush)
+            => (brush is ImageBrush);
+
+        internal override Brush WithSchemeColor(ref SchemeColor color)
+        {
+            return this;
+        }
+
+        /// <summary>
+        /// A picture fill is replaced as a whole: the other picture wins.
+        /// </summary>
+        internal override Brush Union(Brush brush)
+        {
+            return brush is ImageBrush ? brush.Clone() : this;
+        }
+
+        private protected override Brush CreateInstance()
+        {
+            return new ImageBrush();
+        }
+
+        /// <summary>
+        /// The copy shares the picture bytes or stream with the source.
+        /// </summary>
+        public override Brush Clone()
+        {
+            var result = (ImageBrush)base.Clone();
+            result._data = _data;
+            result._stream = _stream;
+            result._contentType = _contentType;
+            result.Link = Link;
+            result._MetaInfo._ImageUrl = _MetaInfo._ImageUrl;
+            result.blipInfo = blipInfo;
+            result.Tile = Tile;
+            result._y = _y;
+            result.TitlePictureAsTexture = TitlePictureAsTexture;
+            return result;
+        }
+
+        /// <summary>
+        /// Reads a:blipFill: the embedded picture (r:embed, through the import's media cache) or
+        /// the linked one (r:link), a:srcRect and a:tile; a:stretch is the default.
+        /// </summary>
+        internal void Import(System.Xml.XmlReader reader, GrapeCity.IO.Packaging.PackagePart packagePart, ImportContext context)
+        {
+            const string relNs = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+            var value = reader.GetAttribute("rotWithShape");
+            if (value != null)
+                this.RotateWithShape = value == "1" || value == "true";
+            if (reader.IsEmptyElement)
+                return;
+
+            int depth = reader.Depth;
+            while (reader.Read() && reader.Depth > depth)
+            {
+                if (reader.NodeType != System.Xml.XmlNodeType.Element)
+                    continue;
+                switch (reader.LocalName)
+                {
+                    case "blip":
+                        var embed = reader.GetAttribute("embed", relNs);
+                        var link = reader.GetAttribute("link", relNs);
+                        if (!string.IsNullOrEmpty(embed))
+                        {
+                            var media = default(Media);
+                            media.Import(packagePart, context, embed);
+                            if (media.Data != null)
+                            {
+                                media.Data.Seek(0L, SeekOrigin.Begin);
+                                _stream = media.Data;
+                                _contentType = media.ContentType;
+                            }
+                        }
+                        if (!string.IsNullOrEmpty(link))
+                        {
+                            var rel = packagePart.GetRelationship(link);
+                            if (rel != null)
+                                Link = rel.TargetUri;
+                        }
+                        break;
+                    case "srcRect":
+                        _y.ReadXml(reader);
+                        break;
+                    case "tile":
+                        TitlePictureAsTexture = true;
+                        var invariant = System.Globalization.CultureInfo.InvariantCulture;
+                        if ((value = reader.GetAttribute("tx")) != null)
+                            Tile.HorizontalOffset = long.Parse(value, invariant);
+                        if ((value = reader.GetAttribute("ty")) != null)
+                            Tile.VerticalOffset = long.Parse(value, invariant);
+                        if ((value = reader.GetAttribute("sx")) != null)
+                            Tile.HorizontalRatio = int.Parse(value, invariant);
+                        if ((value = reader.GetAttribute("sy")) != null)
+                            Tile.VerticalRatio = int.Parse(value, invariant);
+                        if ((value = reader.GetAttribute("flip")) != null && Array.IndexOf(FlipTexts, value) >= 0)
+                            Tile.Flip = (TileFlipMode)Array.IndexOf(FlipTexts, value);
+                        if ((value = reader.GetAttribute("algn")) != null && Array.IndexOf(AlignmentTexts, value) >= 0)
+                            Tile.Alignment = (RectAlignment)Array.IndexOf(AlignmentTexts, value);
+                        break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Writes the picture as a media part of the package and relates packagePart to it, unless
+        /// rEmbed already holds this part's relationship id. rId is advanced for a new
+        /// relationship; imageType and sourceUri receive the content type and media file name.
+        /// A brush without data (a linked picture) writes no part.
+        /// </summary>
+        internal void WriteEmbedded(GrapeCity.IO.Packaging.PackagePart packagePart, ExportContext context, bool hyperlink, ref string rEmbed, ref string imageType, ref int rId, ref string sourceUri)
+        {
+            if (rEmbed != null)
+                return;
+            var data = this.Data;
+            if (data == null)
+                return;
+            var media = new Media { Data = data, ContentType = _contentType };
+            rEmbed = media.Export(packagePart, context, null, rId++, "image", out string fileName);
+            imageType = _contentType;
+            sourceUri = fileName;
+            // The media file name keys ExportContext's cache (BlipComparer matches named keys by
+            // name), so this picture, and copies of the brush, reuse this part's file.
+            blipInfo.fontName = fileName;
+        }
+
+        /// <summary>
+        /// Writes a:blip with the embedded picture (r:embed) and, for a linked picture, r:link.
+        /// </summary>
+        internal static void WriteEmbedded(System.Xml.XmlWriter writer, GrapeCity.IO.Packaging.PackagePart packagePart, ExportContext context, ImageBrush brush, ref ChartTextStyle blipInfo, ref string rEmbed, ref string imageType, ref int rId, ref string sourceUri)
+        {
+            const string relNs = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+            brush.WriteEmbedded(packagePart, context, false, ref rEmbed, ref imageType, ref rId, ref sourceUri);
+            writer.WriteStartElement("a", "blip", null);
+            if (rEmbed != null)
+                writer.WriteAttributeString("r", "embed", relNs, rEmbed);
+            if (!string.IsNullOrEmpty(brush.Link))
+            {
+                var linkId = "rId" + (rId++).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                packagePart.CreateRelationship(brush.Link, GrapeCity.IO.Packaging.TargetMode.External, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", linkId);
+                writer.WriteAttributeString("r", "link", relNs, linkId);
+            }
+            writer.WriteEndElement();
+        }
+
+        // CT_BlipFillProperties
+        internal override void WriteXml(System.Xml.XmlWriter writer, GrapeCity.IO.Packaging.PackagePart part, ExportContext context, bool v8Scope, ref int drawingIdCounter, string tag = "a", bool forced = false)
+        {
+            if (!forced && this.Visible == false)
+            {
+                Brush.Empty.WriteXml(writer, part, context, v8Scope, ref drawingIdCounter);
+                return;
+            }
+
+            var invariant = System.Globalization.CultureInfo.InvariantCulture;
+            writer.WriteStartElement(tag, "blipFill", null);
+            if (this._rotatedWithShape.HasValue)
+                writer.WriteAttributeString("rotWithShape", this._rotatedWithShape.Value ? "1" : "0");
+            context.ExportImageBrush(writer, part, false, this, false, ref drawingIdCounter, out _);
+            if (!_y.IsEmpty)
+                _y.WriteXml(writer, "a", "srcRect");
+            if (TitlePictureAsTexture)
+            {
+                writer.WriteStartElement("a", "tile", null);
+                writer.WriteAttributeString("tx", Tile.HorizontalOffset.ToString(invariant));
+                writer.WriteAttributeString("ty", Tile.VerticalOffset.ToString(invariant));
+                writer.WriteAttributeString("sx", Tile.HorizontalRatio.ToString(invariant));
+                writer.WriteAttributeString("sy", Tile.VerticalRatio.ToString(invariant));
+                if (Tile.Flip >= TileFlipMode.None && Tile.Flip <= TileFlipMode.HorizontalAndVertical)
+                    writer.WriteAttributeString("flip", FlipTexts[(int)Tile.Flip]);
+                if (Tile.Alignment != RectAlignment.Unspecified)
+                    writer.WriteAttributeString("algn", AlignmentTexts[(int)Tile.Alignment]);
+                writer.WriteEndElement();
+            }
+            else
+            {
+                writer.WriteStartElement("a", "stretch", null);
+                writer.WriteStartElement("a", "fillRect", null);
+                writer.WriteEndElement();
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+        }
+    }
+}
