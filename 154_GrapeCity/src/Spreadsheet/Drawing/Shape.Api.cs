@@ -142,3 +142,119 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
     }
 }
+
+namespace GrapeCity.Spreadsheet.Drawing
+{
+    /// <summary>
+    /// Shape's 3-D format: the shape properties' scene (camera, light rig) and 3-D properties
+    /// (a:sp3d). Lengths are the stored pixels; rotations are the camera's latitude (X),
+    /// longitude (Y) and revolution (Z) in degrees, as the PDF export reads them. Setting a value
+    /// gives the shape properties, the scene and the 3-D properties of its own.
+    /// </summary>
+    public partial class Shape
+    {
+        private SceneCamera ReadCamera
+        {
+            get { return _shapeProperties?._scene3D?._camera ?? new SceneCamera(); }
+        }
+
+        private LightRig ReadLightRig
+        {
+            get { return _shapeProperties?._scene3D?._lightRig ?? new LightRig(); }
+        }
+
+        private Shape3D ReadShape3D
+        {
+            get { return _shapeProperties?._shape3D ?? new Shape3D(); }
+        }
+
+        private SceneCamera WriteCamera()
+        {
+            _shapeProperties = _shapeProperties.GetMutableSpPr();
+            if (_shapeProperties._scene3D == null)
+                _shapeProperties._scene3D = new Scene3D();
+            NotifyUI();
+            return _shapeProperties._scene3D._camera;
+        }
+
+        private Shape3D WriteShape3D()
+        {
+            _shapeProperties = _shapeProperties.GetMutableSpPr();
+            if (_shapeProperties._shape3D == null)
+                _shapeProperties._shape3D = new Shape3D();
+            NotifyUI();
+            return _shapeProperties._shape3D;
+        }
+
+        double IThreeDFormat.FieldOfView
+        {
+            get { return ReadCamera.FieldOfView; }
+            set { WriteCamera().FieldOfView = value; }
+        }
+
+        double IThreeDFormat.RotationX
+        {
+            get { return ReadCamera.Rotation.Latitude; }
+            set { var camera = WriteCamera(); var r = camera.Rotation; camera.Rotation = new Rotation(value, r.Longitude, r.Revolution); }
+        }
+
+        double IThreeDFormat.RotationY
+        {
+            get { return ReadCamera.Rotation.Longitude; }
+            set { var camera = WriteCamera(); var r = camera.Rotation; camera.Rotation = new Rotation(r.Latitude, value, r.Revolution); }
+        }
+
+        double IThreeDFormat.RotationZ
+        {
+            get { return ReadCamera.Rotation.Revolution; }
+            set { var camera = WriteCamera(); var r = camera.Rotation; camera.Rotation = new Rotation(r.Latitude, r.Longitude, value); }
+        }
+
+        double IThreeDFormat.Depth
+        {
+            get { return ReadShape3D._extrusionHeight; }
+            set { WriteShape3D()._extrusionHeight = value; }
+        }
+
+        double IThreeDFormat.ContourWidth
+        {
+            get { return ReadShape3D._contourWidth; }
+            set { WriteShape3D()._contourWidth = value; }
+        }
+
+        GrapeCity.Core.SchemeColor IThreeDFormat.ExtrusionColor
+        {
+            get { return ReadShape3D._extrusionColor._color; }
+        }
+
+        GrapeCity.Core.SchemeColor IThreeDFormat.ContourColor
+        {
+            get { return ReadShape3D._contourColor._color; }
+        }
+
+        LightRigType IThreeDFormat.PresetLighting
+        {
+            get { return ReadLightRig.Rig; }
+        }
+
+        LightRigDirection IThreeDFormat.PresetLightingDirection
+        {
+            get { return ReadLightRig.Direction; }
+        }
+
+        GrapeCity.Drawing.PresetCamera IThreeDFormat.PresetCamera
+        {
+            get { return ReadCamera.Preset; }
+        }
+
+        double IThreeDFormat.Z
+        {
+            get { return ReadShape3D._z; }
+        }
+
+        PresetMaterial IThreeDFormat.PresetMaterial
+        {
+            get { return ReadShape3D._prstMaterial; }
+        }
+    }
+}
