@@ -104,6 +104,32 @@ namespace GrapeCity.Spreadsheet
         /// </summary>
         internal int LastNonEmptyIndex() => DataLength - 1;
 
+        /// <summary>
+        /// True when no run of a type other than Empty covers a row from row to row2.
+        /// </summary>
+        internal bool IsEmpty(int row, int row2)
+        {
+            var values = _dataBlock.Values;
+            for (int rawIndex = GetDataEntryRawIndex(row); rawIndex < values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+            {
+                ref var entry = ref values[rawIndex];
+                if (entry.RowIndex > row2)
+                    break;
+                if (entry.DataType != DataType.Empty && entry.BottomRow > row)
+                    return false;
+            }
+            return true;
+        }
+
+        internal bool IsEmpty(int row) => IsEmpty(row, row);
+
+        internal bool IsEmpty() => IsEmpty(0, DataLength - 1);
+
+        /// <summary>
+        /// An empty column can go back to the workbook's pool unless PreventCollecting holds it.
+        /// </summary>
+        internal bool IsCollectable() => !PreventCollecting && IsEmpty();
+
         private void RemoveEntry(int entryIndex)
         {
             _dataBlock.Clear(entryIndex, 1);
@@ -201,6 +227,21 @@ namespace GrapeCity.Spreadsheet
             _worksheet = worksheet;
             ColumnIndex = columnIndex;
             Initialize();
+        }
+
+        /// <summary>
+        /// Empties the column: only the leading empty entry is left and the heaps are dropped.
+        /// </summary>
+        internal void Initialize()
+        {
+            _dataBlock = new ChimeraArray<DataEntry> { Values = (DataEntry[])DefaultDataEntries.Clone(), HeadLength = 1, EmptyLength = 0 };
+            _decimalHeap = default;
+            _doubleHeap = default;
+            _intHeap = default;
+            _shortHeap = default;
+            _byteHeap = default;
+            _objectHeap = default;
+            _formulaDataHeap = default;
         }
 
         /// <summary>
@@ -338,9 +379,10 @@ namespace GrapeCity.Spreadsheet
 
         /// <summary>
         /// Range version: returns the slot for the first of length rows. The slots for all rows are
-        /// contiguous in the heap.
+        /// contiguous in the heap. A call with five arguments binds to the raw-index overload above,
+        /// so range callers pass the flags.
         /// </summary>
-        internal int PrepareMemorySpaceToStorage<T>(int row, int length, DataType dataType, ref DataHeap<T> dataHeap, bool removeComplete, bool clearReferences, bool resetOldValues)
+        internal int PrepareMemorySpaceToStorage<T>(int row, int length, DataType dataType, ref DataHeap<T> dataHeap, bool removeComplete = true, bool clearReferences = true, bool resetOldValues = true)
         {
             int entryRawIndex = GetDataEntryRawIndex(row);
             DataEntry entry = _dataBlock.Values[entryRawIndex];

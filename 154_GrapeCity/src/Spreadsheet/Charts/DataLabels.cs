@@ -5,7 +5,6 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Formulas;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
 
@@ -63,9 +62,9 @@ namespace GrapeCity.Spreadsheet.Charts
         /// The callout element is chosen from the current ShapeProperties, so it must be read
         /// before ShapeProperties is replaced below.
         /// </summary>
-        internal override void ApplyChartStyle(ChartObject chartObject, Chart chart, BaseDataLabels dataLabels)
+        internal override void ApplyChartStyle(ChartObject chartObject, Chart chart, BaseDataLabels dataLabels = null)
         {
-            var chartElement = IsCallout(ShapeProperties) ? ChartElement.DataCallout : ChartElement.DataLabel;
+            var chartElement = IsCallout(ShapeProperties) ? ChartElement.DataLabelCallout : ChartElement.DataLabel;
             var spPr = chartObject.GetChartElementSpPr(chartElement, chart, ShapeProperties);
             // The resolved shape properties are marked immune before being stored on this
             // instance.
@@ -100,7 +99,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// The default text format is created only when none exists, so text formatting already on
         /// the labels is kept.
         /// </summary>
-        internal override void ApplyDataLabels(ChartObject chartObject, DataLabelVisibilities visible, string separator, ChartStyle oldStyle = null)
+        internal override void ApplyDataLabels(ChartObject chartObject, DataLabelVisibilities visible, string separator = null, ChartStyle oldStyle = null)
         {
             ApplyDataLabelsInternal(chartObject, visible, separator, oldStyle);
             if (TextDocument == null)
@@ -213,7 +212,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 {
                     // The color is chosen by the label's data point index out of the number of
                     // labels that exist, not out of the number of points in the series.
-                    Color newAutoColor = chartObject.ColorStyle.GetSchemeColor(dataLabel.Index, count);
+                    var newAutoColor = chartObject.ColorStyle.GetSchemeColor(dataLabel.Index, count);
                     context.ChartContext.SetAutoColor(newAutoColor);
                 }
 

@@ -3,7 +3,6 @@ namespace GrapeCity.Spreadsheet.Charts
     using GrapeCity.Spreadsheet.Drawing;
     using GrapeCity.Spreadsheet.Charts.Drawing;
     using GrapeCity.Spreadsheet.IO.OpenXml;
-    using GrapeCity.Spreadsheet.IO.OpenXml.Schemas;
     using GrapeCity.CalcEngine;
     using GrapeCity.Drawing;
     using System;
@@ -186,7 +185,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             case ChartTagNames.overlay:
                                 this._overlay = reader.GetValAttributeAsBoolean(false);
                                 break;
-                            case SchemaNames.spPr:
+                            case Consts.spPr:
                                 _spPr = new ShapeProperties(false);
                                 _spPr.Import(reader, packagePart, context, null);
                                 break;
@@ -209,7 +208,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// Writes children in the order legendPos, legendEntry, layout, overlay, spPr, txPr, which
         /// is the order the chart schema expects inside a legend element.
         /// </summary>
-        internal virtual void Export(XmlWriter writer, GrapeCity.IO.Packaging.PackagePart packagePart, GrapeCity.Spreadsheet.IO.OpenXml.ExportContext context, GraphicFrame parent, string prefix = OpenXmlNames.c)
+        internal virtual void Export(XmlWriter writer, GrapeCity.IO.Packaging.PackagePart packagePart, GrapeCity.Spreadsheet.IO.OpenXml.ExportContext context, GraphicFrame parent, string prefix = Consts.c)
         {
             writer.WriteStartChartElement(ChartTagNames.legend, prefix);
 
@@ -234,7 +233,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 // Each exported part that may embed an image gets its own blip id from the export
                 // context.
                 blipId = context.RequestExportedBlipId();
-                this._spPr.Export(writer, packagePart, context, ref blipId, parent, true, SchemaNames.spPr, prefix);
+                this._spPr.Export(writer, packagePart, context, ref blipId, parent, true, Consts.spPr, prefix);
             }
 
             if (this._txPr != null)
@@ -266,7 +265,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // painted without a background instead of with a default fill.
             if (spPr._fill == null || spPr._fill == Brush.Empty)
                 spPr = spPr.ReplaceFill(SolidColorBrush.NoColorBrush);
-            double zoom = Utils.ZoomScaleIncludeDpi(drawingContext);
+            double zoom = Spreadsheet.Utils.ZoomScaleIncludeDpi(drawingContext);
             spPr = ShapeProperties.GetLineAdjustedSpPr(spPr, zoom);
             var shape = new LegendShape(this, spPr, AutoShapeType.Rectangle);
 
@@ -508,7 +507,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// </summary>
         internal static void GetLegendEntrySettings(ChartPaintingContext context, IDrawingContext drawingContext, Chart chart, Series series, bool includeTrendline, TextDocument txDoc, out Size symbolSize, out double leftTextPadding, out double lineHeight, bool includeCustomLinePoint = false)
         {
-            double zoom = Utils.ZoomScaleIncludeDpi(drawingContext);
+            double zoom = Spreadsheet.Utils.ZoomScaleIncludeDpi(drawingContext);
             if (!string.IsNullOrEmpty((txDoc).Text))
             {
                 // A clone with the sample text "c" is measured, so the line height depends on the
@@ -659,7 +658,7 @@ namespace GrapeCity.Spreadsheet.Charts
         {
             var pa = context.ChartObject.PlotArea;
             var bound = new Rectangle(new Point(), symbolSize);
-            spPr = ShapeProperties.GetLineAdjustedSpPr(spPr, Utils.ZoomScaleIncludeDpi(drawingContext));
+            spPr = ShapeProperties.GetLineAdjustedSpPr(spPr, Spreadsheet.Utils.ZoomScaleIncludeDpi(drawingContext));
 
             ChartElementShape symbol;
             if (series != null)
@@ -688,7 +687,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 // A bubble marker's size is the entry height divided by the zoom, rounded to a
                 // whole number.
-                return new BubbleMarker(MarkerStyle.Circle, shapeProperties, (int)(Math.Round(legendEntryRect.Height / (Utils.ZoomScaleIncludeDpi(drawingContext)), MidpointRounding.AwayFromZero)));
+                return new BubbleMarker(MarkerStyle.Circle, shapeProperties, (int)(Math.Round(legendEntryRect.Height / (Spreadsheet.Utils.ZoomScaleIncludeDpi(drawingContext)), MidpointRounding.AwayFromZero)));
             }
 
             var markerSeries = series as IMarkerSeries;
@@ -752,7 +751,7 @@ namespace GrapeCity.Spreadsheet.Charts
                         spPr.Composite(markerShapeProperties);
                     }
 
-                    var zoom = Utils.ZoomScaleIncludeDpi(drawingContext);
+                    var zoom = Spreadsheet.Utils.ZoomScaleIncludeDpi(drawingContext);
                     // The marker size is capped at the entry height, so a large marker stays
                     // inside its row.
                     var sz = Math.Min(LineChart.GetMarkerSize(marker.GetPaintingMarkerSize(chartObject, chart), zoom), legendEntryRect.Height);

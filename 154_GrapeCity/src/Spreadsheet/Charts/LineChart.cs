@@ -13,11 +13,9 @@ using GrapeCity.Spreadsheet.API.Drawing;
 using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Charts.Drawing;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Drawing.Charts;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Readers;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
-using GrapeCity.Resources;
 namespace GrapeCity.Spreadsheet.Charts
 {
 	internal sealed class LineChart : LineChartBase
@@ -153,7 +151,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			base.ApplyChartStyle(chartObject, startFlattenSeriesIndex, totalSeriesCount);
 			// A style with any marker symbol turns markers on. A style with no symbol never turns
 			// them off here.
-			if (chartObject.Style.MarkerLayout.Symbol != MarkerStyle.None)
+			if (chartObject.Style.MarkerLayout._symbol != MarkerStyle.None)
 				_showMarker = true;
 		}
 		internal static void AddErrorBarsAtBegin(ChartElementShape chartShape, DynamicArray<ChartElementShape> errorBars)
@@ -167,7 +165,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					chartShape.AddChild(errorBars._innerArray[i], 0);
 			}
 		}
-		internal static ChartElementShape PaintMarker(ChartPaintingContext context, IDrawingContext drawingContext, Marker marker, int chartIndex, int seriesIndex, int dataPointIndex, double x, double y, bool showMarker)
+		internal static ChartElementShape PaintMarker(ChartPaintingContext context, IDrawingContext drawingContext, Marker marker, int chartIndex, int seriesIndex, int dataPointIndex, double x, double y, bool showMarker = true)
 		{
 			var chartObject = context.ChartObject;
 			var markerSpecialScale = Utils.ZoomScaleIncludeDpi(drawingContext);
@@ -1794,7 +1792,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			OpenXmlHelper.WritePropertyWithVal(writer, "marker", _showMarker ? "1" : "0", prefix);
 			OpenXmlHelper.WritePropertyWithVal(writer, "smooth", _smooth ? "1" : "0", prefix);
 		}
-		internal override ChartType GetChartType(ChartObject chartObject, Series series)
+		internal override ChartType GetChartType(ChartObject chartObject = null, Series series = null)
 		{
 			var lineSeries = (LineSeries)series;
 			// Markers count as shown unless the series has no marker or one with no symbol. A null
@@ -1828,7 +1826,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					return true;
 			}
 		}
-		internal override (bool IsLegendKeySetting, bool IsLineOnlySetting) GetSupportedChartElementStyles(ChartElement element)
+		internal override (bool fill, bool line) GetSupportedChartElementStyles(ChartElement element)
 		{
 			// Data points of a line chart support line-only styling and have no legend key
 			// styling.

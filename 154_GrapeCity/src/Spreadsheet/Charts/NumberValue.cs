@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Charts;
-using GrapeCity.Spreadsheet.IO.OpenXml.General;
 
 namespace GrapeCity.Spreadsheet.Charts
 {
@@ -19,7 +18,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			GrapeCity.Spreadsheet.Charts.NumberValue.Null = new GrapeCity.Spreadsheet.Charts.NumberValue(double.NaN, NumberFormat.Empty, -1);
 		}
 
-		public NumberValue(double value, NumberFormat numFmt, int index)
+		public NumberValue(double value, NumberFormat numFmt, int index = -1)
 		{
 			this._value = value;
 			this._numFmt = numFmt;

@@ -8,9 +8,7 @@ using GrapeCity.Drawing;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Charts.Drawing;
-using GrapeCity.Spreadsheet.Customization;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Graphics;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.UI;
@@ -146,7 +144,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 pr.Set(SeriesElementVisibilities.MeanLine, visible);
         }
 
-        internal override (WorksheetReference seriesName, WorksheetReference values, WorksheetReference xvalues) GetDataRange(ref Direction direction)
+        internal override (WorksheetReference, WorksheetReference, WorksheetReference) GetDataRange(ref Direction direction)
         {
             var chartData = this._chartData;
             if (chartData != null)
@@ -1122,7 +1120,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             var numberFormat = this.GetNumberFormats(null).GetNumberFormat(dataPointIndex);
             var v = GetNumberValues().GetValue(dataPointIndex);
-            return LinkedNumberFormat.Format(chartObject.Worksheet.Workbook, v.Value, ref numberFormat).Text;
+            return LinkedNumberFormat.Format(chartObject.Worksheet.Workbook, v._value, ref numberFormat).Text;
         }
 
         internal override string GetDataPointTooltip(ChartHitTestResult chartHitTestResult)

@@ -37,7 +37,7 @@ namespace GrapeCity.Spreadsheet.Slicers
 
         internal Workbook Workbook => _workbook;
 
-        public int Count => _caches.Count;
+        public int Count => _caches.Length;
 
         ISlicerCache ISlicerCaches.this[string name] => this[name];
 
@@ -315,7 +315,7 @@ namespace GrapeCity.Spreadsheet.Slicers
                 Names names = Workbook._names;
                 // Each cache is registered as a workbook-parameter defined name whose expression
                 // is the shared slicer marker.
-                DefinedName definedName = (DefinedName)names.CreateInternal(name, (Expression)SlicerExpression.Instance);
+                DefinedName definedName = (DefinedName)names.CreateInternal(name, (Expression)SlicerExpression.Instance, null, null, null);
                 {
                     definedName._flags |= DefinedName.DefinedNameFlags.WorkbookParameter;
 

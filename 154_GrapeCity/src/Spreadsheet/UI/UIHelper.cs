@@ -284,21 +284,21 @@ namespace GrapeCity.Spreadsheet.UI
             bool ddwa = chart.DisplayValueNotAvailableAsBlank;
             bool pvo = chart.PlotVisibleOnly;
             Chart[] oldCharts;
-            Axis[] oldAxes;
+            Charts.Axis[] oldAxes;
             GrapeCity.Spreadsheet.Charts.ChartCommand.ChangeChartTypeCommand.BackupChartsAndAxes(cobj.PlotArea,
                 out oldCharts, out oldAxes, true);
             // The tuple's item order is relied on by RestoreChart: charts, axes, DisplayBlanksAs,
             // DisplayValueNotAvailableAsBlank, PlotVisibleOnly.
-            return new System.Tuple<Chart[], Axis[], DisplayBlanksAs, bool, bool>(oldCharts, oldAxes, dba, ddwa, pvo);
+            return new System.Tuple<Chart[], Charts.Axis[], DisplayBlanksAs, bool, bool>(oldCharts, oldAxes, dba, ddwa, pvo);
         }
 
         public static object RestoreChart(IChart chart, object backupData)
         {
             ChartObject cobj = (ChartObject)chart;
             // Throws InvalidCastException if backupData did not come from BackupCharts.
-            Tuple<Chart[], Axis[], DisplayBlanksAs, bool, bool> data = (Tuple<Chart[], Axis[], DisplayBlanksAs, bool, bool>)backupData;
+            Tuple<Chart[], Charts.Axis[], DisplayBlanksAs, bool, bool> data = (Tuple<Chart[], Charts.Axis[], DisplayBlanksAs, bool, bool>)backupData;
             Chart[] oldCharts = data.Item1;
-            Axis[] oldAxes = data.Item2;
+            Charts.Axis[] oldAxes = data.Item2;
 
             // Charts and axes are put back first, then the three display options are reapplied
             // over them, and the chart repaints last.
@@ -931,6 +931,51 @@ namespace GrapeCity.Spreadsheet.UI
             return false;
         }
         #endregion
+
+        #endregion
+
+        #region Named style
+
+        /// <summary>
+        /// Gives the cells the built-in named style; nothing happens when the workbook has none.
+        /// </summary>
+        internal static void SetNamedStyle(ISheet sheet, int row, int column, int row2, int column2, BuiltInStyle builtInStyle, bool forcelyApplyingRange)
+        {
+            var namedXfId = ((Worksheet)sheet)._workbook._styles.GetNamedStyleDataID(builtInStyle);
+            if (namedXfId >= 0)
+            {
+                SetNamedStyle(sheet, row, column, row2, column2, namedXfId, forcelyApplyingRange);
+            }
+        }
+
+        /// <summary>
+        /// Gives the cells the named style of that id (a row or column of -1 takes the whole
+        /// sheet's extent). A block of whole rows or columns takes it as their row or column style
+        /// unless forcelyApplyingRange, which applies it to the cells as a range.
+        /// </summary>
+        internal static void SetNamedStyle(ISheet sheet, int row, int column, int row2, int column2, int namedXfId, bool forcelyApplyingRange)
+        {
+            var worksheet = (Worksheet)sheet;
+            var modifier = new API.NamedStyleImpl.NamedStyleModifier(worksheet._styleStorage, namedXfId);
+            if (!forcelyApplyingRange)
+            {
+                modifier.Apply(row, column, row2, column2);
+                return;
+            }
+            if (row < 0)
+            {
+                row = 0;
+                row2 = worksheet.RowCount - 1;
+            }
+            if (column < 0)
+            {
+                column = 0;
+                column2 = worksheet.ColumnCount - 1;
+            }
+            modifier.ApplyRange(row, column, row2, column2);
+            modifier.ApplyRelatedTables(row, column, row2, column2);
+            modifier._workbookStyleStorage.IncreaseVersion();
+        }
 
         #endregion
     }
