@@ -107,6 +107,62 @@ namespace GrapeCity.Spreadsheet.Drawing
                 group.RecalculateAnchorPoint();
         }
 
+        /// <summary>
+        /// Gets the shape's own properties, to be changed in place (shared properties are copied first).
+        /// </summary>
+        internal ShapeProperties ModifiableShapeProperties
+        {
+            get
+            {
+                _shapeProperties = _shapeProperties.GetMutableSpPr();
+                return _shapeProperties;
+            }
+        }
+
+        /// <summary>Gives the shape the line (on properties of its own) and returns those properties.</summary>
+        internal ShapeProperties ModifyLine(GrapeCity.Drawing.Pen pen)
+        {
+            var spPr = ModifiableShapeProperties;
+            spPr._lineProperties = pen;
+            return spPr;
+        }
+
+        /// <summary>Tells the drawing the shape's fill changed: it is drawn again.</summary>
+        internal void OnUpdatedFill()
+        {
+            NotifyUI(false);
+        }
+
+        /// <summary>Tells the drawing the shape's line changed: it is drawn again.</summary>
+        internal void OnUpdatedLine()
+        {
+            NotifyUI(false);
+        }
+
+        /// <summary>Tells the drawing the shape's text changed: it is laid out and drawn again.</summary>
+        internal void OnUpdatedText()
+        {
+            NotifyUI();
+        }
+
+        /// <summary>
+        /// Lays out again the connectors attached to the shape; with checkDifferenceRoot only those
+        /// outside the shape's top-level selection (the others move with it). Groups do this for
+        /// their children.
+        /// </summary>
+        public virtual void AutoLayoutConnectors(bool checkDifferenceRoot, bool updateAdjustments, bool applyShowFormulas = false)
+        {
+            Shape target = checkDifferenceRoot ? WorksheetDrawing.FindTargetSelectedShape(this) : null;
+            for (int i = 0; i < _connectors._size; i++)
+            {
+                ConnectionShape connector = _connectors._innerArray[i];
+                if (checkDifferenceRoot && (object)WorksheetDrawing.FindTargetSelectedShape(connector) == (object)target)
+                    continue;
+                if (connector.IsBeginConnected() || connector.IsEndConnected())
+                    connector.AutoLayout(updateAdjustments, applyShowFormulas, true, true, (WorksheetDrawing)null);
+            }
+        }
+
         /// <summary>Gets the connectors attached to the shape.</summary>
         internal IReadonlyArray<ConnectionShape> Connectors
         {

@@ -67,7 +67,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     {
                         for (int i = 0; i < count; ++i)
                         {
-                            connectors[i].AutoLayout(isBeginConnection: false, true);
+                            connectors[i].AutoLayout(false, true);
                         }
                     }
                 }
