@@ -79,7 +79,7 @@ namespace GrapeCity.Drawing
         public Brush Fill { get => _fill; set => _fill = value; }
         /// <summary>The text outline (ln).</summary>
         public Pen Stroke { get => _stroke; set => _stroke = value; }
-        internal DynamicArray<Effect> Effects { get => _runEffects; set => _runEffects = value; }
+        internal ref DynamicArray<Effect> Effects => ref _runEffects;
 
         /// <summary>Two formats are equal when they give the same values (fill, outline and effects
         /// compared by reference).</summary>
