@@ -73,6 +73,20 @@ namespace GrapeCity.Spreadsheet.Drawing
             get { return _parent; }
         }
 
+        /// <summary>Gets or sets the cell point of the top-left corner.</summary>
+        internal AnchorPoint StartAnchorPoint
+        {
+            get { return _startAnchorPoint; }
+            set { _startAnchorPoint = value; }
+        }
+
+        /// <summary>Gets or sets the cell point of the bottom-right corner.</summary>
+        internal AnchorPoint EndAnchorPoint
+        {
+            get { return _endAnchorPoint; }
+            set { _endAnchorPoint = value; }
+        }
+
         /// <summary>
         /// Gets the workbook of the drawing that holds the object (a grouped object or a chart
         /// part reaches it through its top-level object), or null while it is in none.

@@ -163,6 +163,59 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
 
+        /// <summary>
+        /// Gets or sets the properties the shape itself holds (chart parts report only what differs
+        /// from their automatic format).
+        /// </summary>
+        internal virtual ShapeProperties DirectSpPr
+        {
+            get { return _shapeProperties; }
+            set { _shapeProperties = value; }
+        }
+
+        /// <summary>Gets the size of the shape's bounds.</summary>
+        internal GrapeCity.Drawing.Size Size
+        {
+            get { return Bounds.Size; }
+        }
+
+        /// <summary>
+        /// Gets or sets whether the shape's points are being edited in its drawing (setting starts
+        /// or stops the edit).
+        /// </summary>
+        public bool IsEditing
+        {
+            get { return WorksheetDrawing?.ShapeEditingData?.Shape == this; }
+            set
+            {
+                if (value)
+                    WorksheetDrawing.StartEditingShape(this);
+                else if (IsEditing)
+                    WorksheetDrawing.StopEditingShape();
+            }
+        }
+
+        /// <summary>
+        /// Gets the shapes whose selection is drawn for this one; null when it reports none (chart
+        /// parts and frames report their elements).
+        /// </summary>
+        public virtual Shape[] GetSelectionShapes()
+        {
+            return null;
+        }
+
+        /// <summary>Gets whether the shape holds other shapes as a container; groups do.</summary>
+        private protected virtual bool IsContainer()
+        {
+            return false;
+        }
+
+        /// <summary>Gets whether the shape goes to the clipboard; notes do not.</summary>
+        public virtual bool IsClipboardSupport()
+        {
+            return true;
+        }
+
         /// <summary>Gets the connectors attached to the shape.</summary>
         internal IReadonlyArray<ConnectionShape> Connectors
         {
