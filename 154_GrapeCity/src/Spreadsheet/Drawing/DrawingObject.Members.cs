@@ -106,6 +106,8 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             if (layout)
                 ResetDrawingCache();
+            if (_suspendNotifying > 0)
+                return;
             DrawingObject root = Root;
             WorksheetDrawing drawing = root._worksheetDrawing;
             if (drawing == null)
@@ -115,6 +117,23 @@ namespace GrapeCity.Spreadsheet.Drawing
                 worksheet.NotifyPaintingChange2CalcEngine(root._startAnchorPoint.Row, root._startAnchorPoint.Column, root._endAnchorPoint.Row, root._endAnchorPoint.Column, layout);
             if (notifyUI && worksheet._workbookSet._isUIManagerAttached)
                 worksheet._workbookSet._uiManager.Invalidate(worksheet, root);
+        }
+
+        private int _suspendNotifying;
+
+        /// <summary>
+        /// Stops NotifyUI telling the calc engine and the UI (caches still go) until the matching
+        /// ResumeNotifying: an object being built tells nobody of each step.
+        /// </summary>
+        internal void SuspendNotifying()
+        {
+            _suspendNotifying++;
+        }
+
+        internal void ResumeNotifying()
+        {
+            if (_suspendNotifying > 0)
+                _suspendNotifying--;
         }
 
         /// <summary>

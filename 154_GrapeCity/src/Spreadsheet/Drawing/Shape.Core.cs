@@ -21,6 +21,8 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal bool _published;
         /// <summary>Whether the text's margins are chosen automatically (a note's inset mode auto).</summary>
         internal bool _insetAuto;
+        /// <summary>Whether the shape is a text box (cNvSpPr txBox).</summary>
+        internal bool _isTextBox;
         /// <summary>The formula whose value is the shape's text (the textlink attribute), or null.</summary>
         internal string _textLink;
         /// <summary>The shape's text, or null while it has none.</summary>
@@ -214,6 +216,37 @@ namespace GrapeCity.Spreadsheet.Drawing
         public virtual bool IsClipboardSupport()
         {
             return true;
+        }
+
+        /// <summary>Gets the box that holds the bounds turned by the shape's rotation.</summary>
+        internal GrapeCity.Drawing.Rectangle RotatedBoundsImpl
+        {
+            get { return GetRotatedRectangle(BoundsCore, Rotation); }
+        }
+
+        /// <summary>
+        /// Gets the pen the shape's outline is drawn with (its properties' line, or the theme's
+        /// through the style reference when withRef); the chart wrapper adds the automatic line.
+        /// </summary>
+        internal virtual GrapeCity.Drawing.Pen GetOutlinePen(Shape shape, GrapeCity.Core.Theme theme, bool withRef, bool withBinding, double scale = 1)
+        {
+            return _shapeProperties?.GetOutlinePen(shape, theme, withRef, withBinding, scale);
+        }
+
+        /// <summary>
+        /// Flips the shape left to right (horizontal) or top to bottom, on properties of its own;
+        /// its connectors follow.
+        /// </summary>
+        public virtual void Flip(bool horizontal = true)
+        {
+            var spPr = ModifiableShapeProperties;
+            if (horizontal)
+                spPr._transform2D._flipH = !spPr._transform2D._flipH;
+            else
+                spPr._transform2D._flipV = !spPr._transform2D._flipV;
+            NotifyUI();
+            if (_connectors._size > 0)
+                AutoLayoutConnectors(false, false);
         }
 
         /// <summary>Gets the connectors attached to the shape.</summary>
