@@ -80,6 +80,31 @@ namespace GrapeCity.Spreadsheet.Drawing
             set { _startAnchorPoint = value; }
         }
 
+        /// <summary>
+        /// Gets the cell points of the corners. A Move object keeps its size in place of the
+        /// bottom-right point and a free-floating one its position and size (as
+        /// WorksheetDrawing.UpdateDrawingObjectAnchorPoints stores them); both come back as cell
+        /// points here.
+        /// </summary>
+        internal void GetAnchorPoints(out AnchorPoint topLeft, out AnchorPoint bottomRight)
+        {
+            topLeft = _startAnchorPoint;
+            bottomRight = _endAnchorPoint;
+            WorksheetDrawing drawing = WorksheetDrawing;
+            if (drawing == null)
+                return;
+            switch (_placement)
+            {
+                case Placement.Move:
+                    bottomRight = drawing.MoveBy(topLeft, _endAnchorPoint.ColumnOffset, _endAnchorPoint.RowOffset);
+                    break;
+                case Placement.FreeFloating:
+                    topLeft = drawing.MoveBy(AnchorPoint.Origin, _startAnchorPoint.ColumnOffset, _startAnchorPoint.RowOffset);
+                    bottomRight = drawing.MoveBy(topLeft, _endAnchorPoint.ColumnOffset, _endAnchorPoint.RowOffset);
+                    break;
+            }
+        }
+
         /// <summary>Gets or sets the cell point of the bottom-right corner.</summary>
         internal AnchorPoint EndAnchorPoint
         {
