@@ -2,7 +2,6 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Core;
 using GrapeCity.Drawing;
 using GrapeCity.Drawing.Effects;
-using GrapeCity.Drawing.Text;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 #if DESKTOP

@@ -1,6 +1,5 @@
 using GrapeCity.Core;
 using GrapeCity.Drawing;
-using GrapeCity.Spreadsheet.Chart;
 using GrapeCity.Spreadsheet.Drawing;
 using System;
 using System.Linq;

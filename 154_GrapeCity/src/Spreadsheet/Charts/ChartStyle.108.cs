@@ -1,13 +1,11 @@
 using System;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Drawing;
-using GrapeCity.Core.Drawing;
 
 using Core = GrapeCity.Core;
 using Doc = GrapeCity.Spreadsheet;
 using Drw = GrapeCity.Spreadsheet.Drawing;
 using Cht = GrapeCity.Spreadsheet.Charts;
-using OX = GrapeCity.Spreadsheet.Xml.OpenXml;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

@@ -6,9 +6,6 @@ using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Data;
-using CoreEx.Text;
-using Text;
-using GrapeCity.Spreadsheet.Drawing.Charts;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

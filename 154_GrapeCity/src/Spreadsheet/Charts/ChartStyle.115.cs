@@ -1,4 +1,3 @@
-using static GrapeCity.Spreadsheet.Charts.ChartRangeFormatter;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

@@ -1,7 +1,5 @@
 using System;
 using GrapeCity.Spreadsheet.Drawing;
-using _cc;
-using _cl;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

@@ -1,7 +1,6 @@
 using System;
 using GrapeCity.Core;
 using GrapeCity.CalcEngine;
-using GrapeCity.ComponentModel;
 using GrapeCity.Spreadsheet.Charts;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Drawing;

@@ -1,12 +1,8 @@
-using GrapeCity.ComponentModel.Decorators;
 using GrapeCity.Core;
 using GrapeCity.Drawing;
-using GrapeCity.Spreadsheet.Charts.Settings;
 using GrapeCity.Spreadsheet.Charts;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Rendering;
 using System;
-using GrapeCity.Drawing.ColorScales;
 using GrapeCity.Spreadsheet.Core;
 
 #nullable disable

@@ -2,7 +2,6 @@ using System;
 using GrapeCity.Core;
 using GrapeCity.Drawing;
 using DS = GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Common.Units;
 #nullable enable
 namespace GrapeCity.Spreadsheet.Charts
 {

@@ -3,7 +3,6 @@ using GrapeCity.Core;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.Chart;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

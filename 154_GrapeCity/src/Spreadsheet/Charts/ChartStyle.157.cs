@@ -2,11 +2,9 @@ using System;
 using System.Linq;
 using GrapeCity.Core;
 using GrapeCity.Drawing;
-using GrapeCity.Spreadsheet.ChartML;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO;
-using GrapeCity.Spreadsheet.IO.Charts;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.PivotTables;
 namespace GrapeCity.Spreadsheet.Charts

@@ -1,7 +1,6 @@
 using GrapeCity.Drawing;
 using GrapeCity.Core;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Charting;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 
 #nullable disable

@@ -2,7 +2,6 @@ using GrapeCity.Core;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Util;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

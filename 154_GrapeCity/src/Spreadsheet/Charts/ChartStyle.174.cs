@@ -2,12 +2,10 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Core;
 using GrapeCity.Drawing;
 using GrapeCity.Drawing.Effects;
-using GrapeCity.Drawing.Internal.Charts;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Drawing;
 using System;
 using System.Linq;
-using GrapeCity.Spreadsheet.Drawing.Charts;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 
 namespace GrapeCity.Spreadsheet.Charts

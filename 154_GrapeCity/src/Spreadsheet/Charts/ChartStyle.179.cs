@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using GrapeCity.Core;
 using GrapeCity.Drawing;
-using GrapeCity.Drawing.Shapes;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 

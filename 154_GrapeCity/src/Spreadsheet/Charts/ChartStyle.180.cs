@@ -2,7 +2,6 @@ using System;
 
 using GrapeCity.Core;
 using GrapeCity.Drawing;
-using GrapeCity.Spreadsheet.ExcelFile;
 using GrapeCity.Spreadsheet.Drawing;
 
 #nullable enable

@@ -1,5 +1,4 @@
 using GrapeCity.Drawing;
-using GrapeCity.Drawing.Text;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

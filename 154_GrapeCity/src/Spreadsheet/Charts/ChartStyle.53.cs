@@ -3,7 +3,6 @@ using GrapeCity.Core;
 using GrapeCity.Drawing;
 using GrapeCity.Drawing.Effects;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Drawing.Charting;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

@@ -1,12 +1,8 @@
 using GrapeCity.Drawing;
-using GrapeCity.Utilities;
 using System.Xml.Serialization;
 using GrapeCity.Drawing.Effects;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Charts.Layout;
-using static GrapeCity.Spreadsheet.Chart.ChartOptions;
 using GrapeCity.Core;
-using GrapeCity.Spreadsheet.Resources;
 using GrapeCity.CalcEngine;
 
 namespace GrapeCity.Spreadsheet.Charts {

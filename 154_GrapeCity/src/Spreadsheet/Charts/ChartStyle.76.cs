@@ -1,6 +1,5 @@
 using GrapeCity.Core;
 using GrapeCity.Drawing;
-using GrapeCity.Drawing.Internal;
 using GrapeCity.Spreadsheet.Drawing;
 using System;
 

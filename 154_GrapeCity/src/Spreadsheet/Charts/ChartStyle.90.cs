@@ -2,17 +2,10 @@ using System;
 using System.Linq;
 using Ap = GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Util;
 using GrapeCity.Spreadsheet.Utils;
-using GrapeCity.Spreadsheet.Charts.Layout;
 using GrapeCity.Spreadsheet.IO;
-using GrapeCity.Drawing.SpreadsheetWeb.IO;
 using UnitConverter = GrapeCity.Spreadsheet.IO.OpenXml.UnitConverter;
-using GrapeCity.Drawing.SpreadsheetWeb;
-using GrapeCity.Spreadsheet.Util.Data;
 using GrapeCity.Drawing;
-using GrapeCity.Spreadsheet.Util.ComponentModel.Design.Serialization;
-using WinFormsCodeDomSerializer = GrapeCity.Spreadsheet.Util.ComponentModel.Design.Serialization.CodeDomSerializer;
 using GrapeCity.Core;
 
 namespace GrapeCity.Spreadsheet.Charts

@@ -4,7 +4,6 @@ using GrapeCity.Core;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Drawing;
-using GrapeCity.Spreadsheet.Shapes;
 
 namespace GrapeCity.Spreadsheet.Charts;
 
