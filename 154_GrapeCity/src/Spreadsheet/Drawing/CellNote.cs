@@ -2,11 +2,8 @@ using System;
 using GrapeCity.CalcEngine;
 using GrapeCity.Core;
 using GrapeCity.Drawing;
-using GrapeCity.Drawing.ReferenceModel;
 using GrapeCity.Native;
-using GrapeCity.Properties;
 using GrapeCity.Spreadsheet.Data;
-using GcGeometryUtility = GrapeCity.Drawing.GeometryUtility;
 namespace GrapeCity.Spreadsheet.Drawing
 {
 	/// <summary>

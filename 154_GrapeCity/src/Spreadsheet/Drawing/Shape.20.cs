@@ -1,10 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing.Drawing2D;
 using GrapeCity.Documents.Common;
-using GrapeCity.Spreadsheet.Drawing.Shapes;
-using GrapeCity.Spreadsheet.Drawing.Shapes.Geometries;
-using GrapeCity.Spreadsheet.Drawing.Text;
-using GrapeCity.Spreadsheet.Reporting;
 
 namespace GrapeCity.Spreadsheet.Drawing {
     public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, IShape, IShapeBase, IDrawingObject, IGroupShapes, IReadonlyArray<ConnectionShape>, IShapeConnectionSites, IControlFormat, IShapeAppearance {

@@ -1,4 +1,3 @@
-using GrapeCity.Spreadsheet.Drawing.Models.Charts;
 
 namespace GrapeCity.Spreadsheet.Drawing
 {

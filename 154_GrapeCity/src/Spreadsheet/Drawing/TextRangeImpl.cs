@@ -1,12 +1,8 @@
-using GrapeCity.ComponentModel.Implementation;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Charts;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Drawing.Internals;
-using GrapeCity.Spreadsheet.Rendering;
-using GrapeCity.Spreadsheet.Setup.JSON;
 using GrapeCity.Spreadsheet.UI;
-using GrapeCity.UI.WPF;
 using System;
 using System.Drawing;
 

@@ -9,7 +9,6 @@ using GrapeCity.Spreadsheet.Charts;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Drawing.Internals;
 using GrapeCity.Spreadsheet.FormControls;
-using GrapeCity.Spreadsheet.Settings;
 using System;
 using System.Collections.Generic;
 using System.Linq;

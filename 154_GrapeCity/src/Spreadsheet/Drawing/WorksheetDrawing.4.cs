@@ -2,7 +2,6 @@ namespace GrapeCity.Spreadsheet.Drawing {
 using System;
 using System.Collections.Generic;
 using GrapeCity.Drawing;
-using GrapeCity.Drawing.Internal;
 using _ = GrapeCity.CalcEngine;
 
 /// <summary>

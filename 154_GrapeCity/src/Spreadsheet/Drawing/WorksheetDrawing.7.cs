@@ -2,16 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.CalcEngine;
-using GrapeCity.CalcEngine.Expressions;
 using GrapeCity.Spreadsheet.Charts;
 using GrapeCity.Spreadsheet.Core;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.ExpressionEvaluator;
 using GrapeCity.Spreadsheet.FormControls;
-using GrapeCity.Spreadsheet.Util;
-using GrapeCity.Spreadsheet.XlsIO.Model;
-using GrapeCity.Spreadsheet.XlsIO.Ooxml;
 
 namespace GrapeCity.Spreadsheet.Drawing;
 

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using GrapeCity.CalcEngine;
-using GrapeCity.CalcEngine.Specialized;
 using GrapeCity.Native;
 
 using GrapeCity.Spreadsheet.Charts;
@@ -12,8 +11,6 @@ using GrapeCity.Spreadsheet.FormControls;
 using GrapeCity.Spreadsheet.Slicers;
 using GrapeCity.Spreadsheet.UI;
 using GrapeCity.Spreadsheet.IO.OpenXml;
-using GrapeCity.Spreadsheet.Data.ExternalConnections;
-using GrapeCity.Spreadsheet.Data.QueryTables;
 
 namespace GrapeCity.Spreadsheet.Drawing
 {

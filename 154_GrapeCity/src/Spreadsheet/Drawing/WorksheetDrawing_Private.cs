@@ -1,5 +1,4 @@
 using GrapeCity.CalcEngine;
-using GrapeCity.CalcEngine.Localize;
 using GrapeCity.Spreadsheet.Charts;
 using System;
 using System.Collections.Generic;

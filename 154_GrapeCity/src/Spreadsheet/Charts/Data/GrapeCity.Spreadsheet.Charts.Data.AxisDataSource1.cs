@@ -4,9 +4,7 @@ using GrapeCity.CalcEngine;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Invalidations;
 using GrapeCity.Spreadsheet.UI;
-using GrapeCity.Spreadsheet.Resources;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using ValueType = GrapeCity.CalcEngine.ValueType;
 

@@ -5,7 +5,6 @@ using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.IO.Packaging;
 using System.Xml;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Internal;
 
 namespace GrapeCity.Spreadsheet.Charts.Data
 {

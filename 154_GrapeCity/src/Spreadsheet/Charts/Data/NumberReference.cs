@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.Internal;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.Styles;
 using GrapeCity.Spreadsheet.Drawing;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Charts;
-using GrapeCity.Spreadsheet.Charts.Utility;
-using GrapeCity.Spreadsheet.Drawing.Shapes;
 
 namespace GrapeCity.Spreadsheet.Charts.Drawing
 {

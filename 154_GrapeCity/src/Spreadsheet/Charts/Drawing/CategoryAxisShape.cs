@@ -8,7 +8,6 @@ using Size = GrapeCity.Drawing.Size;
 using Rectangle = GrapeCity.Drawing.Rectangle;
 
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Charts.Drawing.Common;
 using Point3D = GrapeCity.Spreadsheet.Drawing.Point3D;
 
 namespace GrapeCity.Spreadsheet.Charts.Drawing

@@ -1,7 +1,6 @@
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Helpers;
-using GrapeCity.Spreadsheet.Xml;
 
 namespace GrapeCity.Spreadsheet.Charts.Drawing
 {

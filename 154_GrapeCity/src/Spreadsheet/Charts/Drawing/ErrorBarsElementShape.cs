@@ -1,4 +1,3 @@
-using GrapeCity.Common.Utility;
 using GrapeCity.Drawing;
 using GrapeCity.Drawing.Effects;
 using GrapeCity.Spreadsheet.Drawing;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using GrapeCity.CalcEngine;
-using GrapeCity.Common.Utility;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Helpers;

@@ -1,4 +1,3 @@
-using GrapeCity.Common.Utility;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Helpers;

@@ -4,7 +4,6 @@ using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Helpers;
 using GrapeCity.Spreadsheet.Charts;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Drawing.Charts;
 
 namespace GrapeCity.Spreadsheet.Charts.Drawing
 {

@@ -1,5 +1,4 @@
 using GrapeCity.Drawing;
-using GrapeCity.Spreadsheet.Core.Drawing;
 using GrapeCity.Spreadsheet.Drawing;
 
 namespace GrapeCity.Spreadsheet.Charts.Drawing;

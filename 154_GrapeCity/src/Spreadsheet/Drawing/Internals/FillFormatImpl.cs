@@ -1,7 +1,6 @@
 using System.IO;
 using GrapeCity.Drawing;
 using GrapeCity.Core;
-using GrapeCity.Bifrost.Formats.Pdf;
 using GrapeCity.Spreadsheet.Charts;
 using GrapeCity.CalcEngine;
 

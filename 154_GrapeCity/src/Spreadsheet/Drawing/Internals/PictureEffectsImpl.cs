@@ -1,5 +1,4 @@
 using GrapeCity.Drawing;
-using GrapeCity.Spreadsheet.Common;
 
 namespace GrapeCity.Spreadsheet.Drawing.Internals
 {

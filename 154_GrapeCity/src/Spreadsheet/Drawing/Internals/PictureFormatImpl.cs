@@ -1,7 +1,6 @@
 using System;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Charts;
-using GrapeCity.Spreadsheet.Common;
 using GrapeCity.Core;
 
 namespace GrapeCity.Spreadsheet.Drawing.Internals
