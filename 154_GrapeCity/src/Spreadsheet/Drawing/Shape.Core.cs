@@ -249,6 +249,31 @@ namespace GrapeCity.Spreadsheet.Drawing
                 AutoLayoutConnectors(false, false);
         }
 
+        /// <summary>Occurs when the user clicks the shape; it then runs instead of being selected.</summary>
+        public event System.EventHandler<ShapeEventArgs> Action;
+
+        /// <summary>Gets whether a click runs something: a handler of Action or a macro.</summary>
+        public virtual bool IsAssignedAction()
+        {
+            return Action != null || !string.IsNullOrEmpty(_macro);
+        }
+
+        /// <summary>
+        /// Runs the shape's action for a click: raises Action and tells the UI manager (which runs a
+        /// macro). Returns false when an action ran (the click selects nothing), true otherwise.
+        /// </summary>
+        internal bool FireAction(ShapeChangeType type)
+        {
+            if (!IsAssignedAction())
+                return true;
+            var args = new ShapeEventArgs(this, type);
+            Action?.Invoke(this, args);
+            Worksheet worksheet = (WorksheetDrawing ?? Root.WorksheetDrawing)?.Worksheet;
+            if (worksheet != null && worksheet._workbookSet._isUIManagerAttached)
+                worksheet._workbookSet._uiManager.OnShapeChanged(worksheet, args);
+            return false;
+        }
+
         /// <summary>Gets the connectors attached to the shape.</summary>
         internal IReadonlyArray<ConnectionShape> Connectors
         {
