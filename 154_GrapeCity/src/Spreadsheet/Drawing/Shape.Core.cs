@@ -249,6 +249,24 @@ namespace GrapeCity.Spreadsheet.Drawing
                 AutoLayoutConnectors(false, false);
         }
 
+        private bool _isEditingText;
+
+        /// <summary>
+        /// Gets or sets whether the shape's text is being edited (the UI's text editor is open on
+        /// it); the shape is drawn again when it changes.
+        /// </summary>
+        public virtual bool IsEditingText
+        {
+            get { return _isEditingText; }
+            set
+            {
+                if (_isEditingText == value)
+                    return;
+                _isEditingText = value;
+                NotifyUI(false);
+            }
+        }
+
         /// <summary>Occurs when the user clicks the shape; it then runs instead of being selected.</summary>
         public event System.EventHandler<ShapeEventArgs> Action;
 
