@@ -661,7 +661,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data {
                 // the single value "A B C" at index 0.
                 if ((num = array.Length) > 1)
                 {
-                    System.Text.StringBuilder stringBuilder = GrapeCity.CalcEngine.StringBuilderCache.Acquire(16);
+                    System.Text.StringBuilder stringBuilder = GrapeCity.StringBuilderCache.Acquire(16);
                     stringBuilder.Append(array[0].Text);
                     for (int i = 1; i < num; i++)
                     {
@@ -670,7 +670,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data {
                     }
                     return new StringValue[]
                     {
-                        new StringValue(0, GrapeCity.CalcEngine.StringBuilderCache.GetStringAndRelease(stringBuilder))
+                        new StringValue(0, GrapeCity.StringBuilderCache.GetStringAndRelease(stringBuilder))
                     };
                 }
             }
@@ -733,7 +733,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data {
                 indexBitmap = null;
             }
             int num4 = 0;
-            System.Text.StringBuilder stringBuilder = joinLine ? GrapeCity.CalcEngine.StringBuilderCache.Acquire(16) : null;
+            System.Text.StringBuilder stringBuilder = joinLine ? GrapeCity.StringBuilderCache.Acquire(16) : null;
             int num5 = num3;
             // With hidden cells skipped, num5 becomes the first visible column, so the gap
             // counting below starts from there instead of from a hidden leading column.
@@ -850,7 +850,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data {
                 while (columnData != null);
                 if (joinLine)
                 {
-                    GrapeCity.CalcEngine.StringBuilderCache.Release(stringBuilder);
+                    GrapeCity.StringBuilderCache.Release(stringBuilder);
                 }
                 return array;
             }
@@ -965,7 +965,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data {
             }
             if (joinLine)
             {
-                GrapeCity.CalcEngine.StringBuilderCache.Release(stringBuilder);
+                GrapeCity.StringBuilderCache.Release(stringBuilder);
             }
             return array2;
         }

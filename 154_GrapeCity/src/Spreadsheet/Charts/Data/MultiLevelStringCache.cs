@@ -49,7 +49,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
                 case -2:
                     {
                         StringValue? value = null;
-                        var labels = GrapeCity.CalcEngine.StringBuilderCache.Acquire(16);
+                        var labels = GrapeCity.StringBuilderCache.Acquire(16);
                         for (int i = 0, c = _multiLvlStrCache.Length; i < c; i++)
                         {
                             var levelPoints = _multiLvlStrCache._innerArray[i];
@@ -70,7 +70,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
                             value = new StringValue(index, text);
                         }
 
-                        GrapeCity.CalcEngine.StringBuilderCache.Release(labels);
+                        GrapeCity.StringBuilderCache.Release(labels);
 
                         return value;
                     }
@@ -78,7 +78,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
                     {
                         StringValue? value = null;
 
-                        var labels = GrapeCity.CalcEngine.StringBuilderCache.Acquire(16);
+                        var labels = GrapeCity.StringBuilderCache.Acquire(16);
                         bool allPointLabelsAreEmpty = true;
                         // Walks from the last level (the outermost group) down to level 0, which
                         // is the per-point level.
@@ -114,7 +114,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
                             value = new StringValue(index, text);
                         }
 
-                        GrapeCity.CalcEngine.StringBuilderCache.Release(labels);
+                        GrapeCity.StringBuilderCache.Release(labels);
 
                         return value;
                     }
