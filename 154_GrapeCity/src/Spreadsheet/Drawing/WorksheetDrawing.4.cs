@@ -188,7 +188,7 @@ GrapeCity.Spreadsheet.FormControls.IListBoxes, GrapeCity.Spreadsheet.FormControl
             // the chart layout. Other children are resized within their parent.
             if (croppingPicture._parent != null && croppingPicture.Root is ICompositeShape) {
                 bool isInsideGroupShape = croppingPicture._parent is GroupShape;
-                if (this.Worksheet.Type == WorksheetType.Chart && !isInsideGroupShape) {
+                if (this.Worksheet.Type == _WorksheetType.Chart && !isInsideGroupShape) {
                     Shape chartShape = croppingPicture.FindChartShape(false);
                     Charts.ChartObject chartObject = (Charts.ChartObject)(((GraphicFrame)(object)chartShape).GraphicObject);
                     Rectangle shapeRectLayout = shapeRect;

@@ -88,7 +88,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
             // A chart sheet always paints just its first shape, and only when the Shape bit is
             // requested. The region is ignored in that case.
-            if (Worksheet.Type == Spreadsheet.WorksheetType.Chart)
+            if (Worksheet.Type == _WorksheetType.Chart)
             {
                 if ((queryShapeType & QueryShapeType.Shape) != 0)
                 {
@@ -275,7 +275,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             if (shape != null)
             {
                 Rectangle originalRect;
-                if (Worksheet.Type == WorksheetType.Chart)
+                if (Worksheet.Type == _WorksheetType.Chart)
                 {
                     originalRect = GetShapeRectInChartSheet(shape);
                 }
@@ -570,7 +570,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                 return;
 
             // A chart sheet delegates to the chart object on its first shape.
-            if (Worksheet.Type == WorksheetType.Chart)
+            if (Worksheet.Type == _WorksheetType.Chart)
             {
                 var chart = _shapes._innerArray[0];
                 var graphic = ((GraphicFrame)chart).GraphicObject as ChartObject;
@@ -634,7 +634,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// </summary>
         internal void UpdateDrawingObjectsAnchorPointsAfterImport(DrawingObject[] array = null, int length = 0)
         {
-            if (ownerWorksheet.Type != Spreadsheet.WorksheetType.Worksheet)
+            if (ownerWorksheet.Type != _WorksheetType.Worksheet)
             {
                 return;
             }
@@ -706,7 +706,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         private bool TryCorrectAnchorPoints(DrawingObject obj, ref AnchorPoint tlPoint, ref AnchorPoint brPoint)
         {
             Worksheet worksheet = ownerWorksheet;
-            if (worksheet.Type != Spreadsheet.WorksheetType.Worksheet)
+            if (worksheet.Type != _WorksheetType.Worksheet)
             {
                 return false;
             }
