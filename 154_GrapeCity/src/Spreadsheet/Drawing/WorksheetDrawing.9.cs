@@ -512,7 +512,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                     var point = AnchorPoint.Origin;
                     MoveBy(ref point, drawingObject._startAnchorPoint.ColumnOffset, drawingObject._startAnchorPoint.RowOffset, 1.0, false);
                     MoveBy(ref point, horizontal, vertical, zoomFactor, applyDisplayFormulas);
-                    GetDistance(AnchorPoint.Origin, point, out var horizontal1, out var vertical1, 1.0, 1.0);
+                    GetDistance(ref AnchorPoint.Origin, ref point, out var horizontal1, out var vertical1, 1.0, 1.0);
                     drawingObject._startAnchorPoint.ColumnOffset = horizontal1;
                     drawingObject._startAnchorPoint.RowOffset = vertical1;
                     break;

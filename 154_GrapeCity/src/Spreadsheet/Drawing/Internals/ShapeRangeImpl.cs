@@ -1196,9 +1196,9 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 // children's anchor points. Child offset and extents are set equal to them, so
                 // child coordinates start out unscaled.
                 WorksheetDrawing.UnionAnchorPoints((IList<DrawingObject>)shapes, out AnchorPoint tlAnchorPoint, out AnchorPoint brAnchorPoint);
-                wsDrawing.GetDistance(AnchorPoint.Origin, tlAnchorPoint, out double left, out double top, 1.0, 1.0);
+                wsDrawing.GetDistance(ref AnchorPoint.Origin, ref tlAnchorPoint, out double left, out double top, 1.0, 1.0);
                 int zOrder = shapes[javaListLength - 1].ZOrder;
-                wsDrawing.GetDistance(tlAnchorPoint, brAnchorPoint, out double width, out double height, 1.0, 1.0);
+                wsDrawing.GetDistance(ref tlAnchorPoint, ref brAnchorPoint, out double width, out double height, 1.0, 1.0);
                 GrapeCity.Drawing.Point extentPoint = new GrapeCity.Drawing.Point(width, height);
                 ref Transform2D transform2D = ref groupShape.ShapeProperties._transform2D;
                 transform2D._extents = extentPoint;
