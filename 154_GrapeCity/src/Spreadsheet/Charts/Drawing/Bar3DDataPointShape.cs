@@ -108,7 +108,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
         }
 
         internal static List<Point3D> GenerateEllipsePoints(double centerX, double centerZ, double radiusX, double radiusZ,
-            int numberPieces, double y, double startAngle, double swingAngle, bool topDown, bool includeLastPoint = false)
+            int numberPieces, double y, double startAngle, double swingAngle, bool topDown = true, bool includeLastPoint = false)
         {
             // Keep the original level, because y is overwritten inside the loop for bars.
             double convZAxis = y;
