@@ -141,7 +141,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                     // paragraph first; without it there would be nowhere to store the value.
                     if (textDoc.ParagraphCount == 0)
                         textDoc.AddParagraph(textDoc.CreateParagraph(false));
-                    textDoc[0]._d._e = (GrapeCity.Drawing.TextAlign)(HorizontalAlignment)value;
+                    textDoc[0].TextAlign = (GrapeCity.Drawing.TextAlign)(HorizontalAlignment)value;
                     shape.PerformAutoSize();
                     break;
                 case UpdateTextFrameType.HorizontalOverflow:
@@ -259,7 +259,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             if (textDoc == null || textDoc.ParagraphCount <=0 )
                 return HorizontalAlignment.Left;
 
-            return (HorizontalAlignment)textDoc[0]._d._e;
+            return (HorizontalAlignment)textDoc[0].TextAlign;
         }
 
 
@@ -275,7 +275,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             // a shape with empty text.
             if (textDoc == null || textDoc.ParagraphCount == 0)
                 return;
-            textDoc[0]._d._e = (GrapeCity.Drawing.TextAlign)alignment;
+            textDoc[0].TextAlign = (GrapeCity.Drawing.TextAlign)alignment;
         }
 
 
