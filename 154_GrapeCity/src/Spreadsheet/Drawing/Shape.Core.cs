@@ -175,6 +175,12 @@ namespace GrapeCity.Spreadsheet.Drawing
             set { _shapeProperties = value; }
         }
 
+        /// <summary>Gets the fill the shape's properties hold (a group's is what its children may take).</summary>
+        internal GrapeCity.Drawing.Brush Brush
+        {
+            get { return _shapeProperties?._fill; }
+        }
+
         /// <summary>Gets the size of the shape's bounds.</summary>
         internal GrapeCity.Drawing.Size Size
         {
