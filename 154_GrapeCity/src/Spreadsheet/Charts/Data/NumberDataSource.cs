@@ -234,9 +234,9 @@ namespace GrapeCity.Spreadsheet.Charts.Data
                 var engine = workbook.FormulaEngine;
                 // The engine's reference style is switched to match the formula only while parsing
                 // and is set back afterwards.
-                var isA1Changed = isA1 ^ engine.IsA1Reference;
+                var isA1Changed = isA1 ^ engine._isA1Reference;
                 if (isA1Changed)
-                    engine.IsA1Reference = isA1;
+                    engine._isA1Reference = isA1;
 
                 // Only an array constant result is turned into literal values; a failed parse or
                 // another expression type sets nothing.
@@ -248,7 +248,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
                 }
 
                 if (isA1Changed)
-                    engine.IsA1Reference = !isA1;
+                    engine._isA1Reference = !isA1;
             }
         }
 
