@@ -199,9 +199,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             {
                 // This branch is reached only when no calculation is under way. In it, only
                 // changes flagged Layout, such as row or column size, queue a recalculation.
-                // Status stays Pending only while queuing so that OnDirtying sees a consistent
+                // Status stays calculating (STATUS_CALCULATING) only while queuing so that OnDirtying sees a consistent
                 // state.
-                if (_calculateStatus != CalcState.None)
+                if (_calculateStatus != STATUS_CALCULATE_NONE)
                     base.SetDirty(ref a);
                 else
                 {
@@ -211,12 +211,12 @@ namespace GrapeCity.Spreadsheet.Drawing
                     if (processingIndex >= -1 && 
                         (a.ProcessingRanges[processingIndex + 1].Flags & GrapeCity.Spreadsheet.CalcEngine.DependentRangeTypes.Layout) != 0)
                     {
-                        _calculateStatus = CalcState.Pending;
+                        _calculateStatus = STATUS_CALCULATING;
                         if (OnDirtying())
                         {
                             _workbook._workbookSet._calcEngine.QueueDirtyingExternalVariable(this);
                         }
-                        _calculateStatus = CalcState.None;
+                        _calculateStatus = STATUS_CALCULATE_NONE;
                     }
                 }
             }
