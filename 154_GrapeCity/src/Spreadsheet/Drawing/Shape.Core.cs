@@ -129,6 +129,14 @@ namespace GrapeCity.Spreadsheet.Drawing
             return spPr;
         }
 
+        /// <summary>Gives the shape the fill (on properties of its own) and returns those properties.</summary>
+        internal ShapeProperties ModifyFill(GrapeCity.Drawing.Brush brush)
+        {
+            var spPr = ModifiableShapeProperties;
+            spPr._fill = brush;
+            return spPr;
+        }
+
         /// <summary>Tells the drawing the shape's fill changed: it is drawn again.</summary>
         internal void OnUpdatedFill()
         {
