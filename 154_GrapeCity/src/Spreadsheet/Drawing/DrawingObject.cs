@@ -73,6 +73,45 @@ namespace GrapeCity.Spreadsheet.Drawing
             get { return _parent; }
         }
 
+        /// <summary>Gets or sets the cell point of the top-left corner.</summary>
+        internal AnchorPoint StartAnchorPoint
+        {
+            get { return _startAnchorPoint; }
+            set { _startAnchorPoint = value; }
+        }
+
+        /// <summary>
+        /// Gets the cell points of the corners. A Move object keeps its size in place of the
+        /// bottom-right point and a free-floating one its position and size (as
+        /// WorksheetDrawing.UpdateDrawingObjectAnchorPoints stores them); both come back as cell
+        /// points here.
+        /// </summary>
+        internal void GetAnchorPoints(out AnchorPoint topLeft, out AnchorPoint bottomRight)
+        {
+            topLeft = _startAnchorPoint;
+            bottomRight = _endAnchorPoint;
+            WorksheetDrawing drawing = WorksheetDrawing;
+            if (drawing == null)
+                return;
+            switch (_placement)
+            {
+                case Placement.Move:
+                    bottomRight = drawing.MoveBy(topLeft, _endAnchorPoint.ColumnOffset, _endAnchorPoint.RowOffset);
+                    break;
+                case Placement.FreeFloating:
+                    topLeft = drawing.MoveBy(AnchorPoint.Origin, _startAnchorPoint.ColumnOffset, _startAnchorPoint.RowOffset);
+                    bottomRight = drawing.MoveBy(topLeft, _endAnchorPoint.ColumnOffset, _endAnchorPoint.RowOffset);
+                    break;
+            }
+        }
+
+        /// <summary>Gets or sets the cell point of the bottom-right corner.</summary>
+        internal AnchorPoint EndAnchorPoint
+        {
+            get { return _endAnchorPoint; }
+            set { _endAnchorPoint = value; }
+        }
+
         /// <summary>
         /// Gets the workbook of the drawing that holds the object (a grouped object or a chart
         /// part reaches it through its top-level object), or null while it is in none.

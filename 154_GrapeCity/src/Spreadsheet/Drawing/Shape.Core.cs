@@ -21,6 +21,8 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal bool _published;
         /// <summary>Whether the text's margins are chosen automatically (a note's inset mode auto).</summary>
         internal bool _insetAuto;
+        /// <summary>Whether the shape is a text box (cNvSpPr txBox).</summary>
+        internal bool _isTextBox;
         /// <summary>The formula whose value is the shape's text (the textlink attribute), or null.</summary>
         internal string _textLink;
         /// <summary>The shape's text, or null while it has none.</summary>
@@ -105,6 +107,203 @@ namespace GrapeCity.Spreadsheet.Drawing
             _shapeProperties = spPr;
             if (updateParentBoundary && _parent is GroupShape group)
                 group.RecalculateAnchorPoint();
+        }
+
+        /// <summary>
+        /// Gets the shape's own properties, to be changed in place (shared properties are copied first).
+        /// </summary>
+        internal ShapeProperties ModifiableShapeProperties
+        {
+            get
+            {
+                _shapeProperties = _shapeProperties.GetMutableSpPr();
+                return _shapeProperties;
+            }
+        }
+
+        /// <summary>Gives the shape the line (on properties of its own) and returns those properties.</summary>
+        internal ShapeProperties ModifyLine(GrapeCity.Drawing.Pen pen)
+        {
+            var spPr = ModifiableShapeProperties;
+            spPr._lineProperties = pen;
+            return spPr;
+        }
+
+        /// <summary>Gives the shape the fill (on properties of its own) and returns those properties.</summary>
+        internal ShapeProperties ModifyFill(GrapeCity.Drawing.Brush brush)
+        {
+            var spPr = ModifiableShapeProperties;
+            spPr._fill = brush;
+            return spPr;
+        }
+
+        /// <summary>Tells the drawing the shape's fill changed: it is drawn again.</summary>
+        internal void OnUpdatedFill()
+        {
+            NotifyUI(false);
+        }
+
+        /// <summary>Tells the drawing the shape's line changed: it is drawn again.</summary>
+        internal void OnUpdatedLine()
+        {
+            NotifyUI(false);
+        }
+
+        /// <summary>Tells the drawing the shape's text changed: it is laid out and drawn again.</summary>
+        internal void OnUpdatedText()
+        {
+            NotifyUI();
+        }
+
+        /// <summary>
+        /// Lays out again the connectors attached to the shape; with checkDifferenceRoot only those
+        /// outside the shape's top-level selection (the others move with it). Groups do this for
+        /// their children.
+        /// </summary>
+        public virtual void AutoLayoutConnectors(bool checkDifferenceRoot, bool updateAdjustments, bool applyShowFormulas = false)
+        {
+            Shape target = checkDifferenceRoot ? WorksheetDrawing.FindTargetSelectedShape(this) : null;
+            for (int i = 0; i < _connectors._size; i++)
+            {
+                ConnectionShape connector = _connectors._innerArray[i];
+                if (checkDifferenceRoot && (object)WorksheetDrawing.FindTargetSelectedShape(connector) == (object)target)
+                    continue;
+                if (connector.IsBeginConnected() || connector.IsEndConnected())
+                    connector.AutoLayout(updateAdjustments, applyShowFormulas, true, true, (WorksheetDrawing)null);
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the properties the shape itself holds (chart parts report only what differs
+        /// from their automatic format).
+        /// </summary>
+        internal virtual ShapeProperties DirectSpPr
+        {
+            get { return _shapeProperties; }
+            set { _shapeProperties = value; }
+        }
+
+        /// <summary>Gets the fill the shape's properties hold (a group's is what its children may take).</summary>
+        internal GrapeCity.Drawing.Brush Brush
+        {
+            get { return _shapeProperties?._fill; }
+        }
+
+        /// <summary>Gets the size of the shape's bounds.</summary>
+        internal GrapeCity.Drawing.Size Size
+        {
+            get { return Bounds.Size; }
+        }
+
+        /// <summary>
+        /// Gets or sets whether the shape's points are being edited in its drawing (setting starts
+        /// or stops the edit).
+        /// </summary>
+        public bool IsEditing
+        {
+            get { return WorksheetDrawing?.ShapeEditingData?.Shape == this; }
+            set
+            {
+                if (value)
+                    WorksheetDrawing.StartEditingShape(this);
+                else if (IsEditing)
+                    WorksheetDrawing.StopEditingShape();
+            }
+        }
+
+        /// <summary>
+        /// Gets the shapes whose selection is drawn for this one; null when it reports none (chart
+        /// parts and frames report their elements).
+        /// </summary>
+        public virtual Shape[] GetSelectionShapes()
+        {
+            return null;
+        }
+
+        /// <summary>Gets whether the shape holds other shapes as a container; groups do.</summary>
+        private protected virtual bool IsContainer()
+        {
+            return false;
+        }
+
+        /// <summary>Gets whether the shape goes to the clipboard; notes do not.</summary>
+        public virtual bool IsClipboardSupport()
+        {
+            return true;
+        }
+
+        /// <summary>Gets the box that holds the bounds turned by the shape's rotation.</summary>
+        internal GrapeCity.Drawing.Rectangle RotatedBoundsImpl
+        {
+            get { return GetRotatedRectangle(BoundsCore, Rotation); }
+        }
+
+        /// <summary>
+        /// Gets the pen the shape's outline is drawn with (its properties' line, or the theme's
+        /// through the style reference when withRef); the chart wrapper adds the automatic line.
+        /// </summary>
+        internal virtual GrapeCity.Drawing.Pen GetOutlinePen(Shape shape, GrapeCity.Core.Theme theme, bool withRef, bool withBinding, double scale = 1)
+        {
+            return _shapeProperties?.GetOutlinePen(shape, theme, withRef, withBinding, scale);
+        }
+
+        /// <summary>
+        /// Flips the shape left to right (horizontal) or top to bottom, on properties of its own;
+        /// its connectors follow.
+        /// </summary>
+        public virtual void Flip(bool horizontal = true)
+        {
+            var spPr = ModifiableShapeProperties;
+            if (horizontal)
+                spPr._transform2D._flipH = !spPr._transform2D._flipH;
+            else
+                spPr._transform2D._flipV = !spPr._transform2D._flipV;
+            NotifyUI();
+            if (_connectors._size > 0)
+                AutoLayoutConnectors(false, false);
+        }
+
+        private bool _isEditingText;
+
+        /// <summary>
+        /// Gets or sets whether the shape's text is being edited (the UI's text editor is open on
+        /// it); the shape is drawn again when it changes.
+        /// </summary>
+        public virtual bool IsEditingText
+        {
+            get { return _isEditingText; }
+            set
+            {
+                if (_isEditingText == value)
+                    return;
+                _isEditingText = value;
+                NotifyUI(false);
+            }
+        }
+
+        /// <summary>Occurs when the user clicks the shape; it then runs instead of being selected.</summary>
+        public event System.EventHandler<ShapeEventArgs> Action;
+
+        /// <summary>Gets whether a click runs something: a handler of Action or a macro.</summary>
+        public virtual bool IsAssignedAction()
+        {
+            return Action != null || !string.IsNullOrEmpty(_macro);
+        }
+
+        /// <summary>
+        /// Runs the shape's action for a click: raises Action and tells the UI manager (which runs a
+        /// macro). Returns false when an action ran (the click selects nothing), true otherwise.
+        /// </summary>
+        internal bool FireAction(ShapeChangeType type)
+        {
+            if (!IsAssignedAction())
+                return true;
+            var args = new ShapeEventArgs(this, type);
+            Action?.Invoke(this, args);
+            Worksheet worksheet = (WorksheetDrawing ?? Root.WorksheetDrawing)?.Worksheet;
+            if (worksheet != null && worksheet._workbookSet._isUIManagerAttached)
+                worksheet._workbookSet._uiManager.OnShapeChanged(worksheet, args);
+            return false;
         }
 
         /// <summary>Gets the connectors attached to the shape.</summary>
