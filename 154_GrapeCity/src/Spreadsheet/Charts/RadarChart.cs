@@ -247,7 +247,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
                             var shading = this._radarStyle == (RadarStyle.Filled);
 
-                            var seriesSpPr = chartStyle.GetShapeStyle(shading ? ChartElement.SeriesArea : ChartElement.SeriesLine, theme, series.ShapeProperties);
+                            var seriesSpPr = chartStyle.GetShapeStyle(shading ? ChartElement.DataPoint : ChartElement.SeriesLine, theme, series.ShapeProperties);
                             if (!varyByCategories)
                             {
                                 var colorIndex = chartObject.PlotArea.GetSeriesDisplayIndex(this, series, -1);

@@ -650,7 +650,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                             bool shownInCategory = firstCrossChart.IsShownInCategoryAxis(cobj.PlotArea, crossAxis);
                             // gridline with axis color
                             var elemet = shownInCategory ? ChartElement.Axis :
-                                ChartElement.GridLine;
+                                ChartElement.GridlineMajor;
                             ShapeProperties clrPrpt = context.GetShapeStyle(elemet);
                             GridlineGeometryShape crossIntersecShape = new GridlineGeometryShape(clrPrpt);
                             crossIntersecShape.BoundsCore = GrapeCity.Drawing.Rectangle.UnitSquare;

@@ -21,14 +21,14 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             get { return _chartElement; }
         }
 
-        internal ChartElementShape(ChartElement chartElement = ChartElement.Empty)
+        internal ChartElementShape(ChartElement chartElement = ChartElement.None)
             : base(null)
         {
             Init();
             _chartElement = chartElement;
         }
 
-        internal ChartElementShape(ShapeProperties shapeProperties, AutoShapeType type, ChartElement chartElement = ChartElement.Empty)
+        internal ChartElementShape(ShapeProperties shapeProperties, AutoShapeType type, ChartElement chartElement = ChartElement.None)
             : base(RefineShapeProperties(shapeProperties, type), type)
         {
             Init();
@@ -59,7 +59,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 
         /// <summary>
         /// Walks from this shape up through its parents until it meets a selectable shape with a
-        /// known kind, and maps that kind to a chart hit test result. Unselectable or Empty shapes
+        /// known kind, and maps that kind to a chart hit test result. Unselectable shapes or shapes of no kind (None)
         /// pass the search on to their parent. A kind not listed in the switch ends the walk with
         /// None.
         /// </summary>
@@ -71,7 +71,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             {
                 // The cast only keeps walking while the parent is also a ChartElementShape; any
                 // other parent, or the root, ends the loop and yields None.
-                if (!current.Selectable || current._chartElement == ChartElement.Empty)
+                if (!current.Selectable || current._chartElement == ChartElement.None)
                 {
                     current = current._parent as ChartElementShape; // to root
                     continue;

@@ -145,9 +145,9 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             ChartElement chartElement;
             if (chartShape.ChildCount > 0)
             {
-                // isUp picks HiLowBarUp and otherwise HiLowBarDown. Only a bar with the same chart
+                // isUp picks UpBar and otherwise DownBar. Only a bar with the same chart
                 // index is returned.
-                chartElement = ((isUp) ? ChartElement.HiLowBarUp : ChartElement.HiLowBarDown);
+                chartElement = ((isUp) ? ChartElement.UpBar : ChartElement.DownBar);
                 for (int i = 0; i < chartShape._childShapes._size; i++)
                 {
                     ChartElementShape chartElementShape = chartShape._childShapes._innerArray[i] as ChartElementShape;

@@ -54,7 +54,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             : base(null, GetAutoShapeType(spPr), ChartElement.DataLabel)
         {
             // 创建文本框
-            ChartElementShape textShape = new ChartElementShape(spPr, GetAutoShapeType(spPr), ChartElement.Unspecified);
+            ChartElementShape textShape = new ChartElementShape(spPr, GetAutoShapeType(spPr), ChartElement.None);
             textShape._txBody = txDoc;
             if (txDoc.BodyProperties == null)
             {
@@ -213,9 +213,9 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             }
 
             bool autoLayout = translateLayout == null;
-            // A manual layout makes the stored position Unknown, so later logic no longer treats
+            // A manual layout makes the stored position Unspecified, so later logic no longer treats
             // this label as auto-placed.
-            DataLabelPosition = autoLayout ? labelPos : DataLabelPosition.Unknown;
+            DataLabelPosition = autoLayout ? labelPos : DataLabelPosition.Unspecified;
             AnchorPosition = position;
             // A manual layout with both X and Y as NaN is handled like automatic placement for the
             // inside and default positions.

@@ -14,7 +14,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
     {
         private Base3DChartShape _base3DChartShape;
         internal WallShape(Base3DChartShape base3dChartShape,
-            ShapeProperties shapeProperties, AutoShapeType type, ChartElement chartElement = ChartElement.Unknown) : base(shapeProperties, type, chartElement)
+            ShapeProperties shapeProperties, AutoShapeType type, ChartElement chartElement = ChartElement.None) : base(shapeProperties, type, chartElement)
         {
             this.Selectable = true;
             this._base3DChartShape = base3dChartShape;

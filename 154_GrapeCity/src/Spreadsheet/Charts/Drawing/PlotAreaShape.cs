@@ -30,7 +30,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             {
                 if(_axisTickMarksLayer == null)
                 {
-                    return _axisTickMarksLayer = new ChartElementShape(ChartElement.Custom);
+                    return _axisTickMarksLayer = new ChartElementShape(ChartElement.None);
                 }
                 return _axisTickMarksLayer;
             }
@@ -48,7 +48,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             {
                 if(_GridlinesLayer == null)
                 {
-                    return _GridlinesLayer = new ChartElementShape(ChartElement.Custom);
+                    return _GridlinesLayer = new ChartElementShape(ChartElement.None);
                 }
                 return _GridlinesLayer;
             }
@@ -61,7 +61,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             {
                 if(_BackChartLayer == null)
                 {
-                    return _BackChartLayer = new ChartElementShape(ChartElement.Custom);
+                    return _BackChartLayer = new ChartElementShape(ChartElement.None);
                 }
                 return _BackChartLayer;
             }
@@ -74,7 +74,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             {
                 if(_AxisLayer == null)
                 {
-                    return _AxisLayer = new ChartElementShape(ChartElement.Custom);
+                    return _AxisLayer = new ChartElementShape(ChartElement.None);
                 }
                 return _AxisLayer;
             }
@@ -90,7 +90,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             {
                 if(_axisTitleLayer == null)
                 {
-                    return _axisTitleLayer = new ChartElementShape(ChartElement.Custom);
+                    return _axisTitleLayer = new ChartElementShape(ChartElement.None);
                 }
                 return _axisTitleLayer;
             }
@@ -106,7 +106,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             {
                 if(_axisUnitShapeLayer == null)
                 {
-                    return _axisUnitShapeLayer = new ChartElementShape(ChartElement.Custom);
+                    return _axisUnitShapeLayer = new ChartElementShape(ChartElement.None);
                 }
                 return _axisUnitShapeLayer;
             }
@@ -119,7 +119,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             {
                 if(_FrontChartLayer == null)
                 {
-                    return _FrontChartLayer = new ChartElementShape(ChartElement.Custom);
+                    return _FrontChartLayer = new ChartElementShape(ChartElement.None);
                 }
                 return _FrontChartLayer;
             }
@@ -165,7 +165,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             {
                 if(_DataLabelLayer == null)
                 {
-                    return _DataLabelLayer = new ChartElementShape(ChartElement.Custom);
+                    return _DataLabelLayer = new ChartElementShape(ChartElement.None);
                 }
                 return _DataLabelLayer;
             }
@@ -191,7 +191,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             {
                 if(_TrendLineLayer == null)
                 {
-                    return _TrendLineLayer = new ChartElementShape(ChartElement.Custom);
+                    return _TrendLineLayer = new ChartElementShape(ChartElement.None);
                 }
                 return _TrendLineLayer;
             }
@@ -204,7 +204,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             {
                 if(_trendLineLabelLayer == null)
                 {
-                    return _trendLineLabelLayer = new ChartElementShape(ChartElement.Custom);
+                    return _trendLineLabelLayer = new ChartElementShape(ChartElement.None);
                 }
                 return _trendLineLabelLayer;
             }
@@ -217,7 +217,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             {
                 if(_axisLabelsLayer == null)
                 {
-                    return _axisLabelsLayer = new ChartElementShape(ChartElement.Custom);
+                    return _axisLabelsLayer = new ChartElementShape(ChartElement.None);
                 }
                 return _axisLabelsLayer;
             }
@@ -253,8 +253,8 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                     // The chart shape is painted under the axes only when paintBeforeAxis is set.
                     layer = paintBeforeAxis ? BackChartLayer : FrontChartLayer;
                     break;
-                case ChartElement.MajorGridlines:
-                case ChartElement.MinorGridlines:
+                case ChartElement.GridlineMajor:
+                case ChartElement.GridlineMinor:
                     layer = GridlinesLayer;
                     break;
                 case ChartElement.CategoryAxis:
@@ -741,7 +741,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 
             // 描画エリアの算出
             var testEncode = context.ThreeDGeometryShape;
-            var testPoints = Chart3DHelper.ConvertFrom3DTo2D(testEncode, view3d, plotAreaRect, depthValue, anchorPoints, z0: false, is3DRendering: true);
+            var testPoints = Chart3DHelper.ConvertFrom3DTo2D(testEncode, view3d, plotAreaRect, depthValue, anchorPoints, false, true);
 
             var p0 = testPoints[0];
             var p1 = testPoints[1];
@@ -880,7 +880,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                 points[7].Z += chartThickness;
             }
 
-            var rotatedPoints = Chart3DHelper.ConvertFrom3DTo2D(testEncode, view3d, plotAreaRect, depthValue, points, z0: false, is3DRendering: true);
+            var rotatedPoints = Chart3DHelper.ConvertFrom3DTo2D(testEncode, view3d, plotAreaRect, depthValue, points, false, true);
 
             for(int i = 0; i < 8; i++)
             {

@@ -442,8 +442,9 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                 {
                     case ChartType.Line3D:
                     case ChartType.Area3D:
-                    case ChartType.Bar3D:
-                    case ChartType.Surface3D:
+                    case ChartType.Column3D:
+                    case ChartType.Surface:
+                    case ChartType.SurfaceWireframe:
                         return true;
                     default:
                         return false;
