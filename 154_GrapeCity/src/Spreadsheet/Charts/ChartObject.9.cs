@@ -1,6 +1,5 @@
 using GrapeCity.Core;
 using GrapeCity.Drawing;
-using GrapeCity.Runtime.Licensing.Validation;
 using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
@@ -9,7 +8,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.IO;
 using System.Linq;
-using MDWC = GrapeCity.Core.MarkupDeclaredWithoutChildrenAttribute;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

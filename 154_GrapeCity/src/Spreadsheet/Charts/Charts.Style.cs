@@ -7,7 +7,6 @@ namespace GrapeCity.Spreadsheet.Charts
 	using Core;
 	using Drawing;
 	using GrapeCity.Spreadsheet.Drawing;
-	using SheetsView;
 	/// <summary>
 	/// Values are powers of two so they can be combined with | as flags, as the entries for slots 2
 	/// and 20 do.

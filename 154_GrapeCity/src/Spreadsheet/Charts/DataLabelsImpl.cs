@@ -568,13 +568,13 @@ namespace GrapeCity.Spreadsheet.Charts
                 {
                     DataLabels dataLabels = _series.DataLabels;
                     TextDocument textDocument = dataLabels.TextDocument;
-                    textDocument.BodyProperties.VerticalAnchor = (Drawing.VerticalAnchor)value;
+                    textDocument.BodyProperties.VerticalAnchor = (Spreadsheet.Drawing.VerticalAnchor)value;
                     for (int i = dataLabels.Count, j = 0; j < i; j++)
                     {
                         textDocument = dataLabels[j].TextDocument;
                         if (textDocument != null && textDocument.BodyProperties != null)
                         {
-                            textDocument.BodyProperties.VerticalAnchor = (Drawing.VerticalAnchor)value;
+                            textDocument.BodyProperties.VerticalAnchor = (Spreadsheet.Drawing.VerticalAnchor)value;
                         }
                     }
                     NotifyUI();

@@ -3,8 +3,8 @@
 using System.Drawing.Drawing2D;
 using GrapeCity.Spreadsheet.API;
 using GrapeCity.Spreadsheet.Drawing;
-using ArrowheadStyle = GrapeCity.Spreadsheet.Drawing.ArrowheadStyle;
-using ArrowheadWidth = GrapeCity.Spreadsheet.Drawing.ArrowheadWidth;
+using ArrowheadStyle = GrapeCity.Drawing.ArrowheadStyle;
+using ArrowheadWidth = GrapeCity.Drawing.ArrowheadWidth;
 
 #endregion
 

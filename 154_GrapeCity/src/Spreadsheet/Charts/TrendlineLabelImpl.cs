@@ -4,7 +4,6 @@ using GrapeCity.Spreadsheet.Charts.Drawing;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.CalcEngine;
 
-using GrapeCity.Spreadsheet.Expressions.BuiltinFunction;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

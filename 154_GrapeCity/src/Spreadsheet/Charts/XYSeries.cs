@@ -4,10 +4,8 @@ using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO.OpenXml;
-using GrapeCity.Spreadsheet.Utils;
 using System;
 using System.Xml;
-using static GrapeCity.Spreadsheet.Charts.AxisBoundaryHelper;
 
 namespace GrapeCity.Spreadsheet.Charts
 {

@@ -447,7 +447,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
             Workbook book = worksheet.Workbook;
             bool multiLevel = false;
             // A brace marks an array constant, which becomes literal data instead of a reference.
-            if (formula.Contains('{'))
+            if (formula.IndexOf('{') >= 0)
             {
                 // arrayconstant
                 bool succeeded = false;
@@ -578,7 +578,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
                 if (multiLvlStrRef.LoadFormulaBindings(book, chartObject, isA1, this))
                 {
                     var chart = chartObject.PlotArea.ChartCount > 0 ? chartObject.PlotArea.GetChart(0) : null;
-                    var dataRange = chart == null || chart.Count == 0 ? Reference.Empty : chart[0].GetDataRange();
+                    var dataRange = chart == null || chart.Count == 0 ? Spreadsheet.Reference.Empty : chart[0].GetDataRange();
                     // The level direction is the opposite of the first series' data layout: a
                     // single-row data range gives a column direction.
                     multiLvlStrRef.FormulaDirection = dataRange.RowCount == 1 ? FormulaDirection.Column : FormulaDirection.Row;

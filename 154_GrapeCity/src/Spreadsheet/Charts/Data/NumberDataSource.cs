@@ -114,7 +114,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
             writer.WriteEndElement();
         }
 
-        internal virtual void LoadFormulaBindings(Workbook workbook, ChartObject chartObj, ICellRangeDataSourceOwner<NumberValue> owner = null)
+        internal virtual void LoadFormulaBindings(Workbook workbook, ChartObject chartObj, GrapeCity.Spreadsheet.Data.ICellRangeDataSourceOwner<NumberValue> owner = null)
         {
             _numRef?.LoadFormulaBindings(workbook, chartObj, true, owner);
         }

@@ -2696,8 +2696,8 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                 // Line end decorations such as arrows are stripped from a cloned copy, so tick
                 // marks do not inherit the axis line's arrowheads. The axis's own properties are
                 // left unchanged.
-                bool needHeadClone = spPr._lineProperties.LineEndHead.Type != LineEndType.None;
-                bool needTailClone = spPr._lineProperties.LineEndTail.Type != LineEndType.None;
+                bool needHeadClone = spPr._lineProperties.LineEndHead.Type != GrapeCity.Drawing.ArrowheadStyle.None;
+                bool needTailClone = spPr._lineProperties.LineEndTail.Type != GrapeCity.Drawing.ArrowheadStyle.None;
                 if (needHeadClone || needTailClone)
                 {
                     spPr = spPr.Clone(false);

@@ -3,9 +3,8 @@ using System.Linq;
 
 namespace GrapeCity.Spreadsheet.Charts.Drawing
 {
-    using CalcEngine;
+    using GrapeCity.CalcEngine;
     using GrapeCity.Spreadsheet.Drawing;
-    using GrapeCity.Spreadsheet.Services.Interfaces;
     using GrapeCity.Drawing;
     using ShapeProperties = GrapeCity.Spreadsheet.Drawing.ShapeProperties;
     using Point = GrapeCity.Drawing.Point;
