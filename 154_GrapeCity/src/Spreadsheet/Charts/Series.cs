@@ -1404,7 +1404,7 @@ namespace GrapeCity.Spreadsheet.Charts
 								{
 									texts[index++] = cellValue.GetText(null);
 								}
-								else if (isXFormula && cellValue.Type2 != GrapeCity.CalcEngine.ValueType.Number)
+								else if (isXFormula && cellValue.ValueType != GrapeCity.CalcEngine.ValueType.Number)
 								{
 									texts = new string[count];
 									for (int i = 0; i < index; i++)

@@ -11,14 +11,12 @@ using Frangi = GrapeCity.Spreadsheet.API.Drawing;
 using GrapeCity.Drawing;
 using Resource = GrapeCity.Spreadsheet.Localization.Localizer;
 using System.Xml;
-using CF = GrapeCity.Spreadsheet.Utility.ConvertingFunctions;
 using SCI = System.Collections.IEnumerator;
-using HPF = GrapeCity.Spreadsheet.Helpers.ParsingFunctions;
 using GrapeCity.IO.Packaging;
 
 namespace GrapeCity.Spreadsheet.Charts
 {
-    internal class Trendline : IChartFormatOwner, ICloneable<Trendline>
+    internal class Trendline : IChartFormatOwner, GrapeCity.CalcEngine.ICloneable<Trendline>
     {
         private const double STEP_TOLERANCE = 4;
         private const double STEP_THRESHOLD = 16;

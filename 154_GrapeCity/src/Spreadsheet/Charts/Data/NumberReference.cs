@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.IO.OpenXml;
-using GrapeCity.Spreadsheet.Styles;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.CalcEngine;
 using GrapeCity.IO.Packaging;
@@ -260,7 +259,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
                                 }
                                 refSource.GetValue(evaluationContext, row, column, ref cellValue2);
                                 bool checkFormat = false;
-                                switch (cellValue2.Type2)
+                                switch (cellValue2.ValueType)
                                 {
                                     case ValueType.Error:
                                         // Errors other than #N/A plot as 0. #N/A plots as the
@@ -284,17 +283,17 @@ namespace GrapeCity.Spreadsheet.Charts.Data
                                         checkFormat = true;
                                         break;
                                     case ValueType.DateTime:
-                                        results.Add(new NumberValue(CalcHelper.ToNumber(cellValue2.DateTime, evaluationContext.Date1904, evaluationContext.ExcelDateTimeCompatible), numFormat, index));
+                                        results.Add(new NumberValue(CalcHelper.ToNumber(cellValue2._date, evaluationContext.Date1904, evaluationContext.ExcelDateTimeCompatible), numFormat, index));
                                         isDateTypePresent = true;
                                         checkFormat = true;
                                         break;
                                     case ValueType.TimeSpan:
-                                        results.Add(new NumberValue(CalcHelper.ToNumber(cellValue2.TimeSpan), numFormat, index));
+                                        results.Add(new NumberValue(CalcHelper.ToNumber(cellValue2._timeSpan), numFormat, index));
                                         isDateTypePresent = true;
                                         checkFormat = true;
                                         break;
                                     case ValueType.Logical:
-                                        results.Add(new NumberValue(cellValue2.Logical ? 1 : 0, numFormat, index));
+                                        results.Add(new NumberValue(cellValue2._boolean ? 1 : 0, numFormat, index));
                                         break;
                                     case ValueType.String:
                                         results.Add(new NumberValue(0, numFormat, index));

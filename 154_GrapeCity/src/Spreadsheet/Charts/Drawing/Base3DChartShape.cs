@@ -651,7 +651,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                             // gridline with axis color
                             var elemet = shownInCategory ? ChartElement.Axis :
                                 ChartElement.GridlineMajor;
-                            ShapeProperties clrPrpt = context.GetShapeStyle(elemet);
+                            ShapeProperties clrPrpt = context.GetShapeStyle(elemet, null);
                             GridlineGeometryShape crossIntersecShape = new GridlineGeometryShape(clrPrpt);
                             crossIntersecShape.BoundsCore = GrapeCity.Drawing.Rectangle.UnitSquare;
                             // The geometry list is copied before the points change below, so the

@@ -35,7 +35,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
         {
             // Returns the text of the first label child for the given point, or null when that
             // point has no label in this layer.
-            for (int i = 0, size = _childShapes.Count; i < size; i++)
+            for (int i = 0, size = _childShapes.Length; i < size; i++)
             {
                 DataLabelShape child = _childShapes[i] as DataLabelShape;
                 if (child != null && child.DataPointIndex == dataPointIndex)
@@ -55,7 +55,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 
         public ChartElementShape[] GetSelectionShapes(ChartHitTestType chartHitTestType)
         {
-            int size = _childShapes.Count;
+            int size = _childShapes.Length;
             // Any hit type other than DataLabel or LeaderLine maps to an out-of-range element
             // value, so no plain child matches and the result is empty.
             ChartElement chartElement = (chartHitTestType == ChartHitTestType.DataLabel) ? ChartElement.DataLabel :
