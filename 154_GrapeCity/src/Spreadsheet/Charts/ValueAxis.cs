@@ -323,7 +323,7 @@ namespace GrapeCity.Spreadsheet.Charts
         internal override void LoadFormulaBindings(Workbook workbook, ChartObject chartObj)
         {
             base.LoadFormulaBindings(workbook, chartObj);
-            this._dispUnits?._dispUnitsLbl?._tx?.LoadFormulaBindings(workbook, chartObj);
+            this._dispUnits?._dispUnitsLbl?._tx?.LoadFormulaBindings(workbook, chartObj, true);
         }
 
         private protected override ChartElementShape PaintExtra(ChartPaintingContext context, IDrawingContext drawingContext)
