@@ -70,7 +70,7 @@ namespace GrapeCity.Spreadsheet.Charts
           if(sp == null)
             _owners[i].ShapeProperties=sp=new ShapeProperties(false);
           if(sp._lineProperties == null)
-            sp._lineProperties=new Pen(0);
+            sp._lineProperties=new Pen();
           sp._lineProperties.Brush=new SolidColorBrush(value.ToSchemeColor(_chartObject.Worksheet.Workbook,false));
         }
         NotifyUI();
@@ -108,7 +108,7 @@ namespace GrapeCity.Spreadsheet.Charts
             _owners[i].ShapeProperties=new ShapeProperties(false);
           var sp=_owners[i].ShapeProperties;
           if(sp._lineProperties == null)
-            sp._lineProperties=new Pen(0);
+            sp._lineProperties=new Pen();
           var p=sp._lineProperties;
           Styles.ApplyStyle(ref p,value);
         }
