@@ -16,7 +16,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
 		string INumberDataSource.GetFormula(bool isA1)
 		{
 			NumericDimension dim = GetDimension(NumericDimensionType.Value);
-			return dim != null ? isA1 ? dim.GetRefersTo() : dim.RefersToR1C1 : null;
+			return dim != null ? isA1 ? dim.GetRefersTo(0, 0) : dim.RefersToR1C1 : null;
 		}
 
 		/// <summary>
@@ -64,7 +64,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
 		string IAxisDataSource.GetFormula(bool isA1, bool formulaOnly)
 		{
 			StringDimension dim = GetDimension(StringDimensionType.Category);
-			return dim != null ? isA1 ? dim.GetRefersTo() : dim.RefersToR1C1 : null;
+			return dim != null ? isA1 ? dim.GetRefersTo(0, 0) : dim.RefersToR1C1 : null;
 		}
 
 		/// <summary>
