@@ -595,7 +595,7 @@ namespace GrapeCity.Spreadsheet.Charts
 						{
 							case "tx":
 								_text = new Charts.SeriesText();
-								_text.Import(reader, packagePart, context, filtered: true);
+								_text.Import(reader, packagePart, context, isFilterred: true);
 								break;
 							default:
 								reader.IgnoreReadingElement();
@@ -676,7 +676,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			int count = errorBars._size;
 			for (int i = 0; i < count; i++)
 			{
-				errorBars._innerArray[i].Export(writer, packagePart, context, parent, prefix, ignoreDirection: IgnoreErrorBarDirection);
+				errorBars._innerArray[i].Export(writer, packagePart, context, parent, prefix, ignoreErrDir: IgnoreErrorBarDirection);
 			}
 		}
 
@@ -724,7 +724,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			if (this.seriesShapeProperties != null)
 			{
-				this.seriesShapeProperties.Export(writer, packagePart, context, ref rImageId, parent, mutableOnly: false, name: "spPr", prefix);
+				this.seriesShapeProperties.Export(writer, packagePart, context, ref rImageId, parent, false, "spPr", prefix);
 			}
 
 			this.ExportNode(writer, packagePart, context, parent, chart, ref rImageId, prefix);
