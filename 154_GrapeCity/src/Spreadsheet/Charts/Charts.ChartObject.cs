@@ -692,7 +692,7 @@ namespace GrapeCity.Spreadsheet.Charts
 						// clear, and no labels are created for it.
 						if (visible == 0)
 							continue;
-						dataLabels = series.GetOrCreateDataLabels(chart, this, optional: false);
+						dataLabels = series.GetOrCreateDataLabels(chart, this, false);
 						dataLabels?.ApplyChartStyle(this, chart, dataLabels);
 					}
 					if (dataLabels != null)

@@ -99,11 +99,11 @@ namespace GrapeCity.Spreadsheet.Charts
                     var dataLabels = _series.DataLabels;
                     if (dataLabels == null)
                     {
-                        dataLabels = _series.GetOrCreateDataLabels(_chart, _chartObject, addToCollection: false);
+                        dataLabels = _series.GetOrCreateDataLabels(_chart, _chartObject, false);
                     }
                     else if (dataLabels.Deleted)
                     {
-                        dataLabels = _series.GetOrCreateDataLabels(_chart, _chartObject, addToCollection: false);
+                        dataLabels = _series.GetOrCreateDataLabels(_chart, _chartObject, false);
                         dataLabels.ApplyDataLabels(_chartObject, DataLabelVisibilities.None);
                     }
 
@@ -385,7 +385,7 @@ namespace GrapeCity.Spreadsheet.Charts
         {
             // Existing series labels are reused; a new per-point label starts from the series'
             // settings and position.
-            var dataLabels = _series.GetOrCreateDataLabels(_chart, _chartObject, addToCollection: false);
+            var dataLabels = _series.GetOrCreateDataLabels(_chart, _chartObject, false);
             if (!dataLabels.TryGet(_dataPointIndex, out var dataLabel))
             {
                 dataLabel = dataLabels.GetOrCreate(_dataPointIndex);

@@ -1377,13 +1377,13 @@ namespace GrapeCity.Spreadsheet.Charts
 
         public string XValuesFormula
         {
-            get { return _series.GetXValuesFormula(isA1: true, forCalcEngineCalc: false); }
+            get { return _series.GetXValuesFormula(isA1: true, asOneParam: false); }
             set { SetXValuesFormula(value, true); }
         }
 
         public string XValuesFormulaR1C1
         {
-            get { return _series.GetXValuesFormula(isA1: false, forCalcEngineCalc: false); }
+            get { return _series.GetXValuesFormula(isA1: false, asOneParam: false); }
             set { SetXValuesFormula(value, false); }
         }
 
