@@ -426,7 +426,7 @@ namespace GrapeCity.Spreadsheet.Charts
                                         else
                                             labelAxisIndex = i;
 
-                                        var categoryName = this.GetCategoryName(context, drawingContext, seriesIndex, labelAxisIndex, i, promoteDisplayOfDoubleValue: true);
+                                        var categoryName = this.GetCategoryName(context, drawingContext, seriesIndex, labelAxisIndex, i, true);
 
                                         if (dataLabels.TryGet(i, out var baseDataLabel))
                                             paintableLabel = baseDataLabel.MergePaintingData(context, drawingContext,
