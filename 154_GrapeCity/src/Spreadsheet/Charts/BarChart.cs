@@ -201,7 +201,7 @@ namespace GrapeCity.Spreadsheet.Charts
             if (_serLines != null)
             {
                 writer.WriteStartElement(prefix, "serLines", null);
-                _serLines.Export(writer, packagePart, context, ref rImageId, parent, createParagraphProperties: false, localName: "spPr", prefix);
+                _serLines.Export(writer, packagePart, context, ref rImageId, parent, false, "spPr", prefix);
                 writer.WriteEndElement();
             }
         }

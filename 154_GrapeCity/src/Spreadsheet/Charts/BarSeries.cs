@@ -425,7 +425,7 @@ internal class BarSeries : Category2DSeries
 			// invertSolidFillFmt
 			writer.WriteStartElement(extPrefix, "invertSolidFillFmt", null);
 
-			_invertSolidFillFmt.Export(writer, packagePart, context, ref rImageId, spPrName: "spPr", prefix: extPrefix);
+			_invertSolidFillFmt.Export(writer, packagePart, context, ref rImageId, parent, false, "spPr", extPrefix);
 
 			writer.WriteEndElement();
 			writer.WriteEndElement();
