@@ -1165,7 +1165,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data {
                 }
                 return result;
             }
-            return GrapeCity.Spreadsheet.NumberValue.Null;
+            return GrapeCity.Spreadsheet.Charts.NumberValue.Null;
         }
 
         public NumberFormat GetNumberFormat(int index)

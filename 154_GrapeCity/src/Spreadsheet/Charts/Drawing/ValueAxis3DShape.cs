@@ -1553,7 +1553,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                 {
                     unionRect = plotAreaRect;
                 }
-                return Layout(LabelUnitShape, Position, plotAreaRect, ref unionRect, LabelUnitShape.CustomLayout, VerticalAlignment.Middle, HorizontalAlignment.Center, context);
+                return Layout(LabelUnitShape, Position, plotAreaRect, ref unionRect, LabelUnitShape.CustomLayout, VerticalAlignment.Center, HorizontalAlignment.Center, context);
             }
             return GrapeCity.Drawing.Size.Empty;
         }
