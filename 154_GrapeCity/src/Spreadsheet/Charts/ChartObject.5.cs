@@ -505,7 +505,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				// an edit state.
 				if (WorksheetDrawing.ShapeEditingData != null)
 				{
-					if (WorksheetDrawing.ShapeEditingData.EditingType == EditingType.EditVertices)
+					if (WorksheetDrawing.ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.ShapeNodes)
 						WorksheetDrawing.StopEditingShape();
 					else
 						// for crop

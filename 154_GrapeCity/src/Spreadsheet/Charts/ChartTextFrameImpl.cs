@@ -5,7 +5,7 @@ namespace GrapeCity.Spreadsheet.Charts
   /// <summary>
   /// Text frame whose ranges forward chart field insertion to the data label.
   /// </summary>
-  internal sealed class ChartTextFrameImpl: Drawing.TextFrameImpl
+  internal sealed class ChartTextFrameImpl: Spreadsheet.Drawing.TextFrameImpl
   {
     private DataLabelImpl _dataLabel;
 
@@ -17,7 +17,7 @@ namespace GrapeCity.Spreadsheet.Charts
     public override ITextRange TextRange => new ChartTextRangeImpl(_shapes,_dataLabel);
   }
 
-  internal sealed class ChartTextRangeImpl: Drawing.TextRangeImpl
+  internal sealed class ChartTextRangeImpl: Spreadsheet.Drawing.TextRangeImpl
   {
     private DataLabelImpl _dataLabel;
 

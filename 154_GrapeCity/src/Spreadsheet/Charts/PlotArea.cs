@@ -4161,7 +4161,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		/// </summary>
 		private protected virtual int GenerateAxisId()
 		{
-			var random = Random.Shared;
+			var random = new Random();
 			var axisCount = _axes._size;
 			if (axisCount > 0)
 			{

@@ -138,7 +138,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // label is text.
             if (txt == null)
                 txt = series.GetDisplayName(chartObject, chart);
-            return FormatResult.Create(txt, Drawing.DisplayValueStyle.Text, FormatColorEnum.None);
+            return FormatResult.Create(txt, DisplayValueStyle.Text, FormatColorEnum.None);
         }
 
         private protected override Axis CreateInstance()

@@ -1315,7 +1315,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     if (sbrush != null)
                     {
                         var c = sbrush.Color;
-                        if (c.Type == SchemeColorType.Scheme)
+                        if (c.Type == SchemeColorType.ThemeColor)
                         {
                             var schemeColors = c.SchemeColors;
                             if (schemeColors == SchemeThemeColors.Background1) // white 1
