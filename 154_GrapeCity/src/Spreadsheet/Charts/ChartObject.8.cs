@@ -6,7 +6,6 @@ using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Localization;
-using CalcSerie = GrapeCity.CalcEngine.CalcChartSerie;
 
 namespace GrapeCity.Spreadsheet.Charts
 {
