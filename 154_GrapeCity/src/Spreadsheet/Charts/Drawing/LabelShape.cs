@@ -71,7 +71,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 						firstPara.DefaultFormat.Apply(firstPara.EndParagraphFormat);
 					}
 				}
-				if (result.Color != SchemeColorType.None)
+				if (result.Color != FormatColorEnum.None)
 				{
 					// A color chosen by the number format overrides the text fill.
 					firstPara.DefaultFormat.Fill = new SolidColorBrush(SchemeColor.ToColor(result.Color));
