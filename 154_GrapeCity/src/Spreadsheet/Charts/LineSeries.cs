@@ -165,8 +165,8 @@ namespace GrapeCity.Spreadsheet.Charts
             switch (chartType)
             {
                 case ChartType.Line:
-                case ChartType.Line100:
-                    // Only the Line and Line100 chart types drop the marker when formatting is
+                case ChartType.LineStacked100:
+                    // Only the Line and LineStacked100 chart types drop the marker when formatting is
                     // cleared. Other line types keep it.
                     Marker = null;
                     break;
