@@ -42,6 +42,13 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 
         internal ChartElementShape Owner { get; set; }
 
+        /// <summary>Adds the shapes as children after this shape's own, in list order.</summary>
+        internal void AddChilds(IEnumerable<Shape> shapes)
+        {
+            foreach (var shape in shapes)
+                AddChild(shape);
+        }
+
         public override bool IsSupportedText()
         {
             switch (_chartElement)
