@@ -278,7 +278,7 @@ namespace GrapeCity.Spreadsheet.Charts
                         var chartEx = (ChartEx)GetChartFromAxis(axis);
                         var majorUnit = 1;
 
-                        if (catAxis.ShowLabels)
+                        if (axis.ShowLabels)
                         {
                             var plotAreaRect = chartEx.GetPlotAreaAnchorRect(availablePlotAreaRect, axis);
                             var textDoc = axis.GetTextFormat(context);
