@@ -199,7 +199,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
         {
             if (_dir == FormulaDirection.Unknown)
             {
-                var wsRef = GetReference(returnFirstIfMulti: true);
+                var wsRef = GetReference(returnFirstOfMultiRange: true);
                 // A range taller than it is wide runs by column; a square or wider range runs by
                 // row. For A1:A5 the width is 0 and the height is 4, giving Column.
                 var wsDir = wsRef.Column2 - wsRef.Column < wsRef.Row2 - wsRef.Row
