@@ -51,7 +51,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 			int seriesCount = ChildCount;
 			for (int i = 0; i < seriesCount; i++)
 			{
-				Bar3DSeriesShape series = ChildShapes[i] as Bar3DSeriesShape;
+				Bar3DSeriesShape series = GetChildShape(i) as Bar3DSeriesShape;
 				int childCount = series.ChildCount;
 				for (int j = 0; j < childCount; j++)
 				{
@@ -260,7 +260,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 
 			for (int i = 0; i < ChildCount; i++)
 			{
-				Bar3DSeriesShape seriesShape = ChildShapes[i] as Bar3DSeriesShape;
+				Bar3DSeriesShape seriesShape = GetChildShape(i) as Bar3DSeriesShape;
 				if (seriesShape.SeriesIndex == seriesIndex)
 				{
 					for (int j = 0; j < seriesShape.ChildCount; j++)

@@ -43,7 +43,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             GetAutoShapeType(textShape.ShapeProperties), ChartElement.DataLabel)
         {
             _textShape = textShape;
-            AttachChild(textShape, -1, true);
+            InsertChild(textShape, -1, true);
             _chartIndex = chartIndex;
             _seriesIndex = seriesIndex;
             _dataPointIndex = valueIndex;
@@ -73,7 +73,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                 txDoc.BodyProperties.Rotation = 0;
             }
             _textShape = textShape;
-            AttachChild(textShape, -1, true);
+            InsertChild(textShape, -1, true);
             // Unspecified vertical overflow becomes Ellipsis, so text that does not fit is cut
             // with an ellipsis.
             if (txDoc.BodyProperties.VerticalOverflow == GrapeCity.Drawing.TextOverflowType.Unspecified)
