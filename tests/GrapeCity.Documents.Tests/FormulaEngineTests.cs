@@ -50,12 +50,12 @@ namespace GrapeCity.Documents.Tests
             public Expression GetReferenceExpression(FormulaEngine formulaEngine, IStructuredObject structuredObject, Expression expression) => null;
         }
 
-        private static object Evaluate(string formula, Sheet sheet, FormulaEngine engine = null)
+        private static object Evaluate(string formula, Sheet sheet, FormulaEngine engine = null, _ICalcEngineLanguagePackage languagePackage = null)
         {
             engine = engine ?? new FormulaEngine();
             engine.EnterContext(sheet, 5, 5);
             Assert.True(engine.Parse(formula, out Expression expression, true), formula);
-            var context = new EvaluationContext(null, null);
+            var context = new EvaluationContext(null, languagePackage);
             context.EnterContext(sheet, 5, 5);
             var result = new Value();
             expression.EvaluateCore(context, result);
@@ -90,6 +90,17 @@ namespace GrapeCity.Documents.Tests
             Assert.False(engine.Parse("=)", out _, true));
             Assert.Equal(CalcError.DivideByZero, Evaluate("=1/A1", sheet));
             Assert.Equal(CalcError.Value, Evaluate("=\"a\"+1", sheet));
+        }
+
+        // CODE and CHAR read characters in the code page of the workbook set's language package.
+        [Fact]
+        public void CodeAndCharUseTheLanguagePackagesCodePage()
+        {
+            var sheet = new Sheet();
+            var english = GrapeCity.Spreadsheet.Localization.LanguagePackage.English;
+            Assert.Equal(65d, Evaluate("=CODE(\"A\")", sheet, null, english));
+            Assert.Equal("\u00C8", Evaluate("=CHAR(200)", sheet, null, english));
+            Assert.Equal(CalcError.Value, Evaluate("=CHAR(256)", sheet, null, english));
         }
     }
 }

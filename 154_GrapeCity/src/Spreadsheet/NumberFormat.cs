@@ -3,6 +3,7 @@ namespace GrapeCity.Spreadsheet
     using System;
     using System.Globalization;
     using GrapeCity.Spreadsheet.IO.Biff12;
+    using GrapeCity.Spreadsheet.Localization;
 
     /// <summary>
     /// A cell's number format as the style storage keeps it: its id (0-163 built-in, 164 and up
