@@ -871,7 +871,7 @@ namespace GrapeCity.Spreadsheet {
 			NotifyDataChanged(row, column, row2, column2, true, ActionCategory.Data, false);
 		}
 
-		internal void NotifyDataChanged(int row, int column, int row2, int column2, bool notifyUI, ActionCategory actionCategory = ActionCategory.Data, bool appendDataChange = false, bool triggerDependencyTree = true) {
+		internal void NotifyDataChanged(int row, int column, int row2, int column2, bool notifyUI, ActionCategory actionCategory = ActionCategory.Data, bool appendDataChange = false, bool notifyCalcEngine = true) {
 			if (IsDisposed) return;
 			var wbSet = _workbookSet;
 			var calcEngine = wbSet._calcEngine;
@@ -882,7 +882,7 @@ namespace GrapeCity.Spreadsheet {
 				case 1: wbSet.StartTrackingValueChangedCells(); break;
 				case 2: calcEngine.StartTrackingDirtyCells(); break;
 			}
-			if (triggerDependencyTree && calcEngine.IsDependentAvailable()) {
+			if (notifyCalcEngine && calcEngine.IsDependentAvailable()) {
 				calcEngine.NotifyDependencyTreeAutoCorrect(this, row, column, row2, column2);
 			}
 			if (wbSet._isUIManagerAttached) {
