@@ -270,7 +270,7 @@ namespace GrapeCity.CalcEngine
         /// Reads an error text such as "#N/A" (or its localized name) into its error; None when the
         /// text is no error.
         /// </summary>
-        internal static CalcError ParseCalcError(string text, _ICalcEngineLanguagePackage languagePackage)
+        internal static CalcError ParseCalcError(string text, _ICalcEngineLanguagePackage languagePackage = null)
         {
             if (string.IsNullOrEmpty(text) || text[0] != '#')
                 return CalcError.None;
