@@ -59,8 +59,11 @@ namespace GrapeCity.Native
     /// ETO_CLIPPED and ETO_OPAQUE make ExtTextOut use its rect. Otherwise the rect is ignored.
     /// </summary>
     [Flags]
-    enum ETOOptions : uint
+    enum DrawTextOptions : uint
     {
+        None = 0,
+        Clipped = ETO_CLIPPED,
+        _a = ETO_CLIPPED,
         ETO_CLIPPED = 0x00000004,
         ETO_GLYPH_INDEX = 0x00000010,
         ETO_IGNORELANGUAGE = 0x00001000,
@@ -71,7 +74,7 @@ namespace GrapeCity.Native
         ETO_RTLREADING = 0x00000800,
     }
 
-    static class GDI32
+    static class GdiNative
     {
         [DllImport("gdi32")]
         public static extern int SetBkMode(
@@ -119,7 +122,7 @@ namespace GrapeCity.Native
             IntPtr hdc,
             int x,
             int y,
-            ETOOptions fuOptions,
+            DrawTextOptions fuOptions,
             ref Rect rect,
             char* str,
             int len,
@@ -131,7 +134,7 @@ namespace GrapeCity.Native
             IntPtr hdc,
             int x,
             int y,
-            ETOOptions fuOptions,
+            DrawTextOptions fuOptions,
             ref Rect rect,
             [MarshalAs(UnmanagedType.LPWStr)] string str,
             int len,
@@ -287,7 +290,7 @@ namespace GrapeCity.Native
         public static extern IntPtr ExtCreatePen(
             int dwPenStyle,
             int dwWidth,
-            LOGBRUSH lplb,
+            LogBrush lplb,
             uint dwStyleCount,
             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.U4, SizeParamIndex = 3)]int[] lpStyle
             );
@@ -340,6 +343,40 @@ namespace GrapeCity.Native
             IntPtr hdc,
             int iMode
             );
+
+        // The names the WindowsGraphics files call these by.
+        public static IntPtr m_b(IntPtr hdc, IntPtr hgdiObj) => SelectObject(hdc, hgdiObj);
+        public static int m_c(IntPtr hdc, int color) => SetTextColor(hdc, color);
+        public static unsafe bool m_e(IntPtr hdc, int x, int y, DrawTextOptions fuOptions, ref Rect rect, char* str, int len, IntPtr lpDx) => ExtTextOut(hdc, x, y, fuOptions, ref rect, str, len, lpDx);
+        public static bool m_f(IntPtr hdc, int x, int y, DrawTextOptions fuOptions, ref Rect rect, string str, int len, IntPtr lpDx) => ExtTextOut(hdc, x, y, fuOptions, ref rect, str, len, lpDx);
+        public static bool m_g(IntPtr hdc, int nBreakExtra, int nBreakCount) => SetTextJustification(hdc, nBreakExtra, nBreakCount);
+        public static IntPtr m_h(IntPtr hdc, IntPtr hrgn) => SelectClipRgn(hdc, hrgn);
+        public static int m_i(IntPtr hdc, ref IntPtr hrgn) => GetClipRgn(hdc, ref hrgn);
+        public static bool m_k(IntPtr hObject) => DeleteObject(hObject);
+        public static unsafe int m_q(IntPtr hdc, char* str, int len, ref SizeInt size) => GetTextExtentPoint32(hdc, str, len, ref size);
+        public static unsafe bool m_s(IntPtr hDc, char* str, int nLength, int nMaxExtent, ref int lpnFit, int[] alpDx, ref SizeInt size) => GetTextExtentExPoint(hDc, str, nLength, nMaxExtent, ref lpnFit, alpDx, ref size);
+        public static int m_u(IntPtr hdc) => GetTextAlign(hdc);
+        public static int m_v(IntPtr hdc, int nMode) => SetTextAlign(hdc, nMode);
+        public static int m_w(IntPtr hdc, int nIndex) => GetDeviceCaps(hdc, nIndex);
+        public static bool m_x(IntPtr hdc, int x, int y, IntPtr lpPoint) => MoveToEx(hdc, x, y, lpPoint);
+        public static bool m_y(IntPtr hdc, int x, int y) => LineTo(hdc, x, y);
+        public static IntPtr m_z(int dwPenStyle, int dwWidth, LogBrush lplb, uint dwStyleCount, int[] lpStyle) => ExtCreatePen(dwPenStyle, dwWidth, lplb, dwStyleCount, lpStyle);
+        public static bool m_aa(IntPtr hdc, int nXExtent, int nYExtent, out SizeInt size) => SetWindowExtEx(hdc, nXExtent, nYExtent, out size);
+        public static bool m_ab(IntPtr hdc, int nXExtent, int nYExtent, out SizeInt size) => SetViewportExtEx(hdc, nXExtent, nYExtent, out size);
+        public static int m_ae(IntPtr hdc, int fnMapMode) => SetMapMode(hdc, fnMapMode);
+        public static int m_af(IntPtr hdc, int left, int top, int right, int bottom) => IntersectClipRect(hdc, left, top, right, bottom);
+    }
+
+    /// <summary>
+    /// LOGBRUSH: style (0 solid), COLORREF colour, hatch. A class, so ExtCreatePen gets the pointer
+    /// it takes.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    class LogBrush
+    {
+        public uint _a;
+        public int _b;
+        public IntPtr _c;
     }
 
     /// <summary>

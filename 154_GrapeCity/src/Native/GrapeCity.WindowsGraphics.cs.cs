@@ -355,7 +355,7 @@ namespace GrapeCity.Native
 			// returned array is the shared scratch buffer, valid only until the next call, and may
 			// be longer than the text. Each entry is the extent from the string start to the end
 			// of that character, so a run's width is the difference of two entries.
-			GdiNative.GetTextExtentEx(this.deviceContext, text, length, int.MaxValue, ref lineCount, widths, ref wholeSize);
+			GdiNative.GetTextExtentExPoint(this.deviceContext, text, length, int.MaxValue, ref lineCount, widths, ref wholeSize);
 			return widths;
 		}
 
@@ -413,7 +413,7 @@ namespace GrapeCity.Native
 					}
 					else
 					{
-						GdiNative.GetTextExtent(hdc, cs + lineStart, lineLength, ref sizeInt);
+						GdiNative.GetTextExtentPoint32(hdc, cs + lineStart, lineLength, ref sizeInt);
 					}
 					totalHeight += sizeInt.Height;
 					lineCount++;
@@ -996,7 +996,7 @@ namespace GrapeCity.Native
 			lineCount = 0;
 			// maxHeight is the extent limit here, so lineCount returns how many characters fit
 			// within it. Unlike GetCharWidths, there is no 32768 cap.
-			GdiNative.GetTextExtentEx(this.deviceContext, textPtr, textLength, maxHeight, ref lineCount, positions, ref sizeInt);
+			GdiNative.GetTextExtentExPoint(this.deviceContext, textPtr, textLength, maxHeight, ref lineCount, positions, ref sizeInt);
 			fontHeight = sizeInt.Height;
 			return positions;
 		}
