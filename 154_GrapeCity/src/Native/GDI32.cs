@@ -380,6 +380,75 @@ namespace GrapeCity.Native
     }
 
     /// <summary>
+    /// Win32 TEXTMETRIC (the wide form GetTextMetrics and GetOutlineTextMetrics fill).
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+    struct TEXTMETRIC
+    {
+        public int tmHeight;
+        public int tmAscent;
+        public int tmDescent;
+        public int tmInternalLeading;
+        public int tmExternalLeading;
+        public int tmAveCharWidth;
+        public int tmMaxCharWidth;
+        public int tmWeight;
+        public int tmOverhang;
+        public int tmDigitizedAspectX;
+        public int tmDigitizedAspectY;
+        public char tmFirstChar;
+        public char tmLastChar;
+        public char tmDefaultChar;
+        public char tmBreakChar;
+        public byte tmItalic;
+        public byte tmUnderlined;
+        public byte tmStruckOut;
+        public byte tmPitchAndFamily;
+        public byte tmCharSet;
+    }
+
+    /// <summary>
+    /// Win32 OUTLINETEXTMETRIC; the POINT fields are read as SizeInt (x as Width, y as Height).
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+    struct OUTLINETEXTMETRIC
+    {
+        public uint otmSize;
+        public TEXTMETRIC otmTextMetrics;
+        public byte otmFiller;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 10)]
+        public byte[] otmPanoseNumber;
+        public uint otmfsSelection;
+        public uint otmfsType;
+        public int otmsCharSlopeRise;
+        public int otmsCharSlopeRun;
+        public int otmItalicAngle;
+        public uint otmEMSquare;
+        public int otmAscent;
+        public int otmDescent;
+        public uint otmLineGap;
+        public uint otmsCapEmHeight;
+        public uint otmsXHeight;
+        public Rect otmrcFontBox;
+        public int otmMacAscent;
+        public int otmMacDescent;
+        public uint otmMacLineGap;
+        public uint otmusMinimumPPEM;
+        public SizeInt otmptSubscriptSize;
+        public SizeInt otmptSubscriptOffset;
+        public SizeInt otmptSuperscriptSize;
+        public SizeInt otmptSuperscriptOffset;
+        public uint otmsStrikeoutSize;
+        public int otmsStrikeoutPosition;
+        public int otmsUnderscoreSize;
+        public int otmsUnderscorePosition;
+        public IntPtr otmpFamilyName;
+        public IntPtr otmpFaceName;
+        public IntPtr otmpStyleName;
+        public IntPtr otmpFullName;
+    }
+
+    /// <summary>
     /// Pack 1 keeps the four bytes in blue, green, red, reserved order with no padding.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack = 1)]

@@ -147,7 +147,7 @@ namespace GrapeCity.Native
                         (p_startIndex < k || textBlock.Length > 1))
                     {
                         //改变 SubText
-                        GdiNative.m_b(p_hdcApproximate, textBlock.Font._c);
+                        GdiNative.m_b(p_hdcApproximate, textBlock.Font.handle);
 
                         // Measuring restarts from the run's left edge. iW is the width still free
                         // up to the right edge.
@@ -891,11 +891,11 @@ namespace GrapeCity.Native
                                         tempFont = newTempFont;
                                         if (p_oldClipRegion == IntPtr.Zero)
                                         {
-                                            p_oldClipRegion = GdiNative.m_b(p_hdc, tempFont._c);
+                                            p_oldClipRegion = GdiNative.m_b(p_hdc, tempFont.handle);
                                         }
                                         else
                                         {
-                                            GdiNative.m_b(p_hdc, tempFont._c);
+                                            GdiNative.m_b(p_hdc, tempFont.handle);
                                         }
                                     }
 
@@ -1096,11 +1096,11 @@ namespace GrapeCity.Native
                             tempFont = newTempFont;
                             if (initialFnt == IntPtr.Zero)
                             {
-                                initialFnt = GdiNative.m_b(p_hdc, tempFont._c);
+                                initialFnt = GdiNative.m_b(p_hdc, tempFont.handle);
                             }
                             else
                             {
-                                GdiNative.m_b(p_hdc, tempFont._c);
+                                GdiNative.m_b(p_hdc, tempFont.handle);
                             }
                         }
 

@@ -343,7 +343,7 @@ namespace GrapeCity.Native
                 GdiNative.m_v(hdc, 0);
             }
             // The DC's previous font is kept so it can be selected back before returning.
-            IntPtr gdiObject = GdiNative.m_b(hdc, gdiFont._c);
+            IntPtr gdiObject = GdiNative.m_b(hdc, gdiFont.handle);
 
             if (bnew)
             {
@@ -472,7 +472,7 @@ namespace GrapeCity.Native
                     {
                         Delete(gdiFont);
                         gdiFont = GetWindowsFont(zoomFont, rotation, false);
-                        GdiNative.m_b(hdc, gdiFont._c);
+                        GdiNative.m_b(hdc, gdiFont.handle);
                         charWidths = m_v(unformattedText, out Drawing.SizeInt textSize, out measuredCount);
                         lineHeight = textSize.Height;
                         // charWidths holds cumulative advances, so the last entry is the total
@@ -500,7 +500,7 @@ namespace GrapeCity.Native
                     {
                         Delete(gdiFont);
                         gdiFont = GetWindowsFont(zoomFont, rotation, true);
-                        GdiNative.m_b(hdc, gdiFont._c);
+                        GdiNative.m_b(hdc, gdiFont.handle);
                         if (bRightAlignOverhang)
                         {
                             // The overhang changes with the font size, so the box edges are moved

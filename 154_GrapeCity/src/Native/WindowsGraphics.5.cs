@@ -74,13 +74,13 @@ namespace GrapeCity.Native
                             // the ref so that later calls can reuse it.
                             thaiFont = GetWindowsFont(customFont, 0, true);
                         }
-                        GdiNative.m_b(dco, thaiFont._c);
+                        GdiNative.m_b(dco, thaiFont.handle);
                         // Text colour is applied again after every font selection.
                         m_bg(ref textColor);
                     }
                     else
                     {
-                        GdiNative.m_b(dco, font._c);
+                        GdiNative.m_b(dco, font.handle);
                         m_bg(ref textColor);
                     }
                 }

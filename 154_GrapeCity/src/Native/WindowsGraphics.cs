@@ -148,11 +148,11 @@ namespace GrapeCity.Native
                 {
                     // previousFont keeps only the value returned by the first call. Later calls
                     // for other runs discard their return value.
-                    previousFont = GdiNative.m_b(hdc, font._c);
+                    previousFont = GdiNative.m_b(hdc, font.handle);
                 }
                 else
                 {
-                    GdiNative.m_b(hdc, font._c);
+                    GdiNative.m_b(hdc, font.handle);
                 }
 
                 var segmentStart = run._start;
@@ -308,11 +308,11 @@ namespace GrapeCity.Native
                 }
                 if (previousFont == System.IntPtr.Zero)
                 {
-                    previousFont = GdiNative.m_b(hdc, font._c);
+                    previousFont = GdiNative.m_b(hdc, font.handle);
                 }
                 else
                 {
-                    GdiNative.m_b(hdc, font._c);
+                    GdiNative.m_b(hdc, font.handle);
                 }
 
                 var segmentStart = run._start;

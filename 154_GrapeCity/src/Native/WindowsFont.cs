@@ -1,0 +1,99 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Security;
+
+namespace GrapeCity.Native
+{
+    /// <summary>
+    /// A GDI font handle made by <see cref="WindowsGraphics.GetWindowsFont"/> for one graphics at one
+    /// angle. cacheIndex is its slot in the graphics' font cache, or -1 when it is not cached and
+    /// Delete destroys the handle at once. Dispose hands it back to the graphics (Delete).
+    /// </summary>
+    public class WindowsFont : IDisposable
+    {
+        internal WindowsGraphics graphics;
+        internal IntPtr handle;
+        internal int angle;
+        internal int cacheIndex;
+        private OUTLINETEXTMETRIC? outlineTextMetric;
+
+        public WindowsFont(WindowsGraphics graphics, IntPtr handle, int angle, int cacheIndex)
+        {
+            this.graphics = graphics;
+            this.handle = handle;
+            this.angle = angle;
+            this.cacheIndex = cacheIndex;
+        }
+
+        /// <summary>
+        /// The font's metrics, read once from the graphics' context with the font selected.
+        /// </summary>
+        [SecuritySafeCritical]
+        internal OUTLINETEXTMETRIC GetOutlineTextMetric()
+        {
+            if (outlineTextMetric == null)
+            {
+                IntPtr hdc = graphics.GetHdc(true);
+                IntPtr oldFont = GdiNative.SelectObject(hdc, handle);
+                IntPtr buffer = IntPtr.Zero;
+                try
+                {
+                    uint size = GdiNative.GetOutlineTextMetrics(hdc, 0, IntPtr.Zero);
+                    var metric = default(OUTLINETEXTMETRIC);
+                    if (size != 0)
+                    {
+                        buffer = Marshal.AllocHGlobal((int)size);
+                        if (GdiNative.GetOutlineTextMetrics(hdc, size, buffer) != 0)
+                        {
+                            metric = (OUTLINETEXTMETRIC)Marshal.PtrToStructure(buffer, typeof(OUTLINETEXTMETRIC));
+                        }
+                    }
+                    else
+                    {
+                        // Not a TrueType font: only the text metrics exist.
+                        GdiNative.GetTextMetrics(hdc, out metric.otmTextMetrics);
+                    }
+                    outlineTextMetric = metric;
+                }
+                finally
+                {
+                    if (buffer != IntPtr.Zero)
+                    {
+                        Marshal.FreeHGlobal(buffer);
+                    }
+                    GdiNative.SelectObject(hdc, oldFont);
+                    graphics.ReleaseHdc();
+                }
+            }
+            return outlineTextMetric.Value;
+        }
+
+        public int GetAscent()
+        {
+            return GetOutlineTextMetric().otmTextMetrics.tmAscent;
+        }
+
+        public int GetDescent()
+        {
+            return GetOutlineTextMetric().otmTextMetrics.tmDescent;
+        }
+
+        /// <summary>
+        /// The height of one line of this font (ascent plus descent).
+        /// </summary>
+        public int GetLineHeight()
+        {
+            return GetOutlineTextMetric().otmTextMetrics.tmHeight;
+        }
+
+        public int GetInternalLeading()
+        {
+            return GetOutlineTextMetric().otmTextMetrics.tmInternalLeading;
+        }
+
+        public void Dispose()
+        {
+            graphics.Delete(this);
+        }
+    }
+}
