@@ -32,6 +32,27 @@ namespace GrapeCity.Native
         private int pixelHeight;
         private bool isDisposed;
 
+        /// <summary>
+        /// Where deviceContext came from: CompatibleDC is the memory DC GetHdc made (ReleaseHdc
+        /// deletes it); the zero value is a context given from outside (released through ReleaseDC).
+        /// </summary>
+        private enum DeviceState2
+        {
+            CompatibleDC = 1,
+        }
+
+        /// <summary>
+        /// One entry of the font cache (deviceStates, at most 32): the font made for FontKey at
+        /// Angle, and how many GetWindowsFont results not yet handed back to Delete share it.
+        /// </summary>
+        private struct DeviceState
+        {
+            public WindowsFont CachedFont;
+            public int Angle;
+            public int ReferenceCount;
+            public GrapeCity.Spreadsheet.Font FontKey;
+        }
+
 
         /// <summary>
         /// Splits rich text into measured blocks in text order. Gaps between runs and the text
