@@ -380,6 +380,21 @@ namespace GrapeCity.Native
     }
 
     /// <summary>
+    /// Win32 POLYTEXT: one string of a PolyTextOut call.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+    struct POLYTEXT
+    {
+        public int x;
+        public int y;
+        public uint n;
+        public string lpstr;
+        public uint uiFlags;
+        public Rect rcl;
+        public IntPtr pdx;
+    }
+
+    /// <summary>
     /// Win32 TEXTMETRIC (the wide form GetTextMetrics and GetOutlineTextMetrics fill).
     /// </summary>
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]

@@ -290,7 +290,7 @@ namespace GrapeCity.Native
 				double zoomFactor = textPainting.ZoomFactor;
 				if (zoomFactor != 1.0)
 				{
-					textPainting.Font.Size = this.ZoomFontSize(fontSize, zoomFactor);
+					textPainting.Font.Size = ZoomFontSize(fontSize, zoomFactor);
 				}
 				bool isEmpty = !content._success || string.IsNullOrEmpty(content._unformattedText);
 				if (isEmpty)
@@ -561,7 +561,7 @@ namespace GrapeCity.Native
 				if (scale != 1.0)
 				{
 					Font scaledFont = font;
-					scaledFont._fontSize = this.ZoomFontSize(scaledFont._fontSize, scale);
+					scaledFont._fontSize = ZoomFontSize(scaledFont._fontSize, scale);
 					this.Delete(windowsFont);
 					windowsFont = this.GetWindowsFont(scaledFont, rotation, true);
 					GdiNative.SelectObject(hdc, windowsFont.handle);

@@ -33,6 +33,14 @@ namespace GrapeCity.Native
         private bool isDisposed;
 
         /// <summary>
+        /// The font size at a zoom factor (1 = 100%); pixel rounding happens when the font is made.
+        /// </summary>
+        internal static double ZoomFontSize(double fontSize, double zoomFactor)
+        {
+            return fontSize * zoomFactor;
+        }
+
+        /// <summary>
         /// Where deviceContext came from: CompatibleDC is the memory DC GetHdc made (ReleaseHdc
         /// deletes it); the zero value is a context given from outside (released through ReleaseDC).
         /// </summary>
