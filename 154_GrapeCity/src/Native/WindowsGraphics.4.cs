@@ -473,7 +473,7 @@ namespace GrapeCity.Native
                         Delete(gdiFont);
                         gdiFont = GetWindowsFont(zoomFont, rotation, false);
                         GdiNative.m_b(hdc, gdiFont.handle);
-                        charWidths = m_v(unformattedText, out Drawing.SizeInt textSize, out measuredCount);
+                        charWidths = GetCharWidths(unformattedText, out Drawing.SizeInt textSize, out measuredCount);
                         lineHeight = textSize.Height;
                         // charWidths holds cumulative advances, so the last entry is the total
                         // width of the text.
@@ -659,7 +659,7 @@ namespace GrapeCity.Native
                                             // The first measurement gives cumulative widths for
                                             // the whole segment; the line height is raised to at
                                             // least the font's line spacing.
-                                            charWidths = m_z(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
+                                            charWidths = GetCharPositions(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
                                             if (lineHeight < lineAdvance)
                                                 lineHeight = lineAdvance;
                                         }
@@ -692,7 +692,7 @@ namespace GrapeCity.Native
                                         {
                                             if (charWidths == null)
                                             {
-                                                charWidths = m_z(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
+                                                charWidths = GetCharPositions(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
                                                 if (lineHeight < lineAdvance)
                                                     lineHeight = lineAdvance;
                                             }
@@ -968,7 +968,7 @@ namespace GrapeCity.Native
                                         {
                                             if (charWidths == null)
                                             {
-                                                charWidths = m_z(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
+                                                charWidths = GetCharPositions(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
                                                 if (lineHeight < lineAdvance)
                                                     lineHeight = lineAdvance;
                                             }
@@ -1747,7 +1747,7 @@ namespace GrapeCity.Native
                                         breaker.m_d();
                                         if (charWidths == null)
                                         {
-                                            charWidths = m_z(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
+                                            charWidths = GetCharPositions(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
                                             if (lineHeight < lineAdvance)
                                                 lineHeight = lineAdvance;
                                         }
@@ -1965,7 +1965,7 @@ namespace GrapeCity.Native
                                             {
                                                 if (charWidths == null)
                                                 {
-                                                    charWidths = m_z(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
+                                                    charWidths = GetCharPositions(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
                                                     if (lineHeight < lineAdvance)
                                                         lineHeight = lineAdvance;
                                                 }

@@ -256,7 +256,7 @@ namespace GrapeCity.Native
                     mainLineLength = clippingRect.Height;
                     fixed (char* ptr = doubleHash)
                     {
-                        int[] glyphIndices = m_z(ptr, 2, int.MaxValue, out int _, out int length1);
+                        int[] glyphIndices = GetCharPositions(ptr, 2, int.MaxValue, out int _, out int length1);
                         // The second entry from measuring "##" is halved to give an average
                         // per-"#" width.
                         double glyphWidth = glyphIndices[1] / 2.0;
@@ -293,7 +293,7 @@ namespace GrapeCity.Native
                 : 0;
             fixed (char* ptr = doubleHash)
             {
-                int[] glyphIndices = m_z(ptr, 2, int.MaxValue, out int _, out int length1);
+                int[] glyphIndices = GetCharPositions(ptr, 2, int.MaxValue, out int _, out int length1);
                 double glyphWidth = glyphIndices[1] / 2.0;
                 // In the horizontal case, room for an italic overhang is reserved before the count
                 // is taken. Example: width 40, italic 3, glyph 6.5 gives 5.
@@ -756,7 +756,7 @@ namespace GrapeCity.Native
                 {
                     // Widths are computed only once; lengthArray, hashIndex and hashHeight are
                     // cached through the ref parameters.
-                    lengthArray = m_v(str, out SizeInt sizeHardWrap, out hashIndex);
+                    lengthArray = GetCharWidths(str, out SizeInt sizeHardWrap, out hashIndex);
                     hashHeight = sizeHardWrap.Height;
                 }
                 int iEnd = hashIndex - 1;
@@ -1355,7 +1355,7 @@ namespace GrapeCity.Native
         {
             int incrementedPosition = textPainting.TextRotation;
 
-            m_s(ref textFormatFlags);
+            NormalizeTextFlags(ref textFormatFlags);
 
             IntPtr hdc = this.GetHdc(true);
 
