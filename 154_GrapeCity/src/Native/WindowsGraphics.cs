@@ -33,6 +33,26 @@ namespace GrapeCity.Native
         private bool isDisposed;
 
         /// <summary>
+        /// One wrapped line of plain text (WrapLines): its characters (Start, Length) and its measured
+        /// Width and Height (after rotation).
+        /// </summary>
+        private struct TextLine
+        {
+            public int Start;
+            public int Length;
+            public int Width;
+            public int Height;
+
+            public TextLine(int start, int length, int width, int height)
+            {
+                Start = start;
+                Length = length;
+                Width = width;
+                Height = height;
+            }
+        }
+
+        /// <summary>
         /// The font size at a zoom factor (1 = 100%); pixel rounding happens when the font is made.
         /// </summary>
         internal static double ZoomFontSize(double fontSize, double zoomFactor)
