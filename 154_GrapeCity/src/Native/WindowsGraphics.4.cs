@@ -343,7 +343,7 @@ namespace GrapeCity.Native
                 GdiNative.m_v(hdc, 0);
             }
             // The DC's previous font is kept so it can be selected back before returning.
-            IntPtr gdiObject = GdiNative.m_b(hdc, gdiFont._c);
+            IntPtr gdiObject = GdiNative.m_b(hdc, gdiFont.handle);
 
             if (bnew)
             {
@@ -472,8 +472,8 @@ namespace GrapeCity.Native
                     {
                         Delete(gdiFont);
                         gdiFont = GetWindowsFont(zoomFont, rotation, false);
-                        GdiNative.m_b(hdc, gdiFont._c);
-                        charWidths = m_v(unformattedText, out Drawing.SizeInt textSize, out measuredCount);
+                        GdiNative.m_b(hdc, gdiFont.handle);
+                        charWidths = GetCharWidths(unformattedText, out Drawing.SizeInt textSize, out measuredCount);
                         lineHeight = textSize.Height;
                         // charWidths holds cumulative advances, so the last entry is the total
                         // width of the text.
@@ -500,7 +500,7 @@ namespace GrapeCity.Native
                     {
                         Delete(gdiFont);
                         gdiFont = GetWindowsFont(zoomFont, rotation, true);
-                        GdiNative.m_b(hdc, gdiFont._c);
+                        GdiNative.m_b(hdc, gdiFont.handle);
                         if (bRightAlignOverhang)
                         {
                             // The overhang changes with the font size, so the box edges are moved
@@ -659,7 +659,7 @@ namespace GrapeCity.Native
                                             // The first measurement gives cumulative widths for
                                             // the whole segment; the line height is raised to at
                                             // least the font's line spacing.
-                                            charWidths = m_z(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
+                                            charWidths = GetCharPositions(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
                                             if (lineHeight < lineAdvance)
                                                 lineHeight = lineAdvance;
                                         }
@@ -692,7 +692,7 @@ namespace GrapeCity.Native
                                         {
                                             if (charWidths == null)
                                             {
-                                                charWidths = m_z(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
+                                                charWidths = GetCharPositions(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
                                                 if (lineHeight < lineAdvance)
                                                     lineHeight = lineAdvance;
                                             }
@@ -968,7 +968,7 @@ namespace GrapeCity.Native
                                         {
                                             if (charWidths == null)
                                             {
-                                                charWidths = m_z(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
+                                                charWidths = GetCharPositions(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
                                                 if (lineHeight < lineAdvance)
                                                     lineHeight = lineAdvance;
                                             }
@@ -1747,7 +1747,7 @@ namespace GrapeCity.Native
                                         breaker.m_d();
                                         if (charWidths == null)
                                         {
-                                            charWidths = m_z(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
+                                            charWidths = GetCharPositions(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
                                             if (lineHeight < lineAdvance)
                                                 lineHeight = lineAdvance;
                                         }
@@ -1965,7 +1965,7 @@ namespace GrapeCity.Native
                                             {
                                                 if (charWidths == null)
                                                 {
-                                                    charWidths = m_z(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
+                                                    charWidths = GetCharPositions(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
                                                     if (lineHeight < lineAdvance)
                                                         lineHeight = lineAdvance;
                                                 }

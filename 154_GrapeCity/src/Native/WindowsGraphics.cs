@@ -32,6 +32,55 @@ namespace GrapeCity.Native
         private int pixelHeight;
         private bool isDisposed;
 
+        /// <summary>
+        /// One wrapped line of plain text (WrapLines): its characters (Start, Length) and its measured
+        /// Width and Height (after rotation).
+        /// </summary>
+        private struct TextLine
+        {
+            public int Start;
+            public int Length;
+            public int Width;
+            public int Height;
+
+            public TextLine(int start, int length, int width, int height)
+            {
+                Start = start;
+                Length = length;
+                Width = width;
+                Height = height;
+            }
+        }
+
+        /// <summary>
+        /// The font size at a zoom factor (1 = 100%); pixel rounding happens when the font is made.
+        /// </summary>
+        internal static double ZoomFontSize(double fontSize, double zoomFactor)
+        {
+            return fontSize * zoomFactor;
+        }
+
+        /// <summary>
+        /// Where deviceContext came from: CompatibleDC is the memory DC GetHdc made (ReleaseHdc
+        /// deletes it); the zero value is a context given from outside (released through ReleaseDC).
+        /// </summary>
+        private enum DeviceState2
+        {
+            CompatibleDC = 1,
+        }
+
+        /// <summary>
+        /// One entry of the font cache (deviceStates, at most 32): the font made for FontKey at
+        /// Angle, and how many GetWindowsFont results not yet handed back to Delete share it.
+        /// </summary>
+        private struct DeviceState
+        {
+            public WindowsFont CachedFont;
+            public int Angle;
+            public int ReferenceCount;
+            public GrapeCity.Spreadsheet.Font FontKey;
+        }
+
 
         /// <summary>
         /// Splits rich text into measured blocks in text order. Gaps between runs and the text
@@ -148,11 +197,11 @@ namespace GrapeCity.Native
                 {
                     // previousFont keeps only the value returned by the first call. Later calls
                     // for other runs discard their return value.
-                    previousFont = GdiNative.m_b(hdc, font._c);
+                    previousFont = GdiNative.m_b(hdc, font.handle);
                 }
                 else
                 {
-                    GdiNative.m_b(hdc, font._c);
+                    GdiNative.m_b(hdc, font.handle);
                 }
 
                 var segmentStart = run._start;
@@ -308,11 +357,11 @@ namespace GrapeCity.Native
                 }
                 if (previousFont == System.IntPtr.Zero)
                 {
-                    previousFont = GdiNative.m_b(hdc, font._c);
+                    previousFont = GdiNative.m_b(hdc, font.handle);
                 }
                 else
                 {
-                    GdiNative.m_b(hdc, font._c);
+                    GdiNative.m_b(hdc, font.handle);
                 }
 
                 var segmentStart = run._start;
