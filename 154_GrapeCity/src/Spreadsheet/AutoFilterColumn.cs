@@ -325,14 +325,14 @@ namespace GrapeCity.Spreadsheet
 		{
 			if (executedResult._isMatchedStylishRule && !executedResult.Format.IsEmpty())
 			{
-				FormatData attributes = executedResult.Format._attributes;
-				if ((attributes & FormatData.Fill) != 0)
+				int attributes = executedResult.Format._attributes;
+				if ((attributes & StyleFormat.ATTR_FILL) != 0)
 				{
 					filterEntry.FillId = executedResult.Format._fillId;
 					filterEntry.Fill = executedResult.Format._fill;
 					filterEntry.Fill.ConvertToArgb(filterEntry.Workbook);
 				}
-				if ((attributes & FormatData.Font) != 0)
+				if ((attributes & StyleFormat.ATTR_FONT) != 0)
 				{
 					Font font = executedResult.Format._font;
 					if ((font._attributes & FontAttributes.Color) != 0)
@@ -1028,7 +1028,7 @@ namespace GrapeCity.Spreadsheet
 														// A matching rule's fill is not in the style table,
 														// so its id is cleared (int.MinValue). The fill
 														// value itself is then used when collecting.
-														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & FormatData.Fill) != 0)
+														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & StyleFormat.ATTR_FILL) != 0)
 														{
 															executedResult.Format._fillId = int.MinValue;
 															executedResult.Format._fill.GenerateAutoColors();
@@ -1253,7 +1253,7 @@ namespace GrapeCity.Spreadsheet
 														executedResult = CfExecutedResult.EmptyInternal;
 														executedResult.Format._fill = conditionFill;
 														formatConditions.ExecuteInternal(rowIndex, column, ref matchData, ref executedResult, (object)dateTime);
-														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & FormatData.Fill) != 0)
+														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & StyleFormat.ATTR_FILL) != 0)
 														{
 															executedResult.Format._fillId = int.MinValue;
 															executedResult.Format._fill.GenerateAutoColors();
@@ -1462,7 +1462,7 @@ namespace GrapeCity.Spreadsheet
 														// Error codes are stored as bytes and cast back to
 														// CalcError for rule evaluation.
 														formatConditions.ExecuteInternal(rowIndex, column, ref matchData, ref executedResult, (object)(CalcError)errors[arrayIndex + rowIndex - firstRow]);
-														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & FormatData.Fill) != 0)
+														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & StyleFormat.ATTR_FILL) != 0)
 														{
 															executedResult.Format._fillId = int.MinValue;
 															executedResult.Format._fill.GenerateAutoColors();
@@ -1634,7 +1634,7 @@ namespace GrapeCity.Spreadsheet
 														executedResult = CfExecutedResult.EmptyInternal;
 														executedResult.Format._fill = conditionFill;
 														formatConditions.ExecuteInternal(rowIndex, column, ref matchData, ref executedResult, (object)logical);
-														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & FormatData.Fill) != 0)
+														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & StyleFormat.ATTR_FILL) != 0)
 														{
 															executedResult.Format._fillId = int.MinValue;
 															executedResult.Format._fill.GenerateAutoColors();
@@ -1815,7 +1815,7 @@ namespace GrapeCity.Spreadsheet
 														executedResult = CfExecutedResult.EmptyInternal;
 														executedResult.Format._fill = conditionFill;
 														formatConditions.ExecuteInternal(rowIndex, column, ref matchData, ref executedResult, (object)character);
-														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & FormatData.Fill) != 0)
+														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & StyleFormat.ATTR_FILL) != 0)
 														{
 															executedResult.Format._fillId = int.MinValue;
 															executedResult.Format._fill.GenerateAutoColors();
@@ -2005,7 +2005,7 @@ namespace GrapeCity.Spreadsheet
 														executedResult = CfExecutedResult.EmptyInternal;
 														executedResult.Format._fill = conditionFill;
 														formatConditions.ExecuteInternal(rowIndex, column, ref matchData, ref executedResult, cellObject);
-														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & FormatData.Fill) != 0)
+														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & StyleFormat.ATTR_FILL) != 0)
 														{
 															executedResult.Format._fillId = int.MinValue;
 															executedResult.Format._fill.GenerateAutoColors();
@@ -2255,7 +2255,7 @@ namespace GrapeCity.Spreadsheet
 														executedResult = CfExecutedResult.EmptyInternal;
 														executedResult.Format._fill = conditionFill;
 														formatConditions.ExecuteInternal(rowIndex, column, ref matchData, ref executedResult, state.CurrentText);
-														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & FormatData.Fill) != 0)
+														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & StyleFormat.ATTR_FILL) != 0)
 														{
 															executedResult.Format._fillId = int.MinValue;
 															executedResult.Format._fill.GenerateAutoColors();
@@ -2441,7 +2441,7 @@ namespace GrapeCity.Spreadsheet
 														executedResult = CfExecutedResult.EmptyInternal;
 														executedResult.Format._fill = conditionFill;
 														formatConditions.ExecuteInternal(rowIndex, column, ref matchData, ref executedResult, cellValue);
-														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & FormatData.Fill) != 0)
+														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & StyleFormat.ATTR_FILL) != 0)
 														{
 															executedResult.Format._fillId = int.MinValue;
 															executedResult.Format._fill.GenerateAutoColors();
@@ -2716,7 +2716,7 @@ namespace GrapeCity.Spreadsheet
 														executedResult = CfExecutedResult.EmptyInternal;
 														executedResult.Format._fill = conditionFill;
 														formatConditions.ExecuteInternal(rowIndex, column, ref matchData, ref executedResult, (object)number);
-														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & FormatData.Fill) != 0)
+														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & StyleFormat.ATTR_FILL) != 0)
 														{
 															executedResult.Format._fillId = int.MinValue;
 															executedResult.Format._fill.GenerateAutoColors();
@@ -2910,7 +2910,7 @@ namespace GrapeCity.Spreadsheet
 														executedResult = CfExecutedResult.EmptyInternal;
 														executedResult.Format._fill = conditionFill;
 														formatConditions.ExecuteInternal(rowIndex, column, ref matchData, ref executedResult, (object)integer);
-														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & FormatData.Fill) != 0)
+														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & StyleFormat.ATTR_FILL) != 0)
 														{
 															executedResult.Format._fillId = int.MinValue;
 															executedResult.Format._fill.GenerateAutoColors();
@@ -3104,7 +3104,7 @@ namespace GrapeCity.Spreadsheet
 														executedResult = CfExecutedResult.EmptyInternal;
 														executedResult.Format._fill = conditionFill;
 														formatConditions.ExecuteInternal(rowIndex, column, ref matchData, ref executedResult, (object)timeSpan);
-														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & FormatData.Fill) != 0)
+														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & StyleFormat.ATTR_FILL) != 0)
 														{
 															executedResult.Format._fillId = int.MinValue;
 															executedResult.Format._fill.GenerateAutoColors();
@@ -3298,7 +3298,7 @@ namespace GrapeCity.Spreadsheet
 														executedResult = CfExecutedResult.EmptyInternal;
 														executedResult.Format._fill = conditionFill;
 														formatConditions.ExecuteInternal(rowIndex, column, ref matchData, ref executedResult, cellValue);
-														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & FormatData.Fill) != 0)
+														if (executedResult.Success && executedResult._isMatchedStylishRule && (executedResult.Format._attributes & StyleFormat.ATTR_FILL) != 0)
 														{
 															executedResult.Format._fillId = int.MinValue;
 															executedResult.Format._fill.GenerateAutoColors();

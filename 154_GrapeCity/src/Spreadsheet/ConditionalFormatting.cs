@@ -345,16 +345,16 @@ namespace GrapeCity.Spreadsheet
             {
                 bool isLarge = func == f_Large;
                 var ge = calcEngine.GetUnionExpressionForRanges(_refs);
-                var e1 = formulaEngine.CreateFunction(BuiltInDatas.GetFunction(BuiltinFunction.COUNT), new Expression[] { ge });
+                var e1 = formulaEngine.CreateFunction(BuiltInDatas.GetFunction(BuiltinFunction.COUNT), new Expression[] { ge }, false);
                 // The rank is INT(COUNT(ranges) * k), so it truncates. For example, 7 numeric
                 // cells at k = 0.2 give INT(1.4) = 1.
-                var e2 = formulaEngine.CreateFunction(BuiltInDatas.GetFunction(BuiltinFunction.INT), new Expression[] { MultiplyOperatorExpression.Create(e1, new DoubleExpression(kAsPercentage)) });
-                var e3 = formulaEngine.CreateFunction(isLarge ? BuiltInDatas.GetFunction(BuiltinFunction.LARGE) : BuiltInDatas.GetFunction(BuiltinFunction.SMALL), new Expression[] { ge, e2 });
-                var e4 = formulaEngine.CreateFunction(isLarge ? BuiltInDatas.GetFunction(BuiltinFunction.MAX) : BuiltInDatas.GetFunction(BuiltinFunction.MIN), new Expression[] { ge });
+                var e2 = formulaEngine.CreateFunction(BuiltInDatas.GetFunction(BuiltinFunction.INT), new Expression[] { MultiplyOperatorExpression.Create(e1, new DoubleExpression(kAsPercentage)) }, false);
+                var e3 = formulaEngine.CreateFunction(isLarge ? BuiltInDatas.GetFunction(BuiltinFunction.LARGE) : BuiltInDatas.GetFunction(BuiltinFunction.SMALL), new Expression[] { ge, e2 }, false);
+                var e4 = formulaEngine.CreateFunction(isLarge ? BuiltInDatas.GetFunction(BuiltinFunction.MAX) : BuiltInDatas.GetFunction(BuiltinFunction.MIN), new Expression[] { ge }, false);
                 // When the rank truncates to 0, LARGE or SMALL would fail, so the IF falls back to
                 // MAX (for LARGE) or MIN (for SMALL) of the ranges.
                 var cond = LogicalOperatorExpression<BuiltInDatas.GreaterThanOperator>.Create(e2, IntegerExpression.Create(0));
-                return ws._workbook._formulaEngine.CreateFunction(BuiltInDatas.GetFunction(BuiltinFunction.IF), new Expression[] { cond, e3, e4 });
+                return ws._workbook._formulaEngine.CreateFunction(BuiltInDatas.GetFunction(BuiltinFunction.IF), new Expression[] { cond, e3, e4 }, false);
             }
             else
             {
@@ -364,7 +364,7 @@ namespace GrapeCity.Spreadsheet
                 Expression[] exprs = double.IsNaN(kAsPercentage)
                     ? new Expression[] { IntegerExpression.Create((int)func), IntegerExpression.Create(6), calcEngine.GetUnionExpressionForRanges(_refs) }
                     : new Expression[] { IntegerExpression.Create((int)func), IntegerExpression.Create(6), calcEngine.GetUnionExpressionForRanges(_refs), new DoubleExpression(kAsPercentage) };
-                return formulaEngine.CreateFunction(BuiltInDatas.GetFunction(BuiltinFunction.AGGREGATE), exprs);
+                return formulaEngine.CreateFunction(BuiltInDatas.GetFunction(BuiltinFunction.AGGREGATE), exprs, false);
             }
         }
 

@@ -174,6 +174,50 @@ namespace GrapeCity.Spreadsheet
                 this.Matcher = default;
                 this.FilterType = filterType;
             }
+
+            /// <summary>
+            /// Sets the matcher's bounds from CoreValue, then records in filterOutList every row
+            /// from row to row2 of the column that the matcher does not accept. Only numbers and
+            /// dates can match; a number needs a date format when the matcher requires one.
+            /// </summary>
+            public void Apply(Worksheet worksheet, DynamicFilter filter, int column, int row, int row2, IndexBitmap filterOutList)
+            {
+                Matcher.SetCoreValue(worksheet, CoreValue, filter);
+                ColumnDataJumper columnJumper = new ColumnDataJumper();
+                if (columnJumper.Init(worksheet, column, column, row, row2, false, true) == null)
+                {
+                    // No cell holds a value, so no row matches.
+                    filterOutList.Fill(row, row2);
+                    return;
+                }
+                bool requireDateTimeFormat = Matcher.RequireDateTimeFormat();
+                filterOutList.Clear(row, row2);
+                while (columnJumper.MoveNextBlock())
+                {
+                    if (columnJumper.DataType == ColumnData.DataType.Empty)
+                    {
+                        filterOutList.Fill(columnJumper.RowIndex, columnJumper.RowIndex2);
+                        continue;
+                    }
+                    for (int r = columnJumper.RowIndex; r <= columnJumper.RowIndex2; r++)
+                    {
+                        object value = columnJumper.GetValue(r);
+                        bool matched = false;
+                        if (value is DateTime dateTime)
+                        {
+                            matched = Matcher.IsMatched(worksheet, dateTime);
+                        }
+                        else if (value != null && !value.GetType().IsEnum && System.Type.GetTypeCode(value.GetType()) >= TypeCode.SByte && System.Type.GetTypeCode(value.GetType()) <= TypeCode.Decimal)
+                        {
+                            matched = (!requireDateTimeFormat || worksheet.GetCellFormatter(r, column).ContainsDateFormat()) && Matcher.IsMatched(worksheet, Convert.ToDouble(value));
+                        }
+                        if (!matched)
+                            filterOutList.Set(r);
+                    }
+                }
+                if (columnJumper._isUsedDataBinding)
+                    columnJumper.ColumnData.ReleaseInternedStrings();
+            }
         }
 
         /// <summary>

@@ -202,6 +202,9 @@ namespace GrapeCity.Spreadsheet
 			return ~first;
 		}
 
+		/// <summary>Removes the length positions from index on, as ClearInternal does.</summary>
+		public void Clear(int index, int length) => ClearInternal(index, length);
+
 		/// <summary>Inserts count positions at index: later runs move on, a run across index grows.</summary>
 		public void InsertRange(int index, int count)
 		{

@@ -867,7 +867,7 @@ namespace GrapeCity.Spreadsheet
             // case the flag still reports a change so the event fires.
             bool sc = show ^ !isCur;
 
-            bool isTopOutlineLevel = (_worksheet._layoutManager._outline & (this == _worksheet._layoutManager._rowOutline ? RowColOutlineOptions.HRow : RowColOutlineOptions.HCol)) != 0;
+            bool isTopOutlineLevel = (_worksheet._layoutManager._outline & (this == _worksheet._layoutManager._rowOutline ? OutlineOptions.SummaryBelow : OutlineOptions.SummaryRight)) != 0;
 
             for (int i = outlineItermIndex - 1; ; i--)
             {
@@ -1232,7 +1232,7 @@ namespace GrapeCity.Spreadsheet
         internal bool GetDetail(int index)
         {
             int[] values = _groups._values;
-            bool hpos = ((this._worksheet._layoutManager._outline & (this == this._worksheet._layoutManager._rowOutline ? RowColOutlineOptions.HRow : RowColOutlineOptions.HCol)) != 0);
+            bool hpos = ((this._worksheet._layoutManager._outline & (this == this._worksheet._layoutManager._rowOutline ? OutlineOptions.SummaryBelow : OutlineOptions.SummaryRight)) != 0);
 
             int start = hpos ? index - 1 : index;
             int end = hpos ? index : index + 1;
@@ -1285,7 +1285,7 @@ namespace GrapeCity.Spreadsheet
             var lm = sheet._layoutManager;
 
             bool valid = false;
-            bool hpos = ((lm._outline & (this == lm._rowOutline ? RowColOutlineOptions.HRow : RowColOutlineOptions.HCol)) != 0);
+            bool hpos = ((lm._outline & (this == lm._rowOutline ? OutlineOptions.SummaryBelow : OutlineOptions.SummaryRight)) != 0);
 
             int start = hpos ? startIndex - 1 : startIndex;
             int end = hpos ? endIndex : endIndex + 1;
@@ -1329,7 +1329,7 @@ namespace GrapeCity.Spreadsheet
             int[] endIndexes = _groups._endIndexes;
             startRowChanged = int.MaxValue;
             endRowChanged = int.MinValue;
-            bool hpos = ((lm._outline & (this == lm._rowOutline ? RowColOutlineOptions.HRow : RowColOutlineOptions.HCol)) != 0);
+            bool hpos = ((lm._outline & (this == lm._rowOutline ? OutlineOptions.SummaryBelow : OutlineOptions.SummaryRight)) != 0);
             bool isChanged = false;
 
             var found = FindBlock(startIndex, endIndex, out int startBlockIndex, out int endBlockIndex);
