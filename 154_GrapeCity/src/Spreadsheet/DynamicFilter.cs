@@ -2088,9 +2088,9 @@ namespace GrapeCity.Spreadsheet
                 case DynamicFilterType.AboveAverage:
                     // Uses the threshold saved by the last apply or import. A filter that has
                     // never been applied carries whatever _value it was given.
-                    return new CustomFilter(new CustomFilterCriteria(CustomFilterOperator.Greater, _value));
+                    return new CustomFilter(new CustomFilterCriteria(CustomFilterOperator.GreaterThan, _value));
                 case DynamicFilterType.BelowAverage:
-                    return new CustomFilter(new CustomFilterCriteria(CustomFilterOperator.Less, _value));
+                    return new CustomFilter(new CustomFilterCriteria(CustomFilterOperator.LessThan, _value));
                 case DynamicFilterType.Tomorrow:
                 case DynamicFilterType.Today:
                 case DynamicFilterType.Yesterday:
@@ -2110,7 +2110,7 @@ namespace GrapeCity.Spreadsheet
                     // A period becomes value >= _value and value < _maxValue, joined with "and".
                     // This matches the half-open ranges the matchers use. Example: today at 45000
                     // becomes >= 45000 and < 45001.
-                    return new CustomFilter(new CustomFilterCriteria(CustomFilterOperator.GreaterOrEqual, _value), new CustomFilterCriteria(CustomFilterOperator.Less, _maxValue), true);
+                    return new CustomFilter(new CustomFilterCriteria(CustomFilterOperator.GreaterThanOrEqual, _value), new CustomFilterCriteria(CustomFilterOperator.LessThan, _maxValue), true);
                 default:
                     return null;
             }

@@ -1131,14 +1131,14 @@ namespace GrapeCity.Spreadsheet
 			if (textItemCount == 1)
 			{
 				if (_filterByBlank)
-					return new CustomFilter(new CustomFilterCriteria(CustomFilterOperator.Equal, _filteredValues[0]),
-						new CustomFilterCriteria(CustomFilterOperator.Equal, string.Empty), false);
+					return new CustomFilter(new CustomFilterCriteria(CustomFilterOperator.Equals, _filteredValues[0]),
+						new CustomFilterCriteria(CustomFilterOperator.Equals, string.Empty), false);
 				else
-					return new CustomFilter(new CustomFilterCriteria(CustomFilterOperator.Equal, _filteredValues[0]));
+					return new CustomFilter(new CustomFilterCriteria(CustomFilterOperator.Equals, _filteredValues[0]));
 			}
 			else if (textItemCount == 2)
-				return new CustomFilter(new CustomFilterCriteria(CustomFilterOperator.Equal, _filteredValues[0]),
-					new CustomFilterCriteria(CustomFilterOperator.Equal, _filteredValues[1]), false);
+				return new CustomFilter(new CustomFilterCriteria(CustomFilterOperator.Equals, _filteredValues[0]),
+					new CustomFilterCriteria(CustomFilterOperator.Equals, _filteredValues[1]), false);
 			else
 				return null;
 		}

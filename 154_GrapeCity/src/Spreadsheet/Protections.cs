@@ -303,10 +303,10 @@ namespace GrapeCity.Spreadsheet
         /// its flag. Export omits all attributes when the locks equal this set.
         /// </summary>
         const WorksheetLocks ImportDefaultLocks = WorksheetLocks.FormatCells | WorksheetLocks.FormatColumns | WorksheetLocks.FormatRows
-            | WorksheetLocks.InsertColumns | WorksheetLocks.InsertRows | WorksheetLocks.EditHyperlink
-            | WorksheetLocks.DeleteColumns | WorksheetLocks.DeleteRows | WorksheetLocks.SortCells
-            | WorksheetLocks.FilterManipulation | WorksheetLocks.UsePivotTableReports
-            | WorksheetLocks.ExchangeableRangeHeader | WorksheetLocks.ExchangeableRange;
+            | WorksheetLocks.InsertColumns | WorksheetLocks.InsertRows | WorksheetLocks.InsertHyperlinks
+            | WorksheetLocks.DeleteColumns | WorksheetLocks.DeleteRows | WorksheetLocks.Sort
+            | WorksheetLocks.AutoFilter | WorksheetLocks.PivotTables
+            | WorksheetLocks.MoveRows | WorksheetLocks.MoveColumns;
         internal ProtectionData _protectionData;
         private WorksheetLocks _locks;
         internal bool _enabled;
@@ -339,7 +339,7 @@ namespace GrapeCity.Spreadsheet
                     {
                     case "autoFilter":
                         if (!OpenXmlHelper.ReadAttributeAsBoolean(reader))
-                            _locks &= ~WorksheetLocks.FilterManipulation;
+                            _locks &= ~WorksheetLocks.AutoFilter;
                         break;
 
                     case "deleteColumns":
@@ -374,7 +374,7 @@ namespace GrapeCity.Spreadsheet
 
                     case "insertHyperlinks":
                         if (!OpenXmlHelper.ReadAttributeAsBoolean(reader))
-                            _locks &= ~WorksheetLocks.EditHyperlink;
+                            _locks &= ~WorksheetLocks.InsertHyperlinks;
                         break;
 
                     case "insertRows":
@@ -394,7 +394,7 @@ namespace GrapeCity.Spreadsheet
 
                     case "pivotTables":
                         if (!OpenXmlHelper.ReadAttributeAsBoolean(reader))
-                            _locks &= ~WorksheetLocks.UsePivotTableReports;
+                            _locks &= ~WorksheetLocks.PivotTables;
                         break;
 
                     case "scenarios":
@@ -417,12 +417,12 @@ namespace GrapeCity.Spreadsheet
 
                     case "moveColumns":
                         if (exchangeable && reader.NamespaceURI == Spreadsheet.IO.OpenXml.SpreadSheetGC2018MlConstants.Namespace && !OpenXmlHelper.ReadAttributeAsBoolean(reader))
-                            _locks &= ~WorksheetLocks.ExchangeableRange;
+                            _locks &= ~WorksheetLocks.MoveColumns;
                         break;
 
                     case "moveRows":
                         if (exchangeable && reader.NamespaceURI == Spreadsheet.IO.OpenXml.SpreadSheetGC2018MlConstants.Namespace && !OpenXmlHelper.ReadAttributeAsBoolean(reader))
-                            _locks &= ~WorksheetLocks.ExchangeableRangeHeader;
+                            _locks &= ~WorksheetLocks.MoveRows;
                         break;
 
                     // The sheet attribute overrides any enabling done by attributes read before
@@ -433,7 +433,7 @@ namespace GrapeCity.Spreadsheet
 
                     case "sort":
                         if (!OpenXmlHelper.ReadAttributeAsBoolean(reader))
-                            _locks &= ~WorksheetLocks.SortCells;
+                            _locks &= ~WorksheetLocks.Sort;
                         break;
 
                     case "algorithmName":
@@ -504,7 +504,7 @@ namespace GrapeCity.Spreadsheet
                 if ((visibility & WorksheetLocks.SelectUnlockedCells) != 0)
                     writer.WriteAttributeString("selectUnlockedCells", "1");
 
-                if ((visibility & WorksheetLocks.FilterManipulation) == 0)
+                if ((visibility & WorksheetLocks.AutoFilter) == 0)
                     writer.WriteAttributeString("autoFilter", "0");
 
                 if ((visibility & WorksheetLocks.DeleteColumns) == 0)
@@ -525,16 +525,16 @@ namespace GrapeCity.Spreadsheet
                 if ((visibility & WorksheetLocks.InsertColumns) == 0)
                     writer.WriteAttributeString("insertColumns", "0");
 
-                if ((visibility & WorksheetLocks.EditHyperlink) == 0)
+                if ((visibility & WorksheetLocks.InsertHyperlinks) == 0)
                     writer.WriteAttributeString("insertHyperlinks", "0");
 
                 if ((visibility & WorksheetLocks.InsertRows) == 0)
                     writer.WriteAttributeString("insertRows", "0");
 
-                if ((visibility & WorksheetLocks.UsePivotTableReports) == 0)
+                if ((visibility & WorksheetLocks.PivotTables) == 0)
                     writer.WriteAttributeString("pivotTables", "0");
 
-                if ((visibility & WorksheetLocks.SortCells) == 0)
+                if ((visibility & WorksheetLocks.Sort) == 0)
                     writer.WriteAttributeString("sort", "0");
 
                 if (_enabled && isChart && (visibility & WorksheetLocks.Content) != 0)
@@ -544,10 +544,10 @@ namespace GrapeCity.Spreadsheet
                 {
                     // Written with the "gc" prefix; the writer must already map that prefix to the
                     // extension namespace.
-                    if ((visibility & WorksheetLocks.ExchangeableRange) == 0)
+                    if ((visibility & WorksheetLocks.MoveColumns) == 0)
                         writer.WriteAttributeString("gc", "moveColumns", null, "0");
 
-                    if ((visibility & WorksheetLocks.ExchangeableRangeHeader) == 0)
+                    if ((visibility & WorksheetLocks.MoveRows) == 0)
                         writer.WriteAttributeString("gc", "moveRows", null, "0");
                 }
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Conditional;
