@@ -2784,7 +2784,7 @@ namespace GrapeCity.Spreadsheet
                                         NumberFormat nf = BuiltInNumberFormats.GetBuiltInNumberFormat(numberFormat, null);
                                         if (!string.IsNullOrEmpty(nf._formatString))
                                         {
-                                            str3 = BuiltInNumberFormats._builtInNumberFormats[numberFormat].GetFormatterInternal(worksheet._workbook._styles._workbookStyleStorage._numberFormats, worksheet._workbookSet.Culture, worksheet._workbookSet.LanguagePackage, NumberFormatConvertMode.None).Format(num2, FormatOptions.Default).Text;
+                                            str3 = BuiltInNumberFormats._builtInNumberFormats[numberFormat].GetFormatterInternal(worksheet._workbook._styles._workbookStyleStorage._numberFormats, worksheet._workbookSet.Culture, worksheet._workbookSet.LanguagePackage, NumberFormatConvertMode.None).Format(num2, FormatOptions.None).Text;
                                         }
                                         else
                                         {
@@ -2880,7 +2880,7 @@ namespace GrapeCity.Spreadsheet
                                                             break;
                                                     }
                                                 }
-                                                str3 = formatterInternal.Format(num2, FormatOptions.Default).Text;
+                                                str3 = formatterInternal.Format(num2, FormatOptions.None).Text;
                                             }
                                             else
                                             {

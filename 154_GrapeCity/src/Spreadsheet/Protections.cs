@@ -218,7 +218,7 @@ namespace GrapeCity.Spreadsheet
                 break;
 
             // No password: only the lock attributes are written.
-            case ProtectionAlgorithm.Unknown:
+            case ProtectionAlgorithm.None:
                 break;
 
             default:
@@ -475,7 +475,7 @@ namespace GrapeCity.Spreadsheet
             var visibility = _locks;
             // An unprotected sheet with default locks and no password writes no element; chart
             // sheets treat drawing-object lock alone as the default.
-            if (!_enabled && _protectionData._algorithm == ProtectionAlgorithm.Unknown)
+            if (!_enabled && _protectionData._algorithm == ProtectionAlgorithm.None)
             {
                 if (isChart && visibility == WorksheetLocks.DrawingObjects ||
                     !isChart && visibility == WorksheetLocks.Default)
@@ -558,7 +558,7 @@ namespace GrapeCity.Spreadsheet
                 writer.WriteAttributeString("password", string.Format("{0:X}", _protectionData._legacyHashValue));
                 break;
 
-            case ProtectionAlgorithm.Unknown:
+            case ProtectionAlgorithm.None:
                 break;
 
             default:

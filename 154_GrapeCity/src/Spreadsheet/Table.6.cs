@@ -470,7 +470,7 @@ namespace GrapeCity.Spreadsheet
         public GrapeCity.CalcEngine.Expression GetPivotTableSourceExpression(GrapeCity.CalcEngine.StructuredItemSpecifiers itemSpecifiers, int fromColumnId, int toColumnId) {
             // A pivot source must cover data rows, so only Data or unspecified item specifiers
             // give an expression; anything else returns null.
-            return (itemSpecifiers & GrapeCity.CalcEngine.StructuredItemSpecifiers.Data) != 0 || itemSpecifiers == GrapeCity.CalcEngine.StructuredItemSpecifiers.NotSpecified ? new StructuredReferenceNoItems(this, itemSpecifiers, fromColumnId, toColumnId) : null;
+            return (itemSpecifiers & GrapeCity.CalcEngine.StructuredItemSpecifiers.Data) != 0 || itemSpecifiers == GrapeCity.CalcEngine.StructuredItemSpecifiers.Default ? new StructuredReferenceNoItems(this, itemSpecifiers, fromColumnId, toColumnId) : null;
         }
 
         /// <summary>
@@ -478,7 +478,7 @@ namespace GrapeCity.Spreadsheet
         /// to the column by id.
         /// </summary>
         GrapeCity.CalcEngine.Expression BuildTotalsFunctionExpression(GrapeCity.Spreadsheet.TotalsCalculation calculation, uint columnId) =>
-            new GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions.AggregateFunctionExpression(GrapeCity.CalcEngine.BuiltInDatas.GetFunction(GrapeCity.CalcEngine.BuiltinFunction.Subtotal), new GrapeCity.CalcEngine.Expression[] { GrapeCity.CalcEngine.IntegerExpression.Create((int)calculation), new GrapeCity.CalcEngine.StructuredReferenceExpression(this, GrapeCity.CalcEngine.StructuredItemSpecifiers.NotSpecified, (int)columnId) });
+            new GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions.AggregateFunctionExpression(GrapeCity.CalcEngine.BuiltInDatas.GetFunction(GrapeCity.CalcEngine.BuiltinFunction.Subtotal), new GrapeCity.CalcEngine.Expression[] { GrapeCity.CalcEngine.IntegerExpression.Create((int)calculation), new GrapeCity.CalcEngine.StructuredReferenceExpression(this, GrapeCity.CalcEngine.StructuredItemSpecifiers.Default, (int)columnId) });
 
         #endregion
 
