@@ -15,7 +15,7 @@ namespace GrapeCity.Spreadsheet
     /// Represents an element of the worksheet which provides the ability to perform filtering on data.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public class AutoFilter : ISortOwner, IAutoFilter, API.IFilters
+    public class AutoFilter : ISortOwner, IAutoFilter, IFilters
     {
         internal struct FilterDataEntry
         {
@@ -2331,11 +2331,11 @@ namespace GrapeCity.Spreadsheet
 
         IRange IAutoFilter.Range => new GrapeCity.Spreadsheet.API.Range(_container.Worksheet, this.Range);
 
-        API.IFilters IAutoFilter.Filters => this;
+        IFilters IAutoFilter.Filters => this;
 
-        int API.IFilters.Count => Range.ColumnCount;
+        int IFilters.Count => Range.ColumnCount;
 
-        API.IFilter API.IFilters.this[int index]
+        IFilter IFilters.this[int index]
         {
             get
             {
