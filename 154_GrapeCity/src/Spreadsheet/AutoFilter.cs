@@ -22,7 +22,7 @@ namespace GrapeCity.Spreadsheet
             public Fill Fill;
             internal int FillId;
             public Color FontColor;
-            public GrapeCity.Common.IFormatter Formatter;
+            public IFormatter Formatter;
             public CfIcon Icon;
             public Workbook Workbook;
             public ColorManager ColorManager;

@@ -30,8 +30,8 @@ namespace GrapeCity.Spreadsheet
 				{
 					switch (this._builtInDataValidation.Operator)
 					{
-						case DataValidationOperator.WithinRange:
-						case DataValidationOperator.NotWithinRange:
+						case DataValidationOperator.Between:
+						case DataValidationOperator.NotBetween:
 						{
 							return 2;
 						}

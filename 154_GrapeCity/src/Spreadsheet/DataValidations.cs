@@ -502,9 +502,9 @@ namespace GrapeCity.Spreadsheet
             BuiltInDataValidation dataValidation;
             if (!importing)
             {
-                // Every type except Any needs a first formula; an empty one is rejected rather
+                // Every type except InputOnly (any value) needs a first formula; an empty one is rejected rather
                 // than stored.
-                if (type != DataValidationType.Any && string.IsNullOrEmpty(formula1))
+                if (type != DataValidationType.InputOnly && string.IsNullOrEmpty(formula1))
                 {
                     return null;
                 }

@@ -9,7 +9,7 @@ using ValueType = GrapeCity.CalcEngine.ValueType;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.Storages;
 using Range = GrapeCity.Spreadsheet.API.Range;
-using IRange = GrapeCity.Spreadsheet.API.IRange;
+using IRange = GrapeCity.Spreadsheet.IRange;
 using MultiRange = GrapeCity.Spreadsheet.API.MultiRange;
 using GrapeCity.Spreadsheet.UI;
 

@@ -1,5 +1,6 @@
 using GrapeCity.Spreadsheet.Drawing;
 using System;
+using GrapeCity.CalcEngine;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.Spreadsheet.UI;

@@ -246,7 +246,7 @@ namespace GrapeCity.Spreadsheet
                 } else if (movingData) {
                     // A negative insert count is an error code that GetErrorText turns into the
                     // failure message.
-                    int insertCount = this.CalculateInsertingRowCount(false, this.worksheet, this._rangeRef.Row2 + 1, column, this._rangeRef.Column2, 1, false);
+                    int insertCount = Table.CalculateInsertingRowCount(false, this.worksheet, this._rangeRef.Row2 + 1, column, this._rangeRef.Column2, 1, false);
                     if (insertCount >= 0) {
                         // Everything below the new totals row is shifted down one row to open
                         // space for it.
@@ -256,7 +256,7 @@ namespace GrapeCity.Spreadsheet
                         }
                     } else {
                         this._processingAction = GrapeCity.CalcEngine.StructuredObjectAction.NotProcessing;
-                        result = GrapeCity.Spreadsheet.ActionResult<GrapeCity.Spreadsheet.Table>.Fail(this, this.GetErrorText(insertCount));
+                        result = GrapeCity.Spreadsheet.ActionResult<GrapeCity.Spreadsheet.Table>.Fail(this, Table.GetErrorText(insertCount));
                         return result;
                     }
                 }
@@ -292,7 +292,7 @@ namespace GrapeCity.Spreadsheet
                                 }
                                 if (expression != null) {
                                     if (columns[index]._isTotalsRowArrayFormula) {
-                                        var cellRef = new GrapeCity.CalcEngine.Reference(totalsRow, cellColumn, totalsRow, cellColumn);
+                                        var cellRef = new Reference(totalsRow, cellColumn, totalsRow, cellColumn);
                                         var arrayExpression = new GrapeCity.Spreadsheet.CalcEngine.ArrayFormulaExpression(sheet, cellRef, expression);
                                         columns[index]._totalsRowExpression = arrayExpression = (GrapeCity.Spreadsheet.CalcEngine.ArrayFormulaExpression)engine.Intern(arrayExpression);
                                         int refCount = arrayExpression._refCount;

@@ -451,7 +451,7 @@ namespace GrapeCity.Spreadsheet
         /// Both overloads use the same angle of 90 and the same two stops at 0 and 1. Keep their
         /// colors in step so the fill and the effect look the same.
         /// </summary>
-        internal static GrapeCity.Spreadsheet.Data.Fill CreateSlicerItemGradientBrush(Styles styles)
+        internal static Fill CreateSlicerItemGradientBrush(Styles styles)
         {
             return styles.CreateGradientFill(90, new GradientStop[] { new GradientStop(0, Color.FromArgb(4294500706)), new GradientStop(1, Color.FromArgb(4294768608)) });
         }

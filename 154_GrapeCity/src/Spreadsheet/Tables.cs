@@ -1135,7 +1135,7 @@ namespace GrapeCity.Spreadsheet
             calcEngine._suspendMovingToUntouched = suspendMovingToUntouched;
             calcEngine._isChangingStructuredObject = wasChangingStructuredObject;
             // Remove all waiting but unprocessed table columns. All are processed now.
-            GrapeCity.CalcEngine.CalcNode x = calcEngine._untouchedWaitingCalcNode;
+            CalcNode x = calcEngine._untouchedWaitingCalcNode;
             // Drain every calc node still queued as untouched. Once the table ranges are moved,
             // none of them are waiting any longer.
             while (x.HeadExpressionRangeIndex != 0)
@@ -1812,7 +1812,7 @@ namespace GrapeCity.Spreadsheet
                 m_worksheet.RefineAccessibleRangeReference(ref row, ref column, ref row2, ref column2);
 
             // YesNoGuess.Default detects headers from the cell contents.
-            var result = Add(row, column, row2, column2, includeHeaders == YesNoGuess.Default ? m_worksheet.HasHeaders(row, column, row2, column2) : includeHeaders == YesNoGuess.Yes, name, tableStyle);
+            var result = Add(row, column, row2, column2, includeHeaders == YesNoGuess.Guess ? m_worksheet.HasHeaders(row, column, row2, column2) : includeHeaders == YesNoGuess.Yes, name, tableStyle);
             return !result.Success ? null : result.Value;
         }
 
