@@ -422,7 +422,7 @@ namespace GrapeCity.Spreadsheet
                                     this._operator = Operator.ContainsText;
                                     break;
                                 case 'e':
-                                    this._operator = ((value.Length == 8) ? Operator.EndsWith : Operator.Equals);
+                                    this._operator = ((value.Length == 8) ? Operator.EndsWith : Operator.Equal);
                                     break;
                                 case 'g':
                                     this._operator = ((value.Length == 11) ? Operator.GreaterThan : Operator.GreaterThanOrEqual);
@@ -802,7 +802,7 @@ namespace GrapeCity.Spreadsheet
                         {
                             case Operator.GreaterThan:
                             case Operator.GreaterThanOrEqual:
-                            case Operator.Equals:
+                            case Operator.Equal:
                             case Operator.DoesNotEqual:
                             case Operator.LessThan:
                             case Operator.LessThanOrEqual:

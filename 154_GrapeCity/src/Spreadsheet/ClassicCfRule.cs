@@ -584,7 +584,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								// Other text is parsed as a criteria string, so text that reads as
 								// a comparison or wildcard can match more than one exact value.
-								criteria.Parse( context, text, Criteria.DefaultOperator.DefaultRight );
+								criteria.Parse( context, text, Criteria.DefaultOperator.Equals );
 								isEmptyCriteria = criteria.IsEmptyMatched( );
 							}
 						}
@@ -1049,7 +1049,7 @@ namespace GrapeCity.Spreadsheet
 			// pattern gets a trailing or leading star.
 			string pattern = Wildcard.EscapeWilcard( value1._text );
 
-			criteria.Parse( context, endsWith ? "*" + pattern : pattern + "*", Criteria.DefaultOperator.DefaultRight );
+			criteria.Parse( context, endsWith ? "*" + pattern : pattern + "*", Criteria.DefaultOperator.Equals );
 			return criteria.IsMatched( text, context );
 		}
 
@@ -1100,7 +1100,7 @@ namespace GrapeCity.Spreadsheet
 
 			var criteria = Criteria.Default;
 
-			criteria.Parse( context, Criteria.BuildContainsWildcard( value1.GetText( matchingData.EvaluationContext, true ) ), Criteria.DefaultOperator.DefaultRight );
+			criteria.Parse( context, Criteria.BuildContainsWildcard( value1.GetText( matchingData.EvaluationContext, true ) ), Criteria.DefaultOperator.Equals );
 			return criteria.IsMatched( valueText, context );
 		}
 
@@ -1146,7 +1146,7 @@ namespace GrapeCity.Spreadsheet
 			var criteria = Criteria.Default;
 
 			// The criteria string starts with <> so the wildcard test is negated.
-			criteria.Parse( context, "<>" + Criteria.BuildContainsWildcard( value1.GetText( matchingData.EvaluationContext, true ) ), Criteria.DefaultOperator.DefaultRight );
+			criteria.Parse( context, "<>" + Criteria.BuildContainsWildcard( value1.GetText( matchingData.EvaluationContext, true ) ), Criteria.DefaultOperator.Equals );
 			return criteria.IsMatched( valueText, context );
 		}
 

@@ -414,7 +414,7 @@ namespace GrapeCity.Spreadsheet
                                 Worksheet _worksheet = value.GetReferenceSource(null) as Worksheet;
                                 if (_worksheet != null)
                                 {
-                                    dataRange = new WorksheetReference(_worksheet, value.GetReference(null, 0));
+                                    dataRange = new WorksheetReference(_worksheet, (Reference)value.GetReference(null, 0));
                                     dataNamedRange = null;
                                     return true;
                                 }
@@ -427,7 +427,7 @@ namespace GrapeCity.Spreadsheet
                     {
                         RangeReference rangeReference = ((RangeReferenceExpression)expression).ConstantValue;
                         rangeReference.ApplyContext(row, column);
-                        dataRange = new WorksheetReference(worksheet, rangeReference);
+                        dataRange = new WorksheetReference(worksheet, (Reference)rangeReference);
                         dataNamedRange = null;
                         return true;
                     }
@@ -890,7 +890,7 @@ namespace GrapeCity.Spreadsheet
             Worksheet sheet;
             if (UIHelper.ParseRangeReference(worksheet, 0, 0, location, true, true, out temp, out sheet))
             {
-                locations = new Reference[] { temp };
+                locations = new Reference[] { (Reference)temp };
             }
             else
             {

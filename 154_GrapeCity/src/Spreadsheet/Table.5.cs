@@ -200,11 +200,11 @@ namespace GrapeCity.Spreadsheet
 											}
 										}
 									}
-									list.Add(r);
+									list.Add((Reference)r);
 								}
 								else
 								{
-									list.Add(r);
+									list.Add((Reference)r);
 									Reference rnew = new Reference(
 										System.Math.Max(start,
 										r.Row),
@@ -230,7 +230,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								if (list != null)
 								{
-									list.Add(r);
+									list.Add((Reference)r);
 								}
 							}
 						}
