@@ -1528,7 +1528,7 @@ namespace GrapeCity.Spreadsheet
                 if (_value1 != null)
                 {
                     // A stored constant never short-circuits unless it is empty.
-                    if (_value1.ValueType == PrimitiveValueType.Empty)
+                    if (_value1.ValueType == GrapeCity.CalcEngine.ValueType.Empty)
                     {
                         number = 0.0;
                         return IgnoreBlank;
@@ -1574,7 +1574,7 @@ namespace GrapeCity.Spreadsheet
             }
             if (_value2 != null)
             {
-                if (_value2.ValueType == PrimitiveValueType.Empty)
+                if (_value2.ValueType == GrapeCity.CalcEngine.ValueType.Empty)
                 {
                     number = 0.0;
                     return IgnoreBlank;
@@ -2739,7 +2739,7 @@ namespace GrapeCity.Spreadsheet
                                 UIHelper.ParseInput(worksheet, text, null, 0, 0, ref value2, out _, out numberFormat, ParseInputMode.Formula, false, '\0', '\0', false);
                                 bool isNumeric = false;
                                 double num2 = 0.0;
-                                DataValidationSuggestionItem dvsi = null;
+                                DataValidationSuggestionItem dvsi = default;
                                 switch (value2._valueType)
                                 {
                                     case GrapeCity.CalcEngine.ValueType.Number:
@@ -2800,7 +2800,7 @@ namespace GrapeCity.Spreadsheet
                                     }
                                     dvsi = new DataValidationSuggestionItem(text, num2, numberFormat);
                                 }
-                                if (dvsi != null)
+                                if (dvsi._valueType != PrimitiveValueType.Empty)
                                 {
                                     dvsi.SetExtractedInfo(0, length);
                                     dynamicArray.Add(dvsi);
@@ -2824,7 +2824,7 @@ namespace GrapeCity.Spreadsheet
                                         }
                                         bool isNumeric = false;
                                         double num2 = 0.0;
-                                        DataValidationSuggestionItem dvsi = null;
+                                        DataValidationSuggestionItem dvsi = default;
                                         switch (value2._valueType)
                                         {
                                             case GrapeCity.CalcEngine.ValueType.Number:
@@ -2892,7 +2892,7 @@ namespace GrapeCity.Spreadsheet
                                             }
                                             dvsi = new DataValidationSuggestionItem(str, num2, numberFormat);
                                         }
-                                        if (dvsi != null)
+                                        if (dvsi._valueType != PrimitiveValueType.Empty)
                                         {
                                             // Spans run from just after the previous separator to
                                             // the next one, leading spaces included. GetFormula

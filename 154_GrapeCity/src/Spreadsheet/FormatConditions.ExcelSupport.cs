@@ -148,7 +148,9 @@ namespace GrapeCity.Spreadsheet
 			int backupContextRow = engine.ContextRow;
 			int backupContextColumn = engine.ContextColumn;
 			IReferenceSource backupRefSource = engine.ReferenceSource;
-			ArrayHelper.FindTopLeft(importingObj._refs, out engine.ContextRow, out engine.ContextColumn);
+			ArrayHelper.FindTopLeft(importingObj._refs, out int topRow, out int leftColumn);
+			engine.ContextRow = topRow;
+			engine.ContextColumn = leftColumn;
 			engine.ReferenceSource = _worksheet;
 
 			int maxPriority = 0;
