@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet
         {
             get
             {
-                if (_expressionViewMin == null) _expressionViewMin = new AggregateExpressionView(this, f_Min);
+                if (_expressionViewMin == null) _expressionViewMin = new AggregateExpressionView(this, AggregateFunction.MIN);
                 return _expressionViewMin.GetLightweightCellInternal(0, 0, false).Value;
             }
         }
@@ -214,7 +214,7 @@ namespace GrapeCity.Spreadsheet
         {
             get
             {
-                if (_expressionViewMax == null) _expressionViewMax = new AggregateExpressionView(this, f_Max);
+                if (_expressionViewMax == null) _expressionViewMax = new AggregateExpressionView(this, AggregateFunction.MAX);
                 return _expressionViewMax.GetLightweightCellInternal(0, 0, false).Value;
             }
         }
@@ -223,7 +223,7 @@ namespace GrapeCity.Spreadsheet
         {
             get
             {
-                if (_expressionViewAvg == null) _expressionViewAvg = new AggregateExpressionView(this, f_Average);
+                if (_expressionViewAvg == null) _expressionViewAvg = new AggregateExpressionView(this, AggregateFunction.AVERAGE);
                 return _expressionViewAvg.GetLightweightCellInternal(0, 0, false).Value;
             }
         }
@@ -232,7 +232,7 @@ namespace GrapeCity.Spreadsheet
         {
             get
             {
-                if (_expressionViewStd == null) _expressionViewStd = new AggregateExpressionView(this, f_StdDevP);
+                if (_expressionViewStd == null) _expressionViewStd = new AggregateExpressionView(this, AggregateFunction.STDEV_P);
                 return _expressionViewStd.GetLightweightCellInternal(0, 0, false).Value;
             }
         }
@@ -343,7 +343,7 @@ namespace GrapeCity.Spreadsheet
             if (func == AggregateFunction_None) return calcEngine.GetUnionExpressionForRanges(_refs);
             if (isPercent)
             {
-                bool isLarge = func == f_Large;
+                bool isLarge = func == AggregateFunction.LARGE;
                 var ge = calcEngine.GetUnionExpressionForRanges(_refs);
                 var e1 = formulaEngine.CreateFunction(BuiltInDatas.GetFunction(BuiltinFunction.COUNT), new Expression[] { ge }, false);
                 // The rank is INT(COUNT(ranges) * k), so it truncates. For example, 7 numeric

@@ -293,7 +293,7 @@ namespace GrapeCity.Spreadsheet
         {
             PrimitiveValue primitiveValue = new PrimitiveValue();
             primitiveValue.SetValue(value, false);
-            PrimitiveValueType valueType = primitiveValue._valueType;
+            PrimitiveValueType valueType = (PrimitiveValueType)primitiveValue._valueType;
             int count = this.Count;
             for (int index = 0; index != count; ++index)
             {

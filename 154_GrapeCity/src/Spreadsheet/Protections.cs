@@ -68,7 +68,8 @@ namespace GrapeCity.Spreadsheet
         public static byte[] GenerateSaltValue()
         {
             var buffer = new byte[16];
-            RandomNumberGenerator.Fill(buffer);
+            using (var rng = RandomNumberGenerator.Create())
+                rng.GetBytes(buffer);
             return buffer;
         }
 
@@ -471,7 +472,7 @@ namespace GrapeCity.Spreadsheet
 
         internal void ExportExcel(XmlWriter writer, Worksheet worksheet, bool exchangeable)
         {
-            var isChart = worksheet.Type == WorksheetType.Chart;
+            var isChart = worksheet.Type == _WorksheetType.Chart;
             var visibility = _locks;
             // An unprotected sheet with default locks and no password writes no element; chart
             // sheets treat drawing-object lock alone as the default.

@@ -77,7 +77,7 @@ namespace GrapeCity.Spreadsheet
                         if (worksheet == null)
                         {
                             string refers;
-                            if (dateRange._workbook == null || dateRange._workbook._workbookSet.CalculationEngine.ReferenceStyle == ReferenceStyles.A1)
+                            if (dateRange._workbook == null || dateRange._workbook._workbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.A1)
                             {
                                 refers = dateRange.GetRefersTo(0, 0);
                             }
