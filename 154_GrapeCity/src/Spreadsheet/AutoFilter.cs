@@ -2289,7 +2289,7 @@ namespace GrapeCity.Spreadsheet
         {
             CustomFilterCriteria customFilter = new CustomFilterCriteria();
             customFilter._criteria = Criteria.Filtering;
-            customFilter._criteria.Parse(_container.Worksheet._workbookSet._calcEngine._evaluationContext, inputStringCriteria);
+            customFilter._criteria.Parse(_container.Worksheet._workbookSet._calcEngine._evaluationContext, inputStringCriteria, Criteria.DefaultOperator.Equals);
             return customFilter;
         }
 

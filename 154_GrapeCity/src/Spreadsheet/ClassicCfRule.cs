@@ -1448,7 +1448,7 @@ namespace GrapeCity.Spreadsheet
 			var formulaBuilder = GrapeCity.CalcEngine.StringBuilderCache.Acquire(64);
 
 			// Generated formulas refer to the top-left cell of the rule's ranges.
-			this._conditionalObj._refs.FindTopLeft(out int row, out int column);
+			ArrayHelper.FindTopLeft(this._conditionalObj._refs, out int row, out int column);
 
 			writer.WriteStartElement( "x14", "cfRule", null );
 

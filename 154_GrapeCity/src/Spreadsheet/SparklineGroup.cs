@@ -137,7 +137,7 @@ namespace GrapeCity.Spreadsheet
                 for (int i = 0; i < count; i++)
                 {
                     var sparkline = innerArray[i];
-                    reference.Union(sparkline.Row, sparkline.Column);
+                    reference.Union(new Reference(sparkline.Row, sparkline.Column));
                 }
                 return reference;
             }

@@ -23,6 +23,7 @@ namespace GrapeCity.Spreadsheet
             // the index into _tableColumns. The loop walks sheet columns through view inclusive,
             // so view is a sheet column index, and the body always runs at least once.
             int column = tableColumnIndex - column2;
+            int n;
             do
             {
                 // A formula in the totals cell makes the column a Custom totals calculation with
@@ -63,7 +64,7 @@ namespace GrapeCity.Spreadsheet
                 }
 
                 column++;
-                int n = tableColumnIndex + 1;
+                n = tableColumnIndex + 1;
                 tableColumnIndex = n;
             } while (n <= view);
         }
