@@ -10,6 +10,7 @@ using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
 using GrapeCity.Spreadsheet.IO.Exchangeable;
 using ValueType = GrapeCity.CalcEngine.ValueType;
+using ConditionalObject = GrapeCity.Spreadsheet.Conditional.ConditionalObjects<GrapeCity.Spreadsheet.CfRule, GrapeCity.Spreadsheet.ConditionalFormatting, GrapeCity.Spreadsheet.CfExecutedResult>.ConditionalObject;
 
 #nullable restore
 
