@@ -1446,7 +1446,7 @@ namespace GrapeCity.Spreadsheet
 		internal override void ExportExtension( System.Xml.XmlWriter writer, ExportContext exportContext, Guid id )
 		{
 			string valueFormulaStr = null;
-			var formulaBuilder = GrapeCity.CalcEngine.StringBuilderCache.Acquire(64);
+			var formulaBuilder = GrapeCity.StringBuilderCache.Acquire(64);
 
 			// Generated formulas refer to the top-left cell of the rule's ranges.
 			ArrayHelper.FindTopLeft(this._conditionalObj._refs, out int row, out int column);
@@ -1532,7 +1532,7 @@ namespace GrapeCity.Spreadsheet
 
 			// Export formula content.
 			writer.WriteStartElement("xm", "f", null);
-			writer.WriteString(GrapeCity.CalcEngine.StringBuilderCache.GetStringAndRelease(formulaBuilder));
+			writer.WriteString(GrapeCity.StringBuilderCache.GetStringAndRelease(formulaBuilder));
 			writer.WriteEndElement();
 
 			writer.WriteStartElement( "xm", "f", null );
