@@ -119,7 +119,7 @@ namespace GrapeCity.Spreadsheet
             if (worksheet != null)
             {
                 var range = GetUnionedRange();
-                worksheet.NotifyUIManager(range.Row, range.Column, range.Row2, range.Column2, active ? ActionCategory.Sparkline | ActionCategory.SelectionChanged : ActionCategory.Sparkline);
+                worksheet.NotifyUIManager(range.Row, range.Column, range.Row2, range.Column2, active ? ActionCategory.Sparkline | ActionCategory.Selection : ActionCategory.Sparkline);
             }
         }
 
