@@ -15,14 +15,14 @@ namespace GrapeCity.Spreadsheet
     /// Represents an element of the worksheet which provides the ability to perform filtering on data.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public class AutoFilter : ISortOwner, IAutoFilter, API.IFilters
+    public class AutoFilter : ISortOwner, IAutoFilter, IFilters
     {
         internal struct FilterDataEntry
         {
             public Fill Fill;
             internal int FillId;
             public Color FontColor;
-            public GrapeCity.Common.IFormatter Formatter;
+            public IFormatter Formatter;
             public CfIcon Icon;
             public Workbook Workbook;
             public ColorManager ColorManager;
@@ -2289,7 +2289,7 @@ namespace GrapeCity.Spreadsheet
         {
             CustomFilterCriteria customFilter = new CustomFilterCriteria();
             customFilter._criteria = Criteria.Filtering;
-            customFilter._criteria.Parse(_container.Worksheet._workbookSet._calcEngine._evaluationContext, inputStringCriteria);
+            customFilter._criteria.Parse(_container.Worksheet._workbookSet._calcEngine._evaluationContext, inputStringCriteria, Criteria.DefaultOperator.Equals);
             return customFilter;
         }
 
@@ -2331,11 +2331,11 @@ namespace GrapeCity.Spreadsheet
 
         IRange IAutoFilter.Range => new GrapeCity.Spreadsheet.API.Range(_container.Worksheet, this.Range);
 
-        API.IFilters IAutoFilter.Filters => this;
+        IFilters IAutoFilter.Filters => this;
 
-        int API.IFilters.Count => Range.ColumnCount;
+        int IFilters.Count => Range.ColumnCount;
 
-        API.IFilter API.IFilters.this[int index]
+        IFilter IFilters.this[int index]
         {
             get
             {

@@ -10,6 +10,7 @@ using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
 using GrapeCity.Spreadsheet.IO.Exchangeable;
 using ValueType = GrapeCity.CalcEngine.ValueType;
+using ConditionalObject = GrapeCity.Spreadsheet.Conditional.ConditionalObjects<GrapeCity.Spreadsheet.CfRule, GrapeCity.Spreadsheet.ConditionalFormatting, GrapeCity.Spreadsheet.CfExecutedResult>.ConditionalObject;
 
 #nullable restore
 
@@ -584,7 +585,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								// Other text is parsed as a criteria string, so text that reads as
 								// a comparison or wildcard can match more than one exact value.
-								criteria.Parse( context, text, Criteria.DefaultOperator.DefaultRight );
+								criteria.Parse( context, text, Criteria.DefaultOperator.Equals );
 								isEmptyCriteria = criteria.IsEmptyMatched( );
 							}
 						}
@@ -1049,7 +1050,7 @@ namespace GrapeCity.Spreadsheet
 			// pattern gets a trailing or leading star.
 			string pattern = Wildcard.EscapeWilcard( value1._text );
 
-			criteria.Parse( context, endsWith ? "*" + pattern : pattern + "*", Criteria.DefaultOperator.DefaultRight );
+			criteria.Parse( context, endsWith ? "*" + pattern : pattern + "*", Criteria.DefaultOperator.Equals );
 			return criteria.IsMatched( text, context );
 		}
 
@@ -1100,7 +1101,7 @@ namespace GrapeCity.Spreadsheet
 
 			var criteria = Criteria.Default;
 
-			criteria.Parse( context, Criteria.BuildContainsWildcard( value1.GetText( matchingData.EvaluationContext, true ) ), Criteria.DefaultOperator.DefaultRight );
+			criteria.Parse( context, Criteria.BuildContainsWildcard( value1.GetText( matchingData.EvaluationContext, true ) ), Criteria.DefaultOperator.Equals );
 			return criteria.IsMatched( valueText, context );
 		}
 
@@ -1146,7 +1147,7 @@ namespace GrapeCity.Spreadsheet
 			var criteria = Criteria.Default;
 
 			// The criteria string starts with <> so the wildcard test is negated.
-			criteria.Parse( context, "<>" + Criteria.BuildContainsWildcard( value1.GetText( matchingData.EvaluationContext, true ) ), Criteria.DefaultOperator.DefaultRight );
+			criteria.Parse( context, "<>" + Criteria.BuildContainsWildcard( value1.GetText( matchingData.EvaluationContext, true ) ), Criteria.DefaultOperator.Equals );
 			return criteria.IsMatched( valueText, context );
 		}
 
@@ -1445,10 +1446,10 @@ namespace GrapeCity.Spreadsheet
 		internal override void ExportExtension( System.Xml.XmlWriter writer, ExportContext exportContext, Guid id )
 		{
 			string valueFormulaStr = null;
-			var formulaBuilder = GrapeCity.CalcEngine.StringBuilderCache.Acquire(64);
+			var formulaBuilder = GrapeCity.StringBuilderCache.Acquire(64);
 
 			// Generated formulas refer to the top-left cell of the rule's ranges.
-			this._conditionalObj._refs.FindTopLeft(out int row, out int column);
+			ArrayHelper.FindTopLeft(this._conditionalObj._refs, out int row, out int column);
 
 			writer.WriteStartElement( "x14", "cfRule", null );
 
@@ -1531,7 +1532,7 @@ namespace GrapeCity.Spreadsheet
 
 			// Export formula content.
 			writer.WriteStartElement("xm", "f", null);
-			writer.WriteString(GrapeCity.CalcEngine.StringBuilderCache.GetStringAndRelease(formulaBuilder));
+			writer.WriteString(GrapeCity.StringBuilderCache.GetStringAndRelease(formulaBuilder));
 			writer.WriteEndElement();
 
 			writer.WriteStartElement( "xm", "f", null );

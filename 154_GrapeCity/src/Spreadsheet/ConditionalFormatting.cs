@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet
         {
             get
             {
-                if (_expressionViewMin == null) _expressionViewMin = new AggregateExpressionView(this, f_Min);
+                if (_expressionViewMin == null) _expressionViewMin = new AggregateExpressionView(this, AggregateFunction.MIN);
                 return _expressionViewMin.GetLightweightCellInternal(0, 0, false).Value;
             }
         }
@@ -214,7 +214,7 @@ namespace GrapeCity.Spreadsheet
         {
             get
             {
-                if (_expressionViewMax == null) _expressionViewMax = new AggregateExpressionView(this, f_Max);
+                if (_expressionViewMax == null) _expressionViewMax = new AggregateExpressionView(this, AggregateFunction.MAX);
                 return _expressionViewMax.GetLightweightCellInternal(0, 0, false).Value;
             }
         }
@@ -223,7 +223,7 @@ namespace GrapeCity.Spreadsheet
         {
             get
             {
-                if (_expressionViewAvg == null) _expressionViewAvg = new AggregateExpressionView(this, f_Average);
+                if (_expressionViewAvg == null) _expressionViewAvg = new AggregateExpressionView(this, AggregateFunction.AVERAGE);
                 return _expressionViewAvg.GetLightweightCellInternal(0, 0, false).Value;
             }
         }
@@ -232,7 +232,7 @@ namespace GrapeCity.Spreadsheet
         {
             get
             {
-                if (_expressionViewStd == null) _expressionViewStd = new AggregateExpressionView(this, f_StdDevP);
+                if (_expressionViewStd == null) _expressionViewStd = new AggregateExpressionView(this, AggregateFunction.STDEV_P);
                 return _expressionViewStd.GetLightweightCellInternal(0, 0, false).Value;
             }
         }
@@ -343,18 +343,18 @@ namespace GrapeCity.Spreadsheet
             if (func == AggregateFunction_None) return calcEngine.GetUnionExpressionForRanges(_refs);
             if (isPercent)
             {
-                bool isLarge = func == f_Large;
+                bool isLarge = func == AggregateFunction.LARGE;
                 var ge = calcEngine.GetUnionExpressionForRanges(_refs);
-                var e1 = formulaEngine.CreateFunction(BuiltInDatas.GetFunction(BuiltinFunction.COUNT), new Expression[] { ge });
+                var e1 = formulaEngine.CreateFunction(BuiltInDatas.GetFunction(BuiltinFunction.COUNT), new Expression[] { ge }, false);
                 // The rank is INT(COUNT(ranges) * k), so it truncates. For example, 7 numeric
                 // cells at k = 0.2 give INT(1.4) = 1.
-                var e2 = formulaEngine.CreateFunction(BuiltInDatas.GetFunction(BuiltinFunction.INT), new Expression[] { MultiplyOperatorExpression.Create(e1, new DoubleExpression(kAsPercentage)) });
-                var e3 = formulaEngine.CreateFunction(isLarge ? BuiltInDatas.GetFunction(BuiltinFunction.LARGE) : BuiltInDatas.GetFunction(BuiltinFunction.SMALL), new Expression[] { ge, e2 });
-                var e4 = formulaEngine.CreateFunction(isLarge ? BuiltInDatas.GetFunction(BuiltinFunction.MAX) : BuiltInDatas.GetFunction(BuiltinFunction.MIN), new Expression[] { ge });
+                var e2 = formulaEngine.CreateFunction(BuiltInDatas.GetFunction(BuiltinFunction.INT), new Expression[] { MultiplyOperatorExpression.Create(e1, new DoubleExpression(kAsPercentage)) }, false);
+                var e3 = formulaEngine.CreateFunction(isLarge ? BuiltInDatas.GetFunction(BuiltinFunction.LARGE) : BuiltInDatas.GetFunction(BuiltinFunction.SMALL), new Expression[] { ge, e2 }, false);
+                var e4 = formulaEngine.CreateFunction(isLarge ? BuiltInDatas.GetFunction(BuiltinFunction.MAX) : BuiltInDatas.GetFunction(BuiltinFunction.MIN), new Expression[] { ge }, false);
                 // When the rank truncates to 0, LARGE or SMALL would fail, so the IF falls back to
                 // MAX (for LARGE) or MIN (for SMALL) of the ranges.
                 var cond = LogicalOperatorExpression<BuiltInDatas.GreaterThanOperator>.Create(e2, IntegerExpression.Create(0));
-                return ws._workbook._formulaEngine.CreateFunction(BuiltInDatas.GetFunction(BuiltinFunction.IF), new Expression[] { cond, e3, e4 });
+                return ws._workbook._formulaEngine.CreateFunction(BuiltInDatas.GetFunction(BuiltinFunction.IF), new Expression[] { cond, e3, e4 }, false);
             }
             else
             {
@@ -364,7 +364,7 @@ namespace GrapeCity.Spreadsheet
                 Expression[] exprs = double.IsNaN(kAsPercentage)
                     ? new Expression[] { IntegerExpression.Create((int)func), IntegerExpression.Create(6), calcEngine.GetUnionExpressionForRanges(_refs) }
                     : new Expression[] { IntegerExpression.Create((int)func), IntegerExpression.Create(6), calcEngine.GetUnionExpressionForRanges(_refs), new DoubleExpression(kAsPercentage) };
-                return formulaEngine.CreateFunction(BuiltInDatas.GetFunction(BuiltinFunction.AGGREGATE), exprs);
+                return formulaEngine.CreateFunction(BuiltInDatas.GetFunction(BuiltinFunction.AGGREGATE), exprs, false);
             }
         }
 

@@ -9,7 +9,7 @@ using ValueType = GrapeCity.CalcEngine.ValueType;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.Storages;
 using Range = GrapeCity.Spreadsheet.API.Range;
-using IRange = GrapeCity.Spreadsheet.API.IRange;
+using IRange = GrapeCity.Spreadsheet.IRange;
 using MultiRange = GrapeCity.Spreadsheet.API.MultiRange;
 using GrapeCity.Spreadsheet.UI;
 
@@ -77,7 +77,7 @@ namespace GrapeCity.Spreadsheet
                         if (worksheet == null)
                         {
                             string refers;
-                            if (dateRange._workbook == null || dateRange._workbook._workbookSet.CalculationEngine.ReferenceStyle == ReferenceStyles.A1)
+                            if (dateRange._workbook == null || dateRange._workbook._workbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.A1)
                             {
                                 refers = dateRange.GetRefersTo(0, 0);
                             }
@@ -119,7 +119,7 @@ namespace GrapeCity.Spreadsheet
             if (worksheet != null)
             {
                 var range = GetUnionedRange();
-                worksheet.NotifyUIManager(range.Row, range.Column, range.Row2, range.Column2, active ? ActionCategory.Sparkline | ActionCategory.SelectionChanged : ActionCategory.Sparkline);
+                worksheet.NotifyUIManager(range.Row, range.Column, range.Row2, range.Column2, active ? ActionCategory.Sparkline | ActionCategory.Selection : ActionCategory.Sparkline);
             }
         }
 
@@ -137,7 +137,7 @@ namespace GrapeCity.Spreadsheet
                 for (int i = 0; i < count; i++)
                 {
                     var sparkline = innerArray[i];
-                    reference.Union(sparkline.Row, sparkline.Column);
+                    reference.Union(new Reference(sparkline.Row, sparkline.Column));
                 }
                 return reference;
             }
@@ -414,7 +414,7 @@ namespace GrapeCity.Spreadsheet
                                 Worksheet _worksheet = value.GetReferenceSource(null) as Worksheet;
                                 if (_worksheet != null)
                                 {
-                                    dataRange = new WorksheetReference(_worksheet, value.GetReference(null, 0));
+                                    dataRange = new WorksheetReference(_worksheet, (Reference)value.GetReference(null, 0));
                                     dataNamedRange = null;
                                     return true;
                                 }
@@ -427,7 +427,7 @@ namespace GrapeCity.Spreadsheet
                     {
                         RangeReference rangeReference = ((RangeReferenceExpression)expression).ConstantValue;
                         rangeReference.ApplyContext(row, column);
-                        dataRange = new WorksheetReference(worksheet, rangeReference);
+                        dataRange = new WorksheetReference(worksheet, (Reference)rangeReference);
                         dataNamedRange = null;
                         return true;
                     }
@@ -890,7 +890,7 @@ namespace GrapeCity.Spreadsheet
             Worksheet sheet;
             if (UIHelper.ParseRangeReference(worksheet, 0, 0, location, true, true, out temp, out sheet))
             {
-                locations = new Reference[] { temp };
+                locations = new Reference[] { (Reference)temp };
             }
             else
             {
