@@ -655,6 +655,19 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
 
+        /// <summary>Gets or sets whether resizing keeps the width to height ratio (the noChangeAspect lock).</summary>
+        public bool LockAspectRatio
+        {
+            get { return (_locks & DrawingObjectLocks.Aspect) != 0; }
+            set
+            {
+                if (value)
+                    _locks |= DrawingObjectLocks.Aspect;
+                else
+                    _locks &= ~DrawingObjectLocks.Aspect;
+            }
+        }
+
         /// <summary>Gets whether the shape can hold text; groups, connectors and frames say no.</summary>
         public virtual bool IsSupportedText()
         {

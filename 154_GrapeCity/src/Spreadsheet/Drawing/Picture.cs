@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using GrapeCity.Drawing;
+
+namespace GrapeCity.Spreadsheet.Drawing
+{
+    /// <summary>
+    /// A picture (xdr:pic): an image fill on a rectangle. A linked picture holds a camera whose
+    /// range it shows; an auto-sized one takes the size of that range.
+    /// </summary>
+    public sealed class Picture : Shape, IPicture
+    {
+        internal ImageBrush _blipFill;
+        internal Camera _cameraTool;
+        internal bool _autoSize;
+        internal bool _isPainting;
+
+        /// <summary>
+        /// Passing null properties leaves the shape properties for later loading. The cast picks
+        /// the ShapeProperties constructor overload.
+        /// </summary>
+        internal Picture() : base((ShapeProperties)null) { }
+
+        internal Picture(Stream stream, string contentType) : this()
+        {
+            _blipFill = new ImageBrush(stream, contentType);
+        }
+
+        /// <summary>Gets the kind: a picture with a camera is a linked picture.</summary>
+        public override ShapeType Type
+        {
+            get { return _cameraTool != null ? ShapeType.LinkedPicture : ShapeType.Picture; }
+        }
+
+        /// <summary>Gets or sets the image the picture shows (its blip fill).</summary>
+        public ImageBrush PictureBrush
+        {
+            get { return _blipFill; }
+            set { _blipFill = value; }
+        }
+
+        /// <summary>Gets or sets the range the picture shows, as a formula; null for an unlinked picture.</summary>
+        public string Formula
+        {
+            get { return _cameraTool?.GetRefersTo(0, 0); }
+            set { SetFormula(value, true); }
+        }
+
+        /// <summary>
+        /// Links the picture to the range of the formula through a new camera on its worksheet; an
+        /// empty formula unlinks it. The old camera is dropped.
+        /// </summary>
+        internal void SetFormula(string formula, bool isA1Reference)
+        {
+            Camera camera = null;
+            if (!string.IsNullOrEmpty(formula))
+            {
+                var worksheet = WorksheetDrawing?.Worksheet;
+                camera = Camera.Create(worksheet?._workbook, worksheet, formula, null, false, isA1Reference);
+                if (camera == null)
+                    return;
+            }
+            var old = _cameraTool;
+            Attach(camera);
+            if (old != null)
+                ((IDisposable)old).Dispose();
+        }
+
+        /// <summary>Makes the camera the one whose range the picture shows, and the picture its owner.</summary>
+        internal void Attach(Camera camera)
+        {
+            if (_cameraTool != null && _cameraTool != camera)
+                _cameraTool._owner = null;
+            _cameraTool = camera;
+            if (camera != null)
+                camera._owner = this;
+        }
+
+        /// <summary>
+        /// Makes a camera on the target worksheet over the same range as this picture's camera (the
+        /// range written in full, as seen from the source worksheet).
+        /// </summary>
+        internal Camera CloneCameraTool(Worksheet source, Worksheet target)
+        {
+            var formula = _cameraTool.GetRefersTo(0, 0, _cameraTool.Expression, source);
+            return Camera.Create(target._workbook, target, formula, null, true, true);
+        }
+    }
+}
