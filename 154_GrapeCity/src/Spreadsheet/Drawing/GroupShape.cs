@@ -1299,7 +1299,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			worksheetDrawing.CorrectDrawingObjectRectangle(targetGroup, ref rect);
 			// A group inside a chart is anchored relative to the chart's rectangle. With fitBounds
 			// it is also clipped to that rectangle.
-			ChartObject chart = targetGroup.LogicalParent as ChartObject;
+			ChartObject chart = targetGroup.Parent as ChartObject;
 			if (chart != null)
 			{
 				Rectangle chartRect;

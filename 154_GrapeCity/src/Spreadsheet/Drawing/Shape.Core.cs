@@ -655,6 +655,15 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
 
+        /// <summary>
+        /// Selects a child of this shape; a frame passes it on to its composite object, and a series
+        /// selects the line point that owns a marker.
+        /// </summary>
+        internal virtual void Select(Shape shape)
+        {
+            shape.Selected = true;
+        }
+
         /// <summary>Gets or sets whether resizing keeps the width to height ratio (the noChangeAspect lock).</summary>
         public bool LockAspectRatio
         {

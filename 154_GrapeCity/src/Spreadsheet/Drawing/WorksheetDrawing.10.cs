@@ -283,11 +283,11 @@ namespace GrapeCity.Spreadsheet.Drawing
             double scaleX, double scaleY, bool getOriginBounds)
         {
             bool isChart = this.Worksheet.Type == _WorksheetType.Chart;
-            if (shape.LogicalParent != null || isChart)
+            if (shape.Parent != null || isChart)
             {
                 // A chart sheet always treats its first shape as the root, and that root fills the
                 // chart area starting at 0,0.
-                DrawingObject rootShape = isChart ? this.Worksheet._drawing._shapes._innerArray[0] : shape.LogicalRoot;
+                DrawingObject rootShape = isChart ? this.Worksheet._drawing._shapes._innerArray[0] : shape.Root;
 
                 Rectangle rootShapeRect;
                 if (isChart)

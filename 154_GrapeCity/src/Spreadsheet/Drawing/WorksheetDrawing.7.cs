@@ -693,7 +693,7 @@ public partial class WorksheetDrawing : IChartObjects, IShapes, IPictures, IButt
             i = count = 0;
             items = null;
 
-            if (painting && drawingObject.LogicalParent == null)
+            if (painting && drawingObject.Parent == null)
             {
                 paintingObjects.Remove(drawingObject);
             }
@@ -713,7 +713,7 @@ public partial class WorksheetDrawing : IChartObjects, IShapes, IPictures, IButt
                     artReferenceReferenceRangeList ??= new();
                     artReferenceReferenceRangeList.Add((Shape)drawingObject);
                 }
-                var parent = drawingObject.LogicalParent;
+                var parent = drawingObject.Parent;
                 if (parent != null)
                 {
                     //1. This drawing object is a graphical object, the values of the position and the size must be calculated through the parent object.

@@ -449,7 +449,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             while (true)
             {
                 // The logical root is used here, whereas the array overload uses Root.
-                DrawingObject root = drawingObject.LogicalRoot;
+                DrawingObject root = drawingObject.Root;
                 if (root != drawingObject && root is ICompositeShape compositeShape && drawingObject is Shape childShape)
                 {
                     compositeShape.Move(childShape, horizontal, vertical, applyDisplayFormulas);

@@ -244,7 +244,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// </summary>
         internal void ResizeChild(Shape @object, Rectangle resizeRectangle, bool updateParentBoundary = true, bool displayFormulas = false)
         {
-            ICompositeShape composite = @object.LogicalParent as ICompositeShape;
+            ICompositeShape composite = @object.Parent as ICompositeShape;
             if (composite != null)
             {
                 composite.Resize(@object, resizeRectangle, displayFormulas);
