@@ -13,6 +13,26 @@ namespace GrapeCity.Spreadsheet.Drawing
             return new[] { this };
         }
 
+        /// <summary>
+        /// Selects the shape on its sheet, replacing the selection or (replace false) adding to it.
+        /// A shape already selected stays selected: the drawing's Select takes a second click
+        /// without replace as a deselect.
+        /// </summary>
+        public void Select(bool replace = true)
+        {
+            var drawing = WorksheetDrawing;
+            if (drawing != null && (replace || !Selected))
+                drawing.Select(this, replace, false);
+        }
+
+        /// <summary>Takes the shape out of the selection (the drawing's Select without replace on a selected shape).</summary>
+        public void Unselect()
+        {
+            var drawing = WorksheetDrawing;
+            if (drawing != null && Selected)
+                drawing.Select(this, false, false);
+        }
+
         /// <summary>Gets the shape's fill.</summary>
         public IFillFormat Fill
         {
