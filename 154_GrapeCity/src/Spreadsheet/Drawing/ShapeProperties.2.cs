@@ -234,7 +234,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             return spPr;
         }
 
-		internal Pen GetOutlinePen(Shape shape, Theme theme, bool withRef, bool withBinding, double scale = 1.0)
+		internal Pen GetOutlinePen(Shape shape, Theme theme, bool withRef = true, bool withBinding = false, double scale = 1.0)
 		{
 			Pen result = _lineProperties;
 			// The theme lookup may replace the pen with its own copy. `copied` records whether

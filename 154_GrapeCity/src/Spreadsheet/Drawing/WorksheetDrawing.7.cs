@@ -1051,7 +1051,7 @@ public partial class WorksheetDrawing : IChartObjects, IShapes, IPictures, IButt
         {
             if (includeFreeFloating)
             {
-                var selectedFloating = CollectDrawingObjectsByAnchors(startAnchorPoint, endAnchorPoint, overlapped: overlapped, true, includeOffset);
+                var selectedFloating = CollectDrawingObjectsByAnchors(startAnchorPoint, endAnchorPoint, checkIntercept: overlapped, true, includeOffset);
                 if (selectedFloating._size != 0)
                 {
                     return selectedFloating.ToArray();
@@ -1088,7 +1088,7 @@ public partial class WorksheetDrawing : IChartObjects, IShapes, IPictures, IButt
 
         if (includeFreeFloating)
         {
-            var selectedFloating = CollectDrawingObjectsByAnchors(startAnchorPoint, endAnchorPoint, overlapped: overlapped, true, includeOffset);
+            var selectedFloating = CollectDrawingObjectsByAnchors(startAnchorPoint, endAnchorPoint, checkIntercept: overlapped, true, includeOffset);
             if ((count = selectedFloating._size) != 0)
             {
                 var items = selectedFloating._innerArray;

@@ -351,7 +351,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                     var shape2 = FindTargetSelectedShape(shape);
                     if (shape2 is GroupShape parentGroupShape)
                     {
-                        parentGroupShape.RecalculateAnchorPoint(applyCutoff: true, displayFormulas: applyDisplayFormulas);
+                        parentGroupShape.RecalculateAnchorPoint(applyDisplayFormulas: applyDisplayFormulas, fitBounds: true);
                     }
                 }
             }
@@ -391,7 +391,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                         ResizeShapeBy(activeDrawingObject, (Shape)activeDrawingObject, resizeRatio2, _resizeAnchor, inflate, applyDisplayFormulas);
                         if (activeDrawingObject.Parent is GroupShape sgp)
                         {
-                            sgp.RecalculateAnchorPoint(false, displayFormulas: applyDisplayFormulas);
+                            sgp.RecalculateAnchorPoint(false, applyDisplayFormulas: applyDisplayFormulas);
                         }
                     }
                     else
@@ -418,7 +418,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                         //Recalculate AnchorPoint for Resizing GroupShape.
                         if (FindTargetSelectedShape((Shape)activeDrawingObject) is GroupShape sgp)
                         {
-                            sgp.RecalculateAnchorPoint(applyCutoff: true, displayFormulas: applyDisplayFormulas);
+                            sgp.RecalculateAnchorPoint(applyDisplayFormulas: applyDisplayFormulas, fitBounds: true);
                         }
                     }
                     if (activeDrawingObject.Root.Visible)
