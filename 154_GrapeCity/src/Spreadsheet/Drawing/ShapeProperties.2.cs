@@ -351,7 +351,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			return false;
 		}
 
-		internal Brush GetFillBrush(Theme theme, Shape shape, bool withRef, bool withBinding, bool ignoreGroupBrush)
+		internal Brush GetFillBrush(Theme theme, Shape shape, bool withRef, bool withBinding = false, bool ignoreGroupBrush = false)
 		{
 			Brush result = _fill;
 			// A group fill is returned before theme and binding fills are applied. When
