@@ -131,7 +131,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Replaces the shape properties with a fresh object built with setOn: false. Nothing
             // set earlier on _spPr for this slot carries over, and this part gets a fill but no
             // line settings.
-            lineStyle._spPr = new ShapeProperties(setOn: false);
+            lineStyle._spPr = new ShapeProperties(false);
             lineStyle._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.6, 0.4, null, null, null, null));
             lineStyle._spPr._effects = new DynamicArray<Effect>(0);
             Effect glow4 = new GlowEffect

@@ -156,7 +156,7 @@ public partial class ChartStyle
             // This replaces the whole ShapeProperties object instead of going through
             // ApplyLineProperties. Anything SetStyleEntry placed in _spPr for this entry is
             // dropped, and only the fill set here remains.
-            _seg._spPr = new ShapeProperties(empty: false)
+            _seg._spPr = new ShapeProperties(false)
             {
                 _fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Background2, 0.75, null, 0.27, null, null, null))
             };
