@@ -127,7 +127,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             {
                 if (_shape.Type == ShapeType.Comment)
                 {
-                    return ((CellNote)_shape)._comment.Text();
+                    return ((CellNote)_shape)._comment.GetText();
                 }
                 // An empty range returns an empty string without touching the document, which may
                 // be null.

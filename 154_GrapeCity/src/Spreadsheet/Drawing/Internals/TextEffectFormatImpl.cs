@@ -803,7 +803,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 {
                     var comment = ((CellNote)shape)._comment;
                     if (comment != null)
-                        return comment.Text();
+                        return comment.GetText();
                     // A comment with no comment object reads as empty text.
                     return "";
                 }
