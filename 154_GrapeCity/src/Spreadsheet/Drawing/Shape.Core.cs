@@ -655,6 +655,28 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
 
+        /// <summary>
+        /// Selects a child of this shape; a frame passes it on to its composite object, and a series
+        /// selects the line point that owns a marker.
+        /// </summary>
+        internal virtual void Select(Shape shape)
+        {
+            shape.Selected = true;
+        }
+
+        /// <summary>Gets or sets whether resizing keeps the width to height ratio (the noChangeAspect lock).</summary>
+        public bool LockAspectRatio
+        {
+            get { return (_locks & DrawingObjectLocks.Aspect) != 0; }
+            set
+            {
+                if (value)
+                    _locks |= DrawingObjectLocks.Aspect;
+                else
+                    _locks &= ~DrawingObjectLocks.Aspect;
+            }
+        }
+
         /// <summary>Gets whether the shape can hold text; groups, connectors and frames say no.</summary>
         public virtual bool IsSupportedText()
         {

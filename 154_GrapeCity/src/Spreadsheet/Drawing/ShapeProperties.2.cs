@@ -234,7 +234,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             return spPr;
         }
 
-		internal Pen GetOutlinePen(Shape shape, Theme theme, bool withRef, bool withBinding, double scale = 1.0)
+		internal Pen GetOutlinePen(Shape shape, Theme theme, bool withRef = true, bool withBinding = false, double scale = 1.0)
 		{
 			Pen result = _lineProperties;
 			// The theme lookup may replace the pen with its own copy. `copied` records whether
@@ -351,7 +351,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			return false;
 		}
 
-		internal Brush GetFillBrush(Theme theme, Shape shape, bool withRef, bool withBinding, bool ignoreGroupBrush)
+		internal Brush GetFillBrush(Theme theme, Shape shape, bool withRef, bool withBinding = false, bool ignoreGroupBrush = false)
 		{
 			Brush result = _fill;
 			// A group fill is returned before theme and binding fills are applied. When
