@@ -70,7 +70,7 @@ internal class CreatePivotTableCommand : Command
         // every recalc flag.
         workbookSet._calcEngine.Calculation = Calculation.Manual;
         bool originalEnabled = workbookSet._calcEngine.SuspendProcessingUntouchedExpressionRanges();
-        worksheet2.SetColumnCount(worksheet.ColumnCount, isInsert: false);
+        worksheet2.SetColumnCount(worksheet.ColumnCount, false);
         worksheet2.SetRowCount(worksheet.RowCount, false);
         IRange range = _targetWorksheet.Cells[_destReference];
         int row = range.Row;

@@ -87,7 +87,7 @@ internal class PivotTableFilterCommand : PivotTableCommand
         for (int i = 0; i < range.Areas.Count; i++)
         {
             Reference reference = ((GrapeCity.Spreadsheet.API.Range)range.Areas[i]).GetAccessibleRangeRef();
-            PivotLayoutNode[] array = (flag ? PivotTable.Layout.FindIntersectHeadersNodeSibling(field, reference.Row, reference.Row2, isRow: true) : PivotTable.Layout.FindIntersectHeadersNodeSibling(field, reference.Column, reference.Column2, isRow: false));
+            PivotLayoutNode[] array = (flag ? PivotTable.Layout.FindIntersectHeadersNodeSibling(field, reference.Row, reference.Row2, isRowHeader: true) : PivotTable.Layout.FindIntersectHeadersNodeSibling(field, reference.Column, reference.Column2, isRowHeader: false));
             for (int j = 0; j < array.Length; j++)
             {
                 _visibleItemsList.Set(array[j].ItemIndex);
@@ -225,7 +225,7 @@ internal class PivotTableFilterCommand : PivotTableCommand
             }
             else if (hasBaseField && _dataFieldIndex == -1)
             {
-                basefield.ClearItemFilter(forAll: true);
+                basefield.ClearItemFilter(null);
             }
             else
             {
@@ -252,7 +252,7 @@ internal class PivotTableFilterCommand : PivotTableCommand
                 ClearAllFilter(field);
                 if (hasBaseField)
                 {
-                    basefield.ClearItemFilter(forAll: true);
+                    basefield.ClearItemFilter(null);
                 }
             }
             // A null visible list makes every item visible; this happens for a single page-item

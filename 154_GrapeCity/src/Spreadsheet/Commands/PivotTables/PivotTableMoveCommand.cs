@@ -111,7 +111,7 @@ internal class PivotTableMoveCommand : PivotTableCommand
         _backUpCommand.ExecuteCoreInternal(ref commandResult, redo);
         if (commandResult.Success)
         {
-            SpreadsheetPivotTable spreadsheetPivotTable = _backUpCommand.TargetWorksheet.FindPivotTable(_targetRow, _targetColumn, allAreas: true);
+            SpreadsheetPivotTable spreadsheetPivotTable = _backUpCommand.TargetWorksheet.FindPivotTable(_targetRow, _targetColumn, includeFilterRange: true);
             commandResult.CommandAction = CommandActions.SelectScroll;
             PivotLayout layout = spreadsheetPivotTable.Layout;
             Reference[] selectedRanges = null;
