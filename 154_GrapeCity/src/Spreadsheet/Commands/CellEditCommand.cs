@@ -696,7 +696,7 @@ namespace GrapeCity.Spreadsheet.Commands
 					IFormatter fmt = BuiltInNumberFormats.GetBuiltInNumberFormat(numFmtId, null).GetFormatter(wb, wb._workbookSet.Culture);
 					if (fmt.ContainsDateFormat() || fmt.ContainsDateTimeFormat())
 					{
-						var date = CalcHelper.ToDate(value._number, worksheet.Date1904);
+						var date = CalcHelper.ToDate(value._number, worksheet.Date1904, worksheet.LotusCompatible);
 						return date;
 					}
 				}
@@ -850,7 +850,7 @@ namespace GrapeCity.Spreadsheet.Commands
 				else
 				{
 					isBackupFormula = true;
-					backupValue = worksheet.GetFormula(row, column);
+					backupValue = worksheet.GetFormula(row, column, false);
 				}
 			}
 		}

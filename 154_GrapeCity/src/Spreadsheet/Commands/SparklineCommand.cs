@@ -695,7 +695,7 @@ namespace GrapeCity.Spreadsheet.Commands
         for (int i = 0; i < size; i++)
         {
           Sparkline sparkline = innerArray[i];
-          refs.Union(sparkline.Row, sparkline.Column);
+          refs.Union(sparkline.Row, sparkline.Column, sparkline.Row, sparkline.Column);
         }
       }
       targetWorksheet._workbook._workbookSet._uiManager.Invalidate((IWorksheet)targetWorksheet, refs.Row, refs.Column, refs.Row2, refs.Column2, ActionCategory.General, null);

@@ -282,7 +282,7 @@ namespace GrapeCity.Spreadsheet.FormControls
 					cellRange._range.Column2 = cellRange._range.Column;
 					if (cellRange.WorksheetInternal == null)
 					{
-						cellRange.WorksheetInternal = this.WorksheetDrawing.Worksheet;
+						cellRange._worksheet = this.WorksheetDrawing.Worksheet;
 					}
 					this.cachedRangeItems = new RangeDataList(cellRange);
 				}

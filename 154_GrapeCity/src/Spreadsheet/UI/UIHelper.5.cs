@@ -121,7 +121,7 @@ namespace GrapeCity.Spreadsheet.UI
                                 ref3 = WorksheetReference.Empty; // chart has no header column
                             }
                             else
-                                ref3.Column = ref2.Column; // update series ref to include header column
+                                ref3._range.Column = ref2.Column; // update series ref to include header column
                         }
                         else
                             return null; // series range protrudes into categories range
@@ -141,7 +141,7 @@ namespace GrapeCity.Spreadsheet.UI
                                 ref3 = WorksheetReference.Empty; // chart has no header row
                             }
                             else
-                                ref3.Row = ref2.Row; // update series ref to include header row
+                                ref3._range.Row = ref2.Row; // update series ref to include header row
                         }
                         else
                             return null; // series range protrudes into categories range

@@ -489,7 +489,7 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
                               : 1;
                 for (int i = 0; i < count; i++)
                 {
-                    ConsolidationFunction sub = field.GetSubtotalFunction(index: i);
+                    ConsolidationFunction sub = field.GetSubtotalFunction(null, index: i);
                     if (isColumn)
                     {
                         // subtotals in column
