@@ -391,7 +391,10 @@ namespace GrapeCity.Spreadsheet.Slicers
 
         bool ISlicerCache.List => false;
 
-        ITable ISlicerCache.ListObject => null;
+        ITable ISlicerCache.ListObject => ListObject;
+
+        /// <summary>The source table of a table slicer's cache; null for other caches.</summary>
+        internal virtual Table ListObject => null;
 
         ISlicerItem ISlicerItems.this[string name] => GetSlicerItem(name);
  

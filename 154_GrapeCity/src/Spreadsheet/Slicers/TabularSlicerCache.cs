@@ -102,6 +102,8 @@ namespace GrapeCity.Spreadsheet.Slicers
 
         private protected override bool IsAvailable() => _table != null;
 
+        internal override Table ListObject => _table;
+
         /// <summary>
         /// The undo state is a clone of the column's active filter, or null when there is no
         /// AutoFilter or no filter.
