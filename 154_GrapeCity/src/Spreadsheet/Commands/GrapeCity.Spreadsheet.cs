@@ -205,6 +205,33 @@ namespace GrapeCity.Spreadsheet.Commands {
         }
         
         /// <summary>
+        /// The inverse of ToForecastAggregate: the stored code (1 to 7) back to its aggregate
+        /// function; false for any other code.
+        /// </summary>
+        private static bool m_c(int forecastAggregate, out GrapeCity.CalcEngine.AggregateFunction function) {
+            switch (forecastAggregate) {
+            case 1:
+            case 2:
+            case 3:
+            case 4:
+                function = (GrapeCity.CalcEngine.AggregateFunction)forecastAggregate;
+                return true;
+            case 5:
+                function = GrapeCity.CalcEngine.AggregateFunction.MEDIAN;
+                return true;
+            case 6:
+                function = GrapeCity.CalcEngine.AggregateFunction.MIN;
+                return true;
+            case 7:
+                function = GrapeCity.CalcEngine.AggregateFunction.SUM;
+                return true;
+            default:
+                function = GrapeCity.CalcEngine.AggregateFunction.AVERAGE;
+                return false;
+            }
+        }
+        
+        /// <summary>
         /// Writes the data, forecast formulas, optional confidence bounds, headers and statistics
         /// onto the forecast sheet, laid out as: column 0 timeline, 1 values, 2 forecast, 3–4
         /// bounds, 6–7 statistics, with row 0 holding the headers. The refill flags allow rewriting

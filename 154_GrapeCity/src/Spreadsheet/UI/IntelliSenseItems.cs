@@ -900,7 +900,7 @@ namespace GrapeCity.Spreadsheet.UI
             // must be a DefinedName, or the cast throws.
             return nameExt._expression != null
                 && nameExt._expression._exprType == ExpressionTypes.Function
-                && ((FunctionExpression)nameExt._expression)._function._functionId == (ushort)BuiltinFunction.Lambda;
+                && ((FunctionExpression)nameExt._expression)._function._functionId == BuiltinFunction.Lambda;
         }
         #endregion
 
