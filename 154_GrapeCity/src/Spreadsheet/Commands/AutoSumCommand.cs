@@ -133,7 +133,7 @@ namespace GrapeCity.Spreadsheet.Commands
             {
               FormulaEngine formulaEngine = worksheet._workbook._formulaEngine;
               formulaEngine.EnterContext((IReferenceSource) worksheet, reference.Row, reference.Column, worksheet._workbookSet._calcEngine.ReferenceStyle == ReferenceStyle.A1);
-              commandResult._cellValue.Text = formulaEngine.Unparse(splittedExpr);
+              commandResult._cellValue.SetValue(formulaEngine.Unparse(splittedExpr));
               formulaEngine.ExitContext();
               this._succeed = false;
               commandResult.Success = false;
@@ -143,7 +143,7 @@ namespace GrapeCity.Spreadsheet.Commands
             // function, for example "SUM()".
             if (expr == null)
             {
-              commandResult._cellValue.Text = BuiltInDatas.GetFunction(this._function).Name + "()";
+              commandResult._cellValue.SetValue(BuiltInDatas.GetFunction(this._function).Name + "()");
               this._succeed = false;
               commandResult.Success = false;
               continue;
