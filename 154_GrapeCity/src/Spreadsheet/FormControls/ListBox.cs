@@ -581,7 +581,7 @@ namespace GrapeCity.Spreadsheet.FormControls
 
 		private double GetItemHeight(IDrawingContext context, double itemOffset, double zoomFactor, out int visibleCount)
 		{
-			var workbook = this._worksheetDrawing.Worksheet._workbookSet.Workbook;
+			var workbook = this._worksheetDrawing.Worksheet._workbook;
 			var font = this._font.ConvertToWindowsFont(workbook.Theme);
 
 			// Scales the font size to 96 DPI so row height does not grow with the context's DPI.
