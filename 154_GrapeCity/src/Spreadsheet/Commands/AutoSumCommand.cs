@@ -341,7 +341,7 @@ namespace GrapeCity.Spreadsheet.Commands
                   if (firstRow == totalRow)
                     specifiers = StructuredItemSpecifiers.Totals;
                   else
-                    specifiers = StructuredItemSpecifiers.This;
+                    specifiers = StructuredItemSpecifiers.ThisRow;
                   bool isFiltered = false;
                   AutoFilter autoFilter = table.AutoFilter;
                   if (autoFilter != null)

@@ -45,7 +45,7 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
             var pivotTable = (SpreadsheetPivotTable)PivotTable;
             if (_fieldIndex == ValuesFieldIndex)
             {
-                if (_sortType == SortType.Labels)
+                if (_sortType == SortType.SortLabels)
                 {
                     pivotTable.SortLabelsDataFields(_sortOrder == FieldSortType.Ascending);
                 }
