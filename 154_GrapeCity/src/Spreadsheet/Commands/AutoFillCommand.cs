@@ -4,7 +4,6 @@ using System;
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.Linq;
-using SR = GrapeCity.Spreadsheet.Localization.Localizer.ResourceStrings;
 
 namespace GrapeCity.Spreadsheet.Commands
 {
@@ -49,7 +48,7 @@ namespace GrapeCity.Spreadsheet.Commands
         /// <inheritdoc />
         public override string ToString()
         {
-            return SR.GetLocalizedText("Action.Description.Range.AutoFill");
+            return Localization.Localizer.ResourceStrings.GetLocalizedText("Action.Description.Range.AutoFill");
         }
 
         /// <summary>
