@@ -153,12 +153,12 @@ namespace GrapeCity.Spreadsheet.Commands
 		/// </summary>
 		public static CellEditCommand InsertPicture(IWorksheet worksheet, String filePath)
 		{
-			var img = LocalImage.LoadFromFile(filePath);
+			var img = LocalImage.FromFile(filePath);
 			return InsertPicture(worksheet, img);
 		}
 		public static CellEditCommand InsertPicture(IWorksheet worksheet, Stream imageStream)
 		{
-			var img = LocalImage.LoadFromStream(imageStream);
+			var img = LocalImage.FromStream(imageStream);
 			return InsertPicture(worksheet, img);
 		}
 		private static CellEditCommand InsertPicture(IWorksheet worksheet, LocalImage img)
