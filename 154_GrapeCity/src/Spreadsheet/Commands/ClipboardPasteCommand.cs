@@ -2380,7 +2380,7 @@ namespace GrapeCity.Spreadsheet.Commands
 					else if (saveUndoState)
 					{
 						// A failed text paste rolls back the target that was just saved.
-						pasteCommand.ResetUndoState(restoreTarget: true);
+						pasteCommand.ResetUndoState(true);
 					}
 					return;
 				}
