@@ -153,12 +153,12 @@ namespace GrapeCity.Spreadsheet.Commands
 		/// </summary>
 		public static CellEditCommand InsertPicture(IWorksheet worksheet, String filePath)
 		{
-			var img = LocalImage.LoadFromFile(filePath);
+			var img = LocalImage.FromFile(filePath);
 			return InsertPicture(worksheet, img);
 		}
 		public static CellEditCommand InsertPicture(IWorksheet worksheet, Stream imageStream)
 		{
-			var img = LocalImage.LoadFromStream(imageStream);
+			var img = LocalImage.FromStream(imageStream);
 			return InsertPicture(worksheet, img);
 		}
 		private static CellEditCommand InsertPicture(IWorksheet worksheet, LocalImage img)
@@ -696,7 +696,7 @@ namespace GrapeCity.Spreadsheet.Commands
 					IFormatter fmt = BuiltInNumberFormats.GetBuiltInNumberFormat(numFmtId, null).GetFormatter(wb, wb._workbookSet.Culture);
 					if (fmt.ContainsDateFormat() || fmt.ContainsDateTimeFormat())
 					{
-						var date = CalcHelper.ToDate(value._number, worksheet.Date1904);
+						var date = CalcHelper.ToDate(value._number, worksheet.Date1904, worksheet.LotusCompatible);
 						return date;
 					}
 				}
@@ -850,7 +850,7 @@ namespace GrapeCity.Spreadsheet.Commands
 				else
 				{
 					isBackupFormula = true;
-					backupValue = worksheet.GetFormula(row, column);
+					backupValue = worksheet.GetFormula(row, column, false);
 				}
 			}
 		}
