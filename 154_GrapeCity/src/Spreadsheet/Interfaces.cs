@@ -112,7 +112,7 @@ namespace GrapeCity.Spreadsheet
 
         IAreas Areas { get; }
 
-        string Address(Boolean rowAbsolute, Boolean columnAbsolute, ReferenceStyle refStyle, Boolean external, CellReference? relativeTo, bool skipWorkbook = false);
+        string Address(Boolean rowAbsolute, Boolean columnAbsolute, ReferenceStyle refStyle, Boolean external, CellReference relativeTo, bool skipWorkbook = false);
         string Address(Boolean rowAbsolute, Boolean columnAbsolute, ReferenceStyle refStyle, Boolean external, string relativeTo);
         string Address(Boolean rowAbsolute = true, Boolean columnAbsolute = true, ReferenceStyle refStyle = ReferenceStyle.A1, Boolean external = false, IRange? relativeTo = null);
 

@@ -1,8 +1,4 @@
 using System;
-using GrapeCity.Spreadsheet.API.Styles;
-using GrapeCity.Spreadsheet.API.Tables;
-using GrapeCity.Spreadsheet.Styles;
-using GrapeCity.Spreadsheet.Tables;
 
 namespace GrapeCity.Spreadsheet.API
 {

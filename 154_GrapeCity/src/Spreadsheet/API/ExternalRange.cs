@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Linq;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.API.PivotTables;
-using GrapeCity.Spreadsheet.API.Shared;
-using GrapeCity.Spreadsheet.Calc;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.PivotTables;
 using CalcEngineRange = GrapeCity.CalcEngine.RangeReference;

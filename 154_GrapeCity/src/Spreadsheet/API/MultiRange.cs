@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
-using GrapeCity.ApplicationFramework.Common;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.DataValidation;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.DrillThrough;
 using GrapeCity.Spreadsheet.PivotTables;
 using GrapeCity.Spreadsheet.UI;
 
@@ -1475,7 +1472,7 @@ namespace GrapeCity.Spreadsheet.API
                     }
                     else if (cacheField.IsGroupField && cacheField.GetMappingIndexes() == null)
                     {
-                        var baseType = PivotTables.API.PivotFieldImpl.GetDataType(field, true);
+                        var baseType = Spreadsheet.PivotTables.API.PivotFieldImpl.GetDataType(field, true);
                         if (baseType == PivotFieldDataType.NUMBER ||
                             baseType == PivotFieldDataType.DATE)
                         {

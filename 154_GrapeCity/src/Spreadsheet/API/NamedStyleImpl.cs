@@ -6,9 +6,7 @@ namespace GrapeCity.Spreadsheet.API
 	using System.Diagnostics;
 	using System.Collections.Generic;
 
-	using GrapeCity.Documents.Common.Reflection;
 	using GrapeCity.Documents.Common;
-	using GrapeCity.Spreadsheet.Model;
 	using GrapeCity.Spreadsheet.UI;
 	using GrapeCity.Spreadsheet.Data;
 

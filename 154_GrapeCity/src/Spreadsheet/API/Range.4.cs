@@ -5,7 +5,6 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Localization;
-using GrapeCity.Spreadsheet.Rendering;
 using GrapeCity.Spreadsheet.UI;
 using SD = System.Drawing;
 

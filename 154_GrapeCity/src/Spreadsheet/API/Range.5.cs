@@ -247,7 +247,7 @@ namespace GrapeCity.Spreadsheet.API
             BorderAround(borderLine, GrapeCity.Spreadsheet.Color.FromIndexedColor(56, 0));
         }
 
-        public Sheets.ICharacters Characters(int start, int length)
+        public ICharacters Characters(int start, int length)
         {
             CharactersImpl characters = new CharactersImpl(this, start, length, false);
             return characters;
@@ -257,7 +257,7 @@ namespace GrapeCity.Spreadsheet.API
         /// Returns the cells of the given kind inside the range: one Range for a single block, a
         /// MultiRange for several, or null when none match or the kind is not handled.
         /// </summary>
-        public Sheets.IRange? SpecialCells(SpecialCellType type, SpecialCellsValue value)
+        public IRange? SpecialCells(SpecialCellType type, SpecialCellsValue value)
         {
             Worksheet ws = this._worksheet;
             Reference range = GetAccessibleRangeRef();

@@ -1,5 +1,4 @@
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.Chart;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.PivotTables;

@@ -1,15 +1,8 @@
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.Api.Style;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.DynamicArray;
-using GrapeCity.Spreadsheet.Extensibility.Scripting;
-using GrapeCity.Spreadsheet.Ssjson;
 using GrapeCity.Spreadsheet.Storages;
-using GrapeCity.Spreadsheet.Storages.ConditionalForamtting;
 using GrapeCity.Spreadsheet.UI;
-using GrapeCity.Spreadsheet.Util;
-using GrapeCity.Spreadsheet.Util.DataValidations;
 using System;
 using System.Diagnostics;
 

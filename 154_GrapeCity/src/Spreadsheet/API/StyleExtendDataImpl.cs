@@ -1,9 +1,7 @@
 using System;
 using GrapeCity.Spreadsheet.UI;
-using GrapeCity.Spreadsheet.UI.Holders;
 using GrapeCity.Spreadsheet.Core;
 using System.ComponentModel;
-using GrapeCity.Spreadsheet.UI.Parsing;
 
 namespace GrapeCity.Spreadsheet.API
 {

@@ -1,6 +1,5 @@
 using System;
 using GrapeCity.Spreadsheet.UI;
-using GrapeCity.Spreadsheet.UI.Holders;
 using GrapeCity.Spreadsheet.Core;
 
 namespace GrapeCity.Spreadsheet.API

@@ -1192,9 +1192,9 @@ namespace GrapeCity.Spreadsheet.API
         /// </summary>
         public ITable Table => _worksheet._listTables?.Find(Math.Max(0, _row), Math.Max(0, _column));
 
-        public PivotTables.IPivotTable PivotTable => GetPivotTable();
+        public Spreadsheet.PivotTables.IPivotTable PivotTable => GetPivotTable();
 
-        internal PivotTables.SpreadsheetPivotTable GetPivotTable()
+        internal SpreadsheetPivotTable GetPivotTable()
         {
             return _worksheet.FindPivotTable(_row, _column, true);
         }

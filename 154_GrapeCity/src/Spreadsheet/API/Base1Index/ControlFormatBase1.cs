@@ -6,10 +6,10 @@ namespace GrapeCity.Spreadsheet.API.Base1Index;
 /// Converts one-based item indexes to the zero-based control format; counts, limits and values pass
 /// through unchanged.
 /// </summary>
-internal sealed class ControlFormatBase1 : Drawing.IControlFormat
+internal sealed class ControlFormatBase1 : Spreadsheet.Drawing.IControlFormat
 {
-    private Drawing.IControlFormat _controlFormat;
-    public ControlFormatBase1(Drawing.IControlFormat controlFormat)
+    private Spreadsheet.Drawing.IControlFormat _controlFormat;
+    public ControlFormatBase1(Spreadsheet.Drawing.IControlFormat controlFormat)
     {
         _controlFormat = controlFormat;
     }
@@ -62,7 +62,7 @@ internal sealed class ControlFormatBase1 : Drawing.IControlFormat
     /// <summary>
     /// Returns or sets the selection style of a list box.
     /// </summary>
-    public Drawing.SelectionMode MultiSelect { get => _controlFormat.MultiSelect; set => _controlFormat.MultiSelect = value; }
+    public Spreadsheet.Drawing.SelectionMode MultiSelect { get => _controlFormat.MultiSelect; set => _controlFormat.MultiSelect = value; }
     /// <summary>
     /// Returns or sets the state of a control that supports multiple states, such as check boxes, option buttons, and scroll bars.
     /// </summary>

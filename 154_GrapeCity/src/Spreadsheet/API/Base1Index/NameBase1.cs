@@ -1,6 +1,5 @@
 using System;
 
-using GrapeCity.CalcEngine.Expressions;
 
 namespace GrapeCity.Spreadsheet.API.Base1Index
 {

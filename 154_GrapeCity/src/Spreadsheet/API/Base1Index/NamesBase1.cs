@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Media;
 
 namespace GrapeCity.Spreadsheet.API.Base1Index
 {

@@ -228,7 +228,7 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
             }
         }
 
-        GrapeCity.Spreadsheet.Drawing.Color ISheet.TabColor
+        GrapeCity.Spreadsheet.Color ISheet.TabColor
         {
             get
             {

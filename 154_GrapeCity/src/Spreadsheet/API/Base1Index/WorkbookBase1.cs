@@ -42,7 +42,7 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
             }
         }
 
-        public Charts.IChart ActiveChart
+        public Spreadsheet.Charts.IChart ActiveChart
         {
             get
             {
@@ -264,9 +264,9 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
         ISheets IWorkbook.Sheets => new SheetsBase1(_workbook.Sheets);
 
 
-        Charts.ICharts IWorkbook.Charts => new ChartsBase1(_workbook.Charts);
+        Spreadsheet.Charts.ICharts IWorkbook.Charts => new ChartsBase1(_workbook.Charts);
 
-        PivotTables.IPivotCaches IWorkbook.PivotCaches => new Base1.PivotCaches(_workbook.PivotCaches);
+        Spreadsheet.PivotTables.IPivotCaches IWorkbook.PivotCaches => new Base1.PivotCaches(_workbook.PivotCaches);
 
         /// <summary>
         /// The add and remove accessors are empty, so handlers are never stored and never raised

@@ -230,7 +230,7 @@ namespace GrapeCity.Spreadsheet.API.PivotTables
                                 return PivotCellType.PivotField;
                             }
                             bool rowLabelEmpty, columnLabelEmpty;
-                            ((Spreadsheet.PivotTables.SpreadsheetPivotTable)pivotTable).DeterminePivotTableLabelCells(rw, cl, pl, out rowLabelEmpty, out columnLabelEmpty);
+                            ((Spreadsheet.SpreadsheetPivotTable)pivotTable).DeterminePivotTableLabelCells(rw, cl, pl, out rowLabelEmpty, out columnLabelEmpty);
                             if (rowLabelEmpty || columnLabelEmpty)
                             {
                                 return PivotCellType.BlankCell;
