@@ -239,7 +239,7 @@ namespace GrapeCity.Spreadsheet.API
 
 				// A formula that hits a data restriction causes the whole add to be rejected.
 				// Nothing has been registered yet, so the worksheet stays unchanged.
-				if ((value1._expression != null) && (FormatConditions.GetDataRestriction(worksheet, value1._expression, classicCfRule, false) != DataRestriction.None))
+				if ((value1._expression != null) && (FormatConditions.GetDataRestriction(worksheet, value1._expression, classicCfRule, false) != DataRestrictions.None))
 				{
 					return null;
 				}
@@ -250,7 +250,7 @@ namespace GrapeCity.Spreadsheet.API
 			{
 				CfValue value2 = ConditionalFormatting.GetCfValue(worksheet, _reference.Row, _reference.Column, formula2, parseMode, (type == FormatConditionType.Expression) ? CfValueType.Formula : CfValueType.None);
 
-				if ((value2._expression != null) && (FormatConditions.GetDataRestriction(worksheet, value2._expression, classicCfRule, false) != DataRestriction.None))
+				if ((value2._expression != null) && (FormatConditions.GetDataRestriction(worksheet, value2._expression, classicCfRule, false) != DataRestrictions.None))
 				{
 					return null;
 				}
@@ -345,7 +345,7 @@ namespace GrapeCity.Spreadsheet.API
 			{
 				CfValue value = ConditionalFormatting.GetCfValue(worksheet, row, col, text, ParseInputMode.Formula, CfValueType.Formula);
 
-				if ((value._expression != null) && (FormatConditions.GetDataRestriction(worksheet, value._expression, classicCfRule) != DataRestriction.None))
+				if ((value._expression != null) && (FormatConditions.GetDataRestriction(worksheet, value._expression, classicCfRule) != DataRestrictions.None))
 				{
 					return null;
 				}

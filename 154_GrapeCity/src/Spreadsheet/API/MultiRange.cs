@@ -818,7 +818,7 @@ namespace GrapeCity.Spreadsheet.API
                 ranges[i].Address(sb, rowAbsolute, columnAbsolute, refStyle, external, relativeTo, skipWorkbook);
             }
 
-            return sb.GetStringAndRelease();
+            return StringBuilderCache.GetStringAndRelease(sb);
         }
 
         string IRange.Address(bool rowAbsolute, bool columnAbsolute, ReferenceStyle refStyle, bool external, string relativeTo)
@@ -833,7 +833,7 @@ namespace GrapeCity.Spreadsheet.API
                 // A relativeTo that is unparsable, a whole row or a whole column gives null,
                 // because only a single top-left cell can act as the origin.
                 if (!FormulaEngine.TryParseA1ReferenceInternal(
-                    relativeTo.AsSpan(),
+                    relativeTo,
                     0, 0,
                     ref relativeToRef) || relativeToRef.IsWholeRow || relativeToRef.IsWholeColumn)
                 {
@@ -1308,7 +1308,7 @@ namespace GrapeCity.Spreadsheet.API
                 }
                 else
                 {
-                    return CommandResult.Fail();
+                    return CommandResult.Failed;
                 }
             }
 
@@ -1438,9 +1438,9 @@ namespace GrapeCity.Spreadsheet.API
                 for (int i = 0; i < references.Length; i++)
                     references[i] = ranges[i].GetAccessibleRangeRef();
 
-                PivotLayoutNode node = pivotTable.Layout.FindIntersectHeaderNode(out var isRow, in references);
+                PivotLayoutNode node = pivotTable.Layout.FindIntersectHeaderNode(out var isRow, references);
                 if (node != null && !node.Field.IsSummationValuesField)
-                    return (node.Field, pivotTable.Layout.FindIntersectHeaderFieldItems(isRow, node, in references));
+                    return (node.Field, pivotTable.Layout.FindIntersectHeaderFieldItems(isRow, node, references));
             }
 
             return (null, DynamicArray<int>.Invalid);
@@ -1461,7 +1461,7 @@ namespace GrapeCity.Spreadsheet.API
                 for (int i = 0; i < references.Length; i++)
                     references[i] = ranges[i].GetAccessibleRangeRef();
 
-                var node = pivotTable.Layout.FindIntersectHeaderNode(out var isRow, in references);
+                var node = pivotTable.Layout.FindIntersectHeaderNode(out var isRow, references);
                 var field = node?.Field;
                 if (field != null&& !field.IsSummationValuesField)
                 {
@@ -1481,7 +1481,7 @@ namespace GrapeCity.Spreadsheet.API
                         }
                     }
 
-                    return pivotTable.Ungroup(field, pivotTable.Layout.FindIntersectHeaderFieldItems(isRow, node, in references));
+                    return pivotTable.Ungroup(field, pivotTable.Layout.FindIntersectHeaderFieldItems(isRow, node, references));
                 }
             }
 

@@ -1148,7 +1148,7 @@ namespace GrapeCity.Spreadsheet.API
                         var fe = worksheet._workbook._formulaEngine;
                         if (expression.IsArrayFormula())
                         {
-                            var arrayFormulaExpression = CastTo<ArrayFormulaExpression>.From(expression);
+                            var arrayFormulaExpression = (ArrayFormulaExpression)expression;
                             fe.EnterContext(worksheet, arrayFormulaExpression.Range.Row, arrayFormulaExpression.Range.Column, true);
                             formula = fe.Unparse(arrayFormulaExpression._expression);
                         }
@@ -1363,7 +1363,7 @@ namespace GrapeCity.Spreadsheet.API
                 var expression = _worksheet.GetExpression(range.Row, range.Column);
                 if (expression != null && expression.IsArrayFormula())
                 {
-                    var current_range = CastTo<ArrayFormulaExpression>.From(expression).Range;
+                    var current_range = ((ArrayFormulaExpression)expression).Range;
                     // When the range is exactly the array's extent this instance is returned.
                     // Otherwise a new range covering the whole array is returned.
                     if (current_range.Row == range.Row && current_range.Column == range.Column && current_range.Row2 == range.Row2 && current_range.Column2 == range.Column2)

@@ -745,7 +745,7 @@ namespace GrapeCity.Spreadsheet.API
             var column2 = _column2;
             if (!CanCopy(worksheet, ref row, ref column, ref row2, ref column2, cutCopyMode))
             {
-                return Commands.CommandResult.Fail();
+                return Commands.CommandResult.Failed;
             }
             var selectedRanges = new Reference[] { new Reference(row, column, row2, column2) };
             Commands.CommandResult commandResult = new Commands.CommandResult(true, Commands.CommandActions.None, worksheet, null);
@@ -1243,6 +1243,79 @@ namespace GrapeCity.Spreadsheet.API
             StringBuilder sb = StringBuilderCache.Acquire(16);
             this.Address(sb, rowAbsolute, columnAbsolute, refStyle, external, relativeTo, skipWorkbook);
             return StringBuilderCache.GetStringAndRelease(sb);
+        }
+
+        /// <summary>
+        /// Writes the address into sb. With external the sheet comes first ("[Book]Sheet!", the book
+        /// left out by skipWorkbook, quoted when either name needs it). One cell is written alone,
+        /// else both corners joined by ':'; whole columns have no row part ("$A:$B") and whole rows
+        /// no column part ("$1:$2"). In R1C1 a relative part is the offset from relativeTo (cell
+        /// (0, 0) when it is empty); in A1 relativeTo is not used.
+        /// </summary>
+        internal virtual void Address(StringBuilder sb, bool rowAbsolute, bool columnAbsolute, ReferenceStyle refStyle, bool external, CellReference relativeTo, bool skipWorkbook)
+        {
+            if (external)
+            {
+                string sheetName = _worksheet.Name;
+                string bookName = skipWorkbook ? null : _worksheet._workbook.Name;
+                bool quote = Expression.IsEncodeRequired(sheetName) || (bookName != null && Expression.IsEncodeRequired(bookName));
+                if (quote)
+                    sb.Append('\'');
+                if (bookName != null)
+                    sb.Append('[').Append(quote ? bookName.Replace("'", "''") : bookName).Append(']');
+                sb.Append(quote ? sheetName.Replace("'", "''") : sheetName);
+                if (quote)
+                    sb.Append('\'');
+                sb.Append('!');
+            }
+            bool r1c1 = refStyle == ReferenceStyle.R1C1;
+            int baseRow = relativeTo.IsEmpty() ? 0 : relativeTo.Row;
+            int baseColumn = relativeTo.IsEmpty() ? 0 : relativeTo.Column;
+            // A row (column) of -1 marks whole columns (rows): that part is left out at both corners.
+            int row2 = _row < 0 ? -1 : _row2;
+            int column2 = _column < 0 ? -1 : _column2;
+            AppendAddressPart(sb, _row, _column, rowAbsolute, columnAbsolute, r1c1, baseRow, baseColumn);
+            if (_row == row2 && _column == column2 && (r1c1 || (_row >= 0 && _column >= 0)))
+                return;
+            sb.Append(':');
+            AppendAddressPart(sb, row2, column2, rowAbsolute, columnAbsolute, r1c1, baseRow, baseColumn);
+        }
+
+        static void AppendAddressPart(StringBuilder sb, int row, int column, bool rowAbsolute, bool columnAbsolute, bool r1c1, int baseRow, int baseColumn)
+        {
+            var culture = System.Globalization.CultureInfo.InvariantCulture;
+            if (r1c1)
+            {
+                if (row >= 0)
+                {
+                    sb.Append('R');
+                    if (rowAbsolute)
+                        sb.Append((row + 1).ToString(culture));
+                    else if (row != baseRow)
+                        sb.Append('[').Append((row - baseRow).ToString(culture)).Append(']');
+                }
+                if (column >= 0)
+                {
+                    sb.Append('C');
+                    if (columnAbsolute)
+                        sb.Append((column + 1).ToString(culture));
+                    else if (column != baseColumn)
+                        sb.Append('[').Append((column - baseColumn).ToString(culture)).Append(']');
+                }
+                return;
+            }
+            if (column >= 0)
+            {
+                if (columnAbsolute)
+                    sb.Append('$');
+                FormulaEngine.UnparseA1Column(column, sb);
+            }
+            if (row >= 0)
+            {
+                if (rowAbsolute)
+                    sb.Append('$');
+                sb.Append((row + 1).ToString(culture));
+            }
         }
         #endregion
         #endregion

@@ -12,9 +12,9 @@ namespace GrapeCity.Spreadsheet.API.Charts
     internal sealed class GridlinesImpl : IGridlines, IChartFormatOwner
     {
         ChartObject _chartObject;
-        Axis _axis;
+        Spreadsheet.Charts.Axis _axis;
         bool _major;
-        public GridlinesImpl(ChartObject chartObject, Axis axis, bool major)
+        public GridlinesImpl(ChartObject chartObject, Spreadsheet.Charts.Axis axis, bool major)
         {
             this.Border = new ChartBorder(this, chartObject);
             this._major = major;
