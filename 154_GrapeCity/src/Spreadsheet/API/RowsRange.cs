@@ -8,7 +8,6 @@ using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Core;
 using System.Diagnostics.CodeAnalysis;
-using BinaryCodec = GrapeCity.Spreadsheet.UI.Holders.BinaryCodec;
 
 namespace GrapeCity.Spreadsheet.API
 {
@@ -16,7 +15,7 @@ namespace GrapeCity.Spreadsheet.API
     /// A range made of whole rows, where rows are the unit. A negative start row means every row of
     /// the sheet, and row operations work on the row axis.
     /// </summary>
-    sealed class RowsRange : Range, IAreas
+    sealed class RowsRange : Range, IAreas, IRange
     {
         public RowsRange(
            Worksheet worksheet,

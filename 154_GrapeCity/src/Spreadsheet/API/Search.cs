@@ -1,6 +1,5 @@
 using System;
 using GrapeCity.CalcEngine;
-using DataTypeUtility = GrapeCity.Documents.Common.DataTypeUtility;
 
 namespace GrapeCity.Spreadsheet.API
 {
@@ -132,7 +131,7 @@ namespace GrapeCity.Spreadsheet.API
             Worksheet sheet = _worksheet;
             var dataStorage = sheet._dataStorage;
 
-            if (searchOrder == SearchOrder.ByRows)
+            if (searchOrder == SearchOrder.Rows)
             {
                 // The search starts just after the given cell and wraps around. An anchor outside
                 // the rows is moved to the last cell, so the scan begins at the first cell.
@@ -281,7 +280,7 @@ namespace GrapeCity.Spreadsheet.API
             int endColumn = _column2, endRow = _row2;
             SearchOrder searchOrder = _searchOrder;
 
-            if (searchOrder == SearchOrder.ByRows)
+            if (searchOrder == SearchOrder.Rows)
             {
                 // This mirrors Find backwards. An anchor outside the range is moved to the first
                 // cell, so the scan begins at the last cell.
@@ -367,7 +366,7 @@ namespace GrapeCity.Spreadsheet.API
                     return true;
                 }
 
-                if (searchOrder == SearchOrder.ByRows)
+                if (searchOrder == SearchOrder.Rows)
                 {
                     if (startColumn > column)
                     {
