@@ -3,6 +3,7 @@
 namespace GrapeCity.Spreadsheet.API
 {
 	using System.Drawing;
+	using Font = GrapeCity.Spreadsheet.Font;
 	using System.Diagnostics;
 	using System.Collections.Generic;
 

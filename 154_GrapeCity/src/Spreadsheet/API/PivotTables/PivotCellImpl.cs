@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet.API.PivotTables
                         // set rather than null; label cells to its left fall through to null.
                         if (columnIndex >= layout.DataRange.Column)
                         {
-                            return new PivotItemsImpl(null, null);
+                            return new PivotItemsImpl((Spreadsheet.PivotTables.PivotField)null, null);
                         }
                     }
                     else if (layout.DataRange.Contains(rowIndex, columnIndex) ||
@@ -117,7 +117,7 @@ namespace GrapeCity.Spreadsheet.API.PivotTables
                     {
                         if (rowIndex >= layout.DataRange.Row)
                         {
-                            return new PivotItemsImpl(null, null);
+                            return new PivotItemsImpl((Spreadsheet.PivotTables.PivotField)null, null);
                         }
                     }
                     else if (layout.DataRange.Contains(rowIndex, columnIndex) ||
