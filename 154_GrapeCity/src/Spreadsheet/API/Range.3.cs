@@ -243,7 +243,7 @@ namespace GrapeCity.Spreadsheet.API
 					goto LEvaluate;
 				case ExpressionTypes.CellReference:
 					{
-						var cref = ((ConstantExpression<CellReference>)(CellReferenceExpression)expression).ConstantValue;
+						var cref = ((ConstantExpression<GrapeCity.CalcEngine.CellReference>)(CellReferenceExpression)expression).ConstantValue;
 						// A single context row, or an absolute row, gives one cell. A relative row
 						// over several context rows gives a column strip: contextRow 5 to 9 with a
 						// reference one row below gives rows 6 to 10.
@@ -275,7 +275,7 @@ namespace GrapeCity.Spreadsheet.API
 						}
 						brRef = new RangeReference(cref, cref);
 						cref = cref.ToAbsolute(contextRow, contextColumn);
-						CellReference arEnd = cref;
+						GrapeCity.CalcEngine.CellReference arEnd = cref;
 						arEnd.Offset(contextRow2 - contextRow, 0);
 						arRef = new RangeReference(cref, arEnd);
 						goto LCheckReference;
