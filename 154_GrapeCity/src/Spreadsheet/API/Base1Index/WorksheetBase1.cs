@@ -157,7 +157,7 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
 
         public void CircleInvalid() => ((IWorksheet)_worksheet).CircleInvalid();
 
-        public GrapeCity.CalcEngine.CellReference[] CircleInvalid(int maximumCells) => ((IWorksheet)_worksheet).CircleInvalid(maximumCells);
+        public CellReference[] CircleInvalid(int maximumCells) => ((IWorksheet)_worksheet).CircleInvalid(maximumCells);
 
         public void ClearCircles() => ((IWorksheet)_worksheet).ClearCircles();
 
