@@ -1027,7 +1027,7 @@ namespace GrapeCity.Spreadsheet.API
                     }
                     else
                     {
-                        return new MultiRange(_worksheet, references);
+                        return new MultiRange(_worksheet, references, 0, 0);
                     }
                 }
             }

@@ -1167,7 +1167,7 @@ namespace GrapeCity.Spreadsheet.API
             {
                 // Array formulas are set only on ordinary worksheets. Other sheet types ignore the
                 // setter.
-                if (this._worksheet.Type != SheetType.Worksheet) return;
+                if (this._worksheet.Type != _WorksheetType.Worksheet) return;
 
                 var row = _row;
                 var column = _column;
