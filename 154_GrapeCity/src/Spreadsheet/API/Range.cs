@@ -1043,7 +1043,7 @@ namespace GrapeCity.Spreadsheet.API
                     {
                         // 名前式は複製しないと列の振る舞いが変化してしまうので、
                         // ここで自分自身への参照をテーブルIDに変換する
-                        if (expression != null && (expression._exprFlags & 0x1000L) != 0L)
+                        if (expression != null && ((long)expression._exprFlags & 0x1000L) != 0L)
                         {
                             expression = CalculationEngine.MapTableObjectToId(expression, this._worksheet.Workbook);
                         }

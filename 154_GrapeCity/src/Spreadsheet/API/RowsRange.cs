@@ -342,7 +342,7 @@ namespace GrapeCity.Spreadsheet.API
             {
                 // A null value collapses the detail, the same as false.
                 _worksheet._layoutManager.RowOutline.SetDetail(
-                    _row, _row2, value.HasValue && value.Value);
+                    _row, _row2, value.HasValue && value.Value, true, true);
             }
         }
         internal override Outline GetOutLine(
