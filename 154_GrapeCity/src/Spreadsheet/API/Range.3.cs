@@ -726,7 +726,7 @@ namespace GrapeCity.Spreadsheet.API
 					for (int i2 = 0; i2 < foundCount; i2++)
 					{
 						var innerNode = rtreeArray[i2];
-						rTree.Remove(innerNode.Left, innerNode.Top, innerNode.Right, innerNode.Bottom);
+						rTree.Remove(innerNode.Left, innerNode.Top, innerNode.Right, innerNode.Bottom, (string)null);
 					}
 				}
 
@@ -737,7 +737,7 @@ namespace GrapeCity.Spreadsheet.API
 				rtreeArray = rTree._nodes;
 				mergedNodes._size = 0;
 			}
-			rTree.Insert(left, top, right, bottom);
+			rTree.Insert(left, top, right, bottom, null);
 			return true;
 		}
 
