@@ -631,7 +631,7 @@ namespace GrapeCity.Spreadsheet.API
                             {
                                 // A single cell on a group's subtotal line of a mapped group
                                 // cannot be ungrouped.
-                                if ((isInRowHeader ? pivotNode.SubtotalRange.IsRowIntersected(row) : pivotNode.SubtotalRange.IsColumnIntersected(col)) && range.IsOneCell())
+                                if ((isInRowHeader ? pivotNode.SubtotalRange.IsRowIntersected(row) : pivotNode.SubtotalRange.IsColumnIntersected(col, col)) && range.IsOneCell())
                                 {
                                     return false;
                                 }
@@ -1006,7 +1006,7 @@ namespace GrapeCity.Spreadsheet.API
             var worksheet = _worksheet;
             var dataValidation = new BuiltInDataValidation(worksheet.DataValidations, type, errorStyle, @operator);
             dataValidation._refs = references;
-            if (!dataValidation.SetFormulas(formula1, formula2))
+            if (!dataValidation.SetFormulas(formula1, formula2, ParseInputMode.Auto))
             {
                 return null;
             }
