@@ -127,7 +127,7 @@ namespace GrapeCity.Spreadsheet.API
             if (_shape == null)
             {
                 return new HyperlinkImpl(_worksheet, row, column, row, column, 
-                    _worksheet.AddHyperlink(row, column, row, column, address, subAddress, screenTip, display), _base);
+                    _worksheet.AddHyperlink(row, column, row, column, address, subAddress, screenTip, display, true, true), _base);
             }
             return null;
         }
@@ -141,7 +141,7 @@ namespace GrapeCity.Spreadsheet.API
             if (_shape == null)
             {
                 return new HyperlinkImpl(_worksheet, row, column, row2, column2,
-                    _worksheet.AddHyperlink(row, column, row2, column2, address, subAddress, screenTip, display), _base);
+                    _worksheet.AddHyperlink(row, column, row2, column2, address, subAddress, screenTip, display, true, true), _base);
             }
             return null;
         }

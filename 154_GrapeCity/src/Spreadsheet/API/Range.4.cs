@@ -1001,7 +1001,7 @@ namespace GrapeCity.Spreadsheet.API
                     if ((bool)wt.Clear(rowStart, range.Column, rowCount, range.ColumnCount,
                                        ManipulationOptions.Contents, ref data, true))
                     {
-                        wt.FillCells(rowStart, range.Column, rowCount, range.ColumnCount, true);
+                        wt.FillCells(rowStart, range.Column, rowCount, range.ColumnCount, true, InsertFormatOrigin.LeftOrAbove);
                     }
                     else
                     {
