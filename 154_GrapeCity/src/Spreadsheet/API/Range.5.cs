@@ -53,7 +53,7 @@ namespace GrapeCity.Spreadsheet.API
                     int rowStart = merged.Row - nSrcRowCount;
                     // Contents of every target row are cleared before copying. The copies do not
                     // carry plain contents, so old values would otherwise stay behind.
-                    if (!ws.Clear(range.Row, merged.Column, range.RowCount - nSrcRowCount, merged.ColumnCount, ManipulationOptions.Contents, ref data))
+                    if (!ws.Clear(range.Row, merged.Column, range.RowCount - nSrcRowCount, merged.ColumnCount, ManipulationOptions.Contents, ref data, true))
                         return ActionResult<object>.Failed;
                     // Steps upward one band at a time. The loop ends exactly at range.Row because
                     // the row count divides evenly.
@@ -71,7 +71,7 @@ namespace GrapeCity.Spreadsheet.API
                     int nDestRow = range.Row;
                     // The rows above the last row are cleared, then filled from it. The true flag
                     // makes FillCells work along rows.
-                    if (!ws.Clear(nDestRow, range.Column, nSrcRowCount, range.ColumnCount, ManipulationOptions.Contents, ref data))
+                    if (!ws.Clear(nDestRow, range.Column, nSrcRowCount, range.ColumnCount, ManipulationOptions.Contents, ref data, true))
                         return ActionResult<object>.Failed;
                     ws.FillCells(nDestRow, range.Column, nSrcRowCount, range.ColumnCount, true, InsertFormatOrigin.RightOrBelow);
                 }
@@ -122,7 +122,7 @@ namespace GrapeCity.Spreadsheet.API
                     // The first target starts one band width left of the band and steps left until
                     // it passes range.Column.
                     int colStart = merged.Column - nSrcColumnCount;
-                    if (!ws.Clear(range.Row, range.Column, merged.RowCount, range.ColumnCount - nSrcColumnCount, ManipulationOptions.Contents, ref data))
+                    if (!ws.Clear(range.Row, range.Column, merged.RowCount, range.ColumnCount - nSrcColumnCount, ManipulationOptions.Contents, ref data, true))
                         return ActionResult<object>.Failed;
                     while (colStart >= range.Column)
                     {
@@ -136,7 +136,7 @@ namespace GrapeCity.Spreadsheet.API
                 else
                 {
                     int nDestColumn = range.Column;
-                    if (!ws.Clear(range.Row, nDestColumn, range.RowCount, nSrcColumnCount, ManipulationOptions.Contents, ref data))
+                    if (!ws.Clear(range.Row, nDestColumn, range.RowCount, nSrcColumnCount, ManipulationOptions.Contents, ref data, true))
                         return ActionResult<object>.Failed;
                     // The false flag makes FillCells work along columns. RightOrBelow names the
                     // side the source lies on, the same as in FillUp.
@@ -185,7 +185,7 @@ namespace GrapeCity.Spreadsheet.API
                     // time up to Column2. Example: columns 0..5 with a band over 0..1 copies to 2
                     // and then to 4.
                     int colStart = merged.Column2 + 1;
-                    if (!ws.Clear(range.Row, colStart, merged.RowCount, range.ColumnCount - nSrcColumnCount, ManipulationOptions.Contents, ref data))
+                    if (!ws.Clear(range.Row, colStart, merged.RowCount, range.ColumnCount - nSrcColumnCount, ManipulationOptions.Contents, ref data, true))
                         return ActionResult<object>.Failed;
                     while (colStart <= range.Column2)
                     {
@@ -199,7 +199,7 @@ namespace GrapeCity.Spreadsheet.API
                 else
                 {
                     int nDestColumn = range.Column + 1;
-                    if (!ws.Clear(range.Row, nDestColumn, range.RowCount, nSrcColumnCount, ManipulationOptions.Contents, ref data))
+                    if (!ws.Clear(range.Row, nDestColumn, range.RowCount, nSrcColumnCount, ManipulationOptions.Contents, ref data, true))
                         return ActionResult<object>.Failed;
                     // Here the source is on the left, so format origin is LeftOrAbove.
                     ws.FillCells(range.Row, nDestColumn, range.RowCount, nSrcColumnCount, false, InsertFormatOrigin.LeftOrAbove);

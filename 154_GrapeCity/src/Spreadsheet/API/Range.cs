@@ -543,7 +543,7 @@ namespace GrapeCity.Spreadsheet.API
                         // When every row is hidden, the default is also set, so rows added later
                         // start out hidden.
                         worksheet._layoutManager.DefaultRowHidden = value;
-                        worksheet._layoutManager.SetRowHidden(0, worksheet._rowCount - 1, value);
+                        worksheet._layoutManager.SetRowHidden(0, worksheet._rowCount - 1, value, true);
 
                     }
                     else
@@ -556,7 +556,7 @@ namespace GrapeCity.Spreadsheet.API
                             }
                         }
 
-                        worksheet._layoutManager.SetRowHidden(_row, _row2, value);
+                        worksheet._layoutManager.SetRowHidden(_row, _row2, value, true);
                     }
                 }
                 else
@@ -572,7 +572,7 @@ namespace GrapeCity.Spreadsheet.API
                             }
                         }
 
-                        worksheet._layoutManager.SetColumnHidden(_column, _column2, value);
+                        worksheet._layoutManager.SetColumnHidden(_column, _column2, value, true);
                         var workbook = worksheet._workbookSet;
                         if (workbook._isUIManagerAttached)
                         {
@@ -639,12 +639,12 @@ namespace GrapeCity.Spreadsheet.API
                     }
                     else
                     {
-                        worksheet._layoutManager.SetRowHidden(row, row2, true);
+                        worksheet._layoutManager.SetRowHidden(row, row2, true, true);
                     }
                 }
                 else
                 {
-                    worksheet._layoutManager.SetRowHidden(row, row2, true);
+                    worksheet._layoutManager.SetRowHidden(row, row2, true, true);
                 }
             }
             else
@@ -831,12 +831,12 @@ namespace GrapeCity.Spreadsheet.API
                     }
                     else
                     {
-                        worksheet._layoutManager.SetColumnHidden(column, column2, true);
+                        worksheet._layoutManager.SetColumnHidden(column, column2, true, true);
                     }
                 }
                 else
                 {
-                    worksheet._layoutManager.SetColumnHidden(column, column2, true);
+                    worksheet._layoutManager.SetColumnHidden(column, column2, true, true);
                 }
             }
             else

@@ -130,7 +130,7 @@ namespace GrapeCity.Spreadsheet.API
                     return;
                 }
 
-                worksheet._layoutManager.SetRowHidden(row1, row2, value);
+                worksheet._layoutManager.SetRowHidden(row1, row2, value, true);
             }
         }
 
