@@ -111,7 +111,7 @@ namespace GrapeCity.Spreadsheet.API
             }
             else
             {
-                FontImpl.FontModifier.Modify(_workbookStyleStorage, ref _styleFormat._font, ref cellStyleData, updateApplyment);
+                FontImpl.FontModifier.Modify(_workbookStyleStorage, ref _styleFormat._font, ref cellStyleData, updateApplyment, false);
                 if (!_noBorder)
                 {
                     BordersImpl.BorderModifier.Modify(_workbookStyleStorage, false, BordersIndex.All, ref _styleFormat._border, ref _styleFormat._border._top, ref cellStyleData, updateApplyment);
