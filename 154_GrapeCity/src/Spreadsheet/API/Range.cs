@@ -962,7 +962,7 @@ namespace GrapeCity.Spreadsheet.API
             fe.EnterContext(worksheet, row1, column1, isA1);
 
             Expression tx;
-            if (fe.ParseWithEqualSymbol(formula, out tx))
+            if (fe.Parse(formula, out tx, true))
             {
 
                 fe.ExitContext();
