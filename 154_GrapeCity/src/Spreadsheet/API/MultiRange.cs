@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
-using GrapeCity.ApplicationFramework.Common;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.DataValidation;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.DrillThrough;
 using GrapeCity.Spreadsheet.PivotTables;
 using GrapeCity.Spreadsheet.UI;
 
@@ -821,7 +818,7 @@ namespace GrapeCity.Spreadsheet.API
                 ranges[i].Address(sb, rowAbsolute, columnAbsolute, refStyle, external, relativeTo, skipWorkbook);
             }
 
-            return sb.GetStringAndRelease();
+            return StringBuilderCache.GetStringAndRelease(sb);
         }
 
         string IRange.Address(bool rowAbsolute, bool columnAbsolute, ReferenceStyle refStyle, bool external, string relativeTo)
@@ -836,7 +833,7 @@ namespace GrapeCity.Spreadsheet.API
                 // A relativeTo that is unparsable, a whole row or a whole column gives null,
                 // because only a single top-left cell can act as the origin.
                 if (!FormulaEngine.TryParseA1ReferenceInternal(
-                    relativeTo.AsSpan(),
+                    relativeTo,
                     0, 0,
                     ref relativeToRef) || relativeToRef.IsWholeRow || relativeToRef.IsWholeColumn)
                 {
@@ -1311,7 +1308,7 @@ namespace GrapeCity.Spreadsheet.API
                 }
                 else
                 {
-                    return CommandResult.Fail();
+                    return CommandResult.Failed;
                 }
             }
 
@@ -1441,9 +1438,9 @@ namespace GrapeCity.Spreadsheet.API
                 for (int i = 0; i < references.Length; i++)
                     references[i] = ranges[i].GetAccessibleRangeRef();
 
-                PivotLayoutNode node = pivotTable.Layout.FindIntersectHeaderNode(out var isRow, in references);
+                PivotLayoutNode node = pivotTable.Layout.FindIntersectHeaderNode(out var isRow, references);
                 if (node != null && !node.Field.IsSummationValuesField)
-                    return (node.Field, pivotTable.Layout.FindIntersectHeaderFieldItems(isRow, node, in references));
+                    return (node.Field, pivotTable.Layout.FindIntersectHeaderFieldItems(isRow, node, references));
             }
 
             return (null, DynamicArray<int>.Invalid);
@@ -1464,7 +1461,7 @@ namespace GrapeCity.Spreadsheet.API
                 for (int i = 0; i < references.Length; i++)
                     references[i] = ranges[i].GetAccessibleRangeRef();
 
-                var node = pivotTable.Layout.FindIntersectHeaderNode(out var isRow, in references);
+                var node = pivotTable.Layout.FindIntersectHeaderNode(out var isRow, references);
                 var field = node?.Field;
                 if (field != null&& !field.IsSummationValuesField)
                 {
@@ -1475,7 +1472,7 @@ namespace GrapeCity.Spreadsheet.API
                     }
                     else if (cacheField.IsGroupField && cacheField.GetMappingIndexes() == null)
                     {
-                        var baseType = PivotTables.API.PivotFieldImpl.GetDataType(field, true);
+                        var baseType = Spreadsheet.PivotTables.API.PivotFieldImpl.GetDataType(field, true);
                         if (baseType == PivotFieldDataType.NUMBER ||
                             baseType == PivotFieldDataType.DATE)
                         {
@@ -1484,7 +1481,7 @@ namespace GrapeCity.Spreadsheet.API
                         }
                     }
 
-                    return pivotTable.Ungroup(field, pivotTable.Layout.FindIntersectHeaderFieldItems(isRow, node, in references));
+                    return pivotTable.Ungroup(field, pivotTable.Layout.FindIntersectHeaderFieldItems(isRow, node, references));
                 }
             }
 

@@ -3,12 +3,11 @@
 namespace GrapeCity.Spreadsheet.API
 {
 	using System.Drawing;
+	using Font = GrapeCity.Spreadsheet.Font;
 	using System.Diagnostics;
 	using System.Collections.Generic;
 
-	using GrapeCity.Documents.Common.Reflection;
 	using GrapeCity.Documents.Common;
-	using GrapeCity.Spreadsheet.Model;
 	using GrapeCity.Spreadsheet.UI;
 	using GrapeCity.Spreadsheet.Data;
 

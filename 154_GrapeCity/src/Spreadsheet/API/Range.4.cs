@@ -5,7 +5,6 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Localization;
-using GrapeCity.Spreadsheet.Rendering;
 using GrapeCity.Spreadsheet.UI;
 using SD = System.Drawing;
 
@@ -1002,7 +1001,7 @@ namespace GrapeCity.Spreadsheet.API
                     if ((bool)wt.Clear(rowStart, range.Column, rowCount, range.ColumnCount,
                                        ManipulationOptions.Contents, ref data, true))
                     {
-                        wt.FillCells(rowStart, range.Column, rowCount, range.ColumnCount, true);
+                        wt.FillCells(rowStart, range.Column, rowCount, range.ColumnCount, true, InsertFormatOrigin.LeftOrAbove);
                     }
                     else
                     {

@@ -1,15 +1,8 @@
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.Api.Style;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.DynamicArray;
-using GrapeCity.Spreadsheet.Extensibility.Scripting;
-using GrapeCity.Spreadsheet.Ssjson;
 using GrapeCity.Spreadsheet.Storages;
-using GrapeCity.Spreadsheet.Storages.ConditionalForamtting;
 using GrapeCity.Spreadsheet.UI;
-using GrapeCity.Spreadsheet.Util;
-using GrapeCity.Spreadsheet.Util.DataValidations;
 using System;
 using System.Diagnostics;
 
@@ -550,7 +543,7 @@ namespace GrapeCity.Spreadsheet.API
                         // When every row is hidden, the default is also set, so rows added later
                         // start out hidden.
                         worksheet._layoutManager.DefaultRowHidden = value;
-                        worksheet._layoutManager.SetRowHidden(0, worksheet._rowCount - 1, value);
+                        worksheet._layoutManager.SetRowHidden(0, worksheet._rowCount - 1, value, true);
 
                     }
                     else
@@ -563,7 +556,7 @@ namespace GrapeCity.Spreadsheet.API
                             }
                         }
 
-                        worksheet._layoutManager.SetRowHidden(_row, _row2, value);
+                        worksheet._layoutManager.SetRowHidden(_row, _row2, value, true);
                     }
                 }
                 else
@@ -579,7 +572,7 @@ namespace GrapeCity.Spreadsheet.API
                             }
                         }
 
-                        worksheet._layoutManager.SetColumnHidden(_column, _column2, value);
+                        worksheet._layoutManager.SetColumnHidden(_column, _column2, value, true);
                         var workbook = worksheet._workbookSet;
                         if (workbook._isUIManagerAttached)
                         {
@@ -646,12 +639,12 @@ namespace GrapeCity.Spreadsheet.API
                     }
                     else
                     {
-                        worksheet._layoutManager.SetRowHidden(row, row2, true);
+                        worksheet._layoutManager.SetRowHidden(row, row2, true, true);
                     }
                 }
                 else
                 {
-                    worksheet._layoutManager.SetRowHidden(row, row2, true);
+                    worksheet._layoutManager.SetRowHidden(row, row2, true, true);
                 }
             }
             else
@@ -838,12 +831,12 @@ namespace GrapeCity.Spreadsheet.API
                     }
                     else
                     {
-                        worksheet._layoutManager.SetColumnHidden(column, column2, true);
+                        worksheet._layoutManager.SetColumnHidden(column, column2, true, true);
                     }
                 }
                 else
                 {
-                    worksheet._layoutManager.SetColumnHidden(column, column2, true);
+                    worksheet._layoutManager.SetColumnHidden(column, column2, true, true);
                 }
             }
             else
@@ -969,7 +962,7 @@ namespace GrapeCity.Spreadsheet.API
             fe.EnterContext(worksheet, row1, column1, isA1);
 
             Expression tx;
-            if (fe.ParseWithEqualSymbol(formula, out tx))
+            if (fe.Parse(formula, out tx, true))
             {
 
                 fe.ExitContext();
@@ -1050,7 +1043,7 @@ namespace GrapeCity.Spreadsheet.API
                     {
                         // 名前式は複製しないと列の振る舞いが変化してしまうので、
                         // ここで自分自身への参照をテーブルIDに変換する
-                        if (expression != null && (expression._exprFlags & 0x1000L) != 0L)
+                        if (expression != null && ((long)expression._exprFlags & 0x1000L) != 0L)
                         {
                             expression = CalculationEngine.MapTableObjectToId(expression, this._worksheet.Workbook);
                         }
@@ -1155,7 +1148,7 @@ namespace GrapeCity.Spreadsheet.API
                         var fe = worksheet._workbook._formulaEngine;
                         if (expression.IsArrayFormula())
                         {
-                            var arrayFormulaExpression = CastTo<ArrayFormulaExpression>.From(expression);
+                            var arrayFormulaExpression = (ArrayFormulaExpression)expression;
                             fe.EnterContext(worksheet, arrayFormulaExpression.Range.Row, arrayFormulaExpression.Range.Column, true);
                             formula = fe.Unparse(arrayFormulaExpression._expression);
                         }
@@ -1174,7 +1167,7 @@ namespace GrapeCity.Spreadsheet.API
             {
                 // Array formulas are set only on ordinary worksheets. Other sheet types ignore the
                 // setter.
-                if (this._worksheet.Type != SheetType.Worksheet) return;
+                if (this._worksheet.Type != _WorksheetType.Worksheet) return;
 
                 var row = _row;
                 var column = _column;
@@ -1370,7 +1363,7 @@ namespace GrapeCity.Spreadsheet.API
                 var expression = _worksheet.GetExpression(range.Row, range.Column);
                 if (expression != null && expression.IsArrayFormula())
                 {
-                    var current_range = CastTo<ArrayFormulaExpression>.From(expression).Range;
+                    var current_range = ((ArrayFormulaExpression)expression).Range;
                     // When the range is exactly the array's extent this instance is returned.
                     // Otherwise a new range covering the whole array is returned.
                     if (current_range.Row == range.Row && current_range.Column == range.Column && current_range.Row2 == range.Row2 && current_range.Column2 == range.Column2)

@@ -6,17 +6,8 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Documents.Common;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.Data.Formulas;
-using GrapeCity.Spreadsheet.Extended;
-using GrapeCity.Spreadsheet.UI.Holders;
-using GrapeCity.Spreadsheet.Events.Args;
-using GrapeCity.Spreadsheet.Core.Attributes;
-using GrapeCity.Spreadsheet.Events;
-using GrapeCity.Spreadsheet.UI.UserActions.UndoRedo;
-using GrapeCity.Spreadsheet.UI.UserActions;
 using GrapeCity.Spreadsheet.Core;
 using System.Diagnostics.CodeAnalysis;
-using BinaryCodec = GrapeCity.Spreadsheet.UI.Holders.BinaryCodec;
 
 namespace GrapeCity.Spreadsheet.API
 {
@@ -24,7 +15,7 @@ namespace GrapeCity.Spreadsheet.API
     /// A range made of whole rows, where rows are the unit. A negative start row means every row of
     /// the sheet, and row operations work on the row axis.
     /// </summary>
-    sealed class RowsRange : Range, IAreas
+    sealed class RowsRange : Range, IAreas, IRange
     {
         public RowsRange(
            Worksheet worksheet,
@@ -139,7 +130,7 @@ namespace GrapeCity.Spreadsheet.API
                     return;
                 }
 
-                worksheet._layoutManager.SetRowHidden(row1, row2, value);
+                worksheet._layoutManager.SetRowHidden(row1, row2, value, true);
             }
         }
 
@@ -351,7 +342,7 @@ namespace GrapeCity.Spreadsheet.API
             {
                 // A null value collapses the detail, the same as false.
                 _worksheet._layoutManager.RowOutline.SetDetail(
-                    _row, _row2, value.HasValue && value.Value);
+                    _row, _row2, value.HasValue && value.Value, true, true);
             }
         }
         internal override Outline GetOutLine(

@@ -2,12 +2,8 @@ using System;
 using System.Data;
 using System.IO;
 using GrapeCity.Core;
-using GrapeCity.Spreadsheet.Comparers;
 using GrapeCity.Spreadsheet.PivotTables;
 using GrapeCity.Spreadsheet.Slicers;
-using GrapeCity.Spreadsheet.Converters;
-using GrapeCity.Spreadsheet.Utility;
-using GrapeCity.Spreadsheet.Expressions;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Printing;
@@ -161,7 +157,7 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
 
         public void CircleInvalid() => ((IWorksheet)_worksheet).CircleInvalid();
 
-        public GrapeCity.CalcEngine.CellReference[] CircleInvalid(int maximumCells) => ((IWorksheet)_worksheet).CircleInvalid(maximumCells);
+        public CellReference[] CircleInvalid(int maximumCells) => ((IWorksheet)_worksheet).CircleInvalid(maximumCells);
 
         public void ClearCircles() => ((IWorksheet)_worksheet).ClearCircles();
 

@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet.API.PivotTables
                         // set rather than null; label cells to its left fall through to null.
                         if (columnIndex >= layout.DataRange.Column)
                         {
-                            return new PivotItemsImpl(null, null);
+                            return new PivotItemsImpl((Spreadsheet.PivotTables.PivotField)null, null);
                         }
                     }
                     else if (layout.DataRange.Contains(rowIndex, columnIndex) ||
@@ -117,7 +117,7 @@ namespace GrapeCity.Spreadsheet.API.PivotTables
                     {
                         if (rowIndex >= layout.DataRange.Row)
                         {
-                            return new PivotItemsImpl(null, null);
+                            return new PivotItemsImpl((Spreadsheet.PivotTables.PivotField)null, null);
                         }
                     }
                     else if (layout.DataRange.Contains(rowIndex, columnIndex) ||
@@ -230,7 +230,7 @@ namespace GrapeCity.Spreadsheet.API.PivotTables
                                 return PivotCellType.PivotField;
                             }
                             bool rowLabelEmpty, columnLabelEmpty;
-                            ((Spreadsheet.PivotTables.SpreadsheetPivotTable)pivotTable).DeterminePivotTableLabelCells(rw, cl, pl, out rowLabelEmpty, out columnLabelEmpty);
+                            ((Spreadsheet.SpreadsheetPivotTable)pivotTable).DeterminePivotTableLabelCells(rw, cl, pl, out rowLabelEmpty, out columnLabelEmpty);
                             if (rowLabelEmpty || columnLabelEmpty)
                             {
                                 return PivotCellType.BlankCell;
