@@ -102,6 +102,15 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             return double.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture) / 100000.0;
         }
 
+        /// <summary>
+        /// A GUID as the parts write ids and extension URIs: upper-case hex, in braces when
+        /// withBraces ("{5A5C0F2D-...}"), else without.
+        /// </summary>
+        internal static string ToString(Guid guid, bool withBraces)
+        {
+            return guid.ToString(withBraces ? "B" : "D").ToUpperInvariant();
+        }
+
         /// <summary>A fraction written as ST_Percentage, in thousandths of a percent.</summary>
         internal static string ToExportPercentage(double value)
         {

@@ -17,6 +17,9 @@ using Rectangle = GrapeCity.Drawing.Rectangle;
 
 namespace GrapeCity.Spreadsheet.IO.Pdf
 {
+    // The DrawingML presets of a PatternBrush, not the cell fill patterns of GrapeCity.Spreadsheet.
+    using PatternType = GrapeCity.Drawing.PatternType;
+
     internal sealed partial class PdfPrintingContext : PrintingContext
     {
         #region ConvertToPdf
