@@ -69,6 +69,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         /// <summary>Formula cells whose value must be calculated once the import is done.</summary>
         internal DynamicArray<ImportCell> RecalculateCells = new DynamicArray<ImportCell>(0);
         private Dictionary<Uri, Media> _medias;
+        /// <summary>Dxf id -> 1 + the id of its copy with the fill colours swapped; 0 until made.</summary>
+        private int[] _reversedColorsDxfIds;
 
         public ImportContext()
             : this(null, null)
@@ -157,6 +159,41 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             foreach (char c in letters)
                 map[c] = c;
             return map;
+        }
+
+        /// <summary>
+        /// Makes room in the reversed-colours tracker for every differential format read so far
+        /// (table styles and conditional formats of workbooks whose styles are not flattened).
+        /// </summary>
+        internal void EnsureReversedColorsDxfTracker()
+        {
+            int count = DifferentialFormats._valuesLength;
+            if (_reversedColorsDxfIds == null || _reversedColorsDxfIds.Length < count)
+                Array.Resize(ref _reversedColorsDxfIds, count);
+            DxfIDReversedArrayLength = _reversedColorsDxfIds.Length;
+        }
+
+        /// <summary>
+        /// The id of a copy of the differential format whose fill has its pattern and background
+        /// colours swapped (Fill.SwapColors), made once per format and import.
+        /// </summary>
+        internal int GetReversedColorsDxf(int dxfId)
+        {
+            int reversedId = _reversedColorsDxfIds[dxfId] - 1;
+            if (reversedId < 0)
+            {
+                DifferentialFormatStorage dxfs = DifferentialFormats;
+                StyleData dxf = dxfs.Get(dxfId);
+                if (dxf._fillID >= 0)
+                {
+                    Fill fill = dxfs._workbookStyleStorage._fills.Get(dxf._fillID);
+                    fill.SwapColors();
+                    dxf._fillID = dxfs.InternFill(ref fill);
+                }
+                reversedId = dxfs.InternIndirect(ref dxf);
+                _reversedColorsDxfIds[dxfId] = reversedId + 1;
+            }
+            return reversedId;
         }
 
         /// <summary>Registers a rule under the id its x14 extension names it by.</summary>
