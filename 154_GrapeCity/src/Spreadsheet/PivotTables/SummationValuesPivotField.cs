@@ -184,7 +184,7 @@ internal sealed class SummationValuesPivotField : PivotField
 	/// <summary>
 	/// There are no cache records behind this field, so it returns default empty arrays and false.
 	/// </summary>
-	internal override (DynamicArray<int> originalItemIndexes, bool hasBlankIndex, DynamicArray<int> cachedRecordIndexes) GetIndexBitmap(PivotCacheDefinition pivotCache, int itemIndex)
+	internal override (DynamicArray<int>, bool, DynamicArray<int>) GetIndexBitmap(PivotCacheDefinition pivotCache, int itemIndex)
 	{
 		return default((DynamicArray<int>, bool, DynamicArray<int>));
 	}

@@ -31,7 +31,7 @@ namespace GrapeCity.Spreadsheet.PivotTables.API
 
         public IPivotItem Add(string name, string formula)
         {
-            var field = this._field;
+            var field = this.field;
             field.EnsureCacheLoaded();
             var index = field.CacheField.AddCalculatedItem(field.PivotTable.PivotCache, name, formula);
             // A negative index means the item was rejected and null is returned. On success the

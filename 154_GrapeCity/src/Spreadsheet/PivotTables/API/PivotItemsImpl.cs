@@ -62,7 +62,8 @@ namespace GrapeCity.Spreadsheet.PivotTables.API
                             string fieldValue = WorksheetPivotTableGenerator.FormatValue(worksheet, f, f.GetCaption(j));
                             // For duplicate captions the first position is kept, the same item the
                             // linear scan returns.
-                            _fieldNameMap.TryAdd(fieldValue, i);
+                            if (!_fieldNameMap.ContainsKey(fieldValue))
+                                _fieldNameMap.Add(fieldValue, i);
                         }
                     }
                     if (_fieldNameMap.TryGetValue(name, out var position))

@@ -59,7 +59,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff12.Readers
             }
             else if (count > refs.Length)
             {
-                Array.Resize(ref refs, (int)Math.Max(count, Math.Min((long)refs.Length * 2, Array.MaxLength)));
+                Array.Resize(ref refs, (int)Math.Max(count, Math.Min((long)refs.Length * 2, 0x7FFFFFC7 /* Array.MaxLength, not in net48 */)));
             }
         }
     }
