@@ -91,6 +91,15 @@ namespace GrapeCity.Spreadsheet.PivotTables
 		}
 
 		/// <summary>
+		/// Orders a field's items by their captions (by the cache values when pivotField is null),
+		/// ascending: the order items get when a field is refreshed or re-sorted.
+		/// </summary>
+		public PivotFieldItemComparer(PivotTable pivotTable, PivotField pivotField, PivotCacheField cacheField)
+			: this(pivotTable, pivotField, cacheField, null, SortOrder.Ascending)
+		{
+		}
+
+		/// <summary>
 		/// This constructor fills only the data field. The values and nodes stay null, so Compare
 		/// fails unless something else sets them.
 		/// </summary>
