@@ -1,3 +1,5 @@
+using GrapeCity.Spreadsheet.UI;
+
 namespace GrapeCity.Spreadsheet.API
 {
 	/// <summary>
