@@ -719,7 +719,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                       // example, March 1 in a non-leap year is day 60, which becomes 61, the same
                       // as in a leap year.
                       grpIndex = CalcHelper.ToDate(datetime.ToOADate(), false, true).DayOfYear;
-                      if (datetime.Month >= 3 && !CalcHelper.IsLeapYear(datetime.Year, true))
+                      if (datetime.Month >= 3 && !CalcHelper.IsLeapYearExcelCompatible(datetime.Year))
                         grpIndex++;
                     }
                     else
@@ -976,7 +976,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                 {
                   var dayOfYear = datetime.DayOfYear;
                   // Add one day to March and later months in non-leap years
-                  if (datetime.Month >= 3 && !CalcHelper.IsLeapYear(datetime.Year, true))
+                  if (datetime.Month >= 3 && !CalcHelper.IsLeapYearExcelCompatible(datetime.Year))
                     dayOfYear++;
                   return dayOfYear;
                 }
