@@ -80,7 +80,7 @@ namespace GrapeCity.Spreadsheet.API
 					CfValueType curType = Type;
 					// A criterion with no type yet gets Numeric; an existing type is kept, so
 					// setting 50 on a Percent criterion stores 50 percent.
-					_colorScaleCfRule.SetValue(_colorIndex, CfValue.FromPrimitiveValue(val, (curType == CfValueType.Undefined) ? CfValueType.Numeric : curType));
+					_colorScaleCfRule.SetValue(_colorIndex, CfValue.FromPrimitiveValue(val, (curType == CfValueType.None) ? CfValueType.Numeric : curType));
 				}
 				else if (value != null)
 				{
@@ -90,7 +90,7 @@ namespace GrapeCity.Spreadsheet.API
 					CfValue val = ConditionalFormatting.GetCfValue(worksheet, appliesTo.Row, appliesTo.Column, value.ToString(), (curType == CfValueType.Formula) ? ParseInputMode.Formula : ParseInputMode.Auto, curType);
 					// The parsed type is replaced by the existing type so that assigning a value
 					// never changes how the criterion is evaluated.
-					if (curType != CfValueType.Undefined)
+					if (curType != CfValueType.None)
 						val._type = curType;
 					_colorScaleCfRule.SetValue(_colorIndex, val);
 				}
@@ -263,7 +263,7 @@ namespace GrapeCity.Spreadsheet.API
 					string val = value as string;
 					CfValueType curType = Type;
 					CfValue cfValue = ConditionalFormatting.GetCfValue(worksheet, appliesTo.Row, appliesTo.Column, val, (curType == CfValueType.Formula) ? ParseInputMode.Formula : ParseInputMode.Auto, curType);
-					if (curType != CfValueType.Undefined)
+					if (curType != CfValueType.None)
 						cfValue._type = curType;
 					_iconSetCfRule.SetValue(_iconIndex, cfValue);
 				}
@@ -277,7 +277,7 @@ namespace GrapeCity.Spreadsheet.API
 					if (val._valueType == GrapeCity.CalcEngine.ValueType.Number)
 					{
 						CfValueType curType = Type;
-						_iconSetCfRule.SetValue(_iconIndex, CfValue.FromPrimitiveValue(val._number, (curType == CfValueType.Undefined) ? CfValueType.Numeric : curType));
+						_iconSetCfRule.SetValue(_iconIndex, CfValue.FromPrimitiveValue(val._number, (curType == CfValueType.None) ? CfValueType.Numeric : curType));
 					}
 				}
 				_iconSetConditionImpl.RefreshUI();
