@@ -96,6 +96,12 @@ namespace GrapeCity.CalcEngine
 
         internal static bool IsLeapYearExcelCompatible(int year) => year == 1900 || DateTime.IsLeapYear(year);
 
+        /// <summary>The date and time with its milliseconds dropped (pivot caches keep dates to the second).</summary>
+        internal static DateTime TruncateMillisecond(DateTime dateTime) => new DateTime(dateTime.Ticks - dateTime.Ticks % TimeSpan.TicksPerSecond, dateTime.Kind);
+
+        /// <summary>An OLE Automation date (a serial number) as a date and time without milliseconds.</summary>
+        internal static DateTime FromOADateWithoutMillisecond(double serial) => TruncateMillisecond(DateTime.FromOADate(serial));
+
         internal static int GetDaysInMonth(int year, int month) => DateTime.DaysInMonth(year, month);
 
         /// <summary>
