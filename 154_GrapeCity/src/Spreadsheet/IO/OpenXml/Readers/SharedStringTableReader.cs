@@ -14,7 +14,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
         /// huge array; the map grows by doubling past this.
         /// </summary>
         private const int MaxInitialCapacity = 0x10000;
-        public override SharedStringTable Load(PackagePart packagePart, ImportContext context, SharedStringTable defaultInstance = null)
+        public override SharedStringTable Load(PackagePart packagePart, ImportContext context, SharedStringTable defaultInstance = default)
         {
             SharedStringTable table = SharedStringTable.CreateInstance();
             GenericStorage<string> stringStorage = table._stringStorage;
