@@ -4,11 +4,22 @@ using System.Xml;
 namespace GrapeCity.Spreadsheet.IO.OpenXml
 {
     /// <summary>
-    /// The cfvo steps of the helpers: a conditional format value object (CT_Cfvo and its x14 form)
-    /// read into and written from a CfValue.
+    /// The conditional format steps of the helpers: a value object (CT_Cfvo and its x14 form) read
+    /// into and written from a CfValue, and the icon set names.
     /// </summary>
     internal static partial class OpenXmlHelper
     {
+        /// <summary>
+        /// ST_IconSetType texts by IconSetType value; 0 (no icon set, as a custom icon with none
+        /// is written) is "NoIcons".
+        /// </summary>
+        internal static readonly string[] IconSetTypeTexts =
+        {
+            "NoIcons", "3Arrows", "3ArrowsGray", "3Flags", "3TrafficLights1", "3TrafficLights2", "3Signs", "3Symbols",
+            "3Symbols2", "4Arrows", "4ArrowsGray", "4RedToBlack", "4Rating", "4TrafficLights", "5Arrows", "5ArrowsGray",
+            "5Rating", "5Quarters", "3Stars", "3Triangles", "5Boxes",
+        };
+
         /// <summary>ST_CfvoType texts by CfValueType (the types a cfvo can take).</summary>
         private static string GetCfvoTypeText(CfValueType type)
         {

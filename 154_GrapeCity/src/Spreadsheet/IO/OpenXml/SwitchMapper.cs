@@ -110,5 +110,17 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             }
             return map;
         }
+
+        /// <summary>ST_IconSetType (ConditionalFormattingImport, IconFilter): the name's index in OpenXmlHelper.IconSetTypeTexts.</summary>
+        internal static readonly Dictionary<string, IconSetType> ST_IconSetType = CreateIconSetTypeMap();
+
+        private static Dictionary<string, IconSetType> CreateIconSetTypeMap()
+        {
+            var texts = OpenXmlHelper.IconSetTypeTexts;
+            var map = new Dictionary<string, IconSetType>(texts.Length);
+            for (int i = 0; i < texts.Length; i++)
+                map.Add(texts[i], (IconSetType)i);
+            return map;
+        }
     }
 }
