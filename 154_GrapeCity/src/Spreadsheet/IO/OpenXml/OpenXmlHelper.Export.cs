@@ -1,0 +1,35 @@
+namespace GrapeCity.Spreadsheet.IO.OpenXml
+{
+    /// <summary>
+    /// Small export and import steps of the helpers: whether references fit the .xlsx sheet and
+    /// ST_DispBlanksAs.
+    /// </summary>
+    internal static partial class OpenXmlHelper
+    {
+        /// <summary>
+        /// True when every reference, moved down by rowOffset and right by columnOffset (the header
+        /// rows and columns exported as cells), still lies inside the .xlsx sheet size limits:
+        /// 1,048,576 rows and 16,384 columns.
+        /// </summary>
+        internal static bool IsExportable(Reference[] refs, int rowOffset, int columnOffset)
+        {
+            foreach (var r in refs)
+            {
+                if (r._row2 + rowOffset >= 1048576 || r._column2 + columnOffset >= 16384)
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>ST_DispBlanksAs as the chart writer writes it: "gap" NotPlotted, "span" Interpolated, any other Zero.</summary>
+        internal static DisplayBlanksAs ParseDisplayBlanksAs(string text)
+        {
+            switch (text)
+            {
+                case "gap": return DisplayBlanksAs.NotPlotted;
+                case "span": return DisplayBlanksAs.Interpolated;
+                default: return DisplayBlanksAs.Zero;
+            }
+        }
+    }
+}
