@@ -111,6 +111,15 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             return guid.ToString(withBraces ? "B" : "D").ToUpperInvariant();
         }
 
+        /// <summary>
+        /// A date as xsd:dateTime with no zone (threaded comments' dT, given in UTC and read back as
+        /// UTC).
+        /// </summary>
+        internal static string ToString(DateTime dateTime)
+        {
+            return XmlConvert.ToString(dateTime, XmlDateTimeSerializationMode.Unspecified);
+        }
+
         /// <summary>A fraction written as ST_Percentage, in thousandths of a percent.</summary>
         internal static string ToExportPercentage(double value)
         {
