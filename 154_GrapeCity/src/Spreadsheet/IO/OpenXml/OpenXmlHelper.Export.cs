@@ -1,8 +1,10 @@
+using System.Globalization;
+
 namespace GrapeCity.Spreadsheet.IO.OpenXml
 {
     /// <summary>
-    /// Small export and import steps of the helpers: whether references fit the .xlsx sheet and
-    /// ST_DispBlanksAs.
+    /// Small export and import steps of the helpers: whether references fit the .xlsx sheet,
+    /// ST_DispBlanksAs and the unit values of VML styles.
     /// </summary>
     internal static partial class OpenXmlHelper
     {
@@ -30,6 +32,22 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                 case "span": return DisplayBlanksAs.Interpolated;
                 default: return DisplayBlanksAs.Zero;
             }
+        }
+
+        /// <summary>
+        /// A VML style value such as "39.75pt" (the length characters of text from startIndex): the
+        /// number, and in unit the letters after it ("pt", "in"; empty when there are none). A value
+        /// that is no number is 0.
+        /// </summary>
+        internal static double ParserUnitValue(string text, int startIndex, int length, out string unit)
+        {
+            string value = text.Substring(startIndex, length).Trim();
+            int end = 0;
+            while (end < value.Length && (char.IsDigit(value[end]) || value[end] == '.' || value[end] == '-' || value[end] == '+'))
+                end++;
+            unit = value.Substring(end).Trim();
+            double.TryParse(value.Substring(0, end), NumberStyles.Float, CultureInfo.InvariantCulture, out double number);
+            return number;
         }
     }
 }
