@@ -449,7 +449,7 @@ namespace GrapeCity.Spreadsheet
 					SetValue(row, cellValue._timeSpan);
 					break;
 				case ValueType.AnyObject:
-					SetObject(row, row, cellValue._object);
+					SetObject(row, row, cellValue._obj);
 					break;
 				case ValueType.EmbeddedStringId:
 					SetValue(row, CalcError.Value);
@@ -687,15 +687,15 @@ namespace GrapeCity.Spreadsheet
 					formulaData.SetValue(v._timeSpan);
 					return;
 				case ValueType.AnyObject:
-					formulaData.SetCustomValue(v._object);
+					formulaData.SetCustomValue(v._obj);
 					return;
 				case ValueType.SpilledArray:
 					formulaData._valueType = FormulaData.ValueType.SpilledArray;
-					formulaData.ArrayReference = (CellRange)v._object;
+					formulaData.ArrayReference = (CellRange)v._obj;
 					return;
 				case ValueType.SpilledArrayError:
 					formulaData._valueType = FormulaData.ValueType.SpilledArrayError;
-					formulaData.ArrayReference = (CellRange)v._object;
+					formulaData.ArrayReference = (CellRange)v._obj;
 					return;
 				default:
 					formulaData._valueType = FormulaData.ValueType.Null;
@@ -997,6 +997,37 @@ namespace GrapeCity.Spreadsheet
 		}
 
 		/// <summary>
+		/// Marks the formulas from row to row2 dirty, each formula entry for the rows it covers, and
+		/// pushes the changed rows onto dependentCellsData.
+		/// </summary>
+		internal void SetDirty(int row, int row2, ref DependentCellsData dependentCellsData, bool movingUntouched = false)
+		{
+			for (int rawIndex = GetDataEntryRawIndex(row); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				var entry = _dataBlock.Values[rawIndex];
+				if (entry.RowIndex > row2)
+					break;
+				if (entry.DataType == DataType.Formula && entry.BottomRow > row)
+					entry.SetDirty(this, Math.Max(row, entry.RowIndex), Math.Min(row2, entry.EndRowIndex), ref dependentCellsData, movingUntouched);
+			}
+		}
+
+		/// <summary>
+		/// Marks the formulas from row to row2 dirty straight in the dependency tree.
+		/// </summary>
+		internal void SetDirty(int row, int row2, bool directProcess, bool movingUntouched)
+		{
+			for (int rawIndex = GetDataEntryRawIndex(row); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				var entry = _dataBlock.Values[rawIndex];
+				if (entry.RowIndex > row2)
+					break;
+				if (entry.DataType == DataType.Formula && entry.BottomRow > row)
+					entry.SetDirty(this, Math.Max(row, entry.RowIndex), Math.Min(row2, entry.EndRowIndex), directProcess, movingUntouched);
+			}
+		}
+
+		/// <summary>
 		/// Calculates the formulas from startRow to endRow that are not calculated yet.
 		/// </summary>
 		internal void EnsureCalculated(SpreadEvaluationContext context, int startRow, int endRow)
@@ -1088,6 +1119,35 @@ namespace GrapeCity.Spreadsheet
 		/// The formula data of the row, or (available false) a dummy when the row holds no formula.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
+		/// <summary>
+		/// Calculates the formula at row first when it is not calculated, which can move the formula
+		/// heap; returns the heap's array and sets arrayIndex to the row's slot in it.
+		/// </summary>
+		internal FormulaData[] StartGettingFormulaValue(int row, ref int arrayIndex)
+		{
+			if ((_formulaDataHeap.Values[arrayIndex]._flags & FormulaData.FormulaDataFlags.Calculated) == 0)
+			{
+				EnsureCalculated((SpreadEvaluationContext)_worksheet._workbookSet._calcEngine._evaluationContext, row, row);
+				arrayIndex = GetArrayIndex(row);
+			}
+			return _formulaDataHeap.Values;
+		}
+
+		/// <summary>
+		/// Whether a formula of the entry at entryRawIndex holds a result of the given value type.
+		/// </summary>
+		internal bool ContainsDataType(int entryRawIndex, FormulaData.ValueType valueType)
+		{
+			var entry = _dataBlock.Values[entryRawIndex];
+			if (entry.DataType != DataType.Formula)
+				return false;
+			var formulaDatas = _formulaDataHeap.Values;
+			for (int i = entry.ArrayIndex, end = entry.ArrayIndex + entry.Length; i < end; i++)
+				if (formulaDatas[i]._valueType == valueType)
+					return true;
+			return false;
+		}
+
 		internal ref FormulaData TryGetFormulaDataRef(int row, out bool available)
 		{
 			return ref _dataBlock.Values[GetDataEntryRawIndex(row)].TryGetFormulaDataRef(this, row, out available);

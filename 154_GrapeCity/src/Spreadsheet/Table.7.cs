@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.UI;
-using GrapeCity.Spreadsheet.DocumentStructure;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.Localization;
-using GrapeCity.Spreadsheet.Storage;
 using GrapeCity.Spreadsheet.Slicers;
 using TableColumnCollection = GrapeCity.Spreadsheet.TableColumn[];
 
@@ -19,7 +17,7 @@ namespace GrapeCity.Spreadsheet
         {
             // Find out the calculation events is available.
             WorkbookSet workbookSet = this.workbookSet;
-            CalculationEngine calcEngine = workbookSet.CalcEngine;
+            CalculationEngine calcEngine = workbookSet.CalculationEngine;
             bool onDemand = calcEngine.IsCalculationOnDemandDisabled();
             bool notifyAllChanges = workbookSet.IsCellValueChangedEventAvailable();
 
@@ -1006,7 +1004,7 @@ namespace GrapeCity.Spreadsheet
         public bool SetColumnFormula(int index, String formula, bool alwaysFill = true, bool fillIfEmpty = true)
         {
             WorkbookSet workbookSet = this.workbookSet;
-            CalculationEngine calcEngine = workbookSet.CalcEngine;
+            CalculationEngine calcEngine = workbookSet.CalculationEngine;
 
             // Find out the calculation events is available.
             bool onDemand = calcEngine.IsCalculationOnDemandDisabled();
@@ -1075,7 +1073,7 @@ namespace GrapeCity.Spreadsheet
         {
             // Find out the calculation events is available.
             WorkbookSet workbookSet = this.workbookSet;
-            CalculationEngine calcEngine = workbookSet.CalcEngine;
+            CalculationEngine calcEngine = workbookSet.CalculationEngine;
             bool onDemand = calcEngine.IsCalculationOnDemandDisabled();
             bool notifyAllChanges = workbookSet.IsCellValueChangedEventAvailable();
 
@@ -1173,7 +1171,7 @@ namespace GrapeCity.Spreadsheet
                 worksheet.InvalidateDynamicArrayCell(row, column, 1, 1);
 
                 WorkbookSet workbookSet = this.workbookSet;
-                CalculationEngine calcEngine = workbookSet.CalcEngine;
+                CalculationEngine calcEngine = workbookSet.CalculationEngine;
 
                 bool onDemand = calcEngine.IsCalculationOnDemandDisabled();
                 bool notifyAllChanges = workbookSet.IsCellValueChangedEventAvailable();

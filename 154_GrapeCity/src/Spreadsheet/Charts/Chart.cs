@@ -280,9 +280,12 @@ namespace GrapeCity.Spreadsheet.Charts
             get { return false; }
         }
 
+        /// <summary>
+        /// Whether the group paints in 3-D (the chart's View3D applies only then): the 3-D groups.
+        /// </summary>
         internal virtual bool Is3DImplemented()
         {
-            return false;
+            return Is3D;
         }
 
         internal virtual bool Use3DPlotArea
@@ -380,9 +383,19 @@ namespace GrapeCity.Spreadsheet.Charts
             get { return true; }
         }
 
+        /// <summary>
+        /// The chart style element of the group's data points: the 3-D one for 3-D groups, the line
+        /// one for groups whose series are lines with markers (line, scatter, radar lines), the
+        /// filled one for the others.
+        /// </summary>
         internal virtual ChartElement DataPointChartElement
         {
-            get { return ChartElement.DataPoint; }
+            get
+            {
+                if (Is3D)
+                    return ChartElement.DataPoint3D;
+                return IsSupportedMarker && !FillableSeries && SupportChartElementStyle(ChartElement.DataPointLine) ? ChartElement.DataPointLine : ChartElement.DataPoint;
+            }
         }
 
         internal virtual ErrorBarDirection DefaultErrBarDirection
@@ -955,12 +968,60 @@ namespace GrapeCity.Spreadsheet.Charts
             }
         }
 
+        /// <summary>
+        /// A series taken over from another chart type keeps its data label position only where
+        /// this group supports it (the rule of PlotArea.ResetDataLabelPositionIfNeeded).
+        /// </summary>
+        internal void UpdatePickUpDataLabelPosition(Series series)
+        {
+            var labels = series.DataLabels;
+            if (labels != null && (!SupportDataLabelPosition(labels.DataLabelPosition) || !SupportExportDataLabelPosition()))
+            {
+                labels.DataLabelPosition = DataLabelPosition.Unspecified;
+            }
+        }
+
+        /// <summary>
+        /// The shape properties of a trendline legend entry: the trendlineIndex-th trendline of the
+        /// shown series, in the style's trendline format under its own, in its series' colour.
+        /// </summary>
+        internal ShapeProperties GetTrendlineSpPr(ChartPaintingContext context, int trendlineIndex)
+        {
+            ChartObject chartObject = context.ChartObject;
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                Series series = this[i];
+                if (!series.Visible)
+                    continue;
+                int trendlineCount = series.TrendlineCount;
+                if (trendlineIndex < trendlineCount)
+                {
+                    Trendline trendline = series.GetTrendline(trendlineIndex);
+                    var (colorIndex, colorCount) = GetVaryColor(chartObject, series);
+                    return chartObject.GetChartElementSpPr(ChartElement.Trendline, this, trendline.ShapeProperties).ApplyChartStyleColor(chartObject.ColorStyle, colorIndex, colorCount);
+                }
+                trendlineIndex -= trendlineCount;
+            }
+            return null;
+        }
+
         internal virtual void ResetDataLabelsLayout()
         {
         }
 
+        /// <summary>
+        /// The category text of a point: from the series' category source, else its number (1, 2,
+        /// 3 ...) as the category axis shows it without categories.
+        /// </summary>
         internal virtual string GetCategoryName(ChartPaintingContext context, IDrawingContext drawingContext, int seriesIndex, int axisIndex, int dataPointIndex, bool isCategoryName)
         {
+            IAxisDataSource dataSource = this[seriesIndex].GetCategoryAxisSource(this, false, false, true);
+            if (dataSource != null)
+            {
+                var result = CategoryAxis.GetCategoryText(context.ChartObject, dataSource, -1, axisIndex, ref LinkedNumberFormat.Default);
+                if (result.Success)
+                    return result.Text;
+            }
             return (axisIndex + 1).ToString(CultureInfo.CurrentCulture);
         }
 
@@ -1039,6 +1100,19 @@ namespace GrapeCity.Spreadsheet.Charts
         internal virtual void ClearToMatchStyle(ChartObject chartObject, Series series, bool keepCustomSettingsOnly)
         {
             series.ShapeProperties = ClearToMatchStyle(chartObject, series, -1, series.ShapeProperties, keepCustomSettingsOnly);
+        }
+
+        /// <summary>
+        /// Clears what equals the chart style from the group's series (their parts and formats) and
+        /// its data labels.
+        /// </summary>
+        internal void ClearToMatchStyle(ChartObject chartObject, bool keepCustomSettingsOnly)
+        {
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                this[i].ClearToMatchStyle(chartObject, this, keepCustomSettingsOnly);
+            }
+            _dLbls?.ClearToMatchStyle(chartObject, keepCustomSettingsOnly);
         }
 
         /// <summary>

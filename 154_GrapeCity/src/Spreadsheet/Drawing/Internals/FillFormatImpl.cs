@@ -1,12 +1,12 @@
 using System.IO;
 using GrapeCity.Drawing;
 using GrapeCity.Core;
-using GrapeCity.Bifrost.Formats.Pdf;
 using GrapeCity.Spreadsheet.Charts;
 using GrapeCity.CalcEngine;
 
 namespace GrapeCity.Spreadsheet.Drawing.Internals
 {
+    using PatternType = GrapeCity.Drawing.PatternType;
     /// <summary>
     /// Implements IFillFormat over one or more shapes. _isFill picks fill versus outline, _isText
     /// picks the text run's brush versus the shape's own. Every setter loops over all of _shapes,
@@ -253,7 +253,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
             if (brush == null)
             {
-                brush = ColorFormatImpl.CreateShapeBrush(_workbook, shape, _isText, _isFill);
+                brush = ColorFormatImpl.CreateShapeBrush(_workbook, shape, _isText, _isFill, true);
             }
         }
 
@@ -690,7 +690,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             var pen = sp._lineProperties;
             if (pen == null)
             {
-                pen = new Pen(1.0);
+                pen = new Pen { Width = 1.0 };
                 sp._lineProperties = pen;
                 shape.OnUpdatedLine();
             }
