@@ -238,7 +238,7 @@ namespace GrapeCity.Spreadsheet.PivotTables.API
             var countCount = curField.GetDataFieldItemCount();
             for (int i = 0; i < countCount; i++)
             {
-                var indexesColumn = curField.GetIndexBitmap(pivotTable.PivotCache, i).column;
+                var indexesColumn = curField.GetIndexBitmap(pivotTable.PivotCache, i).Item1;
 
                 // Example: indexes {1,4,7} against an item's rows {4,5,7} leaves {4,7}, newCount
                 // 2. Items with no shared rows are skipped with their subtree.
@@ -275,7 +275,7 @@ namespace GrapeCity.Spreadsheet.PivotTables.API
                     bool sameAxis = selfField.Position < targetField.Position;
                     if (sameAxis)
                     {
-                        var indexesColumn = selfField.GetIndexBitmap(pivotTable.PivotCache, _index).column;
+                        var indexesColumn = selfField.GetIndexBitmap(pivotTable.PivotCache, _index).Item1;
 
                         SetShowDetail(pivotTable, indexesColumn._innerArray, indexesColumn._size, selfField.Position + 1,
                             targetField.Position, _index, selfField.Orientation == PivotFieldOrientation.Row);

@@ -103,8 +103,8 @@ namespace GrapeCity.Spreadsheet.PivotTables.CalcEngine
                     (baseOwner == null || itemIndex < 0) ? itemIndex :
                       baseOwner.GetCacheItemIndex(itemIndex, true);
 
-                    var findValue = cache.GetCalculatedItemValue(cxt.Function, cxt.CalculatedItemData.CalculatedField, baseIndex: itemCacheItemIndex,
-                        baseFormulaOwner: baseOwner, itemOwnerAdd: -1, cxt.CalculatedItemData.IntersectIndexBitmap);
+                    var findValue = cache.GetCalculatedItemValue(cxt.Function, cxt.CalculatedItemData.CalculatedField, itemCacheItemIndex,
+                        baseOwner, -1, cxt.CalculatedItemData.IntersectIndexBitmap);
 
                     // A referenced calculated item that yields no value counts as 0.
                     if (findValue.Type == ValueType.None)
@@ -219,7 +219,7 @@ namespace GrapeCity.Spreadsheet.PivotTables.CalcEngine
                                 // The null second data keeps this nested calculation from taking
                                 // the calculated field path again.
                                 cxt.EnterCalculatedItemContext(dataField, function, itemData, null);
-                                var itemValue = cache.GetCalculatedItemValue(function, itemData.CalculatedField, baseIndex: targetItemIndex, baseFormulaOwner: owner, itemOwnerAdd: -1, itemIndexes);
+                                var itemValue = cache.GetCalculatedItemValue(function, itemData.CalculatedField, targetItemIndex, owner, -1, itemIndexes);
                                 PivotCacheFieldExpression.SetEvaluatedValue(cxt, itemValue, result);
                                 cxt.ExitCalculatedItemContext();
                                 return;
