@@ -48,6 +48,11 @@ namespace GrapeCity.CalcEngine
       return false;
     }
 
+    /// <summary>
+    /// The shared #REF! node.
+    /// </summary>
+    internal static ErrorExpression Ref => Get(CalcError.Reference);
+
     public static ErrorExpression Get(CalcError error)
     {
       return Values[(byte)error - 1];
