@@ -1196,10 +1196,10 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                                         tempExpression = new StructuredReferenceExpression(table, itm, -1);
                                         break;
                                     case 1:
-                                        tempExpression = new StructuredReferenceExpression(table, itm, table._tableColumns[col]._id);
+                                        tempExpression = new StructuredReferenceExpression(table, itm, (int)table._tableColumns[col]._id);
                                         break;
                                     case 2:
-                                        tempExpression = new StructuredReferenceExpression(table, itm, table._tableColumns[col]._id, table._tableColumns[col1]._id);
+                                        tempExpression = new StructuredReferenceExpression(table, itm, (int)table._tableColumns[col]._id, (int)table._tableColumns[col1]._id);
                                         break;
                                 }
                                 break;

@@ -265,7 +265,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
                                     pivotTable._name = new string(characters, 0, reader.ReadValueChunk(buffer, 0, maxCharacters));
                                     break;
                                 case PivotTableAttributes.cacheId:
-                                    pivotTable._cacheId = Converter.ParseUInt32Fast(characters, reader.ReadValueChunk(buffer, 0, maxCharacters));
+                                    pivotTable._cacheId = Converter.ParseUInt32AsInt32Fast(characters, reader.ReadValueChunk(buffer, 0, maxCharacters));
                                     break;
                                 case PivotTableAttributes.dataOnRows:
                                     valueCharCount = reader.ReadValueChunk(buffer, 0, 5);
