@@ -185,6 +185,23 @@ namespace GrapeCity.Spreadsheet
         /// </summary>
         internal Reference GetTableRange() => new Reference(_location.Row, _location.Column, _location.Row2, _location.Column2);
 
+        /// <summary>
+        /// True while the table has no page, row, column or data field: the generator then draws
+        /// only the placeholder borders at its location.
+        /// </summary>
+        internal bool IsEmptyPivotTable() => PageFieldCount == 0 && ColumnFieldCount == 0 && RowFieldCount == 0 && DataFieldCount == 0;
+
+        /// <summary>
+        /// Takes an empty table's placeholder borders off its location before a field is added.
+        /// </summary>
+        internal void ClearEmptyPivotTable()
+        {
+            if (IsEmptyPivotTable())
+            {
+                _worksheet.Cells[_location.Row, _location.Column, _location.Row2, _location.Column2].Borders.ApplyBorder(Border.NoBorder);
+            }
+        }
+
         internal SpreadsheetPivotCacheDefinition PivotCacheDef
         {
             // The cast throws InvalidCastException when the cache is some other cache definition
