@@ -183,6 +183,16 @@ namespace GrapeCity.Spreadsheet
         /// <summary>
         /// The cells the table takes (its location), under which the action manager keeps it.
         /// </summary>
+        /// <summary>
+        /// The caption of the values field (dataCaption): read from the file, or set to the
+        /// localized default when a cache makes a new table.
+        /// </summary>
+        internal string DataCaption
+        {
+            get => _dataCaption;
+            set => _dataCaption = value;
+        }
+
         internal Reference GetTableRange() => new Reference(_location.Row, _location.Column, _location.Row2, _location.Column2);
 
         /// <summary>
