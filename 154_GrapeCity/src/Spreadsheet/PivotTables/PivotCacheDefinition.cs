@@ -216,7 +216,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
             var manager = sheetPivotTable.Worksheet._actionManager;
             var node = new ActionNode(pivotTable);
             // Registers the table's location with its worksheet's action manager.
-            manager.AddRange(sheetPivotTable._location, node);
+            manager.AddRange(sheetPivotTable.GetTableRange(), node);
         }
 
         /// <summary>

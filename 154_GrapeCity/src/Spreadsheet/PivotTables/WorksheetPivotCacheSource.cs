@@ -274,7 +274,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                 {
                     // Defined names are resolved against _worksheet, which scopes sheet-local
                     // names.
-                    _ref = SpreadsheetHelper.GetDefinedNameRef(_definedName, _definedName._workbook, _worksheet, out _);
+                    _ref = (Reference)SpreadsheetHelper.GetDefinedNameRef(_definedName, _definedName._workbook, _worksheet, out _);
                 }
             }
         }
@@ -420,7 +420,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
 
             if (_definedName != null)
             {
-                _ref = SpreadsheetHelper.GetDefinedNameRef(_definedName, _definedName._workbook, _worksheet, out _);
+                _ref = (Reference)SpreadsheetHelper.GetDefinedNameRef(_definedName, _definedName._workbook, _worksheet, out _);
                 return true;
             }
 

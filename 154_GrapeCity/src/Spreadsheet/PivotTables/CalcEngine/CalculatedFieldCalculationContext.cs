@@ -40,9 +40,9 @@ namespace GrapeCity.Spreadsheet.PivotTables.CalcEngine
         internal void Exit()
         {
             // If nothing was pushed, the context becomes inactive by clearing the layout.
-            if (_contextStack.TryPop(out var data))
+            if (_contextStack.Count > 0)
             {
-                (_pivotLayout, Node, _dataField) = data;
+                (_pivotLayout, Node, _dataField) = _contextStack.Pop();
             }
             else
             {

@@ -95,7 +95,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 								RangeReference rangeRef = default;
 								// A ref that fails to parse leaves the table range unchanged.
 								if (FormulaEngine.TryParseA1ReferenceInternal(reader.Value, 0, 0, ref rangeRef))
-									table.Range = rangeRef;
+									table.Range = (Reference)rangeRef;
 								break;
 							case 15: //tableBorderDxfId
 								dxfs.IncreaseRefCount(table.TableBorderDxfId = flatten ? context.GetReversedColorsDxf(dxfMapper[int.Parse(reader.Value, SpreadsheetHelper.InvariantCultureInfo)]) : dxfMapper[int.Parse(reader.Value, SpreadsheetHelper.InvariantCultureInfo)]);
