@@ -293,12 +293,12 @@ namespace GrapeCity.Spreadsheet.PivotTables
             PivotSharedItems clone = new PivotSharedItems();
             clone._attr = _attr;
             if (_items != null)
-                clone._items = _items.Clone(_items.Length);
+                clone._items = ArrayHelper.Clone(_items, _items.Length);
             clone._maxValue = _maxValue;
             clone._minValue = _minValue;
 
             if (CalculatedItemIndexes != null)
-                clone.CalculatedItemIndexes = CalculatedItemIndexes.Clone(_items.Length);
+                clone.CalculatedItemIndexes = ArrayHelper.Clone(CalculatedItemIndexes, _items.Length);
             return clone;
         }
         #endregion

@@ -262,7 +262,7 @@ public class PivotDataField
 
         // Modes that need an extension are written only inside extLst as x14 pivotShowAs, not as
         // the base showDataAs attribute.
-        if (showDataAsString.IsNullOrEmpty() == false && hasExtensionElements == false)
+        if (string.IsNullOrEmpty(showDataAsString) == false && hasExtensionElements == false)
         {
             writer.WriteAttributeString("showDataAs", showDataAsString);
         }
