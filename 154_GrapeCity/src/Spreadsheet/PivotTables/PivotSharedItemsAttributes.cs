@@ -18,6 +18,18 @@ namespace GrapeCity.Spreadsheet.PivotTables
         MixedType = 0x0020,
         Number = 0x0040,
         Integer = 0x0080,
-        LongText = 0x0100
+        LongText = 0x0100,
+
+        // The same bits under the names of the sharedItems attributes (containsString, ...) and
+        // the Has* names some callers use.
+        ContainsSemiMixedTypes = SemiMixedTypes,
+        ContainsDate = DateTime,
+        ContainsString = Text,
+        ContainsBlank = Blank,
+        ContainsNumber = Number,
+        ContainsInteger = Integer,
+        HasDateTime = DateTime,
+        HasNumber = Number,
+        HasString = Text
     }
 }
