@@ -132,6 +132,31 @@ namespace GrapeCity.Spreadsheet
 
 		public void Union(Reference other) => Union(ref other);
 
+		/// <summary>
+		/// Joins other into this block when the two together are exactly one block: one holds the
+		/// other, or they share their rows (columns) and their columns (rows) overlap or touch.
+		/// </summary>
+		public bool TryMerge(ref Reference other, out Reference merged)
+		{
+			merged = this;
+			if (IsEmpty() || other.IsEmpty())
+				return false;
+			if (Contains(ref other))
+				return true;
+			if (other.Contains(ref this))
+			{
+				merged = other;
+				return true;
+			}
+			if ((_row == other._row && _row2 == other._row2 && _column <= other._column2 + 1 && other._column <= _column2 + 1)
+				|| (_column == other._column && _column2 == other._column2 && _row <= other._row2 + 1 && other._row <= _row2 + 1))
+			{
+				merged.Union(ref other);
+				return true;
+			}
+			return false;
+		}
+
 		public void Union(int row, int column, int row2, int column2) => Union(new Reference(row, column, row2, column2));
 
 		/// <summary>Raises maxRow and maxColumn to this block's last row and column where they are lower.</summary>

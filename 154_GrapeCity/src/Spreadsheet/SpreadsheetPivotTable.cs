@@ -3,6 +3,10 @@ using System.Xml;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.PivotTables;
+using GrapeCity.Spreadsheet.PivotTables.API;
+using GrapeCity.Spreadsheet.API.PivotTables;
+using GrapeCity.Spreadsheet.UI;
+using GrapeCity.Spreadsheet.Printing;
 
 namespace GrapeCity.Spreadsheet
 {
@@ -57,16 +61,6 @@ namespace GrapeCity.Spreadsheet
     }
 
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto)]
-    internal struct PivotPageField
-    {
-        internal string _hierarchyUniqueName;
-        internal string _hierarchyDisplayName;
-        internal int _field;
-        internal int _itemIndex;
-        internal int _olapHierarchyIndex;
-    }
-
-    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto)]
     internal struct PivotConditionalFormat
     {
         internal PivotAreaReference[] _pivotAreas;
@@ -102,7 +96,7 @@ namespace GrapeCity.Spreadsheet
     /// <summary>
     /// Pivot table record with its layout, fields, items, formats, filters and style.
     /// </summary>
-    internal sealed class SpreadsheetPivotTable : PivotTables.PivotTable
+    internal sealed class SpreadsheetPivotTable : PivotTables.PivotTable, IPivotTable, CopyableElement
     {
         internal const PivotTableOptions DEFAULT_OPTIONS = PivotTableOptions.ShowMissing | PivotTableOptions.ShowItems | PivotTableOptions.ShowCalcMbrs | PivotTableOptions.VisualTotals | PivotTableOptions.ShowMultipleLabel | PivotTableOptions.ShowDataDropDown | PivotTableOptions.ShowDrill | PivotTableOptions.ShowMemberPropertyTips | PivotTableOptions.ShowDataTips | PivotTableOptions.EnableWizard | PivotTableOptions.EnableDrill | PivotTableOptions.EnableFieldProperties | PivotTableOptions.PreserveFormatting | PivotTableOptions.RowGrandTotals | PivotTableOptions.ColGrandTotals | PivotTableOptions.ShowDropZones | PivotTableOptions.ShowHeaders | PivotTableOptions.Compact | PivotTableOptions.CompactData | PivotTableOptions.Immersive | PivotTableOptions.MultipleFieldFilters | PivotTableOptions.CustomListSort;
         /// <summary>
@@ -147,10 +141,6 @@ namespace GrapeCity.Spreadsheet
         internal int _rowFieldLength;
         internal int[] _colFields;
         internal int _colFieldLength;
-        internal PivotRowColItem[] _rowItems;
-        internal int _rowItemLength;
-        internal PivotRowColItem[] _colItems;
-        internal int _colItemLength;
         internal PivotPageField[] _pageFields;
         internal int _pageFieldLength;
         internal PivotDataField[] _dataFields;
@@ -162,6 +152,8 @@ namespace GrapeCity.Spreadsheet
         internal PivotHierarchy[] _pivotHierarchies;
         internal int _pivotHierarchyLength;
         internal PivotTableStyle _pivotTableStyle;
+        internal TableStyle _tableStyle;
+        private bool _deferLayoutUpdate;
 
         internal PivotFilter[] _filters;
         internal int _filterLength;
@@ -211,6 +203,575 @@ namespace GrapeCity.Spreadsheet
                 _worksheet.Cells[_location.Row, _location.Column, _location.Row2, _location.Column2].Borders.ApplyBorder(Border.NoBorder);
             }
         }
+
+        internal string GrandTotalCaption
+        {
+            get => _grandTotalCaption;
+            set => _grandTotalCaption = value;
+        }
+
+        internal string RowHeaderCaption
+        {
+            get => _rowHeaderCaption;
+            set => _rowHeaderCaption = value;
+        }
+
+        internal string ColumnHeaderCaption
+        {
+            get => _colHeaderCaption;
+            set => _colHeaderCaption = value;
+        }
+
+        /// <summary>
+        /// The style the table is drawn with (its name is the pivotTableStyleInfo name written to
+        /// the file); null draws it without a style.
+        /// </summary>
+        internal TableStyle TableStyleInternal
+        {
+            get => _tableStyle;
+            set
+            {
+                _tableStyle = value;
+                _pivotTableStyle._name = value?.Name;
+            }
+        }
+
+        /// <summary>
+        /// Row layout of the table and of every field: compact (outline with compact labels),
+        /// outline, or tabular (neither).
+        /// </summary>
+        internal LayoutRowType RowAxisLayout
+        {
+            get
+            {
+                if (IsCompactLayout)
+                    return LayoutRowType.Compact;
+                return (Options & PivotTableOptions.Outline) != 0 ? LayoutRowType.Outline : LayoutRowType.Tabular;
+            }
+        }
+
+        internal void SetRowAxisLayout(LayoutRowType layout)
+        {
+            SetOptionsInternal(PivotTableOptions.Compact, layout == LayoutRowType.Compact);
+            SetOptionsInternal(PivotTableOptions.Outline, layout != LayoutRowType.Tabular);
+            for (int i = 0, count = FieldCount; i < count; i++)
+            {
+                var pivotField = PivotFields[i];
+                if (layout == LayoutRowType.Compact)
+                {
+                    pivotField.IsCompactLayout = true;
+                }
+                else
+                {
+                    pivotField.IsOutlineForm = layout == LayoutRowType.Outline;
+                    pivotField.IsCompactLayout = false;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Puts every field's subtotals at the top or the bottom of its group.
+        /// </summary>
+        internal SubtotalLocationType SubtotalLocation
+        {
+            set
+            {
+                for (int i = 0, count = FieldCount; i < count; i++)
+                {
+                    PivotFields[i].LayoutSubtotalLocation = value;
+                }
+            }
+        }
+
+        internal void HideSubtotals()
+        {
+            for (int i = 0, count = FieldCount; i < count; i++)
+            {
+                PivotFields[i].Subtotals = ConsolidationFunction.None;
+            }
+        }
+
+        internal void InsertBlankLine(bool value)
+        {
+            for (int i = 0, count = FieldCount; i < count; i++)
+            {
+                PivotFields[i].InsertBlankRow = value;
+            }
+        }
+
+        /// <summary>
+        /// Repaints the cells of the table (after a style change; the values stay).
+        /// </summary>
+        internal void Repaint()
+        {
+            InvalidateUI();
+        }
+
+        internal void InvalidateUI()
+        {
+            var workbookSet = _worksheet._workbookSet;
+            if (workbookSet._isUIManagerAttached)
+            {
+                var range = GetTableRange();
+                workbookSet._uiManager.Invalidate(_worksheet, range.Row, range.Column, range.Row2, range.Column2, ActionCategory.General, null);
+            }
+        }
+
+        /// <summary>
+        /// Counts the number formats the table's fields and data fields use in the workbook's
+        /// storage (after a load, whose reader sets the ids without counting them).
+        /// </summary>
+        internal void UpdateNumFmtRefCount(ImportContext context, WorkbookStyleStorage styleStorage)
+        {
+            var numberFormats = styleStorage._numberFormats;
+            for (int i = 0, count = FieldCount; i < count; i++)
+            {
+                var numFmtId = PivotFields[i].NumberFormatId;
+                if (numFmtId >= 0)
+                    numberFormats.IncreaseRefCount(numFmtId);
+            }
+            for (int i = 0, count = DataFieldCount; i < count; i++)
+            {
+                var numFmtId = GetDataField(i).NumberFormatId;
+                if (numFmtId >= 0)
+                    numberFormats.IncreaseRefCount(numFmtId);
+            }
+        }
+
+        protected internal override void RemoveNumFmt(int numberFormatId)
+        {
+            if (numberFormatId >= 0)
+                _worksheet.Workbook._styles._workbookStyleStorage._numberFormats.Remove(numberFormatId);
+        }
+
+        protected internal override void IncreaseNumFmtRefCount(int numberFormatId)
+        {
+            if (numberFormatId >= 0)
+                _worksheet.Workbook._styles._workbookStyleStorage._numberFormats.IncreaseRefCount(numberFormatId);
+        }
+
+        /// <summary>
+        /// Stores the data field's format in the workbook (an equal format is shared) and points
+        /// the field at it.
+        /// </summary>
+        protected internal override void SetNumberFormat(PivotDataField pivotDataField, NumberFormat numberFormat)
+        {
+            if (numberFormat._id < 0)
+                return;
+            var workbook = _worksheet.Workbook;
+            int id = workbook._styles._workbookStyleStorage._numberFormats.Intern(numberFormat);
+            pivotDataField.SetNumberFormatId(workbook, id);
+        }
+
+        /// <summary>
+        /// Adds a data field over the pivot field with the function (the cache field's default
+        /// when Automatic) and name; pos -1 adds it last.
+        /// </summary>
+        protected internal override PivotDataField AddDataField(PivotField pivotField, ConsolidationFunction consolidationFunction, string name, int pos = -1)
+        {
+            var pivotDataField = new PivotDataField(pivotField.FieldIndex)
+            {
+                Function = consolidationFunction,
+                Name = name,
+            };
+            AddDataField(pivotDataField, pos);
+            return pivotDataField;
+        }
+
+        // Lays the table out again unless the API deferred it (DeferLayoutUpdate, then Update).
+        private void UpdateLayout()
+        {
+            if (!_deferLayoutUpdate)
+                NotifyUI(false);
+        }
+
+        #region CopyableElement
+
+        public string Name
+        {
+            get => _name;
+            set
+            {
+                _worksheet.PivotTables.UpdatePivotTableName(_name, value, out string errorMessage);
+                if (errorMessage != null)
+                    throw new ArgumentException(errorMessage);
+            }
+        }
+
+        CopyableElement CopyableElement.Clone()
+        {
+            var pivotTable = new SpreadsheetPivotTable(_worksheet);
+            pivotTable.Attach(PivotCache);
+            CopyTo(pivotTable);
+            pivotTable._name = _name;
+            pivotTable._location = _location;
+            pivotTable._tableStyle = _tableStyle;
+            pivotTable._pivotTableStyle = _pivotTableStyle;
+            return pivotTable;
+        }
+
+        void CopyableElement.Delete()
+        {
+        }
+
+        #endregion
+
+        #region IPivotTable
+
+        bool IPivotTable.DataOnRows => DataOnRows;
+
+        IPivotFields IPivotTable.PivotFields => PivotFields;
+
+        IPivotFields IPivotTable.RowFields => new PivotFieldsImpl(this, PivotFieldOrientation.Row);
+
+        IPivotFields IPivotTable.ColumnFields => new PivotFieldsImpl(this, PivotFieldOrientation.Column);
+
+        IPivotFields IPivotTable.DataFields => new PivotFieldsImpl(this, PivotFieldOrientation.Data);
+
+        IPivotFields IPivotTable.PageFields => new PivotFieldsImpl(this, PivotFieldOrientation.Page);
+
+        // The values field; null while the table has no data field placed on an axis.
+        IPivotField IPivotTable.DataPivotField
+        {
+            get
+            {
+                var valuesField = SummationValuesPivotField;
+                return valuesField.Orientation == PivotFieldOrientation.Hidden ? null : new PivotFieldImpl(valuesField);
+            }
+        }
+
+        // Row grand totals are the ColGrandTotals option (ShowGrandTotalForRows), column grand
+        // totals the RowGrandTotals option, as the options command sets them.
+        bool IPivotTable.RowGrand
+        {
+            get => ShowGrandTotalForRows;
+            set => SetOption(PivotTableOptions.ColGrandTotals, value);
+        }
+
+        bool IPivotTable.ColumnGrand
+        {
+            get => ShowGrandTotalForColumns;
+            set => SetOption(PivotTableOptions.RowGrandTotals, value);
+        }
+
+        int IPivotTable.CompactRowIndent
+        {
+            get => Indent;
+            set
+            {
+                Indent = value;
+                UpdateLayout();
+            }
+        }
+
+        bool IPivotTable.DisplayFieldCaptions
+        {
+            get => DisplayFieldCaptions;
+            set => SetOption(PivotTableOptions.ShowHeaders, value);
+        }
+
+        bool IPivotTable.DisplayNullString
+        {
+            get => ShowEmptyValueAs;
+            set => SetOption(PivotTableOptions.ShowMissing, value);
+        }
+
+        string IPivotTable.NullString
+        {
+            get => MissingCaption;
+            set
+            {
+                MissingCaption = value;
+                UpdateLayout();
+            }
+        }
+
+        bool IPivotTable.DisplayErrorString
+        {
+            get => ShowErrorValueAs;
+            set => SetOption(PivotTableOptions.ShowError, value);
+        }
+
+        string IPivotTable.ErrorString
+        {
+            get => ErrorCaption;
+            set
+            {
+                ErrorCaption = value;
+                UpdateLayout();
+            }
+        }
+
+        bool IPivotTable.FieldListSortAscending
+        {
+            get => (Options & PivotTableOptions.FieldListSortAscending) != 0;
+            set => SetOptionsInternal(PivotTableOptions.FieldListSortAscending, value);
+        }
+
+        bool IPivotTable.HasAutoFormat
+        {
+            get => (Options & PivotTableOptions.UseAutoFormatting) != 0;
+            set => SetOptionsInternal(PivotTableOptions.UseAutoFormatting, value);
+        }
+
+        Order IPivotTable.PageFieldOrder
+        {
+            get => (Options & PivotTableOptions.PageOverThenDown) != 0 ? Order.OverThenDown : Order.DownThenOver;
+            set => SetOption(PivotTableOptions.PageOverThenDown, value == Order.OverThenDown);
+        }
+
+        int IPivotTable.PageFieldWrapCount
+        {
+            get => PageFieldWrapCount;
+            set
+            {
+                PageFieldWrapCount = value;
+                UpdateLayout();
+            }
+        }
+
+        bool IPivotTable.PrintDrillIndicators
+        {
+            get => (Options & PivotTableOptions.PrintDrill) != 0;
+            set => SetOptionsInternal(PivotTableOptions.PrintDrill, value);
+        }
+
+        bool IPivotTable.ShowDrillIndicators
+        {
+            get => (Options & PivotTableOptions.ShowDrill) != 0;
+            set => SetOption(PivotTableOptions.ShowDrill, value);
+        }
+
+        string IPivotTable.AlternativeText
+        {
+            get => _altText;
+            set => _altText = value;
+        }
+
+        string IPivotTable.Summary
+        {
+            get => _altTextSummary;
+            set => _altTextSummary = value;
+        }
+
+        /// <summary>
+        /// The table without its page fields (the location); null while the table has no location.
+        /// </summary>
+        IRange IPivotTable.TableRange1
+        {
+            get
+            {
+                var range = GetTableRange();
+                return range.IsEmpty() ? null : _worksheet.Range(range);
+            }
+        }
+
+        /// <summary>
+        /// The table with its page fields: they take rowPageCount rows ending two rows above the
+        /// location (one blank row between), and colPageCount groups of three columns less the
+        /// last gap.
+        /// </summary>
+        IRange IPivotTable.TableRange2
+        {
+            get
+            {
+                var range = GetTableRange();
+                if (range.IsEmpty())
+                    return null;
+                if (_rowPageCount > 0)
+                {
+                    range = new Reference(range.Row - 1 - _rowPageCount, range.Column, range.Row2,
+                        Math.Max(range.Column2, range.Column + _colPageCount * 3 - 2));
+                }
+                return _worksheet.Range(range);
+            }
+        }
+
+        /// <summary>
+        /// The values area: the location from its first data row and column.
+        /// </summary>
+        IRange IPivotTable.DataBodyRange
+        {
+            get
+            {
+                var range = GetTableRange();
+                return _worksheet.Range(new Reference(range.Row + _firstDataRow, range.Column + _firstDataCol, range.Row2, range.Column2));
+            }
+        }
+
+        bool IPivotTable.AllowMultipleFilters
+        {
+            get => (Options & PivotTableOptions.MultipleFieldFilters) != 0;
+            set
+            {
+                // Turning it off drops the table's label and value filters (the options command
+                // keeps them for its undo and adds them back).
+                if (!value && FilterCount > 0)
+                    ReplaceFilters(new PivotFilter[0]);
+                SetOption(PivotTableOptions.MultipleFieldFilters, value);
+            }
+        }
+
+        ITableStyle IPivotTable.TableStyle
+        {
+            get => _tableStyle;
+            set
+            {
+                TableStyleInternal = (TableStyle)value;
+                Repaint();
+            }
+        }
+
+        internal ITableStyle TableStyle
+        {
+            get => _tableStyle;
+            set => ((IPivotTable)this).TableStyle = value;
+        }
+
+        void IPivotTable.ClearAllFilters()
+        {
+            ClearFilters();
+            UpdateLayout();
+        }
+
+        ICalculatedFields IPivotTable.CalculatedFields => new CalculatedFieldsImpl(this);
+
+        IPivotFormulas IPivotTable.PivotFormulas => new PivotFormulasImpl(PivotCache);
+
+        bool IPivotTable.ShowTableStyleRowHeaders
+        {
+            get => _pivotTableStyle.ShowRowHeaders;
+            set
+            {
+                _pivotTableStyle.ShowRowHeaders = value;
+                Repaint();
+            }
+        }
+
+        bool IPivotTable.ShowTableStyleColumnHeaders
+        {
+            get => _pivotTableStyle.ShowColumnHeaders;
+            set
+            {
+                _pivotTableStyle.ShowColumnHeaders = value;
+                Repaint();
+            }
+        }
+
+        bool IPivotTable.ShowTableStyleRowStripes
+        {
+            get => _pivotTableStyle.ShowRowStripes;
+            set
+            {
+                _pivotTableStyle.ShowRowStripes = value;
+                Repaint();
+            }
+        }
+
+        bool IPivotTable.ShowTableStyleColumnStripes
+        {
+            get => _pivotTableStyle.ShowColumnStripes;
+            set
+            {
+                _pivotTableStyle.ShowColumnStripes = value;
+                Repaint();
+            }
+        }
+
+        string IPivotTable.CompactLayoutColumnHeader
+        {
+            get => _colHeaderCaption;
+            set
+            {
+                _colHeaderCaption = value;
+                UpdateLayout();
+            }
+        }
+
+        string IPivotTable.CompactLayoutRowHeader
+        {
+            get => _rowHeaderCaption;
+            set
+            {
+                _rowHeaderCaption = value;
+                UpdateLayout();
+            }
+        }
+
+        string IPivotTable.GrandTotalName
+        {
+            get => _grandTotalCaption;
+            set
+            {
+                _grandTotalCaption = value;
+                UpdateLayout();
+            }
+        }
+
+        WorksheetReference IPivotTable.Location => new WorksheetReference(_worksheet, GetTableRange());
+
+        IPivotField IPivotTable.AddDataField(IPivotField field, string caption, ConsolidationFunction function)
+        {
+            var pivotDataField = AddDataField(((IPivotFieldInternal)field).PivotField, function, caption);
+            UpdateLayout();
+            return new PivotDataFieldImpl(pivotDataField, this);
+        }
+
+        IPivotCache IPivotTable.PivotCache => PivotCacheDef;
+
+        LayoutRowType IPivotTable.RowAxisLayout
+        {
+            get => RowAxisLayout;
+            set
+            {
+                SetRowAxisLayout(value);
+                UpdateLayout();
+            }
+        }
+
+        SubtotalLocationType IPivotTable.SubtotalLocation
+        {
+            set
+            {
+                SubtotalLocation = value;
+                UpdateLayout();
+            }
+        }
+
+        bool IPivotTable.RepeatAllLabels
+        {
+            get => GetRepeatLabels();
+            set
+            {
+                SetRepeatLabels(value);
+                UpdateLayout();
+            }
+        }
+
+        bool IPivotTable.DeferLayoutUpdate
+        {
+            get => _deferLayoutUpdate;
+            set => _deferLayoutUpdate = value;
+        }
+
+        void IPivotTable.Update() => Update();
+
+        /// <summary>
+        /// Lays the table out again from its cache (after a refresh of the cache, or deferred
+        /// changes).
+        /// </summary>
+        internal void Update()
+        {
+            NotifyUI(false);
+        }
+
+        private void SetOption(PivotTableOptions option, bool value)
+        {
+            SetOptionsInternal(option, value);
+            UpdateLayout();
+        }
+
+        #endregion
 
         internal SpreadsheetPivotCacheDefinition PivotCacheDef
         {

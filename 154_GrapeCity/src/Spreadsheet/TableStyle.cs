@@ -228,7 +228,7 @@ namespace GrapeCity.Spreadsheet
                             var pivotTable = (PivotTables.IPivotTable)cacheDefinition.GetPivotTable(j);
                             if (pivotTable.TableStyle == this)
                             {
-                                var table = (PivotTables.SpreadsheetPivotTable)pivotTable;
+                                var table = (SpreadsheetPivotTable)pivotTable;
                                 table.TableStyleInternal = (TableStyle)book.DefaultPivotTableStyle;
                                 if (undo) table.NotifyUI(recalc: false);
                             }

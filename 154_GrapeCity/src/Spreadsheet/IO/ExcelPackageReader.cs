@@ -5,7 +5,6 @@ using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO;
 using GrapeCity.Spreadsheet.IO.Biff12;
 using GrapeCity.Spreadsheet.IO.Biff8;
-using GrapeCity.Spreadsheet.IO.Common;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Readers;
 using GrapeCity.Spreadsheet.Slicers;
@@ -58,7 +57,7 @@ namespace GrapeCity.Spreadsheet.IO
             this.RegisterPackagePartReader<WorkbookStyleStorage>(new StylesReader(), @override);
             this.RegisterPackagePartReader<Theme>(new ThemeReader(), @override);
             this.RegisterPackagePartReader<Table>(new TableReader(), @override);
-            this.RegisterPackagePartReader<Spreadsheet.PivotTables.SpreadsheetPivotTable>(new PivotTableReader(), @override);
+            this.RegisterPackagePartReader<SpreadsheetPivotTable>(new PivotTableReader(), @override);
             this.RegisterPackagePartReader<Spreadsheet.PivotTables.SpreadsheetPivotCacheDefinition>(new PivotCacheDefinitionReader(), @override);
             this.RegisterPackagePartReader<Spreadsheet.PivotTables.PivotCacheRecords>(new PivotCacheRecordsReader(), @override);
             this.RegisterPackagePartReader<WorksheetDrawing>(new DrawingReader(), @override);

@@ -1,5 +1,4 @@
 using System.Xml;
-using GrapeCity.Spreadsheet.NumberFormat;
 using System.Diagnostics.CodeAnalysis;
 
 namespace GrapeCity.Spreadsheet.PivotTables

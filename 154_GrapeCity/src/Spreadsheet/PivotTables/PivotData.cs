@@ -1,5 +1,4 @@
 using GrapeCity.CalcEngine;
-using GrapeCity.CalcEngine.Functions;
 using System;
 
 namespace GrapeCity.Spreadsheet.PivotTables

@@ -1,6 +1,5 @@
 using GrapeCity.CalcEngine;
 using static GrapeCity.CalcEngine.ArrayHelper;
-using GrapeCity.Spreadsheet.FormulaEngine;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.UI;
 using System;

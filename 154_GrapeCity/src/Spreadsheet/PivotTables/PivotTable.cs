@@ -4,8 +4,6 @@ using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Readers;
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.Evaluation;
-using GrapeCity.Spreadsheet.Collections;
 using System.ComponentModel;
 
 

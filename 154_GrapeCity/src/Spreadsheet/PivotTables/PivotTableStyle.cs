@@ -1,4 +1,3 @@
-using GrapeCity.CalcEngine.Serialization;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using System.Runtime.InteropServices;
 using System.Xml;

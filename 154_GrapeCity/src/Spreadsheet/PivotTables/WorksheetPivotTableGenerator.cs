@@ -118,7 +118,7 @@ internal class WorksheetPivotTableGenerator : PivotTableGenerator
         }
     }
 
-    private void SetAlignmentAndWrapText(PivotLayout pivotLayout, API.Range range, PivotField field, bool isFieldCaption = false)
+    private void SetAlignmentAndWrapText(PivotLayout pivotLayout, GrapeCity.Spreadsheet.API.Range range, PivotField field, bool isFieldCaption = false)
     {
         if (field.Orientation == PivotFieldOrientation.Row)
         {

@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Runtime.CompilerServices;
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.Data.Validation;
-using GrapeCity.Spreadsheet.Data.Validation.ListValidation;
 
 namespace GrapeCity.Spreadsheet.IO.Biff12
 {

@@ -6,22 +6,7 @@ using System.Text;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using GrapeCity.CalcEngine;
-using GrapeCity.Reflection;
-using GrapeCity.Spreadsheet.Collections;
-using GrapeCity.Spreadsheet.Collections.Generic;
-using GrapeCity.Spreadsheet.Data.SparkLines;
-using GrapeCity.Spreadsheet.Data.Validation;
-using GrapeCity.Spreadsheet.Data.Validation.ListValidation;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.FormattingModels;
-using GrapeCity.Spreadsheet.FormattingModels.Borders;
-using GrapeCity.Spreadsheet.IO.OpenXml.ConditionalFormatting;
-using GrapeCity.Spreadsheet.Shapes;
-using GrapeCity.Spreadsheet.Styles;
-using GrapeCity.Spreadsheet.Styles.ConditionalFormatting;
-using GrapeCity.Spreadsheet.Styles.Dxf;
-using GrapeCity.Spreadsheet.Styles.Numbers;
-using GrapeCity.Spreadsheet.Styles.TableStyles;
 
 namespace GrapeCity.Spreadsheet.IO.Biff12
 {

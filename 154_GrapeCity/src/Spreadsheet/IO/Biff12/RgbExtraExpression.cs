@@ -1,6 +1,4 @@
 using System;
-using GrapeCity.Spreadsheet.Media;
-using GrapeCity.Spreadsheet.Win32;
 using GrapeCity.CalcEngine;
 
 #pragma warning disable 618,1574

@@ -5,10 +5,7 @@ using System.Security;
 using System.Security.Cryptography;
 using System.Resources;
 using GrapeCity.Spreadsheet;
-using GrapeCity.Spreadsheet.Lookup;
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.Formula;
-using GrapeCity.Spreadsheet.Media;
 namespace GrapeCity.Spreadsheet.IO.Biff8
 {
         internal sealed class Obj

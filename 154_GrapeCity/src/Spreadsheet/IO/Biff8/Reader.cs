@@ -1,27 +1,19 @@
 using GrapeCity.CalcEngine;
-using GrapeCity.CalcEngine.CalculationSources;
 using GrapeCity.Spreadsheet.Axis;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Drawing.Charts;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.Printing;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.Data.Filter;
-using GrapeCity.Spreadsheet.Data.Sort;
-using GrapeCity.Spreadsheet.DataValidation;
-using GrapeCity.Spreadsheet.FormatCondition;
 using GrapeCity.Spreadsheet.IO.Biff12;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Readers;
 using GrapeCity.Spreadsheet.Localization;
-using GrapeCity.Spreadsheet.PivotTable;
 using GrapeCity.Spreadsheet.Storages;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
-using GrapeCity.Spreadsheet.CalcEngine.FormulaFunctions;
 using static GrapeCity.Spreadsheet.IO.OpenXml.Readers.WorksheetReader;
 
 namespace GrapeCity.Spreadsheet.IO.Biff8

@@ -5,7 +5,6 @@ using System.IO;
 
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Drawing.Shapes;
 using GrapeCity.Core;
 using GrapeCity.Spreadsheet.Helpers;
 using GrapeCity.Spreadsheet.IO.OpenXml;

@@ -5,13 +5,11 @@ using System.Linq;
 using System.Numerics;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.MarkedContent;
-using GrapeCity.Documents.Pdf.Metadata;
 using GrapeCity.Documents.Pdf.Structure;
 using GrapeCity.Documents.Text;
 using TextLayout = GrapeCity.Documents.Text.TextLayout;
 using TextFormat = GrapeCity.Documents.Text.TextFormat;
 using GrapeCity.Drawing;
-using GrapeCity.Spreadsheet.Core.CalcEngine;
 using GrapeCity.Spreadsheet.Printing;
 using Rectangle = GrapeCity.Drawing.Rectangle;
 

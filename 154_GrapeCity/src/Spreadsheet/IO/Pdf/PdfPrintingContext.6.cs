@@ -1,7 +1,5 @@
 using GrapeCity.Drawing;
 using GrapeCity.Drawing.Effects;
-using GrapeCity.Drawing.Gradients;
-using GrapeCity.Drawing.RenderContext;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.FormControls;
@@ -17,7 +15,6 @@ using Color = GrapeCity.Drawing.Color;
 using DashStyle = GrapeCity.Drawing.DashStyle;
 using FontStyle = GrapeCity.Drawing.FontStyle;
 using FontWeight = GrapeCity.Spreadsheet.Drawing.FontWeight;
-using GrapeCity.Spreadsheet.Drawing.TableStyle;
 using System.Numerics;
 using TextAlignment = GrapeCity.Drawing.TextAlignment;
 using Point = GrapeCity.Drawing.Point;

@@ -1,7 +1,5 @@
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.PivotTables.CalcEngine;
-using GrapeCity.Spreadsheet.SheetPanel;
-using GrapeCity.Spreadsheet.SheetPanel.EditElement;
 
 namespace GrapeCity.Spreadsheet.PivotTables.API
 {

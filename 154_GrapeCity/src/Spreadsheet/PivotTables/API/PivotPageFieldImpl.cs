@@ -222,7 +222,7 @@ namespace GrapeCity.Spreadsheet.PivotTables.API
         {
             // Clearing all filters also removes page-field selections, which the label and value
             // variants leave alone.
-            this.PivotField.ClearFilters(deletePageFields: true);
+            this.PivotField.ClearFilters(true);
 
             OnAfterChangedFilter();
         }
@@ -271,7 +271,7 @@ namespace GrapeCity.Spreadsheet.PivotTables.API
             set
             {
                 // Writing applies to every item of the field.
-                PivotFieldImpl.SetHideDetail(this.PivotField, !value, allItems: true);
+                PivotFieldImpl.SetHideDetail(this.PivotField, !value, true);
             }
         }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using GrapeCity.CalcEngine;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.Data.Charts;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.Localization;
 

@@ -1,6 +1,5 @@
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.IO.Packaging;
-using GrapeCity.Spreadsheet.Internal;
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using GrapeCity.Spreadsheet.Internal;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.IO.Packaging;
 using System;

@@ -7,13 +7,9 @@ using GrapeCity.Spreadsheet.Storages;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Axis;
 using GrapeCity.Spreadsheet.CalcEngine;
-using GrapeCity.Spreadsheet.Excel;
-using GrapeCity.Spreadsheet.Extensibility;
 using GrapeCity.Spreadsheet.Slicers;
-using GrapeCity.Spreadsheet.Phonetics;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Metadata;
-using GrapeCity.Spreadsheet.Drawing.Excel;
 using GrapeCity.IO.Packaging;
 
 namespace GrapeCity.Spreadsheet.IO.Biff12.Readers

@@ -1,5 +1,4 @@
 using GrapeCity.IO.Packaging;
-using GrapeCity.Spreadsheet.Externals;
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;

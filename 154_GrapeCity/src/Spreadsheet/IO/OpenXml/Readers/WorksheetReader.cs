@@ -13,7 +13,6 @@ using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet.Axis;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Exchangeable;
 using GrapeCity.Spreadsheet.IO.Exchangeable;
 using GrapeCity.Spreadsheet.Metadata;
 using GrapeCity.Spreadsheet.Printing;

@@ -1,4 +1,3 @@
-using GrapeCity.Globalization;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Drawing;
 using GrapeCity.Core;
