@@ -12,6 +12,13 @@ namespace GrapeCity.CalcEngine
         internal const string FALSE = "FALSE";
 
         /// <summary>
+        /// The BIFF8 sheet size (65,536 rows, 256 columns): the relative row and column offsets of its
+        /// formula records (RgceLocRel) are stored in 16 and 8 bits and wrap by it.
+        /// </summary>
+        internal const int WorksheetRowCount = 65536;
+        internal const int WorksheetColumnCount = 256;
+
+        /// <summary>
         /// One entry per <see cref="BuiltinFunction"/>: its member name, the least and most argument
         /// counts and attribute letters: the returned type (n number, t text, e error, d date, T time,
         /// r reference, a array, v variant; none for logical), V volatile, S spillable, Y dynamic-array

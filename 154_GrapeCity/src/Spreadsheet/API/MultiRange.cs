@@ -1473,8 +1473,8 @@ namespace GrapeCity.Spreadsheet.API
                     else if (cacheField.IsGroupField && cacheField.GetMappingIndexes() == null)
                     {
                         var baseType = Spreadsheet.PivotTables.API.PivotFieldImpl.GetDataType(field, true);
-                        if (baseType == PivotFieldDataType.NUMBER ||
-                            baseType == PivotFieldDataType.DATE)
+                        if (baseType == PivotFieldDataType.Number ||
+                            baseType == PivotFieldDataType.Date)
                         {
                             var baseField = pivotTable.GetField(cacheField.BaseField);
                             return pivotTable.Ungroup(baseField, default);

@@ -647,11 +647,11 @@ namespace GrapeCity.Spreadsheet.API
                             {
                                 if (cacheField.GetMappingIndexes() == null)
                                 {
-                                    var dataType = pivotField.GetDataType(true);
+                                    var dataType = Spreadsheet.PivotTables.API.PivotFieldImpl.GetDataType(pivotField, true);
 
                                     // Numeric and date ranging groups are undone on their base
                                     // field, not on the group field.
-                                    if (dataType == PivotFieldDataType.DateTime || dataType == PivotFieldDataType.Number)
+                                    if (dataType == PivotFieldDataType.Date || dataType == PivotFieldDataType.Number)
                                     {
                                         return pivotTable.Ungroup(pivotTable.GetField(cacheField.BaseField));
                                     }

@@ -241,7 +241,7 @@ namespace GrapeCity.Spreadsheet.Data
                     Type listType = ItemType;
                     if (ItemPropertyCount > 0)
                     {
-                        PropertyDescriptorCollection pc = GetProperties(_itemType);
+                        PropertyDescriptorCollection pc = GetProperties(_itemType, false);
                         PropertyDescriptor property = pc[datacolumn];
                         if (property != null)
                             columnName = property.Name;
@@ -286,7 +286,7 @@ namespace GrapeCity.Spreadsheet.Data
 
                 if (value is System.Data.DataViewManager)
                 {
-                    value = GetDataView();
+                    value = GetDataView(false);
                 }
                 else if (obj is System.Collections.IList)
                 {
@@ -594,7 +594,7 @@ namespace GrapeCity.Spreadsheet.Data
                                 }
                                 else
                                 {
-                                    PropertyDescriptorCollection pc = GetProperties(ItemType);
+                                    PropertyDescriptorCollection pc = GetProperties(ItemType, false);
                                     PropertyDescriptor pd = pc[itemColumn];
                                     if (newValue != null && newValue.GetType() != pd.PropertyType)
                                     {
@@ -1123,7 +1123,7 @@ namespace GrapeCity.Spreadsheet.Data
                                 // without touching real data.
                                 object testobj = Activator.CreateInstance(cType);
                                 int columnIndex = GetDataSourceColumn(column);
-                                PropertyDescriptorCollection pc = GetProperties(cType);
+                                PropertyDescriptorCollection pc = GetProperties(cType, false);
                                 PropertyDescriptor property = pc[columnIndex];
                                 {
                                     // if same type skip conversion for possible constraint exception

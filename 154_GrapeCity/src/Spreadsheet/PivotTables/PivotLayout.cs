@@ -2493,7 +2493,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                     // its range. A negative index, or a row field, takes the row test.
                     if ((childLayoutIndex < 0 || nodeField.Orientation == PivotFieldOrientation.Row
                             ? IsIntersected(node, childLayoutIndex)
-                            : node.Range.IsColumnIntersected(childLayoutIndex))
+                            : node.Range.IsColumnIntersected(childLayoutIndex, childLayoutIndex))
                         && node.ContainNode(childField, childItemIndex))
                     {
                         return node.ItemIndex;
@@ -2582,10 +2582,10 @@ namespace GrapeCity.Spreadsheet.PivotTables
                             if (rowLayoutNode.DataField != null)
                                 return rowLayoutNode.DataField.Position;
 
-                            var range = rowLayoutNode.Range;
+                            var nodeRange = rowLayoutNode.Range;
                             if (rowLayoutNode.Field.IsSummationValuesField)
                             {
-                                return row - range.Row;
+                                return row - nodeRange.Row;
                             }
                             var rowLayoutNodeSubtotalRange = rowLayoutNode.SubtotalRange;
                             if (rowLayoutNodeSubtotalRange.IsRowIntersected(row, row))
@@ -2593,12 +2593,12 @@ namespace GrapeCity.Spreadsheet.PivotTables
                                 return (row - rowLayoutNodeSubtotalRange.Row) % dataFieldCount;
                             }
 
-                            if (row > range.Row)
+                            if (row > nodeRange.Row)
                             {
                                 // The data fields take the last rows of the node. For example,
                                 // Row2 = 12 with 3 fields starts at 10, so row 11 gives 1 and row
                                 // 9 gives -2.
-                                var beginRow = range.Row2 - dataFieldCount + 1;
+                                var beginRow = nodeRange.Row2 - dataFieldCount + 1;
                                 return beginRow <= row ? row - beginRow : -2;
                             }
                         }

@@ -896,7 +896,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
         internal void RemoveCalculatedField(PivotField calculatedField)
         {
             var fieldIndex = calculatedField.FieldIndex;
-            _pivotCache.RemoveCacheField(calculatedField.CacheField.FieldIndex);
+            _pivotCache.RemoveCacheField(calculatedField.CacheField.FieldIndex, -1);
             for (int i = _dataFields._size - 1; i >= 0; i--)
             {
                 var pdf = _dataFields._innerArray[i];

@@ -28,6 +28,19 @@ internal sealed class PivotTableCollection : KeyedCollection2<SpreadsheetPivotTa
 
 	IPivotTable IPivotTables.this[string name] => this[name];
 
+	/// <summary>
+	/// Adds a table whose name the caller made unique (a copied table renamed, a new table with a
+	/// generated name).
+	/// </summary>
+	internal void Add(SpreadsheetPivotTable pivotTable) => Append(pivotTable);
+
+	internal void AddInternal(SpreadsheetPivotTable pivotTable) => Append(pivotTable);
+
+	/// <summary>
+	/// Takes the table out of the collection only; its cache and action range are the caller's.
+	/// </summary>
+	internal void RemovePrivateTable(string name) => RemoveByName(name);
+
 	internal bool IsValid(string oldName, string newName, out string errorMsg)
 	{
 		// An unchanged name always passes, even though the table itself holds that name.

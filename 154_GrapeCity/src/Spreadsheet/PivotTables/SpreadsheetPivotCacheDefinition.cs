@@ -177,13 +177,13 @@ namespace GrapeCity.Spreadsheet.PivotTables
                 AddPivotTable(pt);
 
                 for (int i = 0, count = FieldCount; i < count; i++)
-                    AddPivotField(pt, this[i]);
+                    AddPivotField(pt, this[i], 0);
 
                 // The table is added to the sheet before the style and UI refresh. RefreshUI then
                 // lays it out at its location.
                 worksheet.PivotTables.AddInternal(pt);
 
-                pt.TableStyleInternal = workbook.DefaultPivotTableStyle;
+                pt.TableStyleInternal = (TableStyle)workbook.DefaultPivotTableStyle;
                 pt._pivotTableStyle.ShowRowHeaders = true;
                 pt._pivotTableStyle.ShowColumnHeaders = true;
                 pt._pivotTableStyle.ShowLastColumn = true;

@@ -467,7 +467,7 @@ namespace GrapeCity.Spreadsheet.PivotTables.API
                     var pageFilterCount = pivotTable.GetFiltersCount(pivotField);
                     if (pageFilterCount > 0)
                     {
-                        pivotTable.RemoveFilters(pivotField.FieldIndex);
+                        pivotTable.RemoveFilters(pivotField.FieldIndex, null);
                     }
                 }
 

@@ -188,10 +188,10 @@ namespace GrapeCity.Spreadsheet.PivotTables.API
                             // the raw value, so "=A" against a stored "A" still counts as a change
                             // and refreshes.
                             calculatedItem.Formula =
-                                value.StartsWith("=") ? value[1..] : value;
+                                value.StartsWith("=") ? value.Substring(1) : value;
                             // The formula lives in the pivot cache, so only a full refresh
                             // recomputes the values; the pivot style is kept.
-                            pivotCache.Refresh(keepPivotStyle: true);
+                            pivotCache.Refresh(true);
                         }
                     }
                 }
@@ -214,7 +214,7 @@ namespace GrapeCity.Spreadsheet.PivotTables.API
                 var pivotCache = pivotField.PivotTable.PivotCache;
 
                 pivotCache.RemoveCalculateItem(pivotField.CacheField, fieldItem.CacheItemIndex);
-                pivotCache.Refresh(keepPivotStyle: true);
+                pivotCache.Refresh(true);
             }
         }
 

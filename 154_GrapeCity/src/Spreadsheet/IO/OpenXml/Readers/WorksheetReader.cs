@@ -1340,7 +1340,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 												else
 												{
 													reader.Read();
-													if (!fmlEngine.Parse(characters, reader.ReadValueChunk(buffer, 0, 32767), out formula, false, forHIN: false))
+													if (!fmlEngine.Parse(characters, reader.ReadValueChunk(buffer, 0, 32767), out formula, false))
 													{
 														f_has_child_nodes = false;
 													}
@@ -1388,7 +1388,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 													continue;
 												}
 												reader.Read();
-												if (fmlEngine.Parse(characters, reader.ReadValueChunk(buffer, 0, 32767), out formula, false, forHIN: false))
+												if (fmlEngine.Parse(characters, reader.ReadValueChunk(buffer, 0, 32767), out formula, false))
 												{
 													if (curreExchangeDynamicArrayOption || (exchangeDynamicArrayOption && !hasDynamicArrayFormula))
 													{
@@ -1422,7 +1422,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 													fmlEngine.ContextRow = rowIndex;
 													fmlEngine.ContextColumn = cellIndex;
 													reader.Read();
-													if (fmlEngine.Parse(characters, reader.ReadValueChunk(buffer, 0, 32767), out formula, false, forHIN: false))
+													if (fmlEngine.Parse(characters, reader.ReadValueChunk(buffer, 0, 32767), out formula, false))
 													{
 														if (curreExchangeDynamicArrayOption || (exchangeDynamicArrayOption && !hasDynamicArrayFormula))
 														{
@@ -1523,7 +1523,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 														}
 													}
 													reader.Read();
-													columnDatas[cellIndex].ImportFormulaValue(rowIndex, FormulaEngine.ParseCalcError(buffer, reader.ReadValueChunk(buffer, 0, 32767)));
+													columnDatas[cellIndex].ImportFormulaValue(rowIndex, FormulaEngine.ParseCalcError(new string(buffer, 0, reader.ReadValueChunk(buffer, 0, 32767))));
 													reader.Read();
 													continue;
 												// IM_V_SS:<v>SharedString
@@ -1609,7 +1609,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 													}
 												}
 												reader.Read();
-												columnDatas[cellIndex].ImportValue(rowIndex, FormulaEngine.ParseCalcError(buffer, reader.ReadValueChunk(buffer, 0, 32767)));
+												columnDatas[cellIndex].ImportValue(rowIndex, FormulaEngine.ParseCalcError(new string(buffer, 0, reader.ReadValueChunk(buffer, 0, 32767))));
 												reader.Read();
 												continue;
 											// IM_V_SS:<v>SharedString
