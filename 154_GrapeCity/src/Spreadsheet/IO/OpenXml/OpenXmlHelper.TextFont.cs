@@ -10,6 +10,17 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
     internal static partial class OpenXmlHelper
     {
         /// <summary>
+        /// Reads the theme's a:font element the reader is on (script, typeface: what the theme
+        /// writer writes for each supplemental font).
+        /// </summary>
+        internal static void ReadCT_SupplementalFont(this XmlReader reader, ref SupplementalFont font)
+        {
+            font._script = reader.GetAttribute("script");
+            font._typeface = reader.GetAttribute("typeface");
+            reader.IgnoreReadingElement();
+        }
+
+        /// <summary>
         /// Reads the CT_TextFont element the reader is on (typeface, pitchFamily, charset; charset
         /// is 1, the default character set, when absent) into font. The reader is left on the
         /// element (or its end tag).
