@@ -376,17 +376,17 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
         readonly float[] PATTERN_SYS_DASH_DOT = new[] { 3f, 1f, 1f, 1f };
         readonly float[] PATTERN_SYS_DASH_DOT_DOT = new[] { 3f, 1f, 1f, 1f, 1f, 1f };
 
-        readonly float[] DASH_PATTERN_DOT = new[] { 1f, 4f };
+        static readonly float[] DASH_PATTERN_DOT = new[] { 1f, 4f };
         readonly float[] DASH_PATTERN_DASH = new[] { 4f, 3f };
-        readonly float[] DASH_PATTERN_DASH_DOT = new[] { 4f, 3f, 1f, 3f };
+        static readonly float[] DASH_PATTERN_DASH_DOT = new[] { 4f, 3f, 1f, 3f };
         readonly float[] DASH_PATTERN_LARGE_DASH = new[] { 8f, 3f };
         readonly float[] DASH_PATTERN_LARGE_DASH_DOT = new[] { 8f, 3f, 1f, 3f };
         readonly float[] DASH_PATTERN_LARGE_DASH_DOT_DOT = new[] { 8f, 3f, 1f, 4f, 1f, 3f };
-        readonly float[] HAIR = new[] { 1f, 1f };
-        readonly float[] DASH_DOT_DOT = new[] { 8f, 3f, 3f, 3f, 3f, 3f };
-        readonly float[] MEDIUM_DASH_DOT = new[] { 4.5f, 1.5f, 1.5f, 1.5f };
-        readonly float[] MEDIUM_DASH_DOT_DOT = new[] { 4.5f, 1.5f, 1.5f, 1.5f, 1.5f, 1.5f };
-        readonly float[] MEDIUM_DASH = new[] { 4.5f, 1.5f };
+        static readonly float[] HAIR = new[] { 1f, 1f };
+        static readonly float[] DASH_DOT_DOT = new[] { 8f, 3f, 3f, 3f, 3f, 3f };
+        static readonly float[] MEDIUM_DASH_DOT = new[] { 4.5f, 1.5f, 1.5f, 1.5f };
+        static readonly float[] MEDIUM_DASH_DOT_DOT = new[] { 4.5f, 1.5f, 1.5f, 1.5f, 1.5f, 1.5f };
+        static readonly float[] MEDIUM_DASH = new[] { 4.5f, 1.5f };
 
         EldeRaGraphics GetGraphics()
         {

@@ -9,6 +9,7 @@ using GrapeCity.Documents.Pdf.Structure;
 using GrapeCity.Documents.Text;
 using TextLayout = GrapeCity.Documents.Text.TextLayout;
 using TextFormat = GrapeCity.Documents.Text.TextFormat;
+using TextLine = GrapeCity.Documents.Text.TextLine;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Printing;
 using Rectangle = GrapeCity.Drawing.Rectangle;

@@ -313,7 +313,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 // reverse.
                 if (vertical)
                 {
-                    gv.FlowDirection = RightToLeft ? GrapeCity.Documents.Text.FlowDirection.RightToLeft : GrapeCity.Documents.Text.FlowDirection.LeftToRight;
+                    gv.FlowDirection = RightToLeft ? GrapeCity.Documents.Text.FlowDirection.VerticalRightToLeft : GrapeCity.Documents.Text.FlowDirection.VerticalLeftToRight;
                     // Only a single alignment flag matches a case. A combination of flags, or
                     // none, leaves the layout's default alignment in place.
                     switch (drawingTextFormat & (DrawingTextFormat.HorizontalJustify | DrawingTextFormat.HorizontalDistributed | DrawingTextFormat.HorizontalRight | DrawingTextFormat.HorizontalCenter))
