@@ -221,6 +221,15 @@ namespace GrapeCity.CalcEngine
             return sum;
         }
 
+        /// <summary>The sum of the first count values (a buffer's used part).</summary>
+        internal static double Sum(double[] values, int count)
+        {
+            double sum = 0;
+            for (int i = 0; i < count; i++)
+                sum += values[i];
+            return sum;
+        }
+
         internal static void Abs(double[] values)
         {
             for (int i = 0; i < values.Length; i++)

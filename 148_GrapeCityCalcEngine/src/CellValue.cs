@@ -38,12 +38,16 @@ namespace GrapeCity.CalcEngine
         public CellValue(string value) : this() => SetValue(value);
         public CellValue(bool value) : this() => SetValue(value);
         public CellValue(CalcError value) : this() => SetValue(value);
+        public CellValue(DateTime value) : this() => SetValue(value);
 
         public ValueType Type => _valueType;
         internal ValueType ValueType => _valueType;
         internal double Number => _number;
         internal CalcError Error => _error;
         internal string Text => _text;
+        internal DateTime DateTime => _date;
+        internal TimeSpan TimeSpan => _timeSpan;
+        internal bool Logical => _boolean;
 
         internal bool IsValid() => _valueType != InvalidType;
 

@@ -52,6 +52,8 @@ namespace GrapeCity.CalcEngine
         internal CalcError Error => _error;
         internal string Text => _text;
         internal object Object => _obj;
+        internal DateTime Date => _date;
+        internal bool Boolean => _boolean;
 
         #region set
 

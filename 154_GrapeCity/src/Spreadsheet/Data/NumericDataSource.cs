@@ -104,7 +104,7 @@ namespace GrapeCity.Spreadsheet.Data
 						if (!(skipHiddenCells && columnAxisVisibility.Get(j)))
 						{
 							source.GetValue(context, i, j, ref cellValue);
-							switch (cellValue.Type2)
+							switch (cellValue.Type)
 							{
 								case ValueType.Error:
 									// Only #N/A is kept distinct, as NaN or as emptyValue. Every

@@ -2938,7 +2938,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
             {
                 PivotField pivotField = node.Field;
 
-                if (sortType == SortType.A_ZSORT)
+                if (sortType == SortType.SortLabels)
                 {
                     if (pivotField.FieldIndex == TOTAL_SUM_VALUES_COLUMN_FIELD) // Summation Values
                     {

@@ -61,7 +61,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
             }
             for (int i = 0; i < filteredValuesLength; i++)
             {
-                CustomFilterCriteria criteria1 = new CustomFilterCriteria(CustomFilterOperator.Equal, strArray[i]);
+                CustomFilterCriteria criteria1 = new CustomFilterCriteria(CustomFilterOperator.Equals, strArray[i]);
                 double dValue;
                 // Values that parse as numbers in the workbook culture, thousands separators
                 // included, also match numeric items. Example: "1,000" in an en-US culture parses

@@ -107,7 +107,7 @@ namespace GrapeCity.Spreadsheet.PivotTables.CalcEngine
                         baseOwner, -1, cxt.CalculatedItemData.IntersectIndexBitmap);
 
                     // A referenced calculated item that yields no value counts as 0.
-                    if (findValue.Type == ValueType.None)
+                    if (findValue.Type == PivotValueType.Empty)
                     {
                         PivotCacheFieldExpression.SetEvaluatedValue(cxt, new PivotValue(0d), result);
                     }

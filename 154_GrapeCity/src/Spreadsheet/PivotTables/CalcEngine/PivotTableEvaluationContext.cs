@@ -25,7 +25,7 @@ namespace GrapeCity.Spreadsheet.PivotTables.CalcEngine
         internal PivotCacheDefinition.CalculatedItemData CalculatedItemData2;
 
         internal PivotTableEvaluationContext(PivotCacheDefinition pivotCache)
-            : base(null, LanguagePackage.English)
+            : base(null, GrapeCity.Spreadsheet.Localization.LanguagePackage.English)
         {
             _pivotCache = pivotCache;
             _calculatedItemDatas = new DynamicArray<ContextData>(0);
