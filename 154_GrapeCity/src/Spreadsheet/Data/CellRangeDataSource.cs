@@ -132,7 +132,7 @@ namespace GrapeCity.Spreadsheet.Data
         switch (expression._exprType)
         {
           case ExpressionTypes.CellReference:
-            CellReference constantValue1 = ((CellReferenceExpression) expression).ConstantValue;
+            GrapeCity.CalcEngine.CellReference constantValue1 = ((CellReferenceExpression) expression).ConstantValue;
             rangeRef._topLeft._relation = rangeRef._bottomRight._relation = constantValue1._relation;
             return;
           case ExpressionTypes.RangeReference:

@@ -568,11 +568,11 @@ namespace GrapeCity.Spreadsheet.IO.Biff12
         }
 
 
-        private CellReference ReadRgceLocSmall()
+        private GrapeCity.CalcEngine.CellReference ReadRgceLocSmall()
         {
             ushort ws = this.ReadUInt16();
             ushort r = this.ReadUInt16();
-            return new CellReference(ws, r & 0x3FFF, (CellRelation)(byte)(r >> 14));
+            return new GrapeCity.CalcEngine.CellReference(ws, r & 0x3FFF, (CellRelation)(byte)(r >> 14));
         }
 
         private RangeReference ReadRgceAreaSmall()

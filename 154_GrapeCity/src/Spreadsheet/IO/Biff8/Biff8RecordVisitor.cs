@@ -16,6 +16,9 @@ using ValueType = GrapeCity.CalcEngine.ValueType;
 
 namespace GrapeCity.Spreadsheet.IO.Biff8
 {
+    // The formula records carry the calc engine's references (relation, context cell).
+    using CellReference = GrapeCity.CalcEngine.CellReference;
+
     [SecuritySafeCritical]
     [DebuggerDisplay("{Type}")]
     internal sealed class Biff8RecordVisitor : RecordVisitor

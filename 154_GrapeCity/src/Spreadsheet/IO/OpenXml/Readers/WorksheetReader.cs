@@ -785,8 +785,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 			ArrayFormulaExpression[] arrayFormulas = EmptyArray<ArrayFormulaExpression>.Instance;
 			int arrayFormulaIndex = 0;
 			int arrayFormulaCap = 0;
-			CellReference tableFormulaIR1 = new CellReference();
-			CellReference tableFormulaIR2 = new CellReference();
+			GrapeCity.CalcEngine.CellReference tableFormulaIR1 = new GrapeCity.CalcEngine.CellReference();
+			GrapeCity.CalcEngine.CellReference tableFormulaIR2 = new GrapeCity.CalcEngine.CellReference();
 			int cell_style_id;
 			DynamicArray<RangeReference> arrayFormulaMasterRanges = new DynamicArray<RangeReference>(0);
 			ref DynamicArray<ImportCell> cellsRequiredRecalc = ref context.RecalculateCells;
