@@ -199,8 +199,8 @@ namespace GrapeCity.Spreadsheet.IO.Biff12
             var colRow1 = this.ReadUInt16();
             var colRow2 = this.ReadUInt16();
             var range = new CE.RangeReference(
-                firstRow: r1, firstColumn: colRow1 & 0x3FFF, firstRelation: (CE.CellRelation)(colRow1 >> 14),
-                lastRow: r2, lastColumn: colRow2 & 0x3FFF, lastRelation: (CE.CellRelation)(colRow2 >> 14));
+                r1, colRow1 & 0x3FFF, (CE.CellRelation)(colRow1 >> 14),
+                r2, colRow2 & 0x3FFF, (CE.CellRelation)(colRow2 >> 14));
             CorrectReference(ref range);
             return range;
         }
@@ -276,8 +276,8 @@ namespace GrapeCity.Spreadsheet.IO.Biff12
             var colRow1 = this.ReadUInt16();
             var colRow2 = this.ReadUInt16();
             var range = new CE.RangeReference(
-                firstRow: r1, firstColumn: colRow1 & 0x3FFF, firstRelation: (CE.CellRelation)(colRow1 >> 14),
-                lastRow: r2, lastColumn: colRow2 & 0x3FFF, lastRelation: (CE.CellRelation)(colRow2 >> 14));
+                r1, colRow1 & 0x3FFF, (CE.CellRelation)(colRow1 >> 14),
+                r2, colRow2 & 0x3FFF, (CE.CellRelation)(colRow2 >> 14));
             range.DeapplyContextCell(contextRow, contextColumn);
             CorrectReference(ref range);
             return range;
@@ -636,8 +636,8 @@ namespace GrapeCity.Spreadsheet.IO.Biff12
                             iref = this.ReadUInt16();
                             var parsedType = parsedFormula.Type;
                             if (parsedType == ParsedFormula.ParsedType.Name ||
-                            parsedType == ParsedFormula.ParsedType.ConditionalFormatting ||
-                            parsedType == ParsedFormula.ParsedType.DataValidation ||
+                            parsedType == ParsedFormula.ParsedType.CF ||
+                            parsedType == ParsedFormula.ParsedType.DV ||
                             parsedType == ParsedFormula.ParsedType.NamedExpression)
                             {
                                 cellRef = this.ReadRgceLocRel(contextRow, contextColumn);

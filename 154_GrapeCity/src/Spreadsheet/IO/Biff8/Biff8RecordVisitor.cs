@@ -1444,8 +1444,8 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                         switch (parsedFormula.Type)
                         {
                             case ParsedFormula.ParsedType.Name:
-                            case ParsedFormula.ParsedType.ConditionalFormattingRange:
-                            case ParsedFormula.ParsedType.DataValidationRange:
+                            case ParsedFormula.ParsedType.CF:
+                            case ParsedFormula.ParsedType.DV:
                                 {
                                     cellRef = this.ReadRgceLocRel(contextRow, contextColumn);
                                     break;

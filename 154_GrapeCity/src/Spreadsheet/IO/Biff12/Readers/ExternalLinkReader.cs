@@ -50,7 +50,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff12.Readers
                             externalWorkbook.CreateExternalWorksheet(externalWorkbook._ownerWorkbook._workbookSet.SharedWorkbook, null, sheetName);
                         }
 
-                        ParsedFormula parsedFormula = new ParsedFormula(ParsedFormula.ParsedType.ExternalName, externalWorkbook);
+                        ParsedFormula parsedFormula = new ParsedFormula(ParsedFormula.ParsedType.ExternalName, externalWorkbook, context.Biff12Data);
 
                         while (record.MoveNextRecord())
                         {
