@@ -1015,8 +1015,8 @@ namespace GrapeCity.Spreadsheet.API
                     // Merged fills also copy merges, widths and heights, so the layout is
                     // invalidated along with data and format.
                     cat = merged
-                        ? ActionCategory.Data | ActionCategory.Format | ActionCategory.Layout
-                        : ActionCategory.Data | ActionCategory.Format;
+                        ? ActionCategory.Data | ActionCategory.StyleFormat | ActionCategory.Layout
+                        : ActionCategory.Data | ActionCategory.StyleFormat;
                     QueueInvalidate(ref range, cat);
                     wt._workbookSet._uiManager.ResumeDataChanged(false, true, false);
                 }
