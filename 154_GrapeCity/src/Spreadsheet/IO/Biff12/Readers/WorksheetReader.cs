@@ -902,7 +902,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff12.Readers
 						var parseOptions = record.ReadUInt16();
 
 						if (group.IsDateAxis = (parseOptions & 0x1) != 0)
-							group.DateRange = SparklineDataSource.Create(worksheet, frtHeader._formulas[0], group);
+							group.DateRange = SparklineDataSource.Create(worksheet, frtHeader._formulas[0], group, null, double.NaN);
 
 						uint excelBlanks = (uint)(parseOptions & 0x6);
 						switch (excelBlanks)
@@ -972,7 +972,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff12.Readers
 												frtHeader.ImportBiff12(record, ref formulaParser);
 												var range = frtHeader._sqRefs[0]._sqrfx[0];
 												var sparkline = new Sparkline(range.Row, range.Column, worksheet);
-												sparkline.DataRange = SparklineDataSource.Create(worksheet, frtHeader._formulas[0], group, sparkline);
+												sparkline.DataRange = SparklineDataSource.Create(worksheet, frtHeader._formulas[0], group, sparkline, 0);
 												group.AddSparkline(sparkline);
 												break;
 
