@@ -633,7 +633,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
             topLeft.X = rect.Right - maxX;
             switch (vertAlign)
             {
-              case VerticalAlignment.General:
+              case VerticalAlignment.Top:
                 topLeft.Y = 0;
                 break;
               case VerticalAlignment.Center:
