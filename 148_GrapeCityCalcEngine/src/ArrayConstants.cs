@@ -54,6 +54,20 @@ namespace GrapeCity.CalcEngine
             _mode = mode;
         }
 
+        /// <summary>
+        /// Keeps the array from being reused (see <see cref="Value.CreateValuesArray(int, int)"/>) while a
+        /// function still reads it; returns the mode it had, which the caller may put back.
+        /// </summary>
+        internal byte Lock()
+        {
+            byte mode = (byte)_mode;
+            if (_mode == ArrayMode.Normal)
+                _mode = ArrayMode.LocalArray;
+            return mode;
+        }
+
+        internal void Unlock() => _mode = ArrayMode.Normal;
+
         public int RowCount => _rowCount;
         public int ColumnCount => _columnCount;
 

@@ -417,6 +417,31 @@ namespace GrapeCity.CalcEngine
         }
 
         /// <summary>
+        /// A cell's value as a number: numeric types as they are, a date as its serial in the given date
+        /// system, a time as days. Text, logicals, errors and null are no numbers.
+        /// </summary>
+        internal static bool TryConvertToNumber(this object value, bool date1904, bool excelDateTimeCompatible, out double result)
+        {
+            switch (value)
+            {
+                case DateTime date:
+                    result = date.ToNumber(date1904, excelDateTimeCompatible);
+                    return true;
+                case TimeSpan time:
+                    result = time.ToNumber();
+                    return true;
+                case double _: case float _: case decimal _: case long _: case int _: case short _: case sbyte _:
+                case ulong _: case uint _: case ushort _: case byte _:
+                    result = Convert.ToDouble(value, CultureInfo.InvariantCulture);
+                    return true;
+            }
+            result = 0;
+            return false;
+        }
+
+        internal static bool TryConvertToNumber(object value, out double result) => TryConvertToNumber(value, false, false, out result);
+
+        /// <summary>
         /// Writes value in radix, upper case, left-padded with zeros to places digits.
         /// </summary>
         internal static string LongToString(StringBuilder sb, long value, int radix, int places)

@@ -44,6 +44,16 @@ namespace GrapeCity.CalcEngine
         internal double Number => _number;
         internal CalcError Error => _error;
         internal string Text => _text;
+        internal ValueType Type2 => _valueType;
+        internal bool Logical => _boolean;
+        internal DateTime DateTime => _date;
+        internal TimeSpan TimeSpan => _timeSpan;
+
+        /// <summary>The value as an object (<see cref="GetValue"/>).</summary>
+        internal object Box() => GetValue();
+
+        /// <summary>An xsd:boolean as stored in the file ("1"/"true" or "0"/"false").</summary>
+        internal static bool BooleanStringToValue(string value) => value == "1" || value == "true";
 
         internal bool IsValid() => _valueType != InvalidType;
 

@@ -65,6 +65,7 @@ namespace GrapeCity.CalcEngine
         internal _ICalcEngineLanguagePackage _invariantLanguagePackage;
 
         internal bool _isA1Reference = true;
+        public bool IsA1Reference { get => _isA1Reference; set => _isA1Reference = value; }
         internal bool _enableDynamicArray;
         internal bool _enableFieldValue;
         internal bool _allowTableFunction;

@@ -186,6 +186,9 @@ namespace GrapeCity.Spreadsheet
 			return this;
 		}
 
+		/// <summary>Moves this block by the given rows and columns (as <see cref="Offset"/>).</summary>
+		public void TranslateTo(int rows, int columns) => Offset(rows, columns);
+
 		/// <summary>A copy of the block moved by the given rows and columns.</summary>
 		public Reference Translate(int rows, int columns)
 		{
