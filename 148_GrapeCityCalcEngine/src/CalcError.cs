@@ -124,6 +124,9 @@ namespace GrapeCity.CalcEngine
     Operation = Number,
     NotEnoughInformation = NotAvailable,
     Address = NotAvailable,
+    // A web image still loading shows #BUSY!; one that could not be reached, #CONNECT!.
+    PlaceHolder = Busy,
+    WebImageNotConnected = Connect,
     // More errors the spreadsheet engine (154) raises itself.
     DynamicFormula = 23,
     InvalidData = 24,

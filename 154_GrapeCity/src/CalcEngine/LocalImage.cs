@@ -46,7 +46,7 @@ namespace GrapeCity.CalcEngine
             return sheetImage;
         }
 
-        internal override LanguagePackage.ObjectType _c
+        internal override LanguagePackage.ObjectType LocalizedObjectType
         {
             get { return LanguagePackage.ObjectType.LocalImage; }
         }
@@ -62,7 +62,7 @@ namespace GrapeCity.CalcEngine
             uu._c(destPart);
         }
 
-        override private protected Boolean vu
+        override private protected Boolean IsRenderable
         {
             get { return uu.qe != null; }
         }

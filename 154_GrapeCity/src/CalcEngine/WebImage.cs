@@ -141,16 +141,16 @@ namespace GrapeCity.CalcEngine
 		internal override CalcError GetError()
 		{
 			if (Connected == null)
-				return _CalcErrors._PlaceHolder;
+				return CalcError.PlaceHolder;
 
 			if (Connected == false)
 			{
 				// An empty URL never reaches the network, so it reports not-connected rather than
 				// a load error.
-				return string.IsNullOrEmpty(Value) ? _CalcErrors._WebImageNotConnected : _CalcErrors._WebImageError;
+				return string.IsNullOrEmpty(Value) ? CalcError.WebImageNotConnected : CalcError.WebImageError;
 			}
 
-			return IsPaintable == false ? _CalcErrors._WebImageNotConnected : _CalcErrors._None;
+			return IsPaintable == false ? CalcError.WebImageNotConnected : CalcError.None;
 		}
 
 		string IReadonlyPrimitiveValue.GetText(IEvaluationContext context, bool noError)
@@ -162,7 +162,7 @@ namespace GrapeCity.CalcEngine
 			}
 
 			if (noError)
-				context.Error = Connected == null ? _CalcErrors._PlaceHolder : _CalcErrors._WebImageError;
+				context.Error = Connected == null ? CalcError.PlaceHolder : CalcError.WebImageError;
 
 			return null;
 		}
