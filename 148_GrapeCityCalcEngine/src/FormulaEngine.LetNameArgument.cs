@@ -93,5 +93,18 @@ namespace GrapeCity.CalcEngine
                 return 3;
             return 0;
         }
+
+        /// <summary>
+        /// <see cref="IsValidName(char*, int, ICalcWorksheet, bool, byte)"/> for a string: NoError when
+        /// the text can be a name, else the code it gives.
+        /// </summary>
+        internal static unsafe NameErrorCodes IsValidName(string name, ICalcWorksheet scope, bool isA1Reference, byte options = 0)
+        {
+            fixed (char* chars = name)
+                return (NameErrorCodes)DefaultInternal.IsValidName(chars, name?.Length ?? 0, scope, isA1Reference, options);
+        }
+
+        internal static bool IsValidDefinedName(string name, ICalcWorksheet scope, bool isA1Reference)
+            => IsValidName(name, scope, isA1Reference) == NameErrorCodes.NoError;
     }
 }

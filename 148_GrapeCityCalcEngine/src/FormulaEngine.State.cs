@@ -201,6 +201,21 @@ namespace GrapeCity.CalcEngine
 
         internal bool IsProcessingDefinedName { get; set; }
 
+        // The defined name whose formula is being parsed (null for a name not made yet).
+        internal IDefinedName _processingDefineNameObj;
+
+        internal void StartProcessingDefinedName(IDefinedName definedName)
+        {
+            IsProcessingDefinedName = true;
+            _processingDefineNameObj = definedName;
+        }
+
+        internal void StopProcessingDefinedName()
+        {
+            IsProcessingDefinedName = false;
+            _processingDefineNameObj = null;
+        }
+
         internal bool IsUnsupportedWorkbookDefinedName { get; set; }
 
         internal bool IndexesWrappingEnabled { get; set; }
