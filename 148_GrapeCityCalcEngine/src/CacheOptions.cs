@@ -26,6 +26,11 @@ namespace GrapeCity.CalcEngine
 		/// </summary>
 		None = 0x0,
 
+		/// <summary>
+		/// No caching (<see cref="None"/>), as the spreadsheet engine (154) tests for it.
+		/// </summary>
+		Default = None,
+
 		Off = None,
 
 		// The spreadsheet engine (154) names the two bits of Aggressive: ranges cached (On) and their values too.

@@ -221,6 +221,68 @@ namespace GrapeCity.CalcEngine
             return sum;
         }
 
+        /// <summary>The smallest and largest value; NaN values are skipped, and both are NaN when none is left.</summary>
+        internal static void MinMax(double[] values, out double min, out double max)
+        {
+            min = max = double.NaN;
+            foreach (var v in values)
+            {
+                if (double.IsNaN(v))
+                    continue;
+                if (double.IsNaN(min) || v < min)
+                    min = v;
+                if (double.IsNaN(max) || v > max)
+                    max = v;
+            }
+        }
+
+        internal static double Max(double[] values)
+        {
+            MinMax(values, out _, out double max);
+            return max;
+        }
+
+        internal static double Median(double[] values) => Percentile(values, 0.5, false);
+
+        /// <summary>
+        /// The k-th percentile of the values (in any order), interpolated between the two nearest ranks as
+        /// PERCENTILE.INC (rank k(n-1)) or, with exclusive, PERCENTILE.EXC (rank k(n+1)-1) does; NaN when
+        /// the rank falls outside the values.
+        /// </summary>
+        internal static double Percentile(double[] values, double k, bool exclusive)
+        {
+            int n = values.Length;
+            double rank = exclusive ? k * (n + 1) - 1 : k * (n - 1);
+            if (n == 0 || rank < 0 || rank > n - 1)
+                return double.NaN;
+            var sorted = (double[])values.Clone();
+            Array.Sort(sorted);
+            int lower = (int)Math.Floor(rank);
+            double fraction = rank - lower;
+            return lower + 1 < n ? sorted[lower] + fraction * (sorted[lower + 1] - sorted[lower]) : sorted[lower];
+        }
+
+        /// <summary>A number of a CLR numeric type (logicals, dates and text are not).</summary>
+        internal static bool IsNumericValue(object value)
+        {
+            switch (value)
+            {
+                case double _: case float _: case decimal _: case long _: case int _: case short _: case sbyte _:
+                case ulong _: case uint _: case ushort _: case byte _:
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>The year and month of a date serial.</summary>
+        internal static Tuple<int, int> ToMonth(double serial, bool date1904, bool excelDateTimeCompatible)
+        {
+            var date = serial.ToDate(date1904, excelDateTimeCompatible);
+            return Tuple.Create(date.Year, date.Month);
+        }
+
+        internal static int ToYear(double serial, bool date1904, bool excelDateTimeCompatible) => serial.ToDate(date1904, excelDateTimeCompatible).Year;
+
         internal static void Abs(double[] values)
         {
             for (int i = 0; i < values.Length; i++)
@@ -430,13 +492,10 @@ namespace GrapeCity.CalcEngine
                 case TimeSpan time:
                     result = time.ToNumber();
                     return true;
-                case double _: case float _: case decimal _: case long _: case int _: case short _: case sbyte _:
-                case ulong _: case uint _: case ushort _: case byte _:
-                    result = Convert.ToDouble(value, CultureInfo.InvariantCulture);
-                    return true;
             }
-            result = 0;
-            return false;
+            bool isNumber = IsNumericValue(value);
+            result = isNumber ? Convert.ToDouble(value, CultureInfo.InvariantCulture) : 0;
+            return isNumber;
         }
 
         internal static bool TryConvertToNumber(object value, out double result) => TryConvertToNumber(value, false, false, out result);

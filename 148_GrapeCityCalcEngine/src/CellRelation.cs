@@ -28,5 +28,6 @@ namespace GrapeCity.CalcEngine
     RelativeColumnAndAbsoluteRow = ColumnRelative,
     AbsoluteRow = ColumnRelative,
     AbsoluteColumn = RowRelative,
+    Default = Absolute,
   }
 }

@@ -944,6 +944,8 @@ namespace GrapeCity.CalcEngine
 			return false;
 		}
 
+		internal bool IsDefinedNameExpression => _exprType == ExpressionTypes.DefinedName;
+
 		internal FormulaType FormulaType => _exprType switch
 		{
 			ExpressionTypes.ArrayFormula => FormulaType.Array, 

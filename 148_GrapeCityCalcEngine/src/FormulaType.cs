@@ -22,5 +22,9 @@ namespace GrapeCity.CalcEngine
     /// Represents a regular formula. For internal use only.
     /// </summary>
     Normal,
+    // Other names the spreadsheet engine (154) gives them: ArrayFormula is the last kind whose expression
+    // is an ArrayFormulaExpression (Array, Table), as its callers test with <=.
+    Formula = Normal,
+    ArrayFormula = Table,
   }
 }

@@ -72,5 +72,8 @@ namespace GrapeCity.CalcEngine
         ValueReference = 1L << 59,
         Volatile = 1L << 60,
         VolatileFormula = 1L << 61,
+        // The precedent-node flags (154 also names them PrecedentNodeFlags) that a defined name's rebuild tests.
+        IsDelegate = 1L << 62,
+        IsRootNode = unchecked((long)(1UL << 63)),
     }
 }
