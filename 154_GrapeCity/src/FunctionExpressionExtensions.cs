@@ -88,7 +88,7 @@ internal static class FunctionExpressionExtensions
     /// Returns false to stop argument processing. That happens when the argument is an error, or
     /// when a range scan stopped early with context.Error or a formula stop.
     /// </summary>
-    internal static bool ProcessArgumentValue(FunctionExpression function, EvaluationContext context,
+    internal static bool ProcessArgumentValue(this FunctionExpression function, EvaluationContext context,
         GettingNumberOptions options, Value value)
     {
         switch (function.GetProcessedValueType(value))

@@ -107,6 +107,58 @@ namespace GrapeCity.Core
         public static SchemeColor CreateHslColor(int hue, int saturation, int luminance) =>
             new SchemeColor(ColorDefaults.Hsl, hue, saturation, luminance, byte.MaxValue);
 
+        /// <summary>The colour's kind (<see cref="Space"/>), as the callers also name it.</summary>
+        internal ColorDefaults Kind { get => Space; set => Space = value; }
+
+        internal ColorDefaults SchemeColorType => Space;
+
+        /// <summary>The first component (<see cref="Component1"/>): a preset's or system colour's KnownColor value, a theme colour.</summary>
+        internal int Level { get => Component1; set => Component1 = value; }
+
+        internal SchemeThemeColors SchemeColors => (SchemeThemeColors)Component1;
+
+        /// <summary>The kind as the DrawingML colour element it is written as.</summary>
+        internal SchemeColorType Type
+        {
+            get
+            {
+                switch (Space)
+                {
+                    case ColorDefaults.Rgb: return Core.SchemeColorType.RgbColorModelHex;
+                    case ColorDefaults.ScRgb: return Core.SchemeColorType.RgbColorModelPercentage;
+                    case ColorDefaults.Hsl: return Core.SchemeColorType.HslColor;
+                    case ColorDefaults.System: return Core.SchemeColorType.SystemColor;
+                    case ColorDefaults.Theme: return Core.SchemeColorType.ThemeColor;
+                    case ColorDefaults.Preset: return Core.SchemeColorType.PresetColor;
+                    case ColorDefaults.Indexed: return Core.SchemeColorType.Indexed;
+                }
+                return Core.SchemeColorType.None;
+            }
+            set
+            {
+                switch (value)
+                {
+                    case Core.SchemeColorType.RgbColorModelHex: Space = ColorDefaults.Rgb; break;
+                    case Core.SchemeColorType.RgbColorModelPercentage: Space = ColorDefaults.ScRgb; break;
+                    case Core.SchemeColorType.HslColor: Space = ColorDefaults.Hsl; break;
+                    case Core.SchemeColorType.SystemColor: Space = ColorDefaults.System; break;
+                    case Core.SchemeColorType.ThemeColor: Space = ColorDefaults.Theme; break;
+                    case Core.SchemeColorType.PresetColor: Space = ColorDefaults.Preset; break;
+                    case Core.SchemeColorType.Indexed: Space = ColorDefaults.Indexed; break;
+                    default: Space = ColorDefaults.Undefined; break;
+                }
+            }
+        }
+
+        /// <summary>A colour of the given kind with no value set yet (Null: the undefined colour).</summary>
+        internal static SchemeColor CreateSchemeColor(SchemeColorType type)
+        {
+            var color = new SchemeColor { Type = type };
+            if (!color.IsDefault())
+                color.InternalAlpha = byte.MaxValue;
+            return color;
+        }
+
         public bool IsDefault() => Space == ColorDefaults.Undefined;
 
         public bool IsEmpty => Space == ColorDefaults.Undefined;

@@ -11,6 +11,8 @@ namespace GrapeCity.Core{
         SystemColor = 4,
         ThemeColor = 5,
         PresetColor = 6,
-        Indexed = 7
+        Indexed = 7,
+        // Another name the callers give None (a style entry's colour not set).
+        Null = None,
     }
 }

@@ -569,7 +569,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
 						// Only a root node that is neither volatile nor a delegate is dropped;
 						// volatile or delegate roots must stay so their recalculation is still
 						// tracked.
-						if ((nodes[n].Flags & (PrecedentNodeFlags.Volatile | PrecedentNodeFlags.IsDelegate | PrecedentNodeFlags.IsRootNode)) == PrecedentNodeFlags.IsRootNode)
+						if ((nodes[n].Flags & (PrecedentFlags.Volatile | PrecedentFlags.IsDelegate | PrecedentFlags.IsRootNode)) == PrecedentFlags.IsRootNode)
 						{
 							bool removing = true;
 							while (removing)
@@ -583,7 +583,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
 								removing = false;
 								while (n != newLength)
 								{
-									if ((nodes[n].Flags & PrecedentNodeFlags.IsRootNode) != 0)
+									if ((nodes[n].Flags & PrecedentFlags.IsRootNode) != 0)
 									{
 										removing = true;
 										break;

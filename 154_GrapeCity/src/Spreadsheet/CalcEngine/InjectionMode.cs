@@ -30,5 +30,15 @@ namespace GrapeCity.Spreadsheet.CalcEngine
         /// </summary>
         /// <remarks>Rejects (ignores) the external link data and removes the external link data in the spreadsheet when the spreadsheet is loaded, resets the dirty cell list, and redraws the sheet.</remarks>
         Reject = 3,
+
+        /// <summary>
+        /// For internal use: dependents dirtied by a change of a structured object (table) they read.
+        /// </summary>
+        DataFlow = 4,
+
+        /// <summary>
+        /// For internal use: from this mode on, the dirtied cells are not reported to the UI as changed data.
+        /// </summary>
+        Formatting = 5,
     }
 }
