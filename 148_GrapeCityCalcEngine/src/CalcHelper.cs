@@ -40,6 +40,9 @@ namespace GrapeCity.CalcEngine
             return ToNumber(new DateTime(ticks), false, excelDateTimeCompatible);
         }
 
+        /// <summary>A date's serial in the 1900 date system (what a value read without a context gives).</summary>
+        internal static double ToNumber(this DateTime date) => ToNumber(date, false, false);
+
         internal static double ToNumber(this TimeSpan time)
         {
             return time.Ticks / (double)TimeSpan.TicksPerDay;

@@ -240,6 +240,8 @@ namespace GrapeCity.Spreadsheet
 
 		public bool Equals(Reference other) => _row == other._row && _column == other._column && _row2 == other._row2 && _column2 == other._column2;
 
+		public bool Equals(ref Reference other) => Equals(other);
+
 		public override bool Equals(object obj) => obj is Reference other && Equals(other);
 
 		public override int GetHashCode() => ((_row * 397 ^ _column) * 397 ^ _row2) * 397 ^ _column2;

@@ -188,7 +188,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
 				{
 					// Only the inner expression changed: the range keeps its position but moves to
 					// the target sheet when it lies in the moved source on this worksheet.
-					newExpr = Create(ReferenceEquals(adjustData.ChangingSource, _worksheet) && adjustData.IsRangeInSource(currentRange) ? (Worksheet)adjustData.TargetSource : _worksheet, currentRange, arrayExpr);
+					newExpr = Create(ReferenceEquals(adjustData.ChangingSource, _worksheet) && adjustData.IsRangeInSource((RangeReference)currentRange) ? (Worksheet)adjustData.TargetSource : _worksheet, currentRange, arrayExpr);
 				}
 
 				if ((object)newExpr != null)
@@ -302,7 +302,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
 			GetTranslatedRange(ref adjustData, out var row, out var column, out var row2, out var column2);
 			// The result is placed on ChangingSource, which is therefore expected to be a
 			// Worksheet.
-			Expression newExpr = Create((Worksheet)adjustData.ChangingSource, new RangeReference(row, column, row2, column2), innerExpr);
+			Expression newExpr = Create((Worksheet)adjustData.ChangingSource, new Reference(row, column, row2, column2), innerExpr);
 			newExpr._prefixWhitespace = _prefixWhitespace;
 			newExpr._suffixWhitespace = _suffixWhitespace;
 			return newExpr;
@@ -600,7 +600,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
 					}
 				case (AdjustType.SourceMove):
 					{
-						if (adjustData.IsRangeInSource(Range))
+						if (adjustData.IsRangeInSource((RangeReference)Range))
 						{
 							return Range.Translate(adjustData.TranslatedRows, adjustData.TranslatedColumns);
 						}
@@ -608,7 +608,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
 					}
 				case (AdjustType.SourceMoveWithinWorkbook):
 					{
-						if (adjustData.IsRangeInSource(Range))
+						if (adjustData.IsRangeInSource((RangeReference)Range))
 						{
 							return Range.Translate(adjustData.TranslatedRows, adjustData.TranslatedColumns);
 						}

@@ -12,7 +12,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
         internal TableFunctionExpression _tableFuncExpr;
 
         public TableFormulaExpression(Worksheet worksheet, RangeReference evaluatingRange, CellReference cell1, CellReference cell2, FormulaFlags formulaFlags) :
-            base(worksheet, evaluatingRange, GenerateExpression(cell1, cell2, formulaFlags), ExpressionTypes.TableFormula)
+            base(worksheet, (Reference)evaluatingRange, GenerateExpression(cell1, cell2, formulaFlags), ExpressionTypes.TableFormula)
         {
             _tableFuncExpr = (TableFunctionExpression)_expression;
         }
