@@ -469,7 +469,7 @@ namespace GrapeCity.CalcEngine
                                                 // formula row.
                                                 case FormulaData.ValueType.SpilledArray:
                                                     // スピルの先頭の取得
-                                                    var top = formulaDatas[index].ArrayReference._spilledValue;
+                                                    var top = formulaDatas[index].ArrayReference.FirstValue;
                                                     switch (top._valueType)
                                                     {
                                                         case ValueType.Number:
@@ -991,7 +991,7 @@ namespace GrapeCity.CalcEngine
                                                 continue;
                                             case FormulaData.ValueType.SpilledArray:
                                                 // スピルの先頭の取得
-                                                var top = formulaDatas[index].ArrayReference._spilledValue;
+                                                var top = formulaDatas[index].ArrayReference.FirstValue;
                                                 switch (top._valueType)
                                                 {
                                                     case ValueType.Number:

@@ -768,9 +768,9 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                     break;
 
                                 case FormulaData.ValueType.SpilledArray:
-                                    // Only a number, date or time span held in _g counts; other
+                                    // Only a number, date or time span held in FirstValue counts; other
                                     // kinds are skipped.
-                                    var a = array[i].ArrayReference._g;
+                                    var a = array[i].ArrayReference.FirstValue;
                                     switch (a._valueType)
                                     {
                                         case ValueType.Number:

@@ -253,7 +253,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                                             // and ranges drop through to the error handling
                                                             // below, and any other type is skipped.
                                                             case FormulaData.ValueType.SpilledArray:
-                                                                ref CellValue cellValue = ref formulaData[arrayIndex].ArrayReference._g;
+                                                                ref CellValue cellValue = ref formulaData[arrayIndex].ArrayReference.FirstValue;
                                                                 switch (cellValue._valueType)
                                                                 {
                                                                     case ValueType.Reference:
@@ -733,7 +733,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                                                 calcError = CalcError.Div0;
                                                                 break;
                                                             case FormulaData.ValueType.SpilledArray:
-                                                                ref CellValue cellValue = ref formulaData[arrayIndex].ArrayReference._g;
+                                                                ref CellValue cellValue = ref formulaData[arrayIndex].ArrayReference.FirstValue;
                                                                 switch (cellValue._valueType)
                                                                 {
                                                                     case ValueType.Reference:

@@ -285,7 +285,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                             {
                                                 // Only the top-left value of a spilled array is used
                                                 // for this cell.
-                                                ref var v = ref formulaDataHeap[n].ArrayReference._g;
+                                                ref var v = ref formulaDataHeap[n].ArrayReference.FirstValue;
                                                 switch (v._valueType)
                                                 {
                                                     case ValueType.Empty:
