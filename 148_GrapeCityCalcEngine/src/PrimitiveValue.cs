@@ -50,6 +50,7 @@ namespace GrapeCity.CalcEngine
 
         internal double Number => _number;
         internal CalcError Error => _error;
+        internal bool IsError => _valueType == CalcEngine.ValueType.Error;
         internal string Text => _text;
         internal object Object => _obj;
 

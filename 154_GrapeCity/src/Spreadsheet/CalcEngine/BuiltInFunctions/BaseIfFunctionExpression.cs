@@ -730,7 +730,7 @@ internal abstract class BaseIfFunctionExpression : MultiArgumentsFunctionExpress
         {
             int minArgCount = this.ExpressionCount >> 1;
             int[] lastTexts = new int[minArgCount];
-            Array.Fill(lastTexts, int.MinValue);
+            ArrayHelper.Fill(lastTexts, int.MinValue, 0, minArgCount);
             bool[] lastMatcheds = new bool[minArgCount];
 
             var matchedValues = new Dictionary<int, bool>[minArgCount];

@@ -84,7 +84,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 			
 			// MmultFunctionExpression.InitializeArrays converts the evaluated value into a numeric
 			// grid of the given size.
-			knowY = MmultFunctionExpression.InitializeArrays(rowKnowY, columnKnowY, result, context);
+			knowY = MmultFunctionExpression.InitializeArrays(rowKnowY, columnKnowY, result, context, GettingNumberOptions.Default);
 
 			int rowKnowX, columnKnowX;
 			double[,] knowX;
@@ -118,7 +118,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 						break;
 				}
 
-				knowX = MmultFunctionExpression.InitializeArrays(rowKnowX, columnKnowX, result, context);
+				knowX = MmultFunctionExpression.InitializeArrays(rowKnowX, columnKnowX, result, context, GettingNumberOptions.Default);
 			}
 			else
 			{
