@@ -76,7 +76,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                 var worksheet = context._contextRefSource as Worksheet;
                 // Worksheet is null when the context source is not a worksheet, and the formatter
                 // then gets a null workbook.
-                result.SetValue(nf.GetFormatter(worksheet?._workbook, context.Culture).Format(number, FormatOptions.Empty).Text);
+                result.SetValue(nf.GetFormatter(worksheet?._workbook, context.Culture).Format(number, FormatOptions.None).Text);
             }
             else
             {

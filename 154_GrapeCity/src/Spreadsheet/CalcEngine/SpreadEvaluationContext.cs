@@ -516,7 +516,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                     {
                         var tableFormulaReference = worksheet.FindDataTable(row, column, true);
                         int nonEmptyRow = worksheet.PreviousNonEmptyRowInColumn((ColumnData)null, column, row, false, true);
-                        if (nonEmptyRow > tableFormulaReference.Row && worksheet.GetDataType(nonEmptyRow, column) == ColumnDataType.Formula)
+                        if (nonEmptyRow > tableFormulaReference.Row && worksheet.GetDataType(nonEmptyRow, column) == ColumnData.DataType.Formula)
                         {
                             worksheet.EnsureCalculatedDataTableCalculationCell(this, nonEmptyRow, column);
                         }
@@ -529,7 +529,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                 {
                     var tableFormulaReference = worksheet.FindDataTable(row, column, true);
                     int nonEmptyColumn = worksheet.PreviousNonEmptyColumnInRow(row, column, false, true, true);
-                    if (nonEmptyColumn > tableFormulaReference.Column && worksheet.GetDataType(row, nonEmptyColumn) == ColumnDataType.Formula)
+                    if (nonEmptyColumn > tableFormulaReference.Column && worksheet.GetDataType(row, nonEmptyColumn) == ColumnData.DataType.Formula)
                     {
                         worksheet.EnsureCalculatedDataTableCalculationCell(this, row, nonEmptyColumn);
                     }

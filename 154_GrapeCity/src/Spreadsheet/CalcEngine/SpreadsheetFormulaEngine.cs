@@ -796,7 +796,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                     {
                         // A sheet of any type other than an ordinary worksheet resolves to an
                         // error source and not to the sheet itself.
-                        return (((href1.Type != WorksheetType.WorkSheet) ? GrapeCity.CalcEngine.UndefinedReferenceSource.Error : ((IReferenceSource)href1)));
+                        return (((href1.Type != _WorksheetType.Worksheet) ? GrapeCity.CalcEngine.UndefinedReferenceSource.Error : ((IReferenceSource)href1)));
                     }
                     else if (string.Equals(contextWorkbook._name, worksheetName, StringComparison.OrdinalIgnoreCase))
                     {
