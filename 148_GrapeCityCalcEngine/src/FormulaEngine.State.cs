@@ -80,10 +80,10 @@ namespace GrapeCity.CalcEngine
         private IReferenceSource _referenceSource;
         private int _contextRow;
         private int _contextColumn;
-        private ContextState[] _contextStack = new ContextState[4];
-        private int _contextDepth;
+        internal ContextState[] _contextStack = new ContextState[4];
+        internal int _contextDepth;
 
-        private struct ContextState
+        internal struct ContextState
         {
             internal IReferenceSource Source;
             internal int Row;

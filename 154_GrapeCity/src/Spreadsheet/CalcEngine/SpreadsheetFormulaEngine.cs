@@ -1,7 +1,6 @@
 using System;
 using GrapeCity.CalcEngine;
 
-using GC.Util.Collection.Generic;
 using Expression = GrapeCity.CalcEngine.Expression;
 using GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions;
 using StructuredItemSpecifiers = GrapeCity.CalcEngine.StructuredItemSpecifiers;
@@ -615,7 +614,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                         // When the reference source is a workbook and the innermost context entry
                         // is one of that workbook's sheets, that sheet is remembered. It is used
                         // later to prefer a sheet-scoped name over a workbook-scoped one.
-                        if (_contextDataStackCount > 0 && _contextDataStack[_contextDataStackCount - 1]._a is WorksheetBase innerSheet && innerSheet._workbook == innerWorkbook)
+                        if (_contextDepth > 0 && _contextStack[_contextDepth - 1].Source is WorksheetBase innerSheet && innerSheet._workbook == innerWorkbook)
                             sheetAtDrwing = innerSheet;
                         break;
                     case ExternalWorkbook externalWorkbook:
