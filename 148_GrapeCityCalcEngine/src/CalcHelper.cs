@@ -45,6 +45,11 @@ namespace GrapeCity.CalcEngine
             return time.Ticks / (double)TimeSpan.TicksPerDay;
         }
 
+        /// <summary>
+        /// The leading digits of a millisecond count (0 to 999), e.g. 987 to 2 digits gives 98.
+        /// </summary>
+        internal static double TruncateToDigits(this double milliseconds, int digits) => Math.Floor(milliseconds / Math.Pow(10, 3 - digits));
+
         internal static DateTime ToDate(this double serial, bool date1904, bool excelDateTimeCompatible)
         {
             if (date1904)

@@ -27,6 +27,9 @@ namespace GrapeCity.CalcEngine
         internal IReferenceSource _refSource;
         internal RangeReference _range;
 
+        /// <summary>The date of a DateTime value.</summary>
+        internal DateTime DateTime => _date;
+
         public static CellValue Invalid = new CellValue { _valueType = InvalidType };
         internal static CellValue InvalidInternal = new CellValue { _valueType = InvalidType };
         internal static CellValue NotAvailable = new CellValue(CalcError.NotAvailable);
@@ -38,6 +41,8 @@ namespace GrapeCity.CalcEngine
         public CellValue(string value) : this() => SetValue(value);
         public CellValue(bool value) : this() => SetValue(value);
         public CellValue(CalcError value) : this() => SetValue(value);
+        public CellValue(DateTime value) : this() => SetValue(value);
+        public CellValue(TimeSpan value) : this() => SetValue(value);
 
         public ValueType Type => _valueType;
         internal ValueType ValueType => _valueType;
@@ -266,6 +271,9 @@ namespace GrapeCity.CalcEngine
         }
 
         public override string ToString() => GetValue()?.ToString() ?? string.Empty;
+
+        /// <summary>Same value type and same value (text compared with case).</summary>
+        internal bool Equals(ref CellValue other) => _valueType == other._valueType && new EvaluationComparer(null, false).Equals(this, other);
 
         /// <summary>
         /// Compares cell values as lookups do: by type and value, numbers, dates and times by their

@@ -180,6 +180,45 @@ namespace GrapeCity.CalcEngine
             return a / b;
         }
 
+        /// <summary>
+        /// The count of decimal digits of the integer part of value (at least 1).
+        /// </summary>
+        internal static int GetDecimalDigits(double value)
+        {
+            value = Math.Floor(Math.Abs(value));
+            int digits = 1;
+            while (value >= 10.0)
+            {
+                value /= 10.0;
+                digits++;
+            }
+            return digits;
+        }
+
+        /// <summary>
+        /// Splits number into its whole part and the nearest fraction whose denominator has at most
+        /// digits digits (through FractionMath.ToFraction); a fraction that rounds up to one is
+        /// carried into the whole part.
+        /// </summary>
+        internal static void DoubleToFraction(double number, int digits, out long whole, out long numerator, out long denominator)
+        {
+            whole = (long)number;
+            GrapeCity.Documents.Excel.FractionMath.ToFraction(Math.Abs(number - whole), digits, out uint n, out uint d);
+            numerator = n;
+            denominator = d;
+            if (numerator == denominator)
+            {
+                whole += number < 0 ? -1 : 1;
+                numerator = 0;
+            }
+        }
+
+        internal static ulong DivRem(ulong a, ulong b, out ulong remainder)
+        {
+            remainder = a % b;
+            return a / b;
+        }
+
         internal static int ComputeHash(int h)
         {
             unchecked

@@ -1027,6 +1027,77 @@ namespace GrapeCity.Spreadsheet
 			}
 		}
 
+		ColumnData IExpressionRangeContainer.ColumnData => this;
+		Worksheet IExpressionRangeContainer.GetWorksheet() => (Worksheet)_worksheet;
+		Workbook IExpressionRangeContainer.GetWorkbook() => _worksheet._workbook;
+		int IExpressionRangeContainer.GetColumnIndex() => ColumnIndex;
+		ExpressionRangeType IExpressionRangeContainer.Type => ExpressionRangeType.Cells;
+		public bool Equals(ColumnData other) => ReferenceEquals(this, other);
+
+		void IExpressionRangeContainer.SetDirty(int startRow, int endRow, bool directProcess, bool movingUntouched) => SetDirty(startRow, endRow, directProcess, movingUntouched);
+		void IExpressionRangeContainer.SetDirty(int startRow, int endRow, ref DependentCellsData dependentCellsData, bool movingUntouched) => SetDirty(startRow, endRow, ref dependentCellsData, movingUntouched);
+		void IExpressionRangeContainer.SetDirtyRebuild(int startRow, int endRow, ref DependentCellsData dependentCellsData) => SetDirty(startRow, endRow, ref dependentCellsData, false, false, true);
+		void IExpressionRangeContainer.SetDirty4SpillErrorCells(int startRow, int endRow, ref DependentCellsData dependentCellsData, bool movingUntouched) => SetDirty(startRow, endRow, ref dependentCellsData, movingUntouched, true, false);
+
+		/// <summary>
+		/// Marks the formulas from startRow to endRow dirty, each formula entry for the rows it
+		/// covers (the spill-error cells only, or for a rebuild, as the flags say).
+		/// </summary>
+		void SetDirty(int startRow, int endRow, ref DependentCellsData dependentCellsData, bool movingUntouched, bool spillErrorOnly, bool rebuild)
+		{
+			for (int rawIndex = GetDataEntryRawIndex(startRow); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				var entry = _dataBlock.Values[rawIndex];
+				if (entry.RowIndex > endRow)
+					break;
+				if (entry.DataType == DataType.Formula && entry.BottomRow > startRow)
+					entry.SetDirty(this, Math.Max(startRow, entry.RowIndex), Math.Min(endRow, entry.EndRowIndex), ref dependentCellsData, movingUntouched, spillErrorOnly, rebuild);
+			}
+		}
+
+		void IExpressionRangeContainer.SetDirty(int startRow, int endRow, bool directProcess, bool movingUntouched, ref int nextExprRangeIndex)
+		{
+			for (int rawIndex = GetDataEntryRawIndex(startRow); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				var entry = _dataBlock.Values[rawIndex];
+				if (entry.RowIndex > endRow)
+					break;
+				if (entry.DataType == DataType.Formula && entry.BottomRow > startRow)
+					entry.SetDirty(this, Math.Max(startRow, entry.RowIndex), Math.Min(endRow, entry.EndRowIndex), directProcess, movingUntouched, ref nextExprRangeIndex);
+			}
+		}
+
+		void IExpressionRangeContainer.SetDirtyOnly(int startRow, int endRow, bool collapseFirstSpilledColumn)
+		{
+			for (int rawIndex = GetDataEntryRawIndex(startRow); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				var entry = _dataBlock.Values[rawIndex];
+				if (entry.RowIndex > endRow)
+					break;
+				if (entry.DataType == DataType.Formula && entry.BottomRow > startRow)
+					entry.SetDirtyOnly(this, Math.Max(startRow, entry.RowIndex), Math.Min(endRow, entry.EndRowIndex), collapseFirstSpilledColumn);
+			}
+		}
+
+		void IExpressionRangeContainer.SetDirty(int rowIndex, bool movingUntouched)
+		{
+			var entry = _dataBlock.Values[GetDataEntryRawIndex(rowIndex)];
+			if (entry.DataType == DataType.Formula && rowIndex < entry.BottomRow)
+				entry.SetDirty(this, rowIndex, movingUntouched);
+		}
+
+		bool IExpressionRangeContainer.SetDirty(int rowIndex, ref DependentCellsData dependentCellsData)
+		{
+			var entry = _dataBlock.Values[GetDataEntryRawIndex(rowIndex)];
+			return entry.DataType == DataType.Formula && entry.SetDirty(this, rowIndex, ref dependentCellsData);
+		}
+
+		// Cell formulas are rewritten in place by the engine when a defined name changes; only
+		// external variables take the new expression through their container.
+		void IExpressionRangeContainer.OnDefinedNameUpdated(Expression newExpression)
+		{
+		}
+
 		/// <summary>
 		/// Calculates the formulas from startRow to endRow that are not calculated yet.
 		/// </summary>

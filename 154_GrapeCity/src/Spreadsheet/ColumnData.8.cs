@@ -54,6 +54,11 @@ namespace GrapeCity.Spreadsheet
 			internal int EndRowIndex => RowIndex + Length - 1;
 
 			/// <summary>
+			/// True when the run covers row.
+			/// </summary>
+			internal bool Contains(int row) => row >= RowIndex && row < BottomRow;
+
+			/// <summary>
 			/// Reads the formula result at slot offset of this run into cellValue, calculating it
 			/// first if needed. An offset past the run resets cellValue.
 			/// </summary>

@@ -265,7 +265,7 @@ namespace GrapeCity.Spreadsheet
                     {
                         //Just realise move_and_size (excel), new CellNote's position is the same as the origin cell(-10, +15) 
                         start = new AnchorPoint(row, -10, column + 1, 15);
-                        targetDrawing.GetDistance(AnchorPoint.Origin, start, out double locationX, out double locationY, 1, 1);
+                        targetDrawing.GetDistance(ref AnchorPoint.Origin, ref start, out double locationX, out double locationY, 1, 1);
                         oldBounds.Location = new GrapeCity.Drawing.Point(locationX, locationY);
                         targetDrawing.PullRectangleInsideLayout(ref oldBounds);
 
@@ -417,7 +417,7 @@ namespace GrapeCity.Spreadsheet
                     //special calc for cell move
                     AnchorPoint start = new AnchorPoint(fromRow, 0, fromColumn, 0);
                     AnchorPoint end = new AnchorPoint(toRow, 0, toColumn, 0);
-                    targetDrawing.GetDistance(start, end, out double locationX, out double locationY, 1, 1);
+                    targetDrawing.GetDistance(ref start, ref end, out double locationX, out double locationY, 1, 1);
                     if (targetDrawing.CanMove(new DrawingObject[] { cellNote }, ref locationX, ref locationY, false, this._worksheet.View.DisplayFormulas, 1))
                     {
                         targetDrawing.MoveBy(cellNote, locationX, locationY, this._worksheet.View.DisplayFormulas);
@@ -429,7 +429,7 @@ namespace GrapeCity.Spreadsheet
                         Placement oldPlacement = cellNote._placement;
                         var oldBounds = worksheetDrawing.GetRectangle(null, cellNote, 1, 1, true);
                         start = new AnchorPoint(legacyComment.Row, -10, legacyComment.Column + 1, 15);
-                        worksheetDrawing.GetDistance(AnchorPoint.Origin, start, out double locationX1, out double locationY1, 1, 1);
+                        worksheetDrawing.GetDistance(ref AnchorPoint.Origin, ref start, out double locationX1, out double locationY1, 1, 1);
                         oldBounds.Location = new GrapeCity.Drawing.Point(locationX1, locationY1);
                         worksheetDrawing.PullRectangleInsideLayout(ref oldBounds);
 

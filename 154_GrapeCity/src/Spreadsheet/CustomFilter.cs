@@ -12,8 +12,8 @@ namespace GrapeCity.Spreadsheet
     [EditorBrowsable(EditorBrowsableState.Never)]
     public class CustomFilter : Filter
     {
-        internal CustomFilterCriteria _firstCriteria = null;
-        internal CustomFilterCriteria _secondCriteria = null;
+        internal CustomFilterCriteria _firstCriteria = CustomFilterCriteria.None;
+        internal CustomFilterCriteria _secondCriteria = CustomFilterCriteria.None;
         internal bool _isAndRelationship = false;
 
         internal CustomFilter()
@@ -101,10 +101,10 @@ namespace GrapeCity.Spreadsheet
                                 criteria = new CustomFilterCriteria(oper, record.ReadXLWideString());
                                 break;
                             case 12:
-                                criteria = new CustomFilterCriteria(CustomFilterOperator.EqualTo, " ");
+                                criteria = new CustomFilterCriteria(CustomFilterOperator.Equals, " ");
                                 break;
                             default:
-                                criteria = new CustomFilterCriteria(CustomFilterOperator.NotEqualTo, " ");
+                                criteria = new CustomFilterCriteria(CustomFilterOperator.DoesNotEquals, " ");
                                 break;
                         }
                         if (first)

@@ -92,13 +92,13 @@ namespace GrapeCity.Spreadsheet
 					_criteria.Value.Reset();
 					return;
 				}
-				_criteria.stringMode = StringMatchMode.Standard;
+				_criteria.stringMode = Criteria.STRING_MODE_NORMAL;
 				_criteria.Value.SetValue(" ");
 				return;
 			}
 			// The wildcard mode must be set before StringContainWildCard is read, since only then
 			// are tokens parsed.
-			_criteria.stringMode = (Wildcard.IsWildcardPattern(value) ? StringMatchMode.WildCard : StringMatchMode.Standard);
+			_criteria.stringMode = (Wildcard.IsWildcardPattern(value) ? Criteria.STRING_MODE_WILDCARD : Criteria.STRING_MODE_NORMAL);
 			if (_criteria.StringContainWildCard)
 			{
 				_criteria.wilcardTokens = Wildcard.ParseTokens(value, false);
@@ -120,13 +120,13 @@ namespace GrapeCity.Spreadsheet
 					_criteria.Value.Reset();
 					return;
 				}
-				_criteria.stringMode = StringMatchMode.Standard;
+				_criteria.stringMode = Criteria.STRING_MODE_NORMAL;
 				// Unlike SetCriteria, the imported whitespace is stored as read rather than
 				// replaced by a single space.
 				_criteria.Value.SetValue(value);
 				return;
 			}
-			_criteria.stringMode = (Wildcard.IsWildcardPattern(value) ? StringMatchMode.WildCard : StringMatchMode.Standard);
+			_criteria.stringMode = (Wildcard.IsWildcardPattern(value) ? Criteria.STRING_MODE_WILDCARD : Criteria.STRING_MODE_NORMAL);
 			if (_criteria.StringContainWildCard)
 			{
 				_criteria.wilcardTokens = Wildcard.ParseTokens(value, false);

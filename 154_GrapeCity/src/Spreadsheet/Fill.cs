@@ -228,8 +228,8 @@ namespace GrapeCity.Spreadsheet
                         return colorManager.ToArgbColor(workbook, _patternColor).Equals(colorManager.ToArgbColor(workbook, other._patternColor));
                     }
                     return false;
-                case (Int16)PatternType.GradientHorizontal:
-                case (Int16)PatternType.GradientPath:
+                case (Int16)PatternType.LinearGradient:
+                case (Int16)PatternType.RectangularGradient:
                     if (other._patternType != _patternType)
                     {
                         return false;
@@ -346,8 +346,8 @@ namespace GrapeCity.Spreadsheet
                 case PatternType.None:
                     gradientEffect = default(GradientFillEffect);
                     return this;
-                case PatternType.GradientHorizontal:
-                case PatternType.GradientPath:
+                case PatternType.LinearGradient:
+                case PatternType.RectangularGradient:
                     gradientEffect = workbook._styles._workbookStyleStorage._gradientFillEffects._valueLookup[_gradientEffectId];
                     var gradientStopsCount = gradientEffect._stops._size;
                     gradientEffect._stops._innerArray = ArrayHelper.Clone(gradientEffect._stops._innerArray, gradientStopsCount);
@@ -383,8 +383,8 @@ namespace GrapeCity.Spreadsheet
                 case PatternType.None:
                 case PatternType.Solid:
                 case PatternType.Automatic:
-                case PatternType.GradientHorizontal:
-                case PatternType.GradientPath:
+                case PatternType.LinearGradient:
+                case PatternType.RectangularGradient:
                     break;
                 default:
                     {
@@ -414,8 +414,8 @@ namespace GrapeCity.Spreadsheet
                         _patternColor = Color.FromIndexedColorInternal(65);
                     break;
                 case PatternType.None:
-                case PatternType.GradientHorizontal:
-                case PatternType.GradientPath:
+                case PatternType.LinearGradient:
+                case PatternType.RectangularGradient:
                     break;
                 default:
                     {

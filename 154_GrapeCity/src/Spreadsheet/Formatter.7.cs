@@ -8,6 +8,46 @@ namespace GrapeCity.Spreadsheet
         private partial struct SectionFormatter
         {
             /// <summary>
+            /// Appends a literal run that holds single quotes to a .NET pattern; each single quote
+            /// (a quote delimiter in .NET patterns, plain text in the format) is escaped.
+            /// </summary>
+            private static void AppendSingleQuotedString(System.Text.StringBuilder sb, string format, int index, int length)
+            {
+                for (int i = index, end = index + length; i < end; i++)
+                {
+                    if (format[i] == '\'')
+                        sb.Append('\\');
+                    sb.Append(format[i]);
+                }
+            }
+
+            /// <summary>
+            /// The culture's calendar of type T (its calendar or one of its optional calendars), else
+            /// a new T.
+            /// </summary>
+            private static System.Globalization.Calendar GetCalendar<T>(System.Globalization.CultureInfo cultureInfo) where T : System.Globalization.Calendar, new()
+            {
+                if (cultureInfo.Calendar is T calendar)
+                    return calendar;
+                foreach (var optionalCalendar in cultureInfo.OptionalCalendars)
+                    if (optionalCalendar is T optional)
+                        return optional;
+                return new T();
+            }
+
+            /// <summary>
+            /// The zero-based era of dt in the calendar of type T (the index into the era name
+            /// tables); a date outside the calendar gives int.MaxValue, which no table holds.
+            /// </summary>
+            private static int GetEra<T>(System.Globalization.CultureInfo cultureInfo, DateTime dt) where T : System.Globalization.Calendar, new()
+            {
+                var calendar = GetCalendar<T>(cultureInfo);
+                if (dt < calendar.MinSupportedDateTime || dt > calendar.MaxSupportedDateTime)
+                    return int.MaxValue;
+                return calendar.GetEra(dt) - 1;
+            }
+
+            /// <summary>
             /// Translates segments startIndex..endIndex of one format section into a .NET custom
             /// date pattern appended to sb. It returns the repeat-fill segment index, or -1 when
             /// there is none or when a system date/time segment ends the section early. The number,

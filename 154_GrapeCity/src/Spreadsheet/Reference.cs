@@ -84,6 +84,8 @@ namespace GrapeCity.Spreadsheet
 
 		public bool Overlaps(ref Reference other) => IsIntersected(ref other);
 
+		public bool Overlaps(Reference other) => IsIntersected(ref other);
+
 		/// <summary>The cells both blocks share, or Empty when they share none.</summary>
 		public Reference IntersectWith(ref Reference other)
 		{
@@ -192,6 +194,58 @@ namespace GrapeCity.Spreadsheet
 			Reference result = this;
 			result.Offset(rows, columns);
 			return result;
+		}
+
+		/// <summary>Moves this block by the given rows and columns (as Offset).</summary>
+		public void TranslateTo(int rows, int columns) => Offset(rows, columns);
+
+		/// <summary>
+		/// The block a transposed paste gives: its place relative to the source corner (row, column)
+		/// is turned rows for columns and put at the target corner (toRow, toColumn).
+		/// </summary>
+		public Reference Transpose(int row, int column, int toRow, int toColumn)
+		{
+			if (IsEmpty())
+				return this;
+			return new Reference(toRow + _column - column, toColumn + _row - row, toRow + _column2 - column, toColumn + _row2 - row);
+		}
+
+		/// <summary>True when this block meets one of the given blocks.</summary>
+		public bool IsIntersectedWith(IList<Reference> references) => IsIntersectedWith(references, references.Count);
+
+		/// <summary>True when this block meets one of the first count blocks.</summary>
+		public bool IsIntersectedWith(IList<Reference> references, int count)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				Reference other = references[i];
+				if (IsIntersected(ref other))
+					return true;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Joins this block and other into one block when together they fill a rectangle: one holds
+		/// the other, or they share their columns with touching or overlapping rows, or share their
+		/// rows with touching or overlapping columns.
+		/// </summary>
+		public bool TryMerge(ref Reference other, out Reference merged)
+		{
+			merged = Empty;
+			if (IsEmpty() || other.IsEmpty())
+				return false;
+			if (Contains(ref other))
+				merged = this;
+			else if (other.Contains(ref this))
+				merged = other;
+			else if (_column == other._column && _column2 == other._column2 && _row <= other._row2 + 1 && other._row <= _row2 + 1)
+				merged = new Reference(Math.Min(_row, other._row), _column, Math.Max(_row2, other._row2), _column2);
+			else if (_row == other._row && _row2 == other._row2 && _column <= other._column2 + 1 && other._column <= _column2 + 1)
+				merged = new Reference(_row, Math.Min(_column, other._column), _row2, Math.Max(_column2, other._column2));
+			else
+				return false;
+			return true;
 		}
 
 		/// <summary>The formula engine's absolute reference to the same block.</summary>

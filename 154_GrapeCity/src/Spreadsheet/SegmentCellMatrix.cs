@@ -92,7 +92,7 @@ class SegmentCellMatrix<T>
             // dropped.
             rowArray.Length -= columnCount; //column count limited to Excel range
             rowArray.InsertRange(column, columnCount);
-            accessKey = cells.NextNonEmptyQuickAccessKey(accessKey, ref rowArray);
+            accessKey = cells.NextNonEmptyQuickAccessKey(accessKey, out rowArray);
         }
     }
 
@@ -113,7 +113,7 @@ class SegmentCellMatrix<T>
             rowArray.RemoveRange(column, columnCount);
             // Restores the full column span after RemoveRange shortened this row.
             rowArray.Length = int.MaxValue;
-            accessKey = cells.NextNonEmptyQuickAccessKey(accessKey, ref rowArray);
+            accessKey = cells.NextNonEmptyQuickAccessKey(accessKey, out rowArray);
         }
     }
 
@@ -127,7 +127,7 @@ class SegmentCellMatrix<T>
             while (accessKey != -1L)
             {
                 count += rowArray.ElementCount;
-                accessKey = cells.NextNonEmptyQuickAccessKey(accessKey, ref rowArray);
+                accessKey = cells.NextNonEmptyQuickAccessKey(accessKey, out rowArray);
             }
 
             return count;
@@ -151,7 +151,7 @@ class SegmentCellMatrix<T>
                 return val;
             }
 
-            accessKey = cells.NextNonEmptyQuickAccessKey(accessKey, ref rowArray);
+            accessKey = cells.NextNonEmptyQuickAccessKey(accessKey, out rowArray);
         }
 
         row = column = -1;

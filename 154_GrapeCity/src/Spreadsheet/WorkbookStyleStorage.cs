@@ -367,7 +367,7 @@ namespace GrapeCity.Spreadsheet
                 {
                     // A gradient fill needs its effect interned first, so the fill carries a valid
                     // effect id before the fill itself is interned.
-                    if ((FillPatternType)styleFormat._fill._patternType >= FillPatternType.GradientLinear
+                    if (styleFormat._fill._patternType >= PatternType.LinearGradient
                         && styleFormat._fill._gradientEffectId == int.MinValue
                     )
                     {
@@ -441,7 +441,7 @@ namespace GrapeCity.Spreadsheet
             {
                 if ((styleFormat._attributes & StyleFormat.ATTR_FILL) != 0)
                 {
-                    if ((FillPatternType)styleFormat._fill._patternType >= FillPatternType.GradientLinear
+                    if (styleFormat._fill._patternType >= PatternType.LinearGradient
                         && styleFormat._fill._gradientEffectId == int.MinValue)
                     {
                         styleFormat._fill._gradientEffectId = _gradientFillEffects.Intern(ref styleFormat._gradientFillEffect, 0);
@@ -500,7 +500,7 @@ namespace GrapeCity.Spreadsheet
 
             if ((styleFormat._attributes & StyleFormat.ATTR_FILL) != 0)
             {
-                if ((FillPatternType)styleFormat._fill._patternType >= FillPatternType.GradientLinear
+                if (styleFormat._fill._patternType >= PatternType.LinearGradient
                     && styleFormat._fill._gradientEffectId == int.MinValue)
                 {
                     styleFormat._fill._gradientEffectId = _gradientFillEffects.Intern(ref styleFormat._gradientFillEffect, 0);
@@ -559,7 +559,7 @@ namespace GrapeCity.Spreadsheet
         {
             if ((styleFormat._applyment & StyleFormatApplyment.Fill) != 0)
             {
-                if ((FillPatternType)styleFormat._fill._patternType >= FillPatternType.GradientLinear
+                if (styleFormat._fill._patternType >= PatternType.LinearGradient
                     && styleFormat._fill._gradientEffectId == int.MinValue)
                 {
                     styleFormat._fill._gradientEffectId = _gradientFillEffects.Intern(ref styleFormat._gradientFillEffect, 0);

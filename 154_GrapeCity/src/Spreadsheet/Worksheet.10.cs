@@ -121,7 +121,7 @@ namespace GrapeCity.Spreadsheet
                         // When no data is found the result is reported as 0 instead of the
                         // infinity.
                         double dMax = double.NegativeInfinity;
-                        dMax = MaxFunctionExpression.Calculate(evaluationContext, rslt, in advancedOption, dMax, out bool bIsNoData);
+                        dMax = MaxFunctionExpression.Calculate(evaluationContext, rslt, ref advancedOption, dMax, out bool bIsNoData);
                         if (bIsNoData)
                         {
                             dMax = 0.0;
@@ -136,7 +136,7 @@ namespace GrapeCity.Spreadsheet
                         // Min mirrors Max, starting from positive infinity and falling back to 0
                         // when no data is found.
                         double dMin = double.PositiveInfinity;
-                        dMin = MinFunctionExpression.Calculate(evaluationContext, rslt, in advancedOption, dMin, out bool bIsNoData);
+                        dMin = MinFunctionExpression.Calculate(evaluationContext, rslt, ref advancedOption, dMin, out bool bIsNoData);
                         if (bIsNoData)
                         {
                             dMin = 0.0;
@@ -152,7 +152,7 @@ namespace GrapeCity.Spreadsheet
                         // no-data flag is passed in but not read afterwards.
                         double dMul = 1;
                         bool bIsNoData = false;
-                        rslt.SetValue(evaluationContext, ProductFunctionExpression.Calculate(evaluationContext, rslt, in advancedOption, dMul, ref bIsNoData));
+                        rslt.SetValue(evaluationContext, ProductFunctionExpression.Calculate(evaluationContext, rslt, ref advancedOption, dMul, ref bIsNoData));
                     }
                     break;
                 case GrapeCity.CalcEngine.AggregateFunction.StdDev:

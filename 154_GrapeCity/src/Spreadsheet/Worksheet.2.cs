@@ -887,7 +887,7 @@ namespace GrapeCity.Spreadsheet
             // The hidden _FilterDatabase name is set to sheet!range for the new filter. The
             // formula engine context is entered around building it.
             GrapeCity.CalcEngine.Expression rangeRefExpression =
-                 GrapeCity.CalcEngine.RangeReferenceExpression.Create(_layoutManager._autoFilter._rangeRef, null);
+                 GrapeCity.CalcEngine.RangeReferenceExpression.Create((GrapeCity.CalcEngine.RangeReference)_layoutManager._autoFilter._rangeRef, null);
             GrapeCity.CalcEngine.Expression worksheetRefExpression =
                     new GrapeCity.CalcEngine.ReferenceSourceExpression(this);
             GrapeCity.Spreadsheet.CalcEngine.SpreadsheetFormulaEngine engine = _workbook._formulaEngine;
