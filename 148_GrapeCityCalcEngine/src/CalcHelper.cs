@@ -46,6 +46,21 @@ namespace GrapeCity.CalcEngine
         }
 
         /// <summary>
+        /// The least and greatest of values (NaN entries are passed over); no values give
+        /// double.MaxValue and double.MinValue.
+        /// </summary>
+        internal static void MinMax(double[] values, out double min, out double max)
+        {
+            min = double.MaxValue;
+            max = double.MinValue;
+            for (int i = 0; i < values.Length; i++)
+            {
+                if (values[i] < min) min = values[i];
+                if (values[i] > max) max = values[i];
+            }
+        }
+
+        /// <summary>
         /// The leading digits of a millisecond count (0 to 999), e.g. 987 to 2 digits gives 98.
         /// </summary>
         internal static double TruncateToDigits(this double milliseconds, int digits) => Math.Floor(milliseconds / Math.Pow(10, 3 - digits));

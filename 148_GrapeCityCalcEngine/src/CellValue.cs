@@ -27,9 +27,6 @@ namespace GrapeCity.CalcEngine
         internal IReferenceSource _refSource;
         internal RangeReference _range;
 
-        /// <summary>The date of a DateTime value.</summary>
-        internal DateTime DateTime => _date;
-
         public static CellValue Invalid = new CellValue { _valueType = InvalidType };
         internal static CellValue InvalidInternal = new CellValue { _valueType = InvalidType };
         internal static CellValue NotAvailable = new CellValue(CalcError.NotAvailable);
@@ -49,6 +46,9 @@ namespace GrapeCity.CalcEngine
         internal double Number => _number;
         internal CalcError Error => _error;
         internal string Text => _text;
+        internal bool Logical => _boolean;
+        internal DateTime DateTime => _date;
+        internal TimeSpan TimeSpan => _timeSpan;
 
         internal bool IsValid() => _valueType != InvalidType;
 

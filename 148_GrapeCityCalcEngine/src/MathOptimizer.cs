@@ -219,6 +219,9 @@ namespace GrapeCity.CalcEngine
             return a / b;
         }
 
+        /// <summary>One hash of two (FNV-1a offset and prime over both).</summary>
+        internal static int Combine(int h1, int h2) => unchecked(((-2128831035 ^ h1) * 16777619 ^ h2) * 16777619);
+
         internal static int ComputeHash(int h)
         {
             unchecked

@@ -303,7 +303,7 @@ namespace GrapeCity.Spreadsheet
                         // A spilled anchor reports its top-left array value, boxed, as its own
                         // cell value.
                         case FormulaData.ValueType.SpilledArray:
-                            return formulaData.ArrayReference.FirstValue.Box();
+                            return formulaData.ArrayReference.FirstValue.GetValue();
 
                         case FormulaData.ValueType.Object:
                             return formulaData.Obj;

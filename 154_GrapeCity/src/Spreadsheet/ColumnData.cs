@@ -737,7 +737,7 @@ namespace GrapeCity.Spreadsheet
                                         }
                                         break;
                                     case FormulaData.ValueType.SpilledArray:
-                                        SetValue(row, formulaStorage[index2].ArrayReference.FirstValue.Box());
+                                        SetValue(row, formulaStorage[index2].ArrayReference.FirstValue.GetValue());
                                         break;
                                     case FormulaData.ValueType.SpilledArrayError:
                                         SetValue(row, CalcError.DynamicFormula);

@@ -633,10 +633,10 @@ namespace GrapeCity.Spreadsheet
             context._calcError = CalcError.Null;
 
             var values = new Value();
-            values.SetReference(valueRange.Range, worksheet);
+            values.SetReference((RangeReference)valueRange.Range, worksheet);
 
             var timelines = new Value();
-            timelines.SetReference(timelineRange.Range, timelineRange.WorksheetInternal);
+            timelines.SetReference((RangeReference)timelineRange.Range, timelineRange.WorksheetInternal);
 
             Forecast_Ets_SeasonalityFunctionExpression.GetSeasonality(context, values, timelines, dataCompletion, aggregation, out EtsModel model, out _, out _);
 

@@ -346,7 +346,7 @@ namespace GrapeCity.Spreadsheet
 
         public IFormatter GetFormatter(IWorkbook workbook, System.Globalization.CultureInfo culture)
         {
-            return _numFmt.GetFormatter(workbook, culture);
+            return _numFmt.GetFormatter((Workbook)workbook, culture);
         }
 
         public Alignment Alignment

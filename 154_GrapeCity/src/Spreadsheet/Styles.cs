@@ -1423,7 +1423,7 @@ namespace GrapeCity.Spreadsheet
 							case PatternType.None:
 							case PatternType.RectangularGradient:
 							case PatternType.LinearGradient:
-								cellFill.GenerateFill(cfFill._patternColor, true);
+								cellFill.GenerateFill(cfFill._patternColor, true, false);
 								break;
 							default:
 								cellFill._patternColor = cfFill._patternColor;
@@ -1449,7 +1449,7 @@ namespace GrapeCity.Spreadsheet
 							case PatternType.Solid:
 							case PatternType.RectangularGradient:
 							case PatternType.LinearGradient:
-								cellFill.GenerateFill(cfFill._backgroundColor, false);
+								cellFill.GenerateFill(cfFill._backgroundColor, false, false);
 								break;
 							default:
 								cellFill._backgroundColor = cfFill._backgroundColor;

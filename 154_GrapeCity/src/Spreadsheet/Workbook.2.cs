@@ -570,7 +570,7 @@ namespace GrapeCity.Spreadsheet
                                     // The text is parsed the way cell input is parsed, only to
                                     // learn its value type.
                                     UIHelper.ParseInput(worksheet, valueStr, null, 0, 0, ref primitiveValue, out expr, out _);
-                                    columnValueTypes.Add(GetColumnValueType(primitiveValue.ValueType));
+                                    columnValueTypes.Add(GetColumnValueType((PrimitiveValueType)primitiveValue.ValueType));
                                 }
                             }
                             else
@@ -595,7 +595,7 @@ namespace GrapeCity.Spreadsheet
                                         GrapeCity.CalcEngine.Expression expr;
                                         int _;
                                         UIHelper.ParseInput(worksheet, valueStr, null, 0, 0, ref primitiveValue, out expr, out _);
-                                        var newValueType = GetColumnValueType(primitiveValue.ValueType);
+                                        var newValueType = GetColumnValueType((PrimitiveValueType)primitiveValue.ValueType);
                                         if (colType != newValueType)
                                             colType = ColumnValueType.Text;
                                     }

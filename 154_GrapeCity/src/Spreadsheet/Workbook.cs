@@ -1347,7 +1347,7 @@ namespace GrapeCity.Spreadsheet
 
 					workbookSet.CalculationEngine._evaluationContext._date1904 = value;
 
-					foreach (var i in workbookSet.Workbooks)
+					foreach (Workbook i in workbookSet.Workbooks)
 					{
 						i._date1904 = value;
 					}
@@ -2692,7 +2692,7 @@ namespace GrapeCity.Spreadsheet
 					ws.Drawing.ClearCachePaintingLayout(null, true, false, false);
 				}
 			}
-			WorkbookSet.CalculationEngine.NotifyVisualChangedInternal(this);
+			WorkbookSet.CalculationEngine.NotifyVisualChanged(this);
 		}
 
 		internal void RebuildLocalizedNames()

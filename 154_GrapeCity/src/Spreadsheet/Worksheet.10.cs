@@ -377,7 +377,7 @@ namespace GrapeCity.Spreadsheet
                 // HiddenDefault is true
                 if (_layoutManager._columnAxis.DefaultHidden)
                 {
-                    _layoutManager.SetColumnHidden(0, column2, false);
+                    _layoutManager.SetColumnHidden(0, column2, false, true);
                     bAnyUpdated = true;
                 }
                 else if (includeHidden)
@@ -776,9 +776,9 @@ namespace GrapeCity.Spreadsheet
                                 else
                                 {
                                     if (zoom != 1)
-                                        steps = GetPreferredCellSize(i, nCol, ref cfResult, add.Box(), Math.Round(layoutManager.GetRowHeight(i) * zoom, MidpointRounding.AwayFromZero), false);
+                                        steps = GetPreferredCellSize(i, nCol, ref cfResult, add.GetValue(), Math.Round(layoutManager.GetRowHeight(i) * zoom, MidpointRounding.AwayFromZero), false);
                                     else
-                                        steps = GetPreferredCellSize(i, nCol, ref cfResult, add.Box(), Math.Round((double)layoutManager.GetRowHeight(i), MidpointRounding.AwayFromZero), false);
+                                        steps = GetPreferredCellSize(i, nCol, ref cfResult, add.GetValue(), Math.Round((double)layoutManager.GetRowHeight(i), MidpointRounding.AwayFromZero), false);
 
                                     if (widthSize < steps)
                                     {

@@ -535,8 +535,8 @@ namespace GrapeCity.Spreadsheet
 				// filled cell points to its matching source cell. Example: source (2,1) pasted at
 				// (5,1) gives a row offset of -3.
 				Expression expression = absRef
-					? new CellReferenceExpression(new CellReference(row, column, CellRelation.Absolute))
-					: new CellReferenceExpression(new CellReference(row - targetRow, column - targetColumn, CellRelation.Relative));
+					? new CellReferenceExpression(new GrapeCity.CalcEngine.CellReference(row, column, CellRelation.Absolute))
+					: new CellReferenceExpression(new GrapeCity.CalcEngine.CellReference(row - targetRow, column - targetColumn, CellRelation.Relative));
 				// Links to another sheet wrap the reference with that sheet as its source.
 				if (!ReferenceEquals(sourceWorksheet, targetWorksheet))
 				{

@@ -756,7 +756,7 @@ namespace GrapeCity.Spreadsheet
 			{
 				// The interval bitmap covers rows up to whichever reaches further, data or styles,
 				// so both backward searches can use it.
-				IntervalBitmap rowAxisVisibilityAsIntervalBitmap = layoutManager.GetRowAxisVisibilityAsIntervalBitmap(0, Math.Max(lastRow, lastStyledRow));
+				IntervalBitmap rowAxisVisibilityAsIntervalBitmap = layoutManager.GetRowAxisVisibilityAsIntervalBitmap(0, Math.Max(lastRow, lastStyledRow), false);
 				// Steps back through visible row blocks until a non-empty row with visible content
 				// is found. Ending at -1 means no data row prints.
 				if (lastRow >= 0 && !HasVisibleContentInRow(lastRow, rowAxisVisibility, columnAxisVisibility))

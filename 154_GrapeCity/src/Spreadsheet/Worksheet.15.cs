@@ -839,7 +839,7 @@ namespace GrapeCity.Spreadsheet
                         }
                     }
                 }
-                mc.RemoveRows(row, rowCount);
+                mc.RemoveRows(row, rowCount, true);
                 this._hyperlinks.RemoveRows(row, rowCount);
                 return true;
             }
@@ -866,7 +866,7 @@ namespace GrapeCity.Spreadsheet
                         }
                     }
                 }
-                mc.RemoveColumns(column, columnCount);
+                mc.RemoveColumns(column, columnCount, true);
                 this._hyperlinks.RemoveColumns(column, columnCount);
                 return true;
             }

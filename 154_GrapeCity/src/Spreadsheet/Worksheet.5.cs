@@ -40,7 +40,7 @@ namespace GrapeCity.Spreadsheet
         bool completed = false;
         if ((object) expression == null)
         {
-          ActionData data = setData._commandManager.CreateActionData((ISheet) this, row, column, row2, column2, (Expression) null);
+          ActionData data = setData._commandManager.CreateActionData(this, row, column, row2, column2, (Expression) null);
           // Observers such as tables or protection may veto the change; the action result from the
           // observer is returned as is and no cell is modified.
           if (this._actionManager.ShouldStopProcessing(ref data))
@@ -96,7 +96,7 @@ namespace GrapeCity.Spreadsheet
                 int num4 = num3;
                 num2 = num3;
               }
-              while (num4 <= column2);
+              while (num2 <= column2);
               if (data.SyncRequiredColumnTables != null)
                 Tables.SynchronizeTableColumns(ref data, false, false, false, false);
               // Notification fires only if at least one column held data; a range of empty columns
@@ -108,7 +108,7 @@ namespace GrapeCity.Spreadsheet
         }
         else
         {
-          ActionData data = setData._commandManager.CreateActionData((ISheet) this, row, column, row2, column2, expression);
+          ActionData data = setData._commandManager.CreateActionData(this, row, column, row2, column2, expression);
           if (this._actionManager.ShouldStopProcessing(ref data))
           {
             actionResult1 = data.Result;
@@ -159,7 +159,7 @@ namespace GrapeCity.Spreadsheet
                     // Output cells are reinitialized only when either input cell of the table
                     // function has been deleted.
                     bool reinitializeOutputCells = (formulaFlags & (FormulaFlags.Input1Deleted | FormulaFlags.Input2Deleted)) != 0;
-                    this.MarkTableCalculationFormulaCells(ref range, formulaFlags, (Table) null, reinitializeOutputCells, -1);
+                    this.MarkTableCalculationFormulaCells(ref range, formulaFlags, null, reinitializeOutputCells, -1);
                   }
                 }
               }
@@ -214,7 +214,7 @@ namespace GrapeCity.Spreadsheet
                   Reference range = new Reference(row - 1, column - 1, row2, column2);
                   FormulaFlags formulaFlags = TableFormulaExpression.GetFormulaFlags(formulaExpression._tableFuncExpr);
                   bool reinitializeOutputCells = (formulaFlags & (FormulaFlags.Input1Deleted | FormulaFlags.Input2Deleted)) != 0;
-                  this.MarkTableCalculationFormulaCells(ref range, formulaFlags, (Table) null, reinitializeOutputCells, -1);
+                  this.MarkTableCalculationFormulaCells(ref range, formulaFlags, null, reinitializeOutputCells, -1);
                 }
               }
             }
@@ -254,7 +254,7 @@ namespace GrapeCity.Spreadsheet
           }
         }
         if (!completed)
-          actionResult1 = new ActionResult<object>((object) this, flag1 ? ActionCategory.Format : ActionCategory.None);
+          actionResult1 = new ActionResult<object>((object) this, flag1 ? ActionCategory.NumberFormats : ActionCategory.None);
         if (flag2)
           calcEngine.StopTrackingDirtyCells();
         else if (flag3)
