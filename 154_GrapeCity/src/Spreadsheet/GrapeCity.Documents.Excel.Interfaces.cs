@@ -229,6 +229,10 @@ namespace GrapeCity.Spreadsheet
     /// </summary>
     public enum GradientType : short
     {
+        /// <summary>
+        /// No gradient: an effect not loaded yet (the zero value).
+        /// </summary>
+        None = 0,
         Linear = 4000,
         Rectangular = 4001,
     }

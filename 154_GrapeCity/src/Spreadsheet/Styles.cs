@@ -824,7 +824,7 @@ namespace GrapeCity.Spreadsheet
 						{
 							if ((index -= 1) == -1)
 							{
-								return new NamedStyleImpl(i, this);
+								return new NamedStyleImpl(i, this, null);
 							}
 						}
 					}
@@ -998,7 +998,7 @@ namespace GrapeCity.Spreadsheet
 			int xfId = namedStyleDataStorage.Intern(namedStyleData, 1);
 			namedStyleData._styleData._xfId = xfId;
 			namedStyleDataStorage.UpdateWithoutAffectMember(xfId, ref namedStyleData);
-			return new NamedStyleImpl(xfId, this);
+			return new NamedStyleImpl(xfId, this, null);
 		}
 
 		public IStyle GetStyle(string styleName, bool create = false)
@@ -1012,7 +1012,7 @@ namespace GrapeCity.Spreadsheet
 				{
 					return null;
 				}
-				return new NamedStyleImpl(valueIndex, this);
+				return new NamedStyleImpl(valueIndex, this, null);
 			}
 			if (!create)
 			{
@@ -1029,7 +1029,7 @@ namespace GrapeCity.Spreadsheet
 			int valueIndex = GetStyleId(builtInStyle);
 			if (valueIndex != int.MinValue && (_workbookStyleStorage._namedStyleDatas._valueLookup[valueIndex]._state & NamedStyleDataState.Hidden) == 0)
 			{
-				return new NamedStyleImpl(valueIndex, this);
+				return new NamedStyleImpl(valueIndex, this, null);
 			}
 			return null;
 		}

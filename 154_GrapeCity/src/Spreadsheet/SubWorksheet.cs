@@ -235,7 +235,7 @@ namespace GrapeCity.Spreadsheet
 				= _workbook._styles._workbookStyleStorage.CreateStyleDataDirect(ref styleFormat);
 			// A style with no xf id and nothing applied counts as the default style, so the stored
 			// style is cleared instead of storing an empty entry.
-			if (s._xfId == 0 && s._applyment == StyleData.Applyment.None)
+			if (s._xfId == 0 && s._applyment == StyleFormatApplyment.None)
 			{
 				// The single-cell Clear is used only when both indices are real. A -1 index goes
 				// through the range overload with a count of 1.
@@ -266,7 +266,7 @@ namespace GrapeCity.Spreadsheet
 			// 1. For example, rows 2..4 give a count of 3.
 			int rowCount = startRow < 0 ? 1 : endRow - startRow + 1, columnCount = startColumn < 0 ? 1 : endColumn - startColumn + 1;
 			var s = _workbook._styles._workbookStyleStorage.CreateStyleDataDirect(ref styleFormat);
-			if (s._xfId == 0 && s._applyment == StyleData.Applyment.None)
+			if (s._xfId == 0 && s._applyment == StyleFormatApplyment.None)
 			{
 				_styleStorage.Clear(startRow, startColumn, rowCount, columnCount);
 				return;

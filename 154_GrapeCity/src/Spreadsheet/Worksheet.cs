@@ -725,7 +725,7 @@ namespace GrapeCity.Spreadsheet
 			}
 		}
 
-		IRange IWorksheet.CircularReferences => (IRange)this._workbook.GetCircularReferences((ISheetObject)this);
+		IRange IWorksheet.CircularReferences => (IRange)this._workbook.GetCircularReferences(this);
 		void IWorksheet.Calculate()
 		{
 			// The sheet is recalculated before the UI refresh so that the refresh shows the new
@@ -778,13 +778,13 @@ namespace GrapeCity.Spreadsheet
 			WorkbookSet workbookSet = this._workbookSet;
 			bool flag = true;
 			if (workbookSet._isUIManagerAttached)
-				flag = workbookSet._uiManager.BeforeActivateSheet((ISheetObject)this);
+				flag = workbookSet._uiManager.BeforeActivateSheet((ISheet)this);
 			if (!flag)
 				return;
 			this.Activate();
 			if (!workbookSet._isUIManagerAttached)
 				return;
-			workbookSet._uiManager.AfterActivateSheet((ISheetObject)this);
+			workbookSet._uiManager.AfterActivateSheet((ISheet)this);
 			workbookSet._uiManager.Invalidate((IWorksheet)this, -1, -1, -1, -1, ActionCategory.Layout | ActionCategory.ShowActiveSheet, null);
 		}
 
@@ -857,7 +857,7 @@ namespace GrapeCity.Spreadsheet
 				toColumnCount = column2 - column + 1;
 			}
 
-			this.PasteLink(copyingRange.WorksheetInternal, range.Row, range.Column, (ISheetObject)this, row, column, toRowCount, toColumnCount, range.IsOneCell(), compact);
+			this.PasteLink(copyingRange.WorksheetInternal, range.Row, range.Column, this, row, column, toRowCount, toColumnCount, range.IsOneCell(), compact);
 		}
 
 		void IWorksheet.Paste(IRange destination, bool compact)

@@ -807,7 +807,7 @@ namespace GrapeCity.Spreadsheet
 					if (value == null) return;
 					columnData = _worksheet._workbook.Rent(_worksheet, column);
 					columnData.SetValue(row, value);
-					_columns.SetValue(column, columnData);
+					_columns.SetValue(column, columnData, false);
 				}
 				else
 				{
@@ -4268,7 +4268,7 @@ namespace GrapeCity.Spreadsheet
 				if (newColumnData == null)
 				{
 					newColumnData = targetDataStorage._worksheet._workbook.Rent(targetDataStorage._worksheet, destColumn);
-					targetDataStorage._columns.SetValue(destColumn, newColumnData);
+					targetDataStorage._columns.SetValue(destColumn, newColumnData, false);
 				}
 
 				if (columnData.CopyTo(newColumnData, row, destRow, rowCount, cloneElements,
@@ -4570,7 +4570,7 @@ namespace GrapeCity.Spreadsheet
 					destColumnData.CopyTo(newColumnData, destRow, row, rowCount, false, ColumnData.CopyRefBehavior.UpdateReferences, values, formulas, true, null, ref mapStringIDs, ref mapRichTextIDs);
 					if(!newColumnData.IsEmpty())
                     {
-						_columns.SetValue(column, newColumnData);
+						_columns.SetValue(column, newColumnData, false);
                     }
 
 					destColumnData.Clear(destRow, rowCount, true);
@@ -4623,7 +4623,7 @@ namespace GrapeCity.Spreadsheet
 				columnData.CopyTo(newColumnData, row, destRow, rowCount, false, ColumnData.CopyRefBehavior.UpdateReferences, values, formulas, true, null, ref mapStringIDs, ref mapRichTextIDs);
 				if (!newColumnData.IsEmpty())
 				{
-					_columns.SetValue(destColumn, newColumnData);
+					_columns.SetValue(destColumn, newColumnData, false);
 				}
 
 				columnData.Clear(row, rowCount, true);
