@@ -124,7 +124,7 @@ namespace GrapeCity.CalcEngine
         /// <summary>
         /// The date of a serial, when the serial is a valid date of the date system.
         /// </summary>
-        internal static bool TryToDate(double serial, bool date1904, bool excelDateTimeCompatible, out DateTime date)
+        internal static bool TryToDate(this double serial, bool date1904, bool excelDateTimeCompatible, out DateTime date)
         {
             if (!IsDateValid(serial, date1904, excelDateTimeCompatible))
             {
@@ -428,6 +428,29 @@ namespace GrapeCity.CalcEngine
                 length++;
             }
             return result;
+        }
+
+        /// <summary>
+        /// The number of a cell value: numbers as they are, dates as serials of the date system,
+        /// times as days; other values (text, logical, errors, objects) give false.
+        /// </summary>
+        internal static bool TryConvertToNumber(this object value, bool date1904, bool excelDateTimeCompatible, out double result)
+        {
+            switch (value)
+            {
+                case DateTime date:
+                    result = date.ToNumber(date1904, excelDateTimeCompatible);
+                    return true;
+                case TimeSpan time:
+                    result = time.ToNumber();
+                    return true;
+                case sbyte _: case byte _: case short _: case ushort _: case int _: case uint _:
+                case long _: case ulong _: case float _: case double _: case decimal _:
+                    result = Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
+                    return true;
+            }
+            result = 0;
+            return false;
         }
 
         internal static bool TryConvertToNumber(string text, int radix, out double result)

@@ -144,7 +144,7 @@ namespace GrapeCity.Spreadsheet
                     var objValues = columnData._objectHeap.Values;
                     xSum = 0;
                     for (; i < iEnd; i++)
-                        if (CalcHelper.TryConvertToNumber(objValues[i], convertDateTime: true, convertStringValue: true, out double convertedDoubleValue))
+                        if (CalcHelper.TryConvertToNumber(objValues[i], isDate1904, excelDateTimeCompatible, out double convertedDoubleValue))
                             xSum += convertedDoubleValue;
                     break;
                 case ColumnData.DataType.SByte:
@@ -277,7 +277,7 @@ namespace GrapeCity.Spreadsheet
                     // number.
                     curMaxValue = double.MinValue;
                     for (; i < iEnd; i++)
-                        if (CalcHelper.TryConvertToNumber(objValues[i], convertDateTime: true, convertStringValue: true, out double convertedDoubleValue))
+                        if (CalcHelper.TryConvertToNumber(objValues[i], isDate1904, excelDateTimeCompatible, out double convertedDoubleValue))
                             if (curMaxValue < convertedDoubleValue)
                                 curMaxValue = convertedDoubleValue;
                     break;
@@ -447,7 +447,7 @@ namespace GrapeCity.Spreadsheet
                     var objValues = columnData._objectHeap.Values;
                     curMinValue = double.MaxValue;
                     for (; i < iEnd; i++)
-                        if (CalcHelper.TryConvertToNumber(objValues[i], convertDateTime: true, convertStringValue: true, out double convertedDoubleValue))
+                        if (CalcHelper.TryConvertToNumber(objValues[i], isDate1904, excelDateTimeCompatible, out double convertedDoubleValue))
                             if (curMinValue > convertedDoubleValue)
                                 curMinValue = convertedDoubleValue;
                     break;
@@ -615,7 +615,7 @@ namespace GrapeCity.Spreadsheet
                     var objValues = columnData._objectHeap.Values;
                     xProduct = 1.0;
                     for (; i < iEnd; i++)
-                        if (CalcHelper.TryConvertToNumber(objValues[i], convertDateTime: true, convertStringValue: true, out double convertedDoubleValue))
+                        if (CalcHelper.TryConvertToNumber(objValues[i], isDate1904, excelDateTimeCompatible, out double convertedDoubleValue))
                         {
                             // isSetProduct keeps the shared flag from being written again for each
                             // further number in the block.
@@ -744,7 +744,7 @@ namespace GrapeCity.Spreadsheet
                 case ColumnData.DataType.Object:
                     var objValues = columnData._objectHeap.Values;
                     for (; i < iEnd; i++)
-                        if (CalcHelper.TryConvertToNumber(objValues[i], convertDateTime: true, convertStringValue: true, out double convertedDoubleValue))
+                        if (CalcHelper.TryConvertToNumber(objValues[i], date1904, excelDateTimeCompatible, out double convertedDoubleValue))
                         {
                             sumx += convertedDoubleValue;
                             sumx2 += convertedDoubleValue * convertedDoubleValue;

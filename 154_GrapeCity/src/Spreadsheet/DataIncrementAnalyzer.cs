@@ -830,7 +830,7 @@ namespace GrapeCity.Spreadsheet
                             return _fillType == AutoFillType.FillDays ? DataIncrementSeriesType.DayFill : DataIncrementSeriesType.WeekdayFill;
                         }
                     }
-                    else if (cellValue is DateTime || (styleInfo != null && cellValue.IsNumericValue() && styleInfo.ContainsDateFormat()))
+                    else if (cellValue is DateTime || (styleInfo != null && IsNumber(cellValue) && styleInfo.ContainsDateFormat()))
                     {
                         return _fillType == AutoFillType.FillDays ? DataIncrementSeriesType.DayFill : DataIncrementSeriesType.WeekdayFill;
                     }
@@ -855,7 +855,7 @@ namespace GrapeCity.Spreadsheet
                             return DataIncrementSeriesType.MonthFill;
                         }
                     }
-                    else if (cellValue is DateTime || (styleInfo != null && cellValue.IsNumericValue() && styleInfo.ContainsDateFormat()))
+                    else if (cellValue is DateTime || (styleInfo != null && IsNumber(cellValue) && styleInfo.ContainsDateFormat()))
                     {
                         return DataIncrementSeriesType.MonthFill;
                     }
@@ -1459,7 +1459,7 @@ namespace GrapeCity.Spreadsheet
                 // For a growth trend the numbers are filled by ratio instead of by a fixed
                 // difference.
                 typeAndFormatFillInfo = new TypeAndFormatFillInfo(isIncrement,
-                    this._fillType == AutoFillType.GrowthTrend ? DataIncrementSeriesType.ExponentialTrend : DataIncrementSeriesType.DoubleFill,
+                    this._fillType == AutoFillType.GrowthTrend ? DataIncrementSeriesType.DoubleGrowthFill : DataIncrementSeriesType.DoubleFill,
                     FillSeriesNameFormat.Normal);
 
                 dsInfo = new DoubleDISeries(_worksheet, convertValueList, listLocation, typeAndFormatFillInfo, string.Empty, isIncreaseFillSeries, valueList);

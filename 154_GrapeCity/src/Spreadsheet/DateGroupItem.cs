@@ -82,17 +82,17 @@ namespace GrapeCity.Spreadsheet
                 default:
                     // With flags only, Month alone matches that month in any year, for example
                     // every October.
-                    if ((_dateTimeGrouping & DateTimeGroupingInternal.YearFlag) != 0 && _dateValue.Year != date.Year)
+                    if ((_dateTimeGrouping & DateTimeGroupingInternal.Year) != 0 && _dateValue.Year != date.Year)
                         return false;
-                    if ((_dateTimeGrouping & DateTimeGroupingInternal.MonthFlag) != 0 && _dateValue.Month != date.Month)
+                    if ((_dateTimeGrouping & DateTimeGroupingInternal.Month) != 0 && _dateValue.Month != date.Month)
                         return false;
-                    if ((_dateTimeGrouping & DateTimeGroupingInternal.DayFlag) != 0 && _dateValue.Day != date.Day)
+                    if ((_dateTimeGrouping & DateTimeGroupingInternal.Day) != 0 && _dateValue.Day != date.Day)
                         return false;
-                    if ((_dateTimeGrouping & DateTimeGroupingInternal.HourFlag) != 0 && _dateValue.Hour != date.Hour)
+                    if ((_dateTimeGrouping & DateTimeGroupingInternal.Hour) != 0 && _dateValue.Hour != date.Hour)
                         return false;
-                    if ((_dateTimeGrouping & DateTimeGroupingInternal.MinuteFlag) != 0 && _dateValue.Minute != date.Minute)
+                    if ((_dateTimeGrouping & DateTimeGroupingInternal.Minute) != 0 && _dateValue.Minute != date.Minute)
                         return false;
-                    if ((_dateTimeGrouping & DateTimeGroupingInternal.SecondFlag) != 0 && _dateValue.Second != date.Second)
+                    if ((_dateTimeGrouping & DateTimeGroupingInternal.Second) != 0 && _dateValue.Second != date.Second)
                         return false;
                     return true;
             }

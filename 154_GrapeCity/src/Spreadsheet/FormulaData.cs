@@ -142,6 +142,16 @@ namespace GrapeCity.Spreadsheet
             return (_flags & FormulaDataFlags.SpilledArray) == 0;
         }
 
+        internal bool IsCalculated
+        {
+            get { return (_flags & FormulaDataFlags.Calculated) != 0; }
+        }
+
+        internal bool IsCalculating
+        {
+            get { return (_flags & FormulaDataFlags.Calculating) != 0; }
+        }
+
         internal static FormulaData FromNumber(double value)
         {
             FormulaData data = default(FormulaData);

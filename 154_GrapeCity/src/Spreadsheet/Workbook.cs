@@ -1153,7 +1153,7 @@ namespace GrapeCity.Spreadsheet
                 if (resultsInSheet != null)
                 {
                     if (resultsInSheet.Count > 0)
-                        return new API.MultiRange(ownerSheet, resultsInSheet.ToArray());
+                        return new API.MultiRange(ownerSheet, resultsInSheet.ToArray(), 0, 0);
                 }
                 else
                 {
@@ -2182,7 +2182,7 @@ namespace GrapeCity.Spreadsheet
 				var reference = worksheet.View.GetSelections(false);
 				if (reference != null && reference.Length > 0)
 				{
-					IRange range = reference.Length == 1 ? new API.Range(worksheet, reference[0]) : new API.MultiRange(worksheet, reference);
+					IRange range = reference.Length == 1 ? new API.Range(worksheet, reference[0]) : new API.MultiRange(worksheet, reference, 0, 0);
 					var e = new SelectionChangeEventArgs(worksheet, range);
 					_sheetSelectionChange(this, e);
 				}

@@ -79,7 +79,7 @@ namespace GrapeCity.Spreadsheet
             BaseManipulationOptions baseManipulationOptions = (BaseManipulationOptions)options;
             // The action range ends at the last row or column of this sheet for an axis move.
             // Otherwise it ends at start+count-1. For example, row 5 with 3 rows gives row2 = 7.
-            ActionData actionData = workbookSet._commandManager.CreateActionData(this, sourceRow, sourceColumn, (sourceRow == -1) ? (_rowCount - 1) : (sourceRow + rowCount - 1), (sourceColumn == -1) ? (_columnCount - 1) : (sourceColumn + columnCount - 1), toRow, toColumn, isCopyPasteAction: false, Actions.Worksheet, moveAction, null, targetWorksheet);
+            ActionData actionData = workbookSet._commandManager.CreateActionData(this, sourceRow, sourceColumn, (sourceRow == -1) ? (_rowCount - 1) : (sourceRow + rowCount - 1), (sourceColumn == -1) ? (_columnCount - 1) : (sourceColumn + columnCount - 1), toRow, toColumn, transpose: false, Actions.Worksheet, moveAction, null, targetWorksheet);
             actionData._copyType = copyType;
             // The no-op check compares the normalized source with the unclamped destination.
             // Moving row -1 to -1 normalizes row to 0, so only a destination that was exactly 0
@@ -389,7 +389,7 @@ namespace GrapeCity.Spreadsheet
             if (actionData.ToggleTableTotalsRowWithoutMoving)
             {
                 Table value = tableActionResult.Value;
-                value.ToggleTableTotalsRowWithoutMoving(toggle: true);
+                value.ToggleTableTotalsRowWithoutMoving(toggleTotalsRowWithoutMoving: true);
                 actionData.ExecuteFinalize();
                 return true;
             }
@@ -416,7 +416,7 @@ namespace GrapeCity.Spreadsheet
                 {
                     return true;
                 }
-                ActionData actionData = _workbookSet._commandManager.CreateActionData(this, row, column, row + rowCount - 1, column + columnCount - 1, toRow, toColumn, isCopyPasteAction: false, Actions.Worksheet, 65542, null, null);
+                ActionData actionData = _workbookSet._commandManager.CreateActionData(this, row, column, row + rowCount - 1, column + columnCount - 1, toRow, toColumn, transpose: false, Actions.Worksheet, 65542, null, null);
                 actionData.ProcessingTable = tableActionResult.Value;
                 actionData._options = options;
                 // Validation is skipped when the action is already marked valid. A failed
