@@ -47,6 +47,20 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(new Reference(5, -1, 7, -1), rows);
         }
 
+        // Cell values to numbers: dates by the date system, text not at all.
+        [Fact]
+        public void CellValuesConvertToNumbersByTheDateSystem()
+        {
+            var date = new System.DateTime(1904, 1, 2);
+            Assert.True(GrapeCity.CalcEngine.CalcHelper.TryConvertToNumber(date, true, true, out double serial1904));
+            Assert.Equal(1d, serial1904);
+            Assert.True(GrapeCity.CalcEngine.CalcHelper.TryConvertToNumber(date, false, true, out double serial1900));
+            Assert.Equal(1463d, serial1900);
+            Assert.True(GrapeCity.CalcEngine.CalcHelper.TryConvertToNumber(7, false, true, out double seven));
+            Assert.Equal(7d, seven);
+            Assert.False(GrapeCity.CalcEngine.CalcHelper.TryConvertToNumber("7", false, true, out _));
+        }
+
         // A fraction format's nearest fraction; one that rounds up to one is carried.
         [Fact]
         public void DoubleToFractionSplitsTheWholePartAndTheNearestFraction()
