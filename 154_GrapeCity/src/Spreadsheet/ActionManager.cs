@@ -827,7 +827,7 @@ internal sealed class ActionManager
         // Changing tables are ordered by id, so later processing sees them in a fixed order.
         if (actionData.ChangingTables != null)
         {
-            actionData.ChangingTables.Sort((Table tbl1, Table tbl2) => tbl1._id - tbl2._id);
+            actionData.ChangingTables.Sort((Table tbl1, Table tbl2) => tbl1._id.CompareTo(tbl2._id));
         }
 
         if ((actionData._options & BaseManipulationOptions.UIAction) != 0 && ShouldStopUIAction(ref actionData))

@@ -68,6 +68,7 @@ namespace GrapeCity.Spreadsheet
     [Flags()]
     internal enum BaseManipulationOptions
     {
+        None = 0,
         Values = 0x1,
         Formulas = 0x2,
         /// <summary>

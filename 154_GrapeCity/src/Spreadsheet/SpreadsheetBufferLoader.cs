@@ -9,7 +9,7 @@ namespace GrapeCity.Spreadsheet
 	/// NegativeInfinity, or 0 with emptyAsZero. Non-numeric values become PositiveInfinity, and
 	/// errors are set on context.Error.
 	/// </summary>
-	internal sealed class SpreadsheetBufferLoader : BufferLoader
+	internal sealed class SpreadsheetBufferLoader : GrapeCity.CalcEngine.BufferLoader
 	{
 		internal int _remainCount;
 		internal int _fetchCount;

@@ -792,7 +792,7 @@ namespace GrapeCity.Spreadsheet
             clone._builtInStyleIdMap = ArrayHelper.Clone(_builtInStyleIdMap);
             clone._styles._builtInStyleDataVisibleCount = _styles._builtInStyleDataVisibleCount;
             clone._styles._builtInStyleDatas = ArrayHelper.Clone(_styles._builtInStyleDatas);
-            clone._styles._lookupBuiltInName = Utils.Clone(_styles._lookupBuiltInName);
+            clone._styles._lookupBuiltInName = GrapeCity.CalcEngine.Utils.Clone(_styles._lookupBuiltInName);
             // Rebuilds derived style information from the copied stores; it must run after the
             // built-in id map, built-in data and name lookup have been copied.
             clone._styles.UpdateStyleInfomation(true);
