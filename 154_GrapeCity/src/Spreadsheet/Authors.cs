@@ -16,6 +16,8 @@ namespace GrapeCity.Spreadsheet
         internal Dictionary<string, Author> _legacyAuthorsLookup;
 
         private int _colorId;
+        // net48 has no Random.Shared: one generator for the workbooks' author colours.
+        private static readonly System.Random s_random = new System.Random();
 
         internal Authors()
         {
@@ -24,7 +26,7 @@ namespace GrapeCity.Spreadsheet
             _legacyAuthorsLookup = new Dictionary<string, Author>(StringComparer.Ordinal);
             // The upper bound of Random.Next is exclusive, so the first colour starts at index 0
             // to Length - 2; the last entry is reached only by rotation.
-            _colorId = System.Random.Shared.Next(0, s_colorPalette.Length - 1);
+            _colorId = s_random.Next(0, s_colorPalette.Length - 1);
         }
 
         /// <summary>

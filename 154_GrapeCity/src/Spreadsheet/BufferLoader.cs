@@ -333,7 +333,7 @@ namespace GrapeCity.Spreadsheet
 
                             case FormulaData.ValueType.SpilledArrayError:
                                 {
-                                    context.Error = GrapeCity.CalcEngine.CalcError.SpillError;
+                                    context.Error = GrapeCity.CalcEngine.CalcError.Spill;
                                     break;
                                 }
 

@@ -48,7 +48,7 @@ namespace GrapeCity.Spreadsheet
 
         public CellDataType DataType
         {
-            get { return Value._valueType; }
+            get { return (CellDataType)Value._valueType; }
         }
 
         /// <summary>

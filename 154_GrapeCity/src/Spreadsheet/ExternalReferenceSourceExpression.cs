@@ -158,7 +158,7 @@ namespace GrapeCity.Spreadsheet
             var linkStr = externalWorkbook.FullName;
             if (!string.IsNullOrEmpty(linkStr))
             {
-                if (linkStr.EqualsOrdinal(externalWorkbook.Name) && !externalWorkbook.IsMissing)
+                if (CoreRT.EqualsOrdinal(linkStr, externalWorkbook.Name) && !externalWorkbook.IsMissing)
                 {
                     var ownerWorkbook = externalWorkbook._ownerWorkbook;
                     // If the externalWorkbook is being referenced for the first time (that is through a defined name), 

@@ -22,6 +22,46 @@ namespace GrapeCity.Spreadsheet
             }
 
             /// <summary>
+            /// True when a group separator stands between digit placeholders of the integer part
+            /// (a trailing one only scales the number by a thousand).
+            /// </summary>
+            internal bool HasGroupSepartor()
+            {
+                bool separator = false;
+                for (int i = 0; _segments != null && i < _segments.Length; i++)
+                {
+                    var type = _segments[i].Type;
+                    if (type == SegmentType.DecimalPoint)
+                        break;
+                    if (type == SegmentType.GroupSeparator)
+                        separator = true;
+                    else if (separator && type == SegmentType.NumberStringFormat)
+                        return true;
+                }
+                return false;
+            }
+
+            /// <summary>
+            /// The count of digit placeholders after the decimal point (up to an exponent).
+            /// </summary>
+            internal int GetDecimalPartLength()
+            {
+                int length = 0;
+                bool decimalPart = false;
+                for (int i = 0; _segments != null && i < _segments.Length; i++)
+                {
+                    var type = _segments[i].Type;
+                    if (type == SegmentType.DecimalPoint)
+                        decimalPart = true;
+                    else if (type == SegmentType.ScientificPositive || type == SegmentType.ScientificNegative)
+                        break;
+                    else if (decimalPart && type == SegmentType.NumberStringFormat)
+                        length += _segments[i].Length;
+                }
+                return length;
+            }
+
+            /// <summary>
             /// The culture's calendar of type T (its calendar or one of its optional calendars), else
             /// a new T.
             /// </summary>

@@ -948,7 +948,7 @@ namespace GrapeCity.Spreadsheet
             Workbook workbook = stream1.Workbook;
             // Volatile cells are recalculated after a normal load. Loads that only refresh
             // external workbook values, and loads with StopRecalculate, skip this.
-            if (workbook != null && !context._updatingExternalWorkbookValues && (context._options & GrapeCity.Spreadsheet.IO.OpenXml.ImportOptions.StopRecalculate) == GrapeCity.Spreadsheet.IO.OpenXml.ImportOptions.None)
+            if (workbook != null && !context._updatingExternalWorkbookValues && (context._options & GrapeCity.Spreadsheet.IO.OpenXml.ImportOptions.StopRecalculate) == GrapeCity.Spreadsheet.IO.OpenXml.ImportOptions.Default)
                 this.CalculationEngine.TriggerVolatileCells();
             // Undo history is cleared because earlier commands do not apply to the loaded content.
             this.CommandManager.Clear();
