@@ -1027,6 +1027,91 @@ namespace GrapeCity.Spreadsheet
 			}
 		}
 
+		/// <summary>
+		/// Clears the evaluated values of the formulas from startRow to endRow, each formula entry
+		/// for the rows it covers; circular cells keep their state.
+		/// </summary>
+		internal void SetDirtyOnlyWithCircular(int startRow, int endRow)
+		{
+			for (int rawIndex = GetDataEntryRawIndex(startRow); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				var entry = _dataBlock.Values[rawIndex];
+				if (entry.RowIndex > endRow)
+					break;
+				if (entry.DataType == DataType.Formula && entry.BottomRow > startRow)
+					entry.SetDirtyOnlyWithCircular(this, Math.Max(startRow, entry.RowIndex), Math.Min(endRow, entry.EndRowIndex));
+			}
+		}
+
+		/// <summary>
+		/// Marks the formulas from startRow to endRow as calculated circular references.
+		/// </summary>
+		internal void SetCircularState(int startRow, int endRow)
+		{
+			for (int rawIndex = GetDataEntryRawIndex(startRow); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				var entry = _dataBlock.Values[rawIndex];
+				if (entry.RowIndex > endRow)
+					break;
+				if (entry.DataType == DataType.Formula && entry.BottomRow > startRow)
+					entry.SetCircularState(this, Math.Max(startRow, entry.RowIndex), Math.Min(endRow, entry.EndRowIndex));
+			}
+		}
+
+		/// <summary>
+		/// Moves the expression ranges of the formulas from startRow to endRow into the untouched
+		/// node.
+		/// </summary>
+		internal void MoveToUntouchedCalcNode(int startRow, int endRow)
+		{
+			for (int rawIndex = GetDataEntryRawIndex(startRow); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				var entry = _dataBlock.Values[rawIndex];
+				if (entry.RowIndex > endRow)
+					break;
+				if (entry.DataType == DataType.Formula && entry.BottomRow > startRow)
+					entry.MoveToUntouchedCalcNode(this, Math.Max(startRow, entry.RowIndex), Math.Min(endRow, entry.EndRowIndex));
+			}
+		}
+
+		/// <summary>
+		/// True when every row from row to row2 holds a value or a formula (no row lies in a gap
+		/// between the entries or in an empty entry).
+		/// </summary>
+		internal bool IsFilled(int row, int row2)
+		{
+			int next = row;
+			for (int rawIndex = GetDataEntryRawIndex(row); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				var entry = _dataBlock.Values[rawIndex];
+				if (entry.BottomRow <= next)
+					continue;
+				if (entry.RowIndex > next || entry.DataType == DataType.Empty)
+					return false;
+				next = entry.BottomRow;
+				if (next > row2)
+					return true;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Recalculates the formula at row (the formula entry that covers it).
+		/// </summary>
+		internal void Calculate(int row)
+		{
+			_dataBlock.Values[GetDataEntryRawIndex(row)].Calculate(this, row);
+		}
+
+		/// <summary>
+		/// Recalculates the formula at row during iterative calculation; true while its result
+		/// still moves by the engine's maximum change.
+		/// </summary>
+		internal bool CalculateWithIterativeMaxChange(int row)
+		{
+			return _dataBlock.Values[GetDataEntryRawIndex(row)].CalculateWithIterativeMaxChange(this, row);
+		}
+
 		ColumnData IExpressionRangeContainer.ColumnData => this;
 		Worksheet IExpressionRangeContainer.GetWorksheet() => (Worksheet)_worksheet;
 		Workbook IExpressionRangeContainer.GetWorkbook() => _worksheet._workbook;
