@@ -973,7 +973,7 @@ namespace GrapeCity.Spreadsheet
 				var result = new DynamicArray<Table>(0);
 				foreach (var pair in _tables)
 				{
-					if (Utils.MatchIntelliSense(pair.Key, prefix))
+					if (GrapeCity.CalcEngine.Utils.MatchIntelliSense(pair.Key, prefix))
 						result.Add(pair.Value);
 				}
 				return result.ToArray();

@@ -33,6 +33,9 @@ namespace GrapeCity.Spreadsheet
 		internal int _rowCount;
 		internal int _columnCount;
 		internal WorksheetView _view;
+
+		/// <summary>The formula engine of the sheet's workbook.</summary>
+		internal FormulaEngine FormulaEngine => _workbook.FormulaEngine;
 		internal WorksheetStyleStorage _styleStorage;
 		internal DataValidations _dataValidations;
 		internal Tables _listTables;
