@@ -48,6 +48,26 @@ namespace GrapeCity.CalcEngine
             return time.Ticks / (double)TimeSpan.TicksPerDay;
         }
 
+        /// <summary>
+        /// The least and greatest of values (NaN entries are passed over); no values give
+        /// double.MaxValue and double.MinValue.
+        /// </summary>
+        internal static void MinMax(double[] values, out double min, out double max)
+        {
+            min = double.MaxValue;
+            max = double.MinValue;
+            for (int i = 0; i < values.Length; i++)
+            {
+                if (values[i] < min) min = values[i];
+                if (values[i] > max) max = values[i];
+            }
+        }
+
+        /// <summary>
+        /// The leading digits of a millisecond count (0 to 999), e.g. 987 to 2 digits gives 98.
+        /// </summary>
+        internal static double TruncateToDigits(this double milliseconds, int digits) => Math.Floor(milliseconds / Math.Pow(10, 3 - digits));
+
         internal static DateTime ToDate(this double serial, bool date1904, bool excelDateTimeCompatible)
         {
             if (date1904)
@@ -107,7 +127,7 @@ namespace GrapeCity.CalcEngine
         /// <summary>
         /// The date of a serial, when the serial is a valid date of the date system.
         /// </summary>
-        internal static bool TryToDate(double serial, bool date1904, bool excelDateTimeCompatible, out DateTime date)
+        internal static bool TryToDate(this double serial, bool date1904, bool excelDateTimeCompatible, out DateTime date)
         {
             if (!IsDateValid(serial, date1904, excelDateTimeCompatible))
             {
@@ -473,6 +493,29 @@ namespace GrapeCity.CalcEngine
                 length++;
             }
             return result;
+        }
+
+        /// <summary>
+        /// The number of a cell value: numbers as they are, dates as serials of the date system,
+        /// times as days; other values (text, logical, errors, objects) give false.
+        /// </summary>
+        internal static bool TryConvertToNumber(this object value, bool date1904, bool excelDateTimeCompatible, out double result)
+        {
+            switch (value)
+            {
+                case DateTime date:
+                    result = date.ToNumber(date1904, excelDateTimeCompatible);
+                    return true;
+                case TimeSpan time:
+                    result = time.ToNumber();
+                    return true;
+                case sbyte _: case byte _: case short _: case ushort _: case int _: case uint _:
+                case long _: case ulong _: case float _: case double _: case decimal _:
+                    result = Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
+                    return true;
+            }
+            result = 0;
+            return false;
         }
 
         internal static bool TryConvertToNumber(string text, int radix, out double result)

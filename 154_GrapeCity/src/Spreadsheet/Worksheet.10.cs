@@ -121,7 +121,7 @@ namespace GrapeCity.Spreadsheet
                         // When no data is found the result is reported as 0 instead of the
                         // infinity.
                         double dMax = double.NegativeInfinity;
-                        dMax = MaxFunctionExpression.Calculate(evaluationContext, rslt, in advancedOption, dMax, out bool bIsNoData);
+                        dMax = MaxFunctionExpression.Calculate(evaluationContext, rslt, ref advancedOption, dMax, out bool bIsNoData);
                         if (bIsNoData)
                         {
                             dMax = 0.0;
@@ -136,7 +136,7 @@ namespace GrapeCity.Spreadsheet
                         // Min mirrors Max, starting from positive infinity and falling back to 0
                         // when no data is found.
                         double dMin = double.PositiveInfinity;
-                        dMin = MinFunctionExpression.Calculate(evaluationContext, rslt, in advancedOption, dMin, out bool bIsNoData);
+                        dMin = MinFunctionExpression.Calculate(evaluationContext, rslt, ref advancedOption, dMin, out bool bIsNoData);
                         if (bIsNoData)
                         {
                             dMin = 0.0;
@@ -152,7 +152,7 @@ namespace GrapeCity.Spreadsheet
                         // no-data flag is passed in but not read afterwards.
                         double dMul = 1;
                         bool bIsNoData = false;
-                        rslt.SetValue(evaluationContext, ProductFunctionExpression.Calculate(evaluationContext, rslt, in advancedOption, dMul, ref bIsNoData));
+                        rslt.SetValue(evaluationContext, ProductFunctionExpression.Calculate(evaluationContext, rslt, ref advancedOption, dMul, ref bIsNoData));
                     }
                     break;
                 case GrapeCity.CalcEngine.AggregateFunction.StdDev:
@@ -377,7 +377,7 @@ namespace GrapeCity.Spreadsheet
                 // HiddenDefault is true
                 if (_layoutManager._columnAxis.DefaultHidden)
                 {
-                    _layoutManager.SetColumnHidden(0, column2, false);
+                    _layoutManager.SetColumnHidden(0, column2, false, true);
                     bAnyUpdated = true;
                 }
                 else if (includeHidden)
@@ -776,9 +776,9 @@ namespace GrapeCity.Spreadsheet
                                 else
                                 {
                                     if (zoom != 1)
-                                        steps = GetPreferredCellSize(i, nCol, ref cfResult, add.Box(), Math.Round(layoutManager.GetRowHeight(i) * zoom, MidpointRounding.AwayFromZero), false);
+                                        steps = GetPreferredCellSize(i, nCol, ref cfResult, add.GetValue(), Math.Round(layoutManager.GetRowHeight(i) * zoom, MidpointRounding.AwayFromZero), false);
                                     else
-                                        steps = GetPreferredCellSize(i, nCol, ref cfResult, add.Box(), Math.Round((double)layoutManager.GetRowHeight(i), MidpointRounding.AwayFromZero), false);
+                                        steps = GetPreferredCellSize(i, nCol, ref cfResult, add.GetValue(), Math.Round((double)layoutManager.GetRowHeight(i), MidpointRounding.AwayFromZero), false);
 
                                     if (widthSize < steps)
                                     {
