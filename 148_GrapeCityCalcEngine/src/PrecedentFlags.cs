@@ -72,5 +72,8 @@ namespace GrapeCity.CalcEngine
         ValueReference = 1L << 59,
         Volatile = 1L << 60,
         VolatileFormula = 1L << 61,
+        // Tested by CalculationEngine.6 (154) when marking the formulas that depend on a changed range; nothing sets them yet.
+        ToFormula = 1L << 62,
+        ContainsVolatileFunctionArg = 1L << 63,
     }
 }

@@ -2,6 +2,7 @@ using System;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.UI;
 using CalcCore = GrapeCity.CalcEngine;
+using PrecedentFlags = GrapeCity.CalcEngine.PrecedentFlags;
 namespace GrapeCity.Spreadsheet
 {
   public sealed partial class CalculationEngine :

@@ -886,7 +886,7 @@ namespace GrapeCity.Spreadsheet
         {
             if (_sort != null)
             {
-                _sort._ref.TranslateTo(value.Row - _rangeRef.Row, value.Column - _rangeRef.Column);
+                _sort._ref.Offset(value.Row - _rangeRef.Row, value.Column - _rangeRef.Column);
             }
             _rangeRef = value;
             if (_autoFilter != null)

@@ -674,7 +674,7 @@ namespace GrapeCity.Spreadsheet
                 {
                     // The sort object is created on first access. IsSortAvailable checks for it
                     // without creating it.
-                    this._sort = this._workbookSet._factory.GetSort(this);
+                    this._sort = this._workbookSet._factory.GetSort((ISortOwner)this);
                 }
                 return this._sort;
             }
