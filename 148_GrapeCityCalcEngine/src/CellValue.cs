@@ -38,6 +38,8 @@ namespace GrapeCity.CalcEngine
         public CellValue(string value) : this() => SetValue(value);
         public CellValue(bool value) : this() => SetValue(value);
         public CellValue(CalcError value) : this() => SetValue(value);
+        public CellValue(DateTime value) : this() => SetValue(value);
+        public CellValue(TimeSpan value) : this() => SetValue(value);
 
         public ValueType Type => _valueType;
         internal ValueType ValueType => _valueType;

@@ -139,9 +139,10 @@ namespace GrapeCity.CalcEngine
         internal int ColumnCount => _referenceSource?.ColumnCount ?? 0;
 
         /// <summary>
-        /// Makes source and cell the context until the matching <see cref="ExitContext"/>.
+        /// Makes source and cell the context until the matching <see cref="ExitContext"/>. The cell defaults to the
+        /// first row or column (154's callers that leave them out set ContextRow/ContextColumn afterwards).
         /// </summary>
-        public void EnterContext(IReferenceSource source, int row, int column)
+        public void EnterContext(IReferenceSource source, int row = 0, int column = 0)
         {
             EnterContext(source, row, column, _isA1Reference);
         }

@@ -667,7 +667,7 @@ namespace GrapeCity.Spreadsheet
             }
             Worksheet worksheet = (Worksheet)adjustData.ChangingSource;
             adjustData.EvaluationContext = this._evaluationContext;
-            if (worksheet.Type == WorksheetType.Worksheet)
+            if (worksheet.Type == _WorksheetType.Worksheet)
             {
                 this.StartAdjustNamesInWorkbook(worksheet._workbook, ref adjustData);
             }

@@ -299,7 +299,7 @@ namespace GrapeCity.Spreadsheet
                                 // References made invalid after queuing are skipped. With combined
                                 // events, an empty group is passed as null, and no event fires if
                                 // both groups are empty.
-                                if (innerArray[i].Item1.IsValid())
+                                if (innerArray[i].Item1.IsValid(false))
                                 {
                                     if (innerArray[i].Item2)
                                     {
@@ -322,7 +322,7 @@ namespace GrapeCity.Spreadsheet
                         {
                             for (int j = 0; j < size; j++)
                             {
-                                if (innerArray[j].Item1.IsValid())
+                                if (innerArray[j].Item1.IsValid(false))
                                 {
                                     uIManager.OnCircularCellChanged(ref innerArray[j].Item1, innerArray[j].Item2);
                                 }

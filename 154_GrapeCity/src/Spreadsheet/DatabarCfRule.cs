@@ -8,6 +8,7 @@ using GrapeCity.Spreadsheet.IO.Biff12;
 using GrapeCity.Spreadsheet.IO.Exchangeable;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using static System.Math;
+using KnownColor = System.Drawing.KnownColor;
 using ConditionalObject = GrapeCity.Spreadsheet.Conditional.ConditionalObjects<GrapeCity.Spreadsheet.CfRule, GrapeCity.Spreadsheet.ConditionalFormatting, GrapeCity.Spreadsheet.CfExecutedResult>.ConditionalObject;
 
 namespace GrapeCity.Spreadsheet

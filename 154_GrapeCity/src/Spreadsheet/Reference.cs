@@ -134,6 +134,27 @@ namespace GrapeCity.Spreadsheet
 
 		public void Union(int row, int column, int row2, int column2) => Union(new Reference(row, column, row2, column2));
 
+		/// <summary>
+		/// Whether this block and other make one block together (one holds the other, or they have the same rows and
+		/// overlap or touch in columns, or the same columns and overlap or touch in rows); merged is that block.
+		/// </summary>
+		public bool TryMerge(ref Reference other, out Reference merged)
+		{
+			merged = this;
+			if (IsEmpty() || other.IsEmpty())
+				return false;
+			if (Contains(ref other))
+				return true;
+			if ((_row == other._row && _row2 == other._row2 && _column <= other._column2 + 1 && other._column <= _column2 + 1)
+				|| (_column == other._column && _column2 == other._column2 && _row <= other._row2 + 1 && other._row <= _row2 + 1)
+				|| other.Contains(ref merged))
+			{
+				merged.Union(ref other);
+				return true;
+			}
+			return false;
+		}
+
 		/// <summary>Raises maxRow and maxColumn to this block's last row and column where they are lower.</summary>
 		public void MaximizeRange(ref int maxRow, ref int maxColumn)
 		{
@@ -236,6 +257,8 @@ namespace GrapeCity.Spreadsheet
 		}
 
 		public bool Equals(Reference other) => _row == other._row && _column == other._column && _row2 == other._row2 && _column2 == other._column2;
+
+		public bool Equals(ref Reference other) => _row == other._row && _column == other._column && _row2 == other._row2 && _column2 == other._column2;
 
 		public override bool Equals(object obj) => obj is Reference other && Equals(other);
 

@@ -121,7 +121,7 @@ namespace GrapeCity.Spreadsheet.Helpers
                 // Clears the tint before resolving, so the name is chosen from the untinted base
                 // colour.
                 color.Tint = 0;
-                var drawingColor = System.Drawing.Color.FromArgb(
+                var drawingColor = Color.FromArgb(
                     workbook.WorkbookSet.ColorManager.ToArgbColor(workbook, color).ToArgb());
                 var result = GrapeCity.Spreadsheet.UI.UIHelper.GetClosestColorName(drawingColor);
                 return result;

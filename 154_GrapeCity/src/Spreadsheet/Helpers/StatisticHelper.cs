@@ -499,7 +499,7 @@ namespace GrapeCity.Spreadsheet.Helpers
             for (int remainder = values.Length % Vector<double>.Count,
                     finalLength = values.Length - remainder; i < finalLength; i += Vector<double>.Count)
             {
-                vector += new Vector<double>(values.Slice(i));  // the slice is needed to remove bounds checking
+                vector += System.Runtime.InteropServices.MemoryMarshal.Read<Vector<double>>(System.Runtime.InteropServices.MemoryMarshal.AsBytes(values.Slice(i)));  // the slice is needed to remove bounds checking
             }
             for (int j = 0; j < Vector<double>.Count; ++j)
                 result += vector[j];

@@ -213,7 +213,7 @@ public sealed class MergedCellStorage : IEnumerable<Reference>
 			{
 				for (int i = 0; i < num; i++)
 				{
-					if (list[i].IsIntersected(row, column))
+					if (list[i].Contains(row, column))
 					{
 						mergedCell = list[i];
 						return true;
@@ -290,7 +290,7 @@ public sealed class MergedCellStorage : IEnumerable<Reference>
 			Reference reference = new Reference(row, column, row2, column2);
 			if (list != null)
 			{
-				if (reference.IsIntersectedWith(list))
+				if (Array.FindIndex(list, 0, num, r => r.IsIntersected(reference)) >= 0)
 				{
 					return true;
 				}
