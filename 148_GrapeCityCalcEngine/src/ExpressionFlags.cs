@@ -106,6 +106,8 @@ namespace GrapeCity.CalcEngine
         Defined = DefinedName,
         UNDEFINED_NAMED_EXPRESSION = UndefinedName,
         HAS_TABLES_COLUMNS = StructuredReference,
+        TableReference = StructuredReference,
+        TableCalculatedColumnReference = StructuredReference,
         ExternalSheetName = ExternalReference,
         // Other names it gives the returned value type (one code in bits 59..62, compared with ==).
         ReturnTypeMask = ValueTypeMask,
@@ -130,6 +132,8 @@ namespace GrapeCity.CalcEngine
         IntersectConstant = 1L << 23,
         IsRebuilding = 1L << 31,
         IsIdBased = 1L << 38,
+        // Table.4: a calculated column that refers forward holds table ids (mapped back before Move, as Table.5 does for IsIdBased).
+        TableCalculatedColumnSpForwardReference = IsIdBased,
         AlwaysDependent = 1L << 39,
         ReferencingMappedObject = 1L << 40,
         ContainsStructuredItemSpecifier = 1L << 41,
