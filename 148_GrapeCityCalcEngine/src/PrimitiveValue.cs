@@ -191,6 +191,31 @@ namespace GrapeCity.CalcEngine
         }
 
         /// <summary>
+        /// Copies a value given through its read-only interface: a <see cref="PrimitiveValue"/> as
+        /// <see cref="SetValue(EvaluationContext, PrimitiveValue)"/> does, any other by its type (as
+        /// CellValue.SetPrimitiveValue reads it).
+        /// </summary>
+        internal void SetValue(EvaluationContext context, IReadonlyPrimitiveValue value)
+        {
+            if (value is PrimitiveValue primitive)
+            {
+                SetValue(context, primitive);
+                return;
+            }
+            switch (value.ValueType)
+            {
+                case PrimitiveValueType.Empty: Reset(); break;
+                case PrimitiveValueType.Error: SetValue(value.GetError(context)); break;
+                case PrimitiveValueType.Logical: SetValue(value.GetLogical(context)); break;
+                case PrimitiveValueType.Text: SetValue(value.GetText(context)); break;
+                case PrimitiveValueType.Number: SetValue(value.GetNumber(context)); break;
+                case PrimitiveValueType.DateTime: SetValue(value.GetDate(context)); break;
+                case PrimitiveValueType.TimeSpan: SetValue(value.GetTime(context)); break;
+                default: SetValue(value.GetObject(context), true); break;
+            }
+        }
+
+        /// <summary>
         /// Copies a primitive value; <see cref="Value"/> also copies references and arrays.
         /// </summary>
         internal virtual void SetValue(EvaluationContext context, PrimitiveValue value)

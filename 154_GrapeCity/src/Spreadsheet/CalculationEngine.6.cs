@@ -328,7 +328,7 @@ namespace GrapeCity.Spreadsheet
       if (intervalBitmap == null)
         intervalBitmap = dirtyRanges = new IntervalBitmap();
       else
-        intervalBitmap.Reset();
+        intervalBitmap.Clear();
 
       CollectAdjustedRanges(csm, minRow, minColumn, row2, column2, intervalBitmap);
 

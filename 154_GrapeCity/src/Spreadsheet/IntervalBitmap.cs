@@ -153,6 +153,17 @@ namespace GrapeCity.Spreadsheet
 			}
 		}
 
+		/// <summary>Sets every index in [index, index2] that other has set.</summary>
+		public void Or(IntervalBitmap other, int index, int index2)
+		{
+			for (int i = 0, count = other._elementCount; i < count; i++)
+			{
+				int start = Math.Max(other._startIndexes[i], index), end = Math.Min(other._endIndexes[i], index2);
+				if (start <= end)
+					Fill(start, end - start + 1);
+			}
+		}
+
 		/// <summary>Adds a run after all others, stretching the last one when they touch.</summary>
 		public void Append(int index, int index2)
 		{

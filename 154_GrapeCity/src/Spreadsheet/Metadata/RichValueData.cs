@@ -122,12 +122,12 @@ namespace GrapeCity.Spreadsheet.Metadata
                                         cellValue.SetIntegerValue(int.Parse(value, culture));
                                         break;
                                     case RichValueValueType.Boolean:
-                                        cellValue.SetValue(CellValue.BooleanStringToValue(value));
+                                        cellValue.SetValue(value == "1" || value == "true");
                                         break;
                                     case RichValueValueType.Error:
                                         // Errors are stored as codes in the file and turned into
                                         // CalcError here; Save writes the reverse mapping.
-                                        cellValue.SetValue(FormulaConverter.ParseCalcError(value));
+                                        cellValue.SetValue(FormulaEngine.ParseCalcError(value));
                                         break;
                                     default:
                                         cellValue.SetValue(value);

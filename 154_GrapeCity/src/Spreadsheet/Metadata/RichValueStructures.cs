@@ -101,6 +101,14 @@ namespace GrapeCity.Spreadsheet.Metadata
             _webImageStructureIndex = _webImageCustomSizeStructureIndex = _errorStructureIndex = _errorWithSubTypeStructureIndex = _errorDynamicArrayStructureIndex = -1;
             _localImageStructureIndex = _localImageCustomSizeStructureIndex = -1;
         }
+        /// <summary>
+        /// Position of key in the data of a rich value of the given structure, or -1 when the structure has no such key.
+        /// </summary>
+        internal int GetDataIndex(int structureIndex, string key)
+        {
+            return _items._innerArray[structureIndex].GetIndex(key);
+        }
+
         internal int GetSpillErrorStructureIndex()
         {
             int errorDynamicArrayStructureIndex = _errorDynamicArrayStructureIndex;

@@ -139,7 +139,7 @@ namespace GrapeCity.Spreadsheet.Metadata
 
                 var metadata = new MetadataType(RICH_VALUE_RECORD);
                 _richValueIndex = index = _metadataTypes._size;
-                _metadataTypes.Add(in metadata);
+                _metadataTypes.Add(ref metadata);
             }
 
             return index;
@@ -162,7 +162,7 @@ namespace GrapeCity.Spreadsheet.Metadata
                     var metadata = new MetadataType(DYNAMIC_ARRAY_RECORD);
                     metadata.Attributes |= MetadataTypeAttributes.CellMetadata;
                     _dynamicArrayMetadataIndex = dmi = _metadataTypes._size;
-                    _metadataTypes.Add(in metadata);
+                    _metadataTypes.Add(ref metadata);
                 }
 
                 // Taken by reference so that Add grows the list stored inside the struct held in
@@ -502,7 +502,7 @@ namespace GrapeCity.Spreadsheet.Metadata
                                                                                 // Any record that is flagged as dynamic turns on
                                                                                 // dynamic-array calculation for the imported
                                                                                 // workbook.
-                                                                                context.CalcFeatures |= _CalcFeatures.DynamicArray;
+                                                                                context.CalcFeatures |= CalcFeatures.DynamicArray;
                                                                                 break;
                                                                         }
                                                                     } while (reader.MoveToNextAttribute());

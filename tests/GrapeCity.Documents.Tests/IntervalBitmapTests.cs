@@ -1,0 +1,26 @@
+using GrapeCity.Spreadsheet;
+using Xunit;
+
+namespace GrapeCity.Documents.Tests
+{
+    // IntervalBitmap.Or: the auto filter adds the unfiltered rows of a range to the visible ones.
+    public class IntervalBitmapTests
+    {
+        [Fact]
+        public void OrSetsOnlyTheOtherBitsInsideTheRange()
+        {
+            var visible = new IntervalBitmap();
+            visible.Fill(1, 3); // 1..3
+            var other = new IntervalBitmap();
+            other.Fill(2, 5);   // 2..6
+            other.Fill(10, 3);  // 10..12
+            other.Fill(20, 1);  // 20, outside the range
+
+            visible.Or(other, 0, 11);
+
+            Assert.Equal(new[] { false, true, true, true, true, true, true, false }, new[] { visible.Get(0), visible.Get(1), visible.Get(3), visible.Get(4), visible.Get(6), visible.Get(10), visible.Get(11), visible.Get(12) });
+            Assert.False(visible.Get(20));
+            Assert.Equal(2, visible.ElementCount); // 1..6 joined into one run, 10..11
+        }
+    }
+}
