@@ -18,6 +18,7 @@ namespace GrapeCity.CalcEngine
     Row = RowRelative,
     // Other names the spreadsheet engine (154) gives them (AbsoluteRow: the row absolute, the column relative).
     None = Absolute,
+    Default = Absolute,
     AllAbsolute = Absolute,
     RelativeRow = RowRelative,
     RelativeColumn = ColumnRelative,

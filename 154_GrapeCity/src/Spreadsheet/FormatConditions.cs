@@ -510,7 +510,7 @@ namespace GrapeCity.Spreadsheet
 					case ExpressionTypes.Reference:
 						// The unsigned range check is true only for Databar and the next type
 						// after it in the enum, and only when the cell reference is relative.
-						if (forUI && (uint)(ruleType - BaseFormatConditionType.Databar + 1) <= 2u && ((ConstantExpression<CellReference>)expression).ConstantValue._relation != 0)
+						if (forUI && (uint)(ruleType - BaseFormatConditionType.Databar + 1) <= 2u && ((ConstantExpression<GrapeCity.CalcEngine.CellReference>)expression).ConstantValue._relation != 0)
 							return DataRestrictions.RelativeReference;
 						checkSubExpressions = false;
 						break;

@@ -336,7 +336,7 @@ namespace GrapeCity.Spreadsheet
         /// Returns entry node indexes, not value indexes. The array passed in may be replaced by a
         /// larger one, so callers must use the returned array. Counting restarts at 0.
         /// </summary>
-        internal int[] QueryIndexes(int left, int top, int right, int bottom, out int length, int[] indexes)
+        internal int[] QueryIndexes(int left, int top, int right, int bottom, out int length, int[] indexes = null)
         {
             length = 0;
             QueryIndexesRef(left, top, right, bottom, ref length, ref indexes);

@@ -1441,7 +1441,7 @@ namespace GrapeCity.Spreadsheet
                     return new Range(worksheet, references[0]);
                 }
 
-                return new MultiRange(worksheet, references);
+                return new MultiRange(worksheet, references, 0, 0);
             }
             // Only a MultiRange with exactly one single-cell range per sparkline is accepted;
             // anything else is ignored without error. Ranges are assigned in list order.

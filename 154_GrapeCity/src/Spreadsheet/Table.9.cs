@@ -1002,7 +1002,7 @@ namespace GrapeCity.Spreadsheet
             StringBuilder builder = StringBuilderCache.Acquire(16);
             var expression = new StructuredReferenceExpression(this, itemSpecifiers, column1, column2);
             var formulaEngine = worksheet._workbook._formulaEngine;
-            bool switchContext = formulaEngine.IsA1Reference != isA1Reference;
+            bool switchContext = formulaEngine._isA1Reference != isA1Reference;
             if (switchContext)
             {
                 formulaEngine.EnterContext(contextSheet, contextRow, contextColumn, isA1Reference);

@@ -200,7 +200,7 @@ namespace GrapeCity.Spreadsheet
                 {
                     for (int i = 0, count = slicerCaches.Count; i < count; i++)
                     {
-                        var slicers = slicerCaches[i];
+                        var slicers = (Slicers.ISlicers)slicerCaches[i];
                         for (int j = 0, scount = slicers.Count; j < scount; j++)
                         {
                             var slicer = (Slicers.Slicer)slicers[j];

@@ -1408,7 +1408,7 @@ namespace GrapeCity.Spreadsheet
             if (expression != null && expression._exprType == ExpressionTypes.FunctionExpression)
             {
                 var function = expression as Spreadsheet.CalcEngine.BuiltInFunctions.AggregateFunctionExpression;
-                if (function != null && function._function._functionId == FunctionNames.AggregateFunction && function._arguments.Length == 2)
+                if (function != null && function._function._functionId == BuiltinFunction.Aggregate && function._arguments.Length == 2)
                 {
                     var first = function._arguments[0];
                     if (first != null && first._exprType == ExpressionTypes.IntegerExpression)
@@ -1417,7 +1417,7 @@ namespace GrapeCity.Spreadsheet
                         var total = argAsNumericExpr.ConstantValue;
                         // Only AGGREGATE-style codes with a structured reference to this exact
                         // column map to a named totals function. Anything else is Custom.
-                        if (total == (int)TotalsCalculation.CountNums ||
+                        if (total == (int)TotalsCalculation.CountNumbers ||
                             total >= (int)TotalsCalculation.Average && total <= (int)TotalsCalculation.Var ||
                             total == (int)TotalsCalculation.Power4 || total == (int)TotalsCalculation.Power6)
                         {
