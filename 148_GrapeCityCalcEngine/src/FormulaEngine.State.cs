@@ -189,6 +189,22 @@ namespace GrapeCity.CalcEngine
 
         public bool IsExporting { get; set; }
 
+        /// <summary>
+        /// Turns on <see cref="IsExporting"/> while the formulas of source are unparsed for a file; gives the previous
+        /// setting, which <see cref="StopExportProcessing"/> puts back.
+        /// </summary>
+        internal bool StartExportProcessing(IReferenceSource source)
+        {
+            bool old = IsExporting;
+            IsExporting = true;
+            return old;
+        }
+
+        internal void StopExportProcessing(bool oldExportProcessing)
+        {
+            IsExporting = oldExportProcessing;
+        }
+
         internal bool IsRequireExchangeableFormula { get; set; }
 
         internal bool IsRequiredFullSyntax { get; set; }

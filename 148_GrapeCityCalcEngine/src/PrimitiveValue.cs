@@ -87,6 +87,18 @@ namespace GrapeCity.CalcEngine
 
         internal void SetValue(ref CellValue value, bool directValue) => SetValue(ref value);
 
+        /// <summary>
+        /// A date or time becomes its serial number (days, in the 1900 or the 1904 date system); other values stay.
+        /// </summary>
+        internal void SetDateTimeValueAsNumber(bool date1904, bool excelDateTimeCompatible)
+        {
+            switch (_valueType)
+            {
+                case CalcEngine.ValueType.DateTime: SetValue(_date.ToNumber(date1904, excelDateTimeCompatible)); break;
+                case CalcEngine.ValueType.TimeSpan: SetValue(_timeSpan.TotalDays); break;
+            }
+        }
+
         internal void SetValue(double value)
         {
             _number = value;

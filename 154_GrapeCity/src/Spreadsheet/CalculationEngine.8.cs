@@ -620,7 +620,7 @@ namespace GrapeCity.Spreadsheet
         /// <returns>The double-precision floating-point number presenting sum of the specified range.</returns>
         public static double Sum(IEvaluationContext context, IReferenceSource source, int row, int column, int row2, int column2)
         {
-            return source is WorksheetBase worksheet ? SumFunctionExpression.Calculate((EvaluationContext)context, worksheet, row, column, row2, column2, GettingNumberOptions.Default) : double.NaN;
+            return source is WorksheetBase worksheet ? SumFunctionExpression.Calculate((EvaluationContext)context, worksheet, row, column, row2, column2, ref GettingNumberOptions.Default) : double.NaN;
         }
 
         /// <summary>
@@ -636,7 +636,7 @@ namespace GrapeCity.Spreadsheet
         public static double Min(IEvaluationContext context, IReferenceSource source, int row, int column, int row2, int column2)
         {
             return source is WorksheetBase worksheet
-                && MinFunctionExpression.GetMin((EvaluationContext)context, worksheet, row, column, row2, column2, out double value, GettingNumberOptions.Default, out bool calcError)
+                && MinFunctionExpression.GetMin((EvaluationContext)context, worksheet, row, column, row2, column2, out double value, ref GettingNumberOptions.Default, out bool calcError)
                 && !calcError
                 ? value : double.NaN;
         }
@@ -655,7 +655,7 @@ namespace GrapeCity.Spreadsheet
         public static double Max(IEvaluationContext context, IReferenceSource source, int row, int column, int row2, int column2)
         {
             return source is WorksheetBase worksheet
-                && MaxFunctionExpression.GetMax((EvaluationContext)context, worksheet, row, column, row2, column2, out double value, GettingNumberOptions.Default, out bool calcError)
+                && MaxFunctionExpression.GetMax((EvaluationContext)context, worksheet, row, column, row2, column2, out double value, ref GettingNumberOptions.Default, out bool calcError)
                 && !calcError
                 ? value : double.NaN;
         }

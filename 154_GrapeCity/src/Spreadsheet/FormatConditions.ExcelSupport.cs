@@ -241,7 +241,7 @@ namespace GrapeCity.Spreadsheet
 					}
 					break;
 				case 't':
-					type = typeString.Length == 5 ? BaseFormatConditionType.Top10BottomN : BaseFormatConditionType.Timeperiod;
+					type = typeString.Length == 5 ? BaseFormatConditionType.Top10 : BaseFormatConditionType.TimePeriod;
 					break;
 				default:
 					type = BaseFormatConditionType.UniqueValues;

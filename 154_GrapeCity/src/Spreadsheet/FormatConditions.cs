@@ -268,7 +268,7 @@ namespace GrapeCity.Spreadsheet
 		/// </summary>
 		internal void ApplyIconFilter(int column, int row, int row2, CfIcon icon, IndexBitmap filterOutList)
 		{
-			bool hasIconSet = icon._iconSet != default(CfIconSet);
+			bool hasIconSet = icon._iconSet != default(IconSetType);
 			var jumper = new ColumnDataJumper();
 			// A null result means the column has no data in the range: every row is hidden for a
 			// real icon, and every row is shown for "no icon".
