@@ -1833,7 +1833,7 @@ namespace GrapeCity.Spreadsheet
 
             ws.OnAutoFilterCleared(this, start, end);
 
-            ws.InvalidateLayout(start);
+            ws.InvalidateLayout(start, 0);
 
             ws.NotifyRowVisibilityChange(start, end, notifyUI, false);
             return true;
