@@ -121,7 +121,7 @@ namespace GrapeCity.Spreadsheet
                         for (int w1 = 0, w2 = worksheets.Count; w1 < w2; w1++)
                         {
                             Worksheet worksheet = worksheets[w1];
-                            if (worksheet.Type == SpreadSheetType.WorkSheet && worksheet._enableCalculation &&
+                            if (worksheet.Type == _WorksheetType.Worksheet && worksheet._enableCalculation &&
                                 !worksheet.ContainsNoCell())
                             {
                                 worksheet._dataStorage.DirtyAllCellsLite(false, compatibilityFunctionOnly);
@@ -151,7 +151,7 @@ namespace GrapeCity.Spreadsheet
                 for (int w1 = 0, w2 = worksheets.Count; w1 < w2; w1++)
                 {
                     Worksheet worksheet = worksheets[w1];
-                    if (worksheet.Type == SpreadSheetType.WorkSheet && worksheet._enableCalculation &&
+                    if (worksheet.Type == _WorksheetType.Worksheet && worksheet._enableCalculation &&
                         !worksheet.ContainsNoCell())
                     {
                         worksheet._dataStorage.CalculateAllCells(false);
@@ -238,7 +238,7 @@ namespace GrapeCity.Spreadsheet
                 evaluationContext.CaptureCaching();
 
             Worksheet ws = (Worksheet)worksheet;
-            if (ws.Type == SpreadSheetType.WorkSheet && ws._enableCalculation && !ws.ContainsNoCell())
+            if (ws.Type == _WorksheetType.Worksheet && ws._enableCalculation && !ws.ContainsNoCell())
             {
                 ws._workbookSet._calcEngine.StartGettingFormulaValues(true, true, true);
                 ws._dataStorage.CalculateAllCells(true);
@@ -274,7 +274,7 @@ namespace GrapeCity.Spreadsheet
                 while (exprRangeIndex != 0)
                 {
                     int nextExprRangeIndex = expressionRanges[exprRangeIndex]._nextIndex;
-                    if (expressionRanges[exprRangeIndex].CalcNodeType < ExpressionRangeCalcNodeType.Processed)
+                    if (expressionRanges[exprRangeIndex].CalcNodeType < CalcNodeType.Processed)
                     {
                         MoveToUntouchedCalcNode(exprRangeIndex);
                         exprRangeIndex = nextExprRangeIndex;
@@ -527,7 +527,7 @@ namespace GrapeCity.Spreadsheet
                 int column = container.GetColumnIndex();
                 Expression formula = expressionRange.Expression;
                 FormulaType formulaType = formula.FormulaType;
-                if (formulaType <= FormulaType.ArrayFormula) //Array Formula
+                if (formulaType <= FormulaType.Array) //Array Formula
                 {
                     Reference r = ((ArrayFormulaExpression)formula).Range;
                     if (column == r.Column)
