@@ -88,6 +88,18 @@ namespace GrapeCity.CalcEngine
 
         internal void SetValue(ref CellValue value, bool directValue) => SetValue(ref value);
 
+        /// <summary>
+        /// A date or time becomes its serial number (days, in the 1900 or the 1904 date system); other values stay.
+        /// </summary>
+        internal void SetDateTimeValueAsNumber(bool date1904, bool excelDateTimeCompatible)
+        {
+            switch (_valueType)
+            {
+                case CalcEngine.ValueType.DateTime: SetValue(_date.ToNumber(date1904, excelDateTimeCompatible)); break;
+                case CalcEngine.ValueType.TimeSpan: SetValue(_timeSpan.TotalDays); break;
+            }
+        }
+
         internal void SetValue(double value)
         {
             _number = value;
@@ -188,6 +200,31 @@ namespace GrapeCity.CalcEngine
                 case CalcEngine.ValueType.Object: _obj = value._obj; break;
                 case CalcEngine.ValueType.Delegate: _delegate = value._delegate; break;
                 case CalcEngine.ValueType.ValuesArray: _valuesArray = value._valuesArray; break;
+            }
+        }
+
+        /// <summary>
+        /// Copies a value given through its read-only interface: a <see cref="PrimitiveValue"/> as
+        /// <see cref="SetValue(EvaluationContext, PrimitiveValue)"/> does, any other by its type (as
+        /// CellValue.SetPrimitiveValue reads it).
+        /// </summary>
+        internal void SetValue(EvaluationContext context, IReadonlyPrimitiveValue value)
+        {
+            if (value is PrimitiveValue primitive)
+            {
+                SetValue(context, primitive);
+                return;
+            }
+            switch (value.ValueType)
+            {
+                case PrimitiveValueType.Empty: Reset(); break;
+                case PrimitiveValueType.Error: SetValue(value.GetError(context)); break;
+                case PrimitiveValueType.Logical: SetValue(value.GetLogical(context)); break;
+                case PrimitiveValueType.Text: SetValue(value.GetText(context)); break;
+                case PrimitiveValueType.Number: SetValue(value.GetNumber(context)); break;
+                case PrimitiveValueType.DateTime: SetValue(value.GetDate(context)); break;
+                case PrimitiveValueType.TimeSpan: SetValue(value.GetTime(context)); break;
+                default: SetValue(value.GetObject(context), true); break;
             }
         }
 

@@ -121,7 +121,7 @@ namespace GrapeCity.Spreadsheet
                         for (int w1 = 0, w2 = worksheets.Count; w1 < w2; w1++)
                         {
                             Worksheet worksheet = worksheets[w1];
-                            if (worksheet.Type == SpreadSheetType.WorkSheet && worksheet._enableCalculation &&
+                            if (worksheet.Type == _WorksheetType.Worksheet && worksheet._enableCalculation &&
                                 !worksheet.ContainsNoCell())
                             {
                                 worksheet._dataStorage.DirtyAllCellsLite(false, compatibilityFunctionOnly);
@@ -151,7 +151,7 @@ namespace GrapeCity.Spreadsheet
                 for (int w1 = 0, w2 = worksheets.Count; w1 < w2; w1++)
                 {
                     Worksheet worksheet = worksheets[w1];
-                    if (worksheet.Type == SpreadSheetType.WorkSheet && worksheet._enableCalculation &&
+                    if (worksheet.Type == _WorksheetType.Worksheet && worksheet._enableCalculation &&
                         !worksheet.ContainsNoCell())
                     {
                         worksheet._dataStorage.CalculateAllCells(false);
@@ -238,7 +238,7 @@ namespace GrapeCity.Spreadsheet
                 evaluationContext.CaptureCaching();
 
             Worksheet ws = (Worksheet)worksheet;
-            if (ws.Type == SpreadSheetType.WorkSheet && ws._enableCalculation && !ws.ContainsNoCell())
+            if (ws.Type == _WorksheetType.Worksheet && ws._enableCalculation && !ws.ContainsNoCell())
             {
                 ws._workbookSet._calcEngine.StartGettingFormulaValues(true, true, true);
                 ws._dataStorage.CalculateAllCells(true);
@@ -274,7 +274,7 @@ namespace GrapeCity.Spreadsheet
                 while (exprRangeIndex != 0)
                 {
                     int nextExprRangeIndex = expressionRanges[exprRangeIndex]._nextIndex;
-                    if (expressionRanges[exprRangeIndex].CalcNodeType < ExpressionRangeCalcNodeType.Processed)
+                    if (expressionRanges[exprRangeIndex].CalcNodeType < CalcNodeType.Processed)
                     {
                         MoveToUntouchedCalcNode(exprRangeIndex);
                         exprRangeIndex = nextExprRangeIndex;
@@ -527,7 +527,7 @@ namespace GrapeCity.Spreadsheet
                 int column = container.GetColumnIndex();
                 Expression formula = expressionRange.Expression;
                 FormulaType formulaType = formula.FormulaType;
-                if (formulaType <= FormulaType.ArrayFormula) //Array Formula
+                if (formulaType <= FormulaType.Array) //Array Formula
                 {
                     Reference r = ((ArrayFormulaExpression)formula).Range;
                     if (column == r.Column)
@@ -620,7 +620,7 @@ namespace GrapeCity.Spreadsheet
         /// <returns>The double-precision floating-point number presenting sum of the specified range.</returns>
         public static double Sum(IEvaluationContext context, IReferenceSource source, int row, int column, int row2, int column2)
         {
-            return source is WorksheetBase worksheet ? SumFunctionExpression.Calculate((EvaluationContext)context, worksheet, row, column, row2, column2, GettingNumberOptions.Default) : double.NaN;
+            return source is WorksheetBase worksheet ? SumFunctionExpression.Calculate((EvaluationContext)context, worksheet, row, column, row2, column2, ref GettingNumberOptions.Default) : double.NaN;
         }
 
         /// <summary>
@@ -636,7 +636,7 @@ namespace GrapeCity.Spreadsheet
         public static double Min(IEvaluationContext context, IReferenceSource source, int row, int column, int row2, int column2)
         {
             return source is WorksheetBase worksheet
-                && MinFunctionExpression.GetMin((EvaluationContext)context, worksheet, row, column, row2, column2, out double value, GettingNumberOptions.Default, out bool calcError)
+                && MinFunctionExpression.GetMin((EvaluationContext)context, worksheet, row, column, row2, column2, out double value, ref GettingNumberOptions.Default, out bool calcError)
                 && !calcError
                 ? value : double.NaN;
         }
@@ -655,7 +655,7 @@ namespace GrapeCity.Spreadsheet
         public static double Max(IEvaluationContext context, IReferenceSource source, int row, int column, int row2, int column2)
         {
             return source is WorksheetBase worksheet
-                && MaxFunctionExpression.GetMax((EvaluationContext)context, worksheet, row, column, row2, column2, out double value, GettingNumberOptions.Default, out bool calcError)
+                && MaxFunctionExpression.GetMax((EvaluationContext)context, worksheet, row, column, row2, column2, out double value, ref GettingNumberOptions.Default, out bool calcError)
                 && !calcError
                 ? value : double.NaN;
         }
