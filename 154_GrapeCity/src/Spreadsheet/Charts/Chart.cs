@@ -1474,6 +1474,27 @@ namespace GrapeCity.Spreadsheet.Charts
 
         #region Styles
 
+        /// <summary>
+        /// Puts the automatic colour in the scheme-based fill and line brush of the given
+        /// properties, in place (as the band format of surface charts does for its own copy);
+        /// a pen that is not mutable is cloned first. Other brushes are left as they are.
+        /// </summary>
+        internal static void ApplyAutoColor(ShapeProperties spPr, ColorStyle colorStyle, SchemeColor color)
+        {
+            if (spPr == null)
+                return;
+            if (spPr._fill != null && spPr._fill.IsSchemeBased())
+                spPr._fill = spPr._fill.ApplyColorStyle(colorStyle, color);
+            var pen = spPr._lineProperties;
+            if (pen != null && pen.Brush != null && pen.Brush.IsSchemeBased())
+            {
+                var brush = pen.Brush.ApplyColorStyle(colorStyle, color);
+                if (!pen.IsMutable)
+                    spPr._lineProperties = pen = pen.Clone(false, false, true);
+                pen.Brush = brush;
+            }
+        }
+
         internal void ClearToMatchColorStyle(ChartObject chartObject)
         {
             for (int i = 0, count = Count; i < count; i++)

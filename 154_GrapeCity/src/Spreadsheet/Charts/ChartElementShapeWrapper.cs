@@ -196,6 +196,6 @@ namespace GrapeCity.Spreadsheet.Charts
     Shape IShapeElementContainer.this[int index]
       => _owner is IShapeElementContainer container ? container[index] : null;
 
-    internal override Pen CreateDefaultLineProperties()=>Pen.m_b();
+    internal override Pen CreateDefaultLineProperties()=>Pen.CreateDefault();
   }
 }

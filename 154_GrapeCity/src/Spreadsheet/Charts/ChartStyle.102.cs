@@ -206,7 +206,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // other entry's.
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, new double?(19050), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Flat),
                 null, null, null,
-                GrapeCity.Drawing.DashStyle.SystemDashDotDot);
+                GrapeCity.Drawing.DashStyle.RoundDashDotDot);
             entries[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major,
                 new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35)), StyleEntryModifier.None);

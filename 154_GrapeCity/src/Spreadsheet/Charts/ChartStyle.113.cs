@@ -169,7 +169,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             // The extra luminance transform is applied to col in place after it is created, on top
             // of the transforms already applied. This must happen before col is placed in the stop
             // below.
-            col.Apply(new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Lumminance, 0.10));
+            col.Apply(new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Luminance, 0.10));
             // This matches slot 15, except that the dark stop carries the extra luminance
             // transform and the light stop gets 0.1 as its second transform argument instead of
             // null.

@@ -187,7 +187,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     case 371: return CreateDefaultStyle3();
                     case 372: return CreateDefaultStyles44();
                     case 373: return CreateDefaultStyle53();
-                    case 374: return CreateDefaultStyle92();
+                    case 374: return CreateDefaultStyle374();
 
                     case 381: return CreateDefaultStyle4();
                     case 382: return BuildDefaultStyle14();
@@ -219,7 +219,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     case 415: return CreateDefaultStyle80();
                     case 416: return CreateDefaultStyle81();
                     case 417: return CreateDefaultStyles42();
-                    case 418: return CreateDefaultStyles43();
+                    case 418: return CreateDefaultStyle418();
                     case 419: return CreateDefaultStyle6();
 
                     case 423: return CreateDefaultStyles5();

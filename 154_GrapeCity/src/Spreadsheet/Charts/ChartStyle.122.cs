@@ -226,9 +226,9 @@ namespace GrapeCity.Spreadsheet.Charts
             array[15] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
-            // Unlike slot 15, this entry starts from Pen.m_b() rather than ApplyLineProperties, so
+            // Unlike slot 15, this entry starts from Pen.CreateDefault() rather than ApplyLineProperties, so
             // it carries no width, cap or join from here.
-            styleEntry._spPr = new ShapeProperties(false) { _lineProperties = Pen.m_b() };
+            styleEntry._spPr = new ShapeProperties(false) { _lineProperties = Pen.CreateDefault() };
             styleEntry._spPr._lineProperties.Brush = new GradientBrush(false, 90.0, new SchemeGradientStop[]
             {
                 new SchemeGradientStop(

@@ -74,7 +74,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 Alignment = RectAlignment.TopLeft, RotateWithShape = false
             };
 
-            var shadowColor = SchemeColor.CreatePresetColor(SchemeColorValues.Black);
+            var shadowColor = SchemeColor.CreatePresetColor(35);
             // The alpha transform is applied to this color object in place. Slot 4's shadow below
             // is given this same object, so changing it later changes both slots' shadows.
             shadowColor.Apply(new ColorTransform(ColorTransformType.Alpha, 0.4));
@@ -138,7 +138,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // A new color object is created here rather than reusing the earlier one. Applying a
             // 0.2 alpha to the shared 0.4 color would also change the shadows of slots 3 and 4.
-            shadowColor = SchemeColor.CreatePresetColor(SchemeColorValues.Black);
+            shadowColor = SchemeColor.CreatePresetColor(35);
             shadowColor.Apply(new ColorTransform(ColorTransformType.Alpha, 0.2));
 
             shadow = new OuterShadowEffect

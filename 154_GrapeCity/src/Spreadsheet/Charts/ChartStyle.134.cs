@@ -199,7 +199,7 @@ namespace GrapeCity.Spreadsheet.Charts
             e._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 19050 EMU is 1.5 pt, drawn with a system dash and round caps.
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null,
-                19050, GcDrawing.LineCap.Round, null, null, null, GcDrawing.DashStyle.SystemDash);
+                19050, GcDrawing.LineCap.Round, null, null, null, GcDrawing.DashStyle.RoundDash);
             a[25] = e;
 
             SetStyleEntry(ref e, default, default, default, ThemeFont.Minor,

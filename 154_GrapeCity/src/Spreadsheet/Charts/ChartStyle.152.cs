@@ -206,10 +206,10 @@ public partial class ChartStyle
     #endregion
     #region #15
     ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-    // Unlike #14, this entry builds its shape properties directly and takes its pen from Pen.m_b()
+    // Unlike #14, this entry builds its shape properties directly and takes its pen from Pen.CreateDefault()
     // instead of ApplyLineProperties. Only the gradient brush is then shared in form with #14.
     entry._spPr = new ShapeProperties(false);
-    entry._spPr._lineProperties = Pen.m_b();
+    entry._spPr._lineProperties = Pen.CreateDefault();
     brush = new GradientBrush();
     brush.GradientStops = new SchemeGradientStop[] { new SchemeGradientStop(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, new double?(0.95), new double?(0.05), new double?(0.42), new double?(), new double?(), new double?()), 100000), new SchemeGradientStop(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Light1, new double?(0.75), new double?(), new double?(0.36), new double?(), new double?(), new double?()), 0) };
     brush.Angle = 90;

@@ -66,18 +66,16 @@ namespace GrapeCity.Spreadsheet.Charts {
 				// The pattern's two colours are both derived from PhColor, the first with a
 				// transform, so the pattern follows the series colour.
 				entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.NarrowVertical, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2, 0.8, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
-				entry._spPr._effects = new DynamicArray<Effect>(0) {
-					new InnerShadowEffect(){Radius = 12, Color = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor)}
-				};
+				entry._spPr._effects = new DynamicArray<Effect>(0);
+				entry._spPr._effects.Add(new InnerShadowEffect(){Radius = 12, Color = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor)});
 			entries[5] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 				entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			entry._spPr = CreateSpPr();
 				entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.NarrowVertical, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2, 0.8, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
-				entry._spPr._effects = new DynamicArray<Effect>(0) {
-					new InnerShadowEffect(){Radius = 12, Color = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor)}
-				};
+				entry._spPr._effects = new DynamicArray<Effect>(0);
+				entry._spPr._effects.Add(new InnerShadowEffect(){Radius = 12, Color = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor)});
 			entries[6] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

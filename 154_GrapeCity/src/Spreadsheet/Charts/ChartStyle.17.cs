@@ -278,7 +278,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Entry 16 gets a fresh ShapeProperties and pen instead of ApplyLineProperties. It
 			// then receives the same gradient line brush as entry 15, so keep the two in step when
 			// editing either one.
-			entry._spPr._lineProperties = Pen.m_b();
+			entry._spPr._lineProperties = Pen.CreateDefault();
 			brush = new GradientBrush();
 			brush.GradientStops = new SchemeGradientStop[2];
 			brush.GradientStops[0] =

@@ -112,7 +112,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // shadow.
             GrapeCity.Core.SchemeColor shadowColor = shadow.Color;
             shadowColor.InternalAlpha = 51;
-            shadowColor.Space = ColorDefaults.Known;
+            shadowColor.Space = GrapeCity.Core.ColorDefaults.Preset;
             shadowColor.Component1 = 35;
             shadow.Color = shadowColor;
             effects.Add(shadow);

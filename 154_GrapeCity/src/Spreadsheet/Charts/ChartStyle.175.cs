@@ -251,7 +251,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // the stroke.
             styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 19050 EMU is 1.5 pt. The line uses a system dash in the placeholder colour.
-            ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(19050.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(DashStyle.Sys), new double?(), new long?(), new double?(), new double?());
+            ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(19050.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(DashStyle.RoundDash), new double?(), new long?(), new double?(), new double?());
             array[25] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, new double?(0.95), new double?(), new double?(), new double?(), new double?(), new double?())), StyleEntryModifier.None);
             styleEntry._defRPr = new TextFormat(true)

@@ -9,7 +9,7 @@ using GrapeCity.CalcEngine;
 namespace GrapeCity.Spreadsheet.Charts
 {
     using static SchemeThemeColors;
-    using static PatternType;
+    using static GrapeCity.Drawing.PatternType;
 
     public partial class ChartStyle
     {
@@ -82,7 +82,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // The pattern's foreground is the placeholder colour shifted by LumMod 0.2 and LumOff
             // 0.8. The background is the plain placeholder colour.
             b._spPr._fill = new PatternBrush(NarrowHorizontal,
-                SchemeColor.CreateThemeColor(PhColor, new ColorTransform(LumMod, 0.2), new ColorTransform(LumOff, 0.8)),
+                SchemeColor.CreateThemeColor(PhColor, new ColorTransform(LuminanceModulation, 0.2), new ColorTransform(LuminanceOffset, 0.8)),
                 SchemeColor.CreateThemeColor(PhColor));
             // The list is created with an argument of 0 and then gets a single inner shadow,
             // tinted with the placeholder colour.
@@ -98,7 +98,7 @@ namespace GrapeCity.Spreadsheet.Charts
             b._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref b._spPr, PhColor);
             b._spPr._fill = new PatternBrush(LightDownwardDiagonal,
-                SchemeColor.CreateThemeColor(PhColor, new ColorTransform(LumMod, 0.2), new ColorTransform(LumOff, 0.8)),
+                SchemeColor.CreateThemeColor(PhColor, new ColorTransform(LuminanceModulation, 0.2), new ColorTransform(LuminanceOffset, 0.8)),
                 SchemeColor.CreateThemeColor(PhColor));
             list[6] = b;
 

@@ -43,7 +43,7 @@ namespace GrapeCity.Spreadsheet.Charts
       // Entry 1 keeps this instance itself. Entry 2 takes a clone, so later edits to entry 2's
       // shape properties do not reach entry 1.
       ShapeProperties shapeProperties1 = ChartStyle.CreateSpPr();
-      shapeProperties1._lineProperties = Pen.m_b();
+      shapeProperties1._lineProperties = Pen.CreateDefault();
       shapeProperties1._lineProperties.LineJoin = LineJoin.Round;
       entry1._spPr = shapeProperties1;
       entry1._defRPr = new TextFormat(true)
@@ -95,7 +95,7 @@ namespace GrapeCity.Spreadsheet.Charts
       // These shape properties are built fresh rather than cloned. Entry 25 later builds its own
       // copy with the same round join and cap.
       ShapeProperties shapeProperties2 = ChartStyle.CreateSpPr();
-      shapeProperties2._lineProperties = Pen.m_b();
+      shapeProperties2._lineProperties = Pen.CreateDefault();
       shapeProperties2._lineProperties.LineJoin = LineJoin.Round;
       shapeProperties2._lineProperties.LineCap = LineCap.Round;
       entry1._spPr = shapeProperties2;
@@ -103,7 +103,7 @@ namespace GrapeCity.Spreadsheet.Charts
       ChartStyle.SetStyleEntry(ref entry1, 1, 1, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
       entry1._lnRef._color = entry1._fillRef._color = SchemeColor.Empty;
       ShapeProperties shapeProperties3 = ChartStyle.CreateSpPr();
-      shapeProperties3._lineProperties = Pen.m_b();
+      shapeProperties3._lineProperties = Pen.CreateDefault();
       shapeProperties3._lineProperties.LineJoin = LineJoin.Round;
       // Entry 8 owns shapeProperties3 directly. Entries 9 to 23 use clones of it, so changing
       // shapeProperties3 after this line would also change entry 8.
@@ -196,7 +196,7 @@ namespace GrapeCity.Spreadsheet.Charts
       ChartStyle.SetStyleEntry(ref entry1, 1, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
       entry1._lnRef._color = ChartStyle.CreateThemeSchemeColor(SchemeThemeColors.Text1);
       ShapeProperties shapeProperties4 = ChartStyle.CreateSpPr();
-      shapeProperties4._lineProperties = Pen.m_b();
+      shapeProperties4._lineProperties = Pen.CreateDefault();
       shapeProperties4._lineProperties.LineJoin = LineJoin.Round;
       shapeProperties4._lineProperties.LineCap = LineCap.Round;
       entry1._spPr = shapeProperties4;
@@ -213,7 +213,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry1._fillRef._color = ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, new double?(), new double?(), new double?(), new double?(0.05), new double?(), new double?());
       // A new base replaces shapeProperties3 here. Entry 27 owns it, and entry 28 gets a clone.
       ShapeProperties shapeProperties5 = ChartStyle.CreateSpPr();
-      shapeProperties5._lineProperties = Pen.m_b();
+      shapeProperties5._lineProperties = Pen.CreateDefault();
       shapeProperties5._lineProperties.LineJoin = LineJoin.Round;
       entry1._spPr = shapeProperties5;
       styleEntryArray[27] = entry1;

@@ -209,7 +209,7 @@ namespace GrapeCity.Spreadsheet.Charts
             shadow.RotateWithShape = false;
             GrapeCity.Core.SchemeColor shadowColor = GrapeCity.Core.SchemeColor.CreatePresetColor(35);
             shadowColor.InternalAlpha = 40;
-            shadowColor.Space = ColorDefaults._g;
+            shadowColor.Space = GrapeCity.Core.ColorDefaults.Preset;
             shadowColor.Component1 = 35;
             shadow.Color = shadowColor;
             effects.Add(shadow);

@@ -145,7 +145,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._fill = gradientBrush;
             // The line object is created before its brush is set, because the brush is set on that
             // object.
-            entry._spPr._lineProperties = Pen.m_b();
+            entry._spPr._lineProperties = Pen.CreateDefault();
             entry._spPr._lineProperties.Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1));
             array[5] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
@@ -246,9 +246,9 @@ namespace GrapeCity.Spreadsheet.Charts
             outerShadowEffect.Direction = 90.0;
             outerShadowEffect.Alignment = RectAlignment.Top;
             outerShadowEffect.RotateWithShape = false;
-            SchemeColor schemeColor3 = SchemeColor.CreatePresetColor(PresetColorValue.Black);
+            SchemeColor schemeColor3 = SchemeColor.CreatePresetColor(35);
             schemeColor3.m_ag(0.4);
-            schemeColor3.Space = global::ColorDefaults._g;
+            schemeColor3.Space = ColorDefaults.Preset;
             schemeColor3.Component1 = 35;
             outerShadowEffect.Color = schemeColor3;
             dynamicArray.Add(outerShadowEffect);

@@ -264,9 +264,9 @@ namespace GrapeCity.Spreadsheet.Charts
 			array[15] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
 			styleEntry._spPr = CreateSpPr();
-			// Slot 16 starts from a new ShapeProperties with a pen from Pen.m_b(), not from the
+			// Slot 16 starts from a new ShapeProperties with a pen from Pen.CreateDefault(), not from the
 			// line that ApplyLineProperties would set, and then gets the same gradient as slot 15.
-			styleEntry._spPr._lineProperties = Pen.m_b();
+			styleEntry._spPr._lineProperties = Pen.CreateDefault();
 			gradientBrush = new GradientBrush();
 			gradientBrush.GradientStops = new SchemeGradientStop[2]
 			{

@@ -195,9 +195,9 @@ namespace GrapeCity.Spreadsheet.Charts
 				Scaled = false
 			};
 			// The spPr is replaced after SetStyleEntry, so any line set up there is dropped. The
-			// pen comes from Pen.m_b instead, before the gradient brush is put on it.
+			// pen comes from Pen.CreateDefault() instead, before the gradient brush is put on it.
 			_Line2._spPr = CreateSpPr();
-			_Line2._spPr._lineProperties = Pen.m_b();
+			_Line2._spPr._lineProperties = Pen.CreateDefault();
 			_Line2._spPr._lineProperties.Brush = value;
 			array[16] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

@@ -221,7 +221,7 @@ outerShadow.Alignment=GrapeCity.Drawing.RectAlignment.Top;
 outerShadow.RotateWithShape=false;
 SchemeColor shadowColor = SchemeColor.CreatePresetColor(35);
 shadowColor.InternalAlpha=102;
-shadowColor.Space=global::ColorDefaults._g;
+shadowColor.Space=ColorDefaults.Preset;
 shadowColor.Component1=35;
 outerShadow.Color = shadowColor;
 effects.Add(outerShadow);

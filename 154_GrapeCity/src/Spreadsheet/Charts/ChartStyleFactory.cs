@@ -289,7 +289,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // is the only dashed line in the preset.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null,
                 null, 1.5 * 12700, LineCap.Flat, null, null, null,
-                DashStyle.Sys, null, null, null, null);
+                DashStyle.RoundDash, null, null, null, null);
             entries[25] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35)),

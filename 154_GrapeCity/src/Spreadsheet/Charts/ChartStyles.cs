@@ -258,7 +258,7 @@ public partial class ChartStyle
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // This line uses a square-dot dash and flat caps. It is the widest dashed line in this
             // style.
-            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Light1, null, null, null, 19050.0, LineCap.Flat, null, null, null, DashStyle.SQUARE_DOT,
+            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Light1, null, null, null, 19050.0, LineCap.Flat, null, null, null, DashStyle.RoundDash,
                 null, null, null, null);
             array[25] = styleEntry;
 

@@ -195,7 +195,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// ApplyLineProperties, so it has no line colour or width from that helper. Only the
 			// gradient brush below is set on the pen.
 			styleEntry._spPr = new ShapeProperties(flag: false);
-			styleEntry._spPr._lineProperties = Pen.m_b();
+			styleEntry._spPr._lineProperties = Pen.CreateDefault();
 			// Entry 16 gets its own copy of the same gradient as entry 15, so neither line brush
 			// is shared between the two entries.
 			gradientBrush = new GradientBrush();
