@@ -499,7 +499,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             }
                         }
 
-                        var pointWidth = chartData.GetOriginValue();
+                        var pointWidth = chartData.GetRawValue(0);
                         double categoryMin;
                         if (double.IsNaN(underflow))
                         {

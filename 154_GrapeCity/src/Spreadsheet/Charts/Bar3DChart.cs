@@ -192,7 +192,7 @@ namespace GrapeCity.Spreadsheet.Charts
             int count = chcartElementShape.ChildCount;
 
             double depthSize = GetDepthSize(context, context.PlotAreaRect);
-            var group = new Bar3DChartShape(chart, new Spreadsheet.Drawing.ShapeProperties(false));
+            var group = new Bar3DChartShape(chart, new Spreadsheet.Drawing.ShapeProperties(false), Spreadsheet.Drawing.AutoShapeType.Custom);
             group._depth = depthSize;
             group._isColumn = _barDir == BarDirection.Column;
             group._gapDepth = _gapDepth;

@@ -532,10 +532,7 @@ namespace GrapeCity.Spreadsheet.Charts
                                         else
                                         {
                                             targetChart = ChartHelper.CreateChart(workbook, chartObject, processChartData.Type,
-                                                out var seriesAxis,
-                                                out var seriesGap, out var seriesOverlap, out var gapWidth,
-                                                out var gapDepth, out var depthPercent, out var holeSize, out var varyColors,
-                                                out var secondAxisType, out var v3Dview, out var displayBlanksAs);
+                                                out _, out _, out _, out _, out _, out _, out _, out _, out _);
 
                                             targetChart.Initialize(chartObject, processChartData.Type);
                                             targetChart.UpdateOverlap();

@@ -195,7 +195,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 FontSize = 16.0,
                 Bold = true,
                 Kerning = 1200,
-                Spacing = 0.0
+                Spacing = 0
             };
             entries[24] = entry;
             ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);

@@ -184,7 +184,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry1, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
 			// Slot 24 is the only entry with large, bold, letter-spaced text. Every other sized
 			// entry in this preset uses 9 or 10.
-			entry1._defRPr = new TextFormat(true) { FontSize = 16.0, Bold = true, Spacing = 100.0 };
+			entry1._defRPr = new TextFormat(true) { FontSize = 16.0, Bold = true, Spacing = 100 };
 			entry1._bodyPr = CreateTextBodyProperties();
 			entries[24] = entry1;
 			SetStyleEntry(ref entry1, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);

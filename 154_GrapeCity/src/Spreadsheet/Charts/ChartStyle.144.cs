@@ -14,7 +14,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // 6-point circle.
             var s = new ChartStyle(243)
             {
-                defaultMarker = new MarkerLayout() { _symbol = MarkerStyle.Circle, _size = 6d }
+                defaultMarker = new MarkerLayout() { _symbol = MarkerStyle.Circle, _size = 6 }
             };
             var e = new StyleEntry[30];
             // Each block below hands this variable to SetStyleEntry by reference and then stores

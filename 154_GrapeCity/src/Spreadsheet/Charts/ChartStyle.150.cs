@@ -5,10 +5,8 @@ namespace GrapeCity.Spreadsheet.Charts
     using GrapeCity.Spreadsheet.Data;
     using GrapeCity.Drawing;
     using GrapeCity.Spreadsheet.Drawing;
-    using GrapeCity.Spreadsheet.Data.Columnar;
     using GrapeCity.Spreadsheet;
     using System;
-    using GrapeCity.Pdf;
 
     public partial class ChartStyle
     {

@@ -217,7 +217,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 FontSize = 16,
                 Bold = true,
                 Spacing = 0,
-                Underline = false
+                Underline = TextUnderline.None
             };
             styleEntry[24] = styleEntry1;
             ChartStyle.SetStyleEntry(ref styleEntry1, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);

@@ -105,8 +105,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			gradientBrush.GradientStops = new SchemeGradientStop[3]
 			{
 				new SchemeGradientStop(schemeColor, 0),
-				null,
-				null
+				default,
+				default
 			};
 			// A new SchemeColor is created for each stop, so the transforms from the previous stop
 			// do not carry over into this one.

@@ -511,7 +511,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// </summary>
         private static void SetStyleEntry(ref StyleEntry entry, int lnRefIdx, int fillRefIdx, int effectRefIdx,
             ThemeFont themeFont,
-            SchemeColor? color, StyleEntryModifier modifiers = StyleEntryModifier.None)
+            SchemeColor? color = null, StyleEntryModifier modifiers = StyleEntryModifier.None)
         {
             entry = new StyleEntry();
             entry._lnRef._idx = lnRefIdx;

@@ -4,7 +4,6 @@ namespace GrapeCity.Spreadsheet.Charts {
     using GrapeCity.Drawing;
     using GrapeCity.Spreadsheet.Data;
     using GrapeCity.Spreadsheet.Drawing;
-    using GrapeCity.Spreadsheet.Xlsx;
     using System;
     using System.Runtime.CompilerServices;
 

@@ -154,7 +154,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This line is wider than the others, 19050 against 9525 or 12700, and sets only its
             // width and cap, leaving the other line options unset.
-            ApplyLineProperties(ref entry._spPr, new Nullable<SchemeThemeColors>(SchemeThemeColors.PhColor), null, null, null, 19050, new Nullable<LineCap>(LineCap.Round), null, null, null, null, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, new Nullable<SchemeThemeColors>(SchemeThemeColors.PhColor), null, null, null, 19050, new Nullable<LineCap>(LineCap.Round), null, null, null, null, null, null, null, null);
             entries[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new Nullable<SchemeColor>(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Ap = GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Utils;
 using GrapeCity.Spreadsheet.IO;
 using UnitConverter = GrapeCity.Spreadsheet.IO.OpenXml.UnitConverter;
 using GrapeCity.Drawing;

@@ -661,7 +661,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 writer.WriteAttributeString("formatIdx", _formatIdx.ToString(SpreadsheetHelper.InvariantCultureInfo));
             // A fresh GUID is written on every export, so the uniqueId is not stable across saves.
             var guid = System.Guid.NewGuid();    // 内容が不明のため、適当なIDを設定しておく
-            writer.WriteAttributeString("uniqueId", guid.ToString(true));
+            writer.WriteAttributeString("uniqueId", OpenXmlHelper.ToString(guid, true));
 
             this.ExportNode(writer, packagePart, context, parent, chart, ref rImageId, prefix);
 

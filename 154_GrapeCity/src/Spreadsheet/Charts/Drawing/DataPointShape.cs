@@ -34,6 +34,12 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             return base.GetSelectionGeometries(drawingContext, shapeRect, out dummy);
         }
 
+        /// <summary>
+        /// The side an overlapped bar is aligned to (bottom/top for columns, left/right for bars,
+        /// as BarChartBase sets it), so neighbouring bars do not paint over each other's edges.
+        /// </summary>
+        internal RectAlignment AliasAlignment;
+
         public double Value { get; set; }
 
         public double PercentageValue { get; set; }

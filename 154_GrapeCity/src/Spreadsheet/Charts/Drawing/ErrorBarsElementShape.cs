@@ -42,7 +42,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 
         private protected override IVisualShape DrawShape(Workbook workbook, IDrawingContext drawingContext, Size shapeSize)
         {
-            var shape = base.DrawShape(drawingContext, shapeSize);
+            var shape = base.DrawShape(workbook, drawingContext, shapeSize);
 
             // Without shape properties, the bare base shape is returned and no bar is drawn.
             if (_shapeProperties == null)

@@ -261,7 +261,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 
     internal class PieSeriesShape : SelectableGeometrySeriesShape
     {
-        internal PieSeriesShape(int chartIndex, int seriesIndex, ShapeProperties shapeProperties, AutoShapeType type) :
+        internal PieSeriesShape(int chartIndex, int seriesIndex, ShapeProperties shapeProperties = null, AutoShapeType type = AutoShapeType.Unspecified) :
             base(chartIndex, seriesIndex, shapeProperties, type)
         {
             ClipToBounds = false;
