@@ -210,7 +210,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// </summary>
         internal virtual void Export(XmlWriter writer, GrapeCity.IO.Packaging.PackagePart packagePart, GrapeCity.Spreadsheet.IO.OpenXml.ExportContext context, GraphicFrame parent, string prefix = Consts.c)
         {
-            writer.WriteStartChartElement(ChartTagNames.legend, prefix);
+            writer.WriteStartElement(prefix, ChartTagNames.legend, null);
 
             writer.WritePropertyWithVal(ChartTagNames.legendPos, this.LegendPosition.GetLegendPosition(), prefix);
             {

@@ -146,7 +146,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     break;
                 case Consts.varyColors:
                     // A varyColors element with no readable val is taken as true.
-                    _varyColors = reader.GetValAttributeAsText().ParseBoolean(true);
+                    _varyColors = OpenXmlHelper.ParseBoolean(reader.GetValAttributeAsText(), true);
                     break;
                 default:
                     // Unknown children are skipped, so unsupported chart content is dropped on a

@@ -429,7 +429,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				sb.Append(Format(context, drawingContext, RoundCoefficient(rSquared)));
 			}
 
-			string text = sb.GetStringAndRelease();
+			string text = StringBuilderCache.GetStringAndRelease(sb);
 			if (!string.IsNullOrEmpty(text))
 			{
 				var fr = FormatResult.Create(text, DisplayValueStyle.Text, 0);
@@ -724,7 +724,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			: base(shapeProperties, AutoShapeType.Rectangular, ChartElement.TrendlineLabel)
 		{
 			bool textLocked;
-			var txBody = Title.GetText(chartObject.Worksheet.Workbook, chartObject, null, shapeProperties,
+			var txBody = Charts.Title.GetText(chartObject.Worksheet.Workbook, chartObject, null, shapeProperties,
 				textDocument, out textLocked, ChartElement.TrendlineLabel);
 			this._txBody = txBody;
 			if (textLocked)

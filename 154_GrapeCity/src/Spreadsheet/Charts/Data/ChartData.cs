@@ -1203,11 +1203,11 @@ namespace GrapeCity.Spreadsheet.Charts.Data
 							int decimalPlaces = 0;
 							// Rounds the width to the fewest decimal places that do not reduce the
 							// bin count.
-							double roundedBinWidth = MathOptimizer.RoundUpOrDown(binWidth, decimalPlaces);
+							double roundedBinWidth = MathOptimizer.RoundUpOrDown(binWidth, decimalPlaces, true);
 							while ((int)Math.Ceiling(range / roundedBinWidth) < binCount)
 							{
 								decimalPlaces++;
-								roundedBinWidth = MathOptimizer.RoundUpOrDown(binWidth, decimalPlaces);
+								roundedBinWidth = MathOptimizer.RoundUpOrDown(binWidth, decimalPlaces, true);
 							}
 
 							binWidth = roundedBinWidth;
@@ -1669,7 +1669,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
 
 			// Owner and calc-engine links are set only when the name registration succeeds;
 			// otherwise the dimension stays unbound.
-			if (names.AddExternalVariable(worksheet, 0, 0, null, extVar, extVar._refersTo))
+			if (names.AddExternalVariable(worksheet, 0, 0, null, extVar, extVar._refersTo, true))
 			{
 				if (extVar is NumericDimension r)
 				{

@@ -796,7 +796,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data {
                             {
                                 if (joinLine)
                                 {
-                                    if (columnDataJumper.DataType != CellDataType.Empty)
+                                    if (columnDataJumper.DataType != ColumnData.DataType.Empty)
                                     {
                                         string textCore = worksheetBase.GetTextCore(rowIndex, columnIndex);
                                         if (!string.IsNullOrEmpty(textCore))

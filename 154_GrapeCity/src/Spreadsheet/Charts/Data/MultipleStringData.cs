@@ -321,7 +321,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
             {
                 writer.WriteStartElement(prefix, "strRef", null);
                 var filterRefersTo = GrapeCity.CalcEngine.FormulaEngine.UnparseA1Reference(
-                    FilterReference._range, FilterReference.WorksheetInternal, null);
+                    (GrapeCity.CalcEngine.RangeReference)FilterReference._range, FilterReference.WorksheetInternal, null);
                 StringDataSource.ExportFilterSource(writer, filterRefersTo, refersTo!, prefix);
 
                 if (_multiLvlStrCache != null && _multiLvlStrCache.LevelCount == 1)

@@ -589,7 +589,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
 					{
 						// With a filter level, f holds the level range and the extension keeps the
 						// full source, matching what Import reads back.
-						ExportFilterSource(writer, GrapeCity.CalcEngine.FormulaEngine.UnparseA1Reference(FilterReference._range, FilterReference.WorksheetInternal, null), refersTo, prefix);
+						ExportFilterSource(writer, GrapeCity.CalcEngine.FormulaEngine.UnparseA1Reference((GrapeCity.CalcEngine.RangeReference)FilterReference._range, FilterReference.WorksheetInternal, null), refersTo, prefix);
 					}
 					else
 					{
