@@ -610,7 +610,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				// through.
 				var patternBrush1 = new PatternBrush(patternBrush.Preset, SchemeColor.Transparent, patternBrush.ForegroundThemeColor);
 				var brush1 = GetBubble3DBrush(color);
-				spPr._fill = new CombinedBrush(brush1, patternBrush1);
+				spPr._fill = new CombinedBrush(new Brush[] { brush1, patternBrush1 });
 				return;
 			}
 			else
@@ -640,7 +640,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		Brush GetBubble3DBrush(SchemeColor color)
 		{
 			var brush = new GradientBrush(new Rectangle(10000, 10000, 20000, 20000),
-				new SchemeGradientStop(SchemeColor.White, 0), new SchemeGradientStop(color, 0.15), new SchemeGradientStop(SchemeColor.Black, 1));
+				new[] { new SchemeGradientStop(SchemeColor.White, 0), new SchemeGradientStop(color, 0.15), new SchemeGradientStop(SchemeColor.Black, 1) });
 			brush.PathInfo._b = PathShadeType.Circle;
 			return brush;
 		}

@@ -532,7 +532,7 @@ namespace GrapeCity.Spreadsheet.Charts
                                         else
                                         {
                                             targetChart = ChartHelper.CreateChart(workbook, chartObject, processChartData.Type,
-                                                out _, out _, out _, out _, out _, out _, out _, out _, out _);
+                                                out _, out _, out _, out _, out _, out _, out _, out _, out _, out _);
 
                                             targetChart.Initialize(chartObject, processChartData.Type);
                                             targetChart.UpdateOverlap();

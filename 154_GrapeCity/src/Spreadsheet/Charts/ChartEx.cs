@@ -1173,7 +1173,7 @@ namespace GrapeCity.Spreadsheet.Charts
                         }
                         if (showMeanLine)
                         {
-                            var meanChartElementShape = new ChartElementShape(seriesSpPr);
+                            var meanChartElementShape = new ChartElementShape(seriesSpPr, AutoShapeType.Custom);
                             if (meanLines.ConvertToShape(meanChartElementShape, false, false, true) != null)
                             {
                                 var spp = meanChartElementShape.ShapeProperties;

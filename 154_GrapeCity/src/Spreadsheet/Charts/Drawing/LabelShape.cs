@@ -27,8 +27,11 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 		internal int ExtendCount { get; set; }
 
 
+		// The empty result the text-only constructor hands on (FormatResult.Default is a property).
+		private static FormatResult s_defaultResult = FormatResult.Default;
+
 		public LabelShape(ShapeProperties spPr, TextDocument format, ChartElement element = ChartElement.Label)
-			: this(ref FormatResult.Default, spPr, format, 0, false, element)
+			: this(ref s_defaultResult, spPr, format, 0, false, element)
 		{
 		}
 

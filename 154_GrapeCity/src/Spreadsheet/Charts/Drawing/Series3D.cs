@@ -83,6 +83,13 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
         }
     }
 
+    /// <summary>
+    /// A chart part drawn as 3-D geometry (points in world space, optional triangle indices).
+    /// </summary>
+    internal interface IThreeDGeometryShape
+    {
+    }
+
     internal class ThreeDGeometryShape : ChartElementShape, IThreeDGeometryShape
     {
         public System.Collections.Generic.List<Point3D> Geometry3DPositions { get; internal set; }
