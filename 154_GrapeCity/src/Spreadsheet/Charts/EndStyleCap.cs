@@ -13,5 +13,9 @@ namespace GrapeCity.Spreadsheet.Charts
         /// Specifies the no cap type.
         /// </summary>
         NoCap,
+        /// <summary>
+        /// The error bars of a series differ in their end style.
+        /// </summary>
+        Undefine,
     }
 }

@@ -25,5 +25,9 @@ namespace GrapeCity.Spreadsheet.Charts
         /// Specifies the standard error type.
         /// </summary>
         StandardError,
+        /// <summary>
+        /// No error bars (the add-error-bars command removes them).
+        /// </summary>
+        None,
     }
 }

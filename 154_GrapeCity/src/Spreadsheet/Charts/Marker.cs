@@ -236,7 +236,7 @@ namespace GrapeCity.Spreadsheet.Charts
             var shape = CreateDataPointShape(sp, AutoShapeType.Rectangle, chartIndex, seriesIndex, dataPointIndex, ChartElement.DataPointMarker, catIndex);
             var bounds = new Rectangle(default(Point), size);
             var freeFormBuilder = FreeFormBuilder.Create(context.Worksheet, bounds, new Size(1, 1));
-            freeFormBuilder.AddPath();
+            freeFormBuilder.AddPath(true, true);
             freeFormBuilder.BuildPath(shape, bounds, false);
             // The outline of the base rectangle path is turned off so that only the line strokes
             // added below are drawn.
@@ -251,7 +251,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // X and Star get both diagonals of the bounds, each as its own path.
             if (markerStyle == MarkerStyle.X || markerStyle == MarkerStyle.Star)
             {
-                freeFormBuilder.AddPath();
+                freeFormBuilder.AddPath(true, true);
                 FreeFormNode node = new FreeFormNode(EditingType.Corner, SegmentType.Line, new Point(bounds.Right, bounds.Bottom))
                 {
                     _isbeginningOfPath = true,
@@ -261,7 +261,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 freeFormBuilder.AddNode(ref node);
                 node = new FreeFormNode(EditingType.Corner, SegmentType.Line, new Point(bounds.X, bounds.Y));
                 freeFormBuilder.AddNode(ref node);
-                freeFormBuilder.AddPath();
+                freeFormBuilder.AddPath(true, true);
                 node = new FreeFormNode(EditingType.Corner, SegmentType.Line, new Point(bounds.X, bounds.Bottom))
                 {
                     _isbeginningOfPath = true,
@@ -277,7 +277,7 @@ namespace GrapeCity.Spreadsheet.Charts
             if (markerStyle==MarkerStyle.Star||
                 markerStyle==MarkerStyle.Plus)
             {
-                freeFormBuilder.AddPath();
+                freeFormBuilder.AddPath(true, true);
                 FreeFormNode node = new FreeFormNode(EditingType.Corner, SegmentType.Line, new Point(bounds.X+bounds.Width/2,bounds.Y))
                 {
                     _isbeginningOfPath = true,
@@ -290,7 +290,7 @@ namespace GrapeCity.Spreadsheet.Charts
             }
             if (markerStyle == MarkerStyle.Plus)
             {
-                freeFormBuilder.AddPath();
+                freeFormBuilder.AddPath(true, true);
                 FreeFormNode node = new FreeFormNode(EditingType.Corner, SegmentType.Line, new Point(bounds.X, bounds.Y + bounds.Height / 2))
                 {
                     _isbeginningOfPath = true,

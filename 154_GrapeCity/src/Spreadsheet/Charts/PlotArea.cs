@@ -770,23 +770,23 @@ namespace GrapeCity.Spreadsheet.Charts
 											Min = calculator.Minimum,
 											Max = calculator.Maximum,
 
-											MajorUnit = dateAxis.MajorTimeUnit == XlsFileFormat.Utilities.Chart.ST_TimeUnit.None
+											MajorUnit = dateAxis.MajorTimeUnit == GrapeCity.Spreadsheet.API.Charts.TimeUnit.Auto
 												? calculator.MajorUnit // 主の目盛の間隔もauto 
 												: Math.Max(1.0, dateAxis.MajorUnit), // 1未満の数値は無視して1に設定してます
 
-											MajorTimeUnit = dateAxis.MajorTimeUnit == XlsFileFormat.Utilities.Chart.ST_TimeUnit.None
+											MajorTimeUnit = dateAxis.MajorTimeUnit == GrapeCity.Spreadsheet.API.Charts.TimeUnit.Auto
 												? calculator.MajorTimeUnit
 												: dateAxis.MajorTimeUnit, // 主の間隔の単位がauto
 
-											MinorUnit = dateAxis.MinorTimeUnit == XlsFileFormat.Utilities.Chart.ST_TimeUnit.None
+											MinorUnit = dateAxis.MinorTimeUnit == GrapeCity.Spreadsheet.API.Charts.TimeUnit.Auto
 													? calculator.MinorUnit
 													: Math.Max(1.0, dateAxis.MinorUnit),  // 1未満の数値は無視して1に設定してます
 
-											MinorTimeUnit = dateAxis.MinorTimeUnit == XlsFileFormat.Utilities.Chart.ST_TimeUnit.None
+											MinorTimeUnit = dateAxis.MinorTimeUnit == GrapeCity.Spreadsheet.API.Charts.TimeUnit.Auto
 													? calculator.MinorTimeUnit
 													: dateAxis.MinorTimeUnit,  // 補助の間隔の単位がauto
 
-											BaseTimeUnit = dateAxis.BaseTimeUnit == XlsFileFormat.Utilities.Chart.ST_TimeUnit.None
+											BaseTimeUnit = dateAxis.BaseTimeUnit == GrapeCity.Spreadsheet.API.Charts.TimeUnit.Auto
 												? calculator.BaseTimeUnit
 												: dateAxis.BaseTimeUnit,
 

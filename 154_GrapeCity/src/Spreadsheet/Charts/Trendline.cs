@@ -713,7 +713,7 @@ namespace GrapeCity.Spreadsheet.Charts
         {
             Frangi.FreeFormBuilder builder = Frangi.FreeFormBuilder.Create(worksheet,
                 Rectangle.UnitSquare, new Size(1, 1));
-            builder.AddPath(true);
+            builder.AddPath(true, false);
             Frangi.FreeFormNode node = smooth ? new Frangi.FreeFormNode(GrapeCity.Spreadsheet.Drawing.EditingType.Symmetric, GrapeCity.Spreadsheet.Drawing.SegmentType.Curve,default) 
                 : new Frangi.FreeFormNode(GrapeCity.Spreadsheet.Drawing.EditingType.Corner, GrapeCity.Spreadsheet.Drawing.SegmentType.Line,default);
             labelAnchorPoint = Point.InvalidPoint;
@@ -844,7 +844,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             Frangi.FreeFormBuilder builder = Frangi.FreeFormBuilder.Create(worksheet, 
                 Rectangle.UnitSquare, new Size(1, 1));
-            builder.AddPath(true);
+            builder.AddPath(true, false);
             Point point0 = new Point(x, y);
             Frangi.FreeFormNode node = new Frangi.FreeFormNode(GrapeCity.Spreadsheet.Drawing.EditingType.Corner, GrapeCity.Spreadsheet.Drawing.SegmentType.Line, point0);
             builder.AddNode(ref node);
