@@ -595,6 +595,16 @@ namespace GrapeCity.Spreadsheet.Charts
             return categoryName;
         }
 
+        /// <summary>
+        /// The category label of a point as the category axis writes it (the category text, the
+        /// bin range of a histogram, else the point's number); null when the axis has none.
+        /// </summary>
+        private string GetCategoryName(Axis catAxis, ChartPaintingContext context, IDrawingContext drawingContext, int seriesIndex, int axisIndex, int dataPointIndex, bool isCategoryName)
+        {
+            var result = catAxis.GetLabelFormat(context.Worksheet.Workbook, context, drawingContext, context.ChartObject, this, 0, axisIndex, dataPointIndex, double.NaN, isCategoryName);
+            return result.Success ? result.Text : null;
+        }
+
         internal override bool IsShownInCategoryAxis(PlotArea plotArea, Axis axis)
         {
             return axis is ICategoryAxis;

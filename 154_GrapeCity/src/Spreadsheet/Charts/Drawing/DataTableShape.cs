@@ -515,7 +515,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 						plotAreaRect.Height + depthThickness, paintFront ? depth : depth + horThickness)
 				};
 
-			Point[] point3d2 = Chart3DHelper.ConvertFrom3DTo2D(context.ThreeDGeometryShape, chartObject.View3D, plotAreaRect, depth, point3d3);
+			Point[] point3d2 = Chart3DHelper.ConvertFrom3DTo2D(context.ThreeDGeometryShape, chartObject.View3D, plotAreaRect, depth, point3d3, false);
 
 			GeometryHelper.MinMax(point3d2, out var minX, out var maxX, out _, out var maxY);
 			bottom = maxY;
@@ -584,7 +584,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 								Point3D point3D = axisAnchorPoints.Item1;
 								Point3D point3D2 = axisAnchorPoints.Item2;
 								Point[] array = Chart3DHelper.ConvertFrom3DTo2D(context.ThreeDGeometryShape, view3D, plotAreaRect, axis3DShape.Depth,
-									new [] { point3D, point3D2 });
+									new [] { point3D, point3D2 }, false);
 								offsetY = Math.Max(array[0].Y, array[1].Y);
 								if (offsets.Length != 0)
 								{
