@@ -539,9 +539,9 @@ namespace GrapeCity.Spreadsheet.Charts
 				Kerning = 1200,
 				Bold = true,
 				Baseline = 0.0D,
-				Spacing = 100,
-				EffectList = new DynamicArray<Effect>(fx)
+				Spacing = 100
 			};
+			entry._defRPr.Effects = new DynamicArray<Effect>(fx);
 
 			entries[24] = entry;
 

@@ -557,7 +557,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 FontSize = 18,
                 Bold = true,
                 Capitalization = TextCaps.All,
-                SpacingRun = DEFAULT_GAP_WIDTH
+                Spacing = DEFAULT_GAP_WIDTH
             };
 
             entries[24] = styleEntry;

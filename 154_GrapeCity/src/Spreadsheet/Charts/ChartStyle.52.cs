@@ -196,8 +196,8 @@ namespace GrapeCity.Spreadsheet.Charts
       gradientFill.Scaled = false;
       // An angle of 90 degrees runs the gradient vertically, from the first stop to the second.
       gradientFill.Angle = 90d;
-      // TextFill is set only after the TextFormat exists, since _defRPr was assigned just above.
-      entry._defRPr.TextFill = gradientFill;
+      // Fill is set only after the TextFormat exists, since _defRPr was assigned just above.
+      entry._defRPr.Fill = gradientFill;
       entries[24] = entry;
 
       // entries[25]

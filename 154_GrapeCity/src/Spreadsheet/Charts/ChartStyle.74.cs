@@ -191,7 +191,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     Spacing = 50,
                     Baseline = 0,
                     Capitalization = TextCaps.None,
-                    HasStrikethrough = false
+                    Strike = TextStrike.None
                 };
                 e._bodyPr = CreateTextBodyProperties();
                 styles[24] = e;

@@ -252,8 +252,8 @@ namespace GrapeCity.Spreadsheet.Charts
                 textDocument.Text = text;
                 // Resets run formatting so the copied paragraph gets a single run matching the new
                 // text length instead of runs sized for the old text.
-                textDocument[0].RunFormatData = new IntervalArray<TextFormat>();
-                textDocument[0].RunFormatData.Fill(0, text.Length, new TextFormat());
+                textDocument[0].Runs = new IntervalArray<TextFormat>();
+                textDocument[0].Runs.Fill(0, text.Length, new TextFormat());
                 return textDocument;
             }
             set

@@ -322,9 +322,9 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 			// This indexes paragraph 0 without checking, so it assumes the resolved text always
 			// has at least one paragraph.
-			if (text[0].ParagraphProperties.AlignmentValue == TextAlign.Unspecified)
+			if (text[0].ParagraphProperties.Alignment == TextAlign.Unspecified)
 			{
-				text[0].ParagraphProperties.AlignmentValue = TextAlign.Center;
+				text[0].ParagraphProperties.Alignment = TextAlign.Center;
 			}
 			GrapeCity.Drawing.TextBodyProperties bodyProperties = text.ResolvedBodyProperties;
 			// All four insets equal one margin derived from the font size, times the zoom; for

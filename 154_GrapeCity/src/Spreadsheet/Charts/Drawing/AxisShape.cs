@@ -1862,7 +1862,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                     if (endFormat != null)
                     {
                         defaultFormat = defaultFormat.Clone(true);
-                        defaultFormat.Apply(endFormat);
+                        defaultFormat.Update(endFormat);
                     }
                 }
             }

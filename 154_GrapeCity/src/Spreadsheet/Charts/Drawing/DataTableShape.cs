@@ -134,7 +134,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 					if (tempFormat != null)
 					{
 						dataTableTextFormat = dataTableTextFormat.Clone(true);
-						dataTableTextFormat.SetNoNull(tempFormat);
+						dataTableTextFormat.Update(tempFormat);
 					}
 				}
 			}
@@ -149,7 +149,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 				var paragraph = dataTable[0];
 				if (paragraph.DefaultFormat != null)
 				{
-					dataTableTextFormat.SetNoNull(paragraph.DefaultFormat);
+					dataTableTextFormat.Update(paragraph.DefaultFormat);
 				}
 			}
 

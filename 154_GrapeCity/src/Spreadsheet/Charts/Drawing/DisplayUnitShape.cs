@@ -27,9 +27,9 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                 }
                 _txBody.Text = displayUnits.GetAutoDisplayUnitText();
             }
-            if (_txBody[0].ParagraphProperties._alignment == TextAlign.Unspecified)
+            if (_txBody[0].ParagraphProperties.Alignment == TextAlign.Unspecified)
             {
-                _txBody[0].ParagraphProperties._alignment = TextAlign.Center;
+                _txBody[0].ParagraphProperties.Alignment = TextAlign.Center;
             }
             // NaN means no stored rotation; the axis default is used.
             if (double.IsNaN(rotation))

@@ -71,7 +71,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 					}
 					else
 					{
-						firstPara.DefaultFormat.Apply(firstPara.EndParagraphFormat);
+						firstPara.DefaultFormat.Update(firstPara.EndParagraphFormat);
 					}
 				}
 				if (result.Color != FormatColorEnum.None)
@@ -284,7 +284,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 			var textBody = this.RotatedLabelShape != null ? this.RotatedLabelShape.TextDocument : this.TextDocument;
 			if (textBody.ParagraphCount > 0)
 			{
-				textBody[0].ParagraphProperties.TextAlign = textAlign;
+				textBody[0].ParagraphProperties.Alignment = textAlign;
 			}
 		}
 
