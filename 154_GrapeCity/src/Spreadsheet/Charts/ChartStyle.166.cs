@@ -271,9 +271,9 @@ namespace GrapeCity.Spreadsheet.Charts
             // The colour is read from the shadow, adjusted and then written back through _e. Edits
             // to the local color reach the shadow only through that assignment.
             var color = dropShadow.Color;
-            color.p_a = 102;
-            color._q = ColorDefaults.Preset;
-            color._l = 35;
+            color.InternalAlpha = 102;
+            color.Space = ColorDefaults.Preset;
+            color.Component1 = 35;
             dropShadow._e = color;
             dynDropShadow.Add(dropShadow);
             // A 16 pt bold font carries the shadow effect list. This entry is the only one in the

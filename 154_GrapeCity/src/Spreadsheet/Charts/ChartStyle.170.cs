@@ -212,7 +212,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 new ColorTransform(ColorTransformType.Shade, 0.95),
                 new ColorTransform(ColorTransformType.Shade, 0.1),
             };
-            ((SolidColorBrush)styleEntry._spPr._lineProperties.Brush).color._p = transfor;
+            ((SolidColorBrush)styleEntry._spPr._lineProperties.Brush).color.Transforms = transfor;
             items[16] = styleEntry;
 
             // スタイル18

@@ -338,7 +338,7 @@ namespace GrapeCity.Spreadsheet.Charts
         new (ColorTransformType.Shade, 0.95),
         new (ColorTransformType.Shade, 0.10),
       };
-      ( (GrapeCity.Drawing.SolidColorBrush)e._spPr._lineProperties.Brush ).color._p = shadedColors;
+      ( (GrapeCity.Drawing.SolidColorBrush)e._spPr._lineProperties.Brush ).color.Transforms = shadedColors;
       entries[ 16 ] = e;
 
       SetStyleEntry(

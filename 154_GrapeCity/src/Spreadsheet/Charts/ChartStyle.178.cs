@@ -181,7 +181,7 @@ public partial class ChartStyle
             new ColorTransform(ColorTransformType.LuminanceOffset, 0.75),
             new ColorTransform(ColorTransformType.LuminanceOffset, 0.1)
         ];
-        ((SolidColorBrush)entry._spPr._lineProperties.Brush).color._p = colorTransforms;
+        ((SolidColorBrush)entry._spPr._lineProperties.Brush).color.Transforms = colorTransforms;
         styles[16] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.5, 0.5, null, 9525.0, null, null, null, null, null, null, null, null, null);

@@ -266,7 +266,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Start of Style
 			SetStyleEntry(ref Ss0, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
 			ApplyLineProperties(ref Ss0._spPr, SchemeThemeColors.Text2, null, null, null, null, null, null, null, null, null, null, null, null, null);
-			((SolidColorBrush)Ss0._spPr._lineProperties.Brush).color._transforms = new[]
+			((SolidColorBrush)Ss0._spPr._lineProperties.Brush).color.Transforms = new[]
 			{
 				new ColorTransform(ColorTransformType.Percentage, .15),
 				new ColorTransform(ColorTransformType.Alpha, .85),

@@ -247,7 +247,7 @@ namespace GrapeCity.Spreadsheet.Charts
             outerShadowEffect.Alignment = RectAlignment.Top;
             outerShadowEffect.RotateWithShape = false;
             SchemeColor schemeColor3 = SchemeColor.CreatePresetColor(35);
-            schemeColor3.m_ag(0.4);
+            schemeColor3.Apply(new ColorTransform(ColorTransformType.Alpha, 0.4));
             schemeColor3.Space = ColorDefaults.Preset;
             schemeColor3.Component1 = 35;
             outerShadowEffect.Color = schemeColor3;

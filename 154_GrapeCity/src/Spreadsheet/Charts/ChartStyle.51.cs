@@ -322,9 +322,9 @@ namespace GrapeCity.Spreadsheet.Charts
       // The colour value is read from the shadow, changed and then written back to _e. Assigning
       // the fields alone does not update the shadow.
       var color = shadow.Color;
-      color.p_a = 102;
-      color._q = ColorDefaults.Preset;
-      color._l = 35;
+      color.InternalAlpha = 102;
+      color.Space = ColorDefaults.Preset;
+      color.Component1 = 35;
       shadow._e = color;
       effects.Add(shadow);
 

@@ -125,8 +125,8 @@ namespace GrapeCity.Spreadsheet.Charts
             // the write-back on the last of them attaches the changed colour to the effect.
             var color35 = effect34.Color;
             color35.Alpha = 51;
-            color35.Kind = ColorDefaults.Preset;
-            color35.Level = 35;
+            color35.Space = ColorDefaults.Preset;
+            color35.Component1 = 35;
             effect34.Color = color35;
             effects5.Add(effect34);
             entry._spPr._effects = effects5;
@@ -161,8 +161,8 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             var color38 = effect37.Color;
             color38.Alpha = 51;
-            color38.Kind = ColorDefaults.Preset;
-            color38.Level = 35;
+            color38.Space = ColorDefaults.Preset;
+            color38.Component1 = 35;
             effect37.Color = color38;
             effects6.Add(effect37);
             entry._spPr._effects = effects6;
@@ -217,8 +217,8 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             var color40 = effect39.Color;
             color40.Alpha = 51;
-            color40.Kind = ColorDefaults.Preset;
-            color40.Level = 35;
+            color40.Space = ColorDefaults.Preset;
+            color40.Component1 = 35;
             effect39.Color = color40;
             effects7.Add(effect39);
             entry._spPr._effects = effects7;

@@ -138,7 +138,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // The radius is 44 / 3 = 14.666…, about twice the radius used for slots 5, 6 and 8.
             glow.Radius = 44 / 3d;
             glowColor = CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, null, null, 1.75, null);
-            glowColor.m_ag(0.14);
+            glowColor.Apply(new ColorTransform(ColorTransformType.Alpha, 0.14));
             glow.Color = glowColor;
             effects.Add(glow);
             entry._spPr._effects = effects;
@@ -156,7 +156,7 @@ namespace GrapeCity.Spreadsheet.Charts
             glow = new GlowEffect();
             glow.Radius = 20 / 3d;
             glowColor = CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, null, null, 1.75, null);
-            glowColor.m_ag(0.25);
+            glowColor.Apply(new ColorTransform(ColorTransformType.Alpha, 0.25));
             glow.Color = glowColor;
             effects.Add(glow);
             entry._spPr._effects = effects;
