@@ -35,7 +35,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 // ChartObject that has no GraphicFrame parent fails this cast.
                 var gf = (GraphicFrame)value._parent;
                 _chartObjectID = gf._cNvPr._id;
-                targetWorksheet = gf.Worksheet;
+                targetWorksheet = gf.WorksheetDrawing.Worksheet;
             }
         }
 

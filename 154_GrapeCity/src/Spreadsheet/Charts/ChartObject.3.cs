@@ -59,7 +59,7 @@ namespace GrapeCity.Spreadsheet.Charts
             }
             // A child without a worksheet drawing is treated as a direct child of this chart.
             // Otherwise its logical parent decides which rectangle it is relative to.
-            DrawingObject drawingObject = childDrawingObj == null || childDrawingObj.WorksheetDrawing == null ? this : childDrawingObj.LogicalParent;
+            DrawingObject drawingObject = childDrawingObj == null || childDrawingObj.WorksheetDrawing == null ? this : childDrawingObj.Parent;
             if (drawingObject == null)
                 return rect;
             if (ReferenceEquals(drawingObject, this))
@@ -516,7 +516,7 @@ namespace GrapeCity.Spreadsheet.Charts
         void ICompositeShape.Move(IShape s, double xPos, double yPos, bool autoAdjustAnchor)
         {
             Shape childShape = (Shape)s;
-            DrawingObject parentShape = childShape.LogicalParent;
+            DrawingObject parentShape = childShape.Parent;
             var drawing = WorksheetDrawing;
             var worksheet = drawing.Worksheet;
             if (parentShape == this)

@@ -69,7 +69,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 // cast throw.
                 var frame = (GraphicFrame)value._parent;
                 _chartShapeId = frame._cNvPr._id;
-                _worksheet = frame.Worksheet;
+                _worksheet = frame.WorksheetDrawing.Worksheet;
             }
         }
 
