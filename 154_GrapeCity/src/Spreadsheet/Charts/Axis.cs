@@ -1316,7 +1316,7 @@ namespace GrapeCity.Spreadsheet.Charts
 							if ( prevColor != labelFormat.Color )
 							{
 								TextFormat textFormat = new TextFormat();
-								textFormat.Fill = new SolidColorBrush( GrapeCity.Core.SchemeColor.GetValue( prevColor = labelFormat.Color ) );
+								textFormat.Fill = new SolidColorBrush( GrapeCity.Core.SchemeColor.ToColor( prevColor = labelFormat.Color ) );
 								// Only the fill changes per colored label; the document is cloned
 								// once per color change, not per label.
 								tempDoc = turnDoc.CloneDocument( true, true ); // 只修改影响Stroke的属性

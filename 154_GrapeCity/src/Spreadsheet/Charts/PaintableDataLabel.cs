@@ -368,7 +368,7 @@ namespace GrapeCity.Spreadsheet.Charts
             if (formatColor != FormatColorEnum.None)
             {
                 var textFormat = new TextFormat();
-                textFormat.Fill = new SolidColorBrush(GrapeCity.Core.SchemeColor.CreateArgbColor(formatColor));
+                textFormat.Fill = new SolidColorBrush(GrapeCity.Core.SchemeColor.ToColor(formatColor));
                 tx.ApplyFormat(textFormat);
             }
             else if (fill.IsSchemeBased() || HasRunStyleColor(tx))
