@@ -228,7 +228,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		internal virtual void Delete(Chart owner)
 		{
 			_text?.Delete();
-			_dataLabelsRange?.DeleteInternal(keepCalcEngine: false);
+			_dataLabelsRange?.DeleteInternal(false);
 		}
 
 		private protected virtual void InitDataLabels(DataLabels dataLabels, ChartObject chartObject, bool isCallout, bool keepCustomSettings = false)
@@ -557,7 +557,7 @@ namespace GrapeCity.Spreadsheet.Charts
 								{
 									case "datalabelsRange":
 										this._dataLabelsRange = new Data.StringDataSource();
-										_dataLabelsRange.Import(reader, packagePart, context, processChild: false);
+										_dataLabelsRange.Import(reader, packagePart, context);
 										break;
 									case "filteredCategoryTitle":
 										ReadFilteredCategoryTitle(reader, packagePart, context);
@@ -797,14 +797,14 @@ namespace GrapeCity.Spreadsheet.Charts
 		internal virtual void LoadFormulaBindings(Workbook workbook, ChartObject chartObj)
 		{
 			this._text?.LoadFormulaBindings(workbook, chartObj);
-			this._dataLabelsRange?.LoadFormulaBindings(workbook, chartObj, keepAllDataSet: true);
+			this._dataLabelsRange?.LoadFormulaBindings(workbook, chartObj, true);
 			this.DataLabels?.LoadFormulaBindings(workbook, chartObj);
 			var array = this.Trendlines;
 			// Trendlines can be default for series types without them; _size and _innerArray are
 			// read directly here.
 			for (int i = 0, size = array._size; i < size; i++)
 			{
-				array._innerArray[i]?.TrendlineLbl?._tx?.LoadFormulaBindings(workbook, chartObj, keepAllDataSet: true);
+				array._innerArray[i]?.TrendlineLbl?._tx?.LoadFormulaBindings(workbook, chartObj, true);
 			}
 		}
 
@@ -852,7 +852,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 			else
 			{
-				valDataSource.SetFormula(chartObj, null, unparsed, processData: true);
+				valDataSource.SetFormula(chartObj, null, unparsed, true);
 			}
 		}
 
@@ -867,7 +867,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 			else
 			{
-				valDataSource.SetFormula(chartObj, null, unparsed, processData: true);
+				valDataSource.SetFormula(chartObj, null, unparsed, true);
 			}
 		}
 
