@@ -29,7 +29,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 					{
 						case "meth":
 							{
-								meth = Extensions.ParseColorStyleMethod(xmlReader.Value);
+								meth = Charts.Extensions.ParseColorStyleMethod(xmlReader.Value);
 							}
 							break;
 						case "id":

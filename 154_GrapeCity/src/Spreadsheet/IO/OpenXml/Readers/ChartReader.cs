@@ -53,22 +53,22 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 								{
 									case "date1904":
 										{
-											chartObject._date1904 = Extensions.GetValAttributeAsBoolean(xmlReader, true);
+											chartObject._date1904 = Charts.Extensions.GetValAttributeAsBoolean(xmlReader, true);
 										}
 										break;
 									case "lang":
 										{
-											chartObject._lang = Extensions.GetValAttributeAsText(xmlReader);
+											chartObject._lang = Charts.Extensions.GetValAttributeAsText(xmlReader);
 										}
 										break;
 									case "roundedCorners":
 										{
-											chartObject._roundedCorners = Extensions.GetValAttributeAsBoolean(xmlReader, true);
+											chartObject._roundedCorners = Charts.Extensions.GetValAttributeAsBoolean(xmlReader, true);
 										}
 										break;
 									case "style":
 										{
-											chartObject._style = Extensions.GetValAttributeAsInt(xmlReader);
+											chartObject._style = Charts.Extensions.GetValAttributeAsInt(xmlReader);
 										}
 										break;
 									// The chart-style number can also sit inside
@@ -277,7 +277,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 					// left unread here.
 					if (reader.NamespaceURI == "http://schemas.microsoft.com/office/drawing/2007/8/2/chart")
 					{
-						chartObject._style = Extensions.GetValAttributeAsInt(reader);
+						chartObject._style = Charts.Extensions.GetValAttributeAsInt(reader);
 					}
 					break;
 			}
