@@ -37,12 +37,12 @@ namespace GrapeCity.Spreadsheet.Charts
         var sp=_owners[i].ShapeProperties;
         if(sp != null)
         {
-          // The first pen seen is taken as is and later pens are merged into it with m_p; owners
+          // The first pen seen is taken as is and later pens are merged into it with GetCommon; owners
           // without properties are skipped.
           if(pen == null)
             pen=sp._lineProperties;
           else if(sp._lineProperties != null)
-            pen=pen.m_p(sp._lineProperties);
+            pen=pen.GetCommon(sp._lineProperties);
         }
       }
       return pen;
@@ -55,7 +55,7 @@ namespace GrapeCity.Spreadsheet.Charts
         var pen=GetCommonPen();
         // Empty is returned when no owner has a line.
         if(pen != null)
-          return Color.FromArgb(pen.Brush.GetColor().m_q());
+          return Color.FromArgb(pen.Brush.GetColor().GetUintColor());
         return Color.Empty;
       }
       set

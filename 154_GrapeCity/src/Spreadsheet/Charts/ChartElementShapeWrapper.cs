@@ -118,9 +118,9 @@ namespace GrapeCity.Spreadsheet.Charts
         var brush=pen.Brush;
         if(brush != null && brush.IsSchemeBased())
         {
-          // The pen is cloned before recolouring unless p_a is set, so a shared pen is not changed
+          // The pen is cloned before recolouring unless it is mutable, so a shared pen is not changed
           // in place.
-          if(!pen.p_a)
+          if(!pen.IsMutable)
             pen=pen.Clone(false,false,false);
           var autoColor=_owner.GetAutoColor(_chartObject);
           pen.Brush=pen.Brush.ApplyColorStyle(_chartObject.ColorStyle,autoColor);

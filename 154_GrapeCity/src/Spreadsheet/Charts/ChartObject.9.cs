@@ -43,11 +43,11 @@ namespace GrapeCity.Spreadsheet.Charts
                         {
                             // A NoPen line is a shared instance, so it is replaced as a whole
                             // rather than edited. Otherwise only the brush is copied into the
-                            // existing pen. The style pen is cloned or shared depending on its p_a
+                            // existing pen. The style pen is cloned or shared depending on its IsMutable
                             // flag.
                             if (spPr._lineProperties == Pen.NoPen)
                             {
-                                if (spPr2._lineProperties.p_a)
+                                if (spPr2._lineProperties.IsMutable)
                                     spPr._lineProperties = spPr2._lineProperties.Clone();
                                 else
                                     spPr._lineProperties = spPr2._lineProperties;
@@ -473,7 +473,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     {
                         if (!spPr.Mutable)
                             spPr = spPr.Clone(true);
-                        else if (!line.p_a)
+                        else if (!line.IsMutable)
                             line = (spPr._lineProperties = line.Clone(copyMinAndMax: true));
                         line.Brush = Brush.Empty;
                     }

@@ -181,7 +181,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0.85),
 				new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0.1)
 			};
-			((GrapeCity.Drawing.SolidColorBrush)entity._spPr._lineProperties.Brush).color._p = localColorTransforms;
+			((GrapeCity.Drawing.SolidColorBrush)entity._spPr._lineProperties.Brush).color.Transforms = localColorTransforms;
 			entities[16] = entity;
 
 			SetStyleEntry(ref entity, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

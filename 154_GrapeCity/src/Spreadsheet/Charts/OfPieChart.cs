@@ -187,7 +187,7 @@ namespace GrapeCity.Spreadsheet.Charts
             }
             else
             {
-                if (!linePen.p_a)
+                if (!linePen.IsMutable)
                 {
                     sp._lineProperties = linePen = linePen.Clone(false, false, true);
                 }

@@ -116,7 +116,7 @@ namespace GrapeCity.Spreadsheet.Charts
         {
             // Drawn as a connected, ungrouped, non-category line chart. Markers and trend lines
             // are passed as flags, and error bars are moved to the front of the returned shape.
-            var errorBarShape = LineChart.PaintChart(context, drawingContext, this, ValueAxisId, CategoryAxisId, paintMarkers: false, isPaintTrendline: true, isConnected: true, Grouping.Standard, out var errorBarShapeArray, isCategory: false);
+            var errorBarShape = LineChart.PaintChart(context, drawingContext, this, ValueAxisId, CategoryAxisId, false, true, true, Grouping.Standard, out var errorBarShapeArray);
             LineChart.AddErrorBarsAtBegin(errorBarShape, errorBarShapeArray);
             return errorBarShape;
         }

@@ -1315,9 +1315,9 @@ namespace GrapeCity.Spreadsheet.Charts
                     if (sbrush != null)
                     {
                         var c = sbrush.Color;
-                        if (c.Type == SchemeColorType.ThemeColor)
+                        if (c.Space == ColorDefaults.Theme)
                         {
-                            var schemeColors = c.SchemeColors;
+                            var schemeColors = (SchemeThemeColors)c.Component1;
                             if (schemeColors == SchemeThemeColors.Background1) // white 1
                             {
                                 var schemeColor = sbrush.Color;
