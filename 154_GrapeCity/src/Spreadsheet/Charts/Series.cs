@@ -763,7 +763,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		private protected virtual bool ContainsAutoColor()
 		{
 			// True when the series, its label text, marker or any trendline uses automatic colour.
-			if (!seriesShapeProperties.IsAutoColor() && !ChartHelper.IsAutoColor(this.DataLabels?.TextDocument) && !MarkerContainsAutoColor())
+			if (!ChartHelper.IsAutoColor(seriesShapeProperties) && !ChartHelper.IsAutoColor(this.DataLabels?.TextDocument) && !MarkerContainsAutoColor())
 			{
 				var partentContainsAutoColor = this.TrendlineContainsAutoColor();
 				return partentContainsAutoColor;
@@ -774,7 +774,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		private bool MarkerContainsAutoColor()
 		{
 			var marker = this.Marker;
-			return marker != null ? marker.ShapeProperties.IsAutoColor() : false;
+			return marker != null ? ChartHelper.IsAutoColor(marker.ShapeProperties) : false;
 		}
 
 		internal bool TrendlineContainsAutoColor()
@@ -786,7 +786,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 			for (int i = 0; i < trendlineCount; i++)
 			{
-				if (GetTrendline(i).ShapeProperties.IsAutoColor())
+				if (ChartHelper.IsAutoColor(GetTrendline(i).ShapeProperties))
 				{
 					return true;
 				}
@@ -999,7 +999,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				if (spPr != null)
 				{
 					var varyColor = chart.GetVaryColor(chartObject, this);
-					spPr.ReplaceChartStyleColor(Marker.GetDefaultSpPr(chartObject, chart, marker.Symbol), colorStyle, varyColor.Item1, varyColor.Item2);
+					ChartHelper.ReplaceChartStyleColor(spPr, Marker.GetDefaultSpPr(chartObject, chart, marker.Symbol), colorStyle, varyColor.Item1, varyColor.Item2);
 				}
 			}
 
@@ -1015,7 +1015,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					var spPr = dataPoint.ShapeProperties;
 					if (spPr != null)
 					{
-						spPr.ReplaceChartStyleColor(chartStyleSpPr ?? (chartStyleSpPr = chart.GetDefaultDataPointSpPr(chartObject, this, true)), colorStyle, varyColor.Item1, varyColor.Item2);
+						ChartHelper.ReplaceChartStyleColor(spPr, chartStyleSpPr ?? (chartStyleSpPr = chart.GetDefaultDataPointSpPr(chartObject, this, true)), colorStyle, varyColor.Item1, varyColor.Item2);
 					}
 					marker = dataPoint.Marker;
 					if (marker != null)
@@ -1023,7 +1023,7 @@ namespace GrapeCity.Spreadsheet.Charts
 						spPr = marker.ShapeProperties;
 						if (spPr != null)
 						{
-							spPr.ReplaceChartStyleColor(Marker.GetDefaultSpPr(chartObject, chart, marker.Symbol), colorStyle, varyColor.Item1, varyColor.Item2);
+							ChartHelper.ReplaceChartStyleColor(spPr, Marker.GetDefaultSpPr(chartObject, chart, marker.Symbol), colorStyle, varyColor.Item1, varyColor.Item2);
 						}
 					}
 				}
@@ -1032,7 +1032,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			if (seriesShapeProperties != null)
 			{
 				var varyColor = chart.GetVaryColor(chartObject, this);
-				seriesShapeProperties.ReplaceChartStyleColor(chartStyleSpPr ?? (chartStyleSpPr = chart.GetDefaultDataPointSpPr(chartObject, this, true)), colorStyle, varyColor.Item1, varyColor.Item2);
+				ChartHelper.ReplaceChartStyleColor(seriesShapeProperties, chartStyleSpPr ?? (chartStyleSpPr = chart.GetDefaultDataPointSpPr(chartObject, this, true)), colorStyle, varyColor.Item1, varyColor.Item2);
 			}
 
 			var trendlineCount = TrendlineCount;
@@ -1044,7 +1044,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				if (spPr != null)
 				{
 					var varyColor = chart.GetVaryColor(chartObject, this);
-					spPr.ReplaceChartStyleColor(chartStyleTrendlineSpPr ?? (chartStyleTrendlineSpPr = chartObject.GetChartElementSpPr(ChartElement.Trendline, chart)), colorStyle, varyColor.Item1, varyColor.Item2);
+					ChartHelper.ReplaceChartStyleColor(spPr, chartStyleTrendlineSpPr ?? (chartStyleTrendlineSpPr = chartObject.GetChartElementSpPr(ChartElement.Trendline, chart)), colorStyle, varyColor.Item1, varyColor.Item2);
 				}
 			}
 
