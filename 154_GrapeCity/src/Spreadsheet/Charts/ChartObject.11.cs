@@ -534,7 +534,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			RowCol plotBy = RowCol.Unspecified;
 			WorksheetReference[] yValues = null;
-			var isA1Reference = Worksheet.FormulaEngine.IsA1Reference;
+			var isA1Reference = Worksheet._workbook.FormulaEngine.IsA1Reference;
 
 			// 列方向でプロットさせるために記録
 			var listRefsCol = new List<Tuple<WorksheetReference[], WorksheetReference[], WorksheetReference[]>>();
@@ -918,7 +918,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			if ( !string.IsNullOrEmpty( formula ) )
 			{
 				Expression expression;
-				Worksheet.FormulaEngine.Parse( formula, out expression, false );
+				Worksheet._workbook.FormulaEngine.Parse( formula, out expression, false );
 
 				WorksheetReference[] nodeRefs;
 				if ( UI.UIHelper.TryGetReferences(
