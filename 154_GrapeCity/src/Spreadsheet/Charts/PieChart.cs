@@ -488,6 +488,19 @@ namespace GrapeCity.Spreadsheet.Charts
 
 		internal override bool PreferSquarePlotArea => true;
 
+		/// <summary>
+		/// The square the pie is drawn in: side the shorter side of the plot area, centred in it
+		/// (the radar chart's radius is half the shorter side about the centre too). The plot
+		/// area is passed by reference only, not changed.
+		/// </summary>
+		private static Rectangle GetSquarePlotArea(ref Rectangle plotAreaRect)
+		{
+			var size = Math.Min(plotAreaRect.Width, plotAreaRect.Height);
+			var left = plotAreaRect.X + (plotAreaRect.Width - size) / 2;
+			var top = plotAreaRect.Y + (plotAreaRect.Height - size) / 2;
+			return new Rectangle(left, top, left + size, top + size);
+		}
+
 		internal override bool TryGetDefaultChartTitle(out string title)
 		{
 			var series = GetGenericVisibleSeries(0);
