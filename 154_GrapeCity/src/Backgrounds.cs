@@ -3,8 +3,9 @@ using System.Runtime.InteropServices;
 using GrapeCity.Core;
 
 /// <summary>
-/// Chart text run state, copied by value. Clone deep-copies only extensionData; shadow and the
-/// hyperlink source stay shared between copies.
+/// The blip of a picture fill (ImageBrush._x): the picture (hyperlink), its link (fontName) and
+/// the picture adjustments, copied by value. Clone deep-copies only extensionData; shadow and the
+/// picture data stay shared between copies.
 /// </summary>
 [StructLayout(LayoutKind.Auto)]
 struct ChartTextStyle : IEquatable<ChartTextStyle>
@@ -17,14 +18,14 @@ struct ChartTextStyle : IEquatable<ChartTextStyle>
     /// </summary>
     static ChartTextStyle()
     {
-        defaults.alignment = default(TextAlignment2);
+        defaults.alignment = default(GrapeCity.Drawing.BlipCompression);
         defaults.scale = 100000;
         defaults.sizeIndex = -1;
         defaults.baseline = -1;
-        defaults.indent.Value = -1;
+        defaults.indent.Radius = -1;
         defaults.colorPair = DualColor.defaults;
         defaults.textColor.Space = ColorDefaults.Auto;
-        defaults.lineSpacing.Value = -1;
+        defaults.lineSpacing.Hue = -1;
         defaults.kerning = -1;
         defaults.isVisible = true;
     }
@@ -42,11 +43,11 @@ struct ChartTextStyle : IEquatable<ChartTextStyle>
     internal bool isHidden;
     internal bool isVisible;
     internal SchemeColor textColor;
-    internal Margins offset;
-    internal LineSpacingValue lineSpacing;
-    internal TextAlignment2 alignment;
-    internal IndentValue indent;
-    internal BackgroundImageSource hyperlink;
+    internal GrapeCity.Drawing.LuminanceEffect offset;
+    internal GrapeCity.Drawing.TintEffect lineSpacing;
+    internal GrapeCity.Drawing.BlipCompression alignment;
+    internal GrapeCity.Drawing.BlurEffect indent;
+    internal GrapeCity.Drawing.Media hyperlink;
     internal string fontName;
     internal PictureEffectList extensionData;
     internal ChartTextStyle Clone()
@@ -88,14 +89,14 @@ struct ChartTextStyle : IEquatable<ChartTextStyle>
             isHidden == other.isHidden &&
             isVisible == other.isVisible &&
             textColor.Equals(ref other.textColor, false) &&
-            offset.Horizontal == other.offset.Horizontal &&
-            offset.Vertical == other.offset.Vertical &&
-            lineSpacing.Mode == other.lineSpacing.Mode &&
-            lineSpacing.Value == other.lineSpacing.Value &&
+            offset.Brightness == other.offset.Brightness &&
+            offset.Contrast == other.offset.Contrast &&
+            lineSpacing.Amount == other.lineSpacing.Amount &&
+            lineSpacing.Hue == other.lineSpacing.Hue &&
             alignment == other.alignment &&
-            indent.Level == other.indent.Level &&
-            indent.Value == other.indent.Value &&
-            (string.IsNullOrEmpty(this.fontName) ? string.IsNullOrEmpty(other.fontName) && this.hyperlink.Kind == other.hyperlink.Kind && (object)this.hyperlink.Source == (object)other.hyperlink.Source
+            indent.GrowBounds == other.indent.GrowBounds &&
+            indent.Radius == other.indent.Radius &&
+            (string.IsNullOrEmpty(this.fontName) ? string.IsNullOrEmpty(other.fontName) && this.hyperlink.ContentType == other.hyperlink.ContentType && (object)this.hyperlink.Data == (object)other.hyperlink.Data
                 : string.Equals(this.fontName, other.fontName, StringComparison.OrdinalIgnoreCase));
     }
 }

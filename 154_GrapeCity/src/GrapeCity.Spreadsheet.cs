@@ -482,7 +482,7 @@ internal sealed class ParagraphProperties : IMediaContainer
                                 // The second Read moves past what the brush reader leaves behind.
                                 reader.Read();
                                 var image = new GrapeCity.Drawing.ImageBrush();
-                                image.m_d(reader, part, context);
+                                image.Import(reader, part, context);
                                 this.bullet.Picture = image._x;
                                 reader.Read();
                                 break;
@@ -540,7 +540,7 @@ internal sealed class ParagraphProperties : IMediaContainer
 
     void IMediaContainer.ResetExportCache()
     {
-        this.bullet.Picture.hyperlink._a = 0;
+        this.bullet.Picture.hyperlink.SharedID = 0;
     }
 }
 
@@ -654,7 +654,7 @@ internal struct BulletFormat
                 string first = null;
                 string second = null;
                 string third = null;
-                GrapeCity.Drawing.ImageBrush.m_e(writer, part, context, paragraph, ref this.Picture, ref first, ref second, ref counter, ref third);
+                GrapeCity.Drawing.ImageBrush.WriteBlip(writer, part, context, paragraph, ref this.Picture, ref first, ref second, ref counter, ref third);
             }
             else
             {

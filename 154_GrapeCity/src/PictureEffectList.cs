@@ -14,7 +14,7 @@ using GrapeCity.Spreadsheet.IO.OpenXml;
 /// </summary>
 internal sealed class PictureEffectList : PictureEffect, IMediaContainer
 {
-    internal BackgroundImageSource Source;
+    internal Media Source;
     GrapeCity.CalcEngine.DynamicArray<PictureEffect> effects;
 
     public PictureEffectList() => effects = new DynamicArray<PictureEffect>(0);
@@ -25,7 +25,7 @@ internal sealed class PictureEffectList : PictureEffect, IMediaContainer
     public PictureEffectList(ImageBrush img) : this()
     {
         img.Load();
-        Source = img._x._s;
+        Source = img._x.hyperlink;
     }
 
     /// <summary>
@@ -46,7 +46,7 @@ internal sealed class PictureEffectList : PictureEffect, IMediaContainer
     /// </summary>
     internal ImageBrush Render(Workbook workbook, int width, int height)
     {
-        var img = new ImageBrush(Source._c, Source._b);
+        var img = new ImageBrush(Source.Data, Source.ContentType);
         img = GrapeCity.Spreadsheet.Drawing.PictureEffects.EffectHelper.ApplyEffect(workbook, img, width, height, this);
         return img;
     }
@@ -104,7 +104,7 @@ internal sealed class PictureEffectList : PictureEffect, IMediaContainer
         var isEmpty = reader.IsEmptyElement;
         if (reader.MoveToAttribute("embed", "http://schemas.openxmlformats.org/officeDocument/2006/relationships"))
         {
-            Source.m_b(part, context, reader.Value);
+            Source.Import(part, context, reader.Value);
         }
 
         if (isEmpty) return;
@@ -156,9 +156,9 @@ internal sealed class PictureEffectList : PictureEffect, IMediaContainer
     internal void ExportLayer(XmlWriter writer, PackagePart part, ExportContext context, ref int id)
     {
         writer.WriteStartElement("a14", "imgLayer", null);
-        if (Source._c != null)
+        if (Source.Data != null)
         {
-            var r = Source.m_e(part, context, this, id, "image", out _);
+            var r = Source.Export(part, context, this, id, "image", out _);
             writer.WriteAttributeString("r", "embed", null, r);
             id++;
         }
@@ -202,6 +202,6 @@ internal sealed class PictureEffectList : PictureEffect, IMediaContainer
     /// </summary>
     void IMediaContainer.ResetExportCache()
     {
-        Source._a = 0;
+        Source.SharedID = 0;
     }
 }

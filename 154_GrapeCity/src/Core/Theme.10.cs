@@ -693,13 +693,13 @@ namespace GrapeCity.Core
         Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("GrapeCity.Spreadsheet.Resources.Themes.WoodType.jpeg");
         ImageBrush imageBrush1 = new ImageBrush(manifestResourceStream, (string) null);
         imageBrush1.RotateWithShape = true;
-        imageBrush1._x._k = new DuotoneEffect();
-        imageBrush1._x._k.FirstColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
+        imageBrush1._x.shadow = new DuotoneEffect();
+        imageBrush1._x.shadow.FirstColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
         {
           new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.699999988079071 },
           new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.6299999952316284 }
         });
-        imageBrush1._x._k.SecondColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
+        imageBrush1._x.shadow.SecondColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
         {
           new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.10000000149011612 },
           new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.5 }
@@ -720,16 +720,16 @@ namespace GrapeCity.Core
         ImageBrush imageBrush2 = new ImageBrush();
         // The second texture reuses the first brush's image data rather than reading the resource
         // stream again, so both fills share one embedded image.
-        imageBrush2._x._s = imageBrush1._x._s;
-        imageBrush2._x._q = imageBrush1._x._q;
+        imageBrush2._x.hyperlink = imageBrush1._x.hyperlink;
+        imageBrush2._x.alignment = imageBrush1._x.alignment;
         imageBrush2.RotateWithShape = true;
-        imageBrush2._x._k = new DuotoneEffect();
-        imageBrush2._x._k.FirstColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
+        imageBrush2._x.shadow = new DuotoneEffect();
+        imageBrush2._x.shadow.FirstColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
         {
           new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.36000001430511475 },
           new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.2000000476837158 }
         });
-        imageBrush2._x._k.SecondColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
+        imageBrush2._x.shadow.SecondColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
         {
           new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.4000000059604645 }
         });

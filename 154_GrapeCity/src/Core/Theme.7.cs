@@ -337,10 +337,10 @@ namespace GrapeCity.Core
                 GrapeCity.Drawing.ImageBrush imageBrush = new GrapeCity.Drawing.ImageBrush(imageStream, (string)null);
                 // The duotone effect is created before its two colours are set, because the lines
                 // below write into this instance.
-                imageBrush.blip.colorEffect = new DuotoneEffect();
+                imageBrush._x.shadow = new DuotoneEffect();
                 // The first duotone colour is the placeholder colour darkened twice, by shade 0.88
                 // and then luminance ×0.88.
-                imageBrush.blip.colorEffect.FirstColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
+                imageBrush._x.shadow.FirstColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
                 {
                     ColorTransformType = ColorTransformType.Shade,
                     Amount = 0.8799999952316284
@@ -350,7 +350,7 @@ namespace GrapeCity.Core
                     Amount = 0.8799999952316284
                 } });
                 // The second duotone colour is the untransformed placeholder colour.
-                imageBrush.blip.colorEffect.SecondColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null);
+                imageBrush._x.shadow.SecondColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null);
                 // The image is tiled from the top-left without flipping or offset. Scale 100000 on
                 // both axes means 100%.
                 imageBrush.Tile = new TileInfoProperties

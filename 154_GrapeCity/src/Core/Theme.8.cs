@@ -410,7 +410,7 @@ namespace GrapeCity.Core
                 // The two duotone colours are both derived from the placeholder colour. One is a
                 // slightly lighter tint and the other a slightly darker shade, so the picture is
                 // recoloured into the styled colour instead of keeping its own colours.
-                blipFill._x._k = new DuotoneEffect
+                blipFill._x.shadow = new DuotoneEffect
                 {
                     FirstColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                     {

@@ -33,7 +33,7 @@ namespace GrapeCity.Core
                 // The picture therefore follows whatever color a shape applies to this fill style,
                 // not one fixed hue.
                 DuotoneEffect duotone = new DuotoneEffect();
-                imageFill.Blip.ColorEffect = duotone;
+                imageFill._x.shadow = duotone;
                 // The darker end of the duotone. Shade 0.74 darkens the placeholder color, then
                 // saturation is raised by 1.3 and luminance scaled by 0.9.
                 duotone.FirstColor = PhColor(

@@ -15,7 +15,7 @@ namespace GrapeCity.Drawing
         internal BulletType _type;
         internal TextAutonumberScheme _autonumberingType;
         private int startNumberingAt;
-        internal Blip _picture;
+        internal ChartTextStyle _picture;
         
         public char Character
         {
@@ -46,7 +46,7 @@ namespace GrapeCity.Drawing
                 }
                 return;
             }
-            if (!_picture.Equals(GrapeCity.Drawing.Blip.EmptyInternal))
+            if (!_picture.Equals(ChartTextStyle.defaults))
             {
                 string mediaExt = null;
                 string mediaRel = null;

@@ -8,8 +8,9 @@ using GrapeCity.Spreadsheet.IO.OpenXml;
 namespace GrapeCity.Drawing
 {
     /// <summary>
-    /// Represents a picture fill (a:blipFill). The brush holds the picture bytes and their content
-    /// type, or only a link (file path or URL) that Load reads on demand.
+    /// Represents a picture fill (a:blipFill). The brush's blip (_x) holds the picture and its
+    /// content type, or only a link (file path or URL) that Load reads on demand, and the picture
+    /// adjustments.
     /// </summary>
     public sealed class ImageBrush : Brush, IMedia
     {
@@ -24,19 +25,18 @@ namespace GrapeCity.Drawing
         // a:tile algn values in RectAlignment order (Unspecified writes none).
         private static readonly string[] AlignmentTexts = { "b", "bl", "br", "ctr", "l", "r", "t", "tl", "tr" };
 
+        private const string RelationshipsNamespace = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+
         // a:tile flip values in TileFlipMode order.
         private static readonly string[] FlipTexts = { "none", "x", "y", "xy" };
-
-        private byte[] _data;
-        private Stream _stream;
-        private string _contentType;
 
         internal ImageMetaInfo _MetaInfo = new ImageMetaInfo();
 
         /// <summary>
-        /// Key under which ExportContext caches the written picture of this brush.
+        /// The blip (a:blip): the picture (hyperlink: media data and content type), the link
+        /// (fontName) and the picture adjustments. ExportContext caches the written picture under it.
         /// </summary>
-        internal ChartTextStyle blipInfo;
+        internal ChartTextStyle _x = ChartTextStyle.defaults;
 
         public ImageBrush()
         {
@@ -62,25 +62,23 @@ namespace GrapeCity.Drawing
         {
             if (stream != null && contentType == null && stream.CanSeek)
                 contentType = ImagingHelper.GetContentType(stream);
-            _contentType = contentType;
+            _x.hyperlink.ContentType = contentType;
             if (stream != null && copyData)
             {
-                using (var ms = new MemoryStream())
-                {
-                    stream.CopyTo(ms);
-                    _data = ms.ToArray();
-                }
+                var ms = new MemoryStream();
+                stream.CopyTo(ms);
+                _x.hyperlink.Data = ms;
             }
             else
             {
-                _stream = stream;
+                _x.hyperlink.Data = stream;
             }
         }
 
         public ImageBrush(byte[] data, string contentType)
         {
-            _data = data;
-            _contentType = contentType;
+            _x.hyperlink.Data = data != null ? new MemoryStream(data, false) : null;
+            _x.hyperlink.ContentType = contentType;
         }
 
         /// <summary>
@@ -94,9 +92,13 @@ namespace GrapeCity.Drawing
         /// <summary>
         /// The path or URL of a linked picture (r:link).
         /// </summary>
-        public string Link { get; set; }
+        public string Link
+        {
+            get => _x.fontName;
+            set => _x.fontName = value;
+        }
 
-        public string ContentType => _contentType;
+        public string ContentType => _x.hyperlink.ContentType;
 
         /// <summary>
         /// The picture as a stream, or null while a linked picture is not loaded.
@@ -105,11 +107,10 @@ namespace GrapeCity.Drawing
         {
             get
             {
-                if (_data != null)
-                    return new MemoryStream(_data, false);
-                if (_stream != null && _stream.CanSeek)
-                    _stream.Seek(0, SeekOrigin.Begin);
-                return _stream;
+                var stream = _x.hyperlink.Data;
+                if (stream != null && stream.CanSeek)
+                    stream.Seek(0, SeekOrigin.Begin);
+                return stream;
             }
         }
 
@@ -178,31 +179,28 @@ namespace GrapeCity.Drawing
         /// </summary>
         internal void Load()
         {
-            if (_data != null || _stream != null || string.IsNullOrEmpty(Link))
+            if (_x.hyperlink.Data != null || string.IsNullOrEmpty(Link))
                 return;
+            byte[] data;
             if (Uri.TryCreate(Link, UriKind.Absolute, out var uri) && !uri.IsFile)
             {
                 using (var client = new System.Net.Http.HttpClient())
-                    _data = client.GetByteArrayAsync(uri).Result;
+                    data = client.GetByteArrayAsync(uri).Result;
             }
             else
             {
-                _data = File.ReadAllBytes(uri != null ? uri.LocalPath : Link);
+                data = File.ReadAllBytes(uri != null ? uri.LocalPath : Link);
             }
-            if (_contentType == null)
-            {
-                using (var ms = new MemoryStream(_data, false))
-                    _contentType = ImagingHelper.GetContentType(ms);
-            }
+            _x.hyperlink.Data = new MemoryStream(data, false);
+            if (_x.hyperlink.ContentType == null)
+                _x.hyperlink.ContentType = ImagingHelper.GetContentType(_x.hyperlink.Data);
         }
 
         public override bool Equals(Brush other)
         {
             var brush = other as ImageBrush;
             return brush != null
-                && ReferenceEquals(_data, brush._data)
-                && ReferenceEquals(_stream, brush._stream)
-                && Link == brush.Link
+                && _x.Equals(brush._x)
                 && Tile.Equals(brush.Tile)
                 && _y.Left == brush._y.Left
                 && _y.Top == brush._y.Top
@@ -234,17 +232,13 @@ namespace GrapeCity.Drawing
         }
 
         /// <summary>
-        /// The copy shares the picture bytes or stream with the source.
+        /// The copy shares the picture stream with the source; the effect list is copied.
         /// </summary>
         public override Brush Clone()
         {
             var result = (ImageBrush)base.Clone();
-            result._data = _data;
-            result._stream = _stream;
-            result._contentType = _contentType;
-            result.Link = Link;
+            result._x = _x.Clone();
             result._MetaInfo._ImageUrl = _MetaInfo._ImageUrl;
-            result.blipInfo = blipInfo;
             result.Tile = Tile;
             result._y = _y;
             result.TitlePictureAsTexture = TitlePictureAsTexture;
@@ -257,7 +251,12 @@ namespace GrapeCity.Drawing
         /// </summary>
         internal void Import(System.Xml.XmlReader reader, GrapeCity.IO.Packaging.PackagePart packagePart, ImportContext context)
         {
-            const string relNs = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+            // A picture bullet (a:buBlip) hands over its a:blip child itself.
+            if (reader.LocalName == "blip")
+            {
+                ReadBlip(reader, packagePart, context);
+                return;
+            }
             var value = reader.GetAttribute("rotWithShape");
             if (value != null)
                 this.RotateWithShape = value == "1" || value == "true";
@@ -272,25 +271,7 @@ namespace GrapeCity.Drawing
                 switch (reader.LocalName)
                 {
                     case "blip":
-                        var embed = reader.GetAttribute("embed", relNs);
-                        var link = reader.GetAttribute("link", relNs);
-                        if (!string.IsNullOrEmpty(embed))
-                        {
-                            var media = default(Media);
-                            media.Import(packagePart, context, embed);
-                            if (media.Data != null)
-                            {
-                                media.Data.Seek(0L, SeekOrigin.Begin);
-                                _stream = media.Data;
-                                _contentType = media.ContentType;
-                            }
-                        }
-                        if (!string.IsNullOrEmpty(link))
-                        {
-                            var rel = packagePart.GetRelationship(link);
-                            if (rel != null)
-                                Link = rel.TargetUri;
-                        }
+                        ReadBlip(reader, packagePart, context);
                         break;
                     case "srcRect":
                         _y.ReadXml(reader);
@@ -316,6 +297,27 @@ namespace GrapeCity.Drawing
         }
 
         /// <summary>
+        /// Reads a:blip's picture: the embedded one (r:embed) or the linked one (r:link).
+        /// </summary>
+        private void ReadBlip(System.Xml.XmlReader reader, GrapeCity.IO.Packaging.PackagePart packagePart, ImportContext context)
+        {
+            var embed = reader.GetAttribute("embed", RelationshipsNamespace);
+            var link = reader.GetAttribute("link", RelationshipsNamespace);
+            if (!string.IsNullOrEmpty(embed))
+            {
+                _x.hyperlink.Import(packagePart, context, embed);
+                if (_x.hyperlink.Data != null)
+                    _x.hyperlink.Data.Seek(0L, SeekOrigin.Begin);
+            }
+            if (!string.IsNullOrEmpty(link))
+            {
+                var rel = packagePart.GetRelationship(link);
+                if (rel != null)
+                    Link = rel.TargetUri;
+            }
+        }
+
+        /// <summary>
         /// Writes the picture as a media part of the package and relates packagePart to it, unless
         /// rEmbed already holds this part's relationship id. rId is advanced for a new
         /// relationship; imageType and sourceUri receive the content type and media file name.
@@ -325,16 +327,11 @@ namespace GrapeCity.Drawing
         {
             if (rEmbed != null)
                 return;
-            var data = this.Data;
-            if (data == null)
+            if (this.Data == null)
                 return;
-            var media = new Media { Data = data, ContentType = _contentType };
-            rEmbed = media.Export(packagePart, context, null, rId++, "image", out string fileName);
-            imageType = _contentType;
+            rEmbed = _x.hyperlink.Export(packagePart, context, null, rId++, "image", out string fileName);
+            imageType = _x.hyperlink.ContentType;
             sourceUri = fileName;
-            // The media file name keys ExportContext's cache (BlipComparer matches named keys by
-            // name), so this picture, and copies of the brush, reuse this part's file.
-            blipInfo.fontName = fileName;
         }
 
         /// <summary>
@@ -342,16 +339,40 @@ namespace GrapeCity.Drawing
         /// </summary>
         internal static void WriteEmbedded(System.Xml.XmlWriter writer, GrapeCity.IO.Packaging.PackagePart packagePart, ExportContext context, ImageBrush brush, ref ChartTextStyle blipInfo, ref string rEmbed, ref string imageType, ref int rId, ref string sourceUri)
         {
-            const string relNs = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
             brush.WriteEmbedded(packagePart, context, false, ref rEmbed, ref imageType, ref rId, ref sourceUri);
+            WriteBlipElement(writer, packagePart, rEmbed, brush.Link, ref rId);
+        }
+
+        /// <summary>
+        /// Writes a picture bullet (a:buBlip): the blip's picture as a media part of packagePart
+        /// (unless rEmbed is already set) and a:blip over it.
+        /// </summary>
+        internal static void WriteBlip(System.Xml.XmlWriter writer, GrapeCity.IO.Packaging.PackagePart packagePart, ExportContext context, IMediaContainer container, ref ChartTextStyle blip, ref string rEmbed, ref string imageType, ref int rId, ref string sourceUri)
+        {
+            if (rEmbed == null && blip.hyperlink.Data != null)
+            {
+                rEmbed = blip.hyperlink.Export(packagePart, context, container, rId++, "image", out string fileName);
+                imageType = blip.hyperlink.ContentType;
+                sourceUri = fileName;
+            }
+            writer.WriteStartElement("a", "buBlip", null);
+            WriteBlipElement(writer, packagePart, rEmbed, blip.fontName, ref rId);
+            writer.WriteEndElement();
+        }
+
+        /// <summary>
+        /// a:blip with r:embed and, for a linked picture, r:link (an external image relationship).
+        /// </summary>
+        private static void WriteBlipElement(System.Xml.XmlWriter writer, GrapeCity.IO.Packaging.PackagePart packagePart, string rEmbed, string link, ref int rId)
+        {
             writer.WriteStartElement("a", "blip", null);
             if (rEmbed != null)
-                writer.WriteAttributeString("r", "embed", relNs, rEmbed);
-            if (!string.IsNullOrEmpty(brush.Link))
+                writer.WriteAttributeString("r", "embed", RelationshipsNamespace, rEmbed);
+            if (!string.IsNullOrEmpty(link))
             {
                 var linkId = "rId" + (rId++).ToString(System.Globalization.CultureInfo.InvariantCulture);
-                packagePart.CreateRelationship(brush.Link, GrapeCity.IO.Packaging.TargetMode.External, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", linkId);
-                writer.WriteAttributeString("r", "link", relNs, linkId);
+                packagePart.CreateRelationship(link, GrapeCity.IO.Packaging.TargetMode.External, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", linkId);
+                writer.WriteAttributeString("r", "link", RelationshipsNamespace, linkId);
             }
             writer.WriteEndElement();
         }

@@ -313,7 +313,7 @@ namespace GrapeCity.Drawing
             : this()
         {
             imageBrush.Load();
-            this._media = imageBrush._blip._embedPicture;
+            this._media = imageBrush._x.hyperlink;
         }
 
         #endregion

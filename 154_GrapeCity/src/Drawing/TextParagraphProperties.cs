@@ -438,7 +438,7 @@ namespace GrapeCity.Drawing
                                         reader.Read();
                                         imageBrush = new ImageBrush();
                                         imageBrush.Import(reader, packagePart, context);
-                                        this._bullet._picture = imageBrush._blip;
+                                        this._bullet._picture = imageBrush._x;
                                         reader.Read();
                                         break;
                                     }
@@ -475,7 +475,7 @@ namespace GrapeCity.Drawing
         /// </summary>
         void IMediaContainer.ResetExportCache()
         {
-            this._bullet._picture._embedPicture.SharedID = 0;
+            this._bullet._picture.hyperlink.SharedID = 0;
         }
     }
 }

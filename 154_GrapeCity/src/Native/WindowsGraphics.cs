@@ -138,7 +138,7 @@ namespace GrapeCity.Native
                     if (runs[runIndex]._picture != null)
                     {
                         var picture = runs[runIndex]._picture;
-                        if (picture._media._c == null)
+                        if (picture._media.Data == null)
                         {
                             if (picture._mediaRef == null)
                             {
@@ -146,16 +146,16 @@ namespace GrapeCity.Native
                                 // no block at all.
                                 continue;
                             }
-                            picture._media._b = picture._mediaRef.ContentType;
-                            if (picture._media._b == null)
+                            picture._media.ContentType = picture._mediaRef.ContentType;
+                            if (picture._media.ContentType == null)
                             {
-                                if (picture._media._c != null)
+                                if (picture._media.Data != null)
                                 {
-                                    picture._media._b = GrapeCity.Spreadsheet.Imaging.ImagingHelper.GetContentType(picture._media._c);
+                                    picture._media.ContentType = GrapeCity.Spreadsheet.Imaging.ImagingHelper.GetContentType(picture._media.Data);
                                 }
                                 else if (picture._mediaRef.Data != null)
                                 {
-                                    picture._media._b = GrapeCity.Spreadsheet.Imaging.ImagingHelper.GetContentType(picture._mediaRef.Data);
+                                    picture._media.ContentType = GrapeCity.Spreadsheet.Imaging.ImagingHelper.GetContentType(picture._mediaRef.Data);
                                 }
                             }
                             // The content type is taken from the media reference first, and from

@@ -26,7 +26,7 @@ internal sealed class Graphic : IGraphic, IMedia, GrapeCity.CalcEngine.ICloneabl
     private int _height;
     private double _brightness;
     private double _contrast;
-    internal BackgroundImageSource _media;
+    internal GrapeCity.Drawing.Media _media;
     internal IMedia _mediaRef;
     string _fileName;
     private Workbook _workbook;
@@ -42,7 +42,7 @@ internal sealed class Graphic : IGraphic, IMedia, GrapeCity.CalcEngine.ICloneabl
     {
         _cropLeft = _cropTop = _cropRight = _cropBottom = _width = _height = 0;
         _brightness = _contrast = DEFAULT_BRIGHTNESS_CONTRAST;
-        _media = default(BackgroundImageSource);
+        _media = default(GrapeCity.Drawing.Media);
         _mediaRef = null;
         _fileName = null;
     }
@@ -79,7 +79,7 @@ internal sealed class Graphic : IGraphic, IMedia, GrapeCity.CalcEngine.ICloneabl
             equals = g != null;
             if (equals)
             {
-                equals = g._media.m_a(_media);
+                equals = g._media.Equals(_media);
                 equals = equals && object.ReferenceEquals(g._mediaRef, _mediaRef);
             }
         }
@@ -204,7 +204,7 @@ internal sealed class Graphic : IGraphic, IMedia, GrapeCity.CalcEngine.ICloneabl
                 var stream = uiManager.ResolveImageData(value);
                 if (stream != null)
                 {
-                    _media.m_f(stream);
+                    _media.SetData(stream);
                     _fileName = value;
                     ReCalculateSize();
                 }
@@ -240,7 +240,7 @@ internal sealed class Graphic : IGraphic, IMedia, GrapeCity.CalcEngine.ICloneabl
         int width,height;
         // Local stream data takes precedence over the imported media reference. Size becomes 0x0
         // if the image cannot be resolved.
-        if (_media._c != null)
+        if (_media.Data != null)
         {
             resolved = uiManager.ResolveImageData((IMedia)this, out width, out height);
         }
@@ -355,14 +355,14 @@ internal sealed class Graphic : IGraphic, IMedia, GrapeCity.CalcEngine.ICloneabl
 
     string IMedia.ContentType
     {
-        get { return _media._b; }
+        get { return _media.ContentType; }
     }
 
     Stream IMedia.Data
     {
         get
         {
-            var stream = _media._c;
+            var stream = _media.Data;
             if (stream is null)
             {
                 // Fallback order is the local stream, then the referenced media's data, then a
@@ -392,7 +392,7 @@ internal sealed class Graphic : IGraphic, IMedia, GrapeCity.CalcEngine.ICloneabl
 
         using (var stream = packagePart.GetStream())
         {
-            _media._b = packagePart.ContentType;
+            _media.ContentType = packagePart.ContentType;
 
             // The package stream is buffered in memory because it is disposed when the using block
             // ends.
@@ -400,7 +400,7 @@ internal sealed class Graphic : IGraphic, IMedia, GrapeCity.CalcEngine.ICloneabl
             stream.CopyTo(ms);
             ms.Position = 0;
 
-            _media._c = ms;
+            _media.Data = ms;
         }
     }
 

@@ -695,7 +695,7 @@ namespace GrapeCity.Spreadsheet
 				return;
 			}
 			if (BackgroundImage == null)
-				BackgroundImage = new GrapeCity.Drawing.Image(new BackgroundImageSource { ContentType = contentType });
+				BackgroundImage = new GrapeCity.Drawing.Image(new GrapeCity.Drawing.Media { ContentType = contentType });
 			BackgroundImage.Data2 = imageConvertible;
 		}
 
@@ -728,7 +728,7 @@ namespace GrapeCity.Spreadsheet
 			else
 			{
 				if (BackgroundImage == null)
-					BackgroundImage = new GrapeCity.Drawing.Image(default(BackgroundImageSource));
+					BackgroundImage = new GrapeCity.Drawing.Image(default(GrapeCity.Drawing.Media));
 				BackgroundImage.SetImageStream(imageStream, contentType);
 			}
 

@@ -145,7 +145,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                             if (owner.AutoSizeWithCameraTool(true, true))
                             {
                                 if (owner._blipFill != null)
-                                    owner._blipFill._srcRect = new Thickness();
+                                    owner._blipFill._y = Rectangle.Empty;
                                 var worksheet = wsDrawing.Worksheet;
                                 var workbookSet = worksheet._workbookSet;
                                 if (workbookSet._isUIManagerAttached)

@@ -433,7 +433,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 					{
 						case "blipFill":
 							fill = new ImageBrush();
-							((ImageBrush)fill).m_d(reader, packagePart, context);
+							((ImageBrush)fill).Import(reader, packagePart, context);
 							break;
 
 						case "gradFill":
@@ -637,7 +637,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 
 								case "blipFill":
 									_fill = new ImageBrush();
-									((ImageBrush)_fill).m_d(reader, packagePart, context);
+									((ImageBrush)_fill).Import(reader, packagePart, context);
 									break;
 
 								case "effectLst":

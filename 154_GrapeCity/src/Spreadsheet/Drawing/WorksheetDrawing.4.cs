@@ -92,8 +92,8 @@ GrapeCity.Spreadsheet.FormControls.IListBoxes, GrapeCity.Spreadsheet.FormControl
             // from the kept area.
             blipFill._y = Rectangle.Empty;
             blipFill.Transparency = 0.85;
-            blipFill._x._o._b = 20000;
-            blipFill._x._o._a = -40000;
+            blipFill._x.offset.Contrast = 20000;
+            blipFill._x.offset.Brightness = -40000;
 
             // A saturation of 0 renders the surrounding source image in grayscale.
             var colorEffect = global::PictureEffect.CreateEffect(PictureEffectType.Saturation);

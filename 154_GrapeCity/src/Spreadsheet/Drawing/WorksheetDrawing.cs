@@ -596,10 +596,10 @@ namespace GrapeCity.Spreadsheet.Drawing
 								// A match that has embedded data is reused only when the new
 								// picture both links and embeds.
 								if (linkToFile & saveWithDocument)
-									return new GrapeCity.Drawing.ImageBrush(pictureBrush.Data, pictureBrush._x._s._b) { Link = pictureBrush._x._t };
+									return new GrapeCity.Drawing.ImageBrush(pictureBrush.Data, pictureBrush._x.hyperlink.ContentType) { Link = pictureBrush._x.fontName };
 							}
 							else if (linkToFile && !saveWithDocument)
-								return new GrapeCity.Drawing.ImageBrush(pictureBrush._x._t);
+								return new GrapeCity.Drawing.ImageBrush(pictureBrush._x.fontName);
 						}
 					}
 				}
@@ -661,7 +661,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 					}
 				}
 			}
-			imageBrush._x._q = TextAlignment2._d;
+			imageBrush._x.alignment = BlipCompression.Print;
 			return imageBrush;
 		}
 		IShape IShapes.AddShape(AutoShapeType type, double left, double top, double width, double height) => CreateShape2(type, left, top, width, height, true);

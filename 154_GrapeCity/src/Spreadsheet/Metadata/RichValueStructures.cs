@@ -362,7 +362,7 @@ namespace GrapeCity.Spreadsheet.Metadata
                                         backgroundImage = new ImageBrush();
                                         // Picture data comes from the part that this web image
                                         // relationship points to.
-                                        backgroundImage._x._s.ReadFromEmbeddedImagePart(webImagePackagePart, context, relId);
+                                        backgroundImage._x.hyperlink.Import(webImagePackagePart, context, relId);
                                         break;
                                 }
                             }
@@ -375,7 +375,7 @@ namespace GrapeCity.Spreadsheet.Metadata
                             }
                             else
                             {
-                                backgroundImage._x._t = address;
+                                backgroundImage._x.fontName = address;
                             }
                             // Supporting data is appended in file order, so its position in
                             // _webImageSrds follows the order of entries in the part.

@@ -251,27 +251,27 @@ namespace GrapeCity.Spreadsheet.Printing
 			// data. Slots that were never touched stay null, so reading them here does not
 			// allocate them.
 			if ((this._leftHeaderPicture == null
-				|| (this._leftHeaderPicture._media._c == null
+				|| (this._leftHeaderPicture._media.Data == null
 					&& (this._leftHeaderPicture._mediaRef == null
 						|| this._leftHeaderPicture._mediaRef.Data == null)))
 					&& (this._centerHeaderPicture == null
-					|| (this._centerHeaderPicture._media._c == null
+					|| (this._centerHeaderPicture._media.Data == null
 						&& (this._centerHeaderPicture._mediaRef == null
 							|| this._centerHeaderPicture._mediaRef.Data == null)))
 					&& (this._rightHeaderPicture == null
-					|| (this._rightHeaderPicture._media._c == null
+					|| (this._rightHeaderPicture._media.Data == null
 						&& (this._rightHeaderPicture._mediaRef == null
 							|| this._rightHeaderPicture._mediaRef.Data == null)))
 					&& (this._leftFooterPicture == null
-					|| (this._leftFooterPicture._media._c == null
+					|| (this._leftFooterPicture._media.Data == null
 						&& (this._leftFooterPicture._mediaRef == null
 						|| this._leftFooterPicture._mediaRef.Data == null)))
 					&& (this._centerFooterPicture == null
-					|| (this._centerFooterPicture._media._c == null
+					|| (this._centerFooterPicture._media.Data == null
 						&& (this._centerFooterPicture._mediaRef == null
 							|| this._centerFooterPicture._mediaRef.Data == null)))
 					&& (this._rightFooterPicture == null
-					|| (this._rightFooterPicture._media._c == null
+					|| (this._rightFooterPicture._media.Data == null
 						&& (this._rightFooterPicture._mediaRef == null
 							|| this._rightFooterPicture._mediaRef.Data == null))))
 				return false;

@@ -216,9 +216,9 @@ namespace GrapeCity.Spreadsheet.UI
 
             // A non-zero pair is accepted only as the exact Washout combination of 70000 and
             // -70000. Any other non-zero pair ends at the -1 return at the bottom.
-            if (blip.offset._a != 0 || blip.offset._b != 0)
+            if (blip.offset.Brightness != 0 || blip.offset.Contrast != 0)
             {
-                if (blip.offset._a == 70000 && blip.offset._b == -70000)
+                if (blip.offset.Brightness == 70000 && blip.offset.Contrast == -70000)
                 {
                     return PictureCommand.RecolorPreset.Washout;
                 }

@@ -16,7 +16,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             _pictureEffects = pictureEffects;
             // Holds the effect object itself rather than its index, so the wrapper keeps tracking
             // the effect after the list is reordered.
-            _pictureEffect = _pictureEffects._imageBrush._x._u[index];
+            _pictureEffect = _pictureEffects._imageBrush._x.extensionData[index];
         }
 
         public PictureEffectImpl(PictureEffectsImpl pictureEffects, global::PictureEffect pictureEffect)
@@ -37,10 +37,10 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
             // Looked up on each read, so it reflects any reordering; it is -1 once the effect is
             // no longer in the list.
-            get { return _pictureEffects._imageBrush._x._u.IndexOf(_pictureEffect); }
+            get { return _pictureEffects._imageBrush._x.extensionData.IndexOf(_pictureEffect); }
             set
             {
-                var effects = _pictureEffects._imageBrush._x._u;
+                var effects = _pictureEffects._imageBrush._x.extensionData;
                 // Targets outside the valid range are ignored. The item is removed from its
                 // current slot and then reinserted at the target index.
                 if (value >= 0 && value < effects.Enabled)

@@ -112,7 +112,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 		public double Brightness
 		{
 			// Maps the stored range -100000..100000 onto 0..1, e.g. a stored 40000 reads as 0.7.
-			get => (_picture._blipFill._x.offset._a + FACTOR) / (2 * FACTOR);
+			get => (_picture._blipFill._x.offset.Brightness + FACTOR) / (2 * FACTOR);
 
 			set
 			{
@@ -127,7 +127,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 					att.NotifyUI(false, true, true);
 
 					// Inverse of the getter: 0.7 becomes 0.7*200000-100000 = 40000.
-					att._blipFill._x.offset._a = (int)Math.Round(value * 2 * FACTOR - FACTOR, MidpointRounding.AwayFromZero);
+					att._blipFill._x.offset.Brightness = (int)Math.Round(value * 2 * FACTOR - FACTOR, MidpointRounding.AwayFromZero);
 				}
 			}
 		}
@@ -154,7 +154,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
 		public double Contrast
 		{
-			get => (_picture._blipFill._x.offset._b + FACTOR) / (2 * FACTOR);
+			get => (_picture._blipFill._x.offset.Contrast + FACTOR) / (2 * FACTOR);
 
 			set
 			{
@@ -167,7 +167,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 				{
 					att.NotifyUI(false, true, true);
 
-					att._blipFill._x.offset._b = (int)Math.Round(value * 2 * FACTOR - FACTOR, MidpointRounding.AwayFromZero);
+					att._blipFill._x.offset.Contrast = (int)Math.Round(value * 2 * FACTOR - FACTOR, MidpointRounding.AwayFromZero);
 				}
 			}
 		}
@@ -184,9 +184,9 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 				// watermark.
 				if (x.kerning >= 0)
 					return PictureColorType.BlackAndWhite;
-				if (x.offset._a != 0 || x.offset._b != 0)
+				if (x.offset.Brightness != 0 || x.offset.Contrast != 0)
 					return PictureColorType.Watermark;
-				if (x.lineSpacing._b < 0 && x.textColor._q == 0 && x.colorPair.IsDefault() && (x.shadow == null || x.shadow.FirstColor._q == 0))
+				if (x.lineSpacing.Hue < 0 && x.textColor._q == 0 && x.colorPair.IsDefault() && (x.shadow == null || x.shadow.FirstColor._q == 0))
 					return PictureColorType.Automatic;
 
 				return PictureColorType.Mixed;
@@ -219,8 +219,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 							break;
 						case PictureColorType.Watermark:
 							// Brightness +70000 and contrast -70000 read back as 0.85 and 0.15.
-							x.offset._a = 70000;
-							x.offset._b = -70000;
+							x.offset.Brightness = 70000;
+							x.offset.Contrast = -70000;
 							break;
 					}
 				}

@@ -5,7 +5,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 {
     /// <summary>
     /// Keys with a font name match case-insensitively by name alone. Keys without one match only on
-    /// the same hyperlink position and the same image instance. A named key never equals an unnamed
+    /// the same content type and the same picture stream. A named key never equals an unnamed
     /// one.
     /// </summary>
     internal class BlipComparer : IEqualityComparer<ChartTextStyle>
@@ -16,7 +16,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             {
                 if (string.IsNullOrEmpty(y.fontName))
                 {
-                    return x.hyperlink._pos == y.hyperlink._pos && ReferenceEquals(x.hyperlink._image, y.hyperlink._image);
+                    return x.hyperlink.ContentType == y.hyperlink.ContentType && ReferenceEquals(x.hyperlink.Data, y.hyperlink.Data);
                 }
             }
             else

@@ -155,7 +155,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 					Dictionary<ChartTextStyle, Tuple<string, string, Dictionary<string, string>>> dictionary = (_embeddedImageBrushes = new Dictionary<ChartTextStyle, Tuple<string, string, Dictionary<string, string>>>(new BlipComparer()));
 					embeddedImageBrushes = dictionary;
 				}
-				else if (embeddedImageBrushes.TryGetValue(brush.blipInfo, out var value))
+				else if (embeddedImageBrushes.TryGetValue(brush._x, out var value))
 				{
 					imageType = value.Item1;
 					sourceUri = value.Item2;
@@ -174,7 +174,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 			}
 			if (writer != null)
 			{
-				ImageBrush.WriteEmbedded(writer, packagePart, this, brush, ref brush.blipInfo, ref rEmbed, ref imageType, ref rId, ref sourceUri);
+				ImageBrush.WriteEmbedded(writer, packagePart, this, brush, ref brush._x, ref rEmbed, ref imageType, ref rId, ref sourceUri);
 			}
 			else
 			{
@@ -184,9 +184,9 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 			{
 				if (!flag2)
 				{
-					embeddedImageBrushes.Add(brush.blipInfo, new Tuple<string, string, Dictionary<string, string>>(imageType, sourceUri, new Dictionary<string, string>()));
+					embeddedImageBrushes.Add(brush._x, new Tuple<string, string, Dictionary<string, string>>(imageType, sourceUri, new Dictionary<string, string>()));
 				}
-				embeddedImageBrushes[brush.blipInfo].Item3.Add(packagePart.Uri.OriginalString, rEmbed);
+				embeddedImageBrushes[brush._x].Item3.Add(packagePart.Uri.OriginalString, rEmbed);
 			}
 		}
 
@@ -645,13 +645,13 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 		/// falls back to detection, then to "image/jpeg". The extension is the text after the last
 		/// '/', so "image/png" gives "png".
 		/// </summary>
-		internal string ExportMedia(ref BackgroundImageSource media, bool isClipboard, string fileNamePrefix)
+		internal string ExportMedia(ref GrapeCity.Drawing.Media media, bool isClipboard, string fileNamePrefix)
 		{
-			media._uncompressedMemory.Seek(0L, SeekOrigin.Begin);
-			string text = media._contentType;
+			media.Data.Seek(0L, SeekOrigin.Begin);
+			string text = media.ContentType;
 			if (string.IsNullOrEmpty(text))
 			{
-				text = ImagingHelper.GetContentType(media._uncompressedMemory) ?? "image/jpeg";
+				text = ImagingHelper.GetContentType(media.Data) ?? "image/jpeg";
 			}
 			int length = text.Length;
 			int num = text.LastIndexOf('/', length - 1, length);
@@ -670,7 +670,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 			while (_package.GetPart(msUri) != null);
 			PackagePart packagePart = _package.CreatePart(msUri, text, CompressionOption.Normal);
 			Stream stream = packagePart.GetStream(FileMode.Create, FileAccess.Write);
-			media._uncompressedMemory.CopyTo(stream);
+			media.Data.CopyTo(stream);
 			stream.Close();
 			return mediaFileName;
 		}

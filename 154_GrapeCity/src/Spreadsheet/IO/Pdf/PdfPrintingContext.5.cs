@@ -201,23 +201,23 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 if (item._picture != null)
                 {
                     Graphic shape = item._picture;
-                    if (shape._media._data == null)
+                    if (shape._media.Data == null)
                     {
                         if (shape._mediaRef == null)
                         {
                             continue;
                         }
 
-                        shape._media._contentType = shape._mediaRef.ContentType;
-                        if (shape._media._contentType == null)
+                        shape._media.ContentType = shape._mediaRef.ContentType;
+                        if (shape._media.ContentType == null)
                         {
-                            if (shape._media._data != null)
+                            if (shape._media.Data != null)
                             {
-                                shape._media._contentType = ImagingHelper.GetContentType(shape._media._data);
+                                shape._media.ContentType = ImagingHelper.GetContentType(shape._media.Data);
                             }
                             else if (shape._mediaRef.Data != null)
                             {
-                                shape._media._contentType = ImagingHelper.GetContentType(shape._mediaRef.Data);
+                                shape._media.ContentType = ImagingHelper.GetContentType(shape._mediaRef.Data);
                             }
                         }
                         shape.ReCalculateSize();

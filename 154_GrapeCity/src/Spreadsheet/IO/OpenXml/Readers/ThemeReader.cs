@@ -144,7 +144,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 				switch (reader.LocalName) {
 					case "blipFill":
 						var imageBrush = new ImageBrush();
-                  imageBrush.m_d(reader, packagePart, context);
+                  imageBrush.Import(reader, packagePart, context);
 						brushArray.Add(imageBrush);
 						break;
 					case "gradFill":

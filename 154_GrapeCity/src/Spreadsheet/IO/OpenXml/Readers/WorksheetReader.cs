@@ -2203,8 +2203,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 			string relId = OpenXmlHelper.GetIdRelationshipAttribute(reader);
 			if (!string.IsNullOrEmpty(relId))
 			{
-				BackgroundImageSource imgImporter = default(BackgroundImageSource);
-				imgImporter.Read(wsPackagePart, context, relId);
+				global::GrapeCity.Drawing.Media imgImporter = default(global::GrapeCity.Drawing.Media);
+				imgImporter.Import(wsPackagePart, context, relId);
 				worksheet.BackgroundImage = new global::GrapeCity.Drawing.Image(imgImporter);
 			}
 
