@@ -54,10 +54,16 @@ namespace GrapeCity.Drawing
         private CustomLineEnd _lineEndHead;
         private CustomLineEnd _lineEndTail;
         private bool _visible = true;
+        private bool _mutable;
 
         public Pen()
         {
         }
+
+        /// <summary>
+        /// A new pen that sets nothing: every value comes from the style or theme under it.
+        /// </summary>
+        internal static Pen CreateDefault() => new Pen();
 
         public Pen(Brush brush, double width)
         {
@@ -93,6 +99,12 @@ namespace GrapeCity.Drawing
 
         public bool IsSet(Attributes attribute) => (_set & attribute) == attribute;
 
+        /// <summary>
+        /// Whether the pen may be changed in place. Shared pens (theme and style lines) are not:
+        /// their users change a clone (ShapeProperties.GetMutableLineProperties).
+        /// </summary>
+        internal bool IsMutable => _mutable;
+
         /// <summary>A pen that gives nothing.</summary>
         public bool IsEmpty() => _set == Attributes.None;
 
@@ -124,6 +136,19 @@ namespace GrapeCity.Drawing
         }
 
         public Pen Clone() => new Pen(this);
+
+        /// <summary>
+        /// A copy that may be changed in place when mutable is true (the copies of mutable shape
+        /// properties). No caller shows what the first two flags select (all callers pass false but
+        /// the zoomed painting copy of ShapeProperties.GetLineAdjustedSpPr, which passes true for
+        /// the first): they change nothing here.
+        /// </summary>
+        internal Pen Clone(bool flag1, bool flag2, bool mutable)
+        {
+            var result = new Pen(this);
+            result._mutable = mutable;
+            return result;
+        }
 
         /// <summary>A new pen: this pen's values over <paramref name="pen"/>'s.</summary>
         public Pen Merge(Pen pen)
@@ -213,10 +238,15 @@ namespace GrapeCity.Drawing
             }
         }
 
-        /// <summary>Writes the pen as &lt;prefix:localName&gt; with the values it gives.</summary>
-        internal void Export(XmlWriter writer, PackagePart part, ExportContext context, bool v8Scope, ref int drawingIdCounter, string prefix = "a", string localName = "ln")
+        /// <summary>
+        /// Writes the pen as &lt;prefix:localName&gt; (in namespace ns when given) with the values it
+        /// gives; forced writes the fill even of a line that is not visible (the hidden line).
+        /// </summary>
+        internal void Export(XmlWriter writer, PackagePart part, ExportContext context, bool v8Scope, ref int drawingIdCounter, string prefix = "a", string localName = "ln", bool forced = false, string ns = null)
         {
-            writer.WriteStartElement(prefix, localName, null);
+            writer.WriteStartElement(prefix, localName, ns);
+            // An element in its own namespace (a14:hiddenLine) holds DrawingML main children.
+            var tag = ns == null ? prefix : "a";
             if (IsSet(Attributes.Width))
                 writer.WriteAttributeString("w", context.UnitConverter.PixelsToEmus(_width).ToString(SpreadsheetHelper.InvariantCultureInfo));
             if (IsSet(Attributes.LineCap))
@@ -225,24 +255,24 @@ namespace GrapeCity.Drawing
                 writer.WriteAttributeString("cmpd", CompoundNames[(int)_style]);
             if (IsSet(Attributes.Alignment) && (int)_alignment < AlignmentNames.Length)
                 writer.WriteAttributeString("algn", AlignmentNames[(int)_alignment]);
-            _brush?.WriteXml(writer, part, context, v8Scope, ref drawingIdCounter, prefix);
+            _brush?.WriteXml(writer, part, context, v8Scope, ref drawingIdCounter, tag, forced);
             if (IsSet(Attributes.DashStyle) && (int)_dashStyle < DashNames.Length)
             {
-                writer.WriteStartElement(prefix, "prstDash", null);
+                writer.WriteStartElement(tag, "prstDash", null);
                 writer.WriteAttributeString("val", DashNames[(int)_dashStyle]);
                 writer.WriteEndElement();
             }
             if (IsSet(Attributes.LineJoin))
             {
-                writer.WriteStartElement(prefix, _lineJoin == LineJoin.Round ? "round" : _lineJoin == LineJoin.Bevel ? "bevel" : "miter", null);
+                writer.WriteStartElement(tag, _lineJoin == LineJoin.Round ? "round" : _lineJoin == LineJoin.Bevel ? "bevel" : "miter", null);
                 if (_lineJoin == LineJoin.Miter && IsSet(Attributes.MiterLimit))
                     writer.WriteAttributeString("lim", ((int)Math.Round(_miterLimit * 100000.0)).ToString(SpreadsheetHelper.InvariantCultureInfo));
                 writer.WriteEndElement();
             }
             if (IsSet(Attributes.LineEndHead))
-                _lineEndHead.WriteXml(writer, prefix, "headEnd");
+                _lineEndHead.WriteXml(writer, tag, "headEnd");
             if (IsSet(Attributes.LineEndTail))
-                _lineEndTail.WriteXml(writer, prefix, "tailEnd");
+                _lineEndTail.WriteXml(writer, tag, "tailEnd");
             writer.WriteEndElement();
         }
     }

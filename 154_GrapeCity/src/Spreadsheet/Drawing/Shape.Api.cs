@@ -276,5 +276,232 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             get { return ReadShape3D._prstMaterial; }
         }
+
+        IShape IShapeBase.Parent
+        {
+            get { return Parent as IShape; }
+        }
+
+        /// <summary>Deletes the shape (as a shape range's Delete does for each of its shapes).</summary>
+        public void Delete()
+        {
+            Delete(true, true, true, true);
+        }
+
+        /// <summary>Moves the shape right (or left, when negative) by increment.</summary>
+        public void IncrementLeft(int increment)
+        {
+            MoveByIncrement(increment, 0d);
+        }
+
+        /// <summary>Moves the shape down (or up, when negative) by increment.</summary>
+        public void IncrementTop(int increment)
+        {
+            MoveByIncrement(0d, increment);
+        }
+
+        /// <summary>
+        /// Moves the shape through its drawing and lays out its connectors again, as
+        /// ShapeRangeImpl.DistributeInternal moves each shape.
+        /// </summary>
+        private void MoveByIncrement(double horizontal, double vertical)
+        {
+            var drawing = WorksheetDrawing;
+            if (drawing == null)
+                return;
+            NotifyUI(false, true, true);
+            drawing.MoveBy(this, horizontal, vertical, false, false);
+            AutoLayoutConnectors(false, true, false);
+            NotifyUI(true, true, true);
+        }
+
+        /// <summary>Turns the shape by increment degrees.</summary>
+        public void IncrementRotation(double increment)
+        {
+            NotifyUI(false, true, true);
+            Rotation += increment;
+            NotifyUI(true, true, true);
+        }
+
+        /// <summary>Gets the picture format of a picture, or null for other shapes.</summary>
+        public IPictureFormat PictureFormat
+        {
+            get { return this is Picture picture ? new PictureFormatImpl(new[] { picture }) : null; }
+        }
+
+        /// <summary>Ungroups the shape when it stands for a group (see ShapeRangeImpl.Ungroup).</summary>
+        public IShapeRange Ungroup(bool rtlReposition = false)
+        {
+            return new ShapeRangeImpl(WorksheetDrawing, 0, this).Ungroup(rtlReposition);
+        }
+
+        /// <summary>Gets the cell under the shape's top left corner.</summary>
+        public IRange TopLeftCell
+        {
+            get
+            {
+                var worksheet = WorksheetDrawing?.Worksheet;
+                if (worksheet == null)
+                    return null;
+                var point = StartAnchorPoint;
+                return new GrapeCity.Spreadsheet.API.Range(worksheet, point.Row, point.Column);
+            }
+        }
+
+        /// <summary>Gets the cell under the shape's bottom right corner.</summary>
+        public IRange BottomRightCell
+        {
+            get
+            {
+                var worksheet = WorksheetDrawing?.Worksheet;
+                if (worksheet == null)
+                    return null;
+                var point = EndAnchorPoint;
+                return new GrapeCity.Spreadsheet.API.Range(worksheet, point.Row, point.Column);
+            }
+        }
+
+        /// <summary>
+        /// A shape that is not a form control answers IControlFormat with the neutral values a
+        /// shape range gives (ShapeRangeImpl); ControlShape implements it over its control.
+        /// </summary>
+        void IControlFormat.AddItem(string text, int index)
+        {
+            return;
+        }
+
+        string[] IControlFormat.List(string[] entries)
+        {
+            return null;
+        }
+
+        string IControlFormat.List(int index, string entry)
+        {
+            return null;
+        }
+
+        void IControlFormat.RemoveAllItems()
+        {
+            return;
+        }
+
+        void IControlFormat.RemoveItem(int index, int count)
+        {
+            return;
+        }
+
+        int IControlFormat.DropDownLines
+        {
+            get { return 0; }
+            set
+            {
+                return;
+            }
+        }
+
+        bool IControlFormat.Enabled
+        {
+            get { return false; }
+            set
+            {
+                return;
+            }
+        }
+
+        int IControlFormat.LargeChange
+        {
+            get { return 0; }
+            set
+            {
+                return;
+            }
+        }
+
+        int IControlFormat.SmallChange
+        {
+            get { return 0; }
+            set
+            {
+                return;
+            }
+        }
+
+        string IControlFormat.LinkedCell
+        {
+            get { return null; }
+            set
+            {
+                return;
+            }
+        }
+
+        int IControlFormat.ListCount
+        {
+            get { return 0; }
+        }
+
+        string IControlFormat.ListFillRange
+        {
+            get { return null; }
+            set
+            {
+                return;
+            }
+        }
+
+        int IControlFormat.ListIndex
+        {
+            // -1 reports that no item is selected.
+            get { return -1; }
+            set
+            {
+                return;
+            }
+        }
+
+        bool IControlFormat.LockedText
+        {
+            get { return false; }
+            set
+            {
+                return;
+            }
+        }
+
+        int IControlFormat.Max
+        {
+            get { return int.MaxValue; }
+            set
+            {
+                return;
+            }
+        }
+
+        int IControlFormat.Min
+        {
+            get { return int.MinValue; }
+            set
+            {
+                return;
+            }
+        }
+
+        SelectionMode IControlFormat.MultiSelect
+        {
+            get { return SelectionMode.None; }
+            set
+            {
+                return;
+            }
+        }
+
+        int IControlFormat.Value
+        {
+            get { return 0; }
+            set
+            {
+                return;
+            }
+        }
     }
 }

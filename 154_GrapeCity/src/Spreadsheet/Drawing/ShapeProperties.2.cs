@@ -156,7 +156,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
 			Pen v = _lineProperties;
 			if (v != null)
-				return v.p_a ? v : _lineProperties = v.Clone(false, false, true);
+				return v.IsMutable ? v : _lineProperties = v.Clone(false, false, true);
 			return _lineProperties = new Pen();
 		}
 
@@ -169,7 +169,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 				// zoom is exactly 1.
 				if (ln != null && ln.Brush != Brush.Empty && zoomScale != 1)
                 {
-					if (!ln.p_a)
+					if (!ln.IsMutable)
                     {
 						// The properties are cloned before the pen is changed, so an instance that
 						// is not mutable is never changed. The pen is cloned too, and then its
@@ -995,7 +995,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 
 					if (_lineProperties != null && !_lineProperties.m_f())
 					{
-						_lineProperties.m_n(writer, packagePart, context, hiddenSupported, ref rImageId, "a", "ln", false
+						_lineProperties.Export(writer, packagePart, context, hiddenSupported, ref rImageId, "a", "ln", false
 						, null);
 					}
 
@@ -1058,7 +1058,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 						{
 							writer.WriteStartElement("a", "ext ", null);
 							writer.WriteAttributeString("uri", HiddenLineExtensionUri);
-							_lineProperties.m_n(writer, packagePart, context, hiddenSupported, ref rImageId, "a14", "hiddenLine", true, "http://schemas.microsoft.com/office/drawing/2010/main");
+							_lineProperties.Export(writer, packagePart, context, hiddenSupported, ref rImageId, "a14", "hiddenLine", true, "http://schemas.microsoft.com/office/drawing/2010/main");
 							writer.WriteEndElement();
 						}
 

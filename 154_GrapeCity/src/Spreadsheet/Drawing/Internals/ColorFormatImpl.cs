@@ -424,10 +424,10 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
                     // A new solid brush is needed when there is none, when Empty should be
                     // overridden, or when the current one is predefined. The pen is cloned first
-                    // unless p_a is set.
+                    // unless it is mutable.
                     if (brush == null || (overrideEmpty & empty) || (!empty && brush.IsPredefined()))
                     {
-                        var line = shapeProperties._lineProperties.p_a ? shapeProperties._lineProperties : shapeProperties._lineProperties.Clone(false, false, false);
+                        var line = shapeProperties._lineProperties.IsMutable ? shapeProperties._lineProperties : shapeProperties._lineProperties.Clone(false, false, false);
                         line.Brush = new SolidColorBrush();
                         shapeProperties = shape.ModifyLine(line);
                         // A line that gets a new brush but has zero width would stay invisible, so
@@ -635,7 +635,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                                     var line = lineProperties._lineProperties;
                                     if (line == null)
                                     {
-                                        lineProperties._lineProperties = line = Pen.Create();
+                                        lineProperties._lineProperties = line = Pen.CreateDefault();
                                     }
                                     line.Brush = currBrush;
                                     // The brush is set on the pen and is also passed to

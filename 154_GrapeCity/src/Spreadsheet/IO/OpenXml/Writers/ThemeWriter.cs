@@ -66,7 +66,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Writers
       writer.WriteStartElement(prefix, "lnStyleLst", null);
       foreach (Pen pen in formatScheme._c)
       {
-        pen.m_n(writer, packagePart, context, false, ref rImageId, prefix, "ln", false, null);
+        pen.Export(writer, packagePart, context, false, ref rImageId, prefix, "ln", false, null);
       }
       writer.WriteEndElement();
       writer.WriteStartElement(prefix, "effectStyleLst", null);
