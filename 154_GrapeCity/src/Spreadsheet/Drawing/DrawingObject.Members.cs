@@ -266,5 +266,98 @@ namespace GrapeCity.Spreadsheet.Drawing
             else if (_worksheetDrawing != null)
                 _worksheetDrawing.Remove(this, removeComplete);
         }
+
+        /// <summary>
+        /// A new, empty object of this kind, which CopyTo fills (Copy, Clone and Duplicate start
+        /// from it).
+        /// </summary>
+        private protected abstract DrawingObject CreateInstance();
+
+        /// <summary>
+        /// Copies the drawing state to dest: anchors, anchor kind, placement, the non-visual
+        /// properties (a struct: name and id travel with it until the copy is renamed), client
+        /// data, locks, visibility, the legacy flag and the stored free-floating position and
+        /// size. Kinds add their own state.
+        /// </summary>
+        private protected virtual void CopyTo(DrawingObject dest)
+        {
+            dest._startAnchorPoint = _startAnchorPoint;
+            dest._endAnchorPoint = _endAnchorPoint;
+            dest._anchor = _anchor;
+            dest._placement = _placement;
+            dest._cNvPr = _cNvPr;
+            dest._clientData = _clientData;
+            dest._locks = _locks;
+            dest._notVisibleCore = _notVisibleCore;
+            dest._isLegacy = _isLegacy;
+            dest._cachedX = _cachedX;
+            dest._cachedY = _cachedY;
+            dest._cachedWidth = _cachedWidth;
+            dest._cachedHeight = _cachedHeight;
+        }
+
+        /// <summary>
+        /// A copy of the object for targetWorksheetDrawing, not yet added to it (copying drawings
+        /// to another sheet).
+        /// </summary>
+        internal virtual DrawingObject Copy(WorksheetDrawing targetWorksheetDrawing)
+        {
+            var result = CreateInstance();
+            CopyTo(result);
+            return result;
+        }
+
+        /// <summary>
+        /// A copy of the object for worksheetDrawing, not yet added to it. The two flags belong to
+        /// the kinds that override CloneCore or CloneDeep (a graphic frame: sheet copy / add-insert;
+        /// a slicer: external source / update name); the plain copy does not use them.
+        /// </summary>
+        internal DrawingObject Clone(WorksheetDrawing worksheetDrawing, bool flag1, bool flag2)
+        {
+            return CloneCore(worksheetDrawing, flag1, flag2);
+        }
+
+        /// <summary>Clone's work; kinds with parts of their own override it (or CloneDeep).</summary>
+        private protected virtual DrawingObject CloneCore(WorksheetDrawing worksheetDrawing, bool flag1, bool flag2)
+        {
+            return CloneDeep(worksheetDrawing, flag1, flag2);
+        }
+
+        /// <summary>The copy with everything the object holds (a group: its children too).</summary>
+        private protected virtual DrawingObject CloneDeep(WorksheetDrawing worksheetDrawing, bool flag1, bool flag2)
+        {
+            var result = CreateInstance();
+            CopyTo(result);
+            return result;
+        }
+
+        /// <summary>
+        /// Duplicates the object on its own sheet: the copy gets a new name and id and goes into
+        /// the same group, or on top of the drawing (as GraphicFrame's and GroupShape's DuplicateCore do).
+        /// </summary>
+        protected internal virtual DrawingObject DuplicateCore(bool autoDetectGroupBox = true)
+        {
+            var drawing = WorksheetDrawing;
+            var result = Clone(drawing, false, false);
+            if (result == null)
+                return null;
+            result.ResetNameId();
+            result.GenerateNameID(drawing);
+            if (_parent != null)
+            {
+                _parent.AddChild(result, -1);
+            }
+            else
+            {
+                drawing.Add(result, -1, autoDetectGroupBox, true);
+            }
+            return result;
+        }
+
+        /// <summary>Duplicates the object on its own sheet (see DuplicateCore).</summary>
+        internal DrawingObject Duplicate()
+        {
+            return DuplicateCore();
+        }
     }
 }

@@ -76,6 +76,27 @@ namespace GrapeCity.Spreadsheet.Drawing
                 camera._owner = this;
         }
 
+        private protected override DrawingObject CreateInstance()
+        {
+            return new Picture();
+        }
+
+        /// <summary>
+        /// The copy gets its own blip fill (direct: the same one) and keeps the camera as it is:
+        /// the camera stays owned by this picture until the copier gives the copy its own
+        /// (CloneCameraTool).
+        /// </summary>
+        internal override void CopyTo(Shape other, bool direct = false)
+        {
+            base.CopyTo(other, direct);
+            if (other is Picture picture)
+            {
+                picture._blipFill = direct ? _blipFill : (ImageBrush)_blipFill?.Clone();
+                picture._cameraTool = _cameraTool;
+                picture._autoSize = _autoSize;
+            }
+        }
+
         /// <summary>
         /// Makes a camera on the target worksheet over the same range as this picture's camera (the
         /// range written in full, as seen from the source worksheet).

@@ -65,6 +65,76 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
 
+        private protected override DrawingObject CreateInstance()
+        {
+            return new Shape((ShapeProperties)null);
+        }
+
+        private protected override void CopyTo(DrawingObject dest)
+        {
+            CopyTo((Shape)dest, false);
+        }
+
+        /// <summary>
+        /// Copies the shape to other: the drawing state, the shape properties and the text body,
+        /// the macro, text link and text box flags. direct hands the properties and the text body
+        /// over as they are (a kind change moves them from the replaced shape, see
+        /// WorksheetDrawing's kind change); otherwise other gets its own copies.
+        /// </summary>
+        internal virtual void CopyTo(Shape other, bool direct = false)
+        {
+            base.CopyTo(other);
+            other._shapeProperties = direct ? _shapeProperties : _shapeProperties?.Clone();
+            other._txBody = direct ? _txBody : _txBody?.Clone();
+            other._macro = _macro;
+            other._published = _published;
+            other._insetAuto = _insetAuto;
+            other._isTextBox = _isTextBox;
+            other._textLink = _textLink;
+        }
+
+        /// <summary>A copy of the shape for its own drawing, not added to it.</summary>
+        internal Shape Clone()
+        {
+            return (Shape)Clone(WorksheetDrawing, false, false);
+        }
+
+        private protected override DrawingObject CloneDeep(WorksheetDrawing worksheetDrawing, bool flag1, bool flag2)
+        {
+            return CloneDrawingObject(worksheetDrawing, flag1, flag2);
+        }
+
+        /// <summary>
+        /// The shape's copy for worksheetDrawing; a form control's shape makes its control's copy
+        /// first (ControlShape), the flags are its renaming choices.
+        /// </summary>
+        private protected virtual DrawingObject CloneDrawingObject(WorksheetDrawing worksheetDrawing, bool flag1, bool flag2)
+        {
+            var result = (Shape)CreateInstance();
+            CloneCore(result, worksheetDrawing);
+            return result;
+        }
+
+        /// <summary>
+        /// Copies this shape's state into target, a new shape for targetWorksheetDrawing (see
+        /// CopyTo). ControlShape's Copy passes true for the last flag; nothing here depends on it.
+        /// </summary>
+        private protected void CloneCore(Shape target, WorksheetDrawing targetWorksheetDrawing, bool flag = false)
+        {
+            CopyTo(target, false);
+        }
+
+        /// <summary>Duplicates the shape on its sheet (see DrawingObject.DuplicateCore).</summary>
+        public new Shape Duplicate()
+        {
+            return (Shape)DuplicateCore();
+        }
+
+        IShape IShape.Duplicate()
+        {
+            return Duplicate();
+        }
+
         /// <summary>
         /// Lays the preset geometry of the shape's kind onto its properties, with the preset's
         /// connection sites and adjust handles; chart parts and data labels take fewer.
