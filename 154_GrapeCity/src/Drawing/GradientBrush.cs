@@ -101,7 +101,7 @@ namespace GrapeCity.Drawing
                     {
                         if (clone == null)
                         {
-                            clone = ArrayHelper.Clone<SchemeGradientStop>(stops);
+                            clone = GrapeCity.CalcEngine.ArrayHelper.Clone<SchemeGradientStop>(stops);
                         }
 
                         var nsc = isReplaceMode ? MixColor(sc, newColor) : this.ResolveColor(colorStyle, sc, newColor);

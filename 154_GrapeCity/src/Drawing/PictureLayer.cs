@@ -57,7 +57,7 @@ namespace GrapeCity.Drawing
         {
             // Content types compare ordinally and ignore case, so "image/PNG" equals "image/png".
             // The data must also compare equal through Utils.Compare.
-            return string.Equals(this.ContentType, other.ContentType, StringComparison.OrdinalIgnoreCase) && Utils.Compare(this.Data, other.Data) == 0;
+            return string.Equals(this.ContentType, other.ContentType, StringComparison.OrdinalIgnoreCase) && GrapeCity.Spreadsheet.Utils.Compare(this.Data, other.Data) == 0;
         }
 
         #endregion
@@ -74,7 +74,7 @@ namespace GrapeCity.Drawing
             var rel = packagePart.GetRelationship(rId);
             if (rel != null)
             {
-                var uri = rel.TargetUri;
+                var uri = new Uri(rel.TargetUri, UriKind.RelativeOrAbsolute);
                 if (!context.TryGetMedia(uri, out this))
                 {
                     var part = PackagePartReaderBase.GetPackagePartFromRelationship(packagePart, rel);

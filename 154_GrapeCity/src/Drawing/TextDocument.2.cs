@@ -139,7 +139,7 @@ namespace GrapeCity.Drawing
                             {
                                 case "bodyPr":
                                     _textBodyProperties = new TextBodyProperties();
-                                    _textBodyProperties.Import(reader, packagePart, context.UnitConverter);
+                                    _textBodyProperties.ReadFromXml(reader, packagePart, context.UnitConverter);
                                     break;
                                 case "lstStyle":
                                     _textListStyles = ImportTextListStyles(reader, packagePart, context);
@@ -174,7 +174,7 @@ namespace GrapeCity.Drawing
         /// </summary>
         internal void UpdateTextAlign(TextAlign textAlign, VerticalAlignment verticalAlignment)
         {
-            _textBodyProperties._anchor = verticalAlignment;
+            _textBodyProperties.AnchorAlignment = verticalAlignment;
             int num = _paragraphs.Length;
             if (num > 0)
             {
@@ -252,21 +252,21 @@ namespace GrapeCity.Drawing
         {
             writer.WriteStartElement(prefix, "txBody", null);
 
-            VerticalAlignment verticalAlignment = _textBodyProperties._anchor;
+            VerticalAlignment verticalAlignment = _textBodyProperties.AnchorAlignment;
             TextAlign textAlign = GetParagraphTextAlign();
-            int verticalText = VerticalTextToOoxmlDegree(_textBodyProperties._verticalText);
+            int verticalText = VerticalTextToOoxmlDegree(_textBodyProperties.VerticalText);
             bool needExportAnotherTextAlign = isNeedAdjustVerticalText && verticalText != 0;
             if (needExportAnotherTextAlign)
             {
                 // Change the anchor only while bodyPr is written, then put it back so the stored
                 // model is not changed.
-                _textBodyProperties._anchor = GetVerticalAlignment(textAlign, verticalText);
-                _textBodyProperties.Export(writer, packagePart, context);
-                _textBodyProperties._anchor = verticalAlignment;
+                _textBodyProperties.AnchorAlignment = GetVerticalAlignment(textAlign, verticalText);
+                _textBodyProperties.WriteToXml(writer, packagePart, context);
+                _textBodyProperties.AnchorAlignment = verticalAlignment;
             }
             else
             {
-                _textBodyProperties.Export(writer, packagePart, context);
+                _textBodyProperties.WriteToXml(writer, packagePart, context);
             }
             // lstStyle is always written, even when empty. _textListStyles must not be null here,
             // or Length throws.

@@ -676,7 +676,7 @@ namespace GrapeCity.Drawing
                     // A single clone of the outline is made lazily and shared by all updates.
                     if (pen == null)
                         pen = outline.Clone(false, false, true);
-                    fmt.Stroke = pen.UpdateInside(fmt.Stroke);
+                    fmt.Stroke = pen.Merge(fmt.Stroke);
                 }
 
                 fmt = para.EndParagraphFormat;
@@ -684,7 +684,7 @@ namespace GrapeCity.Drawing
                 {
                     if (pen == null)
                         pen = outline.Clone(false, false, true);
-                    fmt.Stroke = pen.UpdateInside(fmt.Stroke);
+                    fmt.Stroke = pen.Merge(fmt.Stroke);
                 }
 
                 // Iterates doc's paragraphs, but the count comes from this instance; the two are
@@ -697,7 +697,7 @@ namespace GrapeCity.Drawing
                     {
                         if (pen == null)
                             pen = outline.Clone(false, false, true);
-                        fmt.Stroke = pen.UpdateInside(fmt.Stroke);
+                        fmt.Stroke = pen.Merge(fmt.Stroke);
                     }
                 }
             }

@@ -15,6 +15,16 @@ namespace GrapeCity.Drawing
     /// </summary>
     public class TextFormat : System.IEquatable<TextFormat>
     {
+        /// <summary>
+        /// A field run's type (a:fld type: "CELLREF", "VALUE", ...); null for a plain run, so a
+        /// run with Text is a field (TextField2 holds it).
+        /// </summary>
+        internal virtual string Text
+        {
+            get { return null; }
+            set { }
+        }
+
         private static readonly string[] UnderlineNames =
         {
             "none", "words", "sng", "dbl", "heavy", "dotted", "dottedHeavy", "dash", "dashHeavy", "dashLong",

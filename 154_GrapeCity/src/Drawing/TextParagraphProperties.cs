@@ -82,7 +82,7 @@ namespace GrapeCity.Drawing
         public TextParagraphProperties()
         {
             _tabLst = new DynamicArray<TabStop>(0);
-            _buFont = TextFont.DefaultInternal;
+            _buFont = TextFont.DefaultFont;
             _textAlign = TextAlign.Left;
         }
 
@@ -257,7 +257,7 @@ namespace GrapeCity.Drawing
             this._lnSpc.Export(writer, packagePart, context, "lnSpc");
             this._spcBef.Export(writer, packagePart, context, "spcBef");
             this._spcAft.Export(writer, packagePart, context, "spcAft");
-            if (!this._buFont.IsEmpty())
+            if (!this._buFont.IsDefault())
             {
                 OpenXmlHelper.WriteCT_TextFont(writer, ref this._buFont, "buFont");
             }

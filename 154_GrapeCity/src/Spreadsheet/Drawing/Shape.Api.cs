@@ -335,6 +335,15 @@ namespace GrapeCity.Spreadsheet.Drawing
             return new ShapeRangeImpl(WorksheetDrawing, 0, this).Ungroup(rtlReposition);
         }
 
+        /// <summary>
+        /// Gets the shape's place in the z-order of its drawing (or group), from 0 at the back (the
+        /// one-based API views add 1).
+        /// </summary>
+        public int ZOrderPosition
+        {
+            get { return ZOrder; }
+        }
+
         /// <summary>Gets the cell under the shape's top left corner.</summary>
         public IRange TopLeftCell
         {

@@ -327,7 +327,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data {
                         int num;
                         int num2;
                         GrapeCity.Drawing.TextFormat run = textParagraph.GetRun(j, out num, out num2);
-                        if (run.Tag == "CELLREF")
+                        if (run.Text == "CELLREF")
                         {
                             if (list == null)
                             {
@@ -364,9 +364,9 @@ namespace GrapeCity.Spreadsheet.Charts.Data {
                         int num;
                         int num2;
                         GrapeCity.Drawing.TextFormat run = textParagraph.GetRun(j, out num, out num2);
-                        if (run.Tag != null)
+                        if (run.Text != null)
                         {
-                            switch (run.Tag)
+                            switch (run.Text)
                             {
                                 case "VALUE":
                                 case "YVALUE":
@@ -415,7 +415,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data {
                         int num;
                         int num2;
                         GrapeCity.Drawing.TextFormat run = textParagraph.GetRun(j, out num, out num2);
-                        if (run.Tag == "CELLREF")
+                        if (run.Text == "CELLREF")
                         {
                             return true;
                         }
