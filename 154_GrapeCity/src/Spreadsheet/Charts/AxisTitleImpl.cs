@@ -147,7 +147,7 @@ namespace GrapeCity.Spreadsheet.Charts
             int paragraphCount = td.ParagraphCount;
             for (int i = 0; i < paragraphCount; i++)
             {
-                td[i].Alignment = align;
+                td[i].TextAlign = align;
             }
         }
 
@@ -248,7 +248,7 @@ namespace GrapeCity.Spreadsheet.Charts
             int paragraphCount = td.ParagraphCount;
             for (int i = 0; i < paragraphCount; i++)
             {
-                td[i].Alignment = align;
+                td[i].TextAlign = align;
             }
         }
 

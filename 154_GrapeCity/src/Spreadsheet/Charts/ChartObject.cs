@@ -538,15 +538,15 @@ namespace GrapeCity.Spreadsheet.Charts
 					Transform2D transform2D = s.ShapeProperties._transform2D;
 					// A zero width or height means the transform was never filled in, so offset
 					// and size are rebuilt from the cell anchors.
-					if (transform2D._extents.width == 0 || transform2D._extents.height == 0)
+					if (transform2D._extents.x == 0 || transform2D._extents.y == 0)
 					{
 						s.WorksheetDrawing.GetDistance(ref AnchorPoint.Origin, ref s._startAnchorPoint, out transform2D._offset.x, out transform2D._offset.y, 1, 1);
-						s.WorksheetDrawing.GetDistance(ref s._startAnchorPoint, ref s._endAnchorPoint, out transform2D._extents.width, out transform2D._extents.height, 1, 1);
+						s.WorksheetDrawing.GetDistance(ref s._startAnchorPoint, ref s._endAnchorPoint, out transform2D._extents.x, out transform2D._extents.y, 1, 1);
 					}
 
 					// This Rectangle is built from left, top, right and bottom, so Width and
 					// Height below hold the right and bottom edges, not sizes.
-					Rectangle origin = new Rectangle(transform2D._offset.x, transform2D._offset.y, transform2D._offset.x + transform2D._extents.width, transform2D._offset.y + transform2D._extents.height);
+					Rectangle origin = new Rectangle(transform2D._offset.x, transform2D._offset.y, transform2D._offset.x + transform2D._extents.x, transform2D._offset.y + transform2D._extents.y);
 					sheetDrawing.CorrectDrawingObjectRectangle(s, ref origin);
 					s._startAnchorPoint.Row = 0;
 					s._startAnchorPoint.Column = 0;

@@ -551,7 +551,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 if (textDocument.BodyProperties.HorizontalCenter)
                     return GrapeCity.Spreadsheet.HorizontalAlignment.Center;
                 else
-                    return ChartHelper.ToHorizontalAlignment(textDocument[0].Properties.Alignment);
+                    return ChartHelper.ToHorizontalAlignment(textDocument[0].TextAlign);
             }
 
             set
@@ -563,7 +563,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     // The body-centering flag is cleared first, or the getter would go on
                     // reporting Center whatever paragraph alignment is set.
                     textDocument.BodyProperties.HorizontalCenter = false;
-                    textDocument[0].Properties.Alignment = ChartHelper.ToTextAlign(value);
+                    textDocument[0].TextAlign = ChartHelper.ToTextAlign(value);
                     this.NotifyUI();
                 }
             }

@@ -520,7 +520,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 DataLabels dataLabels = _series.DataLabels;
                 TextDocument textDocument = dataLabels.TextDocument;
                 // Alignment is read from the first paragraph of the text document only.
-                return ChartHelper.ToHorizontalAlignment(textDocument[0].p_a._e);
+                return ChartHelper.ToHorizontalAlignment(textDocument[0].TextAlign);
             }
             set
             {
@@ -532,7 +532,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     // Horizontal centring is turned off so the explicit paragraph alignment takes
                     // effect.
                     textDocument.BodyProperties.HorizontalCenter = false;
-                    textDocument[0].p_a._e = ChartHelper.ToTextAlign(value);
+                    textDocument[0].TextAlign = ChartHelper.ToTextAlign(value);
                     for (int i = dataLabels.Count, j = 0; j < i; j++)
                     {
                         textDocument = dataLabels[j].TextDocument;
@@ -544,7 +544,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             {
                                 textDocument.BodyProperties.HorizontalCenter = false;
                             }
-                            textDocument[0].p_a._e = textAlign;
+                            textDocument[0].TextAlign = textAlign;
                         }
                     }
                     NotifyUI();

@@ -34,8 +34,8 @@ namespace GrapeCity.Spreadsheet.Charts
             }
 
 			// An unspecified alignment on the first paragraph becomes centered.
-			if (_txBody[0].Properties._alignment == TextAlign.Unspecified)
-				_txBody[0].Properties._alignment = TextAlign.Center;
+			if (_txBody[0].TextAlign == TextAlign.Unspecified)
+				_txBody[0].TextAlign = TextAlign.Center;
 
             if (_shapeProperties == null)
                 _shapeProperties = new ShapeProperties(false);

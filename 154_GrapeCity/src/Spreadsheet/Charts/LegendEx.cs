@@ -271,7 +271,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					// alignment is.
 					if (result.ParagraphCount > 0)
 					{
-						result[0].ParagraphPropertiesInternal._alignment = TextAlign.Left;
+						result[0].TextAlign = TextAlign.Left;
 					}
 
 					result.Text = text;

@@ -98,6 +98,9 @@ namespace GrapeCity.Spreadsheet.Drawing
 			get { return GraphicObject.ShapeType; }
 		}
 
+		/// <summary>Gets the worksheet of the frame's drawing.</summary>
+		internal Worksheet Worksheet => WorksheetDrawing.Worksheet;
+
 		public GraphicObject GraphicObject
 		{
 			get { return _graphicObject; }

@@ -180,6 +180,15 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>
+        /// Gets the adjust value at the index in the schema's units (what SetAdjustmentValue sets).
+        /// </summary>
+        internal double GetAdjustmentValue(int index)
+        {
+            var spPr = ShapeProperties;
+            return spPr._shapeGuideStorage._shapeGuides._innerArray[spPr._adjustValues._innerArray[index]]._param1._value;
+        }
+
+        /// <summary>
         /// Gets the shape's own properties, to be changed in place (shared properties are copied first).
         /// </summary>
         internal ShapeProperties ModifiableShapeProperties
@@ -257,6 +266,12 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal GrapeCity.Drawing.Brush Brush
         {
             get { return _shapeProperties?._fill; }
+        }
+
+        /// <summary>Gets the line the shape's properties hold.</summary>
+        internal GrapeCity.Drawing.Pen Pen
+        {
+            get { return _shapeProperties?._lineProperties; }
         }
 
         /// <summary>Gets the size of the shape's bounds.</summary>

@@ -336,8 +336,8 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
             bool spHasTathlitha = false;
             if (paraCount > 0)
             {
-                var pa = txBody[0].p_a;
-                horizontalAlignment = pa != null ? pa._e : TextAlign.Left;
+                var pa = txBody[0].ParagraphProperties;
+                horizontalAlignment = pa != null ? pa.Alignment : TextAlign.Left;
             }
             else
                 horizontalAlignment = TextAlign.Left;

@@ -171,8 +171,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 										continue;
 									worksheet._drawing.GetBoundsForChartSheet(1.0, out double worksheetWidthInPx, out double worksheetHeightInPx);
 									ref Transform2D xfrm = ref shape.ShapeProperties._transform2D;
-									shape._startAnchorPoint = new AnchorPoint(0, xfrm._offset._c / worksheetHeightInPx, 0, xfrm._offset._b / worksheetWidthInPx);
-									shape._endAnchorPoint = new AnchorPoint(0, (xfrm._offset._c + xfrm._extents._c - 1.0) / worksheetHeightInPx, 0, (xfrm._offset._b + xfrm._extents._b - 1.0) / worksheetWidthInPx);
+									shape._startAnchorPoint = new AnchorPoint(0, xfrm._offset.y / worksheetHeightInPx, 0, xfrm._offset.x / worksheetWidthInPx);
+									shape._endAnchorPoint = new AnchorPoint(0, (xfrm._offset.y + xfrm._extents.y - 1.0) / worksheetHeightInPx, 0, (xfrm._offset.x + xfrm._extents.x - 1.0) / worksheetWidthInPx);
 									wd.AddLegacy(shape, -1);
 									continue;
 								case ShapeType.FormControl:
