@@ -359,5 +359,14 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             return DuplicateCore();
         }
+
+        /// <summary>
+        /// Writes the object into a drawing part (drawingPrefix xdr, or cdr for a chart's user
+        /// shapes); isRootShape is false for a group's children.
+        /// </summary>
+        internal abstract void Export(System.Xml.XmlWriter writer, GrapeCity.IO.Packaging.PackagePart packagePart, GrapeCity.Spreadsheet.IO.OpenXml.ExportContext context, ref int rImageId, bool isRootShape, string drawingPrefix);
+
+        /// <summary>Writes the object's element with the given shape properties.</summary>
+        internal abstract void ExportCore(System.Xml.XmlWriter writer, GrapeCity.IO.Packaging.PackagePart packagePart, GrapeCity.Spreadsheet.IO.OpenXml.ExportContext context, ref int rImageId, ShapeProperties shapeProperties, bool isRootShape, string drawingPrefix);
     }
 }

@@ -212,6 +212,22 @@ namespace GrapeCity.Spreadsheet.Drawing
             writer.WriteEndElement();
         }
 
+        /// <summary>
+        /// Reads the locks element the reader is on (the inverse of ExportLocks): each lock
+        /// attribute set to 1 or true sets its bit.
+        /// </summary>
+        internal static DrawingObjectLocks ImportLocks(System.Xml.XmlReader reader)
+        {
+            int locks = 0;
+            for (int i = 0; i < s_lockNames.Length; i++)
+            {
+                var value = reader.GetAttribute(s_lockNames[i]);
+                if (value == "1" || value == "true")
+                    locks |= 1 << i;
+            }
+            return (DrawingObjectLocks)locks;
+        }
+
         internal bool VisibleCore
         {
             get { return !_notVisibleCore; }

@@ -76,6 +76,18 @@ namespace GrapeCity.Spreadsheet.Drawing
                 camera._owner = this;
         }
 
+        /// <summary>Reads the picture's blipFill; spPr and the rest as any shape.</summary>
+        private protected override void ImportElement(System.Xml.XmlReader reader, GrapeCity.IO.Packaging.PackagePart packagePart, GrapeCity.Spreadsheet.IO.OpenXml.ImportContext context, Worksheet worksheet)
+        {
+            if (reader.LocalName == "blipFill")
+            {
+                _blipFill = new ImageBrush();
+                _blipFill.Import(reader, packagePart, context);
+                return;
+            }
+            base.ImportElement(reader, packagePart, context, worksheet);
+        }
+
         private protected override DrawingObject CreateInstance()
         {
             return new Picture();
