@@ -6,8 +6,11 @@ namespace GrapeCity.Spreadsheet.Drawing
     /// Shape's API formats: each is the format object a shape range of this one shape gives
     /// (ShapeRangeImpl builds the same ones over several shapes).
     /// </summary>
-    public partial class Shape
+    public partial class Shape : GrapeCity.Spreadsheet.Data.IBindings, GrapeCity.Spreadsheet.Data.IFormulaBindingOwner
     {
+        // The shape's formula bindings by property name (any case), as BindableObject keeps them.
+        private System.Collections.Generic.Dictionary<string, GrapeCity.Spreadsheet.Data.FormulaBinding> _bindings;
+
         private Shape[] AsArray()
         {
             return new[] { this };
@@ -342,6 +345,63 @@ namespace GrapeCity.Spreadsheet.Drawing
         public int ZOrderPosition
         {
             get { return ZOrder; }
+        }
+
+        /// <summary>
+        /// Gets the shape's formula bindings: a public property of the shape (Left, Width,
+        /// AutoShapeType ...) takes the value of a formula in the shape's workbook.
+        /// </summary>
+        public GrapeCity.Spreadsheet.Data.IBindings Bindings
+        {
+            get { return this; }
+        }
+
+        /// <summary>
+        /// Binds the property to the formula (a leading '=' is optional) as BindableObject does; a
+        /// property already bound, an empty formula or a shape outside a workbook binds nothing.
+        /// </summary>
+        bool GrapeCity.Spreadsheet.Data.IBindings.Add(string propertyName, string formula, GrapeCity.Spreadsheet.Data.IValueConverter converter)
+        {
+            if (_bindings == null)
+                _bindings = new System.Collections.Generic.Dictionary<string, GrapeCity.Spreadsheet.Data.FormulaBinding>(System.StringComparer.OrdinalIgnoreCase);
+            if (string.IsNullOrEmpty(formula) || _bindings.ContainsKey(propertyName))
+                return false;
+            if (formula[0] == '=')
+            {
+                if (formula.Length == 1)
+                    return false;
+                formula = formula.Substring(1);
+            }
+            var property = GetType().GetProperty(propertyName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.SetProperty | System.Reflection.BindingFlags.IgnoreCase);
+            if (property == null)
+                return false;
+            var workbook = AssociatedWorkbook;
+            var binding = new GrapeCity.Spreadsheet.Data.FormulaBinding(this, property, converter, workbook, formula);
+            if (binding._workbook == null)
+                return false;
+            _bindings.Add(propertyName, binding);
+            binding.Refresh();
+            var workbookSet = workbook._workbookSet;
+            if (workbookSet._isUIManagerAttached)
+                workbookSet._uiManager.ResumeInvalidate(true);
+            return true;
+        }
+
+        void GrapeCity.Spreadsheet.Data.IBindings.Remove(string propertyName)
+        {
+            GrapeCity.Spreadsheet.Data.FormulaBinding binding;
+            if (_bindings == null || !_bindings.TryGetValue(propertyName, out binding))
+                return;
+            _bindings.Remove(propertyName);
+            binding.DeleteInternal(false);
+            var workbookSet = binding._workbook._workbookSet;
+            if (workbookSet._isUIManagerAttached)
+                workbookSet._uiManager.ResumeInvalidate(true);
+        }
+
+        void GrapeCity.Spreadsheet.Data.IFormulaBindingOwner.Detach(GrapeCity.Spreadsheet.Data.FormulaBinding source)
+        {
+            _bindings?.Remove(source.PropertyInfo.Name);
         }
 
         /// <summary>Gets the cell under the shape's top left corner.</summary>
