@@ -105,6 +105,35 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
 
+        /// <summary>
+        /// The stored position of a free-floating object (the start point's offsets) and the stored
+        /// size of a Move or free-floating one (the end point's offsets), as GetAnchorPoints reads
+        /// them.
+        /// </summary>
+        internal double DefinedX
+        {
+            get { return _startAnchorPoint.ColumnOffset; }
+            set { _startAnchorPoint.ColumnOffset = value; }
+        }
+
+        internal double DefinedY
+        {
+            get { return _startAnchorPoint.RowOffset; }
+            set { _startAnchorPoint.RowOffset = value; }
+        }
+
+        internal double DefinedWidth
+        {
+            get { return _endAnchorPoint.ColumnOffset; }
+            set { _endAnchorPoint.ColumnOffset = value; }
+        }
+
+        internal double DefinedHeight
+        {
+            get { return _endAnchorPoint.RowOffset; }
+            set { _endAnchorPoint.RowOffset = value; }
+        }
+
         /// <summary>Gets or sets the cell point of the bottom-right corner.</summary>
         internal AnchorPoint EndAnchorPoint
         {

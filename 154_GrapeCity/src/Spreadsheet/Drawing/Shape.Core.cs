@@ -28,6 +28,12 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// <summary>The shape's text, or null while it has none.</summary>
         internal GrapeCity.Drawing.TextDocument _txBody;
 
+        /// <summary>
+        /// The empty effect list handed out by reference where a shape has no effects of its own
+        /// (ShadowFormatImpl, ShapeProperties.GetThemeEffects); shared, so it is only read.
+        /// </summary>
+        internal static DynamicArray<GrapeCity.Drawing.Effects.Effect> EmptyEffects = new DynamicArray<GrapeCity.Drawing.Effects.Effect>(0);
+
         // The preset geometries, built on demand by GetBuiltinShapeProperties; indexed by the
         // preset's AutoShapeType value - 1 (Line .. ChartPlus).
         private static readonly ShapeProperties[] builtinShapeProperties = new ShapeProperties[(int)AutoShapeType.ChartPlus];
