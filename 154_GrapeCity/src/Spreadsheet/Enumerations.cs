@@ -68,6 +68,7 @@ namespace GrapeCity.Spreadsheet
     [Flags()]
     internal enum BaseManipulationOptions
     {
+        None = 0,
         Values = 0x1,
         Formulas = 0x2,
         /// <summary>
@@ -87,6 +88,13 @@ namespace GrapeCity.Spreadsheet
         Formats = Formatting | NumberFormats | ConditionalFormatting | CellType,
         DataValidation = 0x200,
         Sparkline = 0x400,
+        Merge = 0x800,
+        MsoDrawingWithCell = 0x1000,
+        AsValue = 0x2000,
+        Tables = 0x4000,
+        References = 0x8000,
+        // 0x10000, 0x20000, 0x40000 and 0x100000 are ManipulationOptions' ColumnWidth, RowHeight,
+        // AutoRowHeight and IsByRow (the two enums share their bits).
         /// <summary>
         /// Filling covers everything except Comments and Shape.
         /// </summary>

@@ -342,17 +342,37 @@ namespace GrapeCity.Spreadsheet
         /// </summary>
         Contents = 3,
         Comments = 4,
+        /// <summary>
+        /// Bits 8, 256, 512, 1024 and 0x2000000 are BaseManipulationOptions' Hyperlinks, Shape,
+        /// DataValidation, Sparkline and IncludeHeaders (the commands cast between the two enums;
+        /// PasteType.Validation pastes 0x200). Bits 0x800-0x8000 are BaseManipulationOptions'.
+        /// </summary>
+        Hyperlinks = 8,
         Formatting = 16,
         NumberFormats = 32,
         ConditionalFormatting = 64,
+        ConditionFormats = ConditionalFormatting,
+        Shapes = 256,
+        Validations = 512,
+        SparklineGroups = 1024,
+        Merge = 0x800,
+        MergedCells = Merge,
+        Tables = 0x4000,
+        ColumnWidth = 0x10000,
+        ColumnWidths = ColumnWidth,
+        RowHeight = 0x20000,
+        RowHeights = RowHeight,
+        AutoRowHeight = 0x40000,
+        IsByRow = 0x100000,
+        IncludeHeadersInternal = 0x2000000,
+        Content = Contents,
         /// <summary>
         /// Formats is 240 (16 + 32 + 64 + 128), so it covers Formatting, NumberFormats,
         /// ConditionalFormatting and the unnamed bit 128.
         /// </summary>
         Formats = 240,
         /// <summary>
-        /// All is 2047, bits 0 through 10, which also sets bit 3 and bits 8 through 10 that carry
-        /// no name here.
+        /// All is 2047, bits 0 through 10 (bit 7 is BaseManipulationOptions.CellType).
         /// </summary>
         All = 2047,
     }
@@ -430,6 +450,15 @@ namespace GrapeCity.Spreadsheet
         Divide = 2,
         Multiply = 3,
         Subtract = 4,
+        ShapePaste = 8,
+        CreateValues = 16,
+        DynamicArrayFill = 32,
+        ValuesLinked = 64,
+        /// <summary>
+        /// ClipboardPasteCommand's TRANSPOSE and SKIP_BLANKS.
+        /// </summary>
+        Transpose = 0x20000000,
+        SkipBlanks = 0x40000000,
     }
     public enum PasteType
     {

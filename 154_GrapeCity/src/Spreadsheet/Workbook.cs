@@ -230,6 +230,7 @@ namespace GrapeCity.Spreadsheet
 
 		// ArrayPool: It is generated in other places besides ColumnData, so it is built standalone in the private area and managed by itself.
 		private const int _maxPooledSize = 64;
+		internal const ManipulationOptions DEFAULT_MANIPULATIONOPTIONS = ManipulationOptions.All; // the table commands' options (All, as the paste command's default)
 		private ColumnData[] _colDatas = EmptyArray<ColumnData>.Instance;
 		private int _cdp;
 		private int _cdc;

@@ -255,6 +255,31 @@ namespace GrapeCity.Spreadsheet
             /// </summary>
             ClipboardPaste,
             LegacyClipboardPaste,
+            /// <summary>
+            /// Moving..CopySheet is the range WorksheetActions_Copy skips comments for.
+            /// </summary>
+            Moving = SaveStateMoving,
+            Normal = 9,
+            Move,
+            Copy,
+            Cut,
+            Duplicate,
+            ComplementarilyCopy,
+            UndoRedo,
+            Backup,
+            Cell,
+            Selection,
+            ActualValues,
+            MergeFormattingOnly,
+            ClipboardPasteUpdateParentSheet,
+            SourceRowsAndTargetColumns,
+            SourceColumnsAndTargetRows,
+            NoOptions,
+            /// <summary>
+            /// Flags (RangeActionsCommand passes Action | IncTable).
+            /// </summary>
+            Action = 0x20,
+            IncTable = 0x40,
         }
 
         /// <summary>

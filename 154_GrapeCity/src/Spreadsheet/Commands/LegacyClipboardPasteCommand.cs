@@ -385,7 +385,7 @@ namespace GrapeCity.Spreadsheet.Commands
                 }
                 else
                 {
-                    if ((manipulationOptions & ManipulationOptions.Drawings) != 0)
+                    if ((manipulationOptions & ManipulationOptions.Shapes) != 0)
                     {
                         // On undo, the shapes this paste created are found by their recorded names
                         // and deleted before the saved area is restored. The list is then cleared
@@ -442,7 +442,7 @@ namespace GrapeCity.Spreadsheet.Commands
                     // The names of the drawing objects created by a successful paste are recorded
                     // per target range, group children included, so that undo can delete exactly
                     // those shapes.
-                    if (isUndo == false && (manipulationOptions & ManipulationOptions.Drawings) != 0 && data.Result.Success)
+                    if (isUndo == false && (manipulationOptions & ManipulationOptions.Shapes) != 0 && data.Result.Success)
                     {
                         var shapes = data._moveOrCopyDrawingObjects;
                         if (shapes != null)

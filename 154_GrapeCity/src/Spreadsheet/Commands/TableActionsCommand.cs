@@ -508,7 +508,7 @@ namespace GrapeCity.Spreadsheet.Commands
                         data1.IsTrackingDependentCells = true;
 
                         ActionResult<object> result = sheetBackup.CopyInternal(row1, col1, row1, col1,
-                            rowCount, columnCount, options | ManipulationOptions.RecordAndErace, ref data1, sheet, false, false, GrapeCity.Spreadsheet.Worksheet.CopyType.Undo,
+                            rowCount, columnCount, options | ManipulationOptions.RecordAndErace, ref data1, sheet, false, false, GrapeCity.Spreadsheet.Worksheet.CopyType.Undoing,
                             null, null, null, PasteType.All, PasteSpecialOperation.None, true).Result;
 
                         category |= result.Category | ActionCategory.Selection;
