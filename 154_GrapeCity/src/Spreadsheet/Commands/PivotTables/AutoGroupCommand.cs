@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using GrapeCity.Spreadsheet.PivotTables;
 using GrapeCity.Spreadsheet.PivotTables.API;
 
 namespace GrapeCity.Spreadsheet.Commands.PivotTables;
+using GrapeCity.Spreadsheet.PivotTables;
 
 using System;
 

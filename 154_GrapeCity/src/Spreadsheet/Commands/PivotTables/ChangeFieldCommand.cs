@@ -1,8 +1,8 @@
 using GrapeCity.Spreadsheet.Localization;
-using GrapeCity.Spreadsheet.PivotTables;
 
 namespace GrapeCity.Spreadsheet.Commands.PivotTables
 {
+    using GrapeCity.Spreadsheet.PivotTables;
     /// <summary>
     /// Moves one field from position to newPosition within a single area (row, column, page or
     /// data) and restores the table range and location on undo.

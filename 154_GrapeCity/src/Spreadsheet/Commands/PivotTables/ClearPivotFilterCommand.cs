@@ -1,12 +1,12 @@
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Localization;
-using GrapeCity.Spreadsheet.PivotTables;
 using static GrapeCity.Spreadsheet.Tables;
 using System;
 using System.Collections.Generic;
 
 namespace GrapeCity.Spreadsheet.Commands.PivotTables
 {
+    using GrapeCity.Spreadsheet.PivotTables;
     /// <summary>
     /// Clears the filters of one field, or of every field when the field index is -1. It keeps
     /// enough per-field state to put filters, item visibility and page selections back.

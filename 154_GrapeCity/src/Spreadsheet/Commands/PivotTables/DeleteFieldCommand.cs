@@ -1,11 +1,11 @@
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Localization;
-using GrapeCity.Spreadsheet.PivotTables;
 using System;
 using System.Collections.Generic;
 
 namespace GrapeCity.Spreadsheet.Commands.PivotTables
 {
+    using GrapeCity.Spreadsheet.PivotTables;
     /// <summary>
     /// Removes a field from the row, column, page or data area. Undo reinserts it, together with
     /// any value filters and sorts that depended on it.

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using GrapeCity.Spreadsheet.Localization;
-using GrapeCity.Spreadsheet.PivotTables;
 using GrapeCity.CalcEngine;
 
 namespace GrapeCity.Spreadsheet.Commands.PivotTables
 {
+    using GrapeCity.Spreadsheet.PivotTables;
     /// <summary>
     /// Moves one pivot field from one area and position to another, recording enough state to put
     /// it back exactly, including filters and sorts tied to a moved data field.

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using GrapeCity.Spreadsheet.PivotTables;
 namespace GrapeCity.Spreadsheet.Commands.PivotTables
 {
+    using GrapeCity.Spreadsheet.PivotTables;
     using PivotTables = global::GrapeCity.Spreadsheet.PivotTables;
 
     /// <summary>

@@ -1,9 +1,9 @@
 using static GrapeCity.Spreadsheet.Localization.Localizer;
-using GrapeCity.Spreadsheet.PivotTables;
 using System;
 using System.Collections.Generic;
 
 namespace GrapeCity.Spreadsheet.Commands.PivotTables;
+using GrapeCity.Spreadsheet.PivotTables;
 
 /// <summary>
 /// Applies a value or label filter, a manual item-visibility selection, or a single page-item

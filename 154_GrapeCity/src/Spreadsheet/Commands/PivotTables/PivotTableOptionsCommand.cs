@@ -1,10 +1,10 @@
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.PivotTables;
 using GrapeCity.Spreadsheet.Printing;
 using GrapeCity.Spreadsheet.UI;
 
 namespace GrapeCity.Spreadsheet.Commands.PivotTables
 {
+    using GrapeCity.Spreadsheet.PivotTables;
     /// <summary>
     /// Represents pivot table options property changes.
     /// </summary>

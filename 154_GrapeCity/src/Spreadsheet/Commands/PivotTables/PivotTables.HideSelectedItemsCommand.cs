@@ -5,10 +5,10 @@ using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.API;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Localization;
-using GrapeCity.Spreadsheet.PivotTables;
 
 namespace GrapeCity.Spreadsheet.Commands.PivotTables
 {
+    using GrapeCity.Spreadsheet.PivotTables;
     /// <summary>
     /// Command that hides the pivot items, subtotals or value fields under a single-area selection.
     /// The targets are gathered once in the constructor and replayed on redo, so a redo works on

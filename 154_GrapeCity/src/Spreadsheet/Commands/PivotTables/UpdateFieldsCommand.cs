@@ -5,11 +5,11 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.FormulaEngine;
 using GrapeCity.Spreadsheet.Localization;
-using GrapeCity.Spreadsheet.PivotTables;
 using GrapeCity.Spreadsheet.PivotTables.API;
 
 namespace GrapeCity.Spreadsheet.Commands.PivotTables
 {
+	using GrapeCity.Spreadsheet.PivotTables;
 	/// <summary>
 	/// Replaces the table's row, column, page and value fields with a new layout. If the new layout
 	/// cannot be rendered, the old one is put back and the reason is returned.
