@@ -28,5 +28,8 @@ namespace GrapeCity.CalcEngine
     RelativeColumnAndAbsoluteRow = ColumnRelative,
     AbsoluteRow = ColumnRelative,
     AbsoluteColumn = RowRelative,
+    // UIHelper.GetAddress: the '$' form, and the zero-based one (relative to cell 0,0: no '$').
+    AbsolouteInformation = Absolute,
+    ZeroBased = Relative,
   }
 }

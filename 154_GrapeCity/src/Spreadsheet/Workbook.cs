@@ -7,6 +7,7 @@ using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Slicers;
 using GrapeCity.Spreadsheet.Printing;
 using GrapeCity.Spreadsheet.IO;
+using GrapeCity.Spreadsheet.IO.Csv;
 using GrapeCity.Spreadsheet.IO.Exchangeable;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.Pdf;

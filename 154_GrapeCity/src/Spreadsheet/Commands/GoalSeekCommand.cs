@@ -117,9 +117,9 @@ namespace GrapeCity.Spreadsheet.Commands
             var goalSeeker
                 = new GrapeCity.Spreadsheet.Analysis.GoalSeeker(targetWorksheet, _setRow, _setColumn, _goal,
                                                                     _changingWorksheet as Worksheet, _changinRow, _changingColumn);
-            // The value found is returned through _customData; Success is set to true whether or
-            // not the search reached the goal.
-            double value = goalSeeker.Find();
+            // Whether a value was found is returned through _customData; Success is set to true
+            // whether or not the search reached the goal (the last trial value stays: undo restores).
+            bool value = goalSeeker.Find(false);
             commandResult._customData = value;
             commandResult.Success = true;
             var workbookSet = _changingWorksheet.Workbook.WorkbookSet as WorkbookSet;

@@ -493,7 +493,7 @@ namespace GrapeCity.Spreadsheet.Commands
                     Worksheet sheetBackup = _backupTargetWorksheet;
                     List<Reference[]> referBackup = _backupTargetRefs;
 
-                    ManipulationOptions options = Workbook.DEFAULT_MANIPULATIONOPTIONS;
+                    ManipulationOptions options = GrapeCity.Spreadsheet.Workbook.DEFAULT_MANIPULATIONOPTIONS;
                     int referCount = referBackup.Count;
                     for (int sourceReferIndex = 0; sourceReferIndex < referCount; sourceReferIndex++)
                     {

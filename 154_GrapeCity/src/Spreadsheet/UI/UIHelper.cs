@@ -495,7 +495,7 @@ namespace GrapeCity.Spreadsheet.UI
             if (isPageField && enableMultiPageItem == false)
             {
                 // Pattern in which the page field shows a chosen item
-                PivotPageField pageField = pivotTable.GetPageField(pivotField.Position);
+                PivotTables.PivotPageField pageField = pivotTable.GetPageField(pivotField.Position);
                 if (pageField._itemIndex >= 0)
                 {
                     indexes = new IndexBitmap();
