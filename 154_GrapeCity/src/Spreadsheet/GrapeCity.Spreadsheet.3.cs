@@ -367,6 +367,12 @@ namespace GrapeCity.Spreadsheet
         IncludeHeadersInternal = 0x2000000,
         Content = Contents,
         /// <summary>
+        /// The fill series' two parts (ContentSeries.SetFillItem): the value with its number format,
+        /// and the other options it copies from the source cell.
+        /// </summary>
+        ValuesAndNumberFormats = Values | NumberFormats,
+        AdditionalOptions = All & ~ValuesAndNumberFormats,
+        /// <summary>
         /// Formats is 240 (16 + 32 + 64 + 128), so it covers Formatting, NumberFormats,
         /// ConditionalFormatting and the unnamed bit 128.
         /// </summary>
