@@ -2834,7 +2834,7 @@ namespace GrapeCity.Spreadsheet.Commands
 							importContext._keepWorksheetDimension = true;
 							MemoryStream sr = new MemoryStream(buffer);
 							var openResult = excelReader.Open(sr, importContext, false);
-							if (openResult.Reason == OpenMode.Success)
+							if (openResult.Reason == Reason.Success)
 							{
 								// When the descriptor gives no range, the stored worksheet
 								// dimension is used. A range with no bottom-right corner is one

@@ -821,9 +821,9 @@ namespace GrapeCity.Spreadsheet.UI
                 MinArgs = MaxArgs = LambdaFuncExpr.ExpressionCount - 1;
             }
 
-            private BuiltInFunctions.LambdaFunctionExpression LambdaFuncExpr
+            private GrapeCity.CalcEngine.BuiltInFunctions.LambdaFunctionExpression LambdaFuncExpr
             {
-                get { return (BuiltInFunctions.LambdaFunctionExpression)_definedName._expression; }
+                get { return (GrapeCity.CalcEngine.BuiltInFunctions.LambdaFunctionExpression)_definedName._expression; }
             }
 
             public int Overloads
