@@ -168,7 +168,7 @@ namespace GrapeCity.Spreadsheet.Commands {
                 bool truncated;
                 // The round trip through decimal drops binary noise, so a value such as 0.1 counts
                 // as one fraction digit instead of many.
-                fractionDigits = GrapeCity.Spreadsheet.UI.UIHelper.GetFractionDigits((double)(decimal)value, false, out truncated);
+                fractionDigits = Grisu.GetFractionDigits((double)(decimal)value, false, out truncated);
                 if (fractionDigits >= 3) {
                     digits = 3;
                     break;
