@@ -467,7 +467,7 @@ namespace GrapeCity.Spreadsheet.FormControls
                 }
                 // Store the checked button's position in the shape array before Delete, because
                 // deleting the shape can shift the positions of the shapes after it.
-                var delIndex = checkedOptionButton.Shape._arrayIndex;
+                var delIndex = ((DrawingObject)checkedOptionButton.Shape)._arrayIndex;
                 Delete(notifyUI, fireEvent, ungroupAuto, removeComplete);
 
                 // 削除後は強制的に先頭項目がチェックされる
@@ -480,7 +480,7 @@ namespace GrapeCity.Spreadsheet.FormControls
                     // If the checked button's index dropped because of the delete, its option
                     // value changed, so the new value is written back to the linked cell through
                     // the first button.
-                    if (delIndex > checkedOptionButton.Shape._arrayIndex)
+                    if (delIndex > ((DrawingObject)checkedOptionButton.Shape)._arrayIndex)
                     {
                         var value = checkedOptionButton != null ? checkedOptionButton.GetOptionButtonValue() : 0;
                         firstOptionButton.SetValueToCellInternal(value, clearCommand);
