@@ -640,7 +640,7 @@ namespace GrapeCity.Spreadsheet.UI
 				switch (expression._exprType)
 				{
 					case GrapeCity.CalcEngine.ExpressionTypes.SourceOperator:
-						sheet = ((GrapeCity.CalcEngine.SourceOperatorExpression)expression)._leftExpr.ConstantValue as Worksheet;
+						sheet = (((GrapeCity.CalcEngine.SourceOperatorExpression)expression)._leftExpr as GrapeCity.CalcEngine.ReferenceSourceExpression)?.ConstantValue as Worksheet;
 						if (sheet == null)
 						{
 							// A sheet operand that is not a Worksheet is recorded as

@@ -118,7 +118,7 @@ namespace GrapeCity.Spreadsheet.UI
 							{
 								break;
 							}
-							GrapeCity.CalcEngine.IReference reference1 = value.GetReference(context);
+							GrapeCity.CalcEngine.RangeReference reference1 = value.GetReference(context);
 
 							WorksheetReference worksheetReference = new WorksheetReference(targetWorksheet, (Reference)reference1);
 
