@@ -30,5 +30,8 @@ namespace GrapeCity.CalcEngine
     AbsoluteRow = ColumnRelative,
     AbsoluteColumn = RowRelative,
     Default = Absolute,
+    // UIHelper.GetAddress: the '$' form, and the zero-based one (relative to cell 0,0: no '$').
+    AbsolouteInformation = Absolute,
+    ZeroBased = Relative,
   }
 }

@@ -7,6 +7,7 @@ using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Slicers;
 using GrapeCity.Spreadsheet.Printing;
 using GrapeCity.Spreadsheet.IO;
+using GrapeCity.Spreadsheet.IO.Csv;
 using GrapeCity.Spreadsheet.IO.Exchangeable;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.Pdf;
@@ -230,6 +231,7 @@ namespace GrapeCity.Spreadsheet
 
 		// ArrayPool: It is generated in other places besides ColumnData, so it is built standalone in the private area and managed by itself.
 		private const int _maxPooledSize = 64;
+		internal const ManipulationOptions DEFAULT_MANIPULATIONOPTIONS = ManipulationOptions.All; // the table commands' options (All, as the paste command's default)
 		private ColumnData[] _colDatas = EmptyArray<ColumnData>.Instance;
 		private int _cdp;
 		private int _cdc;
