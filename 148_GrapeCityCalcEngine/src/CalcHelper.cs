@@ -306,6 +306,15 @@ namespace GrapeCity.CalcEngine
 
         internal static int ToYear(double serial, bool date1904, bool excelDateTimeCompatible) => serial.ToDate(date1904, excelDateTimeCompatible).Year;
 
+        /// <summary>The sum of the first count values (a buffer's used part).</summary>
+        internal static double Sum(double[] values, int count)
+        {
+            double sum = 0;
+            for (int i = 0; i < count; i++)
+                sum += values[i];
+            return sum;
+        }
+
         internal static void Abs(double[] values)
         {
             for (int i = 0; i < values.Length; i++)

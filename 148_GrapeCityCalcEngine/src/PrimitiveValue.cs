@@ -53,6 +53,8 @@ namespace GrapeCity.CalcEngine
         internal bool IsError => _valueType == CalcEngine.ValueType.Error;
         internal string Text => _text;
         internal object Object => _obj;
+        internal DateTime Date => _date;
+        internal bool Boolean => _boolean;
 
         #region set
 
