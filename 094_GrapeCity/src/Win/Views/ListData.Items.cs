@@ -260,7 +260,19 @@ namespace GrapeCity.Win.Views
         public string DescriptionFormat
         {
             get { return _descriptionFormat; }
-            set { _descriptionFormat = value ?? string.Empty; }
+            set
+            {
+                value = value ?? string.Empty;
+                _descriptionFormatNodeList = TextFormatNode.Parse(value);
+                _descriptionFormat = value;
+            }
+        }
+
+        private System.Collections.Generic.List<TextFormatNode> _descriptionFormatNodeList = new System.Collections.Generic.List<TextFormatNode>();
+        /// <summary>DescriptionFormat parsed (ComboBaseElement.GetCustomizedText reads it).</summary>
+        internal System.Collections.Generic.List<TextFormatNode> DescriptionFormatNodeList
+        {
+            get { return _descriptionFormatNodeList; }
         }
 
         private int _descriptionSubItemIndex;
