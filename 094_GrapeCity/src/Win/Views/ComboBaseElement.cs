@@ -851,12 +851,16 @@ namespace GrapeCity.Win.Views
             return _listFrame;
         }
 
+        internal override DropDown CreateDropDown()
+        {
+            return new ComboDropDown(this);
+        }
+
         /// <summary>
-        /// The list is at most MaxDropDownItems rows high (and DropDownMaxHeight when set), never
-        /// higher than all its rows; as wide as the element, or wider to fit the columns when the
-        /// drop-down is auto width.
+        /// The list's own height: at most MaxDropDownItems rows (and DropDownMaxHeight when set),
+        /// never higher than all its rows; an empty list gets one row's height.
         /// </summary>
-        protected override Size GetDropDownPreferredSize()
+        internal int GetAutoDropDownHeight()
         {
             int height = Math.Min(ComboListHelper.GetVisibleHeightOfMaxDropDownList(this), ComboListHelper.GetTotalHeightOfDropDownList(this));
             if (height <= _listFrame.ListBorder.BorderSize.Vertical)
@@ -867,23 +871,40 @@ namespace GrapeCity.Win.Views
             {
                 height = Math.Min(height, _dropDownMaxHeight);
             }
-            int width = this.Width;
-            if (this.IsDropDownAutoWidth())
+            return height;
+        }
+
+        /// <summary>The list's own width: the element's, or wider to show every visible column whole.</summary>
+        internal int GetAutoDropDownWidth()
+        {
+            int columnsWidth = 0;
+            foreach (ListColumn column in _listData.Columns)
             {
-                int columnsWidth = 0;
-                foreach (ListColumn column in _listData.Columns)
+                if (column.Visible)
                 {
-                    if (column.Visible)
-                    {
-                        columnsWidth += column.Width;
-                    }
+                    columnsWidth += column.Width;
                 }
-                if (_listScrollableContainer.IsVerticalScrollBarShown)
-                {
-                    columnsWidth += SystemInformation.VerticalScrollBarWidth;
-                }
-                width = Math.Max(width, columnsWidth + _listFrame.ListBorder.BorderSize.Horizontal);
             }
+            if (_listScrollableContainer.IsVerticalScrollBarShown)
+            {
+                columnsWidth += SystemInformation.VerticalScrollBarWidth;
+            }
+            return Math.Max(this.Width, columnsWidth + _listFrame.ListBorder.BorderSize.Horizontal);
+        }
+
+        /// <summary>
+        /// The drop-down's Width and Height when set; else the element's width (the columns' with
+        /// AutoWidth) and the list's own height.
+        /// </summary>
+        protected override Size GetDropDownPreferredSize()
+        {
+            ComboDropDown dropDown = this.DropDown as ComboDropDown;
+            int width = dropDown.Width > 0 ? dropDown.Width : this.Width;
+            if (this.IsDropDownAutoWidth() && dropDown.CanSupportAutoWidth)
+            {
+                width = this.GetAutoDropDownWidth();
+            }
+            int height = dropDown.Height > 0 ? dropDown.Height : this.GetAutoDropDownHeight();
             return new Size(width, height);
         }
 
@@ -1024,7 +1045,7 @@ namespace GrapeCity.Win.Views
 
         protected virtual bool IsDropDownAutoWidth()
         {
-            return false;
+            return ((ComboDropDown)this.DropDown).AutoWidth;
         }
 
         #endregion

@@ -20,10 +20,11 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     [TypeConverter(typeof(ExpandableObjectConverter))]
     public class DropDown : INotifyPropertyChanged
     {
-        internal const bool DEFAULT_ALLOW_RESIZE = false;
+        /// <summary>AllowResize's default (ShouldSerialize/Reset compare with it); a combo sets it to true.</summary>
+        internal bool DEFAULT_ALLOW_RESIZE = false;
 
         private bool _allowDrop = true;
-        private bool _allowResize = DEFAULT_ALLOW_RESIZE;
+        private bool _allowResize = false;
         private bool _autoDropDown;
         private DropDownAnimation _closingAnimation = DropDownAnimation.None;
         private DropDownDirection _direction = DropDownDirection.Default;

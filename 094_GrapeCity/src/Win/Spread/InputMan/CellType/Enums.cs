@@ -223,6 +223,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     [Serializable]
     public enum FocusRectangle { Normal, Box, ThreeD, FlatButton, Default = Normal, Dotted = Normal }
 
+    /// <summary>What a combo cell's value holds: the selected item's index, its text or its value sub-item (088's EditorValue order).</summary>
+    [Serializable]
+    public enum GcComboBoxEditorValue { Index, Text, Value }
+
     [Serializable]
     public enum GradientDirection { NotSet, Horizontal, Vertical, UpwardDiagonal, RightDiagonal, LeftDiagonal, Forward, Backward, Center, Side }
 

@@ -15,6 +15,7 @@ using System.Globalization;
 using System.Security.Permissions;
 using GrapeCity.Win.MultiTouch;
 using System.Security.Authentication;
+using TextEditor = GrapeCity.Win.Views.EditorView;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
@@ -2627,12 +2628,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             // These flags let the editor tell whether focus came from a left click. The
             // button-down flag is set before the base call. Any WM_SETFOCUS raised during that
             // call then records that focus came from the click.
-            if (m.Msg == Const.WM_LBUTTONDOWN)
+            if (m.Msg == NativeMethods.WM_LBUTTONDOWN)
             {
                 (this.TextEditor as TextEditor).__leftButtonDown = true;
                 (this.TextEditor as TextEditor).__gotFocusByLeftButtonClick = false;
             }
-            else if (m.Msg == Const.WM_SETFOCUS)
+            else if (m.Msg == NativeMethods.WM_SETFOCUS)
             {
                 (this.TextEditor as TextEditor).__gotFocusByLeftButtonClick = (this.TextEditor as TextEditor).__leftButtonDown;
             }
@@ -2641,7 +2642,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
             // The flags are set again after the base call. Focus handling inside the base may have
             // changed them, so they are restored for this button-down.
-            if (m.Msg == Const.WM_LBUTTONDOWN)
+            if (m.Msg == NativeMethods.WM_LBUTTONDOWN)
             {
                 (this.TextEditor as TextEditor).__leftButtonDown = true;
                 (this.TextEditor as TextEditor).__gotFocusByLeftButtonClick = false;
@@ -2789,7 +2790,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 // 0x100 is WM_KEYDOWN. DELETE clears the search buffer and selects the first item,
                 // if there is one.
                 case 0x100:
-                    if (m.WParam == (IntPtr)VirtualKeys.Delete)
+                    if (m.WParam == (IntPtr)Keys.Delete)
                     {
                         CacheText = "";
                         // Recording the time makes the next character fall inside the one-second
