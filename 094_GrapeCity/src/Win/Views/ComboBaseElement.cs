@@ -21,10 +21,24 @@ namespace GrapeCity.Win.Views
     /// </summary>
     internal abstract partial class ComboBaseElement : InputComboContainer
     {
-        /// <summary>What an inner editor hears from its combo (ComboPlusEditorView implements it).</summary>
+        /// <summary>
+        /// The combo's side of its inner editor (ComboPlusEditorView implements it): the editor's
+        /// image and style settings the element forwards, and the selection change notice.
+        /// </summary>
         internal interface IComboBoxTextEditor
         {
             void OnComboSelectedIndexChanged();
+            TextBoxStyle TextBoxStyle { get; set; }
+            ImageList ImageList { get; set; }
+            int ImageWidth { get; set; }
+            HorizontalAlignment ImageAlign { get; set; }
+            int UnSelectedImage { get; set; }
+            bool Editable { get; set; }
+        }
+
+        private IComboBoxTextEditor ComboEditor
+        {
+            get { return (IComboBoxTextEditor)this.Editor; }
         }
 
         private static readonly object EventSelectedIndexChanged = new object();
@@ -310,8 +324,8 @@ namespace GrapeCity.Win.Views
 
         public TextBoxStyle TextBoxStyle
         {
-            get { return ((ComboPlusEditorView)this.Editor).TextBoxStyle; }
-            set { ((ComboPlusEditorView)this.Editor).TextBoxStyle = value; }
+            get { return this.ComboEditor.TextBoxStyle; }
+            set { this.ComboEditor.TextBoxStyle = value; }
         }
 
         public ImageList ImageList
@@ -320,27 +334,27 @@ namespace GrapeCity.Win.Views
             set
             {
                 _listData.ImageList = value;
-                ((ComboPlusEditorView)this.Editor).ImageList = value;
+                this.ComboEditor.ImageList = value;
             }
         }
 
         public int ImageWidth
         {
-            get { return ((ComboPlusEditorView)this.Editor).ImageWidth; }
-            set { ((ComboPlusEditorView)this.Editor).ImageWidth = value; }
+            get { return this.ComboEditor.ImageWidth; }
+            set { this.ComboEditor.ImageWidth = value; }
         }
 
         public HorizontalAlignment ImageAlign
         {
-            get { return ((ComboPlusEditorView)this.Editor).ImageAlign; }
-            set { ((ComboPlusEditorView)this.Editor).ImageAlign = value; }
+            get { return this.ComboEditor.ImageAlign; }
+            set { this.ComboEditor.ImageAlign = value; }
         }
 
         /// <summary>The image index the editor shows while no item is selected.</summary>
         public int UnSelectedImageIndex
         {
-            get { return ((ComboPlusEditorView)this.Editor).UnSelectedImage; }
-            set { ((ComboPlusEditorView)this.Editor).UnSelectedImage = value; }
+            get { return this.ComboEditor.UnSelectedImage; }
+            set { this.ComboEditor.UnSelectedImage = value; }
         }
 
         public ScrollBars ScrollBars
@@ -410,7 +424,7 @@ namespace GrapeCity.Win.Views
         /// <summary>The editor takes text only in the editable styles.</summary>
         internal void UpdateInnerEditorState()
         {
-            ComboPlusEditorView editor = this.Editor as ComboPlusEditorView;
+            IComboBoxTextEditor editor = this.Editor as IComboBoxTextEditor;
             if (editor != null)
             {
                 editor.Editable = _dropDownStyle != ComboBoxStyle.DropDownList;
@@ -1046,6 +1060,73 @@ namespace GrapeCity.Win.Views
         protected virtual bool IsDropDownAutoWidth()
         {
             return ((ComboDropDown)this.DropDown).AutoWidth;
+        }
+
+        #endregion
+
+        #region Accessibility
+
+        /// <summary>
+        /// The accessible children of the combo's list (the drop-down frame's, and the control's in
+        /// the Simple style): one per item, as GcListBox's list object gives its items.
+        /// </summary>
+        internal static class ComboListFrameAccessibleObjectHelper
+        {
+            internal static int GetChildCount(ComboBaseElement element)
+            {
+                return element.ListData.Items.Count;
+            }
+
+            internal static AccessibleObject GetChild(ComboBaseElement element, int index)
+            {
+                if (index < 0 || index >= element.ListData.Items.Count)
+                {
+                    return null;
+                }
+                return new ComboListItemAccessibleObject(element, index);
+            }
+        }
+
+        /// <summary>A list item: its name is the text the combo shows for it.</summary>
+        private sealed class ComboListItemAccessibleObject : GrapeCity.Framework.Spread.InputMan.CellType.Accessibility.GcAccessibleObject
+        {
+            private readonly ComboBaseElement _element;
+            private readonly int _index;
+
+            public ComboListItemAccessibleObject(ComboBaseElement element, int index)
+                : base(element.ListData.Items.GetExistedListItem(index))
+            {
+                _element = element;
+                _index = index;
+            }
+
+            public override string Name
+            {
+                get { return _element.GetItemText(_index); }
+                set { }
+            }
+
+            public override AccessibleRole Role
+            {
+                get { return AccessibleRole.ListItem; }
+            }
+
+            public override AccessibleStates State
+            {
+                get
+                {
+                    AccessibleStates states = AccessibleStates.Selectable;
+                    if (_element.ListData.ListSelector.SelectedIndex == _index)
+                    {
+                        states |= AccessibleStates.Selected;
+                    }
+                    if (!_element.CanBeSelected(_index))
+                    {
+                        states |= AccessibleStates.Unavailable;
+                    }
+                    return states;
+                }
+            }
         }
 
         #endregion
