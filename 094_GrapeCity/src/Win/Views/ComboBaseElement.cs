@@ -81,6 +81,7 @@ namespace GrapeCity.Win.Views
             _listFrame.AssignClientControl(_listScrollableContainer);
 
             _listData.ListSelector.SelectedIndexChanged += ListSelector_SelectedIndexChanged;
+            _listController.MouseUp += ListController_MouseUp;
             this.WireEvents();
         }
 
@@ -89,6 +90,7 @@ namespace GrapeCity.Win.Views
             if (disposing)
             {
                 _listData.ListSelector.SelectedIndexChanged -= ListSelector_SelectedIndexChanged;
+                _listController.MouseUp -= ListController_MouseUp;
                 this.UnWireEvents();
                 _listController.Dispose();
                 _listFrame.Dispose();
@@ -931,6 +933,54 @@ namespace GrapeCity.Win.Views
         internal void InvalidateTriangleAboveSizeGrip()
         {
             (this.Holder as ComboDropDownDialog)?.InvalidateTriangleAboveSizeGrip();
+        }
+
+        /// <summary>
+        /// A left click released on an item of the dropped list (pressed in the list, not on its
+        /// header) closes the list with that item chosen.
+        /// </summary>
+        private void ListController_MouseUp(object sender, MouseEventArgs e)
+        {
+            if (e.Button == MouseButtons.Left && this.IsDropped && _dropDownStyle != ComboBoxStyle.Simple
+                && _listController.IsMouseLeftButttonDownHappened && !_listController.IsMouseDragStartFromHeader
+                && _listRender.WorkArea.Contains(e.Location) && _listData.ListSelector.SelectedIndex != -1)
+            {
+                this.PerformCloseUp(true);
+            }
+        }
+
+        /// <summary>While the list is dropped Up/Down move its highlight and Enter closes it with the highlighted item.</summary>
+        protected override void OnPreviewKeyDown(KeyEventArgs e, ElementMessageContext context)
+        {
+            if (this.IsDropped && !context.Handled && !e.Alt)
+            {
+                if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down)
+                {
+                    if (e.KeyCode == Keys.Up)
+                    {
+                        _listData.ListSelector.MovePrevious();
+                    }
+                    else
+                    {
+                        _listData.ListSelector.MoveNext();
+                    }
+                    context.Handled = true;
+                    return;
+                }
+                if (e.KeyCode == Keys.Return)
+                {
+                    this.PerformCloseUp(true);
+                    context.Handled = true;
+                    return;
+                }
+            }
+            base.OnPreviewKeyDown(e, context);
+        }
+
+        protected override void OnDropDownOpening(DropDownOpeningEventArgs e)
+        {
+            e.ByTouch = this.IsContainerCauseDropDownByTouch();
+            base.OnDropDownOpening(e);
         }
 
         protected override void OnDropDownClosed(EventArgs e)

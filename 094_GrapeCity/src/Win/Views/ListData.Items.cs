@@ -84,6 +84,7 @@ namespace GrapeCity.Win.Views
         internal bool IsBinding
         {
             get { return _bindingData != null && _bindingData.IsBinding; }
+            set { BindingData.IsBinding = value; }
         }
 
         public ListHeaderPane ListHeaderPane

@@ -46,6 +46,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             : base(cancel)
         {
         }
+
+        /// <summary>Whether a touch opens the drop-down (a combo lays its list out at touch scale then).</summary>
+        public bool ByTouch { get; internal set; }
     }
 
     /// <summary>Raised before a drop-down closes; setting Cancel keeps it open.</summary>
