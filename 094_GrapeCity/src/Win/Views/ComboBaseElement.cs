@@ -997,15 +997,31 @@ namespace GrapeCity.Win.Views
             base.OnDropDownClosed(e);
         }
 
-        /// <summary>A click on a drop-down list's text opens the list (not when a touch is what dropped it).</summary>
+        /// <summary>
+        /// A left press on a drop-down list's text opens or closes the list (the editor draws that
+        /// press with the list open, see ComboPlusEditorView.DrawText).
+        /// </summary>
+        protected override void OnPreviewMouseDown(MouseEventArgs e, ElementMessageContext context)
+        {
+            base.OnPreviewMouseDown(e, context);
+            if (!context.Handled && e.Button == MouseButtons.Left && _dropDownStyle == ComboBoxStyle.DropDownList
+                && context.Destination == this.Editor)
+            {
+                if (this.IsDropped)
+                {
+                    this.PerformCloseUp(false);
+                }
+                else
+                {
+                    this.PerformDropDown();
+                }
+            }
+        }
+
+        /// <summary>The release of a click that focused the editor keeps the editor's focus selection.</summary>
         internal void ProcessControlMouseUpEvent(MouseEventArgs e)
         {
-            if (e.Button == MouseButtons.Left && _dropDownStyle == ComboBoxStyle.DropDownList && !this.IsDropped
-                && !this.IsContainerCauseDropDownByTouch() && this.Editor.Bounds.Contains(e.Location))
-            {
-                this.PerformDropDown();
-            }
-            else if (this.IsEditorGetFocused())
+            if (e.Button == MouseButtons.Left && this.IsEditorGetFocused())
             {
                 this.EditorPreventMouseSelection();
             }
