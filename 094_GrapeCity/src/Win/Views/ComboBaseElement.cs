@@ -214,7 +214,9 @@ namespace GrapeCity.Win.Views
                 }
                 if (_dropDownStyle != value)
                 {
+                    bool wasSimple = _dropDownStyle == ComboBoxStyle.Simple;
                     _dropDownStyle = value;
+                    this.PlaceSimpleStyleList(wasSimple);
                     this.UpdateInnerEditorState();
                     // A drop-down list shows only an item's text: typed text no item holds goes.
                     if (value == ComboBoxStyle.DropDownList)
@@ -923,6 +925,99 @@ namespace GrapeCity.Win.Views
             int height = dropDown.Height > 0 ? dropDown.Height : this.GetAutoDropDownHeight();
             return new Size(width, height);
         }
+
+        #region Simple style
+
+        /// <summary>
+        /// In the Simple style the list is no drop-down: it stands in the element below the editor
+        /// row (GcComboBox lets the height free then) and a pick in it chooses at once.
+        /// </summary>
+        private void PlaceSimpleStyleList(bool wasSimple)
+        {
+            bool simple = _dropDownStyle == ComboBoxStyle.Simple;
+            if (simple == wasSimple)
+            {
+                return;
+            }
+            if (simple)
+            {
+                if (this.IsDropped)
+                {
+                    this.PerformCloseUp(false);
+                }
+                if (_listFrame.Parent != null)
+                {
+                    _listFrame.Parent.Children.Remove(_listFrame);
+                }
+                this.Children.Add(_listFrame);
+            }
+            else if (this.Children.Contains(_listFrame))
+            {
+                this.Children.Remove(_listFrame);
+            }
+        }
+
+        /// <summary>The editor row's height: the editor's preferred height and the border, as InputContainer measures itself.</summary>
+        private int GetEditorRowHeight()
+        {
+            return ((IArrangedElement)this.InnerEditor).GetPreferredSize(Size.Empty).Height
+                + this.Border.BorderSize.Vertical;
+        }
+
+        /// <summary>The editor row keeps the strip layout; the Simple style's list is left to OnLayout.</summary>
+        protected override Rectangle GetLayoutRectangle()
+        {
+            Rectangle rectangle = base.GetLayoutRectangle();
+            if (_dropDownStyle == ComboBoxStyle.Simple)
+            {
+                rectangle.Height = Math.Min(rectangle.Height, this.GetEditorRowHeight());
+            }
+            return rectangle;
+        }
+
+        protected override IElementFilter LayoutElementFilter
+        {
+            get { return new SimpleStyleListFilter(this, base.LayoutElementFilter); }
+        }
+
+        protected override void OnLayout(EventArgs e)
+        {
+            base.OnLayout(e);
+            if (_dropDownStyle == ComboBoxStyle.Simple)
+            {
+                Rectangle rectangle = base.GetLayoutRectangle();
+                int top = Math.Min(rectangle.Height, this.GetEditorRowHeight());
+                _listFrame.Bounds = new Rectangle(rectangle.X, rectangle.Y + top, rectangle.Width, rectangle.Height - top);
+            }
+        }
+
+        public override void PerformDropDown()
+        {
+            if (_dropDownStyle != ComboBoxStyle.Simple)
+            {
+                base.PerformDropDown();
+            }
+        }
+
+        /// <summary>Leaves the list out of the editor row's strip layout.</summary>
+        private sealed class SimpleStyleListFilter : IElementFilter
+        {
+            private readonly ComboBaseElement _owner;
+            private readonly IElementFilter _filter;
+
+            public SimpleStyleListFilter(ComboBaseElement owner, IElementFilter filter)
+            {
+                _owner = owner;
+                _filter = filter;
+            }
+
+            public bool Filter(IElement element)
+            {
+                return element == _owner._listFrame || (_filter != null && _filter.Filter(element));
+            }
+        }
+
+        #endregion
 
         /// <summary>Opens the drop-down list.</summary>
         public void Drop()
