@@ -22,10 +22,12 @@ namespace GrapeCity.Win.Views
     internal abstract partial class ComboBaseElement : InputComboContainer
     {
         /// <summary>
-        /// The combo's side of its inner editor (ComboPlusEditorView implements it): the editor's
-        /// image and style settings the element forwards, and the selection change notice.
+        /// The combo's inner editor as the element and its controls use it, whatever editor the
+        /// combo holds (ComboPlusEditorView, a text editor; the masked combo's a fields editor):
+        /// the text editor surface, the members GcComboBox and the element call on it, the image
+        /// and style settings the element forwards, and the selection change notice.
         /// </summary>
-        internal interface IComboBoxTextEditor
+        internal interface IComboBoxTextEditor : ITextEditor
         {
             void OnComboSelectedIndexChanged();
             TextBoxStyle TextBoxStyle { get; set; }
@@ -34,11 +36,15 @@ namespace GrapeCity.Win.Views
             HorizontalAlignment ImageAlign { get; set; }
             int UnSelectedImage { get; set; }
             bool Editable { get; set; }
-        }
-
-        private IComboBoxTextEditor ComboEditor
-        {
-            get { return (IComboBoxTextEditor)this.Editor; }
+            bool Focused { get; }
+            int Height { get; }
+            void Invalidate();
+            CrLfMode AcceptsCrLf { get; set; }
+            TabCharMode AcceptsTabChar { get; set; }
+            bool AutoConvert { get; set; }
+            string RecommendedValue { get; set; }
+            bool ShowRecommendedValue { get; set; }
+            void ApplyRecommendedValue();
         }
 
         private static readonly object EventSelectedIndexChanged = new object();
@@ -183,10 +189,10 @@ namespace GrapeCity.Win.Views
             get { return _listController; }
         }
 
-        /// <summary>The inner text editor (the one CreateInnerEditor made).</summary>
-        public EditorView Editor
+        /// <summary>The inner editor (the one CreateInnerEditor made).</summary>
+        public IComboBoxTextEditor Editor
         {
-            get { return this.InnerEditor as EditorView; }
+            get { return this.InnerEditor as IComboBoxTextEditor; }
         }
 
         public StatusBar StatusBar
@@ -328,8 +334,8 @@ namespace GrapeCity.Win.Views
 
         public TextBoxStyle TextBoxStyle
         {
-            get { return this.ComboEditor.TextBoxStyle; }
-            set { this.ComboEditor.TextBoxStyle = value; }
+            get { return this.Editor.TextBoxStyle; }
+            set { this.Editor.TextBoxStyle = value; }
         }
 
         public ImageList ImageList
@@ -338,27 +344,27 @@ namespace GrapeCity.Win.Views
             set
             {
                 _listData.ImageList = value;
-                this.ComboEditor.ImageList = value;
+                this.Editor.ImageList = value;
             }
         }
 
         public int ImageWidth
         {
-            get { return this.ComboEditor.ImageWidth; }
-            set { this.ComboEditor.ImageWidth = value; }
+            get { return this.Editor.ImageWidth; }
+            set { this.Editor.ImageWidth = value; }
         }
 
         public HorizontalAlignment ImageAlign
         {
-            get { return this.ComboEditor.ImageAlign; }
-            set { this.ComboEditor.ImageAlign = value; }
+            get { return this.Editor.ImageAlign; }
+            set { this.Editor.ImageAlign = value; }
         }
 
         /// <summary>The image index the editor shows while no item is selected.</summary>
         public int UnSelectedImageIndex
         {
-            get { return this.ComboEditor.UnSelectedImage; }
-            set { this.ComboEditor.UnSelectedImage = value; }
+            get { return this.Editor.UnSelectedImage; }
+            set { this.Editor.UnSelectedImage = value; }
         }
 
         public ScrollBars ScrollBars
@@ -428,7 +434,7 @@ namespace GrapeCity.Win.Views
         /// <summary>The editor takes text only in the editable styles.</summary>
         internal void UpdateInnerEditorState()
         {
-            IComboBoxTextEditor editor = this.Editor as IComboBoxTextEditor;
+            IComboBoxTextEditor editor = this.Editor;
             if (editor != null)
             {
                 editor.Editable = _dropDownStyle != ComboBoxStyle.DropDownList;
@@ -648,7 +654,7 @@ namespace GrapeCity.Win.Views
             if (_selectedIndex != index)
             {
                 _selectedIndex = index;
-                (this.Editor as IComboBoxTextEditor)?.OnComboSelectedIndexChanged();
+                this.Editor?.OnComboSelectedIndexChanged();
                 this.Editor?.Invalidate();
                 Raise(EventSelectedIndexChanged);
             }
@@ -662,7 +668,7 @@ namespace GrapeCity.Win.Views
         internal void UpdateEditorText(int index, out bool textChanged)
         {
             textChanged = false;
-            EditorView editor = this.Editor;
+            IComboBoxTextEditor editor = this.Editor;
             if (editor == null || (index == -1 && _dropDownStyle != ComboBoxStyle.DropDownList))
             {
                 return;
