@@ -35,6 +35,7 @@ namespace GrapeCity.Win.Views
             int ImageWidth { get; set; }
             HorizontalAlignment ImageAlign { get; set; }
             int UnSelectedImage { get; set; }
+            object Image { get; set; }
             bool Editable { get; set; }
             bool Focused { get; }
             int Height { get; }
@@ -654,6 +655,10 @@ namespace GrapeCity.Win.Views
             if (_selectedIndex != index)
             {
                 _selectedIndex = index;
+                if (this.Editor != null)
+                {
+                    this.Editor.Image = index == -1 ? null : _listData.Items.GetExistedListItem(index).Image;
+                }
                 this.Editor?.OnComboSelectedIndexChanged();
                 this.Editor?.Invalidate();
                 Raise(EventSelectedIndexChanged);

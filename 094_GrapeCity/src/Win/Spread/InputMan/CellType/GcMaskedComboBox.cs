@@ -1112,7 +1112,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				{
 					// WM_SETREDRAW with 0 stops painting until EndUpdate turns it back on; without
 					// a handle there is nothing to stop.
-					UnsafeNativeMethods.SendMessage(this.Handle, Win32.WM_SETREDRAW, IntPtr.Zero, IntPtr.Zero);
+					UnsafeNativeMethods.SendMessage(this.Handle, UnsafeNativeMethods.WM_SETREDRAW, IntPtr.Zero, IntPtr.Zero);
 				}
 				MaskedComboElement.ListRender.ClearScrollToCache();
 			}
@@ -1158,7 +1158,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 					}
 					// Passing -1 (nonzero) as wParam turns redraw back on; the Refresh after it
 					// paints everything that was skipped.
-					UnsafeNativeMethods.SendMessage(this.Handle, Win32.WM_SETREDRAW, new IntPtr(-1), IntPtr.Zero);
+					UnsafeNativeMethods.SendMessage(this.Handle, UnsafeNativeMethods.WM_SETREDRAW, new IntPtr(-1), IntPtr.Zero);
 					//supress flicker
 					this.Refresh();
 				}
