@@ -134,7 +134,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         }
 
         /// <summary>The flags that draw or measure a cell's text with the given alignment.</summary>
-        internal TextFormatFlags CreateGdiTextFormatFlags(CellHorizontalAlignment horizontal, CellVerticalAlignment vertical)
+        internal virtual TextFormatFlags CreateGdiTextFormatFlags(CellHorizontalAlignment horizontal, CellVerticalAlignment vertical)
         {
             TextFormatFlags flags = TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine;
             flags |= horizontal == CellHorizontalAlignment.Right ? TextFormatFlags.Right
@@ -215,8 +215,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         }
 
         /// <summary>
-        /// Paints the cell: with PaintByControl the paint helper control draws itself into the cell,
-        /// otherwise the formatted text is drawn with the cell's appearance.
+        /// Paints the cell: with PaintByControl the paint helper control draws itself into the cell
+        /// (PaintCellByControl), otherwise the formatted text is drawn with the cell's appearance
+        /// (PaintHighPerfermance). Both steps are the subclasses' to adjust (alignment, images).
         /// </summary>
         public override void PaintCell(Graphics g, Rectangle r, Appearance appearance, object value, bool isSelected, bool isLocked, float zoomFactor)
         {
@@ -225,18 +226,30 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             EditBase helper = PaintByControlInternal ? GetGcPaintHelper() : null;
             if (helper != null)
             {
-                InitialPropertyForPaint(helper, value, appearance, zoomFactor, false);
-                helper.Bounds = new Rectangle(Point.Empty, r.Size);
-                using (Bitmap bitmap = new Bitmap(r.Width, r.Height))
-                {
-                    helper.DrawToBitmap(bitmap, new Rectangle(Point.Empty, r.Size));
-                    g.DrawImage(bitmap, r.Location);
-                }
+                PaintCellByControl(helper, g, r, value, appearance, zoomFactor, true);
                 return;
             }
+            PaintHighPerfermance(g, r, appearance, value, isSelected, isLocked, zoomFactor, true);
+        }
+
+        /// <summary>The paint helper control, given the cell's appearance and value, draws itself into the cell.</summary>
+        internal virtual void PaintCellByControl(EditBase paintHelper, Graphics g, Rectangle bounds, object value, Appearance appearance, float zoomFactor, bool toscreen)
+        {
+            InitialPropertyForPaint(paintHelper, value, appearance, zoomFactor, false);
+            paintHelper.Bounds = new Rectangle(Point.Empty, bounds.Size);
+            using (Bitmap bitmap = new Bitmap(bounds.Width, bounds.Height))
+            {
+                paintHelper.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bounds.Size));
+                g.DrawImage(bitmap, bounds.Location);
+            }
+        }
+
+        /// <summary>The formatted value is drawn as text in the cell's appearance.</summary>
+        internal virtual void PaintHighPerfermance(Graphics g, Rectangle contentBounds, Appearance appearance, object value, bool isSelected, bool isLocked, float zoomFactor, bool toscreen)
+        {
             Appearance textAppearance = new Appearance(appearance.BackColor, GetPaintForeground(value, appearance.ForeColor, appearance.IsGrayscale),
                 appearance.Font, appearance.HorizontalAlignment, appearance.VerticalAlignment);
-            base.PaintCell(g, r, textAppearance, value, isSelected, isLocked, zoomFactor);
+            base.PaintCell(g, contentBounds, textAppearance, value, isSelected, isLocked, zoomFactor);
         }
 
         public override bool Equals(object obj)
