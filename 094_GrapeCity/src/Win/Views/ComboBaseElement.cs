@@ -240,27 +240,24 @@ namespace GrapeCity.Win.Views
         public int MaxDropDownItems
         {
             get { return _maxDropDownItems; }
-            set
-            {
-                if (value < 1)
-                {
-                    throw new ArgumentOutOfRangeException("MaxDropDownItems", SR.GetString("ArgumentOutOfRangeException.InvalidLowBoundArgument", "MaxDropDownItems", value, 1));
-                }
-                _maxDropDownItems = value;
-            }
+            set { _maxDropDownItems = value; }
         }
 
-        /// <summary>The drop-down list's height limit in pixels; -1 (the default) sets none.</summary>
+        /// <summary>
+        /// The drop-down list's height limit in pixels, checked as GcComboBoxCellType checks it
+        /// (negative refused, above 32767 clamped); until one is set (or after Reset) there is
+        /// none, read as -1.
+        /// </summary>
         public int DropDownMaxHeight
         {
             get { return _dropDownMaxHeight; }
             set
             {
-                if (value < -1)
+                if (value < 0)
                 {
-                    throw new ArgumentOutOfRangeException("DropDownMaxHeight", SR.GetString("ArgumentOutOfRangeException.InvalidLowBoundArgument", "DropDownMaxHeight", value, -1));
+                    throw new ArgumentOutOfRangeException("DropDownMaxHeight", SR.GetString("ArgumentOutOfRangeException.InvalidLowBoundArgument", "DropDownMaxHeight", value, 0));
                 }
-                _dropDownMaxHeight = value;
+                _dropDownMaxHeight = Math.Min(value, 32767);
             }
         }
 
