@@ -76,6 +76,7 @@ namespace GrapeCity.Win.Views
         private int _matchedIndexForTextChanged = -1;
         private int _setPropertyCount;
         private bool _isSelectingByUIOperation;
+        private bool _settingListSelection;
 
         protected ComboBaseElement()
         {
@@ -641,13 +642,21 @@ namespace GrapeCity.Win.Views
         internal void SetSelectedIndexInternally(int index)
         {
             ListSelectionIterator selector = _listData.ListSelector;
-            if (index == -1)
+            _settingListSelection = true;
+            try
             {
-                selector.ClearSelected();
+                if (index == -1)
+                {
+                    selector.ClearSelected();
+                }
+                else if (selector.SelectedIndex != index)
+                {
+                    selector.SetSelectedByCode(index, true);
+                }
             }
-            else if (selector.SelectedIndex != index)
+            finally
             {
-                selector.SetSelectedByCode(index, true);
+                _settingListSelection = false;
             }
             if (_selectedIndex != index)
             {
@@ -707,8 +716,8 @@ namespace GrapeCity.Win.Views
         {
             Raise(EventListSelectedItemIndexChanged);
             // While dropped the highlight moves without choosing; a pick in the Simple style's
-            // always-shown list chooses at once.
-            if (_dropDownStyle == ComboBoxStyle.Simple)
+            // always-shown list chooses at once (not the element's own setting of the list).
+            if (_dropDownStyle == ComboBoxStyle.Simple && !_settingListSelection)
             {
                 this.SelectListItemByUI(_listData.ListSelector.SelectedIndex);
             }
@@ -745,6 +754,13 @@ namespace GrapeCity.Win.Views
                 return;
             }
             string text = this.Editor.Text;
+            // The item the last auto-complete match chose stays chosen while the text is its text.
+            if (_matchedIndexForTextChanged != -1 && _matchedIndexForTextChanged < _listData.Items.Count
+                && GetItemText(_matchedIndexForTextChanged) == text)
+            {
+                this.SetSelectedIndexInternally(_matchedIndexForTextChanged);
+                return;
+            }
             if (this.ShouldPerformAutoSelectWhenEditorTextChangedForDropDownStyle())
             {
                 int index = this.FindFirstMatchedAndCanBeSelectedIndex(text);
@@ -1078,6 +1094,29 @@ namespace GrapeCity.Win.Views
                 }
             }
             base.OnPreviewKeyDown(e, context);
+        }
+
+        /// <summary>The list opens on the selected item (a highlight left by a list closed without choosing is dropped).</summary>
+        protected override void SyncDataBeforeShowFrame(bool needSyncData)
+        {
+            base.SyncDataBeforeShowFrame(needSyncData);
+            if (!needSyncData)
+            {
+                return;
+            }
+            ListSelectionIterator selector = _listData.ListSelector;
+            if (_selectedIndex == -1)
+            {
+                selector.ClearSelected();
+            }
+            else
+            {
+                if (selector.SelectedIndex != _selectedIndex)
+                {
+                    selector.SetSelectedByCode(_selectedIndex, true);
+                }
+                _listRender.ScrollToTop(_selectedIndex);
+            }
         }
 
         protected override void OnDropDownOpening(DropDownOpeningEventArgs e)
