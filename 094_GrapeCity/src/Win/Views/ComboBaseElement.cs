@@ -787,14 +787,23 @@ namespace GrapeCity.Win.Views
 
         #region Auto filter
 
-        /// <summary>Typed or pasted text filters the list by its prefix while the filter is on.</summary>
+        /// <summary>
+        /// Typed or pasted text filters the list by its prefix while the filter is on; a text
+        /// grown longer than the prefix narrows it only where IsSupportAutoFilterWhenTextLonger
+        /// allows (a shorter one always widens it again).
+        /// </summary>
         internal void ProcessUIInputForFilter()
         {
-            if (!this.AutoFilter.Enabled || !this.IsSupportAutoFilterWhenTextLonger())
+            if (!this.AutoFilter.Enabled)
             {
                 return;
             }
-            this.SetAutoFilterPrefix(this.Editor.Text);
+            string text = this.Editor.Text;
+            if (text.Length > this.AutoFilter.Prefix.Length && !this.IsSupportAutoFilterWhenTextLonger())
+            {
+                return;
+            }
+            this.SetAutoFilterPrefix(text);
         }
 
         /// <summary>Ends a running auto filter: every item shows again.</summary>
