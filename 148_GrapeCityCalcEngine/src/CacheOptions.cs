@@ -33,9 +33,6 @@ namespace GrapeCity.CalcEngine
 
 		Off = None,
 
-		// The context's initial setting (its field left at 0): caching off.
-		Default = None,
-
 		// The spreadsheet engine (154) names the two bits of Aggressive: ranges cached (On) and their values too.
 		Range = On,
 		RangeValue = 0x2,

@@ -244,21 +244,6 @@ namespace GrapeCity.CalcEngine
             return sum;
         }
 
-        /// <summary>The smallest and largest value; NaN values are skipped, and both are NaN when none is left.</summary>
-        internal static void MinMax(double[] values, out double min, out double max)
-        {
-            min = max = double.NaN;
-            foreach (var v in values)
-            {
-                if (double.IsNaN(v))
-                    continue;
-                if (double.IsNaN(min) || v < min)
-                    min = v;
-                if (double.IsNaN(max) || v > max)
-                    max = v;
-            }
-        }
-
         internal static double Max(double[] values)
         {
             MinMax(values, out _, out double max);
@@ -533,25 +518,6 @@ namespace GrapeCity.CalcEngine
             return length == text.Length && length > 0;
         }
 
-        /// <summary>
-        /// A cell's value as a number: numeric types as they are, a date as its serial in the given date
-        /// system, a time as days. Text, logicals, errors and null are no numbers.
-        /// </summary>
-        internal static bool TryConvertToNumber(this object value, bool date1904, bool excelDateTimeCompatible, out double result)
-        {
-            switch (value)
-            {
-                case DateTime date:
-                    result = date.ToNumber(date1904, excelDateTimeCompatible);
-                    return true;
-                case TimeSpan time:
-                    result = time.ToNumber();
-                    return true;
-            }
-            bool isNumber = IsNumericValue(value);
-            result = isNumber ? Convert.ToDouble(value, CultureInfo.InvariantCulture) : 0;
-            return isNumber;
-        }
 
         internal static bool TryConvertToNumber(object value, out double result) => TryConvertToNumber(value, false, false, out result);
 

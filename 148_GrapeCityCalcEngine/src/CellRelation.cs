@@ -29,7 +29,6 @@ namespace GrapeCity.CalcEngine
     RelativeColumnAndAbsoluteRow = ColumnRelative,
     AbsoluteRow = ColumnRelative,
     AbsoluteColumn = RowRelative,
-    Default = Absolute,
     // UIHelper.GetAddress: the '$' form, and the zero-based one (relative to cell 0,0: no '$').
     AbsolouteInformation = Absolute,
     ZeroBased = Relative,

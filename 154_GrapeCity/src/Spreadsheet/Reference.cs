@@ -161,26 +161,6 @@ namespace GrapeCity.Spreadsheet
 
 		public void Union(int row, int column, int row2, int column2) => Union(new Reference(row, column, row2, column2));
 
-		/// <summary>
-		/// Whether this block and other make one block together (one holds the other, or they have the same rows and
-		/// overlap or touch in columns, or the same columns and overlap or touch in rows); merged is that block.
-		/// </summary>
-		public bool TryMerge(ref Reference other, out Reference merged)
-		{
-			merged = this;
-			if (IsEmpty() || other.IsEmpty())
-				return false;
-			if (Contains(ref other))
-				return true;
-			if ((_row == other._row && _row2 == other._row2 && _column <= other._column2 + 1 && other._column <= _column2 + 1)
-				|| (_column == other._column && _column2 == other._column2 && _row <= other._row2 + 1 && other._row <= _row2 + 1)
-				|| other.Contains(ref merged))
-			{
-				merged.Union(ref other);
-				return true;
-			}
-			return false;
-		}
 
 		/// <summary>Raises maxRow and maxColumn to this block's last row and column where they are lower.</summary>
 		public void MaximizeRange(ref int maxRow, ref int maxColumn)
@@ -245,8 +225,6 @@ namespace GrapeCity.Spreadsheet
 			return result;
 		}
 
-		/// <summary>Moves this block by the given rows and columns (as Offset).</summary>
-		public void TranslateTo(int rows, int columns) => Offset(rows, columns);
 
 		/// <summary>
 		/// The block a transposed paste gives: its place relative to the source corner (row, column)
@@ -274,28 +252,6 @@ namespace GrapeCity.Spreadsheet
 			return false;
 		}
 
-		/// <summary>
-		/// Joins this block and other into one block when together they fill a rectangle: one holds
-		/// the other, or they share their columns with touching or overlapping rows, or share their
-		/// rows with touching or overlapping columns.
-		/// </summary>
-		public bool TryMerge(ref Reference other, out Reference merged)
-		{
-			merged = Empty;
-			if (IsEmpty() || other.IsEmpty())
-				return false;
-			if (Contains(ref other))
-				merged = this;
-			else if (other.Contains(ref this))
-				merged = other;
-			else if (_column == other._column && _column2 == other._column2 && _row <= other._row2 + 1 && other._row <= _row2 + 1)
-				merged = new Reference(Math.Min(_row, other._row), _column, Math.Max(_row2, other._row2), _column2);
-			else if (_row == other._row && _row2 == other._row2 && _column <= other._column2 + 1 && other._column <= _column2 + 1)
-				merged = new Reference(_row, Math.Min(_column, other._column), _row2, Math.Max(_column2, other._column2));
-			else
-				return false;
-			return true;
-		}
 
 		/// <summary>The formula engine's absolute reference to the same block.</summary>
 		public static explicit operator RangeReference(Reference reference) => new RangeReference(reference._row, reference._column, reference._row2, reference._column2);
