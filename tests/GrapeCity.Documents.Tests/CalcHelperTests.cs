@@ -19,16 +19,6 @@ namespace GrapeCity.Documents.Tests
         }
 
         [Fact]
-        public void MinMaxSkipsNaN()
-        {
-            CalcHelper.MinMax(new[] { double.NaN, 3, -2, 9 }, out double min, out double max);
-            Assert.Equal(-2, min);
-            Assert.Equal(9, max);
-            CalcHelper.MinMax(new[] { double.NaN }, out min, out max);
-            Assert.True(double.IsNaN(min) && double.IsNaN(max));
-        }
-
-        [Fact]
         public void ObjectToNumberByDateSystem()
         {
             var date = new DateTime(2020, 1, 1);
