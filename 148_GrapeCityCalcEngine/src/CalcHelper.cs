@@ -40,10 +40,33 @@ namespace GrapeCity.CalcEngine
             return ToNumber(new DateTime(ticks), false, excelDateTimeCompatible);
         }
 
+        /// <summary>A date's serial in the 1900 date system (what a value read without a context gives).</summary>
+        internal static double ToNumber(this DateTime date) => ToNumber(date, false, false);
+
         internal static double ToNumber(this TimeSpan time)
         {
             return time.Ticks / (double)TimeSpan.TicksPerDay;
         }
+
+        /// <summary>
+        /// The least and greatest of values (NaN entries are passed over); no values give
+        /// double.MaxValue and double.MinValue.
+        /// </summary>
+        internal static void MinMax(double[] values, out double min, out double max)
+        {
+            min = double.MaxValue;
+            max = double.MinValue;
+            for (int i = 0; i < values.Length; i++)
+            {
+                if (values[i] < min) min = values[i];
+                if (values[i] > max) max = values[i];
+            }
+        }
+
+        /// <summary>
+        /// The leading digits of a millisecond count (0 to 999), e.g. 987 to 2 digits gives 98.
+        /// </summary>
+        internal static double TruncateToDigits(this double milliseconds, int digits) => Math.Floor(milliseconds / Math.Pow(10, 3 - digits));
 
         internal static DateTime ToDate(this double serial, bool date1904, bool excelDateTimeCompatible)
         {
@@ -104,7 +127,7 @@ namespace GrapeCity.CalcEngine
         /// <summary>
         /// The date of a serial, when the serial is a valid date of the date system.
         /// </summary>
-        internal static bool TryToDate(double serial, bool date1904, bool excelDateTimeCompatible, out DateTime date)
+        internal static bool TryToDate(this double serial, bool date1904, bool excelDateTimeCompatible, out DateTime date)
         {
             if (!IsDateValid(serial, date1904, excelDateTimeCompatible))
             {
@@ -220,6 +243,53 @@ namespace GrapeCity.CalcEngine
                 sum += v;
             return sum;
         }
+
+        internal static double Max(double[] values)
+        {
+            MinMax(values, out _, out double max);
+            return max;
+        }
+
+        internal static double Median(double[] values) => Percentile(values, 0.5, false);
+
+        /// <summary>
+        /// The k-th percentile of the values (in any order), interpolated between the two nearest ranks as
+        /// PERCENTILE.INC (rank k(n-1)) or, with exclusive, PERCENTILE.EXC (rank k(n+1)-1) does; NaN when
+        /// the rank falls outside the values.
+        /// </summary>
+        internal static double Percentile(double[] values, double k, bool exclusive)
+        {
+            int n = values.Length;
+            double rank = exclusive ? k * (n + 1) - 1 : k * (n - 1);
+            if (n == 0 || rank < 0 || rank > n - 1)
+                return double.NaN;
+            var sorted = (double[])values.Clone();
+            Array.Sort(sorted);
+            int lower = (int)Math.Floor(rank);
+            double fraction = rank - lower;
+            return lower + 1 < n ? sorted[lower] + fraction * (sorted[lower + 1] - sorted[lower]) : sorted[lower];
+        }
+
+        /// <summary>A number of a CLR numeric type (logicals, dates and text are not).</summary>
+        internal static bool IsNumericValue(object value)
+        {
+            switch (value)
+            {
+                case double _: case float _: case decimal _: case long _: case int _: case short _: case sbyte _:
+                case ulong _: case uint _: case ushort _: case byte _:
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>The year and month of a date serial.</summary>
+        internal static Tuple<int, int> ToMonth(double serial, bool date1904, bool excelDateTimeCompatible)
+        {
+            var date = serial.ToDate(date1904, excelDateTimeCompatible);
+            return Tuple.Create(date.Year, date.Month);
+        }
+
+        internal static int ToYear(double serial, bool date1904, bool excelDateTimeCompatible) => serial.ToDate(date1904, excelDateTimeCompatible).Year;
 
         /// <summary>The sum of the first count values (a buffer's used part).</summary>
         internal static double Sum(double[] values, int count)
@@ -419,11 +489,37 @@ namespace GrapeCity.CalcEngine
             return result;
         }
 
+        /// <summary>
+        /// The number of a cell value: numbers as they are, dates as serials of the date system,
+        /// times as days; other values (text, logical, errors, objects) give false.
+        /// </summary>
+        internal static bool TryConvertToNumber(this object value, bool date1904, bool excelDateTimeCompatible, out double result)
+        {
+            switch (value)
+            {
+                case DateTime date:
+                    result = date.ToNumber(date1904, excelDateTimeCompatible);
+                    return true;
+                case TimeSpan time:
+                    result = time.ToNumber();
+                    return true;
+                case sbyte _: case byte _: case short _: case ushort _: case int _: case uint _:
+                case long _: case ulong _: case float _: case double _: case decimal _:
+                    result = Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
+                    return true;
+            }
+            result = 0;
+            return false;
+        }
+
         internal static bool TryConvertToNumber(string text, int radix, out double result)
         {
             result = StringToLong(text, radix, out int length);
             return length == text.Length && length > 0;
         }
+
+
+        internal static bool TryConvertToNumber(object value, out double result) => TryConvertToNumber(value, false, false, out result);
 
         /// <summary>
         /// Writes value in radix, upper case, left-padded with zeros to places digits.

@@ -39,15 +39,23 @@ namespace GrapeCity.CalcEngine
         public CellValue(bool value) : this() => SetValue(value);
         public CellValue(CalcError value) : this() => SetValue(value);
         public CellValue(DateTime value) : this() => SetValue(value);
+        public CellValue(TimeSpan value) : this() => SetValue(value);
 
         public ValueType Type => _valueType;
         internal ValueType ValueType => _valueType;
         internal double Number => _number;
         internal CalcError Error => _error;
         internal string Text => _text;
+        internal ValueType Type2 => _valueType;
+        internal bool Logical => _boolean;
         internal DateTime DateTime => _date;
         internal TimeSpan TimeSpan => _timeSpan;
-        internal bool Logical => _boolean;
+
+        /// <summary>The value as an object (<see cref="GetValue"/>).</summary>
+        internal object Box() => GetValue();
+
+        /// <summary>An xsd:boolean as stored in the file ("1"/"true" or "0"/"false").</summary>
+        internal static bool BooleanStringToValue(string value) => value == "1" || value == "true";
 
         internal bool IsValid() => _valueType != InvalidType;
 
@@ -270,6 +278,9 @@ namespace GrapeCity.CalcEngine
         }
 
         public override string ToString() => GetValue()?.ToString() ?? string.Empty;
+
+        /// <summary>Same value type and same value (text compared with case).</summary>
+        internal bool Equals(ref CellValue other) => _valueType == other._valueType && new EvaluationComparer(null, false).Equals(this, other);
 
         /// <summary>
         /// Compares cell values as lookups do: by type and value, numbers, dates and times by their

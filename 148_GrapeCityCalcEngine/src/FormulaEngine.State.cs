@@ -65,6 +65,7 @@ namespace GrapeCity.CalcEngine
         internal _ICalcEngineLanguagePackage _invariantLanguagePackage;
 
         internal bool _isA1Reference = true;
+        public bool IsA1Reference { get => _isA1Reference; set => _isA1Reference = value; }
         internal bool _enableDynamicArray;
         internal bool _enableFieldValue;
         internal bool _allowTableFunction;
@@ -79,10 +80,10 @@ namespace GrapeCity.CalcEngine
         private IReferenceSource _referenceSource;
         private int _contextRow;
         private int _contextColumn;
-        private ContextState[] _contextStack = new ContextState[4];
-        private int _contextDepth;
+        internal ContextState[] _contextStack = new ContextState[4];
+        internal int _contextDepth;
 
-        private struct ContextState
+        internal struct ContextState
         {
             internal IReferenceSource Source;
             internal int Row;
@@ -139,9 +140,10 @@ namespace GrapeCity.CalcEngine
         internal int ColumnCount => _referenceSource?.ColumnCount ?? 0;
 
         /// <summary>
-        /// Makes source and cell the context until the matching <see cref="ExitContext"/>.
+        /// Makes source and cell the context until the matching <see cref="ExitContext"/>. The cell defaults to the
+        /// first row or column (154's callers that leave them out set ContextRow/ContextColumn afterwards).
         /// </summary>
-        public void EnterContext(IReferenceSource source, int row, int column)
+        public void EnterContext(IReferenceSource source, int row = 0, int column = 0)
         {
             EnterContext(source, row, column, _isA1Reference);
         }
@@ -188,6 +190,22 @@ namespace GrapeCity.CalcEngine
 
         public bool IsExporting { get; set; }
 
+        /// <summary>
+        /// Turns on <see cref="IsExporting"/> while the formulas of source are unparsed for a file; gives the previous
+        /// setting, which <see cref="StopExportProcessing"/> puts back.
+        /// </summary>
+        internal bool StartExportProcessing(IReferenceSource source)
+        {
+            bool old = IsExporting;
+            IsExporting = true;
+            return old;
+        }
+
+        internal void StopExportProcessing(bool oldExportProcessing)
+        {
+            IsExporting = oldExportProcessing;
+        }
+
         internal bool IsRequireExchangeableFormula { get; set; }
 
         internal bool IsRequiredFullSyntax { get; set; }
@@ -199,6 +217,21 @@ namespace GrapeCity.CalcEngine
         internal bool IsColumnFooterExported { get; set; }
 
         internal bool IsProcessingDefinedName { get; set; }
+
+        // The defined name whose formula is being parsed (null for a name not made yet).
+        internal IDefinedName _processingDefineNameObj;
+
+        internal void StartProcessingDefinedName(IDefinedName definedName)
+        {
+            IsProcessingDefinedName = true;
+            _processingDefineNameObj = definedName;
+        }
+
+        internal void StopProcessingDefinedName()
+        {
+            IsProcessingDefinedName = false;
+            _processingDefineNameObj = null;
+        }
 
         internal bool IsUnsupportedWorkbookDefinedName { get; set; }
 
