@@ -49,5 +49,31 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             double.TryParse(value.Substring(0, end), NumberStyles.Float, CultureInfo.InvariantCulture, out double number);
             return number;
         }
+
+        /// <summary>
+        /// A VML fraction value (the image data's gain): "NNNf" in 65535ths, as the blacklevel next
+        /// to it is read, else a plain number.
+        /// </summary>
+        internal static double ParseDoubleIn6553Fraction(string text)
+        {
+            int last = text.Length - 1;
+            if (text[last] == 'f')
+                return int.Parse(text.Substring(0, last), CultureInfo.InvariantCulture) / 65535d;
+            return double.Parse(text, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The cell an A1 text names (a selection's activeCell, "B3"): row and column; both stay as
+        /// they were when the text is no reference.
+        /// </summary>
+        internal static void ParseCellReference(string text, ref int row, ref int column)
+        {
+            var reference = new GrapeCity.CalcEngine.RangeReference();
+            if (GrapeCity.CalcEngine.FormulaEngine.TryParseA1Reference(text, 0, 0, ref reference))
+            {
+                row = reference.Row;
+                column = reference.Column;
+            }
+        }
     }
 }
