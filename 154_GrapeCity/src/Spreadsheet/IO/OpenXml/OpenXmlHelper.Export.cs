@@ -34,6 +34,17 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             }
         }
 
+        /// <summary>The name ParseDisplayBlanksAs reads back (gap, span, zero).</summary>
+        internal static string Unparse(DisplayBlanksAs value)
+        {
+            switch (value)
+            {
+                case DisplayBlanksAs.NotPlotted: return "gap";
+                case DisplayBlanksAs.Interpolated: return "span";
+                default: return "zero";
+            }
+        }
+
         /// <summary>
         /// A VML style value such as "39.75pt" (the length characters of text from startIndex): the
         /// number, and in unit the letters after it ("pt", "in"; empty when there are none). A value
@@ -74,6 +85,29 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                 row = reference.Row;
                 column = reference.Column;
             }
+        }
+
+        /// <summary>ST_TileFlipMode names in GrapeCity.Drawing.TileFlipMode order (as ImageBrush reads a:tile's flip).</summary>
+        internal static readonly string[] TileFlipMode_Texts = { "none", "x", "y", "xy" };
+
+        /// <summary>
+        /// The flip attribute the reader is on; -1 (the brushes' unspecified mode) for a name not
+        /// among them.
+        /// </summary>
+        internal static GrapeCity.Drawing.TileFlipMode GetTileFlipMode(System.Xml.XmlReader reader)
+        {
+            return (GrapeCity.Drawing.TileFlipMode)System.Array.IndexOf(TileFlipMode_Texts, reader.Value);
+        }
+
+        /// <summary>
+        /// A reader over an XML stream with the package readers' settings, on its root element (as
+        /// PackagePartReaderBase.GetReader does for a part).
+        /// </summary>
+        internal static System.Xml.XmlReader GetReader(System.IO.Stream stream)
+        {
+            var reader = System.Xml.XmlReader.Create(stream, Readers.PackagePartReaderBase.GetXmlReaderSettings(true));
+            reader.MoveToContent();
+            return reader;
         }
     }
 }
