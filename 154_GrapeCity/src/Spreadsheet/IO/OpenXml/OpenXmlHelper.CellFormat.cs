@@ -277,6 +277,64 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             }
         }
 
+        /// <summary>
+        /// Writes the font's set parts as a localName element (rPr of a run, font of the styles
+        /// part), the children ReadFont reads, the font name under nameElement (rFont or name): a
+        /// boolean part as an element with val="0" only when off.
+        /// </summary>
+        internal static void WriteFontData(XmlWriter writer, ExportContext context, string localName, string nameElement, ref Font font)
+        {
+            var culture = CultureInfo.InvariantCulture;
+            writer.WriteStartElement(localName);
+            WriteFontFlag(writer, "b", font.IsSet(FontAttributes.Bold), font.Bold);
+            WriteFontFlag(writer, "i", font.IsSet(FontAttributes.Italic), font.Italic);
+            WriteFontFlag(writer, "strike", font.IsSet(FontAttributes.Strikethrough), font.Strikethrough);
+            WriteFontFlag(writer, "condense", font.IsSet(FontAttributes.Condense), font.Condense);
+            WriteFontFlag(writer, "extend", font.IsSet(FontAttributes.Extend), font.Extend);
+            WriteFontFlag(writer, "outline", font.IsSet(FontAttributes.Outline), font.Outline);
+            WriteFontFlag(writer, "shadow", font.IsSet(FontAttributes.Shadow), font.Shadow);
+            if (font.IsSet(FontAttributes.Underline))
+                writer.WritePropertyWithVal("u", UnparseUnderline(font.Underline), null);
+            if (font.IsSet(FontAttributes.VerticalAlign))
+                writer.WritePropertyWithVal("vertAlign", font.VerticalAlign == VerticalTextAlignment.Superscript ? "superscript" : font.VerticalAlign == VerticalTextAlignment.Subscript ? "subscript" : "baseline", null);
+            if (font.IsSet(FontAttributes.Size))
+                writer.WritePropertyWithVal("sz", font.Size.ToString(culture), null);
+            if (font.IsSet(FontAttributes.Color))
+                writer.WriteCT_Color(context, "color", font.Color);
+            if (font.IsSet(FontAttributes.Name))
+                writer.WritePropertyWithVal(nameElement, font.Name, null);
+            if (font.IsSet(FontAttributes.Family))
+                writer.WritePropertyWithVal("family", ((int)font.Family).ToString(culture), null);
+            if (font.IsSet(FontAttributes.CharSet))
+                writer.WritePropertyWithVal("charset", ((int)font.CharSet).ToString(culture), null);
+            if (font.IsSet(FontAttributes.ThemeFont) && font.ThemeFont != ThemeFont.None)
+                writer.WritePropertyWithVal("scheme", font.ThemeFont == ThemeFont.Major ? "major" : "minor", null);
+            writer.WriteEndElement();
+        }
+
+        private static void WriteFontFlag(XmlWriter writer, string localName, bool isSet, bool value)
+        {
+            if (!isSet)
+                return;
+            writer.WriteStartElement(localName);
+            if (!value)
+                writer.WriteAttributeString("val", "0");
+            writer.WriteEndElement();
+        }
+
+        /// <summary>The ST_UnderlineValues name of a style (ParseUnderline's names back).</summary>
+        internal static string UnparseUnderline(UnderlineStyle value)
+        {
+            switch (value)
+            {
+                case UnderlineStyle.Single: return "single";
+                case UnderlineStyle.Double: return "double";
+                case UnderlineStyle.SingleAccounting: return "singleAccounting";
+                case UnderlineStyle.DoubleAccounting: return "doubleAccounting";
+                default: return "none";
+            }
+        }
+
         /// <summary>ST_UnderlineValues; single when absent.</summary>
         internal static UnderlineStyle ParseUnderline(string value)
         {
