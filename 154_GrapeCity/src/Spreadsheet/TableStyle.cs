@@ -230,7 +230,7 @@ namespace GrapeCity.Spreadsheet
                             {
                                 var table = (SpreadsheetPivotTable)pivotTable;
                                 table.TableStyleInternal = (TableStyle)book.DefaultPivotTableStyle;
-                                if (undo) table.NotifyUI(recalc: false);
+                                if (undo) table.NotifyUI(notifyCalcEngine: false);
                             }
                         }
                     }
