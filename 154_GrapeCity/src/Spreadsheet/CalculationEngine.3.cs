@@ -338,9 +338,9 @@ namespace GrapeCity.Spreadsheet
                 // A key of -1 starts the scan at the first non-empty column.
                 int nextColumnIndex = -1;
                 long key = dataStorage.NextNonEmptyQuickAccessKey(
-                    quickAccessKey: nextColumnIndex,
-                    column: out ColumnData columnData,
-                    startOfNextColumn: out nextColumnIndex);
+                    nextColumnIndex,
+                    out ColumnData columnData,
+                    out nextColumnIndex);
 
                 int lastColumn = worksheet.ColumnCount - 1;
                 int rowIndex = 0;
@@ -399,9 +399,9 @@ namespace GrapeCity.Spreadsheet
                     }
 
                     key = dataStorage.NextNonEmptyQuickAccessKey(
-                        quickAccessKey: key,
-                        column: out columnData,
-                        startOfNextColumn: out nextColumnIndex);
+                        key,
+                        out columnData,
+                        out nextColumnIndex);
                 }
             }
         }

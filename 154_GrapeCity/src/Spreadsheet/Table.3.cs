@@ -429,8 +429,8 @@ namespace GrapeCity.Spreadsheet
                                     // It must be restored right after.
                                     ws._rowCount = oldRowCount + 1;
                                     wss.Copy(oldTotleRow, oriColumn, wss, oldRowCount, oriColumn, 1, collen);
-                                    wss.Move(newTotleRow, oriColumn, newTotleRow + 1, oriColumn, oldTotleRow - newTotleRow, collen);
-                                    wss.Move(oldRowCount, oriColumn, newTotleRow, oriColumn, 1, collen);
+                                    wss.Move(newTotleRow, oriColumn, newTotleRow + 1, oriColumn, oldTotleRow - newTotleRow, collen, Worksheet.CopyType.General);
+                                    wss.Move(oldRowCount, oriColumn, newTotleRow, oriColumn, 1, collen, Worksheet.CopyType.General);
                                     ws._rowCount = oldRowCount;
                                 }
                             }
