@@ -706,7 +706,7 @@ namespace GrapeCity.Spreadsheet
                     if (isExternalVariable)
                       adjustData.AddDependentDefinedName(externalVariable);
                     else
-                      adjustData.AddDependentCells(worksheet, i2, contextColumn, endRow2, contextColumn, worksheet.GetFormula(i2, contextColumn, false, false), CalcCore.FormulaType.Normal);
+                      adjustData.AddDependentCells(worksheet, i2, contextColumn, endRow2, contextColumn, worksheet.GetFormula(i2, contextColumn, false, false), CalcCore.FormulaType.Formula);
                   }
                   if (isExternalVariable)
                   {
@@ -813,14 +813,14 @@ namespace GrapeCity.Spreadsheet
                     if (adjustData.IsTrackingDependentCells && (expr._exprFlags & DependentTrackingExpressionFlags) != 0)
                     {
                       var formulaType = expr.FormulaType;
-                      if (formulaType <= CalcCore.FormulaType.Array)
+                      if (formulaType <= CalcCore.FormulaType.ArrayFormula)
                       {
                         var range = ((ArrayFormulaExpression)expr).Range;
                         if (i2 == range.Row && contextColumn == range.Column)
                           adjustData.AddDependentCells(ws, i2, contextColumn, range.Row2, range.Column2, ws.GetFormula(i2, contextColumn, false, false), formulaType);
                       }
                       else
-                        adjustData.AddDependentCells(ws, i2, contextColumn, endRow2, contextColumn, ws.GetFormula(i2, contextColumn, false, false), CalcCore.FormulaType.Normal);
+                        adjustData.AddDependentCells(ws, i2, contextColumn, endRow2, contextColumn, ws.GetFormula(i2, contextColumn, false, false), CalcCore.FormulaType.Formula);
                     }
                   }
                   else
@@ -873,14 +873,14 @@ namespace GrapeCity.Spreadsheet
                   else
                   {
                     var formulaType = expr.FormulaType;
-                    if (formulaType <= CalcCore.FormulaType.Array)
+                    if (formulaType <= CalcCore.FormulaType.ArrayFormula)
                     {
                       var range = ((ArrayFormulaExpression)expr).Range;
                       if (i2 == range.Row && contextColumn == range.Column)
                         adjustData.AddDependentCells(ws, i2, contextColumn, range.Row2, range.Column2, ws.GetFormula(i2, contextColumn, false, false), formulaType);
                       break;
                     }
-                    adjustData.AddDependentCells(ws, i2, contextColumn, endRow2, contextColumn, ws.GetFormula(i2, contextColumn, false, false), CalcCore.FormulaType.Normal);
+                    adjustData.AddDependentCells(ws, i2, contextColumn, endRow2, contextColumn, ws.GetFormula(i2, contextColumn, false, false), CalcCore.FormulaType.Formula);
                   }
                 }
                 else if (expr.IsArrayFormula())

@@ -527,7 +527,7 @@ namespace GrapeCity.Spreadsheet
                 int column = container.GetColumnIndex();
                 Expression formula = expressionRange.Expression;
                 FormulaType formulaType = formula.FormulaType;
-                if (formulaType <= FormulaType.Array) //Array Formula
+                if (formulaType <= FormulaType.ArrayFormula) //Array Formula
                 {
                     Reference r = ((ArrayFormulaExpression)formula).Range;
                     if (column == r.Column)

@@ -1092,7 +1092,7 @@ namespace GrapeCity.Spreadsheet.Conditional
                                 // Sheet references in copied rule formulas are pointed at the
                                 // copy; defined-name formulas are then retargeted too.
                                 expr = CalculationEngine.RetargetReferenceSource(expr, _worksheet, targetSheet, destEngine, false, sourceWorksheets, copiedWorksheets);
-                                if (expr != null && (expr._exprFlags & ExpressionFlags.DefinedName) != 0)
+                                if (expr != null && expr.IsDefinedNameExpression)
                                     expr = CalculationEngine.RetargetDefinedNameExpression(expr, originSheet, targetSheet, destEngine, false, false, false, null, null);
 
                                 if (oldExpr != expr)
@@ -2269,7 +2269,7 @@ namespace GrapeCity.Spreadsheet.Conditional
                                     var expr = _item.GetExpression(j);
                                     var oldExpr = expr;
 
-                                    if (expr != null && (expr._exprFlags & ExpressionFlags.DefinedName) != 0)
+                                    if (expr != null && expr.IsDefinedNameExpression)
                                     {
                                         CalculationEngine.CopyDefinedName(expr, sheet, targetSheet, engineTmp, sheet._workbook != targetSheet._workbook, true);
                                         expr = CalculationEngine.RetargetDefinedNameExpression(expr, sheet, targetSheet, engineTmp, false, false, true, null);
@@ -2745,7 +2745,7 @@ namespace GrapeCity.Spreadsheet.Conditional
                                     var expr = tmp_2.GetExpression(j3);
                                     var oldExpr = expr;
 
-                                    if (expr != null && (expr._exprFlags & ExpressionFlags.DefinedName) != 0)
+                                    if (expr != null && expr.IsDefinedNameExpression)
                                     {
                                         // Defined names used by the moved rules are copied to the
                                         // target workbook and the expressions retargeted to them.
