@@ -435,7 +435,7 @@ namespace GrapeCity.CalcEngine
         /// <summary>
         /// Copies this primitive value into target.
         /// </summary>
-        internal void AssignValue(Value target)
+        internal void AssignValue(PrimitiveValue target)
         {
             target.SetValue(null, this);
         }
