@@ -36,10 +36,10 @@ namespace GrapeCity.Spreadsheet
                     if (includeCfDv)
                     {
                         if (this._formatConditions != null)
-                            this._formatConditions.Copy(row2, column, this._formatConditions, row, column, 1, columnCount);
+                            this._formatConditions.Copy(row2, column, this._formatConditions, row, column, 1, columnCount, true, false, false);
 
                         if (this._dataValidations != null)
-                            this._dataValidations.Copy(row2, column, this._dataValidations, row, column, 1, columnCount);
+                            this._dataValidations.Copy(row2, column, this._dataValidations, row, column, 1, columnCount, true, false, false);
                     }
 
                     // Sparklines are copied even when includeCfDv is false; only conditional
@@ -62,10 +62,10 @@ namespace GrapeCity.Spreadsheet
                     if (includeCfDv)
                     {
                         if (this._formatConditions != null)
-                            this._formatConditions.Copy(row, column2, this._formatConditions, row, column, rowCount, 1);
+                            this._formatConditions.Copy(row, column2, this._formatConditions, row, column, rowCount, 1, true, false, false);
 
                         if (this._dataValidations != null)
-                            this._dataValidations.Copy(row, column2, this._dataValidations, row, column, rowCount, 1);
+                            this._dataValidations.Copy(row, column2, this._dataValidations, row, column, rowCount, 1, true, false, false);
                     }
 
                     this.sparklines?.Copy(row, column2, this.sparklines, row, column, rowCount, 1, false);
@@ -97,10 +97,10 @@ namespace GrapeCity.Spreadsheet
                         if (includeCfDv)
                         {
                             if (this._formatConditions != null)
-                                this._formatConditions.Copy(index, column, this._formatConditions, row, column, count, columnCount);
+                                this._formatConditions.Copy(index, column, this._formatConditions, row, column, count, columnCount, true, false, false);
 
                             if (this._dataValidations != null)
-                                this._dataValidations.Copy(index, column, this._dataValidations, row, column, count, columnCount);
+                                this._dataValidations.Copy(index, column, this._dataValidations, row, column, count, columnCount, true, false, false);
                         }
 
                         this.sparklines?.Copy(index, column, this.sparklines, row, column, count, columnCount, false);
@@ -128,10 +128,10 @@ namespace GrapeCity.Spreadsheet
                         if (includeCfDv)
                         {
                             if (this._formatConditions != null)
-                                this._formatConditions.Copy(row, index, this._formatConditions, row, column, rowCount, count);
+                                this._formatConditions.Copy(row, index, this._formatConditions, row, column, rowCount, count, true, false, false);
 
                             if (this._dataValidations != null)
-                                this._dataValidations.Copy(row, index, this._dataValidations, row, column, rowCount, count);
+                                this._dataValidations.Copy(row, index, this._dataValidations, row, column, rowCount, count, true, false, false);
                         }
 
                         this.sparklines?.Copy(row, index, this.sparklines, row, column, rowCount, count, false);
