@@ -1344,7 +1344,7 @@ namespace GrapeCity.Spreadsheet
 
             // The negative height asks GDI to match the character height rather than the cell
             // height. A weight of 700 means bold, and 0 lets GDI choose the default weight.
-            var handle = GdiNative.CreateFont(-fontSize, 0, angle, angle, (Bold ? 700 : 0)
+            var handle = GrapeCity.Native.GdiNative.CreateFont(-fontSize, 0, angle, angle, (Bold ? 700 : 0)
                 , (uint)(Italic ? 1 : 0), (uint)(_fontUnderline == UnderlineStyle.Single ? 1 : 0), (uint)(Strikethrough ? 1 : 0), (byte)(cs), 0, 0, 0
                 , (byte)_fontFamily, Name);
 
@@ -1352,7 +1352,7 @@ namespace GrapeCity.Spreadsheet
             // sans serif face, so the caller still gets a handle.
             if (handle == IntPtr.Zero)
             {
-                return GdiNative.CreateFont(-fontSize, 0, angle, angle, (Bold ? 700 : 0)
+                return GrapeCity.Native.GdiNative.CreateFont(-fontSize, 0, angle, angle, (Bold ? 700 : 0)
                 , (uint)(Italic ? 1 : 0), (uint)(_fontUnderline == UnderlineStyle.Single ? 1 : 0), (uint)(Strikethrough ? 1 : 0), (byte)(CharacterSet.Default), 7, 0, 0
                 , (byte)_fontFamily, "Microsoft Sans Serif");
             }
@@ -1363,13 +1363,13 @@ namespace GrapeCity.Spreadsheet
         {
             angle *= 10;
 
-            var handle = GdiNative.CreateFont(-fontSize, 0, angle, angle, (Bold ? 700 : 0)
+            var handle = GrapeCity.Native.GdiNative.CreateFont(-fontSize, 0, angle, angle, (Bold ? 700 : 0)
                 , (uint)(Italic ? 1 : 0), (uint)(_fontUnderline == UnderlineStyle.Single ? 1 : 0), (uint)(Strikethrough ? 1 : 0), (byte)_fontCharSet, 0, 0, 0
                 , (byte)_fontFamily, _fontName);
 
             if (handle == IntPtr.Zero)
             {
-                return GdiNative.CreateFont(-fontSize, 0, angle, angle, (Bold ? 700 : 0)
+                return GrapeCity.Native.GdiNative.CreateFont(-fontSize, 0, angle, angle, (Bold ? 700 : 0)
                 , (uint)(Italic ? 1 : 0), (uint)(_fontUnderline == UnderlineStyle.Single ? 1 : 0), (uint)(Strikethrough ? 1 : 0), (byte)(CharacterSet.Default), 7, 0, 0
                 , (byte)_fontFamily, "Microsoft Sans Serif");
             }

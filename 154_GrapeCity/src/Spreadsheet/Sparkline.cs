@@ -141,7 +141,7 @@ namespace GrapeCity.Spreadsheet
         }
         public void ModifySourceData(string sourceData, bool notifyUI = false)
         {
-            DataRange = SparklineDataSource.Create(_worksheet, sourceData, Group, this);
+            DataRange = SparklineDataSource.Create(_worksheet, sourceData, Group, this, 0);
             if (notifyUI) NotifyUI();
         }
         void ISparkline.ModifySourceData(string a) => ModifySourceData(a, true);
@@ -157,7 +157,7 @@ namespace GrapeCity.Spreadsheet
                 RangeReferenceExpression.Create(ref r2),
                 sourceDataRef.WorksheetInternal,
                 r2);
-            DataRange = SparklineDataSource.Create(_worksheet, exp, Group, this);
+            DataRange = SparklineDataSource.Create(_worksheet, exp, Group, this, 0);
         }
 
         public SparklineGroup Group { get; internal set; }
@@ -199,7 +199,7 @@ namespace GrapeCity.Spreadsheet
             // Formula text that has not been parsed yet is copied as is and reparsed against the
             // target sheet, with no offset translation.
             if (DataRange._refersTo is object)
-                sparkline.DataRange = SparklineDataSource.Create(targetWorksheet, DataRange._refersTo, targetSparklineGroup, sparkline);
+                sparkline.DataRange = SparklineDataSource.Create(targetWorksheet, DataRange._refersTo, targetSparklineGroup, sparkline, 0);
             else
             {
                 // A target sheet that is not this sparkline's own sheet gets a deep copy of the
@@ -243,7 +243,7 @@ namespace GrapeCity.Spreadsheet
                     }
                 }
                 else exp = targetWorksheet.ParseFormula(sparkline.DataRange._refersTo);
-                sparkline.DataRange = SparklineDataSource.Create(targetWorksheet, exp, targetSparklineGroup, sparkline);
+                sparkline.DataRange = SparklineDataSource.Create(targetWorksheet, exp, targetSparklineGroup, sparkline, 0);
             }
             return sparkline;
         }
@@ -265,7 +265,7 @@ namespace GrapeCity.Spreadsheet
             exp = exp.Move(ref adjustData);
             // The new source belongs to the move's target sheet, while the new sparkline object
             // stays on the current worksheet.
-            sparkline.DataRange = SparklineDataSource.Create((Worksheet)adjustData.TargetSource, exp, targetSparklineGroup, sparkline);
+            sparkline.DataRange = SparklineDataSource.Create((Worksheet)adjustData.TargetSource, exp, targetSparklineGroup, sparkline, 0);
             return sparkline;
         }
         internal void AdjustExpression(ref AdjustExpressionData adjustData)
