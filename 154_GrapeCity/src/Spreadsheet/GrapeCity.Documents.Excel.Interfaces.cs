@@ -64,6 +64,11 @@ namespace GrapeCity.Spreadsheet
         /// </summary>
         CfColor = 32768,
         /// <summary>
+        /// Set on a preset (built-in) style font while Styles interns it, cleared after; the next
+        /// free bit (its callers show no number).
+        /// </summary>
+        IsStatic = 65536,
+        /// <summary>
         /// All is 32767, the OR of every bit from 1 through 16384, so it excludes CfColor (32768).
         /// Testing a value against All will not detect CfColor.
         /// </summary>

@@ -325,7 +325,7 @@ public sealed class RichText : IEquatable<RichText>, IConvertible, ICloneable<Ri
 
         // No-op when the font sets no attributes, the range runs past the end, or it is empty and
         // there are no runs. A zero-length range with runs present goes on.
-        if ((font._attributes == FontAttributes.Nothing) || (length < 0) || (start + length > Length) || ((length == 0) && (numRuns == 0)))
+        if ((font._attributes == FontAttributes.None) || (length < 0) || (start + length > Length) || ((length == 0) && (numRuns == 0)))
         {
             return;
         }
@@ -1195,13 +1195,13 @@ public sealed class RichText : IEquatable<RichText>, IConvertible, ICloneable<Ri
 						writer.WriteString(rPr.Strikethrough ? "text-decoration:line-through;" : "text-decoration:none;");
 						break;
 				}
-				if((rPr._attributes & FontAttributes.Size) != FontAttributes.Nothing) 
+				if((rPr._attributes & FontAttributes.Size) != FontAttributes.None) 
 				{
 					writer.WriteString("font-size:");
 					writer.WriteString(Math.Round(rPr.Size, 2, MidpointRounding.AwayFromZero).ToString());
 					writer.WriteString("pt;");
 				}
-				if((rPr._attributes & FontAttributes.Color) != FontAttributes.Nothing) 
+				if((rPr._attributes & FontAttributes.Color) != FontAttributes.None) 
 				{
 					writer.WriteString("color:");
 					writer.WriteString(colorManager.ToHtml(workbook, rPr._color));
@@ -1285,7 +1285,7 @@ public sealed class RichText : IEquatable<RichText>, IConvertible, ICloneable<Ri
                 writer.WriteEndElement();
             }
             writer.WriteStartElement("r");
-            if( r._font._attributes != FontAttributes.Nothing)
+            if( r._font._attributes != FontAttributes.None)
             {
                 OpenXmlHelper.WriteFontData(writer, context, "rPr", "rFont", ref r._font);
             }
