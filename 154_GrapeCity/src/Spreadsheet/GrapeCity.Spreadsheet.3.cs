@@ -655,6 +655,14 @@ namespace GrapeCity.Spreadsheet
         /// follow bit order.
         /// </summary>
         All = 63,
+        /// <summary>
+        /// The style holds an extended format (StyleData._extended); the next free bit.
+        /// </summary>
+        Extended = 64,
+        /// <summary>
+        /// Every applyment bit, Extended included (callers clear one bit through it).
+        /// </summary>
+        Mask = All | Extended,
     }
     [System.Flags]
     internal enum StyleType

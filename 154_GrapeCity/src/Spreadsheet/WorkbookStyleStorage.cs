@@ -414,7 +414,7 @@ namespace GrapeCity.Spreadsheet
                 styleData._extended = styleFormat._extended;
                 if (styleFormat._extended != null)
                 {
-                    styleData._applyment |= StyleFormatApplyment.ExtendedFormat;
+                    styleData._applyment |= StyleFormatApplyment.Extended;
                 }
 
                 if ((styleFormat._attributes & StyleFormat.ATTR_ALIGNMENT) == 0)
@@ -471,7 +471,7 @@ namespace GrapeCity.Spreadsheet
                 styleData._extended = styleFormat._extended;
                 if (styleFormat._extended != null)
                 {
-                    styleData._applyment |= StyleFormatApplyment.ExtendedFormat;
+                    styleData._applyment |= StyleFormatApplyment.Extended;
                 }
 
                 if ((styleFormat._attributes & StyleFormat.ATTR_ALIGNMENT) != 0)
@@ -530,7 +530,7 @@ namespace GrapeCity.Spreadsheet
             styleData._extended = styleFormat._extended;
             if (styleFormat._extended != null)
             {
-                styleData._applyment |= StyleFormatApplyment.ExtendedFormat;
+                styleData._applyment |= StyleFormatApplyment.Extended;
             }
 
             if ((styleFormat._attributes & StyleFormat.ATTR_ALIGNMENT) != 0)
