@@ -430,6 +430,15 @@ namespace GrapeCity.Spreadsheet
         Divide = 2,
         Multiply = 3,
         Subtract = 4,
+        /// <summary>
+        /// Flags the paste code ORs onto the operation (the values above); the next free bits, as
+        /// the callers show no numbers.
+        /// </summary>
+        SkipBlanks = 8,
+        Transpose = 16,
+        CreateValues = 32,
+        DynamicArrayFill = 64,
+        ShapePaste = 128,
     }
     public enum PasteType
     {
