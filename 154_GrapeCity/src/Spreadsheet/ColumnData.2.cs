@@ -46,7 +46,7 @@ namespace GrapeCity.Spreadsheet
 					return;
 				}
 			}
-			num = this.PrepareMemorySpaceToStorage<int>(row, num, ColumnData.DataType.StringId, ref this._intHeap, true);
+			num = this.PrepareMemorySpaceToStorage<int>(row, num, ColumnData.DataType.String, ref this._intHeap, true);
 			GenericStorage<string> stringStorage = this._worksheet._workbook._sharedStrings._stringStorage;
 			// Interning adds one reference to the shared string, so each imported cell owns one
 			// count on its id.
@@ -140,7 +140,7 @@ namespace GrapeCity.Spreadsheet
 					return;
 				}
 			}
-			num = this.PrepareMemorySpaceToStorage<int>(row, num, ColumnData.DataType.StringId, ref this._intHeap, true);
+			num = this.PrepareMemorySpaceToStorage<int>(row, num, ColumnData.DataType.String, ref this._intHeap, true);
 			this._intHeap.Values[num] = stringId;
 		}
 

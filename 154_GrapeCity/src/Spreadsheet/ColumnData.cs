@@ -973,7 +973,7 @@ namespace GrapeCity.Spreadsheet
             // The Null error means no value, so the cell is cleared instead of stored.
             if (value != CalcError.Null)
             {
-                int arrayIndex = this.PrepareMemorySpaceToStorage(row, DataType.CalcError, ref _byteHeap, true, true);
+                int arrayIndex = this.PrepareMemorySpaceToStorage(row, DataType.Error, ref _byteHeap, true, true);
                 _byteHeap.Values[arrayIndex] = (byte)value;
             }
             else
@@ -986,7 +986,7 @@ namespace GrapeCity.Spreadsheet
             if (value != CalcError.Null)
             {
                 int length = row2 - row + 1;
-                int arrayIndex = this.PrepareMemorySpaceToStorage(row, length, DataType.CalcError, ref _byteHeap, true, true, true);
+                int arrayIndex = this.PrepareMemorySpaceToStorage(row, length, DataType.Error, ref _byteHeap, true, true, true);
                 byte actualValue = (byte)value;
                 for (int end = arrayIndex + length; arrayIndex < end; arrayIndex++)
                 {

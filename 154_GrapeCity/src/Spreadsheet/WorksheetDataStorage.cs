@@ -1542,7 +1542,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._byteHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.CalcError, ref heap, true, true, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Error, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									// CalcError is stored by its underlying byte value.
@@ -1852,7 +1852,7 @@ namespace GrapeCity.Spreadsheet
 							{
 								var columnData = GetColumn(c);
 								var heap = columnData._byteHeap;
-								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.CalcError, ref heap, true, true, true);
+								int heapIndex = columnData.PrepareMemorySpaceToStorage(row, rowCount, ColumnData.DataType.Error, ref heap, true, true, true);
 								for (int r = row; r <= row2; r++)
 								{
 									heap.Values[heapIndex++] = (byte)(CalcError)(object)values[r - row, c - column];
