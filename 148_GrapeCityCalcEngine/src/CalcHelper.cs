@@ -40,6 +40,9 @@ namespace GrapeCity.CalcEngine
             return ToNumber(new DateTime(ticks), false, excelDateTimeCompatible);
         }
 
+        /// <summary>A date's serial in the 1900 date system (what a value read without a context gives).</summary>
+        internal static double ToNumber(this DateTime date) => ToNumber(date, false, false);
+
         internal static double ToNumber(this TimeSpan time)
         {
             return time.Ticks / (double)TimeSpan.TicksPerDay;
@@ -238,6 +241,62 @@ namespace GrapeCity.CalcEngine
             double sum = 0;
             foreach (var v in values)
                 sum += v;
+            return sum;
+        }
+
+        internal static double Max(double[] values)
+        {
+            MinMax(values, out _, out double max);
+            return max;
+        }
+
+        internal static double Median(double[] values) => Percentile(values, 0.5, false);
+
+        /// <summary>
+        /// The k-th percentile of the values (in any order), interpolated between the two nearest ranks as
+        /// PERCENTILE.INC (rank k(n-1)) or, with exclusive, PERCENTILE.EXC (rank k(n+1)-1) does; NaN when
+        /// the rank falls outside the values.
+        /// </summary>
+        internal static double Percentile(double[] values, double k, bool exclusive)
+        {
+            int n = values.Length;
+            double rank = exclusive ? k * (n + 1) - 1 : k * (n - 1);
+            if (n == 0 || rank < 0 || rank > n - 1)
+                return double.NaN;
+            var sorted = (double[])values.Clone();
+            Array.Sort(sorted);
+            int lower = (int)Math.Floor(rank);
+            double fraction = rank - lower;
+            return lower + 1 < n ? sorted[lower] + fraction * (sorted[lower + 1] - sorted[lower]) : sorted[lower];
+        }
+
+        /// <summary>A number of a CLR numeric type (logicals, dates and text are not).</summary>
+        internal static bool IsNumericValue(object value)
+        {
+            switch (value)
+            {
+                case double _: case float _: case decimal _: case long _: case int _: case short _: case sbyte _:
+                case ulong _: case uint _: case ushort _: case byte _:
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>The year and month of a date serial.</summary>
+        internal static Tuple<int, int> ToMonth(double serial, bool date1904, bool excelDateTimeCompatible)
+        {
+            var date = serial.ToDate(date1904, excelDateTimeCompatible);
+            return Tuple.Create(date.Year, date.Month);
+        }
+
+        internal static int ToYear(double serial, bool date1904, bool excelDateTimeCompatible) => serial.ToDate(date1904, excelDateTimeCompatible).Year;
+
+        /// <summary>The sum of the first count values (a buffer's used part).</summary>
+        internal static double Sum(double[] values, int count)
+        {
+            double sum = 0;
+            for (int i = 0; i < count; i++)
+                sum += values[i];
             return sum;
         }
 
@@ -458,6 +517,9 @@ namespace GrapeCity.CalcEngine
             result = StringToLong(text, radix, out int length);
             return length == text.Length && length > 0;
         }
+
+
+        internal static bool TryConvertToNumber(object value, out double result) => TryConvertToNumber(value, false, false, out result);
 
         /// <summary>
         /// Writes value in radix, upper case, left-padded with zeros to places digits.

@@ -134,7 +134,33 @@ namespace GrapeCity.Spreadsheet
 
 		public void Union(Reference other) => Union(ref other);
 
+		/// <summary>
+		/// Joins other into this block when the two together are exactly one block: one holds the
+		/// other, or they share their rows (columns) and their columns (rows) overlap or touch.
+		/// </summary>
+		public bool TryMerge(ref Reference other, out Reference merged)
+		{
+			merged = this;
+			if (IsEmpty() || other.IsEmpty())
+				return false;
+			if (Contains(ref other))
+				return true;
+			if (other.Contains(ref this))
+			{
+				merged = other;
+				return true;
+			}
+			if ((_row == other._row && _row2 == other._row2 && _column <= other._column2 + 1 && other._column <= _column2 + 1)
+				|| (_column == other._column && _column2 == other._column2 && _row <= other._row2 + 1 && other._row <= _row2 + 1))
+			{
+				merged.Union(ref other);
+				return true;
+			}
+			return false;
+		}
+
 		public void Union(int row, int column, int row2, int column2) => Union(new Reference(row, column, row2, column2));
+
 
 		/// <summary>Raises maxRow and maxColumn to this block's last row and column where they are lower.</summary>
 		public void MaximizeRange(ref int maxRow, ref int maxColumn)
@@ -188,6 +214,9 @@ namespace GrapeCity.Spreadsheet
 			return this;
 		}
 
+		/// <summary>Moves this block by the given rows and columns (as <see cref="Offset"/>).</summary>
+		public void TranslateTo(int rows, int columns) => Offset(rows, columns);
+
 		/// <summary>A copy of the block moved by the given rows and columns.</summary>
 		public Reference Translate(int rows, int columns)
 		{
@@ -196,8 +225,6 @@ namespace GrapeCity.Spreadsheet
 			return result;
 		}
 
-		/// <summary>Moves this block by the given rows and columns (as Offset).</summary>
-		public void TranslateTo(int rows, int columns) => Offset(rows, columns);
 
 		/// <summary>
 		/// The block a transposed paste gives: its place relative to the source corner (row, column)
@@ -225,28 +252,6 @@ namespace GrapeCity.Spreadsheet
 			return false;
 		}
 
-		/// <summary>
-		/// Joins this block and other into one block when together they fill a rectangle: one holds
-		/// the other, or they share their columns with touching or overlapping rows, or share their
-		/// rows with touching or overlapping columns.
-		/// </summary>
-		public bool TryMerge(ref Reference other, out Reference merged)
-		{
-			merged = Empty;
-			if (IsEmpty() || other.IsEmpty())
-				return false;
-			if (Contains(ref other))
-				merged = this;
-			else if (other.Contains(ref this))
-				merged = other;
-			else if (_column == other._column && _column2 == other._column2 && _row <= other._row2 + 1 && other._row <= _row2 + 1)
-				merged = new Reference(Math.Min(_row, other._row), _column, Math.Max(_row2, other._row2), _column2);
-			else if (_row == other._row && _row2 == other._row2 && _column <= other._column2 + 1 && other._column <= _column2 + 1)
-				merged = new Reference(_row, Math.Min(_column, other._column), _row2, Math.Max(_column2, other._column2));
-			else
-				return false;
-			return true;
-		}
 
 		/// <summary>The formula engine's absolute reference to the same block.</summary>
 		public static explicit operator RangeReference(Reference reference) => new RangeReference(reference._row, reference._column, reference._row2, reference._column2);
@@ -290,6 +295,8 @@ namespace GrapeCity.Spreadsheet
 		}
 
 		public bool Equals(Reference other) => _row == other._row && _column == other._column && _row2 == other._row2 && _column2 == other._column2;
+
+		public bool Equals(ref Reference other) => Equals(other);
 
 		public override bool Equals(object obj) => obj is Reference other && Equals(other);
 

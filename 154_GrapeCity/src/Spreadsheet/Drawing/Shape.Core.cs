@@ -28,6 +28,12 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// <summary>The shape's text, or null while it has none.</summary>
         internal GrapeCity.Drawing.TextDocument _txBody;
 
+        /// <summary>
+        /// The empty effect list handed out by reference where a shape has no effects of its own
+        /// (ShadowFormatImpl, ShapeProperties.GetThemeEffects); shared, so it is only read.
+        /// </summary>
+        internal static DynamicArray<GrapeCity.Drawing.Effects.Effect> EmptyEffects = new DynamicArray<GrapeCity.Drawing.Effects.Effect>(0);
+
         // The preset geometries, built on demand by GetBuiltinShapeProperties; indexed by the
         // preset's AutoShapeType value - 1 (Line .. ChartPlus).
         private static readonly ShapeProperties[] builtinShapeProperties = new ShapeProperties[(int)AutoShapeType.ChartPlus];
@@ -63,6 +69,76 @@ namespace GrapeCity.Spreadsheet.Drawing
                 if (type >= AutoShapeType.Line && type <= AutoShapeType.ChartPlus)
                     GetBuiltInShapeProperties();
             }
+        }
+
+        private protected override DrawingObject CreateInstance()
+        {
+            return new Shape((ShapeProperties)null);
+        }
+
+        private protected override void CopyTo(DrawingObject dest)
+        {
+            CopyTo((Shape)dest, false);
+        }
+
+        /// <summary>
+        /// Copies the shape to other: the drawing state, the shape properties and the text body,
+        /// the macro, text link and text box flags. direct hands the properties and the text body
+        /// over as they are (a kind change moves them from the replaced shape, see
+        /// WorksheetDrawing's kind change); otherwise other gets its own copies.
+        /// </summary>
+        internal virtual void CopyTo(Shape other, bool direct = false)
+        {
+            base.CopyTo(other);
+            other._shapeProperties = direct ? _shapeProperties : _shapeProperties?.Clone();
+            other._txBody = direct ? _txBody : _txBody?.Clone();
+            other._macro = _macro;
+            other._published = _published;
+            other._insetAuto = _insetAuto;
+            other._isTextBox = _isTextBox;
+            other._textLink = _textLink;
+        }
+
+        /// <summary>A copy of the shape for its own drawing, not added to it.</summary>
+        internal Shape Clone()
+        {
+            return (Shape)Clone(WorksheetDrawing, false, false);
+        }
+
+        private protected override DrawingObject CloneDeep(WorksheetDrawing worksheetDrawing, bool flag1, bool flag2)
+        {
+            return CloneDrawingObject(worksheetDrawing, flag1, flag2);
+        }
+
+        /// <summary>
+        /// The shape's copy for worksheetDrawing; a form control's shape makes its control's copy
+        /// first (ControlShape), the flags are its renaming choices.
+        /// </summary>
+        private protected virtual DrawingObject CloneDrawingObject(WorksheetDrawing worksheetDrawing, bool flag1, bool flag2)
+        {
+            var result = (Shape)CreateInstance();
+            CloneCore(result, worksheetDrawing);
+            return result;
+        }
+
+        /// <summary>
+        /// Copies this shape's state into target, a new shape for targetWorksheetDrawing (see
+        /// CopyTo). ControlShape's Copy passes true for the last flag; nothing here depends on it.
+        /// </summary>
+        private protected void CloneCore(Shape target, WorksheetDrawing targetWorksheetDrawing, bool flag = false)
+        {
+            CopyTo(target, false);
+        }
+
+        /// <summary>Duplicates the shape on its sheet (see DrawingObject.DuplicateCore).</summary>
+        public new Shape Duplicate()
+        {
+            return (Shape)DuplicateCore();
+        }
+
+        IShape IShape.Duplicate()
+        {
+            return Duplicate();
         }
 
         /// <summary>
@@ -107,6 +183,15 @@ namespace GrapeCity.Spreadsheet.Drawing
             _shapeProperties = spPr;
             if (updateParentBoundary && _parent is GroupShape group)
                 group.RecalculateAnchorPoint();
+        }
+
+        /// <summary>
+        /// Gets the adjust value at the index in the schema's units (what SetAdjustmentValue sets).
+        /// </summary>
+        internal double GetAdjustmentValue(int index)
+        {
+            var spPr = ShapeProperties;
+            return spPr._shapeGuideStorage._shapeGuides._innerArray[spPr._adjustValues._innerArray[index]]._param1._value;
         }
 
         /// <summary>
@@ -187,6 +272,12 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal GrapeCity.Drawing.Brush Brush
         {
             get { return _shapeProperties?._fill; }
+        }
+
+        /// <summary>Gets the line the shape's properties hold.</summary>
+        internal GrapeCity.Drawing.Pen Pen
+        {
+            get { return _shapeProperties?._lineProperties; }
         }
 
         /// <summary>Gets the size of the shape's bounds.</summary>

@@ -1,6 +1,5 @@
 using GrapeCity.CalcEngine;
 using static GrapeCity.CalcEngine.ArrayHelper;
-using GrapeCity.Spreadsheet.FormulaEngine;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.UI;
 using System;
@@ -897,7 +896,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
         internal void RemoveCalculatedField(PivotField calculatedField)
         {
             var fieldIndex = calculatedField.FieldIndex;
-            _pivotCache.RemoveCacheField(calculatedField.CacheField.FieldIndex);
+            _pivotCache.RemoveCacheField(calculatedField.CacheField.FieldIndex, -1);
             for (int i = _dataFields._size - 1; i >= 0; i--)
             {
                 var pdf = _dataFields._innerArray[i];
@@ -2939,7 +2938,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
             {
                 PivotField pivotField = node.Field;
 
-                if (sortType == SortType.A_ZSORT)
+                if (sortType == SortType.SortLabels)
                 {
                     if (pivotField.FieldIndex == TOTAL_SUM_VALUES_COLUMN_FIELD) // Summation Values
                     {
