@@ -3,7 +3,7 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Localization;
-using GrapeCity.Spreadsheet.PivotTables.PivotTable;
+using static GrapeCity.Spreadsheet.PivotTables.PivotTable;
 using GrapeCity.Spreadsheet.Storages;
 using GrapeCity.Spreadsheet.UI;
 

@@ -268,7 +268,7 @@ namespace GrapeCity.Spreadsheet
                     int location = locations[i];
                     if (location != 0)
                     {
-                        str ??= GrapeCity.CalcEngine.StringBuilderCache.Acquire(16);
+                        str ??= GrapeCity.StringBuilderCache.Acquire(16);
                         // The low 24 bits hold the character position in the format code, and the
                         // high bits hold the kind of edit.
                         int index = location & 0xFFFFFF;
@@ -300,7 +300,7 @@ namespace GrapeCity.Spreadsheet
                 if (startIndex < stringFormat.Length)
                     str.Append(stringFormat, startIndex, stringFormat.Length - startIndex);
                 
-                return GrapeCity.CalcEngine.StringBuilderCache.GetStringAndRelease(str);
+                return GrapeCity.StringBuilderCache.GetStringAndRelease(str);
             }
 
             // Increasing a format that had no editable spot and no decimal point anywhere falls

@@ -12,9 +12,9 @@ namespace GrapeCity.Spreadsheet
 
         internal Factory _factory;
 
-        internal ColorSchemeSet _colorSchemeSet;
+        internal GrapeCity.Core.ColorSchemeSet _colorSchemeSet;
 
-        internal FormatSchemeSet _formatSchemeSet;
+        internal GrapeCity.Core.FormatSchemeSet _formatSchemeSet;
 
 
         internal WorkbookCollection _workbooks;
@@ -349,8 +349,8 @@ namespace GrapeCity.Spreadsheet
             // (the default value); otherwise it starts with DefaultCalcFeatures.
             this._calcEngine = new CalculationEngine(this, this.DefaultCompatibleCalcFeatures ? default(_CalcFeatures) : _CalcFeatures.DefaultCalcFeatures);
             this._colorManager = new ColorManager();
-            this._colorSchemeSet = new ColorSchemeSet();
-            this._formatSchemeSet = new FormatSchemeSet();
+            this._colorSchemeSet = new GrapeCity.Core.ColorSchemeSet();
+            this._formatSchemeSet = new GrapeCity.Core.FormatSchemeSet();
             this._trackedCells = new DynamicArray<WorksheetReference>(0);
             this.InitializeCustomLists();
             this._commandManager = this.CreateCommandManager();
