@@ -3,7 +3,7 @@ using GrapeCity.Spreadsheet.API;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.Slicers;
-using GrapeCity.Spreadsheet.UI.IntelliSenseItems;
+using static GrapeCity.Spreadsheet.UI.IntelliSenseItems;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1212,7 +1212,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
         /// </summary>
         Layout = unchecked((int)(1u << 31)),
     }
-    internal interface ITrackingCellData : GrapeCity.Spreadsheet.CalcEngine.IExpressionRangeContainer
+    internal interface ITrackingCellData : IExpressionRangeContainer
     {
         int ExpressionRangeIndex { get; set; }
         void AdjustExpressions(ref GrapeCity.CalcEngine.AdjustExpressionData adjustData);
