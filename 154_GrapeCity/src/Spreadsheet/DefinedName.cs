@@ -522,7 +522,7 @@ namespace GrapeCity.Spreadsheet
             }
             else
             {
-                fe.EnterContext(_workbook, contextRow, contextColumn);
+                fe.EnterContext((IReferenceSource)_workbook, contextRow, contextColumn);
             }
             bool isOldAllowReferenceReorder = fe.AllowReferenceReorder;
             bool isOldIndexesWrappingEnabled = fe.IndexesWrappingEnabled;
@@ -897,12 +897,12 @@ namespace GrapeCity.Spreadsheet
 
         ICalcWorksheet IDefinedName.Scope
         {
-            get { return _worksheet; }
+            get { return (ICalcWorksheet)_worksheet; }
         }
 
         ICalcWorkbook IDefinedName.Workbook
         {
-            get { return _workbook; }
+            get { return (ICalcWorkbook)_workbook; }
         }
 
         bool IDefinedName.IsUndefinedName()
