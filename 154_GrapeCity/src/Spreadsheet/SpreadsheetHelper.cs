@@ -26,12 +26,9 @@ namespace GrapeCity.Spreadsheet
 
         static SpreadsheetHelper()
         {
-            // Create a SocketsHttpHandler
-            var handler = new SocketsHttpHandler
-            {
-                EnableMultipleHttp2Connections = true,
-                EnableMultipleHttp3Connections = true,
-            };
+            // net48 has no SocketsHttpHandler (nor its HTTP/2 and HTTP/3 connection options): the
+            // framework's HttpClientHandler does the requests.
+            var handler = new HttpClientHandler();
             // Create an HttpClient that uses the handler
             HttpClient = new HttpClient(handler);
         }
@@ -70,7 +67,7 @@ namespace GrapeCity.Spreadsheet
 
         public static IName CreateDefinedName(Workbook workbook, string name, string refersTo)
         {
-            return workbook._names.CreateInternal(name, refersTo);
+            return workbook._names.CreateInternal(name, refersTo, null, null, 0, 0, null);
         }
 
         internal static DateTime GetFirstDateOfMonth(DateTime today)
