@@ -267,7 +267,7 @@ namespace GrapeCity.Spreadsheet
         public T[] GetNonEmptyItems(int row, int column, int row2, int column2, out CellReference[] locations)
         {
             var resultArray = new DynamicArray<T>(0);
-            var resultLocations = new DynamicArray<GrapeCity.CalcEngine.CellReference>(0);
+            var resultLocations = new DynamicArray<CellReference>(0);
 
             var cells = _cells;
             long key = cells.NextNonEmptyQuickAccessKey(row - 1, out SparseArray<T> sparseArray, out int theRow);

@@ -154,7 +154,7 @@ namespace GrapeCity.Spreadsheet
 											var dataTableReference = worksheet.FindDataTable(r, colIdx, false);
 											var row1 = dataTableReference.Row + 1;
 											var col1 = dataTableReference.Column + 1;
-											worksheet._dataStorage.SetDirty(row1, col1, dataTableReference.Row2, dataTableReference.Column2);
+											worksheet._dataStorage.SetDirty(row1, col1, dataTableReference.Row2, dataTableReference.Column2, 0);
 											if (uiManagerAttached)
 												uiManager.AppendDataChanged(worksheet, row1, col1, dataTableReference.Row2, dataTableReference.Column2);
 											dependentCellsData.PushDependentRange(worksheet, row1, col1, dataTableReference.Row2, dataTableReference.Column2, true, DependentRangeTypes.Data);
