@@ -690,6 +690,14 @@ namespace GrapeCity.Spreadsheet
         /// follow bit order.
         /// </summary>
         All = 63,
+        /// <summary>
+        /// The style holds an extended format (StyleData._extended); the next free bit.
+        /// </summary>
+        Extended = 64,
+        /// <summary>
+        /// Every applyment bit, Extended included (callers clear one bit through it).
+        /// </summary>
+        Mask = All | Extended,
     }
     [System.Flags]
     internal enum StyleType
@@ -1204,7 +1212,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
         /// </summary>
         Layout = unchecked((int)(1u << 31)),
     }
-    internal interface ITrackingCellData : GrapeCity.Spreadsheet.CalcEngine.IExpressionRangeContainer
+    internal interface ITrackingCellData : IExpressionRangeContainer
     {
         int ExpressionRangeIndex { get; set; }
         void AdjustExpressions(ref GrapeCity.CalcEngine.AdjustExpressionData adjustData);
