@@ -131,7 +131,7 @@ namespace GrapeCity.Spreadsheet.Commands
 		public override string ToString()
 		{
 			string s;
-			var cellReference = new CellReference(Row, Column, CellRelation.RelativeRowColumn);
+			var cellReference = new GrapeCity.CalcEngine.CellReference(Row, Column, CellRelation.RelativeRowColumn);
 			if (targetWorksheet.Workbook.FormulaEngine.IsA1Reference)
 			{
 				s = FormulaEngine.UnparseA1Reference(cellReference, null, null);

@@ -11,7 +11,6 @@ using GrapeCity.Spreadsheet.Drawing;
 using static GrapeCity.Spreadsheet.Drawing.ConnectionShape;
 using static GrapeCity.Spreadsheet.Drawing.GroupShape;
 using static GrapeCity.Spreadsheet.Drawing.Shape;
-using GrapeCity.Spreadsheet.Drawing.SmartArt;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.PivotTables;
 using GrapeCity.Spreadsheet.UI;

@@ -59,7 +59,7 @@ namespace GrapeCity.Spreadsheet.Commands
         default:
           table.SetTotalsRowFormula(this._tableColumnIndex, this._previousFunction);
           break;
-        case TotalsCalculation.Text:
+        case TotalsCalculation.None:
           table.SetTotalsRowLabel(this._tableColumnIndex, this._previousLabel);
           break;
         case TotalsCalculation.Custom:
@@ -102,7 +102,7 @@ namespace GrapeCity.Spreadsheet.Commands
         case TotalsCalculation.Custom:
           this._previousExpression = table._tableColumns[this._tableColumnIndex]._totalsRowExpression;
           break;
-        case TotalsCalculation.Text:
+        case TotalsCalculation.None:
           this._previousLabel = table._tableColumns[this._tableColumnIndex]._totalsRowLabel;
           break;
       }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.FormulaEngine;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.PivotTables.API;
 
