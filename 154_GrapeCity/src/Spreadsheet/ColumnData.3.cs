@@ -1028,6 +1028,162 @@ namespace GrapeCity.Spreadsheet
 		}
 
 		/// <summary>
+		/// Clears the evaluated values of the formulas from startRow to endRow, each formula entry
+		/// for the rows it covers; circular cells keep their state.
+		/// </summary>
+		internal void SetDirtyOnlyWithCircular(int startRow, int endRow)
+		{
+			for (int rawIndex = GetDataEntryRawIndex(startRow); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				var entry = _dataBlock.Values[rawIndex];
+				if (entry.RowIndex > endRow)
+					break;
+				if (entry.DataType == DataType.Formula && entry.BottomRow > startRow)
+					entry.SetDirtyOnlyWithCircular(this, Math.Max(startRow, entry.RowIndex), Math.Min(endRow, entry.EndRowIndex));
+			}
+		}
+
+		/// <summary>
+		/// Marks the formulas from startRow to endRow as calculated circular references.
+		/// </summary>
+		internal void SetCircularState(int startRow, int endRow)
+		{
+			for (int rawIndex = GetDataEntryRawIndex(startRow); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				var entry = _dataBlock.Values[rawIndex];
+				if (entry.RowIndex > endRow)
+					break;
+				if (entry.DataType == DataType.Formula && entry.BottomRow > startRow)
+					entry.SetCircularState(this, Math.Max(startRow, entry.RowIndex), Math.Min(endRow, entry.EndRowIndex));
+			}
+		}
+
+		/// <summary>
+		/// Moves the expression ranges of the formulas from startRow to endRow into the untouched
+		/// node.
+		/// </summary>
+		internal void MoveToUntouchedCalcNode(int startRow, int endRow)
+		{
+			for (int rawIndex = GetDataEntryRawIndex(startRow); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				var entry = _dataBlock.Values[rawIndex];
+				if (entry.RowIndex > endRow)
+					break;
+				if (entry.DataType == DataType.Formula && entry.BottomRow > startRow)
+					entry.MoveToUntouchedCalcNode(this, Math.Max(startRow, entry.RowIndex), Math.Min(endRow, entry.EndRowIndex));
+			}
+		}
+
+		/// <summary>
+		/// True when every row from row to row2 holds a value or a formula (no row lies in a gap
+		/// between the entries or in an empty entry).
+		/// </summary>
+		internal bool IsFilled(int row, int row2)
+		{
+			int next = row;
+			for (int rawIndex = GetDataEntryRawIndex(row); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				var entry = _dataBlock.Values[rawIndex];
+				if (entry.BottomRow <= next)
+					continue;
+				if (entry.RowIndex > next || entry.DataType == DataType.Empty)
+					return false;
+				next = entry.BottomRow;
+				if (next > row2)
+					return true;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Recalculates the formula at row (the formula entry that covers it).
+		/// </summary>
+		internal void Calculate(int row)
+		{
+			_dataBlock.Values[GetDataEntryRawIndex(row)].Calculate(this, row);
+		}
+
+		/// <summary>
+		/// Recalculates the formula at row during iterative calculation; true while its result
+		/// still moves by the engine's maximum change.
+		/// </summary>
+		internal bool CalculateWithIterativeMaxChange(int row)
+		{
+			return _dataBlock.Values[GetDataEntryRawIndex(row)].CalculateWithIterativeMaxChange(this, row);
+		}
+
+		ColumnData IExpressionRangeContainer.ColumnData => this;
+		Worksheet IExpressionRangeContainer.GetWorksheet() => (Worksheet)_worksheet;
+		Workbook IExpressionRangeContainer.GetWorkbook() => _worksheet._workbook;
+		int IExpressionRangeContainer.GetColumnIndex() => ColumnIndex;
+		ExpressionRangeType IExpressionRangeContainer.Type => ExpressionRangeType.Cells;
+		public bool Equals(ColumnData other) => ReferenceEquals(this, other);
+
+		void IExpressionRangeContainer.SetDirty(int startRow, int endRow, bool directProcess, bool movingUntouched) => SetDirty(startRow, endRow, directProcess, movingUntouched);
+		void IExpressionRangeContainer.SetDirty(int startRow, int endRow, ref DependentCellsData dependentCellsData, bool movingUntouched) => SetDirty(startRow, endRow, ref dependentCellsData, movingUntouched);
+		void IExpressionRangeContainer.SetDirtyRebuild(int startRow, int endRow, ref DependentCellsData dependentCellsData) => SetDirty(startRow, endRow, ref dependentCellsData, false, false, true);
+		void IExpressionRangeContainer.SetDirty4SpillErrorCells(int startRow, int endRow, ref DependentCellsData dependentCellsData, bool movingUntouched) => SetDirty(startRow, endRow, ref dependentCellsData, movingUntouched, true, false);
+
+		/// <summary>
+		/// Marks the formulas from startRow to endRow dirty, each formula entry for the rows it
+		/// covers (the spill-error cells only, or for a rebuild, as the flags say).
+		/// </summary>
+		void SetDirty(int startRow, int endRow, ref DependentCellsData dependentCellsData, bool movingUntouched, bool spillErrorOnly, bool rebuild)
+		{
+			for (int rawIndex = GetDataEntryRawIndex(startRow); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				var entry = _dataBlock.Values[rawIndex];
+				if (entry.RowIndex > endRow)
+					break;
+				if (entry.DataType == DataType.Formula && entry.BottomRow > startRow)
+					entry.SetDirty(this, Math.Max(startRow, entry.RowIndex), Math.Min(endRow, entry.EndRowIndex), ref dependentCellsData, movingUntouched, spillErrorOnly, rebuild);
+			}
+		}
+
+		void IExpressionRangeContainer.SetDirty(int startRow, int endRow, bool directProcess, bool movingUntouched, ref int nextExprRangeIndex)
+		{
+			for (int rawIndex = GetDataEntryRawIndex(startRow); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				var entry = _dataBlock.Values[rawIndex];
+				if (entry.RowIndex > endRow)
+					break;
+				if (entry.DataType == DataType.Formula && entry.BottomRow > startRow)
+					entry.SetDirty(this, Math.Max(startRow, entry.RowIndex), Math.Min(endRow, entry.EndRowIndex), directProcess, movingUntouched, ref nextExprRangeIndex);
+			}
+		}
+
+		void IExpressionRangeContainer.SetDirtyOnly(int startRow, int endRow, bool collapseFirstSpilledColumn)
+		{
+			for (int rawIndex = GetDataEntryRawIndex(startRow); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				var entry = _dataBlock.Values[rawIndex];
+				if (entry.RowIndex > endRow)
+					break;
+				if (entry.DataType == DataType.Formula && entry.BottomRow > startRow)
+					entry.SetDirtyOnly(this, Math.Max(startRow, entry.RowIndex), Math.Min(endRow, entry.EndRowIndex), collapseFirstSpilledColumn);
+			}
+		}
+
+		void IExpressionRangeContainer.SetDirty(int rowIndex, bool movingUntouched)
+		{
+			var entry = _dataBlock.Values[GetDataEntryRawIndex(rowIndex)];
+			if (entry.DataType == DataType.Formula && rowIndex < entry.BottomRow)
+				entry.SetDirty(this, rowIndex, movingUntouched);
+		}
+
+		bool IExpressionRangeContainer.SetDirty(int rowIndex, ref DependentCellsData dependentCellsData)
+		{
+			var entry = _dataBlock.Values[GetDataEntryRawIndex(rowIndex)];
+			return entry.DataType == DataType.Formula && entry.SetDirty(this, rowIndex, ref dependentCellsData);
+		}
+
+		// Cell formulas are rewritten in place by the engine when a defined name changes; only
+		// external variables take the new expression through their container.
+		void IExpressionRangeContainer.OnDefinedNameUpdated(Expression newExpression)
+		{
+		}
+
+		/// <summary>
 		/// Calculates the formulas from startRow to endRow that are not calculated yet.
 		/// </summary>
 		internal void EnsureCalculated(SpreadEvaluationContext context, int startRow, int endRow)

@@ -975,7 +975,7 @@ namespace GrapeCity.Spreadsheet
 				var result = new DynamicArray<Table>(0);
 				foreach (var pair in _tables)
 				{
-					if (Utils.MatchIntelliSense(pair.Key, prefix))
+					if (GrapeCity.CalcEngine.Utils.MatchIntelliSense(pair.Key, prefix))
 						result.Add(pair.Value);
 				}
 				return result.ToArray();
@@ -1155,7 +1155,7 @@ namespace GrapeCity.Spreadsheet
                 if (resultsInSheet != null)
                 {
                     if (resultsInSheet.Count > 0)
-                        return new API.MultiRange(ownerSheet, resultsInSheet.ToArray());
+                        return new API.MultiRange(ownerSheet, resultsInSheet.ToArray(), 0, 0);
                 }
                 else
                 {
@@ -1349,7 +1349,7 @@ namespace GrapeCity.Spreadsheet
 
 					workbookSet.CalculationEngine._evaluationContext._date1904 = value;
 
-					foreach (var i in workbookSet.Workbooks)
+					foreach (Workbook i in workbookSet.Workbooks)
 					{
 						i._date1904 = value;
 					}
@@ -2184,7 +2184,7 @@ namespace GrapeCity.Spreadsheet
 				var reference = worksheet.View.GetSelections(false);
 				if (reference != null && reference.Length > 0)
 				{
-					IRange range = reference.Length == 1 ? new API.Range(worksheet, reference[0]) : new API.MultiRange(worksheet, reference);
+					IRange range = reference.Length == 1 ? new API.Range(worksheet, reference[0]) : new API.MultiRange(worksheet, reference, 0, 0);
 					var e = new SelectionChangeEventArgs(worksheet, range);
 					_sheetSelectionChange(this, e);
 				}
@@ -2694,7 +2694,7 @@ namespace GrapeCity.Spreadsheet
 					ws.Drawing.ClearCachePaintingLayout(null, true, false, false);
 				}
 			}
-			WorkbookSet.CalculationEngine.NotifyVisualChangedInternal(this);
+			WorkbookSet.CalculationEngine.NotifyVisualChanged(this);
 		}
 
 		internal void RebuildLocalizedNames()

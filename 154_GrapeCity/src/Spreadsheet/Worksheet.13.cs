@@ -535,8 +535,8 @@ namespace GrapeCity.Spreadsheet
 				// filled cell points to its matching source cell. Example: source (2,1) pasted at
 				// (5,1) gives a row offset of -3.
 				Expression expression = absRef
-					? new CellReferenceExpression(new CellReference(row, column, CellRelation.Absolute))
-					: new CellReferenceExpression(new CellReference(row - targetRow, column - targetColumn, CellRelation.Relative));
+					? new CellReferenceExpression(new GrapeCity.CalcEngine.CellReference(row, column, CellRelation.Absolute))
+					: new CellReferenceExpression(new GrapeCity.CalcEngine.CellReference(row - targetRow, column - targetColumn, CellRelation.Relative));
 				// Links to another sheet wrap the reference with that sheet as its source.
 				if (!ReferenceEquals(sourceWorksheet, targetWorksheet))
 				{
@@ -695,7 +695,7 @@ namespace GrapeCity.Spreadsheet
 				return;
 			}
 			if (BackgroundImage == null)
-				BackgroundImage = new GrapeCity.Drawing.Image(new BackgroundImageSource { ContentType = contentType });
+				BackgroundImage = new GrapeCity.Drawing.Image(new GrapeCity.Drawing.Media { ContentType = contentType });
 			BackgroundImage.Data2 = imageConvertible;
 		}
 
@@ -728,7 +728,7 @@ namespace GrapeCity.Spreadsheet
 			else
 			{
 				if (BackgroundImage == null)
-					BackgroundImage = new GrapeCity.Drawing.Image(default(BackgroundImageSource));
+					BackgroundImage = new GrapeCity.Drawing.Image(default(GrapeCity.Drawing.Media));
 				BackgroundImage.SetImageStream(imageStream, contentType);
 			}
 

@@ -33,6 +33,9 @@ namespace GrapeCity.Spreadsheet
 		internal int _rowCount;
 		internal int _columnCount;
 		internal WorksheetView _view;
+
+		/// <summary>The formula engine of the sheet's workbook.</summary>
+		internal FormulaEngine FormulaEngine => _workbook.FormulaEngine;
 		internal WorksheetStyleStorage _styleStorage;
 		internal DataValidations _dataValidations;
 		internal Tables _listTables;
@@ -725,7 +728,7 @@ namespace GrapeCity.Spreadsheet
 			}
 		}
 
-		IRange IWorksheet.CircularReferences => (IRange)this._workbook.GetCircularReferences((ISheetObject)this);
+		IRange IWorksheet.CircularReferences => (IRange)this._workbook.GetCircularReferences(this);
 		void IWorksheet.Calculate()
 		{
 			// The sheet is recalculated before the UI refresh so that the refresh shows the new
@@ -778,13 +781,13 @@ namespace GrapeCity.Spreadsheet
 			WorkbookSet workbookSet = this._workbookSet;
 			bool flag = true;
 			if (workbookSet._isUIManagerAttached)
-				flag = workbookSet._uiManager.BeforeActivateSheet((ISheetObject)this);
+				flag = workbookSet._uiManager.BeforeActivateSheet((ISheet)this);
 			if (!flag)
 				return;
 			this.Activate();
 			if (!workbookSet._isUIManagerAttached)
 				return;
-			workbookSet._uiManager.AfterActivateSheet((ISheetObject)this);
+			workbookSet._uiManager.AfterActivateSheet((ISheet)this);
 			workbookSet._uiManager.Invalidate((IWorksheet)this, -1, -1, -1, -1, ActionCategory.Layout | ActionCategory.ShowActiveSheet, null);
 		}
 
@@ -857,7 +860,7 @@ namespace GrapeCity.Spreadsheet
 				toColumnCount = column2 - column + 1;
 			}
 
-			this.PasteLink(copyingRange.WorksheetInternal, range.Row, range.Column, (ISheetObject)this, row, column, toRowCount, toColumnCount, range.IsOneCell(), compact);
+			this.PasteLink(copyingRange.WorksheetInternal, range.Row, range.Column, this, row, column, toRowCount, toColumnCount, range.IsOneCell(), compact);
 		}
 
 		void IWorksheet.Paste(IRange destination, bool compact)

@@ -101,6 +101,14 @@ namespace GrapeCity.Spreadsheet.Metadata
             _webImageStructureIndex = _webImageCustomSizeStructureIndex = _errorStructureIndex = _errorWithSubTypeStructureIndex = _errorDynamicArrayStructureIndex = -1;
             _localImageStructureIndex = _localImageCustomSizeStructureIndex = -1;
         }
+        /// <summary>
+        /// Position of key in the data of a rich value of the given structure, or -1 when the structure has no such key.
+        /// </summary>
+        internal int GetDataIndex(int structureIndex, string key)
+        {
+            return _items._innerArray[structureIndex].GetIndex(key);
+        }
+
         internal int GetSpillErrorStructureIndex()
         {
             int errorDynamicArrayStructureIndex = _errorDynamicArrayStructureIndex;
@@ -362,7 +370,7 @@ namespace GrapeCity.Spreadsheet.Metadata
                                         backgroundImage = new ImageBrush();
                                         // Picture data comes from the part that this web image
                                         // relationship points to.
-                                        backgroundImage._x._s.ReadFromEmbeddedImagePart(webImagePackagePart, context, relId);
+                                        backgroundImage._x.hyperlink.Import(webImagePackagePart, context, relId);
                                         break;
                                 }
                             }
@@ -375,7 +383,7 @@ namespace GrapeCity.Spreadsheet.Metadata
                             }
                             else
                             {
-                                backgroundImage._x._t = address;
+                                backgroundImage._x.fontName = address;
                             }
                             // Supporting data is appended in file order, so its position in
                             // _webImageSrds follows the order of entries in the part.

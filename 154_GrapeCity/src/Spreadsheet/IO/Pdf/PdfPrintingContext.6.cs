@@ -1,7 +1,5 @@
 using GrapeCity.Drawing;
 using GrapeCity.Drawing.Effects;
-using GrapeCity.Drawing.Gradients;
-using GrapeCity.Drawing.RenderContext;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.FormControls;
@@ -17,7 +15,6 @@ using Color = GrapeCity.Drawing.Color;
 using DashStyle = GrapeCity.Drawing.DashStyle;
 using FontStyle = GrapeCity.Drawing.FontStyle;
 using FontWeight = GrapeCity.Spreadsheet.Drawing.FontWeight;
-using GrapeCity.Spreadsheet.Drawing.TableStyle;
 using System.Numerics;
 using TextAlignment = GrapeCity.Drawing.TextAlignment;
 using Point = GrapeCity.Drawing.Point;
@@ -316,7 +313,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 // reverse.
                 if (vertical)
                 {
-                    gv.FlowDirection = RightToLeft ? GrapeCity.Documents.Text.FlowDirection.RightToLeft : GrapeCity.Documents.Text.FlowDirection.LeftToRight;
+                    gv.FlowDirection = RightToLeft ? GrapeCity.Documents.Text.FlowDirection.VerticalRightToLeft : GrapeCity.Documents.Text.FlowDirection.VerticalLeftToRight;
                     // Only a single alignment flag matches a case. A combination of flags, or
                     // none, leaves the layout's default alignment in place.
                     switch (drawingTextFormat & (DrawingTextFormat.HorizontalJustify | DrawingTextFormat.HorizontalDistributed | DrawingTextFormat.HorizontalRight | DrawingTextFormat.HorizontalCenter))
