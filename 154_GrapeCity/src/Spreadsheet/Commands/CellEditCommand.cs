@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet.Commands
 			{
 				if (this._cellValue._valueType != GrapeCity.CalcEngine.ValueType.RichText)
 					return null;
-				return this._cellValue._object as RichText;
+				return this._cellValue._obj as RichText;
 			}
 		}
 		/// <summary>
@@ -670,7 +670,7 @@ namespace GrapeCity.Spreadsheet.Commands
 						worksheet.SetValue(firstRow, firstColumn, lastRow, lastColumn, cellValue._timeSpan, ignoreCompatibility, true, includeHyperText);
 						break;
 					case GrapeCity.CalcEngine.ValueType.RichText:
-						worksheet.SetValue(firstRow, firstColumn, lastRow, lastColumn, cellValue._object, ignoreCompatibility, true, includeHyperText);
+						worksheet.SetValue(firstRow, firstColumn, lastRow, lastColumn, cellValue._obj, ignoreCompatibility, true, includeHyperText);
 						break;
 					case GrapeCity.CalcEngine.ValueType.Unassigned:
 						worksheet.SetValue(firstRow, firstColumn, lastRow, lastColumn, null, ignoreCompatibility, true, includeHyperText);

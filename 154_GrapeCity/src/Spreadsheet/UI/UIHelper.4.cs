@@ -654,7 +654,7 @@ namespace GrapeCity.Spreadsheet.UI
 													break;
 												case ValueType.Object:
 													{
-														IReadonlyPrimitiveValue spilledObject = spilledRange.FirstValue._object as IReadonlyPrimitiveValue;
+														IReadonlyPrimitiveValue spilledObject = spilledRange.FirstValue._obj as IReadonlyPrimitiveValue;
 														if (spilledObject == null || spilledObject.ValueType != PrimitiveValueType.Text)
 														{
 															continue;

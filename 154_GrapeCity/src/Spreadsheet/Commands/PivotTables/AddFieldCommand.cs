@@ -93,7 +93,7 @@ internal class AddFieldCommand : ChangeLayoutPivotTableCommand
             if (this._orientation == PivotFieldOrientation.Page && field.Orientation != PivotFieldOrientation.Page)
             {
                 Reference tableRange =
-                    AddFieldCommand.GetPivotFilterRangeAfterAddPageField(this.PivotTable);
+                    AddFieldCommand.GetPivotFilterRangeAfterAddPageField((IPivotTable)this.PivotTable);
                 ActionData actionData =
                     this._pivotTableWorksheet._workbookSet._commandManager.CreateActionData(
                         this._pivotTableWorksheet, tableRange.Row, tableRange.Column, tableRange.Row2,

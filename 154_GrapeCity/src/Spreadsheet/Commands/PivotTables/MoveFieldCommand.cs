@@ -47,7 +47,7 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
                 // only that case asks the action manager whether the affected range may change.
                 if (_orientation != _newOrientation && _newOrientation == PivotFieldOrientation.Page)
                 {
-                    var range = AddFieldCommand.GetPivotFilterRangeAfterAddPageField(PivotTable);
+                    var range = AddFieldCommand.GetPivotFilterRangeAfterAddPageField((IPivotTable)PivotTable);
                     var actionData = _pivotTableWorksheet._workbookSet._commandManager.CreateActionData(
                         _pivotTableWorksheet, range.Row, range.Column,
                         range.Row2, range.Column2, Actions.PivotTable, 393217, null);

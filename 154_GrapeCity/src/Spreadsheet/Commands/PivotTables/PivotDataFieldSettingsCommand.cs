@@ -58,7 +58,7 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
             if (_function.HasValue && field.Function != _function.Value)
             {
                 field.Function = _function.Value;
-                field.Name = PivotTableHelper.GenerateValueFieldCustomName(PivotTable, field.Position, field.Function);
+                field.Name = PivotTableHelper.GenerateValueFieldCustomName((IPivotTable)PivotTable, field.Position, field.Function);
             }
 
             if (_calculation.HasValue)
