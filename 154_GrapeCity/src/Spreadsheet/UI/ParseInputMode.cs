@@ -7,6 +7,14 @@ namespace GrapeCity.Spreadsheet.UI
     {
         Auto = 0,
         Formula = 1,
-        Value = 2
+        Value = 2,
+        // The callers' other modes: ParseInput tests only Auto and Formula, so these parse the
+        // text as a value as Value does (the callers store the value and its number format).
+        DateSupported = 3,
+        NoFormula = 4,
+        Convert = 5,
+        Calculate = 6,
+        SetHyperlink = 7,
+        Formatter = 8,
     }
 }
