@@ -865,6 +865,10 @@ namespace GrapeCity.Spreadsheet
         MixSerialValues = 0x8,
         DetectHidden = 0x10,
         IncludeHidden = 0x20,
+        // The slicer cache's date grouping flags (next free bits); GetFilterData reads none of them.
+        SeparateDatesByYear = 0x40,
+        SeparateDatesByQuarter = 0x80,
+        SeparateDatesByMonth = 0x100,
         /// <summary>
         /// Default is 0x6.
         /// </summary>
