@@ -240,7 +240,7 @@ namespace GrapeCity.Spreadsheet.Commands {
         public static ActionResult<object> FillForecast(GrapeCity.CalcEngine.Forecast.IEtsModel etsModel, int historicalCount, double forecastStart, double forecastEnd, IWorksheet forecastSheet, int seasonality, int dataCompleteMode, double confidenceInterval, bool isLineChart, NumberFormat timelineFmt, NumberFormat valueFmt, string timelineHeader, string valueHeader, bool includeStatistic, bool formatAsTable = true, bool refillModel = true, bool refillForecast = true, bool refillConfidenceInterval = true) {
             Worksheet sheet = (Worksheet)forecastSheet;
             Workbook workbook = sheet.Workbook;
-            string separator = workbook.FormulaEngine.ColumnSeparator.ToString();
+            string separator = workbook.FormulaEngine._columnSeparator.ToString();
             double[] timelines = etsModel.Timelines;
             double[] values = etsModel.Values;
             int count = timelines.Length;
