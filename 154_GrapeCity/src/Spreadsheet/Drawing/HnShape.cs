@@ -418,7 +418,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// go negative when the outer bend is tighter than the shaft is thick.
 			ushort bd3 = guideStorage.Add(new ShapeGuide("bd3", ShapeGuide.Formula.AddSubtract, bd, 0.0, th));
 			guides.Add(bd3);
-			ushort bd2 = guideStorage.Add(new ShapeGuide("bd2", ShapeGuide.Formula.Abs, bd3, 0.0));
+			ushort bd2 = guideStorage.Add(new ShapeGuide("bd2", ShapeGuide.Formula.abs, bd3, 0.0));
 			guides.Add(bd2);
 			// x3 is where the inner arcs begin. It is used both as an x value and as a y value
 			// (line 393), because the inner corner is square.

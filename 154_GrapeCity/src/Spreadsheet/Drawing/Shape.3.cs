@@ -49,7 +49,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             gd.Add(g6);
             var g7 = (ushort)storage.Add(new ShapeGuide("g7", ShapeGuide.Formula.AddSubtract, g5, 0d, yPos));
             gd.Add(g7);
-            var g8 = (ushort)storage.Add(new ShapeGuide("g8", ShapeGuide.Formula.mid, g6, g7, 0d));
+            var g8 = (ushort)storage.Add(new ShapeGuide("g8", ShapeGuide.Formula.mod, g6, g7, 0d));
             gd.Add(g8);
             // Fixed guides like this turn a size in the 21600 unit grid into shape units. For
             // example, 6600 out of 21600 is about 30.6 % of the fixed guide.
@@ -378,9 +378,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             // The half-width terms cancel, leaving twice the x distance from start to end. For
             // example, startX1 = 4 and xEnd = 10 give 12. Callers add or subtract this depending
             // on the direction the outline runs.
-            distanceX = (ushort)storage.Add(new ShapeGuide("distanceX" + mid, ShapeGuide.Formula.prod, Math.Abs(xEnd + 0.5 * width - (startX1 + 0.5 * width)) * 2d, 1d, 1d));
+            distanceX = (ushort)storage.Add(new ShapeGuide("distanceX" + mid, ShapeGuide.Formula.MultiplyDivide, Math.Abs(xEnd + 0.5 * width - (startX1 + 0.5 * width)) * 2d, 1d, 1d));
             gd.Add(distanceX);
-            distanceY = (ushort)storage.Add(new ShapeGuide("distanceY" + mid, ShapeGuide.Formula.prod, Math.Abs(yEnd + 0.5 * height - (startY1 + 0.5 * height)) * 2d, 1d, 1d));
+            distanceY = (ushort)storage.Add(new ShapeGuide("distanceY" + mid, ShapeGuide.Formula.MultiplyDivide, Math.Abs(yEnd + 0.5 * height - (startY1 + 0.5 * height)) * 2d, 1d, 1d));
             gd.Add(distanceY);
 
             g.ArcTo(width, height, add1, swing);

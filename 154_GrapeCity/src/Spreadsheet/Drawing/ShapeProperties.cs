@@ -242,7 +242,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             _shapeGuides.Add(q8);
 	        // y2 is the midpoint of q8 (seven eighths of dy1) and rh. The end notches and side
 	        // connection sites use it.
-	        var y2 = _shapeGuideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.mid, q8, rh, 2d));
+	        var y2 = _shapeGuideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.AddDivide, q8, rh, 2d));
             _shapeGuides.Add(y2);
             var y5 = _shapeGuideStorage.Add(new ShapeGuide("y5", ShapeGuide.Formula.AddSubtract, q5, rh, 0d));
             _shapeGuides.Add(y5);
