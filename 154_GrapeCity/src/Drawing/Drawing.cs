@@ -152,7 +152,7 @@ namespace GrapeCity.Drawing
             internal set;
         }
 
-        public abstract IDrawingSurface CreateDrawingContext(Workbook workbook);
+        public abstract IDrawingContext CreateDrawingContext(Workbook workbook);
 
         public abstract bool HitTest(double x, double y, Shape shape, Rectangle shapeRect);
 
@@ -174,7 +174,7 @@ namespace GrapeCity.Drawing
 
         protected internal abstract void QuadraticBezierTo(Point point1, Point point2);
 
-        protected internal abstract void TextOut(IDrawingSurface drawingContext, string text, bool cjk, Rectangle textRect, TextFormat format, bool wordWrap,
+        protected internal abstract void TextOut(IDrawingContext drawingContext, string text, bool cjk, Rectangle textRect, TextFormat format, bool wordWrap,
             TextAlign textAlign, Spreadsheet.Drawing.VerticalAnchor verticalAnchor, TextOrientation textOrientation,
             TextOverflowType horizontalOverflow, TextOverflowType verticalOverflow, Spreadsheet.Workbook workbook);
 
