@@ -186,6 +186,23 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>
+        /// Makes the shape the given kind on properties of its own, with the kind's preset
+        /// geometry (as the constructor with a kind does). notifyUI brackets the change with the UI
+        /// notifications; callers that send them themselves (a connector's re-routing: NotifyUI
+        /// before, UpdateBoundaries after) pass false.
+        /// </summary>
+        internal void ChangeAutoShapeType(AutoShapeType type, bool notifyUI)
+        {
+            if (notifyUI)
+                NotifyUI(false, true, true);
+            ModifiableShapeProperties.ChangeShapeType(type);
+            if (type >= AutoShapeType.Line && type <= AutoShapeType.ChartPlus)
+                GetBuiltInShapeProperties();
+            if (notifyUI)
+                NotifyUI(true, true, true);
+        }
+
+        /// <summary>
         /// Gets the adjust value at the index in the schema's units (what SetAdjustmentValue sets).
         /// </summary>
         internal double GetAdjustmentValue(int index)
