@@ -2062,8 +2062,8 @@ namespace GrapeCity.Spreadsheet.Drawing
             writer.WriteStartElement(drawingPrefix, "nvCxnSpPr", null);
             _cNvPr.Export(writer, packagePart, this, ref rId, drawingPrefix);
             writer.WriteStartElement(drawingPrefix, "cNvCxnSpPr", null);
-            if (this._locks != ConnectorLocks.None)
-                this.ExportLocks(writer, "cxnSpLocks", this._locks);
+            if (this._locks != DrawingObjectLocks.None)
+                ExportLocks(writer, "cxnSpLocks", this._locks);
             // Connections are written only when a shape is attached. An unresolved imported id is
             // dropped on export.
             if (this._beginConnectionPoint._shape != null)

@@ -295,7 +295,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(th);
             // a is the angle of the shape's diagonal. Its sine, cosine and tangent below place the
             // slanted stroke, so the slant tracks the aspect ratio.
-            var a = store.Add(new ShapeGuide("a", ShapeGuide.Formula.VarA, (ushort)65534, (ushort)65533));
+            var a = store.Add(new ShapeGuide("a", ShapeGuide.Formula.ArcTangent2, (ushort)65534, (ushort)65533));
             guides.Add(a);
             var sa = store.Add(new ShapeGuide("sa", ShapeGuide.Formula.sin, 1d, a));
             guides.Add(sa);

@@ -7,6 +7,7 @@ using GrapeCity.Spreadsheet.UI;
 
 namespace GrapeCity.Spreadsheet.Drawing.Internals
 {
+    using PatternType = GrapeCity.Drawing.PatternType;
     /// <summary>
     /// Applies text formatting to a set of selected shapes and reads it back from the first of
     /// them. Setters apply to every selected shape; getters look only at _shapes[0] and need a
