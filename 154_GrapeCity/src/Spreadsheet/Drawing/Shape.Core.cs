@@ -389,13 +389,20 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
 
+        // The handlers of Action (GroupShape hands its own to children that have none).
+        private protected System.EventHandler<ShapeEventArgs> _action;
+
         /// <summary>Occurs when the user clicks the shape; it then runs instead of being selected.</summary>
-        public event System.EventHandler<ShapeEventArgs> Action;
+        public event System.EventHandler<ShapeEventArgs> Action
+        {
+            add { _action += value; }
+            remove { _action -= value; }
+        }
 
         /// <summary>Gets whether a click runs something: a handler of Action or a macro.</summary>
         public virtual bool IsAssignedAction()
         {
-            return Action != null || !string.IsNullOrEmpty(_macro);
+            return _action != null || !string.IsNullOrEmpty(_macro);
         }
 
         /// <summary>
@@ -407,7 +414,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             if (!IsAssignedAction())
                 return true;
             var args = new ShapeEventArgs(this, type);
-            Action?.Invoke(this, args);
+            _action?.Invoke(this, args);
             Worksheet worksheet = (WorksheetDrawing ?? Root.WorksheetDrawing)?.Worksheet;
             if (worksheet != null && worksheet._workbookSet._isUIManagerAttached)
                 worksheet._workbookSet._uiManager.OnShapeChanged(worksheet, args);
