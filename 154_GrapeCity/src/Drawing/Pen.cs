@@ -138,14 +138,16 @@ namespace GrapeCity.Drawing
         public Pen Clone() => new Pen(this);
 
         /// <summary>
-        /// A copy that may be changed in place when mutable is true (the copies of mutable shape
-        /// properties). No caller shows what the first two flags select (all callers pass false but
-        /// the zoomed painting copy of ShapeProperties.GetLineAdjustedSpPr, which passes true for
-        /// the first): they change nothing here.
+        /// A copy with its own brush when cloneBrush is set (CellNote names the flag), that may be
+        /// changed in place when mutable is true (the copies of mutable shape properties). No
+        /// caller shows what the second flag selects (every caller passes false): it changes
+        /// nothing here.
         /// </summary>
-        internal Pen Clone(bool flag1, bool flag2, bool mutable)
+        internal Pen Clone(bool cloneBrush = false, bool flag2 = false, bool mutable = false)
         {
             var result = new Pen(this);
+            if (cloneBrush && _brush != null)
+                result._brush = _brush.Clone();
             result._mutable = mutable;
             return result;
         }
