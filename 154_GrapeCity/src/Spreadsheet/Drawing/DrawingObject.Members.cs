@@ -368,5 +368,22 @@ namespace GrapeCity.Spreadsheet.Drawing
 
         /// <summary>Writes the object's element with the given shape properties.</summary>
         internal abstract void ExportCore(System.Xml.XmlWriter writer, GrapeCity.IO.Packaging.PackagePart packagePart, GrapeCity.Spreadsheet.IO.OpenXml.ExportContext context, ref int rImageId, ShapeProperties shapeProperties, bool isRootShape, string drawingPrefix);
+
+        /// <summary>
+        /// Whether the object is written inside mc:AlternateContent, with the namespace prefix and
+        /// namespace its choice requires (a chartex chart); other objects are written as they are.
+        /// </summary>
+        internal virtual bool IsAlternatingContentSupported(out string nsPrefix, out string @namespace)
+        {
+            nsPrefix = null;
+            @namespace = null;
+            return false;
+        }
+
+        /// <summary>Whether the object is written on export; kinds that may not be say so.</summary>
+        internal virtual bool CanExport(GrapeCity.Spreadsheet.IO.OpenXml.ExportContext context)
+        {
+            return true;
+        }
     }
 }
