@@ -84,6 +84,8 @@ namespace GrapeCity.Spreadsheet
 
 		public bool Overlaps(ref Reference other) => IsIntersected(ref other);
 
+		public bool Overlaps(Reference other) => IsIntersected(ref other);
+
 		/// <summary>The cells both blocks share, or Empty when they share none.</summary>
 		public Reference IntersectWith(ref Reference other)
 		{
@@ -132,7 +134,33 @@ namespace GrapeCity.Spreadsheet
 
 		public void Union(Reference other) => Union(ref other);
 
+		/// <summary>
+		/// Joins other into this block when the two together are exactly one block: one holds the
+		/// other, or they share their rows (columns) and their columns (rows) overlap or touch.
+		/// </summary>
+		public bool TryMerge(ref Reference other, out Reference merged)
+		{
+			merged = this;
+			if (IsEmpty() || other.IsEmpty())
+				return false;
+			if (Contains(ref other))
+				return true;
+			if (other.Contains(ref this))
+			{
+				merged = other;
+				return true;
+			}
+			if ((_row == other._row && _row2 == other._row2 && _column <= other._column2 + 1 && other._column <= _column2 + 1)
+				|| (_column == other._column && _column2 == other._column2 && _row <= other._row2 + 1 && other._row <= _row2 + 1))
+			{
+				merged.Union(ref other);
+				return true;
+			}
+			return false;
+		}
+
 		public void Union(int row, int column, int row2, int column2) => Union(new Reference(row, column, row2, column2));
+
 
 		/// <summary>Raises maxRow and maxColumn to this block's last row and column where they are lower.</summary>
 		public void MaximizeRange(ref int maxRow, ref int maxColumn)
@@ -186,6 +214,9 @@ namespace GrapeCity.Spreadsheet
 			return this;
 		}
 
+		/// <summary>Moves this block by the given rows and columns (as <see cref="Offset"/>).</summary>
+		public void TranslateTo(int rows, int columns) => Offset(rows, columns);
+
 		/// <summary>A copy of the block moved by the given rows and columns.</summary>
 		public Reference Translate(int rows, int columns)
 		{
@@ -193,6 +224,34 @@ namespace GrapeCity.Spreadsheet
 			result.Offset(rows, columns);
 			return result;
 		}
+
+
+		/// <summary>
+		/// The block a transposed paste gives: its place relative to the source corner (row, column)
+		/// is turned rows for columns and put at the target corner (toRow, toColumn).
+		/// </summary>
+		public Reference Transpose(int row, int column, int toRow, int toColumn)
+		{
+			if (IsEmpty())
+				return this;
+			return new Reference(toRow + _column - column, toColumn + _row - row, toRow + _column2 - column, toColumn + _row2 - row);
+		}
+
+		/// <summary>True when this block meets one of the given blocks.</summary>
+		public bool IsIntersectedWith(IList<Reference> references) => IsIntersectedWith(references, references.Count);
+
+		/// <summary>True when this block meets one of the first count blocks.</summary>
+		public bool IsIntersectedWith(IList<Reference> references, int count)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				Reference other = references[i];
+				if (IsIntersected(ref other))
+					return true;
+			}
+			return false;
+		}
+
 
 		/// <summary>The formula engine's absolute reference to the same block.</summary>
 		public static explicit operator RangeReference(Reference reference) => new RangeReference(reference._row, reference._column, reference._row2, reference._column2);
@@ -236,6 +295,8 @@ namespace GrapeCity.Spreadsheet
 		}
 
 		public bool Equals(Reference other) => _row == other._row && _column == other._column && _row2 == other._row2 && _column2 == other._column2;
+
+		public bool Equals(ref Reference other) => Equals(other);
 
 		public override bool Equals(object obj) => obj is Reference other && Equals(other);
 

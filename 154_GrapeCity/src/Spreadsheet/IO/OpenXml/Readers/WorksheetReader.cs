@@ -13,7 +13,6 @@ using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet.Axis;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Exchangeable;
 using GrapeCity.Spreadsheet.IO.Exchangeable;
 using GrapeCity.Spreadsheet.Metadata;
 using GrapeCity.Spreadsheet.Printing;
@@ -786,8 +785,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 			ArrayFormulaExpression[] arrayFormulas = EmptyArray<ArrayFormulaExpression>.Instance;
 			int arrayFormulaIndex = 0;
 			int arrayFormulaCap = 0;
-			CellReference tableFormulaIR1 = new CellReference();
-			CellReference tableFormulaIR2 = new CellReference();
+			GrapeCity.CalcEngine.CellReference tableFormulaIR1 = new GrapeCity.CalcEngine.CellReference();
+			GrapeCity.CalcEngine.CellReference tableFormulaIR2 = new GrapeCity.CalcEngine.CellReference();
 			int cell_style_id;
 			DynamicArray<RangeReference> arrayFormulaMasterRanges = new DynamicArray<RangeReference>(0);
 			ref DynamicArray<ImportCell> cellsRequiredRecalc = ref context.RecalculateCells;
@@ -1341,7 +1340,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 												else
 												{
 													reader.Read();
-													if (!fmlEngine.Parse(characters, reader.ReadValueChunk(buffer, 0, 32767), out formula, false, forHIN: false))
+													if (!fmlEngine.Parse(characters, reader.ReadValueChunk(buffer, 0, 32767), out formula, false))
 													{
 														f_has_child_nodes = false;
 													}
@@ -1389,7 +1388,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 													continue;
 												}
 												reader.Read();
-												if (fmlEngine.Parse(characters, reader.ReadValueChunk(buffer, 0, 32767), out formula, false, forHIN: false))
+												if (fmlEngine.Parse(characters, reader.ReadValueChunk(buffer, 0, 32767), out formula, false))
 												{
 													if (curreExchangeDynamicArrayOption || (exchangeDynamicArrayOption && !hasDynamicArrayFormula))
 													{
@@ -1423,7 +1422,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 													fmlEngine.ContextRow = rowIndex;
 													fmlEngine.ContextColumn = cellIndex;
 													reader.Read();
-													if (fmlEngine.Parse(characters, reader.ReadValueChunk(buffer, 0, 32767), out formula, false, forHIN: false))
+													if (fmlEngine.Parse(characters, reader.ReadValueChunk(buffer, 0, 32767), out formula, false))
 													{
 														if (curreExchangeDynamicArrayOption || (exchangeDynamicArrayOption && !hasDynamicArrayFormula))
 														{
@@ -1524,7 +1523,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 														}
 													}
 													reader.Read();
-													columnDatas[cellIndex].ImportFormulaValue(rowIndex, FormulaEngine.ParseCalcError(buffer, reader.ReadValueChunk(buffer, 0, 32767)));
+													columnDatas[cellIndex].ImportFormulaValue(rowIndex, FormulaEngine.ParseCalcError(new string(buffer, 0, reader.ReadValueChunk(buffer, 0, 32767))));
 													reader.Read();
 													continue;
 												// IM_V_SS:<v>SharedString
@@ -1610,7 +1609,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 													}
 												}
 												reader.Read();
-												columnDatas[cellIndex].ImportValue(rowIndex, FormulaEngine.ParseCalcError(buffer, reader.ReadValueChunk(buffer, 0, 32767)));
+												columnDatas[cellIndex].ImportValue(rowIndex, FormulaEngine.ParseCalcError(new string(buffer, 0, reader.ReadValueChunk(buffer, 0, 32767))));
 												reader.Read();
 												continue;
 											// IM_V_SS:<v>SharedString
