@@ -1365,7 +1365,7 @@ public partial class ShapeActionsCommand : Command
                 // The body property is switched between ChartDefaults.Rect and ChartDefaults.None
                 // to match the saved autosize flag. PerformAutoSize recomputes the size only when
                 // autosize is on.
-                restoredShape._txBody.BodyProperties._ad = auto ? ChartDefaults.Rect : ChartDefaults.None;
+                restoredShape._txBody.BodyProperties.AutoFit = auto ? ChartDefaults.Rect : ChartDefaults.None;
                 if (auto)
                     restoredShape.PerformAutoSize();
             }

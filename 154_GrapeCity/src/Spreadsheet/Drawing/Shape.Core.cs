@@ -291,6 +291,18 @@ namespace GrapeCity.Spreadsheet.Drawing
             get { return _shapeProperties?._fill; }
         }
 
+        /// <summary>
+        /// Data the clipboard keeps with a pasted shape (a picture made from a form control holds
+        /// its source workbook, sheet and control names).
+        /// </summary>
+        internal object Data { get; set; }
+
+        /// <summary>Gets the hyperlink of the shape (cNvPr hlinkClick); a group's child falls back to the group's.</summary>
+        public virtual Hyperlink GetHyperlink()
+        {
+            return _cNvPr._hyperlink;
+        }
+
         /// <summary>Gets the line the shape's properties hold.</summary>
         internal GrapeCity.Drawing.Pen Pen
         {
