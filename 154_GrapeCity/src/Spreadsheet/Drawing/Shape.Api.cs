@@ -291,6 +291,16 @@ namespace GrapeCity.Spreadsheet.Drawing
             Delete(true, true, true, true);
         }
 
+        /// <summary>
+        /// A deletion the user asked for (paste undone, shapes deleted by a command). A plain shape
+        /// is deleted as Delete does; clearCommand is for a form control, whose deletion may write
+        /// its linked cell (ControlShape).
+        /// </summary>
+        internal virtual void DeleteByUser(bool notifyUI, bool fireEvent, bool ungroupAuto = true, bool removeComplete = true, bool clearCommand = true)
+        {
+            Delete(notifyUI, fireEvent, ungroupAuto, removeComplete);
+        }
+
         /// <summary>Moves the shape right (or left, when negative) by increment.</summary>
         public void IncrementLeft(int increment)
         {

@@ -303,6 +303,29 @@ namespace GrapeCity.Spreadsheet.Drawing
             return _cNvPr._hyperlink;
         }
 
+        /// <summary>
+        /// Takes the shape's settings as object defaults (the theme's spDef or lnDef): a copy of its
+        /// properties, its style, its text body properties and its first paragraph's properties
+        /// with their default run format, what ObjectDefaults.ApplyShapeDefault lays onto new
+        /// shapes.
+        /// </summary>
+        internal static void UpdatePro(Shape shape, ref global::ShapeDefault shapeDefault)
+        {
+            var spPr = shape.ShapeProperties;
+            shapeDefault.shapeProperties = spPr?.Clone();
+            if (spPr != null)
+                shapeDefault.shapeStyle = spPr._shapeStyle;
+            var txBody = shape._txBody;
+            shapeDefault.textBodyProperties = txBody?.BodyProperties?.Clone();
+            shapeDefault.paragraphs = new DynamicArray<global::ParagraphProperties>(0);
+            if (txBody != null && txBody.ParagraphCount > 0 && txBody[0].ParagraphProperties != null)
+            {
+                var paragraph = txBody[0].ParagraphProperties.Duplicate();
+                paragraph.RunProperties = txBody[0].DefaultFormat;
+                shapeDefault.paragraphs.Add(paragraph);
+            }
+        }
+
         /// <summary>Gets the line the shape's properties hold.</summary>
         internal GrapeCity.Drawing.Pen Pen
         {
