@@ -203,6 +203,15 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>
+        /// Makes the shape a custom (freeform) shape with no geometry yet, on properties of its
+        /// own; the freeform builder then adds its paths.
+        /// </summary>
+        internal void ResetToCustomShape()
+        {
+            ModifiableShapeProperties.ChangeShapeType(AutoShapeType.Custom);
+        }
+
+        /// <summary>
         /// Gets the adjust value at the index in the schema's units (what SetAdjustmentValue sets).
         /// </summary>
         internal double GetAdjustmentValue(int index)
