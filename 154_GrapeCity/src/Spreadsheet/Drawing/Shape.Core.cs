@@ -335,6 +335,12 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
 
+        /// <summary>Gets the fill the shape's text takes when its runs set none (its properties' font reference colour); notes and form controls have their own.</summary>
+        public virtual GrapeCity.Drawing.Brush GetDefaultTextFill()
+        {
+            return ShapeProperties.GetDefaultTextFill();
+        }
+
         /// <summary>Gets the line the shape's properties hold.</summary>
         internal GrapeCity.Drawing.Pen Pen
         {
