@@ -186,6 +186,32 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>
+        /// Makes the shape the given kind on properties of its own, with the kind's preset
+        /// geometry (as the constructor with a kind does). notifyUI brackets the change with the UI
+        /// notifications; callers that send them themselves (a connector's re-routing: NotifyUI
+        /// before, UpdateBoundaries after) pass false.
+        /// </summary>
+        internal void ChangeAutoShapeType(AutoShapeType type, bool notifyUI)
+        {
+            if (notifyUI)
+                NotifyUI(false, true, true);
+            ModifiableShapeProperties.ChangeShapeType(type);
+            if (type >= AutoShapeType.Line && type <= AutoShapeType.ChartPlus)
+                GetBuiltInShapeProperties();
+            if (notifyUI)
+                NotifyUI(true, true, true);
+        }
+
+        /// <summary>
+        /// Makes the shape a custom (freeform) shape with no geometry yet, on properties of its
+        /// own; the freeform builder then adds its paths.
+        /// </summary>
+        internal void ResetToCustomShape()
+        {
+            ModifiableShapeProperties.ChangeShapeType(AutoShapeType.Custom);
+        }
+
+        /// <summary>
         /// Gets the adjust value at the index in the schema's units (what SetAdjustmentValue sets).
         /// </summary>
         internal double GetAdjustmentValue(int index)
@@ -272,6 +298,47 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal GrapeCity.Drawing.Brush Brush
         {
             get { return _shapeProperties?._fill; }
+        }
+
+        /// <summary>
+        /// Data the clipboard keeps with a pasted shape (a picture made from a form control holds
+        /// its source workbook, sheet and control names).
+        /// </summary>
+        internal object Data { get; set; }
+
+        /// <summary>Gets the hyperlink of the shape (cNvPr hlinkClick); a group's child falls back to the group's.</summary>
+        public virtual Hyperlink GetHyperlink()
+        {
+            return _cNvPr._hyperlink;
+        }
+
+        /// <summary>
+        /// Takes the shape's settings as object defaults (the theme's spDef or lnDef): a copy of its
+        /// properties, its style, its text body properties and its first paragraph's properties
+        /// with their default run format, what ObjectDefaults.ApplyShapeDefault lays onto new
+        /// shapes.
+        /// </summary>
+        internal static void UpdatePro(Shape shape, ref global::ShapeDefault shapeDefault)
+        {
+            var spPr = shape.ShapeProperties;
+            shapeDefault.shapeProperties = spPr?.Clone();
+            if (spPr != null)
+                shapeDefault.shapeStyle = spPr._shapeStyle;
+            var txBody = shape._txBody;
+            shapeDefault.textBodyProperties = txBody?.BodyProperties?.Clone();
+            shapeDefault.paragraphs = new DynamicArray<global::ParagraphProperties>(0);
+            if (txBody != null && txBody.ParagraphCount > 0 && txBody[0].ParagraphProperties != null)
+            {
+                var paragraph = txBody[0].ParagraphProperties.Duplicate();
+                paragraph.RunProperties = txBody[0].DefaultFormat;
+                shapeDefault.paragraphs.Add(paragraph);
+            }
+        }
+
+        /// <summary>Gets the fill the shape's text takes when its runs set none (its properties' font reference colour); notes and form controls have their own.</summary>
+        public virtual GrapeCity.Drawing.Brush GetDefaultTextFill()
+        {
+            return ShapeProperties.GetDefaultTextFill();
         }
 
         /// <summary>Gets the line the shape's properties hold.</summary>
@@ -372,13 +439,20 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
 
+        // The handlers of Action (GroupShape hands its own to children that have none).
+        private protected System.EventHandler<ShapeEventArgs> _action;
+
         /// <summary>Occurs when the user clicks the shape; it then runs instead of being selected.</summary>
-        public event System.EventHandler<ShapeEventArgs> Action;
+        public event System.EventHandler<ShapeEventArgs> Action
+        {
+            add { _action += value; }
+            remove { _action -= value; }
+        }
 
         /// <summary>Gets whether a click runs something: a handler of Action or a macro.</summary>
         public virtual bool IsAssignedAction()
         {
-            return Action != null || !string.IsNullOrEmpty(_macro);
+            return _action != null || !string.IsNullOrEmpty(_macro);
         }
 
         /// <summary>
@@ -390,7 +464,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             if (!IsAssignedAction())
                 return true;
             var args = new ShapeEventArgs(this, type);
-            Action?.Invoke(this, args);
+            _action?.Invoke(this, args);
             Worksheet worksheet = (WorksheetDrawing ?? Root.WorksheetDrawing)?.Worksheet;
             if (worksheet != null && worksheet._workbookSet._isUIManagerAttached)
                 worksheet._workbookSet._uiManager.OnShapeChanged(worksheet, args);
