@@ -48,6 +48,26 @@ namespace GrapeCity.CalcEngine
             return time.Ticks / (double)TimeSpan.TicksPerDay;
         }
 
+        /// <summary>
+        /// The least and greatest of values (NaN entries are passed over); no values give
+        /// double.MaxValue and double.MinValue.
+        /// </summary>
+        internal static void MinMax(double[] values, out double min, out double max)
+        {
+            min = double.MaxValue;
+            max = double.MinValue;
+            for (int i = 0; i < values.Length; i++)
+            {
+                if (values[i] < min) min = values[i];
+                if (values[i] > max) max = values[i];
+            }
+        }
+
+        /// <summary>
+        /// The leading digits of a millisecond count (0 to 999), e.g. 987 to 2 digits gives 98.
+        /// </summary>
+        internal static double TruncateToDigits(this double milliseconds, int digits) => Math.Floor(milliseconds / Math.Pow(10, 3 - digits));
+
         internal static DateTime ToDate(this double serial, bool date1904, bool excelDateTimeCompatible)
         {
             if (date1904)
@@ -107,7 +127,7 @@ namespace GrapeCity.CalcEngine
         /// <summary>
         /// The date of a serial, when the serial is a valid date of the date system.
         /// </summary>
-        internal static bool TryToDate(double serial, bool date1904, bool excelDateTimeCompatible, out DateTime date)
+        internal static bool TryToDate(this double serial, bool date1904, bool excelDateTimeCompatible, out DateTime date)
         {
             if (!IsDateValid(serial, date1904, excelDateTimeCompatible))
             {
@@ -224,21 +244,6 @@ namespace GrapeCity.CalcEngine
             return sum;
         }
 
-        /// <summary>The smallest and largest value; NaN values are skipped, and both are NaN when none is left.</summary>
-        internal static void MinMax(double[] values, out double min, out double max)
-        {
-            min = max = double.NaN;
-            foreach (var v in values)
-            {
-                if (double.IsNaN(v))
-                    continue;
-                if (double.IsNaN(min) || v < min)
-                    min = v;
-                if (double.IsNaN(max) || v > max)
-                    max = v;
-            }
-        }
-
         internal static double Max(double[] values)
         {
             MinMax(values, out _, out double max);
@@ -285,6 +290,15 @@ namespace GrapeCity.CalcEngine
         }
 
         internal static int ToYear(double serial, bool date1904, bool excelDateTimeCompatible) => serial.ToDate(date1904, excelDateTimeCompatible).Year;
+
+        /// <summary>The sum of the first count values (a buffer's used part).</summary>
+        internal static double Sum(double[] values, int count)
+        {
+            double sum = 0;
+            for (int i = 0; i < count; i++)
+                sum += values[i];
+            return sum;
+        }
 
         internal static void Abs(double[] values)
         {
@@ -475,15 +489,9 @@ namespace GrapeCity.CalcEngine
             return result;
         }
 
-        internal static bool TryConvertToNumber(string text, int radix, out double result)
-        {
-            result = StringToLong(text, radix, out int length);
-            return length == text.Length && length > 0;
-        }
-
         /// <summary>
-        /// A cell's value as a number: numeric types as they are, a date as its serial in the given date
-        /// system, a time as days. Text, logicals, errors and null are no numbers.
+        /// The number of a cell value: numbers as they are, dates as serials of the date system,
+        /// times as days; other values (text, logical, errors, objects) give false.
         /// </summary>
         internal static bool TryConvertToNumber(this object value, bool date1904, bool excelDateTimeCompatible, out double result)
         {
@@ -495,11 +503,21 @@ namespace GrapeCity.CalcEngine
                 case TimeSpan time:
                     result = time.ToNumber();
                     return true;
+                case sbyte _: case byte _: case short _: case ushort _: case int _: case uint _:
+                case long _: case ulong _: case float _: case double _: case decimal _:
+                    result = Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
+                    return true;
             }
-            bool isNumber = IsNumericValue(value);
-            result = isNumber ? Convert.ToDouble(value, CultureInfo.InvariantCulture) : 0;
-            return isNumber;
+            result = 0;
+            return false;
         }
+
+        internal static bool TryConvertToNumber(string text, int radix, out double result)
+        {
+            result = StringToLong(text, radix, out int length);
+            return length == text.Length && length > 0;
+        }
+
 
         internal static bool TryConvertToNumber(object value, out double result) => TryConvertToNumber(value, false, false, out result);
 

@@ -18,6 +18,7 @@ namespace GrapeCity.CalcEngine
     Row = RowRelative,
     // Other names the spreadsheet engine (154) gives them (AbsoluteRow: the row absolute, the column relative).
     None = Absolute,
+    Default = Absolute,
     AllAbsolute = Absolute,
     RelativeRow = RowRelative,
     RelativeColumn = ColumnRelative,
@@ -28,6 +29,8 @@ namespace GrapeCity.CalcEngine
     RelativeColumnAndAbsoluteRow = ColumnRelative,
     AbsoluteRow = ColumnRelative,
     AbsoluteColumn = RowRelative,
-    Default = Absolute,
+    // UIHelper.GetAddress: the '$' form, and the zero-based one (relative to cell 0,0: no '$').
+    AbsolouteInformation = Absolute,
+    ZeroBased = Relative,
   }
 }

@@ -140,9 +140,10 @@ namespace GrapeCity.CalcEngine
         internal int ColumnCount => _referenceSource?.ColumnCount ?? 0;
 
         /// <summary>
-        /// Makes source and cell the context until the matching <see cref="ExitContext"/>.
+        /// Makes source and cell the context until the matching <see cref="ExitContext"/>. The cell defaults to the
+        /// first row or column (154's callers that leave them out set ContextRow/ContextColumn afterwards).
         /// </summary>
-        public void EnterContext(IReferenceSource source, int row, int column)
+        public void EnterContext(IReferenceSource source, int row = 0, int column = 0)
         {
             EnterContext(source, row, column, _isA1Reference);
         }
@@ -188,6 +189,22 @@ namespace GrapeCity.CalcEngine
         public bool IsImporting { get; private set; }
 
         public bool IsExporting { get; set; }
+
+        /// <summary>
+        /// Turns on <see cref="IsExporting"/> while the formulas of source are unparsed for a file; gives the previous
+        /// setting, which <see cref="StopExportProcessing"/> puts back.
+        /// </summary>
+        internal bool StartExportProcessing(IReferenceSource source)
+        {
+            bool old = IsExporting;
+            IsExporting = true;
+            return old;
+        }
+
+        internal void StopExportProcessing(bool oldExportProcessing)
+        {
+            IsExporting = oldExportProcessing;
+        }
 
         internal bool IsRequireExchangeableFormula { get; set; }
 

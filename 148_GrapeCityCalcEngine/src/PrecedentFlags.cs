@@ -75,5 +75,6 @@ namespace GrapeCity.CalcEngine
         // The precedent-node flags (154 also names them PrecedentNodeFlags) that a defined name's rebuild tests.
         IsDelegate = 1L << 62,
         IsRootNode = unchecked((long)(1UL << 63)),
+        // CalculationEngine.6 (154) also tests ToFormula and ContainsVolatileFunctionArg, which nothing sets: no bit is left for them.
     }
 }

@@ -7,6 +7,7 @@ using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Slicers;
 using GrapeCity.Spreadsheet.Printing;
 using GrapeCity.Spreadsheet.IO;
+using GrapeCity.Spreadsheet.IO.Csv;
 using GrapeCity.Spreadsheet.IO.Exchangeable;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.Pdf;
@@ -230,6 +231,7 @@ namespace GrapeCity.Spreadsheet
 
 		// ArrayPool: It is generated in other places besides ColumnData, so it is built standalone in the private area and managed by itself.
 		private const int _maxPooledSize = 64;
+		internal const ManipulationOptions DEFAULT_MANIPULATIONOPTIONS = ManipulationOptions.All; // the table commands' options (All, as the paste command's default)
 		private ColumnData[] _colDatas = EmptyArray<ColumnData>.Instance;
 		private int _cdp;
 		private int _cdc;
@@ -973,7 +975,7 @@ namespace GrapeCity.Spreadsheet
 				var result = new DynamicArray<Table>(0);
 				foreach (var pair in _tables)
 				{
-					if (Utils.MatchIntelliSense(pair.Key, prefix))
+					if (GrapeCity.CalcEngine.Utils.MatchIntelliSense(pair.Key, prefix))
 						result.Add(pair.Value);
 				}
 				return result.ToArray();
@@ -1153,7 +1155,7 @@ namespace GrapeCity.Spreadsheet
                 if (resultsInSheet != null)
                 {
                     if (resultsInSheet.Count > 0)
-                        return new API.MultiRange(ownerSheet, resultsInSheet.ToArray());
+                        return new API.MultiRange(ownerSheet, resultsInSheet.ToArray(), 0, 0);
                 }
                 else
                 {
@@ -1347,7 +1349,7 @@ namespace GrapeCity.Spreadsheet
 
 					workbookSet.CalculationEngine._evaluationContext._date1904 = value;
 
-					foreach (var i in workbookSet.Workbooks)
+					foreach (Workbook i in workbookSet.Workbooks)
 					{
 						i._date1904 = value;
 					}
@@ -2182,7 +2184,7 @@ namespace GrapeCity.Spreadsheet
 				var reference = worksheet.View.GetSelections(false);
 				if (reference != null && reference.Length > 0)
 				{
-					IRange range = reference.Length == 1 ? new API.Range(worksheet, reference[0]) : new API.MultiRange(worksheet, reference);
+					IRange range = reference.Length == 1 ? new API.Range(worksheet, reference[0]) : new API.MultiRange(worksheet, reference, 0, 0);
 					var e = new SelectionChangeEventArgs(worksheet, range);
 					_sheetSelectionChange(this, e);
 				}
@@ -2692,7 +2694,7 @@ namespace GrapeCity.Spreadsheet
 					ws.Drawing.ClearCachePaintingLayout(null, true, false, false);
 				}
 			}
-			WorkbookSet.CalculationEngine.NotifyVisualChangedInternal(this);
+			WorkbookSet.CalculationEngine.NotifyVisualChanged(this);
 		}
 
 		internal void RebuildLocalizedNames()

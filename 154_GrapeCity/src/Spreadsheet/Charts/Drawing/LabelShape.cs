@@ -27,8 +27,11 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 		internal int ExtendCount { get; set; }
 
 
+		// The empty result the text-only constructor hands on (FormatResult.Default is a property).
+		private static FormatResult s_defaultResult = FormatResult.Default;
+
 		public LabelShape(ShapeProperties spPr, TextDocument format, ChartElement element = ChartElement.Label)
-			: this(ref FormatResult.Default, spPr, format, 0, false, element)
+			: this(ref s_defaultResult, spPr, format, 0, false, element)
 		{
 		}
 
@@ -68,7 +71,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 					}
 					else
 					{
-						firstPara.DefaultFormat.Apply(firstPara.EndParagraphFormat);
+						firstPara.DefaultFormat.Update(firstPara.EndParagraphFormat);
 					}
 				}
 				if (result.Color != FormatColorEnum.None)
@@ -281,7 +284,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 			var textBody = this.RotatedLabelShape != null ? this.RotatedLabelShape.TextDocument : this.TextDocument;
 			if (textBody.ParagraphCount > 0)
 			{
-				textBody[0].ParagraphProperties.TextAlign = textAlign;
+				textBody[0].ParagraphProperties.Alignment = textAlign;
 			}
 		}
 

@@ -16,6 +16,9 @@ using ValueType = GrapeCity.CalcEngine.ValueType;
 
 namespace GrapeCity.Spreadsheet.IO.Biff8
 {
+    // The formula records carry the calc engine's references (relation, context cell).
+    using CellReference = GrapeCity.CalcEngine.CellReference;
+
     [SecuritySafeCritical]
     [DebuggerDisplay("{Type}")]
     internal sealed class Biff8RecordVisitor : RecordVisitor
@@ -1441,8 +1444,8 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                         switch (parsedFormula.Type)
                         {
                             case ParsedFormula.ParsedType.Name:
-                            case ParsedFormula.ParsedType.ConditionalFormattingRange:
-                            case ParsedFormula.ParsedType.DataValidationRange:
+                            case ParsedFormula.ParsedType.CF:
+                            case ParsedFormula.ParsedType.DV:
                                 {
                                     cellRef = this.ReadRgceLocRel(contextRow, contextColumn);
                                     break;
