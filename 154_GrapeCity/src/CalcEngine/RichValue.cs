@@ -471,12 +471,12 @@ namespace GrapeCity.CalcEngine
 					{
 						var type = typeof(T);
 
-						var parameter = Expression.Parameter(type);
+						var parameter = System.Linq.Expressions.Expression.Parameter(type);
 						// The compiled delegate calls the getter and boxes the result, avoiding
 						// reflection on every later read.
-						getter = Expression.Lambda<System.Func<T, object>>(
-							Expression.Convert(
-								Expression.Call(
+						getter = System.Linq.Expressions.Expression.Lambda<System.Func<T, object>>(
+							System.Linq.Expressions.Expression.Convert(
+								System.Linq.Expressions.Expression.Call(
 									parameter,
 									type.GetProperty(_propNames[fieldIndex]).GetGetMethod()),
 								typeof(object)),
