@@ -655,7 +655,9 @@ namespace GrapeCity.CalcEngine
             Undefined = 0,
             TypeI = 1,
             TypeJ = 2,
-            Invalid = TypeI | TypeJ
+            Invalid = TypeI | TypeJ,
+            // A plain real number (no i/j suffix), as the spreadsheet engine (154) names it.
+            Real = Undefined,
         }
     }   
 }

@@ -355,7 +355,7 @@ internal sealed class DependencyTree
         DependentRange dependentRange = new DependentRange();
 
         var calcEngine = dependentCellsData.CalcEngine;
-        bool calcFeaturesOptimal = (calcEngine._CalcFeatures & CalcFeatures.Optimal) != 0;
+        bool calcFeaturesOptimal = (calcEngine._CalcFeatures & _CalcFeatures.Optimal) != 0;
         ExpressionRange[] exprRanges = calcEngine._expressionRanges;
         CalcNode untouchedWaitingCalcNode = calcEngine._untouchedWaitingCalcNode;
         bool manualCalculating = calcEngine._manualCalculating;

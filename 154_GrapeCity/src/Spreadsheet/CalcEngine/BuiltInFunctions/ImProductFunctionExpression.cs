@@ -54,7 +54,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 						// The range helper's return value is ignored; an error it raises shows
 						// only through context.Error, and the loop still goes on to later
 						// arguments.
-						ImProduct(context, result.ReferenceSource ?? context._contextRefSource, reference.Row, reference.Column, reference.Row2, reference.Column2, ref value.Real, ref value.Imaginary, ref value.SuffixType);
+						ImProduct(context, (WorksheetBase)(result.ReferenceSource ?? context._contextRefSource), reference.Row, reference.Column, reference.Row2, reference.Column2, ref value.Real, ref value.Imaginary, ref value.SuffixType);
 						break;
 					case ValueType.Logical:
 					case ValueType.IndirectReference:

@@ -48,7 +48,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 					case ValueType.Reference:
 					case ValueType.RowRangeReference:
 						var reference = result.GetAccessibleReference(context);
-						if (ImSum(context, result.ReferenceSource ?? context._contextRefSource, reference.Row, reference.Column, reference.Row2, reference.Column2, ref total.Real, ref total.Imaginary, ref total.SuffixType))
+						if (ImSum(context, (WorksheetBase)(result.ReferenceSource ?? context._contextRefSource), reference.Row, reference.Column, reference.Row2, reference.Column2, ref total.Real, ref total.Imaginary, ref total.SuffixType))
 						{
 							goto Exit;
 						}
