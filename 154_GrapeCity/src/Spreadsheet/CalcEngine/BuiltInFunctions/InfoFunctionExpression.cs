@@ -31,11 +31,11 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 					break;
 
 				case "numfile":
-					result.SetValue(context._contextRefSource._workbook.Sheets.Count);
+					result.SetValue(((WorksheetBase)context._contextRefSource)._workbook.Sheets.Count);
 					break;
 
 				case "origin":
-					if (context._contextRefSource._workbookSet.CalculationEngine.ReferenceStyle == GrapeCity.CalcEngine.ReferenceStyle.A1)
+					if (((WorksheetBase)context._contextRefSource)._workbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.A1)
 					{
 						result.SetValue("$A:$A$1");
 					}
@@ -50,7 +50,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 					break;
 
 				case "recalc":
-					result.SetValue(context._contextRefSource._workbookSet.CalculationEngine.Calculation == CalcModeType.Manual ? "Manual" : "Automatic");
+					result.SetValue(((WorksheetBase)context._contextRefSource)._workbookSet.CalculationEngine.Calculation == Calculation.Manual ? "Manual" : "Automatic");
 					break;
 
 				case "release":
