@@ -497,7 +497,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
             }
         }
 
-        internal override BufferLoader CreateBufferLoader(Value value, bool emptyAsZero)
+        internal override GrapeCity.CalcEngine.BufferLoader CreateBufferLoader(Value value, bool emptyAsZero)
         {
             return new SpreadsheetBufferLoader(value, this, emptyAsZero);
         }
