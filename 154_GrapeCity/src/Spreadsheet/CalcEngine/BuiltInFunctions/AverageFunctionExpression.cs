@@ -81,7 +81,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
             bool singleCell = isCalculatingArray && context.RequestSingleCellEvaluating();
             GettingNumberOptions options = GettingNumberOptions.Default;
 
-            FunctionID functionId = _function._functionId;
+            BuiltinFunction functionId = _function._functionId;
             // AVERAGEA differs from AVERAGE only by also counting text and logical values.
             if (functionId == GrapeCity.CalcEngine.BuiltinFunction.AVERAGEA)
                 options.IncludeTextAndLogical = true;
