@@ -71,7 +71,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 
                 // Indexes arrive 1-based; a single number, a one-row or one-column array, or a
                 // one-dimensional range is accepted, and a blank becomes index 1.
-                sortIndexes = this.GetOneDimensionNumberArray(context, (PrimitiveValue)value);
+                sortIndexes = this.GetOneDimensionNumberArray(context, value);
                 if (sortIndexes == null)
                 {
                     context.Error = CalcError.InvalidValue;
@@ -108,7 +108,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 arguments[2].EvaluateCore(context, value, true);
                             }
 
-                            sortOrders = this.GetOneDimensionNumberArray(context, (PrimitiveValue)value);
+                            sortOrders = this.GetOneDimensionNumberArray(context, value);
                             if (sortOrders == null)
                             {
                                 context.Error = CalcError.InvalidValue;
