@@ -356,7 +356,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 									{
 										// Only the top-left value of a spilled array is added; a
 										// reference there is #VALUE!.
-										ref var u = ref array[index]._arrayReference._g;
+										ref var u = ref array[index].ArrayReference.FirstValue;
 										switch (u._valueType)
 										{
 											case ValueType.Logical:
