@@ -474,7 +474,7 @@ namespace GrapeCity.Spreadsheet.Charts
                         if (!spPr.Mutable)
                             spPr = spPr.Clone(true);
                         else if (!line.IsMutable)
-                            line = (spPr._lineProperties = line.Clone(copyMinAndMax: true));
+                            line = (spPr._lineProperties = line.Clone(false, false, true));
                         line.Brush = Brush.Empty;
                     }
                 }

@@ -256,14 +256,14 @@ namespace GrapeCity.Spreadsheet.Charts
                     var changeBrush = lineBrush.IsSchemeBased();
                     if (changeBrush)
                     {
-                        lineProperties = lineProperties.Clone(false, changeBrush: false, false);
+                        lineProperties = lineProperties.Clone(false, false, false);
                         lineProperties.Brush = lineBrush.ApplyStyleColors(chartObject.ColorStyle, i, BAND_COUNT);
                     }
 
                     if (bandSpPr._lineProperties != null)
                         bandSpPr._lineProperties = bandSpPr._lineProperties.Merge(lineProperties);
                     else
-                        bandSpPr._lineProperties = changeBrush ? lineProperties : lineProperties.Clone(false, changeBrush: false, false);
+                        bandSpPr._lineProperties = changeBrush ? lineProperties : lineProperties.Clone(false, false, false);
                 }
             }
         }

@@ -127,7 +127,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			dynamicArray.Add(shadowEffect);
 			// This entry uses fresh ShapeProperties with a fill and a list holding a single inner
 			// shadow, and no line properties.
-			styleEntry._spPr = new ShapeProperties(flag: false);
+			styleEntry._spPr = new ShapeProperties(false);
 			styleEntry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, 0.85));
 			styleEntry._spPr._effects = dynamicArray;
 			// Slots 5 and 6 share one StyleEntry instance, so any later change made through either
@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// This entry builds its ShapeProperties and pen directly instead of calling
 			// ApplyLineProperties, so it has no line colour or width from that helper. Only the
 			// gradient brush below is set on the pen.
-			styleEntry._spPr = new ShapeProperties(flag: false);
+			styleEntry._spPr = new ShapeProperties(false);
 			styleEntry._spPr._lineProperties = Pen.CreateDefault();
 			// Entry 16 gets its own copy of the same gradient as entry 15, so neither line brush
 			// is shared between the two entries.

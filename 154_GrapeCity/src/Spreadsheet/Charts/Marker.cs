@@ -232,7 +232,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 ?  shapeProperties
                 : shapeProperties.Clone();
             Shape.GetBuiltinShapeProperties((AutoShapeType)5, sp, true);
-            WorksheetDrawing.GenerateDefaultStyle(ref sp._shapeStyle);
+            WorksheetDrawing.GenerateDefaultStyle(ref sp._shapeStyle, true, true, true, true);
             var shape = CreateDataPointShape(sp, AutoShapeType.Rectangle, chartIndex, seriesIndex, dataPointIndex, ChartElement.DataPointMarker, catIndex);
             var bounds = new Rectangle(default(Point), size);
             var freeFormBuilder = FreeFormBuilder.Create(context.Worksheet, bounds, new Size(1, 1));
