@@ -1783,7 +1783,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 							case "spPr":
 								_spPr = new ShapeProperties( false );
-								_spPr.Import( reader, packagePart, context );
+								_spPr.Import( reader, packagePart, context, null );
 								break;
 
 							case "tickLblPos":

@@ -170,7 +170,7 @@ namespace GrapeCity.Spreadsheet.Charts
                                 continue;
                             case "spPr":
                                 _spPr = new ShapeProperties(false);
-                                _spPr.Import(reader, packagePart, context);
+                                _spPr.Import(reader, packagePart, context, null);
                                 continue;
                             default:
                                 OpenXmlHelper.IgnoreReadingElement(reader);

@@ -298,7 +298,7 @@ internal class BarSeries : Category2DSeries
 				switch (reader.NodeType) {
 				case XmlNodeType.Element:
 					_invertSolidFillFmt = new ShapeProperties(false);
-					_invertSolidFillFmt.Import(reader, packagePart, context);
+					_invertSolidFillFmt.Import(reader, packagePart, context, null);
 					break;
 				case XmlNodeType.EndElement:
 					return;

@@ -126,7 +126,7 @@ namespace GrapeCity.Spreadsheet.Charts
                                     (_pictureOptions = new PictureOptions()).Import(reader);
                                     break;
                                 case OpenXmlElements.spPr:
-                                    (_spPr = new ShapeProperties(false)).Import(reader, packagePart, context);
+                                    (_spPr = new ShapeProperties(false)).Import(reader, packagePart, context, null);
                                     break;
                                 default:
                                     OpenXmlHelper.IgnoreReadingElement(reader);

@@ -333,7 +333,7 @@ namespace GrapeCity.Spreadsheet.Charts
                                 break;
                             case OpenXmlElements.spPr:
                                 spPr = new ShapeProperties(false);
-                                spPr.Import(reader, packagePart, context);
+                                spPr.Import(reader, packagePart, context, null);
                                 break;
                             case OpenXmlElements.symbol:
                                 symbol = reader.ReadMarkerStyle();

@@ -1074,7 +1074,7 @@ namespace GrapeCity.Spreadsheet.Charts
                                 break;
                             case "spPr":
                                 _spPr = new ShapeProperties();
-                                _spPr.Import(reader, packagePart, context);
+                                _spPr.Import(reader, packagePart, context, null);
                                 break;
                             case "tx":
                                 _tx = new ChartText();
@@ -1115,7 +1115,7 @@ namespace GrapeCity.Spreadsheet.Charts
                                                                                 break;
                                                                             case "spPr":
                                                                                 ShapeProperties spPrTemp = new ShapeProperties();
-                                                                                spPrTemp.Import(reader, packagePart, context);
+                                                                                spPrTemp.Import(reader, packagePart, context, null);
                                                                                 // A shape from the extension with no fill or line
                                                                                 // keeps the fill and line read from the main spPr,
                                                                                 // so reading the extension does not drop them.

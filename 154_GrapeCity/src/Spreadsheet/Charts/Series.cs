@@ -515,7 +515,7 @@ namespace GrapeCity.Spreadsheet.Charts
 									break;
 								case "spPr":
 									seriesShapeProperties = new ShapeProperties(false);
-									seriesShapeProperties.Import(reader, packagePart, context);
+									seriesShapeProperties.Import(reader, packagePart, context, null);
 									break;
 								case "tx":
 									_text = new SeriesText();

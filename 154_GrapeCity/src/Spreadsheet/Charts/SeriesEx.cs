@@ -591,7 +591,7 @@ namespace GrapeCity.Spreadsheet.Charts
                                     break;
                                 case "spPr":
                                     seriesShapeProperties = new ShapeProperties();
-                                    seriesShapeProperties.Import(reader, packagePart, context);
+                                    seriesShapeProperties.Import(reader, packagePart, context, null);
                                     break;
                                 case "valueColors":
                                     // いずれインポートする可能性はあるが、飾りが増えるだけなので読み飛ばす

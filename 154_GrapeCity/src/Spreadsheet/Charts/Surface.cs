@@ -98,7 +98,7 @@ namespace GrapeCity.Spreadsheet.Charts
                                 _thickness = reader.GetValAttributeAsInt();
                                 break;
                             case "spPr":
-                                (_spPr = new ShapeProperties(false)).Import(reader, packagePart, context);
+                                (_spPr = new ShapeProperties(false)).Import(reader, packagePart, context, null);
                                 break;
                             case "pictureOptions":
                                 (_pictureOptions = new PictureOptions()).Import(reader);

@@ -129,7 +129,7 @@ namespace GrapeCity.Spreadsheet.Charts
 								break;
 							case "spPr":
 								_spPr = new ShapeProperties(false);
-								_spPr.Import(reader, packagePart, context);
+								_spPr.Import(reader, packagePart, context, null);
 								break;
 							case "txPr":
 								_txPr = new TextDocument(true);
