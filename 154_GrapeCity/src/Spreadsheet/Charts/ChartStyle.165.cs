@@ -170,7 +170,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // only after that is its brush set. Setting Brush before the pen exists would have
             // nothing to write to.
             styleEntry1._spPr = new GrapeCity.Spreadsheet.Drawing.ShapeProperties(false);
-            styleEntry1._spPr._lineProperties = GrapeCity.Drawing.Pen.CreateEmptyPenInternal();
+            styleEntry1._spPr._lineProperties = GrapeCity.Drawing.Pen.CreateDefault();
             // In DrawingML terms, lumMod 0.05 followed by lumOff 0.95 maps nearly any luminance
             // close to white. The extra lumOff 0.1 comes after, so the order of this array is
             // significant.

@@ -493,7 +493,7 @@ namespace GrapeCity.Spreadsheet.Charts
                         spPr = spPr.Clone(true);
                     // The pen is cloned before its brush is replaced, so a pen shared with other
                     // shapes is not changed.
-                    if (!spPr._lineProperties.ColorWriteOverriden)
+                    if (!spPr._lineProperties.IsMutable)
                     {
                         spPr._lineProperties = spPr._lineProperties.Clone(false,false,true);
                     }

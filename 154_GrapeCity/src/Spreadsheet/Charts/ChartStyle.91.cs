@@ -145,10 +145,10 @@ namespace GrapeCity.Spreadsheet.Charts
       };
       entries[15] = entry;
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-      // Unlike the neighbouring entries, this line is set from Pen.DefaultIndentity and only its
+      // Unlike the neighbouring entries, this line is set from a default pen (Pen.CreateDefault) and only its
       // brush is replaced. Width, cap and join come from that default.
       entry._spPr = new ShapeProperties(false);
-      entry._spPr._lineProperties = Pen.DefaultIndentity;
+      entry._spPr._lineProperties = Pen.CreateDefault();
       entry._spPr._lineProperties.Brush = new GradientBrush()
       {
         GradientStops = new[] { new SchemeGradientStop(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.95, 0.05, 0.42, null, null, null), 100000),

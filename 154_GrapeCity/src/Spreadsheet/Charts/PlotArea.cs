@@ -1484,10 +1484,10 @@ namespace GrapeCity.Spreadsheet.Charts
 
 				var pen = targetSp._lineProperties;
 
-				// A visible pen with zero or negative width is adjusted by m_j before use.
+				// A visible pen with zero or negative width is given the default width (ResetWidth) before use.
 				if (pen.Visible && pen.Width <= 0)
 				{
-					pen.m_j();
+					pen.ResetWidth();
 				}
 
 				AxisShape gridlines;
@@ -1529,7 +1529,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 				if (pen.Visible && pen.Width <= 0)
 				{
-					pen.m_j();
+					pen.ResetWidth();
 				}
 
 				AxisShape gridlines;

@@ -115,8 +115,8 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             parent.Selection3DPositions = GetSelectionPoints(bounds, plotRect, topScale, hScale);
             AddChild(parent);
             // Borders go on a separate child so lines draw on top of the faces; they are skipped
-            // when the line check m_a holds.
-            if (shapeProperties is not null && shapeProperties._lineProperties is not null && !shapeProperties._lineProperties.m_a())
+            // when the line is transparent (as the other 3-D charts test their borders).
+            if (shapeProperties is not null && shapeProperties._lineProperties is not null && !shapeProperties._lineProperties.IsTransparent())
             {
                 var borderShape = new GridlineGeometryShape(shapeProperties);
                 var borderPoints = new List<Point3D>();
