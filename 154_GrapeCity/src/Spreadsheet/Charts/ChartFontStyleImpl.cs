@@ -155,7 +155,7 @@ namespace GrapeCity.Spreadsheet.Charts
       set
       {
         // The flag value is ignored; assigning false still applies subscript.
-        TextFormat.m_o(VerticalTextAlignment.Subscript);
+        TextFormat.SetVerticalAlignment(VerticalTextAlignment.Subscript);
         _owner.OnUpdatedText();
         NotifyUI();
       }
@@ -165,7 +165,7 @@ namespace GrapeCity.Spreadsheet.Charts
       get=>TextFormat.Baseline > 0;
       set
       {
-        TextFormat.m_o(VerticalTextAlignment.Superscript);
+        TextFormat.SetVerticalAlignment(VerticalTextAlignment.Superscript);
         _owner.OnUpdatedText();
         NotifyUI();
       }
