@@ -176,7 +176,7 @@ namespace GrapeCity.Spreadsheet.Charts
       {
         // Auto size only applies when the body properties are in the Default2 state; manual layout
         // is then reset so the element sizes itself.
-        if(_owner.TextDocument.BodyProperties._ad == ChartDefaults.Rect)
+        if(_owner.TextDocument.BodyProperties.AutoFit == ChartDefaults.Rect)
         {
           if(_owner is IManualLayout manualLayout)
           {

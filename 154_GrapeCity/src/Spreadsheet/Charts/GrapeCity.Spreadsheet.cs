@@ -86,7 +86,7 @@ public partial class ChartStyle
         styleEntry._bodyPr = CreateDefaultTextBody();
         // Only slot 4 carries a text body. It takes its defaults from ChartDefaults.Default2
         // rather than from the body built by CreateDefaultTextBody.
-        styleEntry._bodyPr._defaults = global::ChartDefaults.Rect;
+        styleEntry._bodyPr.AutoFit = global::ChartDefaults.Rect;
         entries[4] = styleEntry;
 
         SetStyleEntry(ref styleEntry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
