@@ -1056,7 +1056,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
 				else
 				{
 					// binnedValues == null (例外的なケース)
-					return new[] { StatisticHelper.Sum(values) };
+					return new[] { CalcHelper.Sum(values) };
 				}
 			}
 
