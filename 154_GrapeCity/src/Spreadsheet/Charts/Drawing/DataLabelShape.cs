@@ -76,7 +76,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             InsertChild(textShape, -1, true);
             // Unspecified vertical overflow becomes Ellipsis, so text that does not fit is cut
             // with an ellipsis.
-            if (txDoc.BodyProperties.VerticalOverflow == GrapeCity.Drawing.TextOverflowType.Unspecified)
+            if (txDoc.BodyProperties.VerticalOverflow == TextBodyProperties.UnsetOverflow)
             {
                 txDoc.BodyProperties.VerticalOverflow = GrapeCity.Drawing.TextOverflowType.Ellipsis;
             }
