@@ -192,7 +192,7 @@ namespace GrapeCity.Spreadsheet.API
             // The signed amount is stored as a byte and read back as sbyte in Modify, so negatives
             // survive: -1 is stored as 255 and read back as -1.
             styleData._alignment._indent = (byte)insertAmount;
-            styleData._alignment._flags = AlignmentAttributes.IndentIncrease;
+            styleData._alignment._flags = Alignment.INSERT_INDENT_ATTRIBUTE;
             ApplyChanged(ref styleData, UI.ActionCategory.Layout, _notifyUI);
         }
 
@@ -916,7 +916,7 @@ namespace GrapeCity.Spreadsheet.API
                     modified = true;
                     // Only the plain set flag or the plain reset flag is handled; if both bits are
                     // present neither case matches and horizontal alignment is left alone.
-                    switch (alignmentFlags & (AlignmentAttributes.HAlignment | AlignmentAttributes.HAlignmentReset))
+                    switch (alignmentFlags & (AlignmentAttributes.HAlignment | Alignment.REMOVE_HALIGN_ATTRIBUTE))
                     {
                         case AlignmentAttributes.HAlignment:
                             SetHAlign(ref cellStyleData._alignment, modifyStyleData._alignment.HAlignment);
@@ -925,7 +925,7 @@ namespace GrapeCity.Spreadsheet.API
                                 cellStyleData._applyment |= StyleFormatApplyment.Alignment;
                             }
                             break;
-                        case AlignmentAttributes.HAlignmentReset:
+                        case Alignment.REMOVE_HALIGN_ATTRIBUTE:
                             cellStyleData._alignment.Reset(AlignmentAttributes.HAlignment);
                             if (updateApplyment)
                             {
@@ -941,7 +941,7 @@ namespace GrapeCity.Spreadsheet.API
                             break;
                     }
 
-                    switch (alignmentFlags & (AlignmentAttributes.VAlignment | AlignmentAttributes.VAlignmentReset))
+                    switch (alignmentFlags & (AlignmentAttributes.VAlignment | Alignment.REMOVE_VALIGN_ATTRIBUTE))
                     {
                         case AlignmentAttributes.VAlignment:
                             SetVAlign(ref cellStyleData._alignment, modifyStyleData._alignment.VAlignment);
@@ -950,7 +950,7 @@ namespace GrapeCity.Spreadsheet.API
                                 cellStyleData._applyment |= StyleFormatApplyment.Alignment;
                             }
                             break;
-                        case AlignmentAttributes.VAlignmentReset:
+                        case Alignment.REMOVE_VALIGN_ATTRIBUTE:
                             cellStyleData._alignment.Reset(AlignmentAttributes.VAlignment);
                             if (updateApplyment)
                             {
@@ -966,7 +966,7 @@ namespace GrapeCity.Spreadsheet.API
                             break;
                     }
 
-                    switch (alignmentFlags & (AlignmentAttributes.Indent | AlignmentAttributes.IndentIncrease | AlignmentAttributes.IndentReset))
+                    switch (alignmentFlags & (AlignmentAttributes.Indent | Alignment.INSERT_INDENT_ATTRIBUTE | Alignment.REMOVE_INDENT_ATTRIBUTE))
                     {
                         case AlignmentAttributes.Indent:
                             SetIndent(ref cellStyleData._alignment, modifyStyleData._alignment._indent);
@@ -975,7 +975,7 @@ namespace GrapeCity.Spreadsheet.API
                                 cellStyleData._applyment |= StyleFormatApplyment.Alignment;
                             }
                             break;
-                        case AlignmentAttributes.IndentIncrease:
+                        case Alignment.INSERT_INDENT_ATTRIBUTE:
                             // The signed delta is added and clamped to 0..255; for example 3 plus
                             // a delta of -5 gives 0, and 254 plus 4 gives 255. SetIndent runs only
                             // when the clamped value differs from the current one.
@@ -989,7 +989,7 @@ namespace GrapeCity.Spreadsheet.API
                                 }
                             }
                             break;
-                        case AlignmentAttributes.IndentReset:
+                        case Alignment.REMOVE_INDENT_ATTRIBUTE:
                             cellStyleData._alignment.Reset(AlignmentAttributes.Indent);
                             if (updateApplyment)
                             {

@@ -532,7 +532,7 @@ namespace GrapeCity.Spreadsheet.API
             {
                 switch (type)
                 {
-                    case FormatConditionType.AboveAverage:
+                    case FormatConditionType.AboveAverageCondition:
                         // For AboveAverage, formula1 holds the number of standard deviations. It
                         // must parse as a number from 0 to 3, or Modify returns false. It is
                         // truncated to an int, so 2.7 becomes 2. On that failure path the

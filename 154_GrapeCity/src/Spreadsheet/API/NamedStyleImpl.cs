@@ -272,7 +272,7 @@ namespace GrapeCity.Spreadsheet.API
 				_namedStyleDatas.Update(_namedStyleDataId, ref namedStyleData);
 				// Only a real alignment change asks for an Alignment redraw; otherwise None is
 				// combined with Theme.
-				this.NotifyStyleUIChanged(result? ActionCategory.Alignment: ActionCategory.None);
+				this.NotifyStyleUIChanged(result? ActionCategory.Layout: ActionCategory.None);
 			}
 		}
 
@@ -286,7 +286,7 @@ namespace GrapeCity.Spreadsheet.API
 				var namedStyleData = this.StyleData;
 				bool result = CellStyleImpl.StyleDataModifier.SetIndent(ref namedStyleData._styleData._alignment, value);
 				_namedStyleDatas.Update(_namedStyleDataId, ref namedStyleData);
-				this.NotifyStyleUIChanged(result ? ActionCategory.Alignment: ActionCategory.None);
+				this.NotifyStyleUIChanged(result ? ActionCategory.Layout: ActionCategory.None);
 			}
 		}
 

@@ -76,12 +76,12 @@ namespace GrapeCity.Spreadsheet.API
                     ws.FillCells(nDestRow, range.Column, nSrcRowCount, range.ColumnCount, true, InsertFormatOrigin.RightOrBelow);
                 }
                 // Volatile formulas are re-triggered after the cells change. When a UI is
-                // attached, the redraw is queued, using LayoutAction when merges moved, and
+                // attached, the redraw is queued (with Layout when merges moved, as FillDown), and
                 // data-changed notification resumes.
                 ws.TriggerVolatileCells();
                 if (ws._workbookSet._isUIManagerAttached)
                 {
-                    action = hasMerge ? ActionCategory.LayoutAction : ActionCategory.RangeAction;
+                    action = hasMerge ? ActionCategory.Data | ActionCategory.StyleFormat | ActionCategory.Layout : ActionCategory.Data | ActionCategory.StyleFormat;
                     QueueInvalidate(ref range, action);
                     ws._workbookSet._uiManager.ResumeDataChanged();
                 }
@@ -145,7 +145,7 @@ namespace GrapeCity.Spreadsheet.API
                 ws.TriggerVolatileCells();
                 if (ws._workbookSet._isUIManagerAttached)
                 {
-                    action = hasMerge ? ActionCategory.LayoutAction : ActionCategory.RangeAction;
+                    action = hasMerge ? ActionCategory.Data | ActionCategory.StyleFormat | ActionCategory.Layout : ActionCategory.Data | ActionCategory.StyleFormat;
                     QueueInvalidate(ref range, action);
                     ws._workbookSet._uiManager.ResumeDataChanged();
                 }
@@ -207,7 +207,7 @@ namespace GrapeCity.Spreadsheet.API
                 ws.TriggerVolatileCells();
                 if (ws._workbookSet._isUIManagerAttached)
                 {
-                    action = hasMerge ? ActionCategory.LayoutAction : ActionCategory.RangeAction;
+                    action = hasMerge ? ActionCategory.Data | ActionCategory.StyleFormat | ActionCategory.Layout : ActionCategory.Data | ActionCategory.StyleFormat;
                     QueueInvalidate(ref range, action);
                     ws._workbookSet._uiManager.ResumeDataChanged();
                 }

@@ -959,7 +959,7 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
         /// </summary>
         /// <param name="shift">Specifies which direction to shift the cells.</param>
         /// <param name="origin">Specifies cell origin The formatting of the inserted cells.</param>
-        public void Insert(InsertShiftDirection shift = InsertShiftDirection.ShiftCellsRight, InsertFormatOrigin origin = InsertFormatOrigin.LeftOrAbove)
+        public void Insert(InsertShiftDirection shift = InsertShiftDirection.ShiftToRight, InsertFormatOrigin origin = InsertFormatOrigin.LeftOrAbove)
             => _range.Insert(shift, origin);
 
         /// <summary>
@@ -1121,7 +1121,7 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
         public IRange End(Direction direction, bool includeHidden)
             => _range.End(direction, includeHidden);
 
-        public void Delete(DeleteShiftDirection shift = DeleteShiftDirection.ShiftCellsLeft)
+        public void Delete(DeleteShiftDirection shift = DeleteShiftDirection.ShiftToLeft)
             => _range.Delete(shift);
 
 

@@ -50,7 +50,7 @@ namespace GrapeCity.Spreadsheet.API.Charts
         /// </summary>
         public ShapeProperties GetAutoFormat(Theme theme, ChartObject chartObject)
         {
-            return ChartElementImpl.GetAutoFormat(theme, this._chartObject, this.Parent, this._major ? Spreadsheet.Charts.ChartElement.MajorGridlines : Spreadsheet.Charts.ChartElement.MinorGridlines, null);
+            return ChartElementImpl.GetAutoFormat(theme, this._chartObject, this.Parent, this._major ? Spreadsheet.Charts.ChartElement.GridlineMajor : Spreadsheet.Charts.ChartElement.GridlineMinor, null);
         }
 
         SchemeColor IChartFormatOwner.GetAutoColor(ChartObject chartObject)
