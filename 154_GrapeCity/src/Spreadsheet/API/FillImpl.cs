@@ -944,7 +944,7 @@ namespace GrapeCity.Spreadsheet.API
       FillModifier styleModifier = _fillModifier;
       // Colours are cleared and the pattern set to automatic so Modify takes the gradient branch
       // and ignores the solid and pattern colour logic.
-      styleModifier._fillData = _workbookStyleStorage._styles.CreateGradientFill(ref gradientFillEffect);
+      styleModifier._fillData = _workbookStyleStorage._styles.CreateGradientFill(ref gradientFillEffect, 0);
       styleModifier._fillData._backgroundColor =
         styleModifier._fillData._patternColor = Color.EmptyInternal;
       styleModifier._fillData._patternType = PatternType.Automatic;

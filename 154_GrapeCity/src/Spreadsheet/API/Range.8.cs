@@ -817,7 +817,7 @@ namespace GrapeCity.Spreadsheet.API
             {
                 // Drawing selection is dropped so cell focus takes over, and the repaint category
                 // also covers drawings.
-                sheetDrawing.Deselect(drawing: null, raiseEvent: false, true, true);
+                sheetDrawing.Deselect(null, false, true, true);
                 category |= ActionCategory.DrawingObject;
             }
 
@@ -902,7 +902,7 @@ namespace GrapeCity.Spreadsheet.API
             if (drawing != null && drawing.ContainsSelectedDrawingObjects)
             {
                 drawing.StopProcessingAction();
-                drawing.Deselect(drawing: null, raiseEvent: false, false, true);
+                drawing.Deselect(null, false, false, true);
             }
 
             Reference[] prevSelections = this.GetAllSelections();

@@ -265,11 +265,11 @@ namespace GrapeCity.Spreadsheet.API
                 var textFormat = new TextFormat();
                 if (value)
                 {
-                    textFormat.m_o(VerticalTextAlignment.Subscript);
+                    textFormat.SetVerticalAlignment(VerticalTextAlignment.Subscript);
                 }
                 else
                 {
-                    textFormat.m_o(VerticalTextAlignment.Baseline);
+                    textFormat.SetVerticalAlignment(VerticalTextAlignment.Baseline);
                 }
                 UpdateTextFormat(textFormat);
             }
@@ -283,11 +283,11 @@ namespace GrapeCity.Spreadsheet.API
                 var textFormat = new TextFormat();
                 if (value)
                 {
-                    textFormat.m_o(VerticalTextAlignment.Superscript);
+                    textFormat.SetVerticalAlignment(VerticalTextAlignment.Superscript);
                 }
                 else
                 {
-                    textFormat.m_o(VerticalTextAlignment.Baseline);
+                    textFormat.SetVerticalAlignment(VerticalTextAlignment.Baseline);
                 }
                 UpdateTextFormat(textFormat);
             }
@@ -342,7 +342,7 @@ namespace GrapeCity.Spreadsheet.API
         public void ApplyFont(Font font)
         {
             var textFormat = new TextFormat();
-            textFormat.m_m(_workbook, font);
+            textFormat.ApplyFont(_workbook, font);
             UpdateTextFormat(textFormat);
         }
     }

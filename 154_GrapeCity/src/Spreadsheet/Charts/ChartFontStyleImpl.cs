@@ -232,7 +232,7 @@ namespace GrapeCity.Spreadsheet.Charts
     }
     public void ApplyFont(Font font)
     {
-      TextFormat.m_m(_chartObject.Worksheet.Workbook,font);
+      TextFormat.ApplyFont(_chartObject.Worksheet.Workbook,font);
       _owner.OnUpdatedText();
       NotifyUI();
     }

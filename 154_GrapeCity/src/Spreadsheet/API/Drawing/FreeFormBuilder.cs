@@ -1973,7 +1973,7 @@ namespace GrapeCity.Spreadsheet.API.Drawing
                     }
                     else
                     {
-                        chartRect = currentSheet.Drawing.GetRectangleFromAnchorPoints(drawableObject: null, chart, applyDisplayFormulas, true);
+                        chartRect = currentSheet.Drawing.GetRectangleFromAnchorPoints(null, chart, applyDisplayFormulas, true);
                     }
                     if(!isAddingShape)
                     {
