@@ -507,7 +507,7 @@ namespace GrapeCity.Spreadsheet.API
         {
         }
 
-        public void Insert(InsertShiftDirection shift = InsertShiftDirection.Unspecified, InsertFormatOrigin origin = InsertFormatOrigin.LeftOrAbove)
+        public void Insert(InsertShiftDirection shift = InsertShiftDirection.Default, InsertFormatOrigin origin = InsertFormatOrigin.LeftOrAbove)
         {
         }
 
@@ -665,7 +665,7 @@ namespace GrapeCity.Spreadsheet.API
             return default;
         }
 
-        public void Delete(DeleteShiftDirection shift = DeleteShiftDirection.Unspecified)
+        public void Delete(DeleteShiftDirection shift = DeleteShiftDirection.Default)
         {
         }
 

@@ -63,7 +63,7 @@ namespace GrapeCity.Spreadsheet.API
                 IDxf dxf = _conditions[_index].Item as IDxf;
                 if (dxf == null)
                     return null;
-                return new BordersImpl(_workbookStyleStorage, BordersIndex.Border_NoIndex,
+                return new BordersImpl(_workbookStyleStorage, BordersIndex.All,
                     dxf, false, false);
             }
         }

@@ -258,7 +258,7 @@ namespace GrapeCity.Spreadsheet.API
 		/// Fill, font and borders are created on first use and cached; each refreshes itself from
 		/// storage by version.
 		/// </summary>
-		public IBorders Borders => _borders ?? (_borders = new NamedStyleBordersImpl(_workbookStyleStorage, _namedStyleDataId, BordersIndex.EdgeTop));
+		public IBorders Borders => _borders ?? (_borders = new NamedStyleBordersImpl(_workbookStyleStorage, _namedStyleDataId, BordersIndex.Top));
 
 		public IFont Font => _font ?? (_font = new NamedStyleFontImpl(_workbookStyleStorage, _namedStyleDataId));
 

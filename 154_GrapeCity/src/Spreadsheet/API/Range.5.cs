@@ -621,7 +621,7 @@ namespace GrapeCity.Spreadsheet.API
         /// to the sheet's last row or column. EntireRow and EntireColumn remove whole rows or
         /// columns.
         /// </summary>
-        public void Delete(DeleteShiftDirection shift = DeleteShiftDirection.Unknown)
+        public void Delete(DeleteShiftDirection shift = DeleteShiftDirection.Default)
         {
             Worksheet ws = this._worksheet;
             switch (shift)
