@@ -388,7 +388,7 @@ namespace GrapeCity.Spreadsheet.API
 						// reference is then stretched down by the context span, e.g. rows 5 to 9
 						// give five rows. EnterContext must be paired with the ExitContext below.
 						ec.EnterContext(contextWs, contextRow, contextColumn, true);
-						var srRef = sExpr.EvaluateReference(ec, out _, StructuredReferenceThisRowMode.ExactColumn);
+						var srRef = sExpr.EvaluateReference(ec, out _, StructuredReferenceThisRowMode.Standard);
 						if (sExpr.ItemSpecifiers == StructuredItemSpecifiers.ThisRow)
 						{
 							srRef._bottomRight._row += contextRow2 - contextRow;

@@ -279,7 +279,7 @@ namespace GrapeCity.Spreadsheet.API
                         // is left unchanged.
                         var parsedNumFmt = int.MinValue;
                         if (UIHelper.ParseInput(worksheet, value, null, row, column,
-                            ref parsedResult, out numrng, out parsedNumFmt, ParseInputMode.Convert, false, default(char), default(char), false))
+                            ref parsedResult, out numrng, out parsedNumFmt, ParseInputMode.Value, false, default(char), default(char), false))
                         {
                             if (row == row2 && column == column2) worksheet.SetValue(row, column, parsedResult, true, true);
                             else worksheet.SetValue(row, column, row2, column2, parsedResult);
