@@ -63,7 +63,7 @@ namespace GrapeCity.Spreadsheet.API
                 IDxf dxf = _conditions[_index].Item as IDxf;
                 if (dxf == null)
                     return null;
-                return new BordersImpl(_workbookStyleStorage, BordersIndex.Border_NoIndex,
+                return new BordersImpl(_workbookStyleStorage, BordersIndex.All,
                     dxf, false, false);
             }
         }
@@ -532,7 +532,7 @@ namespace GrapeCity.Spreadsheet.API
             {
                 switch (type)
                 {
-                    case FormatConditionType.AboveAverage:
+                    case FormatConditionType.AboveAverageCondition:
                         // For AboveAverage, formula1 holds the number of standard deviations. It
                         // must parse as a number from 0 to 3, or Modify returns false. It is
                         // truncated to an int, so 2.7 becomes 2. On that failure path the
