@@ -780,6 +780,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
         }
 
+        /// <summary>How much taller the context menu items are when opened by touch (a cell type sets its TouchDropDownScale; 1 adds nothing).</summary>
+        internal float TouchContextMenuScale { get; set; } = 1f;
+
         /// <summary>The device of the last mouse press on the control.</summary>
         internal GrapeCity.Win.MultiTouch.User32.MessageDeviceType DeviceType { get; private set; }
 
