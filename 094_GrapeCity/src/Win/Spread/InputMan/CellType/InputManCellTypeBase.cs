@@ -63,6 +63,29 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             get { return null; }
         }
 
+        private ShortcutDictionary _shortcutKeys;
+
+        /// <summary>The editing control's shortcut keys and the names of its methods they run; starts with GetDefaultShortcuts.</summary>
+        public ShortcutDictionary ShortcutKeys
+        {
+            get
+            {
+                if (_shortcutKeys == null)
+                {
+                    _shortcutKeys = new ShortcutDictionary(EditType);
+                    foreach (System.Collections.Generic.KeyValuePair<Keys, string> shortcut in GetDefaultShortcuts())
+                        _shortcutKeys.Add(shortcut.Key, shortcut.Value);
+                }
+                return _shortcutKeys;
+            }
+        }
+
+        /// <summary>The shortcut keys a new cell type of this kind starts with.</summary>
+        protected virtual System.Collections.Generic.Dictionary<Keys, string> GetDefaultShortcuts()
+        {
+            return new System.Collections.Generic.Dictionary<Keys, string>();
+        }
+
         /// <summary>The shared control that paints and measures cells of this cell type; null paints the text.</summary>
         internal virtual EditBase GetGcPaintHelper()
         {
