@@ -442,7 +442,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
                 // Convert.ToChar throws unless FormatCap is exactly one character. The Substring
                 // below relies on that too, since it trims one trailing character.
                 string[] strArray = value.Split(
-                    Convert.ToChar(TimeSpanFormatSampleUserControl.FormatCap, CultureInfo.CurrentCulture),
+                    new char[] { Convert.ToChar(TimeSpanFormatSampleUserControl.FormatCap, CultureInfo.CurrentCulture) },
                     StringSplitOptions.None);
 
                 this.DecimalPlacesEditor.Text = strArray[1];
