@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Reflection;
 using System.ComponentModel.Design;
+using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 {

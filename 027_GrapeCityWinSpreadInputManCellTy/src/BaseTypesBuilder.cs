@@ -127,6 +127,14 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
             return null;
         }
 
+        public virtual void DestroyCollectionMenus(List<System.Windows.Forms.ToolStripItem> items)
+        {
+            foreach (var item in items)
+            {
+                item.Dispose();
+            }
+        }
+
         public object Target
         {
             get { return _target; }

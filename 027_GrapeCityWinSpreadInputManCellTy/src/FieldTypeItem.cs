@@ -27,6 +27,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
         /// <summary>The field the row stands for, or null for a row of the add menu.</summary>
         public T Instance { get; }
 
+        /// <summary>Set when a new field is to be a copy of <see cref="Instance"/>; a row built from a type creates a new field.</summary>
+        public bool NeedClone { get; set; }
+
         public FieldToolStripMenuItem<T> BuildToolStripMenuItem()
         {
             return new FieldToolStripMenuItem<T>(this);

@@ -66,5 +66,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
         /// Overload taking only the format fields, without a number.
         /// </summary>
         T[] BuildTemplatesFromResult<T>(List<string> formatFields);
+        /// <summary>
+        /// Disposes the Add/Insert menu items the collection editor built from this builder's items.
+        /// </summary>
+        void DestroyCollectionMenus(List<System.Windows.Forms.ToolStripItem> items);
     }
 }
