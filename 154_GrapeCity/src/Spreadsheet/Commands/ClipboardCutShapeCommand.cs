@@ -34,7 +34,7 @@ namespace GrapeCity.Spreadsheet.Commands
 			}
 			else
 			{
-				selectedShapes = targetWorksheet.Drawing.GetProcessingDrawingObjects(forRibbonCommand: true, prioritizeSelectedFrozenPane: false);
+				selectedShapes = targetWorksheet.Drawing.GetProcessingDrawingObjects(true, false);
 			}
 
 			// Sorting fixes the order of the stored names, so every later lookup by name resolves

@@ -856,7 +856,7 @@ namespace GrapeCity.Spreadsheet.Commands
             WorksheetDrawing drawingHelper = targetWorksheet._drawing;
             if (drawingHelper.ShapeEditingData == null || drawingHelper.ShapeEditingData.Shape != shape)
             {
-                drawingHelper.Deselect(null, noChange: false, unlock: false, recalcCache: true);
+                drawingHelper.Deselect(null, false, false, true);
                 drawingHelper.StopEditingShape();
                 if (!shape.Selected)
                 {

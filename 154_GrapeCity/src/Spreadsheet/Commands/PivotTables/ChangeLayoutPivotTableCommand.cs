@@ -130,7 +130,7 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
                 Reference extendRange = extendRanges[i];
 
                 RTree<ActionNode>.RTreeNode[] actionNodes = actionManager.QueryObjectRanges(extendRange.Row, extendRange.Column, extendRange.Row2, extendRange.Column2,
-                    forRead: true, ActionObserverType.Any, out int count);
+                    true, ActionObserverType.Any, out int count);
                 if (count != 0)
                 {
                     for (int j = 0; j != count; j++)

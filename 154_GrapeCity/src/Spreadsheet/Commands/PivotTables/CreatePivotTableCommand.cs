@@ -84,7 +84,7 @@ internal class CreatePivotTableCommand : Command
         _backupTargetReference = new Reference(row, column, row2, column2);
         worksheet.Copy(_backupTargetReference.Row, _backupTargetReference.Column, _backupTargetReference.Row, _backupTargetReference.Column, _backupTargetReference.RowCount, _backupTargetReference.ColumnCount, ManipulationOptions.All, worksheet2);
         _backupTargetWorksheet = worksheet2;
-        workbookSet._calcEngine.ResumeProcessingUntouchedExpressionRanges(originalEnabled, needRecalc: false, needDirty: false, needUpdateEvaluation: false);
+        workbookSet._calcEngine.ResumeProcessingUntouchedExpressionRanges(originalEnabled, false, false, false);
     }
 
     /// <summary>
