@@ -862,7 +862,7 @@ internal sealed class ActionManager
                 // A note inside the removed span is skipped. When keepCellNoteRelativeDistance is
                 // set, only notes after the removed start index are tested, because only those
                 // shift.
-                if (!reference.Contains(row, column) && (!keepCellNoteRelativeDistance || ((!isRow || index1 > row) && (isRow || index1 > column))) && !worksheet._drawing.CanMove(new DrawingObject[1] { cellNote }, ref deltaY, ref deltaX, formula: false, worksheet.View.DisplayFormulas, 1.0, false))
+                if (!reference.Contains(row, column) && (!keepCellNoteRelativeDistance || ((!isRow || index1 > row) && (isRow || index1 > column))) && !worksheet._drawing.CanMove(new DrawingObject[1] { cellNote }, ref deltaY, ref deltaX, isRightToLeft: false, worksheet.View.DisplayFormulas, 1.0, false))
                 {
                     return false;
                 }

@@ -488,7 +488,7 @@ namespace GrapeCity.Spreadsheet
 			{
 			case Direction.Up:
 			{
-				tables = Tables.Query(0, column, row2 - 1, column2, enableHidden: true);
+				tables = Tables.Query(0, column, row2 - 1, column2, intersecting: true);
 				if (tables != null && tables.Length != 0)
 				{
 					// The probe row spans row to row - 1, an inverted range that is only used for
@@ -508,7 +508,7 @@ namespace GrapeCity.Spreadsheet
 			case Direction.Down:
 			{
 				boundary = RowCount + 1;
-				tables = Tables.Query(row + 1, column, RowCount, column2, enableHidden: true);
+				tables = Tables.Query(row + 1, column, RowCount, column2, intersecting: true);
 				if (tables != null && tables.Length != 0)
 				{
 					Reference range = new Reference(row, column, row2 + 1, column2);
@@ -523,7 +523,7 @@ namespace GrapeCity.Spreadsheet
 			}
 			case Direction.Left:
 			{
-				tables = Tables.Query(row, 0, row2, column - 1, enableHidden: true);
+				tables = Tables.Query(row, 0, row2, column - 1, intersecting: true);
 				if (tables != null && tables.Length != 0)
 				{
 					boundary = tables[0].Range.Column2;
@@ -538,7 +538,7 @@ namespace GrapeCity.Spreadsheet
 			case Direction.Right:
 			{
 				boundary = ColumnCount + 1;
-				tables = Tables.Query(row, column2 + 1, row2, ColumnCount, enableHidden: true);
+				tables = Tables.Query(row, column2 + 1, row2, ColumnCount, intersecting: true);
 				if (tables != null && tables.Length != 0)
 				{
 					boundary = tables[0].Range.Column;
@@ -904,7 +904,7 @@ namespace GrapeCity.Spreadsheet
 			if (layoutManager.IsMergedCellAvailable())
 			{
 				GrapeCity.Spreadsheet.Storages.MergedCellStorage mergedCells = layoutManager.MergedCells;
-				Reference boundRange = mergedCells.GetBoundRange(rowAxisVisibility, columnAxisVisibility, forNonEmpty: true, _rowCount, _columnCount);
+				Reference boundRange = mergedCells.GetBoundRange(rowAxisVisibility, columnAxisVisibility, paintable: true, _rowCount, _columnCount);
 				if (!boundRange.IsEmpty())
 				{
 					boundRange.MaximizeRange(ref maxRow, ref maxColumn);

@@ -31,7 +31,7 @@ namespace GrapeCity.Spreadsheet
                     if (row2 >= this._rowCount)
                         return;
 
-                    this._styleStorage.Copy(row2, column, this._styleStorage, row, column, 1, columnCount, ignoreEmptyStyle: true, ignoreNull: true);
+                    this._styleStorage.Copy(row2, column, this._styleStorage, row, column, 1, columnCount, includeRowStyle: true, clearEmptyCellColumnStyle: true);
 
                     if (includeCfDv)
                     {
@@ -57,7 +57,7 @@ namespace GrapeCity.Spreadsheet
                     if (column2 >= this._columnCount)
                         return;
 
-                    this._styleStorage.Copy(row, column2, this._styleStorage, row, column, rowCount, 1, ignoreEmptyStyle: true, ignoreNull: true);
+                    this._styleStorage.Copy(row, column2, this._styleStorage, row, column, rowCount, 1, includeRowStyle: true, clearEmptyCellColumnStyle: true);
 
                     if (includeCfDv)
                     {
@@ -92,7 +92,7 @@ namespace GrapeCity.Spreadsheet
                         // Source and target can overlap; the source block starts at the template
                         // row and grows with what earlier passes filled, so each pass repeats the
                         // template pattern.
-                        this._styleStorage.Copy(index, column, this._styleStorage, row, column, count, columnCount, ignoreEmptyStyle: true, ignoreNull: true);
+                        this._styleStorage.Copy(index, column, this._styleStorage, row, column, count, columnCount, includeRowStyle: true, clearEmptyCellColumnStyle: true);
 
                         if (includeCfDv)
                         {
@@ -123,7 +123,7 @@ namespace GrapeCity.Spreadsheet
                 {
                     while (true)
                     {
-                        this._styleStorage.Copy(row, index, this._styleStorage, row, column, rowCount, count, ignoreEmptyStyle: true, ignoreNull: true);
+                        this._styleStorage.Copy(row, index, this._styleStorage, row, column, rowCount, count, includeRowStyle: true, clearEmptyCellColumnStyle: true);
 
                         if (includeCfDv)
                         {

@@ -497,7 +497,7 @@ namespace GrapeCity.Spreadsheet
                         // A cross-sheet move is a copy followed by clearing the source. With
                         // flattened styles, a full-height or full-width range also clears the
                         // column or row style marker.
-                        _styleStorage.Copy(row, column, targetWorksheet._styleStorage, toRow, toColumn, rowCount, columnCount, adjustStyles: true, adjustDefinedStyles: true);
+                        _styleStorage.Copy(row, column, targetWorksheet._styleStorage, toRow, toColumn, rowCount, columnCount, includeRowStyle: true, clearEmptyCellColumnStyle: true);
                         _styleStorage.Clear(row, column, rowCount, columnCount);
                         if (_workbook._styles.IsFlattenStyles)
                         {
@@ -516,7 +516,7 @@ namespace GrapeCity.Spreadsheet
                         if (actionData._copyType == CopyType.ClipboardPaste && ProtectionMode != ProtectionMode.None)
                         {
                             API.Range range = Range(row, column, row + rowCount - 1, column + columnCount - 1);
-                            range.CellStyle.SetLocked(value: false);
+                            range.CellStyle.SetLocked(false, false);
                         }
                     }
                     invalidationTypes |= ActionCategory.IME;
@@ -548,7 +548,7 @@ namespace GrapeCity.Spreadsheet
                     }
                     if (actionData.ProcessingTable != null)
                     {
-                        Table[] array = _actionManager.QueryObjects<Table>(row, firstColumn, row2, lastColumn, ignoreEmptyCount: true, ActionObserverType.Table, out var notEmptyCount);
+                        Table[] array = _actionManager.QueryObjects<Table>(row, firstColumn, row2, lastColumn, intersecting: true, ActionObserverType.Table, out var notEmptyCount);
                         if (notEmptyCount != 0)
                         {
                             Reference other = new Reference(row, firstColumn, row2, lastColumn);
