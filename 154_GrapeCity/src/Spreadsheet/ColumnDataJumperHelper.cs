@@ -22,7 +22,7 @@ namespace GrapeCity.Spreadsheet
         {
             if (column <= column2 && row <= row2)
             {
-                ColumnData columnData = jumper.Init(worksheet, column, column2, row, row2, includeBooleanAndText: false, skipEmptyCells: true);
+                ColumnData columnData = jumper.Init(worksheet, column, column2, row, row2, direct: false, allowAggregateFunctions: true);
                 while (columnData != null)
                 {
                     while (jumper.MoveNextBlock())

@@ -57,7 +57,7 @@ namespace GrapeCity.Spreadsheet
                 Names names = worksheet._workbook._names;
                 // Registration is keyed to the sparkline's cell, or to 0,0 when there is no
                 // sparkline. On failure, null is returned instead of a source.
-                if (!names.AddExternalVariable(worksheet, (sparkline == null) ? 0 : sparkline.Row, (sparkline == null) ? 0 : sparkline.Column, null, e, formula, isA1Reference, UndoableFlags: false))
+                if (!names.AddExternalVariable(worksheet, (sparkline == null) ? 0 : sparkline.Row, (sparkline == null) ? 0 : sparkline.Column, null, e, formula, isA1Reference, ignoreVerifying: false))
                     return null;
             }
             else

@@ -47,7 +47,7 @@ namespace GrapeCity.Spreadsheet
 					{
 						if (isDataBinding || dataStorage[col] != null)
 						{
-							this.Jumpers[i].Init(referenceSource, col, col, firstRow, lastRow, includeHidden: false, includeFormatOnlyCells: true);
+							this.Jumpers[i].Init(referenceSource, col, col, firstRow, lastRow, direct: false, allowAggregateFunctions: true);
 						}
 						++col;
 					}

@@ -606,7 +606,7 @@ namespace GrapeCity.Spreadsheet
             ColumnDataJumper widthCalculatorForFastColumn2Indexer = new ColumnDataJumper();
             // The jumper visits only columns with stored data. A null result means there are none,
             // so every column is measured through its styles alone.
-            ColumnData fastColumn_2Indexer = widthCalculatorForFastColumn2Indexer.Init(this, nCol, nCol2, nRow, nRow2, includeStringOnly: false, region2: true);
+            ColumnData fastColumn_2Indexer = widthCalculatorForFastColumn2Indexer.Init(this, nCol, nCol2, nRow, nRow2, direct: false, allowAggregateFunctions: true);
 
             LayoutManager layoutManager = _layoutManager;
             if (fastColumn_2Indexer == null)

@@ -463,7 +463,7 @@ namespace GrapeCity.Spreadsheet
 			var range = new StyleExtendDataImpl(GetAccessibleRange(row, column, row2, column2));
 			modifier.SetStyleStorage(_styleStorage);
 			// false keeps number format untouched; ApplyStyleFormatter passes true.
-			range.ApplyData(modifier, isNumberFormatChanged: false);
+			range.ApplyData(modifier, isNumberFormat: false);
 		}
 
 		/// <summary>
@@ -479,7 +479,7 @@ namespace GrapeCity.Spreadsheet
 		{
 			var range = new StyleExtendDataImpl(GetAccessibleRange(row, column, row2, column2));
 			modifier.SetStyleStorage(_styleStorage);
-			range.ApplyData(modifier, isNumberFormatChanged: true);
+			range.ApplyData(modifier, isNumberFormat: true);
 		}
 
 		/// <summary>

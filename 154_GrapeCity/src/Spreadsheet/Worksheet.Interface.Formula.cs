@@ -21,7 +21,7 @@ namespace GrapeCity.Spreadsheet
         /// </summary>
         internal void SetDirtySpillErrorCells(int row, int column, int row2, int column2)
         {
-            // With createCell true the cursor visits only columns that hold data, so empty columns
+            // With direct true the cursor visits only columns that hold data, so empty columns
             // cost nothing. When the range holds no columns with data, Init returns null and
             // nothing is suspended or notified.
             ColumnDataJumper cursor = new ColumnDataJumper();
@@ -31,8 +31,8 @@ namespace GrapeCity.Spreadsheet
                 column2,
                 row,
                 row2,
-                ensureCapacity: true,
-                createCell: true);
+                direct: true,
+                allowAggregateFunctions: true);
             if (columnData != null)
             {
                 CalculationEngine calculationEngine = _workbookSet._calcEngine;
@@ -99,8 +99,8 @@ namespace GrapeCity.Spreadsheet
                 column2,
                 row,
                 row2,
-                ensureCapacity: true,
-                createCell: true);
+                direct: true,
+                allowAggregateFunctions: true);
             if (cd != null)
             {
                 var workbookSet = _workbookSet;

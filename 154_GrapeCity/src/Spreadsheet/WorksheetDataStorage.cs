@@ -4147,7 +4147,7 @@ namespace GrapeCity.Spreadsheet
 			if (cellValueChanged) workbookSet.StartTrackingValueChangedCells();
 
 			var calculationEngine = workbookSet._calcEngine;
-			calculationEngine.StartGettingFormulaValues(notifyUI: true, enableDynamicArray: true, maintainSingle: false);
+			calculationEngine.StartGettingFormulaValues(notifyUI: true, allowSpilling: true, forceCalculation: false);
 
 			var columns = _columns;
 			long key = columns.NextNonEmptyQuickAccessKey(column - 1, out var columnData, out column);
@@ -4743,7 +4743,7 @@ namespace GrapeCity.Spreadsheet
 			var cellValueChanged = workbookSet.IsTrackingCellValueChanges();
 			bool isOptimalCopy = evaluationContext.CacheOptions != 0;
 			var workSheet = (Worksheet)worksheet;
-			calculationEngine.StartGettingFormulaValues(notifyUI: false, enableDynamicArray: true, maintainSingle: true);
+			calculationEngine.StartGettingFormulaValues(notifyUI: false, allowSpilling: true, forceCalculation: true);
 			int maxRow = worksheet.RowCount - 1;
 			ColumnDataJumper jumper = default;
 			var columns = _columns;
@@ -4804,7 +4804,7 @@ namespace GrapeCity.Spreadsheet
 								if (isCalculationManual)
 								{
 									calculationEngine.RequestNotifyDependencyRange(worksheet, rowIndex, columnIndex, rowIndex, columnIndex, false, false);
-									if (calculationEngine.StartGettingFormulaValues(false, true, maintainSingle: true))
+									if (calculationEngine.StartGettingFormulaValues(false, true, forceCalculation: true))
 									{
 										key = columns.GetQuickAccessKey(columnData.ColumnIndex);
 
