@@ -493,7 +493,7 @@ internal struct ExpressionRange
             if ((State & ExpressionRangeState.SpilledArray) != 0)
             {
                 worksheet = (Worksheet)column._worksheet;
-                rangeReference = worksheet.GetDynamicArrayRange(_startRow, column.ColumnIndex, isSingle: false, setDirty: false);
+                rangeReference = worksheet.GetDynamicArrayRange(_startRow, column.ColumnIndex, direct: false, painting: false);
                 // When no dynamic-array range is found, this falls through to a plain clear of
                 // this range's rows.
                 if (!rangeReference.IsEmpty())
