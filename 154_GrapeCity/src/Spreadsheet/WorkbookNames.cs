@@ -103,7 +103,7 @@ namespace GrapeCity.Spreadsheet
             => _workbook._names.AddExternalVariable<T>(name, formula);
 
         bool INames.AddExternalVariable(string name, ExternalVariable externalVariable, string formula)
-            => _workbook._names.AddExternalVariable(name, externalVariable, formula);
+            => _workbook._names.AddExternalVariable(name, externalVariable, formula, null);
 
         IName? INames.Get(string name)
         {
