@@ -841,7 +841,7 @@ namespace GrapeCity.Spreadsheet
         {
             // Expression adjustment is created for a copy from this sheet into the target.
             AdjustExpressionData adjustData = AdjustExpressionData.Create(AdjustType.Copy, this, targetWorksheet);
-            return CopyInternal(row, column, toRow, toColumn, rowCount, columnCount, options, ref adjustData, targetWorksheet, notifyUI, copyType: copyType, specialOption: PasteSpecialOperation.None, pasteType: pasteType);
+            return CopyInternal(row, column, toRow, toColumn, rowCount, columnCount, options, ref adjustData, targetWorksheet, notifyUI, copyType: copyType, pasteOperation: PasteSpecialOperation.None, pasteType: pasteType);
         }
         #endregion Copy
     }
