@@ -24,6 +24,8 @@ namespace GrapeCity
             return -1;
         }
 
+        internal static unsafe int IndexOfWhiteSpace(char* text, int count) { for (int i = 0; i < count; i++) if (IsWhiteSpace(text[i])) return i; return -1; }
+
         /// <summary>Trims the spaces a line may break at (space, tab, line ends), keeping no-break spaces.</summary>
         internal static string TrimBreakableSpace(string text) => text?.Trim(' ', '\t', '\r', '\n');
 

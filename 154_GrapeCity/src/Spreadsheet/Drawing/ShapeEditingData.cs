@@ -270,7 +270,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                         // scale, so the builder's coordinates match what is drawn on screen.
                         rect = wsDrawing.GetRectangleFromAnchorPoints(null, shape, wsDrawing.Worksheet._view.DisplayFormulas, true, heightScaling);
                     }
-                    _builder = API.Drawing.FreeFormBuilder.FromShape(shape, rect);
+                    _builder = API.Drawing.FreeFormBuilder.FromShape(shape, rect, false);
                 }
                 return _builder;
             }

@@ -352,7 +352,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 				return null;
 			}
 
-			Shape shape = this.CreateShapeInternal(autoShapeType, sheet);
+			Shape shape = CreateShapeInternal(autoShapeType, sheet);
 
 			if (!this.AddShape(shape, x, y, width, height, fireEvent))
 				return null;

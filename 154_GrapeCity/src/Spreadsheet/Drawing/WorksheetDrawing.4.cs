@@ -51,9 +51,9 @@ GrapeCity.Spreadsheet.FormControls.IListBoxes, GrapeCity.Spreadsheet.FormControl
                 Charts.ChartObject chartObject = (Charts.ChartObject)(((GraphicFrame)(object)chartShape).GraphicObject);
                 sourceImage = chartObject.CropPicture(targetPicture);
             } else {
-                sourceImage = (Picture)this.Clone(targetPicture, this.Worksheet, false);
+                sourceImage = (Picture)Clone(targetPicture, this.Worksheet, false);
             }
-            shapeEditingData._croppingSourceImage = (object)sourceImage;
+            shapeEditingData._croppingSourceImage = sourceImage;
 
             // The source image is reduced to a plain, unrotatable rectangle with no fill or
             // outline, so only the full uncropped bitmap shows behind the crop handles.
@@ -744,7 +744,7 @@ GrapeCity.Spreadsheet.FormControls.IListBoxes, GrapeCity.Spreadsheet.FormControl
                 if (drawingObject is Shape shape) {
                     shape.LoadFormulaBindings();
                 }
-                actionData.AddMoveOrCopyDrawingObject(drawingObject);
+                actionData.AddMoveOrCopyDrawingObject(drawingObject, null);
                 drawingObject.NotifyUI(true, true, true);
                 
             }

@@ -967,7 +967,7 @@ public partial class WorksheetDrawing : IChartObjects, IShapes, IPictures, IButt
             int startColumn = drawingObject._startAnchorPoint.Column;
             int endRow = drawingObject._endAnchorPoint.Row;
             int endColumn = drawingObject._endAnchorPoint.Column;
-            return layoutManager.GetRowAxisVisibilityAsIntervalBitmap(startRow, endRow).ContainsEmpty(startRow, endRow) &&
+            return layoutManager.GetRowAxisVisibilityAsIntervalBitmap(startRow, endRow, false).ContainsEmpty(startRow, endRow) &&
                    layoutManager.GetColumnAxisVisibilityAsIntervalBitmap(startColumn, endColumn).ContainsEmpty(startColumn, endColumn);
 
         }
@@ -995,7 +995,7 @@ public partial class WorksheetDrawing : IChartObjects, IShapes, IPictures, IButt
                 int column = shape._startAnchorPoint.Column;
                 if (width == 0 || height == 0)
                 {
-                    return f.GetRowAxisVisibilityAsIntervalBitmap(row, row).ContainsEmpty(row, row) &&
+                    return f.GetRowAxisVisibilityAsIntervalBitmap(row, row, false).ContainsEmpty(row, row) &&
                      f.GetColumnAxisVisibilityAsIntervalBitmap(column, column).ContainsEmpty(column, column);
                 }
             }

@@ -374,7 +374,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                 {
                     ConnectionShape[] innerArray = dynamicArray._innerArray;
                     for (int index = 0; index < count1; ++index)
-                        innerArray[index].AutoLayout(isHorizontalMoving: true, displayFormulas: applyDisplayFormulas, isReEvaluating: true);
+                        innerArray[index].AutoLayout(true, applyDisplayFormulas, true);
                 }
                 foreach (var shape in hashSet)
                 {

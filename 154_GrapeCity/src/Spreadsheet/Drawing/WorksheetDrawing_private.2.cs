@@ -257,7 +257,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 
                 // The cached paint layout is cleared before OnLayoutChanged, so listeners see
                 // fresh geometry.
-                ClearCachePaintingLayout(@object, updateParentBoundary, removeRoot: false, updateRect: false);
+                ClearCachePaintingLayout(@object, updateParentBoundary, false, false);
                 @object.OnLayoutChanged(displayFormulas, false);
             }
         }
@@ -361,7 +361,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                 var chartShape = activeDrawingObject.FindChartShape(includeProcessing: false);
                 if (chartShape != null)
                 {
-                    originalRect = GetRectangle(null, activeDrawingObject, (applyDisplayFormulas ? 2 : 1), updateBase: true);
+                    originalRect = GetRectangle(null, activeDrawingObject, (applyDisplayFormulas ? 2 : 1), 1, true);
                 }
                 else
                 {
@@ -494,8 +494,8 @@ namespace GrapeCity.Spreadsheet.Drawing
             // Bounds are measured at double x scale when formulas are shown, matching how the
             // sheet is laid out.
             double xQuotiety = showFormulas ? 2 : 1;
-            Rectangle chartRect = GetRectangle(null, chartShape, xQuotiety, updateBase: true);
-            Rectangle original = GetRectangle(null, processingShape, xQuotiety, updateBase: true);
+            Rectangle chartRect = GetRectangle(null, chartShape, xQuotiety, 1, true);
+            Rectangle original = GetRectangle(null, processingShape, xQuotiety, 1, true);
             Rectangle preview = GetPreviewResizeRectangle(activeShape, processingShape, original, resizeAnchor, resizeRatio, inflate);
             preview = Rectangle.Intersect(chartRect, preview);
             // When the drag flips the shape past its opposite edge, the moving edge becomes the
