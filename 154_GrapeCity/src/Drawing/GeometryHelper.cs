@@ -47,7 +47,7 @@ namespace GrapeCity.Drawing
         }
 
         /// <summary>The four corners (top-left, top-right, bottom-right, bottom-left) of <paramref name="rect"/> turned about its centre.</summary>
-        internal static Point[] Rotate(Rectangle rect, double radians) => Rotate(rect, radians, rect.Width / 2, rect.Height / 2);
+        internal static Point[] Rotate(this Rectangle rect, double radians) => Rotate(rect, radians, rect.Width / 2, rect.Height / 2);
 
         /// <summary>The four corners of <paramref name="rect"/> turned about the point (<paramref name="pivotX"/>, <paramref name="pivotY"/>) from its top-left corner.</summary>
         internal static Point[] Rotate(Rectangle rect, double radians, double pivotX, double pivotY)
@@ -87,7 +87,7 @@ namespace GrapeCity.Drawing
             return new Rectangle(left, top, right, bottom);
         }
 
-        internal static void MinMax(IList<Point> points, out double minX, out double maxX, out double minY, out double maxY)
+        internal static void MinMax(this IList<Point> points, out double minX, out double maxX, out double minY, out double maxY)
         {
             minX = minY = double.MaxValue;
             maxX = maxY = double.MinValue;

@@ -480,7 +480,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 								{
 									case "blur":
 										{
-											Effect effect = new BlurEffect();
+											Effect effect = new GrapeCity.Drawing.Effects.BlurEffect();
 											effect.ReadContent(reader, packagePart, context);
 											effects.Add(effect);
 											break;
