@@ -120,7 +120,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                     bool newAutoSize = (bool)value;
                     // Turning auto-size on for a top-level shape with absolute placement switches
                     // it to move-with-cells placement; turning it off leaves placement unchanged.
-                    if (newAutoSize == true && shape._parent == null && shape._placement == Placement.Absolute)
+                    if (newAutoSize == true && shape._parent == null && shape._placement == Placement.FreeFloating)
                     {
                         shape.Placement = Placement.Move;
                     }

@@ -181,7 +181,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 				// left pointing at a shape that has been removed.
 				if (ShapeEditingData != null)
 				{
-					if (ShapeEditingData.EditingType == EditingType.EditVertex)
+					if (ShapeEditingData.IsEditingShapeNodes)
 						StopEditingShape();
 					else
 						StopCropping(true);

@@ -672,7 +672,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                     // factor in MoveBy(ref AnchorPoint).
                     double maxFactor = displayFormulas ? zoomFactor * 2.0 : zoomFactor;
                     double minFactor = zoomFactor;
-                    r = GetRectangle(null, shape, maxFactor, minFactor);
+                    r = GetRectangle(null, shape, maxFactor, minFactor, true);
                 }
 
                 double rX1;
