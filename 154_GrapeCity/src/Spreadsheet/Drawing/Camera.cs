@@ -47,7 +47,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 
         protected override IWorksheet ContextWorksheet
         {
-            get { return _worksheet; }
+            get { return _worksheet as IWorksheet; }
         }
 
         public ImageBrush Image

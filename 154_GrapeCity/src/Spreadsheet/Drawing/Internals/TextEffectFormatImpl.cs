@@ -481,13 +481,13 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                                 // whatever the default currently holds.
                                 bool removeCharacterKerning = (bool)value;
                                 if (removeCharacterKerning)
-                                    shape._txBody[index].DefaultFormat.CharacterKerning = 100;
+                                    shape._txBody[index].DefaultFormat.Kerning = 100;
                                 int size = paragraph.TextRunCount;
                                 for (int j = 0; j < size; j++)
                                 {
                                     string text = paragraph.GetTextRun(j, out TextFormat textFormat);
                                     if (textFormat != null)
-                                        textFormat.CharacterKerning = shape._txBody[index].DefaultFormat.CharacterKerning;
+                                        textFormat.Kerning = shape._txBody[index].DefaultFormat.Kerning;
                                 }
                             }
                             break;
