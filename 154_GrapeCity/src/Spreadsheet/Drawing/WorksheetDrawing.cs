@@ -661,7 +661,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 					}
 				}
 			}
-			imageBrush._x.alignment = BlipCompression.Print;
+			imageBrush._x.alignment = GrapeCity.Drawing.BlipCompression.Print;
 			return imageBrush;
 		}
 		IShape IShapes.AddShape(AutoShapeType type, double left, double top, double width, double height) => CreateShape2(type, left, top, width, height, true);

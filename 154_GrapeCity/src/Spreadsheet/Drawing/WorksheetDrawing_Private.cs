@@ -652,7 +652,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                     // A child is taken out through its parent group, which has the z-order of its
                     // own children.
                     ICompositeShape parentGroup = (ICompositeShape)drawingObject._parent;
-                    parentGroup.Remove(drawingObject, false, true);
+                    parentGroup.Remove((IShape)drawingObject, false, true);
                 }
 
 
