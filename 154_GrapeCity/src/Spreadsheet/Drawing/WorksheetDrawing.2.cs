@@ -181,7 +181,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 				// left pointing at a shape that has been removed.
 				if (ShapeEditingData != null)
 				{
-					if (ShapeEditingData.EditingType == EditingType.EditVertex)
+					if (ShapeEditingData.IsEditingShapeNodes)
 						StopEditingShape();
 					else
 						StopCropping(true);
@@ -352,7 +352,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 				return null;
 			}
 
-			Shape shape = this.CreateShapeInternal(autoShapeType, sheet);
+			Shape shape = CreateShapeInternal(autoShapeType, sheet);
 
 			if (!this.AddShape(shape, x, y, width, height, fireEvent))
 				return null;
