@@ -41,7 +41,7 @@ namespace GrapeCity.Core
     /// </summary>
     public struct SchemeColor
     {
-        private static readonly string[] TransformNames =
+        internal static readonly string[] TransformNames =
         {
             "alpha", "alphaMod", "alphaOff", "blue", "blueMod", "blueOff", "comp", "gamma", "gray", "green",
             "greenMod", "greenOff", "hue", "hueMod", "hueOff", "inv", "invGamma", "lum", "lumMod", "lumOff",

@@ -41,6 +41,27 @@ internal sealed class PivotTableCollection : KeyedCollection2<SpreadsheetPivotTa
 	/// </summary>
 	internal void RemovePrivateTable(string name) => RemoveByName(name);
 
+	/// <summary>
+	/// Takes the named table's node out of the sheet's action manager (the table range it was
+	/// registered over, as Worksheet.RemovePivotTable takes it), so its cells can be cleared.
+	/// </summary>
+	internal void RemoveActionNode(string name)
+	{
+		var pivotTable = this[name];
+		if (pivotTable != null)
+			_worksheet._actionManager.RemoveRange(pivotTable.GetTableRange(), pivotTable);
+	}
+
+	/// <summary>
+	/// Undo of a deletion: the table back in the collection and its node back over its table
+	/// range (as ChangePivotTableLocation registers it); its cache is the caller's.
+	/// </summary>
+	internal void UndoRemoveActionNode(SpreadsheetPivotTable pivotTable)
+	{
+		TryAdd(pivotTable);
+		_worksheet._actionManager.AddRange(pivotTable.GetTableRange(), new ActionNode(pivotTable));
+	}
+
 	internal bool IsValid(string oldName, string newName, out string errorMsg)
 	{
 		// An unchanged name always passes, even though the table itself holds that name.

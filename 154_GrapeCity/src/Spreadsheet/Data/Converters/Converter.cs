@@ -9,6 +9,7 @@ using ThemeColors = GrapeCity.Core.ThemeColors;
 namespace GrapeCity.Spreadsheet.Data.Converters
 {
     using XColor = Color;
+    using PatternType = GrapeCity.Drawing.PatternType;
 
     /// <summary>
     /// Parses a brush from text such as "Red", "#FF0000", "DarkGrid Red Blue" or "Accent1[50%]", or

@@ -87,6 +87,81 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             }
         }
 
+        /// <summary>
+        /// A list of references such as an sqref ("A1 B2:C3", or "A1,B2:C3" with ',' as separator),
+        /// each part in A1 form or, when isA1 is false, R1C1; null when a part is no reference. No
+        /// caller passes the last flag other than false, and it changes nothing here.
+        /// </summary>
+        internal static Reference[] ParseSequenceReferences(this string text, char separator = ' ', bool isA1 = true, bool flag = false)
+        {
+            string[] parts = text.Split(separator);
+            var refs = new Reference[parts.Length];
+            for (int i = 0; i < parts.Length; i++)
+            {
+                string part = parts[i].Trim();
+                var reference = new GrapeCity.CalcEngine.RangeReference();
+                if (part.Length == 0 || !(isA1 ? GrapeCity.CalcEngine.FormulaEngine.TryParseA1ReferenceInternal(part, 0, 0, ref reference) : GrapeCity.CalcEngine.FormulaEngine.TryParseR1C1ReferenceInternal(part, ref reference)))
+                    return null;
+                refs[i] = (Reference)reference;
+            }
+            return refs;
+        }
+
+        /// <summary>
+        /// The first count references as an sqref, separated by spaces (what ParseSequenceReferences
+        /// reads back), each moved down by rowOffset and right by columnOffset (the header rows and
+        /// columns exported as cells, as IsExportable counts them); a whole row or column keeps its
+        /// -1 side. Callers pass true for conditional formats and validations and false for
+        /// selections; no file shows what the flag changes, so both write the same.
+        /// </summary>
+        internal static void WriteSequenceReferences(this System.Xml.XmlWriter writer, Reference[] refs, int count, int rowOffset, int columnOffset, bool flag)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Reference r = refs[i];
+                int row = r._row >= 0 ? r._row + rowOffset : r._row, row2 = r._row >= 0 ? r._row2 + rowOffset : r._row2;
+                int column = r._column >= 0 ? r._column + columnOffset : r._column, column2 = r._column >= 0 ? r._column2 + columnOffset : r._column2;
+                if (i > 0)
+                    writer.WriteString(" ");
+                writer.WriteString(row >= 0 && column >= 0 && row == row2 && column == column2
+                    ? GrapeCity.CalcEngine.FormulaEngine.UnparseA1Reference(row, column)
+                    : GrapeCity.CalcEngine.FormulaEngine.UnparseA1Reference(row, column, row2, column2));
+            }
+        }
+
+        /// <summary>
+        /// The colour transforms (a:lumMod, a:tint ...) inside the element the reader is on (a chart
+        /// colour style's cs:variation), in document order, read as SchemeColor reads them (hue
+        /// angles in 60000ths of a degree as a fraction of a turn); other children are skipped. The
+        /// reader is left on the element's end tag. transform is the single transform when there is
+        /// just one (SchemeColor keeps one apart from many), else empty. No caller passes the flag
+        /// other than true; it changes nothing here.
+        /// </summary>
+        internal static GrapeCity.Core.ColorTransform[] ReadColorTransforms(System.Xml.XmlReader reader, out GrapeCity.Core.ColorTransform transform, bool flag)
+        {
+            var list = new System.Collections.Generic.List<GrapeCity.Core.ColorTransform>();
+            if (!reader.IsEmptyElement)
+            {
+                int depth = reader.Depth;
+                while (reader.Read() && !(reader.NodeType == System.Xml.XmlNodeType.EndElement && reader.Depth == depth))
+                {
+                    if (reader.NodeType != System.Xml.XmlNodeType.Element)
+                        continue;
+                    if (SwitchMapper.ColorTransformTypeMap.TryGetValue(reader.LocalName, out var type))
+                    {
+                        var text = reader.GetAttribute("val");
+                        int value = text == null ? 0 : int.Parse(text, CultureInfo.InvariantCulture);
+                        list.Add(type == GrapeCity.Core.ColorTransformType.Hue || type == GrapeCity.Core.ColorTransformType.HueOffset
+                            ? new GrapeCity.Core.ColorTransform(type, value / 21600000.0)
+                            : new GrapeCity.Core.ColorTransform(type, value));
+                    }
+                    reader.IgnoreReadingElement();
+                }
+            }
+            transform = list.Count == 1 ? list[0] : GrapeCity.Core.ColorTransform.Identity;
+            return list.ToArray();
+        }
+
         /// <summary>ST_TileFlipMode names in GrapeCity.Drawing.TileFlipMode order (as ImageBrush reads a:tile's flip).</summary>
         internal static readonly string[] TileFlipMode_Texts = { "none", "x", "y", "xy" };
 

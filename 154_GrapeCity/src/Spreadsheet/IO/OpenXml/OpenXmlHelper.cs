@@ -30,6 +30,33 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         }
 
         /// <summary>
+        /// An mc:AlternateContent element: each element directly inside its first Choice is handed to
+        /// read with obj (as DrawingReader.ReadAlternateContent takes the Choice); the reader is left
+        /// on the AlternateContent end tag.
+        /// </summary>
+        internal static void ReadAlternateContent<T>(XmlReader reader, T obj, Action<XmlReader, T> read)
+        {
+            if (reader.IsEmptyElement)
+                return;
+            int depth = reader.Depth;
+            bool inChoice = false, choiceRead = false;
+            while (reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth))
+            {
+                if (reader.NodeType != XmlNodeType.Element)
+                    continue;
+                if (reader.Depth == depth + 1)
+                {
+                    inChoice = !choiceRead && reader.LocalName == "Choice";
+                    choiceRead |= inChoice;
+                }
+                else if (inChoice && reader.Depth == depth + 2)
+                {
+                    read(reader, obj);
+                }
+            }
+        }
+
+        /// <summary>
         /// The text of the element the reader is on; the reader is left on its end tag.
         /// </summary>
         internal static string ReadContentText(this XmlReader reader)
@@ -106,7 +133,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         /// A GUID as the parts write ids and extension URIs: upper-case hex, in braces when
         /// withBraces ("{5A5C0F2D-...}"), else without.
         /// </summary>
-        internal static string ToString(Guid guid, bool withBraces)
+        internal static string ToString(Guid guid, bool withBraces = true)
         {
             return guid.ToString(withBraces ? "B" : "D").ToUpperInvariant();
         }

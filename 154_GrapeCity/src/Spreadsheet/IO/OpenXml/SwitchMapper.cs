@@ -122,5 +122,50 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                 map.Add(texts[i], (IconSetType)i);
             return map;
         }
+
+        /// <summary>ST_DynamicFilterType: DynamicFilter's names (the ones it writes), in DynamicFilterType order.</summary>
+        internal static readonly Dictionary<string, DynamicFilterType> ST_DynamicFilterType = new Dictionary<string, DynamicFilterType>
+        {
+            { "aboveAverage", DynamicFilterType.AboveAverage }, { "belowAverage", DynamicFilterType.BelowAverage },
+            { "tomorrow", DynamicFilterType.Tomorrow }, { "today", DynamicFilterType.Today }, { "yesterday", DynamicFilterType.Yesterday },
+            { "nextWeek", DynamicFilterType.NextWeek }, { "thisWeek", DynamicFilterType.ThisWeek }, { "lastWeek", DynamicFilterType.LastWeek },
+            { "nextMonth", DynamicFilterType.NextMonth }, { "thisMonth", DynamicFilterType.ThisMonth }, { "lastMonth", DynamicFilterType.LastMonth },
+            { "nextQuarter", DynamicFilterType.NextQuarter }, { "thisQuarter", DynamicFilterType.ThisQuarter }, { "lastQuarter", DynamicFilterType.LastQuarter },
+            { "nextYear", DynamicFilterType.NextYear }, { "thisYear", DynamicFilterType.ThisYear }, { "lastYear", DynamicFilterType.LastYear },
+            { "yearToDate", DynamicFilterType.YearToDate },
+            { "Q1", DynamicFilterType.Quarter1 }, { "Q2", DynamicFilterType.Quarter2 }, { "Q3", DynamicFilterType.Quarter3 }, { "Q4", DynamicFilterType.Quarter4 },
+            { "M1", DynamicFilterType.January }, { "M2", DynamicFilterType.February }, { "M3", DynamicFilterType.March }, { "M4", DynamicFilterType.April },
+            { "M5", DynamicFilterType.May }, { "M6", DynamicFilterType.June }, { "M7", DynamicFilterType.July }, { "M8", DynamicFilterType.August },
+            { "M9", DynamicFilterType.September }, { "M10", DynamicFilterType.October }, { "M11", DynamicFilterType.November }, { "M12", DynamicFilterType.December },
+        };
+
+        /// <summary>ST_CalendarType: the names MultiValuesFilter writes for calendarType.</summary>
+        internal static readonly Dictionary<string, CalendarType> ST_CalendarType = new Dictionary<string, CalendarType>
+        {
+            { "gregorian", CalendarType.Gregorian }, { "gregorianArabic", CalendarType.GregorianArabic },
+            { "gregorianMeFrench", CalendarType.GregorianMiddleEastFrench }, { "gregorianXlitEnglish", CalendarType.GregorianTransliteratedEnglish },
+            { "gregorianXlitFrench", CalendarType.GregorianTransliteratedFrench }, { "gregorianUs", CalendarType.GregorianUs },
+            { "hebrew", CalendarType.Hebrew }, { "hijri", CalendarType.Hijri }, { "japan", CalendarType.Japan },
+            { "korea", CalendarType.Korea }, { "taiwan", CalendarType.Taiwan }, { "thai", CalendarType.Thai },
+        };
+
+        /// <summary>A rich value structure's t: the names RichValueStructures writes.</summary>
+        internal static readonly Dictionary<string, Metadata.RichValueStructureType> RichValueStructureTypeMap = new Dictionary<string, Metadata.RichValueStructureType>
+        {
+            { "_error", Metadata.RichValueStructureType.Error }, { "_webimage", Metadata.RichValueStructureType.WebImage },
+            { "_localImage", Metadata.RichValueStructureType.LocalImage },
+        };
+
+        /// <summary>DrawingML colour transform elements (lumMod, tint ...): SchemeColor.TransformNames, whose index + 1 is the type.</summary>
+        internal static readonly Dictionary<string, GrapeCity.Core.ColorTransformType> ColorTransformTypeMap = CreateColorTransformTypeMap();
+
+        private static Dictionary<string, GrapeCity.Core.ColorTransformType> CreateColorTransformTypeMap()
+        {
+            var names = GrapeCity.Core.SchemeColor.TransformNames;
+            var map = new Dictionary<string, GrapeCity.Core.ColorTransformType>(names.Length);
+            for (int i = 0; i < names.Length; i++)
+                map.Add(names[i], (GrapeCity.Core.ColorTransformType)(i + 1));
+            return map;
+        }
     }
 }
