@@ -259,7 +259,7 @@ namespace GrapeCity.Spreadsheet
                     ss.Attach(sourcePivotTable.PivotCache);
                     sourcePivotTable.CopyTo(ss);
                     ss.PivotCache.AddPivotTable(ss);
-                    worksheet.PivotTables.m_b(ss);
+                    worksheet.PivotTables.Add(ss);
                     ss.Generate(false);
                 }
             }

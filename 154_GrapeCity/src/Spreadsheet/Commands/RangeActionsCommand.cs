@@ -1370,7 +1370,7 @@ public class RangeActionsCommand : Command
                     //기존 pivot table의 내용을 새로운 pivottable에 copy한다.
                     oldPivotTable.CopyTo(newPivotTable);
                     //새로운 pivottable을 pivot table List에 추가한다.
-                    targetWorksheet.PivotTables.m_b(newPivotTable);
+                    targetWorksheet.PivotTables.Add(newPivotTable);
                     //새로운 pivottable을 pivot cache에 추가한다.
                     newPivotTable.PivotCache.AddPivotTable(newPivotTable);
 

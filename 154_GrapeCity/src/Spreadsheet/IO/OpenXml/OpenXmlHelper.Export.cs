@@ -162,6 +162,43 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             return list.ToArray();
         }
 
+        /// <summary>
+        /// An a:gsLst (what GradientBrush writes): each a:gs's pos (ST_PositiveFixedPercentage, as
+        /// ReadAttributeAsST_Percentage reads it) and its colour element, read by SchemeColor.Import;
+        /// a stop without a colour keeps the empty colour. The reader is left on the list's end tag.
+        /// </summary>
+        internal static GrapeCity.Drawing.SchemeGradientStop[] ReadGradientStopList(System.Xml.XmlReader reader)
+        {
+            var stops = new System.Collections.Generic.List<GrapeCity.Drawing.SchemeGradientStop>();
+            if (reader.IsEmptyElement)
+                return stops.ToArray();
+            int depth = reader.Depth;
+            while (reader.Read() && !(reader.NodeType == System.Xml.XmlNodeType.EndElement && reader.Depth == depth))
+            {
+                if (reader.NodeType != System.Xml.XmlNodeType.Element)
+                    continue;
+                if (reader.LocalName != "gs")
+                {
+                    reader.IgnoreReadingElement();
+                    continue;
+                }
+                double position = reader.MoveToAttribute("pos") ? ReadAttributeAsST_Percentage(reader) : 0;
+                reader.MoveToElement();
+                var color = new GrapeCity.Core.SchemeColor();
+                if (!reader.IsEmptyElement)
+                {
+                    int stopDepth = reader.Depth;
+                    while (reader.Read() && !(reader.NodeType == System.Xml.XmlNodeType.EndElement && reader.Depth == stopDepth))
+                    {
+                        if (reader.NodeType == System.Xml.XmlNodeType.Element)
+                            color.Import(reader);
+                    }
+                }
+                stops.Add(new GrapeCity.Drawing.SchemeGradientStop(color, position));
+            }
+            return stops.ToArray();
+        }
+
         /// <summary>ST_TileFlipMode names in GrapeCity.Drawing.TileFlipMode order (as ImageBrush reads a:tile's flip).</summary>
         internal static readonly string[] TileFlipMode_Texts = { "none", "x", "y", "xy" };
 
