@@ -25,5 +25,21 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(5, GrapeCity.CalcEngine.MathOptimizer.GetDecimalDigits(12345.6));
             Assert.Equal(1, GrapeCity.CalcEngine.MathOptimizer.GetDecimalDigits(0.5));
         }
+
+        // mc:AlternateContent: only the first Choice's own elements reach the callback (not the
+        // Fallback's, not deeper ones); the reader ends on the AlternateContent end tag.
+        [Fact]
+        public void ReadAlternateContentHandsOverTheFirstChoiceOnly()
+        {
+            const string xml = "<r><mc:AlternateContent xmlns:mc='m'><mc:Choice Requires='c14'><style val='102'><x/></style></mc:Choice>" +
+                "<mc:Fallback><style val='2'/></mc:Fallback></mc:AlternateContent><after/></r>";
+            var reader = System.Xml.XmlReader.Create(new System.IO.StringReader(xml));
+            reader.ReadToDescendant("AlternateContent", "m");
+            var seen = new System.Collections.Generic.List<string>();
+            GrapeCity.Spreadsheet.IO.OpenXml.OpenXmlHelper.ReadAlternateContent(reader, seen, (r, list) => list.Add(r.LocalName + r.GetAttribute("val")));
+            Assert.Equal(new[] { "style102" }, seen);
+            Assert.Equal(System.Xml.XmlNodeType.EndElement, reader.NodeType);
+            Assert.Equal("AlternateContent", reader.LocalName);
+        }
     }
 }
