@@ -162,7 +162,7 @@ namespace GrapeCity.Spreadsheet
         /// state is read before any cache changes, because deleting caches can alter the autofilter
         /// columns being checked.
         /// </summary>
-        internal void NotifySlicerCacheChanged(int index, int index2, SlicerCache.ChangeReasons reason, string text, bool notifyUI)
+        internal void NotifySlicerCacheChanged(int index, int index2, SlicerCache.ChangeReasons reason, string text = null, bool notifyUI = true)
         {
             var autoFilter = _autoFilter;
             bool isDelete = (reason == SlicerCache.ChangeReasons.Delete);

@@ -4,7 +4,7 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.Data;
 
-using Actions = GrapeCity.Spreadsheet.ActionDetailTable.Actions;
+using Actions = GrapeCity.Spreadsheet.Actions;
 using GrapeCity.Spreadsheet.PivotTables;
 
 namespace GrapeCity.Spreadsheet
@@ -52,7 +52,7 @@ namespace GrapeCity.Spreadsheet
             if ((actionData._options & BaseManipulationOptions.Contents) == BaseManipulationOptions.None)
             {
                 if ((actionData._options & BaseManipulationOptions.Formats) == BaseManipulationOptions.Formats &&
-                    actionData._action == ActionDetailTable.Actions.Worksheet &&
+                    actionData._action == Actions.Worksheet &&
                     (actionData._actionDetails == RangeFormatBorder || actionData._actionDetails == RangeFormatClear))
                 {
                     table = (Table)dataNode.AssociatedObject;
@@ -67,7 +67,7 @@ namespace GrapeCity.Spreadsheet
 
             switch (actions)
             {
-                case ActionDetailTable.Actions.AutoFilter:
+                case Actions.AutoFilter:
                     return StopWithResult(ref actionData, "Table.OverlapFilter");
 
                 case Actions.Worksheet:

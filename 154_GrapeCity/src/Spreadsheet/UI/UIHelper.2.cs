@@ -14,7 +14,7 @@ namespace GrapeCity.Spreadsheet.UI
         /// returns false only in Formula mode when the text is not a formula.
         /// </summary>
         [System.Security.SecuritySafeCritical]
-        internal static bool ParseInput(this Worksheet worksheet, string value, bool? isA1Reference, int row, int column, ref GrapeCity.CalcEngine.PrimitiveValue primitiveValue, out GrapeCity.CalcEngine.Expression expression, out int builtInNumFmt, ParseInputMode mode, bool isAPICalling, char decimalSeparator = '\0', char groupSeparator = '\0', bool trailingMinusNumbers = false)
+        internal static bool ParseInput(this Worksheet worksheet, string value, bool? isA1Reference, int row, int column, ref GrapeCity.CalcEngine.PrimitiveValue primitiveValue, out GrapeCity.CalcEngine.Expression expression, out int builtInNumFmt, ParseInputMode mode = ParseInputMode.Auto, bool isAPICalling = false, char decimalSeparator = '\0', char groupSeparator = '\0', bool trailingMinusNumbers = false)
         {
             bool isFormula = false;
             int valLen = value.Length;
