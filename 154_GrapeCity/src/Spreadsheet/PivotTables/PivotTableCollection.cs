@@ -41,6 +41,23 @@ internal sealed class PivotTableCollection : KeyedCollection2<SpreadsheetPivotTa
 	/// </summary>
 	internal void RemovePrivateTable(string name) => RemoveByName(name);
 
+	/// <summary>
+	/// Takes the table's range out of the worksheet's action manager (the table stays listed), so
+	/// clearing its cells is not stopped as an edit to a pivot table.
+	/// </summary>
+	internal void RemoveActionNode(string name)
+	{
+		var pivotTable = this[name];
+		var tableRange = pivotTable.GetTableRange();
+		_worksheet._actionManager.RemoveRange(ref tableRange, pivotTable);
+	}
+
+	/// <summary>
+	/// The delete's undo: the cache has given the table its range back (AddPivotTable); this lists
+	/// it again unless it was never taken out.
+	/// </summary>
+	internal void UndoRemoveActionNode(SpreadsheetPivotTable pivotTable) => TryAdd(pivotTable);
+
 	internal bool IsValid(string oldName, string newName, out string errorMsg)
 	{
 		// An unchanged name always passes, even though the table itself holds that name.
