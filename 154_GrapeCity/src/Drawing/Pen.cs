@@ -111,6 +111,31 @@ namespace GrapeCity.Drawing
         /// <summary>Whether the line isn't drawn (its fill is no fill).</summary>
         public bool IsNoLine() => ReferenceEquals(_brush, Brush.Empty);
 
+        /// <summary>Whether the line shows nothing: hidden, or its fill is no fill.</summary>
+        internal bool IsTransparent() => !_visible || IsNoLine();
+
+        /// <summary>
+        /// A new pen with the values this pen and <paramref name="pen"/> both give alike (lines
+        /// formatted together: a border of several owners, both walls); a value they differ in, or
+        /// one of them leaves unset, stays unset.
+        /// </summary>
+        internal Pen GetCommon(Pen pen)
+        {
+            var result = new Pen();
+            result._visible = _visible || pen._visible; // hidden only when both are
+            if (IsSet(Attributes.Brush) && pen.IsSet(Attributes.Brush) && _brush.Equals(pen._brush)) result.Brush = _brush;
+            if (IsSet(Attributes.Width) && pen.IsSet(Attributes.Width) && _width == pen._width) result.Width = _width;
+            if (IsSet(Attributes.DashStyle) && pen.IsSet(Attributes.DashStyle) && _dashStyle == pen._dashStyle) result.DashStyle = _dashStyle;
+            if (IsSet(Attributes.Style) && pen.IsSet(Attributes.Style) && _style == pen._style) result.Style = _style;
+            if (IsSet(Attributes.Alignment) && pen.IsSet(Attributes.Alignment) && _alignment == pen._alignment) result.Alignment = _alignment;
+            if (IsSet(Attributes.LineCap) && pen.IsSet(Attributes.LineCap) && _lineCap == pen._lineCap) result.LineCap = _lineCap;
+            if (IsSet(Attributes.LineJoin) && pen.IsSet(Attributes.LineJoin) && _lineJoin == pen._lineJoin) result.LineJoin = _lineJoin;
+            if (IsSet(Attributes.MiterLimit) && pen.IsSet(Attributes.MiterLimit) && _miterLimit == pen._miterLimit) result.MiterLimit = _miterLimit;
+            if (IsSet(Attributes.LineEndHead) && pen.IsSet(Attributes.LineEndHead) && Equals(_lineEndHead, pen._lineEndHead)) result.LineEndHead = _lineEndHead;
+            if (IsSet(Attributes.LineEndTail) && pen.IsSet(Attributes.LineEndTail) && Equals(_lineEndTail, pen._lineEndTail)) result.LineEndTail = _lineEndTail;
+            return result;
+        }
+
         private void Mark(Attributes attribute, bool set)
         {
             if (set)

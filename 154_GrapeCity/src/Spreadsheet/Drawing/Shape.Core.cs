@@ -203,6 +203,17 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>
+        /// Lays the preset geometry of the shape's kind when its properties hold no paths yet (or
+        /// they were cleared for a rebuild), before callers read paths, guides or adjust values.
+        /// </summary>
+        internal void EnsureData()
+        {
+            var type = _shapeProperties._autoShapeType;
+            if (_shapeProperties._paths._size == 0 && type >= AutoShapeType.Line && type <= AutoShapeType.ChartPlus)
+                GetBuiltInShapeProperties();
+        }
+
+        /// <summary>
         /// Makes the shape a custom (freeform) shape with no geometry yet, on properties of its
         /// own; the freeform builder then adds its paths.
         /// </summary>
