@@ -255,16 +255,16 @@ namespace GrapeCity.Drawing
                     switch (reader.LocalName[0])
                     {
                         case 'r':
-                            RightEdge = OpenXmlHelper.ReadAttributeAsST_Percentage(reader);
+                            ScaledRight = OpenXmlHelper.ReadAttributeAsST_Percentage(reader);
                             continue;
                         case 'b':
-                            BottomEdge = OpenXmlHelper.ReadAttributeAsST_Percentage(reader);
+                            ScaledBottom = OpenXmlHelper.ReadAttributeAsST_Percentage(reader);
                             continue;
                         case 't':
-                            TopEdge = OpenXmlHelper.ReadAttributeAsST_Percentage(reader);
+                            ScaledTop = OpenXmlHelper.ReadAttributeAsST_Percentage(reader);
                             continue;
                         case 'l':
-                            LeftEdge = OpenXmlHelper.ReadAttributeAsST_Percentage(reader);
+                            ScaledLeft = OpenXmlHelper.ReadAttributeAsST_Percentage(reader);
                             continue;
                     }
                 } while (reader.MoveToNextAttribute());

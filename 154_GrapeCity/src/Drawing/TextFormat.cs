@@ -124,6 +124,57 @@ namespace GrapeCity.Drawing
             }
         }
 
+        /// <summary>The underline as the API names it: none, double (plain or wavy), else single.</summary>
+        internal UnderlineStyle m_i()
+        {
+            switch (Underline)
+            {
+                case TextUnderline.None: return UnderlineStyle.None;
+                case TextUnderline.Double:
+                case TextUnderline.DoubleWavy: return UnderlineStyle.Double;
+                default: return UnderlineStyle.Single;
+            }
+        }
+
+        /// <summary>
+        /// The font name drawn. A theme font reference (+mj-.. major, +mn-.. minor, as TextFont
+        /// names them) is read through the workbook's theme for its culture, as Theme.GetRenderFont
+        /// does, and <paramref name="themeFont"/> tells which; other names are returned as they are.
+        /// </summary>
+        internal string GetRenderFontName(IWorkbook workbook, out ThemeFont themeFont)
+        {
+            themeFont = ThemeFont.None;
+            string name = _fontName;
+            if (name == null)
+                return null;
+            if (name.StartsWith("+mj-", System.StringComparison.Ordinal))
+                themeFont = ThemeFont.Major;
+            else if (name.StartsWith("+mn-", System.StringComparison.Ordinal))
+                themeFont = ThemeFont.Minor;
+            else
+                return name;
+            var theme = workbook?.Theme;
+            if (theme == null)
+                return name;
+            var culture = workbook.WorkbookSet.Culture;
+            string typeface = (themeFont == ThemeFont.Major ? theme.FontScheme.Major : theme.FontScheme.Minor).GetFont(culture).TypefaceName;
+            return string.IsNullOrEmpty(typeface) ? name : typeface;
+        }
+
+        /// <summary>
+        /// Makes the font follow the theme's major or minor latin font; None keeps the name now
+        /// drawn as a plain font name.
+        /// </summary>
+        internal void m_x(IWorkbook workbook, ThemeFont themeFont)
+        {
+            switch (themeFont)
+            {
+                case ThemeFont.Major: FontName = "+mj-lt"; break;
+                case ThemeFont.Minor: FontName = "+mn-lt"; break;
+                default: FontName = GetRenderFontName(workbook, out _); break;
+            }
+        }
+
         public TextFormat Clone(bool deep = false)
         {
             var copy = new TextFormat(IsBuiltIn);

@@ -44,7 +44,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             if (ShapeEditingData != null && ShapeEditingData.IsEditingShapeNodes)
                 StopEditingShape();
 
-            Shape root = shape.Root;
+            Shape root = (Shape)shape.Root;
             if (fireAction && shape != null && shape.WorksheetDrawing != null)
             {
                 if (!shape.FireAction(ShapeChangeType.Action))
