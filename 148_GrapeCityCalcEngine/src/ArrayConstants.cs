@@ -77,6 +77,18 @@ namespace GrapeCity.CalcEngine
 
         internal CellValue[] GetArrayItems() => _items;
 
+        /// <summary>
+        /// The items row by row as numbers (a chart's literal values); an item that is no number
+        /// is NaN, the charts' missing value.
+        /// </summary>
+        internal double[] ToDoubleArray()
+        {
+            var result = new double[Length];
+            for (int i = 0; i < result.Length; i++)
+                result[i] = _items[i]._valueType == ValueType.Number ? _items[i]._number : double.NaN;
+            return result;
+        }
+
         internal bool ContainsManyItems() => Length > 1;
 
         internal bool ContainsReference()

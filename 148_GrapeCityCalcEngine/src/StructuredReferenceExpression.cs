@@ -186,21 +186,83 @@ namespace GrapeCity.CalcEngine
                 context.AppendPrecedent(result);
         }
 
+        /// <summary>
+        /// A copy on newObject in place of oldObject (a table's copy or its stand-in): columns follow
+        /// by their names in oldObject; a stand-in (undefined) object keeps the ids, its column slots.
+        /// </summary>
+        internal Expression ChangeStructuredObject(IStructuredObject oldObject, IStructuredObject newObject)
+        {
+            int columnId = _columnId, columnId2 = _columnId2;
+            if (!newObject.IsUndefined())
+            {
+                if (columnId != -1)
+                    columnId = newObject.GetColumnId(oldObject.GetColumnName(columnId));
+                if (columnId2 != -1)
+                    columnId2 = newObject.GetColumnId(oldObject.GetColumnName(columnId2));
+            }
+            return new StructuredReferenceExpression(newObject, _itemSpecifiers, columnId, columnId2)
+            {
+                _prefixWhitespace = _prefixWhitespace,
+                _suffixWhitespace = _suffixWhitespace
+            };
+        }
+
+        /// <summary>
+        /// The reference on another object, its columns found by name (as the external form does).
+        /// </summary>
+        internal virtual Expression ReplaceObject(IStructuredObject newObject, FormulaEngine engine)
+        {
+            int columnId = _columnId != -1 ? newObject.GetColumnId(_structuredObj.GetColumnName(_columnId)) : -1;
+            int columnId2 = _columnId2 != -1 ? newObject.GetColumnId(_structuredObj.GetColumnName(_columnId2)) : -1;
+            return new StructuredReferenceExpression(newObject, _itemSpecifiers, columnId, columnId2);
+        }
+
+        /// <summary>
+        /// The cells the reference stands for as a plain range (a table turned into a range; [@..]
+        /// takes the whole data rows, as ConvertToRange evaluates it); #REF! when the table is gone.
+        /// withSource (choice: no caller sets it) puts the table's sheet before the range.
+        /// </summary>
+        internal Expression ConvertToRangeExpression(EvaluationContext context, FormulaEngine engine, bool withSource)
+        {
+            var range = EvaluateReference(context, out IReferenceSource refSource, StructuredReferenceThisRowMode.ConvertToRange);
+            Expression result;
+            if (context._calcError != CalcError.None)
+            {
+                result = new ErrorExpression(context._calcError);
+                context._calcError = CalcError.None;
+            }
+            else
+            {
+                result = new RangeAbsoluteReferenceExpression(range);
+                if (withSource && refSource != null)
+                    result = new SourceOperatorExpression(refSource.GetReferenceExpression(engine), result);
+            }
+            result._prefixWhitespace = _prefixWhitespace;
+            result._suffixWhitespace = _suffixWhitespace;
+            return result;
+        }
+
+        /// <summary>
+        /// The item specifiers Unparse writes.
+        /// </summary>
+        protected virtual StructuredItemSpecifiers GetUnparseItemSpecifiers() => _itemSpecifiers;
+
         protected internal override void Unparse(FormulaEngine engine, StringBuilder sb)
         {
             if (_prefixWhitespace != null)
                 sb.Append(_prefixWhitespace);
             sb.Append(_structuredObj.Name);
             sb.Append('[');
+            var itemSpecifiers = GetUnparseItemSpecifiers();
             bool japanese = engine._languagePackage != null && engine._languagePackage.IsJapanese;
             string column1 = _columnId != -1 ? _structuredObj.GetColumnName(_columnId) : null;
             string column2 = _columnId2 != -1 ? _structuredObj.GetColumnName(_columnId2) : null;
-            if (_itemSpecifiers == StructuredItemSpecifiers.ThisRow && column1 != null && column2 == null)
+            if (itemSpecifiers == StructuredItemSpecifiers.ThisRow && column1 != null && column2 == null)
             {
                 sb.Append('@');
                 AppendColumn(sb, column1, !IsSimpleColumnName(column1));
             }
-            else if (_itemSpecifiers == StructuredItemSpecifiers.Default && column2 == null)
+            else if (itemSpecifiers == StructuredItemSpecifiers.Default && column2 == null)
             {
                 if (column1 != null)
                     AppendColumn(sb, column1, false);
@@ -210,8 +272,8 @@ namespace GrapeCity.CalcEngine
                 bool first = true;
                 foreach (var specifier in new[] { StructuredItemSpecifiers.All, StructuredItemSpecifiers.Headers, StructuredItemSpecifiers.Data, StructuredItemSpecifiers.Totals, StructuredItemSpecifiers.ThisRow })
                 {
-                    bool has = specifier == StructuredItemSpecifiers.All ? _itemSpecifiers == StructuredItemSpecifiers.All
-                        : _itemSpecifiers != StructuredItemSpecifiers.All && (_itemSpecifiers & specifier) != 0;
+                    bool has = specifier == StructuredItemSpecifiers.All ? itemSpecifiers == StructuredItemSpecifiers.All
+                        : itemSpecifiers != StructuredItemSpecifiers.All && (itemSpecifiers & specifier) != 0;
                     if (!has)
                         continue;
                     if (!first)

@@ -21,5 +21,10 @@ namespace GrapeCity.CalcEngine
         int Code(EvaluationContext context, char c);
 
         string Char(EvaluationContext context, int code);
+
+        /// <summary>
+        /// Reads the package's TRUE/FALSE words; false when the text is neither.
+        /// </summary>
+        bool TryGetBoolean(string text, out bool value);
     }
 }

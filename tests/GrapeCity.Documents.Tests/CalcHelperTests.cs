@@ -40,5 +40,18 @@ namespace GrapeCity.Documents.Tests
             Assert.True(CellValue.BooleanStringToValue("1"));
             Assert.False(CellValue.BooleanStringToValue("0"));
         }
+
+        [Fact]
+        public void ChartLiteralsAndLocalBooleans()
+        {
+            var literal = new ArrayConstants(1, 3, new[] { new CellValue(1.5), new CellValue("a"), new CellValue(true) });
+            var values = literal.ToDoubleArray();
+            Assert.Equal(1.5, values[0]);
+            Assert.True(double.IsNaN(values[1]) && double.IsNaN(values[2]));
+            _ICalcEngineLanguagePackage package = GrapeCity.Spreadsheet.Localization.LanguagePackage.English;
+            Assert.True(package.TryGetBoolean("false", out bool flag));
+            Assert.False(flag);
+            Assert.False(package.TryGetBoolean("yes", out _));
+        }
     }
 }

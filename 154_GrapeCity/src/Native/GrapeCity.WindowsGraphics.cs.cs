@@ -222,7 +222,7 @@ namespace GrapeCity.Native
 			a |= TextFormatFlags.NoPrefix;
 		}
 
-		internal int MeasureSingleLineWidth(string text, ref Font font, TextFormatFlags textRenderFlags, Theme theme, out int fontHeight)
+		internal int MeasureText(string text, ref Font font, TextFormatFlags textRenderFlags, Theme theme, out int fontHeight)
 		{
 			WindowsFont windowsFont;
 			// The unsigned compare keeps only values 1 and 2: a zero becomes 255 after the

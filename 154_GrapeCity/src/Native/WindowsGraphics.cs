@@ -61,6 +61,30 @@ namespace GrapeCity.Native
         }
 
         /// <summary>
+        /// Deletes the cached fonts' handles (as Delete does when it evicts one), empties the cache
+        /// and frees a context GetHdc made that is still held.
+        /// </summary>
+        public void Dispose()
+        {
+            var cachedFonts = deviceStates._innerArray;
+            for (int i = 0; i < deviceStates._size; i++)
+            {
+                var font = cachedFonts[i].CachedFont;
+                if (font.handle != System.IntPtr.Zero)
+                    GdiNative.DeleteObject(font.handle);
+                font.handle = System.IntPtr.Zero;
+                font.cacheIndex = -1;
+            }
+            deviceStates.Clear();
+            entryCount = -1;
+            if (deviceState != 0)
+            {
+                deviceState = 1;
+                ReleaseHdc();
+            }
+        }
+
+        /// <summary>
         /// Where deviceContext came from: CompatibleDC is the memory DC GetHdc made (ReleaseHdc
         /// deletes it); the zero value is a context given from outside (released through ReleaseDC).
         /// </summary>

@@ -175,5 +175,14 @@ namespace GrapeCity.Spreadsheet.Localization
             byte[] bytes = code <= 255 ? new[] { (byte)code } : new[] { (byte)(code >> 8), (byte)code };
             return Encoding.GetEncoding(_codePage).GetString(bytes);
         }
+
+        /// <summary>
+        /// The package's TRUE/FALSE aliases, in any case.
+        /// </summary>
+        bool GrapeCity.CalcEngine._ICalcEngineLanguagePackage.TryGetBoolean(string text, out bool value)
+        {
+            value = string.Equals(text, _trueAlias, StringComparison.OrdinalIgnoreCase);
+            return value || string.Equals(text, _falseAlias, StringComparison.OrdinalIgnoreCase);
+        }
     }
 }
