@@ -104,6 +104,27 @@ namespace GrapeCity.Core
 
         public static SchemeColor CreateIndexedColor(int index) => new SchemeColor(ColorDefaults.Indexed, index, 0, 0, byte.MaxValue);
 
+        /// <summary>
+        /// A number format's colour: the eight named ones as RGB, [ColorN] (value 8 + N) the
+        /// workbook palette's index N + 7 (Color1 = index 8); None the undefined colour.
+        /// </summary>
+        internal static SchemeColor ToColor(FormatColorEnum color)
+        {
+            switch (color)
+            {
+                case FormatColorEnum.None: return default(SchemeColor);
+                case FormatColorEnum.Black: return CreateRgbColor(0x000000);
+                case FormatColorEnum.Blue: return CreateRgbColor(0x0000FF);
+                case FormatColorEnum.Cyan: return CreateRgbColor(0x00FFFF);
+                case FormatColorEnum.Green: return CreateRgbColor(0x00FF00);
+                case FormatColorEnum.Magenta: return CreateRgbColor(0xFF00FF);
+                case FormatColorEnum.Red: return CreateRgbColor(0xFF0000);
+                case FormatColorEnum.White: return CreateRgbColor(0xFFFFFF);
+                case FormatColorEnum.Yellow: return CreateRgbColor(0xFFFF00);
+            }
+            return CreateIndexedColor((int)color - 1);
+        }
+
         public static SchemeColor CreateHslColor(int hue, int saturation, int luminance) =>
             new SchemeColor(ColorDefaults.Hsl, hue, saturation, luminance, byte.MaxValue);
 
@@ -198,6 +219,15 @@ namespace GrapeCity.Core
             Transforms.CopyTo(list, 0);
             list[Transforms.Length] = transform;
             Transforms = list;
+        }
+
+        /// <summary>Adds the transforms in their order (none for null).</summary>
+        public void Apply(ColorTransform[] transforms)
+        {
+            if (transforms == null)
+                return;
+            foreach (var transform in transforms)
+                Apply(transform);
         }
 
         public ColorTransform[] GetColorTransforms() =>
