@@ -982,6 +982,15 @@ namespace GrapeCity.Core
     private ThemeEffectScheme effectSchemeValue;
     private bool isMutable;
 
+    /// <summary>The file's objectDefaults (spDef, lnDef, txDef), written back as read.</summary>
+    internal ObjectDefaults extensionData;
+
+    /// <summary>The file's extraClrSchemeLst as its inner XML, written back as read.</summary>
+    internal string sourceUri;
+
+    /// <summary>The file's custClrLst: named custom colours.</summary>
+    internal System.Collections.Generic.List<NamedColor> ExtraColorSchemes;
+
     /// <summary>
     /// The built-in themes pass mutable as false; a clone, a grayscale copy and the copy made by
     /// ChangeFontScheme/ChangeColorScheme are mutable.

@@ -38,7 +38,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Writers
 
         if (theme.extensionData != null)
         {
-          theme.extensionData.m_b(writer, packagePart, context, ref rId);
+          theme.extensionData.ExportXml(writer, packagePart, context, ref rId);
         }
         if (theme.sourceUri != null)
         {
