@@ -239,7 +239,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			Pen result = _lineProperties;
 			// The theme lookup may replace the pen with its own copy. `copied` records whether
 			// that happened, so the code later knows if the pen can be changed in place.
-			bool copied = withRef && theme != null && theme.EffectScheme.m_c(ref _shapeStyle._lineRef, ref result);
+			bool copied = withRef && theme != null && theme.EffectScheme.GetLineForStyleRef(ref _shapeStyle._lineRef, ref result);
 
 			if (withBinding && _bindingPen != null)
 			{
@@ -361,7 +361,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 
 
 			if (withRef && theme != null )
-                theme.EffectScheme.m_b(ref _shapeStyle._fillRef, ref result);
+                theme.EffectScheme.GetFillForStyleRef(ref _shapeStyle._fillRef, ref result);
 
 			if (withBinding && _bindingFill != null)
 			{
