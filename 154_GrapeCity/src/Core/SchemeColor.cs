@@ -230,6 +230,20 @@ namespace GrapeCity.Core
                 Apply(transform);
         }
 
+        /// <summary>
+        /// This placeholder (phClr, a style colour) resolved to <paramref name="color"/>: that colour
+        /// with this one's transforms after its own (Brush.MixColor, ResolveColor, the effects'
+        /// restyling). An undefined colour resolves nothing: this colour is kept.
+        /// </summary>
+        internal SchemeColor m_ae(SchemeColor color)
+        {
+            if (color.IsDefault())
+                return this;
+            var result = color;
+            result.Apply(GetColorTransforms());
+            return result;
+        }
+
         public ColorTransform[] GetColorTransforms() =>
             Transforms ?? (Transform.IsEmpty() ? new ColorTransform[0] : new[] { Transform });
 
