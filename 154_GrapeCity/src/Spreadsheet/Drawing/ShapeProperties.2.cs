@@ -2281,9 +2281,9 @@ namespace GrapeCity.Spreadsheet.Drawing
 					if (effectsArray[i] is IColorContainer effect)
                     {
 						var c = effect.Color;
-						// Only effects whose colour matches ColorDefaults._i are cloned and
+						// Only effects whose colour is a chart style colour (ColorDefaults.Style) are cloned and
 						// restyled. All other effects are reused as they are.
-						if (c._q == ColorDefaults.Style)
+						if (c.Space == ColorDefaults.Style)
                         {
 							var copyEffect = effectsArray[i].Clone();
 							copyEffects.Add(copyEffect);

@@ -186,7 +186,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 					return PictureColorType.BlackAndWhite;
 				if (x.offset.Brightness != 0 || x.offset.Contrast != 0)
 					return PictureColorType.Watermark;
-				if (x.lineSpacing.Hue < 0 && x.textColor._q == 0 && x.colorPair.IsDefault() && (x.shadow == null || x.shadow.FirstColor._q == 0))
+				if (x.lineSpacing.Hue < 0 && x.textColor.Space == 0 && x.colorPair.IsDefault() && (x.shadow == null || x.shadow.FirstColor.Space == 0))
 					return PictureColorType.Automatic;
 
 				return PictureColorType.Mixed;
