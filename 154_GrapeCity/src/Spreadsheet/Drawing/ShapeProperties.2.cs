@@ -239,7 +239,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			Pen result = _lineProperties;
 			// The theme lookup may replace the pen with its own copy. `copied` records whether
 			// that happened, so the code later knows if the pen can be changed in place.
-			bool copied = withRef && theme != null && theme.EffectScheme.m_c(ref _shapeStyle._lineRef, ref result);
+			bool copied = withRef && theme != null && theme.EffectScheme.GetLineForStyleRef(ref _shapeStyle._lineRef, ref result);
 
 			if (withBinding && _bindingPen != null)
 			{
@@ -361,7 +361,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 
 
 			if (withRef && theme != null )
-                theme.EffectScheme.m_b(ref _shapeStyle._fillRef, ref result);
+                theme.EffectScheme.GetFillForStyleRef(ref _shapeStyle._fillRef, ref result);
 
 			if (withBinding && _bindingFill != null)
 			{
@@ -2281,9 +2281,9 @@ namespace GrapeCity.Spreadsheet.Drawing
 					if (effectsArray[i] is IColorContainer effect)
                     {
 						var c = effect.Color;
-						// Only effects whose colour matches ColorDefaults._i are cloned and
+						// Only effects whose colour is a chart style colour (ColorDefaults.Style) are cloned and
 						// restyled. All other effects are reused as they are.
-						if (c._q == ColorDefaults.Style)
+						if (c.Space == ColorDefaults.Style)
                         {
 							var copyEffect = effectsArray[i].Clone();
 							copyEffects.Add(copyEffect);
