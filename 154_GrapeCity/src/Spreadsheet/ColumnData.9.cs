@@ -679,7 +679,7 @@ namespace GrapeCity.Spreadsheet
                                 ws._dataStorage.SetDirty(startRow, colIndex, endRow, endCol, fd._exprRangeIndex);
                             }
 
-                            if (dependentCellsData.InjectionMode == DependentCellsInjectionMode.None && ws.IsTableFormulaAvailable())
+                            if (dependentCellsData.InjectionMode == InjectionMode.None && ws.IsTableFormulaAvailable())
                             {
                                 ref var expRange = ref expRanges[fd._exprRangeIndex];
                                 if (!expRange.IsDataTableCells())
@@ -695,7 +695,7 @@ namespace GrapeCity.Spreadsheet
                             dependentCellsData.PushDependencySpilledArray(ws, startRow, colIndex, endRow, endCol, fd._exprRangeIndex, (DependentRangeTypes)((short)fdFlags & 0x4200));
                             if (isUIManagerAttached)
                             {
-                                if (dependentCellsData.InjectionMode < DependentCellsInjectionMode.Formatting)
+                                if (dependentCellsData.InjectionMode < InjectionMode.Formatting)
                                     uiManager.AppendDataChanged(ws, startRow, colIndex, endRow, endCol, ActionCategory.Data);
                             }
                             return;
@@ -739,7 +739,7 @@ namespace GrapeCity.Spreadsheet
 
                 // In injection mode dependents are pushed with the mode's range types added to
                 // Data.
-                if (dependentCellsData.InjectionMode != DependentCellsInjectionMode.None)
+                if (dependentCellsData.InjectionMode != InjectionMode.None)
                 {
                     dependentCellsData.PushDependentRange(ws, startRow, colIndex, startRow, colIndex, true, DependentCellsData.GetDependentRangeTypes(dependentCellsData.InjectionMode) | DependentRangeTypes.Data, fd._exprRangeIndex);
                     if (isUIManagerAttached)

@@ -725,6 +725,10 @@ namespace GrapeCity.Spreadsheet
 
     public enum DeleteShiftDirection
     {
+        /// <summary>
+        /// No direction: whole rows or whole columns by the range's shape.
+        /// </summary>
+        Default = -1,
         ShiftToLeft,
         ShiftUp,
         EntireRow,

@@ -490,17 +490,23 @@ namespace GrapeCity.Spreadsheet
             return newExpr;
         }
 
+        internal override void DeleteInternal(bool notifyUI = false)
+        {
+            DeleteInternal(notifyUI, true);
+        }
+
         /// <summary>
         /// Only runs while owned by a workbook; unnamed variables are not in the name collection,
-        /// so removal is skipped for them.
+        /// so removal is skipped for them, and so it is when deleteFromDefinedNameCollection is
+        /// false (a control detaching its named linked-cell variable keeps the name).
         /// </summary>
-        internal override void DeleteInternal(bool notifyUI = false)
+        internal void DeleteInternal(bool notifyUI = false, bool deleteFromDefinedNameCollection = true)
         {
             var wb = OwnerWorkbook;
             if (wb != null)
             {
                 DeleteCore2(notifyUI);
-                if (!string.IsNullOrEmpty(Name))
+                if (deleteFromDefinedNameCollection && !string.IsNullOrEmpty(Name))
                     wb._names.RemoveExternalVariable(this, notifyUI);
                 _expression = null;
                 _workbook = null;

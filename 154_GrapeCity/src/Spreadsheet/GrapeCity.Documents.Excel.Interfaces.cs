@@ -177,8 +177,9 @@ namespace GrapeCity.Spreadsheet
     }
     /// <summary>
     /// The numeric values are not in declaration order: Between is 1, NotBetween 2, Equal 3,
-    /// NotEqual 4, Greater 5, Less 6, GreaterEqual 7, LessEqual 8. Code that stores or compares
-    /// these numbers depends on them, so do not renumber.
+    /// NotEqual 4, Greater 5, Less 6, GreaterEqual 7, LessEqual 8, then the text operators 9 to 12
+    /// (Operator's and ContainsOperator's numbers). Code that stores or compares these numbers
+    /// depends on them, so do not renumber.
     /// </summary>
     public enum FormatConditionOperator
     {
@@ -190,11 +191,15 @@ namespace GrapeCity.Spreadsheet
         LessEqual = 8,
         NotBetween = 2,
         NotEqual = 4,
+        TextContains = 9,
+        TextDoesNotContain = 10,
+        BeginsWith = 11,
+        EndsWith = 12,
     }
     /// <summary>
-    /// The values are explicit and leave gaps; for example 1, 6, 7, 8 and 12 are unused. Custom is
-    /// 18 even though it is declared last. Conversions that cast integers to this type can produce
-    /// undefined members.
+    /// The values are explicit and leave gaps; 7 is unused. The text types take ClassicCfRuleType's
+    /// numbers, as the classic rules are made by a cast. Custom is 18 even though it is declared
+    /// last. Conversions that cast integers to this type can produce undefined members.
     /// </summary>
     public enum FormatConditionType
     {
@@ -212,7 +217,11 @@ namespace GrapeCity.Spreadsheet
         TimePeriod = 10,
         Top10 = 13,
         UniqueValues = 14,
-        Custom = 18
+        Custom = 18,
+        BeginsWith = 1,
+        ContainsText = 6,
+        EndsWith = 8,
+        DoesNotContainsText = 12,
     }
     /// <summary>
     /// Byte-sized flags. All five options fit in the lower five bits, so OR-ing them always stays

@@ -320,6 +320,10 @@ namespace GrapeCity.Spreadsheet
     }
     public enum InsertShiftDirection
     {
+        /// <summary>
+        /// No direction: whole rows or whole columns by the range's shape.
+        /// </summary>
+        Default = -1,
         ShiftDown = 0,
         ShiftToRight = 1,
         EntireRow = 2,
@@ -659,14 +663,14 @@ namespace GrapeCity.Spreadsheet
     public enum SpecialCellsValue
     {
         /// <summary>
-        /// All is 31, the union of Numbers, TextValues, Logical, 8 and Errors; bit 8 has no name
-        /// here.
+        /// All is 31, the union of Numbers, TextValues, Logical, Unknown and Errors.
         /// </summary>
         All = 31,
         Errors = 16,
         Logical = 4,
         Numbers = 1,
         TextValues = 2,
+        Unknown = 8,
     }
     [System.Flags]
     internal enum StyleDataState : byte

@@ -597,7 +597,7 @@ namespace GrapeCity.Spreadsheet
 		/// </summary>
 		internal void UpdateAutoSizeAfterImport()
 		{
-			if (Type == _WorksheetType.Normal)
+			if (Type == _WorksheetType.Worksheet)
 			{
 				var rowAxis = _layoutManager._rowAxis;
 				// A row default that the user sized is left as it is; only automatic defaults are

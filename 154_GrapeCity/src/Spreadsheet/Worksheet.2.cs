@@ -636,7 +636,7 @@ namespace GrapeCity.Spreadsheet
                 _WorksheetType t;
                 worksheetKind = t = value;
                 // Only standard sheets keep row header, column header and column footer sheets.
-                if (t != _WorksheetType.Standard)
+                if (t != _WorksheetType.Worksheet)
                 {
                     _columnHeader = null;
                     _columnFooter = null;
@@ -1097,7 +1097,7 @@ namespace GrapeCity.Spreadsheet
                 }
             }
             WorksheetView view = _view;
-            if (Type == _WorksheetType.Standard && view.FreezePanes)
+            if (Type == _WorksheetType.Worksheet && view.FreezePanes)
             {
                 // With one row or fewer, or a split past the end, the row split is cleared. Freeze
                 // stays on only while a column split remains.
@@ -1135,7 +1135,7 @@ namespace GrapeCity.Spreadsheet
                 }
             }
             WorksheetView view = _view;
-            if (Type == _WorksheetType.Standard && view.FreezePanes)
+            if (Type == _WorksheetType.Worksheet && view.FreezePanes)
             {
                 // With one column or fewer, or a split past the end, the column split is cleared.
                 // Freeze stays on only while a row split remains.

@@ -306,7 +306,7 @@ namespace GrapeCity.Spreadsheet
 
 		GrapeCity.Spreadsheet.Charts.BuiltInChartStyles GrapeCity.Spreadsheet.Charts.IChart.ChartStyle
 		{
-			get => this.OwnChart == null ? GrapeCity.Spreadsheet.Charts.BuiltInChartStyles.StyleUnknown : this.OwnChart.ChartStyle;
+			get => this.OwnChart == null ? GrapeCity.Spreadsheet.Charts.BuiltInChartStyles.Unspecified : this.OwnChart.ChartStyle;
 			set
 			{
 			}

@@ -1175,7 +1175,7 @@ namespace GrapeCity.Spreadsheet
 		/// </summary>
 		public bool SaveAs(Stream stream, FileFormat fileFormat, string password, ExportOptions options = ExportOptions.None)
 		{
-			if(this.worksheetKind==_WorksheetType.Default)
+			if(this.worksheetKind==_WorksheetType.Worksheet)
 			{
 				var ctx=new ExportContext(null,null);
 				ctx.Options=options;
@@ -1188,7 +1188,7 @@ namespace GrapeCity.Spreadsheet
 
 		public bool SaveAs(string filename,FileFormat fileFormat,string password,ExportOptions options=ExportOptions.None)
 		{
-			if(this.worksheetKind == _WorksheetType.Default || this.worksheetKind==_WorksheetType.Chart)
+			if(this.worksheetKind == _WorksheetType.Worksheet || this.worksheetKind==_WorksheetType.Chart)
 			{
 				var ctx=new ExportContext(null,null);
 				ctx.Options=options;

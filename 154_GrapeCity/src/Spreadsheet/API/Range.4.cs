@@ -298,7 +298,7 @@ namespace GrapeCity.Spreadsheet.API
         /// rows, starting at row 8. After the move, the vacated cells take their style from the
         /// origin side.
         /// </summary>
-        public void Insert(InsertShiftDirection shift = InsertShiftDirection.Automatic, InsertFormatOrigin origin = InsertFormatOrigin.LeftOrAbove)
+        public void Insert(InsertShiftDirection shift = InsertShiftDirection.Default, InsertFormatOrigin origin = InsertFormatOrigin.LeftOrAbove)
         {
             switch (shift)
             {
@@ -319,7 +319,7 @@ namespace GrapeCity.Spreadsheet.API
                     _worksheet.DuplicateStyle(0, Column, _worksheet.RowCount, ColumnCount, false, origin, true);
                     break;
                 default:
-                    // Automatic only acts on whole rows (_column == -1) or whole columns (_row ==
+                    // Default only acts on whole rows (_column == -1) or whole columns (_row ==
                     // -1). For any other range it does nothing.
                     if (_column == -1) Insert(InsertShiftDirection.EntireRow, origin);
                     else if (_row == -1) Insert(InsertShiftDirection.EntireColumn, origin);

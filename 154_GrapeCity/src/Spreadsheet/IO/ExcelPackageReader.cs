@@ -524,7 +524,7 @@ namespace GrapeCity.Spreadsheet.IO
                                 int i = 0;
                                 for (int count = worksheets.Count; i < count; i++)
                                 {
-                                    if (worksheets[i].Type == WorksheetType.Worksheet)
+                                    if (worksheets[i].Type == _WorksheetType.Worksheet)
                                     {
                                         worksheets[i].ConvertFrozensToHeaders(context, flag6, flag7);
                                     }
@@ -539,7 +539,7 @@ namespace GrapeCity.Spreadsheet.IO
                         {
                             foreach (Worksheet worksheet in workbook._worksheets)
                             {
-                                if (worksheet.Type == WorksheetType.Worksheet)
+                                if (worksheet.Type == _WorksheetType.Worksheet)
                                 {
                                     Reference nonEmptyArea = worksheet.GetNonEmptyArea(false);
                                     // Dimensions never drop below one row and one column, even for

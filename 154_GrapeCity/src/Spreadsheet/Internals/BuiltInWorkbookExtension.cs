@@ -217,7 +217,7 @@ namespace GrapeCity.Spreadsheet.Internals
                 if (reader.LocalName == "feature")
                 {
                     var name = reader.GetAttribute("name");
-                    calcFeatures |= (CalcFeatures)GetCalcFeature(name);
+                    calcFeatures |= GetCalcFeature(name);
                 }
 
                 if (!isEmpty)

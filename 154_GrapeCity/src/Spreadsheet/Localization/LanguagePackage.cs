@@ -17,7 +17,7 @@ namespace GrapeCity.Spreadsheet.Localization
     /// to itself. Texts no package holds are null (callers then ask the localizer) or the key
     /// asked for.
     /// </summary>
-    public class LanguagePackage : GrapeCity.CalcEngine._ICalcEngineLanguagePackage
+    public partial class LanguagePackage : GrapeCity.CalcEngine._ICalcEngineLanguagePackage
     {
         /// <summary>
         /// Objects a cell can show in place of a value; their display text names them.

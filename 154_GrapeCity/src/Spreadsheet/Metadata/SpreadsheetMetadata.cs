@@ -502,7 +502,7 @@ namespace GrapeCity.Spreadsheet.Metadata
                                                                                 // Any record that is flagged as dynamic turns on
                                                                                 // dynamic-array calculation for the imported
                                                                                 // workbook.
-                                                                                context.CalcFeatures |= CalcFeatures.DynamicArray;
+                                                                                context.CalcFeatures |= _CalcFeatures.DynamicArray;
                                                                                 break;
                                                                         }
                                                                     } while (reader.MoveToNextAttribute());

@@ -113,7 +113,7 @@ namespace GrapeCity.Spreadsheet.UI
                         DynamicArray<DefinedName> defineNames = new DynamicArray<DefinedName>(0);
                         for (int i = 0; i < length; i++)
                         {
-                            if (Utils.MatchIntelliSense(definedNames[i].Name, prefix))
+                            if (GrapeCity.CalcEngine.Utils.MatchIntelliSense(definedNames[i].Name, prefix))
                             {
                                 defineNames.Add(definedNames[i]);
                             }
@@ -183,7 +183,7 @@ namespace GrapeCity.Spreadsheet.UI
             if (prefix == null)
             {
                 name = "@ - " + lp.GetName(StructuredItemSpecifiers.ThisRow);
-                if (Utils.MatchIntelliSense(name, prefix))
+                if (GrapeCity.CalcEngine.Utils.MatchIntelliSense(name, prefix))
                 {
                     entries.Add(new Entry(ItemType.TableArea, name, null, lp.GetDescription(StructuredItemSpecifiers.ThisRow), "@", order++));
                 }
@@ -192,7 +192,7 @@ namespace GrapeCity.Spreadsheet.UI
             for (int i = 0, count = table.ColumnCount; i < count; i++)
             {
                 name = table[i].Name;
-                if (Utils.MatchIntelliSense(name, prefix))
+                if (GrapeCity.CalcEngine.Utils.MatchIntelliSense(name, prefix))
                 {
                     entries.Add(new Entry(ItemType.TableColumn, name, null, null, null, order++));
                 }
@@ -213,7 +213,7 @@ namespace GrapeCity.Spreadsheet.UI
                 foreach (var s in areas)
                 {
                     name = "#" + lp.GetName(s);
-                    if (Utils.MatchIntelliSense(name, prefix))
+                    if (GrapeCity.CalcEngine.Utils.MatchIntelliSense(name, prefix))
                     {
                         entries.Add(new Entry(ItemType.TableArea, name, null, lp.GetDescription(s), null, order++));
                     }
@@ -287,7 +287,7 @@ namespace GrapeCity.Spreadsheet.UI
             for (int i = 0; i < count; i++)
             {
                 var fieldName = richValue.GetFieldName(i);
-                if (Utils.MatchIntelliSense(fieldName, prefix))
+                if (GrapeCity.CalcEngine.Utils.MatchIntelliSense(fieldName, prefix))
                 {
                     fieldNames.Add(new Entry(ItemType.FieldName, fieldName));
                 }
@@ -694,7 +694,7 @@ namespace GrapeCity.Spreadsheet.UI
                         var name = lp.GetName(BuiltInDatas.GetFunction(builtinFunc));
                         // The prefix filters only function options; every other option kind is
                         // always listed.
-                        if (Utils.MatchIntelliSense(name, prefix))
+                        if (GrapeCity.CalcEngine.Utils.MatchIntelliSense(name, prefix))
                         {
                             // Choosing LAMBDA inserts "LAMBDA(" so the user continues straight
                             // into its arguments.

@@ -534,7 +534,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 			// Returns a value only when there is exactly one sheet and it is of type Worksheet.
 			get
 			{
-				if (ExportedSheets != null && ExportedSheets.Count == 1 && ExportedSheets[0] is Worksheet { Type: WorksheetType.Worksheet } worksheet)
+				if (ExportedSheets != null && ExportedSheets.Count == 1 && ExportedSheets[0] is Worksheet { Type: _WorksheetType.Worksheet } worksheet)
 				{
 					return worksheet;
 				}
@@ -735,7 +735,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 		internal void GetTranslatedRowsColumns(Worksheet refersWorksheet, out int translatedRows, out int translatedColumns)
 		{
 			Worksheet worksheet = refersWorksheet ?? _worksheet;
-			if (worksheet.Type == WorksheetType.Worksheet)
+			if (worksheet.Type == _WorksheetType.Worksheet)
 			{
 				switch (_options & (ExportOptions.ColumnHeader | ExportOptions.RowHeader))
 				{

@@ -20,7 +20,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         internal Worksheet Worksheet;
         internal UnitConverter UnitConverter;
         internal ImportOptions _options;
-        internal CalcFeatures CalcFeatures;
+        internal _CalcFeatures CalcFeatures;
         internal ImportContextData Biff12Data;
         internal ExcelPackageReader _xlsxReader;
         internal DifferentialFormatStorage DifferentialFormats;
