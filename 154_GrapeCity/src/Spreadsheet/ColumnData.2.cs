@@ -983,6 +983,26 @@ namespace GrapeCity.Spreadsheet
 		}
 
 		/// <summary>
+		/// For the formula cells row..row2 of one formula block: true when all are part of a spill
+		/// (the anchor holding the spilled array, or a cell it spilled into), false when none are,
+		/// null when they are mixed.
+		/// </summary>
+		internal bool? HasSpill(int row, int row2)
+		{
+			FormulaData[] values = this._formulaDataHeap.Values;
+			bool hasSpill = false;
+			bool hasOther = false;
+			for (int arrayIndex = this.GetArrayIndex(row), end = arrayIndex + row2 - row + 1; arrayIndex != end; arrayIndex++)
+			{
+				if ((values[arrayIndex]._flags & FormulaData.FormulaDataFlags.SpilledArray) != 0 || values[arrayIndex]._valueType == FormulaData.ValueType.SpilledArray)
+					hasSpill = true;
+				else
+					hasOther = true;
+			}
+			return hasSpill ? (hasOther ? (bool?)null : true) : false;
+		}
+
+		/// <summary>
 		/// Appends at the last data entry during import, trusting rows to arrive in ascending
 		/// order.
 		/// </summary>

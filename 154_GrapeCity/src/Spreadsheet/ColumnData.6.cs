@@ -51,11 +51,11 @@ namespace GrapeCity.Spreadsheet
                             // A spilled-array anchor spans the cells below it within this column.
                             // The removed count is widened so those spill cells are copied and
                             // cleared along with the anchor. Example: anchor at offset i = 1 with
-                            // startIndex 0 and ArrayReference.p_b = 3 gives a length of 4 when
+                            // startIndex 0 and ArrayReference.RowCount = 3 gives a length of 4 when
                             // only 2 were asked for.
                             if (formulaDatas[formulaIndex]._valueType == FormulaData.ValueType.SpilledArray)
                             {
-                                var spilledArrayEndIndex = i + formulaDatas[formulaIndex].ArrayReference.p_b;
+                                var spilledArrayEndIndex = i + formulaDatas[formulaIndex].ArrayReference.RowCount;
                                 var spilledArrayRemovedFormulaLength = spilledArrayEndIndex - startIndex;
                                 if (spilledArrayRemovedFormulaLength > removedFormulaDataLength)
                                 {
@@ -424,7 +424,7 @@ namespace GrapeCity.Spreadsheet
                                 return CalcError.Spill;
 
                             case FormulaData.ValueType.SpilledArray:
-                                return formulaData.ArrayReference._g.Box();
+                                return formulaData.ArrayReference.FirstValue.Box();
 
                             case FormulaData.ValueType.Object:
                                 return formulaData.Obj;
@@ -544,7 +544,7 @@ namespace GrapeCity.Spreadsheet
                                 return CalcError.Spill;
 
                             case FormulaData.ValueType.SpilledArray:
-                                return formulaData.ArrayReference._g.Box();
+                                return formulaData.ArrayReference.FirstValue.Box();
 
                             case FormulaData.ValueType.Object:
                                 return (formulaData._flags & FormulaData.FormulaDataFlags.SpilledArray) != 0 ? null : formulaData.Obj;
@@ -772,7 +772,7 @@ namespace GrapeCity.Spreadsheet
                                 // A spilled anchor shows the text of its top-left array value. A
                                 // rich value shows as #VALUE!.
                                 case FormulaData.ValueType.SpilledArray:
-                                    var spilledValue = formulaDatas[arrayIndex].ArrayReference._g;
+                                    var spilledValue = formulaDatas[arrayIndex].ArrayReference.FirstValue;
                                     switch (spilledValue._valueType)
                                     {
                                         case GrapeCity.CalcEngine.ValueType.Error:
@@ -796,12 +796,12 @@ namespace GrapeCity.Spreadsheet
                                             return result.Text;
 
                                         case GrapeCity.CalcEngine.ValueType.Object:
-                                            if (spilledValue._object is VisualizationData)
+                                            if (spilledValue._obj is VisualizationData)
                                             {
                                                 return "";
                                             }
 
-                                            return worksheet.GetFormattedText((object)spilledValue._object, dataFormatter);
+                                            return worksheet.GetFormattedText((object)spilledValue._obj, dataFormatter);
 
                                         case GrapeCity.CalcEngine.ValueType.Rich:
                                             return workbookSet.LanguagePackage.GetErrorText(CalcError.Value);

@@ -203,7 +203,7 @@ namespace GrapeCity.Spreadsheet
               case FormulaData.ValueType.SpilledArray:
                 // A spilled anchor formats the value held in its array reference, not a scalar of
                 // its own.
-                GetFormatResult (columnData, ref formulaData [arrayIndex].ArrayReference._g, dataFormatter, out result);
+                GetFormatResult (columnData, ref formulaData [arrayIndex].ArrayReference.FirstValue, dataFormatter, out result);
                 break;
               case FormulaData.ValueType.Object:
               {
@@ -590,7 +590,7 @@ namespace GrapeCity.Spreadsheet
           }
           case FormulaData.ValueType.SpilledArray:
           {
-            var arrayOfPrev = formulaData [arrayIndex].ArrayReference._b;
+            var arrayOfPrev = formulaData [arrayIndex].ArrayReference.ArrayValues;
             var prevCount = arrayOfPrev.Length;
             var prevCells = arrayOfPrev.GetArrayItems ();
             // Lazily initialised items may be rebuilt by the recalculation. They are copied first,
@@ -631,7 +631,7 @@ namespace GrapeCity.Spreadsheet
               }
             }
 
-            var arrayOfResult = formulaData [arrayIndex].ArrayReference._b;
+            var arrayOfResult = formulaData [arrayIndex].ArrayReference.ArrayValues;
             var cells = arrayOfResult.GetArrayItems ();
             // A spill of a different size is never settled, so the item-by-item comparison is
             // skipped.

@@ -210,7 +210,7 @@ namespace GrapeCity.Spreadsheet
                         // A spilled array yields its boxed reference value, and a spill failure
                         // yields CalcError.Spill.
                         case FormulaData.ValueType.SpilledArray:
-                            return formulaDataArray[index].ArrayReference._g.Box();
+                            return formulaDataArray[index].ArrayReference.FirstValue.Box();
                         case FormulaData.ValueType.SpilledArrayError:
                             return CalcError.Spill;
                     }

@@ -66,6 +66,7 @@ namespace GrapeCity.Spreadsheet
         internal FormatColorEnum Color
         {
             get { return _color; }
+            set { _color = value; }
         }
 
         internal DisplayValueStyle DisplayStyle

@@ -1063,7 +1063,7 @@ LargeRangeImage:
           srcRanges[i] = copyingWokrbook.CopyingRanges[i].Range;
 
         var command = new ClipboardPasteCommand(copyingWokrbook.CopyingRanges[0].WorksheetInternal,
-          srcRanges, this, destRanges, ManipulationOptions.All);
+          srcRanges, this, destRanges, ManipulationOptions.All, copyingWokrbook.IsClipboardCutting);
         command.Execute(copyingWokrbook);
         return;
       }

@@ -37,13 +37,13 @@ namespace GrapeCity.Spreadsheet
 
         public IWorksheet Worksheet => _worksheet;
 
-        internal Worksheet WorksheetInternal => _worksheet as Worksheet;
+        internal Worksheet WorksheetInternal { get => _worksheet as Worksheet; set => _worksheet = value; }
 
         public Reference Range => _range;
 
         public int Row => _range.Row;
         public int Column => _range.Column;
-        public int Row2 => _range.Row2;
+        public int Row2 { get => _range.Row2; internal set => _range.Row2 = value; }
         public int Column2 => _range.Column2;
 
         /// <summary>
