@@ -14,6 +14,16 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(new Reference(9, 5, 10, 5), block.Transpose(1, 1, 9, 4));
         }
 
+        // A merge of several blocks is refused when any two of them share a cell.
+        [Fact]
+        public void IsIntersectedTellsWhetherAnyTwoBlocksShareACell()
+        {
+            var a = new Reference(0, 0, 1, 1);
+            var b = new Reference(5, 5, 6, 6);
+            Assert.False(Reference.IsIntersected(new[] { a, b, new Reference(2, 0, 2, 3) }));
+            Assert.True(Reference.IsIntersected(new[] { a, b, new Reference(6, 3, 8, 5) }));
+        }
+
         // A fraction format's nearest fraction; one that rounds up to one is carried.
         [Fact]
         public void DoubleToFractionSplitsTheWholePartAndTheNearestFraction()

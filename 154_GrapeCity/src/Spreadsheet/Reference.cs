@@ -74,6 +74,16 @@ namespace GrapeCity.Spreadsheet
 		public static bool IsIntersected(int row, int column, int row2, int column2, int otherRow, int otherColumn, int otherRow2, int otherColumn2)
 			=> row <= otherRow2 && otherRow <= row2 && column <= otherColumn2 && otherColumn <= column2;
 
+		/// <summary>Whether any two of the blocks share a cell.</summary>
+		public static bool IsIntersected(Reference[] references)
+		{
+			for (int i = 0; i < references.Length; i++)
+				for (int j = i + 1; j < references.Length; j++)
+					if (references[i].IsIntersected(ref references[j]))
+						return true;
+			return false;
+		}
+
 		public bool IsOverlapped(int row, int column, int row2, int column2) => IsIntersected(row, column, row2, column2);
 
 		public bool IsOverlapped(ref Reference other) => IsIntersected(ref other);
