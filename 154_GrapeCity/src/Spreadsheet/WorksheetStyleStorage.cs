@@ -4728,7 +4728,7 @@ namespace GrapeCity.Spreadsheet
 			StyleDataStorage styleDataStorage = workbookStyleStorage._styleDatas;
 			bool isProtectedSheet;
 
-			if (_worksheet.Type == WorksheetType.SubWorksheet)
+			if (_worksheet.Type == _WorksheetType.SubWorksheet)
 			{
 				Worksheet ownerSheet = (_worksheet as SubWorksheet)._ownerWorksheet;
 				isProtectedSheet = ownerSheet._protection._enabled;

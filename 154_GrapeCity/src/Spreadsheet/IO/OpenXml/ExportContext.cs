@@ -633,7 +633,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 		/// </summary>
 		internal virtual bool RequiresCustomizingExport(Worksheet worksheet)
 		{
-			if (worksheet.Type >= WorksheetType.Dialog)
+			if (worksheet.Type >= _WorksheetType.DialogSheet)
 			{
 				return (Options & ExportOptions.DataOnly) == 0;
 			}
