@@ -4,7 +4,7 @@ namespace GrapeCity.Native
     internal enum RichTextBlockType
     {
         Run,
-        LineBreak,
         Picture,
+        LineBreak,
     }
 }

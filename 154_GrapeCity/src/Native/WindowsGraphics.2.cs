@@ -1,7 +1,6 @@
 using GrapeCity.CalcEngine;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet;
-using GrapeCity.Spreadsheet.Calculation;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.UI;
 using System;

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using GrapeCity.Drawing;
-using GrapeCity.Spreadsheet.UI.RichTextLayout;
+using static GrapeCity.Spreadsheet.UI.RichTextLayout;
 using GrapeCity.Spreadsheet;
 
 namespace GrapeCity.Native

@@ -2,7 +2,7 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.UI.RichTextLayout;
+using static GrapeCity.Spreadsheet.UI.RichTextLayout;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
@@ -211,7 +211,7 @@ namespace GrapeCity.Native
             // flags.
             TextFormatFlags textAlign = flags & TextFormatFlags.HorizontalMask;
 
-            GrapeCity.Spreadsheet.Font font = data.m_a(workbook, bnew);
+            GrapeCity.Spreadsheet.Font font = data.ResolveFont(workbook, bnew);
             bool isVertical = ((flags & TextFormatFlags.EastAsianVerticalText) != 0);
 
             WindowsFont gdiFont;
@@ -637,7 +637,7 @@ namespace GrapeCity.Native
 
                                     breakerCreated = true;
                                     breaker = new LineBreaker(pText, textLength, false, isCJK);
-                                    int segmentCount = breaker.m_d();
+                                    int segmentCount = breaker.CountParagraphs();
                                     bool tooWideSingleLine = false;
 
                                     // Several segments, overhang, special leading or
@@ -743,17 +743,17 @@ namespace GrapeCity.Native
                                                     textHeight = 0;
                                                     y = actualTextRect.TopEdge;
 
-                                                    while ((lineStart = breaker.m_e(out int length)) != -1)
+                                                    while ((lineStart = breaker.NextParagraph(out int length)) != -1)
                                                     {
                                                         if (length != 0)
                                                         {
                                                             int rangeStart = lineStart;
                                                             int rangeEnd = lineStart + length;
-                                                            // m_g returns the start of the next line inside this
+                                                            // FindLineBreak returns the start of the next line inside this
                                                             // paragraph and sets lineLength for the current one;
                                                             // the base width is the cumulative width before
                                                             // lineStart.
-                                                            int nextStart = breaker.m_g(pText, charWidths, ref rangeStart, lineStart == 0 ? 0 : charWidths[lineStart - 1], rangeEnd, wrapWidth, length, out int lineLength, breakAnywhere);
+                                                            int nextStart = breaker.FindLineBreak(pText, charWidths, ref rangeStart, lineStart == 0 ? 0 : charWidths[lineStart - 1], rangeEnd, wrapWidth, length, out int lineLength, breakAnywhere);
                                                             while (true)
                                                             {
                                                                 textHeight += lineHeight;
@@ -783,7 +783,7 @@ namespace GrapeCity.Native
                                                                 if (nextStart >= rangeEnd)
                                                                     break;
                                                                 rangeStart = nextStart;
-                                                                nextStart = breaker.m_g(pText, charWidths, ref rangeStart, charWidths[nextStart - 1], rangeEnd, wrapWidth, length - (nextStart - lineStart), out lineLength, breakAnywhere);
+                                                                nextStart = breaker.FindLineBreak(pText, charWidths, ref rangeStart, charWidths[nextStart - 1], rangeEnd, wrapWidth, length - (nextStart - lineStart), out lineLength, breakAnywhere);
                                                             }
                                                             continue;
                                                         }
@@ -895,7 +895,7 @@ namespace GrapeCity.Native
                                                     // the next pass breaks again from the start at the
                                                     // new width.
                                                     resizedMaxWidths.Reset();
-                                                    breaker.m_a();
+                                                    breaker.Reset();
                                                 }
                                             }
 
@@ -1742,9 +1742,9 @@ namespace GrapeCity.Native
                                         }
                                         else
                                         {
-                                            breaker.m_a();
+                                            breaker.Reset();
                                         }
-                                        breaker.m_d();
+                                        breaker.CountParagraphs();
                                         if (charWidths == null)
                                         {
                                             charWidths = GetCharPositions(pText, textLength, int.MaxValue, out measuredCount, out lineHeight);
@@ -1805,7 +1805,7 @@ namespace GrapeCity.Native
                                                 break;
                                             }
 
-                                            if ((lineStart = breaker.m_e(out int segLength)) == -1)
+                                            if ((lineStart = breaker.NextParagraph(out int segLength)) == -1)
                                                 break;
 
                                             // An empty paragraph only moves the pen by one line.
@@ -1978,7 +1978,7 @@ namespace GrapeCity.Native
                                                     int partEnd = lineStart + segLength;
                                                     // Breaks an over-long paragraph into parts that fit
                                                     // wrapWidth, each one placed and drawn like a line.
-                                                    int nextPart = breaker.m_g(pText, charWidths, ref partStart, lineStart == 0 ? 0 : charWidths[lineStart - 1], partEnd, wrapWidth, segLength, out int partLength, wordBreak);
+                                                    int nextPart = breaker.FindLineBreak(pText, charWidths, ref partStart, lineStart == 0 ? 0 : charWidths[lineStart - 1], partEnd, wrapWidth, segLength, out int partLength, wordBreak);
                                                     bool justifyLine = bHDistribute;
                                                     bool distributeLine = bVDistribute;
                                                     while (true)
@@ -2133,7 +2133,7 @@ namespace GrapeCity.Native
                                                         if (nextPart >= partEnd)
                                                             break;
                                                         partStart = nextPart;
-                                                        nextPart = breaker.m_g(pText, charWidths, ref partStart, charWidths[nextPart - 1], partEnd, wrapWidth, segLength - (nextPart - lineStart), out partLength, wordBreak);
+                                                        nextPart = breaker.FindLineBreak(pText, charWidths, ref partStart, charWidths[nextPart - 1], partEnd, wrapWidth, segLength - (nextPart - lineStart), out partLength, wordBreak);
                                                     }
                                                 }
                                                 else

@@ -472,7 +472,7 @@ namespace GrapeCity.Native
             int shortfall = lineSpacing - offsetEnd;
             if (shortfall > 0)
             {
-                int hv = font._d;
+                int hv = font.angle;
                 bool vertical = hv != 0;
                 bool topToBottom = hv == 90;
                 // count space characters
@@ -530,7 +530,7 @@ namespace GrapeCity.Native
                 {
                     // When justifying or when the font's break character is not a space, gaps are
                     // spread by hand; otherwise GDI text justification handles it below.
-                    if (justify || font.m_i() != ' ')
+                    if (justify || font.GetOutlineTextMetric().otmTextMetrics.tmBreakChar != ' ')
                     {
                         if (lengthArray == null)
                         {

@@ -377,7 +377,7 @@ namespace GrapeCity.Native
                 var scriptOffset = ApplyScriptAlignment(ref font, ref run._font, run._font._fontVerticalAlign, out var scriptAscent, out var scriptDescent, out var scriptHeight);
                 if (scriptOffset > 0)
                 {
-                    scriptOffset += scriptAscent - font.m_h();
+                    scriptOffset += scriptAscent - font.GetAscent();
                 }
                 if (previousFont == System.IntPtr.Zero)
                 {
@@ -491,7 +491,7 @@ namespace GrapeCity.Native
                     var overflow = 0;
                     for (var index = lineStart; index < blockIndex; index++)
                     {
-                        if (lineBlocks[index].Type == 0)
+                        if (lineBlocks[index].Type == RichTextBlockType.Run)
                         {
                             var blockTop = lineBlocks[index].Bounds.TopEdge - lineBlocks[index].Font.GetOutlineTextMetric().otmTextMetrics.tmExternalLeading;
                             if (blockTop < top)
@@ -549,7 +549,7 @@ namespace GrapeCity.Native
                                 // A justified line that ends in a newline block is the end of a
                                 // paragraph and is left unstretched. Distributed alignment still
                                 // stretches it.
-                                if (horizontal == TextFormatFlags.HorizontalJustify && lineBlocks[lastIndex].Type == 2)
+                                if (horizontal == TextFormatFlags.HorizontalJustify && lineBlocks[lastIndex].Type == RichTextBlockType.LineBreak)
                                 {
                                     break;
                                 }
@@ -635,7 +635,7 @@ namespace GrapeCity.Native
                 // blockIndex now points at the last laid-out block. If the text ends in a newline,
                 // a copy of that block is appended as a zero-width line of its own at currentY.
                 // The trailing empty line then takes its height in the result.
-                if (--blockIndex >= 0 && allBlocks[blockIndex].Type == 2)
+                if (--blockIndex >= 0 && allBlocks[blockIndex].Type == RichTextBlockType.LineBreak)
                 {
                     var newIndex = blocks._size;
                     var lineBreakBlock = allBlocks[blockIndex];
@@ -665,12 +665,12 @@ namespace GrapeCity.Native
                             if (lineIndex == lastLine)
                             {
                                 lastBlock = line.Index2;
-                                if (allBlocks[lastBlock].Type == 2)
+                                if (allBlocks[lastBlock].Type == RichTextBlockType.LineBreak)
                                 {
                                     lastBlock--;
                                 }
                             }
-                            else if (allBlocks[line.Index2].Type == 2)
+                            else if (allBlocks[line.Index2].Type == RichTextBlockType.LineBreak)
                             {
                                 lastBlock = line.Index2 - 1;
                             }
@@ -901,7 +901,7 @@ namespace GrapeCity.Native
             {
                 // A trailing newline gets its own empty column at the current position, mirroring
                 // the extra line added in horizontal layout.
-                if (--blockIndex >= 0 && allBlocks[blockIndex].Type == 2)
+                if (--blockIndex >= 0 && allBlocks[blockIndex].Type == RichTextBlockType.LineBreak)
                 {
                     var newIndex = blocks._size;
                     var lineBreakBlock = allBlocks[blockIndex];
@@ -925,12 +925,12 @@ namespace GrapeCity.Native
                             if (lineIndex == lastLine)
                             {
                                 lastBlock = line.Index2;
-                                if (allBlocks[lastBlock].Type == 2)
+                                if (allBlocks[lastBlock].Type == RichTextBlockType.LineBreak)
                                 {
                                     lastBlock--;
                                 }
                             }
-                            else if (allBlocks[line.Index2].Type == 2)
+                            else if (allBlocks[line.Index2].Type == RichTextBlockType.LineBreak)
                             {
                                 lastBlock = line.Index2 - 1;
                             }
