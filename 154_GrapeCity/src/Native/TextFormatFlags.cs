@@ -41,6 +41,7 @@ namespace GrapeCity.Native
             LeftAndRightPadding = 536870912,
             TabStop = 128,
             CalcRect = 1024,
+            Overflow = 0x40000000,
             /// <summary>
             /// The flags from here on live in the upper 32 bits, which is why the underlying type
             /// is long.

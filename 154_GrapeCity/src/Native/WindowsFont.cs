@@ -91,6 +91,33 @@ namespace GrapeCity.Native
             return GetOutlineTextMetric().otmTextMetrics.tmInternalLeading;
         }
 
+        /// <summary>The underline's thickness (the font's underscore size).</summary>
+        internal int m_d()
+        {
+            return GetOutlineTextMetric().otmsUnderscoreSize;
+        }
+
+        /// <summary>
+        /// How far the glyph of c reaches past its advance (a slanted glyph's right overhang, 0 when
+        /// none), measured with this font selected in hdc. The flag is not read: no caller shows
+        /// what it changes.
+        /// </summary>
+        [SecuritySafeCritical]
+        internal unsafe float m_f(IntPtr hdc, char c, bool flag)
+        {
+            IntPtr oldFont = GdiNative.SelectObject(hdc, handle);
+            ABCFLOAT abc = default(ABCFLOAT);
+            bool measured = GdiNative.GetCharABCWidthsFloat(hdc, c, c, &abc);
+            GdiNative.SelectObject(hdc, oldFont);
+            return measured && abc.abcfC < 0 ? -abc.abcfC : 0f;
+        }
+
+        /// <summary>The font-wide extra width of a slanted (synthesized italic) font.</summary>
+        internal float m_a()
+        {
+            return GetOutlineTextMetric().otmTextMetrics.tmOverhang;
+        }
+
         public void Dispose()
         {
             graphics.Delete(this);

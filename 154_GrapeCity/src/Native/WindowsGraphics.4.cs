@@ -347,7 +347,7 @@ namespace GrapeCity.Native
 
             if (bnew)
             {
-                m_bg(ref color);
+                ApplyTextColor(ref color);
             }
 
             UnderlineStyle fontUnderline = font._fontUnderline;

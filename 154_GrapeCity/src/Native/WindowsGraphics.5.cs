@@ -76,12 +76,12 @@ namespace GrapeCity.Native
                         }
                         GdiNative.m_b(dco, thaiFont.handle);
                         // Text colour is applied again after every font selection.
-                        m_bg(ref textColor);
+                        ApplyTextColor(ref textColor);
                     }
                     else
                     {
                         GdiNative.m_b(dco, font.handle);
-                        m_bg(ref textColor);
+                        ApplyTextColor(ref textColor);
                     }
                 }
 
@@ -238,7 +238,7 @@ namespace GrapeCity.Native
                             GdiNative.m_v(dco, prevOldAlign);
                         }
                         Rect rect = retBuffer;
-                        m_bf(
+                        DrawStackedText(
                             dco,
                             ref content,
                             ref rect,
@@ -272,7 +272,7 @@ namespace GrapeCity.Native
                         // A count of 0 or 1 still draws a single "#".
                         content._unformattedText = hashCount <= 1 ? singleHash : hashCount == 2 ? doubleHash : new string('#', hashCount);
                         Rect rect = retBuffer;
-                        m_x(
+                        DrawText2(
                             dco,
                             ref content,
                             ref rect,
@@ -1404,11 +1404,11 @@ namespace GrapeCity.Native
                             break;
 
                         case 255:
-                            m_bf(hdc, ref content, ref rect, ref textPainting, textFormatFlags, workbook, true);
+                            DrawStackedText(hdc, ref content, ref rect, ref textPainting, textFormatFlags, workbook, true);
                             break;
 
                         default:
-                            m_x(hdc, ref content, ref rect, ref textPainting, textFormatFlags, workbook, true);
+                            DrawText2(hdc, ref content, ref rect, ref textPainting, textFormatFlags, workbook, true);
                             break;
                     }
                     textPainting.Font.Size = fontSize;
@@ -1416,7 +1416,7 @@ namespace GrapeCity.Native
             }
             if (richText != null)
             {
-                m_j(ref hdc, richText, ref rect, ref textPainting, textFormatFlags, workbook);
+                DrawRichText(ref hdc, richText, ref rect, ref textPainting, textFormatFlags, workbook);
             }
             // The selection is cleared through m_h before the device context is released.
             GdiNative.m_h(hdc, IntPtr.Zero);

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Security;
+using GrapeCity.Drawing;
+using GrapeCity.Spreadsheet;
+using TextBlockLine = GrapeCity.Spreadsheet.UI.RichTextLayout.TextBlockLine;
+
+namespace GrapeCity.Native
+{
+    public partial class WindowsGraphics
+    {
+        /// <summary>
+        /// Plain text at rotation 255 (stacked, one character under another): drawn, or with
+        /// paint false measured into rect (a negative side unbounded), through the vertical rich
+        /// text layout in textPainting.Font. The callers have zoomed the font already, so the
+        /// layout runs at zoom 1.
+        /// </summary>
+        private void DrawStackedText(IntPtr hdc, ref FormatResult content, ref Rect rect, ref TextPaintingData textPainting, TextFormatFlags flags, Workbook workbook, bool paint)
+        {
+            double zoomFactor = textPainting.ZoomFactor;
+            textPainting.ZoomFactor = 1.0;
+            var richText = new RichText(content.UnformattedText);
+            richText.Format(ref textPainting.Font);
+            if (paint)
+            {
+                DrawRichText(ref hdc, richText, ref rect, ref textPainting, flags, workbook);
+            }
+            else
+            {
+                SizeInt size = MeasureRichTextSize(workbook, richText, new SizeInt(rect.Width, rect.Height), ref textPainting, flags);
+                rect.Width = size.Width;
+                rect.Height = size.Height;
+            }
+            textPainting.ZoomFactor = zoomFactor;
+        }
+
+        /// <summary>Sets the context's text colour (GDI COLORREF order, no alpha).</summary>
+        private void ApplyTextColor(ref GrapeCity.Spreadsheet.Color color)
+        {
+            int argb = color.ToArgb();
+            GdiNative.SetTextColor(deviceContext, ((argb & 0xff) << 0x10) | (argb & 0xff00) | ((argb & 0xff0000) >> 0x10));
+        }
+
+        /// <summary>The width of length characters of text from start in the selected font.</summary>
+        [SecuritySafeCritical]
+        private unsafe int m_bh(string text, int start, int length)
+        {
+            SizeInt size = default(SizeInt);
+            fixed (char* chars = text)
+            {
+                GdiNative.GetTextExtentPoint32(deviceContext, chars + start, length, ref size);
+            }
+            return size.Width;
+        }
+
+        /// <summary>
+        /// Orders measured lines (width, spaces, line) by width, so the widest comes last (dbr).
+        /// </summary>
+        private sealed class SegmentSortOrder : IComparer<Tuple<int, int, TextBlockLine>>
+        {
+            internal static readonly SegmentSortOrder dbr = new SegmentSortOrder();
+
+            public int Compare(Tuple<int, int, TextBlockLine> x, Tuple<int, int, TextBlockLine> y)
+            {
+                return x.Item1.CompareTo(y.Item1);
+            }
+        }
+    }
+}
