@@ -128,6 +128,48 @@ namespace GrapeCity.Core
         public static SchemeColor CreateHslColor(int hue, int saturation, int luminance) =>
             new SchemeColor(ColorDefaults.Hsl, hue, saturation, luminance, byte.MaxValue);
 
+        /// <summary>
+        /// The same colour: kind, components, alpha and the transforms in order. Every caller passes
+        /// false for the flag; what true would change is shown nowhere, so it is not read.
+        /// </summary>
+        internal bool Equals(ref SchemeColor other, bool flag)
+        {
+            if (Space != other.Space || Component1 != other.Component1 || Component2 != other.Component2 ||
+                Component3 != other.Component3 || InternalAlpha != other.InternalAlpha ||
+                Transform.ColorTransformType != other.Transform.ColorTransformType || Transform.Amount != other.Transform.Amount)
+                return false;
+            int count = Transforms?.Length ?? 0;
+            if (count != (other.Transforms?.Length ?? 0))
+                return false;
+            for (int i = 0; i < count; i++)
+            {
+                if (Transforms[i].ColorTransformType != other.Transforms[i].ColorTransformType || Transforms[i].Amount != other.Transforms[i].Amount)
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// A theme colour (kind Theme, Component1 its SchemeThemeColors) as the theme's colour
+        /// scheme gives it: Background1..FollowedHyperlink by their index, Dark1/Light1/Dark2/Light2
+        /// as Text1/Background1/Text2/Background2 (the same slots); the placeholder colour and other
+        /// values as ResolveColor's fallback, opaque black.
+        /// </summary>
+        internal GrapeCity.Spreadsheet.Color ToThemeColor(Theme theme)
+        {
+            int index = Component1;
+            switch ((SchemeThemeColors)index)
+            {
+                case SchemeThemeColors.Dark1: index = (int)ThemeColors.Text1; break;
+                case SchemeThemeColors.Light1: index = (int)ThemeColors.Background1; break;
+                case SchemeThemeColors.Dark2: index = (int)ThemeColors.Text2; break;
+                case SchemeThemeColors.Light2: index = (int)ThemeColors.Background2; break;
+            }
+            if (index < 0 || index >= ThemeColorScheme.ColorCount)
+                return GrapeCity.Spreadsheet.Color.FromArgb(-16777216);
+            return theme.ResolveColor((ThemeColors)index);
+        }
+
         /// <summary>The colour's kind (<see cref="Space"/>), as the callers also name it.</summary>
         internal ColorDefaults Kind { get => Space; set => Space = value; }
 

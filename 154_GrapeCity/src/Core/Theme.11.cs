@@ -137,8 +137,8 @@ namespace GrapeCity.Core
 				{
 					return GrapeCity.Spreadsheet.Color.AutoInternal;
 				}
-				result._colorFlags = schemeColor.Transform;
-				result.cv_tfarray = schemeColor.Transforms;
+				result.Transform = schemeColor.Transform;
+				result.Transforms = schemeColor.Transforms;
 				schemeColor = result;
 			}
 			ColorTransform[] cv_tfarray;
