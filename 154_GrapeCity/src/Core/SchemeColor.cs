@@ -170,6 +170,36 @@ namespace GrapeCity.Core
             return theme.ResolveColor((ThemeColors)index);
         }
 
+        /// <summary>
+        /// A chart style colour (styleClr, kind Style): ColorStyle gives its colour by index
+        /// (Brush.ResolveColor, ColorStyle.GetStyleColor). The brushes' IsSchemeBased tests it under
+        /// each of these names.
+        /// </summary>
+        internal bool m_aa() => Space == ColorDefaults.Style;
+        internal bool IsColorStyle1() => m_aa();
+        internal bool IsBackgroundRole() => m_aa();
+
+        /// <summary>A preset (named) colour: the brushes' IsPresetBased tests it under each of these names.</summary>
+        internal bool m_ab() => Space == ColorDefaults.Preset;
+        internal bool IsColorRef() => m_ab();
+        internal bool IsTextRole() => m_ab();
+
+        /// <summary>A system colour: the brushes' IsSystemBased tests it under both names.</summary>
+        internal bool m_ac() => Space == ColorDefaults.System;
+        internal bool IsColorRange() => m_ac();
+
+        /// <summary>One tint or shade transform (Transform) is set.</summary>
+        internal bool IsTintShade() =>
+            Transform.ColorTransformType == ColorTransformType.Tint || Transform.ColorTransformType == ColorTransformType.Shade;
+
+        internal bool IsAutomatic => IsAutoColor();
+
+        /// <summary>The colour with its transforms applied, as 0xRRGGBB (no alpha).</summary>
+        internal int ToRGB() => GetUintColor() & 0xFFFFFF;
+
+        /// <summary>Export under the name its writers (ThemeWriter, OuterShadowEffect) call it.</summary>
+        internal void m_l(XmlWriter writer, string name, string prefix) => Export(writer, name, prefix);
+
         /// <summary>The colour's kind (<see cref="Space"/>), as the callers also name it.</summary>
         internal ColorDefaults Kind { get => Space; set => Space = value; }
 
