@@ -53,6 +53,56 @@ namespace GrapeCity.Native
             return size.Width;
         }
 
+        /// <summary>The screen DPI (GetScreenDpi), as WorksheetDrawing and ListControl call it.</summary>
+        internal static int m_o() => GetScreenDpi();
+
+        /// <summary>The screen scale (GetScreenScale), as WorksheetDrawing calls it.</summary>
+        internal static double m_p() => GetScreenScale();
+
+        /// <summary>
+        /// The drawing surface's text format for GDI text flags: the alignment, ellipsis and
+        /// vertical-text bits have the same values in both; word break becomes Wrap.
+        /// </summary>
+        internal static DrawingTextFormat ToDGTextFormat(TextFormatFlags flags)
+        {
+            const TextFormatFlags same = TextFormatFlags.HorizontalCenter | TextFormatFlags.Right | TextFormatFlags.VerticalCenter
+                | TextFormatFlags.Bottom | TextFormatFlags.EndEllipsis | TextFormatFlags.EastAsianVerticalText | TextFormatFlags.VerticalText
+                | TextFormatFlags.HorizontalJustify | TextFormatFlags.HorizontalDistributed | TextFormatFlags.VerticalDistributed
+                | TextFormatFlags.VerticalJustify;
+            var format = (DrawingTextFormat)(long)(flags & same);
+            if ((flags & TextFormatFlags.WordBreak) != 0)
+            {
+                format |= DrawingTextFormat.Wrap;
+            }
+            return format;
+        }
+
+        /// <summary>ToDGTextFormat under the name CellNote calls it.</summary>
+        internal static DrawingTextFormat m_r(TextFormatFlags flags) => ToDGTextFormat(flags);
+
+        /// <summary>The text flags of a text frame's alignments (left and top are the zero flags).</summary>
+        internal static TextFormatFlags m_bj(VerticalAlignment vertical, HorizontalAlignment horizontal)
+        {
+            TextFormatFlags flags = TextFormatFlags.Default;
+            switch (vertical)
+            {
+                case VerticalAlignment.Center: flags |= TextFormatFlags.VerticalCenter; break;
+                case VerticalAlignment.Bottom: flags |= TextFormatFlags.Bottom; break;
+                case VerticalAlignment.Justify: flags |= TextFormatFlags.VerticalJustify; break;
+                case VerticalAlignment.Distributed: flags |= TextFormatFlags.VerticalDistributed; break;
+            }
+            switch (horizontal)
+            {
+                case HorizontalAlignment.Center:
+                case HorizontalAlignment.CenterAcrossSelection: flags |= TextFormatFlags.HorizontalCenter; break;
+                case HorizontalAlignment.Right: flags |= TextFormatFlags.Right; break;
+                case HorizontalAlignment.Fill: flags |= TextFormatFlags.HorizontalFill; break;
+                case HorizontalAlignment.Justify: flags |= TextFormatFlags.HorizontalJustify; break;
+                case HorizontalAlignment.Distributed: flags |= TextFormatFlags.HorizontalDistributed; break;
+            }
+            return flags;
+        }
+
         /// <summary>
         /// Orders measured lines (width, spaces, line) by width, so the widest comes last (dbr).
         /// </summary>
