@@ -9,7 +9,6 @@ using BuiltInId = GrapeCity.Spreadsheet.BuiltInNumberFormats.BuiltInId;
 using ColumnDataType = GrapeCity.Spreadsheet.ColumnData.DataType;
 using FormulaDataFlags = GrapeCity.Spreadsheet.FormulaData.FormulaDataFlags;
 using ValueType = GrapeCity.Spreadsheet.FormulaData.ValueType;
-using NumberStyle = GrapeCity.Spreadsheet.NumberParser.NumberStyle;
 
 namespace GrapeCity.Spreadsheet.CalcEngine
 {

@@ -199,7 +199,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                                         // the scan early.
                                                         switch (formulaData[arrayIndex].EnsureCalculated(spreadContext, columnData, currentIndex))
                                                         {
-                                                            case EnsureCalculateResult.MissingRefering:
+                                                            case FormulaData.CalculateResult.CircularReference:
                                                                 // no value
                                                                 if (context._detectingCircularReferences)
                                                                 {
@@ -238,7 +238,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                                                         return 0;
                                                                 }
                                                                 break;
-                                                            case EnsureCalculateResult.DataBinding:
+                                                            case FormulaData.CalculateResult.CancelRequested:
                                                                 if (jumper._isUsedDataBinding)
                                                                     jumper.ColumnData.ReleaseInternedStrings();
                                                                 // This also returns without restoring the
@@ -665,7 +665,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                                         {
                                                             switch (formulaData[arrayIndex].EnsureCalculated(spreadContext, columnData, currentIndex))
                                                             {
-                                                                case EnsureCalculateResult.MissingRefering:
+                                                                case FormulaData.CalculateResult.CircularReference:
                                                                     // no value
                                                                     if (context._detectingCircularReferences)
                                                                     {
@@ -697,7 +697,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                                                             return 0;
                                                                     }
                                                                     break;
-                                                                case EnsureCalculateResult.DataBinding:
+                                                                case FormulaData.CalculateResult.CancelRequested:
                                                                     if (jumper._isUsedDataBinding)
                                                                         jumper.ColumnData.ReleaseInternedStrings();
                                                                     // A data-binding result also returns without

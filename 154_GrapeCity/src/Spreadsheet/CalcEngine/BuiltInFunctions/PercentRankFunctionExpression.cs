@@ -817,7 +817,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         // evaluated for its own row.
                         switch (formulaHeap[itemIndex].EnsureCalculated(sc, columnData, rowIndex++))
                         {
-                            case ColumnData.EnsureCalculatedResult.Calculated:
+                            case FormulaData.CalculateResult.CircularReference:
                                 // While circular references are being detected, any formula that
                                 // had to be calculated here is flagged as part of a possible
                                 // cycle.
@@ -827,7 +827,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 }
                                 break;
 
-                            case ColumnData.EnsureCalculatedResult.CircularReference:
+                            case FormulaData.CalculateResult.CancelRequested:
                                 // A circular reference ends the scan without setting an error,
                                 // leaving the context's existing state unchanged.
                                 return true;

@@ -1065,8 +1065,8 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                                     //!!! Do NOT write code out site "fd[i].EnsureCalculated(evaluateContext)" !!!
                                                     //such code has bug if there are no intersection over rows (columns) of this array.
                                                     //an SpilledArrayReference will be evaluated for all cells in the intersection and might cause infinite loop!
-                                                    ref SpilledArrayReference saref = ref fd[i].ArrayReference;
-                                                    var b = saref._g;
+                                                    ref global::CellRange saref = ref fd[i].ArrayReference;
+                                                    var b = saref.FirstValue;
                                                     switch (b._valueType)
                                                     {
                                                         case ValueType.EmptyText:
