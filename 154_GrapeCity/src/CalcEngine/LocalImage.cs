@@ -13,8 +13,19 @@ namespace GrapeCity.CalcEngine
     /// </summary>
     sealed public class LocalImage : CellImage, IReadonlyPrimitiveValue, _ce
     {
+        internal readonly LocalImageMedia uu = new LocalImageMedia();
+
+        /// <summary>The picture (<see cref="uu"/>) under the name RichData reads it.</summary>
+        internal LocalImageMedia _e => uu;
+
         internal LocalImage(String? text = null) : base(text)
         {
+        }
+
+        /// <summary>Takes the picture from an imported rich value part.</summary>
+        internal void m_c(PackagePart part)
+        {
+            uu.m_c(part);
         }
 
         [SuppressMessage("Reliability", "CA2000:Dispose objects before losing scope", Justification = "<Pending>")]
