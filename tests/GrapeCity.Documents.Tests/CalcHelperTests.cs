@@ -53,5 +53,34 @@ namespace GrapeCity.Documents.Tests
             Assert.False(flag);
             Assert.False(package.TryGetBoolean("yes", out _));
         }
+
+        [Fact]
+        public void StreamsOrderByContentAndKeepPositions()
+        {
+            var a = new System.IO.MemoryStream(new byte[] { 1, 2, 3 });
+            var b = new System.IO.MemoryStream(new byte[] { 1, 2, 4 });
+            var prefix = new System.IO.MemoryStream(new byte[] { 1, 2 });
+            a.Position = 2;
+            Assert.True(Utils.Compare(a, b) < 0);
+            Assert.True(Utils.Compare(a, prefix) > 0);
+            Assert.Equal(0, Utils.Compare(a, new System.IO.MemoryStream(new byte[] { 1, 2, 3 })));
+            Assert.True(Utils.Compare(null, a) < 0);
+            Assert.Equal(2, a.Position);
+        }
+
+        [Fact]
+        public unsafe void CodePointsAndJustificationGaps()
+        {
+            fixed (char* text = "\U0002000Bx")
+            {
+                Assert.Equal(0x2000B, GrapeCity.CoreRT.m_h(text, 3, out int used));
+                Assert.Equal(2, used);
+                Assert.Equal('x', GrapeCity.CoreRT.m_h(text + 2, 1, out used));
+                Assert.Equal(1, used);
+            }
+            Assert.True(GrapeCity.CoreRT.m_g(0x2000B));
+            Assert.True(GrapeCity.CoreRT.m_g('\u6F22'));
+            Assert.False(GrapeCity.CoreRT.m_g('a'));
+        }
     }
 }
