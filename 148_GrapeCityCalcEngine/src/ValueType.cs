@@ -206,5 +206,6 @@ namespace GrapeCity.CalcEngine
         EmptyCell = 162,
         Str = 163,
         Unassigned = 164,
+        GreedyReference = 165,
     }
 }

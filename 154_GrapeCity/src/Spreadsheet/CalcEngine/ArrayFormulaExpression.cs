@@ -456,7 +456,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
 
 			// A reference produced by an expression without a reference flag, or any non-primitive
 			// value, is read into a plain value so each cell gets a value.
-			if (((result._valueType == ValueTypes.Reference || result._valueType == ValueTypes.GreedyReference) &&
+			if (((result._valueType == GrapeCity.CalcEngine.ValueType.Reference || result._valueType == GrapeCity.CalcEngine.ValueType.GreedyReference) &&
 				(innerExpr._exprFlags & ExpressionFlags.HasReference) == 0) ||
 					((innerExpr._exprFlags & ExpressionFlags.HasNonPrimitiveValue) != 0 && result.IsNonPrimitiveValue()))
 			{
