@@ -985,6 +985,9 @@ namespace GrapeCity.Core
     /// <summary>The file's objectDefaults (spDef, lnDef, txDef), written back as read.</summary>
     internal ObjectDefaults extensionData;
 
+    /// <summary>The theme's object defaults (<see cref="extensionData"/>) as the shape code reads them.</summary>
+    internal ObjectDefaults _f => extensionData;
+
     /// <summary>The file's extraClrSchemeLst as its inner XML, written back as read.</summary>
     internal string sourceUri;
 
