@@ -1091,6 +1091,8 @@ namespace GrapeCity.CalcEngine
     {
       Equals,
       StartWiths,
+      // The database functions' (DSUM, ...) name for it: their text criteria match the values that begin with them.
+      And = StartWiths,
     }
   }
 }

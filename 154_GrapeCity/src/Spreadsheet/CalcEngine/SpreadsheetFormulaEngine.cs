@@ -1092,7 +1092,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                 bool foundInWorkbookSet = false;
                 if (refBook != null)
                 {
-                    string innerName = refBook.Name;
+                    string innerName = refBook._name;
                     if (!string.Equals(innerName, contextWorkbook.Name, StringComparison.OrdinalIgnoreCase))
                     {
                         Workbook innerWorkbook = contextWorkbook.WorkbookSet._workbooks[innerName];
@@ -1127,7 +1127,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                         sheetSpare = new UndefinedWorksheet(definedNameSpare._worksheet.Name);
                     }
                     Names names;
-                    string innerName = refBook.Name;
+                    string innerName = refBook._name;
                     if (string.Equals(innerName, contextWorkbook.Name, StringComparison.OrdinalIgnoreCase))
                     {
                         names = contextWorkbook._names;
