@@ -629,7 +629,7 @@ internal bool BelongToGroup(PivotCacheDefinition pivotCache, int groupItemIndex,
 				}
 
 				var childIndexes = childGroupField.GetIndexBitmap(pivotCache, childCacheItemIndex)
-					.indexes;
+					.MergedItemIndexes;
 				return EngineHelper.IsIntersected(groupIndexes._innerArray, groupIndexes._size,
 					childIndexes._innerArray, childIndexes._size);
 			} else {
@@ -743,7 +743,7 @@ internal int AddCalculatedItem(PivotCacheDefinition pivotCacheDefinition, string
 	// returns -1.
 	if (IsDatabaseField && ParentField < 0 && IndexOfItem(name) < 0) // check the validation of name
 	{
-		var sharedItemValue = new PivotValue(name, isCalculatedItem: true);
+		var sharedItemValue = new PivotValue(name, formulaValue: true);
 		// The new item goes at the end, so its cache item index is the old item count.
 		int calcFieldIndex = _sharedItems._items.Length;
 		_sharedItems.Add(sharedItemValue);
@@ -850,7 +850,7 @@ internal PivotValue[] GroupItems => _fieldGroup.GroupItems;
 
 internal PivotValue[] SharedItemValues => _sharedItems._items;
 
-internal bool IsGroupOfDate => _fieldGroup != null && _fieldGroup.GroupBy != PivotFieldGroupBy.None;
+internal bool IsGroupOfDate => _fieldGroup != null && _fieldGroup.GroupBy != GrapeCity.Spreadsheet.PivotTables.PivotGroupBy.Range;
 
 internal int GetChildField(PivotCacheDefinition pivotCache) {
 	if (IsGroupField) {

@@ -9,6 +9,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
         Ascending = 1,
         Descending = 2,
         /// <summary>No automatic sort: the items keep their manual order.</summary>
-        None = Manual
+        None = Manual,
+        Default = Manual
     }
 }
