@@ -150,6 +150,18 @@ namespace GrapeCity.Core
         }
 
         /// <summary>
+        /// The same base colour: kind, components and alpha; the transforms are compared too unless
+        /// ignoreTransforms (GradientBrush compares stops' base colours ignoring them).
+        /// </summary>
+        internal bool IsSameType(ref SchemeColor other, bool ignoreTransforms)
+        {
+            if (!ignoreTransforms)
+                return Equals(ref other, false);
+            return Space == other.Space && Component1 == other.Component1 && Component2 == other.Component2 &&
+                Component3 == other.Component3 && InternalAlpha == other.InternalAlpha;
+        }
+
+        /// <summary>
         /// A theme colour (kind Theme, Component1 its SchemeThemeColors) as the theme's colour
         /// scheme gives it: Background1..FollowedHyperlink by their index, Dark1/Light1/Dark2/Light2
         /// as Text1/Background1/Text2/Background2 (the same slots); the placeholder colour and other
