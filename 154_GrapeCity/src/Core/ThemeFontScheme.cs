@@ -48,6 +48,29 @@ namespace GrapeCity.Core
             return _d;
         }
 
+        /// <summary>
+        /// As <see cref="GetFont"/>, telling whether the culture's script has a typeface of its own
+        /// (true) or the latin one was given (false), so the caller can try another culture. The
+        /// format is not read: no caller shows what it would change.
+        /// </summary>
+        internal bool m_b(CultureInfo culture, GrapeCity.Drawing.TextFormat format, out TextFont font)
+        {
+            string script = GetScript(culture);
+            if (script != null)
+            {
+                for (int i = 0; i < _a._size; i++)
+                {
+                    if (string.Equals(_a._innerArray[i]._script, script, StringComparison.Ordinal) && !string.IsNullOrEmpty(_a._innerArray[i]._typeface))
+                    {
+                        font = new TextFont { TypefaceName = _a._innerArray[i]._typeface, CharSetCode = GrapeCity.Spreadsheet.CharacterSet.Default };
+                        return true;
+                    }
+                }
+            }
+            font = _d;
+            return false;
+        }
+
         /// <summary>The OOXML script tag of a culture's writing system (null for latin-script cultures).</summary>
         private static string GetScript(CultureInfo culture)
         {
