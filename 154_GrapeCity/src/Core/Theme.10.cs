@@ -1007,6 +1007,12 @@ namespace GrapeCity.Core
       this.isMutable = mutable;
     }
 
+    /// <summary>A theme with no schemes yet, for ThemeReader to fill from a theme part.</summary>
+    internal Theme(bool mutable)
+    {
+      this.isMutable = mutable;
+    }
+
     public string Name
     {
       get
