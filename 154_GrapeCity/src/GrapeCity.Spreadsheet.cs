@@ -27,6 +27,12 @@ internal sealed class ParagraphProperties : IMediaContainer
     internal ParagraphLevel LevelKind;
     internal GrapeCity.Drawing.TextFormat DefaultRunProperties;
 
+    /// <summary><see cref="Alignment"/> under the name the text effect code uses.</summary>
+    internal GrapeCity.Drawing.TextAlign _e { get => Alignment; set => Alignment = value; }
+
+    /// <summary><see cref="DefaultRunProperties"/> under the name the text effect code reads.</summary>
+    internal GrapeCity.Drawing.TextFormat p_a => DefaultRunProperties;
+
     internal ParagraphProperties(ParagraphProperties source)
     {
         this.bulletFont = source.bulletFont;
