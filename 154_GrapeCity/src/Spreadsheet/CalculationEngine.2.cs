@@ -91,7 +91,7 @@ namespace GrapeCity.Spreadsheet
 										}
 										// The range is marked dirty before it is moved so the move
 										// sees its new state.
-										expressionRanges[index].SetDirty();
+										expressionRanges[index].SetDirty(false);
 										if (affectToDependencies)
 											MoveToUntouchedCalcNode(index);
 									}
@@ -160,7 +160,7 @@ namespace GrapeCity.Spreadsheet
 								{
 									if (expressionRanges[index].CalcNodeType != CalcNodeType.Untouched && expression.ContainsDefinedName(removedDefinedName))
 									{
-										expressionRanges[index].SetDirty();
+										expressionRanges[index].SetDirty(false);
 										if (expressionRanges[index].CalcNodeType != CalcNodeType.Untouched)
 											MoveToUntouchedCalcNode(index);
 									}
@@ -187,7 +187,7 @@ namespace GrapeCity.Spreadsheet
 												ResetArrayFormulaRanges((ArrayFormulaExpression)expression, ref nextIndex);
 											else if (expressionRanges[index].CalcNodeType != CalcNodeType.Untouched)
 											{
-												expressionRanges[index].SetDirty();
+												expressionRanges[index].SetDirty(false);
 												if (expressionRanges[index].CalcNodeType != CalcNodeType.Untouched)
 													MoveToUntouchedCalcNode(index);
 											}

@@ -189,9 +189,9 @@ namespace GrapeCity.Spreadsheet
             int rangeIndex;
             while ((rangeIndex = waitingCalcNode.HeadExpressionRangeIndex) != 0)
             {
-                // States from ViewDependent upward go to the view untouched node; external
+                // States from View upward go to the view untouched node; external
                 // variables go to their own node.
-                if (expressionRanges[rangeIndex].State >= ExpressionRangeState.ViewDependent)
+                if (expressionRanges[rangeIndex].State >= ExpressionRangeState.View)
                 {
                     MoveToUntouchedViewCalcNode(rangeIndex);
                 }

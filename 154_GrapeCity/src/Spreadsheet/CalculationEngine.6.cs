@@ -394,7 +394,7 @@ namespace GrapeCity.Spreadsheet
             }
             // The formulas that refer into the target rectangle, on this sheet and on external
             // worksheets, must be re-evaluated. During undo and later types, ranges in the
-            // LocallyVolatile state or above are left out.
+            // View state or above are left out.
             int[] matches = csm._dependencyTree.QueryRawData(adjustData.ToRow, adjustData.ToColumn, adjustData.ToRow2, adjustData.ToColumn2, out int count2, out RTree<CellBasedDependencyNode>.RTreeNode[] rtreeNodes, out CellBasedDependencyNode[] cellBasedDependencyNodes);
             if (adjustData.Type < CalcCore.AdjustType.Undo)
             {
@@ -413,7 +413,7 @@ namespace GrapeCity.Spreadsheet
                 if ((cellBasedDependencyNode.PrecedentFlags & PrecedentFlags.ToFormula) != 0)
                 {
                   int exprRangeIndex;
-                  if ((int)exprRanges[exprRangeIndex = cellBasedDependencyNode.ExpressionRangeIndex].State < (int)ExpressionRangeState.LocallyVolatile)
+                  if ((int)exprRanges[exprRangeIndex = cellBasedDependencyNode.ExpressionRangeIndex].State < (int)ExpressionRangeState.View)
                     intervalBitmap.Set(exprRangeIndex);
                 }
               }
@@ -443,7 +443,7 @@ namespace GrapeCity.Spreadsheet
                     if ((cellBasedDependencyNode.PrecedentFlags & PrecedentFlags.ToFormula) != 0)
                     {
                       int exprRangeIndex;
-                      if ((int)exprRanges[exprRangeIndex = cellBasedDependencyNode.ExpressionRangeIndex].State < (int)ExpressionRangeState.LocallyVolatile)
+                      if ((int)exprRanges[exprRangeIndex = cellBasedDependencyNode.ExpressionRangeIndex].State < (int)ExpressionRangeState.View)
                         intervalBitmap.Set(exprRangeIndex);
                     }
                   }
@@ -494,7 +494,7 @@ namespace GrapeCity.Spreadsheet
               var cellBasedDependencyNode = cellBasedDependencyNodes[rtreeNodes[matches[i2]].Index];
               // For user edits, dependents through volatile function arguments are also
               // re-evaluated; undo and later types only consider ToFormula links whose state is
-              // below LocallyVolatile.
+              // below View.
               const PrecedentFlags precedentMask = PrecedentFlags.ToFormula | PrecedentFlags.ContainsVolatileFunctionArg;
               if ((cellBasedDependencyNode.PrecedentFlags & precedentMask) != 0)
                 intervalBitmap.Set(cellBasedDependencyNode.ExpressionRangeIndex);
@@ -508,7 +508,7 @@ namespace GrapeCity.Spreadsheet
               if ((cellBasedDependencyNode.PrecedentFlags & PrecedentFlags.ToFormula) != 0)
               {
                 int exprRangeIndex;
-                if ((int)exprRanges[exprRangeIndex = cellBasedDependencyNode.ExpressionRangeIndex].State < (int)ExpressionRangeState.LocallyVolatile)
+                if ((int)exprRanges[exprRangeIndex = cellBasedDependencyNode.ExpressionRangeIndex].State < (int)ExpressionRangeState.View)
                   intervalBitmap.Set(exprRangeIndex);
               }
             }
@@ -539,7 +539,7 @@ namespace GrapeCity.Spreadsheet
                 if ((cellBasedDependencyNode.PrecedentFlags & PrecedentFlags.ToFormula) != 0)
                 {
                   int exprRangeIndex;
-                  if ((int)exprRanges[exprRangeIndex = cellBasedDependencyNodes[rtreeNodes[matches[i2]].Index].ExpressionRangeIndex].State < (int)ExpressionRangeState.LocallyVolatile)
+                  if ((int)exprRanges[exprRangeIndex = cellBasedDependencyNodes[rtreeNodes[matches[i2]].Index].ExpressionRangeIndex].State < (int)ExpressionRangeState.View)
                     intervalBitmap.Set(exprRangeIndex);
                 }
               }
@@ -592,10 +592,10 @@ namespace GrapeCity.Spreadsheet
             adjustData.Engine = workbook._formulaEngine;
             adjustData.CellSource = ws;
             adjustData.ContextSource = null;
-            // Ranges in the LocallyVolatile state or above belong to expression views. Each view
+            // Ranges in the View state or above belong to expression views. Each view
             // is adjusted once per call; the _adjusted flag and the expressionViews list let the
             // caller reset them afterwards.
-            if (exprRanges[i1].State >= ExpressionRangeState.LocallyVolatile)
+            if (exprRanges[i1].State >= ExpressionRangeState.View)
             {
               var exprView = (ExpressionView.ExpressionColumnView)container;
               var ev = exprView.ExpressionView;

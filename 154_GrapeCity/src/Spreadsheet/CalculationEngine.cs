@@ -580,8 +580,8 @@ namespace GrapeCity.Spreadsheet
         internal void RequestNotifyDependencySpilledArray(WorksheetBase worksheet, int row, int column, int row2, int column2, bool clear, bool isCalculatingDataTableCell, FormulaData.FormulaDataFlags flags, int exprRangeIndex)
         {
             // Only the two flag bits in mask 0x4200 are carried over from the formula flags. A
-            // spill always counts as a change of cell content and fill.
-            DependentRangeTypes flags2 = (DependentRangeTypes)((uint)flags & 0x4200u) | DependentRangeTypes.CellsInRangeChanged | DependentRangeTypes.FillChanged;
+            // spill always counts as a change of cell content and a spill (as PushDependencySpilledArray).
+            DependentRangeTypes flags2 = (DependentRangeTypes)((uint)flags & 0x4200u) | DependentRangeTypes.Data | DependentRangeTypes.Spilling;
             if (isCalculatingDataTableCell)
             {
                 flags2 |= DependentRangeTypes.InjectionProcessing;
@@ -596,7 +596,7 @@ namespace GrapeCity.Spreadsheet
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void RequestNotifyDependencyRange(WorksheetBase worksheet, int row, int column, int row2, int column2, bool checkDuplicate = false, bool storedDataChanged = false)
         {
-            DependentRangeTypes dependentFlags = storedDataChanged ? (DependentRangeTypes.CellsInRangeChanged | DependentRangeTypes.StoredDataChanged) : DependentRangeTypes.CellsInRangeChanged;
+            DependentRangeTypes dependentFlags = storedDataChanged ? (DependentRangeTypes.Data | DependentRangeTypes.StoredDataChanged) : DependentRangeTypes.Data;
             RequestNotifyDependencyRange(worksheet, row, column, row2, column2, checkDuplicate, dependentFlags);
         }
 

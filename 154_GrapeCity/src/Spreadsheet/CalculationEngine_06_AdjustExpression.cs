@@ -297,7 +297,7 @@ namespace GrapeCity.Spreadsheet
 
                 // The flag set when a range was collected in step 2 is cleared, so that a later
                 // adjustment can collect the range again.
-                expressionRanges1[index].State &= ~ExpressionRangeState.InAdjustedExpressionRanges;
+                expressionRanges1[index].State &= ~ExpressionRangeState.PreventDependentsProcessing;
             }
 
             ResumeProcessingUntouchedExpressionRanges(suspendedCount, false, true, false);

@@ -492,7 +492,7 @@ namespace GrapeCity.Spreadsheet
         /// Setting the features always ORs in an optimal-flag set; which set depends on whether
         /// dynamic arrays are on.
         /// </summary>
-        public CalcFeatures CalcFeatures { get => (CalcFeatures)_calcFeatures; set => _CalcFeatures = (value & CalcFeatures.DynamicArray) != 0 ? ((_CalcFeatures)value | _CalcFeatures.OptimalFlags) : ((_CalcFeatures)value | _CalcFeatures.NonSpilledOptimalFlags); }
+        public CalcFeatures CalcFeatures { get => (CalcFeatures)_calcFeatures; set => _calcFeatures = (value & CalcFeatures.DynamicArray) != 0 ? ((_CalcFeatures)value | _CalcFeatures.OptimalFlags) : ((_CalcFeatures)value | _CalcFeatures.NonSpilledOptimalFlags); }
 
         internal bool IsOptimal => (_calcFeatures & _CalcFeatures.Optimal) != 0;
 

@@ -225,16 +225,16 @@ namespace GrapeCity.Spreadsheet
 
 			if( this._bottom_aboveAverage )
 			{
-				value = CfValue.FromPrimitiveValue( this._rank_Or_stdDev, CfValueType.Number );
-				// Bottom rules store the rank with a Min or Number0 value type, top rules with
-				// Percentile or Number1.
-				value._type = this._isPercent ? CfValueType.Min : CfValueType.Number0;
+				value = CfValue.FromPrimitiveValue( this._rank_Or_stdDev, CfValueType.Numeric );
+				// Bottom rules store the rank with a SMALL value type, top rules with LARGE (the percent
+				// forms for percent rules): CfValue.GetCalcEngineExpression makes the boundary of them.
+				value._type = this._isPercent ? CfValue.SmallPercentType : CfValue.SmallType;
 				this.SetValue( 0, value );
 			}
 			else
 			{
-				value = CfValue.FromPrimitiveValue( this._rank_Or_stdDev, CfValueType.Number );
-				value._type = this._isPercent ? CfValueType.Percentile : CfValueType.Number1;
+				value = CfValue.FromPrimitiveValue( this._rank_Or_stdDev, CfValueType.Numeric );
+				value._type = this._isPercent ? CfValue.LargePercentType : CfValue.LargeType;
 				this.SetValue( 0, value );
 			}
 		}

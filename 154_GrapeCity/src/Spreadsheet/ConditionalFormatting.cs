@@ -115,17 +115,17 @@ namespace GrapeCity.Spreadsheet
             CfValue cfValue = _items[matchData._itemIndex].GetValue(valueIndex);
             switch (cfValue._type)
             {
-                case CfValueType.Average:
+                case CfValue.AverageType:
                     return AverageValue;
-                case CfValueType.StdDev:
+                case CfValue.StdevpType:
                     return StdevValue;
                 case CfValueType.Numeric:
                 case CfValueType.Percentile:
                 case CfValueType.Formula:
-                case CfValueType.Top:
-                case CfValueType.Bottom:
-                case CfValueType.TopPercent:
-                case CfValueType.BottomPercent:
+                case CfValue.LargeType:
+                case CfValue.SmallType:
+                case CfValue.LargePercentType:
+                case CfValue.SmallPercentType:
                     // Thresholds that need the calc engine are evaluated through matchData per
                     // value index. Otherwise the parsed constant is used, and a missing constant
                     // counts as empty.

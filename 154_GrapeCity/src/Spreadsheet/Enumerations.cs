@@ -403,6 +403,12 @@ namespace GrapeCity.Spreadsheet
         UntouchedWaiting,
         FullStack,
         ProcessedInsideUntouched,
+        // Named by the calculation engine, held by no node here (no calc node of these types is made):
+        // cell-based types come before DefinedName (CalculationEngine.4).
+        DynamicArrayPending,
+        DefinedName,
+        MeasureQuery,
+        MeasureGroupQuery,
     }
 
     public enum Calculation

@@ -473,7 +473,7 @@ namespace GrapeCity.Spreadsheet
 					return DataRestrictions.InvalidFormula;
 				}
 
-				flags2 = flags & (ExpressionFlags.AlwaysDependent | ExpressionFlags.ArrayConstant | ExpressionFlags.Union | ExpressionFlags.Range);
+				flags2 = flags & (ExpressionFlags.AlwaysDependent | ExpressionFlags.ArrayConstant | ExpressionFlags.ReferenceOperators | ExpressionFlags.RangeOperator);
 				// Range, union and array-constant flags that are not marked AlwaysDependent make
 				// the formula invalid.
 				if ((flags2 & ExpressionFlags.AlwaysDependent) == 0 && (flags2 & ~ExpressionFlags.AlwaysDependent) != 0)
