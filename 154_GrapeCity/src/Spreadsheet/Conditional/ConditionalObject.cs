@@ -56,7 +56,7 @@ namespace GrapeCity.Spreadsheet.Conditional
         /// </summary>
         internal int ExtraDataInt32;
 
-        internal static MatchData Create(Worksheet worksheet, object contextData)
+        internal static MatchData Create(Worksheet worksheet, object contextData = null)
         {
             MatchData result = Create();
             result.SetCellValue(worksheet, contextData);

@@ -992,7 +992,7 @@ namespace GrapeCity.Spreadsheet.Conditional
             return index;
         }
 
-        internal virtual int CreateNewSplitableObjectWithoutItem(TItem[] items)
+        internal virtual int CreateNewSplitableObjectWithoutItem(TItem[] items = null)
         {
             int objIndex = AllocateSplitableObjectIndex();
             InitializeSplitableObject(objIndex);
