@@ -69,7 +69,7 @@ namespace GrapeCity.Spreadsheet
             // The new column span must overlap the old one; otherwise the resize fails.
             if (column <= oriColumn2 && column2 >= oriColumn)
             {
-                ActionData actionData = workbookSet._commandManager.CreateActionData(ws, oriRow, column, oriRow + rowCount - 1, column2, Actions.Table, BaseManipulationOptions.ClientData | BaseManipulationOptions.LargeData, this);
+                ActionData actionData = workbookSet._commandManager.CreateActionData(ws, oriRow, column, oriRow + rowCount - 1, column2, Actions.Table, ActionData.TABLE_ACTION_RESIZE, this);
                 actionData.ProcessingTable = this;
                 if (ws._actionManager.ShouldStopProcessing(ref actionData))
                 {

@@ -781,7 +781,7 @@ namespace GrapeCity.Spreadsheet
 					{
 						#region Write
 						ActionData ad = book._commandManager.CreateActionData(sheet,
-							_rangeRef.Row, _rangeRef.Column2, _rangeRef.Row2, wsColumnCount - 1, Actions.Table, ManipulationOptions.Data | ManipulationOptions.Deleting, this);
+							_rangeRef.Row, _rangeRef.Column2, _rangeRef.Row2, wsColumnCount - 1, Actions.Table, ActionData.TABLE_ACTION_REMOVE_COLUMN, this);
 						ad.ProcessingTable = this;
 						// The action manager may veto the edit. It returns before dirty tracking
 						// is stopped.

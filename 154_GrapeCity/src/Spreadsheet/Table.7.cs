@@ -47,7 +47,7 @@ namespace GrapeCity.Spreadsheet
                 if (oldRow > 0 && worksheet.Tables.IsEmptyRow(oldRow - 1, _rangeRef.Column, _rangeRef.Column2))
                 {
                     // We should not check ShouldStopProcessing(), because undo usually goes through this path.
-                    processingActionData = workbookSet._commandManager.CreateActionData(worksheet, oldRow - 1, _rangeRef.Column, oldRow - 1, _rangeRef.Column2, Actions.Table, ActionCreationFlags.PushOlderActions, this);
+                    processingActionData = workbookSet._commandManager.CreateActionData(worksheet, oldRow - 1, _rangeRef.Column, oldRow - 1, _rangeRef.Column2, Actions.Table, ActionData.TABLE_ACTION_SHOW_HEADERS, this);
                     // The borrowed row keeps no old cell styles. The header styles applied below
                     // replace them.
                     worksheet._styleStorage.Clear(oldRow - 1, _rangeRef.Column, 1, _rangeRef.ColumnCount);
@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet
 
                     // The action data spans from the table top to the sheet bottom because every
                     // cell in that band may shift.
-                    processingActionData = workbookSet._commandManager.CreateActionData(worksheet, oldRow, _rangeRef.Column, worksheet._rowCount - 1, _rangeRef.Column2, Actions.Table, ActionCreationFlags.PushOlderActions, this);
+                    processingActionData = workbookSet._commandManager.CreateActionData(worksheet, oldRow, _rangeRef.Column, worksheet._rowCount - 1, _rangeRef.Column2, Actions.Table, ActionData.TABLE_ACTION_SHOW_HEADERS, this);
                     if (worksheet._actionManager.ShouldStopProcessing(ref processingActionData))
                     {
                         result = ActionResult<Table>.Failed;
@@ -213,7 +213,7 @@ namespace GrapeCity.Spreadsheet
 
                 // Move out of table formulas with element reference or column reference.
                 ActionData processingActionData = workbookSet._commandManager.CreateActionData(worksheet,
-                    oldTopRow, _rangeRef.Column, oldTopRow, _rangeRef.Column2, -1, -1, false, Actions.Table, ActionCreationFlags.PushOlderActions, null, null);
+                    oldTopRow, _rangeRef.Column, oldTopRow, _rangeRef.Column2, -1, -1, false, Actions.Table, ActionData.TABLE_ACTION_SHOW_HEADERS, null, null);
                 PrepareProcessingAction(ref processingActionData);
 
                 ActionCategory clearCategory;
