@@ -1977,7 +1977,7 @@ namespace GrapeCity.Spreadsheet
                     reference.Row2,
                     column2,
                     Actions.AutoFilter,
-                    StyleModifyFlag.AutoFilterHeaderRow,
+                    ActionData.FILTER_ACTION_RESIZE,
                     this);
                 if (ws._actionManager.ShouldStopProcessing(ref actionData))
                 {

@@ -381,7 +381,7 @@ namespace GrapeCity.Spreadsheet
                 return ActionResult<Table>.Failed;
 
             ActionData x = ws._workbookSet._commandManager.CreateActionData(
-                ws, row, column, row2, column2, Actions.Table, NotifyFlags.Deletions | NotifyFlags.Insertions);
+                ws, row, column, row2, column2, Actions.Table, ActionData.TABLE_ACTION_CREATE);
             if (ws._actionManager.ShouldStopProcessing(ref x))
                 return new ActionResult<Table>(x.Result.Details, x.Result.ExceptionType);
 
