@@ -515,7 +515,7 @@ namespace GrapeCity.Spreadsheet
                 table.AutoGenerateTableColumns(
                     table._tableColumns, column, column2, column,
                     rowCount, includeHeaders, false, false,
-                    includeHeaders ? NotifyFlags.Deletions | NotifyFlags.Insertions : NotifyFlags.Insertions, false);
+                    includeHeaders ? ActionData.TABLE_ACTION_CREATE : ActionData.TABLE_ACTION_NONE, false);
             }
             else
                 table.GenerateTableColumnNames(null, null, null);
@@ -999,7 +999,7 @@ namespace GrapeCity.Spreadsheet
             {
                 // Only a move into a different workbook deletes the source tables. Any other
                 // action just drops the link to the illusion that was built for this action.
-                bool simpleMove = actionData._action == Actions.Move
+                bool simpleMove = actionData._action == Actions.Worksheet
                     && ActionData.IsMoveAction(actionData._actionDetails)
                     && actionData._targetWorksheet != null && !ReferenceEquals(actionData._targetWorksheet._workbook, actionData._worksheet._workbook);
 
@@ -1050,9 +1050,9 @@ namespace GrapeCity.Spreadsheet
             }
 
             var actionDetails = actionData._actionDetails;
-            // Every action except MoveForwardOffset offsets tables by +translated. For
-            // MoveForwardOffset, the negative offset is used unless the table overlaps the source.
-            bool translateForwards = actionDetails != Actions.MoveForwardOffset;
+            // Every action except a swap offsets tables by +translated. For a
+            // swap, the negative offset is used unless the table overlaps the source.
+            bool translateForwards = actionDetails != ActionData.WORKSHEET_ACTION_SWAP;
 
             // Move, Copy, Paste
             if (samePaste)
@@ -1317,8 +1317,8 @@ namespace GrapeCity.Spreadsheet
                     Reference tableRef = table._rangeRef;
                     // An insertion, a totals row, or an edit outside the header row lets column
                     // names keep their old names rather than being regenerated.
-                    bool insertionCase = actionData._actionDetails == Actions.InsertCopiedRangeOffsetToDown ||
-                    actionData._actionDetails == Actions.InsertRangeOffsetToRight ||
+                    bool insertionCase = actionData._actionDetails == ActionData.WORKSHEET_ACTION_SHIFT_DOWN ||
+                    actionData._actionDetails == ActionData.WORKSHEET_ACTION_SHIFT_TORIGHT ||
                     table.ShowTotals ||
                     actionData.Row2 < tableRef.Row || actionData.Row > tableRef.Row;
 
