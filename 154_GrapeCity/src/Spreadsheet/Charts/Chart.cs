@@ -1640,6 +1640,21 @@ namespace GrapeCity.Spreadsheet.Charts
             return Is100PercentChart ? BuiltInNumberFormats.GetBuiltInNumberFormat(9, null) : NumberFormat.General;
         }
 
+        /// <summary>
+        /// Gives each series without error bars the default ones (the group's direction), as the
+        /// series' ShowErrorBars setter does; the chart style is applied by the caller that holds
+        /// the chart object.
+        /// </summary>
+        internal void ShowErrorBars()
+        {
+            for (int i = 0, count = Count; i < count; i++)
+            {
+                Series series = this[i];
+                if (series.ErrorBarsList._size == 0)
+                    series.InitializeErrorsBars(DefaultErrBarDirection);
+            }
+        }
+
         internal void HideErrorBars()
         {
             for (int i = 0, count = Count; i < count; i++)
