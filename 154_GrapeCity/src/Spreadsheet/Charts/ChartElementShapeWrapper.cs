@@ -69,7 +69,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
               // A direct brush equal to the automatic one counts as unset and yields null;
               // otherwise only the differing part is returned.
-              if(brush.Equals(autoBrush,_chartObject.ColorStyle,SchemeColor._a))
+              if(brush.Equals(autoBrush,_chartObject.ColorStyle,SchemeColor.Empty))
                 return null;
               return brush.Clone().Exclude(autoBrush);
             }

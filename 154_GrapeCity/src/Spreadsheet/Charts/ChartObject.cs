@@ -55,6 +55,9 @@ namespace GrapeCity.Spreadsheet.Charts
 			get { return _anchor; }
 		}
 
+		/// <summary>The chart part's relationship id the frame read it from (GraphicFrame's import).</summary>
+		internal object Data { get; set; }
+
 		#endregion
 
 		private protected Font DefaultFont
