@@ -815,7 +815,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 if (associatedGraphic.PaintBorder(workbook, drawingContext, rect))
                     paintedObject = true;
                 else
-                    paintedObject = ((IDrawingObject)_parent).PaintBorder(workbook, drawingContext, rect);
+                    paintedObject = _parent.PaintBorder(workbook, drawingContext, rect);
                 PaintUserShapes(workbook, drawingContext, rect);
                 return paintedObject;
             }

@@ -871,7 +871,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			if (null == chartShape)
 				return null;
 
-			var shape = chartShape.DrawShape(workbook, drawingContext, shapeSize);
+			var shape = chartShape.GetOrDrawShape(workbook, drawingContext, shapeSize);
 			// Chart, border and user shapes are children of one visual, positioned relative to its
 			// top-left corner.
 			shape.Bounds = new Rectangle(new Point(), shapeSize);
@@ -900,7 +900,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					Shape shape1 = _userShapes._innerArray[i];
 					Rectangle rectangle = CalculateRect(drawingContext, shape1, new Rectangle(new Point(), shapeSize), drawingContext.ZoomScale);
 
-					IVisualShape visualShape1 = shape1.DrawShape(workbook, drawingContext, rectangle.Size);
+					IVisualShape visualShape1 = shape1.GetOrDrawShape(workbook, drawingContext, rectangle.Size);
 					if (null != visualShape1)
 					{
 						visualShape1.Bounds = rectangle;

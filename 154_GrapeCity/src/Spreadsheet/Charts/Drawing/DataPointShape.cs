@@ -78,7 +78,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             if (positions.Count > 0)
             {
                 shape.Geometry3DPositions = positions;
-                IVisualShape chartVisual = shape.DrawShape(workbook, drawingContext, shapeSize);
+                IVisualShape chartVisual = shape.GetOrDrawShape(workbook, drawingContext, shapeSize);
                 chartVisual.Bounds = new Rectangle(default(Point), shapeSize);
                 visualShape.AddChild(chartVisual);
             }
