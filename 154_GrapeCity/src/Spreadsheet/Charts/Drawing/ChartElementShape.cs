@@ -442,6 +442,17 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
         }
 
         /// <summary>
+        /// The part's own properties, safe to change: new ones when it has none, else a mutable
+        /// copy in place of shared ones (ModifiableShapeProperties).
+        /// </summary>
+        internal ShapeProperties GetOrCreateShapeProperties()
+        {
+            if (_shapeProperties == null)
+                return _shapeProperties = new ShapeProperties(true);
+            return ModifiableShapeProperties;
+        }
+
+        /// <summary>
         /// A missing or Empty fill becomes a no-color brush. An immutable instance is cloned first
         /// so shared properties are not changed. A type that differs from the stored auto shape
         /// type also forces a clone.

@@ -36,7 +36,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             {
                 rotation = axis.GetDefaultRotation(chartObject);
             }
-            var spPr = EnsureShapeProperties();
+            var spPr = GetOrCreateShapeProperties();
             spPr._transform2D.Rotation = rotation;
             // Rotation moves to the shape transform and the text body is reset to 0 so it is not
             // applied twice.

@@ -51,7 +51,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
             Pen pen;
             Effect[] effects;
             Brush fill;
-            GetFillPenEffects(workbook, out fill, out pen, out effects);
+            GetPaintingProperties(workbook, out fill, out pen, out effects);
             shape.Stroke = pen;
             shape.Effects = effects;
 
