@@ -66,7 +66,7 @@ namespace GrapeCity.Spreadsheet
     }
 
     [Flags()]
-    internal enum BaseManipulationOptions
+    internal enum BaseManipulationOptions : long
     {
         None = 0,
         Values = 0x1,
@@ -120,10 +120,19 @@ namespace GrapeCity.Spreadsheet
         TextPasting = 0x20000000,
         Clipboard = 0x40000000,
 
+        SkipIntersectedSpan = 0x80000000L,
+
         /// <summary>
-        /// The top bit needs unchecked because the underlying type is int.
+        /// Bits 32 and up are shared with ManipulationOptions (see there); Style is bit 43 in both.
         /// </summary>
-        SkipIntersectedSpan = unchecked((int)0x80000000),
+        Style = 0x80000000000L,
+        Styling = Style,
+        FromCut = 0x800000000000L,
+        PasteValues = 0x1000000000000L,
+        NoAdjust = 0x400000000000000L,
+        MergeFormulas = 0x800000000000000L,
+        DontMergeConditionalFormats = 0x1000000000000000L,
+        Borders = 0x2000000000000000L,
     }
 
     [Flags]

@@ -337,7 +337,7 @@ namespace GrapeCity.Spreadsheet
         End = 3,
     }
     [System.Flags]
-    public enum ManipulationOptions
+    public enum ManipulationOptions : long
     {
         Values = 1,
         Formulas = 2,
@@ -370,6 +370,42 @@ namespace GrapeCity.Spreadsheet
         IsByRow = 0x100000,
         IncludeHeadersInternal = 0x2000000,
         Content = Contents,
+        CellContent = Contents,
+        Format = Formats,
+        MergeCells = Merge,
+        /// <summary>
+        /// Bits 32 and up: the names callers use, in order of use (no file shows their numbers).
+        /// Bits 47, 48 and 58-61 are BaseManipulationOptions' own (FromCut, PasteValues, NoAdjust,
+        /// MergeFormulas, DontMergeConditionalFormats, Borders); Style is bit 43 in both.
+        /// </summary>
+        CellTag = 0x100000000L,
+        RowSizing = 0x200000000L,
+        RowPageBreak = 0x400000000L,
+        RowStyle = 0x800000000L,
+        RowVisibility = 0x1000000000L,
+        ColumnSizing = 0x2000000000L,
+        ColumnPageBreak = 0x4000000000L,
+        ColumnStyle = 0x8000000000L,
+        ColumnVisibility = 0x10000000000L,
+        ReferenceLines = 0x20000000000L,
+        RecordAndErace = 0x40000000000L,
+        Style = 0x80000000000L,
+        Styles = Style,
+        CellStyle = Style,
+        RemoveIfEmpty = 0x100000000000L,
+        Pastes = 0x200000000000L,
+        AllDependencies = 0x400000000000L,
+        ValidatePivotTable = 0x2000000000000L,
+        UndoRedoManagement = 0x4000000000000L,
+        StyleNumberFormats = 0x8000000000000L,
+        SheetMoveOrCopy = 0x10000000000000L,
+        NoConvertFormulaToValue = 0x20000000000000L,
+        DontBreakGroup = 0x40000000000000L,
+        ClearBeforePasting = 0x80000000000000L,
+        SkipHiddenRow = 0x100000000000000L,
+        PreserveMergedCells = 0x200000000000000L,
+        CrossingBorders = 0x4000000000000000L,
+        LinkingCells = unchecked((long)0x8000000000000000UL),
         /// <summary>
         /// The fill series' two parts (ContentSeries.SetFillItem): the value with its number format,
         /// and the other options it copies from the source cell.

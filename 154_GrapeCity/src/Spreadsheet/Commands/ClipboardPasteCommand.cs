@@ -414,7 +414,7 @@ namespace GrapeCity.Spreadsheet.Commands
 			{
 				command.ManipulationOptions |= (ManipulationOptions)0x2000000;
 				if (command.Action == Actions.Copy)
-					command.ManipulationOptions |= (ManipulationOptions)NOBACKUPTARGETSHEET;
+					command.ManipulationOptions |= (ManipulationOptions)unchecked((uint)NOBACKUPTARGETSHEET);
 			}
 			command._pasteType = paste;
 			if (paste == PasteType.ColumnWidths)
@@ -498,11 +498,11 @@ namespace GrapeCity.Spreadsheet.Commands
 			set
 			{
 				// This assigns and tests in one step. A UI action sets the NOBACKUPTARGETSHEET
-				// bit, and clearing masks off the sign bit, which is assumed to be that same flag.
+				// bit (bit 31, as a uint so it doesn't sign-extend), and clearing masks off that bit.
 				if ((base.IsUIAction = value))
-					ManipulationOptions |= (ManipulationOptions)NOBACKUPTARGETSHEET;
+					ManipulationOptions |= (ManipulationOptions)unchecked((uint)NOBACKUPTARGETSHEET);
 				else
-					ManipulationOptions &= (ManipulationOptions)0x7fffffff;
+					ManipulationOptions &= ~(ManipulationOptions)0x80000000;
 			}
 		}
 		private protected virtual Actions OnRefineCopyingComplete(Actions action, Worksheet worksheet, int backupRow, int backupColumn, int row, int column, int rowCount, int columnCount)
