@@ -9,7 +9,7 @@ namespace GrapeCity.Spreadsheet.UI
     /// </summary>
     [Flags]
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public enum ActionCategory
+    public enum ActionCategory : long
     {
         General = 0,
         /// <summary>
@@ -48,6 +48,17 @@ namespace GrapeCity.Spreadsheet.UI
         Sparkline = 1 << 28,
 
         NamedStyle = 1 << 29,
-        StyleFormat = 1 << 30
+        StyleFormat = 1 << 30,
+
+        /// <summary>
+        /// The callers' other names (no file shows their bits): bit 31, then from bit 32 up (the
+        /// enum is long so the gap above stays free).
+        /// </summary>
+        NotifyAll = 1L << 31,
+        AutoFitChanged = 1L << 32,
+        ColumnSetting = 1L << 33,
+        TableHeader = 1L << 34,
+        Sheets = 1L << 35,
+        DefaultStyle = 1L << 36
     }
 }
