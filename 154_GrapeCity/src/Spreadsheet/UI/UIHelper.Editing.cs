@@ -579,6 +579,123 @@ namespace GrapeCity.Spreadsheet.UI
             return commands.ToArray();
         }
 
+        /// <summary>
+        /// The next active cell inside range for Enter (direction 1, down), Shift+Enter (2, up),
+        /// Shift+Tab (3, left) and Tab (4, right): the move runs along the column (1, 2) or the
+        /// row (3, 4), goes on to the next column or row at the range's edge, and past the last
+        /// cell to the next selected range (the first after the last; range and the view's
+        /// ActiveCellIndex follow), or round to the range's first cell. Hidden rows and columns,
+        /// the inner cells of a merged area and, as GetNextActiveCellPosition, locked cells of a
+        /// protected sheet on a UI move are stepped over. A single cell steps out of itself. With
+        /// detectTable, Tab from the last cell of a table without totals gives in command the
+        /// table command that adds a row (activeNextCell: the command then finds the next cell).
+        /// notifyUI is not read here: the caller repaints.
+        /// </summary>
+        internal static CellReference GetNextActiveCellPositionInRange(Worksheet worksheet, ref Reference range, int selectionCount, int direction, out Command command,
+            bool detectTable = false, bool isShownInvalidCells = false, bool notifyUI = true, bool activeNextCell = false, bool isUIAction = false)
+        {
+            command = null;
+            var view = worksheet.View;
+            var layoutMgr = worksheet.LayoutManager;
+            view.GetActiveCell(out int row, out int col);
+            bool vertical = direction == 1 || direction == 2;
+            bool forward = direction == 1 || direction == 4;
+            bool skipLocked = isUIAction && worksheet.ProtectionMode != ProtectionMode.None && ((worksheet.Locks & WorksheetLocks.SelectLockedCells) != 0);
+
+            if (detectTable && direction == 4)
+            {
+                var table = worksheet.Tables.Find(row, col);
+                if (table != null && !table.ShowTotals && row == table.DataRow2 && col == table._rangeRef.Column2)
+                {
+                    command = new TableActionsCommand(table, isShownInvalidCells) { _activeNextCell = activeNextCell };
+                }
+            }
+
+            int areaIndex = view.ActiveCellIndex;
+            var area = range;
+            bool singleCell = range.RowCount == 1 && range.ColumnCount == 1
+                || layoutMgr.FindMergedCell(range.Row, range.Column, out var rangeMerge) && rangeMerge.Row2 == range.Row2 && rangeMerge.Column2 == range.Column2;
+            if (singleCell && selectionCount <= 1)
+            {
+                // One cell: the move leaves it, as Enter or Tab on an unselected cell does.
+                if (layoutMgr.FindMergedCell(row, col, out var m))
+                {
+                    row = forward ? m.Row2 : m.Row;
+                    col = forward ? m.Column2 : m.Column;
+                }
+                if (vertical)
+                    row = forward ? layoutMgr.NextVisibleRow(row) : layoutMgr.PreviousVisibleRow(row);
+                else
+                    col = forward ? layoutMgr.NextVisibleColumn(col) : layoutMgr.PreviousVisibleColumn(col);
+                return row >= 0 && row < worksheet.RowCount && col >= 0 && col < worksheet.ColumnCount ? new CellReference(row, col) : CellReference.Empty;
+            }
+
+            int startRow = row, startColumn = col;
+            // Each cell of each area is passed at most once before the search gives up.
+            long limit = 0;
+            for (int i = 0; i < System.Math.Max(selectionCount, 1); i++)
+            {
+                var a = selectionCount > 1 ? view.GetSelection(i) : range;
+                limit += (long)(a.Row < 0 ? worksheet.RowCount : a.RowCount) * (a.Column < 0 ? worksheet.ColumnCount : a.ColumnCount);
+            }
+            while (limit-- > 0)
+            {
+                int r1 = area.Row < 0 ? 0 : area.Row, r2 = area.Row < 0 ? worksheet.RowCount - 1 : area.Row2;
+                int c1 = area.Column < 0 ? 0 : area.Column, c2 = area.Column < 0 ? worksheet.ColumnCount - 1 : area.Column2;
+                bool wrapped;
+                if (vertical)
+                    row = Step(row, r1, r2, forward, true, out wrapped);
+                else
+                    col = Step(col, c1, c2, forward, false, out wrapped);
+                if (wrapped)
+                {
+                    if (vertical)
+                        col = Step(col, c1, c2, forward, false, out wrapped);
+                    else
+                        row = Step(row, r1, r2, forward, true, out wrapped);
+                    if (wrapped && selectionCount > 1)
+                    {
+                        // Past the area's last cell: the next selected area, from its first cell.
+                        areaIndex = forward ? (areaIndex + 1) % selectionCount : (areaIndex + selectionCount - 1) % selectionCount;
+                        area = view.GetSelection(areaIndex);
+                        r1 = area.Row < 0 ? 0 : area.Row; r2 = area.Row < 0 ? worksheet.RowCount - 1 : area.Row2;
+                        c1 = area.Column < 0 ? 0 : area.Column; c2 = area.Column < 0 ? worksheet.ColumnCount - 1 : area.Column2;
+                        row = forward ? layoutMgr.NextVisibleRow(r1 - 1) : layoutMgr.PreviousVisibleRow(r2 + 1);
+                        col = forward ? layoutMgr.NextVisibleColumn(c1 - 1) : layoutMgr.PreviousVisibleColumn(c2 + 1);
+                    }
+                }
+                if (row < r1 || row > r2 || col < c1 || col > c2)
+                    continue;
+                if (row == startRow && col == startColumn)
+                    break;
+                // Only a merged area's first cell takes the active cell.
+                if (layoutMgr.FindMergedCell(row, col, out var merged) && (merged.Row != row || merged.Column != col))
+                    continue;
+                if (skipLocked && worksheet.ContainsLockedCell(row, col, row, col))
+                    continue;
+                if (selectionCount > 1 && areaIndex != view.ActiveCellIndex)
+                {
+                    view.ActiveCellIndex = areaIndex;
+                    range = area;
+                }
+                return new CellReference(row, col);
+            }
+            return CellReference.Empty;
+
+            // One visible step along an axis inside first..last; past the end it starts again at
+            // the first visible index (wrapped).
+            int Step(int index, int first, int last, bool fwd, bool isRow, out bool wrap)
+            {
+                int next = fwd ? (isRow ? layoutMgr.NextVisibleRow(index) : layoutMgr.NextVisibleColumn(index))
+                    : (isRow ? layoutMgr.PreviousVisibleRow(index) : layoutMgr.PreviousVisibleColumn(index));
+                wrap = next < first || next > last;
+                if (!wrap)
+                    return next;
+                return fwd ? (isRow ? layoutMgr.NextVisibleRow(first - 1) : layoutMgr.NextVisibleColumn(first - 1))
+                    : (isRow ? layoutMgr.PreviousVisibleRow(last + 1) : layoutMgr.PreviousVisibleColumn(last + 1));
+            }
+        }
+
         public static CellReference GetNextActiveCellPosition(IWorksheet worksheet, bool foward, out Command command, Direction direction = Direction.Down, bool isUIAction = false)
         {
             var wsheet = (Worksheet)worksheet;

@@ -606,7 +606,7 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
             else if (needRefreshStyle)
             {
                 var range = p.GetTableRange();
-                UiRefreshHelper.RefreshUI(ref range, category, this);
+                p.Worksheet.RefreshUI(ref range, category, this);
             }
 
             OnStateChanged();
