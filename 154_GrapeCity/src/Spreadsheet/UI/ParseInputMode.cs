@@ -16,5 +16,10 @@ namespace GrapeCity.Spreadsheet.UI
         Calculate = 6,
         SetHyperlink = 7,
         Formatter = 8,
+        /// <summary>
+        /// A chart text's formula (Charts' SetFormula): parsed as Auto (a formula from '=', else
+        /// a value); the caller keeps a single reference or a string constant.
+        /// </summary>
+        SingleReferenceOrExpression = 9,
     }
 }

@@ -22,6 +22,7 @@ namespace GrapeCity.Spreadsheet.UI
             switch (mode)
             {
                 case ParseInputMode.Auto:
+                case ParseInputMode.SingleReferenceOrExpression:
                     if (valLen > 0)
                     {
                         char first = value[0];
