@@ -49,7 +49,7 @@ namespace GrapeCity.Spreadsheet
                 int insertColumnsStartColumnIndex = _rangeRef.Column + index;
                 int column2 = _rangeRef.Column2;
 
-                ActionData actionData = workbookSet._commandManager.CreateActionData(worksheet, _rangeRef.Row, _rangeRef.Column2, _rangeRef.Row2, worksheetColumnCount - 1, Actions.Table, (int)ActionTypes.TableInsertColumns, this);
+                ActionData actionData = workbookSet._commandManager.CreateActionData(worksheet, _rangeRef.Row, _rangeRef.Column2, _rangeRef.Row2, worksheetColumnCount - 1, Actions.Table, ActionData.TABLE_ACTION_INSERT_COLUMN, this);
                 actionData.ProcessingTable = this;
                 actionData.TranslatedColumns = count;
                 if (worksheet._actionManager.ShouldStopProcessing(ref actionData))
@@ -488,7 +488,7 @@ namespace GrapeCity.Spreadsheet
                 bool showTotals = ShowTotals;
                 bool completed = false;
 
-                ActionData actionData = workbookSet._commandManager.CreateActionData(worksheet, _rangeRef.Row2, _rangeRef.Column, worksheetRowCount - 1, _rangeRef.Column2, Actions.Table, (int)ActionTypes.TableInsertRows, this);
+                ActionData actionData = workbookSet._commandManager.CreateActionData(worksheet, _rangeRef.Row2, _rangeRef.Column, worksheetRowCount - 1, _rangeRef.Column2, Actions.Table, ActionData.TABLE_ACTION_INSERT_ROW, this);
                 actionData.ProcessingTable = this;
                 actionData.TranslatedRows = count;
 

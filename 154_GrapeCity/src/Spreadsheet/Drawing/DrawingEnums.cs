@@ -82,6 +82,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         GroupBox = 6,
         Label = 7,
         ScrollBar = 8,
+        Unknown = 9,
     }
 
     /// <summary>

@@ -98,7 +98,7 @@ internal class AddFieldCommand : ChangeLayoutPivotTableCommand
                     this._pivotTableWorksheet._workbookSet._commandManager.CreateActionData(
                         this._pivotTableWorksheet, tableRange.Row, tableRange.Column, tableRange.Row2,
                         tableRange.Column2, GrapeCity.Spreadsheet.Actions.PivotTable,
-                        ActionTypes.PivotTableBeforeInsert);
+                        ActionData.PIVOT_TABLE_ADD_PAGE_FIELD);
                 actionData.AddChangingPivotTable(this.PivotTable);
                 if (this._pivotTableWorksheet._actionManager.ShouldStopProcessing(ref actionData))
                 {
