@@ -38,7 +38,7 @@ namespace GrapeCity.Spreadsheet.Commands
       this._formula = formula;
       // The fill command is built once here and reused on redo and undo, so it keeps its own saved
       // cell state.
-      this.fillRangeCommand = new CellEditCommand((IWorksheet) worksheet, this._fillRange.Row, this._fillRange.Column, this._fillRange.Row2, this._fillRange.Column2, formula);
+      this.fillRangeCommand = new CellEditCommand((IWorksheet) worksheet, this._fillRange.Row, this._fillRange.Column, this._fillRange.Row2, this._fillRange.Column2, formula, false, 0, false);
     }
 
     internal ExtendTableAndFillSelectRangeCommand(

@@ -224,9 +224,9 @@ namespace GrapeCity.Spreadsheet.Commands
       ref Dictionary<TableStyleElementType, Tuple<StyleFormat, int>> tableStyleElements)
     {
       // Only element types up to the last one listed for tables are copied, or up to
-      // PageFieldValues for pivot styles. This relies on the enum order, and the loop stops at the
+      // ReportFilterValues (2) for pivot styles. This relies on the enum order, and the loop stops at the
       // first type past that limit.
-      TableStyleElementType tableStyleElementType = tableStyle.ShowAsAvailablePivotTableStyle ? TableStyleElementType.PageFieldValues : TableStyleElementType.LastColumn;
+      TableStyleElementType tableStyleElementType = tableStyle.ShowAsAvailablePivotTableStyle ? TableStyleElementType.ReportFilterValues : TableStyleElementType.LastColumn;
       foreach (TableStyleElementType tableStyleElementType1 in (TableStyleElementType[])Enum.GetValues(typeof(TableStyleElementType)))
       {
         if (tableStyleElementType1 <= tableStyleElementType)
