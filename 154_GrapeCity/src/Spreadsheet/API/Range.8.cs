@@ -396,7 +396,7 @@ namespace GrapeCity.Spreadsheet.API
                 int rowOffset = 0, colOffset = 0;
                 // The clear uses the union of both sets so anything either pass will write is
                 // removed first.
-                BaseManipulationOptions mergedOptions = (BaseManipulationOptions)((int)optionsWithSharedOptions | (int)options);
+                BaseManipulationOptions mergedOptions = (BaseManipulationOptions)((long)optionsWithSharedOptions | (long)options);
                 ActionCategory category;
                 switch (fillDirection)
                 {
