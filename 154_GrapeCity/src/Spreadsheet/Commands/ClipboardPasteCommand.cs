@@ -2509,7 +2509,7 @@ namespace GrapeCity.Spreadsheet.Commands
 									}
 								}
 								else if (obj is Shape shape && shape.Type == ShapeType.Picture &&
-									obj.Data is Tuple<string, string, string> imgMedia)
+									shape.Data is Tuple<string, string, string> imgMedia)
 								{
 									var imgMediaName = imgMedia.Item3;
 									for (int n = 0; n < drawingObjectFromLookup.Length; n++)

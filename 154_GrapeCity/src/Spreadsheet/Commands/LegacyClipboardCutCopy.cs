@@ -100,7 +100,7 @@ namespace GrapeCity.Spreadsheet.Commands
                 // Column widths are copied only when requested and when the drawing layer is
                 // available, because CopyEntireAxis goes through the layout manager.
                 if ((_manipulationOptions & ManipulationOptions.ColumnWidth) != 0
-                    && UiRefreshHelper._drawing.IsAvailable())
+                    && worksheet.IsDrawingObjectAvailable())
                 {
                     worksheet._layoutManager.CopyEntireAxis(-1, 0, targetSheet._layoutManager, 0, 0, 0, targetSheet.ColumnCount);
                 }
