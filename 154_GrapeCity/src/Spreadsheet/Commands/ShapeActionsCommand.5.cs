@@ -110,7 +110,7 @@ namespace GrapeCity.Spreadsheet.Commands
                     else
                         break;
                 case Actions.SetAsDefaultShape:
-                    DefaultShapeTheme = targetWorksheet.Workbook.Theme._f;
+                    DefaultShapeTheme = targetWorksheet.Workbook.Theme.extensionData;
                     break;
                 case Actions.ZOrder:
                     int length1 = shapes.Length;
@@ -480,6 +480,22 @@ namespace GrapeCity.Spreadsheet.Commands
                 dkv(target, ref collector);
             return collector.dkw.Count != 0 ? collector.dkw : (Dictionary<string, ConnectionShape.ConnectionStateData>)null;
         }
+
+        /// <summary>
+        /// The connection states CollectConnectionStates gathers, by connector name.
+        /// </summary>
+        private struct ConnectionStateCollector
+        {
+            internal Dictionary<string, ConnectionShape.ConnectionStateData> dkw;
+        }
+
+        /// <summary>
+        /// Adds the states of the connectors reached from obj (the connector itself, a group's
+        /// children, a shape's attached connectors) as its drawing's CollectConnectorStateData
+        /// does; a name already held keeps the state saved first.
+        /// </summary>
+        private static void dkv(DrawingObject obj, ref ConnectionStateCollector collector)
+            => obj.WorksheetDrawing.CollectConnectorStateData(ref collector.dkw, obj._cNvPr._name);
 
 
         #endregion

@@ -243,7 +243,7 @@ namespace GrapeCity.Spreadsheet.UI
                     return PictureCommand.RecolorPreset.Sepia;
                 }
                 var schColor = isSepiaColorBackground ? clrChange.SecondColor : clrChange.FirstColor;
-                if (schColor.Space == ColorDefaults._f)
+                if (schColor.Space == ColorDefaults.Theme)
                 {
                     var sch = (ThemeColors)schColor.Component1;
                     switch (sch)
