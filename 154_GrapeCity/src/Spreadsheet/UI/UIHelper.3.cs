@@ -673,10 +673,10 @@ namespace GrapeCity.Spreadsheet.UI
 
 					case GrapeCity.CalcEngine.ExpressionTypes.ExpressionList:
 					{
-						var expressions = ((GrapeCity.CalcEngine.ExpressionListExpression)expression).ExpressionCount;
+						var expressions = expression.ExpressionCount;
 						for (var x = 0; x < expressions; x++)
 						{
-							if (!CollectWorksheetReferences(references, ((GrapeCity.CalcEngine.ExpressionListExpression)expression).GetExpression(x), baseRow, baseColumn))
+							if (!CollectWorksheetReferences(references, expression.GetExpression(x), baseRow, baseColumn))
 							{
 								return false;
 							}
