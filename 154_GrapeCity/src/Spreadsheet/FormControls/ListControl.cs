@@ -476,8 +476,8 @@ namespace GrapeCity.Spreadsheet.FormControls
 			writer.WriteAttributeString("sel", sel);
 			// The dx attribute records the scrollbar width scaled from 96 DPI. It falls back to 17
 			// when there is no UI manager.
-			int hw = base.p_a.WorkbookSet._uiManager == null ? 17 : base.p_a.WorkbookSet._uiManager.ScrollBarWidth;
-			hw = (int)Math.Round(hw * WindowsGraphics.m_o() / 96.0, MidpointRounding.AwayFromZero);
+			int hw = base.AssociatedWorkbook.WorkbookSet._uiManager == null ? 17 : base.AssociatedWorkbook.WorkbookSet._uiManager.ScrollBarWidth;
+			hw = (int)Math.Round(hw * WindowsGraphics.GetScreenDpi() / 96.0, MidpointRounding.AwayFromZero);
 			writer.WriteAttributeString("dx", hw.ToString(SpreadsheetHelper.InvariantCultureInfo));
 			string formula = this.ListFillFormula;
 			if (!string.IsNullOrEmpty(formula))
