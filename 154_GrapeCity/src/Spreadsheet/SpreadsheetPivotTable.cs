@@ -690,6 +690,159 @@ namespace GrapeCity.Spreadsheet
 
         #endregion
 
+        #region Grouping
+
+        /// <summary>
+        /// Number or date grouping of a field (items default: the field itself, as the range's
+        /// GetGroupFieldItems hands a database field or a date group over). A group field is
+        /// grouped again on its base field; an earlier grouping of the base is undone first.
+        /// Start and end default to the base field's smallest and largest value; a date field
+        /// without periods is grouped by days. The grouping of selected items (items given) makes
+        /// named groups whose names the files do not show: not done, false.
+        /// </summary>
+        internal bool Group(PivotField field, DynamicArray<int> items, double? start, double? end, double? by, PivotGroupPeriods[] periods)
+        {
+            var pivotCache = PivotCache;
+            var cacheField = field.CacheField;
+            if (cacheField == null || (!items.IsInvalid() && items.Length > 0))
+                return false;
+            if (!cacheField.IsDatabaseField && cacheField.IsGroupField)
+            {
+                field = GetField(cacheField.BaseField);
+                cacheField = field.CacheField;
+            }
+            var dataType = PivotFieldImpl.GetDataType(pivotCache, cacheField, true);
+            if (!cacheField.IsDatabaseField || (dataType != PivotFieldDataType.Number && dataType != PivotFieldDataType.Date))
+                return false;
+            if (cacheField.IsGroupField || HasGroupFields(cacheField.FieldIndex))
+                pivotCache.UngroupDatabaseField(cacheField);
+            var (min, max) = cacheField.GetSharedItemMinMaxValue();
+            double startVal = start ?? min, endVal = end ?? max;
+            if (dataType == PivotFieldDataType.Date)
+            {
+                GroupDateField(pivotCache, field, !start.HasValue, !end.HasValue, startVal, endVal, by ?? 1,
+                    periods != null && periods.Length > 0 ? periods : new[] { PivotGroupPeriods.Days }, false, true);
+                return true;
+            }
+            pivotCache.GroupNumberField(cacheField.FieldIndex, !start.HasValue, !end.HasValue, startVal, endVal,
+                Math.Max(Math.Abs(startVal), Math.Abs(endVal)), by);
+            pivotCache.RebuildTablesFieldItems(cacheField);
+            pivotCache.Refresh(true);
+            return true;
+        }
+
+        /// <summary>
+        /// Groups a date field by each period: the cache makes one group field a period, and each
+        /// is shown on the base field's axis just before it, detail hidden (as AutoGroup shows
+        /// existing date groups), so the coarsest period comes first. The two last flags are
+        /// passed (false, true) by every caller; what they change is not shown: nothing.
+        /// </summary>
+        internal void GroupDateField(PivotCacheDefinition pivotCache, PivotField pivotField, bool isAutoStart, bool isAutoEnd,
+            double start, double end, double interval, PivotGroupPeriods[] periods, bool flag1, bool flag2)
+        {
+            var orientation = pivotField.Orientation;
+            var position = Math.Max(pivotField.Position, 0);
+            var fields = ((SpreadsheetPivotCacheDefinition)pivotCache).GroupDateField(isAutoStart, isAutoEnd,
+                pivotField.CacheField.FieldIndex, start, end, interval, periods, _worksheet.Workbook.WorkbookSet.Culture);
+            foreach (var field in fields)
+            {
+                PivotFieldImpl.SetHideDetail(GetField(field.FieldIndex), true, false);
+                ShowField(field.FieldIndex, orientation, position);
+            }
+            pivotCache.Refresh(true);
+        }
+
+        /// <summary>
+        /// Undoes grouping. Selected items of a group of items (items given) are broken into the
+        /// items of the field below it; without items, a database field loses its own grouping
+        /// and every group field built on it, and a group field is undone on its base field (as
+        /// the range's Ungroup does for date and number groups). False when nothing is grouped.
+        /// </summary>
+        internal bool Ungroup(PivotField field, DynamicArray<int> items = default)
+        {
+            var pivotCache = PivotCache;
+            var cacheField = field?.CacheField;
+            if (cacheField == null)
+                return false;
+            if (!items.IsInvalid() && items.Length > 0 && cacheField.IsGroupField && cacheField.GetMappingIndexes() != null)
+                return BreakGroupItems(pivotCache, cacheField, items);
+            if (!cacheField.IsDatabaseField)
+            {
+                if (!cacheField.IsGroupField)
+                    return false;
+                cacheField = pivotCache[cacheField.BaseField];
+            }
+            if (!cacheField.IsGroupField && !HasGroupFields(cacheField.FieldIndex))
+                return false;
+            pivotCache.UngroupDatabaseField(cacheField);
+            pivotCache.Refresh(true);
+            return true;
+        }
+
+        private bool HasGroupFields(int fieldIndex)
+        {
+            var pivotCache = PivotCache;
+            for (int i = 0, count = pivotCache.FieldCount; i < count; i++)
+            {
+                var field = pivotCache[i];
+                if (field != null && i != fieldIndex && field.IsGroupField && field.BaseField == fieldIndex)
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Each selected group item gives way to one group item per item of the field below it
+        /// that it held (with that item's value), in place; the other group items stay. The
+        /// tables' items follow through RebuildGroupFieldItems' break mapping.
+        /// </summary>
+        private static bool BreakGroupItems(PivotCacheDefinition pivotCache, PivotCacheField groupField, DynamicArray<int> items)
+        {
+            var mapping = groupField.GetMappingIndexes();
+            var childField = pivotCache[groupField.GetChildField(pivotCache)];
+            var oldItems = groupField.GroupItems;
+            var newItems = new DynamicArray<PivotValue>(oldItems.Length);
+            var newMapping = new int[mapping.Length];
+            var itemMapping = new int[oldItems.Length];
+            var breakMapping = new Tuple<int, int, int>[oldItems.Length];
+            bool broken = false;
+            for (int g = 0; g < oldItems.Length; g++)
+            {
+                bool isBroken = items.BinarySearch(g) >= 0;
+                int first = newItems.Length;
+                itemMapping[g] = isBroken ? -1 : first;
+                if (!isBroken)
+                    newItems.Add(oldItems[g]);
+                for (int c = 0; c < mapping.Length; c++)
+                {
+                    if (mapping[c] != g)
+                        continue;
+                    if (isBroken)
+                    {
+                        newMapping[c] = newItems.Length;
+                        newItems.Add(childField.GetValue(c));
+                    }
+                    else
+                    {
+                        newMapping[c] = first;
+                    }
+                }
+                if (isBroken)
+                {
+                    breakMapping[g] = Tuple.Create(first, newItems.Length - first, -1);
+                    broken = true;
+                }
+            }
+            if (!broken)
+                return false;
+            groupField.AddFieldGroup(new PivotFieldGroup(groupField.BaseField, groupField.ParentField, newItems.ToArray(), newMapping));
+            pivotCache.RebuildGroupFieldItems(groupField, itemMapping, breakMapping, childField);
+            pivotCache.Refresh(true);
+            return true;
+        }
+
+        #endregion
+
         internal SpreadsheetPivotCacheDefinition PivotCacheDef
         {
             // The cast throws InvalidCastException when the cache is some other cache definition

@@ -653,7 +653,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff12
                                 goto LOOP_END;
                             }
 
-                            CE.Expression refSrcExp = this.GetReferenceSourceExpression(iref, ref parsedFormula, checkSelf: true);
+                            CE.Expression refSrcExp = this.GetReferenceSourceExpression(iref, ref parsedFormula, acceptWorkbookRef: false);
                             if (refSrcExp == null)
                             {
                                 parsedFormula.Expression = CE.ErrorExpression.Get(CE.CalcError.NA);
@@ -694,7 +694,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff12
                                 break;
                         }
 
-                        CE.Expression incSrcExp = this.GetReferenceSourceExpression(iref, ref parsedFormula, checkSelf: true);
+                        CE.Expression incSrcExp = this.GetReferenceSourceExpression(iref, ref parsedFormula, acceptWorkbookRef: false);
                         if (incSrcExp == null)
                         {
                             parsedFormula.Expression = CE.ErrorExpression.Get(CE.CalcError.NA);
@@ -717,7 +717,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff12
                             goto LOOP_END;
                         }
 
-                        CE.Expression irSrcExp = this.GetReferenceSourceExpression(iref, ref parsedFormula, checkSelf: true);
+                        CE.Expression irSrcExp = this.GetReferenceSourceExpression(iref, ref parsedFormula, acceptWorkbookRef: false);
                         if (irSrcExp == null)
                         {
                             parsedFormula.Expression = CE.ErrorExpression.Get(CE.CalcError.NA);
@@ -741,7 +741,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff12
                             goto LOOP_END;
                         }
 
-                        CE.Expression erSrcExp = this.GetReferenceSourceExpression(iref, ref parsedFormula, checkSelf: true);
+                        CE.Expression erSrcExp = this.GetReferenceSourceExpression(iref, ref parsedFormula, acceptWorkbookRef: false);
                         if (erSrcExp == null)
                         {
                             parsedFormula.Expression = CE.ErrorExpression.Get(CE.CalcError.NA);

@@ -1301,7 +1301,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                         if (type == PtgType.PtgNameX || type == PtgType.PtgNameX_Value || type == PtgType.PtgNameX_Array)
                         {
                             ixti = ReadUInt16();
-                            sourceExpr = this.GetReferenceSourceExpression(ixti, ref parsedFormula);
+                            sourceExpr = this.GetReferenceSourceExpression(ixti, ref parsedFormula, true);
                             if (sourceExpr == null)
                             {
                                 parsedFormula.Expression = ErrorExpression.Get(CalcError.NotAvailable);
@@ -1461,7 +1461,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                             tempExpression = ErrorExpression.Ref;
                             break;
                         }
-                        var source = this.GetReferenceSourceExpression(ixti, ref parsedFormula);
+                        var source = this.GetReferenceSourceExpression(ixti, ref parsedFormula, false);
                         if (source == null)
                         {
                             parsedFormula.Expression = ErrorExpression.Get(CalcError.NotAvailable);
@@ -1492,7 +1492,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                             range = this.ReadRgceAreaRel();
                         else
                             range = this.ReadRgceArea(contextRow, contextColumn);
-                        var source = this.GetReferenceSourceExpression(ixti, ref parsedFormula);
+                        var source = this.GetReferenceSourceExpression(ixti, ref parsedFormula, false);
                         if (source == null)
                         {
                             parsedFormula.Expression = ErrorExpression.Get(CalcError.NotAvailable);
@@ -1512,7 +1512,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                             tempExpression = ErrorExpression.Ref;
                             break;
                         }
-                        var source = this.GetReferenceSourceExpression(ixti, ref parsedFormula);
+                        var source = this.GetReferenceSourceExpression(ixti, ref parsedFormula, false);
                         if (source == null)
                         {
                             parsedFormula.Expression = ErrorExpression.Get(CalcError.NotAvailable);
@@ -1532,7 +1532,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                             tempExpression = ErrorExpression.Ref;
                             break;
                         }
-                        var source = this.GetReferenceSourceExpression(ixti, ref parsedFormula);
+                        var source = this.GetReferenceSourceExpression(ixti, ref parsedFormula, false);
                         if (source == null)
                         {
                             parsedFormula.Expression = ErrorExpression.Get(CalcError.NotAvailable);
