@@ -89,6 +89,55 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         internal bool IsFlattenStyle() => Workbook._styles.IsFlattenStyles;
 
         /// <summary>
+        /// The workbook a file is read into, added to the set under the file's name (a generated
+        /// name without a path); null when the set already holds a workbook of that name.
+        /// </summary>
+        internal Workbook CreateImportingWorkbook(WorkbookSet workbookSet, string path, bool legacyMode)
+        {
+            return workbookSet._workbooks.AddInternal(path, legacyMode);
+        }
+
+        /// <summary>The readers' workbook; its formula engine reads formulas in import mode until FinalizeImporting.</summary>
+        internal void StartImporting(Workbook workbook)
+        {
+            Workbook = workbook;
+            workbook._formulaEngine.StartImporting();
+        }
+
+        internal void FinalizeImporting()
+        {
+            Workbook?._formulaEngine.StopImporting();
+        }
+
+        /// <summary>
+        /// Drops what one import kept for its parts (the id mappers, the binary data, the sheet
+        /// tables, the pivot caches and media read, the cells to calculate), after success or
+        /// failure; the workbook's engine leaves import mode. The workbook and the used range stay
+        /// for the result.
+        /// </summary>
+        internal void Clean()
+        {
+            FinalizeImporting();
+            Worksheet = null;
+            Biff12Data = null;
+            DifferentialFormats = null;
+            StyleIndexMapper = NamedStyleIndexMapper = DifferentialFormatIDMapper = ExtendDxfsIDMapper = null;
+            FontIDMapper = FillIDMapper = BorderMapper = null;
+            NumberFormatMapper.Clear();
+            FontStorage = null;
+            FillStorage = null;
+            SharedStringIndexesMap = null;
+            RawNamedStyleDatas = null;
+            CustomData = null;
+            _dictRowColumnCount = null;
+            _cfExtensionRules = null;
+            PivotCacheDefs.Clear();
+            RecalculateCells = new DynamicArray<ImportCell>(0);
+            _medias = null;
+            _reversedColorsDxfIds = null;
+        }
+
+        /// <summary>
         /// Turns the file's font, fill, border and number format ids of a BIFF12 XF into the
         /// workbook's, as the xlsx reader does for the xf attributes: built-in number formats (below
         /// 164) stay as they are when styles are flattened, other ids go through NumberFormatMapper
