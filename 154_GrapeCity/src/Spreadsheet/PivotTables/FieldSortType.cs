@@ -9,6 +9,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
         Ascending = 1,
         Descending = 2,
         /// <summary>No automatic sort: the items keep their manual order.</summary>
-        None = Manual
+        None = Manual,
+        // The file format's default sort type (manual).
+        Default = Manual
     }
 }

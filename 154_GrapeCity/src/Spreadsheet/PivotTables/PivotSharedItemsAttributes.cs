@@ -19,6 +19,9 @@ namespace GrapeCity.Spreadsheet.PivotTables
         Number = 0x0040,
         Integer = 0x0080,
         LongText = 0x0100,
+        // Named by the callers (group removal, date display format); the next free bits.
+        ShowAll = 0x0200,
+        MaxDateTime = 0x0400,
 
         // The same bits under the names of the sharedItems attributes (containsString, ...) and
         // the Has* names some callers use.
