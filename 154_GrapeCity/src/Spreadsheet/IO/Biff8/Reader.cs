@@ -2049,7 +2049,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                             var useDefaultThreadCount = record.ReadInt32() == 1;
                             if (multithreadedRecalc)
                             {
-                                calcEngine.MultithreadedMode = useDefaultThreadCount ? MultithreadedMode.MultithreadedUsingAllThreads : MultithreadedMode.MultithreadedUsingSpecifiedNumberOfThreads;
+                                calcEngine.MultithreadedMode = useDefaultThreadCount ? MultithreadedMode.Automatic : MultithreadedMode.Manual;
                                 calcEngine.CalculationThreads = record.ReadInt32();
                             }
                             else

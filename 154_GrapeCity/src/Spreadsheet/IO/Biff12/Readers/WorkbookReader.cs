@@ -165,7 +165,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff12.Readers
 										if (linkPart != null && linkPart.ContentType == "application/vnd.ms-excel.externalLink")
 										{
 											var xlsxReader = context._xlsxReader.GetPackagePartReader<ExternalLink>();
-											var externalLinkIndex = workbook.CreateExternalLink(null);
+											var externalLinkIndex = workbook.CreateExternalLink((Workbook)null);
 											workbook._externalLinks[externalLinkIndex] = xlsxReader.Load(linkPart, context, workbook._externalLinks[externalLinkIndex]);
 											supportingLinks.Add(new SupportingLink() { Type = SupportLinkType.ExternalLinkReferencing, ExternalLinkIndex = externalLinkIndex });
 										}
@@ -246,9 +246,9 @@ namespace GrapeCity.Spreadsheet.IO.Biff12.Readers
 						sv.ReferenceStyle = (flags1 & 2) != 0 ? ReferenceStyle.A1 : ReferenceStyle.R1C1;
 						sv.Iterative = (flags1 & 4) != 0;
 						sv._calculateBeforeSave = (flags1 & 32) != 0;
-						// Bit 6 turns multithreading on. Bit 7 then picks the enable mode over the
-						// allow mode. For example, 0xC0 gives EnableRecalculationMultithreading.
-						sv.MultithreadedMode = (flags1 & 64) == 0 ? MultithreadedMode.Disabled : (flags1 & 128) == 0 ? MultithreadedMode.AllowRecalculationMultithreading : MultithreadedMode.EnableRecalculationMultithreading;
+						// Bit 6 turns multithreading on. Bit 7 (a thread count set by the user) then
+						// picks the manual mode over the automatic one. For example, 0xC0 gives Manual.
+						sv.MultithreadedMode = (flags1 & 64) == 0 ? MultithreadedMode.Disabled : (flags1 & 128) == 0 ? MultithreadedMode.Automatic : MultithreadedMode.Manual;
 						break;
 					case RecordType.BrtBeginPivotCacheIDs:
 						while (record.MoveNextRecord() && record.Type != RecordType.BrtEndPivotCacheIDs)

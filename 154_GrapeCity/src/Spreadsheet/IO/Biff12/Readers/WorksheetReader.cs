@@ -197,7 +197,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff12.Readers
 											bool hasCustomSize = ((flags & 0x0002) != 0);
 											AxisData axisData =
 												hasCustomSize ?
-												new AxisData(AxisDataFlags.CustomSize, default, context.UnitConverter.CharactersToPixels(axisSize * 0.00390625)) :
+												new AxisData(AxisDataFlags.Size, default, context.UnitConverter.CharactersToPixels(axisSize * 0.00390625)) :
 												default;
 											bool isHidden = ((flags & 0x0001) != 0);
 											if (isHidden) axisData.Flags |= AxisDataFlags.Hidden;
@@ -1506,7 +1506,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff12.Readers
 							int height = UnitConverter.TwipsToPixels(record.ReadUInt16());
 							ushort flags = record.ReadUInt16();
 							var axisData = new AxisData(
-								(AxisDataFlags)((ushort)(flags & 3) | (ushort)AxisDataFlags.CustomSize), default, height);
+								(AxisDataFlags)((ushort)(flags & 3) | (ushort)AxisDataFlags.Size), default, height);
 							int outlineLevel = (flags >> 8) & 7;
 							if ((flags & 0x800) != 0)
 								outlineCollector.outlineLevelCollapsedHead.Add(rowIndex);
@@ -1920,9 +1920,9 @@ namespace GrapeCity.Spreadsheet.IO.Biff12.Readers
 			if ((flags & 0x02) != 0)
 				frtFlags = FormulaFlags.DataTable2D | FormulaFlags.DataTableRow;
 			else
-				frtFlags = (flags & 0x01) != 0 ? FormulaFlags.DataTableRef : 0;
+				frtFlags = (flags & 0x01) != 0 ? FormulaFlags.DataTableRow : 0;
 			return new TableFormulaExpression(
-				worksheet, extent, new CellReference(inputRow1, inputCol1), new CellReference(inputRow2, inputCol2), frtFlags);
+				worksheet, (RangeReference)extent, new CellReference(inputRow1, inputCol1), new CellReference(inputRow2, inputCol2), frtFlags);
 		}
 
 		// 미리 생성해 놓지 않은 컬럼 데이터가 필요한 경우
