@@ -443,7 +443,7 @@ namespace GrapeCity.Drawing
         /// <summary>
         /// DrawingML prst names, indexed by PatternType value.
         /// </summary>
-        private static string[] _presetTypes = new string[]
+        internal static string[] _presetTypes = new string[]
             {
                 "pct5",
                 "pct10",

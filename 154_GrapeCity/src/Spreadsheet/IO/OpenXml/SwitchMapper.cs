@@ -100,6 +100,18 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             { "secondRowSubheading", TabularStyleElementType.RowSubheading2 }, { "thirdRowSubheading", TabularStyleElementType.RowSubheading3 },
         };
 
+        /// <summary>ST_PresetPatternVal (a:pattFill prst): PatternBrush's names, the index giving the drawing PatternType.</summary>
+        internal static readonly Dictionary<string, GrapeCity.Drawing.PatternType> ST_PresetPatternValMap = CreatePresetPatternValMap();
+
+        private static Dictionary<string, GrapeCity.Drawing.PatternType> CreatePresetPatternValMap()
+        {
+            var names = GrapeCity.Drawing.PatternBrush._presetTypes;
+            var map = new Dictionary<string, GrapeCity.Drawing.PatternType>(names.Length);
+            for (int i = 0; i < names.Length; i++)
+                map.Add(names[i], (GrapeCity.Drawing.PatternType)i);
+            return map;
+        }
+
         private static Dictionary<string, PatternType> CreatePatternTypeMap()
         {
             var map = new Dictionary<string, PatternType>();

@@ -304,7 +304,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff12.Readers
 
 					case RecordType.BrtBeginConditionalFormatting:
 						{
-							var cfStorageIndex = worksheet.FormatConditions.CreateNewSplitableObjectWithoutItem();
+							var cfStorageIndex = worksheet.FormatConditions.CreateNewSplitableObjectWithoutItem(null);
 							var cfStorage = worksheet.FormatConditions._objList[cfStorageIndex];
 							record.Skip(4);
 							cfStorage._pivot = record.ReadInt32() == 1;
@@ -533,7 +533,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff12.Readers
 
 											case RecordType.BrtBeginConditionalFormatting14:
 												{
-													ConditionalFormatStorage cfStorage = null;
+													ConditionalFormatting cfStorage = null;
 													uint flags = record.ReadUInt32();
 													uint count = record.ReadUInt32();
 													DynamicArray<Reference> refsInThisCF = new DynamicArray<Reference>(0);
@@ -593,7 +593,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff12.Readers
 															}
 															else
 															{
-																var cfStorageIndex = worksheet.FormatConditions.CreateNewSplitableObjectWithoutItem();
+																var cfStorageIndex = worksheet.FormatConditions.CreateNewSplitableObjectWithoutItem(null);
 																cfStorage = worksheet.FormatConditions._objList[cfStorageIndex];
 																cfStorage._pivot = pivot;
 																cfStorage._refs = refsInThisCF.ToArray();
