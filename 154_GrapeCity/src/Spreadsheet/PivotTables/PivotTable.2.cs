@@ -1007,7 +1007,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
             CustomFilterOperator filterOperator = CustomFilterOperator.None;
             CustomFilterOperator secondFilterOperator = CustomFilterOperator.None;
 
-            var autoFilter = filter._autoFilter = (PivotTableAutoFilter)((IAutoFilterOwner)filter).CreateAutoFilter();
+            var autoFilter = filter._autoFilter = (PivotTableAutoFilter)((IAutoFilterOwner)filter).CreateAutoFilter(worksheet, -1, -1, -1, -1);
             bool filterByAnd = true;
             switch (type)
             {

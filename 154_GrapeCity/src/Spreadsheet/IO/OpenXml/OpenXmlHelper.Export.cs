@@ -88,6 +88,74 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         }
 
         /// <summary>
+        /// A constant as the formula of a validation (formula1/formula2): numbers (dates and times
+        /// as their serial number) in invariant form, TRUE/FALSE, an error's text, a text in quotes
+        /// with its quotes doubled; a list's constant is its text as a quoted list literal. Without
+        /// a prefix (the sheet's own form) the element holds the text, with one (the extension form)
+        /// the text sits in xm:f, as the rule's formulas are written beside it.
+        /// </summary>
+        internal static void WritePrimitiveAsFormula(System.Xml.XmlWriter writer, string prefix, string localName, GrapeCity.CalcEngine.PrimitiveValue value, bool isList)
+        {
+            string text;
+            switch (value._valueType)
+            {
+                case GrapeCity.CalcEngine.ValueType.Number:
+                    text = value._number.ToString("R", CultureInfo.InvariantCulture);
+                    break;
+                case GrapeCity.CalcEngine.ValueType.Integer:
+                    text = value._integer.ToString(CultureInfo.InvariantCulture);
+                    break;
+                case GrapeCity.CalcEngine.ValueType.DateTime:
+                    text = value._date.ToOADate().ToString("R", CultureInfo.InvariantCulture);
+                    break;
+                case GrapeCity.CalcEngine.ValueType.TimeSpan:
+                    text = value._timeSpan.TotalDays.ToString("R", CultureInfo.InvariantCulture);
+                    break;
+                case GrapeCity.CalcEngine.ValueType.Logical:
+                    text = value._boolean ? "TRUE" : "FALSE";
+                    break;
+                case GrapeCity.CalcEngine.ValueType.Error:
+                    text = GrapeCity.CalcEngine.FormulaEngine.UnparseError(value._error);
+                    break;
+                default:
+                    text = value._text ?? string.Empty;
+                    isList = true;
+                    break;
+            }
+            if (isList)
+            {
+                var sb = new System.Text.StringBuilder(text.Length + 2);
+                AppendFormula(sb, text, 0, text.Length);
+                text = sb.ToString();
+            }
+            if (prefix == null)
+            {
+                writer.WriteElementString(localName, text);
+                return;
+            }
+            writer.WriteStartElement(prefix, localName, null);
+            writer.WriteElementString("xm", "f", null, text);
+            writer.WriteEndElement();
+        }
+
+        /// <summary>
+        /// The part of text from start, length characters, as a quoted formula text: in quotes, its
+        /// quotes doubled (as a list's fallback formula is written).
+        /// </summary>
+        internal static void AppendFormula(System.Text.StringBuilder sb, string text, int start, int length)
+        {
+            sb.Append('"');
+            for (int i = start, end = start + length; i < end; i++)
+            {
+                char c = text[i];
+                if (c == '"')
+                    sb.Append('"');
+                sb.Append(c);
+            }
+            sb.Append('"');
+        }
+
+        /// <summary>
         /// A list of references such as an sqref ("A1 B2:C3", or "A1,B2:C3" with ',' as separator),
         /// each part in A1 form or, when isA1 is false, R1C1; null when a part is no reference. No
         /// caller passes the last flag other than false, and it changes nothing here.
