@@ -49,6 +49,21 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             });
         }
 
+        /// <summary>
+        /// Extended data as the ext element ReadExtensionList reads it back (uri = the
+        /// SpreadDesktop extension key, the key its readers ask for), written when the data asks
+        /// for it; prefix is the ext element's (null at its caller: none).
+        /// </summary>
+        internal static void WriteExtension(this XmlWriter writer, ExportContext context, string prefix, IExtendedData data)
+        {
+            if (data == null || !data.IsRequiredExport(context))
+                return;
+            writer.WriteStartElement(prefix, "ext", null);
+            writer.WriteAttributeString("uri", Signatures.SpreadDesktopExtensionText);
+            data.ExportExtensionData(writer, context);
+            writer.WriteEndElement();
+        }
+
         private static void ReadExtensions(XmlReader reader, Func<Guid, bool> read)
         {
             if (reader.IsEmptyElement)
