@@ -210,7 +210,7 @@ namespace GrapeCity.Spreadsheet.API
                                         {
                                             var mulFilter = factory.GetFilter<MultiValuesFilter>(autoFilter);
 
-                                            mulFilter.Add(c1._criteria.Value.GetText(autoFilter._workbookSet.Culture));
+                                            mulFilter.Add(c1._criteria.Value.GetText());
 
                                             autoFilter.AddFilter(columnIndex, mulFilter, !filterMode, true);
                                         }
