@@ -84,5 +84,98 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
         }
       }
     }
+
+    /// <summary>
+    /// The externalBook element, as the binary reader reads the supporting book: each sheetName
+    /// makes an external worksheet, each sheetData (sheetId = the sheet's index) gives its cached
+    /// cells (numbers, booleans, errors, texts; a cell without value is only marked read) and
+    /// refreshError, each definedName is added under its sheet (sheetId) or the book. A name's
+    /// refersTo text is kept as the name's text; the expression the binary reader parses from
+    /// BrtSupNameFmla has no text parser for an external book shown here.
+    /// </summary>
+    private static void ReadExternalBook(XmlReader reader, Workbook workbook, ref ExternalWorkbook externalWorkbook)
+    {
+      if(reader.IsEmptyElement)
+        return;
+      int depth = reader.Depth;
+      ExternalWorksheet sheet = null;
+      int row = 0;
+      while(reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth))
+      {
+        if(reader.NodeType != XmlNodeType.Element)
+          continue;
+        switch(reader.LocalName)
+        {
+          case "sheetName":
+            externalWorkbook.CreateExternalWorksheet(externalWorkbook._ownerWorkbook._workbookSet.SharedWorkbook, null, reader.GetAttribute("val"));
+            break;
+          case "definedName":
+          {
+            var name = new ExternalDefinedName();
+            name.Name = reader.GetAttribute("name");
+            name._refersTo = reader.GetAttribute("refersTo");
+            var sheetId = reader.GetAttribute("sheetId");
+            var scope = sheetId == null ? null : (ExternalWorksheet)externalWorkbook.GetWorksheetBase(int.Parse(sheetId, System.Globalization.CultureInfo.InvariantCulture));
+            externalWorkbook._names.AddDefinedName(scope, name);
+            break;
+          }
+          case "sheetData":
+            sheet = externalWorkbook._externalWorksheets[int.Parse(reader.GetAttribute("sheetId"), System.Globalization.CultureInfo.InvariantCulture)];
+            sheet._refreshError = OpenXmlHelper.ParseBoolean(reader.GetAttribute("refreshError"));
+            break;
+          case "row":
+            row = int.Parse(reader.GetAttribute("r"), System.Globalization.CultureInfo.InvariantCulture) - 1;
+            break;
+          case "cell":
+            ReadExternalCell(reader, sheet, row);
+            break;
+        }
+      }
+    }
+
+    private static void ReadExternalCell(XmlReader reader, ExternalWorksheet sheet, int row)
+    {
+      var reference = new GrapeCity.CalcEngine.RangeReference();
+      string r = reader.GetAttribute("r");
+      if(sheet == null || r == null || !GrapeCity.CalcEngine.FormulaEngine.TryParseA1ReferenceInternal(r, 0, 0, ref reference))
+      {
+        reader.IgnoreReadingElement();
+        return;
+      }
+      int column = reference._topLeft._column;
+      row = reference._topLeft._row >= 0 ? reference._topLeft._row : row;
+      string type = reader.GetAttribute("t");
+      string value = null;
+      if(!reader.IsEmptyElement)
+      {
+        int depth = reader.Depth;
+        while(reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth))
+        {
+          if(reader.NodeType == XmlNodeType.Element && reader.LocalName == "v")
+            value = reader.IsEmptyElement ? string.Empty : OpenXmlHelper.UnescapeXml(reader.ReadString());
+        }
+      }
+      if(value != null)
+      {
+        var columnData = sheet._dataStorage.GetColumn(column);
+        switch(type)
+        {
+          case "b":
+            columnData.SetValue(row, OpenXmlHelper.ParseBoolean(value));
+            break;
+          case "e":
+            columnData.SetValue(row, GrapeCity.CalcEngine.FormulaEngine.ParseCalcError(value));
+            break;
+          case null:
+          case "n":
+            columnData.SetValue(row, double.Parse(value, System.Globalization.CultureInfo.InvariantCulture));
+            break;
+          default:
+            columnData.SetValue(row, value);
+            break;
+        }
+      }
+      sheet.MarkRead(row, column);
+    }
   }
 }
