@@ -2849,7 +2849,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 									{
 										attrNode = imageNode.Attributes["bilevel"];
 										bilevel = attrNode != null && attrNode.Value == "t";
-										graphic.ColorType = bilevel ? PictureColorType.BlackWhite : PictureColorType.Grayscale;
+										graphic.ColorType = bilevel ? PictureColorType.BlackAndWhite : PictureColorType.Grayscale;
 									}
 
 									attrNode = imageNode.Attributes["gain"];
