@@ -88,6 +88,28 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         }
 
         /// <summary>
+        /// The objectType of a form control's properties part (x14 formControlPr, ST_ObjectType) by the
+        /// control's kind; null for a kind it has no name for. The flag is true at the only caller;
+        /// what false would change is not shown: the same names.
+        /// </summary>
+        internal static string GetObjectType(GrapeCity.Spreadsheet.FormControls.Control control, bool flag)
+        {
+            switch (control.FormControlType)
+            {
+                case GrapeCity.Spreadsheet.Drawing.FormControl.Button: return "Button";
+                case GrapeCity.Spreadsheet.Drawing.FormControl.DropDown: return "Drop";
+                case GrapeCity.Spreadsheet.Drawing.FormControl.CheckBox: return "CheckBox";
+                case GrapeCity.Spreadsheet.Drawing.FormControl.Spinner: return "Spin";
+                case GrapeCity.Spreadsheet.Drawing.FormControl.ListBox: return "List";
+                case GrapeCity.Spreadsheet.Drawing.FormControl.OptionButton: return "Radio";
+                case GrapeCity.Spreadsheet.Drawing.FormControl.GroupBox: return "GBox";
+                case GrapeCity.Spreadsheet.Drawing.FormControl.Label: return "Label";
+                case GrapeCity.Spreadsheet.Drawing.FormControl.ScrollBar: return "Scroll";
+                default: return null;
+            }
+        }
+
+        /// <summary>
         /// A constant as the formula of a validation (formula1/formula2): numbers (dates and times
         /// as their serial number) in invariant form, TRUE/FALSE, an error's text, a text in quotes
         /// with its quotes doubled; a list's constant is its text as a quoted list literal. Without
