@@ -260,19 +260,81 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>Tells the drawing the shape's fill changed: it is drawn again.</summary>
-        internal void OnUpdatedFill()
+        internal virtual void OnUpdatedFill()
         {
             NotifyUI(false);
         }
 
         /// <summary>Tells the drawing the shape's line changed: it is drawn again.</summary>
-        internal void OnUpdatedLine()
+        internal virtual void OnUpdatedLine()
         {
             NotifyUI(false);
         }
 
+        /// <summary>Tells the shape its text was replaced (a form control drops its cached text).</summary>
+        internal virtual void OnTextChanged()
+        {
+        }
+
+        /// <summary>
+        /// Replaces the whole text of the shape; the first run's format goes over to the new text
+        /// (TextDocument.Text). A chart part hands it to its owner.
+        /// </summary>
+        internal virtual void SetText(string text)
+        {
+            if (_txBody == null)
+                _txBody = CreateTextDocument();
+            _txBody.Text = text;
+        }
+
+        /// <summary>A new, empty text body for the shape; chart parts start from their owner's automatic text.</summary>
+        internal virtual GrapeCity.Drawing.TextDocument CreateTextDocument()
+        {
+            return new GrapeCity.Drawing.TextDocument();
+        }
+
+        /// <summary>
+        /// The line a shape without one gets when its line is edited: a 1-point centred Text1 pen,
+        /// as the line format gives a hidden line (chart parts take an empty pen).
+        /// </summary>
+        internal virtual GrapeCity.Drawing.Pen CreateDefaultLineProperties()
+        {
+            var pen = new GrapeCity.Drawing.Pen();
+            pen.Width = 1;
+            pen.Alignment = GrapeCity.Drawing.PenAlignment.Center;
+            pen.Brush = new GrapeCity.Drawing.SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1));
+            return pen;
+        }
+
+        /// <summary>Gets whether colour edits go to the direct properties (chart parts compose theirs with the automatic format).</summary>
+        internal virtual bool IsComposableStyle
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// The fill of the shape's properties (with the style's reference and the binding's fill as
+        /// asked); chart parts leave out their automatic fill when <paramref name="directBrush"/> is set.
+        /// </summary>
+        internal virtual GrapeCity.Drawing.Brush GetFillBrush(GrapeCity.Core.Theme theme, Shape shape, bool withRef, bool withBinding, bool ignoreGroupBrush, bool directBrush)
+        {
+            return _shapeProperties?.GetFillBrush(theme, shape, withRef, withBinding, ignoreGroupBrush);
+        }
+
+        /// <summary>
+        /// Whether the fill shows: a fill's own Visible; without one, whether the style's fill
+        /// reference names a visible theme fill.
+        /// </summary>
+        internal virtual bool IsFillVisible(GrapeCity.Drawing.Brush fill)
+        {
+            if (fill != null)
+                return fill.Visible;
+            GrapeCity.Core.Theme theme = AssociatedWorkbook?.Theme;
+            return theme != null && _shapeProperties != null && _shapeProperties.IsRefFillVisible(theme);
+        }
+
         /// <summary>Tells the drawing the shape's text changed: it is laid out and drawn again.</summary>
-        internal void OnUpdatedText()
+        internal virtual void OnUpdatedText()
         {
             NotifyUI();
         }
@@ -654,6 +716,113 @@ namespace GrapeCity.Spreadsheet.Drawing
                     return;
                 TextRangeImpl.GetOrCreateTextDocument(this, true).BodyProperties.AutoFit = value ? ChartDefaults.Rect : ChartDefaults.None;
             }
+        }
+
+        /// <summary>Gets whether the shape's kind lets it grow to its text (a form control asks its control).</summary>
+        private protected virtual bool CanAutoSize()
+        {
+            return IsSupportedText();
+        }
+
+        /// <summary>
+        /// Sizes the shape to its text when AutoSize is on; <paramref name="autoWidth"/> null lets
+        /// the width grow only while the text does not wrap. Returns whether the shape was sized.
+        /// </summary>
+        public virtual bool PerformAutoSize(bool? autoWidth = null)
+        {
+            if (!AutoSize || !CanAutoSize())
+                return false;
+            WorksheetDrawing drawing = WorksheetDrawing ?? Root.WorksheetDrawing;
+            Workbook workbook = AssociatedWorkbook;
+            GrapeCity.Drawing.IDrawingContext context = workbook?._workbookSet._factory.CreateDrawingContext(workbook, null, true);
+            if (context == null)
+                return false;
+            var bodyProperties = _txBody.BodyProperties;
+            bool width = autoWidth ?? !bodyProperties.WrapText;
+            AutoSizeText(context, width, Size, out _, true, drawing, bodyProperties.WrapText);
+            return true;
+        }
+
+        /// <summary>
+        /// Which sides grow to the text: far-east rotated text runs down the shape, so the width
+        /// flag passes to the height and the width always grows; other text grows downwards. A
+        /// shape without text grows neither way.
+        /// </summary>
+        internal virtual void GetAutoSizeDirection(Workbook workbook, GrapeCity.Drawing.IDrawingContext context, TextOrientation textOrientation, ref bool autoWidth, out bool autoHeight)
+        {
+            if (_txBody == null)
+            {
+                autoWidth = false;
+                autoHeight = false;
+            }
+            else if (textOrientation == TextOrientation.HorizontalRotatedFarEast)
+            {
+                autoHeight = autoWidth;
+                autoWidth = true;
+            }
+            else
+            {
+                autoHeight = true;
+            }
+        }
+
+        /// <summary>
+        /// Measures the text body in the arrange rectangle (a negative width or height: that side
+        /// has no limit) and returns the size it needs, its insets included, at the origin.
+        /// </summary>
+        private protected virtual GrapeCity.Drawing.Rectangle MeasureText(Workbook workbook, GrapeCity.Drawing.IDrawingContext context, string text, GrapeCity.Drawing.Rectangle arrangeRect, GrapeCity.Drawing.IVisualShape visualShape, GrapeCity.Drawing.TextFormat textFormat)
+        {
+            GrapeCity.Drawing.Size size = context.MeasureText(_txBody, textFormat, new GrapeCity.Drawing.Size(arrangeRect.Width, arrangeRect.Height));
+            return new GrapeCity.Drawing.Rectangle(0, 0, size.Width, size.Height);
+        }
+
+        /// <summary>Measures the text with a measuring context of the workbook (see the other form).</summary>
+        internal void AutoSizeText(bool autoWidth, GrapeCity.Drawing.Size maxSize, out GrapeCity.Drawing.Size size, bool apply, WorksheetDrawing drawing, bool wrapText = false)
+        {
+            Workbook workbook = drawing?.Worksheet?._workbook ?? AssociatedWorkbook;
+            GrapeCity.Drawing.IDrawingContext context = workbook?._workbookSet._factory.CreateDrawingContext(workbook, null, true);
+            if (context == null)
+            {
+                size = maxSize;
+                return;
+            }
+            AutoSizeText(context, autoWidth, maxSize, out size, apply, drawing, wrapText);
+        }
+
+        /// <summary>
+        /// Measures the shape's text within <paramref name="maxSize"/> (a negative side: no limit;
+        /// its absolute value is the size to start from): the text wraps at the width only when
+        /// <paramref name="wrapText"/> is set. The sides that grow (GetAutoSizeDirection) take the
+        /// measured size, the others keep the given one. With <paramref name="apply"/> the shape
+        /// takes the size.
+        /// </summary>
+        internal void AutoSizeText(GrapeCity.Drawing.IDrawingContext context, bool autoWidth, GrapeCity.Drawing.Size maxSize, out GrapeCity.Drawing.Size size, bool apply, WorksheetDrawing drawing, bool wrapText = false)
+        {
+            Workbook workbook = drawing?.Worksheet?._workbook ?? AssociatedWorkbook;
+            double width = System.Math.Abs(maxSize.Width), height = System.Math.Abs(maxSize.Height);
+            size = new GrapeCity.Drawing.Size(width, height);
+            if (_txBody == null)
+                return;
+            GetAutoSizeDirection(workbook, context, _txBody.BodyProperties.VerticalText, ref autoWidth, out bool autoHeight);
+            var arrangeRect = new GrapeCity.Drawing.Rectangle(0, 0, wrapText && maxSize.Width > 0 ? width : -width, -height);
+            GrapeCity.Drawing.Rectangle measured = MeasureText(workbook, context, _txBody.Text, arrangeRect, null, ShapeProperties.GetDefaultFont(workbook, _shapeProperties));
+            if (autoWidth)
+                size.Width = measured.Width;
+            if (autoHeight)
+                size.Height = measured.Height;
+            if (apply)
+            {
+                Width = size.Width;
+                Height = size.Height;
+            }
+        }
+
+        /// <summary>The size the shape needs for its text within <paramref name="initialSize"/>; chart parts lay out their own.</summary>
+        internal virtual GrapeCity.Drawing.Size GetAutoSize(GrapeCity.Drawing.IDrawingContext context, WorksheetDrawing drawing, GrapeCity.Drawing.Size initialSize)
+        {
+            bool wrapText = _txBody != null && _txBody.BodyProperties.WrapText;
+            AutoSizeText(context, true, initialSize, out GrapeCity.Drawing.Size size, false, drawing, wrapText);
+            return size;
         }
 
         /// <summary>

@@ -131,8 +131,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             writer.WriteStartElement(drawingPrefix, "sp", null);
             if (!string.IsNullOrEmpty(_macro))
                 writer.WriteAttributeString("macro", _macro);
-            if (!string.IsNullOrEmpty(_textLink))
-                writer.WriteAttributeString("textlink", _textLink);
+            string textLink = ExportFormula(context);
+            if (!string.IsNullOrEmpty(textLink))
+                writer.WriteAttributeString("textlink", textLink);
             if (_published)
                 writer.WriteAttributeString("fPublished", "1");
             writer.WriteStartElement(drawingPrefix, "nvSpPr", null);
