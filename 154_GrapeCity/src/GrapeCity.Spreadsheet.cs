@@ -268,7 +268,7 @@ internal sealed class ParagraphProperties : IMediaContainer
         }
         if (this.DefaultRunProperties != null)
         {
-            this.DefaultRunProperties.m_g(writer, part, context, flag, ref counter, "defRPr", "a");
+            this.DefaultRunProperties.Export(writer, part, context, flag, ref counter, "defRPr", "a");
         }
         writer.WriteEndElement();
     }
@@ -518,7 +518,7 @@ internal sealed class ParagraphProperties : IMediaContainer
                                 }
 
                                 this.DefaultRunProperties = new GrapeCity.Drawing.TextFormat();
-                                this.DefaultRunProperties.m_h(reader, part, context);
+                                this.DefaultRunProperties.Import(reader, part, context);
                                 break;
                             default:
 

@@ -195,11 +195,11 @@ namespace GrapeCity.Drawing
             {
                 var para = this[i];
                 if (para.DefaultFormat != null)
-                    para.DefaultFormat.SetFont(workbook, font);
+                    para.DefaultFormat.ApplyFont(workbook, font);
                 else
                 {
                     para.DefaultFormat = new TextFormat();
-                    para.DefaultFormat.SetFontNoDirty(workbook, font);
+                    para.DefaultFormat.ApplyFont(workbook, font);
                 }
                 var runCount = para.TextRunCount;
                 if (runCount > 0)
@@ -209,7 +209,7 @@ namespace GrapeCity.Drawing
                         int start, length;
                         var run = para.GetRun(j, out start, out length);
                         if (run != null)
-                            run.SetFont(workbook, font);
+                            run.ApplyFont(workbook, font);
                     }
                 }
             }
@@ -242,7 +242,7 @@ namespace GrapeCity.Drawing
                     var paraFmt = para.DefaultFormat;
                     if (paraFmt != null)
                     {
-                        var font = paraFmt.GetFont(workbook, true);
+                        var font = paraFmt.ToFont(workbook, true);
                         // The paragraph default format is applied over the whole paragraph first.
                         // Runs are then formatted on top of it, so a run overrides the default
                         // only where it sets a value.
@@ -262,7 +262,7 @@ namespace GrapeCity.Drawing
                             // change the stored run.
                             runFormat = runFormat.Clone(false);
                             runFormat.Merge(paraFmt);
-                            var font = runFormat.GetFont(workbook, true);
+                            var font = runFormat.ToFont(workbook, true);
                             rt.Format(start, length - start + 1, font);
                         }
                     }

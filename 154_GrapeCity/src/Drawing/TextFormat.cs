@@ -50,6 +50,10 @@ namespace GrapeCity.Drawing
         private Brush _fill;
         private Pen _stroke;
         private DynamicArray<Effect> _runEffects;
+        /// <summary>The language of the run's text (lang), a culture name; a style's theme font is looked up by it.</summary>
+        internal string _locale;
+        /// <summary>The alternative language (altLang), the next culture the theme font is looked up by.</summary>
+        internal string _altLocale;
 
         public TextFormat()
         {
@@ -175,6 +179,131 @@ namespace GrapeCity.Drawing
             }
         }
 
+        /// <summary>
+        /// The format as a cell font: each value the format gives (the name drawn, with the theme
+        /// font it follows when <paramref name="keepThemeFont"/> is set; size; bold; italic;
+        /// underline as m_i names it; strike; super/subscript by the baseline's sign; a solid
+        /// fill's colour); the others stay unset.
+        /// </summary>
+        internal Font ToFont(IWorkbook workbook, bool keepThemeFont = false)
+        {
+            Font font = Font.Empty;
+            if (_fontName != null)
+            {
+                font.Name = GetRenderFontName(workbook, out ThemeFont themeFont);
+                if (keepThemeFont && themeFont != ThemeFont.None)
+                    font.ThemeFont = themeFont;
+            }
+            if (_fontSize.HasValue)
+                font.Size = _fontSize.Value;
+            if (_bold.HasValue)
+                font.Bold = _bold.Value;
+            if (_italic.HasValue)
+                font.Italic = _italic.Value;
+            if (_underline.HasValue)
+                font.Underline = m_i();
+            if (_strike.HasValue)
+                font.Strikethrough = _strike.Value != TextStrike.None;
+            if (_baselineShift.HasValue)
+                font.VerticalAlign = _baselineShift.Value > 0 ? VerticalTextAlignment.Superscript : _baselineShift.Value < 0 ? VerticalTextAlignment.Subscript : VerticalTextAlignment.Baseline;
+            if (_fill is SolidColorBrush solid)
+                font.Color = Color.FromArgb(solid.Color.GetUintColor(workbook));
+            return font;
+        }
+
+        /// <summary>
+        /// Takes each value the cell font gives: a theme font as its reference (m_x), else the
+        /// name; size; bold; italic; underline (single or double); strike; super/subscript
+        /// (SetVerticalAlignment); colour as a solid fill.
+        /// </summary>
+        internal void ApplyFont(IWorkbook workbook, Font font)
+        {
+            if (font.IsSet(FontAttributes.ThemeFont) && font.ThemeFont != ThemeFont.None)
+                m_x(workbook, font.ThemeFont);
+            else if (font.IsSet(FontAttributes.Name))
+                FontName = font.Name;
+            if (font.IsSet(FontAttributes.Size))
+                FontSize = font.Size;
+            if (font.IsSet(FontAttributes.Bold))
+                Bold = font.Bold;
+            if (font.IsSet(FontAttributes.Italic))
+                Italic = font.Italic;
+            if (font.IsSet(FontAttributes.Underline))
+            {
+                switch (font.Underline)
+                {
+                    case UnderlineStyle.None: Underline = TextUnderline.None; break;
+                    case UnderlineStyle.Double:
+                    case UnderlineStyle.DoubleAccounting: Underline = TextUnderline.Double; break;
+                    default: Underline = TextUnderline.Single; break;
+                }
+            }
+            if (font.IsSet(FontAttributes.Strikethrough))
+                Strike = font.Strikethrough ? TextStrike.Single : TextStrike.None;
+            if (font.IsSet(FontAttributes.VerticalAlign))
+                SetVerticalAlignment(font.VerticalAlign);
+            if (font.IsSet(FontAttributes.Color))
+                Fill = new SolidColorBrush(font.Color.ToSchemeColor(workbook));
+        }
+
+        /// <summary>A new format that gives what the cell font gives (ApplyFont, colours without a workbook's palette).</summary>
+        internal static TextFormat CreateTextFormat(ref Font font)
+        {
+            var format = new TextFormat();
+            format.ApplyFont(null, font);
+            return format;
+        }
+
+        /// <summary>
+        /// Merges the cell font in: each value the format doesn't give comes from the font.
+        /// </summary>
+        internal void CompositeFont(IWorkbook workbook, Font font)
+        {
+            var fontFormat = new TextFormat();
+            fontFormat.ApplyFont(workbook, font);
+            Merge(fontFormat);
+        }
+
+        /// <summary>
+        /// Super- or subscript as the baseline shift DrawingML files carry for them (30% up,
+        /// 25% down, in 1/1000 %); Baseline takes the shift away.
+        /// </summary>
+        internal void SetVerticalAlignment(VerticalTextAlignment alignment)
+        {
+            switch (alignment)
+            {
+                case VerticalTextAlignment.Superscript: _baselineShift = 30000; break;
+                case VerticalTextAlignment.Subscript: _baselineShift = -25000; break;
+                default: _baselineShift = 0; break;
+            }
+        }
+
+        /// <summary>
+        /// Keeps each value only where <paramref name="format"/> gives the same one (a range's
+        /// common format); the others become unset.
+        /// </summary>
+        internal void Intersect(TextFormat format)
+        {
+            if (format == null)
+                return;
+            if (_fontSize != format._fontSize) _fontSize = null;
+            if (_bold != format._bold) _bold = null;
+            if (_italic != format._italic) _italic = null;
+            if (_underline != format._underline) _underline = null;
+            if (_strike != format._strike) _strike = null;
+            if (_kernAt != format._kernAt) _kernAt = null;
+            if (_charSpacing != format._charSpacing) _charSpacing = null;
+            if (_baselineShift != format._baselineShift) _baselineShift = null;
+            if (_normalizeHeight != format._normalizeHeight) _normalizeHeight = null;
+            if (_capitalization != format._capitalization) _capitalization = TextCaps.Unspecified;
+            if (_fontName != format._fontName) _fontName = null;
+            if (_fill == null || !_fill.Equals(format._fill)) _fill = null;
+            if (!ReferenceEquals(_stroke, format._stroke)) _stroke = null;
+            if (!_runEffects.Equals(format._runEffects)) _runEffects = default;
+            if (_locale != format._locale) _locale = null;
+            if (_altLocale != format._altLocale) _altLocale = null;
+        }
+
         public TextFormat Clone(bool deep = false)
         {
             var copy = new TextFormat(IsBuiltIn);
@@ -200,6 +329,8 @@ namespace GrapeCity.Drawing
             _fill = format._fill;
             _stroke = format._stroke;
             _runEffects = format._runEffects;
+            _locale = format._locale;
+            _altLocale = format._altLocale;
         }
 
         /// <summary>Takes from <paramref name="format"/> each value this format doesn't give.</summary>
@@ -223,6 +354,8 @@ namespace GrapeCity.Drawing
             _stroke = _stroke ?? format._stroke;
             if (_runEffects._innerArray == null)
                 _runEffects = format._runEffects;
+            _locale = _locale ?? format._locale;
+            _altLocale = _altLocale ?? format._altLocale;
         }
 
         /// <summary>A new format: <paramref name="format"/>'s values over <paramref name="baseFormat"/>'s.</summary>
@@ -266,6 +399,8 @@ namespace GrapeCity.Drawing
                 _normalizeHeight = value == "1" || value == "true";
             if ((value = reader.GetAttribute("cap")) != null && System.Array.IndexOf(CapNames, value) > 0)
                 _capitalization = (TextCaps)System.Array.IndexOf(CapNames, value);
+            _locale = reader.GetAttribute("lang") ?? _locale;
+            _altLocale = reader.GetAttribute("altLang") ?? _altLocale;
             if (reader.IsEmptyElement)
                 return;
             while (reader.Read())
@@ -297,6 +432,10 @@ namespace GrapeCity.Drawing
         {
             var inv = CultureInfo.InvariantCulture;
             writer.WriteStartElement(prefix, localName, null);
+            if (_locale != null)
+                writer.WriteAttributeString("lang", _locale);
+            if (_altLocale != null)
+                writer.WriteAttributeString("altLang", _altLocale);
             if (_kernAt.HasValue)
                 writer.WriteAttributeString("kern", _kernAt.Value.ToString(inv));
             if (_fontSize.HasValue)

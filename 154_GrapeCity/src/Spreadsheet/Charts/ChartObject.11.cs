@@ -1277,7 +1277,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		{
 			TextFormat textFormat = new TextFormat();
 			textFormat._locale = System.Globalization.CultureInfo.CurrentCulture.Name;
-			textFormat._textProcessorSet._innerArray = null;
+			textFormat.Effects._innerArray = null;
 
 			return textFormat;
 		}

@@ -517,7 +517,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 					var paragraph = shape._txBody.paragraphs._innerArray[0];
 					if (paragraph.TextRunCount > 0)
 					{
-						font = paragraph.GetRun(0, out _, out _).m_j(workbook);
+						font = paragraph.GetRun(0, out _, out _).ToFont(workbook);
 					}
 				}
 				return context.GetAutoMargins(font);

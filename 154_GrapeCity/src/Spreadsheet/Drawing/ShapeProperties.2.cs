@@ -281,11 +281,11 @@ namespace GrapeCity.Spreadsheet.Drawing
 				ThemeFonts font = _shapeStyle._fontRef._idx == ThemeFont.Major ? theme.FontScheme.Major : theme.FontScheme.Minor;
 				// The font is looked up by the format's _k culture first, then by its _l culture,
 				// and last by the current UI culture.
-				CultureInfo culture = format != null && !string.IsNullOrEmpty(format._k) ? CultureInfo.GetCultureInfo(format._k) : null;
+				CultureInfo culture = format != null && !string.IsNullOrEmpty(format._locale) ? CultureInfo.GetCultureInfo(format._locale) : null;
 				TextFont tf;
 				if (!(culture != null && font.m_b(culture, format, out tf)))
 				{
-					culture = format != null && !string.IsNullOrEmpty(format._l) ? CultureInfo.GetCultureInfo(format._l) : null;
+					culture = format != null && !string.IsNullOrEmpty(format._altLocale) ? CultureInfo.GetCultureInfo(format._altLocale) : null;
 					if (!(culture != null && font.m_b(culture, format, out tf)))
 						font.m_b(CultureInfo.CurrentUICulture, format, out tf);
 				}

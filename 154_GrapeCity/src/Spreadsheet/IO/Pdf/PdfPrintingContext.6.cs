@@ -706,7 +706,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 // line, and the width is then reported as 0.
                 if (text == null || string.IsNullOrEmpty(text.Text))
                 {
-                    var szNull = MeasureText(" ", baseFormat.m_j(_workbook), size);
+                    var szNull = MeasureText(" ", baseFormat.ToFont(_workbook), size);
                     szNull.Width = 0;
 
                     return szNull;
