@@ -23,6 +23,17 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>
+        /// The rectangle within <paramref name="shapeRect"/>: each edge's value for the shape
+        /// (guides evaluated at its size), taken from the rectangle's top-left corner.
+        /// </summary>
+        internal GrapeCity.Drawing.Rectangle Evaluate(Shape shape, ref GrapeCity.Drawing.Rectangle shapeRect)
+        {
+            double x = shapeRect.X, y = shapeRect.Y;
+            return new GrapeCity.Drawing.Rectangle(x + _left.Evaluate(shape, ref shapeRect, false), y + _top.Evaluate(shape, ref shapeRect, false),
+                x + _right.Evaluate(shape, ref shapeRect, false), y + _bottom.Evaluate(shape, ref shapeRect, false));
+        }
+
+        /// <summary>
         /// Reads the l, t, r and b attributes of the element the reader is on and leaves the reader
         /// past it.
         /// </summary>

@@ -156,6 +156,64 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal virtual void ResetDrawingCache()
         {
             _state &= ~(DrawingObjectState.CachedLayout | DrawingObjectState.CachedPaintingRect);
+            VisualElement = null;
+        }
+
+        /// <summary>The visual the object was last drawn as, kept until its drawing cache goes; null before.</summary>
+        internal GrapeCity.Drawing.IVisualShape VisualElement { get; set; }
+
+        /// <summary>Paints the object into the rectangle (shapes, graphics and controls each their way).</summary>
+        protected internal abstract void PaintCore(Workbook workbook, GrapeCity.Drawing.IDrawingContext context, GrapeCity.Drawing.Rectangle rect);
+
+        /// <summary>
+        /// Paints the object's border; false leaves it to the frame that holds the object (which
+        /// then draws its own outline).
+        /// </summary>
+        internal virtual bool PaintBorder(Workbook workbook, GrapeCity.Drawing.IDrawingContext drawingContext, GrapeCity.Drawing.Rectangle rect)
+        {
+            return false;
+        }
+
+        /// <summary>Tests a point against the object's rectangle: inside hits the object.</summary>
+        public virtual HitTestInfo HitTest(GrapeCity.Drawing.IDrawingContext context, double x, double y, GrapeCity.Drawing.Rectangle rect, double zoomFactor)
+        {
+            return rect.Contains(x, y) ? new HitTestInfo((int)HitTestInfo.Hit.Default, this) : HitTestInfo.Transparent;
+        }
+
+        /// <summary>Grows the rectangle to what painting the object covers (its border, a frame's graphic).</summary>
+        internal void InflatePaintingRectangle(ref GrapeCity.Drawing.Rectangle rect)
+        {
+            if (CanInflatePaintingRectangle())
+                InflatePaintingRectangleCore(ref rect);
+        }
+
+        private protected virtual bool CanInflatePaintingRectangle()
+        {
+            return true;
+        }
+
+        private protected virtual void InflatePaintingRectangleCore(ref GrapeCity.Drawing.Rectangle rect)
+        {
+            InflateBorderRectangle(ref rect);
+        }
+
+        /// <summary>Grows the rectangle by the border painted outside it; an object without one leaves it.</summary>
+        private protected virtual void InflateBorderRectangle(ref GrapeCity.Drawing.Rectangle rect)
+        {
+        }
+
+        /// <summary>The tool tip shown over the object: its hyperlink's screen tip, or null.</summary>
+        public virtual string GetToolTip(HitTestResult hitTestResult)
+        {
+            return _cNvPr._hyperlink?.ScreenTip;
+        }
+
+        /// <summary>
+        /// Gives the object its own copies of what a duplicate still shares with its source; the
+        /// kinds copy their parts (a group its properties, a frame its graphic).
+        /// </summary>
+        internal virtual void DuplicateShareObjects()
+        {
         }
 
         /// <summary>Drops the cached painted bounds only.</summary>

@@ -896,7 +896,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                         Brush fill;
                         Pen stroke;
                         GrapeCity.Drawing.Effects.Effect[] effects;
-                        m_g(workbook, out fill, out stroke, out effects);
+                        GetPaintingProperties(workbook, out fill, out stroke, out effects);
 
                         vs.Fill = fill;
                         vs.Stroke = stroke;

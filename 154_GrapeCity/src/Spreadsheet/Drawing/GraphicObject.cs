@@ -64,6 +64,23 @@ namespace GrapeCity.Spreadsheet.Drawing
 		{
 		}
 
+		/// <summary>Paints the graphic's visual (DrawShape) into the rectangle.</summary>
+		protected internal override void PaintCore(Workbook workbook, GrapeCity.Drawing.IDrawingContext drawingContext, GrapeCity.Drawing.Rectangle rect)
+		{
+			GrapeCity.Drawing.IVisualShape visualShape = DrawShape(workbook, drawingContext, rect.Size);
+			if (visualShape != null)
+			{
+				visualShape.Bounds = rect;
+				drawingContext.DrawVisualShape(visualShape, rect);
+			}
+		}
+
+		/// <summary>The tool tip the frame shows for the graphic; a chart names the part under the mouse.</summary>
+		internal virtual string GetToolTipInternal(HitTestResult hitTestResult)
+		{
+			return GetToolTip(hitTestResult);
+		}
+
 		internal sealed override void Delete(bool notifyUI, bool fireEvent, bool ungroupAuto = true, bool removeComplete = true)
 		{
 			// Deleting a graphic removes its frame, so the frame's delete path runs with the same

@@ -762,7 +762,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 					}
 				}
 			}
-			m_g(workbook, out fill, out pen, out effects);
+			GetPaintingProperties(workbook, out fill, out pen, out effects);
 			visualShape.Effects = effects;
 			visualShape.ApplyTransform(this, bounds);
 			// A fill of Brush.Group is passed through unchanged. Any other fill is wrapped with
