@@ -1562,7 +1562,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 				nodeIndex = this.WorksheetDrawing.ShapeEditingData.SelectedNodeIndex;
 				this.WorksheetDrawing.StopEditingShape();
 			}
-			FlipShape(vertical);
+			Flip(vertical);
 			if (editingShape != null)
 			{
 				this.WorksheetDrawing.StartEditingShape(editingShape, pathIndex, nodeIndex);

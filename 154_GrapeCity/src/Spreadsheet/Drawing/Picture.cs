@@ -40,7 +40,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>Gets or sets the range the picture shows, as a formula; null for an unlinked picture.</summary>
-        public string Formula
+        public override string Formula
         {
             get { return _cameraTool?.GetRefersTo(0, 0); }
             set { SetFormula(value, true); }
@@ -117,6 +117,49 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             var formula = _cameraTool.GetRefersTo(0, 0, _cameraTool.Expression, source);
             return Camera.Create(target._workbook, target, formula, null, true, true);
+        }
+        /// <summary>
+        /// Sizes the picture to its camera's range (the size the drawing gives that range); with
+        /// <paramref name="checkAutoSize"/> only a picture that auto-sizes (the layout has checked
+        /// that already), with <paramref name="calculateNow"/> after evaluating the camera. Returns
+        /// whether the size changed.
+        /// </summary>
+        internal bool AutoSizeWithCameraTool(bool checkAutoSize, bool calculateNow)
+        {
+            var drawing = WorksheetDrawing;
+            if (checkAutoSize && !_autoSize || _cameraTool == null || drawing == null)
+                return false;
+            if (calculateNow)
+                _cameraTool.EnsureEvaluated();
+            var range = WorksheetReference.Empty;
+            if (!WorksheetReference.TryGetSourceReference(_cameraTool.Expression, ref range, drawing.Worksheet, false))
+                return false;
+            GrapeCity.Drawing.Size size = drawing.GetCameraAutoSize(range);
+            if (size.Width == Width && size.Height == Height)
+                return false;
+            Width = size.Width;
+            Height = size.Height;
+            return true;
+        }
+
+        /// <summary>Draws the picture again (NotifyUI with the layout and calc-engine flags given).</summary>
+        internal void Refresh(bool layout, bool notifyCalcEngine)
+        {
+            NotifyUI(layout, notifyCalcEngine, true);
+        }
+
+        /// <summary>Drops the camera's captured image, so the range is pictured again when next drawn.</summary>
+        internal void InvalidateCamera()
+        {
+            if (_cameraTool != null && _cameraTool.Image != null)
+                _cameraTool.Image = null;
+        }
+
+        /// <summary>Puts the camera's new picture into the picture's fill, which keeps its crop and effects.</summary>
+        internal void CopyImageBrushFromCamera(ImageBrush image)
+        {
+            _blipFill._x.hyperlink = image._x.hyperlink;
+            ResetDrawingCache();
         }
     }
 }

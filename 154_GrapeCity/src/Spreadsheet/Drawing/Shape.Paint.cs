@@ -295,5 +295,19 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             return displaySize;
         }
+        /// <summary>
+        /// The start of the names the drawing generates for the shape ("Name 1", ...): its kind as
+        /// the language package shows it (a note, a control and a slicer show theirs).
+        /// </summary>
+        internal virtual string GetPrefixName(Worksheet worksheet)
+        {
+            return worksheet._workbookSet.LanguagePackage.GetDisplayText(Type);
+        }
+
+        /// <summary>Which id space the shape's id comes from: the drawing's (legacy groups and controls take the legacy one).</summary>
+        internal virtual IDType IdType
+        {
+            get { return IDType.Drawing; }
+        }
     }
 }

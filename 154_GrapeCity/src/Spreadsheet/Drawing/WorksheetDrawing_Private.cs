@@ -253,7 +253,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
 
-        internal void LoadFormulaBindings(ref DynamicArray<Shape> array, bool updateText)
+        internal void LoadFormulaBindings(ref DynamicArray<Shape> array, bool updateText = true)
         {
             int count = array._size;
             if (count > 0)
