@@ -582,5 +582,63 @@ namespace GrapeCity.Spreadsheet.Drawing
                 return;
             }
         }
+        /// <summary>
+        /// Moves the shape in the z-order among its siblings (a group's children, else the
+        /// drawing's objects): to the front or back, or one step forward or backward.
+        /// </summary>
+        void IShapeBase.ZOrder(ZOrderCommand zOrderCmd)
+        {
+            Shape group = _parent as Shape;
+            var drawing = WorksheetDrawing;
+            if (group == null && drawing == null)
+                return;
+            int count = group != null ? group._childShapes._size : drawing._shapes._size;
+            int from = ZOrder;
+            int to;
+            switch (zOrderCmd)
+            {
+                case ZOrderCommand.BringToFront: to = count - 1; break;
+                case ZOrderCommand.SendToBack: to = 0; break;
+                case ZOrderCommand.BringForward: to = System.Math.Min(from + 1, count - 1); break;
+                default: to = System.Math.Max(from - 1, 0); break;
+            }
+            if (to == from)
+                return;
+            if (group != null)
+            {
+                group._childShapes.RemoveAt(from);
+                for (int i = from, n = group._childShapes._size; i < n; i++)
+                    group._childShapes._innerArray[i].SetZOrderDirect(i);
+                group.InsertChild(this, to, false);
+            }
+            else
+            {
+                drawing.Remove(this, false);
+                drawing.Add(this, to, false);
+            }
+            NotifyUI(false, true, true);
+        }
+
+        /// <summary>
+        /// Lays the connectors out again between the nearest connection sites of the shapes they
+        /// join: a connector itself, any other shape the connectors attached to it.
+        /// </summary>
+        public virtual void RerouteConnections()
+        {
+            if (this is ConnectionShape connector)
+            {
+                connector.SnapToNearestSites();
+                connector.AutoLayout();
+                connector.NotifyUI();
+                return;
+            }
+            for (int i = 0, n = _connectors._size; i < n; i++)
+                _connectors._innerArray[i].RerouteConnections();
+        }
+
+        /// <summary>Attaches the ends to the nearest sites of the shapes joined; only a connector has ends to move.</summary>
+        private protected virtual void SnapToNearestSites()
+        {
+        }
     }
 }
