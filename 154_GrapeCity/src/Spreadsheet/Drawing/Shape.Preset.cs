@@ -486,5 +486,15 @@ namespace GrapeCity.Spreadsheet.Drawing
 			}
 			p._paths.Add(path);
 		}
+		/// <summary>
+		/// The line: the straight connector's path (ApplyLinePreset) with a connection site at
+		/// each end, pointing down at the start and up at the end.
+		/// </summary>
+		private static void BuildLinePreset(ShapeProperties p)
+		{
+			ApplyLinePreset(p);
+			p._connectionSites.Add(new ConnectionSite((ushort)65520, (ushort)65532, (ushort)65531));
+			p._connectionSites.Add(new ConnectionSite((ushort)65526, (ushort)65530, (ushort)65529));
+		}
 	}
 }

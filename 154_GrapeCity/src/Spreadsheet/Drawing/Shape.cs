@@ -25,8 +25,8 @@ namespace GrapeCity.Spreadsheet.Drawing
                 {
                     case AutoShapeType.Diamond: ConfigureInnerRectangleGeometry(preset); break;
                     case AutoShapeType.Dodecagon: ConfigureTwelveSiteGeometry(preset); break;
-                    case AutoShapeType.Ellipse: BuildArcRingPreset(preset); break;
-                    case AutoShapeType.Line: PresetGeometry准备Line(preset); break;
+                    case AutoShapeType.Ellipse: m_ds(preset); break;
+                    case AutoShapeType.Line: BuildLinePreset(preset); break;
                     case AutoShapeType.LineInverse: SetupArcRingGeometry(preset); break;
                     case AutoShapeType.Triangle: PopulateSingleAdjustShape(preset); break;
                     case AutoShapeType.RightTriangle: DefineTriangleGeometry(preset); break;
@@ -81,7 +81,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                     case AutoShapeType.LeftArrowCallout: PresetGeometry准备LeftArrowCallout(preset); break;
                     case AutoShapeType.RightArrowCallout: ApplyFourHandleGeometry(preset); break;
                     case AutoShapeType.UpArrowCallout: PopulateFourAdjustArrowShape(preset); break;
-                    case AutoShapeType.DownArrowCallout: BuildCornerAdjustPreset(preset); break;
+                    case AutoShapeType.DownArrowCallout: m_dr(preset); break;
                     case AutoShapeType.LeftRightArrowCallout: PresetGeometry准备LeftRightArrowCallout(preset); break;
                     case AutoShapeType.UpDownArrowCallout: PopulateFourAdjustRoundShape(preset); break;
                     case AutoShapeType.QuadArrowCallout: SetupFourAdjustArrowPreset(preset); break;
@@ -146,7 +146,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                     case AutoShapeType.Cloud: InitializePresetGeometry2(preset); break;
                     case AutoShapeType.Ribbon: ApplyTwoArcGeometry(preset); break;
                     case AutoShapeType.Ribbon2: ApplyTwoArcMirroredGeometry(preset); break;
-                    case AutoShapeType.EllipseRibbon: BuildCurvedPathPreset(preset); break;
+                    case AutoShapeType.EllipseRibbon: m_dt(preset); break;
                     case AutoShapeType.EllipseRibbon2: InitializeTripleAdjustGeometry(preset); break;
                     case AutoShapeType.LeftRightRibbon: PresetGeometry准备LeftRightRibbon(preset); break;
                     case AutoShapeType.VerticalScroll: ApplyMultiPathPresetGeometry(preset); break;
