@@ -287,6 +287,25 @@ namespace GrapeCity.Spreadsheet.Drawing
             _txBody.Text = text;
         }
 
+        /// <summary>
+        /// Merges the cell font into the shape's text (a pasted or restored shape takes the font
+        /// it was copied with): each paragraph's default format and each run take from the font
+        /// the values they don't give.
+        /// </summary>
+        internal virtual void CompositeFont(Workbook workbook, Font font)
+        {
+            if (_txBody == null)
+                return;
+            for (int i = 0, n = _txBody.ParagraphCount; i < n; i++)
+            {
+                var paragraph = _txBody[i];
+                paragraph.DefaultFormat?.CompositeFont(workbook, font);
+                for (int j = 0, runCount = paragraph.TextRunCount; j < runCount; j++)
+                    paragraph.GetRun(j, out _, out _)?.CompositeFont(workbook, font);
+            }
+            NotifyUI();
+        }
+
         /// <summary>A new, empty text body for the shape; chart parts start from their owner's automatic text.</summary>
         internal virtual GrapeCity.Drawing.TextDocument CreateTextDocument()
         {
@@ -958,6 +977,26 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal virtual void FromRelative(GrapeCity.Drawing.Rectangle parentRect)
         {
             BoundsCore = parentRect.ApplyRelative(BoundsCore);
+        }
+
+        /// <summary>
+        /// The shape's rectangle within the parent rectangle, the bounds left as they are: relative
+        /// bounds applied to it, absolute ones as they stand.
+        /// </summary>
+        internal GrapeCity.Drawing.Rectangle FromRelativeToAbsoluteRect(GrapeCity.Drawing.Rectangle parentRect)
+        {
+            return IsAbsoluteSize ? BoundsCore : parentRect.ApplyRelative(BoundsCore);
+        }
+
+        /// <summary>
+        /// The shape's rectangle in the coordinates of its nearest ancestor with absolute bounds (a
+        /// chart part's place in the chart): relative bounds applied up the parents.
+        /// </summary>
+        internal virtual GrapeCity.Drawing.Rectangle GetAbsoluteRect()
+        {
+            if (IsAbsoluteSize || !(_parent is Shape parent))
+                return BoundsCore;
+            return FromRelativeToAbsoluteRect(parent.GetAbsoluteRect());
         }
 
         /// <summary>
