@@ -82,6 +82,8 @@ namespace GrapeCity.Spreadsheet.Drawing
         GroupBox = 6,
         Label = 7,
         ScrollBar = 8,
+        /// <summary>No form control (a drawing object that is none, a control of no known kind).</summary>
+        Unknown = 9,
     }
 
     /// <summary>

@@ -159,6 +159,13 @@ namespace GrapeCity.Spreadsheet.Drawing
             VisualElement = null;
         }
 
+        /// <summary>Gets or sets whether the object's text is locked while the sheet is protected; an object without text has none.</summary>
+        public virtual bool LockedText
+        {
+            get { return false; }
+            set { }
+        }
+
         /// <summary>The visual the object was last drawn as, kept until its drawing cache goes; null before.</summary>
         internal GrapeCity.Drawing.IVisualShape VisualElement { get; set; }
 

@@ -19,6 +19,8 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal string _macro;
         /// <summary>Whether the shape is published with the sheet (fPublished).</summary>
         internal bool _published;
+        /// <summary>Whether the shape's text is locked while the sheet is protected (fLocksText).</summary>
+        internal bool _locksText;
         /// <summary>Whether the text's margins are chosen automatically (a note's inset mode auto).</summary>
         internal bool _insetAuto;
         /// <summary>Whether the shape is a text box (cNvSpPr txBox).</summary>
@@ -1059,6 +1061,25 @@ namespace GrapeCity.Spreadsheet.Drawing
                 else
                     _locks &= ~DrawingObjectLocks.Aspect;
             }
+        }
+
+        /// <summary>Gets or sets whether the shape's text is locked while the sheet is protected.</summary>
+        public override bool LockedText
+        {
+            get { return _locksText; }
+            set { _locksText = value; }
+        }
+
+        /// <summary>Gets the shape's hyperlink as the API shows it (as the sheet's hyperlinks give it), or null without one.</summary>
+        IHyperlink IShape.Hyperlink
+        {
+            get { return GetHyperlink() == null ? null : new GrapeCity.Spreadsheet.API.HyperlinkImpl(WorksheetDrawing?.Worksheet, this); }
+        }
+
+        /// <summary>Gets the form control the shape is: none for a shape that is no control.</summary>
+        FormControl IShape.FormControlType
+        {
+            get { return FormControl.Unknown; }
         }
 
         /// <summary>Gets whether the shape can hold text; groups, connectors and frames say no.</summary>

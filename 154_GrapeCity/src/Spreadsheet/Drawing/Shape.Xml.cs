@@ -23,6 +23,8 @@ namespace GrapeCity.Spreadsheet.Drawing
             _textLink = reader.GetAttribute("textlink");
             var published = reader.GetAttribute("fPublished");
             _published = published == "1" || published == "true";
+            var locksText = reader.GetAttribute("fLocksText");
+            _locksText = locksText == null || locksText == "1" || locksText == "true";
             if (reader.IsEmptyElement)
                 return;
             int depth = reader.Depth;
@@ -134,6 +136,8 @@ namespace GrapeCity.Spreadsheet.Drawing
             string textLink = ExportFormula(context);
             if (!string.IsNullOrEmpty(textLink))
                 writer.WriteAttributeString("textlink", textLink);
+            if (!_locksText)
+                writer.WriteAttributeString("fLocksText", "0");
             if (_published)
                 writer.WriteAttributeString("fPublished", "1");
             writer.WriteStartElement(drawingPrefix, "nvSpPr", null);

@@ -17,9 +17,6 @@ namespace GrapeCity.Spreadsheet.FormControls
     {
         private Control _control;
 
-        /// <summary>Whether the control's text is locked (Control.LockedText).</summary>
-        internal bool _locksText;
-
         /// <summary>
         /// Copies the anchor and placement from the control and links the control back to this
         /// shape, so both report the same position and name.
