@@ -304,6 +304,54 @@ namespace GrapeCity.Drawing
             if (_altLocale != format._altLocale) _altLocale = null;
         }
 
+        /// <summary>
+        /// Makes the attributes unset (IsSet's mapping: Size, Bold, Italic, Underline,
+        /// Strikethrough, VerticalAlign = baseline, Name, Color = fill); the others it has no
+        /// value for.
+        /// </summary>
+        internal void Unset(FontAttributes attributes)
+        {
+            if ((attributes & FontAttributes.Size) != 0) _fontSize = null;
+            if ((attributes & FontAttributes.Bold) != 0) _bold = null;
+            if ((attributes & FontAttributes.Italic) != 0) _italic = null;
+            if ((attributes & FontAttributes.Underline) != 0) _underline = null;
+            if ((attributes & FontAttributes.Strikethrough) != 0) _strike = null;
+            if ((attributes & FontAttributes.VerticalAlign) != 0) _baselineShift = null;
+            if ((attributes & FontAttributes.Name) != 0) _fontName = null;
+            if ((attributes & FontAttributes.Color) != 0) _fill = null;
+        }
+
+        /// <summary>Makes the attributes given with the values they now read (the same mapping as Unset).</summary>
+        internal void AddAttrbuteBits(FontAttributes attributes)
+        {
+            if ((attributes & FontAttributes.Size) != 0) _fontSize = FontSize;
+            if ((attributes & FontAttributes.Bold) != 0) _bold = Bold;
+            if ((attributes & FontAttributes.Italic) != 0) _italic = Italic;
+            if ((attributes & FontAttributes.Underline) != 0) _underline = Underline;
+            if ((attributes & FontAttributes.Strikethrough) != 0) _strike = Strike;
+            if ((attributes & FontAttributes.VerticalAlign) != 0) _baselineShift = Baseline;
+        }
+
+        /// <summary>The workbook's default text format: what its Normal style's font gives.</summary>
+        internal static TextFormat CreateDefaultFont(IWorkbook workbook)
+        {
+            var format = new TextFormat();
+            format.ApplyFont(workbook, ((Workbook)workbook)._styles.GetNormalStyleRef()._font);
+            return format;
+        }
+
+        /// <summary>A copy of an effect list; <paramref name="deep"/> copies each effect too.</summary>
+        internal static DynamicArray<Effect> CloneEffects(DynamicArray<Effect> effects, bool deep)
+        {
+            var copy = effects.Clone();
+            if (deep)
+            {
+                for (int i = 0; i < copy._size; i++)
+                    copy._innerArray[i] = copy._innerArray[i]?.Clone();
+            }
+            return copy;
+        }
+
         public TextFormat Clone(bool deep = false)
         {
             var copy = new TextFormat(IsBuiltIn);

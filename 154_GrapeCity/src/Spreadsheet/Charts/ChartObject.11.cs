@@ -1263,7 +1263,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				// The area format is cloned so the shared format is never changed. Fields it does
 				// not set are filled from the element's own format, so explicit area settings win.
 				areaTextFormat = areaTextFormat.Clone( true );
-				areaTextFormat.UpdateMissingFields( textDocument[0].DefaultFormat );
+				areaTextFormat.Merge( textDocument[0].DefaultFormat );
 				textDocument[0].DefaultFormat = areaTextFormat;
 			}
 

@@ -278,7 +278,7 @@ namespace GrapeCity.Spreadsheet.Charts
                         // Only the name and size fall back to the Normal style; emphasis flags are
                         // cleared so a chart element does not pick up bold, italic, underline and
                         // so on from elsewhere.
-                        textFormat.Clear(FontAttributes.Bold |
+                        textFormat.Unset(FontAttributes.Bold |
                                          FontAttributes.Italic |
                                          FontAttributes.Extend |
                                          FontAttributes.Condense |

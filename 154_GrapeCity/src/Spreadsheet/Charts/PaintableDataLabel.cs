@@ -761,7 +761,7 @@ namespace GrapeCity.Spreadsheet.Charts
                                 var textFormat = paragraph.GetRun(j, out int start, out int end);
                                 if (textFormat != null)
                                 {
-                                    switch (textFormat.FieldType)
+                                    switch (textFormat.Text)
                                     {
                                         case "XVALUE":
                                         case "CATEGORYNAME":
@@ -919,7 +919,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             var textFormat = paragraph.GetRun(j, out int start, out int end);
                             if (textFormat != null)
                             {
-                                switch (textFormat.FieldType)
+                                switch (textFormat.Text)
                                 {
                                     case "XVALUE":
                                     case "CATEGORYNAME":

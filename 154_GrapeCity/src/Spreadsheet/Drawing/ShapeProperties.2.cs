@@ -206,7 +206,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 
             spPr._bwMode = _bwMode;
 
-            spPr._effects = TextFormat.m_b(_effects, false);
+            spPr._effects = TextFormat.CloneEffects(_effects, false);
 
             if (_lineProperties != null)
             {
@@ -334,7 +334,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			if (spPr != null)
 				spPr.GetTextFormatForShape(book, ref format);
 			// With no properties, or no theme font, the workbook default from m_r is used.
-			return format ?? TextFormat.m_r(book);
+			return format ?? TextFormat.CreateDefaultFont(book);
 		}
 
 		internal bool IsRefFillVisible(Theme theme)

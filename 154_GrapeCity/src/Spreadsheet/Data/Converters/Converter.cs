@@ -968,7 +968,7 @@ namespace GrapeCity.Spreadsheet.Data.Converters
                             var brush = BuiltInConverters.BrushConverter.Convert(token, null);
                             if (brush != null)
                             {
-                                textFormat.Brush = brush;
+                                textFormat.Fill = brush;
                             }
                             else
                             {

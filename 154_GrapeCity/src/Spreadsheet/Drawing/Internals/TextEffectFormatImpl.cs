@@ -467,7 +467,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                             // The font is resolved against the workbook, and the runs are then
                             // reset, presumably dropping any run-level formatting so the paragraph
                             // default applies.
-                            shape._txBody[index].DefaultFormat.SetRenderFontName(shape.WorksheetDrawing.Worksheet.Workbook, font);
+                            shape._txBody[index].DefaultFormat.ApplyFont(shape.WorksheetDrawing.Worksheet.Workbook, font);
                             shape._txBody[index].ResetRuns();
                             break;
                         #endregion
