@@ -1082,6 +1082,40 @@ namespace GrapeCity.Spreadsheet.Drawing
             get { return FormControl.Unknown; }
         }
 
+        /// <summary>
+        /// Detaches the connectors attached to the shape or to the shapes inside it (the shape
+        /// leaves the drawing for good).
+        /// </summary>
+        internal void RemoveConnectors()
+        {
+            for (int i = _connectors._size - 1; i >= 0; i--)
+            {
+                ConnectionShape connector = _connectors._innerArray[i];
+                if (connector._beginConnectionPoint._shape == this)
+                    connector.BeginDisconnect();
+                if (connector._endConnectionPoint._shape == this)
+                    connector.EndDisconnect();
+            }
+            for (int i = 0, n = _childShapes._size; i < n; i++)
+                _childShapes._innerArray[i].RemoveConnectors();
+        }
+
+        /// <summary>Sets the rotation in degrees on properties of the shape's own (a connector turns with its ends).</summary>
+        internal void SetRotation(double angle)
+        {
+            ModifiableShapeProperties._transform2D.Rotation = angle;
+        }
+
+        /// <summary>Gets or sets whether the user is editing the shape's formula (the text link) in the UI.</summary>
+        internal bool IsEditingFormula { get; set; }
+
+        /// <summary>Draws the shape again from scratch: its kept visual and painting rectangle go (a picture effect changed).</summary>
+        internal void ForceInvalidatePainting()
+        {
+            ResetDrawingCache();
+            NotifyUI(false, true, true);
+        }
+
         /// <summary>Gets whether the shape can hold text; groups, connectors and frames say no.</summary>
         public virtual bool IsSupportedText()
         {

@@ -297,7 +297,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 					format.Effects._innerArray = null;
 				}
 
-				format.m_c(tf);
+				format.FontName = tf.TypefaceName;
 
 				// The style's font colour is used only when the format has no fill of its own and
 				// the colour is not the default.

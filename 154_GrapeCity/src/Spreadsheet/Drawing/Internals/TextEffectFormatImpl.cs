@@ -330,7 +330,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                             {
                                 // The value is unboxed as TextEffectAlignment and then converted
                                 // to TextAlign, so the two enums must share their numeric values.
-                                shape._txBody[index].ParagraphProperties._e = (TextAlign)(TextEffectAlignment)value;
+                                shape._txBody[index].ParagraphProperties.Alignment = (TextAlign)(TextEffectAlignment)value;
                             }
                             break;
                         #endregion
@@ -674,7 +674,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 // Alignment is read from the first paragraph only. This assumes a text body that
                 // is not null has at least one paragraph.
                 TextAlign outPut = shape._txBody != null && shape._txBody[0].ParagraphProperties != null ?
-                    shape._txBody[0].ParagraphProperties._e : TextAlign.Unspecified;
+                    shape._txBody[0].ParagraphProperties.Alignment : TextAlign.Unspecified;
                 return (TextEffectAlignment)outPut;
             }
             set
@@ -915,7 +915,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                         // Unspecified is returned at once.
                         if (format == null)
                         {
-                            format = paragraph.ParagraphProperties.p_a;
+                            format = paragraph.ParagraphProperties.DefaultRunProperties;
                             if (format == null)
                             {
                                 return PresetTextEffect.Unspecified;
