@@ -177,6 +177,21 @@ namespace GrapeCity.Drawing
             return result;
         }
 
+        /// <summary>Makes the attribute unset again (a pattern fill drops the dash style).</summary>
+        internal void Unset(Attributes attribute)
+        {
+            _set &= ~attribute;
+        }
+
+        /// <summary>
+        /// Gives the pen the width a new line has (1 pixel, as the line format's new pen): a
+        /// visible line without width would not show.
+        /// </summary>
+        internal void SetDefaultWidth()
+        {
+            Width = 1;
+        }
+
         /// <summary>A new pen: this pen's values over <paramref name="pen"/>'s.</summary>
         public Pen Merge(Pen pen)
         {

@@ -1487,7 +1487,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				// A visible pen with zero or negative width is given the default width (ResetWidth) before use.
 				if (pen.Visible && pen.Width <= 0)
 				{
-					pen.ResetWidth();
+					pen.SetDefaultWidth();
 				}
 
 				AxisShape gridlines;
@@ -1529,7 +1529,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 				if (pen.Visible && pen.Width <= 0)
 				{
-					pen.ResetWidth();
+					pen.SetDefaultWidth();
 				}
 
 				AxisShape gridlines;

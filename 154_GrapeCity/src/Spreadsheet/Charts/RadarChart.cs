@@ -782,7 +782,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     // A visible gridline with no width is given the default width, so it still
                     // shows up.
                     if (gridLine.Visible && gridLine.Width <= 0)
-                        gridLine.ResetWidth();
+                        gridLine.SetDefaultWidth();
 
                     spPr = ShapeProperties.GetLineAdjustedSpPr(spPr, zoomScale);
 
@@ -797,7 +797,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     spPr = chartStyle.GetShapeStyle(ChartElement.GridlineMajor, theme, axis.MinorGridlinesSpPr);
                     var gridLine = spPr._lineProperties;
                     if (gridLine.Visible && gridLine.Width <= 0)
-                        gridLine.ResetWidth();
+                        gridLine.SetDefaultWidth();
 
                     spPr = ShapeProperties.GetLineAdjustedSpPr(spPr, zoomScale);
 

@@ -993,7 +993,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 					fill.WriteXml(writer, packagePart, context, hiddenSupported, ref rImageId, "a", false);
 				}
 
-					if (_lineProperties != null && !_lineProperties.m_f())
+					if (_lineProperties != null && !_lineProperties.IsEmpty())
 					{
 						_lineProperties.Export(writer, packagePart, context, hiddenSupported, ref rImageId, "a", "ln", false
 						, null);
@@ -2198,7 +2198,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 					if (replace || r._lineProperties == null)
 						r._lineProperties = aboveSpPr._lineProperties;
 					else
-						r._lineProperties = r._lineProperties.m_g(aboveSpPr._lineProperties);
+						r._lineProperties = aboveSpPr._lineProperties.Merge(r._lineProperties);
 				}
 				// A non-null upper effect list replaces the lower one completely, even when it is
 				// empty.

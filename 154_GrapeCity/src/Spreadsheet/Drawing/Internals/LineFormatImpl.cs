@@ -191,7 +191,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 pen.Brush = patternBrush;
 
                 // Turning on a pattern clears the dash style attribute.
-                pen.m_i(Pen.Attributes.DashStyle);
+                pen.Unset(Pen.Attributes.DashStyle);
             }
         }
 
