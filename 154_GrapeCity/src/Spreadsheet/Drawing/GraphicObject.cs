@@ -64,6 +64,15 @@ namespace GrapeCity.Spreadsheet.Drawing
 		{
 		}
 
+		/// <summary>
+		/// Reads the graphic's own data from the frame's extension element the reader is on (a
+		/// chart its associated model); a graphic that keeps none passes over it.
+		/// </summary>
+		internal virtual void Import(XmlReader reader, GrapeCity.IO.Packaging.PackagePart packagePart, ImportContext context, Worksheet worksheet)
+		{
+			OpenXmlHelper.IgnoreReadingElement(reader);
+		}
+
 		/// <summary>Paints the graphic's visual (DrawShape) into the rectangle.</summary>
 		protected internal override void PaintCore(Workbook workbook, GrapeCity.Drawing.IDrawingContext drawingContext, GrapeCity.Drawing.Rectangle rect)
 		{
