@@ -183,10 +183,10 @@ namespace GrapeCity.Drawing
 				do
 				{
 					writer.WriteStartElement("a14", elementName, null);
-					writer.WriteAttributeString("x1", OpenXmlHelper.ToExportPercentage(retngleArray[index].LeftPercentage));
-					writer.WriteAttributeString("y1", OpenXmlHelper.ToExportPercentage(retngleArray[index].TopPercentage));
-					writer.WriteAttributeString("x2", OpenXmlHelper.ToExportPercentage(retngleArray[index].RightPercentage));
-					writer.WriteAttributeString("y2", OpenXmlHelper.ToExportPercentage(retngleArray[index].BottomPercentage));
+					writer.WriteAttributeString("x1", OpenXmlHelper.ToExportPercentage(retngleArray[index].Left));
+					writer.WriteAttributeString("y1", OpenXmlHelper.ToExportPercentage(retngleArray[index].Top));
+					writer.WriteAttributeString("x2", OpenXmlHelper.ToExportPercentage(retngleArray[index].Right));
+					writer.WriteAttributeString("y2", OpenXmlHelper.ToExportPercentage(retngleArray[index].Bottom));
 					writer.WriteEndElement();
 					index = index + 1;
 				} while (index < size);
