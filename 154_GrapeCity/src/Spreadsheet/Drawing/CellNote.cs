@@ -540,6 +540,23 @@ namespace GrapeCity.Spreadsheet.Drawing
 		}
 
 		/// <summary>
+		/// A copy of the gradient stops: with <paramref name="revert"/> in reverse order, with
+		/// <paramref name="reverseOffsets"/> each position mirrored (a position of 0.25 becomes 0.75).
+		/// </summary>
+		private static SchemeGradientStop[] ReverseGradientStops(SchemeGradientStop[] stops, bool revert, bool reverseOffsets)
+		{
+			var result = GrapeCity.CalcEngine.ArrayHelper.Clone(stops);
+			if (revert)
+				System.Array.Reverse(result);
+			if (reverseOffsets)
+			{
+				for (int i = 0; i < result.Length; i++)
+					result[i].Position = 1 - result[i].Position;
+			}
+			return result;
+		}
+
+		/// <summary>
 		/// Converts the fill's gradient stops for legacy export. When the variant is 3 or 4 on
 		/// linear styles, only the first half of the stops is kept and the positions are doubled.
 		/// For example, 5 stops at 0, 25 and 50 become 3 stops at 0, 50 and 100. Some style and
@@ -560,7 +577,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			{
 				if (style == GradientStyle.FromCenter && variant == 2)
 				{
-					newStops = m_bf(stops, revert: false, reverseOffsets: true);
+					newStops = ReverseGradientStops(stops, revert: false, reverseOffsets: true);
 				}
 				else
 				{
@@ -600,7 +617,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 				}
 				if (reverseCondition)
 				{
-					newStops = m_bf(newStops, revert: false, reverseOffsets: true);
+					newStops = ReverseGradientStops(newStops, revert: false, reverseOffsets: true);
 				}
 			}
 			return newStops;
