@@ -1100,6 +1100,27 @@ namespace GrapeCity.Spreadsheet.Drawing
                 _childShapes._innerArray[i].RemoveConnectors();
         }
 
+        /// <summary>
+        /// Drops the cached values of the shape's guides and path coordinates (its geometry was
+        /// rebuilt); with <paramref name="includeChildren"/> those of the shapes inside it too.
+        /// </summary>
+        internal void ResetEvaluationCache(bool includeChildren)
+        {
+            if (_shapeProperties != null)
+            {
+                var guides = _shapeProperties._shapeGuideStorage._shapeGuides;
+                for (int i = 0; i < guides._size; i++)
+                    guides._innerArray[i].ResetCache();
+                for (int i = 0; i < _shapeProperties._paths._size; i++)
+                    _shapeProperties._paths._innerArray[i].ResetCache();
+            }
+            if (includeChildren)
+            {
+                for (int i = 0, n = _childShapes._size; i < n; i++)
+                    _childShapes._innerArray[i].ResetEvaluationCache(true);
+            }
+        }
+
         /// <summary>Sets the rotation in degrees on properties of the shape's own (a connector turns with its ends).</summary>
         internal void SetRotation(double angle)
         {
