@@ -159,6 +159,13 @@ namespace GrapeCity.Spreadsheet.Drawing
             VisualElement = null;
         }
 
+        /// <summary>
+        /// Data kept with the object for the one who set it: the clipboard's with a pasted shape (a
+        /// picture made from a form control holds its source workbook, sheet and control names),
+        /// the chart part's relationship id with an imported chart.
+        /// </summary>
+        internal object Data { get; set; }
+
         /// <summary>Gets or sets whether the object's text is locked while the sheet is protected; an object without text has none.</summary>
         public virtual bool LockedText
         {

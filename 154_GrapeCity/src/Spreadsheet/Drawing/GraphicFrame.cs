@@ -576,7 +576,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                 // Causes the chart as a picture
                 var prevValue = shapeProperties._autoShapeType;
                 shapeProperties._autoShapeType = AutoShapeType.Rectangle;
-                m_az(writer, packagePart, context, ref rId, shapeProperties, isRootShape, drawingPrefix);
+                base.ExportCore(writer, packagePart, context, ref rId, shapeProperties, isRootShape, drawingPrefix);
                 shapeProperties._autoShapeType = prevValue;
                 return;
             }

@@ -394,12 +394,6 @@ namespace GrapeCity.Spreadsheet.Drawing
             get { return _shapeProperties?._fill; }
         }
 
-        /// <summary>
-        /// Data the clipboard keeps with a pasted shape (a picture made from a form control holds
-        /// its source workbook, sheet and control names).
-        /// </summary>
-        internal object Data { get; set; }
-
         /// <summary>Gets the hyperlink of the shape (cNvPr hlinkClick); a group's child falls back to the group's.</summary>
         public virtual Hyperlink GetHyperlink()
         {
