@@ -752,9 +752,9 @@ namespace GrapeCity.Spreadsheet.Charts
       var saveState = graphics.IntersectClip(clipRect);
 
       // The border is painted after the content so it stays on top of the plot area.
-      chartShape.Paint(workbook, graphics, rect);
+      chartShape.PaintCore(workbook, graphics, rect);
 
-      chartShape.ChartShapeBorder?.Paint(workbook, graphics, rect);
+      chartShape.ChartShapeBorder?.PaintCore(workbook, graphics, rect);
 
       graphics.RestoreClip(saveState);
     }

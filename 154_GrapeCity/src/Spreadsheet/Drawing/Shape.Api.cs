@@ -78,6 +78,12 @@ namespace GrapeCity.Spreadsheet.Drawing
             get { return new TextFrameImpl(AsArray()); }
         }
 
+        /// <summary>Steps the font sizes of the shape's text one entry up or down the font size table (as its text effect does).</summary>
+        internal void IncreaseFontSize(bool increase)
+        {
+            new TextEffectFormatImpl(AsArray()).IncreaseFontSize(increase);
+        }
+
         /// <summary>Gets the shape's text effect (WordArt) format.</summary>
         public ITextEffectFormat TextEffect
         {
