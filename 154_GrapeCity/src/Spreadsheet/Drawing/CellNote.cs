@@ -517,7 +517,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 					var paragraph = shape._txBody.paragraphs._innerArray[0];
 					if (paragraph.TextRunCount > 0)
 					{
-						font = paragraph.GetRun(0, out _, out _).m_j(workbook);
+						font = paragraph.GetRun(0, out _, out _).ToFont(workbook);
 					}
 				}
 				return context.GetAutoMargins(font);
@@ -537,6 +537,23 @@ namespace GrapeCity.Spreadsheet.Drawing
 				}
 				return Rectangle.Empty;
 			}
+		}
+
+		/// <summary>
+		/// A copy of the gradient stops: with <paramref name="revert"/> in reverse order, with
+		/// <paramref name="reverseOffsets"/> each position mirrored (a position of 0.25 becomes 0.75).
+		/// </summary>
+		private static SchemeGradientStop[] ReverseGradientStops(SchemeGradientStop[] stops, bool revert, bool reverseOffsets)
+		{
+			var result = GrapeCity.CalcEngine.ArrayHelper.Clone(stops);
+			if (revert)
+				System.Array.Reverse(result);
+			if (reverseOffsets)
+			{
+				for (int i = 0; i < result.Length; i++)
+					result[i].Position = 1 - result[i].Position;
+			}
+			return result;
 		}
 
 		/// <summary>
@@ -560,7 +577,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			{
 				if (style == GradientStyle.FromCenter && variant == 2)
 				{
-					newStops = m_bf(stops, revert: false, reverseOffsets: true);
+					newStops = ReverseGradientStops(stops, revert: false, reverseOffsets: true);
 				}
 				else
 				{
@@ -600,7 +617,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 				}
 				if (reverseCondition)
 				{
-					newStops = m_bf(newStops, revert: false, reverseOffsets: true);
+					newStops = ReverseGradientStops(newStops, revert: false, reverseOffsets: true);
 				}
 			}
 			return newStops;

@@ -19,6 +19,8 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal string _macro;
         /// <summary>Whether the shape is published with the sheet (fPublished).</summary>
         internal bool _published;
+        /// <summary>Whether the shape's text is locked while the sheet is protected (fLocksText).</summary>
+        internal bool _locksText;
         /// <summary>Whether the text's margins are chosen automatically (a note's inset mode auto).</summary>
         internal bool _insetAuto;
         /// <summary>Whether the shape is a text box (cNvSpPr txBox).</summary>
@@ -260,19 +262,100 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>Tells the drawing the shape's fill changed: it is drawn again.</summary>
-        internal void OnUpdatedFill()
+        internal virtual void OnUpdatedFill()
         {
             NotifyUI(false);
         }
 
         /// <summary>Tells the drawing the shape's line changed: it is drawn again.</summary>
-        internal void OnUpdatedLine()
+        internal virtual void OnUpdatedLine()
         {
             NotifyUI(false);
         }
 
+        /// <summary>Tells the shape its text was replaced (a form control drops its cached text).</summary>
+        internal virtual void OnTextChanged()
+        {
+        }
+
+        /// <summary>
+        /// Replaces the whole text of the shape; the first run's format goes over to the new text
+        /// (TextDocument.Text). A chart part hands it to its owner.
+        /// </summary>
+        internal virtual void SetText(string text)
+        {
+            if (_txBody == null)
+                _txBody = CreateTextDocument();
+            _txBody.Text = text;
+        }
+
+        /// <summary>
+        /// Merges the cell font into the shape's text (a pasted or restored shape takes the font
+        /// it was copied with): each paragraph's default format and each run take from the font
+        /// the values they don't give.
+        /// </summary>
+        internal virtual void CompositeFont(Workbook workbook, Font font)
+        {
+            if (_txBody == null)
+                return;
+            for (int i = 0, n = _txBody.ParagraphCount; i < n; i++)
+            {
+                var paragraph = _txBody[i];
+                paragraph.DefaultFormat?.CompositeFont(workbook, font);
+                for (int j = 0, runCount = paragraph.TextRunCount; j < runCount; j++)
+                    paragraph.GetRun(j, out _, out _)?.CompositeFont(workbook, font);
+            }
+            NotifyUI();
+        }
+
+        /// <summary>A new, empty text body for the shape; chart parts start from their owner's automatic text.</summary>
+        internal virtual GrapeCity.Drawing.TextDocument CreateTextDocument()
+        {
+            return new GrapeCity.Drawing.TextDocument();
+        }
+
+        /// <summary>
+        /// The line a shape without one gets when its line is edited: a 1-point centred Text1 pen,
+        /// as the line format gives a hidden line (chart parts take an empty pen).
+        /// </summary>
+        internal virtual GrapeCity.Drawing.Pen CreateDefaultLineProperties()
+        {
+            var pen = new GrapeCity.Drawing.Pen();
+            pen.Width = 1;
+            pen.Alignment = GrapeCity.Drawing.PenAlignment.Center;
+            pen.Brush = new GrapeCity.Drawing.SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1));
+            return pen;
+        }
+
+        /// <summary>Gets whether colour edits go to the direct properties (chart parts compose theirs with the automatic format).</summary>
+        internal virtual bool IsComposableStyle
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// The fill of the shape's properties (with the style's reference and the binding's fill as
+        /// asked); chart parts leave out their automatic fill when <paramref name="directBrush"/> is set.
+        /// </summary>
+        internal virtual GrapeCity.Drawing.Brush GetFillBrush(GrapeCity.Core.Theme theme, Shape shape, bool withRef, bool withBinding, bool ignoreGroupBrush, bool directBrush)
+        {
+            return _shapeProperties?.GetFillBrush(theme, shape, withRef, withBinding, ignoreGroupBrush);
+        }
+
+        /// <summary>
+        /// Whether the fill shows: a fill's own Visible; without one, whether the style's fill
+        /// reference names a visible theme fill.
+        /// </summary>
+        internal virtual bool IsFillVisible(GrapeCity.Drawing.Brush fill)
+        {
+            if (fill != null)
+                return fill.Visible;
+            GrapeCity.Core.Theme theme = AssociatedWorkbook?.Theme;
+            return theme != null && _shapeProperties != null && _shapeProperties.IsRefFillVisible(theme);
+        }
+
         /// <summary>Tells the drawing the shape's text changed: it is laid out and drawn again.</summary>
-        internal void OnUpdatedText()
+        internal virtual void OnUpdatedText()
         {
             NotifyUI();
         }
@@ -310,12 +393,6 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             get { return _shapeProperties?._fill; }
         }
-
-        /// <summary>
-        /// Data the clipboard keeps with a pasted shape (a picture made from a form control holds
-        /// its source workbook, sheet and control names).
-        /// </summary>
-        internal object Data { get; set; }
 
         /// <summary>Gets the hyperlink of the shape (cNvPr hlinkClick); a group's child falls back to the group's.</summary>
         public virtual Hyperlink GetHyperlink()
@@ -656,6 +733,113 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
 
+        /// <summary>Gets whether the shape's kind lets it grow to its text (a form control asks its control).</summary>
+        private protected virtual bool CanAutoSize()
+        {
+            return IsSupportedText();
+        }
+
+        /// <summary>
+        /// Sizes the shape to its text when AutoSize is on; <paramref name="autoWidth"/> null lets
+        /// the width grow only while the text does not wrap. Returns whether the shape was sized.
+        /// </summary>
+        public virtual bool PerformAutoSize(bool? autoWidth = null)
+        {
+            if (!AutoSize || !CanAutoSize())
+                return false;
+            WorksheetDrawing drawing = WorksheetDrawing ?? Root.WorksheetDrawing;
+            Workbook workbook = AssociatedWorkbook;
+            GrapeCity.Drawing.IDrawingContext context = workbook?._workbookSet._factory.CreateDrawingContext(workbook, null, true);
+            if (context == null)
+                return false;
+            var bodyProperties = _txBody.BodyProperties;
+            bool width = autoWidth ?? !bodyProperties.WrapText;
+            AutoSizeText(context, width, Size, out _, true, drawing, bodyProperties.WrapText);
+            return true;
+        }
+
+        /// <summary>
+        /// Which sides grow to the text: far-east rotated text runs down the shape, so the width
+        /// flag passes to the height and the width always grows; other text grows downwards. A
+        /// shape without text grows neither way.
+        /// </summary>
+        internal virtual void GetAutoSizeDirection(Workbook workbook, GrapeCity.Drawing.IDrawingContext context, TextOrientation textOrientation, ref bool autoWidth, out bool autoHeight)
+        {
+            if (_txBody == null)
+            {
+                autoWidth = false;
+                autoHeight = false;
+            }
+            else if (textOrientation == TextOrientation.HorizontalRotatedFarEast)
+            {
+                autoHeight = autoWidth;
+                autoWidth = true;
+            }
+            else
+            {
+                autoHeight = true;
+            }
+        }
+
+        /// <summary>
+        /// Measures the text body in the arrange rectangle (a negative width or height: that side
+        /// has no limit) and returns the size it needs, its insets included, at the origin.
+        /// </summary>
+        private protected virtual GrapeCity.Drawing.Rectangle MeasureText(Workbook workbook, GrapeCity.Drawing.IDrawingContext context, string text, GrapeCity.Drawing.Rectangle arrangeRect, GrapeCity.Drawing.IVisualShape visualShape, GrapeCity.Drawing.TextFormat textFormat)
+        {
+            GrapeCity.Drawing.Size size = context.MeasureText(_txBody, textFormat, new GrapeCity.Drawing.Size(arrangeRect.Width, arrangeRect.Height));
+            return new GrapeCity.Drawing.Rectangle(0, 0, size.Width, size.Height);
+        }
+
+        /// <summary>Measures the text with a measuring context of the workbook (see the other form).</summary>
+        internal void AutoSizeText(bool autoWidth, GrapeCity.Drawing.Size maxSize, out GrapeCity.Drawing.Size size, bool apply, WorksheetDrawing drawing, bool wrapText = false)
+        {
+            Workbook workbook = drawing?.Worksheet?._workbook ?? AssociatedWorkbook;
+            GrapeCity.Drawing.IDrawingContext context = workbook?._workbookSet._factory.CreateDrawingContext(workbook, null, true);
+            if (context == null)
+            {
+                size = maxSize;
+                return;
+            }
+            AutoSizeText(context, autoWidth, maxSize, out size, apply, drawing, wrapText);
+        }
+
+        /// <summary>
+        /// Measures the shape's text within <paramref name="maxSize"/> (a negative side: no limit;
+        /// its absolute value is the size to start from): the text wraps at the width only when
+        /// <paramref name="wrapText"/> is set. The sides that grow (GetAutoSizeDirection) take the
+        /// measured size, the others keep the given one. With <paramref name="apply"/> the shape
+        /// takes the size.
+        /// </summary>
+        internal void AutoSizeText(GrapeCity.Drawing.IDrawingContext context, bool autoWidth, GrapeCity.Drawing.Size maxSize, out GrapeCity.Drawing.Size size, bool apply, WorksheetDrawing drawing, bool wrapText = false)
+        {
+            Workbook workbook = drawing?.Worksheet?._workbook ?? AssociatedWorkbook;
+            double width = System.Math.Abs(maxSize.Width), height = System.Math.Abs(maxSize.Height);
+            size = new GrapeCity.Drawing.Size(width, height);
+            if (_txBody == null)
+                return;
+            GetAutoSizeDirection(workbook, context, _txBody.BodyProperties.VerticalText, ref autoWidth, out bool autoHeight);
+            var arrangeRect = new GrapeCity.Drawing.Rectangle(0, 0, wrapText && maxSize.Width > 0 ? width : -width, -height);
+            GrapeCity.Drawing.Rectangle measured = MeasureText(workbook, context, _txBody.Text, arrangeRect, null, ShapeProperties.GetDefaultFont(workbook, _shapeProperties));
+            if (autoWidth)
+                size.Width = measured.Width;
+            if (autoHeight)
+                size.Height = measured.Height;
+            if (apply)
+            {
+                Width = size.Width;
+                Height = size.Height;
+            }
+        }
+
+        /// <summary>The size the shape needs for its text within <paramref name="initialSize"/>; chart parts lay out their own.</summary>
+        internal virtual GrapeCity.Drawing.Size GetAutoSize(GrapeCity.Drawing.IDrawingContext context, WorksheetDrawing drawing, GrapeCity.Drawing.Size initialSize)
+        {
+            bool wrapText = _txBody != null && _txBody.BodyProperties.WrapText;
+            AutoSizeText(context, true, initialSize, out GrapeCity.Drawing.Size size, false, drawing, wrapText);
+            return size;
+        }
+
         /// <summary>
         /// Gets or sets whether the user may edit the shape's text (null: the kind decides); the
         /// shape properties hold it, so it is set on properties of this shape's own.
@@ -792,6 +976,26 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>
+        /// The shape's rectangle within the parent rectangle, the bounds left as they are: relative
+        /// bounds applied to it, absolute ones as they stand.
+        /// </summary>
+        internal GrapeCity.Drawing.Rectangle FromRelativeToAbsoluteRect(GrapeCity.Drawing.Rectangle parentRect)
+        {
+            return IsAbsoluteSize ? BoundsCore : parentRect.ApplyRelative(BoundsCore);
+        }
+
+        /// <summary>
+        /// The shape's rectangle in the coordinates of its nearest ancestor with absolute bounds (a
+        /// chart part's place in the chart): relative bounds applied up the parents.
+        /// </summary>
+        internal virtual GrapeCity.Drawing.Rectangle GetAbsoluteRect()
+        {
+            if (IsAbsoluteSize || !(_parent is Shape parent))
+                return BoundsCore;
+            return FromRelativeToAbsoluteRect(parent.GetAbsoluteRect());
+        }
+
+        /// <summary>
         /// The rectangle that holds <paramref name="rect"/> turned by <paramref name="rotation"/>
         /// degrees about its centre.
         /// </summary>
@@ -851,6 +1055,80 @@ namespace GrapeCity.Spreadsheet.Drawing
                 else
                     _locks &= ~DrawingObjectLocks.Aspect;
             }
+        }
+
+        /// <summary>Gets or sets whether the shape's text is locked while the sheet is protected.</summary>
+        public override bool LockedText
+        {
+            get { return _locksText; }
+            set { _locksText = value; }
+        }
+
+        /// <summary>Gets the shape's hyperlink as the API shows it (as the sheet's hyperlinks give it), or null without one.</summary>
+        IHyperlink IShape.Hyperlink
+        {
+            get { return GetHyperlink() == null ? null : new GrapeCity.Spreadsheet.API.HyperlinkImpl(WorksheetDrawing?.Worksheet, this); }
+        }
+
+        /// <summary>Gets the form control the shape is: none for a shape that is no control.</summary>
+        FormControl IShape.FormControlType
+        {
+            get { return FormControl.Unknown; }
+        }
+
+        /// <summary>
+        /// Detaches the connectors attached to the shape or to the shapes inside it (the shape
+        /// leaves the drawing for good).
+        /// </summary>
+        internal void RemoveConnectors()
+        {
+            for (int i = _connectors._size - 1; i >= 0; i--)
+            {
+                ConnectionShape connector = _connectors._innerArray[i];
+                if (connector._beginConnectionPoint._shape == this)
+                    connector.BeginDisconnect();
+                if (connector._endConnectionPoint._shape == this)
+                    connector.EndDisconnect();
+            }
+            for (int i = 0, n = _childShapes._size; i < n; i++)
+                _childShapes._innerArray[i].RemoveConnectors();
+        }
+
+        /// <summary>
+        /// Drops the cached values of the shape's guides and path coordinates (its geometry was
+        /// rebuilt); with <paramref name="includeChildren"/> those of the shapes inside it too.
+        /// </summary>
+        internal void ResetEvaluationCache(bool includeChildren)
+        {
+            if (_shapeProperties != null)
+            {
+                var guides = _shapeProperties._shapeGuideStorage._shapeGuides;
+                for (int i = 0; i < guides._size; i++)
+                    guides._innerArray[i].ResetCache();
+                for (int i = 0; i < _shapeProperties._paths._size; i++)
+                    _shapeProperties._paths._innerArray[i].ResetCache();
+            }
+            if (includeChildren)
+            {
+                for (int i = 0, n = _childShapes._size; i < n; i++)
+                    _childShapes._innerArray[i].ResetEvaluationCache(true);
+            }
+        }
+
+        /// <summary>Sets the rotation in degrees on properties of the shape's own (a connector turns with its ends).</summary>
+        internal void SetRotation(double angle)
+        {
+            ModifiableShapeProperties._transform2D.Rotation = angle;
+        }
+
+        /// <summary>Gets or sets whether the user is editing the shape's formula (the text link) in the UI.</summary>
+        internal bool IsEditingFormula { get; set; }
+
+        /// <summary>Draws the shape again from scratch: its kept visual and painting rectangle go (a picture effect changed).</summary>
+        internal void ForceInvalidatePainting()
+        {
+            ResetDrawingCache();
+            NotifyUI(false, true, true);
         }
 
         /// <summary>Gets whether the shape can hold text; groups, connectors and frames say no.</summary>

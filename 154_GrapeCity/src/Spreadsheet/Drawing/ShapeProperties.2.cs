@@ -206,7 +206,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 
             spPr._bwMode = _bwMode;
 
-            spPr._effects = TextFormat.m_b(_effects, false);
+            spPr._effects = TextFormat.CloneEffects(_effects, false);
 
             if (_lineProperties != null)
             {
@@ -281,11 +281,11 @@ namespace GrapeCity.Spreadsheet.Drawing
 				ThemeFonts font = _shapeStyle._fontRef._idx == ThemeFont.Major ? theme.FontScheme.Major : theme.FontScheme.Minor;
 				// The font is looked up by the format's _k culture first, then by its _l culture,
 				// and last by the current UI culture.
-				CultureInfo culture = format != null && !string.IsNullOrEmpty(format._k) ? CultureInfo.GetCultureInfo(format._k) : null;
+				CultureInfo culture = format != null && !string.IsNullOrEmpty(format._locale) ? CultureInfo.GetCultureInfo(format._locale) : null;
 				TextFont tf;
 				if (!(culture != null && font.m_b(culture, format, out tf)))
 				{
-					culture = format != null && !string.IsNullOrEmpty(format._l) ? CultureInfo.GetCultureInfo(format._l) : null;
+					culture = format != null && !string.IsNullOrEmpty(format._altLocale) ? CultureInfo.GetCultureInfo(format._altLocale) : null;
 					if (!(culture != null && font.m_b(culture, format, out tf)))
 						font.m_b(CultureInfo.CurrentUICulture, format, out tf);
 				}
@@ -297,7 +297,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 					format.Effects._innerArray = null;
 				}
 
-				format.m_c(tf);
+				format.FontName = tf.TypefaceName;
 
 				// The style's font colour is used only when the format has no fill of its own and
 				// the colour is not the default.
@@ -334,7 +334,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			if (spPr != null)
 				spPr.GetTextFormatForShape(book, ref format);
 			// With no properties, or no theme font, the workbook default from m_r is used.
-			return format ?? TextFormat.m_r(book);
+			return format ?? TextFormat.CreateDefaultFont(book);
 		}
 
 		internal bool IsRefFillVisible(Theme theme)
@@ -993,7 +993,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 					fill.WriteXml(writer, packagePart, context, hiddenSupported, ref rImageId, "a", false);
 				}
 
-					if (_lineProperties != null && !_lineProperties.m_f())
+					if (_lineProperties != null && !_lineProperties.IsEmpty())
 					{
 						_lineProperties.Export(writer, packagePart, context, hiddenSupported, ref rImageId, "a", "ln", false
 						, null);
@@ -2198,7 +2198,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 					if (replace || r._lineProperties == null)
 						r._lineProperties = aboveSpPr._lineProperties;
 					else
-						r._lineProperties = r._lineProperties.m_g(aboveSpPr._lineProperties);
+						r._lineProperties = aboveSpPr._lineProperties.Merge(r._lineProperties);
 				}
 				// A non-null upper effect list replaces the lower one completely, even when it is
 				// empty.
