@@ -127,7 +127,7 @@ namespace GrapeCity.Spreadsheet
 													// that was not calculated, outside injection
 													// processing, and only when the cell is not itself
 													// part of a data table.
-													if ((formulaDatas[formulaIndex]._flags & FormulaData.FormulaDataFlags.Calculated) == 0 && dependentCellsData.InjectionMode == InjectionProcessingScope.None &&
+													if ((formulaDatas[formulaIndex]._flags & FormulaData.FormulaDataFlags.Calculated) == 0 && dependentCellsData.InjectionMode == InjectionMode.None &&
 													    worksheet.IsTableFormulaAvailable() && (formulaDatas[formulaIndex]._flags & FormulaData.FormulaDataFlags.Table) == 0 )
 													{
 														SetDirtyDataTableCells(worksheet, r, colIdx, ref dependentCellsData, movingUntouched);
@@ -145,7 +145,7 @@ namespace GrapeCity.Spreadsheet
 													goto case ValueType.SpilledArrayError;
 											}
 										}
-										else if (movingUntouched && dependentCellsData.InjectionMode == InjectionProcessingScope.None && (formulaDatas[formulaIndex]._flags & FormulaData.FormulaDataFlags.Table) != 0)
+										else if (movingUntouched && dependentCellsData.InjectionMode == InjectionMode.None && (formulaDatas[formulaIndex]._flags & FormulaData.FormulaDataFlags.Table) != 0)
 										{
 											// Moving into an untouched area, a data table cell
 											// dirties the table's result area. That area starts
@@ -202,7 +202,7 @@ namespace GrapeCity.Spreadsheet
 							if (movingToUntouched)
 								formulaDatas[i]._flags = flags1 | FormulaData.FormulaDataFlags.UndefinedValue;
 
-							if (dependentCellsData.InjectionMode == InjectionProcessingScope.None && worksheet.IsTableFormulaAvailable())
+							if (dependentCellsData.InjectionMode == InjectionMode.None && worksheet.IsTableFormulaAvailable())
 							{
 								var exprRangeIndex = formulaDatas[formulaIndex]._exprRangeIndex;
 								ref var expressionRange = ref workbookSet._calcEngine._expressionRanges[exprRangeIndex];
@@ -216,7 +216,7 @@ namespace GrapeCity.Spreadsheet
 					if (movingToUntouched)
 						formulaDatas[formulaIndex]._flags = flags | FormulaData.FormulaDataFlags.UndefinedValue;
 
-					if (dependentCellsData.InjectionMode == InjectionProcessingScope.None && worksheet.IsTableFormulaAvailable())
+					if (dependentCellsData.InjectionMode == InjectionMode.None && worksheet.IsTableFormulaAvailable())
 					{
 						var exprRangeIndex = formulaDatas[formulaIndex]._exprRangeIndex;
 						// Index 0 means the cell has no expression range, so the data table lookup

@@ -978,6 +978,81 @@ namespace GrapeCity.Spreadsheet
 		internal bool IsEmptyOrSpilledArray(int row) => IsEmptyOrSpilledArray(row, row);
 
 		/// <summary>
+		/// True when every row from row to row2 is empty or holds a spill cell of exprRangeIndex
+		/// (a spill of that formula may take the rows again). firstColumn, the anchor's column
+		/// below the anchor, is not read: no caller shows what it changes.
+		/// </summary>
+		internal bool IsEmptyOrSameSpilledArray(int row, int row2, bool firstColumn, int exprRangeIndex)
+		{
+			var values = _dataBlock.Values;
+			for (int rawIndex = GetDataEntryRawIndex(row); rawIndex < values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+			{
+				ref var entry = ref values[rawIndex];
+				if (entry.RowIndex > row2)
+					break;
+				if (entry.DataType == DataType.Empty || entry.BottomRow <= row)
+					continue;
+				if (entry.DataType != DataType.Formula)
+					return false;
+				for (int r = Math.Max(row, entry.RowIndex), end = Math.Min(row2, entry.EndRowIndex); r <= end; r++)
+				{
+					ref FormulaData formulaData = ref _formulaDataHeap.Values[entry.ArrayIndex + r - entry.RowIndex];
+					if (!formulaData.IsSpilledCell || formulaData._exprRangeIndex != exprRangeIndex)
+						return false;
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// The row of the formula a spill cell at row takes its value from: spill cells of the same
+		/// expression range are walked up to the anchor, or to the first spill row of this column
+		/// when the anchor stands in a column to the left. Other rows are returned as they are.
+		/// </summary>
+		internal int GetActualFormulaRowIndex(int row)
+		{
+			DataEntry entry = _dataBlock.Values[GetDataEntryRawIndex(row)];
+			if (entry.DataType != DataType.Formula || !entry.Contains(row))
+				return row;
+
+			FormulaData[] formulaDatas = _formulaDataHeap.Values;
+			int index = entry.ArrayIndex + row - entry.RowIndex;
+			int exprRangeIndex = formulaDatas[index]._exprRangeIndex;
+			while (row > entry.RowIndex && formulaDatas[index].IsSpilledCell && formulaDatas[index - 1]._exprRangeIndex == exprRangeIndex)
+			{
+				index--;
+				row--;
+			}
+			return row;
+		}
+
+		/// <summary>
+		/// True when every row from row to row2 holds a formula (not a spill cell) equal to
+		/// expression.
+		/// </summary>
+		internal bool IsSameExpression(int row, int row2, Expression expression)
+		{
+			Expression checkedExpression = null;
+			for (int r = row; r <= row2; r++)
+			{
+				DataEntry entry = _dataBlock.Values[GetDataEntryRawIndex(r)];
+				if (entry.DataType != DataType.Formula || !entry.Contains(r))
+					return false;
+				Expression cellExpression = entry.GetExpression(this, r);
+				if (cellExpression == null)
+					return false;
+				// Rows of one expression range share the expression object: it is compared once.
+				if (!ReferenceEquals(cellExpression, checkedExpression))
+				{
+					if (!cellExpression.Equals(expression))
+						return false;
+					checkedExpression = cellExpression;
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
 		/// True when every formula from startRow to endRow is calculated; other cells count as
 		/// calculated.
 		/// </summary>
@@ -1257,6 +1332,25 @@ namespace GrapeCity.Spreadsheet
 		internal void GetValue(GrapeCity.Spreadsheet.CalcEngine.SpreadEvaluationContext context, int row, ref CellValue result)
 		{
 			_dataBlock.Values[GetDataEntryRawIndex(row)].GetValue(context, this, row, ref result);
+		}
+
+		/// <summary>
+		/// Reads rows row..row2 into values[0..]. Empty cells read as zero, as a spill shows them,
+		/// unless keepEmptyValue keeps them empty.
+		/// </summary>
+		internal void GetSpilledValueRange(GrapeCity.Spreadsheet.CalcEngine.SpreadEvaluationContext context, int row, int row2, CellValue[] values, bool keepEmptyValue = false)
+		{
+			for (int index = 0; row <= row2; row++, index++)
+			{
+				GetValue(context, row, ref values[index]);
+				if (!keepEmptyValue && values[index]._valueType == ValueType.Empty)
+					values[index].SetZero();
+			}
+		}
+
+		internal DataType GetRepresentedDataType(int row)
+		{
+			return _dataBlock.Values[GetDataEntryRawIndex(row)].GetRepresentedDataType(this, row);
 		}
 
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]

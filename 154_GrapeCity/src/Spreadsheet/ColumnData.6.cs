@@ -95,6 +95,175 @@ namespace GrapeCity.Spreadsheet
             }
 
             /// <summary>
+            /// Clears the cells of this entry in rows [row, row + length). A spilled-array anchor
+            /// takes the spill cells below it in this entry along, as ClearFormulaOnly does. With
+            /// removeComplete what the cells hold outside their heap slot (strings, formulas) is
+            /// released first; the cells then leave the heap of this entry's storage type, and the
+            /// entry is shortened, split or removed (Clear&lt;T&gt;), with entryRawIndex on the entry
+            /// the caller treats as current. resolved is set once a cell was cleared. Returns false
+            /// when the range ends before this entry, which ends the caller's walk. Every caller
+            /// passes false for notUsed; what true would ask is not shown, so it is not read.
+            /// </summary>
+            internal bool Clear(ColumnData columnData, int row, int length, ref int entryRawIndex, bool removeComplete, bool notUsed, ref bool resolved)
+            {
+                int endRow = row + length;
+                if (endRow <= this.RowIndex)
+                    return false;
+
+                int start = Math.Max(row, this.RowIndex);
+                int count = Math.Min(endRow, this.BottomRow) - start;
+                // The range lies past this entry (or the entry is the leading empty one): the walk
+                // goes on with the next entry.
+                if (count <= 0 || this.DataType == DataType.Empty)
+                    return true;
+
+                int offset = start - this.RowIndex;
+                if (this.DataType == DataType.Formula)
+                {
+                    var formulaDatas = columnData._formulaDataHeap.Values;
+                    for (int i = offset, ii = offset + count; i < ii; i++)
+                    {
+                        ref FormulaData formulaData = ref formulaDatas[this.ArrayIndex + i];
+                        if (formulaData.IsActualFormula() && formulaData._valueType == FormulaData.ValueType.SpilledArray && formulaData.ArrayReference != null)
+                        {
+                            int spilledEnd = Math.Min(i + formulaData.ArrayReference.RowCount, this.Length);
+                            if (spilledEnd - offset > count)
+                                count = spilledEnd - offset;
+                        }
+                    }
+                }
+
+                if (removeComplete)
+                    ClearReferences(columnData, start, count, true);
+
+                switch (StorageDataTypes[(int)this.DataType])
+                {
+                    case DataType.Object:
+                        Clear(columnData, ref columnData._objectHeap, offset, count, ref entryRawIndex);
+                        break;
+                    case DataType.Byte:
+                        Clear(columnData, ref columnData._byteHeap, offset, count, ref entryRawIndex);
+                        break;
+                    case DataType.Int16:
+                        Clear(columnData, ref columnData._shortHeap, offset, count, ref entryRawIndex);
+                        break;
+                    case DataType.Int32:
+                        Clear(columnData, ref columnData._intHeap, offset, count, ref entryRawIndex);
+                        break;
+                    case DataType.Double:
+                        Clear(columnData, ref columnData._doubleHeap, offset, count, ref entryRawIndex);
+                        break;
+                    case DataType.Decimal:
+                        Clear(columnData, ref columnData._decimalHeap, offset, count, ref entryRawIndex);
+                        break;
+                    case DataType.Formula:
+                        Clear(columnData, ref columnData._formulaDataHeap, offset, count, ref entryRawIndex);
+                        break;
+                }
+
+                resolved = true;
+                return true;
+            }
+
+            /// <summary>
+            /// Releases what the cells of rows [row, row + length) of this entry hold outside their
+            /// heap slot, before they are overwritten or cleared: the shared string or rich text
+            /// reference of a string cell (as ColumnData.Dispose does), and the formula of a formula
+            /// cell (its spill and its row of the expression range). With resetOldValues the formula
+            /// and object slots are emptied too, so they hold no references.
+            /// </summary>
+            internal void ClearReferences(ColumnData columnData, int row, int length, bool resetOldValues)
+            {
+                int index = this.ArrayIndex + row - this.RowIndex;
+                int end = index + length;
+                switch (this.DataType)
+                {
+                    case DataType.String:
+                        {
+                            int[] stringIds = columnData._intHeap.Values;
+                            SharedStringTable sharedStrings = columnData._worksheet._workbook._sharedStrings;
+                            for (; index < end; index++)
+                            {
+                                // Negative ids are the complement of a rich text id.
+                                if (stringIds[index] >= 0)
+                                    sharedStrings._stringStorage.Remove(stringIds[index]);
+                                else
+                                    sharedStrings._richTextStorage.Remove(~stringIds[index]);
+                            }
+                            break;
+                        }
+                    case DataType.Formula:
+                        {
+                            var workbookSet = columnData._worksheet._workbookSet;
+                            for (; index < end; index++, row++)
+                            {
+                                ref FormulaData formulaData = ref columnData._formulaDataHeap.Values[index];
+                                if (formulaData.IsActualFormula())
+                                {
+                                    // The spill goes while the expression range still names the
+                                    // anchor's column; then the row leaves the range.
+                                    formulaData.DisposeExpression(workbookSet, row);
+                                    formulaData.ClearExpressionOnly(workbookSet, row);
+                                }
+                                if (resetOldValues)
+                                    formulaData = default(FormulaData);
+                            }
+                            break;
+                        }
+                    case DataType.Object:
+                        if (resetOldValues)
+                            Array.Clear(columnData._objectHeap.Values, index, length);
+                        break;
+                }
+            }
+
+            /// <summary>
+            /// Clears the first run of spill cells of exprRangeIndex that this entry holds in rows
+            /// [row, row + length); isDynamicArrayOverflowCell tells whether one was cleared. The
+            /// entry is reshaped by the clear, so rawIndex is then set to the complement of the raw
+            /// index of the entry to go on with. Returns false when the range ends before this
+            /// entry or nothing of it is left to scan.
+            /// </summary>
+            internal bool ClearSpilledArrayValues(ColumnData columnData, int row, int length, int exprRangeIndex, ref int rawIndex, out bool isDynamicArrayOverflowCell)
+            {
+                isDynamicArrayOverflowCell = false;
+                int endRow = row + length;
+                if (endRow <= this.RowIndex)
+                    return false;
+
+                int first = Math.Max(row, this.RowIndex);
+                int end = Math.Min(endRow, this.BottomRow);
+                var formulaDatas = columnData._formulaDataHeap.Values;
+                while (first < end && !IsSpilledCellOf(ref formulaDatas[this.ArrayIndex + first - this.RowIndex], exprRangeIndex))
+                    first++;
+                if (first >= end)
+                    return true;
+
+                int last = first + 1;
+                while (last < end && IsSpilledCellOf(ref formulaDatas[this.ArrayIndex + last - this.RowIndex], exprRangeIndex))
+                    last++;
+
+                isDynamicArrayOverflowCell = true;
+                Clear(columnData, ref columnData._formulaDataHeap, first - this.RowIndex, last - first, ref rawIndex);
+                if (last >= endRow)
+                    return false;
+
+                var dataBlock = columnData._dataBlock;
+                int next = columnData.GetDataEntryRawIndex(last);
+                if (dataBlock.Values[next].BottomRow <= last)
+                    next = dataBlock.GetNextRawIndex(next);
+                if (next >= dataBlock.Values.Length)
+                    return false;
+                rawIndex = ~next;
+                return true;
+            }
+
+            private static bool IsSpilledCellOf(ref FormulaData formulaData, int exprRangeIndex)
+            {
+                return formulaData.IsSpilledCell && formulaData._exprRangeIndex == exprRangeIndex;
+            }
+
+            /// <summary>
             /// Removes `length` cells at `offset` from this entry's heap range and keeps the entry
             /// list consistent. A clear at the head shrinks the entry from the front or removes it.
             /// A clear at the tail shortens it. A clear in the middle splits it into two entries.

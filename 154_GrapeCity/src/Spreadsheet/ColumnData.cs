@@ -491,6 +491,96 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>
+        /// Clears every spill that has a spilled cell (not its anchor) in rows row..row2 of this
+        /// column: the anchor's spill is removed and the anchor is reset, so it spills again (or
+        /// reports the spill error) when it is calculated. Returns whether a spill was cleared, in
+        /// which case raw indexes of this column may have changed. With collectColumnData columns
+        /// the spill leaves empty go back to the pool; this column too, and the walk then stops.
+        /// </summary>
+        internal bool ClearIntersectedSpilledRange(int row, int row2, bool collectColumnData = false)
+        {
+            bool cleared = false;
+            int rawIndex = GetDataEntryRawIndex(row);
+            while (rawIndex < _dataBlock.Values.Length)
+            {
+                DataEntry entry = _dataBlock.Values[rawIndex];
+                if (entry.RowIndex > row2)
+                    break;
+
+                if (entry.DataType == DataType.Formula)
+                {
+                    int r = Math.Max(row, entry.RowIndex);
+                    for (; r < entry.BottomRow && r <= row2; r++)
+                    {
+                        ref FormulaData cell = ref _formulaDataHeap.Values[entry.ArrayIndex + r - entry.RowIndex];
+                        if (cell.IsSpilledCell && ClearSpillOfCell(r, ref cell, false, collectColumnData))
+                            break;
+                    }
+
+                    if (r < entry.BottomRow && r <= row2)
+                    {
+                        // The block changed: the walk goes on from the row after the cleared cell.
+                        cleared = true;
+                        if (_worksheet == null || r == row2)
+                            break;
+                        row = r + 1;
+                        rawIndex = GetDataEntryRawIndex(row);
+                        continue;
+                    }
+                }
+
+                rawIndex = _dataBlock.GetNextRawIndex(rawIndex);
+            }
+
+            return cleared;
+        }
+
+        /// <summary>
+        /// Clears the spill that crosses row from above in this formula entry: the cell at row is
+        /// a spilled cell whose anchor lies on an earlier row. rawIndex is looked up again when it
+        /// was cleared.
+        /// </summary>
+        internal bool ClearIntersectedSpilledRange(int row, ref int rawIndex, ref DataEntry entry)
+        {
+            ref FormulaData cell = ref _formulaDataHeap.Values[entry.ArrayIndex + row - entry.RowIndex];
+            if (!cell.IsSpilledCell || !ClearSpillOfCell(row, ref cell, true, false))
+                return false;
+            rawIndex = GetDataEntryRawIndex(row);
+            return true;
+        }
+
+        /// <summary>
+        /// Finds the anchor of the spilled cell at row of this column (the actual formula of the
+        /// same expression range whose spill covers the cell) and clears its spill. With
+        /// fromAboveOnly an anchor on the same row is left alone.
+        /// </summary>
+        private bool ClearSpillOfCell(int row, ref FormulaData cell, bool fromAboveOnly, bool collectColumnData)
+        {
+            int exprRangeIndex = cell._exprRangeIndex;
+            ref ExpressionRange exprRange = ref _worksheet._workbookSet._calcEngine._expressionRanges[exprRangeIndex];
+            ColumnData anchorColumnData = exprRange.Container?.ColumnData;
+            if (anchorColumnData == null || anchorColumnData._worksheet != _worksheet || anchorColumnData.ColumnIndex > ColumnIndex)
+                return false;
+
+            for (int anchorRow = Math.Min(row, exprRange._endRow); anchorRow >= exprRange._startRow; anchorRow--)
+            {
+                ref FormulaData anchor = ref anchorColumnData.TryGetFormulaDataRef(anchorRow, out bool found);
+                if (found && anchor.IsActualFormula() && anchor._exprRangeIndex == exprRangeIndex
+                    && anchor._valueType == FormulaData.ValueType.SpilledArray && anchor.ArrayReference != null
+                    && anchorRow + anchor.ArrayReference.RowDelta >= row
+                    && anchorColumnData.ColumnIndex + anchor.ArrayReference.ColumnDelta >= ColumnIndex)
+                {
+                    if (fromAboveOnly && anchorRow == row)
+                        return false;
+                    anchorColumnData.ClearSpilledRange(anchorRow, ref anchor, true, collectColumnData);
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
+        /// <summary>
         /// Returns how many rows the formula's spill occupies, so the caller can skip them. It
         /// returns 1 for a non-spilled formula or a one-by-one spill.
         /// </summary>

@@ -189,7 +189,7 @@ namespace GrapeCity.Spreadsheet
 				case BaseFormatConditionType.Databar:
 					return new DatabarCfRule(true);
 				case BaseFormatConditionType.IconSet:
-					return new IconSetCfRule(IconSetType.Arrows3);
+					return new IconSetCfRule(IconSetType.ThreeArrows);
 				default:
 					return new ClassicCfRule(ruleType, true);
 			}

@@ -332,6 +332,18 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>
+        /// Makes the cell a spill cell of exprRangeIndex whose value is not set yet (the spill
+        /// writes it with SetSpilledValue); only the data table settings of the flags are kept.
+        /// </summary>
+        internal void PrepareSpilledArray(int exprRangeIndex)
+        {
+            ClearReferences();
+            _valueType = ValueType.Null;
+            _exprRangeIndex = exprRangeIndex;
+            _flags = (_flags & FormulaDataFlags.CALCULATION_SETTINGS) | FormulaDataFlags.SpilledArray | FormulaDataFlags.UndefinedValue;
+        }
+
+        /// <summary>
         /// Forgets the evaluated value: the cell reads as Null until it is calculated again.
         /// </summary>
         internal void ResetEvaluatedValue(FormulaDataFlags flags)
@@ -365,6 +377,15 @@ namespace GrapeCity.Spreadsheet
             row = range._startRow;
             column = range.Container.ColumnData.ColumnIndex;
             return range.Expression;
+        }
+
+        /// <summary>
+        /// Takes the cell's row out of its expression range, so the formula is no longer
+        /// calculated; the evaluated value stays in the cell (ClearFormulaOnly copies it out next).
+        /// </summary>
+        internal void ClearExpressionOnly(WorkbookSet workbookSet, int rowIndex)
+        {
+            workbookSet._calcEngine.ClearAndKeepPrecedents(_exprRangeIndex, rowIndex, rowIndex);
         }
 
         /// <summary>

@@ -277,6 +277,7 @@ namespace GrapeCity.Spreadsheet
     }
     public enum IconSetType : byte
     {
+        NoIcons = 0,
         ThreeArrows = 1,
         ThreeArrowsGray = 2,
         ThreeFlags = 3,

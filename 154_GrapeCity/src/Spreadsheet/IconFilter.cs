@@ -51,7 +51,7 @@ namespace GrapeCity.Spreadsheet
             }
             else
             {
-                if (_icon._iconSet == IconSetType.NoCellIcon)
+                if (_icon._iconSet == IconSetType.NoIcons)
                 {
                     filterOutList.Clear(row, row2);
                 }
@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet
             }
             else
             {
-                type = IconSetType.NoCellIcon;
+                type = IconSetType.NoIcons;
             }
 
             _icon = new CfIcon(type, record.ReadInt32());
@@ -106,7 +106,7 @@ namespace GrapeCity.Spreadsheet
             else
             {
                 writer.WriteStartElement("iconFilter");
-                if (_icon._iconSet == Spreadsheet.IconSetType.NoCellIcon)
+                if (_icon._iconSet == Spreadsheet.IconSetType.NoIcons)
                 {
                     writer.WriteAttributeString("iconSet", OpenXmlHelper.IconSetTypeTexts[1]);
                 }

@@ -311,13 +311,13 @@ namespace GrapeCity.Spreadsheet
 			switch (_s)
 			{
 				case GrapeCity.Spreadsheet.WorksheetSubType.ColumnHeader:
-					return StructuredItemSpecifiers.ts_h;
+					return StructuredItemSpecifiers.Headers;
 				case GrapeCity.Spreadsheet.WorksheetSubType.ColumnFooter:
-					return StructuredItemSpecifiers.ts_f;
+					return StructuredItemSpecifiers.Totals;
 				case GrapeCity.Spreadsheet.WorksheetSubType.RowHeader:
-					return StructuredItemSpecifiers.ts_l;
+					return StructuredItemSpecifiers.RowHeaders;
 				default:
-					return StructuredItemSpecifiers.ts_d;
+					return StructuredItemSpecifiers.Data;
 			}
 		}
 

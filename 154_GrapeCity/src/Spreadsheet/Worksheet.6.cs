@@ -289,7 +289,7 @@ namespace GrapeCity.Spreadsheet
                 return ActionResult<object>.Failed;
 
             WorkbookSet ws = this._workbookSet;
-            ActionData actionData = ws._commandManager.CreateActionData(this, row, -1, row + count - 1, -1, Actions.Worksheet, (int)WorksheetAction.RowInserting|(int)ActionId.Code);
+            ActionData actionData = ws._commandManager.CreateActionData(this, row, -1, row + count - 1, -1, Actions.Worksheet, ActionData.WORKSHEET_ACTION_INSERT_ROW);
             if (this._actionManager.ShouldStopProcessing(ref actionData))
                 return actionData.Result;
 
@@ -313,7 +313,7 @@ namespace GrapeCity.Spreadsheet
             // With dynamic arrays, spills crossing the insert row are cleared before storage
             // shifts.
             if ((ce.CalcFeatures & CalcFeatures.DynamicArray) != 0)
-                this._dataStorage.ClearIntersectedSpilledRange(row, 0);
+                this._dataStorage.ClearIntersectedSpilledRange(row, 0, int.MaxValue);
 
             // *MUST* in UI
             if (ws._isUIManagerAttached)
@@ -490,7 +490,7 @@ namespace GrapeCity.Spreadsheet
                 return ActionResult<object>.Failed;
 
             WorkbookSet ws = this._workbookSet;
-            ActionData actionData = ws._commandManager.CreateActionData(this, -1, column, -1, column + count - 1, Actions.Worksheet, (int)WorksheetAction.ColumnInserting|(int)ActionId.Code);
+            ActionData actionData = ws._commandManager.CreateActionData(this, -1, column, -1, column + count - 1, Actions.Worksheet, ActionData.WORKSHEET_ACTION_INSERT_COLUMN);
             if (this._actionManager.ShouldStopProcessing(ref actionData))
                 return actionData.Result;
 
@@ -687,7 +687,7 @@ namespace GrapeCity.Spreadsheet
             int row2 = row + rowCount - 1;
             int column2 = column + columnCount - 1;
 
-            return IsValidToProcess((int)WorksheetAction.RangeCleaning|(int)ActionId.Code, row, column, row2, column2, options, out actionData);
+            return IsValidToProcess(ActionData.WORKSHEET_ACTION_CLEAR, row, column, row2, column2, options, out actionData);
         }
 
         /// <summary>
@@ -881,7 +881,7 @@ namespace GrapeCity.Spreadsheet
             {
                 // Without observers, action data is built directly; finalizers run only when the
                 // extra-data finalizer is set and the clear succeeded.
-                actionData = this._workbookSet._commandManager.CreateActionData(this, row, column, row + rowCount - 1, column + columnCount - 1, Actions.Worksheet, (int)WorksheetAction.RangeCleaning|(int)ActionId.Code);
+                actionData = this._workbookSet._commandManager.CreateActionData(this, row, column, row + rowCount - 1, column + columnCount - 1, Actions.Worksheet, ActionData.WORKSHEET_ACTION_CLEAR);
                 actionData._options = options;
                 actionData.Result = new ActionResult<object>(this);
 

@@ -119,7 +119,7 @@ namespace GrapeCity.Spreadsheet
 				if (_dataStorage.IsBindingData())
 				{
 					if ((options & BaseManipulationOptions.Values) != 0
-						&& actionData._actionDetails == (Actions.Worksheet | Actions.Clear))
+						&& actionData._actionDetails == ActionData.WORKSHEET_ACTION_CLEAR)
 					{
 						_dataStorage._dataManager.Clear(row, column, rowCount, columnCount, ref actionData,
 							true, true);
@@ -355,7 +355,7 @@ namespace GrapeCity.Spreadsheet
 				row2, column2,
 				toRow, toColumn,
 				false,
-				Actions.Worksheet, Actions.Worksheet | Actions.Swap);
+				Actions.Worksheet, ActionData.WORKSHEET_ACTION_SWAP);
 
 			actionData._options = (BaseManipulationOptions)options;
 
@@ -651,8 +651,8 @@ namespace GrapeCity.Spreadsheet
 							-1, actionData._column,
 							-1, actionData._column + _columnCount - 1,
 							_toRow, _toColumn, false,
-							Actions.Worksheet, Actions.Worksheet | Actions.Copy,
-							targetSheet: _targetWorksheet._columnHeader);
+							Actions.Worksheet, ActionData.WORKSHEET_ACTION_COPY,
+							targetWorksheet: _targetWorksheet._columnHeader);
 						actionData2._copyType = actionData._copyType;
 
 						if (!subSheet.IsValidMove(ref actionData2))
@@ -672,8 +672,8 @@ namespace GrapeCity.Spreadsheet
 							actionData._row, -1,
 							actionData._row + _rowCount - 1, -1,
 							_toRow, _toColumn, false,
-							Actions.Worksheet, Actions.Worksheet | Actions.Copy,
-							targetSheet: _targetWorksheet._rowHeader);
+							Actions.Worksheet, ActionData.WORKSHEET_ACTION_COPY,
+							targetWorksheet: _targetWorksheet._rowHeader);
 
 						if (!subSheet.IsValidMove(ref actionData2))
 						{
