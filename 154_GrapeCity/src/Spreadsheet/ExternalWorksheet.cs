@@ -32,6 +32,22 @@ namespace GrapeCity.Spreadsheet
         private int _worksheetIndex;
         internal bool _refreshError;
 
+        /// <summary>
+        /// A sheet of externalWorkbook as the formulas of ownerWorkbook see it. With an
+        /// associated (open) worksheet it is linked to that sheet's live storage; otherwise it
+        /// keeps its own storage for the cached values.
+        /// </summary>
+        internal ExternalWorksheet(Workbook ownerWorkbook, ExternalWorkbook externalWorkbook, int worksheetIndex, Worksheet associatedWorksheet, string name)
+            : base(name, associatedWorksheet != null)
+        {
+            _workbook = ownerWorkbook;
+            _workbookSet = ownerWorkbook?._workbookSet;
+            _externalWorkbook = externalWorkbook;
+            _worksheetIndex = worksheetIndex;
+            if (associatedWorksheet != null)
+                Link(associatedWorksheet);
+        }
+
         internal override bool IsExternalWorksheet()
         {
             return true;

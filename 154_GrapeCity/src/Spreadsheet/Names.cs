@@ -572,7 +572,7 @@ namespace GrapeCity.Spreadsheet
                         for (int i = 0, count = worksheets.Count; i < count; i++)
                         {
                             var worksheet = worksheets[i];
-                            if (worksheet.Type == SheetType.Worksheet)
+                            if (worksheet.Type == _WorksheetType.Worksheet)
                             {
                                 if (worksheet._formatConditions != null)
                                 {
@@ -619,7 +619,7 @@ namespace GrapeCity.Spreadsheet
                         for (int i = 0, count = worksheets.Count; i < count; i++)
                         {
                             var worksheet = worksheets[i];
-                            if (worksheet.Type == SheetType.Worksheet)
+                            if (worksheet.Type == _WorksheetType.Worksheet)
                             {
                                 if (worksheet._formatConditions != null)
                                 {

@@ -99,7 +99,7 @@ namespace GrapeCity.Spreadsheet
         ExternalVariable? INames.AddExternalVariable(string name, string formula)
             => _workbook._names.AddExternalVariable(name, formula);
 
-        T? INames.AddExternalVariable<T>(string name, string formula) where T : default
+        T? INames.AddExternalVariable<T>(string name, string formula) where T : class
             => _workbook._names.AddExternalVariable<T>(name, formula);
 
         bool INames.AddExternalVariable(string name, ExternalVariable externalVariable, string formula)

@@ -793,7 +793,7 @@ namespace GrapeCity.Spreadsheet
       
       public string GetText(int row, int column, object value)
       {
-        int displayNumberFormatId = this._workbook._styles.GetDisplayNumberFormatId((ISheet) this, row, column);
+        int displayNumberFormatId = this._workbook._styles.GetDisplayNumberFormatId(this, row, column);
         IFormatter formatter;
         // int.MinValue or zero selects the General formatter for the workbook culture.
         if (displayNumberFormatId == int.MinValue || displayNumberFormatId == 0)

@@ -905,7 +905,7 @@ LargeRangeImage:
       }
 
       _tagStorage = new TagStorage(this);
-      _styleStorage = factory.GetWorksheetStyleStorage(this);
+      _styleStorage = factory.GetWorksheetStyleStorage(this, int.MinValue);
       _layoutManager = factory.CreateLayoutManager(this);
       _actionManager = new ActionManager(this);
       _styles = new WorksheetStyles(this);
@@ -1022,7 +1022,7 @@ LargeRangeImage:
       {
         if (_pageSetup == null)
         {
-          _pageSetup = new GrapeCity.Spreadsheet.Printing.PageSetup(this);
+          _pageSetup = new GrapeCity.Spreadsheet.Printing.PageSetup(this, null);
         }
 
         return _pageSetup;

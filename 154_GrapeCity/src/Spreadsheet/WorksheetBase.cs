@@ -1292,7 +1292,7 @@ namespace GrapeCity.Spreadsheet
                 dependentCellsData.PushDependentRange(
                     this, cell1Row, cell1Column, cell1Row,
                     cell1Column, false,
-                    reject ? DependentRangeTypes.InjectionDirectly : DependentRangeTypes.Injection,
+                    DependentCellsData.GetDependentRangeTypes(reject ? InjectionMode.Reject : InjectionMode.Inject),
                     0);
             }
             if (cell2Row != -1)
@@ -1300,7 +1300,7 @@ namespace GrapeCity.Spreadsheet
                 dependentCellsData.PushDependentRange(
                     this, cell2Row, cell2Column, cell2Row,
                     cell2Column, false,
-                    reject ? DependentRangeTypes.InjectionDirectly : DependentRangeTypes.Injection,
+                    DependentCellsData.GetDependentRangeTypes(reject ? InjectionMode.Reject : InjectionMode.Inject),
                     0);
             }
 

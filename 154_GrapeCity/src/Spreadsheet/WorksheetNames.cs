@@ -74,7 +74,7 @@ namespace GrapeCity.Spreadsheet
         /// External variables are only supported at workbook scope; here they are never created.
         /// </summary>
         ExternalVariable? INames.AddExternalVariable(string name, string formula) => null;
-        T? INames.AddExternalVariable<T>(string name, string formula) where T : default => default;
+        T? INames.AddExternalVariable<T>(string name, string formula) where T : class => default;
         bool INames.AddExternalVariable(string name, ExternalVariable externalVariable, string formula) => false;
 
         IName? INames.Get(string name)
