@@ -22,5 +22,23 @@ namespace GrapeCity.Documents.Tests
             Assert.False(visible.Get(20));
             Assert.Equal(2, visible.ElementCount); // 1..6 joined into one run, 10..11
         }
+
+        // IntervalBitmap.Copy: a row move copies the hidden-row runs of the source rows onto the
+        // target rows; the target rows take exactly the source's state, within the bitmap too.
+        [Fact]
+        public void CopyReplacesTheTargetRowsWithTheSourceRuns()
+        {
+            var hidden = new IntervalBitmap();
+            hidden.Fill(2, 3);  // 2..4
+            hidden.Fill(9, 2);  // 9..10
+
+            IntervalBitmap.Copy(hidden, 3, hidden, 8, 4); // rows 3..6 onto 8..11
+
+            Assert.Equal(new[] { true, true, true, false, false, false }, new[] { hidden.Get(2), hidden.Get(8), hidden.Get(9), hidden.Get(10), hidden.Get(11), hidden.Get(7) });
+            Assert.True(hidden.FindNextBlock(5, out int block, out int end));
+            Assert.Equal(1, block);
+            Assert.Equal(9, end);
+            Assert.False(hidden.FindNextBlock(10, out _, out _));
+        }
     }
 }

@@ -103,6 +103,48 @@ namespace GrapeCity.Spreadsheet
 
 		public int GetQuickAccessKey(int index) => BinarySearch(index);
 
+		/// <summary>
+		/// The run holding index, or else the first run after it: its element number and its last
+		/// index. False when no run lies at or after index.
+		/// </summary>
+		internal bool FindNextBlock(int index, out int block, out int endIndex)
+		{
+			int key = BinarySearch(index);
+			block = key >= 0 ? key : ~key;
+			if (block >= _elementCount)
+			{
+				endIndex = -1;
+				return false;
+			}
+			endIndex = _endIndexes[block];
+			return true;
+		}
+
+		/// <summary>
+		/// Makes target's indexes targetIndex..targetIndex + length - 1 equal to source's from
+		/// sourceIndex (source and target may be the same bitmap).
+		/// </summary>
+		internal static void Copy(IntervalBitmap source, int sourceIndex, IntervalBitmap target, int targetIndex, int length)
+		{
+			if (length <= 0)
+				return;
+			int sourceEnd = sourceIndex + length - 1;
+			int offset = targetIndex - sourceIndex;
+			// The runs are read before the target is cleared, which matters when both are one bitmap.
+			var runs = new System.Collections.Generic.List<int>();
+			int key = source.BinarySearch(sourceIndex);
+			for (int i = key >= 0 ? key : ~key; i < source._elementCount && source._startIndexes[i] <= sourceEnd; i++)
+			{
+				int start = Math.Max(source._startIndexes[i], sourceIndex);
+				int end = Math.Min(source._endIndexes[i], sourceEnd);
+				runs.Add(start + offset);
+				runs.Add(end - start + 1);
+			}
+			target.Clear(targetIndex, length);
+			for (int i = 0; i < runs.Count; i += 2)
+				target.Fill(runs[i], runs[i + 1]);
+		}
+
 		public bool Get(int index) => BinarySearch(index) >= 0;
 
 		public void Set(int index) => Fill(index, 1);

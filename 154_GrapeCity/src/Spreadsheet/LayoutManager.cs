@@ -199,7 +199,7 @@ namespace GrapeCity.Spreadsheet
             // Indexes with no stored axis data take the default size. It is the explicit default
             // when the Size flag is set and the axis auto size otherwise. It is scaled once here
             // so the gap arithmetic below works in page units.
-            var defaultSize = (axis._defaultAxisData.Flags & AxisDataFlags.Size) != 0 ? axis._defaultAxisData.Size : axis.AutoSize;
+            double defaultSize = (axis._defaultAxisData.Flags & AxisDataFlags.Size) != 0 ? axis._defaultAxisData.Size : axis.AutoSize;
             if (scale != 1.0)
                 defaultSize = Utils.GetScaleSize(defaultSize, scale);
 

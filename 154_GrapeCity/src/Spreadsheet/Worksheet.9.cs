@@ -910,7 +910,7 @@ namespace GrapeCity.Spreadsheet
                 {
                     // Protection with no password algorithm set counts as protected without a
                     // password.
-                    if (_protection._protectionData._algorithm == PasswordAlgorithm.None)
+                    if (_protection._protectionData._algorithm == ProtectionAlgorithm.None)
                     {
                         return ProtectionMode.Protected;
                     }
@@ -1037,7 +1037,7 @@ namespace GrapeCity.Spreadsheet
         {
             // A sheet with a password needs it to match. A sheet without a password is unprotected
             // whatever password is passed.
-            if (_protection._protectionData._algorithm != PasswordAlgorithm.None)
+            if (_protection._protectionData._algorithm != ProtectionAlgorithm.None)
             {
                 if (_protection._protectionData.IsValid(password))
                     _protection.Unprotect();

@@ -147,7 +147,7 @@ partial class Worksheet
 		var isTranspose = (pasteOperation & PasteSpecialOperation.Transpose) != 0;
 		ActionCategory actionCategory = ActionCategory.General;
 		var actionData = _workbookSet._commandManager.CreateActionData(this, startRow, startColumn,
-			row + rowCount - 1, column + columnCount - 1, toRow, toColumn, isTranspose, Actions.Worksheet, (int)BuiltInAction.Copy, null, targetWorksheet);
+			row + rowCount - 1, column + columnCount - 1, toRow, toColumn, isTranspose, Actions.Worksheet, ActionData.WORKSHEET_ACTION_COPY, null, targetWorksheet);
 		actionData._copyType = copyType;
 
 		// An empty range does nothing, except between two chart sheets, which go on to the drawing
