@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.UI;
-using SpreadsheetHelper = GrapeCity.Spreadsheet.Data.Helper;
 
 namespace GrapeCity.Spreadsheet
 {
@@ -369,7 +368,7 @@ namespace GrapeCity.Spreadsheet
                             var endCol = col + arrayReference.ColumnDelta;
                             var workbookSet = ws._workbookSet;
                             workbookSet.CalculationEngine.RequestNotifyDependencySpilledArray(ws, row, col, spillEndRow, endCol, true, false, flags, heap[index]._exprRangeIndex);
-                            ws._dataStorage.ClearSpilledArray(row, col, spillEndRow, endCol, heap[index]._exprRangeIndex);
+                            ws._dataStorage.ClearSpilledArray(row, col, spillEndRow, endCol, heap[index]._exprRangeIndex, false);
                             // Clearing a spill of more than one row can change the data blocks, so
                             // the rest of the range goes through the entry looked up again for the
                             // current row, and this loop stops.

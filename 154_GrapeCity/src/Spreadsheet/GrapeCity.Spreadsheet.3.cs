@@ -1209,6 +1209,12 @@ namespace GrapeCity.Spreadsheet.CalcEngine
         /// TableCalculationFormula and TableInputValue are set.
         /// </summary>
         TableHeaders = TableCalculationFormula | TableInputValue,
+        /// <summary>
+        /// The names the calculation engine pushes changes under: a plain range change is Data, a
+        /// spill's change Data | Spilling (the kind ColumnData and DependencyTree test for).
+        /// </summary>
+        CellsInRangeChanged = Data,
+        FillChanged = Spilling,
         SelfUpdate = 1 << 29,
         Replace = 1 << 30,
         /// <summary>

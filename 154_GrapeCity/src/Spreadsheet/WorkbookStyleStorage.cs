@@ -302,8 +302,8 @@ namespace GrapeCity.Spreadsheet
                 if (builtInStyleData._builtInID == (int)BuiltInStyle.Normal && _styles.IsFlattenStyles)
                 {
                     font._attributes =
-                        FontAttributes.WidthFactorOrSize | FontAttributes.FontWeight
-                        | FontAttributes.FontCharset;
+                        FontAttributes.Size | FontAttributes.Bold
+                        | FontAttributes.CharSet;
                 }
 
                 var theme = _styles._theme;

@@ -660,7 +660,7 @@ namespace GrapeCity.Spreadsheet
 						if (maxFontID != styleData._fontID)
 						{
 							var font = fonts.Get(styleData._fontID);
-							if (font._themeFont != CalcEngine.ThemeFont.None)
+							if (font._themeFont != ThemeFont.None)
 								workbook.Theme.GetRenderFont(workbook, ref font);
 							var ff = graphics.GetWindowsFont(font, 0, true);
 							// The earlier GDI font is deleted before it is replaced, so only one

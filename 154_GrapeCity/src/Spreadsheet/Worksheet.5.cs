@@ -817,7 +817,7 @@ namespace GrapeCity.Spreadsheet
           FormatConditions formatConditions = this._formatConditions;
           if (formatConditions != null && formatConditions.IsAvailable(true))
           {
-            CfExecutedResult cfExecutedResult = formatConditions.Execute(row, column, (ExecutedConditions) null);
+            CfExecutedResult cfExecutedResult = formatConditions.Execute(row, column, null);
             // Data bars and icon sets may hide the value, in which case the display text is empty.
             if (cfExecutedResult._databarResult.Rule is DatabarCfRule rule && !rule.ShowValue)
               return "";

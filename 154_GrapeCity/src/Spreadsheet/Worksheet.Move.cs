@@ -13,14 +13,11 @@ using System.Collections;
 
 using Range = GrapeCity.Spreadsheet.API.Range;
 using System.Runtime.CompilerServices;
-using comment = GrapeCity.Spreadsheet.ThreadedComments.Comment;
 using System.IO;
 
 namespace GrapeCity.Spreadsheet
 {
-	using ColScaleStyleInfo = GrapeCity.Spreadsheet.Storages.WorksheetStyleAttributesStorage.ColumnScaleStyleInfo;
 	using DataValidationProvider = System.Collections.Generic.IEnumerator<DataValidation>;
-	using FormatConditionProvider = System.Collections.Generic.IEnumerator<FormatCondition>;
 	partial class Worksheet : WorksheetBase
 	{
 		UI.ActionCategory ClearRangeInternal(
@@ -90,7 +87,7 @@ namespace GrapeCity.Spreadsheet
 				else if ((options & BaseManipulationOptions.Formats) == BaseManipulationOptions.Formats)
 				{
 					foreach (var table in actionData.ChangingTables)
-						table.ApplyTableStyle(null);
+						table.ApplyTableStyle((string)null);
 				}
 			}
 
