@@ -661,7 +661,7 @@ internal sealed class ActionManager
                         CalculationEngine calcEngine = workbookSet2._calcEngine;
                         // Formula values are fetched for tables before the formula blocks are
                         // walked.
-                        calcEngine.StartGettingFormulaValues(forTable: true, nonRefreshableTablesOnly: true, expandPivotTable: false);
+                        calcEngine.StartGettingFormulaValues(true, true, false);
                         ColumnData columnData = columnDataJumper.Init(worksheet2, column, column2, row, row2, true, true);
                         if (columnData != null)
                         {

@@ -212,8 +212,8 @@ namespace GrapeCity.Spreadsheet
 
 		/// <summary>
 		/// Returns true when the value cannot be used for the rule: no type, missing data for its
-		/// kind, a non-number for the rank kinds, or an expression that GetDataRestriction does not
-		/// report as TriState.False.
+		/// kind, a non-number for the rank kinds, or an expression GetDataRestriction reports a
+		/// restriction for.
 		/// </summary>
 		internal bool IsInvalid(CfRule rule)
 		{
@@ -247,7 +247,7 @@ namespace GrapeCity.Spreadsheet
 			}
 			if (_expression != null)
 			{
-				return FormatConditions.GetDataRestriction(rule._conditionalObj?.GetWorksheet(), _expression, rule, side_effect: false) != TriState.False;
+				return FormatConditions.GetDataRestriction(rule._conditionalObj?.GetWorksheet(), _expression, rule, false) != DataRestrictions.None;
 			}
 			return false;
 		}

@@ -119,7 +119,7 @@ namespace GrapeCity.Spreadsheet
             var worksheet = _commentStorage._worksheet;
 
             worksheet.NotifyPaintingChange2CalcEngine(currentRow, currentColumn, currentRow, currentColumn, false);
-            worksheet.NotifyUIManager(currentRow, currentColumn, currentRow, currentColumn, UI.ActionCategory.General, isData: true);
+            worksheet.NotifyUIManager(currentRow, currentColumn, currentRow, currentColumn, UI.ActionCategory.General, appendDataChanged: true);
         }
 
         internal void FetchUserName()

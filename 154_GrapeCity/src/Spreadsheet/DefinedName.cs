@@ -677,7 +677,7 @@ namespace GrapeCity.Spreadsheet
             {
                 CalculationEngine calcEngine = workbook._workbookSet._calcEngine;
                 DeleteInternal();
-                calcEngine?.ExecutePendingFinalize(immediateCheck: true);
+                calcEngine?.ExecutePendingFinalize(true);
                 RaiseDefinedNameChanged(workbook);
             }
         }

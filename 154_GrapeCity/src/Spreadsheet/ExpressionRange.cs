@@ -498,12 +498,12 @@ internal struct ExpressionRange
                 // this range's rows.
                 if (!rangeReference.IsEmpty())
                 {
-                    worksheet._dataStorage.Clear(ref rangeReference, clearData: false, convertToDataEntry: true, clearExpressionState: true);
+                    worksheet._dataStorage.Clear(ref rangeReference, false, true, true);
                     return;
                 }
             }
 
-            column.Clear(_startRow, RowCount, clearData: false, clearExpressionState: true, setDirty: false);
+            column.Clear(_startRow, RowCount, false, true, false);
             return;
         }
 

@@ -93,7 +93,7 @@ namespace GrapeCity.Spreadsheet
                 Names names = workbook._names;
                 // The expression is interned and its reference count raised only after the name
                 // has been registered.
-                if (names.AddExternalVariable(worksheet, row, column, null, e, (string)null, UndoableFlags: false))
+                if (names.AddExternalVariable(worksheet, row, column, null, e, (string)null, false))
                 {
                     expression = worksheet._workbookSet._calcEngine.Intern(expression);
                     expression.IncreaseRefCount();

@@ -81,7 +81,7 @@ namespace GrapeCity.Spreadsheet
                         advancedOption.AllowOnlyReference = true;
                         advancedOption.AllowMultiReference = true;
                         double d = 0;
-                        AverageFunctionExpression.SumWithCount(evaluationContext, rslt, out d, out nCnt, ref advancedOption);
+                        AverageFunctionExpression.SumWithCount(evaluationContext, rslt, out d, out nCnt, ref advancedOption, false);
                         // An empty set (every cell skipped by the options, or no numbers at all)
                         // would divide by zero. The 0 is replaced by the error in the check after
                         // the switch.
@@ -101,7 +101,7 @@ namespace GrapeCity.Spreadsheet
                         advancedOption.AllowMultiReference = true;
                         // Unlike the other cases, this stores the count without passing the
                         // evaluation context.
-                        rslt.SetValue(CountFunctionExpression.Calculate(evaluationContext, rslt, in advancedOption, countBlank: true));
+                        rslt.SetValue(CountFunctionExpression.Calculate(evaluationContext, rslt, ref advancedOption, true));
                     }
                     break;
                 case GrapeCity.CalcEngine.AggregateFunction.CountA:
@@ -110,7 +110,7 @@ namespace GrapeCity.Spreadsheet
                         advancedOption.AllowMultiReference = true;
                         // CountA differs from Count only by also counting text and logical values.
                         advancedOption.IncludeTextAndLogical = true;
-                        rslt.SetValue(evaluationContext, CountFunctionExpression.Calculate(evaluationContext, rslt, in advancedOption, countBlank: true));
+                        rslt.SetValue(evaluationContext, CountFunctionExpression.Calculate(evaluationContext, rslt, ref advancedOption, true));
                     }
                     break;
                 case GrapeCity.CalcEngine.AggregateFunction.Max:
@@ -204,7 +204,7 @@ namespace GrapeCity.Spreadsheet
                 case GrapeCity.CalcEngine.AggregateFunction.Sum:
                     advancedOption.AllowOnlyReference = true;
                     advancedOption.AllowMultiReference = true;
-                    rslt.SetValue(evaluationContext, SumFunctionExpression.Calculate(evaluationContext, rslt, in advancedOption));
+                    rslt.SetValue(evaluationContext, SumFunctionExpression.Calculate(evaluationContext, rslt, ref advancedOption, 0d));
                     break;
                 case GrapeCity.CalcEngine.AggregateFunction.Var:
                     {

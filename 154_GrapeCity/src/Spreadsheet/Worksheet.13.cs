@@ -860,7 +860,7 @@ namespace GrapeCity.Spreadsheet
 						cellValueChangedEventAvailable = workbookSet.IsCellValueChangedEventAvailable();
 						if (cellValueChangedEventAvailable)
 							workbookSet.StartTrackingValueChangedCells();
-						calculationEngine.StartGettingFormulaValues(autoCompileAST: true, isPainting: true);
+						calculationEngine.StartGettingFormulaValues(true, true);
 					}
 					else
 						cellValueChangedEventAvailable = false;

@@ -752,9 +752,9 @@ namespace GrapeCity.Spreadsheet {
 					// While expression range structure must not change, the notification is queued
 					// instead of applied.
 					if (calcEngine.IsPreventChangingExpressionRangeStructure) {
-						calcEngine.RequestNotifyDependencyRange(this, row, column, row, column, suppressCheckProtection: true, fromDataChanged: true);
+						calcEngine.RequestNotifyDependencyRange(this, row, column, row, column, true, storedDataChanged: true);
 					} else {
-						calcEngine.NotifyDependencyTree(this, row, column, row, column, suppressCheckProtection: true, fromDataChanged: true);
+						calcEngine.NotifyDependencyTree(this, row, column, row, column, true, storedDataChanged: true);
 					}
 				}
 
@@ -932,7 +932,7 @@ namespace GrapeCity.Spreadsheet {
 			// Untouched expression ranges are suspended around the self-update notification, and
 			// the previous state is restored afterwards.
 			var oldDirect = calcEngine.SuspendProcessingUntouchedExpressionRanges();
-			calcEngine.NotifyDependencyTree(this, row, column, row2, column2, suppressCheckProtection: true, acceptTypes: DependentRangeTypes.Data | DependentRangeTypes.SelfUpdate);
+			calcEngine.NotifyDependencyTree(this, row, column, row2, column2, true, DependentRangeTypes.Data | DependentRangeTypes.SelfUpdate);
 			calcEngine.ResumeProcessingUntouchedExpressionRanges(oldDirect);
 			if (!calcEngine.IsPreventChangingExpressionRangeStructure) {
 				calcEngine.ExecutePendingFinalize(false);

@@ -73,7 +73,7 @@ namespace GrapeCity.Spreadsheet
 				{
 					// Value, formula and hyperlinks are cleared before the bound write, while
 					// spill data is left in place.
-					storage.Clear(row, column, 1, 1, clearValue: true, clearFormula: true, clearSpill: false, clearHyperlinks: true);
+					storage.Clear(row, column, 1, 1, true, true, false, true);
 					storedByDataManager = storage._dataManager.SetValue(row, column, value, false, out done, true, true, true);
 					// A successful bound write resumes data-changed notification and skips the
 					// cell-changed notification below, which then is done through that path.
@@ -215,7 +215,7 @@ namespace GrapeCity.Spreadsheet
 				// Only a cell whose row and column are both bound goes to the data manager.
 				if (storage.IsBindingData() && storage._dataManager.IsColumnBound(column) && storage._dataManager.IsRowBound(row))
 				{
-					storage.Clear(row, column, 1, 1, clearValue: true, clearFormula: true, clearSpill: false, clearHyperlinks: true);
+					storage.Clear(row, column, 1, 1, true, true, false, true);
 					storedByDataManager = storage._dataManager.SetValue(row, column, value, false, out done, true, true, true);
 					if (storedByDataManager)
 					{
@@ -297,7 +297,7 @@ namespace GrapeCity.Spreadsheet
 			if (_dataStorage.IsBindingData())
 			{
 				// Sizes are inclusive: rows 2..4 give a count of 3.
-				storage.Clear(row, column, row2 - row + 1, column2 - column + 1, clearValue: true, clearFormula: true, clearSpill: false, clearHyperlinks: true);
+				storage.Clear(row, column, row2 - row + 1, column2 - column + 1, true, true, false, true);
 
 				storedByDataManager = storage._dataManager.SetValue(row, column, row2, column2, value, true, out isBindingDataBaseDateTimeFormat, true, true);
 				if (storedByDataManager)
@@ -400,7 +400,7 @@ namespace GrapeCity.Spreadsheet
 				var isBindingDataBaseDateTimeFormat = false;
 				if (storage.IsBindingData() && storage._dataManager.IsColumnBound(column) && storage._dataManager.IsRowBound(row))
 				{
-					storage.Clear(row, column, 1, 1, clearValue: true, clearFormula: true, clearSpill: false, clearHyperlinks: true);
+					storage.Clear(row, column, 1, 1, true, true, false, true);
 
 					storedByDataManager = storage._dataManager.SetValue(row, column, value, false, out isBindingDataBaseDateTimeFormat, true, true, true);
 					if (storedByDataManager)

@@ -683,11 +683,11 @@ namespace GrapeCity.Spreadsheet
                     }
                     if (actionData.SyncRequiredColumnTables != null)
                     {
-                        Tables.SynchronizeTableColumns(ref actionData, synchronizableColumnCountLimit: true, trackValueChanged: false, respectLockType: false, respectStructuredReference: false);
+                        Tables.SynchronizeTableColumns(ref actionData, true, false, false, false);
                     }
                     _tagStorage.Move(row, column, toRow, toColumn, rowCount, columnCount, targetWorksheet._tagStorage);
                 }
-                if ((options & BaseManipulationOptions.Hyperlinks) != 0 && CopyHyperlink(row, column, targetWorksheet, toRow, toColumn, rowCount, columnCount, clear: true))
+                if ((options & BaseManipulationOptions.Hyperlinks) != 0 && CopyHyperlink(row, column, targetWorksheet, toRow, toColumn, rowCount, columnCount, true, false))
                 {
                     invalidationTypes |= ActionCategory.Layout | ActionCategory.Hyperlink;
                 }

@@ -160,7 +160,7 @@ namespace GrapeCity.Spreadsheet
                     calcEngine.NotifyDependencyTree(notifyUI, true);
 
                     // Refresh the view port
-                    uiManager?.ResumeDataChanged(refreshInView: false, trackPendingDataChanges: true, notifyUI: false);
+                    uiManager?.ResumeDataChanged(false, notifyUI: false, foreProcessUntouched: true);
                 }
             }
         }
@@ -595,7 +595,7 @@ namespace GrapeCity.Spreadsheet
                 {
                     // A null string clears the range rather than storing null.
                     if (value == null)
-                        _dataStorage.Clear(action._row, action._column, action._row2 - action._row + 1, action._column2 - action._column + 1, clearContents: true, updateDirtyFlags: true, resetCellBindings: false, updateFlagsByBlock: true);
+                        _dataStorage.Clear(action._row, action._column, action._row2 - action._row + 1, action._column2 - action._column + 1, true, true, false, true);
                     else
                         _dataStorage.SetValue(action._row, action._column, action._row2, action._column2, value);
 
@@ -616,7 +616,7 @@ namespace GrapeCity.Spreadsheet
                 if (issueValueCalculator)
                 {
                     if (value == null)
-                        _dataStorage.Clear(action._row, action._column, action._row2 - action._row + 1, action._column2 - action._column + 1, clearContents: true, updateDirtyFlags: true, resetCellBindings: false, updateFlagsByBlock: true);
+                        _dataStorage.Clear(action._row, action._column, action._row2 - action._row + 1, action._column2 - action._column + 1, true, true, false, true);
                     else
                         _dataStorage.SetValue(action._row, action._column, action._row2, action._column2, value);
 
@@ -782,7 +782,7 @@ namespace GrapeCity.Spreadsheet
                 if (issueValueCalculator)
                 {
                     if (value == null)
-                        _dataStorage.Clear(action._row, action._column, action._row2 - action._row + 1, action._column2 - action._column + 1, clearContents: true, updateDirtyFlags: true, resetCellBindings: false, updateFlagsByBlock: true);
+                        _dataStorage.Clear(action._row, action._column, action._row2 - action._row + 1, action._column2 - action._column + 1, true, true, false, true);
                     else
                         _dataStorage.SetValue(action._row, action._column, action._row2, action._column2, value);
 
@@ -984,7 +984,7 @@ namespace GrapeCity.Spreadsheet
                 dataStorage.Clear(row, column, row2 - row + 1, column2 - column + 1, true, true, false, true);
                 if (dataStorage.IsBindingData())
                 {
-                    dataStorage._dataManager.Clear(row, column, row2 - row + 1, column2 - column + 1, ref action, notifyUI: true, notifyDependencyTree: true);
+                    dataStorage._dataManager.Clear(row, column, row2 - row + 1, column2 - column + 1, ref action, true, true);
                     _dataStorage._dataManager.DoEvents();
                 }
             }

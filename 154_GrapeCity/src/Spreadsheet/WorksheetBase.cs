@@ -374,7 +374,7 @@ namespace GrapeCity.Spreadsheet
             // so a cycle met while forcing this range is not reported to an outer evaluation that
             // did not cause it.
             var circularDetected = context._circularDetected;
-            var error = _dataStorage.EnsureCalculated(context, row, column, row2, column2, enableDynamicArray, notifyUI, notify: true, preventCalculationCallback: false);
+            var error = _dataStorage.EnsureCalculated(context, row, column, row2, column2, enableDynamicArray, notifyUI, true, false);
             context._circularDetected = circularDetected;
             return error;
         }
@@ -424,7 +424,7 @@ namespace GrapeCity.Spreadsheet
             RefineAccessibleRangeReference(ref row, ref column, ref row2, ref column2);
             var context2 = (SpreadEvaluationContext)context;
             dataStorage.EnsureCalculated(context2, row, column, row2,
-                column2, context2._enableSpilledArray, notifyUI: false, notify: true, preventCalculationCallback: false);
+                column2, context2._enableSpilledArray, notifyUI: false, true, false);
             bool isDataBinding = IsBindingData();
             GetValue(context2, dataStorage, row, column, row2, column2,
                 isDataBinding, (ArrayConstants)result, keepEmptyValue: refersArrayFormula);
@@ -647,7 +647,7 @@ namespace GrapeCity.Spreadsheet
             var circularDetected = context._circularDetected;
 
             _dataStorage.EnsureCalculated(context, row, column, row2, column2,
-              context._enableSpilledArray, notifyUI, notify: true, preventCalculationCallback: false);
+              context._enableSpilledArray, notifyUI, true, false);
 
             var ret = context._circularDetected;
             context._circularDetected = circularDetected;
@@ -663,7 +663,7 @@ namespace GrapeCity.Spreadsheet
             // Calculates exactly one cell with spilling enabled, and without the usual from-and-to
             // dependency notification.
             _dataStorage.EnsureCalculatedCore(context, row, column, row, column,
-              true, notifyUI: false, notify: true, fromAndToNotifyDependency: false, preventCalculationCallback: false);
+              true, notifyUI: false, true, false, false);
 
             context._circularDetected = circularDetected;
         }

@@ -2942,7 +2942,7 @@ namespace GrapeCity.Spreadsheet
 
 			if (fromSetRowCount)
 			{
-				_dataManager?.InsertRows(index, count, undo: false);
+				_dataManager?.InsertRows(index, count, false, true);
 			}
 			else _dataManager?.InsertRows(index, count);
 
@@ -3076,7 +3076,7 @@ namespace GrapeCity.Spreadsheet
 
 			if (fromSetRowCount)
 			{
-				_dataManager?.RemoveRows(row, count, undo: false);
+				_dataManager?.RemoveRows(row, count, false);
 			}
 			else
 			{
