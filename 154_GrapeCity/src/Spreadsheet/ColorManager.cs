@@ -47,6 +47,16 @@ namespace GrapeCity.Spreadsheet
             }
         }
 
+        /// <summary>
+        /// The colour a cell colour shows in <paramref name="workbook"/> as an HTML colour, "#RRGGBB"
+        /// (the alpha is dropped), as rich text writes it into a style attribute.
+        /// </summary>
+        internal string ToHtml(IWorkbook workbook, Color color)
+        {
+            int argb = ToArgbColor(workbook, color).ToArgb();
+            return "#" + (argb & 0xFFFFFF).ToString("X6", System.Globalization.CultureInfo.InvariantCulture);
+        }
+
         /// <summary>The ARGB colour a DrawingML colour shows in <paramref name="workbook"/>.</summary>
         public Color ToArgbColor(IWorkbook workbook, SchemeColor color)
         {

@@ -511,7 +511,7 @@ namespace GrapeCity.Spreadsheet
 					}
 					else
 					{
-						s.DataRange.SetRecentParsedExpression(exp, workbook, ws);
+						s.DataRange.SetRecentParsedExpression(exp, workbook, ws, null);
 					}
 				}
 
@@ -528,7 +528,7 @@ namespace GrapeCity.Spreadsheet
 					}
 					else
 					{
-						drs.SetRecentParsedExpression(exp, workbook, ws);
+						drs.SetRecentParsedExpression(exp, workbook, ws, null);
 					}
 				}
 			}
@@ -554,7 +554,7 @@ namespace GrapeCity.Spreadsheet
 				{
 					var ws = sparkline.Worksheet;
 					var adjustData = new AdjustExpressionData();
-					WorksheetDataStorage.InitializeMove(ref adjustData, ws, rowOld, columnOld, ws, row, column, 1, 1, true);
+					WorksheetDataStorage.InitializeMove(ref adjustData, ws, rowOld, columnOld, ws, row, column, 1, 1, true, null, false);
 					adjustData.CellSource = ws;
 					adjustData.ContextRow = rowOld;
 					adjustData.ContextColumn = columnOld;
@@ -594,7 +594,7 @@ namespace GrapeCity.Spreadsheet
 			var colTemp = toColumn - fromColumn;
 
 			var adjustData = new AdjustExpressionData();
-			WorksheetDataStorage.InitializeMove(ref adjustData, _a, fromRow, fromColumn, _a, toRow, toColumn, rowCount, columnCount, values);
+			WorksheetDataStorage.InitializeMove(ref adjustData, _a, fromRow, fromColumn, _a, toRow, toColumn, rowCount, columnCount, values, null, false);
 						
 			var moveCache = new CellMatrix<Sparkline>();
 			foreach(var item in EnumerateNonEmptyItems(fromRow, fromColumn, row2nd, col2nd))

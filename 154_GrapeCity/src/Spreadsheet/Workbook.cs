@@ -851,7 +851,7 @@ namespace GrapeCity.Spreadsheet
 						}
 						else
 						{
-							sheets = _worksheets.ToArray();
+							sheets = _worksheets._itemList.ToArray();
 						}
 
 						if (sheets.Length != 0)

@@ -411,7 +411,7 @@ namespace GrapeCity.Spreadsheet
         private void MeasureCellStyleHeights(int row, int column, int row2, int column2, int baseStartRow, bool hasRowStyle, int[] autoHeights, int[] cachedRowHeights, WorksheetStyleStorage styleStorage, StyleDataStorage styleDataStorage, int lastRowStyleIndex, Dictionary<StyleData, int> measuredFonts)
         {
             StyleData style;
-            GrapeCity.CalcEngine.SparseArray<IntervalArray<int>> cellStyles = styleStorage._cellStyles;
+            SparseArray<IntervalArray<int>> cellStyles = styleStorage._cellStyles;
             int index;
             bool isFlattenStyles = styleStorage._workbookStyleStorage._styles.IsFlattenStyles;
             long colKey;
