@@ -581,6 +581,70 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>
+        /// Makes room for count rows at index: the entries from index on move down, the formulas'
+        /// expression ranges with them (DataEntry.MoveDown). An entry across index is split there
+        /// first, and so is the expression range of a formula across it, as ExpressionRange.Remove
+        /// splits one (the lower part goes to the untouched node). Spills across index are cleared
+        /// by the caller before (WorksheetDataStorage.ClearIntersectedSpilledRange).
+        /// </summary>
+        internal void InsertRows(int index, int count)
+        {
+            int rawIndex = GetDataEntryRawIndex(index);
+            DataEntry entry = _dataBlock.Values[rawIndex];
+            if (entry.RowIndex < index && index < entry.BottomRow)
+            {
+                int offset = index - entry.RowIndex;
+                if (entry.DataType == DataType.Formula)
+                {
+                    ref FormulaData formulaData = ref _formulaDataHeap.Values[entry.ArrayIndex + offset];
+                    if (formulaData.IsActualFormula())
+                    {
+                        var calcEngine = _worksheet._workbookSet._calcEngine;
+                        int exprRangeIndex = formulaData._exprRangeIndex;
+                        ref ExpressionRange exprRange = ref calcEngine._expressionRanges[exprRangeIndex];
+                        if (exprRange._startRow < index && index <= exprRange._endRow)
+                        {
+                            int lowerIndex = exprRange.SplitEnd(calcEngine, exprRangeIndex, index, index - 1, rawIndex);
+                            calcEngine._untouchedCalcNode.AddNewExpressionRange(lowerIndex);
+                        }
+                    }
+                }
+
+                int entryIndex = _dataBlock.GetEntryIndex(rawIndex);
+                _dataBlock.Values[rawIndex].Length = offset;
+                CreateNewDataEntry(entryIndex + 1, new DataEntry(entry.DataType, index, entry.ArrayIndex + offset, entry.Length - offset));
+                rawIndex = _dataBlock.GetRawIndex(entryIndex + 1);
+            }
+            else if (entry.RowIndex < index || rawIndex == 0)
+            {
+                // The entry ends above index, or it is the leading empty entry, which stays at row 0.
+                rawIndex = _dataBlock.GetNextRawIndex(rawIndex);
+            }
+
+            for (; rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+            {
+                _dataBlock.Values[rawIndex].MoveDown(count, this);
+            }
+            ResetCache();
+        }
+
+        /// <summary>
+        /// Removes rows row..row + count - 1: they are cleared (their formulas leave their
+        /// expression ranges), then the entries below move up by count.
+        /// </summary>
+        internal void DeleteRows(int row, int count)
+        {
+            Clear(row, count, true);
+            int rawIndex = GetDataEntryRawIndex(row);
+            for (; rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+            {
+                if (rawIndex != 0 && _dataBlock.Values[rawIndex].RowIndex >= row + count)
+                    _dataBlock.Values[rawIndex].MoveDown(-count, this);
+            }
+            ResetCache();
+        }
+
+        /// <summary>
         /// Returns how many rows the formula's spill occupies, so the caller can skip them. It
         /// returns 1 for a non-spilled formula or a one-by-one spill.
         /// </summary>
