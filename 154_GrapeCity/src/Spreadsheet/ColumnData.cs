@@ -645,6 +645,49 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>
+        /// Clears, in rows row..row2, the formula cells whose formula holds an aggregate function
+        /// (SUBTOTAL, AGGREGATE), so a walk that does not allow them skips them. It runs on the
+        /// standalone column a bound sheet's walk reads (GetDataBindingColumnData): the cells only
+        /// leave this copy's storage, nothing is released (the expression ranges are the sheet's).
+        /// </summary>
+        internal void Clear_SubTotal_Agg_Formula_Cells(int row, int row2)
+        {
+            var exprRanges = _worksheet._workbookSet._calcEngine._expressionRanges;
+            int rawIndex = GetDataEntryRawIndex(row);
+            while (rawIndex < _dataBlock.Values.Length)
+            {
+                DataEntry entry = _dataBlock.Values[rawIndex];
+                if (entry.RowIndex > row2)
+                    break;
+
+                if (entry.DataType == DataType.Formula && entry.BottomRow > row)
+                {
+                    int r = Math.Max(row, entry.RowIndex), end = Math.Min(row2, entry.EndRowIndex);
+                    for (; r <= end; r++)
+                    {
+                        ref FormulaData formulaData = ref _formulaDataHeap.Values[entry.ArrayIndex + r - entry.RowIndex];
+                        if (formulaData.IsActualFormula() && exprRanges[formulaData._exprRangeIndex].Expression.ContainsAggregateFunction())
+                            break;
+                    }
+
+                    if (r <= end)
+                    {
+                        bool resolved = false;
+                        _dataBlock.Values[rawIndex].Clear(this, r, 1, ref rawIndex, false, false, ref resolved);
+                        if (r == row2)
+                            break;
+                        row = r + 1;
+                        rawIndex = GetDataEntryRawIndex(row);
+                        continue;
+                    }
+                }
+
+                rawIndex = _dataBlock.GetNextRawIndex(rawIndex);
+            }
+            ResetCache();
+        }
+
+        /// <summary>
         /// Returns how many rows the formula's spill occupies, so the caller can skip them. It
         /// returns 1 for a non-spilled formula or a one-by-one spill.
         /// </summary>
