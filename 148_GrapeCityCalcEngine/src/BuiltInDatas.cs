@@ -138,6 +138,18 @@ namespace GrapeCity.CalcEngine
             }
         }
 
+        /// <summary>
+        /// Registers a function that takes the place of the built-in one of its id (the spreadsheet's
+        /// RTD): it is then found by that id, and first by its name.
+        /// </summary>
+        internal static void AddFunction(Function function)
+        {
+            int id = (int)function._functionId;
+            if (id >= 0 && id < _functions.Length)
+                _functions[id] = function;
+            BuiltInFunctions.Add(function);
+        }
+
         internal static Function GetFunction(BuiltinFunction id) => _functions[(int)id];
 
         internal static Function GetFunction(int id) => id >= 0 && id < _functions.Length ? _functions[id] : null;

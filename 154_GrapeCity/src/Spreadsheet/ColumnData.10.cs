@@ -177,10 +177,10 @@ namespace GrapeCity.Spreadsheet
 									// skipped at the front. In that case nothing is reported.
 									if (startRow <= endRow)
 									{
-										// At ExFormulaEvaluate or a higher injection scope the
+										// From Inject on (the injection modes) the
 										// range is pushed with the InjectionProcessing tag and the
 										// UI is not notified.
-										if (dependentCellsData.InjectionMode >= InjectionProcessingScope.ExFormulaEvaluate)
+										if (dependentCellsData.InjectionMode >= InjectionMode.Inject)
 											dependentCellsData.PushDependentRange(worksheet, startRow, colIdx, endRow, colIdx,
 												true, DependentRangeTypes.Data | DependentRangeTypes.InjectionProcessing);
 										else
