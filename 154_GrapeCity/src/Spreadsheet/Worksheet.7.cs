@@ -304,7 +304,7 @@ namespace GrapeCity.Spreadsheet
                 for (int i = 0; i < actionData.ChangingPivotTables.Count; i++)
                 {
                     SpreadsheetPivotTable spreadsheetPivotTable = (SpreadsheetPivotTable)actionData.ChangingPivotTables[i];
-                    spreadsheetPivotTable.Generate(rebuildPageFields: false);
+                    spreadsheetPivotTable.Generate(false);
                 }
             }
             // A pivot cache whose source lies on this sheet and overlaps the moved range is told
@@ -440,7 +440,7 @@ namespace GrapeCity.Spreadsheet
                     for (int i = 0; i < actionData.ChangingPivotTables.Count; i++)
                     {
                         SpreadsheetPivotTable spreadsheetPivotTable = (SpreadsheetPivotTable)actionData.ChangingPivotTables[i];
-                        spreadsheetPivotTable.Generate(rebuildPageFields: false);
+                        spreadsheetPivotTable.Generate(false);
                     }
                 }
                 if (moved)
