@@ -800,7 +800,7 @@ namespace GrapeCity.Spreadsheet
                 expr.EvaluateCore(context, value, true);
                 IRange result;
 
-                if (context.Error == ErrorValues.None)
+                if (context.Error == CalcError.None)
                 {
                     if (value._refSource != null)
                     {
