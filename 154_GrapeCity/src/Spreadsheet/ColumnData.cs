@@ -491,6 +491,203 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>
+        /// Clears every spill that has a spilled cell (not its anchor) in rows row..row2 of this
+        /// column: the anchor's spill is removed and the anchor is reset, so it spills again (or
+        /// reports the spill error) when it is calculated. Returns whether a spill was cleared, in
+        /// which case raw indexes of this column may have changed. With collectColumnData columns
+        /// the spill leaves empty go back to the pool; this column too, and the walk then stops.
+        /// </summary>
+        internal bool ClearIntersectedSpilledRange(int row, int row2, bool collectColumnData = false)
+        {
+            bool cleared = false;
+            int rawIndex = GetDataEntryRawIndex(row);
+            while (rawIndex < _dataBlock.Values.Length)
+            {
+                DataEntry entry = _dataBlock.Values[rawIndex];
+                if (entry.RowIndex > row2)
+                    break;
+
+                if (entry.DataType == DataType.Formula)
+                {
+                    int r = Math.Max(row, entry.RowIndex);
+                    for (; r < entry.BottomRow && r <= row2; r++)
+                    {
+                        ref FormulaData cell = ref _formulaDataHeap.Values[entry.ArrayIndex + r - entry.RowIndex];
+                        if (cell.IsSpilledCell && ClearSpillOfCell(r, ref cell, false, collectColumnData))
+                            break;
+                    }
+
+                    if (r < entry.BottomRow && r <= row2)
+                    {
+                        // The block changed: the walk goes on from the row after the cleared cell.
+                        cleared = true;
+                        if (_worksheet == null || r == row2)
+                            break;
+                        row = r + 1;
+                        rawIndex = GetDataEntryRawIndex(row);
+                        continue;
+                    }
+                }
+
+                rawIndex = _dataBlock.GetNextRawIndex(rawIndex);
+            }
+
+            return cleared;
+        }
+
+        /// <summary>
+        /// Clears the spill that crosses row from above in this formula entry: the cell at row is
+        /// a spilled cell whose anchor lies on an earlier row. rawIndex is looked up again when it
+        /// was cleared.
+        /// </summary>
+        internal bool ClearIntersectedSpilledRange(int row, ref int rawIndex, ref DataEntry entry)
+        {
+            ref FormulaData cell = ref _formulaDataHeap.Values[entry.ArrayIndex + row - entry.RowIndex];
+            if (!cell.IsSpilledCell || !ClearSpillOfCell(row, ref cell, true, false))
+                return false;
+            rawIndex = GetDataEntryRawIndex(row);
+            return true;
+        }
+
+        /// <summary>
+        /// Finds the anchor of the spilled cell at row of this column (the actual formula of the
+        /// same expression range whose spill covers the cell) and clears its spill. With
+        /// fromAboveOnly an anchor on the same row is left alone.
+        /// </summary>
+        private bool ClearSpillOfCell(int row, ref FormulaData cell, bool fromAboveOnly, bool collectColumnData)
+        {
+            int exprRangeIndex = cell._exprRangeIndex;
+            ref ExpressionRange exprRange = ref _worksheet._workbookSet._calcEngine._expressionRanges[exprRangeIndex];
+            ColumnData anchorColumnData = exprRange.Container?.ColumnData;
+            if (anchorColumnData == null || anchorColumnData._worksheet != _worksheet || anchorColumnData.ColumnIndex > ColumnIndex)
+                return false;
+
+            for (int anchorRow = Math.Min(row, exprRange._endRow); anchorRow >= exprRange._startRow; anchorRow--)
+            {
+                ref FormulaData anchor = ref anchorColumnData.TryGetFormulaDataRef(anchorRow, out bool found);
+                if (found && anchor.IsActualFormula() && anchor._exprRangeIndex == exprRangeIndex
+                    && anchor._valueType == FormulaData.ValueType.SpilledArray && anchor.ArrayReference != null
+                    && anchorRow + anchor.ArrayReference.RowDelta >= row
+                    && anchorColumnData.ColumnIndex + anchor.ArrayReference.ColumnDelta >= ColumnIndex)
+                {
+                    if (fromAboveOnly && anchorRow == row)
+                        return false;
+                    anchorColumnData.ClearSpilledRange(anchorRow, ref anchor, true, collectColumnData);
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Makes room for count rows at index: the entries from index on move down, the formulas'
+        /// expression ranges with them (DataEntry.MoveDown). An entry across index is split there
+        /// first, and so is the expression range of a formula across it, as ExpressionRange.Remove
+        /// splits one (the lower part goes to the untouched node). Spills across index are cleared
+        /// by the caller before (WorksheetDataStorage.ClearIntersectedSpilledRange).
+        /// </summary>
+        internal void InsertRows(int index, int count)
+        {
+            int rawIndex = GetDataEntryRawIndex(index);
+            DataEntry entry = _dataBlock.Values[rawIndex];
+            if (entry.RowIndex < index && index < entry.BottomRow)
+            {
+                int offset = index - entry.RowIndex;
+                if (entry.DataType == DataType.Formula)
+                {
+                    ref FormulaData formulaData = ref _formulaDataHeap.Values[entry.ArrayIndex + offset];
+                    if (formulaData.IsActualFormula())
+                    {
+                        var calcEngine = _worksheet._workbookSet._calcEngine;
+                        int exprRangeIndex = formulaData._exprRangeIndex;
+                        ref ExpressionRange exprRange = ref calcEngine._expressionRanges[exprRangeIndex];
+                        if (exprRange._startRow < index && index <= exprRange._endRow)
+                        {
+                            int lowerIndex = exprRange.SplitEnd(calcEngine, exprRangeIndex, index, index - 1, rawIndex);
+                            calcEngine._untouchedCalcNode.AddNewExpressionRange(lowerIndex);
+                        }
+                    }
+                }
+
+                int entryIndex = _dataBlock.GetEntryIndex(rawIndex);
+                _dataBlock.Values[rawIndex].Length = offset;
+                CreateNewDataEntry(entryIndex + 1, new DataEntry(entry.DataType, index, entry.ArrayIndex + offset, entry.Length - offset));
+                rawIndex = _dataBlock.GetRawIndex(entryIndex + 1);
+            }
+            else if (entry.RowIndex < index || rawIndex == 0)
+            {
+                // The entry ends above index, or it is the leading empty entry, which stays at row 0.
+                rawIndex = _dataBlock.GetNextRawIndex(rawIndex);
+            }
+
+            for (; rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+            {
+                _dataBlock.Values[rawIndex].MoveDown(count, this);
+            }
+            ResetCache();
+        }
+
+        /// <summary>
+        /// Removes rows row..row + count - 1: they are cleared (their formulas leave their
+        /// expression ranges), then the entries below move up by count.
+        /// </summary>
+        internal void DeleteRows(int row, int count)
+        {
+            Clear(row, count, true);
+            int rawIndex = GetDataEntryRawIndex(row);
+            for (; rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
+            {
+                if (rawIndex != 0 && _dataBlock.Values[rawIndex].RowIndex >= row + count)
+                    _dataBlock.Values[rawIndex].MoveDown(-count, this);
+            }
+            ResetCache();
+        }
+
+        /// <summary>
+        /// Clears, in rows row..row2, the formula cells whose formula holds an aggregate function
+        /// (SUBTOTAL, AGGREGATE), so a walk that does not allow them skips them. It runs on the
+        /// standalone column a bound sheet's walk reads (GetDataBindingColumnData): the cells only
+        /// leave this copy's storage, nothing is released (the expression ranges are the sheet's).
+        /// </summary>
+        internal void Clear_SubTotal_Agg_Formula_Cells(int row, int row2)
+        {
+            var exprRanges = _worksheet._workbookSet._calcEngine._expressionRanges;
+            int rawIndex = GetDataEntryRawIndex(row);
+            while (rawIndex < _dataBlock.Values.Length)
+            {
+                DataEntry entry = _dataBlock.Values[rawIndex];
+                if (entry.RowIndex > row2)
+                    break;
+
+                if (entry.DataType == DataType.Formula && entry.BottomRow > row)
+                {
+                    int r = Math.Max(row, entry.RowIndex), end = Math.Min(row2, entry.EndRowIndex);
+                    for (; r <= end; r++)
+                    {
+                        ref FormulaData formulaData = ref _formulaDataHeap.Values[entry.ArrayIndex + r - entry.RowIndex];
+                        if (formulaData.IsActualFormula() && exprRanges[formulaData._exprRangeIndex].Expression.ContainsAggregateFunction())
+                            break;
+                    }
+
+                    if (r <= end)
+                    {
+                        bool resolved = false;
+                        _dataBlock.Values[rawIndex].Clear(this, r, 1, ref rawIndex, false, false, ref resolved);
+                        if (r == row2)
+                            break;
+                        row = r + 1;
+                        rawIndex = GetDataEntryRawIndex(row);
+                        continue;
+                    }
+                }
+
+                rawIndex = _dataBlock.GetNextRawIndex(rawIndex);
+            }
+            ResetCache();
+        }
+
+        /// <summary>
         /// Returns how many rows the formula's spill occupies, so the caller can skip them. It
         /// returns 1 for a non-spilled formula or a one-by-one spill.
         /// </summary>

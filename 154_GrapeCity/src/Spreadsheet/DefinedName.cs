@@ -677,7 +677,7 @@ namespace GrapeCity.Spreadsheet
             {
                 CalculationEngine calcEngine = workbook._workbookSet._calcEngine;
                 DeleteInternal();
-                calcEngine?.ExecutePendingFinalize(immediateCheck: true);
+                calcEngine?.ExecutePendingFinalize(true);
                 RaiseDefinedNameChanged(workbook);
             }
         }
@@ -800,7 +800,7 @@ namespace GrapeCity.Spreadsheet
                 expr.EvaluateCore(context, value, true);
                 IRange result;
 
-                if (context.Error == ErrorValues.None)
+                if (context.Error == CalcError.None)
                 {
                     if (value._refSource != null)
                     {

@@ -793,7 +793,7 @@ namespace GrapeCity.Spreadsheet
       
       public string GetText(int row, int column, object value)
       {
-        int displayNumberFormatId = this._workbook._styles.GetDisplayNumberFormatId((ISheet) this, row, column);
+        int displayNumberFormatId = this._workbook._styles.GetDisplayNumberFormatId(this, row, column);
         IFormatter formatter;
         // int.MinValue or zero selects the General formatter for the workbook culture.
         if (displayNumberFormatId == int.MinValue || displayNumberFormatId == 0)
@@ -817,7 +817,7 @@ namespace GrapeCity.Spreadsheet
           FormatConditions formatConditions = this._formatConditions;
           if (formatConditions != null && formatConditions.IsAvailable(true))
           {
-            CfExecutedResult cfExecutedResult = formatConditions.Execute(row, column, (ExecutedConditions) null);
+            CfExecutedResult cfExecutedResult = formatConditions.Execute(row, column, null);
             // Data bars and icon sets may hide the value, in which case the display text is empty.
             if (cfExecutedResult._databarResult.Rule is DatabarCfRule rule && !rule.ShowValue)
               return "";

@@ -313,7 +313,7 @@ namespace GrapeCity.Spreadsheet
             // With dynamic arrays, spills crossing the insert row are cleared before storage
             // shifts.
             if ((ce.CalcFeatures & CalcFeatures.DynamicArray) != 0)
-                this._dataStorage.ClearIntersectedSpilledRange(row, 0);
+                this._dataStorage.ClearIntersectedSpilledRange(row, 0, int.MaxValue);
 
             // *MUST* in UI
             if (ws._isUIManagerAttached)

@@ -304,7 +304,7 @@ namespace GrapeCity.Spreadsheet
                 for (int i = 0; i < actionData.ChangingPivotTables.Count; i++)
                 {
                     SpreadsheetPivotTable spreadsheetPivotTable = (SpreadsheetPivotTable)actionData.ChangingPivotTables[i];
-                    spreadsheetPivotTable.Generate(rebuildPageFields: false);
+                    spreadsheetPivotTable.Generate(false);
                 }
             }
             // A pivot cache whose source lies on this sheet and overlaps the moved range is told
@@ -440,7 +440,7 @@ namespace GrapeCity.Spreadsheet
                     for (int i = 0; i < actionData.ChangingPivotTables.Count; i++)
                     {
                         SpreadsheetPivotTable spreadsheetPivotTable = (SpreadsheetPivotTable)actionData.ChangingPivotTables[i];
-                        spreadsheetPivotTable.Generate(rebuildPageFields: false);
+                        spreadsheetPivotTable.Generate(false);
                     }
                 }
                 if (moved)
@@ -683,11 +683,11 @@ namespace GrapeCity.Spreadsheet
                     }
                     if (actionData.SyncRequiredColumnTables != null)
                     {
-                        Tables.SynchronizeTableColumns(ref actionData, synchronizableColumnCountLimit: true, trackValueChanged: false, respectLockType: false, respectStructuredReference: false);
+                        Tables.SynchronizeTableColumns(ref actionData, true, false, false, false);
                     }
                     _tagStorage.Move(row, column, toRow, toColumn, rowCount, columnCount, targetWorksheet._tagStorage);
                 }
-                if ((options & BaseManipulationOptions.Hyperlinks) != 0 && CopyHyperlink(row, column, targetWorksheet, toRow, toColumn, rowCount, columnCount, clear: true))
+                if ((options & BaseManipulationOptions.Hyperlinks) != 0 && CopyHyperlink(row, column, targetWorksheet, toRow, toColumn, rowCount, columnCount, true, false))
                 {
                     invalidationTypes |= ActionCategory.Layout | ActionCategory.Hyperlink;
                 }

@@ -13,14 +13,11 @@ using System.Collections;
 
 using Range = GrapeCity.Spreadsheet.API.Range;
 using System.Runtime.CompilerServices;
-using comment = GrapeCity.Spreadsheet.ThreadedComments.Comment;
 using System.IO;
 
 namespace GrapeCity.Spreadsheet
 {
-	using ColScaleStyleInfo = GrapeCity.Spreadsheet.Storages.WorksheetStyleAttributesStorage.ColumnScaleStyleInfo;
 	using DataValidationProvider = System.Collections.Generic.IEnumerator<DataValidation>;
-	using FormatConditionProvider = System.Collections.Generic.IEnumerator<FormatCondition>;
 	partial class Worksheet : WorksheetBase
 	{
 		UI.ActionCategory ClearRangeInternal(
@@ -90,7 +87,7 @@ namespace GrapeCity.Spreadsheet
 				else if ((options & BaseManipulationOptions.Formats) == BaseManipulationOptions.Formats)
 				{
 					foreach (var table in actionData.ChangingTables)
-						table.ApplyTableStyle(null);
+						table.ApplyTableStyle((string)null);
 				}
 			}
 
@@ -119,7 +116,7 @@ namespace GrapeCity.Spreadsheet
 				if (_dataStorage.IsBindingData())
 				{
 					if ((options & BaseManipulationOptions.Values) != 0
-						&& actionData._actionDetails == (Actions.Worksheet | Actions.Clear))
+						&& actionData._actionDetails == ActionData.WORKSHEET_ACTION_CLEAR)
 					{
 						_dataStorage._dataManager.Clear(row, column, rowCount, columnCount, ref actionData,
 							true, true);
@@ -355,7 +352,7 @@ namespace GrapeCity.Spreadsheet
 				row2, column2,
 				toRow, toColumn,
 				false,
-				Actions.Worksheet, Actions.Worksheet | Actions.Swap);
+				Actions.Worksheet, ActionData.WORKSHEET_ACTION_SWAP);
 
 			actionData._options = (BaseManipulationOptions)options;
 
@@ -651,8 +648,8 @@ namespace GrapeCity.Spreadsheet
 							-1, actionData._column,
 							-1, actionData._column + _columnCount - 1,
 							_toRow, _toColumn, false,
-							Actions.Worksheet, Actions.Worksheet | Actions.Copy,
-							targetSheet: _targetWorksheet._columnHeader);
+							Actions.Worksheet, ActionData.WORKSHEET_ACTION_COPY,
+							targetWorksheet: _targetWorksheet._columnHeader);
 						actionData2._copyType = actionData._copyType;
 
 						if (!subSheet.IsValidMove(ref actionData2))
@@ -672,8 +669,8 @@ namespace GrapeCity.Spreadsheet
 							actionData._row, -1,
 							actionData._row + _rowCount - 1, -1,
 							_toRow, _toColumn, false,
-							Actions.Worksheet, Actions.Worksheet | Actions.Copy,
-							targetSheet: _targetWorksheet._rowHeader);
+							Actions.Worksheet, ActionData.WORKSHEET_ACTION_COPY,
+							targetWorksheet: _targetWorksheet._rowHeader);
 
 						if (!subSheet.IsValidMove(ref actionData2))
 						{
