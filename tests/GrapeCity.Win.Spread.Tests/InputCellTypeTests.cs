@@ -59,6 +59,20 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void DateTimeCellTypeFieldsRefuseARepeatedOrExcludedField()
+        {
+            var cellType = new GcDateTimeCellType();
+            cellType.Fields.Clear();
+            cellType.Fields.AddRange("yyyy/MM/dd HH");
+
+            // a second month field, an era beside the year, an AM/PM beside the 24-hour field: refused, nothing added
+            Assert.Throws<InvalidOperationException>(() => cellType.Fields.AddRange("MM"));
+            Assert.Throws<InvalidOperationException>(() => cellType.Fields.AddRange("ggg"));
+            Assert.Throws<InvalidOperationException>(() => cellType.Fields.AddRange("tt"));
+            Assert.Equal(7, cellType.Fields.Count);
+        }
+
+        [Fact]
         public void MaskCellTypeShowsLiteralsAndRefusesWhatThePatternDoesNotTake()
         {
             var cellType = new GcMaskCellType();

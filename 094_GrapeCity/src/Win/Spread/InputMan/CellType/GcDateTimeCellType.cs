@@ -18,8 +18,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     [Serializable]
     public partial class GcDateTimeCellType : FieldsEditorControlCellType, IFormatter2
     {
-        private Collection<DateFieldInfo> _fields = new Collection<DateFieldInfo>();
-        private Collection<DateDisplayFieldInfo> _displayFields = new Collection<DateDisplayFieldInfo>();
+        private DateTimeFieldCollectionInfo _fields = new DateTimeFieldCollectionInfo();
+        private DateTimeDisplayFieldCollectionInfo _displayFields = new DateTimeDisplayFieldCollectionInfo();
         private DateTime _minDate = DateTime.MinValue;
         private DateTime _maxDate = GcDateTime.DEFAULT_MAXDATE;
         private DateTime? _recommendedValue;
@@ -35,8 +35,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         protected GcDateTimeCellType(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            _fields = (Collection<DateFieldInfo>)info.GetValue("_fields", typeof(Collection<DateFieldInfo>));
-            _displayFields = (Collection<DateDisplayFieldInfo>)info.GetValue("_displayFields", typeof(Collection<DateDisplayFieldInfo>));
+            _fields = (DateTimeFieldCollectionInfo)info.GetValue("_fields", typeof(DateTimeFieldCollectionInfo));
+            _displayFields = (DateTimeDisplayFieldCollectionInfo)info.GetValue("_displayFields", typeof(DateTimeDisplayFieldCollectionInfo));
             _minDate = info.GetDateTime("_minDate");
             _maxDate = info.GetDateTime("_maxDate");
             _recommendedValue = (DateTime?)info.GetValue("_recommendedValue", typeof(DateTime?));
@@ -44,13 +44,13 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         }
 
         /// <summary>The fields that show and take the date, e.g. built by <see cref="DateFieldInfosBuilder.BuildFields"/>.</summary>
-        public Collection<DateFieldInfo> Fields
+        public DateTimeFieldCollectionInfo Fields
         {
             get { return _fields; }
         }
 
         /// <summary>The fields that show the date while the cell is not edited; none shows it with <see cref="Fields"/>.</summary>
-        public Collection<DateDisplayFieldInfo> DisplayFields
+        public DateTimeDisplayFieldCollectionInfo DisplayFields
         {
             get { return _displayFields; }
         }
@@ -230,12 +230,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         public override object Clone()
         {
             GcDateTimeCellType clone = (GcDateTimeCellType)base.Clone();
-            clone._fields = new Collection<DateFieldInfo>();
-            foreach (DateFieldInfo info in _fields)
-                clone._fields.Add((DateFieldInfo)info.Clone());
-            clone._displayFields = new Collection<DateDisplayFieldInfo>();
-            foreach (DateDisplayFieldInfo info in _displayFields)
-                clone._displayFields.Add((DateDisplayFieldInfo)info.Clone());
+            clone._fields = _fields.Clone();
+            clone._displayFields = _displayFields.Clone();
             return clone;
         }
     }

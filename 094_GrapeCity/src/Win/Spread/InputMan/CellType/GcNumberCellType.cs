@@ -23,7 +23,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         private const decimal NumberMinLimit = -9999999999999999999999999999m;
 
         private NumberFieldsInfo _fields = new NumberFieldsInfo();
-        private Collection<NumberDisplayFieldInfo> _displayFields = new Collection<NumberDisplayFieldInfo>();
+        private NamedObjectCollection<NumberDisplayFieldInfo> _displayFields = new NamedObjectCollection<NumberDisplayFieldInfo>();
         private decimal _minValue = NumberMinLimit;
         private decimal _maxValue = NumberMaxLimit;
         private decimal _recommendedValue;
@@ -37,7 +37,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             : base(info, context)
         {
             _fields = (NumberFieldsInfo)info.GetValue("_fields", typeof(NumberFieldsInfo));
-            _displayFields = (Collection<NumberDisplayFieldInfo>)info.GetValue("_displayFields", typeof(Collection<NumberDisplayFieldInfo>));
+            _displayFields = (NamedObjectCollection<NumberDisplayFieldInfo>)info.GetValue("_displayFields", typeof(NamedObjectCollection<NumberDisplayFieldInfo>));
             _minValue = info.GetDecimal("_minValue");
             _maxValue = info.GetDecimal("_maxValue");
             _recommendedValue = info.GetDecimal("_recommendedValue");
@@ -51,7 +51,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         }
 
         /// <summary>The fields that show the number while the cell is not edited; none shows it with <see cref="Fields"/>.</summary>
-        public Collection<NumberDisplayFieldInfo> DisplayFields
+        public NamedObjectCollection<NumberDisplayFieldInfo> DisplayFields
         {
             get { return _displayFields; }
         }
@@ -217,7 +217,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
             GcNumberCellType clone = (GcNumberCellType)base.Clone();
             clone._fields = (NumberFieldsInfo)_fields.Clone();
-            clone._displayFields = new Collection<NumberDisplayFieldInfo>();
+            clone._displayFields = new NamedObjectCollection<NumberDisplayFieldInfo>();
             foreach (NumberDisplayFieldInfo info in _displayFields)
                 clone._displayFields.Add((NumberDisplayFieldInfo)info.Clone());
             return clone;
