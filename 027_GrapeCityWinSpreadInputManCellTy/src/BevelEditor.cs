@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Drawing;
-using GrapeCity.Win.Spread.Design;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 {

@@ -6,8 +6,6 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using FarPoint.Win;
-using GrapeCity.Win.ControlSR;
-using GrapeCity.Win.CoreEditors;
 using GrapeCity.Win.Spread;
 using GrapeCity.Win.Spread.InputMan.CellType;
 

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 
 using GrapeCity.Win.Spread.InputMan.CellType;
-using GrapeCity.Win.Spread.InputMan.CellType.Grid;
+using static GrapeCity.Win.Spread.InputMan.CellType.Grid;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Design

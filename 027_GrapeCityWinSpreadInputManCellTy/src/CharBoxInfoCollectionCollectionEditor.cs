@@ -3,11 +3,8 @@ using System.Security.Permissions;
 using System.Windows.Forms.Design;
 using System.Drawing.Design;
 using GrapeCity.Win.Spread.InputMan.CellType;
-using GrapeCity.Win.CoreEditors;
-using GrapeCity.Win.ControlSR;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
-using GrapeCity.Win.TreeEditor;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
 

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.Win.Spread.Design;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 {

@@ -2,8 +2,6 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
-using SR = GrapeCity.Win.Spread.InputMan.CellType.Design.InputManCellDesignRes;
-using FarPoint.Win.Design;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 {

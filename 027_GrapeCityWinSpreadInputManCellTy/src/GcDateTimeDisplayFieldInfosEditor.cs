@@ -1,7 +1,6 @@
 using System.Text;
 using System.Windows.Forms.Design;
 using System.Windows.Forms;
-using GrapeCity.Win.Spread.InputMan.CellType.Design.Adapter;
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Design

@@ -7,7 +7,6 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 	using System.ComponentModel;
     using System.Reflection;
     using System.Text;
-    using FarPoint.Win.Spread.Design;
 
 	internal class FormatPropertyEditor : System.Windows.Forms.UserControl
 	{

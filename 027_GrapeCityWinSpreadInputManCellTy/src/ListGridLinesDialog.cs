@@ -3,7 +3,6 @@ using System.Text;
 using Framework = GrapeCity.Framework.Spread.InputMan;
 using System.Windows.Forms;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
-using GrapeCity.Framework.Spread.InputMan.Design;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 {

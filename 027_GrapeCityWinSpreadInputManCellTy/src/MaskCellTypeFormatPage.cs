@@ -1,4 +1,3 @@
-using FarPoint.Win.Spread.Design;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;

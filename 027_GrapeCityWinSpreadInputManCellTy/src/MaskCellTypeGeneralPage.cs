@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using FarPoint.Win.SuperEdit;
+using static FarPoint.Win.SuperEdit;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;

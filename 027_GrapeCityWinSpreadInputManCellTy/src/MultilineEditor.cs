@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using GrapeCity.Win.Spread.Design;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 {

@@ -7,7 +7,6 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design {
 	using System.Windows.Forms.Design;
 	using GrapeCity.Win.Spread.InputMan.CellType;
 	using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
-	using GrapeCity.Framework.Spread.InputMan.CellType.Resources;
 	using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 	using System.Windows.Forms.VisualStyles;
 

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
-using GrapeCity.Win.PluginInputMan;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 {

@@ -3,7 +3,7 @@ using GrapeCity.Win.Spread.InputMan.CellType.Design.Resources.CellType;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using FarPoint.Win.SuperEdit;
+using static FarPoint.Win.SuperEdit;
 using System.Text;
 using System.Windows.Forms;
 

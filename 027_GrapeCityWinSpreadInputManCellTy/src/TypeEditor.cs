@@ -8,11 +8,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
     using System.Drawing.Design;
     using System.Windows.Forms;
     using System.Windows.Forms.Design;
-    using FarPoint.Win.Design;
-    using GrapeCity.Win.Spread.Properties;
-    using GrapeCity.Win.Spread.Design;
     using Microsoft.CSharp;
-    using GrapeCity.Win.Spread.Design.Common;
     using System.Reflection.Emit;
 
     [ToolboxItem(false)]

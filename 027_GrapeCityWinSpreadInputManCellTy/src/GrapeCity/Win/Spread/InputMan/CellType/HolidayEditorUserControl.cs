@@ -871,25 +871,25 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				switch (this.lstOverrideWeekdays.SelectedIndex)
 				{
 					case 0:
-						CurrentDayOfWeekHolidayPolicy = CurrentWeekDays[DayOfWeek.Sunday];
+						CurrentDayOfWeekHolidayPolicy = CurrentWeekDays[System.DayOfWeek.Sunday];
 						break;
 					case 1:
-						CurrentDayOfWeekHolidayPolicy = CurrentWeekDays[DayOfWeek.Monday];
+						CurrentDayOfWeekHolidayPolicy = CurrentWeekDays[System.DayOfWeek.Monday];
 						break;
 					case 2:
-						CurrentDayOfWeekHolidayPolicy = CurrentWeekDays[DayOfWeek.Tuesday];
+						CurrentDayOfWeekHolidayPolicy = CurrentWeekDays[System.DayOfWeek.Tuesday];
 						break;
 					case 3:
-						CurrentDayOfWeekHolidayPolicy = CurrentWeekDays[DayOfWeek.Wednesday];
+						CurrentDayOfWeekHolidayPolicy = CurrentWeekDays[System.DayOfWeek.Wednesday];
 						break;
 					case 4:
-						CurrentDayOfWeekHolidayPolicy = CurrentWeekDays[DayOfWeek.Thursday];
+						CurrentDayOfWeekHolidayPolicy = CurrentWeekDays[System.DayOfWeek.Thursday];
 						break;
 					case 5:
-						CurrentDayOfWeekHolidayPolicy = CurrentWeekDays[DayOfWeek.Friday];
+						CurrentDayOfWeekHolidayPolicy = CurrentWeekDays[System.DayOfWeek.Friday];
 						break;
 					case 6:
-						CurrentDayOfWeekHolidayPolicy = CurrentWeekDays[DayOfWeek.Saturday];
+						CurrentDayOfWeekHolidayPolicy = CurrentWeekDays[System.DayOfWeek.Saturday];
 						break;
 					default:
 						break;
@@ -1409,10 +1409,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 		private void btnWeekFlagsSelectAll_Click(object sender, EventArgs e)
 		{
 			// WeekFlagsが変わっていたら。
-			if (CurrentDayOfWeekHolidayPolicy.WeekFlags != WeekFlags.Max)
+			if (CurrentDayOfWeekHolidayPolicy.WeekFlags != WeekFlags.All)
 			{
 				// 値を変更する
-				CurrentWeekFlagsTwo = WeekFlags.Max;
+				CurrentWeekFlagsTwo = WeekFlags.All;
 				// 更新する。
 				CurrentDayOfWeekHolidayPolicyChanged(sender, e);
 			}
