@@ -76,8 +76,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
             this.lineButtonRight = new LineButton();
             this.charBoxBorderPreview = new CharBoxBorderUI.CharBoxBorderPreview();
             this.grpLine.SuspendLayout();
-            this.colorComboBox.BeginInit();
-            this.charBoxBorderPreview.BeginInit();
+            ((System.ComponentModel.ISupportInitialize)this.colorComboBox).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)this.charBoxBorderPreview).BeginInit();
             base.SuspendLayout();
             this.grpLine.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
             this.grpLine.Controls.Add(this.colorComboBox);
@@ -228,8 +228,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
             base.Size = new System.Drawing.Size(354, 224);
             this.grpLine.ResumeLayout(false);
             this.grpLine.PerformLayout();
-            this.colorComboBox.EndInit();
-            this.charBoxBorderPreview.EndInit();
+            ((System.ComponentModel.ISupportInitialize)this.colorComboBox).EndInit();
+            ((System.ComponentModel.ISupportInitialize)this.charBoxBorderPreview).EndInit();
             base.ResumeLayout(false);
             base.PerformLayout();
         }

@@ -55,6 +55,14 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             Insert(_columns.Count, column);
         }
 
+        /// <summary>Adds a column headed by the text (ListPatterns adds its sample columns so).</summary>
+        public void Add(string headerText)
+        {
+            ListColumn column = new ListColumn();
+            column.Header.Text = headerText;
+            Add(column);
+        }
+
         public void AddRange(ListColumn[] columns)
         {
             if (columns == null)

@@ -14,6 +14,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
         Pressed = 2,
         Disabled = 4,
         Hover = 8,
+        // ThemeState's bit: the renders cast the state to it.
+        Focused = 16,
         // The names 151's element controls give the same states.
         Normal2 = Normal,
         Pressed2 = Pressed,
