@@ -58,7 +58,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design {
             this.lblAcceptsTabChar = new System.Windows.Forms.Label();
             this.cmbAcceptsTabChar = new System.Windows.Forms.ComboBox();
             this.grpValue = new System.Windows.Forms.GroupBox();
-            this.multiLineEditorRecommandValue = new GrapeCity.Win.Spread.InputMan.CellType.MultilineEditor();
+            this.multiLineEditorRecommandValue = new GrapeCity.Win.Spread.InputMan.CellType.Design.MultilineEditor();
             this.lblRecommendedValue = new System.Windows.Forms.Label();
             this.ckbShowRecommendedValue = new System.Windows.Forms.CheckBox();
             this.grpAppearance.SuspendLayout();

@@ -40,10 +40,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
             this.lblSpinMode = new System.Windows.Forms.Label();
             this.ckbSpinOnKeys = new System.Windows.Forms.CheckBox();
             this.ckbWrap = new System.Windows.Forms.CheckBox();
-            this.numIncrement = new GrapeCity.Win.Spread.InputMan.CellType.NumberEditor();
+            this.numIncrement = new GrapeCity.Win.Spread.InputMan.CellType.Design.NumberEditor();
             this.spinButton1 = new GrapeCity.Win.Spread.InputMan.CellType.SpinButton();
             this.cmbSpinMode = new System.Windows.Forms.ComboBox();
-            this.numIncrementValue = new GrapeCity.Win.Spread.InputMan.CellType.NumberEditor();
+            this.numIncrementValue = new GrapeCity.Win.Spread.InputMan.CellType.Design.NumberEditor();
             this.spinButton2 = new GrapeCity.Win.Spread.InputMan.CellType.SpinButton();
             this.lblIncrementValue = new System.Windows.Forms.Label();
             this.lblIncrement = new System.Windows.Forms.Label();

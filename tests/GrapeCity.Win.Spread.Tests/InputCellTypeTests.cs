@@ -73,6 +73,20 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void CellTypeSideButtonsStartAsTheirControlsAndCloneApart()
+        {
+            // GcNumber and GcDateTime start with a drop-down button, GcMask with none
+            Assert.IsType<DropDownButtonInfo>(Assert.Single(new GcNumberCellType().SideButtons));
+            Assert.IsType<DropDownButtonInfo>(Assert.Single(new GcDateTimeCellType().SideButtons));
+            Assert.Empty(new GcMaskCellType().SideButtons);
+
+            var cellType = new GcNumberCellType();
+            var clone = (GcNumberCellType)cellType.Clone();
+            cellType.SideButtons.Clear();
+            Assert.Single(clone.SideButtons);
+        }
+
+        [Fact]
         public void MaskCellTypeShowsLiteralsAndRefusesWhatThePatternDoesNotTake()
         {
             var cellType = new GcMaskCellType();

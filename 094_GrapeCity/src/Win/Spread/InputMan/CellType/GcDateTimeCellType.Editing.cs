@@ -69,6 +69,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 editor.MaxDate = _maxDate;
             }
             editor.RecommendedValue = _recommendedValue;
+            _sideButtons.InitializeEditingControl(editor.SideButtons);
             base.InitializeEditorControl(control, appearance, zoomFactor);
         }
 
@@ -90,6 +91,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 for (int i = 0; i < _fields.Count && i < dateTime.Fields.Count; i++)
                     _fields[i].InitializePaintHelper(dateTime.Fields[i], forText, gray);
             }
+            _sideButtons.InitializeEditingControl(dateTime.SideButtons);
             dateTime.MinDate = DateTime.MinValue;
             dateTime.MaxDate = _maxDate;
             dateTime.MinDate = _minDate;

@@ -20,6 +20,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     {
         private DateTimeFieldCollectionInfo _fields = new DateTimeFieldCollectionInfo();
         private DateTimeDisplayFieldCollectionInfo _displayFields = new DateTimeDisplayFieldCollectionInfo();
+        private SideButtonCollectionInfo _sideButtons = new SideButtonCollectionInfo();
         private DateTime _minDate = DateTime.MinValue;
         private DateTime _maxDate = GcDateTime.DEFAULT_MAXDATE;
         private DateTime? _recommendedValue;
@@ -30,6 +31,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             // the fields GcDateTime starts with
             foreach (DateFieldInfo info in DateFieldInfosBuilder.BuildFields("yyyy/MM/dd HH:mm:ss"))
                 _fields.Add(info);
+            _sideButtons.Add(new DropDownButtonInfo());
         }
 
         protected GcDateTimeCellType(SerializationInfo info, StreamingContext context)
@@ -37,6 +39,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
             _fields = (DateTimeFieldCollectionInfo)info.GetValue("_fields", typeof(DateTimeFieldCollectionInfo));
             _displayFields = (DateTimeDisplayFieldCollectionInfo)info.GetValue("_displayFields", typeof(DateTimeDisplayFieldCollectionInfo));
+            _sideButtons = (SideButtonCollectionInfo)info.GetValue("_sideButtons", typeof(SideButtonCollectionInfo));
             _minDate = info.GetDateTime("_minDate");
             _maxDate = info.GetDateTime("_maxDate");
             _recommendedValue = (DateTime?)info.GetValue("_recommendedValue", typeof(DateTime?));
@@ -53,6 +56,17 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         public DateTimeDisplayFieldCollectionInfo DisplayFields
         {
             get { return _displayFields; }
+        }
+
+        /// <summary>The buttons at the editor's edge; a drop-down button at first, as GcDateTime has.</summary>
+        public SideButtonCollectionInfo SideButtons
+        {
+            get { return _sideButtons; }
+        }
+
+        internal override SideButtonCollectionInfo GetSideButtons()
+        {
+            return _sideButtons;
         }
 
         /// <summary>The earliest date the cell takes; after MaxDate is refused.</summary>
@@ -221,6 +235,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             base.GetObjectData(info, context);
             info.AddValue("_fields", _fields);
             info.AddValue("_displayFields", _displayFields);
+            info.AddValue("_sideButtons", _sideButtons);
             info.AddValue("_minDate", _minDate);
             info.AddValue("_maxDate", _maxDate);
             info.AddValue("_recommendedValue", _recommendedValue);
@@ -232,6 +247,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             GcDateTimeCellType clone = (GcDateTimeCellType)base.Clone();
             clone._fields = _fields.Clone();
             clone._displayFields = _displayFields.Clone();
+            clone._sideButtons = _sideButtons.Clone();
             return clone;
         }
     }

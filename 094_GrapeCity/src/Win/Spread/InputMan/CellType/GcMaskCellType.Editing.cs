@@ -43,6 +43,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             editor.DefaultActiveField = defaultIndex < 0 ? null : editor.Fields[defaultIndex];
             editor.RecommendedValue = _recommendedValue;
             editor.AcceptsArrowKeys = AcceptsArrowKeys;
+            _sideButtons.InitializeEditingControl(editor.SideButtons);
             base.InitializeEditorControl(control, appearance, zoomFactor);
         }
 
@@ -56,6 +57,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             bool gray = appearance != null && appearance.IsGrayscale;
             for (int i = 0; i < _fields.Count && i < mask.Fields.Count; i++)
                 _fields[i].InitializePaintHelper(mask.Fields[i], forText, gray);
+            _sideButtons.InitializeEditingControl(mask.SideButtons);
             mask.Value = IsValid(value) && value != null && value != DBNull.Value ? Convert.ToString(value, System.Globalization.CultureInfo.CurrentCulture) : string.Empty;
         }
 

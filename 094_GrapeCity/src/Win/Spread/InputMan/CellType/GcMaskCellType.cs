@@ -18,6 +18,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     {
         private MaskFieldCollectionInfo _fields = new MaskFieldCollectionInfo();
         private MaskFieldInfo _defaultActiveField;
+        private SideButtonCollectionInfo _sideButtons = new SideButtonCollectionInfo();
         private string _recommendedValue = string.Empty;
         private FieldsEditorFocusCursorPosition _focusPosition;
 
@@ -30,6 +31,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
             _fields = (MaskFieldCollectionInfo)info.GetValue("_fields", typeof(MaskFieldCollectionInfo));
             _recommendedValue = info.GetString("_recommendedValue");
+            _sideButtons = (SideButtonCollectionInfo)info.GetValue("_sideButtons", typeof(SideButtonCollectionInfo));
             _focusPosition = (FieldsEditorFocusCursorPosition)info.GetValue("_focusPosition", typeof(FieldsEditorFocusCursorPosition));
             int defaultIndex = info.GetInt32("_defaultActiveField");
             _defaultActiveField = defaultIndex >= 0 && defaultIndex < _fields.Count ? _fields[defaultIndex] : null;
@@ -52,6 +54,17 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     throw new ArgumentException(SR.GetString("InvalidArgument", "DefaultActiveField", value), "value");
                 _defaultActiveField = value;
             }
+        }
+
+        /// <summary>The buttons at the editor's edge; none at first, as GcMask has none.</summary>
+        public SideButtonCollectionInfo SideButtons
+        {
+            get { return _sideButtons; }
+        }
+
+        internal override SideButtonCollectionInfo GetSideButtons()
+        {
+            return _sideButtons;
         }
 
         /// <summary>The value the editor offers (ApplyRecommendedValue) when the cell is empty.</summary>
@@ -194,6 +207,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             base.GetObjectData(info, context);
             info.AddValue("_fields", _fields);
             info.AddValue("_recommendedValue", _recommendedValue);
+            info.AddValue("_sideButtons", _sideButtons);
             info.AddValue("_focusPosition", _focusPosition);
             info.AddValue("_defaultActiveField", _defaultActiveField == null ? -1 : _fields.IndexOf(_defaultActiveField));
         }
@@ -202,6 +216,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
             GcMaskCellType clone = (GcMaskCellType)base.Clone();
             clone._fields = _fields.Clone();
+            clone._sideButtons = _sideButtons.Clone();
             clone._defaultActiveField = _defaultActiveField == null ? null : clone._fields[_fields.IndexOf(_defaultActiveField)];
             return clone;
         }

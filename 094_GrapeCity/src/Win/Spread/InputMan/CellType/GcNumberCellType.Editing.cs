@@ -66,6 +66,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             }
             editor.RecommendedValue = _recommendedValue;
             editor.AcceptsArrowKeys = AcceptsArrowKeys;
+            _sideButtons.InitializeEditingControl(editor.SideButtons);
             base.InitializeEditorControl(control, appearance, zoomFactor);
         }
 
@@ -79,6 +80,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             bool gray = appearance != null && appearance.IsGrayscale;
             for (int i = 0; i < _fields.Count; i++)
                 _fields[i].InitializePaintHelper(number.Fields[i], forText, gray);
+            _sideButtons.InitializeEditingControl(number.SideButtons);
             for (int i = 0; i < _displayFields.Count && i < number.DisplayFields.Count; i++)
                 _displayFields[i].InitializePaintHelper(number.DisplayFields[i], forText, gray);
             number.MinValue = NumberMinLimit;

@@ -24,6 +24,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
         private NumberFieldsInfo _fields = new NumberFieldsInfo();
         private NamedObjectCollection<NumberDisplayFieldInfo> _displayFields = new NamedObjectCollection<NumberDisplayFieldInfo>();
+        private SideButtonCollectionInfo _sideButtons = new SideButtonCollectionInfo();
         private decimal _minValue = NumberMinLimit;
         private decimal _maxValue = NumberMaxLimit;
         private decimal _recommendedValue;
@@ -31,6 +32,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
         public GcNumberCellType()
         {
+            _sideButtons.Add(new DropDownButtonInfo());
         }
 
         protected GcNumberCellType(SerializationInfo info, StreamingContext context)
@@ -38,6 +40,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
             _fields = (NumberFieldsInfo)info.GetValue("_fields", typeof(NumberFieldsInfo));
             _displayFields = (NamedObjectCollection<NumberDisplayFieldInfo>)info.GetValue("_displayFields", typeof(NamedObjectCollection<NumberDisplayFieldInfo>));
+            _sideButtons = (SideButtonCollectionInfo)info.GetValue("_sideButtons", typeof(SideButtonCollectionInfo));
             _minValue = info.GetDecimal("_minValue");
             _maxValue = info.GetDecimal("_maxValue");
             _recommendedValue = info.GetDecimal("_recommendedValue");
@@ -54,6 +57,17 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         public NamedObjectCollection<NumberDisplayFieldInfo> DisplayFields
         {
             get { return _displayFields; }
+        }
+
+        /// <summary>The buttons at the editor's edge; a drop-down button at first, as GcNumber has.</summary>
+        public SideButtonCollectionInfo SideButtons
+        {
+            get { return _sideButtons; }
+        }
+
+        internal override SideButtonCollectionInfo GetSideButtons()
+        {
+            return _sideButtons;
         }
 
         /// <summary>The smallest value the cell takes; above MaxValue is refused.</summary>
@@ -207,6 +221,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             base.GetObjectData(info, context);
             info.AddValue("_fields", _fields);
             info.AddValue("_displayFields", _displayFields);
+            info.AddValue("_sideButtons", _sideButtons);
             info.AddValue("_minValue", _minValue);
             info.AddValue("_maxValue", _maxValue);
             info.AddValue("_recommendedValue", _recommendedValue);
@@ -220,6 +235,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             clone._displayFields = new NamedObjectCollection<NumberDisplayFieldInfo>();
             foreach (NumberDisplayFieldInfo info in _displayFields)
                 clone._displayFields.Add((NumberDisplayFieldInfo)info.Clone());
+            clone._sideButtons = _sideButtons.Clone();
             return clone;
         }
     }

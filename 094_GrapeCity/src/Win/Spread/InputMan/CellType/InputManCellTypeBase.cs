@@ -87,6 +87,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         }
 
         /// <summary>The shared control that paints and measures cells of this cell type; null paints the text.</summary>
+        /// <summary>The side buttons the cell's editor shows; the base shows none.</summary>
+        internal virtual SideButtonCollectionInfo GetSideButtons()
+        {
+            return new SideButtonCollectionInfo();
+        }
+
         internal virtual EditBase GetGcPaintHelper()
         {
             return null;
