@@ -33,8 +33,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 
             // These two labels get no localizable flag in the designer code, so their text is
             // loaded here from resources.
-            this.lblAcceptArrowKeys.Text = Resources.CellType.CellTypeSR.GetString("DateGeneralPage.lblAcceptArrowKeys");
-            this.lblFocusPosition.Text = Resources.CellType.CellTypeSR.GetString("DateGeneralPage.lblFocusPosition");
+            this.lblAcceptArrowKeys.Text = CellTypeSR.GetString("DateGeneralPage.lblAcceptArrowKeys");
+            this.lblFocusPosition.Text = CellTypeSR.GetString("DateGeneralPage.lblFocusPosition");
         }
 
         /// <summary>

@@ -87,6 +87,19 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void DateTimeCellTypeDefaultActiveFieldIsOneOfItsFields()
+        {
+            var cellType = new GcDateTimeCellType();
+            Assert.Throws<ArgumentException>(() => cellType.DefaultActiveField = new GrapeCity.Win.Spread.InputMan.CellType.Fields.DateDayFieldInfo());
+            cellType.DefaultActiveField = cellType.Fields[2];
+
+            // a clone's default field is the clone's own field at the same place
+            var clone = (GcDateTimeCellType)cellType.Clone();
+            Assert.Same(clone.Fields[2], clone.DefaultActiveField);
+            Assert.NotSame(cellType.Fields[2], clone.DefaultActiveField);
+        }
+
+        [Fact]
         public void MaskCellTypeShowsLiteralsAndRefusesWhatThePatternDoesNotTake()
         {
             var cellType = new GcMaskCellType();

@@ -69,6 +69,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 editor.MaxDate = _maxDate;
             }
             editor.RecommendedValue = _recommendedValue;
+            int defaultIndex = _defaultActiveField == null ? -1 : _fields.IndexOf(_defaultActiveField);
+            editor.DefaultActiveField = defaultIndex < 0 ? null : editor.Fields[defaultIndex];
             _sideButtons.InitializeEditingControl(editor.SideButtons);
             base.InitializeEditorControl(control, appearance, zoomFactor);
         }

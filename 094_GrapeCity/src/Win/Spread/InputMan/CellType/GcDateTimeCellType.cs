@@ -21,6 +21,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         private DateTimeFieldCollectionInfo _fields = new DateTimeFieldCollectionInfo();
         private DateTimeDisplayFieldCollectionInfo _displayFields = new DateTimeDisplayFieldCollectionInfo();
         private SideButtonCollectionInfo _sideButtons = new SideButtonCollectionInfo();
+        private DateFieldInfo _defaultActiveField;
         private DateTime _minDate = DateTime.MinValue;
         private DateTime _maxDate = GcDateTime.DEFAULT_MAXDATE;
         private DateTime? _recommendedValue;
@@ -44,6 +45,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             _maxDate = info.GetDateTime("_maxDate");
             _recommendedValue = (DateTime?)info.GetValue("_recommendedValue", typeof(DateTime?));
             _focusPosition = (FieldsEditorFocusCursorPosition)info.GetValue("_focusPosition", typeof(FieldsEditorFocusCursorPosition));
+            int defaultIndex = info.GetInt32("_defaultActiveField");
+            _defaultActiveField = defaultIndex >= 0 && defaultIndex < _fields.Count ? _fields[defaultIndex] : null;
         }
 
         /// <summary>The fields that show and take the date, e.g. built by <see cref="DateFieldInfosBuilder.BuildFields"/>.</summary>
@@ -56,6 +59,18 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         public DateTimeDisplayFieldCollectionInfo DisplayFields
         {
             get { return _displayFields; }
+        }
+
+        /// <summary>The field the caret goes to when editing starts; none starts in the first input field (as the mask cell type).</summary>
+        public DateFieldInfo DefaultActiveField
+        {
+            get { return _defaultActiveField; }
+            set
+            {
+                if (value != null && !_fields.Contains(value))
+                    throw new ArgumentException(SR.GetString("InvalidArgument", "DefaultActiveField", value), "value");
+                _defaultActiveField = value;
+            }
         }
 
         /// <summary>The buttons at the editor's edge; a drop-down button at first, as GcDateTime has.</summary>
@@ -240,12 +255,14 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             info.AddValue("_maxDate", _maxDate);
             info.AddValue("_recommendedValue", _recommendedValue);
             info.AddValue("_focusPosition", _focusPosition);
+            info.AddValue("_defaultActiveField", _defaultActiveField == null ? -1 : _fields.IndexOf(_defaultActiveField));
         }
 
         public override object Clone()
         {
             GcDateTimeCellType clone = (GcDateTimeCellType)base.Clone();
             clone._fields = _fields.Clone();
+            clone._defaultActiveField = _defaultActiveField == null ? null : clone._fields[_fields.IndexOf(_defaultActiveField)];
             clone._displayFields = _displayFields.Clone();
             clone._sideButtons = _sideButtons.Clone();
             return clone;
