@@ -44,6 +44,11 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             editor.RecommendedValue = _recommendedValue;
             editor.AcceptsArrowKeys = AcceptsArrowKeys;
             _sideButtons.InitializeEditingControl(editor.SideButtons);
+            editor.Spin.AllowSpin = _spin.AllowSpin;
+            editor.Spin.Increment = _spin.Increment;
+            editor.Spin.SpinOnKeys = _spin.SpinOnKeys;
+            editor.Spin.SpinOnWheel = _spin.SpinOnWheel;
+            editor.Spin.Wrap = _spin.Wrap;
             base.InitializeEditorControl(control, appearance, zoomFactor);
         }
 

@@ -19,6 +19,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         private MaskFieldCollectionInfo _fields = new MaskFieldCollectionInfo();
         private MaskFieldInfo _defaultActiveField;
         private SideButtonCollectionInfo _sideButtons = new SideButtonCollectionInfo();
+        private Spin _spin = new Spin();
         private string _recommendedValue = string.Empty;
         private FieldsEditorFocusCursorPosition _focusPosition;
 
@@ -32,6 +33,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             _fields = (MaskFieldCollectionInfo)info.GetValue("_fields", typeof(MaskFieldCollectionInfo));
             _recommendedValue = info.GetString("_recommendedValue");
             _sideButtons = (SideButtonCollectionInfo)info.GetValue("_sideButtons", typeof(SideButtonCollectionInfo));
+            _spin = (Spin)info.GetValue("_spin", typeof(Spin));
             _focusPosition = (FieldsEditorFocusCursorPosition)info.GetValue("_focusPosition", typeof(FieldsEditorFocusCursorPosition));
             int defaultIndex = info.GetInt32("_defaultActiveField");
             _defaultActiveField = defaultIndex >= 0 && defaultIndex < _fields.Count ? _fields[defaultIndex] : null;
@@ -65,6 +67,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         internal override SideButtonCollectionInfo GetSideButtons()
         {
             return _sideButtons;
+        }
+
+        /// <summary>How the editor's fields spin (given to the editing control as the combo cell type gives its Spin).</summary>
+        public Spin Spin
+        {
+            get { return _spin; }
         }
 
         /// <summary>The value the editor offers (ApplyRecommendedValue) when the cell is empty.</summary>
@@ -208,6 +216,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             info.AddValue("_fields", _fields);
             info.AddValue("_recommendedValue", _recommendedValue);
             info.AddValue("_sideButtons", _sideButtons);
+            info.AddValue("_spin", _spin);
             info.AddValue("_focusPosition", _focusPosition);
             info.AddValue("_defaultActiveField", _defaultActiveField == null ? -1 : _fields.IndexOf(_defaultActiveField));
         }
@@ -217,6 +226,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             GcMaskCellType clone = (GcMaskCellType)base.Clone();
             clone._fields = _fields.Clone();
             clone._sideButtons = _sideButtons.Clone();
+            clone._spin = new Spin();
+            clone._spin.AllowSpin = _spin.AllowSpin;
+            clone._spin.Increment = _spin.Increment;
+            clone._spin.SpinOnKeys = _spin.SpinOnKeys;
+            clone._spin.SpinOnWheel = _spin.SpinOnWheel;
+            clone._spin.Wrap = _spin.Wrap;
             clone._defaultActiveField = _defaultActiveField == null ? null : clone._fields[_fields.IndexOf(_defaultActiveField)];
             return clone;
         }

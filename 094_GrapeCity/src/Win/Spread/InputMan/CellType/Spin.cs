@@ -8,6 +8,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     /// keys and the mouse wheel, and whether it wraps past its ends. A change raises PropertyChanged.
     /// </summary>
     [TypeConverter(typeof(ExpandableObjectConverter))]
+    [Serializable]
     public class Spin : INotifyPropertyChanged
     {
         private bool _allowSpin = true;
@@ -16,6 +17,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         private bool _spinOnWheel = true;
         private bool _wrap = true;
 
+        [field: NonSerialized]
         public event PropertyChangedEventHandler PropertyChanged;
 
         [DefaultValue(true)]
