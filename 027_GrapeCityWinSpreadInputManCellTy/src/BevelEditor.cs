@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Drawing;
+using Bevel = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Bevel;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 {

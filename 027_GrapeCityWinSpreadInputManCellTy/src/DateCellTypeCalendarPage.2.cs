@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
+using Bevel = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Bevel;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 {
