@@ -1,6 +1,5 @@
 namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 {
-    using GrapeCity.Win.Spread.InputMan.CellType.Design.Designers;
     /// <summary>
     /// <see cref="GcComboBoxCellType"/>のDesignクラス
     /// <para>ColumnsFieldInformationを設定するページを提供します。</para>

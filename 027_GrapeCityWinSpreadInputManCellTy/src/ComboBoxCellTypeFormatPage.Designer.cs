@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using FormatPropertyEditor = GrapeCity.Win.Spread.InputMan.CellType.Design.Common.Editors.FormatPropertyEditor;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 {

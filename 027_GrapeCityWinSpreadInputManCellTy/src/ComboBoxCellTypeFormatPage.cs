@@ -1,4 +1,3 @@
-using GrapeCity.Win.Spread.InputMan.CellType.Design.Designers;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 {
