@@ -100,6 +100,21 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void TextBoxCellTypeRefusesCharactersTheFormatDropsAndTextOverMaxLength()
+        {
+            var cellType = new GcTextBoxCellType { FormatString = "9", MaxLength = 4 };
+            var sheet = new SheetView();
+            sheet.Cells[0, 0].CellType = cellType;
+
+            sheet.Cells[0, 0].Text = "123";
+            Assert.Equal("123", sheet.Cells[0, 0].Value);
+            Assert.Throws<FormatException>(() => sheet.Cells[0, 0].Text = "12a");
+            Assert.Throws<FormatException>(() => sheet.Cells[0, 0].Text = "12345");
+            Assert.Equal("123", sheet.Cells[0, 0].Value);
+            Assert.Throws<ArgumentOutOfRangeException>(() => cellType.MaxLength = -1);
+        }
+
+        [Fact]
         public void MaskCellTypeShowsLiteralsAndRefusesWhatThePatternDoesNotTake()
         {
             var cellType = new GcMaskCellType();

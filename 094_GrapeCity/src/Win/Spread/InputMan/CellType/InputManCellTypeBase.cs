@@ -86,13 +86,13 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             return new System.Collections.Generic.Dictionary<Keys, string>();
         }
 
-        /// <summary>The shared control that paints and measures cells of this cell type; null paints the text.</summary>
         /// <summary>The side buttons the cell's editor shows; the base shows none.</summary>
         internal virtual SideButtonCollectionInfo GetSideButtons()
         {
             return new SideButtonCollectionInfo();
         }
 
+        /// <summary>The shared control that paints and measures cells of this cell type; null paints the text.</summary>
         internal virtual EditBase GetGcPaintHelper()
         {
             return null;
