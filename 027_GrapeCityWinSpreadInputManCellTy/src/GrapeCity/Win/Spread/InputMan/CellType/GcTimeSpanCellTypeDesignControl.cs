@@ -4,6 +4,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
+    using FarPoint.Win.Spread.CellType;
 
     /// <summary>
     /// GcTimeSpanのコントロールスタジオでのユーザインターフェースコントロールを表します。
