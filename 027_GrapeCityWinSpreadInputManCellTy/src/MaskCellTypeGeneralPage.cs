@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using FarPoint.Win.SuperEdit;
+using static FarPoint.Win.SuperEdit;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;
@@ -58,7 +58,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design {
             this.lblAcceptsTabChar = new System.Windows.Forms.Label();
             this.cmbAcceptsTabChar = new System.Windows.Forms.ComboBox();
             this.grpValue = new System.Windows.Forms.GroupBox();
-            this.multiLineEditorRecommandValue = new GrapeCity.Win.Spread.InputMan.CellType.MultilineEditor();
+            this.multiLineEditorRecommandValue = new GrapeCity.Win.Spread.InputMan.CellType.Design.MultilineEditor();
             this.lblRecommendedValue = new System.Windows.Forms.Label();
             this.ckbShowRecommendedValue = new System.Windows.Forms.CheckBox();
             this.grpAppearance.SuspendLayout();

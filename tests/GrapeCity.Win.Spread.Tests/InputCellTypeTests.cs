@@ -59,6 +59,62 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void DateTimeCellTypeFieldsRefuseARepeatedOrExcludedField()
+        {
+            var cellType = new GcDateTimeCellType();
+            cellType.Fields.Clear();
+            cellType.Fields.AddRange("yyyy/MM/dd HH");
+
+            // a second month field, an era beside the year, an AM/PM beside the 24-hour field: refused, nothing added
+            Assert.Throws<InvalidOperationException>(() => cellType.Fields.AddRange("MM"));
+            Assert.Throws<InvalidOperationException>(() => cellType.Fields.AddRange("ggg"));
+            Assert.Throws<InvalidOperationException>(() => cellType.Fields.AddRange("tt"));
+            Assert.Equal(7, cellType.Fields.Count);
+        }
+
+        [Fact]
+        public void CellTypeSideButtonsStartAsTheirControlsAndCloneApart()
+        {
+            // GcNumber and GcDateTime start with a drop-down button, GcMask with none
+            Assert.IsType<DropDownButtonInfo>(Assert.Single(new GcNumberCellType().SideButtons));
+            Assert.IsType<DropDownButtonInfo>(Assert.Single(new GcDateTimeCellType().SideButtons));
+            Assert.Empty(new GcMaskCellType().SideButtons);
+
+            var cellType = new GcNumberCellType();
+            var clone = (GcNumberCellType)cellType.Clone();
+            cellType.SideButtons.Clear();
+            Assert.Single(clone.SideButtons);
+        }
+
+        [Fact]
+        public void DateTimeCellTypeDefaultActiveFieldIsOneOfItsFields()
+        {
+            var cellType = new GcDateTimeCellType();
+            Assert.Throws<ArgumentException>(() => cellType.DefaultActiveField = new GrapeCity.Win.Spread.InputMan.CellType.Fields.DateDayFieldInfo());
+            cellType.DefaultActiveField = cellType.Fields[2];
+
+            // a clone's default field is the clone's own field at the same place
+            var clone = (GcDateTimeCellType)cellType.Clone();
+            Assert.Same(clone.Fields[2], clone.DefaultActiveField);
+            Assert.NotSame(cellType.Fields[2], clone.DefaultActiveField);
+        }
+
+        [Fact]
+        public void TextBoxCellTypeRefusesCharactersTheFormatDropsAndTextOverMaxLength()
+        {
+            var cellType = new GcTextBoxCellType { FormatString = "9", MaxLength = 4 };
+            var sheet = new SheetView();
+            sheet.Cells[0, 0].CellType = cellType;
+
+            sheet.Cells[0, 0].Text = "123";
+            Assert.Equal("123", sheet.Cells[0, 0].Value);
+            Assert.Throws<FormatException>(() => sheet.Cells[0, 0].Text = "12a");
+            Assert.Throws<FormatException>(() => sheet.Cells[0, 0].Text = "12345");
+            Assert.Equal("123", sheet.Cells[0, 0].Value);
+            Assert.Throws<ArgumentOutOfRangeException>(() => cellType.MaxLength = -1);
+        }
+
+        [Fact]
         public void MaskCellTypeShowsLiteralsAndRefusesWhatThePatternDoesNotTake()
         {
             var cellType = new GcMaskCellType();

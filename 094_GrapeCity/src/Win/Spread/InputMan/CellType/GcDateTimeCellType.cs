@@ -18,8 +18,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     [Serializable]
     public partial class GcDateTimeCellType : FieldsEditorControlCellType, IFormatter2
     {
-        private Collection<DateFieldInfo> _fields = new Collection<DateFieldInfo>();
-        private Collection<DateDisplayFieldInfo> _displayFields = new Collection<DateDisplayFieldInfo>();
+        private DateTimeFieldCollectionInfo _fields = new DateTimeFieldCollectionInfo();
+        private DateTimeDisplayFieldCollectionInfo _displayFields = new DateTimeDisplayFieldCollectionInfo();
+        private SideButtonCollectionInfo _sideButtons = new SideButtonCollectionInfo();
+        private DateFieldInfo _defaultActiveField;
         private DateTime _minDate = DateTime.MinValue;
         private DateTime _maxDate = GcDateTime.DEFAULT_MAXDATE;
         private DateTime? _recommendedValue;
@@ -30,29 +32,56 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             // the fields GcDateTime starts with
             foreach (DateFieldInfo info in DateFieldInfosBuilder.BuildFields("yyyy/MM/dd HH:mm:ss"))
                 _fields.Add(info);
+            _sideButtons.Add(new DropDownButtonInfo());
         }
 
         protected GcDateTimeCellType(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            _fields = (Collection<DateFieldInfo>)info.GetValue("_fields", typeof(Collection<DateFieldInfo>));
-            _displayFields = (Collection<DateDisplayFieldInfo>)info.GetValue("_displayFields", typeof(Collection<DateDisplayFieldInfo>));
+            _fields = (DateTimeFieldCollectionInfo)info.GetValue("_fields", typeof(DateTimeFieldCollectionInfo));
+            _displayFields = (DateTimeDisplayFieldCollectionInfo)info.GetValue("_displayFields", typeof(DateTimeDisplayFieldCollectionInfo));
+            _sideButtons = (SideButtonCollectionInfo)info.GetValue("_sideButtons", typeof(SideButtonCollectionInfo));
             _minDate = info.GetDateTime("_minDate");
             _maxDate = info.GetDateTime("_maxDate");
             _recommendedValue = (DateTime?)info.GetValue("_recommendedValue", typeof(DateTime?));
             _focusPosition = (FieldsEditorFocusCursorPosition)info.GetValue("_focusPosition", typeof(FieldsEditorFocusCursorPosition));
+            int defaultIndex = info.GetInt32("_defaultActiveField");
+            _defaultActiveField = defaultIndex >= 0 && defaultIndex < _fields.Count ? _fields[defaultIndex] : null;
         }
 
         /// <summary>The fields that show and take the date, e.g. built by <see cref="DateFieldInfosBuilder.BuildFields"/>.</summary>
-        public Collection<DateFieldInfo> Fields
+        public DateTimeFieldCollectionInfo Fields
         {
             get { return _fields; }
         }
 
         /// <summary>The fields that show the date while the cell is not edited; none shows it with <see cref="Fields"/>.</summary>
-        public Collection<DateDisplayFieldInfo> DisplayFields
+        public DateTimeDisplayFieldCollectionInfo DisplayFields
         {
             get { return _displayFields; }
+        }
+
+        /// <summary>The field the caret goes to when editing starts; none starts in the first input field (as the mask cell type).</summary>
+        public DateFieldInfo DefaultActiveField
+        {
+            get { return _defaultActiveField; }
+            set
+            {
+                if (value != null && !_fields.Contains(value))
+                    throw new ArgumentException(SR.GetString("InvalidArgument", "DefaultActiveField", value), "value");
+                _defaultActiveField = value;
+            }
+        }
+
+        /// <summary>The buttons at the editor's edge; a drop-down button at first, as GcDateTime has.</summary>
+        public SideButtonCollectionInfo SideButtons
+        {
+            get { return _sideButtons; }
+        }
+
+        internal override SideButtonCollectionInfo GetSideButtons()
+        {
+            return _sideButtons;
         }
 
         /// <summary>The earliest date the cell takes; after MaxDate is refused.</summary>
@@ -221,21 +250,21 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             base.GetObjectData(info, context);
             info.AddValue("_fields", _fields);
             info.AddValue("_displayFields", _displayFields);
+            info.AddValue("_sideButtons", _sideButtons);
             info.AddValue("_minDate", _minDate);
             info.AddValue("_maxDate", _maxDate);
             info.AddValue("_recommendedValue", _recommendedValue);
             info.AddValue("_focusPosition", _focusPosition);
+            info.AddValue("_defaultActiveField", _defaultActiveField == null ? -1 : _fields.IndexOf(_defaultActiveField));
         }
 
         public override object Clone()
         {
             GcDateTimeCellType clone = (GcDateTimeCellType)base.Clone();
-            clone._fields = new Collection<DateFieldInfo>();
-            foreach (DateFieldInfo info in _fields)
-                clone._fields.Add((DateFieldInfo)info.Clone());
-            clone._displayFields = new Collection<DateDisplayFieldInfo>();
-            foreach (DateDisplayFieldInfo info in _displayFields)
-                clone._displayFields.Add((DateDisplayFieldInfo)info.Clone());
+            clone._fields = _fields.Clone();
+            clone._defaultActiveField = _defaultActiveField == null ? null : clone._fields[_fields.IndexOf(_defaultActiveField)];
+            clone._displayFields = _displayFields.Clone();
+            clone._sideButtons = _sideButtons.Clone();
             return clone;
         }
     }

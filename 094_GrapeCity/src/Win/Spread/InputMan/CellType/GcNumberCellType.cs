@@ -23,7 +23,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         private const decimal NumberMinLimit = -9999999999999999999999999999m;
 
         private NumberFieldsInfo _fields = new NumberFieldsInfo();
-        private Collection<NumberDisplayFieldInfo> _displayFields = new Collection<NumberDisplayFieldInfo>();
+        private NamedObjectCollection<NumberDisplayFieldInfo> _displayFields = new NamedObjectCollection<NumberDisplayFieldInfo>();
+        private SideButtonCollectionInfo _sideButtons = new SideButtonCollectionInfo();
         private decimal _minValue = NumberMinLimit;
         private decimal _maxValue = NumberMaxLimit;
         private decimal _recommendedValue;
@@ -31,13 +32,15 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
         public GcNumberCellType()
         {
+            _sideButtons.Add(new DropDownButtonInfo());
         }
 
         protected GcNumberCellType(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
             _fields = (NumberFieldsInfo)info.GetValue("_fields", typeof(NumberFieldsInfo));
-            _displayFields = (Collection<NumberDisplayFieldInfo>)info.GetValue("_displayFields", typeof(Collection<NumberDisplayFieldInfo>));
+            _displayFields = (NamedObjectCollection<NumberDisplayFieldInfo>)info.GetValue("_displayFields", typeof(NamedObjectCollection<NumberDisplayFieldInfo>));
+            _sideButtons = (SideButtonCollectionInfo)info.GetValue("_sideButtons", typeof(SideButtonCollectionInfo));
             _minValue = info.GetDecimal("_minValue");
             _maxValue = info.GetDecimal("_maxValue");
             _recommendedValue = info.GetDecimal("_recommendedValue");
@@ -51,9 +54,20 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         }
 
         /// <summary>The fields that show the number while the cell is not edited; none shows it with <see cref="Fields"/>.</summary>
-        public Collection<NumberDisplayFieldInfo> DisplayFields
+        public NamedObjectCollection<NumberDisplayFieldInfo> DisplayFields
         {
             get { return _displayFields; }
+        }
+
+        /// <summary>The buttons at the editor's edge; a drop-down button at first, as GcNumber has.</summary>
+        public SideButtonCollectionInfo SideButtons
+        {
+            get { return _sideButtons; }
+        }
+
+        internal override SideButtonCollectionInfo GetSideButtons()
+        {
+            return _sideButtons;
         }
 
         /// <summary>The smallest value the cell takes; above MaxValue is refused.</summary>
@@ -207,6 +221,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             base.GetObjectData(info, context);
             info.AddValue("_fields", _fields);
             info.AddValue("_displayFields", _displayFields);
+            info.AddValue("_sideButtons", _sideButtons);
             info.AddValue("_minValue", _minValue);
             info.AddValue("_maxValue", _maxValue);
             info.AddValue("_recommendedValue", _recommendedValue);
@@ -217,9 +232,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
             GcNumberCellType clone = (GcNumberCellType)base.Clone();
             clone._fields = (NumberFieldsInfo)_fields.Clone();
-            clone._displayFields = new Collection<NumberDisplayFieldInfo>();
+            clone._displayFields = new NamedObjectCollection<NumberDisplayFieldInfo>();
             foreach (NumberDisplayFieldInfo info in _displayFields)
                 clone._displayFields.Add((NumberDisplayFieldInfo)info.Clone());
+            clone._sideButtons = _sideButtons.Clone();
             return clone;
         }
     }
