@@ -254,6 +254,38 @@ namespace GrapeCity.Spreadsheet.FormControls
             }
         }
 
+        /// <summary>
+        /// The control's caption prepared for painting and measuring: fr holds the text with its
+        /// runs, paintInfo its common font (a theme font resolved) at the context's zoom, and flags
+        /// the alignments' text flags (as a text frame's, WindowsGraphics.m_bj) with WordBreak when
+        /// the control wraps. textFrame is not read: the alignments come in their own arguments.
+        /// </summary>
+        private static void FormatText(Workbook workbook, IDrawingContext context, RichText rich, bool wordWrap, VerticalAlignment verticalAlignment, HorizontalAlignment horizontalAlignment, ITextFrame textFrame,
+            out FormatResult fr, out WindowsGraphics.TextPaintingData paintInfo, out TextFormatFlags flags)
+        {
+            fr = FormatResult.Default;
+            fr._unformattedText = rich.Text;
+            fr._richText = rich;
+            var font = rich.GetCommonFont(workbook);
+            if (font.ThemeFont != ThemeFont.None)
+                workbook.Theme.GetRenderFont(workbook, ref font);
+            paintInfo = WindowsGraphics.TextPaintingData.Create(workbook, context, ref font);
+            flags = WindowsGraphics.m_bj(verticalAlignment, horizontalAlignment);
+            if (wordWrap)
+                flags |= TextFormatFlags.WordBreak;
+        }
+
+        /// <summary>
+        /// The size the formatted caption takes within size (a negative extent leaves that side
+        /// free); the runs are measured when fr has them, else the plain text.
+        /// </summary>
+        private static Size MeasureText(IDrawingContext context, ref FormatResult fr, Size size, ref WindowsGraphics.TextPaintingData paintInfo, TextFormatFlags flags)
+        {
+            if (fr._richText != null)
+                return context.MeasureText(fr._richText, paintInfo.Font, size, (flags & TextFormatFlags.WordBreak) != 0);
+            return context.MeasureText(fr.Text, paintInfo.Font, size, WindowsGraphics.ToDGTextFormat(flags), paintInfo.TextRotation);
+        }
+
         private protected override bool CanAutoSize()
         {
             return _control.CanAutoSize();
