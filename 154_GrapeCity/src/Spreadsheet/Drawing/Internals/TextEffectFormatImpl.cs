@@ -632,7 +632,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         /// cached layout cleared in between, so the shape is redrawn using the new auto-size
         /// result.
         /// </summary>
-        void SetTextFormatInfor(UpdateTextEffectFormatType updateType, object value)
+        internal void SetTextFormatInfor(UpdateTextEffectFormatType updateType, object value)
         {
             // With a null or empty selection there is nothing to do; this guard protects the
             // _shapes[0] read below.
