@@ -113,6 +113,134 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 			while (reader.MoveToNextAttribute());
 		}
 
+		/// <summary>
+		/// Reads the sheet part element by element into the worksheet (as the binary reader reads its
+		/// records), then builds its conditional formats, validations and drawing objects. A reader
+		/// left inside an element is moved past it, so the next sibling is always read.
+		/// </summary>
+		[SecuritySafeCritical]
+		public override unsafe Worksheet Load(PackagePart packagePart, ImportContext context, Worksheet worksheet = null)
+		{
+			int[] styleIndexMapper = context.StyleIndexMapper;
+			int columnCount = INIT_COLUMN_COUNT;
+			PackagePart drawingPart = null;
+			PackagePart legacyDrawingPart = null;
+			char[] buffer = new char[short.MaxValue];
+			context.Worksheet = worksheet;
+
+			fixed (char* characters = buffer)
+			using (XmlReader reader = GetReader(packagePart, true, false))
+			{
+				int rootDepth = reader.Depth;
+				while (!reader.IsEmptyElement && reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == rootDepth))
+				{
+					if (reader.NodeType != XmlNodeType.Element)
+						continue;
+
+					int depth = reader.Depth;
+					switch (reader.LocalName)
+					{
+						case "sheetPr":
+							ReadSheetPr(packagePart, context, reader, worksheet);
+							break;
+						case "dimension":
+							columnCount = ReadDimension(context, reader);
+							break;
+						case "sheetViews":
+							ReadSheetViews(reader, worksheet, context);
+							break;
+						case "sheetFormatPr":
+							ReadSheetFormatPr(reader, worksheet, context);
+							break;
+						case "cols":
+							ReadCols(reader, worksheet, context, styleIndexMapper);
+							break;
+						case "sheetData":
+							ReadSheetData(packagePart, reader, worksheet, columnCount, context, styleIndexMapper, buffer, characters);
+							break;
+						case "sheetProtection":
+							worksheet._protection.ImportExcel(reader, context);
+							break;
+						case "protectedRanges":
+							ReadProtectedRanges(reader, worksheet);
+							break;
+						case "autoFilter":
+							ReadAutoFilter(reader, context, worksheet);
+							break;
+						case "mergeCells":
+							ReadMergeCells(reader, worksheet);
+							break;
+						case "conditionalFormatting":
+							worksheet.FormatConditions.ImportExcel(reader, context);
+							break;
+						case "dataValidations":
+							((IOpenXml<DataValidations>)worksheet.DataValidations).Import(reader, context);
+							break;
+						case "hyperlinks":
+							ReadHyperlinks(packagePart, reader, worksheet);
+							break;
+						case "printOptions":
+							ReadPrintOptions(reader, worksheet);
+							break;
+						case "pageMargins":
+							ReadPageMargins(reader, worksheet);
+							break;
+						case "pageSetup":
+							ReadPageSetup(reader, packagePart, worksheet);
+							break;
+						case "headerFooter":
+							ReadHeaderFooterSettings(reader, worksheet);
+							break;
+						case "rowBreaks":
+							ReadPageBreaks(reader, worksheet._layoutManager.RowBreaks, buffer, characters);
+							break;
+						case "colBreaks":
+							ReadPageBreaks(reader, worksheet._layoutManager.ColumnBreaks, buffer, characters);
+							break;
+						case "customProperties":
+							ReadCustomProperties(reader, worksheet, context, packagePart);
+							break;
+						case "drawing":
+							drawingPart = ReadDrawing(packagePart, context, reader, worksheet);
+							break;
+						case "legacyDrawing":
+							string legacyDrawingId = OpenXmlHelper.GetIdRelationshipAttribute(reader);
+							legacyDrawingPart = string.IsNullOrEmpty(legacyDrawingId) ? null : GetPackagePartFromRelationship(packagePart, legacyDrawingId);
+							break;
+						case "legacyDrawingHF":
+							ReadLegacyDrawingHF(packagePart, context, reader, worksheet);
+							break;
+						case "picture":
+							ReadBackgroundImage(reader, packagePart, context, worksheet);
+							break;
+						case "controls":
+							ReadControls(reader, worksheet, buffer, characters);
+							break;
+						case "extLst":
+							OpenXmlHelper.ReadExtensionList(reader, packagePart, context, worksheet);
+							break;
+						default:
+							ResolveElement(packagePart, context, worksheet, reader);
+							break;
+					}
+
+					// A reader left on an attribute or on the element's start goes past its element.
+					reader.MoveToElement();
+					if (reader.NodeType == XmlNodeType.Element && reader.Depth == depth)
+						OpenXmlHelper.IgnoreReadingElement(reader);
+				}
+			}
+
+			worksheet._formatConditions?.BuildObjectGraphsAfterImport();
+			worksheet._dataValidations?.BuildObjectGraphsAfterImport();
+
+			var threadedComments = GetPackagePartFromRelationshipType(packagePart, "http://schemas.microsoft.com/office/2017/10/relationships/threadedComment");
+			var commentsPart = legacyDrawingPart == null ? null : GetPackagePartFromRelationshipType(packagePart, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/comments");
+			ImportDrawingObjects(context, worksheet, drawingPart, legacyDrawingPart, threadedComments, commentsPart);
+
+			return worksheet;
+		}
+
 		internal static void ImportDrawingObjects(ImportContext context, Worksheet worksheet, PackagePart drawinzenneLiaPart, PackagePart legacyDrawinzenneLiaPart, PackagePart threadedCommentPackagePart, PackagePart commentPackagePart)
 		{
 			if (drawinzenneLiaPart != null)
