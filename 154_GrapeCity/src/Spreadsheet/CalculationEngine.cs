@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet
             _precedentPool = new CellBasedPrecedentPool();
             internPool = new InternPool(128);
             _pendingNotifyDependencyTree = new DependentCellsData(this);
-            SpreadEvaluationContext spreadEvaluationContext = new SpreadEvaluationContext(_workbookSet, this, checkBeforeAddingExpressionRange: true);
+            SpreadEvaluationContext spreadEvaluationContext = new SpreadEvaluationContext(_workbookSet, this, true);
             spreadEvaluationContext._enableSpilledArray = (_calcFeatures & _CalcFeatures.DynamicArray) != 0;
             _evaluationContext = spreadEvaluationContext;
             _dirtyCellReferences = new DynamicArray<WorksheetReference>(0);
@@ -458,7 +458,7 @@ namespace GrapeCity.Spreadsheet
             }
             if (_volatileCellsRecalculateRequired)
             {
-                bool processed = _untouchedCalcNode.HeadExpressionRangeIndex != 0 && ProcessUntouchedExpressionRanges(includeVolatile: true, notifyUI, forceCalculation: true);
+                bool processed = _untouchedCalcNode.HeadExpressionRangeIndex != 0 && ProcessUntouchedExpressionRanges(true, notifyUI, forceCalculation: true);
                 return TriggerCalculatingVolatileCells(notifyUI) | processed;
             }
             return FinalizePendingQueue(notifyUI, allowSpilling);
@@ -472,7 +472,7 @@ namespace GrapeCity.Spreadsheet
             }
             else
             {
-                ProcessUntouchedExpressionRanges(includeVolatile: true, notifyUI: true, forceCalculation: true);
+                ProcessUntouchedExpressionRanges(true, notifyUI: true, forceCalculation: true);
             }
         }
 
@@ -710,12 +710,12 @@ namespace GrapeCity.Spreadsheet
                     {
                         if (!worksheet.IsDisposed)
                         {
-                            DependencyTree.PushPaintingDependentRange(worksheet, 0, 0, int.MaxValue, int.MaxValue, ref dependentCellsData);
+                            DependencyTree.PushPaintingDependentRange(worksheet, 0, 0, int.MaxValue, int.MaxValue, ref dependentCellsData, false);
                             int size = worksheet._externalWorksheets._size;
                             ExternalWorksheet[] innerArray = worksheet._externalWorksheets._innerArray;
                             for (int i = 0; i != size; i++)
                             {
-                                DependencyTree.PushPaintingDependentRange(innerArray[i], 0, 0, int.MaxValue, int.MaxValue, ref dependentCellsData);
+                                DependencyTree.PushPaintingDependentRange(innerArray[i], 0, 0, int.MaxValue, int.MaxValue, ref dependentCellsData, false);
                             }
                         }
                     }
@@ -742,7 +742,7 @@ namespace GrapeCity.Spreadsheet
             if (_pendingNotifyDependencyTree.IsAvailable())
             {
                 int num = 0;
-                DependencyTree.ProcessCellRangeChanged(this, ref _pendingNotifyDependencyTree, scanStoredDataChanged: false, checkCircularCells: false, ref num);
+                DependencyTree.ProcessCellRangeChanged(this, ref _pendingNotifyDependencyTree, false, false, ref num);
                 if (IsPreventChangingExpressionRangeStructure)
                 {
                     return;
@@ -823,7 +823,7 @@ namespace GrapeCity.Spreadsheet
                 }
                 _pendingNotifyDependencyTree.PushDependentRange(worksheet, row, column, row2, column2, checkDuplicate, DependentRangeTypes.NumberFormats);
                 int num = 0;
-                DependencyTree.ProcessCellRangeChanged(this, ref _pendingNotifyDependencyTree, scanStoredDataChanged: false, checkCircularCells: false, ref num);
+                DependencyTree.ProcessCellRangeChanged(this, ref _pendingNotifyDependencyTree, false, false, ref num);
             }
         }
 
@@ -948,7 +948,7 @@ namespace GrapeCity.Spreadsheet
             {
                 FinishAdjustNamesInWorkbook(workbook);
             }
-            ResumeProcessingUntouchedExpressionRanges(num, notifyUI, subtotalRecalc: true, isDefinedNameAdjust: true);
+            ResumeProcessingUntouchedExpressionRanges(num, notifyUI, true, true);
         }
 
         /// <summary>

@@ -629,7 +629,7 @@ namespace GrapeCity.Spreadsheet
 						var firstColumnData = jumper.Init( targetWorksheet,
 							column, columnLast,
 							reference.Row, reference.Row2,
-							excludeEmptyColumn: false, imitateSheetBehavior: true );
+							false, true );
 
 						int columnIndex = firstColumnData == null ? -1 : firstColumnData.ColumnIndex;
 
