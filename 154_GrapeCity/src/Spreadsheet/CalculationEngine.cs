@@ -879,7 +879,7 @@ namespace GrapeCity.Spreadsheet
                         Worksheet worksheet = expressionRangeContainer.GetWorksheet();
                         Expression expr = expressionRanges[headExpressionRangeIndex].Expression;
                         bool exprMayBeChanged = false;
-                        Expression expression2 = expr.RefreshDefinedName(createdDefinedName, worksheet, formulaEngine, changeReferenceParts: true, ref exprMayBeChanged);
+                        Expression expression2 = expr.RefreshDefinedName(createdDefinedName, worksheet, formulaEngine, true, ref exprMayBeChanged, false);
                         if (expression2 != expr)
                         {
                             flag = true;

@@ -503,7 +503,7 @@ namespace GrapeCity.Spreadsheet.Conditional
                     {
                         // Expressions are only rebuilt when they contain a defined name; a new
                         // instance replaces the stored one and the ranges are repainted.
-                        var exprRefreshed = expression.RefreshDefinedName(createdDefinedName, owner, fe, true, ref autoSplitted);
+                        var exprRefreshed = expression.RefreshDefinedName(createdDefinedName, owner, fe, true, ref autoSplitted, false);
                         if (!ReferenceEquals(exprRefreshed, expression))
                         {
                             item.SetExpression(j, exprRefreshed);
