@@ -305,6 +305,8 @@ namespace GrapeCity.Spreadsheet.Drawing
 
     public enum Placement
     {
+        /// <summary>No cell placement (a shape inside a chart); the chart code writes it as (Placement)(-1).</summary>
+        Unspecified = -1,
         MoveAndSize = 0,
         Move = 1,
         FreeFloating = 2,
