@@ -83,6 +83,25 @@ namespace GrapeCity.Spreadsheet.Drawing
             CopyTo((Shape)dest, false);
         }
 
+        /// <summary>Gets whether the user can duplicate the shape (Duplicate); a note cannot.</summary>
+        public virtual bool CanDuplicate()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// A copy of the shape for the target drawing, not yet added to it: a new shape of the
+        /// kind with everything CopyTo copies (a note adds its margin mode). The two flags name
+        /// what kinds with drawing references or right-to-left defaults do; a plain shape holds
+        /// neither, so they change nothing here.
+        /// </summary>
+        private protected virtual DrawingObject CopyCore(WorksheetDrawing targetWorksheetDrawing, bool copyWorksheetDrawingReferences, bool resetDefaultRTLSettings)
+        {
+            var copy = CreateInstance();
+            CopyTo(copy);
+            return copy;
+        }
+
         /// <summary>
         /// Copies the shape to other: the drawing state, the shape properties and the text body,
         /// the macro, text link and text box flags. direct hands the properties and the text body
