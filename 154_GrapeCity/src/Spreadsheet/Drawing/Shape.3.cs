@@ -319,6 +319,20 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>
+        /// The point of the ellipse with radii <paramref name="radiusX"/> and <paramref name="radiusY"/>,
+        /// relative to its centre, in the direction <paramref name="angle"/> + <paramref name="swing"/>
+        /// (60000ths of a degree, DrawingML's arc angles: the direction from the centre, not the
+        /// ellipse parameter).
+        /// </summary>
+        private static void CalcAngle(double radiusX, double radiusY, double angle, out double x, out double y, double swing)
+        {
+            double direction = (angle + swing) / 60000d * Math.PI / 180d;
+            double t = Math.Atan2(radiusX * Math.Sin(direction), radiusY * Math.Cos(direction));
+            x = radiusX * Math.Cos(t);
+            y = radiusY * Math.Sin(t);
+        }
+
+        /// <summary>
         /// Appends one elliptical arc of the given size to g and registers every guide it needs.
         /// Angles follow the DrawingML convention of 60000ths of a degree, so 21600000 is a full
         /// turn. moveX is the start angle and moveY the swing. The out values tell callers how far
