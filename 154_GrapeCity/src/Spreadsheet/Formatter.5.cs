@@ -578,9 +578,21 @@ namespace GrapeCity.Spreadsheet
             }
 
             /// <summary>
-            /// Joins only the literal segments of a section that prints no number digits.
+            /// Formats text with the text section (the last one): its literals as
+            /// FormatLiteralString joins them, the text itself at each text placeholder (@). The
+            /// section's culture, else the formatter's, else the current one gives the currency symbol.
             /// </summary>
-            private void FormatLiteralString(ref FormatResult result, string format, FormatOptions options, System.Globalization.CultureInfo cultureInfo)
+            public void Format(string text, ref FormatResult result, string format, FormatOptions options)
+            {
+                var cultureInfo = _cultureInfo ?? _formatter._cultureInfo ?? System.Globalization.CultureInfo.CurrentCulture;
+                FormatLiteralString(ref result, format, options, cultureInfo, text ?? string.Empty);
+            }
+
+            /// <summary>
+            /// Joins only the literal segments of a section that prints no number digits; with
+            /// text (a text section) each text placeholder shows it.
+            /// </summary>
+            private void FormatLiteralString(ref FormatResult result, string format, FormatOptions options, System.Globalization.CultureInfo cultureInfo, string text = null)
             {
                 bool containsRepeatCharacter = false;
 
@@ -618,6 +630,9 @@ namespace GrapeCity.Spreadsheet
                                 result._repeatChar = (char)segments[segmentsIndex].Index;
                                 containsRepeatCharacter = true;
                             }
+                            continue;
+                        case SegmentType.Text:
+                            num.Append(text);
                             continue;
                         case SegmentType.Space:
                             break;
