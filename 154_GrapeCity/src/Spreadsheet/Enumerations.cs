@@ -168,7 +168,12 @@ namespace GrapeCity.Spreadsheet
         InsideHorizontal = 0x40,
         InsideVertical = 0x80,
         Diagonal = 0x100,
-        Default = Bottom | Left | Right | Top
+        Default = Bottom | Left | Right | Top,
+        /// <summary>
+        /// Every bit: the value with which border composition is skipped (Styles.Composite tests
+        /// (BorderSides)(-1), NonePivotTableStyle tests All).
+        /// </summary>
+        All = -1
     }
 
     /// <summary>
