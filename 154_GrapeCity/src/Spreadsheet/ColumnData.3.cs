@@ -38,7 +38,7 @@ namespace GrapeCity.Spreadsheet
 
 			// Only ranges not yet in the calc chain are queued on the untouched node, so an
 			// already attached range is never registered twice.
-			if (calcEngine._expressionRanges[expressionIndex].CalcNodeType == CalcNodeKind.Untouched)
+			if (calcEngine._expressionRanges[expressionIndex].CalcNodeType == CalcNodeType.None)
 				calcEngine._untouchedCalcNode.AddNewExpressionRange(expressionIndex);
 		}
 
@@ -1279,6 +1279,18 @@ namespace GrapeCity.Spreadsheet
 			DataEntry entry = _dataBlock.Values[GetDataEntryRawIndex(row)];
 			// Only formula entries have an expression. Every other type gives null.
 			return entry.DataType != DataType.Formula ? null : entry.GetExpression(this, row);
+		}
+
+		/// <summary>
+		/// How many rows of the spill of the anchor at anchorRow still lie below row (a spill cell
+		/// in this column): the rows a copy passes over after row's own. 0 when the anchor holds no
+		/// spilled array.
+		/// </summary>
+		private static int TranslateSpillRow(ref FormulaData anchor, int anchorRow, int row)
+		{
+			if (anchor._valueType != FormulaData.ValueType.SpilledArray || anchor.ArrayReference == null)
+				return 0;
+			return Math.Max(0, anchorRow + anchor.ArrayReference.RowDelta - row);
 		}
 
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
