@@ -849,6 +849,13 @@ namespace GrapeCity.Spreadsheet
     internal enum ExpressionRangeState : byte
     {
         None = 0,
+        /// <summary>
+        /// The range's calculated state, which ColumnData clears so a spill is evaluated again
+        /// (the two free bits, by the callers' names; HasCalculatedValue is the same state).
+        /// </summary>
+        Calculated = 0x1,
+        HasCalculatedValue = Calculated,
+        ArrayCalcNodeChanged = 0x2,
         PreventOptimal = 0x4,
         SpilledArray = 0x8,
         PreventDependentsProcessing = 0x10,

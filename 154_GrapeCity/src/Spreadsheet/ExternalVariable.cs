@@ -614,7 +614,7 @@ namespace GrapeCity.Spreadsheet
                         // the view node, the rest to the ordinary node.
                         if (expressionRanges[ri].CalcNodeType < CalcNodeType.UntouchedWaiting)
                         {
-                            if (expressionRanges[ri].State >= ExpressionRangeState.ViewCalculated)
+                            if (expressionRanges[ri].State >= ExpressionRangeState.View)
                                 calcEngine.MoveToUntouchedViewCalcNode(ri);
                             else
                                 calcEngine.MoveToUntouchedCalcNode(ri);
