@@ -883,7 +883,7 @@ namespace GrapeCity.Spreadsheet
             if (this._calcEngine == null)
                 return;
             this._calcEngine.Dispose();
-            this._calcEngine = (GrapeCity.Spreadsheet.CalcEngine.SpreadCalculationEngine)null;
+            this._calcEngine = null;
             System.GC.SuppressFinalize((object)this);
         }
 
