@@ -168,7 +168,12 @@ namespace GrapeCity.Spreadsheet
         InsideHorizontal = 0x40,
         InsideVertical = 0x80,
         Diagonal = 0x100,
-        Default = Bottom | Left | Right | Top
+        Default = Bottom | Left | Right | Top,
+        /// <summary>
+        /// Every bit: the value with which border composition is skipped (Styles.Composite tests
+        /// (BorderSides)(-1), NonePivotTableStyle tests All).
+        /// </summary>
+        All = -1
     }
 
     /// <summary>
@@ -844,6 +849,13 @@ namespace GrapeCity.Spreadsheet
     internal enum ExpressionRangeState : byte
     {
         None = 0,
+        /// <summary>
+        /// The range's calculated state, which ColumnData clears so a spill is evaluated again
+        /// (the two free bits, by the callers' names; HasCalculatedValue is the same state).
+        /// </summary>
+        Calculated = 0x1,
+        HasCalculatedValue = Calculated,
+        ArrayCalcNodeChanged = 0x2,
         PreventOptimal = 0x4,
         SpilledArray = 0x8,
         PreventDependentsProcessing = 0x10,
