@@ -11,42 +11,6 @@ using System.Windows.Forms;
 
 internal partial class BorderEditorForm : System.Windows.Forms.Form
 {
-    private bool diagonalUp;
-    private bool HasChanges;
-    private LineStyle NormalStyle;
-    private LineStyle EmphasisStyle;
-    private LineStyle LeftStyle;
-    private LineStyle TopStyle;
-    private LineStyle BottomStyle;
-    private LineStyle AltBottomStyle;
-    private LineStyle borderStyle;
-    private Color diagonalColor;
-    private Color innerColor;
-    private Color LeftColor;
-    private Color TopColor;
-    private Color BottomColor;
-    private Color AltBottomColor;
-    private Color borderColor;
-    private int previewRows;
-    private int rowCount;
-    private int previewColumns;
-    private int columnCount;
-    private int selectedRow;
-    private int selectedColumn;
-    private LineStyle lineStyleIndex;
-    private float currentScale;
-    private RalraNo borderSheetView;
-    private BorderPreview borderPreview;
-    private bool isUpdating;
-    CellRange[] selections;
-    private MultiScalingImageListResourcesManager largeImages;
-    private MultiScalingImageListResourcesManager smallImages;
-    private MultiScalingImageListResourcesManager lineImages;
-    private const int MediumDashedIndex = 10;
-    private const string LargeImageResourcePrefix = "FarPoint.Win.Spread.SpreadResources.ConditionalFormatting.BorderEditorControl.ImageList1.image";
-    private const string SmallImageResourcePrefix = "FarPoint.Win.Spread.SpreadResources.ConditionalFormatting.BorderEditorControl.ImageList2.image";
-    private const string LineImageResourcePrefix = "FarPoint.Win.Spread.SpreadResources.ConditionalFormatting.BorderEditorControl.ImageList3.image";
-    private const string ImageExtension = ".png";
 
     /// <summary>
     /// Each list is built once and is then rescaled per DPI. Resource indices run from 0 to 3 for
@@ -824,36 +788,6 @@ internal partial class BorderEditorForm : System.Windows.Forms.Form
             lineStyleList.Items[(int)lineStyleIndex].ForeColor = SystemColors.HighlightText;
         }
     }
-    internal Button AllBordersButton;
-    internal PictureBox PreviewAnchor;
-    internal Button LeftBorderButton;
-    internal Button RightBorderButton;
-    internal Button TopBorderButton;
-    internal Button BottomBorderButton;
-    internal Button InsideHorizontalButton;
-    internal Button InsideVerticalButton;
-    internal Button DiagonalDownButton;
-    internal Button DiagonalUpButton;
-    internal Button OutlineButton;
-    internal Button InsideButton;
-    internal ListView lineStyleList;
-    internal ImageList smallImageList;
-    internal ImageList largeImageList;
-    internal ImageList lineImageList;
-    internal PictureBox colorSwatch;
-    internal Label presetsLabel;
-    internal GroupBox lineGroupBox;
-    internal Label colorLabel;
-    internal Label styleLabel;
-    internal Label borderLabel;
-    internal Label noneLabel;
-    internal Label outlineLabel;
-    internal Label insideLabel;
     internal Label notesLabel;
-    internal Button applyButton;
     internal Button cancelButton;
-    internal Button customBorderButton;
-    internal Button clearBorderButton;
-    internal RalraNo SpreadView;
-    internal Button helpButton;
 }

@@ -10,16 +10,6 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
 	public partial class RibbonBar
     {
-        private const string ChartDesignImagePath = "GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ChartDesign";
-
-        /// <summary>
-        /// 图表对象当前工作簿的对象。
-        /// </summary>
-        private IChart Chart
-        {
-            get { return currentChart; }
-        }
-
         private List<RibbonGalleryItem> CreateLayoutGalleryItems(string layout, int count, string cmdPrefix = null)
         {
             var list = new List<RibbonGalleryItem>();

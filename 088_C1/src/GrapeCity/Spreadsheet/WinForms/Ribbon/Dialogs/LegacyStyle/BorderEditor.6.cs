@@ -9,26 +9,6 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 	internal partial class BorderEditor : Form
 	{
 		/// <summary>
-		/// Diagonal choice: the same line is applied to whichever of the up and down diagonals
-		/// these flags select.
-		/// </summary>
-		private bool bDiagonalUp;
-		private bool bDiagonalDown;
-		private LineStyle nDiagonal;
-		private LineStyle nRight;
-		private LineStyle nVert;
-		private Color clrDiagonal;
-		private Color clrRight;
-		private Color clrVert;
-		private BorderPreviewControl prvw;
-
-		/// <summary>
-		/// The back colour of this box is the colour given to every side that is reset to None.
-		/// </summary>
-		internal PictureBox StyleColor;
-
-		internal RalraNo RalraNo1;
-		/// <summary>
 		/// Applies the inner vertical line. Only the Row and Range previews have one, so Cell and
 		/// Column do nothing. The line is stored as the right side of the left cell, and the left
 		/// side of the right-hand cell is reset to None so the shared edge comes from one cell.
