@@ -179,5 +179,27 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(a1.Right - 4, a1.Bottom - 4).ToArgb());
             }
         }
+    
+
+        [Fact]
+        public void BorderSideStyleSetsWidthAndDiagonalIsPainted()
+        {
+            Assert.Equal(0, new FarPoint.Win.ComplexBorderSide(FarPoint.Win.ComplexBorderSideStyle.None, Color.Red).Width);
+            Assert.Equal(2, new FarPoint.Win.ComplexBorderSide(FarPoint.Win.ComplexBorderSideStyle.MediumDashed, Color.Red).Width);
+            Assert.Equal(FarPoint.Win.ComplexBorderSideStyle.ThinLine, new FarPoint.Win.ComplexBorderSide(Color.Gray).Style);
+
+            var diagonal = new FarPoint.Win.ComplexBorderSide(FarPoint.Win.ComplexBorderSideStyle.ThinLine, Color.Blue);
+            var border = new FarPoint.Win.ComplexBorder(null, null, null, null, diagonal, false, true);
+            var sheet = new SheetView();
+            sheet.Cells[1, 1].Border = border;
+            Assert.Same(border, sheet.Cells[1, 1].Border);
+            using (var bitmap = new Bitmap(20, 20))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                border.Paint(g, new Rectangle(0, 0, 20, 20));
+                Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(10, 10).ToArgb());
+                Assert.Equal(0, bitmap.GetPixel(15, 4).ToArgb());
+            }
+        }
     }
 }

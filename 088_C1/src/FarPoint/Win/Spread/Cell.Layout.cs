@@ -17,7 +17,7 @@ namespace FarPoint.Win.Spread
             lastColumn = column2;
         }
 
-        public ComplexBorder Border
+        public IBorder Border
         {
             get { return sheet.GetBorder(Row, Column); }
             set { sheet.SetBorder(Row, Column, value); }

@@ -236,7 +236,7 @@ namespace FarPoint.Win.Spread
                         using (var back = new SolidBrush(cell.BackColor))
                             g.FillRectangle(back, rect);
                         g.DrawRectangle(gridPen, rect.X, rect.Y, rect.Width - 1, rect.Height - 1);
-                        sheet.GetBorder(r, c)?.Paint(g, rect);
+                        (sheet.GetBorder(r, c) as ComplexBorder)?.Paint(g, rect);
                         cell.CellType.PaintCell(g, rect, cell, cell.Value);
                     }
                 }

@@ -31,7 +31,7 @@ namespace FarPoint.Win.Spread
     public partial class SheetView
     {
         private readonly Dictionary<int, ColumnInfo> columnInfos = new Dictionary<int, ColumnInfo>();
-        private readonly Dictionary<long, ComplexBorder> borders = new Dictionary<long, ComplexBorder>();
+        private readonly Dictionary<long, IBorder> borders = new Dictionary<long, IBorder>();
         private ColumnHeader columnHeader;
 
         /// <summary>For the cells of a column header: the sheet whose header they are.</summary>
@@ -74,14 +74,14 @@ namespace FarPoint.Win.Spread
                 throw new ArgumentOutOfRangeException(nameof(column), column, $"The sheet has {columnCount} columns.");
         }
 
-        internal ComplexBorder GetBorder(int row, int column)
+        internal IBorder GetBorder(int row, int column)
         {
             CheckCell(row, column);
-            borders.TryGetValue(Key(row, column), out ComplexBorder border);
+            borders.TryGetValue(Key(row, column), out IBorder border);
             return border;
         }
 
-        internal void SetBorder(int row, int column, ComplexBorder border)
+        internal void SetBorder(int row, int column, IBorder border)
         {
             CheckCell(row, column);
             borders[Key(row, column)] = border;
