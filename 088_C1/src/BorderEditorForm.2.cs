@@ -8,6 +8,7 @@ using System.Drawing.Drawing2D;
 using System.Resources;
 using System.Drawing;
 using System.Windows.Forms;
+using GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle;
 
 internal partial class BorderEditorForm : System.Windows.Forms.Form
 {

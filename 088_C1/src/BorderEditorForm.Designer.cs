@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
+using GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Model;
@@ -112,10 +113,10 @@ internal partial class BorderEditorForm : Form {
     internal System.Windows.Forms.Button customBorderButton;
     internal System.Windows.Forms.Button clearBorderButton;
     internal RalraNo SpreadView;
-    internal SheetView sheetView1;
-    internal SheetView sheetView2;
-    internal SheetView sheetView3;
-    internal SheetView sheetView4;
+    internal SheetView singleCellSheet;
+    internal SheetView twoRowSheet;
+    internal SheetView twoColumnSheet;
+    internal SheetView fourCellSheet;
     internal System.Windows.Forms.Button helpButton;
     private System.ComponentModel.Container components = null;
     private FarPoint.Win.DPISupporting.MultiScalingImageListResourcesManager largeImages;

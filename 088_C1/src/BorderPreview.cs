@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle;
 using FarPoint.Win;
 
 /// <summary>

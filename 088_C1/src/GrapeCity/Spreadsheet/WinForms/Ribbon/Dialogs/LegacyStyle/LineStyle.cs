@@ -19,5 +19,8 @@ internal enum LineStyle
 	MediumLine,
 	ThickLine,
 	DoubleLine,
-	Custom
+	Custom,
+	/// <summary>The border editor form's names for None and Custom.</summary>
+	_a = None,
+	_o = Custom
 }
