@@ -565,7 +565,7 @@ internal partial class BorderEditorForm : System.Windows.Forms.Form
                 {
                     diagonalUp = Convert.ToBoolean(complexBorder.DiagonalUp);
                     HasChanges = Convert.ToBoolean(complexBorder.DiagonalDown);
-                    NormalStyle = complexBorder.Diagonal.Style;
+                    NormalStyle = (LineStyle)complexBorder.Diagonal.Style;
                     diagonalColor = complexBorder.Diagonal.Color;
                 }
                 // The four corner cells are scanned in a fixed order: top-left, then top-right,
@@ -585,7 +585,7 @@ internal partial class BorderEditorForm : System.Windows.Forms.Form
                             // corner stays in place.
                             if (NormalStyle != LineStyle._a)
                             {
-                                NormalStyle = complexBorder.Diagonal.Style;
+                                NormalStyle = (LineStyle)complexBorder.Diagonal.Style;
                             }
                             if (diagonalColor.IsEmpty)
                             {
@@ -597,7 +597,7 @@ internal partial class BorderEditorForm : System.Windows.Forms.Form
                             HasChanges = true;
                             if (NormalStyle != LineStyle._a)
                             {
-                                NormalStyle = complexBorder.Diagonal.Style;
+                                NormalStyle = (LineStyle)complexBorder.Diagonal.Style;
                             }
                             if (diagonalColor.IsEmpty)
                             {
@@ -616,7 +616,7 @@ internal partial class BorderEditorForm : System.Windows.Forms.Form
                             diagonalUp = true;
                             if (NormalStyle != LineStyle._a)
                             {
-                                NormalStyle = complexBorder.Diagonal.Style;
+                                NormalStyle = (LineStyle)complexBorder.Diagonal.Style;
                             }
                             if (diagonalColor.IsEmpty)
                             {
@@ -628,7 +628,7 @@ internal partial class BorderEditorForm : System.Windows.Forms.Form
                             HasChanges = true;
                             if (NormalStyle != LineStyle._a)
                             {
-                                NormalStyle = complexBorder.Diagonal.Style;
+                                NormalStyle = (LineStyle)complexBorder.Diagonal.Style;
                             }
                             if (diagonalColor.IsEmpty)
                             {
@@ -647,7 +647,7 @@ internal partial class BorderEditorForm : System.Windows.Forms.Form
                             diagonalUp = true;
                             if (NormalStyle != LineStyle._a)
                             {
-                                NormalStyle = complexBorder.Diagonal.Style;
+                                NormalStyle = (LineStyle)complexBorder.Diagonal.Style;
                             }
                             if (diagonalColor.IsEmpty)
                             {
@@ -659,7 +659,7 @@ internal partial class BorderEditorForm : System.Windows.Forms.Form
                             HasChanges = true;
                             if (NormalStyle != LineStyle._a)
                             {
-                                NormalStyle = complexBorder.Diagonal.Style;
+                                NormalStyle = (LineStyle)complexBorder.Diagonal.Style;
                             }
                             if (diagonalColor.IsEmpty)
                             {

@@ -193,6 +193,10 @@ namespace GrapeCity.Win.Spread.Tests
             var sheet = new SheetView();
             sheet.Cells[1, 1].Border = border;
             Assert.Same(border, sheet.Cells[1, 1].Border);
+            sheet.Columns[2].Border = border;
+            Assert.Same(border, sheet.Cells[3, 2].Border);
+            sheet.Rows[3].Border = null;
+            Assert.Null(sheet.Cells[3, 2].Border);
             using (var bitmap = new Bitmap(20, 20))
             using (Graphics g = Graphics.FromImage(bitmap))
             {

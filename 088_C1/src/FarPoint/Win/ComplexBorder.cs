@@ -33,6 +33,11 @@ namespace FarPoint.Win
         {
         }
 
+        /// <summary>A black line of the style.</summary>
+        public ComplexBorderSide(ComplexBorderSideStyle style) : this(style, Color.Black)
+        {
+        }
+
         public ComplexBorderSide(ComplexBorderSideStyle style, Color color)
         {
             Color = color;
@@ -65,6 +70,11 @@ namespace FarPoint.Win
             Top = top;
             Right = right;
             Bottom = bottom;
+        }
+
+        /// <summary>The same side all round.</summary>
+        public ComplexBorder(ComplexBorderSide side) : this(side, side, side, side)
+        {
         }
 
         /// <summary>The sides plus one diagonal line, drawn up (bottom left to top right) and/or down.</summary>

@@ -67,6 +67,20 @@ namespace FarPoint.Win.Spread
         }
     }
 
+    public partial class Row
+    {
+        /// <summary>Setting it sets the border of each cell of the row; reading gives the first cell's.</summary>
+        public IBorder Border
+        {
+            get { return sheet.Cells[Index, 0].Border; }
+            set
+            {
+                for (int c = 0; c < sheet.ColumnCount; c++)
+                    sheet.Cells[Index, c].Border = value;
+            }
+        }
+    }
+
     public partial class Rows
     {
         /// <summary>The row that stands for rows with no height of their own.</summary>
@@ -145,6 +159,17 @@ namespace FarPoint.Win.Spread
                 sheet.Info(Index).Font = value;
                 for (int r = 0; r < sheet.RowCount; r++)
                     sheet.Cells[r, Index].Font = value;
+            }
+        }
+
+        /// <summary>Setting it sets the border of each cell of the column; reading gives the first cell's.</summary>
+        public IBorder Border
+        {
+            get { return sheet.Cells[0, Index].Border; }
+            set
+            {
+                for (int r = 0; r < sheet.RowCount; r++)
+                    sheet.Cells[r, Index].Border = value;
             }
         }
 

@@ -176,6 +176,7 @@ namespace FarPoint.Win.Spread
         internal Rows(SheetView sheet) { this.sheet = sheet; }
         public int Count { get => sheet.RowCount; set => sheet.RowCount = value; }
         public Row this[int index] => new Row(sheet, CheckIndex(index, sheet.RowCount));
+        public Row Get(int index) => this[index];
         internal static int CheckIndex(int index, int count)
         {
             if (index < 0 || index >= count)
@@ -190,5 +191,6 @@ namespace FarPoint.Win.Spread
         internal Columns(SheetView sheet) { this.sheet = sheet; }
         public int Count { get => sheet.ColumnCount; set => sheet.ColumnCount = value; }
         public Column this[int index] => new Column(sheet, Rows.CheckIndex(index, sheet.ColumnCount));
+        public Column Get(int index) => this[index];
     }
 }

@@ -546,7 +546,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                         // corners in turn.
                         bDiagonalUp = Convert.ToBoolean(((ComplexBorder)TopLeft).DiagonalUp);
                         bDiagonalDown = Convert.ToBoolean(((ComplexBorder)TopLeft).DiagonalDown);
-                        nDiagonal = ((ComplexBorder)TopLeft).Diagonal.Style;
+                        nDiagonal = (LineStyle)((ComplexBorder)TopLeft).Diagonal.Style;
                         clrDiagonal = ((ComplexBorder)TopLeft).Diagonal.Color;
                     }
                     // The remaining corners are searched only while at least one diagonal
@@ -559,7 +559,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                             {
                                 bDiagonalUp = true;
                                 if (nDiagonal != LineStyle.None)
-                                    nDiagonal = ((ComplexBorder)TopRight).Diagonal.Style;
+                                    nDiagonal = (LineStyle)((ComplexBorder)TopRight).Diagonal.Style;
                                 if (clrDiagonal.IsEmpty)
                                     clrDiagonal = ((ComplexBorder)TopRight).Diagonal.Color;
                             }
@@ -567,7 +567,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                             {
                                 bDiagonalDown = true;
                                 if (nDiagonal != LineStyle.None)
-                                    nDiagonal = ((ComplexBorder)TopRight).Diagonal.Style;
+                                    nDiagonal = (LineStyle)((ComplexBorder)TopRight).Diagonal.Style;
                                 if (clrDiagonal.IsEmpty)
                                     clrDiagonal = ((ComplexBorder)TopRight).Diagonal.Color;
                             }
@@ -582,7 +582,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                             {
                                 bDiagonalUp = true;
                                 if (nDiagonal != LineStyle.None)
-                                    nDiagonal = ((ComplexBorder)BottomLeft).Diagonal.Style;
+                                    nDiagonal = (LineStyle)((ComplexBorder)BottomLeft).Diagonal.Style;
                                 if (clrDiagonal.IsEmpty)
                                     clrDiagonal = ((ComplexBorder)BottomLeft).Diagonal.Color;
                             }
@@ -590,7 +590,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                             {
                                 bDiagonalDown = true;
                                 if (nDiagonal != LineStyle.None)
-                                    nDiagonal = ((ComplexBorder)BottomLeft).Diagonal.Style;
+                                    nDiagonal = (LineStyle)((ComplexBorder)BottomLeft).Diagonal.Style;
                                 if (clrDiagonal.IsEmpty)
                                     clrDiagonal = ((ComplexBorder)BottomLeft).Diagonal.Color;
                             }
@@ -605,7 +605,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                             {
                                 bDiagonalUp = true;
                                 if (nDiagonal != LineStyle.None)
-                                    nDiagonal = ((ComplexBorder)BottomRight).Diagonal.Style;
+                                    nDiagonal = (LineStyle)((ComplexBorder)BottomRight).Diagonal.Style;
                                 if (clrDiagonal.IsEmpty)
                                     clrDiagonal = ((ComplexBorder)BottomRight).Diagonal.Color;
                             }
@@ -613,7 +613,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                             {
                                 bDiagonalDown = true;
                                 if (nDiagonal != LineStyle.None)
-                                    nDiagonal = ((ComplexBorder)BottomRight).Diagonal.Style;
+                                    nDiagonal = (LineStyle)((ComplexBorder)BottomRight).Diagonal.Style;
                                 if (clrDiagonal.IsEmpty)
                                     clrDiagonal = ((ComplexBorder)BottomRight).Diagonal.Color;
                             }
