@@ -205,5 +205,28 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(0, bitmap.GetPixel(15, 4).ToArgb());
             }
         }
+    
+
+        [Fact]
+        public void OutlineAndInsideBordersSetOnlyTheirEdges()
+        {
+            var sheet = new SheetView();
+            var side = new FarPoint.Win.ComplexBorderSide(FarPoint.Win.ComplexBorderSideStyle.ThinLine, Color.Red);
+            var range = new FarPoint.Win.Spread.Model.CellRange(1, 1, 2, 2);
+            sheet.SetOutlineBorder(range, new FarPoint.Win.ComplexBorder(side));
+            var topLeft = (FarPoint.Win.ComplexBorder)sheet.Cells[1, 1].Border;
+            Assert.Same(side, topLeft.Left);
+            Assert.Same(side, topLeft.Top);
+            Assert.Null(topLeft.Right);
+            Assert.Null(topLeft.Bottom);
+
+            sheet.SetInsideBorder(range, new FarPoint.Win.ComplexBorder(side));
+            sheet.SetOutlineBorder(range, null);
+            topLeft = (FarPoint.Win.ComplexBorder)sheet.Cells[1, 1].Border;
+            Assert.Null(topLeft.Left);
+            Assert.Same(side, topLeft.Right);
+            Assert.Same(side, topLeft.Bottom);
+            Assert.Null(sheet.Cells[0, 0].Border);
+        }
     }
 }

@@ -88,6 +88,41 @@ namespace FarPoint.Win.Spread
             Parent?.Invalidate();
         }
 
+        /// <summary>Gives the outer edges of the range the border's sides (null clears them); the cells' inner sides stay.</summary>
+        public void SetOutlineBorder(CellRange range, IBorder border)
+        {
+            SetRangeSides(range, border as ComplexBorder, true);
+        }
+
+        /// <summary>Gives the lines between the range's cells the border's sides (null clears them); the outline stays.</summary>
+        public void SetInsideBorder(CellRange range, IBorder border)
+        {
+            SetRangeSides(range, border as ComplexBorder, false);
+        }
+
+        /// <summary>
+        /// A Row or Column of -1 starts at 0, a RowCount or ColumnCount of -1 runs to the last row or column.
+        /// Each cell's sides on the outline (outline true) or inside the range are replaced; its diagonal stays.
+        /// </summary>
+        private void SetRangeSides(CellRange range, ComplexBorder border, bool outline)
+        {
+            int row = range.Row < 0 ? 0 : range.Row, column = range.Column < 0 ? 0 : range.Column;
+            int lastRow = range.RowCount < 0 ? RowCount - 1 : row + range.RowCount - 1;
+            int lastColumn = range.ColumnCount < 0 ? ColumnCount - 1 : column + range.ColumnCount - 1;
+            for (int r = row; r <= lastRow; r++)
+                for (int c = column; c <= lastColumn; c++)
+                {
+                    ComplexBorder old = GetBorder(r, c) as ComplexBorder;
+                    ComplexBorderSide Pick(bool onOutline, ComplexBorderSide given, ComplexBorderSide kept)
+                        => onOutline == outline ? given : kept;
+                    borders[Key(r, c)] = new ComplexBorder(
+                        Pick(c == column, border?.Left, old?.Left), Pick(r == row, border?.Top, old?.Top),
+                        Pick(c == lastColumn, border?.Right, old?.Right), Pick(r == lastRow, border?.Bottom, old?.Bottom),
+                        old?.Diagonal, old != null && old.DiagonalUp, old != null && old.DiagonalDown);
+                }
+            Parent?.Invalidate();
+        }
+
         /// <summary>
         /// Moves a column to another place; the columns in between shift by one. Its width, label,
         /// header cells and settings go along, and with moveData its cells too.
