@@ -228,5 +228,20 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Same(side, topLeft.Bottom);
             Assert.Null(sheet.Cells[0, 0].Border);
         }
+    
+
+        [Fact]
+        public void ImageListManagerScalesAndKeepsIndexesOfMissingResources()
+        {
+            using (var manager = new FarPoint.Win.DPISupporting.MultiScalingImageListResourcesManager(new Size(16, 16), ColorDepth.Depth32Bit, false))
+            {
+                manager.AddImage(typeof(RalraNo).Assembly, "no such image 0.png");
+                manager.AddImage(typeof(RalraNo).Assembly, "no such image 1.png");
+                ImageList list = manager.GetImageList(1.5f);
+                Assert.Equal(new Size(24, 24), list.ImageSize);
+                Assert.Equal(2, list.Images.Count);
+                Assert.Same(list, manager.GetImageList(1.5f));
+            }
+        }
     }
 }
