@@ -97,7 +97,7 @@ internal partial class BorderEditorForm : Form {
     internal System.Windows.Forms.ImageList smallImageList;
     internal System.Windows.Forms.ImageList largeImageList;
     internal System.Windows.Forms.ImageList lineImageList;
-    internal System.Windows.Forms.Button colorButton;
+    internal System.Windows.Forms.Button colorPickerButton;
     internal System.Windows.Forms.PictureBox colorSwatch;
     internal System.Windows.Forms.Label presetsLabel;
     internal System.Windows.Forms.GroupBox lineGroupBox;

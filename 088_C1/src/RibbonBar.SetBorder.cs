@@ -9,7 +9,7 @@ internal partial class BorderEditorForm : Form {
             // With no border picked in the preview, the selection's shape decides how the preview
             // grid is mapped onto the sheet. Otherwise, the picked border is applied directly
             // further down.
-            if( this.borderPreview._currentBorder == null ) {
+            if( this.borderPreview.CustomBorder == null ) {
                 int r = 0;
                 int c = 0;
 
@@ -52,10 +52,10 @@ internal partial class BorderEditorForm : Form {
                             // For a single target cell, the preview mode decides which preview
                             // cells are combined into it. A mode with no matching branch leaves
                             // the cell unchanged.
-                            if( this.borderPreview.Mode == BorderPattern._innerCell ) {
+                            if( this.borderPreview.BorderStyle == BorderPattern._innerCell ) {
                                 currentCell.Border = SpreadView.ActiveSheet.Cells[2, 2].Border;
                             }
-                            else if( this.borderPreview.Mode == BorderPattern._innerRow ) {
+                            else if( this.borderPreview.BorderStyle == BorderPattern._innerRow ) {
                                 // A single cell in row mode takes the top-row preview's left, top
                                 // and right sides and the bottom-row preview's bottom side.
                                 holdLeft = (ComplexBorder)SpreadView.ActiveSheet.Cells[2, 2].Border;
@@ -89,7 +89,7 @@ internal partial class BorderEditorForm : Form {
 
                                 currentCell.Border = newBorder;
                             }
-                            else if( this.borderPreview.Mode == BorderPattern._innerCol ) {
+                            else if( this.borderPreview.BorderStyle == BorderPattern._innerCol ) {
                                 // In column mode, the right side comes from the right column of
                                 // the preview and the other sides come from [2,2].
                                 holdLeft = (ComplexBorder)SpreadView.ActiveSheet.Cells[2, 2].Border;
@@ -121,7 +121,7 @@ internal partial class BorderEditorForm : Form {
 
                                 currentCell.Border = newBorder;
                             }
-                            else if( this.borderPreview.Mode == BorderPattern._innerRows ) {
+                            else if( this.borderPreview.BorderStyle == BorderPattern._innerRows ) {
                                 // In block mode, the left and top sides come from the top-left
                                 // corner and the right and bottom sides come from the bottom-right
                                 // corner.
@@ -168,11 +168,11 @@ internal partial class BorderEditorForm : Form {
                                 for( r = 1; r <= checkingRange.RowCount; r++ ) {
                                     if( r == 1 ) {
                                         currentCell = this.borderSheetView.ActiveSheet.Cells[checkingRange.Row, checkingRange.Column];
-                                        if( this.borderPreview.Mode == BorderPattern._innerRow ) {
+                                        if( this.borderPreview.BorderStyle == BorderPattern._innerRow ) {
                                             newBorder = (ComplexBorder)SpreadView.ActiveSheet.Cells[2, 2].Border;
                                             currentCell.Border = newBorder;
                                         }
-                                        else if( this.borderPreview.Mode == BorderPattern._innerRows ) {
+                                        else if( this.borderPreview.BorderStyle == BorderPattern._innerRows ) {
                                             holdLeft = (ComplexBorder)SpreadView.ActiveSheet.Cells[2, 2].Border;
                                             holdRight = (ComplexBorder)SpreadView.ActiveSheet.Cells[2, 4].Border;
 
@@ -201,11 +201,11 @@ internal partial class BorderEditorForm : Form {
                                     }
                                     else if( r == checkingRange.RowCount ) {
                                         currentCell = this.borderSheetView.ActiveSheet.Cells[Convert.ToInt32( checkingRange.Row + r ) - 1, checkingRange.Column];
-                                        if( this.borderPreview.Mode == BorderPattern._innerRow ) {
+                                        if( this.borderPreview.BorderStyle == BorderPattern._innerRow ) {
                                             newBorder = (ComplexBorder)SpreadView.ActiveSheet.Cells[4, 2].Border;
                                             currentCell.Border = newBorder;
                                         }
-                                        else if( this.borderPreview.Mode == BorderPattern._innerRows ) {
+                                        else if( this.borderPreview.BorderStyle == BorderPattern._innerRows ) {
                                             holdLeft = (ComplexBorder)SpreadView.ActiveSheet.Cells[4, 2].Border;
                                             holdRight = (ComplexBorder)SpreadView.ActiveSheet.Cells[4, 4].Border;
 
@@ -237,7 +237,7 @@ internal partial class BorderEditorForm : Form {
                                     }
                                     else {
                                         currentCell = this.borderSheetView.ActiveSheet.Cells[Convert.ToInt32( checkingRange.Row + r ) - 1, checkingRange.Column];
-                                        if( this.borderPreview.Mode == BorderPattern._innerRow ) {
+                                        if( this.borderPreview.BorderStyle == BorderPattern._innerRow ) {
                                             holdLeft = (ComplexBorder)SpreadView.ActiveSheet.Cells[2, 2].Border;
 
                                             if( this.isUpdating ) {
@@ -259,7 +259,7 @@ internal partial class BorderEditorForm : Form {
                                             }
                                             currentCell.Border = newBorder;
                                         }
-                                        else if( this.borderPreview.Mode == BorderPattern._innerRows ) {
+                                        else if( this.borderPreview.BorderStyle == BorderPattern._innerRows ) {
                                             holdLeft = (ComplexBorder)SpreadView.ActiveSheet.Cells[2, 2].Border;
                                             holdRight = (ComplexBorder)SpreadView.ActiveSheet.Cells[2, 4].Border;
 
@@ -303,11 +303,11 @@ internal partial class BorderEditorForm : Form {
                                 for( r = 1; r <= checkingRange.ColumnCount; r++ ) {
                                     if( r == 1 ) {
                                         currentCell = this.borderSheetView.ActiveSheet.Cells[checkingRange.Row, checkingRange.Column];
-                                        if( this.borderPreview.Mode == BorderPattern._innerCol ) {
+                                        if( this.borderPreview.BorderStyle == BorderPattern._innerCol ) {
                                             newBorder = (ComplexBorder)SpreadView.ActiveSheet.Cells[2, 2].Border;
                                             currentCell.Border = newBorder;
                                         }
-                                        else if( this.borderPreview.Mode == BorderPattern._innerRows ) {
+                                        else if( this.borderPreview.BorderStyle == BorderPattern._innerRows ) {
                                             holdLeft = (ComplexBorder)SpreadView.ActiveSheet.Cells[2, 2].Border;
                                             holdRight = (ComplexBorder)SpreadView.ActiveSheet.Cells[4, 2].Border;
 
@@ -336,11 +336,11 @@ internal partial class BorderEditorForm : Form {
                                     }
                                     else if( r == checkingRange.ColumnCount ) {
                                         currentCell = this.borderSheetView.ActiveSheet.Cells[checkingRange.Row, Convert.ToInt32( checkingRange.Column + r ) - 1];
-                                        if( this.borderPreview.Mode == BorderPattern._innerCol ) {
+                                        if( this.borderPreview.BorderStyle == BorderPattern._innerCol ) {
                                             newBorder = (ComplexBorder)SpreadView.ActiveSheet.Cells[2, 4].Border;
                                             currentCell.Border = newBorder;
                                         }
-                                        else if( this.borderPreview.Mode == BorderPattern._innerRows ) {
+                                        else if( this.borderPreview.BorderStyle == BorderPattern._innerRows ) {
                                             holdLeft = (ComplexBorder)SpreadView.ActiveSheet.Cells[2, 4].Border;
                                             holdRight = (ComplexBorder)SpreadView.ActiveSheet.Cells[4, 4].Border;
 
@@ -369,7 +369,7 @@ internal partial class BorderEditorForm : Form {
                                     }
                                     else {
                                         currentCell = this.borderSheetView.ActiveSheet.Cells[checkingRange.Row, Convert.ToInt32( checkingRange.Column + r ) - 1];
-                                        if( this.borderPreview.Mode == BorderPattern._innerCol ) {
+                                        if( this.borderPreview.BorderStyle == BorderPattern._innerCol ) {
                                             holdLeft = (ComplexBorder)SpreadView.ActiveSheet.Cells[2, 2].Border;
 
                                             if( this.isUpdating ) {
@@ -391,7 +391,7 @@ internal partial class BorderEditorForm : Form {
                                             }
                                             currentCell.Border = newBorder;
                                         }
-                                        else if( this.borderPreview.Mode == BorderPattern._innerRows ) {
+                                        else if( this.borderPreview.BorderStyle == BorderPattern._innerRows ) {
                                             holdLeft = (ComplexBorder)SpreadView.ActiveSheet.Cells[2, 2].Border;
                                             holdRight = (ComplexBorder)SpreadView.ActiveSheet.Cells[4, 2].Border;
 
@@ -876,14 +876,14 @@ internal partial class BorderEditorForm : Form {
             #region Set Border Boilerplate
             // Once a border has been picked in the preview, it is applied as-is, using the stored
             // selection bounds rather than the selections list.
-            peer = this.borderPreview._currentBorder;
+            peer = this.borderPreview.CustomBorder;
             // Outline mode and inside-only mode take priority over shape-based assignment, and
             // each is handed to the sheet's own outline or inside setter as a single range.
-            if( this.borderPreview._applyOutline ) {
+            if( this.borderPreview.ShowFrame ) {
                 var range = new CellRange( this.selectedRow, this.selectedColumn, this.rowCount, this.columnCount );
                 this.borderSheetView.ActiveSheet.SetOutlineBorder( range, peer );
             }
-            else if( this.borderPreview._applyInternal ) {
+            else if( this.borderPreview.ShowInnerLines ) {
                 var range = new CellRange( this.selectedRow, this.selectedColumn, this.rowCount, this.columnCount );
                 this.borderSheetView.ActiveSheet.SetInsideBorder( range, peer );
             }
