@@ -34,6 +34,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     private bool isLayoutSuspended;
     private bool hasPendingUpdate;
     private bool isDesignMode;
+    /// <summary>Raised while the bar sets its items' states in code, so the items run no command.</summary>
+    internal bool IsUpdatingState { get; set; }
     private const string ChartDesignImagePath = "GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ChartDesign";
     private GrapeCity.Spreadsheet.Charts.ChartType chartType;
     private SpreadContextMenuStrip spreadContextMenu;
