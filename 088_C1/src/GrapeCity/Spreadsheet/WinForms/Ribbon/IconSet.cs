@@ -152,6 +152,24 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         }
 
         /// <summary>
+        /// Replace the icons with those of another set.
+        /// </summary>
+        internal void SetIcon(IconSet icons)
+        {
+            Clear();
+            AddAll(icons);
+        }
+
+        /// <summary>
+        /// Replace the icons with the other set's first icon of the given width.
+        /// </summary>
+        internal void SetIcon(IconSet icons, int size)
+        {
+            Clear();
+            AddBySize(icons, size);
+        }
+
+        /// <summary>
         /// Get a number of icons.
         /// </summary>
         public int Count => this._icons.Count;
