@@ -179,5 +179,69 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(a1.Right - 4, a1.Bottom - 4).ToArgb());
             }
         }
+    
+
+        [Fact]
+        public void BorderSideStyleSetsWidthAndDiagonalIsPainted()
+        {
+            Assert.Equal(0, new FarPoint.Win.ComplexBorderSide(FarPoint.Win.ComplexBorderSideStyle.None, Color.Red).Width);
+            Assert.Equal(2, new FarPoint.Win.ComplexBorderSide(FarPoint.Win.ComplexBorderSideStyle.MediumDashed, Color.Red).Width);
+            Assert.Equal(FarPoint.Win.ComplexBorderSideStyle.ThinLine, new FarPoint.Win.ComplexBorderSide(Color.Gray).Style);
+
+            var diagonal = new FarPoint.Win.ComplexBorderSide(FarPoint.Win.ComplexBorderSideStyle.ThinLine, Color.Blue);
+            var border = new FarPoint.Win.ComplexBorder(null, null, null, null, diagonal, false, true);
+            var sheet = new SheetView();
+            sheet.Cells[1, 1].Border = border;
+            Assert.Same(border, sheet.Cells[1, 1].Border);
+            sheet.Columns[2].Border = border;
+            Assert.Same(border, sheet.Cells[3, 2].Border);
+            sheet.Rows[3].Border = null;
+            Assert.Null(sheet.Cells[3, 2].Border);
+            using (var bitmap = new Bitmap(20, 20))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                border.Paint(g, new Rectangle(0, 0, 20, 20));
+                Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(10, 10).ToArgb());
+                Assert.Equal(0, bitmap.GetPixel(15, 4).ToArgb());
+            }
+        }
+    
+
+        [Fact]
+        public void OutlineAndInsideBordersSetOnlyTheirEdges()
+        {
+            var sheet = new SheetView();
+            var side = new FarPoint.Win.ComplexBorderSide(FarPoint.Win.ComplexBorderSideStyle.ThinLine, Color.Red);
+            var range = new FarPoint.Win.Spread.Model.CellRange(1, 1, 2, 2);
+            sheet.SetOutlineBorder(range, new FarPoint.Win.ComplexBorder(side));
+            var topLeft = (FarPoint.Win.ComplexBorder)sheet.Cells[1, 1].Border;
+            Assert.Same(side, topLeft.Left);
+            Assert.Same(side, topLeft.Top);
+            Assert.Null(topLeft.Right);
+            Assert.Null(topLeft.Bottom);
+
+            sheet.SetInsideBorder(range, new FarPoint.Win.ComplexBorder(side));
+            sheet.SetOutlineBorder(range, null);
+            topLeft = (FarPoint.Win.ComplexBorder)sheet.Cells[1, 1].Border;
+            Assert.Null(topLeft.Left);
+            Assert.Same(side, topLeft.Right);
+            Assert.Same(side, topLeft.Bottom);
+            Assert.Null(sheet.Cells[0, 0].Border);
+        }
+    
+
+        [Fact]
+        public void ImageListManagerScalesAndKeepsIndexesOfMissingResources()
+        {
+            using (var manager = new FarPoint.Win.DPISupporting.MultiScalingImageListResourcesManager(new Size(16, 16), ColorDepth.Depth32Bit, false))
+            {
+                manager.AddImage(typeof(RalraNo).Assembly, "no such image 0.png");
+                manager.AddImage(typeof(RalraNo).Assembly, "no such image 1.png");
+                ImageList list = manager.GetImageList(1.5f);
+                Assert.Equal(new Size(24, 24), list.ImageSize);
+                Assert.Equal(2, list.Images.Count);
+                Assert.Same(list, manager.GetImageList(1.5f));
+            }
+        }
     }
 }
