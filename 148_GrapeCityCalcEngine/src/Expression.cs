@@ -515,6 +515,16 @@ namespace GrapeCity.CalcEngine
 			return expression;
 		}
 
+		/// <summary>
+		/// The expression holds something a move or insertion rewrites (references of any kind,
+		/// structured or external references, dependencies, spills): the flags
+		/// OneArgumentFunctionExpression.Translate tests before translating its argument.
+		/// </summary>
+		internal bool IsTranslatedOrAffected =>
+			(_exprFlags & (ExpressionFlags.AbsoluteReference | ExpressionFlags.RelativeReference | ExpressionFlags.StructuredReference
+				| ExpressionFlags.Spillable | ExpressionFlags.ExternalReference | ExpressionFlags.ContainsDependency
+				| ExpressionFlags.StructuredWorksheetReference)) != 0;
+
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
 		public bool ContainsReference()
 		{
