@@ -285,6 +285,8 @@ namespace GrapeCity.Core
 internal class ShapeDefault
 {
 	internal ShapeProperties shapeProperties;
+	/// <summary><see cref="shapeProperties"/> under the name Workbook's default-shape code uses.</summary>
+	internal ShapeProperties _a => shapeProperties;
 	internal TextBodyProperties textBodyProperties;
 	internal ShapeStyleData shapeStyle;
 	internal DynamicArray<ParagraphProperties> paragraphs;
