@@ -54,31 +54,47 @@ namespace GrapeCity.Spreadsheet.UI
         internal bool IsHorizontalText() => _isHorizontal;
 
         /// <summary>
-        /// Hands every text block's font back to its graphics; later drawing makes the fonts
-        /// again from the runs (_releasedFonts).
+        /// Hands the text blocks' fonts back to their graphics, once for each font BuildTextBlocks
+        /// got: the layout's copies share their block's font (the rest of a run split at a line end,
+        /// inserted right after it with the same run and font; a trailing line break repeated as an
+        /// extra line), so they are not handed back again. Later drawing makes the fonts again from
+        /// the runs (_releasedFonts).
         /// </summary>
         internal void DisposeTextBlockFonts()
         {
             if (_releasedFonts)
                 return;
             _releasedFonts = true;
-            if (_isHorizontal)
+            var lineBreaks = new System.Collections.Generic.HashSet<int>();
+            WindowsFont previousFont = null;
+            int previousRun = 0;
+            bool previousIsRun = false;
+            int count = _isHorizontal ? _textBlocks._size : _verticalTextBlocks._size;
+            for (int i = 0; i < count; i++)
             {
-                var blocks = _textBlocks._innerArray;
-                for (int i = 0; i < _textBlocks._size; i++)
+                WindowsFont font;
+                RichTextBlockType type;
+                int runIndex, start;
+                if (_isHorizontal)
                 {
-                    blocks[i].Font?.Dispose();
-                    blocks[i].Font = null;
+                    ref var block = ref _textBlocks._innerArray[i];
+                    font = block.Font; type = block.Type; runIndex = block.RunIndex; start = block.Start;
+                    block.Font = null;
                 }
-            }
-            else
-            {
-                var blocks = _verticalTextBlocks._innerArray;
-                for (int i = 0; i < _verticalTextBlocks._size; i++)
+                else
                 {
-                    blocks[i].Font?.Dispose();
-                    blocks[i].Font = null;
+                    ref var block = ref _verticalTextBlocks._innerArray[i];
+                    font = block.Font; type = block.Type; runIndex = block.RunIndex; start = block.Start;
+                    block.Font = null;
                 }
+                bool copy = type == RichTextBlockType.Run
+                    ? previousIsRun && ReferenceEquals(font, previousFont) && runIndex == previousRun
+                    : type == RichTextBlockType.LineBreak && !lineBreaks.Add(start);
+                if (font != null && !copy)
+                    font.Dispose();
+                previousFont = font;
+                previousRun = runIndex;
+                previousIsRun = type == RichTextBlockType.Run;
             }
         }
 
