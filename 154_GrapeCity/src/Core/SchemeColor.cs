@@ -287,6 +287,9 @@ namespace GrapeCity.Core
             set => InternalAlpha = (byte)Math.Round((1 - value) * 255);
         }
 
+        /// <summary><see cref="Transparency"/> under the name SolidColorBrush.Transparency reads and sets it.</summary>
+        internal double p_f { get => Transparency; set => Transparency = value; }
+
         /// <summary>Luminance 0..1 of an HSL colour.</summary>
         internal double Luminance => Component3 / 100000.0;
 
