@@ -287,6 +287,12 @@ namespace GrapeCity.Core
             set => InternalAlpha = (byte)Math.Round((1 - value) * 255);
         }
 
+        /// <summary>Equals(ref, flag) under the name SolidColorBrush.Intersect calls it.</summary>
+        internal bool m_x(ref SchemeColor other, bool flag) => Equals(ref other, flag);
+
+        /// <summary>A colour is given (not the undefined one, which Export writes as nothing): SolidColorBrush writes a solidFill then.</summary>
+        internal bool m_m() => Space != ColorDefaults.Undefined;
+
         /// <summary><see cref="Transparency"/> under the name SolidColorBrush.Transparency reads and sets it.</summary>
         internal double p_f { get => Transparency; set => Transparency = value; }
 
