@@ -32,6 +32,13 @@ namespace GrapeCity.Core
         Indexed,
         /// <summary>The automatic colour, which the owner resolves.</summary>
         Auto,
+        // Other names callers give the kinds above: Converter reads a Previous colour's KnownColor name beside Preset's
+        // (system colours have no case of their own there), writes an Extended one as "window [65]" / "windowText [64]" /
+        // "infoBackground [80]" (Indexed's system codes); DrawingBrush looks a ChartLine colour up with ColorStyle.GetStyleColor,
+        // which resolves Style colours only.
+        Previous = System,
+        Extended = Indexed,
+        ChartLine = Style,
     }
 
     /// <summary>
@@ -279,6 +286,15 @@ namespace GrapeCity.Core
             get => 1 - InternalAlpha / 255.0;
             set => InternalAlpha = (byte)Math.Round((1 - value) * 255);
         }
+
+        /// <summary>Equals(ref, flag) under the name SolidColorBrush.Intersect calls it.</summary>
+        internal bool m_x(ref SchemeColor other, bool flag) => Equals(ref other, flag);
+
+        /// <summary>A colour is given (not the undefined one, which Export writes as nothing): SolidColorBrush writes a solidFill then.</summary>
+        internal bool m_m() => Space != ColorDefaults.Undefined;
+
+        /// <summary><see cref="Transparency"/> under the name SolidColorBrush.Transparency reads and sets it.</summary>
+        internal double p_f { get => Transparency; set => Transparency = value; }
 
         /// <summary>Luminance 0..1 of an HSL colour.</summary>
         internal double Luminance => Component3 / 100000.0;
