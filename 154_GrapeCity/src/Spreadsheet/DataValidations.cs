@@ -1790,6 +1790,16 @@ namespace GrapeCity.Spreadsheet
         {
         }
 
+        /// <summary>
+        /// The bits of ContextData._executingFlags, the filtering mask GetFilteringMask returns.
+        /// </summary>
+        [Flags]
+        internal enum ExecutingFlags
+        {
+            CAN_SELECT = 1,
+            INPUT_DATA = 2,
+        }
+
         #region ContextData
         /// <summary>
         /// Provides data necessary for customizing data validation behavior.

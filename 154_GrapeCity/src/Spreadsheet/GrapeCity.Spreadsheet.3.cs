@@ -468,6 +468,8 @@ namespace GrapeCity.Spreadsheet
         DoesNotContainsText = 10,
         BeginsWith = 11,
         EndsWith = 12,
+        DuplicateValues = 13,
+        UniqueValues = 14,
     }
     internal enum OutlineAction
     {
@@ -550,6 +552,10 @@ namespace GrapeCity.Spreadsheet
         LightTrellis = 16,
         Gray125 = 17,
         Gray0625 = 18,
+        Unused0 = 19,
+        Unused1 = 20,
+        Unused2 = 21,
+        Unused3 = 22,
         /// <summary>
         /// Automatic is -4105 and the gradients are 4000 and 4001, far from the 0 through 18 fills,
         /// so code must not treat these values as a contiguous index.
@@ -1023,13 +1029,14 @@ namespace GrapeCity.Spreadsheet
         SelectUnlockedCells = 16384,
         MoveRows = 32768,
         MoveColumns = 65536,
+        Content = 131072,
         /// <summary>
         /// Default is 113663, which is All (131071) minus SelectLockedCells (1024) and
         /// SelectUnlockedCells (16384), so by default both selection kinds stay off.
         /// </summary>
         Default = 113663,
         /// <summary>
-        /// All is 131071, bits 0 through 16, the union of every lock listed.
+        /// All is 131071, bits 0 through 16, the union of every lock listed but Content (bit 17).
         /// </summary>
         All = 131071,
     }
@@ -1102,6 +1109,8 @@ namespace GrapeCity.Spreadsheet
         /// while keeping these two breaks that pairing.
         /// </summary>
         DynamicArrayDependentFeatures = LET_WF | LAMBDA_WF,
+        OptimalFlags = ExcelHiddenFeatures,
+        NonSpilledOptimalFlags = ExcelHiddenFeatures & ~DynamicArrayDependentFeatures,
         Optimal = 1 << 29,
         UIBlocking = 1 << 30,
         /// <summary>
@@ -1236,8 +1245,9 @@ namespace GrapeCity.Spreadsheet.CalcEngine
         InjectionProcessing = 1 << 7,
         RejectingValue = 1 << 8,
         TableCalculationFormula = 1 << 9,
+        StoredDataChanged = 1 << 10,
         /// <summary>
-        /// Bits 10 through 13 are unused between TableCalculationFormula and TableInputValue.
+        /// Bits 11 through 13 are unused between StoredDataChanged and TableInputValue.
         /// </summary>
         TableInputValue = 1 << 14,
         /// <summary>

@@ -472,7 +472,7 @@ namespace GrapeCity.Spreadsheet
 			for (int i = 0; i < styleElements.Length; i++)
 			{
 				var ele = styleElements[i];
-				if (ele._type != TabularStyleElementType.Undefined && ele.DxfId != int.MinValue && ele.Formatting._styleData._borderID != int.MinValue)
+				if (ele._type != TableStyleElement.TabularUndefinedType && ele.DxfId != int.MinValue && ele.Formatting._styleData._borderID != int.MinValue)
 					return true;
 			}
 

@@ -142,9 +142,9 @@ namespace GrapeCity.Spreadsheet.Storages
                         switch (actionData._actionDetails)
                         {
                             case SpreadsheetApi.ActionDetails.RemoveCell:
-                            case SpreadsheetApi.ActionDetails.TransposeCell:
-                            case SpreadsheetApi.ActionDetails.CopyCell:
-                            case SpreadsheetApi.ActionDetails.MoveCell:
+                            case ActionData.WORKSHEET_ACTION_TRANSPOSE:
+                            case ActionData.WORKSHEET_ACTION_COPY:
+                            case ActionData.WORKSHEET_ACTION_MOVE:
                             case SpreadsheetApi.ActionDetails.MoveCellLeftIgnore:
                             case SpreadsheetApi.ActionDetails.MoveCellRightIgnore:
                             case SpreadsheetApi.ActionDetails.MoveCellTopIgnore:
@@ -152,7 +152,7 @@ namespace GrapeCity.Spreadsheet.Storages
                             case SpreadsheetApi.ActionDetails.MoveCellDefaultIgnore:
                                 // range.MoveTo(..)
                                 // range.CopyTo(..)
-                                if (actionData._actionDetails == SpreadsheetApi.ActionDetails.RemoveCell || actionData._actionDetails == SpreadsheetApi.ActionDetails.TransposeCell)
+                                if (actionData._actionDetails == SpreadsheetApi.ActionDetails.RemoveCell || actionData._actionDetails == ActionData.WORKSHEET_ACTION_TRANSPOSE)
                                     tagetMergedCellsChanged = true;
                                 if (ActionData.IsMoveAction(actionData._actionDetails))
                                 {
@@ -162,7 +162,7 @@ namespace GrapeCity.Spreadsheet.Storages
                                     if (processingTable != null)
                                         break;
                                 }
-                                if (oneCellRange && actionData._actionDetails == SpreadsheetApi.ActionDetails.MoveCell)
+                                if (oneCellRange && actionData._actionDetails == ActionData.WORKSHEET_ACTION_MOVE)
                                     continue;
 
                                 // 단독으로 선택된 경우는 예외사항으로 진행 가능해야 함.
@@ -176,7 +176,7 @@ namespace GrapeCity.Spreadsheet.Storages
                                     }
                                     //source를 기준으로 target의 이동을 미리 계산
                                     Reference changedRange;
-                                    if (actionData._actionDetails == SpreadsheetApi.ActionDetails.TransposeCell)
+                                    if (actionData._actionDetails == ActionData.WORKSHEET_ACTION_TRANSPOSE)
                                     {
                                         // transposed
                                         changedRange = new Reference(actionData.ToRow + (mergeCell.Column - actionData.Column), actionData.ToColumn + (mergeCell.Row - actionData.Row), actionData.ToRow2 + (mergeCell.Column2 - actionData.Column2), actionData.ToColumn2 + (mergeCell.Row2 - actionData.Row2));
@@ -298,7 +298,7 @@ namespace GrapeCity.Spreadsheet.Storages
                     case Actions.Cell:
                         switch (actionData._actionDetails)
                         {
-                            case SpreadsheetApi.ActionDetails.ChangeCellFormula:
+                            case ActionData.CELL_ACTION_SET_FORMULA:
                                 List<Expression> oldExps = actionData._expressions;
                                 if (oldExps == null || oldExps.Count <= 0)
                                     continue;
