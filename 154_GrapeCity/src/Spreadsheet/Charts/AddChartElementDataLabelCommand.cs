@@ -302,8 +302,8 @@ namespace GrapeCity.Spreadsheet.Charts
                         // Add the default text style to the data label
                         dataLabel.TextDocument = chartObject.GetChartElementTextDocument(
                             isCallout ? ChartElement.DataLabelCallout : ChartElement.DataLabel,
-                            colorInfo: null, // NOTE: use style's, ignore current font
-                            refTextDocument: textDocument); // NOTE: Keep current formatting in addition to the style
+                            // NOTE: use style's, ignore current font
+                            customTextDoc: textDocument); // NOTE: Keep current formatting in addition to the style
                     }
                     // NOTE: Else assume we are changing only from one callout to another which have the same default text and checked above that we wouldn't
                     // ----  be adding text

@@ -473,7 +473,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// The range is clipped before detection so that header, category and value parts are
 			// taken only from cells that can be reached.
 			sheet.RefineAccessibleRangeReference(ref range);
-			if (!ChartHelper.DetectChartRanges(sheet, range.Row, range.Column, range.Row2, range.Column2, chartType, ref plotBy, out Reference hed, out Reference cat, out Reference val, preferVertical: true, chart))
+			if (!ChartHelper.DetectChartRanges(sheet, range.Row, range.Column, range.Row2, range.Column2, chartType, ref plotBy, out Reference hed, out Reference cat, out Reference val, true, chart))
 			{
 				WorksheetReference[] xref, yref, xref2, yref2;
 				plotBy = GetPlotBy(out xref, out yref, out xref2, out yref2);

@@ -407,7 +407,7 @@ namespace GrapeCity.Spreadsheet.Charts
 									var dataLabelPosition = currentDataLabel == null ? DataLabelPosition.Unspecified : currentDataLabel.DataLabelPosition;
 									var shapeType2 = mergedDataLabels.ShapeProperties is ShapeProperties shape2 ? shape2._autoShapeType : AutoShapeType.Unspecified;
 									dataLabelPosition = chart.GetDataLabelPosition(dataLabelPosition == DataLabelPosition.Unspecified ? baseDataLabels.DataLabelPosition : dataLabelPosition, shapeType2);
-									labelShape.LayoutPie(context, drawingContext, dataLabelPosition, pieChartRect, centerX, centerY, startAngle, nextAngle, holeSize: holeSize, radius: plotAreaWidth * overlapping, layout: currentDataLabel?.Layout, isChart2D: !chart.Is3D);
+									labelShape.LayoutPie(context, drawingContext, dataLabelPosition, pieChartRect, centerX, centerY, startAngle, nextAngle, holeSize, plotAreaWidth * overlapping, currentDataLabel?.Layout, !chart.Is3D);
 
 									layer.AddChild(labelShape, -1);
 

@@ -596,7 +596,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// </summary>
         private LineDataPointShape CreateDataPointShape(ChartPaintingContext context, RadarSeries radarSeries, NumberData data, Point p1, Point p2, int chartIndex, int seriesIndex, int dataPointIndex, double zoomScale)
         {
-            var shapeProperties = GetDataPointSpPr(context, radarSeries, null, dataPointIndex, data.Count, -1, isSeriesLine: true);
+            var shapeProperties = GetDataPointSpPr(context, radarSeries, null, dataPointIndex, data.Count, -1, true);
 
             var dataPoint = radarSeries.GetDataPoint(dataPointIndex, false);
             var dataPointSpPr = dataPoint?.ShapeProperties;

@@ -1158,7 +1158,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					var dataPoint = GetCustomDataPoint(i);
 					// Each custom point gets its own clone of the default, so styling one point
 					// cannot change the shared default or other points.
-					chart.ApplyChartStyle(chartObject, dataPoint, dataPointDefaultSpPr.Clone(includeEffect: true));
+					chart.ApplyChartStyle(chartObject, dataPoint, dataPointDefaultSpPr.Clone());
 				}
 			}
 
