@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using GrapeCity.Spreadsheet.Printing;
 
 namespace GrapeCity.Spreadsheet.UI
 {
@@ -9,6 +10,153 @@ namespace GrapeCity.Spreadsheet.UI
     [EditorBrowsable(EditorBrowsableState.Never)]
     public partial class BorderLayoutEngine
     {
+        readonly double _zoom;
+
+        /// <summary>
+        /// zoom scales the line widths. The two flags (true/false from Styles' common border,
+        /// false/false from DisplayFormat) are not read: no caller shows their meaning.
+        /// </summary>
+        public BorderLayoutEngine(Worksheet worksheet, double zoom, bool flag1, bool flag2)
+        {
+            _zoom = zoom;
+        }
+
+        /// <summary>The width of a thin line at the engine's zoom; the strokes of a double line sit one LineWidth apart.</summary>
+        public double LineWidth
+        {
+            get { return Styles.BORDER_THIN_SIZE * _zoom; }
+        }
+
+        public BorderLine GetBorderLine(Worksheet worksheet, IMergeCellSupport mergeSupport, IWorksheetNavigator navigator, int row, int column,
+            int startRow, int startColumn, int endRow, int endColumn, BordersIndex bordersIndex, bool flag, BordersIndex flagIndex)
+        {
+            object _;
+            return GetBorderLine(worksheet, mergeSupport, navigator, row, column, startRow, startColumn, endRow, endColumn, bordersIndex, out _, flag, flagIndex);
+        }
+
+        /// <summary>
+        /// The line drawn on one side of a cell: the cell's own side against the facing side of
+        /// the next visible cell across it (inside startRow..endRow, startColumn..endColumn), the
+        /// stronger winning (StrongerLine). A side inside a merged area draws no line. owner is
+        /// the cell whose line won (a boxed Reference of one cell), null when none draws.
+        /// </summary>
+        public BorderLine GetBorderLine(Worksheet worksheet, IMergeCellSupport mergeSupport, IWorksheetNavigator navigator, int row, int column,
+            int startRow, int startColumn, int endRow, int endColumn, BordersIndex bordersIndex, out object owner, bool flag, BordersIndex flagIndex)
+        {
+            owner = null;
+            Reference merged;
+            bool isAuto;
+            if (mergeSupport != null && mergeSupport.FindMergedCell(worksheet, row, column, out merged, out isAuto))
+            {
+                if (bordersIndex == BordersIndex.Left && column > merged._column || bordersIndex == BordersIndex.Right && column < merged._column2
+                    || bordersIndex == BordersIndex.Top && row > merged._row || bordersIndex == BordersIndex.Bottom && row < merged._row2)
+                {
+                    return BorderLine.NoLine;
+                }
+            }
+
+            Styles styles = worksheet.Workbook.Styles;
+            BorderSides fromCf, fromTable;
+            Border border = styles.GetFlatRenderBorder(worksheet, row, column, out fromCf, out fromTable, false);
+            BorderLine line;
+            int otherRow = row, otherColumn = column;
+            bool hasOther;
+            switch (bordersIndex)
+            {
+                case BordersIndex.Left:
+                    line = border.Left;
+                    otherColumn = navigator.PreviousColumn(worksheet, column);
+                    hasOther = otherColumn >= startColumn && otherColumn < column;
+                    break;
+                case BordersIndex.Right:
+                    line = border.Right;
+                    otherColumn = navigator.NextColumn(worksheet, column);
+                    hasOther = otherColumn <= endColumn && otherColumn > column;
+                    break;
+                case BordersIndex.Top:
+                    line = border.Top;
+                    otherRow = navigator.PreviousRow(worksheet, row);
+                    hasOther = otherRow >= startRow && otherRow < row;
+                    break;
+                case BordersIndex.Bottom:
+                    line = border.Bottom;
+                    otherRow = navigator.NextRow(worksheet, row);
+                    hasOther = otherRow <= endRow && otherRow > row;
+                    break;
+                default:
+                    return BorderLine.Empty;
+            }
+
+            Reference lineOwner = new Reference(row, column, row, column);
+            if (hasOther)
+            {
+                Border otherBorder = styles.GetFlatRenderBorder(worksheet, otherRow, otherColumn, out fromCf, out fromTable, false);
+                BorderLine otherLine;
+                switch (bordersIndex)
+                {
+                    case BordersIndex.Left: otherLine = otherBorder.Right; break;
+                    case BordersIndex.Right: otherLine = otherBorder.Left; break;
+                    case BordersIndex.Top: otherLine = otherBorder.Bottom; break;
+                    default: otherLine = otherBorder.Top; break;
+                }
+                if (StrongerLine(worksheet.Workbook, ref otherLine, ref line))
+                {
+                    line = otherLine;
+                    lineOwner = new Reference(otherRow, otherColumn, otherRow, otherColumn);
+                }
+            }
+            if (StyleRank(line._style) > 0)
+            {
+                owner = lineOwner;
+            }
+            return line;
+        }
+
+        /// <summary>
+        /// Whether a is drawn over b where two cells share an edge: a drawn line over none, then
+        /// by style (hair, dash-dot-dot, dash-dot, dotted, dashed, thin, medium dash-dot-dot,
+        /// slant dash-dot, medium dash-dot, medium dashed, medium, thick, double), then at the
+        /// same style the darker colour; b (the cell's own line) keeps a tie.
+        /// </summary>
+        internal static bool StrongerLine(IWorkbook workbook, ref BorderLine a, ref BorderLine b)
+        {
+            int rankA = StyleRank(a._style), rankB = StyleRank(b._style);
+            if (rankA != rankB)
+            {
+                return rankA > rankB;
+            }
+            return rankA > 0 && Brightness(workbook, a._color) < Brightness(workbook, b._color);
+        }
+
+        static int StyleRank(BorderLineStyle style)
+        {
+            switch (style)
+            {
+                case BorderLineStyle.Hair: return 1;
+                case BorderLineStyle.DashDotDot: return 2;
+                case BorderLineStyle.DashDot: return 3;
+                case BorderLineStyle.Dotted: return 4;
+                case BorderLineStyle.Dashed: return 5;
+                case BorderLineStyle.Thin: return 6;
+                case BorderLineStyle.MediumDashDotDot: return 7;
+                case BorderLineStyle.SlantDashDot: return 8;
+                case BorderLineStyle.MediumDashDot: return 9;
+                case BorderLineStyle.MediumDashed: return 10;
+                case BorderLineStyle.Medium: return 11;
+                case BorderLineStyle.Thick: return 12;
+                case BorderLineStyle.Double: return 13;
+                default: return 0;
+            }
+        }
+
+        /// <summary>Perceived brightness (299 R + 587 G + 114 B) / 1000; an automatic colour is the window text colour.</summary>
+        static int Brightness(IWorkbook workbook, Color color)
+        {
+            int argb = color.IsAutoColor() ? System.Drawing.SystemColors.WindowText.ToArgb()
+                : (workbook is Workbook book ? book.WorkbookSet.ColorManager.ToArgbColor(book, color) : color).ToArgb();
+            return (((argb >> 16) & 0xFF) * 299 + ((argb >> 8) & 0xFF) * 587 + (argb & 0xFF) * 114) / 1000;
+        }
+
         /// <summary>
         /// The drawing data of a border line; a line with no style (None or Unset) draws nothing.
         /// </summary>
