@@ -157,6 +157,102 @@ namespace GrapeCity.Spreadsheet.UI
             return (((argb >> 16) & 0xFF) * 299 + ((argb >> 8) & 0xFF) * 587 + (argb & 0xFF) * 114) / 1000;
         }
 
+        // The geometry below is in pixels relative to the cell: an end along the line is the
+        // offset from the corner it belongs to (start: the top or left corner, end: the bottom or
+        // right one; negative runs up/left), the cross value the offset from the grid line. The
+        // painter adds the corners. A line reaches over half the thickest crossing line at a
+        // corner where it is not weaker than the line it meets there, and stops at the corner
+        // otherwise.
+        public void CalcNormalLayout(BordersIndex bordersIndex, BorderLine mainLine, BorderLine previousLine, BorderLine nextLine,
+            BorderLine previousBreaker1, BorderLine previousBreaker2, BorderLine nextBreaker1, BorderLine nextBreaker2,
+            out double startX, out double endX, out double startY, out double endY)
+        {
+            double start = -Reach(ref mainLine, ref previousLine, previousBreaker1, previousBreaker2);
+            double end = Reach(ref mainLine, ref nextLine, nextBreaker1, nextBreaker2);
+            bool horizontal = bordersIndex == BordersIndex.Top || bordersIndex == BordersIndex.Bottom;
+            startX = horizontal ? start : 0;
+            endX = horizontal ? end : 0;
+            startY = horizontal ? 0 : start;
+            endY = horizontal ? 0 : end;
+        }
+
+        double Reach(ref BorderLine mainLine, ref BorderLine joinedLine, BorderLine breaker1, BorderLine breaker2)
+        {
+            if (StrongerLine(null, ref joinedLine, ref mainLine))
+            {
+                return 0;
+            }
+            return System.Math.Max(GetBorderLineData(ref breaker1).DrawingThickness, GetBorderLineData(ref breaker2).DrawingThickness) * _zoom / 2;
+        }
+
+        /// <summary>
+        /// A double line: start/end as CalcNormalLayout; the three strokes (first on the
+        /// breaker1 side, second the middle, third on the breaker2 side) each reach over half the
+        /// crossing line on their own side at each corner, the middle over the thicker. The
+        /// cross values are those of the strokes (-LineWidth, 0, +LineWidth). The diagonals at the
+        /// corners are not read.
+        /// </summary>
+        public void CalcDoubleLayout(BordersIndex bordersIndex, BorderLine mainLine, BorderLine previousLine, BorderLine nextLine,
+            BorderLine previousBreaker1, BorderLine previousBreaker2, BorderLine nextBreaker1, BorderLine nextBreaker2,
+            BorderLine previousDiagonalDown, BorderLine previousDiagonalUp, BorderLine nextDiagonalDown, BorderLine nextDiagonalUp,
+            out double startX, out double endX, out double startY, out double endY,
+            out double firstStartX, out double secondStartX, out double thirdStartX, out double firstEndX, out double secondEndX, out double thirdEndX,
+            out double firstStartY, out double secondStartY, out double thirdStartY, out double firstEndY, out double secondEndY, out double thirdEndY)
+        {
+            CalcNormalLayout(bordersIndex, mainLine, previousLine, nextLine, previousBreaker1, previousBreaker2, nextBreaker1, nextBreaker2,
+                out startX, out endX, out startY, out endY);
+            bool horizontal = bordersIndex == BordersIndex.Top || bordersIndex == BordersIndex.Bottom;
+            BorderLine none = BorderLine.NoLine;
+            double w = LineWidth;
+            double firstStart = -Reach(ref mainLine, ref previousLine, previousBreaker1, none);
+            double thirdStart = -Reach(ref mainLine, ref previousLine, none, previousBreaker2);
+            double firstEnd = Reach(ref mainLine, ref nextLine, nextBreaker1, none);
+            double thirdEnd = Reach(ref mainLine, ref nextLine, none, nextBreaker2);
+            double secondStart = horizontal ? startX : startY, secondEnd = horizontal ? endX : endY;
+            if (horizontal)
+            {
+                firstStartX = firstStart; secondStartX = secondStart; thirdStartX = thirdStart;
+                firstEndX = firstEnd; secondEndX = secondEnd; thirdEndX = thirdEnd;
+                firstStartY = firstEndY = -w; secondStartY = secondEndY = 0; thirdStartY = thirdEndY = w;
+            }
+            else
+            {
+                firstStartY = firstStart; secondStartY = secondStart; thirdStartY = thirdStart;
+                firstEndY = firstEnd; secondEndY = secondEnd; thirdEndY = thirdEnd;
+                firstStartX = firstEndX = -w; secondStartX = secondEndX = 0; thirdStartX = thirdEndX = w;
+            }
+        }
+
+        /// <summary>
+        /// A diagonal runs corner to corner: the ends are offsets from the corners it joins (up:
+        /// bottom-left to top-right, down: top-left to bottom-right), each moved inside the cell by
+        /// half the thickness of the side lines at its corner. The main line is not read (its
+        /// width is the painter's pen).
+        /// </summary>
+        public static void CalcNormalDiagonalLayout(bool isUp, BorderLine mainLine, BorderLine topLine, BorderLine bottomLine, BorderLine leftLine, BorderLine rightLine,
+            out double x1, out double x2, out double y1, out double y2)
+        {
+            x1 = GetBorderLineData(ref leftLine).DrawingThickness / 2;
+            x2 = -GetBorderLineData(ref rightLine).DrawingThickness / 2;
+            double top = GetBorderLineData(ref topLine).DrawingThickness / 2;
+            double bottom = -GetBorderLineData(ref bottomLine).DrawingThickness / 2;
+            y1 = isUp ? bottom : top;
+            y2 = isUp ? top : bottom;
+        }
+
+        /// <summary>
+        /// A double diagonal: the ends as CalcNormalDiagonalLayout; the clip offsets as the
+        /// single line's (DefaultLineLayout.LayoutDiagonal: left/right on X, then on Y bottom/top
+        /// for up, top/bottom for down). neighborLine is not read.
+        /// </summary>
+        public static void CalcDoubleDiagonalLayout(bool isUp, BorderLine mainLine, BorderLine topLine, BorderLine bottomLine, BorderLine leftLine, BorderLine rightLine, BorderLine neighborLine,
+            out double x1, out double x2, out double y1, out double y2, out double[] clipOffsetXData, out double[] clipOffsetYData)
+        {
+            CalcNormalDiagonalLayout(isUp, mainLine, topLine, bottomLine, leftLine, rightLine, out x1, out x2, out y1, out y2);
+            double[] xs, ys;
+            DefaultLineLayout.LayoutDiagonal(isUp, mainLine, topLine, bottomLine, leftLine, rightLine, out xs, out ys, out clipOffsetXData, out clipOffsetYData);
+        }
+
         /// <summary>
         /// The drawing data of a border line; a line with no style (None or Unset) draws nothing.
         /// </summary>
