@@ -68,8 +68,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 							protection.ImportExcel(reader);
 							break;
 						case "bookViews":
-							// Only the first workbook view is taken, as the binary reader keeps the last
-							// BrtBookView of a one-view book.
+							// Each workbookView is read, so the last one wins, as each BrtBookView does in
+							// the binary reader.
 							while (reader.Read() && reader.NodeType == XmlNodeType.Element)
 							{
 								bool empty = reader.IsEmptyElement;
@@ -276,8 +276,14 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 						break;
 				}
 			}
+			// A built-in name is written with the _xlnm. prefix; the names keep it as a flag.
+			if (dn.Name != null && dn.Name.StartsWith("_xlnm.", StringComparison.Ordinal))
+			{
+				dn.Name = dn.Name.Substring(6);
+				dn._flags |= DefinedName.DefinedNameFlags.BuiltIn;
+			}
 			reader.MoveToElement();
-			dn._refersTo = empty ? null : reader.ReadElementContentAsString();
+			dn._refersTo = empty ? null : reader.ReadString();
 			dn._dnExpression = new DefinedNameExpression<DefinedName>(dn);
 			if (localSheetId < 0)
 				workbook._names.AddDefinedName(null, dn);
