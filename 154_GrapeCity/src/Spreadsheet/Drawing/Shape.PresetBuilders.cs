@@ -496,5 +496,53 @@ namespace GrapeCity.Spreadsheet.Drawing
             path._fillMode = GeometryFillMode.None;
             properties._paths.Add(ref path);
         }
+
+        /// <summary>chord: the ellipse cut by the line between the points at angles adj1 and adj2.</summary>
+        static void PresetGeometry准备Chord(ShapeProperties properties)
+        {
+            ushort adj1 = Adjust(properties, "adj1", 2700000d);
+            ushort adj2 = Adjust(properties, "adj2", 16200000d);
+            ushort stAng = Guide(properties, new ShapeGuide("stAng", ShapeGuide.Formula.pin, 0d, adj1, 21599999d));
+            ushort enAng = Guide(properties, new ShapeGuide("enAng", ShapeGuide.Formula.pin, 0d, adj2, 21599999d));
+            ushort sw1 = Guide(properties, new ShapeGuide("sw1", ShapeGuide.Formula.AddSubtract, enAng, 0d, stAng));
+            ushort sw2 = Guide(properties, new ShapeGuide("sw2", ShapeGuide.Formula.AddSubtract, sw1, PIE_360_DEGREE_ADJUSTMENT, 0d));
+            ushort swAng = Guide(properties, new ShapeGuide("swAng", ShapeGuide.Formula.IfElse, sw1, sw1, sw2));
+            ushort wt1 = Guide(properties, new ShapeGuide("wt1", ShapeGuide.Formula.sin, SHAPE_GUIDE_WD2, stAng));
+            ushort ht1 = Guide(properties, new ShapeGuide("ht1", ShapeGuide.Formula.cos, SHAPE_GUIDE_HD2, stAng));
+            ushort dx1 = Guide(properties, new ShapeGuide("dx1", ShapeGuide.Formula.CosAtan2, SHAPE_GUIDE_WD2, ht1, wt1));
+            ushort dy1 = Guide(properties, new ShapeGuide("dy1", ShapeGuide.Formula.SinAtan2, SHAPE_GUIDE_HD2, ht1, wt1));
+            ushort wt2 = Guide(properties, new ShapeGuide("wt2", ShapeGuide.Formula.sin, SHAPE_GUIDE_WD2, enAng));
+            ushort ht2 = Guide(properties, new ShapeGuide("ht2", ShapeGuide.Formula.cos, SHAPE_GUIDE_HD2, enAng));
+            ushort dx2 = Guide(properties, new ShapeGuide("dx2", ShapeGuide.Formula.CosAtan2, SHAPE_GUIDE_WD2, ht2, wt2));
+            ushort dy2 = Guide(properties, new ShapeGuide("dy2", ShapeGuide.Formula.SinAtan2, SHAPE_GUIDE_HD2, ht2, wt2));
+            ushort x1 = Guide(properties, new ShapeGuide("x1", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_HC, dx1, 0d));
+            ushort y1 = Guide(properties, new ShapeGuide("y1", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_VC, dy1, 0d));
+            ushort x2 = Guide(properties, new ShapeGuide("x2", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_HC, dx2, 0d));
+            ushort y2 = Guide(properties, new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_VC, dy2, 0d));
+            ushort x3 = Guide(properties, new ShapeGuide("x3", ShapeGuide.Formula.AddDivide, x1, x2, 2d));
+            ushort y3 = Guide(properties, new ShapeGuide("y3", ShapeGuide.Formula.AddDivide, y1, y2, 2d));
+            ushort midAng0 = Guide(properties, new ShapeGuide("midAng0", ShapeGuide.Formula.MultiplyDivide, swAng, 1d, 2d));
+            ushort midAng = Guide(properties, new ShapeGuide("midAng", ShapeGuide.Formula.AddSubtract, stAng, midAng0, SHAPE_GUIDE_CD2));
+            ushort idx = Guide(properties, new ShapeGuide("idx", ShapeGuide.Formula.cos, SHAPE_GUIDE_WD2, 2700000d));
+            ushort idy = Guide(properties, new ShapeGuide("idy", ShapeGuide.Formula.sin, SHAPE_GUIDE_HD2, 2700000d));
+            ushort il = Guide(properties, new ShapeGuide("il", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_HC, 0d, idx));
+            ushort ir = Guide(properties, new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_HC, idx, 0d));
+            ushort it = Guide(properties, new ShapeGuide("it", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_VC, 0d, idy));
+            ushort ib = Guide(properties, new ShapeGuide("ib", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_VC, idy, 0d));
+
+            properties._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Polar, adj1, 0d, 21599999d, x1, y1, false));
+            properties._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Polar, adj2, 0d, 21599999d, x2, y2, false));
+
+            properties._connectionSites.Add(new ConnectionSite(stAng, x1, y1));
+            properties._connectionSites.Add(new ConnectionSite(enAng, x2, y2));
+            properties._connectionSites.Add(new ConnectionSite(midAng, x3, y3));
+            properties._textRect = new AdjRect(il, it, ir, ib);
+
+            Geometry path = Geometry.DefaultPreset;
+            path.MoveTo(x1, y1);
+            path.ArcTo(SHAPE_GUIDE_WD2, SHAPE_GUIDE_HD2, stAng, swAng);
+            path.Close();
+            properties._paths.Add(ref path);
+        }
     }
 }
