@@ -406,6 +406,8 @@ namespace GrapeCity.Spreadsheet
     internal enum CalcNodeType : byte
     {
         None,
+        /// <summary>A range in no calc node yet (ColumnData.4 queues it; its ColumnData.3 twin tests None).</summary>
+        Unused = None,
         ExternalVariable,
         Tracking,
         View,
@@ -846,7 +848,7 @@ namespace GrapeCity.Spreadsheet
     }
 
     [Flags]
-    internal enum ExpressionRangeState : byte
+    internal enum ExpressionRangeState : ushort
     {
         None = 0,
         /// <summary>
@@ -861,7 +863,10 @@ namespace GrapeCity.Spreadsheet
         PreventDependentsProcessing = 0x10,
         PreventMovingToUntouched = 0x20,
         PreventMerging = 0x40,
-        View = 0x80,
+        /// <summary>Cleared on an untouched range DependencyTree dirties, so it is not queued twice (the next free bit).</summary>
+        ProcessedInsideUntouched = 0x100,
+        /// <summary>The top bit (was 0x80 in the byte): callers test State &gt;= View / &lt; View for "view set".</summary>
+        View = 0x8000,
     }
 
     internal enum ExpressionRangeType : byte
