@@ -12,6 +12,26 @@ namespace GrapeCity.Core
         /// Builds a new Theme on every read, so each caller gets its own color, font and effect
         /// objects. Changes made to one returned theme do not reach later reads.
         /// </summary>
+        /// <summary>
+        /// The default Office theme, new on every read like the built-in themes below. Its colour
+        /// and font schemes are the values of 058's BuiltInThemes.CreateOfficeTheme (the other copy
+        /// of this data; its types are another assembly's), the colours in this scheme's order
+        /// (dk1, lt1, dk2, lt2, accent1-6, hlink, folHlink). That copy holds no effect scheme.
+        /// </summary>
+        public static Theme Default
+        {
+            get
+            {
+                ThemeColorScheme colorScheme = new ThemeColorScheme();
+                colorScheme.Name = "Office";
+                int[] rgb = { 0x000000, 0xFFFFFF, 0x44546A, 0xE7E6E6, 0x4472C4, 0xED7D31, 0xA5A5A5, 0xFFC000, 0x5B9BD5, 0x70AD47, 0x0563C1, 0x954F72 };
+                for (int i = 0; i < rgb.Length; i++)
+                    colorScheme._c[i] = SchemeColor.CreateRgbColor(rgb[i]);
+                ThemeFontScheme fontScheme = ThemeFontScheme.Create("Office", "Calibri Light", "", "", null, "Calibri", "", "", null);
+                return new Theme(colorScheme, fontScheme, new ThemeEffectScheme { Name = "Office" }, "Office Theme", false);
+            }
+        }
+
         private static Theme OrganicTheme
         {
             get

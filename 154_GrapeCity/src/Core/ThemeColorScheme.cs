@@ -15,6 +15,9 @@ namespace GrapeCity.Core
 
         internal SchemeColor[] _c = new SchemeColor[ColorCount];
 
+        /// <summary>The default Office theme's colour scheme (a new copy, from Theme.Default).</summary>
+        public static ThemeColorScheme Default => Theme.Default.ColorScheme;
+
         /// <summary>
         /// The colour of a slot as stored (Theme.ResolveColor swaps the first four slots when it reads).
         /// </summary>
