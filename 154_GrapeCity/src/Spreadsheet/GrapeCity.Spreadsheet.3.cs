@@ -318,6 +318,8 @@ namespace GrapeCity.Spreadsheet
     {
         LeftOrAbove = 0,
         RightOrBelow = 1,
+        /// <summary>No formats copied (Worksheet.FillCells copies contents only; the next free number).</summary>
+        None = 2,
     }
     public enum InsertShiftDirection
     {
@@ -489,6 +491,10 @@ namespace GrapeCity.Spreadsheet
     {
         None = 0,
         Manual = 1,
+        // The next free bits, by the callers' names (Break's pivot-created mask; the reader's pt attribute).
+        Specified1 = 2,
+        Specified2 = 4,
+        PageBreakPreview = 8,
     }
     public enum PasteSpecialOperation
     {
