@@ -243,5 +243,53 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Same(list, manager.GetImageList(1.5f));
             }
         }
+
+        private sealed class SetValueAction : FarPoint.Win.Spread.UndoRedo.UndoAction
+        {
+            private readonly object value;
+            private object old;
+
+            public SetValueAction(object value) { this.value = value; }
+
+            public override void PerformAction(object sender)
+            {
+                var sheet = ((SpreadView)sender).Sheet;
+                old = sheet.Cells[0, 0].Value;
+                sheet.Cells[0, 0].Value = value;
+            }
+
+            public override bool Undo(object sender)
+            {
+                ((SpreadView)sender).Sheet.Cells[0, 0].Value = old;
+                return true;
+            }
+        }
+
+        [Fact]
+        public void UndoManagerUndoesRedoesAndANewActionClearsRedo()
+        {
+            using (var spread = new RalraNo())
+            {
+                var undo = spread.UndoManager;
+                var cell = spread.ActiveSheet.Cells[0, 0];
+                Assert.False(undo.Undo());
+                // a plain grid action runs but is not kept
+                Assert.True(undo.Perform(spread.GetRootWorkbook().GetActionMap().Get(SpreadActions.MoveToNextColumnWrap)));
+                Assert.Empty(undo.UndoList);
+
+                undo.Perform(new SetValueAction(1));
+                undo.Perform(new SetValueAction(2));
+                undo.Perform(new SetValueAction(3));
+                Assert.True(undo.Undo(1));
+                Assert.Equal(1, cell.Value);
+                Assert.Equal(2, undo.RedoList.Count);
+                Assert.True(undo.Redo());
+                Assert.Equal(2, cell.Value);
+                undo.Perform(new SetValueAction(4));
+                Assert.Empty(undo.RedoList);
+                Assert.False(undo.Redo());
+                Assert.Equal(3, undo.UndoList.Count);
+            }
+        }
     }
 }

@@ -35,6 +35,9 @@ namespace FarPoint.Win.Spread
             return rootWorkbook ?? (rootWorkbook = new SpreadView(this));
         }
 
+        /// <summary>The grid's undo and redo history (that of its root view).</summary>
+        public UndoRedo.UndoManager UndoManager => GetRootWorkbook().UndoManager;
+
         public event EventHandler ActiveSheetChanged;
 
         public int ActiveSheetIndex

@@ -47,6 +47,10 @@ namespace FarPoint.Win.Spread
 
         public RalraNo Owner { get; }
 
+        private UndoRedo.UndoManager undoManager;
+
+        public UndoRedo.UndoManager UndoManager => undoManager ?? (undoManager = new UndoRedo.UndoManager(this));
+
         public SheetView Sheet => Owner.ActiveSheet;
 
         public ActionMap GetActionMap()

@@ -1,0 +1,44 @@
+using GrapeCity.Spreadsheet.Commands;
+
+namespace FarPoint.Win.Spread.UndoRedo
+{
+    /// <summary>The spreadsheet commands in the grid's history.</summary>
+    public partial class UndoManager
+    {
+        /// <summary>
+        /// Runs the command; a successful one that supports undo joins the undo list, one that
+        /// ignores undo is left out, and any other makes the earlier history unusable.
+        /// </summary>
+        public CommandResult Execute(Command command)
+        {
+            CommandResult result = command.Execute();
+            if (!result.Success)
+                return result;
+            switch (command.UndoSupport)
+            {
+                case UndoSupport.Supported:
+                    Add(command);
+                    break;
+                case UndoSupport.Ignore:
+                    break;
+                default:
+                    UndoList.Clear();
+                    RedoList.Clear();
+                    break;
+            }
+            return result;
+        }
+
+        partial void UndoCommand(object entry, ref bool done)
+        {
+            if (entry is Command command)
+                done = command.Undo().Success;
+        }
+
+        partial void RedoCommand(object entry, ref bool done)
+        {
+            if (entry is Command command)
+                done = command.Redo(null).Success;
+        }
+    }
+}
