@@ -141,6 +141,14 @@ namespace FarPoint.Win.Spread
         public event CellClickEventHandler CellDoubleClick;
 
         public TabStripPolicy TabStripPolicy { get; set; }
+
+        private TabStrip tabStrip;
+
+        public TabStrip TabStrip => tabStrip ?? (tabStrip = new TabStrip(this));
+
+        /// <summary>The caption of the message boxes the grid's dialogs and commands show.</summary>
+        public string MessageBoxCaption { get; set; }
+
         public ScrollBarPolicy HorizontalScrollBarPolicy { get; set; }
         public ScrollBarPolicy VerticalScrollBarPolicy { get; set; }
         public ScrollBarTrackPolicy ScrollBarTrackPolicy { get; set; }
