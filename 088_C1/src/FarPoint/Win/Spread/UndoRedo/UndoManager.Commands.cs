@@ -1,7 +1,8 @@
-using GrapeCity.Spreadsheet.Commands;
-
 namespace FarPoint.Win.Spread.UndoRedo
 {
+    // inside the namespace: the global namespace's own Command (150) would hide it
+    using GrapeCity.Spreadsheet.Commands;
+
     /// <summary>The spreadsheet commands in the grid's history.</summary>
     public partial class UndoManager
     {
