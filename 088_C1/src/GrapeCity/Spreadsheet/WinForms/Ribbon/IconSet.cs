@@ -170,6 +170,15 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         }
 
         /// <summary>
+        /// Replace the icons with a preset image (its index in the preset strips) in the given sizes.
+        /// </summary>
+        internal void SetIcon(string key, int imageIndex, object sizes, bool isOriginSize)
+        {
+            Clear();
+            AddPresetIcons(key, imageIndex, sizes as Size[], isOriginSize);
+        }
+
+        /// <summary>
         /// Get a number of icons.
         /// </summary>
         public int Count => this._icons.Count;

@@ -432,7 +432,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			// With DropDownButtonMode false, the main part of the button runs SparklineClear
 			// directly, and the arrow opens the two choices.
 			clearButton.DropDownButtonMode = false;
-			clearButton.IconSet.SetIcons(global::RibbonResourceManager.RibbonIcons.ClearCells);
+			clearButton.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.ClearCells);
 			clearButton.CommandName = "SparklineClear";
 
 			var clearItem = new RibbonButton("Sparklines");

@@ -427,19 +427,19 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private void AddSortFilterGroup(RibbonTab tab, RibbonResourceManager resources)
         {
             RibbonGroup ribbonGroup = new RibbonGroup("SortFilter");
-            ribbonGroup.IconSet.SetIcons(RibbonResourceManager.RibbonIcons.FilterButton);
+            ribbonGroup.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.FilterButton);
             // The small sort icons are 16 pixels scaled by DPI, rounded away from zero. For
             // example, a factor of 1.25 gives 20 and 1.5 gives 24.
             int num = (int)Math.Round(16f * FarPoint.Win.DPISupporting.DPIUtils.ScaleFactor, MidpointRounding.AwayFromZero);
             RibbonButton ribbonButton = new RibbonButton("SortAtoZ");
-            ribbonButton.IconSet.SetIconsOfSize(RibbonResourceManager.RibbonIcons.SortAscending, num);
+            ribbonButton.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.SortAscending, num);
             // Both quick-sort buttons share the Sort command and are told apart by the SortOrder
             // parameter. The Sort button has no parameter, so it opens the dialog in SortRange.
             ribbonButton.CommandName = "Sort";
             ribbonButton.CommandParameter = SortOrder.Ascending;
             ribbonGroup.Add(ribbonButton);
             RibbonButton ribbonButton2 = new RibbonButton("SortZtoA");
-            ribbonButton2.IconSet.SetIconsOfSize(RibbonResourceManager.RibbonIcons.SortDescending, num);
+            ribbonButton2.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.SortDescending, num);
             ribbonButton2.CommandName = "Sort";
             ribbonButton2.CommandParameter = SortOrder.Descending;
             ribbonGroup.Add(ribbonButton2);
@@ -449,7 +449,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // Arranges the three sort buttons added so far, before the filter buttons are added.
             ribbonGroup.ArrangeItems(true, false);
             RibbonButton ribbonButton4 = new RibbonToggleButton("Filter");
-            ribbonButton4.IconSet.SetIcons(RibbonResourceManager.RibbonIcons.FilterButton);
+            ribbonButton4.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.FilterButton);
             ribbonButton4.CommandName = "ToggleFilter";
             ribbonButton4.CommandParameter = GrapeCity.Spreadsheet.Commands.AutoFilterActions.Toggle;
             ribbonGroup.Add(ribbonButton4);
@@ -692,7 +692,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private void AddDataToolsGroup(RibbonTab tab, RibbonResourceManager resources)
         {
             RibbonGroup ribbonGroup = new RibbonGroup("DataTools");
-            ribbonGroup.IconSet.SetIcons(RibbonResourceManager.RibbonIcons.DataTools);
+            ribbonGroup.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.DataTools);
             ribbonGroup.Add(new RibbonButton("TextToColumns"));
             RibbonButton ribbonButton = new RibbonButton("RemoveDuplicates");
             ribbonButton.IsLarge = true;
@@ -744,7 +744,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private void AddOutlineGroup(RibbonTab tab, RibbonResourceManager resources)
         {
             RibbonGroup ribbonGroup = new RibbonGroup("Outline");
-            ribbonGroup.IconSet.SetIcons(RibbonResourceManager.RibbonIcons.DataOutline);
+            ribbonGroup.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.DataOutline);
             RibbonButton ribbonButton = new RibbonButton("Group");
             // Alt+Shift+Right groups and Alt+Shift+Left ungroups.
             ribbonButton.ShortcutKeys = (Keys.Right | Keys.Shift | Keys.Alt);
