@@ -244,6 +244,12 @@ namespace GrapeCity.Win.Spread.Tests
             }
         }
 
+        [Fact]
+        public void MissingIconResourceGivesNull()
+        {
+            Assert.Null(FarPoint.Win.DPISupporting.DPIUtils.GetIcon(typeof(GridTests).Assembly, "No.Such.ico", 16, 16));
+        }
+
         private sealed class SetValueAction : FarPoint.Win.Spread.UndoRedo.UndoAction
         {
             private readonly object value;

@@ -254,6 +254,16 @@ namespace FarPoint.Win.DPISupporting
                 return currentDpi.Value;
             }
         }
+
+        /// <summary>The display's scale against 96 DPI (1.5 at 144 DPI).</summary>
+        public static float ScaleFactor => CurrentDPI.Width / 96f;
+
+        /// <summary>The icon resource's image nearest the size; null when the assembly lacks the resource.</summary>
+        public static Icon GetIcon(System.Reflection.Assembly assembly, string resourceName, int width, int height)
+        {
+            using (System.IO.Stream stream = assembly.GetManifestResourceStream(resourceName))
+                return stream == null ? null : new Icon(stream, width, height);
+        }
     }
 }
 
