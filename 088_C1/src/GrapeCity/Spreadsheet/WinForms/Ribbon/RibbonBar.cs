@@ -62,6 +62,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     private static string defaultFontName;
     private static string defaultThemeName;
     private RalraNo spreadControl;
+
+    /// <summary>The spreadsheet the ribbon is attached to (Attach/Detach set it).</summary>
+    public RalraNo Spread => spreadControl;
+
     private global::C1ThemeController2 commandState;
     private global::RibbonOverlay ribbonHost;
     private RibbonTabCollection tabs;
