@@ -66,6 +66,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     /// <summary>The spreadsheet the ribbon is attached to (Attach/Detach set it).</summary>
     public RalraNo Spread => spreadControl;
 
+    /// <summary>The attached grid's workbook and active sheet as the spreadsheet engine's; null when none is attached.</summary>
+    internal GrapeCity.Spreadsheet.Workbook Workbook => spreadControl == null ? null : (GrapeCity.Spreadsheet.Workbook)(object)spreadControl.AsWorkbook();
+
+    internal GrapeCity.Spreadsheet.Worksheet ActiveWorksheet => spreadControl == null ? null : (GrapeCity.Spreadsheet.Worksheet)spreadControl.ActiveSheet.AsWorksheet();
+
     private global::C1ThemeController2 commandState;
     private global::RibbonOverlay ribbonHost;
     private RibbonTabCollection tabs;
