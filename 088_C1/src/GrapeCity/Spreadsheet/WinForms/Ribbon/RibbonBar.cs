@@ -62,6 +62,15 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     private static string defaultFontName;
     private static string defaultThemeName;
     private RalraNo spreadControl;
+
+    /// <summary>The spreadsheet the ribbon is attached to (Attach/Detach set it).</summary>
+    public RalraNo Spread => spreadControl;
+
+    /// <summary>The attached grid's workbook and active sheet as the spreadsheet engine's; null when none is attached.</summary>
+    internal GrapeCity.Spreadsheet.Workbook Workbook => spreadControl == null ? null : (GrapeCity.Spreadsheet.Workbook)(object)spreadControl.AsWorkbook();
+
+    internal GrapeCity.Spreadsheet.Worksheet ActiveWorksheet => spreadControl == null ? null : (GrapeCity.Spreadsheet.Worksheet)spreadControl.ActiveSheet.AsWorksheet();
+
     private global::C1ThemeController2 commandState;
     private global::RibbonOverlay ribbonHost;
     private RibbonTabCollection tabs;
