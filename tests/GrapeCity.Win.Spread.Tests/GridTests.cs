@@ -297,5 +297,74 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(3, undo.UndoList.Count);
             }
         }
+
+        [Fact]
+        public void FractionalSizesAreKeptAndPaintedInWholePixels()
+        {
+            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.Columns[0].Width = 22.6F;
+                sheet.Rows[0].Height = 7.4F;
+                Assert.Equal(22.6F, sheet.Columns[0].Width);
+                Assert.Equal(7.4F, sheet.Rows[0].Height);
+                Rectangle a1 = spread.GetCellRectangle(0, 0);
+                Assert.Equal(new Size(23, 7), a1.Size);
+            }
+        }
+
+        [Fact]
+        public void ReadOnlySheetIsNotEditedAndResetRestoresDefaults()
+        {
+            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.OperationMode = OperationMode.ReadOnly;
+                spread.StartCellEditing();
+                Assert.False(spread.EditMode);
+                sheet.OperationMode = OperationMode.RowMode;
+                spread.StartCellEditing();
+                Assert.True(spread.EditMode);
+                spread.CancelCellEditing();
+
+                sheet.ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle.R1C1;
+                Assert.Equal("3", sheet.Columns[2].Label);
+                sheet.RowHeader.Visible = false;
+                sheet.ColumnHeader.Visible = false;
+                sheet.Cells[1, 1].Value = "x";
+                sheet.Columns[1].Width = 10;
+                sheet.HorizontalGridLine = new GridLine(GridLineType.None);
+                sheet.Reset();
+                Assert.Null(sheet.Cells[1, 1].Value);
+                Assert.Equal(64F, sheet.Columns[1].Width);
+                Assert.Equal("C", sheet.Columns[2].Label);
+                Assert.True(sheet.RowHeader.Visible && sheet.ColumnHeader.Visible);
+                Assert.Equal(OperationMode.Normal, sheet.OperationMode);
+                Assert.Equal(GridLineType.Flat, sheet.HorizontalGridLine.Type);
+            }
+        }
+
+        [Fact]
+        public void GridLinesOfTypeNoneAreNotPainted()
+        {
+            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            using (var bitmap = new Bitmap(400, 300))
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.VerticalGridLine = new GridLine(GridLineType.Flat, Color.Blue, Color.White, Color.Gray);
+                sheet.HorizontalGridLine = new GridLine(GridLineType.None);
+                spread.DrawToBitmap(bitmap, new Rectangle(0, 0, 400, 300));
+                Rectangle c3 = spread.GetCellRectangle(2, 2);
+                Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(c3.Right - 1, c3.Y + 5).ToArgb());
+                Assert.Equal(sheet.Cells[2, 2].BackColor.ToArgb(), bitmap.GetPixel(c3.X + 5, c3.Bottom - 1).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void MissingFormResourceGivesTheNameBack()
+        {
+            var resources = new FarPoint.MultilingualResourcesManager(typeof(GridTests));
+            Assert.Equal("okButton.Text", resources.GetString("okButton.Text"));
+        }
     }
 }

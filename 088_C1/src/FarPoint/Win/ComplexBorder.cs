@@ -7,6 +7,11 @@ namespace FarPoint.Win
     {
     }
 
+    /// <summary>A border with no lines: the editors read it as no border on any side.</summary>
+    public class EmptyBorder : IBorder
+    {
+    }
+
     /// <summary>
     /// Line of a border side. The border editors cast their own LineStyle to it, so the values run
     /// in the same order (None 0 ... DoubleLine 13).

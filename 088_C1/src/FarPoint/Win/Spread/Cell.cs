@@ -85,6 +85,13 @@ namespace FarPoint.Win.Spread
             set { sheet.Get(Row, Column).Locked = value; }
         }
 
+        /// <summary>The format typed text is read with; kept with the cell (callers set "G", general, the way SetText reads text).</summary>
+        public string ParseFormatString
+        {
+            get { return sheet.Find(Row, Column)?.ParseFormatString; }
+            set { sheet.Get(Row, Column).ParseFormatString = value; }
+        }
+
         public int RowSpan
         {
             get { return sheet.GetSpanCell(Row, Column)?.RowCount ?? 1; }
@@ -132,9 +139,9 @@ namespace FarPoint.Win.Spread
 
         public int Index { get; }
 
-        public int Height
+        public float Height
         {
-            get { return sheet.GetRowHeight(Index); }
+            get { return sheet.GetRowSize(Index); }
             set { sheet.SetRowHeight(Index, value); sheet.Parent?.Invalidate(); }
         }
 
@@ -157,9 +164,9 @@ namespace FarPoint.Win.Spread
 
         public int Index { get; }
 
-        public int Width
+        public float Width
         {
-            get { return sheet.GetColumnWidth(Index); }
+            get { return sheet.GetColumnSize(Index); }
             set { sheet.SetColumnWidth(Index, value); sheet.Parent?.Invalidate(); }
         }
 

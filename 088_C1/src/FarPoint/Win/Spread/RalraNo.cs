@@ -95,7 +95,7 @@ namespace FarPoint.Win.Spread
         public void StartCellEditing()
         {
             SheetView sheet = ActiveSheet;
-            if (editor != null || sheet == null || sheet.RowCount == 0 || sheet.ColumnCount == 0)
+            if (editor != null || sheet == null || sheet.RowCount == 0 || sheet.ColumnCount == 0 || !sheet.CanEdit)
                 return;
             Cell cell = sheet.ActiveCell;
             editor = new TextBox { BorderStyle = BorderStyle.None, Font = cell.Font, Bounds = Rectangle.Inflate(GetCellRectangle(cell.Row, cell.Column), -1, -1) };
@@ -238,7 +238,8 @@ namespace FarPoint.Win.Spread
                         Cell cell = sheet.Cells[r, c];
                         using (var back = new SolidBrush(cell.BackColor))
                             g.FillRectangle(back, rect);
-                        g.DrawRectangle(gridPen, rect.X, rect.Y, rect.Width - 1, rect.Height - 1);
+                        sheet.HorizontalGridLine.Paint(g, sheet.GridLineColor, rect.X, rect.Bottom - 1, rect.Right - 1, rect.Bottom - 1, 0, -1);
+                        sheet.VerticalGridLine.Paint(g, sheet.GridLineColor, rect.Right - 1, rect.Y, rect.Right - 1, rect.Bottom - 1, -1, 0);
                         (sheet.GetBorder(r, c) as ComplexBorder)?.Paint(g, rect);
                         cell.CellType.PaintCell(g, rect, cell, cell.Value);
                     }

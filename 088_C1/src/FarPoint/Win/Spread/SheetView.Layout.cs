@@ -337,7 +337,7 @@ namespace FarPoint.Win.Spread
             if (HeaderOwner != null)
                 return HeaderOwner.GetColumnLabel(column);
             object label = columnHeader?.Sheet.Find(0, column)?.Value;
-            return label != null ? label.ToString() : ColumnName(column);
+            return label != null ? label.ToString() : Owner.ReferenceStyle == ReferenceStyle.R1C1 ? (column + 1).ToString() : ColumnName(column);
         }
 
         internal void SetColumnLabel(int column, string label)
@@ -375,6 +375,12 @@ namespace FarPoint.Win.Spread
                     throw new ArgumentOutOfRangeException(nameof(value));
                 headerCells.RowCount = value;
             }
+        }
+
+        public bool Visible
+        {
+            get { return owner.ColumnHeaderVisible; }
+            set { owner.ColumnHeaderVisible = value; owner.Parent?.Invalidate(); }
         }
 
         public Cells Cells => Sheet.Cells;

@@ -28,13 +28,14 @@ namespace FarPoint.Win.Spread
             public CellVerticalAlignment VerticalAlignment;
             public BaseCellType CellType;
             public bool? Locked;
+            public string ParseFormatString;
         }
 
         private readonly Dictionary<long, CellData> cells = new Dictionary<long, CellData>();
         private readonly List<CellRange> spans = new List<CellRange>();
         private readonly List<CellRange> selections = new List<CellRange>();
-        private readonly Dictionary<int, int> rowHeights = new Dictionary<int, int>();
-        private readonly Dictionary<int, int> columnWidths = new Dictionary<int, int>();
+        private readonly Dictionary<int, float> rowHeights = new Dictionary<int, float>();
+        private readonly Dictionary<int, float> columnWidths = new Dictionary<int, float>();
         private readonly Dictionary<int, string> rowLabels = new Dictionary<int, string>();
         private int rowCount;
         private int columnCount;
@@ -70,9 +71,9 @@ namespace FarPoint.Win.Spread
         /// <summary>Colours, font and alignment of cells that set none of their own, and the cell type of cells without one.</summary>
         public StyleInfo DefaultStyle { get; set; }
 
-        public int DefaultRowHeight { get; set; } = 20;
+        public float DefaultRowHeight { get; set; } = 20;
 
-        public int DefaultColumnWidth { get; set; } = 64;
+        public float DefaultColumnWidth { get; set; } = 64;
 
         public bool RowHeaderVisible { get; set; } = true;
 
@@ -257,10 +258,13 @@ namespace FarPoint.Win.Spread
         // sizes and labels, used through Rows and Columns
 
         // row -1 is Rows.Default; a hidden column takes no room
-        internal int GetRowHeight(int row) => rowHeights.TryGetValue(row, out int h) ? h : DefaultRowHeight;
-        internal void SetRowHeight(int row, int height) { if (row < 0) DefaultRowHeight = Math.Max(0, height); else rowHeights[row] = Math.Max(0, height); }
-        internal int GetColumnWidth(int column) => !IsColumnVisible(column) ? 0 : Owner.columnWidths.TryGetValue(column, out int w) ? w : Owner.DefaultColumnWidth;
-        internal void SetColumnWidth(int column, int width) => Owner.columnWidths[column] = Math.Max(0, width);
+        // sizes are kept as set (callers set fractions); painting and hit tests use whole pixels
+        internal int GetRowHeight(int row) => (int)Math.Round(GetRowSize(row));
+        internal float GetRowSize(int row) => rowHeights.TryGetValue(row, out float h) ? h : DefaultRowHeight;
+        internal void SetRowHeight(int row, float height) { if (row < 0) DefaultRowHeight = Math.Max(0, height); else rowHeights[row] = Math.Max(0, height); }
+        internal int GetColumnWidth(int column) => (int)Math.Round(GetColumnSize(column));
+        internal float GetColumnSize(int column) => !IsColumnVisible(column) ? 0 : Owner.columnWidths.TryGetValue(column, out float w) ? w : Owner.DefaultColumnWidth;
+        internal void SetColumnWidth(int column, float width) => Owner.columnWidths[column] = Math.Max(0, width);
 
         internal string GetRowLabel(int row) => rowLabels.TryGetValue(row, out string s) ? s : (row + 1).ToString();
         internal void SetRowLabel(int row, string label) => rowLabels[row] = label;
