@@ -2,7 +2,6 @@
 using FarPoint.Win.Spread;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Charts;
-using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Win;
 using System;
 using System.Drawing;
@@ -10,6 +9,9 @@ using System.Windows.Forms;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+  // inside the namespace: 151's global Command would hide the spreadsheet's at file level
+  using GrapeCity.Spreadsheet.Commands;
+
   public partial class RibbonBar : Control, C1.Win.Ribbon.IC1RibbonHolder
   {
     private void PopulateChartStyles(IChart chart, RalraNo dst, RibbonGallery stylesGallery)
