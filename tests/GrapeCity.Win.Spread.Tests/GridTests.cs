@@ -341,6 +341,11 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.True(sheet.RowHeader.Visible && sheet.ColumnHeader.Visible);
                 Assert.Equal(OperationMode.Normal, sheet.OperationMode);
                 Assert.Equal(GridLineType.Flat, sheet.HorizontalGridLine.Type);
+
+                var more = new[] { new SheetView("B"), new SheetView("C") };
+                spread.Sheets.AddRange(more);
+                Assert.Equal(3, spread.Sheets.Count);
+                Assert.Same(spread, more[1].Parent);
             }
         }
 

@@ -300,6 +300,12 @@ namespace FarPoint.Win.Spread
             this.owner = owner;
         }
 
+        public void AddRange(SheetView[] sheets)
+        {
+            foreach (SheetView sheet in sheets)
+                Add(sheet);
+        }
+
         /// <summary>A sheet by its name (ignoring case), or null.</summary>
         public SheetView Find(string sheetName)
         {

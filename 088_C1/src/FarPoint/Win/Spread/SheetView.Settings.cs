@@ -88,6 +88,9 @@ namespace FarPoint.Win.Spread
 
         public OperationMode OperationMode { get; set; }
 
+        /// <summary>False for a hidden sheet: the ribbon's sheet moves pass over it.</summary>
+        public bool Visible { get; set; } = true;
+
         public GridLine HorizontalGridLine { get; set; } = new GridLine(GridLineType.Flat);
 
         public GridLine VerticalGridLine { get; set; } = new GridLine(GridLineType.Flat);
@@ -122,6 +125,7 @@ namespace FarPoint.Win.Spread
             GrayAreaBackColor = SystemColors.AppWorkspace;
             ReferenceStyle = ReferenceStyle.A1;
             OperationMode = OperationMode.Normal;
+            Visible = true;
             HorizontalGridLine = new GridLine(GridLineType.Flat);
             VerticalGridLine = new GridLine(GridLineType.Flat);
             Parent?.Invalidate();
