@@ -121,7 +121,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
         private void btnNone_Click(object sender, EventArgs e)
         {
             Cell cell;
-            if (this.prvw.Style == BorderPreviewStyle.Single)
+            if (this.prvw.Style == BorderPreviewStyle.Cell)
             {
                 cell = this.RalraNo1.ActiveSheet.Cells[2, 2];
                 cell.Border = null;
@@ -173,7 +173,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
             ComplexBorderSide bottom = null;
             ComplexBorderSide left = null;
             ComplexBorderSide right = null;
-            if (prvw.Style == BorderPreviewStyle.Single)
+            if (prvw.Style == BorderPreviewStyle.Cell)
             {
                 cell = this.RalraNo1.ActiveSheet.Cells[2, 2];
                 // The selected style index is cast through short to ComplexBorderSideStyle, so

@@ -27,7 +27,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 			// range check, so nTop must already hold a value that ComplexBorderSideStyle defines.
 			TopborderT = new FarPoint.Win.ComplexBorderSide((FarPoint.Win.ComplexBorderSideStyle)(short)this.nTop, this.clrTop);
 			// For cell
-			if (prvw.Style == BorderPreviewStyle.All || prvw.Style == BorderPreviewStyle.Column)
+			if (prvw.Style == BorderPreviewStyle.Cell || prvw.Style == BorderPreviewStyle.Column)
 			{
 				newCellT = RalraNo1.ActiveSheet.Cells[2, 2];
 				// A border that is null or of any type other than ComplexBorder counts as absent,
@@ -236,7 +236,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 			BottomborderB = new FarPoint.Win.ComplexBorderSide((FarPoint.Win.ComplexBorderSideStyle)(short)this.nBottom, this.clrBottom);
 			// For All the bottom edge is [2,2]'s own Bottom; for Column it moves to [4,2], and for
 			// Row it spans [2,2] and [2,4].
-			if (prvw.Style == BorderPreviewStyle.All)
+			if (prvw.Style == BorderPreviewStyle.Cell)
 			{
 				newCellB = RalraNo1.ActiveSheet.Cells[2, 2];
 				oldbbrderB = (newCellB.Border is FarPoint.Win.ComplexBorder) ? (FarPoint.Win.ComplexBorder)newCellB.Border : null;
@@ -361,7 +361,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 			// each cell's old ComplexBorder when there is one.
 			LeftborderL = new FarPoint.Win.ComplexBorderSide((FarPoint.Win.ComplexBorderSideStyle)(short)this.nLeft, this.clrLeft);
 			// For All and Row the left edge is [2,2] alone; Column and Range add [4,2] below it.
-			if (prvw.Style == BorderPreviewStyle.All || prvw.Style == BorderPreviewStyle.Row)
+			if (prvw.Style == BorderPreviewStyle.Cell || prvw.Style == BorderPreviewStyle.Row)
 			{
 				newCellL = RalraNo1.ActiveSheet.Cells[2, 2];
 				oldbbrderL = (newCellL.Border is FarPoint.Win.ComplexBorder) ? (FarPoint.Win.ComplexBorder)newCellL.Border : null;

@@ -32,7 +32,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                 //left line
                 this.Border_Left_Click(sender, EventArgs.Empty);
             }
-            else if (prvw.Style == BorderPreviewStyle.Box)
+            else if (prvw.Style == BorderPreviewStyle.Cell)
             {
                 // In Box style, row 3 and below and column 3 and beyond are the bottom and right
                 // edges, and cell (2,2) is the sample cell.
