@@ -154,5 +154,14 @@ namespace GrapeCity.CalcEngine
         Function = 1L << 56,
         Indeterminate = 1L << 57,
         IsDynamicArrayReference = 1L << 58,
+        // DefinedNameExpression (154): set on an external variable's name node whose variable has a dependency and cleared
+        // there under its other name with NeedNewNodeBuilt; the one bit no other name holds.
+        ContainsDelegate = unchecked((long)(1UL << 63)),
+        IsExternalVariable = ContainsDelegate,
+        // ColumnData (154): volatile itself or through a name, INDIRECT and the like.
+        DirectlyOrIndirectlyDependsOnVolatileFunction = Volatile | UnobviousVolatile,
+        // The workbook reference constants' Equals (154) test the Constant bit every ConstantExpression carries.
+        Evaluateable = Constant,
+        Values = Constant,
     }
 }

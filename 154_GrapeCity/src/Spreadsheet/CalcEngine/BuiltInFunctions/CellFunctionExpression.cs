@@ -677,10 +677,8 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 
         internal override ExpressionFlags GuessReturnTypeCore()
         {
-            return
-                ExpressionFlags.MayReturnText |
-                ExpressionFlags.MayReturnInteger |
-                ExpressionFlags.MayReturnFloatingPoint;
+            // Text or a number: the flags hold one returned-type code, and that mix is Variant.
+            return ExpressionFlags.Variant;
         }
     }
 }
