@@ -57,6 +57,9 @@ namespace GrapeCity.CalcEngine
         MultiRef = MultiReference,
         MultiReferences = MultiReference,
         ReferenceMulti = MultiReference,
+        // OR, RANK and PEARSON (154) read a one-area and a 3D reference argument under these names.
+        ReferenceSingle = Reference,
+        ReferenceMulti3D = Reference3D,
         // Kinds that the callers test for and that no value of this engine takes.
         Decimal = 9,
         Name = 10,
@@ -159,11 +162,9 @@ namespace GrapeCity.CalcEngine
         ReferenceCore = 115,
         ReferenceGroup = 116,
         ReferenceInstance = 117,
-        ReferenceMulti3D = 118,
         ReferenceNoData = 119,
         ReferenceOperator = 120,
         ReferenceOutOfRange = 121,
-        ReferenceSingle = 122,
         ReferenceSourceArray = 123,
         ReferenceString = 124,
         ReferenceUnion = 125,
