@@ -223,7 +223,8 @@ namespace GrapeCity.Spreadsheet.Charts
                 // The chart writer reads colour style through ChartContext. It is cleared
                 // afterwards so that later drawings do not inherit it.
                 context.ChartContext = new ChartExportContext(this.ColorStyle);
-                pw.Save(this, pp, context);
+                int rChartId = 1;
+                pw.SaveInternal(this, pp, context, ref rChartId);
                 context.ChartContext = null;
                 // The drawing part only references the chart part by relationship id. The chart
                 // content lives in the separate part saved above.
@@ -231,8 +232,8 @@ namespace GrapeCity.Spreadsheet.Charts
                 writer.WriteAttributeString("r", "id", "http://schemas.openxmlformats.org/officeDocument/2006/relationships", relationshipId);
                 writer.WriteEndElement();
                 // The style and colour parts share the chart's file number so that the three parts
-                // pair up by name.
-                ExportStyleParts(context, ref rId, chartFileNumber, packagePart);
+                // pair up by name; they are related from the chart part, as ChartReader reads them.
+                ExportStyleParts(context, ref rChartId, chartFileNumber, pp);
             }
             ExportUserShapes(writer, packagePart, context, ref rId);
         }

@@ -18,6 +18,17 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Writers
 
         public override void Save(ChartObject chartObject, PackagePart packagePart, ExportContext context)
         {
+            // The part numbers its own relationships from 1.
+            int rId = 1;
+            SaveInternal(chartObject, packagePart, context, ref rId);
+        }
+
+        /// <summary>
+        /// As Save, handing back the part's relationship counter so the caller relates the chart's
+        /// style and colour parts from this chart part (where ChartReader looks for them).
+        /// </summary>
+        internal void SaveInternal(ChartObject chartObject, PackagePart packagePart, ExportContext context, ref int rId)
+        {
             using (var writer = GetWriter(packagePart))
             {
                 writer.WriteStartDocument(true);
@@ -38,8 +49,6 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Writers
                     writer.WritePropertyWithVal("style", style, "c");
                 WriteProtection(writer, chartObject._protection);
 
-                // The part numbers its own relationships from 1.
-                int rId = 1;
                 var frame = chartObject._parent as GraphicFrame;
                 chartObject.Export(writer, packagePart, context, frame, ref rId, "c");
                 if (frame != null)
