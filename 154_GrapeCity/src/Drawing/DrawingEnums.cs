@@ -237,7 +237,8 @@ namespace GrapeCity.Drawing
         RoundDot,
         RoundDashDot,
         RoundDashDotDot,
-        Custom
+        Custom,
+        None
     }
 
     /// <summary>
@@ -247,7 +248,8 @@ namespace GrapeCity.Drawing
     {
         Center,
         Inset,
-        Outset
+        Outset,
+        Left
     }
 
     /// <summary>

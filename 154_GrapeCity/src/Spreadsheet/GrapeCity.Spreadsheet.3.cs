@@ -924,6 +924,8 @@ namespace GrapeCity.Spreadsheet
         None = 0,
         Major = 1,
         Minor = 2,
+        MajorMinor = 3,
+        MinorMajor = 4,
     }
     public enum TimePeriods
     {

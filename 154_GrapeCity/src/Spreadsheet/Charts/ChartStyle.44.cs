@@ -50,7 +50,7 @@ public partial class ChartStyle
         c._spPr = CreateSpPr();
         c._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, 0.7, null, null, null));
         c._fillRef._color = SchemeColor.CreateStyleColor(-1);
-        c._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform(ColorTransformType.Darken, 0.7)));
+        c._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform(ColorTransformType.Alpha, 0.7)));
         c._defRPr = new GrapeCity.Drawing.TextFormat(true) {
             FontSize = 9.0
         };

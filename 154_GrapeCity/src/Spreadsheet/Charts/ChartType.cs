@@ -94,6 +94,10 @@ namespace GrapeCity.Spreadsheet.Charts
         Sunburst,
         Treemap,
         Waterfall,
+        HorizontalBar,
+        HorizontalStackedBar,
+        HorizontalPercentageStackedBar,
+        ColumnFunnel,
         /// <summary>
         /// Kept last. It is the default passed to ApplyLayout when the caller names no chart type.
         /// </summary>

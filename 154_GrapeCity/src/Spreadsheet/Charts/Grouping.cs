@@ -18,5 +18,6 @@ namespace GrapeCity.Spreadsheet.Charts
         // 摘要:
         //     Data points share the common category axis value.
         Standard = 3,
+        Percent = 4,
     }
 }
