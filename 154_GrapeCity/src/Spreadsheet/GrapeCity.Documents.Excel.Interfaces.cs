@@ -69,6 +69,10 @@ namespace GrapeCity.Spreadsheet
         /// </summary>
         IsStatic = 65536,
         /// <summary>
+        /// The workbook's default (first) font: StylesReader sets this top bit on it.
+        /// </summary>
+        DefaultFont = int.MinValue,
+        /// <summary>
         /// All is 32767, the OR of every bit from 1 through 16384, so it excludes CfColor (32768).
         /// Testing a value against All will not detect CfColor.
         /// </summary>
