@@ -35,7 +35,27 @@ namespace GrapeCity.Spreadsheet
 			DateTime,
 			Char,
 			String,
-			Formula
+			Formula,
+			Char2,
+			Char3,
+			Char4,
+			Char5,
+			Char6,
+			Char7,
+			Undefined,
+			StringFx,
+			BooleanFx,
+			Zero = SByte,
+			Bool = Boolean,
+			Number = Double,
+			FormulaDataStorage = DateTime,
+			Date = DateTime,
+			Instant = DateTime,
+			Text = String,
+			String2 = String,
+			InternedString = Char,
+			SharedString = Char,
+			RichText = Char
 		}
 
 		internal partial struct DataEntry
