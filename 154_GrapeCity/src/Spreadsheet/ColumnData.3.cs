@@ -119,12 +119,12 @@ namespace GrapeCity.Spreadsheet
 				// A merged range that is not attached to the calc chain needs its precedents
 				// extended to the new rows. If that fails, the range is marked dirty and, while it
 				// is still unattached, moved to the untouched node so it is recalculated.
-				if (exprRanges[idx].CalcNodeType < CalcNodeKind.Attached)
+				if (exprRanges[idx].CalcNodeType < CalcNodeType.Attached)
 				{
 					if (!calcEngine.MergeRowToPrecedent(idx, row, row2))
 					{
 						exprRanges[idx].SetDirty(false, true);
-						if (exprRanges[idx].CalcNodeType < CalcNodeKind.Attached)
+						if (exprRanges[idx].CalcNodeType < CalcNodeType.Attached)
 							calcEngine.MoveToUntouchedCalcNode(idx);
 					}
 				}

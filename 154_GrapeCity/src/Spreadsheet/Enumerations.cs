@@ -423,6 +423,9 @@ namespace GrapeCity.Spreadsheet
         // cell-based types come before DefinedName (CalculationEngine.4).
         DynamicArrayPending,
         DefinedName,
+        // The cell-based bound (CalculationEngine.4 tests < DefinedName before the same move to untouched).
+        Attached = DefinedName,
+        ExpressionRange = DefinedName,
         MeasureQuery,
         MeasureGroupQuery,
     }

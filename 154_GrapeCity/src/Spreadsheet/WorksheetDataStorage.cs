@@ -4859,7 +4859,7 @@ namespace GrapeCity.Spreadsheet
 						while (arrayIndex < end)
 						{
 							heap[arrayIndex]._flags &= ~FormulaData.FormulaDataFlags.Circular;
-							if (ranges[heap[arrayIndex]._exprRangeIndex].CalcNodeType < CalculationTypes.ExpressionRange)
+							if (ranges[heap[arrayIndex]._exprRangeIndex].CalcNodeType < CalcNodeType.ExpressionRange)
 							{
 								calculationEngine.MoveToUntouchedCalcNode(heap[arrayIndex]._exprRangeIndex);
 							}
