@@ -449,6 +449,7 @@ namespace GrapeCity.Spreadsheet
     {
         Bottom = 0,
         Top = 1,
+        None = 2,
     }
     public enum NumberFormatConvertMode
     {

@@ -268,12 +268,12 @@ namespace GrapeCity.Spreadsheet
 			// new-row position. Otherwise the out-of-range _top is kept.
 			if (this._top >= rowCount)
 			{
-				if (!this._worksheet.IsBindingData() || this._worksheet.DataManager.DataAllowAddNew && this._worksheet.DataManager.NewRowPosition != NewRowPos.None)
+				if (!this._worksheet.IsBindingData() || this._worksheet.DataManager.DataAllowAddNew && this._worksheet.DataManager.NewRowPosition != NewRowPosition.None)
 					this._top = 0;
 			}
 			if (this._paneTop >= rowCount)
 			{
-				if (!this._worksheet.IsBindingData() || this._worksheet.DataManager.DataAllowAddNew && this._worksheet.DataManager.NewRowPosition != NewRowPos.None)
+				if (!this._worksheet.IsBindingData() || this._worksheet.DataManager.DataAllowAddNew && this._worksheet.DataManager.NewRowPosition != NewRowPosition.None)
 					this._paneTop = 0;
 			}
 		}
