@@ -344,7 +344,7 @@ namespace GrapeCity.Spreadsheet.UI
 					{
 						if (row > 0)
 						{
-							Table[] tablesAbove = worksheet._listTables.Query(0, column, row - 1, column, firstOnly: true);
+							Table[] tablesAbove = worksheet._listTables.Query(0, column, row - 1, column, intersecting: true);
 							if (tablesAbove != null)
 							{
 								for (int i = 0; i < (tablesAbove?.Length ?? 0); i++)
@@ -359,7 +359,7 @@ namespace GrapeCity.Spreadsheet.UI
 						}
 						if (row < lastRow)
 						{
-							Table[] tablesBelow = worksheet._listTables.Query(row + 1, column, lastRow, column, firstOnly: true);
+							Table[] tablesBelow = worksheet._listTables.Query(row + 1, column, lastRow, column, intersecting: true);
 							if (tablesBelow != null)
 							{
 								for (int j = 0; j < (tablesBelow?.Length ?? 0); j++)
