@@ -1759,7 +1759,13 @@ namespace GrapeCity.Spreadsheet.FormControls
                 var thisSheet = _controlOwner.WorksheetDrawing;
                 if (thisSheet != null)
                 {
-                    bool result = AdjustExpression(thisSheet.Worksheet, ref adjustData);
+                    // As Camera's: for range-data adjustments the control's worksheet stands in as
+                    // the cell source, and the caller's source is put back afterwards.
+                    var cellSource = adjustData.CellSource;
+                    if (adjustData.Type == AdjustType.RangeData)
+                        adjustData.CellSource = thisSheet.Worksheet as ICalcWorksheet;
+                    bool result = base.AdjustExpression(ref adjustData);
+                    adjustData.CellSource = cellSource;
                     if (result || this._changedWhenAdjusting)
                     {
                         _controlOwner.OnControlExternalVariableAdjusted(this);
