@@ -136,7 +136,7 @@ internal class CreatePivotTableCommand : Command
         if (_pivotTable != null)
         {
             commandResult = CommandResult.Succeed;
-            WorksheetReference worksheetReference = UI.UIHelper.ParseReference(worksheet2, 0, 0, _destReference, isSource: true);
+            WorksheetReference worksheetReference = UI.UIHelper.ParseReference(worksheet2, 0, 0, _destReference, isA1Reference: true);
             Reference range2 = worksheetReference.Range;
             // Negative row or column values from the parsed reference are clamped to 0 so the
             // active cell stays on the sheet.
