@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.Data;
 using CalcError = GrapeCity.CalcEngine.CalcError;
+using ExpressionFlags = GrapeCity.CalcEngine.ExpressionFlags;
 using CellValue = GrapeCity.CalcEngine.CellValue;
 using FormulaExpression = GrapeCity.CalcEngine.FormulaExpression;
 using PrimitiveValue = GrapeCity.CalcEngine.PrimitiveValue;

@@ -1442,7 +1442,7 @@ namespace GrapeCity.Spreadsheet.Commands
                     data1.Type = AdjustType.Reliance;
                     data1.AffectedExprFlags = 
                         ExpressionFlags.BigDirtyBit | ExpressionFlags.ValueDirtyBit | ExpressionFlags.ValueInitializedBit
-                        | ExpressionFlags.IdentifierResolved | ExpressionFlags.TableDependent;
+                        | ExpressionFlags.IdentifierResolved | ExpressionFlags.ReferencingMappedObject;
 
                     // The editing columns are limited to the table's columns, so columns outside
                     // the table are skipped.
@@ -1460,7 +1460,7 @@ namespace GrapeCity.Spreadsheet.Commands
                         // the column is left as it is.
                         if (tableCol != null)                            
                         {
-                            if (tableCol != null && (tableCol._exprFlags & ExpressionFlags.TableDependent) != 0)
+                            if (tableCol != null && (tableCol._exprFlags & ExpressionFlags.ReferencingMappedObject) != 0)
                                 tableCol = CalculationEngine.MapIdToTableObject(tableCol, wkbook, true);
 
                             var column2 = sheet._dataStorage.GetColumn(column);
