@@ -11,6 +11,47 @@ namespace GrapeCity.Drawing
     {
         internal static double ToRadians(double degrees) => degrees * (Math.PI / 180.0);
 
+        /// <summary>
+        /// The bounds of the cubic Bezier segment p0 -> p3 with the control points c1, c2: its ends and,
+        /// on each axis, the points where the curve turns (the roots of the derivative within 0..1).
+        /// </summary>
+        internal static Rectangle GetBezierBounds(Point p0, Point c1, Point c2, Point p3)
+        {
+            double minX = Math.Min(p0.X, p3.X), maxX = Math.Max(p0.X, p3.X);
+            double minY = Math.Min(p0.Y, p3.Y), maxY = Math.Max(p0.Y, p3.Y);
+            BezierExtremes(p0.X, c1.X, c2.X, p3.X, ref minX, ref maxX);
+            BezierExtremes(p0.Y, c1.Y, c2.Y, p3.Y, ref minY, ref maxY);
+            return new Rectangle(minX, minY, maxX, maxY);
+        }
+
+        private static void BezierExtremes(double p0, double p1, double p2, double p3, ref double min, ref double max)
+        {
+            // B'(t)/3 = a t^2 + b t + c
+            double a = -p0 + 3 * p1 - 3 * p2 + p3, b = 2 * (p0 - 2 * p1 + p2), c = p1 - p0;
+            if (Math.Abs(a) < 1e-12)
+            {
+                if (Math.Abs(b) > 1e-12)
+                    BezierExtreme(p0, p1, p2, p3, -c / b, ref min, ref max);
+                return;
+            }
+            double d = b * b - 4 * a * c;
+            if (d < 0)
+                return;
+            double root = Math.Sqrt(d);
+            BezierExtreme(p0, p1, p2, p3, (-b + root) / (2 * a), ref min, ref max);
+            BezierExtreme(p0, p1, p2, p3, (-b - root) / (2 * a), ref min, ref max);
+        }
+
+        private static void BezierExtreme(double p0, double p1, double p2, double p3, double t, ref double min, ref double max)
+        {
+            if (t <= 0 || t >= 1)
+                return;
+            double u = 1 - t;
+            double v = u * u * u * p0 + 3 * u * u * t * p1 + 3 * u * t * t * p2 + t * t * t * p3;
+            min = Math.Min(min, v);
+            max = Math.Max(max, v);
+        }
+
         /// <summary>The same angle in degrees within [0, 360).</summary>
         internal static double ToPositiveDegree(double degrees)
         {

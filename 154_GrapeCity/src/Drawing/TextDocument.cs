@@ -184,6 +184,54 @@ namespace GrapeCity.Drawing
         }
 
         /// <summary>
+        /// Replaces the text with the rich text (the reverse of ToRichText): a paragraph for each
+        /// line, the '\n' kept in the text as the separator ToRichText turns back into a line break;
+        /// each run's font becomes a run format (TextFormat.ApplyFont). The paragraphs keep the first
+        /// paragraph's properties and default format.
+        /// </summary>
+        internal void SetRichText(SS.Workbook workbook, SS.RichText richText)
+        {
+            string text = richText?.Text ?? string.Empty;
+            TextParagraph first = ParagraphCount > 0 ? this[0] : null;
+            paragraphs.Clear();
+            _text = text;
+            int start = 0;
+            while (true)
+            {
+                int end = text.IndexOf('\n', start);
+                if (end < 0)
+                    end = text.Length;
+                TextParagraph para = CreateParagraph();
+                if (first != null)
+                {
+                    para.CopyParagraphProperties(first);
+                    para.DefaultFormat = first.DefaultFormat?.Clone(true);
+                }
+                para.paragraphStart = start;
+                para.paragraphLength = end - start;
+                AddParagraph(para);
+                if (end >= text.Length)
+                    break;
+                start = end + 1;
+            }
+            for (int i = 0, n = richText == null ? 0 : richText.RunCount; i < n; i++)
+            {
+                richText.GetRun(i, out int runStart, out int runLength, out SS.Font font);
+                for (int j = 0, m = ParagraphCount; j < m; j++)
+                {
+                    TextParagraph para = this[j];
+                    int from = Math.Max(runStart, para.paragraphStart), to = Math.Min(runStart + runLength, para.paragraphStart + para.paragraphLength);
+                    if (to > from)
+                    {
+                        var format = new TextFormat();
+                        format.ApplyFont(workbook, font);
+                        para.Format(from, to - from, format);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
         /// Sets the font on every paragraph default format and on every run, so explicit run
         /// formats do not keep their old font. A paragraph without a default format gets a new one
         /// set through the no-dirty path.

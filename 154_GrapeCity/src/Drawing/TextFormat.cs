@@ -352,7 +352,7 @@ namespace GrapeCity.Drawing
             return copy;
         }
 
-        public TextFormat Clone(bool deep = false)
+        public virtual TextFormat Clone(bool deep = false)
         {
             var copy = new TextFormat(IsBuiltIn);
             copy.CopyFrom(this);

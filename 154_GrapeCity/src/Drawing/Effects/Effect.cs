@@ -43,6 +43,9 @@ namespace GrapeCity.Drawing.Effects
         /// <summary>The outer shadow of the list, whose colour the format objects edit; null if it has none.</summary>
         internal virtual IColorContainer FindOuterShadowIn(DynamicArray<Effect> effects) => null;
 
+        /// <summary>Whether the effect takes its colour from the style (the effects' twin of Brush.IsSchemeBased).</summary>
+        internal virtual bool IsEffectStyleRef() => false;
+
         /// <summary>Writes the algn attribute (ST_RectAlignment).</summary>
         internal static void WriteAlignment(XmlWriter writer, RectAlignment alignment)
         {

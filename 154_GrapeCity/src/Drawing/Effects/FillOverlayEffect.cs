@@ -27,6 +27,8 @@ namespace GrapeCity.Drawing.Effects
         internal override bool Equals(Effect a, ColorStyle colorStyle = null, SchemeColor b = default) =>
             a is FillOverlayEffect other && other._blend == _blend && Equals(other._fill, _fill);
 
+        internal override bool IsEffectStyleRef() => _fill != null && _fill.IsSchemeBased();
+
         internal override void WriteContent(XmlWriter writer, PackagePart part, ExportContext context, bool option, ref int index)
         {
             writer.WriteStartElement("a", "fillOverlay", null);

@@ -23,6 +23,8 @@ namespace GrapeCity.Drawing.Effects
 
         internal override void ExpandBounds(ref Rectangle bounds) => bounds.Inflate(_radius, _radius);
 
+        internal override bool IsEffectStyleRef() => _color.m_aa();
+
         internal override void WriteContent(XmlWriter writer, PackagePart part, ExportContext context, bool option, ref int index)
         {
             writer.WriteStartElement("a", "glow", null);

@@ -46,6 +46,8 @@ namespace GrapeCity.Drawing.Effects
                 && other._radius == _radius && other._visible == _visible && other._e.Equals(_e);
         }
 
+        internal override bool IsEffectStyleRef() => _e.m_aa();
+
         internal override void WriteContent(XmlWriter writer, PackagePart part, ExportContext context, bool option, ref int index)
         {
             writer.WriteStartElement("a", "innerShdw", null);

@@ -1739,7 +1739,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			{
 				var node = nodeArray[i];
 				var nextNode = nodeArray[i + 1];
-				ret.Union(GeometryHelper.m_h(node.Location, node.Control2.Value, nextNode.Control1.Value, nextNode.Location));
+				ret.Union(GeometryHelper.GetBezierBounds(node.Location, node.Control2.Value, nextNode.Control1.Value, nextNode.Location));
 			}
 			return ret;
 		}

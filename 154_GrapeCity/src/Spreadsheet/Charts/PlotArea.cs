@@ -3698,7 +3698,7 @@ namespace GrapeCity.Spreadsheet.Charts
 						var str = axis.GetLabelFormat(context.Worksheet.Workbook, context, drawingContext, chartObject, chart, 0, 0, 0, (maxLength > minLength) ? max : min, false).Text;
 						format = format.CloneDocument(true, true);
 						format.Text = str;
-						if (format.BodyProperties != null && format.BodyProperties.p_a)
+						if (format.BodyProperties != null && format.BodyProperties.IsRotationDefault)
 						{
 							format.BodyProperties.Rotation = 0;
 						}

@@ -32,6 +32,13 @@ namespace GrapeCity.Spreadsheet.Drawing
 			return this.Clone(this.WorksheetDrawing, false, false);
 		}
 
+		/// <summary>A copy of the object for the given worksheet drawing (the flags as Clone's); kinds
+		/// that own more parts (a chart: its graphic and user shapes) override it.</summary>
+		private protected virtual DrawingObject DuplicateWithWorksheet(WorksheetDrawing newworksheetDrawing, bool cloneStreamData, bool unassociate)
+		{
+			return this.Clone(newworksheetDrawing, cloneStreamData, unassociate);
+		}
+
 		internal virtual string GetExportUri(ExportContext context)
 		{
 			return ""; //dummy;

@@ -117,6 +117,10 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal Rotation _rotation;
         // The field of view in degrees; negative when the camera has none of its own (the preset's).
         internal double _fieldOfView = -1;
+        // The camera's position and orthographic width a chart's 3-D fit sets (ChartObject's Fit3DCamera);
+        // not part of a:camera, so neither is read or written.
+        internal Point3D _position;
+        internal double _width;
 
         internal double FieldOfView
         {

@@ -281,6 +281,16 @@ namespace GrapeCity.Spreadsheet.Drawing
             get { return ReadShape3D._z; }
         }
 
+        Point3D IThreeDFormat.CameraPosition
+        {
+            get { return ReadCamera._position; }
+        }
+
+        double IThreeDFormat.CameraWidth
+        {
+            get { return ReadCamera._width; }
+        }
+
         PresetMaterial IThreeDFormat.PresetMaterial
         {
             get { return ReadShape3D._prstMaterial; }

@@ -407,10 +407,12 @@ namespace GrapeCity.Spreadsheet.Drawing
             set { _shapeProperties = value; }
         }
 
-        /// <summary>Gets the fill the shape's properties hold (a group's is what its children may take).</summary>
+        /// <summary>Gets or sets the fill the shape's properties hold (a group's is what its children may take);
+        /// setting gives the shape properties of its own (ModifyFill).</summary>
         internal GrapeCity.Drawing.Brush Brush
         {
             get { return _shapeProperties?._fill; }
+            set { ModifyFill(value); }
         }
 
         /// <summary>Gets the hyperlink of the shape (cNvPr hlinkClick); a group's child falls back to the group's.</summary>
@@ -1212,6 +1214,18 @@ namespace GrapeCity.Spreadsheet.Drawing
         ShapeConnectionSite IShapeConnectionSites.this[int index]
         {
             get { return new ShapeConnectionSite(this, index); }
+        }
+
+        /// <summary>
+        /// Gets where the adjust handle at the index stands when the shape fills the rectangle,
+        /// from the rectangle's corner; the geometry is evaluated at the unzoomed size and the
+        /// point scaled by the zoom.
+        /// </summary>
+        internal GrapeCity.Drawing.Point GetAdjustHandleLocation(int index, GrapeCity.Drawing.Rectangle rect, double zoom)
+        {
+            ref var handle = ref _shapeProperties._adjustHandles._innerArray[index];
+            var bounds = new GrapeCity.Drawing.Rectangle(0, 0, rect.Width / zoom, rect.Height / zoom);
+            return new GrapeCity.Drawing.Point(handle._position._x.Evaluate(this, ref bounds, false) * zoom, handle._position._y.Evaluate(this, ref bounds, false) * zoom);
         }
 
         /// <summary>

@@ -48,6 +48,74 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
 
+        /// <summary>
+        /// Paints the shape into a new visual of the format: <paramref name="shapeRect"/>'s size times
+        /// <paramref name="scale"/>, rounded up to whole pixels, drawn from the visual's origin (as
+        /// RasterShape does); without effects when <paramref name="ignoreApplyEffect"/> is set; without
+        /// <paramref name="includeText"/> only the visual (fill, line, effects) is drawn. The offset is
+        /// the origin and the size the unrounded one.
+        /// </summary>
+        internal virtual IDrawingVisual CopyPicture(CopyPictureFormat format, Workbook workbook, Rectangle shapeRect, IDrawingContext context, double scale, out Point bitmapOffset, out Size bitmapSize, WorksheetDrawing worksheetDrawing = null, bool ignoreApplyEffect = false, bool includeText = true)
+        {
+            double width = shapeRect.Width * scale, height = shapeRect.Height * scale;
+            IDrawingVisual drawingVisual = workbook.WorkbookSet._factory.CreateDrawingVisual((int)Math.Ceiling(width), (int)Math.Ceiling(height), format, RequireCompatibleBitmap, this, false);
+            IDrawingContext drawingContext = drawingVisual.RenderOpen(workbook, 0);
+            drawingContext.Effectless = ignoreApplyEffect;
+            drawingContext.Stateless = true;
+            var rect = new Rectangle(0, 0, width, height);
+            if (includeText)
+                PaintCore(workbook, drawingContext, rect);
+            else
+            {
+                IVisualShape visualShape = GetOrDrawShape(workbook, drawingContext, rect.Size);
+                if (visualShape != null)
+                {
+                    visualShape.Bounds = rect;
+                    drawingContext.DrawVisualShape(visualShape, rect);
+                }
+            }
+            drawingContext.Dispose();
+            bitmapOffset = new Point(0, 0);
+            bitmapSize = new Size(width, height);
+            return drawingVisual;
+        }
+
+        /// <summary>A picture of the shape at its size (a chart's frames become pictures this way).</summary>
+        internal IDrawingVisual CopyPicture(CopyPictureFormat format, WorksheetDrawing worksheetDrawing)
+        {
+            Rectangle bounds = Bounds;
+            return CopyPicture(format, worksheetDrawing.Worksheet._workbook, new Rectangle(0, 0, bounds.Width, bounds.Height), null, 1, out _, out _, worksheetDrawing);
+        }
+
+        /// <summary>
+        /// The outline the selection is drawn around and the size of its marks: the shape's paths
+        /// within <paramref name="shapeRect"/>, marks of 3 (the size chart parts other than axes,
+        /// legend entries, labels and markers use).
+        /// </summary>
+        public virtual IGeometry[] GetSelectionGeometries(IDrawingContext drawingContext, Rectangle shapeRect, out double indicatorSize)
+        {
+            indicatorSize = 3;
+            IVisualShape visualShape = drawingContext.CreateVisualShape(null, shapeRect.Size);
+            if (_shapeProperties != null)
+            {
+                for (int i = 0, n = _shapeProperties._paths._size; i < n; i++)
+                {
+                    ref Geometry path = ref _shapeProperties._paths._innerArray[i];
+                    BuildGeometry(visualShape.CreateGeometry(true), shapeRect, path._segments._innerArray, path, path._segments._size);
+                }
+            }
+            return visualShape.GetGeometries();
+        }
+
+        /// <summary>Whether the shape is the part its parent is anchored by; only chart parts are (in a chart shape).</summary>
+        internal virtual bool IsAnchorShape(DrawingObject parent)
+        {
+            return false;
+        }
+
+        /// <summary>Whether the parent's flips are composed into the shape's (a chart label's text keeps its own).</summary>
+        public virtual bool FlipComposition => true;
+
         /// <summary>Whether the shape's visual is drawn at all; a form control draws itself instead.</summary>
         private protected virtual bool CanPaintShape(Workbook workbook, IDrawingContext context, IVisualShape visualShape, Size paperSize)
         {
@@ -137,9 +205,19 @@ namespace GrapeCity.Spreadsheet.Drawing
             IGeometry geometry = visualShape.CreateGeometry(true);
             geometry.FillMode = path._fillMode;
             geometry.Stroke = path._stroke;
-            for (int j = 0, m = path._segments._size; j < m; j++)
+            BuildGeometry(geometry, bounds, path._segments._innerArray, path, path._segments._size);
+        }
+
+        /// <summary>
+        /// Adds the first <paramref name="count"/> segments of the path, evaluated within
+        /// <paramref name="bounds"/>, to <paramref name="geometry"/> (a chart series adds all its
+        /// paths into one geometry).
+        /// </summary>
+        internal void BuildGeometry(IGeometry geometry, Rectangle bounds, GeometrySegment[] segments, Geometry path, int count)
+        {
+            for (int j = 0; j < count; j++)
             {
-                ref GeometrySegment segment = ref path._segments._innerArray[j];
+                ref GeometrySegment segment = ref segments[j];
                 switch (segment._type)
                 {
                     case GeometrySegmentType.MoveTo:

@@ -50,6 +50,30 @@ namespace GrapeCity.Spreadsheet.Drawing
             /// </summary>
             ShapeAdjustHandles = 5,
 
+            /// <summary>
+            /// No editing (StartAction keeps such a state).
+            /// </summary>
+            None = 6,
+
+            /// <summary>
+            /// A drawing object being edited (ended when that object is removed).
+            /// </summary>
+            DrawingObject = 7,
+
+            /// <summary>
+            /// A shape being transformed.
+            /// </summary>
+            TransformingShape = 8,
+
+        }
+
+        /// <summary>
+        /// Values of ProcessingState while a picture is cropped: with CroppingStarted the source
+        /// image is painted apart from its group (GroupShape skips it, the chart paints it over).
+        /// </summary>
+        internal static class CroppingPictureState
+        {
+            internal const int CroppingStarted = 1;
         }
 
         #region fields

@@ -13,6 +13,22 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal StyleReference _effectRef;
         internal FontReference _fontRef;
 
+        /// <summary>
+        /// The text format the style's font reference gives: the theme font it follows (major or
+        /// minor latin) and, unless it is the default, its colour as the fill; null when the style
+        /// names no font (ShapeProperties.GetTextFormat resolves the same reference with a workbook).
+        /// </summary>
+        internal GrapeCity.Drawing.TextFormat GetTextFormat()
+        {
+            if (_fontRef._idx == ThemeFont.None)
+                return null;
+            var format = new GrapeCity.Drawing.TextFormat();
+            format.m_x(null, _fontRef._idx);
+            if (!_fontRef._color.IsDefault())
+                format.Fill = new GrapeCity.Drawing.SolidColorBrush(_fontRef._color);
+            return format;
+        }
+
         /// <summary>Reads the style element the reader is on: lnRef, fillRef, effectRef and fontRef.</summary>
         internal void Import(XmlReader reader)
         {

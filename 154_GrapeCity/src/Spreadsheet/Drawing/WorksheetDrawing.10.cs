@@ -549,6 +549,12 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
 
+        /// <summary>Whether the two shapes' rectangles do not overlap (edges that only touch do not).</summary>
+        internal static bool IsOutofRectangle(Shape a, Shape b)
+        {
+            return !a.Bounds.IntersectsWith(b.Bounds);
+        }
+
         /// <summary>
         /// Reports whether a default style should fill the shape. Open outlines such as brackets,
         /// arcs and some connectors get no fill, and Unspecified gets none either.
