@@ -24,6 +24,142 @@ namespace GrapeCity.Drawing
             return new Rectangle(minX, minY, maxX, maxY);
         }
 
+        /// <summary>
+        /// The points where the two tangents from (px, py) touch the circle (cx, cy, r): the first
+        /// turned clockwise from the centre's direction to the point (on screen: the upper one when the
+        /// point lies left of the circle), the second the other way. A point on or inside the circle
+        /// gives, twice, the circle's point in its direction.
+        /// </summary>
+        internal static void GetTangentPoints(double cx, double cy, double r, double px, double py, out double x1, out double y1, out double x2, out double y2)
+        {
+            double d = Distance(cx, cy, px, py);
+            double direction = Math.Atan2(py - cy, px - cx);
+            double alpha = d > r ? Math.Acos(r / d) : 0;
+            x1 = cx + r * Math.Cos(direction + alpha);
+            y1 = cy + r * Math.Sin(direction + alpha);
+            x2 = cx + r * Math.Cos(direction - alpha);
+            y2 = cy + r * Math.Sin(direction - alpha);
+        }
+
+        /// <summary>
+        /// The parts of the path that lie within the band <paramref name="top"/>..<paramref name="bottom"/>
+        /// (a line chart's path clipped to the plot area): each segment is cut where it crosses an
+        /// edge; a curve (smooth, with control points on both ends) is cut on the curve and keeps
+        /// the control points of its cut piece. Each part goes with the index of the node whose
+        /// segment it starts on.
+        /// </summary>
+        internal static List<Tuple<int, GrapeCity.Spreadsheet.API.Drawing.FreeFormPath>> ClipPath(GrapeCity.Spreadsheet.API.Drawing.FreeFormPath path, double top, double bottom, bool smooth)
+        {
+            var result = new List<Tuple<int, GrapeCity.Spreadsheet.API.Drawing.FreeFormPath>>();
+            GrapeCity.Spreadsheet.API.Drawing.FreeFormPath piece = default;
+            bool open = false;
+            int startIndex = 0;
+            for (int i = 0, n = path.Length; i + 1 < n; i++)
+            {
+                var a = path[i];
+                var b = path[i + 1];
+                bool curve = smooth && a.Control2.HasValue && b.Control1.HasValue;
+                Point p0 = a.Location, p3 = b.Location;
+                Point c1 = curve ? a.Control2.Value : p0, c2 = curve ? b.Control1.Value : p3;
+                var ts = new List<double> { 0, 1 };
+                AddCrossings(ts, p0.Y, c1.Y, c2.Y, p3.Y, top, curve);
+                AddCrossings(ts, p0.Y, c1.Y, c2.Y, p3.Y, bottom, curve);
+                ts.Sort();
+                for (int k = 0; k + 1 < ts.Count; k++)
+                {
+                    double t0 = ts[k], t1 = ts[k + 1];
+                    if (t1 - t0 < 1e-12)
+                        continue;
+                    double y = BezierPoint(p0.Y, c1.Y, c2.Y, p3.Y, (t0 + t1) / 2);
+                    if (y < top || y > bottom)
+                    {
+                        if (open)
+                            result.Add(Tuple.Create(startIndex, piece));
+                        open = false;
+                        continue;
+                    }
+                    // The piece t0..t1 of the segment (de Casteljau: its control points lie a third of
+                    // the way along the tangents at its ends).
+                    Point q0 = BezierPoint(p0, c1, c2, p3, t0), q3 = BezierPoint(p0, c1, c2, p3, t1);
+                    if (!open)
+                    {
+                        piece = new GrapeCity.Spreadsheet.API.Drawing.FreeFormPath(path.Stroke, path.FillMode != GrapeCity.Spreadsheet.Drawing.GeometryFillMode.None);
+                        var first = new GrapeCity.Spreadsheet.API.Drawing.FreeFormNode(a.EditingType, a.SegmentType, q0);
+                        first.CopyGeometrySettingFrom(ref path[0]);
+                        first.SetAsBeginNode();
+                        piece.AddNode(ref first);
+                        startIndex = i;
+                        open = true;
+                    }
+                    var node = new GrapeCity.Spreadsheet.API.Drawing.FreeFormNode(b.EditingType, b.SegmentType, q3);
+                    if (curve)
+                    {
+                        double third = (t1 - t0) / 3;
+                        Point d0 = BezierDerivative(p0, c1, c2, p3, t0), d1 = BezierDerivative(p0, c1, c2, p3, t1);
+                        piece[piece.Length - 1].Control2 = new Point(q0.X + d0.X * third, q0.Y + d0.Y * third);
+                        node.Control1 = new Point(q3.X - d1.X * third, q3.Y - d1.Y * third);
+                    }
+                    piece.AddNode(ref node);
+                }
+            }
+            if (open)
+                result.Add(Tuple.Create(startIndex, piece));
+            return result;
+        }
+
+        // The parameters in 0..1 where the segment's y is the edge (a line: one; a curve: the sign
+        // changes over 64 steps, each found by halving).
+        private static void AddCrossings(List<double> ts, double y0, double y1, double y2, double y3, double edge, bool curve)
+        {
+            if (!curve)
+            {
+                if (y3 != y0)
+                {
+                    double t = (edge - y0) / (y3 - y0);
+                    if (t > 0 && t < 1)
+                        ts.Add(t);
+                }
+                return;
+            }
+            const int Steps = 64;
+            double prevT = 0, prev = y0 - edge;
+            for (int s = 1; s <= Steps; s++)
+            {
+                double t = (double)s / Steps, value = BezierPoint(y0, y1, y2, y3, t) - edge;
+                if (prev * value < 0)
+                {
+                    double lo = prevT, hi = t;
+                    for (int j = 0; j < 40; j++)
+                    {
+                        double mid = (lo + hi) / 2;
+                        if ((BezierPoint(y0, y1, y2, y3, mid) - edge) * prev < 0)
+                            hi = mid;
+                        else
+                            lo = mid;
+                    }
+                    ts.Add((lo + hi) / 2);
+                }
+                prevT = t;
+                prev = value;
+            }
+        }
+
+        private static double BezierPoint(double p0, double p1, double p2, double p3, double t)
+        {
+            double u = 1 - t;
+            return u * u * u * p0 + 3 * u * u * t * p1 + 3 * u * t * t * p2 + t * t * t * p3;
+        }
+
+        private static Point BezierPoint(Point p0, Point p1, Point p2, Point p3, double t) =>
+            new Point(BezierPoint(p0.X, p1.X, p2.X, p3.X, t), BezierPoint(p0.Y, p1.Y, p2.Y, p3.Y, t));
+
+        private static Point BezierDerivative(Point p0, Point p1, Point p2, Point p3, double t)
+        {
+            double u = 1 - t;
+            return new Point(3 * (u * u * (p1.X - p0.X) + 2 * u * t * (p2.X - p1.X) + t * t * (p3.X - p2.X)),
+                3 * (u * u * (p1.Y - p0.Y) + 2 * u * t * (p2.Y - p1.Y) + t * t * (p3.Y - p2.Y)));
+        }
+
         private static void BezierExtremes(double p0, double p1, double p2, double p3, ref double min, ref double max)
         {
             // B'(t)/3 = a t^2 + b t + c
@@ -46,8 +182,7 @@ namespace GrapeCity.Drawing
         {
             if (t <= 0 || t >= 1)
                 return;
-            double u = 1 - t;
-            double v = u * u * u * p0 + 3 * u * u * t * p1 + 3 * u * t * t * p2 + t * t * t * p3;
+            double v = BezierPoint(p0, p1, p2, p3, t);
             min = Math.Min(min, v);
             max = Math.Max(max, v);
         }

@@ -1513,7 +1513,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			{
 				var dataPointSegment = dataPointSegments._innerArray[i];
 				var path = dataPointSegment.Builder.GetPath(0);
-				List<Tuple<int, FreeFormPath>> clippedFreeFormPaths = GeometryHelper.m_r(path, clipRect.Top, clipRect.Bottom, smoothLine);
+				List<Tuple<int, FreeFormPath>> clippedFreeFormPaths = GeometryHelper.ClipPath(path, clipRect.Top, clipRect.Bottom, smoothLine);
 				foreach (var cp in clippedFreeFormPaths)
 				{
 					var freeFormBuilder = FreeFormBuilder.Create(worksheet, Rectangle.UnitSquare, new Size(1.0, 1.0));

@@ -552,7 +552,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             pieBound = plotArea.ApplyRelative(pieBound);
                             pieBoundWidth = pieBound.Width / 2;
 
-                            GeometryHelper.m_d(
+                            GeometryHelper.GetTangentPoints(
                                 pieBound.CenterX, pieBound.CenterY, pieBoundWidth, lineEndx, lineEndY, out sstartX, out sstartY, out endangle, out t);
                         }
                         else
@@ -609,7 +609,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             Rectangle pieBounds = pieCrossShape1.BoundsCore;
                             pieBounds = plotArea.ApplyRelative(pieBounds);
                             double tempVar = pieBounds.Width / 2;
-                            GeometryHelper.m_d(pieBounds.CenterX, pieBounds.CenterY, tempVar, lineEndx, lineEndY, out t, out endangle, out sstartX, out sstartY);
+                            GeometryHelper.GetTangentPoints(pieBounds.CenterX, pieBounds.CenterY, tempVar, lineEndx, lineEndY, out t, out endangle, out sstartX, out sstartY);
                         }
                         else
                         {
