@@ -28,6 +28,7 @@ namespace GrapeCity.Drawing.Effects
         public double VerticalSkew { get; set; }
         public RectAlignment Alignment { get; set; } = RectAlignment.Bottom;
         public bool RotateWithShape { get; set; } = true;
+        public bool Visible { get; set; } = true;
 
         public override Effect Clone() => (ReflectionEffect)MemberwiseClone();
 
@@ -36,7 +37,7 @@ namespace GrapeCity.Drawing.Effects
             && o.FadeDirection == FadeDirection && o.StartAlpha == StartAlpha && o.StartAlphaPosition == StartAlphaPosition
             && o.EndAlpha == EndAlpha && o.EndAlphaPosition == EndAlphaPosition && o.HorizontalScalingFactor == HorizontalScalingFactor
             && o.VerticalScalingFactor == VerticalScalingFactor && o.HorizontalSkew == HorizontalSkew && o.VerticalSkew == VerticalSkew
-            && o.Alignment == Alignment && o.RotateWithShape == RotateWithShape;
+            && o.Alignment == Alignment && o.RotateWithShape == RotateWithShape && o.Visible == Visible;
 
         internal override void WriteContent(XmlWriter writer, PackagePart part, ExportContext context, bool option, ref int index)
         {

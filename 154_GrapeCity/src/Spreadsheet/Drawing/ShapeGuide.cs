@@ -71,7 +71,8 @@ internal struct ShapeGuide
         sin,
         SquareRoot,
         tan,
-        val
+        val,
+        MidValue
     }
 
     public string _name;
@@ -120,6 +121,7 @@ internal struct ShapeGuide
             case Formula.cos:
             case Formula.sin:
             case Formula.tan:
+            case Formula.MidValue:
                 _param1.ResetCache();
                 _param2.ResetCache();
                 break;
@@ -730,6 +732,11 @@ internal struct ShapeGuide
                 _value = _param1.Evaluate(shape, ref shapeRect, cacheable) * Math.Cos(_param2.Evaluate(shape, ref shapeRect, cacheable) * 2.9088820866572157E-07);
                 _isCached = cacheable;
                 break;
+            case Formula.MidValue:
+                // The value half way between the two operands (the preset's "+/ a b 2").
+                _value = (_param1.Evaluate(shape, ref shapeRect, cacheable) + _param2.Evaluate(shape, ref shapeRect, cacheable)) / 2;
+                _isCached = cacheable;
+                break;
             case Formula.max:
                 _value = Math.Max(_param1.Evaluate(shape, ref shapeRect, cacheable), _param2.Evaluate(shape, ref shapeRect, cacheable));
                 _isCached = cacheable;
@@ -827,6 +834,9 @@ internal struct ShapeGuide
                 break;
             case Formula.cos:
                 value = "cos " + _param1.ToString(ref storage) + " " + _param2.ToString(ref storage);
+                break;
+            case Formula.MidValue:
+                value = "+/ " + _param1.ToString(ref storage) + " " + _param2.ToString(ref storage) + " 2";
                 break;
             case Formula.max:
                 value = "max " + _param1.ToString(ref storage) + " " + _param2.ToString(ref storage);

@@ -266,7 +266,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         public virtual Rectangle GetPaintRect(DrawingObject shape, out double zoomScale)
         {
             zoomScale = 1.0;
-            return GetRectangleFromAnchorPoints(null, shape);
+            return GetRectangleFromAnchorPoints(null, shape, Worksheet._view.DisplayFormulas);
         }
 
         internal void MoveBy(DrawingObject[] drawingObjects, double horizontal, double vertical, bool skipConnectedConnectors, bool isUIAction, bool applyDisplayFormulas = false, bool isRightToLeft = false, bool autoDetachConnector = true)
