@@ -296,6 +296,15 @@ namespace GrapeCity.Spreadsheet.Drawing
             get { return ReadShape3D._prstMaterial; }
         }
 
+        /// <summary>
+        /// Gets whether the shape can be grouped again into the group it was ungrouped from
+        /// (ShapeRangeImpl.Regroup's test: a former group, and not in a group now).
+        /// </summary>
+        public bool Regroupable
+        {
+            get { return _oldParent is GroupShape && !(_parent is GroupShape); }
+        }
+
         IShape IShapeBase.Parent
         {
             get { return Parent as IShape; }
