@@ -10,5 +10,8 @@ namespace GrapeCity.Drawing
 
         /// <summary>Returns a copy of this item that shares nothing with it.</summary>
         internal abstract NamedItem _b();
+
+        /// <summary>Deletes the item from its owner (the collection's DeleteAll calls it for each item, last first).</summary>
+        internal abstract void Delete();
     }
 }
