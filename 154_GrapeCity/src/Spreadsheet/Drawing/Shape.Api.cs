@@ -281,9 +281,28 @@ namespace GrapeCity.Spreadsheet.Drawing
             get { return ReadShape3D._z; }
         }
 
+        Point3D IThreeDFormat.CameraPosition
+        {
+            get { return ReadCamera._position; }
+        }
+
+        double IThreeDFormat.CameraWidth
+        {
+            get { return ReadCamera._width; }
+        }
+
         PresetMaterial IThreeDFormat.PresetMaterial
         {
             get { return ReadShape3D._prstMaterial; }
+        }
+
+        /// <summary>
+        /// Gets whether the shape can be grouped again into the group it was ungrouped from
+        /// (ShapeRangeImpl.Regroup's test: a former group, and not in a group now).
+        /// </summary>
+        public bool Regroupable
+        {
+            get { return _oldParent is GroupShape && !(_parent is GroupShape); }
         }
 
         IShape IShapeBase.Parent
