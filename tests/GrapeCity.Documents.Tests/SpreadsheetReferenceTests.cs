@@ -24,6 +24,28 @@ namespace GrapeCity.Documents.Tests
             Assert.True(Reference.IsIntersected(new[] { a, b, new Reference(6, 3, 8, 5) }));
         }
 
+        // A binary formula's area with one corner's row relative and the other's absolute is put
+        // in order at the context cell; rows in order there, and columns of one kind, stay as read.
+        [Fact]
+        public void CorrectRelativeReferenceOrdersMixedCornersAtTheContextCell()
+        {
+            var rel = GrapeCity.CalcEngine.CellRelation.RowRelative;
+            var abs = GrapeCity.CalcEngine.CellRelation.Absolute;
+            // Row offset -3 (row 7 at context row 10) against absolute row 1: swapped.
+            var range = new GrapeCity.CalcEngine.RangeReference(-3, 4, rel, 1, 2, abs);
+            GrapeCity.Spreadsheet.IO.OpenXml.OpenXmlHelper.CorrectRelativeReference(ref range, 10, 0);
+            Assert.Equal(1, range.TopLeft.Row);
+            Assert.Equal(abs, range.TopLeft.Relation);
+            Assert.Equal(-3, range.BottomRight.Row);
+            Assert.Equal(rel, range.BottomRight.Relation);
+            Assert.Equal(4, range.TopLeft.Column);
+            // At context row 3 the offset gives row 0, before row 1: left as read.
+            var inOrder = new GrapeCity.CalcEngine.RangeReference(-3, 0, rel, 1, 0, abs);
+            GrapeCity.Spreadsheet.IO.OpenXml.OpenXmlHelper.CorrectRelativeReference(ref inOrder, 3, 0);
+            Assert.Equal(-3, inOrder.TopLeft.Row);
+            Assert.Equal(rel, inOrder.TopLeft.Relation);
+        }
+
         // A fraction format's nearest fraction; one that rounds up to one is carried.
         [Fact]
         public void DoubleToFractionSplitsTheWholePartAndTheNearestFraction()

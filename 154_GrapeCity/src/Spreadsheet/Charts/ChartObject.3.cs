@@ -268,7 +268,7 @@ namespace GrapeCity.Spreadsheet.Charts
             PackagePart chartShapesPackagePart;
             if (count > 0)
             {
-                chartShapesPackagePart = OpenXmlHelper.CreateDrawinzenneLiaPart(packagePart, context, "application/vnd.openxmlformats-officedocument.drawingml.chartshapes+xml");
+                chartShapesPackagePart = OpenXmlHelper.CreateDrawingPart(packagePart, context, "application/vnd.openxmlformats-officedocument.drawingml.chartshapes+xml");
                 using (XmlWriter xw = PackagePartWriterBase.GetWriter(chartShapesPackagePart))
                 {
                     xw.WriteStartElement("c", "userShapes", "http://schemas.openxmlformats.org/drawingml/2006/chart");

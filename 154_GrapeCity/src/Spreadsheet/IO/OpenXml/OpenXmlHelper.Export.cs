@@ -311,5 +311,38 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             reader.MoveToContent();
             return reader;
         }
+    
+
+        /// <summary>
+        /// A new drawing part of the given content type (the chart's user shapes), numbered by the
+        /// context's drawing part counter: /xl/drawings/drawingN.xml, /clipboard/drawings/ for the
+        /// clipboard (where drawing1.xml is the clipboard's own drawing). The caller relates it.
+        /// </summary>
+        internal static GrapeCity.IO.Packaging.PackagePart CreateDrawingPart(GrapeCity.IO.Packaging.PackagePart packagePart, ExportContext context, string contentType)
+        {
+            string number = context.RequestExportedDrawingID().ToString(SpreadsheetHelper.InvariantCultureInfo);
+            return packagePart.Package.CreatePart(new System.Uri((context.Clipboard ? "/clipboard/drawings/drawing" : "/xl/drawings/drawing") + number + ".xml", System.UriKind.Relative),
+                contentType, GrapeCity.IO.Packaging.CompressionOption.Normal);
+        }
+
+        /// <summary>
+        /// The sheet's own hidden rows (the row axis' hidden bitmap, when it is not the layout's) as
+        /// axisHiddenBitmap: one item a run, start and end inclusive, as WorksheetReader.ReadAxisHiddenBitmap
+        /// reads them back (element name "item" as the tags beside it in the same extension).
+        /// </summary>
+        internal static void ExportHiddenBitmap(System.Xml.XmlWriter writer, ExportContext context, Worksheet worksheet)
+        {
+            IntervalBitmap runs = new IntervalBitmap();
+            worksheet.LayoutManager._rowAxis._axisHiddenBitmap.CopyTo(runs);
+            writer.WriteStartElement("axisHiddenBitmap");
+            for (int i = 0; i < runs._elementCount; i++)
+            {
+                writer.WriteStartElement("item");
+                writer.WriteAttributeString("start", runs._startIndexes[i].ToString(SpreadsheetHelper.InvariantCultureInfo));
+                writer.WriteAttributeString("end", runs._endIndexes[i].ToString(SpreadsheetHelper.InvariantCultureInfo));
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+        }
     }
 }

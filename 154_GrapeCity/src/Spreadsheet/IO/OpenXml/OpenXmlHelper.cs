@@ -251,6 +251,40 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             return reader.GetAttribute("id", RelationshipsNamespace);
         }
 
+        /// <summary>
+        /// Puts the corners of an area read from a binary formula (BIFF8 and BIFF12 both call it
+        /// after reading PtgArea/PtgAreaN) in order at the context cell: on an axis where one corner
+        /// is relative and the other absolute (which RangeReference.Reorder leaves, as their order
+        /// depends on the cell), both are placed at the context cell and, when the first lies after
+        /// the second, their coordinates and relation bits are swapped. Axes of one kind and whole
+        /// rows or columns (-1) stay as read.
+        /// </summary>
+        internal static void CorrectRelativeReference(ref GrapeCity.CalcEngine.RangeReference range, int contextRow, int contextColumn)
+        {
+            ref GrapeCity.CalcEngine.CellReference first = ref range._topLeft;
+            ref GrapeCity.CalcEngine.CellReference second = ref range._bottomRight;
+            const GrapeCity.CalcEngine.CellRelation rowBit = GrapeCity.CalcEngine.CellRelation.RowRelative;
+            const GrapeCity.CalcEngine.CellRelation columnBit = GrapeCity.CalcEngine.CellRelation.ColumnRelative;
+            if (((first._relation ^ second._relation) & rowBit) != 0 && first._row != -1 && second._row != -1
+                && first._row + ((first._relation & rowBit) != 0 ? contextRow : 0) > second._row + ((second._relation & rowBit) != 0 ? contextRow : 0))
+            {
+                int row = first._row;
+                first._row = second._row;
+                second._row = row;
+                first._relation ^= rowBit;
+                second._relation ^= rowBit;
+            }
+            if (((first._relation ^ second._relation) & columnBit) != 0 && first._column != -1 && second._column != -1
+                && first._column + ((first._relation & columnBit) != 0 ? contextColumn : 0) > second._column + ((second._relation & columnBit) != 0 ? contextColumn : 0))
+            {
+                int column = first._column;
+                first._column = second._column;
+                second._column = column;
+                first._relation ^= columnBit;
+                second._relation ^= columnBit;
+            }
+        }
+
         /// <summary>A fraction in thousandths of a percent, as ST_Percentage stores it.</summary>
         internal static int ToExportPercentageValue(double value)
         {
