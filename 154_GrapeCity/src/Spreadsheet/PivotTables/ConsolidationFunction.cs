@@ -21,5 +21,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
         StdDevP = 1 << 10,
         Var = 1 << 11,
         VarP = 1 << 12,
+        // PivotField.GetSubtotalFunction gives None for a field with no subtotal; the grand total then takes the data field's function.
+        Unspecified = None,
     }
 }

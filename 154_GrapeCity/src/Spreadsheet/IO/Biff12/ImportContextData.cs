@@ -100,7 +100,8 @@ namespace GrapeCity.Spreadsheet.IO.Biff12
             DV,
             List,
             ExternalName,
-            Object
+            Object,
+            NamedExpression
         }
     }
 
