@@ -3,7 +3,7 @@ using System;
 namespace GrapeCity.Spreadsheet.PivotTables
 {
     /// <summary>
-    /// Single bits packed into a byte, so at most eight options fit. Bit 0x80 is still free.
+    /// Single bits packed into a byte, so at most eight options fit; all eight are taken.
     /// </summary>
     [Flags]
     internal enum PivotAreaOptions : byte
@@ -15,5 +15,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
         CacheIndex = 0x10,
         Outline = 0x20,
         CollapsedLevelsAreSubtotals = 0x40,
+        // A calculated item's area (PivotCacheDefinition.AddCalculatedItem); Export writes no attribute for it.
+        UseData = 0x80,
     }
 }
