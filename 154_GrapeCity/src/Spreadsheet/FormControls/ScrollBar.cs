@@ -41,7 +41,7 @@ namespace GrapeCity.Spreadsheet.FormControls
         private int _largeChange;
         private bool _showUnscrollableState;
 
-        internal ScrollBar(ScrollOrientation scrollOrientation, bool showLargeChange)
+        internal ScrollBar(ScrollOrientation scrollOrientation, bool showLargeChange = false)
         {
             if ((Orientation = scrollOrientation) == ScrollOrientation.Horizontal)
                 DefinedHeight = SCROLLBAR_SIZE;
