@@ -1105,6 +1105,7 @@ namespace GrapeCity.Spreadsheet
         /// 29 so they do not collide with Optimal, UIBlocking and ReserveFormulaWhiteSpaces.
         /// </summary>
         ARRAYTEXT_WF = 1 << 7,
+        DefaultCalcFeatures = 1 << 8,
         /// <summary>
         /// Composite of every flag below 1 &lt;&lt; 29 except DynamicArray; DynamicArray is left
         /// out of this group and appears in UserCustomizedFeatures instead.

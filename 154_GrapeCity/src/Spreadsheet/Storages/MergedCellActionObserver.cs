@@ -145,10 +145,10 @@ namespace GrapeCity.Spreadsheet.Storages
                             case ActionData.WORKSHEET_ACTION_TRANSPOSE:
                             case ActionData.WORKSHEET_ACTION_COPY:
                             case ActionData.WORKSHEET_ACTION_MOVE:
-                            case SpreadsheetApi.ActionDetails.MoveCellLeftIgnore:
-                            case SpreadsheetApi.ActionDetails.MoveCellRightIgnore:
-                            case SpreadsheetApi.ActionDetails.MoveCellTopIgnore:
-                            case SpreadsheetApi.ActionDetails.MoveCellBottomIgnore:
+                            case ActionData.WORKSHEET_ACTION_SHIFT_TOLEFT:
+                            case ActionData.WORKSHEET_ACTION_SHIFT_TORIGHT:
+                            case ActionData.WORKSHEET_ACTION_SHIFT_UP:
+                            case ActionData.WORKSHEET_ACTION_SHIFT_DOWN:
                             case SpreadsheetApi.ActionDetails.MoveCellDefaultIgnore:
                                 // range.MoveTo(..)
                                 // range.CopyTo(..)
@@ -278,12 +278,12 @@ namespace GrapeCity.Spreadsheet.Storages
                                 else
                                     goto Overlap;
 
-                            case SpreadsheetApi.ActionDetails.AutoFillColumns:            // target에서.. 테이블 끝으로 [columnstart-1,1] ~ [..,columncount]
+                            case ActionData.TABLE_ACTION_INSERT_COLUMN:            // target에서.. 테이블 끝으로 [columnstart-1,1] ~ [..,columncount]
                                 if (mergeCell.Column2 + actionData.TranslatedColumns >= worksheet._columnCount)
                                     return true;
                                 continue;
 
-                            case SpreadsheetApi.ActionDetails.AutoFillRows:               // target에서.. 테이블 아래 [rowstart-1,1] ~ [..,rowcount]
+                            case ActionData.TABLE_ACTION_INSERT_ROW:              // target에서.. 테이블 아래 [rowstart-1,1] ~ [..,rowcount]
                                 if (mergeCell.Row2 + actionData.TranslatedRows >= worksheet._rowCount)
                                     return true;
                                 continue;
@@ -313,7 +313,7 @@ namespace GrapeCity.Spreadsheet.Storages
                         //겹침 체크
                         switch (actionData._actionDetails)
                         {
-                            case SpreadsheetApi.ActionDetails.MovePivotTable:
+                            case ActionData.PIVOT_TABLE_ADD_PAGE_FIELD:
                                 if (actionData.ChangingPivotTables == null || actionData.ChangingPivotTables.Count != 1 || (!(actionData.ChangingPivotTables[0] is SpreadsheetPivotTable PT)))
                                     continue;
                                 if (mergeCell.IsOverlapped(actionData._row, actionData._column, actionData._row2, actionData._column2))
