@@ -676,7 +676,7 @@ namespace GrapeCity.Spreadsheet
 							// Bool, string and error formula results lie in one contiguous range
 							// of the data-type enum. filterTextAsZero only holds for other formula
 							// cells.
-							bool formulaBoolStringError = ((int)jumper.DataType >= (int)ColumnData.DataType.Bool && (int)jumper.DataType <= (int)ColumnData.DataType.Error);
+							bool formulaBoolStringError = ((int)jumper.DataType >= (int)ColumnData.DataType.Boolean && (int)jumper.DataType <= (int)ColumnData.DataType.Error);
 							bool filterTextAsZero = !(formulaBoolStringError) &&
 													jumper.DataType == ColumnData.DataType.Formula;
 							fromCellBlock = true;

@@ -222,7 +222,7 @@ namespace GrapeCity.Spreadsheet
             // The data source is marked dirty only when it is bound to a workbook.
             if (dataRange._workbook != null)
             {
-                dataRange.SetDirty(false);
+                dataRange.SetDirty(false, false);
             }
             dataRange._sparklineGroup = this;
 
