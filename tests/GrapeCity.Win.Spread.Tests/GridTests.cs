@@ -371,5 +371,45 @@ namespace GrapeCity.Win.Spread.Tests
             var resources = new FarPoint.MultilingualResourcesManager(typeof(GridTests));
             Assert.Equal("okButton.Text", resources.GetString("okButton.Text"));
         }
+
+        [Fact]
+        public void CustomFocusFrameTilesItsOwnCopyOfTheImageOnTheAskedSides()
+        {
+            CustomFocusIndicatorRenderer renderer;
+            using (var pattern = new Bitmap(1, 1))
+            {
+                pattern.SetPixel(0, 0, Color.Red);
+                renderer = new CustomFocusIndicatorRenderer(pattern, 3);
+            }
+            using (var bitmap = new Bitmap(20, 20))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                renderer.Paint(g, 0, 0, 20, 20, true, true, false, true);
+                Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(2, 10).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(10, 18).ToArgb());
+                Assert.Equal(0, bitmap.GetPixel(18, 10).ToArgb());
+                Assert.Equal(0, bitmap.GetPixel(10, 10).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void FlatFocusFrameWithoutBackColorLeavesTheBandEmptyBetweenDots()
+        {
+            var renderer = new FlatFocusIndicatorRenderer(2, Color.Blue, Color.Empty);
+            using (var bitmap = new Bitmap(20, 20))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                renderer.Paint(g, 0, 0, 20, 20, false, true, false, false);
+                Assert.Equal(0, bitmap.GetPixel(0, 10).ToArgb());
+                int blue = 0, empty = 0;
+                for (int x = 0; x < 20; x++)
+                    if (bitmap.GetPixel(x, 0).ToArgb() == Color.Blue.ToArgb()) blue++; else if (bitmap.GetPixel(x, 0).A == 0) empty++;
+                Assert.True(blue > 0 && empty > 0);
+                renderer.BackColor = Color.Yellow;
+                renderer.Paint(g, 0, 0, 20, 20, false, true, false, false);
+                for (int x = 0; x < 20; x++)
+                    Assert.NotEqual(0, bitmap.GetPixel(x, 1).A);
+            }
+        }
     }
 }

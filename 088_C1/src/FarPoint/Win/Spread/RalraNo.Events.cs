@@ -91,30 +91,35 @@ namespace FarPoint.Win.Spread
         public ViewportHitTestInformation ViewportInfo { get; }
     }
 
-    /// <summary>Draws the frame around the active cell.</summary>
+    /// <summary>Draws the frame around the active cell, on the sides asked for (a cell cut off by the view shows fewer).</summary>
     public interface IFocusIndicatorRenderer
     {
-        void Paint(Graphics g, Rectangle cell);
+        void Paint(Graphics g, int x, int y, int width, int height, bool left, bool top, bool right, bool bottom);
     }
 
     /// <summary>A solid frame of one colour and width; a transparent colour shows no frame.</summary>
     public class SolidFocusIndicatorRenderer : IFocusIndicatorRenderer
     {
+        public SolidFocusIndicatorRenderer() : this(Color.Black, 1)
+        {
+        }
+
         public SolidFocusIndicatorRenderer(Color color, int thickness)
         {
             Color = color;
             Thickness = thickness;
         }
 
-        public Color Color { get; }
-        public int Thickness { get; }
+        public Color Color { get; set; }
+        public int Thickness { get; set; }
 
-        public void Paint(Graphics g, Rectangle cell)
+        public void Paint(Graphics g, int x, int y, int width, int height, bool left, bool top, bool right, bool bottom)
         {
             if (Color.A == 0 || Thickness <= 0)
                 return;
-            using (var pen = new Pen(Color, Thickness))
-                g.DrawRectangle(pen, cell.X + Thickness / 2, cell.Y + Thickness / 2, cell.Width - Thickness, cell.Height - Thickness);
+            using (var brush = new SolidBrush(Color))
+            using (Region band = FocusFrame.Band(new Rectangle(x, y, width, height), Thickness, left, top, right, bottom))
+                g.FillRegion(brush, band);
         }
     }
 

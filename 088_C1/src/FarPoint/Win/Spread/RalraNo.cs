@@ -254,7 +254,7 @@ namespace FarPoint.Win.Spread
                 {
                     Rectangle active = GetCellRectangle(sheet.ActiveRowIndex, sheet.ActiveColumnIndex);
                     if (FocusRenderer != null)
-                        FocusRenderer.Paint(g, active);
+                        FocusRenderer.Paint(g, active.X, active.Y, active.Width, active.Height, true, true, true, true);
                     else
                         using (var pen = new Pen(SystemColors.Highlight, 2))
                             g.DrawRectangle(pen, active.X + 1, active.Y + 1, active.Width - 2, active.Height - 2);
