@@ -411,5 +411,36 @@ namespace GrapeCity.Win.Spread.Tests
                     Assert.NotEqual(0, bitmap.GetPixel(x, 1).A);
             }
         }
+
+        private sealed class KeyGrid : RalraNo
+        {
+            public bool InputKey(Keys keys) => IsInputKey(keys);
+            public void KeyDown(Keys keys) => OnKeyDown(new KeyEventArgs(keys));
+        }
+
+        [Fact]
+        public void KeysMappedToNoActionAreLeftToTheFormAndMappedActionsRun()
+        {
+            using (var spread = new KeyGrid())
+            {
+                SheetView sheet = spread.ActiveSheet;
+                InputMap map = spread.GetInputMap(InputMapMode.WhenFocused);
+                Assert.Same(map, spread.GetInputMap(InputMapMode.WhenFocused, OperationMode.Normal));
+                map.Put(new Keystroke(Keys.Tab, Keys.None), SpreadActions.None);
+                Assert.False(spread.InputKey(Keys.Tab));
+                Assert.True(spread.InputKey(Keys.Tab | Keys.Shift));
+                spread.KeyDown(Keys.Tab);
+                Assert.Equal(0, sheet.ActiveColumnIndex);
+
+                map.Put(new Keystroke(Keys.Enter, Keys.None), SpreadActions.MoveToNextColumnWrap);
+                spread.KeyDown(Keys.Enter);
+                Assert.Equal(0, sheet.ActiveRowIndex);
+                Assert.Equal(1, sheet.ActiveColumnIndex);
+
+                spread.SetInputMap(InputMapMode.WhenFocused, OperationMode.Normal, null);
+                Assert.Null(spread.GetInputMap(InputMapMode.WhenFocused));
+                Assert.True(spread.InputKey(Keys.Tab));
+            }
+        }
     }
 }

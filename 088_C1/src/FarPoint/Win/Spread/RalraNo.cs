@@ -143,7 +143,15 @@ namespace FarPoint.Win.Spread
 
         private void EditorKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Enter && StopCellEditing())
+            if (MappedAction(InputMapMode.WhenAncestorOfFocused, e.KeyData) != null)
+            {
+                if (!SpreadActions.None.Equals(MappedAction(InputMapMode.WhenAncestorOfFocused, e.KeyData)))
+                {
+                    PerformMappedAction(InputMapMode.WhenAncestorOfFocused, e.KeyData);
+                    e.Handled = e.SuppressKeyPress = true;
+                }
+            }
+            else if (e.KeyCode == Keys.Enter && StopCellEditing())
             {
                 ActiveSheet.SetActiveCell(ActiveSheet.ActiveRowIndex + 1, ActiveSheet.ActiveColumnIndex);
                 e.Handled = e.SuppressKeyPress = true;
@@ -157,6 +165,8 @@ namespace FarPoint.Win.Spread
 
         protected override bool IsInputKey(Keys keyData)
         {
+            if (SpreadActions.None.Equals(MappedAction(InputMapMode.WhenFocused, keyData)))
+                return false;
             switch (keyData & Keys.KeyCode)
             {
                 case Keys.Up: case Keys.Down: case Keys.Left: case Keys.Right: case Keys.Tab: case Keys.Enter:
@@ -171,6 +181,11 @@ namespace FarPoint.Win.Spread
             SheetView sheet = ActiveSheet;
             if (sheet == null)
                 return;
+            if (PerformMappedAction(InputMapMode.WhenFocused, e.KeyData))
+            {
+                e.Handled = !SpreadActions.None.Equals(MappedAction(InputMapMode.WhenFocused, e.KeyData));
+                return;
+            }
             CellRange span = sheet.GetSpanCell(sheet.ActiveRowIndex, sheet.ActiveColumnIndex) ?? new CellRange(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, 1, 1);
             switch (e.KeyCode)
             {

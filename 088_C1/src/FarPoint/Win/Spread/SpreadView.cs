@@ -12,6 +12,8 @@ namespace FarPoint.Win.Spread
     /// <summary>The names of the grid's commands.</summary>
     public static class SpreadActions
     {
+        /// <summary>No action: a key mapped to it does nothing in the grid.</summary>
+        public static readonly object None = "None";
         public static readonly object MoveToNextColumnWrap = "MoveToNextColumnWrap";
         public static readonly object MoveToPreviousColumnWrap = "MoveToPreviousColumnWrap";
     }
