@@ -272,7 +272,7 @@ internal abstract class FileDialogBase : IDisposable
             {
                 // A WM_COMMAND with WParam 1 marks the dialog as closing. This stops any later
                 // size expansion and lifts the activation block.
-                if (m.WParam == 1)
+                if (m.WParam == (IntPtr)1)
                 {
                     isClosing = true;
                     blockActivation = false;
@@ -299,7 +299,7 @@ internal abstract class FileDialogBase : IDisposable
             base.WndProc(ref m);
 
             // keep the embedded control in its z-order position
-            if (Convert.ToInt32(WindowMessages.WM_SHOWWINDOW) == m.Msg && NativeMethods.GetWindow(ownerControl.Handle, 3u) != insertAfterHandle)
+            if (Convert.ToInt32(WindowMessages.WM_SHOWWINDOW) == m.Msg && NativeMethods.GetWindow(ownerControl.Handle, 3) != insertAfterHandle)
             {
                 NativeMethods.SetWindowPos(ownerControl.Handle, insertAfterHandle, 0, 0, 0, 0, NoMoveFlags);
             }

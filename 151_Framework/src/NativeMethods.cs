@@ -159,6 +159,19 @@ internal static class NativeMethods
     public static extern bool GetViewportOrgEx(IntPtr hdc, ref NativeTypes.NativePoint point);
     [DllImport("user32.dll")]
     public static extern IntPtr GetWindow(IntPtr hWnd, int command);
+    [DllImport("user32.dll")]
+    public static extern bool SetWindowPos(IntPtr hWnd, IntPtr insertAfter, int x, int y, int width, int height, WindowPosFlags flags);
+    [DllImport("user32.dll")]
+    public static extern IntPtr SetParent(IntPtr child, IntPtr newParent);
+    [DllImport("user32.dll")]
+    public static extern IntPtr GetParent(IntPtr hWnd);
+    [DllImport("user32.dll")]
+    public static extern int GetDlgCtrlID(IntPtr hWnd);
+    [DllImport("user32.dll")]
+    public static extern bool GetClientRect(IntPtr hWnd, ref WindowRect rect);
+    public delegate bool EnumWindowsCallback(IntPtr hWnd, int lParam);
+    [DllImport("user32.dll")]
+    public static extern bool EnumChildWindows(IntPtr parent, EnumWindowsCallback callback, int lParam);
     [DllImport("gdi32.dll")]
     public static extern bool GetWindowExtEx(IntPtr hdc, out NativeTypes.NativeSize size);
     [DllImport("gdi32.dll")]
