@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 /// The Win32 calls (gdi32, user32, imm32, kernel32, uxtheme) and constants that the framework's drawing
 /// targets, fonts, caret, IME, gestures, hooks and popups make, on the structures of NativeTypes.
 /// </summary>
-internal static class NativeMethods
+internal static partial class NativeMethods
 {
     public const byte AC_BLEND__SRC_OVER = 0x00;
     public const byte AC_SRC_ALPHA = 0x01;
