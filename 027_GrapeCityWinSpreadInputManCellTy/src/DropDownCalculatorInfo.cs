@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
@@ -6,6 +7,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     /// The button group styles of a number cell's drop-down calculator, as the calculator page edits them
     /// (each group's colors and text effect); the defaults are the drop-down calculator's own.
     /// </summary>
+    [Serializable]
     [TypeConverter(typeof(ExpandableObjectConverter))]
     public class DropDownCalculatorInfo
     {
@@ -57,6 +59,31 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
             get { return _memoryStatus; }
             set { _memoryStatus = value ?? CalculatorButtonStyleInfo.Normal; }
+        }
+
+        /// <summary>Gives the editor's drop-down calculator each group's colors and text effect.</summary>
+        internal void InitializeEditingControl(DropDownCalculator calculator)
+        {
+            _numericButtons.InitializeEditingControl(calculator.NumericButtons);
+            _memoryButtons.InitializeEditingControl(calculator.MemoryButtons);
+            _mathButtons.InitializeEditingControl(calculator.MathButtons);
+            _resetButtons.InitializeEditingControl(calculator.ResetButtons);
+            _editButtons.InitializeEditingControl(calculator.EditButtons);
+            _output.InitializeEditingControl(calculator.Output);
+            _memoryStatus.InitializeEditingControl(calculator.MemoryStatus);
+        }
+
+        internal DropDownCalculatorInfo Clone()
+        {
+            DropDownCalculatorInfo clone = (DropDownCalculatorInfo)MemberwiseClone();
+            clone._numericButtons = (CalculatorButtonStyleInfo)_numericButtons.Clone();
+            clone._memoryButtons = (CalculatorButtonStyleInfo)_memoryButtons.Clone();
+            clone._mathButtons = (CalculatorButtonStyleInfo)_mathButtons.Clone();
+            clone._resetButtons = (CalculatorButtonStyleInfo)_resetButtons.Clone();
+            clone._editButtons = (CalculatorButtonStyleInfo)_editButtons.Clone();
+            clone._output = (CalculatorButtonStyleInfo)_output.Clone();
+            clone._memoryStatus = (CalculatorButtonStyleInfo)_memoryStatus.Clone();
+            return clone;
         }
     }
 }

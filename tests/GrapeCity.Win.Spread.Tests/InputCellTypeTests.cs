@@ -87,6 +87,16 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void NumberCellTypeCalculatorStylesStartAsTheControlsAndCloneApart()
+        {
+            var cellType = new GcNumberCellType();
+            Assert.Equal(System.Drawing.Color.Blue, cellType.DropDownCalculator.MemoryButtons.ForeColor);
+            var clone = (GcNumberCellType)cellType.Clone();
+            cellType.DropDownCalculator.MemoryButtons.ForeColor = System.Drawing.Color.Red;
+            Assert.Equal(System.Drawing.Color.Blue, clone.DropDownCalculator.MemoryButtons.ForeColor);
+        }
+
+        [Fact]
         public void DateTimeCellTypeDefaultActiveFieldIsOneOfItsFields()
         {
             var cellType = new GcDateTimeCellType();

@@ -67,6 +67,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             editor.RecommendedValue = _recommendedValue;
             editor.AcceptsArrowKeys = AcceptsArrowKeys;
             _sideButtons.InitializeEditingControl(editor.SideButtons);
+            _dropDownCalculator.InitializeEditingControl(editor.DropDownCalculator);
             base.InitializeEditorControl(control, appearance, zoomFactor);
         }
 

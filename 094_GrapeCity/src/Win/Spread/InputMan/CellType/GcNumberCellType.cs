@@ -25,6 +25,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         private NumberFieldsInfo _fields = new NumberFieldsInfo();
         private NamedObjectCollection<NumberDisplayFieldInfo> _displayFields = new NamedObjectCollection<NumberDisplayFieldInfo>();
         private SideButtonCollectionInfo _sideButtons = new SideButtonCollectionInfo();
+        private DropDownCalculatorInfo _dropDownCalculator = new DropDownCalculatorInfo();
         private decimal _minValue = NumberMinLimit;
         private decimal _maxValue = NumberMaxLimit;
         private decimal _recommendedValue;
@@ -41,6 +42,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             _fields = (NumberFieldsInfo)info.GetValue("_fields", typeof(NumberFieldsInfo));
             _displayFields = (NamedObjectCollection<NumberDisplayFieldInfo>)info.GetValue("_displayFields", typeof(NamedObjectCollection<NumberDisplayFieldInfo>));
             _sideButtons = (SideButtonCollectionInfo)info.GetValue("_sideButtons", typeof(SideButtonCollectionInfo));
+            _dropDownCalculator = (DropDownCalculatorInfo)info.GetValue("_dropDownCalculator", typeof(DropDownCalculatorInfo));
             _minValue = info.GetDecimal("_minValue");
             _maxValue = info.GetDecimal("_maxValue");
             _recommendedValue = info.GetDecimal("_recommendedValue");
@@ -63,6 +65,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         public SideButtonCollectionInfo SideButtons
         {
             get { return _sideButtons; }
+        }
+
+        /// <summary>The button styles of the drop-down calculator, as GcNumber's DropDownCalculator holds them.</summary>
+        public DropDownCalculatorInfo DropDownCalculator
+        {
+            get { return _dropDownCalculator; }
         }
 
         internal override SideButtonCollectionInfo GetSideButtons()
@@ -222,6 +230,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             info.AddValue("_fields", _fields);
             info.AddValue("_displayFields", _displayFields);
             info.AddValue("_sideButtons", _sideButtons);
+            info.AddValue("_dropDownCalculator", _dropDownCalculator);
             info.AddValue("_minValue", _minValue);
             info.AddValue("_maxValue", _maxValue);
             info.AddValue("_recommendedValue", _recommendedValue);
@@ -236,6 +245,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             foreach (NumberDisplayFieldInfo info in _displayFields)
                 clone._displayFields.Add((NumberDisplayFieldInfo)info.Clone());
             clone._sideButtons = _sideButtons.Clone();
+            clone._dropDownCalculator = _dropDownCalculator.Clone();
             return clone;
         }
     }
