@@ -97,6 +97,17 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void DateTimeCellTypeCalendarSettingsCloneApart()
+        {
+            var cellType = new GcDateTimeCellType();
+            cellType.DropDownCalendar.HeaderHeight = 30;
+            var clone = (GcDateTimeCellType)cellType.Clone();
+            cellType.DropDownCalendar.HeaderHeight = 10;
+            Assert.Equal(30, clone.DropDownCalendar.HeaderHeight);
+            Assert.Throws<ArgumentOutOfRangeException>(() => clone.DropDownCalendar.HeaderHeight = -1);
+        }
+
+        [Fact]
         public void DateTimeCellTypeDefaultActiveFieldIsOneOfItsFields()
         {
             var cellType = new GcDateTimeCellType();

@@ -72,6 +72,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             int defaultIndex = _defaultActiveField == null ? -1 : _fields.IndexOf(_defaultActiveField);
             editor.DefaultActiveField = defaultIndex < 0 ? null : editor.Fields[defaultIndex];
             _sideButtons.InitializeEditingControl(editor.SideButtons);
+            _dropDownCalendar.InitializeEditingControl(editor.DropDownCalendar);
             base.InitializeEditorControl(control, appearance, zoomFactor);
         }
 

@@ -21,6 +21,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         private DateTimeFieldCollectionInfo _fields = new DateTimeFieldCollectionInfo();
         private DateTimeDisplayFieldCollectionInfo _displayFields = new DateTimeDisplayFieldCollectionInfo();
         private SideButtonCollectionInfo _sideButtons = new SideButtonCollectionInfo();
+        private DropDownCalendarInfo _dropDownCalendar = new DropDownCalendarInfo();
         private DateFieldInfo _defaultActiveField;
         private DateTime _minDate = DateTime.MinValue;
         private DateTime _maxDate = GcDateTime.DEFAULT_MAXDATE;
@@ -41,6 +42,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             _fields = (DateTimeFieldCollectionInfo)info.GetValue("_fields", typeof(DateTimeFieldCollectionInfo));
             _displayFields = (DateTimeDisplayFieldCollectionInfo)info.GetValue("_displayFields", typeof(DateTimeDisplayFieldCollectionInfo));
             _sideButtons = (SideButtonCollectionInfo)info.GetValue("_sideButtons", typeof(SideButtonCollectionInfo));
+            _dropDownCalendar = (DropDownCalendarInfo)info.GetValue("_dropDownCalendar", typeof(DropDownCalendarInfo));
             _minDate = info.GetDateTime("_minDate");
             _maxDate = info.GetDateTime("_maxDate");
             _recommendedValue = (DateTime?)info.GetValue("_recommendedValue", typeof(DateTime?));
@@ -77,6 +79,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         public SideButtonCollectionInfo SideButtons
         {
             get { return _sideButtons; }
+        }
+
+        /// <summary>The drop-down calendar's settings, as GcDateTime's DropDownCalendar holds them.</summary>
+        public DropDownCalendarInfo DropDownCalendar
+        {
+            get { return _dropDownCalendar; }
         }
 
         internal override SideButtonCollectionInfo GetSideButtons()
@@ -251,6 +259,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             info.AddValue("_fields", _fields);
             info.AddValue("_displayFields", _displayFields);
             info.AddValue("_sideButtons", _sideButtons);
+            info.AddValue("_dropDownCalendar", _dropDownCalendar);
             info.AddValue("_minDate", _minDate);
             info.AddValue("_maxDate", _maxDate);
             info.AddValue("_recommendedValue", _recommendedValue);
@@ -265,6 +274,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             clone._defaultActiveField = _defaultActiveField == null ? null : clone._fields[_fields.IndexOf(_defaultActiveField)];
             clone._displayFields = _displayFields.Clone();
             clone._sideButtons = _sideButtons.Clone();
+            clone._dropDownCalendar = (DropDownCalendarInfo)_dropDownCalendar.Clone();
             return clone;
         }
     }
