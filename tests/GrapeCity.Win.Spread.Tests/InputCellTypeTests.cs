@@ -87,6 +87,27 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void NumberCellTypeCalculatorStylesStartAsTheControlsAndCloneApart()
+        {
+            var cellType = new GcNumberCellType();
+            Assert.Equal(System.Drawing.Color.Blue, cellType.DropDownCalculator.MemoryButtons.ForeColor);
+            var clone = (GcNumberCellType)cellType.Clone();
+            cellType.DropDownCalculator.MemoryButtons.ForeColor = System.Drawing.Color.Red;
+            Assert.Equal(System.Drawing.Color.Blue, clone.DropDownCalculator.MemoryButtons.ForeColor);
+        }
+
+        [Fact]
+        public void DateTimeCellTypeCalendarSettingsCloneApart()
+        {
+            var cellType = new GcDateTimeCellType();
+            cellType.DropDownCalendar.HeaderHeight = 30;
+            var clone = (GcDateTimeCellType)cellType.Clone();
+            cellType.DropDownCalendar.HeaderHeight = 10;
+            Assert.Equal(30, clone.DropDownCalendar.HeaderHeight);
+            Assert.Throws<ArgumentOutOfRangeException>(() => clone.DropDownCalendar.HeaderHeight = -1);
+        }
+
+        [Fact]
         public void DateTimeCellTypeDefaultActiveFieldIsOneOfItsFields()
         {
             var cellType = new GcDateTimeCellType();
