@@ -97,6 +97,22 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void NumberCellTypeKeepsSideButtonsAndCalculatorThroughSerialization()
+        {
+            var cellType = new GcNumberCellType();
+            cellType.DropDownCalculator.MemoryButtons.ForeColor = System.Drawing.Color.Red;
+            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            using (var stream = new System.IO.MemoryStream())
+            {
+                formatter.Serialize(stream, cellType);
+                stream.Position = 0;
+                var read = (GcNumberCellType)formatter.Deserialize(stream);
+                Assert.IsType<DropDownButtonInfo>(Assert.Single(read.SideButtons));
+                Assert.Equal(System.Drawing.Color.Red, read.DropDownCalculator.MemoryButtons.ForeColor);
+            }
+        }
+
+        [Fact]
         public void DateTimeCellTypeCalendarSettingsCloneApart()
         {
             var cellType = new GcDateTimeCellType();

@@ -10,6 +10,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     /// effective change raises PropertyChanged with the property's name, which the button views copy
     /// onto the framework button they draw with.
     /// </summary>
+    [Serializable]
     [TypeConverter(typeof(ExpandableObjectConverter))]
     public sealed class FlatButtonAppearance
     {
@@ -23,6 +24,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         public FlatButtonAppearance()
         { }
 
+        [field: NonSerialized]
         internal event PropertyChangedEventHandler PropertyChanged;
 
         private void OnPropertyChanged(string propertyName)
