@@ -163,5 +163,51 @@ namespace GrapeCity.CalcEngine
         // The workbook reference constants' Equals (154) test the Constant bit every ConstantExpression carries.
         Evaluateable = Constant,
         Values = Constant,
+        // ExpressionView (154): the bits that make a value depend on the cells it reads (Expression.DEPENDENCY_FLAGS).
+        CellDependencyFlags = RelativeReference | AbsoluteReference | DefinedName | StructuredReference | ContainsDependency,
+        // BaseIfVolatileFunctionExpression tests (flags & SingleCellReferenceMask) == RequireSingleCellReference and no file sets
+        // either: both share the bit of CalculationFlag, which no file sets either, so the test stays false (0 would make it true).
+        SingleCellReferenceMask = CalculationFlag,
+        RequireSingleCellReference = CalculationFlag,
+
+        // Names with no bit left (every bit above is named). Each is only set, only cleared, or only tested with != 0 / == 0,
+        // so 0 gives the result a bit of its own would.
+        IsGeneric = 0, // set by ArrayFormulaExpression and read by no file
+        KeepWhitespace = 0, // set by ArrayFormulaExpression and read by no file
+        CannotBeCalculatedDynamically = 0, // set by RTDFunction and read by no file
+        NoImplicitIntersection = 0, // set by TrendFunctionExpression.GuessReturnTypeCore and read by no file
+        SingleAllowed = 0, // set by TrendFunctionExpression.GuessReturnTypeCore and read by no file
+        EvaluateWhenLoading = 0, // set by PivotCacheFieldExpression and read by no file
+        PivotStructuredExpression = 0, // set by PivotCalculatedItemExpression and read by no file
+        ExactReferenceMask = 0, // cleared by BaseIfFunctionExpression and set by no file
+        MayHaveRangeReference = 0, // read by ArrayFormulaExpression and set by no file: 0 reads as a bit never set
+        HasNonPrimitiveValue = 0, // read by ArrayFormulaExpression and set by no file: 0 reads as a bit never set
+        VALUES = 0, // read by DependentCellsData and set by no file: 0 reads as a bit never set
+        VariableSource = 0, // read by ExternalVariableCalcNode and set by no file: 0 reads as a bit never set
+        IsRef = 0, // read by CalculationEngine.3 and set by no file: 0 reads as a bit never set
+        Has3DReferenceSource = 0, // read by CalculationEngine.3 and set by no file: 0 reads as a bit never set
+        Indirect = 0, // read by CalculationEngine.4 and set by no file: 0 reads as a bit never set
+        ReferenceBoundary = 0, // read by CalculationEngine.4 and set by no file: 0 reads as a bit never set
+        ReferenceNeedUpdating = 0, // read by CalculationEngine.7 (AffectedExprFlags) and set by no file: 0 reads as a bit never set
+        PermanentName = 0, // read by CalculationEngine.7 and set by no file: 0 reads as a bit never set
+        Operator = 0, // read by CalculationEngine_sync and set by no file: 0 reads as a bit never set
+        Formula = 0, // read by ChartHelper and set by no file: 0 reads as a bit never set
+        ReturnsObject = 0, // read by ColumnData.5 and set by no file: 0 reads as a bit never set
+        HasRelativeName = 0, // read by ColumnData.5 and set by no file: 0 reads as a bit never set
+        HasDataTable = 0, // read by ColumnData.5 and set by no file: 0 reads as a bit never set
+        HasSheetReference = 0, // read by ColumnData.5 and set by no file: 0 reads as a bit never set
+        RequireExchangeableFormula = 0, // read by ColumnData.5 and set by no file: 0 reads as a bit never set
+        HasRangeReference = 0, // read by ColumnData.5 and set by no file: 0 reads as a bit never set
+        HasDependencyRangeManager = 0, // read by ColumnData.8 and set by no file: 0 reads as a bit never set
+        MergedCell = 0, // read by AutoSumCommand and set by no file: 0 reads as a bit never set
+        BigDirtyBit = 0, // read by TableActionsCommand (AffectedExprFlags) and set by no file: 0 reads as a bit never set
+        ValueDirtyBit = 0, // read by TableActionsCommand (AffectedExprFlags) and set by no file: 0 reads as a bit never set
+        ValueInitializedBit = 0, // read by TableActionsCommand (AffectedExprFlags) and set by no file: 0 reads as a bit never set
+        IdentifierResolved = 0, // read by TableActionsCommand (AffectedExprFlags) and set by no file: 0 reads as a bit never set
+        CONCATENATE = 0, // read by DataValidations and set by no file: 0 reads as a bit never set
+        CurrentWorkbook = 0, // read by DefinedName and set by no file: 0 reads as a bit never set
+        SourceDependent = 0, // read by DefinedName and set by no file: 0 reads as a bit never set
+        CellInformationDependent = 0, // read by DefinedName and set by no file: 0 reads as a bit never set
+        Compatibility = 0, // read by ExpressionRange and set by no file: 0 reads as a bit never set
     }
 }

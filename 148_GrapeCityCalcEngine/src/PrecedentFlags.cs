@@ -75,6 +75,8 @@ namespace GrapeCity.CalcEngine
         // The precedent-node flags (154 also names them PrecedentNodeFlags) that a defined name's rebuild tests.
         IsDelegate = 1L << 62,
         IsRootNode = unchecked((long)(1UL << 63)),
-        // CalculationEngine.6 (154) also tests ToFormula and ContainsVolatileFunctionArg, which nothing sets: no bit is left for them.
+        // No bit left for these (all 64 are named); only tested with != 0, so 0 reads as a bit never set.
+        ToFormula = 0, // read by CalculationEngine.6 and set by no file
+        ContainsVolatileFunctionArg = 0, // read by CalculationEngine.6 and set by no file
     }
 }
