@@ -117,7 +117,7 @@ namespace GrapeCity.CalcEngine
                 switch (result._valueType)
                 {
                     case ValueType.Reference:
-                    case ValueType.Array:
+                    case ValueType.AdjustableReference:
                         // Only a reference to exactly one cell can be an anchor; anything else
                         // falls through to a reference error.
                         if (context._calcError == CalcError.None && result.IsReferredOneCell())

@@ -41,7 +41,6 @@ namespace GrapeCity.CalcEngine
         SourceReference = Reference,
         RangeReference = AdjustableReference,
         ReferenceWithSource = AdjustableReference,
-        Array = AdjustableReference,
         // Other names the spreadsheet engine (154) gives the kinds above.
         None = Empty,
         Null = Empty,
@@ -60,6 +59,8 @@ namespace GrapeCity.CalcEngine
         // OR, RANK and PEARSON (154) read a one-area and a 3D reference argument under these names.
         ReferenceSingle = Reference,
         ReferenceMulti3D = Reference3D,
+        // PercentRank reads it beside Reference as a range, Percentile's k test takes kinds up to it.
+        ReferenceArea = AdjustableReference,
         // Kinds that the callers test for and that no value of this engine takes.
         Decimal = 9,
         Name = 10,
@@ -155,7 +156,6 @@ namespace GrapeCity.CalcEngine
         Reference3DMulti = 108,
         Reference3DRange = 109,
         Reference3DRefs = 110,
-        ReferenceArea = 111,
         ReferenceAreaValues = 112,
         ReferenceArray = 113,
         ReferenceBoxInstance = 114,
@@ -208,5 +208,8 @@ namespace GrapeCity.CalcEngine
         Str = 163,
         Unassigned = 164,
         GreedyReference = 165,
+        // GROWTH and TEXTJOIN (154) read it as a values array beside RangeReference (19) in one switch; the
+        // values arrays of this engine are ValuesArray, so it is a kind of its own that no value takes.
+        Array = 166,
     }
 }

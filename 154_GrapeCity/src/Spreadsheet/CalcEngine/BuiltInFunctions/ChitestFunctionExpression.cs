@@ -61,7 +61,6 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
             switch (((PrimitiveValue)result)._valueType)
             {
                 case ValueType.Number:
-                case ValueType.Date:
                 case ValueType.DateTime:
                     isNumberOrLogicalOrText1 = 1;
                     break;
@@ -85,7 +84,6 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
             switch(((PrimitiveValue)value2)._valueType)
             {
                 case ValueType.Number:
-                case ValueType.Date:
                 case ValueType.DateTime:
                     isNumberOrLogicalOrText2 = 1;
                     break;

@@ -67,7 +67,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                             }
                             break;
                         default:
-                            if (arg1._valueType >= ValueType.Array)
+                            if (arg1._valueType >= ValueType.ValuesArray)
                             {
                                 context.Error = CalcError.InvalidOperation;
                                 return;

@@ -193,7 +193,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 				_arguments[i].EvaluateCore(context, value, true);
 				// A 1x1 range or array is unwrapped to its single value so it is matched against a
 				// scalar first argument.
-				if (value._valueType >= ValueType.Array && value.GetRowCount(context) == 1 && value.GetColumnCount(context) == 1)
+				if (value._valueType >= ValueType.ValuesArray && value.GetRowCount(context) == 1 && value.GetColumnCount(context) == 1)
 				{
 					value.ReadValueFromNonPrimitive(context, false);
 				}
