@@ -38,6 +38,11 @@ namespace GrapeCity.CalcEngine
     /// </summary>
     CompatibilitySupport = 2147483648L,
     /// <summary>
+    /// Set by VisualFunction (154) and read by no file. The attributes are cast to ExpressionFlags, whose bits are all
+    /// named, so a bit of its own would read as another flag; 0 gives the same result as a bit nothing reads.
+    /// </summary>
+    CompNameSpace = 0,
+    /// <summary>
     /// Boolean is type code 0. HasFlag(Boolean) is true for every value, so test it through the
     /// type mask.
     /// </summary>

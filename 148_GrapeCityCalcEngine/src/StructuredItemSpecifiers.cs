@@ -14,5 +14,7 @@ namespace GrapeCity.CalcEngine
         Totals = 8,
         ThisRow = 16,
         RowHeaders = 32,
+        // StructuredReferenceNoItems (154) tests it as a bit; the next free one (BIFF8's row type 1 is read as All).
+        ClosedRange = 1,
     }
 }

@@ -28,10 +28,11 @@ internal sealed class ContentHelpers
     /// length is kept as an element count, not scaled by size, so it only lines up when both types
     /// have the same size.
     /// </summary>
-    internal static ReadOnlySpan<TSource2> AsReadOnlySpan<TSource, TSource2>(in TSource source, int intervalCount)
+    internal static unsafe ReadOnlySpan<TSource2> AsReadOnlySpan<TSource, TSource2>(in TSource source, int intervalCount)
     {
-        ReadOnlySpan<TSource> span = MemoryMarshal.CreateReadOnlySpan(ref Unsafe.As<TSource, TSource>(ref Unsafe.AsRef(in source)), intervalCount);
-        ReadOnlySpan<TSource2> result = MemoryMarshal.CreateReadOnlySpan(ref Unsafe.As<TSource, TSource2>(ref MemoryMarshal.GetReference(span)), span.Length);
+        // .NET Framework's System.Memory has no MemoryMarshal.CreateReadOnlySpan: the view is made over source's address,
+        // so source must not move while the span is used (a local or pinned data).
+        ReadOnlySpan<TSource2> result = new ReadOnlySpan<TSource2>(Unsafe.AsPointer(ref Unsafe.AsRef(in source)), intervalCount);
         return result;
     }
     /// <summary>

@@ -71,3 +71,8 @@ internal enum AutoNumberType : byte
     HindiAlpha1Period,
     Bullet,
 }
+
+/// <summary>BulletFormat.Numbering: declared there and read or set by no file, so it has no names.</summary>
+internal enum NumberingOptions : byte
+{
+}
