@@ -340,6 +340,12 @@ namespace GrapeCity.CalcEngine
                     || _functionName == other._functionName);
         }
 
+        /// <summary>
+        /// Read by BaseIfVolatileFunctionExpression (154) in array formulas; no function of this engine is marked to skip
+        /// implicit intersection (no file sets such a mark), so it reads as a mark never set.
+        /// </summary>
+        internal bool IgnoreImplicitIntersection => false;
+
         protected internal virtual bool IsArrayParameter(int argIndex)
         {
             // The base assumes every argument may receive an array. Functions that need scalars

@@ -269,8 +269,12 @@ namespace GrapeCity.CalcEngine
         /// The getters read a reference or an array of a <see cref="Value"/> first: in place, or into
         /// a copy with makeCopy.
         /// </summary>
-        internal double GetNumber(EvaluationContext context, bool catchError = true, bool makeCopy = false, bool allowFullRowColumnReferences = false)
-            => Primitive(context, makeCopy).GetNumber((IEvaluationContext)context, catchError);
+        internal double GetNumber(EvaluationContext context, bool catchError = true, bool makeCopy = false, bool allowFullRowColumnReferences = false, bool forceRoundToExcelSignificantFigures = false)
+        {
+            double number = Primitive(context, makeCopy).GetNumber((IEvaluationContext)context, catchError);
+            // The spreadsheet keeps 15 significant digits (MIN compares numbers rounded so).
+            return forceRoundToExcelSignificantFigures ? double.Parse(number.ToString("G15", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture) : number;
+        }
 
         internal string GetText(EvaluationContext context, bool catchError = true, bool makeCopy = false, bool allowFullRowColumnReferences = false)
             => Primitive(context, makeCopy).GetText((IEvaluationContext)context, catchError);

@@ -82,5 +82,14 @@ namespace GrapeCity.Documents.Tests
             Assert.True(GrapeCity.CoreRT.m_g('\u6F22'));
             Assert.False(GrapeCity.CoreRT.m_g('a'));
         }
+
+        [Fact]
+        public void NumbersRoundToFifteenSignificantDigitsOnRequest()
+        {
+            var value = new Value();
+            value.SetValue(0.1 + 0.2);
+            Assert.NotEqual(0.3, value.GetNumber((EvaluationContext)null));
+            Assert.Equal(0.3, value.GetNumber((EvaluationContext)null, forceRoundToExcelSignificantFigures: true));
+        }
     }
 }

@@ -43,7 +43,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                 {
                     if (nodes[i].IntersectWith(left, top, right, bottom))
                     {
-                        if (nodes[i].Type == RTree<CellBasedDependencyNode>.RTreeNodeType.Entry)
+                        if (nodes[i].Type == RTreeNodeType.Entry)
                         {
                             if ((values[nodes[i].Index].PrecedentFlags & MASK_FLAGS) == FILTERED_FLAGS)
                             {

@@ -1641,7 +1641,7 @@ internal sealed class DependencyTree
                 if (row <= endRow && startRow <= row2)
                 {
                     var exprRangeContainer = exprRange.Container;
-                    if (exprRangeContainer.Type == ExpressionRangeContainerType.Column && ((ColumnData)exprRangeContainer)._worksheet == worksheet)
+                    if (exprRangeContainer.Type == ExpressionRangeType.Cells && ((ColumnData)exprRangeContainer)._worksheet == worksheet)
                     {
                         int columnIndex = ((ColumnData)exprRangeContainer).ColumnIndex;
                         return column <= columnIndex && columnIndex <= column2;

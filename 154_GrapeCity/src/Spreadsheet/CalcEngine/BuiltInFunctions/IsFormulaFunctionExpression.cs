@@ -39,7 +39,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     var function = (FunctionExpression)Argument;
                     // A function flagged as returning a reference, such as one returning a cell
                     // range, is treated as a 3D reference.
-                    if ((function.Function._flags & Function.Flags.ReturnReferenceCore) != 0)
+                    if ((function.Function._flags & ExpressionFlags.ValueTypeMask) == ExpressionFlags.Reference)
                         return ExpressionFlags.ReferenceType3D;
 
                     var retType = Argument.GuessReturnType();
