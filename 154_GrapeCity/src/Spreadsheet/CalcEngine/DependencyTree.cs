@@ -915,16 +915,16 @@ internal sealed class DependencyTree
                                         int savedExcludeExprRangeIndex = dependentCellsData.ExcludeExprRangeIndex;
                                         dependentCellsData.ExcludeExprRangeIndex = dependentRange.ExcludeExprRangeIndex;
                                         if (tableFuncExpr.DataTableColumn)
-                                            columnData.SetDirtyIfNeeded(sourceRef.Row - 1, ref dependentCellsData);
+                                            ((IExpressionRangeContainer)columnData).SetDirty(sourceRef.Row - 1, ref dependentCellsData);
                                         else
-                                            columnData.SetDirtyIfNeeded(sourceRef.Row, sourceRef.Row2, ref dependentCellsData);
+                                            columnData.SetDirty(sourceRef.Row, sourceRef.Row2, ref dependentCellsData);
                                         dependentCellsData.ExcludeExprRangeIndex = savedExcludeExprRangeIndex;
                                         dependentCellsData.InjectionMode = saveInjectionMode;
                                     }
                                 }
                                 else if (tableFuncExpr.DataTableColumn)
                                 {
-                                    ((ColumnData)exprRanges[exprIndex].Container).SetDirtyIfNeeded(sourceRef.Row - 1, ref dependentCellsData);
+                                    exprRanges[exprIndex].Container.SetDirty(sourceRef.Row - 1, ref dependentCellsData);
                                 }
                             }
                         }

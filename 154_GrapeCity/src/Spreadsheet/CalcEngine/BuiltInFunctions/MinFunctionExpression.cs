@@ -459,7 +459,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 }
                                 // Logicals are stored as bytes where 0 means FALSE: one FALSE
                                 // gives 0 and ends the scan, and TRUE caps the value at 1.
-                                CellByteHeap byteHeap = columnData._byteHeap;
+                                DataHeap<byte> byteHeap = columnData._byteHeap;
                                 var boolArray = byteHeap.Values;
                                 int boolStartIndex = columnDataJumper.ArrayIndex;
                                 for (int sc = boolStartIndex, ec = boolStartIndex + columnDataJumper.Length; sc < ec; ++sc)
@@ -761,7 +761,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 // Other block types are plain numeric or date data; the jumper
                                 // gives their minimum directly, converting dates by the workbook's
                                 // 1904 setting.
-                                number = columnDataJumper.Min(context._date1904, context.ExcelDateTimeCompatible);
+                                number = ColumnDataJumperHelper.Min(ref columnDataJumper, context._date1904, context.ExcelDateTimeCompatible);
                                 if (number < value)
                                 {
                                     value = number;
