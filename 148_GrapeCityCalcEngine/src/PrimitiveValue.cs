@@ -269,9 +269,10 @@ namespace GrapeCity.CalcEngine
         /// The getters read a reference or an array of a <see cref="Value"/> first: in place, or into
         /// a copy with makeCopy.
         /// </summary>
-        internal double GetNumber(EvaluationContext context, bool catchError = true, bool makeCopy = false, bool allowFullRowColumnReferences = false, bool forceRoundToExcelSignificantFigures = false)
+        internal double GetNumber(EvaluationContext context, bool catchError = true, bool makeCopy = false, bool allowFullRowColumnReferences = false, bool forceRoundToExcelSignificantFigures = false, bool refAsArray = false)
         {
-            double number = Primitive(context, makeCopy).GetNumber((IEvaluationContext)context, catchError);
+            var primitive = refAsArray && context != null && this is Value value ? value.ReadReferenceAsArray(context).Primitive(context, makeCopy) : Primitive(context, makeCopy);
+            double number = primitive.GetNumber((IEvaluationContext)context, catchError);
             // The spreadsheet keeps 15 significant digits (MIN compares numbers rounded so).
             return forceRoundToExcelSignificantFigures ? double.Parse(number.ToString("G15", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture) : number;
         }

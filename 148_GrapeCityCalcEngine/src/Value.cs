@@ -720,6 +720,28 @@ namespace GrapeCity.CalcEngine
         }
 
         /// <summary>
+        /// A reference read as an array is read (GetNumber's refAsArray, SORTBY's order argument): the cell at the
+        /// array offsets, a one-row or one-column reference repeating, #N/A past its end; other kinds are returned as they are.
+        /// </summary>
+        internal Value ReadReferenceAsArray(EvaluationContext context)
+        {
+            if (_valueType != ValueType.Reference && _valueType != ValueType.AdjustableReference)
+                return this;
+            var source = _refSource ?? context._contextRefSource;
+            int row = _row, row2 = _row2, column = _column, column2 = _column2;
+            if (row == -1) { row = 0; row2 = source.RowCount - 1; }
+            if (column == -1) { column = 0; column2 = source.ColumnCount - 1; }
+            int r = row == row2 ? row : row + context._arrayRowOffset;
+            int c = column == column2 ? column : column + context._arrayColumnOffset;
+            var result = new Value();
+            if (r <= row2 && c <= column2)
+                context.GetValue(_refSource, r, c, result);
+            else
+                result.SetValue(CalcError.NotAvailable);
+            return result;
+        }
+
+        /// <summary>
         /// Whole-row and whole-column bounds are written back into this value before reading, so
         /// afterwards the reference carries explicit bounds.
         /// </summary>

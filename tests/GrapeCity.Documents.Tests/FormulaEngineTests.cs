@@ -65,6 +65,22 @@ namespace GrapeCity.Documents.Tests
         }
 
         [Fact]
+        public void ReferenceReadAsArrayTakesTheCellAtTheArrayOffset()
+        {
+            var sheet = new Sheet { [0, 1] = 1d, [0, 2] = 2d, [0, 3] = 3d };
+            var context = new EvaluationContext(null, null);
+            context.EnterContext(sheet, 5, 5);
+            context._arrayColumnOffset = 1;
+            var value = new Value();
+            value.SetReference(0, 1, 0, 3, sheet);
+            Assert.Equal(2d, value.GetNumber(context, refAsArray: true));
+            context._arrayColumnOffset = 3;
+            value.SetReference(0, 1, 0, 3, sheet);
+            value.GetNumber(context, refAsArray: true);
+            Assert.Equal(CalcError.NotAvailable, context.Error);
+        }
+
+        [Fact]
         public void FormulaWithReferencesAndFunctionsIsParsedUnparsedAndEvaluated()
         {
             var sheet = new Sheet { [0, 0] = 1d, [1, 0] = 2d, [2, 0] = 4d, [0, 1] = "abc" };
