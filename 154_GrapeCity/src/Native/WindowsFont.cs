@@ -112,6 +112,26 @@ namespace GrapeCity.Native
             return measured && abc.abcfC < 0 ? -abc.abcfC : 0f;
         }
 
+        /// <summary>
+        /// How far above the text's bottom the underline starts: the descent less the underscore's depth below the baseline
+        /// (WindowsGraphics.2 places the double and the default underline at the block's bottom less this). The row height and
+        /// the text layout subtract it from the internal leading as the leading the glyphs use.
+        /// </summary>
+        internal int m_g()
+        {
+            var metric = GetOutlineTextMetric();
+            return metric.otmTextMetrics.tmDescent + metric.otmsUnderscorePosition;
+        }
+
+        /// <summary>
+        /// Whether the font asks for no external leading (the text layout then needs no per-line placement for it and no
+        /// shift by m_g).
+        /// </summary>
+        internal bool m_e()
+        {
+            return GetOutlineTextMetric().otmTextMetrics.tmExternalLeading == 0;
+        }
+
         /// <summary>The font-wide extra width of a slanted (synthesized italic) font.</summary>
         internal float m_a()
         {
