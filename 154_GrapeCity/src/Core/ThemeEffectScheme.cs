@@ -10,6 +10,14 @@ namespace GrapeCity.Core
     public class ThemeEffectScheme : IEquatable<ThemeEffectScheme>
     {
         public string Name;
+
+        /// <summary>
+        /// The default Office theme's format scheme, new on every read: Theme.Default's, named "Office" with no style lists
+        /// (058's copy of that theme, which Theme.Default follows, holds no effect scheme). FormatSchemeSet and
+        /// ThemeEffectSchemeList (as p_a) keep it at index 0.
+        /// </summary>
+        public static ThemeEffectScheme Default => new ThemeEffectScheme { Name = "Office" };
+        internal static ThemeEffectScheme p_a => Default;
         /// <summary>a:bgFillStyleLst (ThemeReader/ThemeWriter)</summary>
         internal Brush[] _a;
         /// <summary>a:effectStyleLst</summary>

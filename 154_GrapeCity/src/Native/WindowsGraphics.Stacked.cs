@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Security;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet;
@@ -51,6 +52,25 @@ namespace GrapeCity.Native
                 GdiNative.GetTextExtentPoint32(deviceContext, chars + start, length, ref size);
             }
             return size.Width;
+        }
+
+        /// <summary>
+        /// The General-format text of a number that fits width pixels in the selected font: at most 11 characters (12 with a
+        /// minus sign), with fewer significant digits (the exponent form where the number needs it) until it fits, as the
+        /// General format shortens a number to its column. Null when the value is no number or no form fits.
+        /// </summary>
+        private string GetAutoNumberFormatText(object value, int width)
+        {
+            if (!(value is double number))
+                return null;
+            int maxLength = number < 0 ? 12 : 11;
+            for (int digits = 11; digits >= 1; digits--)
+            {
+                string text = number.ToString("G" + digits.ToString(CultureInfo.InvariantCulture), CultureInfo.CurrentCulture);
+                if (text.Length <= maxLength && m_bh(text, 0, text.Length) <= width)
+                    return text;
+            }
+            return null;
         }
 
         /// <summary>The screen DPI (GetScreenDpi), as WorksheetDrawing and ListControl call it.</summary>
