@@ -226,6 +226,10 @@ namespace GrapeCity.Core
 		{
 			this.GetRenderFont(workbook, ref styleFormat._font);
 		}
+		// The fonts GetRenderFont falls back to when the scheme has no typeface at all (not even a latin one); read there
+		// and set by no file, so they stay unset (no name, and the character set goes to Default).
+		internal GrapeCity.Spreadsheet.Font minorFont;
+		internal GrapeCity.Spreadsheet.Font font;
 		/// <summary>
 		/// Only Major and Minor theme fonts are resolved. On return the font is marked as
 		/// ThemeFont.None, so a second call leaves the font unchanged. Any other value is left
