@@ -32,6 +32,18 @@ namespace GrapeCity.Core
             }
         }
 
+        /// <summary>
+        /// The built-in themes, new on every read (the workbook set keeps its array): the default Office theme first, then
+        /// the others by name, as a theme gallery lists them. Choice: no caller shows another order.
+        /// </summary>
+        internal static Theme[] p_b => new Theme[]
+        {
+            Default, BandedTheme, BasisTheme, BerlinTheme, CircuitTheme, DamaskTheme, DividendTheme, DropletTheme, FrameTheme,
+            GalleryTheme, Integral, Ion, IonBoardroom, MainEventTheme, MeshTheme, MetropolitanTheme, OrganicTheme, ParallaxTheme,
+            ParcelTheme, QuotableTheme, RetrospectTheme, SavonTheme, SlateTheme, SliceTheme, VaporTrailTheme, ViewTheme,
+            WispTheme, WoodTypeTheme,
+        };
+
         private static Theme OrganicTheme
         {
             get
