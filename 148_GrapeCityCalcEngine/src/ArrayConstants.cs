@@ -27,6 +27,8 @@ namespace GrapeCity.CalcEngine
             internal const int Array = 5;
             internal const int ElementWiseFunction = 6;
             internal const int WrappedBySingleFunction = 7;
+            // ColumnData (154) copies the items of an array in this mode before a recalculation; no file sets it (next free).
+            internal const int LazyInit = 8;
         }
 
         internal int _rowCount;
