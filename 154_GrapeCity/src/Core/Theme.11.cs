@@ -230,6 +230,8 @@ namespace GrapeCity.Core
 		// and set by no file, so they stay unset (no name, and the character set goes to Default).
 		internal GrapeCity.Spreadsheet.Font minorFont;
 		internal GrapeCity.Spreadsheet.Font font;
+		// Told of each shape FreeFormBuilder creates (it calls it with ?.); set by no file.
+		internal IShapeCreationHandler _shapeHandler;
 		/// <summary>
 		/// Only Major and Minor theme fonts are resolved. On return the font is marked as
 		/// ThemeFont.None, so a second call leaves the font unchanged. Any other value is left
@@ -283,6 +285,12 @@ namespace GrapeCity.Core
 		{
 			return null;
 		}
+	}
+
+	/// <summary>What Theme._shapeHandler is told: a shape FreeFormBuilder has just created in the workbook.</summary>
+	internal interface IShapeCreationHandler
+	{
+		void OnShapeCreated(GrapeCity.Spreadsheet.Drawing.Shape shape, GrapeCity.Spreadsheet.Workbook workbook);
 	}
 }
 

@@ -33,6 +33,24 @@ namespace GrapeCity.Core
         }
 
         /// <summary>
+        /// The fonts of the preset cell styles (Styles): the default theme's body (minor) font and its heading (major) font,
+        /// at the size those styles scale from (Heading 1 is 15/11, Title 18/11 of it: 11 points).
+        /// </summary>
+        internal static void GetPresetFonts(out GrapeCity.Spreadsheet.Font fontWindow, out GrapeCity.Spreadsheet.Font baseColumnFont)
+        {
+            GetMajorAndMinorFonts(out baseColumnFont, out fontWindow);
+        }
+
+        /// <summary>The default theme's heading (major) and body (minor) latin fonts, as theme fonts, at 11 points in Text1.</summary>
+        internal static void GetMajorAndMinorFonts(out GrapeCity.Spreadsheet.Font major, out GrapeCity.Spreadsheet.Font minor)
+        {
+            ThemeFontScheme fontScheme = Default.FontScheme;
+            GrapeCity.Spreadsheet.Color text = GrapeCity.Spreadsheet.Color.FromThemeColor(ThemeColors.Text1, 0);
+            major = new GrapeCity.Spreadsheet.Font(fontScheme.Major._d.TypefaceName, 11, GrapeCity.Spreadsheet.FontStyle.Regular, text, themeFont: GrapeCity.Spreadsheet.ThemeFont.Major);
+            minor = new GrapeCity.Spreadsheet.Font(fontScheme.Minor._d.TypefaceName, 11, GrapeCity.Spreadsheet.FontStyle.Regular, text, themeFont: GrapeCity.Spreadsheet.ThemeFont.Minor);
+        }
+
+        /// <summary>
         /// The built-in themes, new on every read (the workbook set keeps its array): the default Office theme first, then
         /// the others by name, as a theme gallery lists them. Choice: no caller shows another order.
         /// </summary>
