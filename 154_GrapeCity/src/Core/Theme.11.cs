@@ -582,6 +582,24 @@ internal class ObjectDefaults
 			}
 		}
 	}
+	/// <summary>
+	/// The effects of the default that ApplyDefaultStyle would give the shape (the line default for a stroke shape, else the
+	/// shape default; none for a text box), copied onto its properties (WorksheetDrawing, after it has set the theme's fill
+	/// and line). The workbook is not read.
+	/// </summary>
+	internal void ApplyShapeEffects(GrapeCity.Spreadsheet.Drawing.Shape shape, GrapeCity.Spreadsheet.Workbook workbook)
+	{
+		GrapeCity.Spreadsheet.Drawing.AutoShapeType autoShapeType = shape.AutoShapeType;
+		ShapeDefault source = null;
+		if (shape._isTextBox)
+			return;
+		if (ObjectDefaults.IsStrokeShape(autoShapeType) && this.lineDefault != null)
+			source = this.lineDefault;
+		else if (this.shapeDefault != null && !ObjectDefaults.IsLineLike(autoShapeType))
+			source = this.shapeDefault;
+		if (source != null && source.shapeProperties != null)
+			shape.ShapeProperties._effects = TextFormat.CloneEffects(source.shapeProperties._effects, true);
+	}
 	internal void ApplyDefaultStyle(GrapeCity.Spreadsheet.Drawing.Shape shape, GrapeCity.Spreadsheet.Workbook workbook)
 	{
 		GrapeCity.Spreadsheet.Drawing.AutoShapeType autoShapeType = shape.AutoShapeType;
