@@ -85,6 +85,7 @@ namespace GrapeCity.CalcEngine
         ContainsDefinedName = DefinedName,
         HasDefinedName = DefinedName,
         HasNameReference = DefinedName,
+        HasName = DefinedName, // 046's CalcEngineExtension: the children "flagged as containing a name"
         NameReference = DefinedName,
         Name = DefinedName,
         ContainsStructure = StructuredReference,
