@@ -135,6 +135,8 @@ namespace GrapeCity.CalcEngine
         IsIdBased = 1L << 38,
         // Table.4: a calculated column that refers forward holds table ids (mapped back before Move, as Table.5 does for IsIdBased).
         TableCalculatedColumnSpForwardReference = IsIdBased,
+        // TableColumn: an expression holding table ids, mapped back to the table objects before it is unparsed (as Table.5 does).
+        DeletedId = IsIdBased,
         AlwaysDependent = 1L << 39,
         ReferencingMappedObject = 1L << 40,
         ContainsStructuredItemSpecifier = 1L << 41,

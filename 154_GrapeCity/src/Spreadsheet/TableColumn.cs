@@ -136,7 +136,7 @@ public struct TableColumn
                 FormulaEngine calculationEngine = workbook._formulaEngine;
 
                 // Expressions flagged DeletedId are mapped back to table objects before unparsing.
-                if (expr is not null && ((expr._exprFlags & ExprFlags.DeletedId) != 0))
+                if (expr is not null && ((expr._exprFlags & ExpressionFlags.DeletedId) != 0))
                 {
                     expr = CalculationEngine.MapIdToTableObject(expr, workbook, false);
                 }
