@@ -792,7 +792,7 @@ namespace GrapeCity.Spreadsheet
                     flag = adjustData.Row <= exprRanges[i1]._startRow;
                     break;
                   case CalcCore.AdjustType.InsertColumn:
-                    flag = (byte)container.Type == (byte)CalcExpressionRangeType.Node && !(adjustData.Column > contextColumn);
+                    flag = (byte)container.Type == (byte)ExpressionRangeType.Cells && !(adjustData.Column > contextColumn);
                     break;
                   default:
                     flag = false;

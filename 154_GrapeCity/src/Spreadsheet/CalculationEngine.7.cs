@@ -149,7 +149,7 @@ namespace GrapeCity.Spreadsheet
             flag4 = (nodeType == CalcNodeType.Untouched) ||
                 nodeType == CalcNodeType.ViewUntouched;
             flag5 = nodeType == CalcNodeType.ExternalVariable;
-            flag6 = flag5 && (ignoreExprFlags & SpecialList.ExternalVariableFlag) != 0;
+            flag6 = flag5 && (ignoreExprFlags & ExpressionFlags.IsExternalVariable) != 0;
             tailIndex = node.TailExpressionRangeIndex;
             // Untouched ranges are marked so they cannot merge while they are walked. Merging
             // could rejoin or drop list entries under the loop. The flag is cleared again after
@@ -634,7 +634,7 @@ namespace GrapeCity.Spreadsheet
                 }
                 else
                 {
-                    adjustData.AffectedExprFlags = SpecialList.Update;
+                    adjustData.AffectedExprFlags = AdjustableExpressionFlags;
                 }
             }
             else
@@ -655,13 +655,13 @@ namespace GrapeCity.Spreadsheet
                         adjustData.AffectedExprFlags = ExpressionFlags.Structured;
                         break;
                     case AdjustType.ApplyDefinedNameRename:
-                        adjustData.AffectedExprFlags = SpecialList.Update |
+                        adjustData.AffectedExprFlags = AdjustableExpressionFlags |
                             ExpressionFlags.Structured |
                             ExpressionFlags.NameReference |
                             ExpressionFlags.Indeterminate;
                         break;
                     default:
-                        adjustData.AffectedExprFlags = SpecialList.Update;
+                        adjustData.AffectedExprFlags = AdjustableExpressionFlags;
                         break;
                 }
             }
@@ -840,7 +840,7 @@ namespace GrapeCity.Spreadsheet
                     // External variable.
                     this.AdjustExpressionRanges(
                         ref adjustData, this._externalVariableCalcNode,
-                        affectedExprFlags | SpecialList.ExternalVariableFlag,
+                        affectedExprFlags | ExpressionFlags.IsExternalVariable,
                         ref notDupCells, ref notDupCellCount,
                         ref viewArray, ref viewCount);
                 }

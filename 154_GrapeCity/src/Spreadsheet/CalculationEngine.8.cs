@@ -10,7 +10,9 @@ using GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.UI;
 using BindingFlags = System.Reflection.BindingFlags;
+#if NETCOREAPP3_0_OR_GREATER
 using TripleDouble = System.Runtime.Intrinsics.Vector256<double>;
+#endif
 using Object = System.Object;
 #if WINFORM
 using GrapeCity.Windows.SpreadSheet;

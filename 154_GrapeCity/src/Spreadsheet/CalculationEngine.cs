@@ -690,7 +690,7 @@ namespace GrapeCity.Spreadsheet
                         ExternalVariable externalVariable = (ExternalVariable)expressionRanges[num].Container;
                         if (externalVariable.IsPaintingExternalVariable)
                         {
-                            externalVariable.SetDirty(affectsPrevCalculation: true);
+                            externalVariable.SetDirty(true, false);
                         }
                         if (nextIndex == 0)
                         {
@@ -1007,7 +1007,7 @@ namespace GrapeCity.Spreadsheet
         /// </summary>
         private void MarkExternalVariableDirty(ExternalVariable externalVariable)
         {
-            externalVariable.SetDirty(affectsPrevCalculation: true, noVolatile: true);
+            externalVariable.SetDirty(true, true);
             int exprRangeIndex = externalVariable._exprRangeIndex;
             if (exprRangeIndex != 0 && _expressionRanges[exprRangeIndex].CalcNodeType != CalcNodeType.Untouched)
             {
