@@ -1,4 +1,6 @@
 using GrapeCity.CalcEngine;
+using GrapeCity.Spreadsheet.IO.Biff12;
+using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.Localization;
 using System;
 using System.Collections.Generic;
@@ -119,6 +121,38 @@ namespace GrapeCity.Spreadsheet
             var field = new SortField(this, key) { _order = order, _dataOption = dataOption, _sortOn = sortOn };
             _fields.Add(field);
             return field;
+        }
+
+        /// <summary>
+        /// BrtBeginSortState and its BrtBeginSortCond records up to BrtEndSortState (MS-XLSB): the range (RfX),
+        /// fCaseSensitive, fColumnSort, fAltMethod (stroke), then per condition fSortDes and sortOn, its range
+        /// (the key), and for an icon its set and index. As ReadSortState, a colour's dxf and a custom list are not kept.
+        /// </summary>
+        internal void ImportBiff12(ImportContext context, Biff12RecordVisitor record)
+        {
+            var range = Reference.Empty;
+            range.ImportBiff12(record);
+            Range = range;
+            ushort flags = record.ReadUInt16();
+            _matchCase = (flags & 0x01) != 0;
+            _orientation = (flags & 0x02) != 0 ? SortOrientation.Columns : SortOrientation.Rows;
+            _sortMethod = (flags & 0x04) != 0 ? SortMethod.Stroke : SortMethod.PinYin;
+            while (record.MoveNextRecord() && record.Type != RecordType.BrtEndSortState)
+            {
+                if (record.Type != RecordType.BrtBeginSortCond)
+                    continue;
+                ushort condFlags = record.ReadUInt16();
+                var sortOn = (SortOn)((condFlags >> 1) & 0x0F);
+                var key = Reference.Empty;
+                key.ImportBiff12(record);
+                var field = AddField(GetKeyIndex(ref key), (condFlags & 0x01) != 0 ? SortOrder.Descending : SortOrder.Ascending, SortDataOption.Normal, sortOn);
+                if (sortOn == SortOn.Icon)
+                {
+                    var icon = new CfIcon();
+                    icon.ImportBiff12(record);
+                    field.SetIcon(icon);
+                }
+            }
         }
 
         /// <summary>
