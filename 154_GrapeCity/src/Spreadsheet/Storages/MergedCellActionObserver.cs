@@ -40,7 +40,7 @@ namespace GrapeCity.Spreadsheet.Storages
 
             // 머지셀이 source에서 모두에서 포함되는지 확인
             if ((actionData._action == Actions.Worksheet)
-                && (actionData._actionDetails == SpreadsheetApi.ActionDetails.RemoveCell)
+                && (actionData._actionDetails == ActionData.WORKSHEET_ACTION_REMOVE)
                 && row == row2 && column == column2
                 && mergeCell.Row == row && mergeCell.Column == column)
             {
@@ -141,7 +141,7 @@ namespace GrapeCity.Spreadsheet.Storages
                     case Actions.Worksheet:
                         switch (actionData._actionDetails)
                         {
-                            case SpreadsheetApi.ActionDetails.RemoveCell:
+                            case ActionData.WORKSHEET_ACTION_REMOVE:
                             case ActionData.WORKSHEET_ACTION_TRANSPOSE:
                             case ActionData.WORKSHEET_ACTION_COPY:
                             case ActionData.WORKSHEET_ACTION_MOVE:
@@ -149,10 +149,10 @@ namespace GrapeCity.Spreadsheet.Storages
                             case ActionData.WORKSHEET_ACTION_SHIFT_TORIGHT:
                             case ActionData.WORKSHEET_ACTION_SHIFT_UP:
                             case ActionData.WORKSHEET_ACTION_SHIFT_DOWN:
-                            case SpreadsheetApi.ActionDetails.MoveCellDefaultIgnore:
+                            // (MoveCellDefaultIgnore, the default move, is WORKSHEET_ACTION_MOVE above.)
                                 // range.MoveTo(..)
                                 // range.CopyTo(..)
-                                if (actionData._actionDetails == SpreadsheetApi.ActionDetails.RemoveCell || actionData._actionDetails == ActionData.WORKSHEET_ACTION_TRANSPOSE)
+                                if (actionData._actionDetails == ActionData.WORKSHEET_ACTION_REMOVE || actionData._actionDetails == ActionData.WORKSHEET_ACTION_TRANSPOSE)
                                     tagetMergedCellsChanged = true;
                                 if (ActionData.IsMoveAction(actionData._actionDetails))
                                 {
@@ -232,7 +232,8 @@ namespace GrapeCity.Spreadsheet.Storages
                                 }
                                 continue;
 
-                            case SpreadsheetApi.ActionDetails.Insert:
+                            case ActionData.WORKSHEET_ACTION_INSERT_ROW:
+                            case ActionData.WORKSHEET_ACTION_INSERT_COLUMN:
                                 // 겹침 확인                            
                                 if (IsOverlappedSource(ref mergeCell, ref actionData))
                                 {
@@ -246,7 +247,8 @@ namespace GrapeCity.Spreadsheet.Storages
                                     goto Error;
                                 }
                                 continue;
-                            case SpreadsheetApi.ActionDetails.Delete:
+                            case ActionData.WORKSHEET_ACTION_REMOVE_ROW:
+                            case ActionData.WORKSHEET_ACTION_REMOVE_COLUMN:
                                 // 겹침 확인                            
 
                                 if (!IsOverlappedSource(ref mergeCell, ref actionData) && IntersectWithSource(ref mergeCell, ref actionData))
@@ -262,17 +264,17 @@ namespace GrapeCity.Spreadsheet.Storages
                         //겹침 체크
                         switch (actionData._actionDetails)
                         {
-                            case SpreadsheetApi.ActionDetails.InsertCell:                   //그런데. 이 부분에서 겹쳐 있는것만 체크.
+                            case ActionData.TABLE_ACTION_SHOW_HEADERS:                   //그런데. 이 부분에서 겹쳐 있는것만 체크.
                                 if (!mergeCell.IsIntersected(actionData._row, actionData._column, actionData._row2, actionData._column2))
                                     continue;
                                 else
                                     goto Overlap;
-                            case SpreadsheetApi.ActionDetails.FillAndClearContentFormat:
+                            case ActionData.TABLE_ACTION_CREATE:
                                 if (mergeCell.IsOverlapped(actionData._row, actionData._column, actionData._row2, actionData._column2))
                                     continue;
                                 else
                                     goto Overlap;
-                            case SpreadsheetApi.ActionDetails.ClearFormat:
+                            case ActionData.TABLE_ACTION_REMOVE_COLUMN:
                                 if (mergeCell.IsOverlapped(actionData._row, actionData._column, actionData._row2, actionData._column2))
                                     continue;
                                 else
