@@ -12,8 +12,6 @@ using System;
 using System.ComponentModel;
 using System.Xml;
 
-using static GrapeCity.Spreadsheet.StyleCompositor;
-
 using ValueType = GrapeCity.CalcEngine.ValueType;
 
 namespace GrapeCity.Spreadsheet

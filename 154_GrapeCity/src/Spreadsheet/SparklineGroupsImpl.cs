@@ -110,12 +110,12 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>
-        /// skipNotify and load false only mark the ranges for repaint.
+        /// appendDataChanged only queues the ranges for repaint (no pending finalize, no data-changed event).
         /// </summary>
         private void NotifyUI()
         {
             foreach (var range in _ranges)
-                _worksheet.NotifyUIManager(range.Row, range.Column, range.Row2, range.Column2, ActionCategory.Sparkline, skipNotify: true, load: false);
+                _worksheet.NotifyUIManager(range.Row, range.Column, range.Row2, range.Column2, ActionCategory.Sparkline, notifyUI: true, appendDataChanged: true);
         }
 
         public void ClearGroups()
@@ -259,7 +259,7 @@ namespace GrapeCity.Spreadsheet
                 }
 
                 if (!ungroupedRange.IsEmpty())
-                    worksheet.NotifyUIManager(ungroupedRange.Row, ungroupedRange.Column, ungroupedRange.Row2, ungroupedRange.Column2, ActionCategory.Sparkline, skipNotify: true, load: false);
+                    worksheet.NotifyUIManager(ungroupedRange.Row, ungroupedRange.Column, ungroupedRange.Row2, ungroupedRange.Column2, ActionCategory.Sparkline, notifyUI: true, appendDataChanged: true);
             }
         }
 

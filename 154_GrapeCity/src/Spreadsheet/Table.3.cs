@@ -372,15 +372,15 @@ namespace GrapeCity.Spreadsheet
                             // totals row. The last two run only if the first succeeded.
                             ++newTotleRow;
                             int from = newTotleRow + 1;
-                            if (ws.MoveInternal(newTotleRow, oriColumn, from, oriColumn, oldRowCount - from, oriColumnCount, BaseManipulationOptions.All, ref result, ref adjustData, processBindedTableColumns: false))
+                            if (ws.MoveInternal(newTotleRow, oriColumn, from, oriColumn, oldRowCount - from, oriColumnCount, BaseManipulationOptions.All, ref result, ref adjustData, clearFilterInSource: false))
                             {
                                 // The flag is raised only while the totals row itself is moved,
                                 // and lowered right after.
                                 this.AllowResizeWithoutIntersecting = true;
-                                ws.MoveInternal(oldTotleRow, oriColumn, newTotleRow, oriColumn, 1, oriColumnCount, BaseManipulationOptions.All, ref result, ref adjustData, processBindedTableColumns: false);
+                                ws.MoveInternal(oldTotleRow, oriColumn, newTotleRow, oriColumn, 1, oriColumnCount, BaseManipulationOptions.All, ref result, ref adjustData, clearFilterInSource: false);
                                 this.AllowResizeWithoutIntersecting = false;
                                 from = oldTotleRow + 1;
-                                ws.MoveInternal(from, oriColumn, oldTotleRow, oriColumn, oldRowCount - from, oriColumnCount, BaseManipulationOptions.All, ref result, ref adjustData, processBindedTableColumns: false);
+                                ws.MoveInternal(from, oriColumn, oldTotleRow, oriColumn, oldRowCount - from, oriColumnCount, BaseManipulationOptions.All, ref result, ref adjustData, clearFilterInSource: false);
                             }
                             // This narrows the row span so data-row styles cover only the newly
                             // added data rows, not the totals row.
@@ -412,14 +412,14 @@ namespace GrapeCity.Spreadsheet
 
                             // Move total up 1 row.
                             int from = newTotleRow + 1;
-                            if (ws.MoveInternal(newTotleRow, oriColumn, from, oriColumn, oldRowCount - from, oriColumnCount, options, ref result, ref adjustData, processBindedTableColumns: false))
+                            if (ws.MoveInternal(newTotleRow, oriColumn, from, oriColumn, oldRowCount - from, oriColumnCount, options, ref result, ref adjustData, clearFilterInSource: false))
                             {
                                 from = oldTotleRow + 1;
                                 this.AllowResizeWithoutIntersecting = true;
-                                ws.MoveInternal(from, oriColumn, newTotleRow, oriColumn, 1, oriColumnCount, options, ref result, ref adjustData, processBindedTableColumns: false);
+                                ws.MoveInternal(from, oriColumn, newTotleRow, oriColumn, 1, oriColumnCount, options, ref result, ref adjustData, clearFilterInSource: false);
                                 this.AllowResizeWithoutIntersecting = false;
                                 // Move Others.
-                                ws.MoveInternal(from + 1, oriColumn, from, oriColumn, oldRowCount - from - 1, oriColumnCount, options, ref result, ref adjustData, processBindedTableColumns: false);
+                                ws.MoveInternal(from + 1, oriColumn, from, oriColumn, oldRowCount - from - 1, oriColumnCount, options, ref result, ref adjustData, clearFilterInSource: false);
                                 if (ignoreStyles)
                                 {
                                     int collen = newRangeRef.ColumnCount;

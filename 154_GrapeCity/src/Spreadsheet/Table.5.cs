@@ -8,7 +8,6 @@ using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.Slicers;
 using GrapeCity.Spreadsheet.UI;
 using SystemFont = System.Drawing.Font;
-using Intersection = GrapeCity.Spreadsheet.IO.Openxml.Intersection;
 
 namespace GrapeCity.Spreadsheet
 {

@@ -1008,7 +1008,7 @@ namespace GrapeCity.Spreadsheet
                 formulaEngine.EnterContext(contextSheet, contextRow, contextColumn, isA1Reference);
             }
 
-            expression.Unparse(formulaEngine, builder, contextSheet, contextRow, contextColumn);
+            expression.Unparse(formulaEngine, builder);
             if (switchContext)
             {
                 formulaEngine.ExitContext();

@@ -1,7 +1,6 @@
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.Biff12;
 using GrapeCity.Spreadsheet.Drawing;
-using Graph = GrapeCity.Spreadsheet.Drawing.Graph;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows;
@@ -135,8 +134,8 @@ public struct TableColumn
                 // we can use `workbook._formulaEngine' under this `if' block.
                 FormulaEngine calculationEngine = workbook._formulaEngine;
 
-                // Expressions flagged DeletedId are mapped back to table objects before unparsing.
-                if (expr is not null && ((expr._exprFlags & ExprFlags.DeletedId) != 0))
+                // Expressions that refer to tables by id are mapped back to table objects before unparsing (as Tables does).
+                if (expr is not null && ((expr._exprFlags & ExpressionFlags.ReferencingMappedObject) != 0))
                 {
                     expr = CalculationEngine.MapIdToTableObject(expr, workbook, false);
                 }

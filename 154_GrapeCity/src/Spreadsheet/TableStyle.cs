@@ -207,7 +207,7 @@ namespace GrapeCity.Spreadsheet
                             if (slicer.Style == this)
                             {
                                 slicer.Style = (TableStyle)book.DefaultSlicerStyle;
-                                if (undo) slicer.NotifyUI(refreshCacheItems: false, refreshLayout: true, clearCache: true);
+                                if (undo) slicer.NotifyUI(layout: true);
                             }
                         }
                     }

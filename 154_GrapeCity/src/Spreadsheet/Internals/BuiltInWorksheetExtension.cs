@@ -426,7 +426,7 @@ sealed class BuiltInWorksheetExtension : GrapeCity.Spreadsheet.IO.Exchangeable.I
                 CompressionOption.Normal);
             using (var writer2 = PackagePartWriterBase.GetWriter(pp))
             {
-                writer2.WriteStartDocument(isStandalone: true);
+                writer2.WriteStartDocument(true);
                 writer2.WriteStartElement("slicers", "http://schemas.microsoft.com/office/spreadsheetml/2009/9/main");
 
                 var slicerArray = slicers._innerArray;
@@ -518,7 +518,7 @@ sealed class BuiltInWorksheetExtension : GrapeCity.Spreadsheet.IO.Exchangeable.I
                 bEmptyElement = reader.IsEmptyElement;
                 string relationID = OpenXmlHelper.GetIdRelationshipAttribute(reader);
                 var slicerPart = PackagePartReaderBase.GetPackagePartFromRelationship(packagePart , relationID);
-                using (var reader2 = PackagePartReaderBase.GetReader(slicerPart, isRootElementReader: true, isDefaultWhiteSpaceHandling: false))
+                using (var reader2 = PackagePartReaderBase.GetReader(slicerPart, true, false))
                 {
 
                     var unitConverter = context.UnitConverter;

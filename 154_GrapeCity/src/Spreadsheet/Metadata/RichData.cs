@@ -43,7 +43,7 @@ namespace GrapeCity.Spreadsheet.Metadata
 
 		internal void LoadRichValueRels(PackagePart packagePart, GrapeCity.Spreadsheet.IO.OpenXml.ImportContext context)
 		{
-			using XmlReader xmlReader = GrapeCity.Spreadsheet.IO.OpenXml.Readers.PackagePartReaderBase.GetReader(packagePart, removeXmlns: true);
+			using XmlReader xmlReader = GrapeCity.Spreadsheet.IO.OpenXml.Readers.PackagePartReaderBase.GetReader(packagePart, true);
 			if (xmlReader.IsEmptyElement)
 			{
 				return;
@@ -135,7 +135,7 @@ namespace GrapeCity.Spreadsheet.Metadata
 		internal void Import(PackagePart packagePart, GrapeCity.Spreadsheet.IO.OpenXml.ImportContext context)
 		{
 			CultureInfo invariantCultureInfo = SpreadsheetHelper.InvariantCultureInfo;
-			using XmlReader xmlReader = GrapeCity.Spreadsheet.IO.OpenXml.Readers.PackagePartReaderBase.GetReader(packagePart, removeXmlns: true);
+			using XmlReader xmlReader = GrapeCity.Spreadsheet.IO.OpenXml.Readers.PackagePartReaderBase.GetReader(packagePart, true);
 			int num = int.Parse(xmlReader.GetAttribute("count"), (IFormatProvider)invariantCultureInfo);
 			if (num == 0)
 			{

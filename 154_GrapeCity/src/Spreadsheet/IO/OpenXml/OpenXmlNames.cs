@@ -33,6 +33,12 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         internal const string ELEMENT_X = "x";
     }
 
+    /// <summary>The spreadsheet's own 2018 extension namespace (prefix gc; as ThemeWriter writes it and the part readers' name table holds it).</summary>
+    internal static class SpreadSheetGC2018MlConstants
+    {
+        internal const string Namespace = "http://schemas.grapecity.com/office/spreadsheet/2018/main";
+    }
+
     /// <summary>Chart part element names, each the name itself.</summary>
     internal static class OpenXmlElements
     {
