@@ -853,13 +853,13 @@ namespace GrapeCity.Spreadsheet
             {
                 int rowCount = _rowCount - 1;
                 undoAction = _workbookSet._commandManager.CreateActionData(this, 0, column, rowCount, column2,
-                  Actions.AutoFilter, ActionData.NoRedoSet | ActionData.RedirectUndoTargetMask, null);
+                  Actions.AutoFilter, ActionData.FILTER_ACTION_CREATE, null);
                 refRange = new RangeReference(0, column, rowCount, column2);
             }
             else
             {
                 undoAction = _workbookSet._commandManager.CreateActionData(this, row, column, row2, column2,
-                  Actions.AutoFilter, ActionData.NoRedoSet | ActionData.RedirectUndoTargetMask, null);
+                  Actions.AutoFilter, ActionData.FILTER_ACTION_CREATE, null);
                 refRange = new RangeReference(row, column, row2, column2);
             }
             if (_actionManager.ShouldStopProcessing(ref undoAction))

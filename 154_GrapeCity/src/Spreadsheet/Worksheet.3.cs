@@ -21,7 +21,7 @@ namespace GrapeCity.Spreadsheet {
 				if (shrink) {
 					// Runs only when columns were removed, and before the views are told, so
 					// cleanup of the cut-off columns happens first.
-					OnColumnCountReduced();
+					ClampColumnPanes();
 				}
 				NotifyUIManager(ActionCategory.View);
 			}

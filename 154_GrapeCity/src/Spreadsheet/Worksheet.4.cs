@@ -529,9 +529,9 @@ namespace GrapeCity.Spreadsheet
 		private IExtension<Worksheet> CreateBuiltInExtension(XmlReader xmlReader, ImportContext context, Guid extensionType)
 		{
 			BuiltInWorksheetExtension builtInWorksheetExtension = BuiltInWorksheetExtension.Create(extensionType);
-			// With the shape engine feature on, extension types up to UnknownExIn are not built in
-			// and null is returned.
-			if (builtInWorksheetExtension.Type <= BuiltInWorksheetExtensions.UnknownExIn && context.Workbook.CompatibleFeatures.ShapeEngine)
+			// With the shape engine feature on, the slicer lists (types up to SlicerList2010: slicers
+			// are shapes) are not built in and null is returned.
+			if (builtInWorksheetExtension.Type <= BuiltInWorksheetExtensions.SlicerList2010 && context.Workbook.CompatibleFeatures.ShapeEngine)
 			{
 				return null;
 			}

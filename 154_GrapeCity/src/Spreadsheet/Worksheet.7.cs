@@ -754,7 +754,7 @@ namespace GrapeCity.Spreadsheet
                 PerformActionInAllSheets(ref actionData, ref adjustData, ref invalidationTypes, moveConditionalFormatting, moveAll);
                 if (moveAll)
                 {
-                    sparklines?.Move(row, column, targetWorksheet.Sparklines, toRow, toColumn, rowCount, columnCount, clearSelf: true, value);
+                    sparklines?.Move(row, column, targetWorksheet.Sparklines, toRow, toColumn, rowCount, columnCount, true, value, adjustBothSourceAndDestRange);
                     switch (actionData._worksheetFilterPostAction)
                     {
                     case ActionData.FilterPostActions.Remove:

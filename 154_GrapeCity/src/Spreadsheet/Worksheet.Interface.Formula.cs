@@ -629,6 +629,26 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>
+        /// The array form of SetObjectValue: each cell of the action's range gets its own value
+        /// (values[i, j] at row + i, column + j; transposed when vertical), so a header write renames
+        /// each column by its own text.
+        /// </summary>
+        private void SetValue<T>(ref ActionData action, T[,] values, bool issueValueCalculator, bool vertical)
+        {
+            var cell = action;
+            for (int row = action._row; row <= action._row2; row++)
+            {
+                for (int column = action._column; column <= action._column2; column++)
+                {
+                    cell._row = cell._row2 = row;
+                    cell._column = cell._column2 = column;
+                    int i = row - action._row, j = column - action._column;
+                    SetObjectValue(ref cell, vertical ? values[j, i] : values[i, j], issueValueCalculator);
+                }
+            }
+        }
+
+        /// <summary>
         /// Dispatches on the runtime type to the typed setters. Every integer type, char and
         /// decimal is stored as a double; a decimal value may lose precision in the conversion.
         /// </summary>
@@ -866,7 +886,7 @@ namespace GrapeCity.Spreadsheet
                             this.Tables.SetBoundCellValues(ref action, values);
 
                         if (action.IsRequiredChangeValue)
-                            this.SetValue(ref action, values, false);
+                            this.SetValue(ref action, values, false, vertical);
 
                         NotifyDataChanged(row, column, newRow2, newCol2, true, ActionCategory.Data, false, true);
                     }
@@ -933,7 +953,7 @@ namespace GrapeCity.Spreadsheet
                     this.Tables.SetBoundCellValues(ref action, values);
 
                 if (action.IsRequiredChangeValue)
-                    this.SetValue(ref action, values, false);
+                    this.SetValue(ref action, values, false, vertical);
 
                 NotifyDataChanged(row, column, newRow2, newCol2, true, ActionCategory.Data, false, true);
 

@@ -289,7 +289,7 @@ namespace GrapeCity.Spreadsheet {
         ActionResult<object> IWorksheet.RemoveRows(int a, int b) {
             ActionResult<object> r = this.RemoveRows(a, b, true);
             if (r.Success) {
-                this.m_g();
+                this.ClampRowPanes();
 
                 if (_workbookSet._isUIManagerAttached) {
                     // After removal, rows from a to the new end have all shifted, so that strip is
@@ -305,7 +305,7 @@ namespace GrapeCity.Spreadsheet {
         ActionResult<object> IWorksheet.RemoveColumns(int a, int b) {
             ActionResult<object> r = this.RemoveColumns(a, b, true);
             if (r.Success) {
-                this.m_h();
+                this.ClampColumnPanes();
 
                 if (_workbookSet._isUIManagerAttached) {
                     // After removal, columns from a to the new end have shifted, so only that

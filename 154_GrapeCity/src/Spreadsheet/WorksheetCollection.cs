@@ -672,7 +672,7 @@ namespace GrapeCity.Spreadsheet
             var worksheet = _itemList._innerArray[sheetIndex];
             var wsDrawing = worksheet.Drawing;
             wsDrawing.Select(
-                wsDrawing._drawingObjects._innerArray[0], true, true, false, true, true);
+                (Shape)wsDrawing._drawingObjects._innerArray[0], true, true, false, true, true);
         }
 
         void GrapeCity.Spreadsheet.Charts.ICharts.Add(string before, string after, int count)

@@ -2963,7 +2963,7 @@ namespace GrapeCity.Spreadsheet
 		/// exist and the sheet column otherwise. int.MaxValue as RowIndex means there are no more
 		/// entries.
 		/// </summary>
-		internal virtual void GetNextDataEntryIndex(int row, int column, ColumnData columnData, ref ExportData exportData, ref ExportIndexEntry exportDataEntryIndexes)
+		internal virtual void GetNextDataEntryIndex(int row, int column, ColumnData columnData, ref WorksheetExporter.ExportData exportData, ref WorksheetExporter.ExportIndexEntry exportDataEntryIndexes)
 		{
 			ColumnData columnData1 = null;
 			if ((exportData.DataSourceColumnDatas != null) &&
