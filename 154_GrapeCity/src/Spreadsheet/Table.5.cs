@@ -674,7 +674,7 @@ namespace GrapeCity.Spreadsheet
 					// are used, and the result category is collected for the caller.
 					ActionData ad = adCut = worksheet.MoveInternal(rowsTableStart, column, rowsTableStart + count, column,
 						rowCount - rowsTableStart - count, columnCount, ManipulationOptions.All,
-						ref adjustData, null, true, false, Worksheet.CopyType.Cut, ManipulationOptions.Changing | ManipulationOptions.Deleting);
+						ref adjustData, null, true, false, Worksheet.CopyType.Cut, ActionData.WORKSHEET_ACTION_SHIFT_DOWN);
 					if (ad.Result.Success)
 					{
 						actionCategory |= adCut.Result.Category;

@@ -1850,7 +1850,7 @@ namespace GrapeCity.Spreadsheet
                 // Writing the first data row of an empty bound source adds one row first.
                 if (localRow == 0 && localRow2 == 0)
                     if (dataManager.RowCount == 0)
-                        dataManager.InsertRows(0, 1, false);
+                        dataManager.InsertRows(0, 1, false, false);
 
                 dataManager.SetValue(localRow, range.Column, localRow2, range.Column2, value, true, out bool succeeded, false, false);
                 // If the value cannot be stored, the cells are rebound from the data source.

@@ -32,7 +32,7 @@ namespace GrapeCity.Spreadsheet.Metadata
             Attributes = MetadataTypeAttributes.Assignment | MetadataTypeAttributes.ClearComments | MetadataTypeAttributes.ClearFormats
                 | MetadataTypeAttributes.Coercion | MetadataTypeAttributes.Copy | MetadataTypeAttributes.Merge
                 | MetadataTypeAttributes.PasteAll | MetadataTypeAttributes.PasteValues | MetadataTypeAttributes.RowColShift
-                | MetadataTypeAttributes.SplitFirst | MetadataTypeAttributes.c;
+                | MetadataTypeAttributes.SplitFirst | MetadataTypeAttributes.CellMetadata;
             MinSupportedVersion = 120000u;
             FutureMetadataRecords = new DynamicArray<FutureMetadataRecord>(0);
         }
