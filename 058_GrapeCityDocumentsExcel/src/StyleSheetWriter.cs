@@ -333,7 +333,7 @@ namespace GrapeCity.Documents.Excel
         /// non-null, with protection as the one exception, which needs the flag alone. A null
         /// format produces an empty dxf.
         /// </summary>
-        private static void WriteDxf(global::System.Xml.XmlWriter writer, CellFormat3 format, ISheetCore layout)
+        internal static void WriteDxf(global::System.Xml.XmlWriter writer, CellFormat3 format, ISheetCore layout)
         {
             writer.WriteStartElement("dxf");
             if (format != null)

@@ -2,6 +2,8 @@ using System;
 using System.Globalization;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Data;
+using GrapeCity.Spreadsheet.IO.OpenXml;
+using Xlsx = GrapeCity.Documents.Excel;
 
 namespace GrapeCity.Spreadsheet
 {
@@ -87,6 +89,55 @@ namespace GrapeCity.Spreadsheet
             this._defaultPivotStyle = ExcelDefaultPivotStyle;
             this._defaultSlicerStyle = ExcelDefaultSlicerStyle;
             this._builtInTableStyles = EmptyArray<TableStyle>.Instance;
+        }
+
+        /// <summary>
+        /// Fills a built-in style's elements (TableStyle's constructor asks for them). The built-in
+        /// definitions, every table, pivot and slicer style by name, are 058's PivotStyleBuilder: its
+        /// formats go to a style sheet of their own, and each element's format comes over as a dxf,
+        /// written by 058's dxf writer and read by this workbook's dxf reader into the storage the
+        /// element type uses (as the styles reader does for a file's table styles). A name the
+        /// builder does not know (the empty pivot style) leaves the style without elements.
+        /// </summary>
+        internal void InitBuiltInTableStyle(TableStyle tableStyle, BuiltInTableStyles builtInTableStyle)
+        {
+            tableStyle._tableStyleElements = Array.Empty<TableStyleElement>();
+            var sheet = new Xlsx.StyleSheet(null);
+            // The built-in's own spelling (the style may be asked for in another case).
+            string name = (int)builtInTableStyle < BuiltInTableStyleNames.Length ? BuiltInTableStyleNames[(int)builtInTableStyle] : tableStyle._name;
+            var definition = string.IsNullOrEmpty(name) ? null
+                : new Xlsx.PivotStyleBuilder(new Xlsx.CustomStyleManager(sheet)).GetStyle(name);
+            if (definition == null)
+                return;
+            foreach (var source in definition.Elements)
+            {
+                string typeName = Xlsx.TableStyleElementMapper.FromTableStyleElementType(source.ElementType).ToString();
+                if (!SwitchMapper.ST_TableStyleType.TryGetValue(typeName, out TabularStyleElementType type)
+                    && !Enum.TryParse(typeName, true, out type))
+                    continue;
+                var element = TableStyleElement.EmptyInternal;
+                element._type = type;
+                element._size = (int)source.Size;
+                element._tableStyle = tableStyle;
+                if (source.DxfIndex >= 0)
+                {
+                    var text = new System.IO.StringWriter(CultureInfo.InvariantCulture);
+                    using (var writer = System.Xml.XmlWriter.Create(text, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true }))
+                        Xlsx.StyleSheetWriter.WriteDxf(writer, sheet.GetDefaultStyle(source.DxfIndex), sheet);
+                    var storage = tableStyle.GetDxfStorage(type);
+                    using (var reader = System.Xml.XmlReader.Create(new System.IO.StringReader(text.ToString())))
+                    {
+                        reader.MoveToContent();
+                        element._dxfId = OpenXmlHelper.ReadDxf(reader, null, storage);
+                    }
+                    storage.IncreaseRefCount(element._dxfId);
+                }
+                if ((int)type >= tableStyle._tableStyleElements.Length)
+                    tableStyle.EnsureCapacity((int)type);
+                // An element the style's kind has no slot for (EnsureCapacity stops at the kind's last type) is left out.
+                if ((int)type < tableStyle._tableStyleElements.Length)
+                    tableStyle._tableStyleElements[(int)type] = element;
+            }
         }
 
         /// <summary>
