@@ -40,7 +40,7 @@ namespace GrapeCity.Spreadsheet.Storages
 
             // 머지셀이 source에서 모두에서 포함되는지 확인
             if ((actionData._action == Actions.Worksheet)
-                && (actionData._actionDetails == ActionData.WORKSHEET_ACTION_REMOVE)
+                && (actionData._actionDetails == SpreadsheetApi.ActionDetails.RemoveCell)
                 && row == row2 && column == column2
                 && mergeCell.Row == row && mergeCell.Column == column)
             {
@@ -141,7 +141,7 @@ namespace GrapeCity.Spreadsheet.Storages
                     case Actions.Worksheet:
                         switch (actionData._actionDetails)
                         {
-                            case ActionData.WORKSHEET_ACTION_REMOVE:
+                            case SpreadsheetApi.ActionDetails.RemoveCell:
                             case ActionData.WORKSHEET_ACTION_TRANSPOSE:
                             case ActionData.WORKSHEET_ACTION_COPY:
                             case ActionData.WORKSHEET_ACTION_MOVE:
@@ -149,10 +149,10 @@ namespace GrapeCity.Spreadsheet.Storages
                             case ActionData.WORKSHEET_ACTION_SHIFT_TORIGHT:
                             case ActionData.WORKSHEET_ACTION_SHIFT_UP:
                             case ActionData.WORKSHEET_ACTION_SHIFT_DOWN:
-                            // (MoveCellDefaultIgnore, the default move, is WORKSHEET_ACTION_MOVE above.)
+                            case SpreadsheetApi.ActionDetails.MoveCellDefaultIgnore:
                                 // range.MoveTo(..)
                                 // range.CopyTo(..)
-                                if (actionData._actionDetails == ActionData.WORKSHEET_ACTION_REMOVE || actionData._actionDetails == ActionData.WORKSHEET_ACTION_TRANSPOSE)
+                                if (actionData._actionDetails == SpreadsheetApi.ActionDetails.RemoveCell || actionData._actionDetails == ActionData.WORKSHEET_ACTION_TRANSPOSE)
                                     tagetMergedCellsChanged = true;
                                 if (ActionData.IsMoveAction(actionData._actionDetails))
                                 {
@@ -232,8 +232,7 @@ namespace GrapeCity.Spreadsheet.Storages
                                 }
                                 continue;
 
-                            case ActionData.WORKSHEET_ACTION_INSERT_ROW:
-                            case ActionData.WORKSHEET_ACTION_INSERT_COLUMN:
+                            case SpreadsheetApi.ActionDetails.Insert:
                                 // 겹침 확인                            
                                 if (IsOverlappedSource(ref mergeCell, ref actionData))
                                 {
@@ -247,8 +246,7 @@ namespace GrapeCity.Spreadsheet.Storages
                                     goto Error;
                                 }
                                 continue;
-                            case ActionData.WORKSHEET_ACTION_REMOVE_ROW:
-                            case ActionData.WORKSHEET_ACTION_REMOVE_COLUMN:
+                            case SpreadsheetApi.ActionDetails.Delete:
                                 // 겹침 확인                            
 
                                 if (!IsOverlappedSource(ref mergeCell, ref actionData) && IntersectWithSource(ref mergeCell, ref actionData))
@@ -264,17 +262,17 @@ namespace GrapeCity.Spreadsheet.Storages
                         //겹침 체크
                         switch (actionData._actionDetails)
                         {
-                            case ActionData.TABLE_ACTION_SHOW_HEADERS:                   //그런데. 이 부분에서 겹쳐 있는것만 체크.
+                            case SpreadsheetApi.ActionDetails.InsertCell:                   //그런데. 이 부분에서 겹쳐 있는것만 체크.
                                 if (!mergeCell.IsIntersected(actionData._row, actionData._column, actionData._row2, actionData._column2))
                                     continue;
                                 else
                                     goto Overlap;
-                            case ActionData.TABLE_ACTION_CREATE:
+                            case SpreadsheetApi.ActionDetails.FillAndClearContentFormat:
                                 if (mergeCell.IsOverlapped(actionData._row, actionData._column, actionData._row2, actionData._column2))
                                     continue;
                                 else
                                     goto Overlap;
-                            case ActionData.TABLE_ACTION_REMOVE_COLUMN:
+                            case SpreadsheetApi.ActionDetails.ClearFormat:
                                 if (mergeCell.IsOverlapped(actionData._row, actionData._column, actionData._row2, actionData._column2))
                                     continue;
                                 else
