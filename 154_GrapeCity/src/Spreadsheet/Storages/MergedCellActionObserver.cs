@@ -403,5 +403,25 @@ namespace GrapeCity.Spreadsheet.Storages
             return true;
         }
 
+        /// <summary>
+        /// The action details the switch above names. RemoveCell is the worksheet group's bare code
+        /// (WORKSHEET_ACTION_REMOVE). No setter passes the others (every ActionData code its setters
+        /// pass is an ActionData constant, BasicActions or CommandStatus code), so each takes a step of
+        /// its group no constant uses, and its case matches nothing: inserting rows through a merged
+        /// block is not refused here (the row and column codes would send it to the Insert case).
+        /// </summary>
+        private static class SpreadsheetApi
+        {
+            internal static class ActionDetails
+            {
+                internal const int RemoveCell = ActionData.WORKSHEET_ACTION_REMOVE;
+                internal const int MoveCellDefaultIgnore = ActionData.ACTION_GROUP_WORKSHEET | 18;
+                internal const int Insert = ActionData.ACTION_GROUP_WORKSHEET | 19;
+                internal const int Delete = ActionData.ACTION_GROUP_WORKSHEET | 20;
+                internal const int InsertCell = ActionData.ACTION_GROUP_TABLE | 8;
+                internal const int FillAndClearContentFormat = ActionData.ACTION_GROUP_TABLE | 9;
+                internal const int ClearFormat = ActionData.ACTION_GROUP_TABLE | 10;
+            }
+        }
     }
 }
