@@ -267,7 +267,7 @@ namespace GrapeCity.Spreadsheet
 
 			_sharedStrings = SharedStringTable.CreateInstance();
 			_externalWorkbooks = new DynamicArray<ExternalWorkbook>(0);
-			_compatibility = WorkbookCompatibility.Default;
+			_compatibility = WorkbookCompatibility.Excel2007;
 			_compatibleFeatures = new CompatibleFeatures();
 			_features = new Features(this);
 			((IExtensibleObject<Workbook>)this).Extensions.Add(Signatures.SpreadDesktopExtension, this);

@@ -114,7 +114,7 @@ namespace GrapeCity.Spreadsheet
 
         bool IReferenceSource.IsUndefined() => false;
 
-        WorkbookCompatibility IReferenceSource.Compatibility => _workbook != null ? _workbook.Compatibility : WorkbookCompatibility.Default;
+        WorkbookCompatibility IReferenceSource.Compatibility => _workbook != null ? _workbook.Compatibility : WorkbookCompatibility.Spreadsheet;
 
         /// <summary>
         /// 別のシートからダーティフラグを立てるために使用するプロパティです。
