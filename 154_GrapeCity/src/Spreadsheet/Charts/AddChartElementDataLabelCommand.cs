@@ -240,7 +240,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             .GetChartElementSpPr(
                                 isCallout ? ChartElement.DataLabelCallout : ChartElement.DataLabel,
                                 chartObject.Worksheet.Workbook.Theme,
-                                applyDefaultLineNoFill: true);
+                                true);
                         shapeProps.Immune();
                         shapeProps.ChangeShapeType(_autoShapeType);
                     }

@@ -620,7 +620,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					// 当气泡的无填充时，不添加3D效果
 					var effect = new InnerShadowEffect();
 					color = SchemeColor.Black;
-					color.Apply(new ColorTransform(ColorTransformType.Luminescence, 0.65));
+					color.Apply(new ColorTransform(ColorTransformType.Luminance, 0.65));
 					effect.Color = color;
 					effect.Radius = 20;
 					effect.Distance = 13;

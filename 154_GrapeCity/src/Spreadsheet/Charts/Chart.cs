@@ -447,6 +447,16 @@ namespace GrapeCity.Spreadsheet.Charts
         }
 
         /// <summary>
+        /// Padding added to a series' data labels and leader line gap for labels nested over
+        /// earlier ones. No chart group nests its labels: 0, as BarChartBase passes at the same
+        /// argument.
+        /// </summary>
+        internal virtual double GetDataLabelCumulativePadding(int seriesIndex)
+        {
+            return 0d;
+        }
+
+        /// <summary>
         /// Whether the data table lines up with the category axis: it does where the categories run
         /// along the bottom, as in column, line and area groups.
         /// </summary>
@@ -733,6 +743,35 @@ namespace GrapeCity.Spreadsheet.Charts
         internal virtual double GetDepthSize(ChartPaintingContext context, Rectangle plotAreaRect)
         {
             return 0d;
+        }
+
+        /// <summary>
+        /// Depth from the chart's own counts; categories are counted as Line3DChart.GetDepthSize
+        /// counts them.
+        /// </summary>
+        internal double GetBasedDepthCore(ChartPaintingContext context, Rectangle plotAreaRect, bool isColumn, Grouping grouping)
+        {
+            var catLayout = context.GetAxisLayout(CategoryAxisId);
+            int catCount = catLayout.IsDateAxis
+                ? GetAxisDataSource(context.ChartObject, catLayout.Axis).Data.Count
+                : (int)catLayout.Delta(context.Worksheet.Workbook) + 1;
+            return GetBasedDepthCore(context, grouping, plotAreaRect, Count, catCount, isColumn, 1, 1);
+        }
+
+        /// <summary>
+        /// The 3-D depth in plot area units: one category's share of the base side (the width for
+        /// columns, the height for horizontal bars) for each depth row, times the view's
+        /// DepthPercent (depth as a percent of the base) and depthScale. Standard grouping gives
+        /// each series a row, the other groupings share one. Counts under minCount are taken as
+        /// minCount. E.g. width 500, 5 categories, 3 standard series at 100%: 300.
+        /// </summary>
+        internal double GetBasedDepthCore(ChartPaintingContext context, Grouping grouping, Rectangle plotAreaRect,
+            int seriesCount, int catCount, bool isColumn, int minCount, double depthScale)
+        {
+            int rows = Math.Max(grouping == Grouping.Standard ? seriesCount : 1, minCount);
+            double side = isColumn ? plotAreaRect.Width : plotAreaRect.Height;
+            int depthPercent = context.ChartObject.View3D?.DepthPercent ?? 100;
+            return side / Math.Max(catCount, minCount) * rows * depthPercent / 100.0 * depthScale;
         }
 
         #endregion

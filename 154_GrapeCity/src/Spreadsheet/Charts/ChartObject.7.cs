@@ -316,6 +316,18 @@ namespace GrapeCity.Spreadsheet.Charts
         }
 
         /// <summary>
+        /// After the plot area's charts were rebuilt: the first chart's type gives the view it
+        /// starts with (the defaults a new chart of that type gets); a 2-D type goes back to 2D.
+        /// </summary>
+        internal void InitializeView3D()
+        {
+            var type = _plotArea.ChartCount > 0 ? _plotArea.GetChart(0).GetChartType(this) : ChartType.Unspecified;
+            ChartHelper.CreateChart(Worksheet.Workbook, this, type, out _, out bool? rAngAx, out int rotX, out int rotY,
+                out int perspective, out _, out _, out _, out _, out _);
+            InitializeView3D(rAngAx, rotX, rotY, perspective);
+        }
+
+        /// <summary>
         /// If rAngAx has a value, the chart becomes 3D; if it is null, the chart goes back to 2D.
         /// The rotation and perspective arguments are used only when no view3D exists yet. On later
         /// calls they are ignored.

@@ -239,6 +239,12 @@ namespace GrapeCity.Spreadsheet.Charts
             return Default;
         }
 
+        // No file holds the tables of styles 202, 246 and 259: they give the default look, as the
+        // ids without a builder do.
+        private static ChartStyle CreateDefaultStyle14() => Default;
+        private static ChartStyle CreateDefaultStyle25() => Default;
+        private static ChartStyle CreateDefaultStyles22() => Default;
+
         /// <summary>
         /// Gives the data label parts that show by default for this look. Looks not listed show no
         /// labels (None), so a new preset needs an entry here if its labels should appear.

@@ -107,13 +107,13 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             b[3] = c;
 
-            // The font colour here is based on TextBackground1 rather than Dark1, unlike the
+            // The font colour here is based on Background1 rather than Dark1, unlike the
             // neighbouring entries.
             SetStyleEntry(
                 ref c,
                 0, 0, 0,
                 ThemeFont.Minor,
-                CreateThemeColorWithTransforms(SchemeThemeColors.TextBackground1, 0.65, 0.35)
+                CreateThemeColorWithTransforms(SchemeThemeColors.Background1, 0.65, 0.35)
                 );
             {
                 // Only the colour and its two transform values are given. Width, cap, dash and
@@ -302,7 +302,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             b[10] = c;
 
-            // Equal 0.5 transforms give a mid-tone line. The fill uses TextBackground1 with
+            // Equal 0.5 transforms give a mid-tone line. The fill uses Background1 with
             // 0.75/0.25.
             SetStyleEntry(
                 ref c,
@@ -319,7 +319,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     9525.0,
                     null, null, null, null, null, null, null, null, null);
                 c._spPr._fill = new SolidColorBrush(
-                    CreateThemeColorWithTransforms(SchemeThemeColors.TextBackground1, 0.75, 0.25)
+                    CreateThemeColorWithTransforms(SchemeThemeColors.Background1, 0.75, 0.25)
                     );
             }
             b[11] = c;

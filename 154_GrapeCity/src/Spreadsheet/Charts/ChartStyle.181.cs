@@ -268,7 +268,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref Ss0._spPr, SchemeThemeColors.Text2, null, null, null, null, null, null, null, null, null, null, null, null, null);
 			((SolidColorBrush)Ss0._spPr._lineProperties.Brush).color.Transforms = new[]
 			{
-				new ColorTransform(ColorTransformType.Percentage, .15),
+				new ColorTransform(ColorTransformType.Tint, .15),
 				new ColorTransform(ColorTransformType.Alpha, .85),
 				new ColorTransform(ColorTransformType.Alpha, .10)
 			};

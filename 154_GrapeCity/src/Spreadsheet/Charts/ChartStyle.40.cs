@@ -100,18 +100,18 @@ namespace GrapeCity.Spreadsheet.Charts
             // a stop means changing this size too.
             gradientBrush.GradientStops = new GrapeCity.Drawing.SchemeGradientStop[3];
             // All three stops use the same placeholder colour, with slightly different transform
-            // values and a different m_ah value per stop. That gives a shaded version of whatever
+            // values and a different tint per stop. That gives a shaded version of whatever
             // colour fills the placeholder.
             GrapeCity.Core.SchemeColor schemeColor = CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.PhColor, 1.1, null, null, null, 1.05, null);
-            schemeColor.m_ah(0.67);
+            schemeColor.Apply(new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.67));
             gradientBrush.GradientStops[0] = new GrapeCity.Drawing.SchemeGradientStop(schemeColor, 0);
             schemeColor = CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.PhColor, 1.05, null, null, null, 1.03, null);
-            schemeColor.m_ah(0.73);
+            schemeColor.Apply(new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.73));
             // Stop positions run from 0 at the start of the gradient to 100000 at the end, so
             // 50000 is the midpoint.
             gradientBrush.GradientStops[1] = new GrapeCity.Drawing.SchemeGradientStop(schemeColor, 50000);
             schemeColor = CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.PhColor, 1.05, null, null, null, 1.09, null);
-            schemeColor.m_ah(0.81);
+            schemeColor.Apply(new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.81));
             gradientBrush.GradientStops[2] = new GrapeCity.Drawing.SchemeGradientStop(schemeColor, 100000);
             gradientBrush.Scaled = false;
             // Scaled is false and the angle is fixed at 90, so the gradient direction does not

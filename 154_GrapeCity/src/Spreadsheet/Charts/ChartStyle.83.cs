@@ -128,7 +128,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             // The brush is assigned on the pen instance, so the pen must be created first.
             // Assigning a new pen afterwards would drop this brush.
-            entry._spPr._lineProperties = Pen.m_d(0.75);
+            entry._spPr._lineProperties = new Pen { Width = 0.75 * 96d / 72d }; // 0.75 pt (9525 EMU, the hairline) in pixels
             entry._spPr._lineProperties.Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             styleEntries[6] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
