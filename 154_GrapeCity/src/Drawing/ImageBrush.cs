@@ -173,6 +173,9 @@ namespace GrapeCity.Drawing
         /// </summary>
         public bool TitlePictureAsTexture { get; set; }
 
+        /// <summary>How a picture that is not tiled keeps its proportions (the VML fill's aspect); Stretch fills the shape.</summary>
+        public AspectRatio Aspect { get; set; }
+
         /// <summary>
         /// Reads a linked picture (file path or URL) into the brush. Pictures already held are
         /// kept.

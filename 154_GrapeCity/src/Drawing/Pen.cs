@@ -96,6 +96,8 @@ namespace GrapeCity.Drawing
         public CustomLineEnd LineEndHead { get => _lineEndHead; set { _lineEndHead = value; _set |= Attributes.LineEndHead; } }
         public CustomLineEnd LineEndTail { get => _lineEndTail; set { _lineEndTail = value; _set |= Attributes.LineEndTail; } }
         public bool Visible { get => _visible; set => _visible = value; }
+        /// <summary>Custom dash (a:custDash), its stops' lengths in line widths; null when none.</summary>
+        internal DashStop[] DashPattern { get; set; }
 
         public bool IsSet(Attributes attribute) => (_set & attribute) == attribute;
 
@@ -318,4 +320,6 @@ namespace GrapeCity.Drawing
             writer.WriteEndElement();
         }
     }
+    /// <summary>One stop of a custom dash (a:ds): dash and space lengths in line widths.</summary>
+    internal struct DashStop { internal float DashLength; internal float SpaceLength; }
 }

@@ -665,5 +665,15 @@ namespace GrapeCity.Spreadsheet.Drawing
         private protected virtual void SnapToNearestSites()
         {
         }
+
+        /// <summary>
+        /// The paragraph's format over the document's, then over the shape's default font (its
+        /// style's theme font, else the workbook's), the font AutoSizeText measures with.
+        /// </summary>
+        internal GrapeCity.Drawing.TextFormat GetCompositeTextFormat(GrapeCity.Drawing.TextFormat format, GrapeCity.Drawing.TextDocument document, Workbook workbook)
+        {
+            return GrapeCity.Drawing.TextFormat.Merge(GrapeCity.Drawing.TextFormat.Merge(format, document?.documentFormat),
+                ShapeProperties.GetDefaultFont(workbook, _shapeProperties));
+        }
     }
 }

@@ -597,13 +597,13 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 if (fill._patternType == PatternType.Automatic || fill._patternType == PatternType.Solid)
                     return new GrapeCity.Documents.Drawing.SolidBrush(base.ConvertToGdiPlus(color));
 
-                color = Color.FromKnownColor(GrapeCity.Core.KnownColor.WindowText);
+                color = Color.FromKnownColor(System.Drawing.KnownColor.WindowText);
             }
             // A missing background colour falls back to the window colour, so the hatch always has
             // two colours.
             if (backgroundColor._colorType == ColorType.None || backgroundColor._colorType == ColorType.None)
             {
-                backgroundColor = Color.FromKnownColor(GrapeCity.Core.KnownColor.Window);
+                backgroundColor = Color.FromKnownColor(System.Drawing.KnownColor.Window);
             }
             hatchBrush.BackColor = base.ConvertToGdiPlus(backgroundColor);
             hatchBrush.ForeColor = base.ConvertToGdiPlus(color);
@@ -700,7 +700,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
             endPoint = new PointF((float)x1, (float)y1);
         }
 
-        internal GrapeCity.Documents.Drawing.Brush ConvertToPdf(GrapeCity.Drawing.Brush fill, GeometryFillMode geometryFillMode, bool isTextFormat = false)
+        internal GrapeCity.Documents.Drawing.Brush ConvertToPdf(GrapeCity.Drawing.Brush fill, GeometryFillMode geometryFillMode = GeometryFillMode.Normal, bool isTextFormat = false)
         {
             if (!fill.Visible)
             {

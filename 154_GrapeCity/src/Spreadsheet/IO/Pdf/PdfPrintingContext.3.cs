@@ -19,6 +19,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
 {
     // The DrawingML presets of a PatternBrush, not the cell fill patterns of GrapeCity.Spreadsheet.
     using PatternType = GrapeCity.Drawing.PatternType;
+    using GradientStop = GrapeCity.Documents.Drawing.GradientStop;
 
     internal sealed partial class PdfPrintingContext : PrintingContext
     {
@@ -71,10 +72,10 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                         // Right and bottom are insets from the far edge, so they are turned into
                         // coordinates with 1 - value. The Math.Max keeps right from falling left
                         // of left, and bottom from rising above top.
-                        float left = rect.Left * 0.00001f;
-                        float right = Math.Max(1 - rect.Right * 0.00001f, left);
-                        float top = rect.Top * 0.00001f;
-                        float bottom = Math.Max(1 - rect.Bottom * 0.00001f, top);
+                        float left = (float)(rect.Left * 0.00001);
+                        float right = Math.Max((float)(1 - rect.Right * 0.00001), left);
+                        float top = (float)(rect.Top * 0.00001);
+                        float bottom = Math.Max((float)(1 - rect.Bottom * 0.00001), top);
                         float width = right - left;
                         float height = bottom - top;
                         // This sets the radial center from the fill rectangle. With all four
@@ -83,7 +84,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                         float x = left / (1 - width);
                         float y = top / (1 - height);
 
-                        var gdiBrush = new RadialGradientBrush(frontColor, endColor, new PointF(x, y));
+                        var gdiBrush = new RadialGradientBrush(frontColor, endColor, new PointF(x, y), true);
                         if (stops != null)
                             gdiBrush.GradientStops = stops;
 

@@ -523,7 +523,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
         internal sealed partial class PdfDrawingContext : IDrawingContext
         {
             internal PdfPrintingContext _context;
-            internal Color DEFAULT_GRIDLINE_COLOR = Color.FromKnownColor(KnownColor.Black, 0);
+            internal Color DEFAULT_GRIDLINE_COLOR = Color.FromKnownColor(System.Drawing.KnownColor.Black, 0);
 
             private GrapeCity.Documents.Drawing.GcGraphics _graphics;
             private Workbook _workbook;
@@ -572,7 +572,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 IDrawingVisual dv = _workbook
                     ._workbookSet
                     ._factory
-                    .CreateDrawingVisual(1, 1, CopyPictureFormat.Bitmap, false);
+                    .CreateDrawingVisual(1, 1, CopyPictureFormat.Bitmap, false, null);
 
                 if (dv != null)
                 {
@@ -601,7 +601,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 {
                     _graphics.FillEllipse(
                         rect,
-                       _context.ConvertToPdf(brush, GeometryFillMode.Path, false));
+                       _context.ConvertToPdf(brush, GeometryFillMode.Normal, false));
                 }
                 if (pen != null)
                     _graphics.DrawEllipse(rect, _context.ConvertToPdf(pen));
@@ -610,9 +610,9 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
             {
                 if(stroke != null && !stroke.IsEmpty())
                 {
-                    if (stroke.IsSet(GrapeCity.Drawing.Pen.Attributes.LineEndHead) && stroke.LineEndHead.Type != LineEndType.None
-                        || stroke.IsSet(GrapeCity.Drawing.Pen.Attributes.LineEndTail) && stroke.LineEndTail.Type != LineEndType.None
-                        || stroke.Style != GrapeCity.Drawing.DashStyle.Solid && stroke.Width >= 3)
+                    if (stroke.IsSet(GrapeCity.Drawing.Pen.Attributes.LineEndHead) && stroke.LineEndHead.Type != ArrowheadStyle.None
+                        || stroke.IsSet(GrapeCity.Drawing.Pen.Attributes.LineEndTail) && stroke.LineEndTail.Type != ArrowheadStyle.None
+                        || stroke.DashStyle != GrapeCity.Drawing.DashStyle.Solid && stroke.Width >= 3)
                         return false;
                 }
                 return true;

@@ -16,6 +16,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
     using IDrawingContext = GrapeCity.Drawing.IDrawingContext;
     using IDrawingVisual = GrapeCity.Drawing.IDrawingVisual;
     using RectAlignment = GrapeCity.Drawing.RectAlignment;
+    using GradientStop = GrapeCity.Documents.Drawing.GradientStop;
 
     partial class PdfPrintingContext
     {
@@ -271,11 +272,11 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                     graphics.Transform = Matrix3x2.Multiply(translateMatrix, Matrix3x2.CreateTranslation(-Math.Min(pts[0].X, rcpath.X), -Math.Min(pts[0].Y, rcpath.Y)));
                     if (effectBitmap != null)
                     {
-                        graphics.DrawImage(effectBitmap, new RectangleF(0, 0, effectBitmap.Width, effectBitmap.Height));
+                        graphics.DrawImage(effectBitmap, new RectangleF(0, 0, effectBitmap.Width, effectBitmap.Height), null, ImageAlign.StretchImage);
                     }
                     else
                     {
-                        graphics.DrawImage(shapeBitmap, new RectangleF(0, 0, shapeBitmap.Width, shapeBitmap.Height));
+                        graphics.DrawImage(shapeBitmap, new RectangleF(0, 0, shapeBitmap.Width, shapeBitmap.Height), null, ImageAlign.StretchImage);
                     }
                     if (pdfGeometryDrawing != null && !isTextBlock && pdfGeometryDrawing.PdfTextVisualElement != null)
                     {

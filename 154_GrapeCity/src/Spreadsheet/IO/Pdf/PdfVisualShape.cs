@@ -7,7 +7,6 @@ using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Text;
 using System.Drawing;
 using SD = System.Drawing;
-using Color = GrapeCity.Drawing.Color;
 using GrapeCity.Drawing.Effects;
 using Point = GrapeCity.Drawing.Point;
 using Rectangle = GrapeCity.Drawing.Rectangle;
@@ -486,7 +485,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
             if (horizontalOverflow == TextOverflowType.Overflow)
                 horizontalWrap = false;
 
-            if (verticalOverflow == TextOverflowType.Visible ||
+            if (verticalOverflow == TextBodyProperties.UnsetOverflow ||
                 verticalOverflow == TextOverflowType.Overflow)
             {
                 verticalWrap = false; //not applicable
@@ -504,7 +503,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 if (!rotatedText)
                 {
                     textLayout.RotateSidewaysCounterclockwise = angle > 0;
-                    textLayout.FlowDirection = angle > 0 ? GrapeCity.Documents.Text.FlowDirection.BottomToTop : FlowDirection.TopToBottom;
+                    textLayout.FlowDirection = angle > 0 ? GrapeCity.Documents.Text.FlowDirection.VerticalLeftToRight : FlowDirection.VerticalRightToLeft;
 
                     switch (txBodyProp.VerticalAnchor)
                     {
