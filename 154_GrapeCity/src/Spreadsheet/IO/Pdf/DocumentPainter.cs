@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Generic;
+using GrapeCity.Drawing;
+using GrapeCity.Spreadsheet.Printing;
+using Rectangle = GrapeCity.Drawing.Rectangle;
+
+namespace GrapeCity.Spreadsheet.IO.Pdf
+{
+    /// <summary>
+    /// Prints sheets into the printing context's document. Each sheet's print area (else the range
+    /// it prints, GetDimension's) is cut into pages that fit the paper's cells area at the page
+    /// setup's zoom (or the zoom that fits the pages wide/tall asked for), taken in its page
+    /// order; every page gets the repeated title rows and columns, then the cells' fills, text and
+    /// borders, and gridlines when the page setup prints them. Pages are numbered from
+    /// firstPageNumber across the sheets; a PDF export's From/To (-1 for no bound) keep the pages
+    /// of those numbers.
+    /// </summary>
+    internal sealed class DocumentPainter
+    {
+        private readonly Worksheet[] _sheets;
+        private readonly int _firstPageNumber;
+
+        internal DocumentPainter(Worksheet[] sheets, int firstPageNumber)
+        {
+            _sheets = sheets;
+            _firstPageNumber = firstPageNumber;
+        }
+
+        internal void Print(PrintingContext context)
+        {
+            var pdfContext = context as PdfPrintingContext;
+            int from = pdfContext?.FromPage ?? -1, to = pdfContext?.ToPage ?? -1;
+            bool ignorePrintArea = pdfContext != null && pdfContext.IgnorePrintArea;
+            var document = context.NewDocument();
+            document.StartPrint(context);
+            int pageNumber = _firstPageNumber;
+            foreach (var sheet in _sheets)
+            {
+                var range = GetPrintRange(sheet, ignorePrintArea);
+                var paragraph = document.NewParagraph(sheet);
+                SetZoom(paragraph, sheet.PageSetup, range);
+                var cells = paragraph.CellsBounds;
+                var columns = Split(range.Column, range.Column2, cells.Width - paragraph.RepeatColumnsWidth, paragraph.GetColumnWidth);
+                var rows = Split(range.Row, range.Row2, cells.Height - paragraph.RepeatRowsHeight, paragraph.GetRowHeight);
+                bool overThenDown = sheet.PageSetup.Order == Order.OverThenDown;
+                int outerCount = overThenDown ? rows.Count : columns.Count, innerCount = overThenDown ? columns.Count : rows.Count;
+                int pageIndex = 0;
+                for (int outer = 0; outer < outerCount; outer++)
+                {
+                    for (int inner = 0; inner < innerCount; inner++, pageNumber++)
+                    {
+                        if ((from >= 0 && pageNumber < from) || (to >= 0 && pageNumber > to))
+                            continue;
+                        var pageRows = rows[overThenDown ? outer : inner];
+                        var pageColumns = columns[overThenDown ? inner : outer];
+                        var page = paragraph.NewPage(pageIndex++);
+                        page.PrintRange = new Reference(pageRows.Item1, pageColumns.Item1, pageRows.Item2, pageColumns.Item2);
+                        context.Page = page;
+                        // The drawing context draws on the page it was made for.
+                        context.ClearDrawingContext();
+                        PaintPage(context, paragraph, sheet, page.PrintRange);
+                    }
+                }
+            }
+            document.EndPrint(context);
+        }
+
+        /// <summary>
+        /// The print area, whole rows or columns of it cut to the printed range; else the printed
+        /// range (an empty sheet prints its first cell).
+        /// </summary>
+        private static Reference GetPrintRange(Worksheet sheet, bool ignorePrintArea)
+        {
+            sheet.GetDimension(out int row, out int column, out int row2, out int column2, out _, out _, sheet._rowCount, sheet._columnCount, true);
+            if (row2 < 0)
+                row = row2 = 0;
+            if (column2 < 0)
+                column = column2 = 0;
+            var area = sheet.PageSetup.PrintArea;
+            if (ignorePrintArea || area.IsEmpty())
+                return new Reference(row, column, row2, column2);
+            return new Reference(area.Row < 0 ? row : area.Row, area.Column < 0 ? column : area.Column,
+                area.Row < 0 ? row2 : area.Row2, area.Column < 0 ? column2 : area.Column2);
+        }
+
+        /// <summary>
+        /// The page setup's zoom, or with FitToPages the largest zoom up to 100% at which the range
+        /// takes no more than FitToPagesWide pages across and FitToPagesTall down (0: any number),
+        /// 10% at least. The layout is worked out again at the new zoom.
+        /// </summary>
+        private static void SetZoom(DocumentParagraph paragraph, PageSetup pageSetup, Reference range)
+        {
+            double zoom = pageSetup.Zoom > 0 ? pageSetup.Zoom / 100d : 1d;
+            if (pageSetup.FitToPages)
+            {
+                double width = paragraph.GetColumnWidth(range.Column, range.Column2);
+                double height = paragraph.GetRowHeight(range.Row, range.Row2);
+                zoom = 1d;
+                if (pageSetup.FitToPagesWide > 0 && width > 0)
+                    zoom = Math.Min(zoom, pageSetup.FitToPagesWide * paragraph.CellsBounds.Width / width);
+                if (pageSetup.FitToPagesTall > 0 && height > 0)
+                    zoom = Math.Min(zoom, pageSetup.FitToPagesTall * paragraph.CellsBounds.Height / height);
+                zoom = Math.Max(zoom, 0.1);
+            }
+            if (zoom != paragraph.ZoomScale)
+            {
+                paragraph.ZoomScale = zoom;
+                paragraph.CalculateDocumentLayout();
+            }
+        }
+
+        /// <summary>
+        /// Cuts first..last into runs that fit size; a row or column larger than size takes a page
+        /// of its own.
+        /// </summary>
+        private static List<Tuple<int, int>> Split(int first, int last, double size, Func<int, double> length)
+        {
+            var parts = new List<Tuple<int, int>>();
+            int start = first;
+            double used = 0;
+            for (int i = first; i <= last; i++)
+            {
+                double l = length(i);
+                if (used > 0 && used + l > size)
+                {
+                    parts.Add(Tuple.Create(start, i - 1));
+                    start = i;
+                    used = 0;
+                }
+                used += l;
+            }
+            parts.Add(Tuple.Create(start, last));
+            return parts;
+        }
+
+        /// <summary>
+        /// The title rows over the page and the title columns at its left, when they lie before the
+        /// page's range (on the first pages they print in place), then the page's cells.
+        /// </summary>
+        private static void PaintPage(PrintingContext context, DocumentParagraph paragraph, Worksheet sheet, Reference range)
+        {
+            var cells = paragraph.CellsBounds;
+            var titleRows = paragraph.RepeatRows;
+            var titleColumns = paragraph.RepeatColumns;
+            bool rowTitles = !titleRows.IsEmpty() && titleRows.Row2 < range.Row;
+            bool columnTitles = !titleColumns.IsEmpty() && titleColumns.Column2 < range.Column;
+            double titleHeight = rowTitles ? paragraph.RepeatRowsHeight : 0;
+            double titleWidth = columnTitles ? paragraph.RepeatColumnsWidth : 0;
+            if (rowTitles && columnTitles)
+                PaintCells(context, paragraph, sheet, titleRows.Row, titleRows.Row2, titleColumns.Column, titleColumns.Column2, cells.Left, cells.Top);
+            if (rowTitles)
+                PaintCells(context, paragraph, sheet, titleRows.Row, titleRows.Row2, range.Column, range.Column2, cells.Left + titleWidth, cells.Top);
+            if (columnTitles)
+                PaintCells(context, paragraph, sheet, range.Row, range.Row2, titleColumns.Column, titleColumns.Column2, cells.Left, cells.Top + titleHeight);
+            PaintCells(context, paragraph, sheet, range.Row, range.Row2, range.Column, range.Column2, cells.Left + titleWidth, cells.Top + titleHeight);
+        }
+
+        /// <summary>
+        /// Each shown cell in its print style: the context's cell renderer first, else its fill and
+        /// its text (as displayed, conditional number formats included), then its borders.
+        /// </summary>
+        private static void PaintCells(PrintingContext context, DocumentParagraph paragraph, Worksheet sheet,
+            int row, int row2, int column, int column2, double left, double top)
+        {
+            var styles = sheet._workbook._styles;
+            bool gridlines = sheet.PageSetup.PrintGridlines;
+            double zoom = paragraph.ZoomScale;
+            // Two pixels of the sheet's text margin at each side.
+            double margin = 2 * paragraph._pixelsToDots * zoom;
+            var padding = new Rectangle(margin, 0, margin, 0);
+            double y = top;
+            for (int r = row; r <= row2; r++)
+            {
+                double height = paragraph.GetRowHeight(r);
+                if (height <= 0)
+                    continue;
+                double x = left;
+                for (int c = column; c <= column2; c++)
+                {
+                    double width = paragraph.GetColumnWidth(c);
+                    if (width <= 0)
+                        continue;
+                    var rect = new Rectangle(x, y, x + width, y + height);
+                    styles.GetRenderStyle(sheet, r, c, CellRenderOptions.Print, out var result);
+                    var format = result.Format;
+                    var renderer = context.DefaultCellRenderer;
+                    if (renderer == null || !renderer.Draw(context, ref result, sheet.GetValue(r, c), rect))
+                    {
+                        context.FillRectangle(rect, format._fill);
+                        string text = sheet.GetText(r, c);
+                        if (!string.IsNullOrEmpty(text))
+                        {
+                            var font = format._font;
+                            font.Size = context.GetFontSize(font.Size, zoom);
+                            var alignment = format._alignment;
+                            context.DrawText(text, font, rect, padding, alignment.HAlignment, alignment.VAlignment,
+                                alignment.WrapText, alignment.TextRotation, alignment.ShrinkToFit);
+                        }
+                    }
+                    var border = format._border;
+                    var drawingContext = context.DrawingContext;
+                    PaintSide(drawingContext, border._left, gridlines, rect.Left, rect.Top, rect.Left, rect.Bottom);
+                    PaintSide(drawingContext, border._top, gridlines, rect.Left, rect.Top, rect.Right, rect.Top);
+                    PaintSide(drawingContext, border._right, gridlines, rect.Right, rect.Top, rect.Right, rect.Bottom);
+                    PaintSide(drawingContext, border._bottom, gridlines, rect.Left, rect.Bottom, rect.Right, rect.Bottom);
+                    x += width;
+                }
+                y += height;
+            }
+        }
+
+        /// <summary>
+        /// A side without a border line draws a thin gridline in the automatic colour, when
+        /// gridlines print.
+        /// </summary>
+        private static void PaintSide(IDrawingContext drawingContext, BorderLine line, bool gridlines, double x1, double y1, double x2, double y2)
+        {
+            if (line.Style == BorderLineStyle.Unset || line.Style == BorderLineStyle.None)
+            {
+                if (!gridlines)
+                    return;
+                line = new BorderLine(BorderLineStyle.Thin, Color.Auto);
+            }
+            drawingContext.DrawBorder(line, x1, y1, x2, y2);
+        }
+    }
+}
