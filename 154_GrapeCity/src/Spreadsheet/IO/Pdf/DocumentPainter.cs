@@ -157,7 +157,8 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
 
         /// <summary>
         /// Each shown cell in its print style: the context's cell renderer first, else its fill and
-        /// its text (as displayed, conditional number formats included), then its borders.
+        /// its text (as displayed, conditional number formats included), then its borders; a merge
+        /// as one cell.
         /// </summary>
         private static void PaintCells(PrintingContext context, DocumentParagraph paragraph, Worksheet sheet,
             int row, int row2, int column, int column2, double left, double top)
@@ -181,28 +182,41 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                     if (width <= 0)
                         continue;
                     var rect = new Rectangle(x, y, x + width, y + height);
+                    bool merged = sheet.LayoutManager.FindMergedCell(r, c, out var mergedRange);
+                    // A merge is painted once, over its part on this page, from that part's first
+                    // cell.
+                    bool anchor = !merged || (r == Math.Max(mergedRange.Row, row) && c == Math.Max(mergedRange.Column, column));
+                    var paintRect = merged && anchor
+                        ? new Rectangle(x, y, x + paragraph.GetColumnWidth(c, Math.Min(mergedRange.Column2, column2)),
+                            y + paragraph.GetRowHeight(r, Math.Min(mergedRange.Row2, row2)))
+                        : rect;
                     styles.GetRenderStyle(sheet, r, c, CellRenderOptions.Print, out var result);
                     var format = result.Format;
                     var renderer = context.DefaultCellRenderer;
-                    if (renderer == null || !renderer.Draw(context, ref result, sheet.GetValue(r, c), rect))
+                    if (anchor && (renderer == null || !renderer.Draw(context, ref result, sheet.GetValue(r, c), paintRect)))
                     {
-                        context.FillRectangle(rect, format._fill);
+                        context.FillRectangle(paintRect, format._fill);
                         string text = sheet.GetText(r, c);
                         if (!string.IsNullOrEmpty(text))
                         {
                             var font = format._font;
                             font.Size = context.GetFontSize(font.Size, zoom);
                             var alignment = format._alignment;
-                            context.DrawText(text, font, rect, padding, alignment.HAlignment, alignment.VAlignment,
+                            context.DrawText(text, font, paintRect, padding, alignment.HAlignment, alignment.VAlignment,
                                 alignment.WrapText, alignment.TextRotation, alignment.ShrinkToFit);
                         }
                     }
                     var border = format._border;
                     var drawingContext = context.DrawingContext;
-                    PaintSide(drawingContext, border._left, gridlines, rect.Left, rect.Top, rect.Left, rect.Bottom);
-                    PaintSide(drawingContext, border._top, gridlines, rect.Left, rect.Top, rect.Right, rect.Top);
-                    PaintSide(drawingContext, border._right, gridlines, rect.Right, rect.Top, rect.Right, rect.Bottom);
-                    PaintSide(drawingContext, border._bottom, gridlines, rect.Left, rect.Bottom, rect.Right, rect.Bottom);
+                    // A merge has borders and gridlines along its outline only.
+                    if (!merged || c == mergedRange.Column)
+                        PaintSide(drawingContext, border._left, gridlines, rect.Left, rect.Top, rect.Left, rect.Bottom);
+                    if (!merged || r == mergedRange.Row)
+                        PaintSide(drawingContext, border._top, gridlines, rect.Left, rect.Top, rect.Right, rect.Top);
+                    if (!merged || c == mergedRange.Column2)
+                        PaintSide(drawingContext, border._right, gridlines, rect.Right, rect.Top, rect.Right, rect.Bottom);
+                    if (!merged || r == mergedRange.Row2)
+                        PaintSide(drawingContext, border._bottom, gridlines, rect.Left, rect.Bottom, rect.Right, rect.Bottom);
                     x += width;
                 }
                 y += height;
