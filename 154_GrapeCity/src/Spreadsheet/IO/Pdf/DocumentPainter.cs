@@ -11,9 +11,9 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
     /// it prints, GetDimension's) is cut into pages that fit the paper's cells area at the page
     /// setup's zoom (or the zoom that fits the pages wide/tall asked for), taken in its page
     /// order; every page gets the repeated title rows and columns, then the cells' fills, text and
-    /// borders, and gridlines when the page setup prints them. Pages are numbered from
-    /// firstPageNumber across the sheets; a PDF export's From/To (-1 for no bound) keep the pages
-    /// of those numbers.
+    /// borders, and gridlines when the page setup prints them, and its header and footer. Pages
+    /// are numbered from firstPageNumber across the sheets; a PDF export's From/To (-1 for no
+    /// bound) keep the pages of those numbers.
     /// </summary>
     internal sealed class DocumentPainter
     {
@@ -33,15 +33,33 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
             bool ignorePrintArea = pdfContext != null && pdfContext.IgnorePrintArea;
             var document = context.NewDocument();
             document.StartPrint(context);
-            int pageNumber = _firstPageNumber;
+            // Every sheet is cut into pages first, so the headers and footers know the page count.
+            var sheets = new List<SheetPages>(_sheets.Length);
+            int pageCount = 0;
             foreach (var sheet in _sheets)
             {
                 var range = GetPrintRange(sheet, ignorePrintArea);
                 var paragraph = document.NewParagraph(sheet);
                 SetZoom(paragraph, sheet.PageSetup, range);
                 var cells = paragraph.CellsBounds;
-                var columns = Split(range.Column, range.Column2, cells.Width - paragraph.RepeatColumnsWidth, paragraph.GetColumnWidth);
-                var rows = Split(range.Row, range.Row2, cells.Height - paragraph.RepeatRowsHeight, paragraph.GetRowHeight);
+                var sheetPages = new SheetPages
+                {
+                    Sheet = sheet,
+                    Paragraph = paragraph,
+                    Columns = Split(range.Column, range.Column2, cells.Width - paragraph.RepeatColumnsWidth, paragraph.GetColumnWidth),
+                    Rows = Split(range.Row, range.Row2, cells.Height - paragraph.RepeatRowsHeight, paragraph.GetRowHeight),
+                };
+                sheets.Add(sheetPages);
+                pageCount += sheetPages.Columns.Count * sheetPages.Rows.Count;
+            }
+            int pageNumber = _firstPageNumber;
+            var now = DateTime.Now;
+            foreach (var sheetPages in sheets)
+            {
+                var sheet = sheetPages.Sheet;
+                var paragraph = sheetPages.Paragraph;
+                var rows = sheetPages.Rows;
+                var columns = sheetPages.Columns;
                 bool overThenDown = sheet.PageSetup.Order == Order.OverThenDown;
                 int outerCount = overThenDown ? rows.Count : columns.Count, innerCount = overThenDown ? columns.Count : rows.Count;
                 int pageIndex = 0;
@@ -59,10 +77,111 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                         // The drawing context draws on the page it was made for.
                         context.ClearDrawingContext();
                         PaintPage(context, paragraph, sheet, page.PrintRange);
+                        PaintHeaderFooter(context, paragraph, sheet, pageNumber, _firstPageNumber + pageCount - 1, now);
                     }
                 }
             }
             document.EndPrint(context);
+        }
+
+        private sealed class SheetPages
+        {
+            internal Worksheet Sheet;
+            internal DocumentParagraph Paragraph;
+            internal List<Tuple<int, int>> Rows, Columns;
+        }
+
+        /// <summary>
+        /// The page setup's left, center and right header at the top of the header bounds and its
+        /// footer at the bottom of the footer bounds, in the workbook's normal font; their fields
+        /// give this page's number, the last page's number, the date and time the printing began,
+        /// the sheet's name, the workbook's file name and folder.
+        /// </summary>
+        private static void PaintHeaderFooter(PrintingContext context, DocumentParagraph paragraph, Worksheet sheet, int page, int pages, DateTime now)
+        {
+            var pageSetup = sheet.PageSetup;
+            var workbook = sheet._workbook;
+            var font = workbook._styles.GetNormalStyleRef()._font;
+            font.Size = context.GetFontSize(font.Size, 1d);
+            string fullName = workbook.FullName;
+            var info = PagePrintInfo.FromHeader(pageSetup);
+            info.Page = page;
+            info.Pages = pages;
+            info.DateTime = now;
+            info.WorksheetName = sheet.Name;
+            info.Name = workbook.Name;
+            info.Path = string.IsNullOrEmpty(fullName) ? null : System.IO.Path.GetDirectoryName(fullName);
+            var header = paragraph.HeaderBounds;
+            var footer = paragraph.FooterBounds;
+            PaintSection(context, workbook, pageSetup.LeftHeader, info, font, header, HorizontalAlignment.Left, VerticalAlignment.Top);
+            PaintSection(context, workbook, pageSetup.CenterHeader, info, font, header, HorizontalAlignment.Center, VerticalAlignment.Top);
+            PaintSection(context, workbook, pageSetup.RightHeader, info, font, header, HorizontalAlignment.Right, VerticalAlignment.Top);
+            PaintSection(context, workbook, pageSetup.LeftFooter, info, font, footer, HorizontalAlignment.Left, VerticalAlignment.Bottom);
+            PaintSection(context, workbook, pageSetup.CenterFooter, info, font, footer, HorizontalAlignment.Center, VerticalAlignment.Bottom);
+            PaintSection(context, workbook, pageSetup.RightFooter, info, font, footer, HorizontalAlignment.Right, VerticalAlignment.Bottom);
+        }
+
+        private static void PaintSection(PrintingContext context, Workbook workbook, string code, PagePrintInfo info, Font font,
+            Rectangle bounds, HorizontalAlignment horizontalAlignment, VerticalAlignment verticalAlignment)
+        {
+            if (string.IsNullOrEmpty(code))
+                return;
+            string text = HeaderFooterText.Format(workbook, code, info);
+            if (!string.IsNullOrEmpty(text))
+                context.DrawText(text, font, bounds, default(Rectangle), horizontalAlignment, verticalAlignment, true);
+        }
+
+        /// <summary>
+        /// A header or footer section as text: its fields filled in for the page; font, style and
+        /// picture codes leave nothing.
+        /// </summary>
+        private sealed class HeaderFooterText : HeaderFooterParser
+        {
+            private readonly System.Text.StringBuilder _text = new System.Text.StringBuilder();
+            private readonly PagePrintInfo _info;
+
+            private HeaderFooterText(IWorkbook workbook, string code, PagePrintInfo info)
+                : base(workbook, code)
+            {
+                _info = info;
+            }
+
+            internal static string Format(IWorkbook workbook, string code, PagePrintInfo info)
+            {
+                var parser = new HeaderFooterText(workbook, code, info);
+                parser.ParseSection(Section.Any);
+                return parser._text.ToString();
+            }
+
+            protected override void Append(Codes code)
+            {
+                switch (code)
+                {
+                    case Codes.P: _text.Append(_info.Page); break;
+                    case Codes.N: _text.Append(_info.Pages); break;
+                    case Codes.D: _text.Append(_info.DateTime.ToShortDateString()); break;
+                    case Codes.T: _text.Append(_info.DateTime.ToShortTimeString()); break;
+                    case Codes.A: _text.Append(_info.WorksheetName); break;
+                    case Codes.F: _text.Append(_info.Name); break;
+                    case Codes.Z: _text.Append(_info.Path); break;
+                    case Codes.Amp: _text.Append('&'); break;
+                }
+            }
+
+            protected override void AppendPageNumber(int number, bool isTotalPages)
+            {
+                _text.Append((isTotalPages ? _info.Pages : _info.Page) + number);
+            }
+
+            protected override void AppendText(string text)
+            {
+                _text.Append(text);
+            }
+
+            protected override unsafe void AppendText(char* codePtr, int index, int length)
+            {
+                _text.Append(codePtr + index, length);
+            }
         }
 
         /// <summary>
