@@ -46,8 +46,8 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 {
                     Sheet = sheet,
                     Paragraph = paragraph,
-                    Columns = Split(range.Column, range.Column2, cells.Width - paragraph.RepeatColumnsWidth, paragraph.GetColumnWidth),
-                    Rows = Split(range.Row, range.Row2, cells.Height - paragraph.RepeatRowsHeight, paragraph.GetRowHeight),
+                    Columns = Split(range.Column, range.Column2, cells.Width - paragraph.RepeatColumnsWidth, paragraph.GetColumnWidth, sheet._layoutManager._columnBreaks),
+                    Rows = Split(range.Row, range.Row2, cells.Height - paragraph.RepeatRowsHeight, paragraph.GetRowHeight, sheet._layoutManager._rowBreaks),
                 };
                 sheets.Add(sheetPages);
                 pageCount += sheetPages.Columns.Count * sheetPages.Rows.Count;
@@ -230,9 +230,10 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
 
         /// <summary>
         /// Cuts first..last into runs that fit size; a row or column larger than size takes a page
-        /// of its own.
+        /// of its own, and a manual break (its id the first row or column after it, as the sheet
+        /// reads it) starts a new one.
         /// </summary>
-        private static List<Tuple<int, int>> Split(int first, int last, double size, Func<int, double> length)
+        private static List<Tuple<int, int>> Split(int first, int last, double size, Func<int, double> length, PageBreaks breaks)
         {
             var parts = new List<Tuple<int, int>>();
             int start = first;
@@ -240,7 +241,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
             for (int i = first; i <= last; i++)
             {
                 double l = length(i);
-                if (used > 0 && used + l > size)
+                if (i > start && ((used > 0 && used + l > size) || (breaks != null && (breaks.GetBreak(i) & PageBreak.Manual) != 0)))
                 {
                     parts.Add(Tuple.Create(start, i - 1));
                     start = i;
