@@ -276,9 +276,9 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
         }
 
         /// <summary>
-        /// Each shown cell in its print style: the context's cell renderer first, else its fill and
-        /// its text (as displayed, conditional number formats included), then its borders; a merge
-        /// as one cell.
+        /// Each shown cell in its print style: the context's cell renderer first, else its fill, its
+        /// conditional data bar and icon, and its text (as displayed, conditional number formats
+        /// included), then its borders; a merge as one cell.
         /// </summary>
         private static void PaintCells(PrintingContext context, DocumentParagraph paragraph, Worksheet sheet,
             int row, int row2, int column, int column2, double left, double top)
@@ -316,15 +316,29 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                     if (anchor && (renderer == null || !renderer.Draw(context, ref result, sheet.GetValue(r, c), paintRect)))
                     {
                         context.FillRectangle(paintRect, format._fill);
+                        var dataBar = result.DatabarRule;
+                        if (dataBar != null && !double.IsNaN(result.DataBarLength))
+                            context.DrawDataBar(dataBar, result.DataBarLength, result.DatabarAxisPosition, paintRect);
+                        var font = format._font;
+                        font.Size = context.GetFontSize(font.Size, zoom);
+                        var alignment = format._alignment;
+                        var textPadding = padding;
+                        var icon = result.Icon;
+                        if (!icon.IsNoIcon())
+                        {
+                            // The icon sits at the cell's left, placed up and down as the text is;
+                            // the text starts after it.
+                            double size = context.GetCfIconSize(font);
+                            double iconTop = alignment.VAlignment == VerticalAlignment.Top ? paintRect.Top
+                                : alignment.VAlignment == VerticalAlignment.Center ? paintRect.Top + (paintRect.Height - size) / 2
+                                : paintRect.Bottom - size;
+                            context.DrawCfIcon(icon, new Rectangle(paintRect.Left + margin, iconTop, paintRect.Left + margin + size, iconTop + size));
+                            textPadding = new Rectangle(2 * margin + size, 0, margin, 0);
+                        }
                         string text = sheet.GetText(r, c);
                         if (!string.IsNullOrEmpty(text))
-                        {
-                            var font = format._font;
-                            font.Size = context.GetFontSize(font.Size, zoom);
-                            var alignment = format._alignment;
-                            context.DrawText(text, font, paintRect, padding, alignment.HAlignment, alignment.VAlignment,
+                            context.DrawText(text, font, paintRect, textPadding, alignment.HAlignment, alignment.VAlignment,
                                 alignment.WrapText, alignment.TextRotation, alignment.ShrinkToFit);
-                        }
                     }
                     var border = format._border;
                     var drawingContext = context.DrawingContext;
