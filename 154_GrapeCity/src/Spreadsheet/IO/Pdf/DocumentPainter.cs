@@ -9,11 +9,11 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
     /// <summary>
     /// Prints sheets into the printing context's document. Each sheet's print area (else the range
     /// it prints, GetDimension's) is cut into pages that fit the paper's cells area at the page
-    /// setup's zoom (or the zoom that fits the pages wide/tall asked for), taken in its page
-    /// order; every page gets the repeated title rows and columns, then the cells' fills, text and
-    /// borders, and gridlines when the page setup prints them, and its header and footer. Pages
-    /// are numbered from firstPageNumber across the sheets; a PDF export's From/To (-1 for no
-    /// bound) keep the pages of those numbers.
+    /// setup's zoom (or the zoom that fits the pages wide/tall asked for) and at its manual
+    /// breaks, taken in its page order; every page gets the repeated title rows and columns, then
+    /// the cells (PaintCells), gridlines when the page setup prints them, and its header and
+    /// footer. Pages are numbered from firstPageNumber across the sheets; a PDF export's From/To
+    /// (-1 for no bound) keep the pages of those numbers.
     /// </summary>
     internal sealed class DocumentPainter
     {
