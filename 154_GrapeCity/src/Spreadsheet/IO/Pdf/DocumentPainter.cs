@@ -278,7 +278,8 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
         /// <summary>
         /// Each shown cell in its print style: the context's cell renderer first, else its fill, its
         /// conditional data bar and icon, and its text (as displayed, conditional number formats
-        /// included), then its borders; a merge as one cell.
+        /// included; running on over empty neighbours, GetOverflowRect), then its borders; a merge
+        /// as one cell.
         /// </summary>
         private static void PaintCells(PrintingContext context, DocumentParagraph paragraph, Worksheet sheet,
             int row, int row2, int column, int column2, double left, double top)
@@ -337,8 +338,11 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                         }
                         string text = sheet.GetText(r, c);
                         if (!string.IsNullOrEmpty(text))
-                            context.DrawText(text, font, paintRect, textPadding, alignment.HAlignment, alignment.VAlignment,
+                        {
+                            var textRect = merged ? paintRect : GetOverflowRect(context, paragraph, sheet, r, c, column, column2, text, font, alignment, paintRect, margin);
+                            context.DrawText(text, font, textRect, textPadding, alignment.HAlignment, alignment.VAlignment,
                                 alignment.WrapText, alignment.TextRotation, alignment.ShrinkToFit);
+                        }
                     }
                     var border = format._border;
                     var drawingContext = context.DrawingContext;
@@ -355,6 +359,39 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 }
                 y += height;
             }
+        }
+
+        /// <summary>
+        /// Unwrapped, unrotated text of a text value that is wider than its cell runs on over the
+        /// empty cells beside it on the page, when the context allows it: to the right when
+        /// left-aligned (or General), to the left when right-aligned, to both sides when centred,
+        /// as far as the text needs.
+        /// </summary>
+        private static Rectangle GetOverflowRect(PrintingContext context, DocumentParagraph paragraph, Worksheet sheet, int row, int column,
+            int firstColumn, int lastColumn, string text, Font font, Alignment alignment, Rectangle rect, double margin)
+        {
+            var align = alignment.HAlignment;
+            if (!context.AllowCellOverflow || alignment.WrapText || alignment.ShrinkToFit || alignment.TextRotation != 0
+                || !(sheet.GetValue(row, column) is string)
+                || (align != HorizontalAlignment.General && align != HorizontalAlignment.Left && align != HorizontalAlignment.Right && align != HorizontalAlignment.Center))
+                return rect;
+            double need = context.MeasureText(text, font).Width + 2 * margin - rect.Width;
+            if (need <= 0)
+                return rect;
+            bool toRight = align != HorizontalAlignment.Right, toLeft = align == HorizontalAlignment.Right || align == HorizontalAlignment.Center;
+            // A centred text needs half its excess on each side.
+            double side = toRight && toLeft ? need / 2 : need;
+            double left = rect.Left, right = rect.Right;
+            for (int c = column + 1; toRight && c <= lastColumn && right - rect.Right < side && IsEmptyCell(sheet, row, c); c++)
+                right += paragraph.GetColumnWidth(c);
+            for (int c = column - 1; toLeft && c >= firstColumn && rect.Left - left < side && IsEmptyCell(sheet, row, c); c--)
+                left -= paragraph.GetColumnWidth(c);
+            return new Rectangle(left, rect.Top, right, rect.Bottom);
+        }
+
+        private static bool IsEmptyCell(Worksheet sheet, int row, int column)
+        {
+            return sheet.GetValue(row, column) == null && !sheet.LayoutManager.FindMergedCell(row, column, out _);
         }
 
         /// <summary>
