@@ -11,8 +11,8 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
     /// it prints, GetDimension's) is cut into pages that fit the paper's cells area at the page
     /// setup's zoom (or the zoom that fits the pages wide/tall asked for) and at its manual
     /// breaks, taken in its page order; every page gets the repeated title rows and columns, then
-    /// the cells (PaintCells), gridlines when the page setup prints them, and its header and
-    /// footer. Pages are numbered from firstPageNumber across the sheets; a PDF export's From/To
+    /// the cells (PaintCells), gridlines when the page setup prints them, the drawing objects
+    /// over them, and its header and footer. Pages are numbered from firstPageNumber across the sheets; a PDF export's From/To
     /// (-1 for no bound) keep the pages of those numbers.
     /// </summary>
     internal sealed class DocumentPainter
@@ -273,6 +273,39 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
             if (columnTitles)
                 PaintCells(context, paragraph, sheet, range.Row, range.Row2, titleColumns.Column, titleColumns.Column2, cells.Left, cells.Top + titleHeight);
             PaintCells(context, paragraph, sheet, range.Row, range.Row2, range.Column, range.Column2, cells.Left + titleWidth, cells.Top + titleHeight);
+            PaintDrawingObjects(context, paragraph, sheet, range, cells.Left + titleWidth, cells.Top + titleHeight);
+        }
+
+        /// <summary>
+        /// The sheet's shown, printed drawing objects over the page's cells, clipped to them: each
+        /// object's rectangle (sheet pixels) is taken from the page's first cell and scaled as the
+        /// cells are, then the object paints itself into it.
+        /// </summary>
+        private static void PaintDrawingObjects(PrintingContext context, DocumentParagraph paragraph, Worksheet sheet, Reference range, double left, double top)
+        {
+            var drawing = sheet._drawing;
+            if (drawing == null || drawing._drawingObjects._size == 0)
+                return;
+            var layoutManager = sheet._layoutManager;
+            double scale = paragraph.ZoomScale * paragraph._pixelsToDots;
+            double x0 = range.Column > 0 ? layoutManager.GetDistance(0, range.Column - 1, 1d, false) : 0;
+            double y0 = range.Row > 0 ? layoutManager.GetDistance(0, range.Row - 1, 1d, true) : 0;
+            var area = new Rectangle(left, top, left + paragraph.GetColumnWidth(range.Column, range.Column2), top + paragraph.GetRowHeight(range.Row, range.Row2));
+            var drawingContext = context.DrawingContext;
+            var clip = drawingContext.IntersectClip(area);
+            var objects = drawing._drawingObjects;
+            for (int i = 0; i < objects._size; i++)
+            {
+                var drawingObject = objects._innerArray[i];
+                if (!drawingObject.Visible || !drawingObject.PrintObject)
+                    continue;
+                var bounds = drawingObject.Bounds;
+                var rect = new Rectangle(left + (bounds.Left - x0) * scale, top + (bounds.Top - y0) * scale,
+                    left + (bounds.Right - x0) * scale, top + (bounds.Bottom - y0) * scale);
+                if (rect.IntersectsWith(area))
+                    drawingObject.PaintCore(sheet._workbook, drawingContext, rect);
+            }
+            drawingContext.RestoreClip(clip);
         }
 
         /// <summary>
