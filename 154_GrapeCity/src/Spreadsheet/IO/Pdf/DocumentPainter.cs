@@ -17,6 +17,9 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
     /// </summary>
     internal sealed class DocumentPainter
     {
+        // PageSetup.FirstPageNumber's automatic value (the pages go on from the sheet before).
+        private const int AutomaticFirstPageNumber = -4105;
+
         private readonly Worksheet[] _sheets;
         private readonly int _firstPageNumber;
 
@@ -52,11 +55,15 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 sheets.Add(sheetPages);
                 pageCount += sheetPages.Columns.Count * sheetPages.Rows.Count;
             }
-            int pageNumber = _firstPageNumber;
+            // ordinal counts the printed pages (From/To select by it); number is the page number a
+            // header shows, restarted by a sheet whose FirstPageNumber is not automatic.
+            int ordinal = _firstPageNumber, number = _firstPageNumber;
             var now = DateTime.Now;
             foreach (var sheetPages in sheets)
             {
                 var sheet = sheetPages.Sheet;
+                if (sheet.PageSetup.FirstPageNumber != AutomaticFirstPageNumber)
+                    number = sheet.PageSetup.FirstPageNumber;
                 var paragraph = sheetPages.Paragraph;
                 var rows = sheetPages.Rows;
                 var columns = sheetPages.Columns;
@@ -65,9 +72,9 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 int pageIndex = 0;
                 for (int outer = 0; outer < outerCount; outer++)
                 {
-                    for (int inner = 0; inner < innerCount; inner++, pageNumber++)
+                    for (int inner = 0; inner < innerCount; inner++, ordinal++, number++)
                     {
-                        if ((from >= 0 && pageNumber < from) || (to >= 0 && pageNumber > to))
+                        if ((from >= 0 && ordinal < from) || (to >= 0 && ordinal > to))
                             continue;
                         var pageRows = rows[overThenDown ? outer : inner];
                         var pageColumns = columns[overThenDown ? inner : outer];
@@ -77,7 +84,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                         // The drawing context draws on the page it was made for.
                         context.ClearDrawingContext();
                         PaintPage(context, paragraph, sheet, page.PrintRange);
-                        PaintHeaderFooter(context, paragraph, sheet, pageNumber, _firstPageNumber + pageCount - 1, now);
+                        PaintHeaderFooter(context, paragraph, sheet, number, pageCount, now);
                     }
                 }
             }
@@ -94,7 +101,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
         /// <summary>
         /// The page setup's left, center and right header at the top of the header bounds and its
         /// footer at the bottom of the footer bounds, in the workbook's normal font; their fields
-        /// give this page's number, the last page's number, the date and time the printing began,
+        /// give this page's number, the number of pages printed, the date and time the printing began,
         /// the sheet's name, the workbook's file name and folder.
         /// </summary>
         private static void PaintHeaderFooter(PrintingContext context, DocumentParagraph paragraph, Worksheet sheet, int page, int pages, DateTime now)
@@ -266,6 +273,11 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
             bool columnTitles = !titleColumns.IsEmpty() && titleColumns.Column2 < range.Column;
             double titleHeight = rowTitles ? paragraph.RepeatRowsHeight : 0;
             double titleWidth = columnTitles ? paragraph.RepeatColumnsWidth : 0;
+            // Centred on the page: the printed block moves by half the room it leaves.
+            var pageSetup = sheet.PageSetup;
+            double dx = pageSetup.CenterHorizontally ? Math.Max(0, (cells.Width - titleWidth - paragraph.GetColumnWidth(range.Column, range.Column2)) / 2) : 0;
+            double dy = pageSetup.CenterVertically ? Math.Max(0, (cells.Height - titleHeight - paragraph.GetRowHeight(range.Row, range.Row2)) / 2) : 0;
+            cells = new Rectangle(cells.Left + dx, cells.Top + dy, cells.Right + dx, cells.Bottom + dy);
             if (rowTitles && columnTitles)
                 PaintCells(context, paragraph, sheet, titleRows.Row, titleRows.Row2, titleColumns.Column, titleColumns.Column2, cells.Left, cells.Top);
             if (rowTitles)
