@@ -381,7 +381,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                             context.DrawCfIcon(icon, new Rectangle(paintRect.Left + margin, iconTop, paintRect.Left + margin + size, iconTop + size));
                             textPadding = new Rectangle(2 * margin + size, 0, margin, 0);
                         }
-                        string text = sheet.GetText(r, c);
+                        string text = GetText(sheet, r, c);
                         if (!string.IsNullOrEmpty(text))
                         {
                             var textRect = merged ? paintRect : GetOverflowRect(context, paragraph, sheet, r, c, column, column2, text, font, alignment, paintRect, margin);
@@ -404,6 +404,18 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 }
                 y += height;
             }
+        }
+
+        /// <summary>
+        /// The cell's text as displayed; an error value as the page setup prints errors (blank,
+        /// "--" or "#N/A" in place of the error).
+        /// </summary>
+        private static string GetText(Worksheet sheet, int row, int column)
+        {
+            var printErrors = sheet.PageSetup.PrintErrors;
+            if (printErrors == PrintErrors.Displayed || !(sheet.GetValue(row, column) is GrapeCity.CalcEngine.CalcError))
+                return sheet.GetText(row, column);
+            return printErrors == PrintErrors.Dash ? "--" : printErrors == PrintErrors.NotAvailable ? "#N/A" : null;
         }
 
         /// <summary>
