@@ -41,6 +41,18 @@ namespace GrapeCity.CalcEngine
         public CellValue(DateTime value) : this() => SetValue(value);
         public CellValue(TimeSpan value) : this() => SetValue(value);
 
+        /// <summary>
+        /// Several texts as one array value, one row with a text item each (CellEditCommand keeps
+        /// several formulas so).
+        /// </summary>
+        public CellValue(string[] values) : this()
+        {
+            var items = new CellValue[values.Length];
+            for (int i = 0; i < values.Length; i++)
+                items[i] = new CellValue(values[i]);
+            SetValue(new ArrayConstants(1, values.Length, items));
+        }
+
         public ValueType Type => _valueType;
         internal ValueType ValueType => _valueType;
         internal double Number => _number;

@@ -32,6 +32,17 @@ namespace GrapeCity.Documents.Tests
         }
 
         [Fact]
+        public void SeveralFormulasAsOneRowArrayValue()
+        {
+            var value = new CellValue(new[] { "A1+1", "SUM(B1:B2)" });
+            Assert.Equal(GrapeCity.CalcEngine.ValueType.ValuesArray, value.Type);
+            var array = (ArrayConstants)value.GetValue();
+            Assert.Equal(1, array._rowCount);
+            Assert.Equal(2, array._columnCount);
+            Assert.Equal("SUM(B1:B2)", array._items[1].Text);
+        }
+
+        [Fact]
         public void NamesAndReferences()
         {
             Assert.Equal(NameErrorCodes.NoError, FormulaEngine.IsValidName("Sales", null, true));

@@ -133,6 +133,10 @@ namespace GrapeCity.Spreadsheet
         MergeFormulas = 0x800000000000000L,
         DontMergeConditionalFormats = 0x1000000000000000L,
         Borders = 0x2000000000000000L,
+        // No bit is left (R0): read (cleared) by TableActionObserver's copy test and set by no file:
+        // 0 reads as a bit never set.
+        Content_Figure = 0,
+        Linebreak = 0,
     }
 
     [Flags]

@@ -409,6 +409,20 @@ namespace GrapeCity.Spreadsheet
         PreserveMergedCells = 0x200000000000000L,
         CrossingBorders = 0x4000000000000000L,
         LinkingCells = unchecked((long)0x8000000000000000UL),
+        // No bit is left for the names below (R0): each is set by Worksheet.cs's AllManipulationOptions
+        // (a const read by no file), or read by Worksheet.8's width/height split and set by no file:
+        // 0 reads as a bit never set.
+        RecalculateDependents = 0,
+        NotifyChangingCurrentCell = 0,
+        NotifyChangingSelection = 0,
+        ThrowOnReadOnlyCell = 0,
+        Cells = 0,
+        LockedCells = 0,
+        ProtectRows = 0,
+        ProtectColumns = 0,
+        ProtectWorksheet = 0,
+        MissedColumnWidths = 0,
+        MissedRowHeights = 0,
         /// <summary>
         /// The fill series' two parts (ContentSeries.SetFillItem): the value with its number format,
         /// and the other options it copies from the source cell.

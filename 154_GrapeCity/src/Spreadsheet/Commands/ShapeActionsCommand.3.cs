@@ -627,8 +627,9 @@ public partial class ShapeActionsCommand : Command
                         if (increaseFlag != null)
                         {
                             editor.NotifyUI(false, true, true);
-                            Font textFontInfo;
-                            Drawing.Shape.GetFont(editor, out textFontInfo);
+                            // The note's text font: the font its runs share, unset parts taken
+                            // from the Normal style.
+                            Font textFontInfo = commentText.GetCommonFont(drawing.Worksheet._workbook);
 
                             // A stored size of 0 is replaced by the Normal style's font size, so
                             // the step starts from a real size.
@@ -1590,6 +1591,31 @@ public partial class ShapeActionsCommand : Command
                 if (processShapes)
                     workbookSet.UIManager.FireSelectionStateChanged();
             }
+        }
+
+        /// <summary>
+        /// A segment edit (the constructor with the two neighbour nodes): the segment from
+        /// beforeNodeIndex to afterNodeIndex on path EditingNodeIndex becomes segmentType (a
+        /// node's segment type is that of the segment ending at it). Its handles go to the
+        /// one-third points, as AdjustNode leaves a line, so the segment keeps its course until a
+        /// handle is dragged; then the shape is rebuilt from the nodes.
+        /// </summary>
+        private void AdjustEditingSegment(ref Shape shape)
+        {
+            var builder = shape.WorksheetDrawing.ShapeEditingData.Builder;
+            FreeFormNode[] nodes = builder.GetNodes(EditingNodeIndex, out _);
+            // Negative indexes are ignored, as AdjustNode does.
+            if (nodes == null || beforeNodeIndex < 0 || afterNodeIndex < 0)
+                return;
+            ref var node = ref nodes[afterNodeIndex];
+            ref var prevNode = ref nodes[beforeNodeIndex];
+            node.SegmentType = segmentType;
+            double dx = node.X - prevNode.X;
+            double dy = node.Y - prevNode.Y;
+            node.Control1 = new Point(node.X - dx / 3, node.Y - dy / 3);
+            prevNode.Control2 = new Point(prevNode.X + dx / 3, prevNode.Y + dy / 3);
+            Worksheet worksheet = shape.WorksheetDrawing.Worksheet;
+            builder.ModifyShape(ref shape, false, worksheet != null && worksheet.View.DisplayFormulas, true);
         }
         #endregion
     }

@@ -89,7 +89,7 @@ internal class PivotTableMoveCommand : PivotTableCommand
     {
         if (!redo)
         {
-            _backUpCommand = new RangeActionsCommand(targetWorksheet, _sourceRow, _sourceColumn, _rowCount, _columnCount, _targetWorksheet, _targetRow, _targetColumn, ManipulationOptions.All, RangeActionsCommand.Actions.Move, checkOccupiedRange: true);
+            _backUpCommand = new RangeActionsCommand(targetWorksheet, _sourceRow, _sourceColumn, _rowCount, _columnCount, _targetWorksheet, _targetRow, _targetColumn, ManipulationOptions.All, RangeActionsCommand.Actions.Move, addSelections: true);
             if (_targetWorksheet == null)
             {
                 _backUpCommand._ignoreTargetSheet = true;
