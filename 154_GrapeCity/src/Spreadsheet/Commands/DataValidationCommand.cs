@@ -78,9 +78,9 @@ namespace GrapeCity.Spreadsheet.Commands
                     _rangeItems = null //try to release it during command execution
                 };
 
-                // Validation is skipped while adding. The rule is filled in only if the add
-                // succeeds.
-                bool added = worksheet.DataValidations.AddInternal(refs, dv, true, validate: false, supportCacheValidationResults: true);
+                // Added as Command.2 puts a saved rule back (replacing, not importing, priority
+                // changed). The rule is filled in only if the add succeeds.
+                bool added = worksheet.DataValidations.AddInternal(refs, dv, true, false, true);
                 if (added)
                 {
                     dv.IgnoreBlank = _ignoreBlank;

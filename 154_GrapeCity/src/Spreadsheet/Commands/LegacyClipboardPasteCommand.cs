@@ -490,7 +490,7 @@ namespace GrapeCity.Spreadsheet.Commands
                                 var sourceAutoFilterRange = sourceAutoFilter.Range;
                                 sourceAutoFilterRange.TranslateTo(startRow, startColumn);
                                 sourceAutoFilter.CopyTo(worksheet.CreateAutoFilter(sourceAutoFilterRange.Row, sourceAutoFilterRange.Column, sourceAutoFilterRange.Row2, sourceAutoFilterRange.Column2));
-                                worksheet._layoutManager.NotifyRowVisibilityChanged(sourceAutoFilterRange.Row, sourceAutoFilterRange.Row2, removedFilter: false, isAutoFilterChanged: true);
+                                worksheet._layoutManager.NotifyRowVisibilityChanged(sourceAutoFilterRange.Row, sourceAutoFilterRange.Row2, false, true);
                                 hasHideAutoFilter = true;
                                 continue;
                             }
@@ -539,7 +539,7 @@ namespace GrapeCity.Spreadsheet.Commands
                                 sourceAutoFilter.CopyTo(worksheet.CreateAutoFilter(sourceAutoFilterRange.Row, sourceAutoFilterRange.Column, sourceAutoFilterRange.Row2, sourceAutoFilterRange.Column2));
                                 // The filter settings are cleared after the copy, so the pasted
                                 // filter does not hide rows in the target straight away.
-                                worksheet.AutoFilter.ClearInternal(copying: true, undoing: false);
+                                worksheet.AutoFilter.ClearInternal(true, false);
                             }
                         }
                     }

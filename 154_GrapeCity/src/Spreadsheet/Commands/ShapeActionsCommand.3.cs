@@ -1592,6 +1592,8 @@ public partial class ShapeActionsCommand : Command
                     workbookSet.UIManager.FireSelectionStateChanged();
             }
         }
+        #endregion
+    }
 
         /// <summary>
         /// A segment edit (the constructor with the two neighbour nodes): the segment from
@@ -1617,6 +1619,4 @@ public partial class ShapeActionsCommand : Command
             Worksheet worksheet = shape.WorksheetDrawing.Worksheet;
             builder.ModifyShape(ref shape, false, worksheet != null && worksheet.View.DisplayFormulas, true);
         }
-        #endregion
-    }
 }

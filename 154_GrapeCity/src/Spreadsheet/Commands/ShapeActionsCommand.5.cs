@@ -406,6 +406,27 @@ namespace GrapeCity.Spreadsheet.Commands
             }
         }
 
+        /// <summary>
+        /// Container snapshots for the first count targets, as SaveContainerState takes them;
+        /// with includeTargets each target's own state is kept too (Ungroup: the groups being
+        /// ungrouped are the containers their children come out of).
+        /// </summary>
+        private void m_ag(Shape[] targets, int count, bool includeTargets)
+        {
+            for (int index = 0; index < count; ++index)
+            {
+                Shape target = targets[index];
+                if (includeTargets)
+                {
+                    if (ContainerStateDatas == null)
+                        ContainerStateDatas = new Dictionary<uint, Shape.StateData>();
+                    if (!ContainerStateDatas.ContainsKey(target._cNvPr._id))
+                        ContainerStateDatas.Add(target._cNvPr._id, new Shape.StateData(target, false, false, false));
+                }
+                SaveContainerState(target);
+            }
+        }
+
         private void RestoreContainerState(WorksheetDrawing drawing, Shape target, bool notify)
         {
             // Mirrors the walk in SaveContainerState, including the recursion through connectors,
@@ -441,7 +462,7 @@ namespace GrapeCity.Spreadsheet.Commands
                     {
                         // The chart is restored first and then the target's user-shape data inside
                         // it, so the shape lands in the chart as it was restored.
-                        chartState.Restore(drawing, chartShape, notify, false);
+                        chartState.Restore(drawing, chartShape, notify);
                         var chartStateData1 = chartState as ChartObject.ChartStateData;
                         chartStateData1.RestoreUserShapeData(drawing, target, notify);
                     }
@@ -450,7 +471,7 @@ namespace GrapeCity.Spreadsheet.Commands
 
                 if (ContainerStateDatas.TryGetValue(origShape._cNvPr._id, out var stateData))
                 {
-                    stateData.Restore(drawing, origShape, notify, false);
+                    stateData.Restore(drawing, origShape, notify);
                     // The UI is only notified when requested, which lets callers batch several
                     // restores and refresh once.
                     if (!notify)

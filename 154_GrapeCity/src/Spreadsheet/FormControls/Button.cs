@@ -58,7 +58,7 @@ namespace GrapeCity.Spreadsheet.FormControls
                 var ctl = _parent as ControlShape;
                 if(ctl != null)
                 {
-                    NotifyUI(notifyParentWorksheet: false);
+                    NotifyUI(notifyCalcEngine: false, notifyUI: false);
                     ctl.AutoSize = value;
                     NotifyUI();
                 }

@@ -45,7 +45,7 @@ namespace GrapeCity.Spreadsheet.FormControls
             }
         }
 
-        internal override PenAlignment AutoPenAlignment
+        internal PenAlignment AutoPenAlignment
         {
             get
             {
@@ -802,7 +802,7 @@ namespace GrapeCity.Spreadsheet.FormControls
 
         internal override void ExportCore(XmlWriter writer, PackagePart packagePart, ExportContext context, ref int rId, ShapeProperties shapeProperties, bool isRootShape, string drawingPrefix)
         {
-            // The clipboard export follows a separate path from DoExport.
+            // The clipboard export follows a separate path from the shape export.
             if (context._clipboard)
             {
                 // 当粘贴选项为链接图片时，导出的xml不同于Excel，
@@ -811,7 +811,19 @@ namespace GrapeCity.Spreadsheet.FormControls
                 ExportAsApporach1(writer, packagePart, context, ref rId, shapeProperties, isRootShape, drawingPrefix);
                 return;
             }
-            DoExport(writer, packagePart, context, ref rId, shapeProperties, isRootShape, drawingPrefix, true);
+            base.ExportCore(writer, packagePart, context, ref rId, shapeProperties, isRootShape, drawingPrefix);
+        }
+
+        /// <summary>
+        /// The clipboard form (approach 1): as a graphic frame does for the clipboard, the control is
+        /// written as a rectangle shape, its auto shape type changed for that call only.
+        /// </summary>
+        private void ExportAsApporach1(XmlWriter writer, PackagePart packagePart, ExportContext context, ref int rId, ShapeProperties shapeProperties, bool isRootShape, string drawingPrefix)
+        {
+            var prevValue = shapeProperties._autoShapeType;
+            shapeProperties._autoShapeType = AutoShapeType.Rectangle;
+            base.ExportCore(writer, packagePart, context, ref rId, shapeProperties, isRootShape, drawingPrefix);
+            shapeProperties._autoShapeType = prevValue;
         }
 
         internal override bool IsExportAsHidden()

@@ -1013,7 +1013,7 @@ namespace GrapeCity.Spreadsheet.FormControls
 			return false;
 		}
 
-		public override GrapeCity.Spreadsheet.API.Drawing.ScrollableControl GetScrollableControl()
+		public ScrollableControl GetScrollableControl()
 		{
 			return this;
 		}

@@ -256,7 +256,7 @@ namespace GrapeCity.Spreadsheet.UI
 								// text.
 								if (!webImage.Connected.HasValue)
 								{
-									webImage.Load(true, isDataInsertAction: true);
+									webImage.Load(true, synchronously: true);
 								}
 								IReadonlyPrimitiveValue imageValue = webImage;
 								if (imageValue.ValueType != PrimitiveValueType.Error)
@@ -798,9 +798,9 @@ namespace GrapeCity.Spreadsheet.UI
 			Worksheet worksheet2 = (Worksheet)worksheet;
 			FormulaEngine formulaEngine = worksheet2._workbook._formulaEngine;
 			// Parsing happens in the context of the given cell so relative references resolve
-			// against it; side effects are turned off while parsing.
+			// against it; parsing evaluates nothing.
 			formulaEngine.EnterContext(worksheet2, row, column);
-			bool result = formulaEngine.Parse(formula, out var expression, allowSideEffects: false);
+			bool result = formulaEngine.Parse(formula, out var expression);
 			formulaEngine.ExitContext();
 			if (result)
 			{
@@ -820,7 +820,7 @@ namespace GrapeCity.Spreadsheet.UI
 			Worksheet worksheet = null;
 			FormulaEngine formulaEngine = ws._workbook._formulaEngine;
 			references = null;
-			ws.Evaluate(row, column, expression, out var value, allowSideEffects: true);
+			ws.Evaluate(row, column, expression, out var value);
 			switch (value.ValueType)
 			{
 				case ValueType.Reference:
@@ -997,7 +997,7 @@ namespace GrapeCity.Spreadsheet.UI
 				case ExpressionTypes.RangeReference:
 				case ExpressionTypes.SourceConstantOperator:
 					{
-						worksheet.Evaluate(row, column, expression, out var value, allowSideEffects: true);
+						worksheet.Evaluate(row, column, expression, out var value);
 						switch (value.ValueType)
 						{
 							case ValueType.ReferenceNoData:

@@ -45,8 +45,8 @@ namespace GrapeCity.Spreadsheet.FormControls.Renderers
             // zoom; checked and unchecked boxes use the plain window brush.
             Brush brush = checkState == CheckState.Indeterminate ? new PatternBrush(
                 zoomScale <= 2 ?
-                PatternType.DenseVertical :
-                PatternType.DotGrid5Percent,
+                GrapeCity.Drawing.PatternType.DarkVertical :
+                GrapeCity.Drawing.PatternType.Percent5,
                 SchemeColor.CreateSystemColor(26),
                 SchemeColor.CreateSystemColor(24)
             ) : Drawing.Brushes.Window;
