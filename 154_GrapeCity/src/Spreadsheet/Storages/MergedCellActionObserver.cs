@@ -6,7 +6,6 @@ using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.PivotTables;
 using GrapeCity.Spreadsheet.Drawing;
-using SpreadsheetApi = GrapeCity.Spreadsheet;
 #if WPF || MAUI
 using FontWeight = System.Windows.FontWeight;
 #endif
