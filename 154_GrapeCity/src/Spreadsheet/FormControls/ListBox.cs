@@ -590,7 +590,7 @@ namespace GrapeCity.Spreadsheet.FormControls
 			double extent = this.Parent.Bounds.Height - zoomFactor / 2;
 
 			// "Ag" covers both an ascender and a descender, so its height is a full line height.
-			double lineHeight = Math.Round(context.MeasureText("Ag", font).Height / Utils.DeviceScaleFactor(context), MidpointRounding.AwayFromZero);
+			double lineHeight = Math.Round(context.MeasureText("Ag", font, new GrapeCity.Drawing.Size(-10000, -10000)).Height / Utils.DeviceScaleFactor(context), MidpointRounding.AwayFromZero);
 
 			// Rows that fit in the parent's height. A height of 100 with 15-unit lines gives 6.
 			// The next line divides by this count.
