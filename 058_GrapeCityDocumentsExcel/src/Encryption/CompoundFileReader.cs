@@ -38,6 +38,45 @@ namespace GrapeCity.Documents.Excel.Encryption
             }
         }
 
+        private CompoundFileContext readContext;
+
+        /// <summary>
+        /// The stream entry of the given name directly under the root storage (names compared without case, as
+        /// MS-CFB compares them), or null when there is none. The whole file is read on the first call.
+        /// </summary>
+        public DirectoryEntry FindStream(string name)
+        {
+            if (this.readContext == null)
+            {
+                var context = new CompoundFileContext();
+                // From the start of the file wherever the caller left the stream, as CompoundFileDocument.Load reads it.
+                this.InputStream.Seek(0L, SeekOrigin.Begin);
+                this.Read(context);
+                this.readContext = context;
+            }
+            foreach (DirectoryEntry child in this.readContext.RootEntry.Children)
+            {
+                if (child.EntryType == DirectoryEntryType.StreamObject && string.Equals(child.Name, name, StringComparison.OrdinalIgnoreCase))
+                {
+                    return child;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The data of the named stream directly under the root storage, or null when there is none.</summary>
+        public Stream OpenStream(string name)
+        {
+            DirectoryEntry entry = this.FindStream(name);
+            return entry == null ? null : this.GetStreamEnumerator(entry);
+        }
+
+        /// <summary>The data of a stream entry FindStream gave, read from its start.</summary>
+        public CompoundStreamEnumerator GetStreamEnumerator(DirectoryEntry entry)
+        {
+            return new CompoundStreamEnumerator(entry);
+        }
+
         public void Read(CompoundFileContext context)
         {
             // The reader leaves the input stream open, so the caller keeps ownership of it.

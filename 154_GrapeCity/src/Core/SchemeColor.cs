@@ -32,6 +32,9 @@ namespace GrapeCity.Core
         Indexed,
         /// <summary>The automatic colour, which the owner resolves.</summary>
         Auto,
+        // Kinds BrushConverter/SchemeColorConverter resolve to RGB before writing; no number shown: the next free ones.
+        Background,
+        Tint,
         // Other names callers give the kinds above: Converter reads a Previous colour's KnownColor name beside Preset's
         // (system colours have no case of their own there), writes an Extended one as "window [65]" / "windowText [64]" /
         // "infoBackground [80]" (Indexed's system codes); DrawingBrush looks a ChartLine colour up with ColorStyle.GetStyleColor,

@@ -381,6 +381,8 @@ namespace GrapeCity.Spreadsheet
         TableStyleDark9,
         TableStyleDark10,
         TableStyleDark11,
+        /// <summary>A style the file defines (the styles reader): -1, the value callers give a custom style (BuiltIn false).</summary>
+        External = -1,
     }
 
     [Flags]

@@ -972,6 +972,8 @@ namespace GrapeCity.Spreadsheet
         /// </summary>
         SingleAccounting = 33,
         DoubleAccounting = 34,
+        /// <summary>An uls byte the BIFF8 reader does not know: 255, the value its callers give a font's not-set underline.</summary>
+        Unknown = 255,
     }
     public enum UpdateLinks
     {
@@ -992,6 +994,8 @@ namespace GrapeCity.Spreadsheet
         Baseline = 0,
         Superscript = 1,
         Subscript = 2,
+        /// <summary>An sss value the BIFF8 reader does not know: 255, the value its callers give a font's not-set alignment.</summary>
+        NotApplicable = 255,
     }
     internal enum WorkbookElements
     {

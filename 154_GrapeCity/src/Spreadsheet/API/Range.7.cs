@@ -989,7 +989,7 @@ namespace GrapeCity.Spreadsheet.API
 
                 sort.SortMethod = sortMethod;
                 sort.MatchCase = matchCase;
-                sort.Apply(true, true);
+                sort.Apply();
             }
 
         }

@@ -1,5 +1,6 @@
 using GrapeCity.CalcEngine;
 using GrapeCity.Core;
+using GrapeCity.Documents.Excel.Encryption;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO;
@@ -164,11 +165,11 @@ namespace GrapeCity.Spreadsheet.IO
                 return Reason.InvalidFormat;
             }
             Func<string> passwordRequestDelegate = context._passwordRequestDelegate;
-            _w tar = new _w(stream);
-            Stream stream2 = tar.m_ba("EncryptedPackage");
+            CompoundFileReader tar = new CompoundFileReader(stream);
+            Stream stream2 = tar.OpenStream("EncryptedPackage");
             if (stream2 != null)
             {
-                Stream stream3 = tar.m_ba("EncryptionInfo");
+                Stream stream3 = tar.OpenStream("EncryptionInfo");
                 if (stream3 != null)
                 {
                     EncryptionEngine encryptionEngine = new EncryptionEngine();

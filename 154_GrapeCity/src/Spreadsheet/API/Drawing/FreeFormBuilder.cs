@@ -244,7 +244,7 @@ namespace GrapeCity.Spreadsheet.API.Drawing
             {
                 WorksheetDrawing.GenerateDefaultStyle(ref shape.ShapeProperties._shapeStyle, true, true, true, true);
                 var workbook = worksheet._workbook;
-                workbook.Theme._shapeHandler?.OnShapeCreated(shape, workbook);
+                workbook.Theme.extensionData?.ApplyToShapeTree(shape, workbook);
             }
             WorksheetDrawing.GenerateDefaultTextSetting(shape);
 

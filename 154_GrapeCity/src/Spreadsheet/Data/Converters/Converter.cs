@@ -3,7 +3,7 @@ using System.IO;
 using GrapeCity.CalcEngine;
 using GrapeCity.Core;
 using GrapeCity.Drawing;
-using KnownColor = GrapeCity.Core.KnownColor;
+using KnownColor = System.Drawing.KnownColor;
 using ThemeColors = GrapeCity.Core.ThemeColors;
 
 namespace GrapeCity.Spreadsheet.Data.Converters
@@ -233,10 +233,10 @@ namespace GrapeCity.Spreadsheet.Data.Converters
                         case ColorDefaults.Background:
                             // Background and tint colours are resolved to a plain ARGB value
                             // first, then written as hex.
-                            schemeColor.EnsureBackgroundInitialized();
+                            schemeColor.ResolveRgb(ColorConverter.GetWorkbook(parameter));
                             goto case ColorDefaults.Rgb;
                         case ColorDefaults.Tint:
-                            schemeColor.EnsureTintShadeInitialized();
+                            schemeColor.ResolveRgb(ColorConverter.GetWorkbook(parameter));
                             goto case ColorDefaults.Rgb;
                         default: return default;
                     }

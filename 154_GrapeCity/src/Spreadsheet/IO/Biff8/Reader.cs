@@ -1,4 +1,5 @@
 using GrapeCity.CalcEngine;
+using GrapeCity.Documents.Excel.Encryption;
 using GrapeCity.Spreadsheet.Axis;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.CalcEngine;

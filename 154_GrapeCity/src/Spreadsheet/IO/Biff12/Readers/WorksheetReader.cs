@@ -1075,7 +1075,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff12.Readers
 						if (expr2 != null)
 							dv.SetExpression(1, expr2);
 						if (refs != null)
-							dataValidations.AddInternal(refs, dv, fireEvents: false);
+							dataValidations.AddInternal(refs, dv, false);
 						break;
 
 					case RecordType.BrtEndDVals14:

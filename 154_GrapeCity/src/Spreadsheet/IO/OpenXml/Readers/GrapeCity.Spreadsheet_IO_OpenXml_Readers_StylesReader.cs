@@ -123,7 +123,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
                         int dxfId = eles[j]._dxfId;
                         if (dxfId == int.MinValue) continue;
 
-                        if (eles[j]._type <= TableStyleElementType.SlicerDeleted)
+                        if (eles[j]._type <= TabularStyleElementType.MAX_PIVOT)
                         {
                             dxfStorage.IncreaseRefCount(dxfId);
                         }

@@ -46,10 +46,41 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Writers
         }
         // The extension list is written last, after themeElements, any extension data and any
         // extraClrSchemeLst.
-        ExportExtensionList<Theme>(writer, context, packagePart, theme, packagePart.p_e + 1);
+        ExportExtensionList<Theme>(writer, context, packagePart, theme, rId);
         writer.WriteEndElement();
         writer.WriteEndDocument();
       }
+    }
+
+    /// <summary>
+    /// The object's extensions that ask to be written (IsRequiredExport), as a:extLst with one a:ext each (uri = the
+    /// extension's key, as OpenXmlHelper.ReadExtensionList reads it back); nothing when none asks. The part and the
+    /// next relationship id are those the list's extensions would relate from; IExtension's export writes no
+    /// relationship, so they are not read here.
+    /// </summary>
+    private static void ExportExtensionList<T>(XmlWriter writer, ExportContext context, PackagePart packagePart, T extensibleObject, int rId)
+      where T : GrapeCity.Spreadsheet.IO.Exchangeable.IExtensibleObject<T>
+    {
+      var extensions = extensibleObject.Extensions;
+      if (extensions == null)
+        return;
+      bool started = false;
+      foreach (var pair in (System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<System.Guid, GrapeCity.Spreadsheet.IO.Exchangeable.IExtension<T>>>)extensions)
+      {
+        if (pair.Value == null || !pair.Value.IsRequiredExport(context, pair.Key))
+          continue;
+        if (!started)
+        {
+          writer.WriteStartElement(prefix, "extLst", null);
+          started = true;
+        }
+        writer.WriteStartElement(prefix, "ext", null);
+        writer.WriteAttributeString("uri", pair.Key.ToString("B").ToUpperInvariant());
+        pair.Value.ExportExtensionData(writer, context, extensibleObject, pair.Key);
+        writer.WriteEndElement();
+      }
+      if (started)
+        writer.WriteEndElement();
     }
 
     public void WriteFormatScheme(XmlWriter writer, ThemeEffectScheme formatScheme, PackagePart packagePart, ExportContext context, bool isUserShape, ref int rImageId)
