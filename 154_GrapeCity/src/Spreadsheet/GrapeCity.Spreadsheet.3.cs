@@ -1202,6 +1202,9 @@ namespace GrapeCity.Spreadsheet.API.PivotTables
         CustomSubtotal = 7,
         DataPivotField = 8,
         BlankCell = 9,
+        /// <summary>No number shown (PivotTableHelper's collapse check names it beside PageFieldItem): the next free one.
+        /// PivotCell gives a page field's label cell as PivotField, so nothing gives this value yet.</summary>
+        PageFieldsLabel = 10,
     }
 }
 namespace GrapeCity.Spreadsheet.Axis

@@ -17,5 +17,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
         CollapsedLevelsAreSubtotals = 0x40,
         // A calculated item's area (PivotCacheDefinition.AddCalculatedItem); Export writes no attribute for it.
         UseData = 0x80,
+        // R0: set by PivotTable.CreateAutoSortScope (a value sort's scope) and read by no file: 0 reads as a bit never set
+        // (Export then writes dataOnly="0" outline="0").
+        Column = 0,
     }
 }

@@ -3148,7 +3148,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                 refs.Add(ref subtotalRef);
             }
 
-            return refs.Length == 0 ? null : new PivotArea(type: PivotAreaOptions.Column, refs: refs.ToArray()) { _fieldPosition = pivotField.Position };
+            return refs.Length == 0 ? null : new PivotArea(options: PivotAreaOptions.Column, references: refs.ToArray()) { _fieldPosition = pivotField.Position };
         }
 
         internal void SetOptionsInternal(PivotTableOptions opt, bool value)

@@ -112,6 +112,42 @@ namespace GrapeCity.Spreadsheet.PivotTables
             }
         }
 
+        /// <summary>
+        /// What a page field's item cell shows (and its PivotItem caption): the caption of the item the page field
+        /// names; else, for a field that allows several items, the one visible item's caption when only one is
+        /// visible, "(Multiple Items)" when more are and some are hidden; else "(All)". As 058's PivotLayoutBuilder
+        /// fills a page field's cell.
+        /// </summary>
+        internal static PivotValue GetFilterSelectedValue(PivotPageField pageField, PivotField field)
+        {
+            if (pageField._itemIndex >= 0)
+            {
+                return field.GetCaption(pageField._itemIndex);
+            }
+            if (field.MultipleItemSelectionAllowed)
+            {
+                var pivotCache = field.PivotTable.PivotCache;
+                int count = field.GetDataFieldItemCount(), visibleCount = 0, visibleIndex = -1;
+                for (int i = 0; i < count; i++)
+                {
+                    if (field.IsVisible(pivotCache, i))
+                    {
+                        visibleCount++;
+                        visibleIndex = i;
+                    }
+                }
+                if (visibleCount == 1)
+                {
+                    return field.GetCaption(visibleIndex);
+                }
+                if (visibleCount > 1 && visibleCount < count)
+                {
+                    return new PivotValue("(Multiple Items)");
+                }
+            }
+            return new PivotValue("(All)");
+        }
+
         // The records of a layout node; with no node, those the label filters of the axis leave.
         private static DynamicArray<int> GetRecords(PivotLayout pivotLayout, PivotLayoutNode node, bool isRow)
         {

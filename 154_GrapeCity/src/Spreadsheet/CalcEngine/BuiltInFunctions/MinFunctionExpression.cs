@@ -459,7 +459,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 }
                                 // Logicals are stored as bytes where 0 means FALSE: one FALSE
                                 // gives 0 and ends the scan, and TRUE caps the value at 1.
-                                CellByteHeap byteHeap = columnData._byteHeap;
+                                DataHeap<byte> byteHeap = columnData._byteHeap;
                                 var boolArray = byteHeap.Values;
                                 int boolStartIndex = columnDataJumper.ArrayIndex;
                                 for (int sc = boolStartIndex, ec = boolStartIndex + columnDataJumper.Length; sc < ec; ++sc)

@@ -13,6 +13,18 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
   /// </summary>
   internal class VmlDrawingReader : PackagePartReader<Shape[]>
   {
+    /// <summary>
+    /// A two-colour pattern fill (the BIFF8 drawing's msofillPattern/msofillTexture, v:fill type "pattern"): the
+    /// pattern picture tiled as the caller set it, recoloured by a duotone from the fill colour (the picture's dark
+    /// pixels, the duotone's first colour as the themes' darker end) to the background colour (its light pixels).
+    /// No file holds a mapping of the pattern pictures to the preset patterns, so the picture itself is kept.
+    /// </summary>
+    internal static GrapeCity.Drawing.Brush CreateVmlPatternBrush(GrapeCity.Drawing.ImageBrush imageBrush, GrapeCity.Core.SchemeColor foreground, GrapeCity.Core.SchemeColor background)
+    {
+      imageBrush._x.shadow = new DuotoneEffect { FirstColor = foreground, SecondColor = background };
+      return imageBrush;
+    }
+
     public override Shape[] Load(PackagePart packagePart, ImportContext context, Shape[] defaultInstance = null)
     {
       var shapes = new List<Shape>();
