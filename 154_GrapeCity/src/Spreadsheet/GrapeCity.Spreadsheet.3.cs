@@ -986,6 +986,8 @@ namespace GrapeCity.Spreadsheet
         /// </summary>
         SingleAccounting = 33,
         DoubleAccounting = 34,
+        /// <summary>An uls byte the BIFF8 reader does not know: 255, the value its callers give a font's not-set underline.</summary>
+        Unknown = 255,
     }
     public enum UpdateLinks
     {
@@ -1006,6 +1008,8 @@ namespace GrapeCity.Spreadsheet
         Baseline = 0,
         Superscript = 1,
         Subscript = 2,
+        /// <summary>An sss value the BIFF8 reader does not know: 255, the value its callers give a font's not-set alignment.</summary>
+        NotApplicable = 255,
     }
     internal enum WorkbookElements
     {
@@ -1212,6 +1216,9 @@ namespace GrapeCity.Spreadsheet.API.PivotTables
         CustomSubtotal = 7,
         DataPivotField = 8,
         BlankCell = 9,
+        /// <summary>No number shown (PivotTableHelper's collapse check names it beside PageFieldItem): the next free one.
+        /// PivotCell gives a page field's label cell as PivotField, so nothing gives this value yet.</summary>
+        PageFieldsLabel = 10,
     }
 }
 namespace GrapeCity.Spreadsheet.Axis
