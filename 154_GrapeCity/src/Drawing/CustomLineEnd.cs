@@ -16,6 +16,8 @@ namespace GrapeCity.Drawing
         public ArrowheadStyle Type;
         public ArrowheadWidth Width;
         public ArrowheadLength Length;
+        /// <summary>The end's transparency, 0 (opaque) to 1; set by the cell note's indicator arrow, not part of a:headEnd/a:tailEnd.</summary>
+        internal double Transparency;
 
         public bool Equals(CustomLineEnd other) => Type == other.Type && Width == other.Width && Length == other.Length;
 

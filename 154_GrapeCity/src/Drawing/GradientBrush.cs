@@ -342,7 +342,7 @@ namespace GrapeCity.Drawing
 
         /// <summary>
         /// Works in place on this brush's own array and returns the same instance. Each stop keeps
-        /// its own _clrRef and _colorInvariant and takes the rest from color. The caller's color is
+        /// its own colour transforms (Transform, Transforms) and takes the rest from color. The caller's color is
         /// also left holding the last stop's two values, because it is passed by ref.
         /// </summary>
         internal override Brush WithSchemeColor(ref SchemeColor color)
@@ -353,8 +353,8 @@ namespace GrapeCity.Drawing
                 int i = 0;
                 for (int n = brush.Stops.Length; i < n; ++i)
                 {
-                    color._clrRef = brush.Stops[i].Color._clrRef;
-                    color._colorInvariant = brush.Stops[i].Color._colorInvariant;
+                    color.Transform = brush.Stops[i].Color.Transform;
+                    color.Transforms = brush.Stops[i].Color.Transforms;
                     brush.Stops[i] = new SchemeGradientStop(color, brush.Stops[i].Position);
                 }
             }
@@ -592,7 +592,7 @@ namespace GrapeCity.Drawing
                 for (int i = 0; i < length; ++i)
                 {
                     var c = gradientStops[i].Color;
-                    if (c.SupportsColorTransform())
+                    if (c.TransformCount != 0)
                     {
                         if ((tintValue = c.GetColorTransformValue(ColorTransformType.Tint, DegreeUndefined)) != DegreeUndefined)
                         {
@@ -619,7 +619,7 @@ namespace GrapeCity.Drawing
                     for (int i = 0; i < length; ++i)
                     {
                         var c = gradientStops[i].Color;
-                        if (c.SupportsColorTransform())
+                        if (c.TransformCount != 0)
                         {
                             if ((tintValue = c.GetColorTransformValue(ColorTransformType.Shade, DegreeUndefined)) != DegreeUndefined)
                             {
@@ -1034,7 +1034,7 @@ namespace GrapeCity.Drawing
                                             switch (reader.LocalName[0])
                                             {
                                                 default: //ang
-                                                    this._linePath.m_Angle = OpenXmlHelper.ReadAttributeAsST_Percentage(reader);
+                                                    this._linePath.m_Angle = XmlConvert.ToInt32(reader.Value);
                                                     break;
                                                 case 's': //scaled
                                                     this._linePath.m_Scaled = OpenXmlHelper.ReadAttributeAsBoolean(reader);
@@ -1369,7 +1369,7 @@ namespace GrapeCity.Drawing
             {
                 for (int i = 0, n = this.Stops.Length; i < n; ++i)
                 {
-                    if (this.Stops[i].Color.IsSchemeColorRole())
+                    if (this.Stops[i].Color.m_ac())
                     {
                         return true;
                     }
@@ -1392,5 +1392,30 @@ namespace GrapeCity.Drawing
             "circle",
             "shape"
         };
+    }
+
+    /// <summary>
+    /// The a:lin part of a gradient: the angle as written (60000ths of a degree; int.MinValue for no
+    /// angle) and the scaled flag. Angle is the same angle in degrees (NaN for none).
+    /// </summary>
+    internal struct LinearSettings
+    {
+        internal int m_Angle;
+        internal bool m_Scaled;
+
+        internal static readonly LinearSettings Default = new LinearSettings { m_Angle = int.MinValue };
+
+        internal double Angle
+        {
+            get { return m_Angle == int.MinValue ? double.NaN : m_Angle / 60000.0; }
+            set { m_Angle = double.IsNaN(value) ? int.MinValue : (int)Math.Round(value * 60000.0); }
+        }
+    }
+
+    /// <summary>The a:path part of a gradient: the path kind and its a:fillToRect.</summary>
+    internal struct PathSettings
+    {
+        internal PathShadeType m_PathShade;
+        internal Rectangle m_Rect;
     }
 }

@@ -423,6 +423,42 @@ namespace GrapeCity.Drawing
             CopyFrom(merged);
         }
 
+        /// <summary>
+        /// Unsets in place each value <paramref name="inherited"/> gives the same (the rule of
+        /// TextBodyProperties.RemoveInheritedValues, for a run's format against a chart's default).
+        /// </summary>
+        internal void Update(Spreadsheet.Charts.ChartObject chartObject, TextFormat inherited)
+        {
+            UpdateInside(chartObject, inherited, default(GrapeCity.Core.SchemeColor));
+        }
+
+        /// <summary>
+        /// As Update; the fills are compared with style colours resolved by the chart's colour style
+        /// and <paramref name="styleColor"/>. Returns this format, or null when no value is left.
+        /// </summary>
+        internal TextFormat UpdateInside(Spreadsheet.Charts.ChartObject chartObject, TextFormat inherited, GrapeCity.Core.SchemeColor styleColor)
+        {
+            if (inherited == null)
+                return this;
+            if (_fontSize == inherited._fontSize) _fontSize = null;
+            if (_bold == inherited._bold) _bold = null;
+            if (_italic == inherited._italic) _italic = null;
+            if (_underline == inherited._underline) _underline = null;
+            if (_strike == inherited._strike) _strike = null;
+            if (_kernAt == inherited._kernAt) _kernAt = null;
+            if (_charSpacing == inherited._charSpacing) _charSpacing = null;
+            if (_baselineShift == inherited._baselineShift) _baselineShift = null;
+            if (_normalizeHeight == inherited._normalizeHeight) _normalizeHeight = null;
+            if (_capitalization == inherited._capitalization) _capitalization = TextCaps.Unspecified;
+            if (_fontName == inherited._fontName) _fontName = null;
+            if (_fill != null && inherited._fill != null && _fill.Equals(inherited._fill, chartObject?.ColorStyle, styleColor)) _fill = null;
+            if (_stroke != null && _stroke.Equals(inherited._stroke)) _stroke = null;
+            if (_runEffects._innerArray != null && _runEffects.Equals(inherited._runEffects)) _runEffects = default;
+            if (_locale == inherited._locale) _locale = null;
+            if (_altLocale == inherited._altLocale) _altLocale = null;
+            return Equals(new TextFormat()) ? null : this;
+        }
+
         /// <summary>Reads the rPr/defRPr/endParaRPr element the reader is on; leaves the reader on its end.</summary>
         internal void Import(XmlReader reader, PackagePart part, ImportContext context)
         {

@@ -641,7 +641,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		{
 			var brush = new GradientBrush(new Rectangle(10000, 10000, 20000, 20000),
 				new[] { new SchemeGradientStop(SchemeColor.White, 0), new SchemeGradientStop(color, 0.15), new SchemeGradientStop(SchemeColor.Black, 1) });
-			brush.PathInfo._b = PathShadeType.Circle;
+			brush.PathInfo.m_PathShade = PathShadeType.Circle;
 			return brush;
 		}
 

@@ -48,7 +48,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // FillToRect is in thousandths of a percent inset from each edge. A 50% inset on all
             // four sides reduces the rectangle to the centre point, so the circular shade radiates
             // from the middle.
-            brush.PathInfo.FillToRect = new Rectangle(50000, 50000, 50000, 50000);
+            brush.PathInfo.m_Rect = new Rectangle(50000, 50000, 50000, 50000);
             // This entry has no line call, so the shape properties are created here before the
             // fill is attached.
             entry._spPr = CreateSpPr();
@@ -122,7 +122,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // position, not by its array index, so keep them paired if you reorder them.
             brush.GradientStops = new[] { new SchemeGradientStop(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.95, 0.05, null, null, null, null), 100000), new SchemeGradientStop(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), 0) };
             brush.PathShadeType = PathShadeType.Circle;
-            brush.PathInfo.FillToRect = new Rectangle(50000, 50000, 50000, 50000);
+            brush.PathInfo.m_Rect = new Rectangle(50000, 50000, 50000, 50000);
             // The fill is set after ApplyLineProperties so that it lands on the _spPr that call
             // leaves on the entry.
             entry._spPr._fill = brush;
@@ -214,7 +214,7 @@ namespace GrapeCity.Spreadsheet.Charts
             brush = new GradientBrush();
             brush.GradientStops = new[] { new SchemeGradientStop(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), 100000), new SchemeGradientStop(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), 0) };
             brush.PathShadeType = PathShadeType.Circle;
-            brush.PathInfo.FillToRect = new Rectangle(50000, 50000, 50000, 50000);
+            brush.PathInfo.m_Rect = new Rectangle(50000, 50000, 50000, 50000);
             // Same ordering as slot 11: the line properties are applied first, and then the fill
             // is placed on that same _spPr.
             entry._spPr._fill = brush;

@@ -123,7 +123,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Path rectangle values are also in thousandths of a percent, for example 50000 = 50%.
             // The negative top and the 180000 bottom lie outside the 0 to 100000 range, and are
             // kept as given.
-            gradientBrush.PathInfo._a = new GrapeCity.Drawing.Rectangle(50000, -80000, 50000, 180000);
+            gradientBrush.PathInfo.m_Rect = new GrapeCity.Drawing.Rectangle(50000, -80000, 50000, 180000);
             // The gradient is set after ApplyLineProperties, so it becomes the shape fill of slot
             // 2 in addition to its line.
             styleEntry._spPr._fill = gradientBrush;

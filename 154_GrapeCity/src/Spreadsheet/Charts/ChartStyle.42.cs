@@ -64,7 +64,7 @@ namespace GrapeCity.Spreadsheet.Charts
             gradientBrush.PathShadeType = PathShadeType.Circle;
             // Each side of the path rectangle is 50000, which is 50 percent, so the circular shade
             // is centred in the shape.
-            gradientBrush.PathInfo._a = new Rectangle(50000.0, 50000.0, 50000.0, 50000.0);
+            gradientBrush.PathInfo.m_Rect = new Rectangle(50000.0, 50000.0, 50000.0, 50000.0);
             // The fill is set after a fresh shape-properties object is created. Setting it before
             // CreateSpPr would leave the brush on an object that is no longer attached.
             entry._spPr = CreateSpPr();

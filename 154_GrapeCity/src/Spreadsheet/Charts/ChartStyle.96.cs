@@ -63,7 +63,7 @@ namespace GrapeCity.Spreadsheet.Charts
             gradientBrush.PathShadeType = GrapeCity.Drawing.PathShadeType.Circle;
             // The rectangle offsets are in thousandths of a percent, so 50000 on every side is
             // 50%. The circular path shade is therefore centred on the shape.
-            gradientBrush.PathInfo._a = new Rectangle(50000, 50000, 50000, 50000);
+            gradientBrush.PathInfo.m_Rect = new Rectangle(50000, 50000, 50000, 50000);
             entry._spPr = CreateSpPr();
             // The fill is set after CreateSpPr, because creating a new shape-properties object
             // would discard an earlier fill.

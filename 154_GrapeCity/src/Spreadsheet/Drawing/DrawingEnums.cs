@@ -1,5 +1,10 @@
 namespace GrapeCity.Spreadsheet.Drawing
 {
+    /// <summary>The built-in icons IDrawingContext.DrawIcon draws; no file names one yet.</summary>
+    public enum BuiltInIcons
+    {
+    }
+
     /// <summary>
     /// Bit flags; combine with bitwise OR. Stored as a short, so every value must stay below 32768;
     /// SelectChildren at 8192 leaves room for only two more bits.

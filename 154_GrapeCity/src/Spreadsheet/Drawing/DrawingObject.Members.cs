@@ -441,6 +441,11 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// <summary>Writes the object's element with the given shape properties.</summary>
         internal abstract void ExportCore(System.Xml.XmlWriter writer, GrapeCity.IO.Packaging.PackagePart packagePart, GrapeCity.Spreadsheet.IO.OpenXml.ExportContext context, ref int rImageId, ShapeProperties shapeProperties, bool isRootShape, string drawingPrefix);
 
+        /// <summary>Writes the object's extension data (its extLst entries); the base writes none.</summary>
+        internal virtual void ExportExtensionData(System.Xml.XmlWriter writer, GrapeCity.Spreadsheet.IO.OpenXml.ExportContext context)
+        {
+        }
+
         /// <summary>
         /// Whether the object is written inside mc:AlternateContent, with the namespace prefix and
         /// namespace its choice requires (a chartex chart); other objects are written as they are.

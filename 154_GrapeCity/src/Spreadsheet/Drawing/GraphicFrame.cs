@@ -28,6 +28,8 @@ namespace GrapeCity.Spreadsheet.Drawing
 		/// it must be set before the frame is painted, laid out, exported or deleted.
 		/// </summary>
 		GraphicObject _graphicObject;
+		/// <summary>Cleared when the frame is removed for good (Delete); no file reads it yet.</summary>
+		internal bool IsAlive = true;
 
 		internal override bool RequireCompatibleBitmap
 		{
@@ -905,12 +907,28 @@ namespace GrapeCity.Spreadsheet.Drawing
                         var geometry = vs.CreateGeometry(true);
                         GrapeCity.Spreadsheet.Helpers.DrawingHelper.DrawRectangle(geometry, 0, 0, controlSize.Width, controlSize.Height);
                     }
+                    shp = vs;
                 }
 
                 return shp;
             }
 
             return _graphicObject.DrawShape(workbook, drawingContext, controlSize);
+        }
+
+        /// <summary>The kept visual while its size and the context still fit it (GetOrDrawShape's test), else null.</summary>
+        private IVisualShape m_a(IDrawingContext drawingContext, Size size)
+        {
+            var visualShape = VisualElement;
+            if (visualShape != null && visualShape.Bounds.Width == size.Width && visualShape.Bounds.Height == size.Height && visualShape.IsCompatible(drawingContext))
+                return visualShape;
+            return null;
+        }
+
+        /// <summary>A new, empty visual of the frame at <paramref name="size"/>.</summary>
+        private IVisualShape m_p(IDrawingContext drawingContext, Size size)
+        {
+            return drawingContext.CreateVisualShape(this, size);
         }
 
         /// <summary> 

@@ -89,6 +89,12 @@ namespace GrapeCity.Spreadsheet.Drawing
             return true;
         }
 
+        /// <summary>Whether the shape may be copied; off unless a kind turns it on (a note does). No file asks yet.</summary>
+        private protected virtual bool IsCopyEnabled()
+        {
+            return false;
+        }
+
         /// <summary>
         /// A copy of the shape for the target drawing, not yet added to it: a new shape of the
         /// kind with everything CopyTo copies (a note adds its margin mode). The two flags name

@@ -320,8 +320,8 @@ namespace GrapeCity.Spreadsheet.Drawing
 		public Brush GetDefaultTextFill()
         {
 			var fillColor = _shapeStyle._fontRef._color;
-			// A colour with p_b set falls back to the theme's Text1 colour.
-			if (fillColor.p_b)
+			// A font reference without a colour falls back to the theme's Text1 colour.
+			if (fillColor.IsEmpty)
 				fillColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Text1);
 			return new SolidColorBrush(fillColor);
 		}

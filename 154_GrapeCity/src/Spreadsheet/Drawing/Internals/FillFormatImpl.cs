@@ -318,11 +318,11 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
             get
             {
-                // PathInfo._a holds the fill-to rectangle. Non-gradient fills report
+                // PathInfo.m_Rect holds the fill-to rectangle. Non-gradient fills report
                 // Rectangle.Empty.
                 var brush = ColorFormatImpl.GetBrush(_shape, _isText, _isFill, true) as GradientBrush;
                 if (brush != null)
-                    return brush.PathInfo._a;
+                    return brush.PathInfo.m_Rect;
                 return GrapeCity.Drawing.Rectangle.Empty;
             }
             set
@@ -337,7 +337,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             {
                 var brush = ColorFormatImpl.GetBrush(_shape, _isText, _isFill, true) as GradientBrush;
                 if (brush != null)
-                    return brush.PathInfo._b;
+                    return brush.PathInfo.m_PathShade;
                 // Non-gradient fills report Shape as the path shade type by default.
                 return GrapeCity.Drawing.PathShadeType.Shape;
             }

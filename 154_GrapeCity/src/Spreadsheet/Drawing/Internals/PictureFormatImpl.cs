@@ -475,8 +475,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 			{
 				var with1 = SchemeColor.CreateRgbColor(value);
 				var with2 = with1;
-				// The end colour drops its scheme properties while the start colour keeps them.
-				with2.SchemePropertyList = 0;
+				// The end colour is the same colour fully transparent (a:clrTo with alpha 0).
+				with2.Alpha = 0;
 
 				var atts = _pictures;
 
