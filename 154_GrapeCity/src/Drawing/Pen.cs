@@ -219,6 +219,40 @@ namespace GrapeCity.Drawing
             return result;
         }
 
+        /// <summary>
+        /// The pen with the values <paramref name="autoPen"/> gives alike taken out (a chart part's
+        /// line against its style's automatic line; style colours compared resolved by
+        /// <paramref name="colorStyle"/> and <paramref name="varyColor"/>): this pen when none is, null
+        /// when every one is.
+        /// </summary>
+        internal Pen m_q(Pen autoPen, GrapeCity.Spreadsheet.Charts.ColorStyle colorStyle, SchemeColor varyColor)
+        {
+            var result = new Pen(this);
+            if (IsSet(Attributes.Brush) && autoPen.IsSet(Attributes.Brush) && _brush != null && _brush.Equals(autoPen._brush, colorStyle, varyColor)) result.Unset(Attributes.Brush);
+            if (IsSet(Attributes.Width) && autoPen.IsSet(Attributes.Width) && _width == autoPen._width) result.Unset(Attributes.Width);
+            if (IsSet(Attributes.DashStyle) && autoPen.IsSet(Attributes.DashStyle) && _dashStyle == autoPen._dashStyle) result.Unset(Attributes.DashStyle);
+            if (IsSet(Attributes.Style) && autoPen.IsSet(Attributes.Style) && _style == autoPen._style) result.Unset(Attributes.Style);
+            if (IsSet(Attributes.Alignment) && autoPen.IsSet(Attributes.Alignment) && _alignment == autoPen._alignment) result.Unset(Attributes.Alignment);
+            if (IsSet(Attributes.LineCap) && autoPen.IsSet(Attributes.LineCap) && _lineCap == autoPen._lineCap) result.Unset(Attributes.LineCap);
+            if (IsSet(Attributes.LineJoin) && autoPen.IsSet(Attributes.LineJoin) && _lineJoin == autoPen._lineJoin) result.Unset(Attributes.LineJoin);
+            if (IsSet(Attributes.MiterLimit) && autoPen.IsSet(Attributes.MiterLimit) && _miterLimit == autoPen._miterLimit) result.Unset(Attributes.MiterLimit);
+            if (IsSet(Attributes.LineEndHead) && autoPen.IsSet(Attributes.LineEndHead) && Equals(_lineEndHead, autoPen._lineEndHead)) result.Unset(Attributes.LineEndHead);
+            if (IsSet(Attributes.LineEndTail) && autoPen.IsSet(Attributes.LineEndTail) && Equals(_lineEndTail, autoPen._lineEndTail)) result.Unset(Attributes.LineEndTail);
+            if (result._set == _set)
+                return this;
+            return result.IsEmpty() ? null : result;
+        }
+
+        /// <summary>
+        /// A new pen: this pen's values over the binding <paramref name="pen"/>'s (Merge).
+        /// <paramref name="autoColor"/> is not read: the one caller passes the default colour and
+        /// shows no use of it.
+        /// </summary>
+        internal Pen m_h(Pen pen, ref SchemeColor autoColor)
+        {
+            return Merge(pen);
+        }
+
         /// <summary>Reads the ln element the reader is on; leaves the reader on its end.</summary>
         internal void Import(XmlReader reader, UnitConverter unitConverter)
         {

@@ -89,6 +89,52 @@ namespace GrapeCity.Spreadsheet.Drawing
             return true;
         }
 
+        /// <summary>
+        /// The format the text's runs share (TextDocument.GetRangeFormat's rule; with
+        /// <paramref name="wholeText"/> false only the first run's), over <paramref name="baseFormat"/>
+        /// when given; null when the text has no run.
+        /// </summary>
+        internal GrapeCity.Drawing.TextFormat GetPlainTextFormat(GrapeCity.Drawing.TextDocument text, GrapeCity.Drawing.TextFormat baseFormat, bool wholeText)
+        {
+            GrapeCity.Drawing.TextFormat result = null;
+            for (int i = 0, n = text?.ParagraphCount ?? 0; i < n; i++)
+            {
+                var para = text[i];
+                for (int j = 0, runs = para.TextRunCount; j < runs; j++)
+                {
+                    para.GetTextRun(j, out var run);
+                    if (result == null)
+                        result = run?.Clone(true);
+                    else
+                        result.Intersect(run);
+                    if (!wholeText)
+                        break;
+                }
+                if (result != null && !wholeText)
+                    break;
+            }
+            if (result != null && baseFormat != null)
+                result.Merge(baseFormat);
+            return result;
+        }
+
+        /// <summary>
+        /// Whether the shape is one of a chart's user shapes (drawn in the chart: ChartObject.InsertShape
+        /// makes the chart its parent), directly or inside a group.
+        /// </summary>
+        internal bool IsUserShape
+        {
+            get
+            {
+                for (var parent = _parent; parent != null; parent = parent._parent)
+                {
+                    if (parent is GrapeCity.Spreadsheet.Charts.ChartObject)
+                        return true;
+                }
+                return false;
+            }
+        }
+
         /// <summary>Whether the shape may be copied; off unless a kind turns it on (a note does). No file asks yet.</summary>
         private protected virtual bool IsCopyEnabled()
         {

@@ -395,7 +395,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
 			var refIndex = _shapeStyle._effectRef.Index;
 			// A negative index means no theme effect reference, and an empty array is returned.
-			return refIndex >= 0 ? theme.EffectScheme._b[refIndex]._a : Shape.EmptyEffects.ToArray();
+			return refIndex >= 0 ? theme.EffectScheme._b[refIndex].EffectList : Shape.EmptyEffects.ToArray();
 		}
 
 		internal Transform2D GetComposeTransform2D(Shape shape, ref Rectangle parentBounds)

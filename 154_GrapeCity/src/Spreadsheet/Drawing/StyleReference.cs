@@ -68,4 +68,10 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
     }
+
+    // The idx a style reference (a:effectRef, a:fillRef, a:lnRef) holds when it names no entry of the
+    // theme's style matrix: 0, as ShapeStyleData.IsEmpty reads it.
+    internal static class ThemeEffect { internal const int None = 0; }
+    internal static class ThemeFill { internal const int None = 0; }
+    internal static class ThemeLine { internal const int None = 0; }
 }

@@ -141,7 +141,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
                 switch (color.Space)
                 {
-                    case ColorDefaults.Default:
+                    case ColorDefaults.Undefined:
                         if (!color.IsDefault())
                         {
                             return GrapeCity.Core.ColorType.Unspecified;
