@@ -135,6 +135,80 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
 
+        /// <summary>
+        /// The shape's preset style. ShapeStyle names no preset but Unspecified, so nothing is applied:
+        /// the value set is kept and read back.
+        /// </summary>
+        public ShapeStyle ShapeStyle { get; set; }
+
+        /// <summary>
+        /// Scales the height by <paramref name="factor"/>: of a picture's image size when
+        /// <paramref name="relativeToOriginalSize"/> is set and the image size is known (through the
+        /// UI manager, as the picture format reads it), else of the present height. ScaleFrom names
+        /// only TopLeft, which the Height setter keeps.
+        /// </summary>
+        public void ScaleHeight(double factor, bool relativeToOriginalSize, ScaleFrom scale = ScaleFrom.TopLeft)
+        {
+            var size = relativeToOriginalSize ? GetOriginalSize() : GrapeCity.Drawing.Size.Empty;
+            Height = factor * (size.IsEmpty ? Height : size.Height);
+        }
+
+        /// <summary>As ScaleHeight, for the width; the left edge stays.</summary>
+        public void ScaleWidth(double factor, bool relativeToOriginalSize, ScaleFrom scale = ScaleFrom.TopLeft)
+        {
+            var size = relativeToOriginalSize ? GetOriginalSize() : GrapeCity.Drawing.Size.Empty;
+            Width = factor * (size.IsEmpty ? Width : size.Width);
+        }
+
+        private GrapeCity.Drawing.Size GetOriginalSize()
+        {
+            var workbookSet = WorksheetDrawing?.Worksheet?.Workbook?.WorkbookSet;
+            return this is Picture picture ? Internals.PictureFormatImpl.GetOriginalSize(picture, ref workbookSet) : GrapeCity.Drawing.Size.Empty;
+        }
+
+        /// <summary>
+        /// Picks up the shape's formatting (format painter) for Apply, in the workbook set's shared
+        /// data: a group gives its first item's, with the group's own fill.
+        /// </summary>
+        public void PickUp()
+        {
+            var workbookSet = WorksheetDrawing?.Worksheet?.Workbook?.WorkbookSet;
+            if (workbookSet != null)
+                workbookSet.shareData = new WorkbookSetShareData(this);
+        }
+
+        /// <summary>Applies the formatting PickUp took to the shape (each item of a group); nothing when none was picked up.</summary>
+        public void Apply()
+        {
+            var workbook = WorksheetDrawing?.Worksheet?.Workbook;
+            var defaults = workbook?.WorkbookSet?.shareData?._objectDefaults;
+            if (defaults == null)
+                return;
+            NotifyUI(false, true, true);
+            defaults.ApplyToShapeTree(this, workbook);
+            ResetDrawingCache();
+            NotifyUI(true, true, true);
+        }
+
+        /// <summary>
+        /// Makes the shape's formatting the default for new shapes (Set as Default Shape): the
+        /// workbook theme's object defaults, which a new shape takes; an immutable theme is cloned
+        /// first.
+        /// </summary>
+        public void SetShapesDefaultProperties()
+        {
+            var workbook = WorksheetDrawing?.Worksheet?.Workbook;
+            if (workbook == null)
+                return;
+            var theme = workbook.Theme;
+            if (!theme.Mutable)
+            {
+                theme = theme.Clone();
+                workbook.Theme = theme;
+            }
+            theme.extensionData = new ObjectDefaults(this);
+        }
+
         /// <summary>Whether the shape may be copied; off unless a kind turns it on (a note does). No file asks yet.</summary>
         private protected virtual bool IsCopyEnabled()
         {

@@ -550,7 +550,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			{
 				props._fill = props.GetFillBrush(theme, shape, true, false, false);
 				props._lineProperties = props.GetOutlinePen(shape, theme, true, false, 1d);
-				theme.extensionData?.ApplyShapeEffects(shape, null);
+				theme.extensionData?.ApplyToShapeTree(shape, null);
 			}
 		}
 

@@ -901,7 +901,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 			return fillPicWidth;
 		}
 
-		Size GetOriginalSize(Picture picture, ref WorkbookSet workbookSet)
+		internal static Size GetOriginalSize(Picture picture, ref WorkbookSet workbookSet)
 		{
 			// The image size is only known through an attached UI manager; otherwise Size.Empty is
 			// returned.
