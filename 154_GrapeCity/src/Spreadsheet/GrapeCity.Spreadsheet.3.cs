@@ -1152,6 +1152,8 @@ namespace GrapeCity.Spreadsheet
         Chart = 4,
         TempWorksheet = 5,
         DialogSheet = 6,
+        // Compared with (free-floating objects keep their offsets on the types before it); nothing shows a number: the next free one.
+        SlideShow = 7,
     }
 }
 namespace GrapeCity.Spreadsheet.API

@@ -324,6 +324,27 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>
+        /// CalculateRect at zoom 1 with each axis rounded to whole pixels unless retained (a drawing
+        /// context in retained graphics mode keeps fractions, as the chart shapes' Round is skipped
+        /// there): retainedX keeps left and right, retainedY top and bottom.
+        /// </summary>
+        internal GrapeCity.Drawing.Rectangle CalculateRect(GrapeCity.Drawing.IDrawingContext context, DrawingObject childDrawingObj, GrapeCity.Drawing.Rectangle rect, bool retainedX, bool retainedY)
+        {
+            var result = CalculateRect(context, childDrawingObj, rect, 1d);
+            if (!retainedX)
+            {
+                result.left = System.Math.Round(result.left, System.MidpointRounding.AwayFromZero);
+                result.right = System.Math.Round(result.right, System.MidpointRounding.AwayFromZero);
+            }
+            if (!retainedY)
+            {
+                result.top = System.Math.Round(result.top, System.MidpointRounding.AwayFromZero);
+                result.bottom = System.Math.Round(result.bottom, System.MidpointRounding.AwayFromZero);
+            }
+            return result;
+        }
+
+        /// <summary>
         /// Deletes the object: a child leaves its group (which, with ungroupAuto, dissolves when
         /// one child is left), a top-level object leaves its worksheet drawing. removeComplete
         /// false keeps the links that let the object be added again (as Replace does). No event
@@ -440,6 +461,12 @@ namespace GrapeCity.Spreadsheet.Drawing
 
         /// <summary>Writes the object's element with the given shape properties.</summary>
         internal abstract void ExportCore(System.Xml.XmlWriter writer, GrapeCity.IO.Packaging.PackagePart packagePart, GrapeCity.Spreadsheet.IO.OpenXml.ExportContext context, ref int rImageId, ShapeProperties shapeProperties, bool isRootShape, string drawingPrefix);
+
+        /// <summary>Whether the two objects' bounds intersect (touching edges don't, as Rectangle.IntersectsWith).</summary>
+        internal bool Overlaps(DrawingObject other)
+        {
+            return Bounds.IntersectsWith(other.Bounds);
+        }
 
         /// <summary>Writes the object's extension data (its extLst entries); the base writes none.</summary>
         internal virtual void ExportExtensionData(System.Xml.XmlWriter writer, GrapeCity.Spreadsheet.IO.OpenXml.ExportContext context)

@@ -1191,6 +1191,12 @@ namespace GrapeCity.Spreadsheet.Drawing
             shape.Selected = true;
         }
 
+        /// <summary>Deselects <paramref name="shape"/>, a shape inside this one, and its children (Select's reverse; the caller redraws).</summary>
+        internal void Deselect(Shape shape)
+        {
+            shape.Deselect(false, false);
+        }
+
         /// <summary>Gets or sets whether resizing keeps the width to height ratio (the noChangeAspect lock).</summary>
         public bool LockAspectRatio
         {
@@ -1266,6 +1272,23 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal void SetRotation(double angle)
         {
             ModifiableShapeProperties._transform2D.Rotation = angle;
+        }
+
+        /// <summary>
+        /// Sets the rotation in degrees as the rotate command does: with <paramref name="notify"/> the
+        /// UI is told before and after, with <paramref name="resetCache"/> the kept visual is dropped.
+        /// The view flags (show formulas, right to left) change nothing in the rotation itself; the
+        /// caller corrects the anchors with them.
+        /// </summary>
+        internal void SetRotation(double angle, bool notify, bool applyShowFormulas, bool isRightToLeft, bool resetCache)
+        {
+            if (notify)
+                NotifyUI(false, true, true);
+            SetRotation(angle);
+            if (resetCache)
+                ResetDrawingCache();
+            if (notify)
+                NotifyUI(true, true, true);
         }
 
         /// <summary>Gets or sets whether the user is editing the shape's formula (the text link) in the UI.</summary>

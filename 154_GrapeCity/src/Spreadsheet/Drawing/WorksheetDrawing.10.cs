@@ -13,12 +13,10 @@ using GrapeCity.Spreadsheet.Core;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.FormControls;
 using GrapeCity.Spreadsheet.Slicers;
-using ChartManipulation = GrapeCity.Spreadsheet.Charts.Models.ChartManipulation;
 using Point = GrapeCity.Drawing.Point;
 using Rectangle = GrapeCity.Drawing.Rectangle;
 using ScrollBar = GrapeCity.Spreadsheet.FormControls.ScrollBar;
 using Shape = GrapeCity.Spreadsheet.Drawing.Shape;
-using ToolStripMenuItem = GrapeCity.Spreadsheet.UI.ToolStripMenuItem;
 
 namespace GrapeCity.Spreadsheet.Drawing
 {

@@ -704,7 +704,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// </summary>
         public void GetAnchorPoint(DrawingObject drawingObject, out AnchorPoint startAnchorPoint, out AnchorPoint endAnchorPoint)
         {
-            drawingObject.GetRelativeAnchorPoints(out startAnchorPoint, out endAnchorPoint);
+            drawingObject.GetAnchorPoints(out startAnchorPoint, out endAnchorPoint);
         }
 
         /// <summary>

@@ -157,7 +157,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 		{
 			if (!range.IsValid(true)) return null;
 
-			CalcEngine.IReferenceSource thisSheetAsReference;
+			GrapeCity.CalcEngine.IReferenceSource thisSheetAsReference;
 			Worksheet worksheet = ownerWorksheet;
 			Workbook workbook = worksheet._workbook;
 			RangeReference sourceRange = (RangeReference)range._range;
@@ -172,7 +172,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 				thisSheetAsReference = worksheet._workbook.GetExternalWorksheet(range.WorksheetInternal);
 			}
 
-			string refersTo = CalcEngine.FormulaEngine.UnparseA1Reference(sourceRange, thisSheetAsReference, null);
+			string refersTo = GrapeCity.CalcEngine.FormulaEngine.UnparseA1Reference(sourceRange, thisSheetAsReference, null);
 			// Size is taken at scale 1; the picture is placed in these units whatever the screen
 			// dpi.
 			worksheet._layoutManager.GetDistance(range, out var width, out var height, 1, 1);

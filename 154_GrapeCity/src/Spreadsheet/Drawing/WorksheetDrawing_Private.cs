@@ -870,7 +870,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                     int eCol = endAnchorPoint.Column;
                     AnchorPoint checkSP;
                     AnchorPoint checkEP;
-                    drawingObject.GetRelativeAnchorPoints(out checkSP, out checkEP);
+                    drawingObject.GetAnchorPoints(out checkSP, out checkEP);
                     // If both corners are in the same cells as the object, the in-cell offsets
                     // decide the overlap; otherwise the cell ranges alone decide.
                     if (sRow == checkSP.Row && sCol == checkSP.Column && eRow == checkEP.Row &&
@@ -961,7 +961,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                     FormControls.ControlShape controlShape = (FormControls.ControlShape)group.Parent;
                     AnchorPoint sp;
                     AnchorPoint ep;
-                    controlShape.GetRelativeAnchorPoints(out sp, out ep);
+                    controlShape.GetAnchorPoints(out sp, out ep);
                     DrawingObject[] drawingObjects = QueryObjects(ref sp, ref ep, true, true, true, true);
                     if (drawingObjects != null)
                     {
