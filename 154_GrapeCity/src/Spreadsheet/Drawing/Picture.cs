@@ -26,6 +26,72 @@ namespace GrapeCity.Spreadsheet.Drawing
             _blipFill = new ImageBrush(stream, contentType);
         }
 
+        /// <summary>Shows the image of the file instead (embedded); see ChangeImage(ImageBrush, AspectRatio) for the size.</summary>
+        public void ChangeImage(string fileName, AspectRatio aspect = (AspectRatio)255)
+        {
+            ChangeImage(System.IO.File.ReadAllBytes(fileName), aspect);
+        }
+
+        /// <summary>Shows the image the stream holds instead.</summary>
+        public void ChangeImage(Stream stream, AspectRatio aspect = (AspectRatio)255)
+        {
+            ChangeImage(new ImageBrush(stream, null, true), aspect);
+        }
+
+        /// <summary>Shows the image the data hold instead.</summary>
+        public void ChangeImage(byte[] data, AspectRatio aspect = (AspectRatio)255)
+        {
+            ChangeImage(new ImageBrush(data, null), aspect);
+        }
+
+        /// <summary>Shows the image on the clipboard instead (as pasting gives it); nothing when it holds none.</summary>
+        public void Paste(AspectRatio aspect = AspectRatio.ActualSize)
+        {
+            var worksheet = WorksheetDrawing?.Worksheet;
+            var stream = Clipboard.GetImageStream(worksheet, out var contentType);
+            if (stream != null)
+                ChangeImage(new ImageBrush(stream, contentType), aspect);
+        }
+
+        /// <summary>
+        /// Takes the new image. The picture keeps its size with Stretch or no aspect given (255);
+        /// otherwise, when the image size is known (through the UI manager, as the picture format
+        /// reads it), ActualSize takes the image's size, AtLeast grows one side and AtMost shrinks one
+        /// so the image's ratio holds (the rules the PDF drawing applies to an image in a shape).
+        /// </summary>
+        private void ChangeImage(ImageBrush brush, AspectRatio aspect)
+        {
+            NotifyUI(false, true, true);
+            _blipFill = brush;
+            if (aspect != AspectRatio.Stretch && aspect != (AspectRatio)255)
+            {
+                var workbookSet = WorksheetDrawing?.Worksheet?.Workbook?.WorkbookSet;
+                var size = Internals.PictureFormatImpl.GetOriginalSize(this, ref workbookSet);
+                if (!size.IsEmpty && size.Width > 0 && size.Height > 0)
+                {
+                    double width = Width, height = Height;
+                    double dw = width / size.Width, dh = height / size.Height;
+                    switch (aspect)
+                    {
+                        case AspectRatio.AtLeast:
+                            if (dw > dh) height = dw * size.Height; else width = dh * size.Width;
+                            break;
+                        case AspectRatio.AtMost:
+                            if (dw > dh) width = dh * size.Width; else height = dw * size.Height;
+                            break;
+                        case AspectRatio.ActualSize:
+                            width = size.Width;
+                            height = size.Height;
+                            break;
+                    }
+                    Width = width;
+                    Height = height;
+                }
+            }
+            ResetDrawingCache();
+            NotifyUI(true, true, true);
+        }
+
         /// <summary>Gets the kind: a picture with a camera is a linked picture.</summary>
         public override ShapeType Type
         {

@@ -209,6 +209,34 @@ namespace GrapeCity.Spreadsheet.Drawing
             theme.extensionData = new ObjectDefaults(this);
         }
 
+        /// <summary>Copies the shape to the clipboard as the copy command does (the internal shape package).</summary>
+        public void Copy()
+        {
+            GrapeCity.Spreadsheet.Commands.ClipboardCopyShapeCommand.CopyDrawingObjects2Clipboard(WorksheetDrawing.Worksheet, new DrawingObject[] { this });
+        }
+
+        /// <summary>Copies the shape to the clipboard, then deletes it.</summary>
+        public void Cut()
+        {
+            Copy();
+            Delete(true, true);
+        }
+
+        /// <summary>
+        /// Puts a picture of the shape on the clipboard as PNG (the image format pasting reads
+        /// first), drawn in the given format at the shape's size.
+        /// </summary>
+        public void CopyPicture(CopyPictureFormat format)
+        {
+            var data = CopyPicture(format, WorksheetDrawing)?.ToBrush()?.Data;
+            if (data == null)
+                return;
+            var buffer = new System.IO.MemoryStream();
+            data.Position = 0;
+            data.CopyTo(buffer);
+            Clipboard.SetData("PNG", buffer.GetBuffer(), (int)buffer.Length);
+        }
+
         /// <summary>Whether the shape may be copied; off unless a kind turns it on (a note does). No file asks yet.</summary>
         private protected virtual bool IsCopyEnabled()
         {
