@@ -56,6 +56,16 @@ namespace GrapeCity.Drawing
         private bool _visible = true;
         private bool _mutable;
 
+        /// <summary>One a:ds of a custom dash: the dash and the space after it, in line widths (d and sp / 100000).</summary>
+        internal struct DashStop
+        {
+            internal float DashLength;
+            internal float SpaceLength;
+        }
+
+        /// <summary>The stops of the custom dash (a:custDash) a Custom dash style draws; null without one.</summary>
+        internal DashStop[] DashPattern;
+
         public Pen()
         {
         }
@@ -158,6 +168,7 @@ namespace GrapeCity.Drawing
             _lineEndHead = pen._lineEndHead;
             _lineEndTail = pen._lineEndTail;
             _visible = pen._visible;
+            DashPattern = pen.DashPattern;
         }
 
         public Pen Clone() => new Pen(this);
@@ -206,7 +217,7 @@ namespace GrapeCity.Drawing
                 {
                     case Attributes.Brush: result.Brush = pen._brush; break;
                     case Attributes.Width: result.Width = pen._width; break;
-                    case Attributes.DashStyle: result.DashStyle = pen._dashStyle; break;
+                    case Attributes.DashStyle: result.DashStyle = pen._dashStyle; result.DashPattern = pen.DashPattern; break;
                     case Attributes.Style: result.Style = pen._style; break;
                     case Attributes.Alignment: result.Alignment = pen._alignment; break;
                     case Attributes.LineCap: result.LineCap = pen._lineCap; break;
@@ -288,6 +299,10 @@ namespace GrapeCity.Drawing
                         if (dash >= 0)
                             DashStyle = (DashStyle)dash;
                         break;
+                    case "custDash":
+                        DashPattern = ReadCustomDash(reader);
+                        DashStyle = DashStyle.Custom;
+                        continue;
                     case "round":
                         LineJoin = LineJoin.Round;
                         break;
@@ -314,6 +329,27 @@ namespace GrapeCity.Drawing
             }
         }
 
+        /// <summary>Reads the a:ds stops of the a:custDash the reader is on; leaves the reader on its end.</summary>
+        private static DashStop[] ReadCustomDash(XmlReader reader)
+        {
+            var stops = new System.Collections.Generic.List<DashStop>();
+            if (reader.IsEmptyElement)
+                return stops.ToArray();
+            int depth = reader.Depth;
+            while (reader.Read() && reader.Depth > depth)
+            {
+                if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "ds")
+                {
+                    stops.Add(new DashStop
+                    {
+                        DashLength = int.Parse(reader.GetAttribute("d") ?? "0", SpreadsheetHelper.InvariantCultureInfo) / 100000f,
+                        SpaceLength = int.Parse(reader.GetAttribute("sp") ?? "0", SpreadsheetHelper.InvariantCultureInfo) / 100000f,
+                    });
+                }
+            }
+            return stops.ToArray();
+        }
+
         /// <summary>
         /// Writes the pen as &lt;prefix:localName&gt; (in namespace ns when given) with the values it
         /// gives; forced writes the fill even of a line that is not visible (the hidden line).
@@ -336,6 +372,18 @@ namespace GrapeCity.Drawing
             {
                 writer.WriteStartElement(tag, "prstDash", null);
                 writer.WriteAttributeString("val", DashNames[(int)_dashStyle]);
+                writer.WriteEndElement();
+            }
+            else if (IsSet(Attributes.DashStyle) && _dashStyle == DashStyle.Custom && DashPattern != null)
+            {
+                writer.WriteStartElement(tag, "custDash", null);
+                foreach (var stop in DashPattern)
+                {
+                    writer.WriteStartElement(tag, "ds", null);
+                    writer.WriteAttributeString("d", ((int)Math.Round(stop.DashLength * 100000.0)).ToString(SpreadsheetHelper.InvariantCultureInfo));
+                    writer.WriteAttributeString("sp", ((int)Math.Round(stop.SpaceLength * 100000.0)).ToString(SpreadsheetHelper.InvariantCultureInfo));
+                    writer.WriteEndElement();
+                }
                 writer.WriteEndElement();
             }
             if (IsSet(Attributes.LineJoin))

@@ -196,8 +196,8 @@ namespace GrapeCity.Spreadsheet.Charts
             ColorTransform[] luminance = new ColorTransform[3]
             {
                 new ColorTransform(ColorTransformType.Luminance, 0.05),
-                new ColorTransform(ColorTransformType.BlendTransform, 0.95),
-                new ColorTransform(ColorTransformType.BlendTransform, 0.1)
+                new ColorTransform(ColorTransformType.LuminanceOffset, 0.95),
+                new ColorTransform(ColorTransformType.LuminanceOffset, 0.1)
             };
             s._spPr._lineProperties.Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1, luminance));
             styles[16] = s;

@@ -83,10 +83,10 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._spPr._lineProperties.MiterLimit = 83.98950131233596;
             // The same transform argument, .69804, is used here for the fill and above for the
             // line, so the two stay matched.
-            styleEntry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.TransparentBkg, null, null, .69804, null, null, null));
+            styleEntry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, .69804, null, null, null));
             dynamicArray = new DynamicArray<Effect>(0);
             glowEffect = new GlowEffect { Radius = 8.0 };
-            glowEffect.Color = CreateThemeColorWithTransforms(SchemeThemeColors.TransparentBkg, null, null, .34, null, 1.75, null);
+            glowEffect.Color = CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, .34, null, 1.75, null);
             dynamicArray.Add(glowEffect);
             styleEntry._spPr._effects = dynamicArray;
             // Both slots get the same object, so any later change made through list[5] also shows
@@ -103,7 +103,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575f, LineCap.Flat, null, null, null, null, null, null, null, null);
             dynamicArray = new DynamicArray<Effect>(0);
             glowEffect = new GlowEffect { Radius = 8.0 };
-            glowEffect.Color = CreateThemeColorWithTransforms(SchemeThemeColors.TransparentBkg, null, null, .34, null, 1.75, null);
+            glowEffect.Color = CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, .34, null, 1.75, null);
             dynamicArray.Add(glowEffect);
             styleEntry._spPr._effects = dynamicArray;
             list[7] = styleEntry;
@@ -115,10 +115,10 @@ namespace GrapeCity.Spreadsheet.Charts
             // CreateSpPr stands in for ApplyLineProperties in this slot, because the entry sets a
             // fill and a glow but no line values of its own.
             styleEntry._spPr = CreateSpPr();
-            styleEntry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.TransparentBkg, .6, .4, null, null, null, null));
+            styleEntry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, .6, .4, null, null, null, null));
             dynamicArray = new DynamicArray<Effect>(0);
             glowEffect = new GlowEffect { Radius = 400.0 / 60.0 };
-            glowEffect.Color = CreateThemeColorWithTransforms(SchemeThemeColors.TransparentBkg, null, null, .25, null, 1.75, null);
+            glowEffect.Color = CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, .25, null, 1.75, null);
             dynamicArray.Add(glowEffect);
             styleEntry._spPr._effects = dynamicArray;
             list[8] = styleEntry;

@@ -844,10 +844,10 @@ namespace GrapeCity.Spreadsheet.Charts
                 if (_series is BarSeries)
                 {
                     // The public colour index is offset by 8 before the indexed colour is created,
-                    // so 3 becomes 11. The merge then resolves the colour against the workbook
+                    // so 3 becomes 11. ToRgb then resolves the colour against the workbook
                     // theme.
                     var color = SchemeColor.CreateIndexedColor(value + 8);
-                    color.MergeTheme(_chartObject.Worksheet.Workbook);
+                    color.ToRgb(_chartObject.Worksheet.Workbook);
                     InvertColor = color;
                 }
             }
@@ -916,7 +916,7 @@ namespace GrapeCity.Spreadsheet.Charts
             set
             {
                 var color = SchemeColor.CreateIndexedColor(value + 8);
-                color.MergeTheme(_chartObject.Worksheet.Workbook);
+                color.ToRgb(_chartObject.Worksheet.Workbook);
                 MarkerBackgroundColor = color;
             }
         }
@@ -980,7 +980,7 @@ namespace GrapeCity.Spreadsheet.Charts
             set
             {
                 var color = SchemeColor.CreateIndexedColor(value + 8);
-                color.MergeTheme(_chartObject.Worksheet.Workbook);
+                color.ToRgb(_chartObject.Worksheet.Workbook);
                 MarkerForegroundColor = color;
             }
         }
