@@ -238,7 +238,7 @@ namespace GrapeCity.Spreadsheet
 
             if (BackgroundImage != null)
             {
-                worksheet.SetBackgroundPicture(BackgroundImage.Data, BackgroundImage._a._b);
+                worksheet.SetBackgroundPicture(BackgroundImage.Data, BackgroundImage._a.ContentType);
             }
 
             // Custom properties are cloned only when the copy belongs to a different workbook.

@@ -7,7 +7,7 @@ using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Text;
 using System.Drawing;
 using SD = System.Drawing;
-using Color = GrapeCity.Drawing.Color;
+using Color = System.Drawing.Color;
 using GrapeCity.Drawing.Effects;
 using Point = GrapeCity.Drawing.Point;
 using Rectangle = GrapeCity.Drawing.Rectangle;
