@@ -173,6 +173,9 @@ namespace GrapeCity.Drawing
         /// </summary>
         public bool TitlePictureAsTexture { get; set; }
 
+        /// <summary>How the picture keeps its ratio in the area it fills (a VML fill's aspect): Stretch (the default) fills it.</summary>
+        public AspectRatio Aspect { get; set; }
+
         /// <summary>
         /// Reads a linked picture (file path or URL) into the brush. Pictures already held are
         /// kept.

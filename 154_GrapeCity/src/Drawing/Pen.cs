@@ -75,6 +75,9 @@ namespace GrapeCity.Drawing
         /// </summary>
         internal static Pen CreateDefault() => new Pen();
 
+        /// <summary>A new pen of the width (pixels, as Width) and nothing else set; a chart style then gives its brush.</summary>
+        internal static Pen m_d(double width) => new Pen { Width = width };
+
         public Pen(Brush brush, double width)
         {
             Brush = brush;

@@ -208,6 +208,23 @@ namespace GrapeCity.Spreadsheet.Drawing
             return true;
         }
 
+        /// <summary>
+        /// Works out whether the picture auto-sizes (a pasted one keeps no flag): a linked picture
+        /// whose size is the size the drawing gives its camera's range does.
+        /// </summary>
+        internal void DetectAutoSize()
+        {
+            _autoSize = false;
+            var drawing = WorksheetDrawing;
+            if (_cameraTool == null || drawing == null)
+                return;
+            var range = WorksheetReference.Empty;
+            if (!WorksheetReference.TryGetSourceReference(_cameraTool.Expression, ref range, drawing.Worksheet, false))
+                return;
+            GrapeCity.Drawing.Size size = drawing.GetCameraAutoSize(range);
+            _autoSize = size.Width == Width && size.Height == Height;
+        }
+
         /// <summary>Draws the picture again (NotifyUI with the layout and calc-engine flags given).</summary>
         internal void Refresh(bool layout, bool notifyCalcEngine)
         {

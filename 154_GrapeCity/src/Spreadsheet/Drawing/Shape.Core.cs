@@ -237,6 +237,37 @@ namespace GrapeCity.Spreadsheet.Drawing
             Clipboard.SetData("PNG", buffer.GetBuffer(), (int)buffer.Length);
         }
 
+        /// <summary>
+        /// The font the shape's text shows: a note's, the font its runs share (RichText.GetCommonFont);
+        /// another shape's, the format its runs share (GetPlainTextFormat) as a font. Font.Empty
+        /// without text.
+        /// </summary>
+        internal static void GetFont(Shape shape, out Font font)
+        {
+            font = Font.Empty;
+            var workbook = shape.WorksheetDrawing?.Worksheet?.Workbook;
+            if (shape is CellNote note)
+            {
+                var richText = note.Comment?.RichText;
+                if (richText != null && richText.RunCount > 0)
+                    font = richText.GetCommonFont(workbook);
+                return;
+            }
+            var format = shape.GetPlainTextFormat(shape._txBody, null, true);
+            if (format != null)
+                font = format.ToFont(workbook);
+        }
+
+        /// <summary>
+        /// A new format: <paramref name="format"/>'s values over the shape's default text format
+        /// (ShapeProperties.GetDefaultFont: the style's font reference, else the workbook's).
+        /// <paramref name="textDocument"/> is not read: the one caller shows no use of it.
+        /// </summary>
+        internal GrapeCity.Drawing.TextFormat GetCompositeTextFormat(GrapeCity.Drawing.TextFormat format, GrapeCity.Drawing.TextDocument textDocument, Workbook workbook)
+        {
+            return GrapeCity.Drawing.TextFormat.Merge(format, ShapeProperties.GetDefaultFont(workbook, _shapeProperties));
+        }
+
         /// <summary>Whether the shape may be copied; off unless a kind turns it on (a note does). No file asks yet.</summary>
         private protected virtual bool IsCopyEnabled()
         {

@@ -320,10 +320,10 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 								else if (shape._txBody != null)
 								{
 									// Restore the original text alignment after replacing.
-									VerticalAlignment originalAlign = shape._txBody.BodyProperties._v;
-									global::GrapeCity.Drawing.TextAlign originalHAlign = shape._txBody.Alignment;
+									VerticalAlignment originalAlign = shape._txBody.BodyProperties.AnchorAlignment;
+									global::GrapeCity.Drawing.TextAlign originalHAlign = shape._txBody.GetTextAlign();
 									wd.Replace(first, shape);
-									shape._txBody?.ApplyTextAlignment(originalHAlign, originalAlign);
+									shape._txBody?.SetAlignment(originalHAlign, originalAlign);
 								}
 								else
 								{
