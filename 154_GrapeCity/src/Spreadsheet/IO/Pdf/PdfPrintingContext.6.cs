@@ -14,7 +14,7 @@ using GrapeCity.Spreadsheet.UI;
 using Color = System.Drawing.Color;
 using DashStyle = GrapeCity.Drawing.DashStyle;
 using FontStyle = GrapeCity.Documents.Text.FontStyle;
-using FontWeight = GrapeCity.Spreadsheet.Drawing.FontWeight;
+using FontWeight = GrapeCity.Documents.Pdf.Text.FontWeight;
 using System.Numerics;
 using TextAlignment = GrapeCity.Documents.Text.TextAlignment;
 using Point = GrapeCity.Drawing.Point;
