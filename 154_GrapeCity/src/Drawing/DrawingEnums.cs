@@ -318,7 +318,9 @@ namespace GrapeCity.Drawing
         {
             Overflow,
             Ellipsis,
-            Clip
+            Clip,
+            // Compared with by the PDF text layout; not a DrawingML value and set by no file: the next free number.
+            Visible
         }
 
 		/// <summary>

@@ -101,6 +101,8 @@ namespace GrapeCity.Spreadsheet.Drawing
         DarkenLess = 3,
         Lighten = 4,
         LightenLess = 5,
+        // The PDF ellipse fill passes it; no geometry holds it, and GetFillModeColor leaves its colour as Normal does. Next free number.
+        Path = 6,
     }
 
     /// <summary>
