@@ -149,6 +149,15 @@ namespace GrapeCity.Spreadsheet.Drawing
 
 		internal virtual ShapeType ShapeType => ShapeType.Graphic;
 
+		/// <summary>Gets whether the rotation handle is shown; on unless a kind turns it off (a form control does).</summary>
+		public virtual bool ShowRotation
+		{
+			get { return true; }
+		}
+
+		/// <summary>Gets or sets whether the object takes the user's input; a form control keeps its own flag.</summary>
+		public virtual bool Enabled { get; set; } = true;
+
 		/// <summary>
 		/// These members cast the parent to GraphicFrame and throw InvalidCastException if the
 		/// graphic is held by anything else.

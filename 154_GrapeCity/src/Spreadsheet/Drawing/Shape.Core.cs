@@ -1067,6 +1067,12 @@ namespace GrapeCity.Spreadsheet.Drawing
             set { _insetAuto = value; }
         }
 
+        /// <summary>The alignment of the automatic (style) line: centred, the DrawingML default; a form control's lies outside.</summary>
+        internal virtual GrapeCity.Drawing.PenAlignment AutoPenAlignment
+        {
+            get { return GrapeCity.Drawing.PenAlignment.Center; }
+        }
+
         /// <summary>Gets whether the rotation handle is shown: when the shape can rotate.</summary>
         public virtual bool ShowRotation
         {

@@ -566,7 +566,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 return matrix;
             }
             #endregion
-            public void DrawIcon(GrapeCity.Spreadsheet.Drawing.BuiltInIcons builtInIcon, Drawing.Rectangle rect, RectAlignment alignment, Filter[] filters)
+            public void DrawIcon(GrapeCity.Spreadsheet.Drawing.BuiltInIcons builtInIcon, Drawing.Rectangle rect, RectAlignment alignment, GrapeCity.Spreadsheet.Imaging.Filters.Filter[] filters)
             {
             }
 
