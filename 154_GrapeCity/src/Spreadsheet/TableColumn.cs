@@ -1,7 +1,6 @@
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.Biff12;
 using GrapeCity.Spreadsheet.Drawing;
-using Graph = GrapeCity.Spreadsheet.Drawing.Graph;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows;
