@@ -173,7 +173,7 @@ namespace GrapeCity.Drawing
         /// </summary>
         public bool TitlePictureAsTexture { get; set; }
 
-        /// <summary>How a picture that is not tiled keeps its proportions (the VML fill's aspect); Stretch fills the shape.</summary>
+        /// <summary>How the picture keeps its ratio in the area it fills (a VML fill's aspect): Stretch (the default) fills it.</summary>
         public AspectRatio Aspect { get; set; }
 
         /// <summary>

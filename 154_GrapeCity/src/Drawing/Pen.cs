@@ -56,6 +56,16 @@ namespace GrapeCity.Drawing
         private bool _visible = true;
         private bool _mutable;
 
+        /// <summary>One a:ds of a custom dash: the dash and the space after it, in line widths (d and sp / 100000).</summary>
+        internal struct DashStop
+        {
+            internal float DashLength;
+            internal float SpaceLength;
+        }
+
+        /// <summary>The stops of the custom dash (a:custDash) a Custom dash style draws; null without one.</summary>
+        internal DashStop[] DashPattern;
+
         public Pen()
         {
         }
@@ -64,6 +74,9 @@ namespace GrapeCity.Drawing
         /// A new pen that sets nothing: every value comes from the style or theme under it.
         /// </summary>
         internal static Pen CreateDefault() => new Pen();
+
+        /// <summary>A new pen of the width (pixels, as Width) and nothing else set; a chart style then gives its brush.</summary>
+        internal static Pen m_d(double width) => new Pen { Width = width };
 
         public Pen(Brush brush, double width)
         {
@@ -160,6 +173,7 @@ namespace GrapeCity.Drawing
             _lineEndHead = pen._lineEndHead;
             _lineEndTail = pen._lineEndTail;
             _visible = pen._visible;
+            DashPattern = pen.DashPattern;
         }
 
         public Pen Clone() => new Pen(this);
@@ -208,7 +222,7 @@ namespace GrapeCity.Drawing
                 {
                     case Attributes.Brush: result.Brush = pen._brush; break;
                     case Attributes.Width: result.Width = pen._width; break;
-                    case Attributes.DashStyle: result.DashStyle = pen._dashStyle; break;
+                    case Attributes.DashStyle: result.DashStyle = pen._dashStyle; result.DashPattern = pen.DashPattern; break;
                     case Attributes.Style: result.Style = pen._style; break;
                     case Attributes.Alignment: result.Alignment = pen._alignment; break;
                     case Attributes.LineCap: result.LineCap = pen._lineCap; break;
@@ -219,6 +233,40 @@ namespace GrapeCity.Drawing
                 }
             }
             return result;
+        }
+
+        /// <summary>
+        /// The pen with the values <paramref name="autoPen"/> gives alike taken out (a chart part's
+        /// line against its style's automatic line; style colours compared resolved by
+        /// <paramref name="colorStyle"/> and <paramref name="varyColor"/>): this pen when none is, null
+        /// when every one is.
+        /// </summary>
+        internal Pen m_q(Pen autoPen, GrapeCity.Spreadsheet.Charts.ColorStyle colorStyle, SchemeColor varyColor)
+        {
+            var result = new Pen(this);
+            if (IsSet(Attributes.Brush) && autoPen.IsSet(Attributes.Brush) && _brush != null && _brush.Equals(autoPen._brush, colorStyle, varyColor)) result.Unset(Attributes.Brush);
+            if (IsSet(Attributes.Width) && autoPen.IsSet(Attributes.Width) && _width == autoPen._width) result.Unset(Attributes.Width);
+            if (IsSet(Attributes.DashStyle) && autoPen.IsSet(Attributes.DashStyle) && _dashStyle == autoPen._dashStyle) result.Unset(Attributes.DashStyle);
+            if (IsSet(Attributes.Style) && autoPen.IsSet(Attributes.Style) && _style == autoPen._style) result.Unset(Attributes.Style);
+            if (IsSet(Attributes.Alignment) && autoPen.IsSet(Attributes.Alignment) && _alignment == autoPen._alignment) result.Unset(Attributes.Alignment);
+            if (IsSet(Attributes.LineCap) && autoPen.IsSet(Attributes.LineCap) && _lineCap == autoPen._lineCap) result.Unset(Attributes.LineCap);
+            if (IsSet(Attributes.LineJoin) && autoPen.IsSet(Attributes.LineJoin) && _lineJoin == autoPen._lineJoin) result.Unset(Attributes.LineJoin);
+            if (IsSet(Attributes.MiterLimit) && autoPen.IsSet(Attributes.MiterLimit) && _miterLimit == autoPen._miterLimit) result.Unset(Attributes.MiterLimit);
+            if (IsSet(Attributes.LineEndHead) && autoPen.IsSet(Attributes.LineEndHead) && Equals(_lineEndHead, autoPen._lineEndHead)) result.Unset(Attributes.LineEndHead);
+            if (IsSet(Attributes.LineEndTail) && autoPen.IsSet(Attributes.LineEndTail) && Equals(_lineEndTail, autoPen._lineEndTail)) result.Unset(Attributes.LineEndTail);
+            if (result._set == _set)
+                return this;
+            return result.IsEmpty() ? null : result;
+        }
+
+        /// <summary>
+        /// A new pen: this pen's values over the binding <paramref name="pen"/>'s (Merge).
+        /// <paramref name="autoColor"/> is not read: the one caller passes the default colour and
+        /// shows no use of it.
+        /// </summary>
+        internal Pen m_h(Pen pen, ref SchemeColor autoColor)
+        {
+            return Merge(pen);
         }
 
         /// <summary>Reads the ln element the reader is on; leaves the reader on its end.</summary>
@@ -256,6 +304,10 @@ namespace GrapeCity.Drawing
                         if (dash >= 0)
                             DashStyle = (DashStyle)dash;
                         break;
+                    case "custDash":
+                        DashPattern = ReadCustomDash(reader);
+                        DashStyle = DashStyle.Custom;
+                        continue;
                     case "round":
                         LineJoin = LineJoin.Round;
                         break;
@@ -282,6 +334,27 @@ namespace GrapeCity.Drawing
             }
         }
 
+        /// <summary>Reads the a:ds stops of the a:custDash the reader is on; leaves the reader on its end.</summary>
+        private static DashStop[] ReadCustomDash(XmlReader reader)
+        {
+            var stops = new System.Collections.Generic.List<DashStop>();
+            if (reader.IsEmptyElement)
+                return stops.ToArray();
+            int depth = reader.Depth;
+            while (reader.Read() && reader.Depth > depth)
+            {
+                if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "ds")
+                {
+                    stops.Add(new DashStop
+                    {
+                        DashLength = int.Parse(reader.GetAttribute("d") ?? "0", SpreadsheetHelper.InvariantCultureInfo) / 100000f,
+                        SpaceLength = int.Parse(reader.GetAttribute("sp") ?? "0", SpreadsheetHelper.InvariantCultureInfo) / 100000f,
+                    });
+                }
+            }
+            return stops.ToArray();
+        }
+
         /// <summary>
         /// Writes the pen as &lt;prefix:localName&gt; (in namespace ns when given) with the values it
         /// gives; forced writes the fill even of a line that is not visible (the hidden line).
@@ -304,6 +377,18 @@ namespace GrapeCity.Drawing
             {
                 writer.WriteStartElement(tag, "prstDash", null);
                 writer.WriteAttributeString("val", DashNames[(int)_dashStyle]);
+                writer.WriteEndElement();
+            }
+            else if (IsSet(Attributes.DashStyle) && _dashStyle == DashStyle.Custom && DashPattern != null)
+            {
+                writer.WriteStartElement(tag, "custDash", null);
+                foreach (var stop in DashPattern)
+                {
+                    writer.WriteStartElement(tag, "ds", null);
+                    writer.WriteAttributeString("d", ((int)Math.Round(stop.DashLength * 100000.0)).ToString(SpreadsheetHelper.InvariantCultureInfo));
+                    writer.WriteAttributeString("sp", ((int)Math.Round(stop.SpaceLength * 100000.0)).ToString(SpreadsheetHelper.InvariantCultureInfo));
+                    writer.WriteEndElement();
+                }
                 writer.WriteEndElement();
             }
             if (IsSet(Attributes.LineJoin))

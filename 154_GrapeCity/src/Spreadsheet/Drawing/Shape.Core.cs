@@ -90,6 +90,191 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>
+        /// The format the text's runs share (TextDocument.GetRangeFormat's rule; with
+        /// <paramref name="wholeText"/> false only the first run's), over <paramref name="baseFormat"/>
+        /// when given; null when the text has no run.
+        /// </summary>
+        internal GrapeCity.Drawing.TextFormat GetPlainTextFormat(GrapeCity.Drawing.TextDocument text, GrapeCity.Drawing.TextFormat baseFormat, bool wholeText)
+        {
+            GrapeCity.Drawing.TextFormat result = null;
+            for (int i = 0, n = text?.ParagraphCount ?? 0; i < n; i++)
+            {
+                var para = text[i];
+                for (int j = 0, runs = para.TextRunCount; j < runs; j++)
+                {
+                    para.GetTextRun(j, out var run);
+                    if (result == null)
+                        result = run?.Clone(true);
+                    else
+                        result.Intersect(run);
+                    if (!wholeText)
+                        break;
+                }
+                if (result != null && !wholeText)
+                    break;
+            }
+            if (result != null && baseFormat != null)
+                result.Merge(baseFormat);
+            return result;
+        }
+
+        /// <summary>
+        /// Whether the shape is one of a chart's user shapes (drawn in the chart: ChartObject.InsertShape
+        /// makes the chart its parent), directly or inside a group.
+        /// </summary>
+        internal bool IsUserShape
+        {
+            get
+            {
+                for (var parent = _parent; parent != null; parent = parent._parent)
+                {
+                    if (parent is GrapeCity.Spreadsheet.Charts.ChartObject)
+                        return true;
+                }
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The shape's preset style. ShapeStyle names no preset but Unspecified, so nothing is applied:
+        /// the value set is kept and read back.
+        /// </summary>
+        public ShapeStyle ShapeStyle { get; set; }
+
+        /// <summary>
+        /// Scales the height by <paramref name="factor"/>: of a picture's image size when
+        /// <paramref name="relativeToOriginalSize"/> is set and the image size is known (through the
+        /// UI manager, as the picture format reads it), else of the present height. ScaleFrom names
+        /// only TopLeft, which the Height setter keeps.
+        /// </summary>
+        public void ScaleHeight(double factor, bool relativeToOriginalSize, ScaleFrom scale = ScaleFrom.TopLeft)
+        {
+            var size = relativeToOriginalSize ? GetOriginalSize() : GrapeCity.Drawing.Size.Empty;
+            Height = factor * (size.IsEmpty ? Height : size.Height);
+        }
+
+        /// <summary>As ScaleHeight, for the width; the left edge stays.</summary>
+        public void ScaleWidth(double factor, bool relativeToOriginalSize, ScaleFrom scale = ScaleFrom.TopLeft)
+        {
+            var size = relativeToOriginalSize ? GetOriginalSize() : GrapeCity.Drawing.Size.Empty;
+            Width = factor * (size.IsEmpty ? Width : size.Width);
+        }
+
+        private GrapeCity.Drawing.Size GetOriginalSize()
+        {
+            var workbookSet = WorksheetDrawing?.Worksheet?.Workbook?.WorkbookSet;
+            return this is Picture picture ? Internals.PictureFormatImpl.GetOriginalSize(picture, ref workbookSet) : GrapeCity.Drawing.Size.Empty;
+        }
+
+        /// <summary>
+        /// Picks up the shape's formatting (format painter) for Apply, in the workbook set's shared
+        /// data: a group gives its first item's, with the group's own fill.
+        /// </summary>
+        public void PickUp()
+        {
+            var workbookSet = WorksheetDrawing?.Worksheet?.Workbook?.WorkbookSet;
+            if (workbookSet != null)
+                workbookSet.shareData = new WorkbookSetShareData(this);
+        }
+
+        /// <summary>Applies the formatting PickUp took to the shape (each item of a group); nothing when none was picked up.</summary>
+        public void Apply()
+        {
+            var workbook = WorksheetDrawing?.Worksheet?.Workbook;
+            var defaults = workbook?.WorkbookSet?.shareData?._objectDefaults;
+            if (defaults == null)
+                return;
+            NotifyUI(false, true, true);
+            defaults.ApplyToShapeTree(this, workbook);
+            ResetDrawingCache();
+            NotifyUI(true, true, true);
+        }
+
+        /// <summary>
+        /// Makes the shape's formatting the default for new shapes (Set as Default Shape): the
+        /// workbook theme's object defaults, which a new shape takes; an immutable theme is cloned
+        /// first.
+        /// </summary>
+        public void SetShapesDefaultProperties()
+        {
+            var workbook = WorksheetDrawing?.Worksheet?.Workbook;
+            if (workbook == null)
+                return;
+            var theme = workbook.Theme;
+            if (!theme.Mutable)
+            {
+                theme = theme.Clone();
+                workbook.Theme = theme;
+            }
+            theme.extensionData = new ObjectDefaults(this);
+        }
+
+        /// <summary>Copies the shape to the clipboard as the copy command does (the internal shape package).</summary>
+        public void Copy()
+        {
+            GrapeCity.Spreadsheet.Commands.ClipboardCopyShapeCommand.CopyDrawingObjects2Clipboard(WorksheetDrawing.Worksheet, new DrawingObject[] { this });
+        }
+
+        /// <summary>Copies the shape to the clipboard, then deletes it.</summary>
+        public void Cut()
+        {
+            Copy();
+            Delete(true, true);
+        }
+
+        /// <summary>
+        /// Puts a picture of the shape on the clipboard as PNG (the image format pasting reads
+        /// first), drawn in the given format at the shape's size.
+        /// </summary>
+        public void CopyPicture(CopyPictureFormat format)
+        {
+            var data = CopyPicture(format, WorksheetDrawing)?.ToBrush()?.Data;
+            if (data == null)
+                return;
+            var buffer = new System.IO.MemoryStream();
+            data.Position = 0;
+            data.CopyTo(buffer);
+            Clipboard.SetData("PNG", buffer.GetBuffer(), (int)buffer.Length);
+        }
+
+        /// <summary>
+        /// The font the shape's text shows: a note's, the font its runs share (RichText.GetCommonFont);
+        /// another shape's, the format its runs share (GetPlainTextFormat) as a font. Font.Empty
+        /// without text.
+        /// </summary>
+        internal static void GetFont(Shape shape, out Font font)
+        {
+            font = Font.Empty;
+            var workbook = shape.WorksheetDrawing?.Worksheet?.Workbook;
+            if (shape is CellNote note)
+            {
+                var richText = note.Comment?.RichText;
+                if (richText != null && richText.RunCount > 0)
+                    font = richText.GetCommonFont(workbook);
+                return;
+            }
+            var format = shape.GetPlainTextFormat(shape._txBody, null, true);
+            if (format != null)
+                font = format.ToFont(workbook);
+        }
+
+        /// <summary>
+        /// A new format: <paramref name="format"/>'s values over the shape's default text format
+        /// (ShapeProperties.GetDefaultFont: the style's font reference, else the workbook's).
+        /// <paramref name="textDocument"/> is not read: the one caller shows no use of it.
+        /// </summary>
+        internal GrapeCity.Drawing.TextFormat GetCompositeTextFormat(GrapeCity.Drawing.TextFormat format, GrapeCity.Drawing.TextDocument textDocument, Workbook workbook)
+        {
+            return GrapeCity.Drawing.TextFormat.Merge(format, ShapeProperties.GetDefaultFont(workbook, _shapeProperties));
+        }
+
+        /// <summary>Whether the shape may be copied; off unless a kind turns it on (a note does). No file asks yet.</summary>
+        private protected virtual bool IsCopyEnabled()
+        {
+            return false;
+        }
+
+        /// <summary>
         /// A copy of the shape for the target drawing, not yet added to it: a new shape of the
         /// kind with everything CopyTo copies (a note adds its margin mode). The two flags name
         /// what kinds with drawing references or right-to-left defaults do; a plain shape holds
@@ -882,6 +1067,12 @@ namespace GrapeCity.Spreadsheet.Drawing
             set { _insetAuto = value; }
         }
 
+        /// <summary>The alignment of the automatic (style) line: centred, the DrawingML default; a form control's lies outside.</summary>
+        internal virtual GrapeCity.Drawing.PenAlignment AutoPenAlignment
+        {
+            get { return GrapeCity.Drawing.PenAlignment.Center; }
+        }
+
         /// <summary>Gets whether the rotation handle is shown: when the shape can rotate.</summary>
         public virtual bool ShowRotation
         {
@@ -1065,6 +1256,12 @@ namespace GrapeCity.Spreadsheet.Drawing
             shape.Selected = true;
         }
 
+        /// <summary>Deselects <paramref name="shape"/>, a shape inside this one, and its children (Select's reverse; the caller redraws).</summary>
+        internal void Deselect(Shape shape)
+        {
+            shape.Deselect(false, false);
+        }
+
         /// <summary>Gets or sets whether resizing keeps the width to height ratio (the noChangeAspect lock).</summary>
         public bool LockAspectRatio
         {
@@ -1140,6 +1337,23 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal void SetRotation(double angle)
         {
             ModifiableShapeProperties._transform2D.Rotation = angle;
+        }
+
+        /// <summary>
+        /// Sets the rotation in degrees as the rotate command does: with <paramref name="notify"/> the
+        /// UI is told before and after, with <paramref name="resetCache"/> the kept visual is dropped.
+        /// The view flags (show formulas, right to left) change nothing in the rotation itself; the
+        /// caller corrects the anchors with them.
+        /// </summary>
+        internal void SetRotation(double angle, bool notify, bool applyShowFormulas, bool isRightToLeft, bool resetCache)
+        {
+            if (notify)
+                NotifyUI(false, true, true);
+            SetRotation(angle);
+            if (resetCache)
+                ResetDrawingCache();
+            if (notify)
+                NotifyUI(true, true, true);
         }
 
         /// <summary>Gets or sets whether the user is editing the shape's formula (the text link) in the UI.</summary>

@@ -320,8 +320,8 @@ namespace GrapeCity.Spreadsheet.Drawing
 		public Brush GetDefaultTextFill()
         {
 			var fillColor = _shapeStyle._fontRef._color;
-			// A colour with p_b set falls back to the theme's Text1 colour.
-			if (fillColor.p_b)
+			// A font reference without a colour falls back to the theme's Text1 colour.
+			if (fillColor.IsEmpty)
 				fillColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Text1);
 			return new SolidColorBrush(fillColor);
 		}
@@ -395,7 +395,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
 			var refIndex = _shapeStyle._effectRef.Index;
 			// A negative index means no theme effect reference, and an empty array is returned.
-			return refIndex >= 0 ? theme.EffectScheme._b[refIndex]._a : Shape.EmptyEffects.ToArray();
+			return refIndex >= 0 ? theme.EffectScheme._b[refIndex].EffectList : Shape.EmptyEffects.ToArray();
 		}
 
 		internal Transform2D GetComposeTransform2D(Shape shape, ref Rectangle parentBounds)
