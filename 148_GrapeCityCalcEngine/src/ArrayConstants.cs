@@ -27,6 +27,8 @@ namespace GrapeCity.CalcEngine
             internal const int Array = 5;
             internal const int ElementWiseFunction = 6;
             internal const int WrappedBySingleFunction = 7;
+            // read by ColumnData (spilled arrays whose items are built lazily) and set by no file
+            internal const int LazyInit = 8;
         }
 
         internal int _rowCount;

@@ -210,6 +210,9 @@ namespace GrapeCity.CalcEngine
 
         internal bool IsRequiredFullSyntax { get; set; }
 
+        // Set around Unparse by DefinedName.GetRefersTo (true for CellRangeDataSource names); no unparse path reads it
+        internal bool AllowReferenceReorder { get; set; }
+
         internal bool IsRowHeaderExported { get; set; }
 
         internal bool IsColumnHeaderExported { get; set; }

@@ -10,5 +10,10 @@ namespace GrapeCity.CalcEngine
         Version2 = 2,
         Latest = Version2,
         Default = Version1,
+        // The start value of a new workbook (Excel2007), of a sheet with no workbook (Spreadsheet) and of an
+        // external workbook not loaded (Excel): the default, setVersion 1 in the file.
+        Excel2007 = Default,
+        Excel = Default,
+        Spreadsheet = Default,
     }
 }

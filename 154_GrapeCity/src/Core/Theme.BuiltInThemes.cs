@@ -458,5 +458,33 @@ namespace GrapeCity.Core
                 DashStyle = DashStyle.Solid
             };
         }
+
+        private static Theme[] _builtInThemes;
+
+        /// <summary>
+        /// The built-in themes, the default Office theme first and the others by name. Built once
+        /// and shared: the workbook set clones them only to give them another language's names.
+        /// </summary>
+        internal static Theme[] BuiltInThemes => _builtInThemes ?? (_builtInThemes = new[]
+        {
+            Default, BandedTheme, BasisTheme, BerlinTheme, CircuitTheme, DamaskTheme, DividendTheme, DropletTheme, FrameTheme,
+            GalleryTheme, Integral, Ion, IonBoardroom, MainEventTheme, MeshTheme, OrganicTheme, ParcelTheme, QuotableTheme,
+            RetrospectTheme, SavonTheme, SlateTheme, SliceTheme, VaporTrailTheme, ViewTheme, WispTheme, WoodTypeTheme,
+        });
+
+        /// <summary>
+        /// The fonts styles start from before any workbook exists: the default theme's body (minor)
+        /// font for the current culture, 11 pt, in the Text1 colour, its face resolved and the theme
+        /// reference kept (as Styles.UpdateStyleInfomation stores the normal font). The column base
+        /// font is the same font.
+        /// </summary>
+        internal static void GetPresetFonts(out GrapeCity.Spreadsheet.Font fontWindow, out GrapeCity.Spreadsheet.Font baseColumnFont)
+        {
+            fontWindow = new GrapeCity.Spreadsheet.Font(GrapeCity.Spreadsheet.FontFamily.Swiss, null, 11, GrapeCity.Spreadsheet.FontStyle.Regular,
+                GrapeCity.Spreadsheet.Color.FromThemeColor(ThemeColors.Text1, 0), themeFont: GrapeCity.Spreadsheet.ThemeFont.Minor);
+            Default.GetRenderFont(null, ref fontWindow);
+            fontWindow._themeFont = GrapeCity.Spreadsheet.ThemeFont.Minor;
+            baseColumnFont = fontWindow;
+        }
     }
 }

@@ -28,7 +28,7 @@ namespace GrapeCity.Spreadsheet
         /// <summary>
         /// Each access builds a new wrapper over this style rather than returning a cached object.
         /// </summary>
-        public IBorders Borders => new BordersImpl(_workbookStyleStorage, BordersIndex.Border, this, throwIfReadOnly: false, independent: true);
+        public IBorders Borders => new BordersImpl(_workbookStyleStorage, BordersIndex.All, this, false, true);
 
         public bool BuiltIn => false;
 

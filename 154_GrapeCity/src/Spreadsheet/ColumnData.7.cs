@@ -595,7 +595,7 @@ namespace GrapeCity.Spreadsheet
             var prevCells = arrayOfPrev.GetArrayItems ();
             // Lazily initialised items may be rebuilt by the recalculation. They are copied first,
             // so the comparison below sees the values from before the calculation.
-            if (arrayOfPrev._mode == ArrayConstants.Mode.LazyInit)
+            if (arrayOfPrev._mode == ArrayConstants.ArrayMode.LazyInit)
             {
               prevCells = new CellValue [prevCount];
               Array.Copy (arrayOfPrev.GetArrayItems (), prevCells, prevCount);

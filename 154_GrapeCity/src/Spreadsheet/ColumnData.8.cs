@@ -9,7 +9,6 @@ using GrapeCity.Spreadsheet.Data;
 using CalcError = GrapeCity.CalcEngine.CalcError;
 using ExpressionFlags = GrapeCity.CalcEngine.ExpressionFlags;
 using CellValue = GrapeCity.CalcEngine.CellValue;
-using FormulaExpression = GrapeCity.CalcEngine.FormulaExpression;
 using PrimitiveValue = GrapeCity.CalcEngine.PrimitiveValue;
 using VisualizationData = GrapeCity.CalcEngine.VisualizationData;
 
@@ -432,7 +431,7 @@ namespace GrapeCity.Spreadsheet
 												if (listenCalculatedCells)
 													workbookSet.TrackCalculatedCell((Worksheet)worksheet, row, columnData.ColumnIndex);
 												break;
-											case FormulaExpression.EvaluateResult.InvalidReference:
+											case FormulaData.CalculationResult.InvalidReference:
 												// An invalid reference is reported through the
 												// circular flag, then handled like any other result.
 												if (context._detectingCircularReferences)

@@ -623,7 +623,7 @@ namespace GrapeCity.Spreadsheet
         internal virtual Expression AutoCorrectExpression(IReferenceSource activeSheet, WorksheetBase ownerWorksheet, FormulaEngine formulaEngine, Expression expr)
         {
             if ((expr._exprFlags & (ExpressionFlags.CellInformationDependent | ExpressionFlags.Range3Dim)) != 0
-                || expr.ReturnedType() == ValueTypes.ContentRange)
+                || expr.ReturnedType() == ExpressionFlags.Reference)
             {
                 return CalculationEngine.SetExplicitReferenceSource(expr, activeSheet, ownerWorksheet, formulaEngine);
             }

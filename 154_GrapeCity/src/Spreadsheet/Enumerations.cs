@@ -321,6 +321,8 @@ namespace GrapeCity.Spreadsheet
     /// </summary>
     public enum BuiltInTableStyles
     {
+        // Not built in, the (BuiltInTableStyles)(-1) of TableStyle: NonePivotTableStyle gives no style storage to fill from.
+        None = -1,
         TableStyleLight1 = 0,
         TableStyleLight2,
         TableStyleLight3,

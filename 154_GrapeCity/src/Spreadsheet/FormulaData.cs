@@ -82,6 +82,8 @@ namespace GrapeCity.Spreadsheet
             internal const byte CircularReference = 1;
             internal const byte Error = 2;
             internal const byte SpilledDynamicArray = 3;
+            // read by ColumnData's GetValue switch; Calculate returns it on no path
+            internal const byte InvalidReference = 4;
         }
 
         /// <summary>

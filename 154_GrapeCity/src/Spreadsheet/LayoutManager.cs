@@ -396,14 +396,14 @@ namespace GrapeCity.Spreadsheet
 
             var worksheet = _worksheet;
 
-            // The action is checked under the UnMergeCells action id, and a stop request ends the
+            // The action is checked under the merge-cell action id, and a stop request ends the
             // merge with its details. checkStopProcessingOnly only runs the check and then returns
             // success.
             if (checkStopProcessing)
             {
                 var actionData = worksheet._workbookSet._commandManager.CreateActionData(
                     worksheet, row, column, row2, column2, Actions.Worksheet,
-                    (int)WorksheetActions.UnMergeCells, null);
+                    ActionData.WORKSHEET_ACTION_MERGE_CELL, null);
                 if (worksheet._actionManager.ShouldStopProcessing(ref actionData))
                 {
                     return new ActionResult<Worksheet>(actionData.Result.Details, actionData.Result.ExceptionType);

@@ -62,10 +62,10 @@ namespace GrapeCity.Spreadsheet
 				expressionRanges[tailExpressionRangeIndex = TailExpressionRangeIndex]._nextIndex = exprRangeIndex;
 				expressionRanges[exprRangeIndex]._prevIndex = tailExpressionRangeIndex;
 				TailExpressionRangeIndex = exprRangeIndex;
-				// This merges into the previous tail only when both ranges have a state below
-				// External and CanMergeBelow allows it, for example vertically adjacent ranges
+				// This merges into the previous tail only when neither range has PreventMerging or
+				// a higher state bit (View) set and CanMergeBelow allows it, for example vertically adjacent ranges
 				// that can be joined into one.
-				if ((byte)expressionRanges[exprRangeIndex].State < (byte)CalculationState.External && tailExpressionRangeIndex != 0 && (byte)expressionRanges[tailExpressionRangeIndex].State < (byte)CalculationState.External && expressionRanges[tailExpressionRangeIndex].CanMergeBelow(expressionRanges, exprRangeIndex)) {
+				if (expressionRanges[exprRangeIndex].State < ExpressionRangeState.PreventMerging && tailExpressionRangeIndex != 0 && expressionRanges[tailExpressionRangeIndex].State < ExpressionRangeState.PreventMerging && expressionRanges[tailExpressionRangeIndex].CanMergeBelow(expressionRanges, exprRangeIndex)) {
 					expressionRanges[tailExpressionRangeIndex].MergeBelow(calcEngine, expressionRanges, tailExpressionRangeIndex, exprRangeIndex);
 				}
 			}
