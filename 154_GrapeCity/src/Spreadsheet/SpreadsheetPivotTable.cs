@@ -139,6 +139,141 @@ namespace GrapeCity.Spreadsheet
             set => _colHeaderCaption = value;
         }
 
+        // The captions the generator writes: the file's own (rowHeaderCaption, colHeaderCaption,
+        // grandTotalCaption), else the localized default, looked up as GetSummationCaption does.
+        internal string DisplayCompactRowHeaderCaption
+            => _rowHeaderCaption ?? Localization.Localizer.ResourceStrings.GetLocalizedText("PivotTable.RowHeaderCaption");
+
+        internal string DisplayCompactColumnHeaderCaption
+            => _colHeaderCaption ?? Localization.Localizer.ResourceStrings.GetLocalizedText("PivotTable.ColumnHeaderCaption");
+
+        internal string DisplayGrandTotalCaption
+            => _grandTotalCaption ?? Localization.Localizer.ResourceStrings.GetLocalizedText("PivotTable.GrandTotalCaption");
+
+        /// <summary>
+        /// Whether the cell is the compact layout's row labels (column labels) cell and shows
+        /// nothing there: field captions are off or the caption is empty.
+        /// </summary>
+        internal void DeterminePivotTableLabelCells(int row, int column, PivotLayout pivotLayout, out bool rowLabelEmpty, out bool columnLabelEmpty)
+        {
+            var rowLabelsCell = pivotLayout.RowLabelsCell;
+            var columnLabelsCell = pivotLayout.ColumnLabelsCell;
+            rowLabelEmpty = !rowLabelsCell.IsEmpty() && rowLabelsCell.Row == row && rowLabelsCell.Column == column
+                && (!DisplayFieldCaptions || string.IsNullOrEmpty(DisplayCompactRowHeaderCaption));
+            columnLabelEmpty = !columnLabelsCell.IsEmpty() && columnLabelsCell.Row == row && columnLabelsCell.Column == column
+                && (!DisplayFieldCaptions || string.IsNullOrEmpty(DisplayCompactColumnHeaderCaption));
+        }
+
+        /// <summary>
+        /// GETPIVOTDATA: the data field's value where the row items and the column items given
+        /// (each list in field position order) meet; a list not given stands for its whole axis
+        /// (the grand total). An item is found level by level down its axis, by value or caption;
+        /// an item not shown, or a field given below a level left out, gives #REF!.
+        /// </summary>
+        internal void ExtractValue(PivotDataField dataField, System.Collections.Generic.List<(PivotField Field, Value Value)> rowKeys,
+            System.Collections.Generic.List<(PivotField Field, Value Value)> columnKeys, CalcEngine.SpreadEvaluationContext context, Value result)
+        {
+            var layout = Layout;
+            if (layout == null || !FindLayoutNode(layout.RowLayoutNodes, rowKeys, dataField, context, out var rowNode)
+                || !FindLayoutNode(layout.ColumnLayoutNodes, columnKeys, dataField, context, out var columnNode))
+            {
+                context.Error = CalcError.Ref;
+                return;
+            }
+            var value = PivotTableGenerator.CalculateValue(PivotCache, layout, rowNode, columnNode, dataField, dataField.Function, default, true);
+            switch (value.Type)
+            {
+                case PivotValueType.Number:
+                    result.SetValue(value.Number);
+                    break;
+                case PivotValueType.DateTime:
+                    result.SetValue(value.DateTime);
+                    break;
+                case PivotValueType.Logical:
+                    result.SetValue(value.Logical);
+                    break;
+                case PivotValueType.Error:
+                    result.SetValue(value.Error);
+                    break;
+                default:
+                    result.SetValue(value.Text);
+                    break;
+            }
+        }
+
+        private static bool FindLayoutNode(GrapeCity.CalcEngine.DynamicArray<PivotLayoutNode> roots, System.Collections.Generic.List<(PivotField Field, Value Value)> keys,
+            PivotDataField dataField, CalcEngine.SpreadEvaluationContext context, out PivotLayoutNode found)
+        {
+            found = null;
+            if (keys == null || keys.Count == 0)
+                return true;
+            PivotLayoutNode[] nodes = roots._innerArray;
+            int count = roots._size, k = 0;
+            var key = PivotValue.FromText(((PrimitiveValue)keys[0].Value).GetText(context, true));
+            while (nodes != null)
+            {
+                PivotLayoutNode next = null;
+                for (int i = 0; i < count; i++)
+                {
+                    var node = nodes[i];
+                    var field = node.Field;
+                    if (field == null)
+                        continue;
+                    if (field.IsSummationValuesField)
+                    {
+                        // The values level: the data field's own branch.
+                        if (node.DataField == dataField)
+                        {
+                            next = node;
+                            break;
+                        }
+                        continue;
+                    }
+                    if (field != keys[k].Field)
+                        return false;
+                    if (key.CompareAsPivotValue(node.Value) == 0 || key.CompareAsPivotValue(field.GetCaption(node.ItemIndex)) == 0)
+                    {
+                        found = next = node;
+                        if (++k == keys.Count)
+                            return true;
+                        key = PivotValue.FromText(((PrimitiveValue)keys[k].Value).GetText(context, true));
+                        break;
+                    }
+                }
+                if (next == null)
+                    return false;
+                (nodes, count) = next.GetChildNodes();
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Writes the new layout into the sheet from the table's location (its top-left cell; the
+        /// page fields stand above it) after the old layout's values are cleared, and keeps it as
+        /// the table's layout. A layout that did not fit on the sheet (CannotSpill) is not kept:
+        /// RefreshUI puts the old one back and the callers give their own message. update (the
+        /// cache was refreshed) changes nothing here.
+        /// </summary>
+        protected override bool Generate(PivotLayout pivotLayout, PivotLayout oldLayout, bool update, out string errorMessage)
+        {
+            errorMessage = null;
+            if (oldLayout != null)
+            {
+                var oldRange = oldLayout.Range;
+                if (!oldRange.IsEmpty())
+                    _worksheet._dataStorage.Clear(ref oldRange, true, true, false);
+                var oldFilterRange = oldLayout.FilterRange;
+                if (!oldFilterRange.IsEmpty())
+                    _worksheet._dataStorage.Clear(ref oldFilterRange, true, true, false);
+            }
+            new WorksheetPivotTableGenerator(_worksheet, this).Generate(_location.Row, _location.Column, pivotLayout);
+            if (pivotLayout.CannotSpill)
+                return false;
+            Layout = pivotLayout;
+            InvalidateUI();
+            return true;
+        }
+
         /// <summary>
         /// The style the table is drawn with (its name is the pivotTableStyleInfo name written to
         /// the file); null draws it without a style.
