@@ -17,7 +17,7 @@ internal class ThemeEffectSchemeList
 		{
 			if (defaultScheme == null)
 			{
-				defaultScheme = ThemeEffectScheme.p_a;
+				defaultScheme = ThemeEffectScheme.Default;
 			}
 			return defaultScheme;
 		}
@@ -53,7 +53,7 @@ internal class ThemeEffectSchemeList
 	private bool IsDefaultScheme(ThemeEffectScheme scheme)
 	{
 		bool result = false;
-		if (scheme.Name == "Office" && scheme.Equals(ThemeEffectScheme.p_a))
+		if (scheme.Name == "Office" && scheme.Equals(ThemeEffectScheme.Default))
 		{
 			result = true;
 		}
