@@ -448,6 +448,17 @@ namespace GrapeCity.Spreadsheet
             }
         }
 
+        /// <summary>
+        /// A copy to draw or measure with: a theme font (major or minor) resolved to the theme's
+        /// typeface for the current culture by Theme.GetRenderFont; other fonts come back as they are.
+        /// </summary>
+        internal Font ConvertToWindowsFont(Theme theme)
+        {
+            Font font = this;
+            theme.GetRenderFont(null, ref font);
+            return font;
+        }
+
         public string Name
         {
             get
