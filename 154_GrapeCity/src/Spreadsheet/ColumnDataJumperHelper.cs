@@ -434,7 +434,7 @@ namespace GrapeCity.Spreadsheet
         /// Returns the smallest number in the current block, the mirror of Max. Unknown types
         /// return positive infinity, and an object block with no number returns double.MaxValue.
         /// </summary>
-        internal static double Min(ref this ColumnDataJumper jumper, bool isDate1904, bool excelDateTimeCompatible)
+        internal static double Min(ref ColumnDataJumper jumper, bool isDate1904, bool excelDateTimeCompatible)
         {
             var columnData = jumper.ColumnData;
             var header = columnData._dataBlock.Values[jumper.EntryIndex];
