@@ -1088,18 +1088,8 @@ namespace GrapeCity.Spreadsheet
 		}
 
 		/// <summary>
-		/// The cells a data table reads (DependencyTree): the formulas among them are made dirty as
-		/// SetDirty does (rows without a formula need nothing; the entry of
-		/// dependentCellsData.ExcludeExprRangeIndex is skipped there).
-		/// </summary>
-		internal void SetDirtyIfNeeded(int row, ref DependentCellsData dependentCellsData)
-			=> SetDirty(row, row, ref dependentCellsData);
-
-		internal void SetDirtyIfNeeded(int row, int row2, ref DependentCellsData dependentCellsData)
-			=> SetDirty(row, row2, ref dependentCellsData);
-
-		/// <summary>
 		/// Marks the formulas from row to row2 dirty straight in the dependency tree.
+		/// </summary>
 		internal void SetDirty(int row, int row2, bool directProcess, bool movingUntouched)
 		{
 			for (int rawIndex = GetDataEntryRawIndex(row); rawIndex < _dataBlock.Values.Length; rawIndex = _dataBlock.GetNextRawIndex(rawIndex))
