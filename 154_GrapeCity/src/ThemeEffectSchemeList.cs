@@ -17,7 +17,7 @@ internal class ThemeEffectSchemeList
 		{
 			if (defaultScheme == null)
 			{
-				defaultScheme = ThemeEffectScheme.Default;
+				defaultScheme = ThemeEffectScheme.p_a;
 			}
 			return defaultScheme;
 		}
@@ -53,7 +53,7 @@ internal class ThemeEffectSchemeList
 	private bool IsDefaultScheme(ThemeEffectScheme scheme)
 	{
 		bool result = false;
-		if (scheme.Name == "Office" && scheme.Equals(ThemeEffectScheme.Default))
+		if (scheme.Name == "Office" && scheme.Equals(ThemeEffectScheme.p_a))
 		{
 			result = true;
 		}

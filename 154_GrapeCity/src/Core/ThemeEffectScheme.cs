@@ -19,9 +19,6 @@ namespace GrapeCity.Core
         /// <summary>a:fillStyleLst (ThemeReader/ThemeWriter; the fill references index it)</summary>
         internal Brush[] _d;
 
-        /// <summary>The default Office theme's effect scheme (a new one, from Theme.Default), as ThemeColorScheme.Default.</summary>
-        public static ThemeEffectScheme Default => Theme.Default.EffectScheme;
-
         /// <summary>A copy whose style lists can be replaced without touching this scheme.</summary>
         public ThemeEffectScheme Copy() => new ThemeEffectScheme
         {
