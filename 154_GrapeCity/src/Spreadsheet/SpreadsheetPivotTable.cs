@@ -140,15 +140,16 @@ namespace GrapeCity.Spreadsheet
         }
 
         // The captions the generator writes: the file's own (rowHeaderCaption, colHeaderCaption,
-        // grandTotalCaption), else the localized default, looked up as GetSummationCaption does.
+        // grandTotalCaption), else the localized default, looked up as GetSummationCaption does
+        // (the keys of 058's twin, Pivot_RowLabels/Pivot_ColumnLabels/Pivot_GrandTotal, in this Localizer's form).
         internal string DisplayCompactRowHeaderCaption
-            => _rowHeaderCaption ?? Localization.Localizer.ResourceStrings.GetLocalizedText("PivotTable.RowHeaderCaption");
+            => _rowHeaderCaption ?? Localization.Localizer.ResourceStrings.GetLocalizedText("PivotTable.RowLabels");
 
         internal string DisplayCompactColumnHeaderCaption
-            => _colHeaderCaption ?? Localization.Localizer.ResourceStrings.GetLocalizedText("PivotTable.ColumnHeaderCaption");
+            => _colHeaderCaption ?? Localization.Localizer.ResourceStrings.GetLocalizedText("PivotTable.ColumnLabels");
 
         internal string DisplayGrandTotalCaption
-            => _grandTotalCaption ?? Localization.Localizer.ResourceStrings.GetLocalizedText("PivotTable.GrandTotalCaption");
+            => _grandTotalCaption ?? Localization.Localizer.ResourceStrings.GetLocalizedText("PivotTable.GrandTotal");
 
         /// <summary>
         /// Whether the cell is the compact layout's row labels (column labels) cell and shows
