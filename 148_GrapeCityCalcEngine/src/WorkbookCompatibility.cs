@@ -10,11 +10,10 @@ namespace GrapeCity.CalcEngine
         Version2 = 2,
         Latest = Version2,
         Default = Version1,
-        // The spreadsheet engine's (154) names: a new workbook and an unattached external workbook take Excel's behaviour
-        // (text functions count UTF-16 units as Excel does: Version1); a sheet with no workbook takes Spreadsheet, which no
-        // caller shows a number for, so the next free one (read as a later version, as Version2 is).
-        Excel = Version1,
-        Excel2007 = Version1,
-        Spreadsheet = 3,
+        // The start value of a new workbook (Excel2007), of a sheet with no workbook (Spreadsheet) and of an
+        // external workbook not loaded (Excel): the default, setVersion 1 in the file.
+        Excel2007 = Default,
+        Excel = Default,
+        Spreadsheet = Default,
     }
 }
