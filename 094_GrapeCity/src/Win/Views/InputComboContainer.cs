@@ -403,6 +403,12 @@ namespace GrapeCity.Win.Views
             {
             }
 
+            /// <summary>The smallest drop-down frame: the size its size grip still drags it to (SizeGrip.GripSize square).</summary>
+            internal static Size GetMinSize()
+            {
+                return new Size(SizeGrip.GripSize, SizeGrip.GripSize);
+            }
+
             /// <summary>Whether the drop-down's frame holds the mouse.</summary>
             internal virtual bool Capture
             {

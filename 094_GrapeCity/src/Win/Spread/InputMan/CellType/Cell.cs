@@ -13,6 +13,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             return false;
         }
 
+        /// <summary>The index of the cell's element under the mouse: this cell holds no elements, so -1 (none hit).</summary>
+        internal int CellElementHitTest()
+        {
+            return -1;
+        }
+
         internal bool Enabled { get; set; }
 
         internal Font Font { get; set; }

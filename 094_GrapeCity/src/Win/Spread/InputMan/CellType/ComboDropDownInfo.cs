@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Runtime.Serialization;
+using DropDownDialog = GrapeCity.Win.Views.InputComboContainer.DropDownDialog;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {

@@ -614,6 +614,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         [NonSerialized]
         [ThreadStatic]
         private static GcComboBoxEditingControl _gcPaintHelper;
+        /// <summary>True while the editor's value change is being notified; set by no file (no such notification is raised), so reads false.</summary>
+        [NonSerialized]
+        private bool editorValueChangedNotifying;
         private Image[] loadImages;
         private SideButtonCollectionInfo _sideButtons;
         private CrLfMode _acceptsCrLf;

@@ -173,6 +173,31 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             return flags;
         }
 
+        /// <summary>The grid's alignment of the cell's text: Right and Center as they are, any other as Left (as CreateGdiTextFormatFlags).</summary>
+        internal virtual FarPoint.Win.HorizontalAlignment ToHorizontalAlignment(CellHorizontalAlignment alignment)
+        {
+            return alignment == CellHorizontalAlignment.Right ? FarPoint.Win.HorizontalAlignment.Right
+                : alignment == CellHorizontalAlignment.Center ? FarPoint.Win.HorizontalAlignment.Center : FarPoint.Win.HorizontalAlignment.Left;
+        }
+
+        /// <summary>Raised when the cell type has cancelled editing (FireEditingCanceled).</summary>
+        [field: NonSerialized]
+        public event EventHandler EditingCanceled;
+
+        /// <summary>Raised when the cell type has stopped editing (FireEditingStopped).</summary>
+        [field: NonSerialized]
+        public event EventHandler EditingStopped;
+
+        protected void FireEditingCanceled()
+        {
+            EditingCanceled?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected void FireEditingStopped()
+        {
+            EditingStopped?.Invoke(this, EventArgs.Empty);
+        }
+
         /// <summary>The error the grid reports for an input the editing control refused.</summary>
         internal static FarPoint.Win.SuperEdit.UserErrorCode GetErrorCode(EventArgs e)
         {
@@ -336,6 +361,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             InputManCellTypeBase clone = (InputManCellTypeBase)base.Clone();
             clone.editBox = null;
             clone._editorZoomPackage = null;
+            clone.EditingCanceled = null;
+            clone.EditingStopped = null;
             return clone;
         }
     }

@@ -263,7 +263,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
     /// </summary>
     internal sealed class SizeGrip : System.Windows.Forms.Control
     {
-        private const int GripSize = 12;
+        internal const int GripSize = 12;
         private readonly FrameElementContainer _frame;
         private Point _dragStart;
         private Rectangle _startBounds;
