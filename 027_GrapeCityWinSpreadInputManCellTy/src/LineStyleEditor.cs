@@ -68,10 +68,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
                     dash = LineDash.Solid;
                     break;
                 case LineStyle.Dot:
-                    dash = LineDash.Dot;
+                    dash = LineDash.Dotted;
                     break;
                 case LineStyle.Dash:
-                    dash = LineDash.Dash;
+                    dash = LineDash.Dashed;
                     break;
                 case LineStyle.DashDot:
                     dash = LineDash.DashDot;

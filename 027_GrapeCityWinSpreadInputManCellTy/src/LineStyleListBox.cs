@@ -89,10 +89,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
                     dash = LineDash.Solid;
                     break;
                 case LineStyle.Dot:
-                    dash = LineDash.Dot;
+                    dash = LineDash.Dotted;
                     break;
                 case LineStyle.Dash:
-                    dash = LineDash.Dash;
+                    dash = LineDash.Dashed;
                     break;
                 case LineStyle.DashDot:
                     dash = LineDash.DashDot;
@@ -157,7 +157,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
                     // The line begins 4 pixels from the left and ends 5 pixels before the label.
                     int x2 = bounds.Left - 5;
                     int y = e.Bounds.Top + e.Bounds.Height / 2;
-                    render.DrawHorizontalLine(y, x1, x2, ls, dash, this.LineColor);
+                    render.DrawHorizontalLine(new Point(x1, y), new Point(x2, y), ls, dash, this.LineColor);
                 }
                 render.EndDraw();
             }

@@ -126,7 +126,35 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
                     DrawStroke(pen, line, 0);
                     DrawStroke(pen, line, 2);
                     break;
+                case LineStyle.Hatch:
+                case LineStyle.Wave:
+                case LineStyle.ZigZag:
+                    DrawPattern(pen, line);
+                    break;
             }
+        }
+
+        /// <summary>
+        /// Hatch: slanted strokes 2 pixels across, one every 3 pixels; ZigZag: strokes going 2 pixels across and back
+        /// every 2 pixels; Wave: the same with rounded turns (period 6). All lie on the side Thick and Double widen to.
+        /// </summary>
+        private void DrawPattern(Gdi.Pen pen, Line line)
+        {
+            bool horizontal = line.StartPoint.Y == line.EndPoint.Y;
+            int from = horizontal ? Math.Min(line.StartPoint.X, line.EndPoint.X) : Math.Min(line.StartPoint.Y, line.EndPoint.Y);
+            int to = horizontal ? Math.Max(line.StartPoint.X, line.EndPoint.X) : Math.Max(line.StartPoint.Y, line.EndPoint.Y);
+            int across = horizontal ? line.StartPoint.Y : line.StartPoint.X;
+            Func<int, int, Point> at = (along, offset) => horizontal ? new Point(along, across + offset) : new Point(across + offset, along);
+            if (line.Style == LineStyle.Hatch)
+            {
+                for (int p = from; p + 2 <= to; p += 3)
+                    _graphics.DrawLine(pen, at(p, 2), at(p + 2, 0));
+                return;
+            }
+            int[] offsets = line.Style == LineStyle.ZigZag ? new int[] { 0, 2 } : new int[] { 0, 0, 1, 2, 2, 1 };
+            int step = line.Style == LineStyle.ZigZag ? 2 : 1;
+            for (int p = from, i = 0; p < to; p += step, i++)
+                _graphics.DrawLine(pen, at(p, offsets[i % offsets.Length]), at(Math.Min(p + step, to), offsets[(i + 1) % offsets.Length]));
         }
 
         /// <summary>Inset: the dark stroke first (top or left), then the light one; raised the other way.</summary>

@@ -63,6 +63,9 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
         Thick,
         Inset,
         Raised,
+        Hatch,
+        Wave,
+        ZigZag,
     }
 
     /// <summary>The dash pattern of a drawn line; Hair is a line of alternate pixels.</summary>
@@ -74,6 +77,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
         DashDot,
         DashDotDot,
         Hair,
+        /// <summary>No dash pattern of its own (the line style's samples for None, Double, Hatch, Wave, ZigZag): drawn solid.</summary>
+        Custom,
     }
 
     /// <summary>How the end of a line meets a crossing line.</summary>
