@@ -619,7 +619,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
      }
      if (value is DateTime)
      {
-      return CalendarHelper.GetDateTimeString((DateTime)value);
+      return GrapeCity.Win.Views.CalendarHelper.GetDateTimeString((DateTime)value);
      }
     }
     if ((destinationType == typeof(InstanceDescriptor)) && ((value != null) && (value is DateTime)))
