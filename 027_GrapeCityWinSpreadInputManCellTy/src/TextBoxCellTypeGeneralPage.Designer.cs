@@ -346,7 +346,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
             this.spinButton1});
             this.numberEditorMaxLength.Size = new System.Drawing.Size(252, 21);
             this.numberEditorMaxLength.TabIndex = 7;
-            this.numberEditorMaxLength.ValueSign = GrapeCity.Win.Spread.InputMan.CellType.ValueSignControl.NonNegative;
+            this.numberEditorMaxLength.ValueSign = GrapeCity.Win.Spread.InputMan.CellType.ValueSignControl.Positive;
             this.numberEditorMaxLength.ValueChanged += new System.EventHandler(this.numberEditorMaxLength_ValueChanged);
             // 
             // ckbAutoConvert
