@@ -113,6 +113,24 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void TimeSpanCellTypeSideButtonsCloneApartAndKeepThroughSerialization()
+        {
+            var cellType = new GcTimeSpanCellType();
+            Assert.Empty(cellType.SideButtons);
+            cellType.SideButtons.Add(new DropDownButtonInfo());
+            var clone = (GcTimeSpanCellType)cellType.Clone();
+            cellType.SideButtons.Clear();
+            Assert.IsType<DropDownButtonInfo>(Assert.Single(clone.SideButtons));
+            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            using (var stream = new System.IO.MemoryStream())
+            {
+                formatter.Serialize(stream, clone);
+                stream.Position = 0;
+                Assert.Single(((GcTimeSpanCellType)formatter.Deserialize(stream)).SideButtons);
+            }
+        }
+
+        [Fact]
         public void DateTimeCellTypeCalendarSettingsCloneApart()
         {
             var cellType = new GcDateTimeCellType();

@@ -20,6 +20,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         private TimeSpan _maxValue = GrapeCity.Win.Views.TimeSpanEditor.MAXIMUMVALUE;
         private TimeSpan _recommendedValue;
         private FieldsEditorFocusCursorPosition _focusPosition;
+        private SideButtonCollectionInfo _sideButtons = new SideButtonCollectionInfo();
 
         public GcTimeSpanCellType()
         {
@@ -36,6 +37,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             _maxValue = (TimeSpan)info.GetValue("_maxValue", typeof(TimeSpan));
             _recommendedValue = (TimeSpan)info.GetValue("_recommendedValue", typeof(TimeSpan));
             _focusPosition = (FieldsEditorFocusCursorPosition)info.GetValue("_focusPosition", typeof(FieldsEditorFocusCursorPosition));
+            _sideButtons = (SideButtonCollectionInfo)info.GetValue("_sideButtons", typeof(SideButtonCollectionInfo));
         }
 
         /// <summary>The fields that show and take the time span.</summary>
@@ -86,6 +88,17 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
             get { return _focusPosition; }
             set { _focusPosition = value; }
+        }
+
+        /// <summary>The buttons at the editor's edge; none at first, as GcTimeSpan has none.</summary>
+        public SideButtonCollectionInfo SideButtons
+        {
+            get { return _sideButtons; }
+        }
+
+        internal override SideButtonCollectionInfo GetSideButtons()
+        {
+            return _sideButtons;
         }
 
         [CellTypeSRDescription("InputManCellTypeBase.PaintByControl")]
@@ -207,6 +220,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             info.AddValue("_maxValue", _maxValue);
             info.AddValue("_recommendedValue", _recommendedValue);
             info.AddValue("_focusPosition", _focusPosition);
+            info.AddValue("_sideButtons", _sideButtons);
         }
 
         public override object Clone()
@@ -214,6 +228,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             GcTimeSpanCellType clone = (GcTimeSpanCellType)base.Clone();
             clone._fields = _fields.Clone();
             clone._displayFields = _displayFields.Clone();
+            clone._sideButtons = _sideButtons.Clone();
             return clone;
         }
     }
