@@ -22,6 +22,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         private DateTimeDisplayFieldCollectionInfo _displayFields = new DateTimeDisplayFieldCollectionInfo();
         private SideButtonCollectionInfo _sideButtons = new SideButtonCollectionInfo();
         private DropDownCalendarInfo _dropDownCalendar = new DropDownCalendarInfo();
+        private DateSpin _spin = new DateSpin();
+        private DateTimeDropDownInfo _dropDown = new DateTimeDropDownInfo();
         private DateFieldInfo _defaultActiveField;
         private DateTime _minDate = DateTime.MinValue;
         private DateTime _maxDate = GcDateTime.DEFAULT_MAXDATE;
@@ -43,6 +45,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             _displayFields = (DateTimeDisplayFieldCollectionInfo)info.GetValue("_displayFields", typeof(DateTimeDisplayFieldCollectionInfo));
             _sideButtons = (SideButtonCollectionInfo)info.GetValue("_sideButtons", typeof(SideButtonCollectionInfo));
             _dropDownCalendar = (DropDownCalendarInfo)info.GetValue("_dropDownCalendar", typeof(DropDownCalendarInfo));
+            _spin = (DateSpin)info.GetValue("_spin", typeof(DateSpin));
+            _dropDown = (DateTimeDropDownInfo)info.GetValue("_dropDown", typeof(DateTimeDropDownInfo));
             _minDate = info.GetDateTime("_minDate");
             _maxDate = info.GetDateTime("_maxDate");
             _recommendedValue = (DateTime?)info.GetValue("_recommendedValue", typeof(DateTime?));
@@ -85,6 +89,18 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         public DropDownCalendarInfo DropDownCalendar
         {
             get { return _dropDownCalendar; }
+        }
+
+        /// <summary>How the value spins, as GcDateTime's Spin.</summary>
+        public DateSpin Spin
+        {
+            get { return _spin; }
+        }
+
+        /// <summary>How the drop-down (calendar or picker) opens, as GcDateTime's DropDown.</summary>
+        public DateTimeDropDownInfo DropDown
+        {
+            get { return _dropDown; }
         }
 
         internal override SideButtonCollectionInfo GetSideButtons()
@@ -260,6 +276,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             info.AddValue("_displayFields", _displayFields);
             info.AddValue("_sideButtons", _sideButtons);
             info.AddValue("_dropDownCalendar", _dropDownCalendar);
+            info.AddValue("_spin", _spin);
+            info.AddValue("_dropDown", _dropDown);
             info.AddValue("_minDate", _minDate);
             info.AddValue("_maxDate", _maxDate);
             info.AddValue("_recommendedValue", _recommendedValue);
@@ -275,6 +293,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             clone._displayFields = _displayFields.Clone();
             clone._sideButtons = _sideButtons.Clone();
             clone._dropDownCalendar = (DropDownCalendarInfo)_dropDownCalendar.Clone();
+            clone._spin = (DateSpin)_spin.Clone();
+            clone._dropDown = (DateTimeDropDownInfo)_dropDown.Clone();
             return clone;
         }
     }

@@ -25,6 +25,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         private NumberFieldsInfo _fields = new NumberFieldsInfo();
         private NamedObjectCollection<NumberDisplayFieldInfo> _displayFields = new NamedObjectCollection<NumberDisplayFieldInfo>();
         private SideButtonCollectionInfo _sideButtons = new SideButtonCollectionInfo();
+        private NumberSpin _spin = new NumberSpin();
+        private DropDownInfo _dropDown = new DropDownInfo();
         private DropDownCalculatorInfo _dropDownCalculator = new DropDownCalculatorInfo();
         private decimal _minValue = NumberMinLimit;
         private decimal _maxValue = NumberMaxLimit;
@@ -42,6 +44,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             _fields = (NumberFieldsInfo)info.GetValue("_fields", typeof(NumberFieldsInfo));
             _displayFields = (NamedObjectCollection<NumberDisplayFieldInfo>)info.GetValue("_displayFields", typeof(NamedObjectCollection<NumberDisplayFieldInfo>));
             _sideButtons = (SideButtonCollectionInfo)info.GetValue("_sideButtons", typeof(SideButtonCollectionInfo));
+            _spin = (NumberSpin)info.GetValue("_spin", typeof(NumberSpin));
+            _dropDown = (DropDownInfo)info.GetValue("_dropDown", typeof(DropDownInfo));
             _dropDownCalculator = (DropDownCalculatorInfo)info.GetValue("_dropDownCalculator", typeof(DropDownCalculatorInfo));
             _minValue = info.GetDecimal("_minValue");
             _maxValue = info.GetDecimal("_maxValue");
@@ -71,6 +75,18 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         public DropDownCalculatorInfo DropDownCalculator
         {
             get { return _dropDownCalculator; }
+        }
+
+        /// <summary>How the value spins, as GcNumber's Spin.</summary>
+        public NumberSpin Spin
+        {
+            get { return _spin; }
+        }
+
+        /// <summary>How the drop-down (the calculator) opens, as GcNumber's DropDown.</summary>
+        public DropDownInfo DropDown
+        {
+            get { return _dropDown; }
         }
 
         internal override SideButtonCollectionInfo GetSideButtons()
@@ -230,6 +246,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             info.AddValue("_fields", _fields);
             info.AddValue("_displayFields", _displayFields);
             info.AddValue("_sideButtons", _sideButtons);
+            info.AddValue("_spin", _spin);
+            info.AddValue("_dropDown", _dropDown);
             info.AddValue("_dropDownCalculator", _dropDownCalculator);
             info.AddValue("_minValue", _minValue);
             info.AddValue("_maxValue", _maxValue);
@@ -245,6 +263,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             foreach (NumberDisplayFieldInfo info in _displayFields)
                 clone._displayFields.Add((NumberDisplayFieldInfo)info.Clone());
             clone._sideButtons = _sideButtons.Clone();
+            clone._spin = (NumberSpin)_spin.Clone();
+            clone._dropDown = (DropDownInfo)_dropDown.Clone();
             clone._dropDownCalculator = _dropDownCalculator.Clone();
             return clone;
         }

@@ -21,6 +21,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         private TimeSpan _recommendedValue;
         private FieldsEditorFocusCursorPosition _focusPosition;
         private SideButtonCollectionInfo _sideButtons = new SideButtonCollectionInfo();
+        private DateSpin _spin = new DateSpin();
 
         public GcTimeSpanCellType()
         {
@@ -38,6 +39,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             _recommendedValue = (TimeSpan)info.GetValue("_recommendedValue", typeof(TimeSpan));
             _focusPosition = (FieldsEditorFocusCursorPosition)info.GetValue("_focusPosition", typeof(FieldsEditorFocusCursorPosition));
             _sideButtons = (SideButtonCollectionInfo)info.GetValue("_sideButtons", typeof(SideButtonCollectionInfo));
+            _spin = (DateSpin)info.GetValue("_spin", typeof(DateSpin));
         }
 
         /// <summary>The fields that show and take the time span.</summary>
@@ -94,6 +96,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         public SideButtonCollectionInfo SideButtons
         {
             get { return _sideButtons; }
+        }
+
+        /// <summary>How the value spins, as GcTimeSpan's Spin.</summary>
+        public DateSpin Spin
+        {
+            get { return _spin; }
         }
 
         internal override SideButtonCollectionInfo GetSideButtons()
@@ -221,6 +229,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             info.AddValue("_recommendedValue", _recommendedValue);
             info.AddValue("_focusPosition", _focusPosition);
             info.AddValue("_sideButtons", _sideButtons);
+            info.AddValue("_spin", _spin);
         }
 
         public override object Clone()
@@ -229,6 +238,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             clone._fields = _fields.Clone();
             clone._displayFields = _displayFields.Clone();
             clone._sideButtons = _sideButtons.Clone();
+            clone._spin = (DateSpin)_spin.Clone();
             return clone;
         }
     }

@@ -62,6 +62,14 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             set { Set(ref _wrap, value, "Wrap"); }
         }
 
+        /// <summary>A copy with the same settings and no listeners.</summary>
+        internal Spin Clone()
+        {
+            Spin clone = (Spin)MemberwiseClone();
+            clone.PropertyChanged = null;
+            return clone;
+        }
+
         protected virtual void OnPropertyChanged(string propertyName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
@@ -79,6 +87,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
     /// <summary>The spin of a number: the field at the caret (Loop), a fixed value (Value), or the digit at the caret (Digits).</summary>
     [TypeConverter(typeof(ExpandableObjectConverter))]
+    [Serializable]
     public class NumberSpin : Spin
     {
         private NumberSpinMode _spinMode = NumberSpinMode.Loop;
@@ -111,6 +120,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
     /// <summary>The spin of a date, time or time span: the field at the caret (Field), or a fixed time (Value).</summary>
     [TypeConverter(typeof(ExpandableObjectConverter))]
+    [Serializable]
     public class DateSpin : Spin
     {
         private DateSpinMode _spinMode = DateSpinMode.Field;
