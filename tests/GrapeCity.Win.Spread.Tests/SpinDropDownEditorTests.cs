@@ -76,5 +76,16 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.True(cellType.DropDown.AutoDropDown);
             }
         }
+
+        [Fact]
+        public void TextBoxCellTypeAutoCompleteSettingsCloneApart()
+        {
+            // (the auto-complete panel's colour and font editors draw through gdi32, which Mono does not serve)
+            var cellType = new GcTextBoxCellType();
+            cellType.AutoComplete.HighlightStyle.ForeColor = System.Drawing.Color.Red;
+            var clone = (GcTextBoxCellType)cellType.Clone();
+            cellType.AutoComplete.HighlightStyle.ForeColor = System.Drawing.Color.Blue;
+            Assert.Equal(System.Drawing.Color.Red, clone.AutoComplete.HighlightStyle.ForeColor);
+        }
     }
 }

@@ -23,6 +23,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         private string _recommendedValue = string.Empty;
         private EditorBaseFocusCursorPosition _focusPosition = EditorBaseFocusCursorPosition.SelectAll;
         private SideButtonCollectionInfo _sideButtons = new SideButtonCollectionInfo();
+        private AutoCompleteInfo _autoComplete = new AutoCompleteInfo();
 
         public GcTextBoxCellType()
         {
@@ -38,6 +39,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             _recommendedValue = info.GetString("_recommendedValue");
             _focusPosition = (EditorBaseFocusCursorPosition)info.GetValue("_focusPosition", typeof(EditorBaseFocusCursorPosition));
             _sideButtons = (SideButtonCollectionInfo)info.GetValue("_sideButtons", typeof(SideButtonCollectionInfo));
+            _autoComplete = (AutoCompleteInfo)info.GetValue("_autoComplete", typeof(AutoCompleteInfo));
         }
 
         /// <summary>The format letters of the characters the text takes ('^' first refuses them); empty takes all.</summary>
@@ -93,6 +95,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         internal override SideButtonCollectionInfo GetSideButtons()
         {
             return _sideButtons;
+        }
+
+        /// <summary>How typed text is completed from the candidates, given to the editor's AutoComplete, as GcTextBox's.</summary>
+        public AutoCompleteInfo AutoComplete
+        {
+            get { return _autoComplete; }
         }
 
         internal override Type EditType
@@ -157,6 +165,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             editor.RecommendedValue = _recommendedValue;
             editor.AcceptsArrowKeys = AcceptsArrowKeys;
             _sideButtons.InitializeEditingControl(editor.SideButtons);
+            _autoComplete.InitializeEditingControl(editor.AutoComplete);
             base.InitializeEditorControl(control, appearance, zoomFactor);
         }
 
@@ -195,12 +204,14 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             info.AddValue("_recommendedValue", _recommendedValue);
             info.AddValue("_focusPosition", _focusPosition);
             info.AddValue("_sideButtons", _sideButtons);
+            info.AddValue("_autoComplete", _autoComplete);
         }
 
         public override object Clone()
         {
             GcTextBoxCellType clone = (GcTextBoxCellType)base.Clone();
             clone._sideButtons = _sideButtons.Clone();
+            clone._autoComplete = (AutoCompleteInfo)_autoComplete.Clone();
             return clone;
         }
 
