@@ -20,6 +20,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         private TimeSpan _maxValue = GrapeCity.Win.Views.TimeSpanEditor.MAXIMUMVALUE;
         private TimeSpan _recommendedValue;
         private FieldsEditorFocusCursorPosition _focusPosition;
+        private SideButtonCollectionInfo _sideButtons = new SideButtonCollectionInfo();
+        private DateSpin _spin = new DateSpin();
 
         public GcTimeSpanCellType()
         {
@@ -36,6 +38,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             _maxValue = (TimeSpan)info.GetValue("_maxValue", typeof(TimeSpan));
             _recommendedValue = (TimeSpan)info.GetValue("_recommendedValue", typeof(TimeSpan));
             _focusPosition = (FieldsEditorFocusCursorPosition)info.GetValue("_focusPosition", typeof(FieldsEditorFocusCursorPosition));
+            _sideButtons = (SideButtonCollectionInfo)info.GetValue("_sideButtons", typeof(SideButtonCollectionInfo));
+            _spin = (DateSpin)info.GetValue("_spin", typeof(DateSpin));
         }
 
         /// <summary>The fields that show and take the time span.</summary>
@@ -86,6 +90,23 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
             get { return _focusPosition; }
             set { _focusPosition = value; }
+        }
+
+        /// <summary>The buttons at the editor's edge; none at first, as GcTimeSpan has none.</summary>
+        public SideButtonCollectionInfo SideButtons
+        {
+            get { return _sideButtons; }
+        }
+
+        /// <summary>How the value spins, as GcTimeSpan's Spin.</summary>
+        public DateSpin Spin
+        {
+            get { return _spin; }
+        }
+
+        internal override SideButtonCollectionInfo GetSideButtons()
+        {
+            return _sideButtons;
         }
 
         [CellTypeSRDescription("InputManCellTypeBase.PaintByControl")]
@@ -207,6 +228,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             info.AddValue("_maxValue", _maxValue);
             info.AddValue("_recommendedValue", _recommendedValue);
             info.AddValue("_focusPosition", _focusPosition);
+            info.AddValue("_sideButtons", _sideButtons);
+            info.AddValue("_spin", _spin);
         }
 
         public override object Clone()
@@ -214,6 +237,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             GcTimeSpanCellType clone = (GcTimeSpanCellType)base.Clone();
             clone._fields = _fields.Clone();
             clone._displayFields = _displayFields.Clone();
+            clone._sideButtons = _sideButtons.Clone();
+            clone._spin = (DateSpin)_spin.Clone();
             return clone;
         }
     }
