@@ -240,9 +240,6 @@ namespace GrapeCity.CalcEngine
 
         internal bool IndexesWrappingEnabled { get; set; }
 
-        /// <summary>Set by DefinedName (154) around its unparse, from the name's AllowsReferenceReorder.</summary>
-        internal bool AllowReferenceReorder { get; set; }
-
         internal bool AutoDetectStructuredReferenceObject { get; set; }
 
         internal bool AllowUndefinedStructuredObject { get; set; }
