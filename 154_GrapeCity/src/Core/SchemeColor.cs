@@ -42,11 +42,7 @@ namespace GrapeCity.Core
         Previous = System,
         Extended = Indexed,
         ChartLine = Style,
-        // Converter resolves a Background and a Tint colour to RGB before writing it as hex, the step ScRgb and Hsl need
-        // (ResolveRgb); which is which no caller shows, both take the same path (Background = ScRgb, Tint = Hsl, in
-        // declaration order). ColorFormatImpl's Default is the kind IsDefault tests.
-        Background = ScRgb,
-        Tint = Hsl,
+        // ColorFormatImpl's Default is the kind IsDefault tests.
         Default = Undefined,
     }
 

@@ -32,15 +32,6 @@ namespace GrapeCity.Core
             }
         }
 
-        /// <summary>
-        /// The fonts of the preset cell styles (Styles): the default theme's body (minor) font and its heading (major) font,
-        /// at the size those styles scale from (Heading 1 is 15/11, Title 18/11 of it: 11 points).
-        /// </summary>
-        internal static void GetPresetFonts(out GrapeCity.Spreadsheet.Font fontWindow, out GrapeCity.Spreadsheet.Font baseColumnFont)
-        {
-            GetMajorAndMinorFonts(out baseColumnFont, out fontWindow);
-        }
-
         /// <summary>The default theme's heading (major) and body (minor) latin fonts, as theme fonts, at 11 points in Text1.</summary>
         internal static void GetMajorAndMinorFonts(out GrapeCity.Spreadsheet.Font major, out GrapeCity.Spreadsheet.Font minor)
         {

@@ -109,8 +109,6 @@ namespace GrapeCity.Drawing
         public CustomLineEnd LineEndHead { get => _lineEndHead; set { _lineEndHead = value; _set |= Attributes.LineEndHead; } }
         public CustomLineEnd LineEndTail { get => _lineEndTail; set { _lineEndTail = value; _set |= Attributes.LineEndTail; } }
         public bool Visible { get => _visible; set => _visible = value; }
-        /// <summary>Custom dash (a:custDash), its stops' lengths in line widths; null when none.</summary>
-        internal DashStop[] DashPattern { get; set; }
 
         public bool IsSet(Attributes attribute) => (_set & attribute) == attribute;
 

@@ -258,16 +258,6 @@ namespace GrapeCity.Spreadsheet.Drawing
                 font = format.ToFont(workbook);
         }
 
-        /// <summary>
-        /// A new format: <paramref name="format"/>'s values over the shape's default text format
-        /// (ShapeProperties.GetDefaultFont: the style's font reference, else the workbook's).
-        /// <paramref name="textDocument"/> is not read: the one caller shows no use of it.
-        /// </summary>
-        internal GrapeCity.Drawing.TextFormat GetCompositeTextFormat(GrapeCity.Drawing.TextFormat format, GrapeCity.Drawing.TextDocument textDocument, Workbook workbook)
-        {
-            return GrapeCity.Drawing.TextFormat.Merge(format, ShapeProperties.GetDefaultFont(workbook, _shapeProperties));
-        }
-
         /// <summary>Whether the shape may be copied; off unless a kind turns it on (a note does). No file asks yet.</summary>
         private protected virtual bool IsCopyEnabled()
         {
