@@ -41,18 +41,6 @@ namespace GrapeCity.Core
             minor = new GrapeCity.Spreadsheet.Font(fontScheme.Minor._d.TypefaceName, 11, GrapeCity.Spreadsheet.FontStyle.Regular, text, themeFont: GrapeCity.Spreadsheet.ThemeFont.Minor);
         }
 
-        /// <summary>
-        /// The built-in themes, new on every read (the workbook set keeps its array): the default Office theme first, then
-        /// the others by name, as a theme gallery lists them. Choice: no caller shows another order.
-        /// </summary>
-        internal static Theme[] p_b => new Theme[]
-        {
-            Default, BandedTheme, BasisTheme, BerlinTheme, CircuitTheme, DamaskTheme, DividendTheme, DropletTheme, FrameTheme,
-            GalleryTheme, Integral, Ion, IonBoardroom, MainEventTheme, MeshTheme, MetropolitanTheme, OrganicTheme, ParallaxTheme,
-            ParcelTheme, QuotableTheme, RetrospectTheme, SavonTheme, SlateTheme, SliceTheme, VaporTrailTheme, ViewTheme,
-            WispTheme, WoodTypeTheme,
-        };
-
         private static Theme OrganicTheme
         {
             get
@@ -489,8 +477,9 @@ namespace GrapeCity.Core
         internal static Theme[] BuiltInThemes => _builtInThemes ?? (_builtInThemes = new[]
         {
             Default, BandedTheme, BasisTheme, BerlinTheme, CircuitTheme, DamaskTheme, DividendTheme, DropletTheme, FrameTheme,
-            GalleryTheme, Integral, Ion, IonBoardroom, MainEventTheme, MeshTheme, OrganicTheme, ParcelTheme, QuotableTheme,
-            RetrospectTheme, SavonTheme, SlateTheme, SliceTheme, VaporTrailTheme, ViewTheme, WispTheme, WoodTypeTheme,
+            GalleryTheme, Integral, Ion, IonBoardroom, MainEventTheme, MeshTheme, MetropolitanTheme, OrganicTheme, ParallaxTheme,
+            ParcelTheme, QuotableTheme, RetrospectTheme, SavonTheme, SlateTheme, SliceTheme, VaporTrailTheme, ViewTheme, WispTheme,
+            WoodTypeTheme,
         });
 
         /// <summary>

@@ -9,8 +9,6 @@ namespace GrapeCity.Core
     /// </summary>
     public sealed class ThemeColorScheme : IEquatable<ThemeColorScheme>
     {
-        /// <summary>The built-in colour schemes: those of the built-in themes (Theme.p_b), in their order.</summary>
-        internal static ThemeColorScheme[] p_a => System.Array.ConvertAll(Theme.p_b, theme => theme.ColorScheme);
 
         internal const int ColorCount = 12;
 

@@ -105,8 +105,6 @@ namespace GrapeCity.Core
     /// <summary>A theme's font scheme (a:fontScheme): its name and the major (headings) and minor (body) fonts.</summary>
     public class ThemeFontScheme
     {
-        /// <summary>The built-in font schemes: those of the built-in themes (Theme.p_b), in their order.</summary>
-        internal static ThemeFontScheme[] p_a => System.Array.ConvertAll(Theme.p_b, theme => theme.FontScheme);
 
         public string Name;
         public ThemeFonts Major;

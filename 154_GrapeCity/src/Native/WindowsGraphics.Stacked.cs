@@ -73,6 +73,12 @@ namespace GrapeCity.Native
             return null;
         }
 
+        /// <summary>
+        /// The left inset of a list box item's text, in pixels at dpi: a text box's default inset (DrawingML bodyPr lIns,
+        /// 91440 EMU = 0.1 inch). The font size is not read: no caller shows how it would change the inset.
+        /// </summary>
+        internal static double GetTextBoxMargin(double fontSize, double dpi) => 91440.0 / 914400.0 * dpi;
+
         /// <summary>The screen DPI (GetScreenDpi), as WorksheetDrawing and ListControl call it.</summary>
         internal static int m_o() => GetScreenDpi();
 

@@ -401,8 +401,9 @@ namespace GrapeCity.Spreadsheet
             }
         }
 
-        internal ColumnData Init(WorksheetBase worksheet, int column, int column2, int startRow, int endRow, bool direct = false, bool allowAggregateFunctions = true)
+        internal ColumnData Init(WorksheetBase worksheet, int column, int column2, int startRow, int endRow, bool direct = false, bool allowAggregateFunctions = true, bool useExternalStringHeap = false)
         {
+            // useExternalStringHeap (MMULT passes true, reading numbers only) is not read: no caller shows what it would change.
             _allowAggregateFunctions = allowAggregateFunctions;
             // A linked external sheet pulls in the requested rectangle first, clamped to its own
             // row and column counts, so later reads see the data.
