@@ -8,8 +8,6 @@ using GrapeCity.Spreadsheet.IO.OpenXml;
 internal struct EffectStyle
 {
     public Effect[] EffectList;
-    /// <summary>EffectList under the name ShapeProperties.GetThemeEffects reads.</summary>
-    internal Effect[] _a => EffectList;
     internal Scene3D SceneProperties;
     internal void ReadEffectStyle(XmlReader reader, PackagePart part, ImportContext context)
     {

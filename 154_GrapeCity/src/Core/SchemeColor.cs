@@ -42,8 +42,6 @@ namespace GrapeCity.Core
         Previous = System,
         Extended = Indexed,
         ChartLine = Style,
-        // ColorFormatImpl's Default is the kind IsDefault tests.
-        Default = Undefined,
     }
 
     /// <summary>
@@ -297,31 +295,6 @@ namespace GrapeCity.Core
 
         /// <summary>A colour is given (not the undefined one, which Export writes as nothing): SolidColorBrush writes a solidFill then.</summary>
         internal bool m_m() => Space != ColorDefaults.Undefined;
-
-        /// <summary>The RGB of a Background (ScRgb) colour, as Converter writes it (ResolveRgb; no workbook needed).</summary>
-        internal void EnsureBackgroundInitialized() => ResolveRgb(null);
-
-        /// <summary>The RGB of a Tint (Hsl) colour, as Converter writes it (ResolveRgb; no workbook needed).</summary>
-        internal void EnsureTintShadeInitialized() => ResolveRgb(null);
-
-        /// <summary>An indexed colour set through the chart API, resolved to RGB by the workbook's palette (ResolveRgb).</summary>
-        internal void MergeTheme(IWorkbook workbook) => ResolveRgb(workbook);
-
-        /// <summary>Adds a tint (the theme gradients' a:tint: ChartStyle gives 0.67, 0.73, 0.81 to its three phClr stops).</summary>
-        internal void m_ah(double tint) => Apply(new ColorTransform(ColorTransformType.Tint, tint));
-
-        /// <summary>No colour given: a font reference with none takes the theme's Text1 (ShapeProperties.GetDefaultTextFill).</summary>
-        internal bool p_b => Space == ColorDefaults.Undefined;
-
-        /// <summary>The colour's kind and value take transforms (any given kind); GradientBrush reads tint and shade from these stops.</summary>
-        internal bool SupportsColorTransform() => Space != ColorDefaults.Undefined;
-
-        /// <summary>GradientBrush.IsSystemBased tests its stops with it: a system colour (m_ac).</summary>
-        internal bool IsSchemeColorRole() => m_ac();
-
-        /// <summary>A stop's own transforms, which GradientBrush.WithSchemeColor keeps when it gives the stop another colour.</summary>
-        internal ColorTransform _clrRef { get => Transform; set => Transform = value; }
-        internal ColorTransform[] _colorInvariant { get => Transforms; set => Transforms = value; }
 
         /// <summary>
         /// Equal once chart style colours are resolved through colorStyle (an automatic one takes dominantColor), as the brushes

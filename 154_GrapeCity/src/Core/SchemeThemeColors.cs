@@ -27,11 +27,5 @@ namespace GrapeCity.Core
         Dark2 = 14,
         Light1 = 15,
         Light2 = 16,
-        // Names the chart styles (154 Charts) use. TextBackground1 colours text at lumMod .65 lumOff .35, the tx1 text colour
-        // of the chart styles; TransparentBkg, a background with alpha, is bg1. Tan: nothing shows which, so the next free
-        // number (ToThemeColor resolves it to black, Export writes phClr).
-        TextBackground1 = Text1,
-        TransparentBkg = Background1,
-        Tan = 17,
     }
 }

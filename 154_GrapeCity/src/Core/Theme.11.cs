@@ -230,8 +230,6 @@ namespace GrapeCity.Core
 		// and set by no file, so they stay unset (no name, and the character set goes to Default).
 		internal GrapeCity.Spreadsheet.Font minorFont;
 		internal GrapeCity.Spreadsheet.Font font;
-		// Told of each shape FreeFormBuilder creates (it calls it with ?.); set by no file.
-		internal IShapeCreationHandler _shapeHandler;
 		/// <summary>
 		/// Only Major and Minor theme fonts are resolved. On return the font is marked as
 		/// ThemeFont.None, so a second call leaves the font unchanged. Any other value is left
@@ -285,12 +283,6 @@ namespace GrapeCity.Core
 		{
 			return null;
 		}
-	}
-
-	/// <summary>What Theme._shapeHandler is told: a shape FreeFormBuilder has just created in the workbook.</summary>
-	internal interface IShapeCreationHandler
-	{
-		void OnShapeCreated(GrapeCity.Spreadsheet.Drawing.Shape shape, GrapeCity.Spreadsheet.Workbook workbook);
 	}
 }
 
@@ -581,24 +573,6 @@ internal class ObjectDefaults
 				shape._txBody[0].DefaultFormat = shapeStyleData.paragraphs._innerArray[0].RunProperties;
 			}
 		}
-	}
-	/// <summary>
-	/// The effects of the default that ApplyDefaultStyle would give the shape (the line default for a stroke shape, else the
-	/// shape default; none for a text box), copied onto its properties (WorksheetDrawing, after it has set the theme's fill
-	/// and line). The workbook is not read.
-	/// </summary>
-	internal void ApplyShapeEffects(GrapeCity.Spreadsheet.Drawing.Shape shape, GrapeCity.Spreadsheet.Workbook workbook)
-	{
-		GrapeCity.Spreadsheet.Drawing.AutoShapeType autoShapeType = shape.AutoShapeType;
-		ShapeDefault source = null;
-		if (shape._isTextBox)
-			return;
-		if (ObjectDefaults.IsStrokeShape(autoShapeType) && this.lineDefault != null)
-			source = this.lineDefault;
-		else if (this.shapeDefault != null && !ObjectDefaults.IsLineLike(autoShapeType))
-			source = this.shapeDefault;
-		if (source != null && source.shapeProperties != null)
-			shape.ShapeProperties._effects = TextFormat.CloneEffects(source.shapeProperties._effects, true);
 	}
 	internal void ApplyDefaultStyle(GrapeCity.Spreadsheet.Drawing.Shape shape, GrapeCity.Spreadsheet.Workbook workbook)
 	{

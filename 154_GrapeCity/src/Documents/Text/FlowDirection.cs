@@ -18,9 +18,5 @@ namespace GrapeCity.Documents.Text
         /// Lines are vertical, and flow from left to right. Sideways glyph runs are rotated 90 degrees clockwise, and runs of 2-3 digits are combined horizontally in the upright orientation.
         /// </summary>
         VerticalLeftToRight,
-        // PdfVisualShape's names for a shape's text turned 90 degrees: read top to bottom (clockwise, lines then go right to
-        // left) or bottom to top (counterclockwise, lines go left to right).
-        TopToBottom = VerticalRightToLeft,
-        BottomToTop = VerticalLeftToRight,
     }
 }

@@ -49,9 +49,6 @@ namespace GrapeCity.IO.Packaging
             return _inner.RelationshipExists(id) ? new PackageRelationship(_inner.GetRelationship(id)) : null;
         }
 
-        /// <summary>The number of relationships the part holds so far (ThemeWriter numbers the extension list's after them).</summary>
-        internal int p_e => System.Linq.Enumerable.Count(_inner.GetRelationships());
-
         public IEnumerable<PackageRelationship> GetRelationships()
         {
             foreach (var r in _inner.GetRelationships())

@@ -771,13 +771,7 @@ namespace GrapeCity.Core
         /// <summary>
         /// Tint.
         /// </summary>
-        Tint,
-        // Names the chart styles (154 Charts) give the values above: their twin styles (ChartStyle.165/.173/.169) write
-        // lumMod .05 / lumOff .95 / lumOff .1 and lumMod .15 / lumOff .85 where ChartStyle.167 and .181 write BlendTransform
-        // and Percentage; BubbleSeries' Luminescence is lum.
-        BlendTransform = LuminanceOffset,
-        Percentage = LuminanceModulation,
-        Luminescence = Luminance,
+        Tint
     }
 
     /// <summary>
