@@ -627,9 +627,8 @@ public partial class ShapeActionsCommand : Command
                         if (increaseFlag != null)
                         {
                             editor.NotifyUI(false, true, true);
-                            // The note's text font: the font its runs share, unset parts taken
-                            // from the Normal style.
-                            Font textFontInfo = commentText.GetCommonFont(drawing.Worksheet._workbook);
+                            Font textFontInfo;
+                            Drawing.Shape.GetFont(editor, out textFontInfo);
 
                             // A stored size of 0 is replaced by the Normal style's font size, so
                             // the step starts from a real size.

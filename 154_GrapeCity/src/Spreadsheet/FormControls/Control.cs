@@ -188,7 +188,7 @@ namespace GrapeCity.Spreadsheet.FormControls
         /// <summary>
         /// Gets or sets whether the control is enabled (i.e. whether the user can change its value).
         /// </summary>
-        public bool Enabled { get => _enabled; set => _enabled = value; }
+        public override bool Enabled { get => _enabled; set => _enabled = value; }
 
         /// <summary>
         /// Gets or sets whether the user has already selected the control.
@@ -211,7 +211,7 @@ namespace GrapeCity.Spreadsheet.FormControls
         /// Indicates whether the Rotation property is effective.
         /// </summary>
         /// <returns>Always returns False.</returns>
-        public bool ShowRotation { get { return false; } }
+        public override bool ShowRotation { get { return false; } }
 
         internal void SetFont(ref Font font)
         {

@@ -45,7 +45,7 @@ namespace GrapeCity.Spreadsheet.FormControls
             }
         }
 
-        internal PenAlignment AutoPenAlignment
+        internal override PenAlignment AutoPenAlignment
         {
             get
             {
