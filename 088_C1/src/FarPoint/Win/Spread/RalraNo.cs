@@ -98,7 +98,7 @@ namespace FarPoint.Win.Spread
             if (editor != null || sheet == null || sheet.RowCount == 0 || sheet.ColumnCount == 0 || !sheet.CanEdit)
                 return;
             Cell cell = sheet.ActiveCell;
-            editor = new TextBox { BorderStyle = BorderStyle.None, Font = cell.Font, Bounds = Rectangle.Inflate(GetCellRectangle(cell.Row, cell.Column), -1, -1) };
+            editor = new TextBox { BorderStyle = BorderStyle.None, ShortcutsEnabled = AutoClipboard, Font = cell.Font, Bounds = Rectangle.Inflate(GetCellRectangle(cell.Row, cell.Column), -1, -1) };
             string formula = cell.Formula;
             editor.Text = formula.Length > 0 ? "=" + formula : cell.Text;
             editor.KeyDown += EditorKeyDown;
@@ -215,9 +215,10 @@ namespace FarPoint.Win.Spread
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
+            bool hadFocus = ContainsFocus;
             Focus();
             Point cell = HitTest(e.Location);
-            if (cell.X >= 0 && StopCellEditing())
+            if (cell.X >= 0 && (hadFocus || MoveActiveOnFocus) && StopCellEditing())
                 ActiveSheet.SetActiveCell(cell.Y, cell.X);
         }
 
@@ -261,6 +262,8 @@ namespace FarPoint.Win.Spread
                 }
                 foreach (CellRange selection in sheet.GetSelections())
                 {
+                    if (!ShadesSelection(sheet, selection))
+                        continue;
                     Rectangle a = GetCellRectangle(selection.Row, selection.Column), b = GetCellRectangle(selection.Row + selection.RowCount - 1, selection.Column + selection.ColumnCount - 1);
                     using (var tint = new SolidBrush(Color.FromArgb(40, SystemColors.Highlight)))
                         g.FillRectangle(tint, Rectangle.Union(a, b));
