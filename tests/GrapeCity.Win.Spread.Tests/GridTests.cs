@@ -442,5 +442,19 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.True(spread.InputKey(Keys.Tab));
             }
         }
+
+        [Fact]
+        public void ExecuteRunsTheActionAKeyMapGivesTheKeystroke()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView sheet = spread.ActiveSheet;
+                spread.GetInputMap(InputMapMode.WhenAncestorOfFocused).Put(new Keystroke(Keys.N, Keys.Control), SpreadActions.MoveToNextColumnWrap);
+                spread.GetRootWorkbook().Execute(new Keystroke(Keys.N, Keys.Control));
+                Assert.Equal(1, sheet.ActiveColumnIndex);
+                spread.GetRootWorkbook().Execute(new Keystroke(Keys.N, Keys.None));
+                Assert.Equal(1, sheet.ActiveColumnIndex);
+            }
+        }
     }
 }

@@ -87,7 +87,7 @@ namespace FarPoint.Win.Spread
         /// Runs the grid action the map names for the key. True when the map holds the key: SpreadActions.None then
         /// does nothing, so the grid's own handling of the key is skipped.
         /// </summary>
-        private bool PerformMappedAction(InputMapMode mode, Keys keyData)
+        internal bool PerformMappedAction(InputMapMode mode, Keys keyData)
         {
             object actionKey = MappedAction(mode, keyData);
             if (actionKey == null)

@@ -60,6 +60,14 @@ namespace FarPoint.Win.Spread
             return actionMap;
         }
 
+        /// <summary>Runs the action the grid's key maps give the keystroke (the focused map first), as the key would.</summary>
+        public void Execute(Keystroke keystroke)
+        {
+            System.Windows.Forms.Keys keyData = keystroke.KeyCode | keystroke.Modifiers;
+            if (!Owner.PerformMappedAction(InputMapMode.WhenFocused, keyData))
+                Owner.PerformMappedAction(InputMapMode.WhenAncestorOfFocused, keyData);
+        }
+
         /// <summary>
         /// Moves the active cell one column forward or back, going on to the next or previous row at
         /// the end of a row and round from the last cell to the first; an open editor is closed first.
