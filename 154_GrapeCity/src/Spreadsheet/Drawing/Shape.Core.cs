@@ -258,6 +258,72 @@ namespace GrapeCity.Spreadsheet.Drawing
                 font = format.ToFont(workbook);
         }
 
+        /// <summary>
+        /// Gives the shape the gradient fill a BIFF8 (OfficeArt) shape describes. The stops' positions
+        /// are taken relative to the last one (the two-colour callers give 0 and 1, the presets
+        /// 0..100000). <paramref name="focus"/> (fillFocus / 100) puts the last colour at |focus| of the
+        /// way with the gradient mirrored about it (100: as given, 0: reversed), the colours' order
+        /// reversed first when negative. Linear: <paramref name="angle"/> is fillAngle (degrees,
+        /// counterclockwise from the bottom-to-top vector), turned into the brush's angle (clockwise
+        /// from left-to-right). A path gradient runs out from the fill-to point
+        /// <paramref name="fillTo"/> (fractions of the size; the centre when empty), or from
+        /// <paramref name="fillToRect"/> when given (the one caller gives none). The first stop takes
+        /// <paramref name="opacity"/>, the last <paramref name="opacity2"/>, when below 1.
+        /// </summary>
+        internal void ApplyGradient(GrapeCity.Drawing.SchemeGradientStop[] stops, double focus, GrapeCity.Drawing.Size fillTo, double angle, bool path, bool rotateWithShape, double opacity, double opacity2, GrapeCity.Drawing.Rectangle? fillToRect)
+        {
+            int count = stops.Length;
+            int last = 1;
+            for (int i = 0; i < count; i++)
+                last = System.Math.Max(last, stops[i].positionUnits);
+            var given = new GrapeCity.Drawing.SchemeGradientStop[count];
+            for (int i = 0; i < count; i++)
+            {
+                var color = stops[i].Color;
+                if (i == 0 && opacity < 1.0)
+                    color.Alpha = (byte)System.Math.Round(opacity * 255.0, System.MidpointRounding.AwayFromZero);
+                else if (i == count - 1 && opacity2 < 1.0)
+                    color.Alpha = (byte)System.Math.Round(opacity2 * 255.0, System.MidpointRounding.AwayFromZero);
+                given[i] = new GrapeCity.Drawing.SchemeGradientStop(color, (int)System.Math.Round(stops[i].positionUnits * 100000.0 / last, System.MidpointRounding.AwayFromZero));
+            }
+            if (focus < 0)
+            {
+                System.Array.Reverse(given);
+                for (int i = 0; i < count; i++)
+                    given[i].positionUnits = 100000 - given[i].positionUnits;
+                focus = -focus;
+            }
+            focus = System.Math.Min(focus, 1.0);
+            var placed = new System.Collections.Generic.List<GrapeCity.Drawing.SchemeGradientStop>(count * 2);
+            if (focus > 0)
+            {
+                for (int i = 0; i < count; i++)
+                    placed.Add(new GrapeCity.Drawing.SchemeGradientStop(given[i].Color, (int)System.Math.Round(given[i].positionUnits * focus, System.MidpointRounding.AwayFromZero)));
+            }
+            if (focus < 1)
+            {
+                for (int i = focus > 0 ? count - 2 : count - 1; i >= 0; i--)
+                    placed.Add(new GrapeCity.Drawing.SchemeGradientStop(given[i].Color, (int)System.Math.Round(focus * 100000.0 + (100000 - given[i].positionUnits) * (1.0 - focus), System.MidpointRounding.AwayFromZero)));
+            }
+            GrapeCity.Drawing.GradientBrush brush;
+            if (path)
+            {
+                var rect = fillToRect ?? (fillTo.IsEmpty
+                    ? new GrapeCity.Drawing.Rectangle(50000, 50000, 50000, 50000)
+                    : new GrapeCity.Drawing.Rectangle(fillTo.Width * 100000.0, fillTo.Height * 100000.0, (1.0 - fillTo.Width) * 100000.0, (1.0 - fillTo.Height) * 100000.0));
+                brush = new GrapeCity.Drawing.GradientBrush(rect, placed.ToArray());
+            }
+            else
+            {
+                double degrees = (270.0 - angle) % 360.0;
+                if (degrees < 0)
+                    degrees += 360.0;
+                brush = new GrapeCity.Drawing.GradientBrush(true, degrees, placed.ToArray());
+            }
+            brush.RotateWithShape = rotateWithShape;
+            ModifiableShapeProperties._fill = brush;
+        }
+
         /// <summary>Whether the shape may be copied; off unless a kind turns it on (a note does). No file asks yet.</summary>
         private protected virtual bool IsCopyEnabled()
         {
