@@ -341,8 +341,30 @@ namespace GrapeCity.Drawing
         internal ImageBrush GetAppliedEffectsBrush(Workbook workbook, int width, int height)
         {
             var brush = new ImageBrush(this._media.Data, this._media.ContentType);
-            brush = EffectHelper.ApplyEffect(workbook, brush, width, height, this);
+            brush = EffectHelper.ApplyEffect(workbook, brush, width, height, this.ToPictureEffectList());
             return brush;
+        }
+
+        /// <summary>
+        /// The layer's effects as the global family's list, which the WPF EffectHelper works on: each
+        /// effect by its kind (PictureEffect.CreateEffect), with its visibility and its values copied
+        /// by index (SetValue clamps them as the UI does).
+        /// </summary>
+        internal global::PictureEffectList ToPictureEffectList()
+        {
+            var list = new global::PictureEffectList();
+            for (int i = 0; i < this._effects._size; i++)
+            {
+                var effect = this._effects._innerArray[i];
+                var copy = global::PictureEffect.CreateEffect(effect.Type);
+                if (copy == null)
+                    continue;
+                copy.Enabled = effect.Visible;
+                for (int index = 0; index < effect.Length; index++)
+                    copy.SetValue(index, effect.GetParameterValue(index));
+                list.Insert(list.Enabled, copy);
+            }
+            return list;
         }
 
         #region Editing
