@@ -36,7 +36,6 @@ namespace GrapeCity.Drawing
         {
             set
             {
-                _a.Data?.Dispose();
                 _a.Data = null;
                 _source = value;
             }
@@ -45,7 +44,6 @@ namespace GrapeCity.Drawing
         /// <summary>Takes the image from the stream with its content type (an icon's largest image, as Media.SetData keeps it); the stream is closed unless the media keep it.</summary>
         internal void SetImageStream(Stream stream, string contentType)
         {
-            _a.Data?.Dispose();
             _source = null;
             _a.ContentType = contentType;
             _a.SetData(stream);
@@ -53,9 +51,12 @@ namespace GrapeCity.Drawing
                 stream.Dispose();
         }
 
+        /// <summary>
+        /// Lets the data go without closing them: media streams are shared (the import keeps one media
+        /// per part for all its users, a copied sheet keeps the source's stream), as nothing else closes them.
+        /// </summary>
         public void Dispose()
         {
-            _a.Data?.Dispose();
             _a.Data = null;
             _source = null;
         }
