@@ -480,19 +480,6 @@ namespace GrapeCity.Core
             };
         }
 
-        private static Theme[] _builtInThemes;
-
-        /// <summary>
-        /// The built-in themes, the default Office theme first and the others by name. Built once
-        /// and shared: the workbook set clones them only to give them another language's names.
-        /// </summary>
-        internal static Theme[] BuiltInThemes => _builtInThemes ?? (_builtInThemes = new[]
-        {
-            Default, BandedTheme, BasisTheme, BerlinTheme, CircuitTheme, DamaskTheme, DividendTheme, DropletTheme, FrameTheme,
-            GalleryTheme, Integral, Ion, IonBoardroom, MainEventTheme, MeshTheme, OrganicTheme, ParcelTheme, QuotableTheme,
-            RetrospectTheme, SavonTheme, SlateTheme, SliceTheme, VaporTrailTheme, ViewTheme, WispTheme, WoodTypeTheme,
-        });
-
         /// <summary>
         /// The fonts styles start from before any workbook exists: the default theme's body (minor)
         /// font for the current culture, 11 pt, in the Text1 colour, its face resolved and the theme

@@ -21,12 +21,6 @@ namespace GrapeCity.Core
         /// <summary>The default Office theme's colour scheme (a new copy, from Theme.Default).</summary>
         public static ThemeColorScheme Default => Theme.Default.ColorScheme;
 
-        private static ThemeColorScheme[] _builtIn;
-
-        /// <summary>The colour schemes of the built-in themes, in Theme.BuiltInThemes' order (built once, shared).</summary>
-        internal static ThemeColorScheme[] BuiltInColorSchemes
-            => _builtIn ?? (_builtIn = Array.ConvertAll(Theme.BuiltInThemes, theme => theme.ColorScheme));
-
         /// <summary>
         /// The colour of a slot as stored (Theme.ResolveColor swaps the first four slots when it reads).
         /// </summary>

@@ -116,12 +116,6 @@ namespace GrapeCity.Core
         {
         }
 
-        private static ThemeFontScheme[] _builtIn;
-
-        /// <summary>The font schemes of the built-in themes, in Theme.BuiltInThemes' order (built once, shared).</summary>
-        internal static ThemeFontScheme[] BuiltInFontSchemes
-            => _builtIn ?? (_builtIn = Array.ConvertAll(Theme.BuiltInThemes, theme => theme.FontScheme));
-
         /// <summary>A scheme from the typefaces; each script list holds (script, typeface) pairs.</summary>
         internal static ThemeFontScheme Create(string name, string majorLatin, string majorEastAsian, string majorComplexScript, string[] majorScripts,
             string minorLatin, string minorEastAsian, string minorComplexScript, string[] minorScripts) =>

@@ -1047,7 +1047,7 @@ namespace GrapeCity.Spreadsheet
         private void InitializeBuiltInThemes()
         {
             GrapeCity.Spreadsheet.Localization.LanguagePackage languagePackage = this._languagePackage;
-            GrapeCity.Core.Theme[] builtInThemes = GrapeCity.Core.Theme.BuiltInThemes;
+            GrapeCity.Core.Theme[] builtInThemes = GrapeCity.Core.Theme.p_b;
             if (languagePackage != GrapeCity.Spreadsheet.Localization.LanguagePackage.English)
             {
                 this._builtInThemes = new GrapeCity.Core.Theme[builtInThemes.Length];
@@ -1065,7 +1065,7 @@ namespace GrapeCity.Spreadsheet
         private void InitializeBuiltInThemeColorSchemes()
         {
             GrapeCity.Spreadsheet.Localization.LanguagePackage languagePackage = this._languagePackage;
-            GrapeCity.Core.ThemeColorScheme[] builtIn = GrapeCity.Core.ThemeColorScheme.BuiltInColorSchemes;
+            GrapeCity.Core.ThemeColorScheme[] builtIn = GrapeCity.Core.ThemeColorScheme.p_a;
             if (languagePackage != GrapeCity.Spreadsheet.Localization.LanguagePackage.English)
             {
                 this._builtInThemeColorSchemes = new GrapeCity.Core.ThemeColorScheme[builtIn.Length];
@@ -1104,7 +1104,7 @@ namespace GrapeCity.Spreadsheet
         {
             get
             {
-                return GrapeCity.Core.ThemeFontScheme.BuiltInFontSchemes;
+                return GrapeCity.Core.ThemeFontScheme.p_a;
             }
         }
     }
