@@ -3,13 +3,15 @@ using System;
 namespace GrapeCity.Spreadsheet.PivotTables
 {
     /// <summary>
-    /// Bit 1 (value 2) has no member. Sum begins at 4.
+    /// Sum begins at 4; bit 1 (value 2) is CalculatedValue, a calculated field's function.
     /// </summary>
     [Flags]
     public enum ConsolidationFunction
     {
         None = 0,
         Automatic = 1,
+        // A calculated data field's function (MoveFieldCommand); files write no subtotal for it, by name.
+        CalculatedValue = 1 << 1,
         Sum = 1 << 2,
         Count = 1 << 3,
         Average = 1 << 4,

@@ -45,6 +45,16 @@ namespace GrapeCity.Spreadsheet.PivotTables
                 return new PivotFieldImpl(pivotField);
             }
         }
+        /// <summary>
+        /// Drops every field, with the calculated and group items a grouping gave them, so an undo
+        /// can add its saved fields back at their own indexes (AddPivotField numbers from Count,
+        /// and TryAdd refuses a name still held).
+        /// </summary>
+        internal void RemoveCalculatedItems()
+        {
+            Clear();
+        }
+
         protected override KeyedCollection2<PivotField> CreateInstance(bool ignoreCase)
         {
             return new PivotFieldCollection(_pivotTable);
