@@ -474,7 +474,7 @@ namespace GrapeCity.Core
         /// The built-in themes, the default Office theme first and the others by name. Built once
         /// and shared: the workbook set clones them only to give them another language's names.
         /// </summary>
-        internal static Theme[] BuiltInThemes => _builtInThemes ?? (_builtInThemes = new[]
+        internal static Theme[] p_b => _builtInThemes ?? (_builtInThemes = new[]
         {
             Default, BandedTheme, BasisTheme, BerlinTheme, CircuitTheme, DamaskTheme, DividendTheme, DropletTheme, FrameTheme,
             GalleryTheme, Integral, Ion, IonBoardroom, MainEventTheme, MeshTheme, MetropolitanTheme, OrganicTheme, ParallaxTheme,

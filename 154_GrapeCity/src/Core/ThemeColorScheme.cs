@@ -21,9 +21,9 @@ namespace GrapeCity.Core
 
         private static ThemeColorScheme[] _builtIn;
 
-        /// <summary>The colour schemes of the built-in themes, in Theme.BuiltInThemes' order (built once, shared).</summary>
-        internal static ThemeColorScheme[] BuiltInColorSchemes
-            => _builtIn ?? (_builtIn = Array.ConvertAll(Theme.BuiltInThemes, theme => theme.ColorScheme));
+        /// <summary>The colour schemes of the built-in themes, in Theme.p_b' order (built once, shared).</summary>
+        internal static ThemeColorScheme[] p_a
+            => _builtIn ?? (_builtIn = Array.ConvertAll(Theme.p_b, theme => theme.ColorScheme));
 
         /// <summary>
         /// The colour of a slot as stored (Theme.ResolveColor swaps the first four slots when it reads).

@@ -116,9 +116,9 @@ namespace GrapeCity.Core
 
         private static ThemeFontScheme[] _builtIn;
 
-        /// <summary>The font schemes of the built-in themes, in Theme.BuiltInThemes' order (built once, shared).</summary>
-        internal static ThemeFontScheme[] BuiltInFontSchemes
-            => _builtIn ?? (_builtIn = Array.ConvertAll(Theme.BuiltInThemes, theme => theme.FontScheme));
+        /// <summary>The font schemes of the built-in themes, in Theme.p_b' order (built once, shared).</summary>
+        internal static ThemeFontScheme[] p_a
+            => _builtIn ?? (_builtIn = Array.ConvertAll(Theme.p_b, theme => theme.FontScheme));
 
         /// <summary>A scheme from the typefaces; each script list holds (script, typeface) pairs.</summary>
         internal static ThemeFontScheme Create(string name, string majorLatin, string majorEastAsian, string majorComplexScript, string[] majorScripts,
