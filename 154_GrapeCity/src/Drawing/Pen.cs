@@ -403,6 +403,4 @@ namespace GrapeCity.Drawing
             writer.WriteEndElement();
         }
     }
-    /// <summary>One stop of a custom dash (a:ds): dash and space lengths in line widths.</summary>
-    internal struct DashStop { internal float DashLength; internal float SpaceLength; }
 }
