@@ -7,6 +7,10 @@ using System.Windows.Forms;
 internal sealed class IntervalTimer : IDisposable
 {
     #region Enums
+    /// <summary>What Run does after a tick: a goes on, b hands the timer to the UI thread (Dispatched), c stops the timer.</summary>
+    public enum TickResult { a, b, c }
+    public delegate TickResult TickHandler(IntervalTimer timer);
+    public delegate void DispatchedHandler(IntervalTimer timer);
     #endregion
 
     #region Data
@@ -99,7 +103,7 @@ internal sealed class IntervalTimer : IDisposable
                 {
                     this.pending.Enqueue(timer);
                 }
-                NativeMethods.gk(base.Handle, DispatchMessageId, 0, 0);
+                NativeMethods.PostMessage(base.Handle, DispatchMessageId, 0, 0);
             }
         }
         Queue<IntervalTimer> pending = new Queue<IntervalTimer>();

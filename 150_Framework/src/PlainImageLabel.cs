@@ -1,3 +1,5 @@
+using GrapeCity.Framework.Views.Controls;
+
 /// <summary>
 /// Control with no behaviour beyond ControlBase.
 /// </summary>
