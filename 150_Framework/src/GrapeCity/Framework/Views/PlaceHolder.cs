@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
 using System.ComponentModel.Design;
+using GrapeCity.Framework.Views.Controls;
 
 namespace GrapeCity.Framework.Views
 {
@@ -128,8 +129,8 @@ namespace GrapeCity.Framework.Views
 			if (_owner == null) return;
 			// Resizes an auto-sized host first, so the layout that follows uses the new preferred
 			// size.
-			if ((_owner.Container as GrapeCity.Framework.Forms.ControlBase).AutoSize)
-				(_owner.Container as GrapeCity.Framework.Forms.ControlBase).Size = (_owner.Container as GrapeCity.Framework.Forms.ControlBase).PreferredSize;
+			if ((_owner.Container as GrapeCity.Framework.Spread.InputMan.CellType.Forms.ControlBase).AutoSize)
+				(_owner.Container as GrapeCity.Framework.Spread.InputMan.CellType.Forms.ControlBase).Size = (_owner.Container as GrapeCity.Framework.Spread.InputMan.CellType.Forms.ControlBase).PreferredSize;
 			_owner.PerformLayout();
 			_owner.Refresh();
 		}

@@ -59,7 +59,7 @@ namespace GrapeCity.Framework.Views
 
                     // Line breaks are stripped so the label is measured as a single line; "a\r\nb"
                     // is measured as "ab".
-                    int heigth = TextRenderer2.MeasureText(owner.Text.Replace("\r", "").Replace("\n", ""), this.Font, TextStyle.Default).Height;
+                    int heigth = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextRender.Measure(owner.Text.Replace("\r", "").Replace("\n", ""), this.Font, GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextFormat.Default).Height;
                     return heigth;
                 }
                 else
