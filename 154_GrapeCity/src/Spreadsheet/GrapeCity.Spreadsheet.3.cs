@@ -975,6 +975,9 @@ namespace GrapeCity.Spreadsheet
         StdDev = 107,
         Sum = 109,
         Var = 110,
+        // Accepted beside the codes above by Tables' totals-function test, set by no file: the next free numbers.
+        Power4 = 111,
+        Power6 = 112,
     }
     public enum UnderlineStyle : byte
     {

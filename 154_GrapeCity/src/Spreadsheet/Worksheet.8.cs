@@ -90,8 +90,8 @@ namespace GrapeCity.Spreadsheet
                     // column+1) lands at (toRow+1, toColumn+2).
                     singleCellResult = CopyInternal(dstRow2, dstColumn, toRow + dstRow, toColumn + dstColumn2, 1, 1,
                         options2, ref adjustData, targetWorksheet, false,
-                        appendDataChange, copyType: copyType, copiedSparklineGroups: copiedSparklineGroups, copiedConditionalFormats: copiedConditionalFormat,
-                        notifyList: notifyList, pasteType: pasteType, pasteOperation: pasteOperation, actionInTransformation: true);
+                        appendDataChange, copyType: copyType, copiedSparklineGroups: copiedSparklineGroups, copiedConditionalFormat: copiedConditionalFormat,
+                        copiedComments: notifyList, pasteType: pasteType, pasteOperation: pasteOperation | PasteSpecialOperation.Transpose);
 
                     actionCategory |= singleCellResult.Result.Category;
 
@@ -141,8 +141,8 @@ namespace GrapeCity.Spreadsheet
                 // Widths and heights are copied as one block using the original source shape and
                 // the same target origin.
                 singleCellResult = CopyInternal(row, column, toRow, toColumn, rowCount, columnCount, memOptions,
-                    ref adjustData, targetWorksheet, false, appendDataChange, copyType: copyType, copiedSparklineGroups: copiedSparklineGroups, copiedConditionalFormats: copiedConditionalFormat,
-                    pasteType: pasteType, pasteOperation: pasteOperation, actionInTransformation: true);
+                    ref adjustData, targetWorksheet, false, appendDataChange, copyType: copyType, copiedSparklineGroups: copiedSparklineGroups, copiedConditionalFormat: copiedConditionalFormat,
+                    pasteType: pasteType, pasteOperation: pasteOperation | PasteSpecialOperation.Transpose);
                 actionCategory |= singleCellResult.Result.Category;
                 resultSuccess &= singleCellResult.Result.Success;
 
