@@ -16,7 +16,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 	/// </summary>
 	internal class CharBoxBorderDialog : FormUIDialog
 	{
-		private CharBoxBorderPreviewControl _previewControl;
+		private CharBoxBorderUI _previewControl;
 
 		public CharBoxBorderDialog(CharBoxBorderEditor editor)
 			: base()
@@ -41,7 +41,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 
 		private void InitializeComponent()
 		{
-			_previewControl = new CharBoxBorderPreviewControl();
+			_previewControl = new CharBoxBorderUI(null);
 			SuspendLayout();
 			// 
 			// _previewControl
@@ -88,7 +88,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 				value = new CharBoxBorderInfo();
 			}
 
-			_previewControl.Value = value;
+			_previewControl.Value = value as CharBoxBorderInfo;
 			base.Start(context, editorService, value);
 		}
 
