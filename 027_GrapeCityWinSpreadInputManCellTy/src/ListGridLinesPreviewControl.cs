@@ -24,7 +24,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 			BackColor = SystemColors.Window;
 		}
 
+		// The preview only draws: no edit of its own raises this.
+#pragma warning disable 67
 		public event EventHandler ValueChanged;
+#pragma warning restore 67
 
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[Browsable(false)]
@@ -36,10 +39,6 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 				// Null is drawn as the default grid lines, as the dialog does for a null value.
 				_value = value as ListGridLinesInfo ?? new ListGridLinesInfo();
 				Invalidate();
-				if (ValueChanged != null)
-				{
-					ValueChanged(this, EventArgs.Empty);
-				}
 			}
 		}
 
