@@ -207,6 +207,34 @@ namespace GrapeCity.Spreadsheet.Slicers
         }
 
         /// <summary>
+        /// Writes the x14 slicer element Import reads: name, cache and rowHeight always, the others
+        /// only where they differ from the schema's defaults. Cache and style go by name, a name still
+        /// waiting to be resolved included.
+        /// </summary>
+        internal void ExportCore(XmlWriter writer, ExportContext context)
+        {
+            var ci = CultureInfo.InvariantCulture;
+            writer.WriteStartElement("slicer", "http://schemas.microsoft.com/office/spreadsheetml/2009/9/main");
+            writer.WriteAttributeString("name", Name);
+            writer.WriteAttributeString("cache", _slicerCache?.Name ?? _slicerCacheName);
+            if (_caption != null)
+                writer.WriteAttributeString("caption", _caption);
+            if (_startItemIndex != 0)
+                writer.WriteAttributeString("startItem", _startItemIndex.ToString(ci));
+            if (_numberOfColumns != 1)
+                writer.WriteAttributeString("columnCount", _numberOfColumns.ToString(ci));
+            if (!_displayHeader)
+                writer.WriteAttributeString("showCaption", "0");
+            var styleName = _style?.Name ?? _tmpStyleName;
+            if (styleName != null)
+                writer.WriteAttributeString("style", styleName);
+            if (_locked)
+                writer.WriteAttributeString("lockedPosition", "1");
+            writer.WriteAttributeString("rowHeight", context.UnitConverter.PixelsToEmus(_rowHeight).ToString(ci));
+            writer.WriteEndElement();
+        }
+
+        /// <summary>
         /// Gives the target this slicer's settings and style (by name too, for another workbook to
         /// resolve) and, when asked, joins it to this slicer's cache.
         /// </summary>
