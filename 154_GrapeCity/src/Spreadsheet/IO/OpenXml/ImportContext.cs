@@ -89,6 +89,22 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         internal bool IsFlattenStyle() => Workbook._styles.IsFlattenStyles;
 
         /// <summary>
+        /// The formatter the readers re-parse each file format code with (NumberFormatConvertMode.Current: the
+        /// invariant text of the file into the culture's and language package's form) before storing it, as stored
+        /// codes are read in the workbook set's culture (Formatter's mode None); null where that form is the invariant
+        /// one (an en-US or invariant culture with the English package), as the parse would change nothing.
+        /// </summary>
+        internal static Formatter RequestCorrectFormatter(Workbook workbook)
+        {
+            var workbookSet = workbook._workbookSet;
+            var culture = workbookSet.Culture;
+            var languagePackage = workbookSet.LanguagePackage;
+            if ((culture.Name.Length == 0 || culture.Name == "en-US") && (languagePackage == null || ReferenceEquals(languagePackage, GrapeCity.Spreadsheet.Localization.LanguagePackage.English)))
+                return null;
+            return new Formatter(culture, languagePackage);
+        }
+
+        /// <summary>
         /// The workbook a file is read into, added to the set under the file's name (a generated
         /// name without a path); null when the set already holds a workbook of that name.
         /// </summary>
