@@ -10,6 +10,9 @@ namespace GrapeCity.Spreadsheet.PivotTables
     {
         None = 0,
         Automatic = 1,
+        // A calculated field's data field function (MoveFieldCommand; its totals come from the field's formula, not from a
+        // function). No number shown: the free bit between Automatic and Sum.
+        CalculatedValue = 1 << 1,
         Sum = 1 << 2,
         Count = 1 << 3,
         Average = 1 << 4,

@@ -45,6 +45,16 @@ namespace GrapeCity.Spreadsheet.PivotTables
                 return new PivotFieldImpl(pivotField);
             }
         }
+        /// <summary>
+        /// Drops the fields an automatic grouping made (and the ones it recalculated from the cache) before an undo
+        /// puts the saved fields back: its one caller (AutoGroupCommand.Undo) re-adds every saved field and reads it
+        /// back at its index from 0, so the collection is left empty.
+        /// </summary>
+        internal void RemoveCalculatedItems()
+        {
+            Clear();
+        }
+
         protected override KeyedCollection2<PivotField> CreateInstance(bool ignoreCase)
         {
             return new PivotFieldCollection(_pivotTable);
