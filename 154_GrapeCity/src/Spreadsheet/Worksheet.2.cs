@@ -238,7 +238,7 @@ namespace GrapeCity.Spreadsheet
 
             if (BackgroundImage != null)
             {
-                worksheet.SetBackgroundPicture(BackgroundImage.Data, BackgroundImage._a.ContentType);
+                worksheet.SetBackgroundPicture(BackgroundImage.Data is System.IO.MemoryStream backgroundData ? new System.IO.MemoryStream(backgroundData.ToArray()) : null, BackgroundImage._a.ContentType);
             }
 
             // Custom properties are cloned only when the copy belongs to a different workbook.
