@@ -191,13 +191,13 @@ namespace GrapeCity.Spreadsheet.Charts
             // No scheme colour is passed, so ApplyLineProperties sets only the width, cap, style
             // and alignment. The line below then supplies the brush.
             ApplyLineProperties(ref s._spPr, null, null, null, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, null, null, null, null, null, null);
-            // These transforms are applied in order to Dark1: luminance, shade, then alpha.
+            // These transforms are applied in order to Dark1: luminance, then two luminance offsets.
             // Reordering them changes the resulting colour.
             ColorTransform[] luminance = new ColorTransform[3]
             {
                 new ColorTransform(ColorTransformType.Luminance, 0.05),
-                new ColorTransform(ColorTransformType.Shade, 0.95),
-                new ColorTransform(ColorTransformType.Alpha, 0.1)
+                new ColorTransform(ColorTransformType.LuminanceOffset, 0.95),
+                new ColorTransform(ColorTransformType.LuminanceOffset, 0.1)
             };
             s._spPr._lineProperties.Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1, luminance));
             styles[16] = s;
