@@ -206,5 +206,27 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal(new TimeSpan(3, 12, 30, 0), sheet.Cells[0, 0].Value);
             Assert.Throws<ArgumentOutOfRangeException>(() => cellType.MinValue = TimeSpan.FromDays(11));
         }
-    }
+    
+        [Fact]
+        public void TextBoxCellTypeDropDownSettingsCloneApartAndKeepThroughSerialization()
+        {
+            var cellType = new GcTextBoxCellType();
+            cellType.DropDown.AutoDropDown = true;
+            cellType.DropDownEditor.ReadOnly = true;
+            var clone = (GcTextBoxCellType)cellType.Clone();
+            cellType.DropDown.AutoDropDown = false;
+            cellType.DropDownEditor.ReadOnly = false;
+            Assert.True(clone.DropDown.AutoDropDown);
+            Assert.True(clone.DropDownEditor.ReadOnly);
+            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            using (var stream = new System.IO.MemoryStream())
+            {
+                formatter.Serialize(stream, clone);
+                stream.Position = 0;
+                var read = (GcTextBoxCellType)formatter.Deserialize(stream);
+                Assert.True(read.DropDown.AutoDropDown);
+                Assert.True(read.DropDownEditor.ReadOnly);
+            }
+        }
+}
 }

@@ -24,6 +24,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         private EditorBaseFocusCursorPosition _focusPosition = EditorBaseFocusCursorPosition.SelectAll;
         private SideButtonCollectionInfo _sideButtons = new SideButtonCollectionInfo();
         private AutoCompleteInfo _autoComplete = new AutoCompleteInfo();
+        private DropDownInfo _dropDown = new DropDownInfo();
+        private DropDownEditorInfo _dropDownEditor = new DropDownEditorInfo();
 
         public GcTextBoxCellType()
         {
@@ -40,6 +42,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             _focusPosition = (EditorBaseFocusCursorPosition)info.GetValue("_focusPosition", typeof(EditorBaseFocusCursorPosition));
             _sideButtons = (SideButtonCollectionInfo)info.GetValue("_sideButtons", typeof(SideButtonCollectionInfo));
             _autoComplete = (AutoCompleteInfo)info.GetValue("_autoComplete", typeof(AutoCompleteInfo));
+            _dropDown = (DropDownInfo)info.GetValue("_dropDown", typeof(DropDownInfo));
+            _dropDownEditor = (DropDownEditorInfo)info.GetValue("_dropDownEditor", typeof(DropDownEditorInfo));
         }
 
         /// <summary>The format letters of the characters the text takes ('^' first refuses them); empty takes all.</summary>
@@ -101,6 +105,18 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         public AutoCompleteInfo AutoComplete
         {
             get { return _autoComplete; }
+        }
+
+        /// <summary>How the drop-down opens, as GcTextBox's DropDown.</summary>
+        public DropDownInfo DropDown
+        {
+            get { return _dropDown; }
+        }
+
+        /// <summary>The settings of the drop-down editor, as GcTextBox's DropDownEditor.</summary>
+        public DropDownEditorInfo DropDownEditor
+        {
+            get { return _dropDownEditor; }
         }
 
         internal override Type EditType
@@ -205,6 +221,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             info.AddValue("_focusPosition", _focusPosition);
             info.AddValue("_sideButtons", _sideButtons);
             info.AddValue("_autoComplete", _autoComplete);
+            info.AddValue("_dropDown", _dropDown);
+            info.AddValue("_dropDownEditor", _dropDownEditor);
         }
 
         public override object Clone()
@@ -212,6 +230,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             GcTextBoxCellType clone = (GcTextBoxCellType)base.Clone();
             clone._sideButtons = _sideButtons.Clone();
             clone._autoComplete = (AutoCompleteInfo)_autoComplete.Clone();
+            clone._dropDown = (DropDownInfo)_dropDown.Clone();
+            clone._dropDownEditor = (DropDownEditorInfo)_dropDownEditor.Clone();
             return clone;
         }
 
