@@ -314,16 +314,20 @@ namespace GrapeCity.Spreadsheet.PivotTables
                 node.SubtotalRange = Reference.Empty;
                 if (field.ShowSubtotals && !field.IsSummationValuesField)
                 {
-                    if (subtotalTop)
+                    // Custom subtotals (several functions) take a row each below the children.
+                    int functionCount = field.IsCustomSubtotal() ? Math.Max(1, field.FunctionCount) : 1;
+                    if (subtotalTop && functionCount == 1)
                     {
-                        GenerateDataRow(pivotLayout, itemRow, dataColumn, node, columnSlots, grandTotalColumns);
+                        GenerateDataRow(pivotLayout, itemRow, dataColumn, node, columnSlots, grandTotalColumns, null, 0);
                     }
                     else
                     {
-                        GenerateHeaderSubtotalCell(pivotLayout, field, nextRow, c, indent, SubtotalLabel(node));
-                        node.SubtotalRange = new Reference(nextRow, c, nextRow, dataColumn - 1);
-                        GenerateDataRow(pivotLayout, nextRow, dataColumn, node, columnSlots, grandTotalColumns);
-                        nextRow++;
+                        node.SubtotalRange = new Reference(nextRow, c, nextRow + functionCount - 1, dataColumn - 1);
+                        for (int i = 0; i < functionCount; i++, nextRow++)
+                        {
+                            GenerateHeaderSubtotalCell(pivotLayout, field, nextRow, c, indent, SubtotalLabel(node));
+                            GenerateDataRow(pivotLayout, nextRow, dataColumn, node, columnSlots, grandTotalColumns, null, i);
+                        }
                     }
                 }
                 if (!tabular)
@@ -337,7 +341,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
 
         // The data cells of one row: a value under each column slot, then the grand-total columns.
         private void GenerateDataRow(PivotLayout pivotLayout, int row, int dataColumn, PivotLayoutNode rowNode,
-            List<(PivotLayoutNode Node, bool IsSubtotal)> columnSlots, int grandTotalColumns, PivotDataField rowDataField = null)
+            List<(PivotLayoutNode Node, bool IsSubtotal)> columnSlots, int grandTotalColumns, PivotDataField rowDataField = null,
+            int rowSubtotalIndex = -1)
         {
             var pivotTable = _pivotTable;
             int dataFieldCount = pivotTable.DataFieldCount;
@@ -353,18 +358,22 @@ namespace GrapeCity.Spreadsheet.PivotTables
                     // No column fields: one slot a data field, in order.
                     dataField = columnNode == null && pivotLayout.IsLayoutSummationValuesInColumnHeader() ? pivotTable.GetDataField(i) : pivotTable.GetDataField(0);
                 }
-                WriteValue(pivotLayout, row, column, rowNode, columnNode, dataField);
+                var function = rowSubtotalIndex >= 0 ? SubtotalFunction(rowNode, dataField, rowSubtotalIndex)
+                    : columnSlots[i].IsSubtotal ? SubtotalFunction(columnNode, dataField, 0) : dataField.Function;
+                WriteValue(pivotLayout, row, column, rowNode, columnNode, dataField, function);
             }
             for (int i = 0; i < grandTotalColumns; i++, column++)
             {
                 var dataField = rowDataField ?? rowNode?.DataField ?? (grandTotalColumns > 1 ? pivotTable.GetDataField(i) : pivotTable.GetDataField(0));
-                WriteValue(pivotLayout, row, column, rowNode, null, dataField);
+                WriteValue(pivotLayout, row, column, rowNode, null, dataField,
+                    rowSubtotalIndex >= 0 ? SubtotalFunction(rowNode, dataField, rowSubtotalIndex) : dataField.Function);
             }
         }
 
-        private void WriteValue(PivotLayout pivotLayout, int row, int column, PivotLayoutNode rowNode, PivotLayoutNode columnNode, PivotDataField dataField)
+        private void WriteValue(PivotLayout pivotLayout, int row, int column, PivotLayoutNode rowNode, PivotLayoutNode columnNode, PivotDataField dataField,
+            ConsolidationFunction function)
         {
-            var value = CalculateValue(_pivotTable.PivotCache, pivotLayout, RecordsNode(rowNode), RecordsNode(columnNode), dataField, dataField.Function);
+            var value = CalculateValue(_pivotTable.PivotCache, pivotLayout, RecordsNode(rowNode), RecordsNode(columnNode), dataField, function);
             switch (value.Type)
             {
                 case PivotValueType.Number:
@@ -380,6 +389,14 @@ namespace GrapeCity.Spreadsheet.PivotTables
                     GenerateValueFieldCell(row, column, value.Text);
                     break;
             }
+        }
+
+        // The function of a node's index-th subtotal, as PivotLayoutNode.GetTotal takes it (no function set: the
+        // data field's).
+        private static ConsolidationFunction SubtotalFunction(PivotLayoutNode node, PivotDataField dataField, int index)
+        {
+            var function = node.Field.GetSubtotalFunction(dataField, index);
+            return function == ConsolidationFunction.Unspecified || function == ConsolidationFunction.None ? dataField.Function : function;
         }
 
         // A subtotal's label: the field's subtotal caption where the file gives one, else the item's text.
