@@ -106,7 +106,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
             {
                 rowFieldColumns[i] = rowFieldColumns[i - 1] + (pivotTable.GetRowField(i - 1).IsCompactLayout ? 0 : 1);
             }
-            int rowLabelColumns = rowFieldCount == 0 ? 0 : rowFieldColumns[rowFieldCount - 1] + 1;
+            // No row fields beside column fields: one column still holds the corner and the grand-total caption.
+            int rowLabelColumns = rowFieldCount == 0 ? (columnFieldCount > 0 ? 1 : 0) : rowFieldColumns[rowFieldCount - 1] + 1;
             int dataColumn = column + rowLabelColumns;
             bool captions = pivotTable.DisplayFieldCaptions;
             var firstDataField = dataFieldCount > 0 ? pivotTable.GetDataField(0) : null;
