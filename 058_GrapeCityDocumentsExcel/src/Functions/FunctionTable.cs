@@ -95,10 +95,23 @@ namespace GrapeCity.Documents.Excel.Functions
             {
                 types = e.Types.Where(t => t != null).ToArray();
             }
-            return types.Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters
-                && typeof(FunctionCallInfo).IsAssignableFrom(t)
-                && t.GetConstructor(Type.EmptyTypes) != null)
-                .OrderBy(t => t.FullName, StringComparer.Ordinal);
+            return types.Where(IsKernel).OrderBy(t => t.FullName, StringComparer.Ordinal);
+        }
+
+        // The assembly also holds 154's WPF picture effects, whose base classes a runtime without WPF (Mono) cannot load:
+        // such a type is no kernel.
+        private static bool IsKernel(Type t)
+        {
+            try
+            {
+                return t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters
+                    && typeof(FunctionCallInfo).IsAssignableFrom(t)
+                    && t.GetConstructor(Type.EmptyTypes) != null;
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
         }
     }
 }

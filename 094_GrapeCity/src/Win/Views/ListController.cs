@@ -21,6 +21,8 @@ namespace GrapeCity.Win.Views
     using GrapeCity.Spreadsheet;
 
     using Controller = GrapeCity.Win.Views.MVC.Controller;
+    // GrapeCity.Spreadsheet (imported above) holds the spreadsheet engine's (154) Color; the list draws with System.Drawing's.
+    using Color = System.Drawing.Color;
     using TextEffect = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextEffect;
     using DataDisplayType = GrapeCity.Win.Editors.DataDisplayType;
     internal class ListController : Controller, IDisposable

@@ -10,6 +10,9 @@ using FarPoint.Win.Spread.Model;
 
 namespace FarPoint.Win.Spread
 {
+    // 154's global CellRange (a document-library internal the grid sees) would hide the grid's own.
+    using CellRange = FarPoint.Win.Spread.Model.CellRange;
+
     /// <summary>Behaviours of older versions that a grid may keep; none are kept.</summary>
     public enum LegacyBehaviors { None }
 

@@ -4,6 +4,9 @@ using FarPoint.Win.Spread.Model;
 
 namespace FarPoint.Win.Spread
 {
+    // 154's global CellRange (a document-library internal the grid sees) would hide the grid's own.
+    using CellRange = FarPoint.Win.Spread.Model.CellRange;
+
     /// <summary>The kinds of selection the grid shades (the options dialog's numbers).</summary>
     [Flags]
     public enum SelectionBlockOptions

@@ -6,6 +6,9 @@ using FarPoint.Win.Spread.Model;
 
 namespace FarPoint.Win.Spread
 {
+    // 154's global CellRange (a document-library internal the grid sees) would hide the grid's own.
+    using CellRange = FarPoint.Win.Spread.Model.CellRange;
+
     /// <summary>
     /// The spreadsheet grid control: holds sheets, shows the active one with its headers, grid
     /// lines, cell values, styles and spans, moves the active cell with the mouse and keys, and

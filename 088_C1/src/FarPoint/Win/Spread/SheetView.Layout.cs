@@ -11,6 +11,9 @@ using FarPoint.Win.Spread.Model;
 
 namespace FarPoint.Win.Spread
 {
+    // 154's global CellRange (a document-library internal the grid sees) would hide the grid's own.
+    using CellRange = FarPoint.Win.Spread.Model.CellRange;
+
     /// <summary>Column settings beyond width and label.</summary>
     internal sealed class ColumnInfo
     {

@@ -6,6 +6,9 @@ using FarPoint.Win.Spread.Model;
 
 namespace FarPoint.Win.Spread
 {
+    // 154's global CellRange (a document-library internal the grid sees) would hide the grid's own.
+    using CellRange = FarPoint.Win.Spread.Model.CellRange;
+
     public enum CellHorizontalAlignment { General, Left, Center, Right, Distributed, Justify }
 
     public enum CellVerticalAlignment { General, Top, Center, Bottom, Distributed, Justify }

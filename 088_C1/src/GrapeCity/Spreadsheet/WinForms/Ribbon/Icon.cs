@@ -3,6 +3,10 @@ using System.Drawing;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+    // The spreadsheet engine's (154) Color and Font in the enclosing namespace would hide System.Drawing's.
+    using Color = System.Drawing.Color;
+    using Font = System.Drawing.Font;
+
 	/// <summary>
 	/// Defines a Flexible Vector Format icon. This icon can be used in conjunction with many ribbon objects.
 	/// </summary>
