@@ -1,4 +1,4 @@
-internal class ArrayStringTranslator : Translator {
+internal class ArrayStringTranslator : StringListBase {
     private string[] items;
     private bool wrap;
     public ArrayStringTranslator(string[] items) : this(items, false) {
@@ -8,8 +8,8 @@ internal class ArrayStringTranslator : Translator {
         this.items = items == null ? new string[0] : items;
         this.wrap = wrap;
     }
-    public override string Translate(TranslationInput input) {
-        int index = System.Math.Abs(input.Value);
+    public override string GetItemAt(IndexKey input) {
+        int index = System.Math.Abs(input.f);
         // The length check avoids modulo by zero; with 5 items and wrap on, -7 maps to index 2.
         if (index >= items.Length && this.wrap && items.Length != 0) {
             index %= items.Length;
