@@ -72,11 +72,11 @@ namespace GrapeCity.Common
 					{
 						// A failure while writing the diagnostic log is swallowed, so logging
 						// never changes which license is returned.
-						if (DiagnosticLog.BaseDirectory == null)
+						if (DiagnosticLog.InstallRoot == null)
 						{
-							DiagnosticLog.BaseDirectory = GetLicenseDirectory();
+							DiagnosticLog.InstallRoot = GetLicenseDirectory();
 						}
-						if (DiagnosticLog.LogDirectoryExists())
+						if (DiagnosticLog.HasLogDirectory())
 						{
 							DiagnosticLog.WriteLog(new T());
 						}
