@@ -9,7 +9,7 @@ namespace GrapeCity.Spreadsheet.Win
     {
         public static bool isCustomFunction(GrapeCity.CalcEngine.Function function)
         {
-            return function._functionId == BuiltinFunction.CUSTOM_FNC;
+            return function._functionId == GrapeCity.CalcEngine.Function.CUSTOM_FUNCTION;
         }
 
         internal static GrapeCity.CalcEngine.Function[] GetFunctions(BuiltinFunction[] functionId)

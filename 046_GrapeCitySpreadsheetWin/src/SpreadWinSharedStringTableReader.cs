@@ -7,7 +7,7 @@ namespace GrapeCity.Spreadsheet.Win
     class SpreadWinSharedStringTableReader : SharedStringTableReader
     {
         public override SharedStringTable Load(PackagePart packagePart, ImportContext context,
-            SharedStringTable defaultInstance = null)
+            SharedStringTable defaultInstance = default)
         {
             var retval = base.Load(packagePart, context, defaultInstance);
 

@@ -31,7 +31,7 @@ namespace GrapeCity.Spreadsheet.Win
             StyleData storeData;
             CellStyleImpl.StyleDataModifier styleDataModifier = new CellStyleImpl.StyleDataModifier(_styleStorage);
             
-            if (this.SubType == WorksheetSubType.Cornor)
+            if (this.SubType == WorksheetSubType.Corner)
             {
                 storeData = StyleData.Empty;
                 storeData._alignment.WrapText = true;

@@ -1,4 +1,3 @@
-using GrapeCity.Spreadsheet.Systems;
 
 namespace GrapeCity.Spreadsheet.Win.AutoFilter
 {

@@ -1,7 +1,6 @@
 using System;
 using GrapeCity.CalcEngine;
 using GrapeCity.Core;
-using GrapeCity.Spreadsheet.Functions;
 using GrapeCity.Spreadsheet.Conditional;
 
 namespace GrapeCity.Spreadsheet.Win.ConditionalFormatting

@@ -45,7 +45,7 @@ namespace GrapeCity.Spreadsheet.Win.ConditionalFormatting
         {
             if (isDataBar)
             {
-                _ruleType = BaseFormatConditionType.DataBar;
+                _ruleType = BaseFormatConditionType.Databar;
             }
             else
             {
@@ -110,7 +110,7 @@ namespace GrapeCity.Spreadsheet.Win.ConditionalFormatting
             {
                 if (result.Fill.PatternColor.IsEmpty())
                 {
-                    result.Fill = new Fill(PatternType.Solid, Color.FromKnownColor(KnownColor.Black, 0d), result.Fill.BackgroundColor);
+                    result.Fill = new Fill(PatternType.Solid, Color.FromKnownColor(System.Drawing.KnownColor.Black, 0d), result.Fill.BackgroundColor);
                 }
             }
         }

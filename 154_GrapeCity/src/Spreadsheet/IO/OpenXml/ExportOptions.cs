@@ -73,6 +73,9 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         /// </summary>
         IncludeAutoMergedCells = 0x00000200,
 
+        // Read by 046's cell converter (images kept as values when set); the next free bit.
+        SpreadWinAvailable = 0x00000400,
+
         /// <summary>
         /// The int sign bit. Default therefore equals 0x800000A0, which is -2147483488, so a test
         /// such as options &gt; 0 misses it. Test bits with &amp; or HasFlag.

@@ -30,5 +30,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         TruncateEmptyRowsAndColumns = 0x20000000,
 
         CalculationChain = 0x40000000,
+
+        // Read by 046's shared string reader (rich text kept as is when set); the next free bit.
+        PbiCompatible = 0x00000020,
     }
 }
