@@ -130,9 +130,9 @@ namespace GrapeCity.Spreadsheet.Win
             base.OnAdding(worksheet, row, column, row2, column2);
         }
 
-        internal void AddSortField(ref SortCondition sortField)
+        internal void AddSortField(ref SortField sortField)
         {
-            this._sort.Add(ref sortField);
+            this._sort._fields.Add(sortField);
         }
 
         /// <summary>
@@ -143,12 +143,12 @@ namespace GrapeCity.Spreadsheet.Win
         {
             if (this._sort != null)
             {
-                this._sort.CleanSortData();
+                this._sort.Clear();
                 this._sort = null;
             }
             if ((this._autoFilter != null) && (this._autoFilter._sort != null))
             {
-                this._autoFilter._sort.CleanSortData();
+                this._autoFilter._sort.Clear();
                 this._autoFilter._sort = null;
             }
         }

@@ -33,7 +33,7 @@ namespace GrapeCity.Spreadsheet.Win
             }
             // Without the grid export option, images cannot be kept as values, so the cell is
             // cleared and is handled only for image cell types.
-            if (context == null || (context.Options & ExportOptions.SpreadWinAvailable) == 0)
+            if (context == null || (context.Options & GrapeCity.Spreadsheet.IO.OpenXml.ExportOptions.SpreadWinAvailable) == 0)
             {
                 if (value is Bitmap || value is byte[])
                 {
