@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet.Win
                 if (actionData._actionDetails == Worksheet.CLEAR)
                 {
                     // Tables are cleared only when either of the two low option bits is set.
-                    if ((actionData.ManipulationOptions & (ManipulationOption)3) != 0)
+                    if ((actionData.ManipulationOptions & (ManipulationOptions)3) != 0)
                     {
                         tableManager.ProcessClearTables(actionData.ChangingTables);
                     }

@@ -54,7 +54,7 @@ namespace GrapeCity.Spreadsheet.Win
                         {
                             rowCount = Math.Max(0, actionRowCount - row);
                         }
-                        worksheet.ProcessClear(row, col, rowCount, colCount, (ManipulationOption)actionData.ManipulationOptions);
+                        worksheet.ProcessClear(row, col, rowCount, colCount, (ManipulationOptions)actionData.ManipulationOptions);
                     }
                     break;
                 case Worksheet.MOVE:
@@ -99,7 +99,7 @@ namespace GrapeCity.Spreadsheet.Win
                         }
                         worksheet.ProcessMove(row, col, rowCount, colCount,
                             actionData._targetWorksheet, rowTo, colTo, rowCounta, colCounta,
-                            (ManipulationOption)actionData.ManipulationOptions);
+                            (ManipulationOptions)actionData.ManipulationOptions);
                     }
                     break;
                 case Worksheet.COPY:
@@ -126,10 +126,10 @@ namespace GrapeCity.Spreadsheet.Win
                     }
                     worksheet.ProcessCopy(row, col, rowCount, colCount,
                         targetSheet, rowTo, colTo,
-                        (ManipulationOption)actionData.ManipulationOptions, isClipboardWorkbook);
+                        (ManipulationOptions)actionData.ManipulationOptions, isClipboardWorkbook);
                     break;
                 case Worksheet.SWAP:
-                    worksheet.ProcessSwap(row, col, rowCount, colCount, rowTo, colTo, (ManipulationOption)actionData.ManipulationOptions);
+                    worksheet.ProcessSwap(row, col, rowCount, colCount, rowTo, colTo, (ManipulationOptions)actionData.ManipulationOptions);
                     break;
             }
         }

@@ -21,13 +21,13 @@ namespace GrapeCity.Spreadsheet.Win.AutoFilter
         {
             autoFilterColumn._extendData = extendata;
         }
-        public static FilterData CreateFilterData(bool blank, int textCount, int numericCount, int dateCount, bool isErrorFormatAvailable, string[] texts, FilterData.DateTimeItem[] dateTimes, GrapeCity.Spreadsheet.Formatting.Formatter formatter, Fill[] fills, GrapeCity.Spreadsheet.Color[] textColors, CfIcon[] icons)
+        public static FilterData CreateFilterData(bool blank, int textCount, int numericCount, int dateCount, bool isErrorFormatAvailable, string[] texts, FilterData.DateTimeItem[] dateTimes, GrapeCity.Spreadsheet.Formatter formatter, Fill[] fills, GrapeCity.Spreadsheet.Color[] textColors, CfIcon[] icons)
         {
             FilterData filterData = new FilterData() { _blankAvailable = blank };
             // The most common kind of value decides the type; text wins ties with numbers, and
             // dates must strictly outnumber the larger of the two. E.g. text 3, numbers 5, dates 5
             // gives Primitive.
-            filterData._filterDataType = textCount < numericCount ? (numericCount < dateCount ? FilterDataType.DateTime : FilterDataType.Primitive) : (textCount < dateCount ? FilterDataType.DateTime : FilterDataType.String);
+            filterData._filterDataType = textCount < numericCount ? (numericCount < dateCount ? FilterDataType.Date : FilterDataType.Numeric) : (textCount < dateCount ? FilterDataType.Date : FilterDataType.Text);
             filterData._isErrorFormatAvailable = isErrorFormatAvailable;
             filterData._texts = texts;
             filterData._dateValues = dateTimes;
@@ -38,10 +38,10 @@ namespace GrapeCity.Spreadsheet.Win.AutoFilter
             filterData._primitiveItems = default(GrapeCity.CalcEngine.DynamicArray<FilterData.PrimitiveItem>);
             return filterData;
         }
-        public static FilterData.DateTimeItem CreateDateTimeItem(System.DateTime dateTime, Formatting.IFormatter formatter)
+        public static FilterData.DateTimeItem CreateDateTimeItem(System.DateTime dateTime, GrapeCity.Spreadsheet.IFormatter formatter)
         {
             // Each date item starts with a set that holds only the given formatter.
-            return new FilterData.DateTimeItem(dateTime, new HashSet<Formatting.IFormatter> { formatter });
+            return new FilterData.DateTimeItem(dateTime, new HashSet<GrapeCity.Spreadsheet.IFormatter> { formatter });
         }
     }
 }
