@@ -26,7 +26,7 @@ namespace GrapeCity.Spreadsheet.Win.AutoFilter
             FilterData filterData = new FilterData() { _blankAvailable = blank };
             // The most common kind of value decides the type; text wins ties with numbers, and
             // dates must strictly outnumber the larger of the two. E.g. text 3, numbers 5, dates 5
-            // gives Primitive.
+            // gives Numeric.
             filterData._filterDataType = textCount < numericCount ? (numericCount < dateCount ? FilterDataType.Date : FilterDataType.Numeric) : (textCount < dateCount ? FilterDataType.Date : FilterDataType.Text);
             filterData._isErrorFormatAvailable = isErrorFormatAvailable;
             filterData._texts = texts;
