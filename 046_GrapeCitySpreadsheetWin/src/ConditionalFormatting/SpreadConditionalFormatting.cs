@@ -223,17 +223,17 @@ namespace GrapeCity.Spreadsheet.Win.ConditionalFormatting
 
         public static bool IsColorScaleTypeRule(CfRule cfRule)
         {
-            return cfRule._ruleType == BaseFormatConditionType.ColorScaleType;
+            return cfRule._ruleType == BaseFormatConditionType.ColorScale;
         }
 
         public static bool IsDataBarTypeRule(CfRule cfRule)
         {
-            return cfRule._ruleType == BaseFormatConditionType.DataBarType;
+            return cfRule._ruleType == BaseFormatConditionType.Databar;
         }
 
         public static bool IsIconSetTypeRule(CfRule cfRule)
         {
-            return cfRule._ruleType == BaseFormatConditionType.IconSetType;
+            return cfRule._ruleType == BaseFormatConditionType.IconSet;
         }
 
         /// <summary>
