@@ -176,7 +176,7 @@ namespace GrapeCity.Spreadsheet.Win
         internal virtual BuiltInCfRule CreateIconSetRule()
         {
             // New icon-set rules start with the three-icon traffic-light set.
-            return new SpreadIconSetCfRule(IconSetType.TrafficLights3, true);
+            return new SpreadIconSetCfRule(IconSetType.ThreeTrafficLights1, true);
         }
 
         internal virtual BuiltInCfRule CreateClassicRule(ClassicCfRuleType ruleType)
