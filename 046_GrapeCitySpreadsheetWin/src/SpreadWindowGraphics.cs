@@ -62,25 +62,25 @@ namespace GrapeCity.Spreadsheet.Win
                     {
                         // SetWorldTransform works only in GM_ADVANCED mode. The old mode and
                         // transform are saved so they can be restored.
-                        _oldGraphicMode = GDI32.SetGraphicsMode(hdc, GM_ADVANCED);
-                        GDI32.GetWorldTransform(hdc, out _transform);
-                        GDI32.SetWorldTransform(hdc, ref newTransform);
+                        _oldGraphicMode = GdiNative.SetGraphicsMode(hdc, GM_ADVANCED);
+                        GdiNative.GetWorldTransform(hdc, out _transform);
+                        GdiNative.SetWorldTransform(hdc, ref newTransform);
                     }
                     // Mode 1 is TRANSPARENT, so text drawing does not paint a background box.
-                    GDI32.SetBkMode(hdc, 1);
+                    GdiNative.SetBkMode(hdc, 1);
 
                     // GetClipRgn returns 1 when a clip region exists and copies it into
                     // _oldClipRgn. 0 means there was none and -1 means an error, so in both cases
                     // nothing is saved.
-                    var set = GDI32.GetClipRgn(hdc, ref _oldClipRgn) > 0 ;
+                    var set = GdiNative.GetClipRgn(hdc, ref _oldClipRgn) > 0 ;
                     if (!set)
                         _oldClipRgn = IntPtr.Zero;
 
                     _hasBackupClip = true;
                     // SelectClipRgn copies the region into the DC, so the handle can be deleted
                     // right away.
-                    GDI32.SelectClipRgn(hdc, clip);
-                    GDI32.DeleteObject(clip);
+                    GdiNative.SelectClipRgn(hdc, clip);
+                    GdiNative.DeleteObject(clip);
                 }
                 else
                 {

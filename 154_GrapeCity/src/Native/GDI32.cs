@@ -347,6 +347,13 @@ namespace GrapeCity.Native
             int iMode
             );
 
+        // World transforms (GM_ADVANCED only), for 046's SpreadWindowGraphics.
+        [DllImport("gdi32")]
+        public static extern bool GetWorldTransform(IntPtr hdc, out XFORM lpxf);
+
+        [DllImport("gdi32")]
+        public static extern bool SetWorldTransform(IntPtr hdc, ref XFORM lpxf);
+
         // The names the WindowsGraphics files call these by.
         public static IntPtr m_b(IntPtr hdc, IntPtr hgdiObj) => SelectObject(hdc, hgdiObj);
         public static int m_c(IntPtr hdc, int color) => SetTextColor(hdc, color);
@@ -368,6 +375,20 @@ namespace GrapeCity.Native
         public static bool m_ab(IntPtr hdc, int nXExtent, int nYExtent, out SizeInt size) => SetViewportExtEx(hdc, nXExtent, nYExtent, out size);
         public static int m_ae(IntPtr hdc, int fnMapMode) => SetMapMode(hdc, fnMapMode);
         public static int m_af(IntPtr hdc, int left, int top, int right, int bottom) => IntersectClipRect(hdc, left, top, right, bottom);
+    }
+
+    /// <summary>
+    /// XFORM: the world transform x' = x*eM11 + y*eM21 + eDx, y' = x*eM12 + y*eM22 + eDy (the order of Matrix.Elements).
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    struct XFORM
+    {
+        public float eM11, eM12, eM21, eM22, eDx, eDy;
+
+        public XFORM(float eM11, float eM12, float eM21, float eM22, float eDx, float eDy)
+        {
+            this.eM11 = eM11; this.eM12 = eM12; this.eM21 = eM21; this.eM22 = eM22; this.eDx = eDx; this.eDy = eDy;
+        }
     }
 
     /// <summary>
