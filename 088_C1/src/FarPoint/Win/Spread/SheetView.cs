@@ -157,6 +157,8 @@ namespace FarPoint.Win.Spread
             CellData data = Get(row, column);
             data.Value = value;
             data.Formula = null;
+            if (worksheet != null)
+                WriteThrough(row, column, data);
             Parent?.Invalidate();
         }
 
@@ -192,6 +194,8 @@ namespace FarPoint.Win.Spread
             if (formula != null && !TryParse(formula, row, column, out _))
                 throw new FormatException($"'{formula}' is not a valid formula in cell {row},{column}.");
             Get(row, column).Formula = formula;
+            if (worksheet != null)
+                WriteThrough(row, column, Get(row, column));
             Parent?.Invalidate();
         }
 

@@ -1,0 +1,44 @@
+using GrapeCity.Spreadsheet;
+using GrapeCity.Spreadsheet.Win;
+
+namespace FarPoint.Win.Spread
+{
+    public partial class SheetView
+    {
+        private SpreadWorksheet worksheet;
+
+        /// <summary>
+        /// The sheet's worksheet in its control's workbook (in a workbook of its own while the
+        /// sheet is in no control). SetValue and SetFormula write through to it once it exists.
+        /// </summary>
+        public IWorksheet AsWorksheet()
+        {
+            if (worksheet == null)
+            {
+                if (Parent != null)
+                    Parent.AsWorkbook();
+                else
+                    CreateWorksheet(SpreadWinFactory.CreateWorkbook(), 0);
+            }
+            return worksheet;
+        }
+
+        /// <summary>Adds the sheet's worksheet at the index, with the values and formulas of its cells.</summary>
+        internal void CreateWorksheet(Workbook book, int index)
+        {
+            if (worksheet != null)
+                return;
+            worksheet = (SpreadWorksheet)book._worksheets.Add(SheetName, index);
+            foreach (var pair in cells)
+                WriteThrough((int)(pair.Key >> 32), (int)pair.Key, pair.Value);
+        }
+
+        private void WriteThrough(int row, int column, CellData data)
+        {
+            if (data.Formula != null)
+                worksheet.Cells[row, column].Formula = "=" + data.Formula;
+            else
+                worksheet.Cells[row, column].Value = data.Value;
+        }
+    }
+}
