@@ -769,7 +769,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 						}
 						else
 						{
-							this.SetItemEnabled(ribbonItem, this.ActiveWorksheet.Shapes.SelectedShapes.Count > 0);
+							this.SetItemEnabled(ribbonItem, ((IWorksheet)this.ActiveWorksheet).Shapes.SelectedShapes.Count > 0);
 						}
 					}
 					else if (name == "Paste")

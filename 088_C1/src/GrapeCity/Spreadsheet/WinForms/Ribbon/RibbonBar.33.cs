@@ -183,7 +183,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 		/// hits, the note scan is skipped.
 		/// </summary>
 		private bool HasAnyComments(out bool anyComments) {
-			foreach (Worksheet workSheet in this.Workbook.Worksheets) {
+			foreach (Worksheet workSheet in ((IWorkbook)this.Workbook).Worksheets) {
 				if (workSheet.Comments.Count > 0) {
 					anyComments = true;
 					return true;

@@ -78,7 +78,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         if (error == null || MessageBox.Show(error, Spread.MessageBoxCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) != DialogResult.OK)
                             break;
 
-                        IWorksheets sheets = workbook.Worksheets;
+                        IWorksheets sheets = ((IWorkbook)workbook).Worksheets;
                         if (noteCmdAction == NoteActionsCommand.NoteCommandAction.NextNote)
                         {
                             // Wrapping forward starts from the first visible sheet. The scan
@@ -200,7 +200,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     if (!noteRef.IsEmpty || MessageBox.Show(GrapeCity.Spreadsheet.Localization.Localizer.Exceptions.GetLocalizedText("Navigation.ReachedEnd", null), spreadControl.MessageBoxCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) != DialogResult.OK)
                         break;
 
-                    IWorksheets sheets = workbook.Worksheets;
+                    IWorksheets sheets = ((IWorkbook)workbook).Worksheets;
                     int i = 0;
                     while ((curSheet = (Worksheet)sheets[i]).Visible != SheetVisibility.Visible)
                         i++;
@@ -235,7 +235,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     if (!noteRef.IsEmpty || MessageBox.Show(GrapeCity.Spreadsheet.Localization.Localizer.Exceptions.GetLocalizedText("Navigation.ReachedEnd", null), spreadControl.MessageBoxCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) != DialogResult.OK)
                         break;
 
-                    IWorksheets sheets = workbook.Worksheets;
+                    IWorksheets sheets = ((IWorkbook)workbook).Worksheets;
                     int i = sheets.Count - 1;
                     while ((curSheet = (Worksheet)sheets[i]).Visible != SheetVisibility.Visible)
                         i--;
