@@ -36,7 +36,7 @@ namespace GrapeCity.Spreadsheet.Win
                     CalculationEngine engine = workbookSet._calcEngine;
                     for (int i = 0; i < count; i++)
                     {
-                        SpreadWorksheet worksheet = workBook[i] as SpreadWorksheet;
+                        SpreadWorksheet worksheet = workBook.Sheets[i] as SpreadWorksheet;
                         if (worksheet != null)
                         {
                             ICalcWorksheet cellSource = adjustData.CellSource;
@@ -69,7 +69,7 @@ namespace GrapeCity.Spreadsheet.Win
             int count = workBook.Sheets.Count;
             for (int i = 0; i < count; i++)
             {
-                SpreadWorksheet worksheet = workBook[i] as SpreadWorksheet;
+                SpreadWorksheet worksheet = workBook.Sheets[i] as SpreadWorksheet;
                 if (worksheet != null)
                 {
                     worksheet.FinishAdjustRowColumnFormula();

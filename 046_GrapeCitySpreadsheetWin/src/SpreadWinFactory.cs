@@ -5,7 +5,7 @@ namespace GrapeCity.Spreadsheet.Win
     /// <summary>
     /// The factory of the grid control's workbooks: it makes SpreadWorkbooks and SpreadWorksheets.
     /// </summary>
-    internal sealed class SpreadWinFactory : Factory
+    internal sealed class SpreadWinFactory : SpreadsheetFactoryBridge
     {
         internal static readonly SpreadWinFactory Instance = new SpreadWinFactory();
 

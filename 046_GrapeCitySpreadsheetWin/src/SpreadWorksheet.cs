@@ -1,3 +1,6 @@
+using GrapeCity.CalcEngine;
+using GrapeCity.Spreadsheet.CalcEngine;
+
 namespace GrapeCity.Spreadsheet.Win
 {
     /// <summary>
@@ -7,6 +10,29 @@ namespace GrapeCity.Spreadsheet.Win
     {
         protected internal SpreadWorksheet(string name, WorksheetType sheetType, Factory factory)
             : base(name, sheetType, factory)
+        {
+        }
+
+        // The grid sorts and moves rows and columns by moving its cells, and its worksheet holds
+        // them where the grid has them: no view order is kept apart, view and model indexes are
+        // the same.
+
+        /// <summary>The number of rows kept in a view order of their own (none).</summary>
+        internal int RowViewDataLength => 0;
+
+        /// <summary>The number of columns kept in a view order of their own (none).</summary>
+        internal int ColumnViewDataLength => 0;
+
+        internal int GetViewColumnFromModelColumn(int column) => column;
+
+        // The grid's formulas are cell formulas only (SheetView has no row or column formulas),
+        // so the worksheet holds no row or column formulas for the name manager to adjust.
+
+        internal void AdjustRowColumnFormulas(ref AdjustExpressionData adjustData, CalculationEngine engine)
+        {
+        }
+
+        internal void FinishAdjustRowColumnFormula()
         {
         }
     }

@@ -102,7 +102,7 @@ namespace GrapeCity.Spreadsheet.Win
         {
             SpreadWorksheet sheet = _worksheet as SpreadWorksheet;
             // When exporting visible cells only, no per-axis data is emitted at all.
-            if ((context.Options & ExportOptions.VisibleOnly) != 0)
+            if ((context.Options & GrapeCity.Spreadsheet.IO.OpenXml.ExportOptions.VisibleOnly) != 0)
             {
                 return new IntervalArray<AxisData>();
             }
@@ -364,7 +364,7 @@ namespace GrapeCity.Spreadsheet.Win
             {
                 w.WriteElementString("Resizable", (data.BooleanProperties & AxisData.BooleanProps.Resizable) != 0 ? "1" : "0");
             }
-            if ((data.Flags & AxisDataFlags.HasMergePolicy) != 0)
+            if ((data.Flags & AxisDataFlags.MergePolicy) != 0)
             {
                 w.WriteElementString("MergePolicy", data.MergePolicy.ToString());
             }
@@ -418,7 +418,7 @@ namespace GrapeCity.Spreadsheet.Win
             _defaultAxisData.Size = defaultSize;
             // The merge policy is kept only when its flag is set. Otherwise the previous value of
             // the field stays.
-            if ((_defaultAxisData.Flags & AxisDataFlags.HasMergePolicy) != 0)
+            if ((_defaultAxisData.Flags & AxisDataFlags.MergePolicy) != 0)
             {
                 _defaultAxisData.MergePolicy = mergePolicy;
             }
@@ -427,7 +427,7 @@ namespace GrapeCity.Spreadsheet.Win
 
         /// <summary>
         /// Maps the older flag bits 0x0001, 0x0002, 0x2000 and 0x8000 to Size, Hidden, Resizable
-        /// and ExtendedObject. All other old bits are dropped.
+        /// and Extended. All other old bits are dropped.
         /// </summary>
         internal Int16 ConverAxisDataFlagsFromV12toV13(Int16 axisDataFlag)
         {
@@ -447,7 +447,7 @@ namespace GrapeCity.Spreadsheet.Win
             // The unchecked short cast is needed because 0x8000 does not fit in a positive Int16.
             if ((axisDataFlag & unchecked((short)0x8000)) != 0)
             {
-                flags |= AxisDataFlags.ExtendedObject;
+                flags |= AxisDataFlags.Extended;
             }
             return (Int16)flags;
         }
@@ -482,7 +482,7 @@ namespace GrapeCity.Spreadsheet.Win
             }
             if (mergePolicy != null)
             {
-                axisDataFlag |= AxisDataFlags.HasMergePolicy;
+                axisDataFlag |= AxisDataFlags.MergePolicy;
             }
             if (customSize != null && customSize.Value)
             {
@@ -490,7 +490,7 @@ namespace GrapeCity.Spreadsheet.Win
             }
             if (extendData != null)
             {
-                axisDataFlag |= AxisDataFlags.ExtendedObject;
+                axisDataFlag |= AxisDataFlags.Extended;
             }
             FillData(startIndex, endIndex, (Int16)axisDataFlag, (Int16)booleanProp, size, mergePolicy != null ? mergePolicy.Value : MergePolicy.None, extendData);
         }
@@ -514,7 +514,7 @@ namespace GrapeCity.Spreadsheet.Win
                 return;
             }
             var data = new AxisData(axisDataFlag, booleanProp, size);
-            if ((axisDataFlag & AxisDataFlags.HasMergePolicy) != 0)
+            if ((axisDataFlag & AxisDataFlags.MergePolicy) != 0)
             {
                 data.MergePolicy = mergePolicy;
             }

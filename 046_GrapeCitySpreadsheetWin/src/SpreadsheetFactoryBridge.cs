@@ -1,20 +1,12 @@
 using System;
 using System.ComponentModel;
-using GrapeCity.Spreadsheet.ConditionalFormatting;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Drawing.Formula;
-using GrapeCity.NumberFormatter;
 using GrapeCity.Spreadsheet.Win.ConditionalFormatting;
-using GrapeCity.Spreadsheet.Win.Drawing;
-using GrapeCity.Spreadsheet.Win.SortData;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Data;
-using Filter = GrapeCity.Spreadsheet.Data.Filter;
-using Range = GrapeCity.Spreadsheet.Range;
-using Table = GrapeCity.Spreadsheet.Data.Table;
+using Filter = GrapeCity.Spreadsheet.Filter;
+using Table = GrapeCity.Spreadsheet.Table;
 using GrapeCity.Spreadsheet.Win;
-using GrapeCity.Drawing.Win;
-using GrapeCity.Spreadsheet.Win.Drawings;
 
 namespace GrapeCity.Spreadsheet.Win
 {
@@ -63,11 +55,11 @@ namespace GrapeCity.Spreadsheet.Win
         /// Filters owned by a table or a worksheet go through the overridable Internal hooks. The
         /// range is cast to RangeReference, so for those owners it must be one.
         /// </summary>
-        internal override AutoFilter GetAutoFilter(IAutoFilterOwner container, Reference range, IndexBitmap hiddenBitmap)
+        internal override GrapeCity.Spreadsheet.AutoFilter GetAutoFilter(IAutoFilterOwner container, Reference range, IndexBitmap hiddenBitmap)
         {
             if (container is Table)
             {
-                return this.GetAutoFilterInternal((Data.Table)container, (RangeReference)range, hiddenBitmap);
+                return this.GetAutoFilterInternal((Table)container, (RangeReference)range, hiddenBitmap);
             }
 
             if (container is Worksheet)
@@ -77,14 +69,14 @@ namespace GrapeCity.Spreadsheet.Win
             return base.GetAutoFilter(container, range, hiddenBitmap);
         }
 
-        internal virtual AutoFilter GetAutoFilterInternal(Worksheet container, RangeReference range, IndexBitmap hiddenBitmap)
+        internal virtual GrapeCity.Spreadsheet.AutoFilter GetAutoFilterInternal(Worksheet container, RangeReference range, IndexBitmap hiddenBitmap)
         {
-            return base.GetAutoFilter(container, range, hiddenBitmap);
+            return base.GetAutoFilter(container, (Reference)range, hiddenBitmap);
         }
 
-        internal virtual AutoFilter GetAutoFilterInternal(Data.Table container, RangeReference range, IndexBitmap hiddenBitmap)
+        internal virtual GrapeCity.Spreadsheet.AutoFilter GetAutoFilterInternal(Table container, RangeReference range, IndexBitmap hiddenBitmap)
         {
-            return base.GetAutoFilter(container, range, hiddenBitmap);
+            return base.GetAutoFilter(container, (Reference)range, hiddenBitmap);
         }
 
         #endregion
@@ -149,7 +141,7 @@ namespace GrapeCity.Spreadsheet.Win
                 case BaseFormatConditionType.ColorScale:
                     instance = this.CreateColorScaleRule();
                     break;
-                case BaseFormatConditionType.DataBar:
+                case BaseFormatConditionType.Databar:
                     instance = this.CreateDataBarRule();
                     break;
                 case BaseFormatConditionType.IconSet:

@@ -14,7 +14,8 @@ namespace GrapeCity.Spreadsheet
     /// and the sort itself (<see cref="Apply"/>). A field's key is its offset in the range: a column offset when
     /// sorting rows, a row offset when sorting columns.
     /// </summary>
-    public sealed class Sort : ISort
+    // not sealed: 046's SpreadSort, which the grid's factory makes, derives it
+    public class Sort : ISort
     {
         internal ISortOwner _owner;
         Worksheet _worksheet;

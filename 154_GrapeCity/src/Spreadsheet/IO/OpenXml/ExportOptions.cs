@@ -76,6 +76,9 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         // Read by 046's cell converter (images kept as values when set); the next free bit.
         SpreadWinAvailable = 0x00000400,
 
+        // Read by 046's axis storage (no row or column data exported when set); the next free bit.
+        VisibleOnly = 0x00000800,
+
         /// <summary>
         /// The int sign bit. Default therefore equals 0x800000A0, which is -2147483488, so a test
         /// such as options &gt; 0 misses it. Test bits with &amp; or HasFlag.
