@@ -27,5 +27,34 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(5.5, worksheet.Cells[2, 0].Value);
             }
         }
+
+        [Fact]
+        public void WorksheetsFollowTheGridsSheetsAndActiveSheet()
+        {
+            using (var spread = new RalraNo())
+            {
+                spread.Sheets.Add(new SheetView("Data"));
+                spread.ActiveSheetIndex = 1;
+                IWorkbook book = spread.AsWorkbook();
+                Assert.Equal("Data", book.ActiveSheet.Name);
+
+                // a sheet put in front later gets its worksheet in front on the next call
+                spread.Sheets.Insert(0, new SheetView("First"));
+                spread.AsWorkbook();
+                Assert.Equal(new[] { "First", "Sheet1", "Data" }, new[] { book.Worksheets[0].Name, book.Worksheets[1].Name, book.Worksheets[2].Name });
+                Assert.Same(spread.ActiveSheet.AsWorksheet(), book.ActiveSheet);
+            }
+        }
+
+        [Fact]
+        public void SheetInNoControlHasAWorkbookOfItsOwn()
+        {
+            var sheet = new SheetView("Alone");
+            sheet.SetFormula(0, 1, "=2*3");
+            IWorksheet worksheet = sheet.AsWorksheet();
+            Assert.Equal("Alone", worksheet.Name);
+            Assert.Equal(6.0, worksheet.Cells[0, 1].Value);
+            Assert.Same(worksheet, worksheet.Workbook.ActiveSheet);
+        }
     }
 }
