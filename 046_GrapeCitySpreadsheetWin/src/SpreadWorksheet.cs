@@ -35,5 +35,11 @@ namespace GrapeCity.Spreadsheet.Win
         internal void FinishAdjustRowColumnFormula()
         {
         }
+
+        /// <summary>
+        /// True when the sheet's rows are those of a grouped data view, which keeps its own hidden
+        /// rows; the grid shows no grouped data view.
+        /// </summary>
+        internal bool IsTargetOfGroupDataModel() => false;
     }
 }
