@@ -11,5 +11,8 @@ namespace GrapeCity.Spreadsheet.Win
 
         /// <summary>Sets the editor and the renderer from a number format's cell type.</summary>
         internal abstract void UpdateFromFormatter(object cellType);
+
+        /// <summary>The index in the alternating rows' cycle the style is fixed to, or int.MinValue.</summary>
+        internal abstract int GetAlterIndex();
     }
 }

@@ -25,6 +25,26 @@ namespace GrapeCity.Spreadsheet.Win
 
         internal int GetViewColumnFromModelColumn(int column) => column;
 
+        internal int GetViewRowFromModelRow(int row) => row;
+
+        /// <summary>True when rows or columns are kept in a view order of their own (never).</summary>
+        internal bool HasViewIndexes => false;
+
+        // The grid has no filtered-row styles and no alternating row styles (SheetView styles cells,
+        // rows and columns only), so its worksheet has none either.
+
+        internal bool HasFilterStyle() => false;
+
+        /// <summary>The style of a filtered row, or int.MinValue for none.</summary>
+        internal int GetFilteredStyleId(int row) => int.MinValue;
+
+        internal bool HasAlternatingStyles() => false;
+
+        internal int AlternatingRowCount => 0;
+
+        /// <summary>The style of the index-th alternating row, or int.MinValue for none.</summary>
+        internal int GetAlternatingRowStyleId(int index) => int.MinValue;
+
         // The grid's formulas are cell formulas only (SheetView has no row or column formulas),
         // so the worksheet holds no row or column formulas for the name manager to adjust.
 
