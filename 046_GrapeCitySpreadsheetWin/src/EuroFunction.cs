@@ -3,6 +3,9 @@ using System.Runtime.Serialization;
 
 namespace GrapeCity.Spreadsheet.Win;
 
+// the formula engine's CalcEngine (148), which GrapeCity.Spreadsheet.CalcEngine would hide here
+using CalcEngine = GrapeCity.CalcEngine;
+
 #region Euro
 
 /// <summary>
