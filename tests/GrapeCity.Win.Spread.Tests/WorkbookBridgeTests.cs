@@ -43,6 +43,11 @@ namespace GrapeCity.Win.Spread.Tests
                 spread.AsWorkbook();
                 Assert.Equal(new[] { "First", "Sheet1", "Data" }, new[] { book.Worksheets[0].Name, book.Worksheets[1].Name, book.Worksheets[2].Name });
                 Assert.Same(spread.ActiveSheet.AsWorksheet(), book.ActiveSheet);
+
+                // a renamed sheet's worksheet takes the new name on the next call
+                spread.Sheets[2].SheetName = "Figures";
+                spread.AsWorkbook();
+                Assert.Equal("Figures", book.Worksheets[2].Name);
             }
         }
 

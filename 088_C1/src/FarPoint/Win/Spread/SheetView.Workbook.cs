@@ -23,11 +23,18 @@ namespace FarPoint.Win.Spread
             return worksheet;
         }
 
-        /// <summary>Adds the sheet's worksheet at the index, with the values and formulas of its cells.</summary>
+        /// <summary>
+        /// Adds the sheet's worksheet at the index, with the values and formulas of its cells; a
+        /// worksheet already made takes the sheet's name again.
+        /// </summary>
         internal void CreateWorksheet(Workbook book, int index)
         {
             if (worksheet != null)
+            {
+                if (worksheet.Name != SheetName)
+                    worksheet.Name = SheetName;
                 return;
+            }
             worksheet = (SpreadWorksheet)book._worksheets.Add(SheetName, index);
             foreach (var pair in cells)
                 WriteThrough((int)(pair.Key >> 32), (int)pair.Key, pair.Value);
