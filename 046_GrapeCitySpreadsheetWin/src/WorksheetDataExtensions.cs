@@ -3,7 +3,6 @@ namespace GrapeCity.Spreadsheet.Win
     using System;
     using GrapeCity.CalcEngine;
     using System.Linq;
-    using GrapeCity.Spreadsheet.Rendering;
     internal static class WorksheetDataExtensions
     {
         #region column/row behavior
