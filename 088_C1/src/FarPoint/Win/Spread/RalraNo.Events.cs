@@ -13,8 +13,22 @@ namespace FarPoint.Win.Spread
     // 154's global CellRange (a document-library internal the grid sees) would hide the grid's own.
     using CellRange = FarPoint.Win.Spread.Model.CellRange;
 
-    /// <summary>Behaviours of older versions that a grid may keep; none are kept.</summary>
-    public enum LegacyBehaviors { None }
+    /// <summary>
+    /// Behaviours of older versions that a grid may keep (the wrapper reads Style as bit 1; the
+    /// others take the next free bits).
+    /// </summary>
+    [Flags]
+    public enum LegacyBehaviors
+    {
+        None = 0,
+        Style = 1,
+        Ribbon = 2,
+        UseActiveCell = 4,
+        GCEditCellType = 8,
+        EnableCellRangeBehavior = 16,
+        ChartTab = 32,
+        ChartTabContextPopup = 64
+    }
 
     public enum TabStripPolicy { AsNeeded, Always, Never }
 
@@ -52,7 +66,21 @@ namespace FarPoint.Win.Spread
             Button = button;
             ColumnHeader = columnHeader;
             RowHeader = rowHeader;
+            View = sheet?.Parent?.GetRootWorkbook();
         }
+
+        /// <summary>A click as a view reports it (the form the dialogs use to rescale a click).</summary>
+        public CellClickEventArgs(SpreadView view, int row, int column, int x, int y, MouseButtons button, bool columnHeader, bool rowHeader, bool columnFooter)
+            : this(view?.Sheet, row, column, x, y, button, columnHeader, rowHeader)
+        {
+            View = view;
+            ColumnFooter = columnFooter;
+        }
+
+        public SpreadView View { get; }
+
+        /// <summary>Whether the click is on a column footer cell (the grid shows no footer, so only a caller sets it).</summary>
+        public bool ColumnFooter { get; }
 
         public SheetView Sheet { get; }
         public int Row { get; }
@@ -139,7 +167,7 @@ namespace FarPoint.Win.Spread
         /// A grid laid out by a designer: the layout (XML text, see ApplyLayout) replaces the
         /// default sheet; no layout leaves it.
         /// </summary>
-        public RalraNo(LegacyBehaviors legacyBehaviors, object layout) : this()
+        public RalraNo(LegacyBehaviors legacyBehaviors, object layout) : this(legacyBehaviors)
         {
             if (layout is string xml && xml.Length > 0)
                 ApplyLayout(XElement.Parse(xml));

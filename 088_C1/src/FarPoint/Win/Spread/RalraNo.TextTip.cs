@@ -30,6 +30,7 @@ namespace FarPoint.Win.Spread
 
         public RalraNo(LegacyBehaviors legacyBehaviors) : this()
         {
+            LegacyBehaviors = legacyBehaviors;
         }
 
         public event TextTipFetchEventHandler TextTipFetch;

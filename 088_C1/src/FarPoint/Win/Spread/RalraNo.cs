@@ -98,7 +98,7 @@ namespace FarPoint.Win.Spread
         public void StartCellEditing()
         {
             SheetView sheet = ActiveSheet;
-            if (editor != null || sheet == null || sheet.RowCount == 0 || sheet.ColumnCount == 0 || !sheet.CanEdit)
+            if (editor != null || sheet == null || sheet.RowCount == 0 || sheet.ColumnCount == 0 || !sheet.CanEdit || !RaiseEditModeStarting())
                 return;
             Cell cell = sheet.ActiveCell;
             editor = new TextBox { BorderStyle = BorderStyle.None, ShortcutsEnabled = AutoClipboard, Font = cell.Font, Bounds = Rectangle.Inflate(GetCellRectangle(cell.Row, cell.Column), -1, -1) };
@@ -107,7 +107,11 @@ namespace FarPoint.Win.Spread
             editor.KeyDown += EditorKeyDown;
             Controls.Add(editor);
             editor.Focus();
-            editor.SelectionStart = editor.Text.Length;
+            if (EditModeReplace)
+                editor.SelectAll();
+            else
+                editor.SelectionStart = editor.Text.Length;
+            EditModeOn?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>Ends editing and stores the text ("=..." as a formula); text the cell type rejects keeps the editor open.</summary>
@@ -119,7 +123,7 @@ namespace FarPoint.Win.Spread
             string text = editor.Text;
             try
             {
-                if (text.StartsWith("=", StringComparison.Ordinal))
+                if (AllowUserFormulas && text.StartsWith("=", StringComparison.Ordinal))
                     sheet.SetFormula(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, text);
                 else
                     sheet.SetText(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, text);
@@ -142,6 +146,7 @@ namespace FarPoint.Win.Spread
             box.Dispose();
             Focus();
             Invalidate();
+            EditModeOff?.Invoke(this, EventArgs.Empty);
         }
 
         private void EditorKeyDown(object sender, KeyEventArgs e)
@@ -154,9 +159,15 @@ namespace FarPoint.Win.Spread
                     e.Handled = e.SuppressKeyPress = true;
                 }
             }
-            else if (e.KeyCode == Keys.Enter && StopCellEditing())
+            else if (e.KeyCode == Keys.Enter)
             {
-                ActiveSheet.SetActiveCell(ActiveSheet.ActiveRowIndex + 1, ActiveSheet.ActiveColumnIndex);
+                bool reopen = EditModePermanent;
+                if (StopCellEditing())
+                {
+                    MoveActiveCell(ActiveSheet.ActiveRowIndex + 1, ActiveSheet.ActiveColumnIndex);
+                    if (reopen && !EditMode)
+                        StartCellEditing();
+                }
                 e.Handled = e.SuppressKeyPress = true;
             }
             else if (e.KeyCode == Keys.Escape)
@@ -192,10 +203,10 @@ namespace FarPoint.Win.Spread
             CellRange span = sheet.GetSpanCell(sheet.ActiveRowIndex, sheet.ActiveColumnIndex) ?? new CellRange(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, 1, 1);
             switch (e.KeyCode)
             {
-                case Keys.Up: sheet.SetActiveCell(span.Row - 1, span.Column); break;
-                case Keys.Down: case Keys.Enter: sheet.SetActiveCell(span.Row + span.RowCount, span.Column); break;
-                case Keys.Left: sheet.SetActiveCell(span.Row, span.Column - 1); break;
-                case Keys.Right: case Keys.Tab: sheet.SetActiveCell(span.Row, span.Column + span.ColumnCount); break;
+                case Keys.Up: MoveActiveCell(span.Row - 1, span.Column); break;
+                case Keys.Down: case Keys.Enter: MoveActiveCell(span.Row + span.RowCount, span.Column); break;
+                case Keys.Left: MoveActiveCell(span.Row, span.Column - 1); break;
+                case Keys.Right: case Keys.Tab: MoveActiveCell(span.Row, span.Column + span.ColumnCount); break;
                 case Keys.F2: StartCellEditing(); break;
                 case Keys.Delete: sheet.SetValue(span.Row, span.Column, null); break;
                 default: return;
@@ -221,8 +232,8 @@ namespace FarPoint.Win.Spread
             bool hadFocus = ContainsFocus;
             Focus();
             Point cell = HitTest(e.Location);
-            if (cell.X >= 0 && (hadFocus || MoveActiveOnFocus) && StopCellEditing())
-                ActiveSheet.SetActiveCell(cell.Y, cell.X);
+            if (cell.X >= 0 && (hadFocus || MoveActiveOnFocus))
+                MoveActiveCell(cell.Y, cell.X);
         }
 
         protected override void OnMouseDoubleClick(MouseEventArgs e)
@@ -271,13 +282,13 @@ namespace FarPoint.Win.Spread
                     using (var tint = new SolidBrush(Color.FromArgb(40, SystemColors.Highlight)))
                         g.FillRectangle(tint, Rectangle.Union(a, b));
                 }
-                if (sheet.RowCount > 0 && sheet.ColumnCount > 0)
+                if (sheet.RowCount > 0 && sheet.ColumnCount > 0 && FocusCellMode != FocusCellMode.None)
                 {
                     Rectangle active = GetCellRectangle(sheet.ActiveRowIndex, sheet.ActiveColumnIndex);
                     if (FocusRenderer != null)
                         FocusRenderer.Paint(g, active.X, active.Y, active.Width, active.Height, true, true, true, true);
                     else
-                        using (var pen = new Pen(SystemColors.Highlight, 2))
+                        using (var pen = new Pen(FocusCellColor, 2))
                             g.DrawRectangle(pen, active.X + 1, active.Y + 1, active.Width - 2, active.Height - 2);
                 }
                 // headers

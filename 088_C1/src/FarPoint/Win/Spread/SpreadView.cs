@@ -16,6 +16,18 @@ namespace FarPoint.Win.Spread
         public static readonly object None = "None";
         public static readonly object MoveToNextColumnWrap = "MoveToNextColumnWrap";
         public static readonly object MoveToPreviousColumnWrap = "MoveToPreviousColumnWrap";
+        /// <summary>Ends what is in process: an open cell editor is closed without keeping its text.</summary>
+        public static readonly object CancelProcessing = "CancelProcessing";
+        public static readonly object DeleteCells = "DeleteCells";
+        public static readonly object DataValidationShowList = "DataValidationShowList";
+        public static readonly object ClipboardPaste = "ClipboardPaste";
+        public static readonly object ClipboardPasteAll = "ClipboardPasteAll";
+        public static readonly object ClipboardPasteValues = "ClipboardPasteValues";
+        public static readonly object ClipboardPasteFormatting = "ClipboardPasteFormatting";
+        public static readonly object ClipboardPasteFormulas = "ClipboardPasteFormulas";
+        public static readonly object ClipboardPasteAsLink = "ClipboardPasteAsLink";
+        public static readonly object ClipboardPasteAsString = "ClipboardPasteAsString";
+        public static readonly object ClipboardPasteShape = "ClipboardPasteShape";
     }
 
     /// <summary>The grid's commands by name.</summary>
@@ -36,7 +48,7 @@ namespace FarPoint.Win.Spread
     }
 
     /// <summary>A grid as its commands see it: the grid and its active sheet.</summary>
-    public class SpreadView
+    public partial class SpreadView
     {
         private readonly ActionMap actionMap = new ActionMap();
 
@@ -45,6 +57,7 @@ namespace FarPoint.Win.Spread
             Owner = owner;
             actionMap.Put(SpreadActions.MoveToNextColumnWrap, new MoveActiveCellAction(1));
             actionMap.Put(SpreadActions.MoveToPreviousColumnWrap, new MoveActiveCellAction(-1));
+            actionMap.Put(SpreadActions.CancelProcessing, new CancelProcessingAction());
         }
 
         public RalraNo Owner { get; }
@@ -66,6 +79,15 @@ namespace FarPoint.Win.Spread
             System.Windows.Forms.Keys keyData = keystroke.KeyCode | keystroke.Modifiers;
             if (!Owner.PerformMappedAction(InputMapMode.WhenFocused, keyData))
                 Owner.PerformMappedAction(InputMapMode.WhenAncestorOfFocused, keyData);
+        }
+
+        /// <summary>Closes an open cell editor without keeping its text.</summary>
+        private sealed class CancelProcessingAction : Action
+        {
+            public override void PerformAction(object sender)
+            {
+                (sender as SpreadView)?.Owner.CancelCellEditing();
+            }
         }
 
         /// <summary>

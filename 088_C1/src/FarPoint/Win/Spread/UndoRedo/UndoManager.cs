@@ -47,6 +47,8 @@ namespace FarPoint.Win.Spread.UndoRedo
 
         private void Add(object entry)
         {
+            if (view?.Owner != null && !view.Owner.AllowUndo)
+                return;
             UndoList.Add(entry);
             RedoList.Clear();
         }

@@ -286,25 +286,25 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			switch (command)
 			{
 				case BuiltInCommands.TableHeaderRow:
-					action = TableActions.HeaderRow;
+					action = TableActions.ShowHideHeader;
 					break;
 				case BuiltInCommands.TableTotalRow:
-					action = TableActions.TotalRow;
+					action = TableActions.ShowHideTotal;
 					break;
 				case BuiltInCommands.TableBandedRows:
-					action = TableActions.BandedRows;
+					action = TableActions.StyleBandedRow;
 					break;
 				case BuiltInCommands.TableFirstColumn:
-					action = TableActions.FirstColumn;
+					action = TableActions.StyleFirstColumn;
 					break;
 				case BuiltInCommands.TableLastColumn:
-					action = TableActions.LastColumn;
+					action = TableActions.StyleLastColumn;
 					break;
 				case BuiltInCommands.TableBandedColumns:
-					action = TableActions.BandedColumns;
+					action = TableActions.StyleBandedColumn;
 					break;
 				case BuiltInCommands.TableFilterButton:
-					action = TableActions.FilterButton;
+					action = TableActions.ShowHideFilterButtons;
 					break;
 				default:
 					return false;

@@ -1,0 +1,150 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace FarPoint.Win.Spread
+{
+    /// <summary>Which headers a copy takes along (the options dialog's numbers: all is row and column).</summary>
+    [Flags]
+    public enum ClipboardOptions
+    {
+        NoHeaders = 0,
+        RowHeaders = 1,
+        ColumnHeaders = 2,
+        AllHeaders = 3
+    }
+
+    /// <summary>The scroll bars that show a tip while their thumb is dragged (the options dialog's bits).</summary>
+    [Flags]
+    public enum ScrollTipPolicy
+    {
+        Off = 0,
+        Vertical = 1,
+        Horizontal = 2,
+        Both = 3
+    }
+
+    /// <summary>Where a split box stands on its scroll bar.</summary>
+    public enum SplitBoxAlignment
+    {
+        Leading = 0,
+        Trailing = 1
+    }
+
+    /// <summary>When a split box shows (the options dialog's numbers).</summary>
+    public enum SplitBoxPolicy
+    {
+        Always = 0,
+        Never = 1,
+        AsNeeded = 2
+    }
+
+    /// <summary>Where cell buttons are drawn (the options dialog's bits; 0 is always).</summary>
+    [Flags]
+    public enum ButtonDrawModes
+    {
+        Always = 0,
+        CurrentCell = 1,
+        CurrentColumn = 2,
+        CurrentRow = 4,
+        AlwaysPrimary = 8,
+        AlwaysSecondary = 16,
+        AlwaysEditButton = 32
+    }
+
+    /// <summary>How the active cell is marked: None draws no frame, Color a frame in FocusCellColor.</summary>
+    public enum FocusCellMode
+    {
+        None,
+        Color
+    }
+
+    /// <summary>How the grid scales its metrics; the wrapper's dialogs ask for the older scaling.</summary>
+    public enum ScaleMode
+    {
+        Legacy
+    }
+
+    /// <summary>How the borders of neighbouring cells are drawn.</summary>
+    public enum BorderCollapse
+    {
+        Enhanced
+    }
+
+    /// <summary>
+    /// The grid's view and behaviour settings that the wrapper's options dialog and previews read
+    /// and write. The grid keeps each one; those it acts on say so.
+    /// </summary>
+    public partial class RalraNo
+    {
+        private FocusCellMode focusCellMode = FocusCellMode.Color;
+        private Color focusCellColor = SystemColors.Highlight;
+        private BorderStyle borderStyle = BorderStyle.None;
+
+        /// <summary>The share of the bottom bar's width that the sheet tabs take, 0 to 1.</summary>
+        public double TabStripRatio { get; set; } = 0.5;
+
+        public bool TabStripInsertTab { get; set; } = true;
+        public ClipboardOptions ClipboardOptions { get; set; } = ClipboardOptions.AllHeaders;
+        public ScrollTipPolicy ScrollTipPolicy { get; set; }
+        public bool ScrollBarShowMax { get; set; } = true;
+        public bool ScrollBarMaxAlign { get; set; } = true;
+        public SplitBoxAlignment ColumnSplitBoxAlignment { get; set; }
+        public SplitBoxAlignment RowSplitBoxAlignment { get; set; }
+        public SplitBoxPolicy ColumnSplitBoxPolicy { get; set; }
+        public SplitBoxPolicy RowSplitBoxPolicy { get; set; }
+        public ButtonDrawModes ButtonDrawMode { get; set; }
+        public bool AllowCellOverflow { get; set; }
+        public bool CellNoteIndicatorVisible { get; set; } = true;
+        public bool AllowDragDrop { get; set; }
+        public bool AllowDragFill { get; set; }
+        public ScaleMode SpreadScaleMode { get; set; }
+        public BorderCollapse BorderCollapse { get; set; }
+
+        /// <summary>The version text the grid's about box shows; it is set by designers and read back.</summary>
+        public string About { get; set; }
+
+        /// <summary>Whether the active cell is framed; None hides the frame.</summary>
+        public FocusCellMode FocusCellMode
+        {
+            get { return focusCellMode; }
+            set { focusCellMode = value; Invalidate(); }
+        }
+
+        /// <summary>The colour of the active cell's frame (with FocusCellMode Color and no FocusRenderer).</summary>
+        public Color FocusCellColor
+        {
+            get { return focusCellColor; }
+            set { focusCellColor = value; Invalidate(); }
+        }
+
+        /// <summary>The frame around the whole grid.</summary>
+        public BorderStyle BorderStyle
+        {
+            get { return borderStyle; }
+            set
+            {
+                if (borderStyle == value)
+                    return;
+                borderStyle = value;
+                UpdateStyles();
+                if (IsHandleCreated)
+                    RecreateHandle();
+            }
+        }
+
+        protected override CreateParams CreateParams
+        {
+            get
+            {
+                const int WS_BORDER = 0x00800000, WS_EX_CLIENTEDGE = 0x00000200;
+                CreateParams cp = base.CreateParams;
+                if (borderStyle == BorderStyle.FixedSingle)
+                    cp.Style |= WS_BORDER;
+                else if (borderStyle == BorderStyle.Fixed3D)
+                    cp.ExStyle |= WS_EX_CLIENTEDGE;
+                return cp;
+            }
+        }
+    }
+}
