@@ -71,6 +71,12 @@ namespace FarPoint.Win.Spread
         Enhanced
     }
 
+    /// <summary>Draws a selected block of cells (client coordinates), with SelectionStyle SelectionRenderer or Both.</summary>
+    public interface ISelectionRenderer
+    {
+        void PaintSelection(Graphics g, int x, int y, int width, int height);
+    }
+
     /// <summary>
     /// The grid's view and behaviour settings that the wrapper's options dialog and previews read
     /// and write. The grid keeps each one; those it acts on say so.
@@ -100,6 +106,15 @@ namespace FarPoint.Win.Spread
         public bool AllowDragFill { get; set; }
         public ScaleMode SpreadScaleMode { get; set; }
         public BorderCollapse BorderCollapse { get; set; }
+
+        private ISelectionRenderer selectionRenderer;
+
+        /// <summary>Draws the selected blocks over (or, with SelectionStyle SelectionRenderer, instead of) the selection tint.</summary>
+        public ISelectionRenderer SelectionRenderer
+        {
+            get { return selectionRenderer; }
+            set { selectionRenderer = value; Invalidate(); }
+        }
 
         /// <summary>The version text the grid's about box shows; it is set by designers and read back.</summary>
         public string About { get; set; }

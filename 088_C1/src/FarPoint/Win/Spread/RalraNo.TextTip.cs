@@ -23,10 +23,32 @@ namespace FarPoint.Win.Spread
         public bool ShowTip { get; set; }
     }
 
+    /// <summary>Where a text tip shows: Floating beside the resting mouse.</summary>
+    public enum TextTipPolicy
+    {
+        Floating
+    }
+
+    /// <summary>The colours and font of the grid's text tips.</summary>
+    public class TipAppearance
+    {
+        public TipAppearance(System.Drawing.Color backColor, System.Drawing.Color foreColor, System.Drawing.Font font)
+        {
+            BackColor = backColor;
+            ForeColor = foreColor;
+            Font = font;
+        }
+
+        public System.Drawing.Color BackColor { get; }
+        public System.Drawing.Color ForeColor { get; }
+        public System.Drawing.Font Font { get; }
+    }
+
     /// <summary>Text tips: the mouse resting on a cell raises TextTipFetch and shows the tip a handler allows.</summary>
     public partial class RalraNo
     {
         private ToolTip textTip;
+        private string lastTipText;
 
         public RalraNo(LegacyBehaviors legacyBehaviors) : this()
         {
@@ -34,6 +56,11 @@ namespace FarPoint.Win.Spread
         }
 
         public event TextTipFetchEventHandler TextTipFetch;
+
+        public TextTipPolicy TextTipPolicy { get; set; }
+
+        /// <summary>The tips' colours and font; null leaves the system's tip look.</summary>
+        public TipAppearance TextTipAppearance { get; set; }
 
         protected virtual void OnTextTipFetch(TextTipFetchEventArgs e)
         {
@@ -53,7 +80,43 @@ namespace FarPoint.Win.Spread
                 ActiveSheet.GetText(info.ViewportInfo.Row, info.ViewportInfo.Column));
             OnTextTipFetch(args);
             if (args.ShowTip && !string.IsNullOrEmpty(args.TipText))
-                (textTip ?? (textTip = new ToolTip())).Show(args.TipText, this, p.X, p.Y + Cursor.Size.Height);
+            {
+                if (textTip == null)
+                {
+                    textTip = new ToolTip();
+                    textTip.Popup += OnTextTipPopup;
+                    textTip.Draw += OnTextTipDraw;
+                }
+                TipAppearance look = TextTipAppearance;
+                textTip.OwnerDraw = look != null;
+                if (look != null)
+                {
+                    textTip.BackColor = look.BackColor;
+                    textTip.ForeColor = look.ForeColor;
+                }
+                lastTipText = args.TipText;
+                textTip.Show(args.TipText, this, p.X, p.Y + Cursor.Size.Height);
+            }
+        }
+
+        /// <summary>Sizes an owner-drawn tip to its text in the appearance's font.</summary>
+        private void OnTextTipPopup(object sender, PopupEventArgs e)
+        {
+            System.Drawing.Font font = TextTipAppearance?.Font;
+            if (textTip.OwnerDraw && font != null)
+            {
+                System.Drawing.Size size = TextRenderer.MeasureText(lastTipText ?? string.Empty, font);
+                e.ToolTipSize = new System.Drawing.Size(size.Width + 6, size.Height + 4);
+            }
+        }
+
+        private void OnTextTipDraw(object sender, DrawToolTipEventArgs e)
+        {
+            TipAppearance look = TextTipAppearance;
+            e.DrawBackground();
+            e.DrawBorder();
+            TextRenderer.DrawText(e.Graphics, e.ToolTipText, look?.Font ?? e.Font, e.Bounds, look?.ForeColor ?? System.Drawing.SystemColors.InfoText,
+                TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
         }
 
         protected override void OnMouseLeave(EventArgs e)

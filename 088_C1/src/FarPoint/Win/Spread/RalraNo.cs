@@ -279,14 +279,19 @@ namespace FarPoint.Win.Spread
                     if (!ShadesSelection(sheet, selection))
                         continue;
                     Rectangle a = GetCellRectangle(selection.Row, selection.Column), b = GetCellRectangle(selection.Row + selection.RowCount - 1, selection.Column + selection.ColumnCount - 1);
-                    using (var tint = new SolidBrush(Color.FromArgb(40, SystemColors.Highlight)))
-                        g.FillRectangle(tint, Rectangle.Union(a, b));
+                    Rectangle block = Rectangle.Union(a, b);
+                    if (sheet.SelectionStyle == SelectionStyles.SelectionColors || sheet.SelectionStyle == SelectionStyles.Both)
+                        using (var tint = new SolidBrush(Color.FromArgb(40, SystemColors.Highlight)))
+                            g.FillRectangle(tint, block);
+                    if (SelectionRenderer != null && (sheet.SelectionStyle == SelectionStyles.SelectionRenderer || sheet.SelectionStyle == SelectionStyles.Both))
+                        SelectionRenderer.PaintSelection(g, block.X, block.Y, block.Width, block.Height);
                 }
                 if (sheet.RowCount > 0 && sheet.ColumnCount > 0 && FocusCellMode != FocusCellMode.None)
                 {
                     Rectangle active = GetCellRectangle(sheet.ActiveRowIndex, sheet.ActiveColumnIndex);
-                    if (FocusRenderer != null)
-                        FocusRenderer.Paint(g, active.X, active.Y, active.Width, active.Height, true, true, true, true);
+                    IFocusIndicatorRenderer focusRenderer = FocusRenderer ?? ActiveSkin.FocusRenderer;
+                    if (focusRenderer != null)
+                        focusRenderer.Paint(g, active.X, active.Y, active.Width, active.Height, true, true, true, true);
                     else
                         using (var pen = new Pen(FocusCellColor, 2))
                             g.DrawRectangle(pen, active.X + 1, active.Y + 1, active.Width - 2, active.Height - 2);

@@ -609,7 +609,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 var font = GrapeCity.Spreadsheet.Font.Empty;
                 font.Size = 1d;
                 styleformat.Font = font;
-                BuiltInAction.ApplyStyleFormatLegacy(this.spreadControl.ActiveSheet, ref styleformat, increase);
+                SpreadView.BuiltInAction.ApplyStyleFormatLegacy(this.spreadControl.ActiveSheet, ref styleformat, increase);
             }
         }
         #endregion

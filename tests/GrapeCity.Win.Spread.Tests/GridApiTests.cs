@@ -1,0 +1,158 @@
+using System.Drawing;
+using System.Windows.Forms;
+using FarPoint.Win.Spread;
+using GrapeCity.Spreadsheet;
+using Xunit;
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    /// <summary>The grid members the ribbon wrapper calls: editing events and options, built-in actions, the viewport API.</summary>
+    public class GridApiTests
+    {
+        private sealed class KeyGrid : RalraNo
+        {
+            public void KeyDown(Keys keys) => OnKeyDown(new KeyEventArgs(keys));
+        }
+
+        [Fact]
+        public void EditingEventsAndOptions()
+        {
+            using (var spread = new KeyGrid { Size = new Size(400, 300) })
+            {
+                SheetView sheet = spread.ActiveSheet;
+                int on = 0, off = 0;
+                bool refuse = true;
+                spread.EditModeStarting += (s, e) => e.Cancel = refuse;
+                spread.EditModeOn += (s, e) => on++;
+                spread.EditModeOff += (s, e) => off++;
+                spread.StartCellEditing();
+                Assert.False(spread.EditMode);
+
+                refuse = false;
+                sheet.Cells[0, 0].Text = "old";
+                spread.EditModeReplace = true;
+                spread.StartCellEditing();
+                var box = (TextBox)spread.EditingControl;
+                Assert.Same(box, spread.EditingControl2);
+                Assert.Equal(3, box.SelectionLength);
+                spread.AllowUserFormulas = false;
+                box.Text = "=1+2";
+                Assert.True(spread.StopEditing());
+                Assert.Equal("=1+2", sheet.Cells[0, 0].Text);
+                Assert.Equal(string.Empty, sheet.Cells[0, 0].Formula);
+                Assert.Equal(1, on);
+                Assert.Equal(1, off);
+
+                // a cancelled LeaveCell keeps the active cell
+                bool stay = true;
+                spread.LeaveCell += (s, e) => e.Cancel = stay;
+                spread.KeyDown(Keys.Down);
+                Assert.Equal(0, sheet.ActiveRowIndex);
+                stay = false;
+                spread.KeyDown(Keys.Down);
+                Assert.Equal(1, sheet.ActiveRowIndex);
+            }
+        }
+
+        [Fact]
+        public void CancelProcessingDropsTheEditorsText()
+        {
+            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            {
+                spread.StartCellEditing();
+                spread.EditingControl.Text = "typed";
+                spread.GetActionMap().Get(SpreadActions.CancelProcessing).PerformAction(spread.GetRootWorkbook());
+                Assert.False(spread.EditMode2);
+                Assert.Equal(string.Empty, spread.ActiveSheet.Cells[0, 0].Text);
+            }
+        }
+
+        [Fact]
+        public void SheetActionsUndoAndKeepOneSheet()
+        {
+            using (var spread = new RalraNo())
+            {
+                var view = spread.GetRootWorkbook();
+                Assert.False(spread.UndoManager.Perform(SpreadView.BuiltInAction.CreateAction(SpreadView.BuiltInAction.Actions.ZoomSelection, null)));
+                spread.UndoManager.Perform(SpreadView.BuiltInAction.CreateAction(SpreadView.BuiltInAction.Actions.DeleteSheet, null));
+                Assert.Equal(1, spread.Sheets.Count);
+
+                var second = new SheetView("Second");
+                spread.Sheets.Add(second);
+                SheetView first = spread.Sheets[0];
+                spread.UndoManager.Perform(SpreadView.BuiltInAction.CreateAction(SpreadView.BuiltInAction.Actions.HideSheet, null));
+                Assert.False(first.Visible);
+                Assert.Same(second, spread.ActiveSheet);
+                spread.UndoManager.Perform(SpreadView.BuiltInAction.CreateAction(SpreadView.BuiltInAction.Actions.HideSheet, null));
+                Assert.True(second.Visible);
+
+                spread.UndoManager.Perform(SpreadView.BuiltInAction.CreateAction(SpreadView.BuiltInAction.Actions.DeleteSheet, null));
+                Assert.Equal(1, spread.Sheets.Count);
+                Assert.True(spread.UndoManager.Undo());
+                Assert.Same(second, spread.Sheets[1]);
+                Assert.False(spread.UndoManager.Undo()); // the refused hide changed nothing
+                Assert.True(spread.UndoManager.Undo());
+                Assert.True(first.Visible);
+                Assert.Same(first, spread.ActiveSheet);
+
+                spread.AllowUndo = false;
+                int recorded = spread.UndoManager.UndoList.Count;
+                spread.UndoManager.Perform(SpreadView.BuiltInAction.CreateAction(SpreadView.BuiltInAction.Actions.AutoFitColumn, null));
+                Assert.Equal(recorded, spread.UndoManager.UndoList.Count);
+            }
+        }
+
+        [Fact]
+        public void AutoFitAndLegacyFormattingWorkOnTheSelection()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.Cells[0, 1].Text = "a rather long text that does not fit";
+                sheet.SetActiveCell(0, 1);
+                float before = sheet.Columns[1].Width;
+                spread.UndoManager.Perform(SpreadView.BuiltInAction.CreateAction(SpreadView.BuiltInAction.Actions.AutoFitColumn, null));
+                Assert.True(sheet.Columns[1].Width > before);
+                Assert.True(spread.UndoManager.Undo());
+                Assert.Equal(before, sheet.Columns[1].Width);
+
+                float size = sheet.Cells[0, 1].Font.SizeInPoints;
+                var step = StyleFormat.Empty;
+                var font = GrapeCity.Spreadsheet.Font.Empty;
+                font.Size = 1d;
+                step.Font = font;
+                SpreadView.BuiltInAction.ApplyStyleFormatLegacy(sheet, ref step, true);
+                Assert.Equal(size + 1, sheet.Cells[0, 1].Font.SizeInPoints, 2);
+                Assert.Equal(size, sheet.Cells[0, 0].Font.SizeInPoints, 2);
+
+                var bold = StyleFormat.Empty;
+                font = GrapeCity.Spreadsheet.Font.Empty;
+                font.Bold = true;
+                bold.Font = font;
+                SpreadView.BuiltInAction.ApplyStyleFormatLegacy(sheet, ref bold, null);
+                Assert.True(sheet.Cells[0, 1].Font.Bold);
+                Assert.Equal(size + 1, sheet.Cells[0, 1].Font.SizeInPoints, 2);
+            }
+        }
+
+        [Fact]
+        public void OneViewportScrolledByRows()
+        {
+            using (var spread = new RalraNo { Size = new Size(400, 200) })
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.RowCount = 100;
+                SpreadView view = spread.GetRootWorkbook();
+                Assert.Equal(1, view.GetRowViewportCount());
+                Assert.Equal(-1, spread.GetRowViewportIndexFromY(5));
+                Assert.Equal(0, spread.GetRowViewportIndexFromY(100));
+                Assert.True(spread.IsCellInView(0, 0, 0, 0));
+                Assert.False(spread.IsCellInView(0, 0, 50, 0));
+                spread.ShowCell(0, 0, 50, 0, VerticalPosition.Top, HorizontalPosition.Nearest);
+                Assert.Equal(50, view.GetViewportTopRow(0));
+                Assert.True(spread.IsCellInView(0, 0, 50, 0));
+                Assert.Equal(view.GetViewportY(0), view.GetCellRectangle(0, 0, 50, 0).Y);
+            }
+        }
+    }
+}
