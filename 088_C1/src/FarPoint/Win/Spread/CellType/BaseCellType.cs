@@ -121,13 +121,16 @@ namespace FarPoint.Win.Spread.CellType
             return new Size((int)Math.Ceiling(measured.Width * zoomFactor), (int)Math.Ceiling(measured.Height * zoomFactor));
         }
 
+        /// <summary>How text too long for its cell is cut (an ellipsis at its end).</summary>
+        protected virtual TextFormatFlags TrimFlags => TextFormatFlags.EndEllipsis;
+
         /// <summary>Paints the value with the appearance the grid gives the cell.</summary>
         public virtual void PaintCell(Graphics g, Rectangle r, Appearance appearance, object value, bool isSelected, bool isLocked, float zoomFactor)
         {
             string text = GetDisplayText(value);
             if (string.IsNullOrEmpty(text) || appearance == null)
                 return;
-            TextFormatFlags flags = TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix;
+            TextFormatFlags flags = TextFormatFlags.SingleLine | TrimFlags | TextFormatFlags.NoPrefix;
             CellHorizontalAlignment h = appearance.HorizontalAlignment;
             if (h == CellHorizontalAlignment.General)
                 h = value is string || value is bool ? CellHorizontalAlignment.Left : CellHorizontalAlignment.Right;

@@ -386,7 +386,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             // Chart sheets skip the row and column count check. Other sheets need
                             // at least one row and one column.
                             bool isChartSheet = ((ISheet)worksheet).Type == WorksheetType.Chart;
-                            tabItem.Groups[groupIndex].Enabled = IsWorksheetLocked(worksheet, WorksheetLocks.Contents) &&
+                            tabItem.Groups[groupIndex].Enabled = IsWorksheetLocked(worksheet, WorksheetLocks.Content) &&
                                                      (isChartSheet || (worksheet.RowCount > 0 && worksheet.ColumnCount > 0));
                         }
                     }

@@ -232,7 +232,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             IRange range = sheet.ActiveCell;
             var pivotCell = range?.PivotCell;
-            bool isProtected = sheet.ProtectionMode == ProtectionMode.Strict;
+            bool isProtected = sheet.ProtectionMode == ProtectionMode.None;
             foreach (RibbonItem2 item in items)
             {
                 switch (item.Name)
@@ -364,7 +364,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 return;
             }
 
-            var sheetIsProtected = sheet.ProtectionMode == ProtectionMode.Strict;
+            var sheetIsProtected = sheet.ProtectionMode == ProtectionMode.None;
 
             // This flag also drives the default branch, which covers "All" and any item without
             // its own case.
@@ -552,8 +552,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             // Add commands for insert button.
             insertButton.CommandName = insertCellsButton.CommandName = insertRowsButton.CommandName = insertColumnsButton.CommandName = "InsertCells";
-            insertRowsButton.CommandParameter = InsertShiftDirection.Down;
-            insertColumnsButton.CommandParameter = InsertShiftDirection.Right;
+            insertRowsButton.CommandParameter = InsertShiftDirection.EntireRow;
+            insertColumnsButton.CommandParameter = InsertShiftDirection.EntireColumn;
             insertTableRowAboveButton.CommandName = insertTableRowBelowButton.CommandName = "InsertTableRow";
             insertTableColumnLeftButton.CommandName = insertTableColumnRightButton.CommandName = "InsertTableColumn";
             // A true parameter means below or right; the above and left buttons leave the
@@ -569,8 +569,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             deleteColumnsButton.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.DeleteColumns);
             deleteButton.Core.DropDown += UpdateDeleteCommands;
             deleteButton.CommandName = deleteCellsButton.CommandName = deleteRowsButton.CommandName = deleteColumnsButton.CommandName = "DeleteCells";
-            deleteRowsButton.CommandParameter = DeleteShiftDirection.Up;
-            deleteColumnsButton.CommandParameter = DeleteShiftDirection.Left;
+            deleteRowsButton.CommandParameter = DeleteShiftDirection.EntireRow;
+            deleteColumnsButton.CommandParameter = DeleteShiftDirection.EntireColumn;
             RibbonButton deleteSheetButton = new RibbonButton("DeleteSheet");
             RibbonButton deleteTableRowButton = new RibbonButton("DeleteTableRow");
             deleteTableRowButton.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.DeleteRows);

@@ -432,7 +432,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
                 case "PictureInCell":
                     {
-                        Stream bitmap = UI.Clipboard.GetBitmap(ActiveWorksheet);
+                        Stream bitmap = GrapeCity.Spreadsheet.Clipboard.GetBitmap(ActiveWorksheet);
                         if (bitmap != null)
                         {
                             command = CellEditCommand.InsertPicture(ActiveWorksheet, bitmap);

@@ -263,7 +263,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			if (num >= 0)
 			{
 				Worksheet worksheet = this.ActiveWorksheet;
-				bool protectionMode = worksheet.ProtectionMode != ProtectionMode.StructureAndWindows;
+				bool protectionMode = worksheet.ProtectionMode != ProtectionMode.None;
 				bool readOnly = this.IsReadOnlyMode;
 				bool hasSelection = this.HasSelection;
 				// This flag is true when editing is allowed, when ProtectionMode is
@@ -787,16 +787,16 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 							{
 								// Format 13 is checked first. A RichTextBox also accepts Rich Text
 								// Format data.
-								bool flag4 = GrapeCity.Spreadsheet.UI.Clipboard.IsAvailable(13);
+								bool flag4 = GrapeCity.Spreadsheet.Clipboard.IsAvailable(13);
 								if (!flag4 && richTextEditor is RichTextBox)
 								{
-									flag4 = GrapeCity.Spreadsheet.UI.Clipboard.IsAvailable("Rich Text Format");
+									flag4 = GrapeCity.Spreadsheet.Clipboard.IsAvailable("Rich Text Format");
 								}
 								this.SetItemEnabled(ribbonItem, flag4);
 							}
 							else if (textBoxBase != null)
 							{
-								this.SetItemEnabled(ribbonItem, GrapeCity.Spreadsheet.UI.Clipboard.IsAvailable(13));
+								this.SetItemEnabled(ribbonItem, GrapeCity.Spreadsheet.Clipboard.IsAvailable(13));
 							}
 						}
 					}

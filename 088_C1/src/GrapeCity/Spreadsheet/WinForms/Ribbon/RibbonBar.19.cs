@@ -35,7 +35,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     group.Enabled = true;
                     // On a protected sheet (mode other than Default), both Insert and Delete are
                     // disabled without asking the commands.
-                    bool protectionMode = worksheet.ProtectionMode == Spreadsheet.ProtectionMode.Default;
+                    bool protectionMode = worksheet.ProtectionMode == Spreadsheet.ProtectionMode.None;
                     var items = group.Items;
                     InsertShiftDirection? insertShift = null;
                     DeleteShiftDirection? deleteShift = null;
@@ -83,8 +83,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     // shifts cells inside the selection.
                     var command1 = moving switch
                     {
-                        InsertShiftDirection.Down => ClipboardInsertCommand.InsertRows(worksheet),
-                        InsertShiftDirection.Right => ClipboardInsertCommand.InsertColumns(worksheet),
+                        InsertShiftDirection.EntireRow => ClipboardInsertCommand.InsertRows(worksheet),
+                        InsertShiftDirection.EntireColumn => ClipboardInsertCommand.InsertColumns(worksheet),
                         _ => ClipboardInsertCommand.InsertCells(worksheet, 0, 0, worksheet, ManipulationOptions.All, false, moving, false),
                     };
                     processed = workbook.UndoManager.Execute(command1).Success;
@@ -109,11 +109,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     {
                         // For a whole-sheet selection, the direction defaults to Right, so columns
                         // are inserted.
-                        var shifting = parameter is InsertShiftDirection direction ? direction : InsertShiftDirection.Right;
+                        var shifting = parameter is InsertShiftDirection direction ? direction : InsertShiftDirection.EntireColumn;
                         int count;
                         switch (shifting)
                         {
-                            case InsertShiftDirection.Down:
+                            case InsertShiftDirection.EntireRow:
                                 count = selection.Row < 0 ? sheetView.RowCount : selection.RowCount;
                                 // Counts above 2^30 - 1 are skipped, so an oversized insert adds
                                 // nothing.
@@ -122,7 +122,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                                 // -1 marks a whole-sheet selection.
                                 sheetView.AddRows(Math.Max(0, selection.Row), Math.Max(1, count));
                                 break;
-                            case InsertShiftDirection.Right:
+                            case InsertShiftDirection.EntireColumn:
                                 count = selection.Column < 0 ? sheetView.ColumnCount : selection.ColumnCount;
                                 if (count > 1073741823) break;
                                 sheetView.AddColumns(Math.Max(0, selection.Column), Math.Max(1, count));
@@ -183,13 +183,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
                         // Deleting the whole sheet removes every column by default, or every row
                         // when the direction is Up.
-                        var shifting = parameter is DeleteShiftDirection direction ? direction : DeleteShiftDirection.Left;
+                        var shifting = parameter is DeleteShiftDirection direction ? direction : DeleteShiftDirection.EntireColumn;
                         switch (shifting)
                         {
-                            case DeleteShiftDirection.Up:
+                            case DeleteShiftDirection.EntireRow:
                                 sheetView.RowCount = 0;
                                 break;
-                            case DeleteShiftDirection.Left:
+                            case DeleteShiftDirection.EntireColumn:
                                 sheetView.ColumnCount = 0;
                                 break;
                         }
@@ -642,10 +642,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var worksheet = ActiveWorksheet;
             // There may be no active worksheet, in which case the menu is left unchanged.
             if (worksheet == null) return;
-            var protectionMode = worksheet.ProtectionMode == Spreadsheet.ProtectionMode.Default;
+            var protectionMode = worksheet.ProtectionMode == Spreadsheet.ProtectionMode.None;
             // The sender must be the split button whose drop-down is opening.
             var ribWorksheet = (global::SplitButton2)sender;
-            var protectionWorkbook = worksheet.Workbook.Protection != Spreadsheet.ProtectionMode.Default;
+            var protectionWorkbook = worksheet.Workbook.Protection != Spreadsheet.ProtectionMode.None;
             var items = ribWorksheet.Items;
             for (int i = 0, count = items.Count; i < count; i++)
             {
@@ -661,14 +661,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             ClipboardInsertCommand.CanExecute(worksheet, out _, ref insertShift));
                         break;
                     case "InsertSheetRows":
-                        insertShift = InsertShiftDirection.Down;
+                        insertShift = InsertShiftDirection.EntireRow;
                         // Rows can be inserted on a protected sheet only when the sheet's lock
                         // flags allow it, as judged by IsWorksheetLocked.
                         SetItemEnabled(item, CanInsertCells(worksheet, insertShift) && (protectionMode || IsWorksheetLocked(worksheet, (WorksheetLocks)HotLightState)) &&
                             ClipboardInsertCommand.CanExecute(worksheet, out _, ref insertShift));
                         break;
                     case "InsertSheetColumns":
-                        insertShift = InsertShiftDirection.Right;
+                        insertShift = InsertShiftDirection.EntireColumn;
                         SetItemEnabled(item, CanInsertCells(worksheet, insertShift) && (protectionMode || IsWorksheetLocked(worksheet, (WorksheetLocks)IconSize)) &&
                             ClipboardInsertCommand.CanExecute(worksheet, out _, ref insertShift));
                         break;
@@ -708,7 +708,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
         private bool CanInsertCells(Worksheet worksheet, InsertShiftDirection? insertShift)
         {
-            var protectionMode = worksheet.ProtectionMode == Spreadsheet.ProtectionMode.Default;
+            var protectionMode = worksheet.ProtectionMode == Spreadsheet.ProtectionMode.None;
             // Any protection mode other than Default, and read-only mode, disable every cell
             // insertion.
             if (!protectionMode || IsReadOnlyMode) return false;
@@ -718,8 +718,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 switch (insertShift.Value)
                 {
-                    case InsertShiftDirection.Down:
-                    case InsertShiftDirection.Right:
+                    case InsertShiftDirection.EntireRow:
+                    case InsertShiftDirection.EntireColumn:
                         if (pivotTable != null)
                         {
                             var selectionCount0 = worksheet.View.SelectionCount;
@@ -734,8 +734,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             // strictly inside the pivot table's full range. A start on the pivot's
                             // first row or column is allowed, because the new cells then go before
                             // the table.
-                            if ((insertShift == InsertShiftDirection.Right && tableRange0.Column < reference0.Column && reference0.Column <= tableRange0.Column2) ||
-                                (insertShift == InsertShiftDirection.Down && tableRange0.Row < reference0.Row && reference0.Row <= tableRange0.Row2))
+                            if ((insertShift == InsertShiftDirection.EntireColumn && tableRange0.Column < reference0.Column && reference0.Column <= tableRange0.Column2) ||
+                                (insertShift == InsertShiftDirection.EntireRow && tableRange0.Row < reference0.Row && reference0.Row <= tableRange0.Row2))
                             {
                                 return false;
                             }

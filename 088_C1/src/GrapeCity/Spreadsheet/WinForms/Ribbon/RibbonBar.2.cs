@@ -781,7 +781,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             Worksheet sheet = this.ActiveWorksheet;
             // Move is enabled only when the sheet's protection mode is Objects, or when the
             // ChartTabContextPopup legacy flag is set.
-            ribbonTab.Groups[groupIndex].Enabled = sheet.ProtectionMode == ProtectionMode.Objects || (Spread.LegacyBehaviors & LegacyBehaviors.ChartTabContextPopup) != 0;
+            ribbonTab.Groups[groupIndex].Enabled = sheet.ProtectionMode == ProtectionMode.None || (Spread.LegacyBehaviors & LegacyBehaviors.ChartTabContextPopup) != 0;
         }
         private void UpdateDataGroup(RibbonTabItem ribbonTab)
         {

@@ -55,7 +55,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             g.Enabled = false;
                             continue;
                         case "DeleteSheet":
-                            g.Enabled = sheet.Workbook.Protection == ProtectionMode.ProtectStructure;
+                            g.Enabled = sheet.Workbook.Protection == ProtectionMode.None;
                             continue;
                         default:
                             g.Enabled = false;
@@ -140,8 +140,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // Both flags are true when the protection mode is anything other than
             // ProtectStructure. They are named as inverses of the mode test, so read them through
             // that test.
-            bool unlockingSheet = !(sheet.Workbook.Protection == ProtectionMode.ProtectStructure);
-            bool unLockingRange = !(sheet.ProtectionMode == ProtectionMode.ProtectStructure);
+            bool unlockingSheet = !(sheet.Workbook.Protection == ProtectionMode.None);
+            bool unLockingRange = !(sheet.ProtectionMode == ProtectionMode.None);
 
             bool lockSheetCells = !this.IsReadOnlyMode;
             bool normalCell = lockSheetCells && this.CanEditCells;
@@ -328,8 +328,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             var ribbon = (DropDownBase)sender;
 
-            bool unlockingSheet = !(sheet.Workbook.Protection == ProtectionMode.ProtectStructure);
-            bool unLockingRange = !(sheet.ProtectionMode == ProtectionMode.ProtectStructure);
+            bool unlockingSheet = !(sheet.Workbook.Protection == ProtectionMode.None);
+            bool unLockingRange = !(sheet.ProtectionMode == ProtectionMode.None);
 
             bool normalCell = this.IsDrawingLocked;
             bool lockSheetCells = !this.IsReadOnlyMode;
@@ -521,7 +521,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     // used in that case.
                     if (rangeCount == 1 && lengthes[0] == table.Range.RowCount)
                         command = DeleteCellsRangeCommand.Create(sheet,
-                            DeleteShiftDirection.Up,
+                            DeleteShiftDirection.ShiftUp,
                             table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2);
                     else
                         command = TableActionsCommand.DeleteRows(table, relativeIndexes, lengthes);
@@ -537,7 +537,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     // range and shifts the cells on the right to the left.
                     if (rangeCount == 1 && lengthes[0] == table.Range.ColumnCount)
                         command = DeleteCellsRangeCommand.Create(sheet,
-                            DeleteShiftDirection.Left,
+                            DeleteShiftDirection.ShiftToLeft,
                             table.Range.Row, table.Range.Column, table.Range.Row2, table.Range.Column2);
                     else
                         command = TableActionsCommand.DeleteColumns(table, relativeIndexes[0], lengthes[0]);

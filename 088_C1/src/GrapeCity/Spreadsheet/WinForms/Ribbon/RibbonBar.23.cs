@@ -157,7 +157,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         {
                             group.Enabled = (!isWorksheet || hasSelection) &&
                                             (allowEditing || canEdit ||
-                                             IsWorksheetLocked(worksheet, WorksheetLocks.EditObjects)) &&
+                                             IsWorksheetLocked(worksheet, WorksheetLocks.Objects)) &&
                                             !hasPinned;
                             // Without a selection, or with editing blocked, the whole group stays
                             // disabled and its items are not touched.
@@ -178,7 +178,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             }
 
                             bool shapesEnabled = !isChartEnhanced &&
-                                                 (canEdit || IsWorksheetLocked(worksheet, WorksheetLocks.EditObjects) ||
+                                                 (canEdit || IsWorksheetLocked(worksheet, WorksheetLocks.Objects) ||
                                                   !this.Spread.Features.EnhancedShapeEngine);
                             // The group is re-evaluated here. It stays enabled if either shapes or
                             // the camera can be used. When both are off, the item updates below
@@ -206,7 +206,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     case "Text":
                         group.Enabled = !isChartEnhanced && (!isWorksheet || hasSelection) &&
                                         (allowEditing || canEdit ||
-                                         IsWorksheetLocked(worksheet, WorksheetLocks.EditObjects)) &&
+                                         IsWorksheetLocked(worksheet, WorksheetLocks.Objects)) &&
                                         !hasPinned;
                         break;
                     case "Charts":
@@ -221,7 +221,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
                         group.Enabled = (!isWorksheet || hasSelection) &&
                                         (canEdit || allowEditing ||
-                                         IsWorksheetLocked(worksheet, WorksheetLocks.EditObjects));
+                                         IsWorksheetLocked(worksheet, WorksheetLocks.Objects));
                         break;
                 }
             }

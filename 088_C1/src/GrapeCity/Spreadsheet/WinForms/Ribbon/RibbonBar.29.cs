@@ -300,7 +300,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             // Applies only to items that reach the assignment at the end of the loop. The
             // selection-driven items and default items skip it with continue.
-            bool enabled = ((worksheet.ProtectionMode == ProtectionMode.SheetObjects) || this.AllowEditing || this.CanEditLayout);
+            bool enabled = ((worksheet.ProtectionMode == ProtectionMode.None) || this.AllowEditing || this.CanEditLayout);
 
             bool hasSheet = this.HasSelection;
 

@@ -487,7 +487,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 			if (RibbonItemCollection.TryGetItem<RibbonItem2>(group.Items, "ProtectSheet", out protectButton)) {
 				// With no active sheet view, the button is disabled and labelled Protect Sheet.
 				bool sheetAvailable = this.ActiveSheetView != null;
-				bool sheetIsProtected = sheetAvailable && this.ActiveWorksheet.ProtectionMode != ProtectionMode.Unprotected;
+				bool sheetIsProtected = sheetAvailable && this.ActiveWorksheet.ProtectionMode != ProtectionMode.None;
 				ButtonControl protectSheet = (ButtonControl)protectButton;
 				protectSheet.Enabled = sheetAvailable;
 				// The same key prefix chooses both the text and the tooltip, in the current
@@ -497,7 +497,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 				protectSheet.ToolTip = manager.GetString(key + ".ToolTip", this.Culture);
 			}
 			if (RibbonItemCollection.TryGetItem<RibbonItem2>(group.Items, "ProtectWorkbook", out protectButton)) {
-				((RibbonToggleButton2)protectButton).Pressed = ((Workbook)this.spreadControl.AsWorkbook()).Protection != ProtectionMode.Unprotected;
+				((RibbonToggleButton2)protectButton).Pressed = ((Workbook)this.spreadControl.AsWorkbook()).Protection != ProtectionMode.None;
 			}
 		}
 
@@ -536,7 +536,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 					global::RibbonGroup2 group = reviewTab.Groups[nIndex];
 					RibbonToggleButton2 protectWorkbookToggle;
 					if (RibbonItemCollection.TryGetItem<RibbonToggleButton2>(group.Items, "ProtectWorkbook", out protectWorkbookToggle)) {
-						protectWorkbookToggle.Pressed = ((Workbook)this.spreadControl.AsWorkbook()).Protection != ProtectionMode.Unprotected;
+						protectWorkbookToggle.Pressed = ((Workbook)this.spreadControl.AsWorkbook()).Protection != ProtectionMode.None;
 					}
 				}
 			}

@@ -471,7 +471,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			Worksheet worksheet = ActiveWorksheet;
 			// On sheets not in XSheet protection mode, the tab stays frozen in BeginUpdate unless
 			// layout editing is allowed and sorting is not.
-			if (worksheet.ProtectionMode != ProtectionMode.XSheet)
+			if (worksheet.ProtectionMode != ProtectionMode.None)
 			{
 				if (!CanEditLayout || AllowSorting)
 				{

@@ -202,7 +202,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				var worksheet1 = ActiveWorksheet;
 				// flag1 means header, total and filter toggles are blocked: the sheet is protected
 				// in a mode other than Scenarios and editing is not allowed.
-				bool flag1 = worksheet1.ProtectionMode != ProtectionMode.Scenarios && !AllowEditing;
+				bool flag1 = worksheet1.ProtectionMode != ProtectionMode.None && !AllowEditing;
 				// Banding and first or last column only change formatting, so they follow the
 				// table editing lock rather than the protection mode.
 				bool flag2 = IsWorksheetLocked(worksheet1, WorksheetLocks.EditingTables) || AllowEditing;
@@ -331,7 +331,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			{
 				var ribbonGroup = tab.Groups[num];
 				SetComboText(ribbonGroup.Items, "TableName", ActiveTable.Name);
-				ribbonGroup.Enabled = (ActiveWorksheet.ProtectionMode == ProtectionMode.Scenarios || AllowEditing) && !IsReadOnlyMode;
+				ribbonGroup.Enabled = (ActiveWorksheet.ProtectionMode == ProtectionMode.None || AllowEditing) && !IsReadOnlyMode;
 			}
 		}
 
@@ -341,7 +341,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			if (num >= 0)
 			{
 				var ribbonGroup = tab.Groups[num];
-				if (ribbonGroup.Enabled = (ActiveWorksheet.ProtectionMode == ProtectionMode.Scenarios || AllowEditing))
+				if (ribbonGroup.Enabled = (ActiveWorksheet.ProtectionMode == ProtectionMode.None || AllowEditing))
 				{
 					bool enabled = !IsReadOnlyMode;
 					foreach (RibbonItem2 item in ribbonGroup.Items)
@@ -971,7 +971,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			{
 				// Shapes count when either the enhanced engine's own clipboard format or the
 				// classic shape object is present.
-				if ((spreadControl.Features.EnhancedShapeEngine && GrapeCity.Spreadsheet.UI.Clipboard.IsAvailable("Excel 2007 Internal Shape")) || dataObject1.GetDataPresent("FarPoint.Win.Spread.ShapeClipboardObject"))
+				if ((spreadControl.Features.EnhancedShapeEngine && GrapeCity.Spreadsheet.Clipboard.IsAvailable("Excel 2007 Internal Shape")) || dataObject1.GetDataPresent("FarPoint.Win.Spread.ShapeClipboardObject"))
 				{
 					result |= RibbonBar.ClipboardContentFlags.Horizontal;
 				}

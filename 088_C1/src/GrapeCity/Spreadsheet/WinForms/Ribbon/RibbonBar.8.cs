@@ -66,14 +66,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             if (num >= 0)
             {
                 RibbonGroup2 ribbonGroup = tab.Groups[num];
-                ribbonGroup.Enabled = HasSelection && (activeSheet.ProtectionMode == ProtectionMode.On || AllowEditing);
+                ribbonGroup.Enabled = HasSelection && (activeSheet.ProtectionMode == ProtectionMode.None || AllowEditing);
                 if (ribbonGroup.Enabled)
                 {
                     if (activeSheet.ActiveCell.PivotTable != null)
                     {
                         ribbonGroup.Enabled = false;
                     }
-                    else if (IsReadOnlyMode || (AllowEditing && activeSheet.ProtectionMode != ProtectionMode.On))
+                    else if (IsReadOnlyMode || (AllowEditing && activeSheet.ProtectionMode != ProtectionMode.None))
                     {
                         SetNamedItemEnabled(ribbonGroup.Items, null, false, "DataValidation");
                     }
@@ -125,14 +125,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonGroup2 ribbonGroup = tab.Groups[num];
             // The empty check requires both counts to be zero. A sheet with rows but no columns,
             // or the reverse, still goes on to the next step.
-            if ((activeSheet.ProtectionMode != ProtectionMode.On && !AllowEditing && !CanEditLayout) || (((WorksheetBase)activeSheet).RowCount == 0 && ((WorksheetBase)activeSheet).ColumnCount == 0))
+            if ((activeSheet.ProtectionMode != ProtectionMode.None && !AllowEditing && !CanEditLayout) || (((WorksheetBase)activeSheet).RowCount == 0 && ((WorksheetBase)activeSheet).ColumnCount == 0))
             {
                 ribbonGroup.Enabled = false;
                 return;
             }
             // After this line the group is enabled only when ProtectionMode is On. The item states
             // below are still set, but stay hidden behind a disabled group.
-            ribbonGroup.Enabled = activeSheet.ProtectionMode == ProtectionMode.On;
+            ribbonGroup.Enabled = activeSheet.ProtectionMode == ProtectionMode.None;
             RibbonItemCollection2 items = ribbonGroup.Items;
             // Read-only mode disables every item in the group and returns before the outline
             // levels are read.
@@ -221,7 +221,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                                 if (activeSheet.ActiveCell != null && activeSheet.ActiveCell.PivotCell != null)
                                 {
                                     enableFilter = true;
-                                    enableSort = activeSheet.ProtectionMode == ProtectionMode.On;
+                                    enableSort = activeSheet.ProtectionMode == ProtectionMode.None;
                                     break;
                                 }
                                 autoFilter = null;
@@ -301,7 +301,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     return;
                 }
                 ribbonGroup.Enabled = true;
-                GetSortFilterEnableState(!AllowEditing && ActiveWorksheet != null && ActiveWorksheet.ProtectionMode != ProtectionMode.On, out var autoFilter, out var enableFilter, out var enableSort, out var containsSlicer);
+                GetSortFilterEnableState(!AllowEditing && ActiveWorksheet != null && ActiveWorksheet.ProtectionMode != ProtectionMode.None, out var autoFilter, out var enableFilter, out var enableSort, out var containsSlicer);
                 // The Filter toggle is also disabled when the table has slicers or filtering is
                 // turned off for the control.
                 SetNamedItemEnabled(ribbonGroup.Items, "Filter", enableFilter && !containsSlicer && !IsFilterDisabled, null);
@@ -738,7 +738,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             Worksheet activeSheet = ActiveWorksheet;
             RibbonMenuItem obj = (RibbonMenuItem)sender;
-            obj.Items["DataTable"].Enabled = activeSheet.ProtectionMode == ProtectionMode.On && ((WorksheetBase)activeSheet).RowCount > 0 && ((WorksheetBase)activeSheet).ColumnCount > 0 && !IsReadOnlyMode;
+            obj.Items["DataTable"].Enabled = activeSheet.ProtectionMode == ProtectionMode.None && ((WorksheetBase)activeSheet).RowCount > 0 && ((WorksheetBase)activeSheet).ColumnCount > 0 && !IsReadOnlyMode;
         }
 
         private void AddOutlineGroup(RibbonTab tab, RibbonResourceManager resources)

@@ -268,7 +268,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             global::RibbonTabItem tab = this.FindTabContainer(RibbonTabType.PivotTableDesign, true);
             // The whole tab is usable only while the worksheet is in design-time protection mode.
-            tab.Enabled = this.ActiveWorksheet.ProtectionMode == ProtectionMode.DesignTime;
+            tab.Enabled = this.ActiveWorksheet.ProtectionMode == ProtectionMode.None;
             if (tab != this.ribbonHost.SelectedTab)
             {
                 ((RibbonTab) tab.Tag).InvalidateState();
@@ -321,7 +321,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         }
                     }
                 }
-                tab.Groups["Layout"].Enabled = this.IsWorksheetLocked(this.ActiveWorksheet, WorksheetLocks.PivotTable);
+                tab.Groups["Layout"].Enabled = this.IsWorksheetLocked(this.ActiveWorksheet, WorksheetLocks.PivotTables);
                 this.IsUpdatingState = false;
             }
         }
@@ -522,7 +522,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     Worksheet worksheet = this.ActiveWorksheet;
                     // Header toggles depend on editing rights or design-time protection. Banded
                     // toggles depend instead on the format-cells check.
-                    bool flag = this.AllowEditing || (worksheet.ProtectionMode == ProtectionMode.DesignTime);
+                    bool flag = this.AllowEditing || (worksheet.ProtectionMode == ProtectionMode.None);
                     bool canFormat = this.IsWorksheetLocked(worksheet, WorksheetLocks.FormatCells) || this.AllowEditing;
                     foreach (global::RibbonItem2 item in group.Items)
                     {
