@@ -136,6 +136,38 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void ExcelWorkbookReplacesTheSheets()
+        {
+            string book = System.IO.Path.GetTempFileName() + ".xlsx", text = System.IO.Path.GetTempFileName();
+            try
+            {
+                System.IO.File.WriteAllText(text, "not a workbook");
+                using (var source = new RalraNo())
+                using (var spread = new RalraNo())
+                {
+                    source.ActiveSheet.Cells[0, 0].Value = 42d;
+                    source.Sheets.Add(new SheetView("Other"));
+                    Assert.True(source.SaveExcel(book, FarPoint.Excel.ExcelSaveFlags.UseOOXMLFormat));
+                    Assert.True(spread.IsExcelFile(book));
+                    Assert.False(spread.IsExcelFile(text));
+                    Assert.False(spread.OpenExcel(text, 0));
+                    Assert.Equal(1, spread.Sheets.Count);
+
+                    Assert.True(spread.OpenExcel(book, 0));
+                    Assert.Equal(2, spread.Sheets.Count);
+                    Assert.Equal("Other", spread.Sheets[1].SheetName);
+                    // the first row holds the column labels, the values follow
+                    Assert.Equal(42d, spread.Sheets[0].Cells[1, 0].Value);
+                }
+            }
+            finally
+            {
+                System.IO.File.Delete(book);
+                System.IO.File.Delete(text);
+            }
+        }
+
+        [Fact]
         public void OneViewportScrolledByRows()
         {
             using (var spread = new RalraNo { Size = new Size(400, 200) })

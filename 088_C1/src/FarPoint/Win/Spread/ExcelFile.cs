@@ -59,13 +59,61 @@ namespace FarPoint.Win.Spread
                 using (var file = File.OpenRead(fileName))
                     book = WorkbookFactory.Create(file);
             }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is NPOI.POIFS.FileSystem.NotOLE2FileException || e is InvalidDataException)
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || Unreadable(e))
             {
                 return false;
             }
             if (sheetIndex < 0 || sheetIndex >= book.NumberOfSheets)
                 return false;
-            ISheet source = book.GetSheetAt(sheetIndex);
+            Fill(sheet, book.GetSheetAt(sheetIndex));
+            return true;
+        }
+
+        /// <summary>Reads every worksheet of a workbook into new sheets that replace the grid's, the workbook's active one active.</summary>
+        public static bool OpenAll(RalraNo spread, Stream stream)
+        {
+            IWorkbook book;
+            try
+            {
+                book = WorkbookFactory.Create(stream);
+            }
+            catch (Exception e) when (e is IOException || Unreadable(e))
+            {
+                return false;
+            }
+            if (book.NumberOfSheets == 0)
+                return false;
+            var sheets = new SheetView[book.NumberOfSheets];
+            for (int i = 0; i < sheets.Length; i++)
+            {
+                sheets[i] = new SheetView(book.GetSheetName(i));
+                Fill(sheets[i], book.GetSheetAt(i));
+            }
+            spread.StopCellEditing();
+            spread.Sheets.Clear();
+            spread.Sheets.AddRange(sheets);
+            spread.ActiveSheetIndex = Math.Max(0, Math.Min(book.ActiveSheetIndex, sheets.Length - 1));
+            return true;
+        }
+
+        /// <summary>Whether the file is a workbook NPOI reads (.xls or .xlsx).</summary>
+        public static bool IsWorkbook(string fileName)
+        {
+            try
+            {
+                using (var file = File.OpenRead(fileName))
+                    WorkbookFactory.Create(file);
+                return true;
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || Unreadable(e))
+            {
+                return false;
+            }
+        }
+
+        /// <summary>The worksheet's values into the sheet, which takes its size.</summary>
+        private static void Fill(SheetView sheet, ISheet source)
+        {
             int columns = 0;
             for (int r = 0; r <= source.LastRowNum; r++)
                 columns = Math.Max(columns, source.GetRow(r)?.LastCellNum ?? 0);
@@ -87,12 +135,46 @@ namespace FarPoint.Win.Spread
                     sheet.SetValue(r, c, value);
                 }
             }
-            return true;
+        }
+
+        /// <summary>What NPOI throws for data that is no workbook (neither OLE2 nor OOXML, or damaged).</summary>
+        private static bool Unreadable(Exception e)
+        {
+            return e is NPOI.POIFS.FileSystem.NotOLE2FileException || e is InvalidDataException || e is NPOI.OpenXml4Net.Exceptions.InvalidFormatException;
         }
 
         private static bool IsNumber(object value)
         {
             return value is sbyte || value is byte || value is short || value is ushort || value is int || value is uint || value is long || value is ulong || value is float || value is double || value is decimal;
+        }
+    }
+
+    public partial class RalraNo
+    {
+        /// <summary>Reads all worksheets of an .xls or .xlsx file into the grid (its sheets are replaced); false when it can't be read.</summary>
+        public bool OpenExcel(string fileName, FarPoint.Excel.ExcelOpenFlags flags)
+        {
+            try
+            {
+                using (var file = File.OpenRead(fileName))
+                    return ExcelFile.OpenAll(this, file);
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>Reads all worksheets of a workbook stream into the grid (its sheets are replaced); false when it can't be read.</summary>
+        public bool OpenExcel(Stream stream, FarPoint.Excel.ExcelOpenFlags flags)
+        {
+            return ExcelFile.OpenAll(this, stream);
+        }
+
+        /// <summary>Whether the file is an Excel workbook the grid can open.</summary>
+        public bool IsExcelFile(string fileName)
+        {
+            return ExcelFile.IsWorkbook(fileName);
         }
     }
 

@@ -81,12 +81,7 @@ namespace FarPoint.Win.Spread
             OnTextTipFetch(args);
             if (args.ShowTip && !string.IsNullOrEmpty(args.TipText))
             {
-                if (textTip == null)
-                {
-                    textTip = new ToolTip();
-                    textTip.Popup += OnTextTipPopup;
-                    textTip.Draw += OnTextTipDraw;
-                }
+                GetMouseToolTip(true);
                 TipAppearance look = TextTipAppearance;
                 textTip.OwnerDraw = look != null;
                 if (look != null)
@@ -99,13 +94,32 @@ namespace FarPoint.Win.Spread
             }
         }
 
+        /// <summary>The grid's mouse tooltip (cell text tips; hosts such as the formula bar add their buttons' tips); null until made.</summary>
+        public ToolTip GetMouseToolTip(bool create)
+        {
+            if (textTip == null && create)
+            {
+                textTip = new ToolTip();
+                textTip.Popup += OnTextTipPopup;
+                textTip.Draw += OnTextTipDraw;
+            }
+            return textTip;
+        }
+
+        /// <summary>Hides the mouse tooltip where it shows on the window.</summary>
+        public void HideMouseToolTip(IWin32Window window)
+        {
+            textTip?.Hide(window);
+        }
+
         /// <summary>Sizes an owner-drawn tip to its text in the appearance's font.</summary>
         private void OnTextTipPopup(object sender, PopupEventArgs e)
         {
             System.Drawing.Font font = TextTipAppearance?.Font;
             if (textTip.OwnerDraw && font != null)
             {
-                System.Drawing.Size size = TextRenderer.MeasureText(lastTipText ?? string.Empty, font);
+                string text = e.AssociatedControl == this ? lastTipText : textTip.GetToolTip(e.AssociatedControl);
+                System.Drawing.Size size = TextRenderer.MeasureText(text ?? string.Empty, font);
                 e.ToolTipSize = new System.Drawing.Size(size.Width + 6, size.Height + 4);
             }
         }
