@@ -107,6 +107,9 @@ namespace FarPoint.Win.Spread
         public ScaleMode SpreadScaleMode { get; set; }
         public BorderCollapse BorderCollapse { get; set; }
 
+        /// <summary>Whether the grid's parts are drawn with the system's visual styles (Auto follows the application).</summary>
+        public VisualStyles VisualStyles { get; set; }
+
         private ISelectionRenderer selectionRenderer;
 
         /// <summary>Draws the selected blocks over (or, with SelectionStyle SelectionRenderer, instead of) the selection tint.</summary>

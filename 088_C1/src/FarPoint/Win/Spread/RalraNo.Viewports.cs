@@ -13,6 +13,9 @@ namespace FarPoint.Win.Spread
 
         public int GetActiveColumnViewportIndex() => 0;
 
+        /// <summary>The first row shown.</summary>
+        public int GetViewportTopRow(int rowViewportIndex) => viewportTopRow;
+
         /// <summary>The first column shown (the grid does not scroll sideways).</summary>
         public int GetViewportLeftColumn(int columnViewportIndex) => 0;
 

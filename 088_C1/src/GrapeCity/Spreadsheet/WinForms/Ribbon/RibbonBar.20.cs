@@ -13,7 +13,7 @@ using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Controls;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.SpreadView;
+using static FarPoint.Win.Spread.SpreadView;
 using GrapeCity.Spreadsheet.UI;
 using FarPoint.Win;
 using GrapeCity.Common;
@@ -609,7 +609,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 var font = GrapeCity.Spreadsheet.Font.Empty;
                 font.Size = 1d;
                 styleformat.Font = font;
-                SpreadView.BuiltInAction.ApplyStyleFormatLegacy(this.spreadControl.ActiveSheet, ref styleformat, increase);
+                BuiltInAction.ApplyStyleFormatLegacy(this.spreadControl.ActiveSheet, ref styleformat, increase);
             }
         }
         #endregion

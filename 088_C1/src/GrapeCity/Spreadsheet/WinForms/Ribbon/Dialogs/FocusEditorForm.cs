@@ -169,12 +169,12 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs
             }
         }
 
-        private void FocusColorGrid_CellDoubleClick(Object sender, CellClickEventArgs e)
+        private void FocusColorGrid_CellDoubleClick(Object sender, FarPoint.Win.Spread.CellClickEventArgs e)
         {
             ShowColorPicker(Convert.ToInt32(e.Row), Convert.ToInt32(e.Column));
         }
 
-        private void FocusColorGrid_CellClick(Object sender, CellClickEventArgs e)
+        private void FocusColorGrid_CellClick(Object sender, FarPoint.Win.Spread.CellClickEventArgs e)
         {
             if (e.Button == MouseButtons.Right)
             {
