@@ -55,6 +55,24 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void RefusedInputRaisesErrorAndKeepsTheEditor()
+        {
+            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            {
+                var mask = new GrapeCity.Win.Spread.InputMan.CellType.GcMaskCellType();
+                mask.Fields.AddRange(@"\D{3}");
+                spread.ActiveSheet.Cells[0, 0].CellType = mask;
+                string message = null;
+                spread.Error += (s, e) => message = e.ErrorMessage;
+                spread.StartCellEditing();
+                spread.EditingControl.Text = "1a2";
+                Assert.False(spread.StopEditing());
+                Assert.NotNull(message);
+                Assert.True(spread.EditMode);
+            }
+        }
+
+        [Fact]
         public void CancelProcessingDropsTheEditorsText()
         {
             using (var spread = new RalraNo { Size = new Size(400, 300) })

@@ -34,6 +34,21 @@ namespace FarPoint.Win.Spread
         public bool Handled { get; set; }
     }
 
+    public delegate void ErrorEventHandler(object sender, ErrorEventArgs e);
+
+    /// <summary>The grid could not do what the user asked (text a cell refuses, for one); Cancel keeps the grid from reporting it itself.</summary>
+    public class ErrorEventArgs : CancelEventArgs
+    {
+        public ErrorEventArgs(Exception exception, string errorMessage)
+        {
+            Exception = exception;
+            ErrorMessage = errorMessage;
+        }
+
+        public Exception Exception { get; }
+        public string ErrorMessage { get; }
+    }
+
     /// <summary>The cell editor as the wrapper sees it: its control, its events and the editing options.</summary>
     public partial class RalraNo : IWindowlessChildSupport
     {
@@ -44,6 +59,9 @@ namespace FarPoint.Win.Spread
         public event EventHandler EditModeOff;
         public event LeaveCellEventHandler LeaveCell;
         public event DialogKeyEventHandler DialogKey;
+
+        /// <summary>Raised when the user's input fails (the editor then stays open); the grid shows no report of its own.</summary>
+        public event ErrorEventHandler Error;
 
         /// <summary>The control that edits the active cell, or null when no cell is edited.</summary>
         public Control EditingControl => editor;
@@ -98,6 +116,12 @@ namespace FarPoint.Win.Spread
         public void CancelEditing()
         {
             CancelCellEditing();
+        }
+
+        /// <summary>Raises Error for a failure of the user's input.</summary>
+        private void RaiseError(Exception exception)
+        {
+            Error?.Invoke(this, new ErrorEventArgs(exception, exception.Message));
         }
 
         /// <summary>Raises EditModeStarting; false when a handler cancelled the editor.</summary>

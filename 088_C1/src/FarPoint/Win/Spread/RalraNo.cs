@@ -128,8 +128,9 @@ namespace FarPoint.Win.Spread
                 else
                     sheet.SetText(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, text);
             }
-            catch (FormatException)
+            catch (FormatException e)
             {
+                RaiseError(e);
                 return false;
             }
             CancelCellEditing();
