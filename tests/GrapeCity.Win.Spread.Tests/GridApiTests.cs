@@ -1,7 +1,9 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 using FarPoint.Win.Spread;
 using GrapeCity.Spreadsheet;
+using Color = System.Drawing.Color;
 using Xunit;
 
 namespace GrapeCity.Win.Spread.Tests
@@ -182,6 +184,42 @@ namespace GrapeCity.Win.Spread.Tests
             {
                 System.IO.File.Delete(book);
                 System.IO.File.Delete(text);
+            }
+        }
+
+        [Fact]
+        public void TraceArrowsFollowFormulaReferences()
+        {
+            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            using (var bitmap = new Bitmap(400, 300))
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.Cells[0, 0].Value = 1d;
+                sheet.Cells[0, 3].Formula = "A1*2";
+                sheet.Cells[2, 0].Formula = "SUM(B1:B2)";
+                Rectangle a1 = spread.GetCellRectangle(0, 0), c1 = spread.GetCellRectangle(0, 2);
+                Point onLine = new Point(c1.X + c1.Width / 2, a1.Y + a1.Height / 2);
+                Rectangle b2 = spread.GetCellRectangle(1, 1);
+                Point frame = new Point(b2.Right - 1, b2.Y + b2.Height / 2);
+                Func<Point, bool> blue = p =>
+                {
+                    spread.DrawToBitmap(bitmap, new Rectangle(0, 0, 400, 300));
+                    return bitmap.GetPixel(p.X, p.Y).ToArgb() == Color.Blue.ToArgb();
+                };
+                Assert.False(blue(onLine));
+                spread.ShowPrecedents(0, 0, 3);
+                Assert.True(blue(onLine));
+                spread.HidePrecedents(0, 0, 3);
+                Assert.False(blue(onLine));
+
+                // dependents of A1: only D1's formula reads it; a range is framed
+                spread.ShowDependents(0, 0, 0);
+                Assert.True(blue(onLine));
+                spread.ShowPrecedents(0, 2, 0);
+                Assert.True(blue(frame));
+                spread.HideDependents(0);
+                Assert.False(blue(onLine));
+                Assert.True(blue(frame));
             }
         }
 

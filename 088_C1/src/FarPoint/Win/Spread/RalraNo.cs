@@ -297,6 +297,7 @@ namespace FarPoint.Win.Spread
                         using (var pen = new Pen(FocusCellColor, 2))
                             g.DrawRectangle(pen, active.X + 1, active.Y + 1, active.Width - 2, active.Height - 2);
                 }
+                PaintTraceArrows(g, sheet);
                 // headers
                 if (sheet.ColumnHeaderVisible)
                     for (int c = 0, x = left; c < sheet.ColumnCount && x < ClientSize.Width; x += sheet.GetColumnWidth(c), c++)
