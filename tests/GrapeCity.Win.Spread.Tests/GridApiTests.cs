@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using FarPoint.Win.Spread;
+using FarPoint.Win.Spread.UndoRedo;
 using GrapeCity.Spreadsheet;
 using Color = System.Drawing.Color;
 using Xunit;
@@ -221,6 +222,44 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.False(blue(onLine));
                 Assert.True(blue(frame));
             }
+        }
+
+        [Fact]
+        public void QuickSortOrdersTheSelectedRowsAndUndoes()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView sheet = spread.ActiveSheet;
+                object[] keys = { "pear", 3d, null, "Apple", 1d, true };
+                for (int r = 0; r < keys.Length; r++)
+                {
+                    sheet.Cells[r, 0].Value = keys[r];
+                    sheet.Cells[r, 1].Value = r;
+                }
+                sheet.Cells[9, 0].Value = 0d; // outside the block
+                sheet.AddSelection(0, 0, keys.Length, 2);
+                Assert.Null(UndoAction.CreateSortAction(spread, "up"));
+
+                spread.UndoManager.Perform(UndoAction.CreateSortAction(spread, GrapeCity.Spreadsheet.SortOrder.Ascending));
+                // numbers, text ignoring case, logical values, empty cells last; each row moves whole
+                Assert.Equal(new object[] { 1d, 3d, "Apple", "pear", true, null }, Column(sheet, 0, keys.Length));
+                Assert.Equal(new object[] { 4, 1, 3, 0, 5, 2 }, Column(sheet, 1, keys.Length));
+                Assert.Equal(0d, sheet.Cells[9, 0].Value);
+
+                Assert.True(spread.UndoManager.Undo());
+                Assert.Equal(keys, Column(sheet, 0, keys.Length));
+
+                spread.UndoManager.Perform(UndoAction.CreateSortAction(spread, GrapeCity.Spreadsheet.SortOrder.Descending));
+                Assert.Equal(new object[] { true, "pear", "Apple", 3d, 1d, null }, Column(sheet, 0, keys.Length));
+            }
+        }
+
+        private static object[] Column(SheetView sheet, int column, int count)
+        {
+            var values = new object[count];
+            for (int r = 0; r < count; r++)
+                values[r] = sheet.Cells[r, column].Value;
+            return values;
         }
 
         [Fact]

@@ -6,7 +6,7 @@ namespace FarPoint.Win.Spread
 {
     using CellRange = FarPoint.Win.Spread.Model.CellRange;
 
-    /// <summary>The cells a formula reads and the formulas that read a cell (for the grid's trace arrows).</summary>
+    /// <summary>The cells a formula reads and the formulas that read a cell (for the grid's trace arrows); sorting a block's rows.</summary>
     public partial class SheetView
     {
         /// <summary>The cells and ranges the cell's formula refers to, cut to the sheet, each once; none without a formula.</summary>
@@ -35,6 +35,93 @@ namespace FarPoint.Win.Spread
                     found.Add(new CellRange(r, c, 1, 1));
             }
             return found;
+        }
+
+        /// <summary>
+        /// Puts the block's rows in the order of the key column's values: numbers, then text (ignoring
+        /// case), then logical values, then errors; empty cells last in either direction; equal keys
+        /// keep their order. Each row's cells of the block move whole (contents and style; formulas
+        /// keep their text). Gives the old position of each new row, for <see cref="RestoreRows"/>.
+        /// </summary>
+        internal int[] SortRows(CellRange block, int keyColumn, bool descending)
+        {
+            int count = block.RowCount;
+            var keys = new object[count];
+            var order = new int[count];
+            for (int i = 0; i < count; i++)
+            {
+                keys[i] = GetValue(block.Row + i, keyColumn);
+                order[i] = i;
+            }
+            var sorted = new List<int>(order);
+            sorted.Sort((x, y) =>
+            {
+                int result = CompareSortKeys(keys[x], keys[y], descending);
+                return result != 0 ? result : x.CompareTo(y);
+            });
+            order = sorted.ToArray();
+            MoveRows(block, order);
+            return order;
+        }
+
+        /// <summary>Puts rows that <see cref="SortRows"/> moved back where they were.</summary>
+        internal void RestoreRows(CellRange block, int[] order)
+        {
+            var back = new int[order.Length];
+            for (int i = 0; i < order.Length; i++)
+                back[order[i]] = i;
+            MoveRows(block, back);
+        }
+
+        /// <summary>Row i of the block takes the cells that row order[i] held.</summary>
+        private void MoveRows(CellRange block, int[] order)
+        {
+            var taken = new CellData[order.Length, block.ColumnCount];
+            for (int i = 0; i < order.Length; i++)
+                for (int c = 0; c < block.ColumnCount; c++)
+                {
+                    long key = Key(block.Row + i, block.Column + c);
+                    if (cells.TryGetValue(key, out CellData data))
+                    {
+                        taken[i, c] = data;
+                        cells.Remove(key);
+                    }
+                }
+            for (int i = 0; i < order.Length; i++)
+                for (int c = 0; c < block.ColumnCount; c++)
+                    if (taken[order[i], c] != null)
+                        cells[Key(block.Row + i, block.Column + c)] = taken[order[i], c];
+            Parent?.Invalidate();
+        }
+
+        private static int CompareSortKeys(object x, object y, bool descending)
+        {
+            bool xEmpty = x == null || (x is string xs && xs.Length == 0), yEmpty = y == null || (y is string ys && ys.Length == 0);
+            if (xEmpty || yEmpty)
+                return xEmpty == yEmpty ? 0 : xEmpty ? 1 : -1;
+            int rank = SortRank(x).CompareTo(SortRank(y));
+            if (rank == 0)
+            {
+                if (x is string a && y is string b)
+                    rank = string.Compare(a, b, StringComparison.CurrentCultureIgnoreCase);
+                else if (x is bool p && y is bool q)
+                    rank = p.CompareTo(q);
+                else if (SortRank(x) == 0)
+                    rank = Convert.ToDouble(x is DateTime d ? d.ToOADate() : x).CompareTo(Convert.ToDouble(y is DateTime e ? e.ToOADate() : y));
+            }
+            return descending ? -rank : rank;
+        }
+
+        /// <summary>Numbers and dates 0, text 1, logical values 2, errors and anything else 3.</summary>
+        private static int SortRank(object value)
+        {
+            if (value is string)
+                return 1;
+            if (value is bool)
+                return 2;
+            if (value is DateTime || value is double || value is float || value is decimal || value is int || value is long || value is short || value is byte)
+                return 0;
+            return 3;
         }
 
         private void CollectReferences(Expression expression, int row, int column, List<CellRange> found)

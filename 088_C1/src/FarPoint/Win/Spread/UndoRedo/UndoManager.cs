@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace FarPoint.Win.Spread.UndoRedo
 {
     /// <summary>A grid command that can be taken back.</summary>
-    public abstract class UndoAction : Action
+    public abstract partial class UndoAction : Action
     {
         public abstract bool Undo(object sender);
     }
