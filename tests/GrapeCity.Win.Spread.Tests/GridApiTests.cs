@@ -263,7 +263,7 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
-        public void OneViewportScrolledByRows()
+        public void OneViewportScrolledByRowsAndColumns()
         {
             using (var spread = new RalraNo { Size = new Size(400, 200) })
             {
@@ -279,6 +279,18 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(50, view.GetViewportTopRow(0));
                 Assert.True(spread.IsCellInView(0, 0, 50, 0));
                 Assert.Equal(view.GetViewportY(0), view.GetCellRectangle(0, 0, 50, 0).Y);
+
+                // sideways: the column shown first starts right of the row header and is what a click there hits
+                Assert.False(spread.IsCellInView(0, 0, 50, 20));
+                spread.ShowCell(0, 0, 50, 20, VerticalPosition.Nearest, HorizontalPosition.Left);
+                Assert.Equal(20, view.GetViewportLeftColumn(0));
+                Assert.Equal(50, view.GetViewportTopRow(0));
+                Rectangle cell = view.GetCellRectangle(0, 0, 50, 20);
+                Assert.Equal(view.GetViewportX(0), cell.X);
+                Assert.Equal(new Point(20, 50), spread.HitTest(new Point(cell.X + 2, cell.Y + 2)));
+                Assert.Equal(new Point(-1, -1), spread.HitTest(new Point(cell.X - 2, cell.Y + 2)));
+                view.SetViewportLeftColumn(0, 0, false);
+                Assert.Equal(0, spread.GetViewportLeftColumn(0));
             }
         }
     }

@@ -265,7 +265,7 @@ namespace FarPoint.Win.Spread
             SheetView sheet = ActiveSheet;
             int left = sheet.RowHeaderVisible ? RowHeaderWidth : 0, top = sheet.ColumnHeaderVisible ? ColumnHeaderHeight : 0;
             int column = -1;
-            for (int c = 0, cx = left; c < sheet.ColumnCount && cx <= x; cx += sheet.GetColumnWidth(c), c++)
+            for (int c = 0, cx = Left0(sheet); c < sheet.ColumnCount && cx <= x; cx += sheet.GetColumnWidth(c), c++)
                 if (x < cx + sheet.GetColumnWidth(c)) column = c;
             if (y < top)
             {
@@ -322,6 +322,17 @@ namespace FarPoint.Win.Spread
                         SetViewportTopRow(0, 0, active < viewportTopRow ? active : active - shown + 1);
                     break;
             }
+        }
+
+        private int viewportLeftColumn;
+
+        /// <summary>The width of the columns scrolled off to the left.</summary>
+        private int ViewportColumnOffset(SheetView sheet)
+        {
+            int offset = 0;
+            for (int c = 0; c < Math.Min(viewportLeftColumn, sheet.ColumnCount); c++)
+                offset += sheet.GetColumnWidth(c);
+            return offset;
         }
 
         private int ViewportOffset(SheetView sheet)

@@ -5,7 +5,7 @@ namespace FarPoint.Win.Spread
 {
     /// <summary>
     /// The grid's viewport as the viewport API sees it: the grid shows one viewport (index 0),
-    /// scrolled by rows, starting at the first column; -1 stands for the header before it.
+    /// scrolled by rows and columns; -1 stands for the header before it.
     /// </summary>
     public partial class RalraNo
     {
@@ -16,17 +16,24 @@ namespace FarPoint.Win.Spread
         /// <summary>The first row shown.</summary>
         public int GetViewportTopRow(int rowViewportIndex) => viewportTopRow;
 
-        /// <summary>The first column shown (the grid does not scroll sideways).</summary>
-        public int GetViewportLeftColumn(int columnViewportIndex) => 0;
+        /// <summary>The first column shown.</summary>
+        public int GetViewportLeftColumn(int columnViewportIndex) => viewportLeftColumn;
+
+        /// <summary>Scrolls sideways so that the column is the first shown.</summary>
+        public void SetViewportLeftColumn(int columnViewportIndex, int column)
+        {
+            viewportLeftColumn = Math.Max(0, Math.Min(column, ActiveSheet.ColumnCount - 1));
+            Invalidate();
+        }
 
         /// <summary>The last column that shows wholly.</summary>
         public int GetViewportRightColumn(int columnViewportIndex)
         {
             SheetView sheet = ActiveSheet;
-            int column = 0, x = Left0(sheet);
+            int column = viewportLeftColumn, x = HeaderWidth(sheet);
             while (column < sheet.ColumnCount && x + sheet.GetColumnWidth(column) <= ClientSize.Width)
                 x += sheet.GetColumnWidth(column++);
-            return Math.Max(0, column - 1);
+            return Math.Max(viewportLeftColumn, column - 1);
         }
 
         /// <summary>The viewport row under a client y: -1 over the column header, else 0.</summary>
@@ -38,19 +45,30 @@ namespace FarPoint.Win.Spread
         /// <summary>The viewport column under a client x: -1 over the row header, else 0.</summary>
         public int GetColumnViewportIndexFromX(int x)
         {
-            return x < Left0(ActiveSheet) ? -1 : 0;
+            return x < HeaderWidth(ActiveSheet) ? -1 : 0;
         }
 
         /// <summary>Whether the cell's row and column both show wholly.</summary>
         public bool IsCellInView(int rowViewportIndex, int columnViewportIndex, int row, int column)
         {
             return row >= viewportTopRow && row <= GetViewportBottomRow(rowViewportIndex, columnViewportIndex)
-                && column >= 0 && column <= GetViewportRightColumn(columnViewportIndex);
+                && column >= viewportLeftColumn && column <= GetViewportRightColumn(columnViewportIndex);
         }
 
-        /// <summary>Scrolls the cell's row into view, at the top, middle or bottom or the nearest edge (columns don't scroll).</summary>
+        /// <summary>Scrolls the cell into view: its row at the top, middle, bottom or nearest edge, its column at the left, middle, right or nearest edge.</summary>
         public void ShowCell(int rowViewportIndex, int columnViewportIndex, int row, int column, VerticalPosition vertical, HorizontalPosition horizontal)
         {
+            int across = Math.Max(1, GetViewportRightColumn(columnViewportIndex) - viewportLeftColumn + 1);
+            switch (horizontal)
+            {
+                case HorizontalPosition.Left: SetViewportLeftColumn(columnViewportIndex, column); break;
+                case HorizontalPosition.Center: SetViewportLeftColumn(columnViewportIndex, column - across / 2); break;
+                case HorizontalPosition.Right: SetViewportLeftColumn(columnViewportIndex, column - across + 1); break;
+                default:
+                    if (column < viewportLeftColumn || column >= viewportLeftColumn + across)
+                        SetViewportLeftColumn(columnViewportIndex, column < viewportLeftColumn ? column : column - across + 1);
+                    break;
+            }
             int shown = Math.Max(1, GetViewportBottomRow(rowViewportIndex, columnViewportIndex) - viewportTopRow + 1);
             switch (vertical)
             {
@@ -65,13 +83,13 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>The client point where the cells start (right of the row header, below the column header).</summary>
-        internal Point ViewportOrigin => new Point(Left0(ActiveSheet), ActiveSheet.ColumnHeaderVisible ? ColumnHeaderHeight : 0);
+        internal Point ViewportOrigin => new Point(HeaderWidth(ActiveSheet), ActiveSheet.ColumnHeaderVisible ? ColumnHeaderHeight : 0);
 
         /// <summary>The client rectangle of a row (or of the column header, -1) across the cells shown.</summary>
         internal Rectangle GetRowBounds(int row)
         {
             SheetView sheet = ActiveSheet;
-            int left = Left0(sheet);
+            int left = HeaderWidth(sheet);
             if (row < 0)
                 return sheet.ColumnHeaderVisible ? new Rectangle(left, 0, Math.Max(0, ClientSize.Width - left), ColumnHeaderHeight) : Rectangle.Empty;
             int y = Top0(sheet);

@@ -86,7 +86,7 @@ namespace FarPoint.Win.Spread
         {
             SheetView sheet = ActiveSheet;
             int row = -1, column = -1;
-            if (p.Y < (sheet.ColumnHeaderVisible ? ColumnHeaderHeight : 0))
+            if (p.Y < (sheet.ColumnHeaderVisible ? ColumnHeaderHeight : 0) || p.X < HeaderWidth(sheet))
                 return new Point(-1, -1);
             for (int c = 0, x = Left0(sheet); c < sheet.ColumnCount && x <= p.X; x += sheet.GetColumnWidth(c), c++)
                 if (p.X < x + sheet.GetColumnWidth(c)) column = c;
@@ -318,7 +318,8 @@ namespace FarPoint.Win.Spread
             TextRenderer.DrawText(g, text, Font, r, SystemColors.ControlText, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine);
         }
 
-        private static int Left0(SheetView sheet) => sheet.RowHeaderVisible ? RowHeaderWidth : 0;
+        private static int HeaderWidth(SheetView sheet) => sheet.RowHeaderVisible ? RowHeaderWidth : 0;
+        private int Left0(SheetView sheet) => HeaderWidth(sheet) - ViewportColumnOffset(sheet);
         private int Top0(SheetView sheet) => (sheet.ColumnHeaderVisible ? ColumnHeaderHeight : 0) - ViewportOffset(sheet);
 
         internal void OnSheetsChanged()

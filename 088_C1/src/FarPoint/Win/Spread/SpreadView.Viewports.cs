@@ -32,6 +32,11 @@ namespace FarPoint.Win.Spread
             Owner.SetViewportTopRow(rowViewportIndex, 0, row);
         }
 
+        public void SetViewportLeftColumn(int columnViewportIndex, int column, bool preserveLayout)
+        {
+            Owner.SetViewportLeftColumn(columnViewportIndex, column);
+        }
+
         public Rectangle GetCellRectangle(int rowViewportIndex, int columnViewportIndex, int row, int column) => Owner.GetCellRectangle(row, column);
 
         public Rectangle GetRowRectangle(int rowViewportIndex, int columnViewportIndex, int row) => Owner.GetRowBounds(row);
