@@ -133,9 +133,9 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>
-        /// Moves the active cell for the user (a click on the active cell only ends editing):
-        /// LeaveCell may keep it; an open editor is closed (its text kept) and, with
-        /// EditModePermanent, opens again on the new cell.
+        /// Moves the active cell for the user (a click on the active cell only ends editing): an
+        /// open editor is closed (its text kept; text the cell refuses keeps it open and the cell),
+        /// LeaveCell may keep the cell, and with EditModePermanent the editor opens again on the new cell.
         /// </summary>
         private void MoveActiveCell(int row, int column)
         {
@@ -147,12 +147,12 @@ namespace FarPoint.Win.Spread
                 StopCellEditing();
                 return;
             }
+            bool reopen = EditModePermanent && EditMode;
+            if (!StopCellEditing())
+                return;
             LeaveCellEventArgs e = new LeaveCellEventArgs();
             LeaveCell?.Invoke(this, e);
             if (e.Cancel)
-                return;
-            bool reopen = EditModePermanent && EditMode;
-            if (!StopCellEditing())
                 return;
             sheet.SetActiveCell(row, column);
             if (reopen)
