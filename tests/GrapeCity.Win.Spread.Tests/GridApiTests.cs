@@ -254,6 +254,27 @@ namespace GrapeCity.Win.Spread.Tests
             }
         }
 
+        [Fact]
+        public void DataModelFindsTheNextCellThatHoldsSomething()
+        {
+            var sheet = new SheetView();
+            sheet.Cells[2, 5].Value = 1d;
+            sheet.Cells[4, 1].Formula = "F3";
+            sheet.Cells[4, 3].Note = "check";
+            sheet.Cells[6, 0].BackColor = Color.Red; // a style alone is no content
+            var model = new FarPoint.Win.Spread.Model.DefaultSheetDataModel(sheet);
+            const FarPoint.Win.Spread.Model.ExcludeContents noData = FarPoint.Win.Spread.Model.ExcludeContents.Value | FarPoint.Win.Spread.Model.ExcludeContents.Formula;
+            Assert.Equal(2, model.NextNonEmptyRow(-1, 0));
+            Assert.Equal(4, model.NextNonEmptyRow(2, 0));
+            Assert.Equal(-1, model.NextNonEmptyRow(4, 0));
+            Assert.Equal(4, model.NextNonEmptyRow(-1, noData));
+            Assert.Equal(1, model.NextNonEmptyColumnInRow(4, -1, 0));
+            Assert.Equal(3, model.NextNonEmptyColumnInRow(4, -1, noData));
+            Assert.Equal(4, model.EnumNotes.NextNonEmptyRow(-1));
+            Assert.Equal(-1, model.EnumNotes.NextNonEmptyColumnInRow(4, 3));
+            Assert.Equal("check", model.GetNote(4, 3));
+        }
+
         private static object[] Column(SheetView sheet, int column, int count)
         {
             var values = new object[count];

@@ -124,6 +124,26 @@ namespace FarPoint.Win.Spread
             return 3;
         }
 
+        /// <summary>
+        /// With inRow, the first column after <paramref name="column"/> in the row whose cell counts;
+        /// else the first row after <paramref name="row"/> with a cell that counts; -1 when none
+        /// (cells past the sheet's size left out).
+        /// </summary>
+        internal int NextCell(int row, int column, bool inRow, Func<CellData, bool> counts)
+        {
+            int next = -1;
+            foreach (KeyValuePair<long, CellData> cell in cells)
+            {
+                int r = (int)(cell.Key >> 32), c = (int)(uint)cell.Key;
+                if (r >= rowCount || c >= columnCount || !counts(cell.Value))
+                    continue;
+                int found = inRow ? (r == row && c > column ? c : -1) : (r > row ? r : -1);
+                if (found >= 0 && (next < 0 || found < next))
+                    next = found;
+            }
+            return next;
+        }
+
         private void CollectReferences(Expression expression, int row, int column, List<CellRange> found)
         {
             CellRange range = null;
