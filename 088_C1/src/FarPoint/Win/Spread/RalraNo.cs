@@ -86,7 +86,7 @@ namespace FarPoint.Win.Spread
         {
             SheetView sheet = ActiveSheet;
             int row = -1, column = -1;
-            if (p.Y < (sheet.ColumnHeaderVisible ? ColumnHeaderHeight : 0))
+            if (p.Y < (sheet.ColumnHeaderVisible ? ColumnHeaderHeight : 0) || p.X < HeaderWidth(sheet))
                 return new Point(-1, -1);
             for (int c = 0, x = Left0(sheet); c < sheet.ColumnCount && x <= p.X; x += sheet.GetColumnWidth(c), c++)
                 if (p.X < x + sheet.GetColumnWidth(c)) column = c;
@@ -98,7 +98,7 @@ namespace FarPoint.Win.Spread
         public void StartCellEditing()
         {
             SheetView sheet = ActiveSheet;
-            if (editor != null || sheet == null || sheet.RowCount == 0 || sheet.ColumnCount == 0 || !sheet.CanEdit)
+            if (editor != null || sheet == null || sheet.RowCount == 0 || sheet.ColumnCount == 0 || !sheet.CanEdit || !RaiseEditModeStarting())
                 return;
             Cell cell = sheet.ActiveCell;
             editor = new TextBox { BorderStyle = BorderStyle.None, ShortcutsEnabled = AutoClipboard, Font = cell.Font, Bounds = Rectangle.Inflate(GetCellRectangle(cell.Row, cell.Column), -1, -1) };
@@ -107,7 +107,11 @@ namespace FarPoint.Win.Spread
             editor.KeyDown += EditorKeyDown;
             Controls.Add(editor);
             editor.Focus();
-            editor.SelectionStart = editor.Text.Length;
+            if (EditModeReplace)
+                editor.SelectAll();
+            else
+                editor.SelectionStart = editor.Text.Length;
+            EditModeOn?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>Ends editing and stores the text ("=..." as a formula); text the cell type rejects keeps the editor open.</summary>
@@ -119,13 +123,14 @@ namespace FarPoint.Win.Spread
             string text = editor.Text;
             try
             {
-                if (text.StartsWith("=", StringComparison.Ordinal))
+                if (AllowUserFormulas && text.StartsWith("=", StringComparison.Ordinal))
                     sheet.SetFormula(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, text);
                 else
                     sheet.SetText(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, text);
             }
-            catch (FormatException)
+            catch (FormatException e)
             {
+                RaiseError(e);
                 return false;
             }
             CancelCellEditing();
@@ -142,6 +147,7 @@ namespace FarPoint.Win.Spread
             box.Dispose();
             Focus();
             Invalidate();
+            EditModeOff?.Invoke(this, EventArgs.Empty);
         }
 
         private void EditorKeyDown(object sender, KeyEventArgs e)
@@ -154,9 +160,15 @@ namespace FarPoint.Win.Spread
                     e.Handled = e.SuppressKeyPress = true;
                 }
             }
-            else if (e.KeyCode == Keys.Enter && StopCellEditing())
+            else if (e.KeyCode == Keys.Enter)
             {
-                ActiveSheet.SetActiveCell(ActiveSheet.ActiveRowIndex + 1, ActiveSheet.ActiveColumnIndex);
+                bool reopen = EditModePermanent;
+                if (StopCellEditing())
+                {
+                    MoveActiveCell(ActiveSheet.ActiveRowIndex + 1, ActiveSheet.ActiveColumnIndex);
+                    if (reopen && !EditMode)
+                        StartCellEditing();
+                }
                 e.Handled = e.SuppressKeyPress = true;
             }
             else if (e.KeyCode == Keys.Escape)
@@ -192,10 +204,10 @@ namespace FarPoint.Win.Spread
             CellRange span = sheet.GetSpanCell(sheet.ActiveRowIndex, sheet.ActiveColumnIndex) ?? new CellRange(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, 1, 1);
             switch (e.KeyCode)
             {
-                case Keys.Up: sheet.SetActiveCell(span.Row - 1, span.Column); break;
-                case Keys.Down: case Keys.Enter: sheet.SetActiveCell(span.Row + span.RowCount, span.Column); break;
-                case Keys.Left: sheet.SetActiveCell(span.Row, span.Column - 1); break;
-                case Keys.Right: case Keys.Tab: sheet.SetActiveCell(span.Row, span.Column + span.ColumnCount); break;
+                case Keys.Up: MoveActiveCell(span.Row - 1, span.Column); break;
+                case Keys.Down: case Keys.Enter: MoveActiveCell(span.Row + span.RowCount, span.Column); break;
+                case Keys.Left: MoveActiveCell(span.Row, span.Column - 1); break;
+                case Keys.Right: case Keys.Tab: MoveActiveCell(span.Row, span.Column + span.ColumnCount); break;
                 case Keys.F2: StartCellEditing(); break;
                 case Keys.Delete: sheet.SetValue(span.Row, span.Column, null); break;
                 default: return;
@@ -221,8 +233,8 @@ namespace FarPoint.Win.Spread
             bool hadFocus = ContainsFocus;
             Focus();
             Point cell = HitTest(e.Location);
-            if (cell.X >= 0 && (hadFocus || MoveActiveOnFocus) && StopCellEditing())
-                ActiveSheet.SetActiveCell(cell.Y, cell.X);
+            if (cell.X >= 0 && (hadFocus || MoveActiveOnFocus))
+                MoveActiveCell(cell.Y, cell.X);
         }
 
         protected override void OnMouseDoubleClick(MouseEventArgs e)
@@ -268,18 +280,24 @@ namespace FarPoint.Win.Spread
                     if (!ShadesSelection(sheet, selection))
                         continue;
                     Rectangle a = GetCellRectangle(selection.Row, selection.Column), b = GetCellRectangle(selection.Row + selection.RowCount - 1, selection.Column + selection.ColumnCount - 1);
-                    using (var tint = new SolidBrush(Color.FromArgb(40, SystemColors.Highlight)))
-                        g.FillRectangle(tint, Rectangle.Union(a, b));
+                    Rectangle block = Rectangle.Union(a, b);
+                    if (sheet.SelectionStyle == SelectionStyles.SelectionColors || sheet.SelectionStyle == SelectionStyles.Both)
+                        using (var tint = new SolidBrush(Color.FromArgb(40, SystemColors.Highlight)))
+                            g.FillRectangle(tint, block);
+                    if (SelectionRenderer != null && (sheet.SelectionStyle == SelectionStyles.SelectionRenderer || sheet.SelectionStyle == SelectionStyles.Both))
+                        SelectionRenderer.PaintSelection(g, block.X, block.Y, block.Width, block.Height);
                 }
-                if (sheet.RowCount > 0 && sheet.ColumnCount > 0)
+                if (sheet.RowCount > 0 && sheet.ColumnCount > 0 && FocusCellMode != FocusCellMode.None)
                 {
                     Rectangle active = GetCellRectangle(sheet.ActiveRowIndex, sheet.ActiveColumnIndex);
-                    if (FocusRenderer != null)
-                        FocusRenderer.Paint(g, active.X, active.Y, active.Width, active.Height, true, true, true, true);
+                    IFocusIndicatorRenderer focusRenderer = FocusRenderer ?? ActiveSkin.FocusRenderer;
+                    if (focusRenderer != null)
+                        focusRenderer.Paint(g, active.X, active.Y, active.Width, active.Height, true, true, true, true);
                     else
-                        using (var pen = new Pen(SystemColors.Highlight, 2))
+                        using (var pen = new Pen(FocusCellColor, 2))
                             g.DrawRectangle(pen, active.X + 1, active.Y + 1, active.Width - 2, active.Height - 2);
                 }
+                PaintTraceArrows(g, sheet);
                 // headers
                 if (sheet.ColumnHeaderVisible)
                     for (int c = 0, x = left; c < sheet.ColumnCount && x < ClientSize.Width; x += sheet.GetColumnWidth(c), c++)
@@ -300,7 +318,8 @@ namespace FarPoint.Win.Spread
             TextRenderer.DrawText(g, text, Font, r, SystemColors.ControlText, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine);
         }
 
-        private static int Left0(SheetView sheet) => sheet.RowHeaderVisible ? RowHeaderWidth : 0;
+        private static int HeaderWidth(SheetView sheet) => sheet.RowHeaderVisible ? RowHeaderWidth : 0;
+        private int Left0(SheetView sheet) => HeaderWidth(sheet) - ViewportColumnOffset(sheet);
         private int Top0(SheetView sheet) => (sheet.ColumnHeaderVisible ? ColumnHeaderHeight : 0) - ViewportOffset(sheet);
 
         internal void OnSheetsChanged()
