@@ -11,10 +11,16 @@ namespace FarPoint.Win.Spread.Model
             ColumnCount = columnCount;
         }
 
-        public int Row { get; }
-        public int Column { get; }
-        public int RowCount { get; }
-        public int ColumnCount { get; }
+        /// <summary>The block a calc-engine range covers (its corners inclusive).</summary>
+        public CellRange(GrapeCity.CalcEngine.RangeReference range)
+            : this(range.Row, range.Column, range.Row2 - range.Row + 1, range.Column2 - range.Column + 1)
+        {
+        }
+
+        public int Row { get; set; }
+        public int Column { get; set; }
+        public int RowCount { get; set; }
+        public int ColumnCount { get; set; }
 
         public bool Contains(int row, int column)
         {
@@ -25,6 +31,18 @@ namespace FarPoint.Win.Spread.Model
         {
             return other.Row < Row + RowCount && Row < other.Row + other.RowCount
                 && other.Column < Column + ColumnCount && Column < other.Column + other.ColumnCount;
+        }
+
+        /// <summary>The cells both blocks cover, or null where they don't meet.</summary>
+        public CellRange IntersectWith(CellRange other)
+        {
+            if (other == null || !Intersects(other))
+                return null;
+            int row = System.Math.Max(Row, other.Row);
+            int column = System.Math.Max(Column, other.Column);
+            return new CellRange(row, column,
+                System.Math.Min(Row + RowCount, other.Row + other.RowCount) - row,
+                System.Math.Min(Column + ColumnCount, other.Column + other.ColumnCount) - column);
         }
 
         public override string ToString()

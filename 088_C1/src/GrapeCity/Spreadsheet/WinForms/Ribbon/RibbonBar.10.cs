@@ -69,7 +69,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 // Formats are layered in order. Each later call overwrites the properties it sets
                 // on overlapping cells, so the whole-table format goes first and the specific
                 // elements go last.
-                ApplyDifferentialFormat(worksheet, tableStyle[TableStyleElementType.WholeTableArea].Formatting, 0, 0, lastRow, lastColumn);
+                ApplyDifferentialFormat(worksheet, tableStyle[TableStyleElementType.WholeTable].Formatting, 0, 0, lastRow, lastColumn);
                 // The bands along the column axis alternate between the two stripe formats,
                 // starting at column 0. Each band is StripeSize columns wide and clipped to the
                 // last column. With stripe size 1, columns 0, 2 and 4 get the first format and
@@ -204,10 +204,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private void ApplyBorders(IWorksheet worksheet, DifferentialFormat format, int row, int column, int lastRow, int lastColumn)
         {
             Border border = format.Border;
-            ApplyBorderLine(worksheet, border.Top, BordersIndex.EdgeTop, row, column, lastRow, lastColumn);
-            ApplyBorderLine(worksheet, border.Bottom, BordersIndex.EdgeBottom, row, column, lastRow, lastColumn);
-            ApplyBorderLine(worksheet, border.Left, BordersIndex.EdgeLeft, row, column, lastRow, lastColumn);
-            ApplyBorderLine(worksheet, border.Right, BordersIndex.EdgeRight, row, column, lastRow, lastColumn);
+            ApplyBorderLine(worksheet, border.Top, BordersIndex.Top, row, column, lastRow, lastColumn);
+            ApplyBorderLine(worksheet, border.Bottom, BordersIndex.Bottom, row, column, lastRow, lastColumn);
+            ApplyBorderLine(worksheet, border.Left, BordersIndex.Left, row, column, lastRow, lastColumn);
+            ApplyBorderLine(worksheet, border.Right, BordersIndex.Right, row, column, lastRow, lastColumn);
             ApplyBorderLine(worksheet, border.Horizontal, BordersIndex.InsideHorizontal, row, column, lastRow, lastColumn);
             ApplyBorderLine(worksheet, border.Vertical, BordersIndex.InsideVertical, row, column, lastRow, lastColumn);
         }

@@ -13,6 +13,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+	using CellRange = FarPoint.Win.Spread.Model.CellRange; // not 154's global CellRange
 	public partial class RibbonBar
 	{
 		/// <summary>

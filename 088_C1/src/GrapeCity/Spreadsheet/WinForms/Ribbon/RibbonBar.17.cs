@@ -14,6 +14,7 @@ using WinBaseStyleInfo = GrapeCity.Spreadsheet.Win.BaseStyleInfo;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+	using CellRange = FarPoint.Win.Spread.Model.CellRange; // not 154's global CellRange
 	public partial class RibbonBar : Control, IC1RibbonHolder
 	{
 		/// <summary>

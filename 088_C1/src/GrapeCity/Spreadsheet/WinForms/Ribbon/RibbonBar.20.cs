@@ -21,6 +21,7 @@ using C1.Win.Ribbon;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+    using CellRange = FarPoint.Win.Spread.Model.CellRange; // not 154's global CellRange
     public partial class RibbonBar : Control, IC1RibbonHolder
     {
         #region UpdateDeleteCommands

@@ -1,5 +1,6 @@
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+	using CellRange = FarPoint.Win.Spread.Model.CellRange; // not 154's global CellRange
 	using System;
 	using System.Collections.Generic;
 	using System.ComponentModel;

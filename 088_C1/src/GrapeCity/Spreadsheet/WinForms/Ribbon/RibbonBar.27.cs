@@ -477,7 +477,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // Only sizes the system can map to a System.Drawing paper size get an item. Sizes that
             // map to null are skipped, so the number of items and their indexes depend on the
             // machine.
-            foreach (PaperSize size in new PaperSize[] { PaperSize.Letter, PaperSize.Legal, PaperSize.Statement, PaperSize.Executive, PaperSize.A4, PaperSize.A5, PaperSize.B5, PaperSize.Envelope10, PaperSize.EnvelopeDL, PaperSize.EnvelopeC5, PaperSize.EnvelopeMonarch })
+            foreach (PaperSize size in new PaperSize[] { PaperSize.PaperLetter, PaperSize.PaperLegal, PaperSize.PaperStatement, PaperSize.PaperExecutive, PaperSize.PaperA4, PaperSize.PaperA5, PaperSize.PaperB5, PaperSize.PaperEnvelope10, PaperSize.PaperEnvelopeDL, PaperSize.PaperEnvelopeC5, PaperSize.PaperEnvelopeMonarch })
             {
                 System.Drawing.Printing.PaperSize systemPaperSize = PrintInfo.GetSystemPaperSize(size);
                 if (systemPaperSize != null)
@@ -574,13 +574,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // text only.
             switch (commandParameter)
             {
-                case PaperSize.Letter:
-                case PaperSize.Tabloid:
-                case PaperSize.Legal:
-                case PaperSize.Executive:
-                case PaperSize.A3:
-                case PaperSize.A4:
-                case PaperSize.A5:
+                case PaperSize.PaperLetter:
+                case PaperSize.PaperTabloid:
+                case PaperSize.PaperLegal:
+                case PaperSize.PaperExecutive:
+                case PaperSize.PaperA3:
+                case PaperSize.PaperA4:
+                case PaperSize.PaperA5:
                     this.DrawPaperSizeThumbnail(b, num3, num2, commandParameter);
                     break;
 

@@ -66,13 +66,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             GrapeCity.Core.SchemeColor color = GrapeCity.Core.SchemeColor.CreateThemeColor(themeColor);
             if (0.0d < tint)
             {
-                color.Apply(GrapeCity.Core.ColorTransform.Create(GrapeCity.Core.ColorTransformType.LumMod, 1.0d - tint));
-                color.Apply(GrapeCity.Core.ColorTransform.Create(GrapeCity.Core.ColorTransformType.LumOff, tint));
+                color.Apply(GrapeCity.Core.ColorTransform.Create(GrapeCity.Core.ColorTransformType.LuminanceModulation, 1.0d - tint));
+                color.Apply(GrapeCity.Core.ColorTransform.Create(GrapeCity.Core.ColorTransformType.LuminanceOffset, tint));
             }
             else
             {
-                color.Apply(GrapeCity.Core.ColorTransform.Create(GrapeCity.Core.ColorTransformType.LumMod, 1.0d + tint));
-                color.Apply(GrapeCity.Core.ColorTransform.Create(GrapeCity.Core.ColorTransformType.LumOff, 0.0d));
+                color.Apply(GrapeCity.Core.ColorTransform.Create(GrapeCity.Core.ColorTransformType.LuminanceModulation, 1.0d + tint));
+                color.Apply(GrapeCity.Core.ColorTransform.Create(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0.0d));
             }
             return color;
         }
@@ -227,7 +227,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     // A tinted theme colour is built directly so that it keeps the LumMod/LumOff
                     // pair, which GetThemeColorFromTransforms can later read back as a tint. Every
                     // other colour goes through the colour manager.
-                    if (color.Type == ColorType.ThemeColor && color.Tint != 0)
+                    if (color.Type == ColorType.Theme && color.Tint != 0)
                     {
                         GrapeCity.Core.SchemeColor schemeColor = CreateTintedThemeColor(color.ToThemeColors(), color.Tint);
                         brush = new GrapeCity.Drawing.SolidColorBrush(schemeColor);
@@ -635,14 +635,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // LumMod first and LumOff second, which is the order CreateTintedThemeColor applies
             // them. Changing that order on either side breaks the round trip.
             Color color = workbook.WorkbookSet.ColorManager.ToColor(workbook, schemeColor);
-            if (color.Type == ColorType.ThemeColor && schemeColor.GetColorTransformCount() == 2)
+            if (color.Type == ColorType.Theme && schemeColor.GetColorTransformCount() == 2)
             {
                 GrapeCity.Core.ColorTransform transform = schemeColor.GetColorTransform(0);
-                if (transform.Type == GrapeCity.Core.ColorTransformType.LumMod)
+                if (transform.Type == GrapeCity.Core.ColorTransformType.LuminanceModulation)
                 {
                     double lumMod = transform.Value;
                     transform = schemeColor.GetColorTransform(1);
-                    if (transform.Type == GrapeCity.Core.ColorTransformType.LumOff)
+                    if (transform.Type == GrapeCity.Core.ColorTransformType.LuminanceOffset)
                     {
                         double lumOff = transform.Value;
                         double tint = 0.0d;

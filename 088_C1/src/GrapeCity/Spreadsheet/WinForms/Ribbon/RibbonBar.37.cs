@@ -505,7 +505,7 @@ public partial class RibbonBar
         }
 
         IColorFormat color = CreateFillColorPreview(source);
-        SchemeColor color2 = color.Type != ColorType.ThemeColor ? SchemeColor.CreateArgbColor(color.ARGB) : SchemeColor.CreateThemeColor(color.ObjectThemeColor);
+        SchemeColor color2 = color.Type != GrapeCity.Core.ColorType.SchemeColor ? SchemeColor.CreateArgbColor(color.ARGB) : SchemeColor.CreateThemeColor(color.ObjectThemeColor);
         target.ForeColor.Color = color2;
     }
 
@@ -535,7 +535,7 @@ public partial class RibbonBar
         {
             if (x.GradientStops[i].Color.Type != y.GradientStops[i].Color.Type)
                 return false;
-            if (x.GradientStops[i].Color.Type == ColorType.ThemeColor)
+            if (x.GradientStops[i].Color.Type == GrapeCity.Core.ColorType.SchemeColor)
             {
                 if (!x.GradientStops[i].Color.Color.Equals(y.GradientStops[i].Color.Color) ||
                     x.GradientStops[i].Color.SchemeColor != y.GradientStops[i].Color.SchemeColor)

@@ -143,7 +143,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private bool IsMidLuminosityForeColor(IFillFormat a)
         {
             if (a.Type == FillType.Solid) {
-                if (a.ForeColor.Type == GrapeCity.Core.ColorType.Theme || a.ForeColor.Type == GrapeCity.Core.ColorType.Standard) {
+                if (a.ForeColor.Type == GrapeCity.Core.ColorType.SchemeColor || a.ForeColor.Type == GrapeCity.Core.ColorType.ARGB) {
                     Color color = spreadControl.AsWorkbook().WorkbookSet.ColorManager.ToArgbColor(spreadControl.AsWorkbook() as Workbook, a.ForeColor.Color);
                     GrapeCity.Spreadsheet.Imaging.HslColor hslColor = new GrapeCity.Spreadsheet.Imaging.HslColor(color);
                     // The two bounds leave out very dark and very light colours, whose gradient

@@ -388,10 +388,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			// space apart below the header.
 			var r11 = new Rectangle(rect.X + itemSignSpace, rect.Bottom + space, rect.Width - itemSignSpace * 2, lineHeight);
 			var elements = new[] {
-				TableStyleElementType.SlicerItemSelectedWithData,
-				TableStyleElementType.SlicerItemSelectedWithNoData,
-				TableStyleElementType.SlicerItemUnselectedWithData,
-				TableStyleElementType.SlicerItemUnselectedWithNoData
+				TableStyleElementType.SelectedItemWithData,
+				TableStyleElementType.SelectedItemWithNoData,
+				TableStyleElementType.UnselectedItemWithData,
+				TableStyleElementType.UnselectedItemWithNoData
 			};
 			// The loop count must match the length of elements.
 			for (var i = 0; i < 4; i++)

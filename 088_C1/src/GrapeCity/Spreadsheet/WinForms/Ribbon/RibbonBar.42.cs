@@ -371,14 +371,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			toggleButton.CommandName = "SparklineVerticalMinValue";
 			// The SparkScale value is the command argument, so the Min and Max groups share one
 			// parameter set.
-			toggleButton.CommandParameter = SparkScale.Automatic;
+			toggleButton.CommandParameter = SparkScale.Single;
 			toggleButton.CanDepress = false;
 			toggleButton.ToggleGroupName = "VerticalMin";
 			axisMenu.AddItem(toggleButton);
 
 			toggleButton = new RibbonToggleButton("MinSame");
 			toggleButton.CommandName = "SparklineVerticalMinValue";
-			toggleButton.CommandParameter = SparkScale.SameAsAll;
+			toggleButton.CommandParameter = SparkScale.Group;
 			toggleButton.CanDepress = false;
 			toggleButton.ToggleGroupName = "VerticalMin";
 			axisMenu.AddItem(toggleButton);
@@ -394,14 +394,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 			toggleButton = new RibbonToggleButton("MaxAutomatic");
 			toggleButton.CommandName = "SparklineVerticalMaxValue";
-			toggleButton.CommandParameter = SparkScale.Automatic;
+			toggleButton.CommandParameter = SparkScale.Single;
 			toggleButton.CanDepress = false;
 			toggleButton.ToggleGroupName = "VerticalMax";
 			axisMenu.AddItem(toggleButton);
 
 			toggleButton = new RibbonToggleButton("MaxSame");
 			toggleButton.CommandName = "SparklineVerticalMaxValue";
-			toggleButton.CommandParameter = SparkScale.SameAsAll;
+			toggleButton.CommandParameter = SparkScale.Group;
 			toggleButton.CanDepress = false;
 			toggleButton.ToggleGroupName = "VerticalMax";
 			axisMenu.AddItem(toggleButton);

@@ -111,19 +111,19 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                                                 ri.Pressed = sRTL == true;
                                                 break;
                                             case "MinAutomatic":
-                                                ri.Pressed = sMinAxis == SparkScale.Automatic;
+                                                ri.Pressed = sMinAxis == SparkScale.Single;
                                                 break;
                                             case "MinSame":
-                                                ri.Pressed = sMinAxis == SparkScale.SameForAll;
+                                                ri.Pressed = sMinAxis == SparkScale.Group;
                                                 break;
                                             case "MinCustom":
                                                 ri.Pressed = sMinAxis == SparkScale.Custom;
                                                 break;
                                             case "MaxAutomatic":
-                                                ri.Pressed = sMaxAxis == SparkScale.Automatic;
+                                                ri.Pressed = sMaxAxis == SparkScale.Single;
                                                 break;
                                             case "MaxSame":
-                                                ri.Pressed = sMaxAxis == SparkScale.SameForAll;
+                                                ri.Pressed = sMaxAxis == SparkScale.Group;
                                                 break;
                                             case "MaxCustom":
                                                 ri.Pressed = sMaxAxis == SparkScale.Custom;

@@ -10,6 +10,7 @@ using FarPoint.Excel;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+    using CellRange = FarPoint.Win.Spread.Model.CellRange; // not 154's global CellRange
     public partial class RibbonBar
     {
         private bool IsFormulaBarActive()

@@ -743,8 +743,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Controls
 			IRange range = _worksheet.Cells[row - 1, 0, row - 1, _worksheet.ColumnCount - 1];
 			range.Merge(false, true);
 			range.RowHeight = _groupSeparatorRowHeight;
-			range.Borders[BordersIndex.EdgeBottom].LineStyle = BorderLineStyle.Thin;
-			range.Borders[BordersIndex.EdgeBottom].Color = Color.FromArgb(GROUP_SEPARATOR_BORER_COLOR);
+			range.Borders[BordersIndex.Bottom].LineStyle = BorderLineStyle.Thin;
+			range.Borders[BordersIndex.Bottom].Color = Color.FromArgb(GROUP_SEPARATOR_BORER_COLOR);
 		}
 
 		private void CreateEmptyRow(int row)
@@ -785,7 +785,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Controls
 			range.HorizontalAlignment = HorizontalAlignment.Left;
 			range.VerticalAlignment = VerticalAlignment.Center;
 			range.Borders.ApplyBorder(Border.NoBorder);
-			range.Borders[BordersIndex.EdgeBottom].LineStyle = BorderLineStyle.None;
+			range.Borders[BordersIndex.Bottom].LineStyle = BorderLineStyle.None;
 			range.Orientation = 0;
 			range.ShrinkToFit = false;
 

@@ -175,7 +175,7 @@ internal partial class NamedStyleCreateForm : Form
                 this.UpdateCheckboxContent();
                 // Categories the dialog modified are checked, but none is ever unchecked here, so
                 // a category the user cleared stays cleared unless the dialog touched it.
-                if ( ( applyment & StyleFormatApplyment.Number ) != 0)
+                if ( ( applyment & StyleFormatApplyment.NumberFormat ) != 0)
                 {
                     this.chkNumber.Checked = true;
                 }
@@ -187,7 +187,7 @@ internal partial class NamedStyleCreateForm : Form
                 {
                     this.chkFont.Checked = true;
                 }
-                if ( ( applyment & StyleFormatApplyment.Borders ) != 0 )
+                if ( ( applyment & StyleFormatApplyment.Border ) != 0 )
                 {
                     this.chkBorder.Checked = true;
                 }
@@ -238,11 +238,11 @@ internal partial class NamedStyleCreateForm : Form
 
         if ( this.chkNumber.Checked )
         {
-            applyment |= StyleFormatApplyment.Number;
+            applyment |= StyleFormatApplyment.NumberFormat;
         }
         else
         {
-            applyment &= ~StyleFormatApplyment.Number;
+            applyment &= ~StyleFormatApplyment.NumberFormat;
         }
         if ( this.chkAlignment.Checked )
         {
@@ -262,11 +262,11 @@ internal partial class NamedStyleCreateForm : Form
         }
         if ( this.chkBorder.Checked )
         {
-            applyment |= StyleFormatApplyment.Borders;
+            applyment |= StyleFormatApplyment.Border;
         }
         else
         {
-            applyment &= ~StyleFormatApplyment.Borders;
+            applyment &= ~StyleFormatApplyment.Border;
         }
         if ( this.chkFill.Checked )
         {
@@ -642,11 +642,11 @@ internal partial class NamedStyleCreateForm : Form
         var color = font.Color;
         // Automatic colors add nothing. Tint is rounded to two decimals and shown as a percentage:
         // 0.25 gives Lighter 25% and -0.5 gives Darker 50%.
-        if(color.Type != ColorType.Automatic )
+        if(color.Type != ColorType.Auto )
         {
-            if(color.Type == ColorType.Argb || color.Type == ColorType.Indexed)
+            if(color.Type == ColorType.ARGB || color.Type == ColorType.Index)
             {
-                if(color.Type == ColorType.Argb)
+                if(color.Type == ColorType.ARGB)
                 {
                     result.Append($"{separate}{color.ToString()}");
                 }

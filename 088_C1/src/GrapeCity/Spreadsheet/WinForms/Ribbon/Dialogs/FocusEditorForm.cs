@@ -8,6 +8,7 @@ using FarPoint.Win.Spread.Model;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs
 {
+    using CellRange = FarPoint.Win.Spread.Model.CellRange; // not 154's global CellRange
     /// <summary>
     /// Summary description for FocusEditorForm.
     /// </summary>

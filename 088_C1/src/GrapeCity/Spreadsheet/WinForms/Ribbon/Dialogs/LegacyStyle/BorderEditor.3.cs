@@ -8,6 +8,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 {
+    using CellRange = FarPoint.Win.Spread.Model.CellRange; // not 154's global CellRange
     internal partial class BorderEditor : Form
     {
         /// <summary>
