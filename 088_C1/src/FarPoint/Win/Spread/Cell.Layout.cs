@@ -44,6 +44,9 @@ namespace FarPoint.Win.Spread
 
     public partial class Row
     {
+        /// <summary>The last row this one covers: a row is one row.</summary>
+        public int Index2 => Index;
+
         /// <summary>Setting it colours each cell of the row.</summary>
         public Color BackColor
         {
@@ -188,6 +191,9 @@ namespace FarPoint.Win.Spread
 
     public partial class Columns : IEnumerable
     {
+        /// <summary>The column that stands for columns with no width of their own.</summary>
+        public Column Default => new Column(sheet, -1);
+
         public IEnumerator GetEnumerator()
         {
             for (int c = 0; c < sheet.ColumnCount; c++)

@@ -98,7 +98,7 @@ namespace FarPoint.Win.Spread
         public void StartCellEditing()
         {
             SheetView sheet = ActiveSheet;
-            if (editor != null || sheet == null || sheet.RowCount == 0 || sheet.ColumnCount == 0 || !sheet.CanEdit)
+            if (editor != null || sheet == null || sheet.RowCount == 0 || sheet.ColumnCount == 0 || !sheet.CanEdit || sheet.Protect && sheet.ActiveCell.Locked)
                 return;
             Cell cell = sheet.ActiveCell;
             editor = new TextBox { BorderStyle = BorderStyle.None, ShortcutsEnabled = AutoClipboard, Font = cell.Font, Bounds = Rectangle.Inflate(GetCellRectangle(cell.Row, cell.Column), -1, -1) };

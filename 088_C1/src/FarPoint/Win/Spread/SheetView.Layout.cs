@@ -340,7 +340,7 @@ namespace FarPoint.Win.Spread
             if (HeaderOwner != null)
                 return HeaderOwner.GetColumnLabel(column);
             object label = columnHeader?.Sheet.Find(0, column)?.Value;
-            return label != null ? label.ToString() : Owner.ReferenceStyle == ReferenceStyle.R1C1 ? (column + 1).ToString() : ColumnName(column);
+            return label != null ? label.ToString() : AutoText(Owner.ReferenceStyle == ReferenceStyle.R1C1 ? HeaderAutoText.Numbers : Owner.ColumnHeaderAutoText, column, Owner.StartingColumnNumber);
         }
 
         internal void SetColumnLabel(int column, string label)

@@ -19,7 +19,7 @@ namespace FarPoint.Win.Spread
     /// </summary>
     public partial class SheetView
     {
-        internal sealed class CellData
+        internal sealed partial class CellData
         {
             public object Value;
             public string Formula;
@@ -267,9 +267,9 @@ namespace FarPoint.Win.Spread
         internal void SetRowHeight(int row, float height) { if (row < 0) DefaultRowHeight = Math.Max(0, height); else rowHeights[row] = Math.Max(0, height); }
         internal int GetColumnWidth(int column) => (int)Math.Round(GetColumnSize(column));
         internal float GetColumnSize(int column) => !IsColumnVisible(column) ? 0 : Owner.columnWidths.TryGetValue(column, out float w) ? w : Owner.DefaultColumnWidth;
-        internal void SetColumnWidth(int column, float width) => Owner.columnWidths[column] = Math.Max(0, width);
+        internal void SetColumnWidth(int column, float width) { if (column < 0) Owner.DefaultColumnWidth = Math.Max(0, width); else Owner.columnWidths[column] = Math.Max(0, width); }
 
-        internal string GetRowLabel(int row) => rowLabels.TryGetValue(row, out string s) ? s : (row + 1).ToString();
+        internal string GetRowLabel(int row) => rowLabels.TryGetValue(row, out string s) ? s : AutoText(RowHeaderAutoText, row, StartingRowNumber);
         internal void SetRowLabel(int row, string label) => rowLabels[row] = label;
 
         /// <summary>A, B, ... Z, AA, AB, ...</summary>
@@ -337,5 +337,8 @@ namespace FarPoint.Win.Spread
         public CellVerticalAlignment VerticalAlignment { get; set; } = CellVerticalAlignment.Center;
         public BaseCellType CellType { get; set; }
         public bool Locked { get; set; } = true;
+        /// <summary>The name of the named style this one is based on.</summary>
+        public string Parent { get; set; }
+        public IBorder Border { get; set; }
     }
 }

@@ -298,7 +298,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
         private void OnSheetOptionsLauncherClick(object a, EventArgs b)
         {
-            this.ExecuteCommand(BuiltInCommands.PageSetup, PageSetup.PageSetupTab.Sheet);
+            this.ExecuteCommand(BuiltInCommands.PageSetup, FarPoint.Win.Spread.PageSetup.PageSetupTab.Sheet);
         }
 
         private void AddScaleToFitGroup(RibbonTab a, RibbonResourceManager b)
@@ -353,7 +353,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             string str6 = b.GetString("PageLayout.ScaleToFit.MorePages");
             RibbonButton button2 = new RibbonButton("MorePages");
             button2.CommandName = "PageSetup";
-            button2.CommandParameter = PageSetup.PageSetupTab.Page;
+            button2.CommandParameter = FarPoint.Win.Spread.PageSetup.PageSetupTab.Page;
             button2.Text = str6;
             button2.IconSet.m_a(RibbonResourceManager.RibbonIcons.ScaleToFitHeightMorePages);
             box.MenuItems.Add(button2);
@@ -361,7 +361,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // is not added to two menus.
             button2 = new RibbonButton("MorePages");
             button2.CommandName = "PageSetup";
-            button2.CommandParameter = PageSetup.PageSetupTab.Page;
+            button2.CommandParameter = FarPoint.Win.Spread.PageSetup.PageSetupTab.Page;
             button2.Text = str6;
             box2.MenuItems.Add(button2);
             RibbonNumericBox box3 = new RibbonNumericBox("ScaleToFitScale");
@@ -392,7 +392,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
         private void OnScaleLauncherClick(object a, EventArgs b)
         {
-            this.ExecuteCommand(BuiltInCommands.PageSetup, PageSetup.PageSetupTab.Page);
+            this.ExecuteCommand(BuiltInCommands.PageSetup, FarPoint.Win.Spread.PageSetup.PageSetupTab.Page);
         }
 
         private void AddPageSetupGroup(RibbonTab a, RibbonResourceManager b)
@@ -439,7 +439,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
             RibbonButton button = new RibbonButton("CustomMargins");
             button.CommandName = "PageSetup";
-            button.CommandParameter = PageSetup.PageSetupTab.Margin;
+            button.CommandParameter = FarPoint.Win.Spread.PageSetup.PageSetupTab.Margin;
             gallery.MenuItems.Add(button);
             RibbonGallery gallery2 = new RibbonGallery("Orientation");
             gallery2.CommandName = "PageOrientation";
@@ -492,7 +492,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
             RibbonButton button2 = new RibbonButton("MorePaperSizes");
             button2.CommandName = "PageSetup";
-            button2.CommandParameter = PageSetup.PageSetupTab.Page;
+            button2.CommandParameter = FarPoint.Win.Spread.PageSetup.PageSetupTab.Page;
             gallery3.MenuItems.Add(button2);
             RibbonMenu menu = new RibbonMenu("PrintArea");
             menu.CommandName = "PrintArea";
@@ -534,7 +534,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonButton button9 = new RibbonButton("PrintTitles");
             button9.p_c = false;
             button9.CommandName = "PageSetup";
-            button9.CommandParameter = PageSetup.PageSetupTab.Sheet;
+            button9.CommandParameter = FarPoint.Win.Spread.PageSetup.PageSetupTab.Sheet;
             items2 = group.Items;
             items2.Add(gallery);
             items2.Add(gallery2);
