@@ -363,6 +363,11 @@ namespace GrapeCity.Core
         public ColorTransform[] GetColorTransforms() =>
             Transforms ?? (Transform.IsEmpty() ? new ColorTransform[0] : new[] { Transform });
 
+        public int GetColorTransformCount() => TransformCount;
+
+        /// <summary>The transform at the index, in the order they were applied.</summary>
+        public ColorTransform GetColorTransform(int index) => GetColorTransforms()[index];
+
         public ColorTransform GetColorTransform(ColorTransformType type)
         {
             foreach (var transform in GetColorTransforms())

@@ -86,6 +86,12 @@ namespace GrapeCity.Spreadsheet
 
         public bool IsEmpty() => _colorType == ColorType.None;
 
+        /// <summary>The public colour index (0..55) of a palette colour, as FromIndexedColor takes it.</summary>
+        public int ToIndexedColor() => _index - 8;
+
+        /// <summary>The theme colour a Theme colour stands for; NotThemeColor for the other kinds.</summary>
+        public SchemeThemeColors ToThemeColors() => _colorType == ColorType.Theme ? (SchemeThemeColors)_value : SchemeThemeColors.NotThemeColor;
+
         public bool IsAutoColor() => _colorType == ColorType.Auto;
 
         /// <summary>Automatic or not set.</summary>

@@ -115,7 +115,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         else
                         {
                             // A darkened Light1 theme color gets no "Dark" prefix.
-                            if (!color.Equals(Color.FromThemeColor(Core.ThemeColors.Light1, 0)))
+                            if (!color.Equals(Color.FromThemeColor(GrapeCity.Core.ThemeColors.Light1, 0)))
                             {
                                 colorName = resourceManager.GetString(@"TableDesign.TableStyles.Dark") + " " + colorName;
                             }

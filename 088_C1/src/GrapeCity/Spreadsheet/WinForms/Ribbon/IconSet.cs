@@ -7,6 +7,7 @@ using FarPoint.Win.DPISupporting;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+    using Color = System.Drawing.Color; // not GrapeCity.Spreadsheet.Color
     /// <summary>
     /// Represents a collection of icons that have the same content, but different sizes, colors, or other attributes.
     /// </summary>

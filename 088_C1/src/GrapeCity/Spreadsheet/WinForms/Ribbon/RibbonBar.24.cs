@@ -29,6 +29,7 @@ using System.ComponentModel.Design.Serialization;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+    using CellRange = FarPoint.Win.Spread.Model.CellRange; // not 154's global CellRange
     /// <summary>
     /// Build-in ribbon bar for desktop projects.
     /// </summary>

@@ -6,6 +6,7 @@ using Charts = GrapeCity.Spreadsheet.Charts;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+  using Font = System.Drawing.Font; // not GrapeCity.Spreadsheet.Font
   public partial class RibbonBar : Control, C1.Win.Ribbon.IC1RibbonHolder
   {
     private void AddChartLayoutsGroup(RibbonTab tab, RibbonResourceManager resources)

@@ -4,6 +4,10 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Drawing;
+#endregion
+
+namespace GrapeCity.Spreadsheet.WinForms.Ribbon;
+// inside the namespace: GrapeCity.Spreadsheet's Color and ColorType would hide them
 using Color = System.Drawing.Color;
 using DrawItemEventArgs = C1.Win.Ribbon.DrawItemEventArgs;
 using DashStyle = GrapeCity.Drawing.DashStyle;
@@ -12,9 +16,6 @@ using ArrowheadWidth = GrapeCity.Drawing.ArrowheadWidth;
 using SchemeGradientStop = GrapeCity.Drawing.SchemeGradientStop;
 using SchemeColor = GrapeCity.Core.SchemeColor;
 using ColorType = GrapeCity.Core.ColorType;
-#endregion
-
-namespace GrapeCity.Spreadsheet.WinForms.Ribbon;
 
 public partial class RibbonBar
 {

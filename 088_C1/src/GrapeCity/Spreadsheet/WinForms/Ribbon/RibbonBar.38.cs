@@ -11,6 +11,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+	using Color = System.Drawing.Color; // not GrapeCity.Spreadsheet.Color
 	public partial class RibbonBar
 	{
 		/// <summary>

@@ -72,13 +72,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             var schemeColors = new[]
                 {
-                    Core.SchemeThemeColors.Dark1,
-                    Core.SchemeThemeColors.Accent1,
-                    Core.SchemeThemeColors.Accent2,
-                    Core.SchemeThemeColors.Accent3,
-                    Core.SchemeThemeColors.Accent4,
-                    Core.SchemeThemeColors.Accent5,
-                    Core.SchemeThemeColors.Accent6,
+                    GrapeCity.Core.SchemeThemeColors.Dark1,
+                    GrapeCity.Core.SchemeThemeColors.Accent1,
+                    GrapeCity.Core.SchemeThemeColors.Accent2,
+                    GrapeCity.Core.SchemeThemeColors.Accent3,
+                    GrapeCity.Core.SchemeThemeColors.Accent4,
+                    GrapeCity.Core.SchemeThemeColors.Accent5,
+                    GrapeCity.Core.SchemeThemeColors.Accent6,
                 };
             shape.ShapeStyle = shapeStyle;
 
@@ -339,10 +339,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 if (isText)
                 {
                     var schemeColors = new[] {
-                        new GrapeCity.Drawing.SchemeGradientStop(Core.SchemeColor.CreateRgbColor(16777215),0),
-                        new GrapeCity.Drawing.SchemeGradientStop(Core.SchemeColor.CreateRgbColor(16777215),0.5),
-                        new GrapeCity.Drawing.SchemeGradientStop(Core.SchemeColor.CreateRgbColor(14609399),0.5),
-                        new GrapeCity.Drawing.SchemeGradientStop(Core.SchemeColor.CreateRgbColor(14609399),1)};
+                        new GrapeCity.Drawing.SchemeGradientStop(GrapeCity.Core.SchemeColor.CreateRgbColor(16777215),0),
+                        new GrapeCity.Drawing.SchemeGradientStop(GrapeCity.Core.SchemeColor.CreateRgbColor(16777215),0.5),
+                        new GrapeCity.Drawing.SchemeGradientStop(GrapeCity.Core.SchemeColor.CreateRgbColor(14609399),0.5),
+                        new GrapeCity.Drawing.SchemeGradientStop(GrapeCity.Core.SchemeColor.CreateRgbColor(14609399),1)};
 
                     shape2.TextEffect.Text = "A";
                     shape2.TextEffect.FontSize = 37.5;
@@ -359,7 +359,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
                     shape2.Fill.Visible = false;
                     shape2.Line.Visible = false;
-                    shape2.TextFrame.TextRange.Font.Line.ForeColor.Color = Core.SchemeColor.CreateRgbColor(9415388);
+                    shape2.TextFrame.TextRange.Font.Line.ForeColor.Color = GrapeCity.Core.SchemeColor.CreateRgbColor(9415388);
                     shape2.TextFrame.TextRange.Font.Fill.Gradient(GradientStyle.DiagonalDown, 1, schemeColors);
                 }
                 else if (isPicture)
@@ -370,11 +370,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 else
                 {
                     var schemeColors = new[] {
-                        new GrapeCity.Drawing.SchemeGradientStop(Core.SchemeColor.CreateRgbColor(15921906),0),
-                        new GrapeCity.Drawing.SchemeGradientStop(Core.SchemeColor.CreateRgbColor(12566463),0.5),
-                        new GrapeCity.Drawing.SchemeGradientStop(Core.SchemeColor.CreateRgbColor(8355711),1)};
+                        new GrapeCity.Drawing.SchemeGradientStop(GrapeCity.Core.SchemeColor.CreateRgbColor(15921906),0),
+                        new GrapeCity.Drawing.SchemeGradientStop(GrapeCity.Core.SchemeColor.CreateRgbColor(12566463),0.5),
+                        new GrapeCity.Drawing.SchemeGradientStop(GrapeCity.Core.SchemeColor.CreateRgbColor(8355711),1)};
                     shape2.Fill.Gradient(GradientStyle.Horizontal, 3, schemeColors);
-                    shape2.Line.ForeColor.Color = Core.SchemeColor.CreateRgbColor(8355711);
+                    shape2.Line.ForeColor.Color = GrapeCity.Core.SchemeColor.CreateRgbColor(8355711);
                 }
 
                 return shape;

@@ -16,10 +16,10 @@ using Control = System.Windows.Forms.Control;
 using DialogResult = System.Windows.Forms.DialogResult;
 using DrawItemEventArgs = C1.Win.Ribbon.DrawItemEventArgs;
 using FontStyle = System.Drawing.FontStyle;
-using Font = System.Drawing.Font;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+    using Font = System.Drawing.Font; // not GrapeCity.Spreadsheet.Font
     public partial class RibbonBar : Control, IC1RibbonHolder
     {
         /// <summary>

@@ -1,5 +1,6 @@
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+    using Color = System.Drawing.Color; // not GrapeCity.Spreadsheet.Color
     using FarPoint.Win.Spread;
     using FarPoint.Win.Spread.Dialogs;
     using FarPoint.Win.Spread.UndoRedo;

@@ -8,6 +8,7 @@ using FarPoint.Win.Spread.Model;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs
 {
+    using Color = System.Drawing.Color; // not GrapeCity.Spreadsheet.Color
     using CellRange = FarPoint.Win.Spread.Model.CellRange; // not 154's global CellRange
     /// <summary>
     /// Summary description for FocusEditorForm.

@@ -13,6 +13,7 @@ using FarPoint.Win.Spread.Model;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 {
+    using Color = System.Drawing.Color; // not GrapeCity.Spreadsheet.Color
     using CellRange = FarPoint.Win.Spread.Model.CellRange; // not 154's global CellRange
     internal partial class BorderEditor : System.Windows.Forms.Form
     {

@@ -6,6 +6,7 @@ using FarPoint.Win.Spread;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 {
+    using Color = System.Drawing.Color; // not GrapeCity.Spreadsheet.Color
     internal partial class BorderEditor : System.Windows.Forms.Form
     {
         /// <summary>
@@ -357,6 +358,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 }
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 {
+	using Color = System.Drawing.Color; // not GrapeCity.Spreadsheet.Color
 	/// <summary>
 	/// Summary description for BorderPreviewControl.
 	/// </summary>

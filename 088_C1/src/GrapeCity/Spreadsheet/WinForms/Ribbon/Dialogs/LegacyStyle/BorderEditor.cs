@@ -11,6 +11,8 @@ using FarPoint.Win.DPISupporting;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 {
+    using CellRange = FarPoint.Win.Spread.Model.CellRange; // not 154's global CellRange
+    using Color = System.Drawing.Color; // not GrapeCity.Spreadsheet.Color
     internal partial class BorderEditor : System.Windows.Forms.Form
     {
         /// <summary>

@@ -10,6 +10,7 @@ using FarPoint.Win.Spread;
 #nullable disable
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 {
+  using Color = System.Drawing.Color; // not GrapeCity.Spreadsheet.Color
   /// <summary>
   /// Dialog for the column, row and cell delimiters used when text is saved or loaded, plus header
   /// and formatting options. The caller reads the controls after OK.
