@@ -4,6 +4,10 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Drawing;
+#endregion
+
+namespace GrapeCity.Spreadsheet.WinForms.Ribbon;
+// inside the namespace: GrapeCity.Spreadsheet's Color and ColorType would hide them
 using Color = System.Drawing.Color;
 using DrawItemEventArgs = C1.Win.Ribbon.DrawItemEventArgs;
 using DashStyle = GrapeCity.Drawing.DashStyle;
@@ -12,9 +16,6 @@ using ArrowheadWidth = GrapeCity.Drawing.ArrowheadWidth;
 using SchemeGradientStop = GrapeCity.Drawing.SchemeGradientStop;
 using SchemeColor = GrapeCity.Core.SchemeColor;
 using ColorType = GrapeCity.Core.ColorType;
-#endregion
-
-namespace GrapeCity.Spreadsheet.WinForms.Ribbon;
 
 public partial class RibbonBar
 {
@@ -505,7 +506,7 @@ public partial class RibbonBar
         }
 
         IColorFormat color = CreateFillColorPreview(source);
-        SchemeColor color2 = color.Type != ColorType.ThemeColor ? SchemeColor.CreateArgbColor(color.ARGB) : SchemeColor.CreateThemeColor(color.ObjectThemeColor);
+        SchemeColor color2 = color.Type != GrapeCity.Core.ColorType.SchemeColor ? SchemeColor.CreateArgbColor(color.ARGB) : SchemeColor.CreateThemeColor(color.ObjectThemeColor);
         target.ForeColor.Color = color2;
     }
 
@@ -535,7 +536,7 @@ public partial class RibbonBar
         {
             if (x.GradientStops[i].Color.Type != y.GradientStops[i].Color.Type)
                 return false;
-            if (x.GradientStops[i].Color.Type == ColorType.ThemeColor)
+            if (x.GradientStops[i].Color.Type == GrapeCity.Core.ColorType.SchemeColor)
             {
                 if (!x.GradientStops[i].Color.Color.Equals(y.GradientStops[i].Color.Color) ||
                     x.GradientStops[i].Color.SchemeColor != y.GradientStops[i].Color.SchemeColor)
