@@ -7,6 +7,7 @@ namespace GrapeCity.Spreadsheet.Charts
     public interface ISeriesCollection
     {
         int Count { get; }
+        ISeries this[int index] { get; }
     }
 
     public interface ITrendline
@@ -52,6 +53,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
     public interface ILegend
     {
+        LegendPosition Position { get; set; }
     }
 
     public interface ILegendEntry
@@ -72,10 +74,12 @@ namespace GrapeCity.Spreadsheet.Charts
 
     public interface IPoint
     {
+        bool ShowDataLabel { get; set; }
     }
 
     public interface IPoints
     {
+        IPoint this[int index] { get; }
     }
 
     public interface IUpDownBars

@@ -14,6 +14,12 @@ namespace GrapeCity.Spreadsheet.Charts
 
         bool Visible { get; }
 
+        IDataLabels DataLabels { get; }
+
+        IPoints Points { get; }
+
+        bool ShowDataLabels { get; set; }
+
         void Delete();
     }
 }

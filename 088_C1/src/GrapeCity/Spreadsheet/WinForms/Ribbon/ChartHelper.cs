@@ -11,7 +11,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         internal static  bool IsAxisSwapOrientation(ChartObject chartObject)
         {
             var type = chartObject.Chart.ChartType;
-            if (type == ChartType.Combination && chartObject.Chart.Series.Count > 1)
+            if (type == ChartType.Unspecified && chartObject.Chart.Series.Count > 1)
             {
                 type = chartObject.Chart.Series[0].ChartType;
             }
@@ -20,9 +20,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 case ChartType.BarClustered:
                 case ChartType.BarStacked:
                 case ChartType.BarStacked100:
-                case ChartType.BarClustered3D:
-                case ChartType.BarStacked3D:
-                case ChartType.BarStacked1003D:
+                case ChartType.Bar3DClustered:
+                case ChartType.Bar3DStacked:
+                case ChartType.Bar3DStacked100:
                 case ChartType.CylinderBarClustered:
                 case ChartType.CylinderBarStacked:
                 case ChartType.CylinderBarStacked100:

@@ -65,7 +65,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             // A combination chart whose series all share one type acts as that type; with zero
             // series the loop is skipped and the chart's own type is returned.
-            if (chart.ChartType == ChartType.MultiChartType && chart.Series.Count > 0)
+            if (chart.ChartType == ChartType.Unspecified && chart.Series.Count > 0)
             {
                 ChartType type = chart.Series[0].ChartType;
 
@@ -73,12 +73,12 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 {
                     if (chart.Series[i].ChartType != type)
                     {
-                        type = ChartType.MultiChartType;
+                        type = ChartType.Unspecified;
                         break;
                     }
                 }
 
-                if (type != ChartType.MultiChartType)
+                if (type != ChartType.Unspecified)
                 {
                     return type;
                 }
@@ -103,7 +103,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             // combination chart rather than their own type.
                             if (IsSpecialChartType(type))
                             {
-                                return ChartType.MultiChartType;
+                                return ChartType.Unspecified;
                             }
 
                             return type;
@@ -120,13 +120,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private static bool IsSpecialChartType(ChartType type)
         {
             return type == ChartType.Pie ||
-                   type == ChartType.Pie3d ||
-                   type == ChartType.Donut ||
+                   type == ChartType.Pie3D ||
+                   type == ChartType.Doughnut ||
                    type == ChartType.PieOfPie ||
-                   type == ChartType.Pie3dExploded ||
-                   type == ChartType.DonutExploded ||
-                   type == ChartType.PieExplodedBoth ||
-                   type == ChartType.DonutExplodedBoth ||
+                   type == ChartType.Pie3DExploded ||
+                   type == ChartType.DoughnutExploded ||
+                   type == ChartType.PieExploded ||
+                   type == ChartType.DoughnutExploded ||
                    type == ChartType.BarOfPie;
         }
     }

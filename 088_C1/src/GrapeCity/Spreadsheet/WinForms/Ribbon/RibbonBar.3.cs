@@ -44,9 +44,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
       object[][] menuitemsProps = new[] {
         new object[] {0, 1, 2, 3, 4},
         new object[] {(Charts.AxisType.Category, Charts.AxisGroup.Primary), (Charts.AxisType.Value, Charts.AxisGroup.Primary)
-            , (Charts.AxisType.Category, Charts.AxisGroup.Secondary), (Charts.AxisType.Value, Charts.AxisGroup.Secondary), (Charts.AxisType.SeriesAxis, Charts.AxisGroup.Primary) },
+            , (Charts.AxisType.Category, Charts.AxisGroup.Secondary), (Charts.AxisType.Value, Charts.AxisGroup.Secondary), (Charts.AxisType.Series, Charts.AxisGroup.Primary) },
         new object[] {null, false, true },
-        new object[] { null, (Charts.DataLabelPosition.Center, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Left, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Right, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Above, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Below, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Above, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Below, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.InsideEnd, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.InsideBase, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.OutsideEnd, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Mixed, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.BestFit, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Mixed, AutoShapeType.RectangularCallout) },
+        new object[] { null, (Charts.DataLabelPosition.Center, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Left, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Right, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Top, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Bottom, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Top, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Bottom, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.InsideEnd, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.InsideBase, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.OutsideEnd, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Unspecified, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.BestFit, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Unspecified, AutoShapeType.RectangularCallout) },
         new object[] { 0, 1, 2 },
         new object[] {
             (0, Charts.ErrorBarType.None),
@@ -106,8 +106,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             button35.NativeButton.DrawItem += new EventHandler<C1.Win.Ribbon.DrawItemEventArgs>(DrawGalleryItem2);
             if (props != null)
             {
-              // The DataLabels row has 14 parameters for its 14 names. "Top"/"Bottom" reuse the
-              // Above/Below positions, and "Show" and "DataCallout" both use Mixed, told apart
+              // The DataLabels row has 14 parameters for its 14 names. "Above"/"Below" reuse the
+              // Top/Bottom positions, and "Show" and "DataCallout" both use Unspecified, told apart
               // only by RectangularCallout versus ShapeTypeMixed.
               button35.CommandParameter = props[n];
             }
@@ -163,7 +163,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
       var chartType = chart.ChartType;
       // A Mixed chart has no single type, so the type of the selected or first series decides
       // which gridline layout applies.
-      if (chartType == Charts.ChartType.Mixed)
+      if (chartType == Charts.ChartType.Unspecified)
         chartType = GetEffectiveChartType();
       switch (menu.Name)
       {
@@ -202,7 +202,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     private void UpdateAxesMenu(RibbonMenuItem group, Charts.IChart chart)
     {
       Charts.ChartObject charObj = chart as Charts.ChartObject;
-      if (charObj == null) charObj = chart.Shapes;
+      if (charObj == null) charObj = (Charts.ChartObject)chart.Shapes;
       RibbonMenu menu = (RibbonMenu)group.Items["Axes"].Tag;
       RibbonButton buttonPH = (RibbonButton)menu.Items["PrimaryHorizontal"];
       RibbonButton buttonPV = (RibbonButton)menu.Items["PrimaryVertical"];
@@ -230,7 +230,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     private void UpdateAxisTitlesMenu(RibbonMenuItem group, Charts.IChart chart)
     {
       Charts.ChartObject charObj = chart as Charts.ChartObject;
-      if (charObj == null) charObj = chart.Shapes;
+      if (charObj == null) charObj = (Charts.ChartObject)chart.Shapes;
       RibbonMenu menu = (RibbonMenu)group.Items["AxisTitles"].Tag;
       RibbonButton buttonPH = (RibbonButton)menu.Items["PrimaryHorizontal"];
       RibbonButton buttonPV = (RibbonButton)menu.Items["PrimaryVertical"];
@@ -437,17 +437,17 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     {
       var chart = Chart;
       Charts.ChartObject charObj = chart as Charts.ChartObject;
-      if (charObj == null) charObj = chart.Shapes;
+      if (charObj == null) charObj = (Charts.ChartObject)chart.Shapes;
       var chartType = chart.ChartType;
       // For Mixed, the selected element's type wins when it resolves to a single type. Otherwise
       // the first series of the first chart group is used, so that group and series must exist or
       // indexing throws.
-      if (chartType == Charts.ChartType.Mixed)
+      if (chartType == Charts.ChartType.Unspecified)
       {
         if (charObj.SelectedElement != null)
         {
           chartType = charObj.SelectedElement.GetSelectedChartType();
-          if (chartType != Charts.ChartType.Mixed)
+          if (chartType != Charts.ChartType.Unspecified)
             return chartType;
         }
         else

@@ -1,6 +1,5 @@
 using C1.Win.Ribbon;
 using GrapeCity.Spreadsheet.Charts;
-using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Drawing;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Controls;
@@ -14,6 +13,9 @@ using GrapeCity.Common;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+    // inside the namespace: 151's global Command would hide the spreadsheet's at file level
+    using GrapeCity.Spreadsheet.Commands;
+
     public partial class RibbonBar : Control, IC1RibbonHolder
     {
         /// <summary>
@@ -536,7 +538,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
                 // A combo chart has no single layout set, so the first series' type is used. A
                 // combo chart with no series keeps Combo and falls to the default Column layouts.
-                if (type == ChartType.Combo)
+                if (type == ChartType.Unspecified)
                 {
                     if (chart.Series.Count > 0)
                     {

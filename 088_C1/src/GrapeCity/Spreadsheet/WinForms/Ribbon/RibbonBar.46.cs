@@ -783,7 +783,7 @@ internal class ChartAxisHelper
     {
         ChartType chartType = chartObject.Chart.ChartType;
         // A combo chart with more than one series is judged by the type of its first series.
-        if (chartType == ChartType.Combo && chartObject.Chart.Series.Count > 1)
+        if (chartType == ChartType.Unspecified && chartObject.Chart.Series.Count > 1)
         {
             chartType = chartObject.Chart.Series[0].ChartType;
         }
@@ -818,7 +818,7 @@ internal class ChartAxisHelper
         // passed.
         if (depth)
         {
-            IAxis seriesAxis = chartObject.Chart.Axes[AxisType.SeriesAxis, AxisGroup.Primary];
+            IAxis seriesAxis = chartObject.Chart.Axes[AxisType.Series, AxisGroup.Primary];
             return seriesAxis != null && seriesAxis.HasTitle;
         }
         if (vertical)

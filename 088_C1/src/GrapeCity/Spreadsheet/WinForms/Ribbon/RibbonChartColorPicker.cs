@@ -20,7 +20,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
         public RibbonChartColorPicker(string name) : base(name)
         {
-            this.C1RibbonGallery.DropDown += C1RibbonGallery_DropDown;
+            this.NativeGallery.DropDown += C1RibbonGallery_DropDown;
         }
 
         private void C1RibbonGallery_DropDown(object sender, EventArgs e)
@@ -37,7 +37,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 {
                     // themeIdx is advanced by the helper across iterations. The value after each
                     // call becomes that item's command parameter.
-                    SchemeColor[] schemeColors = Helpers.ColorHelper.GetQuickColors(i, ref themeIdx);
+                    SchemeColor[] schemeColors = Helpers.ColorHelper.GetQuickColors(i, out themeIdx, 4);
                     RibbonGalleryItem item = new();
                     item.CommandParameter = themeIdx;
                     item.GroupName = resources.GetString("ChartDesign.ChartStyles.ChangeColors.Colorful.Text");
@@ -50,7 +50,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 int monochromaticThemeIdx = 0;
                 for (int i = 0; i < 13; i++)
                 {
-                    SchemeColor[] schemeColors = Helpers.ColorHelper.GetQuickColors(i, ref monochromaticThemeIdx, isColorfull: false);
+                    SchemeColor[] schemeColors = Helpers.ColorHelper.GetQuickColors(i, out monochromaticThemeIdx, 4, false);
                     string palleteTooltip;
 
                     // The seventh monochromatic palette uses a fixed tooltip from resources
@@ -83,7 +83,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     int themeIdx = 0;
                     for (int i = 0; i < 4; i++)
                     {
-                        SchemeColor[] schemeColors = Helpers.ColorHelper.GetQuickColors(i, ref themeIdx);
+                        SchemeColor[] schemeColors = Helpers.ColorHelper.GetQuickColors(i, out themeIdx, 4);
                         var item = this.Items[i];
                         item.IconSet.Clear();
                         item.IconSet.Add(GeneratePaletteColorsIcon(workbook, schemeColors));
@@ -91,7 +91,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     int monochromaticThemeIdx = 0;
                     for (int i = 0; i < 13; i++)
                     {
-                        SchemeColor[] schemeColors = Helpers.ColorHelper.GetQuickColors(i, ref monochromaticThemeIdx, isColorfull: false);
+                        SchemeColor[] schemeColors = Helpers.ColorHelper.GetQuickColors(i, out monochromaticThemeIdx, 4, false);
                         var item = this.Items[i + 4];
                         item.IconSet.Clear();
                         item.IconSet.Add(GeneratePaletteColorsIcon(this.RibbonBar.Workbook, schemeColors));
@@ -103,7 +103,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             _theme = this.RibbonBar.Workbook.Theme;
         }
 
-        private string GeneratePaletteColorsTooltipText(IWorkbook workbook, SchemeColor[] schemeColors, RibbonBarResourcesManager resources, bool isColorfull = true)
+        private string GeneratePaletteColorsTooltipText(IWorkbook workbook, SchemeColor[] schemeColors, ResourceManager resources, bool isColorfull = true)
         {
             string result = String.Empty;
 

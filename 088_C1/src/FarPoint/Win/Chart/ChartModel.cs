@@ -1,0 +1,76 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.Reflection;
+using System.Xml;
+
+namespace FarPoint.Win.Chart
+{
+    /// <summary>Whether a chart is drawn flat or with depth.</summary>
+    public enum ChartViewType
+    {
+        TwoDimensional,
+        ThreeDimensional
+    }
+
+    /// <summary>
+    /// What a chart shows: its plot areas, each holding its series. The grid's charts (SpreadChart)
+    /// and the insert-chart dialog exchange it; the model holds what they set and read, no drawing.
+    /// </summary>
+    public class ChartModel
+    {
+        public PlotAreaCollection PlotAreas { get; } = new PlotAreaCollection();
+
+        /// <summary>
+        /// Reads the model from the reader's current element: each child element names a model class
+        /// of this namespace (a plot area, a series) and makes one, its attributes set the properties
+        /// of the same names, and an element named after a collection property (PlotAreas, Series)
+        /// holds that collection's items. The reader moves past the element.
+        /// </summary>
+        public void ReadXml(XmlReader reader)
+        {
+            XmlDocument document = new XmlDocument();
+            XmlNode node = document.ReadNode(reader);
+            if (node != null)
+                ReadObject((XmlElement)node, this);
+        }
+
+        private static void ReadObject(XmlElement element, object target)
+        {
+            PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(target);
+            foreach (XmlAttribute attribute in element.Attributes)
+            {
+                PropertyDescriptor property = properties.Find(attribute.Name, false);
+                if (property != null && !property.IsReadOnly)
+                    property.SetValue(target, property.Converter.ConvertFromInvariantString(attribute.Value));
+            }
+            foreach (XmlNode child in element.ChildNodes)
+            {
+                XmlElement childElement = child as XmlElement;
+                if (childElement == null)
+                    continue;
+                PropertyDescriptor property = properties.Find(childElement.Name, false);
+                IList list = property?.GetValue(target) as IList;
+                if (list == null)
+                    continue;
+                foreach (XmlNode itemNode in childElement.ChildNodes)
+                {
+                    XmlElement itemElement = itemNode as XmlElement;
+                    Type type = itemElement == null ? null : typeof(ChartModel).Assembly.GetType(typeof(ChartModel).Namespace + "." + itemElement.Name, false);
+                    if (type == null || type.IsAbstract)
+                        continue;
+                    object item = Activator.CreateInstance(type);
+                    ReadObject(itemElement, item);
+                    list.Add(item);
+                }
+            }
+        }
+    }
+
+    /// <summary>The plot areas of a chart model, in drawing order.</summary>
+    public class PlotAreaCollection : List<PlotArea>
+    {
+    }
+}

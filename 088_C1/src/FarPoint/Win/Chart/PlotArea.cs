@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+
+namespace FarPoint.Win.Chart
+{
+    /// <summary>A region of a chart where series are plotted.</summary>
+    public abstract class PlotArea
+    {
+        public SeriesCollection Series { get; } = new SeriesCollection();
+    }
+
+    /// <summary>Series plotted against a category axis and a value (Y) axis: bars, columns, lines, areas, points.</summary>
+    public class YPlotArea : PlotArea
+    {
+    }
+
+    /// <summary>Series plotted on spokes around a centre.</summary>
+    public class RadarPlotArea : PlotArea
+    {
+    }
+
+    /// <summary>Pie and doughnut series.</summary>
+    public class PiePlotArea : PlotArea
+    {
+    }
+
+    /// <summary>Series of x/y value pairs (scatter, bubble).</summary>
+    public class XYPlotArea : PlotArea
+    {
+    }
+
+    /// <summary>The series of a plot area or of a composite series.</summary>
+    public class SeriesCollection : List<Series>
+    {
+    }
+}
