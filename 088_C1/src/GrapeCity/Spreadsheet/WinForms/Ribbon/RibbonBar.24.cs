@@ -411,11 +411,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 bool flag = spreadChart.SelectedObject is SeriesInfo;
                 if (flag)
                 {
-                    insertChart.Text = this.GetResourceManager().GetString("insertChartDlg.Text");
+                    insertChart.Text = GetResourceManager().GetString("insertChartDlg.Text");
                 }
                 else
                 {
-                    insertChart.Text = this.GetResourceManager().GetString("insertChartDlg.Text_1");
+                    insertChart.Text = GetResourceManager().GetString("insertChartDlg.Text_1");
                 }
                 insertChart.HelpButton = false;
                 if (insertChart.ShowDialog(this, -1) == System.Windows.Forms.DialogResult.OK)

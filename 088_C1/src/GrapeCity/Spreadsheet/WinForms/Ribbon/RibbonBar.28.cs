@@ -3,7 +3,6 @@ using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Controls;
 using FarPoint.Win.Spread.ExpressionHelper;
 using FarPoint.Win.Spread.Printing;
-using FarPoint.Win.Spread.TablesPivotChartsPictures;
 using FarPoint.Win.Spread.UndoRedo;
 using FarPoint.Win.Spread.Win;
 using FarPoint.Win.Spread.Win.UITypeEditors;

@@ -46,13 +46,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         new object[] {(Charts.AxisType.Category, Charts.AxisGroup.Primary), (Charts.AxisType.Value, Charts.AxisGroup.Primary)
             , (Charts.AxisType.Category, Charts.AxisGroup.Secondary), (Charts.AxisType.Value, Charts.AxisGroup.Secondary), (Charts.AxisType.Series, Charts.AxisGroup.Primary) },
         new object[] {null, false, true },
-        new object[] { null, (Charts.DataLabelPosition.Center, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Left, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Right, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Top, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Bottom, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Top, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Bottom, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.InsideEnd, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.InsideBase, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.OutsideEnd, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Unspecified, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.BestFit, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Unspecified, AutoShapeType.RectangularCallout) },
+        new object[] { null, (Charts.DataLabelPosition.Center, AutoShapeType.Unspecified), (Charts.DataLabelPosition.Left, AutoShapeType.Unspecified), (Charts.DataLabelPosition.Right, AutoShapeType.Unspecified), (Charts.DataLabelPosition.Top, AutoShapeType.Unspecified), (Charts.DataLabelPosition.Bottom, AutoShapeType.Unspecified), (Charts.DataLabelPosition.Top, AutoShapeType.Unspecified), (Charts.DataLabelPosition.Bottom, AutoShapeType.Unspecified), (Charts.DataLabelPosition.InsideEnd, AutoShapeType.Unspecified), (Charts.DataLabelPosition.InsideBase, AutoShapeType.Unspecified), (Charts.DataLabelPosition.OutsideEnd, AutoShapeType.Unspecified), (Charts.DataLabelPosition.Unspecified, AutoShapeType.Unspecified), (Charts.DataLabelPosition.BestFit, AutoShapeType.Unspecified), (Charts.DataLabelPosition.Unspecified, AutoShapeType.WedgeRectCallout) },
         new object[] { 0, 1, 2 },
         new object[] {
             (0, Charts.ErrorBarType.None),
-            (5, Charts.ErrorBarType.Percent),
-            (1, Charts.ErrorBarType.StDev),
-            (0, Charts.ErrorBarType.StError),
+            (5, Charts.ErrorBarType.Percentage),
+            (1, Charts.ErrorBarType.StandardDeviation),
+            (0, Charts.ErrorBarType.StandardError),
         },
         // primary major horizontal/vertical, primary minor horizontal/vertical
         // secondary major horizontal/vertical, secondary minor horizontal/vertical
@@ -108,7 +108,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
               // The DataLabels row has 14 parameters for its 14 names. "Above"/"Below" reuse the
               // Top/Bottom positions, and "Show" and "DataCallout" both use Unspecified, told apart
-              // only by RectangularCallout versus ShapeTypeMixed.
+              // only by WedgeRectCallout versus Unspecified.
               button35.CommandParameter = props[n];
             }
             button35.SelectableInListItem = true;
@@ -144,7 +144,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     {
       // A new Font is built from the event font and disposed after drawing, so the event's own
       // Font is never disposed here.
-      Font font = new Font(e.Font.FontFamily, e.Font.SizeInPoints, e.Font.Style);
+      System.Drawing.Font font = new System.Drawing.Font(e.Font.FontFamily, e.Font.SizeInPoints, e.Font.Style);
       // Row height comes from MeasureGalleryItem (IconSize), so the icon drawn here and the
       // measured height stay in step only while both use IconSize.
       DrawItemContent(e, IconSize, 6, true, false, font, 3);

@@ -885,7 +885,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         // thumbnail size on screen. At zoom 0.1, a 90-wide thumbnail needs a 900-wide shape.
         shape.Width = width3 / num;
         shape.Height = height2 / num;
-        GrapeCity.Drawing.ImageBrush brush = shape.CopyPicture(GrapeCity.Spreadsheet.Drawing.CopyPictureFormat.Bitmap, shape.WorksheetDrawing ?? ((Worksheet) activeSheet).Drawing, false).ToBrush();
+        GrapeCity.Drawing.ImageBrush brush = shape.CopyPicture(GrapeCity.Spreadsheet.Drawing.CopyPictureFormat.Bitmap, shape.WorksheetDrawing ?? ((Worksheet) activeSheet).Drawing).ToBrush();
         if (brush.Data == null)
           return (Icon) null;
         System.Drawing.Image picture = System.Drawing.Image.FromStream(brush.Data);
