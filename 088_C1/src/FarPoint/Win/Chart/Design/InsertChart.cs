@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace FarPoint.Win.Chart.Design
 {
     /// <summary>
-    /// The insert-chart dialog: the chart kinds in a list; OK makes the chosen kind's model
+    /// The insert-chart dialog: the chart kinds that have a model in a list; OK makes the chosen kind's model
     /// (<see cref="Model"/>, <see cref="ViewType"/>).
     /// </summary>
     public class InsertChart : Form
@@ -21,8 +21,13 @@ namespace FarPoint.Win.Chart.Design
             MaximizeBox = false;
             ClientSize = new Size(320, 360);
             typeList.SetBounds(12, 12, 296, 300);
+            // only the kinds a model is made for, so OK always gives one
             foreach (ChartType type in Enum.GetValues(typeof(ChartType)))
-                typeList.Items.Add(type);
+            {
+                GetChartModel(type, out ChartModel model, out _);
+                if (model != null)
+                    typeList.Items.Add(type);
+            }
             typeList.DoubleClick += (s, e) => { if (typeList.SelectedItem != null) { DialogResult = DialogResult.OK; } };
             Button ok = new Button { Text = DialogResult.OK.ToString(), DialogResult = DialogResult.OK };
             ok.SetBounds(152, 324, 75, 24);
@@ -33,7 +38,7 @@ namespace FarPoint.Win.Chart.Design
             CancelButton = cancel;
         }
 
-        /// <summary>The model of the chosen kind after OK; null before, or when the kind has no model.</summary>
+        /// <summary>The model of the chosen kind after OK; null before.</summary>
         public ChartModel Model { get; private set; }
 
         public ChartViewType ViewType { get; private set; }
