@@ -1,5 +1,6 @@
 using C1.Win.Ribbon;
 using GrapeCity.Spreadsheet.Charts;
+using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Drawing;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Controls;
@@ -13,9 +14,6 @@ using GrapeCity.Common;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
-    // inside the namespace: 151's global Command would hide the spreadsheet's at file level
-    using GrapeCity.Spreadsheet.Commands;
-
     public partial class RibbonBar : Control, IC1RibbonHolder
     {
         /// <summary>
