@@ -45,15 +45,15 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
       object[][] menuitemsProps = new[] {
         new object[] {0, 1, 2, 3, 4},
         new object[] {(Charts.AxisType.Category, Charts.AxisGroup.Primary), (Charts.AxisType.Value, Charts.AxisGroup.Primary)
-            , (Charts.AxisType.Category, Charts.AxisGroup.Secondary), (Charts.AxisType.Value, Charts.AxisGroup.Secondary), (Charts.AxisType.SeriesAxis, Charts.AxisGroup.Primary) },
+            , (Charts.AxisType.Category, Charts.AxisGroup.Secondary), (Charts.AxisType.Value, Charts.AxisGroup.Secondary), (Charts.AxisType.Series, Charts.AxisGroup.Primary) },
         new object[] {null, false, true },
-        new object[] { null, (Charts.DataLabelPosition.Center, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Left, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Right, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Above, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Below, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Above, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Below, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.InsideEnd, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.InsideBase, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.OutsideEnd, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Mixed, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.BestFit, AutoShapeType.ShapeTypeMixed), (Charts.DataLabelPosition.Mixed, AutoShapeType.RectangularCallout) },
+        new object[] { null, (Charts.DataLabelPosition.Center, AutoShapeType.Unspecified), (Charts.DataLabelPosition.Left, AutoShapeType.Unspecified), (Charts.DataLabelPosition.Right, AutoShapeType.Unspecified), (Charts.DataLabelPosition.Top, AutoShapeType.Unspecified), (Charts.DataLabelPosition.Bottom, AutoShapeType.Unspecified), (Charts.DataLabelPosition.Top, AutoShapeType.Unspecified), (Charts.DataLabelPosition.Bottom, AutoShapeType.Unspecified), (Charts.DataLabelPosition.InsideEnd, AutoShapeType.Unspecified), (Charts.DataLabelPosition.InsideBase, AutoShapeType.Unspecified), (Charts.DataLabelPosition.OutsideEnd, AutoShapeType.Unspecified), (Charts.DataLabelPosition.Unspecified, AutoShapeType.Unspecified), (Charts.DataLabelPosition.BestFit, AutoShapeType.Unspecified), (Charts.DataLabelPosition.Unspecified, AutoShapeType.WedgeRectCallout) },
         new object[] { 0, 1, 2 },
         new object[] {
             (0, Charts.ErrorBarType.None),
-            (5, Charts.ErrorBarType.Percent),
-            (1, Charts.ErrorBarType.StDev),
-            (0, Charts.ErrorBarType.StError),
+            (5, Charts.ErrorBarType.Percentage),
+            (1, Charts.ErrorBarType.StandardDeviation),
+            (0, Charts.ErrorBarType.StandardError),
         },
         // primary major horizontal/vertical, primary minor horizontal/vertical
         // secondary major horizontal/vertical, secondary minor horizontal/vertical
@@ -107,9 +107,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             button35.NativeButton.DrawItem += new EventHandler<C1.Win.Ribbon.DrawItemEventArgs>(DrawGalleryItem2);
             if (props != null)
             {
-              // The DataLabels row has 14 parameters for its 14 names. "Top"/"Bottom" reuse the
-              // Above/Below positions, and "Show" and "DataCallout" both use Mixed, told apart
-              // only by RectangularCallout versus ShapeTypeMixed.
+              // The DataLabels row has 14 parameters for its 14 names. "Above"/"Below" reuse the
+              // Top/Bottom positions, and "Show" and "DataCallout" both use Unspecified, told apart
+              // only by WedgeRectCallout versus Unspecified.
               button35.CommandParameter = props[n];
             }
             button35.SelectableInListItem = true;
@@ -145,7 +145,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     {
       // A new Font is built from the event font and disposed after drawing, so the event's own
       // Font is never disposed here.
-      Font font = new Font(e.Font.FontFamily, e.Font.SizeInPoints, e.Font.Style);
+      System.Drawing.Font font = new System.Drawing.Font(e.Font.FontFamily, e.Font.SizeInPoints, e.Font.Style);
       // Row height comes from MeasureGalleryItem (IconSize), so the icon drawn here and the
       // measured height stay in step only while both use IconSize.
       DrawItemContent(e, IconSize, 6, true, false, font, 3);
@@ -164,7 +164,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
       var chartType = chart.ChartType;
       // A Mixed chart has no single type, so the type of the selected or first series decides
       // which gridline layout applies.
-      if (chartType == Charts.ChartType.Mixed)
+      if (chartType == Charts.ChartType.Unspecified)
         chartType = GetEffectiveChartType();
       switch (menu.Name)
       {
@@ -203,7 +203,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     private void UpdateAxesMenu(RibbonMenuItem group, Charts.IChart chart)
     {
       Charts.ChartObject charObj = chart as Charts.ChartObject;
-      if (charObj == null) charObj = chart.Shapes;
+      if (charObj == null) charObj = (Charts.ChartObject)chart.Shapes;
       RibbonMenu menu = (RibbonMenu)group.Items["Axes"].Tag;
       RibbonButton buttonPH = (RibbonButton)menu.Items["PrimaryHorizontal"];
       RibbonButton buttonPV = (RibbonButton)menu.Items["PrimaryVertical"];
@@ -231,7 +231,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     private void UpdateAxisTitlesMenu(RibbonMenuItem group, Charts.IChart chart)
     {
       Charts.ChartObject charObj = chart as Charts.ChartObject;
-      if (charObj == null) charObj = chart.Shapes;
+      if (charObj == null) charObj = (Charts.ChartObject)chart.Shapes;
       RibbonMenu menu = (RibbonMenu)group.Items["AxisTitles"].Tag;
       RibbonButton buttonPH = (RibbonButton)menu.Items["PrimaryHorizontal"];
       RibbonButton buttonPV = (RibbonButton)menu.Items["PrimaryVertical"];
@@ -438,17 +438,17 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     {
       var chart = Chart;
       Charts.ChartObject charObj = chart as Charts.ChartObject;
-      if (charObj == null) charObj = chart.Shapes;
+      if (charObj == null) charObj = (Charts.ChartObject)chart.Shapes;
       var chartType = chart.ChartType;
       // For Mixed, the selected element's type wins when it resolves to a single type. Otherwise
       // the first series of the first chart group is used, so that group and series must exist or
       // indexing throws.
-      if (chartType == Charts.ChartType.Mixed)
+      if (chartType == Charts.ChartType.Unspecified)
       {
         if (charObj.SelectedElement != null)
         {
           chartType = charObj.SelectedElement.GetSelectedChartType();
-          if (chartType != Charts.ChartType.Mixed)
+          if (chartType != Charts.ChartType.Unspecified)
             return chartType;
         }
         else

@@ -536,7 +536,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
                 // A combo chart has no single layout set, so the first series' type is used. A
                 // combo chart with no series keeps Combo and falls to the default Column layouts.
-                if (type == ChartType.Combo)
+                if (type == ChartType.Unspecified)
                 {
                     if (chart.Series.Count > 0)
                     {
