@@ -23,6 +23,11 @@ namespace GrapeCity.Drawing
 		Diamond,
 		Oval,
 		Arrow,
+		// The ribbon's names for the heads above.
+		NoArrow = None,
+		TriangleArrow = Triangle,
+		Open = Arrow,
+		OpenArrow = Arrow,
 	}
 
 	/// <summary>

@@ -126,15 +126,27 @@ namespace FarPoint.Win
         public delegate void UserErrorEventHandler(object sender, UserErrorEventArgs e);
     }
 
-    /// <summary>Drawing helpers of the grid's windowless elements.</summary>
-    public static class ElementWindowless
+    /// <summary>
+    /// An element the grid shows and selects without a window of its own (a shape, a note, a
+    /// chart), with the drawing helpers of such elements.
+    /// </summary>
+    public abstract partial class ElementWindowless
     {
+        /// <summary>The element's name on its sheet.</summary>
+        public string Name { get; set; }
+
         /// <summary>The gray of the same brightness (ITU-R BT.601 weights), keeping the alpha.</summary>
         public static Color ToGrayscale(Color color)
         {
             int gray = (int)Math.Round(color.R * 0.299 + color.G * 0.587 + color.B * 0.114);
             return Color.FromArgb(color.A, gray, gray, gray);
         }
+    }
+
+    /// <summary>A control that holds windowless elements, one of which may be active (selected).</summary>
+    public interface IWindowlessChildSupport
+    {
+        ElementWindowless ActiveWindowlessObject { get; set; }
     }
 
     /// <summary>Visual-style decisions and the uxtheme calls the grid draws themed parts with.</summary>

@@ -32,7 +32,10 @@ namespace GrapeCity.Spreadsheet.Commands
             ToggleNote,
             ToggleAllNotes,
             ConvertToComments,
-            Select
+            Select,
+            // The ribbon's names for the values above.
+            PreviousNote = Previous,
+            NextNote = Next,
         }
 
         /// <summary>

@@ -633,6 +633,7 @@ namespace GrapeCity.Spreadsheet.Commands
 				case Actions.RotateCounterclockwisePrecise:
 				case Actions.RotateClockwise90Degrees:
 				case Actions.RotateCounterclockwise90Degrees:
+				case Actions.Rotate_180:
 				case Actions.Rotate:
 					return Localizer.ResourceStrings.GetLocalizedText("Action.Description.ShapeFormat.Rotate");
 				case Actions.Resize:

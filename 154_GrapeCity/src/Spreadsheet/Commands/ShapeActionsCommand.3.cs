@@ -973,8 +973,9 @@ public partial class ShapeActionsCommand : Command
                             }
 
                         case Actions.RotateCounterclockwise90Degrees:
+                        case Actions.Rotate_180:
                             {
-                                const double val = -90d;
+                                double val = actionType == Actions.Rotate_180 ? 180d : -90d;
 
                                 if (drawingObject != null)
                                 {
@@ -1401,6 +1402,7 @@ public partial class ShapeActionsCommand : Command
             case Actions.RotateCounterclockwisePrecise:
             case Actions.RotateClockwise90Degrees:
             case Actions.RotateCounterclockwise90Degrees:
+            case Actions.Rotate_180:
             case Actions.Rotate:
             case Actions.FormatShape:
             case Actions.Distribute:

@@ -932,6 +932,7 @@ namespace GrapeCity.Spreadsheet.Commands
                 case Actions.RotateCounterclockwisePrecise:
                 case Actions.RotateClockwise90Degrees:
                 case Actions.RotateCounterclockwise90Degrees:
+                case Actions.Rotate_180:
                 case Actions.HorizontalFlip:
                 case Actions.VerticalFlip:
                 case Actions.Rotate:

@@ -64,6 +64,14 @@ namespace GrapeCity.Spreadsheet.Commands
             CropPicture,
             FormatShape,
             SetAsDefaultShape,
+            /// <summary>Turns the shapes half round (next free number).</summary>
+            Rotate_180,
+            // The ribbon's names for the values above.
+            RotateRight90 = RotateClockwise90Degrees,
+            RotateLeft90 = RotateCounterclockwise90Degrees,
+            FlipHorizontal = HorizontalFlip,
+            FlipVertical = VerticalFlip,
+            ClearHyperlinkFromDrawingObject = RemoveHyperLinks,
         }
     }
 }

@@ -11,6 +11,7 @@ namespace GrapeCity.Spreadsheet.Commands
         public enum ShapeGradientPreset
         {
             None,
+            NoGradient = None,
         }
     }
 }

@@ -222,5 +222,30 @@ namespace GrapeCity.Spreadsheet.Drawing
         AccentBorderCallout3 = Callout3BorderAccent,
         WedgeRectCallout = WedgeRectangleCallout,
         WedgeRoundRectCallout = WedgeRoundRectangleCallout,
+        // The ribbon's names: for presets above, and (next free numbers) for its own choices.
+        RectangleShape = Rectangle,
+        RoundedRectangleShape = RoundCornerRectangle,
+        IsoscelesTriangle = Triangle,
+        FivePointStar = FivePointedStar,
+        No = NoSymbol,
+        Crescent = Moon,
+        X = ChartX,
+        ExplosionOrBurst = IrregularSeal1,
+        RectangularCallout = WedgeRectangleCallout,
+        ActionButtonCustom = BlankButton,
+        /// <summary>Several kinds at once (the Office mixed value).</summary>
+        ShapeTypeMixed = -2,
+        /// <summary>Any kind (a drawing tool that inserts what it is given).</summary>
+        All = 195,
+        Legacy = 196,
+        Polygon = 197,
+        ArrowWithTailUP = 198,
+        ArrowWithTailDown = 199,
+        ArrowWithTailRight = 200,
+        ArrowWithTailDownLeft = 201,
+        AccentSearchBar = 202,
+        RoundedRectilinearCalloutLeftUp = 203,
+        RectilinearCalloutleftDown = 204,
+        RectilinearCalloutUpLeft = 205,
     }
 }

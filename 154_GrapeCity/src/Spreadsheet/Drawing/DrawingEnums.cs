@@ -355,6 +355,13 @@ namespace GrapeCity.Spreadsheet.Drawing
         Tops = 3,
         Middles = 4,
         Bottoms = 5,
+        // The ribbon's names for the values above.
+        Left = Lefts,
+        Center = Centers,
+        Right = Rights,
+        Top = Tops,
+        Middle = Middles,
+        Bottom = Bottoms,
     }
 
     /// <summary>

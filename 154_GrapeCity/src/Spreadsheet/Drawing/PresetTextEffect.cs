@@ -8,5 +8,9 @@ namespace GrapeCity.Spreadsheet.Drawing
     public enum PresetTextEffect
     {
         Unspecified = 50,
+        Style1 = 0, Style2, Style3, Style4, Style5, Style6, Style7, Style8, Style9, Style10,
+        Style11, Style12, Style13, Style14, Style15, Style16, Style17, Style18, Style19, Style20,
+        /// <summary>Takes the WordArt style off (next free number).</summary>
+        ClearWordArt = 51,
     }
 }

@@ -65,6 +65,10 @@ namespace GrapeCity.Spreadsheet.Drawing
             /// </summary>
             TransformingShape = 8,
 
+            // The ribbon's names for the values above.
+            Crop = CroppingPicture,
+            Transform = TransformingShape,
+
         }
 
         /// <summary>

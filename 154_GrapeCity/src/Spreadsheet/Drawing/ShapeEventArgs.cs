@@ -21,6 +21,19 @@ namespace GrapeCity.Spreadsheet.Drawing
         Action,
         /// <summary>The user used a form control that has an action.</summary>
         ControlAction,
+        /// <summary>A shape became a shape of another kind.</summary>
+        InstanceTypeChanged,
+        /// <summary>A shape's alternative text (title, description) changed.</summary>
+        DescriptionChanged,
+        FlipChanged,
+        RotationChanged,
+        // The ribbon's names for the values above.
+        Added = Create,
+        Deleted = Delete,
+        SelectionChanged = Selection,
+        LayoutChanged = MoveOrSize,
+        InplaceEditorChanged = Edit,
+        FormulaEditorChanged = EditFormula,
     }
 
     /// <summary>
@@ -32,6 +45,22 @@ namespace GrapeCity.Spreadsheet.Drawing
         private readonly IShape _shape;
         private readonly DrawingObject[] _shapes;
         private readonly ShapeChangeType _type;
+        private readonly string _name;
+
+        /// <summary>An event about no shape that a drawing tool is told by name (e.g. "StartAnnotationMode").</summary>
+        public ShapeEventArgs(string name)
+        {
+            _name = name;
+            _type = ShapeChangeType.Change;
+        }
+
+        /// <summary>
+        /// Gets the name the event was made with, or null.
+        /// </summary>
+        public string Name
+        {
+            get { return _name; }
+        }
 
         public ShapeEventArgs(IShape shape, ShapeChangeType type)
         {

@@ -17,5 +17,17 @@ namespace GrapeCity.Spreadsheet.Drawing
         Graphic = 28,
         /// <summary>A connector (Office has no number of its own for it; it follows the Office range).</summary>
         Connector = 29,
+        /// <summary>A kind the ribbon does not handle (next free number).</summary>
+        Unsupported = 30,
+        OleObject = 7,
+        OleObjectFrame = 12,
+        WordArt = 15,
+        TextBox = 17,
+        CanvasItem = 20,
+        // Other names the ribbon gives the kinds above.
+        Note = Comment,
+        GroupShape = Group,
+        GraphicFrame = Graphic,
+        SlicerView = Slicer,
     }
 }

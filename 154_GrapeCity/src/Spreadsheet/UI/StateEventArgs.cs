@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet.UI
                 case StateType.System: return SystemStateEventArgs.FullUpdateEventArgs;
                 case StateType.DrawingObject: return Drawing.DrawingObjectStateEventArgs.FullUpdateEventArgs;
                 // A new instance each time: callers clear single flags of it (formatting keeps the layout).
-                case StateType.Shape: return new ShapeStateEventArgs { Layout = true, EditingState = true };
+                case StateType.Shape: return ShapeStateEventArgs.FullUpdateEventArgs;
                 case StateType.Any: return s_fullUpdateAny;
                 default: return new FullUpdateStateEventArgs(type);
             }
@@ -128,12 +128,42 @@ namespace GrapeCity.Spreadsheet.UI
         /// </summary>
         public bool EditingState { get; set; }
 
+        /// <summary>Gets or sets whether shapes were added or removed (the Insert tab's data).</summary>
+        public bool DataChanged { get; set; }
+
+        /// <summary>Gets or sets whether the format of a picture changed.</summary>
+        public bool PictureFormat { get; set; }
+
+        /// <summary>Gets or sets whether a slicer changed.</summary>
+        public bool Slicer { get; set; }
+
+        /// <summary>Gets or sets whether the shapes' preset style changed.</summary>
+        public bool ShapeStyle { get; set; }
+
+        /// <summary>Gets or sets the alignment attributes of the shapes' text that changed.</summary>
+        public AlignmentAttributes Alignment { get; set; }
+
+        /// <summary>
+        /// Gets a notice that every shape state changed: a new instance each time, as callers clear single
+        /// flags of it (formatting keeps the layout).
+        /// </summary>
+        public static ShapeStateEventArgs FullUpdateEventArgs => new ShapeStateEventArgs
+        {
+            Layout = true, EditingState = true, DataChanged = true, PictureFormat = true, Slicer = true,
+            ShapeStyle = true, Alignment = AlignmentAttributes.All,
+        };
+
         private protected override StateEventArgs Merge(StateEventArgs other)
         {
             if (other is ShapeStateEventArgs args)
             {
                 Layout |= args.Layout;
                 EditingState |= args.EditingState;
+                DataChanged |= args.DataChanged;
+                PictureFormat |= args.PictureFormat;
+                Slicer |= args.Slicer;
+                ShapeStyle |= args.ShapeStyle;
+                Alignment |= args.Alignment;
                 return this;
             }
             return GetFullUpdateEventArgs(StateType.Any);

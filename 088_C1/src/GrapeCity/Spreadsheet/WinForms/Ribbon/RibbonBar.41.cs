@@ -311,7 +311,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					}
 				}
 
-				var command = Commands.SlicerActionsCommand.Apply(slicers.ToArray(), parameter.ToString());
+				var command = GrapeCity.Spreadsheet.Commands.SlicerActionsCommand.Apply(slicers.ToArray(), parameter.ToString());
 				return spreadControl.UndoManager.Execute(command).Success;
 			}
 
@@ -751,7 +751,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 		bool SetSlicerCaption(BuiltInCommands cmd, object parameter)
 		{
-			var appCommand = Commands.SlicerActionsCommand.SlicerCaption(ActiveWorksheet, Convert.ToString(parameter));
+			var appCommand = GrapeCity.Spreadsheet.Commands.SlicerActionsCommand.SlicerCaption(ActiveWorksheet, Convert.ToString(parameter));
 			return spreadControl.UndoManager.Execute(appCommand).Success;
 		}
 
@@ -771,7 +771,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			// truncated, and the box itself allows only 1..20000.
 			if (CalcHelper.TryConvertToNumber(parameter, out double n) && n >= int.MinValue && n <= int.MaxValue)
 			{
-				var command = Commands.SlicerActionsCommand.ChangeColumnsCount(ActiveWorksheet, (int)n);
+				var command = GrapeCity.Spreadsheet.Commands.SlicerActionsCommand.ChangeColumnsCount(ActiveWorksheet, (int)n);
 				return spreadControl.UndoManager.Execute(command).Success;
 			}
 			return false;
@@ -780,7 +780,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		{
 			if (CalcHelper.TryConvertToNumber(parameter, out double n))
 			{
-				var command = Commands.SlicerActionsCommand.ChangeButtonWidth(ActiveWorksheet, n);
+				var command = GrapeCity.Spreadsheet.Commands.SlicerActionsCommand.ChangeButtonWidth(ActiveWorksheet, n);
 				return spreadControl.UndoManager.Execute(command).Success;
 			}
 			return false;
@@ -790,7 +790,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		{
 			if (CalcHelper.TryConvertToNumber(parameter, out var n))
 			{
-				var command = Commands.SlicerActionsCommand.ChangeButtonHeight(ActiveWorksheet, n);
+				var command = GrapeCity.Spreadsheet.Commands.SlicerActionsCommand.ChangeButtonHeight(ActiveWorksheet, n);
 				return spreadControl.UndoManager.Execute(command).Success;
 			}
 			return false;
