@@ -34,6 +34,11 @@ namespace GrapeCity.Spreadsheet.Commands
             Accent4Point18,
             Accent5Point18,
             Accent6Point18,
+            // The ribbon's names for the values above.
+            Accent1_5pt = Accent1Point5, Accent2_5pt = Accent2Point5, Accent3_5pt = Accent3Point5, Accent4_5pt = Accent4Point5, Accent5_5pt = Accent5Point5, Accent6_5pt = Accent6Point5,
+            Accent1_8pt = Accent1Point8, Accent2_8pt = Accent2Point8, Accent3_8pt = Accent3Point8, Accent4_8pt = Accent4Point8, Accent5_8pt = Accent5Point8, Accent6_8pt = Accent6Point8,
+            Accent1_11pt = Accent1Point11, Accent2_11pt = Accent2Point11, Accent3_11pt = Accent3Point11, Accent4_11pt = Accent4Point11, Accent5_11pt = Accent5Point11, Accent6_11pt = Accent6Point11,
+            Accent1_18pt = Accent1Point18, Accent2_18pt = Accent2Point18, Accent3_18pt = Accent3Point18, Accent4_18pt = Accent4Point18, Accent5_18pt = Accent5Point18, Accent6_18pt = Accent6Point18,
         }
     }
 }

@@ -107,9 +107,9 @@ namespace GrapeCity.Spreadsheet.UI
     /// (position, size) or their editing state (text editing, picture cropping).
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public sealed class ShapeStateEventArgs : StateEventArgs
+    public sealed class ShapeStateEventArgs : Drawing.DrawingObjectStateEventArgs
     {
-        public ShapeStateEventArgs() : base(false)
+        public ShapeStateEventArgs()
         {
         }
 
@@ -140,17 +140,14 @@ namespace GrapeCity.Spreadsheet.UI
         /// <summary>Gets or sets whether the shapes' preset style changed.</summary>
         public bool ShapeStyle { get; set; }
 
-        /// <summary>Gets or sets the alignment attributes of the shapes' text that changed.</summary>
-        public AlignmentAttributes Alignment { get; set; }
-
         /// <summary>
         /// Gets a notice that every shape state changed: a new instance each time, as callers clear single
         /// flags of it (formatting keeps the layout).
         /// </summary>
-        public static ShapeStateEventArgs FullUpdateEventArgs => new ShapeStateEventArgs
+        public new static ShapeStateEventArgs FullUpdateEventArgs => new ShapeStateEventArgs
         {
             Layout = true, EditingState = true, DataChanged = true, PictureFormat = true, Slicer = true,
-            ShapeStyle = true, Alignment = AlignmentAttributes.All,
+            ShapeStyle = true, Selection = true, Font = FontAttributes.All, Alignment = AlignmentAttributes.All,
         };
 
         private protected override StateEventArgs Merge(StateEventArgs other)
@@ -163,10 +160,9 @@ namespace GrapeCity.Spreadsheet.UI
                 PictureFormat |= args.PictureFormat;
                 Slicer |= args.Slicer;
                 ShapeStyle |= args.ShapeStyle;
-                Alignment |= args.Alignment;
-                return this;
             }
-            return GetFullUpdateEventArgs(StateType.Any);
+            // The drawing object's flags (selection, font, alignment) merge as a drawing object's do.
+            return base.Merge(other);
         }
     }
 }

@@ -20,6 +20,9 @@ using GrapeCity.Spreadsheet.WinForms.Ribbon.Controls;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+	// 150's global Command would hide the spreadsheet's command class.
+	using Command = GrapeCity.Spreadsheet.Commands.Command;
+
 	public partial class RibbonBar
 	{
 		private StyleFormat GetCommonShapeStyleFormat(GrapeCity.Spreadsheet.Drawing.Shape[] shapes, out bool hasText)

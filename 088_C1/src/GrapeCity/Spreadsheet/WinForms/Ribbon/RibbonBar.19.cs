@@ -12,6 +12,9 @@ using System.Windows.Forms;
 using GrapeCity.Spreadsheet;
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+    // 150's global Command would hide the spreadsheet's command class.
+    using Command = GrapeCity.Spreadsheet.Commands.Command;
+
     /// <summary>
     /// Defines a RibbonBar user interface element.
     /// </summary>

@@ -438,7 +438,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         return;
                 }
 
-                var spread = e.SheetView.RalraNo;
+                var spread = e.SheetView.Parent;
                 // The camera is placed on the sheet where the rectangle was drawn, found by index
                 // in the workbook, while its source is the sheet that held the selection.
                 var i = spread.Sheets.IndexOf(e.SheetView);

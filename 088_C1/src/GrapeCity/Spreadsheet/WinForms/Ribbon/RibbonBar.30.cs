@@ -16,6 +16,9 @@ using GrapeCity.Spreadsheet.Commands;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+    // 150's global Command would hide the spreadsheet's command class.
+    using Command = GrapeCity.Spreadsheet.Commands.Command;
+
     /// <summary>
     /// Represents the Spread Ribbon implementation. 
     /// </summary>

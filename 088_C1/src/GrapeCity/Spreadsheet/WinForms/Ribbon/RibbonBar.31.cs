@@ -21,6 +21,9 @@ using Size = System.Drawing.Size;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+    // 150's global Command would hide the spreadsheet's command class.
+    using Command = GrapeCity.Spreadsheet.Commands.Command;
+
     public partial class RibbonBar
     {
         #region 调整

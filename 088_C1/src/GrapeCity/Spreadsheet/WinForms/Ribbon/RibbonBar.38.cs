@@ -11,6 +11,9 @@ using System.Windows.Forms;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+	// 150's global Command would hide the spreadsheet's command class.
+	using Command = GrapeCity.Spreadsheet.Commands.Command;
+
 	public partial class RibbonBar
 	{
 		/// <summary>

@@ -14,6 +14,9 @@ using GrapeCity.Common;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+    // 150's global Command would hide the spreadsheet's command class.
+    using Command = GrapeCity.Spreadsheet.Commands.Command;
+
     public partial class RibbonBar : Control, IC1RibbonHolder
     {
         /// <summary>
