@@ -130,7 +130,7 @@ namespace FarPoint.Win
     /// An element the grid shows and selects without a window of its own (a shape, a note, a
     /// chart), with the drawing helpers of such elements.
     /// </summary>
-    public abstract class ElementWindowless
+    public abstract partial class ElementWindowless
     {
         /// <summary>The element's name on its sheet.</summary>
         public string Name { get; set; }

@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet.UI
                 case StateType.System: return SystemStateEventArgs.FullUpdateEventArgs;
                 case StateType.DrawingObject: return Drawing.DrawingObjectStateEventArgs.FullUpdateEventArgs;
                 // A new instance each time: callers clear single flags of it (formatting keeps the layout).
-                case StateType.Shape: return new ShapeStateEventArgs { Layout = true, EditingState = true };
+                case StateType.Shape: return ShapeStateEventArgs.FullUpdateEventArgs;
                 case StateType.Any: return s_fullUpdateAny;
                 default: return new FullUpdateStateEventArgs(type);
             }
@@ -107,9 +107,9 @@ namespace GrapeCity.Spreadsheet.UI
     /// (position, size) or their editing state (text editing, picture cropping).
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public sealed class ShapeStateEventArgs : StateEventArgs
+    public sealed class ShapeStateEventArgs : Drawing.DrawingObjectStateEventArgs
     {
-        public ShapeStateEventArgs() : base(false)
+        public ShapeStateEventArgs()
         {
         }
 
@@ -128,15 +128,41 @@ namespace GrapeCity.Spreadsheet.UI
         /// </summary>
         public bool EditingState { get; set; }
 
+        /// <summary>Gets or sets whether shapes were added or removed (the Insert tab's data).</summary>
+        public bool DataChanged { get; set; }
+
+        /// <summary>Gets or sets whether the format of a picture changed.</summary>
+        public bool PictureFormat { get; set; }
+
+        /// <summary>Gets or sets whether a slicer changed.</summary>
+        public bool Slicer { get; set; }
+
+        /// <summary>Gets or sets whether the shapes' preset style changed.</summary>
+        public bool ShapeStyle { get; set; }
+
+        /// <summary>
+        /// Gets a notice that every shape state changed: a new instance each time, as callers clear single
+        /// flags of it (formatting keeps the layout).
+        /// </summary>
+        public new static ShapeStateEventArgs FullUpdateEventArgs => new ShapeStateEventArgs
+        {
+            Layout = true, EditingState = true, DataChanged = true, PictureFormat = true, Slicer = true,
+            ShapeStyle = true, Selection = true, Font = FontAttributes.All, Alignment = AlignmentAttributes.All,
+        };
+
         private protected override StateEventArgs Merge(StateEventArgs other)
         {
             if (other is ShapeStateEventArgs args)
             {
                 Layout |= args.Layout;
                 EditingState |= args.EditingState;
-                return this;
+                DataChanged |= args.DataChanged;
+                PictureFormat |= args.PictureFormat;
+                Slicer |= args.Slicer;
+                ShapeStyle |= args.ShapeStyle;
             }
-            return GetFullUpdateEventArgs(StateType.Any);
+            // The drawing object's flags (selection, font, alignment) merge as a drawing object's do.
+            return base.Merge(other);
         }
     }
 }

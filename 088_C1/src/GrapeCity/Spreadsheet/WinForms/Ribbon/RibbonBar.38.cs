@@ -12,6 +12,9 @@ using System.Windows.Forms;
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
 	using Color = System.Drawing.Color; // not GrapeCity.Spreadsheet.Color
+	// 150's global Command would hide the spreadsheet's command class.
+	using Command = GrapeCity.Spreadsheet.Commands.Command;
+
 	public partial class RibbonBar
 	{
 		/// <summary>
