@@ -380,7 +380,7 @@ RibbonGalleryItem rgi = new RibbonGalleryItem("Custom");
 
 rgi.CommandName = "Margin";
 rgi.CommandParameter = -1;
-rgi.IconSet.CopyFrom(RibbonResourceManager.RibbonIcons.LastCustomMargins);
+rgi.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.LastCustomMargins);
 rgi.Text = CreateRibbonResources().GetString("PageLayout.PageSetup.Margins.Custom.Text", CultureInfo.CurrentCulture);
 
 ((RibbonGallery)rg.Tag).Items.Add(rgi);
@@ -415,7 +415,7 @@ ExecuteCommand(BuiltInCommands.PageSetup, default(FarPoint.Win.Spread.PageSetup.
 /// </summary>
 private void SetThemeIcons(RibbonGallery a, RibbonGallery b, RibbonGallery c)
 {
-int bsz = RibbonIconItem.DefaultIconSize;
+int bsz = RibbonIconItem.SmallIconSize;
 int sz = bsz >> 1;
 
  if (a != null)

@@ -7,6 +7,8 @@ using FarPoint.Win.DPISupporting;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+    using Color = System.Drawing.Color;
+
     /// <summary>
     /// Represents a collection of icons that have the same content, but different sizes, colors, or other attributes.
     /// </summary>
@@ -167,6 +169,25 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             Clear();
             AddBySize(icons, size);
+        }
+
+        /// <summary>
+        /// Replace the icons with the other set's large icon.
+        /// </summary>
+        internal void SetLargeIcon(IconSet icons)
+        {
+            SetIcon(icons, RibbonIconItem.LargeIconSize);
+        }
+
+        /// <summary>
+        /// Replace the icons with the other set's first icon of each given width (the widths scaled by DPI, as the
+        /// loaded icons are).
+        /// </summary>
+        internal void CopyImages(IconSet icons, Size[] sizes)
+        {
+            Clear();
+            foreach (var size in sizes)
+                AddBySize(icons, (int)Math.Round(size.Width * DPIUtils.ScaleFactor, MidpointRounding.AwayFromZero));
         }
 
         /// <summary>

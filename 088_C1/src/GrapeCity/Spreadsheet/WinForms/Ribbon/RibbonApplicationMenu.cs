@@ -177,7 +177,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// The base drop-down class works through this handle, so it must return the same menu that
         /// the properties above read and write.
         /// </summary>
-        internal override DropDownBase Underlying
+        internal override DropDownBase DropDownCore
         {
             get
             {

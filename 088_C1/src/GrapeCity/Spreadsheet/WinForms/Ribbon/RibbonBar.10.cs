@@ -262,7 +262,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 button.ToggleGroupName = groupName;
                 if (control == FormControl.OptionButton)
                 {
-                    button.IconSet.CopyFrom(RibbonResourceManager.RibbonIcons.OptionButton);
+                    button.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.OptionButton);
                 }
                 group.Add(button);
             }
@@ -448,22 +448,22 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             group.DialogLauncherClick += OnDrawingToolbarProperty;
             RibbonColorPicker backColorPicker = new RibbonColorPicker("BackColor", true);
             backColorPicker.CommandName = "BackColorLegacyShape";
-            backColorPicker.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeBackColor, RibbonIconItem.DefaultImageSizes);
+            backColorPicker.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeBackColor, RibbonIconItem.AllIconSizes);
             backColorPicker.MoreColorsText = resources.GetString("ColorPicker.MoreColors");
             backColorPicker.SetDefaultColor(Color.FromKnownColor(GrapeCity.Core.KnownColor.White, 0d), spreadControl.AsWorkbook());
             RibbonColorPicker foreColorPicker = new RibbonColorPicker("ForeColor", true);
             foreColorPicker.CommandName = "ForeColorLegacyShape";
-            foreColorPicker.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeForeColor, RibbonIconItem.DefaultImageSizes);
+            foreColorPicker.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeForeColor, RibbonIconItem.AllIconSizes);
             foreColorPicker.MoreColorsText = resources.GetString("ColorPicker.MoreColors");
             foreColorPicker.SetDefaultColor(Color.FromKnownColor(GrapeCity.Core.KnownColor.Black, 0d), spreadControl.AsWorkbook());
             RibbonColorPicker outlineColorPicker = new RibbonColorPicker("OutlineColor", true);
             outlineColorPicker.CommandName = "OutlineColorLegacyShape";
             outlineColorPicker.CommandParameter = "OutlineColor";
-            outlineColorPicker.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeOutlineColor, RibbonIconItem.DefaultImageSizes);
+            outlineColorPicker.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeOutlineColor, RibbonIconItem.AllIconSizes);
             outlineColorPicker.MoreColorsText = resources.GetString("ColorPicker.MoreColors");
             outlineColorPicker.SetDefaultColor(Color.FromKnownColor(GrapeCity.Core.KnownColor.Black, 0d), spreadControl.AsWorkbook());
             RibbonMenu thicknessMenu = new RibbonMenu("Thickness");
-            thicknessMenu.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeThickness, RibbonIconItem.DefaultImageSizes);
+            thicknessMenu.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeThickness, RibbonIconItem.AllIconSizes);
             RibbonItemCollection items = thicknessMenu.Items;
             RibbonButton thicknessNone = new RibbonButton("ThicknessNone");
             RibbonButton thickness1 = new RibbonButton("Thickness1");
@@ -496,7 +496,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             items.Add(thickness10);
             items.Add(thicknessCustom);
             RibbonMenu outlineStyleMenu = new RibbonMenu("OutlineStyle");
-            outlineStyleMenu.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeOutlineStyle, RibbonIconItem.DefaultImageSizes);
+            outlineStyleMenu.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeOutlineStyle, RibbonIconItem.AllIconSizes);
             items = outlineStyleMenu.Items;
             RibbonButton solid = new RibbonButton("Solid");
             RibbonButton dash = new RibbonButton("Dash");
@@ -518,7 +518,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             items.Add(dashDot);
             items.Add(dashDotDot);
             RibbonMenu dropShadowMenu = new RibbonMenu("DropShadow");
-            dropShadowMenu.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeDropShadow, RibbonIconItem.DefaultImageSizes);
+            dropShadowMenu.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeDropShadow, RibbonIconItem.AllIconSizes);
             items = dropShadowMenu.Items;
             RibbonButton shadowNone = new RibbonButton("None");
             RibbonButton
@@ -575,11 +575,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // The resource key is taken from the page layout arrange group, so this button uses
             // those strings.
             bringToFront.ResKey = "PageLayout.Arrange.BringForward";
-            bringToFront.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.BringToFront, RibbonIconItem.DefaultImageSizes);
+            bringToFront.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.BringToFront, RibbonIconItem.AllIconSizes);
             RibbonButton sendToBack = new RibbonButton("SendToBack");
             sendToBack.CommandName = "SendToBackLegacyShape";
             sendToBack.ResKey = "PageLayout.Arrange.SendBackward";
-            sendToBack.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.SendToBack, RibbonIconItem.DefaultImageSizes);
+            sendToBack.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.SendToBack, RibbonIconItem.AllIconSizes);
             RibbonMenu rotateMenu = new RibbonMenu("Rotate");
             RibbonItemCollection items = rotateMenu.Items;
             rotateMenu.ShowImage = false;

@@ -61,7 +61,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             Rectangle r = e.Bounds;
             // Text starts one icon width in, so it lines up with icon rows even though no icon is
             // drawn.
-            var offsetX = RibbonIconItem.DefaultIconSize;
+            var offsetX = RibbonIconItem.SmallIconSize;
             r.X += offsetX;
             r.Width -= offsetX;
             TextRenderer.DrawText(e.Graphics, item.Text, e.Font, r, e.ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.PreserveGraphicsClipping);
@@ -135,7 +135,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             group.Add(verticalMenu);
             var calculateNow = new RibbonButton("CalculateNow");
             calculateNow.HideWhenDisabled = false;
-            calculateNow.IconSet.SetSizedIcon(RibbonResourceManager.RibbonIcons.CalculationOptions, RibbonIconItem.DefaultIconSize);
+            calculateNow.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.CalculationOptions, RibbonIconItem.SmallIconSize);
             calculateNow.CommandName = "CalculateWorkbook";
             calculateNow.ShortcutKeys = Keys.F9;
             group.Add(calculateNow);
@@ -143,7 +143,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             calculateSheet.CommandName = "CalculateSheet";
             calculateSheet.ShortcutKeys = Keys.Shift | Keys.F9;
             calculateSheet.HideWhenDisabled = false;
-            calculateSheet.IconSet.SetSizedIcon(RibbonResourceManager.RibbonIcons.CalculateSheet, RibbonIconItem.DefaultIconSize);
+            calculateSheet.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.CalculateSheet, RibbonIconItem.SmallIconSize);
             group.Add(calculateSheet);
             tab.Groups.Add(group);
         }
@@ -734,7 +734,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 galleryItem.Enabled = flag2;
                 // An item is marked selected only when its command value names the active table's
                 // style.
-                galleryItem.Selected = flag1 && ((RibbonItem)galleryItem).CommandValue.ToString() == this.ActiveWorksheet.ActiveCell.Table.TableStyleName;
+                galleryItem.Selected = flag1 && ((RibbonItem)galleryItem).ResolvedParameter.ToString() == this.ActiveWorksheet.ActiveCell.Table.TableStyleName;
             }
             this.IsUpdatingState = false;
         }

@@ -24,7 +24,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		private void BuildStylesGroup(RibbonTab rbBar, global::RibbonResourceManager manager)
 		{
 			RibbonGroup RibbonGroup7 = new RibbonGroup("Styles");
-			RibbonGroup7.IconSet.CopyFrom(global::RibbonResourceManager.RibbonIcons.Styles);
+			RibbonGroup7.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.Styles);
 			RibbonMenu ribbonMenu = new RibbonMenu("ConditionalFormatting");
 			RibbonGroup7.Items.Add((RibbonItem)ribbonMenu);
 			if (!this.DesignMode)
@@ -280,7 +280,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				// build time.
 				ribbonGallery.DropDown.DropDown += new System.EventHandler(this.UpdateTableStyleGallery);
 				RibbonGallery ribbonGallery1 = new RibbonGallery("CellStyles");
-				ribbonGallery1.IconSet.CopyFrom(global::RibbonResourceManager.RibbonIcons.CellStyles);
+				ribbonGallery1.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.CellStyles);
 				ribbonGallery1.CommandName = "CellStyle";
 				ribbonGallery1.DropDown.DropDown += new System.EventHandler(this.OnCellStylesDropDown);
 				ribbonGallery1.DropDown.DropDownClosed += new System.EventHandler(this.OnCellStylesDropDownClosed);

@@ -842,7 +842,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             // Font color
             var fontColor = new RibbonColorPicker("FontColor", true);
-            fontColor.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Font, RibbonIconItem.DefaultIconSizes);
+            fontColor.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Font, RibbonIconItem.SmallIconSize);
             fontColor.AutomaticColorText = rm.GetString("ColorPicker.Automatic");
             fontColor.MoreColorsText = rm.GetString("ColorPicker.MoreColors");
             if (!DesignMode)

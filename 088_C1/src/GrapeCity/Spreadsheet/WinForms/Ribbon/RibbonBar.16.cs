@@ -609,13 +609,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     return;
             }
             underlineButton.IconSet.Clear();
-            underlineButton.IconSet.m_a(selectedButton.IconSet);
+            underlineButton.IconSet.AddAll(selectedButton.IconSet);
             // p_d caches the item's original tooltip on first use so that later calls read the
             // same base text.
-            string toolTip = (string)((RibbonItem)selectedButton).p_d;
+            string toolTip = (string)((RibbonItem)selectedButton).TagData;
             if (toolTip == null)
             {
-                ((RibbonItem)selectedButton).p_d = toolTip = selectedButton.ToolTip;
+                ((RibbonItem)selectedButton).TagData = toolTip = selectedButton.ToolTip;
             }
             underlineButton.ToolTip = toolTip;
         }
@@ -744,11 +744,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonSplitButton bordersButton = (RibbonSplitButton)tab.Groups["Font"].Items["Borders"];
             bordersButton.IconSet.Clear();
             RibbonButton selectedButton = (RibbonButton)bordersButton.Items[borderName];
-            bordersButton.IconSet.m_a(selectedButton.IconSet);
-            string toolTipFormat = (string)((RibbonItem)bordersButton).p_d;
+            bordersButton.IconSet.AddAll(selectedButton.IconSet);
+            string toolTipFormat = (string)((RibbonItem)bordersButton).TagData;
             if (toolTipFormat == null)
             {
-                ((RibbonItem)bordersButton).p_d = toolTipFormat = bordersButton.ToolTip;
+                ((RibbonItem)bordersButton).TagData = toolTipFormat = bordersButton.ToolTip;
             }
             bordersButton.ToolTip = string.Format(toolTipFormat, (object)StripAccessKeys(selectedButton.Text));
         }

@@ -869,7 +869,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 											case null:
 											case "":
 												{
-													Object tag = ((RibbonItem)comp.Tag).CommandTag;
+													Object tag = ((RibbonItem)comp.Tag).TagData;
 													if (tag == null || !tag.Equals("Indent"))
 													{
 														continue;

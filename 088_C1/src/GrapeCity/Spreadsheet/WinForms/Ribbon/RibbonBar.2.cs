@@ -682,7 +682,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // The button names "Switch", "Select", "Change" and "Move" are looked up later by name
             // when updating state, so they must stay unchanged.
             RibbonButton switchButton = new RibbonButton("Switch");
-            switchButton.IconSet.CopyFrom(RibbonResourceManager.RibbonIcons.SwitchData);
+            switchButton.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.SwitchData);
             switchButton.CommandName = "SwitchChartRowColumn";
             group.Add(switchButton);
             RibbonButton selectButton = new RibbonButton("Select");

@@ -282,7 +282,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             if (HasShapeSelection)
             {
                 var group = new RibbonGroup("Comments");
-                group.IconSet.CopyFrom(global::RibbonResourceManager.RibbonIcons.Comments);
+                group.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.Comments);
                 var buttonComment = new RibbonButton("Comment");
                 buttonComment.LargeIcon = true;
                 buttonComment.CommandName = "InsertComment";
@@ -313,7 +313,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             if (HasShapeSelection)
             {
                 var group = new RibbonGroup("Filters");
-                group.IconSet.CopyFrom(global::RibbonResourceManager.RibbonIcons.InsertFilters);
+                group.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.InsertFilters);
                 var buttonSlicer = new RibbonButton("Slicer");
                 buttonSlicer.LargeIcon = true;
                 buttonSlicer.CommandName = "InsertSlicer";
@@ -465,7 +465,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             string commandName = changeType ? "ChangeSparklineType" : "CreateSparkline";
             var group = new RibbonGroup("Sparklines");
             group.OwnerTabName = "Insert";
-            group.IconSet.CopyFrom(global::RibbonResourceManager.RibbonIcons.SparklinesLine);
+            group.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.SparklinesLine);
             RibbonItemCollection items = group.Items;
             RibbonIconItem lineItem, columnItem, winLossItem;
             if (changeType)

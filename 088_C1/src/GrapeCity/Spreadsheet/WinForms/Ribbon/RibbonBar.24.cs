@@ -511,10 +511,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private void AddIllustrationsGroup(RibbonTab g, RibbonResourceManager c)
         {
             RibbonGroup ribbonGroup = new RibbonGroup("Illustrations");
-            ribbonGroup.IconSet.CopyFrom(RibbonResourceManager.RibbonIcons.InsertIllustrations);
+            ribbonGroup.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.InsertIllustrations);
             RibbonItemCollection items = ribbonGroup.Items;
             RibbonMenu ribbonMenu = new RibbonMenu("Picture");
-            ribbonMenu.IconSet.CopyFrom(RibbonResourceManager.RibbonIcons.PictureInsert);
+            ribbonMenu.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.PictureInsert);
             ribbonMenu.DropDown += new System.EventHandler(OnPictureDropDown);
             RibbonButton ribbonButton = new RibbonButton("PictureInCell");
             ribbonMenu.Items.Add(ribbonButton);

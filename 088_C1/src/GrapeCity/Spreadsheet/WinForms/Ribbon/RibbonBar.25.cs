@@ -458,7 +458,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             // Table group
             Ribbon.RibbonGroup table = new Ribbon.RibbonGroup("Tables");
-            table.IconSet.CopyFrom(RibbonResourceManager.RibbonIcons.Tables);
+            table.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Tables);
 
             RibbonButton btn;
             // The pivot table button is added only when CanMergeCells is true, and it comes before

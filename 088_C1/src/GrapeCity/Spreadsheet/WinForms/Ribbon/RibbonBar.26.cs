@@ -399,7 +399,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					// The icon and CommandParameter are flipped so the next click performs the
 					// opposite action.
 					ribbonButton.IconSet.Clear();
-					ribbonButton.IconSet.AddIcons(mode ? global::RibbonResourceManager.RibbonIcons.AnnotationModeCancel : global::RibbonResourceManager.RibbonIcons.AnnotationMode);
+					ribbonButton.IconSet.AddAll(mode ? global::RibbonResourceManager.RibbonIcons.AnnotationModeCancel : global::RibbonResourceManager.RibbonIcons.AnnotationMode);
 					ribbonButton.CommandParameter = !mode;
 					return true;
 				}

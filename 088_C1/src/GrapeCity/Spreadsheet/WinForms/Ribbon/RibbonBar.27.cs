@@ -133,7 +133,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// </summary>
         private void AddArrangeButtons(RibbonGroup a, RibbonResourceManager b)
         {
-            a.IconSet.m_a(RibbonResourceManager.RibbonIcons.BringToFront);
+            a.IconSet.AddAll(RibbonResourceManager.RibbonIcons.BringToFront);
             RibbonSplitButton button = new RibbonSplitButton("BringForward");
             RibbonButton button2 = new RibbonButton("BringForward"); button2.p_e = true;
             RibbonButton button3 = new RibbonButton("BringToFront");
@@ -202,7 +202,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 button13.CommandParameter = true;
                 button14.CommandParameter = false;
                 RibbonMenu menu2 = new RibbonMenu("Group");
-                menu2.IconSet.m_a(RibbonResourceManager.RibbonIcons.ArrangeGroup);
+                menu2.IconSet.AddAll(RibbonResourceManager.RibbonIcons.ArrangeGroup);
                 items = menu2.Items;
                 RibbonButton button16 = new RibbonButton("Group");
                 button16.p_d = false;
@@ -212,7 +212,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 items.m_a();
                 RibbonButton button18 = new RibbonButton("Ungroup");
                 button18.p_d = false;
-                button18.IconSet.m_c(RibbonResourceManager.RibbonIcons.UngroupShapes, RibbonIconItem.p_a);
+                button18.IconSet.AddBySize(RibbonResourceManager.RibbonIcons.UngroupShapes, RibbonIconItem.SmallIconSize);
                 items.Add(button18);
                 // The Group menu head and its Group item both run GroupShape, so clicking the head
                 // groups shapes without opening the menu.
@@ -313,11 +313,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // Eleven visible rows is enough for all ten page-count items plus one more row without
             // scrolling.
             box.MaxDropDownItems = 11;
-            ((RibbonIconItem)box).p_d = false;
+            ((RibbonIconItem)box).LargeIcon = false;
             RibbonComboBox box2 = new RibbonComboBox("ScaleToFitHeight");
             box2.p_b = true;
             box2.MaxDropDownItems = 11;
-            ((RibbonIconItem)box2).p_d = false;
+            ((RibbonIconItem)box2).LargeIcon = false;
             string str = b.GetString("PageLayout.ScaleToFit.Automatic");
             string str2 = b.GetString("PageLayout.ScaleToFit.OnePage");
             string str3 = b.GetString("PageLayout.ScaleToFit.MoreThanOnePage");
@@ -355,7 +355,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             button2.CommandName = "PageSetup";
             button2.CommandParameter = PageSetup.PageSetupTab.Page;
             button2.Text = str6;
-            button2.IconSet.m_a(RibbonResourceManager.RibbonIcons.ScaleToFitHeightMorePages);
+            button2.IconSet.AddAll(RibbonResourceManager.RibbonIcons.ScaleToFitHeightMorePages);
             box.MenuItems.Add(button2);
             // A second "MorePages" button is created for the height box, because one item instance
             // is not added to two menus.
@@ -401,8 +401,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonGallery gallery = new RibbonGallery("Margins");
             gallery.CommandName = "Margin";
             gallery.GripHandleVisible = false;
-            ((RibbonIconItem)gallery).p_e = true;
-            ((RibbonIconItem)gallery).p_c = false;
+            ((RibbonIconItem)gallery).UseSameIconAsParent = true;
+            ((RibbonIconItem)gallery).SmallIcon = false;
             gallery.Expanded = false;
             // Each margin item is 260 by 85 pixels so the owner-drawn preview can fit next to the
             // margin values.
@@ -417,11 +417,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // The gallery passes margin presets to the Margin command as ints: 1 for last custom,
             // 2 for normal, 3 for wide, 4 for narrow. The handler has to use the same numbers.
             item.CommandParameter = (int)1;
-            item.IconSet.m_a(RibbonResourceManager.RibbonIcons.LastCustomMargins);
+            item.IconSet.AddAll(RibbonResourceManager.RibbonIcons.LastCustomMargins);
             RibbonGalleryItem item2 = new RibbonGalleryItem("Normal");
             item2.CommandName = "Margin";
             item2.CommandParameter = (int)2;
-            ((RibbonIconItem)item2).p_e = true;
+            ((RibbonIconItem)item2).UseSameIconAsParent = true;
             RibbonGalleryItem item3 = new RibbonGalleryItem("Wide");
             item3.CommandName = "Margin";
             item3.CommandParameter = (int)3;
@@ -434,7 +434,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             items.Add(item4);
             foreach (RibbonGalleryItem item5 in gallery.Items)
             {
-                ((RibbonIconItem)item5).p_c = false;
+                ((RibbonIconItem)item5).SmallIcon = false;
                 item5.GalleryItemTextImageRelation = GalleryItemTextImageRelation.ImageBeforeText;
             }
             RibbonButton button = new RibbonButton("CustomMargins");
@@ -445,7 +445,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             gallery2.CommandName = "PageOrientation";
             gallery2.VisibleItems = 1;
             gallery2.Expanded = false;
-            ((RibbonIconItem)gallery2).p_c = false;
+            ((RibbonIconItem)gallery2).SmallIcon = false;
             gallery2.ItemSize = new Size(0x7d, 0x30);
             gallery2.GripHandleVisible = false;
             gallery2.p_c.OwnerDraw = true;
@@ -457,18 +457,18 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonGalleryItem item6 = new RibbonGalleryItem("Portrait");
             item6.CommandName = "PageOrientation";
             item6.CommandParameter = PageOrientation.Portrait;
-            ((RibbonIconItem)item6).p_c = false;
+            ((RibbonIconItem)item6).SmallIcon = false;
             RibbonGalleryItem item7 = new RibbonGalleryItem("Landscape");
             item7.CommandName = "PageOrientation";
             item7.CommandParameter = PageOrientation.Landscape;
-            ((RibbonIconItem)item7).p_c = false;
+            ((RibbonIconItem)item7).SmallIcon = false;
             items.Add(item6);
             items.Add(item7);
             RibbonGallery gallery3 = new RibbonGallery("PaperSize");
             gallery3.VisibleItems = 1;
             gallery3.Expanded = false;
             gallery3.GripHandleVisible = false;
-            ((RibbonIconItem)gallery3).p_c = false;
+            ((RibbonIconItem)gallery3).SmallIcon = false;
             gallery3.ItemSize = new Size(0xb9, 0x30);
             gallery3.p_c.OwnerDraw = true;
             gallery3.p_c.DrawItem += new EventHandler<C1.Win.Ribbon.DrawItemEventArgs>(this.DrawPaperSizeItem);
@@ -484,7 +484,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 {
                     RibbonGalleryItem item8 = new RibbonGalleryItem(size.ToString());
                     item8.Text = systemPaperSize.PaperName;
-                    ((RibbonItem)item8).p_d = (systemPaperSize.Width / 100.0) + "\" x " + (systemPaperSize.Height / 100.0) + "\"";
+                    ((RibbonItem)item8).TagData = (systemPaperSize.Width / 100.0) + "\" x " + (systemPaperSize.Height / 100.0) + "\"";
                     item8.CommandName = "PaperSize";
                     item8.CommandParameter = size;
                     items.Add(item8);
@@ -557,7 +557,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             Rectangle layout = DrawItemContent(b, 40, 10, true, true, null, -5);
             GalleryItemModel galleryItem = (GalleryItemModel)b.Item;
             RibbonGalleryItem tag = (RibbonGalleryItem)galleryItem.Tag;
-            string s = (string)((RibbonItem)tag).p_d;
+            string s = (string)((RibbonItem)tag).TagData;
             TextRenderer.DrawText(b.Graphics, s, b.Font, layout.Location, b.ForeColor, TextFormatFlags.PreserveGraphicsClipping);
             float num = b.Graphics.DpiX / 96F;
             Rectangle bounds = b.Bounds;

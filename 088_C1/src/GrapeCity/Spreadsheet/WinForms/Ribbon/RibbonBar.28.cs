@@ -245,7 +245,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var drawItemEventArgs = (C1.Win.Ribbon.DrawItemEventArgs)arg;
             var item = drawItemEventArgs.Item;
             var tag = ((RibbonGalleryItem)item.Tag);
-            var fontTheme = (ThemeFontScheme)((RibbonItem)tag).Value;
+            var fontTheme = (ThemeFontScheme)((RibbonItem)tag).TagData;
 
             // -1 as ARGB is 0xFFFFFFFF, which is opaque white. That is the background when the
             // item is neither selected nor hot.
@@ -378,7 +378,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var galleryItem = e.Item;
             RibbonGallery gallery = (RibbonGallery)((RibbonGallery2)galleryItem.Parent).Tag;
             var tag = ((RibbonGalleryItem)galleryItem.Tag);
-            var colorTheme = ((ThemeColorScheme)((RibbonItem)tag).Value);
+            var colorTheme = ((ThemeColorScheme)((RibbonItem)tag).TagData);
             var rGallery = e.Bounds;
             var dpiScale = gfx.DpiX / 96f;
             DrawItemFrame(e, false);
@@ -479,7 +479,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             
             RibbonGallery gallery = (RibbonGallery)((RibbonGallery2)galleryItem.Parent).Tag;
             var tag = ((RibbonGalleryItem)galleryItem.Tag);
-            var theme = (Theme)((RibbonItem)tag).Value;
+            var theme = (Theme)((RibbonItem)tag).TagData;
             var name = theme.Name;
 
             // Selection and hot
@@ -488,7 +488,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             int textHeight;
             // The gallery's Value caches the text height. It is measured once, from the first
             // theme drawn, and then shared by every item so all labels get the same strip.
-            var heightDrawn = ((RibbonItem)gallery).Value;
+            var heightDrawn = ((RibbonItem)gallery).TagData;
             switch (heightDrawn)
             {
                 case int valueAsInt:
@@ -496,7 +496,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     break;
                 default:
                     textHeight = TextRenderer.MeasureText(g, name, font).Height;
-                    ((RibbonItem)gallery).Value = textHeight;
+                    ((RibbonItem)gallery).TagData = textHeight;
                     break;
             }
 

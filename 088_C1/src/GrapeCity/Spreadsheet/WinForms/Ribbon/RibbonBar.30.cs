@@ -369,7 +369,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 if (resourceStream == null)
                 {
                     var assembly = typeof(RibbonBar).Assembly;
-                    var icon = FarPoint.Win.DPISupporting.DPIUtils.GetIcon(assembly, "GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.PictureFormat.PictureStyles.Effects.Thumbnail.ico", RibbonIconItem.p_b);
+                    var icon = FarPoint.Win.DPISupporting.DPIUtils.GetIcon(assembly, "GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.PictureFormat.PictureStyles.Effects.Thumbnail.ico", RibbonIconItem.LargeIconSize);
                     var bmp = icon.ToBitmap();
                     icon.Dispose();
                     resourceStream = new MemoryStream();
@@ -429,14 +429,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // The Reset items pass false and ResetAndSize passes true as the parameter of
             // ResetPicture.
             ribbonSplitButton.CommandParameter = ribbonButton.CommandParameter = false;
-            ribbonButton.IconSet.m_a(RibbonResourceManager.RibbonIcons.ResetPicture);
+            ribbonButton.IconSet.AddAll(RibbonResourceManager.RibbonIcons.ResetPicture);
             ribbonSplitButton.Items.Add(ribbonButton);
             ribbonButton = new RibbonButton("ResetAndSize")
               {
                   CommandName = "ResetPicture",
                   CommandParameter = true
             };
-            ribbonButton.IconSet.m_a(RibbonResourceManager.RibbonIcons.ResetPicture);
+            ribbonButton.IconSet.AddAll(RibbonResourceManager.RibbonIcons.ResetPicture);
             ribbonSplitButton.Items.Add(ribbonButton);
             ribbonGroup.Add(ribbonSplitButton);
             a.Groups.Add(ribbonGroup);

@@ -19,7 +19,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 var toggleButton = new RibbonToggleButton("Crop");
 
                 var gallery = BuildShapeGallery(null, resource, false, false, "InsertShape");
-                gallery.IconSet.CopyFrom(RibbonResourceManager.RibbonIcons.CropToShape);
+                gallery.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.CropToShape);
                 gallery.IsMenuGallery = true;
                 gallery.CommandName = "CropToShape";
                 gallery.Expanded = false;

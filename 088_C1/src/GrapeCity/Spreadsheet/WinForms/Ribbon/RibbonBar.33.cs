@@ -20,21 +20,21 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 		private void BuildQuickAccessToolbar(RibbonResourceManager resourceManager) {
 			RibbonButton btnNew = new RibbonButton("New");
 			btnNew.Category = "ApplicationMenu";
-			btnNew.IconSet.SetImage("BlankPage", 14, null, false);
+			btnNew.IconSet.SetIcon("BlankPage", 14, null, false);
 				
 			RibbonButton btnOpen = new RibbonButton("Open");
 			btnOpen.Category = "ApplicationMenu";
-			btnOpen.IconSet.SetImage("Open", 185, null, false);
+			btnOpen.IconSet.SetIcon("Open", 185, null, false);
 				
 			RibbonButton btnSave = new RibbonButton("Save");
 			btnSave.Category = "ApplicationMenu";
-			btnSave.IconSet.SetImage("Save", 244, null, false);
+			btnSave.IconSet.SetIcon("Save", 244, null, false);
 				
 			RibbonSplitButton btnUndo = new RibbonSplitButton("Undo");
-			btnUndo.IconSet.SetImage("Undo", 327, null, false);
+			btnUndo.IconSet.SetIcon("Undo", 327, null, false);
 				
 			RibbonSplitButton btnRedo = new RibbonSplitButton("Redo");
-			btnRedo.IconSet.SetImage("Redo", 227, null, false);
+			btnRedo.IconSet.SetIcon("Redo", 227, null, false);
 				
 			RibbonQatItemCollection qatItems = Qat.Items;
 			// Existing items are cleared and disposed before the five buttons are added, so
@@ -77,7 +77,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 			if (!this.spreadControl.Features.EnhancedShapeEngine) return;
 			
 			RibbonGroup commentGroup = new RibbonGroup("Comments");
-			commentGroup.IconSet.SetImage(RibbonResourceManager.RibbonIcons.Comments);
+			commentGroup.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Comments);
 				
 			RibbonButton newButton = new RibbonButton("New");
 			newButton.VerticallyCenterText = true;

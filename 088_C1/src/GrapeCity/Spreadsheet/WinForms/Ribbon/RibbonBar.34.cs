@@ -354,7 +354,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             };
             // Only the SplitBox button sets an icon explicitly; the other buttons take their icons
             // from the localized tab resources.
-            button.IconSet.Assign(RibbonResourceManager.RibbonIcons.Tables);
+            button.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Tables);
             group.Add(button);
             group.Add(new RibbonButton("View")
             {
@@ -378,7 +378,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private void AddSheetSettingsGroup(RibbonTab tab, RibbonResourceManager localizer)
         {
             RibbonGroup group = new RibbonGroup("Sheet");
-            group.IconSet.Assign(RibbonResourceManager.RibbonIcons.SheetSettings);
+            group.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.SheetSettings);
             RibbonButton button = new RibbonButton("General")
             {
                 BeginGroup = true,
@@ -409,7 +409,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // The same Fonts button is added twice, once before and once after its icon is
             // assigned.
             group.Add(button);
-            button.IconSet.Assign(RibbonResourceManager.RibbonIcons.Font);
+            button.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Font);
             group.Add(button);
 
             tab.Groups.Add(group);
@@ -432,7 +432,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 CommandName = "FocusIndicatorSettings",
             };
-            focusButton.IconSet.Assign(RibbonResourceManager.RibbonIcons.CellStyles);
+            focusButton.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.CellStyles);
             group.Add(focusButton);
             group.Add(new RibbonButton("TabStrip")
             {
@@ -446,7 +446,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             RibbonGroup group = new RibbonGroup("Other");
             RibbonButton button = new RibbonButton("GroupInfo");
-            button.IconSet.Assign(RibbonResourceManager.RibbonIcons.DataOutline);
+            button.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.DataOutline);
             button.CommandName = "GroupInfoSettings";
             group.Add(button);
 
@@ -737,7 +737,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private void AddInsertShapesGroup(RibbonTab tab, RibbonResourceManager localizer)
         {
             RibbonGroup group = new RibbonGroup("InsertShapes");
-            group.IconSet.Assign(RibbonResourceManager.RibbonIcons.InsertIllustrations);
+            group.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.InsertIllustrations);
 
             RibbonGallery gallery = BuildShapeGallery(null, localizer, true, true, "InsertShape");
             gallery.VisibleItems = 6;
@@ -751,7 +751,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             RibbonGallery galleryChangeShapeType = BuildShapeGallery(null, localizer, false, true, "ChangeShapeType");
             galleryChangeShapeType.Expanded = false;
-            galleryChangeShapeType.IconSet.Assign(RibbonResourceManager.RibbonIcons.CropToShape);
+            galleryChangeShapeType.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.CropToShape);
 
             RibbonItemCollection menuItems = menu.Items;
             menuItems.Add(galleryChangeShapeType);

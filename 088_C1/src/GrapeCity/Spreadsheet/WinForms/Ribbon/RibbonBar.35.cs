@@ -529,16 +529,16 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 RibbonGallery softEdgesGallery = CreateSoftEdgesGallery(resources, option);
                 menu.Items.Add(softEdgesGallery);
-                shadowGallery.IconSet.LoadIcon("GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ShapeFormat.ShapeStyles.Effects.Shadow.ico", RibbonIconItem.LargeIconSize, false);
-                reflectionGallery.IconSet.LoadIcon("GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ShapeFormat.ShapeStyles.Effects.Reflection.ico", RibbonIconItem.LargeIconSize, false);
-                glowGallery.IconSet.LoadIcon("GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ShapeFormat.ShapeStyles.Effects.Glow.ico", RibbonIconItem.LargeIconSize, false);
-                softEdgesGallery.IconSet.LoadIcon("GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ShapeFormat.ShapeStyles.Effects.SoftEdges.ico", RibbonIconItem.LargeIconSize, false);
+                shadowGallery.IconSet.AddFromResources("GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ShapeFormat.ShapeStyles.Effects.Shadow.ico", RibbonIconItem.LargeIconSizes, false);
+                reflectionGallery.IconSet.AddFromResources("GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ShapeFormat.ShapeStyles.Effects.Reflection.ico", RibbonIconItem.LargeIconSizes, false);
+                glowGallery.IconSet.AddFromResources("GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ShapeFormat.ShapeStyles.Effects.Glow.ico", RibbonIconItem.LargeIconSizes, false);
+                softEdgesGallery.IconSet.AddFromResources("GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ShapeFormat.ShapeStyles.Effects.SoftEdges.ico", RibbonIconItem.LargeIconSizes, false);
             }
             // This runs after every gallery has been added, so the prefix covers the soft edges
             // gallery too.
             foreach (RibbonItem item in menu.Items)
             {
-                item.ResourceKeyPrefix = "ShapeFormat.WordArtStyles.Effects";
+                item.ResourceKeyBase = "ShapeFormat.WordArtStyles.Effects";
             }
             return menu;
         }

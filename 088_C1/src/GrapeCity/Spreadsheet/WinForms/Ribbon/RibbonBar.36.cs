@@ -94,7 +94,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 						{
 							// Each preview item holds (preset, preview shape, extra) in p_d. The
 							// preview shape is rendered to draw the thumbnail.
-							Tuple<ShapeActionsCommand.ShapeGradientPreset, GrapeCity.Spreadsheet.Drawing.Shape, object> me = ((RibbonItem)md).p_d as Tuple<ShapeActionsCommand.ShapeGradientPreset, GrapeCity.Spreadsheet.Drawing.Shape, object>;
+							Tuple<ShapeActionsCommand.ShapeGradientPreset, GrapeCity.Spreadsheet.Drawing.Shape, object> me = ((RibbonItem)md).TagData as Tuple<ShapeActionsCommand.ShapeGradientPreset, GrapeCity.Spreadsheet.Drawing.Shape, object>;
 							if (me != null)
 							{
 								// The preview shape is rebuilt when none exists or when it belongs
@@ -103,7 +103,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 								if (me.Item2 == null || me.Item2.WorksheetDrawing.Worksheet.Workbook != (b[0] as GrapeCity.Spreadsheet.Drawing.Shape).WorksheetDrawing.Worksheet.Workbook)
 								{
 									var mi = ApplyGradientPreset(me, null, c);
-									((RibbonItem)md).p_d = me = new Tuple<ShapeActionsCommand.ShapeGradientPreset, GrapeCity.Spreadsheet.Drawing.Shape, object>(me.Item1, mi.Item1, mi.Item2);
+									((RibbonItem)md).TagData = me = new Tuple<ShapeActionsCommand.ShapeGradientPreset, GrapeCity.Spreadsheet.Drawing.Shape, object>(me.Item1, mi.Item1, mi.Item2);
 								}
 								var mf = me.Item2;
 								var mg = mf.Fill;
@@ -470,7 +470,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				Tuple<GrapeCity.Spreadsheet.Drawing.ShapeStyle, GrapeCity.Spreadsheet.Drawing.Shape, object> lu;
 				Tuple<GrapeCity.Spreadsheet.Drawing.PresetTextEffect, GrapeCity.Spreadsheet.Drawing.Shape, object> lv;
 				Tuple<ShapeActionsCommand.ShapeGradientPreset, GrapeCity.Spreadsheet.Drawing.Shape, object> lw;
-				var lx = ((RibbonItem)lr).p_d;
+				var lx = ((RibbonItem)lr).TagData;
 				if ((lu = lx as Tuple<GrapeCity.Spreadsheet.Drawing.ShapeStyle, GrapeCity.Spreadsheet.Drawing.Shape, object>) != null)
 				{
 					lt = lu.Item2;
@@ -698,7 +698,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		{
 			RibbonGallery lp = new RibbonGallery("Weight");
 			lp.CommandName = c;
-			((RibbonItem)lp).p_a = "ShapeFormat.WordArtStyles.Outline";
+			((RibbonItem)lp).ResourceKeyBase = "ShapeFormat.WordArtStyles.Outline";
 			lp.VisibleItems = 1;
 			lp.GripHandleVisible = false;
 			lp.ItemSize = new System.Drawing.Size(172, 26);
@@ -709,7 +709,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			for (int ls = 0; ls < lr.Length; ls++)
 			{
 				RibbonGalleryItem lt = new RibbonGalleryItem();
-				((RibbonItem)lt).p_d = lr[ls];
+				((RibbonItem)lt).TagData = lr[ls];
 				if (string.IsNullOrEmpty(c) == false)
 				{
 					lt.CommandParameter = lr[ls] / 72 * 96;
@@ -762,7 +762,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				lt.FillRectangle(mb, ly.X, ly.Y, ly.Width - mc, ly.Height);
 				mb.Dispose();
 			}
-			double md = (double)((RibbonItem)ma).p_d;
+			double md = (double)((RibbonItem)ma).TagData;
 			// The sample line is the weight in points converted to device pixels, with a minimum
 			// of 1. At 96 dpi, 0.25 pt rounds to 0 and is raised to 1.
 			int me = Math.Max(1, (int)Math.Round(md / 72 * lu, MidpointRounding.AwayFromZero));

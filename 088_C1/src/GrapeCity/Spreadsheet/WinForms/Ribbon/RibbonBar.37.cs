@@ -330,7 +330,7 @@ public partial class RibbonBar
         {
             ServiceName = "PictureFormat",
         };
-        size.IconSet.Load(RibbonResourceManager.RibbonIcons.PictureSize);
+        size.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.PictureSize);
         AddCropAndSizeItems(size, resources, false);
         tab.Groups.Add(size);
     }
@@ -390,7 +390,7 @@ public partial class RibbonBar
         {
             IsVisible = false,
         };
-        horizontalAndVertical.IconSet.Load(RibbonResourceManager.RibbonIcons.BlockArrows6);
+        horizontalAndVertical.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows6);
         horizontalAndVertical.CommandName = null;
         horizontalAndVertical.CommandParameter = Moving.BothDirections;
 
@@ -400,7 +400,7 @@ public partial class RibbonBar
         {
             IsVisible = false,
         };
-        horizontal.IconSet.Load(RibbonResourceManager.RibbonIcons.BlockArrows4);
+        horizontal.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows4);
         horizontal.CommandName = null;
         horizontal.CommandParameter = Moving.Horizontal;
 
@@ -410,7 +410,7 @@ public partial class RibbonBar
         {
             IsVisible = false,
         };
-        vertical.IconSet.Load(RibbonResourceManager.RibbonIcons.BlockArrows5);
+        vertical.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows5);
         vertical.CommandName = null;
         vertical.CommandParameter = Moving.Vertical;
 
@@ -420,7 +420,7 @@ public partial class RibbonBar
         {
             IsVisible = false,
         };
-        movingNone.IconSet.Load(RibbonResourceManager.RibbonIcons.BasicShapes25);
+        movingNone.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BasicShapes25);
         movingNone.CommandName = null;
         movingNone.CommandParameter = Moving.None;
 
@@ -442,7 +442,7 @@ public partial class RibbonBar
         {
             IsVisible = false,
         };
-        heightAndWidth.IconSet.Load(RibbonResourceManager.RibbonIcons.BlockArrows6);
+        heightAndWidth.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows6);
         heightAndWidth.CommandName = null;
         heightAndWidth.CommandParameter = Sizing.BothDirections;
 
@@ -452,7 +452,7 @@ public partial class RibbonBar
         {
             IsVisible = false,
         };
-        width.IconSet.Load(RibbonResourceManager.RibbonIcons.BlockArrows4);
+        width.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows4);
         width.CommandName = null;
         width.CommandParameter = Sizing.Horizontal;
 
@@ -462,7 +462,7 @@ public partial class RibbonBar
         {
             IsVisible = false,
         };
-        height.IconSet.Load(RibbonResourceManager.RibbonIcons.BlockArrows5);
+        height.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows5);
         height.CommandName = null;
         height.CommandParameter = Sizing.Vertical;
 
@@ -472,7 +472,7 @@ public partial class RibbonBar
         {
             IsVisible = false,
         };
-        sizingNone.IconSet.Load(RibbonResourceManager.RibbonIcons.BasicShapes25);
+        sizingNone.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BasicShapes25);
         sizingNone.CommandName = null;
         sizingNone.CommandParameter = Sizing.None;
 

@@ -40,7 +40,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			RibbonGalleryItemCollection items = ribbonGallery.Items;
 			string groupName = resources.GetString("ShapeFormat.ShapeStyles.Effects.Shadow.NoShadow");
 			RibbonGalleryItem item;
-			((RibbonItem)(item = new RibbonGalleryItem())).ItemData = new Tuple<int, GrapeCity.Spreadsheet.Drawing.Shape, object>(-1, null, 0);
+			((RibbonItem)(item = new RibbonGalleryItem())).TagData = new Tuple<int, GrapeCity.Spreadsheet.Drawing.Shape, object>(-1, null, 0);
 			item.CommandParameter = ShadowType.Shadow43;
 			item.GroupName = groupName;
 			items.Add(item);
@@ -59,7 +59,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				for (int j = 0; j < groupCount; j++)
 				{
 					RibbonGalleryItem shadowItem;
-					((RibbonItem)(shadowItem = new RibbonGalleryItem())).ItemData = new Tuple<int, GrapeCity.Spreadsheet.Drawing.Shape, object>(shadowIndex, null, 0);
+					((RibbonItem)(shadowItem = new RibbonGalleryItem())).TagData = new Tuple<int, GrapeCity.Spreadsheet.Drawing.Shape, object>(shadowIndex, null, 0);
 					shadowItem.CommandName = (isText ? "TextEffects" : "ShapeEffects");
 					shadowItem.GroupName = groupName;
 					shadowItem.CommandParameter = (ShadowType)shadowIndex;
@@ -103,7 +103,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			RibbonGalleryItemCollection items = ribbonGallery.Items;
 			string groupName = resources.GetString("ShapeFormat.ShapeStyles.Effects.Reflection.NoReflection");
 			RibbonGalleryItem item;
-			((RibbonItem)(item = new RibbonGalleryItem())).ItemData = new Tuple<int, GrapeCity.Spreadsheet.Drawing.Shape, object>(0, null, 0);
+			((RibbonItem)(item = new RibbonGalleryItem())).TagData = new Tuple<int, GrapeCity.Spreadsheet.Drawing.Shape, object>(0, null, 0);
 			item.CommandParameter = ReflectionType.None;
 			item.ToolTip = resources.GetString("ShapeFormat.Properties.CanMove.None.Text");
 			item.GroupName = groupName;
@@ -114,7 +114,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			for (int i = 0; i < variationCount; i++)
 			{
 				RibbonGalleryItem reflectionItem;
-				((RibbonItem)(reflectionItem = new RibbonGalleryItem())).ItemData = new Tuple<int, GrapeCity.Spreadsheet.Drawing.Shape, object>(reflectionIndex, null, 0);
+				((RibbonItem)(reflectionItem = new RibbonGalleryItem())).TagData = new Tuple<int, GrapeCity.Spreadsheet.Drawing.Shape, object>(reflectionIndex, null, 0);
 				reflectionItem.ToolTip = resources.GetString("ShapeFormat.ShapeStyles.Effects.Reflection.item" + reflectionIndex);
 				reflectionItem.GroupName = groupName;
 				reflectionItem.CommandParameter = (ReflectionType)reflectionIndex;
@@ -142,7 +142,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			RibbonGalleryItemCollection items = ribbonGallery.Items;
 			string groupName = resources.GetString("ShapeFormat.ShapeStyles.Effects.SoftEdges.NoSoftEdges");
 			RibbonGalleryItem item;
-			((RibbonItem)(item = new RibbonGalleryItem())).ItemData = new Tuple<int, GrapeCity.Spreadsheet.Drawing.Shape, object>(0, null, 0);
+			((RibbonItem)(item = new RibbonGalleryItem())).TagData = new Tuple<int, GrapeCity.Spreadsheet.Drawing.Shape, object>(0, null, 0);
 			item.CommandParameter = SoftEdgeType.None;
 			item.ToolTip = resources.GetString("ShapeFormat.Properties.CanMove.None.Text");
 			item.GroupName = groupName;
@@ -156,7 +156,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			for (int i = 0; i < variationCount; i++)
 			{
 				RibbonGalleryItem softEdgeItem;
-				((RibbonItem)(softEdgeItem = new RibbonGalleryItem())).ItemData = new Tuple<int, GrapeCity.Spreadsheet.Drawing.Shape, object>(softEdgeIndex, null, 0);
+				((RibbonItem)(softEdgeItem = new RibbonGalleryItem())).TagData = new Tuple<int, GrapeCity.Spreadsheet.Drawing.Shape, object>(softEdgeIndex, null, 0);
 				// ToString uses the current culture, so 2.5 may show as "2,5". The localized
 				// suffix is appended directly with no separator.
 				softEdgeItem.ToolTip = sizes[i].ToString() + resources.GetString("ShapeFormat.ShapeStyles.Effects.SoftEdges.item");
@@ -195,7 +195,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			RibbonGalleryItemCollection items = ribbonGallery.Items;
 			string groupName = resources.GetString("ShapeFormat.ShapeStyles.Effects.Glow.NoGlow");
 			RibbonGalleryItem item;
-			((RibbonItem)(item = new RibbonGalleryItem())).ItemData = new Tuple<int, GrapeCity.Spreadsheet.Drawing.Shape, object>(0, null, 0);
+			((RibbonItem)(item = new RibbonGalleryItem())).TagData = new Tuple<int, GrapeCity.Spreadsheet.Drawing.Shape, object>(0, null, 0);
 			item.ToolTip = resources.GetString("ShapeFormat.Properties.CanMove.None.Text");
 			item.GroupName = groupName;
 			item.CommandParameter = ShapeActionsCommand.ShapeGlowPreset.None;
@@ -221,7 +221,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				// The radius is scaled by 0.75 and truncated: a radius of 8 shows as 6, and 10
 				// shows as 7. The last argument cycles 1..6, so glowIndex 7 and 13 both show 1.
 				glowItem.ToolTip = string.Format(format, (int)(glowFormat.Radius * 0.75), FormatColorText(glowFormat.Color.Color, spreadControl.AsWorkbook() as Workbook), (glowIndex - 1) % 6 + 1);
-				((RibbonItem)glowItem).ItemData = new Tuple<int, GrapeCity.Spreadsheet.Drawing.Shape, object>(glowIndex, null, 0);
+				((RibbonItem)glowItem).TagData = new Tuple<int, GrapeCity.Spreadsheet.Drawing.Shape, object>(glowIndex, null, 0);
 				items.Add(glowItem);
 				glowIndex++;
 			}
@@ -237,7 +237,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				moreColorsItem.DropDown += OnShapeGlowColorDropDown;
 			}
 			moreColorsItem.Text = resources.GetString("ShapeFormat.WordArtStyles.Effects.Glow.MoreColor");
-			moreColorsItem.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.MoreColors, RibbonIconItem.DefaultIconSize);
+			moreColorsItem.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.MoreColors, RibbonIconItem.SmallIconSize);
 			ribbonGallery.MenuItems.Add((RibbonItem)moreColorsItem);
 			return ribbonGallery;
 		}
@@ -289,7 +289,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		private RibbonGallery CreateShapeStylesGallery(global::RibbonResourceManager resources)
 		{
 			RibbonGallery ribbonGallery = new RibbonGallery("ShapeStyles");
-			((RibbonIconItem)ribbonGallery).ShowInline = true;
+			((RibbonIconItem)ribbonGallery).UseSameIconAsParent = true;
 			ribbonGallery.VisibleItems = 7;
 			ribbonGallery.ItemSize = new Size(56, 56);
 			ribbonGallery.NativeGallery.OwnerDraw = true;
@@ -311,7 +311,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					groupName = resources.GetString("ShapeFormat.ShapeStyles.ShapeStyles.Presets");
 				}
 				RibbonGalleryItem item;
-				((RibbonItem)(item = new RibbonGalleryItem())).ItemData = new Tuple<ShapeStyle, GrapeCity.Spreadsheet.Drawing.Shape, object>(shapeStyle, null, 0);
+				((RibbonItem)(item = new RibbonGalleryItem())).TagData = new Tuple<ShapeStyle, GrapeCity.Spreadsheet.Drawing.Shape, object>(shapeStyle, null, 0);
 				item.GroupName = groupName;
 				item.CommandParameter = shapeStyle;
 				items.Add(item);
@@ -469,9 +469,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			RibbonGallery ribbonGallery = new RibbonGallery("WordArt");
 			ribbonGallery.CommandName = commandName;
 			ribbonGallery.AllowExpand = true;
-			((RibbonIconItem)ribbonGallery).ShowInline = true;
+			((RibbonIconItem)ribbonGallery).UseSameIconAsParent = true;
 			ribbonGallery.VisibleItems = 5;
-			((RibbonItem)ribbonGallery).ResourceKey = "ShapeFormat.WordArtStyles";
+			((RibbonItem)ribbonGallery).ResourceKeyBase = "ShapeFormat.WordArtStyles";
 			ribbonGallery.ItemSize = new Size(56, 56);
 			ribbonGallery.NativeGallery.OwnerDraw = true;
 			ribbonGallery.NativeGallery.DrawItem += DrawPresetTextEffectItem;
@@ -483,7 +483,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			for (PresetTextEffect presetTextEffect = PresetTextEffect.Style1; presetTextEffect <= PresetTextEffect.Style20; presetTextEffect++)
 			{
 				RibbonGalleryItem item;
-				((RibbonItem)(item = new RibbonGalleryItem())).ItemData = new Tuple<PresetTextEffect, GrapeCity.Spreadsheet.Drawing.Shape, object>(presetTextEffect, null, 0);
+				((RibbonItem)(item = new RibbonGalleryItem())).TagData = new Tuple<PresetTextEffect, GrapeCity.Spreadsheet.Drawing.Shape, object>(presetTextEffect, null, 0);
 				item.CommandParameter = presetTextEffect;
 				ribbonGallery.Items.Add(item);
 				item.ToolTip = GetPresetTextEffectToolTip(presetTextEffect, previewShape, resources);

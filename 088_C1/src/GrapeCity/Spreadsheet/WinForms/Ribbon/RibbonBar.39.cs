@@ -195,7 +195,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var dc = graphics.CreateDrawingSurface(wb, 1d);
             var galleryItem = (RibbonGalleryItem)((GalleryItemModel)ev.Item).Tag;
 
-            var info = ((Tuple<T, Shape, object>)((RibbonItem)galleryItem).Data);
+            var info = ((Tuple<T, Shape, object>)((RibbonItem)galleryItem).TagData);
             var shape = info.Item2;
             // The cached preview is rebuilt when missing or when it belongs to a different
             // workbook than the one now shown, so a workbook switch regenerates every thumbnail on
@@ -214,7 +214,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     generated = GenerateShape(info, null);
                 }
                 shape = generated.Item1;
-                ((RibbonItem)galleryItem).Data = info = new Tuple<T, Shape, object>(info.Item1, shape, generated.Item2);
+                ((RibbonItem)galleryItem).TagData = info = new Tuple<T, Shape, object>(info.Item1, shape, generated.Item2);
             }
             dc.ShowColor = IsEnabledInHierarchy(ev.Item);
 
@@ -316,7 +316,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             foreach (var item in gallery.Items)
             {
-                var info = ((Tuple<T, Shape, object>)((RibbonItem)item).Data);
+                var info = ((Tuple<T, Shape, object>)((RibbonItem)item).TagData);
                 var shape = info.Item2;
                 if (shape != null)
                 {

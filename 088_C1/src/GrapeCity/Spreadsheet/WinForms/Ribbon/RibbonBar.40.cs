@@ -646,7 +646,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private void AddSlicerGroup(RibbonTab a)
         {
             RibbonGroup rg = new RibbonGroup("Slicer");
-            rg.IconSet.CopyFrom(RibbonResourceManager.RibbonIcons.InsertFilters);
+            rg.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.InsertFilters);
             RibbonLabel rl = new RibbonLabel("CaptionLabel");
             rl.ShowInQuickAccess = false;
             rg.Add(rl);
@@ -664,7 +664,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private void AddSlicerStylesGroup(RibbonTab a, RibbonResourceManager b)
         {
             RibbonGroup rg = new RibbonGroup("SlicerStyles");
-            rg.IconSet.CopyFrom(RibbonResourceManager.RibbonIcons.Styles);
+            rg.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Styles);
             RibbonGallery rg2 = CreateSlicerStyleGallery(b);
             rg.Add(rg2);
             a.Groups.Add(rg);

@@ -40,7 +40,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		RibbonGroup CreateSparklineGroup(RibbonTab tab, RibbonResourceManager loader)
 		{
 			var group = new RibbonGroup("Sparkline");
-			group.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Sparkline, RibbonIconItem.DefaultIconSizeLarge);
+			group.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Sparkline, RibbonIconItem.LargeIconSize);
 
 			var edit = new RibbonSplitButton("Edit");
 			edit.Core.DropDown += UpdateSparklineMenuItems;
@@ -80,7 +80,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		void CreateSparklineShowGroup(RibbonTab tab, RibbonResourceManager loader)
 		{
 			var group = new RibbonGroup("Show");
-			group.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Sparkline, RibbonIconItem.DefaultIconSizeLarge);
+			group.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Sparkline, RibbonIconItem.LargeIconSize);
 
 			var button = new RibbonCheckBox("High");
 			button.CommandName = "SparklineHighPoint";
@@ -112,7 +112,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		void CreateSparklineStyleGroup(RibbonTab tab, RibbonResourceManager loader)
 		{
 			var group = new RibbonGroup("Style");
-			group.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.ShapeOutline, RibbonIconItem.DefaultIconSizeLarge);
+			group.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.ShapeOutline, RibbonIconItem.LargeIconSize);
 
 			var gallery = new RibbonGallery("Style");
 			gallery.CommandName = "ChangeSparklineStyle";
@@ -135,7 +135,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 			var color = new RibbonColorPicker("SparklineColor", true);
 			color.ShowText = false;
-			color.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.ShapeOutline, RibbonIconItem.DefaultIconSizeSmall);
+			color.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.ShapeOutline, RibbonIconItem.SmallIconSize);
 			color.DropDown += SyncColorPicker;
 			color.MoreColorsText = loader.GetString("ShapeFormat.WordArtStyles.Outline.MoreColors.Text");
 			var black = Color.FromArgb(unchecked((int)0xFF000000));
@@ -162,7 +162,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			{
 				if (childItems[i] is RibbonMenu subMenu)
 				{
-					subMenu.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.ShapeOutline, RibbonIconItem.DefaultIconSizeSmall);
+					subMenu.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.ShapeOutline, RibbonIconItem.SmallIconSize);
 				}
 			}
 
@@ -514,10 +514,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			var rowheight = (RibbonNumericBox)group.Items[1];
 			rowheight.CommandName = "SlicerButtonHeight";
 			rowheight.ShowChangeValueAnimation = false;
-			rowheight.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.PictureSize, RibbonIconItem.DefaultIconSizeSmall);
+			rowheight.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.PictureSize, RibbonIconItem.SmallIconSize);
 			var colwidth = (RibbonNumericBox)group.Items[2];
 			colwidth.CommandName = "SlicerButtonWidth";
-			colwidth.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.PictureWidth, RibbonIconItem.DefaultIconSizeSmall);
+			colwidth.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.PictureWidth, RibbonIconItem.SmallIconSize);
 
 			tab.Groups.Add(group);
 		}

@@ -23,7 +23,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			// Sizes are given at 96 DPI and scaled, e.g. 144 DPI gives scale 1.5.
 			float scale = graphics.DpiX / 96.0f;
 
-			var presetInfo = (Tuple<SparklineCommand.SparklineStylePreset, string>)((RibbonItem)e.Item.Tag).UserData;
+			var presetInfo = (Tuple<SparklineCommand.SparklineStylePreset, string>)((RibbonItem)e.Item.Tag).TagData;
 			SparklineCommand.SparklineStylePreset preset = presetInfo.Item1;
 			SparklineSetting presetSetting = SparklineCommand.GetSparklineStylePreset(preset);
 			Color seriesColor = presetSetting.SeriesColor;
@@ -290,7 +290,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			var colorPicker = (RibbonColorPicker)sender;
 			foreach (RibbonItem item in colorPicker.Items)
 			{
-				var host = item.CoreItem as global::RibbonControlHost2;
+				var host = item.NativeItem as global::RibbonControlHost2;
 				if (host != null)
 				{
 					var selector = (ColorSetSelector)host.Control;
@@ -332,7 +332,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		{
 			// Group
 			var group = new RibbonGroup("Group");
-			group.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.SparklinesLine, RibbonIconItem.Small);
+			group.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.SparklinesLine, RibbonIconItem.SmallIconSize);
 
 			// Axis
 			var axisMenu = new RibbonMenu("Axis");
@@ -417,13 +417,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 			// グループ化
 			var groupButton = new RibbonButton("Group");
-			groupButton.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.ArrangeGroup, RibbonIconItem.Default);
+			groupButton.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.ArrangeGroup, RibbonIconItem.SmallIconSize);
 			groupButton.CommandName = "SparklineGroup";
 			group.Add(groupButton);
 
 			// Group解除
 			var ungroupButton = new RibbonButton("Ungroup");
-			ungroupButton.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.UngroupShapes, RibbonIconItem.Default);
+			ungroupButton.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.UngroupShapes, RibbonIconItem.SmallIconSize);
 			ungroupButton.CommandName = "SparklineUngroup";
 			group.Add(ungroupButton);
 
@@ -626,7 +626,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			foreach (global::GalleryItemModel item in items)
 			{
 				var galleryItem = (RibbonGalleryItem)item.Tag;
-				var presetInfo = (Tuple<SparklineCommand.SparklineStylePreset, string>)((RibbonItem)galleryItem).UserData;
+				var presetInfo = (Tuple<SparklineCommand.SparklineStylePreset, string>)((RibbonItem)galleryItem).TagData;
 				SparklineCommand.SparklineStylePreset preset = presetInfo.Item1;
 				SparklineSetting presetSetting = SparklineCommand.GetSparklineStylePreset(preset);
 

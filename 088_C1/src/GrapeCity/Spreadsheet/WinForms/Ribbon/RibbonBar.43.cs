@@ -605,7 +605,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             int imageWidth = (int)Math.Round(16.0f * DPIUtils.ScaleFactor, MidpointRounding.AwayFromZero);
 
             var remove = new RibbonButton("RemoveDuplicates");
-            remove.IconSet.SetScaledImage(global::RibbonResourceManager.RibbonIcons.DataTools, imageWidth);
+            remove.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.DataTools, imageWidth);
             group.Add(remove);
 
             var convert = new RibbonButton("ConvertToRange");
@@ -617,7 +617,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             if (HasShapeSelection)
             {
                 var insertSlicer = new RibbonButton("InsertSlicer");
-                insertSlicer.IconSet.SetImage(global::RibbonResourceManager.RibbonIcons.InsertFilters);
+                insertSlicer.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.InsertFilters);
                 group.Add(insertSlicer);
             }
 
@@ -742,7 +742,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             RibbonButton newTableStyles = new RibbonButton("NewTableStyle");
             newTableStyles.Text = resource.GetString("Home.Styles.FormatAsTable.NewTableStyle.Text");
-            newTableStyles.IconSet.SetImage(global::RibbonResourceManager.RibbonIcons.NewTableStyle);
+            newTableStyles.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.NewTableStyle);
             group.MenuItems.Add(newTableStyles);
 
             return group;

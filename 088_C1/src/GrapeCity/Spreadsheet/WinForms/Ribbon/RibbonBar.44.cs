@@ -39,7 +39,7 @@ partial class RibbonBar
                     RibbonGalleryItem item = new RibbonGalleryItem(tableStyle.Name);
                     item.p_c.ShowContextMenu += ShowTableStyleContextMenu;
                     item.ToolTip = tableStyleCollection[index].NameLocal;
-                    ((RibbonItem)item).p_d = tableStyle.Name;
+                    ((RibbonItem)item).TagData = tableStyle.Name;
                     item.GroupName = groupname;
                     items.Add(item);
                 }
@@ -56,7 +56,7 @@ partial class RibbonBar
             RibbonGalleryItem item = new RibbonGalleryItem("");
             item.p_c.ShowContextMenu += ShowTableStyleContextMenu;
             item.ToolTip = r.GetString("TableDesign.TableStyles.None");
-            ((RibbonItem)item).p_d = "";
+            ((RibbonItem)item).TagData = "";
             item.GroupName = groupname;
             items.Add(item);
         }
@@ -81,7 +81,7 @@ partial class RibbonBar
             }
             RibbonGalleryItem item = new RibbonGalleryItem(tableStyleCollection[styleId].Name);
             item.p_c.ShowContextMenu += ShowTableStyleContextMenu;
-            ((RibbonItem)item).p_d = styleId;
+            ((RibbonItem)item).TagData = styleId;
             item.GroupName = groupname;
             string colorString = ColorExtentions.GetTableStyleColorName(spreadControl.AsWorkbook(), (TableStyle)workbook.TableStyles[styleId], true, false);
             item.ToolTip = colorString + ", " + tooltip + " " + (tooltipId++);
@@ -131,7 +131,7 @@ partial class RibbonBar
             string name = tableStyleName;
             RibbonGalleryItem item = new RibbonGalleryItem(name);
             item.p_c.ShowContextMenu += ShowTableStyleContextMenu;
-            ((RibbonItem)item).p_d = name;
+            ((RibbonItem)item).TagData = name;
             item.ToolTip = name;
             item.GroupName = groupname;
             // A new style is inserted at position 0, the same place where
@@ -144,7 +144,7 @@ partial class RibbonBar
             string name = tableStyleName;
             RibbonGalleryItem item = new RibbonGalleryItem(name);
             item.p_c.ShowContextMenu += ShowTableStyleContextMenu;
-            ((RibbonItem)item).p_d = name;
+            ((RibbonItem)item).TagData = name;
             item.ToolTip = name;
             item.GroupName = groupname;
             gallery2.Items.m_a(0, item);
@@ -305,9 +305,9 @@ partial class RibbonBar
             var menu = new ContextMenuStripEx();
             menu.Renderer = spreadControl.ActiveSkin.ContextMenuRenderer;
 
-            bool isStandard = ((RibbonItem)item).p_d is BuiltInTableStyles || ((RibbonItem)item).p_d is BuiltInPivotStyles;
+            bool isStandard = ((RibbonItem)item).TagData is BuiltInTableStyles || ((RibbonItem)item).TagData is BuiltInPivotStyles;
             // An empty-string tag marks the None entry, which cannot be applied or replaced.
-            bool isNone = (((RibbonItem)item).p_d as String) != null && string.IsNullOrEmpty((String)((RibbonItem)item).p_d);
+            bool isNone = (((RibbonItem)item).TagData as String) != null && string.IsNullOrEmpty((String)((RibbonItem)item).TagData);
             bool isPivotTable = ActivePivotTable != null;
             if (!isPivotTable)
             {
@@ -343,19 +343,19 @@ partial class RibbonBar
         item.p_b.DroppedDown = false; // HACK: Sometime the menu remains dropped.
         string name = null;
         // A built-in tag is turned into its style name; a string tag is already the name.
-        if (((RibbonItem)item).p_d is BuiltInTableStyles builtInTableStyle)
+        if (((RibbonItem)item).TagData is BuiltInTableStyles builtInTableStyle)
         {
             name = Workbook.TableStyles[builtInTableStyle].Name;
         }
-        else if (((RibbonItem)item).p_d is BuiltInPivotStyles builtInPivotStyle)
+        else if (((RibbonItem)item).TagData is BuiltInPivotStyles builtInPivotStyle)
         {
             name = Workbook.TableStyles[builtInPivotStyle].Name;
         }
-        else if (((RibbonItem)item).p_d as string is String builtInName)
+        else if (((RibbonItem)item).TagData as string is String builtInName)
         {
             name = builtInName;
         }
-        var isPivotTable = ((RibbonItem)item).p_c.ActiveTab.TabType == RibbonTabType.PivotTableDesign;
+        var isPivotTable = ((RibbonItem)item).OwnerBar.ActiveTab.TabType == RibbonTabType.PivotTableDesign;
         if (!spreadControl.ContainsFocus) spreadControl.Focus();
         string command = e.ClickedItem.Name;
         // Handlers of the executing event can take over the command. The executed event is raised
@@ -527,7 +527,7 @@ partial class RibbonBar
         var galleryItem = (RibbonGalleryItem)ribbonButton.Tag;
 
         TableStyle tableStyle = null;
-        object styleId = ((RibbonItem)galleryItem).p_d;
+        object styleId = ((RibbonItem)galleryItem).TagData;
         if (styleId is BuiltInTableStyles builtInTableStyle)
         {
             tableStyle = (TableStyle)workbook.TableStyles[builtInTableStyle];

@@ -257,7 +257,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			{
 				RibbonGalleryItem ribbonGalleryItem1 = (RibbonGalleryItem)galleryItem1.Tag;
 				BuiltInTableStyles builtInTableStyles1;
-				object styleParameter = ((RibbonItem)ribbonGalleryItem1).p_d;
+				object styleParameter = ((RibbonItem)ribbonGalleryItem1).TagData;
 				// Only built-in styles have a theme color name to show; other items keep their
 				// tooltip.
 				if (styleParameter is BuiltInTableStyles)
@@ -592,7 +592,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				for (int itemIndex = 1; itemIndex <= itemCount; itemIndex++)
 				{
 					var ribbonGalleryItem = new RibbonGalleryItem(text1 + itemIndex.ToString());
-					((RibbonIconItem)ribbonGalleryItem).p_c = showIcon;
+					((RibbonIconItem)ribbonGalleryItem).SmallIcon = showIcon;
 					ribbonGalleryItem.p_d = showText;
 					ribbonGalleryItem.p_f = itemSize;
 					ribbonGalleryItem.GroupName = text1;
@@ -756,7 +756,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				var ribbonGalleryItem1 = galleryItems[index];
 				// Reference equality on object: boxed values such as enums match only if they are
 				// the same instance. With no match the selection is cleared to -1.
-				if (((RibbonItem)ribbonGalleryItem1).p_d == value) {
+				if (((RibbonItem)ribbonGalleryItem1).TagData == value) {
 					selectedIndex = index;
 					break;
 				}

@@ -128,17 +128,17 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             ribbonGroup.Add(headingsCheckBox);
             ////
             RibbonSplitButton ribbonSplitButton = new RibbonSplitButton("FocusCell");
-            ribbonSplitButton.IconSet.Assign(RibbonResourceManager.RibbonIcons.FocusCell);
+            ribbonSplitButton.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.FocusCell);
             RibbonItemCollection items = ribbonSplitButton.Items;
             ribbonToggleButton = new RibbonToggleButton("FocusCell");
             ribbonToggleButton.CommandName = "FocusCell";
-            ribbonToggleButton.IconSet.Assign(RibbonResourceManager.RibbonIcons.FocusCell);
+            ribbonToggleButton.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.FocusCell);
             // The split button and its toggle start with the spread's current focus-cell mode.
             ribbonSplitButton.IsChecked = ribbonToggleButton.IsChecked = IsButtonHeightEnabled;
             items.Add(ribbonToggleButton);
             ThemedColorMenu ribbonDropDownButton = new ThemedColorMenu(
                 "FocusCellColor", new FarPoint.Win.Spread.QueryValueHandler(OnFocusCellColorQuery), null, null, null);
-            ribbonDropDownButton.IconSet.Assign(RibbonResourceManager.RibbonIcons.MoreColors);
+            ribbonDropDownButton.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.MoreColors);
             ribbonDropDownButton.DropDown += new EventHandler(OnFocusCellColorDropDown);
             items.Add(ribbonDropDownButton);
             ribbonGroup.Add(ribbonSplitButton);

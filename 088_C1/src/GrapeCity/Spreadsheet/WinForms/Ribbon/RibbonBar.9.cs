@@ -225,7 +225,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private void AddPivotStylesGroup(RibbonTab tab, global::RibbonResourceManager resources)
         {
             RibbonGroup group = new RibbonGroup("PivotTableStyles");
-            group.IconSet.CopyFrom(global::RibbonResourceManager.RibbonIcons.Styles);
+            group.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.Styles);
             RibbonGallery item = this.CreateQuickStylesGallery(resources);
             RibbonButton button = new RibbonButton("NewPivotTableStyle")
             {
@@ -238,7 +238,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 Text = resources.GetString("Design.PivotTableStyles.QuickStyles.Clear.Text"),
                 ToolTip = resources.GetString("Design.PivotTableStyles.QuickStyles.Clear.ToolTip")
             };
-            button2.IconSet.CopyFrom(global::RibbonResourceManager.RibbonIcons.ClearTableStyle);
+            button2.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.ClearTableStyle);
             item.MenuItems.Add(button2);
             // The Clear entry's enabled state is refreshed each time the gallery opens.
             item.DropDown += new EventHandler(this.OnQuickStylesDropDown);

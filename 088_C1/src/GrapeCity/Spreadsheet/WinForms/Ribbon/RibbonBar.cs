@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     internal GrapeCity.Spreadsheet.Worksheet ActiveWorksheet => spreadControl == null ? null : (GrapeCity.Spreadsheet.Worksheet)spreadControl.ActiveSheet.AsWorksheet();
 
     private global::C1ThemeController2 commandState;
-    private global::RibbonOverlay ribbonHost;
+    private SpreadC1Ribbon ribbonHost;
     private RibbonTabCollection tabs;
     private RibbonTabGroupCollection contextualTabGroupsCollection;
     private StateEventArgs pendingState;

@@ -48,7 +48,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
             else
             {
-                base.ApplyResources(ribbonItem.C1RibbonItem, objectName, culture);
+                base.ApplyResources(ribbonItem.NativeItem, objectName, culture);
                 return;
             }
             base.ApplyResources(ribbonGroup.C1RibbonGroup, objectName, culture);
@@ -88,7 +88,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             IconSet iconSet = group.IconSet;
             // Icons load only when the set is still empty, so calling this again does not add
             // duplicate images.
-            if (iconSet.Count == 0) { LoadIcons(iconSet, text, RibbonIconItem.SMALL_LARGE_SIZES); }
+            if (iconSet.Count == 0) { LoadIcons(iconSet, text, RibbonIconItem.AllIconSizes); }
             // This reads the C1 group's icon set, not the wrapper set filled just above. Children
             // copy the parent icon only when the C1 group already has images.
             bool isIconSetDefined = c1Group.IconSet.Count > 0;
@@ -393,7 +393,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var resourceInfo = assembly.GetManifestResourceInfo(resourceString);
             if (resourceInfo != null)
             {
-                iconSet.LoadIcons(resourceString, sizes, useOriginSizeAsKey);
+                iconSet.AddFromResources(resourceString, sizes, useOriginSizeAsKey);
             }
         }
 
@@ -531,7 +531,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             public static IconSet SortZtoA => GetIconSet(ref _sortZtoA, "Home.Editing.SortFilter.SortZtoA.ico");
 
-            public static IconSet MorePages16 => GetIconSet(ref _morePage, "PageLayout.ScaleToFit.ScaleToFitHeight.MorePages.ico", RibbonIconItem.SMALL_SIZE);
+            public static IconSet MorePages16 => GetIconSet(ref _morePage, "PageLayout.ScaleToFit.ScaleToFitHeight.MorePages.ico", RibbonIconItem.SmallIconSizes);
 
             public static IconSet RemoveDuplicates => GetIconSet(ref _removeDuplicates, "Data.DataTools.ico");
 
@@ -545,27 +545,27 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             public static IconSet FillColor => GetIconSet(ref _fillColor, "Home.Font.FillColor.ico");
 
-            public static IconSet Gradient16 => GetIconSet(ref _gradient, "ShapeFormat.WordArtStyles.Fill.Gradient.ico", RibbonIconItem.SMALL_SIZE);
+            public static IconSet Gradient16 => GetIconSet(ref _gradient, "ShapeFormat.WordArtStyles.Fill.Gradient.ico", RibbonIconItem.SmallIconSizes);
 
-            public static IconSet NoFill16 => GetIconSet(ref _noFill, "Components.ColorPicker.NoFill.ico", RibbonIconItem.SMALL_SIZE);
+            public static IconSet NoFill16 => GetIconSet(ref _noFill, "Components.ColorPicker.NoFill.ico", RibbonIconItem.SmallIconSizes);
 
-            public static IconSet AutomaticColor16 => GetIconSet(ref _automaticColor, "Components.ColorPicker.Automatic.ico", RibbonIconItem.SMALL_SIZE);
+            public static IconSet AutomaticColor16 => GetIconSet(ref _automaticColor, "Components.ColorPicker.Automatic.ico", RibbonIconItem.SmallIconSizes);
 
             public static IconSet FormatStyle => GetIconSet(ref _formatStyle, "Components.Shape.FormatStyle.ico");
 
-            public static IconSet MoreColors16 => GetIconSet(ref _moreColors, "Components.ColorPicker.MoreColors.ico", RibbonIconItem.SMALL_SIZE);
+            public static IconSet MoreColors16 => GetIconSet(ref _moreColors, "Components.ColorPicker.MoreColors.ico", RibbonIconItem.SmallIconSizes);
 
             public static IconSet ShapeOutline => GetIconSet(ref _shapeOutline, "ShapeFormat.ShapeStyles.Outline.ico");
 
-            public static IconSet ShapeEffects16 => GetIconSet(ref _shapeEffects, "ShapeFormat.ShapeStyles.Effects.ico", RibbonIconItem.SMALL_SIZE);
+            public static IconSet ShapeEffects16 => GetIconSet(ref _shapeEffects, "ShapeFormat.ShapeStyles.Effects.ico", RibbonIconItem.SmallIconSizes);
 
             public static IconSet Tables => GetIconSet(ref _tables, "Insert.Tables.ico");
 
             public static IconSet CellStyles => GetIconSet(ref _cellStyles, "Home.Styles.CellStyles.ico");
 
-            public static IconSet NewTableStyle16 => GetIconSet(ref _newTableStyle, "Home.Styles.FormatAsTable.NewTableStyle.ico", RibbonIconItem.SMALL_SIZE);
+            public static IconSet NewTableStyle16 => GetIconSet(ref _newTableStyle, "Home.Styles.FormatAsTable.NewTableStyle.ico", RibbonIconItem.SmallIconSizes);
 
-            public static IconSet ClearTableStyle => GetIconSet(ref _clearTableStyle, "TableDesign.TableStyles.TableStyles.ClearTableStyle.ico", RibbonIconItem.SMALL_SIZE);
+            public static IconSet ClearTableStyle => GetIconSet(ref _clearTableStyle, "TableDesign.TableStyles.TableStyles.ClearTableStyle.ico", RibbonIconItem.SmallIconSizes);
 
             public static IconSet Outline => GetIconSet(ref _outline, "Data.Outline.ico");
 
@@ -583,9 +583,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             public static IconSet UngroupShape => GetIconSet(ref _ungroupShape, "PageLayout.Arrange.Group.Ungroup.ico");
 
-            public static IconSet Clear16 => GetIconSet(ref _clear, "Home.Editing.Clear.ico", RibbonIconItem.SMALL_SIZE);
+            public static IconSet Clear16 => GetIconSet(ref _clear, "Home.Editing.Clear.ico", RibbonIconItem.SmallIconSizes);
 
-            public static IconSet ShapeWidth16 => GetIconSet(ref _shapeWidth, "PictureFormat.Size.Width.ico", RibbonIconItem.SMALL_SIZE);
+            public static IconSet ShapeWidth16 => GetIconSet(ref _shapeWidth, "PictureFormat.Size.Width.ico", RibbonIconItem.SmallIconSizes);
 
             public static IconSet ShapeHeight => GetIconSet(ref _shapeHeight, "PictureFormat.Size.ico");
 
@@ -608,7 +608,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             /// <summary>
             /// Despite the 16 suffix, this set is loaded at the large size.
             /// </summary>
-            public static IconSet CustomMargin16 => GetIconSet(ref _customMargin, "PageLayout.PageSetup.Margins.LastCustomSetting.ico", RibbonIconItem.LARGE_SIZE);
+            public static IconSet CustomMargin16 => GetIconSet(ref _customMargin, "PageLayout.PageSetup.Margins.LastCustomSetting.ico", RibbonIconItem.LargeIconSizes);
 
             public static IconSet DeleteRows => GetIconSet(ref _deleteRows, "Home.Cells.Delete.DeleteRows.ico");
 
@@ -632,11 +632,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             public static IconSet NewComment => GetIconSet(ref _newComment, "Review.Comments.ico");
 
-            public static IconSet ResetPicture16 => GetIconSet(ref _resetPicture, "PictureFormat.Adjust.Reset.Reset.ico", RibbonIconItem.SMALL_SIZE);
+            public static IconSet ResetPicture16 => GetIconSet(ref _resetPicture, "PictureFormat.Adjust.Reset.Reset.ico", RibbonIconItem.SmallIconSizes);
 
-            public static IconSet CropToShape16 => GetIconSet(ref _cropToShape, "PictureFormat.Size.Crop.CropToShape.ico", RibbonIconItem.SMALL_SIZE);
+            public static IconSet CropToShape16 => GetIconSet(ref _cropToShape, "PictureFormat.Size.Crop.CropToShape.ico", RibbonIconItem.SmallIconSizes);
 
-            public static IconSet FormatCells => GetIconSet(ref _formatCells, "Components.ContextMenu.FormatCells.ico", RibbonIconItem.SMALL_SIZE);
+            public static IconSet FormatCells => GetIconSet(ref _formatCells, "Components.ContextMenu.FormatCells.ico", RibbonIconItem.SmallIconSizes);
 
             /// <summary>
             /// The null check on the ref field makes the load happen once per field. Without
@@ -647,7 +647,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 if (iconSet == null)
                 {
                     iconSet = new IconSet(null);
-                    iconSet.LoadIcons(PREFIX_ICON_PATH + resourceName, sizes ?? RibbonIconItem.SMALL_LARGE_SIZES);
+                    iconSet.AddFromResources(PREFIX_ICON_PATH + resourceName, sizes ?? RibbonIconItem.AllIconSizes);
                 }
                 return iconSet;
             }

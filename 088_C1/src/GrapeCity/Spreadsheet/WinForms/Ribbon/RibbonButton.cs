@@ -103,15 +103,15 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		#endregion properties
 
 		internal ButtonControl NativeButton { get => _button; set => _button = value; }
-		internal sealed override ImageRibbonItem NativeItem => NativeButton;
+		internal sealed override ImageRibbonItem NativeIcon => NativeButton;
 
 		/// <summary>
-		/// Must mirror AttachEvents; the DrawItem handler is only unhooked when a handler exists,
+		/// Must mirror OnCommandNameSet; the DrawItem handler is only unhooked when a handler exists,
 		/// matching the condition used on attach.
 		/// </summary>
-		internal sealed override void DetachEvents()
+		internal sealed override void OnCommandNameCleared()
 		{
-			NativeButton.Click -= m_e;
+			NativeButton.Click -= OnNativeClick;
 			if (_drawItem != null)
 			{
 				NativeButton.DrawItem -= OnNativeDrawItem;
@@ -130,9 +130,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// A DrawItem handler added after this runs is not hooked to the native button until events
 		/// are attached again.
 		/// </summary>
-		internal override void AttachEvents()
+		internal override void OnCommandNameSet()
 		{
-			NativeButton.Click += m_e;
+			NativeButton.Click += OnNativeClick;
 			if (_drawItem != null)
 			{
 				NativeButton.DrawItem += OnNativeDrawItem;

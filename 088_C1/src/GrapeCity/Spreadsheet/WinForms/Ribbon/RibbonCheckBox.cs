@@ -27,9 +27,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// Hooks only CheckedChanged, so unlike the base button a click alone raises nothing and
 		/// DrawItem is never hooked.
 		/// </summary>
-		internal override void AttachEvents()
+		internal override void OnCommandNameSet()
 		{
-			NativeButton.CheckedChanged += m_e;
+			NativeButton.CheckedChanged += OnNativeClick;
 		}
 		#region properties
 

@@ -107,7 +107,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 ab.CommandName = null;
                 ab.OwnerDraw = true;
                 ab.NativeButton.DrawItem += DrawColorItem;
-                ab.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.AutomaticColor, RibbonIconItem.LegacyName);
+                ab.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.AutomaticColor, RibbonIconItem.SmallIconSize);
                 ab.Text = automaticColorText;
                 items.Insert(idx++, ab);
 
@@ -135,7 +135,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 ab.NativeButton.DrawItem += DrawColorItem;
                 ab.CommandName = null;
                 ab.CommandParameter = Color.Empty;
-                ab.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.NoFillColor, RibbonIconItem.LegacyName);
+                ab.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.NoFillColor, RibbonIconItem.SmallIconSize);
                 ab.Text = noColorText;
                 items.InsertSeparator(idx++);
                 items.Insert(idx++, ab);
@@ -148,7 +148,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 RibbonButton ab = new RibbonButton("MoreColors");
                 ab.CommandName = null;
                 ab.Text = moreColorsText;
-                ab.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.MoreColors, RibbonIconItem.LegacyName);
+                ab.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.MoreColors, RibbonIconItem.SmallIconSize);
                 ab.NativeButton.Click += OnMoreColorsClick;
                 items.InsertSeparator(idx++);
                 items.Insert(idx++, ab);
@@ -198,7 +198,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             if (!proratio.IsEmpty())
             {
                 var rb = (RibbonItem2)sender;
-                var ribb = ((RibbonOverlay)rb.Ribbon).RibbonBar;
+                var ribb = ((SpreadC1Ribbon)rb.Ribbon).RibbonBar;
                 var spread = ribb.Spread;
                 var worked = spread.AsWorkbook();
                 var rop = worked.WorkbookSet.ColorManager.ToArgbColor(worked, proratio);
@@ -233,7 +233,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private static void OnMoreColorsClick(object sender, EventArgs e)
         {
             var rb = (RibbonItem2)sender;
-            RibbonBar ribb1 = ((RibbonOverlay)rb.Ribbon).RibbonBar;
+            RibbonBar ribb1 = ((SpreadC1Ribbon)rb.Ribbon).RibbonBar;
             RalraNo spread = ribb1.Spread;
 
             var csel = FindColorSetSelector(sender, out _);
@@ -318,7 +318,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             if (workbook == null)
             {
-                var rib = (RibbonOverlay)item.NativeIcon.Ribbon;
+                var rib = (SpreadC1Ribbon)item.NativeIcon.Ribbon;
                 workbook = rib.RibbonBar.Workbook;
             }
             // Theme and automatic colors are resolved against the workbook so the icon shows a

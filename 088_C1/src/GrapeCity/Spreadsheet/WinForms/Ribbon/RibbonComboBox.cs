@@ -25,7 +25,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             ComboBoxCore c1ComboBox = new ComboBoxCore();
             c1ComboBox.Tag = this;
             this._c1ComboBox = c1ComboBox;
-            ((RibbonIconItem)this).TagData = false;
+            ((RibbonIconItem)this).LargeIcon = false;
         }
 
         internal RibbonComboBox(
@@ -149,14 +149,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// When _menuOpenOnKeyDown is set, text that matches an item takes the normal command path,
         /// and unmatched text goes to ApplyComboBoxCommand. Nothing runs while the bar
         /// IsUpdatingState, so state refreshes fire no command. combo.Ribbon must be a
-        /// RibbonOverlay.
+        /// SpreadC1Ribbon.
         /// </summary>
         internal override void OnNativeClick(object sender, EventArgs e)
         {
             if (this._menuOpenOnKeyDown)
             {
                 ComboBoxCore combo = this._c1ComboBox;
-                RibbonBar ribbonBar = ((RibbonOverlay)combo.Ribbon).RibbonBar;
+                RibbonBar ribbonBar = ((SpreadC1Ribbon)combo.Ribbon).RibbonBar;
                 if (!ribbonBar.IsUpdatingState)
                 {
                     int index = GetTextIndex();
@@ -316,7 +316,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// Gives RibbonDropDownBase the control behind DroppedDown, the drop-down events, Items and
         /// the icon.
         /// </summary>
-        internal override DropDownBase TagData
+        internal override DropDownBase DropDownCore
         {
             get
             {

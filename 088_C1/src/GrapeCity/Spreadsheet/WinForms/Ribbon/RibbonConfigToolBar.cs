@@ -29,7 +29,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// <summary>
         /// The native element that the RibbonItemContainer base works on.
         /// </summary>
-        internal sealed override RibbonElementBase IsSuspended
+        internal sealed override RibbonElementBase ItemContainerCore
         {
             get
             {

@@ -4,7 +4,7 @@ using System.ComponentModel;
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
     /// <summary>
-    /// Base for wrappers around a toolkit drop-down. Derived types supply TagData, which must be
+    /// Base for wrappers around a toolkit drop-down. Derived types supply DropDownCore, which must be
     /// non-null before DroppedDown, the events, Items or the icon are used.
     /// </summary>
     public abstract class RibbonDropDownBase : RibbonIconItem
@@ -13,7 +13,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private EventHandler _dropDown;
         private EventHandler _dropDownClosed;
 
-        internal abstract DropDownBase TagData { get; }
+        internal abstract DropDownBase DropDownCore { get; }
 
         public RibbonDropDownBase()
         {
@@ -26,11 +26,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             get
             {
-                return this.TagData.DroppedDown;
+                return this.DropDownCore.DroppedDown;
             }
             set
             {
-                this.TagData.DroppedDown = value;
+                this.DropDownCore.DroppedDown = value;
             }
         }
 
@@ -43,7 +43,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 // control therefore holds no handler while nobody listens.
                 if (this._dropDown == null)
                 {
-                    this.TagData.DropDown
+                    this.DropDownCore.DropDown
                         += new EventHandler(OnNativeDropDown);
                 }
                 this._dropDown += value;
@@ -55,7 +55,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 // the native event.
                 if (this._dropDown == null)
                 {
-                    this.TagData.DropDown
+                    this.DropDownCore.DropDown
                         -= new EventHandler(OnNativeDropDown);
                 }
             }
@@ -67,7 +67,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 if (this._dropDownClosed == null)
                 {
-                    this.TagData.DropDownClosed
+                    this.DropDownCore.DropDownClosed
                         += new EventHandler(OnNativeDropDownClosed);
                 }
                 this._dropDownClosed += value;
@@ -77,7 +77,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 this._dropDownClosed -= value;
                 if (this._dropDownClosed == null)
                 {
-                    this.TagData.DropDownClosed
+                    this.DropDownCore.DropDownClosed
                         -= new EventHandler(OnNativeDropDownClosed);
                 }
             }
@@ -109,20 +109,20 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 if ((result = this._items) == null)
                 {
                     return this._items = new RibbonItemCollection(
-                      this.TagData.Items);
+                      this.DropDownCore.Items);
                 }
                 return result;
             }
         }
 
         /// <summary>
-        /// Sealed, so the icon always comes from TagData.
+        /// Sealed, so the icon always comes from DropDownCore.
         /// </summary>
         internal sealed override ImageRibbonItem NativeIcon
         {
             get
             {
-                return TagData;
+                return DropDownCore;
             }
         }
     }

@@ -465,7 +465,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
         }
 
-        internal override DropDownBase TagData
+        internal override DropDownBase DropDownCore
         {
             get
             {

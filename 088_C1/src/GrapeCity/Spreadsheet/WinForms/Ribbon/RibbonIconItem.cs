@@ -47,7 +47,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// <summary>
 		/// Gets small image size in pixels with respect to the current DPI scale.
 		/// </summary>
-		internal static new int LegacyName
+		internal static int SmallIconSize
 		{
 			// At scale 1.25, 16 gives 20; at 1.5 it gives 24. A .5 rounds upward, so 16 * 1.03125
 			// = 16.5 gives 17.
@@ -57,7 +57,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// <summary>
 		/// Gets large image size in pixels with respect to the current DPI scale.
 		/// </summary>
-		internal static new int IsSuspended
+		internal static int LargeIconSize
 		{
 			// At scale 1.25, 32 gives 40; at 1.5 it gives 48.
 			get { return (int)Math.Round(LargeIconDimension * FarPoint.Win.DPISupporting.DPIUtils.ScaleFactor, MidpointRounding.AwayFromZero); }
@@ -75,7 +75,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// <summary>
 		/// Gets or sets a value indicating whether the item may display small icons.
 		/// </summary>
-		internal new bool OwnerBar
+		internal bool SmallIcon
 		{
 			get;
 			set;
@@ -84,13 +84,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// <summary>
 		/// Gets or sets a value indicating whether the item may display large icons.
 		/// </summary>
-		internal new bool TagData
+		internal bool LargeIcon
 		{
 			get;
 			set;
 		} = true;
 
-		internal new bool ResolvedParameter
+		internal bool UseSameIconAsParent
 		{
 			get;
 			set;
@@ -110,14 +110,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// Stretches sizes array with applying of property <see cref="ImageScale"/> if present.
 		/// </summary>
 		/// <returns>Array of requested sizes of icons.</returns>
-		internal new Size[] TryExecuteCommand()
+		internal Size[] GetIconSizes()
 		{
-			// OwnerBar picks the small size, TagData the large, both give both, and neither gives
+			// SmallIcon picks the small size, LargeIcon the large, both give both, and neither gives
 			// null. Without a scale the shared static array itself is returned, so callers must
 			// not change its elements.
 			var imageSizes =
-				OwnerBar ? (TagData ? AllIconSizes : SmallIconSizes) :
-				TagData ? LargeIconSizes :
+				SmallIcon ? (LargeIcon ? AllIconSizes : SmallIconSizes) :
+				LargeIcon ? LargeIconSizes :
 				null;
 			var factor = ImageScale;
 			if (factor.IsEmpty)

@@ -24,9 +24,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		internal abstract RibbonItem2 NativeItem { get; }
 
 		/// <summary>
-		/// LegacyName and IsSuspended only hold their fields here and do not touch the native item.
+		/// ResourceKeyBase and IsSuspended only hold their fields here and do not touch the native item.
 		/// </summary>
-		internal string LegacyName
+		internal string ResourceKeyBase
 		{
 			get { return _description; }
 			set { _description = value; }
@@ -41,8 +41,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		internal RibbonBar OwnerBar
 		{
 			// Null while the native item has no ribbon. The cast requires that ribbon to be a
-			// RibbonOverlay.
-			get { return ( ( RibbonOverlay )NativeItem.Ribbon )?.RibbonBar; }
+			// SpreadC1Ribbon.
+			get { return ( ( SpreadC1Ribbon )NativeItem.Ribbon )?.RibbonBar; }
 		}
 
 		#region Properties

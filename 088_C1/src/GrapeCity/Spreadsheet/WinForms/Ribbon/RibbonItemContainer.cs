@@ -14,7 +14,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// Derived classes supply the native element here. It serves both as NativeItem and as the
 		/// source of Items.
 		/// </summary>
-		internal abstract new RibbonElementBase IsSuspended { get; }
+		internal abstract RibbonElementBase ItemContainerCore { get; }
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="RibbonItemContainer"/>.
@@ -40,13 +40,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// </summary>
 		public RibbonItemCollection Items
 		{
-			// Wrapped on first access and reused. IsSuspended must return the element by then.
-			get { return _items ?? (_items = new RibbonItemCollection(IsSuspended.Items)); }
+			// Wrapped on first access and reused. ItemContainerCore must return the element by then.
+			get { return _items ?? (_items = new RibbonItemCollection(ItemContainerCore.Items)); }
 		}
 
 		internal sealed override RibbonItem2 NativeItem
 		{
-			get { return IsSuspended; }
+			get { return ItemContainerCore; }
 		}
 
 		#endregion

@@ -130,7 +130,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// <summary>
 		/// Exposes the native menu element as the drop-down element the base class works with.
 		/// </summary>
-		internal override DropDownBase TagData
+		internal override DropDownBase DropDownCore
 		{
 			get { return LegacyName; }
 		}

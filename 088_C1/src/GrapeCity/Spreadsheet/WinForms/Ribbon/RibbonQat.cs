@@ -41,7 +41,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             get { return menuItemsValue ?? (menuItemsValue = new RibbonQatItemCollection(LegacyName.MenuItems)); }
         }
 
-        internal override RibbonElementBase IsSuspended
+        internal override RibbonElementBase ItemContainerCore
         {
             get { return (RibbonElementBase)(object)NativeItem; }
         }

@@ -9,7 +9,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         public RibbonRadioButton()
         {
             // Starts with the unchecked icon, and the handler swaps it whenever Pressed changes.
-            IconSet.SetIcon(RibbonResourceManager.RibbonIcons.UncheckedOptionButton, RibbonIconItem.LegacyName);
+            IconSet.SetIcon(RibbonResourceManager.RibbonIcons.UncheckedOptionButton, RibbonIconItem.SmallIconSize);
             NativeButton.PressedChanged += new EventHandler(OnGcToggleButtonPressedChanged);
         }
 
@@ -18,9 +18,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // Clearing first leaves only the icon that matches the new state.
             this.IconSet.Clear();
             if (this.Pressed)
-                this.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.OptionButton, RibbonIconItem.LegacyName);
+                this.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.OptionButton, RibbonIconItem.SmallIconSize);
             else
-                this.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.UncheckedOptionButton, RibbonIconItem.LegacyName);
+                this.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.UncheckedOptionButton, RibbonIconItem.SmallIconSize);
         }
 
         internal RibbonRadioButton(string name)

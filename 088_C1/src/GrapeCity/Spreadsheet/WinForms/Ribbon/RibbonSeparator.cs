@@ -19,6 +19,6 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 		internal global::Separator2 Core { get; private set;  }
 
-		internal override global::RibbonItem2 ItemCore { get { return Core; } }
+		internal override global::RibbonItem2 NativeItem { get { return Core; } }
 	}
 }

@@ -146,7 +146,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 		internal void AddItem(RibbonItem p)
 		{
-			Core.Items.Add(p.ItemCore);
+			Core.Items.Add(p.NativeItem);
 		}
 
 		internal void AddSeparator()
@@ -154,30 +154,30 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			AddItem(new RibbonSeparator());
 		}
 
-		internal sealed override void UnhookClick()
+		internal sealed override void OnCommandNameCleared()
 		{
-			Core.Click -= OnButtonClick;
+			Core.Click -= OnNativeClick;
 		}
 
-		internal sealed override void HookClick()
+		internal sealed override void OnCommandNameSet()
 		{
-			Core.Click += OnButtonClick;
+			Core.Click += OnNativeClick;
 		}
 
-		internal override void OnButtonClick(object sender, EventArgs e)
+		internal override void OnNativeClick(object sender, EventArgs e)
 		{
 			var button = Core;
 			var isPressed = button.Pressed;
-			// Toggles the pressed state only when ToggleOnClick is set and the m_a check returns
+			// Toggles the pressed state only when ToggleOnClick is set and the TryExecuteCommand check returns
 			// false, so a plain click leaves Pressed unchanged.
-			if(!((RibbonItem)this).m_a() && button.ToggleOnClick) button.Pressed = !isPressed;
+			if(!((RibbonItem)this).TryExecuteCommand() && button.ToggleOnClick) button.Pressed = !isPressed;
 		}
 
 		/// <summary>
 		/// The value the split button sends with its command, chosen by a fixed order of rules
 		/// below.
 		/// </summary>
-		internal override object CommandValue {
+		internal override object ResolvedParameter {
 			get {
 				var button = Core;
 				var isPressed = button.Pressed;
@@ -195,7 +195,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 						// The first pressed toggle button in item order wins, and the value comes
 						// from its wrapper, found through Tag.
 						if(item is global::RibbonToggleButton2 tb && tb.Pressed) {
-							return ((RibbonToggleButton)tb.Tag).CommandValue;
+							return ((RibbonToggleButton)tb.Tag).ResolvedParameter;
 						}
 					}
 					// Icons are compared by reference, so only an item that holds the very same
@@ -207,7 +207,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 								var ribbonButton = (RibbonButton)mb.Tag;
 								// A matched toggle button gives its CommandParameter when one is
 								// set, and otherwise its own CommandValue.
-								return ribbonButton is RibbonToggleButton rtb ? rtb.CommandParameter ?? rtb.CommandValue : ribbonButton.CommandValue;
+								return ribbonButton is RibbonToggleButton rtb ? rtb.CommandParameter ?? rtb.ResolvedParameter : ribbonButton.ResolvedParameter;
 							}
 						}
 					}

@@ -35,18 +35,18 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			set { Core.Text = value; }
 		}
 
-		internal override void HookEvents()
+		internal override void OnCommandNameSet()
 		{
-			base.HookEvents();
+			base.OnCommandNameSet();
 			var ctrl = Core;
 			// HookEvents subscribes only ChangeCommitted. UnhookEvents also removes a LostFocus
 			// handler, which is a no-op when that handler is not attached.
 			ctrl.ChangeCommitted += OnChangeCommitted;
 		}
 
-		internal override void UnhookEvents()
+		internal override void OnCommandNameCleared()
 		{
-			base.UnhookEvents();
+			base.OnCommandNameCleared();
 			var ctrl = Core;
 			ctrl.ChangeCommitted -= OnChangeCommitted;
 			ctrl.LostFocus -= OnChangeCommitted;
@@ -56,16 +56,16 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 		internal bool HandlerAttached { get { return handlerAttached; } set { handlerAttached = value; } }
 
-		internal override global::ImageRibbonItem ItemCore { get { return Core; } }
+		internal override global::C1.Win.Ribbon.ImageRibbonItem NativeIcon { get { return Core; } }
 
 		/// <summary>
-		/// Copies the current text into CommandParameter before m_e runs, so the command receives
+		/// Copies the current text into CommandParameter before OnNativeClick runs, so the command receives
 		/// the text as committed.
 		/// </summary>
 		void OnChangeCommitted(object sender, EventArgs e)
 		{
 			CommandParameter = Text;
-			m_e(sender, e);
+			OnNativeClick(sender, e);
 		}
 	}
 }

@@ -34,8 +34,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// </summary>
 		void OnPressedChanged(object sender, EventArgs e)
 		{
-			// Does nothing while the p_u flag is set on p_c.
-			if(((RibbonItem)this).p_c.p_u) return;
+			// Does nothing while the owner bar IsUpdatingState.
+			if(((RibbonItem)this).OwnerBar.IsUpdatingState) return;
 			
 			var ctrl = (global::RibbonToggleButton2)sender;
 			// Releasing a button never affects its siblings. Only a press does.
@@ -87,13 +87,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			}
 		}
 
-		internal override void OnToggleClick(object sender, EventArgs e)
+		internal override void OnNativeClick(object sender, EventArgs e)
 		{
 			var ctrl = NativeButton;
 			var isPressed = ctrl.Pressed;
 			// A click releases an already pressed button only when CanDepress is true, and nothing
-			// happens when the m_a check returns true.
-			if(!((RibbonItem)this).m_a() && ctrl.CanDepress) ctrl.Pressed = !isPressed;
+			// happens when the TryExecuteCommand check returns true.
+			if(!((RibbonItem)this).TryExecuteCommand() && ctrl.CanDepress) ctrl.Pressed = !isPressed;
 		}
 
 		/// <summary>
@@ -126,7 +126,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// With a CommandParameter set, the value is that parameter while pressed and null while
 		/// released. Otherwise it is the pressed state as a boxed bool.
 		/// </summary>
-		internal sealed override object CommandValue {
+		internal sealed override object ResolvedParameter {
 			get {
 				object parm = CommandParameter;
 				return parm!=null ? (Pressed ? parm : null) : (object)Pressed;

@@ -34,7 +34,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		public void Add(RibbonItem item)
 		{
 			// Only the item's native part is added to the native items.
-			Core.Items.Add(item.ItemCore);
+			Core.Items.Add(item.NativeItem);
 		}
 	}
 }

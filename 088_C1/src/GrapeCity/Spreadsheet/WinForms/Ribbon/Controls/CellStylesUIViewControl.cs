@@ -1475,9 +1475,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Controls
 		}
 
 		#region Show RibbonToolTip
-		private RibbonOverlay GetC1RibbonControl()
+		private SpreadC1Ribbon GetC1RibbonControl()
 		{
-			return (RibbonOverlay)_ribbonBar.Commands;
+			return (SpreadC1Ribbon)_ribbonBar.Commands;
 		}
 
 		private void HideRibbonToolTip()
