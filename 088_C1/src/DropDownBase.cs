@@ -199,6 +199,24 @@ public abstract class DropDownBase : ImageRibbonItem
 		set { DropDownElement.IsDroppedDown = value; }
 	}
 
+	/// <summary>
+	/// Occurs when the drop-down portion opens (raised by RaiseDropDown; the shared item keeps the handlers).
+	/// </summary>
+	public event EventHandler DropDown
+	{
+		add { ((SharedDropDown)SharedItem).MouseEntered += value; }
+		remove { ((SharedDropDown)SharedItem).MouseEntered -= value; }
+	}
+
+	/// <summary>
+	/// Occurs when the drop-down portion has closed (raised by RaiseDropDownClosed).
+	/// </summary>
+	public event EventHandler DropDownClosed
+	{
+		add { ((SharedDropDown)SharedItem).MouseLeft += value; }
+		remove { ((SharedDropDown)SharedItem).MouseLeft -= value; }
+	}
+
 	internal XRibbonDropDownBase DropDownElement
 	{
 		get { return (XRibbonDropDownBase)XRibbonElement; }

@@ -233,10 +233,10 @@ tx.GetString("PageLayout.PageSetup.Margins.Footer"),
  int ox, ow, oh;
 
 RibbonGallery rg = (RibbonGallery)((RibbonGallery2)sender).Tag;
- if (rg.UserData != null)
+ if (rg.TagData != null)
   {
   
-Tuple<int, int, int> tu = (Tuple<int, int, int>)rg.UserData;
+Tuple<int, int, int> tu = (Tuple<int, int, int>)rg.TagData;
 ox = tu.Item1;
 ow = tu.Item2;
 oh = tu.Item3;
@@ -274,7 +274,7 @@ ow = sz.Width;
 
 // Widths and row height are cached on the gallery after the first item is drawn; they are measured
 // once for the font in use and are not updated if the font or resource strings change later.
-rg.UserData = new Tuple<int, int, int>(ox, ow, oh + 1);
+rg.TagData = new Tuple<int, int, int>(ox, ow, oh + 1);
  }
   
 GalleryItemModel i = (GalleryItemModel)a.Item;
@@ -489,7 +489,7 @@ cm.NativeItem.ShowContextMenu += ShowFontSchemeMenu;
 cm.ToolTip = t.Name;
 cm.GroupName = gp;
 
-cm.UserData = t;
+cm.TagData = t;
 
 items.Add(cm);
  }
@@ -506,7 +506,7 @@ RibbonGalleryItem cm = new RibbonGalleryItem();
 cm.ToolTip = t.Name;
 cm.GroupName = gp;
 
-cm.UserData = t;
+cm.TagData = t;
 
 items.Add(cm);
  }
@@ -544,7 +544,7 @@ rgi.NativeItem.ShowContextMenu += ShowFontSchemeMenu;
 
 rgi.GroupName = gp;
 
-rgi.UserData = cm;
+rgi.TagData = cm;
 
 items.Add(rgi);
  }
@@ -559,7 +559,7 @@ RibbonGalleryItem rgi = new RibbonGalleryItem();
 
 rgi.GroupName = gp;
 
-rgi.UserData = cm;
+rgi.TagData = cm;
 
 items.Add(rgi);
  }
@@ -602,7 +602,7 @@ rgi.NativeItem.ShowContextMenu += ShowFontSchemeMenu;
 rgi.ToolTip = cm.Name;
 rgi.GroupName = gp;
 
-rgi.UserData = cm;
+rgi.TagData = cm;
 
 items.Add(rgi);
  }
@@ -618,7 +618,7 @@ RibbonGalleryItem rgi = new RibbonGalleryItem();
 rgi.ToolTip = cm.Name;
 rgi.GroupName = gp;
 
-rgi.UserData = cm;
+rgi.TagData = cm;
 
 items.Add(rgi);
  }
@@ -657,7 +657,7 @@ StringBuilder sb = GrapeCity.CalcEngine.StringBuilderCache.Acquire(HotLightState
  for (int ix = 0, cnt = items.Count; ix < cnt; ix++)
  {
 RibbonGalleryItem rgi = items[ix];
-sb.AppendLine(((GrapeCity.Core.ThemeColorScheme)rgi.UserData).Name);
+sb.AppendLine(((GrapeCity.Core.ThemeColorScheme)rgi.TagData).Name);
  }
   
 int wt = System.Windows.Forms.TextRenderer.MeasureText(GrapeCity.CalcEngine.StringBuilderCache.GetStringAndRelease(sb), fn).Width;
@@ -764,7 +764,7 @@ RibbonGalleryItem cm = new RibbonGalleryItem();
 cm.NativeItem.ShowContextMenu += ShowFontSchemeMenu;
 cm.GroupName = gp;
 
-cm.UserData = a;
+cm.TagData = a;
 
 rg.Items.Insert(b, cm.NativeItem);
 
@@ -1037,7 +1037,7 @@ cm.NativeItem.ShowContextMenu += ShowFontSchemeMenu;
 
 cm.GroupName = gp;
 
-cm.UserData = a;
+cm.TagData = a;
 
 rg.Items.Insert(b, cm.NativeItem);
 }

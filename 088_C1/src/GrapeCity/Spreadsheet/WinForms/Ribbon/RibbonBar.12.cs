@@ -29,15 +29,15 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 gallery.GalleryInMenuGroup = true;
                 gallery.CommandName = "InsertFunction";
                 gallery.ItemSize = new Size(150, 30);
-                gallery.Gallery.OwnerDraw = true;
-                gallery.Gallery.DrawItem += this.DrawGalleryItem3;
+                gallery.NativeGallery.OwnerDraw = true;
+                gallery.NativeGallery.DrawItem += this.DrawGalleryItem3;
                 var items = gallery.Items;
                 foreach (var index in functions[i])
                 {
                     var function = BuiltInDatas.GetFunction(index);
                     string name = function.Name;
                     RibbonGalleryItem item = new RibbonGalleryItem(name);
-                    item.IsFunction = false;
+                    item.InComponentTab = false;
                     item.CommandName = "InsertFunction";
                     // The caption is localized through the workbook's language package, while the
                     // item name keeps the built-in function name.

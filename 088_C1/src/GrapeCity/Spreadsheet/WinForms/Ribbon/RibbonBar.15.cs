@@ -160,7 +160,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             gallery.IsTextVisible = true;
             gallery.GripHandleVisible = false;
             gallery.ExecuteCommandOnSelectedItem = true;
-            gallery.Core.DropDown += OnCellTypeGalleryDropDown;
+            gallery.NativeGallery.DropDown += OnCellTypeGalleryDropDown;
 
             string builtInCellTypeGroup = rm.GetString("Home.CellType.CellTypes.BuiltInCellType");
             string[] builtInCellTypes =

@@ -529,7 +529,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             bool flag = this.HasShapeSelection;
             RibbonGallery ribbonGallery = this.BuildShapeGallery(null, c, true, true, "InsertShape");
             ribbonGallery.Expanded = false;
-            ribbonGallery.ItemState = flag;
+            ribbonGallery.TagData = flag;
             ribbonGallery.NativeGallery.DropDown += new System.EventHandler(OnShapeGalleryDropDown);
             items.Add(ribbonGallery);
             var holder = this.FindForm();
@@ -563,7 +563,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             RibbonGallery2 nativeGallery = (RibbonGallery2)sender;
             var ribbonGallery = (RibbonGallery)nativeGallery.Tag;
-            var flag = (bool)ribbonGallery.ItemState;
+            var flag = (bool)ribbonGallery.TagData;
             if (flag != this.HasShapeSelection)
             {
                 RibbonResourceManager resources = this.CreateRibbonResources();
@@ -571,7 +571,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 resources.ApplyItemResources(nativeGallery, "Insert.Illustrations.Shapes");
                 // The stored state is flipped rather than re-read. This matches the check above,
                 // because a rebuild happens only when the state has changed.
-                ribbonGallery.ItemState = !flag;
+                ribbonGallery.TagData = !flag;
             }
         }
     }

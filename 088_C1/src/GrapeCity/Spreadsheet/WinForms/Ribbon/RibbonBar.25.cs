@@ -155,7 +155,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         item = new RibbonGalleryItem(imageName);
                     }
 
-                    item.IsAvailable = false;
+                    item.InComponentTab = false;
                     item.CommandParameter = new Tuple<AutoShapeType, RibbonGalleryItem>(autoShapeType, item);
                     item.GroupName = localizedImageType;
 

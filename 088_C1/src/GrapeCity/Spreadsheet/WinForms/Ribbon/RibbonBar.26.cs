@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				RibbonGalleryItem item = photo.Item2;
 				
 				// Clearing the gallery selection lets the same item be picked again right away.
-				item.Gallery.SelectedIndex=-1;
+				item.OwnerGallery.SelectedIndex=-1;
 
 				PSShape shape = null;
 				switch (shapeType)

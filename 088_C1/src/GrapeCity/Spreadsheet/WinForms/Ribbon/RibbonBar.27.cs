@@ -408,9 +408,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // margin values.
             gallery.ItemSize = new Size(260, 0x55);
             gallery.VisibleItems = 1;
-            gallery.p_c.OwnerDraw = true;
-            gallery.p_c.DrawItem += new EventHandler<C1.Win.Ribbon.DrawItemEventArgs>(this.DrawPageMarginsPreview);
-            gallery.p_c.DropDown += new EventHandler(this.OnMarginGalleryDropDown);
+            gallery.NativeGallery.OwnerDraw = true;
+            gallery.NativeGallery.DrawItem += new EventHandler<C1.Win.Ribbon.DrawItemEventArgs>(this.DrawPageMarginsPreview);
+            gallery.NativeGallery.DropDown += new EventHandler(this.OnMarginGalleryDropDown);
             RibbonGalleryItemCollection items = gallery.Items;
             RibbonGalleryItem item = new RibbonGalleryItem("LastCustomSetting");
             item.CommandName = "Margin";
@@ -448,11 +448,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             ((RibbonIconItem)gallery2).SmallIcon = false;
             gallery2.ItemSize = new Size(0x7d, 0x30);
             gallery2.GripHandleVisible = false;
-            gallery2.p_c.OwnerDraw = true;
-            gallery2.p_c.DrawItem += new EventHandler<C1.Win.Ribbon.DrawItemEventArgs>(this.DrawOrientationItem);
+            gallery2.NativeGallery.OwnerDraw = true;
+            gallery2.NativeGallery.DrawItem += new EventHandler<C1.Win.Ribbon.DrawItemEventArgs>(this.DrawOrientationItem);
             // Before the orientation gallery opens, its selection is set from the active sheet so
             // the highlighted item matches the current setting.
-            gallery2.p_c.DropDown += new EventHandler(this.SyncOrientationSelection);
+            gallery2.NativeGallery.DropDown += new EventHandler(this.SyncOrientationSelection);
             items = gallery2.Items;
             RibbonGalleryItem item6 = new RibbonGalleryItem("Portrait");
             item6.CommandName = "PageOrientation";
@@ -470,9 +470,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             gallery3.GripHandleVisible = false;
             ((RibbonIconItem)gallery3).SmallIcon = false;
             gallery3.ItemSize = new Size(0xb9, 0x30);
-            gallery3.p_c.OwnerDraw = true;
-            gallery3.p_c.DrawItem += new EventHandler<C1.Win.Ribbon.DrawItemEventArgs>(this.DrawPaperSizeItem);
-            gallery3.p_c.DropDown += new EventHandler(this.SyncPaperSizeSelection);
+            gallery3.NativeGallery.OwnerDraw = true;
+            gallery3.NativeGallery.DrawItem += new EventHandler<C1.Win.Ribbon.DrawItemEventArgs>(this.DrawPaperSizeItem);
+            gallery3.NativeGallery.DropDown += new EventHandler(this.SyncPaperSizeSelection);
             items = gallery3.Items;
             // Only sizes the system can map to a System.Drawing paper size get an item. Sizes that
             // map to null are skipped, so the number of items and their indexes depend on the

@@ -186,7 +186,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             menu.Renderer = this.spreadControl.ActiveSkin.ContextMenuRenderer;
             // Themes get only Delete. Other entries get Edit at index 0 and Delete at index 1.
             // OnFontSchemeMenuItemClicked depends on this order.
-            if(!(item.Value is Theme))
+            if(!(item.TagData is Theme))
                 menu.AddTallMenuItem(rm.GetString("PageLayout.Themes.Edit"),null, null);
             menu.AddTallMenuItem(rm.GetString("PageLayout.Themes.Delete"), null, null);
             menu.ItemClicked += OnFontSchemeMenuItemClicked;
@@ -202,7 +202,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var tag = owner.Tag;
             if (tag is RibbonGalleryItem galleryItem)
             {
-                switch (galleryItem.Value)
+                switch (galleryItem.TagData)
                 {
                     case ThemeFontScheme fontScheme:
                         // Delete is either the only item or the second one, as built in

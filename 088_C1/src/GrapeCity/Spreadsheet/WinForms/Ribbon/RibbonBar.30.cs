@@ -446,14 +446,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private RibbonGallery CreateCorrectionsGallery(RibbonResourceManager a)
         {
             var ribbonGallery = new RibbonGallery("Corrections");
-            ribbonGallery.p_a = true;
+            ribbonGallery.LegacyName = true;
             ribbonGallery.GripHandleVisible = false;
-            ribbonGallery.p_e = true;
+            ribbonGallery.UseSameIconAsParent = true;
             ribbonGallery.Expanded = false;
             ribbonGallery.VisibleItems = 5;
-            ribbonGallery.p_c.OwnerDraw = true;
-            ribbonGallery.p_c.DrawItem += OnGalleryDrawItem;
-            ribbonGallery.p_c.DropDown += OnGalleryDropDown;
+            ribbonGallery.NativeGallery.OwnerDraw = true;
+            ribbonGallery.NativeGallery.DrawItem += OnGalleryDrawItem;
+            ribbonGallery.NativeGallery.DropDown += OnGalleryDropDown;
             var items1 = ribbonGallery.Items;
             var str1 = a.GetString("PictureFormat.Adjust.Corrections.SharpenSoften");
             var str2 = a.GetString("PictureFormat.Adjust.Corrections.SoftenToolTip");
@@ -468,7 +468,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     str2 = a.GetString("PictureFormat.Adjust.Corrections.SharpenToolTip");
                 ribbonGalleryItem.CommandName = "PictureSharpen";
                 ribbonGalleryItem.ToolTip = string.Format(str2, Math.Abs(index - 2)*25);
-                ribbonGalleryItem.p_d = new Tuple<int, Shape, object>(index, null, 0);
+                ribbonGalleryItem.TagData = new Tuple<int, Shape, object>(index, null, 0);
                 items1.Add(ribbonGalleryItem);
             }
             str1 = a.GetString("PictureFormat.Adjust.Corrections.BrightnessContrast");
@@ -577,7 +577,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             // Each gallery item is the preview size plus 8 pixels, which leaves
                             // room for the item frame.
                             tag.ItemSize = new Size(width + 8, height + 8);
-                            tag.p_d = new Tuple<Shape, double>(shape2, a1);
+                            tag.TagData = new Tuple<Shape, double>(shape2, a1);
                         }
                         catch
                         {
@@ -793,12 +793,12 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 {
                     if (num1 < source1.Count && source1[num1] == num4)
                     {
-                        items[num4].p_a = true;
+                        items[num4].InComponentTab = true;
                         ++num1;
                     }
                     else
                     {
-                        items[num4].p_a = false;
+                        items[num4].InComponentTab = false;
                     }
                 }
             }

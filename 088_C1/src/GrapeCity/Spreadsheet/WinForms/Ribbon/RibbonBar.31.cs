@@ -214,9 +214,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             colorGallery.GripHandleVisible = false;
             colorGallery.Expanded = false;
             colorGallery.VisibleItems = 7;
-            colorGallery.ItemsGallery.OwnerDraw = true;
-            colorGallery.ItemsGallery.DrawItem += OnColorGalleryDrawItem;
-            colorGallery.ItemsGallery.DropDown += OnGalleryDropDown;
+            colorGallery.NativeGallery.OwnerDraw = true;
+            colorGallery.NativeGallery.DrawItem += OnColorGalleryDrawItem;
+            colorGallery.NativeGallery.DropDown += OnGalleryDropDown;
             RibbonGalleryItemCollection siSaturation = colorGallery.Items;
             var groupName = resources.GetString("PictureFormat.Adjust.Color.Saturation");
             var tooltipString = resources.GetString("PictureFormat.Adjust.Color.SaturationToolTip");
@@ -226,7 +226,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 item.CommandName = "PictureSaturation";
                 item.GroupName = groupName;
                 item.ToolTip = string.Format(tooltipString, (int)Math.Round(GetSaturationValue(i) * 100, MidpointRounding.AwayFromZero));
-                item.Tag = new Tuple<int, Shape, object>(i, null, 0);
+                item.TagData = new Tuple<int, Shape, object>(i, null, 0);
                 siSaturation.Add(item);
             }
             groupName = resources.GetString("PictureFormat.Adjust.Color.Tone");
@@ -237,7 +237,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 item.CommandName = "PictureColorTone";
                 item.GroupName = groupName;
                 item.ToolTip = string.Format(tooltipString, GetToneTemperature(i));
-                item.Tag = new Tuple<int, Shape, object>(i + 7, null, 0);
+                item.TagData = new Tuple<int, Shape, object>(i + 7, null, 0);
                 siSaturation.Add(item);
             }
             groupName = resources.GetString("PictureFormat.Adjust.Color.Recolor");
@@ -246,7 +246,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 var item = new RibbonGalleryItem();
                 item.CommandName = "PictureRecolor";
                 item.GroupName = groupName;
-                item.Tag = new Tuple<int, Shape, object>(i + 14, null, 0);
+                item.TagData = new Tuple<int, Shape, object>(i + 14, null, 0);
                 siSaturation.Add(item);
             }
             // Recolor slots 14 to 17 get fixed names. Their tooltips come from elsewhere.
@@ -290,7 +290,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private void OnColorGalleryDrawItem(object sender, DrawItemEventArgs e)
         {
             var ownerGallery = (RibbonGallery)((global::RibbonGallery2)sender).Tag;
-            var galleryItemIndex = ownerGallery.Tag;
+            var galleryItemIndex = ownerGallery.TagData;
             DrawItemFrame(e, true);
             PaintGalleryShape<int>(e.Graphics, e.Bounds, e, ApplyColorSaturationOrTone);
         }
@@ -302,14 +302,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             artisticEffectGallery.GripHandleVisible = false;
             artisticEffectGallery.Expanded = false;
             artisticEffectGallery.VisibleItems = 4;
-            artisticEffectGallery.ItemsGallery.OwnerDraw = true;
-            artisticEffectGallery.ItemsGallery.DrawItem += OnArtisticEffectsDrawItem;
-            artisticEffectGallery.ItemsGallery.DropDown += OnGalleryDropDown;
+            artisticEffectGallery.NativeGallery.OwnerDraw = true;
+            artisticEffectGallery.NativeGallery.DrawItem += OnArtisticEffectsDrawItem;
+            artisticEffectGallery.NativeGallery.DropDown += OnGalleryDropDown;
             var items = artisticEffectGallery.Items;
             foreach (var effectType in new PictureEffectType[] { PictureEffectType.None, PictureEffectType.Blur, PictureEffectType.FilmGrain, PictureEffectType.GlowEdges })
             {
                 var item = new RibbonGalleryItem(effectType.ToString());
-                item.Tag = new Tuple<PictureEffectType, Shape, object>(effectType, null, 0);
+                item.TagData = new Tuple<PictureEffectType, Shape, object>(effectType, null, 0);
                 items.Add(item);
             }
             return artisticEffectGallery;
@@ -367,16 +367,16 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             transparencyGallery.GripHandleVisible = false;
             transparencyGallery.Expanded = false;
             transparencyGallery.VisibleItems = 7;
-            transparencyGallery.ItemsGallery.OwnerDraw = true;
-            transparencyGallery.ItemsGallery.DrawItem += OnTransparencyDrawItem;
-            transparencyGallery.ItemsGallery.DropDown += OnGalleryDropDown;
+            transparencyGallery.NativeGallery.OwnerDraw = true;
+            transparencyGallery.NativeGallery.DrawItem += OnTransparencyDrawItem;
+            transparencyGallery.NativeGallery.DropDown += OnGalleryDropDown;
             var tooltipString = resources.GetString("PictureFormat.Adjust.Transparency");
             var items = transparencyGallery.Items;
             // Transparency fractions from 0 to 0.95. The tooltip shows each one times 100.
             foreach (var party in new double[] { 0.0, 0.15, 0.3, 0.5, 0.65, 0.8, 0.95 })
             {
                 var item = new RibbonGalleryItem();
-                item.Tag = new Tuple<double, Shape, object>(party, null, 0);
+                item.TagData = new Tuple<double, Shape, object>(party, null, 0);
                 item.ToolTip = string.Format(tooltipString, party * 100);
                 items.Add(item);
             }
@@ -490,7 +490,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             pictureStyle.ShowItemToolTips = true;
             pictureStyle.VisibleItems = 7;
             // Picture style thumbnails use a square item size.
-            pictureStyle.ItemsGallery.ItemSize = new Size(AreaChartCode, AreaChartCode);
+            pictureStyle.NativeGallery.ItemSize = new Size(AreaChartCode, AreaChartCode);
             RibbonGalleryItemCollection items = pictureStyle.Items;
             var prefix = "PictureFormat.PictureStyles.";
             // Enum values 9, 17, 18 and 20 to 23 are left out of the gallery. Each item carries
@@ -504,7 +504,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 {
                     var name = value.ToString();
                     var item = new RibbonGalleryItem(name);
-                    item.Tag = value;
+                    item.TagData = value;
                     item.ToolTip = resources.GetString(prefix + name);
                     item.CommandParameter = value;
                     items.Add(item);

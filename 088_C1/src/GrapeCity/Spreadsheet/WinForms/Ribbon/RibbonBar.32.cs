@@ -542,16 +542,16 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             for (int i = 0, _ = items.Count; i < _; i++)
             {
                 var item = items[i];
-                switch (item.CommandArgument)
+                switch (item.TagData)
                 {
                     case System.Tuple<int, GrapeCity.Spreadsheet.Drawing.Shape, object> colorPreset:
-                        item.CommandArgument = new Tuple<int, GrapeCity.Spreadsheet.Drawing.Shape?, object>(colorPreset.Item1, null, colorPreset.Item3);
+                        item.TagData = new Tuple<int, GrapeCity.Spreadsheet.Drawing.Shape?, object>(colorPreset.Item1, null, colorPreset.Item3);
                         break;
                     case System.Tuple<GrapeCity.Spreadsheet.Drawing.PictureEffectType, GrapeCity.Spreadsheet.Drawing.Shape, object> artisticEffectType:
-                        item.CommandArgument = new Tuple<GrapeCity.Spreadsheet.Drawing.PictureEffectType, GrapeCity.Spreadsheet.Drawing.Shape?, object>(artisticEffectType.Item1, null, artisticEffectType.Item3);
+                        item.TagData = new Tuple<GrapeCity.Spreadsheet.Drawing.PictureEffectType, GrapeCity.Spreadsheet.Drawing.Shape?, object>(artisticEffectType.Item1, null, artisticEffectType.Item3);
                         break;
                     case System.Tuple<double, GrapeCity.Spreadsheet.Drawing.Shape, object> correctionType:
-                        item.CommandArgument = new Tuple<double, GrapeCity.Spreadsheet.Drawing.Shape?, object>(correctionType.Item1, null, correctionType.Item3);
+                        item.TagData = new Tuple<double, GrapeCity.Spreadsheet.Drawing.Shape?, object>(correctionType.Item1, null, correctionType.Item3);
                         break;
 
                 };

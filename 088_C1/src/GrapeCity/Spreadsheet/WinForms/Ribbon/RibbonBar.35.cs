@@ -382,8 +382,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             weightGallery.ToolTip = resources.GetString(isText ? "ColorPicker.Word.OutlineWeight.ToolTip" : "ColorPicker.OutlineWeight.ToolTip");
             // OnOutlineWeightDropDown reads this back to choose between the text weight and the
             // shape weight.
-            weightGallery.ItemData = isText;
-            weightGallery.GalleryControl.DropDown += OnOutlineWeightDropDown;
+            weightGallery.TagData = isText;
+            weightGallery.NativeGallery.DropDown += OnOutlineWeightDropDown;
             AddDashesGallery(picker, resources, isText ? "ShapeTextOutline" : "ShapeOutline", isText);
             if (!isText)
             {
@@ -402,7 +402,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             global::RibbonGallery2 galleryControl = (global::RibbonGallery2)sender;
             RibbonGallery gallery = (RibbonGallery)galleryControl.Tag;
-            bool isText = (bool)gallery.ItemData;
+            bool isText = (bool)gallery.TagData;
             Worksheet sheet = ActiveWorksheet;
             GrapeCity.Spreadsheet.Drawing.Shape[] shapes = sheet.Drawing.GetProcessingDrawingObjects();
             // A lone selected group is replaced by its children, so the gallery shows the weight
@@ -429,7 +429,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 {
                     // Gallery items hold weights in points, while the shape weight is compared in
                     // pixels at 96 DPI. For example, 1 pt is 1/72 inch, which is about 1.3333 px.
-                    double itemWeight = GrapeCity.Spreadsheet.IO.OpenXml.UnitConverter.InchesToPixels(GrapeCity.Spreadsheet.IO.OpenXml.UnitConverter.PointsToInches((double)items[i].ItemData), 96);
+                    double itemWeight = GrapeCity.Spreadsheet.IO.OpenXml.UnitConverter.InchesToPixels(GrapeCity.Spreadsheet.IO.OpenXml.UnitConverter.PointsToInches((double)items[i].TagData), 96);
                     if (Math.Round(itemWeight, 4, MidpointRounding.AwayFromZero) == weight)
                     {
                         galleryControl.SelectedIndex = i;

@@ -128,7 +128,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					// Any other fill falls back to item 0 as the selection.
 					if (!lv.Visible || lv.Type != FillType.Solid)
 					{
-						lr.p_c.SelectedIndex = 0;
+						lr.NativeGallery.SelectedIndex = 0;
 					}
 				}
 			}
@@ -702,8 +702,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			lp.VisibleItems = 1;
 			lp.GripHandleVisible = false;
 			lp.ItemSize = new System.Drawing.Size(172, 26);
-			lp.p_c.OwnerDraw = true;
-			lp.p_c.DrawItem += this.DrawWeightItem;
+			lp.NativeGallery.OwnerDraw = true;
+			lp.NativeGallery.DrawItem += this.DrawWeightItem;
 			var lq = lp.Items;
 			double[] lr = new double[] { 0.25, 0.5, 0.75, 1, 1.5, 2.25, 3, 4.5, 6 };
 			for (int ls = 0; ls < lr.Length; ls++)

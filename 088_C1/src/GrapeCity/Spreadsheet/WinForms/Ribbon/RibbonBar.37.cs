@@ -149,13 +149,13 @@ public partial class RibbonBar
         RibbonGallery dashes = new("Dashes")
         {
             CommandName = commandName,
-            ServiceName = "ShapeFormat.WordArtStyles.Outline",
+            ResourceKeyBase = "ShapeFormat.WordArtStyles.Outline",
             VisibleItems = 1,
             GripHandleVisible = false,
             ItemSize = new(124, BuilderCapacity),
         };
-        dashes.Gallery.OwnerDraw = true;
-        dashes.Gallery.DrawItem += DrawGalleryItem;
+        dashes.NativeGallery.OwnerDraw = true;
+        dashes.NativeGallery.DrawItem += DrawGalleryItem;
         dashes.ToolTip = isWordArt ? resources.GetString("ColorPicker.Word.Dashes.ToolTip") : resources.GetString("ColorPicker.Dashes.ToolTip");
         RibbonGalleryItemCollection items = dashes.Items;
         var dashStyles = GetDashStyles();
@@ -165,7 +165,7 @@ public partial class RibbonBar
             item.ToolTip = resources.GetString("ColorPicker.Dashes." + dashStyles[i] + ".ToolTip");
             // The tag must be a three-part tuple whose first part is the DashStyle, because
             // PaintGalleryShape with CreateDashPreviewShape reads it back with that type.
-            item.Tag = new Tuple<DashStyle, Spreadsheet.Drawing.Shape, object>(dashStyles[i], null, 0);
+            item.TagData = new Tuple<DashStyle, Spreadsheet.Drawing.Shape, object>(dashStyles[i], null, 0);
             item.CommandParameter = dashStyles[i];
             items.Add(item);
         }
@@ -222,7 +222,7 @@ public partial class RibbonBar
             pen.Dispose();
         }
 
-        if (item.Owner.Name == "Arrows")
+        if (item.OwnerGallery.Name == "Arrows")
         {
             // The generic type must match the tuple stored in the arrow items' tags.
             PaintGalleryShape<Tuple<ArrowheadStyle, ArrowheadStyle>>(graphics, bounds, e, CreateArrowPreviewShape);
@@ -274,13 +274,13 @@ public partial class RibbonBar
         RibbonGallery arrows = new("Arrows")
         {
             CommandName = "ShapeOutline",
-            ServiceName = "ShapeFormat.WordArtStyles.Outline",
+            ResourceKeyBase = "ShapeFormat.WordArtStyles.Outline",
             VisibleItems = 1,
             GripHandleVisible = false,
             ItemSize = new(124, BuilderCapacity),
         };
-        arrows.Gallery.OwnerDraw = true;
-        arrows.Gallery.DrawItem += DrawGalleryItem;
+        arrows.NativeGallery.OwnerDraw = true;
+        arrows.NativeGallery.DrawItem += DrawGalleryItem;
 
         RibbonGalleryItemCollection items = arrows.Items;
         // The order here sets the one-based number placed into each arrow tooltip through
@@ -303,7 +303,7 @@ public partial class RibbonBar
         for (int i = 0; i < endStyles.Length; i++)
         {
             RibbonGalleryItem item = new RibbonGalleryItem();
-            item.Tag = new Tuple<Tuple<ArrowheadStyle, ArrowheadStyle>, Spreadsheet.Drawing.Shape, object>(endStyles[i], null, 0);
+            item.TagData = new Tuple<Tuple<ArrowheadStyle, ArrowheadStyle>, Spreadsheet.Drawing.Shape, object>(endStyles[i], null, 0);
             item.CommandParameter = endStyles[i];
             string text = resources.GetString("ShapeFormat.WordArtStyles.Outline.Arrows.MoreArrows.ArrowStyle.Text");
             // The resource text is expected to hold a {0} placeholder; the first style gets 1.
@@ -557,12 +557,12 @@ public partial class RibbonBar
     {
         RibbonGallery gradient = new("Gradient")
         {
-            ServiceName = "ShapeFormat.WordArtStyles.Fill",
+            ResourceKeyBase = "ShapeFormat.WordArtStyles.Fill",
             VisibleItems = 5,
             ItemSize = new(44, 44),
         };
-        gradient.Gallery.OwnerDraw = true;
-        gradient.Gallery.DrawItem += forText
+        gradient.NativeGallery.OwnerDraw = true;
+        gradient.NativeGallery.DrawItem += forText
             ? new EventHandler<DrawItemEventArgs>(DrawTextGradientPresetItem)
             : new EventHandler<DrawItemEventArgs>(DrawGradientPresetItem);
         // Text galleries send ShapeFormatText and shape galleries send FormatShape. The draw
@@ -575,7 +575,7 @@ public partial class RibbonBar
             CommandParameter = ShapeActionsCommand.ShapeGradientPreset.NoGradient,
             GroupName = item2,
             ToolTip = item2,
-            Tag = new Tuple<ShapeActionsCommand.ShapeGradientPreset, Spreadsheet.Drawing.Shape, object>(
+            TagData = new Tuple<ShapeActionsCommand.ShapeGradientPreset, Spreadsheet.Drawing.Shape, object>(
                 ShapeActionsCommand.ShapeGradientPreset.NoGradient, null, 12),
         };
         items.Add(item);
@@ -596,7 +596,7 @@ public partial class RibbonBar
                     CommandParameter = (ShapeActionsCommand.ShapeGradientPreset)(n + 1),
                     ToolTip = resources.GetString("ShapeFormat.ShapeStyles.Gradient." + (ShapeActionsCommand.ShapeGradientPreset)(n + 1)),
                     GroupName = item2,
-                    Tag = new Tuple<ShapeActionsCommand.ShapeGradientPreset, Spreadsheet.Drawing.Shape, object>(
+                    TagData = new Tuple<ShapeActionsCommand.ShapeGradientPreset, Spreadsheet.Drawing.Shape, object>(
                         (ShapeActionsCommand.ShapeGradientPreset)(n + 1), null, 0),
                 };
                 items.Add(item);

@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 Tuple<Shape, object> generated;
                 // The owning gallery's Data may carry shared state for the generator; when it is
                 // not a Tuple<Shape, double>, the generator receives null and must cope with that.
-                if (((RibbonItem)galleryItem.Owner).Data is Tuple<Shape, double> state)
+                if (((RibbonItem)galleryItem.OwnerGallery).Data is Tuple<Shape, double> state)
                 {
                     generated = GenerateShape(info, state);
                 }
@@ -226,7 +226,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 var pLine = ((IShapeBase)shape).Line;
                 // Only the gallery named "Arrows" shortens the line for arrowheads, leaving room
                 // for the head so it is not clipped at the item edge.
-                bool isDrawingArrow = galleryItem.Owner.Name == "Arrows";
+                bool isDrawingArrow = galleryItem.OwnerGallery.Name == "Arrows";
                 var x1 = rc.X + nCpyClientInterval;
                 var x2 = rc.Right - nCpyClientInterval;
                 if (isDrawingArrow)

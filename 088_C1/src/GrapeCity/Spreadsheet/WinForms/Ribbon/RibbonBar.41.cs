@@ -118,8 +118,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			gallery.CommandName = "ChangeSparklineStyle";
 
 			gallery.VisibleItems = 6;
-			gallery.Gallery.OwnerDraw = true;
-			gallery.Gallery.DrawItem += DrawSparklinePreview;
+			gallery.NativeGallery.OwnerDraw = true;
+			gallery.NativeGallery.DrawItem += DrawSparklinePreview;
 			var items = gallery.Items;
 			for (var n = SparklineStylePreset.专业型; n <= SparklineStylePreset.样式对比6; n++)
 			{
@@ -127,10 +127,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				var setting = GetSparklineStylePreset(n);
 				var toolTip = GetSparklineStyleToolTip(loader, setting, (int)n);
 				item.CommandParameter = n;
-				item.Tag = new Tuple<SparklineStylePreset, string>(n, toolTip);
+				item.TagData = new Tuple<SparklineStylePreset, string>(n, toolTip);
 				items.Add(item);
 			}
-			UpdateStyleTooltips(gallery.Gallery.Items);
+			UpdateStyleTooltips(gallery.NativeGallery.Items);
 			group.Add(gallery);
 
 			var color = new RibbonColorPicker("SparklineColor", true);
@@ -246,8 +246,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 			var items = gallery.Items;
 			gallery.VisibleItems = 8;
-			gallery.Gallery.OwnerDraw = true;
-			gallery.Gallery.DrawItem += DrawSlicerStyleItem;
+			gallery.NativeGallery.OwnerDraw = true;
+			gallery.NativeGallery.DrawItem += DrawSlicerStyleItem;
 			gallery.ItemSize = ComputeSlicerItemMetrics(
 				DPIUtils.ScaleFactor,
 				out var padding,
@@ -266,7 +266,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					if (ts.ShowAsAvailableSlicerStyle)
 					{
 						var item = new RibbonGalleryItem(ts.Name);
-						item.Tag = ts.Name;
+						item.TagData = ts.Name;
 						item.GroupName = text;
 						items.Add(item);
 					}
@@ -285,7 +285,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					i = 1;
 				}
 				var item = new RibbonGalleryItem(styles[s].Name);
-				item.Tag = s;
+				item.TagData = s;
 				item.GroupName = text2;
 				var str = ColorExtentions.GetTableStyleColorName(spreadControl.AsWorkbook(), (TableStyle)w.TableStyles[s], false, false);
 				item.ToolTip = str + ", " + slicerStyleToolTipText + " " + i++;
@@ -358,7 +358,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			var model = (GalleryItemModel)e.Item;
 			var rgi = (RibbonGalleryItem)model.Tag;
 			TableStyle tableStyle;
-			var styleName = rgi.Tag;
+			var styleName = rgi.TagData;
 			// A built-in item's Tag holds the enum value, while a custom item's Tag holds the
 			// style name, so each is looked up a different way.
 			if (styleName is BuiltInSlicerStyles builtInType)
@@ -368,7 +368,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			else
 			{
 				tableStyle = (TableStyle)workbook
-					.TableStyles[rgi.Tag.ToString()];
+					.TableStyles[rgi.TagData.ToString()];
 			}
 
 			var diff = tableStyle[TableStyleElementType.WholeTable].Formatting;

@@ -768,7 +768,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 								// UserData is null until the gallery is sized for the first time.
 								// After that, it is resized only when the needed width differs
 								// from the current one.
-								if (ribbonGallery.UserData != null)
+								if (ribbonGallery.TagData != null)
 								{
 									if (gallery.ItemSize.Width == itemWidth)
 									{
@@ -776,7 +776,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 									}
 								}
 
-								ribbonGallery.UserData = commonType;
+								ribbonGallery.TagData = commonType;
 								if (commonType == SparkType.Line)
 								{
 									gallery.ItemSize = new System.Drawing.Size(40, IconSize);

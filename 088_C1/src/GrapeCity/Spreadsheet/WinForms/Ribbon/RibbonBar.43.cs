@@ -684,7 +684,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         void OnTableStylesDropDown(object sender, EventArgs e)
         {
             RibbonGallery gallery = (RibbonGallery)sender;
-            global::RibbonItemCollection2 items = gallery.InplaceGalleryDropDown.MenuItems;
+            global::RibbonItemCollection2 items = gallery.NativeGallery.MenuItems;
             global::RibbonItem2 clearItem = items["ClearTableStyle"];
             if (clearItem != null)
             {
@@ -703,14 +703,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 // The old items are cleared first so that repopulating does not add duplicate
                 // styles.
-                ribbonGallery.InplaceGalleryDropDown.Items.Clear();
+                ribbonGallery.NativeGallery.Items.Clear();
                 PopulateTableStyleGallery(ref ribbonGallery, resource, false);
             }
 
             // The gallery found with true is refreshed every time, while the one found with false
             // is refreshed only when it exists.
             ribbonGallery = FindTableStyleGallery(true);
-            ribbonGallery.InplaceGalleryDropDown.Items.Clear();
+            ribbonGallery.NativeGallery.Items.Clear();
             PopulateTableStyleGallery(ref ribbonGallery, resource, true);
         }
 
@@ -724,9 +724,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // The inline gallery shows seven styles before the drop-down is needed.
             group.VisibleItems = 7;
 
-            group.InplaceGalleryDropDown.OwnerDraw = true;
+            group.NativeGallery.OwnerDraw = true;
             // The items are owner-drawn, so DrawTableStyleItem must render each style preview.
-            group.InplaceGalleryDropDown.DrawItem += DrawTableStyleItem;
+            group.NativeGallery.DrawItem += DrawTableStyleItem;
 
             // In the designer, no metrics are computed and no styles are filled in; only the
             // NewTableStyle menu entry is added.

@@ -37,7 +37,7 @@ partial class RibbonBar
                 if (tableStyle.ShowAsAvailableTableStyle)
                 {
                     RibbonGalleryItem item = new RibbonGalleryItem(tableStyle.Name);
-                    item.p_c.ShowContextMenu += ShowTableStyleContextMenu;
+                    item.OwnerBar.ShowContextMenu += ShowTableStyleContextMenu;
                     item.ToolTip = tableStyleCollection[index].NameLocal;
                     ((RibbonItem)item).TagData = tableStyle.Name;
                     item.GroupName = groupname;
@@ -54,7 +54,7 @@ partial class RibbonBar
         {
             // Only for PivotTable do we add None option.
             RibbonGalleryItem item = new RibbonGalleryItem("");
-            item.p_c.ShowContextMenu += ShowTableStyleContextMenu;
+            item.OwnerBar.ShowContextMenu += ShowTableStyleContextMenu;
             item.ToolTip = r.GetString("TableDesign.TableStyles.None");
             ((RibbonItem)item).TagData = "";
             item.GroupName = groupname;
@@ -80,7 +80,7 @@ partial class RibbonBar
                     break;
             }
             RibbonGalleryItem item = new RibbonGalleryItem(tableStyleCollection[styleId].Name);
-            item.p_c.ShowContextMenu += ShowTableStyleContextMenu;
+            item.OwnerBar.ShowContextMenu += ShowTableStyleContextMenu;
             ((RibbonItem)item).TagData = styleId;
             item.GroupName = groupname;
             string colorString = ColorExtentions.GetTableStyleColorName(spreadControl.AsWorkbook(), (TableStyle)workbook.TableStyles[styleId], true, false);
@@ -130,7 +130,7 @@ partial class RibbonBar
         {
             string name = tableStyleName;
             RibbonGalleryItem item = new RibbonGalleryItem(name);
-            item.p_c.ShowContextMenu += ShowTableStyleContextMenu;
+            item.OwnerBar.ShowContextMenu += ShowTableStyleContextMenu;
             ((RibbonItem)item).TagData = name;
             item.ToolTip = name;
             item.GroupName = groupname;
@@ -143,7 +143,7 @@ partial class RibbonBar
         {
             string name = tableStyleName;
             RibbonGalleryItem item = new RibbonGalleryItem(name);
-            item.p_c.ShowContextMenu += ShowTableStyleContextMenu;
+            item.OwnerBar.ShowContextMenu += ShowTableStyleContextMenu;
             ((RibbonItem)item).TagData = name;
             item.ToolTip = name;
             item.GroupName = groupname;
@@ -158,7 +158,7 @@ partial class RibbonBar
         {
             // The Contains check guards the indexer, so a name missing from one gallery does not
             // throw.
-            if (gallery.p_c.Items.Contains(tableStyleName))
+            if (gallery.NativeGallery.Items.Contains(tableStyleName))
             {
                 gallery.Items.Remove(gallery.Items[tableStyleName]);
             }
@@ -166,7 +166,7 @@ partial class RibbonBar
         var gallery2 = FindTableStyleGallery(false);
         if (gallery2 != null)
         {
-            if (gallery2.p_c.Items.Contains(tableStyleName))
+            if (gallery2.NativeGallery.Items.Contains(tableStyleName))
             {
                 gallery2.Items.Remove(gallery2.Items[tableStyleName]);
             }
@@ -340,7 +340,7 @@ partial class RibbonBar
         menu.Close(ToolStripDropDownCloseReason.ItemClicked);
 
         var item = (RibbonGalleryItem)((Control)e.ClickedItem.Owner).Tag;
-        item.p_b.DroppedDown = false; // HACK: Sometime the menu remains dropped.
+        item.OwnerGallery.DroppedDown = false; // HACK: Sometime the menu remains dropped.
         string name = null;
         // A built-in tag is turned into its style name; a string tag is already the name.
         if (((RibbonItem)item).TagData is BuiltInTableStyles builtInTableStyle)
@@ -567,7 +567,7 @@ partial class RibbonBar
         // second-to-last row. That height shrinks when the bounds are short, and a bound under
         // four rows tall can make it zero or negative.
         Rectangle firstMiddleRow = new Rectangle(x, secondRow.Bottom, w, lastButOneRow.Y - secondRow.Bottom);
-        bool enabled = galleryItem.Enabled && galleryItem.p_b.Enabled && galleryItem.p_b.Group.Enabled;
+        bool enabled = galleryItem.Enabled && galleryItem.OwnerGallery.Enabled && galleryItem.OwnerGallery.Group.Enabled;
 
         // Paint firstRow
         DrawFill(g, firstRow, headerRow, wholeTable, enabled);

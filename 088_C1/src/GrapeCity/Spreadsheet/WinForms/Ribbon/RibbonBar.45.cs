@@ -593,8 +593,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				{
 					var ribbonGalleryItem = new RibbonGalleryItem(text1 + itemIndex.ToString());
 					((RibbonIconItem)ribbonGalleryItem).SmallIcon = showIcon;
-					ribbonGalleryItem.p_d = showText;
-					ribbonGalleryItem.p_f = itemSize;
+					ribbonGalleryItem.LargeIcon = showText;
+					ribbonGalleryItem.ImageScale = itemSize;
 					ribbonGalleryItem.GroupName = text1;
 					ribbonGalleryItem.CommandParameter = parameters[groupIndex, itemIndex - 1];
 					items.Add(ribbonGalleryItem);

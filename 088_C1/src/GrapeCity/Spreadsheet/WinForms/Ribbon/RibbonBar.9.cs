@@ -249,7 +249,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private void OnQuickStylesDropDown(object sender, EventArgs e)
         {
             RibbonGallery gallery = (RibbonGallery)sender;
-            global::RibbonItemCollection2 menuItems = gallery.Gallery.MenuItems;
+            global::RibbonItemCollection2 menuItems = gallery.NativeGallery.MenuItems;
             global::RibbonItem2 item = menuItems["ClearPivotStyle"];
             if (item != null)
             {
@@ -477,7 +477,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             global::RibbonResourceManager resourceContext = this.CreateRibbonResources();
             RibbonGallery quickStylesRibbonGallery = this.FindQuickStylesGallery();
             // Items are cleared first, so the repopulated list never holds duplicates.
-            quickStylesRibbonGallery.Gallery.Items.Clear();
+            quickStylesRibbonGallery.NativeGallery.Items.Clear();
             this.PopulateQuickStyles(ref quickStylesRibbonGallery, resourceContext);
         }
 
@@ -618,11 +618,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         RibbonGalleryItem item1 = new RibbonGalleryItem(style.Name);
                         Image image = this.CreateTableStylePreview((TableStyle) style, size);
                         item1.IconSet.Add(Icon.FromImage(new Size(image.Width, image.Height), Color.Empty, image));
-                        item1.Gallery.ShowContextMenu += new MouseEventHandler(this.ShowTableStyleContextMenu);
+                        item1.OwnerBar.ShowContextMenu += new MouseEventHandler(this.ShowTableStyleContextMenu);
                         item1.ToolTip = tableStyles[i].NameLocal;
                         // Custom items carry their name as the tag, while built-in items carry the
                         // enum value.
-                        item1.Tag = style.Name;
+                        item1.TagData = style.Name;
                         item1.GroupName = str2;
                         items.Add(item1);
                     }
@@ -636,9 +636,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonGalleryItem item = new RibbonGalleryItem("");
             Image image2 = this.CreateTableStylePreview(null, size);
             item.IconSet.Add(Icon.FromImage(new Size(image2.Width, image2.Height), Color.Empty, image2));
-            item.Gallery.ShowContextMenu += new MouseEventHandler(this.ShowTableStyleContextMenu);
+            item.OwnerBar.ShowContextMenu += new MouseEventHandler(this.ShowTableStyleContextMenu);
             item.ToolTip = resources.GetString("TableDesign.TableStyles.None");
-            item.Tag = "";
+            item.TagData = "";
             item.GroupName = str2;
             items.Add(item);
             foreach (BuiltInPivotStyles styles in Enum.GetValues(typeof(BuiltInPivotStyles)))
@@ -660,8 +660,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 RibbonGalleryItem item2 = new RibbonGalleryItem(tableStyles[styles].Name);
                 Image image3 = this.CreateTableStylePreview((TableStyle) workbook.TableStyles[styles], size);
                 item2.IconSet.Add(Icon.FromImage(new Size(image3.Width, image3.Height), Color.Empty, image3));
-                item2.Gallery.ShowContextMenu += new MouseEventHandler(this.ShowTableStyleContextMenu);
-                item2.Tag = styles;
+                item2.OwnerBar.ShowContextMenu += new MouseEventHandler(this.ShowTableStyleContextMenu);
+                item2.TagData = styles;
                 item2.GroupName = str2;
                 string str4 = ColorExtentions.GetTableStyleColorName(this.spreadControl.AsWorkbook(), (TableStyle) workbook.TableStyles[styles], true, true);
                 // The tooltip is the color name, then the group label and running number, for
@@ -720,8 +720,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 string str2 = styleName;
                 RibbonGalleryItem item = new RibbonGalleryItem(str2);
-                item.Gallery.ShowContextMenu += new MouseEventHandler(this.ShowTableStyleContextMenu);
-                item.Tag = str2;
+                item.OwnerBar.ShowContextMenu += new MouseEventHandler(this.ShowTableStyleContextMenu);
+                item.TagData = str2;
                 item.ToolTip = str2;
                 item.GroupName = str;
                 quickStylesRibbonGallery.Items.Insert(0, item);
@@ -732,7 +732,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             RibbonGallery quickStylesRibbonGallery = this.FindQuickStylesGallery();
             // Removal happens only when an item with that name exists.
-            if ((quickStylesRibbonGallery != null) && quickStylesRibbonGallery.Gallery.Items.Contains(styleName))
+            if ((quickStylesRibbonGallery != null) && quickStylesRibbonGallery.NativeGallery.Items.Contains(styleName))
             {
                 quickStylesRibbonGallery.Items.Remove(quickStylesRibbonGallery.Items[styleName]);
             }

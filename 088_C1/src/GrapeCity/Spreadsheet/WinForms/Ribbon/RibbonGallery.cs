@@ -29,10 +29,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 if (this._selectedIndexChanged == null)
                 {
-                    this.OwnerBar.SelectedIndexChanged
+                    this.NativeGallery.SelectedIndexChanged
                       -= new EventHandler(
                         OnNativeClick);
-                    this.OwnerBar.SelectedIndexChanged
+                    this.NativeGallery.SelectedIndexChanged
                       += new EventHandler(
                         RaiseSelectedIndexChanged);
                 }
@@ -43,10 +43,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 this._selectedIndexChanged -= value;
                 if (this._selectedIndexChanged == null)
                 {
-                    this.OwnerBar.SelectedIndexChanged
+                    this.NativeGallery.SelectedIndexChanged
                       -= new EventHandler(
                         RaiseSelectedIndexChanged);
-                    this.OwnerBar.SelectedIndexChanged
+                    this.NativeGallery.SelectedIndexChanged
                       += new EventHandler(
                         OnNativeClick);
                 }
@@ -81,7 +81,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             c1Gallery.SelectedIndexChanged += new EventHandler(OnGallerySelectedIndexChanged);
             c1Gallery.Tag = this;
             this._selectedIndex = -1;
-            this.OwnerBar = c1Gallery;
+            this.NativeGallery = c1Gallery;
         }
 
         internal RibbonGallery(string name)
@@ -149,7 +149,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private void OnGallerySelectedIndexChanged(object sender, EventArgs e)
         {
             GalleryItemCollection galleryItems
-              = this.OwnerBar.Items;
+              = this.NativeGallery.Items;
             if (_selectedIndex != -1 && galleryItems.Count > _selectedIndex)
             {
                 galleryItems[this._selectedIndex].Click
@@ -171,12 +171,12 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         }
 
         /// <summary>
-        /// A command runs only when an item is selected and that item's LegacyName is false.
+        /// A command runs only when an item is selected and that item's InComponentTab is false.
         /// </summary>
         internal override void OnNativeClick(object sender, EventArgs e)
         {
 
-            if (SelectedItem != null && SelectedItem.LegacyName == false)
+            if (SelectedItem != null && SelectedItem.InComponentTab == false)
                 base.OnNativeClick(sender, e);
         }
 
@@ -251,7 +251,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 // instance.
                 if ((result = this._items) == null)
                 {
-                    return this._items = new RibbonGalleryItemCollection(this.OwnerBar.Items);
+                    return this._items = new RibbonGalleryItemCollection(this.NativeGallery.Items);
                 }
                 return result;
             }
@@ -266,7 +266,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 RibbonItemCollection result;
                 if ((result = this._menuItems) == null)
                 {
-                    return this._menuItems = new RibbonItemCollection(this.OwnerBar.MenuItems);
+                    return this._menuItems = new RibbonItemCollection(this.NativeGallery.MenuItems);
                 }
                 return result;
             }
@@ -413,11 +413,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             get
             {
-                return this.OwnerBar.Text;
+                return this.NativeGallery.Text;
             }
             set
             {
-                this.OwnerBar.Text = value;
+                this.NativeGallery.Text = value;
             }
         }
 
@@ -428,11 +428,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             get
             {
-                return this.OwnerBar.KeyTip;
+                return this.NativeGallery.KeyTip;
             }
             set
             {
-                this.OwnerBar.KeyTip = value;
+                this.NativeGallery.KeyTip = value;
             }
         }
 
@@ -453,7 +453,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// <summary>
         /// The same field as GalleryComponent. Only the constructor assigns it.
         /// </summary>
-        internal RibbonGallery2 OwnerBar
+        internal RibbonGallery2 NativeGallery
         {
             get
             {
@@ -469,7 +469,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             get
             {
-                return OwnerBar;
+                return NativeGallery;
             }
         }
     }

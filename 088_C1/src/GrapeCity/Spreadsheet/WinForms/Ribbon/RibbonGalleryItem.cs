@@ -32,7 +32,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// <summary>
         /// When true, RibbonGallery.OnNativeClick does not run the command for this item.
         /// </summary>
-        internal bool LegacyName
+        internal bool InComponentTab
         {
             get
             {
@@ -48,7 +48,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// The owning gallery is found through the native Parent's Tag. It is null when the item is
         /// in no gallery.
         /// </summary>
-        internal RibbonGallery IsSuspended
+        internal RibbonGallery OwnerGallery
         {
             get
             {
