@@ -524,7 +524,7 @@ rg_cls.Expanded = false;
 rg_cls.NativeGallery.OwnerDraw = true;
 rg_cls.NativeGallery.DrawItem += DrawColorSchemeItem;
 rg_cls.VisibleItems = 1;
-rg_cls.IconsVisible = false;
+rg_cls.ShowImage = false;
 
 items = rg_cls.Items;
 
@@ -579,7 +579,7 @@ rg_fs.Expanded = false;
 rg_fs.NativeGallery.OwnerDraw = true;
 rg_fs.NativeGallery.DrawItem += DrawFontSchemeItem;
 rg_fs.VisibleItems = 1;
-rg_fs.IconsVisible = false;
+rg_fs.ShowImage = false;
 
 rg_fs.ItemSize = new Size(218, AreaChartCode);
 

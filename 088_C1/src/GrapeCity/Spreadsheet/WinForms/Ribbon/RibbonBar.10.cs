@@ -574,11 +574,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             bringToFront.CommandName = "BringToFrontLegacyShape";
             // The resource key is taken from the page layout arrange group, so this button uses
             // those strings.
-            bringToFront.ResKey = "PageLayout.Arrange.BringForward";
+            bringToFront.ResourceKeyBase = "PageLayout.Arrange.BringForward";
             bringToFront.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.BringToFront, RibbonIconItem.AllIconSizes);
             RibbonButton sendToBack = new RibbonButton("SendToBack");
             sendToBack.CommandName = "SendToBackLegacyShape";
-            sendToBack.ResKey = "PageLayout.Arrange.SendBackward";
+            sendToBack.ResourceKeyBase = "PageLayout.Arrange.SendBackward";
             sendToBack.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.SendToBack, RibbonIconItem.AllIconSizes);
             RibbonMenu rotateMenu = new RibbonMenu("Rotate");
             RibbonItemCollection items = rotateMenu.Items;

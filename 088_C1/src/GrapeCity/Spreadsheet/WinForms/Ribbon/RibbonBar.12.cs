@@ -48,7 +48,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 RibbonButton moreFunctionsItem = new RibbonButton("InsertFunction");
                 moreFunctionsItem.CommandParameter = categories[i];
                 moreFunctionsItem.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Function);
-                ((RibbonItem)moreFunctionsItem).Category = "Formulas.FunctionLibrary.Text";
+                ((RibbonItem)moreFunctionsItem).ResourceKeyBase = "Formulas.FunctionLibrary.Text";
                 gallery.MenuItems.Add(moreFunctionsItem);
                 collection.Add(gallery);
             }
@@ -742,7 +742,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private RibbonSplitButton CreateAutoSumSplitButton()
         {
             RibbonSplitButton ribbonSplitButton = new RibbonSplitButton("AutoSum");
-            ((RibbonItem)ribbonSplitButton).Category = "Home.Editing";
+            ((RibbonItem)ribbonSplitButton).ResourceKeyBase = "Home.Editing";
             ribbonSplitButton.CommandName = "AutoFunction";
             ribbonSplitButton.CommandParameter = BuiltinFunction.Sum;
             RibbonButton toolStripButton1 = new RibbonButton("Sum");

@@ -50,7 +50,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             clearMenu.Visible = false;
             if (!DesignMode)
             {
-                clearMenu.Core.DropDown += UpdateClearMenu;
+                clearMenu.NativeMenu.DropDown += UpdateClearMenu;
                 clearMenu.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.ClearCells);
 
                 RibbonButton clearAllButton = new RibbonButton("All");
@@ -94,7 +94,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var sortFilterMenu = new RibbonMenu(nameof(ActionIds.SortFilter));
             if (!DesignMode)
             {
-                sortFilterMenu.Core.DropDown += UpdateSortFilterMenu;
+                sortFilterMenu.NativeMenu.DropDown += UpdateSortFilterMenu;
                 var items = sortFilterMenu.Items;
                 RibbonButton sortAtoZButton = new RibbonButton(nameof(ActionIds.SortAtoZ));
                 sortAtoZButton.CommandName = "Sort";
@@ -126,7 +126,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             findSelectMenu.DefaultItem = true;
             if (!DesignMode)
             {
-                findSelectMenu.Core.DropDown += UpdateFindSelectMenu;
+                findSelectMenu.NativeMenu.DropDown += UpdateFindSelectMenu;
                 var items = findSelectMenu.Items;
                 RibbonButton findButton = new RibbonButton("Find");
                 findButton.DefaultItem = true;
@@ -594,7 +594,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonButton autoFitColumnWidthButton = new RibbonButton("AutoFitColumnWidth");
             RibbonButton defaultColumnWidthButton = new RibbonButton("DefaultWidth");
             defaultColumnWidthButton.CommandName = "DefaultColumnWidth";
-            formatMenu.Core.DropDown += UpdateProtectionCommands;
+            formatMenu.NativeMenu.DropDown += UpdateProtectionCommands;
             formatMenu.Items.Add(new RibbonLabel("CellSize"));
             formatMenu.Items.Add(rowHeightButton);
             formatMenu.Items.Add(autoFitRowHeightButton);
@@ -611,7 +611,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonButton unhideRowsButton = new RibbonButton("UnhideRows");
             RibbonButton unhideColumnsButton = new RibbonButton("UnhideColumns");
             RibbonButton unhideSheetButton = new RibbonButton("UnhideSheets");
-            hideUnhideMenu.Core.DropDown += UpdateHideCommands;
+            hideUnhideMenu.NativeMenu.DropDown += UpdateHideCommands;
             hideUnhideMenu.Items.Add(hideRowsButton);
             hideUnhideMenu.Items.Add(hideColumnsButton);
             hideUnhideMenu.Items.Add(hideSheetButton);

@@ -352,7 +352,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             horizToolBar.Add(alignRight);
 
             var orientationMenu = new RibbonMenu();
-            orientationMenu.Core.DropDown += OnOrientationDropDown;
+            orientationMenu.NativeMenu.DropDown += OnOrientationDropDown;
             orientationMenu.Name = "Orientation";
             orientationMenu.IsShowText = false;
 

@@ -473,7 +473,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // Ctrl+T triggers the Table command.
             btn.ShortcutKeys = Keys.Control | Keys.T;
             btn.CommandName = nameof(BuiltInCommands.CreateTable);
-            btn.HasLargeImage = true;
+            btn.LargeIcon = true;
             table.Add(btn);
 
             tab.Groups.Add(table);

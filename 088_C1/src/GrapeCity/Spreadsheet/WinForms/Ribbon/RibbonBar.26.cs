@@ -380,12 +380,12 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				if (RibbonItemCollection.TryGetItem<global::ButtonControl>(group.Items, "AnnotationMode", out li))
 				{
 					RibbonButton ribbonButton = (RibbonButton)li.Tag;
-					DrawingToolbar toolbar = ribbonButton.Data as DrawingToolbar;
+					DrawingToolbar toolbar = ribbonButton.TagData as DrawingToolbar;
 					if (toolbar == null)
 					{
 						// The toolbar is created lazily and cached in the button's Data, so only
 						// one exists per button.
-						ribbonButton.Data = toolbar = this.CreateDrawingToolbar();
+						ribbonButton.TagData = toolbar = this.CreateDrawingToolbar();
 					}
 					if (mode)
 					{

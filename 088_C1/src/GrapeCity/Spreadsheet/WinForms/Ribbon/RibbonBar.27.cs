@@ -135,7 +135,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             a.IconSet.AddAll(RibbonResourceManager.RibbonIcons.BringToFront);
             RibbonSplitButton button = new RibbonSplitButton("BringForward");
-            RibbonButton button2 = new RibbonButton("BringForward"); button2.p_e = true;
+            RibbonButton button2 = new RibbonButton("BringForward"); button2.UseSameIconAsParent = true;
             RibbonButton button3 = new RibbonButton("BringToFront");
             button.Items.Add(button2);
             button.Items.Add(button3);
@@ -143,7 +143,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // shape selection instead of the state at build time.
             button.Core.DropDown += new EventHandler(this.UpdateAlignAndGridItems);
             RibbonSplitButton button4 = new RibbonSplitButton("SendBackward");
-            RibbonButton button5 = new RibbonButton("SendBackward"); button5.p_e = true;
+            RibbonButton button5 = new RibbonButton("SendBackward"); button5.UseSameIconAsParent = true;
             RibbonButton button6 = new RibbonButton("SendToBack");
             button4.Items.Add(button5);
             button4.Items.Add(button6);
@@ -193,7 +193,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 RibbonButton button15 = new RibbonToggleButton("ViewGridlines");
                 button15.CommandName = "ToggleGridlines";
                 items.Add(button15);
-                menu.p_a.DropDown += new EventHandler(this.UpdateAlignAndGridItems);
+                menu.NativeMenu.DropDown += new EventHandler(this.UpdateAlignAndGridItems);
                 // All eight alignment entries use "AlignShape". The six edge and center entries
                 // pass an AlignCommand. The two distribute entries pass a bool, true for
                 // horizontal and false for vertical, so the command handler has to accept both
@@ -205,13 +205,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 menu2.IconSet.AddAll(RibbonResourceManager.RibbonIcons.ArrangeGroup);
                 items = menu2.Items;
                 RibbonButton button16 = new RibbonButton("Group");
-                button16.p_d = false;
+                button16.LargeIcon = false;
                 items.Add(button16);
                 RibbonButton button17 = new RibbonButton("Regroup");
                 items.Add(button17);
                 items.m_a();
                 RibbonButton button18 = new RibbonButton("Ungroup");
-                button18.p_d = false;
+                button18.LargeIcon = false;
                 button18.IconSet.AddBySize(RibbonResourceManager.RibbonIcons.UngroupShapes, RibbonIconItem.SmallIconSize);
                 items.Add(button18);
                 // The Group menu head and its Group item both run GroupShape, so clicking the head
@@ -496,21 +496,21 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             gallery3.MenuItems.Add(button2);
             RibbonMenu menu = new RibbonMenu("PrintArea");
             menu.CommandName = "PrintArea";
-            menu.p_c = false;
+            menu.SmallIcon = false;
             RibbonItemCollection items2 = menu.Items;
             RibbonButton button3 = new RibbonButton("SetPrintArea");
             button3.CommandName = "PrintArea";
             button3.CommandParameter = true;
-            button3.p_d = false;
+            button3.LargeIcon = false;
             RibbonButton button4 = new RibbonButton("ClearPrintArea");
             button4.CommandName = "PrintArea";
             button4.CommandParameter = false;
-            button4.p_d = false;
+            button4.LargeIcon = false;
             items2.Add(button3);
             items2.Add(button4);
             RibbonMenu menu2 = new RibbonMenu("Breaks");
             menu2.CommandName = "PageBreak";
-            menu2.p_c = false;
+            menu2.SmallIcon = false;
             items2 = menu2.Items;
             RibbonButton button5 = new RibbonButton("InsertPageBreak");
             button5.CommandName = "PageBreak";
@@ -528,11 +528,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             items2.m_a();
             items2.Add(button7);
             RibbonButton button8 = new RibbonButton("Background");
-            button8.p_c = false;
+            button8.SmallIcon = false;
             button8.CommandName = "Background";
             button8.CommandParameter = true;
             RibbonButton button9 = new RibbonButton("PrintTitles");
-            button9.p_c = false;
+            button9.SmallIcon = false;
             button9.CommandName = "PageSetup";
             button9.CommandParameter = PageSetup.PageSetupTab.Sheet;
             items2 = group.Items;

@@ -15,7 +15,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
       // The top-level dropdown runs HandleAddChartElementClick. Each submenu gets its own
       // OnAddChartElementDropDown below, so check marks and icons are refreshed when a submenu
       // opens, not when the outer menu opens.
-      menu5.Menu.DropDown += new EventHandler(HandleAddChartElementClick);
+      menu5.NativeMenu.DropDown += new EventHandler(HandleAddChartElementClick);
       menu5.MenuButtonVisible = true;
 
       RibbonItemCollection items = menu5.Items;

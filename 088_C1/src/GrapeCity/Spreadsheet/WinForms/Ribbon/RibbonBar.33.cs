@@ -19,15 +19,15 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 
 		private void BuildQuickAccessToolbar(RibbonResourceManager resourceManager) {
 			RibbonButton btnNew = new RibbonButton("New");
-			btnNew.Category = "ApplicationMenu";
+			btnNew.ResourceKeyBase = "ApplicationMenu";
 			btnNew.IconSet.SetIcon("BlankPage", 14, null, false);
 				
 			RibbonButton btnOpen = new RibbonButton("Open");
-			btnOpen.Category = "ApplicationMenu";
+			btnOpen.ResourceKeyBase = "ApplicationMenu";
 			btnOpen.IconSet.SetIcon("Open", 185, null, false);
 				
 			RibbonButton btnSave = new RibbonButton("Save");
-			btnSave.Category = "ApplicationMenu";
+			btnSave.ResourceKeyBase = "ApplicationMenu";
 			btnSave.IconSet.SetIcon("Save", 244, null, false);
 				
 			RibbonSplitButton btnUndo = new RibbonSplitButton("Undo");

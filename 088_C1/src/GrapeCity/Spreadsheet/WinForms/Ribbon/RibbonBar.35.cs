@@ -366,7 +366,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonColorPicker picker = new RibbonColorPicker("Outline", false);
             if (isText)
             {
-                picker.ShowIcon = false;
+                picker.ShowImage = false;
                 picker.DropDown += OnTextLineColorChanged;
             }
             else
@@ -508,7 +508,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonMenu menu = new RibbonMenu("Effects");
             if (isText)
             {
-                menu.ShowIcon = false;
+                menu.ShowImage = false;
                 menu.DropDown += OnTextEffectsChanged;
             }
             else
@@ -573,7 +573,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonButton pictureButton = new RibbonButton("Picture");
             pictureButton.ToolTip = resources.GetString(isText ? "ColorPicker.Word.PictureFill.ToolTip" : "ColorPicker.PictureFill.ToolTip");
             pictureButton.CommandName = isText ? "ShapeTextPictureFill" : "ShapePictureFill";
-            pictureButton.ResourceKeyPrefix = "ShapeFormat.WordArtStyles.Fill";
+            pictureButton.ResourceKeyBase = "ShapeFormat.WordArtStyles.Fill";
             pictureButton.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.PictureInsert, RibbonIconItem.SmallIconSize);
             fillPicker.Items.Add(pictureButton);
             RibbonGallery gradientGallery = CreateGradientGallery(resources, isText);

@@ -185,7 +185,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			IsUpdatingState = true;
 			{
 				var lp = SelectedShapes;
-				this.UpdateEffectsMenu(((RibbonMenu)a).p_a, lp, false);
+				this.UpdateEffectsMenu(((RibbonMenu)a).NativeMenu, lp, false);
 			}
 			IsUpdatingState = false;
 		}
@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			IsUpdatingState = true;
 			{
 				var lp = SelectedShapes;
-				this.UpdateEffectsMenu(((RibbonMenu)a).p_a, lp, true);
+				this.UpdateEffectsMenu(((RibbonMenu)a).NativeMenu, lp, true);
 			}
 			IsUpdatingState = false;
 		}

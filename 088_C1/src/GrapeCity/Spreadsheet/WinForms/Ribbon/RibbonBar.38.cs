@@ -175,7 +175,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		private RibbonGallery CreateGlowGallery(global::RibbonResourceManager resources, bool isText, bool isPicture)
 		{
 			RibbonGallery ribbonGallery = new RibbonGallery("Glow");
-			ribbonGallery.AllowExpand = true;
+			ribbonGallery.Expanded = true;
 			ribbonGallery.CommandName = (isText ? "TextEffects" : "ShapeEffects");
 			ribbonGallery.VisibleItems = 6;
 			ribbonGallery.ItemSize = new Size(56, 56);
@@ -468,7 +468,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		{
 			RibbonGallery ribbonGallery = new RibbonGallery("WordArt");
 			ribbonGallery.CommandName = commandName;
-			ribbonGallery.AllowExpand = true;
+			ribbonGallery.Expanded = true;
 			((RibbonIconItem)ribbonGallery).UseSameIconAsParent = true;
 			ribbonGallery.VisibleItems = 5;
 			((RibbonItem)ribbonGallery).ResourceKeyBase = "ShapeFormat.WordArtStyles";
@@ -493,7 +493,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				// The clear entry shares the gallery's command name and sends ClearWordArt as its
 				// parameter. It is only added when the caller asks for it.
 				RibbonButton ribbonButton = new RibbonButton("ClearWordArt");
-				ribbonButton.ShowIcon = false;
+				ribbonButton.ShowImage = false;
 				ribbonButton.CommandParameter = PresetTextEffect.ClearWordArt;
 				ribbonButton.CommandName = commandName;
 				ribbonGallery.MenuItems.Add(ribbonButton);

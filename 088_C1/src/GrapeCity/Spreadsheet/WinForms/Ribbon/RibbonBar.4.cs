@@ -45,7 +45,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             for (int i = 0; i < gridlinesMenu.Items.Count; i++)
             {
                 RibbonButton item = (RibbonButton)gridlinesMenu.Items[i];
-                item.Checked = false;
+                item.IsChecked = false;
             }
 
             if (charts != null)
@@ -101,7 +101,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         {
                             if (show.Visible)
                             {
-                                show.Checked = true;
+                                show.IsChecked = true;
 
                                 return;
                             }
@@ -110,14 +110,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
                             if (item != null)
                             {
-                                item.Checked = true;
+                                item.IsChecked = true;
 
                                 return;
                             }
                         }
                         else if (gridlinesMenu.Items.Count > 0)
                         {
-                            gridlinesMenu.Items[0].Checked = true;
+                            gridlinesMenu.Items[0].IsChecked = true;
                         }
                     }
                 }
@@ -188,8 +188,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 primaryMajorVertical.Visible = true;
                 primaryMinorVertical.Visible = true;
-                primaryMajorVertical.Checked = primaryVerticalAxis.HasMajorGridlines;
-                primaryMinorVertical.Checked = primaryVerticalAxis.HasMinorGridlines;
+                primaryMajorVertical.IsChecked = primaryVerticalAxis.HasMajorGridlines;
+                primaryMinorVertical.IsChecked = primaryVerticalAxis.HasMinorGridlines;
             }
             else
             {
@@ -201,8 +201,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 primaryMajorHorizontal.Visible = true;
                 primaryMinorHorizontal.Visible = true;
-                primaryMajorHorizontal.Checked = primaryHorizontalAxis.HasMajorGridlines;
-                primaryMinorHorizontal.Checked = primaryHorizontalAxis.HasMinorGridlines;
+                primaryMajorHorizontal.IsChecked = primaryHorizontalAxis.HasMajorGridlines;
+                primaryMinorHorizontal.IsChecked = primaryHorizontalAxis.HasMinorGridlines;
             }
             else
             {
@@ -214,8 +214,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 secondaryMajorVertical.Visible = true;
                 secondaryMinorVertical.Visible = true;
-                secondaryMajorVertical.Checked = secondaryVerticalAxis.HasMajorGridlines;
-                secondaryMinorVertical.Checked = secondaryVerticalAxis.HasMinorGridlines;
+                secondaryMajorVertical.IsChecked = secondaryVerticalAxis.HasMajorGridlines;
+                secondaryMinorVertical.IsChecked = secondaryVerticalAxis.HasMinorGridlines;
             }
             else
             {
@@ -227,8 +227,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 secondaryMajorHorizontal.Visible = true;
                 secondaryMinorHorizontal.Visible = true;
-                secondaryMajorHorizontal.Checked = secondaryHorizontalAxis.HasMajorGridlines;
-                secondaryMinorHorizontal.Checked = secondaryHorizontalAxis.HasMinorGridlines;
+                secondaryMajorHorizontal.IsChecked = secondaryHorizontalAxis.HasMajorGridlines;
+                secondaryMinorHorizontal.IsChecked = secondaryHorizontalAxis.HasMinorGridlines;
             }
             else
             {
@@ -242,8 +242,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 depthMajor.Visible = true;
                 depthMinor.Visible = true;
-                depthMajor.Checked = depthAxis.HasMajorGridlines;
-                depthMinor.Checked = depthAxis.HasMinorGridlines;
+                depthMajor.IsChecked = depthAxis.HasMajorGridlines;
+                depthMinor.IsChecked = depthAxis.HasMinorGridlines;
             }
             else
             {
@@ -269,12 +269,12 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 RibbonItem subItem = item.Items[i];
 
-                subItem.Checked = false;
+                subItem.IsChecked = false;
             }
 
             if (chart.Legend == null)
             {
-                none.Checked = true;
+                none.IsChecked = true;
 
                 return;
             }
@@ -284,16 +284,16 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             switch (chart.Legend.Position)
             {
                 case LegendPosition.Left:
-                    left.Checked = true;
+                    left.IsChecked = true;
                     break;
                 case LegendPosition.Right:
-                    right.Checked = true;
+                    right.IsChecked = true;
                     break;
                 case LegendPosition.Top:
-                    top.Checked = true;
+                    top.IsChecked = true;
                     break;
                 case LegendPosition.Bottom:
-                    bottom.Checked = true;
+                    bottom.IsChecked = true;
                     break;
             }
         }

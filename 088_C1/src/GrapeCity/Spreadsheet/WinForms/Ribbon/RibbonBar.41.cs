@@ -134,7 +134,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			group.Add(gallery);
 
 			var color = new RibbonColorPicker("SparklineColor", true);
-			color.ShowText = false;
+			color.IsShowText = false;
 			color.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.ShapeOutline, RibbonIconItem.SmallIconSize);
 			color.DropDown += SyncColorPicker;
 			color.MoreColorsText = loader.GetString("ShapeFormat.WordArtStyles.Outline.MoreColors.Text");
@@ -147,7 +147,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 			var menu = new RibbonMenu("MarkerColor");
 			menu.DropDown += UpdateMarkerMenu;
-			menu.ShowText = false;
+			menu.IsShowText = false;
 			var moreColorsText = CreateRibbonResources().GetString("ShapeFormat.WordArtStyles.Outline.MoreColors.Text");
 			menu.AddItem(new ThemedColorMenu("Negative", OnMarkerColorChanged, null, null, moreColorsText));
 			menu.AddItem(new ThemedColorMenu("Markers", OnMarkerColorChanged, null, null, moreColorsText));

@@ -590,7 +590,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             var resize = new RibbonButton("ResizeTable");
             resize.Checkable = false;
-            resize.SmallImageNeeded = true;
+            resize.SmallIcon = true;
             group.Add(resize);
 
             tab.Groups.Add(group);
@@ -720,7 +720,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             group.CommandName = "FormatAsTable";
 
             group.ShowSizeHandle = false;
-            group.SmallImageNeeded = true;
+            group.SmallIcon = true;
             // The inline gallery shows seven styles before the drop-down is needed.
             group.VisibleItems = 7;
 

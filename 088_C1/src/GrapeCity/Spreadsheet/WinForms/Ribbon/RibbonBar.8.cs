@@ -722,7 +722,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonMenu ribbonMenu = new RibbonMenu("WhatIfAnalysis");
             ribbonMenu.IsLarge = true;
             RibbonItemCollection items = ribbonMenu.Items;
-            ribbonMenu.Core.DropDown += OnWhatIfDropDown;
+            ribbonMenu.NativeMenu.DropDown += OnWhatIfDropDown;
             items.Add(new RibbonButton("GoalSeek"));
             items.Add(new RibbonButton("DataTable"));
             ribbonGroup.Add(ribbonMenu);

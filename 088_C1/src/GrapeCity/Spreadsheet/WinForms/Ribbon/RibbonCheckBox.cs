@@ -48,6 +48,6 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// </summary>
 		internal new CheckBoxItem NativeButton { get => (CheckBoxItem)base.NativeButton; set => base.NativeButton = value; }
 
-		internal override object CheckedState => NativeButton.Checked;
+		internal override bool IsChecked { get => NativeButton.Checked; set => NativeButton.Checked = value; }
 	}
 }

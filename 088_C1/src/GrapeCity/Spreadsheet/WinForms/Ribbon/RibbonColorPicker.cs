@@ -278,7 +278,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             DropDownBase dropDown;
             if (menu != null)
             {
-                dropDown = menu.LegacyName;
+                dropDown = menu.NativeMenu;
             }
             else
             {

@@ -136,6 +136,62 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			return results;
 		}
 
+		/// <summary>
+		/// Gets or sets whether the item shows its text beside the image. False lets the native item size only to its
+		/// small image, without text.
+		/// </summary>
+		internal bool IsShowText
+		{
+			get { return NativeIcon.SupportedGroupSizing != C1.Win.Ribbon.SupportedGroupSizing.SmallImageOnly; }
+			set
+			{
+				if (!value)
+					NativeIcon.SupportedGroupSizing = C1.Win.Ribbon.SupportedGroupSizing.SmallImageOnly;
+				else if (!IsShowText)
+					NativeIcon.SupportedGroupSizing = C1.Win.Ribbon.SupportedGroupSizing.Any;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets whether the text stays visible in every group size.
+		/// </summary>
+		internal bool IsTextVisible
+		{
+			get { return NativeIcon.SupportedGroupSizing == C1.Win.Ribbon.SupportedGroupSizing.TextAlwaysVisible; }
+			set
+			{
+				if (value)
+					NativeIcon.SupportedGroupSizing = C1.Win.Ribbon.SupportedGroupSizing.TextAlwaysVisible;
+				else if (IsTextVisible)
+					NativeIcon.SupportedGroupSizing = C1.Win.Ribbon.SupportedGroupSizing.Any;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets whether the item shows only its large image.
+		/// </summary>
+		internal bool IsLarge
+		{
+			get { return NativeIcon.SupportedGroupSizing == C1.Win.Ribbon.SupportedGroupSizing.LargeImageOnly; }
+			set
+			{
+				if (value)
+					NativeIcon.SupportedGroupSizing = C1.Win.Ribbon.SupportedGroupSizing.LargeImageOnly;
+				else if (IsLarge)
+					NativeIcon.SupportedGroupSizing = C1.Win.Ribbon.SupportedGroupSizing.Any;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets whether the item takes icons: false gives it no icon sizes (<see cref="GetIconSizes"/> returns
+		/// null), so the resource manager loads none.
+		/// </summary>
+		internal bool ShowImage
+		{
+			get { return SmallIcon || LargeIcon; }
+			set { SmallIcon = LargeIcon = value; }
+		}
+
 		#region Properties
 
 		/// <summary>

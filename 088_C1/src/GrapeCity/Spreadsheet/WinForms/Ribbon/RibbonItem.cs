@@ -144,6 +144,12 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		internal virtual void OnCommandNameSet()
 		{ }
 
+		/// <summary>
+		/// Gets or sets the checked mark of the item (a menu or gallery choice). The native plain button has no
+		/// checked state, so the value is kept here; check boxes and toggle buttons use their native state.
+		/// </summary>
+		internal virtual bool IsChecked { get; set; }
+
 		internal object TagData
 		{
 			get { return _tag; }

@@ -21,7 +21,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			// The Tag back-reference lets collections map the native menu back to this wrapper.
 			var menu = new RibbonMenuItem();
 			menu.Tag = this;
-			LegacyName = menu;
+			NativeMenu = menu;
 		}
 
 		/// <summary>
@@ -30,7 +30,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// </summary>
 		internal RibbonMenu( string name ) : this()
 		{
-			LegacyName.Name = name;
+			NativeMenu.Name = name;
 		}
 
 		#region Properties
@@ -42,8 +42,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		[Localizable(true)]
 		public string Text
 		{
-			get { return LegacyName.Text; }
-			set { LegacyName.Text = value; }
+			get { return NativeMenu.Text; }
+			set { NativeMenu.Text = value; }
 		}
 
 		/// <summary>
@@ -53,9 +53,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		[Localizable(true)]
 		public DropDownAlignment DropDownAlign
 		{
-			get { return (DropDownAlignment)LegacyName.DropDownAlign; }
+			get { return (DropDownAlignment)NativeMenu.DropDownAlign; }
 			// Both enum casts map by numeric value, so the two enums must keep the same values.
-			set { LegacyName.DropDownAlign = ( C1.Win.Ribbon.DropDownAlignment )value; }
+			set { NativeMenu.DropDownAlign = ( C1.Win.Ribbon.DropDownAlignment )value; }
 		}
 
 		/// <summary>
@@ -64,8 +64,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		[DefaultValue(false)]
 		public bool GripHandleVisible
 		{
-			get { return LegacyName.GripHandleVisible; }
-			set { LegacyName.GripHandleVisible = value; }
+			get { return NativeMenu.GripHandleVisible; }
+			set { NativeMenu.GripHandleVisible = value; }
 		}
 
 		/// <summary>
@@ -75,8 +75,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		[Localizable(true)]
 		public string KeyTip
 		{
-			get { return LegacyName.KeyTip; }
-			set { LegacyName.KeyTip = value; }
+			get { return NativeMenu.KeyTip; }
+			set { NativeMenu.KeyTip = value; }
 		}
 
 		/// <summary>
@@ -85,8 +85,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		[DefaultValue(0)]
 		public int LargeItemDropDownWidth
 		{
-			get { return LegacyName.LargeItemDropDownWidth; }
-			set { LegacyName.LargeItemDropDownWidth = value; }
+			get { return NativeMenu.LargeItemDropDownWidth; }
+			set { NativeMenu.LargeItemDropDownWidth = value; }
 		}
 
 		/// <summary>
@@ -95,8 +95,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		[DefaultValue(0)]
 		public int MaxDropDownItems
 		{
-			get { return LegacyName.MaxDropDownItems; }
-			set { LegacyName.MaxDropDownItems = value; }
+			get { return NativeMenu.MaxDropDownItems; }
+			set { NativeMenu.MaxDropDownItems = value; }
 		}
 
 		/// <summary>
@@ -105,8 +105,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		[DefaultValue(0)]
 		public ItemSize PreferredItemSize
 		{
-			get { return (ItemSize)LegacyName.PreferredItemSize; }
-			set { LegacyName.PreferredItemSize = ( C1.Win.Ribbon.ItemSize )value; }
+			get { return (ItemSize)NativeMenu.PreferredItemSize; }
+			set { NativeMenu.PreferredItemSize = ( C1.Win.Ribbon.ItemSize )value; }
 		}
 		#endregion
 
@@ -116,7 +116,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// </summary>
 		internal void AddItem( RibbonItem item )
 		{
-			LegacyName.Items.Add(item.NativeItem);
+			NativeMenu.Items.Add(item.NativeItem);
 		}
 
 		internal void AddSeparator()
@@ -125,14 +125,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			AddItem(new RibbonSeparator());
 		}
 
-		internal new RibbonMenuItem LegacyName { get; private set; }
+		internal RibbonMenuItem NativeMenu { get; private set; }
 
 		/// <summary>
 		/// Exposes the native menu element as the drop-down element the base class works with.
 		/// </summary>
 		internal override DropDownBase DropDownCore
 		{
-			get { return LegacyName; }
+			get { return NativeMenu; }
 		}
 	}
 }

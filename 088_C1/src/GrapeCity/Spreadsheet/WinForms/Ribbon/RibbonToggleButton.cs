@@ -133,6 +133,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			}
 		}
 
+		internal override bool IsChecked {
+			get { return Pressed; }
+			set { Pressed = value; }
+		}
+
 		internal new global::RibbonToggleButton2 NativeButton {
 			get { return (global::RibbonToggleButton2)(object)base.NativeButton; }
 			private set { base.NativeButton = value; }
