@@ -41,17 +41,17 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonItem2 backColorItem;
             // Each picker is optional within the group; TryGetItem skips a missing one, and the
             // item's Tag must hold the RibbonColorPicker.
-            if (RibbonItemCollection.TryGetItem<RibbonItem2>(group.Items, "BackColor", out backColorItem))
+            if (RibbonItemCollection.TryFindByName<RibbonItem2>(group.Items, "BackColor", out backColorItem))
             {
                 ((RibbonColorPicker)backColorItem.Tag).SetColor(Color.FromArgb(((FarPoint.Win.ElementWindowless)shape).BackColor.ToArgb()), this.spreadControl.AsWorkbook());
             }
             RibbonItem2 foreColorItem;
-            if (RibbonItemCollection.TryGetItem<RibbonItem2>(group.Items, "ForeColor", out foreColorItem))
+            if (RibbonItemCollection.TryFindByName<RibbonItem2>(group.Items, "ForeColor", out foreColorItem))
             {
                 ((RibbonColorPicker)foreColorItem.Tag).SetColor(Color.FromArgb(((FarPoint.Win.ElementWindowless)shape).ForeColor.ToArgb()), this.spreadControl.AsWorkbook());
             }
             RibbonItem2 outlineColorItem;
-            if (RibbonItemCollection.TryGetItem<RibbonItem2>(group.Items, "OutlineColor", out outlineColorItem))
+            if (RibbonItemCollection.TryFindByName<RibbonItem2>(group.Items, "OutlineColor", out outlineColorItem))
             {
                 ((RibbonColorPicker)outlineColorItem.Tag).SetColor(Color.FromArgb(((PSObject)shape).ShapeOutlineColor.ToArgb()), this.spreadControl.AsWorkbook());
             }
@@ -70,14 +70,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonGroup2 group = tab.Groups[groupIndex];
             PSShape shape = (PSShape)(object)this.spreadControl.ActiveWindowlessObject;
             RibbonItem2 setPictureItem;
-            if (RibbonItemCollection.TryGetItem<RibbonItem2>(group.Items, "SetPicture", out setPictureItem))
+            if (RibbonItemCollection.TryFindByName<RibbonItem2>(group.Items, "SetPicture", out setPictureItem))
             {
                 // Camera shapes show a live image of a range, so setting a picture on them is
                 // turned off.
                 setPictureItem.Enabled = !((object)shape is SpreadCameraShape);
             }
             RibbonItem2 clearPictureItem;
-            if (RibbonItemCollection.TryGetItem<RibbonItem2>(group.Items, "ClearPicture", out clearPictureItem))
+            if (RibbonItemCollection.TryFindByName<RibbonItem2>(group.Items, "ClearPicture", out clearPictureItem))
             {
                 // Clearing is offered only for a non-camera shape that already has a picture; with
                 // no picture the button stays disabled.
@@ -204,7 +204,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 autoSum.Items["Sum"].ToolTip = autoSum.ToolTip;
                 // Function tooltips are applied once every group exists; InsertFunction then gets
                 // its own fixed tooltip, replacing any the walk may have set on it.
-                this.ApplyFunctionToolTips(functionLibrary.Core.Items, resources);
+                this.ApplyFunctionToolTips(functionLibrary.NativeGroup.Items, resources);
                 functionLibrary.Items["InsertFunction"].ToolTip = resources.GetString("Formulas.FunctionLibrary.Text.InsertFunction.ToolTip");
             }
             resources.ApplyTabResources(tab.Core);

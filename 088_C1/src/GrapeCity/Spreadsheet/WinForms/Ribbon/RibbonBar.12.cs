@@ -332,7 +332,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                                     }
                                     continue;
                                 case "Calculation":
-                                    if (!flag1 || !RibbonItemCollection.TryGetItem<RibbonMenuItem>(g.Items, "CalculationOptions", out item4))
+                                    if (!flag1 || !RibbonItemCollection.TryFindByName<RibbonMenuItem>(g.Items, "CalculationOptions", out item4))
                                     {
                                         continue;
                                     }
@@ -354,7 +354,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                                     if (flag1)
                                     {
                                         CheckBoxItem item7;
-                                        if (RibbonItemCollection.TryGetItem<CheckBoxItem>(g.Items, "DynamicArray", out item7))
+                                        if (RibbonItemCollection.TryFindByName<CheckBoxItem>(g.Items, "DynamicArray", out item7))
                                         {
                                             // Bit 4 of CalcFeatures drives the DynamicArray check
                                             // and the sign bit drives ReserveFormulaWhiteSpaces.
@@ -363,7 +363,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                                             item7.Checked = ((int)this.Workbook.WorkbookSet.CalculationEngine.CalcFeatures & 4) == 4;
                                         }
                                         CheckBoxItem item8;
-                                        if (RibbonItemCollection.TryGetItem<CheckBoxItem>(g.Items, "ReserveFormulaWhiteSpaces", out item8))
+                                        if (RibbonItemCollection.TryFindByName<CheckBoxItem>(g.Items, "ReserveFormulaWhiteSpaces", out item8))
                                         {
                                             item8.Checked = ((int)this.Workbook.WorkbookSet.CalculationEngine.CalcFeatures & int.MinValue) == int.MinValue;
                                         }
@@ -676,14 +676,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             UpdateUnderlineButton(tab, UnderlineStyle.Single);
             if (CanMergeCells)
             {
-                DropDownBase orientationItem = (DropDownBase)ribbonGroup.Dialog.Items["Orientation"];
+                DropDownBase orientationItem = (DropDownBase)ribbonGroup.NativeGroup.Items["Orientation"];
                 orientationItem.Items["FormatCellAlignment"].ToolTip = ribbonGroup.LauncherToolTip;
-                DropDownBase mergedDropdown = (DropDownBase)ribbonGroup.Dialog.Items["Merge"];
+                DropDownBase mergedDropdown = (DropDownBase)ribbonGroup.NativeGroup.Items["Merge"];
                 mergedDropdown.Items["MergeCenter"].ToolTip = mergedDropdown.ToolTip;
             }
             else
             {
-                RibbonToggleButton2 mergedButton = (RibbonToggleButton2)ribbonGroup.Dialog.Items["Merge"];
+                RibbonToggleButton2 mergedButton = (RibbonToggleButton2)ribbonGroup.NativeGroup.Items["Merge"];
                 mergedButton.Text = resources.GetString("Home.Alignment.Merges.Text");
             }
             if (group != null)
@@ -695,7 +695,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
         private void ResizeCellTypesGroup(RibbonGroup home_Number)
         {
-            var galleryButton = (RibbonGallery2)home_Number.Dialog.Items["CellTypes"];
+            var galleryButton = (RibbonGallery2)home_Number.NativeGroup.Items["CellTypes"];
             var items = galleryButton.Items;
             StringBuilder sb = StringBuilderCache.Acquire(BuilderCapacity);
             for (int i = 0, count = items.Count; i < count; i++)

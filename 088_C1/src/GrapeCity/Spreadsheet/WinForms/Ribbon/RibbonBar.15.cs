@@ -121,7 +121,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // The launcher is shown only when a spread control exists and its styles are
             // flattened. When there is no control, the group is still built but has no launcher.
             numberGroup.HasLauncherButton = spreadControl != null && ((Workbook)spreadControl.AsWorkbook()).Styles.IsFlattenStyles;
-            numberGroup.Core.DialogLauncherClick += OnFormatMenuClicked;
+            numberGroup.NativeGroup.DialogLauncherClick += OnFormatMenuClicked;
 
             homeTab.Groups.Add(numberGroup);
         }
@@ -151,7 +151,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // The launcher button on this group refreshes the cell type menu rather than opening a
             // dialog.
             cellTypeGroup.HasLauncherButton = true;
-            cellTypeGroup.Core.DialogLauncherClick += RefreshCellTypeMenu;
+            cellTypeGroup.NativeGroup.DialogLauncherClick += RefreshCellTypeMenu;
 
             var gallery = new RibbonGallery("CellTypes");
             gallery.ShowGroupHeaders = true;
@@ -456,7 +456,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
 
             alignmentGroup.HasLauncherButton = showMergeCellsMenu;
-            alignmentGroup.Core.DialogLauncherClick += OnFormatMenuClicked;
+            alignmentGroup.NativeGroup.DialogLauncherClick += OnFormatMenuClicked;
 
             homeTab.Groups.Add(alignmentGroup);
             return alignmentGroup;
@@ -877,7 +877,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 // At run time the launcher is shown only when the workbook uses flattened styles.
                 font.HasLauncherButton = spreadControl != null && ((Workbook)spreadControl.AsWorkbook()).Styles.IsFlattenStyles;
-                font.Core.DialogLauncherClick += OnFormatMenuClicked;
+                font.NativeGroup.DialogLauncherClick += OnFormatMenuClicked;
             }
 
             homeTab.Groups.Add(font);

@@ -465,7 +465,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				{
 					case "Clipboard":
 						{
-							this.UpdateClipboardGroup(tab.Core, grp.Core);
+							this.UpdateClipboardGroup(tab.Core, grp.NativeGroup);
 							break;
 						}
 					case "Font":
@@ -515,7 +515,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 							// Remembers this group as the target for rich-text font updates. It
 							// then syncs the group now and on every later selection or format
 							// change in the editor.
-							activeGroup = grp.Core;
+							activeGroup = grp.NativeGroup;
 							RefreshRichTextState(richTextEditor, null);
 							richTextEditor.SelectionChanged += new EventHandler(RefreshRichTextState);
 							richTextEditor.FormatChanged += new EventHandler(RefreshRichTextState);

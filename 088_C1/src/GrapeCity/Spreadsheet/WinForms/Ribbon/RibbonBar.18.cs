@@ -550,7 +550,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					this.ApplyAlignmentAttributes(e.Alignment, group, ref styleFormat, flag);
 					if (flag)
 					{
-						if (RibbonItemCollection.m_d<RibbonItem2>(group.Items, "Merge", out RibbonItem2 mergeItem))
+						if (RibbonItemCollection.TryFindByName<RibbonItem2>(group.Items, "Merge", out RibbonItem2 mergeItem))
 						{
 							// Merge also needs alignment formatting rights and merging not to be
 							// restricted; a disabled merge button is shown unpressed.
@@ -595,7 +595,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 						RibbonItemCollection2 items = group.Items;
 						// The Indent and WrapText buttons are re-enabled together, only when
 						// Indent is found disabled.
-						if (RibbonItemCollection.m_d<RibbonItem2>(items, "Indent", out RibbonItem2 indentItem) && !indentItem.Enabled)
+						if (RibbonItemCollection.TryFindByName<RibbonItem2>(items, "Indent", out RibbonItem2 indentItem) && !indentItem.Enabled)
 						{
 							indentItem.Enabled = true;
 							this.SetNamedItemEnabled(items, "WrapText", true, null);
@@ -687,7 +687,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					// wrap.
 					if (canMergeCells)
 					{
-						if ((attributes & AlignmentAttributes.WrapText) != AlignmentAttributes.None && RibbonItemCollection.m_d<RibbonItem2>(group.Items, "WrapText", out RibbonItem2 wrapTextItem))
+						if ((attributes & AlignmentAttributes.WrapText) != AlignmentAttributes.None && RibbonItemCollection.TryFindByName<RibbonItem2>(group.Items, "WrapText", out RibbonItem2 wrapTextItem))
 						{
 							RibbonToggleButton2 toggleButton = (RibbonToggleButton2)wrapTextItem;
 							toggleButton.Pressed = alignment.WrapText;
@@ -703,7 +703,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 							IWordWrapSupport cellType = activeCell.CellType as IWordWrapSupport;
 							if (cellType != null)
 							{
-								if (!RibbonItemCollection.m_d<RibbonItem2>(group.Items, "WrapText", out RibbonItem2 wrapTextItem1))
+								if (!RibbonItemCollection.TryFindByName<RibbonItem2>(group.Items, "WrapText", out RibbonItem2 wrapTextItem1))
 								{
 									return;
 								}
@@ -841,7 +841,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				if (group.Enabled = flag)
 				{
 					group.LauncherEnabled = this.CanFormatAlignment;
-					if (RibbonItemCollection.m_d<RibbonItem2>(group.Items, "NumberFormat", out RibbonItem2 numberFormatItem))
+					if (RibbonItemCollection.TryFindByName<RibbonItem2>(group.Items, "NumberFormat", out RibbonItem2 numberFormatItem))
 					{
 						ComboBoxCore comboBox = (ComboBoxCore)numberFormatItem;
 						IWorkbook workbook = this.spreadControl.AsWorkbook();

@@ -764,7 +764,7 @@ public partial class RibbonBar : Control, IC1RibbonHolder {
             RibbonItem2 localItem;
             // The "MoreSparklines" gallery takes the "Area" icon set. This is skipped when the
             // item is missing.
-            if (RibbonItemCollection.TryGetItem<RibbonItem2>(localRibbonTab.Groups["Sparklines"].Core.Items, "MoreSparklines", out localItem))
+            if (RibbonItemCollection.TryFindByName<RibbonItem2>(localRibbonTab.Groups["Sparklines"].NativeGroup.Items, "MoreSparklines", out localItem))
             {
                 RibbonGallery localRibbonGallery = (RibbonGallery)localItem.Tag;
                 localRibbonGallery.IconSet.AddAll(localRibbonGallery.Items["Area"].IconSet);

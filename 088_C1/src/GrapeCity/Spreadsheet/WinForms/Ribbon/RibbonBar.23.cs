@@ -168,7 +168,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
                             bool cameraEnabled = true;
                             global::ButtonControl cameraButton;
-                            if (RibbonItemCollection.TryGetItem(group.Items, "Camera", out cameraButton))
+                            if (RibbonItemCollection.TryFindByName(group.Items, "Camera", out cameraButton))
                             {
                                 // Camera is only meaningful on a regular worksheet and never in
                                 // read-only mode. It stays true when the group has no Camera item.
@@ -189,13 +189,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             }
 
                             global::RibbonGallery2 shapesGallery;
-                            if (RibbonItemCollection.TryGetItem(group.Items, "Shapes", out shapesGallery))
+                            if (RibbonItemCollection.TryFindByName(group.Items, "Shapes", out shapesGallery))
                             {
                                 shapesGallery.Enabled = shapesEnabled;
                             }
 
                             global::RibbonItem2 pictureItem;
-                            if (!RibbonItemCollection.TryGetItem(group.Items, "Picture", out pictureItem))
+                            if (!RibbonItemCollection.TryFindByName(group.Items, "Picture", out pictureItem))
                             {
                                 break;
                             }
@@ -464,7 +464,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             string commandName = changeType ? "ChangeSparklineType" : "CreateSparkline";
             var group = new RibbonGroup("Sparklines");
-            group.OwnerTabName = "Insert";
+            group.ResourceKeyBase = "Insert";
             group.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.SparklinesLine);
             RibbonItemCollection items = group.Items;
             RibbonIconItem lineItem, columnItem, winLossItem;

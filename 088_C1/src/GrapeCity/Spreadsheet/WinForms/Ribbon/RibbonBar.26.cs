@@ -377,7 +377,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			{
 				global::RibbonGroup2 group = rt.Groups[groupIndex];
 				global::ButtonControl li;
-				if (RibbonItemCollection.TryGetItem<global::ButtonControl>(group.Items, "AnnotationMode", out li))
+				if (RibbonItemCollection.TryFindByName<global::ButtonControl>(group.Items, "AnnotationMode", out li))
 				{
 					RibbonButton ribbonButton = (RibbonButton)li.Tag;
 					DrawingToolbar toolbar = ribbonButton.TagData as DrawingToolbar;

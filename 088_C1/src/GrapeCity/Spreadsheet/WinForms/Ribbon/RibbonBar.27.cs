@@ -172,7 +172,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 items.Add(button9);
                 // Adds separators between the horizontal alignments, the vertical alignments, the
                 // distribute commands and the gridline toggle.
-                items.m_a();
+                items.AddSeparator();
                 RibbonButton button10 = new RibbonButton("Top");
                 button10.CommandParameter = (AlignCommand)AlignCommand.Top;
                 items.Add(button10);
@@ -182,12 +182,12 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 RibbonButton button12 = new RibbonButton("Bottom");
                 button12.CommandParameter = (AlignCommand)AlignCommand.Bottom;
                 items.Add(button12);
-                items.m_a();
+                items.AddSeparator();
                 RibbonButton button13 = new RibbonButton("DistributeHorizontally");
                 items.Add(button13);
                 RibbonButton button14 = new RibbonButton("DistributeVertically");
                 items.Add(button14);
-                items.m_a();
+                items.AddSeparator();
                 // This gridlines toggle sits in the Align menu and shares the ToggleGridlines
                 // command with the Sheet Options check box, so both drive the same setting.
                 RibbonButton button15 = new RibbonToggleButton("ViewGridlines");
@@ -209,7 +209,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 items.Add(button16);
                 RibbonButton button17 = new RibbonButton("Regroup");
                 items.Add(button17);
-                items.m_a();
+                items.AddSeparator();
                 RibbonButton button18 = new RibbonButton("Ungroup");
                 button18.LargeIcon = false;
                 button18.IconSet.AddBySize(RibbonResourceManager.RibbonIcons.UngroupShapes, RibbonIconItem.SmallIconSize);
@@ -270,7 +270,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonCheckBox item = new RibbonCheckBox("PrintGridlines");
             item.CommandName = "PrintGridlines";
             items.Add(item);
-            items.m_a();
+            items.AddSeparator();
             RibbonLabel label2 = new RibbonLabel("HeadingsLabel");
             items.Add(label2);
             if (this.spreadControl.Features.ExcelCompatiblePrinting)
@@ -292,7 +292,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonCheckBox box7 = new RibbonCheckBox("PrintHeadings");
             items.Add(box7);
             group.HasLauncherButton = true;
-            group.p_b.DialogLauncherClick += new EventHandler(this.OnSheetOptionsLauncherClick);
+            group.NativeGroup.DialogLauncherClick += new EventHandler(this.OnSheetOptionsLauncherClick);
             a.Groups.Add(group);
         }
 
@@ -378,7 +378,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             items.Add(box2);
             items.Add(box3);
             group.HasLauncherButton = true;
-            group.p_b.DialogLauncherClick += new EventHandler(this.OnScaleLauncherClick);
+            group.NativeGroup.DialogLauncherClick += new EventHandler(this.OnScaleLauncherClick);
             a.Groups.Add(group);
         }
 
@@ -525,7 +525,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             button7.CommandParameter = 3;
             items2.Add(button5);
             items2.Add(button6);
-            items2.m_a();
+            items2.AddSeparator();
             items2.Add(button7);
             RibbonButton button8 = new RibbonButton("Background");
             button8.SmallIcon = false;
@@ -544,7 +544,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             items2.Add(button8);
             items2.Add(button9);
             group.HasLauncherButton = true;
-            group.p_b.DialogLauncherClick += new EventHandler(this.OpenPageSetup);
+            group.NativeGroup.DialogLauncherClick += new EventHandler(this.OpenPageSetup);
             a.Groups.Add(group);
         }
 

@@ -825,7 +825,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     {
                         // A zoom of 0 or less leaves the scale box empty rather than showing a
                         // number.
-                        if (RibbonItemCollection.TryGetValue<RibbonItem2>(group.Items, "ScaleToFitScale", out var ribbonTextBox))
+                        if (RibbonItemCollection.TryFindByName<RibbonItem2>(group.Items, "ScaleToFitScale", out var ribbonTextBox))
                         {
                             ((RibbonNumericBoxItem)ribbonTextBox).ValueIsNull = true;
                         }

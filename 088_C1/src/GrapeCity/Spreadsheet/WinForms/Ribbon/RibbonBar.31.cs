@@ -565,7 +565,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var group = new RibbonGroup("Arrange");
             // The Arrange group is keyed to the PageLayout tab even though it is added to the
             // formatting tab.
-            group.ParentTabKey = "PageLayout";
+            group.ResourceKeyBase = "PageLayout";
             AddArrangeButtons(group, resources);
             formattingTab.Groups.Add(group);
         }

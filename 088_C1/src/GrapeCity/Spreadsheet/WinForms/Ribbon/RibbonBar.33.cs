@@ -484,7 +484,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 			global::RibbonGroup2 group = reviewTab.Groups[nIndex];
 			RibbonResourceManager manager = CreateRibbonResources();
 			RibbonItem2 protectButton;
-			if (RibbonItemCollection.TryGetItem<RibbonItem2>(group.Items, "ProtectSheet", out protectButton)) {
+			if (RibbonItemCollection.TryFindByName<RibbonItem2>(group.Items, "ProtectSheet", out protectButton)) {
 				// With no active sheet view, the button is disabled and labelled Protect Sheet.
 				bool sheetAvailable = this.ActiveSheetView != null;
 				bool sheetIsProtected = sheetAvailable && this.ActiveWorksheet.ProtectionMode != ProtectionMode.Unprotected;
@@ -496,7 +496,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 				protectSheet.Text = manager.GetString(key + ".Text", this.Culture);
 				protectSheet.ToolTip = manager.GetString(key + ".ToolTip", this.Culture);
 			}
-			if (RibbonItemCollection.TryGetItem<RibbonItem2>(group.Items, "ProtectWorkbook", out protectButton)) {
+			if (RibbonItemCollection.TryFindByName<RibbonItem2>(group.Items, "ProtectWorkbook", out protectButton)) {
 				((RibbonToggleButton2)protectButton).Pressed = ((Workbook)this.spreadControl.AsWorkbook()).Protection != ProtectionMode.Unprotected;
 			}
 		}
@@ -535,7 +535,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 					}
 					global::RibbonGroup2 group = reviewTab.Groups[nIndex];
 					RibbonToggleButton2 protectWorkbookToggle;
-					if (RibbonItemCollection.TryGetItem<RibbonToggleButton2>(group.Items, "ProtectWorkbook", out protectWorkbookToggle)) {
+					if (RibbonItemCollection.TryFindByName<RibbonToggleButton2>(group.Items, "ProtectWorkbook", out protectWorkbookToggle)) {
 						protectWorkbookToggle.Pressed = ((Workbook)this.spreadControl.AsWorkbook()).Protection != ProtectionMode.Unprotected;
 					}
 				}

@@ -36,7 +36,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			SetPickerColor(a, lg);
 			{
 				global::RibbonGallery2 lp;
-				if (RibbonItemCollection.m_d<global::RibbonGallery2>(a.Items, "Gradient", out lp))
+				if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(a.Items, "Gradient", out lp))
 				{
 					var lq = this.CreateRibbonResources();
 					RibbonGallery lr = (RibbonGallery)lp.Tag;
@@ -283,7 +283,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 			var lq = c ? b.TextFrame.TextRange.Font.Line : b.Line;
 			global::RibbonGallery2 lr;
-			if (RibbonItemCollection.m_d<global::RibbonGallery2>(a.Items, "Dashes", out lr))
+			if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(a.Items, "Dashes", out lr))
 			{
 				GrapeCity.Drawing.DashStyle[] ls = this.GetDashStyles();
 				int lt = -1;
@@ -297,7 +297,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			}
 			global::RibbonGallery2 lt2;
 			global::RibbonGallery2 lu;
-			if (RibbonItemCollection.m_d<global::RibbonGallery2>(a.Items, "Arrows", out lt2))
+			if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(a.Items, "Arrows", out lt2))
 			{
 				lu = lt2;
 				lt2.Enabled = this.IsTextBoxShape(b.AutoShapeType);
@@ -554,7 +554,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 								}
 								{
 									global::RibbonGallery2 mb;
-									if (RibbonItemCollection.m_d<global::RibbonGallery2>(((global::SplitButton2)lz).Items, "Gradient", out mb))
+									if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(((global::SplitButton2)lz).Items, "Gradient", out mb))
 									{
 										mb.Enabled = !ls;
 									}
@@ -574,7 +574,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 								}
 								{
 									global::RibbonGallery2 mc;
-									if (RibbonItemCollection.m_d<global::RibbonGallery2>(((global::SplitButton2)lz).Items, "Arrows", out mc))
+									if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(((global::SplitButton2)lz).Items, "Arrows", out mc))
 									{
 										mc.Enabled = !ls;
 									}
@@ -632,22 +632,22 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					if (mg)
 					{
 						global::RibbonItem2 mi;
-						if (RibbonItemCollection.m_d<global::RibbonItem2>(me.Items, "Fill", out mi))
+						if (RibbonItemCollection.TryFindByName<global::RibbonItem2>(me.Items, "Fill", out mi))
 						{
 							mi.Enabled = !lr;
 						}
 						global::RibbonItem2 mj;
-						if (RibbonItemCollection.m_d<global::RibbonItem2>(me.Items, "Outline", out mj))
+						if (RibbonItemCollection.TryFindByName<global::RibbonItem2>(me.Items, "Outline", out mj))
 						{
 							mj.Enabled = !lr;
 						}
 						global::RibbonItem2 mk;
-						if (RibbonItemCollection.m_d<global::RibbonItem2>(me.Items, "Effects", out mk))
+						if (RibbonItemCollection.TryFindByName<global::RibbonItem2>(me.Items, "Effects", out mk))
 						{
 							mk.Enabled = !lr;
 						}
 						global::RibbonGallery2 ml;
-						if (RibbonItemCollection.m_d<global::RibbonGallery2>(me.Items, "WordArt", out ml))
+						if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(me.Items, "WordArt", out ml))
 						{
 							ml.Enabled = !lr;
 							if (b.RefreshAll)
@@ -660,7 +660,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					{
 						me.Enabled = false;
 						global::RibbonGallery2 mm;
-						if (RibbonItemCollection.m_d<global::RibbonGallery2>(me.Items, "WordArt", out mm))
+						if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(me.Items, "WordArt", out mm))
 						{
 							this.RefreshGalleryLayouts(mm);
 						}

@@ -318,7 +318,7 @@ public partial class RibbonBar
     {
         RibbonGroup arrange = new("Arrange")
         {
-            ServiceName = "PageLayout",
+            ResourceKeyBase = "PageLayout",
         };
         AddArrangeButtons(arrange, resources);
         tab.Groups.Add(arrange);
@@ -328,7 +328,7 @@ public partial class RibbonBar
     {
         RibbonGroup size = new("Size")
         {
-            ServiceName = "PictureFormat",
+            ResourceKeyBase = "PictureFormat",
         };
         size.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.PictureSize);
         AddCropAndSizeItems(size, resources, false);
@@ -339,7 +339,7 @@ public partial class RibbonBar
     {
         RibbonGroup properties = new("Properties")
         {
-            ServiceName = "ShapeFormat",
+            ResourceKeyBase = "ShapeFormat",
         };
 
         // All three radio buttons share the toggle group "Placement", so only one of them can be
@@ -372,7 +372,7 @@ public partial class RibbonBar
         properties.Add(placementFreeFloating);
         // Arranges only the three placement buttons, because the combo boxes are added after this
         // call.
-        properties.ArrangeItems(true, false);
+        properties.AddSeparator(true, false);
 
         RibbonComboBox canMove = new("CanMove")
         {

@@ -405,10 +405,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var shape2 = (IShapeBase)shape;
             // The int stored on the gallery item is cast straight to the glow preset, so gallery
             // order must match the enum values.
-            Commands.ShapeActionsCommand.ShapeGlowPreset preset = (Commands.ShapeActionsCommand.ShapeGlowPreset)i.Item1;
-            var command = Commands.ShapeActionsCommand.Glow(new Shape[] { shape }, preset, isText);
+            GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset preset = (GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset)i.Item1;
+            var command = GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.Glow(new Shape[] { shape }, preset, isText);
             // Preview shapes are throwaway, so the command records no undo step.
-            command.UndoSupport = Commands.UndoSupport.None;
+            command.UndoSupport = GrapeCity.Spreadsheet.Commands.UndoSupport.None;
             command.Execute(null);
             // Text previews take the glow on the text font, shape previews on the shape itself.
             var glow = isText ? shape2.TextFrame.TextRange.Font.Glow : shape2.Glow;
@@ -421,37 +421,37 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             switch (preset)
             {
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent1_5pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent2_5pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent3_5pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent4_5pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent5_5pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent6_5pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent1_5pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent2_5pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent3_5pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent4_5pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent5_5pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent6_5pt:
                     glow.Radius = 5;
                     break;
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent1_8pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent2_8pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent3_8pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent4_8pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent5_8pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent6_8pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent1_8pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent2_8pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent3_8pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent4_8pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent5_8pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent6_8pt:
                     glow.Radius = 8;
                     break;
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent1_11pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent2_11pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent3_11pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent4_11pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent5_11pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent6_11pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent1_11pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent2_11pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent3_11pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent4_11pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent5_11pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent6_11pt:
                     // The 11pt presets get a radius of 15, not 11, in this preview.
                     glow.Radius = 15;
                     break;
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent1_18pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent2_18pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent3_18pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent4_18pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent5_18pt:
-                case Commands.ShapeActionsCommand.ShapeGlowPreset.Accent6_18pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent1_18pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent2_18pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent3_18pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent4_18pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent5_18pt:
+                case GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.ShapeGlowPreset.Accent6_18pt:
                     glow.Radius = 18;
                     break;
             }

@@ -311,7 +311,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					}
 				}
 
-				var command = Commands.SlicerActionsCommand.Apply(slicers.ToArray(), parameter.ToString());
+				var command = GrapeCity.Spreadsheet.Commands.SlicerActionsCommand.Apply(slicers.ToArray(), parameter.ToString());
 				return spreadControl.UndoManager.Execute(command).Success;
 			}
 
@@ -488,7 +488,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		RibbonGroup CreateArrangeGroup2(RibbonTab tab, RibbonResourceManager loader)
 		{
 			var group = new RibbonGroup("Arrange");
-			group.ContextName = "PageLayout";
+			group.ResourceKeyBase = "PageLayout";
 
 			AddArrangeButtons(group, loader);
 
@@ -525,7 +525,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		void CreateSizeGroup2(RibbonTab tab, RibbonResourceManager loader)
 		{
 			var group = new RibbonGroup("Size");
-			group.ContextName = "PictureFormat";
+			group.ResourceKeyBase = "PictureFormat";
 			group.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.PictureSize);
 
 			AddCropAndSizeItems(group, loader, false);
@@ -665,7 +665,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			{
 				UpdateSlicerButtonsState(footer,slict, otherSelect);
 			}
-			if (style != null && RibbonItemCollection.TryGetItem<RibbonGallery2>(style.Items, "SlicerStyles", out var ge))
+			if (style != null && RibbonItemCollection.TryFindByName<RibbonGallery2>(style.Items, "SlicerStyles", out var ge))
 			{
 				var styleName = ((Slicers.ISlicer)slict[0]).Style.Name;
 				for (int i = 0, end = ge.Items.Count; i < end; i++)
@@ -751,7 +751,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 		bool SetSlicerCaption(BuiltInCommands cmd, object parameter)
 		{
-			var appCommand = Commands.SlicerActionsCommand.SlicerCaption(ActiveWorksheet, Convert.ToString(parameter));
+			var appCommand = GrapeCity.Spreadsheet.Commands.SlicerActionsCommand.SlicerCaption(ActiveWorksheet, Convert.ToString(parameter));
 			return spreadControl.UndoManager.Execute(appCommand).Success;
 		}
 
@@ -771,7 +771,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			// truncated, and the box itself allows only 1..20000.
 			if (CalcHelper.TryConvertToNumber(parameter, out double n) && n >= int.MinValue && n <= int.MaxValue)
 			{
-				var command = Commands.SlicerActionsCommand.ChangeColumnsCount(ActiveWorksheet, (int)n);
+				var command = GrapeCity.Spreadsheet.Commands.SlicerActionsCommand.ChangeColumnsCount(ActiveWorksheet, (int)n);
 				return spreadControl.UndoManager.Execute(command).Success;
 			}
 			return false;
@@ -780,7 +780,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		{
 			if (CalcHelper.TryConvertToNumber(parameter, out double n))
 			{
-				var command = Commands.SlicerActionsCommand.ChangeButtonWidth(ActiveWorksheet, n);
+				var command = GrapeCity.Spreadsheet.Commands.SlicerActionsCommand.ChangeButtonWidth(ActiveWorksheet, n);
 				return spreadControl.UndoManager.Execute(command).Success;
 			}
 			return false;
@@ -790,7 +790,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		{
 			if (CalcHelper.TryConvertToNumber(parameter, out var n))
 			{
-				var command = Commands.SlicerActionsCommand.ChangeButtonHeight(ActiveWorksheet, n);
+				var command = GrapeCity.Spreadsheet.Commands.SlicerActionsCommand.ChangeButtonHeight(ActiveWorksheet, n);
 				return spreadControl.UndoManager.Execute(command).Success;
 			}
 			return false;

@@ -549,7 +549,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		private void SelectMatchingStyle(global::RibbonGroup2 group, SparklineGroup sparklineGroup)
 		{
 			global::RibbonGallery2 gallery;
-			if (RibbonItemCollection.TryGetItem<global::RibbonGallery2>(group.Items, "Style", out gallery))
+			if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(group.Items, "Style", out gallery))
 			{
 				if (ActiveWorksheet.View.SelectionCount > 1)
 				{
@@ -614,7 +614,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 			// Style
 			global::RibbonGallery2 gallery;
-			if (RibbonItemCollection.TryGetItem<global::RibbonGallery2>(group.Items, "Style", out gallery))
+			if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(group.Items, "Style", out gallery))
 			{
 				UpdateStyleTooltips(gallery.Items);
 			}
@@ -759,7 +759,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 							// Style
 							global::RibbonGallery2 gallery;
-							if (index >= 0 && RibbonItemCollection.TryGetItem<global::RibbonGallery2>(tab.Groups[index].Items, "Style", out gallery))
+							if (index >= 0 && RibbonItemCollection.TryFindByName<global::RibbonGallery2>(tab.Groups[index].Items, "Style", out gallery))
 							{
 								// Gallery items are sized by type: line tiles are 40 by IconSize
 								// with a vertical gap of 12, others are 72 by 56 with no gap.

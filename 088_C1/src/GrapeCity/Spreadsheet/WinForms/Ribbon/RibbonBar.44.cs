@@ -243,7 +243,7 @@ partial class RibbonBar
                 RibbonTab th = (RibbonTab)ctx.Tabs["TableDesign"];
                 if (th.Core.Groups.IndexOf("TableStyles") >= 0)
                 {
-                    if (th.Groups["TableStyles"].p_b.Items.Contains("TableStyles"))
+                    if (th.Groups["TableStyles"].NativeGroup.Items.Contains("TableStyles"))
                     {
                         RibbonItem item = th.Groups["TableStyles"].Items["TableStyles"];
                         return (RibbonGallery)item;
@@ -256,7 +256,7 @@ partial class RibbonBar
             var tab = Tabs["Home"];
             if (tab != null && tab.Core.Groups.IndexOf("Styles") >= 0)
             {
-                if (tab.Groups["Styles"].p_b.Items.Contains("FormatAsTable"))
+                if (tab.Groups["Styles"].NativeGroup.Items.Contains("FormatAsTable"))
                 {
                     RibbonItem item = tab.Groups["Styles"].Items["FormatAsTable"];
                     return (RibbonGallery)item;

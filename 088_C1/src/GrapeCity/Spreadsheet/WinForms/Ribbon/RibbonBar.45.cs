@@ -163,7 +163,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			var ribbonGroup1 = tab.Groups[groupIndex];
 			RibbonGallery2 gallery;
 
-			if (RibbonItemCollection.m_d<RibbonGallery2>(ribbonGroup1.Items, "TableStyles", out gallery))
+			if (RibbonItemCollection.TryFindByName<RibbonGallery2>(ribbonGroup1.Items, "TableStyles", out gallery))
 			{
 				ITable table1 = ActiveTable;
 				var tableStyleName1 = table1.TableStyleName;
@@ -251,7 +251,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		private void UpdateTableStyleTooltips(RibbonItemCollection2 items)
 		{
 			RibbonGallery2 gallery;
-			RibbonItemCollection.m_d<RibbonGallery2>(items, "TableStyles", out gallery);
+			RibbonItemCollection.TryFindByName<RibbonGallery2>(items, "TableStyles", out gallery);
 			IWorkbook workbook1 = spreadControl.AsWorkbook();
 			foreach (GalleryItemModel galleryItem1 in gallery.Items)
 			{
@@ -738,7 +738,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		private void SetGalleryValue(RibbonItemCollection2 items, string name, object value)
 		{
 			RibbonItem2 ribbonItem1;
-			if (RibbonItemCollection.m_d<RibbonItem2>(items, name, out ribbonItem1))
+			if (RibbonItemCollection.TryFindByName<RibbonItem2>(items, name, out ribbonItem1))
 			{
 				SelectGalleryItemByValue(ribbonItem1, value);
 			}
@@ -771,7 +771,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		private void SetItemCheckedByName(RibbonItemCollection2 items, string name, bool isChecked)
 		{
 			RibbonItem2 ribbonItem1;
-			if (RibbonItemCollection.m_d<RibbonItem2>(items, name, out ribbonItem1))
+			if (RibbonItemCollection.TryFindByName<RibbonItem2>(items, name, out ribbonItem1))
 			{
 				SetItemChecked(ribbonItem1, isChecked);
 			}
@@ -820,7 +820,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				return excludedItem;
 			}
 			RibbonItem2 ribbonItem2;
-			if (RibbonItemCollection.m_d<RibbonItem2>(items, name, out ribbonItem2))
+			if (RibbonItemCollection.TryFindByName<RibbonItem2>(items, name, out ribbonItem2))
 			{
 				SetItemEnabled(ribbonItem2, enabled);
 				return ribbonItem2;
@@ -915,7 +915,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		private void SetComboText(RibbonItemCollection2 items, string name, string text)
 		{
 			RibbonItem2 ribbonItem;
-			if (RibbonItemCollection.m_d<RibbonItem2>(items, name, out ribbonItem))
+			if (RibbonItemCollection.TryFindByName<RibbonItem2>(items, name, out ribbonItem))
 			{
 				IsUpdatingState = true;
 				switch (ribbonItem)
@@ -940,7 +940,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		private void SetNumericValueByName(RibbonItemCollection2 items, string name, decimal value)
 		{
 			RibbonItem2 ribbonItem1;
-			if (RibbonItemCollection.m_d<RibbonItem2>(items, name, out ribbonItem1))
+			if (RibbonItemCollection.TryFindByName<RibbonItem2>(items, name, out ribbonItem1))
 			{
 				SetNumericItemValue(ribbonItem1, value);
 			}

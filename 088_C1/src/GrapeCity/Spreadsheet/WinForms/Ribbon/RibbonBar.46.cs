@@ -440,7 +440,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         windowGroup.Enabled = true;
 
                         RibbonMenuItem freezePanes;
-                        if (RibbonItemCollection.TryGetItem<RibbonMenuItem>(windowGroup.Items, "FreezePanes", out freezePanes))
+                        if (RibbonItemCollection.TryFindByName<RibbonMenuItem>(windowGroup.Items, "FreezePanes", out freezePanes))
                         {
                             // The assignment both enables the menu and chooses the branch.
                             // Freezing needs more than one row or column; otherwise the labels are
@@ -481,7 +481,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             }
                         }
                         RibbonToggleButton2 split;
-                        if (RibbonItemCollection.TryGetItem<RibbonToggleButton2>(windowGroup.Items, "Split", out split))
+                        if (RibbonItemCollection.TryFindByName<RibbonToggleButton2>(windowGroup.Items, "Split", out split))
                         {
                             var rootSheetView = spreadControl.GetRootWorkbook();
                             // Split shows as pressed whenever the root view has more than one row
@@ -579,7 +579,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var tridx = ribbonTab.Groups.IndexOf("Window");
             var windowGroup = ribbonTab.Groups[tridx];
             RibbonToggleButton2 toggleButton;
-            RibbonItemCollection.TryGetItem<RibbonToggleButton2>(windowGroup.Items, "Split", out toggleButton);
+            RibbonItemCollection.TryFindByName<RibbonToggleButton2>(windowGroup.Items, "Split", out toggleButton);
 
             bool split = (bool)args;
             if (split)

@@ -102,7 +102,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     return;
                 }
                 RibbonItemCollection2 items = ribbonGroup.Items;
-                if (ribbonGroup.Enabled && RibbonItemCollection.TryFind<RibbonItem2>(items, "ForecastSheet", out var item))
+                if (ribbonGroup.Enabled && RibbonItemCollection.TryFindByName<RibbonItem2>(items, "ForecastSheet", out var item))
                 {
                     SetItemEnabled(item, !Workbook.ProtectStructure && !IsReadOnlyMode);
                 }
@@ -447,7 +447,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             ribbonButton3.CompactLayout = false;
             ribbonGroup.Add(ribbonButton3);
             // Arranges the three sort buttons added so far, before the filter buttons are added.
-            ribbonGroup.ArrangeItems(true, false);
+            ribbonGroup.AddSeparator(true, false);
             RibbonButton ribbonButton4 = new RibbonToggleButton("Filter");
             ribbonButton4.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.FilterButton);
             ribbonButton4.CommandName = "ToggleFilter";
@@ -766,7 +766,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             ribbonButton3.ShowImage = false;
             ribbonGroup.Add(ribbonButton3);
             ribbonGroup.HasLauncherButton = true;
-            ribbonGroup.Core.DialogLauncherClick += OnOutlineLauncherClick;
+            ribbonGroup.NativeGroup.DialogLauncherClick += OnOutlineLauncherClick;
             tab.Groups.Add(ribbonGroup);
         }
 

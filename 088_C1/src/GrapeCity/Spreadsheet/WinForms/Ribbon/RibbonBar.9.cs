@@ -208,7 +208,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             };
             group.Add(item);
             // Starts a new column so the banded options sit beside the header options.
-            group.AddColumnBreak(true, true);
+            group.AddSeparator(true, true);
             item = new RibbonCheckBox("BandedRows")
             {
                 CommandName = BuiltInCommands.PivotTableBannedRows.ToString()
@@ -566,7 +566,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             if (group != null)
             {
                 RibbonTab tab = group.Tabs["Design"];
-                if ((tab.Core.Groups.IndexOf("PivotTableStyles") >= 0) && tab.Groups["PivotTableStyles"].Core.Items.Contains("QuickStyles"))
+                if ((tab.Core.Groups.IndexOf("PivotTableStyles") >= 0) && tab.Groups["PivotTableStyles"].NativeGroup.Items.Contains("QuickStyles"))
                 {
                     return (RibbonGallery) tab.Groups["PivotTableStyles"].Items["QuickStyles"];
                 }

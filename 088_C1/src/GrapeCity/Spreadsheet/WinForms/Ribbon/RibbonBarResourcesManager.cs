@@ -51,7 +51,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 base.ApplyResources(ribbonItem.NativeItem, objectName, culture);
                 return;
             }
-            base.ApplyResources(ribbonGroup.C1RibbonGroup, objectName, culture);
+            base.ApplyResources(ribbonGroup.NativeGroup, objectName, culture);
         }
 
         /// <summary>

@@ -785,7 +785,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
 
             RibbonItem2 value;
-            if (RibbonItemCollection.TryGetItem<RibbonItem2>(tab.Groups[groupIndex].Items, itemName, out value))
+            if (RibbonItemCollection.TryFindByName<RibbonItem2>(tab.Groups[groupIndex].Items, itemName, out value))
             {
                 if (value is TItem)
                 {

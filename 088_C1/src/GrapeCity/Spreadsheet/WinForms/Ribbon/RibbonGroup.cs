@@ -95,7 +95,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// <summary>
 		/// Kept in the wrapper only, separate from Name, which lives on the native group.
 		/// </summary>
-		internal string AuxiliaryText
+		internal string ResourceKeyBase
 		{
 			get { return _name; }
 			set { _name = value; }

@@ -158,7 +158,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			if(updateCount==0)
 			{
 				updateCount = 1;
-				foreach(var rg in Groups) rg.m_a();
+				foreach(var rg in Groups) rg.DisableTemporarily();
 			}
 			else ++updateCount;
 		}
@@ -172,7 +172,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			if(set0) updateCount = 0;
 			else if(updateCount!=0 && --updateCount==0)
 			{
-				foreach(var rg in Groups) rg.m_b();
+				foreach(var rg in Groups) rg.RestoreEnabled();
 			}
 		}
 

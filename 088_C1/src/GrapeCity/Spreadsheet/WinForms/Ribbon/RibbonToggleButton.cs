@@ -63,7 +63,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			else if(toolStrip is global::RibbonGroup2 pRibbonToolBar)
 			{
 				var pRibGroup = (RibbonGroup)pRibbonToolBar.Tag;
-				if(!pRibGroup.p_c) return;
+				if(!pRibGroup.IsUpdating) return;
 				iconSet = null;
 				items = pRibbonToolBar.Items;
 			}
