@@ -22,7 +22,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             get
             {
                 string str = null;
-                var myResourceManager = RibbonBar.GetCommonResourceManager();
+                var myResourceManager = RibbonBar.GetResourceManager();
                 if (myResourceManager != null)
                     str = myResourceManager.GetString(this.descID);
                 if (str == null)

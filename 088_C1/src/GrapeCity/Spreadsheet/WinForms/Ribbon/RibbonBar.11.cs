@@ -43,17 +43,17 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // item's Tag must hold the RibbonColorPicker.
             if (RibbonItemCollection.TryFindByName<RibbonItem2>(group.Items, "BackColor", out backColorItem))
             {
-                ((RibbonColorPicker)backColorItem.Tag).SetColor(Color.FromArgb(((FarPoint.Win.ElementWindowless)shape).BackColor.ToArgb()), this.spreadControl.AsWorkbook());
+                ((RibbonColorPicker)backColorItem.Tag).SetCommandColor(Color.FromArgb(((FarPoint.Win.ElementWindowless)shape).BackColor.ToArgb()), this.spreadControl.AsWorkbook());
             }
             RibbonItem2 foreColorItem;
             if (RibbonItemCollection.TryFindByName<RibbonItem2>(group.Items, "ForeColor", out foreColorItem))
             {
-                ((RibbonColorPicker)foreColorItem.Tag).SetColor(Color.FromArgb(((FarPoint.Win.ElementWindowless)shape).ForeColor.ToArgb()), this.spreadControl.AsWorkbook());
+                ((RibbonColorPicker)foreColorItem.Tag).SetCommandColor(Color.FromArgb(((FarPoint.Win.ElementWindowless)shape).ForeColor.ToArgb()), this.spreadControl.AsWorkbook());
             }
             RibbonItem2 outlineColorItem;
             if (RibbonItemCollection.TryFindByName<RibbonItem2>(group.Items, "OutlineColor", out outlineColorItem))
             {
-                ((RibbonColorPicker)outlineColorItem.Tag).SetColor(Color.FromArgb(((PSObject)shape).ShapeOutlineColor.ToArgb()), this.spreadControl.AsWorkbook());
+                ((RibbonColorPicker)outlineColorItem.Tag).SetCommandColor(Color.FromArgb(((PSObject)shape).ShapeOutlineColor.ToArgb()), this.spreadControl.AsWorkbook());
             }
         }
 

@@ -309,13 +309,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // the one-page string. Items 2 through 9 format the "more than one page" string with
             // the count, so index 4 reads as that string with 4 filled in. CommandParameter holds
             // the page count, and 0 means automatic.
-            box.p_b = true;
+            box.MenuOpenOnKeyDown = true;
             // Eleven visible rows is enough for all ten page-count items plus one more row without
             // scrolling.
             box.MaxDropDownItems = 11;
             ((RibbonIconItem)box).LargeIcon = false;
             RibbonComboBox box2 = new RibbonComboBox("ScaleToFitHeight");
-            box2.p_b = true;
+            box2.MenuOpenOnKeyDown = true;
             box2.MaxDropDownItems = 11;
             ((RibbonIconItem)box2).LargeIcon = false;
             string str = b.GetString("PageLayout.ScaleToFit.Automatic");
@@ -365,14 +365,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             button2.Text = str6;
             box2.MenuItems.Add(button2);
             RibbonNumericBox box3 = new RibbonNumericBox("ScaleToFitScale");
-            box3.p_a.StandardFormat = RibbonNumberFormat.Percent;
-            box3.p_a.PrepareNumberFormat += new EventHandler<PrepareNumberFormatEventArgs>(this.OnPrepareNumberFormat);
+            box3.NativeNumericBox.StandardFormat = RibbonNumberFormat.Percent;
+            box3.NativeNumericBox.PrepareNumberFormat += new EventHandler<PrepareNumberFormatEventArgs>(this.OnPrepareNumberFormat);
             // The scale runs from 10% to 400% in steps of 5%, stored as a fraction: 0.1 is 10%, 4
             // is 400%, and 0.05 is one step.
-            box3.p_a.Minimum = 0.1M;
-            box3.p_a.Maximum = 4M;
-            box3.p_a.Increment = 0.05M;
-            box3.p_d = false;
+            box3.NativeNumericBox.Minimum = 0.1M;
+            box3.NativeNumericBox.Maximum = 4M;
+            box3.NativeNumericBox.Increment = 0.05M;
+            box3.LargeIcon = false;
             items = group.Items;
             items.Add(box);
             items.Add(box2);

@@ -569,7 +569,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // text command.
             fillPicker.CommandName = isText ? "ShapeTextFill" : "ShapeFill";
             fillPicker.AutomaticColor = isText ? Color.WindowText : Color.Window;
-            fillPicker.SetColor(isText ? Color.Auto : Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent2, 0), spreadControl.AsWorkbook());
+            fillPicker.SetCommandColor(isText ? Color.Auto : Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent2, 0), spreadControl.AsWorkbook());
             RibbonButton pictureButton = new RibbonButton("Picture");
             pictureButton.ToolTip = resources.GetString(isText ? "ColorPicker.Word.PictureFill.ToolTip" : "ColorPicker.PictureFill.ToolTip");
             pictureButton.CommandName = isText ? "ShapeTextPictureFill" : "ShapePictureFill";
@@ -584,7 +584,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonSplitButton outlinePicker = CreateOutlinePicker(resources, isText);
             outlinePicker.ToolTip = resources.GetString(isText ? "ColorPicker.TextOutline.ToolTip" : "ColorPicker.ShapeOutline.ToolTip");
             outlinePicker.CommandName = isText ? "ShapeTextOutline" : "ShapeOutline";
-            ((RibbonColorPicker)outlinePicker).SetColor(isText ? Color.Auto : Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent1, 0), spreadControl.AsWorkbook());
+            ((RibbonColorPicker)outlinePicker).SetCommandColor(isText ? Color.Auto : Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent1, 0), spreadControl.AsWorkbook());
             group.Add(outlinePicker);
             RibbonMenu effectsMenu = CreateEffectsMenu(resources, isText, false);
             effectsMenu.ToolTip = resources.GetString(isText ? "ColorPicker.TextEffects.ToolTip" : "ColorPicker.ShapeEffects.ToolTip");

@@ -249,7 +249,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		private void OnTextGlowColorDropDown(object sender, EventArgs e)
 		{
 			global::DropDownBase dropDown;
-			ColorSetSelector colorSetSelector = RibbonColorPicker.GetColorSetSelector(sender, out dropDown);
+			ColorSetSelector colorSetSelector = RibbonColorPicker.FindColorSetSelector(sender, out dropDown);
 			Worksheet worksheet = ActiveWorksheet;
 			IShapeRange selectedShapes = ((IWorksheet)worksheet).Shapes.SelectedShapes;
 			((ColorSelector)colorSetSelector).SelectedColor = Workbook.WorkbookSet.ColorManager.ToColor(Workbook, ((IShapeBase)selectedShapes).TextFrame.TextRange.Font.Glow.Color.Color);
@@ -261,7 +261,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		private void OnShapeGlowColorDropDown(object sender, EventArgs e)
 		{
 			global::DropDownBase dropDown;
-			ColorSetSelector colorSetSelector = RibbonColorPicker.GetColorSetSelector(sender, out dropDown);
+			ColorSetSelector colorSetSelector = RibbonColorPicker.FindColorSetSelector(sender, out dropDown);
 			Worksheet worksheet = ActiveWorksheet;
 			IShapeRange selectedShapes = ((IWorksheet)worksheet).Shapes.SelectedShapes;
 			((ColorSelector)colorSetSelector).SelectedColor = Workbook.WorkbookSet.ColorManager.ToColor(Workbook, ((IShapeBase)selectedShapes).Glow.Color.Color);

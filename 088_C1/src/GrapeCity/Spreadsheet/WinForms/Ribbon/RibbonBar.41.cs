@@ -140,7 +140,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			color.MoreColorsText = loader.GetString("ShapeFormat.WordArtStyles.Outline.MoreColors.Text");
 			var black = Color.FromArgb(unchecked((int)0xFF000000));
 			color.CommandParameter = black;
-			color.HandleColorChanged(black, Workbook);
+			color.SetCommandColor(black, Workbook);
 			CreateWeightGallery(color, loader, "ChangeSparklineStyle");
 
 			group.Add(color);

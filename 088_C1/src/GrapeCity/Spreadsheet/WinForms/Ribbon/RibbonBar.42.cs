@@ -277,7 +277,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 						continue;
 				}
 
-				RibbonColorPicker.SetMenuColor((RibbonMenu)items[index], color, null);
+				RibbonColorPicker.UpdateIconColor((RibbonMenu)items[index], color, null);
 			}
 		}
 

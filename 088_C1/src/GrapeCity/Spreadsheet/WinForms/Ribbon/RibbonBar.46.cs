@@ -180,7 +180,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             RalraNo spread = spreadControl;
             DropDownBase dropDown;
-            ColorSetSelector selector = RibbonColorPicker.GetColorSelector(sender, out dropDown);
+            ColorSetSelector selector = RibbonColorPicker.FindColorSetSelector(sender, out dropDown);
             ((ColorSelector)selector).SelectedColor = ColorSchemeConverter.ToWorkbookColor(spread.AsWorkbook(), spread.FocusCellColor);
         }
 

@@ -649,7 +649,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 			else {
 				RibbonContextualTabGroup group = this.ContextualTabGroups[text];
 				if (group != null) {
-					RibbonTabItem tab = FindTabByType(group.Core.Tabs, type);
+					RibbonTabItem tab = FindTabByType(group.NativeGroup.Tabs, type);
 					if (tab != null)
 						return tab;
 				}

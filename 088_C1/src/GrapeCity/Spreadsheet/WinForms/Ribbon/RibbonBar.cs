@@ -30,6 +30,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
   {
     private int leftPanelWidth;
     private string currentFilePath;
+    private string commandName;
+    /// <summary>The application menu's recent documents (loaded and saved by the menu's commands).</summary>
+    private global::RecentDocumentList commandHost = new global::RecentDocumentList();
     private ExcelSaveFlags saveFlags;
     private bool isLayoutSuspended;
     private bool hasPendingUpdate;
@@ -65,6 +68,28 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
     /// <summary>The spreadsheet the ribbon is attached to (Attach/Detach set it).</summary>
     public RalraNo Spread => spreadControl;
+
+    /// <summary>Disables (false) or restores (true) the groups of every tab; the calls nest as the tabs' BeginUpdate/EndUpdate do.</summary>
+    internal void SetRibbonGroupsEnabled(bool enabled)
+    {
+      foreach (RibbonTab tab in this.tabs)
+      {
+        if (enabled)
+          tab.EndUpdate();
+        else
+          tab.BeginUpdate();
+      }
+    }
+
+    /// <summary>True while the contextual tabs wait for a refresh (the ribbon refreshes them before it paints).</summary>
+    internal bool Pending => this.isStateStale;
+
+    /// <summary>Shows and hides the contextual tabs for the current selection.</summary>
+    internal void RefreshStateContextualTabs()
+    {
+      this.isStateStale = false;
+      this.UpdateTabsForSelection();
+    }
 
     /// <summary>The attached grid's workbook and active sheet as the spreadsheet engine's; null when none is attached.</summary>
     internal GrapeCity.Spreadsheet.Workbook Workbook => spreadControl == null ? null : (GrapeCity.Spreadsheet.Workbook)(object)spreadControl.AsWorkbook();

@@ -20,7 +20,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
         public RibbonChartColorPicker(string name) : base(name)
         {
-            this.C1RibbonGallery.DropDown += C1RibbonGallery_DropDown;
+            this.NativeGallery.DropDown += C1RibbonGallery_DropDown;
         }
 
         private void C1RibbonGallery_DropDown(object sender, EventArgs e)
@@ -76,7 +76,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 // Themes are compared by reference, so only a new Theme instance triggers a
                 // redraw. Tooltips keep the text from first build.
-                if (!ReferenceEquals(_theme, this.RibbonBar.Workbook.Theme))
+                if (!ReferenceEquals(_theme, this.OwnerBar.Workbook.Theme))
                 {
                     // update colors
                     var workbook = RibbonBar.Workbook;
@@ -94,13 +94,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         SchemeColor[] schemeColors = Helpers.ColorHelper.GetQuickColors(i, ref monochromaticThemeIdx, isColorfull: false);
                         var item = this.Items[i + 4];
                         item.IconSet.Clear();
-                        item.IconSet.Add(GeneratePaletteColorsIcon(this.RibbonBar.Workbook, schemeColors));
+                        item.IconSet.Add(GeneratePaletteColorsIcon(this.OwnerBar.Workbook, schemeColors));
                     }
                 }
             }
             // The theme is recorded after building or refreshing, so the next drop-down can tell
             // whether the theme changed.
-            _theme = this.RibbonBar.Workbook.Theme;
+            _theme = this.OwnerBar.Workbook.Theme;
         }
 
         private string GeneratePaletteColorsTooltipText(IWorkbook workbook, SchemeColor[] schemeColors, RibbonBarResourcesManager resources, bool isColorfull = true)

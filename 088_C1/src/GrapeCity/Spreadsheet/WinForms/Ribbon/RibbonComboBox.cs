@@ -106,7 +106,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             return c1ComboBox.Items.IndexOf(textBox.Focused ? textBox.Text : c1ComboBox.Text);
         }
 
-        internal bool IsSuspended
+        internal bool MenuOpenOnKeyDown
         {
             get
             {

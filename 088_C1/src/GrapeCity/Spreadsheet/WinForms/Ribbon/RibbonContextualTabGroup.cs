@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using C1.Win.Ribbon;
 using System.Drawing;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon

@@ -32,7 +32,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 // The items are built on the first drop-down only, so a menu that is never opened
                 // never builds its colour buttons.
-                RibbonColorPicker.Generate(RibbonBar, Items, _automaticColor, _noColor, _moreColor, _colorChangeHandler, Name);
+                RibbonColorPicker.BuildItems(RibbonBar, Items, _automaticColor, _noColor, _moreColor, _colorChangeHandler, Name);
             }
             else if (Items.Count > 0 && _theme != RibbonBar.Workbook.Theme)
             {

@@ -4,7 +4,7 @@ using System.ComponentModel;
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
     /// <summary>
-    /// Public wrapper whose properties all forward to the inner RibbonNumericBoxItem in LegacyName,
+    /// Public wrapper whose properties all forward to the inner RibbonNumericBoxItem in NativeNumericBox,
     /// so the inner item holds the state.
     /// </summary>
     public sealed class RibbonNumericBox : RibbonIconItem
@@ -15,7 +15,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // Tag points back to this wrapper so code holding only the inner item can reach the
             // public control.
             gcNumber.Tag = this;
-            LegacyName = gcNumber;
+            NativeNumericBox = gcNumber;
         }
 
         internal RibbonNumericBox(string name)
@@ -27,7 +27,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         internal override void OnCommandNameSet()
         {
             base.OnCommandNameSet();
-            RibbonNumericBoxItem gcNumber = LegacyName;
+            RibbonNumericBoxItem gcNumber = NativeNumericBox;
             // Value changes raise the command through OnNativeClick only while a command name is
             // set; OnCommandNameCleared removes this handler.
             gcNumber.ValueChanged += new EventHandler(OnNativeClick);
@@ -37,7 +37,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         internal override void OnCommandNameCleared()
         {
             base.OnCommandNameCleared();
-            RibbonNumericBoxItem gcNumber = LegacyName;
+            RibbonNumericBoxItem gcNumber = NativeNumericBox;
             // A new delegate for the same instance and method compares equal, so this removes the
             // handler added when the name was set.
             gcNumber.ValueChanged -= new EventHandler(OnNativeClick);
@@ -47,93 +47,93 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         [Localizable(true)]
         public string Text
         {
-            get { return LegacyName.Text; }
-            set { LegacyName.Text = value; }
+            get { return NativeNumericBox.Text; }
+            set { NativeNumericBox.Text = value; }
         }
 
         [DefaultValue("")]
         [Localizable(true)]
         public string KeyTip
         {
-            get { return LegacyName.KeyTip; }
-            set { LegacyName.KeyTip = value; }
+            get { return NativeNumericBox.KeyTip; }
+            set { NativeNumericBox.KeyTip = value; }
         }
 
         [DefaultValue("")]
         [Localizable(true)]
         public string Label
         {
-            get { return LegacyName.Label; }
-            set { LegacyName.Label = value; }
+            get { return NativeNumericBox.Label; }
+            set { NativeNumericBox.Label = value; }
         }
 
         [DefaultValue(-1)]
         public int LabelWidth
         {
-            get { return LegacyName.LabelWidth; }
-            set { LegacyName.LabelWidth = value; }
+            get { return NativeNumericBox.LabelWidth; }
+            set { NativeNumericBox.LabelWidth = value; }
         }
 
         public decimal Value
         {
-            get { return LegacyName.Value; }
-            set { LegacyName.Value = value; }
+            get { return NativeNumericBox.Value; }
+            set { NativeNumericBox.Value = value; }
         }
 
         public decimal Minimum
         {
-            get { return LegacyName.Minimum; }
-            set { LegacyName.Minimum = value; }
+            get { return NativeNumericBox.Minimum; }
+            set { NativeNumericBox.Minimum = value; }
         }
 
         public decimal Maximum
         {
-            get { return LegacyName.Maximum; }
-            set { LegacyName.Maximum = value; }
+            get { return NativeNumericBox.Maximum; }
+            set { NativeNumericBox.Maximum = value; }
         }
 
         public decimal Increment
         {
-            get { return LegacyName.Increment; }
-            set { LegacyName.Increment = value; }
+            get { return NativeNumericBox.Increment; }
+            set { NativeNumericBox.Increment = value; }
         }
 
         [DefaultValue(-1)]
         public int DecimalPlaces
         {
-            get { return LegacyName.DecimalPlaces; }
-            set { LegacyName.DecimalPlaces = value; }
+            get { return NativeNumericBox.DecimalPlaces; }
+            set { NativeNumericBox.DecimalPlaces = value; }
         }
 
         public bool ValueIsNull
         {
-            get { return LegacyName.ValueIsNull; }
-            set { LegacyName.ValueIsNull = value; }
+            get { return NativeNumericBox.ValueIsNull; }
+            set { NativeNumericBox.ValueIsNull = value; }
         }
 
         public bool ReadOnly
         {
-            get { return LegacyName.ReadOnly; }
-            set { LegacyName.ReadOnly = value; }
+            get { return NativeNumericBox.ReadOnly; }
+            set { NativeNumericBox.ReadOnly = value; }
         }
 
         [DefaultValue("")]
         [Localizable(true)]
         public string CurrencySymbol
         {
-            get { return LegacyName.CurrencySymbol; }
-            set { LegacyName.CurrencySymbol = value; }
+            get { return NativeNumericBox.CurrencySymbol; }
+            set { NativeNumericBox.CurrencySymbol = value; }
         }
 
         [DefaultValue("")]
         [Localizable(true)]
         public string CueBanner
         {
-            get { return LegacyName.CueBanner; }
-            set { LegacyName.CueBanner = value; }
+            get { return NativeNumericBox.CueBanner; }
+            set { NativeNumericBox.CueBanner = value; }
         }
 
-        internal RibbonNumericBoxItem LegacyName
+        internal RibbonNumericBoxItem NativeNumericBox
         {
             get { return m_gcNumberValue; }
             private set { m_gcNumberValue = value; }
@@ -144,14 +144,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// </summary>
         internal override ImageRibbonItem NativeIcon
         {
-            get { return LegacyName; }
+            get { return NativeNumericBox; }
         }
 
         internal override object ResolvedParameter
         {
             // The command gets null for an empty box and the boxed decimal otherwise, so an empty
             // box and 0 stay distinct.
-            get { return LegacyName.ValueIsNull ? null : (object)LegacyName.Value; }
+            get { return NativeNumericBox.ValueIsNull ? null : (object)NativeNumericBox.Value; }
         }
 
         private RibbonNumericBoxItem m_gcNumberValue;

@@ -150,7 +150,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		}
 
 		/// <summary>
-		/// Calls nest. Only the first call (count 0 to 1) runs m_a on every group, and later calls
+		/// Calls nest. Only the first call (count 0 to 1) runs DisableTemporarily on every group, and later calls
 		/// just increase the count.
 		/// </summary>
 		internal void BeginUpdate()
@@ -164,8 +164,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		}
 
 		/// <summary>
-		/// m_b runs on every group only when the count drops back to zero. Passing set0 resets the
-		/// count to zero without running m_b on the groups.
+		/// RestoreEnabled runs on every group only when the count drops back to zero. Passing set0 resets the
+		/// count to zero without running RestoreEnabled on the groups.
 		/// </summary>
 		internal void EndUpdate(bool set0 = false)
 		{

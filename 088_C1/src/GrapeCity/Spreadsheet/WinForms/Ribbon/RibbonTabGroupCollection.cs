@@ -27,7 +27,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			// The wrapper is read back from the native item's Tag, and replacement stores the
 			// group's p_a.
 			get { return (RibbonContextualTabGroup)core[index].Tag; }
-			set { core[index] = value.p_a; }
+			set { core[index] = value.NativeGroup; }
 		}
 
 		/// <summary>
@@ -49,7 +49,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// <returns>Index of the tab group in the collection.</returns>
 		public int Add(RibbonContextualTabGroup tabGroup)
 		{
-			return core.Add(tabGroup.p_a);
+			return core.Add(tabGroup.NativeGroup);
 		}
 
 		/// <summary>
@@ -58,7 +58,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// <param name="tabGroup">The <see cref="RibbonContextualTabGroup"/> to remove.</param>
 		public void Remove(RibbonContextualTabGroup tabGroup)
 		{
-			core.Remove(tabGroup.p_a);
+			core.Remove(tabGroup.NativeGroup);
 		}
 
 		/// <summary>

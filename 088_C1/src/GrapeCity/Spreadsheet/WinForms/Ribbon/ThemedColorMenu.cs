@@ -38,7 +38,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // Filling happens lazily on the first opening, when the menu is still empty.
             if (this.Items.Count == 0)
             {
-                RibbonColorPicker.PopulateMenuItems(this.RibbonBar, this.Items, _moreColorTitle, _autoColorTitle, _noColorTitle, _queryValueHandler, Name);
+                RibbonColorPicker.BuildItems(this.RibbonBar, this.Items, _moreColorTitle, _autoColorTitle, _noColorTitle, _queryValueHandler, Name);
             }
             else if(this.Items.Count > 0 && _theme != this.RibbonBar.Workbook.Theme)
             {

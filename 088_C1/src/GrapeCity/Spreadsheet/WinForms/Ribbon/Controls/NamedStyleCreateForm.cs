@@ -405,7 +405,7 @@ internal partial class NamedStyleCreateForm : Form
 
     private void InitResources ( )
     {
-        ResourceManager rsManagerOfRibbon = RibbonBar.GetCommonResourceManager();
+        ResourceManager rsManagerOfRibbon = RibbonBar.GetResourceManager();
         ComponentResourceManager componentResourceManager = new ( typeof(NamedStyleCreateForm));
 
         this._strMsgExitError = componentResourceManager.GetString("Ribbon_Home_NamedStyle_ExistMsg");

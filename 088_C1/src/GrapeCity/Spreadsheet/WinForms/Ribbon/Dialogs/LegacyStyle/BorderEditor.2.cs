@@ -625,7 +625,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 
         private void BorderEditor_Load(object sender, EventArgs e)
         {
-            System.Resources.ResourceManager cmm_resource = RibbonBar.GetCommonResourceManager();
+            System.Resources.ResourceManager cmm_resource = RibbonBar.GetResourceManager();
 
             if (cmm_resource != null)
             {
