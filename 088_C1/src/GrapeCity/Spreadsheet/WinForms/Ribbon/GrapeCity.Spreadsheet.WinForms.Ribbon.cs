@@ -484,7 +484,7 @@ RibbonGalleryItem cm = new RibbonGalleryItem();
 
 
 
-cm.NativeItem.ShowContextMenu += ShowFontSchemeMenu;
+cm.OwnerBar.ShowContextMenu += ShowFontSchemeMenu;
 
 cm.ToolTip = t.Name;
 cm.GroupName = gp;
@@ -540,7 +540,7 @@ gp = lm.GetString("PageLayout.Themes.Themes.Custom");
   
 RibbonGalleryItem rgi = new RibbonGalleryItem();
 
-rgi.NativeItem.ShowContextMenu += ShowFontSchemeMenu;
+rgi.OwnerBar.ShowContextMenu += ShowFontSchemeMenu;
 
 rgi.GroupName = gp;
 
@@ -597,7 +597,7 @@ gp = lm.GetString("PageLayout.Themes.Themes.Custom");
   
 RibbonGalleryItem rgi = new RibbonGalleryItem();
 
-rgi.NativeItem.ShowContextMenu += ShowFontSchemeMenu;
+rgi.OwnerBar.ShowContextMenu += ShowFontSchemeMenu;
 
 rgi.ToolTip = cm.Name;
 rgi.GroupName = gp;
@@ -761,7 +761,7 @@ string gp = CreateRibbonResources().GetString("PageLayout.Themes.Themes.Custom")
 
 RibbonGalleryItem cm = new RibbonGalleryItem();
 
-cm.NativeItem.ShowContextMenu += ShowFontSchemeMenu;
+cm.OwnerBar.ShowContextMenu += ShowFontSchemeMenu;
 cm.GroupName = gp;
 
 cm.TagData = a;
@@ -1033,7 +1033,7 @@ string gp = CreateRibbonResources().GetString("PageLayout.Themes.Themes.Custom")
 
 RibbonGalleryItem cm = new RibbonGalleryItem();
 
-cm.NativeItem.ShowContextMenu += ShowFontSchemeMenu;
+cm.OwnerBar.ShowContextMenu += ShowFontSchemeMenu;
 
 cm.GroupName = gp;
 

@@ -269,7 +269,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 }
                 // Keeps the chosen shape highlighted in both galleries while the user draws it;
                 // OnShapeDrawingCompleted clears it again.
-                SyncShapeGallerySelection(((RibbonTab)item.OwnerGroup.Tab.Tag).TabType, from);
+                SyncShapeGallerySelection(((RibbonTab)item.NativeItem.Group.Tab.Tag).TabType, from);
                 if (spreadControl.ContainsFocus == false)
                 {
                     spreadControl.Focus();

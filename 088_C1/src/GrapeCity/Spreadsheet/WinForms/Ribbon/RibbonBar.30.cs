@@ -506,7 +506,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 }
 
                 gallery.ToolTip = string.Format(str2, strArray[0], strArray[1]);
-                gallery.p_d = new Tuple<int, Shape, object>(index1 + 5, null, 0);
+                gallery.TagData = new Tuple<int, Shape, object>(index1 + 5, null, 0);
                 items1.Add(gallery);
             }
 

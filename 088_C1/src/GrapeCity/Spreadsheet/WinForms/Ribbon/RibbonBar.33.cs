@@ -110,13 +110,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 			
 			RibbonMenu notesButton = new RibbonMenu("Notes");
 			// Menu states are computed when the menu opens rather than on every state change.
-			notesButton.LaunchButton.DropDown += UpdateNotesMenu;
+			notesButton.NativeMenu.DropDown += UpdateNotesMenu;
 			notesButton.VerticallyCenterText = true;
 			RibbonItemCollection subItems = notesButton.Items;
 			
 			RibbonButton newNote = new RibbonButton("New");
 			newNote.CommandName = "InsertNote";
-			notesButton.AddSubItem(newNote);
+			notesButton.AddItem(newNote);
 
 			RibbonButton nextNote = new RibbonButton("Previous");
 			nextNote.CommandName = "NavigateNote";

@@ -747,7 +747,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // Enabled states are worked out each time the menu opens, since they depend on the
             // current shape selection.
             menu.NativeMenu.DropDown += UpdateEditShapeMenu;
-            menu.IsDropDownVisible = false;
+            menu.DroppedDown = false;
 
             RibbonGallery galleryChangeShapeType = BuildShapeGallery(null, localizer, false, true, "ChangeShapeType");
             galleryChangeShapeType.Expanded = false;

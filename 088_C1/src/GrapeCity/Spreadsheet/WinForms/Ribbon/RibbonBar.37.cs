@@ -388,7 +388,7 @@ public partial class RibbonBar
         // combo's ShapeCanMove command, with each item's CommandParameter as the value.
         RibbonButton horizontalAndVertical = new("HorizontalAndVertical")
         {
-            IsVisible = false,
+            Visible = false,
         };
         horizontalAndVertical.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows6);
         horizontalAndVertical.CommandName = null;
@@ -398,7 +398,7 @@ public partial class RibbonBar
 
         RibbonButton horizontal = new("Horizontal")
         {
-            IsVisible = false,
+            Visible = false,
         };
         horizontal.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows4);
         horizontal.CommandName = null;
@@ -408,7 +408,7 @@ public partial class RibbonBar
 
         RibbonButton vertical = new("Vertical")
         {
-            IsVisible = false,
+            Visible = false,
         };
         vertical.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows5);
         vertical.CommandName = null;
@@ -418,7 +418,7 @@ public partial class RibbonBar
 
         RibbonButton movingNone = new("None")
         {
-            IsVisible = false,
+            Visible = false,
         };
         movingNone.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BasicShapes25);
         movingNone.CommandName = null;
@@ -440,7 +440,7 @@ public partial class RibbonBar
 
         RibbonButton heightAndWidth = new("HeightAndWidth")
         {
-            IsVisible = false,
+            Visible = false,
         };
         heightAndWidth.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows6);
         heightAndWidth.CommandName = null;
@@ -450,7 +450,7 @@ public partial class RibbonBar
 
         RibbonButton width = new("Width")
         {
-            IsVisible = false,
+            Visible = false,
         };
         width.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows4);
         width.CommandName = null;
@@ -460,7 +460,7 @@ public partial class RibbonBar
 
         RibbonButton height = new("Height")
         {
-            IsVisible = false,
+            Visible = false,
         };
         height.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows5);
         height.CommandName = null;
@@ -470,7 +470,7 @@ public partial class RibbonBar
 
         RibbonButton sizingNone = new("None")
         {
-            IsVisible = false,
+            Visible = false,
         };
         sizingNone.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BasicShapes25);
         sizingNone.CommandName = null;

@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 Tuple<Shape, object> generated;
                 // The owning gallery's Data may carry shared state for the generator; when it is
                 // not a Tuple<Shape, double>, the generator receives null and must cope with that.
-                if (((RibbonItem)galleryItem.OwnerGallery).Data is Tuple<Shape, double> state)
+                if (((RibbonItem)galleryItem.OwnerGallery).TagData is Tuple<Shape, double> state)
                 {
                     generated = GenerateShape(info, state);
                 }

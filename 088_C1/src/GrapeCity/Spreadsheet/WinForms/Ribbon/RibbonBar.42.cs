@@ -711,7 +711,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					selections = new[] { new Reference(row, column, row, column) };
 				}
 
-				SetItemEnabled(dropDown.CoreItem, worksheet.Range(selections).SparklineGroups.Count == 1);
+				SetItemEnabled(dropDown.DropDownCore, worksheet.Range(selections).SparklineGroups.Count == 1);
 			}
 		}
 

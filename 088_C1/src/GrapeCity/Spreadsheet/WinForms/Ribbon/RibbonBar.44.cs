@@ -136,7 +136,7 @@ partial class RibbonBar
             item.GroupName = groupname;
             // A new style is inserted at position 0, the same place where
             // PopulateTableStyleGallery puts custom styles.
-            gallery.Items.m_a(0, item);
+            gallery.Items.InsertItem(0, item);
         }
         var gallery2 = FindTableStyleGallery(false);
         if (gallery2 != null)
@@ -147,7 +147,7 @@ partial class RibbonBar
             ((RibbonItem)item).TagData = name;
             item.ToolTip = name;
             item.GroupName = groupname;
-            gallery2.Items.m_a(0, item);
+            gallery2.Items.InsertItem(0, item);
         }
     }
 
@@ -355,7 +355,7 @@ partial class RibbonBar
         {
             name = builtInName;
         }
-        var isPivotTable = ((RibbonItem)item).OwnerBar.ActiveTab.TabType == RibbonTabType.PivotTableDesign;
+        var isPivotTable = ((RibbonItem)item).OwnerBar.SelectedTab.TabType == RibbonTabType.PivotTableDesign;
         if (!spreadControl.ContainsFocus) spreadControl.Focus();
         string command = e.ClickedItem.Name;
         // Handlers of the executing event can take over the command. The executed event is raised

@@ -463,7 +463,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 
 			SheetView view = spreadControl.ActiveSheet;
 			ActiveWorksheet.View.GetActiveCell(out int row, out int column);
-			if (ActiveTab.TryUpdateCache(view, row, column))
+			if (SelectedTab.TryUpdateCache(view, row, column))
 				RefreshState();
 		}
 

@@ -724,7 +724,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 item.TagData = str2;
                 item.ToolTip = str2;
                 item.GroupName = str;
-                quickStylesRibbonGallery.Items.Insert(0, item);
+                quickStylesRibbonGallery.Items.InsertItem(0, item);
             }
         }
 

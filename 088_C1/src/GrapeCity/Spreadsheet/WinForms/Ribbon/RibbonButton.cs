@@ -103,7 +103,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		#endregion properties
 
 		internal ButtonControl NativeButton { get => _button; set => _button = value; }
-		internal sealed override ImageRibbonItem NativeIcon => NativeButton;
+		internal sealed override C1.Win.Ribbon.ImageRibbonItem NativeIcon => NativeButton;
 
 		/// <summary>
 		/// Must mirror OnCommandNameSet; the DrawItem handler is only unhooked when a handler exists,

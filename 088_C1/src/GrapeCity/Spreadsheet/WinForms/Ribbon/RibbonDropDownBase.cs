@@ -118,7 +118,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// <summary>
         /// Sealed, so the icon always comes from DropDownCore.
         /// </summary>
-        internal sealed override ImageRibbonItem NativeIcon
+        internal sealed override C1.Win.Ribbon.ImageRibbonItem NativeIcon
         {
             get
             {

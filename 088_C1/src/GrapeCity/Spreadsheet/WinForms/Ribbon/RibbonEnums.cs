@@ -90,6 +90,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         View = 7,
         Developer = 8,
         Settings = 9,
+        /// <summary>A tab made by the user (the public RibbonTab constructor); it survives a rebuild of the built-in tabs.</summary>
+        Custom = 10,
         /// <summary>
         /// ChartDesignEnhanced (16384) and ShapeFormat (32768) sit above the rest, and the order
         /// shown here does not match the numbers.

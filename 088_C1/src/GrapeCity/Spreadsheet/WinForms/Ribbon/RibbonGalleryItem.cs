@@ -182,7 +182,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
         }
 
-        internal override ImageRibbonItem NativeIcon
+        internal override C1.Win.Ribbon.ImageRibbonItem NativeIcon
         {
             get
             {

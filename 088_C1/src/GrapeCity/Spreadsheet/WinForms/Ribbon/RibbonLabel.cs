@@ -71,7 +71,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 		#endregion
 
-		internal override ImageRibbonItem NativeIcon
+		internal override C1.Win.Ribbon.ImageRibbonItem NativeIcon
 		{
 			get { return LegacyName; }
 		}

@@ -1,4 +1,5 @@
 using System;
+using C1.Win.Ribbon;
 using System.ComponentModel;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
@@ -142,7 +143,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// <summary>
         /// The numeric box itself serves as the icon item.
         /// </summary>
-        internal override ImageRibbonItem NativeIcon
+        internal override C1.Win.Ribbon.ImageRibbonItem NativeIcon
         {
             get { return NativeNumericBox; }
         }

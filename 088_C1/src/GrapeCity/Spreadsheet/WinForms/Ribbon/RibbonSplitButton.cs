@@ -170,7 +170,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			var isPressed = button.Pressed;
 			// Toggles the pressed state only when ToggleOnClick is set and the TryExecuteCommand check returns
 			// false, so a plain click leaves Pressed unchanged.
-			if(!((RibbonItem)this).TryExecuteCommand() && button.ToggleOnClick) button.Pressed = !isPressed;
+			if(!this.TryExecuteCommand() && button.ToggleOnClick) button.Pressed = !isPressed;
 		}
 
 		/// <summary>

@@ -22,7 +22,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// <summary>
 		/// Creates a new instance of the <see cref="RibbonTab"/> class.
 		/// </summary>
-		public RibbonTab() : this(RibbonTabType.Main, null)
+		public RibbonTab() : this(RibbonTabType.Custom, null)
 		{
 		}
 

@@ -93,7 +93,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			var isPressed = ctrl.Pressed;
 			// A click releases an already pressed button only when CanDepress is true, and nothing
 			// happens when the TryExecuteCommand check returns true.
-			if(!((RibbonItem)this).TryExecuteCommand() && ctrl.CanDepress) ctrl.Pressed = !isPressed;
+			if(!this.TryExecuteCommand() && ctrl.CanDepress) ctrl.Pressed = !isPressed;
 		}
 
 		/// <summary>

@@ -38,9 +38,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // Filling happens lazily on the first opening, when the menu is still empty.
             if (this.Items.Count == 0)
             {
-                RibbonColorPicker.BuildItems(this.RibbonBar, this.Items, _moreColorTitle, _autoColorTitle, _noColorTitle, _queryValueHandler, Name);
+                RibbonColorPicker.BuildItems(this.OwnerBar, this.Items, _moreColorTitle, _autoColorTitle, _noColorTitle, _queryValueHandler, Name);
             }
-            else if(this.Items.Count > 0 && _theme != this.RibbonBar.Workbook.Theme)
+            else if(this.Items.Count > 0 && _theme != this.OwnerBar.Workbook.Theme)
             {
                 var colorPickerCollection = this.DropDown.Items;
                 for (int k = 0, k1 = colorPickerCollection.Count; k < k1; k++)
@@ -53,14 +53,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         var colorSelector = item.Control as ColorSetSelector;
                         if (colorSelector != null)
                         {
-                            colorSelector.Attach(this.RibbonBar.Workbook);
+                            colorSelector.Attach(this.OwnerBar.Workbook);
                         }
                     }
                 }
             }
             // Records the theme seen on this opening; the next opening re-attaches selectors only
             // when the workbook's theme object differs from this reference.
-            _theme = this.RibbonBar.Workbook.Theme;
+            _theme = this.OwnerBar.Workbook.Theme;
         }
     }
 }
