@@ -233,10 +233,10 @@ tx.GetString("PageLayout.PageSetup.Margins.Footer"),
  int ox, ow, oh;
 
 RibbonGallery rg = (RibbonGallery)((RibbonGallery2)sender).Tag;
- if (rg.UserData != null)
+ if (rg.TagData != null)
   {
   
-Tuple<int, int, int> tu = (Tuple<int, int, int>)rg.UserData;
+Tuple<int, int, int> tu = (Tuple<int, int, int>)rg.TagData;
 ox = tu.Item1;
 ow = tu.Item2;
 oh = tu.Item3;
@@ -274,7 +274,7 @@ ow = sz.Width;
 
 // Widths and row height are cached on the gallery after the first item is drawn; they are measured
 // once for the font in use and are not updated if the font or resource strings change later.
-rg.UserData = new Tuple<int, int, int>(ox, ow, oh + 1);
+rg.TagData = new Tuple<int, int, int>(ox, ow, oh + 1);
  }
   
 GalleryItemModel i = (GalleryItemModel)a.Item;
@@ -380,7 +380,7 @@ RibbonGalleryItem rgi = new RibbonGalleryItem("Custom");
 
 rgi.CommandName = "Margin";
 rgi.CommandParameter = -1;
-rgi.IconSet.CopyFrom(RibbonResourceManager.RibbonIcons.LastCustomMargins);
+rgi.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.LastCustomMargins);
 rgi.Text = CreateRibbonResources().GetString("PageLayout.PageSetup.Margins.Custom.Text", CultureInfo.CurrentCulture);
 
 ((RibbonGallery)rg.Tag).Items.Add(rgi);
@@ -415,7 +415,7 @@ ExecuteCommand(BuiltInCommands.PageSetup, default(FarPoint.Win.Spread.PageSetup.
 /// </summary>
 private void SetThemeIcons(RibbonGallery a, RibbonGallery b, RibbonGallery c)
 {
-int bsz = RibbonIconItem.DefaultIconSize;
+int bsz = RibbonIconItem.SmallIconSize;
 int sz = bsz >> 1;
 
  if (a != null)
@@ -484,12 +484,12 @@ RibbonGalleryItem cm = new RibbonGalleryItem();
 
 
 
-cm.NativeItem.ShowContextMenu += ShowFontSchemeMenu;
+cm.OwnerBar.ShowContextMenu += ShowFontSchemeMenu;
 
 cm.ToolTip = t.Name;
 cm.GroupName = gp;
 
-cm.UserData = t;
+cm.TagData = t;
 
 items.Add(cm);
  }
@@ -506,7 +506,7 @@ RibbonGalleryItem cm = new RibbonGalleryItem();
 cm.ToolTip = t.Name;
 cm.GroupName = gp;
 
-cm.UserData = t;
+cm.TagData = t;
 
 items.Add(cm);
  }
@@ -524,7 +524,7 @@ rg_cls.Expanded = false;
 rg_cls.NativeGallery.OwnerDraw = true;
 rg_cls.NativeGallery.DrawItem += DrawColorSchemeItem;
 rg_cls.VisibleItems = 1;
-rg_cls.IconsVisible = false;
+rg_cls.ShowImage = false;
 
 items = rg_cls.Items;
 
@@ -540,11 +540,11 @@ gp = lm.GetString("PageLayout.Themes.Themes.Custom");
   
 RibbonGalleryItem rgi = new RibbonGalleryItem();
 
-rgi.NativeItem.ShowContextMenu += ShowFontSchemeMenu;
+rgi.OwnerBar.ShowContextMenu += ShowFontSchemeMenu;
 
 rgi.GroupName = gp;
 
-rgi.UserData = cm;
+rgi.TagData = cm;
 
 items.Add(rgi);
  }
@@ -559,7 +559,7 @@ RibbonGalleryItem rgi = new RibbonGalleryItem();
 
 rgi.GroupName = gp;
 
-rgi.UserData = cm;
+rgi.TagData = cm;
 
 items.Add(rgi);
  }
@@ -579,7 +579,7 @@ rg_fs.Expanded = false;
 rg_fs.NativeGallery.OwnerDraw = true;
 rg_fs.NativeGallery.DrawItem += DrawFontSchemeItem;
 rg_fs.VisibleItems = 1;
-rg_fs.IconsVisible = false;
+rg_fs.ShowImage = false;
 
 rg_fs.ItemSize = new Size(218, AreaChartCode);
 
@@ -597,12 +597,12 @@ gp = lm.GetString("PageLayout.Themes.Themes.Custom");
   
 RibbonGalleryItem rgi = new RibbonGalleryItem();
 
-rgi.NativeItem.ShowContextMenu += ShowFontSchemeMenu;
+rgi.OwnerBar.ShowContextMenu += ShowFontSchemeMenu;
 
 rgi.ToolTip = cm.Name;
 rgi.GroupName = gp;
 
-rgi.UserData = cm;
+rgi.TagData = cm;
 
 items.Add(rgi);
  }
@@ -618,7 +618,7 @@ RibbonGalleryItem rgi = new RibbonGalleryItem();
 rgi.ToolTip = cm.Name;
 rgi.GroupName = gp;
 
-rgi.UserData = cm;
+rgi.TagData = cm;
 
 items.Add(rgi);
  }
@@ -657,7 +657,7 @@ StringBuilder sb = GrapeCity.CalcEngine.StringBuilderCache.Acquire(HotLightState
  for (int ix = 0, cnt = items.Count; ix < cnt; ix++)
  {
 RibbonGalleryItem rgi = items[ix];
-sb.AppendLine(((GrapeCity.Core.ThemeColorScheme)rgi.UserData).Name);
+sb.AppendLine(((GrapeCity.Core.ThemeColorScheme)rgi.TagData).Name);
  }
   
 int wt = System.Windows.Forms.TextRenderer.MeasureText(GrapeCity.CalcEngine.StringBuilderCache.GetStringAndRelease(sb), fn).Width;
@@ -761,10 +761,10 @@ string gp = CreateRibbonResources().GetString("PageLayout.Themes.Themes.Custom")
 
 RibbonGalleryItem cm = new RibbonGalleryItem();
 
-cm.NativeItem.ShowContextMenu += ShowFontSchemeMenu;
+cm.OwnerBar.ShowContextMenu += ShowFontSchemeMenu;
 cm.GroupName = gp;
 
-cm.UserData = a;
+cm.TagData = a;
 
 rg.Items.Insert(b, cm.NativeItem);
 
@@ -1033,11 +1033,11 @@ string gp = CreateRibbonResources().GetString("PageLayout.Themes.Themes.Custom")
 
 RibbonGalleryItem cm = new RibbonGalleryItem();
 
-cm.NativeItem.ShowContextMenu += ShowFontSchemeMenu;
+cm.OwnerBar.ShowContextMenu += ShowFontSchemeMenu;
 
 cm.GroupName = gp;
 
-cm.UserData = a;
+cm.TagData = a;
 
 rg.Items.Insert(b, cm.NativeItem);
 }

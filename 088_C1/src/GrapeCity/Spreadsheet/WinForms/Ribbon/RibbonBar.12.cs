@@ -29,15 +29,15 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 gallery.GalleryInMenuGroup = true;
                 gallery.CommandName = "InsertFunction";
                 gallery.ItemSize = new Size(150, 30);
-                gallery.Gallery.OwnerDraw = true;
-                gallery.Gallery.DrawItem += this.DrawGalleryItem3;
+                gallery.NativeGallery.OwnerDraw = true;
+                gallery.NativeGallery.DrawItem += this.DrawGalleryItem3;
                 var items = gallery.Items;
                 foreach (var index in functions[i])
                 {
                     var function = BuiltInDatas.GetFunction(index);
                     string name = function.Name;
                     RibbonGalleryItem item = new RibbonGalleryItem(name);
-                    item.IsFunction = false;
+                    item.InComponentTab = false;
                     item.CommandName = "InsertFunction";
                     // The caption is localized through the workbook's language package, while the
                     // item name keeps the built-in function name.
@@ -48,7 +48,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 RibbonButton moreFunctionsItem = new RibbonButton("InsertFunction");
                 moreFunctionsItem.CommandParameter = categories[i];
                 moreFunctionsItem.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Function);
-                ((RibbonItem)moreFunctionsItem).Category = "Formulas.FunctionLibrary.Text";
+                ((RibbonItem)moreFunctionsItem).ResourceKeyBase = "Formulas.FunctionLibrary.Text";
                 gallery.MenuItems.Add(moreFunctionsItem);
                 collection.Add(gallery);
             }
@@ -61,7 +61,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             Rectangle r = e.Bounds;
             // Text starts one icon width in, so it lines up with icon rows even though no icon is
             // drawn.
-            var offsetX = RibbonIconItem.DefaultIconSize;
+            var offsetX = RibbonIconItem.SmallIconSize;
             r.X += offsetX;
             r.Width -= offsetX;
             TextRenderer.DrawText(e.Graphics, item.Text, e.Font, r, e.ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.PreserveGraphicsClipping);
@@ -135,7 +135,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             group.Add(verticalMenu);
             var calculateNow = new RibbonButton("CalculateNow");
             calculateNow.HideWhenDisabled = false;
-            calculateNow.IconSet.SetSizedIcon(RibbonResourceManager.RibbonIcons.CalculationOptions, RibbonIconItem.DefaultIconSize);
+            calculateNow.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.CalculationOptions, RibbonIconItem.SmallIconSize);
             calculateNow.CommandName = "CalculateWorkbook";
             calculateNow.ShortcutKeys = Keys.F9;
             group.Add(calculateNow);
@@ -143,7 +143,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             calculateSheet.CommandName = "CalculateSheet";
             calculateSheet.ShortcutKeys = Keys.Shift | Keys.F9;
             calculateSheet.HideWhenDisabled = false;
-            calculateSheet.IconSet.SetSizedIcon(RibbonResourceManager.RibbonIcons.CalculateSheet, RibbonIconItem.DefaultIconSize);
+            calculateSheet.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.CalculateSheet, RibbonIconItem.SmallIconSize);
             group.Add(calculateSheet);
             tab.Groups.Add(group);
         }
@@ -332,7 +332,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                                     }
                                     continue;
                                 case "Calculation":
-                                    if (!flag1 || !RibbonItemCollection.TryGetItem<RibbonMenuItem>(g.Items, "CalculationOptions", out item4))
+                                    if (!flag1 || !RibbonItemCollection.TryFindByName<RibbonMenuItem>(g.Items, "CalculationOptions", out item4))
                                     {
                                         continue;
                                     }
@@ -354,7 +354,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                                     if (flag1)
                                     {
                                         CheckBoxItem item7;
-                                        if (RibbonItemCollection.TryGetItem<CheckBoxItem>(g.Items, "DynamicArray", out item7))
+                                        if (RibbonItemCollection.TryFindByName<CheckBoxItem>(g.Items, "DynamicArray", out item7))
                                         {
                                             // Bit 4 of CalcFeatures drives the DynamicArray check
                                             // and the sign bit drives ReserveFormulaWhiteSpaces.
@@ -363,7 +363,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                                             item7.Checked = ((int)this.Workbook.WorkbookSet.CalculationEngine.CalcFeatures & 4) == 4;
                                         }
                                         CheckBoxItem item8;
-                                        if (RibbonItemCollection.TryGetItem<CheckBoxItem>(g.Items, "ReserveFormulaWhiteSpaces", out item8))
+                                        if (RibbonItemCollection.TryFindByName<CheckBoxItem>(g.Items, "ReserveFormulaWhiteSpaces", out item8))
                                         {
                                             item8.Checked = ((int)this.Workbook.WorkbookSet.CalculationEngine.CalcFeatures & int.MinValue) == int.MinValue;
                                         }
@@ -676,14 +676,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             UpdateUnderlineButton(tab, UnderlineStyle.Single);
             if (CanMergeCells)
             {
-                DropDownBase orientationItem = (DropDownBase)ribbonGroup.Dialog.Items["Orientation"];
+                DropDownBase orientationItem = (DropDownBase)ribbonGroup.NativeGroup.Items["Orientation"];
                 orientationItem.Items["FormatCellAlignment"].ToolTip = ribbonGroup.LauncherToolTip;
-                DropDownBase mergedDropdown = (DropDownBase)ribbonGroup.Dialog.Items["Merge"];
+                DropDownBase mergedDropdown = (DropDownBase)ribbonGroup.NativeGroup.Items["Merge"];
                 mergedDropdown.Items["MergeCenter"].ToolTip = mergedDropdown.ToolTip;
             }
             else
             {
-                RibbonToggleButton2 mergedButton = (RibbonToggleButton2)ribbonGroup.Dialog.Items["Merge"];
+                RibbonToggleButton2 mergedButton = (RibbonToggleButton2)ribbonGroup.NativeGroup.Items["Merge"];
                 mergedButton.Text = resources.GetString("Home.Alignment.Merges.Text");
             }
             if (group != null)
@@ -695,7 +695,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
         private void ResizeCellTypesGroup(RibbonGroup home_Number)
         {
-            var galleryButton = (RibbonGallery2)home_Number.Dialog.Items["CellTypes"];
+            var galleryButton = (RibbonGallery2)home_Number.NativeGroup.Items["CellTypes"];
             var items = galleryButton.Items;
             StringBuilder sb = StringBuilderCache.Acquire(BuilderCapacity);
             for (int i = 0, count = items.Count; i < count; i++)
@@ -734,7 +734,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 galleryItem.Enabled = flag2;
                 // An item is marked selected only when its command value names the active table's
                 // style.
-                galleryItem.Selected = flag1 && ((RibbonItem)galleryItem).CommandValue.ToString() == this.ActiveWorksheet.ActiveCell.Table.TableStyleName;
+                galleryItem.Selected = flag1 && ((RibbonItem)galleryItem).ResolvedParameter.ToString() == this.ActiveWorksheet.ActiveCell.Table.TableStyleName;
             }
             this.IsUpdatingState = false;
         }
@@ -742,7 +742,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private RibbonSplitButton CreateAutoSumSplitButton()
         {
             RibbonSplitButton ribbonSplitButton = new RibbonSplitButton("AutoSum");
-            ((RibbonItem)ribbonSplitButton).Category = "Home.Editing";
+            ((RibbonItem)ribbonSplitButton).ResourceKeyBase = "Home.Editing";
             ribbonSplitButton.CommandName = "AutoFunction";
             ribbonSplitButton.CommandParameter = BuiltinFunction.Sum;
             RibbonButton toolStripButton1 = new RibbonButton("Sum");

@@ -121,7 +121,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // The launcher is shown only when a spread control exists and its styles are
             // flattened. When there is no control, the group is still built but has no launcher.
             numberGroup.HasLauncherButton = spreadControl != null && ((Workbook)spreadControl.AsWorkbook()).Styles.IsFlattenStyles;
-            numberGroup.Core.DialogLauncherClick += OnFormatMenuClicked;
+            numberGroup.NativeGroup.DialogLauncherClick += OnFormatMenuClicked;
 
             homeTab.Groups.Add(numberGroup);
         }
@@ -151,7 +151,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // The launcher button on this group refreshes the cell type menu rather than opening a
             // dialog.
             cellTypeGroup.HasLauncherButton = true;
-            cellTypeGroup.Core.DialogLauncherClick += RefreshCellTypeMenu;
+            cellTypeGroup.NativeGroup.DialogLauncherClick += RefreshCellTypeMenu;
 
             var gallery = new RibbonGallery("CellTypes");
             gallery.ShowGroupHeaders = true;
@@ -160,7 +160,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             gallery.IsTextVisible = true;
             gallery.GripHandleVisible = false;
             gallery.ExecuteCommandOnSelectedItem = true;
-            gallery.Core.DropDown += OnCellTypeGalleryDropDown;
+            gallery.NativeGallery.DropDown += OnCellTypeGalleryDropDown;
 
             string builtInCellTypeGroup = rm.GetString("Home.CellType.CellTypes.BuiltInCellType");
             string[] builtInCellTypes =
@@ -352,7 +352,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             horizToolBar.Add(alignRight);
 
             var orientationMenu = new RibbonMenu();
-            orientationMenu.Core.DropDown += OnOrientationDropDown;
+            orientationMenu.NativeMenu.DropDown += OnOrientationDropDown;
             orientationMenu.Name = "Orientation";
             orientationMenu.IsShowText = false;
 
@@ -456,7 +456,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
 
             alignmentGroup.HasLauncherButton = showMergeCellsMenu;
-            alignmentGroup.Core.DialogLauncherClick += OnFormatMenuClicked;
+            alignmentGroup.NativeGroup.DialogLauncherClick += OnFormatMenuClicked;
 
             homeTab.Groups.Add(alignmentGroup);
             return alignmentGroup;
@@ -836,18 +836,18 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // run time. Both need the spread control's workbook.
             if (!DesignMode)
             {
-                fillColor.SetColor(Color.FromKnownColor(GrapeCity.Core.KnownColor.Yellow, 0d), spreadControl.AsWorkbook());
+                fillColor.SetCommandColor(Color.FromKnownColor(GrapeCity.Core.KnownColor.Yellow, 0d), spreadControl.AsWorkbook());
                 fillColor.Core.DropDown += ColorPickerClick;
             }
 
             // Font color
             var fontColor = new RibbonColorPicker("FontColor", true);
-            fontColor.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Font, RibbonIconItem.DefaultIconSizes);
+            fontColor.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Font, RibbonIconItem.SmallIconSize);
             fontColor.AutomaticColorText = rm.GetString("ColorPicker.Automatic");
             fontColor.MoreColorsText = rm.GetString("ColorPicker.MoreColors");
             if (!DesignMode)
             {
-                fontColor.SetColor(Color.FromKnownColor(GrapeCity.Core.KnownColor.Red, 0d), spreadControl.AsWorkbook());
+                fontColor.SetCommandColor(Color.FromKnownColor(GrapeCity.Core.KnownColor.Red, 0d), spreadControl.AsWorkbook());
                 fontColor.Core.DropDown += ColorPickerClick;
             }
 
@@ -877,7 +877,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 // At run time the launcher is shown only when the workbook uses flattened styles.
                 font.HasLauncherButton = spreadControl != null && ((Workbook)spreadControl.AsWorkbook()).Styles.IsFlattenStyles;
-                font.Core.DialogLauncherClick += OnFormatMenuClicked;
+                font.NativeGroup.DialogLauncherClick += OnFormatMenuClicked;
             }
 
             homeTab.Groups.Add(font);

@@ -168,7 +168,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
                             bool cameraEnabled = true;
                             global::ButtonControl cameraButton;
-                            if (RibbonItemCollection.TryGetItem(group.Items, "Camera", out cameraButton))
+                            if (RibbonItemCollection.TryFindByName(group.Items, "Camera", out cameraButton))
                             {
                                 // Camera is only meaningful on a regular worksheet and never in
                                 // read-only mode. It stays true when the group has no Camera item.
@@ -189,13 +189,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             }
 
                             global::RibbonGallery2 shapesGallery;
-                            if (RibbonItemCollection.TryGetItem(group.Items, "Shapes", out shapesGallery))
+                            if (RibbonItemCollection.TryFindByName(group.Items, "Shapes", out shapesGallery))
                             {
                                 shapesGallery.Enabled = shapesEnabled;
                             }
 
                             global::RibbonItem2 pictureItem;
-                            if (!RibbonItemCollection.TryGetItem(group.Items, "Picture", out pictureItem))
+                            if (!RibbonItemCollection.TryFindByName(group.Items, "Picture", out pictureItem))
                             {
                                 break;
                             }
@@ -282,7 +282,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             if (HasShapeSelection)
             {
                 var group = new RibbonGroup("Comments");
-                group.IconSet.CopyFrom(global::RibbonResourceManager.RibbonIcons.Comments);
+                group.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.Comments);
                 var buttonComment = new RibbonButton("Comment");
                 buttonComment.LargeIcon = true;
                 buttonComment.CommandName = "InsertComment";
@@ -313,7 +313,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             if (HasShapeSelection)
             {
                 var group = new RibbonGroup("Filters");
-                group.IconSet.CopyFrom(global::RibbonResourceManager.RibbonIcons.InsertFilters);
+                group.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.InsertFilters);
                 var buttonSlicer = new RibbonButton("Slicer");
                 buttonSlicer.LargeIcon = true;
                 buttonSlicer.CommandName = "InsertSlicer";
@@ -464,8 +464,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             string commandName = changeType ? "ChangeSparklineType" : "CreateSparkline";
             var group = new RibbonGroup("Sparklines");
-            group.OwnerTabName = "Insert";
-            group.IconSet.CopyFrom(global::RibbonResourceManager.RibbonIcons.SparklinesLine);
+            group.ResourceKeyBase = "Insert";
+            group.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.SparklinesLine);
             RibbonItemCollection items = group.Items;
             RibbonIconItem lineItem, columnItem, winLossItem;
             if (changeType)

@@ -512,10 +512,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private void AddIllustrationsGroup(RibbonTab g, RibbonResourceManager c)
         {
             RibbonGroup ribbonGroup = new RibbonGroup("Illustrations");
-            ribbonGroup.IconSet.CopyFrom(RibbonResourceManager.RibbonIcons.InsertIllustrations);
+            ribbonGroup.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.InsertIllustrations);
             RibbonItemCollection items = ribbonGroup.Items;
             RibbonMenu ribbonMenu = new RibbonMenu("Picture");
-            ribbonMenu.IconSet.CopyFrom(RibbonResourceManager.RibbonIcons.PictureInsert);
+            ribbonMenu.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.PictureInsert);
             ribbonMenu.DropDown += new System.EventHandler(OnPictureDropDown);
             RibbonButton ribbonButton = new RibbonButton("PictureInCell");
             ribbonMenu.Items.Add(ribbonButton);
@@ -530,7 +530,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             bool flag = this.HasShapeSelection;
             RibbonGallery ribbonGallery = this.BuildShapeGallery(null, c, true, true, "InsertShape");
             ribbonGallery.Expanded = false;
-            ribbonGallery.ItemState = flag;
+            ribbonGallery.TagData = flag;
             ribbonGallery.NativeGallery.DropDown += new System.EventHandler(OnShapeGalleryDropDown);
             items.Add(ribbonGallery);
             var holder = this.FindForm();
@@ -564,7 +564,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             RibbonGallery2 nativeGallery = (RibbonGallery2)sender;
             var ribbonGallery = (RibbonGallery)nativeGallery.Tag;
-            var flag = (bool)ribbonGallery.ItemState;
+            var flag = (bool)ribbonGallery.TagData;
             if (flag != this.HasShapeSelection)
             {
                 RibbonResourceManager resources = this.CreateRibbonResources();
@@ -572,7 +572,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 resources.ApplyItemResources(nativeGallery, "Insert.Illustrations.Shapes");
                 // The stored state is flipped rather than re-read. This matches the check above,
                 // because a rebuild happens only when the state has changed.
-                ribbonGallery.ItemState = !flag;
+                ribbonGallery.TagData = !flag;
             }
         }
     }

@@ -155,7 +155,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         item = new RibbonGalleryItem(imageName);
                     }
 
-                    item.IsAvailable = false;
+                    item.InComponentTab = false;
                     item.CommandParameter = new Tuple<AutoShapeType, RibbonGalleryItem>(autoShapeType, item);
                     item.GroupName = localizedImageType;
 
@@ -269,7 +269,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 }
                 // Keeps the chosen shape highlighted in both galleries while the user draws it;
                 // OnShapeDrawingCompleted clears it again.
-                SyncShapeGallerySelection(((RibbonTab)item.OwnerGroup.Tab.Tag).TabType, from);
+                SyncShapeGallerySelection(((RibbonTab)item.NativeItem.Group.Tab.Tag).TabType, from);
                 if (spreadControl.ContainsFocus == false)
                 {
                     spreadControl.Focus();
@@ -458,7 +458,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             // Table group
             Ribbon.RibbonGroup table = new Ribbon.RibbonGroup("Tables");
-            table.IconSet.CopyFrom(RibbonResourceManager.RibbonIcons.Tables);
+            table.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Tables);
 
             RibbonButton btn;
             // The pivot table button is added only when CanMergeCells is true, and it comes before
@@ -473,7 +473,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // Ctrl+T triggers the Table command.
             btn.ShortcutKeys = Keys.Control | Keys.T;
             btn.CommandName = nameof(BuiltInCommands.CreateTable);
-            btn.HasLargeImage = true;
+            btn.LargeIcon = true;
             table.Add(btn);
 
             tab.Groups.Add(table);

@@ -195,7 +195,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				RibbonGalleryItem item = photo.Item2;
 				
 				// Clearing the gallery selection lets the same item be picked again right away.
-				item.Gallery.SelectedIndex=-1;
+				item.OwnerGallery.SelectedIndex=-1;
 
 				PSShape shape = null;
 				switch (shapeType)
@@ -378,15 +378,15 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			{
 				global::RibbonGroup2 group = rt.Groups[groupIndex];
 				global::ButtonControl li;
-				if (RibbonItemCollection.TryGetItem<global::ButtonControl>(group.Items, "AnnotationMode", out li))
+				if (RibbonItemCollection.TryFindByName<global::ButtonControl>(group.Items, "AnnotationMode", out li))
 				{
 					RibbonButton ribbonButton = (RibbonButton)li.Tag;
-					DrawingToolbar toolbar = ribbonButton.Data as DrawingToolbar;
+					DrawingToolbar toolbar = ribbonButton.TagData as DrawingToolbar;
 					if (toolbar == null)
 					{
 						// The toolbar is created lazily and cached in the button's Data, so only
 						// one exists per button.
-						ribbonButton.Data = toolbar = this.CreateDrawingToolbar();
+						ribbonButton.TagData = toolbar = this.CreateDrawingToolbar();
 					}
 					if (mode)
 					{
@@ -400,7 +400,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					// The icon and CommandParameter are flipped so the next click performs the
 					// opposite action.
 					ribbonButton.IconSet.Clear();
-					ribbonButton.IconSet.AddIcons(mode ? global::RibbonResourceManager.RibbonIcons.AnnotationModeCancel : global::RibbonResourceManager.RibbonIcons.AnnotationMode);
+					ribbonButton.IconSet.AddAll(mode ? global::RibbonResourceManager.RibbonIcons.AnnotationModeCancel : global::RibbonResourceManager.RibbonIcons.AnnotationMode);
 					ribbonButton.CommandParameter = !mode;
 					return true;
 				}

@@ -133,9 +133,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// </summary>
         private void AddArrangeButtons(RibbonGroup a, RibbonResourceManager b)
         {
-            a.IconSet.m_a(RibbonResourceManager.RibbonIcons.BringToFront);
+            a.IconSet.AddAll(RibbonResourceManager.RibbonIcons.BringToFront);
             RibbonSplitButton button = new RibbonSplitButton("BringForward");
-            RibbonButton button2 = new RibbonButton("BringForward"); button2.p_e = true;
+            RibbonButton button2 = new RibbonButton("BringForward"); button2.UseSameIconAsParent = true;
             RibbonButton button3 = new RibbonButton("BringToFront");
             button.Items.Add(button2);
             button.Items.Add(button3);
@@ -143,7 +143,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // shape selection instead of the state at build time.
             button.Core.DropDown += new EventHandler(this.UpdateAlignAndGridItems);
             RibbonSplitButton button4 = new RibbonSplitButton("SendBackward");
-            RibbonButton button5 = new RibbonButton("SendBackward"); button5.p_e = true;
+            RibbonButton button5 = new RibbonButton("SendBackward"); button5.UseSameIconAsParent = true;
             RibbonButton button6 = new RibbonButton("SendToBack");
             button4.Items.Add(button5);
             button4.Items.Add(button6);
@@ -172,7 +172,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 items.Add(button9);
                 // Adds separators between the horizontal alignments, the vertical alignments, the
                 // distribute commands and the gridline toggle.
-                items.m_a();
+                items.AddSeparator();
                 RibbonButton button10 = new RibbonButton("Top");
                 button10.CommandParameter = (AlignCommand)AlignCommand.Top;
                 items.Add(button10);
@@ -182,18 +182,18 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 RibbonButton button12 = new RibbonButton("Bottom");
                 button12.CommandParameter = (AlignCommand)AlignCommand.Bottom;
                 items.Add(button12);
-                items.m_a();
+                items.AddSeparator();
                 RibbonButton button13 = new RibbonButton("DistributeHorizontally");
                 items.Add(button13);
                 RibbonButton button14 = new RibbonButton("DistributeVertically");
                 items.Add(button14);
-                items.m_a();
+                items.AddSeparator();
                 // This gridlines toggle sits in the Align menu and shares the ToggleGridlines
                 // command with the Sheet Options check box, so both drive the same setting.
                 RibbonButton button15 = new RibbonToggleButton("ViewGridlines");
                 button15.CommandName = "ToggleGridlines";
                 items.Add(button15);
-                menu.p_a.DropDown += new EventHandler(this.UpdateAlignAndGridItems);
+                menu.NativeMenu.DropDown += new EventHandler(this.UpdateAlignAndGridItems);
                 // All eight alignment entries use "AlignShape". The six edge and center entries
                 // pass an AlignCommand. The two distribute entries pass a bool, true for
                 // horizontal and false for vertical, so the command handler has to accept both
@@ -202,17 +202,17 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 button13.CommandParameter = true;
                 button14.CommandParameter = false;
                 RibbonMenu menu2 = new RibbonMenu("Group");
-                menu2.IconSet.m_a(RibbonResourceManager.RibbonIcons.ArrangeGroup);
+                menu2.IconSet.AddAll(RibbonResourceManager.RibbonIcons.ArrangeGroup);
                 items = menu2.Items;
                 RibbonButton button16 = new RibbonButton("Group");
-                button16.p_d = false;
+                button16.LargeIcon = false;
                 items.Add(button16);
                 RibbonButton button17 = new RibbonButton("Regroup");
                 items.Add(button17);
-                items.m_a();
+                items.AddSeparator();
                 RibbonButton button18 = new RibbonButton("Ungroup");
-                button18.p_d = false;
-                button18.IconSet.m_c(RibbonResourceManager.RibbonIcons.UngroupShapes, RibbonIconItem.p_a);
+                button18.LargeIcon = false;
+                button18.IconSet.AddBySize(RibbonResourceManager.RibbonIcons.UngroupShapes, RibbonIconItem.SmallIconSize);
                 items.Add(button18);
                 // The Group menu head and its Group item both run GroupShape, so clicking the head
                 // groups shapes without opening the menu.
@@ -270,7 +270,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonCheckBox item = new RibbonCheckBox("PrintGridlines");
             item.CommandName = "PrintGridlines";
             items.Add(item);
-            items.m_a();
+            items.AddSeparator();
             RibbonLabel label2 = new RibbonLabel("HeadingsLabel");
             items.Add(label2);
             if (this.spreadControl.Features.ExcelCompatiblePrinting)
@@ -292,7 +292,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonCheckBox box7 = new RibbonCheckBox("PrintHeadings");
             items.Add(box7);
             group.HasLauncherButton = true;
-            group.p_b.DialogLauncherClick += new EventHandler(this.OnSheetOptionsLauncherClick);
+            group.NativeGroup.DialogLauncherClick += new EventHandler(this.OnSheetOptionsLauncherClick);
             a.Groups.Add(group);
         }
 
@@ -309,15 +309,15 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // the one-page string. Items 2 through 9 format the "more than one page" string with
             // the count, so index 4 reads as that string with 4 filled in. CommandParameter holds
             // the page count, and 0 means automatic.
-            box.p_b = true;
+            box.MenuOpenOnKeyDown = true;
             // Eleven visible rows is enough for all ten page-count items plus one more row without
             // scrolling.
             box.MaxDropDownItems = 11;
-            ((RibbonIconItem)box).p_d = false;
+            ((RibbonIconItem)box).LargeIcon = false;
             RibbonComboBox box2 = new RibbonComboBox("ScaleToFitHeight");
-            box2.p_b = true;
+            box2.MenuOpenOnKeyDown = true;
             box2.MaxDropDownItems = 11;
-            ((RibbonIconItem)box2).p_d = false;
+            ((RibbonIconItem)box2).LargeIcon = false;
             string str = b.GetString("PageLayout.ScaleToFit.Automatic");
             string str2 = b.GetString("PageLayout.ScaleToFit.OnePage");
             string str3 = b.GetString("PageLayout.ScaleToFit.MoreThanOnePage");
@@ -355,7 +355,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             button2.CommandName = "PageSetup";
             button2.CommandParameter = FarPoint.Win.Spread.PageSetup.PageSetupTab.Page;
             button2.Text = str6;
-            button2.IconSet.m_a(RibbonResourceManager.RibbonIcons.ScaleToFitHeightMorePages);
+            button2.IconSet.AddAll(RibbonResourceManager.RibbonIcons.ScaleToFitHeightMorePages);
             box.MenuItems.Add(button2);
             // A second "MorePages" button is created for the height box, because one item instance
             // is not added to two menus.
@@ -365,20 +365,20 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             button2.Text = str6;
             box2.MenuItems.Add(button2);
             RibbonNumericBox box3 = new RibbonNumericBox("ScaleToFitScale");
-            box3.p_a.StandardFormat = RibbonNumberFormat.Percent;
-            box3.p_a.PrepareNumberFormat += new EventHandler<PrepareNumberFormatEventArgs>(this.OnPrepareNumberFormat);
+            box3.NativeNumericBox.StandardFormat = RibbonNumberFormat.Percent;
+            box3.NativeNumericBox.PrepareNumberFormat += new EventHandler<PrepareNumberFormatEventArgs>(this.OnPrepareNumberFormat);
             // The scale runs from 10% to 400% in steps of 5%, stored as a fraction: 0.1 is 10%, 4
             // is 400%, and 0.05 is one step.
-            box3.p_a.Minimum = 0.1M;
-            box3.p_a.Maximum = 4M;
-            box3.p_a.Increment = 0.05M;
-            box3.p_d = false;
+            box3.NativeNumericBox.Minimum = 0.1M;
+            box3.NativeNumericBox.Maximum = 4M;
+            box3.NativeNumericBox.Increment = 0.05M;
+            box3.LargeIcon = false;
             items = group.Items;
             items.Add(box);
             items.Add(box2);
             items.Add(box3);
             group.HasLauncherButton = true;
-            group.p_b.DialogLauncherClick += new EventHandler(this.OnScaleLauncherClick);
+            group.NativeGroup.DialogLauncherClick += new EventHandler(this.OnScaleLauncherClick);
             a.Groups.Add(group);
         }
 
@@ -401,27 +401,27 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonGallery gallery = new RibbonGallery("Margins");
             gallery.CommandName = "Margin";
             gallery.GripHandleVisible = false;
-            ((RibbonIconItem)gallery).p_e = true;
-            ((RibbonIconItem)gallery).p_c = false;
+            ((RibbonIconItem)gallery).UseSameIconAsParent = true;
+            ((RibbonIconItem)gallery).SmallIcon = false;
             gallery.Expanded = false;
             // Each margin item is 260 by 85 pixels so the owner-drawn preview can fit next to the
             // margin values.
             gallery.ItemSize = new Size(260, 0x55);
             gallery.VisibleItems = 1;
-            gallery.p_c.OwnerDraw = true;
-            gallery.p_c.DrawItem += new EventHandler<C1.Win.Ribbon.DrawItemEventArgs>(this.DrawPageMarginsPreview);
-            gallery.p_c.DropDown += new EventHandler(this.OnMarginGalleryDropDown);
+            gallery.NativeGallery.OwnerDraw = true;
+            gallery.NativeGallery.DrawItem += new EventHandler<C1.Win.Ribbon.DrawItemEventArgs>(this.DrawPageMarginsPreview);
+            gallery.NativeGallery.DropDown += new EventHandler(this.OnMarginGalleryDropDown);
             RibbonGalleryItemCollection items = gallery.Items;
             RibbonGalleryItem item = new RibbonGalleryItem("LastCustomSetting");
             item.CommandName = "Margin";
             // The gallery passes margin presets to the Margin command as ints: 1 for last custom,
             // 2 for normal, 3 for wide, 4 for narrow. The handler has to use the same numbers.
             item.CommandParameter = (int)1;
-            item.IconSet.m_a(RibbonResourceManager.RibbonIcons.LastCustomMargins);
+            item.IconSet.AddAll(RibbonResourceManager.RibbonIcons.LastCustomMargins);
             RibbonGalleryItem item2 = new RibbonGalleryItem("Normal");
             item2.CommandName = "Margin";
             item2.CommandParameter = (int)2;
-            ((RibbonIconItem)item2).p_e = true;
+            ((RibbonIconItem)item2).UseSameIconAsParent = true;
             RibbonGalleryItem item3 = new RibbonGalleryItem("Wide");
             item3.CommandName = "Margin";
             item3.CommandParameter = (int)3;
@@ -434,7 +434,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             items.Add(item4);
             foreach (RibbonGalleryItem item5 in gallery.Items)
             {
-                ((RibbonIconItem)item5).p_c = false;
+                ((RibbonIconItem)item5).SmallIcon = false;
                 item5.GalleryItemTextImageRelation = GalleryItemTextImageRelation.ImageBeforeText;
             }
             RibbonButton button = new RibbonButton("CustomMargins");
@@ -445,34 +445,34 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             gallery2.CommandName = "PageOrientation";
             gallery2.VisibleItems = 1;
             gallery2.Expanded = false;
-            ((RibbonIconItem)gallery2).p_c = false;
+            ((RibbonIconItem)gallery2).SmallIcon = false;
             gallery2.ItemSize = new Size(0x7d, 0x30);
             gallery2.GripHandleVisible = false;
-            gallery2.p_c.OwnerDraw = true;
-            gallery2.p_c.DrawItem += new EventHandler<C1.Win.Ribbon.DrawItemEventArgs>(this.DrawOrientationItem);
+            gallery2.NativeGallery.OwnerDraw = true;
+            gallery2.NativeGallery.DrawItem += new EventHandler<C1.Win.Ribbon.DrawItemEventArgs>(this.DrawOrientationItem);
             // Before the orientation gallery opens, its selection is set from the active sheet so
             // the highlighted item matches the current setting.
-            gallery2.p_c.DropDown += new EventHandler(this.SyncOrientationSelection);
+            gallery2.NativeGallery.DropDown += new EventHandler(this.SyncOrientationSelection);
             items = gallery2.Items;
             RibbonGalleryItem item6 = new RibbonGalleryItem("Portrait");
             item6.CommandName = "PageOrientation";
             item6.CommandParameter = PageOrientation.Portrait;
-            ((RibbonIconItem)item6).p_c = false;
+            ((RibbonIconItem)item6).SmallIcon = false;
             RibbonGalleryItem item7 = new RibbonGalleryItem("Landscape");
             item7.CommandName = "PageOrientation";
             item7.CommandParameter = PageOrientation.Landscape;
-            ((RibbonIconItem)item7).p_c = false;
+            ((RibbonIconItem)item7).SmallIcon = false;
             items.Add(item6);
             items.Add(item7);
             RibbonGallery gallery3 = new RibbonGallery("PaperSize");
             gallery3.VisibleItems = 1;
             gallery3.Expanded = false;
             gallery3.GripHandleVisible = false;
-            ((RibbonIconItem)gallery3).p_c = false;
+            ((RibbonIconItem)gallery3).SmallIcon = false;
             gallery3.ItemSize = new Size(0xb9, 0x30);
-            gallery3.p_c.OwnerDraw = true;
-            gallery3.p_c.DrawItem += new EventHandler<C1.Win.Ribbon.DrawItemEventArgs>(this.DrawPaperSizeItem);
-            gallery3.p_c.DropDown += new EventHandler(this.SyncPaperSizeSelection);
+            gallery3.NativeGallery.OwnerDraw = true;
+            gallery3.NativeGallery.DrawItem += new EventHandler<C1.Win.Ribbon.DrawItemEventArgs>(this.DrawPaperSizeItem);
+            gallery3.NativeGallery.DropDown += new EventHandler(this.SyncPaperSizeSelection);
             items = gallery3.Items;
             // Only sizes the system can map to a System.Drawing paper size get an item. Sizes that
             // map to null are skipped, so the number of items and their indexes depend on the
@@ -484,7 +484,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 {
                     RibbonGalleryItem item8 = new RibbonGalleryItem(size.ToString());
                     item8.Text = systemPaperSize.PaperName;
-                    ((RibbonItem)item8).p_d = (systemPaperSize.Width / 100.0) + "\" x " + (systemPaperSize.Height / 100.0) + "\"";
+                    ((RibbonItem)item8).TagData = (systemPaperSize.Width / 100.0) + "\" x " + (systemPaperSize.Height / 100.0) + "\"";
                     item8.CommandName = "PaperSize";
                     item8.CommandParameter = size;
                     items.Add(item8);
@@ -496,21 +496,21 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             gallery3.MenuItems.Add(button2);
             RibbonMenu menu = new RibbonMenu("PrintArea");
             menu.CommandName = "PrintArea";
-            menu.p_c = false;
+            menu.SmallIcon = false;
             RibbonItemCollection items2 = menu.Items;
             RibbonButton button3 = new RibbonButton("SetPrintArea");
             button3.CommandName = "PrintArea";
             button3.CommandParameter = true;
-            button3.p_d = false;
+            button3.LargeIcon = false;
             RibbonButton button4 = new RibbonButton("ClearPrintArea");
             button4.CommandName = "PrintArea";
             button4.CommandParameter = false;
-            button4.p_d = false;
+            button4.LargeIcon = false;
             items2.Add(button3);
             items2.Add(button4);
             RibbonMenu menu2 = new RibbonMenu("Breaks");
             menu2.CommandName = "PageBreak";
-            menu2.p_c = false;
+            menu2.SmallIcon = false;
             items2 = menu2.Items;
             RibbonButton button5 = new RibbonButton("InsertPageBreak");
             button5.CommandName = "PageBreak";
@@ -525,14 +525,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             button7.CommandParameter = 3;
             items2.Add(button5);
             items2.Add(button6);
-            items2.m_a();
+            items2.AddSeparator();
             items2.Add(button7);
             RibbonButton button8 = new RibbonButton("Background");
-            button8.p_c = false;
+            button8.SmallIcon = false;
             button8.CommandName = "Background";
             button8.CommandParameter = true;
             RibbonButton button9 = new RibbonButton("PrintTitles");
-            button9.p_c = false;
+            button9.SmallIcon = false;
             button9.CommandName = "PageSetup";
             button9.CommandParameter = FarPoint.Win.Spread.PageSetup.PageSetupTab.Sheet;
             items2 = group.Items;
@@ -544,7 +544,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             items2.Add(button8);
             items2.Add(button9);
             group.HasLauncherButton = true;
-            group.p_b.DialogLauncherClick += new EventHandler(this.OpenPageSetup);
+            group.NativeGroup.DialogLauncherClick += new EventHandler(this.OpenPageSetup);
             a.Groups.Add(group);
         }
 
@@ -557,7 +557,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             Rectangle layout = DrawItemContent(b, 40, 10, true, true, null, -5);
             GalleryItemModel galleryItem = (GalleryItemModel)b.Item;
             RibbonGalleryItem tag = (RibbonGalleryItem)galleryItem.Tag;
-            string s = (string)((RibbonItem)tag).p_d;
+            string s = (string)((RibbonItem)tag).TagData;
             TextRenderer.DrawText(b.Graphics, s, b.Font, layout.Location, b.ForeColor, TextFormatFlags.PreserveGraphicsClipping);
             float num = b.Graphics.DpiX / 96F;
             Rectangle bounds = b.Bounds;

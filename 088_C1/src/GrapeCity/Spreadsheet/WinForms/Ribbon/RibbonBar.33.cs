@@ -19,22 +19,22 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 
 		private void BuildQuickAccessToolbar(RibbonResourceManager resourceManager) {
 			RibbonButton btnNew = new RibbonButton("New");
-			btnNew.Category = "ApplicationMenu";
-			btnNew.IconSet.SetImage("BlankPage", 14, null, false);
+			btnNew.ResourceKeyBase = "ApplicationMenu";
+			btnNew.IconSet.SetIcon("BlankPage", 14, null, false);
 				
 			RibbonButton btnOpen = new RibbonButton("Open");
-			btnOpen.Category = "ApplicationMenu";
-			btnOpen.IconSet.SetImage("Open", 185, null, false);
+			btnOpen.ResourceKeyBase = "ApplicationMenu";
+			btnOpen.IconSet.SetIcon("Open", 185, null, false);
 				
 			RibbonButton btnSave = new RibbonButton("Save");
-			btnSave.Category = "ApplicationMenu";
-			btnSave.IconSet.SetImage("Save", 244, null, false);
+			btnSave.ResourceKeyBase = "ApplicationMenu";
+			btnSave.IconSet.SetIcon("Save", 244, null, false);
 				
 			RibbonSplitButton btnUndo = new RibbonSplitButton("Undo");
-			btnUndo.IconSet.SetImage("Undo", 327, null, false);
+			btnUndo.IconSet.SetIcon("Undo", 327, null, false);
 				
 			RibbonSplitButton btnRedo = new RibbonSplitButton("Redo");
-			btnRedo.IconSet.SetImage("Redo", 227, null, false);
+			btnRedo.IconSet.SetIcon("Redo", 227, null, false);
 				
 			RibbonQatItemCollection qatItems = Qat.Items;
 			// Existing items are cleared and disposed before the five buttons are added, so
@@ -77,7 +77,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 			if (!this.spreadControl.Features.EnhancedShapeEngine) return;
 			
 			RibbonGroup commentGroup = new RibbonGroup("Comments");
-			commentGroup.IconSet.SetImage(RibbonResourceManager.RibbonIcons.Comments);
+			commentGroup.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Comments);
 				
 			RibbonButton newButton = new RibbonButton("New");
 			newButton.VerticallyCenterText = true;
@@ -110,13 +110,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 			
 			RibbonMenu notesButton = new RibbonMenu("Notes");
 			// Menu states are computed when the menu opens rather than on every state change.
-			notesButton.LaunchButton.DropDown += UpdateNotesMenu;
+			notesButton.NativeMenu.DropDown += UpdateNotesMenu;
 			notesButton.VerticallyCenterText = true;
 			RibbonItemCollection subItems = notesButton.Items;
 			
 			RibbonButton newNote = new RibbonButton("New");
 			newNote.CommandName = "InsertNote";
-			notesButton.AddSubItem(newNote);
+			notesButton.AddItem(newNote);
 
 			RibbonButton nextNote = new RibbonButton("Previous");
 			nextNote.CommandName = "NavigateNote";
@@ -484,7 +484,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 			global::RibbonGroup2 group = reviewTab.Groups[nIndex];
 			RibbonResourceManager manager = CreateRibbonResources();
 			RibbonItem2 protectButton;
-			if (RibbonItemCollection.TryGetItem<RibbonItem2>(group.Items, "ProtectSheet", out protectButton)) {
+			if (RibbonItemCollection.TryFindByName<RibbonItem2>(group.Items, "ProtectSheet", out protectButton)) {
 				// With no active sheet view, the button is disabled and labelled Protect Sheet.
 				bool sheetAvailable = this.ActiveSheetView != null;
 				bool sheetIsProtected = sheetAvailable && this.ActiveWorksheet.ProtectionMode != ProtectionMode.None;
@@ -496,7 +496,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 				protectSheet.Text = manager.GetString(key + ".Text", this.Culture);
 				protectSheet.ToolTip = manager.GetString(key + ".ToolTip", this.Culture);
 			}
-			if (RibbonItemCollection.TryGetItem<RibbonItem2>(group.Items, "ProtectWorkbook", out protectButton)) {
+			if (RibbonItemCollection.TryFindByName<RibbonItem2>(group.Items, "ProtectWorkbook", out protectButton)) {
 				((RibbonToggleButton2)protectButton).Pressed = ((Workbook)this.spreadControl.AsWorkbook()).Protection != ProtectionMode.None;
 			}
 		}
@@ -535,7 +535,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 					}
 					global::RibbonGroup2 group = reviewTab.Groups[nIndex];
 					RibbonToggleButton2 protectWorkbookToggle;
-					if (RibbonItemCollection.TryGetItem<RibbonToggleButton2>(group.Items, "ProtectWorkbook", out protectWorkbookToggle)) {
+					if (RibbonItemCollection.TryFindByName<RibbonToggleButton2>(group.Items, "ProtectWorkbook", out protectWorkbookToggle)) {
 						protectWorkbookToggle.Pressed = ((Workbook)this.spreadControl.AsWorkbook()).Protection != ProtectionMode.None;
 					}
 				}

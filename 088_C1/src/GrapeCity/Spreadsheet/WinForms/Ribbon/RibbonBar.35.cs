@@ -366,7 +366,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonColorPicker picker = new RibbonColorPicker("Outline", false);
             if (isText)
             {
-                picker.ShowIcon = false;
+                picker.ShowImage = false;
                 picker.DropDown += OnTextLineColorChanged;
             }
             else
@@ -382,8 +382,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             weightGallery.ToolTip = resources.GetString(isText ? "ColorPicker.Word.OutlineWeight.ToolTip" : "ColorPicker.OutlineWeight.ToolTip");
             // OnOutlineWeightDropDown reads this back to choose between the text weight and the
             // shape weight.
-            weightGallery.ItemData = isText;
-            weightGallery.GalleryControl.DropDown += OnOutlineWeightDropDown;
+            weightGallery.TagData = isText;
+            weightGallery.NativeGallery.DropDown += OnOutlineWeightDropDown;
             AddDashesGallery(picker, resources, isText ? "ShapeTextOutline" : "ShapeOutline", isText);
             if (!isText)
             {
@@ -402,7 +402,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             global::RibbonGallery2 galleryControl = (global::RibbonGallery2)sender;
             RibbonGallery gallery = (RibbonGallery)galleryControl.Tag;
-            bool isText = (bool)gallery.ItemData;
+            bool isText = (bool)gallery.TagData;
             Worksheet sheet = ActiveWorksheet;
             GrapeCity.Spreadsheet.Drawing.Shape[] shapes = sheet.Drawing.GetProcessingDrawingObjects();
             // A lone selected group is replaced by its children, so the gallery shows the weight
@@ -429,7 +429,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 {
                     // Gallery items hold weights in points, while the shape weight is compared in
                     // pixels at 96 DPI. For example, 1 pt is 1/72 inch, which is about 1.3333 px.
-                    double itemWeight = GrapeCity.Spreadsheet.IO.OpenXml.UnitConverter.InchesToPixels(GrapeCity.Spreadsheet.IO.OpenXml.UnitConverter.PointsToInches((double)items[i].ItemData), 96);
+                    double itemWeight = GrapeCity.Spreadsheet.IO.OpenXml.UnitConverter.InchesToPixels(GrapeCity.Spreadsheet.IO.OpenXml.UnitConverter.PointsToInches((double)items[i].TagData), 96);
                     if (Math.Round(itemWeight, 4, MidpointRounding.AwayFromZero) == weight)
                     {
                         galleryControl.SelectedIndex = i;
@@ -508,7 +508,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonMenu menu = new RibbonMenu("Effects");
             if (isText)
             {
-                menu.ShowIcon = false;
+                menu.ShowImage = false;
                 menu.DropDown += OnTextEffectsChanged;
             }
             else
@@ -529,16 +529,16 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 RibbonGallery softEdgesGallery = CreateSoftEdgesGallery(resources, option);
                 menu.Items.Add(softEdgesGallery);
-                shadowGallery.IconSet.LoadIcon("GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ShapeFormat.ShapeStyles.Effects.Shadow.ico", RibbonIconItem.LargeIconSize, false);
-                reflectionGallery.IconSet.LoadIcon("GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ShapeFormat.ShapeStyles.Effects.Reflection.ico", RibbonIconItem.LargeIconSize, false);
-                glowGallery.IconSet.LoadIcon("GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ShapeFormat.ShapeStyles.Effects.Glow.ico", RibbonIconItem.LargeIconSize, false);
-                softEdgesGallery.IconSet.LoadIcon("GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ShapeFormat.ShapeStyles.Effects.SoftEdges.ico", RibbonIconItem.LargeIconSize, false);
+                shadowGallery.IconSet.AddFromResources("GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ShapeFormat.ShapeStyles.Effects.Shadow.ico", RibbonIconItem.LargeIconSizes, false);
+                reflectionGallery.IconSet.AddFromResources("GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ShapeFormat.ShapeStyles.Effects.Reflection.ico", RibbonIconItem.LargeIconSizes, false);
+                glowGallery.IconSet.AddFromResources("GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ShapeFormat.ShapeStyles.Effects.Glow.ico", RibbonIconItem.LargeIconSizes, false);
+                softEdgesGallery.IconSet.AddFromResources("GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ShapeFormat.ShapeStyles.Effects.SoftEdges.ico", RibbonIconItem.LargeIconSizes, false);
             }
             // This runs after every gallery has been added, so the prefix covers the soft edges
             // gallery too.
             foreach (RibbonItem item in menu.Items)
             {
-                item.ResourceKeyPrefix = "ShapeFormat.WordArtStyles.Effects";
+                item.ResourceKeyBase = "ShapeFormat.WordArtStyles.Effects";
             }
             return menu;
         }
@@ -569,11 +569,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // text command.
             fillPicker.CommandName = isText ? "ShapeTextFill" : "ShapeFill";
             fillPicker.AutomaticColor = isText ? Color.WindowText : Color.Window;
-            fillPicker.SetColor(isText ? Color.Auto : Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent2, 0), spreadControl.AsWorkbook());
+            fillPicker.SetCommandColor(isText ? Color.Auto : Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent2, 0), spreadControl.AsWorkbook());
             RibbonButton pictureButton = new RibbonButton("Picture");
             pictureButton.ToolTip = resources.GetString(isText ? "ColorPicker.Word.PictureFill.ToolTip" : "ColorPicker.PictureFill.ToolTip");
             pictureButton.CommandName = isText ? "ShapeTextPictureFill" : "ShapePictureFill";
-            pictureButton.ResourceKeyPrefix = "ShapeFormat.WordArtStyles.Fill";
+            pictureButton.ResourceKeyBase = "ShapeFormat.WordArtStyles.Fill";
             pictureButton.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.PictureInsert, RibbonIconItem.SmallIconSize);
             fillPicker.Items.Add(pictureButton);
             RibbonGallery gradientGallery = CreateGradientGallery(resources, isText);
@@ -584,7 +584,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonSplitButton outlinePicker = CreateOutlinePicker(resources, isText);
             outlinePicker.ToolTip = resources.GetString(isText ? "ColorPicker.TextOutline.ToolTip" : "ColorPicker.ShapeOutline.ToolTip");
             outlinePicker.CommandName = isText ? "ShapeTextOutline" : "ShapeOutline";
-            ((RibbonColorPicker)outlinePicker).SetColor(isText ? Color.Auto : Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent1, 0), spreadControl.AsWorkbook());
+            ((RibbonColorPicker)outlinePicker).SetCommandColor(isText ? Color.Auto : Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent1, 0), spreadControl.AsWorkbook());
             group.Add(outlinePicker);
             RibbonMenu effectsMenu = CreateEffectsMenu(resources, isText, false);
             effectsMenu.ToolTip = resources.GetString(isText ? "ColorPicker.TextEffects.ToolTip" : "ColorPicker.ShapeEffects.ToolTip");

@@ -36,7 +36,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			SetPickerColor(a, lg);
 			{
 				global::RibbonGallery2 lp;
-				if (RibbonItemCollection.m_d<global::RibbonGallery2>(a.Items, "Gradient", out lp))
+				if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(a.Items, "Gradient", out lp))
 				{
 					var lq = this.CreateRibbonResources();
 					RibbonGallery lr = (RibbonGallery)lp.Tag;
@@ -94,7 +94,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 						{
 							// Each preview item holds (preset, preview shape, extra) in p_d. The
 							// preview shape is rendered to draw the thumbnail.
-							Tuple<ShapeActionsCommand.ShapeGradientPreset, GrapeCity.Spreadsheet.Drawing.Shape, object> me = ((RibbonItem)md).p_d as Tuple<ShapeActionsCommand.ShapeGradientPreset, GrapeCity.Spreadsheet.Drawing.Shape, object>;
+							Tuple<ShapeActionsCommand.ShapeGradientPreset, GrapeCity.Spreadsheet.Drawing.Shape, object> me = ((RibbonItem)md).TagData as Tuple<ShapeActionsCommand.ShapeGradientPreset, GrapeCity.Spreadsheet.Drawing.Shape, object>;
 							if (me != null)
 							{
 								// The preview shape is rebuilt when none exists or when it belongs
@@ -103,7 +103,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 								if (me.Item2 == null || me.Item2.WorksheetDrawing.Worksheet.Workbook != (b[0] as GrapeCity.Spreadsheet.Drawing.Shape).WorksheetDrawing.Worksheet.Workbook)
 								{
 									var mi = ApplyGradientPreset(me, null, c);
-									((RibbonItem)md).p_d = me = new Tuple<ShapeActionsCommand.ShapeGradientPreset, GrapeCity.Spreadsheet.Drawing.Shape, object>(me.Item1, mi.Item1, mi.Item2);
+									((RibbonItem)md).TagData = me = new Tuple<ShapeActionsCommand.ShapeGradientPreset, GrapeCity.Spreadsheet.Drawing.Shape, object>(me.Item1, mi.Item1, mi.Item2);
 								}
 								var mf = me.Item2;
 								var mg = mf.Fill;
@@ -128,7 +128,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					// Any other fill falls back to item 0 as the selection.
 					if (!lv.Visible || lv.Type != FillType.Solid)
 					{
-						lr.p_c.SelectedIndex = 0;
+						lr.NativeGallery.SelectedIndex = 0;
 					}
 				}
 			}
@@ -185,7 +185,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			IsUpdatingState = true;
 			{
 				var lp = SelectedShapes;
-				this.UpdateEffectsMenu(((RibbonMenu)a).p_a, lp, false);
+				this.UpdateEffectsMenu(((RibbonMenu)a).NativeMenu, lp, false);
 			}
 			IsUpdatingState = false;
 		}
@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			IsUpdatingState = true;
 			{
 				var lp = SelectedShapes;
-				this.UpdateEffectsMenu(((RibbonMenu)a).p_a, lp, true);
+				this.UpdateEffectsMenu(((RibbonMenu)a).NativeMenu, lp, true);
 			}
 			IsUpdatingState = false;
 		}
@@ -283,7 +283,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 			var lq = c ? b.TextFrame.TextRange.Font.Line : b.Line;
 			global::RibbonGallery2 lr;
-			if (RibbonItemCollection.m_d<global::RibbonGallery2>(a.Items, "Dashes", out lr))
+			if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(a.Items, "Dashes", out lr))
 			{
 				GrapeCity.Drawing.DashStyle[] ls = this.GetDashStyles();
 				int lt = -1;
@@ -297,7 +297,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			}
 			global::RibbonGallery2 lt2;
 			global::RibbonGallery2 lu;
-			if (RibbonItemCollection.m_d<global::RibbonGallery2>(a.Items, "Arrows", out lt2))
+			if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(a.Items, "Arrows", out lt2))
 			{
 				lu = lt2;
 				lt2.Enabled = this.IsTextBoxShape(b.AutoShapeType);
@@ -470,7 +470,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				Tuple<GrapeCity.Spreadsheet.Drawing.ShapeStyle, GrapeCity.Spreadsheet.Drawing.Shape, object> lu;
 				Tuple<GrapeCity.Spreadsheet.Drawing.PresetTextEffect, GrapeCity.Spreadsheet.Drawing.Shape, object> lv;
 				Tuple<ShapeActionsCommand.ShapeGradientPreset, GrapeCity.Spreadsheet.Drawing.Shape, object> lw;
-				var lx = ((RibbonItem)lr).p_d;
+				var lx = ((RibbonItem)lr).TagData;
 				if ((lu = lx as Tuple<GrapeCity.Spreadsheet.Drawing.ShapeStyle, GrapeCity.Spreadsheet.Drawing.Shape, object>) != null)
 				{
 					lt = lu.Item2;
@@ -554,7 +554,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 								}
 								{
 									global::RibbonGallery2 mb;
-									if (RibbonItemCollection.m_d<global::RibbonGallery2>(((global::SplitButton2)lz).Items, "Gradient", out mb))
+									if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(((global::SplitButton2)lz).Items, "Gradient", out mb))
 									{
 										mb.Enabled = !ls;
 									}
@@ -574,7 +574,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 								}
 								{
 									global::RibbonGallery2 mc;
-									if (RibbonItemCollection.m_d<global::RibbonGallery2>(((global::SplitButton2)lz).Items, "Arrows", out mc))
+									if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(((global::SplitButton2)lz).Items, "Arrows", out mc))
 									{
 										mc.Enabled = !ls;
 									}
@@ -632,22 +632,22 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					if (mg)
 					{
 						global::RibbonItem2 mi;
-						if (RibbonItemCollection.m_d<global::RibbonItem2>(me.Items, "Fill", out mi))
+						if (RibbonItemCollection.TryFindByName<global::RibbonItem2>(me.Items, "Fill", out mi))
 						{
 							mi.Enabled = !lr;
 						}
 						global::RibbonItem2 mj;
-						if (RibbonItemCollection.m_d<global::RibbonItem2>(me.Items, "Outline", out mj))
+						if (RibbonItemCollection.TryFindByName<global::RibbonItem2>(me.Items, "Outline", out mj))
 						{
 							mj.Enabled = !lr;
 						}
 						global::RibbonItem2 mk;
-						if (RibbonItemCollection.m_d<global::RibbonItem2>(me.Items, "Effects", out mk))
+						if (RibbonItemCollection.TryFindByName<global::RibbonItem2>(me.Items, "Effects", out mk))
 						{
 							mk.Enabled = !lr;
 						}
 						global::RibbonGallery2 ml;
-						if (RibbonItemCollection.m_d<global::RibbonGallery2>(me.Items, "WordArt", out ml))
+						if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(me.Items, "WordArt", out ml))
 						{
 							ml.Enabled = !lr;
 							if (b.RefreshAll)
@@ -660,7 +660,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					{
 						me.Enabled = false;
 						global::RibbonGallery2 mm;
-						if (RibbonItemCollection.m_d<global::RibbonGallery2>(me.Items, "WordArt", out mm))
+						if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(me.Items, "WordArt", out mm))
 						{
 							this.RefreshGalleryLayouts(mm);
 						}
@@ -698,18 +698,18 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		{
 			RibbonGallery lp = new RibbonGallery("Weight");
 			lp.CommandName = c;
-			((RibbonItem)lp).p_a = "ShapeFormat.WordArtStyles.Outline";
+			((RibbonItem)lp).ResourceKeyBase = "ShapeFormat.WordArtStyles.Outline";
 			lp.VisibleItems = 1;
 			lp.GripHandleVisible = false;
 			lp.ItemSize = new System.Drawing.Size(172, 26);
-			lp.p_c.OwnerDraw = true;
-			lp.p_c.DrawItem += this.DrawWeightItem;
+			lp.NativeGallery.OwnerDraw = true;
+			lp.NativeGallery.DrawItem += this.DrawWeightItem;
 			var lq = lp.Items;
 			double[] lr = new double[] { 0.25, 0.5, 0.75, 1, 1.5, 2.25, 3, 4.5, 6 };
 			for (int ls = 0; ls < lr.Length; ls++)
 			{
 				RibbonGalleryItem lt = new RibbonGalleryItem();
-				((RibbonItem)lt).p_d = lr[ls];
+				((RibbonItem)lt).TagData = lr[ls];
 				if (string.IsNullOrEmpty(c) == false)
 				{
 					lt.CommandParameter = lr[ls] / 72 * 96;
@@ -762,7 +762,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				lt.FillRectangle(mb, ly.X, ly.Y, ly.Width - mc, ly.Height);
 				mb.Dispose();
 			}
-			double md = (double)((RibbonItem)ma).p_d;
+			double md = (double)((RibbonItem)ma).TagData;
 			// The sample line is the weight in points converted to device pixels, with a minimum
 			// of 1. At 96 dpi, 0.25 pt rounds to 0 and is raised to 1.
 			int me = Math.Max(1, (int)Math.Round(md / 72 * lu, MidpointRounding.AwayFromZero));

@@ -150,13 +150,13 @@ public partial class RibbonBar
         RibbonGallery dashes = new("Dashes")
         {
             CommandName = commandName,
-            ServiceName = "ShapeFormat.WordArtStyles.Outline",
+            ResourceKeyBase = "ShapeFormat.WordArtStyles.Outline",
             VisibleItems = 1,
             GripHandleVisible = false,
             ItemSize = new(124, BuilderCapacity),
         };
-        dashes.Gallery.OwnerDraw = true;
-        dashes.Gallery.DrawItem += DrawGalleryItem;
+        dashes.NativeGallery.OwnerDraw = true;
+        dashes.NativeGallery.DrawItem += DrawGalleryItem;
         dashes.ToolTip = isWordArt ? resources.GetString("ColorPicker.Word.Dashes.ToolTip") : resources.GetString("ColorPicker.Dashes.ToolTip");
         RibbonGalleryItemCollection items = dashes.Items;
         var dashStyles = GetDashStyles();
@@ -166,7 +166,7 @@ public partial class RibbonBar
             item.ToolTip = resources.GetString("ColorPicker.Dashes." + dashStyles[i] + ".ToolTip");
             // The tag must be a three-part tuple whose first part is the DashStyle, because
             // PaintGalleryShape with CreateDashPreviewShape reads it back with that type.
-            item.Tag = new Tuple<DashStyle, Spreadsheet.Drawing.Shape, object>(dashStyles[i], null, 0);
+            item.TagData = new Tuple<DashStyle, Spreadsheet.Drawing.Shape, object>(dashStyles[i], null, 0);
             item.CommandParameter = dashStyles[i];
             items.Add(item);
         }
@@ -223,7 +223,7 @@ public partial class RibbonBar
             pen.Dispose();
         }
 
-        if (item.Owner.Name == "Arrows")
+        if (item.OwnerGallery.Name == "Arrows")
         {
             // The generic type must match the tuple stored in the arrow items' tags.
             PaintGalleryShape<Tuple<ArrowheadStyle, ArrowheadStyle>>(graphics, bounds, e, CreateArrowPreviewShape);
@@ -275,13 +275,13 @@ public partial class RibbonBar
         RibbonGallery arrows = new("Arrows")
         {
             CommandName = "ShapeOutline",
-            ServiceName = "ShapeFormat.WordArtStyles.Outline",
+            ResourceKeyBase = "ShapeFormat.WordArtStyles.Outline",
             VisibleItems = 1,
             GripHandleVisible = false,
             ItemSize = new(124, BuilderCapacity),
         };
-        arrows.Gallery.OwnerDraw = true;
-        arrows.Gallery.DrawItem += DrawGalleryItem;
+        arrows.NativeGallery.OwnerDraw = true;
+        arrows.NativeGallery.DrawItem += DrawGalleryItem;
 
         RibbonGalleryItemCollection items = arrows.Items;
         // The order here sets the one-based number placed into each arrow tooltip through
@@ -304,7 +304,7 @@ public partial class RibbonBar
         for (int i = 0; i < endStyles.Length; i++)
         {
             RibbonGalleryItem item = new RibbonGalleryItem();
-            item.Tag = new Tuple<Tuple<ArrowheadStyle, ArrowheadStyle>, Spreadsheet.Drawing.Shape, object>(endStyles[i], null, 0);
+            item.TagData = new Tuple<Tuple<ArrowheadStyle, ArrowheadStyle>, Spreadsheet.Drawing.Shape, object>(endStyles[i], null, 0);
             item.CommandParameter = endStyles[i];
             string text = resources.GetString("ShapeFormat.WordArtStyles.Outline.Arrows.MoreArrows.ArrowStyle.Text");
             // The resource text is expected to hold a {0} placeholder; the first style gets 1.
@@ -319,7 +319,7 @@ public partial class RibbonBar
     {
         RibbonGroup arrange = new("Arrange")
         {
-            ServiceName = "PageLayout",
+            ResourceKeyBase = "PageLayout",
         };
         AddArrangeButtons(arrange, resources);
         tab.Groups.Add(arrange);
@@ -329,9 +329,9 @@ public partial class RibbonBar
     {
         RibbonGroup size = new("Size")
         {
-            ServiceName = "PictureFormat",
+            ResourceKeyBase = "PictureFormat",
         };
-        size.IconSet.Load(RibbonResourceManager.RibbonIcons.PictureSize);
+        size.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.PictureSize);
         AddCropAndSizeItems(size, resources, false);
         tab.Groups.Add(size);
     }
@@ -340,7 +340,7 @@ public partial class RibbonBar
     {
         RibbonGroup properties = new("Properties")
         {
-            ServiceName = "ShapeFormat",
+            ResourceKeyBase = "ShapeFormat",
         };
 
         // All three radio buttons share the toggle group "Placement", so only one of them can be
@@ -373,7 +373,7 @@ public partial class RibbonBar
         properties.Add(placementFreeFloating);
         // Arranges only the three placement buttons, because the combo boxes are added after this
         // call.
-        properties.ArrangeItems(true, false);
+        properties.AddSeparator(true, false);
 
         RibbonComboBox canMove = new("CanMove")
         {
@@ -389,9 +389,9 @@ public partial class RibbonBar
         // combo's ShapeCanMove command, with each item's CommandParameter as the value.
         RibbonButton horizontalAndVertical = new("HorizontalAndVertical")
         {
-            IsVisible = false,
+            Visible = false,
         };
-        horizontalAndVertical.IconSet.Load(RibbonResourceManager.RibbonIcons.BlockArrows6);
+        horizontalAndVertical.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows6);
         horizontalAndVertical.CommandName = null;
         horizontalAndVertical.CommandParameter = Moving.BothDirections;
 
@@ -399,9 +399,9 @@ public partial class RibbonBar
 
         RibbonButton horizontal = new("Horizontal")
         {
-            IsVisible = false,
+            Visible = false,
         };
-        horizontal.IconSet.Load(RibbonResourceManager.RibbonIcons.BlockArrows4);
+        horizontal.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows4);
         horizontal.CommandName = null;
         horizontal.CommandParameter = Moving.Horizontal;
 
@@ -409,9 +409,9 @@ public partial class RibbonBar
 
         RibbonButton vertical = new("Vertical")
         {
-            IsVisible = false,
+            Visible = false,
         };
-        vertical.IconSet.Load(RibbonResourceManager.RibbonIcons.BlockArrows5);
+        vertical.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows5);
         vertical.CommandName = null;
         vertical.CommandParameter = Moving.Vertical;
 
@@ -419,9 +419,9 @@ public partial class RibbonBar
 
         RibbonButton movingNone = new("None")
         {
-            IsVisible = false,
+            Visible = false,
         };
-        movingNone.IconSet.Load(RibbonResourceManager.RibbonIcons.BasicShapes25);
+        movingNone.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BasicShapes25);
         movingNone.CommandName = null;
         movingNone.CommandParameter = Moving.None;
 
@@ -441,9 +441,9 @@ public partial class RibbonBar
 
         RibbonButton heightAndWidth = new("HeightAndWidth")
         {
-            IsVisible = false,
+            Visible = false,
         };
-        heightAndWidth.IconSet.Load(RibbonResourceManager.RibbonIcons.BlockArrows6);
+        heightAndWidth.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows6);
         heightAndWidth.CommandName = null;
         heightAndWidth.CommandParameter = Sizing.BothDirections;
 
@@ -451,9 +451,9 @@ public partial class RibbonBar
 
         RibbonButton width = new("Width")
         {
-            IsVisible = false,
+            Visible = false,
         };
-        width.IconSet.Load(RibbonResourceManager.RibbonIcons.BlockArrows4);
+        width.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows4);
         width.CommandName = null;
         width.CommandParameter = Sizing.Horizontal;
 
@@ -461,9 +461,9 @@ public partial class RibbonBar
 
         RibbonButton height = new("Height")
         {
-            IsVisible = false,
+            Visible = false,
         };
-        height.IconSet.Load(RibbonResourceManager.RibbonIcons.BlockArrows5);
+        height.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows5);
         height.CommandName = null;
         height.CommandParameter = Sizing.Vertical;
 
@@ -471,9 +471,9 @@ public partial class RibbonBar
 
         RibbonButton sizingNone = new("None")
         {
-            IsVisible = false,
+            Visible = false,
         };
-        sizingNone.IconSet.Load(RibbonResourceManager.RibbonIcons.BasicShapes25);
+        sizingNone.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BasicShapes25);
         sizingNone.CommandName = null;
         sizingNone.CommandParameter = Sizing.None;
 
@@ -558,12 +558,12 @@ public partial class RibbonBar
     {
         RibbonGallery gradient = new("Gradient")
         {
-            ServiceName = "ShapeFormat.WordArtStyles.Fill",
+            ResourceKeyBase = "ShapeFormat.WordArtStyles.Fill",
             VisibleItems = 5,
             ItemSize = new(44, 44),
         };
-        gradient.Gallery.OwnerDraw = true;
-        gradient.Gallery.DrawItem += forText
+        gradient.NativeGallery.OwnerDraw = true;
+        gradient.NativeGallery.DrawItem += forText
             ? new EventHandler<DrawItemEventArgs>(DrawTextGradientPresetItem)
             : new EventHandler<DrawItemEventArgs>(DrawGradientPresetItem);
         // Text galleries send ShapeFormatText and shape galleries send FormatShape. The draw
@@ -576,7 +576,7 @@ public partial class RibbonBar
             CommandParameter = ShapeActionsCommand.ShapeGradientPreset.NoGradient,
             GroupName = item2,
             ToolTip = item2,
-            Tag = new Tuple<ShapeActionsCommand.ShapeGradientPreset, Spreadsheet.Drawing.Shape, object>(
+            TagData = new Tuple<ShapeActionsCommand.ShapeGradientPreset, Spreadsheet.Drawing.Shape, object>(
                 ShapeActionsCommand.ShapeGradientPreset.NoGradient, null, 12),
         };
         items.Add(item);
@@ -597,7 +597,7 @@ public partial class RibbonBar
                     CommandParameter = (ShapeActionsCommand.ShapeGradientPreset)(n + 1),
                     ToolTip = resources.GetString("ShapeFormat.ShapeStyles.Gradient." + (ShapeActionsCommand.ShapeGradientPreset)(n + 1)),
                     GroupName = item2,
-                    Tag = new Tuple<ShapeActionsCommand.ShapeGradientPreset, Spreadsheet.Drawing.Shape, object>(
+                    TagData = new Tuple<ShapeActionsCommand.ShapeGradientPreset, Spreadsheet.Drawing.Shape, object>(
                         (ShapeActionsCommand.ShapeGradientPreset)(n + 1), null, 0),
                 };
                 items.Add(item);

@@ -195,7 +195,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var dc = graphics.CreateDrawingSurface(wb, 1d);
             var galleryItem = (RibbonGalleryItem)((GalleryItemModel)ev.Item).Tag;
 
-            var info = ((Tuple<T, Shape, object>)((RibbonItem)galleryItem).Data);
+            var info = ((Tuple<T, Shape, object>)((RibbonItem)galleryItem).TagData);
             var shape = info.Item2;
             // The cached preview is rebuilt when missing or when it belongs to a different
             // workbook than the one now shown, so a workbook switch regenerates every thumbnail on
@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 Tuple<Shape, object> generated;
                 // The owning gallery's Data may carry shared state for the generator; when it is
                 // not a Tuple<Shape, double>, the generator receives null and must cope with that.
-                if (((RibbonItem)galleryItem.Owner).Data is Tuple<Shape, double> state)
+                if (((RibbonItem)galleryItem.OwnerGallery).TagData is Tuple<Shape, double> state)
                 {
                     generated = GenerateShape(info, state);
                 }
@@ -214,7 +214,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     generated = GenerateShape(info, null);
                 }
                 shape = generated.Item1;
-                ((RibbonItem)galleryItem).Data = info = new Tuple<T, Shape, object>(info.Item1, shape, generated.Item2);
+                ((RibbonItem)galleryItem).TagData = info = new Tuple<T, Shape, object>(info.Item1, shape, generated.Item2);
             }
             dc.ShowColor = IsEnabledInHierarchy(ev.Item);
 
@@ -226,7 +226,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 var pLine = ((IShapeBase)shape).Line;
                 // Only the gallery named "Arrows" shortens the line for arrowheads, leaving room
                 // for the head so it is not clipped at the item edge.
-                bool isDrawingArrow = galleryItem.Owner.Name == "Arrows";
+                bool isDrawingArrow = galleryItem.OwnerGallery.Name == "Arrows";
                 var x1 = rc.X + nCpyClientInterval;
                 var x2 = rc.Right - nCpyClientInterval;
                 if (isDrawingArrow)
@@ -316,7 +316,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             foreach (var item in gallery.Items)
             {
-                var info = ((Tuple<T, Shape, object>)((RibbonItem)item).Data);
+                var info = ((Tuple<T, Shape, object>)((RibbonItem)item).TagData);
                 var shape = info.Item2;
                 if (shape != null)
                 {

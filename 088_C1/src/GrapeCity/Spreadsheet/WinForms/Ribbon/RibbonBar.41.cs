@@ -40,7 +40,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		RibbonGroup CreateSparklineGroup(RibbonTab tab, RibbonResourceManager loader)
 		{
 			var group = new RibbonGroup("Sparkline");
-			group.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Sparkline, RibbonIconItem.DefaultIconSizeLarge);
+			group.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Sparkline, RibbonIconItem.LargeIconSize);
 
 			var edit = new RibbonSplitButton("Edit");
 			edit.Core.DropDown += UpdateSparklineMenuItems;
@@ -80,7 +80,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		void CreateSparklineShowGroup(RibbonTab tab, RibbonResourceManager loader)
 		{
 			var group = new RibbonGroup("Show");
-			group.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Sparkline, RibbonIconItem.DefaultIconSizeLarge);
+			group.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Sparkline, RibbonIconItem.LargeIconSize);
 
 			var button = new RibbonCheckBox("High");
 			button.CommandName = "SparklineHighPoint";
@@ -112,14 +112,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		void CreateSparklineStyleGroup(RibbonTab tab, RibbonResourceManager loader)
 		{
 			var group = new RibbonGroup("Style");
-			group.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.ShapeOutline, RibbonIconItem.DefaultIconSizeLarge);
+			group.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.ShapeOutline, RibbonIconItem.LargeIconSize);
 
 			var gallery = new RibbonGallery("Style");
 			gallery.CommandName = "ChangeSparklineStyle";
 
 			gallery.VisibleItems = 6;
-			gallery.Gallery.OwnerDraw = true;
-			gallery.Gallery.DrawItem += DrawSparklinePreview;
+			gallery.NativeGallery.OwnerDraw = true;
+			gallery.NativeGallery.DrawItem += DrawSparklinePreview;
 			var items = gallery.Items;
 			for (var n = SparklineStylePreset.专业型; n <= SparklineStylePreset.样式对比6; n++)
 			{
@@ -127,27 +127,27 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				var setting = GetSparklineStylePreset(n);
 				var toolTip = GetSparklineStyleToolTip(loader, setting, (int)n);
 				item.CommandParameter = n;
-				item.Tag = new Tuple<SparklineStylePreset, string>(n, toolTip);
+				item.TagData = new Tuple<SparklineStylePreset, string>(n, toolTip);
 				items.Add(item);
 			}
-			UpdateStyleTooltips(gallery.Gallery.Items);
+			UpdateStyleTooltips(gallery.NativeGallery.Items);
 			group.Add(gallery);
 
 			var color = new RibbonColorPicker("SparklineColor", true);
-			color.ShowText = false;
-			color.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.ShapeOutline, RibbonIconItem.DefaultIconSizeSmall);
+			color.IsShowText = false;
+			color.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.ShapeOutline, RibbonIconItem.SmallIconSize);
 			color.DropDown += SyncColorPicker;
 			color.MoreColorsText = loader.GetString("ShapeFormat.WordArtStyles.Outline.MoreColors.Text");
 			var black = Color.FromArgb(unchecked((int)0xFF000000));
 			color.CommandParameter = black;
-			color.HandleColorChanged(black, Workbook);
+			color.SetCommandColor(black, Workbook);
 			CreateWeightGallery(color, loader, "ChangeSparklineStyle");
 
 			group.Add(color);
 
 			var menu = new RibbonMenu("MarkerColor");
 			menu.DropDown += UpdateMarkerMenu;
-			menu.ShowText = false;
+			menu.IsShowText = false;
 			var moreColorsText = CreateRibbonResources().GetString("ShapeFormat.WordArtStyles.Outline.MoreColors.Text");
 			menu.AddItem(new ThemedColorMenu("Negative", OnMarkerColorChanged, null, null, moreColorsText));
 			menu.AddItem(new ThemedColorMenu("Markers", OnMarkerColorChanged, null, null, moreColorsText));
@@ -162,7 +162,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			{
 				if (childItems[i] is RibbonMenu subMenu)
 				{
-					subMenu.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.ShapeOutline, RibbonIconItem.DefaultIconSizeSmall);
+					subMenu.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.ShapeOutline, RibbonIconItem.SmallIconSize);
 				}
 			}
 
@@ -246,8 +246,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 			var items = gallery.Items;
 			gallery.VisibleItems = 8;
-			gallery.Gallery.OwnerDraw = true;
-			gallery.Gallery.DrawItem += DrawSlicerStyleItem;
+			gallery.NativeGallery.OwnerDraw = true;
+			gallery.NativeGallery.DrawItem += DrawSlicerStyleItem;
 			gallery.ItemSize = ComputeSlicerItemMetrics(
 				DPIUtils.ScaleFactor,
 				out var padding,
@@ -266,7 +266,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					if (ts.ShowAsAvailableSlicerStyle)
 					{
 						var item = new RibbonGalleryItem(ts.Name);
-						item.Tag = ts.Name;
+						item.TagData = ts.Name;
 						item.GroupName = text;
 						items.Add(item);
 					}
@@ -285,7 +285,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					i = 1;
 				}
 				var item = new RibbonGalleryItem(styles[s].Name);
-				item.Tag = s;
+				item.TagData = s;
 				item.GroupName = text2;
 				var str = ColorExtentions.GetTableStyleColorName(spreadControl.AsWorkbook(), (TableStyle)w.TableStyles[s], false, false);
 				item.ToolTip = str + ", " + slicerStyleToolTipText + " " + i++;
@@ -358,7 +358,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			var model = (GalleryItemModel)e.Item;
 			var rgi = (RibbonGalleryItem)model.Tag;
 			TableStyle tableStyle;
-			var styleName = rgi.Tag;
+			var styleName = rgi.TagData;
 			// A built-in item's Tag holds the enum value, while a custom item's Tag holds the
 			// style name, so each is looked up a different way.
 			if (styleName is BuiltInSlicerStyles builtInType)
@@ -368,7 +368,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			else
 			{
 				tableStyle = (TableStyle)workbook
-					.TableStyles[rgi.Tag.ToString()];
+					.TableStyles[rgi.TagData.ToString()];
 			}
 
 			var diff = tableStyle[TableStyleElementType.WholeTable].Formatting;
@@ -488,7 +488,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		RibbonGroup CreateArrangeGroup2(RibbonTab tab, RibbonResourceManager loader)
 		{
 			var group = new RibbonGroup("Arrange");
-			group.ContextName = "PageLayout";
+			group.ResourceKeyBase = "PageLayout";
 
 			AddArrangeButtons(group, loader);
 
@@ -514,10 +514,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			var rowheight = (RibbonNumericBox)group.Items[1];
 			rowheight.CommandName = "SlicerButtonHeight";
 			rowheight.ShowChangeValueAnimation = false;
-			rowheight.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.PictureSize, RibbonIconItem.DefaultIconSizeSmall);
+			rowheight.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.PictureSize, RibbonIconItem.SmallIconSize);
 			var colwidth = (RibbonNumericBox)group.Items[2];
 			colwidth.CommandName = "SlicerButtonWidth";
-			colwidth.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.PictureWidth, RibbonIconItem.DefaultIconSizeSmall);
+			colwidth.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.PictureWidth, RibbonIconItem.SmallIconSize);
 
 			tab.Groups.Add(group);
 		}
@@ -525,7 +525,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		void CreateSizeGroup2(RibbonTab tab, RibbonResourceManager loader)
 		{
 			var group = new RibbonGroup("Size");
-			group.ContextName = "PictureFormat";
+			group.ResourceKeyBase = "PictureFormat";
 			group.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.PictureSize);
 
 			AddCropAndSizeItems(group, loader, false);
@@ -665,7 +665,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			{
 				UpdateSlicerButtonsState(footer,slict, otherSelect);
 			}
-			if (style != null && RibbonItemCollection.TryGetItem<RibbonGallery2>(style.Items, "SlicerStyles", out var ge))
+			if (style != null && RibbonItemCollection.TryFindByName<RibbonGallery2>(style.Items, "SlicerStyles", out var ge))
 			{
 				var styleName = ((Slicers.ISlicer)slict[0]).Style.Name;
 				for (int i = 0, end = ge.Items.Count; i < end; i++)

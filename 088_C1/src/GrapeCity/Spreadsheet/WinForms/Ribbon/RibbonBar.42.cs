@@ -23,7 +23,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			// Sizes are given at 96 DPI and scaled, e.g. 144 DPI gives scale 1.5.
 			float scale = graphics.DpiX / 96.0f;
 
-			var presetInfo = (Tuple<SparklineCommand.SparklineStylePreset, string>)((RibbonItem)e.Item.Tag).UserData;
+			var presetInfo = (Tuple<SparklineCommand.SparklineStylePreset, string>)((RibbonItem)e.Item.Tag).TagData;
 			SparklineCommand.SparklineStylePreset preset = presetInfo.Item1;
 			SparklineSetting presetSetting = SparklineCommand.GetSparklineStylePreset(preset);
 			Color seriesColor = presetSetting.SeriesColor;
@@ -277,7 +277,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 						continue;
 				}
 
-				RibbonColorPicker.SetMenuColor((RibbonMenu)items[index], color, null);
+				RibbonColorPicker.UpdateIconColor((RibbonMenu)items[index], color, null);
 			}
 		}
 
@@ -290,7 +290,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			var colorPicker = (RibbonColorPicker)sender;
 			foreach (RibbonItem item in colorPicker.Items)
 			{
-				var host = item.CoreItem as global::RibbonControlHost2;
+				var host = item.NativeItem as global::RibbonControlHost2;
 				if (host != null)
 				{
 					var selector = (ColorSetSelector)host.Control;
@@ -332,7 +332,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		{
 			// Group
 			var group = new RibbonGroup("Group");
-			group.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.SparklinesLine, RibbonIconItem.Small);
+			group.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.SparklinesLine, RibbonIconItem.SmallIconSize);
 
 			// Axis
 			var axisMenu = new RibbonMenu("Axis");
@@ -417,13 +417,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 			// グループ化
 			var groupButton = new RibbonButton("Group");
-			groupButton.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.ArrangeGroup, RibbonIconItem.Default);
+			groupButton.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.ArrangeGroup, RibbonIconItem.SmallIconSize);
 			groupButton.CommandName = "SparklineGroup";
 			group.Add(groupButton);
 
 			// Group解除
 			var ungroupButton = new RibbonButton("Ungroup");
-			ungroupButton.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.UngroupShapes, RibbonIconItem.Default);
+			ungroupButton.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.UngroupShapes, RibbonIconItem.SmallIconSize);
 			ungroupButton.CommandName = "SparklineUngroup";
 			group.Add(ungroupButton);
 
@@ -549,7 +549,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		private void SelectMatchingStyle(global::RibbonGroup2 group, SparklineGroup sparklineGroup)
 		{
 			global::RibbonGallery2 gallery;
-			if (RibbonItemCollection.TryGetItem<global::RibbonGallery2>(group.Items, "Style", out gallery))
+			if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(group.Items, "Style", out gallery))
 			{
 				if (ActiveWorksheet.View.SelectionCount > 1)
 				{
@@ -614,7 +614,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 			// Style
 			global::RibbonGallery2 gallery;
-			if (RibbonItemCollection.TryGetItem<global::RibbonGallery2>(group.Items, "Style", out gallery))
+			if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(group.Items, "Style", out gallery))
 			{
 				UpdateStyleTooltips(gallery.Items);
 			}
@@ -626,7 +626,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			foreach (global::GalleryItemModel item in items)
 			{
 				var galleryItem = (RibbonGalleryItem)item.Tag;
-				var presetInfo = (Tuple<SparklineCommand.SparklineStylePreset, string>)((RibbonItem)galleryItem).UserData;
+				var presetInfo = (Tuple<SparklineCommand.SparklineStylePreset, string>)((RibbonItem)galleryItem).TagData;
 				SparklineCommand.SparklineStylePreset preset = presetInfo.Item1;
 				SparklineSetting presetSetting = SparklineCommand.GetSparklineStylePreset(preset);
 
@@ -711,7 +711,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					selections = new[] { new Reference(row, column, row, column) };
 				}
 
-				SetItemEnabled(dropDown.CoreItem, worksheet.Range(selections).SparklineGroups.Count == 1);
+				SetItemEnabled(dropDown.DropDownCore, worksheet.Range(selections).SparklineGroups.Count == 1);
 			}
 		}
 
@@ -759,7 +759,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 							// Style
 							global::RibbonGallery2 gallery;
-							if (index >= 0 && RibbonItemCollection.TryGetItem<global::RibbonGallery2>(tab.Groups[index].Items, "Style", out gallery))
+							if (index >= 0 && RibbonItemCollection.TryFindByName<global::RibbonGallery2>(tab.Groups[index].Items, "Style", out gallery))
 							{
 								// Gallery items are sized by type: line tiles are 40 by IconSize
 								// with a vertical gap of 12, others are 72 by 56 with no gap.
@@ -768,7 +768,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 								// UserData is null until the gallery is sized for the first time.
 								// After that, it is resized only when the needed width differs
 								// from the current one.
-								if (ribbonGallery.UserData != null)
+								if (ribbonGallery.TagData != null)
 								{
 									if (gallery.ItemSize.Width == itemWidth)
 									{
@@ -776,7 +776,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 									}
 								}
 
-								ribbonGallery.UserData = commonType;
+								ribbonGallery.TagData = commonType;
 								if (commonType == SparkType.Line)
 								{
 									gallery.ItemSize = new System.Drawing.Size(40, IconSize);

@@ -590,7 +590,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             var resize = new RibbonButton("ResizeTable");
             resize.Checkable = false;
-            resize.SmallImageNeeded = true;
+            resize.SmallIcon = true;
             group.Add(resize);
 
             tab.Groups.Add(group);
@@ -605,7 +605,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             int imageWidth = (int)Math.Round(16.0f * DPIUtils.ScaleFactor, MidpointRounding.AwayFromZero);
 
             var remove = new RibbonButton("RemoveDuplicates");
-            remove.IconSet.SetScaledImage(global::RibbonResourceManager.RibbonIcons.DataTools, imageWidth);
+            remove.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.DataTools, imageWidth);
             group.Add(remove);
 
             var convert = new RibbonButton("ConvertToRange");
@@ -617,7 +617,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             if (HasShapeSelection)
             {
                 var insertSlicer = new RibbonButton("InsertSlicer");
-                insertSlicer.IconSet.SetImage(global::RibbonResourceManager.RibbonIcons.InsertFilters);
+                insertSlicer.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.InsertFilters);
                 group.Add(insertSlicer);
             }
 
@@ -684,7 +684,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         void OnTableStylesDropDown(object sender, EventArgs e)
         {
             RibbonGallery gallery = (RibbonGallery)sender;
-            global::RibbonItemCollection2 items = gallery.InplaceGalleryDropDown.MenuItems;
+            global::RibbonItemCollection2 items = gallery.NativeGallery.MenuItems;
             global::RibbonItem2 clearItem = items["ClearTableStyle"];
             if (clearItem != null)
             {
@@ -703,14 +703,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 // The old items are cleared first so that repopulating does not add duplicate
                 // styles.
-                ribbonGallery.InplaceGalleryDropDown.Items.Clear();
+                ribbonGallery.NativeGallery.Items.Clear();
                 PopulateTableStyleGallery(ref ribbonGallery, resource, false);
             }
 
             // The gallery found with true is refreshed every time, while the one found with false
             // is refreshed only when it exists.
             ribbonGallery = FindTableStyleGallery(true);
-            ribbonGallery.InplaceGalleryDropDown.Items.Clear();
+            ribbonGallery.NativeGallery.Items.Clear();
             PopulateTableStyleGallery(ref ribbonGallery, resource, true);
         }
 
@@ -720,13 +720,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             group.CommandName = "FormatAsTable";
 
             group.ShowSizeHandle = false;
-            group.SmallImageNeeded = true;
+            group.SmallIcon = true;
             // The inline gallery shows seven styles before the drop-down is needed.
             group.VisibleItems = 7;
 
-            group.InplaceGalleryDropDown.OwnerDraw = true;
+            group.NativeGallery.OwnerDraw = true;
             // The items are owner-drawn, so DrawTableStyleItem must render each style preview.
-            group.InplaceGalleryDropDown.DrawItem += DrawTableStyleItem;
+            group.NativeGallery.DrawItem += DrawTableStyleItem;
 
             // In the designer, no metrics are computed and no styles are filled in; only the
             // NewTableStyle menu entry is added.
@@ -742,7 +742,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             RibbonButton newTableStyles = new RibbonButton("NewTableStyle");
             newTableStyles.Text = resource.GetString("Home.Styles.FormatAsTable.NewTableStyle.Text");
-            newTableStyles.IconSet.SetImage(global::RibbonResourceManager.RibbonIcons.NewTableStyle);
+            newTableStyles.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.NewTableStyle);
             group.MenuItems.Add(newTableStyles);
 
             return group;

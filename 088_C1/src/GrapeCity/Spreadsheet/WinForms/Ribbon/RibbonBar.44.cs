@@ -37,9 +37,9 @@ partial class RibbonBar
                 if (tableStyle.ShowAsAvailableTableStyle)
                 {
                     RibbonGalleryItem item = new RibbonGalleryItem(tableStyle.Name);
-                    item.p_c.ShowContextMenu += ShowTableStyleContextMenu;
+                    item.OwnerBar.ShowContextMenu += ShowTableStyleContextMenu;
                     item.ToolTip = tableStyleCollection[index].NameLocal;
-                    ((RibbonItem)item).p_d = tableStyle.Name;
+                    ((RibbonItem)item).TagData = tableStyle.Name;
                     item.GroupName = groupname;
                     items.Add(item);
                 }
@@ -54,9 +54,9 @@ partial class RibbonBar
         {
             // Only for PivotTable do we add None option.
             RibbonGalleryItem item = new RibbonGalleryItem("");
-            item.p_c.ShowContextMenu += ShowTableStyleContextMenu;
+            item.OwnerBar.ShowContextMenu += ShowTableStyleContextMenu;
             item.ToolTip = r.GetString("TableDesign.TableStyles.None");
-            ((RibbonItem)item).p_d = "";
+            ((RibbonItem)item).TagData = "";
             item.GroupName = groupname;
             items.Add(item);
         }
@@ -80,8 +80,8 @@ partial class RibbonBar
                     break;
             }
             RibbonGalleryItem item = new RibbonGalleryItem(tableStyleCollection[styleId].Name);
-            item.p_c.ShowContextMenu += ShowTableStyleContextMenu;
-            ((RibbonItem)item).p_d = styleId;
+            item.OwnerBar.ShowContextMenu += ShowTableStyleContextMenu;
+            ((RibbonItem)item).TagData = styleId;
             item.GroupName = groupname;
             string colorString = ColorExtentions.GetTableStyleColorName(spreadControl.AsWorkbook(), (TableStyle)workbook.TableStyles[styleId], true, false);
             item.ToolTip = colorString + ", " + tooltip + " " + (tooltipId++);
@@ -130,24 +130,24 @@ partial class RibbonBar
         {
             string name = tableStyleName;
             RibbonGalleryItem item = new RibbonGalleryItem(name);
-            item.p_c.ShowContextMenu += ShowTableStyleContextMenu;
-            ((RibbonItem)item).p_d = name;
+            item.OwnerBar.ShowContextMenu += ShowTableStyleContextMenu;
+            ((RibbonItem)item).TagData = name;
             item.ToolTip = name;
             item.GroupName = groupname;
             // A new style is inserted at position 0, the same place where
             // PopulateTableStyleGallery puts custom styles.
-            gallery.Items.m_a(0, item);
+            gallery.Items.InsertItem(0, item);
         }
         var gallery2 = FindTableStyleGallery(false);
         if (gallery2 != null)
         {
             string name = tableStyleName;
             RibbonGalleryItem item = new RibbonGalleryItem(name);
-            item.p_c.ShowContextMenu += ShowTableStyleContextMenu;
-            ((RibbonItem)item).p_d = name;
+            item.OwnerBar.ShowContextMenu += ShowTableStyleContextMenu;
+            ((RibbonItem)item).TagData = name;
             item.ToolTip = name;
             item.GroupName = groupname;
-            gallery2.Items.m_a(0, item);
+            gallery2.Items.InsertItem(0, item);
         }
     }
 
@@ -158,7 +158,7 @@ partial class RibbonBar
         {
             // The Contains check guards the indexer, so a name missing from one gallery does not
             // throw.
-            if (gallery.p_c.Items.Contains(tableStyleName))
+            if (gallery.NativeGallery.Items.Contains(tableStyleName))
             {
                 gallery.Items.Remove(gallery.Items[tableStyleName]);
             }
@@ -166,7 +166,7 @@ partial class RibbonBar
         var gallery2 = FindTableStyleGallery(false);
         if (gallery2 != null)
         {
-            if (gallery2.p_c.Items.Contains(tableStyleName))
+            if (gallery2.NativeGallery.Items.Contains(tableStyleName))
             {
                 gallery2.Items.Remove(gallery2.Items[tableStyleName]);
             }
@@ -243,7 +243,7 @@ partial class RibbonBar
                 RibbonTab th = (RibbonTab)ctx.Tabs["TableDesign"];
                 if (th.Core.Groups.IndexOf("TableStyles") >= 0)
                 {
-                    if (th.Groups["TableStyles"].p_b.Items.Contains("TableStyles"))
+                    if (th.Groups["TableStyles"].NativeGroup.Items.Contains("TableStyles"))
                     {
                         RibbonItem item = th.Groups["TableStyles"].Items["TableStyles"];
                         return (RibbonGallery)item;
@@ -256,7 +256,7 @@ partial class RibbonBar
             var tab = Tabs["Home"];
             if (tab != null && tab.Core.Groups.IndexOf("Styles") >= 0)
             {
-                if (tab.Groups["Styles"].p_b.Items.Contains("FormatAsTable"))
+                if (tab.Groups["Styles"].NativeGroup.Items.Contains("FormatAsTable"))
                 {
                     RibbonItem item = tab.Groups["Styles"].Items["FormatAsTable"];
                     return (RibbonGallery)item;
@@ -305,9 +305,9 @@ partial class RibbonBar
             var menu = new ContextMenuStripEx();
             menu.Renderer = spreadControl.ActiveSkin.ContextMenuRenderer;
 
-            bool isStandard = ((RibbonItem)item).p_d is BuiltInTableStyles || ((RibbonItem)item).p_d is BuiltInPivotStyles;
+            bool isStandard = ((RibbonItem)item).TagData is BuiltInTableStyles || ((RibbonItem)item).TagData is BuiltInPivotStyles;
             // An empty-string tag marks the None entry, which cannot be applied or replaced.
-            bool isNone = (((RibbonItem)item).p_d as String) != null && string.IsNullOrEmpty((String)((RibbonItem)item).p_d);
+            bool isNone = (((RibbonItem)item).TagData as String) != null && string.IsNullOrEmpty((String)((RibbonItem)item).TagData);
             bool isPivotTable = ActivePivotTable != null;
             if (!isPivotTable)
             {
@@ -340,22 +340,22 @@ partial class RibbonBar
         menu.Close(ToolStripDropDownCloseReason.ItemClicked);
 
         var item = (RibbonGalleryItem)((Control)e.ClickedItem.Owner).Tag;
-        item.p_b.DroppedDown = false; // HACK: Sometime the menu remains dropped.
+        item.OwnerGallery.DroppedDown = false; // HACK: Sometime the menu remains dropped.
         string name = null;
         // A built-in tag is turned into its style name; a string tag is already the name.
-        if (((RibbonItem)item).p_d is BuiltInTableStyles builtInTableStyle)
+        if (((RibbonItem)item).TagData is BuiltInTableStyles builtInTableStyle)
         {
             name = Workbook.TableStyles[builtInTableStyle].Name;
         }
-        else if (((RibbonItem)item).p_d is BuiltInPivotStyles builtInPivotStyle)
+        else if (((RibbonItem)item).TagData is BuiltInPivotStyles builtInPivotStyle)
         {
             name = Workbook.TableStyles[builtInPivotStyle].Name;
         }
-        else if (((RibbonItem)item).p_d as string is String builtInName)
+        else if (((RibbonItem)item).TagData as string is String builtInName)
         {
             name = builtInName;
         }
-        var isPivotTable = ((RibbonItem)item).p_c.ActiveTab.TabType == RibbonTabType.PivotTableDesign;
+        var isPivotTable = ((RibbonItem)item).OwnerBar.SelectedTab.TabType == RibbonTabType.PivotTableDesign;
         if (!spreadControl.ContainsFocus) spreadControl.Focus();
         string command = e.ClickedItem.Name;
         // Handlers of the executing event can take over the command. The executed event is raised
@@ -527,7 +527,7 @@ partial class RibbonBar
         var galleryItem = (RibbonGalleryItem)ribbonButton.Tag;
 
         TableStyle tableStyle = null;
-        object styleId = ((RibbonItem)galleryItem).p_d;
+        object styleId = ((RibbonItem)galleryItem).TagData;
         if (styleId is BuiltInTableStyles builtInTableStyle)
         {
             tableStyle = (TableStyle)workbook.TableStyles[builtInTableStyle];
@@ -567,7 +567,7 @@ partial class RibbonBar
         // second-to-last row. That height shrinks when the bounds are short, and a bound under
         // four rows tall can make it zero or negative.
         Rectangle firstMiddleRow = new Rectangle(x, secondRow.Bottom, w, lastButOneRow.Y - secondRow.Bottom);
-        bool enabled = galleryItem.Enabled && galleryItem.p_b.Enabled && galleryItem.p_b.Group.Enabled;
+        bool enabled = galleryItem.Enabled && galleryItem.OwnerGallery.Enabled && galleryItem.OwnerGallery.Group.Enabled;
 
         // Paint firstRow
         DrawFill(g, firstRow, headerRow, wholeTable, enabled);

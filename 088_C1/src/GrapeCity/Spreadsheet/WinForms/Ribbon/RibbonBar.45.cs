@@ -163,7 +163,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			var ribbonGroup1 = tab.Groups[groupIndex];
 			RibbonGallery2 gallery;
 
-			if (RibbonItemCollection.m_d<RibbonGallery2>(ribbonGroup1.Items, "TableStyles", out gallery))
+			if (RibbonItemCollection.TryFindByName<RibbonGallery2>(ribbonGroup1.Items, "TableStyles", out gallery))
 			{
 				ITable table1 = ActiveTable;
 				var tableStyleName1 = table1.TableStyleName;
@@ -251,13 +251,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		private void UpdateTableStyleTooltips(RibbonItemCollection2 items)
 		{
 			RibbonGallery2 gallery;
-			RibbonItemCollection.m_d<RibbonGallery2>(items, "TableStyles", out gallery);
+			RibbonItemCollection.TryFindByName<RibbonGallery2>(items, "TableStyles", out gallery);
 			IWorkbook workbook1 = spreadControl.AsWorkbook();
 			foreach (GalleryItemModel galleryItem1 in gallery.Items)
 			{
 				RibbonGalleryItem ribbonGalleryItem1 = (RibbonGalleryItem)galleryItem1.Tag;
 				BuiltInTableStyles builtInTableStyles1;
-				object styleParameter = ((RibbonItem)ribbonGalleryItem1).p_d;
+				object styleParameter = ((RibbonItem)ribbonGalleryItem1).TagData;
 				// Only built-in styles have a theme color name to show; other items keep their
 				// tooltip.
 				if (styleParameter is BuiltInTableStyles)
@@ -592,9 +592,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				for (int itemIndex = 1; itemIndex <= itemCount; itemIndex++)
 				{
 					var ribbonGalleryItem = new RibbonGalleryItem(text1 + itemIndex.ToString());
-					((RibbonIconItem)ribbonGalleryItem).p_c = showIcon;
-					ribbonGalleryItem.p_d = showText;
-					ribbonGalleryItem.p_f = itemSize;
+					((RibbonIconItem)ribbonGalleryItem).SmallIcon = showIcon;
+					ribbonGalleryItem.LargeIcon = showText;
+					ribbonGalleryItem.ImageScale = itemSize;
 					ribbonGalleryItem.GroupName = text1;
 					ribbonGalleryItem.CommandParameter = parameters[groupIndex, itemIndex - 1];
 					items.Add(ribbonGalleryItem);
@@ -738,7 +738,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		private void SetGalleryValue(RibbonItemCollection2 items, string name, object value)
 		{
 			RibbonItem2 ribbonItem1;
-			if (RibbonItemCollection.m_d<RibbonItem2>(items, name, out ribbonItem1))
+			if (RibbonItemCollection.TryFindByName<RibbonItem2>(items, name, out ribbonItem1))
 			{
 				SelectGalleryItemByValue(ribbonItem1, value);
 			}
@@ -756,7 +756,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				var ribbonGalleryItem1 = galleryItems[index];
 				// Reference equality on object: boxed values such as enums match only if they are
 				// the same instance. With no match the selection is cleared to -1.
-				if (((RibbonItem)ribbonGalleryItem1).p_d == value) {
+				if (((RibbonItem)ribbonGalleryItem1).TagData == value) {
 					selectedIndex = index;
 					break;
 				}
@@ -771,7 +771,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		private void SetItemCheckedByName(RibbonItemCollection2 items, string name, bool isChecked)
 		{
 			RibbonItem2 ribbonItem1;
-			if (RibbonItemCollection.m_d<RibbonItem2>(items, name, out ribbonItem1))
+			if (RibbonItemCollection.TryFindByName<RibbonItem2>(items, name, out ribbonItem1))
 			{
 				SetItemChecked(ribbonItem1, isChecked);
 			}
@@ -820,7 +820,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				return excludedItem;
 			}
 			RibbonItem2 ribbonItem2;
-			if (RibbonItemCollection.m_d<RibbonItem2>(items, name, out ribbonItem2))
+			if (RibbonItemCollection.TryFindByName<RibbonItem2>(items, name, out ribbonItem2))
 			{
 				SetItemEnabled(ribbonItem2, enabled);
 				return ribbonItem2;
@@ -915,7 +915,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		private void SetComboText(RibbonItemCollection2 items, string name, string text)
 		{
 			RibbonItem2 ribbonItem;
-			if (RibbonItemCollection.m_d<RibbonItem2>(items, name, out ribbonItem))
+			if (RibbonItemCollection.TryFindByName<RibbonItem2>(items, name, out ribbonItem))
 			{
 				IsUpdatingState = true;
 				switch (ribbonItem)
@@ -940,7 +940,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		private void SetNumericValueByName(RibbonItemCollection2 items, string name, decimal value)
 		{
 			RibbonItem2 ribbonItem1;
-			if (RibbonItemCollection.m_d<RibbonItem2>(items, name, out ribbonItem1))
+			if (RibbonItemCollection.TryFindByName<RibbonItem2>(items, name, out ribbonItem1))
 			{
 				SetNumericItemValue(ribbonItem1, value);
 			}

@@ -128,17 +128,17 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             ribbonGroup.Add(headingsCheckBox);
             ////
             RibbonSplitButton ribbonSplitButton = new RibbonSplitButton("FocusCell");
-            ribbonSplitButton.IconSet.Assign(RibbonResourceManager.RibbonIcons.FocusCell);
+            ribbonSplitButton.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.FocusCell);
             RibbonItemCollection items = ribbonSplitButton.Items;
             ribbonToggleButton = new RibbonToggleButton("FocusCell");
             ribbonToggleButton.CommandName = "FocusCell";
-            ribbonToggleButton.IconSet.Assign(RibbonResourceManager.RibbonIcons.FocusCell);
+            ribbonToggleButton.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.FocusCell);
             // The split button and its toggle start with the spread's current focus-cell mode.
             ribbonSplitButton.IsChecked = ribbonToggleButton.IsChecked = IsButtonHeightEnabled;
             items.Add(ribbonToggleButton);
             ThemedColorMenu ribbonDropDownButton = new ThemedColorMenu(
                 "FocusCellColor", new FarPoint.Win.Spread.QueryValueHandler(OnFocusCellColorQuery), null, null, null);
-            ribbonDropDownButton.IconSet.Assign(RibbonResourceManager.RibbonIcons.MoreColors);
+            ribbonDropDownButton.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.MoreColors);
             ribbonDropDownButton.DropDown += new EventHandler(OnFocusCellColorDropDown);
             items.Add(ribbonDropDownButton);
             ribbonGroup.Add(ribbonSplitButton);
@@ -180,7 +180,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             RalraNo spread = spreadControl;
             DropDownBase dropDown;
-            ColorSetSelector selector = RibbonColorPicker.GetColorSelector(sender, out dropDown);
+            ColorSetSelector selector = RibbonColorPicker.FindColorSetSelector(sender, out dropDown);
             ((ColorSelector)selector).SelectedColor = ColorSchemeConverter.ToWorkbookColor(spread.AsWorkbook(), spread.FocusCellColor);
         }
 
@@ -440,7 +440,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         windowGroup.Enabled = true;
 
                         RibbonMenuItem freezePanes;
-                        if (RibbonItemCollection.TryGetItem<RibbonMenuItem>(windowGroup.Items, "FreezePanes", out freezePanes))
+                        if (RibbonItemCollection.TryFindByName<RibbonMenuItem>(windowGroup.Items, "FreezePanes", out freezePanes))
                         {
                             // The assignment both enables the menu and chooses the branch.
                             // Freezing needs more than one row or column; otherwise the labels are
@@ -481,7 +481,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             }
                         }
                         RibbonToggleButton2 split;
-                        if (RibbonItemCollection.TryGetItem<RibbonToggleButton2>(windowGroup.Items, "Split", out split))
+                        if (RibbonItemCollection.TryFindByName<RibbonToggleButton2>(windowGroup.Items, "Split", out split))
                         {
                             var rootSheetView = spreadControl.GetRootWorkbook();
                             // Split shows as pressed whenever the root view has more than one row
@@ -579,7 +579,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var tridx = ribbonTab.Groups.IndexOf("Window");
             var windowGroup = ribbonTab.Groups[tridx];
             RibbonToggleButton2 toggleButton;
-            RibbonItemCollection.TryGetItem<RibbonToggleButton2>(windowGroup.Items, "Split", out toggleButton);
+            RibbonItemCollection.TryFindByName<RibbonToggleButton2>(windowGroup.Items, "Split", out toggleButton);
 
             bool split = (bool)args;
             if (split)

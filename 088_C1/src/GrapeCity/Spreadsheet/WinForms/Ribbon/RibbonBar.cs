@@ -32,6 +32,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
   {
     private int leftPanelWidth;
     private string currentFilePath;
+    private string commandName;
+    /// <summary>The application menu's recent documents (loaded and saved by the menu's commands).</summary>
+    private global::RecentDocumentList commandHost = new global::RecentDocumentList();
     private ExcelSaveFlags saveFlags;
     private bool isLayoutSuspended;
     private bool hasPendingUpdate;
@@ -68,13 +71,35 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     /// <summary>The spreadsheet the ribbon is attached to (Attach/Detach set it).</summary>
     public RalraNo Spread => spreadControl;
 
+    /// <summary>Disables (false) or restores (true) the groups of every tab; the calls nest as the tabs' BeginUpdate/EndUpdate do.</summary>
+    internal void SetRibbonGroupsEnabled(bool enabled)
+    {
+      foreach (RibbonTab tab in this.tabs)
+      {
+        if (enabled)
+          tab.EndUpdate();
+        else
+          tab.BeginUpdate();
+      }
+    }
+
+    /// <summary>True while the contextual tabs wait for a refresh (the ribbon refreshes them before it paints).</summary>
+    internal bool Pending => this.isStateStale;
+
+    /// <summary>Shows and hides the contextual tabs for the current selection.</summary>
+    internal void RefreshStateContextualTabs()
+    {
+      this.isStateStale = false;
+      this.UpdateTabsForSelection();
+    }
+
     /// <summary>The attached grid's workbook and active sheet as the spreadsheet engine's; null when none is attached.</summary>
     internal GrapeCity.Spreadsheet.Workbook Workbook => spreadControl == null ? null : (GrapeCity.Spreadsheet.Workbook)(object)spreadControl.AsWorkbook();
 
     internal GrapeCity.Spreadsheet.Worksheet ActiveWorksheet => spreadControl == null ? null : (GrapeCity.Spreadsheet.Worksheet)spreadControl.ActiveSheet.AsWorksheet();
 
     private global::C1ThemeController2 commandState;
-    private global::RibbonOverlay ribbonHost;
+    private SpreadC1Ribbon ribbonHost;
     private RibbonTabCollection tabs;
     private RibbonTabGroupCollection contextualTabGroupsCollection;
     private StateEventArgs pendingState;
@@ -271,7 +296,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
       // Clear is enabled only when the recent list has entries; the type check covers a first
       // right-pane item that is not the list.
       if (applicationMenu.RightPaneItems[0] is RibbonListItem)
-        this.SetNamedItemEnabled(((RibbonListItem) applicationMenu.RightPaneItems[0]).Core.Items, "ClearRecentDocuments", fileItems.Count > 0, (string) null);
+        this.SetNamedItemEnabled(((RibbonListItem) applicationMenu.RightPaneItems[0]).NativeItem.Items, "ClearRecentDocuments", fileItems.Count > 0, (string) null);
     }
 
     private void RebuildRecentDocuments(RibbonApplicationMenu menu, List<global::RecentDocument> documents)

@@ -27,9 +27,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// Hooks only CheckedChanged, so unlike the base button a click alone raises nothing and
 		/// DrawItem is never hooked.
 		/// </summary>
-		internal override void AttachEvents()
+		internal override void OnCommandNameSet()
 		{
-			NativeButton.CheckedChanged += m_e;
+			NativeButton.CheckedChanged += OnNativeClick;
 		}
 		#region properties
 
@@ -48,6 +48,6 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// </summary>
 		internal new CheckBoxItem NativeButton { get => (CheckBoxItem)base.NativeButton; set => base.NativeButton = value; }
 
-		internal override object CheckedState => NativeButton.Checked;
+		internal override bool IsChecked { get => NativeButton.Checked; set => NativeButton.Checked = value; }
 	}
 }

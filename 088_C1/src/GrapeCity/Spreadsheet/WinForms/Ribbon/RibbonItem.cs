@@ -24,9 +24,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		internal abstract RibbonItem2 NativeItem { get; }
 
 		/// <summary>
-		/// LegacyName and IsSuspended only hold their fields here and do not touch the native item.
+		/// ResourceKeyBase and IsSuspended only hold their fields here and do not touch the native item.
 		/// </summary>
-		internal string LegacyName
+		internal string ResourceKeyBase
 		{
 			get { return _description; }
 			set { _description = value; }
@@ -41,8 +41,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		internal RibbonBar OwnerBar
 		{
 			// Null while the native item has no ribbon. The cast requires that ribbon to be a
-			// RibbonOverlay.
-			get { return ( ( RibbonOverlay )NativeItem.Ribbon )?.RibbonBar; }
+			// SpreadC1Ribbon.
+			get { return ( ( SpreadC1Ribbon )NativeItem.Ribbon )?.RibbonBar; }
 		}
 
 		#region Properties
@@ -143,6 +143,12 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// </summary>
 		internal virtual void OnCommandNameSet()
 		{ }
+
+		/// <summary>
+		/// Gets or sets the checked mark of the item (a menu or gallery choice). The native plain button has no
+		/// checked state, so the value is kept here; check boxes and toggle buttons use their native state.
+		/// </summary>
+		internal virtual bool IsChecked { get; set; }
 
 		internal object TagData
 		{

@@ -22,7 +22,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// <summary>
 		/// Creates a new instance of the <see cref="RibbonTab"/> class.
 		/// </summary>
-		public RibbonTab() : this(RibbonTabType.Main, null)
+		public RibbonTab() : this(RibbonTabType.Custom, null)
 		{
 		}
 
@@ -150,7 +150,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		}
 
 		/// <summary>
-		/// Calls nest. Only the first call (count 0 to 1) runs m_a on every group, and later calls
+		/// Calls nest. Only the first call (count 0 to 1) runs DisableTemporarily on every group, and later calls
 		/// just increase the count.
 		/// </summary>
 		internal void BeginUpdate()
@@ -158,21 +158,21 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			if(updateCount==0)
 			{
 				updateCount = 1;
-				foreach(var rg in Groups) rg.m_a();
+				foreach(var rg in Groups) rg.DisableTemporarily();
 			}
 			else ++updateCount;
 		}
 
 		/// <summary>
-		/// m_b runs on every group only when the count drops back to zero. Passing set0 resets the
-		/// count to zero without running m_b on the groups.
+		/// RestoreEnabled runs on every group only when the count drops back to zero. Passing set0 resets the
+		/// count to zero without running RestoreEnabled on the groups.
 		/// </summary>
 		internal void EndUpdate(bool set0 = false)
 		{
 			if(set0) updateCount = 0;
 			else if(updateCount!=0 && --updateCount==0)
 			{
-				foreach(var rg in Groups) rg.m_b();
+				foreach(var rg in Groups) rg.RestoreEnabled();
 			}
 		}
 
