@@ -11,6 +11,18 @@ namespace C1.Win
         {
             get { return global::C1.Win.Localization.StringsManager.GetString(MethodInfo.GetCurrentMethod(), "None"); }
         }
+
+        // The property grid's context menu (EditDialogs' ResettablePropertyGrid); the resource is not in the sources, so
+        // the default is the resource name.
+        public static string PropertyGridResetMenu
+        {
+            get { return global::C1.Win.Localization.StringsManager.GetString(MethodInfo.GetCurrentMethod(), "PropertyGridResetMenu"); }
+        }
+
+        public static string PropertyGridDescriptionMenu
+        {
+            get { return global::C1.Win.Localization.StringsManager.GetString(MethodInfo.GetCurrentMethod(), "PropertyGridDescriptionMenu"); }
+        }
     }
 }
 

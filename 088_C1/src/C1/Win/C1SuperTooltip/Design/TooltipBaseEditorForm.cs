@@ -25,7 +25,7 @@ namespace C1.Win.C1SuperTooltip.Design
 		private TabPage propsTabPage;
 		private PlainHtmlTemplate htmlTemplate;
 		private OfficeTemplate officeTemplate;
-		private PropertiesTemplate propsTemplate;
+		private TooltipPropertiesPanel propsTemplate;
 		private Panel ownerPanel;
 		private Splitter splitter;
 		private Panel scrollPanel;
@@ -268,7 +268,7 @@ namespace C1.Win.C1SuperTooltip.Design
 			htmlTabPage = new TabPage();
 			htmlTemplate = new PlainHtmlTemplate();
 			propsTabPage = new TabPage();
-			propsTemplate = new PropertiesTemplate();
+			propsTemplate = new TooltipPropertiesPanel();
 			ownerPanel = new Panel();
 			splitter = new Splitter();
 			groupBox1.SuspendLayout();
