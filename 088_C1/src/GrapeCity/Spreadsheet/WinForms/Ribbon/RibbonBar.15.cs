@@ -58,7 +58,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             var moreNumFmtBtn = new RibbonButton("MoreNumberFormats");
             moreNumFmtBtn.CommandName = "FormatCells";
-            moreNumFmtBtn.CommandParameter = FarPoint.Win.Spread.FormatCells.FormatCellsTab.NumberTab;
+            moreNumFmtBtn.CommandParameter = FarPoint.Win.Spread.FormatCells.FormatCellsTab.Number;
             numberFormat.MenuItems.Add(moreNumFmtBtn);
 
             var accountingNumberFormat = new RibbonSplitButton("AccountingNumberFormat");
@@ -377,7 +377,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             rotateTextDownBtn.CommandParameter = -90;
             var formatCellsAlignmentBtn = new RibbonButton("FormatCellAlignment");
             formatCellsAlignmentBtn.CommandName = "FormatCells";
-            formatCellsAlignmentBtn.CommandParameter = FarPoint.Win.Spread.FormatCells.FormatCellsTab.AlignmentTab;
+            formatCellsAlignmentBtn.CommandParameter = FarPoint.Win.Spread.FormatCells.FormatCellsTab.Alignment;
             orientationMenu.Items.Add(angleCounterClockwiseBtn);
             orientationMenu.Items.Add(angleClockwiseBtn);
             orientationMenu.Items.Add(verticalTextBtn);

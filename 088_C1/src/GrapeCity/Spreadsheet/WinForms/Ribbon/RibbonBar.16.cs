@@ -2,7 +2,7 @@ using C1.Win.Ribbon;
 using System;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Dialogs;
-using FarPoint.Win.Spread.FormatCells;
+using static FarPoint.Win.Spread.FormatCells;
 using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Extensions.Gdi;

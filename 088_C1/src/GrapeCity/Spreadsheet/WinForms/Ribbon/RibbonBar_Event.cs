@@ -3,7 +3,7 @@ using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Chart;
 using FarPoint.Win.Spread.DrawingSpace;
 using FarPoint.Win.Spread.DrawingSpace.Internal;
-using FarPoint.Win.Spread.FormatCells;
+using static FarPoint.Win.Spread.FormatCells;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.UI;
 using System;

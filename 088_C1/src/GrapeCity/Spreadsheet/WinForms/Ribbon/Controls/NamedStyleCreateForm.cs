@@ -144,7 +144,7 @@ internal partial class NamedStyleCreateForm : Form
         StyleFormat styleFormat = this._styleFormat;
         styleFormat.Normalize();
         var owner = this.Owner;
-        FarPoint.Win.Spread.FormatCells formatCells = new ( styleFormat, sheet, obj, FormatCells.FormatCellsTab.FormatNumberTab);
+        FarPoint.Win.Spread.FormatCells formatCells = new ( styleFormat, sheet, obj, FormatCells.FormatCellsTab.Number);
         formatCells.ShowNormalFont = false;
         formatCells.StartPosition = FormStartPosition.CenterParent;
         if ( formatCells.ShowDialog(this) == DialogResult.OK )
