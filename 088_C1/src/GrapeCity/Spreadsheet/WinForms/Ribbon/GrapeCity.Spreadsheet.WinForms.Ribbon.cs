@@ -957,9 +957,9 @@ return true;
 
 private bool CreateFontScheme(BuiltInCommands a, object s)
 {
-FontSchemeDialog f = new FontSchemeDialog();
+Dialogs.ThemeFontsDialog f = new Dialogs.ThemeFontsDialog();
 
-f.Initialize(null, spreadControl);
+f.LoadScheme(null, spreadControl);
 
  if (f.ShowDialog(spreadControl.TopLevelControl) == DialogResult.OK)
   {

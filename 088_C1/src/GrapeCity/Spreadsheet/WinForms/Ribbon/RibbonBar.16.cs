@@ -912,7 +912,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
         private bool ShowNewCellStyleDialog(BuiltInCommands command, object parameter)
         {
-            CellStyleDialog dialog = new CellStyleDialog(spreadControl, null, false);
+            NamedStyleCreateForm dialog = new NamedStyleCreateForm(spreadControl, null, false);
             dialog.StartPosition = FormStartPosition.CenterParent;
             bool accepted = dialog.ShowDialog(spreadControl.TopLevelControl) == DialogResult.OK;
             // After the modal dialog closes, focus is given back to the spread so keyboard input
@@ -957,7 +957,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             RalraNo spread = spreadControl;
             string styleName = (string)parameter;
-            CellStyleDialog dialog = new CellStyleDialog(spread, (string)parameter, newStyle);
+            NamedStyleCreateForm dialog = new NamedStyleCreateForm(spread, (string)parameter, newStyle);
             dialog.StartPosition = FormStartPosition.CenterParent;
             if (dialog.ShowDialog(spread.FindForm()) == DialogResult.OK)
             {
@@ -972,7 +972,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         string oldName = styleName;
                         // The name is read back from the dialog because the user may have renamed
                         // the style. The gallery then maps it to its own display name.
-                        styleName = dialog.p_a;
+                        styleName = dialog.StyleName;
                         styleName = stylesView.GetFakeStyleName(styleName);
                         stylesView.SyncStyle(spread, styleName, oldName);
                         stylesView.InvalidateNamedStyleCell(styleName);

@@ -44,7 +44,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             foreach (var fontScheme in CustomFontSchemes)
             {
                 if (fontScheme.Name == name)
-                    return FontSchemeDialog.ConvertToRes(name, out resIndex);
+                    return Dialogs.ThemeFontsDialog.GenerateThemeFontSchemeName(name, out resIndex);
                 // resIndex ends up as one past the last scheme whose name sorts before the new
                 // name, ignoring case. When the array is already sorted, that is the position for
                 // a sorted insert. Example: with names [Alpha, Beta, Delta], the name "Charlie"
@@ -60,28 +60,28 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private bool EditFontScheme(BuiltInCommands commandId, object commandParameter)
         {
             ThemeFontScheme fontScheme = (ThemeFontScheme)commandParameter;
-            FontSchemeDialog fontSchemeDlg = new FontSchemeDialog();
-            fontSchemeDlg.InitOriginalObject(fontScheme, spreadControl);
+            Dialogs.ThemeFontsDialog fontSchemeDlg = new Dialogs.ThemeFontsDialog();
+            fontSchemeDlg.LoadScheme(fontScheme, spreadControl);
             if (fontSchemeDlg.ShowDialog(spreadControl.TopLevelControl) == DialogResult.OK)
             {
-                if (fontSchemeDlg.CurrentScheme.Name != fontScheme.Name)
+                if (fontSchemeDlg.FontScheme.Name != fontScheme.Name)
                 {
                     int resIndex;
-                    fontSchemeDlg.CurrentScheme.Name = ResolveSchemeName(fontSchemeDlg.CurrentScheme.Name, out resIndex);
+                    fontSchemeDlg.FontScheme.Name = ResolveSchemeName(fontSchemeDlg.FontScheme.Name, out resIndex);
                     // The entry is moved before the rename. MoveFontScheme finds it by reference,
                     // so the order of these two steps doesn't matter for finding it. resIndex is
                     // counted against the array that still holds the entry at its old position.
                     MoveFontScheme(fontScheme, resIndex);
-                    fontScheme.Name = fontSchemeDlg.CurrentScheme.Name;
+                    fontScheme.Name = fontSchemeDlg.FontScheme.Name;
                 }
                 var wb = spreadControl.AsWorkbook();
                 var ci = wb.WorkbookSet.Culture;
 
                 // Only the typefaces are copied back into the existing scheme object. The gallery
                 // item and the array keep referring to that same instance.
-                var major = fontSchemeDlg.CurrentScheme.Major.GetFont(ci);
+                var major = fontSchemeDlg.FontScheme.Major.GetFont(ci);
                 fontScheme.Major.SetFont(wb, major.Typeface);
-                var minor = fontSchemeDlg.CurrentScheme.Minor.GetFont(ci);
+                var minor = fontSchemeDlg.FontScheme.Minor.GetFont(ci);
                 fontScheme.Minor.SetFont(wb, minor.Typeface);
                 return true;
             }
