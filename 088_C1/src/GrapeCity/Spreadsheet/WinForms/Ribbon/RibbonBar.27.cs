@@ -10,6 +10,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     using GrapeCity.Spreadsheet.Commands;
     using GrapeCity.Spreadsheet.Drawing;
     using GrapeCity.Spreadsheet.Printing;
+    using PageSetup = FarPoint.Win.Spread.PageSetup;
     using GrapeCity.Spreadsheet.UI;
 
     public partial class RibbonBar : Control, IC1RibbonHolder
