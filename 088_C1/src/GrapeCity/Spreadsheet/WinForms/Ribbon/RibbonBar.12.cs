@@ -424,7 +424,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             else if (parameter is FunctionCategory)
             {
                 var category = (FunctionCategory)parameter;
-                BuiltInDialogs.ToogleInsertFunction(this.spreadControl, category);
+                BuiltInDialogs.ToggleInsertFunction(this.spreadControl, category);
             }
             else
             {
