@@ -346,9 +346,9 @@ internal abstract class ImeTextSourceBase : IImeHandler, IDisposable
 
     private bool IsAtokActive()
     {
-        IntPtr hWnd = NativeLicenseData.GetFocus(0);
+        IntPtr hWnd = NativeLicenseData.GetFocus();
         // The returned length excludes the terminator, so one is added for the buffer.
-        int stringLength = NativeLicenseData.GetWindowTextLength(hWnd, IntPtr.Zero, 0);
+        int stringLength = NativeLicenseData.GetWindowTextLength(hWnd);
         if (stringLength > 0)
         {
             stringLength = stringLength + 1;
