@@ -15,9 +15,9 @@ using System.Windows.Forms;
 internal class DropDownFormProvider : UiaControl, IRawElementProviderFragmentRoot, IRawElementProviderFragment, IRawElementProviderSimple
 {
   private DropDownForm _dropDown;
-  private UiaHost _ownerProvider;
+  private IUiaElementHost _ownerProvider;
 
-  internal DropDownFormProvider(DropDownForm dropDown, UiaHost ownerProvider)
+  internal DropDownFormProvider(DropDownForm dropDown, IUiaElementHost ownerProvider)
     : base((Control) dropDown)
   {
     this._dropDown = dropDown;
