@@ -81,6 +81,7 @@ namespace FarPoint.Win.Spread.Dialogs
                 if (form.CreateCopy)
                 {
                     SheetView copy = active.Clone();
+                    copy.SheetName = CopyName(active.SheetName, spread.Sheets);
                     spread.Sheets.Insert(index, copy);
                     spread.ActiveSheet = copy;
                 }
@@ -101,6 +102,25 @@ namespace FarPoint.Win.Spread.Dialogs
         public static Form GoTo(RalraNo spread)
         {
             return new TextInput("GoTo");
+        }
+
+        /// <summary>
+        /// The name of a copy as the workbook's Worksheet.DuplicateName makes it: "Name (n)" with n one past the copied
+        /// name's own number (from 2), raised until no sheet has it.
+        /// </summary>
+        private static string CopyName(string name, SheetViewCollection sheets)
+        {
+            int number = 1;
+            System.Text.RegularExpressions.Match suffix = System.Text.RegularExpressions.Regex.Match(name, @"^(.*) \((\d+)\)$");
+            if (suffix.Success && int.TryParse(suffix.Groups[2].Value, out number))
+                name = suffix.Groups[1].Value;
+            else
+                number = 1;
+            string copyName;
+            do
+                copyName = name + " (" + (++number).ToString(System.Globalization.CultureInfo.InvariantCulture) + ")";
+            while (sheets.Find(copyName) != null);
+            return copyName;
         }
 
         /// <summary>The row (or column) indexes of the active sheet's selections; the active one when there is none.</summary>
