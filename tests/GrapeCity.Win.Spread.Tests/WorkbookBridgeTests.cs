@@ -1,0 +1,60 @@
+using FarPoint.Win.Spread;
+using GrapeCity.Spreadsheet;
+using Xunit;
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    public class WorkbookBridgeTests
+    {
+        [Fact]
+        public void GridValuesAndFormulasReadBackThroughTheWorkbook()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.SetValue(0, 0, 2.0);
+                IWorkbook book = spread.AsWorkbook();
+                // set after the workbook was made: written through
+                sheet.SetValue(1, 0, 3.5);
+                sheet.SetFormula(2, 0, "=A1+A2");
+
+                IWorksheet worksheet = book.ActiveSheet;
+                Assert.Same(sheet.AsWorksheet(), worksheet);
+                Assert.Equal(sheet.SheetName, worksheet.Name);
+                Assert.Equal(2.0, worksheet.Cells[0, 0].Value);
+                Assert.Equal(3.5, worksheet.Cells[1, 0].Value);
+                Assert.True(worksheet.Cells[2, 0].HasFormula);
+                Assert.Equal(5.5, worksheet.Cells[2, 0].Value);
+            }
+        }
+
+        [Fact]
+        public void WorksheetsFollowTheGridsSheetsAndActiveSheet()
+        {
+            using (var spread = new RalraNo())
+            {
+                spread.Sheets.Add(new SheetView("Data"));
+                spread.ActiveSheetIndex = 1;
+                IWorkbook book = spread.AsWorkbook();
+                Assert.Equal("Data", book.ActiveSheet.Name);
+
+                // a sheet put in front later gets its worksheet in front on the next call
+                spread.Sheets.Insert(0, new SheetView("First"));
+                spread.AsWorkbook();
+                Assert.Equal(new[] { "First", "Sheet1", "Data" }, new[] { book.Worksheets[0].Name, book.Worksheets[1].Name, book.Worksheets[2].Name });
+                Assert.Same(spread.ActiveSheet.AsWorksheet(), book.ActiveSheet);
+            }
+        }
+
+        [Fact]
+        public void SheetInNoControlHasAWorkbookOfItsOwn()
+        {
+            var sheet = new SheetView("Alone");
+            sheet.SetFormula(0, 1, "=2*3");
+            IWorksheet worksheet = sheet.AsWorksheet();
+            Assert.Equal("Alone", worksheet.Name);
+            Assert.Equal(6.0, worksheet.Cells[0, 1].Value);
+            Assert.Same(worksheet, worksheet.Workbook.ActiveSheet);
+        }
+    }
+}
