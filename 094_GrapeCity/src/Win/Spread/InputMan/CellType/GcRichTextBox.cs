@@ -15,6 +15,18 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             this._innerRichTextBox.BorderStyle = BorderStyle.None;
             this._innerRichTextBox.Dock = DockStyle.Fill;
             this.Controls.Add(this._innerRichTextBox);
+            this._innerRichTextBox.MouseDown += InnerRichTextBox_MouseDown;
+        }
+
+        /// <summary>How much taller the context menu items are when opened by touch (as EditBase's; 1 adds nothing).</summary>
+        internal float TouchContextMenuScale { get; set; } = 1f;
+
+        /// <summary>The device of the last mouse press on the text (as EditBase's).</summary>
+        internal GrapeCity.Win.MultiTouch.User32.MessageDeviceType DeviceType { get; private set; }
+
+        private void InnerRichTextBox_MouseDown(object sender, MouseEventArgs e)
+        {
+            DeviceType = GrapeCity.Win.MultiTouch.User32.GetMessageDevice();
         }
 
         internal MSInnerRichTextBox InnerRichTextBox
