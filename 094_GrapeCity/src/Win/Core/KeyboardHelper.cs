@@ -126,9 +126,9 @@ namespace GrapeCity.Win.Core
             // Called first with a null buffer to get the size in bytes; the text is UTF-16, so
             // halving gives the char count, e.g. 6 bytes -> 3 chars.
             int compStrLength = UnsafeNativeMethods.ImmGetCompositionString(imc, UnsafeNativeMethods.GCS_COMPSTR, null, 0);
-            char[] compString = new char[compStrLength / 2];
+            string compString = new string('\0', compStrLength / 2);
             UnsafeNativeMethods.ImmGetCompositionString(imc, UnsafeNativeMethods.GCS_COMPSTR, compString, compStrLength);
-            return new string(compString);
+            return compString;
         }
 
         public static int GetCompositionStringCursorPos()

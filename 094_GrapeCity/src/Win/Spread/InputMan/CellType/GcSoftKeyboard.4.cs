@@ -61,7 +61,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     Font = _repeatButtonFont,
                     Text = "\uE085",
                     CanRepeat = true,
-                    VKCode = Win32.VK_LEFT
+                    VKCode = NativeConstants.VK_LEFT
                 };
                 keyButtons.Add(leftKeyButton);
                 KeyButton rightKeyButton = new KeyButton()
@@ -73,7 +73,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     Font = _repeatButtonFont,
                     Text = "\uE086",
                     CanRepeat = true,
-                    VKCode = Win32.VK_RIGHT
+                    VKCode = NativeConstants.VK_RIGHT
                 };
                 keyButtons.Add(rightKeyButton);
                 KeyButton tapKeyButton = new KeyButton()
@@ -85,7 +85,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     Font = _repeatButtonFont,
                     Text = "Tab",
                     CanRepeat = true,
-                    VKCode = Win32.VK_TAB
+                    VKCode = NativeConstants.VK_TAB
                 };
                 keyButtons.Add(tapKeyButton);
                 // VKCode -1 marks the width toggle. GetImeModeShoudBe looks this key up by that
@@ -196,7 +196,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     Text = "\uE083",
                     Font = _repeatButtonFont,
                     CanRepeat = true,
-                    VKCode = Win32.VK_BACK
+                    VKCode = NativeConstants.VK_BACK
                 };
                 keyButtons.Add(backspaceKeyButton);
 
@@ -294,7 +294,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     Font = _spaceButtonFont,
                     Text = "⎵",
                     CanRepeat = true,
-                    VKCode = Win32.VK_SPACE
+                    VKCode = NativeConstants.VK_SPACE
                 };
                 keyButtons.Add(spaceKeyButton);
 
@@ -392,7 +392,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     Font = _repeatButtonFont,
                     Text = "\uE092",
                     CanRepeat = true,
-                    VKCode = Win32.VK_RETURN
+                    VKCode = NativeConstants.VK_RETURN
                 };
                 keyButtons.Add(enterKeyButton);
 
@@ -586,7 +586,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 Win32Window pWin = win32Window.Ancestor;
                 // GWL_HWNDPARENT sets the owner of this top-level form. An owned window stays
                 // above its owner and is hidden with it when the owner is minimised.
-                UnsafeNativeMethods.SetWindowLong(this.Handle, Win32.GWL_HWNDPARENT, pWin.Handle.ToInt32());
+                UnsafeNativeMethods.SetWindowLong(this.Handle, NativeConstants.GWL_HWNDPARENT, pWin.Handle.ToInt32());
             }
 
             #region 更改button样式的方法
@@ -654,10 +654,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 // Any nonzero key state is taken as Caps Lock on. Raising VK_CAPITAL toggles the
                 // lamp, so it is only sent when the state differs from the one wanted. Sending it
                 // unconditionally would flip the lamp the wrong way.
-                var capsIsOn = (UInt16)UnsafeNativeMethods.GetKeyState(Win32.VK_CAPITAL) != 0;
+                var capsIsOn = (UInt16)UnsafeNativeMethods.GetKeyState(NativeConstants.VK_CAPITAL) != 0;
                 if (!capsIsOn)
                 {
-                    KeyboardHelper.RaiseKeyboardEvent(Win32.VK_CAPITAL, ImeMode.Alpha);
+                    KeyboardHelper.RaiseKeyboardEvent(NativeConstants.VK_CAPITAL, ImeMode.Alpha);
                 }
             }
 
@@ -668,10 +668,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             {
                 // This is the mirror of MakeCapsLockTrue: the toggle is sent only when the lamp is
                 // currently on.
-                var capsIsOn = (UInt16)UnsafeNativeMethods.GetKeyState(Win32.VK_CAPITAL) != 0;
+                var capsIsOn = (UInt16)UnsafeNativeMethods.GetKeyState(NativeConstants.VK_CAPITAL) != 0;
                 if (capsIsOn)
                 {
-                    KeyboardHelper.RaiseKeyboardEvent(Win32.VK_CAPITAL, ImeMode.Alpha);
+                    KeyboardHelper.RaiseKeyboardEvent(NativeConstants.VK_CAPITAL, ImeMode.Alpha);
                 }
             }
 
@@ -703,7 +703,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     && _mouseDownButton.VKCode != -1
                     && _mouseDownButton.State != KeyButtonState.Toggled
                     && _mouseDownButton.State != KeyButtonState.Disable
-                    && _mouseDownButton.VKCode != Win32.VK_SHIFT;
+                    && _mouseDownButton.VKCode != NativeConstants.VK_SHIFT;
             }
 
 
@@ -870,7 +870,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 {
                     // The font choice follows the same key classes as CreateFont: space, close
                     // (-3), repeat keys plus Shift, then everything else.
-                    if (button.VKCode == Win32.VK_SPACE)
+                    if (button.VKCode == NativeConstants.VK_SPACE)
                     {
                         button.Font = _spaceButtonFont;
                     }
@@ -878,7 +878,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     {
                         button.Font = _closeButtonFont;
                     }
-                    else if (button.CanRepeat || button.VKCode == Win32.VK_SHIFT)
+                    else if (button.CanRepeat || button.VKCode == NativeConstants.VK_SHIFT)
                     {
                         button.Font = _repeatButtonFont;
                     }

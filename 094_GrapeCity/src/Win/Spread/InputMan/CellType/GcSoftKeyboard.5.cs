@@ -77,7 +77,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             /// </summary>
             private void UpdateShiftButtonState(KeyButtonState state)
             {
-                KeyButton shiftBtn = GetKeyButton(_keyButtonsDictionary["Alphabet"], NativeMethods.VK_SHIFT);
+                KeyButton shiftBtn = GetKeyButton(_keyButtonsDictionary["Alphabet"], NativeConstants.VK_SHIFT);
                 if (shiftBtn != null)
                 {
                     shiftBtn.State = state;
@@ -377,8 +377,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             {
                 if (_hideWhenDeactive && !Visible && OwnerControl != null)
                 {
-                    UnsafeNativeMethods.SetWindowPos(Handle, -1, Location.X, Location.Y, Width, Height, (uint)(NativeMethods.SWP_NOACTIVATE));
-                    UnsafeNativeMethods.ShowWindow(Handle, (int)NativeMethods.SW_SHOWNOACTIVATE);
+                    UnsafeNativeMethods.SetWindowPos(Handle, -1, Location.X, Location.Y, Width, Height, (uint)(NativeConstants.SWP_NOACTIVATE));
+                    UnsafeNativeMethods.ShowWindow(Handle, (int)NativeConstants.SW_SHOWNOACTIVATE);
                     _hideWhenDeactive = false;
                 }
             }
@@ -628,25 +628,25 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 }
 
                 HookCode hookCode = (HookCode)code;
-                if (hookCode != HookCode.Action)
+                if (hookCode != HookCode.HC_ACTION)
                 {
                     return UnsafeNativeMethods.CallNextHookEx(_mouseHook, code, wParam, lParam);
                 }
 
-                int message = wParam.ToInt32();
-                NativeMethods.MSLLHOOKSTRUCT hookStruct = (NativeMethods.MSLLHOOKSTRUCT)Marshal.PtrToStructure(lParam, typeof(NativeMethods.MSLLHOOKSTRUCT));
+                int message = (int)wParam;
+                GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods.MSLLHOOKSTRUCT hookStruct = (GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods.MSLLHOOKSTRUCT)Marshal.PtrToStructure(lParam, typeof(GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods.MSLLHOOKSTRUCT));
 
                 Rectangle screenBounds = RectangleToScreen(ClientRectangle);
 
                 // The hook fires for moves anywhere on screen. WindowFromPoint tells apart a move
                 // over this keyboard window from one over any other window, including child or
                 // overlapping windows.
-                if ((!CanProcessThisMessage(hookStruct.pt)) && message == NativeMethods.WM_MOUSEMOVE)
+                if ((!CanProcessThisMessage(hookStruct.pt)) && message == NativeConstants.WM_MOUSEMOVE)
                 {
                     // The pointer left the keyboard while a button with VK_SHIFT was held. Shift
                     // is released here because the matching mouse-up goes to another window and
                     // would never reach this form.
-                    if (_mouseDown && _mouseDownButton != null && _mouseDownButton.VKCode == NativeMethods.VK_SHIFT)
+                    if (_mouseDown && _mouseDownButton != null && _mouseDownButton.VKCode == NativeConstants.VK_SHIFT)
                     {
                         ProcessShiftButtonUp();
                     }
@@ -672,14 +672,14 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             private nint KeyboardHookProc(int code, nint wParam, nint lParam)
             {
                 HookCode hookCode = (HookCode)code;
-                if (hookCode != HookCode.Action)
+                if (hookCode != HookCode.HC_ACTION)
                 {
                     return UnsafeNativeMethods.CallNextHookEx(_keyboardHook, code, wParam, lParam);
                 }
 
-                NativeMethods.KBDLLHOOKSTRUCT hookStruct = (NativeMethods.KBDLLHOOKSTRUCT)Marshal.PtrToStructure(lParam, typeof(NativeMethods.KBDLLHOOKSTRUCT));
+                GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods.KBDLLHOOKSTRUCT hookStruct = (GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods.KBDLLHOOKSTRUCT)Marshal.PtrToStructure(lParam, typeof(GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods.KBDLLHOOKSTRUCT));
 
-                int message = wParam.ToInt32();
+                int message = (int)wParam;
 
                 if (hookStruct.vkCode == 13 || hookStruct.vkCode == 32)
                 {
@@ -705,12 +705,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             {
                 if (_mouseDownButton != null)
                 {
-                    UnsafeNativeMethods.keybd_event((byte)_mouseDownButton.VKCode, 0, NativeMethods.KEYEVENTF_KEYUP, IntPtr.Zero);
+                    UnsafeNativeMethods.keybd_event((byte)_mouseDownButton.VKCode, 0, NativeConstants.KEYEVENTF_KEYUP, IntPtr.Zero);
 
                     if (_mouseDownButton.State != KeyButtonState.Toggled && _mouseDownButton.State != KeyButtonState.Disable && _mouseDownButton.VKCode != -1)
                     {
-                        if (((_mouseDownButton.VKCode == NativeMethods.VK_SHIFT) && (!_shiftDown)) ||
-                             (_mouseDownButton.VKCode != NativeMethods.VK_SHIFT))
+                        if (((_mouseDownButton.VKCode == NativeConstants.VK_SHIFT) && (!_shiftDown)) ||
+                             (_mouseDownButton.VKCode != NativeConstants.VK_SHIFT))
                         {
                             _mouseDownButton.State = KeyButtonState.Normal;
                         }
@@ -819,7 +819,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             /// </summary>
             private bool IsSpecialButton(KeyButton btn)
             {
-                return btn.CanRepeat || btn.VKCode == 0 || btn.VKCode == NativeMethods.VK_SHIFT || btn.VKCode == -1;
+                return btn.CanRepeat || btn.VKCode == 0 || btn.VKCode == NativeConstants.VK_SHIFT || btn.VKCode == -1;
             }
 
             private bool IsHiraganaButton(KeyButton btn)

@@ -54,6 +54,43 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
             public POINT pt;
         }
 
+        /// <summary>The GUI state of a thread (GetGUIThreadInfo): its active, focus, capture ... windows.</summary>
+        [StructLayout(LayoutKind.Sequential)]
+        public struct GUITHREADINFO
+        {
+            public int cbSize;
+            public int flags;
+            public IntPtr hwndActive;
+            public IntPtr hwndFocus;
+            public IntPtr hwndCapture;
+            public IntPtr hwndMenuOwner;
+            public IntPtr hwndMoveSize;
+            public IntPtr hwndCaret;
+            public RECT rcCaret;
+        }
+
+        /// <summary>A low-level mouse hook's event (MSLLHOOKSTRUCT); pt in screen coordinates.</summary>
+        [StructLayout(LayoutKind.Sequential)]
+        public struct MSLLHOOKSTRUCT
+        {
+            public Point pt;
+            public int mouseData;
+            public int flags;
+            public int time;
+            public IntPtr dwExtraInfo;
+        }
+
+        /// <summary>A low-level keyboard hook's event (KBDLLHOOKSTRUCT).</summary>
+        [StructLayout(LayoutKind.Sequential)]
+        public struct KBDLLHOOKSTRUCT
+        {
+            public int vkCode;
+            public int scanCode;
+            public int flags;
+            public int time;
+            public IntPtr dwExtraInfo;
+        }
+
         /// <summary>The metrics of the non-client parts of windows (NONCLIENTMETRICSW, without the Vista padding field).</summary>
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         public struct NONCLIENTMETRICS
@@ -145,6 +182,20 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
         // keybd_event flags.
         public const int KEYEVENTF_EXTENDEDKEY = 0x0001;
         public const int KEYEVENTF_KEYUP = 0x0002;
+
+        // Virtual keys the soft keyboard sends (VK_*).
+        public const int VK_BACK = 0x08;
+        public const int VK_TAB = 0x09;
+        public const int VK_RETURN = 0x0D;
+        public const int VK_SHIFT = 0x10;
+        public const int VK_CAPITAL = 0x14;
+        public const int VK_SPACE = 0x20;
+        public const int VK_LEFT = 0x25;
+        public const int VK_RIGHT = 0x27;
+
+        // SetWindowLong index of a top-level window's owner; ShowWindow's show-without-activating command.
+        public const int GWL_HWNDPARENT = -8;
+        public const int SW_SHOWNOACTIVATE = 4;
     }
 
     internal partial class UnsafeNativeMethods
@@ -172,6 +223,40 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
 
         [DllImport("user32.dll")]
         public static extern short GetKeyState(int virtualKey);
+
+        // ImmGetCompositionString indexes: the composition text, the caret position in it.
+        public const int GCS_COMPSTR = 0x0008;
+        public const int GCS_CURSORPOS = 0x0080;
+
+        [DllImport("user32.dll")]
+        public static extern int GetWindowThreadProcessId(IntPtr hWnd, ref int processId);
+
+        [DllImport("user32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool GetGUIThreadInfo(int threadId, ref NativeMethods.GUITHREADINFO info);
+
+        [DllImport("user32.dll", EntryPoint = "GetWindowRect")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool GetWindowRectCore(HandleRef hWnd, ref NativeMethods.RECT rect);
+
+        /// <summary>The window's bounds in screen coordinates, as a Rectangle (the RECT's edges converted).</summary>
+        public static bool GetWindowRect(HandleRef hWnd, ref Rectangle rect)
+        {
+            NativeMethods.RECT bounds = new NativeMethods.RECT();
+            bool result = GetWindowRectCore(hWnd, ref bounds);
+            rect = System.Drawing.Rectangle.FromLTRB(bounds.Left, bounds.Top, bounds.Right, bounds.Bottom);
+            return result;
+        }
+
+        [DllImport("user32.dll")]
+        public static extern int SetWindowLong(IntPtr hWnd, int index, int value);
+
+        [DllImport("user32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool ShowWindow(IntPtr hWnd, int command);
+
+        [DllImport("user32.dll")]
+        public static extern IntPtr WindowFromPoint(Point point);
 
         [DllImport("user32.dll")]
         public static extern void keybd_event(byte virtualKey, byte scanCode, int flags, IntPtr extraInfo);

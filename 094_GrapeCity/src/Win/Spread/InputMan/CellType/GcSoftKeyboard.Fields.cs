@@ -1,0 +1,271 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using GrapeCity.Win.Core;
+
+namespace GrapeCity.Win.Spread.InputMan.CellType
+{
+    // The state the soft keyboard's parts read and write, written from their uses (the file that declared it is
+    // in no part): the form's fields, its animation and ambience interfaces, a key's fields and state event, the
+    // colours' fields and change event, and a key's flick variants.
+    internal partial class GcSoftKeyboard
+    {
+        /// <summary>A form the keyboard's drop-down shows and hides itself, animated or not.</summary>
+        internal interface ISupportAnimation
+        {
+            void Show();
+            void Close();
+            void ShowDialog();
+            void Show(int delay, AnimationMode mode, bool activeWindow);
+            void Hide(int delay, AnimationMode mode);
+        }
+
+        /// <summary>What a key reads from its owner when it draws.</summary>
+        internal interface IAmbience
+        {
+            bool ShowButtonBorder { get; }
+        }
+
+        internal partial class KeyboardForm
+        {
+            private SoftKeyboardColors _softKeyboardColors = new SoftKeyboardColors();
+
+            private Font _normalFont;
+            private Font _spaceButtonFont;
+            private Font _repeatButtonFont;
+            private Font _closeButtonFont;
+
+            // Keyed by layout name: "TwelveButtonsHiragana", "SyllabaryHiragana", "Alphabet", "Numeric", "Symbol".
+            private Dictionary<string, List<KeyButton>> _keyButtonsDictionary = new Dictionary<string, List<KeyButton>>();
+            private Dictionary<string, List<KeyButton>> _defaultSizeKeyButtonsDictionary = new Dictionary<string, List<KeyButton>>();
+            private Dictionary<string, Size> _defaultSizeDictionary = new Dictionary<string, Size>();
+            private Dictionary<string, string> _widthButtonTextDictionary = new Dictionary<string, string>();
+            private List<KeyButton> _currentKeyButtons = new List<KeyButton>();
+
+            private int _topSpaceHeight;
+            private float _sizeScale = 1f;
+
+            private KeyButton _mouseDownButton;
+            private KeyButton _oldHoverKeyButton;
+            private Control _ownerControl;
+            private FlickForm _flickForm;
+
+            private IntPtr _mouseHook;
+            private IntPtr _keyboardHook;
+            // Held so the hook procedures are not collected while the hooks are installed.
+            private HookProc _mouseHockProc;
+            private HookProc _keyboardHockProc;
+
+            private readonly Timer _toggleTimer = new Timer();
+            private readonly Timer _twelveButtonsHiriganaFlickTimer = new Timer();
+            private readonly Timer _twelveButtonsHiriganaClickCountTimer = new Timer();
+            private readonly Timer _repeatDelayTimer = new Timer();
+            private readonly Timer _repeatIntervalTimer = new Timer();
+            private readonly Timer _changeKeyButtonTimer = new Timer();
+            private readonly Timer _shuangKuoHaoTimer = new Timer();
+            private bool _timerBeenInit;
+
+            private int _hiraganaClickCount;
+            private int _shuangKuoHaoClickCount;
+            private int _shiftClickCount;
+
+            private bool _mouseDown;
+            private bool _shiftDown;
+            private bool _isDraging;
+            private bool _locationChangedByUser;
+            private bool _hideWhenDeactive;
+            private bool _forceToInitImeStatus;
+            private Point _mouseDownScreenLocation;
+            private Point _locationForDrag;
+
+            private SupportAnimationDropDown _supportAnimationDropDown;
+            private bool _showButtonBorder;
+
+            /// <summary>The drop-down that places, shows and hides this form (made on first use).</summary>
+            internal SupportAnimationDropDown SupportAnimationDropDown
+            {
+                get
+                {
+                    if (_supportAnimationDropDown == null)
+                    {
+                        _supportAnimationDropDown = new SupportAnimationDropDown(this);
+                    }
+                    return _supportAnimationDropDown;
+                }
+            }
+
+            /// <summary>The control the keyboard is shown for: its form's activation and its disposal are followed.</summary>
+            internal Control OwnerControl
+            {
+                get { return _ownerControl; }
+                set
+                {
+                    if (_ownerControl != value)
+                    {
+                        RemoveEvents();
+                        _ownerControl = value;
+                        AddEvents();
+                    }
+                }
+            }
+
+            /// <summary>Whether the keys draw their borders.</summary>
+            public bool ShowButtonBorder
+            {
+                get { return _showButtonBorder; }
+                set
+                {
+                    if (_showButtonBorder != value)
+                    {
+                        _showButtonBorder = value;
+                        Invalidate();
+                    }
+                }
+            }
+
+            /// <summary>Whether the last press on the keyboard came from a touch or pen device (set by the mouse hook).</summary>
+            internal bool ByTouch { get; set; }
+
+            /// <summary>The keyboard's colours (a new set raises ColorChanged, which repaints the keys).</summary>
+            public Color BaseColor
+            {
+                get { return _softKeyboardColors.BaseColor; }
+                set { _softKeyboardColors.BaseColor = value; }
+            }
+
+            public Color ToggledButtonBackColor
+            {
+                get { return _softKeyboardColors.ButtonToggledBackColor; }
+                set { _softKeyboardColors.ButtonToggledBackColor = value; }
+            }
+
+            void ISupportAnimation.Show(int delay, AnimationMode mode, bool activeWindow)
+            {
+                Show(delay, mode, activeWindow);
+            }
+
+            void ISupportAnimation.Hide(int delay, AnimationMode mode)
+            {
+                Hide(delay, mode);
+            }
+
+            /// <summary>Shows the form, animated over <paramref name="delay"/> ms in <paramref name="mode"/>.</summary>
+            internal void Show(int delay, AnimationMode mode, bool activeWindow)
+            {
+                AnimateWindow.Show(Handle, delay, mode, activeWindow);
+            }
+
+            /// <summary>Hides the form, animated over <paramref name="delay"/> ms in <paramref name="mode"/>.</summary>
+            internal void Hide(int delay, AnimationMode mode)
+            {
+                AnimateWindow.Hide(Handle, delay, mode);
+            }
+        }
+
+        internal partial class KeyButton
+        {
+            /// <summary>The font a key draws with while none is set.</summary>
+            private static readonly Font DEFAULTFONT = SystemFonts.DefaultFont;
+
+            private string _text;
+            private string _name;
+            private PointF _location;
+            private SizeF _size;
+            private int _borderWidth = 1;
+            private bool _autoChooseBorderColor = true;
+            private readonly FlickButtons _flickKeyButtons = new FlickButtons();
+
+            private Color _normalTextColor;
+            private Color _hoverTextColor;
+            private Color _pushedColor;
+            private Color _bufferTextColor;
+            private Color _disableTextColor;
+            private Color _toggledTextColor;
+            private Color _normalBackColor;
+            private Color _hoverBackColor;
+            private Color _pushedBackColor;
+            private Color _bufferBackColor;
+            private Color _disableBackColor;
+            private Color _toggledBackColor;
+            private Color _borderColor;
+
+            /// <summary>Raised when State changes, before the key is drawn again.</summary>
+            public event EventHandler StateChanged;
+
+            protected virtual void OnStateChanged(EventArgs e)
+            {
+                if (StateChanged != null)
+                {
+                    StateChanged(this, e);
+                }
+            }
+        }
+
+        /// <summary>The variants a kana key offers when held (its flick form shows them over BackColor).</summary>
+        internal class FlickButtons
+        {
+            private readonly List<KeyButton> _buttons = new List<KeyButton>();
+
+            public List<KeyButton> Buttons
+            {
+                get { return _buttons; }
+            }
+
+            public int Count
+            {
+                get { return _buttons.Count; }
+            }
+
+            public Color BackColor { get; set; }
+        }
+
+        internal partial class SoftKeyboardColors
+        {
+            // While Windows runs in high contrast every colour is the system's one of its role.
+            private static readonly Color HIGHCONTRAST_KEYBOARDBACKCOLOR = SystemColors.Window;
+            private static readonly Color HIGHCONTRAST_FILCKFORMDBACKCOLOR = SystemColors.Window;
+            private static readonly Color HIGHCONTRAST_BUTTONNORMALBACKCOLOR = SystemColors.Control;
+            private static readonly Color HIGHCONTRAST_SPECIALBUTTONNORMALBACKCOLOR = SystemColors.Control;
+            private static readonly Color HIGHCONTRAST_HIRAGANABUTTONNORMALBACKCOLOR = SystemColors.Control;
+            private static readonly Color HIGHCONTRAST_CLOSEBUTTONNORMALBACKCOLOR = SystemColors.Control;
+            private static readonly Color HIGHCONTRAST_BUTTONTOGGLEDBACKCOLOR = SystemColors.Highlight;
+            private static readonly Color HIGHCONTRAST_BUTTONPUSHEDBACKCOLOR = SystemColors.Highlight;
+            private static readonly Color HIGHCONTRAST_HIRAGANABUTTONBUFFERBACKCOLOR = SystemColors.Highlight;
+            private static readonly Color HIGHCONTRAST_CLOSEBUTTONHOVERBACKCOLOR = SystemColors.Highlight;
+            private static readonly Color HIGHCONTRAST_BUTTONDISABLEBACKCOLOR = SystemColors.Control;
+            private static readonly Color HIGHCONTRAST_TEXTCOLOR = SystemColors.ControlText;
+            private static readonly Color HIGHCONTRAST_HIGHLIGHTTEXTCOLOR = SystemColors.HighlightText;
+            private static readonly Color HIGHCONTRAST_DISABLETEXTCOLOR = SystemColors.GrayText;
+
+            private Color _baseColor;
+            private Color _keyboardBackColor;
+            private Color _filckFormBackColor;
+            private Color _buttonNormalBackColor;
+            private Color _buttonToggledBackColor;
+            private Color _buttonPushedBackColor;
+            private Color _buttonDisableBackColor;
+            private Color _specialButtonNormalBackColor;
+            private Color _hiraganaButtonNormalBackColor;
+            private Color _hiraganaButtonBufferBackColor;
+            private Color _closeButtonHoverBackColor;
+            private Color _closeButtonNormalBackColor;
+            private Color _normalTextColor;
+            private Color _toggledTextColor;
+            private Color _pushedTextColor;
+            private Color _disableTextColor;
+            private Color _specialButtonNormalTextColor;
+
+            /// <summary>Raised when BaseColor or ButtonToggledBackColor changes.</summary>
+            public event EventHandler ColorChanged;
+
+            protected virtual void OnColorChanged(EventArgs e)
+            {
+                if (ColorChanged != null)
+                {
+                    ColorChanged(this, e);
+                }
+            }
+        }
+    }
+}
