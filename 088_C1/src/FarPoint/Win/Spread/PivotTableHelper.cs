@@ -52,14 +52,14 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>
-        /// Filter types at or below Above count as value filters, the rest as label filters, so
+        /// Filter types at or below ValueIsNotBetween (the last value filter) count as value filters, the rest as label filters, so
         /// this test relies on the order of PivotFilterType.
         /// </summary>
         static void GetFilters(out IPivotFilter labelFiler, out IPivotFilter valueFilter,
             IPivotFilters pivotFilters, int count, IPivotFilter pivotFilter)
         {
             PivotFilterType type = pivotFilter.FilterType;
-            if (type <= PivotFilterType.Above)
+            if (type <= PivotFilterType.ValueIsNotBetween)
             {
                 valueFilter = pivotFilter;
                 // The second filter, when present, is assumed to be of the other kind and is not
@@ -113,7 +113,7 @@ namespace FarPoint.Win.Spread
             {
                 case PivotCellType.Value:
                     sortType = SortType.AscendingAlphaNumeric;
-                    if (sortOrientation == SortOrientation.Row)
+                    if (sortOrientation == SortOrientation.Rows)
                     {
                         if (pivotTable.RowFields.Count > 0)
                         {
