@@ -190,6 +190,89 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             private Color _toggledBackColor;
             private Color _borderColor;
 
+            /// <summary>Only a key at rest takes the hover look when the mouse enters it.</summary>
+            public bool CanChangeStateToHoverWhenMouseEnter()
+            {
+                return _state == KeyButtonState.Normal;
+            }
+
+            /// <summary>Only the hover look is cleared when the mouse leaves; pushed, toggled and disabled keys keep theirs.</summary>
+            public bool CanChangeStateToNormalWhenMouseLeave()
+            {
+                return _state == KeyButtonState.Hover;
+            }
+
+            /// <summary>A pressed key goes back to Normal once the mouse (<paramref name="point"/>, client) is off it.</summary>
+            public bool CanClearState(Point point)
+            {
+                return !new RectangleF(_location, _size).Contains(point);
+            }
+
+            /// <summary>Draws the key on its owner now (nothing while the owner has no window).</summary>
+            public void Draw()
+            {
+                if (_owner == null || !_owner.IsHandleCreated || !_owner.Visible)
+                {
+                    return;
+                }
+                using (Graphics graphics = _owner.CreateGraphics())
+                {
+                    Draw(graphics);
+                }
+            }
+
+            /// <summary>
+            /// Fills the key with the back colour of its state and centres its text in the text colour of that state;
+            /// the border (BorderWidth wide) is drawn only when the owner shows borders, in the state's text colour
+            /// while AutoChooseBorderColor is on, else in BorderColor.
+            /// </summary>
+            public void Draw(Graphics graphics)
+            {
+                Color backColor;
+                Color textColor;
+                switch (_state)
+                {
+                    case KeyButtonState.Hover:
+                        backColor = _hoverBackColor;
+                        textColor = _hoverTextColor;
+                        break;
+                    case KeyButtonState.Pushed:
+                        backColor = _pushedBackColor;
+                        textColor = _pushedColor;
+                        break;
+                    case KeyButtonState.Toggled:
+                        backColor = _toggledBackColor;
+                        textColor = _toggledTextColor;
+                        break;
+                    case KeyButtonState.Disable:
+                        backColor = _disableBackColor;
+                        textColor = _disableTextColor;
+                        break;
+                    default:
+                        backColor = _normalBackColor;
+                        textColor = _normalTextColor;
+                        break;
+                }
+                Rectangle bounds = Rectangle.Round(new RectangleF(_location, _size));
+                using (SolidBrush brush = new SolidBrush(backColor))
+                {
+                    graphics.FillRectangle(brush, bounds);
+                }
+                if (!string.IsNullOrEmpty(_text))
+                {
+                    TextRenderer.DrawText(graphics, _text, Font, bounds, textColor,
+                        TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix);
+                }
+                if (ShowButtonBorder && _borderWidth > 0)
+                {
+                    using (Pen pen = new Pen(_autoChooseBorderColor ? textColor : _borderColor, _borderWidth))
+                    {
+                        pen.Alignment = System.Drawing.Drawing2D.PenAlignment.Inset;
+                        graphics.DrawRectangle(pen, bounds);
+                    }
+                }
+            }
+
             /// <summary>Raised when State changes, before the key is drawn again.</summary>
             public event EventHandler StateChanged;
 
@@ -255,6 +338,33 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             private Color _pushedTextColor;
             private Color _disableTextColor;
             private Color _specialButtonNormalTextColor;
+
+            /// <summary>White text on a dark back colour (brightness under BackgroundIntensityThreshold), else black.</summary>
+            private static Color GetAutoForeColor(Color backColor)
+            {
+                return backColor.GetBrightness() < BackgroundIntensityThreshold ? Color.White : Color.Black;
+            }
+
+            // The text colours of the close and hiragana keys follow their back colours.
+            public Color CloseButtonNormalTextColor
+            {
+                get { return SystemInformation.HighContrast ? HIGHCONTRAST_TEXTCOLOR : GetAutoForeColor(CloseButtonNormalBackColor); }
+            }
+
+            public Color CloseButtonHoverTextColor
+            {
+                get { return SystemInformation.HighContrast ? HIGHCONTRAST_HIGHLIGHTTEXTCOLOR : GetAutoForeColor(CloseButtonHoverBackColor); }
+            }
+
+            public Color HiraganaButtonNormalTextColor
+            {
+                get { return SystemInformation.HighContrast ? HIGHCONTRAST_TEXTCOLOR : GetAutoForeColor(HiraganaButtonNormalBackColor); }
+            }
+
+            public Color HiraganaButtonBufferTextColor
+            {
+                get { return SystemInformation.HighContrast ? HIGHCONTRAST_HIGHLIGHTTEXTCOLOR : GetAutoForeColor(HiraganaButtonBufferBackColor); }
+            }
 
             /// <summary>Raised when BaseColor or ButtonToggledBackColor changes.</summary>
             public event EventHandler ColorChanged;
