@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Win.Core;
+using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
@@ -122,6 +123,129 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                         Invalidate();
                     }
                 }
+            }
+
+            private SoftKeyboardLayout _currentLayoutType = SoftKeyboardLayout.AlphabetHalfWidth;
+            private SoftKeyboardKanaInputLayout _kanaInputLayout = SoftKeyboardKanaInputLayout.TwelveButtons;
+
+            /// <summary>The layout shown; setting it shows its button set (GetCurrentLayoutString) with the width key
+            /// labelled by the layout's width (GetCurrentLayoutWidthString).</summary>
+            public SoftKeyboardLayout CurrentLayoutType
+            {
+                get { return _currentLayoutType; }
+                set
+                {
+                    _currentLayoutType = value;
+                    ShowCurrentLayout();
+                }
+            }
+
+            /// <summary>Which kana buttons the kana layouts show; a change shows them at once while a kana layout is up.</summary>
+            public SoftKeyboardKanaInputLayout KanaInputLayout
+            {
+                get { return _kanaInputLayout; }
+                set
+                {
+                    if (_kanaInputLayout != value)
+                    {
+                        _kanaInputLayout = value;
+                        if (CurrentLayoutTypeIsKana())
+                        {
+                            ShowCurrentLayout();
+                        }
+                    }
+                }
+            }
+
+            /// <summary>The user's scale of the keyboard: fonts, keys and form grow with it.</summary>
+            public float SizeScale
+            {
+                get { return _sizeScale; }
+                set
+                {
+                    if (_sizeScale != value)
+                    {
+                        _sizeScale = value;
+                        UpdateFontSize();
+                        UpdateKeyButtonSize();
+                        ShowCurrentLayout();
+                    }
+                }
+            }
+
+            /// <summary>The scale the keys' default pixel positions and sizes are multiplied by: SizeScale at the
+            /// screen's DPI.</summary>
+            internal float InternalSizeScale
+            {
+                get { return _sizeScale * DpiHelper.DeviceDpiX / 96f; }
+            }
+
+            private bool CurrentLayoutTypeIsKana()
+            {
+                return _currentLayoutType == SoftKeyboardLayout.Hiragana
+                    || _currentLayoutType == SoftKeyboardLayout.KatakanaFullWidth
+                    || _currentLayoutType == SoftKeyboardLayout.KatakanaHalfWidth;
+            }
+
+            private void ShowCurrentLayout()
+            {
+                string name = GetCurrentLayoutString();
+                string widthText = GetCurrentLayoutWidthString();
+                List<KeyButton> buttons = _keyButtonsDictionary[name];
+                _widthButtonTextDictionary[name] = widthText;
+                KeyButton widthKeyButton = GetKeyButton(buttons, -1);
+                if (widthKeyButton != null)
+                {
+                    widthKeyButton.Text = widthText;
+                }
+                _currentKeyButtons = buttons;
+                Size size = _defaultSizeDictionary[name];
+                ClientSize = new Size((int)(size.Width * InternalSizeScale), (int)(size.Height * InternalSizeScale));
+                Invalidate();
+            }
+
+            /// <summary>Hides the form at once, with no animation (as the drop-down's Hide does).</summary>
+            internal void InnerHide()
+            {
+                Hide(0, AnimationMode.None);
+                Visible = false;
+            }
+
+            // The twelve-button kana layout's change key (VKCode -2, 小ﾞﾟ) works only while there is a composition
+            // to change; ChangeKeyButtonTimer_Tick decides, 100 ms after the timer is started.
+            private void MakeChaneButtonEnable()
+            {
+                SetChangeButtonState(KeyButtonState.Normal);
+            }
+
+            private void MakeChaneButtonDisable()
+            {
+                SetChangeButtonState(KeyButtonState.Disable);
+            }
+
+            private void SetChangeButtonState(KeyButtonState state)
+            {
+                KeyButton changeButton = GetKeyButton(_keyButtonsDictionary["TwelveButtonsHiragana"], -2);
+                if (changeButton != null)
+                {
+                    changeButton.State = state;
+                }
+            }
+
+            private void UpdateChangeKeyButtonSate()
+            {
+                if (!_changeKeyButtonTimer.Enabled)
+                {
+                    _changeKeyButtonTimer.Start();
+                }
+            }
+
+            /// <summary>Starts the change key's timer again even when it runs (a key that ends or changes the
+            /// composition was typed).</summary>
+            private void ForceStartChangeKeyButtonTimer()
+            {
+                _changeKeyButtonTimer.Stop();
+                _changeKeyButtonTimer.Start();
             }
 
             /// <summary>Whether the last press on the keyboard came from a touch or pen device (set by the mouse hook).</summary>
