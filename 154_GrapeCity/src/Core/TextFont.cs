@@ -12,8 +12,6 @@ namespace GrapeCity.Core
         internal byte FontFamily;
         internal CharacterSet CharSetCode;
 
-        public string Typeface => TypefaceName;
-
         /// <summary>
         /// The charset is set explicitly so that IsDefault on the shared default font depends on
         /// this assignment.
