@@ -8,8 +8,9 @@
      with libgdiplus (opened at run time), in pixels.
    - user32's DrawTextExW, by which that library measures text (DT_CALCRECT): the rectangle of the text's
      lines in the selected font; drawing is not done here.
+   - kernel32's GetCPInfoExW (below), for the code-page encoding provider.
    GrapeCity.QuaveRen.dll.config and GrapeCity.Documents.dll.config map gdi32 to this library, the latter
-   user32 too. */
+   user32 too; System.Text.Encoding.CodePages.dll.config maps kernel32. */
 
 #include <dlfcn.h>
 #include <stdint.h>
@@ -361,4 +362,27 @@ int DrawTextExW(void *hdc, const WCHAR *text, int length, RECT *rect, unsigned f
 	rect->right = rect->left + width;
 	rect->bottom = rect->top + lines * Height(font);
 	return lines * Height(font);
+}
+
+/* kernel32's GetCPInfoExW, by which the code-page encoding provider (System.Text.Encoding.CodePages, which the
+   spreadsheet library registers) asks for the ANSI code page; Mono has no such entry. Under Mono the system's
+   default text encoding is UTF-8, so CP_ACP is code page 65001; other code pages are not known here. */
+typedef struct {
+	unsigned MaxCharSize;
+	unsigned char DefaultChar[2], LeadByte[12];
+	WCHAR UnicodeDefaultChar;
+	unsigned CodePage;
+	WCHAR CodePageName[260];
+} CPINFOEXW;
+
+int GetCPInfoExW(unsigned codePage, unsigned flags, CPINFOEXW *info)
+{
+	static const char name[] = "65001 (UTF-8)";
+	(void)flags;
+	if (codePage != 0 && codePage != 65001)
+		return 0;
+	*info = (CPINFOEXW){ .MaxCharSize = 4, .DefaultChar = { '?' }, .UnicodeDefaultChar = '?', .CodePage = 65001 };
+	for (int i = 0; name[i]; i++)
+		info->CodePageName[i] = (WCHAR)name[i];
+	return 1;
 }
