@@ -20,6 +20,8 @@ namespace GrapeCity.Spreadsheet.Win
         int _oldGraphicMode;
         IntPtr _oldClipRgn;
         XFORM _transform;
+        int _hdcUsedCount;
+        IntPtr _paintingHdc;
 
         public IDeviceContext DeviceContext => _deviceContext;
         public SpreadWindowGraphics(IDeviceContext deviceContext, int overrideDpi = 0) : base(overrideDpi)
@@ -33,9 +35,9 @@ namespace GrapeCity.Spreadsheet.Win
             set;
         }
 
-        internal override IntPtr GetHdc(bool painting)
+        protected internal override IntPtr GetHdc(bool painting)
         {
-            IntPtr hdc = _hdc;
+            IntPtr hdc = Hdc;
 
             // The HDC is acquired once and reference-counted. Nested calls only increase
             // _hdcUsedCount.
@@ -87,7 +89,7 @@ namespace GrapeCity.Spreadsheet.Win
                     hdc = deviceContext.GetHdc();
                 }
 
-                _hdc = hdc;
+                Hdc = hdc;
                 _hdcUsedCount = 1;
             }
             else
@@ -96,9 +98,49 @@ namespace GrapeCity.Spreadsheet.Win
             return hdc;
         }
 
-        internal override void Dispose(bool disposing)
+        /// <summary>
+        /// The last release gives the device's HDC back; a painting Graphics' HDC first gets back the
+        /// clip region, world transform and graphics mode GetHdc saved. An HDC of the base's own (no
+        /// device; calls nested in it count here) goes back through the base.
+        /// </summary>
+        protected internal override void ReleaseHdc()
         {
-            base.Dispose(disposing);
+            if (_hdcUsedCount == 0)
+            {
+                base.ReleaseHdc();
+                return;
+            }
+            if (--_hdcUsedCount > 0 || _deviceContext == null)
+                return;
+            IntPtr hdc = Hdc;
+            if (_hasBackupClip)
+            {
+                GdiNative.SelectClipRgn(hdc, _oldClipRgn);
+                if (_oldClipRgn != IntPtr.Zero)
+                    GdiNative.DeleteObject(_oldClipRgn);
+                _oldClipRgn = IntPtr.Zero;
+                _hasBackupClip = false;
+            }
+            if (_oldGraphicMode != 0)
+            {
+                GdiNative.SetWorldTransform(hdc, ref _transform);
+                GdiNative.SetGraphicsMode(hdc, _oldGraphicMode);
+                _oldGraphicMode = 0;
+            }
+            _paintingHdc = IntPtr.Zero;
+            _deviceContext.ReleaseHdc();
+            Hdc = IntPtr.Zero;
+        }
+
+        // WindowsGraphics has Dispose() only: this one hides it, releasing an HDC still held first.
+        public new void Dispose()
+        {
+            if (_hdcUsedCount != 0)
+            {
+                _hdcUsedCount = 1;
+                ReleaseHdc();
+            }
+            base.Dispose();
             _deviceContext = null;
         }
 
