@@ -126,7 +126,7 @@ namespace GrapeCity.Spreadsheet.Win
                     builder.Append("SUBTOTAL(105,");
                     break;
 
-                case TotalsCalculation.StandardDeviation:
+                case TotalsCalculation.StdDev:
                     builder.Append("SUBTOTAL(107,");
                     break;
 
@@ -134,7 +134,7 @@ namespace GrapeCity.Spreadsheet.Win
                     builder.Append("SUBTOTAL(109,");
                     break;
 
-                case TotalsCalculation.Variance:
+                case TotalsCalculation.Var:
                     builder.Append("SUBTOTAL(110,");
                     break;
             }
