@@ -71,6 +71,30 @@ namespace GrapeCity.Core
             return false;
         }
 
+        /// <summary>The latin typeface, which the scheme gives where a script has none of its own.</summary>
+        public string DefaultFont => _d.TypefaceName;
+
+        /// <summary>
+        /// Sets the typeface <see cref="GetFont"/> gives for the workbook's culture: its script's supplemental font
+        /// where the scheme has one, else the latin one.
+        /// </summary>
+        public void SetFont(GrapeCity.Spreadsheet.IWorkbook workbook, string typeface)
+        {
+            string script = GetScript(workbook.WorkbookSet.Culture);
+            if (script != null)
+            {
+                for (int i = 0; i < _a._size; i++)
+                {
+                    if (string.Equals(_a._innerArray[i]._script, script, StringComparison.Ordinal) && !string.IsNullOrEmpty(_a._innerArray[i]._typeface))
+                    {
+                        _a._innerArray[i]._typeface = typeface;
+                        return;
+                    }
+                }
+            }
+            _d.TypefaceName = typeface;
+        }
+
         /// <summary>The OOXML script tag of a culture's writing system (null for latin-script cultures).</summary>
         private static string GetScript(CultureInfo culture)
         {

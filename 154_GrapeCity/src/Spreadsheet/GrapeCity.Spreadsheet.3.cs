@@ -1224,6 +1224,11 @@ namespace GrapeCity.Spreadsheet.API.PivotTables
         /// <summary>No number shown (PivotTableHelper's collapse check names it beside PageFieldItem): the next free one.
         /// PivotCell gives a page field's label cell as PivotField, so nothing gives this value yet.</summary>
         PageFieldsLabel = 10,
+        /// <summary>No numbers shown (the ribbon keeps sorting and filtering off these cells): the next free ones;
+        /// PivotCell gives none of them yet.</summary>
+        DataLabelsRegion = 11,
+        SubTotalExpandCollapse = 12,
+        TotalExpandCollapse = 13,
     }
 }
 namespace GrapeCity.Spreadsheet.Axis
