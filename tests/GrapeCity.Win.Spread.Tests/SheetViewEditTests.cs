@@ -1,0 +1,114 @@
+using System.Drawing;
+using FarPoint.Win.Spread;
+using Xunit;
+using CellRange = FarPoint.Win.Spread.Model.CellRange;
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    public class SheetViewEditTests
+    {
+        [Fact]
+        public void FillDownRepeatsValuesAndMovesRelativeReferences()
+        {
+            var sheet = new SheetView();
+            sheet.Cells[0, 0].Value = 5;
+            sheet.Cells[0, 1].Formula = "=A1*2";
+
+            sheet.FillRange(0, 0, 1, 2, 2, FillDirection.Down);
+
+            Assert.Equal(5, sheet.Cells[2, 0].Value);
+            Assert.Equal("A2*2", sheet.Cells[1, 1].Formula);
+            Assert.Equal("A3*2", sheet.Cells[2, 1].Formula);
+            Assert.Equal(10.0, sheet.GetValue(2, 1));
+        }
+
+        [Fact]
+        public void FillLeftRepeatsTheLastColumnLeftwards()
+        {
+            var sheet = new SheetView();
+            sheet.Cells[0, 3].Value = "x";
+            sheet.Cells[0, 1].Note = "kept";
+
+            sheet.FillRange(0, 3, 1, 1, 2, FillDirection.Left);
+
+            Assert.Equal("x", sheet.Cells[0, 2].Value);
+            Assert.Equal("x", sheet.Cells[0, 1].Value);
+            Assert.Equal("kept", sheet.GetNote(0, 1));
+            Assert.Null(sheet.Cells[0, 0].Value);
+        }
+
+        [Fact]
+        public void InsertedAndRemovedRowsAndColumnsMoveTheCells()
+        {
+            var sheet = new SheetView { RowCount = 5, ColumnCount = 4 };
+            sheet.Cells[1, 1].Value = "b2";
+            sheet.Cells[0, 3].Value = "d1";
+
+            sheet.AddRows(1, 2);
+            Assert.Equal(7, sheet.RowCount);
+            Assert.Equal("b2", sheet.Cells[3, 1].Value);
+            Assert.Null(sheet.Cells[1, 1].Value);
+
+            sheet.RemoveColumns(1, 2);
+            Assert.Equal(2, sheet.ColumnCount);
+            Assert.Equal("d1", sheet.Cells[0, 1].Value);
+        }
+
+        [Fact]
+        public void ClearingFormattingKeepsTheValues()
+        {
+            var sheet = new SheetView();
+            sheet.Cells[0, 0].Value = 1;
+            sheet.Cells[0, 0].BackColor = Color.Red;
+            sheet.Cells[0, 0].HorizontalAlignment = CellHorizontalAlignment.Right;
+
+            sheet.ClearRange(0, 0, 1, 1, false, ClipboardCopyOptions.Hyperlinks);
+            Assert.Equal(Color.Red, sheet.Cells[0, 0].BackColor);
+
+            sheet.ClearRange(-1, 0, -1, 1, true);
+            Assert.Equal(1, sheet.Cells[0, 0].Value);
+            Assert.Equal(sheet.DefaultStyle.BackColor, sheet.Cells[0, 0].BackColor);
+        }
+
+        [Fact]
+        public void HeadersShowTheirAutomaticText()
+        {
+            var sheet = new SheetView { RowHeaderAutoText = HeaderAutoText.Letters, StartingColumnNumber = 3, ColumnHeaderAutoText = HeaderAutoText.Numbers };
+            Assert.Equal("B", sheet.Rows[1].Label);
+            Assert.Equal("4", sheet.Columns[1].Label);
+            sheet.RowHeaderAutoText = HeaderAutoText.Blank;
+            Assert.Equal(string.Empty, sheet.Rows[1].Label);
+        }
+
+        [Fact]
+        public void RangesIntersectInTheirCommonCells()
+        {
+            var range = new CellRange(1, 1, 3, 3).IntersectWith(new CellRange(2, 0, 5, 2));
+            Assert.Equal(new[] { 2, 1, 2, 1 }, new[] { range.Row, range.Column, range.RowCount, range.ColumnCount });
+            Assert.Null(new CellRange(0, 0, 1, 1).IntersectWith(new CellRange(1, 1, 1, 1)));
+        }
+
+        [Fact]
+        public void MarginsCompareByTheirSides()
+        {
+            Assert.Equal(new PrintMargin(70, 75, 70, 75, 30, 30), new PrintMargin(70, 75, 70, 75, 30, 30));
+            Assert.NotEqual(new PrintMargin(70, 75, 70, 75, 30, 30), new PrintMargin(70, 75, 70, 75, 30, 31));
+        }
+
+        [Fact]
+        public void AProtectedSheetsLockedCellsAreNotEdited()
+        {
+            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.Protect = true;
+                spread.StartCellEditing();
+                Assert.False(spread.EditMode);
+
+                sheet.Cells[0, 0].Locked = false;
+                spread.StartCellEditing();
+                Assert.True(spread.EditMode);
+            }
+        }
+    }
+}
