@@ -89,6 +89,18 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void ARowRangeSetsEachOfItsRows()
+        {
+            var sheet = new SheetView { RowCount = 4, ColumnCount = 2 };
+            sheet.Rows[1, 2].Locked = false;
+            sheet.Rows[1, 2].Height = 30;
+            Assert.True(sheet.Cells[0, 1].Locked);
+            Assert.False(sheet.Cells[2, 1].Locked);
+            Assert.Equal(30, sheet.Rows[2].Height);
+            Assert.Equal(sheet.DefaultRowHeight, sheet.Rows[3].Height);
+        }
+
+        [Fact]
         public void MarginsCompareByTheirSides()
         {
             Assert.Equal(new PrintMargin(70, 75, 70, 75, 30, 30), new PrintMargin(70, 75, 70, 75, 30, 30));

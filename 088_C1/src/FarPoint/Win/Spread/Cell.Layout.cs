@@ -44,17 +44,15 @@ namespace FarPoint.Win.Spread
 
     public partial class Row
     {
-        /// <summary>The last row this one covers: a row is one row.</summary>
-        public int Index2 => Index;
-
         /// <summary>Setting it colours each cell of the row.</summary>
         public Color BackColor
         {
             get { return Index < 0 ? sheet.DefaultStyle.BackColor : sheet.Cells[Index, 0].BackColor; }
             set
             {
-                for (int c = 0; c < sheet.ColumnCount; c++)
-                    sheet.Cells[Index, c].BackColor = value;
+                for (int r = Index; r <= Index2; r++)
+                    for (int c = 0; c < sheet.ColumnCount; c++)
+                        sheet.Cells[r, c].BackColor = value;
             }
         }
 
@@ -64,8 +62,9 @@ namespace FarPoint.Win.Spread
             get { return sheet.Cells[Index, 0].Font; }
             set
             {
-                for (int c = 0; c < sheet.ColumnCount; c++)
-                    sheet.Cells[Index, c].Font = value;
+                for (int r = Index; r <= Index2; r++)
+                    for (int c = 0; c < sheet.ColumnCount; c++)
+                        sheet.Cells[r, c].Font = value;
             }
         }
     }
@@ -78,8 +77,33 @@ namespace FarPoint.Win.Spread
             get { return sheet.Cells[Index, 0].Border; }
             set
             {
-                for (int c = 0; c < sheet.ColumnCount; c++)
-                    sheet.Cells[Index, c].Border = value;
+                for (int r = Index; r <= Index2; r++)
+                    for (int c = 0; c < sheet.ColumnCount; c++)
+                        sheet.Cells[r, c].Border = value;
+            }
+        }
+
+        /// <summary>Setting it gives each cell of the rows the cell type; reading gives the first cell's.</summary>
+        public BaseCellType CellType
+        {
+            get { return sheet.Cells[Index, 0].CellType; }
+            set
+            {
+                for (int r = Index; r <= Index2; r++)
+                    for (int c = 0; c < sheet.ColumnCount; c++)
+                        sheet.Cells[r, c].CellType = value;
+            }
+        }
+
+        /// <summary>Setting it locks (or unlocks) each cell of the rows; reading gives the first cell's.</summary>
+        public bool Locked
+        {
+            get { return sheet.Cells[Index, 0].Locked; }
+            set
+            {
+                for (int r = Index; r <= Index2; r++)
+                    for (int c = 0; c < sheet.ColumnCount; c++)
+                        sheet.Cells[r, c].Locked = value;
             }
         }
     }
@@ -150,7 +174,19 @@ namespace FarPoint.Win.Spread
         public BaseCellType CellType
         {
             get { return sheet.Info(Index).CellType; }
-            set { sheet.Info(Index).CellType = value; sheet.Parent?.Invalidate(); }
+            set { for (int c = Index; c <= Index2; c++) sheet.Info(c).CellType = value; sheet.Parent?.Invalidate(); }
+        }
+
+        /// <summary>Setting it locks (or unlocks) each cell of the columns; reading gives the first cell's.</summary>
+        public bool Locked
+        {
+            get { return sheet.Cells[0, Index].Locked; }
+            set
+            {
+                for (int c = Index; c <= Index2; c++)
+                    for (int r = 0; r < sheet.RowCount; r++)
+                        sheet.Cells[r, c].Locked = value;
+            }
         }
 
         /// <summary>Setting it sets the font of each cell of the column.</summary>

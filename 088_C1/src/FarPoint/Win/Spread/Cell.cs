@@ -131,24 +131,33 @@ namespace FarPoint.Win.Spread
     {
         private readonly SheetView sheet;
 
-        internal Row(SheetView sheet, int index)
+        internal Row(SheetView sheet, int index) : this(sheet, index, index)
+        {
+        }
+
+        /// <summary>The rows index to index2; setting a value sets it on each of them.</summary>
+        internal Row(SheetView sheet, int index, int index2)
         {
             this.sheet = sheet;
             Index = index;
+            Index2 = index2;
         }
 
         public int Index { get; }
 
+        /// <summary>The last row this one covers.</summary>
+        public int Index2 { get; }
+
         public float Height
         {
             get { return sheet.GetRowSize(Index); }
-            set { sheet.SetRowHeight(Index, value); sheet.Parent?.Invalidate(); }
+            set { for (int r = Index; r <= Index2; r++) sheet.SetRowHeight(r, value); sheet.Parent?.Invalidate(); }
         }
 
         public string Label
         {
             get { return sheet.GetRowLabel(Index); }
-            set { sheet.SetRowLabel(Index, value); sheet.Parent?.Invalidate(); }
+            set { for (int r = Index; r <= Index2; r++) sheet.SetRowLabel(r, value); sheet.Parent?.Invalidate(); }
         }
     }
 
@@ -156,13 +165,21 @@ namespace FarPoint.Win.Spread
     {
         private readonly SheetView sheet;
 
-        internal Column(SheetView sheet, int index)
+        internal Column(SheetView sheet, int index) : this(sheet, index, index)
+        {
+        }
+
+        /// <summary>The columns index to index2 (their cell type and lock are set on each).</summary>
+        internal Column(SheetView sheet, int index, int index2)
         {
             this.sheet = sheet;
             Index = index;
+            Index2 = index2;
         }
 
         public int Index { get; }
+
+        public int Index2 { get; }
 
         public float Width
         {
@@ -183,6 +200,7 @@ namespace FarPoint.Win.Spread
         internal Rows(SheetView sheet) { this.sheet = sheet; }
         public int Count { get => sheet.RowCount; set => sheet.RowCount = value; }
         public Row this[int index] => new Row(sheet, CheckIndex(index, sheet.RowCount));
+        public Row this[int row, int row2] => new Row(sheet, CheckIndex(row, sheet.RowCount), CheckIndex(row2, sheet.RowCount));
         public Row Get(int index) => this[index];
         internal static int CheckIndex(int index, int count)
         {
@@ -198,6 +216,7 @@ namespace FarPoint.Win.Spread
         internal Columns(SheetView sheet) { this.sheet = sheet; }
         public int Count { get => sheet.ColumnCount; set => sheet.ColumnCount = value; }
         public Column this[int index] => new Column(sheet, Rows.CheckIndex(index, sheet.ColumnCount));
+        public Column this[int column, int column2] => new Column(sheet, Rows.CheckIndex(column, sheet.ColumnCount), Rows.CheckIndex(column2, sheet.ColumnCount));
         public Column Get(int index) => this[index];
     }
 }
