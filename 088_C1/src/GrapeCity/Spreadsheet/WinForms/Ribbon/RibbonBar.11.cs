@@ -241,7 +241,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         // "SUM()", are used.
                         if (overloads == 1)
                         {
-                            FunctionIntelliSense functionIntelliSense = IntelliSenseItems.GetFunctionIntelliSense(workbook, function, 0, 1, Font.Empty, false, string.Empty);
+                            FunctionIntelliSense functionIntelliSense = IntelliSenseItems.GetFunctionIntelliSense(workbook, function, 0, 1, GrapeCity.Spreadsheet.Font.Empty, false, string.Empty);
                             signature = functionIntelliSense.Text.Text;
                         }
                         else
