@@ -41,7 +41,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 sheetView.ColumnFooterRowCount = 0;
                 // Row heights and column widths come from the size passed on the first call. Later
                 // calls with a different size reuse this layout and only change the bitmap size.
-                worksheet.Cells[0, 0, 7, 4].Interior.Color = Color.FromKnownColor(GrapeCity.Core.KnownColor.Control, 0d);
+                worksheet.Cells[0, 0, 7, 4].Interior.Color = Color.FromKnownColor(System.Drawing.KnownColor.Control, 0d);
                 worksheet.Cells[0, 0, 7, 4].ColumnWidth = columnWidth;
                 worksheet.Cells[0, 0, 7, 4].RowHeight = rowHeight;
                 worksheet.Activate();
@@ -450,18 +450,18 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             backColorPicker.CommandName = "BackColorLegacyShape";
             backColorPicker.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeBackColor, RibbonIconItem.DefaultImageSizes);
             backColorPicker.MoreColorsText = resources.GetString("ColorPicker.MoreColors");
-            backColorPicker.SetDefaultColor(Color.FromKnownColor(GrapeCity.Core.KnownColor.White, 0d), spreadControl.AsWorkbook());
+            backColorPicker.SetDefaultColor(Color.FromKnownColor(System.Drawing.KnownColor.White, 0d), spreadControl.AsWorkbook());
             RibbonColorPicker foreColorPicker = new RibbonColorPicker("ForeColor", true);
             foreColorPicker.CommandName = "ForeColorLegacyShape";
             foreColorPicker.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeForeColor, RibbonIconItem.DefaultImageSizes);
             foreColorPicker.MoreColorsText = resources.GetString("ColorPicker.MoreColors");
-            foreColorPicker.SetDefaultColor(Color.FromKnownColor(GrapeCity.Core.KnownColor.Black, 0d), spreadControl.AsWorkbook());
+            foreColorPicker.SetDefaultColor(Color.FromKnownColor(System.Drawing.KnownColor.Black, 0d), spreadControl.AsWorkbook());
             RibbonColorPicker outlineColorPicker = new RibbonColorPicker("OutlineColor", true);
             outlineColorPicker.CommandName = "OutlineColorLegacyShape";
             outlineColorPicker.CommandParameter = "OutlineColor";
             outlineColorPicker.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeOutlineColor, RibbonIconItem.DefaultImageSizes);
             outlineColorPicker.MoreColorsText = resources.GetString("ColorPicker.MoreColors");
-            outlineColorPicker.SetDefaultColor(Color.FromKnownColor(GrapeCity.Core.KnownColor.Black, 0d), spreadControl.AsWorkbook());
+            outlineColorPicker.SetDefaultColor(Color.FromKnownColor(System.Drawing.KnownColor.Black, 0d), spreadControl.AsWorkbook());
             RibbonMenu thicknessMenu = new RibbonMenu("Thickness");
             thicknessMenu.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeThickness, RibbonIconItem.DefaultImageSizes);
             RibbonItemCollection items = thicknessMenu.Items;

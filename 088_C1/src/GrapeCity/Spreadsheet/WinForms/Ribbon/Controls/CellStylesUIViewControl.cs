@@ -795,7 +795,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Controls
 			font.Strikethrough = false;
 			font.Italic = false;
 			font.Underline = UnderlineStyle.None;
-			font.Color = Color.FromKnownColor(GrapeCity.Core.KnownColor.Black, 0);
+			font.Color = Color.FromKnownColor(System.Drawing.KnownColor.Black, 0);
 			range.Font.ApplyFont(font);
 		}
 
