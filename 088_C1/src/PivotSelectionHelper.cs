@@ -140,7 +140,7 @@ internal class PivotSelectionHelper
                                 // When the Values field sits in the row area above the last row
                                 // field, the last row field is used. This returns early with
                                 // isMultiple still true.
-                                if (dataPivotField != null && dataPivotField.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.RowField
+                                if (dataPivotField != null && dataPivotField.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.Row
                                                            && dataPivotField.Position < rowFieldsCount - 1)
                                 {
                                     // This is a position in the row fields, not a field index like
@@ -182,7 +182,7 @@ internal class PivotSelectionHelper
                             isMultiple = rowIndexCell.PivotCellType == GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.MergedHeader;
                             // This compares the Values field's row position with the column field
                             // count, unlike the row branch.
-                            if (isMultiple && dataPivotField != null && dataPivotField.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.RowField
+                            if (isMultiple && dataPivotField != null && dataPivotField.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.Row
                                 && dataPivotField.Position < columnFieldsCount - 1)
                             {
                                 pivotField = columnFieldsCount - 1;
@@ -213,9 +213,9 @@ internal class PivotSelectionHelper
                 // like the ABC filter cell.
                 if (referencedPivotField == null)
                     goto case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.ABCFilter;
-                if (referencedPivotField.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.RowField)
+                if (referencedPivotField.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.Row)
                     goto case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.RowField;
-                if (referencedPivotField.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.ColumnField)
+                if (referencedPivotField.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.Column)
                    goto case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.ColumnField;
 
                 goto case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.ABCFilter;
@@ -240,8 +240,8 @@ internal class PivotSelectionHelper
             case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.DataField:
                 var field = pcell.PivotField;
 
-                return field != null && (field.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.RowField
-                                         || field.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.ColumnField);
+                return field != null && (field.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.Row
+                                         || field.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.Column);
             default:
                 return false;
         }

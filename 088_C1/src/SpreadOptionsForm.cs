@@ -4,6 +4,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using Color = System.Drawing.Color;
 
 internal class SpreadOptionsForm : Form
 {
