@@ -1,0 +1,17 @@
+namespace FarPoint.Win.Spread
+{
+    /// <summary>The control's print and title settings the ribbon reads and keeps (the grid paints no title).</summary>
+    public partial class RalraNo
+    {
+        private TitleInfo titleInfo;
+
+        public TitleInfo TitleInfo
+        {
+            get { return titleInfo ?? (titleInfo = new TitleInfo()); }
+            set { titleInfo = value; }
+        }
+
+        /// <summary>The margins the user last set by hand, offered again as the custom margins.</summary>
+        public PrintMargin LastPrintMarginCustomSetting { get; set; }
+    }
+}
