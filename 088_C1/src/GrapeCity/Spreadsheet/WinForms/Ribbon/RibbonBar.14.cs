@@ -604,7 +604,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			// The normalization replaces each element in place, so the caller gets the normalized
 			// ranges in the same order as the selections.
 			for (int index = 0; index < selectedRanges.Length; ++index)
-				selectedRanges[index] = this.NormalizeRange(this.spreadControl, selectedRanges[index], false, false);
+				selectedRanges[index] = NormalizeRange(this.spreadControl, selectedRanges[index], false, false);
 			return selectedRanges;
 		}
 

@@ -62,7 +62,7 @@ public partial class RibbonBar
             }
             // A plain color is treated as a custom glow color, as opposed to the named glow
             // presets in the case above.
-            case Color color:
+            case GrapeCity.Spreadsheet.Color color:
             {
                 systemBaseCommand =
                     ShapeActionsCommand.Glow(shapes, color, preview);

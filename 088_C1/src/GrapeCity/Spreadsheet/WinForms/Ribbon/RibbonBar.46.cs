@@ -15,11 +15,11 @@ using GrapeCity.Spreadsheet.Win;
 using Control = System.Windows.Forms.Control;
 using DialogResult = System.Windows.Forms.DialogResult;
 using DrawItemEventArgs = C1.Win.Ribbon.DrawItemEventArgs;
-using FontStyle = System.Drawing.FontStyle;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
     using Font = System.Drawing.Font; // not GrapeCity.Spreadsheet.Font
+    using FontStyle = System.Drawing.FontStyle;
     public partial class RibbonBar : Control, IC1RibbonHolder
     {
         /// <summary>
