@@ -101,6 +101,19 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void ASchemeThemeColourStaysATheme()
+        {
+            var manager = new GrapeCity.Spreadsheet.ColorManager();
+            var accent = manager.ToColor(null, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Accent2));
+            Assert.Equal(GrapeCity.Spreadsheet.ColorType.Theme, accent.Type);
+            Assert.Equal(GrapeCity.Core.SchemeThemeColors.Accent2, accent.ToThemeColors());
+            // Dark1 names the Text1 slot
+            Assert.Equal(GrapeCity.Core.SchemeThemeColors.Text1, manager.ToColor(null, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)).ToThemeColors());
+            var red = manager.ToColor(null, GrapeCity.Core.SchemeColor.CreateArgbColor(255, 0, 0));
+            Assert.Equal(System.Drawing.Color.Red.ToArgb(), red.ToArgb());
+        }
+
+        [Fact]
         public void MarginsCompareByTheirSides()
         {
             Assert.Equal(new PrintMargin(70, 75, 70, 75, 30, 30), new PrintMargin(70, 75, 70, 75, 30, 30));

@@ -69,6 +69,28 @@ namespace GrapeCity.Spreadsheet
             return ToArgbColor(workbook, theme.GetRenderColor(workbook, color));
         }
 
+        /// <summary>
+        /// The cell colour of a DrawingML colour: a theme colour stays that theme colour (Dark1/Light1/Dark2/Light2 as
+        /// Text1/Background1/Text2/Background2, the slots they name; its transforms are not turned into a tint), any
+        /// other colour gives the ARGB colour it shows in <paramref name="workbook"/>.
+        /// </summary>
+        public Color ToColor(IWorkbook workbook, SchemeColor color)
+        {
+            if (color.Space == ColorDefaults.Theme)
+            {
+                switch (color.SchemeColors)
+                {
+                    case SchemeThemeColors.Dark1: return Color.FromThemeColor(ThemeColors.Text1);
+                    case SchemeThemeColors.Light1: return Color.FromThemeColor(ThemeColors.Background1);
+                    case SchemeThemeColors.Dark2: return Color.FromThemeColor(ThemeColors.Text2);
+                    case SchemeThemeColors.Light2: return Color.FromThemeColor(ThemeColors.Background2);
+                }
+                if (color.Component1 >= 0 && color.Component1 < ThemeColorScheme.ColorCount)
+                    return Color.FromThemeColor((ThemeColors)color.Component1);
+            }
+            return ToArgbColor(workbook, color);
+        }
+
         /// <summary>The DrawingML colour of a cell colour (theme colours stay theme colours).</summary>
         public SchemeColor ToSchemeColor(IWorkbook workbook, Color color) => color.ToSchemeColor(workbook, false);
 
