@@ -114,6 +114,17 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void AFontSchemeResolvesItsThemeFonts()
+        {
+            var scheme = GrapeCity.Core.Theme.Default.FontScheme;
+            var font = GrapeCity.Spreadsheet.Font.Empty;
+            font.ThemeFont = GrapeCity.Spreadsheet.ThemeFont.Minor;
+            scheme.GetRenderFont(null, ref font);
+            Assert.Equal(scheme.Minor.GetFont(System.Globalization.CultureInfo.CurrentCulture).Typeface, font.Name);
+            Assert.Equal(GrapeCity.Spreadsheet.ThemeFont.None, font.ThemeFont);
+        }
+
+        [Fact]
         public void MarginsCompareByTheirSides()
         {
             Assert.Equal(new PrintMargin(70, 75, 70, 75, 30, 30), new PrintMargin(70, 75, 70, 75, 30, 30));

@@ -155,5 +155,24 @@ namespace GrapeCity.Core
             };
 
         public ThemeFontScheme Clone() => new ThemeFontScheme { Name = Name, Major = Major?.Clone(), Minor = Minor?.Clone() };
+
+        /// <summary>
+        /// Resolves a Major or Minor theme font with this scheme's typeface for the workbook's culture (the current
+        /// culture without a workbook), as Theme.GetRenderFont does with the theme's; where this scheme has no typeface
+        /// the font keeps its theme reference, for the workbook's theme to resolve.
+        /// </summary>
+        public void GetRenderFont(GrapeCity.Spreadsheet.IWorkbook workbook, ref GrapeCity.Spreadsheet.Font font)
+        {
+            ThemeFonts fonts = font._themeFont == GrapeCity.Spreadsheet.ThemeFont.Major ? Major
+                : font._themeFont == GrapeCity.Spreadsheet.ThemeFont.Minor ? Minor : null;
+            if (fonts == null)
+                return;
+            TextFont typeface = fonts.GetFont(workbook != null ? workbook.WorkbookSet.Culture : CultureInfo.CurrentCulture);
+            if (string.IsNullOrEmpty(typeface.TypefaceName))
+                return;
+            font.Name = typeface.TypefaceName;
+            font.CharSet = typeface.CharSet;
+            font._themeFont = GrapeCity.Spreadsheet.ThemeFont.None;
+        }
     }
 }

@@ -491,7 +491,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // Only Line gets the large icon. Column and WinLoss stay small.
             lineItem.LargeIcon = true;
             columnItem.CommandParameter = SparkType.Column;
-            winLossItem.CommandParameter = SparkType.WinLoss;
+            winLossItem.CommandParameter = SparkType.ColumnStacked100;
             items.Add(lineItem);
             items.Add(columnItem);
             items.Add(winLossItem);

@@ -115,7 +115,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				case SparkType.Column:
 					lf = ExcelSparklineGroup.ShowSelectDataForm(base.FindForm(), this.spreadControl, "COLUMNSPARKLINE", false);
 					break;
-				case SparkType.WinLoss:
+				case SparkType.ColumnStacked100:
 					lf = ExcelSparklineGroup.ShowSelectDataForm(base.FindForm(), this.spreadControl, "WINLOSSSPARKLINE", false);
 					break;
 				default:

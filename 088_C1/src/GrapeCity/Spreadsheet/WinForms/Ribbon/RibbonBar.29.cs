@@ -107,7 +107,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // Text size follows the button scale but never drops below 13.
             font2.Size = System.Math.Max(16 * ratio, 13);
             font2.Style = FontStyle.Empty;
-            font2.Color = GrapeCity.Spreadsheet.Color.FromThemeColor(GrapeCity.Core.ThemeColors.Background, 0d);
+            font2.Color = GrapeCity.Spreadsheet.Color.FromThemeColor(GrapeCity.Core.ThemeColors.Background1, 0d);
             font2.ThemeFont = ThemeFont.Minor;
 
             theme.GetRenderFont(workbook, ref font2);
