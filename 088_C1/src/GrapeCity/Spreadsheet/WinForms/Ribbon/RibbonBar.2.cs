@@ -886,7 +886,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 case SpreadChartUndoAction.ActionType.MoveChart:
                     // Moving a chart sheet would change workbook structure, so it is refused while
                     // the structure is protected.
-                    if (Workbook.ProtectStructure && ((ISheet)ActiveWorksheet).Type == WorksheetType.Chart)
+                    if (((IWorkbook)Workbook).ProtectStructure && ((ISheet)ActiveWorksheet).Type == WorksheetType.Chart)
                     {
                         RibbonResourceManager resources = CreateRibbonResources();
                         MessageBox.Show(resources.GetString("Warning.CannotBeChanged"), spreadControl.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);

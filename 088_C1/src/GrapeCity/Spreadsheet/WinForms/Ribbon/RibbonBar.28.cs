@@ -294,7 +294,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             windowsFont.Dispose();
             var textPaintJustMajorSpecific = WindowsGraphics.TextPaintingData.Create(workbook, drawingContext, ref textFont);
             var maxSize = new SizeInt(-width, -height);
-            var formatResult = FormatResult.Create("A", DisplayValueStyle.Regular, FormatColorEnum.Black);
+            var formatResult = FormatResult.Create("A", DisplayValueStyle.Text, FormatColorEnum.Black);
             var sizeJustMajor = context.MeasureText(workbook, ref formatResult, maxSize, ref textPaintJustMajorSpecific);
             
             Font minor = textFont;
@@ -317,7 +317,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 textPaintJustMinorSpecific = WindowsGraphics.TextPaintingData.Create(workbook, drawingContext, ref minor);
             }
 
-            var formatResultJustMinor = FormatResult.Create("a", DisplayValueStyle.Regular, FormatColorEnum.Black);
+            var formatResultJustMinor = FormatResult.Create("a", DisplayValueStyle.Text, FormatColorEnum.Black);
             var sizeJustMinor = context.MeasureText(workbook, ref formatResultJustMinor, maxSize, ref textPaintJustMinorSpecific);
 
             // Both glyphs share one baseline. fontHeight is the larger ascent and extraHeight is

@@ -121,7 +121,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             winFont.Dispose();
 
-            var txt = FormatResult.Create("Aa");
+            var txt = FormatResult.Create("Aa", DisplayValueStyle.Text);
             var surface = gr.CreateDrawingSurface(workbook);
             var paintingData = GrapeCity.Native.WindowsGraphics.TextPaintingData.Create(workbook, surface, ref font2);
             var size = gr.MeasureText(workbook, ref txt, new GrapeCity.Drawing.SizeInt((int)rectf.Width, (int)rectf.Height), ref paintingData);

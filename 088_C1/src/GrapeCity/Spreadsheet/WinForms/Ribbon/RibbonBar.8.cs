@@ -105,7 +105,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 RibbonItemCollection2 items = ribbonGroup.Items;
                 if (ribbonGroup.Enabled && RibbonItemCollection.TryFind<RibbonItem2>(items, "ForecastSheet", out var item))
                 {
-                    SetItemEnabled(item, !Workbook.ProtectStructure && !IsReadOnlyMode);
+                    SetItemEnabled(item, !((IWorkbook)Workbook).ProtectStructure && !IsReadOnlyMode);
                 }
             }
         }
