@@ -41,7 +41,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 sheetView.ColumnFooterRowCount = 0;
                 // Row heights and column widths come from the size passed on the first call. Later
                 // calls with a different size reuse this layout and only change the bitmap size.
-                worksheet.Cells[0, 0, 7, 4].Interior.Color = Color.FromKnownColor(GrapeCity.Core.KnownColor.Control, 0d);
+                worksheet.Cells[0, 0, 7, 4].Interior.Color = Color.FromKnownColor(System.Drawing.KnownColor.Control, 0d);
                 worksheet.Cells[0, 0, 7, 4].ColumnWidth = columnWidth;
                 worksheet.Cells[0, 0, 7, 4].RowHeight = rowHeight;
                 worksheet.Activate();
