@@ -111,7 +111,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             if (!isColorfull && schemeColors[0].GetColorTransform(ColorTransformType.Saturation).Value == 0)
             {
                 var argb = ((Workbook)workbook).WorkbookSet.ColorManager.ToArgbColor(workbook, schemeColors[0]);
-                var kindOfGradient = schemeColors[0].GetColorTransform(ColorTransformType.Lighten).Value < schemeColors[1].GetColorTransform(ColorTransformType.Lighten).Value ? resources.GetString("ChartDesign.ChartStyles.ChangeColors.Monochromatic.Palette.GradientDarkToLight.Text") : resources.GetString("ChartDesign.ChartStyles.ChangeColors.Monochromatic.Palette.GradientLightToDark.Text");
+                var kindOfGradient = schemeColors[0].GetColorTransform(ColorTransformType.Tint).Value < schemeColors[1].GetColorTransform(ColorTransformType.Tint).Value ? resources.GetString("ChartDesign.ChartStyles.ChangeColors.Monochromatic.Palette.GradientDarkToLight.Text") : resources.GetString("ChartDesign.ChartStyles.ChangeColors.Monochromatic.Palette.GradientLightToDark.Text");
 
                 return string.Format(kindOfGradient, Helpers.ColorHelper.GetClosestColorName(workbook, argb));
             }
