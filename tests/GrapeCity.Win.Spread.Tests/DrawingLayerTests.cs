@@ -1,0 +1,90 @@
+using System.Drawing;
+using FarPoint.Win.Spread;
+using FarPoint.Win.Spread.DrawingSpace;
+using GrapeCity.Spreadsheet.Drawing;
+using GrapeCity.Spreadsheet.UI;
+using Xunit;
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    // The grid's drawing layer (FarPoint.Win.Spread.DrawingSpace), its annotation mode and the shape state notices of 154.
+    public class DrawingLayerTests
+    {
+        [Fact]
+        public void ShapesMoveToTheFrontAndBackOfTheSheetsDrawingLayer()
+        {
+            var sheet = new SheetView();
+            PSShape a = new PSShape(), b = new PSShape(), c = new PSShape();
+            sheet.DrawingContainer.ContainedObjects.AddRange(new[] { a, b, c });
+
+            sheet.DrawingContainer.BringToFront(a);
+            Assert.Equal(new object[] { b, c, a }, sheet.DrawingContainer.ContainedObjects.ToArray());
+            sheet.DrawingContainer.SendBackward(a);
+            Assert.Equal(new object[] { b, a, c }, sheet.DrawingContainer.ContainedObjects.ToArray());
+            sheet.DrawingContainer.SendToBack(c);
+            Assert.Equal(new object[] { c, b, a }, sheet.DrawingContainer.ContainedObjects.ToArray());
+            // the front one stays in front, the back one at the back
+            sheet.DrawingContainer.BringForward(a);
+            sheet.DrawingContainer.SendBackward(c);
+            Assert.Equal(new object[] { c, b, a }, sheet.DrawingContainer.ContainedObjects.ToArray());
+        }
+
+        [Fact]
+        public void APointOfTheControlIsMappedFromTheViewportToTheSheet()
+        {
+            var sheet = new SheetView();
+            SpreadShapesContainer container = sheet.DrawingContainer;
+            container.XOffset = 40;
+            container.YOffset = 20;
+            container.LeftColumn = 2;
+            container.TopRow = 1;
+
+            sheet.Columns[0].Width = 30;
+            sheet.Columns[1].Width = 50;
+            sheet.Rows[0].Height = 15;
+            // 10 right of the viewport's left, past the two columns before its first one
+            Assert.Equal(new Point(90, 20), container.AdjustPointForViewport(new Point(50, 25)));
+        }
+
+        [Fact]
+        public void LeavingAnAnnotationModeTellsTheModeThatEnds()
+        {
+            using (var spread = new RalraNo())
+            {
+                AnnotationMode ended = AnnotationMode.None;
+                int count = 0;
+                spread.AnnotationModeEnding += (s, e) => { ended = e.Mode; count++; };
+
+                spread.StopAnnotationMode();
+                Assert.Equal(0, count);
+
+                spread.StartAnnotationMode((AnnotationMode)3);
+                // starting another mode leaves the first
+                spread.StartAnnotationMode(AnnotationMode.Hyperlink);
+                Assert.Equal(1, count);
+                Assert.Equal((AnnotationMode)3, ended);
+
+                spread.StopAnnotationMode();
+                Assert.Equal(2, count);
+                Assert.Equal(AnnotationMode.Hyperlink, ended);
+                Assert.Equal(AnnotationMode.None, spread.AnnotationMode);
+            }
+        }
+
+        [Fact]
+        public void AShapeNoticeTakesTheDrawingObjectFlagsOfAnotherInto()
+        {
+            var notice = new ShapeStateEventArgs { PictureFormat = true };
+            var other = new DrawingObjectStateEventArgs { Selection = true };
+
+            Assert.Same(notice, notice.Combine(other));
+            Assert.True(notice.Selection);
+            Assert.True(notice.PictureFormat);
+            Assert.False(notice.Layout);
+
+            notice.Combine(new ShapeStateEventArgs { DataChanged = true });
+            Assert.True(notice.DataChanged);
+            Assert.Equal(StateType.Shape, notice.Type);
+        }
+    }
+}
