@@ -74,6 +74,8 @@ namespace GrapeCity.Spreadsheet.Drawing
         Solid = 3,
         Textured = 4,
         Unspecified = 5,
+        /// <summary>A picture that fills the shape (next free number; an image fill reads as Textured).</summary>
+        Picture = 6,
     }
 
     public enum FormControl
@@ -308,6 +310,8 @@ namespace GrapeCity.Spreadsheet.Drawing
         SharpenSoften = 25,
         Texturizer = 26,
         WatercolorSponge = 27,
+        // The ribbon's name for the value above.
+        Sharpen = SharpenSoften,
     }
 
     public enum Placement

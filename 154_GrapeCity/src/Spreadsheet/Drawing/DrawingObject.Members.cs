@@ -179,6 +179,12 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// <summary>Paints the object into the rectangle (shapes, graphics and controls each their way).</summary>
         protected internal abstract void PaintCore(Workbook workbook, GrapeCity.Drawing.IDrawingContext context, GrapeCity.Drawing.Rectangle rect);
 
+        /// <summary>Paints the object into the context, within the rectangle (e.g. a gallery preview).</summary>
+        public void Paint(Workbook workbook, GrapeCity.Drawing.IDrawingContext context, GrapeCity.Drawing.Rectangle rect)
+        {
+            PaintCore(workbook, context, rect);
+        }
+
         /// <summary>
         /// Paints the object's border; false leaves it to the frame that holds the object (which
         /// then draws its own outline).

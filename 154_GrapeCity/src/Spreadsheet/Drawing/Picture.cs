@@ -26,6 +26,29 @@ namespace GrapeCity.Spreadsheet.Drawing
             _blipFill = new ImageBrush(stream, contentType);
         }
 
+        /// <summary>A picture between the anchor points showing the brush's image (none when null).</summary>
+        internal Picture(AnchorPoint start, AnchorPoint end, ImageBrush brush) : this()
+        {
+            _startAnchorPoint = start;
+            _endAnchorPoint = end;
+            _blipFill = brush;
+        }
+
+        /// <summary>
+        /// Takes the picture style off: the frame (line), shadow, glow, soft edges, reflection and the
+        /// shape's outline geometry (back to a rectangle).
+        /// </summary>
+        internal void ClearPictureStyles()
+        {
+            IShapeBase shape = this;
+            shape.Line.Visible = false;
+            shape.Shadow.Visible = false;
+            shape.Glow.Radius = 0;
+            shape.SoftEdge.Type = SoftEdgeType.None;
+            shape.Reflection.Type = ReflectionType.None;
+            AutoShapeType = AutoShapeType.Rectangle;
+        }
+
         /// <summary>Shows the image of the file instead (embedded); see ChangeImage(ImageBrush, AspectRatio) for the size.</summary>
         public void ChangeImage(string fileName, AspectRatio aspect = (AspectRatio)255)
         {

@@ -223,6 +223,22 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>
+        /// Starts editing the shape's points (nodes): any other selection and edit end, the shape is
+        /// selected; nothing when its points are edited already.
+        /// </summary>
+        public void EditPoints()
+        {
+            WorksheetDrawing drawing = WorksheetDrawing;
+            if (drawing.ShapeEditingData != null && drawing.ShapeEditingData.Shape == this)
+                return;
+            drawing.Deselect(null, false, false, true);
+            drawing.StopEditingShape();
+            if (!Selected)
+                drawing.Select(this, true, false, false, true, true);
+            drawing.StartEditingShape(this, -1, -1);
+        }
+
+        /// <summary>
         /// Puts a picture of the shape on the clipboard as PNG (the image format pasting reads
         /// first), drawn in the given format at the shape's size.
         /// </summary>

@@ -81,10 +81,10 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>A picture of the shape at its size (a chart's frames become pictures this way).</summary>
-        internal IDrawingVisual CopyPicture(CopyPictureFormat format, WorksheetDrawing worksheetDrawing)
+        internal IDrawingVisual CopyPicture(CopyPictureFormat format, WorksheetDrawing worksheetDrawing, bool ignoreApplyEffect = false)
         {
             Rectangle bounds = Bounds;
-            return CopyPicture(format, worksheetDrawing.Worksheet._workbook, new Rectangle(0, 0, bounds.Width, bounds.Height), null, 1, out _, out _, worksheetDrawing);
+            return CopyPicture(format, worksheetDrawing.Worksheet._workbook, new Rectangle(0, 0, bounds.Width, bounds.Height), null, 1, out _, out _, worksheetDrawing, ignoreApplyEffect);
         }
 
         /// <summary>

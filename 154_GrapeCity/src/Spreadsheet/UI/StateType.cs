@@ -15,6 +15,8 @@ namespace GrapeCity.Spreadsheet.UI
         Chart,
         System,
         User,
-        DrawingObject
+        DrawingObject,
+        // The ribbon's name for the value above (its full update is the selection's).
+        DrawingObjectSelected = DrawingObject,
     }
 }

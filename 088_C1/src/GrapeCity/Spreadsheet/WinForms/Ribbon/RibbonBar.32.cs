@@ -231,11 +231,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var resultCommand = spread.UndoManager.Execute(
                                                     ShapeActionsCommand.Crop(
                                                             shape,
-                                                            originalDrawingRect: originalDrawingRect,
-                                                            originalPictureRect: originalPictureRect,
-                                                            newDrawingRect: newDrawingRect,
-                                                            newPictureRect: newPictureRect,
-                                                            RTL: spread.RightToLeft == RightToLeft.Yes));
+                                                            shapeRect: originalDrawingRect,
+                                                            sourceImageRect: originalPictureRect,
+                                                            newShapeRect: newDrawingRect,
+                                                            newSourceImageRect: newPictureRect,
+                                                            horizontalFlip: spread.RightToLeft == RightToLeft.Yes));
             if (resultCommand.Success)
             {
                 spread.StartCropping(shape);
