@@ -1,6 +1,7 @@
 using System.Drawing;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.DrawingSpace;
+using FarPoint.Win.Spread.DrawingSpace.Internal;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.UI;
 using Xunit;
@@ -27,6 +28,27 @@ namespace GrapeCity.Win.Spread.Tests
             sheet.DrawingContainer.BringForward(a);
             sheet.DrawingContainer.SendBackward(c);
             Assert.Equal(new object[] { c, b, a }, sheet.DrawingContainer.ContainedObjects.ToArray());
+        }
+
+        private sealed class StickyNote : StickyNoteCommentBase
+        {
+        }
+
+        [Fact]
+        public void ANotesShapeIsFoundByItsCellAndShapesAreRemovedByName()
+        {
+            var sheet = new SheetView();
+            var note = new StickyNote { Row = 2, Column = 1, Name = "Note 1" };
+            var shape = new PSShape { Name = "Rectangle 1" };
+            sheet.DrawingContainer.ContainedObjects.AddRange(new object[] { shape, note });
+
+            Assert.Same(note, sheet.GetCellNoteInternal(2, 1));
+            Assert.Null(sheet.GetCellNoteInternal(1, 2));
+            Assert.Equal(2, sheet.GetNoteRowIndex(note));
+
+            sheet.RemoveShape("Rectangle 1");
+            sheet.RemoveShape("Oval 9");
+            Assert.Equal(new object[] { note }, sheet.DrawingContainer.ContainedObjects.ToArray());
         }
 
         [Fact]

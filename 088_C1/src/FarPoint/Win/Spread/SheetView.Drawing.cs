@@ -1,4 +1,5 @@
 using FarPoint.Win.Spread.DrawingSpace;
+using FarPoint.Win.Spread.DrawingSpace.Internal;
 
 namespace FarPoint.Win.Spread
 {
@@ -8,5 +9,34 @@ namespace FarPoint.Win.Spread
 
         /// <summary>The sheet's drawing layer (its shapes), made on first use.</summary>
         public SpreadShapesContainer DrawingContainer => drawingContainer ?? (drawingContainer = new SpreadShapesContainer(this));
+
+        /// <summary>The shape the note of the cell is shown in on the sheet, or null when it is shown in none.</summary>
+        public PSShape GetCellNoteInternal(int row, int column)
+        {
+            foreach (object shape in DrawingContainer.ContainedObjects)
+                if (shape is StickyNoteCommentBase note && note.Row == row && note.Column == column)
+                    return note;
+            return null;
+        }
+
+        /// <summary>The row of the cell whose note the shape shows.</summary>
+        public int GetNoteRowIndex(StickyNoteCommentBase note) => note.Row;
+
+        /// <summary>The column of the cell whose note the shape shows.</summary>
+        public int GetNoteColumnIndex(StickyNoteCommentBase note) => note.Column;
+
+        /// <summary>Takes the shape of the name out of the drawing layer; nothing when it holds none.</summary>
+        public void RemoveShape(string name)
+        {
+            foreach (object shape in DrawingContainer.ContainedObjects)
+            {
+                if (shape is PSObject item && item.Name == name)
+                {
+                    DrawingContainer.ContainedObjects.Remove(shape);
+                    Parent?.Invalidate();
+                    return;
+                }
+            }
+        }
     }
 }
