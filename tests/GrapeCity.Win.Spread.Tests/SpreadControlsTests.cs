@@ -1,0 +1,36 @@
+using System;
+using System.Windows.Forms;
+using FarPoint.Win.Spread.Controls;
+using Xunit;
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    /// <summary>The spreadsheet's own controls that the ribbon wrapper uses (FarPoint.Win.Spread.Controls).</summary>
+    public class SpreadControlsTests
+    {
+        [Fact]
+        public void ContextMenu_TallItem_NamedClickableAndOneLineTaller()
+        {
+            using (var menu = new ContextMenuStripEx())
+            {
+                int clicks = 0;
+                ToolStripMenuItem plain = menu.AddTallMenuItem("Edit", null, (s, e) => clicks++);
+                ToolStripMenuItem named = menu.AddTallMenuItem("Delete", null, null, "DeleteTableStyle",
+                    new ToolStripItem[] { new ToolStripMenuItem("Sub") });
+
+                Assert.Equal(2, menu.Items.Count);
+                Assert.Same(named, menu.Items["DeleteTableStyle"]);
+                Assert.Single(named.DropDownItems);
+                Assert.Equal(string.Empty, plain.Name);
+
+                plain.PerformClick();
+                Assert.Equal(1, clicks);
+
+                var standard = new ToolStripMenuItem("Edit");
+                int half = (menu.Font.Height + 1) / 2;
+                Assert.Equal(standard.Padding.Top + half, plain.Padding.Top);
+                Assert.Equal(standard.Padding.Bottom + half, plain.Padding.Bottom);
+            }
+        }
+    }
+}
