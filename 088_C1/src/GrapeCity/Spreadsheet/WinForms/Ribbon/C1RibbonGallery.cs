@@ -6,7 +6,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     /// Dispose passes to the base only when the gallery is already disposed or has no items panel;
     /// while an items panel exists and the gallery is live, the call does nothing.
     /// </summary>
-    internal class C1RibbonGallery : RibbonGallery
+    internal class C1RibbonGallery : RibbonGallery2
     {
         public C1RibbonGallery()
         {

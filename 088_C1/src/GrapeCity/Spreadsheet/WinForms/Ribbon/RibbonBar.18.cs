@@ -735,7 +735,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					group = tab.Groups[num];
 				}
 			}
-			bool isDrawingSelected = this.IsDrawingSelected;
+			bool isDrawingSelected = this.HasChartSwitchIcon;
 			// The Clipboard group is enabled whenever drawings are selected, and otherwise only
 			// when alignment formatting is allowed.
 			bool flag = (!isDrawingSelected && this.CanFormatAlignment ? true : isDrawingSelected);

@@ -84,7 +84,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             var bs = new ColorSetSelector();
             bs.Attach(ribbon.Workbook);
-            bs.Font = new Font(ribbon.Font, FontStyle.Bold);
+            bs.Font = new System.Drawing.Font(ribbon.Font, System.Drawing.FontStyle.Bold);
             bs.ColorSelected += (sender, e) =>
             {
                 // Focus goes back to the sheet before the caller's handler runs.

@@ -115,7 +115,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// <summary>Gets and sets the font used to display the text.</summary>
         [DefaultValue((string)null)]
         [Localizable(true)]
-        public Font Font
+        public System.Drawing.Font Font
         {
             get
             {

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
-internal sealed class RibbonForm : RibbonBase, IRibbonForm, FarPoint.Win.Spread.IApplyEvents
+internal sealed class RibbonForm : global::RibbonForm, IRibbonForm, FarPoint.Win.Spread.IApplyEvents
 {
         public void OnExecuteCommand(object sender, ExecuteCommandEventArgs e)
         {

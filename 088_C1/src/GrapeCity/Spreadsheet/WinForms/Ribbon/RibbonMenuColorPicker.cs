@@ -23,7 +23,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             _automaticColor = automaticColor;
             _noColor = noColor;
             _moreColor = moreColor;
-            C1RibbonMenu.DropDown += C1RibbonMenu_DropDown;
+            NativeMenu.DropDown += C1RibbonMenu_DropDown;
         }
 
         private void C1RibbonMenu_DropDown(object sender, EventArgs e)
@@ -32,18 +32,18 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 // The items are built on the first drop-down only, so a menu that is never opened
                 // never builds its colour buttons.
-                RibbonColorPicker.BuildItems(RibbonBar, Items, _automaticColor, _noColor, _moreColor, _colorChangeHandler, Name);
+                RibbonColorPicker.BuildItems(OwnerBar, Items, _automaticColor, _noColor, _moreColor, _colorChangeHandler, Name);
             }
-            else if (Items.Count > 0 && _theme != RibbonBar.Workbook.Theme)
+            else if (Items.Count > 0 && _theme != OwnerBar.Workbook.Theme)
             {
-                foreach (RibbonControl item in C1RibbonMenu.Items)
+                foreach (RibbonItem2 item in NativeMenu.Items)
                 {
-                    if (item is RibbonButton)
+                    if (item is RibbonControlHost2)
                     {
-                        ColorSetSelector selector = (item as RibbonButton).Control as ColorSetSelector;
+                        ColorSetSelector selector = (item as RibbonControlHost2).Control as ColorSetSelector;
                         if (selector != null)
                         {
-                            selector.Attach(RibbonBar.Workbook);
+                            selector.Attach(OwnerBar.Workbook);
                         }
                     }
                 }
@@ -51,7 +51,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             // The theme is recorded on every drop-down, including the first, so the next open
             // compares against the theme that was shown.
-            _theme = RibbonBar.Workbook.Theme;
+            _theme = OwnerBar.Workbook.Theme;
         }
     }
 }

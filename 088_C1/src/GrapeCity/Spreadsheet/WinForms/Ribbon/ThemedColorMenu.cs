@@ -31,7 +31,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             _moreColorTitle = moreColorTitle;
             _autoColorTitle = autoColorTitle;
             _noColorTitle = noColorTitle;
-            this.DropDown.DropDown += ColorPickerMenu_DropDown;
+            this.NativeMenu.DropDown += ColorPickerMenu_DropDown;
         }
         private void ColorPickerMenu_DropDown(object sender, EventArgs e)
         {
@@ -42,7 +42,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
             else if(this.Items.Count > 0 && _theme != this.OwnerBar.Workbook.Theme)
             {
-                var colorPickerCollection = this.DropDown.Items;
+                var colorPickerCollection = this.NativeMenu.Items;
                 for (int k = 0, k1 = colorPickerCollection.Count; k < k1; k++)
                 {
                     // Only hosted controls can carry a color selector; other drop-down entries are
