@@ -58,10 +58,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// Entry point for one tab. The tab's own key is its Name, and every group below it is
         /// keyed from there.
         /// </summary>
-        public void ApplyRibbonResources(C1.Win.Ribbon.RibbonTab tab)
+        public void ApplyRibbonResources(global::RibbonTabItem tab)
         {
             base.ApplyResources(tab, tab.Name);
-            foreach (C1.Win.Ribbon.RibbonGroup group in tab.Groups)
+            foreach (global::RibbonGroup2 group in tab.Groups)
             {
                 ApplyRibbonResources(group);
             }
@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// or, when that is null, the tab name. Every item in the group uses this key as its
         /// prefix.
         /// </summary>
-        private void ApplyRibbonResources(C1.Win.Ribbon.RibbonGroup c1Group)
+        private void ApplyRibbonResources(global::RibbonGroup2 c1Group)
         {
             // Assumes every C1 group's Tag holds the wrapper group. Any other Tag throws
             // InvalidCastException.
@@ -92,9 +92,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // This reads the C1 group's icon set, not the wrapper set filled just above. Children
             // copy the parent icon only when the C1 group already has images.
             bool isIconSetDefined = c1Group.IconSet.Count > 0;
-            foreach (C1.Win.Ribbon.RibbonItem item in c1Group.Items)
+            foreach (global::RibbonItem2 item in c1Group.Items)
             {
-                if (isIconSetDefined && item is C1.Win.Ribbon.RibbonIconItem)
+                if (isIconSetDefined && item is C1.Win.Ribbon.ImageRibbonItem)
                 {
                     // A C1 RibbonIconItem directly under a group is assumed to carry a wrapper
                     // RibbonIconItem in Tag, so the hard cast throws otherwise.
@@ -108,16 +108,16 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         {
                             if (iconItem.SmallIcon)
                             {
-                                iconItem.IconSet.Add(iconSet);
+                                iconItem.IconSet.AddAll(iconSet);
                             }
                             else
                             {
-                                iconItem.IconSet.Add(iconSet, RibbonIconItem.LargeIconSize);
+                                iconItem.IconSet.AddBySize(iconSet, RibbonIconItem.LargeIconSize);
                             }
                         }
                         else
                         {
-                            iconItem.IconSet.Add(iconSet, RibbonIconItem.SmallIconSize);
+                            iconItem.IconSet.AddBySize(iconSet, RibbonIconItem.SmallIconSize);
                         }
                     }
                 }
@@ -130,12 +130,12 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// icon item counts only if its set is non-empty, and the search stops there either way. A
         /// group always counts. Any other non-item parent ends the search with null.
         /// </summary>
-        private object GetRibbonIconItemAncestor(C1.Win.Ribbon.RibbonIconItem c1RibbonIconItem)
+        private object GetRibbonIconItemAncestor(C1.Win.Ribbon.ImageRibbonItem c1RibbonIconItem)
         {
             object c1Parent = c1RibbonIconItem.Parent;
             while (c1Parent != null)
             {
-                C1.Win.Ribbon.RibbonIconItem ribbonIconItem = c1Parent as C1.Win.Ribbon.RibbonIconItem;
+                C1.Win.Ribbon.ImageRibbonItem ribbonIconItem = c1Parent as C1.Win.Ribbon.ImageRibbonItem;
                 if (ribbonIconItem != null)
                 {
                     if (ribbonIconItem.IconSet.Count > 0)
@@ -145,13 +145,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     return null;
                 }
 
-                C1.Win.Ribbon.RibbonGroup ribbonGroup = c1Parent as C1.Win.Ribbon.RibbonGroup;
+                global::RibbonGroup2 ribbonGroup = c1Parent as global::RibbonGroup2;
                 if (ribbonGroup != null)
                 {
                     return ribbonGroup;
                 }
 
-                C1.Win.Ribbon.RibbonItem c1Item = c1Parent as C1.Win.Ribbon.RibbonItem;
+                global::RibbonItem2 c1Item = c1Parent as global::RibbonItem2;
                 if (c1Item != null)
                 {
                     c1Parent = c1Item.Parent;
@@ -169,7 +169,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// that ask to share the parent's icon. The size rules match the group-level copy in
         /// ApplyRibbonResources.
         /// </summary>
-        private void LoadInheritedIcon(C1.Win.Ribbon.RibbonIconItem c1RibbonIconItem)
+        private void LoadInheritedIcon(C1.Win.Ribbon.ImageRibbonItem c1RibbonIconItem)
         {
             if (c1RibbonIconItem.IconSet.Count == 0)
             {
@@ -178,7 +178,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 {
                     IconSet iconSet;
                     object ancestorObj = GetRibbonIconItemAncestor(c1RibbonIconItem);
-                    C1.Win.Ribbon.RibbonGroup c1RibbonGroup = ancestorObj as C1.Win.Ribbon.RibbonGroup;
+                    global::RibbonGroup2 c1RibbonGroup = ancestorObj as global::RibbonGroup2;
                     if (c1RibbonGroup != null)
                     {
                         GrapeCity.Spreadsheet.WinForms.Ribbon.RibbonGroup group = (GrapeCity.Spreadsheet.WinForms.Ribbon.RibbonGroup)c1RibbonGroup.Tag;
@@ -186,7 +186,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     }
                     else
                     {
-                        C1.Win.Ribbon.RibbonIconItem icon = ancestorObj as C1.Win.Ribbon.RibbonIconItem;
+                        C1.Win.Ribbon.ImageRibbonItem icon = ancestorObj as C1.Win.Ribbon.ImageRibbonItem;
                         if (icon != null)
                         {
                             iconSet = ((RibbonIconItem)icon.Tag).IconSet;
@@ -200,30 +200,30 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     {
                         if (iconItem.SmallIcon)
                         {
-                            iconItem.IconSet.Add(iconSet);
+                            iconItem.IconSet.AddAll(iconSet);
                         }
                         else
                         {
-                            iconItem.IconSet.Add(iconSet, RibbonIconItem.LargeIconSize);
+                            iconItem.IconSet.AddBySize(iconSet, RibbonIconItem.LargeIconSize);
                         }
                     }
                     else
                     {
-                        iconItem.IconSet.Add(iconSet, RibbonIconItem.SmallIconSize);
+                        iconItem.IconSet.AddBySize(iconSet, RibbonIconItem.SmallIconSize);
                     }
                 }
             }
         }
 
-        private void ApplyRibbonResources(C1.Win.Ribbon.RibbonItemCollection items, string prefix)
+        private void ApplyRibbonResources(global::RibbonItemCollection2 items, string prefix)
         {
-            foreach (C1.Win.Ribbon.RibbonItem item in items)
+            foreach (global::RibbonItem2 item in items)
             {
                 // Resources and the item's own icons are applied before the inherited icon is
                 // tried, because LoadInheritedIcon does nothing once the item's set holds any
                 // image.
                 ApplyRibbonResources(item, prefix);
-                C1.Win.Ribbon.RibbonIconItem c1RibbonIconItem = item as C1.Win.Ribbon.RibbonIconItem;
+                C1.Win.Ribbon.ImageRibbonItem c1RibbonIconItem = item as C1.Win.Ribbon.ImageRibbonItem;
                 if (c1RibbonIconItem != null)
                 {
                     LoadInheritedIcon(c1RibbonIconItem);
@@ -235,14 +235,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// useOriginSizeAsKey is accepted here but never passed on. Gallery items take it from
         /// their parent gallery in the item overload instead.
         /// </summary>
-        private void ApplyRibbonResources(C1.Win.Ribbon.RibbonGalleryItemCollection items, string resourceName, bool useOriginSizeAsKey = false)
+        private void ApplyRibbonResources(global::GalleryItemCollection items, string resourceName, bool useOriginSizeAsKey = false)
         {
-            foreach (C1.Win.Ribbon.RibbonGalleryItem item in items)
+            foreach (global::GalleryItemModel item in items)
             {
                 // Unnamed gallery items skip resource lookup but can still inherit an icon.
                 if (!string.IsNullOrEmpty(item.Name))
                 {
-                    ApplyRibbonResources((C1.Win.Ribbon.RibbonItem)item, resourceName);
+                    ApplyRibbonResources((global::RibbonItem2)item, resourceName);
                 }
                 LoadInheritedIcon(item);
                 string groupName = item.GroupName;
@@ -264,7 +264,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// <summary>
         /// Items without a wrapper in Tag are skipped entirely, including their children.
         /// </summary>
-        internal void ApplyRibbonResources(C1.Win.Ribbon.RibbonItem item, string prefix)
+        internal void ApplyRibbonResources(global::RibbonItem2 item, string prefix)
         {
             RibbonItem ribbonItem = item.Tag as RibbonItem;
             if (ribbonItem == null)
@@ -283,41 +283,41 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // otherwise it is "prefix.name". For example, prefix "Home.Font" and name "Bold" give
             // "Home.Font.Bold".
             string text2 = ((string.IsNullOrEmpty(name)) ? prefix : ((!string.IsNullOrEmpty(prefix)) ? (prefix + "." + name) : name));
-            if (item is C1.Win.Ribbon.RibbonMenu)
+            if (item is global::RibbonMenuItem)
             {
-                ApplyRibbonResources(((C1.Win.Ribbon.RibbonMenu)item).Items, text2);
+                ApplyRibbonResources(((global::RibbonMenuItem)item).Items, text2);
             }
             else if (item is C1.Win.Ribbon.RibbonPopupMenu)
             {
                 ApplyRibbonResources(((C1.Win.Ribbon.RibbonPopupMenu)item).Items, text2);
             }
-            else if (item is C1.Win.Ribbon.RibbonToolBar)
+            else if (item is global::ToolBarItem)
             {
-                ApplyRibbonResources(((C1.Win.Ribbon.RibbonToolBar)item).Items, text2);
+                ApplyRibbonResources(((global::ToolBarItem)item).Items, text2);
             }
-            else if (item is C1.Win.Ribbon.RibbonSplitButton)
+            else if (item is global::SplitButton2)
             {
-                C1.Win.Ribbon.RibbonSplitButton c1SplitButton = (C1.Win.Ribbon.RibbonSplitButton)item;
+                global::SplitButton2 c1SplitButton = (global::SplitButton2)item;
                 ApplyRibbonResources(c1SplitButton.MenuItems, text2);
                 ApplyRibbonResources(c1SplitButton.Items, text2);
                 RibbonIconItem iconItem = (RibbonIconItem)item.Tag;
                 LoadIcons(iconItem.IconSet, text2, iconItem.GetIconSizes());
                 base.ApplyResources(item, text2);
             }
-            else if (item is C1.Win.Ribbon.RibbonGalleryItem)
+            else if (item is global::GalleryItemModel)
             {
                 // Assumes a gallery item's parent is a C1 gallery whose Tag is the wrapper
                 // RibbonGallery.
-                bool useOriginSizeAsKey = ((RibbonGallery)((C1.Win.Ribbon.RibbonGallery)item.Parent).Tag).UseOriginSizeAsKey;
+                bool useOriginSizeAsKey = ((RibbonGallery)((global::RibbonGallery2)item.Parent).Tag).UseOriginSizeAsKey;
                 ApplyIconItemResources(item, name, text2, useOriginSizeAsKey);
             }
-            else if (item is C1.Win.Ribbon.RibbonSeparator)
+            else if (item is global::Separator2)
             {
                 ApplyIconItemResources(item, name, text2, false);
             }
-            else if (item is C1.Win.Ribbon.RibbonGallery)
+            else if (item is global::RibbonGallery2)
             {
-                C1.Win.Ribbon.RibbonGallery c1RibbonGallery = (C1.Win.Ribbon.RibbonGallery)item;
+                global::RibbonGallery2 c1RibbonGallery = (global::RibbonGallery2)item;
                 // Resources are applied to the gallery both before and after its menu items are
                 // processed. The same key is used both times.
                 base.ApplyResources(item, text2);
@@ -340,7 +340,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 ApplyRibbonResources(rpItem.RightPaneItems, text2 + ".RightPaneItems");
                 ApplyRibbonResources(rpItem.BottomPaneItems, text2 + ".BottomPaneItems");
             }
-            else if (item is C1.Win.Ribbon.RibbonComboBox)
+            else if (item is global::ComboBoxCore)
             {
                 RibbonDropDownBase ribbonComboBox = (RibbonDropDownBase)item.Tag;
                 base.ApplyResources(item, text2);
@@ -348,9 +348,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 {
                     LoadIcons(ribbonComboBox.IconSet, text2, ribbonComboBox.GetIconSizes());
                 }
-                ApplyRibbonResources(((C1.Win.Ribbon.RibbonComboBox)item).Items, text2);
+                ApplyRibbonResources(((global::ComboBoxCore)item).Items, text2);
             }
-            else if (item is C1.Win.Ribbon.RibbonIconItem)
+            else if (item is C1.Win.Ribbon.ImageRibbonItem)
             {
                 ApplyIconItemResources(item, name, text2, false);
             }
@@ -364,7 +364,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// Only named items load icons, because without a name the key is just the prefix and would
         /// pick up the container's icon file.
         /// </summary>
-        private void ApplyIconItemResources(C1.Win.Ribbon.RibbonItem item, string name, string resourceName, bool useOriginSizeAsKey)
+        private void ApplyIconItemResources(global::RibbonItem2 item, string name, string resourceName, bool useOriginSizeAsKey)
         {
             if (!string.IsNullOrEmpty(name))
             {
