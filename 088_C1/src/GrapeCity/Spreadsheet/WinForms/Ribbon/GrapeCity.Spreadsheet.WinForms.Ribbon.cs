@@ -40,7 +40,7 @@ pn = b ? new Pen(Color.FromArgb(AccentColorArgb), fs) : null;
   
 int cl2 = unchecked((int)(0xFFB3B0AD));
   int cl3 = HotLightFill;
-  if (rb.Pressed)
+  if (rb.IsChecked)
   {
   
 cl = Color.FromArgb(cl2);

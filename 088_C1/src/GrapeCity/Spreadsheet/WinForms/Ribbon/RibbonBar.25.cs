@@ -83,7 +83,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 gallery = new RibbonGallery("Shapes");
                 gallery.CommandName = commandName;
                 gallery.IncludeProperties = true;
-                gallery.LocalizationPath = "Insert.Illustrations";
+                gallery.ResourceKeyBase = "Insert.Illustrations";
                 gallery.ItemSize = new Size(24, 24);
             }
             else

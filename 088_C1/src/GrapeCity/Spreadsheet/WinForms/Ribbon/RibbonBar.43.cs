@@ -719,7 +719,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var group = new RibbonGallery("TableStyles");
             group.CommandName = "FormatAsTable";
 
-            group.ShowSizeHandle = false;
+            group.GripHandleVisible = false;
             group.SmallIcon = true;
             // The inline gallery shows seven styles before the drop-down is needed.
             group.VisibleItems = 7;
