@@ -602,7 +602,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			}
 		}
 
-		internal static C1Icon GetBestIcon(IconSet icons, int size)
+		internal static C1Icon GetBestIcon(C1.Framework.IconSet icons, int size)
 		{
 			int count1 = icons.Count;
 			switch (count1)
@@ -613,7 +613,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					}
 				case 1:
 					{
-						return ((Collection<C1Icon>)icons)[0];
+						return ((System.Collections.ObjectModel.Collection<C1Icon>)icons)[0];
 					}
 				default:
 					{
@@ -623,17 +623,19 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 						// is used, which assumes the set is ordered by size; if none is big
 						// enough, the last icon is used. For size 24 with 16, 32 and 48, the 32
 						// icon is used.
-						if (!icons.TryGetValue(size1, out c1Icon1))
+						// net48's KeyedCollection has no TryGetValue: Contains and the key indexer do its work.
+						c1Icon1 = icons.Contains(size1) ? icons[size1] : null;
+						if (c1Icon1 == null)
 						{
 							for (int index = 0; index < count1; index++)
 							{
-								c1Icon1 = ((Collection<C1Icon>)icons)[index];
+								c1Icon1 = ((System.Collections.ObjectModel.Collection<C1Icon>)icons)[index];
 								if (c1Icon1.Size.Width >= size)
 								{
 									return c1Icon1;
 								}
 							}
-							return ((Collection<C1Icon>)icons)[count1 - 1];
+							return ((System.Collections.ObjectModel.Collection<C1Icon>)icons)[count1 - 1];
 						}
 						return c1Icon1;
 					}
