@@ -101,3 +101,65 @@ namespace GrapeCity.Win.Spread.Tests
         }
     }
 }
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    using GrapeCity.Spreadsheet;
+
+    // The Format Cells dialog over the control's workbook (AsWorkbook).
+    public class FormatCellsDialogTests
+    {
+        private static void PressOk<T>(Action<T> fill) where T : Form
+        {
+            var timer = new Timer { Interval = 20 };
+            timer.Tick += (s, e) =>
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault();
+                if (form == null)
+                    return;
+                timer.Stop();
+                fill(form);
+                ((Button)form.AcceptButton).PerformClick();
+            };
+            timer.Start();
+        }
+
+        [Fact]
+        public void NumberFormatsFallInTheirCategory()
+        {
+            using (var spread = new RalraNo())
+            {
+                IWorkbook workbook = spread.AsWorkbook();
+                Assert.True(FarPoint.Win.Spread.FormatCells.TryGetNumberFormatCategory(new NumberFormat("0.000%"), workbook, out PredefinedNumberFormats percent));
+                Assert.Equal(PredefinedNumberFormats.Percentage, percent);
+                Assert.True(FarPoint.Win.Spread.FormatCells.TryGetNumberFormatCategory(new NumberFormat("0.00E+00"), workbook, out PredefinedNumberFormats scientific));
+                Assert.Equal(PredefinedNumberFormats.Scientific, scientific);
+                Assert.False(FarPoint.Win.Spread.FormatCells.TryGetNumberFormatCategory(new NumberFormat("[Red]0;\"minus\""), workbook, out _));
+            }
+        }
+
+        [Fact]
+        public void OnlyTheChangedPartsGoToTheSelection()
+        {
+            using (var spread = new RalraNo())
+            {
+                IWorksheet worksheet = spread.AsWorkbook().ActiveSheet;
+                var sheet = (Worksheet)worksheet;
+                IRange range = worksheet.Range("B2:C3");
+                PressOk<FarPoint.Win.Spread.FormatCells>(f => ((CheckBox)f.Controls.Find("WrapText", true).FirstOrDefault()
+                    ?? f.Controls.OfType<Control>().SelectMany(All).OfType<CheckBox>().First(c => c.Text == "WrapText")).Checked = true);
+                using (Form form = BuiltInDialogs.FormatCells(range, FarPoint.Win.Spread.FormatCells.FormatCellsTab.Alignment))
+                {
+                    Assert.Equal(DialogResult.OK, form.ShowDialog());
+                    var formatCells = (FarPoint.Win.Spread.FormatCells)form;
+                    Assert.Equal(StyleFormatApplyment.Alignment, formatCells.FormatModification);
+                }
+                Assert.True(sheet.GetStyleFormat(2, 2).Alignment.WrapText);
+                Assert.False(sheet.GetStyleFormat(3, 3).Alignment.WrapText);
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> All(Control control) =>
+            new[] { control }.Concat(control.Controls.Cast<Control>().SelectMany(All));
+    }
+}

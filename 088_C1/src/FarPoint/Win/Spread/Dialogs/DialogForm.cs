@@ -37,7 +37,8 @@ namespace FarPoint.Win.Spread.Dialogs
         /// <summary>Adds a field under a label (its resource name); a null name spans both columns.</summary>
         protected T AddField<T>(string name, T control) where T : Control
         {
-            control.Name = name;
+            if (name != null)
+                control.Name = name;
             if (control is TextBox || control is NumericUpDown || control is ComboBox)
                 control.Width = 160;
             if (name == null)

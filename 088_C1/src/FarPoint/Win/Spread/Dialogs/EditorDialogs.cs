@@ -33,11 +33,7 @@ namespace FarPoint.Win.Spread.Dialogs
         public static Form FormatComment(IComment comment, FormatCellsTab? tab)
         {
             var form = new FarPoint.Win.Spread.FormatCells(StyleFormat.Empty, null, null, tab ?? FormatCellsTab.Font);
-            form.FormClosed += (s, e) =>
-            {
-                if (form.DialogResult == DialogResult.OK && form.FormatModification != StyleFormatApplyment.None)
-                    ShapeActionsCommand.Format(new[] { (GrapeCity.Spreadsheet.Drawing.Shape)comment.Shape }, form.StyleFormat, null).Execute();
-            };
+            form.ApplyTo = result => ShapeActionsCommand.Format(new[] { (GrapeCity.Spreadsheet.Drawing.Shape)comment.Shape }, result, null).Execute();
             return form;
         }
     }

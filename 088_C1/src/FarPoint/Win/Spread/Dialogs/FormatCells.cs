@@ -157,8 +157,13 @@ namespace FarPoint.Win.Spread
             }
             StyleFormat = result;
             FormatModification = changed;
+            if (changed != StyleFormatApplyment.None)
+                ApplyTo?.Invoke(result);
             return true;
         }
+
+        /// <summary>Where the built-in dialogs send the changed parts on OK (a range, a comment's box); none for other callers.</summary>
+        internal Action<StyleFormat> ApplyTo { get; set; }
 
         /// <summary>
         /// The category of the ribbon's number format list a format belongs to: the predefined format of that
@@ -265,14 +270,7 @@ namespace FarPoint.Win.Spread.Dialogs
             var worksheet = (Worksheet)selection.Worksheet;
             StyleFormat styleFormat = worksheet.GetStyleFormat(selection.Row, selection.Column);
             var form = new FarPoint.Win.Spread.FormatCells(styleFormat, worksheet, worksheet.GetValue(selection.Row, selection.Column), tab);
-            form.FormClosed += (s, e) =>
-            {
-                if (form.DialogResult == DialogResult.OK && form.FormatModification != StyleFormatApplyment.None)
-                {
-                    StyleFormat result = form.StyleFormat;
-                    selection.ApplyStyleFormat(ref result);
-                }
-            };
+            form.ApplyTo = result => selection.ApplyStyleFormat(ref result);
             return form;
         }
     }
