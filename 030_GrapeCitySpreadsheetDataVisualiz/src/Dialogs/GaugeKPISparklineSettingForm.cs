@@ -13,6 +13,8 @@ using GrapeCity.Spreadsheet.DataVisualization.Dialogs;
 
 namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
 {
+    // inside the namespace: 154's GrapeCity.Spreadsheet.CalcEngine would hide the engine's (148) CalcEngine
+    using CalcEngine = GrapeCity.CalcEngine;
     [EditorBrowsable( EditorBrowsableState.Never )]
     public partial class GaugeKPISparklineSettingForm : InputFormulaForm
     {

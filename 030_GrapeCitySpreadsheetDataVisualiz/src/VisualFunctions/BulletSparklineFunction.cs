@@ -1,5 +1,7 @@
 namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
 {
+	// inside the namespace: 154's GrapeCity.Spreadsheet.CalcEngine would hide the engine's (148) CalcEngine
+	using CalcEngine = GrapeCity.CalcEngine;
 	using System;
 	using System.Drawing;
 	using System.Drawing.Drawing2D;

@@ -13,6 +13,8 @@ using GrapeCity.Core.Json;
 
 namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
 {
+	// inside the namespace: 154's GrapeCity.Spreadsheet.CalcEngine would hide the engine's (148) CalcEngine
+	using CalcEngine = GrapeCity.CalcEngine;
 	/// <summary>
 	/// Represents a function to get a data set used for representing a gauge KPI sparkline.
 	/// </summary>

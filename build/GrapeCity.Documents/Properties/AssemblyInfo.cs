@@ -7,3 +7,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("GrapeCity.QuaveRen")]
 // The grid (088's SheetView) hosts the formula engine (148) and evaluates its formulas through EvaluationContext.
 [assembly: InternalsVisibleTo("GrapeCity.Win.Spread")]
+// 030's sparkline functions (GrapeCity.Spreadsheet.DataVisualization) read their arguments through the formula engine's CalcHelper (148).
+[assembly: InternalsVisibleTo("GrapeCity.Spreadsheet.DataVisualization")]
