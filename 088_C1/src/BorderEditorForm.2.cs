@@ -101,8 +101,8 @@ internal partial class BorderEditorForm : System.Windows.Forms.Form
         // selections[0] always exists below.
         if (this.selections.Length == 0)
         {
-            this.selections = new CellRange[1];
-            this.selections.SetValue(new CellRange(this.borderSheetView.ActiveSheet.ActiveRowIndex, this.borderSheetView.ActiveSheet.ActiveColumnIndex, 1, 1), 0);
+            this.selections = new FarPoint.Win.Spread.Model.CellRange[1];
+            this.selections.SetValue(new FarPoint.Win.Spread.Model.CellRange(this.borderSheetView.ActiveSheet.ActiveRowIndex, this.borderSheetView.ActiveSheet.ActiveColumnIndex, 1, 1), 0);
         }
         this.borderPreview = new BorderPreview();
         this.selectedRow = Convert.ToInt32(this.selections[0].Row);

@@ -21,13 +21,13 @@ partial class BorderEditorForm : Form
 		// outline is cleared and inner borders stay.
 		if (borderPreview.ShowFrame)
 		{
-			CellRange range = new CellRange(selectedRow, selectedColumn, rowCount, columnCount);
+			FarPoint.Win.Spread.Model.CellRange range = new FarPoint.Win.Spread.Model.CellRange(selectedRow, selectedColumn, rowCount, columnCount);
 			borderSheetView.ActiveSheet.SetOutlineBorder(range, null);
 			return;
 		}
 		if (borderPreview.ShowInnerLines)
 		{
-			CellRange range = new CellRange(selectedRow, selectedColumn, rowCount, columnCount);
+			FarPoint.Win.Spread.Model.CellRange range = new FarPoint.Win.Spread.Model.CellRange(selectedRow, selectedColumn, rowCount, columnCount);
 			borderSheetView.ActiveSheet.SetInsideBorder(range, null);
 			return;
 		}

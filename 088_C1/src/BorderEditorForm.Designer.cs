@@ -46,7 +46,7 @@ internal partial class BorderEditorForm : Form {
     private BorderPreview borderPreview;
     private float currentScale = 1.0f;
     private bool isUpdating;
-    private CellRange[] selections;
+    private FarPoint.Win.Spread.Model.CellRange[] selections;
 
     protected override void Dispose(bool disposing) {
         if ((disposing) && (this.components != null)) {

@@ -21,10 +21,10 @@ internal partial class BorderEditorForm : Form {
                 // them before use, so no value is carried from one selection to the next on
                 // purpose.
                 ComplexBorder newBorder = null, holdLeft = null, holdRight = null;
-                foreach( CellRange item in this.selections ) {
+                foreach( FarPoint.Win.Spread.Model.CellRange item in this.selections ) {
                     // The range is normalized before it is classified, and the -1 tests below rely
                     // on how it reports whole rows, columns or the sheet.
-                    CellRange checkingRange = GrapeCity.Spreadsheet.WinForms.Ribbon.RibbonBar.NormalizeCellRange( item, this.borderSheetView, false, false );
+                    FarPoint.Win.Spread.Model.CellRange checkingRange = GrapeCity.Spreadsheet.WinForms.Ribbon.RibbonBar.NormalizeCellRange( item, this.borderSheetView, false, false );
 
                     // The order of these tests decides the pattern. Any block at least 2x2 is
                     // classified first as _innerRows. Whole-sheet ranges use -1 for Row, Column,
@@ -880,11 +880,11 @@ internal partial class BorderEditorForm : Form {
             // Outline mode and inside-only mode take priority over shape-based assignment, and
             // each is handed to the sheet's own outline or inside setter as a single range.
             if( this.borderPreview.ShowFrame ) {
-                var range = new CellRange( this.selectedRow, this.selectedColumn, this.rowCount, this.columnCount );
+                var range = new FarPoint.Win.Spread.Model.CellRange( this.selectedRow, this.selectedColumn, this.rowCount, this.columnCount );
                 this.borderSheetView.ActiveSheet.SetOutlineBorder( range, peer );
             }
             else if( this.borderPreview.ShowInnerLines ) {
-                var range = new CellRange( this.selectedRow, this.selectedColumn, this.rowCount, this.columnCount );
+                var range = new FarPoint.Win.Spread.Model.CellRange( this.selectedRow, this.selectedColumn, this.rowCount, this.columnCount );
                 this.borderSheetView.ActiveSheet.SetInsideBorder( range, peer );
             }
             else if( this.selectedRow == -1 ) {
