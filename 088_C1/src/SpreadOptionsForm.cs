@@ -4,6 +4,8 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+// GrapeCity.Spreadsheet has an ImeMode of its own: the controls' ImeMode is the Windows Forms one.
+using ImeMode = System.Windows.Forms.ImeMode;
 
 internal class SpreadOptionsForm : Form
 {

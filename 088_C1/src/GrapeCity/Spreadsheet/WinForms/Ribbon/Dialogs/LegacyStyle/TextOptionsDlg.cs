@@ -10,6 +10,10 @@ using FarPoint.Win.Spread;
 #nullable disable
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 {
+  // inside the namespace: GrapeCity.Spreadsheet's own ImeMode and Color would hide the controls' (Windows Forms, GDI+) ones
+  using ImeMode = System.Windows.Forms.ImeMode;
+  using Color = System.Drawing.Color;
+
   /// <summary>
   /// Dialog for the column, row and cell delimiters used when text is saved or loaded, plus header
   /// and formatting options. The caller reads the controls after OK.
