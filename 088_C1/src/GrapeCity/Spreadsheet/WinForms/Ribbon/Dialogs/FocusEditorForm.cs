@@ -8,6 +8,8 @@ using FarPoint.Win.Spread.Model;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs
 {
+    // inside the namespace: GrapeCity.Spreadsheet's own Color would hide the GDI+ one the controls take
+    using Color = System.Drawing.Color;
     /// <summary>
     /// Summary description for FocusEditorForm.
     /// </summary>

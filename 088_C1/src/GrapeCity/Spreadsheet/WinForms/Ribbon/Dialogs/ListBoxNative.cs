@@ -6,6 +6,8 @@ using FarPoint.Win;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs
 {
+    // inside the namespace: GrapeCity.Spreadsheet's own Color would hide the GDI+ one the controls take
+    using Color = System.Drawing.Color;
     /// <summary>
     /// A sub classing the ListBox to encapsulate the CheckedListComboBox
     /// </summary>

@@ -12,6 +12,8 @@ using GrapeCity.Spreadsheet.UI;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs
 {
+	// inside the namespace: GrapeCity.Spreadsheet's own Color would hide the GDI+ one the controls take
+	using Color = System.Drawing.Color;
 	/// <summary>
 	/// Modal editor for an RalraNo's sheet-tab strip. Edits go to a small preview spread first and
 	/// reach the target spread only through SavePreferences, on OK or Apply. Cancel leaves the

@@ -13,6 +13,8 @@ using FarPoint.Win.Spread.Model;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 {
+    // inside the namespace: GrapeCity.Spreadsheet's own Color would hide the GDI+ one the controls take
+    using Color = System.Drawing.Color;
     internal partial class BorderEditor : System.Windows.Forms.Form
     {
         private void InitImageData()

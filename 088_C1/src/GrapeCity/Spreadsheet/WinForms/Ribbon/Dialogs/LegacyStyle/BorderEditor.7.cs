@@ -6,6 +6,8 @@ using FarPoint.Win.Spread;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 {
+    // inside the namespace: GrapeCity.Spreadsheet's own Color would hide the GDI+ one the controls take
+    using Color = System.Drawing.Color;
     internal partial class BorderEditor : System.Windows.Forms.Form
     {
         /// <summary>
@@ -357,6 +359,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 }
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 {
+	// inside the namespace: GrapeCity.Spreadsheet's own Color would hide the GDI+ one the controls take
+	using Color = System.Drawing.Color;
 	/// <summary>
 	/// Summary description for BorderPreviewControl.
 	/// </summary>

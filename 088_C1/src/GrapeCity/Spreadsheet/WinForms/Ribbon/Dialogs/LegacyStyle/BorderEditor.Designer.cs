@@ -1,4 +1,6 @@
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle;
+// GrapeCity.Spreadsheet's own Color would hide the GDI+ one the controls take
+using Color = System.Drawing.Color;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
