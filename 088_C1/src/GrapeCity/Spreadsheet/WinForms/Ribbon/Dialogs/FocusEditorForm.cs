@@ -8,8 +8,10 @@ using FarPoint.Win.Spread.Model;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs
 {
-    // inside the namespace: GrapeCity.Spreadsheet's own Color would hide the GDI+ one the controls take
+    // inside the namespace: GrapeCity.Spreadsheet's own Color, IBorder and CellRange would hide the GDI+ and grid ones
     using Color = System.Drawing.Color;
+    using IBorder = FarPoint.Win.IBorder;
+    using CellRange = FarPoint.Win.Spread.Model.CellRange;
     /// <summary>
     /// Summary description for FocusEditorForm.
     /// </summary>

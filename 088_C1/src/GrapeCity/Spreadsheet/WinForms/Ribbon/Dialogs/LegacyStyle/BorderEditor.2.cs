@@ -13,8 +13,9 @@ using FarPoint.Win.Spread.Model;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 {
-    // inside the namespace: GrapeCity.Spreadsheet's own Color would hide the GDI+ one the controls take
+    // inside the namespace: GrapeCity.Spreadsheet's own Color and IBorder would hide the GDI+ and grid ones
     using Color = System.Drawing.Color;
+    using IBorder = FarPoint.Win.IBorder;
     internal partial class BorderEditor : System.Windows.Forms.Form
     {
         private void InitImageData()

@@ -8,6 +8,8 @@ using System.Windows.Forms;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 {
+    // inside the namespace: GrapeCity.Spreadsheet's own CellRange would hide the grid's
+    using CellRange = FarPoint.Win.Spread.Model.CellRange;
     internal partial class BorderEditor : Form
     {
         /// <summary>

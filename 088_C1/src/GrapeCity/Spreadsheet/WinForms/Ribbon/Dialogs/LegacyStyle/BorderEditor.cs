@@ -11,8 +11,9 @@ using FarPoint.Win.DPISupporting;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 {
-    // inside the namespace: GrapeCity.Spreadsheet's own Color would hide the GDI+ one the controls take
+    // inside the namespace: GrapeCity.Spreadsheet's own Color and CellRange would hide the GDI+ and grid ones
     using Color = System.Drawing.Color;
+    using CellRange = FarPoint.Win.Spread.Model.CellRange;
     internal partial class BorderEditor : System.Windows.Forms.Form
     {
         /// <summary>
