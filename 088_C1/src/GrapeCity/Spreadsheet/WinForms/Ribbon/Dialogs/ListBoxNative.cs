@@ -45,7 +45,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs
             Win32.ClientToScreen(this.Handle, ref p);
             // The client area is turned into a screen rectangle so it can be compared with the
             // screen point of the message.
-            Rectangle rect = new Rectangle(p.x, p.y, itemRectangle.Width, itemRectangle.Height);
+            Rectangle rect = new Rectangle(p.x, p.y, (int)itemRectangle.Width, (int)itemRectangle.Height);
             if (rect.Contains(new Point(messagePoint.x, messagePoint.y)))
             {
                 // The integer division already truncates. For example, with a 16-pixel item
