@@ -277,13 +277,13 @@ internal class SheetSettingsDialog : Form {
         this.NullForeColorBox = new PictureBox();
         this.FontsTab.SuspendLayout();
         this.ColorsTab.SuspendLayout();
-        this.NullBackColorBox.BeginInit();
-        this.NullForeColorBox.BeginInit();
-        this.SelForeColorBox.BeginInit();
-        this.SelBackColorBox.BeginInit();
-        this.LockForeColorBox.BeginInit();
-        this.LockBackColorBox.BeginInit();
-        this.GrayAreaBackColorBox.BeginInit();
+        ((ISupportInitialize)this.NullBackColorBox).BeginInit();
+        ((ISupportInitialize)this.NullForeColorBox).BeginInit();
+        ((ISupportInitialize)this.SelForeColorBox).BeginInit();
+        ((ISupportInitialize)this.SelBackColorBox).BeginInit();
+        ((ISupportInitialize)this.LockForeColorBox).BeginInit();
+        ((ISupportInitialize)this.LockBackColorBox).BeginInit();
+        ((ISupportInitialize)this.GrayAreaBackColorBox).BeginInit();
         this.MainTabs.Controls.Add((Control)this.FontsTab);
         this.FontsTab.Controls.Add((Control)this.SelectionFontSelectButton);
         this.FontsTab.Controls.Add((Control)this.LockFontSelectButton);
@@ -446,13 +446,13 @@ internal class SheetSettingsDialog : Form {
         this.GrayAreaColorLabel.Size = new Size(175, 22);
         this.FontsTab.ResumeLayout(false);
         this.ColorsTab.ResumeLayout(false);
-        this.NullBackColorBox.EndInit();
-        this.NullForeColorBox.EndInit();
-        this.SelForeColorBox.EndInit();
-        this.SelBackColorBox.EndInit();
-        this.LockForeColorBox.EndInit();
-        this.LockBackColorBox.EndInit();
-        this.GrayAreaBackColorBox.EndInit();
+        ((ISupportInitialize)this.NullBackColorBox).EndInit();
+        ((ISupportInitialize)this.NullForeColorBox).EndInit();
+        ((ISupportInitialize)this.SelForeColorBox).EndInit();
+        ((ISupportInitialize)this.SelBackColorBox).EndInit();
+        ((ISupportInitialize)this.LockForeColorBox).EndInit();
+        ((ISupportInitialize)this.LockBackColorBox).EndInit();
+        ((ISupportInitialize)this.GrayAreaBackColorBox).EndInit();
     }
 
     /// <summary>
@@ -1084,11 +1084,11 @@ internal class SheetSettingsDialog : Form {
         this.RowCount.BeginInit();
         this.ColumnCount.BeginInit();
         this.ColorsTab.SuspendLayout();
-        this.SelForeColorBox.BeginInit();
-        this.SelBackColorBox.BeginInit();
-        this.LockForeColorBox.BeginInit();
-        this.LockBackColorBox.BeginInit();
-        this.GrayAreaBackColorBox.BeginInit();
+        ((ISupportInitialize)this.SelForeColorBox).BeginInit();
+        ((ISupportInitialize)this.SelBackColorBox).BeginInit();
+        ((ISupportInitialize)this.LockForeColorBox).BeginInit();
+        ((ISupportInitialize)this.LockBackColorBox).BeginInit();
+        ((ISupportInitialize)this.GrayAreaBackColorBox).BeginInit();
         this.HeadersTab.SuspendLayout();
         this.HeaderTabs.SuspendLayout();
         this.ColumnHeaderTab.SuspendLayout();
@@ -1105,14 +1105,14 @@ internal class SheetSettingsDialog : Form {
         this.GridLineTabs.SuspendLayout();
         this.HorizontalGridLineTab.SuspendLayout();
         this.HorizontalGridLineWidth.BeginInit();
-        this.HorizontalShadowColorBox.BeginInit();
-        this.HorizontalHighlightColorBox.BeginInit();
-        this.HorizontalColorBox.BeginInit();
+        ((ISupportInitialize)this.HorizontalShadowColorBox).BeginInit();
+        ((ISupportInitialize)this.HorizontalHighlightColorBox).BeginInit();
+        ((ISupportInitialize)this.HorizontalColorBox).BeginInit();
         this.VerticalGridLineTab.SuspendLayout();
         this.VerticalGridLineWidth.BeginInit();
-        this.VerticalShadowColorBox.BeginInit();
-        this.VerticalHighlightColorBox.BeginInit();
-        this.VerticalColorBox.BeginInit();
+        ((ISupportInitialize)this.VerticalShadowColorBox).BeginInit();
+        ((ISupportInitialize)this.VerticalHighlightColorBox).BeginInit();
+        ((ISupportInitialize)this.VerticalColorBox).BeginInit();
         this.SuspendLayout();
         this.ApplyButton.ImeMode = ImeMode.NoControl;
         this.ApplyButton.Location = new Point(15, 330);
@@ -1908,11 +1908,11 @@ internal class SheetSettingsDialog : Form {
         this.RowCount.EndInit();
         this.ColumnCount.EndInit();
         this.ColorsTab.ResumeLayout(false);
-        this.SelForeColorBox.EndInit();
-        this.SelBackColorBox.EndInit();
-        this.LockForeColorBox.EndInit();
-        this.LockBackColorBox.EndInit();
-        this.GrayAreaBackColorBox.EndInit();
+        ((ISupportInitialize)this.SelForeColorBox).EndInit();
+        ((ISupportInitialize)this.SelBackColorBox).EndInit();
+        ((ISupportInitialize)this.LockForeColorBox).EndInit();
+        ((ISupportInitialize)this.LockBackColorBox).EndInit();
+        ((ISupportInitialize)this.GrayAreaBackColorBox).EndInit();
         this.HeadersTab.ResumeLayout(false);
         this.HeaderTabs.ResumeLayout(false);
         this.ColumnHeaderTab.ResumeLayout(false);
@@ -1929,14 +1929,14 @@ internal class SheetSettingsDialog : Form {
         this.GridLineTabs.ResumeLayout(false);
         this.HorizontalGridLineTab.ResumeLayout(false);
         this.HorizontalGridLineWidth.EndInit();
-        this.HorizontalShadowColorBox.EndInit();
-        this.HorizontalHighlightColorBox.EndInit();
-        this.HorizontalColorBox.EndInit();
+        ((ISupportInitialize)this.HorizontalShadowColorBox).EndInit();
+        ((ISupportInitialize)this.HorizontalHighlightColorBox).EndInit();
+        ((ISupportInitialize)this.HorizontalColorBox).EndInit();
         this.VerticalGridLineTab.ResumeLayout(false);
         this.VerticalGridLineWidth.EndInit();
-        this.VerticalShadowColorBox.EndInit();
-        this.VerticalHighlightColorBox.EndInit();
-        this.VerticalColorBox.EndInit();
+        ((ISupportInitialize)this.VerticalShadowColorBox).EndInit();
+        ((ISupportInitialize)this.VerticalHighlightColorBox).EndInit();
+        ((ISupportInitialize)this.VerticalColorBox).EndInit();
         this.ResumeLayout(false);
     }
 
