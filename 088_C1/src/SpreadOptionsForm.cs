@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Color = System.Drawing.Color;
+using ImeMode = System.Windows.Forms.ImeMode;
 
 internal class SpreadOptionsForm : Form
 {

@@ -10,6 +10,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs
 {
     using Color = System.Drawing.Color; // not GrapeCity.Spreadsheet.Color
     using CellRange = FarPoint.Win.Spread.Model.CellRange; // not 154's global CellRange
+    using IBorder = FarPoint.Win.IBorder;
     /// <summary>
     /// Summary description for FocusEditorForm.
     /// </summary>

@@ -11,6 +11,8 @@ using FarPoint.Win.Spread;
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 {
   using Color = System.Drawing.Color; // not GrapeCity.Spreadsheet.Color
+  using ImeMode = System.Windows.Forms.ImeMode;
+
   /// <summary>
   /// Dialog for the column, row and cell delimiters used when text is saved or loaded, plus header
   /// and formatting options. The caller reads the controls after OK.
