@@ -44,7 +44,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             private Dictionary<string, string> _widthButtonTextDictionary = new Dictionary<string, string>();
             private List<KeyButton> _currentKeyButtons = new List<KeyButton>();
 
-            private int _topSpaceHeight;
+            // The strip above the keys that holds the close key (20 high at y 5), as the layouts' comments count it.
+            private int _topSpaceHeight = 30;
             private float _sizeScale = 1f;
 
             private KeyButton _mouseDownButton;
@@ -123,6 +124,77 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                         Invalidate();
                     }
                 }
+            }
+
+            /// <summary>
+            /// A borderless top-most form that never shows in the task bar. The five button sets are built twice: the
+            /// shown ones and the unscaled copies UpdateKeyButtonSize scales from; each set's width key (-1) gives its
+            /// first width text. The fonts start as copies of the form's font so CreateFont (which disposes the old
+            /// ones) makes the scaled ones.
+            /// </summary>
+            public KeyboardForm()
+            {
+                FormBorderStyle = FormBorderStyle.None;
+                ShowInTaskbar = false;
+                StartPosition = FormStartPosition.Manual;
+                TopMost = true;
+                DoubleBuffered = true;
+
+                _normalFont = new Font(Font, Font.Style);
+                _spaceButtonFont = new Font(Font, Font.Style);
+                _repeatButtonFont = new Font(Font, Font.Style);
+                _closeButtonFont = new Font(Font, Font.Style);
+                CreateFont();
+
+                _keyButtonsDictionary["TwelveButtonsHiragana"] = CreateTwelveButtonsHiraganaKeyboard();
+                _keyButtonsDictionary["SyllabaryHiragana"] = CreateSyllabaryHiraganaKeyboard();
+                _keyButtonsDictionary["Alphabet"] = CreateAlphabetKeyboard();
+                _keyButtonsDictionary["Numeric"] = CreateNumericKeyboard();
+                _keyButtonsDictionary["Symbol"] = CreateSymbolKeyboard();
+                _defaultSizeKeyButtonsDictionary["TwelveButtonsHiragana"] = CreateTwelveButtonsHiraganaKeyboard();
+                _defaultSizeKeyButtonsDictionary["SyllabaryHiragana"] = CreateSyllabaryHiraganaKeyboard();
+                _defaultSizeKeyButtonsDictionary["Alphabet"] = CreateAlphabetKeyboard();
+                _defaultSizeKeyButtonsDictionary["Numeric"] = CreateNumericKeyboard();
+                _defaultSizeKeyButtonsDictionary["Symbol"] = CreateSymbolKeyboard();
+                foreach (KeyValuePair<string, List<KeyButton>> layout in _keyButtonsDictionary)
+                {
+                    KeyButton widthKeyButton = GetKeyButton(layout.Value, -1);
+                    _widthButtonTextDictionary[layout.Key] = widthKeyButton != null ? widthKeyButton.Text : string.Empty;
+                }
+
+                _softKeyboardColors.ColorChanged += SoftKeyboardColors_ColorChanged;
+                UpdateColors();
+                CurrentLayoutType = SoftKeyboardLayout.AlphabetHalfWidth;
+            }
+
+            protected override void OnPaint(PaintEventArgs e)
+            {
+                base.OnPaint(e);
+                foreach (KeyButton keyButton in _currentKeyButtons)
+                {
+                    keyButton.Draw(e.Graphics);
+                }
+            }
+
+            /// <summary>Makes Japanese the input language when it is installed (the kana keys type through its IME).</summary>
+            private void ChangeInputLanguageAsJapanese()
+            {
+                foreach (InputLanguage language in InputLanguage.InstalledInputLanguages)
+                {
+                    if (language.Culture.TwoLetterISOLanguageName == "ja")
+                    {
+                        InputLanguage.CurrentInputLanguage = language;
+                        return;
+                    }
+                }
+            }
+
+            /// <summary>A new showing starts with Shift up: not held, no clicks counted, its key at rest.</summary>
+            private void InitShiftState()
+            {
+                _shiftDown = false;
+                _shiftClickCount = 0;
+                UpdateShiftButtonState(KeyButtonState.Normal);
             }
 
             private SoftKeyboardLayout _currentLayoutType = SoftKeyboardLayout.AlphabetHalfWidth;
