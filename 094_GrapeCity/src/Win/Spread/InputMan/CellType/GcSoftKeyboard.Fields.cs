@@ -7,9 +7,10 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
-    // The state the soft keyboard's parts read and write, written from their uses (the file that declared it is
-    // in no part): the form's fields, its animation and ambience interfaces, a key's fields and state event, the
-    // colours' fields and change event, and a key's flick variants.
+    // The soft keyboard's members its parts call and no part declares, written from their uses: the form's fields,
+    // constructor, painting, layout and scale properties, its animation and ambience interfaces; a key's fields,
+    // state event, drawing and state rules; the colours' fields, change event and automatic text colours; a key's
+    // flick variants.
     internal partial class GcSoftKeyboard
     {
         /// <summary>A form the keyboard's drop-down shows and hides itself, animated or not.</summary>
