@@ -7,14 +7,6 @@ namespace FarPoint.Win.Spread.PageSetup
 {
     using DialogForm = FarPoint.Win.Spread.Dialogs.DialogForm;
 
-    /// <summary>The Page Setup dialog's pages the ribbon opens.</summary>
-    public enum PageSetupTab
-    {
-        Page,
-        Margin,
-        Sheet,
-    }
-
     /// <summary>
     /// Page Setup over a worksheet's page setup: orientation, zoom and fit to pages; the margins (inches) and centring;
     /// the print area, grid lines, headings, black and white and draft. OK writes them back.
