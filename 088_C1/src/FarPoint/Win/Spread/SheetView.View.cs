@@ -7,12 +7,17 @@ namespace FarPoint.Win.Spread
 {
     using CellRange = FarPoint.Win.Spread.Model.CellRange;
 
-    /// <summary>The sheet's selection as its models give it (copies: changing them leaves the sheet's selection alone).</summary>
+    /// <summary>The sheet's data and selection as its models give them (the selection as copies: changing them leaves the sheet's selection alone).</summary>
     public class SheetViewModels
     {
         private readonly SheetView sheet;
 
+        private BaseSheetDataModel data;
+
         internal SheetViewModels(SheetView sheet) { this.sheet = sheet; }
+
+        /// <summary>The sheet's data model (its cells, made on first use).</summary>
+        public BaseSheetDataModel Data => data ?? (data = new DefaultSheetDataModel(sheet));
 
         public IList<CellRange> Selection => Array.ConvertAll(sheet.GetSelections(), s => new CellRange(s.Row, s.Column, s.RowCount, s.ColumnCount));
 
