@@ -125,6 +125,20 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void ATintedThemeColourSurvivesTheSchemeRoundTrip()
+        {
+            using (var spread = new RalraNo())
+            {
+                var book = spread.AsWorkbook();
+                var color = GrapeCity.Spreadsheet.Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent3, -0.25);
+                var back = ColorSchemeConverter.ToWorkbookColor(book, ColorSchemeConverter.ToSchemeColor(book, color));
+                Assert.Equal(GrapeCity.Spreadsheet.ColorType.Theme, back.Type);
+                Assert.Equal(GrapeCity.Core.SchemeThemeColors.Accent3, back.ToThemeColors());
+                Assert.Equal(-0.25, back.Tint, 3);
+            }
+        }
+
+        [Fact]
         public void MarginsCompareByTheirSides()
         {
             Assert.Equal(new PrintMargin(70, 75, 70, 75, 30, 30), new PrintMargin(70, 75, 70, 75, 30, 30));
