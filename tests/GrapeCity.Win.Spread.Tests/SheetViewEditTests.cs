@@ -139,6 +139,20 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void WorkbookColoursBecomeGdiColours()
+        {
+            using (var spread = new RalraNo())
+            {
+                var book = spread.AsWorkbook();
+                Assert.Equal(Color.Transparent, GrapeCity.Spreadsheet.Extensions.Gdi.GdiExtensions.ToGdiColor(GrapeCity.Spreadsheet.Color.Auto, book));
+                var dark = GrapeCity.Spreadsheet.Extensions.Gdi.GdiExtensions.ToGdiColor(GrapeCity.Spreadsheet.Color.FromArgb(255, 255, 255, 255), book);
+                Assert.Equal(Color.White.ToArgb(), dark.ToArgb());
+                var scheme = GrapeCity.Spreadsheet.Extensions.Gdi.GdiExtensions.ToGdiColor(GrapeCity.Core.SchemeColor.CreateArgbColor(0, 128, 0), book);
+                Assert.Equal(Color.FromArgb(0, 128, 0).ToArgb(), scheme.ToArgb());
+            }
+        }
+
+        [Fact]
         public void MarginsCompareByTheirSides()
         {
             Assert.Equal(new PrintMargin(70, 75, 70, 75, 30, 30), new PrintMargin(70, 75, 70, 75, 30, 30));

@@ -83,14 +83,14 @@ namespace GrapeCity.Spreadsheet.Extensions.Gdi
                     var forceColor = colorManager.ToArgbColor(workbook, fill._patternColor);
                     // Colours that do not resolve to RGB fall back to system colours: Window for a
                     // solid fill and WindowText for the ink of a hatch.
-                    fill._patternColor = forceColor._colorType == ColorType.RGB
+                    fill._patternColor = forceColor._colorType == ColorType.ARGB
                         ? forceColor.ToGrayscale()
                         : fill._patternType == PatternType.Solid
                             ? Color.Window
                             : Color.WindowText;
 
                     forceColor = colorManager.ToArgbColor(workbook, fill._backgroundColor);
-                    fill._backgroundColor = forceColor._colorType == ColorType.RGB
+                    fill._backgroundColor = forceColor._colorType == ColorType.ARGB
                         ? forceColor.ToGrayscale()
                         : Color.Window;
 
@@ -110,7 +110,7 @@ namespace GrapeCity.Spreadsheet.Extensions.Gdi
             for (int i = 0; i < stops.Length; i++)
             {
                 var forceColor = colorManager.ToArgbColor(workbook, stops[i]._color);
-                stops[i]._color = forceColor._colorType == ColorType.RGB
+                stops[i]._color = forceColor._colorType == ColorType.ARGB
                         ? forceColor.ToGrayscale()
                         : Color.Window;
             }
@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet.Extensions.Gdi
                             return lgb;
                         }
 
-                    case GradientType.Path:
+                    case GradientType.Rectangular:
                         // This holds whenever at least one stop exists.
                         if (gradientFillEffect._stops._size - 1 >= 0)
                         {
@@ -265,9 +265,9 @@ namespace GrapeCity.Spreadsheet.Extensions.Gdi
                     {
                         case PatternType.Automatic:
                         case PatternType.Solid:
-                            return new SolidBrush(Color.FromKnownColor(GrapeCity.Core.KnownColor.Window, 0d).ToGdiColor(workbook));
+                            return new SolidBrush(Color.FromKnownColor(System.Drawing.KnownColor.Window, 0d).ToGdiColor(workbook));
                         default:
-                            foreColor = Color.FromKnownColor(GrapeCity.Core.KnownColor.WindowText, 0d);
+                            foreColor = Color.FromKnownColor(System.Drawing.KnownColor.WindowText, 0d);
                             break;
                     }
                     break;
@@ -277,7 +277,7 @@ namespace GrapeCity.Spreadsheet.Extensions.Gdi
             {
                 case ColorType.Auto:
                 case ColorType.None:
-                    backColor = Color.FromKnownColor(GrapeCity.Core.KnownColor.Window, 0d);
+                    backColor = Color.FromKnownColor(System.Drawing.KnownColor.Window, 0d);
                     break;
             }
 
@@ -287,31 +287,31 @@ namespace GrapeCity.Spreadsheet.Extensions.Gdi
                 case PatternType.Solid:
                     return new SolidBrush(foreColor.ToGdiColor(workbook));
 
-                case PatternType.Gray50:
+                case PatternType.MediumGray:
                     return new HatchBrush(HatchStyle.Percent50, foreColor.ToGdiColor(workbook), backColor.ToGdiColor(workbook));
 
-                case PatternType.Gray75:
+                case PatternType.DarkGray:
                     return new HatchBrush(HatchStyle.Percent70, foreColor.ToGdiColor(workbook), backColor.ToGdiColor(workbook));
 
-                case PatternType.Gray25:
+                case PatternType.LightGray:
                     return new HatchBrush(HatchStyle.Percent25, foreColor.ToGdiColor(workbook), backColor.ToGdiColor(workbook));
 
-                case PatternType.Horizontal:
+                case PatternType.DarkHorizontal:
                     return new HatchBrush(HatchStyle.DarkHorizontal, foreColor.ToGdiColor(workbook), backColor.ToGdiColor(workbook));
 
-                case PatternType.Vertical:
+                case PatternType.DarkVertical:
                     return new HatchBrush(HatchStyle.DarkVertical, foreColor.ToGdiColor(workbook), backColor.ToGdiColor(workbook));
 
-                case PatternType.BackwardDiagonal:
+                case PatternType.DarkDown:
                     return new HatchBrush(HatchStyle.DarkDownwardDiagonal, foreColor.ToGdiColor(workbook), backColor.ToGdiColor(workbook));
 
-                case PatternType.ForwardDiagonal:
+                case PatternType.DarkUp:
                     return new HatchBrush(HatchStyle.DarkUpwardDiagonal, foreColor.ToGdiColor(workbook), backColor.ToGdiColor(workbook));
 
-                case PatternType.DiagonalCrosshatch:
+                case PatternType.DarkGrid:
                     return new HatchBrush(HatchStyle.SmallCheckerBoard, foreColor.ToGdiColor(workbook), backColor.ToGdiColor(workbook));
 
-                case PatternType.HorizontalCrosshatch:
+                case PatternType.DarkTrellis:
                     return new HatchBrush(HatchStyle.Trellis, foreColor.ToGdiColor(workbook), backColor.ToGdiColor(workbook));
 
                 case PatternType.LightHorizontal:
@@ -326,15 +326,15 @@ namespace GrapeCity.Spreadsheet.Extensions.Gdi
                 case PatternType.LightUp:
                     return new HatchBrush(HatchStyle.LightUpwardDiagonal, foreColor.ToGdiColor(workbook), backColor.ToGdiColor(workbook));
 
-                case PatternType.Grid:
+                case PatternType.LightGrid:
                     return new HatchBrush(HatchStyle.SmallGrid, foreColor.ToGdiColor(workbook), backColor.ToGdiColor(workbook));
 
-                case PatternType.Gray6_25:
+                case PatternType.Gray0625:
                     // This case passes the background colour as the hatch colour and the pattern
                     // colour as the background, the reverse of the other cases.
                     return new HatchBrush(HatchStyle.Percent60, backColor.ToGdiColor(workbook), foreColor.ToGdiColor(workbook));
 
-                case PatternType.Gray12_5:
+                case PatternType.LightTrellis:
                     return new HatchBrush(HatchStyle.Percent20, foreColor.ToGdiColor(workbook), backColor.ToGdiColor(workbook));
 
                 case PatternType.Gray125:
