@@ -14,6 +14,7 @@ using System.Windows.Forms;
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
 	using CellRange = FarPoint.Win.Spread.Model.CellRange; // not 154's global CellRange
+	using ConditionalFormatting = FarPoint.Win.Spread.ConditionalFormatting; // not 154's
 	public partial class RibbonBar
 	{
 		/// <summary>
