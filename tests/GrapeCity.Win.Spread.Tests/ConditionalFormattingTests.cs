@@ -44,5 +44,16 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(GrapeCity.Spreadsheet.Color.FromArgb(Color.Green.ToArgb()), scale.ColorScaleCriteria[2].FormatColor);
             }
         }
+
+        [Fact]
+        public void ACellWithoutASparklineGivesNone()
+        {
+            using (var spread = new RalraNo())
+            {
+                Assert.False(spread.ActiveSheet.SparklineContainer.GetSparkline(1, 3, out var group, out var sparkline));
+                Assert.Null(group);
+                Assert.Null(sparkline);
+            }
+        }
     }
 }

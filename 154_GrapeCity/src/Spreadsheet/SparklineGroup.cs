@@ -1171,6 +1171,9 @@ namespace GrapeCity.Spreadsheet
             set { _tag = value; }
         }
 
+        /// <summary>Whether the rows/columns switch applies: only a group that plots by rows or by columns.</summary>
+        public bool IsSwitchable() => PlotBy != SparklineRowCol.None;
+
         /// <summary>
         /// Computed lazily; DirtyPlotBy clears the cache whenever membership, locations or the date
         /// range change.

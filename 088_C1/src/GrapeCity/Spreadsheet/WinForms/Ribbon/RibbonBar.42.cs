@@ -657,10 +657,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				switch (item.Name)
 				{
 					case "Switch":
-						FarPoint.Win.Spread.ISparklineGroup sparklineGroup;
-						FarPoint.Win.Spread.ISparkline sparkline;
+						GrapeCity.Spreadsheet.ISparklineGroup sparklineGroup;
+						GrapeCity.Spreadsheet.ISparkline sparkline;
 						TryGetActiveSparkline(out sparklineGroup, out sparkline);
-						SetItemEnabled(item, ((FarPoint.Win.Spread.ExcelSparklineGroup)sparklineGroup).IsSwitchable());
+						SetItemEnabled(item, ((GrapeCity.Spreadsheet.SparklineGroup)sparklineGroup).IsSwitchable());
 						break;
 					case "EditSingle":
 						int row;

@@ -390,7 +390,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var args = GrapeCity.Spreadsheet.Commands.SparklineCommand.Clear(ActiveWorksheet, true);
             return spreadControl.UndoManager.Execute(args).Success;
         }
-        bool TryGetActiveSparkline(out FarPoint.Win.Spread.ISparklineGroup spGroup, out FarPoint.Win.Spread.ISparkline spLine)
+        bool TryGetActiveSparkline(out GrapeCity.Spreadsheet.ISparklineGroup spGroup, out GrapeCity.Spreadsheet.ISparkline spLine)
         {
             
             SheetView st = spreadControl.ActiveSheet;
