@@ -421,8 +421,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         }
         bool ShowSparklineGroupDialog(BuiltInCommands cmd, object arg)
         {
-            FarPoint.Win.Spread.ISparklineGroup spGroup;
-            FarPoint.Win.Spread.ISparkline spLine;
+            GrapeCity.Spreadsheet.ISparklineGroup spGroup;
+            GrapeCity.Spreadsheet.ISparkline spLine;
             if(TryGetActiveSparkline(out spGroup, out spLine))
             {
                 // The dialog needs an ExcelSparklineGroup, so the active group is cast. A group of
