@@ -390,7 +390,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var args = GrapeCity.Spreadsheet.Commands.SparklineCommand.Clear(ActiveWorksheet, true);
             return spreadControl.UndoManager.Execute(args).Success;
         }
-        bool TryGetActiveSparkline(out FarPoint.Win.Spread.ISparklineGroup spGroup, out FarPoint.Win.Spread.ISparkline spLine)
+        bool TryGetActiveSparkline(out GrapeCity.Spreadsheet.ISparklineGroup spGroup, out GrapeCity.Spreadsheet.ISparkline spLine)
         {
             
             SheetView st = spreadControl.ActiveSheet;
@@ -421,8 +421,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         }
         bool ShowSparklineGroupDialog(BuiltInCommands cmd, object arg)
         {
-            FarPoint.Win.Spread.ISparklineGroup spGroup;
-            FarPoint.Win.Spread.ISparkline spLine;
+            GrapeCity.Spreadsheet.ISparklineGroup spGroup;
+            GrapeCity.Spreadsheet.ISparkline spLine;
             if(TryGetActiveSparkline(out spGroup, out spLine))
             {
                 // The dialog needs an ExcelSparklineGroup, so the active group is cast. A group of
