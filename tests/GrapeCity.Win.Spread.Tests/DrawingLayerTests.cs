@@ -1,7 +1,10 @@
 using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.DrawingSpace;
 using FarPoint.Win.Spread.DrawingSpace.Internal;
+using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.UI;
 using Xunit;
@@ -107,6 +110,34 @@ namespace GrapeCity.Win.Spread.Tests
             notice.Combine(new ShapeStateEventArgs { DataChanged = true });
             Assert.True(notice.DataChanged);
             Assert.Equal(StateType.Shape, notice.Type);
+        }
+
+        [Fact]
+        public void ARecolourPresetReadsBackAsItselfAndUndoTakesItOff()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "layout_recolour.png");
+            using (var bitmap = new Bitmap(4, 4))
+                bitmap.Save(file, ImageFormat.Png);
+            using (var spread = new RalraNo())
+            {
+                var book = (GrapeCity.Spreadsheet.Workbook)spread.AsWorkbook();
+                var picture = (Picture)WorksheetDrawing.CreateNewShape(AutoShapeType.Rectangle, book.ActiveSheet, true);
+                picture.PictureBrush = new GrapeCity.Drawing.ImageBrush(new MemoryStream(File.ReadAllBytes(file)), "image/png");
+                var presets = new[]
+                {
+                    PictureCommand.RecolorPreset.Grayscale, PictureCommand.RecolorPreset.Washout, PictureCommand.RecolorPreset.BlackWhite75,
+                    PictureCommand.RecolorPreset.Sepia, PictureCommand.RecolorPreset.BlueGrayTextColor2Dark, (PictureCommand.RecolorPreset)10,
+                    PictureCommand.RecolorPreset.LightGrayBackgroundColor2Light, (PictureCommand.RecolorPreset)20,
+                };
+                foreach (var preset in presets)
+                {
+                    PictureCommand command = PictureCommand.Recolor(preset, picture);
+                    Assert.True(command.Execute(book).Success);
+                    Assert.Equal(preset, UIHelper.GetPictureRecolorPreset(picture));
+                    Assert.True(command.Undo().Success);
+                    Assert.Equal(PictureCommand.RecolorPreset.NoRecolor, UIHelper.GetPictureRecolorPreset(picture));
+                }
+            }
         }
     }
 }
