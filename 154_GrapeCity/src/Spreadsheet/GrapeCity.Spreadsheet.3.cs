@@ -349,6 +349,8 @@ namespace GrapeCity.Spreadsheet
         /// </summary>
         Contents = 3,
         Comments = 4,
+        // The ribbon's name for the value above.
+        Notes = Comments,
         /// <summary>
         /// Bits 8, 256, 512, 1024 and 0x2000000 are BaseManipulationOptions' Hyperlinks, Shape,
         /// DataValidation, Sparkline and IncludeHeaders (the commands cast between the two enums;

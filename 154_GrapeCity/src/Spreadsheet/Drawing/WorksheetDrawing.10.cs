@@ -278,7 +278,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// width and height are swapped for rotations that lie near 90 or 270 degrees.
         /// </summary>
         public Rectangle GetRectangle(IDrawingContext context, DrawingObject shape,
-            double scaleX, double scaleY, bool getOriginBounds)
+            double scaleX, double scaleY, bool getOriginBounds = false)
         {
             bool isChart = this.Worksheet.Type == _WorksheetType.Chart;
             if (shape.Parent != null || isChart)

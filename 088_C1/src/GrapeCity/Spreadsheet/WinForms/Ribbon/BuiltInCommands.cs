@@ -322,5 +322,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// keeps all earlier numbers unchanged.
         /// </summary>
         FocusCell,
+        /// <summary>The glow colour of the shapes (More Glow Colors), run as a shape effect.</summary>
+        ShapeGlowColor,
+        /// <summary>The glow colour of the shapes' text, run as a text effect.</summary>
+        TextGlowColor,
     }
 }

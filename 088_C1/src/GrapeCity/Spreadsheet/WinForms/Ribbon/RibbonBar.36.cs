@@ -18,6 +18,9 @@ using FarPoint.Win.Spread;
 using GrapeCity.Spreadsheet.Imaging;
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+	// 154's UI.FillType (internal, seen by this assembly) would make the shapes' fill type ambiguous.
+	using FillType = GrapeCity.Spreadsheet.Drawing.FillType;
+
 	public partial class RibbonBar : System.Windows.Forms.Control, C1.Win.Ribbon.IC1RibbonHolder
 	{
 		#region event handler

@@ -323,6 +323,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				case BuiltInCommands.ResetPicture : handler =(Func<BuiltInCommands, object, bool>) ResetPictureStyle; break;
 				case BuiltInCommands.ShapeEffects : handler =(Func<BuiltInCommands, object, bool>) IsCommandEnabled; break;
 				case BuiltInCommands.TextEffects : handler =(Func<BuiltInCommands, object, bool>) IsCommandVisible; break;
+				case BuiltInCommands.ShapeGlowColor : handler =(Func<BuiltInCommands, object, bool>) IsCommandEnabled; break;
+				case BuiltInCommands.TextGlowColor : handler =(Func<BuiltInCommands, object, bool>) IsCommandVisible; break;
 				case BuiltInCommands.ShapeFormatText : handler =(Func<BuiltInCommands, object, bool>) ApplyGradientPreset; break;
 				case BuiltInCommands.ReplacePicture : handler =(Func<BuiltInCommands, object, bool>) ReplacePictureCommand; break;
 				case BuiltInCommands.Background : handler =(Func<BuiltInCommands, object, bool>) ApplySheetFromFile; break;
