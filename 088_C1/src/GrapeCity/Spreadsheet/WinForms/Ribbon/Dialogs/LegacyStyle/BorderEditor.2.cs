@@ -16,6 +16,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
     using Color = System.Drawing.Color; // not GrapeCity.Spreadsheet.Color
     using CellRange = FarPoint.Win.Spread.Model.CellRange; // not 154's global CellRange
     using IBorder = FarPoint.Win.IBorder;
+    using HorizontalAlignment = System.Windows.Forms.HorizontalAlignment; // not GrapeCity.Spreadsheet.HorizontalAlignment
     internal partial class BorderEditor : System.Windows.Forms.Form
     {
         private void InitImageData()
