@@ -18,11 +18,11 @@ internal class ColorSchemeConverter
                 if (transform.Type == GrapeCity.Core.ColorTransformType.Shade && transform.Value == 0.5)
                 {
                     transform = color.GetColorTransform(1);
-                    if (transform.Type == GrapeCity.Core.ColorTransformType.LumModulation)
+                    if (transform.Type == GrapeCity.Core.ColorTransformType.LuminanceModulation)
                     {
                         double lumMod = transform.Value;
                         transform = color.GetColorTransform(2);
-                        if (transform.Type == GrapeCity.Core.ColorTransformType.LumOffset)
+                        if (transform.Type == GrapeCity.Core.ColorTransformType.LuminanceOffset)
                         {
                             double lumOff = transform.Value;
 
@@ -47,7 +47,7 @@ internal class ColorSchemeConverter
                 }
             }
         }
-        else if (cor.Type == ColorType.Argb)
+        else if (cor.Type == ColorType.ARGB)
         {
             if (cor.A == 0x80)
                 return Color.FromArgb(cor.R, cor.G, cor.B);
@@ -69,17 +69,17 @@ internal class ColorSchemeConverter
             var tint = color.Tint;
             if (tint > 0)
             {
-                sc.Apply(GrapeCity.Core.ColorTransform.Create(GrapeCity.Core.ColorTransformType.LumModulation, 1 - tint));
-                sc.Apply(GrapeCity.Core.ColorTransform.Create(GrapeCity.Core.ColorTransformType.LumOffset, tint));
+                sc.Apply(GrapeCity.Core.ColorTransform.Create(GrapeCity.Core.ColorTransformType.LuminanceModulation, 1 - tint));
+                sc.Apply(GrapeCity.Core.ColorTransform.Create(GrapeCity.Core.ColorTransformType.LuminanceOffset, tint));
             }
             else
             {
-                sc.Apply(GrapeCity.Core.ColorTransform.Create(GrapeCity.Core.ColorTransformType.LumModulation, 1 + tint));
-                sc.Apply(GrapeCity.Core.ColorTransform.Create(GrapeCity.Core.ColorTransformType.LumOffset, 0));
+                sc.Apply(GrapeCity.Core.ColorTransform.Create(GrapeCity.Core.ColorTransformType.LuminanceModulation, 1 + tint));
+                sc.Apply(GrapeCity.Core.ColorTransform.Create(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0));
             }
             return sc;
         }
-        else if (color.Type == ColorType.Argb)
+        else if (color.Type == ColorType.ARGB)
         {
             // Alpha 0x80 marks ARGB colors made here; ToWorkbookColor drops it again on the way
             // back.
