@@ -25,6 +25,10 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(3.5, worksheet.Cells[1, 0].Value);
                 Assert.True(worksheet.Cells[2, 0].HasFormula);
                 Assert.Equal(5.5, worksheet.Cells[2, 0].Value);
+
+                // the worksheet's selection follows the grid's
+                sheet.AddSelection(1, 0, 2, 2);
+                Assert.Equal("$A$2:$B$3", worksheet.Selection.Address());
             }
         }
 

@@ -38,6 +38,16 @@ namespace FarPoint.Win.Spread
             worksheet = (SpreadWorksheet)book._worksheets.Add(SheetName, index);
             foreach (var pair in cells)
                 WriteThrough((int)(pair.Key >> 32), (int)pair.Key, pair.Value);
+            SelectThrough();
+        }
+
+        // the worksheet's selections and active cell follow the sheet's (154's ranges end inclusive)
+        private void SelectThrough()
+        {
+            worksheet.View.ClearSelections();
+            foreach (var range in selections)
+                worksheet.View.AddSelection(range.Row, range.Column, range.Row + range.RowCount - 1, range.Column + range.ColumnCount - 1);
+            worksheet.View.SetActiveCell(activeRow, activeColumn);
         }
 
         private void WriteThrough(int row, int column, CellData data)

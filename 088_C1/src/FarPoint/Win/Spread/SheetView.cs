@@ -138,6 +138,8 @@ namespace FarPoint.Win.Spread
             }
             activeRow = row;
             activeColumn = column;
+            if (worksheet != null)
+                SelectThrough();
             Parent?.Invalidate();
         }
 
@@ -253,12 +255,16 @@ namespace FarPoint.Win.Spread
         public void AddSelection(int row, int column, int rowCount, int columnCount)
         {
             selections.Add(new CellRange(row, column, rowCount, columnCount));
+            if (worksheet != null)
+                SelectThrough();
             Parent?.Invalidate();
         }
 
         public void ClearSelection()
         {
             selections.Clear();
+            if (worksheet != null)
+                SelectThrough();
             Parent?.Invalidate();
         }
 
