@@ -30,6 +30,7 @@ namespace GrapeCity.CalcEngine
         Missing = ValueType.Missing,
         Unknown = ValueType.Unknown,
         CustomValue = ValueType.CustomValue,
+        Array = ValueType.ValuesArray,
         // Kinds the spreadsheet engine's (154) callers test for and that no value takes.
         Any = 200,
         Void = 201,
