@@ -25,6 +25,9 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(3.5, worksheet.Cells[1, 0].Value);
                 Assert.True(worksheet.Cells[2, 0].HasFormula);
                 Assert.Equal(5.5, worksheet.Cells[2, 0].Value);
+                // a range argument (148 hands it over as an adjustable reference) is summed
+                worksheet.Cells[3, 0].Formula = "=SUM(A1:A2)";
+                Assert.Equal(5.5, worksheet.Cells[3, 0].Value);
             }
         }
 

@@ -214,6 +214,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     break;
 
                 case ValueType.Reference:
+                case ValueType.AdjustableReference:
                 case ValueType.Area:
                     {
                         bool isRangeEmpty;

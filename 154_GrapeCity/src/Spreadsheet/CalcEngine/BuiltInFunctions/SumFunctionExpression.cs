@@ -124,6 +124,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     sum += ((PrimitiveValue)argValue).GetNumber(context, true);
                     break;
                 case ValueType.Range:
+                case ValueType.AdjustableReference:
                 case ValueType.Array:
                     reference = argValue.GetAccessibleReference(context);
                     // References without their own source resolve against the context sheet.
