@@ -18,5 +18,13 @@ namespace GrapeCity.Spreadsheet.UI
         DrawingObject,
         // The ribbon's name for the value above (its full update is the selection's).
         DrawingObjectSelected = DrawingObject,
+        // The ribbon's names: Full is the update of every kind (Any), CellSelectionChanged the cell's,
+        // SelectionChanged the worksheet's (its Selection), WorkbookOpened the workbook's.
+        Full = Any,
+        CellSelectionChanged = Cell,
+        SelectionChanged = Worksheet,
+        WorkbookOpened = Workbook,
+        // The full update after the ribbon changed a sheet's protection (no flags of its own: next free).
+        RibbonTab = DrawingObject + 1,
     }
 }

@@ -412,7 +412,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 SetTabGroupsEnabled(tab, true);
                 if (tab.Selected)
                 {
-                    RefreshTabState(tab, true);
+                    RefreshTab(tab, true);
                 }
                 else
                 {

@@ -674,7 +674,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 // An empty clipboard or plain text from another application is checked against the
                 // clipboard content alone. Any other content is also gated by IsDrawingLocked, so
                 // every item stays disabled unless that flag is set.
-                if (state == ClipboardContentFlags.Empty || state == ClipboardContentFlags.TextFromExternalApp)
+                if (state == ClipboardContentFlags.None2 || state == ClipboardContentFlags.Bottom)
                 {
                     item.Enabled = IsPasteOptionAvailable(item.Name, state);
                 }
@@ -694,7 +694,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             switch (name)
             {
                 case "Text":
-                    return (state & (ClipboardContentFlags.Text | ClipboardContentFlags.UnicodeText)) != 0;
+                    return (state & ClipboardContentFlags.Bottom) != 0;
                 case "Link":
                 case "All":
                 case "Values":

@@ -441,7 +441,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					{
 						return;
 					}
-					OnTabSelected(tab, true);
+					RefreshTab(tab, true);
 					break;
 				case InteractionState.Restricted:
 				case InteractionState.ReadOnly:

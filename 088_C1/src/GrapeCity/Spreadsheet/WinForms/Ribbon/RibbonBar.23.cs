@@ -383,7 +383,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     // then recomputes the real per-group states.
                     if (tab.Selected)
                     {
-                        UpdateTab(tab, true);
+                        RefreshTab(tab, true);
                     }
 
                     break;

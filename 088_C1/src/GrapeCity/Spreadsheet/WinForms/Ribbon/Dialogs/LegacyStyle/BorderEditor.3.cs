@@ -38,7 +38,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                     // The range is normalized before its Row, Column, RowCount and ColumnCount are
                     // tested. Whole rows and whole columns show up here as -1 for the missing
                     // index and count, and the tests below depend on that.
-                    CellRange range = RibbonBar.GetCorrectCellRangeInternal(range1, this.theControl, false, false);
+                    CellRange range = RibbonBar.NormalizeRange(this.theControl, range1, false, false);
                     // The order of these tests matters. A block with more than one row and more
                     // than one column is taken as Range first. Whole rows (Column and ColumnCount
                     // of -1) and single-row strips count as Row. Whole columns and single-column
