@@ -616,7 +616,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         // Hidden sheets cannot be shown, so the jump is refused without an error
                         // message.
                         if (worksheet.Visible != SheetVisibility.Visible) return false;
-                        if (SelectRanges(spreadControl.Sheets[worksheet.Name], -1, -1, ranges))
+                        if (SelectRanges(spreadControl.Sheets.Find(worksheet.Name), -1, -1, ranges))
                         {
                             var horizontal = spreadControl.GetActiveColumnViewportIndex();
                             var vertical = spreadControl.GetActiveRowViewportIndex();

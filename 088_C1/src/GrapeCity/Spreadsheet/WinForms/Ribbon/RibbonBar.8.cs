@@ -147,7 +147,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
             // ShowDetail and HideDetail are only useful when there is at least one outline level
             // on rows or on columns.
-            bool flag = activeSheet.LayoutManager.GetMaxOutlineLevel(onColumns: false) != 0 || activeSheet.LayoutManager.GetMaxOutlineLevel(onColumns: true) != 0;
+            bool flag = activeSheet.LayoutManager.GetMaxOutlineLevel(isRowOutline: true) != 0 || activeSheet.LayoutManager.GetMaxOutlineLevel(isRowOutline: false) != 0;
             foreach (RibbonItem2 item5 in items)
             {
                 switch (item5.Name)
@@ -229,7 +229,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                                 enableSort = (enableFilter = false);
                                 break;
                             }
-                            Table[] array = activeSheet.Tables.Query(row, column, row2, column2, getAll: true);
+                            Table[] array = activeSheet.Tables.Query(row, column, row2, column2, intersecting: true);
                             if (array == null || array.Length == 0)
                             {
                                 // An area with no table that comes after an area inside a table
@@ -512,10 +512,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // A table's own AutoFilter takes priority over the sheet's AutoFilter.
             AutoFilter autoFilter = ((table != null) ? table.AutoFilter : activeSheet.AutoFilter);
             // With no filter yet and a single selected cell, the range grows to the nearby
-            // non-empty cells along the row, so the filter covers the data block.
+            // non-empty cells around it, so the filter covers the data block.
             if (autoFilter == null && selection.IsOneCell())
             {
-                selection = activeSheet.SelectNeighborNonEmptyCells(selection.Row, selection.Column, rowOnly: true);
+                selection = activeSheet.SelectNeighborNonEmptyCells(selection.Row, selection.Column, true);
             }
             // Bit 1 of LegacyBehaviors turns the normal-style check off. When the bit is clear and
             // a render style is found, the style is normalized and the cell is treated as not
@@ -897,7 +897,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             Worksheet worksheetDataContext = ActiveWorksheet;
             DataValidations validations = worksheetDataContext.DataValidations;
             worksheetDataContext.View.GetActiveCell(out var row, out var col);
-            Reference[] ranges = worksheetDataContext.View.GetSelections(onlyVisibleRange: false);
+            Reference[] ranges = worksheetDataContext.View.GetSelections(requireAccessibleRefs: false);
             // With no selections, the active cell is used as a single-cell range.
             if (ranges == null || ranges.Length == 0)
             {
