@@ -256,22 +256,25 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// <summary>
         /// The font the shape's text shows: a note's, the font its runs share (RichText.GetCommonFont);
         /// another shape's, the format its runs share (GetPlainTextFormat) as a font. Font.Empty
-        /// without text.
+        /// without text (false then: the ribbon skips such shapes).
         /// </summary>
-        internal static void GetFont(Shape shape, out Font font)
+        internal static bool GetFont(Shape shape, out Font font)
         {
             font = Font.Empty;
             var workbook = shape.WorksheetDrawing?.Worksheet?.Workbook;
             if (shape is CellNote note)
             {
                 var richText = note.Comment?.RichText;
-                if (richText != null && richText.RunCount > 0)
-                    font = richText.GetCommonFont(workbook);
-                return;
+                if (richText == null || richText.RunCount == 0)
+                    return false;
+                font = richText.GetCommonFont(workbook);
+                return true;
             }
             var format = shape.GetPlainTextFormat(shape._txBody, null, true);
-            if (format != null)
-                font = format.ToFont(workbook);
+            if (format == null)
+                return false;
+            font = format.ToFont(workbook);
+            return true;
         }
 
         /// <summary>

@@ -26,6 +26,9 @@ using Spread = FarPoint.Win.Spread;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+    using Rectangle = System.Drawing.Rectangle; // the GDI drawing of the gallery items, not GrapeCity.Drawing's
+    using Pen = System.Drawing.Pen;
+    using Point = System.Drawing.Point;
     /// <summary>	
     /// Represents the Ribbon bar for the <see cref="FarPoint.Win.Spread.RalraNo"/> control.
     /// </summary>
