@@ -34,6 +34,11 @@ namespace GrapeCity.Spreadsheet.UI
         }
 
         /// <summary>
+        /// Gets or sets whether a receiver's BeforeRefreshState handler stops the refresh this notice asks for.
+        /// </summary>
+        public bool Cancel { get; set; }
+
+        /// <summary>
         /// Gets whether the notice may be merged with later ones and applied once (a receiver may defer it).
         /// </summary>
         public virtual bool Combinable
