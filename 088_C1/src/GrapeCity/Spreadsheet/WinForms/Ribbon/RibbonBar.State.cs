@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using FarPoint.Win.Spread;
@@ -11,6 +12,18 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     /// </summary>
     public partial class RibbonBar
     {
+        /// <summary>Makes the bar: its licence is checked (the class's LicenseProvider), the ribbon control it shows and the
+        /// timer that applies the state notices NotifyStateChange combines. The tabs are built when a grid is attached.</summary>
+        public RibbonBar()
+        {
+            LicenseManager.Validate(typeof(RibbonBar), this);
+            scaleFactor = FarPoint.Win.DPISupporting.DPIUtils.ScaleFactor;
+            ribbonHost = new SpreadC1Ribbon(this);
+            Controls.Add(ribbonHost);
+            refreshTimer = new System.Windows.Forms.Timer();
+            refreshTimer.Tick += OnRefreshTimerTick;
+        }
+
         /// <summary>The ribbon's own state (editing text, read-only, overlay ...); ApplyInteractionState sets it.</summary>
         private InteractionState CurrentInteractionState
         {
