@@ -98,10 +98,15 @@ namespace GrapeCity.Drawing
             set => _x.fontName = value;
         }
 
-        public string ContentType => _x.hyperlink.ContentType;
+        public string ContentType
+        {
+            get => _x.hyperlink.ContentType;
+            set => _x.hyperlink.ContentType = value;
+        }
 
         /// <summary>
-        /// The picture as a stream, or null while a linked picture is not loaded.
+        /// The picture as a stream, or null while a linked picture is not loaded; setting it replaces the picture
+        /// (the ribbon's previews put a smaller copy in).
         /// </summary>
         public Stream Data
         {
@@ -112,6 +117,16 @@ namespace GrapeCity.Drawing
                     stream.Seek(0, SeekOrigin.Begin);
                 return stream;
             }
+            set => _x.hyperlink.Data = value;
+        }
+
+        /// <summary>
+        /// Scales the picture by the factor in both directions (ScaleX and ScaleY).
+        /// </summary>
+        public void Scale(double factor)
+        {
+            ScaleX = (float)(ScaleX * factor);
+            ScaleY = (float)(ScaleY * factor);
         }
 
         /// <summary>

@@ -372,7 +372,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 if (resourceStream == null)
                 {
                     var assembly = typeof(RibbonBar).Assembly;
-                    var icon = FarPoint.Win.DPISupporting.DPIUtils.GetIcon(assembly, "GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.PictureFormat.PictureStyles.Effects.Thumbnail.ico", RibbonIconItem.LargeIconSize);
+                    var icon = FarPoint.Win.DPISupporting.DPIUtils.GetIcon(assembly, "GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.PictureFormat.PictureStyles.Effects.Thumbnail.ico", RibbonIconItem.LargeIconSize, RibbonIconItem.LargeIconSize);
                     var bmp = icon.ToBitmap();
                     icon.Dispose();
                     resourceStream = new MemoryStream();
