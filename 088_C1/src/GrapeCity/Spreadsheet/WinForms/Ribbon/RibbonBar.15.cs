@@ -22,7 +22,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             // One combo entry is created for every value of PredefinedNumberFormats, in enum
             // order. Values not listed in the switch get no icon but still appear in the list.
-            Array numberFormatValues = Enum.GetValues<PredefinedNumberFormats>();
+            Array numberFormatValues = (PredefinedNumberFormats[])Enum.GetValues(typeof(PredefinedNumberFormats));
             foreach (PredefinedNumberFormats numberFormatValue in numberFormatValues)
             {
                 string key = numberFormatValue.ToString();
@@ -674,7 +674,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 // An empty clipboard or plain text from another application is checked against the
                 // clipboard content alone. Any other content is also gated by IsDrawingLocked, so
                 // every item stays disabled unless that flag is set.
-                if (state == ClipboardContentFlags.Empty || state == ClipboardContentFlags.TextFromExternalApp)
+                if (state == ClipboardContentFlags.None2 || state == ClipboardContentFlags.Bottom)
                 {
                     item.Enabled = IsPasteOptionAvailable(item.Name, state);
                 }
@@ -694,7 +694,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             switch (name)
             {
                 case "Text":
-                    return (state & (ClipboardContentFlags.Text | ClipboardContentFlags.UnicodeText)) != 0;
+                    return (state & ClipboardContentFlags.Bottom) != 0;
                 case "Link":
                 case "All":
                 case "Values":
