@@ -63,6 +63,9 @@ namespace FarPoint.Win.Spread
         /// <summary>Raised when the user's input fails (the editor then stays open); the grid shows no report of its own.</summary>
         public event ErrorEventHandler Error;
 
+        /// <summary>The user moved the active cell (the new cell is the selection).</summary>
+        public event SelectionChangedEventHandler SelectionChanged;
+
         /// <summary>The control that edits the active cell, or null when no cell is edited.</summary>
         public Control EditingControl => editor;
 
@@ -155,6 +158,7 @@ namespace FarPoint.Win.Spread
             if (e.Cancel)
                 return;
             sheet.SetActiveCell(row, column);
+            SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(GetRootWorkbook(), new FarPoint.Win.Spread.Model.CellRange(row, column, 1, 1)));
             if (reopen)
                 StartCellEditing();
         }

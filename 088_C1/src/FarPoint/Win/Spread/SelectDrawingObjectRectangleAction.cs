@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Spreadsheet.Drawing;
 
-namespace FarPoint.Win.Spread
+namespace FarPoint.Win.Spread.Actions
 {
     /// <summary>
     /// Lets the user draw the rectangle of a new drawing object on the control: the rectangle runs from

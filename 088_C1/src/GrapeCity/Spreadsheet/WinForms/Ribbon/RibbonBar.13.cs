@@ -1,7 +1,6 @@
 using System;
 using FarPoint.Win.Spread;
 using GrapeCity.Spreadsheet;
-using GrapeCity.Spreadsheet.Actions;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.FindReplace;
 

@@ -370,7 +370,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     break;
 
                 case "MergeConditionalFormatting":
-                    pasteType = PasteType.MergeConditionalFormatting;
+                    pasteType = PasteType.AllMergingConditionalFormats;
                     break;
 
                 case "Formulas":
@@ -378,15 +378,15 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     break;
 
                 case "FormulasNumberFormatting":
-                    pasteType = PasteType.FormulasNumberFormatting;
+                    pasteType = PasteType.FormulasAndNumberFormats;
                     break;
 
                 case "KeepSourceFormatting":
-                    pasteType = PasteType.KeepSourceFormatting;
+                    pasteType = PasteType.AllUsingSourceTheme;
                     break;
 
                 case "NoBorders":
-                    pasteType = PasteType.NoBorders;
+                    pasteType = PasteType.AllExceptBorders;
                     break;
 
                 case "KeepSourceColumnWidths":
@@ -403,15 +403,15 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     break;
 
                 case "ValuesNumberFormatting":
-                    pasteType = PasteType.ValuesNumberFormatting;
+                    pasteType = PasteType.ValuesAndNumberFormats;
                     break;
 
                 case "ValuesSourceFormatting":
-                    pasteType = PasteType.ValuesSourceFormatting;
+                    pasteType = PasteType.ValuesAndSourceFormats;
                     break;
 
                 case "Formatting":
-                    pasteType = PasteType.Formatting;
+                    pasteType = PasteType.Formats;
                     break;
 
                 case "Link":

@@ -7,7 +7,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     using GrapeCity.Spreadsheet;
     using GrapeCity.Spreadsheet.Commands;
     using GrapeCity.Spreadsheet.Commands.PivotTables;
-    using GrapeCity.Spreadsheet.Commands.RowColumnActionsCommand;
+    using static GrapeCity.Spreadsheet.Commands.RowColumnActionsCommand;
     using GrapeCity.Spreadsheet.PivotTables;
     using GrapeCity.Spreadsheet.UI;
     using System;
