@@ -90,5 +90,35 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Same(spread.GetRootWorkbook(), seen.View);
             }
         }
+
+        [Fact]
+        public void PreviousNonEmptySearchesRunBackwards()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.Cells[2, 1].Value = 5;
+                sheet.Cells[7, 3].Formula = "1+1";
+                sheet.Cells[7, 6].Value = "x";
+                var data = (FarPoint.Win.Spread.Model.DefaultSheetDataModel)sheet.Models.Data;
+                Assert.Equal(7, data.PreviousNonEmptyRow(-1, 0));
+                Assert.Equal(2, data.PreviousNonEmptyRow(7, 0));
+                Assert.Equal(-1, data.PreviousNonEmptyRow(2, 0));
+                Assert.Equal(6, data.PreviousNonEmptyColumnInRow(7, -1, 0));
+                Assert.Equal(3, data.PreviousNonEmptyColumnInRow(7, -1, FarPoint.Win.Spread.Model.ExcludeContents.Value));
+            }
+        }
+
+        [Fact]
+        public void WorkbookProtectionNeedsItsPassword()
+        {
+            using (var spread = new RalraNo())
+            {
+                Assert.True(spread.SetProtect(true, "pw"));
+                Assert.False(spread.SetProtect(false, ""));
+                Assert.True(spread.SetProtect(false, "pw"));
+                Assert.Equal(ProtectionMode.None, ((Workbook)spread.AsWorkbook()).Protection);
+            }
+        }
     }
 }

@@ -151,6 +151,17 @@ namespace FarPoint.Win.Spread
             }
         }
 
+        /// <summary>The control's zoom: the active sheet's; set, every sheet takes it.</summary>
+        public float ZoomFactor
+        {
+            get { return ActiveSheet?.ZoomFactor ?? 1f; }
+            set
+            {
+                for (int i = 0; i < Sheets.Count; i++)
+                    Sheets[i].ZoomFactor = value;
+            }
+        }
+
         protected override CreateParams CreateParams
         {
             get

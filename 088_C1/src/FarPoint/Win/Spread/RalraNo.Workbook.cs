@@ -20,5 +20,15 @@ namespace FarPoint.Win.Spread
             workbook.ActiveSheetIndex = ActiveSheetIndex;
             return workbook;
         }
+
+        /// <summary>
+        /// Protects the control's workbook (its structure) with the password, or takes the protection
+        /// away when the password matches; false when the workbook refuses.
+        /// </summary>
+        public bool SetProtect(bool protect, string password)
+        {
+            IWorkbook book = AsWorkbook();
+            return protect ? book.Protect(WorkbookLocks.Structure, password) : book.Unprotect(password);
+        }
     }
 }

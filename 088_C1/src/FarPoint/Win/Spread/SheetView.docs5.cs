@@ -144,6 +144,23 @@ namespace FarPoint.Win.Spread
             return next;
         }
 
+        /// <summary>NextCell backwards: the nearest row (or column of the row) before the given one; -1 starts after the last.</summary>
+        internal int PreviousCell(int row, int column, bool inRow, Func<CellData, bool> counts)
+        {
+            int start = inRow ? (column < 0 ? columnCount : column) : (row < 0 ? rowCount : row);
+            int previous = -1;
+            foreach (KeyValuePair<long, CellData> cell in cells)
+            {
+                int r = (int)(cell.Key >> 32), c = (int)(uint)cell.Key;
+                if (r >= rowCount || c >= columnCount || !counts(cell.Value))
+                    continue;
+                int found = inRow ? (r == row && c < start ? c : -1) : (r < start ? r : -1);
+                if (found > previous)
+                    previous = found;
+            }
+            return previous;
+        }
+
         private void CollectReferences(Expression expression, int row, int column, List<CellRange> found)
         {
             CellRange range = null;

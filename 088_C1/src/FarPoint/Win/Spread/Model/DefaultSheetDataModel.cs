@@ -45,6 +45,12 @@ namespace FarPoint.Win.Spread.Model
         /// <summary>The first column after the given one in the row whose cell holds contents other than those excluded; -1 none.</summary>
         public int NextNonEmptyColumnInRow(int row, int column, ExcludeContents exclude) => sheet.NextCell(row, column, true, data => Holds(data, exclude));
 
+        /// <summary>The nearest row before the given one (-1: the last row and before) with such a cell; -1 none.</summary>
+        public int PreviousNonEmptyRow(int row, ExcludeContents exclude) => sheet.PreviousCell(row, -1, false, data => Holds(data, exclude));
+
+        /// <summary>The nearest column before the given one (-1: the last column and before) in the row with such a cell; -1 none.</summary>
+        public int PreviousNonEmptyColumnInRow(int row, int column, ExcludeContents exclude) => sheet.PreviousCell(row, column, true, data => Holds(data, exclude));
+
         /// <summary>The cells that hold a note.</summary>
         public IOptimizedEnumerationSupport2 EnumNotes => new NoteEnumerator(sheet);
 
