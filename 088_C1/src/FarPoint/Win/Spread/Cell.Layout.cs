@@ -84,7 +84,7 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>Setting it gives each cell of the rows the cell type; reading gives the first cell's.</summary>
-        public BaseCellType CellType
+        public ICellType CellType
         {
             get { return sheet.Cells[Index, 0].CellType; }
             set
@@ -171,7 +171,7 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>The cell type of the column's cells that have none of their own.</summary>
-        public BaseCellType CellType
+        public ICellType CellType
         {
             get { return sheet.Info(Index).CellType; }
             set { for (int c = Index; c <= Index2; c++) sheet.Info(c).CellType = value; sheet.Parent?.Invalidate(); }

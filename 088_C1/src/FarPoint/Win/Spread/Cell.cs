@@ -73,7 +73,7 @@ namespace FarPoint.Win.Spread
             set { sheet.Get(Row, Column).VerticalAlignment = value; sheet.Parent?.Invalidate(); }
         }
 
-        public BaseCellType CellType
+        public ICellType CellType
         {
             get { return sheet.GetCellType(Row, Column); }
             set { sheet.Get(Row, Column).CellType = value; sheet.Parent?.Invalidate(); }

@@ -21,7 +21,7 @@ namespace FarPoint.Win.Spread
         public bool Visible = true;
         public bool Resizable = true;
         public bool AllowAutoSort;
-        public BaseCellType CellType;
+        public ICellType CellType;
         public Font Font;
         public Color BackColor = Color.Empty;
         public SortIndicator SortIndicator;

@@ -29,7 +29,7 @@ namespace FarPoint.Win.Spread
             public Font Font;
             public CellHorizontalAlignment HorizontalAlignment;
             public CellVerticalAlignment VerticalAlignment;
-            public BaseCellType CellType;
+            public ICellType CellType;
             public bool? Locked;
             public string ParseFormatString;
         }
@@ -174,7 +174,7 @@ namespace FarPoint.Win.Spread
         /// <summary>Reads the text with the cell's type and stores what it gives; text the type rejects leaves the cell unchanged.</summary>
         public void SetText(int row, int column, string text)
         {
-            BaseCellType type = GetCellType(row, column);
+            ICellType type = GetCellType(row, column);
             object value = type.Parse(text);
             // the input cell types read text they refuse as no value
             if ((value == null && !string.IsNullOrEmpty(text)) || !type.IsValid(value))
@@ -201,12 +201,12 @@ namespace FarPoint.Win.Spread
             Parent?.Invalidate();
         }
 
-        public BaseCellType GetCellType(int row, int column)
+        public ICellType GetCellType(int row, int column)
         {
             return Find(row, column)?.CellType ?? (columnInfos.TryGetValue(column, out ColumnInfo info) ? info.CellType : null) ?? DefaultStyle.CellType ?? GeneralCellType;
         }
 
-        private static readonly BaseCellType GeneralCellType = new GeneralCellType();
+        private static readonly ICellType GeneralCellType = new GeneralCellType();
 
         // spans
 
@@ -345,7 +345,7 @@ namespace FarPoint.Win.Spread
         public Font Font { get; set; } = System.Windows.Forms.Control.DefaultFont;
         public CellHorizontalAlignment HorizontalAlignment { get; set; }
         public CellVerticalAlignment VerticalAlignment { get; set; } = CellVerticalAlignment.Center;
-        public BaseCellType CellType { get; set; }
+        public ICellType CellType { get; set; }
         public bool Locked { get; set; } = true;
         /// <summary>The name of the named style this one is based on.</summary>
         public string Parent { get; set; }

@@ -12,7 +12,7 @@ namespace FarPoint.Win.Spread.CellType
     /// culture and reads text back as a number or date where it is one, else as text.
     /// </summary>
     [Serializable]
-    public abstract class BaseCellType : ICloneable, ISerializable, IFormatter, ISerializeSupport
+    public abstract class BaseCellType : ICellType, ISerializable, IFormatter, ISerializeSupport
     {
         protected BaseCellType()
         {

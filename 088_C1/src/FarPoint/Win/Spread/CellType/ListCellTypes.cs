@@ -78,4 +78,19 @@ namespace FarPoint.Win.Spread.CellType
             return value == null || IndexOf(value) >= 0;
         }
     }
+
+    /// <summary>Option buttons, one an item: the value is kept and shown as ComboBoxCellType keeps it.</summary>
+    public class MultiOptionCellType : ComboBoxCellType
+    {
+    }
+
+    /// <summary>A list box of the items: the value is kept and shown as ComboBoxCellType keeps it.</summary>
+    public class ListBoxCellType : ComboBoxCellType
+    {
+    }
+
+    /// <summary>A combo box whose list shows columns: the value is kept and shown as ComboBoxCellType keeps it.</summary>
+    public class MultiColumnComboBoxCellType : ComboBoxCellType
+    {
+    }
 }

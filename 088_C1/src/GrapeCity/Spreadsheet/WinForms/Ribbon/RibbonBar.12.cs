@@ -10,6 +10,7 @@ using GrapeCity.CalcEngine;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+    using ICellType = FarPoint.Win.Spread.CellType.ICellType; // not 154's GrapeCity.Spreadsheet.ICellType
     public partial class RibbonBar : Control, IC1RibbonHolder
     {
         /// <summary>

@@ -15,6 +15,7 @@ using WinBaseStyleInfo = GrapeCity.Spreadsheet.Win.BaseStyleInfo;
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
 	using CellRange = FarPoint.Win.Spread.Model.CellRange; // not 154's global CellRange
+	using ICellType = FarPoint.Win.Spread.CellType.ICellType; // not 154's GrapeCity.Spreadsheet.ICellType
 	public partial class RibbonBar : Control, IC1RibbonHolder
 	{
 		/// <summary>
