@@ -120,5 +120,21 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(ProtectionMode.None, ((Workbook)spread.AsWorkbook()).Protection);
             }
         }
+
+        [Fact]
+        public void BackgroundPictureIsSetAndUndone()
+        {
+            using (var spread = new RalraNo())
+            using (var bitmap = new System.Drawing.Bitmap(2, 2))
+            using (var stream = new System.IO.MemoryStream())
+            {
+                bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                var worksheet = (Worksheet)spread.ActiveSheet.AsWorksheet();
+                Assert.True(spread.UndoManager.Execute(new SheetActionsCommand(worksheet, stream)).Success);
+                Assert.NotNull(worksheet.BackgroundImage);
+                spread.UndoManager.Undo();
+                Assert.Null(worksheet.BackgroundImage);
+            }
+        }
     }
 }
