@@ -44,6 +44,7 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal("50.00 %", new PercentCellType().Format(0.5));
                 Assert.Equal(1234.5, new CurrencyCellType().Parse("¤1,234.50"));
                 Assert.Null(new DateTimeCellType().Parse("no date"));
+                Assert.Equal("text", new NumberCellType().Format("text"));
                 Assert.Equal(new System.DateTime(2020, 3, 4), new DateTimeCellType().Parse("2020-03-04"));
             }
             finally

@@ -13,7 +13,8 @@ namespace FarPoint.Win.Spread.CellType
 
         public override string Format(object obj)
         {
-            if (obj is string || obj is bool || obj == null)
+            TypeCode code = obj == null ? TypeCode.Empty : Type.GetTypeCode(obj.GetType());
+            if (code < TypeCode.SByte || code > TypeCode.Decimal)
                 return base.Format(obj);
             return Convert.ToDouble(obj, CultureInfo.CurrentCulture).ToString(NumberFormat, CultureInfo.CurrentCulture);
         }

@@ -77,7 +77,8 @@ namespace FarPoint.Win.Spread.CellType
         /// <summary>The value as 0..100 (clamped), or null when it is no number.</summary>
         internal static double? Percent(object value)
         {
-            if (value == null || value is string || value is bool || value is DateTime || !(value is IConvertible))
+            TypeCode code = value == null ? TypeCode.Empty : Type.GetTypeCode(value.GetType());
+            if (code < TypeCode.SByte || code > TypeCode.Decimal)
                 return null;
             return Math.Max(0, Math.Min(100, Convert.ToDouble(value, CultureInfo.CurrentCulture)));
         }
