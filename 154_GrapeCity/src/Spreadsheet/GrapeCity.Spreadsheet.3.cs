@@ -351,6 +351,8 @@ namespace GrapeCity.Spreadsheet
         Comments = 4,
         // The ribbon's name for the value above.
         Notes = Comments,
+        // The ribbon's names: clearing hyperlinks clears this bit.
+        RemoveHyperlink = Hyperlinks,
         /// <summary>
         /// Bits 8, 256, 512, 1024 and 0x2000000 are BaseManipulationOptions' Hyperlinks, Shape,
         /// DataValidation, Sparkline and IncludeHeaders (the commands cast between the two enums;
@@ -425,6 +427,11 @@ namespace GrapeCity.Spreadsheet
         ProtectWorksheet = 0,
         MissedColumnWidths = 0,
         MissedRowHeights = 0,
+        // The ribbon's clear-formats button (Styles | BackColor | ForeColor | Border): colors are part of the style (no bit
+        // left); Border is BaseManipulationOptions' Borders bit (the commands cast between the two enums).
+        BackColor = 0,
+        ForeColor = 0,
+        Border = 0x2000000000000000L,
         /// <summary>
         /// The fill series' two parts (ContentSeries.SetFillItem): the value with its number format,
         /// and the other options it copies from the source cell.
@@ -1062,6 +1069,9 @@ namespace GrapeCity.Spreadsheet
         MoveRows = 32768,
         MoveColumns = 65536,
         Content = 131072,
+        // The ribbon's locks (notes, table editing): no file shows their numbers, the next free bits.
+        InsertCells = 0x40000,
+        EditingTables = 0x80000,
         /// <summary>
         /// Default is 113663, which is All (131071) minus SelectLockedCells (1024) and
         /// SelectUnlockedCells (16384), so by default both selection kinds stay off.
@@ -1097,6 +1107,10 @@ namespace GrapeCity.Spreadsheet
         Chart = 4,
         DialogSheet = 6,
         Headers = 3,
+        // The ribbon's sheet kinds; no _WorksheetType (cast to and from this enum) has them: the next free numbers.
+        Drawing = 8,
+        Macro = 9,
+        MacroSheet = Macro,
     }
     internal enum XmlLoadOption
     {

@@ -53,6 +53,18 @@ namespace GrapeCity.Spreadsheet
         public bool IsEmpty => _range.IsEmpty();
 
         /// <summary>
+        /// Orders two references by place, as the note and comment searches walk: the sheet's index,
+        /// then the row, then the column; negative when the first comes first, 0 at the same cell.
+        /// </summary>
+        public static int CompareLocation(WorksheetReference first, WorksheetReference second)
+        {
+            int result = (first.WorksheetInternal?.Index ?? -1).CompareTo(second.WorksheetInternal?.Index ?? -1);
+            if (result == 0)
+                result = first.Row.CompareTo(second.Row);
+            return result != 0 ? result : first.Column.CompareTo(second.Column);
+        }
+
+        /// <summary>
         /// Whether the reference points at cells of a live worksheet; to navigate to it the
         /// worksheet must also be visible.
         /// </summary>

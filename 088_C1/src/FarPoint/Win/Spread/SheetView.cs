@@ -338,7 +338,7 @@ namespace FarPoint.Win.Spread
     }
 
     /// <summary>Style that cells fall back on.</summary>
-    public class StyleInfo
+    public class StyleInfo : GrapeCity.Spreadsheet.Win.BaseStyleInfo
     {
         public Color BackColor { get; set; } = SystemColors.Window;
         public Color ForeColor { get; set; } = SystemColors.WindowText;
@@ -346,7 +346,7 @@ namespace FarPoint.Win.Spread
         public CellHorizontalAlignment HorizontalAlignment { get; set; }
         public CellVerticalAlignment VerticalAlignment { get; set; } = CellVerticalAlignment.Center;
         public BaseCellType CellType { get; set; }
-        public bool Locked { get; set; } = true;
+        public override bool Locked { get; set; } = true;
         /// <summary>The name of the named style this one is based on.</summary>
         public string Parent { get; set; }
         public IBorder Border { get; set; }

@@ -48,8 +48,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 FunctionCategory.Logical,
                 FunctionCategory.Text,
                 FunctionCategory.DateTime,
-                FunctionCategory.Lookup,
-                FunctionCategory.MathTrig };
+                FunctionCategory.LookupReference,
+                FunctionCategory.MathTrigonometry };
             CalcEngineFunction[][] function =
             [
                 [ CalcEngineFunction.ACCRINT, CalcEngineFunction.ACCRINTM,
@@ -113,7 +113,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                   CalcEngineFunction.ISOWEEKNUM, CalcEngineFunction.MINUTE,
                   CalcEngineFunction.MONTH, CalcEngineFunction.NETWORKDAYS,
                   CalcEngineFunction.NETWORKDAYS_INTL, CalcEngineFunction.NOW,
-                  CalcEngineFunction.SECOND, CalcEngineFunction.F_TIME,
+                  CalcEngineFunction.SECOND, CalcEngineFunction.TIME,
                   CalcEngineFunction.TIMEVALUE, CalcEngineFunction.TODAY,
                   CalcEngineFunction.WEEKDAY, CalcEngineFunction.WEEKNUM,
                   CalcEngineFunction.WORKDAY, CalcEngineFunction.WORKDAY_INTL,

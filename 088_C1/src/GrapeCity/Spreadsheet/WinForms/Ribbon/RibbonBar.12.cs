@@ -750,16 +750,16 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             toolStripButton1.IsHorizontal = true;
             ribbonSplitButton.AddItem(toolStripButton1);
             RibbonButton toolStripButton2 = new RibbonButton("Average");
-            toolStripButton2.CommandParameter = BuiltinFunction.Average;
+            toolStripButton2.CommandParameter = BuiltinFunction.AVERAGE;
             ribbonSplitButton.AddItem(toolStripButton2);
             RibbonButton toolStripButton3 = new RibbonButton("CountNumbers");
-            toolStripButton3.CommandParameter = BuiltinFunction.Count;
+            toolStripButton3.CommandParameter = BuiltinFunction.COUNT;
             ribbonSplitButton.AddItem(toolStripButton3);
             RibbonButton toolStripButton4 = new RibbonButton("Max");
-            toolStripButton4.CommandParameter = BuiltinFunction.Max;
+            toolStripButton4.CommandParameter = BuiltinFunction.MAX;
             ribbonSplitButton.AddItem(toolStripButton4);
             RibbonButton toolStripButton5 = new RibbonButton("Min");
-            toolStripButton5.CommandParameter = BuiltinFunction.Min;
+            toolStripButton5.CommandParameter = BuiltinFunction.MIN;
             ribbonSplitButton.AddItem(toolStripButton5);
             RibbonItemCollection items = ribbonSplitButton.Items;
             // The command name is set after the five function items are added and before

@@ -3,7 +3,6 @@ using FarPoint.Win.Spread;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Actions;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.FindReplace;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {

@@ -1,7 +1,6 @@
 using FarPoint.Win.Chart;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Controls;
-using FarPoint.Win.Spread.ExpressionHelper;
 using FarPoint.Win.Spread.Printing;
 using FarPoint.Win.Spread.UndoRedo;
 using FarPoint.Win.Spread.Win;

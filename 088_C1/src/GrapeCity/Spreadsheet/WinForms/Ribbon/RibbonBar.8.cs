@@ -195,7 +195,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 // Sorting is allowed on an unprotected sheet or when layout editing is forced. On
                 // a locked sheet it is allowed only in the lock combination tested here. In every
                 // case it is refused when the workbook contains slicers.
-                enableSort = (!isProtect || isWorksheetForceUnprotect || ((activeSheet.Locks & Locks.SortRanges) != 0 && !AllowSorting)) && !ContainsSlicers;
+                enableSort = (!isProtect || isWorksheetForceUnprotect || ((activeSheet.Locks & WorksheetLocks.Sort) != 0 && !AllowSorting)) && !ContainsSlicers;
                 autoFilter = activeSheet.AutoFilter;
                 if (enableFilter || enableSort)
                 {
