@@ -15,5 +15,14 @@ namespace GrapeCity.Spreadsheet.Win
         internal bool importing;
 
         public abstract bool Locked { get; set; }
+
+        /// <summary>Whether a formatter (number format) is set.</summary>
+        internal abstract bool IsFormatterSet();
+
+        /// <summary>Whether a cell type is set.</summary>
+        internal abstract bool IsCellTypeSet();
+
+        /// <summary>Sets the cell type the formatter calls for.</summary>
+        internal abstract void SetCellTypeUsingFormatter();
     }
 }

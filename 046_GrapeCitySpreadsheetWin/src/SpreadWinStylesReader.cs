@@ -67,7 +67,7 @@ namespace GrapeCity.Spreadsheet.Win
 
             ISpreadWinNumberFormatExtendData extendData2;
             if (((SpreadBaseImportContext)context).CorrectAlignment(ref extendData, styleData._extended as SpreadWinExtendData,
-                styleData._alignment, out extendData2, (styleData._applyment & ApplyManager.Alignment) != 0))
+                styleData._alignment, out extendData2, (styleData._applyment & StyleFormatApplyment.Alignment) != 0))
             {
                 if (extendData2 != null)
                 {
@@ -101,7 +101,7 @@ namespace GrapeCity.Spreadsheet.Win
                     var font = fonts[i];
                     if (!font.Equals(emptyFont))
                     { // 存在不为空的字体
-                        if (!font.IsSet(FontAttributes.NamedFontTypeface) && !StyleUtils.IsEmptyFont(ref font))
+                        if (!font.IsSet(FontAttributes.ThemeFont) && !StyleUtils.IsEmptyFont(ref font, true))
                         { // 不存在主题字体，把原来的颜色设置为AutoInternal，转成字符串时再转回去。
                             font = new Font(font, Color.AutoInternal);
                             if (i == 0) // 若发现一个和 默认字体 值相同但是没有指定主题字体的字体，将其设置为默认字体

@@ -1,3 +1,5 @@
+using GrapeCity.Spreadsheet.Extensions.Gdi;
+
 namespace GrapeCity.Spreadsheet.Win
 {
     /// <summary>
@@ -24,6 +26,83 @@ namespace GrapeCity.Spreadsheet.Win
         internal void AddCustomNameForImportExcel(string name, string refersToR1C1, string comment, Worksheet worksheet)
         {
             _names.Add(name, refersToR1C1, comment, 0, 0, worksheet, false);
+        }
+
+        /// <summary>The named style a style data refers to (its _xfId) by default: the Normal style.</summary>
+        internal int GetDefaultDxfId()
+        {
+            return _styles.GetNamedStyleDataID(BuiltInStyle.Normal);
+        }
+
+        /// <summary>A style info of the grid with nothing read into it yet.</summary>
+        internal BaseStyleInfo CreateEmptyStyleInfo()
+        {
+            return new FarPoint.Win.Spread.StyleInfo();
+        }
+
+        /// <summary>
+        /// Reads the parts of a style data the grid's style info holds into it: the solid fill's colour
+        /// as BackColor, the font and its colour, the alignment (the grid's names), Locked; with
+        /// withParent, the name of the named style the data is based on as Parent (the Normal style's
+        /// own data has none). Parts the data leaves unset keep the info's values.
+        /// </summary>
+        internal void ConvertToStyleInfo(ref StyleData styleData, BaseStyleInfo styleInfo, bool withParent)
+        {
+            var info = (FarPoint.Win.Spread.StyleInfo)styleInfo;
+            var format = new StyleFormat(_styles._workbookStyleStorage, ref styleData);
+            var fill = format.Fill;
+            if (fill.PatternType == PatternType.Solid)
+                info.BackColor = fill.PatternColor.ToGdiColor(this);
+            var font = format.Font;
+            if (!font.IsEmpty())
+            {
+                info.Font = (System.Drawing.Font)FontExtension.FontCreator(font, this, 1f, null, 0);
+                if (font.IsSet(FontAttributes.Color))
+                    info.ForeColor = font.Color.ToGdiColor(this);
+            }
+            var alignment = format.Alignment;
+            if (alignment.IsSet(AlignmentAttributes.HAlignment)
+                && System.Enum.TryParse(alignment.HAlignment.ToString(), out FarPoint.Win.Spread.CellHorizontalAlignment horizontal))
+                info.HorizontalAlignment = horizontal;
+            if (alignment.IsSet(AlignmentAttributes.VAlignment)
+                && System.Enum.TryParse(alignment.VAlignment.ToString(), out FarPoint.Win.Spread.CellVerticalAlignment vertical))
+                info.VerticalAlignment = vertical;
+            if (format.Protection.IsSet(CellProtectionAttributes.Locked))
+                info.Locked = format.Protection.Locked;
+            var namedStyles = _styles._workbookStyleStorage._namedStyleDatas;
+            if (withParent && styleData._xfId >= 0 && styleData._xfId < namedStyles._valuesLength)
+                info.Parent = namedStyles._valueLookup[styleData._xfId]._styleData._name;
+        }
+
+        /// <summary>
+        /// The style format of what the grid's style info holds: its back colour as a solid fill, its
+        /// font in its fore colour, its alignment (the names 154 shares; General vertical alignment
+        /// has none there and is left unset) and Locked.
+        /// </summary>
+        internal static StyleFormat ToStyleFormat(BaseStyleInfo styleInfo)
+        {
+            var info = (FarPoint.Win.Spread.StyleInfo)styleInfo;
+            var format = StyleFormat.Empty;
+            format.Fill = new Fill(Color.FromArgb(info.BackColor.ToArgb()));
+            if (info.Font != null)
+                format.Font = SCStyleExtensions.ToSCFont(info.Font, Color.FromArgb(info.ForeColor.ToArgb()));
+            var alignment = Alignment.EmptyInternal;
+            if (System.Enum.TryParse(info.HorizontalAlignment.ToString(), out HorizontalAlignment horizontal))
+                alignment.HAlignment = horizontal;
+            if (System.Enum.TryParse(info.VerticalAlignment.ToString(), out VerticalAlignment vertical))
+                alignment.VAlignment = vertical;
+            format.Alignment = alignment;
+            var protection = CellProtection.EmptyInternal;
+            protection.Locked = info.Locked;
+            format.Protection = protection;
+            return format;
+        }
+
+        /// <summary>The workbook's style data of what the grid's style info holds (see ToStyleFormat).</summary>
+        internal StyleData ConvertFromStyleInfo(BaseStyleInfo styleInfo)
+        {
+            var format = ToStyleFormat(styleInfo);
+            return _styles._workbookStyleStorage.CreateStyleData(ref format);
         }
     }
 }

@@ -141,7 +141,7 @@ namespace GrapeCity.Spreadsheet.Win
             // For example, Sum on column "Qty" of table "T1" gives SUBTOTAL(109,T1[Qty]) when the
             // name needs no escaping.
             builder.Append(table.Name);
-            StructuredReferenceExpression.AppendStructuredColumnName(builder, column.Name, true, false, true);
+            StructuredReferenceExpression.AppendColumn(builder, column.Name, true);
             builder.Append(")");
             return builder.ToString();
         }

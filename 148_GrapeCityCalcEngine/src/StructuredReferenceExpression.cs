@@ -322,7 +322,7 @@ namespace GrapeCity.CalcEngine
         /// Writes a column name in brackets when asked, escaping the characters that have a meaning
         /// in structured references with "'".
         /// </summary>
-        private static void AppendColumn(StringBuilder sb, string name, bool bracketed)
+        internal static void AppendColumn(StringBuilder sb, string name, bool bracketed)
         {
             if (bracketed)
                 sb.Append('[');

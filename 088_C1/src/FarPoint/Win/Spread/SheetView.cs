@@ -350,5 +350,11 @@ namespace FarPoint.Win.Spread
         /// <summary>The name of the named style this one is based on.</summary>
         public string Parent { get; set; }
         public IBorder Border { get; set; }
+
+        // The grid's cell type is its formatter (BaseCellType is an IFormatter): a formatter is set
+        // exactly when a cell type is, and the cell type it calls for is itself.
+        internal override bool IsFormatterSet() => CellType != null;
+        internal override bool IsCellTypeSet() => CellType != null;
+        internal override void SetCellTypeUsingFormatter() { }
     }
 }

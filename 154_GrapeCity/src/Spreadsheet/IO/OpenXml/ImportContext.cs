@@ -84,9 +84,19 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             _passwordRequestDelegate = passwordRequest;
         }
 
+        /// <summary>With the resolver the readers resolve external references through.</summary>
+        internal ImportContext(UnitConverter unitConverter, ImportResolver resolver, Func<string> passwordRequest)
+            : this(unitConverter, passwordRequest)
+        {
+            Resolver = resolver;
+        }
+
+        /// <summary>The package the file is read from (null for a binary file, or before the read).</summary>
+        internal GrapeCity.IO.Packaging.Package Package => _xlsxReader?._package;
+
         public ImportOptions Options { get => _options; set => _options = value; }
 
-        internal bool IsFlattenStyle() => Workbook._styles.IsFlattenStyles;
+        internal virtual bool IsFlattenStyle() => Workbook._styles.IsFlattenStyles;
 
         /// <summary>
         /// The formatter the readers re-parse each file format code with (NumberFormatConvertMode.Current: the
@@ -114,7 +124,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         }
 
         /// <summary>The readers' workbook; its formula engine reads formulas in import mode until FinalizeImporting.</summary>
-        internal void StartImporting(Workbook workbook)
+        internal virtual void StartImporting(Workbook workbook)
         {
             Workbook = workbook;
             workbook._formulaEngine.StartImporting();
@@ -185,10 +195,10 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         internal char[] GetCellDataMap() => s_cellDataMap;
 
         /// <summary>The codes the table reader switches on for the table element's attributes.</summary>
-        internal Dictionary<string, int> GetTableAttributeMap() => s_tableAttributeMap;
+        internal virtual Dictionary<string, int> GetTableAttributeMap() => s_tableAttributeMap;
 
         /// <summary>The codes the table reader switches on for a tableColumn's attributes.</summary>
-        internal Dictionary<string, int> GetTableColumnAttributesMap() => s_tableColumnAttributeMap;
+        internal virtual Dictionary<string, int> GetTableColumnAttributesMap() => s_tableColumnAttributeMap;
 
         private static readonly Dictionary<string, int> s_rowMap = new Dictionary<string, int>
         {
