@@ -328,6 +328,19 @@ namespace GrapeCity.Spreadsheet.Win
             return false;
         }
 
+        /// <summary>Whether the node is a range reference; the range on a hit, the empty range on a miss.</summary>
+        private static bool IsRangeConstantOperatorExpression(GrapeCity.CalcEngine.Expression expr, out RangeReference rangeReference)
+        {
+            rangeReference = RangeReference.EmptyInternal;
+            if (expr._exprType == GrapeCity.CalcEngine.ExpressionTypes.RangeReference)
+            {
+                rangeReference = (expr as RangeReferenceExpression).ConstantValue;
+                return true;
+            }
+
+            return false;
+        }
+
         public static bool IsRangeExpression(GrapeCity.CalcEngine.Expression expr)
         {
             return expr._exprType == GrapeCity.CalcEngine.ExpressionTypes.RangeOperator;

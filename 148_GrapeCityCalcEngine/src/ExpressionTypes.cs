@@ -382,5 +382,13 @@ namespace GrapeCity.CalcEngine
     INLINE_ARRAY = 164,
     Range = 165,
     RANGEREF = 166,
+    // The names the grid's bridge (046) tests for: two of the types above, and (no node of this engine takes
+    // them; no file shows their numbers) the next free ones.
+    ConstantArray = ArrayConstants,
+    MissingArgument = Missing,
+    CellRelation = 167,
+    List = 168,
+    ArrayRowNumber = 169,
+    RangeFinalArrayFormula = 170,
   }
 }
