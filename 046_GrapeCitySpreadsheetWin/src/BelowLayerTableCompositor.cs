@@ -37,34 +37,34 @@ namespace GrapeCity.Spreadsheet.Win
         {
             if (!cellFormat._alignment.IsEmpty() && cellFormat._alignment.Equals(ref parentFormat._alignment)) {
                 cellFormat._alignment = Alignment.EmptyInternal;
-                cellFormat._attributes &= ~StyleElementAttributes.Alignment;
+                cellFormat._attributes &= ~StyleFormat.ATTR_ALIGNMENT;
             }
             if (!cellFormat._border.IsEmpty() && cellFormat._border.Equals(parentFormat._border)) {
                 cellFormat._border = Border.Empty;
-                cellFormat._attributes &= ~StyleElementAttributes.Border;
+                cellFormat._attributes &= ~StyleFormat.ATTR_BORDER;
             }
             if (!cellFormat._fill.IsEmpty() && cellFormat._fill.Equals(parentFormat._fill)) {
                 cellFormat._fill = Fill.EmptyInternal;
-                cellFormat._attributes &= ~StyleElementAttributes.Fill;
+                cellFormat._attributes &= ~StyleFormat.ATTR_FILL;
             }
             // A font that differs overall is trimmed attribute by attribute instead of being
             // removed whole.
             if (!cellFormat._font.IsEmpty()) {
                 if (cellFormat._font.Equals(parentFormat._font)) {
                     cellFormat._font = Font.EmptyInternal;
-                    cellFormat._attributes &= ~StyleElementAttributes.Font;
+                    cellFormat._attributes &= ~StyleFormat.ATTR_FONT;
                 } else {
                     this.RemoveSimilarFontData(ref cellFormat._font, ref parentFormat._font);
                 }
             }
             if (!cellFormat._numFmt.IsEmpty() && cellFormat._numFmt.Equals(parentFormat._numFmt)) {
                 cellFormat._numFmt = NumberFormat.Empty;
-                cellFormat._attributes &= ~StyleElementAttributes.NumFmt;
+                cellFormat._attributes &= ~StyleFormat.ATTR_NUMBER_FORMAT;
             }
             if (!cellFormat._protection.IsEmpty()
                 && cellFormat._protection.Equals(parentFormat._protection)) {
                 cellFormat._protection = CellProtection.EmptyInternal;
-                cellFormat._attributes &= ~StyleElementAttributes.Protection;
+                cellFormat._attributes &= ~StyleFormat.ATTR_PROTECTION;
             }
         }
 

@@ -98,6 +98,15 @@ namespace GrapeCity.Spreadsheet.Win
             return format;
         }
 
+        /// <summary>
+        /// Empties a style data composed for one style format, once the format is made from it (the
+        /// format keeps what it took: reusable extended data shared, the rest cloned).
+        /// </summary>
+        internal void ClearTemporaryComposedData(ref StyleData styleData)
+        {
+            styleData = StyleData.Empty;
+        }
+
         /// <summary>The workbook's style data of what the grid's style info holds (see ToStyleFormat).</summary>
         internal StyleData ConvertFromStyleInfo(BaseStyleInfo styleInfo)
         {

@@ -11,6 +11,12 @@ namespace GrapeCity.Spreadsheet.Win
             return attributes == FontAttributes.None;
         }
 
+        /// <summary>The style data a composition starts from: nothing set (the workbook's layers are composed onto it).</summary>
+        internal static StyleData GetEmptyStyleData(Workbook workbook)
+        {
+            return StyleData.Empty;
+        }
+
         /// <summary>The font in the colour.</summary>
         internal static Font CreateFontWithColor(ref Font font, Color color)
         {
