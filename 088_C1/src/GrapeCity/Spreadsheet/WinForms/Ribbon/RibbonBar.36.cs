@@ -13,7 +13,6 @@ using GrapeCity.Drawing;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using GrapeCity.Spreadsheet.Localization;
-using GrapeCity.Spreadsheet.Win.Utility;
 using FarPoint.Win.Spread;
 using GrapeCity.Spreadsheet.Imaging;
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
