@@ -29,6 +29,10 @@ namespace GrapeCity.Win.Spread.Tests
                 // the worksheet's selection follows the grid's
                 sheet.AddSelection(1, 0, 2, 2);
                 Assert.Equal("$A$2:$B$3", worksheet.Selection.Address());
+                // a whole column (row -1 in the grid)
+                sheet.ClearSelection();
+                sheet.AddSelection(-1, 1, -1, 1);
+                Assert.Equal("$B:$B", worksheet.Selection.Address());
                 // a range argument (148 hands it over as an adjustable reference) is summed
                 worksheet.Cells[3, 0].Formula = "=SUM(A1:A2)";
                 Assert.Equal(5.5, worksheet.Cells[3, 0].Value);

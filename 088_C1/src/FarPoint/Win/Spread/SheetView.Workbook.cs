@@ -41,12 +41,14 @@ namespace FarPoint.Win.Spread
             SelectThrough();
         }
 
-        // the worksheet's selections and active cell follow the sheet's (154's ranges end inclusive)
+        // the worksheet's selections and active cell follow the sheet's (154's ranges end inclusive;
+        // whole columns or rows, row or column -1 in the grid, are -1 to -1 there)
         private void SelectThrough()
         {
             worksheet.View.ClearSelections();
             foreach (var range in selections)
-                worksheet.View.AddSelection(range.Row, range.Column, range.Row + range.RowCount - 1, range.Column + range.ColumnCount - 1);
+                worksheet.View.AddSelection(range.Row, range.Column, range.Row < 0 ? -1 : range.Row + range.RowCount - 1,
+                    range.Column < 0 ? -1 : range.Column + range.ColumnCount - 1);
             worksheet.View.SetActiveCell(activeRow, activeColumn);
         }
 
