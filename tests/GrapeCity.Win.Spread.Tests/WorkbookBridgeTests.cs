@@ -36,6 +36,11 @@ namespace GrapeCity.Win.Spread.Tests
                 // a range argument (148 hands it over as an adjustable reference) is summed
                 worksheet.Cells[3, 0].Formula = "=SUM(A1:A2)";
                 Assert.Equal(5.5, worksheet.Cells[3, 0].Value);
+
+                // a reset sheet leaves its worksheet empty too
+                sheet.Reset();
+                Assert.Null(worksheet.Cells[1, 0].Value);
+                Assert.False(worksheet.Cells[2, 0].HasFormula);
             }
         }
 

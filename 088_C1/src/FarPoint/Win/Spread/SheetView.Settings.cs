@@ -128,6 +128,11 @@ namespace FarPoint.Win.Spread
             Visible = true;
             HorizontalGridLine = new GridLine(GridLineType.Flat);
             VerticalGridLine = new GridLine(GridLineType.Flat);
+            if (worksheet != null)
+            {
+                worksheet.Cells.Clear(GrapeCity.Spreadsheet.ManipulationOptions.Contents);
+                SelectThrough();
+            }
             Parent?.Invalidate();
         }
     }
