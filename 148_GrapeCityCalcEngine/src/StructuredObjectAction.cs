@@ -98,5 +98,18 @@ namespace GrapeCity.CalcEngine
         ToggleTotalRow,
         ToggleTotals,
         UnclosedColumns,
+        // The grid's table changes (046) besides the ones above (no file shows their numbers).
+        AddHeaderRow,
+        RemoveHeaderRow,
+        AddInCellHeaderRow,
+        RemoveHeaderRowInCell,
+        AutoAddData,
+        TableMoveRowAndColumn,
+        // 046's names of changes above.
+        TableToggleHeaders = ToggleHeaders,
+        TableToggleTotalsRow = ToggleTotalRows,
+        TableMoveRow = MoveRow,
+        TableMoveColumn = MoveColumn,
+        ChangeRange = TableResize,
     }
 }

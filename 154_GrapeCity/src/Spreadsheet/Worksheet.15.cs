@@ -937,6 +937,31 @@ namespace GrapeCity.Spreadsheet
         }
         #endregion
 
+        // The action codes (ActionData._actionDetails) under the names the grid's bridge (046) reads; the
+        // codes no ActionData name has take the next free numbers of their groups (no file shows them).
+        internal const int INSERTROWS = ActionData.WORKSHEET_ACTION_INSERT_ROW;
+        internal const int INSERTCOLUMNS = ActionData.WORKSHEET_ACTION_INSERT_COLUMN;
+        internal const int REMOVEROWS = ActionData.WORKSHEET_ACTION_REMOVE_ROW;
+        internal const int REMOVECOLUMNS = ActionData.WORKSHEET_ACTION_REMOVE_COLUMN;
+        internal const int COPY = ActionData.WORKSHEET_ACTION_COPY;
+        internal const int MOVE = ActionData.WORKSHEET_ACTION_MOVE;
+        internal const int SWAP = ActionData.WORKSHEET_ACTION_SWAP;
+        internal const int CLEAR = ActionData.WORKSHEET_ACTION_CLEAR;
+        internal const int PASTE = ActionData.WORKSHEET_ACTION_CLIPBOARD_PASTE;
+        internal const int CREATE_TABLE = ActionData.TABLE_ACTION_CREATE;
+        internal const int MERGEVERTICALLY = ActionData.ACTION_GROUP_WORKSHEET | 21;
+        internal const int MERGEHONRIZONALLY = ActionData.ACTION_GROUP_WORKSHEET | 22;
+        internal const int UNMERGE = ActionData.ACTION_GROUP_WORKSHEET | 23;
+        internal const int WORKSHEET_CELLMERGING_SEARCING = ActionData.ACTION_GROUP_WORKSHEET | 24;
+        internal const int WORKSHEET_CELLMERGING_CLEAROVERLAPPED = ActionData.ACTION_GROUP_WORKSHEET | 25;
+        internal const int WORKSHEET_CELLMERGING_ADJUSTVERTICALALIGNMENT = ActionData.ACTION_GROUP_WORKSHEET | 26;
+        internal const int WORKSHEET_CELLMERGING_CLEARWITHVALUE = ActionData.ACTION_GROUP_WORKSHEET | 27;
+        internal const int PASTE_SPECIAL_RANGE_VALIDATION = ActionData.ACTION_GROUP_WORKSHEET | 28;
+        internal const int TABLE_TOGGLEHEADERS_BEFORE = ActionData.ACTION_GROUP_TABLE | 11;
+        internal const int TABLE_CHANGING = ActionData.ACTION_GROUP_TABLE | 12;
+        internal const int SET_TABLE_CELLFORMULA = ActionData.ACTION_GROUP_TABLE | 13;
+        internal const int REMOVE_AUTOFILTER = ActionData.ACTION_GROUP_FILTER | 3;
+
         /// <summary>
         /// The sparkline groups of the selected cells (the active cell with no selection), as the
         /// sparkline commands take them.
