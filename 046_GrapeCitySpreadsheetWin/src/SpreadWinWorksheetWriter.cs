@@ -133,7 +133,7 @@ namespace GrapeCity.Spreadsheet.Win
 				{
 					// The temporary sheet is stored only when it gained merges or cells; otherwise
 					// it is deleted so it is not left in the workbook's sheet list.
-					var tempWs = worksheet.Workbook._worksheets.CreatePureWorksheet(null, WorksheetType.ChartSheet);
+					var tempWs = worksheet.Workbook._worksheets.CreatePureWorksheet(null, WorksheetType.Chart);
 					for (var rowIndex = 0; rowIndex < rowCount; rowIndex++)
 					{
 						// Merges are read and applied again on every header row pass; each pass

@@ -62,7 +62,7 @@ namespace GrapeCity.Spreadsheet.Win.AutoFilter
                         Color tfColor = ((int)font._attributes & 1024) != 0 ? font._color : Color.AutoInternal;
                         // Theme, indexed or known colours are turned into ARGB so entries can be
                         // compared by value.
-                        if (tfColor._colorType != ColorType.Argb || tfColor._knownColor != 0)
+                        if (tfColor._colorType != ColorType.ARGB || tfColor._knownColor != 0)
                         {
                             tfColor = workbook._workbookSet._colorManager.ToArgbColor(workbook, tfColor);
                         }

@@ -677,6 +677,11 @@ namespace GrapeCity.Spreadsheet
         CellColor = 1,
         FontColor = 2,
         Icon = 3,
+        // 046's names of the values above.
+        SortOnValues = Value,
+        SortOnFill = CellColor,
+        SortOnFontColor = FontColor,
+        SortOnIcon = Icon,
     }
     public enum SortOrder : byte
     {

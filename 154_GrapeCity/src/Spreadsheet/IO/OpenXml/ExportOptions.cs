@@ -78,6 +78,9 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 
         // Read by 046's axis storage (no row or column data exported when set); the next free bit.
         VisibleOnly = 0x00000800,
+        // 046's names of the header options above.
+        ColumnHeaderVisible = ColumnHeader,
+        RowHeaderVisible = RowHeader,
 
         /// <summary>
         /// The int sign bit. Default therefore equals 0x800000A0, which is -2147483488, so a test

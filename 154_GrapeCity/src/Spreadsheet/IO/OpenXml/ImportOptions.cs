@@ -33,5 +33,10 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 
         // Read by 046's shared string reader (rich text kept as is when set); the next free bit.
         PbiCompatible = 0x00000020,
+        // Set by 046's workbook set on a legacy clipboard import (with ImportContext.IsLegacyClipboard); the next free bit.
+        IsLegacyClipboard = 0x00000040,
+        // 046's names of the values above.
+        None = Default,
+        LoadDataOnly = DataOnly,
     }
 }
