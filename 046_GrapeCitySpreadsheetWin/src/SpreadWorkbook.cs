@@ -42,7 +42,8 @@ namespace GrapeCity.Spreadsheet.Win
 
         /// <summary>
         /// Reads the parts of a style data the grid's style info holds into it: the solid fill's colour
-        /// as BackColor, the font and its colour, the alignment (the grid's names), Locked; with
+        /// as BackColor, the font (one with a name and size) and its colour, the alignment (the grid's
+        /// names), Locked; with
         /// withParent, the name of the named style the data is based on as Parent (the Normal style's
         /// own data has none). Parts the data leaves unset keep the info's values.
         /// </summary>
@@ -54,12 +55,10 @@ namespace GrapeCity.Spreadsheet.Win
             if (fill.PatternType == PatternType.Solid)
                 info.BackColor = fill.PatternColor.ToGdiColor(this);
             var font = format.Font;
-            if (!font.IsEmpty())
-            {
+            if (font.IsSet(FontAttributes.Name) && font.IsSet(FontAttributes.Size))
                 info.Font = (System.Drawing.Font)FontExtension.FontCreator(font, this, 1f, null, 0);
-                if (font.IsSet(FontAttributes.Color))
-                    info.ForeColor = font.Color.ToGdiColor(this);
-            }
+            if (font.IsSet(FontAttributes.Color))
+                info.ForeColor = font.Color.ToGdiColor(this);
             var alignment = format.Alignment;
             if (alignment.IsSet(AlignmentAttributes.HAlignment)
                 && System.Enum.TryParse(alignment.HAlignment.ToString(), out FarPoint.Win.Spread.CellHorizontalAlignment horizontal))

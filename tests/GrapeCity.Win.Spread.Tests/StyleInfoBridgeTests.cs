@@ -25,6 +25,28 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.False(format.Protection.Locked);
         }
 
+        internal sealed class NamedStyleCollector : SpreadBaseImportContext
+        {
+            internal readonly System.Collections.Generic.Dictionary<string, BaseStyleInfo> Styles = new System.Collections.Generic.Dictionary<string, BaseStyleInfo>();
+
+            internal override void AddNamedStyle(BaseStyleInfo namedStyle, string name) => Styles[name] = namedStyle;
+        }
+
+        [Fact]
+        public void WorkbookNamedStylesBecomeGridStyleInfos()
+        {
+            using (var spread = new RalraNo())
+            {
+                var context = new NamedStyleCollector { Workbook = (Workbook)spread.AsWorkbook() };
+                context.ImportNamedStyles();
+                var normal = (StyleInfo)context.Styles["Normal"];
+                Assert.NotNull(normal.Font);
+                Assert.True(normal.Locked);
+                // ImportNamedStyles bases every named style on the default (Normal) one
+                Assert.Equal("Normal", normal.Parent);
+            }
+        }
+
         [Fact]
         public void ReferencesCompareBySheetThenRowThenColumn()
         {
