@@ -338,7 +338,7 @@ namespace FarPoint.Win.Spread
     }
 
     /// <summary>Style that cells fall back on.</summary>
-    public class StyleInfo
+    public class StyleInfo : GrapeCity.Spreadsheet.Win.BaseStyleInfo
     {
         public Color BackColor { get; set; } = SystemColors.Window;
         public Color ForeColor { get; set; } = SystemColors.WindowText;
@@ -346,9 +346,15 @@ namespace FarPoint.Win.Spread
         public CellHorizontalAlignment HorizontalAlignment { get; set; }
         public CellVerticalAlignment VerticalAlignment { get; set; } = CellVerticalAlignment.Center;
         public ICellType CellType { get; set; }
-        public bool Locked { get; set; } = true;
+        public override bool Locked { get; set; } = true;
         /// <summary>The name of the named style this one is based on.</summary>
         public string Parent { get; set; }
         public IBorder Border { get; set; }
+
+        // The grid's cell type is its formatter (BaseCellType is an IFormatter): a formatter is set
+        // exactly when a cell type is, and the cell type it calls for is itself.
+        internal override bool IsFormatterSet() => CellType != null;
+        internal override bool IsCellTypeSet() => CellType != null;
+        internal override void SetCellTypeUsingFormatter() { }
     }
 }

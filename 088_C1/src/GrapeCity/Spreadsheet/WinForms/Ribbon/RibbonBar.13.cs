@@ -2,7 +2,6 @@ using System;
 using FarPoint.Win.Spread;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.FindReplace;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
