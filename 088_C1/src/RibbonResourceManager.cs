@@ -5,6 +5,7 @@ using System.Reflection;
 using FarPoint.Win.DPISupporting;
 using GrapeCity.Spreadsheet.WinForms.Ribbon;
 using static GrapeCity.Spreadsheet.WinForms.Ribbon.RibbonIconItem;
+using ImageRibbonItem = C1.Win.Ribbon.ImageRibbonItem;
 
 internal sealed class RibbonResourceManager : ComponentResourceManager
 {
@@ -13,6 +14,12 @@ internal sealed class RibbonResourceManager : ComponentResourceManager
     /// double as icon paths.
     /// </summary>
     private const string ResourcesPath = "GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.";
+
+    // The icon size lists of the ribbon items (RibbonIconItem), as the ribbon's other resource manager copy
+    // (RibbonBarResourcesManager) gives them for the same icons.
+    private static readonly Size[] _smallIconSizes = AllIconSizes;
+    private static readonly Size[] _middleIconSizes = SmallIconSizes;
+    private static readonly Size[] _printIconSizes = LargeIconSizes;
 
     #region Reference
 
@@ -243,10 +250,10 @@ internal sealed class RibbonResourceManager : ComponentResourceManager
             case RibbonItem ribbonItem:
                 // Resource-backed items also localize their inner button, and groups their
                 // dialog-launcher item, under the same object name as the wrapper.
-                base.ApplyResources(ribbonItem.ButtonItem, objectName, culture);
+                base.ApplyResources(ribbonItem.NativeItem, objectName, culture);
                 break;
             case RibbonGroup ribbonGroup:
-                base.ApplyResources(ribbonGroup.DialogBoxItem, objectName, culture);
+                base.ApplyResources(ribbonGroup.NativeGroup, objectName, culture);
                 break;
         }
     }
@@ -263,9 +270,9 @@ internal sealed class RibbonResourceManager : ComponentResourceManager
     private void ApplyResources(RibbonGroup2 tabBar)
     {
         // A group's Tag must be a RibbonGroup; any other type throws InvalidCastException. A null
-        // ResourceName falls back to the tab name, so the key becomes "<tab>.<group>".
+        // ResourceKeyBase falls back to the tab name, so the key becomes "<tab>.<group>".
         var group = (RibbonGroup)tabBar.Tag;
-        var prefix = group.ResourceName;
+        var prefix = group.ResourceKeyBase;
         if (prefix == null)
         {
             prefix = tabBar.Tab.Name;
@@ -294,13 +301,13 @@ internal sealed class RibbonResourceManager : ComponentResourceManager
             if (useLargeIcons && item is ImageRibbonItem)
             {
                 var iconItem = (RibbonIconItem)item.Tag;
-                if (iconItem.UseParentIconSet)
+                if (iconItem.UseSameIconAsParent)
                 {
-                    if (iconItem.UseLargeIconSize)
+                    if (iconItem.LargeIcon)
                     {
                         // The default large set copies every size from the group. Otherwise only
                         // the large-size icon is copied, so the item keeps a single size.
-                        if (iconItem.UseDefaultLargeIconSet)
+                        if (iconItem.SmallIcon)
                             iconItem.IconSet.AddAll(tabGroupIconSet);
                         else
                             iconItem.IconSet.AddBySize(tabGroupIconSet, LargeIconSize);
@@ -335,7 +342,7 @@ internal sealed class RibbonResourceManager : ComponentResourceManager
         if (ribbonItem.IconSet.Count == 0)
         {
             var iconItem = ribbonItem.Tag as RibbonIconItem;
-            if (iconItem == null || !iconItem.UseParentIconSet) return;
+            if (iconItem == null || !iconItem.UseSameIconAsParent) return;
 
             IconSet iconSet;
             switch (FindRibbonIconItemIconSetParent(ribbonItem))
@@ -350,9 +357,9 @@ internal sealed class RibbonResourceManager : ComponentResourceManager
                 default:
                     return;
             }
-            if (iconItem.UseLargeIconSize)
+            if (iconItem.LargeIcon)
             {
-                if (iconItem.UseDefaultLargeIconSet)
+                if (iconItem.SmallIcon)
                     iconItem.IconSet.AddAll(iconSet);
                 else
                     iconItem.IconSet.AddBySize(iconSet, LargeIconSize);
@@ -406,8 +413,8 @@ internal sealed class RibbonResourceManager : ComponentResourceManager
         }
 
         var itemName = item.Name;
-        var newName = ribbonItem?.ResourceName;
-        // A ResourceName on the item replaces the inherited prefix entirely, not just the item's
+        var newName = ribbonItem?.ResourceKeyBase;
+        // A ResourceKeyBase on the item replaces the inherited prefix entirely, not just the item's
         // own segment.
         if (newName != null)
             name = newName;
@@ -433,7 +440,7 @@ internal sealed class RibbonResourceManager : ComponentResourceManager
                 ApplyResources(comboBox.MenuItems, currentName);
                 ApplyResources(comboBox.Items, currentName);
                 var comboIconItem = (RibbonIconItem)item.Tag;
-                LoadIcons(comboIconItem.IconSet, currentName, comboIconItem.LargeIconSizes());
+                LoadIcons(comboIconItem.IconSet, currentName, comboIconItem.GetIconSizes());
                 base.ApplyResources(item, currentName);
                 return;
             case GalleryItemModel galleryItem:
@@ -456,7 +463,7 @@ internal sealed class RibbonResourceManager : ComponentResourceManager
 
                 if (rig.IconSet.Count == 0)
                 {
-                    LoadIcons(rig.IconSet, currentName, rig.LargeIconSizes());
+                    LoadIcons(rig.IconSet, currentName, rig.GetIconSizes());
                 }
                 ApplyResources(gallery.Items, currentName);
                 return;
@@ -474,7 +481,7 @@ internal sealed class RibbonResourceManager : ComponentResourceManager
 
                 if (ribbonDropDown.IconSet.Count == 0)
                 {
-                    LoadIcons(ribbonDropDown.IconSet, currentName, ribbonDropDown.LargeIconSizes());
+                    LoadIcons(ribbonDropDown.IconSet, currentName, ribbonDropDown.GetIconSizes());
                 }
                 ApplyResources(dropDown.Items, currentName);
                 return;
@@ -495,7 +502,7 @@ internal sealed class RibbonResourceManager : ComponentResourceManager
 
             if (iconItem.IconSet.Count == 0)
             {
-                LoadIcons(iconItem.IconSet, currentName, iconItem.LargeIconSizes(), useLargeIconSize);
+                LoadIcons(iconItem.IconSet, currentName, iconItem.GetIconSizes(), useLargeIconSize);
             }
         }
         else

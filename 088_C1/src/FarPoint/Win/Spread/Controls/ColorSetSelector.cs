@@ -173,7 +173,7 @@ namespace FarPoint.Win.Spread.Controls
     }
 
     /// <summary>Fills the spreadsheet's colour selectors.</summary>
-    public static class ColorPicker
+    public partial class ColorPicker
     {
         /// <summary>
         /// Gives the selector the cell colour sets: the ten theme colours (backgrounds, texts, accents) with five rows of their
