@@ -93,7 +93,7 @@ internal class PivotSelectionHelper
         GrapeCity.Spreadsheet.API.PivotTables.IPivotCell pCell, GrapeCity.Spreadsheet.SortOrientation sortOrientation,
         out int pivotField, out int dataField, out GrapeCity.Spreadsheet.SortType sortType, out bool isMultiple)
     {
-        sortType = GrapeCity.Spreadsheet.SortType.Ascending;
+        sortType = GrapeCity.Spreadsheet.SortType.SortLabels;
         pivotField = -1;
         dataField = -1;
         var referencedPivotField = pCell.PivotField;
@@ -102,12 +102,12 @@ internal class PivotSelectionHelper
 
         switch (pCell.PivotCellType)
         {
-            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.DataHeader:
+            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.Value:
                 // A data header sorts descending by default; every other cell type keeps the
                 // Ascending default.
-                sortType = GrapeCity.Spreadsheet.SortType.Descending;
+                sortType = GrapeCity.Spreadsheet.SortType.SortValues;
                 if (sortOrientation ==
-                    GrapeCity.Spreadsheet.SortOrientation.Column)
+                    GrapeCity.Spreadsheet.SortOrientation.Rows)
                 {
                     //sort by item in row area
                     if (pTable.RowFields.Count > 0)
@@ -131,9 +131,9 @@ internal class PivotSelectionHelper
                             int rowFieldsCount = pTable.RowFields.Count;
                             //merged cell, or over row section
                             var columnIndexCell = ws.Cells[pCell.Range.Row, pTable.TableRange1.Column].PivotCell;
-                            // A merged header in the table's first column means the cell spans
+                            // A grand total label in the table's first column means the cell spans
                             // several row items.
-                            isMultiple = columnIndexCell.PivotCellType == GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.MergedHeader;
+                            isMultiple = columnIndexCell.PivotCellType == GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.GrandTotal;
                             if (isMultiple)
                             {
                                 var dataPivotField = pTable.DataPivotField;
@@ -176,10 +176,10 @@ internal class PivotSelectionHelper
                         {
                             int columnFieldsCount = pTable.ColumnFields.Count;
                             var dataPivotField = pTable.DataPivotField;
-                            // The merged-header check reads the last table column at the cell's
+                            // The grand-total check reads the last table column at the cell's
                             // row, not its column.
                             var rowIndexCell = ws.Cells[pCell.Range.Row, pTable.TableRange1.Column2].PivotCell;
-                            isMultiple = rowIndexCell.PivotCellType == GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.MergedHeader;
+                            isMultiple = rowIndexCell.PivotCellType == GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.GrandTotal;
                             // This compares the Values field's row position with the column field
                             // count, unlike the row branch.
                             if (isMultiple && dataPivotField != null && dataPivotField.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.Row
@@ -196,29 +196,29 @@ internal class PivotSelectionHelper
                 }
 
                 return true;
-            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.DataField:
-            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.DataCell:
-            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.RowField:
-            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.ColumnField:
+            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.PivotItem:
+            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.Subtotal:
+            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.PivotField:
+            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.CustomSubtotal:
                 // This dereferences PivotField with no null check; an Item cell reaches it only
                 // after its field was found non-null.
                 pivotField = referencedPivotField.Index;
                 return true;
-            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.ABCFilter:
+            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.DataPivotField:
                 pivotField = -2;
-                sortType = GrapeCity.Spreadsheet.SortType.Ascending;
+                sortType = GrapeCity.Spreadsheet.SortType.SortLabels;
                 return true;
-            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.Item:
+            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.DataField:
                 // An Item cell with no field, or one outside the row and column areas, is handled
                 // like the ABC filter cell.
                 if (referencedPivotField == null)
-                    goto case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.ABCFilter;
+                    goto case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.DataPivotField;
                 if (referencedPivotField.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.Row)
-                    goto case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.RowField;
+                    goto case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.PivotField;
                 if (referencedPivotField.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.Column)
-                   goto case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.ColumnField;
+                   goto case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.CustomSubtotal;
 
-                goto case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.ABCFilter;
+                goto case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.DataPivotField;
             default:
                 return false;
         }
@@ -233,11 +233,11 @@ internal class PivotSelectionHelper
             return false;
         switch (pcell.PivotCellType)
         {
-            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.RowField:
-            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.ColumnField:
-            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.Item:
-            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.DataCell:
+            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.PivotField:
+            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.CustomSubtotal:
             case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.DataField:
+            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.Subtotal:
+            case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.PivotItem:
                 var field = pcell.PivotField;
 
                 return field != null && (field.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.Row
@@ -281,7 +281,7 @@ internal class PivotSelectionHelper
                 // mixed data cannot.
                 if (itemCount <= 1)
                 {
-                    if (resultDataType == GrapeCity.Spreadsheet.PivotTables.PivotFieldDataType.MixedData)
+                    if (resultDataType == GrapeCity.Spreadsheet.PivotTables.PivotFieldDataType.Text)
                     {
                         invalidSelectionError = GrapeCity.Spreadsheet.Localization.Localizer.Exceptions.GetLocalizedText("PivotTable.CannotGroupSelection");
                     }
@@ -290,7 +290,7 @@ internal class PivotSelectionHelper
                         groupingField = basePivotFieldIndex;
                     }
                 }
-                else if (resultDataType == GrapeCity.Spreadsheet.PivotTables.PivotFieldDataType.NonDateNonNumeric)
+                else if (resultDataType == GrapeCity.Spreadsheet.PivotTables.PivotFieldDataType.Text)
                 {
                     var pivotFields = pTable.PivotFields;
                     for (int i = 0, count = pivotFields.Count; i < count; i++)

@@ -397,7 +397,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			int count = fields.Count;
 			for (int i = 0; i < count; i++)
 			{
-				if (PivotTableHelper.IsFiltered(fields[i]))
+				if (PivotTables.PivotTableHelper.IsFiltered(fields[i]))
 				{
 					return true;
 				}
