@@ -109,6 +109,13 @@ partial class BorderEditorForm : Form
 		borderPreview.Invalidate();
 	}
 
+	/// <summary>
+	/// The Custom Border button is hidden (InitializeForm) and no file shows what it opens, so its click does nothing.
+	/// </summary>
+	private void OnCustomBorderClicked(object a, EventArgs b)
+	{
+	}
+
 	private void OnCancelClicked(object a, EventArgs b)
 	{
 		// Cancel removes the borders from the selection instead of restoring what was there

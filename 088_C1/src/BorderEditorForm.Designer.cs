@@ -10,6 +10,8 @@ internal partial class BorderEditorForm : Form {
     const int BasicStyleCount = 4;
     const int MediumDashedIndex = 10;
     const int LineStyleCount = 14;
+    // No value shown: the tab index between InsideHorizontalButton (13) and clearBorderButton (15).
+    const int AlternateIndex = 14;
 
     // Path constants
     const string LargeImageResourcePrefix = "FarPoint.Win.Spread.SpreadResources.ConditionalFormatting.BorderEditorControl.ImageList1.image";

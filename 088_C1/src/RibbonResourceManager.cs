@@ -447,7 +447,7 @@ internal sealed class RibbonResourceManager : ComponentResourceManager
                 // A gallery entry's icon size follows the setting of its owning gallery. The cast
                 // assumes every gallery entry sits directly inside a RibbonGallery2 tagged with
                 // RibbonGallery.
-                useLargeIconSize = ((RibbonGallery)((RibbonGallery2)galleryItem.Parent).Tag).UseLargeIconSize;
+                useLargeIconSize = ((RibbonGallery)((RibbonGallery2)galleryItem.Parent).Tag).UseOriginSizeAsKey;
                 break;
             case RibbonColorPicker2 _:
                 useLargeIconSize = false;

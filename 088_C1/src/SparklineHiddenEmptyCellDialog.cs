@@ -60,16 +60,16 @@ internal class SparklineHiddenEmptyCellDialog : Form
 		DisplayBlanksAs displayBlanksAs;
 		if (GapsRadio.Checked)
 		{
-			displayBlanksAs = DisplayBlanksAs.LeaveGaps;
+			displayBlanksAs = DisplayBlanksAs.NotPlotted;
 		}
 		else if (ZeroRadio.Checked)
 		{
-			displayBlanksAs = DisplayBlanksAs.ShowAsZero;
+			displayBlanksAs = DisplayBlanksAs.Zero;
 		}
 		else
 		{
 			// Gaps is checked by default, so reaching this branch means Connect was chosen.
-			displayBlanksAs = DisplayBlanksAs.ConnectDataPointsWithLine;
+			displayBlanksAs = DisplayBlanksAs.Interpolated;
 		}
 		var spread = _spread;
 		var worksheet = (Worksheet)spread.ActiveSheet.AsWorksheet();

@@ -92,9 +92,6 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
         internal bool LegacyName { get; set; }
 
-        /// <summary>Whether the resource manager keeps its items' icons at their unscaled sizes (IconSet.AddFromResources).</summary>
-        internal bool UseLargeIconSize { get; set; }
-
         /// <summary>Gets and sets a value indicating whether clicking on gallery executes command of selected item.</summary>
         public bool ExecuteCommandOnSelectedItem
         {

@@ -5,7 +5,6 @@ using FarPoint.Win.Spread;
 using GrapeCity.Common.Resources;
 using GrapeCity.Core;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.Ribbon.Resources;
 using GrapeCity.Spreadsheet.Win.Controls;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs
