@@ -230,6 +230,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
             prvw.Invalidate();
         }
 
+        /// <summary>
+        /// The Custom Border button is hidden (Visible is set false on load) and no file shows what it opens, so its click does
+        /// nothing.
+        /// </summary>
+        private void Custom_Border_Click(object sender, System.EventArgs e)
+        {
+        }
+
         private void Preset_None_Click(object sender, System.EventArgs e)
         {
             noBorders = true;
