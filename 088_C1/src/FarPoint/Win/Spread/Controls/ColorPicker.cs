@@ -108,7 +108,7 @@ namespace FarPoint.Win.Spread.Controls
         /// <summary>Opens the drop-down below the control.</summary>
         public void ShowDropDown()
         {
-            CloseDropDown();
+            DisposeDropDown();
             var selector = new ColorSetSelector { Font = CaptionFont ?? Font };
             if (recentColors.Count > 0)
                 selector.AddColorSet("ColorPicker.RecentColors", RecentColorCount, recentColors);
@@ -128,19 +128,19 @@ namespace FarPoint.Win.Spread.Controls
 
         private void OnSelectorColorSelected(object sender, QueryValueEventArgs e)
         {
-            CloseDropDown();
+            // closed only: the selector raising this is inside the drop-down (disposed on the next opening)
+            dropDown.Close();
             Color = (Color)e.Result;
             ColorSelected?.Invoke(this, e);
         }
 
-        private void CloseDropDown()
+        private void DisposeDropDown()
         {
             if (dropDown == null)
                 return;
-            var closing = dropDown;
+            dropDown.Close();
+            dropDown.Dispose();
             dropDown = null;
-            closing.Close();
-            closing.Dispose();
         }
 
         private Rectangle ButtonBounds
@@ -196,7 +196,7 @@ namespace FarPoint.Win.Spread.Controls
         protected override void Dispose(bool disposing)
         {
             if (disposing)
-                CloseDropDown();
+                DisposeDropDown();
             base.Dispose(disposing);
         }
     }
