@@ -116,7 +116,7 @@ namespace GrapeCity.CalcEngine
     NoReference = Reference,
     SpilledArrayError = Spill,
     InvalidCalculation = DivideByZero,
-    Zero = DivideByZero,
+    Zero = None,
     Division = DivideByZero,
     NonBreakingSpace = Number,
     NumericOverflow = Number,

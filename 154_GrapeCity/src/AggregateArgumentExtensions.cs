@@ -47,6 +47,7 @@ internal static class AggregateArgumentExtensions
                 context._doubleArray.AddValue(GrapeCity.CalcEngine.CalcHelper.ToNumber(((GrapeCity.CalcEngine.PrimitiveValue)value)._date, context.Date1904, context.ExcelDateTimeCompatible));
                 break;
             case GrapeCity.CalcEngine.ValueType.Reference:
+            case GrapeCity.CalcEngine.ValueType.AdjustableReference:
             case GrapeCity.CalcEngine.ValueType.NamedReference:
                 reference = value.GetAccessibleReference(context);
                 AddRangeNumbers(ref context._doubleArray, context, (GrapeCity.Spreadsheet.WorksheetBase)(value.ReferenceSource ?? context._contextRefSource), reference.Row, reference.Column, reference.Row2, reference.Column2, ref options);
@@ -171,6 +172,7 @@ internal static class AggregateArgumentExtensions
                 context._doubleArray.AddRepeatedValue(GrapeCity.CalcEngine.CalcHelper.ToNumber(((GrapeCity.CalcEngine.PrimitiveValue)value)._date, context.Date1904, context.ExcelDateTimeCompatible));
                 break;
             case GrapeCity.CalcEngine.ValueType.Reference:
+            case GrapeCity.CalcEngine.ValueType.AdjustableReference:
             case GrapeCity.CalcEngine.ValueType.NamedReference:
                 reference = value.GetAccessibleReference(context);
                 AddRangeNumbersRepeated(ref context._doubleArray, context, (GrapeCity.Spreadsheet.WorksheetBase)(value.ReferenceSource ?? context._contextRefSource), reference.Row, reference.Column, reference.Row2, reference.Column2, ref options);
@@ -944,6 +946,7 @@ internal static class AggregateArgumentExtensions
                 context.Error = ((GrapeCity.CalcEngine.PrimitiveValue)value)._error;
                 break;
             case GrapeCity.CalcEngine.ValueType.Reference:
+            case GrapeCity.CalcEngine.ValueType.AdjustableReference:
             case GrapeCity.CalcEngine.ValueType.NamedReference:
                 reference = value.GetAccessibleReference(context);
                 AccumulateRangeStatistics(context, (GrapeCity.Spreadsheet.WorksheetBase)(value.ReferenceSource ?? context._contextRefSource), reference.Row, reference.Column, reference.Row2, reference.Column2, ref sum, ref sumOfSquares, ref count, ref options);

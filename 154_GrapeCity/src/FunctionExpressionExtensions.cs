@@ -98,6 +98,7 @@ internal static class FunctionExpressionExtensions
                 context.Error = ((PrimitiveValue)value)._error;
                 return false;
             case ValueType.Reference:
+            case ValueType.AdjustableReference:
             case ValueType.SpillInternalReference:
                 {
                     RangeReference reference = value.GetAccessibleReference(context);
@@ -172,6 +173,7 @@ internal static class FunctionExpressionExtensions
                 context.Error = ((PrimitiveValue)value)._error;
                 return false;
             case ValueType.Reference:
+            case ValueType.AdjustableReference:
             case ValueType.SpillInternalReference:
                 {
                     RangeReference reference = value.GetAccessibleReference(context);

@@ -68,5 +68,71 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal(6.0, worksheet.Cells[0, 1].Value);
             Assert.Same(worksheet, worksheet.Workbook.ActiveSheet);
         }
+    
+
+        // 148 hands a range argument over as an adjustable reference; each family reads it as a range.
+        [Fact]
+        public void AggregatesReadARangeArgument()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.SetValue(0, 0, 2.0);
+                sheet.SetValue(1, 0, 3.5);
+                sheet.SetValue(2, 0, 6.0);
+                sheet.SetValue(0, 1, -10.0);
+                sheet.SetValue(1, 1, 6.0);
+                sheet.SetValue(2, 1, 6.0);
+                IWorksheet worksheet = spread.AsWorkbook().ActiveSheet;
+                int row = 10;
+                System.Func<string, object> eval = formula =>
+                {
+                    worksheet.Cells[row, 3].Formula = "=" + formula;
+                    return worksheet.Cells[row++, 3].Value;
+                };
+                Assert.Equal(2.0, eval("MIN(A1:A3)"));
+                Assert.Equal(11.5 / 3, (double)eval("AVERAGE(A1:A3)"), 10);
+                Assert.Equal(3.0, eval("COUNT(A1:A3)"));
+                Assert.Equal(42.0, eval("PRODUCT(A1:A3)"));
+                Assert.Equal(3.5, eval("MEDIAN(A1:A3)"));
+                Assert.Equal(49.0 / 12, (double)eval("VAR(A1:A3)"), 10);
+                Assert.Equal(3.15, (double)eval("HARMEAN(A1:A3)"), 10);
+                Assert.Equal(0.722108645721142, (double)eval("SKEW(A1:A3)"), 10);
+                Assert.Equal(2.0, eval("RANK(A2,A1:A3)"));
+                Assert.Equal(52.25, eval("SUMSQ(A1:A3)"));
+                Assert.Equal(true, eval("AND(A1:A3)"));
+                Assert.Equal("23.56", eval("CONCAT(A1:A3)"));
+                Assert.Equal(1.0, (double)eval("CORREL(A1:A3,A1:A3)"), 10);
+                // IRR's solver ran only when no error was pending (CalcError.Zero read as #DIV/0!)
+                Assert.Equal(0.130662386288507, (double)eval("IRR(B1:B3)"), 10);
+            }
+        }
+
+        // the calculation pass records the precedents of the formulas it calculates, so a changed cell dirties them
+        [Fact]
+        public void GoalSeekChangesTheCellUntilTheFormulaMeetsTheGoal()
+        {
+            using (var spread = new RalraNo())
+            {
+                spread.ActiveSheet.SetValue(0, 0, 1.0);
+                spread.ActiveSheet.SetFormula(0, 1, "=A1*3");
+                IWorksheet worksheet = spread.AsWorkbook().ActiveSheet;
+                Assert.True(worksheet.Cells[0, 1].GoalSeek(12.0, "A1"));
+                Assert.Equal(4.0, (double)worksheet.Cells[0, 0].Value, 6);
+            }
+        }
+
+        [Fact]
+        public void SparklineGroupIsAddedFromAnA1Source()
+        {
+            using (var spread = new RalraNo())
+            {
+                spread.ActiveSheet.SetValue(0, 0, 1.0);
+                spread.ActiveSheet.SetValue(0, 1, 3.0);
+                IWorksheet worksheet = spread.AsWorkbook().ActiveSheet;
+                ISparklineGroup group = worksheet.Range("D1").SparklineGroups.Add(SparkType.Line, "A1:C1");
+                Assert.Equal(1, group.Count);
+            }
+        }
     }
 }

@@ -47,6 +47,7 @@ namespace GrapeCity.CalcEngine
                     context._doubleArray.AddValue(CalcHelper.ToNumber(((PrimitiveValue)value)._timeSpan));
                     break;
                 case ValueType.Reference:
+                case ValueType.AdjustableReference:
                 case ValueType.HeapReference:
                     var reference = value.GetAccessibleReference(context);
                     context._doubleArray.AddNumbers(
@@ -159,6 +160,7 @@ namespace GrapeCity.CalcEngine
                     context._doubleArray.AddRepeatedValue(CalcHelper.ToNumber(((PrimitiveValue)value)._timeSpan));
                     break;
                 case ValueType.Reference:
+                case ValueType.AdjustableReference:
                 case ValueType.HeapReference:
                     var reference = value.GetAccessibleReference(context);
                     context._doubleArray.AddNumbersWithRepeatCount(
@@ -805,6 +807,7 @@ namespace GrapeCity.CalcEngine
                     context.CalcSumxSumx2OfArray(result.GetValuesArray(), ref sumx, ref sumx2, ref count, options.IncludeError);
                     break;
                 case ValueType.Reference:
+                case ValueType.AdjustableReference:
                 case ValueType.HeapReference:
                     var reference = result.GetAccessibleReference(context);
                     context.CalcSumxSumx2(

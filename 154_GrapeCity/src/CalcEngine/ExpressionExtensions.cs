@@ -96,6 +96,7 @@ namespace GrapeCity.CalcEngine
 				context.Error = ((PrimitiveValue)temporaryValue)._error;
 				return false;
 			case ValueType.Reference:
+			case ValueType.AdjustableReference:
 			case ValueType.R1C1:
 			{
 				RangeReference accessibleReference = temporaryValue.GetAccessibleReference(context);
@@ -168,6 +169,7 @@ namespace GrapeCity.CalcEngine
 				context.Error = ((PrimitiveValue)temporaryValue)._error;
 				return false;
 			case ValueType.Reference:
+			case ValueType.AdjustableReference:
 			case ValueType.R1C1:
 			{
 				RangeReference accessibleReference = temporaryValue.GetAccessibleReference(context);

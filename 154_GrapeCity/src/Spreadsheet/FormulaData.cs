@@ -443,7 +443,7 @@ namespace GrapeCity.Spreadsheet
         /// Evaluating can calculate other cells and reallocate this column's heap, so the result is
         /// written to the cell as found in the storage afterwards.
         /// </summary>
-        /// <param name="trackDependentRange">Evaluate in a context of its own and record the precedents found.</param>
+        /// <param name="trackDependentRange">Evaluate in a context of its own (the calculation loop has entered one); the precedents found are recorded either way.</param>
         /// <param name="allowSpilling">An array result may spill into the cells below and to the right.</param>
         /// <param name="notifyUI">Tell an attached UI that the cell changed.</param>
         internal byte Calculate(CalculationEngine calcEngine, SpreadEvaluationContext context, ColumnData columnData, int row,
@@ -469,7 +469,7 @@ namespace GrapeCity.Spreadsheet
             var result = new CalcValue();
             expression.EvaluateRebuild(context, result);
             int precedentCount = context.PrecedentNodeLength;
-            if (trackDependentRange && precedentCount != 0)
+            if (precedentCount != 0)
                 calcEngine.AddDependencies(worksheet, exprRangeIndex, row, context.PrecedentNodes, precedentCount, ref context.SortedPrecedentNodes, false, PrecedentFlags.None);
             bool circular = context._circularDetected;
             bool fullStack = context.FullStack;

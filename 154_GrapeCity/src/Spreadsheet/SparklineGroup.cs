@@ -34,7 +34,7 @@ namespace GrapeCity.Spreadsheet
         public SparklineGroup(Worksheet worksheet)
         {
             _worksheet = worksheet;
-            _sparklines = new DynamicArray<Sparkline>();
+            _sparklines = new DynamicArray<Sparkline>(0);
         }
 
         internal int GroupId
@@ -60,7 +60,7 @@ namespace GrapeCity.Spreadsheet
             : base(sparklineSetting)
         {
             _worksheet = worksheet;
-            _sparklines = new DynamicArray<Sparkline>();
+            _sparklines = new DynamicArray<Sparkline>(0);
             SparklineGroup sparklineGroup = sparklineSetting as SparklineGroup;
             if (sparklineGroup != null)
             {

@@ -30,6 +30,7 @@ namespace GrapeCity.Spreadsheet
 					break;
 
 				case ValueType.CellRangeReference:
+				case ValueType.AdjustableReference:
 				case ValueType.ReferenceUnion:
 					WorksheetBase referenceSource = (WorksheetBase)(result.ReferenceSource ?? context._contextRefSource);
 					WorksheetDataStorage dataStorage = referenceSource._dataStorage;
@@ -95,6 +96,7 @@ namespace GrapeCity.Spreadsheet
 			switch (result._valueType)
 			{
 				case ValueType.CellRangeReference:
+				case ValueType.AdjustableReference:
 				case ValueType.ReferenceUnion:
 					this.ImportData(context, result);
 					break;

@@ -49,7 +49,7 @@ namespace GrapeCity.Spreadsheet.Data
 
     /// <summary>
     /// Accepts only references, names, parenthesized forms, #N/A-style constants and
-    /// constant-minus-reference forms, and accepts function calls only when multiple ranges are
+    /// sheet-qualified references, and accepts function calls only when multiple ranges are
     /// allowed.
     /// </summary>
     internal override bool AcceptExpression(Expression expression, int row, int column)
@@ -78,9 +78,9 @@ namespace GrapeCity.Spreadsheet.Data
             return ((long) expression._exprFlags & 32768L) == 0L;
           case ExpressionTypes.Parentheses:
             break;
-          case ExpressionTypes.MinusOperator:
+          case ExpressionTypes.SourceOperator:
             SourceOperatorExpression sourceOperatorExpression = (SourceOperatorExpression) expression;
-            if (sourceOperatorExpression._leftExpr._exprType != ExpressionTypes.ConstantNumber)
+            if (sourceOperatorExpression._leftExpr._exprType != ExpressionTypes.ReferenceSource)
               return false;
             switch (sourceOperatorExpression._rightExpr._exprType)
             {
@@ -122,7 +122,7 @@ namespace GrapeCity.Spreadsheet.Data
 
     /// <summary>
     /// Copies the relative or absolute flags from this source's own reference onto rangeRef, going
-    /// through a constant-minus wrapper; any other expression leaves rangeRef unchanged.
+    /// through a sheet-qualified wrapper; any other expression leaves rangeRef unchanged.
     /// </summary>
     internal void UpdateRelations(ref RangeReference rangeRef)
     {
@@ -140,9 +140,9 @@ namespace GrapeCity.Spreadsheet.Data
             rangeRef._topLeft._relation = constantValue._topLeft._relation;
             rangeRef._bottomRight._relation = constantValue._bottomRight._relation;
             return;
-          case ExpressionTypes.MinusOperator:
+          case ExpressionTypes.SourceOperator:
             SourceOperatorExpression sourceOperatorExpression = (SourceOperatorExpression) expression;
-            if (sourceOperatorExpression._leftExpr._exprType != ExpressionTypes.ConstantNumber)
+            if (sourceOperatorExpression._leftExpr._exprType != ExpressionTypes.ReferenceSource)
               return;
             expression = sourceOperatorExpression._rightExpr;
             break;

@@ -139,6 +139,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         break;
                     case ValueType.SingleReference:
                     case ValueType.Reference:
+                    case ValueType.AdjustableReference:
                         {
                             // A reference with no source of its own resolves against the sheet the
                             // formula is being evaluated on.

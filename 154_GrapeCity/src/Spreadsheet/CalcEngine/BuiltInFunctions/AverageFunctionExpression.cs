@@ -150,6 +150,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     break;
 
                 case ValueType.Reference:
+                case ValueType.AdjustableReference:
                 case ValueType.SubReference:
                     {
                         // A reference without its own source belongs to the sheet the formula is

@@ -275,6 +275,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions {
 				context.Error = ((PrimitiveValue)result)._error;
 				return product;
 			case ValueType.Reference:
+			case ValueType.AdjustableReference:
 			case ValueType.Reference3D: {
 				RangeReference reference = result.GetAccessibleReference(context);
 				product *= Product(context, (WorksheetBase)(result.ReferenceSource ?? context._contextRefSource),

@@ -96,6 +96,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         context.Error = ((PrimitiveValue)result)._error;
                         return "";
                     case ValueType.Reference:
+                    case ValueType.AdjustableReference:
                     case ValueType.SingleCellReference:
                         RangeReference rangeReference = result.GetAccessibleReference(context);
                         // A reference without its own source is read from the sheet the formula is

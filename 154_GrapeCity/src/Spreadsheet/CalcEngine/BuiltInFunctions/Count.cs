@@ -251,6 +251,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     }
                     break;
                 case GrapeCity.CalcEngine.ValueType.Ref:
+                case GrapeCity.CalcEngine.ValueType.AdjustableReference:
                 case ValueType.SingleRef:
                     RangeReference _rangeRef=result.GetAccessibleReference(context);
                     count += Calculate(context, (WorksheetBase)(result.ReferenceSource ?? context._contextRefSource),
@@ -556,6 +557,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
             switch (result._valueType)
             {
                 case ValueType.Ref:
+                case ValueType.AdjustableReference:
                 case ValueType.SingleRef:
                     RangeReference _rangeRef = result.GetAccessibleReference(context);
                     int row = _rangeRef.Row, column = _rangeRef.Column, row2 = _rangeRef.Row2, column2 = _rangeRef.Column2;

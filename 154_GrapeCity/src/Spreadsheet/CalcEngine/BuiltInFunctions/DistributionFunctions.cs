@@ -107,6 +107,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         count += count_1;
                         break;
                     case ValueType.Reference:
+                    case ValueType.AdjustableReference:
                     case ValueType.ArrayConstantsReference:
                         var reference = result.GetAccessibleReference(context);
                         // A reference with no source of its own is resolved against the worksheet

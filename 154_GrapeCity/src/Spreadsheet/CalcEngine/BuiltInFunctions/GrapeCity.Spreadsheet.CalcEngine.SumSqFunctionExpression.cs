@@ -59,6 +59,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 						completed = false;
 						break;
 					case ValueType.ReferencedMultiValue:
+					case ValueType.AdjustableReference:
 					case ValueType.MergedReferencedMultiValue:
 						var range = result.GetAccessibleReference(context);
 						total += SumSq(context, (WorksheetBase)(result.ReferenceSource ?? context._contextRefSource),

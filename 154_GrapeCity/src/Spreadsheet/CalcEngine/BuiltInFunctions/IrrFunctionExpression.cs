@@ -93,6 +93,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     goto EXIT;
 
                 case ValueType.Range:
+                case ValueType.AdjustableReference:
                 case ValueType.ExternalRange:
                     {
                         var r = result.GetAccessibleReference(context);

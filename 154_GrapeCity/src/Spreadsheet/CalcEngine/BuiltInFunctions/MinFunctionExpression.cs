@@ -227,6 +227,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     context.Error = tmp._error;
                     break;
                 case ValueType.Reference:
+                case ValueType.AdjustableReference:
                 case ValueType.ExternalReference:
                     {
                         worksheet = (WorksheetBase)(tmp.ReferenceSource ?? context._contextRefSource);

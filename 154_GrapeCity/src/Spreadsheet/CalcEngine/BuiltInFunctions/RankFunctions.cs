@@ -145,6 +145,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     // With no worksheet on the reference itself, the formula's own sheet is
                     // scanned.
                     case ValueType.ReferenceSingle:
+                    case ValueType.AdjustableReference:
                     case ValueType.ArrayReferenceSingle:
                         var ws = (WorksheetBase)(argValue.ReferenceSource ?? context._contextRefSource);
                         var rr = argValue.GetAccessibleReference(context);
