@@ -244,7 +244,7 @@ oh = tu.Item3;
   else
   {
   
-StringBuilder sb = GrapeCity.CalcEngine.StringBuilderCache.Acquire(BuilderCapacity);
+StringBuilder sb = GrapeCity.StringBuilderCache.Acquire(BuilderCapacity);
 
 sb.Append(n[0]);
 sb.Append('\n');
@@ -267,7 +267,7 @@ sb.Append(n[4]);
 sb.Append('\n');
 sb.Append(n[5]);
 
-sz = System.Windows.Forms.TextRenderer.MeasureText(g, GrapeCity.CalcEngine.StringBuilderCache.GetStringAndRelease(sb), fn);
+sz = System.Windows.Forms.TextRenderer.MeasureText(g, GrapeCity.StringBuilderCache.GetStringAndRelease(sb), fn);
 
 ow = sz.Width;
 
@@ -652,7 +652,7 @@ Graphics g = CreateGraphics();
 Font fn = new Font(srcFont.Name, srcFont.Size / g.DpiX * 96, GraphicsUnit.Point);
 g.Dispose();
 
-StringBuilder sb = GrapeCity.CalcEngine.StringBuilderCache.Acquire(HotLightState);
+StringBuilder sb = GrapeCity.StringBuilderCache.Acquire(HotLightState);
 
  for (int ix = 0, cnt = items.Count; ix < cnt; ix++)
  {
@@ -660,7 +660,7 @@ RibbonGalleryItem rgi = items[ix];
 sb.AppendLine(((GrapeCity.Core.ThemeColorScheme)rgi.TagData).Name);
  }
   
-int wt = System.Windows.Forms.TextRenderer.MeasureText(GrapeCity.CalcEngine.StringBuilderCache.GetStringAndRelease(sb), fn).Width;
+int wt = System.Windows.Forms.TextRenderer.MeasureText(GrapeCity.StringBuilderCache.GetStringAndRelease(sb), fn).Width;
 fn.Dispose();
 
 // The item width is the widest scheme name plus a fixed 136 pixels for the color swatches. The

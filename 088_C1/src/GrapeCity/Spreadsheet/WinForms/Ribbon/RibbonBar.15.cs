@@ -836,7 +836,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // run time. Both need the spread control's workbook.
             if (!DesignMode)
             {
-                fillColor.SetCommandColor(Color.FromKnownColor(GrapeCity.Core.KnownColor.Yellow, 0d), spreadControl.AsWorkbook());
+                fillColor.SetCommandColor(Color.FromKnownColor(System.Drawing.KnownColor.Yellow, 0d), spreadControl.AsWorkbook());
                 fillColor.Core.DropDown += ColorPickerClick;
             }
 
@@ -847,7 +847,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             fontColor.MoreColorsText = rm.GetString("ColorPicker.MoreColors");
             if (!DesignMode)
             {
-                fontColor.SetCommandColor(Color.FromKnownColor(GrapeCity.Core.KnownColor.Red, 0d), spreadControl.AsWorkbook());
+                fontColor.SetCommandColor(Color.FromKnownColor(System.Drawing.KnownColor.Red, 0d), spreadControl.AsWorkbook());
                 fontColor.Core.DropDown += ColorPickerClick;
             }
 

@@ -476,7 +476,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
             str1 = a.GetString("PictureFormat.Adjust.Corrections.BrightnessContrast");
             str2 = a.GetString("PictureFormat.Adjust.Corrections.BrightnessContrastToolTip");
-            var stringBuilder = GrapeCity.CalcEngine.StringBuilderCache.Acquire(BuilderCapacity);
+            var stringBuilder = GrapeCity.StringBuilderCache.Acquire(BuilderCapacity);
             var strArray = new string[2];
             for (var index1 = 0; index1 < 25; ++index1)
             {
@@ -513,7 +513,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 items1.Add(gallery);
             }
 
-            GrapeCity.CalcEngine.StringBuilderCache.Release(stringBuilder);
+            GrapeCity.StringBuilderCache.Release(stringBuilder);
             return ribbonGallery;
         }
 
