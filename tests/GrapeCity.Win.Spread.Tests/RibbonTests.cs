@@ -33,5 +33,26 @@ namespace GrapeCity.Win.Spread.Tests
             var cached = ProviderInfo4.RequestLicense(ribbon, null);
             Assert.Equal(ActivationState4.NoLicense, cached.State);
         }
+    
+
+        // the drawing toolbar's position: a saved value reads back, an unsaved name gives the default
+        [Fact]
+        public void RegistrySettings_SavedValueReadsBack()
+        {
+            string name = "RibbonTests" + Guid.NewGuid().ToString("N");
+            Assert.Equal("12", RegistrySettings.LoadValue(name, "12"));
+            RegistrySettings.SaveValue(name, "34");
+            Assert.Equal("34", RegistrySettings.LoadValue(name, "12"));
+            System.Windows.Forms.Application.UserAppDataRegistry.DeleteValue(name);
+        }
+
+        // the ribbon bar's licence provider grants no licence (the spread's product is not in the sources)
+        [Fact]
+        public void SpreadLicenseProvider_GrantsNoLicence()
+        {
+            var provider = new SpreadLicenseProvider();
+            Assert.Null(provider.GetLicense(LicenseManager.CurrentContext, typeof(RibbonTests), null, false));
+            Assert.Throws<LicenseException>(() => provider.GetLicense(LicenseManager.CurrentContext, typeof(RibbonTests), null, true));
+        }
     }
 }

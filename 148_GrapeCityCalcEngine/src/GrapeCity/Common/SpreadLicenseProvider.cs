@@ -14,7 +14,7 @@ namespace GrapeCity.Common
         public override License GetLicense(LicenseContext context, Type type, object instance, bool allowExceptions)
         {
             if (allowExceptions)
-                throw new LicenseException(type, instance);
+                throw new LicenseException(type);
             return null;
         }
     }

@@ -15,6 +15,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
 	using CellRange = FarPoint.Win.Spread.Model.CellRange; // not 154's global CellRange
 	using ConditionalFormatting = FarPoint.Win.Spread.ConditionalFormatting; // not 154's
+	using Color = System.Drawing.Color; // not GrapeCity.Spreadsheet.Color
 	public partial class RibbonBar
 	{
 		/// <summary>

@@ -11,6 +11,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     using GrapeCity.Spreadsheet.Drawing;
     using GrapeCity.Spreadsheet.Printing;
     using PageSetup = FarPoint.Win.Spread.PageSetup;
+    using Brushes = System.Drawing.Brushes; // not GrapeCity.Spreadsheet.Drawing.Brushes
     using GrapeCity.Spreadsheet.UI;
 
     public partial class RibbonBar : Control, IC1RibbonHolder

@@ -26,6 +26,9 @@ using Spread = FarPoint.Win.Spread;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+    using Pen = System.Drawing.Pen; // not GrapeCity.Drawing's
+    using Point = System.Drawing.Point;
+    using Rectangle = System.Drawing.Rectangle;
     /// <summary>	
     /// Represents the Ribbon bar for the <see cref="FarPoint.Win.Spread.RalraNo"/> control.
     /// </summary>

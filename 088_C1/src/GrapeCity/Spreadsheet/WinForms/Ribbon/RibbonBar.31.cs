@@ -282,7 +282,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 siSaturation[28 + i].ToolTip = string.Format(accentTextLight, colorString, i);
             }
             // Extra recolor choices come from a color picker below the gallery items.
-            var more = new global::ThemedColorMenu("MoreVariations", new QueryValueHandler(OnRecolorQueryValue), null, null, resources.GetString("ColorPicker.MoreColors"));
+            var more = new ThemedColorMenu("MoreVariations", new QueryValueHandler(OnRecolorQueryValue), null, null, resources.GetString("ColorPicker.MoreColors"));
             more.HasMenu = false;
             more.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.MoreColors, RibbonIconItem.SmallIconSize);
             colorGallery.MenuItems.Add(more);

@@ -22,6 +22,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
   using Font = System.Drawing.Font; // not GrapeCity.Spreadsheet.Font
   using Color = System.Drawing.Color; // not GrapeCity.Spreadsheet.Color
+  using DrawItemEventArgs = C1.Win.Ribbon.DrawItemEventArgs; // the ribbon buttons' DrawItem
   [DesignerSerializer("GrapeCity.Win.Ribbon.Design.Surface.Core.GrapeCityRibbonBarSerializer, GrapeCity.Win.Ribbon.Design.Surface.Core, version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
   [Designer("GrapeCity.Win.Ribbon.Design.Surface.Core.GrapeCityRibbonBarDesigner, GrapeCity.Win.Ribbon.Design.Surface.Core, version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457")]
   [System.ComponentModel.LicenseProvider(typeof (SpreadLicenseProvider))]
