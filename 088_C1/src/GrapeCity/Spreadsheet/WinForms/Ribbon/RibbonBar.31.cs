@@ -498,7 +498,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var prefix = "PictureFormat.PictureStyles.";
             // Enum values 9, 17, 18 and 20 to 23 are left out of the gallery. Each item carries
             // its preset as both Tag and CommandParameter.
-            foreach (var value in Enum.GetValues<PictureCommand.PictureStylePreset>())
+            foreach (var value in (PictureCommand.PictureStylePreset[])Enum.GetValues(typeof(PictureCommand.PictureStylePreset)))
             {
                 var styleIndex = (int)value;
                 if (styleIndex != 9 &&

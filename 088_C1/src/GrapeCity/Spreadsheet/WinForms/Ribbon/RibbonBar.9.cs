@@ -392,15 +392,15 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             switch (option)
             {
                 case 0:
-                    command.RowAxisLayout = LayoutRowType.CompactRow;
+                    command.RowAxisLayout = LayoutRowType.Compact;
                     break;
 
                 case 1:
-                    command.RowAxisLayout = LayoutRowType.OutlineRow;
+                    command.RowAxisLayout = LayoutRowType.Outline;
                     break;
 
                 case 2:
-                    command.RowAxisLayout = LayoutRowType.TabularRow;
+                    command.RowAxisLayout = LayoutRowType.Tabular;
                     break;
 
                 case 3:
