@@ -100,6 +100,7 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(0.722108645721142, (double)eval("SKEW(A1:A3)"), 10);
                 Assert.Equal(2.0, eval("RANK(A2,A1:A3)"));
                 Assert.Equal(52.25, eval("SUMSQ(A1:A3)"));
+                Assert.Equal(52.25, eval("SUMPRODUCT(A1:A3,A1:A3)"));
                 Assert.Equal(true, eval("AND(A1:A3)"));
                 Assert.Equal("23.56", eval("CONCAT(A1:A3)"));
                 Assert.Equal(1.0, (double)eval("CORREL(A1:A3,A1:A3)"), 10);

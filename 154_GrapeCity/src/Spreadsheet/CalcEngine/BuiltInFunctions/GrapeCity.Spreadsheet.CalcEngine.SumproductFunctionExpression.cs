@@ -156,6 +156,8 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 					return;
 				case ValueType.Array:
 				case ValueType.ReferencedMultiValue:
+				case ValueType.Reference:
+				case ValueType.AdjustableReference:
 				case ValueType.MergedReferencedMultiValue:
 					rowCount = firstValue.GetRowCount(context);
 					columnCount = firstValue.GetColumnCount(context);
@@ -203,6 +205,8 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 						context.Error = (CalcError)value._error;
 						return;
 					case ValueType.ReferencedMultiValue:
+					case ValueType.Reference:
+					case ValueType.AdjustableReference:
 					case ValueType.MergedReferencedMultiValue:
 						if (rowCount != value.GetRowCount(context) || columnCount != value.GetColumnCount(context))
 						{
