@@ -217,6 +217,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                         return new MaxFunctionExpression(function, args);
                     }
                 case BuiltinFunction.AGGREGATE:
+                case BuiltinFunction.SUBTOTAL:
                 case BuiltinFunction.AGGREGATE_2014:
                     {
                         return new AggregateFunctionExpression(function, args);
@@ -337,6 +338,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                     {
                         return new PercentRankFunctionExpression(function, args);
                     }
+                case BuiltinFunction.MODE:
                 case BuiltinFunction.MODE_SNGL:
                     {
                         return new ModeFunctionExpression(function, args);
