@@ -618,10 +618,12 @@ namespace GrapeCity.CalcEngine
 		PERCENTILE_EXCL = PERCENTILE_EXC,
 		PERCENTRANK_EXCL = PERCENTRANK_EXC,
 		DOLLAR_2010 = DOLLAR,
+		// The legacy functions 154 makes beside their newer forms (USDOLLAR formats in en-US, FTEST with F.TEST,
+		// FORECAST with FORECAST.LINEAR).
+		DOLLAR_2013 = USDOLLAR,
+		FTEST_EXC = FTEST,
+		FORECAST_2010 = FORECAST,
 		// Ids the spreadsheet engine (154) tests for beside the ones above; no function of this engine has them.
-		DOLLAR_2013 = 657,
-		FTEST_EXC = 658,
-		FORECAST_2010 = 659,
 		NETWORKDAYS_2010 = 660,
 		MODE_SNGL_EXL = 661,
 		AGGREGATE_2014 = 662,

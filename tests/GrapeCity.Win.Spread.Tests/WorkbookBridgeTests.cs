@@ -98,6 +98,8 @@ namespace GrapeCity.Win.Spread.Tests
                 // the legacy MODE and SUBTOTAL had no expression made for them (#NAME?)
                 Assert.Equal(6.0, eval("MODE(A1:A3,6)"));
                 Assert.Equal(11.5, eval("SUBTOTAL(9,A1:A3)"));
+                // the legacy FORECAST (as FTEST, USDOLLAR) had an id of its own that no function took
+                Assert.Equal(4.0, (double)eval("FORECAST(4,A1:A3,A1:A3)"), 10);
                 Assert.Equal(49.0 / 12, (double)eval("VAR(A1:A3)"), 10);
                 Assert.Equal(3.15, (double)eval("HARMEAN(A1:A3)"), 10);
                 Assert.Equal(0.722108645721142, (double)eval("SKEW(A1:A3)"), 10);
