@@ -10,7 +10,6 @@ using GrapeCity.Core;
 using GrapeCity.Drawing;
 using GrapeCity.Native;
 using GrapeCity.Spreadsheet;
-using GrapeCity.Spreadsheet.Excel.ExcelObjectModel;
 using GrapeCity.Spreadsheet.Extensions.Gdi;
 using GrapeCity.Spreadsheet.Sparkline;
 using GrapeCity.Spreadsheet.Win;

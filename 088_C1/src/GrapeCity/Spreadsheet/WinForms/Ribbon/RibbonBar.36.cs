@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System;
 using C1.Win.Ribbon;
-using C1.Win.Ribbon.Commands;
 using GrapeCity.Spreadsheet.UI;
 using GrapeCity.Spreadsheet.Commands;
 using System.Text;
