@@ -407,6 +407,8 @@ namespace GrapeCity.Spreadsheet.Drawing
     {
         Inner = 0,
         Outer = 1,
+        /// <summary>An outer shadow centred behind the shape (the ribbon's shape style previews); reads back as Outer.</summary>
+        OuterCenter = 2,
     }
 
     public enum SmartArtNodePosition

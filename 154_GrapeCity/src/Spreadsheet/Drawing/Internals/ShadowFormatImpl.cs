@@ -277,7 +277,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                                 effects.Add(innerEffect);
                             }
                         }
-                        else if ((ShadowStyle)value == ShadowStyle.Outer)
+                        else if ((ShadowStyle)value == ShadowStyle.Outer || (ShadowStyle)value == ShadowStyle.OuterCenter)
                         {
                             // Switching to Outer replaces an inner shadow or a preset shadow with
                             // a new plain outer shadow that has default settings. An existing
@@ -288,6 +288,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                                 effect = new OuterShadowEffect();
                                 effects.Add(effect);
                             }
+                            if ((ShadowStyle)value == ShadowStyle.OuterCenter)
+                                ((OuterShadowEffect)effect).Alignment = RectAlignment.Center;
                         }
                         break;
                     case UpdateShadowFormatType.Transparency:

@@ -393,7 +393,7 @@ public partial class RibbonBar
         };
         horizontalAndVertical.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows6);
         horizontalAndVertical.CommandName = null;
-        horizontalAndVertical.CommandParameter = Moving.BothDirections;
+        horizontalAndVertical.CommandParameter = Moving.HorizontalAndVertical;
 
         mItems.Add(horizontalAndVertical);
 
@@ -445,7 +445,7 @@ public partial class RibbonBar
         };
         heightAndWidth.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows6);
         heightAndWidth.CommandName = null;
-        heightAndWidth.CommandParameter = Sizing.BothDirections;
+        heightAndWidth.CommandParameter = Sizing.HeightAndWidth;
 
         mItems.Add(heightAndWidth);
 
@@ -455,7 +455,7 @@ public partial class RibbonBar
         };
         width.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows4);
         width.CommandName = null;
-        width.CommandParameter = Sizing.Horizontal;
+        width.CommandParameter = Sizing.Width;
 
         mItems.Add(width);
 
@@ -465,7 +465,7 @@ public partial class RibbonBar
         };
         height.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.BlockArrows5);
         height.CommandName = null;
-        height.CommandParameter = Sizing.Vertical;
+        height.CommandParameter = Sizing.Height;
 
         mItems.Add(height);
 

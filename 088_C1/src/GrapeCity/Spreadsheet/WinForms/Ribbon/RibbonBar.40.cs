@@ -91,7 +91,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private void DrawTextGradientGalleryItem(object a, C1.Win.Ribbon.DrawItemEventArgs b)
         {
             DrawItemFrame(b, true);
-            PaintGalleryShape<int>(b.Graphics, b.Bounds, b, CreateTextEffectPreviewItem);
+            PaintGalleryShape<int>(b.Graphics, b.Bounds, b, CreateSoftEdgeItem);
         }
 
         private void DrawGlowGalleryItem(object a, C1.Win.Ribbon.DrawItemEventArgs b)
