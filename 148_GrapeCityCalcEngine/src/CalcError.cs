@@ -95,6 +95,9 @@ namespace GrapeCity.CalcEngine
     NumberError = Number,
     InvalidNumber = Number,
     NumberOutOfRange = Number,
+    // The visual functions' (030) names: no numeric data for a limit, a number out of the allowed range.
+    ValueOverflow = Number,
+    BadNumber = Number,
     NotApplicable = NotAvailable,
     Na = NotAvailable,
     NAError = NotAvailable,

@@ -56,7 +56,7 @@ namespace GrapeCity.CalcEngine
         public ValueType Type => _valueType;
         internal ValueType ValueType => _valueType;
         internal double Number => _number;
-        internal CalcError Error => _error;
+        internal CalcError Error { get => _error; set => SetValue(value); }
         internal string Text => _text;
         internal ValueType Type2 => _valueType;
         internal bool Logical => _boolean;

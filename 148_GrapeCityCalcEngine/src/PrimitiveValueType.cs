@@ -31,6 +31,9 @@ namespace GrapeCity.CalcEngine
         Unknown = ValueType.Unknown,
         CustomValue = ValueType.CustomValue,
         Array = ValueType.ValuesArray,
+        // The visual functions' (030) names of an object value and an error.
+        ObjectData = Object,
+        Err = Error,
         // Kinds the spreadsheet engine's (154) callers test for and that no value takes.
         Any = 200,
         Void = 201,

@@ -61,6 +61,15 @@ namespace GrapeCity.CalcEngine
         ReferenceMulti3D = Reference3D,
         // PercentRank reads it beside Reference as a range, Percentile's k test takes kinds up to it.
         ReferenceArea = AdjustableReference,
+        // Names the visual functions (030) give the kinds above: an object value, a values array, an area and the
+        // references on the workbook (18) and as the engine hands a range argument (19), any kind of argument.
+        ObjectData = Object,
+        NativeObject = Object,
+        Component = Object,
+        VArray = ValuesArray,
+        AreaReference = Reference,
+        ReferenceOnWorkbook = Reference,
+        ReferenceOnWorkbookSet = AdjustableReference,
         // Kinds that the callers test for and that no value of this engine takes.
         Decimal = 9,
         Name = 10,
@@ -79,6 +88,7 @@ namespace GrapeCity.CalcEngine
         Address = 31,
         AnyObject = 32,
         Anything = 33,
+        Any = Anything,
         Area = 34,
         Area3D = 35,
         AreaArray = 36,
@@ -104,6 +114,7 @@ namespace GrapeCity.CalcEngine
         CellValue = 56,
         Column = 57,
         CustomValue = 58,
+        Custom = CustomValue,
         D1Array = 59,
         Data = 60,
         DataColumn = 61,

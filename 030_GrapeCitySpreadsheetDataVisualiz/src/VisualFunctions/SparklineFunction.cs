@@ -4,7 +4,7 @@ using GrapeCity.Core;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.Data.BuiltInConverters;
+using static GrapeCity.Spreadsheet.Data.BuiltInConverters;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.Localization;
 using System;

@@ -51,6 +51,10 @@ namespace GrapeCity.Spreadsheet.Localization
 
         public static readonly LanguagePackage Japanese = new LanguagePackage(true, 932, null);
 
+        public static readonly LanguagePackage Korean = new LanguagePackage(false, 949, null);
+
+        public static readonly LanguagePackage Chinese = new LanguagePackage(false, 936, null);
+
         private readonly bool _isJapanese;
         private readonly int _codePage;
         internal readonly string _trueAlias = "TRUE";
@@ -88,7 +92,7 @@ namespace GrapeCity.Spreadsheet.Localization
         /// <summary>
         /// Chinese, Japanese or Korean text layout (line breaking) applies.
         /// </summary>
-        internal bool IsCJK() => _isJapanese;
+        internal bool IsCJK() => _isJapanese || this == Korean || this == Chinese;
 
         /// <summary>
         /// Localized built-in style names by built-in id; null when the package has none of its
