@@ -42,6 +42,9 @@ namespace GrapeCity.CalcEngine
     /// named, so a bit of its own would read as another flag; 0 gives the same result as a bit nothing reads.
     /// </summary>
     CompNameSpace = 0,
+    /// <summary>The visual functions' (030) names: no attribute (HISTOGRAMSPARKLINE), and Visual.</summary>
+    FunctionBaseIndexZero = 0,
+    VisualFunction = Visual,
     /// <summary>
     /// Boolean is type code 0. HasFlag(Boolean) is true for every value, so test it through the
     /// type mask.

@@ -68,6 +68,7 @@ namespace GrapeCity.CalcEngine
         Component = Object,
         VArray = ValuesArray,
         AreaReference = Reference,
+        CalcReference = Reference,
         ReferenceOnWorkbook = Reference,
         ReferenceOnWorkbookSet = AdjustableReference,
         // Kinds that the callers test for and that no value of this engine takes.

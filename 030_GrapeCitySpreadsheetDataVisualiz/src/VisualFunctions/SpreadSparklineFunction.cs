@@ -190,7 +190,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
 
             // Slot 0 holds the distinct sorted values, not the raw input. Everything drawn later
             // is indexed by distinct value.
-            var values = (double[])((IReadonlyPrimitiveValue)context.GetValue(index)).GetObject(context, throwIfError: true);
+            var values = (double[])((IReadonlyPrimitiveValue)context.GetValue(index)).GetObject(context, true);
             if (values is not null)
             {
                 SparklineData obj = CreateData(values);
@@ -202,8 +202,8 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
                     // The average and the counts are attached only after the arguments read
                     // successfully. A failed read leaves result holding the error, or leaves it
                     // unset.
-                    obj.Average = ((IReadonlyPrimitiveValue)context.GetValue(index + 2)).GetNumber(null, throwIfError: true);
-                    obj.Counts = (List<int>)((IReadonlyPrimitiveValue)context.GetValue(index + 1)).GetObject(null, throwIfError: true);
+                    obj.Average = ((IReadonlyPrimitiveValue)context.GetValue(index + 2)).GetNumber(null, true);
+                    obj.Counts = (List<int>)((IReadonlyPrimitiveValue)context.GetValue(index + 1)).GetObject(null, true);
 
                     ((IPrimitiveValue)result).SetValue(obj, true);
                 }

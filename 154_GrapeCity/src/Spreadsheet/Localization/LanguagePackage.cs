@@ -89,6 +89,9 @@ namespace GrapeCity.Spreadsheet.Localization
 
         public bool IsJapanese => _isJapanese;
 
+        /// <summary>The package's language name ("English", "Japanese", "Korean", "Chinese").</summary>
+        public string Name => this == Japanese ? "Japanese" : this == Korean ? "Korean" : this == Chinese ? "Chinese" : "English";
+
         /// <summary>
         /// Chinese, Japanese or Korean text layout (line breaking) applies.
         /// </summary>
