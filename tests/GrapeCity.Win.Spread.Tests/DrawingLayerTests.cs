@@ -139,5 +139,20 @@ namespace GrapeCity.Win.Spread.Tests
                 }
             }
         }
+
+        [Fact]
+        public void AnOuterCentredShadowReplacesAnInnerShadow()
+        {
+            using (var spread = new RalraNo())
+            {
+                var book = (GrapeCity.Spreadsheet.Workbook)spread.AsWorkbook();
+                IShape shape = WorksheetDrawing.CreateNewShape(AutoShapeType.RectangleShape, book.ActiveSheet, false);
+                shape.Shadow.Visible = true;
+                shape.Shadow.Style = ShadowStyle.Inner;
+                Assert.Equal(ShadowStyle.Inner, shape.Shadow.Style);
+                shape.Shadow.Style = ShadowStyle.OuterCenter;
+                Assert.Equal(ShadowStyle.Outer, shape.Shadow.Style);
+            }
+        }
     }
 }
