@@ -14,6 +14,7 @@ using FarPoint.Win.Spread.CellType;
 
 namespace GrapeCity.Spreadsheet.DataVisualization
 {
+	using ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle;
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	public partial class BulletSparklineSettingForm : InputFormulaForm
 	{

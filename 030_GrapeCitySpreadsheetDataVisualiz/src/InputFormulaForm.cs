@@ -23,6 +23,11 @@ namespace GrapeCity.Spreadsheet.DataVisualization
 		private readonly Dictionary<Control, int> _flagBits = new Dictionary<Control, int>();
 		private bool _compactMode;
 
+		public InputFormulaForm()
+			: this(null)
+		{
+		}
+
 		public InputFormulaForm(RalraNo spread)
 		{
 			this.spread = spread;
@@ -120,7 +125,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization
 		}
 
 		/// <summary>The form's keys go to the grid (range picking) unless a text box or list is being edited.</summary>
-		protected static bool NeedProcessKey(Keys keyData, Control activeControl)
+		protected internal static bool NeedProcessKey(Keys keyData, Control activeControl)
 		{
 			Keys key = keyData & Keys.KeyCode;
 			if (key == Keys.Enter || key == Keys.Escape || key == Keys.Tab)
@@ -153,7 +158,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization
 
 		protected string GetRangeAsText(ModelessTextBox textBox) => textBox.Text.Trim().TrimStart('=');
 
-		protected static string GetParamTextByCheckState(CheckState state)
+		protected string GetParamTextByCheckState(CheckState state)
 		{
 			switch (state)
 			{
@@ -163,7 +168,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization
 			}
 		}
 
-		protected static void SetNumericUpDownValue(NumericUpDown numeric, double value)
+		protected void SetNumericUpDownValue(NumericUpDown numeric, double value)
 		{
 			decimal d = (decimal)value;
 			numeric.Value = Math.Max(numeric.Minimum, Math.Min(numeric.Maximum, d));
@@ -211,7 +216,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization
 		}
 
 		/// <summary>The colour an argument gives: its value read as the sparkline functions read a colour text.</summary>
-		protected static Color ColorConvert(IWorkbook workbook, IRange range, Expression node, IEvaluationContext context)
+		protected Color ColorConvert(IWorkbook workbook, IRange range, Expression node, IEvaluationContext context)
 		{
 			IValue value;
 			((Worksheet)range.Worksheet).Evaluate(range.Row, range.Column, node, out value, false);

@@ -9,6 +9,7 @@ using GrapeCity.CalcEngine;
 
 namespace GrapeCity.Spreadsheet.DataVisualization
 {
+    using ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle;
     [EditorBrowsable(EditorBrowsableState.Never)]
     public partial class PieSparklineSettingForm : InputFormulaForm
     {

@@ -10,7 +10,7 @@ using IWorkbook = GrapeCity.Spreadsheet.IWorkbook;
 namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
 {
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public partial class BoxPlotSparklineSettingForm : GrapeCity.Spreadsheet.DataVisualization.Dialogs.InputFormulaForm
+    public partial class BoxPlotSparklineSettingForm : InputFormulaForm
     {
         #region private variables
 

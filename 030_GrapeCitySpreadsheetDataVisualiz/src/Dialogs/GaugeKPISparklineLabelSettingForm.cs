@@ -7,6 +7,9 @@ using System.Resources;
 
 namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
 {
+	using Color = System.Drawing.Color;
+	using Font = System.Drawing.Font;
+	using FontStyle = System.Drawing.FontStyle;
 	[EditorBrowsable( EditorBrowsableState.Never )]
 	public class GaugeKPISparklineLabelSettingForm : InputFormulaForm
 	{

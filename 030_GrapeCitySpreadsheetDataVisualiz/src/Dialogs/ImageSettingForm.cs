@@ -10,6 +10,7 @@ using GrapeCity.Spreadsheet;
 
 namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
 {
+	using ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle;
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	public class ImageSettingForm : InputFormulaForm
 	{

@@ -12,6 +12,7 @@ using ValueType = GrapeCity.CalcEngine.ValueType;
 // ReSharper disable once CheckNamespace
 namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
 {
+    using ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle;
     /// <summary>
     /// Presents a dialog for editing the spread sparkline formula.
     /// </summary>

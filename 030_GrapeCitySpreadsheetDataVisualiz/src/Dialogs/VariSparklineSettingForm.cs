@@ -12,6 +12,7 @@ using GrapeCity.CalcEngine;
 
 namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
 {
+	using ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle;
 	[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
 	public partial class VariSparklineSettingForm : InputFormulaForm
 	{
