@@ -143,6 +143,8 @@ namespace GrapeCity.CalcEngine
 
         internal string GetText(EvaluationContext context) => ToPrimitive().GetText(context);
 
+        internal bool GetLogical(EvaluationContext context) => ToPrimitive().GetLogical(context);
+
         private PrimitiveValue ToPrimitive()
         {
             var p = new PrimitiveValue();

@@ -93,7 +93,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
             this.compatibleSparkline = CompatibleSparklineFunction.CreateDefaultSetting();
             // Forced to Gap before the snapshot below, so the "changed from default" test in
             // GetParameter always compares against Gap.
-            this.compatibleSparkline.DisplayBlanksAs = DisplayBlanksAs.Gap;
+            this.compatibleSparkline.DisplayBlanksAs = DisplayBlanksAs.NotPlotted;
             this._displayBlanksAs = this.compatibleSparkline.DisplayBlanksAs;
             this._lineWeight = this.compatibleSparkline.LineWeight;
         }
@@ -394,14 +394,14 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
                     // 255 and AxisSame are left at the combo default of index 0. Any other value
                     // is used directly as the combo index, which assumes the enum values follow
                     // the Individual, Group, Custom order.
-                    if ((byte)this.compatibleSparkline.MinAxisType != 255 && this.compatibleSparkline.MinAxisType != SparkScale.AxisSame)
+                    if ((byte)this.compatibleSparkline.MinAxisType != 255 && this.compatibleSparkline.MinAxisType != SparkScale.Group)
                     {
                         this.cbMinAxisType.SelectedIndex = (int)this.compatibleSparkline.MinAxisType;
                         // The stored manual limit is shown even when the combo is not Custom, but
                         // it stays disabled until Custom is chosen.
                         this.nuManualMin.Text = this.compatibleSparkline.ManualMin.ToString();
                     }
-                    if ((byte)this.compatibleSparkline.MaxAxisType != 255 && this.compatibleSparkline.MaxAxisType != SparkScale.AxisSame)
+                    if ((byte)this.compatibleSparkline.MaxAxisType != 255 && this.compatibleSparkline.MaxAxisType != SparkScale.Group)
                     {
                         this.cbMaxAxisType.SelectedIndex = (int)this.compatibleSparkline.MaxAxisType;
                         this.nuManualMax.Text = this.compatibleSparkline.ManualMax.ToString();
@@ -410,7 +410,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
                     this.cbRightToLeft.Checked = this.compatibleSparkline.RightToLeft;
                     switch (this.compatibleSparkline.DisplayBlanksAs)
                     {
-                        case DisplayBlanksAs.Gap:
+                        case DisplayBlanksAs.NotPlotted:
                             this.cbDisplayEmptyCellAs.SelectedIndex = 0;
                             break;
 

@@ -255,7 +255,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
         {
             return new SparklineSetting()
             {
-                DisplayBlanksAs = DisplayBlanksAs.Gaps,
+                DisplayBlanksAs = DisplayBlanksAs.NotPlotted,
                 MaxAxisType = AutoScale,
                 MinAxisType = AutoScale,
 
@@ -371,7 +371,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
                 {
                     setting.ManualMax = 0;
                     if (setting.MaxAxisType == AutoScale)
-                        setting.MaxAxisType = SparkScale.Individual;
+                        setting.MaxAxisType = SparkScale.Single;
                 }
                 else if (setting.MaxAxisType == AutoScale)
                     setting.MaxAxisType = SparkScale.Custom;
@@ -380,7 +380,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
                 {
                     setting.ManualMin = 0;
                     if (setting.MinAxisType == AutoScale)
-                        setting.MinAxisType = SparkScale.Individual;
+                        setting.MinAxisType = SparkScale.Single;
                 }
                 else if (setting.MinAxisType == AutoScale)
                     setting.MinAxisType = SparkScale.Custom;
@@ -517,12 +517,31 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
         }
 
         /// <summary>
+        /// The axis type a text names: "single", "group" or "custom" or their Japanese, Korean or Chinese names (case ignored),
+        /// by their place in the name lists.
+        /// </summary>
+        private static bool PARSE_SCALE(string text, out SparkScale scale)
+        {
+            foreach (string[] names in new[] { ScaleNames, ScaleNamesJapanese, ScaleNamesKorean, ScaleNamesChinese })
+            {
+                int index = Array.FindIndex(names, name => string.Equals(name, text, StringComparison.OrdinalIgnoreCase));
+                if (index >= 0)
+                {
+                    scale = (SparkScale)index;
+                    return true;
+                }
+            }
+            scale = SparkScale.Single;
+            return false;
+        }
+
+        /// <summary>
         /// Option names are matched without regard to case, and each has a long and a short form.
         /// An unknown name, or a name that is not a string, is ignored.
         /// </summary>
         internal static void ApplyOption(IWorkbook workbook, SparklineSetting setting, ref CellValue range, ref CellValue argValue)
         {
-            var context = workbook.WorkbookSet.CalculationEngine.EvaluationContext;
+            var context = ((Workbook)workbook).EvaluationContext;
             if (range.Type2 == ValueType.String)
             {
                 switch (range.Text.ToLowerInvariant())
@@ -609,7 +628,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
                         // does not keep the earlier value.
                         if (argValue.Type2 == ValueType.String && Enum.TryParse<DisplayBlanksAs>(argValue.Text, true, out blanks))
                             setting.DisplayBlanksAs = blanks;
-                        else setting.DisplayBlanksAs = DisplayBlanksAs.Gaps;
+                        else setting.DisplayBlanksAs = DisplayBlanksAs.NotPlotted;
                         break;
 
                     case "rtl":
@@ -711,7 +730,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
         protected internal override VisibilityDependent GetVisibilityDependent(int argIndex, int argumentCount)
         {
             return (argIndex == 0 || argIndex == 2) && argumentCount >= 3
-                ? VisibilityDependent.AllCells
+                ? VisibilityDependent.Both
                 : VisibilityDependent.None;
         }
 
@@ -860,7 +879,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
             public override bool Export(ExportContext context, int row, int col, object value,
                 Expression calc_expression, int idx_area, IPrimitiveValue result)
             {
-                if ((context.Options & SaveOptions.PreventSparkline) != 0) return false;
+                if ((context.Options & ExportOptions.PreventSparkline) != 0) return false;
 
                 VisualizationData data = value as VisualizationData;
                 if (data == null) return false;

@@ -54,7 +54,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
                         SparklineGroup sparklineGroup = (SparklineGroup)result.GetObject(null, true);
                         // Stacked is the sparkline type written for win/loss charts in the Excel
                         // format.
-                        sparklineGroup.Type = SparkType.Stacked;
+                        sparklineGroup.Type = SparkType.ColumnStacked100;
                     }
                     return true;
                 }

@@ -79,6 +79,9 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         // Read by 046's axis storage (no row or column data exported when set); the next free bit.
         VisibleOnly = 0x00000800,
 
+        // Read by 030's sparkline functions (their cells are not exported as sparkline groups when set); the next free bit.
+        PreventSparkline = 0x00001000,
+
         /// <summary>
         /// The int sign bit. Default therefore equals 0x800000A0, which is -2147483488, so a test
         /// such as options &gt; 0 misses it. Test bits with &amp; or HasFlag.
