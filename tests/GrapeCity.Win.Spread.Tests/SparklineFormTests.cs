@@ -1,11 +1,16 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Windows.Forms;
+using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread;
+using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.DataVisualization;
+using GrapeCity.Spreadsheet.DataVisualization.Properties;
 using Xunit;
 
 namespace GrapeCity.Win.Spread.Tests
 {
-    // 030's sparkline setting forms: their reference boxes (FarPoint.Win.Spread.ModelessTextBox).
+    // 030's sparkline setting forms (their reference boxes, FarPoint.Win.Spread.ModelessTextBox) and sparkline painting.
     public class SparklineFormTests
     {
         private sealed class ArgumentsForm : InputFormulaForm
@@ -27,6 +32,35 @@ namespace GrapeCity.Win.Spread.Tests
                 labels.TextBox.Text = "A1:A3";
                 Assert.Equal(1 << 1, form.ModifyFlags);
                 Assert.Equal("A1:A3", labels.Text);
+            }
+        }
+
+        private sealed class BitmapContext : IPaintingContext
+        {
+            public BitmapContext(System.Drawing.Graphics graphics) { Graphics = graphics; }
+
+            public System.Drawing.Graphics Graphics { get; }
+            public IWorksheet Worksheet => null;
+            public bool IsGrayscale => false;
+            public float ZoomFactorIncludeDpi => 1f;
+            public System.Drawing.Color ToGdiColor(GrapeCity.Core.SchemeColor color) => System.Drawing.Color.Empty;
+            public System.Drawing.Brush ToGdiBrush(GrapeCity.Drawing.Brush brush, Rectangle bounds, GraphicsPath path = null) => null;
+            public System.Drawing.Pen ToGdiPen(GrapeCity.Drawing.Pen pen, Rectangle bounds) => null;
+            public System.Drawing.Font ToGdiFont(GrapeCity.Spreadsheet.Font font, bool unscaled = false) => null;
+        }
+
+        [Fact]
+        public void AWinLossSparklineFillsTheUpperHalfForAWinAndTheLowerHalfForALoss()
+        {
+            using (var bitmap = new Bitmap(40, 20))
+            using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+            {
+                graphics.Clear(System.Drawing.Color.White);
+                SparklineHelper.PaintWinLossSparkline(new BitmapContext(graphics), new Rectangle(0, 0, 40, 20), new[] { 1.0, -1.0 }, -1.0, 1.0, null, double.NaN, double.NaN, new SparklineSetting());
+                int white = System.Drawing.Color.White.ToArgb();
+                int series = System.Drawing.Color.FromArgb(GrapeCity.Spreadsheet.DataVisualization.VisualFunctions.CompatibleSparklineFunction.DefaultSeriesArgb).ToArgb();
+                Assert.Equal(new[] { series, white, white, series },
+                    new[] { bitmap.GetPixel(10, 5).ToArgb(), bitmap.GetPixel(10, 15).ToArgb(), bitmap.GetPixel(30, 5).ToArgb(), bitmap.GetPixel(30, 15).ToArgb() });
             }
         }
     }
