@@ -139,11 +139,11 @@ namespace GrapeCity.CalcEngine
             }
         }
 
-        internal double GetNumber(EvaluationContext context) => ToPrimitive().GetNumber(context);
+        internal double GetNumber(IEvaluationContext context) => ToPrimitive().GetNumber(context);
 
         internal string GetText(EvaluationContext context) => ToPrimitive().GetText(context);
 
-        internal bool GetLogical(EvaluationContext context) => ToPrimitive().GetLogical(context);
+        internal bool GetLogical(IEvaluationContext context) => ToPrimitive().GetLogical(context);
 
         private PrimitiveValue ToPrimitive()
         {

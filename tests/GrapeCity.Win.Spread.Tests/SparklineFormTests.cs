@@ -44,6 +44,7 @@ namespace GrapeCity.Win.Spread.Tests
             public bool IsGrayscale => false;
             public float ZoomFactorIncludeDpi => 1f;
             public System.Drawing.Color ToGdiColor(GrapeCity.Core.SchemeColor color) => System.Drawing.Color.Empty;
+            public System.Drawing.Color ToGdiColor(GrapeCity.Spreadsheet.Color color) => System.Drawing.Color.Empty;
             public System.Drawing.Brush ToGdiBrush(GrapeCity.Drawing.Brush brush, Rectangle bounds, GraphicsPath path = null) => null;
             public System.Drawing.Pen ToGdiPen(GrapeCity.Drawing.Pen pen, Rectangle bounds) => null;
             public System.Drawing.Font ToGdiFont(GrapeCity.Spreadsheet.Font font, bool unscaled = false) => null;

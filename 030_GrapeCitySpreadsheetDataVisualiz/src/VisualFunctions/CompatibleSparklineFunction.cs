@@ -541,7 +541,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
         /// </summary>
         internal static void ApplyOption(IWorkbook workbook, SparklineSetting setting, ref CellValue range, ref CellValue argValue)
         {
-            var context = ((Workbook)workbook).EvaluationContext;
+            var context = workbook.WorkbookSet.CalculationEngine.EvaluationContext;
             if (range.Type2 == ValueType.String)
             {
                 switch (range.Text.ToLowerInvariant())

@@ -10,6 +10,8 @@ using GrapeCity.Spreadsheet.Localization;
 using FarPoint.Win.Spread.CellType;
 using Brush = GrapeCity.Drawing.Brush;
 using ValueType = GrapeCity.CalcEngine.ValueType;
+using Pen = System.Drawing.Pen;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
 {

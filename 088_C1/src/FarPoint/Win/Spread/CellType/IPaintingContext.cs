@@ -19,6 +19,8 @@ namespace FarPoint.Win.Spread.CellType
 
         System.Drawing.Color ToGdiColor(GrapeCity.Core.SchemeColor color);
 
+        System.Drawing.Color ToGdiColor(GrapeCity.Spreadsheet.Color color);
+
         /// <summary>A GDI+ brush filling <paramref name="bounds"/> (or <paramref name="path"/>) as the brush fills a shape.</summary>
         System.Drawing.Brush ToGdiBrush(GrapeCity.Drawing.Brush brush, System.Drawing.Rectangle bounds, System.Drawing.Drawing2D.GraphicsPath path = null);
 
