@@ -42,9 +42,18 @@ namespace GrapeCity.CalcEngine
     /// named, so a bit of its own would read as another flag; 0 gives the same result as a bit nothing reads.
     /// </summary>
     CompNameSpace = 0,
-    /// <summary>The visual functions' (030) names: no attribute (HISTOGRAMSPARKLINE), and Visual.</summary>
-    FunctionBaseIndexZero = 0,
+    /// <summary>
+    /// The visual functions' (030) names: Visual, and attributes that no file of the engine reads (0, as CompNameSpace).
+    /// </summary>
     VisualFunction = Visual,
+    FunctionBaseIndexZero = 0,
+    FillRequired = 0,
+    ArrayDimensionsAdjustable = 0,
+    ArrayMathFunction = 0,
+    ConditionalFormatting = 0,
+    DesignationRequired = 0,
+    HasForeignReferences = 0,
+    CanCalculateCellValue = 0,
     /// <summary>
     /// Boolean is type code 0. HasFlag(Boolean) is true for every value, so test it through the
     /// type mask.

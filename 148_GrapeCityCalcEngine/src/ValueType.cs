@@ -69,6 +69,11 @@ namespace GrapeCity.CalcEngine
         VArray = ValuesArray,
         AreaReference = Reference,
         CalcReference = Reference,
+        // BULLETSPARKLINE's scalar kinds: numbers through dates, errors through complex numbers (text).
+        FLOAT = Number,
+        DATETIME = DateTime,
+        VError = Error,
+        VComplex = Text,
         ReferenceOnWorkbook = Reference,
         ReferenceOnWorkbookSet = AdjustableReference,
         // Kinds that the callers test for and that no value of this engine takes.

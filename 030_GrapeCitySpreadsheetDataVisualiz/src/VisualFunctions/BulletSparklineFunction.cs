@@ -97,22 +97,22 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
 						((IPrimitiveValue)evaluationContext.GetValue(index + 2)).SetValue(((IReadonlyPrimitiveValue)arguments[8]).GetLogical(evaluationContext, true));
 						if (count > 9)
 						{
-							((IPrimitiveValue)evaluationContext.GetValue(index + 3)).SetValue(BulletSparklineFunction.ToBrush(evaluationContext, arguments[9]), true);
+							((IPrimitiveValue)evaluationContext.GetValue(index + 3)).SetValue(ToBrush(evaluationContext, arguments[9]), true);
 							if (count > 10)
 							{
-								((IPrimitiveValue)evaluationContext.GetValue(index + 4)).SetValue(BulletSparklineFunction.ToBrush(evaluationContext, arguments[10]), true);
+								((IPrimitiveValue)evaluationContext.GetValue(index + 4)).SetValue(ToBrush(evaluationContext, arguments[10]), true);
 								if (count > 11)
 								{
-									((IPrimitiveValue)evaluationContext.GetValue(index + 5)).SetValue(BulletSparklineFunction.ToBrush(evaluationContext, arguments[11]), true);
+									((IPrimitiveValue)evaluationContext.GetValue(index + 5)).SetValue(ToBrush(evaluationContext, arguments[11]), true);
 									if (count > 12)
 									{
-										((IPrimitiveValue)evaluationContext.GetValue(index + 6)).SetValue(BulletSparklineFunction.ToBrush(evaluationContext, arguments[12]), true);
+										((IPrimitiveValue)evaluationContext.GetValue(index + 6)).SetValue(ToBrush(evaluationContext, arguments[12]), true);
 										if (count > 13)
 										{
-											((IPrimitiveValue)evaluationContext.GetValue(index + 7)).SetValue(BulletSparklineFunction.ToBrush(evaluationContext, arguments[13]), true);
+											((IPrimitiveValue)evaluationContext.GetValue(index + 7)).SetValue(ToBrush(evaluationContext, arguments[13]), true);
 											if (count > 14)
 											{
-												((IPrimitiveValue)evaluationContext.GetValue(index + 8)).SetValue(BulletSparklineFunction.ToBrush(evaluationContext, arguments[14]), true);
+												((IPrimitiveValue)evaluationContext.GetValue(index + 8)).SetValue(ToBrush(evaluationContext, arguments[14]), true);
 												if (count > 15)
 												{
 													((IPrimitiveValue)evaluationContext.GetValue(index + 9)).SetValue(((IReadonlyPrimitiveValue)arguments[15]).GetLogical(evaluationContext, true));
@@ -1057,7 +1057,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
 				SchemeColor color = chartColor;
 				if (scale != 0.0)
 				{
-					color.Apply(ColorTransform.Create(ColorTransformType.Scale, scale));
+					color.Apply(ColorTransform.Create(ColorTransformType.Tint, scale));
 				}
 				return new System.Drawing.SolidBrush(paintingContext.ToGdiColor(color));
 			}

@@ -9,12 +9,13 @@ using GrapeCity.CalcEngine;
 using FarPoint.Win.Spread.CellType;
 using System.Linq;
 using GrapeCity.Core;
-using GrapeCity.Core.Json;
 
 namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
 {
 	// inside the namespace: 154's GrapeCity.Spreadsheet.CalcEngine would hide the engine's (148) CalcEngine
 	using CalcEngine = GrapeCity.CalcEngine;
+	using Color = System.Drawing.Color;
+	using FontStyle = System.Drawing.FontStyle;
 	/// <summary>
 	/// Represents a function to get a data set used for representing a gauge KPI sparkline.
 	/// </summary>
@@ -315,8 +316,8 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
 
 					break;
 
-				case CalcEngine.ValueType.RefA:
-				case CalcEngine.ValueType.RefR:
+				case CalcEngine.ValueType.Reference:
+				case CalcEngine.ValueType.AdjustableReference:
 					CalcEngine.RangeReference range = value.GetAccessibleReference(context, 0);
 					int col = range.Column;
 					// A reference needs at least three columns here, unlike the inline array,
