@@ -238,8 +238,8 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
          count = 0;
          // NaN marks "no value", so painting uses the empty colour and the min/max scan can skip
          // these slots. An index of -1 marks a day with no source row.
-         Array.Fill(values, double.NaN);
-         Array.Fill(indices, -1);
+         values.AsSpan().Fill(double.NaN);
+         indices.AsSpan().Fill(-1);
 
          var ec = arguments.EvaluationContext;
          bool date1904 = ec.Date1904;

@@ -94,6 +94,9 @@ namespace GrapeCity.Spreadsheet
         /// <summary>The DrawingML colour of a cell colour (theme colours stay theme colours).</summary>
         public SchemeColor ToSchemeColor(IWorkbook workbook, Color color) => color.ToSchemeColor(workbook, false);
 
+        // 030's MONTHSPARKLINE passes the colours by value.
+        internal Color BlendColor(IWorkbook workbook, Color color1, Color color2, double ratio) => BlendColor(workbook, ref color1, ref color2, ratio);
+
         /// <summary>The colour <paramref name="ratio"/> (0..1) of the way from <paramref name="color1"/> to <paramref name="color2"/>.</summary>
         internal Color BlendColor(IWorkbook workbook, ref Color color1, ref Color color2, double ratio)
         {
