@@ -23,6 +23,10 @@ using System.Drawing.Design;
 using System.Linq;
 using System.Windows.Forms;
 using Spread = FarPoint.Win.Spread;
+// GrapeCity.Drawing's shapes have the names of the GDI+ ones this file draws with.
+using Pen = System.Drawing.Pen;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
