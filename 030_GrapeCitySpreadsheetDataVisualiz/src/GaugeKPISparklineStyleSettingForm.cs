@@ -465,7 +465,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization
                 Control[] controlArray = this.AddOrRemoveRange(true, -1);
                 (controlArray[0] as TextBox).Text = info.StartValue.ToString();
                 (controlArray[1] as TextBox).Text = info.EndValue.ToString();
-                (controlArray[2] as QuickColor).Color = info.Color.IsDefault() ? GrapeCity.Spreadsheet.Color.FromKnownColor(GrapeCity.Core.KnownColor.White, 0.0) : this.spread.AsWorkbook().WorkbookSet.ColorManager.ToColor(this.spread.AsWorkbook(), info.Color);
+                (controlArray[2] as QuickColor).Color = info.Color.IsDefault() ? GrapeCity.Spreadsheet.Color.FromKnownColor(System.Drawing.KnownColor.White, 0.0) : this.spread.AsWorkbook().WorkbookSet.ColorManager.ToColor(this.spread.AsWorkbook(), info.Color);
             }
             // The scroll handler is attached only after the rows exist, because it divides by the
             // band count.

@@ -57,10 +57,10 @@ namespace GrapeCity.Spreadsheet.DataVisualization
       }
     }
 
-    private GrapeCity.Spreadsheet.Color defaultEmptyColor = GrapeCity.Spreadsheet.Color.FromKnownColor(GrapeCity.Core.KnownColor.Gray, 0.0);
-    private GrapeCity.Spreadsheet.Color defaultStartColor = GrapeCity.Spreadsheet.Color.FromKnownColor(GrapeCity.Core.KnownColor.LightGreen, 0.0);
-    private GrapeCity.Spreadsheet.Color defaultMiddleColor = GrapeCity.Spreadsheet.Color.FromKnownColor(GrapeCity.Core.KnownColor.Green, 0.0);
-    private GrapeCity.Spreadsheet.Color defaultEndColor = GrapeCity.Spreadsheet.Color.FromKnownColor(GrapeCity.Core.KnownColor.DarkGreen, 0.0);
+    private GrapeCity.Spreadsheet.Color defaultEmptyColor = GrapeCity.Spreadsheet.Color.FromKnownColor(System.Drawing.KnownColor.Gray, 0.0);
+    private GrapeCity.Spreadsheet.Color defaultStartColor = GrapeCity.Spreadsheet.Color.FromKnownColor(System.Drawing.KnownColor.LightGreen, 0.0);
+    private GrapeCity.Spreadsheet.Color defaultMiddleColor = GrapeCity.Spreadsheet.Color.FromKnownColor(System.Drawing.KnownColor.Green, 0.0);
+    private GrapeCity.Spreadsheet.Color defaultEndColor = GrapeCity.Spreadsheet.Color.FromKnownColor(System.Drawing.KnownColor.DarkGreen, 0.0);
 
     /// <summary>
     /// This constructor has no spread. It skips Initialize and leaves parameters unset, so only the
@@ -76,10 +76,10 @@ namespace GrapeCity.Spreadsheet.DataVisualization
     public MonthYearSparklineSettingForm(FarPoint.Win.Spread.RalraNo spread, bool isMonthSparkline)
       : base(spread)
     {
-      this.defaultEmptyColor = GrapeCity.Spreadsheet.Color.FromKnownColor(GrapeCity.Core.KnownColor.Gray, 0.0);
-      this.defaultStartColor = GrapeCity.Spreadsheet.Color.FromKnownColor(GrapeCity.Core.KnownColor.LightGreen, 0.0);
-      this.defaultMiddleColor = GrapeCity.Spreadsheet.Color.FromKnownColor(GrapeCity.Core.KnownColor.Green, 0.0);
-      this.defaultEndColor = GrapeCity.Spreadsheet.Color.FromKnownColor(GrapeCity.Core.KnownColor.DarkGreen, 0.0);
+      this.defaultEmptyColor = GrapeCity.Spreadsheet.Color.FromKnownColor(System.Drawing.KnownColor.Gray, 0.0);
+      this.defaultStartColor = GrapeCity.Spreadsheet.Color.FromKnownColor(System.Drawing.KnownColor.LightGreen, 0.0);
+      this.defaultMiddleColor = GrapeCity.Spreadsheet.Color.FromKnownColor(System.Drawing.KnownColor.Green, 0.0);
+      this.defaultEndColor = GrapeCity.Spreadsheet.Color.FromKnownColor(System.Drawing.KnownColor.DarkGreen, 0.0);
       this.isMonthSparkline = isMonthSparkline;
       this.InitializeComponent();
       // Argument limits: month takes 7 (year, month, data and four colours), and year takes 6.

@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization
                         // colour row starts as black and still records later picks in its Tag.
                         if (count <= 1)
                         {
-                            this.quickForegroundColor.Color = GrapeCity.Spreadsheet.Color.FromKnownColor(GrapeCity.Core.KnownColor.Black, 0);
+                            this.quickForegroundColor.Color = GrapeCity.Spreadsheet.Color.FromKnownColor(System.Drawing.KnownColor.Black, 0);
                             this.quickForegroundColor.ColorChanged += ColorChanged;
                         }
                         // The first node is the value range and every later node is one colour, so

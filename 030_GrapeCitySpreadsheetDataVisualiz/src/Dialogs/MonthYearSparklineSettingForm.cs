@@ -920,13 +920,13 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
         /// <summary>
         /// Defaults used for a new sparkline and when an existing formula names no colours.
         /// </summary>
-        Color DefaultEmptyColor = Color.FromKnownColor(GrapeCity.Core.KnownColor.Gray, 0d);
+        Color DefaultEmptyColor = Color.FromKnownColor(System.Drawing.KnownColor.Gray, 0d);
 
-        Color DefaultStartColor = Color.FromKnownColor(GrapeCity.Core.KnownColor.LightGreen, 0d);
+        Color DefaultStartColor = Color.FromKnownColor(System.Drawing.KnownColor.LightGreen, 0d);
 
-        Color DefaultMiddleColor = Color.FromKnownColor(GrapeCity.Core.KnownColor.Green, 0d);
+        Color DefaultMiddleColor = Color.FromKnownColor(System.Drawing.KnownColor.Green, 0d);
 
-        Color DefaultEndColor = Color.FromKnownColor(GrapeCity.Core.KnownColor.DarkGreen, 0d);
+        Color DefaultEndColor = Color.FromKnownColor(System.Drawing.KnownColor.DarkGreen, 0d);
         #endregion SPR
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;

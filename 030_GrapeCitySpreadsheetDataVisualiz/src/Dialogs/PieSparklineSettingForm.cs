@@ -460,7 +460,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
                         // With no colour argument, the first picker starts black.
                         if (expression.NodeCount <= 1)
                         {
-                            qclColor1.Color = GrapeCity.Spreadsheet.Color.FromKnownColor(GrapeCity.Core.KnownColor.Black, 0);
+                            qclColor1.Color = GrapeCity.Spreadsheet.Color.FromKnownColor(System.Drawing.KnownColor.Black, 0);
                             qclColor1.ColorSelected += ColorPicker_ColorSelected;
                         }
 

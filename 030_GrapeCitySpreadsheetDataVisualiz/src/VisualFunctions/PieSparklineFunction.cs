@@ -175,7 +175,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
                 if (hintBrushCount == 0)
                 {
                     hintBrushCount = 1;
-                    baseColors = new[] { colorManager.ToArgbColor(workbook, Color.FromKnownColor(GrapeCity.Core.KnownColor.DarkGray, 0d)) };
+                    baseColors = new[] { colorManager.ToArgbColor(workbook, Color.FromKnownColor(System.Drawing.KnownColor.DarkGray, 0d)) };
                 }
                 else
                 {
@@ -192,7 +192,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
                             // A colour argument that is not a solid brush still needs a base
                             // colour for generated shades; it takes the previous base colour, or
                             // dark gray when it is the first.
-                            baseColors[i] = i == 0 ? colorManager.ToArgbColor(workbook, Color.FromKnownColor(GrapeCity.Core.KnownColor.DarkGray, 0d)) : baseColors[i - 1];
+                            baseColors[i] = i == 0 ? colorManager.ToArgbColor(workbook, Color.FromKnownColor(System.Drawing.KnownColor.DarkGray, 0d)) : baseColors[i - 1];
                         }
                     }
                 }
