@@ -215,6 +215,67 @@ namespace GrapeCity.Spreadsheet.DataVisualization
 			return result;
 		}
 
+		/// <summary>
+		/// The reference text of grid ranges of <paramref name="sheet"/>, joined with commas: relative or
+		/// <paramref name="absolute"/>, in the sheet's reference style, with the sheet's name unless <paramref name="excludeSheetName"/>.
+		/// Whole rows or columns (-1) run to the sheet's last row or column.
+		/// </summary>
+		protected string GetFormula(FarPoint.Win.Spread.Model.CellRange[] ranges, bool absolute, bool excludeSheetName, SheetView sheet)
+		{
+			IWorksheet worksheet = sheet.AsWorksheet();
+			var style = sheet.ReferenceStyle == FarPoint.Win.Spread.Model.ReferenceStyle.A1 ? ReferenceStyle.A1 : ReferenceStyle.R1C1;
+			var texts = new List<string>();
+			foreach (FarPoint.Win.Spread.Model.CellRange r in ranges)
+			{
+				int row = r.Row < 0 ? 0 : r.Row, column = r.Column < 0 ? 0 : r.Column;
+				int row2 = r.Row < 0 ? sheet.RowCount - 1 : r.Row + r.RowCount - 1;
+				int column2 = r.Column < 0 ? sheet.ColumnCount - 1 : r.Column + r.ColumnCount - 1;
+				texts.Add(worksheet.Range(new Reference(row, column, row2, column2)).Address(absolute, absolute, style, !excludeSheetName));
+			}
+			return string.Join(",", texts);
+		}
+
+		/// <summary>A cell of the active sheet's selections (the active cell when none) holds a value.</summary>
+		protected bool IsSelectionContainsData()
+		{
+			SheetView sheet = spread.ActiveSheet;
+			FarPoint.Win.Spread.Model.CellRange[] ranges = sheet.GetSelections();
+			if (ranges.Length == 0)
+				ranges = new[] { new FarPoint.Win.Spread.Model.CellRange(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, 1, 1) };
+			foreach (FarPoint.Win.Spread.Model.CellRange r in ranges)
+			{
+				int row2 = r.Row < 0 ? sheet.RowCount - 1 : r.Row + r.RowCount - 1;
+				int column2 = r.Column < 0 ? sheet.ColumnCount - 1 : r.Column + r.ColumnCount - 1;
+				for (int row = Math.Max(0, r.Row); row <= row2; row++)
+					for (int column = Math.Max(0, r.Column); column <= column2; column++)
+						if (sheet.GetValue(row, column) != null)
+							return true;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// The grid ranges the reference text names (added to <paramref name="areas"/>) and the grid sheet of the first one (the
+		/// active sheet when the text names no sheet); nothing for a text that is not references.
+		/// </summary>
+		protected void GetExpression(string text, out SheetView sheet, List<FarPoint.Win.Spread.Model.CellRange> areas)
+		{
+			sheet = spread.ActiveSheet;
+			if (string.IsNullOrWhiteSpace(text)) return;
+			var refs = UIHelper.ParseReferences(ActiveWorksheet, TargetCell.Row, TargetCell.Column, text.Trim().TrimStart('='), IsA1);
+			if (refs == null) return;
+			for (int i = 0; i < refs.Length; i++)
+			{
+				// The bridge's worksheets have their grid sheets' names.
+				if (i == 0 && refs[i].Worksheet != null)
+					foreach (SheetView view in spread.Sheets)
+						if (view.SheetName == refs[i].Worksheet.Name)
+							sheet = view;
+				Reference r = refs[i].Range;
+				areas.Add(new FarPoint.Win.Spread.Model.CellRange(r.Row, r.Column, r.Row2 - r.Row + 1, r.Column2 - r.Column + 1));
+			}
+		}
+
 		/// <summary>The colour an argument gives: its value read as the sparkline functions read a colour text.</summary>
 		protected Color ColorConvert(IWorkbook workbook, IRange range, Expression node, IEvaluationContext context)
 		{

@@ -18,6 +18,15 @@ namespace GrapeCity.Win.Spread.Tests
             public ArgumentsForm(RalraNo spread) : base(spread) { }
 
             public void Attach(params Control[] controls) => AttachValueChangedEvent(controls);
+
+            public string Formula(FarPoint.Win.Spread.Model.CellRange range) => GetFormula(new[] { range }, false, true, spread.ActiveSheet);
+
+            public System.Collections.Generic.List<FarPoint.Win.Spread.Model.CellRange> Areas(string text)
+            {
+                var areas = new System.Collections.Generic.List<FarPoint.Win.Spread.Model.CellRange>();
+                GetExpression(text, out SheetView sheet, areas);
+                return areas;
+            }
         }
 
         [Fact]
@@ -32,6 +41,18 @@ namespace GrapeCity.Win.Spread.Tests
                 labels.TextBox.Text = "A1:A3";
                 Assert.Equal(1 << 1, form.ModifyFlags);
                 Assert.Equal("A1:A3", labels.Text);
+            }
+        }
+
+        [Fact]
+        public void AGridRangeIsWrittenAsAReferenceAndReadBack()
+        {
+            using (var spread = new RalraNo())
+            using (var form = new ArgumentsForm(spread))
+            {
+                Assert.Equal("B2:C4", form.Formula(new FarPoint.Win.Spread.Model.CellRange(1, 1, 3, 2)));
+                var area = Assert.Single(form.Areas("=B2:C4"));
+                Assert.Equal(new[] { 1, 1, 3, 2 }, new[] { area.Row, area.Column, area.RowCount, area.ColumnCount });
             }
         }
 

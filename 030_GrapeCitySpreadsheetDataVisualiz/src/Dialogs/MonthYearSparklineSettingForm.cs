@@ -13,6 +13,7 @@ using SpreadWorkbook = GrapeCity.Spreadsheet.Workbook;
 using Color = GrapeCity.Spreadsheet.Color;
 namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
 {
+    using CellRange = FarPoint.Win.Spread.Model.CellRange; // not 154's global CellRange
     [EditorBrowsable(EditorBrowsableState.Never)]
     public partial class MonthYearSparklineSettingForm : InputFormulaForm
     {
