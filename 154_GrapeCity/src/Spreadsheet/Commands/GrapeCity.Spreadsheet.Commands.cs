@@ -77,10 +77,9 @@ namespace GrapeCity.Spreadsheet.Commands
             return command;
         }
 
-        public static NoteActionsCommand Next(IWorksheet worksheet, IComment comment)
+        public static NoteActionsCommand Next(IWorksheet worksheet, CommentBase comment)
         {
-            var _comment = (Comment)comment;
-            var command = Next(worksheet, _comment.Row, _comment.Column);
+            var command = Next(worksheet, comment.Row, comment.Column);
             return command;
         }
 
@@ -93,10 +92,9 @@ namespace GrapeCity.Spreadsheet.Commands
             return command;
         }
 
-        public static NoteActionsCommand Previous(IWorksheet worksheet, IComment comment)
+        public static NoteActionsCommand Previous(IWorksheet worksheet, CommentBase comment)
         {
-            var _comment = (Comment)comment;
-            NoteActionsCommand command = Previous(worksheet, _comment.Row, _comment.Column);
+            NoteActionsCommand command = Previous(worksheet, comment.Row, comment.Column);
             command.UndoSupport = Commands.UndoSupport.Ignore;
             return command;
         }
