@@ -15,6 +15,7 @@ using ValueType = GrapeCity.CalcEngine.ValueType;
 
 namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
 {
+    using FontFamily = System.Drawing.FontFamily; // not 154's GrapeCity.Spreadsheet.FontFamily
     [EditorBrowsable(EditorBrowsableState.Never)]
     public class HistogramSparklineSettingForm : InputFormulaForm
     {
