@@ -43,6 +43,18 @@ namespace GrapeCity.CalcEngine
     /// </summary>
     CompNameSpace = 0,
     /// <summary>
+    /// The visual functions' (030) names: Visual, and attributes that no file of the engine reads (0, as CompNameSpace).
+    /// </summary>
+    VisualFunction = Visual,
+    FunctionBaseIndexZero = 0,
+    FillRequired = 0,
+    ArrayDimensionsAdjustable = 0,
+    ArrayMathFunction = 0,
+    ConditionalFormatting = 0,
+    DesignationRequired = 0,
+    HasForeignReferences = 0,
+    CanCalculateCellValue = 0,
+    /// <summary>
     /// Boolean is type code 0. HasFlag(Boolean) is true for every value, so test it through the
     /// type mask.
     /// </summary>

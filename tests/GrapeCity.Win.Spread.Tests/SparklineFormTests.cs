@@ -1,0 +1,89 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+using FarPoint.Win.Spread.CellType;
+using FarPoint.Win.Spread;
+using GrapeCity.Spreadsheet;
+using GrapeCity.Spreadsheet.DataVisualization;
+using GrapeCity.Spreadsheet.DataVisualization.Properties;
+using Xunit;
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    // 030's sparkline setting forms (their reference boxes, FarPoint.Win.Spread.ModelessTextBox) and sparkline painting.
+    public class SparklineFormTests
+    {
+        private sealed class ArgumentsForm : InputFormulaForm
+        {
+            public ArgumentsForm(RalraNo spread) : base(spread) { }
+
+            public void Attach(params Control[] controls) => AttachValueChangedEvent(controls);
+
+            public string Formula(FarPoint.Win.Spread.Model.CellRange range) => GetFormula(new[] { range }, false, true, spread.ActiveSheet);
+
+            public System.Collections.Generic.List<FarPoint.Win.Spread.Model.CellRange> Areas(string text)
+            {
+                var areas = new System.Collections.Generic.List<FarPoint.Win.Spread.Model.CellRange>();
+                GetExpression(text, out SheetView sheet, areas);
+                return areas;
+            }
+        }
+
+        [Fact]
+        public void TypingInAReferenceBoxMarksOnlyItsArgumentEdited()
+        {
+            using (var spread = new RalraNo())
+            using (var form = new ArgumentsForm(spread))
+            {
+                var points = new ModelessTextBox();
+                var labels = new ModelessTextBox(true);
+                form.Attach(points, labels);
+                labels.TextBox.Text = "A1:A3";
+                Assert.Equal(1 << 1, form.ModifyFlags);
+                Assert.Equal("A1:A3", labels.Text);
+            }
+        }
+
+        [Fact]
+        public void AGridRangeIsWrittenAsAReferenceAndReadBack()
+        {
+            using (var spread = new RalraNo())
+            using (var form = new ArgumentsForm(spread))
+            {
+                Assert.Equal("B2:C4", form.Formula(new FarPoint.Win.Spread.Model.CellRange(1, 1, 3, 2)));
+                var area = Assert.Single(form.Areas("=B2:C4"));
+                Assert.Equal(new[] { 1, 1, 3, 2 }, new[] { area.Row, area.Column, area.RowCount, area.ColumnCount });
+            }
+        }
+
+        private sealed class BitmapContext : IPaintingContext
+        {
+            public BitmapContext(System.Drawing.Graphics graphics) { Graphics = graphics; }
+
+            public System.Drawing.Graphics Graphics { get; }
+            public IWorksheet Worksheet => null;
+            public bool IsGrayscale => false;
+            public float ZoomFactorIncludeDpi => 1f;
+            public System.Drawing.Color ToGdiColor(GrapeCity.Core.SchemeColor color) => System.Drawing.Color.Empty;
+            public System.Drawing.Color ToGdiColor(GrapeCity.Spreadsheet.Color color) => System.Drawing.Color.Empty;
+            public System.Drawing.Brush ToGdiBrush(GrapeCity.Drawing.Brush brush, Rectangle bounds, GraphicsPath path = null) => null;
+            public System.Drawing.Pen ToGdiPen(GrapeCity.Drawing.Pen pen, Rectangle bounds) => null;
+            public System.Drawing.Font ToGdiFont(GrapeCity.Spreadsheet.Font font, bool unscaled = false) => null;
+        }
+
+        [Fact]
+        public void AWinLossSparklineFillsTheUpperHalfForAWinAndTheLowerHalfForALoss()
+        {
+            using (var bitmap = new Bitmap(40, 20))
+            using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+            {
+                graphics.Clear(System.Drawing.Color.White);
+                SparklineHelper.PaintWinLossSparkline(new BitmapContext(graphics), new Rectangle(0, 0, 40, 20), new[] { 1.0, -1.0 }, -1.0, 1.0, null, double.NaN, double.NaN, new SparklineSetting());
+                int white = System.Drawing.Color.White.ToArgb();
+                int series = System.Drawing.Color.FromArgb(GrapeCity.Spreadsheet.DataVisualization.VisualFunctions.CompatibleSparklineFunction.DefaultSeriesArgb).ToArgb();
+                Assert.Equal(new[] { series, white, white, series },
+                    new[] { bitmap.GetPixel(10, 5).ToArgb(), bitmap.GetPixel(10, 15).ToArgb(), bitmap.GetPixel(30, 5).ToArgb(), bitmap.GetPixel(30, 15).ToArgb() });
+            }
+        }
+    }
+}
