@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 
 namespace FarPoint.Win
@@ -118,6 +119,19 @@ namespace FarPoint.Win
             if (DiagonalDown)
                 Side(Diagonal, r.Left, r.Top, r.Right - 1, r.Bottom - 1);
         }
+    }
+
+    /// <summary>A border of one line of one colour all round.</summary>
+    public class LineBorder : ComplexBorder, ICloneable
+    {
+        public LineBorder(Color color) : base(new ComplexBorderSide(color))
+        {
+            Color = color;
+        }
+
+        public Color Color { get; }
+
+        public object Clone() => new LineBorder(Color);
     }
 
     /// <summary>Scroll bar buttons: the usual two, or a third that pages.</summary>

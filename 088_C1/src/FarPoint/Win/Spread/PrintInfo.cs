@@ -2,6 +2,12 @@ using System.Drawing.Printing;
 
 namespace FarPoint.Win.Spread
 {
+    /// <summary>What RalraNo.PrintSheet prints when given no sheet (-1): the print areas of the workbook's selected sheets.</summary>
+    public enum PrintArea
+    {
+        WorkbookPrintArea
+    }
+
     /// <summary>The margins of a printed page, in hundredths of an inch.</summary>
     public class PrintMargin
     {

@@ -64,7 +64,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 if (fromTableBand && color.IsEmpty())
                 {
                     //PivotStyle can carry banding information
-                    tsBand = ts[TableStyleElementType.PivotCellBlankRowStripe];
+                    tsBand = ts[TableStyleElementType.BlankRow];
                     bandRegionFill = tsBand.Formatting.Fill;
                     color = bandRegionFill.PatternColor;
                 }

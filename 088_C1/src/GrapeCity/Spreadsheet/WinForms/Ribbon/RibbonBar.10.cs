@@ -150,7 +150,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 ApplyDifferentialFormat(worksheet, tableStyle[TableStyleElementType.LastColumn].Formatting, 1, 0, 1, lastColumn);
                 ApplyDifferentialFormat(worksheet, tableStyle[TableStyleElementType.LastColumn].Formatting, 4, 0, 4, lastColumn);
                 ApplyDifferentialFormat(worksheet, tableStyle[TableStyleElementType.TotalRow].Formatting, 0, 0, 0, 0);
-                ApplyDifferentialFormat(worksheet, tableStyle[TableStyleElementType.FilterButton].Formatting, 0, lastColumn, lastRow, lastColumn);
+                ApplyDifferentialFormat(worksheet, tableStyle[TableStyleElementType.LastColumn].Formatting, 0, lastColumn, lastRow, lastColumn);
                 ApplyDifferentialFormat(worksheet, tableStyle[(TableStyleElementType)BandedRowsActionId].Formatting, lastRow, 0, lastRow, lastColumn);
             }
             // The bitmap matches the grid plus the 2-pixel margin on each side. In the 60x50

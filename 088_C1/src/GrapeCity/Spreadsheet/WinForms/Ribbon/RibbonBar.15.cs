@@ -516,13 +516,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     // not listed here leave angle as null, so no button is pressed.
                     switch (dir)
                     {
-                        case GrapeCity.Spreadsheet.Drawing.TextOrientation.Stacked:
+                        case GrapeCity.Spreadsheet.Drawing.TextOrientation.HorizontalRotatedFarEast:
                             angle = 255;
                             break;
-                        case GrapeCity.Spreadsheet.Drawing.TextOrientation.Down:
+                        case GrapeCity.Spreadsheet.Drawing.TextOrientation.Downward:
                             angle = 90;
                             break;
-                        case GrapeCity.Spreadsheet.Drawing.TextOrientation.Up:
+                        case GrapeCity.Spreadsheet.Drawing.TextOrientation.Upward:
                             angle = -90;
                             break;
                     }

@@ -667,7 +667,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
                 // Automatic orientation shows the printer's default, except that chart sheets
                 // always show Landscape.
-                case PageOrientation.Automatic:
+                case PageOrientation.Auto:
                     window.SelectedIndex = (!this.IsLandscapeDefault && (((ISheet)activeSheet).Type != WorksheetType.Chart)) ? 0 : 1;
                     break;
             }

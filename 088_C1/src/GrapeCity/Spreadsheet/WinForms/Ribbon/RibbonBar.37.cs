@@ -128,13 +128,13 @@ public partial class RibbonBar
         DashStyle[] dashStyles = new[]
         {
             DashStyle.Solid, 
-            DashStyle.SystemDot, 
+            DashStyle.RoundDot, 
             DashStyle.Dot, 
             DashStyle.Dash, 
             DashStyle.DashDot, 
-            DashStyle.LongDash, 
-            DashStyle.LongDashDot, 
-            DashStyle.LongDashDotDot, 
+            DashStyle.LargeDash, 
+            DashStyle.LargeDashDot, 
+            DashStyle.LargeDashDotDot, 
         };
 
         return dashStyles;

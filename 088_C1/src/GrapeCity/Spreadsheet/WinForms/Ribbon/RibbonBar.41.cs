@@ -121,7 +121,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			gallery.NativeGallery.OwnerDraw = true;
 			gallery.NativeGallery.DrawItem += DrawSparklinePreview;
 			var items = gallery.Items;
-			for (var n = SparklineStylePreset.专业型; n <= SparklineStylePreset.样式对比6; n++)
+			for (var n = SparklineStylePreset.Preset1; n <= SparklineStylePreset.Preset36; n++)
 			{
 				var item = new RibbonGalleryItem(n.ToString());
 				var setting = GetSparklineStylePreset(n);
@@ -377,7 +377,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			// marks.
 			DrawStylePreview(g, r, lineHeight, -1, diff);
 
-			diff = tableStyle[TableStyleElementType.SlicerItemHasData].Formatting;
+			diff = tableStyle[TableStyleElementType.HeaderRow].Formatting;
 			var itemSignSpace = space * 2;
 			// The header band is one line tall plus sign space, and its marks are inset by that
 			// sign space on each side.

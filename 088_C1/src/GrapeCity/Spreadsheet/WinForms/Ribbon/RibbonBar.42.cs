@@ -558,10 +558,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				}
 
 				// Each preset's enum value is used as its gallery index, so the enum order must
-				// match the gallery item order from Column to LineColoredMarker7. Items before the
+				// match the gallery item order from Preset1 to Preset36. Items before the
 				// match are cleared and items after it are left as they are. With no match, every
 				// item in this range is cleared.
-				for (var preset = SparklineCommand.SparklineStylePreset.Column; preset <= SparklineCommand.SparklineStylePreset.LineColoredMarker7; preset++)
+				for (var preset = SparklineCommand.SparklineStylePreset.Preset1; preset <= SparklineCommand.SparklineStylePreset.Preset36; preset++)
 				{
 					if (MatchesStylePreset(sparklineGroup, preset))
 					{

@@ -68,12 +68,12 @@ partial class RibbonBar
         {
             switch (styleId)
             {
-                case BuiltInTableStyles.Medium1:
+                case BuiltInTableStyles.TableStyleMedium1:
                     groupname = r.GetString("TableDesign.TableStyles.Medium");
                     tooltip = r.GetString("TableDesign.TableStyle.TableStyleMedium.ToolTip");
                     tooltipId = 1;
                     break;
-                case BuiltInTableStyles.Dark1:
+                case BuiltInTableStyles.TableStyleDark1:
                     groupname = r.GetString("TableDesign.TableStyles.Dark");
                     tooltip = r.GetString("TableDesign.TableStyle.TableStyleDark.ToolTip");
                     tooltipId = 1;

@@ -460,7 +460,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             ribbonGroup.Add(ribbonButton5);
             RibbonButton ribbonButton6 = new RibbonButton("Reapply");
             ribbonButton6.CommandName = "ReapplyFilter";
-            ribbonButton6.CommandParameter = GrapeCity.Spreadsheet.Commands.AutoFilterActions.Apply;
+            ribbonButton6.CommandParameter = GrapeCity.Spreadsheet.Commands.AutoFilterActions.ReApply;
             ribbonButton6.ShowImage = false;
             ribbonGroup.Add(ribbonButton6);
             tab.Groups.Add(ribbonGroup);
@@ -535,18 +535,18 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             GrapeCity.Spreadsheet.Commands.FilterCommand o = null;
             switch (@operator)
             {
-                case AutoFilterOperator.CellColor:
+                case AutoFilterOperator.FilterCellColor:
                     // A cell in the normal style filters by "no fill" or the automatic color
                     // instead of an explicit value.
                     o = GrapeCity.Spreadsheet.Commands.FilterCommand.FilterBy(autoFilter, activeSheet, selection, format_is_normal ? Fill.NoFill : executedResult.Format.Fill);
                     break;
-                case AutoFilterOperator.FontColor:
+                case AutoFilterOperator.FilterFontColor:
                     o = GrapeCity.Spreadsheet.Commands.FilterCommand.FilterBy(autoFilter, activeSheet, selection, format_is_normal ? Color.Auto : executedResult.Format.Font.Color);
                     break;
-                case AutoFilterOperator.Icon:
+                case AutoFilterOperator.FilterIcon:
                     o = GrapeCity.Spreadsheet.Commands.FilterCommand.FilterBy(autoFilter, activeSheet, selection, executedResult.Icon);
                     break;
-                case AutoFilterOperator.Values:
+                case AutoFilterOperator.FilterValues:
                     o = GrapeCity.Spreadsheet.Commands.FilterCommand.FilterBy(autoFilter, activeSheet, selection, activeSheet.Cells[row, column].Text);
                     break;
             }
@@ -600,7 +600,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 }
                 else
                 {
-                    ExecuteFilterAction(GrapeCity.Spreadsheet.Commands.AutoFilterActions.All, (arg == null) ? (-1) : ((int)arg));
+                    ExecuteFilterAction(GrapeCity.Spreadsheet.Commands.AutoFilterActions.Clear, (arg == null) ? (-1) : ((int)arg));
                 }
             }
             else
@@ -639,7 +639,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             if (CanMergeCells)
             {
-                ExecuteFilterAction(GrapeCity.Spreadsheet.Commands.AutoFilterActions.Apply);
+                ExecuteFilterAction(GrapeCity.Spreadsheet.Commands.AutoFilterActions.ReApply);
                 return true;
             }
             RalraNo spread = Spread;
@@ -675,7 +675,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             AutoFilter autoFilter = ((table != null) ? table.AutoFilter : activeSheet.AutoFilter);
             if (fieldOffset == -1)
             {
-                if (action != GrapeCity.Spreadsheet.Commands.AutoFilterActions.All)
+                if (action != GrapeCity.Spreadsheet.Commands.AutoFilterActions.Clear)
                 {
                     // The offset is measured from the filter range when it overlaps the selection.
                     // Otherwise it is measured from the selection's first column.

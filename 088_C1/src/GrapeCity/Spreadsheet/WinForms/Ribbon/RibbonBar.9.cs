@@ -646,13 +646,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 // Numbering restarts at each group boundary. For example, StyleMedium1 is "Medium
                 // 1" even after many Light styles.
-                if (styles == BuiltInPivotStyles.StyleMedium1)
+                if (styles == BuiltInPivotStyles.PivotStyleMedium1)
                 {
                     str2 = resources.GetString("Design.PivotTableStyles.QuickStyles.Medium.Text");
                     str3 = resources.GetString("Design.PivotTableStyles.QuickStyles.Medium.ToolTip");
                     num2 = 1;
                 }
-                if (styles == BuiltInPivotStyles.StyleDark1)
+                if (styles == BuiltInPivotStyles.PivotStyleDark1)
                 {
                     str2 = resources.GetString("Design.PivotTableStyles.QuickStyles.Dark.Text");
                     str3 = resources.GetString("Design.PivotTableStyles.QuickStyles.Dark.ToolTip");
