@@ -388,6 +388,9 @@ namespace FarPoint.Win.Spread
 
         public Cells Cells => Sheet.Cells;
 
+        /// <summary>The style of the header cells that set none of their own.</summary>
+        public StyleInfo DefaultStyle => Sheet.DefaultStyle;
+
         public Rows Rows => Sheet.Rows;
 
         /// <summary>The columns as the header sees them: labels and visibility are the sheet's, cell types and colours the header's own.</summary>

@@ -425,9 +425,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             GrapeCity.Spreadsheet.ISparkline spLine;
             if(TryGetActiveSparkline(out spGroup, out spLine))
             {
-                // The dialog needs an ExcelSparklineGroup, so the active group is cast. A group of
-                // another type throws here.
-                var opt = new global::SparklineHiddenEmptyCellDialog(spreadControl, (FarPoint.Win.Spread.ExcelSparklineGroup)spGroup);
+                // The dialog reads the active group through an ExcelSparklineGroup.
+                var opt = new global::SparklineHiddenEmptyCellDialog(spreadControl, new FarPoint.Win.Spread.ExcelSparklineGroup(spGroup));
                 // The command reports success only when the dialog is confirmed with OK.
                 return opt.ShowDialog(TopLevelControl) == DialogResult.OK;
                 

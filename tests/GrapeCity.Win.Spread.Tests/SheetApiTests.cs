@@ -1,0 +1,45 @@
+using System.Linq;
+using System.Windows.Forms;
+using FarPoint.Win.Spread;
+using Xunit;
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    public class SheetApiTests
+    {
+        private static void Select(RalraNo spread, string kind, string data, string location)
+        {
+            using (Form form = ExcelSparklineGroup.ShowSelectDataForm(null, spread, kind, false))
+            {
+                form.Show();
+                ((TextBox)form.Controls.Find("DataRange", true).First()).Text = data;
+                ((TextBox)form.Controls.Find("LocationRange", true).First()).Text = location;
+                ((Button)form.AcceptButton).PerformClick();
+            }
+        }
+
+        [Fact]
+        public void TheSelectDataFormWritesAFormulaSparklineIntoTheLocation()
+        {
+            using (var spread = new RalraNo())
+            {
+                // a kind other than line/column/win-loss is a function written over the data (030 registers the
+                // sparkline functions; the grid alone knows SUM)
+                Select(spread, "SUM", "A1:C1", "B4");
+                Assert.Equal("SUM(A1:C1)", spread.ActiveSheet.GetFormula(3, 1));
+            }
+        }
+
+        [Fact]
+        public void SettingTheSheetCountAddsNumberedSheetsAndDropsTheLast()
+        {
+            using (var spread = new RalraNo())
+            {
+                spread.Sheets.Count = 3;
+                Assert.Equal(new[] { "Sheet1", "Sheet2", "Sheet3" }, spread.Sheets.Select(s => s.SheetName));
+                spread.Sheets.Count = 1;
+                Assert.Equal("Sheet1", Assert.Single(spread.Sheets).SheetName);
+            }
+        }
+    }
+}
