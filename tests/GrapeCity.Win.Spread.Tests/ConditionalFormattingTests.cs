@@ -55,5 +55,64 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Null(sparkline);
             }
         }
+
+        private static void PressOk(System.Windows.Forms.Form form, System.Action<System.Windows.Forms.Form> fill)
+        {
+            using (form)
+            {
+                form.Show();
+                fill(form);
+                ((System.Windows.Forms.Button)form.AcceptButton).PerformClick();
+            }
+        }
+
+        private static T Field<T>(System.Windows.Forms.Form form, string name) where T : System.Windows.Forms.Control
+            => (T)form.Controls.Find(name, true)[0];
+
+        [Fact]
+        public void TheBottomPercentageItemAddsABottomPercentRankWithItsFill()
+        {
+            using (var spread = new RalraNo())
+            {
+                var ranges = new[] { new CellRange(0, 0, 5, 1) };
+                PressOk(ConditionalFormattingUtils.ConditionalFormatDialog(spread, "Bottom10Percentage", ranges), f =>
+                {
+                    Field<System.Windows.Forms.NumericUpDown>(f, "Rank").Value = 20;
+                    Field<System.Windows.Forms.Button>(f, "Fill").BackColor = Color.Red;
+                });
+                var top = (GrapeCity.Spreadsheet.ITop10)spread.ActiveSheet.AsWorksheet().Cells[2, 0].FormatConditions[0];
+                Assert.Equal(20, top.Rank);
+                Assert.True(top.Percent);
+                Assert.Equal(GrapeCity.Spreadsheet.TopBottom.Top10Bottom, top.TopBottom);
+                Assert.Equal(GrapeCity.Spreadsheet.Color.FromArgb(Color.Red.ToArgb()), top.Interior.Color);
+            }
+        }
+
+        [Fact]
+        public void TheNewRuleFormTakesTheEditedComparisonAndTheManagerDeletesItUndoably()
+        {
+            using (var spread = new RalraNo())
+            {
+                var rule = new UnaryComparisonConditionalFormattingRule(UnaryComparisonOperator.GreaterThan, 0, false);
+                PressOk(ConditionalFormattingUtils.ConditionalFFormattingForm(spread, rule), f =>
+                {
+                    Field<System.Windows.Forms.ComboBox>(f, "Operator").SelectedItem = "LessThan";
+                    Field<System.Windows.Forms.TextBox>(f, "Value").Text = "5";
+                });
+                var conditions = spread.ActiveSheet.AsWorksheet().Cells[0, 0].FormatConditions;
+                Assert.Equal(GrapeCity.Spreadsheet.FormatConditionOperator.Less, conditions[0].Operator);
+                Assert.Equal("5", conditions[0].Formula1);
+
+                using (var manager = ConditionalFormattingUtils.ConditionalFormattingManagerForm(null, spread))
+                {
+                    manager.Show();
+                    Field<System.Windows.Forms.ListBox>(manager, "Rules").SelectedIndex = 0;
+                    Field<System.Windows.Forms.Button>(manager, "DeleteRule").PerformClick();
+                }
+                Assert.Equal(0, spread.ActiveSheet.AsWorksheet().Cells[0, 0].FormatConditions.Count);
+                Assert.True(spread.UndoManager.Undo());
+                Assert.Equal(1, spread.ActiveSheet.AsWorksheet().Cells[0, 0].FormatConditions.Count);
+            }
+        }
     }
 }

@@ -92,6 +92,44 @@ namespace FarPoint.Win.Spread
         public void AddTo(IFormatConditions conditions) => conditions.AddIconSetCondition().IconSet = (IconSetType)(int)IconSetStyle;
     }
 
+    /// <summary>How a cell's value is compared with the rule's value.</summary>
+    public enum UnaryComparisonOperator
+    {
+        EqualTo,
+        GreaterThan,
+        LessThan
+    }
+
+    /// <summary>
+    /// Cells whose value compares so with the value. No caller shows what the third argument means (the ribbon passes
+    /// false); it is not used.
+    /// </summary>
+    public class UnaryComparisonConditionalFormattingRule : IConditionalFormattingRule
+    {
+        public UnaryComparisonConditionalFormattingRule(UnaryComparisonOperator comparisonOperator, object value, bool flag)
+        {
+            Operator = comparisonOperator;
+            Value = value;
+        }
+
+        public UnaryComparisonOperator Operator { get; set; }
+
+        public object Value { get; set; }
+
+        public void AddTo(IFormatConditions conditions)
+        {
+            FormatConditionOperator op = Operator == UnaryComparisonOperator.GreaterThan ? FormatConditionOperator.Greater
+                : Operator == UnaryComparisonOperator.LessThan ? FormatConditionOperator.Less : FormatConditionOperator.Equal;
+            conditions.Add(FormatConditionType.CellValue, op, System.Convert.ToString(Value, System.Globalization.CultureInfo.InvariantCulture));
+        }
+    }
+
+    /// <summary>The top ranked values: the worksheet's default top 10 items.</summary>
+    public class TopRankedValuesConditionalFormattingRule : IConditionalFormattingRule
+    {
+        public void AddTo(IFormatConditions conditions) => conditions.AddTop10();
+    }
+
     /// <summary>The cell ranges a rule is added over.</summary>
     public class ConditionalFormatting
     {
@@ -104,7 +142,7 @@ namespace FarPoint.Win.Spread
     }
 
     /// <summary>Adds rules over ranges of the active sheet as undoable actions.</summary>
-    public static class ConditionalFormattingUtils
+    public static partial class ConditionalFormattingUtils
     {
         public static bool AddConditionalFormattingRuleWithUndoAction(RalraNo spread, ConditionalFormatting formatting, IConditionalFormattingRule rule)
         {
