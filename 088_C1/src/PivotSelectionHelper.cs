@@ -93,7 +93,7 @@ internal class PivotSelectionHelper
         GrapeCity.Spreadsheet.API.PivotTables.IPivotCell pCell, GrapeCity.Spreadsheet.SortOrientation sortOrientation,
         out int pivotField, out int dataField, out GrapeCity.Spreadsheet.SortType sortType, out bool isMultiple)
     {
-        sortType = GrapeCity.Spreadsheet.SortType.SortLabels;
+        sortType = GrapeCity.Spreadsheet.SortType.Ascending;
         pivotField = -1;
         dataField = -1;
         var referencedPivotField = pCell.PivotField;
@@ -103,9 +103,9 @@ internal class PivotSelectionHelper
         switch (pCell.PivotCellType)
         {
             case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.DataHeader:
-                // A data header sorts by values; every other cell type keeps the
-                // SortLabels default.
-                sortType = GrapeCity.Spreadsheet.SortType.SortValues;
+                // A data header sorts descending by default; every other cell type keeps the
+                // Ascending default.
+                sortType = GrapeCity.Spreadsheet.SortType.Descending;
                 if (sortOrientation ==
                     GrapeCity.Spreadsheet.SortOrientation.Column)
                 {
@@ -206,7 +206,7 @@ internal class PivotSelectionHelper
                 return true;
             case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.ABCFilter:
                 pivotField = -2;
-                sortType = GrapeCity.Spreadsheet.SortType.SortLabels;
+                sortType = GrapeCity.Spreadsheet.SortType.Ascending;
                 return true;
             case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.Item:
                 // An Item cell with no field, or one outside the row and column areas, is handled

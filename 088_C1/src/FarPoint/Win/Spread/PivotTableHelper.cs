@@ -103,7 +103,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         public static bool GetSortData(IPivotTable pivotTable, IPivotCell pivotCell, SortOrientation sortOrientation, out int sortFieldIndex, out int dataFieldPosition, out SortType sortType, out bool isGranTotalValue)
         {
-            sortType = SortType.SortLabels;
+            sortType = SortType.CustomList;
             sortFieldIndex = -1;
             dataFieldPosition = -1;
             var pivotField = pivotCell.PivotField;
@@ -112,7 +112,7 @@ namespace FarPoint.Win.Spread
             switch (pivotCell.PivotCellType)
             {
                 case PivotCellType.Value:
-                    sortType = SortType.SortValues;
+                    sortType = SortType.AscendingAlphaNumeric;
                     if (sortOrientation == SortOrientation.Rows)
                     {
                         if (pivotTable.RowFields.Count > 0)
@@ -218,14 +218,14 @@ namespace FarPoint.Win.Spread
                     return true;
                 case PivotCellType.DataPivotField:
                     sortFieldIndex = -2;
-                    sortType = SortType.SortLabels;
+                    sortType = SortType.CustomList;
 
                     return true;
                 case PivotCellType.DataField:
                     if (pivotField == null)
                     {
                         sortFieldIndex = -2;
-                        sortType = SortType.SortLabels;
+                        sortType = SortType.CustomList;
                         return true;
                     }
 
@@ -237,7 +237,7 @@ namespace FarPoint.Win.Spread
                         return true;
                     }
                     sortFieldIndex = -2;
-                    sortType = SortType.SortLabels;
+                    sortType = SortType.CustomList;
                     return true;
                 default:
                     return false;
