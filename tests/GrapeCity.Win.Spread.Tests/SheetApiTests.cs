@@ -29,17 +29,5 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal("SUM(A1:C1)", spread.ActiveSheet.GetFormula(3, 1));
             }
         }
-
-        [Fact]
-        public void SettingTheSheetCountAddsNumberedSheetsAndDropsTheLast()
-        {
-            using (var spread = new RalraNo())
-            {
-                spread.Sheets.Count = 3;
-                Assert.Equal(new[] { "Sheet1", "Sheet2", "Sheet3" }, spread.Sheets.Select(s => s.SheetName));
-                spread.Sheets.Count = 1;
-                Assert.Equal("Sheet1", Assert.Single(spread.Sheets).SheetName);
-            }
-        }
     }
 }

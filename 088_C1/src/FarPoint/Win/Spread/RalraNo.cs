@@ -331,7 +331,7 @@ namespace FarPoint.Win.Spread
     }
 
     /// <summary>The sheets of a grid control; a sheet belongs to one control at a time.</summary>
-    public partial class SheetViewCollection : Collection<SheetView>
+    public class SheetViewCollection : Collection<SheetView>
     {
         private readonly RalraNo owner;
 

@@ -1,4 +1,3 @@
-using System;
 using System.Drawing;
 
 namespace FarPoint.Win.Spread
@@ -19,26 +18,5 @@ namespace FarPoint.Win.Spread
 
         /// <summary>The rectangle of a cell in the viewport; the grid has one viewport (0, 0).</summary>
         public Rectangle GetCellRectangle(int rowViewportIndex, int columnViewportIndex, int row, int column) => GetCellRectangle(row, column);
-    }
-
-    public partial class SheetViewCollection
-    {
-        /// <summary>The number of sheets; setting it adds sheets named "Sheet" and their number, or removes the last ones.</summary>
-        public new int Count
-        {
-            get { return base.Count; }
-            set
-            {
-                if (value < 0)
-                    throw new ArgumentOutOfRangeException(nameof(value));
-                while (base.Count > value)
-                    RemoveAt(base.Count - 1);
-                for (int number = base.Count + 1; base.Count < value; number++)
-                {
-                    if (Find("Sheet" + number) == null)
-                        Add(new SheetView("Sheet" + number));
-                }
-            }
-        }
     }
 }
