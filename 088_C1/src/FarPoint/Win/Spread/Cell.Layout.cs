@@ -23,6 +23,9 @@ namespace FarPoint.Win.Spread
             set { sheet.SetBorder(Row, Column, value); }
         }
 
+        /// <summary>The cell type the cell itself is painted with; null where it sets none and takes its column's or sheet's.</summary>
+        public object Renderer => sheet.Find(Row, Column)?.CellType;
+
         /// <summary>Drops the cell's (or block's) own back colour, so it shows its row's or the sheet's again.</summary>
         public void ResetBackColor()
         {
