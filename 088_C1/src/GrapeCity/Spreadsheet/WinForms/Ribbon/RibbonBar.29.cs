@@ -473,7 +473,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             {
                                 var shape = drawing.SelectedDrawingObjects[0];
 
-                                if (worksheet.Type == WorksheetType.Chart)
+                                if (((ISheet)worksheet).Type == WorksheetType.Chart)
                                 {
                                     if (shape is GrapeCity.Spreadsheet.Drawing.ICompositeShape compositeShape)
                                     {
@@ -540,7 +540,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     {
                         // Alignment is shown only on ordinary worksheets and is hidden on chart
                         // sheets.
-                        item.Visible = worksheet.Type == WorksheetType.Worksheet;
+                        item.Visible = ((ISheet)worksheet).Type == WorksheetType.Worksheet;
                         break;
                     }
                 }
@@ -783,7 +783,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             Worksheet worksheet = this.ActiveWorksheet;
 
             // Scale-to-fit applies only to ordinary worksheets. The group is disabled otherwise.
-            bool enabled = worksheet.Type == WorksheetType.Worksheet;
+            bool enabled = ((ISheet)worksheet).Type == WorksheetType.Worksheet;
             group.Enabled = enabled;
 
             if (enabled)
@@ -888,7 +888,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             Worksheet worksheet = this.ActiveWorksheet;
 
-            bool enabled = worksheet.Type == WorksheetType.Worksheet;
+            bool enabled = ((ISheet)worksheet).Type == WorksheetType.Worksheet;
             group.Enabled = enabled;
 
             if (enabled)

@@ -137,7 +137,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             GrapeCity.Drawing.Rectangle originalDrawingRect;
             // Chart sheets measure the frame through GetRectangle at scale 1. Other sheets derive
             // it from the anchor points, with hidden rows and columns not collapsing the size.
-            if (sheet.Type == WorksheetType.Chart)
+            if (((ISheet)sheet).Type == WorksheetType.Chart)
             {
                 originalDrawingRect = drawing.GetRectangle(null, shape, 1, 1);
             }
@@ -615,7 +615,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var drawing = sheet.Drawing;
             var shapes = drawing.GetProcessingDrawingObjects();
 
-            var isChartSheet = sheet.Type == WorksheetType.Chart;
+            var isChartSheet = ((ISheet)sheet).Type == WorksheetType.Chart;
             var group = tab.Groups[groupIndex];
             // On a chart sheet whose first processing shape is the chart itself, sizing is
             // disabled. This reads shapes[0], so it assumes at least one shape is selected.
@@ -701,7 +701,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private GrapeCity.Drawing.Size GetCommonPictureSize(Worksheet sheet, GrapeCity.Spreadsheet.Drawing.Shape[] shapes)
         {
             double width, height;
-            var isChartSheet = sheet.Type == WorksheetType.Chart;
+            var isChartSheet = ((ISheet)sheet).Type == WorksheetType.Chart;
             if (isChartSheet)
             {
                 // On chart sheets sizes are measured through drawing shape 0's CalculateRect at
