@@ -29,5 +29,25 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal("SUM(A1:C1)", spread.ActiveSheet.GetFormula(3, 1));
             }
         }
+
+        [Fact]
+        public void ACellOfATableGivesItsViewWhoseDataRangeLeavesTheHeaderOut()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.AsWorksheet().Tables.Add(0, 0, 3, 1, GrapeCity.Spreadsheet.YesNoGuess.Yes, null, "Prices");
+                TableView view = sheet.GetTable(2, 1);
+                Assert.Equal("Prices", view.Name);
+                Assert.Same(view, sheet.GetTable(0, 0));
+                var data = view.DataRange;
+                Assert.Equal(new[] { 1, 0, 3, 2 }, new[] { data.Row, data.Column, data.RowCount, data.ColumnCount });
+                Assert.Null(sheet.GetTable(5, 5));
+                var tables = sheet.GetTableEnumerator(false);
+                Assert.True(tables.MoveNext());
+                Assert.Same(view, tables.Current);
+                Assert.False(tables.MoveNext());
+            }
+        }
     }
 }
