@@ -49,5 +49,21 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.False(tables.MoveNext());
             }
         }
+
+        [Fact]
+        public void ResetClearsTheSheetsButKeepsThem()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView first = spread.ActiveSheet;
+                spread.Sheets.Add(new SheetView("Other"));
+                spread.ActiveSheetIndex = 1;
+                first.SetValue(0, 0, 7.0);
+                spread.Reset();
+                Assert.Same(first, spread.ActiveSheet);
+                Assert.Null(first.GetValue(0, 0));
+                Assert.Equal(2, spread.Sheets.Count);
+            }
+        }
     }
 }
