@@ -311,7 +311,7 @@ internal partial class NamedStyleCreateForm : Form
         }
         if ( this.chkFill.Checked )
         {
-            includeStyle |= CellStyleCommand.IncludeStyle.Fill;
+            includeStyle |= CellStyleCommand.IncludeStyle.Patterns;
         }
         if ( this.chkProtection.Checked )
         {
