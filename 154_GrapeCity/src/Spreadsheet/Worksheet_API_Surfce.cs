@@ -209,6 +209,13 @@ namespace GrapeCity.Spreadsheet
             }
         }
 
+        /// <summary>The sparkline groups with a sparkline in the view's selections (as the sparkline commands find them); none: empty.</summary>
+        public System.Collections.Generic.IEnumerable<ISparklineGroup> GetSelectedSparklines()
+        {
+            return (System.Collections.Generic.IEnumerable<ISparklineGroup>)SparklineGroupsImpl.GetSparklineGroups(this, View.GetSelections())
+                ?? Array.Empty<ISparklineGroup>();
+        }
+
         public bool IsSparklineAvailable()
         {
             return sparklines != null && sparklines.IsAvailable();
