@@ -30,6 +30,15 @@ namespace FarPoint.Win.Spread.UndoRedo
             return result;
         }
 
+        /// <summary>Runs the commands in order as Execute(Command) does, stopping at the first that fails; true when all succeed.</summary>
+        public bool Execute(Command[] commands)
+        {
+            foreach (Command command in commands)
+                if (!Execute(command).Success)
+                    return false;
+            return true;
+        }
+
         partial void UndoCommand(object entry, ref bool done)
         {
             if (entry is Command command)
