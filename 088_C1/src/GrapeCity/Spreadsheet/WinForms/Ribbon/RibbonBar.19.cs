@@ -541,7 +541,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     // 1-2) Check whether the selection is exactly a merged cell
                     if (!selectAll && drawingObject.LayoutManager.FindMergedCell(sel.Row, sel.Column, out var mergedRange))
                     {
-                        selectAll = sel.CompareTo(mergedRange) == 0;
+                        selectAll = sel == mergedRange;
                     }
                 }
                 // 2) SelectionCount > 1;

@@ -351,10 +351,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                                 xPdfExportContext.ExportedSheets = xBook.SelectedSheets;
                                 xPdfExportContext.IgnorePrintAreas = false;
                                 xPdfExportContext.IncludeDocProperties = true;
-                                // FileFormat.Unknown with a PDF export context leaves the SaveAs
-                                // call to choose the format. Neither currentFilePath nor the
-                                // workbook path is updated for PDF output.
-                                xBook.SaveAs(saveFileDialog.FileName, GrapeCity.Spreadsheet.IO.FileFormat.Unknown, null, xPdfExportContext);
+                                // The PDF export prints the context's selected sheets. Neither
+                                // currentFilePath nor the workbook path is updated for PDF output.
+                                xBook.SaveAs(saveFileDialog.FileName, GrapeCity.Spreadsheet.IO.FileFormat.PDF, null, xPdfExportContext);
                             }
                         }
                     }
