@@ -710,7 +710,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 						// row. Any other object leaves num and num2 at 0 and fits row 0 only.
 						if ((cell = a as FarPoint.Win.Spread.Cell) != null)
 						{
-							row = activeSheet.Rows[cell.Row];
+							row = this.spreadControl.ActiveSheet.Rows[cell.Row];
 							num = row.Index;
 							num2 = row.Index2;
 						}
