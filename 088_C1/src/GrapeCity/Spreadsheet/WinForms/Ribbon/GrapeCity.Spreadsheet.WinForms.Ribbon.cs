@@ -26,7 +26,7 @@ Color cl;
 
 Pen pn;
 
-if ((a.State & System.Windows.Forms.DrawItemState.Selected) != 0 || ri is RibbonGalleryItem rgi && (rgi.Selected || rgi.Highlighted))
+if ((a.State & System.Windows.Forms.DrawItemState.Selected) != 0 || ri is RibbonGalleryItem rgi && (rgi.Selected || rgi.InComponentTab))
   {
   
 fs = g.DpiX / 96f;
@@ -121,7 +121,7 @@ br.Dispose();
 private Rectangle DrawItemContent(C1.Win.Ribbon.DrawItemEventArgs a, int b, int c, bool d, bool e, global::System.Drawing.Font f = null, int g = -5)
 {
 Graphics gr = a.Graphics;
-ImageRibbonItem ic = (ImageRibbonItem)a.Item;
+C1.Win.Ribbon.ImageRibbonItem ic = (C1.Win.Ribbon.ImageRibbonItem)a.Item;
 
 DrawItemFrame(a, false);
 
@@ -455,13 +455,13 @@ RibbonGallery rg_themes = new RibbonGallery("Themes");
 
 rg_themes.CommandName = "Theme";
 
-rg_themes.ImagesAreIcons = false;
+rg_themes.UseOriginSizeAsKey = false;
 rg_themes.VisibleItems = 4;
 rg_themes.Expanded = false;
 rg_themes.NativeGallery.OwnerDraw = true;
 rg_themes.NativeGallery.DrawItem += DrawThemeItem;
 
-rg_themes.ImagesAreIcons = false;
+rg_themes.UseOriginSizeAsKey = false;
 // Only custom entries get the context menu, so built-in themes and schemes cannot be edited or
 // removed from the gallery.
 rg_themes.ItemSize = new Size(78, 72);

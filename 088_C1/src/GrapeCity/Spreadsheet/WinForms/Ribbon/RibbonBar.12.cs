@@ -26,7 +26,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 gallery.GripHandleVisible = false;
                 gallery.Expanded = false;
                 gallery.VisibleItems = 1;
-                gallery.GalleryInMenuGroup = true;
+                gallery.LegacyName = true;
                 gallery.CommandName = "InsertFunction";
                 gallery.ItemSize = new Size(150, 30);
                 gallery.NativeGallery.OwnerDraw = true;
@@ -82,28 +82,28 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             var group = new RibbonGroup("FormulaAuditing");
             var tracePrecedents = new RibbonButton("TracePrecedents");
-            tracePrecedents.HideWhenDisabled = false;
+            tracePrecedents.LargeIcon = false;
             group.Add(tracePrecedents);
             var traceDependents = new RibbonButton("TraceDependents");
-            traceDependents.HideWhenDisabled = false;
+            traceDependents.LargeIcon = false;
             group.Add(traceDependents);
             var removeArrows = new RibbonSplitButton("RemoveArrows");
-            ((RibbonIconItem)removeArrows).HideWhenDisabled = false;
+            ((RibbonIconItem)removeArrows).LargeIcon = false;
             var splitItems = removeArrows.Items;
             var RemoveArrows = new RibbonButton("RemoveArrows");
-            RemoveArrows.HideWhenDisabled = false;
-            RemoveArrows.IsHorizontal = true;
+            RemoveArrows.LargeIcon = false;
+            RemoveArrows.UseSameIconAsParent = true;
             splitItems.Add(RemoveArrows);
             splitItems.AddSeparator();
             var removePrecedentArrow = new RibbonButton("RemovePrecedentArrows");
-            removePrecedentArrow.HideWhenDisabled = false;
+            removePrecedentArrow.LargeIcon = false;
             splitItems.Add(removePrecedentArrow);
             var removeDependantArrrow = new RibbonButton("RemoveDependentArrows");
-            removeDependantArrrow.HideWhenDisabled = false;
+            removeDependantArrrow.LargeIcon = false;
             splitItems.Add(removeDependantArrrow);
             group.Add(removeArrows);
             var showFormulaButton = new RibbonToggleButton("ShowFormulas");
-            showFormulaButton.HideWhenDisabled = false;
+            showFormulaButton.LargeIcon = false;
             group.Add(showFormulaButton);
             tab.Groups.Add(group);
         }
@@ -134,7 +134,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
             group.Add(verticalMenu);
             var calculateNow = new RibbonButton("CalculateNow");
-            calculateNow.HideWhenDisabled = false;
+            calculateNow.LargeIcon = false;
             calculateNow.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.CalculationOptions, RibbonIconItem.SmallIconSize);
             calculateNow.CommandName = "CalculateWorkbook";
             calculateNow.ShortcutKeys = Keys.F9;
@@ -142,7 +142,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var calculateSheet = new RibbonButton("CalculateSheet");
             calculateSheet.CommandName = "CalculateSheet";
             calculateSheet.ShortcutKeys = Keys.Shift | Keys.F9;
-            calculateSheet.HideWhenDisabled = false;
+            calculateSheet.LargeIcon = false;
             calculateSheet.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.CalculateSheet, RibbonIconItem.SmallIconSize);
             group.Add(calculateSheet);
             tab.Groups.Add(group);
@@ -747,7 +747,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             ribbonSplitButton.CommandParameter = BuiltinFunction.Sum;
             RibbonButton toolStripButton1 = new RibbonButton("Sum");
             toolStripButton1.CommandParameter = BuiltinFunction.Sum;
-            toolStripButton1.IsHorizontal = true;
+            toolStripButton1.UseSameIconAsParent = true;
             ribbonSplitButton.AddItem(toolStripButton1);
             RibbonButton toolStripButton2 = new RibbonButton("Average");
             toolStripButton2.CommandParameter = BuiltinFunction.Average;

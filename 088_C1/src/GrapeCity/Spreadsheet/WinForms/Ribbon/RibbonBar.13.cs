@@ -26,7 +26,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 RibbonButton fillDownButton = new RibbonButton("Down");
                 fillDownButton.CommandParameter = Direction.Down;
-                fillDownButton.DefaultItem = true;
+                fillDownButton.UseSameIconAsParent = true;
                 RibbonButton fillRightButton = new RibbonButton("Right");
                 fillRightButton.CommandParameter = Direction.Right;
                 RibbonButton fillUpButton = new RibbonButton("Up");
@@ -55,7 +55,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
                 RibbonButton clearAllButton = new RibbonButton("All");
                 clearAllButton.CommandParameter = ManipulationOptions.All;
-                clearAllButton.DefaultItem = true;
+                clearAllButton.UseSameIconAsParent = true;
                 RibbonButton clearFormatsButton = new RibbonButton("Formats");
                 // Formats clears styles, colors and borders only; values are cleared by Contents.
                 clearFormatsButton.CommandParameter = ManipulationOptions.Styles
@@ -123,13 +123,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
 
             RibbonMenu findSelectMenu = new RibbonMenu("FindSelect");
-            findSelectMenu.DefaultItem = true;
+            findSelectMenu.UseSameIconAsParent = true;
             if (!DesignMode)
             {
                 findSelectMenu.NativeMenu.DropDown += UpdateFindSelectMenu;
                 var items = findSelectMenu.Items;
                 RibbonButton findButton = new RibbonButton("Find");
-                findButton.DefaultItem = true;
+                findButton.UseSameIconAsParent = true;
                 items.Add(findButton);
                 RibbonButton gotoButton = new RibbonButton("GoTo");
                 items.Add(gotoButton);

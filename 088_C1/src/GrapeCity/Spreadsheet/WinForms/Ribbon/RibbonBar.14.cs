@@ -62,7 +62,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				ribbonMenu1.Items.Add((RibbonItem)ribbonButton6);
 				// EnsureExpanded is called after the seven rule buttons and before "MoreRules" is
 				// added, so the trailing button comes after the expanded set.
-				ribbonMenu1.Items.EnsureExpanded();
+				ribbonMenu1.Items.AddSeparator();
 				RibbonButton ribbonButton7 = new RibbonButton("MoreRules");
 				ribbonButton7.CommandName = "NewCfRule";
 				ribbonButton7.CommandParameter = "HighlightCellsRules";
@@ -92,7 +92,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				ribbonMenu2.Items.Add((RibbonItem)ribbonButton11);
 				ribbonMenu2.Items.Add((RibbonItem)ribbonButton12);
 				ribbonMenu2.Items.Add((RibbonItem)ribbonButton13);
-				ribbonMenu2.Items.EnsureExpanded();
+				ribbonMenu2.Items.AddSeparator();
 				// The same variable is reused for each "MoreRules" button. Each one is a new
 				// instance whose parameter names the rule family, which
 				// ShowNewConditionalFormatDialog uses to choose the seed rule.
@@ -102,9 +102,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				ribbonMenu2.Items.Add((RibbonItem)ribbonButton7);
 				Size size = new Size(40, 40);
 				RibbonGallery ribbonGallery = new RibbonGallery("DataBars");
-				ribbonGallery.GroupColumnForMenu = true;
+				ribbonGallery.UseOriginSizeAsKey = true;
 				ribbonGallery.CommandName = "CfRule";
-				ribbonGallery.AutoCreateMenu = true;
+				ribbonGallery.LegacyName = true;
 				ribbonGallery.ItemSize = size;
 				ribbonGallery.GripHandleVisible = false;
 				// Each row header in lines pairs with the item count in columns and with a row of
@@ -141,9 +141,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				ribbonButton7.CommandParameter = "DataBars";
 				ribbonGallery.MenuItems.Add((RibbonItem)ribbonButton7);
 				RibbonGallery ribbonGallery1 = new RibbonGallery("ColorScales");
-				ribbonGallery1.GroupColumnForMenu = true;
+				ribbonGallery1.UseOriginSizeAsKey = true;
 				ribbonGallery1.CommandName = "CfRule";
-				ribbonGallery1.AutoCreateMenu = true;
+				ribbonGallery1.LegacyName = true;
 				ribbonGallery1.ItemSize = size;
 				ribbonGallery1.VisibleItems = 4;
 				ribbonGallery1.GripHandleVisible = false;
@@ -170,7 +170,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					// This assignment is overwritten two lines below by the scale name, which is
 					// the parameter that reaches the dispatcher.
 					ribbonGalleryItem.CommandParameter = ribbonGalleryItem.Name;
-					ribbonGalleryItem.AutoCreateMenu = false;
+					ribbonGalleryItem.SmallIcon = false;
 					ribbonGalleryItem.CommandParameter = strArray1[index1 - 1];
 					ribbonGallery1.Items.Add(ribbonGalleryItem);
 				}
@@ -180,8 +180,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				ribbonGallery1.MenuItems.Add((RibbonItem)ribbonButton7);
 				RibbonGallery ribbonGallery2 = new RibbonGallery("IconSets");
 				ribbonGallery2.CommandName = "CfRule";
-				ribbonGallery2.GroupColumnForMenu = true;
-				ribbonGallery2.AutoCreateMenu = true;
+				ribbonGallery2.UseOriginSizeAsKey = true;
+				ribbonGallery2.LegacyName = true;
 				ribbonGallery2.ItemSize = new Size(88, 24);
 				ribbonGallery2.GripHandleVisible = false;
 				ribbonGallery2.VisibleItems = 2;
@@ -263,11 +263,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				// then the three galleries, then the new, clear and manage items.
 				ribbonMenu.Items.Add((RibbonItem)ribbonMenu1);
 				ribbonMenu.Items.Add((RibbonItem)ribbonMenu2);
-				ribbonMenu.Items.EnsureExpanded();
+				ribbonMenu.Items.AddSeparator();
 				ribbonMenu.Items.Add((RibbonItem)ribbonGallery);
 				ribbonMenu.Items.Add((RibbonItem)ribbonGallery1);
 				ribbonMenu.Items.Add((RibbonItem)ribbonGallery2);
-				ribbonMenu.Items.EnsureExpanded();
+				ribbonMenu.Items.AddSeparator();
 				ribbonMenu.Items.Add((RibbonItem)ribbonButton14);
 				ribbonMenu.Items.Add((RibbonItem)ribbonMenu3);
 				ribbonMenu.Items.Add((RibbonItem)ribbonButton18);

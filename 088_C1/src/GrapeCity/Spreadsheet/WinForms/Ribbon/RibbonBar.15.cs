@@ -154,7 +154,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             cellTypeGroup.NativeGroup.DialogLauncherClick += RefreshCellTypeMenu;
 
             var gallery = new RibbonGallery("CellTypes");
-            gallery.ShowGroupHeaders = true;
+            gallery.LegacyName = true;
             gallery.Expanded = false;
             gallery.VisibleItems = 8;
             gallery.IsTextVisible = true;

@@ -743,9 +743,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             var gallery = new RibbonGallery(name);
             gallery.CommandName = "InsertChart";
-            gallery.ShowLabel = false;
+            gallery.SmallIcon = false;
             gallery.GripHandleVisible = false;
-            gallery.Grouped = true;
+            gallery.LegacyName = true;
             gallery.Expanded = false;
             gallery.ItemSize = new Size(56, 56);
             gallery.VisibleItems = visibleItems;

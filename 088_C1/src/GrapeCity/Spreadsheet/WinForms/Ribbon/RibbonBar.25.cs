@@ -82,7 +82,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 // Create a new layout.
                 gallery = new RibbonGallery("Shapes");
                 gallery.CommandName = commandName;
-                gallery.IncludeProperties = true;
+                gallery.LegacyName = true;
                 gallery.ResourceKeyBase = "Insert.Illustrations";
                 gallery.ItemSize = new Size(24, 24);
             }

@@ -827,7 +827,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         // number.
                         if (RibbonItemCollection.TryFindByName<RibbonItem2>(group.Items, "ScaleToFitScale", out var ribbonTextBox))
                         {
-                            ((RibbonNumericBoxItem)ribbonTextBox).ValueIsNull = true;
+                            ((C1.Win.Ribbon.RibbonNumericBoxItem)ribbonTextBox).ValueIsNull = true;
                         }
                     }
                 }

@@ -17,7 +17,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
       // OnAddChartElementDropDown below, so check marks and icons are refreshed when a submenu
       // opens, not when the outer menu opens.
       menu5.NativeMenu.DropDown += new EventHandler(HandleAddChartElementClick);
-      menu5.MenuButtonVisible = true;
+      menu5.LargeIcon = true;
 
       RibbonItemCollection items = menu5.Items;
       string[] menus5 = new[] { "Axes", "AxisTitles", "ChartTitle", "DataLabels", "DataTable"
@@ -129,7 +129,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
       gallery4.Expanded = false;
       gallery4.VisibleItems = 3;
       gallery4.GripHandleVisible = false;
-      gallery4.MenuButtonVisible = true;
+      gallery4.LargeIcon = true;
       gallery4.ItemSize = new Size(56, 56);
       group5.Add(gallery4);
 

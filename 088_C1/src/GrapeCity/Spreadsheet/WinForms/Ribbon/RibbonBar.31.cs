@@ -213,7 +213,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private RibbonGallery CreateColorGallery(global::RibbonResourceManager resources)
         {
             RibbonGallery colorGallery = new RibbonGallery("Color");
-            colorGallery.ShowItemToolTips = true;
+            colorGallery.LegacyName = true;
             colorGallery.GripHandleVisible = false;
             colorGallery.Expanded = false;
             colorGallery.VisibleItems = 7;
@@ -427,7 +427,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 var pictureStyleGroup = new RibbonGroup("PictureStyles");
                 var pictureStyleGallery = CreatePictureStylesGallery(resources);
-                pictureStyleGallery.IsFavorite = true;
+                pictureStyleGallery.LegacyName = true;
                 pictureStyleGroup.Add(pictureStyleGallery);
                 var borderButton = CreateOutlinePicker(resources, false);
                 borderButton.CommandName = "ShapeOutline";
@@ -488,9 +488,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private RibbonGallery CreatePictureStylesGallery(global::RibbonResourceManager resources)
         {
             RibbonGallery pictureStyle = new RibbonGallery("PictureStyles");
-            pictureStyle.ShowItemToolTips = true;
+            pictureStyle.LegacyName = true;
             pictureStyle.CommandName = "PictureStyles";
-            pictureStyle.ShowItemToolTips = true;
+            pictureStyle.LegacyName = true;
             pictureStyle.VisibleItems = 7;
             // Picture style thumbnails use a square item size.
             pictureStyle.NativeGallery.ItemSize = new Size(AreaChartCode, AreaChartCode);

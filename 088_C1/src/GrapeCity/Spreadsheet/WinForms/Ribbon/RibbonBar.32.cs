@@ -20,7 +20,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
                 var gallery = BuildShapeGallery(null, resource, false, false, "InsertShape");
                 gallery.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.CropToShape);
-                gallery.IsMenuGallery = true;
+                gallery.LegacyName = true;
                 gallery.CommandName = "CropToShape";
                 gallery.Expanded = false;
 
@@ -78,7 +78,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
 
             var height = new RibbonNumericBox("Height");
-            height.CommandValue = true;
+            height.IsSuspended = true;
             group.Items.Add(height);
             var width = new RibbonNumericBox("Width");
             group.Items.Add(width);

@@ -80,7 +80,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 			commentGroup.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.Comments);
 				
 			RibbonButton newButton = new RibbonButton("New");
-			newButton.VerticallyCenterText = true;
+			newButton.UseSameIconAsParent = true;
 			newButton.CommandName = "InsertComment";
 			commentGroup.Add(newButton);
 			
@@ -111,7 +111,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 			RibbonMenu notesButton = new RibbonMenu("Notes");
 			// Menu states are computed when the menu opens rather than on every state change.
 			notesButton.NativeMenu.DropDown += UpdateNotesMenu;
-			notesButton.VerticallyCenterText = true;
+			notesButton.UseSameIconAsParent = true;
 			RibbonItemCollection subItems = notesButton.Items;
 			
 			RibbonButton newNote = new RibbonButton("New");
@@ -303,7 +303,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 			RibbonGroup group = new RibbonGroup("Protect");
 			
 			RibbonButton protectSheet = new RibbonButton("ProtectSheet");
-			protectSheet.VerticallyCenterText = true;
+			protectSheet.UseSameIconAsParent = true;
 			group.Add(protectSheet);
 			
 			RibbonToggleButton protectWorkbook = new RibbonToggleButton("ProtectWorkbook");

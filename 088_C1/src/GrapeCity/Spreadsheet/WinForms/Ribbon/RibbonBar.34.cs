@@ -333,7 +333,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 CommandName = "SpreadSettings",
                 CommandParameter = SpreadOptionsForm.OptionsTab.General,
-                BeginGroup = true,
+                LargeIcon = true,
             };
 
             group.Add(button);
@@ -381,7 +381,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             group.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.SheetSettings);
             RibbonButton button = new RibbonButton("General")
             {
-                BeginGroup = true,
+                LargeIcon = true,
                 CommandName = "SheetSettings",
                 CommandParameter = SheetSettingsDialog.SettingsTab.General,
             };
@@ -420,7 +420,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonGroup group = new RibbonGroup("Appearance");
             RibbonButton button = new RibbonButton("SpreadSkin")
             {
-                BeginGroup = true,
+                LargeIcon = true,
                 CommandName = "SpreadSkinSettings",
             };
             group.Add(button);
@@ -452,7 +452,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             group.Add(new RibbonButton("InputMap")
             {
-                BeginGroup = true,
+                LargeIcon = true,
                 CommandName = "InputMapSettings",
             });
 
@@ -755,15 +755,15 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             RibbonItemCollection menuItems = menu.Items;
             menuItems.Add(galleryChangeShapeType);
-            menuItems.Sort();
+            menuItems.AddSeparator();
 
             RibbonButton button = new RibbonButton("EditPoints");
-            button.BeginGroup = true;
+            button.LargeIcon = true;
             button.CommandName = "ShapeEditPoints";
             menuItems.Add(button);
 
             button = new RibbonButton("RerouteConnectors");
-            button.BeginGroup = true;
+            button.LargeIcon = true;
             button.CommandName = "ShapeRerouteConnectors";
             menuItems.Add(button);
 

@@ -648,15 +648,15 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonGroup rg = new RibbonGroup("Slicer");
             rg.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.InsertFilters);
             RibbonLabel rl = new RibbonLabel("CaptionLabel");
-            rl.ShowInQuickAccess = false;
+            rl.LargeIcon = false;
             rg.Add(rl);
             RibbonTextBox rtb = new RibbonTextBox("Caption");
             rtb.CommandName = "SlicerCaption";
-            rtb.ShowInQuickAccess = false;
+            rtb.LargeIcon = false;
             rg.Add(rtb);
             RibbonButton rb = new RibbonButton("Settings");
             rb.CommandName = "SlicerSettings";
-            rb.ShowInQuickAccess = false;
+            rb.LargeIcon = false;
             rg.Add(rb);
             a.Groups.Add(rg);
         }

@@ -44,10 +44,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 			var edit = new RibbonSplitButton("Edit");
 			edit.Core.DropDown += UpdateSparklineMenuItems;
-			edit.ShowChangeValueAnimation = true;
+			edit.IsSuspended = true;
 
 			var edit2 = new RibbonButton("EditGroup");
-			edit2.IsDefault = true;
+			edit2.UseSameIconAsParent = true;
 			edit.AddItem(edit2);
 
 			var edit1 = new RibbonButton("EditSingle");
@@ -242,7 +242,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			var gallery = new RibbonGallery("SlicerStyles");
 			gallery.CommandName = "ApplySlicerStyle";
 			gallery.ShowImage = false;
-			gallery.ShowChangeValueAnimation = true;
+			gallery.UseOriginSizeAsKey = true;
 
 			var items = gallery.Items;
 			gallery.VisibleItems = 8;
@@ -502,8 +502,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
 			var column = new RibbonNumericBox("Columns");
 			column.CommandName = "SlicerColumnsCount";
-			column.AltIncrement = false;
-			column.ShowChangeValueAnimation = true;
+			column.LargeIcon = false;
+			column.IsSuspended = true;
 			column.Minimum = 1;
 			column.Maximum = 20000;
 			group.Add(column);
@@ -513,7 +513,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			// as height and index 2 as width, after the Columns box at index 0.
 			var rowheight = (RibbonNumericBox)group.Items[1];
 			rowheight.CommandName = "SlicerButtonHeight";
-			rowheight.ShowChangeValueAnimation = false;
+			rowheight.IsSuspended = false;
 			rowheight.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.PictureSize, RibbonIconItem.SmallIconSize);
 			var colwidth = (RibbonNumericBox)group.Items[2];
 			colwidth.CommandName = "SlicerButtonWidth";

@@ -431,17 +431,17 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			var clearButton = new RibbonSplitButton("Clear");
 			// With DropDownButtonMode false, the main part of the button runs SparklineClear
 			// directly, and the arrow opens the two choices.
-			clearButton.DropDownButtonMode = false;
+			clearButton.ReadyFlag = false;
 			clearButton.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.ClearCells);
 			clearButton.CommandName = "SparklineClear";
 
 			var clearItem = new RibbonButton("Sparklines");
 			clearItem.CommandName = "SparklineClear";
-			clearItem.LaunchButton = true;
+			clearItem.UseSameIconAsParent = true;
 			clearButton.AddItem(clearItem);
 
 			clearItem = new RibbonButton("Groups");
-			clearItem.LaunchButton = true;
+			clearItem.UseSameIconAsParent = true;
 			clearItem.CommandName = "SparklineClearGroup";
 			clearButton.AddItem(clearItem);
 

@@ -589,7 +589,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             group.Add(name);
 
             var resize = new RibbonButton("ResizeTable");
-            resize.Checkable = false;
+            resize.LargeIcon = false;
             resize.SmallIcon = true;
             group.Add(resize);
 
@@ -609,7 +609,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             group.Add(remove);
 
             var convert = new RibbonButton("ConvertToRange");
-            convert.Checkable = false;
+            convert.LargeIcon = false;
             group.Add(convert);
 
             // The slicer button is added only if shapes are selected when the tab is created. It

@@ -232,7 +232,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             //ズーム
             ribbonGroup = new RibbonGroup("Zoom");
             var item = new RibbonButton("Zoom");
-            item.IsDialogButton = true;
+            item.UseSameIconAsParent = true;
             item.CommandName = "Zoom";
             item.CommandParameter = null;
             ribbonGroup.Add(item);
@@ -294,7 +294,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             RibbonButton item = new RibbonButton("Panes");
             item.CommandParameter = "Panes";
-            item.IsDialogButton = true;
+            item.UseSameIconAsParent = true;
             items.Add(item);
             item = new RibbonButton("TopRow");
             item.CommandParameter = "TopRow";

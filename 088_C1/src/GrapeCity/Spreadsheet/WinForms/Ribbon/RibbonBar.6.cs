@@ -39,10 +39,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 				// reads CurrentInteractionState, so it must run before the assignment below.
 				switch (CurrentInteractionState) {
 					case InteractionState.Collapsed:
-						ribbonHost.ApplyModelessState();
+						ribbonHost.ExitModelessSelecting();
 						break;
 					case InteractionState.Overlay:
-						ribbonHost.HideOverlay();
+						ribbonHost.ExitModelessFormShowing();
 						break;
 					case InteractionState.Restricted:
 						// Detach from the rich text editor before dropping it, otherwise the old
@@ -70,10 +70,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 
 				switch (kind) {
 					case InteractionState.Collapsed:
-						this.ribbonHost.RestoreRibbonState();
+						this.ribbonHost.EnterModelessSelecting();
 						return;
 					case InteractionState.Overlay:
-						ribbonHost.ShowOverlay();
+						ribbonHost.EnterModelessFormShowing();
 						return;
 					case InteractionState.Restricted:
 						this.ribbonHost.SupportsKeyTips = false;

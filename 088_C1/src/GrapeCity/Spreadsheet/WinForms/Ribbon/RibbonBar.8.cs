@@ -445,7 +445,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             ribbonButton2.CommandParameter = SortOrder.Descending;
             ribbonGroup.Add(ribbonButton2);
             RibbonButton ribbonButton3 = new RibbonButton("Sort");
-            ribbonButton3.CompactLayout = false;
+            ribbonButton3.SmallIcon = false;
             ribbonGroup.Add(ribbonButton3);
             // Arranges the three sort buttons added so far, before the filter buttons are added.
             ribbonGroup.AddSeparator(true, false);

@@ -581,7 +581,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // Items are 74 wide. PopulateQuickStyles shrinks previews from this size.
             gallery.ItemSize = new Size(74, AreaChartCode);
             gallery.CommandName = BuiltInCommands.ApplyTableStyle.ToString();
-            gallery.ShowItemText = false;
+            gallery.LargeIcon = false;
             gallery.SmallIcon = true;
             gallery.VisibleItems = 7;
             // Population reads the live workbook's styles, so it is skipped at design time.

@@ -287,9 +287,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 ApplyRibbonResources(((global::RibbonMenuItem)item).Items, text2);
             }
-            else if (item is C1.Win.Ribbon.RibbonPopupMenu)
+            else if (item is global::GroupOwner)
             {
-                ApplyRibbonResources(((C1.Win.Ribbon.RibbonPopupMenu)item).Items, text2);
+                ApplyRibbonResources(((global::GroupOwner)item).Items, text2);
             }
             else if (item is global::ToolBarItem)
             {
@@ -298,7 +298,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             else if (item is global::SplitButton2)
             {
                 global::SplitButton2 c1SplitButton = (global::SplitButton2)item;
-                ApplyRibbonResources(c1SplitButton.MenuItems, text2);
+                ApplyRibbonResources(c1SplitButton.Items, text2);
                 ApplyRibbonResources(c1SplitButton.Items, text2);
                 RibbonIconItem iconItem = (RibbonIconItem)item.Tag;
                 LoadIcons(iconItem.IconSet, text2, iconItem.GetIconSizes());
@@ -330,10 +330,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 }
                 ApplyRibbonResources(c1RibbonGallery.Items, text2);
             }
-            else if (item is C1.Win.Ribbon.RibbonPaneItem)
+            else if (item is global::ApplicationMenuHandle)
             {
                 base.ApplyResources(item, text2);
-                C1.Win.Ribbon.RibbonPaneItem rpItem = (C1.Win.Ribbon.RibbonPaneItem)item;
+                global::ApplicationMenuHandle rpItem = (global::ApplicationMenuHandle)item;
                 // Each pane gets its own key segment, so the same item name can appear in more
                 // than one pane without colliding.
                 ApplyRibbonResources(rpItem.LeftPaneItems, text2 + ".LeftPaneItems");

@@ -228,7 +228,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
         }
 
-        internal bool IsSuspended
+        internal bool UseOriginSizeAsKey
         {
             get
             {
