@@ -32,6 +32,9 @@ namespace FarPoint.Win.Spread
 
     public enum TabStripPolicy { AsNeeded, Always, Never }
 
+    /// <summary>Where the sheet tab strip sits (the tab strip settings dialog's placement choice).</summary>
+    public enum TabStripPlacement { WithScrollBar, Bottom, Top }
+
     public enum ScrollBarPolicy { AsNeeded, Always, Never }
 
     public enum ScrollBarTrackPolicy { Off, Vertical, Horizontal, Both }
@@ -177,6 +180,8 @@ namespace FarPoint.Win.Spread
         public event CellClickEventHandler CellDoubleClick;
 
         public TabStripPolicy TabStripPolicy { get; set; }
+
+        public TabStripPlacement TabStripPlacement { get; set; }
 
         private TabStrip tabStrip;
 

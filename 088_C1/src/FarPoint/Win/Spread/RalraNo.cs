@@ -346,6 +346,19 @@ namespace FarPoint.Win.Spread
                 Add(sheet);
         }
 
+        /// <summary>The number of sheets; setting it removes the last sheets or adds new ones ("Sheet" and their number) at the end.</summary>
+        public new int Count
+        {
+            get => base.Count;
+            set
+            {
+                while (base.Count > value)
+                    RemoveAt(base.Count - 1);
+                while (base.Count < value)
+                    Add(new SheetView("Sheet" + (base.Count + 1)));
+            }
+        }
+
         /// <summary>A sheet by its name (ignoring case), or null.</summary>
         public SheetView Find(string sheetName)
         {

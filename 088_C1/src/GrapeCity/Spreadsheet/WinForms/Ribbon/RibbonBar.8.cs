@@ -26,6 +26,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
         internal RibbonControl2 Commands => ribbonHost;
 
+        RibbonControl2 C1.Win.Ribbon.IC1RibbonHolder.GetRibbonControl() => ribbonHost;
+
         /// <summary>
         /// Builds the Data tab. When skipGroups is true the tab is created and its resources are
         /// applied, but no groups are added. The tooltip step below is then skipped, because it

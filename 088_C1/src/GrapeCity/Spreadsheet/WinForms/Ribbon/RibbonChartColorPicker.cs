@@ -29,7 +29,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // branch relies on this to index Items[i] and Items[i + 4].
             if (this.Items.Count == 0)
             {
-                var workbook = RibbonBar.Workbook;
+                var workbook = this.OwnerBar.Workbook;
                 var resources = RibbonBar.GetResourceManager();
                 var themesTooltipFormat = resources.GetString("ChartDesign.ChartStyles.ChangeColors.Colorful.Palette.Text");
                 int themeIdx = 0;
@@ -79,7 +79,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 if (!ReferenceEquals(_theme, this.OwnerBar.Workbook.Theme))
                 {
                     // update colors
-                    var workbook = RibbonBar.Workbook;
+                    var workbook = this.OwnerBar.Workbook;
                     int themeIdx = 0;
                     for (int i = 0; i < 4; i++)
                     {

@@ -237,10 +237,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RalraNo spread = ribb1.Spread;
 
             var csel = FindColorSetSelector(sender, out _);
-            MoreColors mcs = BuiltInDialogs.MoreColors(csel.SelectedColor, spread.AsWorkbook());
+            MoreColors mcs = BuiltInDialogs.MoreColors(GrapeCity.Spreadsheet.Extensions.Gdi.GdiExtensions.ToGdiColor(csel.SelectedColor, spread.AsWorkbook()), spread.AsWorkbook());
             if (mcs.ShowDialog(spread.TopLevelControl) == System.Windows.Forms.DialogResult.OK)
             {
-                csel.SelectColor(mcs.Color);
+                csel.SelectColor(GrapeCity.Spreadsheet.Color.FromArgb(mcs.Color.ToArgb()));
             }
         }
 
