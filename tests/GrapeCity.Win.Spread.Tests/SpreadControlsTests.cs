@@ -32,5 +32,12 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(standard.Padding.Bottom + half, plain.Padding.Bottom);
             }
         }
+
+        [Fact]
+        public void ScrollBarButtons_ReadFromCommaSeparatedNames()
+        {
+            var buttons = new FpScrollBarButtonCollection("BackwardLineButton, ThumbTrack,ForwardLineButton,");
+            Assert.Equal(new[] { "BackwardLineButton", "ThumbTrack", "ForwardLineButton" }, buttons);
+        }
     }
 }
