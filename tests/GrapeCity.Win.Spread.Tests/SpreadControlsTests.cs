@@ -39,5 +39,26 @@ namespace GrapeCity.Win.Spread.Tests
             var buttons = new FpScrollBarButtonCollection("BackwardLineButton, ThumbTrack,ForwardLineButton,");
             Assert.Equal(new[] { "BackwardLineButton", "ThumbTrack", "ForwardLineButton" }, buttons);
         }
+
+        [Fact]
+        public void ColorSetSelector_SelectColorRaisesColorSelectedAndIndexesAcrossSets()
+        {
+            using (var selector = new ColorSetSelector())
+            {
+                var red = GrapeCity.Spreadsheet.Color.FromArgb(255, 0, 0);
+                var blue = GrapeCity.Spreadsheet.Color.FromArgb(0, 0, 255);
+                selector.AddColorSet("Theme", 2, new[] { GrapeCity.Spreadsheet.Color.FromArgb(0, 0, 0), red });
+                selector.AddColorSet("Standard", 10, new[] { blue });
+                object picked = null;
+                selector.ColorSelected += (s, e) => picked = e.Result;
+
+                selector.SelectColor(blue);
+                Assert.Equal(blue, picked);
+                Assert.Equal(2, selector.GetSelectedIndex());
+
+                selector.SelectColor(GrapeCity.Spreadsheet.Color.FromArgb(1, 2, 3));
+                Assert.Equal(-1, selector.GetSelectedIndex());
+            }
+        }
     }
 }

@@ -121,7 +121,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             manualItem.CommandParameter = Calculation.Manual;
             var verticalMenu = new RibbonMenu("CalculationOptions");
             verticalMenu.IconSet.SetIcon(RibbonResourceManager.RibbonIcons.CalculationOptions);
-            verticalMenu.DropDown.DropDown += this.OnCalculationMenuDropDown;
+            verticalMenu.DropDownCore.DropDown += this.OnCalculationMenuDropDown;
             var items = verticalMenu.Items;
             items.Add(automaticItem);
             items.Add(semiautomaticItem);

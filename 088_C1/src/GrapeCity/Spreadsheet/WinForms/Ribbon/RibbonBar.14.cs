@@ -244,7 +244,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				RibbonMenu ribbonMenu3 = new RibbonMenu("ClearRules");
 				// The handler is attached to the drop-down event so table availability is checked
 				// again each time the menu opens.
-				ribbonMenu3.DropDown.DropDown += new System.EventHandler(this.OnClearRulesDropDown);
+				ribbonMenu3.DropDownCore.DropDown += new System.EventHandler(this.OnClearRulesDropDown);
 				RibbonButton ribbonButton15 = new RibbonButton("ClearRulesSelected");
 				RibbonButton ribbonButton16 = new RibbonButton("ClearRulesSheet");
 				RibbonButton ribbonButton17 = new RibbonButton("ClearRulesTable");
@@ -280,12 +280,12 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				ribbonGallery.Expanded = false;
 				// The table style gallery is refreshed each time it drops down rather than once at
 				// build time.
-				ribbonGallery.DropDown.DropDown += new System.EventHandler(this.UpdateTableStyleGallery);
+				ribbonGallery.DropDownCore.DropDown += new System.EventHandler(this.UpdateTableStyleGallery);
 				RibbonGallery ribbonGallery1 = new RibbonGallery("CellStyles");
 				ribbonGallery1.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.CellStyles);
 				ribbonGallery1.CommandName = "CellStyle";
-				ribbonGallery1.DropDown.DropDown += new System.EventHandler(this.OnCellStylesDropDown);
-				ribbonGallery1.DropDown.DropDownClosed += new System.EventHandler(this.OnCellStylesDropDownClosed);
+				ribbonGallery1.DropDownCore.DropDown += new System.EventHandler(this.OnCellStylesDropDown);
+				ribbonGallery1.DropDownCore.DropDownClosed += new System.EventHandler(this.OnCellStylesDropDownClosed);
 				ribbonGallery1.Expanded = true;
 				ribbonGallery1.VisibleItems = 3;
 				RibbonButton ribbonButton = new RibbonButton("NewCellStyles");

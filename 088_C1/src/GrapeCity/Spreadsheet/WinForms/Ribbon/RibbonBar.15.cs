@@ -22,7 +22,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             // One combo entry is created for every value of PredefinedNumberFormats, in enum
             // order. Values not listed in the switch get no icon but still appear in the list.
-            Array numberFormatValues = Enum.GetValues<PredefinedNumberFormats>();
+            Array numberFormatValues = (PredefinedNumberFormats[])Enum.GetValues(typeof(PredefinedNumberFormats));
             foreach (PredefinedNumberFormats numberFormatValue in numberFormatValues)
             {
                 string key = numberFormatValue.ToString();

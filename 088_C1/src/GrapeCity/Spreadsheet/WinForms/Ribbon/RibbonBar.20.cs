@@ -159,7 +159,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         // Protect and unprotect act on a single sheet, so the item is disabled
                         // while several sheets are grouped or a cell is being edited.
                         this.SetItemEnabled(g, !isEditMode && (sheet.Workbook.SelectedSheets.Count == 1));
-                        var resource = this.CreateRibbonResources();
+                        var resource = CreateRibbonResources();
 
                         var btnProtectSheet = (ButtonControl)g;
                         // Only the label and tooltip change here; the command stays the same. The
@@ -212,11 +212,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             FormatCells = true;
                             this.SetItemEnabled(g, protectCell && this.IsWorksheetLocked(sheet, WorksheetLocks.FormatCells));
 
-                            string formatCells = this.CreateRibbonResources().GetString("Home.Cells.Format.FormatCells.Text");
+                            string formatCells = CreateRibbonResources().GetString("Home.Cells.Format.FormatCells.Text");
                             if (formatCells != btn.Text)
                             {
                                 btn.Text = formatCells;
-                                btn.ToolTip = this.CreateRibbonResources().GetString("Home.Cells.Format.FormatCells.ToolTip");
+                                btn.ToolTip = CreateRibbonResources().GetString("Home.Cells.Format.FormatCells.ToolTip");
                                 btn.IconSet.Clear();
                                 btn.CommandName = "FormatCells";
                             }
@@ -231,11 +231,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             FormatCells = true;
                             this.SetItemEnabled(g, this.CanInsertComments && this.IsWorksheetLocked(sheet, WorksheetLocks.Objects));
 
-                            string formatComment = this.CreateRibbonResources().GetString("Home.Cells.Format.FormatComment.Text");
+                            string formatComment = CreateRibbonResources().GetString("Home.Cells.Format.FormatComment.Text");
                             if (formatComment != btn.Text)
                             {
                                 btn.Text = formatComment;
-                                btn.ToolTip = this.CreateRibbonResources().GetString("Home.Cells.Format.FormatComment.ToolTip");
+                                btn.ToolTip = CreateRibbonResources().GetString("Home.Cells.Format.FormatComment.ToolTip");
                                 btn.IconSet.Clear();
                                 btn.IconSet.Add(RibbonResourceManager.RibbonIcons.ShapeFormatStyle);
                                 btn.CommandName = "FormatComment";
@@ -248,11 +248,11 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             // when exactly one shape is selected.
                             this.SetItemEnabled(g, this.IsWorksheetLocked(sheet, WorksheetLocks.Objects) && SelectedShapes.Count == 1);
 
-                            string formatControl = this.CreateRibbonResources().GetString("Home.Cells.Format.FormatControl.Text");
+                            string formatControl = CreateRibbonResources().GetString("Home.Cells.Format.FormatControl.Text");
                             if (formatControl != btn.Text)
                             {
                                 btn.Text = formatControl;
-                                btn.ToolTip = this.CreateRibbonResources().GetString("Home.Cells.Format.FormatControl.ToolTip");
+                                btn.ToolTip = CreateRibbonResources().GetString("Home.Cells.Format.FormatControl.ToolTip");
                                 btn.IconSet.Clear();
                                 btn.IconSet.Add(RibbonResourceManager.RibbonIcons.ShapeFormatStyle);
                                 ((RibbonItem)g.Tag).CommandName = "FormatControl";
@@ -662,14 +662,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 }
                 else
                 {
-                    this.ShowSelectionError(this.GetResourceManager());
+                    this.ShowSelectionError(GetResourceManager());
                     return;
                 }
 
                 // A range that is 1×1 is not merged and shows no error.
                 if (rc <= 0 || cc <= 0)
                 {
-                    this.ShowCellRangesError(this.GetResourceManager());
+                    this.ShowCellRangesError(GetResourceManager());
                 }
                 else if (rc != 1 || cc != 1)
                 {
@@ -830,7 +830,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         }
                         else
                         {
-                            this.ShowSelectionError(this.GetResourceManager());
+                            this.ShowSelectionError(GetResourceManager());
                             return false;
                         }
                         break;
@@ -886,7 +886,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 }
                 else
                 {
-                    this.ShowSelectionError(this.GetResourceManager());
+                    this.ShowSelectionError(GetResourceManager());
                     return false;
                 }
             }
@@ -915,7 +915,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 // shown and the dialog is not opened.
                 if (lastArea.Column == -1 && lastArea.ColumnCount == -1 && lastArea.Row == -1 && lastArea.RowCount == -1)
                 {
-                    this.ShowCellRangesError(this.GetResourceManager());
+                    this.ShowCellRangesError(GetResourceManager());
                     return false;
                 }
             }

@@ -567,7 +567,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var flag = (bool)ribbonGallery.TagData;
             if (flag != this.HasShapeSelection)
             {
-                RibbonResourceManager resources = this.CreateRibbonResources();
+                RibbonResourceManager resources = CreateRibbonResources();
                 this.BuildShapeGallery(ribbonGallery, resources, true, true, "InsertShape");
                 resources.ApplyItemResources(nativeGallery, "Insert.Illustrations.Shapes");
                 // The stored state is flipped rather than re-read. This matches the check above,

@@ -501,7 +501,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			{
 				if (this.spreadControl.ActiveSheet.ActiveCell != null)
 				{
-					this.cameraRange = new FarPoint.Win.Spread.Model.CellRange(this.spreadControl.ActiveSheet.ActiveCell.Row.Index, this.spreadControl.ActiveSheet.ActiveCell.Column.Index, 1, 1);
+					this.cameraRange = new FarPoint.Win.Spread.Model.CellRange(this.spreadControl.ActiveSheet.ActiveCell.Row, this.spreadControl.ActiveSheet.ActiveCell.Column, 1, 1);
 					this.activeSheetView = this.spreadControl.ActiveSheet;
 				}
 				else

@@ -328,7 +328,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             break;
                         }
 
-                        var resMgr = this.CreateRibbonResources();
+                        var resMgr = CreateRibbonResources();
 
                         var button = (RibbonButton)item.Tag;
                         bool newValue = worksheet.BackgroundImage == null;
@@ -860,7 +860,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// </summary>
         private string GetScaleToFitText(int value)
         {
-            var resMgr = this.CreateRibbonResources();
+            var resMgr = CreateRibbonResources();
 
             if (value < 1)
             {

@@ -282,7 +282,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 siSaturation[28 + i].ToolTip = string.Format(accentTextLight, colorString, i);
             }
             // Extra recolor choices come from a color picker below the gallery items.
-            var more = new global::ThemedColorMenu("MoreVariations", new QueryValueHandler(OnRecolorQueryValue), null, null, resources.GetString("ColorPicker.MoreColors"));
+            var more = new ThemedColorMenu("MoreVariations", new QueryValueHandler(OnRecolorQueryValue), null, null, resources.GetString("ColorPicker.MoreColors"));
             more.HasMenu = false;
             more.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.MoreColors, RibbonIconItem.SmallIconSize);
             colorGallery.MenuItems.Add(more);
@@ -498,7 +498,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var prefix = "PictureFormat.PictureStyles.";
             // Enum values 9, 17, 18 and 20 to 23 are left out of the gallery. Each item carries
             // its preset as both Tag and CommandParameter.
-            foreach (var value in Enum.GetValues<PictureCommand.PictureStylePreset>())
+            foreach (var value in (PictureCommand.PictureStylePreset[])Enum.GetValues(typeof(PictureCommand.PictureStylePreset)))
             {
                 var styleIndex = (int)value;
                 if (styleIndex != 9 &&

@@ -41,7 +41,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				global::RibbonGallery2 lp;
 				if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(a.Items, "Gradient", out lp))
 				{
-					var lq = this.CreateRibbonResources();
+					var lq = CreateRibbonResources();
 					RibbonGallery lr = (RibbonGallery)lp.Tag;
 					int ls = lr.Items.Count;
 					Workbook lt = (Workbook)spreadControl.AsWorkbook();
@@ -806,7 +806,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					mj += lr;
 					break;
 			}
-			string mk = this.CreateRibbonResources().GetString("ShapeFormat.ShapeStyles.Outline.Weight.Unit");
+			string mk = CreateRibbonResources().GetString("ShapeFormat.ShapeStyles.Outline.Weight.Unit");
 			mj = string.Format(mk, mj);
 			TextRenderer.DrawText(lt, mj, b.Font, ly, b.ForeColor, TextFormatFlags.Right | TextFormatFlags.VerticalCenter | TextFormatFlags.PreserveGraphicsClipping);
 		}

@@ -231,7 +231,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			}
 			// The "more colours" menu entry routes the picked colour to the text or shape glow
 			// command, depending on isText.
-			global::ThemedColorMenu moreColorsItem = new global::ThemedColorMenu("MoreGlowColor", isText ? new QueryValueHandler(OnTextGlowColorQuery) : new QueryValueHandler(OnShapeGlowColorQuery), null, null, resources.GetString("ColorPicker.MoreColors"));
+			ThemedColorMenu moreColorsItem = new ThemedColorMenu("MoreGlowColor", isText ? new QueryValueHandler(OnTextGlowColorQuery) : new QueryValueHandler(OnShapeGlowColorQuery), null, null, resources.GetString("ColorPicker.MoreColors"));
 			if (isText)
 			{
 				moreColorsItem.DropDown += OnTextGlowColorDropDown;

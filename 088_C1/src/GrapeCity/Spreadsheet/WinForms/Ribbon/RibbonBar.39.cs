@@ -45,7 +45,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 if (shape2.TextEffect != null)
                 {
-                    shape2.TextEffect.Text = this.CreateRibbonResources().GetString("ShapeFormat.ShapeStyles.ShapeStyles.PreviewText");
+                    shape2.TextEffect.Text = CreateRibbonResources().GetString("ShapeFormat.ShapeStyles.ShapeStyles.PreviewText");
                     shape2.TextEffect.FontSize = 10;
                     shape2.TextEffect.Alignment = TextEffectAlignment.Center;
                 }

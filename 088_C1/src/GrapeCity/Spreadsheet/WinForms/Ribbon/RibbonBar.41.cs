@@ -276,7 +276,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			var text2 = loader.GetString("TableDesign.TableStyles.Light");
 			var slicerStyleToolTipText = loader.GetString("Slicer.SlicerStyles.SlicerStyleLight.ToolTip");
 			var i = 1;
-			foreach (var s in Enum.GetValues<BuiltInSlicerStyles>())
+			foreach (var s in (BuiltInSlicerStyles[])Enum.GetValues(typeof(BuiltInSlicerStyles)))
 			{
 				if (s == BuiltInSlicerStyles.SlicerStyleDark1)
 				{

@@ -64,7 +64,7 @@ partial class RibbonBar
         tooltip = r.GetString("TableDesign.TableStyle.TableStyleLight.ToolTip");
         // This relies on the enum order: Light styles come first, then the group and tooltip
         // counter switch at Medium1 and again at Dark1. Each group numbers its tooltips from 1.
-        foreach (BuiltInTableStyles styleId in Enum.GetValues<BuiltInTableStyles>())
+        foreach (BuiltInTableStyles styleId in (BuiltInTableStyles[])Enum.GetValues(typeof(BuiltInTableStyles)))
         {
             switch (styleId)
             {

@@ -742,7 +742,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
     private void AddStyleItems(RalraNo chartStyle, RibbonGallery stylesGallery, int[] preSetIndexes)
     {
-      global::RibbonResourceManager resources = this.CreateRibbonResources();
+      global::RibbonResourceManager resources = CreateRibbonResources();
       RibbonGalleryItemCollection items = stylesGallery.Items;
       Size itemSize = stylesGallery.ItemSize;
       for (int index = 0; index < preSetIndexes.Length; ++index)
@@ -1028,7 +1028,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
     private bool DeleteSelectedShape(BuiltInCommands id, object parameter)
     {
-      System.Resources.ResourceManager resourceManager = this.GetResourceManager();
+      System.Resources.ResourceManager resourceManager = GetResourceManager();
       // The default button is No, so pressing Enter cancels the delete. Declining returns false.
       if (MessageBox.Show(resourceManager.GetString("DeleteShapePrompt"), this.Spread.MessageBoxCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
         return false;

@@ -175,7 +175,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // still be applied.
             if (resources == null)
             {
-                resources = this.CreateRibbonResources();
+                resources = CreateRibbonResources();
             }
             resources.ApplyTabResources(tab.Core);
             return tab;
@@ -475,7 +475,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
         private void RebuildQuickStyles()
         {
-            global::RibbonResourceManager resourceContext = this.CreateRibbonResources();
+            global::RibbonResourceManager resourceContext = CreateRibbonResources();
             RibbonGallery quickStylesRibbonGallery = this.FindQuickStylesGallery();
             // Items are cleared first, so the repopulated list never holds duplicates.
             quickStylesRibbonGallery.NativeGallery.Items.Clear();
@@ -715,7 +715,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private void AddCustomStyleItem(string styleName)
         {
             RibbonGallery quickStylesRibbonGallery = this.FindQuickStylesGallery();
-            global::RibbonResourceManager resources = this.CreateRibbonResources();
+            global::RibbonResourceManager resources = CreateRibbonResources();
             string str = resources.GetString("TableDesign.TableStyles.Custom");
             if (quickStylesRibbonGallery != null)
             {

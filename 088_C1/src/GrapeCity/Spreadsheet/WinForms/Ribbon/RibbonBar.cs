@@ -22,6 +22,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
   using Font = System.Drawing.Font; // not GrapeCity.Spreadsheet.Font
   using Color = System.Drawing.Color; // not GrapeCity.Spreadsheet.Color
+  using DrawItemEventArgs = System.Windows.Forms.DrawItemEventArgs; // the wrapper buttons raise the Windows Forms one
   [DesignerSerializer("GrapeCity.Win.Ribbon.Design.Surface.Core.GrapeCityRibbonBarSerializer, GrapeCity.Win.Ribbon.Design.Surface.Core, version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
   [Designer("GrapeCity.Win.Ribbon.Design.Surface.Core.GrapeCityRibbonBarDesigner, GrapeCity.Win.Ribbon.Design.Surface.Core, version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457")]
   [System.ComponentModel.LicenseProvider(typeof (SpreadLicenseProvider))]
@@ -189,23 +190,23 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
       // otherwise the control's width stays.
       if (int.TryParse(resources.GetString("ApplicationMenu.DropDownWidth"), out result))
         applicationMenu.DropDownWidth = result;
-      RibbonButton ribbonButton1 = new RibbonButton((object) "New");
-      RibbonButton ribbonButton2 = new RibbonButton((object) "Open");
-      RibbonButton ribbonButton3 = new RibbonButton((object) "Save");
-      RibbonButton ribbonButton4 = new RibbonButton((object) "SaveAs");
-      RibbonSplitButton ribbonSplitButton = new RibbonSplitButton((object) "Print");
-      RibbonButton ribbonButton5 = new RibbonButton((object) "Print");
-      RibbonButton ribbonButton6 = new RibbonButton((object) "PrintPdf");
-      RibbonButton ribbonButton7 = new RibbonButton((object) "PrintPreview");
-      RibbonLabel ribbonLabel = new RibbonLabel((object) "PrintPanelTitle");
+      RibbonButton ribbonButton1 = new RibbonButton("New");
+      RibbonButton ribbonButton2 = new RibbonButton("Open");
+      RibbonButton ribbonButton3 = new RibbonButton("Save");
+      RibbonButton ribbonButton4 = new RibbonButton("SaveAs");
+      RibbonSplitButton ribbonSplitButton = new RibbonSplitButton("Print");
+      RibbonButton ribbonButton5 = new RibbonButton("Print");
+      RibbonButton ribbonButton6 = new RibbonButton("PrintPdf");
+      RibbonButton ribbonButton7 = new RibbonButton("PrintPreview");
+      RibbonLabel ribbonLabel = new RibbonLabel("PrintPanelTitle");
       ribbonSplitButton.Items.Add((RibbonItem) ribbonLabel);
       ribbonSplitButton.Items.AddSeparator();
       ribbonSplitButton.Items.Add((RibbonItem) ribbonButton5);
       ribbonSplitButton.Items.Add((RibbonItem) ribbonButton6);
       ribbonSplitButton.Items.Add((RibbonItem) ribbonButton7);
-      RibbonButton ribbonButton8 = new RibbonButton((object) "Properties");
-      RibbonButton ribbonButton9 = new RibbonButton((object) "About");
-      RibbonButton ribbonButton10 = new RibbonButton((object) "Exit");
+      RibbonButton ribbonButton8 = new RibbonButton("Properties");
+      RibbonButton ribbonButton9 = new RibbonButton("About");
+      RibbonButton ribbonButton10 = new RibbonButton("Exit");
       applicationMenu.LeftPaneItems.Add((RibbonItem) ribbonButton1);
       applicationMenu.LeftPaneItems.Add((RibbonItem) ribbonButton2);
       applicationMenu.LeftPaneItems.Add((RibbonItem) ribbonButton3);
@@ -301,7 +302,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
     private void RebuildRecentDocuments(RibbonApplicationMenu menu, List<global::RecentDocument> documents)
     {
-      ResourceManager resource = this.CreateRibbonResources();
+      ResourceManager resource = CreateRibbonResources();
       // Removes every right-pane entry past the first two, which are the fixed recent-documents
       // header list and its separator, before adding the current list.
       for (int index = menu.RightPaneItems.Count - 1; index > 1; --index)
@@ -365,7 +366,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     /// </summary>
     private bool HandleResetCommand(BuiltInCommands command, object parameter)
     {
-      ResourceManager resourceManager = this.GetResourceManager();
+      ResourceManager resourceManager = GetResourceManager();
       DialogResult dialogResult = MessageBox.Show(resourceManager.GetString("ResetPrompt"), this.spreadControl.MessageBoxCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
       if (dialogResult == DialogResult.Yes)
       {
@@ -460,7 +461,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         LegacyBehaviors legacyBehaviors = this.spreadControl.LegacyBehaviors;
         int num1 = -1;
         int num2 = -1;
-        ResourceManager resource = this.GetResourceManager();
+        ResourceManager resource = GetResourceManager();
         this.spreadControl.SuspendLayout();
         try
         {
