@@ -15,6 +15,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
 	using CellRange = FarPoint.Win.Spread.Model.CellRange; // not 154's global CellRange
 	using ConditionalFormatting = FarPoint.Win.Spread.ConditionalFormatting; // not 154's
+	using Color = System.Drawing.Color; // the grid's rules take GDI+ colours, not GrapeCity.Spreadsheet.Color
 	public partial class RibbonBar
 	{
 		/// <summary>

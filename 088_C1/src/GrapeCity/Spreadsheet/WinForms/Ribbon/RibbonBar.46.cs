@@ -158,7 +158,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 {
                     spread.FocusCellMode = FocusCellMode.Color;
                 }
-                spreadControl.FocusCellColor = c;
+                spreadControl.FocusCellColor = GrapeCity.Spreadsheet.Extensions.Gdi.GdiExtensions.ToGdiColor(c, spread.AsWorkbook());
             }
             else
             {
@@ -181,7 +181,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RalraNo spread = spreadControl;
             DropDownBase dropDown;
             ColorSetSelector selector = RibbonColorPicker.FindColorSetSelector(sender, out dropDown);
-            ((ColorSelector)selector).SelectedColor = ColorSchemeConverter.ToWorkbookColor(spread.AsWorkbook(), spread.FocusCellColor);
+            ((ColorSelector)selector).SelectedColor = ColorSchemeConverter.ToWorkbookColor(spread.AsWorkbook(), SchemeColor.CreateArgbColor(spread.FocusCellColor.ToArgb()));
         }
 
         /// <summary>
