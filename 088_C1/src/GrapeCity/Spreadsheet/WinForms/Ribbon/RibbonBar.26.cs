@@ -342,8 +342,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			// The saved position is read from the registry. By default the toolbar is centred on
 			// this control. int.Parse throws if the stored value is not an integer. The default
 			// centre uses the toolbar's size before the width is reset from the panel below.
-			toolbar.Top = int.Parse(global::RegistrySettings.LoadValue("ToolbarDrawingTop", Convert.ToString(this.Top + this.Height / 2 - toolbar.Height / 2)));
-			toolbar.Left = int.Parse(global::RegistrySettings.LoadValue("ToolbarDrawingLeft", Convert.ToString(this.Left + this.Width / 2 - toolbar.Width / 2)));
+			toolbar.Top = int.Parse(Dialogs.RegistryKeyHelper.ReadDesignerSettingFromRegistry("ToolbarDrawingTop", Convert.ToString(this.Top + this.Height / 2 - toolbar.Height / 2)));
+			toolbar.Left = int.Parse(Dialogs.RegistryKeyHelper.ReadDesignerSettingFromRegistry("ToolbarDrawingLeft", Convert.ToString(this.Left + this.Width / 2 - toolbar.Width / 2)));
 
 			// Closing is cancelled and the toolbar is hidden instead, so the one instance cached
 			// on the button can be reused.
@@ -437,8 +437,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				str2 = toolbar.Left.ToString();
 			}
 
-			global::RegistrySettings.SaveValue("ToolbarDrawingTop", str);
-			global::RegistrySettings.SaveValue("ToolbarDrawingLeft", str2);
+			Dialogs.RegistryKeyHelper.WriteDesignerSetting("ToolbarDrawingTop", str);
+			Dialogs.RegistryKeyHelper.WriteDesignerSetting("ToolbarDrawingLeft", str2);
 		}
 
 		/// <summary>

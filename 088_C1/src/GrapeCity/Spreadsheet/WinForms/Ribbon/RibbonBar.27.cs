@@ -568,7 +568,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // against the selection highlight.
             if (galleryItem.Selected)
             {
-                b.Graphics.FillRectangle(Brushes.White, b.Bounds.X + num2, b.Bounds.Y + num2, num3, num3);
+                b.Graphics.FillRectangle(System.Drawing.Brushes.White, b.Bounds.X + num2, b.Bounds.Y + num2, num3, num3);
             }
             PaperSize commandParameter = (PaperSize)tag.CommandParameter;
             // Thumbnails are drawn only for the listed sizes. Envelopes and the other sizes show

@@ -26,6 +26,10 @@ using Spread = FarPoint.Win.Spread;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+    // the previews draw with GDI+ (GrapeCity.Drawing has the same names)
+    using Pen = System.Drawing.Pen;
+    using Point = System.Drawing.Point;
+    using Rectangle = System.Drawing.Rectangle;
     /// <summary>	
     /// Represents the Ribbon bar for the <see cref="FarPoint.Win.Spread.RalraNo"/> control.
     /// </summary>
