@@ -129,7 +129,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
         internal static string GetColorDisplayName(System.Drawing.Color color)
         {
-            return GrapeCity.Spreadsheet.UI.UIHelper.GetClosestColorName(color);
+            return GrapeCity.Spreadsheet.UI.UIHelper.GetClosestColorName(GrapeCity.Spreadsheet.Color.FromArgb(color.ToArgb()));
         }
 
         internal static System.Drawing.Color ToGrayscale(System.Drawing.Color drawingColor)
