@@ -333,7 +333,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var topLeft = new GrapeCity.Spreadsheet.Drawing.AnchorPoint(spread.GetViewportTopRow(0), 0,
                 spread.GetViewportLeftColumn(0), 0);
             double x, y;
-            drawing.GetDistance(GrapeCity.Spreadsheet.Drawing.AnchorPoint.Origin, topLeft, out x, out y, 1,
+            drawing.GetDistance(ref GrapeCity.Spreadsheet.Drawing.AnchorPoint.Origin, ref topLeft, out x, out y, 1,
                 1);
             // The drawing distances are doubles and are truncated to whole pixels for the form
             // location.

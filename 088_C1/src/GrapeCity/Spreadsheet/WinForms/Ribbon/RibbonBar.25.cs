@@ -323,13 +323,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     var s = UIHelper.GetDefaultSize(ns.AutoShapeType);
                     double x = s.Width;
                     double ox, oy;
-                    ws.Drawing.GetDistance(AnchorPoint.Origin, lt, out ox, out oy);
+                    ws.Drawing.GetDistance(ref AnchorPoint.Origin, ref lt, out ox, out oy);
                     // In right-to-left layout the shape extends leftward from the click point; for
                     // example, with ox 30 and width 50 it starts at -20, so it is clamped to ox 0
                     // with width 30.
                     AdjustForRightToLeft(ref ox, ref x);
                     var r = new GrapeCity.Drawing.Rectangle(ox, oy, ox + x, oy + s.Height);
-                    ws.Drawing.UpdateDrawingObjectAnchorPoints(ns, r);
+                    ws.Drawing.UpdateDrawingObjectAnchorPoints(ns, ref r);
                 }
 
                 // A shape drawn over a chart is added to that chart, otherwise to the worksheet;

@@ -1258,7 +1258,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Controls
 					break;
 				case Keys.Apps:
 					var anchorPoint = new GrapeCity.Spreadsheet.Drawing.AnchorPoint(row, 0, column, 0);
-					((Worksheet)_worksheet).Drawing.GetDistance(GrapeCity.Spreadsheet.Drawing.AnchorPoint.Origin, anchorPoint, out var colDistance, out var rowDistance);
+					((Worksheet)_worksheet).Drawing.GetDistance(ref GrapeCity.Spreadsheet.Drawing.AnchorPoint.Origin, ref anchorPoint, out var colDistance, out var rowDistance);
 					// The menu is placed just below the active cell, using its drawing distance
 					// from the sheet origin.
 					_contextMenuStrip.Show(this, PointToClient(new Point(ParentForm.Left + (int)colDistance, ParentForm.Top + (int)rowDistance + _cellHeight)));
