@@ -330,9 +330,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 					// This assumes Home is the first tab and its second group holds FillColor and
 					// FontColor; the cast fails if that layout changes.
 					RibbonColorPicker color = (RibbonColorPicker)_.Groups[1].Items["FillColor"];
-					color.ApplyColor((System.Drawing.Color)color.CommandParameter, null);
+					color.SetCommandColor((GrapeCity.Spreadsheet.Color)color.CommandParameter, null);
 					color = (RibbonColorPicker)_.Groups[1].Items["FontColor"];
-					color.ApplyColor((System.Drawing.Color)color.CommandParameter, null);
+					color.SetCommandColor((GrapeCity.Spreadsheet.Color)color.CommandParameter, null);
 				}
 			}
 			if (createQat) {

@@ -149,7 +149,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
             // ShowDetail and HideDetail are only useful when there is at least one outline level
             // on rows or on columns.
-            bool flag = activeSheet.LayoutManager.GetMaxOutlineLevel(onColumns: false) != 0 || activeSheet.LayoutManager.GetMaxOutlineLevel(onColumns: true) != 0;
+            bool flag = activeSheet.LayoutManager.GetMaxOutlineLevel(isRowOutline: true) != 0 || activeSheet.LayoutManager.GetMaxOutlineLevel(isRowOutline: false) != 0;
             foreach (RibbonItem2 item5 in items)
             {
                 switch (item5.Name)
