@@ -103,5 +103,25 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal("Sheet1", spread.Sheets[0].SheetName);
             }
         }
+
+        [Fact]
+        public void FontPicker_ShowsAndGivesTheFont_RaisesFontSelectedOnlyForUserChanges()
+        {
+            using (var picker = new FontPicker(false, true))
+            using (var font = new System.Drawing.Font(System.Drawing.SystemFonts.DefaultFont.FontFamily, 12f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point))
+            {
+                int selected = 0;
+                picker.FontSelected += (s, e) => selected++;
+                picker.SelectedFont = font;
+                Assert.Equal(0, selected);
+                Assert.Equal(font.Name, picker.SelectedFont.Name);
+                Assert.Equal(12f, picker.SelectedFont.SizeInPoints);
+                Assert.True(picker.SelectedFont.Bold);
+
+                ((CheckBox)picker.Controls[0].Controls["Italic"]).Checked = true;
+                Assert.Equal(1, selected);
+                Assert.True(picker.SelectedFont.Italic);
+            }
+        }
     }
 }
