@@ -390,7 +390,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var incTextIndentBtn = new RibbonButton("IncreaseIndent");
 
             var textIndentTool = new RibbonToolBar();
-            textIndentTool.ItemName = "Indent";
+            textIndentTool.TagData = "Indent";
             textIndentTool.Add(decTextIndentBtn);
             textIndentTool.Add(incTextIndentBtn);
 

@@ -816,7 +816,7 @@ public partial class RibbonBar : Control, IC1RibbonHolder {
             if (HasShapeSelection)
             {
                 RibbonGallery localRibbonGallery = CreateWordArtGallery(resourceManager, "InsertWordArt", false);
-                ((RibbonItem)localRibbonGallery).Icon = null;
+                ((RibbonItem)localRibbonGallery).ResourceKeyBase = null;
                 localRibbonGallery.KeyTip = resourceManager.GetString("Insert.Text.WordArt.KeyTip");
                 localRibbonGallery.Expanded = false;
                 ribbonGroup.Add(localRibbonGallery);

@@ -283,7 +283,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
             // Extra recolor choices come from a color picker below the gallery items.
             var more = new ThemedColorMenu("MoreVariations", new QueryValueHandler(OnRecolorQueryValue), null, null, resources.GetString("ColorPicker.MoreColors"));
-            more.HasMenu = false;
+            more.LargeIcon = false;
             more.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.MoreColors, RibbonIconItem.SmallIconSize);
             colorGallery.MenuItems.Add(more);
             colorGallery.MenuItems.Add(new RibbonButton("SetTransparentColor"));

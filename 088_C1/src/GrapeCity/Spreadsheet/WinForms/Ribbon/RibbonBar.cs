@@ -297,7 +297,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
       // Clear is enabled only when the recent list has entries; the type check covers a first
       // right-pane item that is not the list.
       if (applicationMenu.RightPaneItems[0] is RibbonListItem)
-        this.SetNamedItemEnabled(((RibbonListItem) applicationMenu.RightPaneItems[0]).NativeItem.Items, "ClearRecentDocuments", fileItems.Count > 0, (string) null);
+        this.SetNamedItemEnabled(((RibbonListItem) applicationMenu.RightPaneItems[0]).LegacyName.Items, "ClearRecentDocuments", fileItems.Count > 0, (string) null);
     }
 
     private void RebuildRecentDocuments(RibbonApplicationMenu menu, List<global::RecentDocument> documents)
