@@ -359,6 +359,9 @@ namespace FarPoint.Win.Spread
             }
         }
 
+        /// <summary>A sheet by its name (ignoring case), or null (as Find).</summary>
+        public SheetView this[string sheetName] => Find(sheetName);
+
         /// <summary>A sheet by its name (ignoring case), or null.</summary>
         public SheetView Find(string sheetName)
         {
