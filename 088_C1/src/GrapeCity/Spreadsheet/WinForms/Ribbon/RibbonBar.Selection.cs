@@ -1,4 +1,5 @@
 using FarPoint.Win.Spread;
+using FarPoint.Win.Spread.DrawingSpace;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
@@ -18,6 +19,19 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 sheet.AddSelection(range.Row, range.Column, range.RowCount, range.ColumnCount);
             sheet.SetActiveCell(row < 0 ? ranges[0].Row : row, column < 0 ? ranges[0].Column : column);
             return true;
+        }
+
+        /// <summary>Whether a shape of the grid's active sheet lies under the point of the control (x, y).</summary>
+        internal bool HitTestDrawingObject(RalraNo spread, int x, int y)
+        {
+            SpreadShapesContainer shapes = spread.ActiveSheet.DrawingContainer;
+            System.Drawing.Point point = shapes.AdjustPointForViewport(new System.Drawing.Point(x, y));
+            foreach (object shape in shapes.ContainedObjects)
+            {
+                if (shape is PSShape drawn && drawn.Bounds.Contains(point))
+                    return true;
+            }
+            return false;
         }
     }
 }
