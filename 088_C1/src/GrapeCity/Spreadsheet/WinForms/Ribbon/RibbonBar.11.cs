@@ -13,12 +13,6 @@ using System.Windows.Forms;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
-    [ResourceDescription("RibbonBar")]
-    [Designer("GrapeCity.Win.Ribbon.Design.Surface.Core.GrapeCityRibbonBarDesigner, GrapeCity.Win.Ribbon.Design.Surface.Core, version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457")]
-    [DesignerSerializer("GrapeCity.Win.Ribbon.Design.Surface.Core.GrapeCityRibbonBarSerializer, GrapeCity.Win.Ribbon.Design.Surface.Core, version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
-    [LicenseProvider(typeof(GrapeCity.Common.SpreadLicenseProvider))]
-    [ToolboxItem(true)]
-    [ToolboxBitmap(typeof(RibbonBar), "Resources.RibbonBar.png")]
     public partial class RibbonBar : Control, IC1RibbonHolder
     {
         /// <summary>

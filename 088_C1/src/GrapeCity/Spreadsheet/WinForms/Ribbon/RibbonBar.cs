@@ -44,7 +44,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     internal bool IsUpdatingState { get; set; }
     private const string ChartDesignImagePath = "GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ChartDesign";
     private GrapeCity.Spreadsheet.Charts.ChartType chartType;
-    private SpreadContextMenuStrip spreadContextMenu;
+    private ContextMenuStripEx spreadContextMenu;
     private ContextMenuStripEx contextMenu;
     private const int DefaultMaxItems = 100;
     private const int FlagOne = 1;
