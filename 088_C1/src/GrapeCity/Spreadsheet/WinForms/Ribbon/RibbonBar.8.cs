@@ -231,7 +231,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                                 enableSort = (enableFilter = false);
                                 break;
                             }
-                            Table[] array = activeSheet.Tables.Query(row, column, row2, column2, getAll: true);
+                            Table[] array = activeSheet.Tables.Query(row, column, row2, column2, intersecting: true);
                             if (array == null || array.Length == 0)
                             {
                                 // An area with no table that comes after an area inside a table
