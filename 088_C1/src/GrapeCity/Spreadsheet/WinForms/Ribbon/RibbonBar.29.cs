@@ -106,7 +106,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var font2 = GrapeCity.Spreadsheet.Font.Empty;
             // Text size follows the button scale but never drops below 13.
             font2.Size = System.Math.Max(16 * ratio, 13);
-            font2.Style = FontStyle.Empty;
+            font2.Style = FontStyle.Regular;
             font2.Color = GrapeCity.Spreadsheet.Color.FromThemeColor(GrapeCity.Core.ThemeColors.Background1, 0d);
             font2.ThemeFont = ThemeFont.Minor;
 
