@@ -39,10 +39,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 				// reads CurrentInteractionState, so it must run before the assignment below.
 				switch (CurrentInteractionState) {
 					case InteractionState.Collapsed:
-						ribbonHost.ApplyModelessState();
+						ribbonHost.ExitModelessSelecting();
 						break;
 					case InteractionState.Overlay:
-						ribbonHost.HideOverlay();
+						ribbonHost.ExitModelessFormShowing();
 						break;
 					case InteractionState.Restricted:
 						// Detach from the rich text editor before dropping it, otherwise the old
@@ -70,10 +70,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 
 				switch (kind) {
 					case InteractionState.Collapsed:
-						this.ribbonHost.RestoreRibbonState();
+						this.ribbonHost.EnterModelessSelecting();
 						return;
 					case InteractionState.Overlay:
-						ribbonHost.ShowOverlay();
+						ribbonHost.EnterModelessFormShowing();
 						return;
 					case InteractionState.Restricted:
 						this.ribbonHost.SupportsKeyTips = false;
@@ -330,9 +330,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 					// This assumes Home is the first tab and its second group holds FillColor and
 					// FontColor; the cast fails if that layout changes.
 					RibbonColorPicker color = (RibbonColorPicker)_.Groups[1].Items["FillColor"];
-					color.ApplyColor((System.Drawing.Color)color.CommandParameter, null);
+					color.SetCommandColor((GrapeCity.Spreadsheet.Color)color.CommandParameter, null);
 					color = (RibbonColorPicker)_.Groups[1].Items["FontColor"];
-					color.ApplyColor((System.Drawing.Color)color.CommandParameter, null);
+					color.SetCommandColor((GrapeCity.Spreadsheet.Color)color.CommandParameter, null);
 				}
 			}
 			if (createQat) {

@@ -26,6 +26,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
         internal RibbonControl2 Commands => ribbonHost;
 
+        RibbonControl2 C1.Win.Ribbon.IC1RibbonHolder.GetRibbonControl() => ribbonHost;
+
         /// <summary>
         /// Builds the Data tab. When skipGroups is true the tab is created and its resources are
         /// applied, but no groups are added. The tooltip step below is then skipped, because it
@@ -445,7 +447,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             ribbonButton2.CommandParameter = SortOrder.Descending;
             ribbonGroup.Add(ribbonButton2);
             RibbonButton ribbonButton3 = new RibbonButton("Sort");
-            ribbonButton3.CompactLayout = false;
+            ribbonButton3.SmallIcon = false;
             ribbonGroup.Add(ribbonButton3);
             // Arranges the three sort buttons added so far, before the filter buttons are added.
             ribbonGroup.AddSeparator(true, false);

@@ -44,7 +44,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     internal bool IsUpdatingState { get; set; }
     private const string ChartDesignImagePath = "GrapeCity.Spreadsheet.WinForms.Ribbon.Resources.Images.ChartDesign";
     private GrapeCity.Spreadsheet.Charts.ChartType chartType;
-    private SpreadContextMenuStrip spreadContextMenu;
+    private ContextMenuStripEx spreadContextMenu;
     private ContextMenuStripEx contextMenu;
     private const int DefaultMaxItems = 100;
     private const int FlagOne = 1;
@@ -190,23 +190,23 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
       // otherwise the control's width stays.
       if (int.TryParse(resources.GetString("ApplicationMenu.DropDownWidth"), out result))
         applicationMenu.DropDownWidth = result;
-      RibbonButton ribbonButton1 = new RibbonButton((object) "New");
-      RibbonButton ribbonButton2 = new RibbonButton((object) "Open");
-      RibbonButton ribbonButton3 = new RibbonButton((object) "Save");
-      RibbonButton ribbonButton4 = new RibbonButton((object) "SaveAs");
-      RibbonSplitButton ribbonSplitButton = new RibbonSplitButton((object) "Print");
-      RibbonButton ribbonButton5 = new RibbonButton((object) "Print");
-      RibbonButton ribbonButton6 = new RibbonButton((object) "PrintPdf");
-      RibbonButton ribbonButton7 = new RibbonButton((object) "PrintPreview");
-      RibbonLabel ribbonLabel = new RibbonLabel((object) "PrintPanelTitle");
+      RibbonButton ribbonButton1 = new RibbonButton("New");
+      RibbonButton ribbonButton2 = new RibbonButton("Open");
+      RibbonButton ribbonButton3 = new RibbonButton("Save");
+      RibbonButton ribbonButton4 = new RibbonButton("SaveAs");
+      RibbonSplitButton ribbonSplitButton = new RibbonSplitButton("Print");
+      RibbonButton ribbonButton5 = new RibbonButton("Print");
+      RibbonButton ribbonButton6 = new RibbonButton("PrintPdf");
+      RibbonButton ribbonButton7 = new RibbonButton("PrintPreview");
+      RibbonLabel ribbonLabel = new RibbonLabel("PrintPanelTitle");
       ribbonSplitButton.Items.Add((RibbonItem) ribbonLabel);
       ribbonSplitButton.Items.AddSeparator();
       ribbonSplitButton.Items.Add((RibbonItem) ribbonButton5);
       ribbonSplitButton.Items.Add((RibbonItem) ribbonButton6);
       ribbonSplitButton.Items.Add((RibbonItem) ribbonButton7);
-      RibbonButton ribbonButton8 = new RibbonButton((object) "Properties");
-      RibbonButton ribbonButton9 = new RibbonButton((object) "About");
-      RibbonButton ribbonButton10 = new RibbonButton((object) "Exit");
+      RibbonButton ribbonButton8 = new RibbonButton("Properties");
+      RibbonButton ribbonButton9 = new RibbonButton("About");
+      RibbonButton ribbonButton10 = new RibbonButton("Exit");
       applicationMenu.LeftPaneItems.Add((RibbonItem) ribbonButton1);
       applicationMenu.LeftPaneItems.Add((RibbonItem) ribbonButton2);
       applicationMenu.LeftPaneItems.Add((RibbonItem) ribbonButton3);
@@ -297,7 +297,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
       // Clear is enabled only when the recent list has entries; the type check covers a first
       // right-pane item that is not the list.
       if (applicationMenu.RightPaneItems[0] is RibbonListItem)
-        this.SetNamedItemEnabled(((RibbonListItem) applicationMenu.RightPaneItems[0]).NativeItem.Items, "ClearRecentDocuments", fileItems.Count > 0, (string) null);
+        this.SetNamedItemEnabled(((RibbonListItem) applicationMenu.RightPaneItems[0]).LegacyName.Items, "ClearRecentDocuments", fileItems.Count > 0, (string) null);
     }
 
     private void RebuildRecentDocuments(RibbonApplicationMenu menu, List<global::RecentDocument> documents)
