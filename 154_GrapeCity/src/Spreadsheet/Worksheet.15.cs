@@ -962,23 +962,6 @@ namespace GrapeCity.Spreadsheet
         internal const int SET_TABLE_CELLFORMULA = ActionData.ACTION_GROUP_TABLE | 13;
         internal const int REMOVE_AUTOFILTER = ActionData.ACTION_GROUP_FILTER | 3;
 
-        /// <summary>
-        /// The sparkline groups of the selected cells (the active cell with no selection), as the
-        /// sparkline commands take them.
-        /// </summary>
-        internal IEnumerable<ISparklineGroup> GetSelectedSparklines()
-        {
-            Reference[] refs = View.GetSelections(false);
-            if (refs.Length == 0)
-            {
-                ((IWorksheet)this).View.GetActiveCell(out int row, out int column);
-                refs = new Reference[] { new Reference(row, column) };
-            }
-            var groups = new SparklineGroupsImpl(this, refs);
-            for (int i = 0; i < groups.Count; i++)
-                yield return groups[i];
-        }
-
         #endregion
     }
 
