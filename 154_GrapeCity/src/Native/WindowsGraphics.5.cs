@@ -1327,7 +1327,7 @@ namespace GrapeCity.Native
         #endregion
         #endregion
 
-        public void DrawText(IWorkbook workbook, string text, Rect rect, ref TextPaintingData textPainting, TextFormatFlags textFormatFlags)
+        public void DrawText(IWorkbook workbook, string text, Rect rect, ref TextPaintingData textPainting, TextFormatFlags textFormatFlags = TextFormatFlags.Default)
         {
             // Empty or null text draws nothing and never acquires the device context.
             if (string.IsNullOrEmpty(text))
@@ -1351,7 +1351,7 @@ namespace GrapeCity.Native
         /// <summary>
         /// セルのテキストを描画します。
         /// </summary>
-        public void DrawText(Workbook workbook, ref FormatResult content, ref Rect rect, ref TextPaintingData textPainting, TextFormatFlags textFormatFlags)
+        public void DrawText(Workbook workbook, ref FormatResult content, ref Rect rect, ref TextPaintingData textPainting, TextFormatFlags textFormatFlags = TextFormatFlags.Default)
         {
             int incrementedPosition = textPainting.TextRotation;
 
