@@ -45,6 +45,19 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void ATableNameTakenTwiceIsRefused()
+        {
+            using (var spread = new RalraNo())
+            {
+                ITables tables = spread.ActiveSheet.AsWorksheet().Tables;
+                tables.Add(0, 0, 3, 1, YesNoGuess.Yes, null, "Prices");
+                // the refusal reads its message from 154's string resources
+                Assert.Null(Record.Exception(() => tables.Add(5, 0, 7, 1, YesNoGuess.Yes, null, "Prices")));
+                Assert.Equal(1, tables.Count);
+            }
+        }
+
+        [Fact]
         public void WorksheetsFollowTheGridsSheetsAndActiveSheet()
         {
             using (var spread = new RalraNo())
