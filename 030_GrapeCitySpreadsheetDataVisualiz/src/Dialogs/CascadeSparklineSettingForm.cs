@@ -13,6 +13,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
     using System.Windows.Forms;
     using Color = GrapeCity.Spreadsheet.Color;
     using ValueType = GrapeCity.CalcEngine.ValueType;
+    using CellReference = GrapeCity.Spreadsheet.CellReference; // the TargetCell's type
 
     [EditorBrowsable(EditorBrowsableState.Advanced)]
     public class CascadeSparklineSettingForm : InputFormulaForm

@@ -109,7 +109,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
                     _labelFontStrings = new string[4];
                     if ( formula.StartsWith( "GAUGEKPISPARKLINE(" ) )
                     {
-                        var formulaRoot = sheet.ParseFormula( formula, row, col, UseA1ReferentStyle, isArray: false );
+                        var formulaRoot = sheet.ParseFormula( formula, row, col, UseA1ReferentStyle, false );
                         int paramCount = ( formulaRoot == null ) ? 0 : formulaRoot.NodeCount;
                         var parameter = "";
                         CalcEngine.Expression parameterNode = null;
