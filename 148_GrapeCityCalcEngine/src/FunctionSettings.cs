@@ -29,5 +29,7 @@ namespace GrapeCity.CalcEngine
         /// </summary>
         Hidden = 4,
         Obsoleted = 8,
+        /// <summary>The function takes its arguments as references (030's GC.IMAGE); the next free bit, no file of the engine reads it.</summary>
+        ByRefArgument = 16,
     }
 }

@@ -69,6 +69,7 @@ namespace GrapeCity.CalcEngine
         VArray = ValuesArray,
         AreaReference = Reference,
         CalcReference = Reference,
+        SideBySideReference = Reference,
         // BULLETSPARKLINE's scalar kinds: numbers through dates, errors through complex numbers (text).
         FLOAT = Number,
         DATETIME = DateTime,

@@ -117,7 +117,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
                 argument = arguments[1];
                 if (argument.ValueType == ValueType.Missing)
                 {
-                    image.Sizing = SizingMode.ContinueToFitMultiple;
+                    image.Sizing = SizingMode.Fit;
                 }
                 else
                 {
@@ -127,12 +127,12 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
                     int fillMode = evaluationContext.CastToInt(argument.GetNumber(evaluationContext, true));
                     if (evaluationContext.Error != 0)
                     {
-                        image.Sizing = SizingMode.ContinueToFitMultiple;
+                        image.Sizing = SizingMode.Fit;
                         evaluationContext.Error = 0;
                     }
                     else if (fillMode < 1 || fillMode > 4)
                     {
-                        image.Sizing = SizingMode.ContinueToFitMultiple;
+                        image.Sizing = SizingMode.Fit;
                     }
                     else
                     {
