@@ -56,6 +56,25 @@ namespace GrapeCity.Win.Spread.Tests
             }
         }
 
+        [Fact]
+        public void AnAxisTypeOptionIsReadByItsNameInAnyLanguageAndAnUnknownNameKeepsTheType()
+        {
+            using (var spread = new RalraNo())
+            {
+                var setting = GrapeCity.Spreadsheet.DataVisualization.VisualFunctions.CompatibleSparklineFunction.CreateDefaultSetting();
+                var apply = new System.Action<string, string>((name, text) =>
+                {
+                    var option = new GrapeCity.CalcEngine.CellValue(name);
+                    var value = new GrapeCity.CalcEngine.CellValue(text);
+                    GrapeCity.Spreadsheet.DataVisualization.VisualFunctions.CompatibleSparklineFunction.ApplyOption(spread.AsWorkbook(), setting, ref option, ref value);
+                });
+                apply("maxAxisType", "GROUP");
+                apply("minat", "\u30ab\u30b9\u30bf\u30e0");
+                apply("maxat", "none");
+                Assert.Equal(new[] { SparkScale.Group, SparkScale.Custom }, new[] { setting.MaxAxisType, setting.MinAxisType });
+            }
+        }
+
         private sealed class BitmapContext : IPaintingContext
         {
             public BitmapContext(System.Drawing.Graphics graphics) { Graphics = graphics; }
