@@ -23,6 +23,9 @@ namespace FarPoint.Win.Spread
             set { sheet.SetBorder(Row, Column, value); }
         }
 
+        /// <summary>The cell type the cell itself is painted with; null where it sets none and takes its column's or sheet's.</summary>
+        public object Renderer => sheet.Find(Row, Column)?.CellType;
+
         /// <summary>Drops the cell's (or block's) own back colour, so it shows its row's or the sheet's again.</summary>
         public void ResetBackColor()
         {
@@ -84,7 +87,7 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>Setting it gives each cell of the rows the cell type; reading gives the first cell's.</summary>
-        public BaseCellType CellType
+        public ICellType CellType
         {
             get { return sheet.Cells[Index, 0].CellType; }
             set
@@ -171,7 +174,7 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>The cell type of the column's cells that have none of their own.</summary>
-        public BaseCellType CellType
+        public ICellType CellType
         {
             get { return sheet.Info(Index).CellType; }
             set { for (int c = Index; c <= Index2; c++) sheet.Info(c).CellType = value; sheet.Parent?.Invalidate(); }

@@ -21,7 +21,7 @@ namespace FarPoint.Win.Spread
         public bool Visible = true;
         public bool Resizable = true;
         public bool AllowAutoSort;
-        public BaseCellType CellType;
+        public ICellType CellType;
         public Font Font;
         public Color BackColor = Color.Empty;
         public SortIndicator SortIndicator;
@@ -387,6 +387,9 @@ namespace FarPoint.Win.Spread
         }
 
         public Cells Cells => Sheet.Cells;
+
+        /// <summary>The style of the header cells that set none of their own.</summary>
+        public StyleInfo DefaultStyle => Sheet.DefaultStyle;
 
         public Rows Rows => Sheet.Rows;
 

@@ -78,6 +78,9 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 
         // Read by 046's axis storage (no row or column data exported when set); the next free bit.
         VisibleOnly = 0x00000800,
+        // 046's names of the header options above.
+        ColumnHeaderVisible = ColumnHeader,
+        RowHeaderVisible = RowHeader,
 
         // Read by 030's sparkline functions (their cells are not exported as sparkline groups when set); the next free bit.
         PreventSparkline = 0x00001000,

@@ -26,7 +26,7 @@ Color cl;
 
 Pen pn;
 
-if ((a.State & System.Windows.Forms.DrawItemState.Selected) != 0 || ri is RibbonGalleryItem rgi && (rgi.Selected || rgi.Highlighted))
+if ((a.State & System.Windows.Forms.DrawItemState.Selected) != 0 || ri is RibbonGalleryItem rgi && (rgi.Selected || rgi.InComponentTab))
   {
   
 fs = g.DpiX / 96f;
@@ -121,7 +121,7 @@ br.Dispose();
 private Rectangle DrawItemContent(C1.Win.Ribbon.DrawItemEventArgs a, int b, int c, bool d, bool e, global::System.Drawing.Font f = null, int g = -5)
 {
 Graphics gr = a.Graphics;
-ImageRibbonItem ic = (ImageRibbonItem)a.Item;
+C1.Win.Ribbon.ImageRibbonItem ic = (C1.Win.Ribbon.ImageRibbonItem)a.Item;
 
 DrawItemFrame(a, false);
 
@@ -244,7 +244,7 @@ oh = tu.Item3;
   else
   {
   
-StringBuilder sb = GrapeCity.CalcEngine.StringBuilderCache.Acquire(BuilderCapacity);
+StringBuilder sb = GrapeCity.StringBuilderCache.Acquire(BuilderCapacity);
 
 sb.Append(n[0]);
 sb.Append('\n');
@@ -267,7 +267,7 @@ sb.Append(n[4]);
 sb.Append('\n');
 sb.Append(n[5]);
 
-sz = System.Windows.Forms.TextRenderer.MeasureText(g, GrapeCity.CalcEngine.StringBuilderCache.GetStringAndRelease(sb), fn);
+sz = System.Windows.Forms.TextRenderer.MeasureText(g, GrapeCity.StringBuilderCache.GetStringAndRelease(sb), fn);
 
 ow = sz.Width;
 
@@ -455,13 +455,13 @@ RibbonGallery rg_themes = new RibbonGallery("Themes");
 
 rg_themes.CommandName = "Theme";
 
-rg_themes.ImagesAreIcons = false;
+rg_themes.UseOriginSizeAsKey = false;
 rg_themes.VisibleItems = 4;
 rg_themes.Expanded = false;
 rg_themes.NativeGallery.OwnerDraw = true;
 rg_themes.NativeGallery.DrawItem += DrawThemeItem;
 
-rg_themes.ImagesAreIcons = false;
+rg_themes.UseOriginSizeAsKey = false;
 // Only custom entries get the context menu, so built-in themes and schemes cannot be edited or
 // removed from the gallery.
 rg_themes.ItemSize = new Size(78, 72);
@@ -652,7 +652,7 @@ Graphics g = CreateGraphics();
 Font fn = new Font(srcFont.Name, srcFont.Size / g.DpiX * 96, GraphicsUnit.Point);
 g.Dispose();
 
-StringBuilder sb = GrapeCity.CalcEngine.StringBuilderCache.Acquire(HotLightState);
+StringBuilder sb = GrapeCity.StringBuilderCache.Acquire(HotLightState);
 
  for (int ix = 0, cnt = items.Count; ix < cnt; ix++)
  {
@@ -660,7 +660,7 @@ RibbonGalleryItem rgi = items[ix];
 sb.AppendLine(((GrapeCity.Core.ThemeColorScheme)rgi.TagData).Name);
  }
   
-int wt = System.Windows.Forms.TextRenderer.MeasureText(GrapeCity.CalcEngine.StringBuilderCache.GetStringAndRelease(sb), fn).Width;
+int wt = System.Windows.Forms.TextRenderer.MeasureText(GrapeCity.StringBuilderCache.GetStringAndRelease(sb), fn).Width;
 fn.Dispose();
 
 // The item width is the widest scheme name plus a fixed 136 pixels for the color swatches. The

@@ -150,7 +150,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 ApplyDifferentialFormat(worksheet, tableStyle[TableStyleElementType.LastColumn].Formatting, 1, 0, 1, lastColumn);
                 ApplyDifferentialFormat(worksheet, tableStyle[TableStyleElementType.LastColumn].Formatting, 4, 0, 4, lastColumn);
                 ApplyDifferentialFormat(worksheet, tableStyle[TableStyleElementType.TotalRow].Formatting, 0, 0, 0, 0);
-                ApplyDifferentialFormat(worksheet, tableStyle[TableStyleElementType.FilterButton].Formatting, 0, lastColumn, lastRow, lastColumn);
+                ApplyDifferentialFormat(worksheet, tableStyle[TableStyleElementType.LastColumn].Formatting, 0, lastColumn, lastRow, lastColumn);
                 ApplyDifferentialFormat(worksheet, tableStyle[(TableStyleElementType)BandedRowsActionId].Formatting, lastRow, 0, lastRow, lastColumn);
             }
             // The bitmap matches the grid plus the 2-pixel margin on each side. In the 60x50
@@ -412,7 +412,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 SetTabGroupsEnabled(tab, true);
                 if (tab.Selected)
                 {
-                    RefreshTabState(tab, true);
+                    RefreshTab(tab, true);
                 }
                 else
                 {
@@ -450,18 +450,18 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             backColorPicker.CommandName = "BackColorLegacyShape";
             backColorPicker.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeBackColor, RibbonIconItem.AllIconSizes);
             backColorPicker.MoreColorsText = resources.GetString("ColorPicker.MoreColors");
-            backColorPicker.SetCommandColor(Color.FromKnownColor(GrapeCity.Core.KnownColor.White, 0d), spreadControl.AsWorkbook());
+            backColorPicker.SetCommandColor(Color.FromKnownColor(System.Drawing.KnownColor.White, 0d), spreadControl.AsWorkbook());
             RibbonColorPicker foreColorPicker = new RibbonColorPicker("ForeColor", true);
             foreColorPicker.CommandName = "ForeColorLegacyShape";
             foreColorPicker.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeForeColor, RibbonIconItem.AllIconSizes);
             foreColorPicker.MoreColorsText = resources.GetString("ColorPicker.MoreColors");
-            foreColorPicker.SetCommandColor(Color.FromKnownColor(GrapeCity.Core.KnownColor.Black, 0d), spreadControl.AsWorkbook());
+            foreColorPicker.SetCommandColor(Color.FromKnownColor(System.Drawing.KnownColor.Black, 0d), spreadControl.AsWorkbook());
             RibbonColorPicker outlineColorPicker = new RibbonColorPicker("OutlineColor", true);
             outlineColorPicker.CommandName = "OutlineColorLegacyShape";
             outlineColorPicker.CommandParameter = "OutlineColor";
             outlineColorPicker.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeOutlineColor, RibbonIconItem.AllIconSizes);
             outlineColorPicker.MoreColorsText = resources.GetString("ColorPicker.MoreColors");
-            outlineColorPicker.SetCommandColor(Color.FromKnownColor(GrapeCity.Core.KnownColor.Black, 0d), spreadControl.AsWorkbook());
+            outlineColorPicker.SetCommandColor(Color.FromKnownColor(System.Drawing.KnownColor.Black, 0d), spreadControl.AsWorkbook());
             RibbonMenu thicknessMenu = new RibbonMenu("Thickness");
             thicknessMenu.IconSet.CopyImages(RibbonResourceManager.RibbonIcons.ShapeThickness, RibbonIconItem.AllIconSizes);
             RibbonItemCollection items = thicknessMenu.Items;

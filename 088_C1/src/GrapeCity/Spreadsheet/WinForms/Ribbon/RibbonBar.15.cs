@@ -22,7 +22,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             // One combo entry is created for every value of PredefinedNumberFormats, in enum
             // order. Values not listed in the switch get no icon but still appear in the list.
-            Array numberFormatValues = Enum.GetValues<PredefinedNumberFormats>();
+            Array numberFormatValues = (PredefinedNumberFormats[])Enum.GetValues(typeof(PredefinedNumberFormats));
             foreach (PredefinedNumberFormats numberFormatValue in numberFormatValues)
             {
                 string key = numberFormatValue.ToString();
@@ -154,7 +154,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             cellTypeGroup.NativeGroup.DialogLauncherClick += RefreshCellTypeMenu;
 
             var gallery = new RibbonGallery("CellTypes");
-            gallery.ShowGroupHeaders = true;
+            gallery.LegacyName = true;
             gallery.Expanded = false;
             gallery.VisibleItems = 8;
             gallery.IsTextVisible = true;
@@ -390,7 +390,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var incTextIndentBtn = new RibbonButton("IncreaseIndent");
 
             var textIndentTool = new RibbonToolBar();
-            textIndentTool.ItemName = "Indent";
+            textIndentTool.TagData = "Indent";
             textIndentTool.Add(decTextIndentBtn);
             textIndentTool.Add(incTextIndentBtn);
 
@@ -516,13 +516,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     // not listed here leave angle as null, so no button is pressed.
                     switch (dir)
                     {
-                        case GrapeCity.Spreadsheet.Drawing.TextOrientation.Stacked:
+                        case GrapeCity.Spreadsheet.Drawing.TextOrientation.HorizontalRotatedFarEast:
                             angle = 255;
                             break;
-                        case GrapeCity.Spreadsheet.Drawing.TextOrientation.Down:
+                        case GrapeCity.Spreadsheet.Drawing.TextOrientation.Downward:
                             angle = 90;
                             break;
-                        case GrapeCity.Spreadsheet.Drawing.TextOrientation.Up:
+                        case GrapeCity.Spreadsheet.Drawing.TextOrientation.Upward:
                             angle = -90;
                             break;
                     }
@@ -674,7 +674,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 // An empty clipboard or plain text from another application is checked against the
                 // clipboard content alone. Any other content is also gated by IsDrawingLocked, so
                 // every item stays disabled unless that flag is set.
-                if (state == ClipboardContentFlags.Empty || state == ClipboardContentFlags.TextFromExternalApp)
+                if (state == ClipboardContentFlags.None2 || state == ClipboardContentFlags.Bottom)
                 {
                     item.Enabled = IsPasteOptionAvailable(item.Name, state);
                 }
@@ -694,7 +694,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             switch (name)
             {
                 case "Text":
-                    return (state & (ClipboardContentFlags.Text | ClipboardContentFlags.UnicodeText)) != 0;
+                    return (state & ClipboardContentFlags.Bottom) != 0;
                 case "Link":
                 case "All":
                 case "Values":
@@ -836,7 +836,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // run time. Both need the spread control's workbook.
             if (!DesignMode)
             {
-                fillColor.SetCommandColor(Color.FromKnownColor(GrapeCity.Core.KnownColor.Yellow, 0d), spreadControl.AsWorkbook());
+                fillColor.SetCommandColor(Color.FromKnownColor(System.Drawing.KnownColor.Yellow, 0d), spreadControl.AsWorkbook());
                 fillColor.Core.DropDown += ColorPickerClick;
             }
 
@@ -847,7 +847,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             fontColor.MoreColorsText = rm.GetString("ColorPicker.MoreColors");
             if (!DesignMode)
             {
-                fontColor.SetCommandColor(Color.FromKnownColor(GrapeCity.Core.KnownColor.Red, 0d), spreadControl.AsWorkbook());
+                fontColor.SetCommandColor(Color.FromKnownColor(System.Drawing.KnownColor.Red, 0d), spreadControl.AsWorkbook());
                 fontColor.Core.DropDown += ColorPickerClick;
             }
 

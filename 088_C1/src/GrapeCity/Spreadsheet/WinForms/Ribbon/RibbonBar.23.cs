@@ -333,7 +333,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var topLeft = new GrapeCity.Spreadsheet.Drawing.AnchorPoint(spread.GetViewportTopRow(0), 0,
                 spread.GetViewportLeftColumn(0), 0);
             double x, y;
-            drawing.GetDistance(GrapeCity.Spreadsheet.Drawing.AnchorPoint.Origin, topLeft, out x, out y, 1,
+            drawing.GetDistance(ref GrapeCity.Spreadsheet.Drawing.AnchorPoint.Origin, ref topLeft, out x, out y, 1,
                 1);
             // The drawing distances are doubles and are truncated to whole pixels for the form
             // location.
@@ -383,7 +383,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     // then recomputes the real per-group states.
                     if (tab.Selected)
                     {
-                        UpdateTab(tab, true);
+                        RefreshTab(tab, true);
                     }
 
                     break;
@@ -743,9 +743,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             var gallery = new RibbonGallery(name);
             gallery.CommandName = "InsertChart";
-            gallery.ShowLabel = false;
+            gallery.SmallIcon = false;
             gallery.GripHandleVisible = false;
-            gallery.Grouped = true;
+            gallery.LegacyName = true;
             gallery.Expanded = false;
             gallery.ItemSize = new Size(56, 56);
             gallery.VisibleItems = visibleItems;

@@ -11,6 +11,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     using GrapeCity.Spreadsheet.Drawing;
     using GrapeCity.Spreadsheet.Printing;
     using PageSetup = FarPoint.Win.Spread.PageSetup;
+    using Brushes = System.Drawing.Brushes; // not GrapeCity.Spreadsheet.Drawing.Brushes
     using GrapeCity.Spreadsheet.UI;
 
     public partial class RibbonBar : Control, IC1RibbonHolder
@@ -568,7 +569,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // against the selection highlight.
             if (galleryItem.Selected)
             {
-                b.Graphics.FillRectangle(Brushes.White, b.Bounds.X + num2, b.Bounds.Y + num2, num3, num3);
+                b.Graphics.FillRectangle(System.Drawing.Brushes.White, b.Bounds.X + num2, b.Bounds.Y + num2, num3, num3);
             }
             PaperSize commandParameter = (PaperSize)tag.CommandParameter;
             // Thumbnails are drawn only for the listed sizes. Envelopes and the other sizes show
@@ -667,7 +668,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
                 // Automatic orientation shows the printer's default, except that chart sheets
                 // always show Landscape.
-                case PageOrientation.Automatic:
+                case PageOrientation.Auto:
                     window.SelectedIndex = (!this.IsLandscapeDefault && (((ISheet)activeSheet).Type != WorksheetType.Chart)) ? 0 : 1;
                     break;
             }

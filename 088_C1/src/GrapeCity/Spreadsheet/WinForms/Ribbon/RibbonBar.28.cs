@@ -1,7 +1,6 @@
 using FarPoint.Win.Chart;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Controls;
-using FarPoint.Win.Spread.ExpressionHelper;
 using FarPoint.Win.Spread.Printing;
 using FarPoint.Win.Spread.UndoRedo;
 using FarPoint.Win.Spread.Win;
@@ -10,7 +9,6 @@ using GrapeCity.Core;
 using GrapeCity.Drawing;
 using GrapeCity.Native;
 using GrapeCity.Spreadsheet;
-using GrapeCity.Spreadsheet.Excel.ExcelObjectModel;
 using GrapeCity.Spreadsheet.Extensions.Gdi;
 using GrapeCity.Spreadsheet.Sparkline;
 using GrapeCity.Spreadsheet.Win;
@@ -30,6 +28,9 @@ using Rectangle = System.Drawing.Rectangle;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
+    using Rectangle = System.Drawing.Rectangle; // the GDI drawing of the gallery items, not GrapeCity.Drawing's
+    using Pen = System.Drawing.Pen;
+    using Point = System.Drawing.Point;
     /// <summary>	
     /// Represents the Ribbon bar for the <see cref="FarPoint.Win.Spread.RalraNo"/> control.
     /// </summary>

@@ -106,7 +106,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var font2 = GrapeCity.Spreadsheet.Font.Empty;
             // Text size follows the button scale but never drops below 13.
             font2.Size = System.Math.Max(16 * ratio, 13);
-            font2.Style = FontStyle.Empty;
+            font2.Style = FontStyle.Regular;
             font2.Color = GrapeCity.Spreadsheet.Color.FromThemeColor(GrapeCity.Core.ThemeColors.Background1, 0d);
             font2.ThemeFont = ThemeFont.Minor;
 
@@ -328,7 +328,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             break;
                         }
 
-                        var resMgr = this.CreateRibbonResources();
+                        var resMgr = CreateRibbonResources();
 
                         var button = (RibbonButton)item.Tag;
                         bool newValue = worksheet.BackgroundImage == null;
@@ -473,7 +473,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             {
                                 var shape = drawing.SelectedDrawingObjects[0];
 
-                                if (worksheet.Type == WorksheetType.Chart)
+                                if (((ISheet)worksheet).Type == WorksheetType.Chart)
                                 {
                                     if (shape is GrapeCity.Spreadsheet.Drawing.ICompositeShape compositeShape)
                                     {
@@ -540,7 +540,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     {
                         // Alignment is shown only on ordinary worksheets and is hidden on chart
                         // sheets.
-                        item.Visible = worksheet.Type == WorksheetType.Worksheet;
+                        item.Visible = ((ISheet)worksheet).Type == WorksheetType.Worksheet;
                         break;
                     }
                 }
@@ -783,7 +783,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             Worksheet worksheet = this.ActiveWorksheet;
 
             // Scale-to-fit applies only to ordinary worksheets. The group is disabled otherwise.
-            bool enabled = worksheet.Type == WorksheetType.Worksheet;
+            bool enabled = ((ISheet)worksheet).Type == WorksheetType.Worksheet;
             group.Enabled = enabled;
 
             if (enabled)
@@ -827,7 +827,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         // number.
                         if (RibbonItemCollection.TryFindByName<RibbonItem2>(group.Items, "ScaleToFitScale", out var ribbonTextBox))
                         {
-                            ((RibbonNumericBoxItem)ribbonTextBox).ValueIsNull = true;
+                            ((C1.Win.Ribbon.RibbonNumericBoxItem)ribbonTextBox).ValueIsNull = true;
                         }
                     }
                 }
@@ -860,7 +860,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// </summary>
         private string GetScaleToFitText(int value)
         {
-            var resMgr = this.CreateRibbonResources();
+            var resMgr = CreateRibbonResources();
 
             if (value < 1)
             {
@@ -888,7 +888,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             Worksheet worksheet = this.ActiveWorksheet;
 
-            bool enabled = worksheet.Type == WorksheetType.Worksheet;
+            bool enabled = ((ISheet)worksheet).Type == WorksheetType.Worksheet;
             group.Enabled = enabled;
 
             if (enabled)

@@ -213,7 +213,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private RibbonGallery CreateColorGallery(global::RibbonResourceManager resources)
         {
             RibbonGallery colorGallery = new RibbonGallery("Color");
-            colorGallery.ShowItemToolTips = true;
+            colorGallery.LegacyName = true;
             colorGallery.GripHandleVisible = false;
             colorGallery.Expanded = false;
             colorGallery.VisibleItems = 7;
@@ -282,8 +282,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 siSaturation[28 + i].ToolTip = string.Format(accentTextLight, colorString, i);
             }
             // Extra recolor choices come from a color picker below the gallery items.
-            var more = new global::ThemedColorMenu("MoreVariations", new QueryValueHandler(OnRecolorQueryValue), null, null, resources.GetString("ColorPicker.MoreColors"));
-            more.HasMenu = false;
+            var more = new ThemedColorMenu("MoreVariations", new QueryValueHandler(OnRecolorQueryValue), null, null, resources.GetString("ColorPicker.MoreColors"));
+            more.LargeIcon = false;
             more.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.MoreColors, RibbonIconItem.SmallIconSize);
             colorGallery.MenuItems.Add(more);
             colorGallery.MenuItems.Add(new RibbonButton("SetTransparentColor"));
@@ -427,7 +427,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 var pictureStyleGroup = new RibbonGroup("PictureStyles");
                 var pictureStyleGallery = CreatePictureStylesGallery(resources);
-                pictureStyleGallery.IsFavorite = true;
+                pictureStyleGallery.LegacyName = true;
                 pictureStyleGroup.Add(pictureStyleGallery);
                 var borderButton = CreateOutlinePicker(resources, false);
                 borderButton.CommandName = "ShapeOutline";
@@ -488,9 +488,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private RibbonGallery CreatePictureStylesGallery(global::RibbonResourceManager resources)
         {
             RibbonGallery pictureStyle = new RibbonGallery("PictureStyles");
-            pictureStyle.ShowItemToolTips = true;
+            pictureStyle.LegacyName = true;
             pictureStyle.CommandName = "PictureStyles";
-            pictureStyle.ShowItemToolTips = true;
+            pictureStyle.LegacyName = true;
             pictureStyle.VisibleItems = 7;
             // Picture style thumbnails use a square item size.
             pictureStyle.NativeGallery.ItemSize = new Size(AreaChartCode, AreaChartCode);
@@ -498,7 +498,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var prefix = "PictureFormat.PictureStyles.";
             // Enum values 9, 17, 18 and 20 to 23 are left out of the gallery. Each item carries
             // its preset as both Tag and CommandParameter.
-            foreach (var value in Enum.GetValues<PictureCommand.PictureStylePreset>())
+            foreach (var value in (PictureCommand.PictureStylePreset[])Enum.GetValues(typeof(PictureCommand.PictureStylePreset)))
             {
                 var styleIndex = (int)value;
                 if (styleIndex != 9 &&

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System;
 using C1.Win.Ribbon;
-using C1.Win.Ribbon.Commands;
 using GrapeCity.Spreadsheet.UI;
 using GrapeCity.Spreadsheet.Commands;
 using System.Text;
@@ -13,7 +12,6 @@ using GrapeCity.Drawing;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using GrapeCity.Spreadsheet.Localization;
-using GrapeCity.Spreadsheet.Win.Utility;
 using FarPoint.Win.Spread;
 using GrapeCity.Spreadsheet.Imaging;
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
@@ -41,7 +39,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				global::RibbonGallery2 lp;
 				if (RibbonItemCollection.TryFindByName<global::RibbonGallery2>(a.Items, "Gradient", out lp))
 				{
-					var lq = this.CreateRibbonResources();
+					var lq = CreateRibbonResources();
 					RibbonGallery lr = (RibbonGallery)lp.Tag;
 					int ls = lr.Items.Count;
 					Workbook lt = (Workbook)spreadControl.AsWorkbook();
@@ -806,7 +804,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					mj += lr;
 					break;
 			}
-			string mk = this.CreateRibbonResources().GetString("ShapeFormat.ShapeStyles.Outline.Weight.Unit");
+			string mk = CreateRibbonResources().GetString("ShapeFormat.ShapeStyles.Outline.Weight.Unit");
 			mj = string.Format(mk, mj);
 			TextRenderer.DrawText(lt, mj, b.Font, ly, b.ForeColor, TextFormatFlags.Right | TextFormatFlags.VerticalCenter | TextFormatFlags.PreserveGraphicsClipping);
 		}

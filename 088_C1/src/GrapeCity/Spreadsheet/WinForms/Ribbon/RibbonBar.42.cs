@@ -431,17 +431,17 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			var clearButton = new RibbonSplitButton("Clear");
 			// With DropDownButtonMode false, the main part of the button runs SparklineClear
 			// directly, and the arrow opens the two choices.
-			clearButton.DropDownButtonMode = false;
+			clearButton.ReadyFlag = false;
 			clearButton.IconSet.SetIcon(global::RibbonResourceManager.RibbonIcons.ClearCells);
 			clearButton.CommandName = "SparklineClear";
 
 			var clearItem = new RibbonButton("Sparklines");
 			clearItem.CommandName = "SparklineClear";
-			clearItem.LaunchButton = true;
+			clearItem.UseSameIconAsParent = true;
 			clearButton.AddItem(clearItem);
 
 			clearItem = new RibbonButton("Groups");
-			clearItem.LaunchButton = true;
+			clearItem.UseSameIconAsParent = true;
 			clearItem.CommandName = "SparklineClearGroup";
 			clearButton.AddItem(clearItem);
 
@@ -558,10 +558,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				}
 
 				// Each preset's enum value is used as its gallery index, so the enum order must
-				// match the gallery item order from Column to LineColoredMarker7. Items before the
+				// match the gallery item order from Preset1 to Preset36. Items before the
 				// match are cleared and items after it are left as they are. With no match, every
 				// item in this range is cleared.
-				for (var preset = SparklineCommand.SparklineStylePreset.Column; preset <= SparklineCommand.SparklineStylePreset.LineColoredMarker7; preset++)
+				for (var preset = SparklineCommand.SparklineStylePreset.Preset1; preset <= SparklineCommand.SparklineStylePreset.Preset36; preset++)
 				{
 					if (MatchesStylePreset(sparklineGroup, preset))
 					{

@@ -425,9 +425,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             GrapeCity.Spreadsheet.ISparkline spLine;
             if(TryGetActiveSparkline(out spGroup, out spLine))
             {
-                // The dialog needs an ExcelSparklineGroup, so the active group is cast. A group of
-                // another type throws here.
-                var opt = new global::SparklineHiddenEmptyCellDialog(spreadControl, (FarPoint.Win.Spread.ExcelSparklineGroup)spGroup);
+                // The dialog reads the active group through an ExcelSparklineGroup.
+                var opt = new global::SparklineHiddenEmptyCellDialog(spreadControl, new FarPoint.Win.Spread.ExcelSparklineGroup(spGroup));
                 // The command reports success only when the dialog is confirmed with OK.
                 return opt.ShowDialog(TopLevelControl) == DialogResult.OK;
                 
@@ -589,7 +588,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             group.Add(name);
 
             var resize = new RibbonButton("ResizeTable");
-            resize.Checkable = false;
+            resize.LargeIcon = false;
             resize.SmallIcon = true;
             group.Add(resize);
 
@@ -609,7 +608,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             group.Add(remove);
 
             var convert = new RibbonButton("ConvertToRange");
-            convert.Checkable = false;
+            convert.LargeIcon = false;
             group.Add(convert);
 
             // The slicer button is added only if shapes are selected when the tab is created. It

@@ -64,16 +64,16 @@ partial class RibbonBar
         tooltip = r.GetString("TableDesign.TableStyle.TableStyleLight.ToolTip");
         // This relies on the enum order: Light styles come first, then the group and tooltip
         // counter switch at Medium1 and again at Dark1. Each group numbers its tooltips from 1.
-        foreach (BuiltInTableStyles styleId in Enum.GetValues<BuiltInTableStyles>())
+        foreach (BuiltInTableStyles styleId in (BuiltInTableStyles[])Enum.GetValues(typeof(BuiltInTableStyles)))
         {
             switch (styleId)
             {
-                case BuiltInTableStyles.Medium1:
+                case BuiltInTableStyles.TableStyleMedium1:
                     groupname = r.GetString("TableDesign.TableStyles.Medium");
                     tooltip = r.GetString("TableDesign.TableStyle.TableStyleMedium.ToolTip");
                     tooltipId = 1;
                     break;
-                case BuiltInTableStyles.Dark1:
+                case BuiltInTableStyles.TableStyleDark1:
                     groupname = r.GetString("TableDesign.TableStyles.Dark");
                     tooltip = r.GetString("TableDesign.TableStyle.TableStyleDark.ToolTip");
                     tooltipId = 1;

@@ -158,7 +158,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 {
                     spread.FocusCellMode = FocusCellMode.Color;
                 }
-                spreadControl.FocusCellColor = c;
+                spreadControl.FocusCellColor = GrapeCity.Spreadsheet.Extensions.Gdi.GdiExtensions.ToGdiColor(c, spread.AsWorkbook());
             }
             else
             {
@@ -181,7 +181,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RalraNo spread = spreadControl;
             DropDownBase dropDown;
             ColorSetSelector selector = RibbonColorPicker.FindColorSetSelector(sender, out dropDown);
-            ((ColorSelector)selector).SelectedColor = ColorSchemeConverter.ToWorkbookColor(spread.AsWorkbook(), spread.FocusCellColor);
+            ((ColorSelector)selector).SelectedColor = ColorSchemeConverter.ToWorkbookColor(spread.AsWorkbook(), SchemeColor.CreateArgbColor(spread.FocusCellColor.ToArgb()));
         }
 
         /// <summary>
@@ -232,7 +232,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             //ズーム
             ribbonGroup = new RibbonGroup("Zoom");
             var item = new RibbonButton("Zoom");
-            item.IsDialogButton = true;
+            item.UseSameIconAsParent = true;
             item.CommandName = "Zoom";
             item.CommandParameter = null;
             ribbonGroup.Add(item);
@@ -294,7 +294,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             RibbonButton item = new RibbonButton("Panes");
             item.CommandParameter = "Panes";
-            item.IsDialogButton = true;
+            item.UseSameIconAsParent = true;
             items.Add(item);
             item = new RibbonButton("TopRow");
             item.CommandParameter = "TopRow";

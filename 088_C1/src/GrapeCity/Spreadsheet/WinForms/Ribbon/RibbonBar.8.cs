@@ -26,6 +26,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
         internal RibbonControl2 Commands => ribbonHost;
 
+        RibbonControl2 C1.Win.Ribbon.IC1RibbonHolder.GetRibbonControl() => ribbonHost;
+
         /// <summary>
         /// Builds the Data tab. When skipGroups is true the tab is created and its resources are
         /// applied, but no groups are added. The tooltip step below is then skipped, because it
@@ -147,7 +149,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
             // ShowDetail and HideDetail are only useful when there is at least one outline level
             // on rows or on columns.
-            bool flag = activeSheet.LayoutManager.GetMaxOutlineLevel(onColumns: false) != 0 || activeSheet.LayoutManager.GetMaxOutlineLevel(onColumns: true) != 0;
+            bool flag = activeSheet.LayoutManager.GetMaxOutlineLevel(isRowOutline: true) != 0 || activeSheet.LayoutManager.GetMaxOutlineLevel(isRowOutline: false) != 0;
             foreach (RibbonItem2 item5 in items)
             {
                 switch (item5.Name)
@@ -195,7 +197,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 // Sorting is allowed on an unprotected sheet or when layout editing is forced. On
                 // a locked sheet it is allowed only in the lock combination tested here. In every
                 // case it is refused when the workbook contains slicers.
-                enableSort = (!isProtect || isWorksheetForceUnprotect || ((activeSheet.Locks & Locks.SortRanges) != 0 && !AllowSorting)) && !ContainsSlicers;
+                enableSort = (!isProtect || isWorksheetForceUnprotect || ((activeSheet.Locks & WorksheetLocks.Sort) != 0 && !AllowSorting)) && !ContainsSlicers;
                 autoFilter = activeSheet.AutoFilter;
                 if (enableFilter || enableSort)
                 {
@@ -229,7 +231,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                                 enableSort = (enableFilter = false);
                                 break;
                             }
-                            Table[] array = activeSheet.Tables.Query(row, column, row2, column2, getAll: true);
+                            Table[] array = activeSheet.Tables.Query(row, column, row2, column2, intersecting: true);
                             if (array == null || array.Length == 0)
                             {
                                 // An area with no table that comes after an area inside a table
@@ -445,7 +447,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             ribbonButton2.CommandParameter = SortOrder.Descending;
             ribbonGroup.Add(ribbonButton2);
             RibbonButton ribbonButton3 = new RibbonButton("Sort");
-            ribbonButton3.CompactLayout = false;
+            ribbonButton3.SmallIcon = false;
             ribbonGroup.Add(ribbonButton3);
             // Arranges the three sort buttons added so far, before the filter buttons are added.
             ribbonGroup.AddSeparator(true, false);
@@ -460,7 +462,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             ribbonGroup.Add(ribbonButton5);
             RibbonButton ribbonButton6 = new RibbonButton("Reapply");
             ribbonButton6.CommandName = "ReapplyFilter";
-            ribbonButton6.CommandParameter = GrapeCity.Spreadsheet.Commands.AutoFilterActions.Apply;
+            ribbonButton6.CommandParameter = GrapeCity.Spreadsheet.Commands.AutoFilterActions.ReApply;
             ribbonButton6.ShowImage = false;
             ribbonGroup.Add(ribbonButton6);
             tab.Groups.Add(ribbonGroup);
@@ -512,10 +514,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // A table's own AutoFilter takes priority over the sheet's AutoFilter.
             AutoFilter autoFilter = ((table != null) ? table.AutoFilter : activeSheet.AutoFilter);
             // With no filter yet and a single selected cell, the range grows to the nearby
-            // non-empty cells along the row, so the filter covers the data block.
+            // non-empty cells around it, so the filter covers the data block.
             if (autoFilter == null && selection.IsOneCell())
             {
-                selection = activeSheet.SelectNeighborNonEmptyCells(selection.Row, selection.Column, rowOnly: true);
+                selection = activeSheet.SelectNeighborNonEmptyCells(selection.Row, selection.Column, true);
             }
             // Bit 1 of LegacyBehaviors turns the normal-style check off. When the bit is clear and
             // a render style is found, the style is normalized and the cell is treated as not
@@ -535,18 +537,18 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             GrapeCity.Spreadsheet.Commands.FilterCommand o = null;
             switch (@operator)
             {
-                case AutoFilterOperator.CellColor:
+                case AutoFilterOperator.FilterCellColor:
                     // A cell in the normal style filters by "no fill" or the automatic color
                     // instead of an explicit value.
                     o = GrapeCity.Spreadsheet.Commands.FilterCommand.FilterBy(autoFilter, activeSheet, selection, format_is_normal ? Fill.NoFill : executedResult.Format.Fill);
                     break;
-                case AutoFilterOperator.FontColor:
+                case AutoFilterOperator.FilterFontColor:
                     o = GrapeCity.Spreadsheet.Commands.FilterCommand.FilterBy(autoFilter, activeSheet, selection, format_is_normal ? Color.Auto : executedResult.Format.Font.Color);
                     break;
-                case AutoFilterOperator.Icon:
+                case AutoFilterOperator.FilterIcon:
                     o = GrapeCity.Spreadsheet.Commands.FilterCommand.FilterBy(autoFilter, activeSheet, selection, executedResult.Icon);
                     break;
-                case AutoFilterOperator.Values:
+                case AutoFilterOperator.FilterValues:
                     o = GrapeCity.Spreadsheet.Commands.FilterCommand.FilterBy(autoFilter, activeSheet, selection, activeSheet.Cells[row, column].Text);
                     break;
             }
@@ -600,7 +602,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 }
                 else
                 {
-                    ExecuteFilterAction(GrapeCity.Spreadsheet.Commands.AutoFilterActions.All, (arg == null) ? (-1) : ((int)arg));
+                    ExecuteFilterAction(GrapeCity.Spreadsheet.Commands.AutoFilterActions.Clear, (arg == null) ? (-1) : ((int)arg));
                 }
             }
             else
@@ -639,7 +641,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
             if (CanMergeCells)
             {
-                ExecuteFilterAction(GrapeCity.Spreadsheet.Commands.AutoFilterActions.Apply);
+                ExecuteFilterAction(GrapeCity.Spreadsheet.Commands.AutoFilterActions.ReApply);
                 return true;
             }
             RalraNo spread = Spread;
@@ -675,7 +677,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             AutoFilter autoFilter = ((table != null) ? table.AutoFilter : activeSheet.AutoFilter);
             if (fieldOffset == -1)
             {
-                if (action != GrapeCity.Spreadsheet.Commands.AutoFilterActions.All)
+                if (action != GrapeCity.Spreadsheet.Commands.AutoFilterActions.Clear)
                 {
                     // The offset is measured from the filter range when it overlaps the selection.
                     // Otherwise it is measured from the selection's first column.
@@ -897,7 +899,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             Worksheet worksheetDataContext = ActiveWorksheet;
             DataValidations validations = worksheetDataContext.DataValidations;
             worksheetDataContext.View.GetActiveCell(out var row, out var col);
-            Reference[] ranges = worksheetDataContext.View.GetSelections(onlyVisibleRange: false);
+            Reference[] ranges = worksheetDataContext.View.GetSelections(requireAccessibleRefs: false);
             // With no selections, the active cell is used as a single-cell range.
             if (ranges == null || ranges.Length == 0)
             {

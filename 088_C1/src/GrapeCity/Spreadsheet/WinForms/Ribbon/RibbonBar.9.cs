@@ -7,7 +7,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     using GrapeCity.Spreadsheet;
     using GrapeCity.Spreadsheet.Commands;
     using GrapeCity.Spreadsheet.Commands.PivotTables;
-    using GrapeCity.Spreadsheet.Commands.RowColumnActionsCommand;
+    using static GrapeCity.Spreadsheet.Commands.RowColumnActionsCommand;
     using GrapeCity.Spreadsheet.PivotTables;
     using GrapeCity.Spreadsheet.UI;
     using System;
@@ -175,7 +175,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // still be applied.
             if (resources == null)
             {
-                resources = this.CreateRibbonResources();
+                resources = CreateRibbonResources();
             }
             resources.ApplyTabResources(tab.Core);
             return tab;
@@ -392,15 +392,15 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             switch (option)
             {
                 case 0:
-                    command.RowAxisLayout = LayoutRowType.CompactRow;
+                    command.RowAxisLayout = LayoutRowType.Compact;
                     break;
 
                 case 1:
-                    command.RowAxisLayout = LayoutRowType.OutlineRow;
+                    command.RowAxisLayout = LayoutRowType.Outline;
                     break;
 
                 case 2:
-                    command.RowAxisLayout = LayoutRowType.TabularRow;
+                    command.RowAxisLayout = LayoutRowType.Tabular;
                     break;
 
                 case 3:
@@ -475,7 +475,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
         private void RebuildQuickStyles()
         {
-            global::RibbonResourceManager resourceContext = this.CreateRibbonResources();
+            global::RibbonResourceManager resourceContext = CreateRibbonResources();
             RibbonGallery quickStylesRibbonGallery = this.FindQuickStylesGallery();
             // Items are cleared first, so the repopulated list never holds duplicates.
             quickStylesRibbonGallery.NativeGallery.Items.Clear();
@@ -581,7 +581,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // Items are 74 wide. PopulateQuickStyles shrinks previews from this size.
             gallery.ItemSize = new Size(74, AreaChartCode);
             gallery.CommandName = BuiltInCommands.ApplyTableStyle.ToString();
-            gallery.ShowItemText = false;
+            gallery.LargeIcon = false;
             gallery.SmallIcon = true;
             gallery.VisibleItems = 7;
             // Population reads the live workbook's styles, so it is skipped at design time.
@@ -646,13 +646,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
                 // Numbering restarts at each group boundary. For example, StyleMedium1 is "Medium
                 // 1" even after many Light styles.
-                if (styles == BuiltInPivotStyles.StyleMedium1)
+                if (styles == BuiltInPivotStyles.PivotStyleMedium1)
                 {
                     str2 = resources.GetString("Design.PivotTableStyles.QuickStyles.Medium.Text");
                     str3 = resources.GetString("Design.PivotTableStyles.QuickStyles.Medium.ToolTip");
                     num2 = 1;
                 }
-                if (styles == BuiltInPivotStyles.StyleDark1)
+                if (styles == BuiltInPivotStyles.PivotStyleDark1)
                 {
                     str2 = resources.GetString("Design.PivotTableStyles.QuickStyles.Dark.Text");
                     str3 = resources.GetString("Design.PivotTableStyles.QuickStyles.Dark.ToolTip");
@@ -715,7 +715,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private void AddCustomStyleItem(string styleName)
         {
             RibbonGallery quickStylesRibbonGallery = this.FindQuickStylesGallery();
-            global::RibbonResourceManager resources = this.CreateRibbonResources();
+            global::RibbonResourceManager resources = CreateRibbonResources();
             string str = resources.GetString("TableDesign.TableStyles.Custom");
             if (quickStylesRibbonGallery != null)
             {

@@ -1,0 +1,69 @@
+using System.Linq;
+using System.Windows.Forms;
+using FarPoint.Win.Spread;
+using Xunit;
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    public class SheetApiTests
+    {
+        private static void Select(RalraNo spread, string kind, string data, string location)
+        {
+            using (Form form = ExcelSparklineGroup.ShowSelectDataForm(null, spread, kind, false))
+            {
+                form.Show();
+                ((TextBox)form.Controls.Find("DataRange", true).First()).Text = data;
+                ((TextBox)form.Controls.Find("LocationRange", true).First()).Text = location;
+                ((Button)form.AcceptButton).PerformClick();
+            }
+        }
+
+        [Fact]
+        public void TheSelectDataFormWritesAFormulaSparklineIntoTheLocation()
+        {
+            using (var spread = new RalraNo())
+            {
+                // a kind other than line/column/win-loss is a function written over the data (030 registers the
+                // sparkline functions; the grid alone knows SUM)
+                Select(spread, "SUM", "A1:C1", "B4");
+                Assert.Equal("SUM(A1:C1)", spread.ActiveSheet.GetFormula(3, 1));
+            }
+        }
+
+        [Fact]
+        public void ACellOfATableGivesItsViewWhoseDataRangeLeavesTheHeaderOut()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.AsWorksheet().Tables.Add(0, 0, 3, 1, GrapeCity.Spreadsheet.YesNoGuess.Yes, null, "Prices");
+                TableView view = sheet.GetTable(2, 1);
+                Assert.Equal("Prices", view.Name);
+                Assert.Same(view, sheet.GetTable(0, 0));
+                var data = view.DataRange;
+                Assert.Equal(new[] { 1, 0, 3, 2 }, new[] { data.Row, data.Column, data.RowCount, data.ColumnCount });
+                Assert.Null(sheet.GetTable(5, 5));
+                var tables = sheet.GetTableEnumerator(false);
+                Assert.True(tables.MoveNext());
+                Assert.Same(view, tables.Current);
+                Assert.False(tables.MoveNext());
+            }
+        }
+
+        [Fact]
+        public void ResetClearsTheSheetsButKeepsThem()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView first = spread.ActiveSheet;
+                spread.Sheets.Add(new SheetView("Other"));
+                spread.ActiveSheetIndex = 1;
+                first.SetValue(0, 0, 7.0);
+                spread.Reset();
+                Assert.Same(first, spread.ActiveSheet);
+                Assert.Null(first.GetValue(0, 0));
+                Assert.Equal(2, spread.Sheets.Count);
+            }
+        }
+    }
+}
