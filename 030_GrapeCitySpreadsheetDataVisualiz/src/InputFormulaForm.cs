@@ -287,7 +287,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization
 		}
 
 		/// <summary>The argument text of a colour: "#RRGGBB" in quotes.</summary>
-		protected static string ColorConvertBack(IWorkbook workbook, Color color)
+		protected string ColorConvertBack(IWorkbook workbook, Color color)
 		{
 			return "\"" + new ColorManager().ToHtml(workbook, color) + "\"";
 		}

@@ -424,7 +424,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
 				var activeCell = worksheet.ActiveCell;
 				if(activeCell != null)
 				{
-					GrapeCity.Spreadsheet.ViewModel.Sheet viewSheet = worksheet.View;
+					WorksheetView viewSheet = worksheet.View;
 					int row, column;
 					viewSheet.GetActiveCell(out row, out column);
 					// The evaluation context must be positioned at the active cell before relative

@@ -166,11 +166,11 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
                                     if (!res)
                                     {
                                         // With at most four arguments, a non-empty fourth argument
-                                        // whose value type is at or above Single is taken as a
+                                        // whose value type is at or above ArrayBase (an array or a reference) is taken as a
                                         // colour range rather than a single colour. The pickers
                                         // get the placeholder, range mode is switched on, and
                                         // reading stops.
-                                        if (nodecount < 5 && val.ValueType >= GrapeCity.CalcEngine.ValueType.Single)
+                                        if (nodecount < 5 && val.ValueType >= GrapeCity.CalcEngine.ValueType.ArrayBase)
                                         {
                                             this.emptyColorPicker.Color = noDefinedColor;
                                             this.startColorPicker.Color = noDefinedColor;
@@ -277,8 +277,8 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
                                     {
                                         // Same rule as for the month sparkline, shifted one
                                         // position left: at most three arguments and a value type
-                                        // at or above Single means a colour range.
-                                        if (nodecount < 4 && val.ValueType >= GrapeCity.CalcEngine.ValueType.Single)
+                                        // at or above ArrayBase means a colour range.
+                                        if (nodecount < 4 && val.ValueType >= GrapeCity.CalcEngine.ValueType.ArrayBase)
                                         {
                                             this.emptyColorPicker.Color = noDefinedColor;
                                             this.startColorPicker.Color = noDefinedColor;
