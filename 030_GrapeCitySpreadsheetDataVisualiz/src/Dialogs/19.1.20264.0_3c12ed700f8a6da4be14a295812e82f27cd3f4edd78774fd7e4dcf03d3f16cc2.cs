@@ -288,7 +288,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
                     {
                         // The FormulaAsRelative setting picks absolute or top-left-relative
                         // references for the seeded range.
-                        this.txtDataRange.Text = GetDefaultRangeFormula(sheet, this.txtDataRange.FormulaAsRelative ? CellRelation.RowColAbs : CellRelation.TopLeftRelative);
+                        this.txtDataRange.Text = GetDefaultRangeFormula(sheet, this.txtDataRange.FormulaAsRelative ? CellRelation.Absolute : CellRelation.Relative);
                     }
                 }
                 finally

@@ -48,7 +48,7 @@ namespace FarPoint.Win.Spread
         /// <summary>A range of the sheet the form works on is written without its sheet name.</summary>
         public bool AutoExcludeSheetName { get; set; }
 
-        /// <summary>A picked range is written relative (true) or absolute (false): the forms choose the reference kind by it.</summary>
+        /// <summary>Chooses the kind of reference the forms write into the box (the Histogram form: absolute when set, relative when not).</summary>
         public bool FormulaAsRelative { get; set; }
 
         /// <summary>A picked range is written after an equal sign (false for boxes of plain text, such as a URL).</summary>
