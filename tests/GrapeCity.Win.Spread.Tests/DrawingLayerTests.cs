@@ -154,5 +154,18 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(ShadowStyle.Outer, shape.Shadow.Style);
             }
         }
+
+        [Fact]
+        public void ShowingAShapeScrollsItsTopLeftCellIntoTheViewport()
+        {
+            using (var spread = new RalraNo { Size = new Size(400, 200) })
+            {
+                spread.ActiveSheet.RowCount = 100;
+                var shape = (Shape)spread.ActiveSheet.AsWorksheet().Shapes.AddShapeToCell(AutoShapeType.Rectangle, 60, 0, 20, 20);
+                Assert.False(spread.IsCellInView(0, 0, 60, 0));
+                spread.ShowShape(shape, 0, 0);
+                Assert.True(spread.IsCellInView(0, 0, 60, 0));
+            }
+        }
     }
 }

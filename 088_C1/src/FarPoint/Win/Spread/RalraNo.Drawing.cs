@@ -27,5 +27,15 @@ namespace FarPoint.Win.Spread
             if (picture != null)
                 drawing.StartCropping(picture, RightToLeft == RightToLeft.Yes);
         }
+
+        /// <summary>
+        /// Scrolls the viewport so the shape's top left anchor cell is shown, at the nearest edge (the ribbon's note navigation
+        /// calls it when the comment shape lies outside the viewport).
+        /// </summary>
+        public void ShowShape(Shape shape, int rowViewportIndex, int columnViewportIndex)
+        {
+            AnchorPoint start = shape.StartAnchorPoint;
+            ShowCell(rowViewportIndex, columnViewportIndex, start.Row, start.Column, VerticalPosition.Nearest, HorizontalPosition.Nearest);
+        }
     }
 }
