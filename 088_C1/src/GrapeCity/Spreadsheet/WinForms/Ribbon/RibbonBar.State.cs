@@ -1,8 +1,6 @@
 using System.ComponentModel;
-using System.Drawing;
 using System.Globalization;
 using FarPoint.Win.Spread;
-using FarPoint.Win.Spread.DrawingSpace;
 using GrapeCity.Spreadsheet.UI;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
@@ -175,38 +173,6 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 return;
             }
             ApplyStateChange(StateEventArgs.GetFullUpdateEventArgs(full ? StateType.Any : StateType.Cell));
-        }
-
-        /// <summary>Makes the sheet active with the ranges selected; the active cell is the given one, or the first range's
-        /// top-left cell for -1. False with no range.</summary>
-        private bool SelectRanges(SheetView sheet, int activeRow, int activeColumn, Reference[] ranges)
-        {
-            if (ranges.Length == 0)
-                return false;
-            spreadControl.ActiveSheet = sheet;
-            sheet.ClearSelection();
-            foreach (Reference r in ranges)
-                sheet.AddSelection(r.Row, r.Column, r.Row2 - r.Row + 1, r.Column2 - r.Column + 1);
-            sheet.SetActiveCell(activeRow < 0 ? ranges[0].Row : activeRow, activeColumn < 0 ? ranges[0].Column : activeColumn);
-            return true;
-        }
-
-        /// <summary>Whether a shape of the grid's active sheet lies under the control point (x, y); the topmost one hit
-        /// becomes the active windowless object.</summary>
-        private bool HitTestDrawingObject(RalraNo spread, int x, int y)
-        {
-            SpreadShapesContainer container = spread.ActiveSheet.DrawingContainer;
-            Point point = container.AdjustPointForViewport(new Point(x, y));
-            for (int i = container.ContainedObjects.Count - 1; i >= 0; i--)
-            {
-                PSObject shape = container.ContainedObjects[i] as PSObject;
-                if (shape != null && shape.Visible && shape.Bounds.Contains(point))
-                {
-                    spread.ActiveWindowlessObject = shape;
-                    return true;
-                }
-            }
-            return false;
         }
     }
 }
