@@ -365,7 +365,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 else if (isPicture)
                 {
                     var ip = shape as IPicture;
-                    ip.ChangeImage(GroupInfoIconStream, GrapeCity.Drawing.AspectRatio.Fit);
+                    ip.ChangeImage(GroupInfoIconStream, GrapeCity.Drawing.AspectRatio.AtMost);
                 }
                 else
                 {

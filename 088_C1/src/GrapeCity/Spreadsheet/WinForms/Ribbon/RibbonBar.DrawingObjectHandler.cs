@@ -1,4 +1,5 @@
 using FarPoint.Win.Spread;
+using FarPoint.Win.Spread.Actions;
 using GrapeCity.Spreadsheet.Drawing;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon

@@ -45,7 +45,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             IChart chart = this.Chart;
             if (chart == null)
                 return;
-            gallery.Items.Clear();
+            gallery.Items.ClearAndDisposeItems();
             FarPoint.Win.Spread.RalraNo copy = this.CreateChartCopySpread(this.Spread, chart);
             if (copy == null)
                 return;
