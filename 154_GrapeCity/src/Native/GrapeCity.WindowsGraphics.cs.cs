@@ -268,7 +268,7 @@ namespace GrapeCity.Native
 			return result;
 		}
 
-		public SizeInt MeasureText(Workbook workbook, ref FormatResult content, SizeInt size, ref WindowsGraphics.TextPaintingData textPainting, TextFormatFlags textFormatFlags)
+		public SizeInt MeasureText(Workbook workbook, ref FormatResult content, SizeInt size, ref WindowsGraphics.TextPaintingData textPainting, TextFormatFlags textFormatFlags = TextFormatFlags.Default)
 		{
 			RichText richText = content._richText;
 			if (ShouldUseRichText(workbook, ref textPainting))

@@ -1351,7 +1351,7 @@ namespace GrapeCity.Native
         /// <summary>
         /// セルのテキストを描画します。
         /// </summary>
-        public void DrawText(Workbook workbook, ref FormatResult content, ref Rect rect, ref TextPaintingData textPainting, TextFormatFlags textFormatFlags)
+        public void DrawText(Workbook workbook, ref FormatResult content, ref Rect rect, ref TextPaintingData textPainting, TextFormatFlags textFormatFlags = TextFormatFlags.Default)
         {
             int incrementedPosition = textPainting.TextRotation;
 

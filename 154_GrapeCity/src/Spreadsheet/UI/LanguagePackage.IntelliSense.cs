@@ -15,6 +15,8 @@ namespace GrapeCity.Spreadsheet.Localization
         /// <summary>No description texts are held.</summary>
         internal string GetDescription(StructuredItemSpecifiers itemSpecifiers) => null;
 
+        internal string GetDescription(Function function) => function is IIntelliSenseFunction f ? f.GetDescription(this) : null;
+
         /// <summary>Hidden functions and names with no definition are not offered.</summary>
         internal bool IsIntelliSenseAvailable(Function function) => !function.Hidden && !function.IsUnknownFunction();
 

@@ -10,7 +10,7 @@ using GrapeCity.Drawing;
 using GrapeCity.Native;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Extensions.Gdi;
-using GrapeCity.Spreadsheet.Sparkline;
+using static GrapeCity.Spreadsheet.Sparkline;
 using GrapeCity.Spreadsheet.Win;
 using GrapeCity.Win.Ribbon;
 using Microsoft.Win32;

@@ -143,7 +143,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
             else
             {
-                originalDrawingRect = drawing.GetRectangleFromAnchorPoints(null, shape, checkHiddenSize: false);
+                originalDrawingRect = drawing.GetRectangleFromAnchorPoints(null, shape, displayFormula: false);
             }
             var originalPictureRect = drawing.GetPictureSourceImageRectangle(shape);
 
