@@ -65,5 +65,22 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(2, spread.Sheets.Count);
             }
         }
+
+        [Fact]
+        public void TheSelectDataFormAddsALineGroupWhoseEmptyCellsShowAsTheGroupSays()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.SetValue(0, 0, 1.0);
+                sheet.SetValue(0, 1, 3.0);
+                Select(spread, "LINESPARKLINE", "A1:C1", "D1");
+                Assert.True(sheet.SparklineContainer.GetSparkline(0, 3, out var group, out _));
+                group.DisplayBlanksAs = GrapeCity.Spreadsheet.DisplayBlanksAs.Interpolated;
+                var excel = new ExcelSparklineGroup(group);
+                Assert.IsType<LineSparklineRenderer>(excel.Renderer);
+                Assert.Equal(EmptyValueStyle.Line, excel.GetExcelSetting().DisplayEmptyCellsAs);
+            }
+        }
     }
 }
