@@ -80,6 +80,8 @@ namespace GrapeCity.Win.Spread.Tests
                 var excel = new ExcelSparklineGroup(group);
                 Assert.IsType<LineSparklineRenderer>(excel.Renderer);
                 Assert.Equal(EmptyValueStyle.Line, excel.GetExcelSetting().DisplayEmptyCellsAs);
+                using (var dialog = new SparklineHiddenEmptyCellDialog(spread, excel))
+                    Assert.True(dialog.ConnectRadio.Enabled && dialog.ConnectRadio.Checked);
             }
         }
     }
