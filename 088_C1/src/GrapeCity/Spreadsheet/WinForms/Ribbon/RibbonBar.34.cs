@@ -60,10 +60,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         switch (noteCmdAction)
                         {
                             case NoteActionsCommand.NoteCommandAction.NextNote:
-                                cmd = (curComment != null) ? NoteActionsCommand.Next(curSheet, (IComment)curComment) : NoteActionsCommand.Next(curSheet, row, col);
+                                cmd = (curComment != null) ? NoteActionsCommand.Next(curSheet, curComment) : NoteActionsCommand.Next(curSheet, row, col);
                                 break;
                             case NoteActionsCommand.NoteCommandAction.PreviousNote:
-                                cmd = (curComment != null) ? NoteActionsCommand.Previous(curSheet, (IComment)curComment) : NoteActionsCommand.Previous(curSheet, row, col);
+                                cmd = (curComment != null) ? NoteActionsCommand.Previous(curSheet, curComment) : NoteActionsCommand.Previous(curSheet, row, col);
                                 break;
                             default:
                                 return false;

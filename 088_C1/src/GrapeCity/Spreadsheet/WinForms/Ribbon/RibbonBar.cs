@@ -549,7 +549,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     quoteText = !(dlg.CellDelimTextBox.Text == "<tab>") ? (!(dlg.CellDelimTextBox.Text == "<cr>") ? (!(dlg.CellDelimTextBox.Text == "<lf>") ? (!(dlg.CellDelimTextBox.Text == "<cr><lf>") ? dlg.CellDelimTextBox.Text : "\r\n") : '\n'.ToString()) : '\r'.ToString()) : '\t'.ToString();
                   // The formatted box is inverted here, so checking it passes false for the
                   // unformatted flag.
-                  this.spreadControl.ActiveSheet.LoadTextFile(openFileDialog.FileName, !dlg.FormattedCheckBox.Checked, headers, text, separators, quoteText);
+                  this.spreadControl.ActiveSheet.LoadTextFile(openFileDialog.FileName, !dlg.FormattedCheckBox.Checked ? TextFileFlags.UnFormatted : TextFileFlags.None, headers, text, separators, quoteText);
                 }
                 this.spreadControl.SuspendLayout();
               }
