@@ -6,8 +6,8 @@ using Xunit;
 namespace GrapeCity.Win.Spread.Tests
 {
     /// <summary>
-    /// Insert Slicers (the ribbon's Slicer button): with no column checked OK adds nothing and the form stays open. (A
-    /// checked column's slicer is not tested: 154's GraphicFrame throws on a frame made without shape properties.)
+    /// Insert Slicers (the ribbon's Slicer button): with no column checked OK adds nothing and the form stays open; a
+    /// checked column gets one slicer cache with one slicer.
     /// </summary>
     public class SlicerFormTests
     {
@@ -29,6 +29,9 @@ namespace GrapeCity.Win.Spread.Tests
                     ok.PerformClick();
                     Assert.Equal(DialogResult.None, form.DialogResult);
                     Assert.Equal(0, sheet.Workbook.SlicerCaches.Count);
+                    ((CheckedListBox)form.Controls.Find("Columns", true)[0]).SetItemChecked(1, true);
+                    ok.PerformClick();
+                    Assert.Equal(1, sheet.Workbook.SlicerCaches[0].Slicers.Count);
                 }
             }
         }

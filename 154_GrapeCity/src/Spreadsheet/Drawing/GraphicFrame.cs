@@ -37,7 +37,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 		}
 
 		internal GraphicFrame(ShapeProperties spPr = null)
-			: base(spPr)
+			: base(spPr ?? new ShapeProperties(true))
 		{
 			SetupConnectionSites();
 		}
