@@ -478,7 +478,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			if (!ownerWorksheet._workbookSet.IsSupported(SupportedFeatures.Shape)) return null;
 			if (ownerWorksheet._workbook.CompatibleFeatures.ShapeEngine) return null;
 
-			var shape = new Picture();
+			var shape = new Picture { ShapeProperties = new ShapeProperties(true) };
 			// Width and height may be NaN or infinity, and are then filled in from the image's own
 			// size.
 			var imageBrush = CreateImageBrush(fileName, linkToFile, saveWithDocument, ref width, ref height);
@@ -498,7 +498,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			if (!ownerWorksheet._workbookSet.IsSupported(SupportedFeatures.Shape)) return null;
 			if (ownerWorksheet._workbook.CompatibleFeatures.ShapeEngine) return null;
 
-			var shape = new Picture();
+			var shape = new Picture { ShapeProperties = new ShapeProperties(true) };
 			var imageBrush = CreateImageBrush(fileName, linkToFile, saveWithDocument, ref width, ref height);
 			if (!PlaceShapeInCell(shape, new AnchorPoint(row, 0.0, column, 0.0), width, height)) return null;
 
