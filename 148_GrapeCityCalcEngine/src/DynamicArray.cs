@@ -22,6 +22,11 @@ namespace GrapeCity.CalcEngine
     internal T[] _innerArray;
     internal int _size;
 
+    /// <summary>An empty list (the callers' <c>new DynamicArray&lt;T&gt;()</c>).</summary>
+    public DynamicArray() : this(0)
+    {
+    }
+
     public DynamicArray(int capacity)
     {
       _innerArray = capacity == 0 ? EmptyArray<T>.Instance : new T[capacity];
