@@ -183,7 +183,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 				var camera = Camera.Create(workbook, worksheet, refersTo, null, false, true);
 
 				// Create a picture shape.
-				var picture = new Picture();
+				var picture = new Picture { ShapeProperties = new ShapeProperties(true) };
 				picture.LockAspectRatio = true;
 				picture.Attach(camera);
 				picture._autoSize = true;
@@ -242,7 +242,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 					bitmapHeightForDpi = (int)Math.Ceiling(h);
 				}
 				// Create a picture shape.
-				var picture = new Picture();
+				var picture = new Picture { ShapeProperties = new ShapeProperties(true) };
 				picture.LockAspectRatio = true;
 				picture.PictureBrush = ctx.DrawCamera(camera, bitmapWidthForDpi, bitmapHeightForDpi);
 				// A failed render leaves no brush, and then nothing is added and null is returned.
