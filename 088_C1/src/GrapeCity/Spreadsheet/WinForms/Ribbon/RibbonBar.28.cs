@@ -1,10 +1,7 @@
 using FarPoint.Win.Chart;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Controls;
-using FarPoint.Win.Spread.Printing;
 using FarPoint.Win.Spread.UndoRedo;
-using FarPoint.Win.Spread.Win;
-using FarPoint.Win.Spread.Win.UITypeEditors;
 using GrapeCity.Core;
 using GrapeCity.Drawing;
 using GrapeCity.Native;
@@ -12,7 +9,6 @@ using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Extensions.Gdi;
 using static GrapeCity.Spreadsheet.Sparkline;
 using GrapeCity.Spreadsheet.Win;
-using GrapeCity.Win.Ribbon;
 using Microsoft.Win32;
 using System;
 using System.ComponentModel.Design;

@@ -6,7 +6,6 @@ using FarPoint.Win.Spread;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Extensions;
-using GrapeCity.Spreadsheet.Extensions.Win;
 using GrapeCity.Spreadsheet.Extensions.Gdi;
 using GrapeCity.Spreadsheet.UI;
 using static GrapeCity.Spreadsheet.Commands.SparklineCommand;
