@@ -11,8 +11,7 @@ namespace GrapeCity.Win.Spread.Tests
 {
     /// <summary>
     /// Format Control (the ribbon's button for a selected form control): OK on a check box's page sets its state through
-    /// the undoable command, and Undo takes it back. (The linked cell is not asserted: 154's check box reads back an empty
-    /// link after any LinkedCell set on the bridged worksheet.)
+    /// the undoable command, and Undo takes it back.
     /// </summary>
     public class FormatControlTests
     {

@@ -121,7 +121,7 @@ namespace GrapeCity.Spreadsheet
         {
             if (expression == null || worksheet == null)
                 return false;
-            worksheet.Evaluate(0, 0, expression, out var value, allowSideEffects);
+            worksheet.Evaluate(0, 0, expression, out var value, true); // raw: the reference itself, not its cell's value
             if (value == null || value.ValueType != ValueType.Reference)
                 return false;
             var source = value.GetReferenceSource(null);
