@@ -189,7 +189,7 @@ namespace GrapeCity.Spreadsheet.Commands
         }
 
         //判断传入的单元格范围是否能删除
-        static bool InternalCanExecute(Worksheet sourceWorksheet,
+        internal static bool InternalCanExecute(Worksheet sourceWorksheet,
             out string errorMessage, ref DeleteShiftDirection? direction, Reference[] selections)
         {
             // Only ordinary sheets can have cells deleted. Other types fail without a message.
