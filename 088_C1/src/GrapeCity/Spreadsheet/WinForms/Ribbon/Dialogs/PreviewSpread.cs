@@ -6,7 +6,6 @@ using System.ComponentModel.Design.Serialization;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.Resources;
-using FarPoint.Win.Spread.Design;
 using System.Xml.Serialization;
 using FarPoint.Excel;
 using FarPoint.Win;

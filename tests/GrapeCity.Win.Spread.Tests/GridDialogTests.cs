@@ -1,0 +1,70 @@
+using System.Linq;
+using System.Windows.Forms;
+using FarPoint.Win.Spread;
+using FarPoint.Win.Spread.Dialogs;
+using Xunit;
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    /// <summary>The grid's own dialogs the ribbon opens: Find and the collection editor.</summary>
+    public class GridDialogTests
+    {
+        private static System.Collections.Generic.IEnumerable<Control> All(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+
+        [Fact]
+        public void FindMovesToTheNextMatchAfterTheActiveCellAndWrapsRound()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.SetValue(0, 1, "apple");
+                sheet.SetValue(2, 0, "Pineapple");
+                sheet.SetActiveCell(0, 1);
+                using (var form = new SearchForm(spread, "APPLE"))
+                {
+                    form.Show();
+                    ((Button)form.AcceptButton).PerformClick();
+                    Assert.Equal((2, 0), (sheet.ActiveRowIndex, sheet.ActiveColumnIndex));
+                    ((Button)form.AcceptButton).PerformClick();
+                    Assert.Equal((0, 1), (sheet.ActiveRowIndex, sheet.ActiveColumnIndex));
+                }
+            }
+        }
+
+        [Fact]
+        public void FindWithNoMatchKeepsTheDialogOpenAndTheActiveCell()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.SetValue(1, 1, "pear");
+                sheet.SetActiveCell(1, 1);
+                using (var form = new SearchForm(spread, "plum"))
+                {
+                    form.Show();
+                    ((Button)form.AcceptButton).PerformClick();
+                    Assert.Equal(DialogResult.None, form.DialogResult);
+                    Assert.Equal((1, 1), (sheet.ActiveRowIndex, sheet.ActiveColumnIndex));
+                }
+            }
+        }
+
+        [Fact]
+        public void TheSheetsEditorListsEverySheetAndShowsTheChosenOne()
+        {
+            using (var spread = new RalraNo())
+            {
+                spread.Sheets.Count = 2;
+                using (var form = new CollectionEditorForm(spread, CollectionEditorOptions.Sheets))
+                {
+                    var list = All(form).OfType<ListBox>().First();
+                    var grid = All(form).OfType<PropertyGrid>().First();
+                    Assert.Equal(2, list.Items.Count);
+                    list.SelectedIndex = 1;
+                    Assert.Same(spread.Sheets[1], grid.SelectedObject);
+                }
+            }
+        }
+    }
+}
