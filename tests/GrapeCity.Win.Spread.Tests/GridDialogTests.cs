@@ -2,6 +2,7 @@ using System.Linq;
 using System.Windows.Forms;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Dialogs;
+using GrapeCity.Spreadsheet;
 using Xunit;
 
 namespace GrapeCity.Win.Spread.Tests
@@ -64,6 +65,27 @@ namespace GrapeCity.Win.Spread.Tests
                     list.SelectedIndex = 1;
                     Assert.Same(spread.Sheets[1], grid.SelectedObject);
                 }
+            }
+        }
+
+        [Fact]
+        public void DataValidationOkPutsTheRuleOnTheSelectedCellsOnly()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.AddSelection(1, 1, 2, 1);
+                using (Form form = spread.ShowDataValidationForm(null, true, false))
+                {
+                    form.Show();
+                    ((ComboBox)form.Controls.Find("Allow", true)[0]).SelectedItem = DataValidationType.WholeNumber;
+                    ((TextBox)form.Controls.Find("Formula1", true)[0]).Text = "1";
+                    ((TextBox)form.Controls.Find("Formula2", true)[0]).Text = "10";
+                    ((Button)form.AcceptButton).PerformClick();
+                }
+                var rule = sheet.Validations.DumpConditions(2, 1, 2, 1).Select(c => c.Container).OfType<BuiltInDataValidation>().Single();
+                Assert.Equal((DataValidationType.WholeNumber, DataValidationOperator.Between, "10"), (rule.Type, rule.Operator, rule.Formula2));
+                Assert.Empty(sheet.Validations.DumpConditions(3, 1, 3, 1));
             }
         }
     }

@@ -681,7 +681,8 @@ namespace GrapeCity.Spreadsheet.Conditional
             if (replacing)
                 ClearInternal(rangeRef.Row, rangeRef.Column, rangeRef.RowCount, rangeRef.ColumnCount, false, false);
 
-            _objList[index = AllocateSplitableObjectIndex()] = obj;
+            index = AllocateSplitableObjectIndex();
+            _objList[index] = obj;
             obj._refs = new Reference[] { rangeRef };
             obj._rangeItems = this;
             obj._itemIndex = index;
@@ -761,7 +762,8 @@ namespace GrapeCity.Spreadsheet.Conditional
                 int mergedObjIndex = FindMergedSplitableObject(obj);
                 if (mergedObjIndex == -1)
                 {
-                    _objList[index = AllocateSplitableObjectIndex()] = mergedObj = obj;
+                    index = AllocateSplitableObjectIndex();
+                    _objList[index] = mergedObj = obj;
                     mergedObj._refs = rangeRefs;
                     (obj._itemIndex, obj._rangeItems) = (index, this);
 
@@ -793,7 +795,8 @@ namespace GrapeCity.Spreadsheet.Conditional
 
             // During import the object is stored but not put in the R-tree;
             // BuildObjectGraphsAfterImport adds all entries later.
-            _objList[index = AllocateSplitableObjectIndex()] = obj;
+            index = AllocateSplitableObjectIndex();
+            _objList[index] = obj;
             mergedObj = obj;
             mergedObj._refs = rangeRefs;
             (obj._itemIndex, obj._rangeItems) = (index, this);

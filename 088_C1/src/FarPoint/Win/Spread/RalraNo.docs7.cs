@@ -33,6 +33,16 @@ namespace FarPoint.Win.Spread
                 form.ShowDialog(TopLevelControl);
         }
 
+        /// <summary>
+        /// The Data Validation dialog on the active sheet, for the caller to show (the ribbon shows it modeless over its
+        /// window, so the owner is not kept). modifyRange: see DataValidationForm. The last flag is passed false by
+        /// every caller and no file shows its meaning: unused.
+        /// </summary>
+        public Form ShowDataValidationForm(Form owner, bool modifyRange, bool flag)
+        {
+            return ActiveSheet == null ? null : new DataValidationForm(ActiveSheet, modifyRange);
+        }
+
         /// <summary>Opens the collection editor on the sheets, the active sheet or its items.</summary>
         public void ShowCollectionEditor(object target, CollectionEditorOptions options)
         {
