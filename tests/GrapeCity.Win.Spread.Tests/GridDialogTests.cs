@@ -88,5 +88,33 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Empty(sheet.Validations.DumpConditions(3, 1, 3, 1));
             }
         }
+
+        [Fact]
+        public void TheInputMapEditorMapsTheTypedKeyToTheChosenAction()
+        {
+            using (var spread = new RalraNo())
+            using (var form = new InputMapEditorForm(spread))
+            {
+                form.Show();
+                ((TextBox)form.Controls.Find("Key", true)[0]).Text = "Control+K";
+                ((ComboBox)form.Controls.Find("Action", true)[0]).SelectedItem = SpreadActions.DeleteCells;
+                ((Button)form.AcceptButton).PerformClick();
+                InputMap map = spread.GetInputMap(InputMapMode.WhenAncestorOfFocused, OperationMode.Normal);
+                Assert.Equal(SpreadActions.DeleteCells, map.Get(new Keystroke(Keys.K, Keys.Control)));
+            }
+        }
+
+        [Fact]
+        public void TheInputMapEditorKeepsOpenOnTextThatNamesNoKey()
+        {
+            using (var spread = new RalraNo())
+            using (var form = new InputMapEditorForm(spread))
+            {
+                form.Show();
+                ((TextBox)form.Controls.Find("Key", true)[0]).Text = "NoSuchKey";
+                ((Button)form.AcceptButton).PerformClick();
+                Assert.Equal(DialogResult.None, form.DialogResult);
+            }
+        }
     }
 }

@@ -43,6 +43,13 @@ namespace FarPoint.Win.Spread
             return ActiveSheet == null ? null : new DataValidationForm(ActiveSheet, modifyRange);
         }
 
+        /// <summary>Opens the input map editor over the owner.</summary>
+        public DialogResult ShowInputMapEditor(IWin32Window owner)
+        {
+            using (var form = new InputMapEditorForm(this))
+                return form.ShowDialog(owner);
+        }
+
         /// <summary>Opens the collection editor on the sheets, the active sheet or its items.</summary>
         public void ShowCollectionEditor(object target, CollectionEditorOptions options)
         {
