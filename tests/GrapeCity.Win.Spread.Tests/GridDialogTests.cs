@@ -116,5 +116,17 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(DialogResult.None, form.DialogResult);
             }
         }
+
+        [Fact]
+        public void TheCellValidatorsDialogLeavesOutTheExcelDataValidation()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.Validations.Add(0, 0, 0, 0, DataValidationType.WholeNumber, DataValidationErrorStyle.Stop, DataValidationOperator.Between, "1", "10");
+                using (Form form = spread.ShowCellValidatorsForm(null, true, false))
+                    Assert.Empty(All(form).OfType<ListBox>().First().Items);
+            }
+        }
     }
 }

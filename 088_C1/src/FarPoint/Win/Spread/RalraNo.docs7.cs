@@ -43,6 +43,12 @@ namespace FarPoint.Win.Spread
             return ActiveSheet == null ? null : new DataValidationForm(ActiveSheet, modifyRange);
         }
 
+        /// <summary>The cell validators dialog on the active sheet, for the caller to show; the arguments as ShowDataValidationForm's (the range is not changed by it).</summary>
+        public Form ShowCellValidatorsForm(Form owner, bool modifyRange, bool flag)
+        {
+            return ActiveSheet == null ? null : new CellValidatorsForm(ActiveSheet);
+        }
+
         /// <summary>Opens the input map editor over the owner.</summary>
         public DialogResult ShowInputMapEditor(IWin32Window owner)
         {
