@@ -51,6 +51,22 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void ConvertToRangeTakesTheTableAwayKeepingItsCellsAndUndoBringsItBack()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.SetValue(1, 0, 5);
+                sheet.AsWorksheet().Tables.Add(0, 0, 3, 1, GrapeCity.Spreadsheet.YesNoGuess.Yes, null, "Prices");
+                spread.GetRootWorkbook().UndoManager.Perform(new FarPoint.Win.Spread.UndoRedo.ConvertTableToRangeUndoAction(spread, sheet, "Prices"));
+                Assert.Null(sheet.GetTable(2, 1));
+                Assert.Equal(5.0, System.Convert.ToDouble(sheet.AsWorksheet().Cells[1, 0].Value));
+                Assert.True(spread.UndoManager.Undo());
+                Assert.Equal("Prices", sheet.GetTable(2, 1).Name);
+            }
+        }
+
+        [Fact]
         public void ResetClearsTheSheetsButKeepsThem()
         {
             using (var spread = new RalraNo())

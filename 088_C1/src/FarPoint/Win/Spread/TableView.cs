@@ -63,4 +63,10 @@ namespace FarPoint.Win.Spread
                 yield return GetTableView(tables[index]);
         }
     }
+
+    public partial class RalraNo
+    {
+        /// <summary>The table styles of the control's workbook (AsWorkbook()): built-in and custom, and the default one.</summary>
+        internal GrapeCity.Spreadsheet.TableStyleCollection TableStyleCollection => (GrapeCity.Spreadsheet.TableStyleCollection)((Workbook)AsWorkbook()).TableStyles;
+    }
 }

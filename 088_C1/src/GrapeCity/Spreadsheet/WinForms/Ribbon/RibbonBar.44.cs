@@ -407,12 +407,12 @@ partial class RibbonBar
                         spreadControl.UndoManager.Execute(PivotTableCommand.Remove(ActiveWorksheet.Workbook, name));
                     else if ((spreadControl.LegacyBehaviors & LegacyBehaviors.Ribbon) != LegacyBehaviors.None)
                     {
-                        spreadControl.TableStyleCollection.Remove(name);
+                        spreadControl.TableStyleCollection.RemoveByName(name);
                         // Under legacy behaviour, deleting the default style also clears the
                         // default.
-                        if (spreadControl.TableStyleCollection.DefaultStyle == name)
+                        if (spreadControl.TableStyleCollection.DefaultTableStyle == name)
                         {
-                            spreadControl.TableStyleCollection.DefaultStyle = "";
+                            spreadControl.TableStyleCollection.DefaultTableStyle = "";
                         }
                         RemoveStyleFromGalleries(name); // Update the stylesheets specifically.
                     }
@@ -422,7 +422,7 @@ partial class RibbonBar
                     break;
                 case "SetDefaultTableStyle":
                     if ((spreadControl.LegacyBehaviors & LegacyBehaviors.Ribbon) != LegacyBehaviors.None)
-                        spreadControl.TableStyleCollection.DefaultStyle = name;
+                        spreadControl.TableStyleCollection.DefaultTableStyle = name;
                     else // New(er) Behavior
                         spreadControl.UndoManager.Execute(SetAsDefault(ActiveWorksheet.Workbook, name, isPivotTable));
                     break;
