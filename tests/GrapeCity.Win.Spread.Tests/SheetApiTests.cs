@@ -67,6 +67,24 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void TheTableStylePreviewFillsEachCellWithItsWorksheetFillAndDrawsItsBorders()
+        {
+            using (var spread = new RalraNo())
+            using (var preview = new System.Drawing.Bitmap(20, 10))
+            using (var graphics = System.Drawing.Graphics.FromImage(preview))
+            {
+                var cells = spread.ActiveSheet.AsWorksheet().Cells;
+                cells[0, 1].Interior.Color = GrapeCity.Spreadsheet.Color.FromArgb(255, 0, 0);
+                cells[0, 0].Borders[GrapeCity.Spreadsheet.BordersIndex.Left].LineStyle = GrapeCity.Spreadsheet.BorderLineStyle.Thin;
+                graphics.Clear(System.Drawing.Color.White);
+                TableUtils.DrawTableStylePreview(graphics, spread.AsWorkbook(), spread.ActiveSheet, 0, 0, 0, 1, 10, 10, false);
+                Assert.Equal(System.Drawing.Color.Red.ToArgb(), preview.GetPixel(15, 5).ToArgb());
+                Assert.Equal(System.Drawing.Color.White.ToArgb(), preview.GetPixel(5, 5).ToArgb());
+                Assert.Equal(System.Drawing.Color.Black.ToArgb(), preview.GetPixel(0, 5).ToArgb());
+            }
+        }
+
+        [Fact]
         public void ResetClearsTheSheetsButKeepsThem()
         {
             using (var spread = new RalraNo())

@@ -98,7 +98,7 @@ partial class RibbonBar
             var spread = ActiveSheetView;
             var tableView = spread.GetTable(spread.ActiveRowIndex, spread.ActiveColumnIndex);
             System.Windows.Forms.Form tableStyleEditorForm = null;
-            FarPoint.Win.Spread.TableStyle tableStyle = null;
+            GrapeCity.Spreadsheet.TableStyle tableStyle = null;
             tableStyleEditorForm = FarPoint.Win.Spread.TableUtils.TableStyleEditorForm(spreadControl, ActivePivotTable);
             bool dirty = false;
             // A null style means the editor was cancelled. Galleries are updated here only under
