@@ -69,18 +69,23 @@ namespace FarPoint.Win.Spread
         public static Form TableStyleEditorForm(RalraNo spread, IPivotTable pivotTable) => new EditorForm(spread, pivotTable);
 
         /// <summary>
-        /// Shows the editor for a new style (a name of the workbook's kind not taken yet); OK adds it, empty,
-        /// and the default when checked. The last argument: every caller passes true; no caller shows its meaning, it is not used.
+        /// Shows the editor for a new style (the name box empty); OK with a name no style takes adds it, empty,
+        /// and makes it the default (of pivot tables while one is active) when checked. The last argument: every caller passes true; no caller shows its meaning, it is not used.
         /// </summary>
         public static GrapeCity.Spreadsheet.TableStyle CreateNewTableStyle(Form editor, ref bool dirty, bool flag)
         {
             var form = (EditorForm)editor;
-            string name = form.Ask(form.Styles.GenerateUniqueName(form.PivotTable != null ? "PivotStyle" : "TableStyle"), null);
-            if (name == null || !form.Run(TableStyleCommand.Add(form.Workbook, new Dictionary<TableStyleElementType, Tuple<StyleFormat, int>>(), name, form.DefaultBox.Checked), ref dirty))
+            string name = form.Ask("", null);
+            bool pivot = form.PivotTable != null;
+            if (name == null || !form.Run(TableStyleCommand.Add(form.Workbook, new Dictionary<TableStyleElementType, Tuple<StyleFormat, int>>(), name, form.DefaultBox.Checked && !pivot), ref dirty))
                 return null;
             GrapeCity.Spreadsheet.TableStyle style = form.Styles[name];
-            if (form.PivotTable != null)
+            if (pivot)
+            {
                 style.ShowAsAvailablePivotTableStyle = true;
+                if (form.DefaultBox.Checked)
+                    form.Run(TableStyleCommand.SetAsDefault(form.Workbook, name, true), ref dirty);
+            }
             return style;
         }
 
