@@ -3,25 +3,25 @@ using System.Windows.Forms;
 using GrapeCity.Common;
 using GrapeCity.Common.Resources;
 
-internal class LicenseProduct : Product
+internal class LicenseProduct : ProductInfo2
 {
-	public override Guid Guid => new Guid("f0c04887-3dea-4022-be6a-3612543cf709");
+	public override Guid ProductId => new Guid("f0c04887-3dea-4022-be6a-3612543cf709");
 
-	public override string Name => "InputManPlus for Windows Forms 12.0J";
+	public override string ProductName => "InputManPlus for Windows Forms 12.0J";
 
-	public override Version Version => new Version(1, 0);
+	public override Version ProductVersion => new Version(1, 0);
 }
 
 internal class LicenseGuard
 {
-	private static LicenseDialog<LicenseProduct> _dialog;
+	private static LicenseDialog2<LicenseProduct> _dialog;
 
 	internal static void CheckLicense(Type type)
 	{
 		ActivationState activationState = ActivationState.NoLicense;
-		LicenseData<LicenseProduct> licenseData = IsDesigner() ? GcLicenseManager<LicenseProduct>.DesignTimeLicense : GcLicenseManager<LicenseProduct>.RunTimeLicense;
+		CalendarGrid<LicenseProduct> licenseData = IsDesigner() ? GcLicenseManager<LicenseProduct>.DesignTimeLicense : GcLicenseManager<LicenseProduct>.RunTimeLicense;
 		string errmsg = "";
-		licenseData?.VerifyLicense(out activationState, out errmsg);
+		licenseData?.Evaluate(out activationState, out errmsg);
 		// True here means a dialog is needed, not that the license is good.
 		if (IsLicenseValid(activationState, licenseData))
 		{
@@ -42,11 +42,11 @@ internal class LicenseGuard
 		aboutDialog.ShowDialog();
 	}
 
-	private static void ShowDialog(Type type, LicenseProduct product, LicenseData<LicenseProduct> licenseData, string entryAssemblyName)
+	private static void ShowDialog(Type type, LicenseProduct product, CalendarGrid<LicenseProduct> licenseData, string entryAssemblyName)
 	{
 		if (_dialog == null)
 		{
-			_dialog = new LicenseDialog<LicenseProduct>(product, type, licenseData, ShowAboutBox, entryAssemblyName);
+			_dialog = new LicenseDialog2<LicenseProduct>(product, licenseData, ShowAboutBox);
 		}
 		// The designer gets a modal dialog; at runtime it is modeless and brought to the front
 		// instead.
@@ -60,7 +60,7 @@ internal class LicenseGuard
 		_dialog.Activate();
 	}
 
-	private static bool IsLicenseValid(ActivationState act, ILicenseData<LicenseProduct> licenseData)
+	private static bool IsLicenseValid(ActivationState act, ILicenseStatus<LicenseProduct> licenseData)
 	{
 		// A product activation, or a dialog already made in this process, means no dialog, so it
 		// shows at most once.
@@ -70,10 +70,10 @@ internal class LicenseGuard
 		}
 		// A runtime trial dated today whose stored machine name differs from this machine's skips
 		// the dialog; an empty local name does not skip it.
-		if (licenseData.IsRuntime && act == ActivationState.TrialActivated && licenseData.BaseDate == DateTime.Today)
+		if (licenseData.IsTrial && act == ActivationState.TrialActivated && licenseData.BaseDate == DateTime.Today)
 		{
 			string machineName = LicenseResource.GetMachineName();
-			if (!string.IsNullOrEmpty(machineName) && StringComparer.OrdinalIgnoreCase.Compare(machineName, licenseData.MachineName) != 0)
+			if (!string.IsNullOrEmpty(machineName) && StringComparer.OrdinalIgnoreCase.Compare(machineName, licenseData.LicenseType) != 0)
 			{
 				return false;
 			}

@@ -14,18 +14,18 @@ namespace GrapeCity.Common
 	/// <summary>
 	/// Reads the design-time and run-time licenses of a product.
 	/// </summary>
-	public static class GcLicenseManager<T> where T : Product, new()
+	internal static class GcLicenseManager<T> where T : ProductInfo2, new()
 	{
 		/// <summary>
 		/// ThreadStatic gives each thread its own cache, so each thread reads the license again the
 		/// first time it asks.
 		/// </summary>
 		[ThreadStatic]
-		private static LicenseData<T>? _designTimeLicense;
+		private static CalendarGrid<T>? _designTimeLicense;
 		[ThreadStatic]
-		private static LicenseData<T>? _runTimeLicense;
+		private static CalendarGrid<T>? _runTimeLicense;
 
-		public static LicenseData<T> DesignTimeLicense
+		public static CalendarGrid<T> DesignTimeLicense
 		{
             get
             {
@@ -37,13 +37,13 @@ namespace GrapeCity.Common
             }
 		}
 
-		public static LicenseData<T> RunTimeLicense
+		public static CalendarGrid<T> RunTimeLicense
 		{
 			get
 			{
 				if (_runTimeLicense == null)
 				{
-					LicenseData<T>? data = null;
+					CalendarGrid<T>? data = null;
 					try
 					{
 						// Reading with a null context here falls back to LicenseManager's default
@@ -72,13 +72,13 @@ namespace GrapeCity.Common
 					{
 						// A failure while writing the diagnostic log is swallowed, so logging
 						// never changes which license is returned.
-						if (DiagnosticLog.InstallRoot == null)
+						if (LicenseDiagnostics.DataDirectory == null)
 						{
-							DiagnosticLog.InstallRoot = GetLicenseDirectory();
+							LicenseDiagnostics.DataDirectory = GetLicenseDirectory();
 						}
-						if (DiagnosticLog.HasLogDirectory())
+						if (LicenseDiagnostics.HasLogDirectory())
 						{
-							DiagnosticLog.WriteLog(new T());
+							LicenseDiagnostics.WriteLog(new T());
 						}
 					}
 					catch
@@ -99,14 +99,14 @@ namespace GrapeCity.Common
 			return Path.Combine(Environment.GetFolderPath(flag ? Environment.SpecialFolder.LocalApplicationData : Environment.SpecialFolder.CommonApplicationData), "GrapeCity");
 		}
 
-		private static LicenseData<T>? ReadDesignTimeLicense(T product)
+		private static CalendarGrid<T>? ReadDesignTimeLicense(T product)
 		{
 			string? licenseFile = null;
 			string? dataFile = null;
 
 			string configDir = GetLicenseDirectory();
 
-			string file = Path.Combine(configDir, product.Guid.ToString(), ".license");
+			string file = Path.Combine(configDir, product.ProductId.ToString(), ".license");
 			if (File.Exists(file))
 			{
 				licenseFile = File.ReadAllText(file);
@@ -116,7 +116,7 @@ namespace GrapeCity.Common
 				}
 			}
 
-			file = Path.Combine(configDir, product.Guid.ToString(), ".data");
+			file = Path.Combine(configDir, product.ProductId.ToString(), ".data");
 			if (File.Exists(file))
 			{
 				dataFile = File.ReadAllText(file);
@@ -129,7 +129,7 @@ namespace GrapeCity.Common
 			DateTime date = DateTime.MinValue;
 			if (!string.IsNullOrEmpty(dataFile))
 			{
-				date = Get2ndDecodeDate(product.Guid, dataFile);
+				date = Get2ndDecodeDate(product.ProductId, dataFile);
 			}
 
 			return new(licenseFile, false, date);
@@ -183,7 +183,7 @@ namespace GrapeCity.Common
 			context.SetSavedLicenseKey(new ProductType(), str);
 		}
 
-		private static LicenseData<T>? ReadRuntimeLicense(LicenseContext? context)
+		private static CalendarGrid<T>? ReadRuntimeLicense(LicenseContext? context)
 		{
 			var type = new ProductType();
 			bool foreign = false;
@@ -226,17 +226,17 @@ namespace GrapeCity.Common
 				return null;
 			}
 			DateTime dateTime = DateTime.FromBinary(long.Parse(values[0], CultureInfo.InvariantCulture));
-			LicenseData<T> license = new(values[1] + ";" + values[2], true, dateTime);
+			CalendarGrid<T> license = new(values[1] + ";" + values[2], true, dateTime);
 			if (!foreign)
 			{
 				return license;
 			}
-			var allowLib = new T().AllowLicenseInLibrary;
+			var allowLib = new T().IsRuntimeOnly;
 			if (allowLib)
 			{
 				return license;
 			}
-			string features = license.Features;
+			string features = license.Channel;
 			if (!string.IsNullOrEmpty(features))
 			{
 				if (features.Contains("[plugin-lic]"))
@@ -247,7 +247,7 @@ namespace GrapeCity.Common
 			return null;
 		}
 
-		private static LicenseData<T>? ReadEntryAssemblyLicense(T product)
+		private static CalendarGrid<T>? ReadEntryAssemblyLicense(T product)
         {
 			var entryAssemby = Assembly.GetEntryAssembly();
 			if (entryAssemby != null)
@@ -268,12 +268,12 @@ namespace GrapeCity.Common
 				license = FindAssemblyLicense(product, null);
 				if (license != null)
 				{
-					var allowLib = product.AllowLicenseInLibrary;
+					var allowLib = product.IsRuntimeOnly;
 					if (allowLib)
 					{
 						return license;
 					}
-					string features = license.Features;
+					string features = license.Channel;
 					if (!string.IsNullOrEmpty(features))
 					{
 						if (features.Contains("[plugin-lic]"))
@@ -316,7 +316,7 @@ namespace GrapeCity.Common
 			return null;
 		}
 
-		private static LicenseData<T>? FindAssemblyLicense(T product, Assembly? nativeAssembly)
+		private static CalendarGrid<T>? FindAssemblyLicense(T product, Assembly? nativeAssembly)
 		{
 			AppDomain domain = AppDomain.CurrentDomain;
 			var assemblies = domain.GetAssemblies();
@@ -332,9 +332,9 @@ namespace GrapeCity.Common
 			return null;
 		}
 
-		private static LicenseData<T>? TryPersistenceLicense(T product, Assembly binAssembly, Assembly? nativeAssembly)
+		private static CalendarGrid<T>? TryPersistenceLicense(T product, Assembly binAssembly, Assembly? nativeAssembly)
 		{
-			LicenseData<T>? license = null;
+			CalendarGrid<T>? license = null;
 			// Dynamic assemblies are skipped because they cannot carry manifest resources.
 			if (binAssembly.IsDynamic)
             {
@@ -364,7 +364,7 @@ namespace GrapeCity.Common
 			return license;
 		}
 
-		private static LicenseData<T>? TryResourceLicense(T product, Assembly entryAssembly, Assembly? nativeAssembly, Stream? stream)
+		private static CalendarGrid<T>? TryResourceLicense(T product, Assembly entryAssembly, Assembly? nativeAssembly, Stream? stream)
 		{
 			List<string> licList = new();
 			using (StreamReader reader = new(stream))
@@ -374,7 +374,7 @@ namespace GrapeCity.Common
 					licList.Add(reader.ReadLine());
 				}
 			}
-			Guid key = product.Guid;
+			Guid key = product.ProductId;
 			var guid = key.ToString();
 			string? content = null;
 			foreach (var value in licList)
@@ -400,7 +400,7 @@ namespace GrapeCity.Common
 			return null;
 		}
 
-		private static LicenseData<T>? GetResourceData(Assembly entryAssembly, Assembly? nativeAssembly, string str)
+		private static CalendarGrid<T>? GetResourceData(Assembly entryAssembly, Assembly? nativeAssembly, string str)
 		{
 			var values = str.Split(';');
 			// A resource line has five fields: the Guid prefix, the binary date, a Base64 UTF-8
@@ -580,7 +580,7 @@ namespace GrapeCity.Common
 			/// The licensing context uses this string as the lookup key for saved license keys, so
 			/// every saved key is tied to the product Guid rather than to the CLR type name.
 			/// </summary>
-			public override string AssemblyQualifiedName => new T().Guid.ToString();
+			public override string AssemblyQualifiedName => new T().ProductId.ToString();
 		}
 	}
 }

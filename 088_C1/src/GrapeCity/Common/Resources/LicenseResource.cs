@@ -388,6 +388,21 @@ namespace GrapeCity.Common.Resources
         }
 
         /// <summary>
+        /// This machine's name, or an empty string when it cannot be read.
+        /// </summary>
+        internal static string GetMachineName()
+        {
+            try
+            {
+                return Environment.MachineName;
+            }
+            catch
+            {
+                return string.Empty;
+            }
+        }
+
+        /// <summary>
         /// Groups the key in fours joined by hyphens, with a shorter last group; for example
         /// "ABCDEFGHIJ" becomes "ABCD-EFGH-IJ". Empty or null input returns an empty string.
         /// </summary>
