@@ -224,7 +224,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             // the button was cleared for another mode while its text already
                             // matched.
                             if (btn.IconSet.Count == 0)
-                                btn.IconSet.Add(RibbonResourceManager.RibbonIcons.FormatCells);
+                                btn.IconSet.AddAll(RibbonResourceManager.RibbonIcons.FormatCells);
                         }
                         else if (this.CanInsertComments)
                         {
@@ -237,7 +237,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                                 btn.Text = formatComment;
                                 btn.ToolTip = CreateRibbonResources().GetString("Home.Cells.Format.FormatComment.ToolTip");
                                 btn.IconSet.Clear();
-                                btn.IconSet.Add(RibbonResourceManager.RibbonIcons.ShapeFormatStyle);
+                                btn.IconSet.AddAll(RibbonResourceManager.RibbonIcons.ShapeFormatStyle);
                                 btn.CommandName = "FormatComment";
                             }
                         }
@@ -254,7 +254,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                                 btn.Text = formatControl;
                                 btn.ToolTip = CreateRibbonResources().GetString("Home.Cells.Format.FormatControl.ToolTip");
                                 btn.IconSet.Clear();
-                                btn.IconSet.Add(RibbonResourceManager.RibbonIcons.ShapeFormatStyle);
+                                btn.IconSet.AddAll(RibbonResourceManager.RibbonIcons.ShapeFormatStyle);
                                 ((RibbonItem)g.Tag).CommandName = "FormatControl";
                             }
                         }

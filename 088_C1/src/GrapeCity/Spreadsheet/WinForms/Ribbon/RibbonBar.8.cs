@@ -524,7 +524,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // normal, so its real fill or font color is used.
             bool isNormalFormatIgnored = ((int)spread.LegacyBehaviors & 1) == 0;
             bool format_is_normal;
-            if (activeSheet.Workbook.Styles.GetRenderStyle(activeSheet, row, column, CellRenderOptions.OverwriteForFormula, out var executedResult) & isNormalFormatIgnored)
+            if (activeSheet.Workbook.Styles.GetRenderStyle(activeSheet, row, column, CellRenderOptions.Default, out var executedResult) & isNormalFormatIgnored)
             {
                 activeSheet.Workbook.Styles.Normalize(ref executedResult);
                 format_is_normal = false;

@@ -13,6 +13,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         public void Attach(RalraNo spread, bool createQat)
         {
             this.spreadControl = spread;
+            this.formulaBar?.AttachSpread(spread);
             GrapeCity.Spreadsheet.UI.UIManager uiManager = this.Workbook.WorkbookSet.UIManager;
             if (uiManager != null)
             {
@@ -28,6 +29,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             if (this.spreadControl == null)
                 return;
             this.UnhookSpread(this.spreadControl);
+            this.formulaBar?.DetachSpread();
             this.spreadControl = null;
         }
 
