@@ -31,6 +31,19 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void ARenamedSheetRenamesItsBridgedWorksheet()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView sheet = spread.ActiveSheet;
+                GrapeCity.Spreadsheet.IWorkbook book = spread.AsWorkbook();
+                sheet.SheetName = "Totals";
+                Assert.Equal("Totals", sheet.AsWorksheet().Name);
+                Assert.Same(sheet.AsWorksheet(), book.Worksheets["Totals"]);
+            }
+        }
+
+        [Fact]
         public void EditSheetNameRunsOnlyWhenTheTabStripIsEditable()
         {
             using (var spread = new RalraNo())

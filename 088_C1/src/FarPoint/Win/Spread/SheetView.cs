@@ -63,7 +63,19 @@ namespace FarPoint.Win.Spread
         /// <summary>The control that shows this sheet, or null while it is in no control.</summary>
         public RalraNo Parent { get; internal set; }
 
-        public string SheetName { get; set; }
+        private string name;
+
+        /// <summary>The sheet's name; its bridged worksheet, once made, takes it too.</summary>
+        public string SheetName
+        {
+            get { return name; }
+            set
+            {
+                name = value;
+                if (worksheet != null)
+                    worksheet.Name = value;
+            }
+        }
 
         public Cells Cells { get; }
 
