@@ -298,6 +298,7 @@ namespace FarPoint.Win.Spread
                             g.DrawRectangle(pen, active.X + 1, active.Y + 1, active.Width - 2, active.Height - 2);
                 }
                 PaintTraceArrows(g, sheet);
+                PaintSplitBars(g, sheet);
                 // headers
                 if (sheet.ColumnHeaderVisible)
                     for (int c = 0, x = left; c < sheet.ColumnCount && x < ClientSize.Width; x += sheet.GetColumnWidth(c), c++)

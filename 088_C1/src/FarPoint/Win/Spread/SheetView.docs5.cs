@@ -9,6 +9,9 @@ namespace FarPoint.Win.Spread
     /// <summary>The cells a formula reads and the formulas that read a cell (for the grid's trace arrows); sorting a block's rows.</summary>
     public partial class SheetView
     {
+        /// <summary>The sheet's row and column viewports (the split panes; SpreadView.AddViewport).</summary>
+        internal readonly ViewportLayout Viewports = new ViewportLayout();
+
         /// <summary>The cells and ranges the cell's formula refers to, cut to the sheet, each once; none without a formula.</summary>
         internal List<CellRange> GetPrecedents(int row, int column)
         {

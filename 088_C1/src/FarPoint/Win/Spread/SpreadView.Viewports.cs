@@ -1,23 +1,24 @@
+using System;
 using System.Drawing;
 
 namespace FarPoint.Win.Spread
 {
-    /// <summary>The viewport API of the grid's view (one viewport, index 0; see RalraNo.Viewports).</summary>
+    /// <summary>The viewport API of the grid's view (viewport 0 scrolls the grid, see RalraNo.Viewports; the others are the sheet's split panes, SpreadView.docs5).</summary>
     public partial class SpreadView
     {
-        public int GetRowViewportCount() => 1;
+        public int GetRowViewportCount() => Sheet.Viewports.TopRow.Count;
 
-        public int GetColumnViewportCount() => 1;
+        public int GetColumnViewportCount() => Sheet.Viewports.LeftColumn.Count;
 
         public int GetActiveRowViewportIndex() => Owner.GetActiveRowViewportIndex();
 
         public int GetActiveColumnViewportIndex() => Owner.GetActiveColumnViewportIndex();
 
-        public int GetViewportTopRow(int rowViewportIndex) => Owner.GetViewportTopRow(rowViewportIndex, 0);
+        public int GetViewportTopRow(int rowViewportIndex) => rowViewportIndex > 0 ? Sheet.Viewports.TopRow[rowViewportIndex] : Owner.GetViewportTopRow(rowViewportIndex, 0);
 
         public int GetViewportBottomRow(int rowViewportIndex) => Owner.GetViewportBottomRow(rowViewportIndex, 0);
 
-        public int GetViewportLeftColumn(int columnViewportIndex) => Owner.GetViewportLeftColumn(columnViewportIndex);
+        public int GetViewportLeftColumn(int columnViewportIndex) => columnViewportIndex > 0 ? Sheet.Viewports.LeftColumn[columnViewportIndex] : Owner.GetViewportLeftColumn(columnViewportIndex);
 
         public int GetViewportRightColumn(int columnViewportIndex) => Owner.GetViewportRightColumn(columnViewportIndex);
 
@@ -29,12 +30,18 @@ namespace FarPoint.Win.Spread
 
         public void SetViewportTopRow(int rowViewportIndex, int row, bool preserveLayout)
         {
-            Owner.SetViewportTopRow(rowViewportIndex, 0, row);
+            if (rowViewportIndex > 0)
+                Sheet.Viewports.TopRow[rowViewportIndex] = Math.Max(0, Math.Min(row, Sheet.RowCount - 1));
+            else
+                Owner.SetViewportTopRow(rowViewportIndex, 0, row);
         }
 
         public void SetViewportLeftColumn(int columnViewportIndex, int column, bool preserveLayout)
         {
-            Owner.SetViewportLeftColumn(columnViewportIndex, column);
+            if (columnViewportIndex > 0)
+                Sheet.Viewports.LeftColumn[columnViewportIndex] = Math.Max(0, Math.Min(column, Sheet.ColumnCount - 1));
+            else
+                Owner.SetViewportLeftColumn(columnViewportIndex, column);
         }
 
         public Rectangle GetCellRectangle(int rowViewportIndex, int columnViewportIndex, int row, int column) => Owner.GetCellRectangle(row, column);
