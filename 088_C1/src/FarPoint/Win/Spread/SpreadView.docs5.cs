@@ -6,7 +6,7 @@ namespace FarPoint.Win.Spread
     /// <summary>
     /// The split panes of the active sheet: row and column viewports added, their preferred sizes, and the
     /// report of them (GetViewportInfo). The grid paints the bars between the panes; the cells of all panes
-    /// are painted from viewport 0's scroll position (README).
+    /// are painted from viewport 0's scroll position (README). The threaded comments pane.
     /// </summary>
     public partial class SpreadView
     {
@@ -54,6 +54,22 @@ namespace FarPoint.Win.Spread
             left[0] = Owner.GetViewportLeftColumn(0);
             return new SpreadViewportInfo(top, layout.PreferredHeight.ToArray(), left, layout.PreferredWidth.ToArray(),
                 GetActiveRowViewportIndex(), GetActiveColumnViewportIndex());
+        }
+
+        private Dialogs.ThreadedCommentsForm threadedComments;
+
+        internal Dialogs.ThreadedCommentsForm ThreadedCommentsForm => threadedComments;
+
+        /// <summary>Shows the threaded comments pane of the active sheet over the grid's window (one pane a grid, filled again each time).</summary>
+        public void ShowCommentThreaded()
+        {
+            if (threadedComments == null || threadedComments.IsDisposed)
+                threadedComments = new Dialogs.ThreadedCommentsForm();
+            threadedComments.Fill(Sheet.AsWorksheet());
+            if (threadedComments.Visible)
+                threadedComments.Activate();
+            else
+                threadedComments.Show(Owner.FindForm());
         }
     }
 }

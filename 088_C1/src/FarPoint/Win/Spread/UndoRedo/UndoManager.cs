@@ -36,11 +36,12 @@ namespace FarPoint.Win.Spread.UndoRedo
             return true;
         }
 
-        /// <summary>Records an action whose change the caller has already made.</summary>
+        /// <summary>Runs the undoable action on the grid and records it (an action made after its change, as ChildChangeUndoAction, only repaints).</summary>
         public bool PerformUndoAction(UndoAction action)
         {
             if (action == null)
                 return false;
+            action.PerformAction(view);
             Add(action);
             return true;
         }
