@@ -80,5 +80,26 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(1, view.GetColumnViewportCount());
             }
         }
+
+        [Fact]
+        public void ResetGivesNewSwitchesAndOnePane()
+        {
+            using (var spread = new RalraNo(LegacyBehaviors.Style) { Size = new Size(400, 300) })
+            {
+                spread.Features.RichText = true;
+                IFeatures before = spread.Features;
+                SpreadView view = spread.GetRootWorkbook();
+                view.SetViewportTopRow(0, 5, false);
+                Split(view, 60, 100, 20, 3);
+                spread.ActiveSheet.SetValue(0, 0, 1.0);
+                spread.Reset(false);
+                Assert.NotSame(before, spread.Features);
+                Assert.False(spread.Features.RichText);
+                Assert.Equal(LegacyBehaviors.None, spread.LegacyBehaviors);
+                Assert.Equal(1, view.GetRowViewportCount());
+                Assert.Equal(0, view.GetViewportTopRow(0));
+                Assert.Null(spread.ActiveSheet.GetValue(0, 0));
+            }
+        }
     }
 }

@@ -4,7 +4,7 @@ using System.Drawing;
 
 namespace FarPoint.Win.Spread
 {
-    /// <summary>Taking split panes away and painting the bars between them (see SpreadView.docs5).</summary>
+    /// <summary>Taking split panes away and painting the bars between them (see SpreadView.docs5); Reset(bool).</summary>
     public partial class RalraNo
     {
         /// <summary>
@@ -39,6 +39,20 @@ namespace FarPoint.Win.Spread
                 return first[0];
             }
             return scrolled;
+        }
+
+        /// <summary>
+        /// Reset() and the control's own settings back to a new grid's: a new set of engine switches (Features,
+        /// all off), no legacy behaviours, scrolled to the first row and column (the ribbon's Reset puts the
+        /// host's switches back afterwards). The bool's meaning shows in no caller (the ribbon passes false): not read.
+        /// </summary>
+        public void Reset(bool flag)
+        {
+            Reset();
+            features = new GridFeatures();
+            LegacyBehaviors = LegacyBehaviors.None;
+            SetViewportTopRow(0, 0, 0);
+            SetViewportLeftColumn(0, 0);
         }
 
         /// <summary>The bars between the active sheet's row viewports and between its column viewports.</summary>

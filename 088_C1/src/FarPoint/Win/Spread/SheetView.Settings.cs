@@ -98,7 +98,7 @@ namespace FarPoint.Win.Spread
         /// <summary>Cells may be edited only in Normal and RowMode; the other modes only select.</summary>
         internal bool CanEdit => OperationMode == OperationMode.Normal || OperationMode == OperationMode.RowMode;
 
-        /// <summary>Puts the sheet back as a new one: no cells, spans, selections, sizes, labels or borders, and the default settings.</summary>
+        /// <summary>Puts the sheet back as a new one: no cells, spans, selections, sizes, labels, borders or split panes, and the default settings.</summary>
         public void Reset()
         {
             cells.Clear();
@@ -109,6 +109,7 @@ namespace FarPoint.Win.Spread
             rowLabels.Clear();
             columnInfos.Clear();
             borders.Clear();
+            Viewports = new ViewportLayout();
             columnHeader = null;
             rowHeader = null;
             rowCount = 500;

@@ -10,7 +10,7 @@ namespace FarPoint.Win.Spread
     public partial class SheetView
     {
         /// <summary>The sheet's row and column viewports (the split panes; SpreadView.AddViewport).</summary>
-        internal readonly ViewportLayout Viewports = new ViewportLayout();
+        internal ViewportLayout Viewports = new ViewportLayout();
 
         /// <summary>The cells and ranges the cell's formula refers to, cut to the sheet, each once; none without a formula.</summary>
         internal List<CellRange> GetPrecedents(int row, int column)
