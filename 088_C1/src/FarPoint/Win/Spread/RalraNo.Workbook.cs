@@ -5,7 +5,7 @@ namespace FarPoint.Win.Spread
 {
     public partial class RalraNo
     {
-        private SpreadWorkbook workbook;
+        private Workbook workbook;
 
         /// <summary>
         /// The control's workbook, made on the first call: one worksheet per sheet, with the

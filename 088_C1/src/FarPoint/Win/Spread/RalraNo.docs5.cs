@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using GrapeCity.Spreadsheet;
 
 namespace FarPoint.Win.Spread
 {
-    /// <summary>Taking split panes away and painting the bars between them (see SpreadView.docs5); Reset(bool).</summary>
+    /// <summary>Taking split panes away and painting the bars between them (see SpreadView.docs5); Reset(bool); Attach(IWorkbook).</summary>
     public partial class RalraNo
     {
         /// <summary>
@@ -53,6 +54,29 @@ namespace FarPoint.Win.Spread
             LegacyBehaviors = LegacyBehaviors.None;
             SetViewportTopRow(0, 0, 0);
             SetViewportLeftColumn(0, 0);
+        }
+
+        /// <summary>
+        /// Takes a workbook made elsewhere as the control's (AsWorkbook() gives it from then on): the sheets are
+        /// made again from its worksheets, with their names, values and formulas, in its order, its active sheet
+        /// active; each sheet writes through to its worksheet as the control's own workbook's sheets do.
+        /// </summary>
+        public void Attach(IWorkbook workbook)
+        {
+            StopCellEditing();
+            var book = (Workbook)workbook;
+            Sheets.Clear();
+            this.workbook = book;
+            IWorksheets worksheets = workbook.Worksheets;
+            for (int i = 0; i < worksheets.Count; i++)
+            {
+                var sheet = new SheetView(worksheets[i].Name);
+                sheet.Attach((Worksheet)worksheets[i]);
+                Sheets.Add(sheet);
+            }
+            if (Sheets.Count > 0)
+                ActiveSheetIndex = Math.Max(0, Math.Min(book.ActiveSheetIndex, Sheets.Count - 1));
+            Invalidate();
         }
 
         /// <summary>The bars between the active sheet's row viewports and between its column viewports.</summary>

@@ -5,7 +5,7 @@ namespace FarPoint.Win.Spread
 {
     public partial class SheetView
     {
-        private SpreadWorksheet worksheet;
+        private Worksheet worksheet;
 
         /// <summary>
         /// The sheet's worksheet in its control's workbook (in a workbook of its own while the
@@ -35,7 +35,7 @@ namespace FarPoint.Win.Spread
                     worksheet.Name = SheetName;
                 return;
             }
-            worksheet = (SpreadWorksheet)book._worksheets.Add(SheetName, index);
+            worksheet = book._worksheets.Add(SheetName, index);
             foreach (var pair in cells)
                 WriteThrough((int)(pair.Key >> 32), (int)pair.Key, pair.Value);
             SelectThrough();

@@ -9,6 +9,37 @@ namespace FarPoint.Win.Spread
     /// <summary>The cells a formula reads and the formulas that read a cell (for the grid's trace arrows); sorting a block's rows.</summary>
     public partial class SheetView
     {
+        /// <summary>
+        /// Takes the worksheet as the sheet's own (RalraNo.Attach): the values and formulas of its used range
+        /// become the cells' (the sheet grows to hold them; a formula the grid cannot read comes in as its
+        /// value), and SetValue/SetFormula write through to it from then on.
+        /// </summary>
+        internal void Attach(GrapeCity.Spreadsheet.Worksheet source)
+        {
+            GrapeCity.Spreadsheet.IRange used = ((GrapeCity.Spreadsheet.IWorksheet)source).UsedRange;
+            RowCount = Math.Max(RowCount, used.Row + used.RowCount);
+            ColumnCount = Math.Max(ColumnCount, used.Column + used.ColumnCount);
+            for (int r = used.Row; r < used.Row + used.RowCount; r++)
+                for (int c = used.Column; c < used.Column + used.ColumnCount; c++)
+                {
+                    GrapeCity.Spreadsheet.IRange cell = ((GrapeCity.Spreadsheet.IWorksheet)source).Cells[r, c];
+                    if (cell.HasFormula == true)
+                    {
+                        try
+                        {
+                            SetFormula(r, c, cell.Formula);
+                            continue;
+                        }
+                        catch (FormatException)
+                        {
+                        }
+                    }
+                    if (cell.Value != null)
+                        SetValue(r, c, cell.Value);
+                }
+            worksheet = source;
+        }
+
         /// <summary>The sheet's row and column viewports (the split panes; SpreadView.AddViewport).</summary>
         internal ViewportLayout Viewports = new ViewportLayout();
 
