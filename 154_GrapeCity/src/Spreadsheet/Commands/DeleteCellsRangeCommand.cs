@@ -332,9 +332,10 @@ namespace GrapeCity.Spreadsheet.Commands
                         return false;
                     }
 
-                    if (selection.Row == -1)
+                    // the whole-row/column markers (-1) are read on the selection as given: the refined copy holds 0..last
+                    if (selections[i].Row == -1)
                         hasRow = true;
-                    else if (selection.Column == -1)
+                    else if (selections[i].Column == -1)
                         hasColumn = true;
                     else
                         hasOther = true;
