@@ -19,7 +19,7 @@ namespace GrapeCity.Win.Spread.Tests
 
         // the data file frame: 4 header bytes, the MD5 hash of the payload, then the payload (version, text length,
         // the index text, the address rows)
-        private static void WriteDataFile(string path, bool damaged)
+        internal static void WriteDataFile(string path, bool damaged)
         {
             byte[] text = Encoding.UTF8.GetBytes("1\n0\n1\n13,東京都,ﾄｳｷｮｳﾄ\n1\n100\n0\n");
             byte[] rows = Encoding.UTF8.GetBytes(Rows);

@@ -80,9 +80,9 @@ namespace GrapeCity.Win.Views
             }
         }
 
-        private GcAddressBox ContainerControl
+        private AddressBoxView ContainerControl
         {
-            get { return Container as GcAddressBox; }
+            get { return Container as AddressBoxView; }
         }
 
         /// <summary>

@@ -1272,12 +1272,18 @@ namespace GrapeCity.Win.Views
         /// <summary>Puts one typed text element in at the caret, replacing in overwrite mode.</summary>
         internal void ProcessTextElement(string textElement)
         {
-            if (_readOnly)
+            if (!CanActiveFieldInput())
                 return;
             OperationContext context = SegmentsActionExecutor.ExecuteAction(OverWrite ? SegmentActionDirectory.ReplaceAction : SegmentActionDirectory.InsertAction,
                 new object[] { textElement });
             NotifyCharsTyped(new OperationEventArgs(context));
             Refresh();
+        }
+
+        /// <summary>Whether the field at the caret takes typed text: not in a read-only editor.</summary>
+        protected virtual bool CanActiveFieldInput()
+        {
+            return !_readOnly;
         }
 
         protected virtual void ProcessBackSpaceKey()
@@ -1558,6 +1564,39 @@ namespace GrapeCity.Win.Views
             // The IME composition window follows the caret.
             _imeAssistant.WorkArea = ClientRectangle;
             _imeAssistant.Position = r.Location;
+            ProcessShowSelectionGripper();
+        }
+
+        /// <summary>
+        /// Moves the editor's selection to the positions given (a caret when both are the same), as
+        /// <see cref="Select(int, int)"/> does with text indexes. (Nested: the text documents' SelectionCommand is
+        /// another.)
+        /// </summary>
+        internal class SelectionCommand
+        {
+            private readonly FieldsEditor _editor;
+            private readonly CharPosition _selectionStart;
+            private readonly CharPosition _selectionEnd;
+
+            public SelectionCommand(FieldsEditor editor, CharPosition selectionStart, CharPosition selectionEnd)
+            {
+                _editor = editor;
+                _selectionStart = selectionStart;
+                _selectionEnd = selectionEnd;
+            }
+
+            public void Run()
+            {
+                int start = _editor.ToIndex(_selectionStart);
+                int end = _editor.ToIndex(_selectionEnd);
+                _editor.Select(Math.Min(start, end), Math.Abs(end - start));
+            }
+        }
+
+        /// <summary>Shows the touch selection grippers once the caret is placed.</summary>
+        protected virtual void ProcessShowSelectionGripper()
+        {
+            ShowSelectionGripper();
         }
 
         private void HideCaret()
