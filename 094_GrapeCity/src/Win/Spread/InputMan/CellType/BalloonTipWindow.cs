@@ -23,7 +23,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         private bool _fadingOut;
         private Rectangle _body;
         private Point _stemEnd;
-        private GraphicsPath _outline;
+        private FrameShape _shape;
+        private int _stemExtent;
         private BalloonTipInformation _tipInfo = new BalloonTipInformation();
 
         public BalloonTipWindow()
@@ -119,12 +120,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             shape.Bounds = _body;
             using (Region bodyRegion = shape.CreateRegion())
                 Region = stem.AddStem(bodyRegion);
-            using (GraphicsPath bodyPath = shape.CreatePath())
-            {
-                if (_outline != null)
-                    _outline.Dispose();
-                _outline = stem.AddStem(bodyPath);
-            }
+            _shape = shape;
+            _stemExtent = right ? -stem.ConnectedExtent : stem.ConnectedExtent;
 
             Bounds = new Rectangle(tipX - _stemEnd.X, above ? screenAnchor.Top - bodySize.Height - StemHeight : screenAnchor.Bottom,
                 bodySize.Width, bodySize.Height + StemHeight);
@@ -221,10 +218,19 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     new Drawing.GradientRenderer(GradientEffect.GetGradientElement(gradient.Style, gradient.Direction))
                         .FillRectangle(g, all, gradient.StartColor, gradient.EndColor, Color.Empty);
             }
-            if (_outline != null)
+            if (_shape != null)
             {
+                // The body's outline, opened where the stem leaves it, and the stem's two sides.
+                int edgeY = _stemEnd.Y > _body.Top ? _body.Bottom - 1 : _body.Top;
                 using (Pen pen = new Pen(SystemColors.WindowFrame))
-                    g.DrawPath(pen, _outline);
+                using (GraphicsPath bodyPath = _shape.CreatePath())
+                using (Pen back = new Pen(TipInfo.UseVisualStyleBackColor ? SystemColors.Info : TipInfo.BackColor))
+                {
+                    g.DrawPath(pen, bodyPath);
+                    g.DrawLine(back, _stemEnd.X, edgeY, _stemEnd.X + _stemExtent, edgeY);
+                    g.DrawLine(pen, _stemEnd.X, edgeY, _stemEnd.X, _stemEnd.Y);
+                    g.DrawLine(pen, _stemEnd.X + _stemExtent, edgeY, _stemEnd.X, _stemEnd.Y);
+                }
             }
             int x = _body.Left + Gap, y = _body.Top + Gap;
             Icon icon = TipIcon;
@@ -264,8 +270,6 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             {
                 _delayTimer.Dispose();
                 _fadeTimer.Dispose();
-                if (_outline != null)
-                    _outline.Dispose();
             }
             base.Dispose(disposing);
         }
