@@ -29,6 +29,16 @@ namespace GrapeCity.Spreadsheet.Win
             _deviceContext = deviceContext;
         }
 
+        /// <summary>
+        /// The 154 drawing surface over this graphics' GDI+ Graphics for the workbook at the zoom (shapes, lines, text
+        /// drawn through GrapeCity.Drawing; GdiDrawingContext). It draws on the same Graphics: no HDC of this object may
+        /// be held while it draws.
+        /// </summary>
+        public GrapeCity.Drawing.IDrawingContext CreateDrawingSurface(Workbook workbook, double zoomScale = 1.0)
+        {
+            return new GdiDrawingContext((Graphics)_deviceContext, workbook, zoomScale);
+        }
+
         public bool IsViewPainting
         {
             get;
