@@ -141,6 +141,29 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void APictureStyleTakesTheFormerStyleOffAndUndoPutsItBack()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "layout_style.png");
+            using (var bitmap = new Bitmap(4, 4))
+                bitmap.Save(file, ImageFormat.Png);
+            using (var spread = new RalraNo())
+            {
+                var book = (GrapeCity.Spreadsheet.Workbook)spread.AsWorkbook();
+                var picture = (Picture)((GrapeCity.Spreadsheet.IWorksheet)book.ActiveSheet).Shapes.AddPicture(file, false, true, 10, 10, 40, 30);
+                IShape shape = picture;
+                shape.Line.Visible = true;
+                shape.Shadow.Visible = true;
+                PictureCommand command = PictureCommand.PictureStyle(PictureCommand.PictureStylePreset.Style2, picture);
+                Assert.True(command.Execute(book).Success);
+                Assert.False(shape.Line.Visible);
+                Assert.False(shape.Shadow.Visible);
+                Assert.True(command.Undo().Success);
+                Assert.True(shape.Line.Visible);
+                Assert.True(shape.Shadow.Visible);
+            }
+        }
+
+        [Fact]
         public void AnOuterCentredShadowReplacesAnInnerShadow()
         {
             using (var spread = new RalraNo())

@@ -185,6 +185,24 @@ namespace GrapeCity.Spreadsheet.Commands
             new PictureCommand(pictures, s => ((IPicture)s).ChangeImage(fileName));
 
         /// <summary>
+        /// The picture styles of the Picture Styles gallery, by their index (0-27). No file holds their names or
+        /// formats (the gallery's images and tooltips are resources not in the sources), so they are named by number.
+        /// </summary>
+        public enum PictureStylePreset
+        {
+            Style1, Style2, Style3, Style4, Style5, Style6, Style7, Style8, Style9, Style10, Style11, Style12, Style13, Style14,
+            Style15, Style16, Style17, Style18, Style19, Style20, Style21, Style22, Style23, Style24, Style25, Style26, Style27, Style28,
+        }
+
+        /// <summary>
+        /// Gives the pictures the style: the properties a picture style is made of are set back (Picture.
+        /// ClearPictureStyles: frame, shadow, glow, soft edges, reflection, rectangle outline). The presets' own
+        /// formats are in no file, so no preset adds any: each leaves the pictures unstyled. Other shapes are left.
+        /// </summary>
+        public static PictureCommand PictureStyle(PictureStylePreset preset, params IShape[] pictures) =>
+            new PictureCommand(pictures, s => (s as Picture)?.ClearPictureStyles());
+
+        /// <summary>
         /// Takes the adjustments off the pictures: effects, recolouring, transparency, brightness and
         /// contrast; with all also the cropping (the picture's size).
         /// </summary>
