@@ -561,7 +561,8 @@ namespace GrapeCity.Spreadsheet.Win
                 TextParagraph paragraph = text[i];
                 var builder = new StringBuilder();
                 TextFormat first = null;
-                for (int j = 0; j < paragraph.TextRunCount; j++)
+                // A paragraph without runs gives its whole text as run 0 (in its end-of-paragraph format).
+                for (int j = 0; j < Math.Max(paragraph.TextRunCount, 1); j++)
                 {
                     builder.Append(paragraph.GetTextRun(j, out TextFormat format));
                     if (j == 0)
@@ -625,8 +626,25 @@ namespace GrapeCity.Spreadsheet.Win
             return new Rectangle(m, m, m, m);
         }
 
-        /// <summary>No automatic number text on this surface (as on the PDF surface): null.</summary>
-        public string GetAutoNumberFormatText(object value, double renderWidth, TextFormat textFormat) => null;
+        /// <summary>
+        /// As WindowsGraphics' rule: the General-format text of a number that fits <paramref name="renderWidth"/> in the
+        /// format's font, at most 11 characters (12 with a minus sign), with fewer significant digits until it fits; null
+        /// when the value is no number or no form fits.
+        /// </summary>
+        public string GetAutoNumberFormatText(object value, double renderWidth, TextFormat textFormat)
+        {
+            if (!(value is double number))
+                return null;
+            Font font = textFormat != null ? textFormat.ToFont(_workbook) : DefaultFont;
+            int maxLength = number < 0 ? 12 : 11;
+            for (int digits = 11; digits >= 1; digits--)
+            {
+                string text = number.ToString("G" + digits.ToString(System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.CurrentCulture);
+                if (text.Length <= maxLength && MeasureText(text, font, new Size(0, 0)).Width <= renderWidth)
+                    return text;
+            }
+            return null;
+        }
 
         #endregion
     }

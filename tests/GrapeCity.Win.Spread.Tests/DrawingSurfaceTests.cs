@@ -46,6 +46,32 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void ShapeText_IsDrawnInTheShape()
+        {
+            using (var bitmap = new Bitmap(120, 80))
+            using (var spread = new RalraNo())
+            using (var g = Graphics.FromImage(bitmap))
+            {
+                g.Clear(Color.White);
+                var workbook = (Workbook)spread.AsWorkbook();
+                var shape = (Shape)((IWorksheet)workbook.ActiveSheet).Shapes.AddShape(AutoShapeType.Rectangle, 0, 0, 100, 60);
+                // The default theme holds no style fills or lines: the shape shows only its text.
+                ((IShape)shape).TextFrame.TextRange.Text = "Hello";
+                ((IShape)shape).TextFrame.TextRange.Font.Fill.ForeColor.ARGB = unchecked((int)0xFF000000);
+                var graphics = new SpreadWindowGraphics(g, 0);
+                shape.Paint(workbook, graphics.CreateDrawingSurface(workbook), new GrapeCity.Drawing.Rectangle(0, 0, 100, 60));
+                graphics.Dispose();
+                int dark = 0;
+                for (int x = 0; x < 100; x++)
+                    for (int y = 0; y < 60; y++)
+                        if (bitmap.GetPixel(x, y).R < 128)
+                            dark++;
+                Assert.True(dark > 10, dark.ToString());
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(110, 70).ToArgb());
+            }
+        }
+
+        [Fact]
         public void WithoutColor_TheFillIsGrey()
         {
             using (var bitmap = PaintEllipse(false))

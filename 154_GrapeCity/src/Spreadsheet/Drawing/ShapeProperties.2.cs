@@ -339,16 +339,11 @@ namespace GrapeCity.Spreadsheet.Drawing
 
 		internal bool IsRefFillVisible(Theme theme)
         {
-			int refIndex = _shapeStyle._fillRef.Index;
-			if (refIndex >= 0)
-            {
-				// The index wraps around the theme's fill list. For example, with 3 entries, index
-				// 4 uses entry 1. A negative index means no reference and gives false.
-				refIndex %= theme.EffectScheme._d.Length;
-				var bg = theme.EffectScheme._d[refIndex];
-				return bg != null && bg.Visible;
-            }
-			return false;
+			// The fill the reference names, read as GetFillBrush reads it: the index wraps around the theme's fill
+			// list (with 3 entries, index 4 uses entry 1); none for a negative index or a theme without fill styles
+			// (Theme.Default's: it threw there).
+			Brush fill = null;
+			return theme.EffectScheme.GetFillForStyleRef(ref _shapeStyle._fillRef, ref fill) && fill.Visible;
 		}
 
 		internal Brush GetFillBrush(Theme theme, Shape shape, bool withRef, bool withBinding = false, bool ignoreGroupBrush = false)
