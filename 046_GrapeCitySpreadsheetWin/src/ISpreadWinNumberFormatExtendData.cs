@@ -8,5 +8,11 @@ namespace GrapeCity.Spreadsheet.Win
     {
         /// <summary>Takes in what the other data sets and this one does not; true when this one changed.</summary>
         bool Merge(ISpreadWinNumberFormatExtendData other);
+
+        /// <summary>The format text is parsed with, and its provider.</summary>
+        void GetParseFormat(out System.IFormatProvider formatInfo, out string parseFormat);
+
+        /// <summary>The grid's own formatter of the format (an ISpreadWinFormatter where it has one), or null.</summary>
+        object GetFormatter();
     }
 }

@@ -19,6 +19,9 @@ namespace GrapeCity.Spreadsheet.Win
         /// </summary>
         internal bool isSaveAsView;
 
+        /// <summary>What is kept of the xlsx file the workbook was opened from; null when nothing is kept.</summary>
+        internal DocumentCaching documentCaching;
+
         /// <summary>
         /// Adds a defined name whose formula is in R1C1 notation, to the worksheet's names or, with
         /// no worksheet, to the workbook's; a name that cannot be added is left out.

@@ -61,5 +61,11 @@ namespace GrapeCity.Spreadsheet.Win
         /// rows; the grid shows no grouped data view.
         /// </summary>
         internal bool IsTargetOfGroupDataModel() => false;
+
+        /// <summary>Removes the sheet's notes (its comments).</summary>
+        internal void CleanNotes()
+        {
+            GetCommentStorage()?.Clear(0, 0, RowCount, ColumnCount);
+        }
     }
 }

@@ -1196,6 +1196,9 @@ namespace GrapeCity.Spreadsheet
         DialogSheet = 6,
         // Compared with (free-floating objects keep their offsets on the types before it); nothing shows a number: the next free one.
         SlideShow = 7,
+        // A sheet whose kind the reader did not know (SpreadWinWorksheetReader); nothing shows a number: the next free one
+        // of both enums (WorksheetType, cast to and from this one, holds 8 and 9).
+        Unknown = 10,
     }
 }
 namespace GrapeCity.Spreadsheet.API
