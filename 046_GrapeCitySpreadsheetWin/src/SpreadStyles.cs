@@ -49,18 +49,18 @@ namespace GrapeCity.Spreadsheet.Win
         /// </summary>
         public void InjectCompositors()
         {
-            CellCompositor cell = new CellCompositor(propertyOnly: false);
-            ColumnCompositor column = new ColumnCompositor(propertyOnly: false);
-            RowCompositor worksheetRow = new RowCompositor(propertyOnly: false);
+            CellCompositor cell = new CellCompositor(false);
+            ColumnCompositor column = new ColumnCompositor(false);
+            RowCompositor worksheetRow = new RowCompositor(false);
             SheetCompositor worksheet = new SheetCompositor(propertyOnly: false);
-            AlternatingRowStyleCompositor alterRow = new AlternatingRowStyleCompositor(propertyOnly: false);
+            AlternatingRowStyleCompositor alterRow = new AlternatingRowStyleCompositor(false);
 
             RejectCompositors();
             base.InjectCompositor(CompositeSteps.Cell, cell);
             base.InjectCompositor(CompositeSteps.Row, worksheetRow);
             base.InjectCompositor(CompositeSteps.Column, column);
             base.InjectCompositor(CompositeSteps.Sheet, worksheet);
-            base.InjectCompositor(CompositeSteps.AlteringRow, alterRow);
+            base.InjectCompositor(CompositeSteps.AboveSheet, alterRow);
         }
         public void RejectCompositors()
         {
@@ -68,7 +68,7 @@ namespace GrapeCity.Spreadsheet.Win
             base.RejectCompositor(CompositeSteps.Row);
             base.RejectCompositor(CompositeSteps.Column);
             base.RejectCompositor(CompositeSteps.Sheet);
-            base.RejectCompositor(CompositeSteps.AlteringRow);
+            base.RejectCompositor(CompositeSteps.AboveSheet);
         }
 
         internal override IFormatter GetFormatter(int numberFormatId, int belowNumFmtId, CultureInfo culture)

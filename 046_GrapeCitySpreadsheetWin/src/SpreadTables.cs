@@ -24,7 +24,7 @@ namespace GrapeCity.Spreadsheet.Win
             GrapeCity.Spreadsheet.Table[] tableArray = base.Query((row >= 0) ? row : 0, (column >= 0) ? column : 0, (row >= 0) ? row2 : (worksheet._rowCount - 1), (column >= 0) ? column2 : (worksheet._columnCount - 1), true);
             if (tableArray.Length != 0)
             {
-                ActionData data = worksheet._workbookSet._commandManager.CreateActionData(worksheet, row, column, row2, column2, row, column, false, Actions.Cell, 0x10005, null, worksheet);
+                ActionData data = worksheet._workbookSet._commandManager.CreateActionData(worksheet, row, column, row2, column2, row, column, false, Actions.Worksheet, 0x10005, null, worksheet);
                 for (int i = 0; i < tableArray.Length; i++)
                 {
                     GrapeCity.Spreadsheet.Table table = tableArray[i];

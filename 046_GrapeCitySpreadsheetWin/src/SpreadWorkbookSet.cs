@@ -100,7 +100,7 @@ namespace GrapeCity.Spreadsheet.Win
                         while (tableIndex != -1)
                         {
                             Table table = worksheet.Tables[tableIndex];
-                            table.ApplyTableStyle(null);
+                            table.ApplyTableStyle((string)null);
                             ((ITable) table).Unlist();
                             tableIndex--;
                         }

@@ -30,6 +30,12 @@ namespace GrapeCity.Spreadsheet.Win
         /// <summary>True when rows or columns are kept in a view order of their own (never).</summary>
         internal bool HasViewIndexes => false;
 
+        /// <summary>True when the rows are kept in a view order of their own (never).</summary>
+        internal bool ContainRowViewIndexes() => false;
+
+        /// <summary>True when the columns are kept in a view order of their own (never).</summary>
+        internal bool ContainColumnViewIndexes() => false;
+
         // The grid has no filtered-row styles and no alternating row styles (SheetView styles cells,
         // rows and columns only), so its worksheet has none either.
 

@@ -45,7 +45,7 @@ namespace GrapeCity.Spreadsheet.Win
             {
                 // Only number-format changes notify the UI manager, so callers must pass the flag
                 // when the format itself changed.
-                worksheet.NotifyUIManager(row, column, row, column, UI.ActionCategory.NumberFormat);
+                worksheet.NotifyUIManager(row, column, row, column, UI.ActionCategory.NumberFormats);
             }
         }
 
@@ -728,7 +728,7 @@ namespace GrapeCity.Spreadsheet.Win
             Tables srcTables = null;
             // Tables and names exist only on ordinary worksheets. Header and footer sub-sheets
             // skip this block, so srcTables stays null for them.
-            if (targetWorksheet.SubType == WorksheetSubType.Worksheet)
+            if (targetWorksheet.SubType == WorksheetSubType.Normal)
             {
                 srcTables = sourceWorksheet.Tables;
 
@@ -769,7 +769,7 @@ namespace GrapeCity.Spreadsheet.Win
             }
             sourceWorksheet._dataStorage.Copy(0, 0, 0, 0, sourceWorksheet._rowCount, sourceWorksheet._columnCount,
                 targetWorksheet._dataStorage,true, true,true,
-                ref adjustInfo, true, true, false, true, Worksheet.CopyType.Default, PasteSpecialOperation.None);
+                ref adjustInfo, true, true, false, true, Worksheet.CopyType.General, PasteSpecialOperation.None);
 
             //copy sparklines
             sourceWorksheet.Sparklines.Copy(0, 0, targetWorksheet.Sparklines, 0, 0
@@ -957,7 +957,7 @@ namespace GrapeCity.Spreadsheet.Win
             int actionObservedCount = 0;
             // The end coordinates are inclusive, so the count must be at least 1.
             worksheet._actionManager.QueryObjectRanges(row, column, row + rowCount - 1, column + columnCount - 1,
-                true, ActionObserverType.ArrayBlock, out actionObservedCount);
+                true, ActionObserverType.ArrayFormula, out actionObservedCount);
             return actionObservedCount != 0;
         }
 
@@ -1919,7 +1919,7 @@ namespace GrapeCity.Spreadsheet.Win
             // The range is clipped to the accessible area before the action is checked.
             worksheet.RefineAccessibleRangeReference(ref row, ref column, ref row2, ref column2);
             ActionData actionData = worksheet._workbookSet._commandManager.CreateActionData(worksheet, row, column, row2, column2,
-                -1,- 1, false, Actions.None, 65545, null, targetWorksheet);
+                -1,- 1, false, Actions.Worksheet, 65545, null, targetWorksheet);
             if (clonedClipboardTables != null && clonedClipboardTables.Count > 0)
             {
                 actionData.ChangingTables = clonedClipboardTables;
@@ -1975,8 +1975,8 @@ namespace GrapeCity.Spreadsheet.Win
             out Type exceptionType, out string exceptionMsg)
         {
             ActionData actionData = worksheet._workbookSet._commandManager.CreateActionData(worksheet, row, column, row2, column2, row, column,
-                    false, Actions.None, WorkbookSet.ACTION_NAME_CLEAR, null, targetWorksheet);
-            actionData._options = options;
+                    false, Actions.Worksheet, WorkbookSet.ACTION_NAME_CLEAR, null, targetWorksheet);
+            actionData._options = (BaseManipulationOptions)options;
 
             exceptionType = null;
             exceptionMsg = null;
@@ -2000,9 +2000,9 @@ namespace GrapeCity.Spreadsheet.Win
             // Source end coordinates are inclusive, derived from the counts. For example, row 2
             // with 3 rows ends at row 4.
             var actionData = commandManager.CreateActionData(worksheet, row, column, row + rowCount - 1,
-                column + columnCount - 1, toRow, toColumn, false, Actions.None, action, null, worksheet);
+                column + columnCount - 1, toRow, toColumn, false, Actions.Worksheet, action, null, worksheet);
 
-            actionData._options = options;
+            actionData._options = (BaseManipulationOptions)options;
 
             exceptionType = null;
             exceptionMsg = null;
@@ -2043,8 +2043,8 @@ namespace GrapeCity.Spreadsheet.Win
             CellStyleImpl.StyleDataModifier sdm = new CellStyleImpl.StyleDataModifier(worksheet._styleStorage);
             StyleData sd = StyleData.Empty;
             // A StyleData with only the state set is applied over the range. Clearing the prefix
-            // uses the NO_DEFINED_INVISIBLE state rather than an empty one.
-            sd._state = isQuote ? StyleDataState.HasQuotedPrefix : StyleDataState.NO_DEFINED_INVISIBLE;
+            // uses the modifier's clear-prefix state rather than an empty one.
+            sd._state = isQuote ? StyleDataState.QuotePrefix : CellStyleImpl.CLEAR_QUOTE_PREFIX;
             sdm._styleData = sd;
             sdm.Apply(row, column, row2, column2);
         }

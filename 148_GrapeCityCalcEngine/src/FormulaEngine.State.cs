@@ -71,6 +71,9 @@ namespace GrapeCity.CalcEngine
         internal bool _allowTableFunction;
         internal bool _allowActiveSheetPrefix;
         internal bool _isUnboundR1C1RangeAsRef;
+        // Strict R1C1 bounds: an R1C1 reference past the sheet's edge parses as #REF! instead of wrapping round.
+        internal void StrictR1C1Boundary() => _isUnboundR1C1RangeAsRef = true;
+        internal void UnstrictR1C1Boundary() => _isUnboundR1C1RangeAsRef = false;
         internal bool _isUnparsingParameters;
         internal bool _requiredQuoteSingle;
         // true while the implicit intersection operator '@' is written back into unparsed formulas

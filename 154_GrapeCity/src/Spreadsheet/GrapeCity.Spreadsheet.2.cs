@@ -26,6 +26,11 @@ namespace GrapeCity.Spreadsheet
 
         internal ColorManager _colorManager;
 
+        // The action codes of a clear and of a fill (ActionData._actionDetails) under the names the grid's bridge (046) reads;
+        // no ActionData name has a fill: the next free number of the worksheet group.
+        internal const int ACTION_NAME_CLEAR = ActionData.WORKSHEET_ACTION_CLEAR;
+        internal const int ACTION_NAME_FILL = ActionData.ACTION_GROUP_WORKSHEET | 29;
+
         private GrapeCity.Spreadsheet.Localization.LanguagePackage _languagePackage;
 
         private string _userName;
