@@ -11,5 +11,8 @@ namespace GrapeCity.Spreadsheet.Win
             : base(exprType, flags)
         {
         }
+
+        /// <summary>The row's or column's formula the cell's expression stands for.</summary>
+        internal abstract GrapeCity.CalcEngine.Expression WrapGCExpression { get; }
     }
 }

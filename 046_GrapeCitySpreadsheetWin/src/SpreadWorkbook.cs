@@ -115,5 +115,70 @@ namespace GrapeCity.Spreadsheet.Win
             var format = ToStyleFormat(styleInfo);
             return _styles._workbookStyleStorage.CreateStyleData(ref format);
         }
+
+        /// <summary>
+        /// The id of the workbook's style data of a grid style info (taken in with no reference yet:
+        /// the caller setting it on cells takes them), or int.MinValue for no style info.
+        /// </summary>
+        internal int SetStyleInfo(BaseStyleInfo styleInfo)
+        {
+            if (styleInfo == null)
+                return int.MinValue;
+            var styleData = ConvertFromStyleInfo(styleInfo);
+            return _styles._workbookStyleStorage._styleDatas.Intern(ref styleData, 0);
+        }
+
+        /// <summary>Takes one more reference of a style data.</summary>
+        internal void IncreaseRefCount(int styleDataId)
+        {
+            _styles._workbookStyleStorage._styleDatas.IncreaseRefCount(styleDataId);
+        }
+
+        /// <summary>
+        /// The id of a style data that names a named style (its name only: the cells holding it take
+        /// the named style's format, see WorksheetExtension.GetCellStyleId), with one reference for
+        /// the caller's cell.
+        /// </summary>
+        internal int SetWorksheetStyleName(string styleName)
+        {
+            var styleData = StyleData.Empty;
+            styleData._name = styleName;
+            return _styles._workbookStyleStorage._styleDatas.Intern(ref styleData, 1);
+        }
+
+        /// <summary>
+        /// The id among the workbook's style datas of the named style's own data (taken in with no
+        /// reference), or int.MinValue when the workbook has no style of that name.
+        /// </summary>
+        internal int FindNamedStyleId(string styleName)
+        {
+            int namedStyleId = _styles.GetNamedStyleDataID(styleName);
+            if (namedStyleId < 0)
+                return int.MinValue;
+            var storage = _styles._workbookStyleStorage;
+            var styleData = storage._namedStyleDatas.Get(namedStyleId)._styleData;
+            return storage._styleDatas.Intern(ref styleData, 0);
+        }
+
+        /// <summary>
+        /// The workbook's named style of that name as a grid style info (made anew at each call), or
+        /// null when the workbook has none.
+        /// </summary>
+        internal BaseStyleInfo FindDefaultNamedStyle(string styleName)
+        {
+            int namedStyleId = _styles.GetNamedStyleDataID(styleName);
+            if (namedStyleId < 0)
+                return null;
+            var styleData = _styles._workbookStyleStorage._namedStyleDatas.Get(namedStyleId)._styleData;
+            return FindConvertedStyle(ref styleData);
+        }
+
+        /// <summary>The grid style info of a (composed) style data, with the named style it is based on as Parent.</summary>
+        internal BaseStyleInfo FindConvertedStyle(ref StyleData styleData)
+        {
+            var styleInfo = CreateEmptyStyleInfo();
+            ConvertToStyleInfo(ref styleData, styleInfo, true);
+            return styleInfo;
+        }
     }
 }

@@ -68,6 +68,12 @@ namespace GrapeCity.Spreadsheet.Win
         /// </summary>
         internal bool IsTargetOfGroupDataModel() => false;
 
+        /// <summary>
+        /// The id of the style data of the workbook's named style of that name, or int.MinValue when
+        /// there is none.
+        /// </summary>
+        internal int FindStyleIdByName(string styleName) => ((SpreadWorkbook)_workbook).FindNamedStyleId(styleName);
+
         /// <summary>Removes the sheet's notes (its comments).</summary>
         internal void CleanNotes()
         {

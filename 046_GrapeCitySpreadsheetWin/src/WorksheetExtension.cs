@@ -487,7 +487,7 @@ namespace GrapeCity.Spreadsheet.Win
         internal static void SetArrayExpression(this Worksheet worksheet, int row, int column, int row2, int column2,
             Expression expression)
         {
-            expression = new GrapeCity.Spreadsheet.CalcEngine.ArrayFormulaExpression(worksheet, new RangeReference(row, column, row2, column2), expression);
+            expression = new GrapeCity.Spreadsheet.CalcEngine.ArrayFormulaExpression(worksheet, new Reference(row, column, row2, column2), expression);
             worksheet.SetExpression(row, column, row2, column2, expression, false, true);
         }
 

@@ -45,6 +45,9 @@ namespace GrapeCity.Spreadsheet
         {
             return _style == BorderLineStyle.Unset && _color.IsEmpty();
         }
+
+        /// <summary>True when the line sets a style or a colour (the grid's bridge, 046).</summary>
+        internal bool HasSetting() => !IsEmpty();
         #endregion
 
         #region Properties

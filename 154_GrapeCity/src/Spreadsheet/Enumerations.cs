@@ -436,6 +436,8 @@ namespace GrapeCity.Spreadsheet
         ExpressionRange = DefinedName,
         MeasureQuery,
         MeasureGroupQuery,
+        // An expression range wrapping an array formula, compared with by the grid's bridge (046); no node of it is made: the next free one.
+        ExpressionRangeArrayWrap,
     }
 
     public enum Calculation
