@@ -212,7 +212,7 @@ namespace GrapeCity.Spreadsheet.Win
         #endregion
         internal override LayoutManager CreateLayoutManager(Worksheet worksheet)
         {
-            return base.CreateLayoutManager(worksheet);
+            return new SpreadWinLayoutManager(worksheet, this);
         }
 
         internal override WorksheetAxisStorage GetWorksheetAxisStorage(Worksheet worksheet, int defaultSize)

@@ -85,5 +85,9 @@ namespace GrapeCity.CalcEngine
 		TableTotalRowToIndex = 61,
 		Undo = 62,
 		UpdateInternalData = 63,
+		// Or-ed with CopyRange by the grid's sheet copy (046 WorksheetExtension), whose comment says the copy only
+		// replaces the expressions; nothing shows a number: the next free bit. No adjustment case matches the
+		// combination, so the copied expressions are taken as they are.
+		JustRepaceExpression = 64,
 	}
 }
