@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using FarPoint.Win.Spread;
+using GrapeCity.Spreadsheet;
+using GrapeCity.Spreadsheet.Win;
+using Xunit;
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    public class WorksheetExtensionTests
+    {
+        [Fact]
+        public void ACellNamingAStyleTakesTheWorkbooksNamedStyle()
+        {
+            using (var spread = new RalraNo())
+            {
+                var ws = (Worksheet)spread.ActiveSheet.AsWorksheet();
+                int named = ws.SetStyleName(1, 1, "Normal");
+                Assert.True(WorkbookExtension.TryGetName(ws.Workbook, named, out string name));
+                Assert.Equal("Normal", name);
+                // the cell's style is the named style's own data, found by the name
+                int resolved = ws.GetCellStyleId(1, 1);
+                Assert.NotEqual(named, resolved);
+                Assert.Equal(resolved, ((SpreadWorksheet)ws).FindStyleIdByName("Normal"));
+                // a name the workbook has no style of: no style
+                ws.SetStyleName(2, 2, "No such style");
+                Assert.Equal(int.MinValue, ws.GetCellStyleId(2, 2));
+                // a cell with no style at all
+                Assert.Equal(int.MinValue, ws.GetCellStyleId(3, 3));
+            }
+        }
+
+        [Fact]
+        public void TheDataEnumeratorWalksTheCellsTheFilterCounts()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView sheet = spread.ActiveSheet;
+                var ws = (Worksheet)sheet.AsWorksheet();
+                sheet.SetValue(4, 0, 2.0);
+                sheet.SetFormula(1, 2, "=A5*2");
+                Assert.Equal(new[] { (1, 2) }, Walk(ws, IncludeContents.Formula));
+                Assert.Equal(new[] { (4, 0), (1, 2) }, Walk(ws, IncludeContents.DataAndFormula));
+            }
+        }
+
+        private static List<(int, int)> Walk(Worksheet ws, IncludeContents filter)
+        {
+            var cells = new List<(int, int)>();
+            var data = ws.CreateDataEnumerator(filter);
+            while (data.MoveNext())
+                cells.Add((data.RowIndex, data.ColumnIndex));
+            return cells;
+        }
+    }
+}
