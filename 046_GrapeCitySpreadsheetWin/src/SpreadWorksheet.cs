@@ -30,6 +30,12 @@ namespace GrapeCity.Spreadsheet.Win
         /// <summary>True when rows or columns are kept in a view order of their own (never).</summary>
         internal bool HasViewIndexes => false;
 
+        /// <summary>True when the rows are kept in a view order of their own (never).</summary>
+        internal bool ContainRowViewIndexes() => false;
+
+        /// <summary>True when the columns are kept in a view order of their own (never).</summary>
+        internal bool ContainColumnViewIndexes() => false;
+
         // The grid has no filtered-row styles and no alternating row styles (SheetView styles cells,
         // rows and columns only), so its worksheet has none either.
 
@@ -61,5 +67,17 @@ namespace GrapeCity.Spreadsheet.Win
         /// rows; the grid shows no grouped data view.
         /// </summary>
         internal bool IsTargetOfGroupDataModel() => false;
+
+        /// <summary>
+        /// The id of the style data of the workbook's named style of that name, or int.MinValue when
+        /// there is none.
+        /// </summary>
+        internal int FindStyleIdByName(string styleName) => ((SpreadWorkbook)_workbook).FindNamedStyleId(styleName);
+
+        /// <summary>Removes the sheet's notes (its comments).</summary>
+        internal void CleanNotes()
+        {
+            GetCommentStorage()?.Clear(0, 0, RowCount, ColumnCount);
+        }
     }
 }
