@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet.Win
                 if (actionData._actionDetails == Worksheet.CLEAR)
                 {
                     // Tables are cleared only when either of the two low option bits is set.
-                    if ((actionData.ManipulationOptions & (ManipulationOptions)3) != 0)
+                    if ((actionData.ManipulationOptions & (BaseManipulationOptions)3) != 0)
                     {
                         tableManager.ProcessClearTables(actionData.ChangingTables);
                     }
@@ -164,7 +164,7 @@ namespace GrapeCity.Spreadsheet.Win
                     }
                     // Checked after the switch, so for table-changing operations this result
                     // replaces whatever the switch decided.
-                    if (actionData.Action == Actions.TableOperation && actionData._actionDetails == TABLE.TABLE_CHANGING)
+                    if (actionData.Action == Actions.Table && actionData._actionDetails == Worksheet.TABLE_CHANGING)
                     {
                         shouldStopProcessing = !currentTable.IsBinding() && tableManager.HasTableFilterApplied(currentTable, row, col, actionData.Row2, actionData.Column2, out errorMessage, out errorType);
                         shouldContinue = !shouldStopProcessing;
@@ -293,7 +293,7 @@ namespace GrapeCity.Spreadsheet.Win
                                 tableManager.AdjustRowColumnFormulaBeforeTogglingTotalsRow(row - currentTable._totalsRowCount, currentTable, currentTable._totalsRowCount == 0);
                                 break;
                         }
-                        if (actionData.Action == Actions.TableOperation && actionData._actionDetails == TABLE.TABLE_CHANGING)
+                        if (actionData.Action == Actions.Table && actionData._actionDetails == Worksheet.TABLE_CHANGING)
                         {
                             // Compares the table's current range with the requested one. Growth
                             // fires an adding event with the extra count. Shrinking fires a

@@ -74,6 +74,21 @@ namespace GrapeCity.Spreadsheet.Win
         /// </summary>
         internal int FindStyleIdByName(string styleName) => ((SpreadWorkbook)_workbook).FindNamedStyleId(styleName);
 
+        /// <summary>The manager of the grid's own tables (none: see SpreadTableManager).</summary>
+        internal SpreadTableManager TableManager => null;
+
+        /// <summary>True when the sheet holds tables.</summary>
+        internal bool ContainsTables() => Tables.Count > 0;
+
+        // Set while the grid pastes from the clipboard or reads a saved sheet (no part of it sets
+        // them yet); the table observer then leaves changed values alone.
+        internal bool performingClipboardOperation;
+        internal bool deserializing;
+
+        // The message and kind of exception of the last edit an observer refused.
+        internal string exceptionString;
+        internal System.Type exceptionType;
+
         /// <summary>Removes the sheet's notes (its comments).</summary>
         internal void CleanNotes()
         {
