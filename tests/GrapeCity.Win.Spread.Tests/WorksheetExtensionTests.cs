@@ -43,6 +43,28 @@ namespace GrapeCity.Win.Spread.Tests
             }
         }
 
+        [Fact]
+        public void StylesCopiedToAnotherWorkbookKeepTheirLook()
+        {
+            using (var a = new RalraNo())
+            using (var b = new RalraNo())
+            {
+                var source = (Worksheet)a.ActiveSheet.AsWorksheet();
+                var target = (Worksheet)b.ActiveSheet.AsWorksheet();
+                var red = Color.FromArgb(System.Drawing.Color.Red.ToArgb());
+                var blue = Color.FromArgb(System.Drawing.Color.Blue.ToArgb());
+                // another style first, so that the source's ids differ from the target's
+                b.ActiveSheet.AsWorksheet().Cells[7, 7].Interior.Color = blue;
+                source.Cells[1, 1, 2, 1].Interior.Color = red;
+                source.SpreadWinStyleCopyTo(target, out int[] map, out _);
+                Assert.Equal(red, target.Cells[1, 1].Interior.Color);
+                Assert.Equal(red, target.Cells[2, 1].Interior.Color);
+                // the ids the target holds are those of its own workbook
+                Assert.Equal(map[source.GetCellStyleId(1, 1)], target.GetCellStyleId(1, 1));
+                Assert.Equal(int.MinValue, target.GetCellStyleId(0, 0));
+            }
+        }
+
         private static List<(int, int)> Walk(Worksheet ws, IncludeContents filter)
         {
             var cells = new List<(int, int)>();
