@@ -163,7 +163,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization
 			// 
 			this.cboColor1.Anchor = System.Windows.Forms.AnchorStyles.Left;
 			this.cboColor1.AnchorSize = new System.Drawing.Size( 120, 21 );
-			this.cboColor1.BackColor = Color.White;
+			this.cboColor1.BackColor = System.Drawing.Color.White;
 			this.cboColor1.DockSide = FarPoint.Win.Spread.DropDownControl.eDockSide.Left;
 			this.cboColor1.Location = new System.Drawing.Point( 287, 108 );
 			this.cboColor1.Margin = new System.Windows.Forms.Padding( 0, 3, 3, 3 );

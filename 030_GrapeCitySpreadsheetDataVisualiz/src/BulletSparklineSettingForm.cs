@@ -34,7 +34,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization
 		public BulletSparklineSettingForm( RalraNo spread ) : base( spread )
 		{
 			InitializeComponent();
-			this.activeWorkbook = spread.AsWorkbook();
+			this.activeWorkbook = (Workbook)spread.AsWorkbook();
 		}
 
 		private void BulletSparklineSettingForm_Load( object sender, EventArgs e )

@@ -20,7 +20,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization
         private bool isClosed;
         public bool IsDirty;
         private bool isLoading = true;
-        private List<VisualFunctions.GaugeKPISparklineFunction.GaugeColorInfo> colorRangeList;
+        private List<VisualFunctions.GaugeKPISparklineFunction.ColorRange> colorRangeList;
         private List<QuickColor> quickColors;
         private List<ColorResetButton> rangeButtons;
         private string startValueText;
@@ -133,7 +133,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization
             // may already be disposed.
             if (!this.isClosed)
             {
-                this.colorRangeList = new List<VisualFunctions.GaugeKPISparklineFunction.GaugeColorInfo>();
+                this.colorRangeList = new List<VisualFunctions.GaugeKPISparklineFunction.ColorRange>();
                 for (int i = 0; i < this.tableLayoutPanel1.RowCount; i++)
                 {
                     double num;
@@ -145,7 +145,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization
                     // empty, are skipped. Text that does not parse as a number becomes 0.
                     if ((((controlFromPosition != null) && (box2 != null)) && ((color != null) && !controlFromPosition.IsDisposed)) && ((!string.IsNullOrEmpty(controlFromPosition.Text) && !box2.IsDisposed) && (!string.IsNullOrEmpty(box2.Text) && !color.IsDisposed)))
                     {
-                        this.colorRangeList.Add(new VisualFunctions.GaugeKPISparklineFunction.GaugeColorInfo((double) (double.TryParse(controlFromPosition.Text, out num) ? num : 0.0), (double) (double.TryParse(box2.Text, out num2) ? num2 : 0.0), this.spread.AsWorkbook().WorkbookSet.ColorManager.ToSchemeColor(this.spread.AsWorkbook(), color.Color)));
+                        this.colorRangeList.Add(new VisualFunctions.GaugeKPISparklineFunction.ColorRange((double) (double.TryParse(controlFromPosition.Text, out num) ? num : 0.0), (double) (double.TryParse(box2.Text, out num2) ? num2 : 0.0), this.spread.AsWorkbook().WorkbookSet.ColorManager.ToSchemeColor(this.spread.AsWorkbook(), color.Color)));
                     }
                 }
             }
@@ -438,7 +438,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization
             }
         }
 
-        internal VisualFunctions.GaugeKPISparklineFunction.GaugeColorInfo[] GaugeColorRange
+        internal VisualFunctions.GaugeKPISparklineFunction.ColorRange[] GaugeColorRange
         {
             get
             {
@@ -447,7 +447,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization
             }
         }
 
-        internal GaugeKPISparklineStyleSettingForm(RalraNo spread, VisualFunctions.GaugeKPISparklineFunction.GaugeColorInfo[] colorRanges) : this()
+        internal GaugeKPISparklineStyleSettingForm(RalraNo spread, VisualFunctions.GaugeKPISparklineFunction.ColorRange[] colorRanges) : this()
         {
             this.spread = spread;
             FarPoint.MultilingualResourcesManager manager = new FarPoint.MultilingualResourcesManager(typeof(GaugeKPISparklineStyleSettingForm));
@@ -460,11 +460,11 @@ namespace GrapeCity.Spreadsheet.DataVisualization
             this.rangeFormat = manager.GetString("txtRange{0}");
             this.quickColors = new List<QuickColor>();
             this.rangeButtons = new List<ColorResetButton>();
-            foreach (VisualFunctions.GaugeKPISparklineFunction.GaugeColorInfo info in colorRanges)
+            foreach (VisualFunctions.GaugeKPISparklineFunction.ColorRange info in colorRanges)
             {
                 Control[] controlArray = this.AddOrRemoveRange(true, -1);
-                (controlArray[0] as TextBox).Text = info.StartValue.ToString();
-                (controlArray[1] as TextBox).Text = info.EndValue.ToString();
+                (controlArray[0] as TextBox).Text = info.Start.ToString();
+                (controlArray[1] as TextBox).Text = info.End.ToString();
                 (controlArray[2] as QuickColor).Color = info.Color.IsDefault() ? GrapeCity.Spreadsheet.Color.FromKnownColor(System.Drawing.KnownColor.White, 0.0) : this.spread.AsWorkbook().WorkbookSet.ColorManager.ToColor(this.spread.AsWorkbook(), info.Color);
             }
             // The scroll handler is attached only after the rows exist, because it divides by the

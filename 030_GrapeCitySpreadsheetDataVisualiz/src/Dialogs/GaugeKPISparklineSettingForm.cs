@@ -134,10 +134,10 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
                                 {
                                     valueRanges_paraStr.Add( parameter );
                                 }
-                                // Errors are shown only for the font array (index 9) and the
-                                // colour ranges; the other arguments are read quietly and fall
-                                // back to defaults when they fail.
-                                sheet.Evaluate( row, col, parameterNode, out iValue, showError: index == 9 || index >= 14 );
+                                // The font array (index 9) and the colour ranges keep their
+                                // array or reference (read by ToFontArray / CreateColorRange); the
+                                // other arguments are read as values and fall back to defaults on errors.
+                                sheet.Evaluate( row, col, parameterNode, out iValue, preferRawValue: index == 9 || index >= 14 );
                                 isError = iValue.ValueType == CalcEngine.ValueType.Error;
                             }
                             else
@@ -517,7 +517,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
             {
                 if ( style.IsDirty )
                 {
-                    this._valueRanges = style.valueRanges;
+                    this._valueRanges = style.GaugeColorRange;
                     // Bit 14 marks argument 14, so GetParameter rebuilds every colour range from
                     // _valueRanges.
                     ModifyFlags |= 16384;

@@ -576,7 +576,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         settingForm = this.CreateDialog("MonthYearSparklineSettingForm", new object[] { spreadControl, false });
                         break;
                     case "BULLET":
-                        settingForm = this.CreateDialog("BulletSparklineSettingForm", new object[] { spreadControl });
+                        settingForm = (Form)Activator.CreateInstance(Type.GetType("GrapeCity.Spreadsheet.DataVisualization.BulletSparklineSettingForm, GrapeCity.Spreadsheet.DataVisualization", false), spreadControl);
                         break;
                     case "SPREAD":
                         settingForm = this.CreateDialog("SpreadSparklineSettingForm", new object[] { spreadControl });

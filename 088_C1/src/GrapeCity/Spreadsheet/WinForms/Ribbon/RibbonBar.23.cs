@@ -571,7 +571,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         dialog = FarPoint.Win.Spread.ExcelSparklineGroup.ShowSelectDataForm(base.FindForm(), this.spreadControl, "STACKEDSPARKLINE", false);
                         break;
                     case "Bullet":
-                        dialog = CreateDialog("BulletSparklineSettingForm", new object[] {this.spreadControl});
+                        dialog = (Form)Activator.CreateInstance(Type.GetType("GrapeCity.Spreadsheet.DataVisualization.BulletSparklineSettingForm, GrapeCity.Spreadsheet.DataVisualization", false), this.spreadControl);
                         break;
                     case "HBar":
                         // The boolean arguments select the dialog's variant. HBar passes true and
