@@ -283,7 +283,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization
 			((Worksheet)range.Worksheet).Evaluate(range.Row, range.Column, node, out value, false);
 			string text = value == null ? null : value.GetText(context, true);
 			var brush = new BrushConverter().Convert(text, workbook) as GrapeCity.Drawing.SolidColorBrush;
-			return brush == null ? Color.Empty : brush.Color.ToThemeColor(((Workbook)workbook).Theme);
+			return brush == null ? Color.Empty : workbook.WorkbookSet.ColorManager.ToColor(workbook, brush.Color);
 		}
 
 		/// <summary>The argument text of a colour: "#RRGGBB" in quotes.</summary>

@@ -75,6 +75,37 @@ namespace GrapeCity.Win.Spread.Tests
             }
         }
 
+        private sealed class BulletForm : BulletSparklineSettingForm
+        {
+            public BulletForm(RalraNo spread) : base(spread) { }
+
+            public void Open() => OnLoad(System.EventArgs.Empty);
+
+            public string Argument(int index)
+            {
+                GetParameter(index, out string param);
+                return param;
+            }
+        }
+
+        [Fact]
+        public void TheBulletFormShowsTheCellsColourArgumentAndWritesAPickedColour()
+        {
+            using (var spread = new RalraNo())
+            using (var form = new BulletForm(spread))
+            {
+                spread.AsWorkbook().ActiveSheet.Cells[0, 0].Formula = "=BULLETSPARKLINE(5,7,10,,,,,\"#FF0000\")";
+                form.Open();
+                var colour = (QuickColor)form.Controls.Find("cboColor1", true)[0];
+                IWorkbook book = spread.AsWorkbook();
+                Assert.Equal(unchecked((int)0xFFFF0000), book.WorkbookSet.ColorManager.ToArgbColor(book, colour.Color).ToArgb());
+                Assert.Equal("\"#FF0000\"", form.Argument(7));
+                colour.Color = GrapeCity.Spreadsheet.Color.FromArgb(unchecked((int)0xFF0000FF));
+                Assert.Equal(1 << 7, form.ModifyFlags);
+                Assert.Equal("\"#0000FF\"", form.Argument(7));
+            }
+        }
+
         private sealed class BitmapContext : IPaintingContext
         {
             public BitmapContext(System.Drawing.Graphics graphics) { Graphics = graphics; }
