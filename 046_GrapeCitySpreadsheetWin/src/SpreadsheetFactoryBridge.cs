@@ -240,13 +240,17 @@ namespace GrapeCity.Spreadsheet.Win
             return base.CreateRowAxisExtendData();
         }
 
+        [ThreadStatic]
+        static System.Drawing.Graphics _measuringGraphics;
+
         /// <summary>
-        /// The graphics and measuring arguments are not forwarded. The base always receives null
-        /// and false.
+        /// The context 154 lays out, measures and hit-tests shapes, charts and form controls with: the GDI+ surface
+        /// over a measuring Graphics (of a 1x1 bitmap, one a thread) at zoom 1; no caller passes a graphics.
         /// </summary>
         internal override GrapeCity.Drawing.IDrawingContext CreateDrawingContext(Workbook workbook, GrapeCity.Native.WindowsGraphics graphics = null, bool measuing = false)
         {
-            return base.CreateDrawingContext(workbook, null, false);
+            _measuringGraphics ??= System.Drawing.Graphics.FromImage(new System.Drawing.Bitmap(1, 1));
+            return new GdiDrawingContext(_measuringGraphics, workbook, 1.0);
         }
     }
 }
