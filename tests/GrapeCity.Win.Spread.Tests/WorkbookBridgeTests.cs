@@ -162,5 +162,36 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(1, group.Count);
             }
         }
+
+        // 154 had no writer of the workbook and worksheet parts, so SaveAs of an xlsx returned false with nothing written
+        [Fact]
+        public void TheBridgedWorkbookSavesAsXlsxAndOpensAgain()
+        {
+            using (var spread = new RalraNo())
+            {
+                spread.Sheets.Add(new SheetView("Data"));
+                SheetView sheet = spread.Sheets[1];
+                sheet.SetValue(0, 0, 2.0);
+                sheet.SetValue(1, 0, "text");
+                sheet.SetValue(2, 0, true);
+                sheet.SetFormula(3, 0, "=A1*21");
+                sheet.SetFormula(4, 0, "=A2&\"!\"");
+                spread.ActiveSheetIndex = 1;
+                IWorkbook book = spread.AsWorkbook();
+                var stream = new System.IO.MemoryStream();
+                Assert.True(book.SaveAs(stream, GrapeCity.Spreadsheet.IO.FileFormat.OpenXMLWorkbook));
+
+                stream.Position = 0;
+                IWorkbook loaded = Factory.CreateWorkbookSet().Workbooks.Open(stream, null, false);
+                Assert.Equal(new[] { "Sheet1", "Data" }, new[] { loaded.Worksheets[0].Name, loaded.Worksheets[1].Name });
+                IWorksheet back = loaded.Worksheets[1];
+                Assert.Equal(2.0, back.Cells[0, 0].Value);
+                Assert.Equal("text", back.Cells[1, 0].Value);
+                Assert.Equal(true, back.Cells[2, 0].Value);
+                Assert.Equal("A1*21", back.Cells[3, 0].Formula.TrimStart('='));
+                Assert.Equal(42.0, back.Cells[3, 0].Value);
+                Assert.Equal("text!", back.Cells[4, 0].Value);
+            }
+        }
     }
 }

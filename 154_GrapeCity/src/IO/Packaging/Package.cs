@@ -61,8 +61,13 @@ namespace GrapeCity.IO.Packaging
             return Inner.PartExists(System.IO.Packaging.PackUriHelper.CreatePartUri(partUri));
         }
 
+        /// <summary>
+        /// The relationships are read once before the first is made: Mono's package reads them on first use, after it
+        /// has made their (still empty) part, and fails on it.
+        /// </summary>
         public PackageRelationship CreateRelationship(string targetUri, TargetMode targetMode, string relationshipType, string id)
         {
+            Inner.GetRelationships();
             return new PackageRelationship(Inner.CreateRelationship(new Uri(targetUri, UriKind.RelativeOrAbsolute),
                 (System.IO.Packaging.TargetMode)targetMode, relationshipType, id));
         }

@@ -35,8 +35,10 @@ namespace GrapeCity.IO.Packaging
             return _inner.GetStream(mode, access);
         }
 
+        /// <summary>The relationships are read once before the first is made (as Package.CreateRelationship, for Mono).</summary>
         public PackageRelationship CreateRelationship(string targetUri, TargetMode targetMode, string relationshipType, string id)
         {
+            _inner.GetRelationships();
             return new PackageRelationship(_inner.CreateRelationship(new Uri(targetUri, UriKind.RelativeOrAbsolute),
                 (System.IO.Packaging.TargetMode)targetMode, relationshipType, id));
         }

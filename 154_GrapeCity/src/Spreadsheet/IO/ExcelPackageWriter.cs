@@ -30,9 +30,9 @@ namespace GrapeCity.Spreadsheet.IO
         /// <summary>
         /// Writes the workbook as an xlsx/xlsm package on the stream, the twin of ExcelPackageReader.Open: the workbook
         /// part first (the parts below hang from its relationships), then the theme, then the workbook part's own
-        /// writer, which the reader also runs last. False, with nothing written, where a password is asked for (no
-        /// file holds the encrypting side: EncryptionEngine only decrypts) or no writer is registered for the
-        /// workbook part; false also where a writer throws.
+        /// writer, which the reader also runs last (a writer registered before keeps its part). False, with nothing
+        /// written, where a password is asked for (no file holds the encrypting side: EncryptionEngine only decrypts);
+        /// false also where a writer throws.
         /// </summary>
         internal bool Save(Workbook workbook, Stream stream, FileFormat fileFormat, ExportContext context)
         {
@@ -41,6 +41,9 @@ namespace GrapeCity.Spreadsheet.IO
             if (!string.IsNullOrEmpty(context._passwordRequest?.Invoke()))
                 return false;
             RegisterPackagePartWriter<Theme>(new ThemeWriter());
+            RegisterPackagePartWriter<Workbook>(new WorkbookWriter());
+            RegisterPackagePartWriter<Worksheet>(new WorksheetWriter());
+            RegisterPackagePartWriter<WorkbookStyleStorage>(new StylesWriter());
             PackagePartWriter<Workbook> workbookWriter = GetPackagePartWriter<Workbook>();
             if (workbookWriter == null)
                 return false;

@@ -4,10 +4,70 @@ using System.Xml;
 namespace GrapeCity.Spreadsheet.IO.OpenXml.Writers
 {
   /// <summary>
-  /// Steps of the styles part's writing that other writers share.
+  /// Writes the styles part and holds steps of the styles part's writing that other writers share.
   /// </summary>
-  internal class StylesWriter
+  internal class StylesWriter : PackagePartWriter<WorkbookStyleStorage>
   {
+    /// <summary>
+    /// The normal style only (what StylesReader needs to read the sheets): its font, the two fills the format
+    /// reserves (none, gray125), an empty border, one cell style format and one cell format on them, the Normal cell
+    /// style. The workbook's other formats are not written.
+    /// </summary>
+    public override void Save(WorkbookStyleStorage styles, GrapeCity.IO.Packaging.PackagePart packagePart, ExportContext context)
+    {
+      using (XmlWriter writer = GetWriter(packagePart))
+      {
+        writer.WriteStartDocument(true);
+        writer.WriteStartElement("styleSheet", WorkbookWriter.MainNamespace);
+        writer.WriteStartElement("fonts");
+        writer.WriteAttributeString("count", "1");
+        OpenXmlHelper.WriteFontData(writer, context, "font", "name", ref styles._normalStyleFormat._font);
+        writer.WriteEndElement();
+        writer.WriteStartElement("fills");
+        writer.WriteAttributeString("count", "2");
+        foreach (string pattern in new[] { "none", "gray125" })
+        {
+          writer.WriteStartElement("fill");
+          writer.WriteStartElement("patternFill");
+          writer.WriteAttributeString("patternType", pattern);
+          writer.WriteEndElement();
+          writer.WriteEndElement();
+        }
+        writer.WriteEndElement();
+        writer.WriteStartElement("borders");
+        writer.WriteAttributeString("count", "1");
+        writer.WriteStartElement("border");
+        foreach (string side in new[] { "left", "right", "top", "bottom", "diagonal" })
+          writer.WriteElementString(side, string.Empty);
+        writer.WriteEndElement();
+        writer.WriteEndElement();
+        foreach (string formats in new[] { "cellStyleXfs", "cellXfs" })
+        {
+          writer.WriteStartElement(formats);
+          writer.WriteAttributeString("count", "1");
+          writer.WriteStartElement("xf");
+          writer.WriteAttributeString("numFmtId", "0");
+          writer.WriteAttributeString("fontId", "0");
+          writer.WriteAttributeString("fillId", "0");
+          writer.WriteAttributeString("borderId", "0");
+          if (formats == "cellXfs")
+            writer.WriteAttributeString("xfId", "0");
+          writer.WriteEndElement();
+          writer.WriteEndElement();
+        }
+        writer.WriteStartElement("cellStyles");
+        writer.WriteAttributeString("count", "1");
+        writer.WriteStartElement("cellStyle");
+        writer.WriteAttributeString("name", "Normal");
+        writer.WriteAttributeString("xfId", "0");
+        writer.WriteAttributeString("builtinId", "0");
+        writer.WriteEndElement();
+        writer.WriteEndElement();
+        writer.WriteEndElement();
+        writer.WriteEndDocument();
+      }
+    }
+
     private static readonly string[] BorderStyleNames =
     {
       "none", "thin", "medium", "dashed", "dotted", "thick", "double", "hair", "mediumDashed",

@@ -88,13 +88,14 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Writers
       writer.WriteStartElement(prefix, "fmtScheme", null);
       writer.WriteAttributeString("name", formatScheme.Name);
       writer.WriteStartElement(prefix, "fillStyleLst", null);
-      foreach (Brush brush in formatScheme._d)
+      // Null style lists (the default scheme holds none) are written empty, as the effect and background lists below.
+      foreach (Brush brush in formatScheme._d ?? new Brush[0])
       {
         brush.WriteXml(writer, packagePart, context, isUserShape, ref rImageId, prefix, false);
       }
       writer.WriteEndElement();
       writer.WriteStartElement(prefix, "lnStyleLst", null);
-      foreach (Pen pen in formatScheme._c)
+      foreach (Pen pen in formatScheme._c ?? new Pen[0])
       {
         pen.Export(writer, packagePart, context, false, ref rImageId, prefix, "ln", false, null);
       }
@@ -107,8 +108,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Writers
       }
       writer.WriteEndElement();
       writer.WriteStartElement(prefix, "bgFillStyleLst", null);
-      // A null background fill list gives an empty bgFillStyleLst. The fill and line lists above
-      // are not checked for null.
+      // A null background fill list gives an empty bgFillStyleLst.
       if (formatScheme._a != null)
       {
         foreach (Brush brush in formatScheme._a)
