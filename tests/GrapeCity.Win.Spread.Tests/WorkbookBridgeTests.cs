@@ -184,6 +184,7 @@ namespace GrapeCity.Win.Spread.Tests
                 stream.Position = 0;
                 IWorkbook loaded = Factory.CreateWorkbookSet().Workbooks.Open(stream, null, false);
                 Assert.Equal(new[] { "Sheet1", "Data" }, new[] { loaded.Worksheets[0].Name, loaded.Worksheets[1].Name });
+                Assert.Equal("Data", loaded.ActiveSheet.Name);
                 IWorksheet back = loaded.Worksheets[1];
                 Assert.Equal(2.0, back.Cells[0, 0].Value);
                 Assert.Equal("text", back.Cells[1, 0].Value);

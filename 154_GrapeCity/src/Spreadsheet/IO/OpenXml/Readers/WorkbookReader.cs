@@ -100,6 +100,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 							}
 							break;
 						case "sheets":
+							// bookViews' activeTab comes first; the first sheet added activates itself, so it is applied after them.
+							int activeTab = workbook._activeSheetIndex;
 							while (reader.Read() && reader.NodeType == XmlNodeType.Element)
 							{
 								bool empty = reader.IsEmptyElement;
@@ -124,6 +126,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 								if (!empty)
 									OpenXmlHelper.IgnoreReadingElement(reader);
 							}
+							if (activeTab > 0 && activeTab < workbook._worksheets.Count)
+								workbook._worksheets[activeTab].Activate(false);
 							UpdateIdsForSubWorksheets(workbook);
 							break;
 						case "externalReferences":
