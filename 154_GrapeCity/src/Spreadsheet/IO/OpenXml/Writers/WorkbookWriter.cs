@@ -20,6 +20,12 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Writers
     private const string StylesRelationshipType = RelationshipNamespace + "/styles";
     private const string StylesContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.styles+xml";
 
+    /// <summary>The number of the first worksheet relationship's id (rId1, rId2 ... one a sheet).</summary>
+    internal virtual int GetStartRelationshipIndex(Workbook workbook)
+    {
+      return 1;
+    }
+
     /// <summary>
     /// One sheet element a worksheet (name, sheetId, state as WorkbookReader reads them; r:id of its part
     /// xl/worksheets/sheetN.xml), and bookViews' activeTab. Defined names and the other workbook settings are not
@@ -30,11 +36,12 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Writers
       PackagePartWriter<Worksheet> worksheetWriter = context.ExcelPackageWriter.GetPackagePartWriter<Worksheet>();
       var worksheets = workbook._worksheets;
       var ids = new string[worksheets.Count];
+      int start = GetStartRelationshipIndex(workbook);
       for (int i = 0; i < ids.Length; i++)
       {
         string name = "worksheets/sheet" + (i + 1).ToString(CultureInfo.InvariantCulture) + ".xml";
         PackagePart sheetPart = context._package.CreatePart(new Uri("/xl/" + name, UriKind.Relative), WorksheetContentType, CompressionOption.Normal);
-        ids[i] = packagePart.CreateRelationship(name, TargetMode.Internal, WorksheetRelationshipType, null).Id;
+        ids[i] = packagePart.CreateRelationship(name, TargetMode.Internal, WorksheetRelationshipType, "rId" + (start + i).ToString(CultureInfo.InvariantCulture)).Id;
         context._worksheet = worksheets[i];
         context._contextPackagePart = sheetPart;
         worksheetWriter.Save(worksheets[i], sheetPart, context);
