@@ -178,8 +178,14 @@ namespace GrapeCity.Win.Spread.Tests
                 sheet.SetFormula(4, 0, "=A2&\"!\"");
                 spread.ActiveSheetIndex = 1;
                 IWorkbook book = spread.AsWorkbook();
+                // the merge's own clearing of its inner cells split it again while Reference.IsOverlapped meant any shared cell
+                Assert.True(book.ActiveSheet.Cells[0, 1, 1, 2].Merge());
+                Assert.True(book.ActiveSheet.Cells[1, 2].MergeCells);
                 var stream = new System.IO.MemoryStream();
                 Assert.True(book.SaveAs(stream, GrapeCity.Spreadsheet.IO.FileFormat.OpenXMLWorkbook));
+                using (var zip = new System.IO.Compression.ZipArchive(new System.IO.MemoryStream(stream.ToArray())))
+                using (var part = new System.IO.StreamReader(zip.GetEntry("xl/worksheets/sheet2.xml").Open()))
+                    Assert.Contains("<mergeCell ref=\"B1:C2\" />", part.ReadToEnd());
 
                 stream.Position = 0;
                 IWorkbook loaded = Factory.CreateWorkbookSet().Workbooks.Open(stream, null, false);

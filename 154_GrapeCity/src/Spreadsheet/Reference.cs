@@ -84,11 +84,13 @@ namespace GrapeCity.Spreadsheet
 			return false;
 		}
 
-		public bool IsOverlapped(int row, int column, int row2, int column2) => IsIntersected(row, column, row2, column2);
+		/// <summary>Whether this block lies within the other (-1: all rows or columns), as RTree's node test.</summary>
+		public bool IsOverlapped(int row, int column, int row2, int column2)
+			=> (row == -1 || (row <= _row && _row2 <= row2)) && (column == -1 || (column <= _column && _column2 <= column2));
 
-		public bool IsOverlapped(ref Reference other) => IsIntersected(ref other);
+		public bool IsOverlapped(ref Reference other) => IsOverlapped(other._row, other._column, other._row2, other._column2);
 
-		public bool IsOverlapped(Reference other) => IsIntersected(ref other);
+		public bool IsOverlapped(Reference other) => IsOverlapped(ref other);
 
 		public bool Overlaps(int row, int column, int row2, int column2) => IsIntersected(row, column, row2, column2);
 
