@@ -104,8 +104,8 @@ public sealed class MergedCellStorage : IEnumerable<Reference>
 	}
 
 	/// <summary>
-	/// Unlike ContainsMergedCell, this uses the IsOverlapped test rather than IsIntersected. Which
-	/// of the two relations is the stricter one depends on Reference.
+	/// Unlike ContainsMergedCell, this uses the IsOverlapped test rather than IsIntersected: the
+	/// rectangle must lie within a stored range.
 	/// </summary>
 	internal bool IsOverlap(int row, int column, int row2, int column2)
 	{
