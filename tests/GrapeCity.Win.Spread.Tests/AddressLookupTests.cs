@@ -21,8 +21,13 @@ namespace GrapeCity.Win.Spread.Tests
         // the index text, the address rows)
         internal static void WriteDataFile(string path, bool damaged)
         {
-            byte[] text = Encoding.UTF8.GetBytes("1\n0\n1\n13,東京都,ﾄｳｷｮｳﾄ\n1\n100\n0\n");
-            byte[] rows = Encoding.UTF8.GetBytes(Rows);
+            WriteDataFile(path, damaged, "1\n0\n1\n13,東京都,ﾄｳｷｮｳﾄ\n1\n100\n0\n", Rows);
+        }
+
+        internal static void WriteDataFile(string path, bool damaged, string index, string lines)
+        {
+            byte[] text = Encoding.UTF8.GetBytes(index);
+            byte[] rows = Encoding.UTF8.GetBytes(lines);
             var payload = new MemoryStream();
             var writer = new BinaryWriter(payload);
             writer.Write(1); writer.Write(0); writer.Write(0); writer.Write(0);
@@ -63,6 +68,52 @@ namespace GrapeCity.Win.Spread.Tests
                     WriteDataFile(path, true);
                     File.SetLastWriteTime(path, DateTime.Now.AddMinutes(1));
                     Assert.ThrowsAny<Exception>(() => address.GetAddress("1000001", true, ZipCodeQueryMode.GeneralZipCode, false));
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+        // the phone code file (shigai_list.dat): a code's lines name a prefecture and places; a name holding 市 is cut
+        // after it (city, then town), the listed names that hold 市 or 郡 themselves are kept whole
+        [Fact]
+        public void APhoneCodeGivesItsPrefectureCityAndTown()
+        {
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "shigai_list.dat");
+            WriteDataFile(path, false, "2\n45\n0\n436\n1\n", "a,神奈川県横浜市中区,45\nb,千葉県市原市,436\n");
+            try
+            {
+                using (var address = new GcAddress(null, null))
+                {
+                    Assert.Equal("045,神奈川県,横浜市,中区", address.GetAddressFromPhoneCode("045", true).Single().ToString());
+                    Assert.Equal("0436,千葉県,市原市", address.GetAddressFromPhoneCode("0436", true).Single().ToString());
+                    Assert.Equal(2, address.GetAddressFromPhoneCode("04", false).Count());
+                    Assert.Empty(address.GetAddressFromPhoneCode("04", true));
+                    Assert.Empty(address.GetAddressFromPhoneCode("45", false));
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        // the company file (JIGYOSYO.DAT): a company's own postal code gives its address, name and branch
+        [Fact]
+        public void ACompanyPostalCodeGivesTheCompanyAddress()
+        {
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "JIGYOSYO.DAT");
+            WriteDataFile(path, false, "1\n0\n1\n13,東京都,ﾄｳｷｮｳﾄ\n1\n100\n0\n",
+                "13101,ﾆﾎﾝｼｮｳｼﾞ,日本商事,東京都,千代田区,丸の内,１丁目,1008799,0,本店,0\n");
+            try
+            {
+                using (var address = new GcAddress(null, null))
+                {
+                    Assert.Equal("1008799,東京都,千代田区,丸の内,１丁目,日本商事,ﾆﾎﾝｼｮｳｼﾞ,大口事業所,本店",
+                        address.GetAddress("1008799", true, ZipCodeQueryMode.CompanyZipCode, false).Single().ToString());
+                    Assert.Single(address.GetAddress("100", true, ZipCodeQueryMode.CompanyZipCode, false));
+                    Assert.Empty(address.GetAddress("1000001", true, ZipCodeQueryMode.CompanyZipCode, false));
                 }
             }
             finally
