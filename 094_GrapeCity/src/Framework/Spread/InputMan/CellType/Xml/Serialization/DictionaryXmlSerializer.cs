@@ -26,7 +26,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Xml.Serialization
 				{
 					// Each entry goes through the general serializer, so key and value are written
 					// by whatever serializer handles DictionaryEntry.
-					Serialize(item, writer);
+					Serialize(item, writer, context, null, null);
 				}
 			}
 			else
