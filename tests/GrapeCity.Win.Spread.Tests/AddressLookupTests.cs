@@ -121,5 +121,27 @@ namespace GrapeCity.Win.Spread.Tests
                 File.Delete(path);
             }
         }
+        // an address typed as text finds the companies of that place (AddressLookup2 over JIGYOSYO.DAT)
+        [Fact]
+        public void AnAddressTextGivesTheCompaniesThereWithTheirPostalCode()
+        {
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "JIGYOSYO.DAT");
+            WriteDataFile(path, false, "1\n0\n1\n13,東京都,ﾄｳｷｮｳﾄ\n1\n100\n0\n",
+                "13101,ﾆﾎﾝｼｮｳｼﾞ,日本商事,東京都,千代田区,丸の内,１丁目,1008799,0,本店,0\n");
+            try
+            {
+                using (var address = new GcAddress(null, null))
+                {
+                    var lookup = new AddressLookup2(address);
+                    Assert.Equal("1008799", lookup.SearchByAddressText("東京都千代田区丸の内１丁目").Single().ZipCode);
+                    Assert.Empty(lookup.SearchByAddressText("東京都港区"));
+                    Assert.Empty(lookup.SearchByAddressText("大阪府千代田区"));
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
     }
 }
