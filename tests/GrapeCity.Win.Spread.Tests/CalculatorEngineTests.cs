@@ -1,0 +1,28 @@
+using GrapeCity.Win.Views;
+using Xunit;
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    // 094's drop-down calculator: its keys run through the calculator engine; "=" again repeats the last operation,
+    // a division by zero shows the error until cleared.
+    public class CalculatorEngineTests
+    {
+        [Fact]
+        public void KeysCalculateRepeatAndADivisionByZeroIsAnError()
+        {
+            var engine = new CalculatorEngine();
+            foreach (var key in new[] { "1", "2", "+", "3", "=" }) engine.Process(key);
+            Assert.Equal(15m, engine.Value);
+            engine.Process("=");
+            Assert.Equal(18m, engine.Value);
+
+            foreach (var key in new[] { "/", "0", "=" }) engine.Process(key);
+            Assert.True(engine.IsExceptionStatus);
+            Assert.Null(engine.Value);
+            engine.Process("5");
+            Assert.True(engine.IsExceptionStatus);
+            engine.Process("C");
+            Assert.Equal(0m, engine.Value);
+        }
+    }
+}
