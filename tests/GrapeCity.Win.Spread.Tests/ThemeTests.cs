@@ -47,6 +47,26 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void ARegisteredThemeIsListedAndFoundItsNameTakenOnceUntilUnregistered()
+        {
+            var theme = MakeTheme(Color.FromArgb(255, 1, 2, 3));
+            theme.Name = "Registered-" + Guid.NewGuid().ToString("N");
+            var stream = new MemoryStream();
+            theme.Save(stream);
+            var bytes = stream.ToArray();
+
+            Assert.Equal(theme.Name, C1ThemeController.RegisterTheme(new MemoryStream(bytes)));
+            Assert.Contains(theme.Name, C1ThemeController.GetThemes());
+            Assert.Equal(Color.FromArgb(255, 1, 2, 3).ToArgb(),
+                C1ThemeController.GetThemeByName(theme.Name, false).GetColor(@"BaseThemeProperties\Material\Primary").ToArgb());
+            Assert.Throws<Exception>(() => C1ThemeController.RegisterTheme(new MemoryStream(bytes)));
+
+            C1ThemeController.UnregisterTheme(theme.Name);
+            Assert.DoesNotContain(theme.Name, C1ThemeController.GetThemes());
+            Assert.Null(C1ThemeController.GetThemeByName(theme.Name, false));
+        }
+
+        [Fact]
         public void ThemeAppliedToAFormColoursTheFormAndItsLabel()
         {
             var theme = new C1Theme { Name = "Sample" };

@@ -9,6 +9,20 @@ namespace GrapeCity.Win.Spread.Tests
     public class WorksheetExtensionTests
     {
         [Fact]
+        public void AProtectedWorkbookTakesOnlyItsPasswordAndNothingOver255Characters()
+        {
+            using (var spread = new RalraNo())
+            {
+                Assert.True(spread.SetProtect(true, "pw"));
+                var book = (Workbook)spread.AsWorkbook();
+                Assert.True(WorkbookProtectionExtensions.IsValid("pw", book));
+                Assert.False(WorkbookProtectionExtensions.IsValid("other", book));
+                Assert.False(WorkbookProtectionExtensions.IsValid(null, book));
+                Assert.False(WorkbookProtectionExtensions.IsValid(new string('p', 256), book));
+            }
+        }
+
+        [Fact]
         public void ACellNamingAStyleTakesTheWorkbooksNamedStyle()
         {
             using (var spread = new RalraNo())
