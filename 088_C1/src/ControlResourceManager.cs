@@ -6,7 +6,7 @@ using System.Windows.Forms;
 /// <summary>
 /// Provides a resource manager for a new Ribbon designer.
 /// </summary>
-internal sealed class ControlResourceManager : ComponentResourceManager
+internal sealed class ControlResourceManager : FarPoint.MultilingualResourcesManager
 {
     internal ControlResourceManager(System.Type type) : base(type)
     {

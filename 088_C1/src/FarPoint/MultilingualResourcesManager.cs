@@ -26,5 +26,31 @@ namespace FarPoint
                 return name;
             }
         }
+
+        /// <summary>The missing resources read as none: an image or other object they would hold is null, and
+        /// applying them to a form changes nothing.</summary>
+        protected override ResourceSet InternalGetResourceSet(CultureInfo culture, bool createIfNotExists, bool tryParents)
+        {
+            try
+            {
+                return base.InternalGetResourceSet(culture, createIfNotExists, tryParents);
+            }
+            catch (MissingManifestResourceException)
+            {
+                return null;
+            }
+        }
+
+        public override ResourceSet GetResourceSet(CultureInfo culture, bool createIfNotExists, bool tryParents)
+        {
+            try
+            {
+                return base.GetResourceSet(culture, createIfNotExists, tryParents);
+            }
+            catch (MissingManifestResourceException)
+            {
+                return null;
+            }
+        }
     }
 }

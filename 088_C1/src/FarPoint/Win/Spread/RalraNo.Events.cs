@@ -205,13 +205,18 @@ namespace FarPoint.Win.Spread
 
         public SheetView GetSheet(int index) => Sheets[index];
 
+        /// <summary>Between BeginInit and EndInit (designer code) the sheets given by AddRange are the grid's whole list.</summary>
+        internal bool Initializing { get; private set; }
+
         public void BeginInit()
         {
+            Initializing = true;
             SuspendLayout();
         }
 
         public void EndInit()
         {
+            Initializing = false;
             ResumeLayout();
             Invalidate();
         }

@@ -343,6 +343,8 @@ namespace FarPoint.Win.Spread
 
         public void AddRange(SheetView[] sheets)
         {
+            if (owner.Initializing)
+                Clear();
             foreach (SheetView sheet in sheets)
                 Add(sheet);
         }

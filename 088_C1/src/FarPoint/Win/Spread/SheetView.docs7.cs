@@ -1,9 +1,21 @@
+using System.ComponentModel;
 using System.Reflection;
 
 namespace FarPoint.Win.Spread
 {
-    public partial class SheetView
+    public partial class SheetView : ISupportInitialize
     {
+        /// <summary>Designer code brackets a sheet's settings with these (the tab strip and border dialogs):
+        /// the sheet defers nothing, and its control repaints once at the end.</summary>
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+            Parent?.Invalidate();
+        }
+
         /// <summary>
         /// A copy of the sheet for the move-or-copy dialog: its settings (public read/write properties), cells, spans,
         /// borders, row and column sizes, labels and column settings; it belongs to no control.

@@ -595,7 +595,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs
 		#region "UI designer generated code"
 		private void InitializeComponent()
 		{
-			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(TabStripSettingsDialog));
+			System.Resources.ResourceManager resources = new FarPoint.MultilingualResourcesManager(typeof(TabStripSettingsDialog));
 			this.applyButton = new System.Windows.Forms.Button();
 			this.applyButton.Click += new System.EventHandler(this.TabStrip_ApplyButton_Click);
 			this.cancelButton = new System.Windows.Forms.Button();
