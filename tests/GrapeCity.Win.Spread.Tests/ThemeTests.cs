@@ -67,6 +67,30 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void TheThemeNamedInTheAppConfigurationBecomesTheApplicationTheme()
+        {
+            var theme = new C1Theme { Name = "Configured-" + Guid.NewGuid().ToString("N") };
+            var stream = new MemoryStream();
+            theme.Save(stream);
+            C1ThemeController.RegisterTheme(new MemoryStream(stream.ToArray()));
+            var file = Path.Combine(_dir, "app.config");
+            File.WriteAllText(file, "<?xml version=\"1.0\"?><configuration><appSettings><add key=\"C1ApplicationTheme\" value=\"" + theme.Name + "\" /></appSettings></configuration>");
+            var configuration = System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(
+                new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = file }, System.Configuration.ConfigurationUserLevel.None);
+            var before = C1ThemeController.ApplicationTheme;
+            try
+            {
+                C1ThemeController.ApplyConfigurationTheme(configuration, false);
+                Assert.Equal(theme.Name, C1ThemeController.ApplicationTheme);
+            }
+            finally
+            {
+                C1ThemeController.ApplicationTheme = before;
+                C1ThemeController.UnregisterTheme(theme.Name);
+            }
+        }
+
+        [Fact]
         public void ThemeAppliedToAFormColoursTheFormAndItsLabel()
         {
             var theme = new C1Theme { Name = "Sample" };
