@@ -47,6 +47,50 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void ARegisteredThemeIsListedAndFoundItsNameTakenOnceUntilUnregistered()
+        {
+            var theme = MakeTheme(Color.FromArgb(255, 1, 2, 3));
+            theme.Name = "Registered-" + Guid.NewGuid().ToString("N");
+            var stream = new MemoryStream();
+            theme.Save(stream);
+            var bytes = stream.ToArray();
+
+            Assert.Equal(theme.Name, C1ThemeController.RegisterTheme(new MemoryStream(bytes)));
+            Assert.Contains(theme.Name, C1ThemeController.GetThemes());
+            Assert.Equal(Color.FromArgb(255, 1, 2, 3).ToArgb(),
+                C1ThemeController.GetThemeByName(theme.Name, false).GetColor(@"BaseThemeProperties\Material\Primary").ToArgb());
+            Assert.Throws<Exception>(() => C1ThemeController.RegisterTheme(new MemoryStream(bytes)));
+
+            C1ThemeController.UnregisterTheme(theme.Name);
+            Assert.DoesNotContain(theme.Name, C1ThemeController.GetThemes());
+            Assert.Null(C1ThemeController.GetThemeByName(theme.Name, false));
+        }
+
+        [Fact]
+        public void TheThemeNamedInTheAppConfigurationBecomesTheApplicationTheme()
+        {
+            var theme = new C1Theme { Name = "Configured-" + Guid.NewGuid().ToString("N") };
+            var stream = new MemoryStream();
+            theme.Save(stream);
+            C1ThemeController.RegisterTheme(new MemoryStream(stream.ToArray()));
+            var file = Path.Combine(_dir, "app.config");
+            File.WriteAllText(file, "<?xml version=\"1.0\"?><configuration><appSettings><add key=\"C1ApplicationTheme\" value=\"" + theme.Name + "\" /></appSettings></configuration>");
+            var configuration = System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(
+                new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = file }, System.Configuration.ConfigurationUserLevel.None);
+            var before = C1ThemeController.ApplicationTheme;
+            try
+            {
+                C1ThemeController.ApplyConfigurationTheme(configuration, false);
+                Assert.Equal(theme.Name, C1ThemeController.ApplicationTheme);
+            }
+            finally
+            {
+                C1ThemeController.ApplicationTheme = before;
+                C1ThemeController.UnregisterTheme(theme.Name);
+            }
+        }
+
+        [Fact]
         public void ThemeAppliedToAFormColoursTheFormAndItsLabel()
         {
             var theme = new C1Theme { Name = "Sample" };
