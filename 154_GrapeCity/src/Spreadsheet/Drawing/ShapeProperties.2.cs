@@ -341,7 +341,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
 			// The fill the reference names, read as GetFillBrush reads it: the index wraps around the theme's fill
 			// list (with 3 entries, index 4 uses entry 1); none for a negative index or a theme without fill styles
-			// (Theme.Default's: it threw there).
+			// (Theme.Default's).
 			Brush fill = null;
 			return theme.EffectScheme.GetFillForStyleRef(ref _shapeStyle._fillRef, ref fill) && fill.Visible;
 		}
