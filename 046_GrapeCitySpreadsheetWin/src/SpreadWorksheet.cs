@@ -80,6 +80,17 @@ namespace GrapeCity.Spreadsheet.Win
         /// <summary>True when the sheet holds tables.</summary>
         internal bool ContainsTables() => Tables.Count > 0;
 
+        /// <summary>
+        /// Applies the sheet's own auto filter again (its columns moved) and passes the rows' change of
+        /// visibility on; the two flags are NotifyRowVisibilityChange's last two (the caller's false, true
+        /// are their defaults there).
+        /// </summary>
+        internal void InvalidateRowFilter(bool fireEvent, bool triggerDependencyTree)
+        {
+            _layoutManager._autoFilter?.ApplyFilter(-1, fireEvent);
+            NotifyRowVisibilityChange(-1, -1, true, fireEvent, triggerDependencyTree);
+        }
+
         // Set while the grid pastes from the clipboard or reads a saved sheet (no part of it sets
         // them yet); the table observer then leaves changed values alone.
         internal bool performingClipboardOperation;

@@ -2,8 +2,6 @@ using System;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.IO.OpenXml;
-using GrapeCity.Spreadsheet.IO.Common;
-using GrapeCity.Spreadsheet.Structures;
 using System.Xml;
 
 namespace GrapeCity.Spreadsheet.Win.AutoFilter
@@ -87,7 +85,7 @@ namespace GrapeCity.Spreadsheet.Win.AutoFilter
         }
 
 
-        public SpreadAutoFilterBase(IAutoFilterOwner container, RangeReference range, IndexBitmap hiddenBitmap)
+        public SpreadAutoFilterBase(IAutoFilterOwner container, Reference range, IndexBitmap hiddenBitmap)
              : base(container, range, hiddenBitmap)
         {
 
@@ -362,7 +360,7 @@ namespace GrapeCity.Spreadsheet.Win.AutoFilter
         /// </summary>
         internal int[] GetIntersectedFilteredInRows(int columnIndex = -1)
         {
-            var hidden = this.Worksheet.LayoutManager.AutoFilterHiddenStorage;
+            var hidden = this.Worksheet.LayoutManager._rowAxis._axisHiddenBitmap;
             if (columnIndex == -1)
             {
                 return this.GetFilterInRows();
@@ -509,7 +507,7 @@ namespace GrapeCity.Spreadsheet.Win.AutoFilter
             }
             else
             {
-                filteredOutBitmap = this.Worksheet.LayoutManager.AutoFilterHiddenStorage;
+                filteredOutBitmap = this.Worksheet.LayoutManager._rowAxis._axisHiddenBitmap;
             }
             return this.GetFilterInRows(filteredOutBitmap);
         }
@@ -612,65 +610,56 @@ namespace GrapeCity.Spreadsheet.Win.AutoFilter
                 var sort = _sort;
                 if (sort != null)
                 {
-                    for (int x = 0; x < sort._sortFieldsLength; x++)
+                    for (int x = 0; x < sort.Count; x++)
                     {
                         // Sort fields on target columns that are not moved are deleted, the same
                         // as the filters above.
-                        if (sort._sortConditions[x]._relativeIndex >= toColumn && sort._sortConditions[x]._relativeIndex < toColumn + count)
+                        if (sort._fields[x]._index >= toColumn && sort._fields[x]._index < toColumn + count)
                         {
-                            if (sort._sortConditions[x]._relativeIndex < column || sort._sortConditions[x]._relativeIndex >= column + count)
+                            if (sort._fields[x]._index < column || sort._fields[x]._index >= column + count)
                             {
-                                sort[x].Delete();
+                                sort._fields[x].Delete();
 
                                 x--;
                             }
                         }
                     }
-                    int[] colIndexes = new int[sort._sortFieldsLength];
-                    for (int x = 0; x < sort._sortFieldsLength; x++)
+                    int[] colIndexes = new int[sort.Count];
+                    for (int x = 0; x < sort.Count; x++)
                     {
-                        colIndexes[x] = sort._sortConditions[x]._relativeIndex;
+                        colIndexes[x] = sort._fields[x]._index;
                     }
-                    System.Collections.Generic.List<SortCondition> list = new System.Collections.Generic.List<SortCondition>();
-                    for (int x = 0; x < sort._sortFieldsLength; x++)
+                    System.Collections.Generic.List<SortField> list = new System.Collections.Generic.List<SortField>();
+                    for (int x = 0; x < sort.Count; x++)
                     {
-                        int relativeIndex = sort._sortConditions[x]._relativeIndex;
+                        int relativeIndex = sort._fields[x]._index;
                         if (relativeIndex >= column && relativeIndex < column + count)
                         {
-                            SortCondition sortCondition = sort._sortConditions[x];
-                            SortField sortField = sort[x];
-                            // Fill and font colour are copied from the field before Delete, since
-                            // they are needed to rebuild it.
-                            if (sortField.SortOn == SortOn.SortOnFill)
-                                sortCondition._fill = sortField.Fill;
-                            else if (sortField.SortOn == SortOn.SortOnFontColor)
-                                sortCondition._fontColor = sortField.FontColor;
-                            sort[x].Delete();
+                            // The field is its own condition: its fill, font colour or icon
+                            // (SortOnValue) stays with it after Delete, to rebuild it.
+                            SortField sortCondition = sort._fields[x];
+                            sortCondition.Delete();
 
                             // Delete shortens the sort field list, so the same slot is checked
                             // again.
                             x--;
-                            sortCondition._relativeIndex = toColumn + sortCondition._relativeIndex - column;
+                            sortCondition._index = toColumn + sortCondition._index - column;
                             list.Add(sortCondition);
                         }
                     }
 
                     for (int i = 0; i < list.Count; i++)
                     {
-                        SortCondition sortCondition = list[i];
+                        SortField sortCondition = list[i];
                         switch (sortCondition._sortOn)
                         {
                             case SortOn.SortOnFill:
-                                sort.AddField(sortCondition._relativeIndex, sortCondition._fill, sortCondition._sortOrder);
-                                break;
                             case SortOn.SortOnFontColor:
-                                sort.AddField(sortCondition._relativeIndex, sortCondition._fontColor, sortCondition._sortOrder);
-                                break;
                             case SortOn.SortOnIcon:
-                                sort.AddField(sortCondition._relativeIndex, sortCondition._icon, sortCondition._sortOrder);
+                                sort.AddField(sortCondition._index, sortCondition._order, SortDataOption.Normal, sortCondition._sortOn)._sortOnValue = sortCondition._sortOnValue;
                                 break;
                             case SortOn.SortOnValues:
-                                sort.AddField(sortCondition._relativeIndex, sortCondition._sortOrder, SortDataOption.Normal);
+                                sort.AddField(sortCondition._index, sortCondition._order, SortDataOption.Normal);
                                 break;
                         }
                     }
@@ -689,7 +678,7 @@ namespace GrapeCity.Spreadsheet.Win.AutoFilter
                         var preRange = this._rangeRef;
                         worksheet.RefineAccessibleRangeReference(ref preRange);
                         worksheet._actionManager.RemoveRange(preRange.Row, preRange.Column, preRange.Row2, preRange.Column2, ActionObserverType.AutoFilter);
-                        this.Range = new RangeReference(_rangeRef.Row, reCol1, _rangeRef.Row2, reCol2);
+                        this.Range = new Reference(_rangeRef.Row, reCol1, _rangeRef.Row2, reCol2);
                         var currentRange = this.Range;
                         worksheet.RefineAccessibleRangeReference(ref currentRange);
                         worksheet._actionManager.AddRange(ref currentRange, new ActionNode(this));

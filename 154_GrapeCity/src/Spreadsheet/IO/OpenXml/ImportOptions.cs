@@ -35,6 +35,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         PbiCompatible = 0x00000020,
         // Set by 046's workbook set on a legacy clipboard import (with ImportContext.IsLegacyClipboard); the next free bit.
         IsLegacyClipboard = 0x00000040,
+        // Read by 046's auto filter (its autoFilter element is read only when set); the next free bit.
+        ImportAutoFilter = 0x00000080,
         // 046's names of the values above.
         None = Default,
         LoadDataOnly = DataOnly,
