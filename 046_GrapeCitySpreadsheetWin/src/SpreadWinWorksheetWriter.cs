@@ -472,8 +472,8 @@ namespace GrapeCity.Spreadsheet.Win
 				return;
 			}
 			var options = context.Options;
-			var columnHeaderRowCount = (((int)options & (int)ExportOptions.ColumnHeaderVisible) != 0 ? worksheet.ColumnHeader.RowCount : 0);
-			var rowHeaderColumnCount = (((int)options & (int)ExportOptions.RowHeaderVisible) != 0 ? worksheet.RowHeader.ColumnCount : 0);
+			var columnHeaderRowCount = (((int)options & (int)GrapeCity.Spreadsheet.IO.OpenXml.ExportOptions.ColumnHeader) != 0 ? worksheet.ColumnHeader.RowCount : 0);
+			var rowHeaderColumnCount = (((int)options & (int)GrapeCity.Spreadsheet.IO.OpenXml.ExportOptions.RowHeader) != 0 ? worksheet.RowHeader.ColumnCount : 0);
 			var mergeCells = (worksheet as SpreadWorksheet).GetMergeCells(context, false);
 			MergedCellStorage headerMergeArea;
 			var mergeCellCount = mergeCells.Length;
@@ -491,13 +491,13 @@ namespace GrapeCity.Spreadsheet.Win
 					headerMergeArea.Merge(area.Row, area.Column, area.Row2, area.Column2);
 				}
 			}
-			if (((int)options & (int)ExportOptions.ColumnHeaderVisible) != 0 || ((int)options & (int)ExportOptions.RowHeaderVisible) != 0)
+			if (((int)options & (int)GrapeCity.Spreadsheet.IO.OpenXml.ExportOptions.ColumnHeader) != 0 || ((int)options & (int)GrapeCity.Spreadsheet.IO.OpenXml.ExportOptions.RowHeader) != 0)
 			{
 				// Both header flags are cleared so that WriteMergeCells does not offset the header
 				// areas again. Options are restored afterwards, but an exception in between leaves
 				// them cleared.
-				context.Options &= ~ExportOptions.ColumnHeaderVisible;
-				context.Options &= ~ExportOptions.RowHeaderVisible;
+				context.Options &= ~GrapeCity.Spreadsheet.IO.OpenXml.ExportOptions.ColumnHeader;
+				context.Options &= ~GrapeCity.Spreadsheet.IO.OpenXml.ExportOptions.RowHeader;
 				WriteMergeCells(writer, context, worksheet, headerMergeArea, ref firstWriteMergedCell);
 				context.Options = options;
 			}
