@@ -150,6 +150,23 @@ namespace GrapeCity.Win.Spread.Tests
             }
         }
 
+        // the shared relative precedent of a formula run down two rows covers both rows' cells
+        [Fact]
+        public void AChangedCellRecalculatesTheRowOfAFormulaRunDownRows()
+        {
+            using (var spread = new RalraNo())
+            {
+                IWorksheet worksheet = spread.AsWorkbook().ActiveSheet;
+                worksheet.Cells[5, 0].Value = 1.0;
+                worksheet.Cells[5, 1].Formula = "=A6*3";
+                worksheet.Cells[6, 1].Formula = "=A7*3";
+                worksheet.Cells[6, 0].Value = 2.0;
+                Assert.Equal(6.0, worksheet.Cells[6, 1].Value);
+                worksheet.Cells[6, 0].Value = 5.0;
+                Assert.Equal(15.0, worksheet.Cells[6, 1].Value);
+            }
+        }
+
         [Fact]
         public void SparklineGroupIsAddedFromAnA1Source()
         {

@@ -192,12 +192,12 @@ internal sealed class DependencyTree
 
     /// <summary>
     /// A precedent shared by every row of the expression range; rowIndex is stored as -1. For
-    /// Screen precedents the rectangle reaches down by the range's RowSpan, so that relative rows
+    /// relative precedents the rectangle reaches down by the range's RowSpan, so that relative rows
     /// stay covered. Example: row2 = 5 and RowSpan = 3 store a bottom row of 8.
     /// </summary>
     public void AddSolidDependency(int row, int column, int row2, int column2, GrapeCity.CalcEngine.PrecedentFlags flags, int exprRangeIndex)
     {
-        if ((flags & GrapeCity.CalcEngine.PrecedentFlags.Screen) != 0)
+        if ((flags & GrapeCity.CalcEngine.PrecedentFlags.RelativeReference) != 0)
         {
             int rowSpan = _calcEngine._expressionRanges[exprRangeIndex].RowSpan;
             row2 += rowSpan;
