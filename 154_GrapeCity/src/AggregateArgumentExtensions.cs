@@ -86,7 +86,7 @@ internal static class AggregateArgumentExtensions
             case GrapeCity.CalcEngine.ValueType.TimeSpan:
                 context._doubleArray.AddValue(GrapeCity.CalcEngine.CalcHelper.ToNumber(((GrapeCity.CalcEngine.PrimitiveValue)value)._timeSpan));
                 break;
-            case GrapeCity.CalcEngine.ValueType.Array:
+            case GrapeCity.CalcEngine.ValueType.ValuesArray:
                 valuesArray = value.GetValuesArray();
                 items = valuesArray.GetArrayItems();
                 {
@@ -207,7 +207,7 @@ internal static class AggregateArgumentExtensions
             case GrapeCity.CalcEngine.ValueType.TimeSpan:
                 context._doubleArray.AddRepeatedValue(GrapeCity.CalcEngine.CalcHelper.ToNumber(((GrapeCity.CalcEngine.PrimitiveValue)value)._timeSpan));
                 break;
-            case GrapeCity.CalcEngine.ValueType.Array:
+            case GrapeCity.CalcEngine.ValueType.ValuesArray:
                 valuesArray = value.GetValuesArray();
                 items = valuesArray.GetArrayItems();
                 {
@@ -973,7 +973,7 @@ internal static class AggregateArgumentExtensions
                     }
                 }
                 break;
-            case GrapeCity.CalcEngine.ValueType.Array:
+            case GrapeCity.CalcEngine.ValueType.ValuesArray:
                 // Only the error option applies to arrays. Text and logicals inside an array are
                 // always ignored.
                 AccumulateArrayStatistics(context, value.GetValuesArray(), ref sum, ref sumOfSquares, ref count, options.IncludeError);

@@ -144,7 +144,7 @@ internal static class FunctionExpressionExtensions
 
                     break;
                 }
-            case ValueType.Array:
+            case ValueType.ValuesArray:
                 ProcessArrayConstants(context, function, value.GetValuesArray());
                 break;
             case ValueType.Boolean:
@@ -211,7 +211,7 @@ internal static class FunctionExpressionExtensions
 
                     break;
                 }
-            case ValueType.Array:
+            case ValueType.ValuesArray:
                 ProcessArrayConstants(context, function, value.GetValuesArray());
                 break;
             case ValueType.Boolean:

@@ -167,6 +167,40 @@ namespace GrapeCity.Win.Spread.Tests
             }
         }
 
+        // array arguments (constants, and A1:A3*2 inside SUMPRODUCT) were read under ValueType.Array, a kind no value takes
+        [Fact]
+        public void FunctionsReadArrayArguments()
+        {
+            using (var spread = new RalraNo())
+            {
+                IWorksheet worksheet = spread.AsWorkbook().ActiveSheet;
+                worksheet.Cells[0, 0].Value = 1.0;
+                worksheet.Cells[1, 0].Value = 2.0;
+                worksheet.Cells[2, 0].Value = 3.0;
+                int row = 10;
+                System.Func<string, object> eval = formula =>
+                {
+                    worksheet.Cells[row, 3].Formula = "=" + formula;
+                    return worksheet.Cells[row++, 3].Value;
+                };
+                Assert.Equal(6.0, eval("SUMPRODUCT({1,2,3})"));
+                Assert.Equal(12.0, eval("SUMPRODUCT(A1:A3*2)"));
+                Assert.Equal(14.0, eval("SUMPRODUCT({1;2;3},A1:A3)"));
+                Assert.Equal(2.0, eval("MEDIAN({1,2,3})"));
+                Assert.Equal(2.0, eval("DEVSQ({1,2,3})"));
+                Assert.Equal(0.981980506061966, (double)eval("CORREL({1,2,3},{1,2,4})"), 10);
+                Assert.Equal(3.0, eval("MAX({1,2,3})"));
+                Assert.Equal(14.0, eval("SUMSQ({1,2,3})"));
+                Assert.Equal(0.130662386288507, (double)eval("IRR({-10,6,6})"), 10);
+                Assert.Equal(0.122497216032182, (double)eval("MIRR({-10,6,6},0.1,0.1)"), 10);
+                Assert.Equal(false, eval("AND({TRUE,FALSE})"));
+                Assert.Equal("123", eval("CONCAT({1,2,3})"));
+                Assert.Equal("1,2,3", eval("TEXTJOIN(\",\",TRUE,{1,2,3})"));
+                Assert.Equal(0.5, eval("PERCENTRANK({1,2,3},2)"));
+                Assert.Equal(1.0, eval("CHITEST({1,2},{1,2})"));
+            }
+        }
+
         [Fact]
         public void SparklineGroupIsAddedFromAnA1Source()
         {

@@ -83,7 +83,7 @@ namespace GrapeCity.CalcEngine
                         context._doubleArray.AddNumbers(context, worksheet, reference.Row, reference.Column, reference.Row2, reference.Column2, ref options);
                     }
                     break;
-                case ValueType.Array:
+                case ValueType.ValuesArray:
                     var array = value.GetValuesArray();
                     var items = array.GetArrayItems();
                     for (int i = 0, end = array.Length; i < end; i++)
@@ -192,7 +192,7 @@ namespace GrapeCity.CalcEngine
                         context._doubleArray.AddNumbersWithRepeatCount(context, worksheet, reference.Row, reference.Column, reference.Row2, reference.Column2, ref options);
                     }
                     break;
-                case ValueType.Array:
+                case ValueType.ValuesArray:
                     var array = value.GetValuesArray();
                     var items = array.GetArrayItems();
                     for (int i = 0, end = array.Length; i < end; i++)
@@ -801,7 +801,7 @@ namespace GrapeCity.CalcEngine
                 case ValueType.Error:
                     context.Error = ((PrimitiveValue)result)._error;
                     break;
-                case ValueType.Array:
+                case ValueType.ValuesArray:
                     // Arrays pass only IncludeError. Text and logical items in a constant array
                     // are always ignored, whatever the text options say.
                     context.CalcSumxSumx2OfArray(result.GetValuesArray(), ref sumx, ref sumx2, ref count, options.IncludeError);

@@ -26,7 +26,7 @@ namespace GrapeCity.Spreadsheet
 			this._emptyAsZero = emptyAsZero;
 			switch (result._valueType)
 			{
-				case ValueType.Array:
+				case ValueType.ValuesArray:
 					break;
 
 				case ValueType.CellRangeReference:
@@ -101,7 +101,7 @@ namespace GrapeCity.Spreadsheet
 					this.ImportData(context, result);
 					break;
 
-				case ValueType.Array:
+				case ValueType.ValuesArray:
 					ArrayConstants valuesArray = result.GetValuesArray();
 					this.ImportData(context, valuesArray);
 					break;

@@ -566,7 +566,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
             // other value type gives null.
             switch (((GrapeCity.CalcEngine.PrimitiveValue)value)._valueType)
             {
-                case GrapeCity.CalcEngine.ValueType.Array:
+                case GrapeCity.CalcEngine.ValueType.ValuesArray:
                     return ((GrapeCity.CalcEngine.PrimitiveValue)value)._valuesArray;
                 case GrapeCity.CalcEngine.ValueType.ExpressibleObject:
                     return ((CellRange)((GrapeCity.CalcEngine.PrimitiveValue)value)._obj).ArrayValues;

@@ -179,7 +179,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                             }
                         }
                         break;
-                    case ValueType.Array:
+                    case ValueType.ValuesArray:
                         value &= AndValuesArray(context, result.GetValuesArray(), ref set);
                         break;
                     // Any other value type is #VALUE!.

@@ -130,7 +130,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                             }
                         }
                         break;
-                    case ValueType.Array:
+                    case ValueType.ValuesArray:
                         sum += SumAbs(context, result.GetValuesArray(), mean);
                         break;
                     case ValueType.Reference3D:

@@ -109,7 +109,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                             goto LEND;
                         }
                         break;
-                    case ValueType.Array:
+                    case ValueType.ValuesArray:
                         ConcatArray(context, result.GetValuesArray(), ref concatTem);
                         break;
                     // A data column cannot be flattened into text, so it gives #VALUE! rather than

@@ -108,7 +108,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
             int columnCount_result;
             switch (((PrimitiveValue)result)._valueType)
             {
-                case ValueType.Array:
+                case ValueType.ValuesArray:
                 case ValueType.Reference:
                 case ValueType.ReferenceWithOffset:
                     rowCount_result = result.GetRowCount(context, false);

@@ -81,7 +81,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 							total += SumSq(context, refSource, range.Row, range.Column, range.Row2, range.Column2);
 						}
 						break;
-					case ValueType.Array:
+					case ValueType.ValuesArray:
 						total += SumSq(context, result.GetValuesArray());
 						break;
 					default:

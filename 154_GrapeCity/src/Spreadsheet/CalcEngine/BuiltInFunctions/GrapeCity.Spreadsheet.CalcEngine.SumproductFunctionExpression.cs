@@ -154,7 +154,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 				case ValueType.MultipleReference3D:
 					context.Error = CalcError.Ref;
 					return;
-				case ValueType.Array:
+				case ValueType.ValuesArray:
 				case ValueType.ReferencedMultiValue:
 				case ValueType.Reference:
 				case ValueType.AdjustableReference:
@@ -221,7 +221,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 					case ValueType.MultipleReference3D:
 						context.Error = CalcError.Ref;
 						return;
-					case ValueType.Array:
+					case ValueType.ValuesArray:
 						if (rowCount != value.GetRowCount(context) || columnCount != value.GetColumnCount(context))
 						{
 							context.Error = CalcError.Value;

@@ -92,7 +92,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     context.Error = result._error;
                     goto EXIT;
 
-                case ValueType.Range:
+                case ValueType.Reference:
                 case ValueType.AdjustableReference:
                 case ValueType.ExternalRange:
                     {
@@ -114,7 +114,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         break;
                     }
 
-                case ValueType.Array:
+                case ValueType.ValuesArray:
                     {
                         // An error element records #VALUE! but the scan goes on. Elements that are
                         // neither numbers nor errors are skipped.

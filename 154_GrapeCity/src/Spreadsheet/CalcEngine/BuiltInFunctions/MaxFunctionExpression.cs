@@ -253,7 +253,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 
                     break;
 
-                case ValueType.Array:
+                case ValueType.ValuesArray:
                     isEmpty = false;
                     Max(context, result.GetValuesArray(), ref max);
                     break;

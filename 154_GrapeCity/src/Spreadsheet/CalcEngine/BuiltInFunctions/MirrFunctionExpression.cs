@@ -141,7 +141,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 
           break;
         }
-        case ValueType.Array:
+        case ValueType.ValuesArray:
         {
           var array = result.GetValuesArray();
           var items = array.GetArrayItems();

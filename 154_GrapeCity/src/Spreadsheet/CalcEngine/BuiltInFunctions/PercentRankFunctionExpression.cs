@@ -122,7 +122,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 
                         break;
 
-                    case ValueType.Array:
+                    case ValueType.ValuesArray:
                         GetPercentRank(
                             context, argument0.GetValuesArray(), x,
                             out smaller, out greater, out equal, out smaller_x, out greater_x);

@@ -276,7 +276,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         #endregion
 
                         #region array memebers
-                        case ValueType.Array:
+                        case ValueType.ValuesArray:
                             {
                                 // TextJoinArray takes "accept empty", so the flag is passed
                                 // inverted.
@@ -432,7 +432,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                 #endregion
 
                 #region array memebers
-                case ValueType.Array:
+                case ValueType.ValuesArray:
                     {
                        
                         GetListOfStringInArray(context, result.GetValuesArray(), out listString);
