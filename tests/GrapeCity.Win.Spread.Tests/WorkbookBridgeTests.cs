@@ -201,6 +201,28 @@ namespace GrapeCity.Win.Spread.Tests
             }
         }
 
+        // SUM read the plain and the multi-area reference, the 3D one and arrays under names no value takes; IRR its multi-area one
+        [Fact]
+        public void SumAndIrrReadAUnionOfAreas()
+        {
+            using (var spread = new RalraNo())
+            {
+                IWorksheet worksheet = spread.AsWorkbook().ActiveSheet;
+                worksheet.Cells[0, 0].Value = 1.0;
+                worksheet.Cells[1, 0].Value = 2.0;
+                worksheet.Cells[2, 0].Value = 3.0;
+                worksheet.Cells[0, 1].Value = -10.0;
+                worksheet.Cells[1, 1].Value = 6.0;
+                worksheet.Cells[2, 1].Value = 6.0;
+                worksheet.Cells[5, 3].Formula = "=SUM((A1:A2,A3),1)";
+                Assert.Equal(7.0, worksheet.Cells[5, 3].Value);
+                worksheet.Cells[6, 3].Formula = "=SUM(A1:A3,{1,2})";
+                Assert.Equal(9.0, worksheet.Cells[6, 3].Value);
+                worksheet.Cells[7, 3].Formula = "=IRR((B1:B2,B3))";
+                Assert.Equal(0.130662386288507, (double)worksheet.Cells[7, 3].Value, 10);
+            }
+        }
+
         [Fact]
         public void SparklineGroupIsAddedFromAnA1Source()
         {

@@ -103,7 +103,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         break;
                     }
 
-                case ValueType.MultiRange:
+                case ValueType.MultiReference:
                     {
                         WorksheetBase source = (WorksheetBase)(result.ReferenceSource ?? context._contextRefSource);
                         for (int index = 0, count = result.ReferenceCount; index < count; index++)

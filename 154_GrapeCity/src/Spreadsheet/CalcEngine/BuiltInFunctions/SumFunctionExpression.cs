@@ -123,7 +123,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     }
                     sum += ((PrimitiveValue)argValue).GetNumber(context, true);
                     break;
-                case ValueType.Range:
+                case ValueType.Reference:
                 case ValueType.AdjustableReference:
                 case ValueType.Array:
                     reference = argValue.GetAccessibleReference(context);
@@ -131,7 +131,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     sum += Calculate(context, (WorksheetBase)(argValue.ReferenceSource ?? context._contextRefSource),
                         reference.Row, reference.Column, reference.Row2, reference.Column2, ref options);
                     break;
-                case ValueType.MultiRange:
+                case ValueType.MultiReference:
                     worksheet = (WorksheetBase)(argValue.ReferenceSource ?? context._contextRefSource);
                     
                     for (int i = 0, count = argValue.ReferenceCount; i < count; i++)
@@ -140,7 +140,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         sum += Calculate(context, worksheet, reference.Row, reference.Column, reference.Row2, reference.Column2, ref options);
                     }
                     break;
-                case ValueType.OptimizableRange:
+                case ValueType.Reference3D:
                     // Both 3D bounds are inclusive, and each sheet has its rectangle resolved
                     // separately.
                     for (int i = argValue.Start3DReferenceIndex, count = argValue.End3DReferenceIndex; i <= count; i++)
@@ -152,7 +152,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     }
 
                     break;
-                case ValueType.ArrayConstant:
+                case ValueType.ValuesArray:
                     sum += Sum(context, argValue.GetValuesArray());
                     break;
                 case ValueType.OptimizableArray:
