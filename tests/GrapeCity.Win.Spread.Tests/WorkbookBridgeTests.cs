@@ -223,6 +223,25 @@ namespace GrapeCity.Win.Spread.Tests
             }
         }
 
+        // AVERAGE read arrays as a CellRange object (NullReference) and its multi-area/3D references under names no value takes
+        [Fact]
+        public void AverageReadsAnArrayAndAUnionOfAreas()
+        {
+            using (var spread = new RalraNo())
+            {
+                IWorksheet worksheet = spread.AsWorkbook().ActiveSheet;
+                worksheet.Cells[0, 0].Value = 1.0;
+                worksheet.Cells[1, 0].Value = 2.0;
+                worksheet.Cells[2, 0].Value = 4.0;
+                worksheet.Cells[5, 3].Formula = "=AVERAGE({1,2,6})";
+                Assert.Equal(3.0, worksheet.Cells[5, 3].Value);
+                worksheet.Cells[6, 3].Formula = "=AVERAGE((A1,A2:A3))";
+                Assert.Equal(7.0 / 3, (double)worksheet.Cells[6, 3].Value, 10);
+                worksheet.Cells[7, 3].Formula = "=AVEDEV({1,2,3})";
+                Assert.Equal(2.0 / 3, (double)worksheet.Cells[7, 3].Value, 10);
+            }
+        }
+
         [Fact]
         public void SparklineGroupIsAddedFromAnA1Source()
         {

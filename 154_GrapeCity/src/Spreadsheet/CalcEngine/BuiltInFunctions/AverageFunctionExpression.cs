@@ -161,7 +161,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     }
                     break;
 
-                case ValueType.ReferenceArray:
+                case ValueType.MultiReference:
                     {
                         WorksheetBase worksheet = (WorksheetBase)(temporaryValue.ReferenceSource ?? context._contextRefSource);
                         // Each area of a multi-area reference is summed separately and the partial
@@ -176,21 +176,21 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     }
                     break;
 
-                case ValueType.ArrayConstant:
+                case ValueType.ValuesArray:
                     {
                         ArrayConstants arrayConstants = temporaryValue.GetValuesArray();
                         sum = SumWithCount(context, arrayConstants, out count, options.IncludeTextAndLogical);
                     }
                     break;
 
-                case ValueType.ValuesArray:
+                case ValueType.ExpressibleObject:
                     {
                         ArrayConstants arrayConstants = ((CellRange)temporaryValue._obj).ArrayValues;
                         sum = SumWithCount(context, arrayConstants, out count, options.IncludeTextAndLogical);
                     }
                     break;
 
-                case ValueType.SideRangeReference:
+                case ValueType.Reference3D:
                     {
                         // A 3D reference spans a run of sheets; the same area is summed on each
                         // sheet from the start index to the end index, both inclusive.
