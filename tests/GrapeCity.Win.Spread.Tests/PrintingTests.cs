@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 using FarPoint.Win.Spread;
 using Xunit;
 
@@ -71,6 +73,41 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(Color.Red.ToArgb(), pages[0].GetPixel(110, 55).ToArgb());
                 // column M starts 12 x 64 x 0.5 pixels = 400 hundredths of an inch after the margin
                 Assert.Equal(Color.Blue.ToArgb(), pages[0].GetPixel(510, 55).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void PrintingTheSelectedSheetsFindsASheetRenamedThroughTheWorkbook()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.SetValue(0, 0, 1.0);
+                sheet.Cells[0, 0].BackColor = Color.Red;
+                // a grid name the workbook refuses (':'), so the workbook's rename is not taken back by the bridge
+                sheet.SheetName = "Q1:Q2";
+                sheet.AsWorksheet().Name = "Renamed";
+                Assert.Equal("Renamed", spread.AsWorkbook().SelectedSheets[0].Name);
+                sheet.PrintInfo.Preview = true;
+                spread.PrintSheet(-1);
+                using (PrintPreviewDialog preview = spread.GetPrintPreview())
+                {
+                    // the preview's document paged as PagePrinter does (its page events are protected)
+                    PrintDocument document = preview.Document;
+                    MethodInfo begin = typeof(PrintDocument).GetMethod("OnBeginPrint", BindingFlags.Instance | BindingFlags.NonPublic);
+                    MethodInfo print = typeof(PrintDocument).GetMethod("OnPrintPage", BindingFlags.Instance | BindingFlags.NonPublic);
+                    begin.Invoke(document, new object[] { new PrintEventArgs() });
+                    using (var page = new Bitmap(850, 1100))
+                    using (Graphics g = Graphics.FromImage(page))
+                    {
+                        var bounds = new Rectangle(0, 0, 850, 1100);
+                        var e = new PrintPageEventArgs(g, bounds, bounds, document.DefaultPageSettings);
+                        print.Invoke(document, new object[] { e });
+                        Assert.False(e.HasMorePages);
+                        Assert.Equal(Color.Red.ToArgb(), page.GetPixel(10, 10).ToArgb());
+                    }
+                    preview.Close();
+                }
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.IO;
@@ -45,7 +46,7 @@ namespace FarPoint.Win.Spread
                 sheets.Add(Sheets[sheetIndex]);
             else
                 foreach (ISheet selected in AsWorkbook().SelectedSheets)
-                    sheets.Add(Sheets.Find(selected.Name));
+                    sheets.AddRange(Sheets.Where(sheet => sheet.AsWorksheet() == selected));
             PrintInfo info = (sheetIndex >= 0 ? Sheets[sheetIndex] : ActiveSheet).PrintInfo;
             PrintMessageBox?.Invoke(this, new PrintMessageBoxEventArgs(true));
             try
