@@ -32,10 +32,16 @@ namespace GrapeCity.Win.Spread.Tests
             {
                 IWorksheet worksheet = spread.ActiveSheet.AsWorksheet();
                 worksheet.Cells[1, 1].AddCommentThreaded("first");
-                spread.ActiveSheet.SetActiveCell(0, 0);
+                spread.ActiveSheet.SetActiveCell(1, 1);
                 spread.UndoManager.PerformUndoAction(UndoAction.DeleteThreadedComment());
+                spread.UndoManager.Undo();
+                spread.ActiveSheet.SetActiveCell(0, 0);
+                // nothing recorded, as a failed command in the legacy branch: the redo list is kept
+                Assert.False(spread.UndoManager.PerformUndoAction(UndoAction.DeleteThreadedComment()));
                 Assert.NotNull(worksheet.Cells[1, 1].CommentThreaded);
-                Assert.False(spread.UndoManager.Undo());
+                Assert.Empty(spread.UndoManager.UndoList);
+                Assert.True(spread.UndoManager.Redo());
+                Assert.Null(worksheet.Cells[1, 1].CommentThreaded);
             }
         }
 

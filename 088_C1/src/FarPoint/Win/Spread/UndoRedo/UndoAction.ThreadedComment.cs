@@ -18,6 +18,9 @@ namespace FarPoint.Win.Spread.UndoRedo
         {
             private Command command;
 
+            // no thread at the active cell, or 154's command failed: nothing to record (as the ribbon's legacy comment branch)
+            internal override bool Performed => command != null;
+
             public override void PerformAction(object sender)
             {
                 if (command != null)

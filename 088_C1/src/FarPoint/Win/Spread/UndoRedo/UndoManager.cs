@@ -6,6 +6,9 @@ namespace FarPoint.Win.Spread.UndoRedo
     public abstract partial class UndoAction : Action
     {
         public abstract bool Undo(object sender);
+
+        /// <summary>False when PerformAction changed nothing (nothing to record).</summary>
+        internal virtual bool Performed => true;
     }
 
     /// <summary>
@@ -36,12 +39,14 @@ namespace FarPoint.Win.Spread.UndoRedo
             return true;
         }
 
-        /// <summary>Runs the undoable action on the grid and records it (an action made after its change, as ChildChangeUndoAction, only repaints).</summary>
+        /// <summary>Runs the undoable action on the grid and records it (an action made after its change, as ChildChangeUndoAction, only repaints); false, recording nothing, when it changed nothing.</summary>
         public bool PerformUndoAction(UndoAction action)
         {
             if (action == null)
                 return false;
             action.PerformAction(view);
+            if (!action.Performed)
+                return false;
             Add(action);
             return true;
         }
