@@ -29,7 +29,7 @@ namespace GrapeCity.Spreadsheet
 				case ValueType.ValuesArray:
 					break;
 
-				case ValueType.CellRangeReference:
+				case ValueType.Reference:
 				case ValueType.AdjustableReference:
 				case ValueType.ReferenceUnion:
 					WorksheetBase referenceSource = (WorksheetBase)(result.ReferenceSource ?? context._contextRefSource);
@@ -95,7 +95,7 @@ namespace GrapeCity.Spreadsheet
 		{
 			switch (result._valueType)
 			{
-				case ValueType.CellRangeReference:
+				case ValueType.Reference:
 				case ValueType.AdjustableReference:
 				case ValueType.ReferenceUnion:
 					this.ImportData(context, result);
@@ -249,7 +249,7 @@ namespace GrapeCity.Spreadsheet
 								case ValueType.Error:
 									context.Error = cellValue._error;
 									break;
-								case ValueType.CellRangeReference:
+								case ValueType.Reference:
 									context.Error = CalcError.Reference;
 									break;
 								case ValueType.Number:

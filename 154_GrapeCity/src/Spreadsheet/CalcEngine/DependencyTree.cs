@@ -512,14 +512,14 @@ internal sealed class DependencyTree
                                 continue;
                             }
 
-                            // With Optimal features, a row-specific or Screen value reference is
+                            // With Optimal features, a row-specific or relative value reference is
                             // not dirtied as a whole. Instead it leaves the switch with rebuild
                             // set, and the row-based path below marks only the affected rows for
                             // rebuild.
                             if (calcFeaturesOptimal
                                 && (flags == GrapeCity.CalcEngine.PrecedentFlags.ValueReference
                                     || flags == (GrapeCity.CalcEngine.PrecedentFlags.ValueReference | GrapeCity.CalcEngine.PrecedentFlags.ConditionalFormat))
-                                && (value.RowIndex >= 0 || (vFlags & GrapeCity.CalcEngine.PrecedentFlags.Screen) != 0))
+                                && (value.RowIndex >= 0 || (vFlags & GrapeCity.CalcEngine.PrecedentFlags.RelativeReference) != 0))
                             {
                                 rebuild = true;
                                 enqueue = true;
@@ -1698,7 +1698,7 @@ internal sealed class DependencyTree
 
     /// <summary>
     /// The rectangle, row index and flags must equal those used at insertion, including the
-    /// enlarged row2 for Screen.
+    /// enlarged row2 for RelativeReference.
     /// </summary>
     public void RemoveDependencies(int exprRangeIndex, ref CellBasedPrecedentNode precedentNode)
     {

@@ -112,9 +112,9 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions {
 			double upperBound = (ReferenceEquals(operand4, null) ? lowerBound : ((PrimitiveValue)operand4).GetNumber(context, true));
 			// Arrays and ranges count every cell, including non-numbers, so a cell holding text
 			// still counts toward the length even though AddNumbers skips it.
-			int length1 = ValueType.Array <= operand1._valueType
+			int length1 = ValueType.ValuesArray <= operand1._valueType
 				? operand1.GetRowCount(context, false) * operand1.GetColumnCount(context) : 1;
-			int length2 = ValueType.Array <= operand2._valueType
+			int length2 = ValueType.ValuesArray <= operand2._valueType
 				? operand2.GetRowCount(context, false) * operand2.GetColumnCount(context) : 1;
 			if (length1 != length2) {
 				// Sizes differ: #VALUE! when either side refers to a single cell, otherwise #N/A.
@@ -303,7 +303,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions {
 				}
 				break;
 			}
-			case ValueType.Array:
+			case ValueType.ValuesArray:
 				product *= Product(context, result.GetValuesArray(), out _, ref isSet);
 				break;
 			default:

@@ -109,6 +109,17 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                             goto LEND;
                         }
                         break;
+                    case ValueType.MultiReference:
+                        worksheet = (WorksheetBase)(result.ReferenceSource ?? context._contextRefSource);
+                        for (int j = 0, count = result.ReferenceCount; j < count; j++)
+                        {
+                            rangeReference = result.GetAccessibleMultiReference(context, j);
+                            if (ConcatReference(context, worksheet, rangeReference.Row, rangeReference.Column, rangeReference.Row2, rangeReference.Column2, ref concatTem))
+                            {
+                                goto LEND;
+                            }
+                        }
+                        break;
                     case ValueType.ValuesArray:
                         ConcatArray(context, result.GetValuesArray(), ref concatTem);
                         break;

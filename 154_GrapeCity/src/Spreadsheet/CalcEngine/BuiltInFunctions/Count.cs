@@ -151,7 +151,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     case GrapeCity.CalcEngine.ValueType.Error:
                         context.Error = result._error;
                         return 0;
-                    case ValueType.Values:
+                    case ValueType.ValuesArray:
                         if (options.AllowReferenceInsideArray)
                         {
                             var array = result.GetValuesArray();
@@ -206,7 +206,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     if (options.IncludeTextAndLogical || context.CanConvertToDouble(result._text))
                         count++;
                     break;
-                case ValueType.Values:
+                case ValueType.ValuesArray:
                     {
                         ArrayConstants array = result.GetValuesArray();
                         if (options.IncludeTextAndLogical)
@@ -271,7 +271,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                             _rangeRef.Row2, _rangeRef.Column2, ref options, rebuild);
                     }
                     break;
-                case GrapeCity.CalcEngine.ValueType.Refs3D:
+                case GrapeCity.CalcEngine.ValueType.Reference3D:
                     // A 3D reference is walked sheet by sheet, from the start sheet index through
                     // the end index inclusive.
                     for (int refIndex = result.Start3DReferenceIndex, lastRefIndex = result.End3DReferenceIndex; refIndex <= lastRefIndex; refIndex++)

@@ -99,7 +99,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     case ValueType.Error:
                         context.Error = result._error;
                         return;
-                    case ValueType.ArrayConstants:
+                    case ValueType.ValuesArray:
                         GetCountSumxSumx2Sumx3(context, result.GetValuesArray(), out sumx_1, out sumx2_1, out sumx3_1, out count_1);
                         sumx += sumx_1;
                         sumx2 += sumx2_1;

@@ -68,7 +68,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 					goto end;
 				case ValueType.Reference:
 				case ValueType.Union:
-				case ValueType.Array:
+				case ValueType.ValuesArray:
 					rowCountA = result.GetRowCount(context);
 					columnCountA = result.GetColumnCount(context);
 					break;
@@ -106,7 +106,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 						goto end;
 					case ValueType.Reference:
 					case ValueType.Union:
-					case ValueType.Array:
+					case ValueType.ValuesArray:
 						rowCountB = result.GetRowCount(context);
 						columnCountB = result.GetColumnCount(context);
 						break;
@@ -148,7 +148,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 					{
 						case ValueType.Reference:
 						case ValueType.Union:
-						case ValueType.Array:
+						case ValueType.ValuesArray:
 							rowCountC = result.GetRowCount(context);
 							columnCountC = result.GetColumnCount(context);
 							break;

@@ -42,9 +42,9 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 
             switch (result._valueType)
             {
-                case ValueType.Array:
+                case ValueType.ValuesArray:
                 case ValueType.Reference:
-                case ValueType.Area:
+                case ValueType.AdjustableReference:
                     // A reference or array must be square, and a non-square one gives #VALUE!. Any
                     // other scalar is treated as a 1x1 matrix.
                     size = result.GetRowCount(context, false);

@@ -77,11 +77,11 @@ sealed class MmultFunctionExpression : TwoArgumentsFunctionExpression
 
         int resultRowCount, resultColumnCount, resultArg2RowCount, resultArg2ColumnCount;
 
-        // Anything that is not array-shaped, such as a scalar, an error or a reference, is sized
+        // Anything that is not array-shaped, such as a scalar, an error or a multi-area reference, is sized
         // as 1x1 here. Its real contents are checked later in InitializeArrays.
-        if ((resultArg2._valueType == GrapeCity.CalcEngine.ValueType.Array) ||
-            (resultArg2._valueType == GrapeCity.CalcEngine.ValueType.ReferenceSourceArray) ||
-            (resultArg2._valueType == GrapeCity.CalcEngine.ValueType.MultiReferenceSourceArray))
+        if ((resultArg2._valueType == GrapeCity.CalcEngine.ValueType.ValuesArray) ||
+            (resultArg2._valueType == GrapeCity.CalcEngine.ValueType.Reference) ||
+            (resultArg2._valueType == GrapeCity.CalcEngine.ValueType.AdjustableReference))
         {
             resultArg2RowCount = resultArg2.GetRowCount(context, false);
             resultArg2ColumnCount = resultArg2.GetColumnCount(context);
@@ -92,9 +92,9 @@ sealed class MmultFunctionExpression : TwoArgumentsFunctionExpression
             resultArg2ColumnCount = 1;
         }
 
-        if ((result._valueType == GrapeCity.CalcEngine.ValueType.Array) ||
-            (result._valueType == GrapeCity.CalcEngine.ValueType.ReferenceSourceArray) ||
-            (result._valueType == GrapeCity.CalcEngine.ValueType.MultiReferenceSourceArray))
+        if ((result._valueType == GrapeCity.CalcEngine.ValueType.ValuesArray) ||
+            (result._valueType == GrapeCity.CalcEngine.ValueType.Reference) ||
+            (result._valueType == GrapeCity.CalcEngine.ValueType.AdjustableReference))
         {
             resultRowCount = result.GetRowCount(context, false);
             resultColumnCount = result.GetColumnCount(context);
@@ -204,8 +204,8 @@ sealed class MmultFunctionExpression : TwoArgumentsFunctionExpression
             case GrapeCity.CalcEngine.ValueType.Error:
                 context.Error = result._error;
                 return null;
-            case GrapeCity.CalcEngine.ValueType.ReferenceSourceArray:
-            case GrapeCity.CalcEngine.ValueType.MultiReferenceSourceArray:
+            case GrapeCity.CalcEngine.ValueType.Reference:
+            case GrapeCity.CalcEngine.ValueType.AdjustableReference:
             {
                 RangeReference reference = result.GetAccessibleReference(context);
 
@@ -275,7 +275,7 @@ sealed class MmultFunctionExpression : TwoArgumentsFunctionExpression
 
                 break;
             }
-            case GrapeCity.CalcEngine.ValueType.Array:
+            case GrapeCity.CalcEngine.ValueType.ValuesArray:
             {
                 bool excelDateTimeCompatible = context.ExcelDateTimeCompatible;
                 bool isDate1904System = context._date1904;

@@ -58,7 +58,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
             ArrayConstants sourceArray;
             switch (((PrimitiveValue)result)._valueType)
             {
-                case ValueType.Array:
+                case ValueType.ValuesArray:
                     sourceArray = result.GetValuesArray();
                     rowCount = sourceArray._rowCount;
                     columnCount = sourceArray._columnCount;
@@ -162,7 +162,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 
                 switch (((PrimitiveValue)value)._valueType)
                 {
-                    case ValueType.Array:
+                    case ValueType.ValuesArray:
                         {
                             values = value.GetValuesArray();
                             // A one-row key sorts columns and must match the source column count;
@@ -305,7 +305,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     int[] sortIndexes = null;
                     switch (((PrimitiveValue)result)._valueType)
                     {
-                        case ValueType.Array:
+                        case ValueType.ValuesArray:
                             sourceArray = result.GetValuesArray();
                             sourceArray.Lock();
                             // With no comparers at all, Sort returns the identity permutation, so
@@ -369,7 +369,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 
             // The last key array was locked during validation; earlier keys were overwritten in
             // the same scratch value, so only this last one is unlocked here.
-            if (((PrimitiveValue)value)._valueType == ValueType.Array)
+            if (((PrimitiveValue)value)._valueType == ValueType.ValuesArray)
             {
                 value.GetValuesArray().Unlock();
             }

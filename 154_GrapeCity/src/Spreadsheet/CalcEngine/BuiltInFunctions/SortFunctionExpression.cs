@@ -186,7 +186,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
             ArrayConstants sourceArray;
             switch (((PrimitiveValue)result)._valueType)
             {
-                case ValueType.Array:
+                case ValueType.ValuesArray:
                     sourceArray = result.GetValuesArray();
                     // An index picks a column when sorting rows and a row when sorting columns, so
                     // it is bounds-checked against the opposite dimension.
@@ -292,7 +292,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     numArray = new int[] { context.CastToInt(((PrimitiveValue)operand).GetNumber(context, true)) };
                     return numArray;
 
-                case ValueType.Array:
+                case ValueType.ValuesArray:
                     {
                         ArrayConstants valuesArray = operand.GetValuesArray();
                         int rowCount = valuesArray._rowCount;

@@ -263,7 +263,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         #endregion
 
                         #region cell or cellrange Reference
-                        case ValueType.CellReference:
+                        case ValueType.Reference:
                         case ValueType.RangeReference:
                             {
                                 // A reference without its own source sheet falls back to the sheet
@@ -271,6 +271,16 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 WorksheetBase refWorksheet = (WorksheetBase)(result.ReferenceSource ?? context._contextRefSource);
                                 RangeReference reference = result.GetAccessibleReference(context);
                                 TextJoinReference(context, refWorksheet, reference.Row, reference.Column, reference.Row2, reference.Column2, ignore_empty, listOfDelimiter, ref indexOfDelimiter, textJointem);
+                                break;
+                            }
+                        case ValueType.MultiReference:
+                            {
+                                WorksheetBase refWorksheet = (WorksheetBase)(result.ReferenceSource ?? context._contextRefSource);
+                                for (int i1 = 0, l1 = result.ReferenceCount; i1 < l1; i1++)
+                                {
+                                    RangeReference reference = result.GetAccessibleMultiReference(context, i1);
+                                    TextJoinReference(context, refWorksheet, reference.Row, reference.Column, reference.Row2, reference.Column2, ignore_empty, listOfDelimiter, ref indexOfDelimiter, textJointem);
+                                }
                                 break;
                             }
                         #endregion
@@ -421,7 +431,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                 #endregion
 
                 #region cell or cellrange Reference
-                case ValueType.CellReference:
+                case ValueType.Reference:
                 case ValueType.RangeReference:
                     {
                         WorksheetBase refWorksheet = (WorksheetBase)(result.ReferenceSource ?? context._contextRefSource);

@@ -113,7 +113,7 @@ internal sealed class UniqueFunctionExpression : MultiArgumentsFunctionExpressio
         if (context._calcError == 0)
             switch (result._valueType)
             {
-                case ValueType.Array:
+                case ValueType.ValuesArray:
                     GetUniqueByArray(context, result, byCol, occursOnce);
                     return;
                 case ValueType.Reference:
