@@ -1025,7 +1025,7 @@ namespace GrapeCity.CalcEngine
 				{
 					if (_isA1Reference)
 					{
-						if (TryParseA1Reference(formula + currentToken.Index, currentToken.Length, originalRow, originalColumn, ref sequenceMap))
+						if (currentToken.SubType != TokenSubType.SymbolOr3DRef && TryParseA1Reference(formula + currentToken.Index, currentToken.Length, originalRow, originalColumn, ref sequenceMap))
 						{
 							if (!sequenceMap._topLeft.IsValid())
 								exprStack[opCount] = new CellCoverReferenceExpression(sequenceMap._topLeft, currentToken.Index, currentToken.Length);

@@ -231,7 +231,7 @@ namespace GrapeCity.CalcEngine
           context.SetErrorDirect(CalcError.Value);
           return false;
         case ValueType.Reference:
-        case ValueType.IndirectReference:
+        case ValueType.AdjustableReference:
           if (!rightResult._valueType.IsReference())
           {
             context.SetErrorDirect(CalcError.Value);
@@ -274,7 +274,7 @@ namespace GrapeCity.CalcEngine
       switch (rightResult._valueType)
       {
         case ValueType.Reference:
-        case ValueType.IndirectReference:
+        case ValueType.AdjustableReference:
           reference.Union(rightResult.GetReference());
           break;
         case ValueType.MultiReference:

@@ -201,6 +201,63 @@ namespace GrapeCity.Win.Spread.Tests
             }
         }
 
+        // COUNT/COUNTA/PRODUCT/SKEW/PROB, the matrix functions and SORT/SORTBY/UNIQUE read arrays under kinds no value takes
+        [Fact]
+        public void CountProductMatrixAndSortFunctionsReadArrays()
+        {
+            using (var spread = new RalraNo())
+            {
+                IWorksheet worksheet = spread.AsWorkbook().ActiveSheet;
+                worksheet.Cells[0, 0].Value = 1.0;
+                worksheet.Cells[1, 0].Value = 2.0;
+                worksheet.Cells[0, 1].Value = 1.0;
+                worksheet.Cells[1, 1].Value = 2.0;
+                int row = 10;
+                System.Func<string, object> eval = formula =>
+                {
+                    worksheet.Cells[row, 3].Formula = "=" + formula;
+                    return worksheet.Cells[row++, 3].Value;
+                };
+                Assert.Equal(3.0, eval("COUNT({1,2,3})"));
+                Assert.Equal(3.0, eval("COUNTA({1,2,3})"));
+                Assert.Equal(6.0, eval("PRODUCT({1,2,3})"));
+                Assert.Equal(0.752837199131726, (double)eval("SKEW({1,2,3,5})"), 10);
+                Assert.Equal(0.3, (double)eval("PROB({1,2,3},{0.2,0.3,0.5},2)"), 10);
+                Assert.Equal(-2.0, (double)eval("MDETERM({1,2;3,4})"), 10);
+                Assert.Equal(7.0, eval("INDEX(MMULT({1,2;3,4},{1;1}),2)"));
+                Assert.Equal(4.0, eval("INDEX(MMULT(A1:B2,{1;1}),2)"));
+                Assert.Equal(8.0, (double)eval("INDEX(GROWTH({1,2,4},{1,2,3},{4}),1)"), 10);
+                Assert.Equal(1.0, eval("INDEX(SORT({3,1,2},1,1,TRUE),1)"));
+                Assert.Equal(1.0, eval("INDEX(SORTBY({3;1;2},{3;1;2}),1)"));
+                Assert.Equal(2.0, eval("ROWS(UNIQUE({1;1;2}))"));
+            }
+        }
+
+        // CONCAT and TEXTJOIN had no case for a union of areas; an unquoted sheet name was parsed as a cell (SHEET1) and the
+        // range operator did not take the sheet-qualified left side as the engine hands it (Sheet1!A1:A3)
+        [Fact]
+        public void UnionsInTextFunctionsAndSheetQualifiedRangesAreRead()
+        {
+            using (var spread = new RalraNo())
+            {
+                IWorksheet worksheet = spread.AsWorkbook().ActiveSheet;
+                worksheet.Cells[0, 0].Value = 1.0;
+                worksheet.Cells[1, 0].Value = 2.0;
+                worksheet.Cells[2, 0].Value = 3.0;
+                int row = 10;
+                System.Func<string, object> eval = formula =>
+                {
+                    worksheet.Cells[row, 3].Formula = "=" + formula;
+                    return worksheet.Cells[row++, 3].Value;
+                };
+                Assert.Equal("123", eval("CONCAT((A1,A2,A3))"));
+                Assert.Equal("1,2,3", eval("TEXTJOIN(\",\",TRUE,(A1,A2,A3))"));
+                Assert.Equal(2.0, eval(worksheet.Name + "!A2"));
+                Assert.Equal(6.0, eval("SUM(" + worksheet.Name + "!A1:A3)"));
+                Assert.Equal(3.0, eval("ROWS('" + worksheet.Name + "'!A1:A3)"));
+            }
+        }
+
         // SUM read the plain and the multi-area reference, the 3D one and arrays under names no value takes; IRR its multi-area one
         [Fact]
         public void SumAndIrrReadAUnionOfAreas()
