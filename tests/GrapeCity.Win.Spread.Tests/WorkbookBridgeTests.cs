@@ -258,6 +258,22 @@ namespace GrapeCity.Win.Spread.Tests
             }
         }
 
+        // ColumnData.SetExpression kept the replaced formula's calculated state (the single-cell form did not reset the slot)
+        [Fact]
+        public void AFormulaReplacedAfterItsValueWasReadIsCalculatedAgain()
+        {
+            using (var spread = new RalraNo())
+            {
+                IWorksheet worksheet = spread.AsWorkbook().ActiveSheet;
+                worksheet.Cells[0, 0].Value = 1.0;
+                worksheet.Cells[2, 0].Value = 3.0;
+                worksheet.Cells[5, 3].Formula = "=A1";
+                Assert.Equal(1.0, worksheet.Cells[5, 3].Value);
+                worksheet.Cells[5, 3].Formula = "=A3";
+                Assert.Equal(3.0, worksheet.Cells[5, 3].Value);
+            }
+        }
+
         // SUM read the plain and the multi-area reference, the 3D one and arrays under names no value takes; IRR its multi-area one
         [Fact]
         public void SumAndIrrReadAUnionOfAreas()

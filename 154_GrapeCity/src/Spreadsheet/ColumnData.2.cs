@@ -706,7 +706,7 @@ namespace GrapeCity.Spreadsheet
 			// The extra reference keeps the expression alive while storage is prepared and any
 			// spilled range is cleared; it is dropped once StoreExpression holds its own.
 			expression.IncreaseRefCount();
-			int arrayIndex = this.PrepareMemorySpaceToStorage<FormulaData>(row, ColumnData.DataType.Formula, ref this._formulaDataHeap, true, false);
+			int arrayIndex = this.PrepareMemorySpaceToStorage<FormulaData>(row, ColumnData.DataType.Formula, ref this._formulaDataHeap, true, true);
 			// A cell that held a spilled array result must clear the spilled cells before the new
 			// formula replaces it.
 			bool flag = this._formulaDataHeap.Values[arrayIndex]._valueType == FormulaData.ValueType.SpilledArray;
