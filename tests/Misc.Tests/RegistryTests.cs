@@ -49,6 +49,19 @@ static class TestRegistry
     }
 
     public static RegistryKey Machine(string path) => Registry.LocalMachine.CreateSubKey(path);
+
+    // Runs a program's Main in this process (so against this registry) and returns what it printed.
+    public static string Run(string program, params string[] args)
+    {
+        var main = Assembly.Load(program).GetType(program + ".Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+        var console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try { main.Invoke(null, new object[] { args }); }
+        catch (TargetInvocationException e) { throw e.InnerException; }
+        finally { Console.SetOut(console); }
+        return output.ToString().TrimEnd();
+    }
 }
 
 [CollectionDefinition("Registry", DisableParallelization = true)]
@@ -59,19 +72,10 @@ public class SwitcherTests
 {
     const string Ar11Editor = "{a0baab4b-3d7c-4595-808f-675408ae8a14}";
     const string Ar12Editor = "{88340409-C605-4ea5-AFC0-F40A60D9A574}";
-    static readonly Type Logic = Assembly.Load("ReportDesigner.Switcher").GetType("ReportDesigner.Switcher.Logic");
-
-    static bool State(string name) => (bool)Logic.GetProperty(name, BindingFlags.Static | BindingFlags.Public).GetValue(null);
-
-    static void SetEditorActive(string version)
-    {
-        var method = Logic.GetMethod("SetEditorActive", new[] { Logic.GetNestedType("ArVersions") });
-        try { method.Invoke(null, new[] { Enum.Parse(Logic.GetNestedType("ArVersions"), version) }); }
-        catch (TargetInvocationException e) { throw e.InnerException; }
-    }
+    static string Run(params string[] args) => TestRegistry.Run("ReportDesigner.Switcher", args);
 
     [Fact]
-    public void SetEditorActiveMakesTheDesignerTheUsersDefaultOverAHigherPriorityOne()
+    public void ListsTheDesignersAndSwitchingMakesTheOtherTheUsersDefaultForAllThreeExtensions()
     {
         var vs = Path.Combine(Path.GetTempPath(), "vs11-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(vs);
@@ -81,29 +85,33 @@ public class SwitcherTests
         foreach (var editor in new[] { Tuple.Create(Ar11Editor, 60), Tuple.Create(Ar12Editor, 50) })
             using (var key = TestRegistry.Machine(@"SOFTWARE\Microsoft\VisualStudio\11.0\Editors\" + editor.Item1 + @"\Extensions"))
             {
-                key.SetValue("rdlx", editor.Item2, RegistryValueKind.DWord);
-                key.SetValue("rpx", editor.Item2, RegistryValueKind.DWord);
+                foreach (var extension in new[] { "rpx", "rdlx", "rdlx-master" })
+                    key.SetValue(extension, editor.Item2, RegistryValueKind.DWord);
             }
         const string userVs = @"SOFTWARE\Microsoft\VisualStudio\11.0";
         Registry.CurrentUser.DeleteSubKeyTree(userVs, false);
         try
         {
-            Assert.True(State("IsAr12EditorSelectable"));
-            Assert.False(State("IsAr9EditorSelectable"));
-            Assert.True(State("IsAr11EditorActive"));
-            Assert.False(State("IsAr12EditorActive"));
+            var list = Run();
+            Assert.Contains("AR11: selectable True, active True", list);
+            Assert.Contains("AR12: selectable True, active False", list);
+            Assert.Contains("AR9: selectable False, active False", list);
 
             // Without the user's Visual Studio key there is no Default Editors key to write.
-            var e = Assert.Throws<ApplicationException>(() => SetEditorActive("AR12"));
+            var e = Assert.Throws<ApplicationException>(() => Run("SetEditorActive", "AR12"));
             Assert.Equal("FailedToCreateOrOpenDefaultEditorsRegistryKey", e.Message);
 
             Registry.CurrentUser.CreateSubKey(userVs).Dispose();
-            SetEditorActive("AR12");
+            list = Run("SetEditorActive", "AR12");
 
-            Assert.True(State("IsAr12EditorActive"));
-            Assert.False(State("IsAr11EditorActive"));
-            using (var key = Registry.CurrentUser.OpenSubKey(userVs + @"\Default Editors\rpx"))
-                Assert.Equal(1, key.GetValue("Type"));
+            Assert.Contains("AR11: selectable True, active False", list);
+            Assert.Contains("AR12: selectable True, active True", list);
+            foreach (var extension in new[] { "rpx", "rdlx", "rdlx-master" })
+                using (var key = Registry.CurrentUser.OpenSubKey(userVs + @"\Default Editors\" + extension))
+                {
+                    Assert.Equal(Ar12Editor, key.GetValue("Custom"));
+                    Assert.Equal(1, key.GetValue("Type"));
+                }
         }
         finally
         {
@@ -115,29 +123,25 @@ public class SwitcherTests
 [Collection("Registry")]
 public class LicenseManagerTests
 {
-    static string Call(string method, params object[] args)
-    {
-        var utility = Assembly.Load("GrapeCity.LicenseManager").GetType("GrapeCity.LicenseManager.Core.CMDUtility");
-        try { return (string)utility.GetMethod(method).Invoke(null, args); }
-        catch (TargetInvocationException e) { throw e.InnerException; }
-    }
+    static string Run(params string[] args) => TestRegistry.Run("GrapeCity.LicenseManager", args);
 
     [Fact]
-    public void InstalledProductsProviderGetsActivationsAndItsRefusalIsShown()
+    public void ListsTheInstalledProductAndItsProvidersRefusalIsShown()
     {
         using (var key = TestRegistry.Machine(@"Software\GrapeCity\PowerTools\InstalledComponents\" + RefusingLicenseProvider.ServiceGuid))
             key.SetValue("", typeof(RefusingLicenseProvider).Assembly.Location);
 
-        Assert.Equal("Activation failed: the key was refused.", Call("ActivateOnline", "SAMPLE Product", "K-1", "ann", "Acme", "ann@example.org", false));
-        Assert.Equal("Activation failed: the key was refused.", Call("ActivateOffline", "Sample Product", "K-1", "42", "", false));
+        Assert.Equal("sample product: Unlicensed", Run());
+        Assert.Equal("Activation failed: the key was refused.", Run("ActivateOnline", "SAMPLE Product", "K-1", "ann", "Acme", "ann@example.org"));
+        Assert.Equal("Activation failed: the key was refused.", Run("ActivateOffline", "Sample Product", "K-1", "42", ""));
         lock (RefusingLicenseProvider.Requests)
             Assert.Equal(new[] { "SAMPLE Product,K-1 online", "Sample Product,K-1,42, offline" }, RefusingLicenseProvider.Requests);
 
         // The product reports itself as not activated, and its provider has no upgrade.
-        Assert.Equal("Sample Product cannot be deactivated, please contact sales@vendor.example.", Call("DeactivateOnline", "Sample Product", false));
-        Assert.Equal("Sample Product cannot be activated, please contact sales@vendor.example.", Call("ActivateOnline", "Sample Product", "K-1", "", "", "", true));
-        Assert.Equal("Other is unknown, please contact sales@vendor.example.", Call("ActivateOnline", "Other", "K-1", "", "", "", false));
-        Assert.Equal("This command is not supported by this product.", Call("GetAuthenticationNumber", "sample product"));
+        Assert.Equal("Sample Product cannot be deactivated, please contact sales@vendor.example.", Run("DeactivateOnline", "Sample Product"));
+        Assert.Equal("Sample Product cannot be activated, please contact sales@vendor.example.", Run("ActivateOnline", "Sample Product", "K-1", "", "", "", "true"));
+        Assert.Equal("Other is unknown, please contact sales@vendor.example.", Run("ActivateOnline", "Other", "K-1", "", "", ""));
+        Assert.Equal("This command is not supported by this product.", Run("GetAuthenticationNumber", "sample product"));
     }
 }
 

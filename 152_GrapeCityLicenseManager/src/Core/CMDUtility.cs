@@ -14,7 +14,7 @@ namespace GrapeCity.LicenseManager.Core
     /// provider. It is filled once by the static constructor and only read afterwards, so products
     /// installed later are not seen until restart.
     /// </summary>
-    private static Dictionary<string, CMDUtility.ProductInfo> PRODUCTINFODICT = new Dictionary<string, CMDUtility.ProductInfo>();
+    internal static Dictionary<string, CMDUtility.ProductInfo> PRODUCTINFODICT = new Dictionary<string, CMDUtility.ProductInfo>();
     internal static string NOTSUPPORTSTRING = "This command is not supported by this product.";
 
     /// <summary>
