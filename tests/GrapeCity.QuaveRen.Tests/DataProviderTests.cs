@@ -100,14 +100,18 @@ namespace GrapeCity.QuaveRen.Tests
 			return connection;
 		}
 
-		[Fact]
-		public void JsonDataSourceGivesTheRows()
+		// A filter or a slice selects array items as [*] does, so the rows' fields are the items' fields.
+		[Theory]
+		[InlineData("$.orders[*]", "Alice=10 Bob=25.5 Carol=2")]
+		[InlineData("$.orders[?(@.amount > 5)]", "Alice=10 Bob=25.5")]
+		[InlineData("$.orders[1:]", "Bob=25.5 Carol=2")]
+		public void JsonDataSourceGivesTheRows(string path, string expected)
 		{
-			var connection = JsonConnection("6497={\"orders\":[{\"customer\":\"Alice\",\"amount\":10},{\"customer\":\"Bob\",\"amount\":25.5}]}");
+			var connection = JsonConnection("6497={\"orders\":[{\"customer\":\"Alice\",\"amount\":10},{\"customer\":\"Bob\",\"amount\":25.5},{\"customer\":\"Carol\",\"amount\":2}]}");
 			var rows = new List<string>();
 			using (var command = connection.CreateCommand())
 			{
-				command.CommandText = "$.orders[*]";
+				command.CommandText = path;
 				using (var reader = command.ExecuteReader())
 				{
 					int customer = reader.GetOrdinal("customer"), amount = reader.GetOrdinal("amount");
@@ -115,7 +119,7 @@ namespace GrapeCity.QuaveRen.Tests
 						rows.Add(reader.GetValue(customer) + "=" + Convert.ToString(reader.GetValue(amount), System.Globalization.CultureInfo.InvariantCulture));
 				}
 			}
-			Assert.Equal(new[] { "Alice=10", "Bob=25.5" }, rows);
+			Assert.Equal(expected.Split(' '), rows);
 		}
 
 		[Fact]

@@ -11,8 +11,9 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
 	/// </summary>
 	internal static class JsonSchemaElementExtensions
 	{
-		// One step of a JSON path: "..", ".name", ".*", "['name']", "[0]" or "[*]".
-		private static readonly Regex Step = new Regex(@"\G(?:(\.\.)|\.(\*|[^.\[]+)|\['([^']*)'\]|\[(\*|\d+)\])");
+		// One step of a JSON path: "..", ".name", ".*", "['name']", or one taking array items: "[0]",
+		// "[*]", a slice "[0:2]" or a filter "[?(@.total > 10)]".
+		private static readonly Regex Step = new Regex(@"\G(?:(\.\.)|\.(\*|[^.\[]+)|\['([^']*)'\]|\[(\*|-?\d+|-?\d*:-?\d*(?::-?\d*)?|\?\(.*?\))\])");
 
 		/// <summary>The elements of the schema that the path selects; none when the path does not fit the schema.</summary>
 		public static IList<JsonSchemaElement> SelectElements(JsonSchemaElement root, string path)
