@@ -45,12 +45,15 @@ namespace GrapeCity.QuaveRen.Tests
 
 		private static string ConnectionString(Form form) => (string)form.GetType().GetProperty("ConnectionString").GetValue(form);
 
-		[Fact]
-		public void EditorTakesTheColumnsFromThePreviewOfTheFile()
+		// The editor offers a semicolon separator too, which the connection string must keep apart from its own ';'.
+		[Theory]
+		[InlineData(",")]
+		[InlineData(";")]
+		public void EditorTakesTheColumnsFromThePreviewOfTheFile(string separator)
 		{
 			var file = Path.Combine(_folder, "orders.csv");
-			File.WriteAllText(file, "Product,Quantity\r\nTea,3\r\nCoffee,5\r\n");
-			var given = "Path=" + file + ";ColumnsSeparator=,;RowsSeparator=\r\n;HasHeaders=True";
+			File.WriteAllText(file, "Product,Quantity\r\nTea,3\r\nCoffee,5\r\n".Replace(",", separator));
+			var given = new GrapeCity.BI.Data.DataProviders.Csv.CsvConnectionString { Path = file, ColumnsSeparator = separator, RowsSeparator = "\r\n", HasHeaders = true }.ToString();
 
 			using (var form = OpenEditor(given))
 			{
@@ -64,6 +67,7 @@ namespace GrapeCity.QuaveRen.Tests
 
 				var result = new GrapeCity.BI.Data.DataProviders.Csv.CsvConnectionString(ConnectionString(form));
 				Assert.Equal(file, result.Path);
+				Assert.Equal(separator, result.ColumnsSeparator);
 				Assert.Equal(new[] { "Product", "Quantity" }, result.Columns.Select(c => c.Name));
 				Assert.True(result.HasHeaders);
 			}

@@ -83,10 +83,14 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
             new[] {"&", "&amp;"},
             new[] {"<", "&lt;"},
             new[] {">", "&gt;"},
-            new[] {"\"", "&quot;"}
+            new[] {"\"", "&quot;"},
+            // A ';' in a value (the Semicolon column separator) is written as a character
+            // reference, so it doesn't end the pair.
+            new[] {";", "&#59;"}
         };
         private static readonly Regex _escapeChars = new Regex(@"[&<>""]", RegexOptions.Compiled);
-        private static readonly Regex _pairs = new Regex(@"[^;]+", RegexOptions.Compiled);
+        // A pair ends at a ';' that doesn't close an escaped character (&amp;, &#59;, ...).
+        private static readonly Regex _pairs = new Regex(@"(?:&#?\w+;|[^;])+", RegexOptions.Compiled);
         private static char[] _assignValueSeparators = new[] { '=' };
 
         #region ConnectionString init methods.
