@@ -52,6 +52,19 @@ namespace WebDesign.Tests
 		}
 
 		[Fact]
+		public void DeletingTheLastReportKeepsTheRootEvenGivenWithATrailingSlash()
+		{
+			var store = new FileResourcesService(new DirectoryInfo(root.FullName + Path.DirectorySeparatorChar), true);
+			var report = ReportConverter.FromXML(Encoding.UTF8.GetBytes(Rdl));
+
+			store.DeleteReport(store.SaveReport("Sales.rdlx", report));
+			store.DeleteReport(store.SaveReport("Old/Sales.rdlx", report));
+
+			Assert.True(Directory.Exists(root.FullName));
+			Assert.False(Directory.Exists(Path.Combine(root.FullName, "Old")));
+		}
+
+		[Fact]
 		public void ThemesAreListedAndRead()
 		{
 			File.WriteAllText(Path.Combine(root.FullName, "Blue.rdlx-theme"),

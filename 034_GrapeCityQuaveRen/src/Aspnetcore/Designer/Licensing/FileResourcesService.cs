@@ -398,7 +398,8 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Designer.Licensing
 			// Once the report is gone, its folder is removed if no files remain. The root folder
 			// itself is never removed.
 			var directoryPath = Path.GetDirectoryName(filePath);
-			if (directoryPath == RootFolder.FullName)
+			var separators = new[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar };
+			if (directoryPath.TrimEnd(separators) == RootFolder.FullName.TrimEnd(separators))
 				return;
 			
 			if (Directory.GetFiles(directoryPath).Any())
