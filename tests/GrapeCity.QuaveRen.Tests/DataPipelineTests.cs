@@ -30,10 +30,9 @@ namespace GrapeCity.QuaveRen.Tests
 			var file = Path.Combine(_folder, "orders.csv");
 			File.WriteAllText(file, "Customer,Amount\r\nAlice,10\r\nBob,25\r\n");
 			var connection = CsvDataProviderFactory.Instance.CreateConnection();
-			connection.ConnectionString = "Path=" + file + ";ColumnsSeparator=,;RowsSeparator=\r\n;TextQualifier=\";HasHeaders=True";
+			connection.ConnectionString = "Path=" + file + ";ColumnsSeparator=,;RowsSeparator=\r\n;TextQualifier=\";HasHeaders=True;Columns=Customer,Amount(Float)";
 			((IResourceLocatorEnabled)connection).ResourceLocator = File.OpenRead;
 			var command = connection.CreateCommand();
-			command.CommandText = "Customer,Amount(Double)";
 			var fields = new Collection<Field>
 			{
 				new Field { Name = "Customer", DataField = "Customer" },
@@ -56,6 +55,8 @@ namespace GrapeCity.QuaveRen.Tests
 			var data = ReadOrders();
 
 			Assert.Equal(35.0, Convert.ToDouble(Evaluate(data, "=Sum(Fields!Amount.Value)")));
+			// The column types come from Columns= in the connection string, so Max compares numbers.
+			Assert.Equal(25f, Evaluate(data, "=Max(Fields!Amount.Value)"));
 			Assert.Equal(2L, Convert.ToInt64(Evaluate(data, "=Count(Fields!Customer.Value)")));
 			Assert.Equal(70.0, Convert.ToDouble(Evaluate(data, "=Sum(Fields!Twice.Value)")));
 			Assert.Equal(7, Convert.ToInt32(Evaluate(data, "=Len(First(Fields!Customer.Value)) + 2")));

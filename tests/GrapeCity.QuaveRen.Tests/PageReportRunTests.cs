@@ -24,9 +24,9 @@ namespace GrapeCity.QuaveRen.Tests
 		private const string Rdlx = @"<?xml version=""1.0"" encoding=""utf-8""?>
 <Report xmlns=""http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"">
   <DataSources><DataSource Name=""Orders""><ConnectionProperties><DataProvider>CSV</DataProvider>
-    <ConnectString>Path=orders.csv;Locale=en-US;TextQualifier="";ColumnsSeparator=,;RowsSeparator=&#xD;&#xA;;HasHeaders=True</ConnectString>
+    <ConnectString>Path=orders.csv;Locale=en-US;TextQualifier="";ColumnsSeparator=,;RowsSeparator=&#xD;&#xA;;HasHeaders=True;Columns=Customer,Amount(Float)</ConnectString>
   </ConnectionProperties></DataSource></DataSources>
-  <DataSets><DataSet Name=""OrderLines""><Query><DataSourceName>Orders</DataSourceName><CommandText>Customer,Amount(Double)</CommandText></Query>
+  <DataSets><DataSet Name=""OrderLines""><Query><DataSourceName>Orders</DataSourceName></Query>
     <Fields><Field Name=""Customer""><DataField>Customer</DataField></Field><Field Name=""Amount""><DataField>Amount</DataField></Field></Fields>
   </DataSet></DataSets>
   <Body><ReportItems>

@@ -40,6 +40,9 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(saved, Save(again));
 			var detail = again.Body.ReportItems.OfType<Table>().Single().Details.TableRows[0].TableCells[1].ReportItems.OfType<TextBox>().Single();
 			Assert.Equal("=Fields!Amount.Value * 2", detail.Value.ToString());
+			// RDL holds a weight by name or by its CSS number.
+			Assert.Contains("<FontWeight>700</FontWeight>", saved);
+			Assert.Equal("Bold", detail.Style.FontWeight.ToString());
 		}
 
 		[Fact]
@@ -54,7 +57,7 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(json, ReportJsonSerializer.Serialize(ReportJsonSerializer.Deserialize(json)));
 
 			Assert.Equal("Orders", fromJson.DataSources.Single().Name);
-			Assert.Equal("Customer,Amount(Double)", fromJson.DataSets.OfType<DataSet>().Single().Query.CommandText.ToString());
+			Assert.EndsWith(";Columns=Customer,Amount(Float)", fromJson.DataSources.Single().ConnectionProperties.ConnectString.ToString());
 			var table = fromJson.Body.ReportItems.OfType<Table>().Single();
 			Assert.Equal("OrderLines", table.DataSetName);
 			var detail = table.Details.TableRows[0].TableCells[1].ReportItems.OfType<TextBox>().Single();

@@ -49,10 +49,9 @@ namespace GrapeCity.QuaveRen.Tests
 		{
 			var source = new DataSource { Name = "Orders" };
 			source.ConnectionProperties.DataProvider = provider;
-			source.ConnectionProperties.ConnectString = ExpressionInfo.Parse("Path=orders.csv;ColumnsSeparator=,;RowsSeparator=\r\n;TextQualifier=\";HasHeaders=True");
+			source.ConnectionProperties.ConnectString = ExpressionInfo.Parse("Path=orders.csv;ColumnsSeparator=,;RowsSeparator=\r\n;TextQualifier=\";HasHeaders=True;Columns=Customer,Amount(Float)");
 			var dataSet = new DataSet { Name = "OrderRows" };
 			dataSet.Query.DataSourceName = "orders";
-			dataSet.Query.CommandText = ExpressionInfo.Parse("Customer,Amount(Double)");
 			dataSet.Fields.Add(new Field { Name = "Customer", DataField = "Customer" });
 			dataSet.Fields.Add(new Field { Name = "Amount", DataField = "Amount" });
 			return (source, dataSet);

@@ -36,8 +36,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
 	/// <summary>The font style of a style (FontStyle).</summary>
 	public enum FontStyle { Normal, Italic }
 
-	/// <summary>The font weight of a style (FontWeight).</summary>
-	public enum FontWeight { Lighter, Thin, ExtraLight, Light, Normal, Medium, SemiBold, Bold, ExtraBold, Heavy, Bolder }
+	/// <summary>The font weight of a style (FontWeight), numbered as the CSS weights that RDL also holds.</summary>
+	public enum FontWeight { Lighter = 0, Thin = 100, ExtraLight = 200, Light = 300, Normal = 400, Medium = 500, SemiBold = 600, Bold = 700, ExtraBold = 800, Heavy = 900, Bolder = 1000 }
 
 	/// <summary>The gradient of a background (BackgroundGradientType).</summary>
 	public enum BackgroundGradientType { None, LeftRight, TopBottom, Center, DiagonalLeft, DiagonalRight, HorizontalCenter, VerticalCenter }

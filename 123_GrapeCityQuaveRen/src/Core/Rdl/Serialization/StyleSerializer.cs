@@ -597,7 +597,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                     try
                     {
                         // A constant weight name is matched against FontWeight ignoring case and
-                        // is stored as the enum's numeric value. A name that doesn't match throws
+                        // is stored as the enum's numeric value, its CSS weight (Bold is 700), which
+                        // the Style setter reads back as the name. A name that doesn't match throws
                         // ArgumentException, and then no FontWeight element is added.
                         string s = Convert.ToString(
                             (int)Enum.Parse(typeof(FontWeight), info.FontWeight, true),
