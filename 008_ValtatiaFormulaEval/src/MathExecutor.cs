@@ -112,6 +112,11 @@ namespace Valtatia.FormulaEval
                         return checked((long)rconvOpLeft + (long)rconvOpRight);
                     }
 
+                case var case7 when case7 == typeof(double).FullName:
+                    {
+                        return (double)rconvOpLeft + (double)rconvOpRight;
+                    }
+
                 default:
                     {
                         // The message names the original operand types, not the converted common
@@ -195,6 +200,11 @@ namespace Valtatia.FormulaEval
                         return checked((long)rconvOpLeft - (long)rconvOpRight);
                     }
 
+                case var case6 when case6 == typeof(double).FullName:
+                    {
+                        return (double)rconvOpLeft - (double)rconvOpRight;
+                    }
+
                 default:
                     {
                         throw new InvalidCastException(string.Format("Operator - is not valid between {0} and {1}", objLeft.GetType().Name, objRight.GetType().Name));
@@ -251,6 +261,11 @@ namespace Valtatia.FormulaEval
                 case var case5 when case5 == typeof(long).FullName:
                     {
                         return checked((long)rconvOpLeft * (long)rconvOpRight);
+                    }
+
+                case var case6 when case6 == typeof(double).FullName:
+                    {
+                        return (double)rconvOpLeft * (double)rconvOpRight;
                     }
 
                 default:
@@ -315,6 +330,11 @@ namespace Valtatia.FormulaEval
                         return (long)rconvOpLeft / (double)(long)rconvOpRight;
                     }
 
+                case var case6 when case6 == typeof(double).FullName:
+                    {
+                        return (double)rconvOpLeft / (double)rconvOpRight;
+                    }
+
                 default:
                     {
                         throw new InvalidCastException(string.Format("Operator / is not valid between {0} and {1}", objLeft.GetType().Name, objRight.GetType().Name));
@@ -374,6 +394,11 @@ namespace Valtatia.FormulaEval
                 case var case5 when case5 == typeof(long).FullName:
                     {
                         return Math.Pow((double)(long)rconvOpLeft, (double)(long)rconvOpRight);
+                    }
+
+                case var case6 when case6 == typeof(double).FullName:
+                    {
+                        return Math.Pow((double)rconvOpLeft, (double)rconvOpRight);
                     }
 
                 default:

@@ -54,7 +54,8 @@ internal abstract class Tokenizer
     StringBuilder sbFormula = new StringBuilder(strFormula);
     while (sbFormula.Length != 0)
     {
-      RpnToken rpnToken = Tokenizer.TakeNextToken(sbFormula);
+      RpnToken rpnLast = rpnTokenList.Count > 0 ? rpnTokenList[rpnTokenList.Count - 1] : (RpnToken) null;
+      RpnToken rpnToken = Tokenizer.TakeNextToken(sbFormula, rpnLast != null && (rpnLast.TokenType == RpnTokenType.TokenConstant || rpnLast.TokenType == RpnTokenType.TokenVariable || rpnLast.Value == ")"));
       if (rpnToken != null)
         rpnTokenList.Add(rpnToken);
       else
@@ -66,9 +67,10 @@ internal abstract class Tokenizer
 
   /// <summary>
   /// Consumes one token from the front of sbFormula and returns it. Returns null when only
-  /// whitespace or comments remain, or when nothing matches.
+  /// whitespace or comments remain, or when nothing matches. After an operand (bAfterOperand) a '-'
+  /// is the subtraction operator, not the sign of a number.
   /// </summary>
-  public static RpnToken TakeNextToken(StringBuilder sbFormula)
+  public static RpnToken TakeNextToken(StringBuilder sbFormula, bool bAfterOperand = false)
   {
     Tokenizer.MoveToNextToken(sbFormula);
     RpnToken rpnToken;
@@ -79,9 +81,10 @@ internal abstract class Tokenizer
     else
     {
       string input = sbFormula.ToString();
+      string strNumber = bAfterOperand && input[0] == '-' ? string.Empty : input.ToLower();
       // Constants are matched on lowercased text, so "1.5E3" and "TRUE" are accepted. Function and
       // variable names keep their case.
-      Match match1 = Tokenizer.ms_rExtractConstDecimal.Match(input.ToLower());
+      Match match1 = Tokenizer.ms_rExtractConstDecimal.Match(strNumber);
       if (match1.Success)
       {
         sbFormula.Remove(0, match1.Value.Length);
@@ -90,9 +93,9 @@ internal abstract class Tokenizer
       }
       else
       {
-        // A leading '-' is taken here as part of the number, because constants are tried before
-        // operators. "-5" becomes one constant, not an operator and 5.
-        Match match2 = Tokenizer.ms_rExtractConstInteger.Match(input.ToLower());
+        // A leading '-' where no operand precedes is taken here as part of the number, because
+        // constants are tried before operators. "-5" becomes one constant, not an operator and 5.
+        Match match2 = Tokenizer.ms_rExtractConstInteger.Match(strNumber);
         if (match2.Success)
         {
           sbFormula.Remove(0, match2.Value.Length);

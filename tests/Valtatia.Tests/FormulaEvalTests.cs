@@ -29,6 +29,28 @@ namespace Valtatia.Tests
             Assert.Equal(new DateTime(2024, 3, 1), evaluator.Evaluate());
         }
 
+        [Fact]
+        public void DoubleResultsTakeFurtherOperators()
+        {
+            var evaluator = new EquationEvaluator();
+            evaluator.Variables.Add("x", 5);
+            evaluator.Formula = "x/2 + 1";
+            Assert.Equal(3.5, evaluator.Evaluate());
+            evaluator.Formula = "2^3*2";
+            Assert.Equal(16.0, evaluator.Evaluate());
+        }
+
+        [Fact]
+        public void MinusAfterOperandSubtracts()
+        {
+            var evaluator = new EquationEvaluator();
+            evaluator.Variables.Add("x", 5);
+            evaluator.Formula = "x-1";
+            Assert.Equal(4, evaluator.Evaluate());
+            evaluator.Formula = "(10-4)*-2";
+            Assert.Equal(-12, evaluator.Evaluate());
+        }
+
         [Theory]
         [InlineData("2*(y+3)", "Variable \"y\" is not defined")]
         [InlineData("2*(4+3", "Unexpected \"(\"")]
