@@ -85,6 +85,7 @@ namespace Valtatia.OAuth2.Microsoft.Smtp
 
             foreach (Attachment aAttachment in mmMessage.Attachments)
                 EncodeAttachment(lstMessage, strBoundary, aAttachment);
+            lstMessage.Add("--" + strBoundary + "--");
 
             return lstMessage;
         }
@@ -125,7 +126,7 @@ namespace Valtatia.OAuth2.Microsoft.Smtp
                     lstLines.Add(EncodeHeader("Content-Disposition", aAttachment.ContentDisposition.DispositionType, lstHeaderParams));
             }
             if (!string.IsNullOrEmpty(aAttachment.ContentId))
-                lstLines.Add(EncodeHeader("Content-ID", aAttachment.ContentId));
+                lstLines.Add(EncodeHeader("Content-ID", "<" + aAttachment.ContentId + ">"));
             lstLines.Add(EncodeHeader("Content-Transfer-Encoding", "base64"));
             // A blank line separates the part headers from the base64 data.
             lstLines.Add(string.Empty);

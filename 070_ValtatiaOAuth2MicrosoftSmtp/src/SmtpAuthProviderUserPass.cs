@@ -351,10 +351,10 @@ namespace Valtatia.OAuth2.Microsoft.Smtp
             // FromBase64String throws a FormatException instead of a MailException.
             bChallenge = Convert.FromBase64String(strLine.Substring(4));
             // The UTF-8 password bytes are the key. The hash object is disposed as soon as the
-            // block has been transformed.
+            // HMAC of the challenge has been computed.
             using (HMACMD5 oMD5 = new HMACMD5(bPassword))
             {
-                bUsernamePassword = oMD5.TransformFinalBlock(bChallenge, 0, bChallenge.Length);
+                bUsernamePassword = oMD5.ComputeHash(bChallenge);
             }
 
             strResponse = string.Empty;
@@ -391,7 +391,7 @@ namespace Valtatia.OAuth2.Microsoft.Smtp
             bChallenge = Convert.FromBase64String(strLine.Substring(4));
             using (HMACMD5 oMD5 = new HMACMD5(bPassword))
             {
-                bUsernamePassword = oMD5.TransformFinalBlock(bChallenge, 0, bChallenge.Length);
+                bUsernamePassword = oMD5.ComputeHash(bChallenge);
             }
 
             strResponse = string.Empty;

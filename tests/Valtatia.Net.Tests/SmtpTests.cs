@@ -22,13 +22,13 @@ namespace Valtatia.Net.Tests
             public readonly Task Session;
             public int Port => ((IPEndPoint)_listener.LocalEndpoint).Port;
 
-            public LocalSmtpServer(string authMethods, string authReply = "235 2.7.0 Accepted")
+            public LocalSmtpServer(string authMethods, string authReply = "235 2.7.0 Accepted", string challenge = "")
             {
                 _listener.Start();
-                Session = Task.Run(() => Serve(authMethods, authReply));
+                Session = Task.Run(() => Serve(authMethods, authReply, challenge));
             }
 
-            private void Serve(string authMethods, string authReply)
+            private void Serve(string authMethods, string authReply, string challenge)
             {
                 using (TcpClient client = _listener.AcceptTcpClient())
                 using (var reader = new StreamReader(client.GetStream(), Encoding.ASCII))
@@ -51,7 +51,7 @@ namespace Valtatia.Net.Tests
                         }
                         else if (verb == "AUTH")
                         {
-                            writer.WriteLine("334 ");
+                            writer.WriteLine("334 " + challenge);
                             read();
                             writer.WriteLine(authReply);
                         }
@@ -110,6 +110,40 @@ namespace Valtatia.Net.Tests
                 Assert.Contains("..starts with a dot", server.Lines);
                 Assert.DoesNotContain(server.Lines.Skip(mail + 5), l => l.Contains("bcc@"));
                 Assert.Equal(new[] { ".", "QUIT" }, server.Lines.Skip(server.Lines.Count - 2));
+            }
+        }
+
+        [Fact]
+        public async Task SendsWithCramMd5()
+        {
+            // The challenge, user, password and answer of RFC 2195's example.
+            string challenge = Convert.ToBase64String(Encoding.ASCII.GetBytes("<1896.697170952@postoffice.reston.mci.net>"));
+            using (var server = new LocalSmtpServer("CRAM-MD5", challenge: challenge))
+            {
+                var provider = new SmtpAuthProviderUserPass("tim", "tanstaaftanstaaf") { EnableAuthMethodCramMd5 = true };
+                new SmtpClientOAuth2("127.0.0.1", server.Port, provider) { Timeout = 5000 }.Send(Message());
+                await server.Session;
+
+                Assert.Equal("tim b913a602c7eda7a495b4e6e7334d3890", server.Decoded(server.Lines.IndexOf("AUTH CRAM-MD5") + 1));
+            }
+        }
+
+        [Fact]
+        public async Task InlineImageIsReferencedAndMultipartClosed()
+        {
+            using (var server = new LocalSmtpServer("LOGIN"))
+            {
+                var message = Message();
+                message.IsBodyHtml = true;
+                var image = new Attachment(new MemoryStream(new byte[] { 1, 2, 3 }), "logo.png", "image/png") { ContentId = "logo1" };
+                image.ContentDisposition.Inline = true;
+                message.Attachments.Add(image);
+                new SmtpClientOAuth2("127.0.0.1", server.Port, new SmtpAuthProviderUserPass("user@example.test", "pass")) { Timeout = 5000 }.Send(message);
+                await server.Session;
+
+                string boundary = server.Lines.First(l => l.StartsWith("Content-type: multipart/related")).Split('"')[1];
+                Assert.Contains("Content-ID: <logo1>", server.Lines);
+                Assert.Equal(new[] { "--" + boundary + "--", "." }, server.Lines.Skip(server.Lines.Count - 3).Take(2));
             }
         }
 
