@@ -33,7 +33,7 @@ public class BusinessCentralApiService : IBusinessCentralApiService
             ClientID = _taskData.ClientID,
             ClientSecret = _taskData.Secret,
             Scopes = [_taskData.Scope],
-            TokenRequestUri = new Uri(_taskData.TokenUri),
+            TokenRequestUri = string.IsNullOrEmpty(_taskData.TokenUri) ? null : new Uri(_taskData.TokenUri),
         };
     }
 

@@ -38,14 +38,15 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
             List<ISuccess> lstSuccesses = new List<ISuccess>();
 
             // One token request is built before the loop and shared by every product. An invalid
-            // or null TokenUri throws here, outside any catch, so no product is attempted.
+            // TokenUri throws here, outside any catch, so no product is attempted; an empty one
+            // (Basic auth needs none) is left null.
             AccessTokenRequest accessToken = new AccessTokenRequest()
             {
                 TokenRequestType = taskData.BusinessCentralAuthorisationType,
                 ClientID = taskData.ClientID,
                 ClientSecret = taskData.Secret,
                 Scopes = [taskData.Scope],
-                TokenRequestUri = new Uri(taskData.TokenUri)
+                TokenRequestUri = string.IsNullOrEmpty(taskData.TokenUri) ? null : new Uri(taskData.TokenUri)
             };
 
             foreach ((CreateProductRequest ProductRequest, DbSmsProduct SmsProduct) in sprSyncProductResult.RemoteProductsToCreate)

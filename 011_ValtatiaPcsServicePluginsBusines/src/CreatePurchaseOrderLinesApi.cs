@@ -64,7 +64,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                 ClientID = taskData.ClientID,
                 ClientSecret = taskData.Secret,
                 Scopes = new string[] { taskData.Scope },
-                TokenRequestUri = new Uri(taskData.TokenUri)
+                TokenRequestUri = string.IsNullOrEmpty(taskData.TokenUri) ? null : new Uri(taskData.TokenUri)
             };
 
             using (SqlConnection sqlConnection=new SqlConnection(strSqlConnectionString))

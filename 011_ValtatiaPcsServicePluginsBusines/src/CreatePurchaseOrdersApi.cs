@@ -60,7 +60,7 @@ public class CreatePurchaseOrdersApi<TImplementation, TPurchaseOrderRequest>
             ClientID = taskData.ClientID,
             ClientSecret = taskData.Secret,
             Scopes = [taskData.Scope],
-            TokenRequestUri = new Uri(taskData.TokenUri)
+            TokenRequestUri = string.IsNullOrEmpty(taskData.TokenUri) ? null : new Uri(taskData.TokenUri)
         };
         // A single connection is shared by all order saves. It is disposed in the finally block
         // even if opening it throws.

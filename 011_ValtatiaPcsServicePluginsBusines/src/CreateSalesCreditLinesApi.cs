@@ -79,7 +79,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                 ClientID = taskData.ClientID,
                 ClientSecret = taskData.Secret,
                 Scopes = new string[] { taskData.Scope },
-                TokenRequestUri = new Uri(taskData.TokenUri)
+                TokenRequestUri = string.IsNullOrEmpty(taskData.TokenUri) ? null : new Uri(taskData.TokenUri)
             };
 
             // A single connection is shared by every row save in the batch.

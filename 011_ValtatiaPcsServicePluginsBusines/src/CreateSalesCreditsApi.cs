@@ -66,7 +66,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                 ClientID = taskData.ClientID,
                 ClientSecret = taskData.Secret,
                 Scopes = new[] { taskData.Scope },
-                TokenRequestUri = new Uri(taskData.TokenUri)
+                TokenRequestUri = string.IsNullOrEmpty(taskData.TokenUri) ? null : new Uri(taskData.TokenUri)
             };
 
             // One connection is opened up front and shared by every save in the loop. If it fails

@@ -80,7 +80,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                     {
                         taskData.Scope
                     },
-                    TokenRequestUri = new Uri(taskData.TokenUri)
+                    TokenRequestUri = string.IsNullOrEmpty(taskData.TokenUri) ? null : new Uri(taskData.TokenUri)
                 };
                 // One connection serves all line and order saves and is disposed in the finally
                 // block.

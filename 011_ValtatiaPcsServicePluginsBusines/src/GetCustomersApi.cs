@@ -50,15 +50,16 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
             Result<List<DbSmsCompany>> result;
             try
             {
-                // Built per call from the config; new Uri throws on a null or malformed TokenUri,
-                // which the general catch below turns into a failed result.
+                // Built per call from the config; new Uri throws on a malformed TokenUri (an empty
+                // one is left null, as Basic auth needs none), which the general catch below turns
+                // into a failed result.
                 var tokenRequest = new AccessTokenRequest
                 {
                     TokenRequestType = taskData.BusinessCentralAuthorisationType,
                     ClientID = taskData.ClientID,
                     ClientSecret = taskData.Secret,
                     Scopes = new string[] { taskData.Scope },
-                    TokenRequestUri = new Uri(taskData.TokenUri)
+                    TokenRequestUri = string.IsNullOrEmpty(taskData.TokenUri) ? null : new Uri(taskData.TokenUri)
                 };
 
                 using (var response = await _businessCentralApi.GetAsync(_uriBuilder.GetCustomersUri(taskData), tokenRequest))

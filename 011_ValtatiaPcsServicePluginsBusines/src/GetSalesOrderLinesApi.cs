@@ -72,7 +72,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                 ClientID = taskData.ClientID,
                 ClientSecret = taskData.Secret,
                 Scopes = new string[] { taskData.Scope },
-                TokenRequestUri = new Uri(taskData.TokenUri)
+                TokenRequestUri = string.IsNullOrEmpty(taskData.TokenUri) ? null : new Uri(taskData.TokenUri)
             };
 
             foreach (var salesOrderHeader in lstSalesQuotes)

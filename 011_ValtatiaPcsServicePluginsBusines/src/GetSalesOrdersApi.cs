@@ -54,7 +54,7 @@ public class GetSalesOrdersApi<TImplementation, TInterface> : IGetSalesOrdersApi
                 ClientID = taskData.ClientID,
                 ClientSecret = taskData.Secret,
                 Scopes = [taskData.Scope],
-                TokenRequestUri = new Uri(taskData.TokenUri)
+                TokenRequestUri = string.IsNullOrEmpty(taskData.TokenUri) ? null : new Uri(taskData.TokenUri)
             };
 
             using HttpResponseMessage httpResponse =

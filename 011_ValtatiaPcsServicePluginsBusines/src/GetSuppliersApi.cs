@@ -48,15 +48,15 @@ public class GetSuppliersApi<TImplementation, TInterface> : IGetSuppliersApi
     {
         try
         {
-            // A missing or malformed TokenUri throws here and ends up in the general catch as a
-            // failed result.
+            // A malformed TokenUri throws here and ends up in the general catch as a failed
+            // result; an empty one (Basic auth needs none) is left null.
             var accessTokenRequest = new AccessTokenRequest
             {
                 TokenRequestType = taskData.BusinessCentralAuthorisationType,
                 ClientID = taskData.ClientID,
                 ClientSecret = taskData.Secret,
                 Scopes = [taskData.Scope],
-                TokenRequestUri = new Uri(taskData.TokenUri)
+                TokenRequestUri = string.IsNullOrEmpty(taskData.TokenUri) ? null : new Uri(taskData.TokenUri)
             };
 
             using HttpResponseMessage httpResponse = await _businessCentralApi.GetAsync(

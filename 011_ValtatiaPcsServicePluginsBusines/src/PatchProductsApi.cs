@@ -52,7 +52,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                 ClientID = taskData.ClientID,
                 ClientSecret = taskData.Secret,
                 Scopes = new string[] { taskData.Scope },
-                TokenRequestUri = new Uri(taskData.TokenUri)
+                TokenRequestUri = string.IsNullOrEmpty(taskData.TokenUri) ? null : new Uri(taskData.TokenUri)
             };
 
             // Products are patched one after another, not in parallel. An empty or null list gives

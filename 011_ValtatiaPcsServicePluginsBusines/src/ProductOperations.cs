@@ -81,7 +81,7 @@ public class GetProductsApi<TImplementation, TInterface> : IGetProductsApi where
                 ClientID = taskData.ClientID,
                 ClientSecret = taskData.Secret,
                 Scopes = new string[] { taskData.Scope },
-                TokenRequestUri = new Uri(taskData.TokenUri)
+                TokenRequestUri = string.IsNullOrEmpty(taskData.TokenUri) ? null : new Uri(taskData.TokenUri)
             };
 
             using( HttpResponseMessage httpResponseMessage = 

@@ -78,6 +78,26 @@ namespace PcsPlugins.Tests
         }
 
         [Fact]
+        public async Task BasicAuthDownloadSendsUserAndPasswordWithNoTokenAddress()
+        {
+            RecordingSync rsSync = new RecordingSync();
+            using (LocalApi api = new LocalApi(r => Answer(r, 200, CUSTOMERS)))
+            using (TestHost host = new TestHost())
+            using (new CapturedLog(host.Output))
+            {
+                Dictionary<string, string> dicParameters = Parameters(api);
+                dicParameters["BusinessCentralAuthorisationType"] = "Basic";
+                dicParameters.Remove("TokenUri");
+                (dicParameters["User"], dicParameters["Password"]) = ("user", "pass");
+                await new CustomerDownload(Services(rsSync)).RunTaskAsync(DateTime.Now, dicParameters, host.Services);
+
+                System.Net.HttpListenerRequest request = Assert.Single(api.Requests);
+                Assert.Equal("Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("user:pass")), request.Headers["Authorization"]);
+                Assert.Equal(2, rsSync.Customers.Count);
+            }
+        }
+
+        [Fact]
         public async Task FailingCustomerDownloadIsLoggedAndMailedAndNothingIsSynced()
         {
             RecordingSync rsSync = new RecordingSync();
