@@ -35,6 +35,23 @@ namespace PcsPlugins.Tests
             }
         }
 
+        [Theory]
+        [InlineData(null, true)]
+        [InlineData("", false)]
+        public async Task CacheBustingIsOnByDefaultAndAnEmptyNameTurnsItOff(string strName, bool bBusted)
+        {
+            using (LocalApi api = new LocalApi(r => (401, "{\"code\":\"rest_forbidden\",\"message\":\"No\"}")))
+            using (TestHost host = new TestHost())
+            {
+                Dictionary<string, string> dicParameters = Parameters(api);
+                if (strName != null)
+                    dicParameters["CacheBustingParamName"] = strName;
+                await host.RunAsync(typeof(WPLoyaltyCardDownloadTask).Assembly, "WPLoyaltyCardDownloadTask", dicParameters);
+
+                Assert.Equal(bBusted, Assert.Single(api.Requests).QueryString["_t"] != null);
+            }
+        }
+
         [Fact]
         public async Task RefusedApiCallStopsTheTaskWithTheApiMessageAndKeepsTheWatermark()
         {

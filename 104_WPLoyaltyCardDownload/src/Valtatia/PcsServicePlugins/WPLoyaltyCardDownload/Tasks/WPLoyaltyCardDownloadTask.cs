@@ -29,7 +29,7 @@ namespace Valtatia.PcsServicePlugins.WPLoyaltyCardDownload.Tasks
             public int ApiRateLimitSeconds { get; }
             public int ApiTimeoutSeconds { get; } = 15;
             public string UserAgent { get; }
-            public string CacheBustingParamName { get; }
+            public string CacheBustingParamName { get; } = "_t";
             public string LoyaltyCardEndpoint { get; } = "/wp-json/obvoria/v1/members";
             public int CardsPerPageLimit { get; } = 50;
 
@@ -70,7 +70,7 @@ namespace Valtatia.PcsServicePlugins.WPLoyaltyCardDownload.Tasks
                     UserAgent = userAgent;
                 }
 
-                if (parameters.TryGetValue("CacheBustingParamName", out string cacheBustingParamName) && !string.IsNullOrWhiteSpace(cacheBustingParamName))
+                if (parameters.TryGetValue("CacheBustingParamName", out string cacheBustingParamName))
                 {
                     CacheBustingParamName = cacheBustingParamName;
                 }
