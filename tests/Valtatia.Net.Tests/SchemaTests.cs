@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Valtatia.DatabaseUpgrade;
 using Xunit;
 
@@ -64,6 +65,25 @@ namespace Valtatia.Net.Tests
             }, scripts);
             Assert.Equal(new[] { "TBLORDER.CODE", "TBLORDER.TOTAL", "TBLLINE" }, changeLog);
             Assert.Empty(Schema.GenerateUpgradeScripts(Schema.LoadSchemaFromString(Required), Schema.LoadSchemaFromString(Required)));
+        }
+
+        [Fact]
+        public void SmsOrdersSchemasUpgradeADatabaseThatLacksTheirTablesAndColumns()
+        {
+            Database sms = Schema.LoadSchemaFromString(Valtatia.SMSOrders.DatabaseSchemaSource.GetSmsDatabaseSchemaXml());
+            Database pcs = Schema.LoadSchemaFromString(Valtatia.SMSOrders.DatabaseSchemaSource.GetPcsDatabaseSchemaXml());
+            Assert.True(sms.GetTable("Orders").GetField("OrderID").IsIdentity);
+            Assert.Equal(25, pcs.GetTable("Product").GetField("fldProductCode").FieldTypeParam1);
+
+            Database current = Schema.LoadSchemaFromString(Valtatia.SMSOrders.DatabaseSchemaSource.GetSmsDatabaseSchemaXml());
+            current.Tables.Remove(current.GetTable("OrdersDelivery"));
+            current.GetTable("OrdersDetails").Columns.Remove(current.GetTable("OrdersDetails").GetField("ExternalOrderLineID"));
+            List<string> scripts = Schema.GenerateUpgradeScripts(current, sms);
+
+            Assert.Equal(2, scripts.Count);
+            Assert.Contains("ALTER TABLE [OrdersDetails] ADD [ExternalOrderLineID] [VARCHAR](MAX) NULL;", scripts);
+            Assert.StartsWith("CREATE TABLE [OrdersDelivery] ([OrderID] [INT] NOT NULL, [OnlineOrderID] [BIGINT] NULL,", scripts.Single(s => s.StartsWith("CREATE")));
+            Assert.Empty(Schema.GenerateUpgradeScripts(pcs, Schema.LoadSchemaFromString(Valtatia.SMSOrders.DatabaseSchemaSource.GetPcsDatabaseSchemaXml())));
         }
 
         [Fact]
