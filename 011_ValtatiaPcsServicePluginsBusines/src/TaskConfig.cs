@@ -559,7 +559,11 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 			// numeric text such as "1" is also accepted.
 			BusinessCentralAuthorisationType = (TokenRequestType)Enum.Parse(typeof(TokenRequestType), parameters["BusinessCentralAuthorisationType"]);
 			// Basic auth sends the user name and password as the request's ClientID and Secret.
-			if (BusinessCentralAuthorisationType == TokenRequestType.Basic) { ClientID = User; Secret = Password; }
+			if (BusinessCentralAuthorisationType == TokenRequestType.Basic)
+			{
+				ClientID = User;
+				Secret = Password;
+			}
 			// Either "DraraTo" or "Renvaria" is accepted, and so are "0" and "1".
 			CurrentClient = (Client)Enum.Parse(typeof(Client), parameters["CurrentClient"]);
 

@@ -147,7 +147,11 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
             // Enum.Parse is case-sensitive and throws on an unknown name.
             BusinessCentralAuthorisationType = (TokenRequestType)Enum.Parse(typeof(TokenRequestType), parameters[nameof(BusinessCentralAuthorisationType)]);
             // Basic auth sends the user name and password as the request's ClientID and Secret.
-            if (BusinessCentralAuthorisationType == TokenRequestType.Basic) { ClientID = User; Secret = Password; }
+            if (BusinessCentralAuthorisationType == TokenRequestType.Basic)
+            {
+                ClientID = User;
+                Secret = Password;
+            }
             CurrentClient = (Client)Enum.Parse(typeof(Client), parameters[nameof(CurrentClient)]);
 
             // A port of 0, or none given, becomes null. For example "443" stays 443, while "0"
