@@ -181,6 +181,26 @@ namespace GrapeCity.Win.Spread.Tests
         }
     
 
+        private sealed class PaintedValues : FarPoint.Win.Spread.CellType.TextCellType
+        {
+            public object Painted;
+            public override void PaintCell(Graphics g, Rectangle r, Cell cell, object value) => Painted = value;
+        }
+
+        [Fact]
+        public void FormulaErrorIsPaintedAsItsName()
+        {
+            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            using (var bitmap = new Bitmap(400, 300))
+            {
+                var type = new PaintedValues();
+                spread.ActiveSheet.Cells[0, 0].Formula = "1/0";
+                spread.ActiveSheet.Cells[0, 0].CellType = type;
+                spread.DrawToBitmap(bitmap, new Rectangle(0, 0, 400, 300));
+                Assert.Equal("#DIV/0!", type.Painted);
+            }
+        }
+
         [Fact]
         public void BorderSideStyleSetsWidthAndDiagonalIsPainted()
         {

@@ -272,7 +272,9 @@ namespace FarPoint.Win.Spread
                         sheet.HorizontalGridLine.Paint(g, sheet.GridLineColor, rect.X, rect.Bottom - 1, rect.Right - 1, rect.Bottom - 1, 0, -1);
                         sheet.VerticalGridLine.Paint(g, sheet.GridLineColor, rect.Right - 1, rect.Y, rect.Right - 1, rect.Bottom - 1, -1, 0);
                         (sheet.GetBorder(r, c) as ComplexBorder)?.Paint(g, rect);
-                        cell.CellType.PaintCell(g, rect, cell, cell.Value);
+                        // a formula's error is painted as its name (#DIV/0!, ...), as Text gives it
+                        object value = cell.Value;
+                        cell.CellType.PaintCell(g, rect, cell, value is GrapeCity.CalcEngine.CalcError ? cell.Text : value);
                     }
                 }
                 foreach (CellRange selection in sheet.GetSelections())

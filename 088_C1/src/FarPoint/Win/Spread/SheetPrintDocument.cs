@@ -124,7 +124,8 @@ namespace FarPoint.Win.Spread
             sheet.HorizontalGridLine.Paint(g, sheet.GridLineColor, rect.X, rect.Bottom - 1, rect.Right - 1, rect.Bottom - 1, 0, -1);
             sheet.VerticalGridLine.Paint(g, sheet.GridLineColor, rect.Right - 1, rect.Y, rect.Right - 1, rect.Bottom - 1, -1, 0);
             (sheet.GetBorder(row, column) as ComplexBorder)?.Paint(g, rect);
-            cell.CellType.PaintCell(g, rect, cell, cell.Value);
+            object value = cell.Value;
+            cell.CellType.PaintCell(g, rect, cell, value is GrapeCity.CalcEngine.CalcError ? cell.Text : value);
         }
     }
 }
