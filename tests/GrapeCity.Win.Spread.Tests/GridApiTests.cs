@@ -166,7 +166,10 @@ namespace GrapeCity.Win.Spread.Tests
                 using (var source = new RalraNo())
                 using (var spread = new RalraNo())
                 {
+                    var date = new DateTime(2024, 2, 29, 13, 45, 10);
                     source.ActiveSheet.Cells[0, 0].Value = 42d;
+                    source.ActiveSheet.Cells[0, 1].Formula = "A1*2";
+                    source.ActiveSheet.Cells[0, 2].Value = date;
                     source.Sheets.Add(new SheetView("Other"));
                     Assert.True(source.SaveExcel(book, FarPoint.Excel.ExcelSaveFlags.UseOOXMLFormat));
                     Assert.True(spread.IsExcelFile(book));
@@ -177,8 +180,11 @@ namespace GrapeCity.Win.Spread.Tests
                     Assert.True(spread.OpenExcel(book, 0));
                     Assert.Equal(2, spread.Sheets.Count);
                     Assert.Equal("Other", spread.Sheets[1].SheetName);
-                    // the first row holds the column labels, the values follow
-                    Assert.Equal(42d, spread.Sheets[0].Cells[1, 0].Value);
+                    // the cells come back in place, the formula as a formula, the date as a date
+                    Assert.Equal(42d, spread.Sheets[0].Cells[0, 0].Value);
+                    Assert.Equal("A1*2", spread.Sheets[0].Cells[0, 1].Formula);
+                    Assert.Equal(84d, spread.Sheets[0].Cells[0, 1].Value);
+                    Assert.Equal(date, spread.Sheets[0].Cells[0, 2].Value);
                 }
             }
             finally

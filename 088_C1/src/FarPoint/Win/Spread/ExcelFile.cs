@@ -10,25 +10,27 @@ namespace FarPoint.Win.Spread
     /// <summary>Excel workbooks in and out of the grid, through NPOI (.xls and .xlsx).</summary>
     internal static class ExcelFile
     {
-        /// <summary>One worksheet a sheet: the column labels in the first row, then the values.</summary>
+        /// <summary>One worksheet a sheet, cell for cell: the values, dates as dates, and the formulas with their values.</summary>
         public static bool Save(RalraNo spread, string fileName, bool openXml)
         {
             IWorkbook book = openXml ? (IWorkbook)new XSSFWorkbook() : new HSSFWorkbook();
+            ICellStyle dateStyle = book.CreateCellStyle();
+            dateStyle.DataFormat = book.CreateDataFormat().GetFormat("yyyy/mm/dd hh:mm:ss");
             foreach (SheetView sheet in spread.Sheets)
             {
                 ISheet target = book.CreateSheet(sheet.SheetName);
-                IRow header = target.CreateRow(0);
-                for (int c = 0; c < sheet.ColumnCount; c++)
-                    header.CreateCell(c).SetCellValue(sheet.Columns[c].Label);
                 for (int r = 0; r < sheet.RowCount; r++)
                 {
-                    IRow row = target.CreateRow(r + 1);
+                    IRow row = target.CreateRow(r);
                     for (int c = 0; c < sheet.ColumnCount; c++)
                     {
                         object value = sheet.GetValue(r, c);
                         ICell cell = row.CreateCell(c);
+                        string formula = sheet.GetFormula(r, c);
+                        if (formula.Length > 0)
+                            cell.SetCellFormula(formula);
                         if (value is bool b) cell.SetCellValue(b);
-                        else if (value is DateTime d) cell.SetCellValue(d.ToString("yyyy/MM/dd HH:mm:ss"));
+                        else if (value is DateTime d) { cell.SetCellValue(d); cell.CellStyle = dateStyle; }
                         else if (value != null && value != DBNull.Value && IsNumber(value)) cell.SetCellValue(Convert.ToDouble(value));
                         else if (value != null && value != DBNull.Value) cell.SetCellValue(sheet.GetText(r, c));
                     }
@@ -111,7 +113,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        /// <summary>The worksheet's values into the sheet, which takes its size.</summary>
+        /// <summary>The worksheet's values and formulas into the sheet, which takes its size.</summary>
         private static void Fill(SheetView sheet, ISheet source)
         {
             int columns = 0;
@@ -133,6 +135,10 @@ namespace FarPoint.Win.Spread
                         : type == ExcelCellType.Boolean ? cell.BooleanCellValue
                         : type == ExcelCellType.String ? cell.StringCellValue : null;
                     sheet.SetValue(r, c, value);
+                    // a formula the grid can't read keeps its last value
+                    if (cell.CellType == ExcelCellType.Formula)
+                        try { sheet.SetFormula(r, c, cell.CellFormula); }
+                        catch (FormatException) { }
                 }
             }
         }

@@ -394,8 +394,8 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>
-        /// Writes the sheets to an Excel workbook (.xlsx with UseOOXMLFormat, else .xls), the
-        /// column labels as the first row. False when the file can't be written.
+        /// Writes the sheets to an Excel workbook (.xlsx with UseOOXMLFormat, else .xls), cell for
+        /// cell. False when the file can't be written.
         /// </summary>
         public bool SaveExcel(string fileName, FarPoint.Excel.ExcelSaveFlags flags)
         {
