@@ -17,7 +17,7 @@ namespace SpreadDemo
         {
             Application.EnableVisualStyles();
             var form = new Form { Text = "Spread demo", ClientSize = new Size(640, 400) };
-            var spread = new RalraNo { Dock = DockStyle.Fill };
+            var spread = new RalraNo(LegacyBehaviors.None) { Dock = DockStyle.Fill };
             form.Controls.Add(spread);
 
             SheetView sheet = spread.ActiveSheet;

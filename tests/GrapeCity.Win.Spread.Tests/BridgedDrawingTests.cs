@@ -11,7 +11,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void LinkedCameraPicture_IsPlaced()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 var sheet = (Worksheet)spread.AsWorkbook().ActiveSheet;
                 var picture = sheet.Drawing.CreateCameraShape(new WorksheetReference(sheet, 0, 0, 1, 1), new AnchorPoint(3, 0, 3, 0), true);
@@ -23,7 +23,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void CheckBoxLinkedCell_ReadsBack()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 IWorksheet sheet = spread.AsWorkbook().ActiveSheet;
                 var box = sheet.CheckBoxes.Add(10, 10, 80, 20);

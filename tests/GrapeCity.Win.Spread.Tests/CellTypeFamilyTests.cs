@@ -16,7 +16,7 @@ namespace GrapeCity.Win.Spread.Tests
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
             try
             {
-                using (var spread = new RalraNo())
+                using (var spread = new RalraNo(LegacyBehaviors.None))
                 {
                     SheetView sheet = spread.ActiveSheet;
                     sheet.Cells[0, 0].CellType = new NumberCellType();

@@ -14,7 +14,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void OkSetsACopyOnEachSelectedCell()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.AddSelection(1, 1, 2, 1);

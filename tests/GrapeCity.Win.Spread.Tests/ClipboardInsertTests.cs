@@ -12,7 +12,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void CopiedCellsAreInsertedShiftingDownAndUndone()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 IWorksheet worksheet = spread.ActiveSheet.AsWorksheet();
                 worksheet.Cells[0, 0].Value = 1.0;
@@ -30,7 +30,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void WholeRowsAreInsertedWithNoDirectionGiven()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 IWorksheet worksheet = sheet.AsWorksheet();
@@ -47,7 +47,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void CanExecuteTakesWholeColumnsForASelectionOfThem()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 IWorksheet worksheet = sheet.AsWorksheet();

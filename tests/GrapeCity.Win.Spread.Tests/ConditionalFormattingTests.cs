@@ -10,7 +10,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void ARuleGoesToTheWorksheetAndAClearIsUndone()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 var formatting = new FarPoint.Win.Spread.ConditionalFormatting(new[] { new CellRange(0, 0, 2, 2) });
@@ -34,7 +34,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void AColourScaleRunsFromTheFirstColourToTheLast()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 var formatting = new FarPoint.Win.Spread.ConditionalFormatting(new[] { new CellRange(0, 0, 3, 1) });
                 var rule = new ThreeColorScaleConditionalFormattingRule(Color.Red, Color.Yellow, Color.Green);
@@ -48,7 +48,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void ACellWithoutASparklineGivesNone()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 Assert.False(spread.ActiveSheet.SparklineContainer.GetSparkline(1, 3, out var group, out var sparkline));
                 Assert.Null(group);
@@ -72,7 +72,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void TheBottomPercentageItemAddsABottomPercentRankWithItsFill()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 var ranges = new[] { new CellRange(0, 0, 5, 1) };
                 PressOk(ConditionalFormattingUtils.ConditionalFormatDialog(spread, "Bottom10Percentage", ranges), f =>
@@ -91,7 +91,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void TheNewRuleFormTakesTheEditedComparisonAndTheManagerDeletesItUndoably()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 var rule = new UnaryComparisonConditionalFormattingRule(UnaryComparisonOperator.GreaterThan, 0, false);
                 PressOk(ConditionalFormattingUtils.ConditionalFFormattingForm(spread, rule), f =>

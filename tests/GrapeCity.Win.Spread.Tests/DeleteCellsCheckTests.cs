@@ -10,7 +10,7 @@ namespace GrapeCity.Win.Spread.Tests
     {
         private static bool CanDelete(params int[][] selections)
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 IWorksheet worksheet = sheet.AsWorksheet();

@@ -29,7 +29,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void RowHeightGoesToEachSelectedRow()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 float before = sheet.Rows[5].Height;
@@ -44,7 +44,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void UnhideSheetsShowsOnlyTheCheckedSheets()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 spread.Sheets.Add(new SheetView("Sheet2") { Visible = false });
                 spread.Sheets.Add(new SheetView("Sheet3") { Visible = false });
@@ -61,7 +61,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void MoveOrCopyPutsAnIndependentCopyBeforeTheChosenSheet()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 spread.Sheets.Add(new SheetView("Sheet2"));
                 SheetView first = spread.Sheets[0];
@@ -88,7 +88,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void MoveTakesTheActiveSheetToTheEnd()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 spread.Sheets.Add(new SheetView("Sheet2"));
                 spread.Sheets.Add(new SheetView("Sheet3"));
@@ -127,7 +127,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void NumberFormatsFallInTheirCategory()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 IWorkbook workbook = spread.AsWorkbook();
                 Assert.True(FarPoint.Win.Spread.FormatCells.TryGetNumberFormatCategory(new NumberFormat("0.000%"), workbook, out PredefinedNumberFormats percent));
@@ -141,7 +141,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void OnlyTheChangedPartsGoToTheSelection()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 IWorksheet worksheet = spread.AsWorkbook().ActiveSheet;
                 var sheet = (Worksheet)worksheet;

@@ -118,7 +118,7 @@ namespace GrapeCity.Win.Spread.Tests
             string file = Path.Combine(Path.GetTempPath(), "layout_recolour.png");
             using (var bitmap = new Bitmap(4, 4))
                 bitmap.Save(file, ImageFormat.Png);
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 var book = (GrapeCity.Spreadsheet.Workbook)spread.AsWorkbook();
                 var picture = (Picture)WorksheetDrawing.CreateNewShape(AutoShapeType.Rectangle, book.ActiveSheet, true);
@@ -146,7 +146,7 @@ namespace GrapeCity.Win.Spread.Tests
             string file = Path.Combine(Path.GetTempPath(), "layout_style.png");
             using (var bitmap = new Bitmap(4, 4))
                 bitmap.Save(file, ImageFormat.Png);
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 var book = (GrapeCity.Spreadsheet.Workbook)spread.AsWorkbook();
                 var picture = (Picture)((GrapeCity.Spreadsheet.IWorksheet)book.ActiveSheet).Shapes.AddPicture(file, false, true, 10, 10, 40, 30);
@@ -166,7 +166,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void AnOuterCentredShadowReplacesAnInnerShadow()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 var book = (GrapeCity.Spreadsheet.Workbook)spread.AsWorkbook();
                 IShape shape = WorksheetDrawing.CreateNewShape(AutoShapeType.RectangleShape, book.ActiveSheet, false);
@@ -181,7 +181,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void ShowingAShapeScrollsItsTopLeftCellIntoTheViewport()
         {
-            using (var spread = new RalraNo { Size = new Size(400, 200) })
+            using (var spread = new RalraNo(LegacyBehaviors.None) { Size = new Size(400, 200) })
             {
                 spread.ActiveSheet.RowCount = 100;
                 var shape = (Shape)spread.ActiveSheet.AsWorksheet().Shapes.AddShapeToCell(AutoShapeType.Rectangle, 60, 0, 20, 20);

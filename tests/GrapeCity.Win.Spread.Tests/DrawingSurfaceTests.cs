@@ -14,7 +14,7 @@ namespace GrapeCity.Win.Spread.Tests
         static Bitmap PaintEllipse(bool showColor, bool flip = false)
         {
             var bitmap = new Bitmap(60, 60);
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             using (var g = Graphics.FromImage(bitmap))
             {
                 g.Clear(Color.White);
@@ -49,7 +49,7 @@ namespace GrapeCity.Win.Spread.Tests
         public void ShapeText_IsDrawnInTheShape()
         {
             using (var bitmap = new Bitmap(120, 80))
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             using (var g = Graphics.FromImage(bitmap))
             {
                 g.Clear(Color.White);

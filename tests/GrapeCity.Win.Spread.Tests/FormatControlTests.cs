@@ -18,7 +18,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void CheckBoxPage_OkSetsStateUndoably()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 var worksheet = (Worksheet)spread.AsWorkbook().ActiveSheet;
                 spread.UndoManager.Execute(FormatControlCommand.AddFormControl(worksheet, 10, 10, 80, 20, FormControl.CheckBox));

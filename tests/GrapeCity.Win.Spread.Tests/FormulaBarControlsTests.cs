@@ -20,7 +20,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void NameBox_ShowsActiveCell_EnterMovesToTypedCell()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             using (var box = new KeyNameBox())
             {
                 SheetView sheet = spread.ActiveSheet;
@@ -48,7 +48,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void FormulaTextBox_ShowsFormulaOrText_EnterWritesTheCell()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             using (var box = new KeyFormulaTextBox())
             {
                 SheetView sheet = spread.ActiveSheet;
@@ -74,7 +74,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void FormulaTextBox_ReadOnlyOnLockedCellOfProtectedSheet()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             using (var box = new KeyFormulaTextBox())
             {
                 SheetView sheet = spread.ActiveSheet;

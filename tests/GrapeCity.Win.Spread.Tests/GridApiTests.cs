@@ -14,6 +14,7 @@ namespace GrapeCity.Win.Spread.Tests
     {
         private sealed class KeyGrid : RalraNo
         {
+            public KeyGrid() : base(LegacyBehaviors.None) { }
             public void KeyDown(Keys keys) => OnKeyDown(new KeyEventArgs(keys));
         }
 
@@ -60,7 +61,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void RefusedInputRaisesErrorAndKeepsTheEditor()
         {
-            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            using (var spread = new RalraNo(LegacyBehaviors.None) { Size = new Size(400, 300) })
             {
                 var mask = new GrapeCity.Win.Spread.InputMan.CellType.GcMaskCellType();
                 mask.Fields.AddRange(@"\D{3}");
@@ -78,7 +79,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void CancelProcessingDropsTheEditorsText()
         {
-            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            using (var spread = new RalraNo(LegacyBehaviors.None) { Size = new Size(400, 300) })
             {
                 spread.StartCellEditing();
                 spread.EditingControl.Text = "typed";
@@ -91,7 +92,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void SheetActionsUndoAndKeepOneSheet()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 var view = spread.GetRootWorkbook();
                 Assert.False(spread.UndoManager.Perform(SpreadView.BuiltInAction.CreateAction(SpreadView.BuiltInAction.Actions.ZoomSelection, null)));
@@ -126,7 +127,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void AutoFitAndLegacyFormattingWorkOnTheSelection()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.Cells[0, 1].Text = "a rather long text that does not fit";
@@ -163,8 +164,8 @@ namespace GrapeCity.Win.Spread.Tests
             try
             {
                 System.IO.File.WriteAllText(text, "not a workbook");
-                using (var source = new RalraNo())
-                using (var spread = new RalraNo())
+                using (var source = new RalraNo(LegacyBehaviors.None))
+                using (var spread = new RalraNo(LegacyBehaviors.None))
                 {
                     var date = new DateTime(2024, 2, 29, 13, 45, 10);
                     source.ActiveSheet.Cells[0, 0].Value = 42d;
@@ -197,7 +198,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void TraceArrowsFollowFormulaReferences()
         {
-            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            using (var spread = new RalraNo(LegacyBehaviors.None) { Size = new Size(400, 300) })
             using (var bitmap = new Bitmap(400, 300))
             {
                 SheetView sheet = spread.ActiveSheet;
@@ -233,7 +234,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void QuickSortOrdersTheSelectedRowsAndUndoes()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 object[] keys = { "pear", 3d, null, "Apple", 1d, true };
@@ -292,7 +293,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void OneViewportScrolledByRowsAndColumns()
         {
-            using (var spread = new RalraNo { Size = new Size(400, 200) })
+            using (var spread = new RalraNo(LegacyBehaviors.None) { Size = new Size(400, 200) })
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.RowCount = 100;

@@ -13,13 +13,14 @@ namespace GrapeCity.Win.Spread.Tests
     {
         private sealed class KeyGrid : RalraNo
         {
+            public KeyGrid() : base(LegacyBehaviors.None) { }
             public void KeyDown(Keys keys) => OnKeyDown(new KeyEventArgs(keys));
         }
 
         [Fact]
         public void OutlineGroupsTheSelectedRowsAndUndoes()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 IWorksheet worksheet = sheet.AsWorksheet();
@@ -37,7 +38,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void WholeColumnsAreGroupedAsColumns()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 IWorksheet worksheet = sheet.AsWorksheet();
@@ -53,7 +54,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void TabColourIsSetAndUndone()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 IWorkbook book = spread.AsWorkbook();
                 ISheet sheet = (ISheet)spread.ActiveSheet.AsWorksheet();
@@ -68,7 +69,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void SlicerCommandWithoutSlicersFails()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 var command = SlicerActionsCommand.SlicerCaption(spread.ActiveSheet.AsWorksheet(), "Caption");
                 Assert.False(spread.UndoManager.Execute(command).Success);
@@ -94,7 +95,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void PreviousNonEmptySearchesRunBackwards()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.Cells[2, 1].Value = 5;
@@ -124,7 +125,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void BackgroundPictureIsSetAndUndone()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             using (var bitmap = new System.Drawing.Bitmap(2, 2))
             using (var stream = new System.IO.MemoryStream())
             {

@@ -16,7 +16,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void FindMovesToTheNextMatchAfterTheActiveCellAndWrapsRound()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.SetValue(0, 1, "apple");
@@ -36,7 +36,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void FindWithNoMatchKeepsTheDialogOpenAndTheActiveCell()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.SetValue(1, 1, "pear");
@@ -71,7 +71,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void DataValidationOkPutsTheRuleOnTheSelectedCellsOnly()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.AddSelection(1, 1, 2, 1);
@@ -120,7 +120,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void TheCellValidatorsDialogLeavesOutTheExcelDataValidation()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.Validations.Add(0, 0, 0, 0, DataValidationType.WholeNumber, DataValidationErrorStyle.Stop, DataValidationOperator.Between, "1", "10");

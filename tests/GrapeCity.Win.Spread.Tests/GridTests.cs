@@ -12,7 +12,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void SheetHoldsValuesTextAndFormulas()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.Cells[0, 0].Value = 12.5;
@@ -116,8 +116,8 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void SheetsHaveUniqueNamesAndOneOwner()
         {
-            using (var spread = new RalraNo())
-            using (var other = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
+            using (var other = new RalraNo(LegacyBehaviors.None))
             {
                 var second = new SheetView("Data");
                 spread.Sheets.Add(second);
@@ -137,7 +137,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void EditingStoresTextOrFormulaAndKeepsBadInputOpen()
         {
-            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            using (var spread = new RalraNo(LegacyBehaviors.None) { Size = new Size(400, 300) })
             {
                 SheetView sheet = spread.ActiveSheet;
                 // a mask cell: the editor's text is read through the mask fields
@@ -164,7 +164,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void ClickMovesTheActiveCellAndPaints()
         {
-            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            using (var spread = new RalraNo(LegacyBehaviors.None) { Size = new Size(400, 300) })
             using (var bitmap = new Bitmap(400, 300))
             {
                 SheetView sheet = spread.ActiveSheet;
@@ -190,7 +190,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void FormulaErrorIsPaintedAsItsName()
         {
-            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            using (var spread = new RalraNo(LegacyBehaviors.None) { Size = new Size(400, 300) })
             using (var bitmap = new Bitmap(400, 300))
             {
                 var type = new PaintedValues();
@@ -294,7 +294,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void UndoManagerUndoesRedoesAndANewActionClearsRedo()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 var undo = spread.UndoManager;
                 var cell = spread.ActiveSheet.Cells[0, 0];
@@ -321,7 +321,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void FractionalSizesAreKeptAndPaintedInWholePixels()
         {
-            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            using (var spread = new RalraNo(LegacyBehaviors.None) { Size = new Size(400, 300) })
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.Columns[0].Width = 22.6F;
@@ -336,7 +336,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void ReadOnlySheetIsNotEditedAndResetRestoresDefaults()
         {
-            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            using (var spread = new RalraNo(LegacyBehaviors.None) { Size = new Size(400, 300) })
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.OperationMode = OperationMode.ReadOnly;
@@ -372,7 +372,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void GridLinesOfTypeNoneAreNotPainted()
         {
-            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            using (var spread = new RalraNo(LegacyBehaviors.None) { Size = new Size(400, 300) })
             using (var bitmap = new Bitmap(400, 300))
             {
                 SheetView sheet = spread.ActiveSheet;
@@ -434,6 +434,7 @@ namespace GrapeCity.Win.Spread.Tests
 
         private sealed class KeyGrid : RalraNo
         {
+            public KeyGrid() : base(LegacyBehaviors.None) { }
             public bool InputKey(Keys keys) => IsInputKey(keys);
             public void KeyDown(Keys keys) => OnKeyDown(new KeyEventArgs(keys));
         }
@@ -466,7 +467,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void ExecuteRunsTheActionAKeyMapGivesTheKeystroke()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 spread.GetInputMap(InputMapMode.WhenAncestorOfFocused).Put(new Keystroke(Keys.N, Keys.Control), SpreadActions.MoveToNextColumnWrap);

@@ -15,7 +15,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void ListBox_LaysOutItsItems()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 var sheet = (Worksheet)spread.AsWorkbook().ActiveSheet;
                 var box = ((IWorksheet)sheet).ListBoxes.Add(10, 10, 80, 40);

@@ -14,7 +14,7 @@ namespace GrapeCity.Win.Spread.Tests
         {
             string file = Path.Combine(Path.GetTempPath(), "docs7_pic.png");
             using (var bmp = new Bitmap(8, 8)) bmp.Save(file);
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 IWorksheet sheet = spread.AsWorkbook().ActiveSheet;
                 Assert.NotNull(sheet.Shapes.AddPicture(file, false, true, 10, 10, 40, 30));

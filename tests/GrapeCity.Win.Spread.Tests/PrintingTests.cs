@@ -48,7 +48,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void TheCellsArePagedDownThenAcrossInsideTheMarginsAtTheZoom()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.RowCount = 200;
@@ -79,7 +79,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void PrintingTheSelectedSheetsFindsASheetRenamedThroughTheWorkbook()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.SetValue(0, 0, 1.0);
@@ -115,7 +115,7 @@ namespace GrapeCity.Win.Spread.Tests
         public void PrintToPdfWritesTheSheetThroughTheWorkbookBetweenTheTwoMessages()
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 spread.ActiveSheet.SetValue(0, 0, 42.0);
                 var messages = new List<bool>();
@@ -138,7 +138,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void AFailedPrintIsRaisedAsErrorAndThrownUnlessCancelled()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 var messages = new List<bool>();
                 spread.PrintMessageBox += (s, e) => messages.Add(e.BeginPrinting);

@@ -10,7 +10,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void TabStripSettingsReachTheGridOnlyOnApply()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             using (var dialog = new TabStripSettingsDialog(spread))
             {
                 spread.TabStripPlacement = TabStripPlacement.Bottom;

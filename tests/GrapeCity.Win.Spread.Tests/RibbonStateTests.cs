@@ -10,7 +10,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void ViewportRectangleStartsPastTheScrolledCells()
         {
-            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            using (var spread = new RalraNo(LegacyBehaviors.None) { Size = new Size(400, 300) })
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.Columns[0].Width = 50;

@@ -10,7 +10,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void SelectionKindsAndFocusDecideShading()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.RowCount = 10;

@@ -21,7 +21,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void TheSelectDataFormWritesAFormulaSparklineIntoTheLocation()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 // a kind other than line/column/win-loss is a function written over the data (030 registers the
                 // sparkline functions; the grid alone knows SUM)
@@ -33,7 +33,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void ACellOfATableGivesItsViewWhoseDataRangeLeavesTheHeaderOut()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.AsWorksheet().Tables.Add(0, 0, 3, 1, GrapeCity.Spreadsheet.YesNoGuess.Yes, null, "Prices");
@@ -53,7 +53,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void ConvertToRangeTakesTheTableAwayKeepingItsCellsAndUndoBringsItBack()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.SetValue(1, 0, 5);
@@ -69,7 +69,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void TheTableStylePreviewFillsEachCellWithItsWorksheetFillAndDrawsItsBorders()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             using (var preview = new System.Drawing.Bitmap(20, 10))
             using (var graphics = System.Drawing.Graphics.FromImage(preview))
             {
@@ -87,7 +87,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void ResetClearsTheSheetsButKeepsThem()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView first = spread.ActiveSheet;
                 spread.Sheets.Add(new SheetView("Other"));
@@ -103,7 +103,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void TheSelectDataFormAddsALineGroupWhoseEmptyCellsShowAsTheGroupSays()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.SetValue(0, 0, 1.0);

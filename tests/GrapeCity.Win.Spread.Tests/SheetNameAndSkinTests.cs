@@ -33,7 +33,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void ARenamedSheetRenamesItsBridgedWorksheet()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 GrapeCity.Spreadsheet.IWorkbook book = spread.AsWorkbook();
@@ -46,7 +46,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void EditSheetNameRunsOnlyWhenTheTabStripIsEditable()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 spread.TabStrip.Editable = false;
                 Assert.False(BuiltInCommands.EditSheetName.CanExecute(null, spread));
@@ -58,7 +58,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void TheSheetLookFormHidesHeadersAndChangesTheLineKindKeepingItsColour()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.HorizontalGridLine = new GridLine(GridLineType.Flat, System.Drawing.Color.Red, System.Drawing.Color.White, System.Drawing.Color.Black);

@@ -162,7 +162,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void AProtectedSheetsLockedCellsAreNotEdited()
         {
-            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            using (var spread = new RalraNo(LegacyBehaviors.None) { Size = new Size(400, 300) })
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.Protect = true;

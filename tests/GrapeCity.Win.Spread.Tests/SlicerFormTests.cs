@@ -14,7 +14,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void InsertSlicers_NoColumnChecked_NothingAddedFormStaysOpen()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 IWorksheet sheet = spread.AsWorkbook().ActiveSheet;
                 sheet.Cells[0, 0].Value = "Name";

@@ -14,7 +14,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void ConnectOption_SetsInterpolatedOnTheSelectedGroup()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 spread.ActiveSheet.SetValue(0, 0, 1.0);
                 spread.ActiveSheet.SetValue(0, 2, 3.0);

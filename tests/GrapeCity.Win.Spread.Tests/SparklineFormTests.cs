@@ -47,7 +47,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void AGridRangeIsWrittenAsAReferenceAndReadBack()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             using (var form = new ArgumentsForm(spread))
             {
                 Assert.Equal("B2:C4", form.Formula(new FarPoint.Win.Spread.Model.CellRange(1, 1, 3, 2)));
@@ -91,7 +91,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void TheBulletFormShowsTheCellsColourArgumentAndWritesAPickedColour()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             using (var form = new BulletForm(spread))
             {
                 spread.AsWorkbook().ActiveSheet.Cells[0, 0].Formula = "=BULLETSPARKLINE(5,7,10,,,,,\"#FF0000\")";

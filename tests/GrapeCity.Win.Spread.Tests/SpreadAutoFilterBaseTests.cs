@@ -13,7 +13,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void AFilterOnTheGridsValuesHidesTheRowsItRejects()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 var sheet = spread.ActiveSheet;
                 sheet.SetValue(0, 0, "n");
@@ -30,7 +30,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void AWholeColumnMoveCarriesTheSortFieldsToTheTargetColumns()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 var ws = (SpreadWorksheet)spread.ActiveSheet.AsWorksheet();
                 var filter = new SpreadAutoFilterBase(ws, new Reference(-1, 0, -1, 4), new IndexBitmap());

@@ -20,7 +20,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void InsertTakesTheSelectionAsDataAndUndoTakesTheChartOut()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.AddSelection(1, 1, 3, 2);

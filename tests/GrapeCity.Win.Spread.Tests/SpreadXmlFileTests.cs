@@ -16,8 +16,8 @@ namespace GrapeCity.Win.Spread.Tests
             {
                 File.WriteAllText(text, "a,b\r\n1,2");
                 var date = new DateTime(2026, 12, 15, 14, 30, 5, 250);
-                using (var source = new RalraNo())
-                using (var target = new RalraNo())
+                using (var source = new RalraNo(LegacyBehaviors.None))
+                using (var target = new RalraNo(LegacyBehaviors.None))
                 {
                     SheetView first = source.ActiveSheet;
                     first.SetValue(0, 0, 0.1 + 0.2);

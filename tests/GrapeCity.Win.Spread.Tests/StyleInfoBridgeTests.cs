@@ -50,7 +50,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void ReferencesCompareBySheetThenRowThenColumn()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 spread.Sheets.Add(new SheetView("Second"));
                 IWorkbook book = spread.AsWorkbook();

@@ -11,7 +11,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void ThreadAtTheActiveCellIsDeletedAndUndone()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 IWorksheet worksheet = spread.ActiveSheet.AsWorksheet();
                 worksheet.Cells[1, 1].AddCommentThreaded("first").AddReply("second");
@@ -28,7 +28,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void NoThreadAtTheActiveCellDeletesNothing()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 IWorksheet worksheet = spread.ActiveSheet.AsWorksheet();
                 worksheet.Cells[1, 1].AddCommentThreaded("first");
@@ -48,7 +48,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void PaneListsThreadsWithRepliesAndSelectsTheActiveOne()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 IWorksheet worksheet = spread.ActiveSheet.AsWorksheet();
                 worksheet.Cells[0, 0].AddCommentThreaded("a");

@@ -25,7 +25,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void SplitIsReportedPaintedAndRemoved()
         {
-            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            using (var spread = new RalraNo(LegacyBehaviors.None) { Size = new Size(400, 300) })
             {
                 spread.ActiveSheet.RowCount = 100;
                 SpreadView view = spread.GetRootWorkbook();
@@ -56,7 +56,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void RemovingTheFirstPaneScrollsToTheNext()
         {
-            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            using (var spread = new RalraNo(LegacyBehaviors.None) { Size = new Size(400, 300) })
             {
                 spread.ActiveSheet.RowCount = 100;
                 SpreadView view = spread.GetRootWorkbook();
@@ -72,7 +72,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void AddingWithMinusOneAddsInOneDirectionOnly()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SpreadView view = spread.GetRootWorkbook();
                 view.AddViewport(1, -1);

@@ -9,7 +9,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void GridValuesAndFormulasReadBackThroughTheWorkbook()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.SetValue(0, 0, 2.0);
@@ -47,7 +47,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void ATableNameTakenTwiceIsRefused()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 ITables tables = spread.ActiveSheet.AsWorksheet().Tables;
                 tables.Add(0, 0, 3, 1, YesNoGuess.Yes, null, "Prices");
@@ -60,7 +60,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void WorksheetsFollowTheGridsSheetsAndActiveSheet()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 spread.Sheets.Add(new SheetView("Data"));
                 spread.ActiveSheetIndex = 1;
@@ -96,7 +96,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void AggregatesReadARangeArgument()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 sheet.SetValue(0, 0, 2.0);
@@ -140,7 +140,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void GoalSeekChangesTheCellUntilTheFormulaMeetsTheGoal()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 spread.ActiveSheet.SetValue(0, 0, 1.0);
                 spread.ActiveSheet.SetFormula(0, 1, "=A1*3");
@@ -154,7 +154,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void AChangedCellRecalculatesTheRowOfAFormulaRunDownRows()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 IWorksheet worksheet = spread.AsWorkbook().ActiveSheet;
                 worksheet.Cells[5, 0].Value = 1.0;
@@ -171,7 +171,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void FunctionsReadArrayArguments()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 IWorksheet worksheet = spread.AsWorkbook().ActiveSheet;
                 worksheet.Cells[0, 0].Value = 1.0;
@@ -205,7 +205,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void CountProductMatrixAndSortFunctionsReadArrays()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 IWorksheet worksheet = spread.AsWorkbook().ActiveSheet;
                 worksheet.Cells[0, 0].Value = 1.0;
@@ -238,7 +238,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void UnionsInTextFunctionsAndSheetQualifiedRangesAreRead()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 IWorksheet worksheet = spread.AsWorkbook().ActiveSheet;
                 worksheet.Cells[0, 0].Value = 1.0;
@@ -262,7 +262,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void AFormulaReplacedAfterItsValueWasReadIsCalculatedAgain()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 IWorksheet worksheet = spread.AsWorkbook().ActiveSheet;
                 worksheet.Cells[0, 0].Value = 1.0;
@@ -278,7 +278,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void SumAndIrrReadAUnionOfAreas()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 IWorksheet worksheet = spread.AsWorkbook().ActiveSheet;
                 worksheet.Cells[0, 0].Value = 1.0;
@@ -300,7 +300,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void AverageReadsAnArrayAndAUnionOfAreas()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 IWorksheet worksheet = spread.AsWorkbook().ActiveSheet;
                 worksheet.Cells[0, 0].Value = 1.0;
@@ -318,7 +318,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void SparklineGroupIsAddedFromAnA1Source()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 spread.ActiveSheet.SetValue(0, 0, 1.0);
                 spread.ActiveSheet.SetValue(0, 1, 3.0);
@@ -332,7 +332,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void TheBridgedWorkbookSavesAsXlsxAndOpensAgain()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 spread.Sheets.Add(new SheetView("Data"));
                 SheetView sheet = spread.Sheets[1];

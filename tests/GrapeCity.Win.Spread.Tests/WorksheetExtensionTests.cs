@@ -25,7 +25,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void ACellNamingAStyleTakesTheWorkbooksNamedStyle()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 var ws = (Worksheet)spread.ActiveSheet.AsWorksheet();
                 int named = ws.SetStyleName(1, 1, "Normal");
@@ -46,7 +46,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void TheDataEnumeratorWalksTheCellsTheFilterCounts()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 SheetView sheet = spread.ActiveSheet;
                 var ws = (Worksheet)sheet.AsWorksheet();
@@ -60,8 +60,8 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void StylesCopiedToAnotherWorkbookKeepTheirLook()
         {
-            using (var a = new RalraNo())
-            using (var b = new RalraNo())
+            using (var a = new RalraNo(LegacyBehaviors.None))
+            using (var b = new RalraNo(LegacyBehaviors.None))
             {
                 var source = (Worksheet)a.ActiveSheet.AsWorksheet();
                 var target = (Worksheet)b.ActiveSheet.AsWorksheet();

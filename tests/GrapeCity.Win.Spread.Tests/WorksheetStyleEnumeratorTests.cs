@@ -11,7 +11,7 @@ namespace GrapeCity.Win.Spread.Tests
         [Fact]
         public void CellStylesAreWalkedColumnByColumnAndRowByRow()
         {
-            using (var spread = new RalraNo())
+            using (var spread = new RalraNo(LegacyBehaviors.None))
             {
                 IWorksheet ws = spread.ActiveSheet.AsWorksheet();
                 ws.Cells[4, 3].Interior.Color = Color.FromArgb(System.Drawing.Color.Red.ToArgb());

@@ -111,6 +111,31 @@ namespace Ns.Tests
         }
 
         [Fact]
+        public void DisplayItemsExportToAWorkbookHoldsOnlyTheCheckedRows()
+        {
+            using (var host = new Form())
+            using (RalraNo grid = ListGrid())
+            using (var book = new RalraNo())
+            {
+                host.Show();
+                RalraNo spread = grid;
+                NsSpread.SetSpreadData(ref spread, Staff());
+                grid.ActiveSheet.Cells[1, 0].Value = true;
+                string path = Path.Combine(Path.GetTempPath(), "ns-export-" + Guid.NewGuid().ToString("N") + ".xlsx");
+
+                bool saved = false;
+                UiHelper.AnswerDialogs(host, () => saved = spread.ExportSpreadDisplayItems("一覧", null, path));
+
+                Assert.True(saved);
+                Assert.True(book.OpenExcel(path, 0));
+                Assert.Equal(1, book.Sheets.Count);
+                Assert.Equal("鈴木", book.ActiveSheet.Cells[0, 0].Value);
+                Assert.Equal("2019/10/01", book.ActiveSheet.Cells[0, 1].Value);
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void FuzzySearchFoldsKanaWidthAndCaseAndKeepsTheSourceTable()
         {
             var table = new DataTable();

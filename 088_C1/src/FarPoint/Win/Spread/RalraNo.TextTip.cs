@@ -50,9 +50,11 @@ namespace FarPoint.Win.Spread
         private ToolTip textTip;
         private string lastTipText;
 
+        /// <summary>A grid with one sheet, "Sheet1" (the ribbon's previews and the search lists use it at once).</summary>
         public RalraNo(LegacyBehaviors legacyBehaviors) : this()
         {
             LegacyBehaviors = legacyBehaviors;
+            Sheets.Add(new SheetView());
         }
 
         public event TextTipFetchEventHandler TextTipFetch;

@@ -21,11 +21,11 @@ namespace FarPoint.Win.Spread
         private int activeSheetIndex;
         private TextBox editor;
 
+        /// <summary>A grid with no sheets: its callers (designers, exports) add their own.</summary>
         public RalraNo()
         {
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint | ControlStyles.Selectable, true);
             Sheets = new SheetViewCollection(this);
-            Sheets.Add(new SheetView());
         }
 
         public SheetViewCollection Sheets { get; }
