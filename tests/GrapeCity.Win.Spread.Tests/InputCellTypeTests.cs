@@ -24,6 +24,8 @@ namespace GrapeCity.Win.Spread.Tests
 
             sheet.Cells[0, 0].Value = 1234.5;
             Assert.Equal("1,234.50", sheet.Cells[0, 0].Text);
+            sheet.Cells[0, 0].Text = "4321.5";
+            Assert.Equal(4321.5m, sheet.Cells[0, 0].Value);
             sheet.Cells[0, 0].Text = "-56.25";
             Assert.Equal(-56.25m, sheet.Cells[0, 0].Value);
 
@@ -32,6 +34,8 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Throws<FormatException>(() => sheet.Cells[0, 0].Text = "-2,000.00");
             Assert.Equal(-56.25m, sheet.Cells[0, 0].Value);
             Assert.False(cellType.IsValid(200000));
+            // more integer digits than the fields show
+            Assert.False(cellType.IsValid(12345));
             Assert.Throws<ArgumentOutOfRangeException>(() => cellType.MinValue = 200000m);
         }
 
@@ -48,8 +52,8 @@ namespace GrapeCity.Win.Spread.Tests
             sheet.Cells[0, 0].Value = new DateTime(2019, 5, 1);
             Assert.Equal("令和 01年05月01日", sheet.Cells[0, 0].Text);
             sheet.Cells[0, 0].Text = "平成 31年04月30日";
-            // the time of day, which no field holds, comes from the editor's default
-            Assert.Equal(new DateTime(2019, 4, 30), ((DateTime)sheet.Cells[0, 0].Value).Date);
+            // the time of day, which no field holds, is midnight, not the clock's
+            Assert.Equal(new DateTime(2019, 4, 30), sheet.Cells[0, 0].Value);
 
             // dates outside MinDate..MaxDate are refused
             cellType.MinDate = new DateTime(2019, 5, 1);

@@ -161,14 +161,16 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
             GrapeCity.Win.Views.DateEditor editor = new GrapeCity.Win.Views.DateEditor();
             editor.SuspendLayout();
-            // the parts of the date that no field holds are taken from it, as in the control
-            editor.RecommendedValue = _recommendedValue;
+            // the parts of the date that no field holds are taken from it, or from today at midnight, not
+            // from the clock the editor starts with, so one text always gives one value
+            editor.RecommendedValue = _recommendedValue ?? DateTime.Today;
             foreach (DateFieldInfo info in _fields)
             {
                 Field field = info.CreateEditingControlObject();
                 info.InitializeEditingControl(field);
                 editor.Fields.Add(field.FieldImp);
             }
+            editor.Value = null;
             editor.ShowLiterals = ShowLiterals;
             editor.PromptChar = PromptChar;
             editor.MaxValueByUser = _maxDate;

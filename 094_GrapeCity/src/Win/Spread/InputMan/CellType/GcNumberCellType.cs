@@ -175,12 +175,13 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             }
         }
 
-        /// <summary>Whether the value is a number between MinValue and MaxValue; an empty cell is valid.</summary>
+        /// <summary>Whether the value is a number between MinValue and MaxValue that the fields can show; an empty cell is valid.</summary>
         public override bool IsValid(object value)
         {
             if (value == null || value == DBNull.Value || (value is string s && s.Length == 0))
                 return true;
-            return TryGetNumber(value, out decimal number) && number >= _minValue && number <= _maxValue;
+            return TryGetNumber(value, out decimal number) && number >= _minValue && number <= _maxValue
+                && ((NumberSegments)CreateTextEngine().Segments).SetValue(number, false) == OperationResult.Success;
         }
 
         public override string Format(object obj)
@@ -207,6 +208,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 return null;
             SegmentsActionExecutor executor = CreateTextEngine();
             OperationResult result = executor.ExecuteAction(SegmentActionDirectory.SetTextAction, new object[] { s }, true, true, false).OperationResult;
+            // typed text need not be in the shown form: "4321.5" is the number "4,321.500" shows
+            if (result != OperationResult.Success && decimal.TryParse(s, NumberStyles.Number, CultureInfo.CurrentCulture, out decimal typed))
+                result = ((NumberSegments)executor.Segments).SetValue(typed, false);
             if (result != OperationResult.Success)
                 return null;
             decimal? value = ((NumberSegments)executor.Segments).Value;
