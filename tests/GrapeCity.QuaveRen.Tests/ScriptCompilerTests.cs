@@ -7,15 +7,8 @@ using Xunit;
 namespace GrapeCity.QuaveRen.Tests
 {
 	/// <summary>
-	/// The object a report script works on in these tests, standing for a text box of the report.
-	/// </summary>
-	public class ScriptTarget
-	{
-		public string Text { get; set; }
-	}
-
-	/// <summary>
-	/// Report scripts go through the engine's script compiler (CodeDom; mcs under Mono).
+	/// Report scripts go through the engine's script compiler (CodeDom; mcs under Mono); a script run
+	/// in a section report: SectionReportTests.
 	/// </summary>
 	public class ScriptCompilerTests
 	{
@@ -25,30 +18,12 @@ namespace GrapeCity.QuaveRen.Tests
 		private static bool TryCompile(string source, out Assembly assembly, out IEnumerable results)
 		{
 			var language = Enum.Parse(CompilerType.Assembly.GetType("GrapeCity.QuaveRen.Compiler.Language", true), "CS");
-			var references = new[] { "System.dll", typeof(ScriptTarget).Assembly.Location };
+			var references = new[] { "System.dll" };
 			var args = new object[] { language, source, references, null, null, false };
 			var ok = (bool)CompilerType.GetMethod("TryCompile").Invoke(null, args);
 			assembly = (Assembly)args[3];
 			results = (IEnumerable)args[4];
 			return ok;
-		}
-
-		[Fact]
-		public void CSharpScriptChangesTextBoxAtRunTime()
-		{
-			const string script = @"
-public class Script
-{
-	public void Detail_Format(GrapeCity.QuaveRen.Tests.ScriptTarget textBox)
-	{
-		textBox.Text = ""Total: "" + textBox.Text.ToUpper();
-	}
-}";
-			Assert.True(TryCompile(script, out var assembly, out _));
-			var instance = assembly.CreateInstance("Script");
-			var target = new ScriptTarget { Text = "abc" };
-			instance.GetType().GetMethod("Detail_Format").Invoke(instance, new object[] { target });
-			Assert.Equal("Total: ABC", target.Text);
 		}
 
 		[Fact]

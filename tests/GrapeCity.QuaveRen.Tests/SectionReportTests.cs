@@ -123,6 +123,26 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Contains("Customer 3", Texts(loaded.Document.Pages[0]));
 		}
 
+		// Job: a C# report script's Detail_Format changes a text box (the engine's references give
+		// the compiler warnings under Mono); a script that doesn't compile, or an unknown language,
+		// is reported as a script error.
+		[Fact]
+		public void CSharpScriptChangesTextBoxAtRunTime()
+		{
+			var report = MakeReport();
+			report.DataSource = Orders(2);
+			report.ScriptLanguage = "C#";
+			report.Script = "public void Detail_Format() { AmountBox.Text = \"Total: \" + AmountBox.Text; }";
+			RunBehindLicenceCheck(report);
+			Assert.Contains("Total: 10", Texts(report.Document.Pages[0]));
+
+			report = MakeReport();
+			report.Script = "public void Detail_Format() { undefinedName(); }";
+			var error = Assert.Throws<TargetInvocationException>(() => RunBehindLicenceCheck(report));
+			Assert.IsType<ReportScriptException>(error.InnerException);
+			Assert.Throws<ReportScriptException>(() => report.ScriptLanguage = "Python");
+		}
+
 		[Fact]
 		public void BrokenLayoutsAreReported()
 		{

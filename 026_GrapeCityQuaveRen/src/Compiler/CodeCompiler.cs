@@ -11,9 +11,8 @@ namespace GrapeCity.QuaveRen.Compiler
     internal static class CodeCompiler
     {
         /// <summary>
-        /// Compiles script code and, on success, returns the loaded assembly; on any diagnostic
-        /// returns false with the list, so a warning alone also fails the compile and leaves
-        /// assembly null.
+        /// Compiles script code and, on success, returns the loaded assembly; on an error returns
+        /// false with the list of diagnostics and leaves assembly null.
         /// </summary>
         public static bool TryCompile(Language language, string sourceCode, string[] references, out Assembly assembly, out IEnumerable<CompilationResult> compilationResults, bool enableDebug = false)
         {
@@ -29,9 +28,7 @@ namespace GrapeCity.QuaveRen.Compiler
                 ? CompileDebuggable(provider, sourceCode, references)
                 : Compile(provider, sourceCode, references);
 
-            // Warnings are counted in Errors too, so this branch is taken even when only warnings
-            // exist.
-            if (results.Errors.Count > 0)
+            if (results.Errors.HasErrors)
             {
                 var messages = new List<CompilationResult>(results.Errors.Count);
                 foreach (CompilerError error in results.Errors)
