@@ -150,6 +150,9 @@ namespace GrapeCity.QuaveRen.Tests
 								dark++;
 					Assert.True(dark > 100, "the title's text is drawn in its box: " + dark);
 				}
+				// A page range that ends before it starts is refused by the settings check.
+				var error = Assert.Throws<System.ArgumentException>(() => export.Render(run, streams, new System.Collections.Specialized.NameValueCollection { { "StartPage", "3" }, { "EndPage", "2" } }));
+				Assert.Equal("LastPageLessStartPage", error.Message);
 			}
 		}
 	}

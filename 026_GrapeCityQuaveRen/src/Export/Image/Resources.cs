@@ -36,10 +36,8 @@ namespace GrapeCity.QuaveRen.Export.Image {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if ((resourceMan == null)) {
-                    // The base name must match the embedded .resources name in this assembly, or
-                    // every GetString below returns null or throws
-                    // MissingManifestResourceException.
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("GrapeCity.QuaveRen.Export.Image.Resources", typeof(Resources).Assembly);
+                    // The table's texts are not in the sources: each lookup gives its key.
+                    global::System.Resources.ResourceManager temp = new GrapeCity.QuaveRen.Rdl.AssemblyResources.KeyResourceManager("GrapeCity.QuaveRen.Export.Image.Resources", typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
