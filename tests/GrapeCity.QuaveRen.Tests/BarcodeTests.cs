@@ -29,16 +29,22 @@ namespace GrapeCity.QuaveRen.Tests
 	/// </summary>
 	public class BarcodeTests
 	{
+		private static SectionReport Run(Barcode barcode)
+		{
+			var report = new SectionReport();
+			report.Sections.Add(SectionType.Detail, "Detail");
+			var detail = report.Sections.Cast<Section>().First();
+			detail.Height = 3f;
+			detail.Controls.Add(barcode);
+			// Unlicensed, Run is refused; the test starts behind that check.
+			typeof(SectionReport).GetMethod("RunImpl", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(report, new object[] { false });
+			return report;
+		}
+
 		private static Bitmap RunAndDraw(Barcode barcode, int dpi = 100)
 		{
-			using (var report = new SectionReport())
+			using (var report = Run(barcode))
 			{
-				report.Sections.Add(SectionType.Detail, "Detail");
-				var detail = report.Sections.Cast<Section>().First();
-				detail.Height = 3f;
-				detail.Controls.Add(barcode);
-				// Unlicensed, Run is refused; the test starts behind that check.
-				typeof(SectionReport).GetMethod("RunImpl", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(report, new object[] { false });
 				Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Control Panel\Desktop").Dispose();
 				var bitmap = new Bitmap(dpi * 17 / 2, dpi * 11);
 				bitmap.SetResolution(dpi, dpi);
@@ -161,25 +167,53 @@ namespace GrapeCity.QuaveRen.Tests
 
 		private static IEnumerable<ILayoutArea> Areas(ILayoutArea area) => new[] { area }.Concat(area.Children.SelectMany(Areas));
 
-		// Job: a page report's barcode item (QR code) laid out and drawn by its renderer.
+		private static string[] Texts(SectionReport report) =>
+			report.Document.Pages[0].CanvasItems.OfType<DrawText2>().Select(item => item.Text).ToArray();
+
+		// Job: a value its symbology refuses (EAN-13 "12AB") doesn't stop the run: the section
+		// report's control shows the error's name, the page report's item its invalid-barcode text.
 		[Fact]
-		public void PageReportBarcodeItemDrawsAQRCode()
+		public void RefusedValueDoesNotStopTheRun()
 		{
-			const string rdlx = @"<?xml version=""1.0"" encoding=""utf-8""?>
+			using (var report = Run(new Barcode { Name = "Code", Style = BarCodeStyle.EAN_13, Text = "12AB", Location = new PointF(1f, 1f), Size = new SizeF(2f, 1f) }))
+				Assert.Contains("Error_BadValue", Texts(report));
+			using (var bitmap = DrawPageReportBarcode("EAN_13", "12AB"))
+				Assert.Null(Decode(bitmap, BarcodeFormat.EAN_13));
+		}
+
+		// Job: Code 128 A, B and C encode in their own code set (B takes digits one a symbol, C two)
+		// and refuse what the set can't hold.
+		[Fact]
+		public void Code128CodeSetsEncodeAsNamed()
+		{
+			foreach (var (style, bars) in new[] { (BarCodeStyle.Code_128_B, 22), (BarCodeStyle.Code_128_C, 16), (BarCodeStyle.Code_128auto, 16) })
+				using (var bitmap = RunAndDraw(new Barcode { Name = "Code", Style = style, Text = "1234", CaptionPosition = BarCodeCaptionPosition.None, Location = new PointF(1f, 1f), Size = new SizeF(2f, 1f) }, 200))
+				{
+					Assert.Equal("1234", Decode(bitmap, BarcodeFormat.CODE_128)?.Text);
+					Assert.Equal(bars, Enumerable.Range(350, 500).Count(x => bitmap.GetPixel(x, 500).G < 128 && bitmap.GetPixel(x - 1, 500).G >= 128));
+				}
+			foreach (var (style, value) in new[] { (BarCodeStyle.Code_128_C, "ABC"), (BarCodeStyle.Code_128_A, "abc") })
+				using (var report = Run(new Barcode { Name = "Code", Style = style, Text = value, Location = new PointF(1f, 1f), Size = new SizeF(2f, 1f) }))
+					Assert.Contains("Error_BadValue", Texts(report));
+		}
+
+		private static Bitmap DrawPageReportBarcode(string symbology, string value)
+		{
+			string rdlx = @"<?xml version=""1.0"" encoding=""utf-8""?>
 <Report xmlns=""http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"">
   <Body><ReportItems>
     <CustomReportItem Name=""Code""><Type>Barcode</Type><Left>2in</Left><Top>2in</Top><Width>2in</Width><Height>2in</Height>
       <CustomProperties>
-        <CustomProperty><Name>dd:Symbology</Name><Value>QRCode</Value></CustomProperty>
-        <CustomProperty><Name>dd:Value</Name><Value>INVOICE 2026-0042</Value></CustomProperty>
+        <CustomProperty><Name>dd:Symbology</Name><Value>" + symbology + @"</Value></CustomProperty>
+        <CustomProperty><Name>dd:Value</Name><Value>" + value + @"</Value></CustomProperty>
       </CustomProperties>
     </CustomReportItem>
   </ReportItems><Height>4in</Height></Body>
   <Width>6in</Width>
 </Report>";
+			var bitmap = new Bitmap(850, 1100);
 			using (var report = new PageReport(new StringReader(rdlx)))
 			using (var metrics = new TextMetricsProvider())
-			using (var bitmap = new Bitmap(850, 1100))
 			{
 				bitmap.SetResolution(100, 100);
 				report.ConfigurationProvider = new HostConfiguration();
@@ -194,8 +228,16 @@ namespace GrapeCity.QuaveRen.Tests
 					var renderer = RenderersFactory.Instance.GetRenderer<IGraphicsRenderer>(area.ContentRange.Owner);
 					renderer.Render(new GraphicsRenderContext(null, GraphicsCanvasFactory.Create(graphics, GraphicsUnit.Inch), metrics, RenderersFactory.Instance, null), area);
 				}
-				Assert.Equal("INVOICE 2026-0042", Decode(bitmap, BarcodeFormat.QR_CODE)?.Text);
 			}
+			return bitmap;
+		}
+
+		// Job: a page report's barcode item (QR code) laid out and drawn by its renderer.
+		[Fact]
+		public void PageReportBarcodeItemDrawsAQRCode()
+		{
+			using (var bitmap = DrawPageReportBarcode("QRCode", "INVOICE 2026-0042"))
+				Assert.Equal("INVOICE 2026-0042", Decode(bitmap, BarcodeFormat.QR_CODE)?.Text);
 		}
 	}
 }

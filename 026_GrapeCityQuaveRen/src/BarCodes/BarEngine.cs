@@ -198,6 +198,8 @@ namespace GrapeCity.QuaveRen.BarCodes
 				case BarStyle.cbsCode128A:
 				case BarStyle.cbsCode128B:
 				case BarStyle.cbsCode128C:
+					// The code set is the style's last letter; ZXing refuses what the set can't hold.
+					return new Code128Writer().encode(data, new Dictionary<EncodeHintType, object> { { EncodeHintType.FORCE_CODE_SET, Style.ToString().Substring(10) } });
 				case BarStyle.cbsCode128Auto:
 					return new Code128Writer().encode(data);
 				case BarStyle.cbsUccEan128:

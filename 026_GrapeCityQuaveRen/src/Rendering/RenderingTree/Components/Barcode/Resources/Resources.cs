@@ -29,9 +29,8 @@ namespace GrapeCity.QuaveRen.Rendering.RenderingTree.Components.Barcode.Resource
                 // This lazy initialisation is not locked. Parallel first calls may each build a
                 // manager and the last one is kept, which is harmless because they are equivalent.
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    // The base name must match the embedded resource's namespace and file name, or
-                    // every GetString call throws MissingManifestResourceException.
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("GrapeCity.QuaveRen.Rendering.RenderingTree.Components.Barcode.Resources.Resources", typeof(Resources).Assembly);
+                    // The table's texts are not in the sources: each lookup gives its key.
+                    global::System.Resources.ResourceManager temp = new GrapeCity.QuaveRen.Rdl.AssemblyResources.KeyResourceManager("GrapeCity.QuaveRen.Rendering.RenderingTree.Components.Barcode.Resources.Resources", typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
