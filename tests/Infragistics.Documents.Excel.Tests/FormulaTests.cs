@@ -46,6 +46,27 @@ namespace Infragistics.Documents.Excel.Tests
         }
 
         [Fact]
+        public void CommonFunctionsCalculateAndSaveToXls()
+        {
+            Assert.Equal(6.0, Calculate("=SUM(A1:A3,1)", 2.0, "x", 3.0));
+            Assert.Equal(2.5, Calculate("=AVERAGE(A1:A3)", 2.0, "x", 3.0));
+            Assert.Equal(3.0, Calculate("=MAX(A1:A3)", 2.0, "x", 3.0));
+            Assert.Equal(2.0, Calculate("=COUNT(A1:A3)", 2.0, "x", 3.0));
+            Assert.Equal("no", Calculate("=IF(A1>2,\"yes\",\"no\")", 2.0));
+            Assert.Equal(2.68, Calculate("=ROUND(2.675,2)"));
+            Assert.Equal(-1300.0, Calculate("=ROUND(-1250,-2)"));
+
+            Workbook workbook = new Workbook(WorkbookFormat.Excel97To2003);
+            workbook.Worksheets.Add("Sheet1").GetCell("A1").ApplyFormula("=SUM(1,2)");
+            MemoryStream stream = new MemoryStream();
+            workbook.Save(stream);
+            stream.Position = 0;
+            Worksheet loaded = Workbook.Load(stream).Worksheets[0];
+            Assert.Equal("=SUM(1,2)", loaded.GetCell("A1").Formula.ToString());
+            Assert.Equal(3.0, loaded.GetCell("A1").Value);
+        }
+
+        [Fact]
         public void CircularReferenceGivesZero()
         {
             Assert.Equal(1.0, Calculate("=C1+1"));

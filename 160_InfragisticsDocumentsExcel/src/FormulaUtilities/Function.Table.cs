@@ -50,7 +50,9 @@ namespace Infragistics.Documents.Excel.FormulaUtilities
 			const TokenClass V = TokenClass.Value, R = TokenClass.Reference;
 			Function[] functions =
 			{
-				Fixed("STDEV", 12, 1, -1, V, R), Fixed("VAR", 46, 1, -1, V, R),
+				Fixed("COUNT", 0, 1, -1, V, R), Fixed("IF", 1, 2, 3, R, V, R), Fixed("SUM", 4, 1, -1, V, R),
+				Fixed("AVERAGE", 5, 1, -1, V, R), Fixed("MIN", 6, 1, -1, V, R), Fixed("MAX", 7, 1, -1, V, R),
+				Fixed("STDEV", 12, 1, -1, V, R), Fixed("ROUND", 27, 2, 2, V, V), Fixed("VAR", 46, 1, -1, V, R),
 				Fixed("DATE", 65, 3, 3, V, V), Fixed("TIME", 66, 3, 3, V, V),
 				Fixed("DAY", 67, 1, 1, V, V), Fixed("MONTH", 68, 1, 1, V, V), Fixed("YEAR", 69, 1, 1, V, V),
 				Fixed("HOUR", 71, 1, 1, V, V), Fixed("MINUTE", 72, 1, 1, V, V), Fixed("SECOND", 73, 1, 1, V, V),
@@ -60,7 +62,7 @@ namespace Infragistics.Documents.Excel.FormulaUtilities
 				new Function("INFO", 244, 1, 1, true, false, 1, 1, null, V, V), Fixed("ERROR.TYPE", 261, 1, 1, V, V),
 				Fixed("BINOMDIST", 273, 4, 4, V, V), Fixed("COMBIN", 276, 2, 2, V, V), Fixed("CRITBINOM", 278, 3, 3, V, V),
 				Fixed("FISHER", 283, 1, 1, V, V), Fixed("FISHERINV", 284, 1, 1, V, V), Fixed("STANDARDIZE", 297, 3, 3, V, V),
-				Fixed("PERMUT", 299, 2, 2, V, V), Fixed("PROB", 317, 3, 4, V, R, R, V), Fixed("SKEW", 322, 1, -1, V, R),
+				Fixed("PERMUT", 299, 2, 2, V, V), Fixed("PROB", 317, 3, 4, V, R, R, V), Fixed("SKEW", 323, 1, -1, V, R),
 				Fixed("RADIANS", 342, 1, 1, V, V), Fixed("DEGREES", 343, 1, 1, V, V),
 
 				Fixed("COMPLEX", AnalysisToolPak, 2, 3, V, V), Fixed("DOLLARDE", AnalysisToolPak, 2, 2, V, V),
@@ -76,6 +78,7 @@ namespace Infragistics.Documents.Excel.FormulaUtilities
 				Fixed("IMSUB", AnalysisToolPak, 2, 2, V, V), Fixed("IMSUM", AnalysisToolPak, 1, -1, V, R),
 				Fixed("INTRATE", AnalysisToolPak, 4, 5, V, V), Fixed("ISEVEN", AnalysisToolPak, 1, 1, V, V),
 				Fixed("ISODD", AnalysisToolPak, 1, 1, V, V), Fixed("LCM", AnalysisToolPak, 1, -1, V, R),
+				Fixed("RENLABEX", AnalysisToolPak, 1, -1, V, R),
 				Fixed("MULTINOMIAL", AnalysisToolPak, 1, -1, V, R), Fixed("NOMINAL", AnalysisToolPak, 2, 2, V, V),
 				Fixed("YEARFRAC", AnalysisToolPak, 2, 3, V, V),
 
