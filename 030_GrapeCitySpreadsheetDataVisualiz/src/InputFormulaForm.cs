@@ -31,7 +31,14 @@ namespace GrapeCity.Spreadsheet.DataVisualization
 		public InputFormulaForm(RalraNo spread)
 		{
 			this.spread = spread;
-			Load += (s, e) => BuildLayout();
+		}
+
+		// The layout is built before Load is raised, so the Load handlers the subclasses' InitializeComponent
+		// subscribes (they read the cell's formula and watch the edits) run.
+		protected override void OnLoad(EventArgs e)
+		{
+			BuildLayout();
+			base.OnLoad(e);
 		}
 
 		protected virtual string FunctionName => string.Empty;

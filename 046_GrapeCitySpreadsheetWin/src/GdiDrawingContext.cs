@@ -39,7 +39,7 @@ namespace GrapeCity.Spreadsheet.Win
     /// effects (shadow, glow, reflection, soft edges) and 3-D rotation are not drawn here.
     /// The graphics stays the caller's (Dispose leaves it).
     /// </summary>
-    internal sealed class GdiDrawingContext : IDrawingContext
+    internal sealed class GdiDrawingContext : IDrawingContext, FarPoint.Win.Spread.CellType.IPaintingContext
     {
         readonly Graphics _graphics;
         readonly Workbook _workbook;
@@ -244,6 +244,21 @@ namespace GrapeCity.Spreadsheet.Win
                 format.FormatFlags |= System.Drawing.StringFormatFlags.DirectionRightToLeft;
             return format;
         }
+
+        #endregion
+
+        #region IPaintingContext: the grid paints the visual functions' cells through these conversions
+
+        /// <summary>The sheet of the painted cell.</summary>
+        public IWorksheet Worksheet { get; set; }
+        Graphics FarPoint.Win.Spread.CellType.IPaintingContext.Graphics => _graphics;
+        bool FarPoint.Win.Spread.CellType.IPaintingContext.IsGrayscale => !ShowColor;
+        float FarPoint.Win.Spread.CellType.IPaintingContext.ZoomFactorIncludeDpi => (float)(ZoomScale * DpiX / 96d);
+        GdiColor FarPoint.Win.Spread.CellType.IPaintingContext.ToGdiColor(SchemeColor color) => ToGdi(color);
+        GdiColor FarPoint.Win.Spread.CellType.IPaintingContext.ToGdiColor(Color color) => ToGdi(color);
+        System.Drawing.Brush FarPoint.Win.Spread.CellType.IPaintingContext.ToGdiBrush(Brush brush, System.Drawing.Rectangle bounds, GraphicsPath path) => ToGdi(brush, bounds, GeometryFillMode.Normal);
+        GdiPen FarPoint.Win.Spread.CellType.IPaintingContext.ToGdiPen(Pen pen, System.Drawing.Rectangle bounds) => ToGdi(pen);
+        GdiFont FarPoint.Win.Spread.CellType.IPaintingContext.ToGdiFont(Font font, bool unscaled) => unscaled ? (GdiFont)FontExtension.FontCreator(font, _workbook, 1f, null, 0) : ToGdi(font);
 
         #endregion
 

@@ -118,6 +118,42 @@ namespace GrapeCity.CalcEngine
             this._functions[function.Name] = function;
         }
 
+        private static readonly Dictionary<System.Reflection.Assembly, Type[]> _autoLoadTypes = new Dictionary<System.Reflection.Assembly, Type[]>();
+
+        /// <summary>
+        /// Adds a new instance of every function marked [AutoLoad(true)] in the loaded assemblies that
+        /// use the formula engine (030's visual functions); false when there is none.
+        /// </summary>
+        internal bool AddAutoLoadFunctions()
+        {
+            string engine = typeof(Function).Assembly.GetName().Name;
+            bool added = false;
+            lock (_autoLoadTypes)
+                foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    if (!_autoLoadTypes.TryGetValue(assembly, out Type[] types))
+                    {
+                        types = Type.EmptyTypes;
+                        if (!assembly.IsDynamic && Array.Exists(assembly.GetReferencedAssemblies(), name => name.Name == engine))
+                        {
+                            // the types a runtime cannot load are left out (Mono cannot lay out some Windows Forms types)
+                            try { types = assembly.GetTypes(); }
+                            catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types; }
+                            types = Array.FindAll(types, type => type != null
+                                && (Attribute.GetCustomAttribute(type, typeof(GrapeCity.Core.AutoLoadAttribute)) as GrapeCity.Core.AutoLoadAttribute)?.Enabled == true
+                                && !type.IsAbstract && typeof(Function).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null);
+                        }
+                        _autoLoadTypes.Add(assembly, types);
+                    }
+                    foreach (Type type in types)
+                    {
+                        AddFunction((Function)Activator.CreateInstance(type));
+                        added = true;
+                    }
+                }
+            return added;
+        }
+
         /// <summary>
         /// Marks a function as being attached.
         /// </summary>

@@ -293,6 +293,10 @@ namespace GrapeCity.Spreadsheet
 			// A subclass engine is used only if it is a SpreadsheetFormulaEngine; otherwise the
 			// standard one is created.
 			this._formulaEngine = CreateFormulaEngine(arrayFormulaEnabled, reverseFormulaWhiteSpaces) as SpreadsheetFormulaEngine ?? new SpreadsheetFormulaEngine(this, arrayFormulaEnabled, reverseFormulaWhiteSpaces);
+			// the functions marked [AutoLoad] (030's sparklines) are the engine's own custom functions
+			var autoLoad = new GrapeCity.CalcEngine.FunctionResolver();
+			if (autoLoad.AddAutoLoadFunctions())
+				this._formulaEngine.AddResolver(autoLoad);
 			_styles._theme = GrapeCity.Core.Theme.Default;
 			if (legacyMode) _compatibleFeatures.Legacy();
 			_styles.UpdateStyleInfomation(true);

@@ -269,6 +269,7 @@ namespace FarPoint.Win.Spread
                         Cell cell = sheet.Cells[r, c];
                         using (var back = new SolidBrush(cell.BackColor))
                             g.FillRectangle(back, rect);
+                        Visualization.FunctionVisualizer.Paint(g, rect, sheet, r, c, cell.Value);
                         sheet.HorizontalGridLine.Paint(g, sheet.GridLineColor, rect.X, rect.Bottom - 1, rect.Right - 1, rect.Bottom - 1, 0, -1);
                         sheet.VerticalGridLine.Paint(g, sheet.GridLineColor, rect.Right - 1, rect.Y, rect.Right - 1, rect.Bottom - 1, -1, 0);
                         (sheet.GetBorder(r, c) as ComplexBorder)?.Paint(g, rect);

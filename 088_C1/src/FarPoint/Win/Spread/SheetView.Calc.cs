@@ -22,6 +22,7 @@ namespace FarPoint.Win.Spread
                 engine = new FormulaEngine();
                 var functions = new FunctionResolver();
                 functions.AddFunction(new SumFunction());
+                functions.AddAutoLoadFunctions();
                 engine.AddResolver(functions);
             }
             engine.EnterContext(this, row, column);
