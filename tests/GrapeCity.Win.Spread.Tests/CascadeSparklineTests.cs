@@ -33,7 +33,7 @@ namespace GrapeCity.Win.Spread.Tests
 
         private static RalraNo GridWithPoints()
         {
-            var spread = new RalraNo { Size = new Size(400, 300) };
+            var spread = new RalraNo(LegacyBehaviors.None) { Size = new Size(400, 300) };
             double[] points = { 5, -2, 3, 4 };
             for (int i = 0; i < points.Length; i++)
                 spread.ActiveSheet.SetValue(i, 0, points[i]);
