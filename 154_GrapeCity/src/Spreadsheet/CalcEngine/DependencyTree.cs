@@ -699,10 +699,10 @@ internal sealed class DependencyTree
                         }
                     }
 
-                    // Any change type other than plain Data, SelfUpdate or Painting counts as
-                    // refreshing. A number format change on a conditional format precedent counts
-                    // as well.
-                    bool refreshing = (dependentRange.Flags & ~(DependentRangeTypes.Data | DependentRangeTypes.SelfUpdate | DependentRangeTypes.Painting)) != 0
+                    // Any change type other than a bare SelfUpdate or Painting counts as
+                    // refreshing, plain Data included (a recalculated dependent's own push). A
+                    // number format change on a conditional format precedent counts as well.
+                    bool refreshing = (dependentRange.Flags & ~(DependentRangeTypes.SelfUpdate | DependentRangeTypes.Painting)) != 0
                         || dependentRange.Flags == DependentRangeTypes.NumberFormats && (value.PrecedentFlags & GrapeCity.CalcEngine.PrecedentFlags.ConditionalFormat) != 0;
 
                     // A negative RowIndex means the precedent is shared by the whole range. The
