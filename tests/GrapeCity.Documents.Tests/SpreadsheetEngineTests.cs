@@ -1,5 +1,8 @@
+using System.IO;
+using DocumentFormat.OpenXml.Packaging;
 using GrapeCity.Spreadsheet;
 using Xunit;
+using X = DocumentFormat.OpenXml.Spreadsheet;
 
 namespace GrapeCity.Documents.Tests
 {
@@ -25,6 +28,32 @@ namespace GrapeCity.Documents.Tests
             sheet.Cells["A1"].Value = 3.0;
             book.Calculate();
             Assert.Equal(new object[] { 4.0, 40.0, 41.0, 8.0 }, new[] { sheet.Cells["B1"].Value, sheet.Cells["C1"].Value, sheet.Cells["D1"].Value, sheet.Cells["E1"].Value });
+        }
+    
+        // A workbook of another writer (an empty <workbookPr/>, a <dimension/> before the sheet data, no styles) opens
+        // with its sheets, values and formulas.
+        [Fact]
+        public void OpensXlsxOfAnotherWriter()
+        {
+            var stream = new MemoryStream();
+            using (var document = SpreadsheetDocument.Create(stream, DocumentFormat.OpenXml.SpreadsheetDocumentType.Workbook))
+            {
+                WorkbookPart workbookPart = document.AddWorkbookPart();
+                var worksheetPart = workbookPart.AddNewPart<WorksheetPart>();
+                worksheetPart.Worksheet = new X.Worksheet(new X.SheetDimension { Reference = "A1:B1" }, new X.SheetData(new X.Row(
+                    new X.Cell { CellReference = "A1", CellValue = new X.CellValue("2") },
+                    new X.Cell { CellReference = "B1", CellFormula = new X.CellFormula("A1*21"), CellValue = new X.CellValue("42") })));
+                workbookPart.Workbook = new X.Workbook(new X.WorkbookProperties(),
+                    new X.Sheets(new X.Sheet { Name = "Data", SheetId = 1, Id = workbookPart.GetIdOfPart(worksheetPart) }));
+            }
+
+            stream.Position = 0;
+            IWorkbook book = Factory.CreateWorkbookSet().Workbooks.Open(stream, null, false);
+            IWorksheet sheet = book.Worksheets[0];
+            Assert.Equal("Data", sheet.Name);
+            Assert.Equal(2.0, sheet.Cells["A1"].Value);
+            Assert.Equal("A1*21", sheet.Cells["B1"].Formula);
+            Assert.Equal(42.0, sheet.Cells["B1"].Value);
         }
     }
 }

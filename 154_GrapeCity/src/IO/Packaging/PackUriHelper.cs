@@ -30,6 +30,9 @@ namespace GrapeCity.IO.Packaging
         /// </summary>
         public static Uri ResolvePartUri(Uri sourcePartUri, Uri targetUri)
         {
+            // Mono reads a target such as "/xl/workbook.xml" (other writers' form) as a file URI: it is a part name.
+            if (targetUri.IsAbsoluteUri && targetUri.OriginalString.StartsWith("/", StringComparison.Ordinal))
+                targetUri = new Uri(targetUri.OriginalString, UriKind.Relative);
             return System.IO.Packaging.PackUriHelper.ResolvePartUri(sourcePartUri, targetUri);
         }
     }

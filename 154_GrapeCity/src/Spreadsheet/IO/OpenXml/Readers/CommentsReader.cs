@@ -25,7 +25,9 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
             using (XmlReader reader = GetReader(packagePart))
             {
                 int depth = reader.Depth;
-                while (!reader.IsEmptyElement && reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth))
+                // Taken before the loop: once a child is read, IsEmptyElement tells of that child.
+                bool emptyRoot = reader.IsEmptyElement;
+                while (!emptyRoot && reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth))
                 {
                     if (reader.NodeType != XmlNodeType.Element || reader.Depth != depth + 1)
                         continue;

@@ -39,7 +39,9 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 			using (XmlReader reader = GetReader(packagePart, true, false))
 			{
 				int rootDepth = reader.Depth;
-				while (!reader.IsEmptyElement && reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == rootDepth))
+				// Taken before the loop: once a child is read, IsEmptyElement tells of that child.
+				bool emptyRoot = reader.IsEmptyElement;
+				while (!emptyRoot && reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == rootDepth))
 				{
 					if (reader.NodeType != XmlNodeType.Element)
 						continue;

@@ -121,7 +121,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 		[SecuritySafeCritical]
 		public override unsafe Worksheet Load(PackagePart packagePart, ImportContext context, Worksheet worksheet = null)
 		{
-			int[] styleIndexMapper = context.StyleIndexMapper;
+			// A package without a styles part (it is optional) maps no style.
+			int[] styleIndexMapper = context.StyleIndexMapper ?? EmptyArray<int>.Instance;
 			int columnCount = INIT_COLUMN_COUNT;
 			PackagePart drawingPart = null;
 			PackagePart legacyDrawingPart = null;
@@ -132,7 +133,9 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 			using (XmlReader reader = GetReader(packagePart, true, false))
 			{
 				int rootDepth = reader.Depth;
-				while (!reader.IsEmptyElement && reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == rootDepth))
+				// Taken before the loop: once a child is read, IsEmptyElement tells of that child.
+				bool emptyRoot = reader.IsEmptyElement;
+				while (!emptyRoot && reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == rootDepth))
 				{
 					if (reader.NodeType != XmlNodeType.Element)
 						continue;
