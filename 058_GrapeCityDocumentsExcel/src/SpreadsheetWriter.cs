@@ -4130,7 +4130,8 @@ namespace GrapeCity.Documents.Excel
     /// Writes a formula cell's f element into the sheet part. CellWriter.Locate tells the cases
     /// apart, with the formula text in the file form: a shared range (its anchor carries the text
     /// and the range, the other cells only the group index), an array or spill anchor (text and
-    /// range), or a plain formula. The other cells of an array range get no f element.
+    /// range), or a plain formula. The other cells of an array range get no f element. The
+    /// calculated value follows as v, for readers that do not calculate.
     /// </summary>
     internal class FormulaCellWriter
     {
@@ -4145,10 +4146,28 @@ namespace GrapeCity.Documents.Excel
 
         public void WriteFormula(int row, int column, CellValue4 value, Worksheet3 sheet, WorkbookDocument workbook, XmlByteWriter writer, bool skipFormulas)
         {
-            if (skipFormulas)
+            if (!skipFormulas)
+            {
+                this.WriteFormula(row, column, writer);
+            }
+            if (value.State != CalcState.Valid && value.State != CalcState.Interative)
             {
                 return;
             }
+            string result;
+            switch (value.Kind)
+            {
+                case ValueKind2.Number: result = value.NumberValue.ToString("R", CultureInfo.InvariantCulture); break;
+                case ValueKind2.Text: result = XmlEscaper.EscapeXmlText(StringCleaner.Clean(sheet.Calculator.SharedStrings.GetString(value.GetInt()))); break;
+                case ValueKind2.Logical: result = value.GetBool() ? "1" : "0"; break;
+                case ValueKind2.Error: result = CalcErrorHelpers.ToDisplayText(CalcErrorHelpers.IsRetryableError(value.GetError()) ? CalcError.Value : value.GetError()); break;
+                default: return;
+            }
+            writer.WriteString("<v>" + result + "</v>");
+        }
+
+        private void WriteFormula(int row, int column, XmlByteWriter writer)
+        {
             int index;
             string formula;
             CellRange4 range;

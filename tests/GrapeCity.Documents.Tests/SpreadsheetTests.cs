@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using GrapeCity.Documents.Excel;
 using Xunit;
 
@@ -180,6 +181,36 @@ namespace GrapeCity.Documents.Tests
             sheet.Range["A1"].Formula = "=SUM(INDIRECT(\"B\"&\"1:B2\"))";
             workbook.Calculate();
             Assert.Equal(10d, sheet.Range["A1"].Value);
+        }
+
+        // Formula cells go out with their calculated values, which a reader that does not calculate sees.
+        [Fact]
+        public void XlsxHoldsTheFormulasCalculatedValues()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Value = 2;
+            sheet.Range["A2"].Value = 40;
+            sheet.Range["A3"].Formula = "=SUM(A1:A2)";
+            sheet.Range["B3"].Formula = "=IF(A1<5,\"a&b\",\"small\")";
+            sheet.Range["C3"].Formula = "=A1>1";
+            sheet.Range["D3"].Formula = "=1/0";
+            workbook.Calculate();
+            var stream = new MemoryStream();
+            workbook.Save(stream, SaveFileFormat.Xlsx);
+
+            stream.Position = 0;
+            using (var document = DocumentFormat.OpenXml.Packaging.SpreadsheetDocument.Open(stream, false))
+            {
+                var part = document.WorkbookPart.WorksheetParts.First();
+                var cells = part.Worksheet.Descendants<DocumentFormat.OpenXml.Spreadsheet.Cell>().Where(c => c.CellFormula != null).ToDictionary(c => c.CellReference.Value);
+                Assert.Equal("42", cells["A3"].CellValue.Text);
+                Assert.Equal("A1<5", cells["B3"].CellFormula.Text.Substring(3, 4));
+                Assert.Equal("a&b", cells["B3"].CellValue.Text);
+                Assert.Equal(DocumentFormat.OpenXml.Spreadsheet.CellValues.String, cells["B3"].DataType.Value);
+                Assert.Equal("1", cells["C3"].CellValue.Text);
+                Assert.Equal("#DIV/0!", cells["D3"].CellValue.Text);
+            }
         }
 
         // Open rejects a file format it does not read.
