@@ -29,10 +29,18 @@ namespace GrapeCity.Documents.Excel
     public PartBlobMap Parts;
 
     /// <summary>
-    /// The format scheme markup of a theme that names none: empty, as the code base holds no
-    /// built-in style lists.
+    /// The format scheme markup of a theme that names none (the code base holds no built-in style
+    /// lists): the plainest the schema takes, three entries a list of solid fills and lines in the
+    /// placeholder colour and of empty effect styles.
     /// </summary>
-    public static string CreateDefaultIdentifier() => string.Empty;
+    public static string CreateDefaultIdentifier()
+    {
+      const string fill = "<a:solidFill><a:schemeClr val=\"phClr\"/></a:solidFill>";
+      string Three(string entry) => entry + entry + entry;
+      return "<a:fillStyleLst>" + Three(fill) + "</a:fillStyleLst><a:lnStyleLst>" + Three("<a:ln>" + fill + "</a:ln>")
+        + "</a:lnStyleLst><a:effectStyleLst>" + Three("<a:effectStyle><a:effectLst/></a:effectStyle>")
+        + "</a:effectStyleLst><a:bgFillStyleLst>" + Three(fill) + "</a:bgFillStyleLst>";
+    }
 
     /// <summary>
     /// Returns a copy of this theme whose colour scheme is its own, so the copy's colours can be

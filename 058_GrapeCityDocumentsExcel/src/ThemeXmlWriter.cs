@@ -97,17 +97,14 @@ namespace GrapeCity.Documents.Excel
     {
         writer.WriteStartElement(DrawingPrefix, "fmtScheme", null);
         var formatScheme = theme.FormatScheme;
-        // With no format scheme, an empty fmtScheme element is still written.
         if (formatScheme != null)
         {
             writer.WriteAttributeString("name", formatScheme.Name);
-            // Identifier is raw XML written verbatim, so it must already be a well-formed fragment in
-            // the drawing namespace.
-            if (!string.IsNullOrEmpty(formatScheme.Identifier))
-            {
-                writer.WriteRaw(formatScheme.Identifier);
-            }
         }
+        // Identifier is raw XML written verbatim, so it must already be a well-formed fragment in
+        // the drawing namespace. Without one (no format scheme, as the built-in themes), the
+        // default lists are written: the schema wants each list.
+        writer.WriteRaw(string.IsNullOrEmpty(formatScheme?.Identifier) ? ThemeDefinition.CreateDefaultIdentifier() : formatScheme.Identifier);
 
         writer.WriteEndElement();
     }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using DocumentFormat.OpenXml.Packaging;
 using GrapeCity.Spreadsheet;
 using Xunit;
@@ -54,6 +55,20 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(2.0, sheet.Cells["A1"].Value);
             Assert.Equal("A1*21", sheet.Cells["B1"].Formula);
             Assert.Equal(42.0, sheet.Cells["B1"].Value);
+        }
+
+        // The saved package passes the Open XML schema check (the theme's style lists were empty), so office programs
+        // open it without a repair.
+        [Fact]
+        public void XlsxPassesTheSchemaCheck()
+        {
+            IWorkbook book = Factory.CreateWorkbookSet().Workbooks.Add();
+            book.Worksheets[0].Cells["A1"].Value = 1.0;
+            var stream = new MemoryStream();
+            Assert.True(book.SaveAs(stream, GrapeCity.Spreadsheet.IO.FileFormat.OpenXMLWorkbook));
+            stream.Position = 0;
+            using (var document = SpreadsheetDocument.Open(stream, false))
+                Assert.Empty(new DocumentFormat.OpenXml.Validation.OpenXmlValidator().Validate(document).Select(e => e.Path.XPath + " " + e.Description));
         }
     }
 }

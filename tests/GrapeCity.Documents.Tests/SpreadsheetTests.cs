@@ -213,6 +213,20 @@ namespace GrapeCity.Documents.Tests
             }
         }
 
+        // The saved package passes the Open XML schema check (the theme's format scheme was empty), so office programs
+        // open it without a repair.
+        [Fact]
+        public void XlsxPassesTheSchemaCheck()
+        {
+            var workbook = new Workbook();
+            workbook.Worksheets[0].Range["A1"].Value = 1;
+            var stream = new MemoryStream();
+            workbook.Save(stream, SaveFileFormat.Xlsx);
+            stream.Position = 0;
+            using (var document = DocumentFormat.OpenXml.Packaging.SpreadsheetDocument.Open(stream, false))
+                Assert.Empty(new DocumentFormat.OpenXml.Validation.OpenXmlValidator().Validate(document).Select(e => e.Path.XPath + " " + e.Description));
+        }
+
         // Open rejects a file format it does not read.
         [Fact]
         public void OpenRejectsAnUnknownFormat()

@@ -83,32 +83,41 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Writers
         writer.WriteEndElement();
     }
 
+    /// <summary>
+    /// A null style list (the default scheme holds none) is written in the plainest form the schema takes: three
+    /// entries of a solid fill or line in the placeholder colour, or of an empty effect style.
+    /// </summary>
+    private const string PlainFill = "<a:solidFill><a:schemeClr val=\"phClr\"/></a:solidFill>";
+
     public void WriteFormatScheme(XmlWriter writer, ThemeEffectScheme formatScheme, PackagePart packagePart, ExportContext context, bool isUserShape, ref int rImageId)
     {
       writer.WriteStartElement(prefix, "fmtScheme", null);
       writer.WriteAttributeString("name", formatScheme.Name);
       writer.WriteStartElement(prefix, "fillStyleLst", null);
-      // Null style lists (the default scheme holds none) are written empty, as the effect and background lists below.
+      if (formatScheme._d == null)
+        writer.WriteRaw(PlainFill + PlainFill + PlainFill);
       foreach (Brush brush in formatScheme._d ?? new Brush[0])
       {
         brush.WriteXml(writer, packagePart, context, isUserShape, ref rImageId, prefix, false);
       }
       writer.WriteEndElement();
       writer.WriteStartElement(prefix, "lnStyleLst", null);
+      if (formatScheme._c == null)
+        writer.WriteRaw("<a:ln>" + PlainFill + "</a:ln><a:ln>" + PlainFill + "</a:ln><a:ln>" + PlainFill + "</a:ln>");
       foreach (Pen pen in formatScheme._c ?? new Pen[0])
       {
         pen.Export(writer, packagePart, context, false, ref rImageId, prefix, "ln", false, null);
       }
       writer.WriteEndElement();
       writer.WriteStartElement(prefix, "effectStyleLst", null);
-      // A null effect-style array writes an empty effectStyleLst instead of throwing.
+      if (formatScheme._b == null)
+        writer.WriteRaw("<a:effectStyle><a:effectLst/></a:effectStyle><a:effectStyle><a:effectLst/></a:effectStyle><a:effectStyle><a:effectLst/></a:effectStyle>");
       for (int i = 0, j = formatScheme._b?.Length ?? 0; i < j; i++)
       {
         formatScheme._b[i].WriteEffectStyle(writer, packagePart, context, ref rImageId);
       }
       writer.WriteEndElement();
       writer.WriteStartElement(prefix, "bgFillStyleLst", null);
-      // A null background fill list gives an empty bgFillStyleLst.
       if (formatScheme._a != null)
       {
         foreach (Brush brush in formatScheme._a)
@@ -116,6 +125,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Writers
           brush.WriteXml(writer, packagePart, context, false, ref rImageId, prefix, false);
         }
       }
+      else
+        writer.WriteRaw(PlainFill + PlainFill + PlainFill);
       writer.WriteEndElement();
       writer.WriteEndElement();
     }
