@@ -1,0 +1,74 @@
+using System.IO;
+using System.Linq;
+using DocumentFormat.OpenXml.Packaging;
+using GrapeCity.Spreadsheet;
+using Xunit;
+using X = DocumentFormat.OpenXml.Spreadsheet;
+
+namespace GrapeCity.Documents.Tests
+{
+    // 154's spreadsheet engine as a library user drives it: a workbook set, cells, calculation.
+    public class SpreadsheetEngineTests
+    {
+        // A change reaches the dependents of dependents, and in manual mode Workbook.Calculate() calculates them all.
+        [Fact]
+        public void ChangeRecalculatesEveryLevelOfDependents()
+        {
+            IWorkbook book = Factory.CreateWorkbookSet().Workbooks.Add();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["A1"].Value = 1.0;
+            sheet.Cells["B1"].Formula = "=A1+1";
+            sheet.Cells["C1"].Formula = "=B1*10";
+            sheet.Cells["D1"].Formula = "=C1+1";
+            sheet.Cells["E1"].Formula = "=SUM(B1:B2)*2";
+            Assert.Equal(21.0, sheet.Cells["D1"].Value);
+            sheet.Cells["A1"].Value = 2.0;
+            Assert.Equal(new object[] { 3.0, 30.0, 31.0, 6.0 }, new[] { sheet.Cells["B1"].Value, sheet.Cells["C1"].Value, sheet.Cells["D1"].Value, sheet.Cells["E1"].Value });
+
+            ((Worksheet)sheet)._workbookSet.CalculationEngine.Calculation = Calculation.Manual;
+            sheet.Cells["A1"].Value = 3.0;
+            book.Calculate();
+            Assert.Equal(new object[] { 4.0, 40.0, 41.0, 8.0 }, new[] { sheet.Cells["B1"].Value, sheet.Cells["C1"].Value, sheet.Cells["D1"].Value, sheet.Cells["E1"].Value });
+        }
+    
+        // A workbook of another writer (an empty <workbookPr/>, a <dimension/> before the sheet data, no styles) opens
+        // with its sheets, values and formulas.
+        [Fact]
+        public void OpensXlsxOfAnotherWriter()
+        {
+            var stream = new MemoryStream();
+            using (var document = SpreadsheetDocument.Create(stream, DocumentFormat.OpenXml.SpreadsheetDocumentType.Workbook))
+            {
+                WorkbookPart workbookPart = document.AddWorkbookPart();
+                var worksheetPart = workbookPart.AddNewPart<WorksheetPart>();
+                worksheetPart.Worksheet = new X.Worksheet(new X.SheetDimension { Reference = "A1:B1" }, new X.SheetData(new X.Row(
+                    new X.Cell { CellReference = "A1", CellValue = new X.CellValue("2") },
+                    new X.Cell { CellReference = "B1", CellFormula = new X.CellFormula("A1*21"), CellValue = new X.CellValue("42") })));
+                workbookPart.Workbook = new X.Workbook(new X.WorkbookProperties(),
+                    new X.Sheets(new X.Sheet { Name = "Data", SheetId = 1, Id = workbookPart.GetIdOfPart(worksheetPart) }));
+            }
+
+            stream.Position = 0;
+            IWorkbook book = Factory.CreateWorkbookSet().Workbooks.Open(stream, null, false);
+            IWorksheet sheet = book.Worksheets[0];
+            Assert.Equal("Data", sheet.Name);
+            Assert.Equal(2.0, sheet.Cells["A1"].Value);
+            Assert.Equal("A1*21", sheet.Cells["B1"].Formula);
+            Assert.Equal(42.0, sheet.Cells["B1"].Value);
+        }
+
+        // The saved package passes the Open XML schema check (the theme's style lists were empty), so office programs
+        // open it without a repair.
+        [Fact]
+        public void XlsxPassesTheSchemaCheck()
+        {
+            IWorkbook book = Factory.CreateWorkbookSet().Workbooks.Add();
+            book.Worksheets[0].Cells["A1"].Value = 1.0;
+            var stream = new MemoryStream();
+            Assert.True(book.SaveAs(stream, GrapeCity.Spreadsheet.IO.FileFormat.OpenXMLWorkbook));
+            stream.Position = 0;
+            using (var document = SpreadsheetDocument.Open(stream, false))
+                Assert.Empty(new DocumentFormat.OpenXml.Validation.OpenXmlValidator().Validate(document).Select(e => e.Path.XPath + " " + e.Description));
+        }
+    }
+}
