@@ -78,6 +78,18 @@ namespace GrapeCity.QuaveRen {
             }
         }
         
+        internal static string DocumentToAddAfterReportException {
+            get {
+                return ResourceManager.GetString("DocumentToAddAfterReportException", resourceCulture);
+            }
+        }
+
+        internal static string DocumentToAddBeforeReportException {
+            get {
+                return ResourceManager.GetString("DocumentToAddBeforeReportException", resourceCulture);
+            }
+        }
+
         internal static string ARException1 {
             get {
                 return ResourceManager.GetString("ARException1", resourceCulture);

@@ -127,8 +127,8 @@ namespace GrapeCity.QuaveRen.Drawing.Core
             // keeps the first lines visible, and the overflow is then cut off by the clip below.
             if (textLayout.ParagraphAlignment != ParagraphAlignment.Near)
             {
-                if (textLayout.FlowDirection == FlowDirection.TopToBottom && !textLayout.ContentHeightFitsInBounds ||
-                    textLayout.FlowDirection == FlowDirection.LeftToRight && !textLayout.ContentWidthFitsInBounds)
+                if (textLayout.FlowDirection == FlowDirection.HorizontalTopToBottom && !textLayout.ContentHeightFitsInBounds ||
+                    textLayout.FlowDirection == FlowDirection.VerticalLeftToRight && !textLayout.ContentWidthFitsInBounds)
                 {
                     textLayout.ParagraphAlignment = ParagraphAlignment.Near;
                     textLayout.PerformLayout(false);
@@ -414,7 +414,7 @@ namespace GrapeCity.QuaveRen.Drawing.Core
             {
                 switch (segment.Type)
                 {
-                    case PathEx.SegmentType.FigureStart:
+                    case PathEx.SegmentType.MoveTo:
                         path.BeginFigure(segment.Point1.ToPoint(_graphics.Resolution));
                         figure = false;
                         break;
@@ -482,44 +482,44 @@ namespace GrapeCity.QuaveRen.Drawing.Core
                 case HatchStyleEx.Vertical: return HatchStyle.Vertical;
                 case HatchStyleEx.ForwardDiagonal: return HatchStyle.ForwardDiagonal;
                 case HatchStyleEx.BackwardDiagonal: return HatchStyle.BackwardDiagonal;
-                case HatchStyleEx.Cross: return HatchStyle.Cross;
-                case HatchStyleEx.DiagonalCross: return HatchStyle.DiagonalCross;
+                case HatchStyleEx.Cross: return HatchStyle.LargeGrid;
+                case HatchStyleEx.DiagonalCross: return HatchStyle.OutlinedDiamondGrid;
 
                 //Shades
-                case HatchStyleEx.Percent05: return HatchStyle.Percent05;
-                case HatchStyleEx.Percent10: return HatchStyle.Percent10;
-                case HatchStyleEx.Percent20: return HatchStyle.Percent20;
+                case HatchStyleEx.Percent05: return HatchStyle.Dotted05;
+                case HatchStyleEx.Percent10: return HatchStyle.Dotted10;
+                case HatchStyleEx.Percent20: return HatchStyle.Dotted20;
                 case HatchStyleEx.Percent25: return HatchStyle.Percent25;
-                case HatchStyleEx.Percent30: return HatchStyle.Percent30;
-                case HatchStyleEx.Percent40: return HatchStyle.Percent40;
+                case HatchStyleEx.Percent30: return HatchStyle.Dotted30;
+                case HatchStyleEx.Percent40: return HatchStyle.Dotted40;
                 case HatchStyleEx.Percent50: return HatchStyle.Percent50;
-                case HatchStyleEx.Percent60: return HatchStyle.Percent60;
-                case HatchStyleEx.Percent70: return HatchStyle.Percent70;
+                case HatchStyleEx.Percent60: return HatchStyle.Dotted60;
+                case HatchStyleEx.Percent70: return HatchStyle.Dotted70;
                 case HatchStyleEx.Percent75: return HatchStyle.Percent75;
-                case HatchStyleEx.Percent80: return HatchStyle.Percent80;
-                case HatchStyleEx.Percent90: return HatchStyle.Percent90;
+                case HatchStyleEx.Percent80: return HatchStyle.Dotted80;
+                case HatchStyleEx.Percent90: return HatchStyle.Dotted90;
 
                 //Diagonals
-                case HatchStyleEx.LightDownwardDiagonal: return HatchStyle.LightDownwardDiagonal;
-                case HatchStyleEx.LightUpwardDiagonal: return HatchStyle.LightUpwardDiagonal;
-                case HatchStyleEx.DarkDownwardDiagonal: return HatchStyle.DarkDownwardDiagonal;
-                case HatchStyleEx.DarkUpwardDiagonal: return HatchStyle.DarkUpwardDiagonal;
-                case HatchStyleEx.WideDownwardDiagonal: return HatchStyle.WideDownwardDiagonal;
-                case HatchStyleEx.WideUpwardDiagonal: return HatchStyle.WideUpwardDiagonal;
+                case HatchStyleEx.LightDownwardDiagonal: return HatchStyle.LightDownwardDiagonalStripes;
+                case HatchStyleEx.LightUpwardDiagonal: return HatchStyle.LightUpwardDiagonalStripes;
+                case HatchStyleEx.DarkDownwardDiagonal: return HatchStyle.DarkDownwardDiagonalStripes;
+                case HatchStyleEx.DarkUpwardDiagonal: return HatchStyle.DarkUpwardDiagonalStripes;
+                case HatchStyleEx.WideDownwardDiagonal: return HatchStyle.WideDownwardDiagonalStripes;
+                case HatchStyleEx.WideUpwardDiagonal: return HatchStyle.WideUpwardDiagonalStripes;
 
                 //Horizontals and verticals
                 case HatchStyleEx.LightVertical: return HatchStyle.LightVertical;
                 case HatchStyleEx.LightHorizontal: return HatchStyle.LightHorizontal;
-                case HatchStyleEx.NarrowVertical: return HatchStyle.NarrowVertical;
-                case HatchStyleEx.NarrowHorizontal: return HatchStyle.NarrowHorizontal;
-                case HatchStyleEx.DarkVertical: return HatchStyle.DarkVertical;
-                case HatchStyleEx.DarkHorizontal: return HatchStyle.DarkHorizontal;
+                case HatchStyleEx.NarrowVertical: return HatchStyle.NarrowVerticalStripes;
+                case HatchStyleEx.NarrowHorizontal: return HatchStyle.NarrowHorizontalStripes;
+                case HatchStyleEx.DarkVertical: return HatchStyle.DarkVerticalStripes;
+                case HatchStyleEx.DarkHorizontal: return HatchStyle.DarkHorizontalStripes;
 
                 //Dashed lines
-                case HatchStyleEx.DashedDownwardDiagonal: return HatchStyle.DashedDownwardDiagonal;
-                case HatchStyleEx.DashedUpwardDiagonal: return HatchStyle.DashedUpwardDiagonal;
-                case HatchStyleEx.DashedHorizontal: return HatchStyle.DashedHorizontal;
-                case HatchStyleEx.DashedVertical: return HatchStyle.DashedVertical;
+                case HatchStyleEx.DashedDownwardDiagonal: return HatchStyle.Backslashes;
+                case HatchStyleEx.DashedUpwardDiagonal: return HatchStyle.Slashes;
+                case HatchStyleEx.DashedHorizontal: return HatchStyle.AlternatingHorizontalLines;
+                case HatchStyleEx.DashedVertical: return HatchStyle.AlternatingVerticalLines;
                 case HatchStyleEx.SmallConfetti: return HatchStyle.SmallConfetti;
                 case HatchStyleEx.LargeConfetti: return HatchStyle.LargeConfetti;
 
@@ -544,7 +544,7 @@ namespace GrapeCity.QuaveRen.Drawing.Core
 
                 //Dotted grid and diamond
                 case HatchStyleEx.DottedGrid: return HatchStyle.DottedGrid;
-                case HatchStyleEx.DottedDiamond: return HatchStyle.DottedDiamond;
+                case HatchStyleEx.DottedDiamond: return HatchStyle.DottedDiamondGrid;
 
                 //Shingle
                 case HatchStyleEx.Shingle: return HatchStyle.Shingle;
@@ -562,12 +562,11 @@ namespace GrapeCity.QuaveRen.Drawing.Core
                 case HatchStyleEx.SmallCheckerBoard: return HatchStyle.SmallCheckerBoard;
                 case HatchStyleEx.LargeCheckerBoard: return HatchStyle.LargeCheckerBoard;
 
-                //OutlinedDiamond and SolidDiamond
-                case HatchStyleEx.OutlinedDiamond: return HatchStyle.DiagonalCross;
-                case HatchStyleEx.SolidDiamond: return HatchStyle.SolidDiamond;
+                //SolidDiamond (OutlinedDiamond has DiagonalCross's value and is drawn as it)
+                case HatchStyleEx.SolidDiamond: return HatchStyle.SolidDiamondGrid;
 
                 // Unmapped hatch styles fall back to DarkUpwardDiagonal.
-                default: return HatchStyle.DarkUpwardDiagonal;
+                default: return HatchStyle.DarkUpwardDiagonalStripes;
             }
         }
 
@@ -576,7 +575,7 @@ namespace GrapeCity.QuaveRen.Drawing.Core
             // Pen width is in report units and is converted to device units here.
             var p = new Pen(pen.Color, Converter.ToValue(pen.Width, _graphics.Resolution))
             {
-                DashStyle = pen.DashStyle,
+                DashStyle = (DashStyle)pen.DashStyle,
                 DashPattern = pen.DashPattern,
                 LineJoin = GetPenLineJoin(pen.LineJoin)
             };

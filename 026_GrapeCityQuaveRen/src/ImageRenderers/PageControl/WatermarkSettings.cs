@@ -43,6 +43,11 @@ namespace GrapeCity.QuaveRen.ImageRenderers.PageControl
         /// Font.
         /// </summary>
         public FontInfo Font { get; set; }
+
+        /// <summary>
+        /// The watermark is printed but not shown on screen.
+        /// </summary>
+        public bool PrintOnly { get; set; }
     }
     /// <summary>
     /// Static class with extensions for <see cref="WatermarkSettings"/>

@@ -25,10 +25,33 @@ namespace GrapeCity.QuaveRen.Rendering.Export
     private readonly IReport _report;
     private readonly IGenerator _generator;
 
+    private readonly System.Threading.CancellationToken _cancel;
+    private IProgress<ProgressInfo> _progress;
+
     public DocumentRenderer(IReport report, IGenerator generator)
     {
       _report = report;
       _generator = generator;
+    }
+
+    /// <summary>
+    /// A renderer that stops at the next page once <paramref name="cancel"/> is cancelled. Layout runs
+    /// as the pages are drawn here, so <paramref name="forceLayoutInBackground"/> changes nothing.
+    /// </summary>
+    public DocumentRenderer(IReport report, IGenerator generator, System.Threading.CancellationToken cancel, bool forceLayoutInBackground = false)
+      : this(report, generator)
+    {
+      _cancel = cancel;
+    }
+
+    /// <summary>
+    /// Renders as <see cref="Render(TargetDeviceKind, bool, PageControllerSettings, WatermarkSettings, EvalPosition, LayoutTreeKeeper)"/>
+    /// and reports each page to <paramref name="progress"/> as it is drawn.
+    /// </summary>
+    public void Render(TargetDeviceKind target, bool includePageMargins, PageControllerSettings pageSettings, IProgress<ProgressInfo> progress, WatermarkSettings watermark, EvalPosition evalPosition, LayoutTreeKeeper keeper)
+    {
+      _progress = progress;
+      Render(target, includePageMargins, pageSettings, watermark, evalPosition, keeper);
     }
 
     public void Render(TargetDeviceKind target, bool includePageMargins, PageControllerSettings pageSettings, WatermarkSettings watermark = null, EvalPosition evalPosition = EvalPosition.Bottom, LayoutTreeKeeper keeper = null)
@@ -84,6 +107,8 @@ namespace GrapeCity.QuaveRen.Rendering.Export
       foreach (var page in pages)
       {
         pageIndex++;
+        _cancel.ThrowIfCancellationRequested();
+        _progress?.Report(new ProgressInfo(pageIndex, false));
         // Page indexes are 1-based; cancellation stops rendering at the first cancelled page and
         // keeps pages already drawn.
         if (keeper != null && keeper.IsCancelled(pageIndex))

@@ -29,12 +29,12 @@ namespace GrapeCity.QuaveRen.Drawing.Core.Canvas
             return (float)Math.Round((x * dpi) / TwipsPerInch, 2);
         }
 
-        public static PointF ToPoint(Vector2 p, float dpi)
+        public static PointF ToPoint(this Vector2 p, float dpi)
         {
             return new PointF(ToValue(p.X, dpi), ToValue(p.Y, dpi));
         }
 
-        public static PointF ToPoint(PointF p, float dpi)
+        public static PointF ToPoint(this PointF p, float dpi)
         {
             return new PointF(ToValue(p.X, dpi), ToValue(p.Y, dpi));
         }
@@ -48,7 +48,7 @@ namespace GrapeCity.QuaveRen.Drawing.Core.Canvas
         /// Each field is converted on its own, so the rounded right edge may differ from converting
         /// X + Width.
         /// </summary>
-        public static RectangleF ToRect(RectangleF r, float dpi)
+        public static RectangleF ToRect(this RectangleF r, float dpi)
         {
             return new RectangleF(ToValue(r.X, dpi), ToValue(r.Y, dpi), ToValue(r.Width, dpi), ToValue(r.Height, dpi));
         }

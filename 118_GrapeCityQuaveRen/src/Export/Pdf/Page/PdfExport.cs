@@ -143,13 +143,13 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Page
 			using (var generator = new PdfStreamGenerator(outStream, _renderers, stg, _fonts, evalWatermark, stg.Watermark, _converterService, _lineBreaking))
 			{
 				var renderer = new DocumentRenderer(report, generator, cancel, stg.ForceLayoutInBackground);
-				renderer.Render(stg.RenderingInfo.PrintOnOpen ? PageReportModel.TargetDeviceKind.Print : stg.Target, true, stg.PageSettings, progress, stg.Watermark, report.EvaluationPosition, null);
+				renderer.Render(stg.RenderingInfo.PrintOnOpen ? PageReportModel.TargetDeviceKind.Paper : stg.Target, true, stg.PageSettings, progress, stg.Watermark, report.EvaluationPosition, null);
 			}
 		}
 
 		private static bool IsPro(Extensibility.Rendering.Components.IReport report)
 		{
-			return report.LicenseLevel == Extensibility.Rendering.Components.LicenseLevel.Professional || report.LicenseLevel == Extensibility.Rendering.Components.LicenseLevel.Trial;
+			return report.LicenseLevel == Extensibility.Rendering.Components.LicenseLevel.Professional || report.LicenseLevel == Extensibility.Rendering.Components.LicenseLevel.ProfessionalTrial;
 		}
 
 		private static bool IsPro(PdfSettings pdfSettings)

@@ -1,8 +1,4 @@
 using GrapeCity.QuaveRen.Extensibility;
-using GrapeCity.QuaveRen.Extensibility.Export;
-using GrapeCity.QuaveRen.Globalization;
-using GrapeCity.QuaveRen.Resources;
-using GrapeCity.QuaveRen.Rendering.Page;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.QuaveRen.Design;
 using System.Drawing;

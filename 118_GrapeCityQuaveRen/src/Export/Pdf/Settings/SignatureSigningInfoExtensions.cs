@@ -25,7 +25,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Settings
 			data.Pkcs7SignatureFormat =
 				!string.IsNullOrEmpty(settings["SignatureFormat"])
 				? (Pkcs7SignatureBuilder.SignatureFormat)Enum.Parse(typeof(Pkcs7SignatureBuilder.SignatureFormat), settings["SignatureFormat"])
-				: Pkcs7SignatureBuilder.SignatureFormat.PKCS7Detached;
+				: Pkcs7SignatureBuilder.SignatureFormat.adbe_pkcs7_detached;
 
 			data.HashAlgorithms =
 				!string.IsNullOrEmpty(settings["SignatureHashAlgorithm"])

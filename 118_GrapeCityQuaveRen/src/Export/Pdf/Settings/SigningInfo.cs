@@ -89,16 +89,16 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Settings
 		{
 			get
 			{
-				return Pkcs7SignatureFormat == Pkcs7SignatureBuilder.SignatureFormat.PKCS7SignedData ? SignatureFormat.PKCS7SignedData : SignatureFormat.PKCS7Detached;
+				return Pkcs7SignatureFormat == Pkcs7SignatureBuilder.SignatureFormat.adbe_pkcs7_sha1 ? SignatureFormat.PKCS7SHA1 : SignatureFormat.PKCS7Detached;
 			}
-			set { Pkcs7SignatureFormat = value == SignatureFormat.PKCS7SignedData ? Pkcs7SignatureBuilder.SignatureFormat.PKCS7SignedData : Pkcs7SignatureBuilder.SignatureFormat.PKCS7Detached; }
+			set { Pkcs7SignatureFormat = value == SignatureFormat.PKCS7SHA1 ? Pkcs7SignatureBuilder.SignatureFormat.adbe_pkcs7_sha1 : Pkcs7SignatureBuilder.SignatureFormat.adbe_pkcs7_detached; }
 		}
 
 		/// <summary>
 		/// Gets or sets SignatureFormat to sign the document.
 		/// </summary>
-		[DefaultValue(Pkcs7SignatureBuilder.SignatureFormat.PKCS7Detached)]
-		public Pkcs7SignatureBuilder.SignatureFormat Pkcs7SignatureFormat { get; set; }
+		[DefaultValue(Pkcs7SignatureBuilder.SignatureFormat.adbe_pkcs7_detached)]
+		internal Pkcs7SignatureBuilder.SignatureFormat Pkcs7SignatureFormat { get; set; }
 
 		/// <summary>
 		/// Gets or sets SignatureDigestAlgorithms used to sign the document.

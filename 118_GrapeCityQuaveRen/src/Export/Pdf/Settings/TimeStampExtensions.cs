@@ -17,7 +17,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Settings
 		{
 			if (!string.IsNullOrEmpty(settings["SignatureTimeStamp"]))
 			{
-				return new TimeStamp(settings["SignatureTimeStamp"], settings["SignatureTimeStampUser"], settings["SignatureTimeStampPassword"], null);
+				return new TimeStamp(settings["SignatureTimeStamp"], settings["SignatureTimeStampUser"], settings["SignatureTimeStampPassword"], (GrapeCity.Documents.Pdf.Security.OID)null);
 			}
 			return null;
 		}

@@ -8,7 +8,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa
     using System.IO;
     using GrapeCity.QuaveRen.Drawing;
     using GrapeCity.QuaveRen.Export.Pdf.Settings;
-    using GrapeCity.QuaveRen.Drawing.Svg;
+    using TextAlignment = GrapeCity.Documents.Text.TextAlignment;
     using GrapeCity.Documents.Drawing;
     using GrapeCity.Documents.Imaging;
     using GrapeCity.Documents.Pdf;
@@ -19,6 +19,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa
     using GrapeCity.Documents.Pdf.Security;
     using GrapeCity.Documents.Text;
     using ReportsFontDecoration = GrapeCity.QuaveRen.Drawing.FontDecoration;
+    using VisibilityType = GrapeCity.QuaveRen.Export.Pdf.Settings.VisibilityType;
+    using FontStyle = GrapeCity.QuaveRen.Drawing.FontStyle;
 
     [EditorBrowsable(EditorBrowsableState.Never)]
     public static class PdfSigner
@@ -94,7 +96,10 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa
                         {
                             AlignHorz = ConvertImageAlignment(stamp.ImageAlignment),
                             AlignVert = ImageAlignVert.Center,
-                            BestFit = true
+                            // Best fit: stretched both ways, keeping the aspect ratio.
+                            StretchHorz = true,
+                            StretchVert = true,
+                            KeepAspectRatio = true
                         });
                 }
 
@@ -112,8 +117,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa
                         FontSize = stamp.Font.Size,
                         FontBold = stamp.Font.Weight == FontWeight.Bold,
                         Underline = stamp.Font.Decoration.HasFlag(ReportsFontDecoration.Underline),
-                        DoubleUnderline = stamp.Font.Decoration.HasFlag(ReportsFontDecoration.DoubleUnderline),
-                        Strikethrough = stamp.Font.Decoration.HasFlag(ReportsFontDecoration.Strikethrough),
+                        Strikethrough = stamp.Font.Decoration.HasFlag(ReportsFontDecoration.Linethrough),
                         FontItalic = stamp.Font.Style == FontStyle.Italic
                     };
 
@@ -261,11 +265,11 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa
                 switch (permissions)
                 {
                     case CertificationLevel.FormFilling:
-                        return AccessPermissions.FieldsModification;
+                        return AccessPermissions.FormFilling;
                     case CertificationLevel.FormFillingAnnotations:
-                        return AccessPermissions.AnnotationsAndFieldsModification;
+                        return AccessPermissions.FormFillingAndAnnotations;
                     case CertificationLevel.NoChangesAllowed:
-                        return AccessPermissions.NoChangesAllowed;
+                        return AccessPermissions.NoChanges;
                 }
             }
 

@@ -2,27 +2,31 @@ using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Structure;
+using GrapeCity.Documents.Pdf.Spec;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 {
-	internal class Table : Tag
+	using Page = GrapeCity.Documents.Pdf.Page;
+	using GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions;
+
+	internal class Table : TagRenderer
 	{
-		public Table(PageState state) : base(state, TagType.Table)
+		public Table(PageTagState state) : base(state, TagType.Table)
 		{
 		}
 
 		public override void PreRender(ILayoutArea area, Page page, StructElement parentstr = null)
 		{
-			var names = GetLayoutAreaNames(area);
+			var names = GetNamedAreas(area);
 			var root = page.Doc.StructTreeRoot.Children[0];
-			var parent = parentstr ?? GetParent(root, names);
-			var structure = CreateStructElement(page, _type, GetLayoutAreaName(area));
+			var parent = parentstr ?? FindParent(root, names);
+			var structure = CreateStructElement(page, _type, GetTitle(area));
 			var task = new Attr();
 			// rowIndex holds the index of the last row added, which cells use to start their grid
 			// search and to detect new rows.
-			task.Properties.Add("rowIndex", 0);
+			task.Set(new PdfName("rowIndex"), new PdfNumber(0));
 			structure.Attrs.Add(task);
 			AddContent(parent, structure, area);
 		}
@@ -41,13 +45,13 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 		}
 	}
 
-	internal class TableCell : Tag
+	internal class TableCell : TagRenderer
 	{
 		private ILayoutArea _table;
 
-		internal readonly Tag Content;
+		internal readonly TagRenderer Content;
 
-		public TableCell(PageState state, Tag content, ILayoutArea parentTable) : base(state, TagType.TD)
+		public TableCell(PageTagState state, TagRenderer content, ILayoutArea parentTable) : base(state, TagType.TD)
 		{
 			_table = parentTable;
 			Content = content;
@@ -58,7 +62,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 			// Header cells are identified by the name of the first report item in each header
 			// cell; a header cell with no items throws.
 			IEnumerable<string> headerCellsNames = ((ITable)_table.ContentRange.Owner).Header.SelectMany(x => x.Cells.Select(b => b.ReportItems.First().Name));
-			int headerCount = ((ITable)_table.ContentRange.Owner).Header.Count;
+			int headerCount = ((System.Collections.ICollection)((ITable)_table.ContentRange.Owner).Header).Count;
 			StructElement struc = _state.Contents.Peek().StructElement;
 			var currentRow = LastRowIndex(struc);
 			// The search starts at the last row seen, so cells are expected in row order; an
@@ -81,15 +85,15 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 				struc = AddRow(parent, row, page, row < headerCount ? "HeaderRow" + row : "DetailRow" + row);
 			}
 			var type = isHeaderCell ? TagType.TH : TagType.TD;
-			var structElement = CreateStructElement(page, type, GetLayoutAreaName(area));
+			var structElement = CreateStructElement(page, type, GetTitle(area));
 
 			// Span attributes are written only when the cell covers more than one grid slot.
 			if (rowSpan > 1 || columnSpan > 1)
 			{
 				var span = new Attr();
-				span.Properties.Add("O", "Table");
-				span.Properties.Add("RowSpan", rowSpan);
-				span.Properties.Add("ColSpan", columnSpan);
+				span.Set(new PdfName("O"), new PdfName("Table"));
+				span.Set(new PdfName("RowSpan"), new PdfNumber(rowSpan));
+				span.Set(new PdfName("ColSpan"), new PdfNumber(columnSpan));
 				structElement.Attrs.Add(span);
 			}
 			AddContent(struc, structElement, area);
@@ -109,11 +113,11 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 			{
 
 				// While a row is open the counter lives on its parent table.
-				return (int)element.Parent.Attrs[0].Attr.Properties["rowIndex"];
+				return element.Parent.Attrs[0].Attr.GetInt(new PdfName("rowIndex"), 0);
 			}
 			else if (element.Type == TagType.Table.ToString() && element.Attrs.Count > 0)
 			{
-				return (int)element.Attrs[0].Attr.Properties["rowIndex"];
+				return element.Attrs[0].Attr.GetInt(new PdfName("rowIndex"), 0);
 			}
 			else
 			{
@@ -125,7 +129,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 		{
 			var TR = CreateStructElement(page, TagType.TR, title);
 			// Records the new row index on the table so later cells search from it.
-			table.Attrs[0].Attr.Properties["rowIndex"] = rowIndex;
+			table.Attrs[0].Attr.Set(new PdfName("rowIndex"), new PdfNumber(rowIndex));
 			AddContent(table, TR, null);
 			return TR;
 		}

@@ -5,24 +5,27 @@ using System;
 
 namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 {
-	internal class TableOfContents : Tag
+	using Page = GrapeCity.Documents.Pdf.Page;
+	using GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions;
+
+	internal class TableOfContents : TagRenderer
 	{
-		public TableOfContents(PageState state) : base(state, TagType.TOC)
+		public TableOfContents(PageTagState state) : base(state, TagType.TOC)
 		{
 		}
 
 		public override void PreRender(ILayoutArea area, Page page, StructElement parent = null)
 		{
-			var names = GetLayoutAreaNames(area);
+			var names = GetNamedAreas(area);
 			var root = page.Doc.StructTreeRoot.Children[0];
-			var tocElement = parent ?? GetParent(root, names);
-			var structure = CreateStructElement(page, _type, GetLayoutAreaName(area));
+			var tocElement = parent ?? FindParent(root, names);
+			var structure = CreateStructElement(page, _type, GetTitle(area));
 			AddContent(tocElement, structure, area);
 		}
 
 		public override void PostRender(ILayoutArea layoutArea, Page page)
 		{
-			Func<PageState, bool> search = state =>
+			Func<PageTagState, bool> search = state =>
 			{
 				var content = state.Contents.Peek().StructElement;
 				return content.Type != TagType.TOC.ToString() && content.Type != TagType.TOCI.ToString();

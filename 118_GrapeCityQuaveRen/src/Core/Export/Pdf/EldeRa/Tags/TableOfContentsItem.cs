@@ -9,19 +9,22 @@ using GrapeCity.Documents.Pdf.Structure;
 
 namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 {
+	using Page = GrapeCity.Documents.Pdf.Page;
+	using GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions;
+
 	/// <summary>
 	/// Tags a table-of-contents entry and keeps the TOC/TOCI nesting in step with each item's
 	/// Level, opening nested TOC elements as the level deepens.
 	/// </summary>
-	internal class TableOfContentsItem : Tag
+	internal class TableOfContentsItem : TagRenderer
 	{
-		public TableOfContentsItem(PageState state) : base(state, TagType.TOCI)
+		public TableOfContentsItem(PageTagState state) : base(state, TagType.TOCI)
 		{
 		}
 
 		public override void PreRender(ILayoutArea area, Page page, StructElement parentstr = null)
 		{
-			Stack<LayoutAreaName> layoutAreaNames = GetLayoutAreaNames(area);
+			Stack<NamedArea> layoutAreaNames = GetNamedAreas(area);
 			ITocItem tocItem = area.ContentRange.Owner as ITocItem;
 			StructElement root = page.Doc.StructTreeRoot.Children[0];
 			// get the root toc item
@@ -44,7 +47,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 				EndNestedToc(page);
 			}
 
-			StructElement elem = CreateStructElement(page, _type, GetLayoutAreaName(area));
+			StructElement elem = CreateStructElement(page, _type, GetTitle(area));
 			AddMarkedContent(page, parent, elem, area);
 		}
 
@@ -98,7 +101,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 		{
 			StructElement tocElem = CreateStructElement(page, TagType.TOC, parentName);
 			Attr attr = new Attr();
-			attr.Properties.Add("Level", level);
+			attr.Set(new PdfName("Level"), new PdfNumber(level));
 			tocElem.Attrs.Add(attr);
 			return tocElem;
 		}
@@ -107,13 +110,13 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 		/// Walks the ancestor names from the outermost down and stops at the first TOC element;
 		/// null if none matches.
 		/// </summary>
-		private StructElement FindTocRoot(StructElement root, Stack<LayoutAreaName> layoutAreaName)
+		private StructElement FindTocRoot(StructElement root, Stack<NamedArea> layoutAreaName)
 		{
 			StructElement parent = root;
 			StructElement rootTocChild = null;
 			while (layoutAreaName.Count > 0)
 			{
-				LayoutAreaName leaf = layoutAreaName.Pop();
+				NamedArea leaf = layoutAreaName.Pop();
 				StructElement structElement = parent.Children.FirstOrDefault(x => x.Title == leaf.Name);
 				if (structElement?.Type == TagType.TOC.ToString())
 				{
@@ -134,8 +137,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 		private StructElement FindLastAddedToCWithLevel(StructElement tocRoot, int level)
 		{
 			// Assumes every TOC carries its Level in its first attribute, as CreateToc sets it.
-			var alltoc = FinalAllTOC(tocRoot).Where((StructElement x) => (int)x.Attrs[0].Attr.Properties["Level"] == level);
-			return alltoc.Count() > 0 ? alltoc.Last() : tocRoot;
+			var alltoc = FinalAllTOC(tocRoot).Where((StructElement x) => x.Attrs[0].Attr.GetInt(new PdfName("Level"), 0) == level);
+			return alltoc.Count() > 0 ? Enumerable.Last(alltoc) : tocRoot;
 		}
 
 		private StructElement FindLastAddedTOCI(StructElement tocRoot)
@@ -207,7 +210,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 			{
 				return 1;
 			}
-			return parent.Attrs.Count == 0 ? 1 : (int)parent.Attrs[0].Attr.Properties["Level"];
+			return parent.Attrs.Count == 0 ? 1 : parent.Attrs[0].Attr.GetInt(new PdfName("Level"), 0);
 		}
 
 		internal void EndNestedToc(Page page)

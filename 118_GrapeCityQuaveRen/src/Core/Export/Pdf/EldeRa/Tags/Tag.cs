@@ -14,15 +14,18 @@ using GrapeCity.Documents.Pdf.Text;
 
 namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 {
+	using Page = GrapeCity.Documents.Pdf.Page;
+	using GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions;
+
 	/// <summary>
 	/// Base tag: opens a structure element and marked content before an area is drawn, and closes
 	/// them after it.
 	/// </summary>
-	internal class Tag
+	internal class TagRenderer
 	{
 		protected readonly TagType _type = TagType.Div;
-		protected readonly PageState _state;
-		public Tag(PageState state, TagType type)
+		protected readonly PageTagState _state;
+		public TagRenderer(PageTagState state, TagType type)
 		{
 			_state = state;
 			_type = type;
@@ -32,11 +35,11 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 
 		public virtual void PreRender(ILayoutArea area, Page page, StructElement parent = null)
 		{
-			Stack<LayoutAreaName> layoutAreaNames = GetLayoutAreaNames(area);
+			Stack<NamedArea> layoutAreaNames = GetNamedAreas(area);
 			StructElement root = page.Doc.StructTreeRoot.Children[0];
 			// With no parent found, currentParent is null.
-			StructElement currentParent = parent ?? GetParent(root, layoutAreaNames);
-			StructElement elem = CreateStructElement(page, _type, GetLayoutAreaName(area));
+			StructElement currentParent = parent ?? FindParent(root, layoutAreaNames);
+			StructElement elem = CreateStructElement(page, _type, GetTitle(area));
 			AddMarkedContent(page, currentParent, elem, area);
 		}
 
@@ -45,7 +48,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 			parent.Children.Add(structElem);
 			// Structural-only entries use an id but open no marked content, so PostRender pops
 			// them without ending marked content.
-			_state.Contents.Push(new Content() { Id = _state.PageMarkedContentId++, IsMarked = false, StructElement = structElem, LayoutArea = area});
+			_state.Contents.Push(new TaggedArea() { Id = _state.PageMarkedContentId++, IsMarked = false, StructElement = structElem, LayoutArea = area});
 		}
 
 		public void AddMarkedContent(Page page, StructElement parent, StructElement structElem, ILayoutArea area)
@@ -54,7 +57,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 			// The MCID given to the graphics must match the Id pushed below, because PostRender
 			// links the element by that Id; the increment keeps ids unique on the page.
 			page.Graphics.BeginMarkedContent(new TagMcid(structElem.Type, _state.PageMarkedContentId));
-			_state.Contents.Push(new Content() { Id = _state.PageMarkedContentId++, IsMarked = true, StructElement = structElem, LayoutArea = area });
+			_state.Contents.Push(new TaggedArea() { Id = _state.PageMarkedContentId++, IsMarked = true, StructElement = structElem, LayoutArea = area });
 		}
 
 		/// <summary>
@@ -63,7 +66,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 		/// </summary>
 		public virtual void PostRender(ILayoutArea layoutArea, Page page)
 		{
-			Content content = _state.Contents.Pop();
+			TaggedArea content = _state.Contents.Pop();
 			if (content.IsMarked)
 			{
 				page.Graphics.EndMarkedContent();
@@ -80,7 +83,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 			};
 		}
 
-		protected static StructElement CreateStructElement(Page page, TagType type, string name, RectangleF rect, string alt = null)
+		protected static StructElement CreateTag(Page page, TagType type, string name, RectangleF rect, string alt = null)
 		{
 			StructElement structElement = new StructElement(type.ToString())
 			{
@@ -92,9 +95,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 			if (type == TagType.Figure)
 			{
 				var reviosion = structElement.Attrs.Add();
-				reviosion.Attr.Properties.Add("O", "Layout");
-				reviosion.Attr.Properties.Add("Placement", "Block");
-				reviosion.Attr.Properties.Add("BBox", new PdfArray(rect));
+				reviosion.Attr.Set(new PdfName("O"), new PdfName("Layout"));
+				reviosion.Attr.Set(new PdfName("Placement"), new PdfName("Block"));
+				reviosion.Attr.Set(new PdfName("BBox"), new PdfArray(rect));
 				if (!String.IsNullOrEmpty(alt))
 				{
 					structElement.AlternateDescription = alt;
@@ -107,17 +110,17 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 		/// The outermost named area ends up on top of the stack; a name repeated further up is
 		/// skipped so each level appears once.
 		/// </summary>
-		internal static Stack<LayoutAreaName> GetLayoutAreaNames(ILayoutArea layoutArea)
+		internal static Stack<NamedArea> GetNamedAreas(ILayoutArea layoutArea)
 		{
-			Stack<LayoutAreaName> layoutAreaName = new Stack<LayoutAreaName>();
+			Stack<NamedArea> layoutAreaName = new Stack<NamedArea>();
 			for (; layoutArea != null; layoutArea = layoutArea.Parent)
 			{
 				if (!IsEmptyNameArea(layoutArea))
 				{
-					var name = GetLayoutAreaName(layoutArea);
+					var name = GetTitle(layoutArea);
 					if (!string.IsNullOrEmpty(name) && layoutAreaName.All(x => x.Name != name))
 					{
-						layoutAreaName.Push(new LayoutAreaName() { Name = GetLayoutAreaName(layoutArea), LayoutArea = layoutArea });
+						layoutAreaName.Push(new NamedArea() { Name = GetTitle(layoutArea), LayoutArea = layoutArea });
 					}					
 				}
 			}
@@ -128,7 +131,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 		/// A section is named by its page number and a TOC item by its text, matching the titles
 		/// the tree is searched by.
 		/// </summary>
-		internal static string GetLayoutAreaName(ILayoutArea layoutArea)
+		internal static string GetTitle(ILayoutArea layoutArea)
 		{
 			for (; layoutArea != null; layoutArea = layoutArea.Parent)
 			{
@@ -153,7 +156,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 		/// Returns the deepest existing element matching the ancestor names; null when the area has
 		/// no named ancestors.
 		/// </summary>
-		internal static StructElement GetParent(StructElement root, Stack<LayoutAreaName> layoutAreaName)
+		internal static StructElement FindParent(StructElement root, Stack<NamedArea> layoutAreaName)
 		{
 			if (layoutAreaName.Count == 0)
 			{
@@ -162,7 +165,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 			StructElement parent = root;
 			while (layoutAreaName.Count > 0)
 			{
-				LayoutAreaName leaf = layoutAreaName.Pop();
+				NamedArea leaf = layoutAreaName.Pop();
 				StructElement structElement = parent.Children.FirstOrDefault(x => x.Title == leaf.Name);
 				if (structElement == null)
 				{
@@ -192,15 +195,15 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 		}
 	}
 
-	internal static class TagFactory
+	internal static class TagRendererFactory
 	{
-		internal static Tag CreateTag(ILayoutArea layoutArea, PageState state)
+		internal static TagRenderer Create(ILayoutArea layoutArea, PageTagState state)
 		{
-			Tag tag = null;
+			TagRenderer tag = null;
 			IReportItem owner = layoutArea.ContentRange.Owner;
 			if (layoutArea is ILayoutSection)
 			{
-				return new Tag(state, TagType.Sect);
+				return new TagRenderer(state, TagType.Sect);
 			}
 
 			if (owner is ITocList)
@@ -239,19 +242,19 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 						tagType = TagType.P;
 						break;
 				}
-				tag = new Tag(state, tagType);
+				tag = new TagRenderer(state, tagType);
 			}
 			else if (owner is IFormattedText)
 			{
-				tag = new Tag(state, TagType.Div);
+				tag = new TagRenderer(state, TagType.Div);
 			}
 			else if (owner is IAccessibleItem)
 			{
-				tag = new Figure(state);
+				tag = new FigureTagRenderer(state);
 			}
 			else
 			{
-				tag = new Tag(state, TagType.Div);
+				tag = new TagRenderer(state, TagType.Div);
 			}
 
 			// Any item drawn while a Table is open on the content stack is wrapped as a cell of

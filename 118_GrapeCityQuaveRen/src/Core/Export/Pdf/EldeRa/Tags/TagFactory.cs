@@ -10,26 +10,15 @@ using GrapeCity.Documents.Pdf.Text;
 
 namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 {
+	using Page = GrapeCity.Documents.Pdf.Page;
+	using GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions;
+
 	/// <summary>
 	/// Per-page tagging state: the stack of open elements and the next marked-content id.
 	/// </summary>
-	internal class PageState
+	internal class PageTagState
 	{
-		public readonly Stack<Content> Contents = new Stack<Content>();
+		public readonly Stack<TaggedArea> Contents = new Stack<TaggedArea>();
 		public int PageMarkedContentId;
-	}
-
-	internal struct Content
-	{
-		public StructElement StructElement;
-		public int Id;
-		public bool IsMarked;
-		public ILayoutArea LayoutArea;
-	}
-
-	internal struct LayoutAreaName
-	{
-		public ILayoutArea LayoutArea;
-		public string Name;
 	}
 }

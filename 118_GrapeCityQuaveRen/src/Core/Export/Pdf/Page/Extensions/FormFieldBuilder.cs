@@ -11,9 +11,12 @@ using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.AcroForms;
 using GrapeCity.Documents.Pdf.Annotations;
+using CheckStyle = GrapeCity.QuaveRen.Rendering.Components.CheckStyle;
 
 namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 {
+	using Border = GrapeCity.Documents.Pdf.Border;
+
 	internal class FormFieldBuilder
 	{
 		private const int PointsPerInch = 72;

@@ -84,7 +84,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
         private void SetStructureTabOrder(GrapeCity.Documents.Pdf.Page page)
         {
             if (PdfStreamGenerator.RequiresStructureTabOrder(pdfVersion))
-                page.AnnotationsTabsOrder = AnnotationsTabsOrder.Structure;
+                page.AnnotationsTabsOrder = AnnotationsTabsOrder.StructureOrder;
         }
 
         public void AddLink(GrapeCity.Documents.Pdf.Page page, LinkAnnotation linkAnnotation, string name, RectangleF rect)

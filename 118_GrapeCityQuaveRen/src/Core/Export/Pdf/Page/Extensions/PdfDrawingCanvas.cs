@@ -10,7 +10,9 @@ using GrapeCity.QuaveRen.Rendering.Export;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.QuaveRen.Core.Rendering.Tools;
+using GrapeCity.QuaveRen.ReportsCore.Tools;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
+using IReportDrawingCanvas = GrapeCity.QuaveRen.Drawing.IDrawingCanvasEx;
 namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 {
     /// <summary>
@@ -40,15 +42,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
         {
             // Drawing goes through a GraphicsCanvas on the page graphics, while this class adds
             // tagging, form-field hand-off and colour and text adjustments.
-            var graphicsCanvas = new GraphicsCanvas(
-                page.Graphics,
-                fontsFactory,
-                new GraphicsCanvas.CanvasSettings()
-                {
-                    LineBreaking = lineBreaking,
-                    ImageManager = imageManager,
-                    FontStyleEmulation = fontStyleEmulation,
-                });
+            var graphicsCanvas = new GraphicsCanvas(page.Graphics, imageManager, fontsFactory, fontStyleEmulation == EmulateFontStyle.Always);
 
             return new PdfDrawingCanvas(page, graphicsCanvas, enableAccessibility, convertTransparentColors, convertImageTransparency, tagBuilder, inputFieldHandler);
         }
@@ -168,12 +162,14 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 
         void IReportDrawingCanvas.DrawStringWithDelayedContent(FontInfo fi, BrushEx brush, RectangleF rect, StringFormatEx format, GrapeCity.QuaveRen.Extensibility.Rendering.Components.ITextItem item)
         {
-            // do nothing. The content is rendered using RenderDelayedContent in the 2nd render pass
+            // Nothing is drawn yet: the place is only registered; the content comes in the 2nd render pass.
+            AddDelayedContent(new DelayedTextInfo(null, fi, brush, rect, format, item));
         }
 
         void IReportDrawingCanvas.DrawDelayedString(string text, FontInfo fi, BrushEx brush, RectangleF rect, StringFormatEx format, GrapeCity.QuaveRen.Extensibility.Rendering.Components.ITextItem item)
         {
-            // do nothing. The content is rendered using RenderDelayedContent in the 2nd render pass
+            // The 2nd render pass: the content is drawn through RenderDelayedContent, inside its tag.
+            RenderDelayedContent(new DelayedTextInfo(text, fi, brush, rect, format, item));
         }
 
         bool IReportDrawingCanvas.IsDrawStringWithDelayedContentSupported => true;

@@ -31,6 +31,9 @@ using GrapeCity.Documents.Text;
 using Converter = GrapeCity.QuaveRen.Drawing.Core.Canvas.Converter;
 using DocumentInfo = GrapeCity.QuaveRen.Export.Pdf.Settings.DocumentInfo;
 using ViewerPreferences = GrapeCity.QuaveRen.Export.Pdf.Settings.ViewerPreferences;
+using IImage = GrapeCity.Documents.Drawing.IImage;
+using TextAlignment = GrapeCity.Documents.Text.TextAlignment;
+using PdfDateTime = GrapeCity.Documents.Pdf.Spec.PdfDateTime;
 
 namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 {
@@ -153,7 +156,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 							Index = 0,
 							CopyDocumentLevelEmbeddedFiles = true,
 							CopyFields = true,
-							OutlineMergeMode = OutlineMergeMode.MergeIntoLastChild,
+							OutlineMergeMode = OutlineMergeMode.All,
 							DestinationOutlines = _document.Outlines,
 							DestinationStructTreeItems = new StructTreeItemCollection(),
 							MergeStructTree = true
@@ -181,7 +184,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 							Index = -1,
 							CopyDocumentLevelEmbeddedFiles = true,
 							CopyFields = true,
-							OutlineMergeMode = OutlineMergeMode.MergeIntoLastChild,
+							OutlineMergeMode = OutlineMergeMode.All,
 							DestinationOutlines = _document.Outlines,
 							DestinationStructTreeItems = new StructTreeItemCollection(),
 							MergeStructTree = true
@@ -234,7 +237,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 
 		bool IGenerator.ProfessionalEdition => _professionalEdition;
 
-		InteractivityType IGenerator.InteractivitySupport => InteractivityType.Static;
+		InteractivityType IGenerator.InteractivitySupport => InteractivityType.Links;
 
 		ITextMetricsProvider IGenerator.MetricsProvider => _metricsProvider;
 
@@ -258,27 +261,12 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 			_imageManager = _renderingInfo.Version != PdfVersion.PdfA1a && _renderingInfo.Version != PdfVersion.PdfA1b
 				? new ImageManager(_imageConverter)
 				: new ConvertingImageManager(_imageConverter);
-			_neverEmbedFonts = _professionalEdition ? new HashSet<string>(FontListParser.ParseNeverEmbedFonts(_renderingInfo.NeverEmbedFonts, _fontsFactory)) : null;
-			_metricsProvider = new TextMetricsProvider(_fontsFactory,
-				new TextMetricsProvider.TextSettings
-				{
-					LineBreaking = _lineBreaking,
-					FontStyleEmulation = _professionalEdition ? EmulateFontStyle.PartialSmallCaps : EmulateFontStyle.SmallCaps
-				});
-			_document = CreateDocument();
-			if (RequiresTagging)
-			{
-				_tagger = new PageTagger(_document, _renderingInfo.Version);
-			}
-
-			_document.CompressionLevel = _renderingInfo.Compression;
-			// JPEG quality is set to the maximum so re-encoded images lose as little as possible.
-			_document.ImageOptions.JpegQuality = 100;
-			_document.FontEmbedMode = ToFontEmbedMode(_renderingInfo.EmbedFonts);
-			_document.PdfVersion = ToPdfVersion(_renderingInfo.Version);
-			_document.ConformanceLevel = ToConformanceLevel(_renderingInfo.Version);
+			_neverEmbedFonts = _professionalEdition ? new HashSet<string>(_renderingInfo.NeverEmbedFonts.ParseNeverEmbedFonts(_fontsFactory)) : null;
+			// Both editions emulate missing bold, italic and small-caps faces; the engine's metrics take no line-breaking choice.
+			_metricsProvider = new TextMetricsProvider(_fontsFactory, true);
 			// Merged documents could break PDF/A or PDF/UA conformance, so they are rejected here
-			// before any page is produced.
+			// before any page is produced, and before the document is made, so that
+			// disposing the generator writes nothing.
 			if (IsPdfAConformant || IsPdfUa)
 			{
 				if (!string.IsNullOrEmpty(_documentInfo.DocumentToAddBeforeReport))
@@ -292,6 +280,18 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 				}
 			}
 
+			_document = CreateDocument();
+			if (RequiresTagging)
+			{
+				_tagger = new PageTagger(_document, _renderingInfo.Version);
+			}
+
+			_document.CompressionLevel = _renderingInfo.Compression;
+			// JPEG quality is set to the maximum so re-encoded images lose as little as possible.
+			_document.ImageOptions.JpegQuality = 100;
+			_document.FontEmbedMode = ToFontEmbedMode(_renderingInfo.EmbedFonts);
+			_document.PdfVersion = ToPdfVersion(_renderingInfo.Version);
+			_document.ConformanceLevel = ToConformanceLevel(_renderingInfo.Version);
 			if (IsPdfUa)
 			{
 				_document.MarkInfo.Marked = true;
@@ -330,7 +330,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 			var mm = _document.Metadata;
 			_document.DocumentInfo.Creator = _document.DocumentInfo.Producer = _documentInfo.Application;
 			dm.CreatorTool = mm.Producer = _documentInfo.Application;
-			_document.DocumentInfo.CreationDate = DateTime.Now;
+			_document.DocumentInfo.CreationDate = (PdfDateTime)DateTime.Now;
 			_document.DocumentInfo.Keywords = _documentInfo.Keywords;
 			_document.DocumentInfo.Subject = _documentInfo.Subject;
 			_document.DocumentInfo.Title = _documentInfo.Title;
@@ -340,7 +340,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 			_document.ViewerPreferences.HideMenubar = _viewerPreferences.HideMenubar;
 			_document.ViewerPreferences.HideToolbar = _viewerPreferences.HideToolbar;
 			_document.ViewerPreferences.HideWindowUI = _viewerPreferences.HideWindowUI;
-			_document.ViewerPreferences.PageMode = _viewerPreferences.DisplayMode;
+			_document.ViewerPreferences.PageMode = ToPageMode(_viewerPreferences.DisplayMode);
 
 			// PrintScaling needs PDF 1.6, and Duplex, NumCopies, PickTrayByPDFSize and
 			// PrintPageRange need 1.7. Versions 1.2 to 1.5 and PDF/A-1 get none of these keys.
@@ -377,7 +377,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 					EncryptMetadata = _securityInfo.Encrypt,
 					EncryptStreams = _securityInfo.Encrypt,
 					EncryptStrings = _securityInfo.Encrypt,
-					EncryptionAlgorithm = EncryptionAlgorithm.Aes128,
+					EncryptionAlgorithm = EncryptionAlgorithm.AES,
 					OwnerPassword = _securityInfo.OwnerPassword,
 					UserPassword = _securityInfo.UserPassword,
 					PrintingPermissions = ToPrintingPermissions(_securityInfo.Permissions),
@@ -413,7 +413,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 			{
 				// For PDF 2.0, tab order follows the structure tree so tagged form fields and
 				// links are visited in reading order.
-				page.AnnotationsTabsOrder = AnnotationsTabsOrder.StructureElementOrder;
+				page.AnnotationsTabsOrder = AnnotationsTabsOrder.StructureOrder;
 			}
 
 			page.Size = Converter.ToSize(pageSize, PointsPerInch);
@@ -425,7 +425,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 			iws?.AddWatermark<WatermarkAnnotation>(_watermark, page.Size, w => page.Annotations.Add(w));
 
 			var canvas = PdfDrawingCanvas.Create(page, _imageManager, _fontsFactory, _lineBreaking, _tagger, RequiresTagging, IsPdfA1Profile, _professionalEdition,
-				_professionalEdition ? EmulateFontStyle.PartialSmallCaps : EmulateFontStyle.SmallCaps, (rect, field) =>
+				EmulateFontStyle.Always, (rect, field) =>
 				{
 					// Form fields are only created in the professional edition. Otherwise the
 					// input is dropped.
@@ -581,6 +581,29 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 			return version > PdfVersion.Pdf17 && !IsPdfA1(version);
 		}
 
+		/// <summary>
+		/// PDF 2.0 and PDF/UA ask viewers to visit annotations in the structure tree's order.
+		/// </summary>
+		internal static bool RequiresStructureTabOrder(PdfVersion version)
+		{
+			return IsPdf20(version) || version == PdfVersion.PdfUA1;
+		}
+
+		private static PageMode ToPageMode(DisplayMode mode)
+		{
+			switch (mode)
+			{
+				case DisplayMode.Outlines:
+					return PageMode.UseOutlines;
+				case DisplayMode.Thumbs:
+					return PageMode.UseThumbs;
+				case DisplayMode.FullScreen:
+					return PageMode.FullScreen;
+				default:
+					return PageMode.UseNone;
+			}
+		}
+
 		internal static bool IsPdf20(PdfVersion version)
 		{
 			return version == PdfVersion.Pdf20;
@@ -672,33 +695,33 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 			// partial copy mode.
 			if ((permissions & PdfPermissions.AllowCopy) == 0 && (permissions & PdfPermissions.AllowAccessibleReaders) == 0)
 			{
-				return CopyContentPermissions.None;
+				return CopyContentPermissions.Disabled;
 			}
 
-			return CopyContentPermissions.All;
+			return CopyContentPermissions.Enabled;
 		}
 
 		private static EditingPermissions ToEditingPermissions(PdfPermissions permissions)
 		{
-			var num = EditingPermissions.None;
+			var num = EditingPermissions.Disabled;
 			if ((permissions & PdfPermissions.AllowAssembly) != 0)
 			{
-				num |= EditingPermissions.AllowModifyAssembly;
+				num |= EditingPermissions.AssembleDocument;
 			}
 
 			if ((permissions & PdfPermissions.AllowFillIn) != 0)
 			{
-				num |= EditingPermissions.AllowFillForms;
+				num |= EditingPermissions.FillFieldValues;
 			}
 
 			if ((permissions & PdfPermissions.AllowModifyAnnotations) != 0)
 			{
-				num |= EditingPermissions.AllowComments;
+				num |= EditingPermissions.CreateModifyAnnotationsFillFieldValues;
 			}
 
 			if ((permissions & PdfPermissions.AllowModifyContents) != 0)
 			{
-				num |= EditingPermissions.AllowModifyContents;
+				num |= EditingPermissions.CreateModifyFormFields;
 			}
 
 			return num;
@@ -708,12 +731,12 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 		{
 			if ((permissions & PdfPermissions.AllowPrint) == 0)
 			{
-				return PrintingPermissions.None;
+				return PrintingPermissions.Disabled;
 			}
 
 			// Printing is either off or allowed at high resolution. There is no low-resolution
 			// level.
-			return PrintingPermissions.AllowHighResPrinting;
+			return PrintingPermissions.Enabled;
 		}
 
 		private static string NormalizeUrl(string url)
@@ -776,10 +799,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 				FontSize = settings.Font.Size,
 				FontBold = settings.Font.Weight.HasFlag(GrapeCity.QuaveRen.Drawing.FontWeight.Bold),
 				Underline = settings.Font.Decoration.HasFlag(GrapeCity.QuaveRen.Drawing.FontDecoration.Underline),
-				DoubleUnderline = settings.Font.Decoration.HasFlag(GrapeCity.QuaveRen.Drawing.FontDecoration.DoubleUnderline),
-				Strikethrough = settings.Font.Decoration.HasFlag(GrapeCity.QuaveRen.Drawing.FontDecoration.LineThrough),
+				Strikethrough = settings.Font.Decoration.HasFlag(GrapeCity.QuaveRen.Drawing.FontDecoration.Linethrough),
 				FontItalic = settings.Font.Style.HasFlag(GrapeCity.QuaveRen.Drawing.FontStyle.Italic),
-				TreatHyphenMinusAsHyphen = _lineBreaking == LineBreakingAlgorithm.PdfJs,
 			};
 
 			var fonts = _fontsFactory.GetFonts(settings.Font);
@@ -831,14 +852,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 				MaxWidth = pageRectangle.Width,
 				MaxHeight = pageRectangle.Height
 			};
-			if (_lineBreaking == LineBreakingAlgorithm.PdfJs)
-			{
-				textLayout.LineBreakingRules = LineBreakingRules.HyphenMinusAsHyphen;
-			}
-
 			textLayout.FontFallbackScope = fonts.Count > 0
-				? FontFallbackScope.FallbackFonts
-				: FontFallbackScope.SystemFonts;
+				? FontFallbackScope.FontCollectionOnly
+				: FontFallbackScope.Default;
 			textLayout.Append(annotation.Text, annotation.TextFormat);
 
 			textLayout.PerformLayout(false);
