@@ -39,7 +39,7 @@ namespace GrapeCity.QuaveRen.Tests
 			var first = document.Pages[0].GetText();
 			var second = document.Pages[1].GetText();
 			Assert.Contains("Alice", first);
-			Assert.Contains("20", first);
+			Assert.Contains("20", first); // (the first detail row's "Line" lies under the notice, and the reader merges them)
 			Assert.DoesNotContain("Bob", first);
 			Assert.Contains("Bob", second);
 			Assert.Contains("30", second);
