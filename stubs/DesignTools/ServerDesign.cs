@@ -9,16 +9,50 @@ using System.Reflection;
 
 namespace Microsoft.DotNet.DesignTools.Designers
 {
-    public class ComponentDesigner : System.ComponentModel.Design.ComponentDesigner { }
+    public class ComponentDesigner : SdkActionListsComponentDesigner
+    {
+        private Actions.DesignerActionListCollection _actionLists;
+        public new virtual Actions.DesignerActionListCollection ActionLists => _actionLists ??= new Actions.DesignerActionListCollection();
+        internal override Actions.DesignerActionListCollection SdkActionLists => ActionLists;
+    }
 
-    public class ControlDesigner : System.Windows.Forms.Design.ControlDesigner { }
+    public class ControlDesigner : SdkActionListsControlDesigner
+    {
+        private Actions.DesignerActionListCollection _actionLists;
+        public new virtual Actions.DesignerActionListCollection ActionLists => _actionLists ??= new Actions.DesignerActionListCollection();
+        internal override Actions.DesignerActionListCollection SdkActionLists => ActionLists;
+    }
+
+    /// <summary>System.Design reads the SDK designer's own action list collection through its own property.</summary>
+    public abstract class SdkActionListsComponentDesigner : System.ComponentModel.Design.ComponentDesigner
+    {
+        public sealed override System.ComponentModel.Design.DesignerActionListCollection ActionLists => SdkActionLists;
+        internal abstract Actions.DesignerActionListCollection SdkActionLists { get; }
+    }
+
+    /// <summary>System.Design reads the SDK designer's own action list collection through its own property.</summary>
+    public abstract class SdkActionListsControlDesigner : System.Windows.Forms.Design.ControlDesigner
+    {
+        public sealed override System.ComponentModel.Design.DesignerActionListCollection ActionLists => SdkActionLists;
+        internal abstract Actions.DesignerActionListCollection SdkActionLists { get; }
+    }
 }
 
 namespace Microsoft.DotNet.DesignTools.Designers.Actions
 {
-    public class DesignerActionList : System.ComponentModel.Design.DesignerActionList
+    public class DesignerActionList : SdkActionItemsList
     {
         public DesignerActionList(IComponent component) : base(component) { }
+        public new virtual DesignerActionItemCollection GetSortedActionItems() => new DesignerActionItemCollection();
+        internal override DesignerActionItemCollection SdkActionItems() => GetSortedActionItems();
+    }
+
+    /// <summary>System.Design reads the SDK action list's own item collection through its own method.</summary>
+    public abstract class SdkActionItemsList : System.ComponentModel.Design.DesignerActionList
+    {
+        protected SdkActionItemsList(IComponent component) : base(component) { }
+        public sealed override System.ComponentModel.Design.DesignerActionItemCollection GetSortedActionItems() => SdkActionItems();
+        internal abstract DesignerActionItemCollection SdkActionItems();
     }
 
     public class DesignerActionListCollection : System.ComponentModel.Design.DesignerActionListCollection { }

@@ -188,7 +188,9 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core.Editors
                 Items = items;
 
                 sheets.ClearInnerListOnly = old;
-                spread.ActiveSheetIndex = oriActiveIndex;
+                // A position past the remaining sheets stays on the last one.
+                if (oriActiveIndex < sheets.Count)
+                    spread.ActiveSheetIndex = oriActiveIndex;
             }
 
             /// <summary>

@@ -8,15 +8,14 @@ namespace FarPoint.Win.Spread
     /// else its text, read-only where the grid would not edit the cell. Enter puts what was typed into the cell (text
     /// starting with "=" as a formula); Escape, or text the cell refuses, shows the cell again.
     /// </summary>
-    public class FormulaTextBox : RichTextBox
+    public class FormulaTextBox : FarPoint.Win.Spread.Controls.RichTextBoxEx
     {
-        private RalraNo spread;
 
         /// <summary>Follows the grid's active cell (the user's moves, the end of cell editing, a change of active sheet); null detaches.</summary>
         public void Attach(RalraNo spread)
         {
             Detach();
-            this.spread = spread;
+            Spread = spread;
             if (spread == null)
                 return;
             spread.LeaveCell += OnLeaveCell;
@@ -28,23 +27,23 @@ namespace FarPoint.Win.Spread
         /// <summary>Stops following the grid and empties the box.</summary>
         public void Detach()
         {
-            if (spread == null)
+            if (Spread == null)
                 return;
-            spread.LeaveCell -= OnLeaveCell;
-            spread.EditModeOff -= OnCellChanged;
-            spread.ActiveSheetChanged -= OnCellChanged;
-            spread = null;
+            Spread.LeaveCell -= OnLeaveCell;
+            Spread.EditModeOff -= OnCellChanged;
+            Spread.ActiveSheetChanged -= OnCellChanged;
+            Spread = null;
             Text = string.Empty;
         }
 
         // LeaveCell comes before the move (a handler may still cancel it): the cell is read once the move is done.
-        private void OnLeaveCell(object sender, LeaveCellEventArgs e) => spread.BeginInvoke(new System.Action(ShowActiveCell));
+        private void OnLeaveCell(object sender, LeaveCellEventArgs e) => Spread.BeginInvoke(new System.Action(ShowActiveCell));
 
         private void OnCellChanged(object sender, EventArgs e) => ShowActiveCell();
 
         private void ShowActiveCell()
         {
-            SheetView sheet = spread?.ActiveSheet;
+            SheetView sheet = Spread?.ActiveSheet;
             Cell cell = sheet?.ActiveCell;
             if (cell == null)
             {
@@ -61,9 +60,9 @@ namespace FarPoint.Win.Spread
 
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            if (spread != null && (e.KeyCode == Keys.Enter || e.KeyCode == Keys.Escape))
+            if (Spread != null && (e.KeyCode == Keys.Enter || e.KeyCode == Keys.Escape))
             {
-                SheetView sheet = spread.ActiveSheet;
+                SheetView sheet = Spread.ActiveSheet;
                 if (e.KeyCode == Keys.Enter && !ReadOnly && sheet != null)
                 {
                     try

@@ -325,6 +325,45 @@ namespace FarPoint.Win.Spread
         private int Left0(SheetView sheet) => HeaderWidth(sheet) - ViewportColumnOffset(sheet);
         private int Top0(SheetView sheet) => (sheet.ColumnHeaderVisible ? ColumnHeaderHeight : 0) - ViewportOffset(sheet);
 
+        /// <summary>
+        /// Adds a new sheet at index (-1: at the end) named name (null: the first free "Sheet" and number), with
+        /// rowCount rows and columnCount columns (-1: the sheet's own); activate makes it the active sheet, raising
+        /// ActiveSheetChanged only when raiseEvents is set.
+        /// </summary>
+        public SheetView AddNewSheetView(int index, string name, int rowCount, int columnCount, bool activate, bool raiseEvents)
+        {
+            if (name == null)
+            {
+                int number = Sheets.Count + 1;
+                while (Sheets.Find("Sheet" + number) != null)
+                    number++;
+                name = "Sheet" + number;
+            }
+            var sheet = new SheetView(name);
+            if (rowCount >= 0)
+                sheet.RowCount = rowCount;
+            if (columnCount >= 0)
+                sheet.ColumnCount = columnCount;
+            Sheets.Insert(index < 0 ? Sheets.Count : index, sheet);
+            if (activate)
+            {
+                if (raiseEvents)
+                    ActiveSheet = sheet;
+                else
+                    activeSheetIndex = Sheets.IndexOf(sheet);
+            }
+            return sheet;
+        }
+
+        /// <summary>Ends the cell edit in progress, so that a designer changing the sheets works on their values.</summary>
+        public void UpdateDesignTime()
+        {
+            StopCellEditing();
+        }
+
+        /// <summary>Whether the grid's workbook has its structure (its sheets) protected.</summary>
+        public bool IsProtectedStructure => workbook != null && ((GrapeCity.Spreadsheet.IWorkbook)workbook).ProtectStructure;
+
         internal void OnSheetsChanged()
         {
             if (activeSheetIndex >= Sheets.Count)
@@ -342,6 +381,12 @@ namespace FarPoint.Win.Spread
         {
             this.owner = owner;
         }
+
+        /// <summary>The view of the grid that holds these sheets.</summary>
+        public SpreadView SpreadView => owner.GetRootWorkbook();
+
+        /// <summary>While set, clearing empties the list only: the grid keeps its active sheet and painting until sheets come back.</summary>
+        public bool ClearInnerListOnly { get; set; }
 
         public void AddRange(SheetView[] sheets)
         {
@@ -407,7 +452,8 @@ namespace FarPoint.Win.Spread
             foreach (SheetView sheet in this)
                 sheet.Parent = null;
             base.ClearItems();
-            owner.OnSheetsChanged();
+            if (!ClearInnerListOnly)
+                owner.OnSheetsChanged();
         }
     }
 }

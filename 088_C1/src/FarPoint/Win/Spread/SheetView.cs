@@ -17,7 +17,7 @@ namespace FarPoint.Win.Spread
     /// One sheet of the grid: its size, the cells' values, formulas, styles and cell types, the
     /// row heights and column widths, the spans and the active cell and selections.
     /// </summary>
-    public partial class SheetView
+    public partial class SheetView : System.ComponentModel.Component
     {
         internal sealed partial class CellData
         {

@@ -1,0 +1,73 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using FarPoint.Win.Spread;
+using GrapeCity.Win.Spread.Protocol.Endpoints.SheetCollection;
+using Microsoft.DotNet.DesignTools.Client.Editors;
+using Microsoft.DotNet.DesignTools.Client.Proxies;
+using Xunit;
+
+namespace SpreadDesign.Tests
+{
+    /// <summary>The sheet collection dialog's requests, as the client's editor sends them, on a grid sited on a form.</summary>
+    public class SheetCollectionEditorTests
+    {
+        private static (DesignerSession, ObjectProxy viewModel, RalraNo spread, Container form) Open()
+        {
+            var session = new DesignerSession();
+            var form = new Container();
+            var spread = new RalraNo(LegacyBehaviors.None);
+            form.Add(spread, "fpSpread1");
+            form.Add(spread.Sheets[0], "fpSpread1_Sheet1");
+            var viewModel = (ObjectProxy)session.Client.SendRequest<OpenCollectionEditorResponse>(
+                new OpenCollectionEditorRequest("FarPoint.Win.Spread.Design.SheetCollectionEditor", session.Client.GetProxy(spread.Sheets))).ViewModel;
+            return (session, viewModel, spread, form);
+        }
+
+        [Fact]
+        public void AddRenameRemoveReachTheGridOnOk()
+        {
+            var (session, viewModel, spread, form) = Open();
+
+            var added = session.Client.SendRequest<AddSheetItemResponse>(new AddSheetItemRequest(viewModel)).Item;
+            Assert.Equal("Sheet2", added.Text);
+            // the property grid renames the new sheet on the server
+            spread.Sheets[1].SheetName = "Budget";
+            Assert.Equal("Budget", session.Client.SendRequest<GetUpdatedSheetItemResponse>(new GetUpdatedSheetItemRequest(viewModel, 1)).Item.Text);
+            session.Client.SendRequest<RemoveSheetItemResponse>(new RemoveSheetItemRequest(viewModel, 0));
+            Assert.Equal(new[] { "Budget" }, session.Client.SendRequest<GetSheetItemsResponse>(new GetSheetItemsRequest(viewModel)).Items.Select(i => i.Text));
+
+            session.Client.SendRequest<SheetCollectionOKClickResponse>(new SheetCollectionOKClickRequest(viewModel));
+
+            Assert.Equal(new[] { "Budget" }, spread.Sheets.Select(s => s.SheetName));
+            Assert.Same(spread, spread.Sheets[0].Parent);
+            // the removed sheet left the form
+            Assert.Equal(new[] { "fpSpread1" }, form.Components.Cast<IComponent>().Select(c => c.Site.Name));
+        }
+
+        [Fact]
+        public void CancelTakesBackTheAddedSheets()
+        {
+            var (session, viewModel, spread, _) = Open();
+
+            session.Client.SendRequest<AddSheetItemResponse>(new AddSheetItemRequest(viewModel));
+            session.Client.SendRequest<AddSheetItemResponse>(new AddSheetItemRequest(viewModel));
+            Assert.Equal(new[] { "Sheet1", "Sheet2", "Sheet3" }, spread.Sheets.Select(s => s.SheetName));
+
+            session.Client.SendRequest<SheetCollectionCancelClickResponse>(new SheetCollectionCancelClickRequest(viewModel));
+
+            Assert.Equal(new[] { "Sheet1" }, spread.Sheets.Select(s => s.SheetName));
+        }
+
+        [Fact]
+        public void SameSheetNamesAreRefusedOnOk()
+        {
+            var (session, viewModel, spread, _) = Open();
+
+            session.Client.SendRequest<AddSheetItemResponse>(new AddSheetItemRequest(viewModel));
+            spread.Sheets[1].SheetName = "Sheet1";
+            Assert.ThrowsAny<Exception>(() => session.Client.SendRequest<SheetCollectionOKClickResponse>(new SheetCollectionOKClickRequest(viewModel)));
+            Assert.False(session.Client.SendRequest<GetIsProtectedStructureResponse>(new GetIsProtectedStructureRequest(viewModel)).IsProtectedStructure);
+        }
+    }
+}
