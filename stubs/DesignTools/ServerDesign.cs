@@ -19,6 +19,8 @@ namespace Microsoft.DotNet.DesignTools.Designers
     public class ControlDesigner : SdkActionListsControlDesigner
     {
         private Actions.DesignerActionListCollection _actionLists;
+        /// <summary>The SDK designer's own setting (Mono's System.Design doesn't implement its namesake).</summary>
+        public new bool AutoResizeHandles { get; set; }
         public new virtual Actions.DesignerActionListCollection ActionLists => _actionLists ??= new Actions.DesignerActionListCollection();
         internal override Actions.DesignerActionListCollection SdkActionLists => ActionLists;
     }
@@ -43,6 +45,8 @@ namespace Microsoft.DotNet.DesignTools.Designers.Actions
     public class DesignerActionList : SdkActionItemsList
     {
         public DesignerActionList(IComponent component) : base(component) { }
+        /// <summary>The component's services, from its site (Mono's System.Design gives none).</summary>
+        public new object GetService(Type serviceType) => Component?.Site?.GetService(serviceType);
         public new virtual DesignerActionItemCollection GetSortedActionItems() => new DesignerActionItemCollection();
         internal override DesignerActionItemCollection SdkActionItems() => GetSortedActionItems();
     }

@@ -11,6 +11,9 @@ namespace FarPoint.Win.Spread
     {
         private RalraNo spread;
 
+        /// <summary>The grid the box follows, or null.</summary>
+        public RalraNo Spread => spread;
+
         /// <summary>Follows the grid's active cell (the user's moves, a change of active sheet); null detaches.</summary>
         public void Attach(RalraNo spread)
         {

@@ -1,0 +1,8 @@
+namespace FarPoint.Win.Spread.DesignTime
+{
+    /// <summary>The serializers' error messages: their resource is not among the sources, so each reads as its key.</summary>
+    internal static class ExceptionStrings
+    {
+        public static string RalraNo_CodeStatementCollectionExpected => nameof(RalraNo_CodeStatementCollectionExpected);
+    }
+}
