@@ -1,13 +1,14 @@
 using System.Drawing;
 using FarPoint.Win.Spread;
 using GrapeCity.Win.Spread.Protocol.Endpoints.AlternatingRowCollection;
+using GrapeCity.Win.Spread.Protocol.Endpoints.NamedStyleCollection;
 using Microsoft.DotNet.DesignTools.Client.Editors;
 using Microsoft.DotNet.DesignTools.Client.Proxies;
 using Xunit;
 
 namespace SpreadDesign.Tests
 {
-    /// <summary>The alternating row dialog's requests, on a sheet's own rows.</summary>
+    /// <summary>The named style and alternating row dialogs' requests, on a sheet's own collections.</summary>
     public class StyleCollectionEditorTests
     {
         [Fact]
@@ -29,6 +30,30 @@ namespace SpreadDesign.Tests
             Assert.Equal(sheet.DefaultStyle.BackColor, sheet.Cells[2, 0].BackColor);
             sheet.Cells[3, 0].BackColor = Color.Red;
             Assert.Equal(Color.Red, sheet.Cells[3, 0].BackColor);
+        }
+
+        [Fact]
+        public void AddedNamedStyleColoursItsCellsAfterOk()
+        {
+            var session = new DesignerSession();
+            var sheet = new RalraNo(LegacyBehaviors.None).Sheets[0];
+            sheet.Cells[1, 1].StyleName = "Title";
+            var viewModel = (ObjectProxy)session.Client.SendRequest<OpenCollectionEditorResponse>(new OpenCollectionEditorRequest(
+                "FarPoint.Win.Spread.Design.NamedStyleCollectionEditor", session.Client.GetProxy(sheet.NamedStyles))).ViewModel;
+
+            session.Client.SendRequest<AddNamedStyleResponse>(new AddNamedStyleRequest(viewModel));
+            // the property grid names the new style and sets its colour on the server
+            sheet.NamedStyles[0].Name = "Title";
+            sheet.NamedStyles[0].BackColor = Color.Yellow;
+            Assert.Equal("Title", session.Client.SendRequest<GetUpdatedNamedStyleResponse>(new GetUpdatedNamedStyleRequest(viewModel, 0)).Item.Text);
+            session.Client.SendRequest<AddNamedStyleResponse>(new AddNamedStyleRequest(viewModel));
+            Assert.Equal(2, sheet.NamedStyles.Count);
+            session.Client.SendRequest<RemoveNamedStyleResponse>(new RemoveNamedStyleRequest(viewModel, 1));
+            session.Client.SendRequest<NamedStyleCollectionOKClickResponse>(new NamedStyleCollectionOKClickRequest(viewModel));
+
+            Assert.Equal(new[] { "Title" }, System.Linq.Enumerable.Select(sheet.NamedStyles, s => s.Name));
+            Assert.Equal(Color.Yellow, sheet.Cells[1, 1].BackColor);
+            Assert.Equal(sheet.DefaultStyle.BackColor, sheet.Cells[1, 2].BackColor);
         }
     }
 }

@@ -45,13 +45,13 @@ namespace FarPoint.Win.Spread
 
         public Color BackColor
         {
-            get { Color c = sheet.Find(Row, Column)?.BackColor ?? Color.Empty; if (c.IsEmpty) c = sheet.AlternatingRows.ForRow(Row)?.BackColor ?? Color.Empty; return c.IsEmpty ? sheet.DefaultStyle.BackColor : c; }
+            get { Color c = sheet.Find(Row, Column)?.BackColor ?? Color.Empty; if (c.IsEmpty) c = NamedStyle?.BackColor ?? sheet.AlternatingRows.ForRow(Row)?.BackColor ?? Color.Empty; return c.IsEmpty ? sheet.DefaultStyle.BackColor : c; }
             set { sheet.Get(Row, Column).BackColor = value; sheet.Parent?.Invalidate(); }
         }
 
         public Color ForeColor
         {
-            get { Color c = sheet.Find(Row, Column)?.ForeColor ?? Color.Empty; if (c.IsEmpty) c = sheet.AlternatingRows.ForRow(Row)?.ForeColor ?? Color.Empty; return c.IsEmpty ? sheet.DefaultStyle.ForeColor : c; }
+            get { Color c = sheet.Find(Row, Column)?.ForeColor ?? Color.Empty; if (c.IsEmpty) c = NamedStyle?.ForeColor ?? sheet.AlternatingRows.ForRow(Row)?.ForeColor ?? Color.Empty; return c.IsEmpty ? sheet.DefaultStyle.ForeColor : c; }
             set { sheet.Get(Row, Column).ForeColor = value; sheet.Parent?.Invalidate(); }
         }
 

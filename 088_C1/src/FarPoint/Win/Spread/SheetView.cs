@@ -32,6 +32,7 @@ namespace FarPoint.Win.Spread
             public ICellType CellType;
             public bool? Locked;
             public string ParseFormatString;
+            public string StyleName;
         }
 
         private readonly Dictionary<long, CellData> cells = new Dictionary<long, CellData>();
