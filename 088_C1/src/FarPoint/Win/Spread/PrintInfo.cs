@@ -46,7 +46,7 @@ namespace FarPoint.Win.Spread
     }
 
     /// <summary>How a sheet prints: its margins, preview, PDF output and zoom.</summary>
-    public class PrintInfo
+    public partial class PrintInfo
     {
         public PrintMargin Margin { get; set; } = new PrintMargin();
 
