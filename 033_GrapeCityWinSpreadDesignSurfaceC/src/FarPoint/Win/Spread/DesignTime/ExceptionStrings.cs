@@ -4,5 +4,6 @@ namespace FarPoint.Win.Spread.DesignTime
     internal static class ExceptionStrings
     {
         public static string RalraNo_CodeStatementCollectionExpected => nameof(RalraNo_CodeStatementCollectionExpected);
+        public static string RalraNo_CurrentObjectNotExist => nameof(RalraNo_CurrentObjectNotExist);
     }
 }
