@@ -34,7 +34,11 @@ namespace SpreadDesign.Tests
             // the property grid renames the new sheet on the server
             spread.Sheets[1].SheetName = "Budget";
             Assert.Equal("Budget", session.Client.SendRequest<GetUpdatedSheetItemResponse>(new GetUpdatedSheetItemRequest(viewModel, 1)).Item.Text);
-            session.Client.SendRequest<RemoveSheetItemResponse>(new RemoveSheetItemRequest(viewModel, 0));
+            session.Client.SendRequest<MoveUpSheetItemResponse>(new MoveUpSheetItemRequest(viewModel, 1));
+            // the list's first entry is the grid's second sheet
+            session.Client.SendRequest<SelectedSheetItemResponse>(new SelectedSheetItemRequest(viewModel, 0));
+            Assert.Equal("Budget", spread.ActiveSheet.SheetName);
+            session.Client.SendRequest<RemoveSheetItemResponse>(new RemoveSheetItemRequest(viewModel, 1));
             Assert.Equal(new[] { "Budget" }, session.Client.SendRequest<GetSheetItemsResponse>(new GetSheetItemsRequest(viewModel)).Items.Select(i => i.Text));
 
             session.Client.SendRequest<SheetCollectionOKClickResponse>(new SheetCollectionOKClickRequest(viewModel));
