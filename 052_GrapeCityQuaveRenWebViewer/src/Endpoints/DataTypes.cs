@@ -52,7 +52,8 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
 			System.Collections.Generic.Dictionary<string, string> settings,
 			string exportType,
 			ActionKey[] interactivity = null,
-			bool disposeDocumentAfterExport = false
+			bool disposeDocumentAfterExport = false,
+			bool inline = false
 			)
 		{
 			DocumentId = documentId;
@@ -79,6 +80,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
 				FileName = Settings["FileName"];
 			}
 			
+			ContentInline |= inline;
 			DisposeDocumentAfterExport = disposeDocumentAfterExport;
 		}
 	}

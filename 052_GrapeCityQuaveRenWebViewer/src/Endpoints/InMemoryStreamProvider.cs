@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 
-using GrapeCity.QuaveRen.Core.Export.Word.Page.Tools;
 
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.QuaveRen.Core.Rdl;
@@ -14,10 +13,6 @@ using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Rendering.Image;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.QuaveRen.Core.Export.Word.Page;
-using GrapeCity.QuaveRen.Rendering.Core;
-using GrapeCity.QuaveRen.Section;
-using GrapeCity.QuaveRen.Web.Viewer.Properties;
-using GrapeCity.QuaveRen.Export.Image.Section;
 using GrapeCity.QuaveRen.Core;
 
 namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints

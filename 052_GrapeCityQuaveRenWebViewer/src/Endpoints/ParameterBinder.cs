@@ -129,6 +129,14 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints {
             return reportParameters.All(p => p.State == ParameterState.HasValidValue);
         }
 
+		// The browser sends back the select-all marker that ConvertParameters gives out: the "$selectAll"
+		// value, alone or as an object's value.
+		private static bool InvariantValidValues(object value) {
+			if (value is System.Text.Json.JsonElement e && e.ValueKind == System.Text.Json.JsonValueKind.Object && e.TryGetProperty("value", out var inner))
+				value = inner;
+			return value?.ToString() == "$selectAll";
+		}
+
         private static object ConvertValue(ParameterType type, object paramValue)
         {
             if (paramValue == null)

@@ -356,12 +356,12 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
 			string text = ((leftDays == int.MaxValue) ? "" : $" ({leftDays} days left)");
 			if (record.Trial)
 			{
-				state = ((!flag) ? LicenseStatus.TrialLicense : LicenseStatus.TrialExpired);
+				state = ((!flag) ? LicenseStatus.TrialActivated : LicenseStatus.TrialExpired);
 				licenseText = (flag ? "Trial License, Expired" : ("Trial License, Activated" + text));
 			}
 			else
 			{
-				state = ((!flag) ? LicenseStatus.ProductLicense : LicenseStatus.ProductExpired);
+				state = ((!flag) ? LicenseStatus.ProductActivated : LicenseStatus.ProductExpired);
 				licenseText = (flag ? "Product License, Expired" : ("Product License, Activated" + text));
 			}
 		}

@@ -6,16 +6,11 @@ using System.Threading;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.QuaveRen.Aspnetcore.Viewer.Services;
 using GrapeCity.QuaveRen.Core.Rdl;
-using GrapeCity.QuaveRen.Core.Rdl.InternalDataProcessing;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Document;
 
 using Report = GrapeCity.QuaveRen.PageReportModel.Report;
 using GrapeCity.QuaveRen.Core.Export.Excel.Page;
-using GrapeCity.QuaveRen.Core.Export.Excel.Settings;
-using GrapeCity.QuaveRen.Core.Export.Html.Page.Settings;
-using GrapeCity.QuaveRen.Core.Export.Image.Page.Settings;
-using GrapeCity.QuaveRen.Core.Export.Svg.Page.Settings;
 using GrapeCity.QuaveRen.Core.Export.Word.Page;
 using GrapeCity.QuaveRen.Core.Export.Word.Settings;
 using GrapeCity.QuaveRen.Core.Scripting;
@@ -28,7 +23,6 @@ using GrapeCity.QuaveRen.Export.Word.Page;
 using GrapeCity.QuaveRen.Export.Word.Section;
 using GrapeCity.QuaveRen.Export.Xml.Section;
 using GrapeCity.QuaveRen.Rendering.Image;
-using GrapeCity.QuaveRen.Section;
 using GrapeCity.QuaveRen.SectionReportModel;
 
 namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints

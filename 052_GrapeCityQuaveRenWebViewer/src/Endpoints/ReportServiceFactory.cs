@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using GrapeCity.QuaveRen.Core.Export.Html.Page.Settings;
-using GrapeCity.QuaveRen.Core.Export.Image.Page.Settings;
-using GrapeCity.QuaveRen.Core.Export.Svg.Page.Settings;
 using GrapeCity.QuaveRen.Core.Export.Word.Settings;
 using GrapeCity.QuaveRen.Core.Scripting;
 using GrapeCity.QuaveRen.Document;
@@ -22,16 +19,11 @@ using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Image;
 using GrapeCity.QuaveRen.Rendering.Tools;
-using GrapeCity.QuaveRen.Section;
 using GrapeCity.QuaveRen.SectionReportModel;
-using GrapeCity.QuaveRen.Web.Viewer.Properties;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.QuaveRen.Aspnetcore.Viewer.Services;
-using GrapeCity.QuaveRen.Core.Rdl.InternalDataProcessing;
 using GrapeCity.QuaveRen.Export.Text.Page;
-using GrapeCity.QuaveRen.Export.Word.Settings;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rendering.Resources;
 
 namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
 {

@@ -11,6 +11,9 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Licensing
 
 		private static string EvaluationNotice = "This document was created using an EVALUATION version of QuaveRen 15.Only a licensed user may legally create reports for use in production.Please report infractions or address questions to sales@report-vendor.example.Copyright © 2020 Report Vendor, inc.All rights reserved.";
 
+		// The viewer's own licence levels, which GetLicenseLevel gives.
+		private enum LicenseLevel { Standard, Trial, Pro, ProInDesignMode }
+
 		/// <summary>
 		/// Missing, invalid, or expired licences count as Standard. Otherwise the web-viewer
 		/// feature and the trial flag select the level.

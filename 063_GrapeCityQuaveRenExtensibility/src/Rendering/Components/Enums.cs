@@ -152,6 +152,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// Professional.
         /// </summary>
         Professional = 4,
+        Ultimate = 5,
     }
 
     /// <summary>
