@@ -3,6 +3,8 @@ using System.Collections.ObjectModel;
 using System.IO;
 using GrapeCity.QuaveRen.Aspnet.Designer.Internal;
 using GrapeCity.QuaveRen.Aspnet.Designer.Services;
+using GrapeCity.QuaveRen.Aspnetcore.Designer.Services;
+using GrapeCity.QuaveRen.Aspnetcore.Designer.Licensing;
 
 namespace GrapeCity.QuaveRen.Aspnet.Designer
 {

@@ -5,6 +5,8 @@ using System;
 using System.Data;
 using System.Data.Common;
 using System.Linq;
+using GrapeCity.QuaveRen.Web.Designer;
+using DataRow = System.Data.DataRow;
 
 namespace GrapeCity.QuaveRen.Aspnet.Designer.Internal
 {
@@ -83,7 +85,7 @@ namespace GrapeCity.QuaveRen.Aspnet.Designer.Internal
             try
             {
                 var adapter = dataProviders.GetAdapter(dataProvider);
-                var connectionString = ExpressionEvaluator.EvaluateAsString(connectionProperties.ConnectString);
+                var connectionString = connectionProperties.ConnectString.EvaluateAsString();
                 if (adapter is object && adapter.IsSetConnectionStringSupported)
                 {
                     adapter.SetConnectionString(connection, connectionString);
@@ -103,7 +105,7 @@ namespace GrapeCity.QuaveRen.Aspnet.Designer.Internal
                 var report = string.IsNullOrEmpty(options.ReportId) ? null : config.ResourcesService.GetReport(options.ReportId);
                 var resourceLocator = (report?.Site?.GetService(typeof(ResourceLocator)) as ResourceLocator) ?? new DefaultResourceLocator();
                 resourceLocatorEnabled.ResourceLocator = resourceId => (resourceLocator is object
-                        ? resourceLocator.GetResource(new ResourceInfo(resourceId)).Value
+                        ? resourceLocator.GetResource(new ResourceInfo(resourceId, ResourceType.Other)).Value
                         : null)
                     ?? throw new Exception($"Resource not found: '{resourceId}'");
             }

@@ -24,7 +24,7 @@ namespace GrapeCity.QuaveRen.Aspnet.Designer.Internal
       app.Use(async (context, next) =>
       {
         var licenseState = LicenseChecker.CheckLicense();
-        if (licenseState != LicenseChecker.LicenseState.Licensed)
+        if (licenseState != LicenseChecker.LicenseState.Ok)
         {
           string acceptLanguage = context.Request.Headers["Accept-Language"];
           if (string.IsNullOrEmpty(acceptLanguage))

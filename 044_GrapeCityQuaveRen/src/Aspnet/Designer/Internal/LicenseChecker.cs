@@ -1,4 +1,7 @@
 using System.Linq;
+using GrapeCity.Common;
+using LicensedProduct = GrapeCity.Common.Product;
+using LicenseFailure = GrapeCity.Common.ActivationState;
 
 namespace GrapeCity.QuaveRen.Aspnet.Designer.Internal
 {
@@ -12,7 +15,7 @@ namespace GrapeCity.QuaveRen.Aspnet.Designer.Internal
         public static LicenseState CheckLicense() {
             // A null runtime licence is reported the same way as a licence whose verification
             // finds no licence.
-            ILicense<QuaveRenProduct> license = LicenseManager<QuaveRenProduct>.RunTimeLicense;
+            var license = GcLicenseManager<QuaveRenProduct>.RunTimeLicense;
             if (license == null) {
                 return LicenseState.NoLicense;
             }

@@ -2,6 +2,7 @@ using GrapeCity.QuaveRen.Aspnet.Designer.Implementation;
 using GrapeCity.QuaveRen.Configuration;
 using GrapeCity.BI.Data.DataProviders;
 using System.Collections.ObjectModel;
+using GrapeCity.QuaveRen.Aspnetcore.Designer.Services;
 
 namespace GrapeCity.QuaveRen.Aspnet.Designer.Services
 {
