@@ -1,3 +1,4 @@
+extern alias owin;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -114,7 +115,7 @@ namespace WebDesign.Tests
 			// The OWIN designer's middleware (UseDesigner registers it), on an OWIN environment.
 			var body = new MemoryStream();
 			var environment = new Dictionary<string, object> { ["owin.ResponseBody"] = body, ["owin.ResponseHeaders"] = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase) };
-			await new GrapeCity.QuaveRen.Aspnet.Designer.Internal.ErrorHandlingMiddleware(_ => throw new GrapeCity.QuaveRen.Aspnet.Designer.ThemeNotFoundException()).Invoke(environment);
+			await new owin::GrapeCity.QuaveRen.Aspnet.Designer.Internal.ErrorHandlingMiddleware(_ => throw new owin::GrapeCity.QuaveRen.Aspnet.Designer.ThemeNotFoundException()).Invoke(environment);
 			Assert.Equal(404, environment["owin.ResponseStatusCode"]);
 			Assert.Contains("\"errorCode\":\"ThemeNotFound\"", Encoding.UTF8.GetString(body.ToArray()));
 		}
@@ -125,7 +126,7 @@ namespace WebDesign.Tests
 			Assert.Equal(LicenseChecker.LicenseState.NoLicense, LicenseChecker.CheckLicense());
 			Assert.Throws<LicenseException>(() => new WebDesigner());
 			// The OWIN designer's check, through its own licence manager.
-			Assert.Equal(GrapeCity.QuaveRen.Web.Designer.Licensing.License.LicenseState.NoLicense, GrapeCity.QuaveRen.Web.Designer.Licensing.License.CheckLicense());
+			Assert.Equal(owin::GrapeCity.QuaveRen.Web.Designer.Licensing.License.LicenseState.NoLicense, owin::GrapeCity.QuaveRen.Web.Designer.Licensing.License.CheckLicense());
 		}
 	}
 }
