@@ -31,6 +31,10 @@ namespace Microsoft.Owin.Builder
                 func = next => env => handler(new OwinContext(env), () => next(env));
             if (func == null && type != null && typeof(OwinMiddleware).IsAssignableFrom(type))
                 func = next => (AppFunc)(env => ((OwinMiddleware)Activator.CreateInstance(type, new object[] { new NextMiddleware(next) }.Concat(args).ToArray())).Invoke(new OwinContext(env)));
+            // A plain OWIN middleware type: built with the next AppFunc (and args), called through its Invoke(environment).
+            if (func == null && type != null && type.GetConstructors().Any(c => c.GetParameters().FirstOrDefault()?.ParameterType == typeof(AppFunc)))
+                func = next => (AppFunc)(env => (Task)type.GetMethod("Invoke", new[] { typeof(IDictionary<string, object>) })
+                    .Invoke(Activator.CreateInstance(type, new object[] { next }.Concat(args).ToArray()), new object[] { env }));
             if (func == null)
                 throw new ArgumentException("Unsupported middleware: " + middleware, nameof(middleware));
             _middlewares.Add(func);
@@ -39,11 +43,17 @@ namespace Microsoft.Owin.Builder
 
         public object Build(Type returnType)
         {
-            // The end of the pipeline answers 404 Not Found.
-            AppFunc app = env => { env["owin.ResponseStatusCode"] = 404; return Task.FromResult(0); };
+            // The end of the pipeline runs the matching ASP.NET route's OWIN branch (MapOwinRoute), else answers 404 Not Found.
+            AppFunc app = env => System.Web.Routing.OwinRouteHandler.Dispatch(env) ?? NotFound(env);
             for (var i = _middlewares.Count - 1; i >= 0; i--)
                 app = _middlewares[i](app);
             return app;
+        }
+
+        static Task NotFound(IDictionary<string, object> env)
+        {
+            env["owin.ResponseStatusCode"] = 404;
+            return Task.FromResult(0);
         }
 
         public IAppBuilder New()

@@ -127,6 +127,19 @@ namespace WebDesign.Tests
 			Assert.Throws<LicenseException>(() => new WebDesigner());
 			// The OWIN designer's check, through its own licence manager.
 			Assert.Equal(owin::GrapeCity.QuaveRen.Web.Designer.Licensing.License.LicenseState.NoLicense, owin::GrapeCity.QuaveRen.Web.Designer.Licensing.License.CheckLicense());
+
+			// Over HTTP, the OWIN designer's routes answer the no-licence page before any route runs.
+			var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			probe.Start();
+			var url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			using (Microsoft.Owin.Hosting.WebApp.Start(url, app => owin::GrapeCity.QuaveRen.Aspnet.Designer.WebHostBuilderExtensions.UseDesigner(app, settings => settings.UseFileStore(root))))
+			using (var client = new System.Net.Http.HttpClient())
+			{
+				var response = client.GetAsync(url + "/api/reports/list").Result;
+				Assert.Equal("text/html", response.Content.Headers.ContentType.MediaType);
+				Assert.Contains("<h1>No licence</h1>", response.Content.ReadAsStringAsync().Result);
+			}
 		}
 	}
 }

@@ -48,8 +48,9 @@ namespace GrapeCity.QuaveRen.Aspnet.Designer.Internal
             {
                 return;
             }
+            // Read access to the one file (Mono lacks the constructor that also takes AccessControlActions.View).
             AssertionHelper.ExecuteWithAssert(
-                new System.Security.Permissions.FileIOPermission(System.Security.Permissions.FileIOPermissionAccess.Read, System.Security.AccessControl.AccessControlActions.View, configFilePath),
+                new System.Security.Permissions.FileIOPermission(System.Security.Permissions.FileIOPermissionAccess.Read, configFilePath),
                 fileAccess =>
                 {
                     content = GetConfigContent(configFilePath);
