@@ -66,8 +66,8 @@ namespace GrapeCity.QuaveRen.Aspnet.Designer.Services
 					}
 				}
 
-				ProductName = string.Format(LicenseResources.License_ProductName, typeof(QuaveRenProduct).Assembly.GetName().Version.Major);
-				ProductId = new System.Guid(LicenseResources.License_GUID);
+				ProductName = string.Format(LicenseResources.ProductName, typeof(QuaveRenProduct).Assembly.GetName().Version.Major);
+				ProductId = new System.Guid(LicenseResources.LicenseGuid);
 			}
 
 			public override System.Guid Guid => ProductId;

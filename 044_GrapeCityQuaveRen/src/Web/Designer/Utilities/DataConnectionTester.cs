@@ -66,7 +66,7 @@ namespace GrapeCity.QuaveRen.Web.Designer.Utilities
 				var resourceLocator = report?.Site?.GetService(typeof(ResourceLocator)) as ResourceLocator ?? new DefaultResourceLocator();
 				resourceLocatorEnabled.ResourceLocator = (resourceId) =>
 				{
-					var stream = resourceLocator?.GetResource(new ResourceInfo(resourceId)).Value;
+					var stream = resourceLocator?.GetResource(new ResourceInfo(resourceId, ResourceType.Other)).Value;
 					if (stream == null) throw new Exception($"Resource not found: '{resourceId}'");
 					return stream;
 				};
