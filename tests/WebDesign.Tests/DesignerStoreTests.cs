@@ -53,6 +53,39 @@ namespace WebDesign.Tests
 		}
 
 		[Fact]
+		public async Task OwinDesignerRoutesSaveListReadAndDeleteAReport()
+		{
+			var settings = new owin::GrapeCity.QuaveRen.Aspnet.Designer.DesignerSettings();
+			settings.UseFileStore(root);
+			var config = settings.CreateConfiguration();
+			var report = ReportConverter.FromXML(Encoding.UTF8.GetBytes(Rdl));
+
+			Assert.Equal("{\"reportId\":\"Sales.rdlx\"}", (await Write(owin::GrapeCity.QuaveRen.Aspnet.Designer.Internal.ReportEndpoints.UploadReportContent(report, "Sales.rdlx", false, config))).Text);
+			Assert.Contains("Sales.rdlx", (await Write(owin::GrapeCity.QuaveRen.Aspnet.Designer.Internal.ReportEndpoints.GetReportsList(config))).Text);
+			var content = await Write(owin::GrapeCity.QuaveRen.Aspnet.Designer.Internal.ReportEndpoints.GetReportContent("Sales.rdlx", config));
+			Assert.Equal("application/json", content.ContentType);
+			Assert.Contains("Sales", content.Text);
+			Assert.Equal(400, (await Write(owin::GrapeCity.QuaveRen.Aspnet.Designer.Internal.ReportEndpoints.GetReportContent("", config))).StatusCode);
+			await Write(owin::GrapeCity.QuaveRen.Aspnet.Designer.Internal.ReportEndpoints.DeleteReportContent("Sales.rdlx", config));
+
+			// The store's not-found is the OWIN designer's own, so its error middleware answers 404.
+			var body = new MemoryStream();
+			var environment = new Dictionary<string, object> { ["owin.ResponseBody"] = body, ["owin.ResponseHeaders"] = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase) };
+			await new owin::GrapeCity.QuaveRen.Aspnet.Designer.Internal.ErrorHandlingMiddleware(env => owin::GrapeCity.QuaveRen.Aspnet.Designer.Internal.ReportEndpoints.GetReportContent("Sales.rdlx", config).WriteTo(new Microsoft.Owin.OwinContext(env).Response)).Invoke(environment);
+			Assert.Equal(404, environment["owin.ResponseStatusCode"]);
+			Assert.Contains("\"errorCode\":\"ReportNotFound\"", Encoding.UTF8.GetString(body.ToArray()));
+		}
+
+		private static async Task<(int StatusCode, string ContentType, string Text)> Write(owin::GrapeCity.QuaveRen.Aspnet.Designer.Internal.ApiResult result)
+		{
+			var body = new MemoryStream();
+			var environment = new Dictionary<string, object> { ["owin.ResponseBody"] = body, ["owin.ResponseHeaders"] = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase) };
+			var response = new Microsoft.Owin.OwinContext(environment).Response;
+			await result.WriteTo(response);
+			return (response.StatusCode, response.ContentType, Encoding.UTF8.GetString(body.ToArray()));
+		}
+
+		[Fact]
 		public void DeletingTheLastReportKeepsTheRootEvenGivenWithATrailingSlash()
 		{
 			var store = new FileResourcesService(new DirectoryInfo(root.FullName + Path.DirectorySeparatorChar), true);
