@@ -1,3 +1,4 @@
+extern alias owin;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -49,6 +50,39 @@ namespace WebDesign.Tests
 			store.DeleteReport(id);
 			Assert.Throws<ReportNotFoundException>(() => store.GetReport(id));
 			Assert.Throws<ArgumentException>(() => new FileResourcesService(root, false).SaveReport("../outside.rdlx", report));
+		}
+
+		[Fact]
+		public async Task OwinDesignerRoutesSaveListReadAndDeleteAReport()
+		{
+			var settings = new owin::GrapeCity.QuaveRen.Aspnet.Designer.DesignerSettings();
+			settings.UseFileStore(root);
+			var config = settings.CreateConfiguration();
+			var report = ReportConverter.FromXML(Encoding.UTF8.GetBytes(Rdl));
+
+			Assert.Equal("{\"reportId\":\"Sales.rdlx\"}", (await Write(owin::GrapeCity.QuaveRen.Aspnet.Designer.Internal.ReportEndpoints.UploadReportContent(report, "Sales.rdlx", false, config))).Text);
+			Assert.Contains("Sales.rdlx", (await Write(owin::GrapeCity.QuaveRen.Aspnet.Designer.Internal.ReportEndpoints.GetReportsList(config))).Text);
+			var content = await Write(owin::GrapeCity.QuaveRen.Aspnet.Designer.Internal.ReportEndpoints.GetReportContent("Sales.rdlx", config));
+			Assert.Equal("application/json", content.ContentType);
+			Assert.Contains("Sales", content.Text);
+			Assert.Equal(400, (await Write(owin::GrapeCity.QuaveRen.Aspnet.Designer.Internal.ReportEndpoints.GetReportContent("", config))).StatusCode);
+			await Write(owin::GrapeCity.QuaveRen.Aspnet.Designer.Internal.ReportEndpoints.DeleteReportContent("Sales.rdlx", config));
+
+			// The store's not-found is the OWIN designer's own, so its error middleware answers 404.
+			var body = new MemoryStream();
+			var environment = new Dictionary<string, object> { ["owin.ResponseBody"] = body, ["owin.ResponseHeaders"] = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase) };
+			await new owin::GrapeCity.QuaveRen.Aspnet.Designer.Internal.ErrorHandlingMiddleware(env => owin::GrapeCity.QuaveRen.Aspnet.Designer.Internal.ReportEndpoints.GetReportContent("Sales.rdlx", config).WriteTo(new Microsoft.Owin.OwinContext(env).Response)).Invoke(environment);
+			Assert.Equal(404, environment["owin.ResponseStatusCode"]);
+			Assert.Contains("\"errorCode\":\"ReportNotFound\"", Encoding.UTF8.GetString(body.ToArray()));
+		}
+
+		private static async Task<(int StatusCode, string ContentType, string Text)> Write(owin::GrapeCity.QuaveRen.Aspnet.Designer.Internal.ApiResult result)
+		{
+			var body = new MemoryStream();
+			var environment = new Dictionary<string, object> { ["owin.ResponseBody"] = body, ["owin.ResponseHeaders"] = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase) };
+			var response = new Microsoft.Owin.OwinContext(environment).Response;
+			await result.WriteTo(response);
+			return (response.StatusCode, response.ContentType, Encoding.UTF8.GetString(body.ToArray()));
 		}
 
 		[Fact]
@@ -114,7 +148,7 @@ namespace WebDesign.Tests
 			// The OWIN designer's middleware (UseDesigner registers it), on an OWIN environment.
 			var body = new MemoryStream();
 			var environment = new Dictionary<string, object> { ["owin.ResponseBody"] = body, ["owin.ResponseHeaders"] = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase) };
-			await new GrapeCity.QuaveRen.Aspnet.Designer.Internal.ErrorHandlingMiddleware(_ => throw new GrapeCity.QuaveRen.Aspnet.Designer.ThemeNotFoundException()).Invoke(environment);
+			await new owin::GrapeCity.QuaveRen.Aspnet.Designer.Internal.ErrorHandlingMiddleware(_ => throw new owin::GrapeCity.QuaveRen.Aspnet.Designer.ThemeNotFoundException()).Invoke(environment);
 			Assert.Equal(404, environment["owin.ResponseStatusCode"]);
 			Assert.Contains("\"errorCode\":\"ThemeNotFound\"", Encoding.UTF8.GetString(body.ToArray()));
 		}
@@ -125,7 +159,20 @@ namespace WebDesign.Tests
 			Assert.Equal(LicenseChecker.LicenseState.NoLicense, LicenseChecker.CheckLicense());
 			Assert.Throws<LicenseException>(() => new WebDesigner());
 			// The OWIN designer's check, through its own licence manager.
-			Assert.Equal(GrapeCity.QuaveRen.Web.Designer.Licensing.License.LicenseState.NoLicense, GrapeCity.QuaveRen.Web.Designer.Licensing.License.CheckLicense());
+			Assert.Equal(owin::GrapeCity.QuaveRen.Web.Designer.Licensing.License.LicenseState.NoLicense, owin::GrapeCity.QuaveRen.Web.Designer.Licensing.License.CheckLicense());
+
+			// Over HTTP, the OWIN designer's routes answer the no-licence page before any route runs.
+			var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			probe.Start();
+			var url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			using (Microsoft.Owin.Hosting.WebApp.Start(url, app => owin::GrapeCity.QuaveRen.Aspnet.Designer.WebHostBuilderExtensions.UseDesigner(app, settings => settings.UseFileStore(root))))
+			using (var client = new System.Net.Http.HttpClient())
+			{
+				var response = client.GetAsync(url + "/api/reports/list").Result;
+				Assert.Equal("text/html", response.Content.Headers.ContentType.MediaType);
+				Assert.Contains("<h1>No licence</h1>", response.Content.ReadAsStringAsync().Result);
+			}
 		}
 	}
 }
