@@ -14,6 +14,8 @@ using GrapeCity.QuaveRen.Imports.Access.CustomControls;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 using Group = GrapeCity.QuaveRen.Imports.Access.CustomControls.Group;
+using Band = GrapeCity.QuaveRen.Imports.Access.CustomControls.Band;
+using BandedList = GrapeCity.QuaveRen.Imports.Access.CustomControls.BandedList;
 using Image = GrapeCity.QuaveRen.PageReportModel.Image;
 
 namespace GrapeCity.QuaveRen.Imports.Access
@@ -296,23 +298,23 @@ namespace GrapeCity.QuaveRen.Imports.Access
 			{
 				accessPrinter = _managedAccessReport.OpenPrinter();
 				// Lengths from Access are in twips, 1440 to the inch.
-				_targetReport.Report.TopMargin = Length.FromTwips(accessPrinter.TopMargin);
-				_targetReport.Report.BottomMargin = Length.FromTwips(accessPrinter.BottomMargin);
-				_targetReport.Report.LeftMargin = Length.FromTwips(accessPrinter.LeftMargin);
-				_targetReport.Report.RightMargin = Length.FromTwips(accessPrinter.RightMargin);
+				_targetReport.Report.TopMargin = Length.FromTwips(accessPrinter.TopMargin, Length.Unit.Inches);
+				_targetReport.Report.BottomMargin = Length.FromTwips(accessPrinter.BottomMargin, Length.Unit.Inches);
+				_targetReport.Report.LeftMargin = Length.FromTwips(accessPrinter.LeftMargin, Length.Unit.Inches);
+				_targetReport.Report.RightMargin = Length.FromTwips(accessPrinter.RightMargin, Length.Unit.Inches);
 
 				if (!_isFpl)
 				{
 					_targetReport.Report.Body.Columns = Convert.ToInt32(accessPrinter.ColumnCount);
-					_targetReport.Report.Body.ColumnSpacing = Length.FromTwips(accessPrinter.ColumnSpacing);
+					_targetReport.Report.Body.ColumnSpacing = Length.FromTwips(accessPrinter.ColumnSpacing, Length.Unit.Inches);
 				}
 
-				Length reportWidth = Length.FromTwips(_managedAccessReport.Width);
+				Length reportWidth = Length.FromTwips(_managedAccessReport.Width, Length.Unit.Inches);
 				// A printer set to a non-default size uses the column width as the report width
 				// instead of the report's own width.
 				if (!accessPrinter.IsDefaultSize)
 				{
-					reportWidth = Length.FromTwips(accessPrinter.ColumnWidth);
+					reportWidth = Length.FromTwips(accessPrinter.ColumnWidth, Length.Unit.Inches);
 				}
 				_targetReport.Report.Width = reportWidth;
 				ConvertPaperSize(accessPrinter.PaperSize);
@@ -339,7 +341,7 @@ namespace GrapeCity.QuaveRen.Imports.Access
 			using (var accessPageHeaderFooter = _managedAccessReport.OpenSection(sectionIndex))
 			{
 				var pageHeaderFooter = (sectionIndex == SectionIndex.PageHeader) ? _targetReport.Report.PageHeader : _targetReport.Report.PageFooter;
-				pageHeaderFooter.Height = Length.FromTwips(accessPageHeaderFooter.Height);
+				pageHeaderFooter.Height = Length.FromTwips(accessPageHeaderFooter.Height, Length.Unit.Inches);
 				pageHeaderFooter.Style.BackgroundColor = ConvertColor(accessPageHeaderFooter.BackColor);
 				using (var controls = _managedAccessReport.OpenControlCollection())
 				{
@@ -369,7 +371,7 @@ namespace GrapeCity.QuaveRen.Imports.Access
 					pageHeaderFooter = _targetReport.Report.PageFooter;
 				}
 
-				pageHeaderFooter.Height = Length.FromTwips(accessPageHeaderFooter.Height);
+				pageHeaderFooter.Height = Length.FromTwips(accessPageHeaderFooter.Height, Length.Unit.Inches);
 				pageHeaderFooter.Style.BackgroundColor = ConvertColor(accessPageHeaderFooter.BackColor);
 				using (var controls = _managedAccessReport.OpenControlCollection())
 				{
@@ -927,13 +929,13 @@ namespace GrapeCity.QuaveRen.Imports.Access
 			targetControl.Visibility.Hidden = ConvertVisibleToExpression(section.Visible);
 
 			targetControl.Style.BackgroundColor = ConvertColor(section.BackColor);			
-			targetControl.Height = Length.FromTwips(section.Height);
+			targetControl.Height = Length.FromTwips(section.Height, Length.Unit.Inches);
 			return targetControl.Height.ToInches();
 		}
 
 		private static float ConvertCommonSectionPropertiesBL(AccessSection section, Band targetBand)
 		{
-			targetBand.Height = Length.FromTwips(section.Height);
+			targetBand.Height = Length.FromTwips(section.Height, Length.Unit.Inches);
 			return targetBand.Height.ToInches();
 		}
 
@@ -952,10 +954,10 @@ namespace GrapeCity.QuaveRen.Imports.Access
 				targetControl.Style.BackgroundColor = ConvertColor(accessBackgroundControl.BackColor);
 			}
 
-			targetControl.Left = Length.FromTwips(accessControl.Left);
-			targetControl.Top = Length.FromTwips(accessControl.Top);
-			targetControl.Width = Length.FromTwips(accessControl.Width);
-			targetControl.Height = Length.FromTwips(accessControl.Height);
+			targetControl.Left = Length.FromTwips(accessControl.Left, Length.Unit.Inches);
+			targetControl.Top = Length.FromTwips(accessControl.Top, Length.Unit.Inches);
+			targetControl.Width = Length.FromTwips(accessControl.Width, Length.Unit.Inches);
+			targetControl.Height = Length.FromTwips(accessControl.Height, Length.Unit.Inches);
 		}
 
 		private void ConvertCommonImageProperties(IAccessImage accessImage, Image targetImage)
@@ -1214,10 +1216,10 @@ namespace GrapeCity.QuaveRen.Imports.Access
 			var textControl = accessVisualElement as AccessTextControlBase;
 			if (textControl != null)
 			{
-				Length topMarginLength = Length.FromTwips(textControl.TopMargin);
-				Length bottomMarginLength = Length.FromTwips(textControl.BottomMargin);
-				Length leftMarginLength = Length.FromTwips(textControl.LeftMargin);
-				Length rightMarginLength = Length.FromTwips(textControl.RightMargin);
+				Length topMarginLength = Length.FromTwips(textControl.TopMargin, Length.Unit.Inches);
+				Length bottomMarginLength = Length.FromTwips(textControl.BottomMargin, Length.Unit.Inches);
+				Length leftMarginLength = Length.FromTwips(textControl.LeftMargin, Length.Unit.Inches);
+				Length rightMarginLength = Length.FromTwips(textControl.RightMargin, Length.Unit.Inches);
 				// The text padding starts from the border width minus 2pt and never drops below
 				// 1pt. Each side then takes the larger of this and the control's own margin.
 				// Example: a 3pt border gives 1pt, and a 60-twip (3pt) top margin beats it, so
@@ -1229,18 +1231,18 @@ namespace GrapeCity.QuaveRen.Imports.Access
 				}
 
 				targetStyle.PaddingTop = ((rtfPaddingLength >= topMarginLength) ?
-					ExpressionInfo.FromString(rtfPaddingLength) : ExpressionInfo.FromString(topMarginLength));
+					ExpressionInfo.FromString(rtfPaddingLength.ToString()) : ExpressionInfo.FromString(topMarginLength.ToString()));
 				targetStyle.PaddingBottom = ((rtfPaddingLength >= bottomMarginLength) ?
-					ExpressionInfo.FromString(rtfPaddingLength) : ExpressionInfo.FromString(bottomMarginLength));
+					ExpressionInfo.FromString(rtfPaddingLength.ToString()) : ExpressionInfo.FromString(bottomMarginLength.ToString()));
 				targetStyle.PaddingLeft = ((rtfPaddingLength >= leftMarginLength) ?
-					ExpressionInfo.FromString(rtfPaddingLength) : ExpressionInfo.FromString(leftMarginLength));
+					ExpressionInfo.FromString(rtfPaddingLength.ToString()) : ExpressionInfo.FromString(leftMarginLength.ToString()));
 				if (rtfPaddingLength >= rightMarginLength)
 				{
-					targetStyle.PaddingRight = ExpressionInfo.FromString(rtfPaddingLength);
+					targetStyle.PaddingRight = ExpressionInfo.FromString(rtfPaddingLength.ToString());
 				}
 				else
 				{
-					targetStyle.PaddingRight = ExpressionInfo.FromString(rightMarginLength);
+					targetStyle.PaddingRight = ExpressionInfo.FromString(rightMarginLength.ToString());
 				}
 			}
 		}

@@ -12,6 +12,9 @@ using GrapeCity.QuaveRen.Serializer.Internal;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using BandedList = GrapeCity.QuaveRen.Serializer.Internal.BandedList;
+using ChartConverter = GrapeCity.QuaveRen.Imports.Rpx.Utils.ChartConverter;
+using ControlConverter = GrapeCity.QuaveRen.Imports.Rpx.Utils.ControlConverter;
+using DataSourceConverter = GrapeCity.QuaveRen.Imports.Rpx.Utils.DataSourceConverter;
 
 namespace GrapeCity.QuaveRen.Imports.Rpx
 {
@@ -384,7 +387,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx
             var isXmlDataProvider = _targetReport.Report.DataSources.Count > 0 &&
                 _targetReport.Report.DataSources[0].ConnectionProperties.DataProvider.Equals("XML",
                 StringComparison.InvariantCultureIgnoreCase);
-            var paramsWrapper = new ChartConverter.ConversionOptions {Type = reportType, Width = width, UseNewChart = useNewChart, IsXmlDatasource = isXmlDataProvider};
+            var paramsWrapper = new ChartConverter.Config {Type = reportType, Width = width, UseNewChart = useNewChart, IsXmlDatasource = isXmlDataProvider};
             var chartDataSources = ChartConverter.ConvertChartsAndGetDatasources(charts, paramsWrapper);
             foreach (var convertedImage in chartDataSources.ConvertedImages)
                 _targetReport.Report.EmbeddedImages.Add(convertedImage);

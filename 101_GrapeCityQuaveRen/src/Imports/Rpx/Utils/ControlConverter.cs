@@ -226,7 +226,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
                 textbox.Style.Calendar = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(arTextBox.Calendar);
             }
 
-            if (arTextBox.VerticalAlignment != ARDocument.Section.VerticalTextAlignment.Top)
+            if (arTextBox.VerticalAlignment != GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Top)
             {
                 textbox.Style.VerticalAlign = PropertyConverter.ConvertVerticalAlignment(arTextBox.VerticalAlignment);
             }
@@ -238,7 +238,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
             }
 
             // Word wrap is the default on both sides, so it is written only when it differs.
-            if (arTextBox.WrapMode != ARDocument.Section.WrapMode.WordWrap) // rdl default
+            if (arTextBox.WrapMode != GrapeCity.QuaveRen.Drawing.WrapMode.WordWrap) // rdl default
             {
                 textbox.Style.WrapMode = PropertyConverter.ConvertWrapMode(arTextBox.WrapMode);
             }
@@ -247,7 +247,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
             // NoWrap, whatever WrapMode was set.
             if (!arTextBox.MultiLine)
             {
-                textbox.Style.WrapMode = PropertyConverter.ConvertWrapMode(ARDocument.Section.WrapMode.NoWrap);
+                textbox.Style.WrapMode = PropertyConverter.ConvertWrapMode(GrapeCity.QuaveRen.Drawing.WrapMode.NoWrap);
             }
 
             if(arTextBox.ShrinkToFit)
@@ -369,11 +369,11 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
             {
                 textbox.Style.CharacterSpacing = PropertyConverter.FloatToPoints(label.CharacterSpacing);
             }
-            if (label.VerticalAlignment != ARDocument.Section.VerticalTextAlignment.Top)
+            if (label.VerticalAlignment != GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Top)
             {
                 textbox.Style.VerticalAlign = PropertyConverter.ConvertVerticalAlignment(label.VerticalAlignment);
             }
-            if (label.WrapMode != ARDocument.Section.WrapMode.WordWrap) //Default ar8 WordWrap
+            if (label.WrapMode != GrapeCity.QuaveRen.Drawing.WrapMode.WordWrap) //Default ar8 WordWrap
             {
                 textbox.Style.WrapMode = PropertyConverter.ConvertWrapMode(label.WrapMode);
             }
@@ -385,7 +385,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
             // forced to NoWrap.
             if (!label.MultiLine)
             {
-                textbox.Style.WrapMode = PropertyConverter.ConvertWrapMode(ARDocument.Section.WrapMode.NoWrap);
+                textbox.Style.WrapMode = PropertyConverter.ConvertWrapMode(GrapeCity.QuaveRen.Drawing.WrapMode.NoWrap);
             }
             // The source angle is divided by 10 using integer division when Angle is an integer
             // type. For example, 450 becomes "45" and 455 also becomes "45".
@@ -414,7 +414,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
             checkBox.Style.BackgroundColor = PropertyConverter.ConvertColor(arCheckBox.BackColor);
             PropertyConverter.ConvertFont(arCheckBox.Font, checkBox.Style, arCheckBox.Name);
             checkBox.Style.Color = PropertyConverter.ConvertColor(arCheckBox.ForeColor);
-            if (arCheckBox.WrapMode != ARDocument.Section.WrapMode.WordWrap)
+            if (arCheckBox.WrapMode != GrapeCity.QuaveRen.Drawing.WrapMode.WordWrap)
             {
                 checkBox.Style.WrapMode = PropertyConverter.ConvertWrapMode(arCheckBox.WrapMode);
             }
@@ -629,7 +629,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
                 textbox.CanGrow = reportInfo.CanGrow;
                 textbox.CanShrink = reportInfo.CanShrink;
             }
-            if (reportInfo.WrapMode != ARDocument.Section.WrapMode.WordWrap) //Default ar8 WordWrap
+            if (reportInfo.WrapMode != GrapeCity.QuaveRen.Drawing.WrapMode.WordWrap) //Default ar8 WordWrap
             {
                 textbox.Style.WrapMode = PropertyConverter.ConvertWrapMode(reportInfo.WrapMode);
             }
@@ -637,9 +637,9 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
             // forced to NoWrap.
             if (!reportInfo.MultiLine)
             {
-                textbox.Style.WrapMode = PropertyConverter.ConvertWrapMode(ARDocument.Section.WrapMode.NoWrap);
+                textbox.Style.WrapMode = PropertyConverter.ConvertWrapMode(GrapeCity.QuaveRen.Drawing.WrapMode.NoWrap);
             }
-            if (reportInfo.VerticalAlignment != ARDocument.Section.VerticalTextAlignment.Top)
+            if (reportInfo.VerticalAlignment != GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Top)
             {
                 textbox.Style.VerticalAlign = PropertyConverter.ConvertVerticalAlignment(reportInfo.VerticalAlignment);
             }
@@ -735,7 +735,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
             barcode.CustomProperties.Add(new ARPageReportModel.CustomPropertyDefinition("dd:QRCodeOptions.Encoding", GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(srBarcode.QRCode.EncodingCodePage.ToString())));
             if (srBarcode.MicroQRCode.Mask != BarCodes.MicroQRCodeMask.Auto)
                 barcode.CustomProperties.Add(new ARPageReportModel.CustomPropertyDefinition("dd:MicroQRCodeOptions.Mask", GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(srBarcode.MicroQRCode.Mask.ToString())));
-            if (srBarcode.MicroQRCode.Version != BarCodes.MicroQRCodeVersion.Auto)
+            if (srBarcode.MicroQRCode.Version != BarCodes.MicroQRVersion.Auto)
                 barcode.CustomProperties.Add(new ARPageReportModel.CustomPropertyDefinition("dd:MicroQRCodeOptions.Version", GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(srBarcode.MicroQRCode.Version.ToString())));
             if (srBarcode.MicroQRCode.ErrorLevel != BarCodes.MicroQRCodeErrorLevel.M) // ar default
                 barcode.CustomProperties.Add(new ARPageReportModel.CustomPropertyDefinition("dd:MicroQRCodeOptions.ErrorLevel", GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(srBarcode.MicroQRCode.ErrorLevel.ToString())));

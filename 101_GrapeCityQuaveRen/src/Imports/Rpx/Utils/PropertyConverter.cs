@@ -16,6 +16,7 @@ using RdlLine = GrapeCity.QuaveRen.PageReportModel.Line;
 using SrLine = GrapeCity.QuaveRen.SectionReportModel.Line;
 using TextAlignment = GrapeCity.QuaveRen.Drawing.TextAlignment;
 using VerticalTextAlignment = GrapeCity.QuaveRen.Drawing.VerticalTextAlignment;
+using WrapMode = GrapeCity.QuaveRen.Drawing.WrapMode;
 
 namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
 {
@@ -43,6 +44,37 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
     internal static ExpressionInfo ConvertVerticalAlignment(VerticalTextAlignment textAlignment)
     {
       return ExpressionInfo.FromString(textAlignment.ToString());
+    }
+
+    /// <summary>
+    /// Turns a ReportInfo format string ("Page {PageNumber} of {PageCount}", "{RunDateTime:d}")
+    /// into an expression joining its text with the page-report globals.
+    /// </summary>
+    internal static ExpressionInfo ConvertFormatString(string formatString, string itemName)
+    {
+      var parts = new List<string>();
+      int last = 0;
+      formatString = formatString ?? string.Empty;
+      foreach (Match match in Regex.Matches(formatString, @"\{(PageNumber|PageCount|RunDateTime)(:[^}]*)?\}"))
+      {
+        if (match.Index > last)
+          parts.Add(QuoteText(formatString.Substring(last, match.Index - last)));
+        if (match.Groups[1].Value == "PageNumber")
+          parts.Add("Globals!PageNumber");
+        else if (match.Groups[1].Value == "PageCount")
+          parts.Add("Globals!TotalPages");
+        else
+          parts.Add(match.Groups[2].Length > 1 ? "Format(Globals!ExecutionTime, " + QuoteText(match.Groups[2].Value.Substring(1)) + ")" : "Globals!ExecutionTime");
+        last = match.Index + match.Length;
+      }
+      if (last < formatString.Length || parts.Count == 0)
+        parts.Add(QuoteText(formatString.Substring(last)));
+      return ExpressionInfo.FromString("=" + string.Join(" & ", parts));
+    }
+
+    private static string QuoteText(string text)
+    {
+      return "\"" + text.Replace("\"", "\"\"") + "\"";
     }
 
     /// <summary>
