@@ -76,7 +76,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 	public enum ChartType
 	{
 		Column, Bar, Line, Pie, Scatter, Bubble, Area, Doughnut, Stock, Candlestick, HighLowOpenClose, Funnel, Pyramid, Gantt,
-		Kagi, PointAndFigure, DotPlot, Gauge
+		Kagi, PointAndFigure, DotPlot, Gauge, Renko, ThreeLineBreak, HighLow
 	}
 
 	/// <summary>The chart subtypes of the classic chart (Subtype).</summary>
@@ -89,7 +89,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 	public enum ChartSeriesPlotType { Default, Auto, Line, Dot, Primary, Point }
 
 	/// <summary>How axis labels are turned.</summary>
-	public enum AxisLabelOrientation { Auto, Horizontal, Angled, Rotate45, Rotated90, Rotated270, Stacked }
+	public enum AxisLabelOrientation { Auto, Horizontal, Angled, Rotate45, Rotated90, Rotated270, Stacked, Rotated }
 
 	/// <summary>How an axis title is turned.</summary>
 	public enum AxisTextOrientation { Auto, Horizontal, Rotated90, Rotated270, Stacked }

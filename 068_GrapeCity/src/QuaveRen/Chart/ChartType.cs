@@ -185,7 +185,15 @@ namespace GrapeCity.QuaveRen.Chart
     /// <summary>
     /// ThreeLineBreak3D.
     /// </summary>
-    ThreeLineBreak3D = 44
+    ThreeLineBreak3D = 44,
+    /// <summary>
+    /// Point.
+    /// </summary>
+    Point = 45,
+    /// <summary>
+    /// Point3D.
+    /// </summary>
+    Point3D = 46
   }
 #pragma warning restore 1591
 }

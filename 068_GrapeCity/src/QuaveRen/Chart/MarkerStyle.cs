@@ -40,6 +40,12 @@ namespace GrapeCity.QuaveRen.Chart
     /// <summary>
     /// Cross.
     /// </summary>
-    Cross
+    Cross,
+    /// <summary>
+    /// Stars of three, four and five points.
+    /// </summary>
+    Star3,
+    Star4,
+    Star5
   }
 }

@@ -38,6 +38,12 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
             }
         }
         private ExpressionInfoCollection _Values;
+        /// <summary>The field's expressions; Items is rebuilt from them on its next read.</summary>
+        public ExpressionInfoCollection Value
+        {
+            get { return _Values; }
+            set { _Values = value; updateFieldItems = true; }
+        }
 
         private bool updateFieldItems;
 

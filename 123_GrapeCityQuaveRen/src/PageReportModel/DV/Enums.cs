@@ -6,7 +6,7 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
 	public enum PlotChartType
 	{
 		None, Custom, Column, Bar, Line, Area, Scatter, Bubble, Pie, Funnel, Pyramid, Gantt, Candlestick, HighLowOpenClose,
-		StockHighLow, StockOpenHighLowClose, Boxplot, Violin, PolarColumn, PolarBar, RadarArea, RadarBubble, RadarLine, RadarScatter
+		StockHighLow, StockOpenHighLowClose, HighLowClose, Boxplot, Violin, PolarColumn, PolarBar, RadarArea, RadarBubble, RadarLine, RadarScatter
 	}
 
 	public enum PlotChartSubtype { None, Plain, Clustered, Stacked }
@@ -37,7 +37,7 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
 
 	public enum HAlign { Left, Center, Right }
 
-	public enum VAlign { Middle }
+	public enum VAlign { Middle, Top, Bottom }
 
 	public enum SymbolShape { Auto, Default, None, Box, Diamond, Triangle, X, Dot }
 
@@ -45,7 +45,7 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
 
 	public enum LinePosition { Auto, End }
 
-	public enum ClippingMode { None, Clip }
+	public enum ClippingMode { None, Clip, Off }
 
 	public enum OverlappingLabels { Auto, None }
 
@@ -53,7 +53,7 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
 
 	public enum TextEncodingTarget { Label }
 
-	public enum ShowNulls { Gaps, None }
+	public enum ShowNulls { Gaps, None, Zeros }
 
 	public enum TargetProperty { BackgroundColor }
 

@@ -8,6 +8,7 @@ namespace GrapeCity.QuaveRen.Chart.Graphics {
         DiagonalUp,
         DiagonalDown,
         FromCenter,
-        FromCorner
+        FromCorner,
+        ToCenter
     }
 }

@@ -248,6 +248,16 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
             }
         }
 
+        /// <summary>
+        /// XY types plot X as a value (the chart's own type table); an unknown type counts as
+        /// categorical.
+        /// </summary>
+        private static bool IsXYType(ChartType type)
+        {
+            var config = GrapeCity.QuaveRen.Chart.Rendering.ChartTypeRegistry.GetChartTypeConfig(type);
+            return config != null && config.IsXY;
+        }
+
         internal static bool IsNumericType(Type type)
         {
             // Arrays are rejected first because Type.GetTypeCode reports Object for them, and the
@@ -465,7 +475,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
 
         private static DV.LegendOption CreateLegend(Chart.Legend srLegend)
         {
-            var dvLegend = new DV.LegendOption
+            var dvLegend = new DV.LegendOption(srLegend.Name, null)
             {
                 Title = srLegend.Header.Text,
                 Hidden = !srLegend.Visible,
@@ -508,7 +518,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
 
         private static DV.Axis CreateAxis(AxisBase srAxis, DV.AxisType type = DV.AxisType.X)
         {
-            var axis = new DV.Axis
+            var axis = new DV.Axis(null)
             {
                 Type = type,
                 Title = srAxis.Title,
@@ -538,9 +548,9 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
                 axis.AxisLine = false;
                 axis.Labels = false;
                 axis.MinorGrid = false;
-                axis.MinorTicks = DV.TickMark.None;
+                axis.MinorTicks = GrapeCity.QuaveRen.PageReportModel.TickMark.None;
                 axis.MajorGrid = false;
-                axis.MajorTicks = DV.TickMark.None;
+                axis.MajorTicks = GrapeCity.QuaveRen.PageReportModel.TickMark.None;
             }
 
             return axis;
@@ -552,14 +562,14 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
             {
                 case ChartType.Area:
                 case ChartType.Area3D:
-                    plot.Type = DV.ChartType.Area;
+                    plot.Type = ReportChartType.Area;
                     plot.PlotChartType = DV.PlotChartType.Area;
                     plot.PlotChartSubtype = DV.PlotChartSubtype.Clustered;
                     break;
 
                 case ChartType.Bar2D:
                 case ChartType.Bar3D:
-                    plot.Type = DV.ChartType.Column;
+                    plot.Type = ReportChartType.Column;
                     plot.PlotChartType = DV.PlotChartType.Column;
                     plot.PlotChartSubtype = DV.PlotChartSubtype.Clustered;
                     break;
@@ -570,7 +580,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
                 case ChartType.Line3D:
                 case ChartType.Point:
                 case ChartType.Point3D:
-                    plot.Type = DV.ChartType.Line;
+                    plot.Type = ReportChartType.Line;
                     plot.PlotChartType = DV.PlotChartType.Line;
                     plot.PlotChartSubtype = DV.PlotChartSubtype.Clustered;
                     break;
@@ -579,67 +589,67 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
                 case ChartType.BezierXY3D:
                 case ChartType.LineXY:
                 case ChartType.Scatter:
-                    plot.Type = DV.ChartType.Scatter;
+                    plot.Type = ReportChartType.Scatter;
                     plot.PlotChartType = DV.PlotChartType.Scatter;
                     plot.PlotChartSubtype = DV.PlotChartSubtype.Clustered;
                     break;
 
                 case ChartType.Bubble:
                 case ChartType.BubbleXY:
-                    plot.Type = DV.ChartType.Scatter;
+                    plot.Type = ReportChartType.Scatter;
                     plot.PlotChartType = DV.PlotChartType.Bubble;
                     plot.PlotChartSubtype = DV.PlotChartSubtype.Clustered;
                     break;
 
                 case ChartType.Candle:
-                    plot.Type = DV.ChartType.Candlestick;
+                    plot.Type = ReportChartType.Candlestick;
                     plot.PlotChartType = DV.PlotChartType.Candlestick;
                     plot.PlotChartSubtype = DV.PlotChartSubtype.None;
                     break;
 
                 case ChartType.Doughnut:
                 case ChartType.Doughnut3D:
-                    plot.Type = DV.ChartType.Column;
+                    plot.Type = ReportChartType.Column;
                     plot.PlotChartType = DV.PlotChartType.Pie;
                     plot.PlotChartSubtype = DV.PlotChartSubtype.Stacked;
                     break;
 
                 case ChartType.Funnel:
                 case ChartType.Funnel3D:
-                    plot.Type = DV.ChartType.Column;
+                    plot.Type = ReportChartType.Column;
                     plot.PlotChartType = DV.PlotChartType.Funnel;
                     plot.PlotChartSubtype = DV.PlotChartSubtype.Stacked;
                     break;
 
                 case ChartType.Gantt:
                 case ChartType.Gantt3D:
-                    plot.Type = DV.ChartType.Column;
+                    plot.Type = ReportChartType.Column;
                     plot.PlotChartType = DV.PlotChartType.Gantt;
                     plot.PlotChartSubtype = DV.PlotChartSubtype.Clustered;
                     break;
 
                 case ChartType.HiLo:
-                    plot.Type = DV.ChartType.HighLow;
+                    plot.Type = ReportChartType.HighLow;
                     plot.PlotChartType = DV.PlotChartType.HighLowClose;
                     plot.PlotChartSubtype = DV.PlotChartSubtype.None;
                     break;
 
                 case ChartType.HiLoOpenClose:
-                    plot.Type = DV.ChartType.HighLow;
+                    plot.Type = ReportChartType.HighLow;
                     plot.PlotChartType = DV.PlotChartType.HighLowOpenClose;
                     plot.PlotChartSubtype = DV.PlotChartSubtype.None;
                     break;
 
                 case ChartType.HorizontalBar:
                 case ChartType.HorizontalBar3D:
-                    plot.Type = DV.ChartType.Column;
+                    plot.Type = ReportChartType.Column;
                     plot.PlotChartType = DV.PlotChartType.Bar;
                     plot.PlotChartSubtype = DV.PlotChartSubtype.Clustered;
                     break;
 
                 case ChartType.Pyramid:
                 case ChartType.Pyramid3D:
-                    plot.Type = DV.ChartType.Column;
+                    plot.Type = ReportChartType.Column;
                     plot.PlotChartType = DV.PlotChartType.Pyramid;
                     plot.PlotChartSubtype = DV.PlotChartSubtype.Stacked;
                     break;
@@ -648,7 +658,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
                 case ChartType.StackedArea3D:
                 case ChartType.StackedArea100Pct:
                 case ChartType.StackedArea3D100Pct:
-                    plot.Type = DV.ChartType.Area;
+                    plot.Type = ReportChartType.Area;
                     plot.PlotChartType = DV.PlotChartType.Area;
                     plot.PlotChartSubtype = DV.PlotChartSubtype.Stacked;
                     break;
@@ -657,7 +667,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
                 case ChartType.StackedBar3D:
                 case ChartType.StackedBar100Pct:
                 case ChartType.StackedBar3D100Pct:
-                    plot.Type = DV.ChartType.Column;
+                    plot.Type = ReportChartType.Column;
                     plot.PlotChartType = DV.PlotChartType.Column;
                     plot.PlotChartSubtype = DV.PlotChartSubtype.Stacked;
                     break;
@@ -748,7 +758,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
 
         private static DV.AggregateType GetAggregateType(ExpressionInfo expression, Series series)
         {
-            var aggregateType = DV.AggregateType.Avg;
+            var aggregateType = DV.AggregateType.Average;
 
             if (!expression.Expression.Contains("Fields!") || series.Points.Count <= 0)
                 return aggregateType;
@@ -765,12 +775,12 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
         /// The category field always comes from ValueMemberX, even when it is null or the chart
         /// type is XY; sorting is ascending by the category itself.
         /// </summary>
-        private static DV.CategoryEncoding CreateCategoryEncoding(Series series, ChartConverter.Config config)
+        private static DV.ValueAggregateEncoding.CategoryEncoding CreateCategoryEncoding(Series series, ChartConverter.Config config)
         {
             var expression = PropertyConverter.DataFieldToExpression(series.ValueMemberX, series.Name, config.IsXmlDatasource);
             var field = new DV.SimpleField { Value = new ExpressionInfoCollection { expression } };
 
-            return new DV.CategoryEncoding { Field = field, Sort = DV.SortType.Ascending, SortingField = ExpressionInfo.EmptyString };
+            return new DV.ValueAggregateEncoding.CategoryEncoding { Field = field, Sort = DV.SortType.Ascending, SortingField = ExpressionInfo.EmptyString };
         }
 
         private static DataValue CreateDataValue(string expression, string chartName, bool isXmlDatasource = false)
@@ -895,15 +905,15 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
             // omitted when the tick is hidden.
             dvAxis.MinorTicks = srAxis.MinorTick.Visible
                 ? srAxis.LabelsInside
-                    ? DV.TickMark.Inside
-                    : DV.TickMark.Outside
-                : DV.TickMark.None;
+                    ? GrapeCity.QuaveRen.PageReportModel.TickMark.Inside
+                    : GrapeCity.QuaveRen.PageReportModel.TickMark.Outside
+                : GrapeCity.QuaveRen.PageReportModel.TickMark.None;
 
             dvAxis.MajorTicks = srAxis.MajorTick.Visible
                 ? srAxis.LabelsInside
-                    ? DV.TickMark.Inside
-                    : DV.TickMark.Outside
-                : DV.TickMark.None;
+                    ? GrapeCity.QuaveRen.PageReportModel.TickMark.Inside
+                    : GrapeCity.QuaveRen.PageReportModel.TickMark.Outside
+                : GrapeCity.QuaveRen.PageReportModel.TickMark.None;
         }
 
         private static void ConvertGridLines(DV.Axis dvAxis, AxisBase srAxis)
@@ -1089,7 +1099,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
             if (gridLayout.Columns == 0 && gridLayout.Rows == 1)
                 return GrapeCity.QuaveRen.PageReportModel.LegendLayout.Row;
 
-            return GrapeCity.QuaveRen.PageReportModel.LegendLayout.Grid;
+            return GrapeCity.QuaveRen.PageReportModel.LegendLayout.Table;
         }
 
         private static DV.Orientation ConvertDVOrientation(GridLayout gridLayout)
@@ -1110,7 +1120,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
             // Backdrop styles not listed here leave the style unchanged.
             switch (backdrop.Style)
             {
-                case BackdropStyle.SolidColor:
+                case BackdropStyle.Solid:
                     style.BackgroundColor = color;
                     break;
 
