@@ -8,7 +8,8 @@
      with libgdiplus (opened at run time), in pixels.
    - user32's DrawTextExW, by which that library measures text (DT_CALCRECT): the rectangle of the text's
      lines in the selected font; drawing is not done here.
-   - kernel32's GetCPInfoExW (below), for the code-page encoding provider.
+   - kernel32's GetCPInfoExW (below), for the code-page encoding provider, and GetUserDefaultLCID and
+     GetLocaleInfo (the paper size), for the .rpx importer's default page size.
    GrapeCity.QuaveRen.dll.config and GrapeCity.Documents.dll.config map gdi32 to this library, the latter
    user32 too; System.Text.Encoding.CodePages.dll.config maps kernel32. */
 
@@ -385,4 +386,43 @@ int GetCPInfoExW(unsigned codePage, unsigned flags, CPINFOEXW *info)
 	for (int i = 0; name[i]; i++)
 		info->CodePageName[i] = (WCHAR)name[i];
 	return 1;
+}
+
+/* kernel32's GetUserDefaultLCID and GetLocaleInfo (LOCALE_IPAPERSIZE only), by which the .rpx importer
+   (101 PageSize) picks the default page size: the user's locale is the one the C library takes from the
+   environment (LC_PAPER, LC_ALL, LANG), and its paper size gives the Windows paper code. */
+#include <langinfo.h>
+#include <locale.h>
+#include <stdio.h>
+
+#define LOCALE_USER_DEFAULT 0x0400
+#define LOCALE_IPAPERSIZE 0x100A
+
+unsigned GetUserDefaultLCID(void)
+{
+	return LOCALE_USER_DEFAULT;
+}
+
+int GetLocaleInfo(unsigned locale, unsigned type, char *data, int size)
+{
+	(void)locale;
+	if (type != LOCALE_IPAPERSIZE)
+		return 0;
+	locale_t paper = newlocale(LC_PAPER_MASK, "", (locale_t)0);
+	if (paper == (locale_t)0)
+		paper = newlocale(LC_PAPER_MASK, "C", (locale_t)0);
+	int width = (int)(intptr_t)nl_langinfo_l(_NL_PAPER_WIDTH, paper);
+	int height = (int)(intptr_t)nl_langinfo_l(_NL_PAPER_HEIGHT, paper);
+	freelocale(paper);
+	/* Windows paper codes: 1 letter, 5 legal, 8 A3, 9 A4 */
+	int code = width == 216 && height == 356 ? 5 : width == 297 && height == 420 ? 8 : width == 210 && height == 297 ? 9 : 1;
+	char text[4];
+	int count = snprintf(text, sizeof text, "%d", code) + 1;
+	if (size == 0)
+		return count;
+	if (size < count)
+		return 0;
+	for (int i = 0; i < count; i++)
+		data[i] = text[i];
+	return count;
 }
