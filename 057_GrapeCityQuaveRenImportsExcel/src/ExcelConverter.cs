@@ -20,14 +20,17 @@ using TableColumn = GrapeCity.QuaveRen.PageReportModel.TableColumn;
 using Theme = DocumentFormat.OpenXml.Drawing.Theme;
 using OpenXmlDrawing = DocumentFormat.OpenXml.Drawing;
 using SpreadsheetDrawing = DocumentFormat.OpenXml.Drawing.Spreadsheet;
-using LengthSequence = GrapeCity.QuaveRen.Imports.Excel.Deflate.an<GrapeCity.QuaveRen.PageReportModel.Length>;
-using SpreadsheetUtils = GrapeCity.QuaveRen.Imports.Excel.Deflate.aj;
-using ColorUtils = GrapeCity.QuaveRen.Imports.Excel.Deflate.ap;
-using HslColor = GrapeCity.QuaveRen.Imports.Excel.Deflate.aq;
+using LengthSequence = GrapeCity.QuaveRen.Imports.Excel.Deflate.Cache<GrapeCity.QuaveRen.PageReportModel.Length>;
+using SpreadsheetUtils = GrapeCity.QuaveRen.Imports.Excel.Deflate.Extensions;
+using ColorUtils = GrapeCity.QuaveRen.Imports.Excel.Deflate.Color;
+using HslColor = GrapeCity.QuaveRen.Imports.Excel.Deflate.HslColor;
 using EncodedStrings = GrapeCity.QuaveRen.Imports.Excel.Deflate.ar;
+using Page = GrapeCity.QuaveRen.PageReportModel.Page;
 
 namespace GrapeCity.QuaveRen.Imports.Excel
 {
+	using Border = GrapeCity.QuaveRen.PageReportModel.Border;
+
 	/// <summary>The main class for export from excel to RDL.</summary>
 	public class ExcelConverter
 	{
@@ -596,10 +599,10 @@ namespace GrapeCity.QuaveRen.Imports.Excel
 				}
 				switch (cell.DataType.Value)
 				{
-					case CellValues.String:
-					case CellValues.InlineString:
+					case var _ when cell.DataType.Value == CellValues.String:
+					case var _ when cell.DataType.Value == CellValues.InlineString:
 						return cellData;
-					case CellValues.SharedString:
+					case var _ when cell.DataType.Value == CellValues.SharedString:
 						// Shared string cells hold an index into the shared string table instead
 						// of the text itself.
 						SharedStringItem ssi = workbookPart.SharedStringTablePart.SharedStringTable.Elements<SharedStringItem>().ElementAt(int.Parse(cellData));
@@ -613,7 +616,7 @@ namespace GrapeCity.QuaveRen.Imports.Excel
 						{
 							return ssi.InnerText;
 						}
-					case CellValues.Boolean:
+					case var _ when cell.DataType.Value == CellValues.Boolean:
 						if (!formulaAsText)
 						{
 							// Boolean cells are turned into the .NET true/false strings unless
@@ -775,13 +778,13 @@ namespace GrapeCity.QuaveRen.Imports.Excel
 				Font font = (Font)stylesheet.Fonts.ElementAt((int)cellFormat.FontId.Value);
 				if (font.Color != null && font.Color.Rgb != null && !string.IsNullOrEmpty(font.Color.Rgb.Value))
 				{
-					style.Color = ExpressionInfo.FromString("#" + ColorUtils.he(font.Color.Rgb.Value));
+					style.Color = ExpressionInfo.FromString("#" + ColorUtils.RemoveAlpha(font.Color.Rgb.Value));
 				}
 				// A theme colour is checked after an RGB colour, so it wins when both are present.
 				// The same order is used for run colours and fills.
 				if (font.Color != null && font.Color.Theme != null)
 				{
-					style.Color = ExpressionInfo.FromString("#" + ColorUtils.he(GetColorFromTheme(theme, (int)font.Color.Theme.Value, font.Color.Tint ?? 0)));
+					style.Color = ExpressionInfo.FromString("#" + ColorUtils.RemoveAlpha(GetColorFromTheme(theme, (int)font.Color.Theme.Value, font.Color.Tint ?? 0)));
 				}
 				style.FontFamily = ExpressionInfo.FromString(font.FontName.Val);
 				style.FontSize = ExpressionInfo.FromString(font.FontSize.Val + "pt");
@@ -847,11 +850,11 @@ namespace GrapeCity.QuaveRen.Imports.Excel
 				}
 				if (color != null && color.Rgb != null && !string.IsNullOrEmpty(color.Rgb.Value))
 				{
-					style.Color = ExpressionInfo.FromString("#" + ColorUtils.he(color.Rgb.Value));
+					style.Color = ExpressionInfo.FromString("#" + ColorUtils.RemoveAlpha(color.Rgb.Value));
 				}
 				if (color != null && color.Theme != null)
 				{
-					style.Color = ExpressionInfo.FromString("#" + ColorUtils.he(GetColorFromTheme(theme, (int)color.Theme.Value, color.Tint ?? 0)));
+					style.Color = ExpressionInfo.FromString("#" + ColorUtils.RemoveAlpha(GetColorFromTheme(theme, (int)color.Theme.Value, color.Tint ?? 0)));
 				}
 			}
 		}
@@ -894,7 +897,7 @@ namespace GrapeCity.QuaveRen.Imports.Excel
 				return htmlValueColor;
 			}
 			double valueHsl = 0;
-			HslColor hslColor = ColorUtils.hd(ccolor);
+			HslColor hslColor = ColorUtils.ToHslColor(ccolor);
 			if (tint < 0)
 			{
 				// A negative tint darkens by that fraction of the lightness. For example,
@@ -983,13 +986,13 @@ namespace GrapeCity.QuaveRen.Imports.Excel
 						// other than left, right or distributed get no padding.
 						switch (horizontal.Value)
 						{
-							case HorizontalAlignmentValues.Left:
+							case var _ when horizontal.Value == HorizontalAlignmentValues.Left:
 								style.PaddingLeft = ExpressionInfo.FromString(normalSize);
 								break;
-							case HorizontalAlignmentValues.Right:
+							case var _ when horizontal.Value == HorizontalAlignmentValues.Right:
 								style.PaddingRight = ExpressionInfo.FromString(normalSize);
 								break;
-							case HorizontalAlignmentValues.Distributed:
+							case var _ when horizontal.Value == HorizontalAlignmentValues.Distributed:
 								style.PaddingLeft = ExpressionInfo.FromString(normalSize);
 								style.PaddingRight = ExpressionInfo.FromString(normalSize);
 								break;
@@ -1034,11 +1037,11 @@ namespace GrapeCity.QuaveRen.Imports.Excel
 					ForegroundColor foregroundColor = backgroundFill.ForegroundColor;
 					if (foregroundColor != null && foregroundColor.Rgb != null && !string.IsNullOrEmpty(foregroundColor.Rgb.Value))
 					{
-						style.BackgroundColor = ExpressionInfo.FromString("#" + ColorUtils.he(foregroundColor.Rgb.Value));
+						style.BackgroundColor = ExpressionInfo.FromString("#" + ColorUtils.RemoveAlpha(foregroundColor.Rgb.Value));
 					}
 					if (foregroundColor != null && foregroundColor.Theme != null)
 					{
-						style.BackgroundColor = ExpressionInfo.FromString("#" + ColorUtils.he(GetColorFromTheme(theme, (int)foregroundColor.Theme.Value, foregroundColor.Tint ?? 0)));
+						style.BackgroundColor = ExpressionInfo.FromString("#" + ColorUtils.RemoveAlpha(GetColorFromTheme(theme, (int)foregroundColor.Theme.Value, foregroundColor.Tint ?? 0)));
 					}
 				}
 			}
@@ -1048,14 +1051,14 @@ namespace GrapeCity.QuaveRen.Imports.Excel
 		{
 			switch (alignment)
 			{
-				case HorizontalAlignmentValues.Center:
+				case var _ when alignment == HorizontalAlignmentValues.Center:
 					return "Center";
-				case HorizontalAlignmentValues.Right:
+				case var _ when alignment == HorizontalAlignmentValues.Right:
 					return "Right";
-				case HorizontalAlignmentValues.Left:
+				case var _ when alignment == HorizontalAlignmentValues.Left:
 					return "Left";
-				case HorizontalAlignmentValues.Justify:
-				case HorizontalAlignmentValues.Distributed:
+				case var _ when alignment == HorizontalAlignmentValues.Justify:
+				case var _ when alignment == HorizontalAlignmentValues.Distributed:
 					return "Justify";
 				default:
 					return "General";
@@ -1066,11 +1069,11 @@ namespace GrapeCity.QuaveRen.Imports.Excel
 		{
 			switch (alignment)
 			{
-				case VerticalAlignmentValues.Top:
+				case var _ when alignment == VerticalAlignmentValues.Top:
 					return "Top";
-				case VerticalAlignmentValues.Bottom:
+				case var _ when alignment == VerticalAlignmentValues.Bottom:
 					return "Bottom";
-				case VerticalAlignmentValues.Center:
+				case var _ when alignment == VerticalAlignmentValues.Center:
 					return "Middle";
 				default:
 					return "Top";
@@ -1081,12 +1084,12 @@ namespace GrapeCity.QuaveRen.Imports.Excel
 		{
 			switch (alignment)
 			{
-				case HorizontalAlignmentValues.General:
-				case HorizontalAlignmentValues.Center:
+				case var _ when alignment == HorizontalAlignmentValues.General:
+				case var _ when alignment == HorizontalAlignmentValues.Center:
 					return "Middle";
-				case HorizontalAlignmentValues.Left:
+				case var _ when alignment == HorizontalAlignmentValues.Left:
 					return "Bottom";
-				case HorizontalAlignmentValues.Right:
+				case var _ when alignment == HorizontalAlignmentValues.Right:
 					return "Top";
 				default:
 					return "Middle";
@@ -1097,11 +1100,11 @@ namespace GrapeCity.QuaveRen.Imports.Excel
 		{
 			switch (alignment)
 			{
-				case VerticalAlignmentValues.Top:
+				case var _ when alignment == VerticalAlignmentValues.Top:
 					return "Justify";
-				case VerticalAlignmentValues.Bottom:
+				case var _ when alignment == VerticalAlignmentValues.Bottom:
 					return "Left";
-				case VerticalAlignmentValues.Center:
+				case var _ when alignment == VerticalAlignmentValues.Center:
 					return "Right";
 				default:
 					return "Center";
@@ -1617,7 +1620,7 @@ namespace GrapeCity.QuaveRen.Imports.Excel
 			return new Border(
 				ExpressionInfo.FromString(GetBorderStyle(style.Value)),
 				ExpressionInfo.FromString(GetBorderWidth(style.Value)),
-					ExpressionInfo.FromString(!string.IsNullOrEmpty(borderColor) ? EncodedStrings.hi(27304) + ColorUtils.he(borderColor) : string.Empty));
+					ExpressionInfo.FromString(!string.IsNullOrEmpty(borderColor) ? EncodedStrings.hi(27304) + ColorUtils.RemoveAlpha(borderColor) : string.Empty));
 		}
 
 		private static string UseTint(string borderColor, DocumentFormat.OpenXml.Spreadsheet.Color color)
@@ -1694,23 +1697,23 @@ namespace GrapeCity.QuaveRen.Imports.Excel
 		{
 			switch (style)
 			{
-				case BorderStyleValues.Thin:
-				case BorderStyleValues.Medium:
-				case BorderStyleValues.Thick:
+				case var _ when style == BorderStyleValues.Thin:
+				case var _ when style == BorderStyleValues.Medium:
+				case var _ when style == BorderStyleValues.Thick:
 					return EncodedStrings.hi(28172);
-				case BorderStyleValues.Dashed:
-				case BorderStyleValues.MediumDashed:
+				case var _ when style == BorderStyleValues.Dashed:
+				case var _ when style == BorderStyleValues.MediumDashed:
 					return EncodedStrings.hi(28402);
-				case BorderStyleValues.Dotted:
+				case var _ when style == BorderStyleValues.Dotted:
 					return EncodedStrings.hi(28409);
-				case BorderStyleValues.Double:
+				case var _ when style == BorderStyleValues.Double:
 					return EncodedStrings.hi(28384);
-				case BorderStyleValues.DashDot:
-				case BorderStyleValues.MediumDashDot:
-				case BorderStyleValues.SlantDashDot:
+				case var _ when style == BorderStyleValues.DashDot:
+				case var _ when style == BorderStyleValues.MediumDashDot:
+				case var _ when style == BorderStyleValues.SlantDashDot:
 					return EncodedStrings.hi(28391);
-				case BorderStyleValues.DashDotDot:
-				case BorderStyleValues.MediumDashDotDot:
+				case var _ when style == BorderStyleValues.DashDotDot:
+				case var _ when style == BorderStyleValues.MediumDashDotDot:
 					return EncodedStrings.hi(28399);
 				default:
 					return EncodedStrings.hi(28378);
@@ -1721,20 +1724,20 @@ namespace GrapeCity.QuaveRen.Imports.Excel
 		{
 			switch (style)
 			{
-				case BorderStyleValues.Thin:
-				case BorderStyleValues.Dashed:
-				case BorderStyleValues.Dotted:
-				case BorderStyleValues.DashDot:
-				case BorderStyleValues.DashDotDot:
+				case var _ when style == BorderStyleValues.Thin:
+				case var _ when style == BorderStyleValues.Dashed:
+				case var _ when style == BorderStyleValues.Dotted:
+				case var _ when style == BorderStyleValues.DashDot:
+				case var _ when style == BorderStyleValues.DashDotDot:
 					return EncodedStrings.hi(28383);
-				case BorderStyleValues.Medium:
-				case BorderStyleValues.Double:
-				case BorderStyleValues.MediumDashed:
-				case BorderStyleValues.MediumDashDot:
-				case BorderStyleValues.MediumDashDotDot:
-				case BorderStyleValues.SlantDashDot:
+				case var _ when style == BorderStyleValues.Medium:
+				case var _ when style == BorderStyleValues.Double:
+				case var _ when style == BorderStyleValues.MediumDashed:
+				case var _ when style == BorderStyleValues.MediumDashDot:
+				case var _ when style == BorderStyleValues.MediumDashDotDot:
+				case var _ when style == BorderStyleValues.SlantDashDot:
 					return EncodedStrings.hi(28355);
-				case BorderStyleValues.Thick:
+				case var _ when style == BorderStyleValues.Thick:
 					return EncodedStrings.hi(28359);
 				default:
 					return EncodedStrings.hi(28383);

@@ -18,7 +18,7 @@ namespace GrapeCity.QuaveRen.Imports.Excel {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(EncryptedStrings.Get(27068), typeof(Strings).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(GrapeCity.QuaveRen.Imports.Excel.Deflate.ar.hi(27068), typeof(Strings).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
@@ -37,37 +37,37 @@ namespace GrapeCity.QuaveRen.Imports.Excel {
 
         internal static string ResourceString1 {
             get {
-                return ResourceManager.GetString(GrapeCity.QuaveRen.Imports.Excel.Deflate.EncryptedStrings.Get(27248), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.QuaveRen.Imports.Excel.Deflate.ar.hi(27248), resourceCulture);
             }
         }
         
         internal static string ResourceString2 {
             get {
-                return ResourceManager.GetString(GrapeCity.QuaveRen.Imports.Excel.Deflate.EncryptedStrings.Get(27235), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.QuaveRen.Imports.Excel.Deflate.ar.hi(27235), resourceCulture);
             }
         }
         
         internal static string ResourceString3 {
             get {
-                return ResourceManager.GetString(GrapeCity.QuaveRen.Imports.Excel.Deflate.EncryptedStrings.Get(27246), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.QuaveRen.Imports.Excel.Deflate.ar.hi(27246), resourceCulture);
             }
         }
         
         internal static string ResourceString4 {
             get {
-                return ResourceManager.GetString(GrapeCity.QuaveRen.Imports.Excel.Deflate.EncryptedStrings.Get(27225), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.QuaveRen.Imports.Excel.Deflate.ar.hi(27225), resourceCulture);
             }
         }
         
         internal static string ResourceString5 {
             get {
-                return ResourceManager.GetString(GrapeCity.QuaveRen.Imports.Excel.Deflate.EncryptedStrings.Get(27214), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.QuaveRen.Imports.Excel.Deflate.ar.hi(27214), resourceCulture);
             }
         }
         
         internal static string ResourceString6 {
             get {
-                return ResourceManager.GetString(GrapeCity.QuaveRen.Imports.Excel.Deflate.EncryptedStrings.Get(27189), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.QuaveRen.Imports.Excel.Deflate.ar.hi(27189), resourceCulture);
             }
         }
     }
