@@ -870,7 +870,7 @@ namespace GrapeCity.QuaveRen.Imports.Crystal
 								{
 									GrapeCity.QuaveRen.SectionReportModel.TextBox tbx = new GrapeCity.QuaveRen.SectionReportModel.TextBox();
 									tbx.Text = "TotalPageCount";
-								    tbx.Alignment = GrapeCity.QuaveRen.Document.Section.TextAlignment.Center;
+								    tbx.Alignment = GrapeCity.QuaveRen.Drawing.TextAlignment.Center;
 									tbx.Name = txtActive.Name + "_2";
 									// The three cells are each one third of the original width.
 									// Example: a 3-inch field at left 1 becomes the page number at
@@ -888,7 +888,7 @@ namespace GrapeCity.QuaveRen.Imports.Crystal
 
 									GrapeCity.QuaveRen.SectionReportModel.Label lblseperator = new GrapeCity.QuaveRen.SectionReportModel.Label();
 									lblseperator.Name = txtActive.Name + "_3";
-								    lblseperator.Alignment = GrapeCity.QuaveRen.Document.Section.TextAlignment.Center;
+								    lblseperator.Alignment = GrapeCity.QuaveRen.Drawing.TextAlignment.Center;
 									lblseperator.Left = txtActive.Left + txtActive.Width;
 									lblseperator.Top = txtActive.Top;
 									lblseperator.Width = txtActive.Width;
@@ -942,7 +942,7 @@ namespace GrapeCity.QuaveRen.Imports.Crystal
 								GrapeCity.QuaveRen.SectionReportModel.Label infoLabelActive = new GrapeCity.QuaveRen.SectionReportModel.Label
 								{
 								    Name = crossTabActive.Name + "_info",
-								    Alignment = GrapeCity.QuaveRen.Document.Section.TextAlignment.Left,
+								    Alignment = GrapeCity.QuaveRen.Drawing.TextAlignment.Left,
 								    Left = crossTabActive.Left,
 								    Top = crossTabActive.Top,
 								    Text = "CrossTabObject is not imported."
@@ -1088,19 +1088,19 @@ namespace GrapeCity.QuaveRen.Imports.Crystal
 				{
 					case Alignment.DefaultAlign:
 					case Alignment.LeftAlign:
-						txtActive.Alignment = GrapeCity.QuaveRen.Document.Section.TextAlignment.Left;
+						txtActive.Alignment = GrapeCity.QuaveRen.Drawing.TextAlignment.Left;
 						break;
 					case Alignment.HorizontalCenterAlign:
-						txtActive.Alignment = GrapeCity.QuaveRen.Document.Section.TextAlignment.Center;
+						txtActive.Alignment = GrapeCity.QuaveRen.Drawing.TextAlignment.Center;
 						break;
 					case Alignment.RightAlign:
 					// Decimal alignment has no direct match here, so the right edge is used as the
 					// closest fit.
 					case Alignment.Decimal:
-						txtActive.Alignment = GrapeCity.QuaveRen.Document.Section.TextAlignment.Right;
+						txtActive.Alignment = GrapeCity.QuaveRen.Drawing.TextAlignment.Right;
 						break;
 					case Alignment.Justified:
-						txtActive.Alignment = GrapeCity.QuaveRen.Document.Section.TextAlignment.Justify;
+						txtActive.Alignment = GrapeCity.QuaveRen.Drawing.TextAlignment.Justify;
 						break;
 				}
 
@@ -1152,7 +1152,7 @@ namespace GrapeCity.QuaveRen.Imports.Crystal
 						   case "PageNofM":
 						        txtActive.SummaryType = GrapeCity.QuaveRen.SectionReportModel.SummaryType.PageCount;
                                 txtActive.Text = "PageNumber";
-                                txtActive.Alignment = GrapeCity.QuaveRen.Document.Section.TextAlignment.Center;
+                                txtActive.Alignment = GrapeCity.QuaveRen.Drawing.TextAlignment.Center;
                                 txtActive.SummaryRunning = GrapeCity.QuaveRen.SectionReportModel.SummaryRunning.All;
 						       // The shrunken width is the one that the caller copies to the "/"
 						       // and total cells.
@@ -1654,19 +1654,19 @@ namespace GrapeCity.QuaveRen.Imports.Crystal
 				    case "Decimal":
 				    case "DefaultAlign":
 				    case "LeftAlign":
-				        lblActive.Alignment = GrapeCity.QuaveRen.Document.Section.TextAlignment.Left;
+				        lblActive.Alignment = GrapeCity.QuaveRen.Drawing.TextAlignment.Left;
 				            break;
 
 				    case "HorizontalCenterAlign":
-				             lblActive.Alignment = GrapeCity.QuaveRen.Document.Section.TextAlignment.Center;
+				             lblActive.Alignment = GrapeCity.QuaveRen.Drawing.TextAlignment.Center;
 				            break;
 
 				    case "Justified":
-				             lblActive.Alignment = GrapeCity.QuaveRen.Document.Section.TextAlignment.Justify;
+				             lblActive.Alignment = GrapeCity.QuaveRen.Drawing.TextAlignment.Justify;
 				            break;
 
 				    case "RightAlign":
-				           lblActive.Alignment = GrapeCity.QuaveRen.Document.Section.TextAlignment.Right;
+				           lblActive.Alignment = GrapeCity.QuaveRen.Drawing.TextAlignment.Right;
 				            break;
 				}
 			}

@@ -6,6 +6,7 @@ using System.Reflection;
 using GrapeCity.QuaveRen.Serializer.Internal;
 using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
+using ReportObject = CrystalDecisions.CrystalReports.Engine.ReportObject;
 
 namespace GrapeCity.QuaveRen.Imports.Crystal
 {
@@ -149,7 +150,7 @@ namespace GrapeCity.QuaveRen.Imports.Crystal
       _sqlQuery = sqlQuery;
     }
 
-    private CrystalReportImporter _pageConverter;
+    private CrystalToPageConverter _pageConverter;
 
     /// <summary>
     /// Progress handlers are attached only for the duration of this call, so a cached converter
@@ -169,7 +170,7 @@ namespace GrapeCity.QuaveRen.Imports.Crystal
       return result;
     }
 
-    private ReportConverter _sectionConverter;
+    private CrystalToSectionConverter _sectionConverter;
 
     public SectionReport ConvertToSection(FileInfo reportFile)
     {
@@ -324,22 +325,22 @@ namespace GrapeCity.QuaveRen.Imports.Crystal
     /// Created on first use, so the connection details are read at that point and the instance is
     /// reused across conversions.
     /// </summary>
-    private CrystalReportImporter PageConverter
+    private CrystalToPageConverter PageConverter
     {
       get
       {
         if (_pageConverter == null)
-          _pageConverter = new CrystalReportImporter(_provider, _connectionString, _sqlQuery);
+          _pageConverter = new CrystalToPageConverter(_provider, _connectionString, _sqlQuery);
         return _pageConverter;
       }
     }
 
-    private ReportConverter SectionConverter
+    private CrystalToSectionConverter SectionConverter
     {
       get
       {
         if (_sectionConverter == null)
-          _sectionConverter = new ReportConverter(_provider, _connectionString);
+          _sectionConverter = new CrystalToSectionConverter(_provider, _connectionString);
         return _sectionConverter;
       }
     }

@@ -128,7 +128,7 @@ namespace GrapeCity.QuaveRen.Imports.Crystal
             // Percent is computed from the index before incrementing: with 4 areas the calls
             // report 0, 25, 50, 75 and then 100 after the last area. A false return from any
             // handler aborts the import.
-            Action reportProgress = () => {
+            System.Action reportProgress = () => {
                 if (Progress != null)
                 {
                     if (!Progress(currentAreaIndex++ * 100 / areasCount))

@@ -17,6 +17,8 @@ namespace GrapeCity.QuaveRen.Imports.Crystal.CustomControls
             _messageLogger = messageLogger;
             _formulaFields = formulaFields;
         }
+
+        public new DetailBand Band => (DetailBand)_band;
     }
 
     internal sealed class HeaderFooterBandBuilder : BandBuilder
@@ -27,6 +29,8 @@ namespace GrapeCity.QuaveRen.Imports.Crystal.CustomControls
             _messageLogger = messageLogger;
             _formulaFields = formulaFields;
         }
+
+        public new HeaderFooterBand Band => (HeaderFooterBand)_band;
 
         /// <summary>
         /// Copies the band's height and items into a page header or footer that prints on every

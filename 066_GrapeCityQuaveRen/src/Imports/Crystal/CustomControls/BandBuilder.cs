@@ -25,7 +25,7 @@ namespace GrapeCity.QuaveRen.Imports.Crystal.CustomControls
                 // section. For example, sections of 720 and 1440 twips give tops of 0 and 0.5in,
                 // and a final height of 1.5in.
                 Length yPos = _band.Height;
-                _band.Height = _band.Height + Length.FromTwips(section.Height);
+                _band.Height = _band.Height + Length.FromTwips(section.Height, Length.Unit.Inches);
                 ReportItemCollection parentContainer = _band.ReportItems;               
                 // A single section writes straight into the band. Several sections each get their
                 // own container, so their controls keep positions relative to their own section.
@@ -34,7 +34,7 @@ namespace GrapeCity.QuaveRen.Imports.Crystal.CustomControls
                     Container container = new Container();
                     container.Name = section.Name;
                     container.Top = yPos;
-                    container.Height = Length.FromTwips(section.Height);
+                    container.Height = Length.FromTwips(section.Height, Length.Unit.Inches);
                     parentContainer.Add(container);
                     parentContainer = container.ReportItems;
                 }

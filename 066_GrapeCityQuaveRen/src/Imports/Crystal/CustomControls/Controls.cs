@@ -10,6 +10,8 @@ using PageReportModel = GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Imports.Crystal.CustomControls
 {
+    using Border = CrystalDecisions.CrystalReports.Engine.Border;
+
     /// <summary>
     /// Converts individual imported report objects into page report items, one object at a time.
     /// The instance keeps the name of the item being converted so later warnings can name it, so
