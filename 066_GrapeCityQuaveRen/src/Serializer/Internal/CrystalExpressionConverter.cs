@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Text;
 using GrapeCity.QuaveRen.Imports.Crystal;
-using DataEngineExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
+using DataEngineExpressionInfo = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
 
 namespace GrapeCity.QuaveRen.Serializer.Internal
 {

@@ -6,7 +6,6 @@ using CrystalDecisions.Shared;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Imports.Crystal;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
-using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Imports.Crystal.AssemblyResources;
 
 namespace GrapeCity.QuaveRen.Serializer.Internal
