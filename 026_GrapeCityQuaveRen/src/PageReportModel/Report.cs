@@ -41,6 +41,15 @@ namespace GrapeCity.QuaveRen.PageReportModel
       Layers = new LayerCollection(this);
     }
 
+    /// <summary>
+    /// Saves the report definition to a file through a page report holding it (the import program
+    /// saves the Excel importer's reports this way).
+    /// </summary>
+    public void Save(System.IO.FileInfo file)
+    {
+      new PageReport(this).Save(file);
+    }
+
     // Report Properties
     #region Properties
 

@@ -287,7 +287,7 @@ namespace GrapeCity.QuaveRen.Imports
 			try
 			{
 				if (_parameters.OutPath != null)
-					Directory.CreateDirectory(Path.GetDirectoryName(_parameters.OutPath));
+					Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(convertionItem.TargetFileName)));
 
 				if (convertionItem.TargetReportType != TargetReportTypes.Page)
 				{
