@@ -13,6 +13,8 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using CrystalDecisions.Shared;
 
+[assembly: System.Reflection.AssemblyVersion("13.0.4000.0")]
+
 namespace CrystalDecisions.CrystalReports.Engine
 {
 	/// <summary>The runtime's error for a report file it can't open.</summary>
