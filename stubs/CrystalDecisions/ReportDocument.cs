@@ -30,13 +30,11 @@ namespace CrystalDecisions.CrystalReports.Engine
 	{
 		public static bool LogLicensingExceptions { get; set; }
 
-		public string FileName { get; private set; } = string.Empty;
 		public string Name { get; set; } = string.Empty;
 		public ReportDefinition ReportDefinition { get; set; } = new ReportDefinition();
 		public DataDefinition DataDefinition { get; set; } = new DataDefinition();
 		public Database Database { get; set; } = new Database();
 		public PrintOptions PrintOptions { get; set; } = new PrintOptions();
-		public Subreports Subreports { get; } = new Subreports();
 
 		/// <summary>Reads a report kept by SaveAs; any other file is refused.</summary>
 		public void Load(string filename)
@@ -56,24 +54,13 @@ namespace CrystalDecisions.CrystalReports.Engine
 			DataDefinition = loaded.DataDefinition;
 			Database = loaded.Database;
 			PrintOptions = loaded.PrintOptions;
-			Subreports.Clear();
-			Subreports.AddRange(loaded.Subreports);
-			FileName = filename;
 		}
 
 		public void SaveAs(string filename)
 		{
 			using (var stream = File.Create(filename))
 				new BinaryFormatter().Serialize(stream, this);
-			FileName = filename;
 		}
-
-		public ReportDocument OpenSubreport(string subreportName)
-		{
-			return Subreports[subreportName];
-		}
-
-		public void Close() { }
 
 		public void Dispose() { }
 	}
@@ -93,21 +80,17 @@ namespace CrystalDecisions.CrystalReports.Engine
 				case ReportObject reportObject: return reportObject.Name;
 				case FieldDefinition field: return field.Name;
 				case Table table: return table.Name;
-				case ReportDocument report: return report.Name;
 				default: return null;
 			}
 		}
 	}
 
-	[Serializable] public class Subreports : EngineObjects<ReportDocument> { }
 	[Serializable] public class Areas : EngineObjects<Area> { }
 	[Serializable] public class Sections : EngineObjects<Section> { }
 	[Serializable] public class ReportObjects : EngineObjects<ReportObject> { }
 	[Serializable] public class FormulaFieldDefinitions : EngineObjects<FormulaFieldDefinition> { }
-	[Serializable] public class RunningTotalFieldDefinitions : EngineObjects<RunningTotalFieldDefinition> { }
 	[Serializable] public class ParameterFieldDefinitions : EngineObjects<ParameterFieldDefinition> { }
 	[Serializable] public class GroupNameFieldDefinitions : EngineObjects<GroupNameFieldDefinition> { }
-	[Serializable] public class SummaryFieldDefinitions : EngineObjects<SummaryFieldDefinition> { }
 	[Serializable] public class DatabaseFieldDefinitions : EngineObjects<DatabaseFieldDefinition> { }
 	[Serializable] public class Groups : EngineObjects<Group> { }
 	[Serializable] public class SortFields : EngineObjects<SortField> { }
@@ -141,17 +124,6 @@ namespace CrystalDecisions.CrystalReports.Engine
 		public string Name { get; set; } = string.Empty;
 		public AreaSectionKind Kind { get; set; }
 		public Sections Sections { get; } = new Sections();
-		public AreaFormat AreaFormat { get; } = new AreaFormat();
-	}
-
-	[Serializable]
-	public class AreaFormat
-	{
-		public bool EnableSuppress { get; set; }
-		public bool EnableKeepTogether { get; set; }
-		public bool EnableNewPageAfter { get; set; }
-		public bool EnableNewPageBefore { get; set; }
-		public bool EnableRepeatGroupHeader { get; set; }
 	}
 
 	[Serializable]
@@ -174,7 +146,6 @@ namespace CrystalDecisions.CrystalReports.Engine
 		public bool EnableNewPageAfter { get; set; }
 		public bool EnableNewPageBefore { get; set; }
 		public bool EnablePrintAtBottomOfPage { get; set; }
-		public bool EnableResetPageNumberAfter { get; set; }
 		public bool EnableUnderlaySection { get; set; }
 	}
 
@@ -198,9 +169,7 @@ namespace CrystalDecisions.CrystalReports.Engine
 		public bool EnableSuppress { get; set; }
 		public bool EnableCanGrow { get; set; }
 		public bool EnableKeepTogether { get; set; }
-		public bool EnableCloseAtPageBreak { get; set; }
 		public Alignment HorizontalAlignment { get; set; }
-		public string CssClass { get; set; } = string.Empty;
 	}
 
 	[Serializable]
@@ -233,20 +202,12 @@ namespace CrystalDecisions.CrystalReports.Engine
 		public Font Font { get; set; } = new Font("Arial", 10f);
 	}
 
-	[Serializable]
-	public class FieldHeadingObject : TextObject
-	{
-		public override ReportObjectKind Kind => ReportObjectKind.FieldHeadingObject;
-		public string FieldObjectName { get; set; } = string.Empty;
-	}
-
 	/// <summary>A line or box; it may end in another section.</summary>
 	[Serializable]
 	public abstract class DrawingObject : ReportObject
 	{
 		public int Right { get; set; }
 		public int Bottom { get; set; }
-		public string SectionName { get; set; } = string.Empty;
 		public string EndSectionName { get; set; } = string.Empty;
 		public LineStyle LineStyle { get; set; } = LineStyle.SingleLine;
 		public int LineThickness { get; set; } = 20;
@@ -266,8 +227,6 @@ namespace CrystalDecisions.CrystalReports.Engine
 		public override ReportObjectKind Kind => ReportObjectKind.BoxObject;
 		public Color FillColor { get; set; } = Color.Transparent;
 		public bool HasDropShadow { get; set; }
-		public int CornerEllipseHeight { get; set; }
-		public int CornerEllipseWidth { get; set; }
 	}
 
 	[Serializable]
@@ -327,22 +286,11 @@ namespace CrystalDecisions.CrystalReports.Engine
 	}
 
 	[Serializable]
-	public class SummaryFieldDefinition : FieldDefinition
-	{
-		public SummaryFieldDefinition() { Kind = FieldKind.SummaryField; }
-		public FieldDefinition SummarizedField { get; set; }
-		public SummaryOperation Operation { get; set; }
-		public Group Group { get; set; }
-	}
-
-	[Serializable]
 	public class RunningTotalFieldDefinition : FieldDefinition
 	{
 		public RunningTotalFieldDefinition() { Kind = FieldKind.RunningTotalField; }
 		public FieldDefinition SummarizedField { get; set; }
 		public SummaryOperation Operation { get; set; }
-		public FieldDefinition ResetConditionField { get; set; }
-		public FieldDefinition EvaluationConditionField { get; set; }
 	}
 
 	[Serializable]
@@ -351,7 +299,6 @@ namespace CrystalDecisions.CrystalReports.Engine
 		public ParameterFieldDefinition() { Kind = FieldKind.ParameterField; }
 		public string ParameterFieldName { get; set; } = string.Empty;
 		public string PromptText { get; set; } = string.Empty;
-		public string ReportName { get; set; } = string.Empty;
 	}
 
 	[Serializable]
@@ -360,12 +307,6 @@ namespace CrystalDecisions.CrystalReports.Engine
 		public GroupNameFieldDefinition() { Kind = FieldKind.GroupNameField; }
 		public string GroupNameFieldName { get; set; } = string.Empty;
 		public Group Group { get; set; }
-	}
-
-	[Serializable]
-	public class SpecialVarFieldDefinition : FieldDefinition
-	{
-		public SpecialVarFieldDefinition() { Kind = FieldKind.SpecialVarField; }
 	}
 
 	[Serializable]
@@ -386,13 +327,10 @@ namespace CrystalDecisions.CrystalReports.Engine
 	public class DataDefinition
 	{
 		public FormulaFieldDefinitions FormulaFields { get; } = new FormulaFieldDefinitions();
-		public RunningTotalFieldDefinitions RunningTotalFields { get; } = new RunningTotalFieldDefinitions();
 		public ParameterFieldDefinitions ParameterFields { get; } = new ParameterFieldDefinitions();
 		public GroupNameFieldDefinitions GroupNameFields { get; } = new GroupNameFieldDefinitions();
-		public SummaryFieldDefinitions SummaryFields { get; } = new SummaryFieldDefinitions();
 		public Groups Groups { get; } = new Groups();
 		public SortFields SortFields { get; } = new SortFields();
-		public string RecordSelectionFormula { get; set; } = string.Empty;
 	}
 
 	[Serializable]
@@ -415,7 +353,6 @@ namespace CrystalDecisions.CrystalReports.Engine
 	{
 		/// <summary>In twips.</summary>
 		public int PageContentWidth { get; set; } = 12240 - 2880;
-		public int PageContentHeight { get; set; } = 15840 - 2880;
 		public PaperSize PaperSize { get; set; } = PaperSize.PaperLetter;
 		public PaperOrientation PaperOrientation { get; set; } = PaperOrientation.Portrait;
 		public PageMargins PageMargins { get; set; } = new PageMargins(1440, 1440, 1440, 1440);

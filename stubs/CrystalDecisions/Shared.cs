@@ -77,7 +77,6 @@ namespace CrystalDecisions.Shared
 	[Serializable]
 	public class ConnectionInfo
 	{
-		public string ServerName { get; set; } = string.Empty;
 		public string DatabaseName { get; set; } = string.Empty;
 		public string UserID { get; set; } = string.Empty;
 		public string Password { get; set; } = string.Empty;
