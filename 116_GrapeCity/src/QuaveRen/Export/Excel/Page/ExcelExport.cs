@@ -3,9 +3,15 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal;
+using GrapeCity.QuaveRen.Export.Excel.DDR;
+using GrapeCity.QuaveRen.Export.Excel.DDR.Core.BoundaryEngine;
+using GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers;
+using GrapeCity.QuaveRen.Export.Excel.DDR.Core.AreaMappingEngine;
+using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering;
+using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Traversal;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Layout;
+using GrapeCity.QuaveRen.Extensions;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Layout;
@@ -50,7 +56,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 			ITargetDevice device = this.CreateTargetDevice(report, settings);
 			LayoutInfo layoutInfo = new LayoutInfo(report, device, this._metricsProvider);
 			IReportLayout reportLayout = LayoutEngineFactory.GetLayoutEngine().BuildReportLayout(layoutInfo);
-			EvaluationInfo evalSettings = new EvaluationInfo
+			EvalSettings evalSettings = new EvalSettings
 			{
 				EvaluationMessage = reportLayout.EvaluationMessage,
 				EvaluationPosition = report.EvaluationPosition
@@ -68,6 +74,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 					return;
 				}
 			}
+			// The paper size (GetPaperSize) has no place in the DDR contexts; PaperSizesProvider.GetAllSizes stands in no part.
 			if (progress != null)
 			{
 				// Progress is reported as each page is pulled by the exporter, not while the
@@ -75,24 +82,23 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 				enumerable = enumerable.WithProgress(progress, (ILayoutPage page) => new ProgressInfo(page.PageNumber, page.IsLastInDocument));
 			}
 			BookmarkService tocService = new BookmarkService(reportLayout.MetadataDictionary, report.StartPageNumber);
-			ValueTuple<PaperSizesProvider.PaperSizes, Length, Length> paperSize = ExcelExport.GetPaperSize(report);
-			// Every format other than XLS97 takes the Open XML path.
-			if (settings.OutputFormat != ExcelOutputFormat.XLS97)
+			// Every format other than Biff takes the Open XML path.
+			if (settings.OutputFormat != ExcelOutputFormat.Biff)
 			{
-				XlsxExporter.Export(new ExportContext(settings, this._metricsProvider, this._renderersFactory, paperSize.Item1, tocService), enumerable, evalSettings, stream, this._encryptionTool);
+				DDR.Core.OpenXml.ExcelExport.Export(new ExcelRenderingContext(settings, this._metricsProvider, this._renderersFactory, tocService), enumerable, evalSettings, stream, this._encryptionTool);
 				return;
 			}
-			BiffExportContext context = new BiffExportContext(settings, this._metricsProvider, this._renderersFactory, paperSize.Item1, tocService);
+			BiffExcelRenderingContext context = new BiffExcelRenderingContext(settings, this._metricsProvider, this._renderersFactory, tocService);
 			// The name is only used to build the relative URI handed to SaveToStream; an empty
 			// report name falls back to "file.xls".
 			string text = (!string.IsNullOrEmpty(report.Name)) ? report.Name : "file.xls";
 			ExcelExport.BiffExport(context, enumerable, evalSettings, stream, text, cancel);
 		}
 
-		private static void BiffExport(BiffExportContext context, IEnumerable<ILayoutPage> pages, EvaluationInfo evalSettings, Stream stream, string reportName, CancellationToken cancel)
+		private static void BiffExport(BiffExcelRenderingContext context, IEnumerable<ILayoutPage> pages, EvalSettings evalSettings, Stream stream, string reportName, CancellationToken cancel)
 		{
 			ExcelExportSettings settings = context.Settings;
-			foreach (SheetInfo sheetInfo in SheetExporter.GetPages(evalSettings, pages, settings))
+			foreach (WorksheetInfo sheetInfo in WorksheetInfoBuilder.BuildWorksheetsInfos(evalSettings, pages, settings))
 			{
 				ExcelExport.ProcessWorksheet(context, sheetInfo, evalSettings.EvaluationMessage, cancel);
 			}
@@ -102,18 +108,18 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 			context.Workbook.SaveToStream(stream, new Uri(reportName, UriKind.Relative));
 		}
 
-		private static void ProcessWorksheet(BiffExportContext context, SheetInfo sheetInfo, string evaluationMessage, CancellationToken cancel)
+		private static void ProcessWorksheet(BiffExcelRenderingContext context, WorksheetInfo sheetInfo, string evaluationMessage, CancellationToken cancel)
 		{
-			sheetInfo.Worksheet = SheetExporter.CreateWorksheet(context, sheetInfo);
-			BannerWriter.WriteWorksheetBanners(sheetInfo, evaluationMessage);
-			PageMapState pageMapState = new PageMapState();
-			LayoutWalker walker = new LayoutWalker(new LayoutAreaVisitor(context, pageMapState));
+			sheetInfo.Worksheet = WorksheetInfoBuilder.CreateWorksheet(context, sheetInfo);
+			AreaMapper.CalculateRenderingArea(sheetInfo, evaluationMessage);
+			SheetRenderingContext pageMapState = new SheetRenderingContext();
+			LayoutTreeTraversal walker = new LayoutTreeTraversal(new RenderingVisitor(context, pageMapState));
 			foreach (PageArea pageArea in sheetInfo.PageAreas.WithCancellation(cancel))
 			{
 				// The page map has to be set before each traversal, because the visitor reads it
 				// through the shared state.
 				pageMapState.CurrentPageMap = pageArea.Map;
-				LayoutTraverser.Traverse(walker, pageArea.LayoutPage);
+				walker.Traverse(pageArea.LayoutPage);
 			}
 		}
 
@@ -122,12 +128,9 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 			// An unset paper dimension becomes zero twips in SupportedPageInfo.
 			Length length = (settings.PageSettings.PaperWidth == default(Length)) ? Length.Zero : settings.PageSettings.PaperWidth;
 			Length length2 = (settings.PageSettings.PaperHeight == default(Length)) ? Length.Zero : settings.PageSettings.PaperHeight;
-			TargetDevice targetDevice = new TargetDevice(settings.Target, InteractivityType.None, new SupportedPageInfo((int)length.ToTwips(), (int)length2.ToTwips())
-			{
-				MarginsApplyMode = MarginsApplyMode.Client
-			}, report.IsFixedPage() || settings.LayoutMode == LayoutMode.Paginated, false);
-			targetDevice.AddFeature(Features.SizeCalculationOption, new DeviceCapabilities(true, new System.Drawing.SizeF(ExcelExport.DpiX, ExcelExport.DpiY)));
-			targetDevice.AddFeature(Features.EnableToggles, new DeviceCapabilities(settings.EnableToggles, null));
+			TargetDevice targetDevice = new TargetDevice(settings.Target, InteractivityType.None, new SupportedPageInfo((int)length.ToTwips(), (int)length2.ToTwips()), report.IsFixedPage() || settings.LayoutMode == LayoutMode.Paginated, false);
+			targetDevice.AddFeature(Features.FeatureResoluton, new DeviceCapabilities(true, new System.Drawing.SizeF(ExcelExport.DpiX, ExcelExport.DpiY)));
+			targetDevice.AddFeature(Features.CollapsibleRows, new DeviceCapabilities(settings.EnableToggles, null));
 			return targetDevice;
 		}
 

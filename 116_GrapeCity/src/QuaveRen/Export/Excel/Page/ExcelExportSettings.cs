@@ -3,7 +3,6 @@ using System.Collections.Specialized;
 using System.Drawing;
 using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rendering.Cloning;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using JetBrains.Annotations;
 
@@ -35,7 +34,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 		/// <summary>
 		/// Specifies the mechanism for a layout of the document pages on the workbook sheets.
 		/// </summary>
-		public SheetMode SheetMode = SheetMode.EliminateInterPageGaps;
+		public SheetMode SheetMode = SheetMode.SingleSheet;
 
 		/// <summary>
 		/// Use default color palette.
@@ -85,7 +84,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 		/// <summary>
 		/// Target device.
 		/// </summary>
-		public TargetDeviceKind Target = TargetDeviceKind.Excel;
+		public TargetDeviceKind Target = TargetDeviceKind.Export;
 
 		/// <summary>
 		/// How to layout page content. Paginated or one continuous sheet.

@@ -1,5 +1,4 @@
 using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Traversal;
-using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Utility;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using System;
 

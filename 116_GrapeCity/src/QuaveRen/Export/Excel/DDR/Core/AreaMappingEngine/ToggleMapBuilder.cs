@@ -40,9 +40,9 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.AreaMappingEngine
                 if (!string.IsNullOrWhiteSpace(columns[i].ToggleItem))
                 {
                     var toggleItemName = columns[i].ToggleItem;
-                    for (var j = 0; j < headers.Count; j++)
+                    for (var j = 0; j < ((IItemCollection<ITableRow>)headers).Count; j++)
                     {
-                        var toggleItem = headers[j].Cells.ToList().FirstOrDefault(x => x.ReportItems.Any(y => y.Name.Equals(toggleItemName)));
+                        var toggleItem = ((IItemCollection<ITableRow>)headers)[j].Cells.ToList().FirstOrDefault(x => x.ReportItems.Any(y => y.Name.Equals(toggleItemName)));
                         // map column level
                         if (toggleItem != null)
                             context.ColumnToggleMap[i] = (Name: toggleItemName, Level: j + 1);

@@ -182,7 +182,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.BoundaryEngine
 		{
 			try
 			{
-				return (PaperSize)(paperSize == Page.PaperSizes.NotInit ? Page.PaperSizes.A4 : paperSize);
+				return (PaperSize)(paperSize == Page.PaperSizes.Default ? Page.PaperSizes.A4 : paperSize);
 			}
 			catch (Exception)
 			{

@@ -34,7 +34,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.BoundaryEngine
       // A top banner shifts the rest of the page down by its height through the vertical offset.
       if (context.EvalBannerNeeded && context.EvalBannerPosition == EvalPosition.Top)
       {
-        var evalBounds = layoutPage.CalculateEvaluationBounds(context.EvalBannerPosition, false);
+        var evalBounds = layoutPage.CalculateEvaluationBounds(false, context.EvalBannerPosition);
         var excelArea = GetEvalBannerArea(new RectangleF(0, 0, layoutPage.Width, evalBounds.Height), context.VerticalOffset);
         items.Add(excelArea);
         context.VerticalOffset = excelArea.Bottom;
@@ -46,7 +46,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.BoundaryEngine
 
       if (context.EvalBannerNeeded && context.EvalBannerPosition == EvalPosition.Bottom)
       {
-        var evalBounds = layoutPage.CalculateEvaluationBounds(context.EvalBannerPosition, false);
+        var evalBounds = layoutPage.CalculateEvaluationBounds(false, context.EvalBannerPosition);
         // A bottom banner starts at the page height, below the footer, in the same sheet
         // coordinates.
         var excelArea = GetEvalBannerArea(new RectangleF(0, layoutPage.Height, layoutPage.Width, evalBounds.Height),
@@ -115,7 +115,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.BoundaryEngine
       }
 
       // Items whose target devices do not include export are skipped along with their children.
-      if (area.ReportItem != null && (area.ReportItem.TargetDevice & TargetDevices.Export) != TargetDevices.Export)
+      if (area.ReportItem != null && (area.ReportItem.TargetDevice & PageReportModel.TargetDeviceKind.Export) != PageReportModel.TargetDeviceKind.Export)
       {
         return;
       }

@@ -113,7 +113,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces
         /// Sets border settings of the current range.
         /// </summary>
         /// <param name="borders">The borders applied.</param>
-        void SetBorders(IReadOnlyDictionary<BorderIndex, Border> borders);
+        void SetBorders(IReadOnlyDictionary<BorderIndex, ExcelWrappers.Border> borders);
 
         /// <summary>
         /// Sets text orientation for the current range.

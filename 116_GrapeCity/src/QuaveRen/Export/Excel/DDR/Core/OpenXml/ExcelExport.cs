@@ -141,7 +141,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.OpenXml
 				if (!lPage.IsLastInDocument)
 				{
 					// Offset is rounded to whole pixels so page tops line up with row boundaries.
-					worksheetCtx.VerticalOffset += Utils.RoundPointsToMultiple(ExcelRenderingContext.GetPageHeight(exportSettings, lPage),
+					worksheetCtx.VerticalOffset += Rendering.Utils.RoundPointsToMultiple(ExcelRenderingContext.GetPageHeight(exportSettings, lPage),
 						WorksheetDataBuilder.TwipsPerPixelY);
 					worksheetCtx.PageName = "";
 				}

@@ -55,7 +55,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering
 			if (action == null)
 				return;
 
-			if (action.ActionType == GrapeCity.QuaveRen.Extensibility.Rendering.Components.ActionType.Hyperlink)
+			if (action.ActionType == GrapeCity.QuaveRen.Extensibility.Rendering.Components.ActionType.HyperLink)
 			{
 				string hyperlink = action.HyperLink;
 				// The range's existing text is used as the link's display text.

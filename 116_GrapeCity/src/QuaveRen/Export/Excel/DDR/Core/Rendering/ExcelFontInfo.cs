@@ -1,8 +1,6 @@
 using System.Drawing;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Common;
-using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Tools;
 using GrapeCity.QuaveRen.Rdl;
-using GrapeCity.QuaveRen.Rendering.Core;
 using GrapeCity.QuaveRen.Rendering.Tools;
 
 namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Common;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces;
-using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Tools;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components.Barcode;
@@ -74,7 +73,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering
 			if (action == null || cache == null)
 				return;
 			// Only hyperlink actions are attached; other action types are ignored here.
-			if (action.ActionType == ActionType.Hyperlink)
+			if (action.ActionType == ActionType.HyperLink)
 			{
 				var hyperLink = action.HyperLink;
 				renderingArea.AddShapeHyperlink(hyperLink, cache);

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Common;
-using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Tools;
+using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering;

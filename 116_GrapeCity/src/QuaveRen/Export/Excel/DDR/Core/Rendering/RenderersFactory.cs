@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using GrapeCity.QuaveRen.Layout;
 using GrapeCity.QuaveRen.PageReportModel;
+using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
@@ -63,7 +64,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering
 						? _containerRenderer
 						: _stubRenderer;
 			}
-			else if (!LayersUtils.IsVisible(reportItem.TargetDevice, target))
+			else if (!LayersUtils.IsVisible((Extensibility.Rendering.Components.TargetDeviceKind)reportItem.TargetDevice, (Extensibility.Rendering.Components.TargetDeviceKind)target))
 			{
 				result = _invisibleRenderer;
 			}

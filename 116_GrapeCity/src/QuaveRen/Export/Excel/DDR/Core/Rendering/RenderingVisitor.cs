@@ -1,5 +1,4 @@
 using System.Runtime.Remoting.Contexts;
-using GrapeCity.QuaveRen.Documents.Primitives;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Traversal;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.PageReportModel;

@@ -10,9 +10,13 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.SharpCells;
+using LineStyle = GrapeCity.QuaveRen.Export.Excel.DDR.Common.LineStyle;
 
 namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering
 {
+	// Inside the namespace, so it wins over the engine's own GrapeCity.QuaveRen.Border.
+	using Border = GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.Border;
+
     internal static class StyleTransformer
     {
         /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Common;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces;
-using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering.Utility;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
@@ -14,7 +13,6 @@ using System.Linq;
 using System.Globalization;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.SharpCells;
-using GrapeCity.QuaveRen.Documents.Primitives;
 using Color = System.Drawing.Color;
 
 namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering
@@ -189,7 +187,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering
 			{
 				fontInfo.Underline = (font.Decoration & FontDecoration.Underline) != 0;
 				fontInfo.DoubleUnderline = (font.Decoration & FontDecoration.DoubleUnderline) != 0;
-				fontInfo.Strikethrough = (font.Decoration & FontDecoration.LineThrough) != 0;
+				fontInfo.Strikethrough = (font.Decoration & FontDecoration.Linethrough) != 0;
 			}
 
 			range.SetFont(fontInfo);

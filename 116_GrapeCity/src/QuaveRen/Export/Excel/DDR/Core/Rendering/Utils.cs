@@ -15,10 +15,12 @@ using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components;
-using GrapeCity.QuaveRen.Rendering.Core;
 
 namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering
 {
+	// Inside the namespace, so it wins over the engine's own GrapeCity.QuaveRen.Border.
+	using Border = GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.Border;
+
 	internal static class Utils
 	{
 		public const float DefaultRowHeight = 12.75f;
@@ -46,7 +48,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering
 			return value is DateTime || value is TimeSpan;
 		}
 
-		public static float RoundPointsToMultiple(float points, float multiple)
+		public static float RoundPointsToMultiple(this float points, float multiple)
 		{
 			// Example: 13 points to a multiple of 0.75 gives 17.33 rounded to 17, times 0.75 is
 			// 12.75.

@@ -35,12 +35,26 @@ using ShapeStyle = DocumentFormat.OpenXml.Drawing.Spreadsheet.ShapeStyle;
 using BlipFill = DocumentFormat.OpenXml.Drawing.Spreadsheet.BlipFill;
 using Picture = DocumentFormat.OpenXml.Drawing.Spreadsheet.Picture;
 using Path = System.IO.Path;
+using Workbook = DocumentFormat.OpenXml.Spreadsheet.Workbook;
 using DocumentFormat.OpenXml.Drawing;
 using System.Text;
 using System.Text.RegularExpressions;
 
 namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Serialization
 {
+	// Inside the namespace, so these win over the engine's own GrapeCity.QuaveRen.Border and Text.
+	using Border = DocumentFormat.OpenXml.Spreadsheet.Border;
+	using Borders = DocumentFormat.OpenXml.Spreadsheet.Borders;
+	using Drawing = DocumentFormat.OpenXml.Spreadsheet.Drawing;
+	using Fonts = DocumentFormat.OpenXml.Spreadsheet.Fonts;
+	using ForegroundColor = DocumentFormat.OpenXml.Spreadsheet.ForegroundColor;
+	using Hyperlinks = DocumentFormat.OpenXml.Spreadsheet.Hyperlinks;
+	using PageSetup = DocumentFormat.OpenXml.Spreadsheet.PageSetup;
+	using PatternFill = DocumentFormat.OpenXml.Spreadsheet.PatternFill;
+	using Sheet = DocumentFormat.OpenXml.Spreadsheet.Sheet;
+	using Sheets = DocumentFormat.OpenXml.Spreadsheet.Sheets;
+	using Text = DocumentFormat.OpenXml.Spreadsheet.Text;
+	using Worksheet = DocumentFormat.OpenXml.Spreadsheet.Worksheet;
     internal sealed class OpenXmlExcelExport
     {
         private const string RSheetPrefix = "rSheet";
@@ -1176,7 +1190,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Serialization
             // An empty border collection still yields one empty border, so border id 0 resolves.
             if (_excelWorkbook.Borders.Count == 0)
             {
-                bs.Count = new UInt32Value(1);
+                bs.Count = new UInt32Value(1u);
                 var b = sse.Borders.AppendChild(new Border());
                 b.LeftBorder = new DocumentFormat.OpenXml.Spreadsheet.LeftBorder();
                 b.TopBorder = new DocumentFormat.OpenXml.Spreadsheet.TopBorder();

@@ -4,6 +4,7 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Drawing;
 using DocumentFormat.OpenXml.Spreadsheet;
 using GrapeCity.SharpCells;
+using ColorType = DocumentFormat.OpenXml.Spreadsheet.ColorType;
 
 namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Serialization
 {

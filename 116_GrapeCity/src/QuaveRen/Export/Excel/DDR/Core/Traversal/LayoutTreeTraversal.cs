@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces;
-using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Utility;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 
@@ -49,7 +48,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Traversal
 
 				// Items whose target devices exclude Excel are also dropped with all their
 				// children.
-				if (_area.ReportItem != null && !_area.ReportItem.TargetDevice.HasFlag(TargetDevice.Excel))
+				if (_area.ReportItem != null && !_area.ReportItem.TargetDevice.HasFlag(PageReportModel.TargetDeviceKind.Export))
 					return;
 
 				visitor.VisitBeforeChildren(this);

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Utility;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 
 namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Traversal

@@ -4,7 +4,6 @@ using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces.OpenXml;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering;
 using GrapeCity.SharpCells;
 using System;
-using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Intermediate;
 
 namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
 {

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Intermediate;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces.OpenXml;
 using GrapeCity.SharpCells;

@@ -122,8 +122,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
 			var numberFormatIndexHash = NumberFormatIndex & 31;
 			var indentHash = Indent & 15;
 
-			var verticalAlignmentHash = (int) VerticalAlignment & 3;
-			var horizontalAlignmentHash = (int) HorizontalAlignment & 7;
+			var verticalAlignmentHash = VerticalAlignment.GetHashCode() & 3;
+			var horizontalAlignmentHash = HorizontalAlignment.GetHashCode() & 7;
 			// Only whether rotation is positive is hashed, so different rotations share this bit
 			// and Equals tells them apart.
 			var textRotationHash = TextRotation > 0 ? 1 : 0;

@@ -73,7 +73,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
 				((((((Bold.GetHashCode() * 397 ^
 				Italic.GetHashCode()) * 397 ^
 				Strikethrough.GetHashCode()) * 397 ^
-				(int)Underline) * 397 ^
+				Underline.GetHashCode()) * 397 ^
 				Color.GetHashCode()) * 397 ^
 				FontStyle.GetHashCode()) * 397 ^
 				Size.GetHashCode());

@@ -11,7 +11,6 @@ using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Common;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces.OpenXml;
-using GrapeCity.QuaveRen.Export.Excel.DDR.Core.AreaMappingEngine.Page;
 
 namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
 {

@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces.OpenXml;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.SharpCells;
 using GrapeCity.SharpCells.Implementation;
+using IShape = GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces.OpenXml.IShape;
 
 namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
 {

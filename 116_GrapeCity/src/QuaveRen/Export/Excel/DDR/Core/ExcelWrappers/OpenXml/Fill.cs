@@ -1,6 +1,7 @@
 using System.Drawing;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces.OpenXml;
 using DocumentFormat.OpenXml.Spreadsheet;
+using Color = System.Drawing.Color;
 
 namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
 {
@@ -48,7 +49,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
 
         private int CalculateHashCode()
         {
-            return (ForegroundColor.GetHashCode() * 397) ^ (int) Pattern;
+            return (ForegroundColor.GetHashCode() * 397) ^ Pattern.GetHashCode();
         }
 
         public override int GetHashCode()

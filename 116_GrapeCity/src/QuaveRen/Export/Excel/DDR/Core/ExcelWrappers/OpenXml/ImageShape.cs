@@ -11,7 +11,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
     /// </summary>
     internal sealed class ImageShape : CellRange, IImageShape
     {
-        private static readonly Dictionary<UniqueImage.PictureType, ImagePartType> ImageTypeMap = new Dictionary<UniqueImage.PictureType, ImagePartType>
+        private static readonly Dictionary<UniqueImage.PictureType, PartTypeInfo> ImageTypeMap = new Dictionary<UniqueImage.PictureType, PartTypeInfo>
         {
             {UniqueImage.PictureType.BMP, ImagePartType.Bmp},
             {UniqueImage.PictureType.EMF, ImagePartType.Emf},
@@ -39,7 +39,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
         public int ToRowId => EndRowNumber;
         public byte[] Data => _uniqueImage.Data;
         public ImageCrc Crc => _uniqueImage.Crc;
-        public ImagePartType ImagePartType => ImageTypeMap[_uniqueImage.Type];
+        public PartTypeInfo ImagePartType => ImageTypeMap[_uniqueImage.Type];
         public bool AutoSize => _uniqueImage.AutoSize;
 
         public override bool Equals(object obj)

@@ -3,6 +3,7 @@ using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces.OpenXml;
 using GrapeCity.QuaveRen.Export.Excel.Page;
 using DocumentFormat.OpenXml.Spreadsheet;
 using GrapeCity.SharpCells;
+using PageOrientation = GrapeCity.QuaveRen.Export.Excel.Page.PageOrientation;
 
 namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
 {
@@ -139,8 +140,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
     {
       try
       {
-        // None is treated as A4 so that an unset paper size matches the default of the property.
-        if (paperSize == PaperSizes.None)
+        // Default is treated as A4 so that an unset paper size matches the default of the property.
+        if (paperSize == PaperSizes.Default)
         {
           paperSize = PaperSizes.A4;
         }

@@ -1,5 +1,6 @@
 using System.Drawing;
 using DocumentFormat.OpenXml.Spreadsheet;
+using Color = System.Drawing.Color;
 
 namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces.OpenXml
 {

@@ -12,7 +12,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces.OpenXml
 
         ImageCrc Crc { get; }
 
-        ImagePartType ImagePartType { get; }
+        PartTypeInfo ImagePartType { get; }
 
         bool AutoSize { get; }
 
