@@ -7,7 +7,7 @@ namespace GrapeCity.SharpCells
 	/// A border: of a chart part, or one side of the cell borders of a range or style.
 	/// </summary>
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	public class Border
+	public class Border : QuaveRen.Export.Excel.DDR.Core.Interfaces.ICellBorder
 	{
 		private readonly Implementation.IBorders impl;
 		private readonly BordersIndex? index;

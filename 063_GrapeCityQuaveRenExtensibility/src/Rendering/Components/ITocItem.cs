@@ -27,6 +27,8 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// The item's index in its TOC list (the layout re-forks an entry by it; as 076's version).
         /// </summary>
         int Index { get; }
+
+        bool IsLicenceBanner { get; }
         #endregion
         #endregion
     }

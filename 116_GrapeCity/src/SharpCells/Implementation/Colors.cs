@@ -29,6 +29,11 @@ namespace GrapeCity.SharpCells.Implementation
 
 		private readonly Color[] palette = new Color[defaultPalette.Length];
 
+		private int customSlots;
+
+		/// <summary>Whether colours the palette lacks are added to it rather than matched to the nearest entry.</summary>
+		public bool UseCustomPalette { get; set; }
+
 		public Colors()
 		{
 			for (int i = 0; i < palette.Length; i++)
@@ -83,6 +88,14 @@ namespace GrapeCity.SharpCells.Implementation
 					if (distance == 0)
 						break;
 				}
+			}
+			if (UseCustomPalette && bestDistance > 0 && customSlots < palette.Length)
+			{
+				// A colour the palette lacks takes a slot of its own, from the last one backwards
+				// (the file's custom palette), until the slots run out.
+				customSlots++;
+				palette[palette.Length - customSlots] = Color.FromArgb(0xFF, color);
+				return palette.Length - customSlots + 1;
 			}
 			return best + 1;
 		}

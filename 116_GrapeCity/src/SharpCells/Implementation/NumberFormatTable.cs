@@ -10,7 +10,7 @@ namespace GrapeCity.SharpCells.Implementation
 	[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
 	public sealed class NumberFormatTable
 	{
-		private static readonly Dictionary<int, string> builtIn = new Dictionary<int, string>
+		internal static readonly Dictionary<int, string> builtIn = new Dictionary<int, string>
 		{
 			{ 0, "General" }, { 1, "0" }, { 2, "0.00" }, { 3, "#,##0" }, { 4, "#,##0.00" },
 			{ 5, "\"$\"#,##0_);(\"$\"#,##0)" }, { 6, "\"$\"#,##0_);[Red](\"$\"#,##0)" },

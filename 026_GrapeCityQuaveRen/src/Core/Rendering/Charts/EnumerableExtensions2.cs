@@ -23,6 +23,25 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		}
 
 		/// <summary>
+		/// IEnumerable wrapper for cancellation token (124's EnumerableExtension, another version of
+		/// this class, holds it too)
+		/// </summary>
+		public static IEnumerable<T> WithCancellation<T>(this IEnumerable<T> items, CancellationToken token)
+		{
+			foreach (var item in items)
+			{
+				// The token is checked after the next item is fetched, so that fetch happens even once
+				// cancelled; the sequence then ends quietly.
+				if (token.IsCancellationRequested)
+				{
+					yield break;
+				}
+
+				yield return item;
+			}
+		}
+
+		/// <summary>
 		/// Runs src on a worker thread and yields its items as they arrive. The worker stops after
 		/// the next item once the token is cancelled.
 		/// </summary>

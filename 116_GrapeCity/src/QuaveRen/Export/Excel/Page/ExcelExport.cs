@@ -11,7 +11,7 @@ using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Traversal;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Layout;
-using GrapeCity.QuaveRen.Extensions;
+using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Layout;
@@ -74,7 +74,6 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 					return;
 				}
 			}
-			// The paper size (GetPaperSize) has no place in the DDR contexts; PaperSizesProvider.GetAllSizes stands in no part.
 			if (progress != null)
 			{
 				// Progress is reported as each page is pulled by the exporter, not while the
@@ -132,62 +131,6 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 			targetDevice.AddFeature(Features.FeatureResoluton, new DeviceCapabilities(true, new System.Drawing.SizeF(ExcelExport.DpiX, ExcelExport.DpiY)));
 			targetDevice.AddFeature(Features.CollapsibleRows, new DeviceCapabilities(settings.EnableToggles, null));
 			return targetDevice;
-		}
-
-		/// <summary>
-		/// Picks the largest width and height among the visible pages of visible sections, after
-		/// swapping for landscape. The report-level size is used only when no page is visible. For
-		/// example, an 8.5x11 in portrait page plus an 8.5x11 in landscape page gives 11x11 in.
-		/// </summary>
-		private static ValueTuple<PaperSizesProvider.PaperSizes, Length, Length> GetPaperSize(IReport report)
-		{
-			float width = report.PageWidth.ToTwips();
-			float height = report.PageHeight.ToTwips();
-			if (report.PaperOrientation == PaperOrientation.Landscape)
-			{
-				float swap = height;
-				height = width;
-				width = swap;
-			}
-			bool isFirstPage = true;
-			foreach (PageBase page in ((ReportBase)report).ReportSections.Where((ReportSectionBase s) => !s.Hidden).SelectMany((ReportSectionBase s) => s.Pages).Where((PageBase p) => !p.Hidden))
-			{
-				if (isFirstPage)
-				{
-					width = page.PageWidth.ToTwips();
-					height = page.PageHeight.ToTwips();
-					if (page.PaperOrientation == PaperOrientation.Landscape)
-					{
-						float swap = height;
-						height = width;
-						width = swap;
-					}
-					isFirstPage = false;
-				}
-				else
-				{
-					float pageWidth = page.PageWidth.ToTwips();
-					float pageHeight = page.PageHeight.ToTwips();
-					if (page.PaperOrientation == PaperOrientation.Landscape)
-					{
-						float swap = pageHeight;
-						pageHeight = pageWidth;
-						pageWidth = swap;
-					}
-					width = Math.Max(width, pageWidth);
-					height = Math.Max(height, pageHeight);
-				}
-			}
-			Length paperWidth = Length.FromTwips(width, Length.Unit.Inch);
-			Length paperHeight = Length.FromTwips(height, Length.Unit.Inch);
-			ValueTuple<PaperSizesProvider.PaperSizes, Length, Length> paperSize = PaperSizesProvider.GetAllSizes(paperWidth, paperHeight).FirstOrDefault<ValueTuple<PaperSizesProvider.PaperSizes, Length, Length>>();
-			// An all-default Custom result means no size matched, so the computed dimensions are
-			// returned with Custom instead.
-			if (paperSize.Item1 == PaperSizesProvider.PaperSizes.Custom && paperSize.Item2 == default(Length) && paperSize.Item3 == default(Length))
-			{
-				return new ValueTuple<PaperSizesProvider.PaperSizes, Length, Length>(PaperSizesProvider.PaperSizes.Custom, paperWidth, paperHeight);
-			}
-			return paperSize;
 		}
 
 		private static readonly float DpiX = 96f;

@@ -26,8 +26,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers
 			_borders = new Border[(int)borderIndexValues.GetValue(borderIndexValues.Length - 1) + 1];
 			foreach (var borderIndexValue in borderIndexValues)
 			{
-				// Each border is cloned so the copies share no border objects.
-				_borders[(int)borderIndexValue] = (Border)borders[(int)borderIndexValue].Clone();
+				// Border is a value type, so the copies share no border objects.
+				_borders[(int)borderIndexValue] = borders[(int)borderIndexValue];
 			}
 		}
 

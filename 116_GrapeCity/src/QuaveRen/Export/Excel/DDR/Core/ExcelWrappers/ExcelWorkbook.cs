@@ -47,7 +47,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers
                 readContext.Workbook.XfTable.RuntimeOptimization = false;
                 readContext.Workbook.FontTable.RuntimeOptimization = false;
                 readContext.Workbook.RightToleft = rightToLeft;
-                reader.Read(SerializationManager.GetManager(FileFormat.WorkbookNormal, stream), readContext);
+                reader.Read(SharpCells.Implementation.Biff.SerializationManager.GetManager(SharpCells.FileFormat.WorkbookNormal, stream), readContext);
 
                 readContext.Workbook.SheetName = sheetName;
                 readContext.Workbook.DeleteAllWorksheets();
@@ -55,7 +55,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers
 
                 // initialize workbook runtime context
                 var result = new Workbook(readContext.Workbook);
-                result.Initialize(_fileFormat == Page.FileFormat.Xls ? Limits.Office97 : Limits.OfficeX);
+                result.Initialize(_fileFormat == Page.FileFormat.Xls ? Limits.XlsLimits : Limits.XlsxLimits);
                 result.Colors.UseCustomPalette = !useDefaultPalette;
                 return result;
             }
@@ -88,14 +88,14 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers
             _workbookImpl.WritePassword = writePassword;
             _workbookImpl.SetWriteProtectPassword(writePassword);
             _workbookImpl.ReadOnlyRecommended = readOnlyRecommended;
-            _workbookImpl.ProtectedBy = protectedBy ?? string.Empty;
+            _workbookImpl.impl.WriteAccess = protectedBy ?? string.Empty;
         }
 
         public string Password => _workbookImpl.Password;
 
         public bool ReadOnlyRecommended => _workbookImpl.ReadOnlyRecommended;
         public string WritePassword => _workbookImpl.WritePassword;
-        public string ProtectedBy => _workbookImpl.ProtectedBy;
+        public string ProtectedBy => _workbookImpl.impl.WriteAccess;
 
         public bool UseCustomPalette
         {

@@ -42,8 +42,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers
 
         internal WorksheetData WorksheetData => _worksheetImpl.wsImpl;
 
-        public int LastColumn => _worksheetImpl.impl.MaxCol;
-        public int LastRow => _worksheetImpl.impl.MaxRow;
+        public int LastColumn => _worksheetImpl.wsImpl.MaxCol;
+        public int LastRow => _worksheetImpl.wsImpl.MaxRow;
 
         public ToggleMap ToggleMap => Workbook.ToggleMap;
 

@@ -16,6 +16,6 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces
         /// <summary>
         /// Gets the border style of the current cell border.
         /// </summary>
-        BorderLineStyle LineStyle { get; }
+        GrapeCity.SharpCells.BorderLineStyle LineStyle { get; }
     }
 }

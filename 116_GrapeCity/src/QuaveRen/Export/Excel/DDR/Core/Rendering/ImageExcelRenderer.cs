@@ -38,7 +38,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering
 				var innerBordersAreEmpty = !HasInnerBorders(innerBorderWidthInPixels);
 				// The source bytes are copied unchanged only when Fit sizing, no padding and no
 				// inner borders leave nothing to draw over them.
-				if (image.Sizing == ImageSizing.Fit &&
+				if (image.Sizing == Extensibility.Definition.Components.ImageSizing.Fit &&
 					paddingsAreEmpty && innerBordersAreEmpty && IsPngOrJpeg(imageInfo.Stream))
 				{
 					return new BinaryReader(imageInfo.Stream).ReadBytes((int)imageInfo.Stream.Length);

@@ -106,7 +106,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering
 
 			// Mergeable text boxes get their value in a delayed action, run later through the
 			// range's delayed context.
-			if (textItem is ITextBox txtItem && (txtItem.Characteristics & ReportItemCharacteristics.IsMergeable) != 0)
+			if (textItem is ITextBox txtItem && (txtItem.Characteristics & Characteristics.HasDelayedContent) != 0)
 			{
 				var delayedContext = renderingArea.Range.GetDelayedContext();
 				context.AddDelayedAction(() => delayedContext.SetValue(GetTextValue(context, renderingArea, layoutArea, textItem)));
@@ -186,7 +186,6 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering
 			if (font.Decoration != FontDecoration.None)
 			{
 				fontInfo.Underline = (font.Decoration & FontDecoration.Underline) != 0;
-				fontInfo.DoubleUnderline = (font.Decoration & FontDecoration.DoubleUnderline) != 0;
 				fontInfo.Strikethrough = (font.Decoration & FontDecoration.Linethrough) != 0;
 			}
 

@@ -623,7 +623,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Serialization
                     }
                     else
                     {
-                        hlElement.Tooltip = Resources.GetString("ExcelRE_InvalidURIError");
+                        hlElement.Tooltip = SharpCells.ErrorMessages.GetString("ExcelRE_InvalidURIError");
                     }
 
                     writer.WriteElement(hlElement);
@@ -768,7 +768,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Serialization
                 var xfrm = new Transform2D() { VerticalFlip = line.Flip, HorizontalFlip = false };
 
                 var prstGeom = new PresetGeometry() { Preset = ShapeTypeValues.Line, AdjustValueList = new AdjustValueList() };
-                var sps = new ShapeProperties() { Transform2D = xfrm, PresetGeometry = prstGeom };
+                var sps = new ShapeProperties() { Transform2D = xfrm };
+                sps.Append(prstGeom);
 
                 // The color is written as six hex digits, for example R=255, G=0, B=128 gives
                 // "FF0080". Alpha is dropped.
@@ -999,7 +1000,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Serialization
             }
             else
             {
-                hlinkClick.Tooltip = Resources.GetString("InvalidURIError");
+                hlinkClick.Tooltip = SharpCells.ErrorMessages.GetString("InvalidURIError");
             }
         }
 

@@ -8,6 +8,9 @@ using ColorType = DocumentFormat.OpenXml.Spreadsheet.ColorType;
 
 namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Serialization
 {
+	// Inside the namespace, so it wins over the engine's own GrapeCity.QuaveRen.BorderLineStyle.
+	using BorderLineStyle = GrapeCity.SharpCells.BorderLineStyle;
+
 	/// <summary>
 	/// Maps spreadsheet style enums onto Open XML values; anything unmapped falls back to a neutral
 	/// value and never throws.
@@ -174,7 +177,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Serialization
 					return BorderStyleValues.DashDotDot;
 				case BorderLineStyle.MediumDashDotDot:
 					return BorderStyleValues.MediumDashDotDot;
-				case BorderLineStyle.SlantedDashDot:
+				case BorderLineStyle.SlantedMediumDashDot:
 					return BorderStyleValues.SlantDashDot;
 				// Count is a member of the enum, not a line style, and is written as Thin.
 				case BorderLineStyle.Count:

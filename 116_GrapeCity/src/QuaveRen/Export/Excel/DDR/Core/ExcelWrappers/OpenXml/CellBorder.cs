@@ -7,6 +7,9 @@ using System;
 
 namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
 {
+    // Inside the namespace, so it wins over the engine's own GrapeCity.QuaveRen.BorderLineStyle.
+    using BorderLineStyle = GrapeCity.SharpCells.BorderLineStyle;
+
     /// <summary>
     ///     Wrapper for the <see cref="Border" />.
     ///     Represents abstract structure <see cref="ICellBorder" />, which allows wrapping different implementations of the border structure.

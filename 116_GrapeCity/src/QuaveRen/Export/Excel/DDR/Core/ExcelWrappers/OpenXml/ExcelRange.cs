@@ -125,7 +125,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
       this._rangeBorders = this._rangeBorders ?? new RangeBorders(this);
       foreach (BorderFlag borderFlag in this._rangeBorders.BorderFlags)
       {
-        if (borderFlag != BorderFlag.None)
+        if (borderFlag != 0)
         {
           // Only the borders whose side is among this group's flags are kept. In a 3x3 range, the
           // top-left cell keeps Top and Left, and the centre cell keeps none.
@@ -254,14 +254,14 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
     {
       for (int rowNumber = this.StartRowNumber; rowNumber <= this.EndRowNumber; ++rowNumber)
       {
-        BorderFlag horBorderFlags = BorderFlag.None;
-        horBorderFlags = horBorderFlags | (rowNumber == this.StartRowNumber ? BorderFlag.Top : BorderFlag.None);
-        horBorderFlags = horBorderFlags | (rowNumber == this.EndRowNumber ? BorderFlag.Bottom : BorderFlag.None);
+        BorderFlag horBorderFlags = 0;
+        horBorderFlags = horBorderFlags | (rowNumber == this.StartRowNumber ? BorderFlag.Top : 0);
+        horBorderFlags = horBorderFlags | (rowNumber == this.EndRowNumber ? BorderFlag.Bottom : 0);
         for (int columnNumber = this.StartColumnNumber; columnNumber <= this.EndColumnNumber; ++columnNumber)
         {
-          BorderFlag borderFlag = BorderFlag.None;
-          borderFlag = borderFlag | (columnNumber == this.StartColumnNumber ? BorderFlag.Left : BorderFlag.None);
-          borderFlag = borderFlag | (columnNumber == this.EndColumnNumber ? BorderFlag.Right : BorderFlag.None);
+          BorderFlag borderFlag = 0;
+          borderFlag = borderFlag | (columnNumber == this.StartColumnNumber ? BorderFlag.Left : 0);
+          borderFlag = borderFlag | (columnNumber == this.EndColumnNumber ? BorderFlag.Right : 0);
           yield return new ExcelRange.CellInfo()
           {
             BorderFlags = horBorderFlags | borderFlag,

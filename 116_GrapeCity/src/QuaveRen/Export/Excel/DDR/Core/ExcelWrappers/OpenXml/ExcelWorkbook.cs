@@ -88,9 +88,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
 
         private static bool TryGetBuiltInNumberFormatIndex(string numberFormat, out int numberFormatIndex)
         {
-            var formats = SharpCells.Implementation.NumberFormatTable.numberFormats;
-            numberFormatIndex = Array.IndexOf(formats, numberFormat);
-            return numberFormatIndex >= 0;
+            numberFormatIndex = SharpCells.Implementation.NumberFormatTable.builtIn.FirstOrDefault(f => f.Value == numberFormat).Key;
+            return SharpCells.Implementation.NumberFormatTable.builtIn.ContainsValue(numberFormat);
         }
 
         public int GetOrCreateNumberFormat(string numberFormat)

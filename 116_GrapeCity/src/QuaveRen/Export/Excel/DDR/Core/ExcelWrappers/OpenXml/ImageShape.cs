@@ -13,11 +13,10 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
     {
         private static readonly Dictionary<UniqueImage.PictureType, PartTypeInfo> ImageTypeMap = new Dictionary<UniqueImage.PictureType, PartTypeInfo>
         {
-            {UniqueImage.PictureType.BMP, ImagePartType.Bmp},
-            {UniqueImage.PictureType.EMF, ImagePartType.Emf},
-            {UniqueImage.PictureType.BMPJPG, ImagePartType.Jpeg},
-            {UniqueImage.PictureType.PNG, ImagePartType.Png},
-            {UniqueImage.PictureType.ERROR, ImagePartType.Png}
+            {UniqueImage.PictureType.Bmp, DocumentFormat.OpenXml.Packaging.ImagePartType.Bmp},
+            {UniqueImage.PictureType.Emf, DocumentFormat.OpenXml.Packaging.ImagePartType.Emf},
+            {UniqueImage.PictureType.Jpg, DocumentFormat.OpenXml.Packaging.ImagePartType.Jpeg},
+            {UniqueImage.PictureType.Png, DocumentFormat.OpenXml.Packaging.ImagePartType.Png}
         };
 
         private readonly UniqueImage _uniqueImage;

@@ -19,7 +19,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
             startColumnNumber, endRowNumber, endColumnNumber)
         {
             Color = color;
-            LineCap = (LineCapValues) lineCap;
+            LineCap = lineCap == 0 ? LineCapValues.Round : lineCap == 1 ? LineCapValues.Square : LineCapValues.Flat;
             LineWidth = lineWidth;
             Flip = flip;
             LineDashing = StyleTransformer.LineDashingToOpenXml((ShapeLineDashing) lineStyle);
