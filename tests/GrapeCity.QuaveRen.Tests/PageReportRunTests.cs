@@ -21,7 +21,7 @@ namespace GrapeCity.QuaveRen.Tests
 	// hands the report to a rendering extension, which lays it out into pages with the engine's layout engine.
 	public class PageReportRunTests
 	{
-		private const string Rdlx = @"<?xml version=""1.0"" encoding=""utf-8""?>
+		internal const string Rdlx = @"<?xml version=""1.0"" encoding=""utf-8""?>
 <Report xmlns=""http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"">
   <DataSources><DataSource Name=""Orders""><ConnectionProperties><DataProvider>CSV</DataProvider>
     <ConnectString>Path=orders.csv;Locale=en-US;TextQualifier="";ColumnsSeparator=,;RowsSeparator=&#xD;&#xA;;HasHeaders=True;Columns=Customer,Amount(Float)</ConnectString>
@@ -48,7 +48,7 @@ namespace GrapeCity.QuaveRen.Tests
   <Width>6.5in</Width>
 </Report>";
 
-		private sealed class MemoryLocator : ResourceLocator
+		internal sealed class MemoryLocator : ResourceLocator
 		{
 			public override Resource GetResource(ResourceInfo resourceInfo) =>
 				new Resource(resourceInfo.Name == "orders.csv" ? new MemoryStream(Encoding.UTF8.GetBytes("Customer,Amount\r\nAlice,10\r\nBob,25\r\nBob,5\r\n")) : null, null);
@@ -56,7 +56,7 @@ namespace GrapeCity.QuaveRen.Tests
 
 		// The host's configuration (no sections: the engine's defaults, CSV among the data providers). The default provider
 		// can't be used under Mono: its FileIOPermission(access, AccessControlActions, path) throws NotImplementedException.
-		private sealed class HostConfiguration : Configuration.IConfigurationProvider
+		internal sealed class HostConfiguration : Configuration.IConfigurationProvider
 		{
 			public string Content => string.Empty;
 		}

@@ -124,10 +124,14 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 
 		private ITargetDevice CreateTargetDevice(IReport report, ExcelExportSettings settings)
 		{
-			// An unset paper dimension becomes zero twips in SupportedPageInfo.
 			Length length = (settings.PageSettings.PaperWidth == default(Length)) ? Length.Zero : settings.PageSettings.PaperWidth;
 			Length length2 = (settings.PageSettings.PaperHeight == default(Length)) ? Length.Zero : settings.PageSettings.PaperHeight;
-			TargetDevice targetDevice = new TargetDevice(settings.Target, InteractivityType.None, new SupportedPageInfo((int)length.ToTwips(), (int)length2.ToTwips()), report.IsFixedPage() || settings.LayoutMode == LayoutMode.Paginated, false);
+			bool paginated = report.IsFixedPage() || settings.LayoutMode == LayoutMode.Paginated;
+			// The layout engine built here lays out no zero-sized page: without a paper size in the
+			// settings, the report's own page and margins are used (the client's margins).
+			TargetDevice targetDevice = length == Length.Zero && length2 == Length.Zero
+				? new TargetDevice(report, settings.Target, InteractivityType.None, true, paginated, false)
+				: new TargetDevice(settings.Target, InteractivityType.None, new SupportedPageInfo((int)length.ToTwips(), (int)length2.ToTwips()), paginated, false);
 			targetDevice.AddFeature(Features.FeatureResoluton, new DeviceCapabilities(true, new System.Drawing.SizeF(ExcelExport.DpiX, ExcelExport.DpiY)));
 			targetDevice.AddFeature(Features.CollapsibleRows, new DeviceCapabilities(settings.EnableToggles, null));
 			return targetDevice;

@@ -19,9 +19,9 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.BoundaryEngine
     {
         internal static IEnumerable<WorksheetInfo> BuildWorksheetsInfos(EvalSettings evalSettings, IEnumerable<ILayoutPage> pages, ExcelExportSettings settings)
         {
-            // MultiSheet gives one worksheet per page; otherwise every page is stacked onto a
+            // PagePerSheet gives one worksheet per page; otherwise every page is stacked onto a
             // single worksheet.
-            if (!settings.MultiSheet)
+            if (settings.SheetMode != SheetMode.PagePerSheet)
             {
                 return BuildWorksheetsInfosSingle(evalSettings, pages, settings);
             }

@@ -104,7 +104,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.OpenXml
 			ExcelWorksheet getOrCreateSheet(string preferredSheetName)
 			{
 				// On a single sheet only the first page creates a sheet; later pages reuse it.
-				if (exportSettings.MultiSheet || firstLayoutPage)
+				if ((exportSettings.SheetMode == SheetMode.PagePerSheet) || firstLayoutPage)
 				{
 					sheet = new ExcelWorksheet(workbook, exportSettings.PageSettings, rowSummaryBelow,
 						preferredSheetName);
@@ -115,7 +115,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.OpenXml
 
 			foreach (var lPage in lPages)
 			{
-				if (exportSettings.MultiSheet || firstLayoutPage)
+				if ((exportSettings.SheetMode == SheetMode.PagePerSheet) || firstLayoutPage)
 				{
 					sheetColBoundaries = new CellBoundaries(0f);
 				}
@@ -148,7 +148,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.OpenXml
 
 				// On a single sheet the column widths are set once after the last page, when all
 				// boundaries are known.
-				if (exportSettings.MultiSheet || lPage.IsLastInDocument)
+				if ((exportSettings.SheetMode == SheetMode.PagePerSheet) || lPage.IsLastInDocument)
 				{
 					var columnWidths = pageArea.SheetColBoundariesMap.BuildSpans()
 						.Select(ExcelWorkbook.GetColWidth);
@@ -158,7 +158,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.OpenXml
 
 				// On a single sheet an overflow ends the export, because further pages have no
 				// rows to land in.
-				if (!exportSettings.MultiSheet && sheet.VerticalOverflow)
+				if (!(exportSettings.SheetMode == SheetMode.PagePerSheet) && sheet.VerticalOverflow)
 					break;
 
 				firstLayoutPage = false;
