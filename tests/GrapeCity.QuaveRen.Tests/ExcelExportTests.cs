@@ -62,5 +62,27 @@ namespace GrapeCity.QuaveRen.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void PageReportToXlsWritesABiff8WorkbookWithTheTableCells()
+		{
+			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
+			using (var metrics = new TextMetricsProvider())
+			{
+				var run = RunBehindLicenceCheck(report);
+				var stream = new MemoryStream();
+				new ExcelExport(metrics, new GdiRenderersFactory(null)).Export(run, stream, new ExcelExportSettings { OutputFormat = ExcelOutputFormat.Biff });
+
+				stream.Position = 0;
+				var workbook = new NPOI.HSSF.UserModel.HSSFWorkbook(stream);
+				var sheet = workbook.GetSheetAt(0);
+				var cells = Enumerable.Range(sheet.FirstRowNum, sheet.LastRowNum - sheet.FirstRowNum + 1).Select(sheet.GetRow).Where(r => r != null)
+					.SelectMany(r => r.Cells).ToList();
+				foreach (var text in new[] { "Alice", "Bob", "Line" })
+					Assert.Contains(cells, c => c.CellType == NPOI.SS.UserModel.CellType.String && c.StringCellValue == text);
+				foreach (var number in new[] { 10.0, 20, 30, 50 })
+					Assert.Contains(cells, c => c.CellType == NPOI.SS.UserModel.CellType.Numeric && c.NumericCellValue == number);
+			}
+		}
 	}
 }
