@@ -1,30 +1,43 @@
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
-using GrapeCity.QuaveRen.Drawing.Gdi;
 using GrapeCity.QuaveRen.Export.Excel.Page;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.IO;
 using Xunit;
 
 namespace GrapeCity.QuaveRen.Tests
 {
-	// The page report Excel export (116 ExcelExport over the DDR layer) on PageReportRunTests' table: two customer groups,
-	// a page break after each.
+	// The page report Excel export: 128's ExcelRenderingExtension over 116's ExcelExport and its DDR layer, on
+	// PageReportRunTests' table (two customer groups, a page break after each).
 	public class ExcelExportTests
 	{
-		private static IReport RunBehindLicenceCheck(PageReport report)
+		private static MemoryStream Export(NameValueCollection settings)
 		{
-			report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
-			report.ResourceLocator = new PageReportRunTests.MemoryLocator();
-			var images = new Export.Image.Page.ImageRenderingExtension();
-			Assert.Throws<LicenseException>(() => report.Document.Render(images, new MemoryStreamProvider()));
-			return (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
-				null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
+			{
+				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
+				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
+				var excel = new ExcelRenderingExtension();
+				// Unlicensed, Render is refused; the run starts behind that check, with the step Render takes next.
+				Assert.Throws<LicenseException>(() => report.Document.Render(excel, new MemoryStreamProvider(), settings));
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				var streams = new MemoryStreamProvider();
+				excel.Render(run, streams, settings);
+				var output = new MemoryStream();
+				using (var stream = streams.GetPrimaryStream().OpenStream())
+				{
+					stream.Position = 0;
+					stream.CopyTo(output);
+				}
+				output.Position = 0;
+				return output;
+			}
 		}
 
 		private static string Text(SpreadsheetDocument doc, Cell cell)
@@ -39,50 +52,39 @@ namespace GrapeCity.QuaveRen.Tests
 		public void PageReportToXlsxWritesTheTableCellsWithNumbersAndOneSheetPerPageWhenAsked()
 		{
 			foreach (var mode in new[] { SheetMode.SingleSheet, SheetMode.PagePerSheet })
-			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
-			using (var metrics = new TextMetricsProvider())
+			using (var doc = SpreadsheetDocument.Open(Export(new NameValueCollection { { "SheetMode", mode.ToString() } }), false))
 			{
-				var run = RunBehindLicenceCheck(report);
-				var stream = new MemoryStream();
-				new ExcelExport(metrics, new GdiRenderersFactory(null)).Export(run, stream, new ExcelExportSettings { SheetMode = mode, SheetName = "Orders" });
-
-				stream.Position = 0;
-				using (var doc = SpreadsheetDocument.Open(stream, false))
-				{
-					var sheets = doc.WorkbookPart.Workbook.Sheets.Elements<Sheet>().ToList();
-					Assert.Equal(mode == SheetMode.PagePerSheet ? 2 : 1, sheets.Count);
-					var cells = sheets.SelectMany(s => ((WorksheetPart)doc.WorkbookPart.GetPartById(s.Id)).Worksheet.Descendants<Cell>())
-						.Where(c => c.CellValue != null).ToList();
-					var texts = cells.Select(c => Text(doc, c)).ToList();
-					foreach (var text in new[] { "Alice", "Bob", "Line" })
-						Assert.Contains(text, texts);
-					// The amounts are numbers in the sheet, not text.
-					foreach (var number in new[] { "10", "20", "30", "50" })
-						Assert.Contains(cells, c => Text(doc, c) == number && (c.DataType == null || c.DataType.Value == CellValues.Number));
-				}
+				var sheets = doc.WorkbookPart.Workbook.Sheets.Elements<Sheet>().ToList();
+				Assert.Equal(mode == SheetMode.PagePerSheet ? 2 : 1, sheets.Count);
+				var cells = sheets.SelectMany(s => ((WorksheetPart)doc.WorkbookPart.GetPartById(s.Id)).Worksheet.Descendants<Cell>())
+					.Where(c => c.CellValue != null).ToList();
+				var texts = cells.Select(c => Text(doc, c)).ToList();
+				foreach (var text in new[] { "Alice", "Bob", "Line" })
+					Assert.Contains(text, texts);
+				// The amounts are numbers in the sheet, not text.
+				foreach (var number in new[] { "10", "20", "30", "50" })
+					Assert.Contains(cells, c => Text(doc, c) == number && (c.DataType == null || c.DataType.Value == CellValues.Number));
 			}
 		}
 
 		[Fact]
 		public void PageReportToXlsWritesABiff8WorkbookWithTheTableCells()
 		{
-			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
-			using (var metrics = new TextMetricsProvider())
-			{
-				var run = RunBehindLicenceCheck(report);
-				var stream = new MemoryStream();
-				new ExcelExport(metrics, new GdiRenderersFactory(null)).Export(run, stream, new ExcelExportSettings { OutputFormat = ExcelOutputFormat.Biff });
+			var workbook = new NPOI.HSSF.UserModel.HSSFWorkbook(Export(new NameValueCollection { { "FileFormat", "Xls" }, { "SheetMode", "SingleSheet" } }));
+			var sheet = workbook.GetSheetAt(0);
+			var cells = Enumerable.Range(sheet.FirstRowNum, sheet.LastRowNum - sheet.FirstRowNum + 1).Select(sheet.GetRow).Where(r => r != null)
+				.SelectMany(r => r.Cells).ToList();
+			foreach (var text in new[] { "Alice", "Bob", "Line" })
+				Assert.Contains(cells, c => c.CellType == NPOI.SS.UserModel.CellType.String && c.StringCellValue == text);
+			foreach (var number in new[] { 10.0, 20, 30, 50 })
+				Assert.Contains(cells, c => c.CellType == NPOI.SS.UserModel.CellType.Numeric && c.NumericCellValue == number);
+		}
 
-				stream.Position = 0;
-				var workbook = new NPOI.HSSF.UserModel.HSSFWorkbook(stream);
-				var sheet = workbook.GetSheetAt(0);
-				var cells = Enumerable.Range(sheet.FirstRowNum, sheet.LastRowNum - sheet.FirstRowNum + 1).Select(sheet.GetRow).Where(r => r != null)
-					.SelectMany(r => r.Cells).ToList();
-				foreach (var text in new[] { "Alice", "Bob", "Line" })
-					Assert.Contains(cells, c => c.CellType == NPOI.SS.UserModel.CellType.String && c.StringCellValue == text);
-				foreach (var number in new[] { 10.0, 20, 30, 50 })
-					Assert.Contains(cells, c => c.CellType == NPOI.SS.UserModel.CellType.Numeric && c.NumericCellValue == number);
-			}
+		[Fact]
+		public void ASheetNameExcelRefusesIsAReportError()
+		{
+			foreach (var name in new[] { "Bad/Name", "'Quoted", new string('x', 32) })
+				Assert.IsType<SheetNameValidationException>(Assert.Throws<ReportException>(() => Export(new NameValueCollection { { "SheetName", name } })).InnerException);
 		}
 	}
 }

@@ -125,10 +125,37 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
         }
     }
 
+    /// <summary>
+    /// The sheets' page setup: written from the extension's reads (orientation and paper size);
+    /// Default leaves each to the report's page.
+    /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(System.ComponentModel.ExpandableObjectConverter))]
+    public sealed class ExcelRenderingExtensionPageSettings
+    {
+        internal ExcelRenderingExtensionPageSettings()
+        {
+        }
+
+        [System.ComponentModel.DefaultValue(PageOrientation.Default)]
+        [DescriptionResource("Desc_PageOrientation")]
+        [DisplayNameResource("PageOrientationName")]
+        public PageOrientation Orientation { get; set; }
+
+        [System.ComponentModel.DefaultValue(PaperSizes.Default)]
+        [DescriptionResource("Desc_PaperSize")]
+        [DisplayNameResource("PaperSizeName")]
+        public PaperSizes PaperSize { get; set; }
+
+        public override string ToString()
+        {
+            return string.Empty;
+        }
+    }
+
     [System.ComponentModel.TypeConverter(typeof(ExcelSettingsConverter))]
     public sealed class ExcelRenderingExtensionSettings : ISettings
     {
-        [System.ComponentModel.DefaultValue(TargetDeviceKind.Microsoft)]
+        [System.ComponentModel.DefaultValue(TargetDeviceKind.Export)]
         internal TargetDeviceKind Target { get; set; }
 
         /// <summary>
@@ -169,7 +196,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
         [System.ComponentModel.Browsable(false)]
         public bool MultiSheet { get; set; }
 
-        [System.ComponentModel.DefaultValue(SheetMode.ShareDataSet)]
+        [System.ComponentModel.DefaultValue(SheetMode.PagePerSheet)]
         [DescriptionResource("Desc_SheetMode")]
         [DisplayNameResource("SheetModeName")]
         public SheetMode SheetMode { get; set; }
@@ -179,7 +206,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
         [DisplayNameResource("SheetNameName")]
         public string SheetName { get; set; }
 
-        [System.ComponentModel.DefaultValue(FileFormat.Excel2007)]
+        [System.ComponentModel.DefaultValue(FileFormat.Xlsx)]
         [DescriptionResource("Desc_FileFormat")]
         [DisplayNameResource("FileFormatName")]
         public FileFormat FileFormat { get; set; }

@@ -97,17 +97,17 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 
 			// A font factory supplied by the report takes priority. The process-wide GlobalFonts
 			// are used only when the report offers none.
-			var fonts = report.GetService(typeof(IFontsFactory)) as IFontsFactory ?? GlobalFonts.Fonts;
-			var extensibility = new DocRenderersFactory(fonts);
-			var textMetricsProvider = new TextMetricsProvider(fonts, new TextMetricsProvider.TextSettings { LineBreaking = report.GetLineBreaking() });
+			var fonts = report.GetService(typeof(IFontsFactory)) as IFontsFactory ?? new FontsFactory(true, null, null, true);
+			var extensibility = new GdiRenderersFactory(null);
+			var textMetricsProvider = new TextMetricsProvider(fonts);
 
 			ExcelExport excelExport = new ExcelExport(textMetricsProvider,
 				extensibility,
 				EncryptedOpenXmlTools.Export);
 
-			// Maps the public settings onto the export settings. FileFormat Excel97_2003 always
-			// gives the binary format, whatever OpenXmlStandard says. Otherwise
-			// ECMA_376_1st_Edition gives OpenXml, and any other standard gives OpenXml2013.
+			// Maps the public settings onto the export settings. FileFormat Xls always gives the
+			// binary format, whatever OpenXmlStandard says. Otherwise Transitional gives
+			// OpenXmlTransitional, and Strict gives OpenXmlStrict.
 			var excelExportSettings = new ExcelExportSettings
 			{
 				SheetMode = settings.SheetMode,
@@ -117,7 +117,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 				Title = settings.Title,
 				Categories = settings.Categories,
 				SheetName = settings.SheetName,
-				OutputFormat = settings.FileFormat == FileFormat.Excel97_2003 ? ExcelOutputFormat.Binary : settings.OpenXmlStandard == OpenXmlStandard.ECMA_376_1st_Edition ? ExcelOutputFormat.OpenXml : ExcelOutputFormat.OpenXml2013,
+				OutputFormat = settings.FileFormat == FileFormat.Xls ? ExcelOutputFormat.Biff : settings.OpenXmlStandard == OpenXmlStandard.Transitional ? ExcelOutputFormat.OpenXmlTransitional : ExcelOutputFormat.OpenXmlStrict,
 				PageSettings =
 				{
 					Orientation = settings.PageSettings.Orientation,
@@ -133,7 +133,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 				},
 				EnableToggles = !settings.Pagination && settings.EnableToggles,
 				RightToLeft = settings.RightToLeft,
-				LayoutMode = settings.Pagination ? LayoutMode.Layout : LayoutMode.Flow
+				LayoutMode = settings.Pagination ? LayoutMode.Paginated : LayoutMode.Galley
 			};
 
 			// Write already cleans up on failure. This outer catch runs CleanUpOnError a second
@@ -172,7 +172,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 		{
 			if (streams.GetPrimaryStream() == null)
 			{
-				if (outputFormat == ExcelOutputFormat.Binary)
+				if (outputFormat == ExcelOutputFormat.Biff)
 				{
 					streams.CreatePrimaryStream("application/vnd.ms-excel", ".xls");
 				}
@@ -225,7 +225,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 			// e.Data["PropertyName"]. Unknown codes fall back to the exception's own message.
 			switch (e.ErrorCode)
 			{
-				case ErrorCodes.EmptyPropertyValue:
+				case ErrorCodes.EmptySheetName:
 					return new ReportException(String.Format(ExcelREResources.EmptyPropertyValueMessage,
 						e.Data["PropertyName"]), e);
 				case ErrorCodes.SheetNameStartsWithQuote:
@@ -234,7 +234,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 				case ErrorCodes.LongSheetName:
 					return new ReportException(String.Format(ExcelREResources.LongSheetNameMessage,
 						e.Data["PropertyName"]), e);
-				case ErrorCodes.ForbiddenSheetNameCharacters:
+				case ErrorCodes.SheetNameWithForbiddenCharacters:
 					return new ReportException(String.Format(ExcelREResources.ForbiddenSheetNameCharactersMessage,
 						e.Data["PropertyName"]), e);
 				default:
