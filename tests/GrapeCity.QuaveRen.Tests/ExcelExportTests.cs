@@ -86,5 +86,38 @@ namespace GrapeCity.QuaveRen.Tests
 			foreach (var name in new[] { "Bad/Name", "'Quoted", new string('x', 32) })
 				Assert.IsType<SheetNameValidationException>(Assert.Throws<ReportException>(() => Export(new NameValueCollection { { "SheetName", name } })).InnerException);
 		}
+
+		[Fact]
+		public void DataOnlyExportWritesTheTableRegionToXlsxAndCsv()
+		{
+			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
+			{
+				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
+				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
+				Assert.Throws<LicenseException>(() => report.Document.Render(new ExcelRenderingExtension(), new MemoryStreamProvider()));
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				using (var metrics = new Drawing.Gdi.TextMetricsProvider())
+				{
+					var export = new DataExcelExport(metrics, new Rendering.GdiRenderersFactory(null));
+					var xlsx = new MemoryStream();
+					export.ExportToXlsx(run, xlsx);
+					var csv = new System.Collections.Generic.Dictionary<string, StringWriter>();
+					export.ExportToCsv(run, name => csv[name] = new StringWriter());
+
+					xlsx.Position = 0;
+					using (var doc = SpreadsheetDocument.Open(xlsx, false))
+					{
+						var sheet = doc.WorkbookPart.Workbook.Sheets.Elements<Sheet>().Single();
+						var rows = ((WorksheetPart)doc.WorkbookPart.GetPartById(sheet.Id)).Worksheet.Descendants<Row>()
+							.Select(r => string.Join(",", r.Elements<Cell>().Select(c => Text(doc, c)))).ToList();
+						// Unlicensed: the evaluation banner row comes first.
+						Assert.Equal(new[] { "Alice,10", "Line,20", "Bob,30", "Line,50", "Line,10" }, rows.Skip(1));
+					}
+					var table = Assert.Single(csv).Value.ToString();
+					Assert.Equal(new[] { "Alice,10", "Line,20", "Bob,30", "Line,50", "Line,10" }, table.Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
+				}
+			}
+		}
 	}
 }

@@ -6,6 +6,8 @@ using System.Linq;
 using System.Threading;
 using GrapeCity.QuaveRen.Core.Export.Excel.Page;
 using GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal;
+using GrapeCity.QuaveRen.Export.Excel.Page.TablesExport;
+using GrapeCity.QuaveRen.Export.Excel.Page.TablesExport.Traversal;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
@@ -64,14 +66,14 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 			{
 				// Every writer handed out by the caller is recorded, so all of them can be flushed
 				// later. The caller still owns the writers and must dispose them.
-				using (var csvWriting = new CsvExporter(name => 
+				using (var csvWriting = new TablesExport.CSV.WorkBook(name => 
 					{
 						var writer = streams.Invoke(name);
 						writers.Add(writer);
 						return writer;
-					}, settings, txtLayoutService))
+					}, settings))
 				{
-					ReportItemWalker.Visit(report, new WorksheetPageVisitor(csvWriting, null, SizeF.Empty, false, null), cancel);
+					RenderingTreeTraversal.Visit(report, new TableToExcelVisitor(csvWriting, null, SizeF.Empty, false), cancel);
 				}
 			}
 			finally
@@ -132,18 +134,18 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 			// The character width comes from Arial 10, the same font as CellFont.Default.
 			var cpix = CalculateCharactersPerInchX(_metricsProvider, new FontInfo("Arial", 10));
 
-			IWorkbookWriter xlsx = new XlsxPageExporter(stream, cpix, settings);
+			IWorkBook xlsx = new TablesExport.OOXML.WorkBook(stream, cpix, settings);
 
 			if (!string.IsNullOrEmpty(eval))
-				xlsx = new EvalWorkBook(xlsx, eval, report.EvaluationPosition == EvalPosition.Top);
+				xlsx = new TablesExport.OOXML.WorkBookWithEvalBanner(xlsx, eval, report.EvaluationPosition == EvalPosition.Top);
 
 			using (xlsx)
-				ReportItemWalker.Visit(report, new WorksheetPageVisitor(xlsx, this._renderersFactory, new SizeF(96, 96), settings.RightToLeft, _metricsProvider as IFontNameResolver), cancel);
+				RenderingTreeTraversal.Visit(report, new TableToExcelVisitor(xlsx, this._renderersFactory, new SizeF(96, 96), settings.RightToLeft), cancel);
 
 			// The patch always runs for Transitional output, because settings was already
 			// defaulted to a non-null value in ExportToXlsx.
 			if (settings == null || settings.OpenXmlStandard == OpenXmlStandard.Transitional)
-				OpenXmlPatcher.Patch(stream, OpenXmlTransitionalPatchSettings.All);
+				OpenXmlTransitionalPatcher.Patch(stream, OpenXmlTransitionalPatchSettings.All);
 		}
 
 		/// <summary>

@@ -59,7 +59,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport
 
 			string hyperLink = null;
 			if (contentItem.Action != null &&
-				contentItem.Action.ActionType == ActionType.Hyperlink)
+				contentItem.Action.ActionType == ActionType.HyperLink)
 			{
 				hyperLink = contentItem.Action.HyperLink;
 			}
@@ -381,7 +381,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport
 
 				// Attention: Excel does NOT support 'lighter'
 								fontInfo.Style == Drawing.FontStyle.Italic,		// 'oblique' will be handled as 'non-italic'
-								(fontInfo.Decoration & Drawing.FontDecoration.LineThrough) != 0,	// StrikeOut
+								(fontInfo.Decoration & Drawing.FontDecoration.Linethrough) != 0,	// StrikeOut
 								(fontInfo.Decoration & Drawing.FontDecoration.Overline) != 0,		// Overline
 								(fontInfo.Decoration & Drawing.FontDecoration.Underline) != 0,		// Underline
 								style.Color.ToColor(Color.Black));
@@ -471,7 +471,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport
 		public void VisitMatrix(IMatrix matrix, System.Threading.CancellationToken cancel = default)
 		{
 			// Only items aimed at the Excel device are exported.
-			if ((matrix.TargetDevice & TargetDevice.Excel) == 0)
+			if ((matrix.TargetDevice & PageReportModel.TargetDeviceKind.Export) == 0)
 				return;
 			// When there are no rows and a message is set, no worksheet is produced for this item.
 			if (matrix.NoRows && !string.IsNullOrEmpty(matrix.NoRowsMessage))
@@ -730,7 +730,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport
 
 		public void VisitTable(ITable table, System.Threading.CancellationToken cancel = default)
 		{
-			if ((table.TargetDevice & TargetDevice.Excel) == 0)
+			if ((table.TargetDevice & PageReportModel.TargetDeviceKind.Export) == 0)
 				return;
 			if (table.NoRows && !string.IsNullOrEmpty(table.NoRowsMessage))
 				return;
@@ -774,7 +774,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport
 
 					var hiddenColumns = 0;
 					var height = rowDescriptor.Height.ToTwips();
-					using (var row = worksheet.AddRow(height, r < table.Header.Count))
+					using (var row = worksheet.AddRow(height, r < ((IItemCollection<ITableRow>)table.Header).Count))
 					{
 						for (int c = 0; c < cellMatrix.GetLength(1); c++)
 						{
@@ -1092,7 +1092,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport
 
 		public void VisitTablix(ITablix tablix, System.Threading.CancellationToken cancel = default)
 		{
-			if ((tablix.TargetDevice & TargetDevice.Excel) == 0)
+			if ((tablix.TargetDevice & PageReportModel.TargetDeviceKind.Export) == 0)
 				return;
 			if (tablix.NoRows && !string.IsNullOrEmpty(tablix.NoRowsMessage))
 				return;
