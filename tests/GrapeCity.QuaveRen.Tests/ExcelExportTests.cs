@@ -94,28 +94,36 @@ namespace GrapeCity.QuaveRen.Tests
 			{
 				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
 				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
-				Assert.Throws<LicenseException>(() => report.Document.Render(new ExcelRenderingExtension(), new MemoryStreamProvider()));
+				var device = new ExcelTransformationDevice();
+				Assert.Throws<LicenseException>(() => report.Document.Render(device, new MemoryStreamProvider()));
 				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
 					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
-				using (var metrics = new Drawing.Gdi.TextMetricsProvider())
-				{
-					var export = new DataExcelExport(metrics, new Rendering.GdiRenderersFactory(null));
-					var xlsx = new MemoryStream();
-					export.ExportToXlsx(run, xlsx);
-					var csv = new System.Collections.Generic.Dictionary<string, StringWriter>();
-					export.ExportToCsv(run, name => csv[name] = new StringWriter());
+				var lines = new[] { "Alice,10", "Line,20", "Bob,30", "Line,50", "Line,10" };
 
-					xlsx.Position = 0;
-					using (var doc = SpreadsheetDocument.Open(xlsx, false))
-					{
-						var sheet = doc.WorkbookPart.Workbook.Sheets.Elements<Sheet>().Single();
-						var rows = ((WorksheetPart)doc.WorkbookPart.GetPartById(sheet.Id)).Worksheet.Descendants<Row>()
-							.Select(r => string.Join(",", r.Elements<Cell>().Select(c => Text(doc, c)))).ToList();
-						// Unlicensed: the evaluation banner row comes first.
-						Assert.Equal(new[] { "Alice,10", "Line,20", "Bob,30", "Line,50", "Line,10" }, rows.Skip(1));
-					}
-					var table = Assert.Single(csv).Value.ToString();
-					Assert.Equal(new[] { "Alice,10", "Line,20", "Bob,30", "Line,50", "Line,10" }, table.Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
+				var xlsx = new MemoryStreamProvider();
+				device.Render(run, xlsx, new NameValueCollection { { "FileFormat", "Xlsx" } });
+				var output = new MemoryStream();
+				using (var stream = xlsx.GetPrimaryStream().OpenStream())
+				{
+					stream.Position = 0;
+					stream.CopyTo(output);
+				}
+				using (var doc = SpreadsheetDocument.Open(output, false))
+				{
+					var sheet = doc.WorkbookPart.Workbook.Sheets.Elements<Sheet>().Single();
+					var rows = ((WorksheetPart)doc.WorkbookPart.GetPartById(sheet.Id)).Worksheet.Descendants<Row>()
+						.Select(r => string.Join(",", r.Elements<Cell>().Select(c => Text(doc, c)))).ToList();
+					// Unlicensed: the evaluation banner row comes first.
+					Assert.Equal(lines, rows.Skip(1));
+				}
+
+				// CSV: one file a table, as a secondary stream.
+				var csv = new MemoryStreamProvider();
+				device.Render(run, csv, new NameValueCollection { { "FileFormat", "Csv" } });
+				using (var reader = new StreamReader(Assert.Single(csv.GetSecondaryStreams()).OpenStream()))
+				{
+					reader.BaseStream.Position = 0;
+					Assert.Equal(lines, reader.ReadToEnd().Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
 				}
 			}
 		}

@@ -19,16 +19,16 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 		/// CSV columns delimiter
 		/// </summary>
 		[DefaultValue(",")]
-		[ResourceName("ColumnsDelimiterName")]
-		[ResourceDescription("Desc_ColumnsDelimiter"), TypeConverter(typeof(CsvStringConverter))]
+		[ExcelTdResourceDisplayName("ColumnsDelimiterName")]
+		[ExcelTdResourceDescription("Desc_ColumnsDelimiter"), TypeConverter(typeof(CsvStringConverter))]
 		public string ColumnsDelimiter { get; set; }
 
 		/// <summary>
 		/// CSV rows delimiter
 		/// </summary>
 		[DefaultValue("\r\n")]
-		[ResourceName("RowsDelimiterName")]
-		[ResourceDescription("Desc_RowsDelimiter")]
+		[ExcelTdResourceDisplayName("RowsDelimiterName")]
+		[ExcelTdResourceDescription("Desc_RowsDelimiter")]
 		[TypeConverter(typeof(CsvStringConverter)), EmptyValueCheck]
 		public string RowsDelimiter { get; set; }
 
@@ -36,8 +36,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 		/// CSV quotation symbol
 		/// </summary>
 		[DefaultValue('"')]
-		[ResourceName("QuotationSymbolName")]
-		[ResourceDescription("Desc_QuotationSymbol"), TypeConverter(typeof(CsvStringConverter))]
+		[ExcelTdResourceDisplayName("QuotationSymbolName")]
+		[ExcelTdResourceDescription("Desc_QuotationSymbol"), TypeConverter(typeof(CsvStringConverter))]
 		public char QuotationSymbol { get; set; }
 
 		/// <summary>
@@ -45,32 +45,32 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 		/// </summary>
 		[DefaultValue("UTF-8")]
 		[TypeConverter(typeof(CsvEncodingConverter))]
-		[ResourceName("EncodingName")]
-		[ResourceDescription("Desc_Encoding")]
+		[ExcelTdResourceDisplayName("EncodingName")]
+		[ExcelTdResourceDescription("Desc_Encoding")]
 		public Encoding Encoding { get; set; }
 
 		/// <summary>
 		/// Determines whether the header line gets exported
 		/// </summary>
 		[DefaultValue(false)]
-		[ResourceName("NoHeaderName")]
-		[ResourceDescription("Desc_NoHeader")]
+		[ExcelTdResourceDisplayName("NoHeaderName")]
+		[ExcelTdResourceDescription("Desc_NoHeader")]
 		public bool NoHeader { get; set; }
 
 		/// <summary>
 		/// Specifies a format to convert date and time values to strings explicitly. If this property is empty string, the current culture will be used when converting the values.
 		/// </summary>
 		[DefaultValue("")]
-		[ResourceName("DateTimeFormat_Name")]
-		[ResourceDescription("DateTimeFormat_Description")]
+		[ExcelTdResourceDisplayName("DateTimeFormat_Name")]
+		[ExcelTdResourceDescription("DateTimeFormat_Description")]
 		public string DateTimeFormat { get; set; } = string.Empty;
 
 		/// <summary>
 		/// Specifies a format to convert numeric values to strings explicitly. If this property is empty string, the current culture will be used when converting the values.
 		/// </summary>
 		[DefaultValue("")]
-		[ResourceName("NumericFormat_Name")]
-		[ResourceDescription("NumericFormat_Description")]
+		[ExcelTdResourceDisplayName("NumericFormat_Name")]
+		[ExcelTdResourceDescription("NumericFormat_Description")]
 		public string NumericFormat { get; set; } = string.Empty;
 
 		/// <summary>

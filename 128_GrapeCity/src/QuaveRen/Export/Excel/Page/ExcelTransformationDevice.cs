@@ -58,9 +58,9 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
             {
                 // Fonts come from the report's own service provider when it offers one, otherwise
                 // from the global font set.
-                var fontsFactory = (report as IServiceProvider).GetService(typeof(IFontsFactory)) as IFontsFactory ?? GlobalFonts.Fonts;
-                ITextMetricsProvider textProvider = new TextMetricsProvider(fontsFactory, new TextMetricsProvider.TextSettings() { LineBreaking = report.GetLineBreaking() });
-                var docRenderersFactory = new DocRenderersFactory(fontsFactory);
+                var fontsFactory = (report as IServiceProvider).GetService(typeof(IFontsFactory)) as IFontsFactory ?? new FontsFactory(true, null, null, true);
+                ITextMetricsProvider textProvider = new TextMetricsProvider(fontsFactory);
+                var docRenderersFactory = new GdiRenderersFactory(null);
                 DataExcelExport dataExcelExport = new DataExcelExport(textProvider, docRenderersFactory, EncryptedOpenXmlTools.Export);
 
                 // The raw collection is parsed here only to pick the format and the CSV encoding;
@@ -197,18 +197,18 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
         }
 
         [DefaultValue(ExcelDataFileFormat.Xlsx)]
-        [ResourceDescription("Desc_FileFormat")]
-        [ResourceName("FileFormatName")]
+        [ExcelTdResourceDescription("Desc_FileFormat")]
+        [ExcelTdResourceDisplayName("FileFormatName")]
         public ExcelDataFileFormat FileFormat { get; set; }
 
         [TypeConverter(typeof(ExpandableObjectConverter))]
-        [ResourceDescription("Desc_Xlsx")]
-        [ResourceName("XlsxName")]
+        [ExcelTdResourceDescription("Desc_Xlsx")]
+        [ExcelTdResourceDisplayName("XlsxName")]
         public XlsxSettings Xlsx { get; private set; }
 
         [TypeConverter(typeof(ExpandableObjectConverter))]
-        [ResourceDescription("Desc_Csv")]
-        [ResourceName("CsvName")]
+        [ExcelTdResourceDescription("Desc_Csv")]
+        [ExcelTdResourceDisplayName("CsvName")]
         public CsvSettings Csv { get; private set; }
 
         /// <summary>

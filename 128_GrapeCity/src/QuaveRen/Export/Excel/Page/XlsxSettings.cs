@@ -61,16 +61,16 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 		/// <summary>
 		/// If true, images will be exported to document. By default it true.
 		/// </summary>
-		[ResourceName("AllowImagesName")]
-		[ResourceDescription("Desc_AllowImages")]
+		[ExcelTdResourceDisplayName("AllowImagesName")]
+		[ExcelTdResourceDescription("Desc_AllowImages")]
 		[DefaultValue(true)]
 		public bool AllowImages { get; set; }
 
 		/// <summary>
 		/// If true, height of rows will be adjusted to fit the text size.
 		/// </summary>
-		[ResourceName("AutoRowsHeightName")]
-		[ResourceDescription("Desc_AutoRowsHeight")]
+		[ExcelTdResourceDisplayName("AutoRowsHeightName")]
+		[ExcelTdResourceDescription("Desc_AutoRowsHeight")]
 		[DefaultValue(false)]
 		public bool AutoRowsHeight { get; set; }
 
