@@ -7,6 +7,7 @@ using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using GrapeCity.QuaveRen.Export.Excel.Page;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
+using GrapeCity.QuaveRen.Extensibility.Rendering.IO;
 using GrapeCity.QuaveRen.Rendering.IO;
 using Xunit;
 
@@ -126,6 +127,44 @@ namespace GrapeCity.QuaveRen.Tests
 					Assert.Equal(lines, reader.ReadToEnd().Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
 				}
 			}
+		}
+
+		private sealed class ReadOnlyStreams : StreamProvider
+		{
+			public bool CleanedUp;
+			private StreamInfo _primary;
+			private sealed class Info : StreamInfo
+			{
+				public Info() : base(new System.Uri("report.xlsx", System.UriKind.Relative), null) { }
+				public override Stream OpenStream() => new MemoryStream(new byte[0], false);
+			}
+			public override StreamInfo CreatePrimaryStream(string mimeType, string suggestedFileExtension) => _primary = new Info();
+			public override StreamInfo CreateSecondaryStream(string relativeName, string mimeType, string suggestedFileExtension) => null;
+			public override StreamInfo GetPrimaryStream() => _primary;
+			public override StreamInfo[] GetSecondaryStreams() => new StreamInfo[0];
+			public override void CleanUpOnError() => CleanedUp = true;
+		}
+
+		[Fact]
+		public void TheExtensionRefusesMissingArgumentsAReadOnlyStreamAndATooLongProtectedBy()
+		{
+			var excel = new ExcelRenderingExtension();
+			Assert.Throws<System.ArgumentNullException>(() => excel.Render(null, new MemoryStreamProvider(), new NameValueCollection()));
+			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
+			{
+				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
+				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
+				Assert.Throws<LicenseException>(() => report.Document.Render(excel, new MemoryStreamProvider()));
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				Assert.Throws<System.ArgumentNullException>(() => excel.Render(run, null, new NameValueCollection()));
+				var readOnly = new ReadOnlyStreams();
+				Assert.Throws<System.InvalidOperationException>(() => excel.Render(run, readOnly, new NameValueCollection()));
+				Assert.True(readOnly.CleanedUp);
+			}
+			var settings = (ExcelRenderingExtensionSettings)excel.GetSupportedSettings();
+			Assert.Throws<System.ArgumentOutOfRangeException>(() => settings.Security.ProtectedBy = new string('p', 53));
+			Assert.Throws<System.ArgumentOutOfRangeException>(() => settings.Security.WritePassword = new string('p', 16));
 		}
 	}
 }
