@@ -10,6 +10,10 @@ using System.Globalization;
 
 namespace GrapeCity.QuaveRen.Export.Excel.Page.ExcelTemplateGenerator
 {
+	using Font = System.Drawing.Font;
+	using FontStyle = System.Drawing.FontStyle;
+	using WrapMode = GrapeCity.QuaveRen.Drawing.WrapMode;
+
 	/// <summary>
 	/// Maps a report item's style to a spreadsheet Style, and reports in a string which properties
 	/// come from non-constant expressions so they can be applied per data row.

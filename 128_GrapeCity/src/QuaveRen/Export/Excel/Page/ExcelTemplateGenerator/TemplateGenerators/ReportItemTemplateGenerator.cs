@@ -1,5 +1,4 @@
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rendering.Core;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,7 +1,6 @@
 using System.Xml;
 using drawing = GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Export.Excel.Section;
-using GrapeCity.QuaveRen.Rendering.Formatters;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 

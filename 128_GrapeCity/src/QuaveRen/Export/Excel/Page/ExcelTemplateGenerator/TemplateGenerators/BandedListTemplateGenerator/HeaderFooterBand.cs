@@ -1,5 +1,4 @@
 using GrapeCity.QuaveRen.Export.Excel.Section;
-using GrapeCity.QuaveRen.Layout.Document;
 
 namespace GrapeCity.QuaveRen.Export.Excel.Page.ExcelTemplateGenerator.TemplateGenerators.BandedListTemplateGenerator
 {
