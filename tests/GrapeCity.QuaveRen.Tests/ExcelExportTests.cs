@@ -129,6 +129,51 @@ namespace GrapeCity.QuaveRen.Tests
 			}
 		}
 
+		[Fact]
+		public void APasswordEncryptsTheWorkbook()
+		{
+			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
+			{
+				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
+				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
+				var excel = new ExcelRenderingExtension();
+				Assert.Throws<LicenseException>(() => report.Document.Render(excel, new MemoryStreamProvider()));
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				foreach (var format in new[] { "Xlsx", "Xls" })
+				{
+					var settings = new ExcelRenderingExtensionSettings(new NameValueCollection { { "FileFormat", format } });
+					settings.Security.Password = "secret";
+					var streams = new MemoryStreamProvider();
+					excel.Render(run, streams, settings, System.Threading.CancellationToken.None, null);
+					var output = new MemoryStream();
+					using (var stream = streams.GetPrimaryStream().OpenStream())
+					{
+						stream.Position = 0;
+						stream.CopyTo(output);
+					}
+					output.Position = 0;
+					if (format == "Xlsx")
+					{
+						// An encrypted package: a compound file holding the encryption info and the encrypted package.
+						var storage = new NPOI.POIFS.FileSystem.POIFSFileSystem(output);
+						Assert.True(storage.Root.HasEntry("EncryptionInfo") && storage.Root.HasEntry("EncryptedPackage"));
+					}
+					else
+					{
+						// BIFF8: the workbook stream has a FilePass record (0x002F) right after its BOF (RC4 encryption).
+						var storage = new NPOI.POIFS.FileSystem.POIFSFileSystem(output);
+						var workbook = storage.CreateDocumentInputStream("Workbook");
+						var header = new byte[4];
+						workbook.Read(header, 0, 4);
+						workbook.Skip(header[2] | header[3] << 8);
+						workbook.Read(header, 0, 4);
+						Assert.Equal(0x002F, header[0] | header[1] << 8);
+					}
+				}
+			}
+		}
+
 		private sealed class ReadOnlyStreams : StreamProvider
 		{
 			public bool CleanedUp;
