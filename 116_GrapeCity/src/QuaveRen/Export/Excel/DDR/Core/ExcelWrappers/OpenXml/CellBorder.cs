@@ -4,10 +4,12 @@ using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces.OpenXml;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering;
 using GrapeCity.SharpCells;
 using System;
-using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Intermediate;
 
 namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
 {
+    // Inside the namespace, so it wins over the engine's own GrapeCity.QuaveRen.BorderLineStyle.
+    using BorderLineStyle = GrapeCity.SharpCells.BorderLineStyle;
+
     /// <summary>
     ///     Wrapper for the <see cref="Border" />.
     ///     Represents abstract structure <see cref="ICellBorder" />, which allows wrapping different implementations of the border structure.

@@ -11,7 +11,6 @@ using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Common;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces.OpenXml;
-using GrapeCity.QuaveRen.Export.Excel.DDR.Core.AreaMappingEngine.Page;
 
 namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
 {
@@ -89,9 +88,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
 
         private static bool TryGetBuiltInNumberFormatIndex(string numberFormat, out int numberFormatIndex)
         {
-            var formats = SharpCells.Implementation.NumberFormatTable.numberFormats;
-            numberFormatIndex = Array.IndexOf(formats, numberFormat);
-            return numberFormatIndex >= 0;
+            numberFormatIndex = SharpCells.Implementation.NumberFormatTable.builtIn.FirstOrDefault(f => f.Value == numberFormat).Key;
+            return SharpCells.Implementation.NumberFormatTable.builtIn.ContainsValue(numberFormat);
         }
 
         public int GetOrCreateNumberFormat(string numberFormat)

@@ -11,13 +11,12 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
     /// </summary>
     internal sealed class ImageShape : CellRange, IImageShape
     {
-        private static readonly Dictionary<UniqueImage.PictureType, ImagePartType> ImageTypeMap = new Dictionary<UniqueImage.PictureType, ImagePartType>
+        private static readonly Dictionary<UniqueImage.PictureType, PartTypeInfo> ImageTypeMap = new Dictionary<UniqueImage.PictureType, PartTypeInfo>
         {
-            {UniqueImage.PictureType.BMP, ImagePartType.Bmp},
-            {UniqueImage.PictureType.EMF, ImagePartType.Emf},
-            {UniqueImage.PictureType.BMPJPG, ImagePartType.Jpeg},
-            {UniqueImage.PictureType.PNG, ImagePartType.Png},
-            {UniqueImage.PictureType.ERROR, ImagePartType.Png}
+            {UniqueImage.PictureType.Bmp, DocumentFormat.OpenXml.Packaging.ImagePartType.Bmp},
+            {UniqueImage.PictureType.Emf, DocumentFormat.OpenXml.Packaging.ImagePartType.Emf},
+            {UniqueImage.PictureType.Jpg, DocumentFormat.OpenXml.Packaging.ImagePartType.Jpeg},
+            {UniqueImage.PictureType.Png, DocumentFormat.OpenXml.Packaging.ImagePartType.Png}
         };
 
         private readonly UniqueImage _uniqueImage;
@@ -39,7 +38,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
         public int ToRowId => EndRowNumber;
         public byte[] Data => _uniqueImage.Data;
         public ImageCrc Crc => _uniqueImage.Crc;
-        public ImagePartType ImagePartType => ImageTypeMap[_uniqueImage.Type];
+        public PartTypeInfo ImagePartType => ImageTypeMap[_uniqueImage.Type];
         public bool AutoSize => _uniqueImage.AutoSize;
 
         public override bool Equals(object obj)
