@@ -14,5 +14,6 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Internal.Export
         Xml,
         Csv,
         Json,
+        None,
     }
 }

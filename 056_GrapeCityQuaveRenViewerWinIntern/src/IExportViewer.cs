@@ -19,7 +19,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Internal.Export
         /// <summary>Performs specified export operation.</summary>
         /// <param name="export">The object that defines the settings of the export operation.</param>
         /// <param name="stream">Stream to save exported content to.</param>
-        void Export(IDocumentExportEx export, FileStream stream);
+        void Export(IDocumentExportEx export, Stream stream);
 
         /// <summary>
         /// Renders a page report through the extension into the provider, using the given settings.

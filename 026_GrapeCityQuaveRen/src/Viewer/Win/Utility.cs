@@ -10,7 +10,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win
             return value ? TouchMode.True : TouchMode.False;
         }
 
-        public static bool ToBool(TouchMode value, bool isTouchSupported)
+        public static bool ToBool(this TouchMode value, bool isTouchSupported)
         {
             // Any value other than True or False falls back to isTouchSupported.
             return value == TouchMode.True
@@ -20,7 +20,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win
                               : isTouchSupported);
         }
 
-        public static bool ToBool(TouchModeButtonVisibility value, bool isTouchSupported)
+        public static bool ToBool(this TouchModeButtonVisibility value, bool isTouchSupported)
         {
             // Auto gives true only when touch is supported. Every other value gives false.
             return value == TouchModeButtonVisibility.Auto ? isTouchSupported : false;

@@ -34,6 +34,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win
     using GrapeCity.Viewer.WinformsSpecific;
     using Views;
     using Color = System.Drawing.Color;
+    using Point = System.Drawing.Point;
+    using IAction = GrapeCity.Viewer.Common.Model.Interactivity.IAction;
     using Cursor = System.Windows.Forms.Cursor;
     using DocumentFormat = GrapeCity.Viewer.Common.DocumentFormat;
     using KeyEventArgs = System.Windows.Forms.KeyEventArgs;

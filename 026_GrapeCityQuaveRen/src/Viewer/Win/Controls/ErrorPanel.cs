@@ -17,6 +17,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 {
   // The engine's own GrapeCity.QuaveRen.Resources would be found first.
   using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
+  using Color = System.Drawing.Color;
+  using Point = System.Drawing.Point;
   [Obfuscation(Feature = "renaming", Exclude = true)]
   internal class ErrorPanel : UserControl, IColorableControl
   {

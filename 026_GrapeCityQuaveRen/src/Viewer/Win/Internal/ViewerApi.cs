@@ -21,6 +21,8 @@ using Size = GrapeCity.Viewer.Common.Size;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Internal
 {
+	// The Open XML package's root namespace DocumentFormat would be found first.
+	using DocumentFormat = GrapeCity.Viewer.Common.DocumentFormat;
 	/// <summary>
 	/// Connects the viewer model to whatever report or document is loaded, and keeps search
 	/// highlighting, hyperlink preferences and page-size tracking in step with it.

@@ -30,6 +30,7 @@ using GrapeCity.QuaveRen.Printing;
 namespace GrapeCity.QuaveRen.Viewer.Win.Printing
 {
     using PrinterSettings = System.Drawing.Printing.PrinterSettings;
+    using PageSettings = System.Drawing.Printing.PageSettings;
     using Margins = System.Drawing.Printing.Margins;
     // The Open XML package's root namespace DocumentFormat would be found first.
     using DocumentFormat = GrapeCity.Viewer.Common.DocumentFormat;

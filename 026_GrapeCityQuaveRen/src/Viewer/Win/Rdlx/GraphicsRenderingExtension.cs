@@ -15,6 +15,7 @@ using GrapeCity.QuaveRen.Rendering.Components.ToC;
 using GrapeCity.QuaveRen.Rendering.Export;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.QuaveRen.Viewer.Win.Tools;
+using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 {
@@ -100,9 +101,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
                 PageHeight = settings[InternalConstants.PageHeight];
                 SizeToFit = ReadBool(settings[InternalConstants.SizeToFit]);
                 var tempTarget = settings[InternalConstants.Target];
-                // A missing Target defaults to Printer. An unknown name makes Enum.Parse throw,
+                // A missing Target defaults to Paper. An unknown name makes Enum.Parse throw,
                 // and the match is case-sensitive.
-                Target = !string.IsNullOrEmpty(tempTarget) ? (TargetDeviceKind)Enum.Parse(typeof(TargetDeviceKind), tempTarget) : TargetDeviceKind.Printer;
+                Target = !string.IsNullOrEmpty(tempTarget) ? (TargetDeviceKind)Enum.Parse(typeof(TargetDeviceKind), tempTarget) : TargetDeviceKind.Paper;
                 Interactivity = ReadBool(settings[InternalConstants.Interactivity]);
                 ProfessionalEdition = ReadBool(settings[InternalConstants.ProfessionalEdition]);
                 Header = ReadBool(settings[InternalConstants.Header]);
@@ -198,7 +199,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
                 throw new Exception("Failed to generate layout tree for report. Rendering is canceled");
         }
 
-        public void RenderPage(Graphics graphics, int pageIndex, TargetDeviceKind device)
+        public void RenderPage(Graphics graphics, int pageIndex, Extensibility.Rendering.Components.TargetDeviceKind device)
         {
             if (graphics == null)
                 throw new ArgumentException(nameof(graphics));
@@ -213,9 +214,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 
             // Switches the Graphics to twips because page and margin values are in twips.
             graphics.TwipsUnit();
-            var canvas = GraphicsCanvasFactory.Create(graphics, null, _fontsFactory);
+            var canvas = Drawing.Gdi.GraphicsCanvasFactory.Create(graphics);
             using (canvas as IDisposable)
-                RenderPage(device, canvas, _metricsProvider, page, evalMessageInfo);
+                RenderPage((TargetDeviceKind)device, canvas, _metricsProvider, page, evalMessageInfo);
         }
 
         private void RenderPage(TargetDeviceKind device, IDrawingCanvas canvas, ITextMetricsProvider metricsProvider, ILayoutPage page, EvalMessageInfo evalMessageInfo)
@@ -285,7 +286,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
             if (report == null)
                 throw new ArgumentNullException(nameof(report));
 
-            var dev = new TargetDevice(config.Target, config.Interactivity ? InteractivityType.Link : InteractivityType.None, CreatePageInfo(report, config, isPaginated), isPaginated, config.ProfessionalEdition);
+            var dev = new TargetDevice(config.Target, config.Interactivity ? InteractivityType.Links : InteractivityType.None, CreatePageInfo(report, config, isPaginated), isPaginated, config.ProfessionalEdition);
             if (config.Header)
                 dev.AddFeature(Features.FeatureHeader, new DeviceCapabilities(false, null));
             if (config.Footer)

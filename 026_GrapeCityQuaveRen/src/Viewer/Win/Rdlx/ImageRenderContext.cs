@@ -12,7 +12,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 	{
 		public static GraphicsRenderContext Create(IDrawingCanvas canvas, ITextMetricsProvider metricsProvider)
 		{
-			return new GraphicsRenderContext(new ImageTargetDevice(), canvas, metricsProvider, new GdiRenderersFactory());
+			return new GraphicsRenderContext(new ImageTargetDevice(), canvas, metricsProvider, new GdiRenderersFactory(), null);
 		}
 	}
 
@@ -21,6 +21,6 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 	/// </summary>
 	internal class ImageTargetDevice : ITargetDevice
 	{
-		public DeviceCapabilities this[Features feature] => new DeviceCapabilities(false);
+		public DeviceCapabilities this[Features feature] => new DeviceCapabilities(false, null);
 	}
 }

@@ -7,6 +7,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 	using System.Drawing.Text;
 	using GrapeCity.QuaveRen.Drawing;
 	using GrapeCity.QuaveRen.Drawing.Core;
+	using GrapeCity.QuaveRen.Drawing.Gdi;
 	using GrapeCity.QuaveRen.Extensibility.Layout;
 	using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 	using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
@@ -17,7 +18,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 	using static GrapeCity.Viewer.Common.Model.DocumentModel;
 	using Image = System.Drawing.Image;
 	using IImage = GrapeCity.QuaveRen.Extensibility.Rendering.Components.IImage;
-	using IRenderItem = GrapeCity.QuaveRen.Drawing.IRenderItem;
+	using Color = System.Drawing.Color;
+	using TextMetricsProvider = GrapeCity.QuaveRen.Drawing.Core.TextMetricsProvider;
+	using ImageSizing = GrapeCity.QuaveRen.Extensibility.Definition.Components.ImageSizing;
 	using ImageInfo = GrapeCity.QuaveRen.Extensibility.Rendering.ImageInfo;
 
 	/// <summary>

@@ -13,9 +13,8 @@ using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.IO;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rendering.Tokens.Elements;
 using GrapeCity.QuaveRen.Viewer.Win.Printing;
-using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.PageSetup;
@@ -24,6 +23,7 @@ using PaperSize = GrapeCity.Viewer.Common.Model.PageSetup.PaperSize;
 using Size = GrapeCity.Viewer.Common.Size;
 using RundownOptions = GrapeCity.Viewer.Common.Model.RunOptions;
 using PaperOrientation = GrapeCity.QuaveRen.PageReportModel.PaperOrientation;
+using Parameter = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.Parameter;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 {

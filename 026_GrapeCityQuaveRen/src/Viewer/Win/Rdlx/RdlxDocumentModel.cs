@@ -17,7 +17,6 @@ using GrapeCity.Viewer.Common.Model;
 using static GrapeCity.Viewer.Common.Model.DocumentModel;
 using GrapeCity.Viewer.Common.Model.Interactivity;
 using GrapeCity.Documents.Drawing;
-using PaginatedReportModelLibrary;
 using GrapeCity.QuaveRen.Viewer.Win.Properties;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx

@@ -9,6 +9,9 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.Viewer.Common;
 using static GrapeCity.Viewer.Common.Model.DocumentModel;
+using IPage = GrapeCity.Viewer.Common.Model.DocumentModel.IPage;
+using TargetDeviceKind = GrapeCity.QuaveRen.Extensibility.Rendering.Components.TargetDeviceKind;
+using PaperOrientation = GrapeCity.QuaveRen.Extensibility.Rendering.Components.PaperOrientation;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 {
@@ -93,7 +96,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
                 // produce no item and take no index.
                 if (area.ContentRange == null)
                     continue;
-                if (area.ReportItem != null && (area.ReportItem.Hidden || !LayersUtils.IsVisible(area.ReportItem.TargetDevice, TargetDeviceKind.Screen)))
+                if (area.ReportItem != null && (area.ReportItem.Hidden || !LayersUtils.IsVisible((TargetDeviceKind)area.ReportItem.TargetDevice, TargetDeviceKind.Screen)))
                     continue;
                 IReportItem owner = area.ContentRange.Owner;
                 IPageItem item = null;

@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Viewer.Win.Rendering;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
+using TargetDeviceKind = GrapeCity.QuaveRen.Extensibility.Rendering.Components.TargetDeviceKind;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 {

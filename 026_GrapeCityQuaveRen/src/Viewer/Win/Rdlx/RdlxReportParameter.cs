@@ -6,6 +6,8 @@ using GrapeCity.QuaveRen.Expressions.ExpressionObjectModel;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Properties;
+// The property ParameterType would be found first in the case labels.
+using DdrParameterType = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.ParameterType;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 {
@@ -336,15 +338,15 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 		{
 			switch (type)
 			{
-				case ParameterType.Boolean:
+				case DdrParameterType.Boolean:
 					return ReportParameterType.Bool;
-				case ParameterType.String:
+				case DdrParameterType.String:
 					return ReportParameterType.String;
-				case ParameterType.Integer:
+				case DdrParameterType.Integer:
 					return ReportParameterType.Int;
-				case ParameterType.Float:
+				case DdrParameterType.Float:
 					return ReportParameterType.Float;
-				case ParameterType.DateTime:
+				case DdrParameterType.DateTime:
 					return ReportParameterType.DateTime;
 				default:
 					throw new ArgumentOutOfRangeException("Unknown DDR datatype: " + type);

@@ -9,6 +9,8 @@ using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.Interactivity;
 using ChangeResult = GrapeCity.Viewer.Common.Model.Interactivity.ChangeResult;
 using ChangeType = GrapeCity.Viewer.Common.Model.Interactivity.ChangeType;
+using DrillthroughAction = GrapeCity.Viewer.Common.Model.Interactivity.DrillthroughAction;
+using IAction = GrapeCity.Viewer.Common.Model.Interactivity.IAction;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx.Base
 {

@@ -1169,17 +1169,6 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
         /// </summary>
         event LocateCredentialsEventHandler LocateCredentials;
     }
-
-    /// <summary>
-    /// Provides a renderer to match the renderer used by the server.
-    /// </summary>
-    internal interface IRendererProvider
-    {
-        /// <summary>
-        /// Gets the renderer.
-        /// </summary>
-        Extensibility.Rendering.IImageRenderingExtension Renderer { get; }
-    }
 }
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rendering

@@ -1,7 +1,7 @@
 namespace GrapeCity.QuaveRen.Viewer.Win.Ars
 {
 	using System;
-	using Viewer.Wpf;
+	using GrapeCity.QuaveRen.Viewer.Wpf;
 
 	/// <summary>
 	/// Raised when a remote report does not respond in time; the message comes from a localized

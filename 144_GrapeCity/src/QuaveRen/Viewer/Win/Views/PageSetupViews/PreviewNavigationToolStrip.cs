@@ -4,7 +4,6 @@ using SmartAssembly.Attributes;
 
 using System;
 using System.Drawing;
-using GrapeCity.QuaveRen.Viewer.Wpf;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.ViewModel;
 
@@ -16,10 +15,10 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views.PageSetupViews
         public PreviewNavigationToolStrip()
         {
             InitializeComponent();
-            tsbFirstPage.Image = Image.FromStream(WpfResources.CmdIcon_firstpage);
-            tsbPrevPage.Image = Image.FromStream(WpfResources.CmdIcon_previouspage);
-            tsbNextPage.Image = Image.FromStream(WpfResources.CmdIcon_nextpage);
-            tsbLastPage.Image = Image.FromStream(WpfResources.CmdIcon_lastpage);
+            tsbFirstPage.Image = Properties.Resources.CmdIcon_firstpage;
+            tsbPrevPage.Image = Properties.Resources.CmdIcon_previouspage;
+            tsbNextPage.Image = Properties.Resources.CmdIcon_nextpage;
+            tsbLastPage.Image = Properties.Resources.CmdIcon_lastpage;
         }
         
         public void BindToModel(PageSetupViewModel viewModel)
