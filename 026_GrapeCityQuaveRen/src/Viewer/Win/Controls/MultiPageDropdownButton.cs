@@ -39,9 +39,11 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 
     private void InitializeComponent()
     {
+      // A flow: Mono's horizontal stack needs an overflow button, which a drop-down lacks; with the
+      // drop-down's one item, both place it the same way.
       _multiPageDropdown = new MultiPageDropdown()
       {
-        LayoutStyle = ToolStripLayoutStyle.HorizontalStackWithOverflow
+        LayoutStyle = ToolStripLayoutStyle.Flow
       };
       DropDown = _multiPageDropdown;
     }
