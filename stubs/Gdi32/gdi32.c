@@ -386,3 +386,17 @@ int GetCPInfoExW(unsigned codePage, unsigned flags, CPINFOEXW *info)
 		info->CodePageName[i] = (WCHAR)name[i];
 	return 1;
 }
+
+/* kernel32's GetUserDefaultLCID and GetLocaleInfo, by which the Windows viewer reads the locale's paper size
+   (LOCALE_IPAPERSIZE); Mono has no such entries. The user's locale is LOCALE_USER_DEFAULT, and its paper size
+   is not known here: GetLocaleInfo fails (0), so the viewer takes its default (Letter). */
+unsigned GetUserDefaultLCID(void)
+{
+	return 0x400;
+}
+
+int GetLocaleInfo(unsigned locale, unsigned type, char *data, int size)
+{
+	(void)locale; (void)type; (void)data; (void)size;
+	return 0;
+}

@@ -113,5 +113,49 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.NotEqual(second, DarkPixels(renderer.RenderPage(2)));
 			}
 		}
+			// The host's configuration (see PageReportRunTests): the default provider can't be used under Mono.
+		private sealed class HostConfiguration : Configuration.IConfigurationProvider
+		{
+			public string Content => string.Empty;
+		}
+
+		/// <summary>
+		/// What the Viewer's LoadDocument(PageDocument) does through its ViewerApi: the report model the
+		/// viewer's application context creates for RDLX is given the document and run by the viewer model.
+		/// </summary>
+		private static ViewerModel Run(Document.PageDocument document)
+		{
+			var viewerModel = new ViewerModel();
+			var contextType = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.WindowsApplicationContext", true);
+			var context = contextType.GetMethod("CreateViewerContext").Invoke(null, new object[] { viewerModel });
+			var report = (ReportModelBase)contextType.GetMethod("CreateReport").Invoke(context, new object[] { DocumentFormat.Rdlx });
+			report.GetType().GetMethod("LoadFromReportRuntime").Invoke(report, new object[] { document, int.MaxValue });
+			viewerModel.Report = report;
+			report.Run.Execute(null);
+			for (var i = 0; i < 400 && viewerModel.Errors.Count == 0 && report.LoadState != LoadState.Completed; i++)
+				Thread.Sleep(25);
+			return viewerModel;
+		}
+
+		[Fact]
+		public void PageReportInTheViewerIsRefusedUnlicensed()
+		{
+			// A table over CSV data grouped by customer: unlicensed, the engine refuses its run, and the refusal
+			// reaches the viewer model as its error (the viewer's error panel shows it); no page is shown.
+			var dir = Path.Combine(Path.GetTempPath(), "viewer-rdlx-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			File.WriteAllText(Path.Combine(dir, "orders.csv"), "Customer,Amount\r\nAlice,10\r\nBob,25\r\nBob,5\r\n");
+			var rdlx = Path.Combine(dir, "Orders.rdlx");
+			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Orders.rdlx"), rdlx);
+
+			using (var pageReport = new PageReport(new FileInfo(rdlx)))
+			{
+				pageReport.ConfigurationProvider = new HostConfiguration();
+				var viewerModel = Run(pageReport.Document);
+				var error = Assert.Single(viewerModel.Errors);
+				Assert.IsType<System.ComponentModel.LicenseException>(error.Exception);
+				Assert.True(viewerModel.Document == null || viewerModel.Document.PageCount == 0);
+			}
+		}
 	}
 }
