@@ -157,5 +157,28 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.True(viewerModel.Document == null || viewerModel.Document.PageCount == 0);
 			}
 		}
+			[Fact]
+		public void SectionReportLayoutInTheViewerIsRefusedUnlicensed()
+		{
+			// An .rpx layout opened in the viewer (its RPX report model, which the application context creates for
+			// the format): the model loads the layout and runs the report; unlicensed the run is refused and the
+			// refusal reaches the viewer model's errors.
+			var layout = new StringWriter();
+			using (var report = new SectionReport())
+			using (var writer = System.Xml.XmlWriter.Create(layout))
+				report.SaveLayout(writer);
+
+			var viewerModel = new ViewerModel();
+			var contextType = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.WindowsApplicationContext", true);
+			var context = contextType.GetMethod("CreateViewerContext").Invoke(null, new object[] { viewerModel });
+			var rpx = (ReportModelBase)contextType.GetMethod("CreateReport").Invoke(context, new object[] { DocumentFormat.Rpx });
+			rpx.Load(new StreamDocumentLoader(new MemoryStream(System.Text.Encoding.Unicode.GetBytes(layout.ToString())), DocumentFormat.Rpx));
+			viewerModel.Report = rpx;
+			Assert.True(rpx.AutoRun);
+			rpx.Run.Execute(null);
+			for (var i = 0; i < 400 && viewerModel.Errors.Count == 0 && rpx.LoadState != LoadState.Completed; i++)
+				Thread.Sleep(25);
+			Assert.IsType<System.ComponentModel.LicenseException>(Assert.Single(viewerModel.Errors).Exception);
+		}
 	}
 }
