@@ -9,6 +9,7 @@ using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Viewer.Win.Rendering;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
+using GrapeCity.Viewer.Common.ViewModel;
 using Xunit;
 using Color = System.Drawing.Color;
 
@@ -179,6 +180,26 @@ namespace GrapeCity.QuaveRen.Tests
 			for (var i = 0; i < 400 && viewerModel.Errors.Count == 0 && rpx.LoadState != LoadState.Completed; i++)
 				Thread.Sleep(25);
 			Assert.IsType<System.ComponentModel.LicenseException>(Assert.Single(viewerModel.Errors).Exception);
+		}
+			[Fact]
+		public void FindDialogModelFindsTextOnTheDocumentsPagesAndWraps()
+		{
+			// The viewer's find dialog binds this model (Viewer: _findDialog.BindToModel(FindDialog)).
+			using (var rdf = SavedDocument("Page one", "Page two", "Page three"))
+			{
+				var viewerModel = Open(rdf);
+				var find = new FindDialogViewModel(viewerModel) { SearchString = "two" };
+				Assert.True(find.FindNext.CanExecute(null));
+				find.FindNext.Execute(null);
+				Assert.Equal(1, viewerModel.Document.HighlightSearchResult.PageIndex);
+				Assert.Equal(FindStatus.None, find.Status);
+
+				find.FindNext.Execute(null);
+				Assert.Equal(FindStatus.EndOfPages, find.Status);
+
+				find.SearchString = "   ";
+				Assert.False(find.FindNext.CanExecute(null));
+			}
 		}
 	}
 }
