@@ -37,6 +37,7 @@ namespace GrapeCity.QuaveRen.Tests
 					page.Font = new Font(FontFamily.GenericSansSerif, 28f, FontStyle.Bold);
 					page.DrawText(text, 1f, 1f, 5f, 1f);
 					document.Pages.Add(page);
+					page.AddBookmark(@"Pages\" + text, 1f); // one table-of-contents entry a page, under one heading
 				}
 				document.Save(stream);
 			}
@@ -199,6 +200,25 @@ namespace GrapeCity.QuaveRen.Tests
 
 				find.SearchString = "   ";
 				Assert.False(find.FindNext.CanExecute(null));
+			}
+		}
+			[Fact]
+		public void TableOfContentsShowsTheDocumentsBookmarksAndGoesToTheirPages()
+		{
+			// The sidebar's TOC panel binds this model.
+			using (var rdf = SavedDocument("Page one", "Page two", "Page three"))
+			{
+				var viewerModel = Open(rdf);
+				var toc = new TocViewModel(viewerModel);
+				// the report model extracts the bookmarks when its load finishes, on its synchronization context
+				for (var i = 0; i < 200 && toc.Bookmarks.Nodes.Count == 0; i++)
+					Thread.Sleep(25);
+				var heading = Assert.Single(toc.Bookmarks.Nodes);
+				Assert.Equal("Pages", heading.Bookmark.Name);
+				Assert.Equal(new[] { "Page one", "Page two", "Page three" }, heading.Nodes.Select(n => n.Bookmark.Name));
+
+				toc.SelectedNode = heading.Nodes[2];
+				Assert.Equal(2, viewerModel.CurrentPane.CurrentPageIndex);
 			}
 		}
 	}
