@@ -221,5 +221,42 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(2, viewerModel.CurrentPane.CurrentPageIndex);
 			}
 		}
+			private const string RegionRdlx = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Report xmlns=""http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"">
+  <ReportParameters><ReportParameter Name=""Region""><DataType>String</DataType><Prompt>Region</Prompt></ReportParameter></ReportParameters>
+  <Body><ReportItems><Textbox Name=""RegionBox""><Value>=Parameters!Region.Value</Value><Height>0.5in</Height><Width>3in</Width></Textbox></ReportItems><Height>1in</Height></Body>
+  <Width>4in</Width>
+</Report>";
+
+		[Fact]
+		public void ParametersPanelAsksForARequiredValueAndRefusesItEmpty()
+		{
+			// The sidebar's parameters panel binds this model; the report model asks for the parameter and doesn't
+			// run before it has a value.
+			using (var pageReport = new PageReport(new StringReader(RegionRdlx)))
+			{
+				pageReport.ConfigurationProvider = new HostConfiguration();
+				var viewerModel = new ViewerModel();
+				var contextType = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.WindowsApplicationContext", true);
+				var context = contextType.GetMethod("CreateViewerContext").Invoke(null, new object[] { viewerModel });
+				var report = (ReportModelBase)contextType.GetMethod("CreateReport").Invoke(context, new object[] { DocumentFormat.Rdlx });
+				report.GetType().GetMethod("LoadFromReportRuntime").Invoke(report, new object[] { pageReport.Document, int.MaxValue });
+				var panel = new ParametersViewModel(viewerModel); // made with the viewer, before a report is loaded
+				viewerModel.Report = report;
+
+				var region = Assert.Single(panel.Params);
+				Assert.Equal("Region", region.Prompt);
+				Assert.False(panel.IsValid);
+				Assert.False(string.IsNullOrEmpty(region.ErrorText)); // a value is required
+				Assert.False(panel.RefreshReport.CanExecute(null));
+
+				region.StringValue = "";
+				Assert.False(panel.IsValid);
+				region.StringValue = "East";
+				Assert.True(panel.IsValid);
+				Assert.Equal("", region.ErrorText);
+				Assert.True(panel.RefreshReport.CanExecute(null));
+			}
+		}
 	}
 }
