@@ -258,5 +258,50 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.True(panel.RefreshReport.CanExecute(null));
 			}
 		}
+			// What the viewer hands the export dialog's entries (IExportViewer); its Render runs the page report as the
+		// viewer does, from the step behind the engine's licence check (see PageReportRunTests).
+		private sealed class ExportTarget : Viewer.Win.Internal.Export.IExportViewer
+		{
+			private readonly Document.PageDocument _document;
+			public Exception Error;
+			public ExportTarget(Document.PageDocument document) { _document = document; }
+			public void Export(Export.IDocumentExportEx export, FileInfo file) => throw new NotSupportedException();
+			public void Export(Export.IDocumentExportEx export, Stream stream) => throw new NotSupportedException();
+			public void Render(Extensibility.Rendering.IRenderingExtension export, Extensibility.Rendering.IO.StreamProvider streamProvider, System.Collections.Specialized.NameValueCollection settings)
+			{
+				var run = (Extensibility.Rendering.Components.IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(_document, new object[] { false, false });
+				export.Render(run, streamProvider, settings);
+			}
+			public SectionDocument Document => null;
+			public bool CanExport => true;
+			public System.Windows.Forms.IWin32Window Owner => null;
+			public void HandleError(Exception exception) { Error = exception; }
+		}
+
+		[Fact]
+		public void ExportDialogsImageEntryWritesThePagesAsImageFiles()
+		{
+			// The page image entry the viewer's export dialog lists (ExportForm: one PageExport a type).
+			var exportType = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Internal.Export.ExportType", true);
+			var pageExportType = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Internal.Export.PageExport", true);
+			var image = Activator.CreateInstance(pageExportType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
+				new object[] { Enum.Parse(exportType, "Image"), false }, null);
+			Assert.True((bool)pageExportType.GetProperty("Enabled").GetValue(image));
+			var pdf = Activator.CreateInstance(pageExportType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
+				new object[] { Enum.Parse(exportType, "Pdf"), false }, null);
+			Assert.False((bool)pageExportType.GetProperty("Enabled").GetValue(pdf)); // the page PDF export isn't built
+
+			var dir = Path.Combine(Path.GetTempPath(), "viewer-export-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			using (var pageReport = new PageReport(new StringReader(RegionRdlx.Replace("=Parameters!Region.Value", "Exported"))))
+			{
+				pageReport.ConfigurationProvider = new HostConfiguration();
+				var target = new ExportTarget(pageReport.Document);
+				pageExportType.GetMethod("DoExport").Invoke(image, new object[] { target, Path.Combine(dir, "orders" + pageExportType.GetProperty("Extension").GetValue(image)) });
+				Assert.Null(target.Error);
+			}
+			Assert.NotEmpty(Directory.GetFiles(dir, "orders*"));
+		}
 	}
 }

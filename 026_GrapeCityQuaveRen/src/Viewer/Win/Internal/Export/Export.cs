@@ -59,8 +59,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Internal.Export
 		}
 
 		/// <summary>
-		/// Tries the full assembly name first, then any version with a partial name, and returns
-		/// null if both fail.
+		/// Tries the full assembly name first, then any version with a partial name, then this
+		/// assembly (the build joins the export assemblies into it); null if all fail.
 		/// </summary>
 		protected static Assembly LoadAssembly(string name)
 		{
@@ -73,7 +73,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Internal.Export
 				try
 				{
 					// try to load partially
-					return Assembly.LoadWithPartialName(name);
+					return Assembly.LoadWithPartialName(name) ?? typeof(Export).Assembly;
 				}
 				catch (Exception)
 				{
