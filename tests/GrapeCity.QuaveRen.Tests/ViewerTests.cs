@@ -303,5 +303,40 @@ namespace GrapeCity.QuaveRen.Tests
 			}
 			Assert.NotEmpty(Directory.GetFiles(dir, "orders*"));
 		}
+			[Fact]
+		public void ToolbarPagesThroughTheDocumentAndZooms()
+		{
+			// The viewer's toolbars bind this model; its Load command is what the Viewer's LoadDocument runs.
+			using (var rdf = SavedDocument("Page one", "Page two", "Page three"))
+			{
+				var viewerModel = new ViewerModel();
+				var contextType = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.WindowsApplicationContext", true);
+				var context = (IApplicationContext)contextType.GetMethod("CreateViewerContext").Invoke(null, new object[] { viewerModel });
+				var viewer = new ViewerViewModel(context, viewerModel);
+				viewer.Load.Execute(new StreamDocumentLoader(rdf, DocumentFormat.Rdf));
+				for (var i = 0; i < 200 && (viewerModel.Report.LoadState != LoadState.Completed || viewerModel.Document.PageCount != 3); i++)
+					Thread.Sleep(25);
+				var toolbar = viewer.Toolbar;
+				Assert.Equal("1/3", toolbar.CurrentPageAndCount);
+				Assert.False(toolbar.GoPreviousPage.CanExecute(null));
+
+				toolbar.GoNextPage.Execute(null);
+				Assert.Equal("2/3", toolbar.CurrentPageAndCount);
+				toolbar.GoLastPage.Execute(null);
+				Assert.Equal("3/3", toolbar.CurrentPageAndCount);
+				Assert.False(toolbar.GoNextPage.CanExecute(null));
+				toolbar.GoPreviousPage.Execute(null);
+				Assert.Equal("2/3", toolbar.CurrentPageAndCount);
+				toolbar.CurrentPageAndCount = "1";
+				Assert.Equal("1/3", toolbar.CurrentPageAndCount);
+				toolbar.CurrentPageAndCount = "9"; // out of range: the page stays
+				Assert.Equal("1/3", toolbar.CurrentPageAndCount);
+
+				toolbar.ZoomValue = "150%";
+				Assert.Equal(1.5, toolbar.ZoomDoubleValue, 3);
+				toolbar.ZoomIn.Execute(null);
+				Assert.True(toolbar.ZoomDoubleValue > 1.5);
+			}
+		}
 	}
 }
