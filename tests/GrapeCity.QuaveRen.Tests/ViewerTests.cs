@@ -303,20 +303,29 @@ namespace GrapeCity.QuaveRen.Tests
 			}
 			Assert.NotEmpty(Directory.GetFiles(dir, "orders*"));
 		}
-			[Fact]
+			/// <summary>
+		/// The viewer's view model over its application context, as the Viewer makes them, loading a saved document
+		/// through its Load command (what the Viewer's LoadDocument runs).
+		/// </summary>
+		private static ViewerViewModel Load(Stream rdf)
+		{
+			var viewerModel = new ViewerModel();
+			var contextType = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.WindowsApplicationContext", true);
+			var context = (IApplicationContext)contextType.GetMethod("CreateViewerContext").Invoke(null, new object[] { viewerModel });
+			var viewer = new ViewerViewModel(context, viewerModel);
+			viewer.Load.Execute(new StreamDocumentLoader(rdf, DocumentFormat.Rdf));
+			for (var i = 0; i < 200 && (viewerModel.Report.LoadState != LoadState.Completed || viewerModel.Document.PageCount != 3); i++)
+				Thread.Sleep(25);
+			return viewer;
+		}
+
+		[Fact]
 		public void ToolbarPagesThroughTheDocumentAndZooms()
 		{
 			// The viewer's toolbars bind this model; its Load command is what the Viewer's LoadDocument runs.
 			using (var rdf = SavedDocument("Page one", "Page two", "Page three"))
 			{
-				var viewerModel = new ViewerModel();
-				var contextType = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.WindowsApplicationContext", true);
-				var context = (IApplicationContext)contextType.GetMethod("CreateViewerContext").Invoke(null, new object[] { viewerModel });
-				var viewer = new ViewerViewModel(context, viewerModel);
-				viewer.Load.Execute(new StreamDocumentLoader(rdf, DocumentFormat.Rdf));
-				for (var i = 0; i < 200 && (viewerModel.Report.LoadState != LoadState.Completed || viewerModel.Document.PageCount != 3); i++)
-					Thread.Sleep(25);
-				var toolbar = viewer.Toolbar;
+				var toolbar = Load(rdf).Toolbar;
 				Assert.Equal("1/3", toolbar.CurrentPageAndCount);
 				Assert.False(toolbar.GoPreviousPage.CanExecute(null));
 
@@ -336,6 +345,25 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(1.5, toolbar.ZoomDoubleValue, 3);
 				toolbar.ZoomIn.Execute(null);
 				Assert.True(toolbar.ZoomDoubleValue > 1.5);
+			}
+		}
+			[Fact]
+		public void ThumbnailsSidebarShowsAPageEachAndGoesToThePickedPage()
+		{
+			using (var rdf = SavedDocument("Page one", "Page two", "Page three"))
+			{
+				var viewer = Load(rdf);
+				var thumbnails = viewer.Sidebar.ThumbnailsPane;
+				for (var i = 0; i < 200 && thumbnails.Pages.Count != 3; i++)
+					Thread.Sleep(25);
+				Assert.Equal(3, thumbnails.Pages.Count);
+				Assert.NotNull(thumbnails.Pages[2].View);
+
+				thumbnails.CurrentPageIndex = 2;
+				Assert.Equal("3/3", viewer.Toolbar.CurrentPageAndCount);
+				var zoom = thumbnails.ZoomValue;
+				thumbnails.ZoomIn.Execute(null);
+				Assert.True(thumbnails.ZoomValue > zoom);
 			}
 		}
 	}
