@@ -153,4 +153,12 @@ public class ProgramsTests
         Assert.Throws<PlatformNotSupportedException>(() => RunMain("EldeRaProcessor.exe", "EldeRaProcessor.Program", pdf, "##"));
         Assert.Equal(new[] { pdf }, Directory.GetFiles(folder));
     }
+
+    [Fact]
+    public void ReportViewer_UnlicensedViewerEndsTheProgramBeforeItsFormShows()
+    {
+        // The example's form would stay open 60 seconds; unlicensed, the viewer's licence provider ends the program
+        // as the viewer is made (exit code 0), before the form shows.
+        Assert.Equal(0, RunMono("ReportViewer.exe", "\"" + Path.Combine(NewDir(), "report.rdf") + "\" 60", 45000));
+    }
 }
