@@ -388,8 +388,8 @@ int GetCPInfoExW(unsigned codePage, unsigned flags, CPINFOEXW *info)
 	return 1;
 }
 
-/* kernel32's GetUserDefaultLCID and GetLocaleInfo (LOCALE_IPAPERSIZE only), by which the .rpx importer
-   (101 PageSize) picks the default page size: the user's locale is the one the C library takes from the
+/* kernel32's GetUserDefaultLCID and GetLocaleInfo (LOCALE_IPAPERSIZE only), by which the .rpx importer and the Windows viewer
+   (101 PageSize, 026 PrintUtils/PrintImpl/CultureService) pick the default page size: the user's locale is the one the C library takes from the
    environment (LC_PAPER, LC_ALL, LANG), and its paper size gives the Windows paper code. */
 #include <langinfo.h>
 #include <locale.h>

@@ -9,6 +9,7 @@ using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Viewer.Win.Rendering;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
+using GrapeCity.Viewer.Common.ViewModel;
 using Xunit;
 using Color = System.Drawing.Color;
 
@@ -36,6 +37,7 @@ namespace GrapeCity.QuaveRen.Tests
 					page.Font = new Font(FontFamily.GenericSansSerif, 28f, FontStyle.Bold);
 					page.DrawText(text, 1f, 1f, 5f, 1f);
 					document.Pages.Add(page);
+					page.AddBookmark(@"Pages\" + text, 1f); // one table-of-contents entry a page, under one heading
 				}
 				document.Save(stream);
 			}
@@ -111,6 +113,257 @@ namespace GrapeCity.QuaveRen.Tests
 				var second = DarkPixels(current);
 				Assert.True(second > 200, "text of the second page");
 				Assert.NotEqual(second, DarkPixels(renderer.RenderPage(2)));
+			}
+		}
+			// The host's configuration (see PageReportRunTests): the default provider can't be used under Mono.
+		private sealed class HostConfiguration : Configuration.IConfigurationProvider
+		{
+			public string Content => string.Empty;
+		}
+
+		/// <summary>
+		/// What the Viewer's LoadDocument(PageDocument) does through its ViewerApi: the report model the
+		/// viewer's application context creates for RDLX is given the document and run by the viewer model.
+		/// </summary>
+		private static ViewerModel Run(Document.PageDocument document)
+		{
+			var viewerModel = new ViewerModel();
+			var contextType = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.WindowsApplicationContext", true);
+			var context = contextType.GetMethod("CreateViewerContext").Invoke(null, new object[] { viewerModel });
+			var report = (ReportModelBase)contextType.GetMethod("CreateReport").Invoke(context, new object[] { DocumentFormat.Rdlx });
+			report.GetType().GetMethod("LoadFromReportRuntime").Invoke(report, new object[] { document, int.MaxValue });
+			viewerModel.Report = report;
+			report.Run.Execute(null);
+			for (var i = 0; i < 400 && viewerModel.Errors.Count == 0 && report.LoadState != LoadState.Completed; i++)
+				Thread.Sleep(25);
+			return viewerModel;
+		}
+
+		[Fact]
+		public void PageReportInTheViewerIsRefusedUnlicensed()
+		{
+			// A table over CSV data grouped by customer: unlicensed, the engine refuses its run, and the refusal
+			// reaches the viewer model as its error (the viewer's error panel shows it); no page is shown.
+			var dir = Path.Combine(Path.GetTempPath(), "viewer-rdlx-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			File.WriteAllText(Path.Combine(dir, "orders.csv"), "Customer,Amount\r\nAlice,10\r\nBob,25\r\nBob,5\r\n");
+			var rdlx = Path.Combine(dir, "Orders.rdlx");
+			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Orders.rdlx"), rdlx);
+
+			using (var pageReport = new PageReport(new FileInfo(rdlx)))
+			{
+				pageReport.ConfigurationProvider = new HostConfiguration();
+				var viewerModel = Run(pageReport.Document);
+				var error = Assert.Single(viewerModel.Errors);
+				Assert.IsType<System.ComponentModel.LicenseException>(error.Exception);
+				Assert.True(viewerModel.Document == null || viewerModel.Document.PageCount == 0);
+			}
+		}
+			[Fact]
+		public void SectionReportLayoutInTheViewerIsRefusedUnlicensed()
+		{
+			// An .rpx layout opened in the viewer (its RPX report model, which the application context creates for
+			// the format): the model loads the layout and runs the report; unlicensed the run is refused and the
+			// refusal reaches the viewer model's errors.
+			var layout = new StringWriter();
+			using (var report = new SectionReport())
+			using (var writer = System.Xml.XmlWriter.Create(layout))
+				report.SaveLayout(writer);
+
+			var viewerModel = new ViewerModel();
+			var contextType = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.WindowsApplicationContext", true);
+			var context = contextType.GetMethod("CreateViewerContext").Invoke(null, new object[] { viewerModel });
+			var rpx = (ReportModelBase)contextType.GetMethod("CreateReport").Invoke(context, new object[] { DocumentFormat.Rpx });
+			rpx.Load(new StreamDocumentLoader(new MemoryStream(System.Text.Encoding.Unicode.GetBytes(layout.ToString())), DocumentFormat.Rpx));
+			viewerModel.Report = rpx;
+			Assert.True(rpx.AutoRun);
+			rpx.Run.Execute(null);
+			for (var i = 0; i < 400 && viewerModel.Errors.Count == 0 && rpx.LoadState != LoadState.Completed; i++)
+				Thread.Sleep(25);
+			Assert.IsType<System.ComponentModel.LicenseException>(Assert.Single(viewerModel.Errors).Exception);
+		}
+			[Fact]
+		public void FindDialogModelFindsTextOnTheDocumentsPagesAndWraps()
+		{
+			// The viewer's find dialog binds this model (Viewer: _findDialog.BindToModel(FindDialog)).
+			using (var rdf = SavedDocument("Page one", "Page two", "Page three"))
+			{
+				var viewerModel = Open(rdf);
+				var find = new FindDialogViewModel(viewerModel) { SearchString = "two" };
+				Assert.True(find.FindNext.CanExecute(null));
+				find.FindNext.Execute(null);
+				Assert.Equal(1, viewerModel.Document.HighlightSearchResult.PageIndex);
+				Assert.Equal(FindStatus.None, find.Status);
+
+				find.FindNext.Execute(null);
+				Assert.Equal(FindStatus.EndOfPages, find.Status);
+
+				find.SearchString = "   ";
+				Assert.False(find.FindNext.CanExecute(null));
+			}
+		}
+			[Fact]
+		public void TableOfContentsShowsTheDocumentsBookmarksAndGoesToTheirPages()
+		{
+			// The sidebar's TOC panel binds this model.
+			using (var rdf = SavedDocument("Page one", "Page two", "Page three"))
+			{
+				var viewerModel = Open(rdf);
+				var toc = new TocViewModel(viewerModel);
+				// the report model extracts the bookmarks when its load finishes, on its synchronization context
+				for (var i = 0; i < 200 && toc.Bookmarks.Nodes.Count == 0; i++)
+					Thread.Sleep(25);
+				var heading = Assert.Single(toc.Bookmarks.Nodes);
+				Assert.Equal("Pages", heading.Bookmark.Name);
+				Assert.Equal(new[] { "Page one", "Page two", "Page three" }, heading.Nodes.Select(n => n.Bookmark.Name));
+
+				toc.SelectedNode = heading.Nodes[2];
+				Assert.Equal(2, viewerModel.CurrentPane.CurrentPageIndex);
+			}
+		}
+			private const string RegionRdlx = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Report xmlns=""http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"">
+  <ReportParameters><ReportParameter Name=""Region""><DataType>String</DataType><Prompt>Region</Prompt></ReportParameter></ReportParameters>
+  <Body><ReportItems><Textbox Name=""RegionBox""><Value>=Parameters!Region.Value</Value><Height>0.5in</Height><Width>3in</Width></Textbox></ReportItems><Height>1in</Height></Body>
+  <Width>4in</Width>
+</Report>";
+
+		[Fact]
+		public void ParametersPanelAsksForARequiredValueAndRefusesItEmpty()
+		{
+			// The sidebar's parameters panel binds this model; the report model asks for the parameter and doesn't
+			// run before it has a value.
+			using (var pageReport = new PageReport(new StringReader(RegionRdlx)))
+			{
+				pageReport.ConfigurationProvider = new HostConfiguration();
+				var viewerModel = new ViewerModel();
+				var contextType = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.WindowsApplicationContext", true);
+				var context = contextType.GetMethod("CreateViewerContext").Invoke(null, new object[] { viewerModel });
+				var report = (ReportModelBase)contextType.GetMethod("CreateReport").Invoke(context, new object[] { DocumentFormat.Rdlx });
+				report.GetType().GetMethod("LoadFromReportRuntime").Invoke(report, new object[] { pageReport.Document, int.MaxValue });
+				var panel = new ParametersViewModel(viewerModel); // made with the viewer, before a report is loaded
+				viewerModel.Report = report;
+
+				var region = Assert.Single(panel.Params);
+				Assert.Equal("Region", region.Prompt);
+				Assert.False(panel.IsValid);
+				Assert.False(string.IsNullOrEmpty(region.ErrorText)); // a value is required
+				Assert.False(panel.RefreshReport.CanExecute(null));
+
+				region.StringValue = "";
+				Assert.False(panel.IsValid);
+				region.StringValue = "East";
+				Assert.True(panel.IsValid);
+				Assert.Equal("", region.ErrorText);
+				Assert.True(panel.RefreshReport.CanExecute(null));
+			}
+		}
+			// What the viewer hands the export dialog's entries (IExportViewer); its Render runs the page report as the
+		// viewer does, from the step behind the engine's licence check (see PageReportRunTests).
+		private sealed class ExportTarget : Viewer.Win.Internal.Export.IExportViewer
+		{
+			private readonly Document.PageDocument _document;
+			public Exception Error;
+			public ExportTarget(Document.PageDocument document) { _document = document; }
+			public void Export(Export.IDocumentExportEx export, FileInfo file) => throw new NotSupportedException();
+			public void Export(Export.IDocumentExportEx export, Stream stream) => throw new NotSupportedException();
+			public void Render(Extensibility.Rendering.IRenderingExtension export, Extensibility.Rendering.IO.StreamProvider streamProvider, System.Collections.Specialized.NameValueCollection settings)
+			{
+				var run = (Extensibility.Rendering.Components.IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(_document, new object[] { false, false });
+				export.Render(run, streamProvider, settings);
+			}
+			public SectionDocument Document => null;
+			public bool CanExport => true;
+			public System.Windows.Forms.IWin32Window Owner => null;
+			public void HandleError(Exception exception) { Error = exception; }
+		}
+
+		[Fact]
+		public void ExportDialogsImageEntryWritesThePagesAsImageFiles()
+		{
+			// The page image entry the viewer's export dialog lists (ExportForm: one PageExport a type).
+			var exportType = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Internal.Export.ExportType", true);
+			var pageExportType = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Internal.Export.PageExport", true);
+			var image = Activator.CreateInstance(pageExportType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
+				new object[] { Enum.Parse(exportType, "Image"), false }, null);
+			Assert.True((bool)pageExportType.GetProperty("Enabled").GetValue(image));
+			var pdf = Activator.CreateInstance(pageExportType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
+				new object[] { Enum.Parse(exportType, "Pdf"), false }, null);
+			Assert.False((bool)pageExportType.GetProperty("Enabled").GetValue(pdf)); // the page PDF export isn't built
+
+			var dir = Path.Combine(Path.GetTempPath(), "viewer-export-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			using (var pageReport = new PageReport(new StringReader(RegionRdlx.Replace("=Parameters!Region.Value", "Exported"))))
+			{
+				pageReport.ConfigurationProvider = new HostConfiguration();
+				var target = new ExportTarget(pageReport.Document);
+				pageExportType.GetMethod("DoExport").Invoke(image, new object[] { target, Path.Combine(dir, "orders" + pageExportType.GetProperty("Extension").GetValue(image)) });
+				Assert.Null(target.Error);
+			}
+			Assert.NotEmpty(Directory.GetFiles(dir, "orders*"));
+		}
+			/// <summary>
+		/// The viewer's view model over its application context, as the Viewer makes them, loading a saved document
+		/// through its Load command (what the Viewer's LoadDocument runs).
+		/// </summary>
+		private static ViewerViewModel Load(Stream rdf)
+		{
+			var viewerModel = new ViewerModel();
+			var contextType = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.WindowsApplicationContext", true);
+			var context = (IApplicationContext)contextType.GetMethod("CreateViewerContext").Invoke(null, new object[] { viewerModel });
+			var viewer = new ViewerViewModel(context, viewerModel);
+			viewer.Load.Execute(new StreamDocumentLoader(rdf, DocumentFormat.Rdf));
+			for (var i = 0; i < 200 && (viewerModel.Report.LoadState != LoadState.Completed || viewerModel.Document.PageCount != 3); i++)
+				Thread.Sleep(25);
+			return viewer;
+		}
+
+		[Fact]
+		public void ToolbarPagesThroughTheDocumentAndZooms()
+		{
+			// The viewer's toolbars bind this model; its Load command is what the Viewer's LoadDocument runs.
+			using (var rdf = SavedDocument("Page one", "Page two", "Page three"))
+			{
+				var toolbar = Load(rdf).Toolbar;
+				Assert.Equal("1/3", toolbar.CurrentPageAndCount);
+				Assert.False(toolbar.GoPreviousPage.CanExecute(null));
+
+				toolbar.GoNextPage.Execute(null);
+				Assert.Equal("2/3", toolbar.CurrentPageAndCount);
+				toolbar.GoLastPage.Execute(null);
+				Assert.Equal("3/3", toolbar.CurrentPageAndCount);
+				Assert.False(toolbar.GoNextPage.CanExecute(null));
+				toolbar.GoPreviousPage.Execute(null);
+				Assert.Equal("2/3", toolbar.CurrentPageAndCount);
+				toolbar.CurrentPageAndCount = "1";
+				Assert.Equal("1/3", toolbar.CurrentPageAndCount);
+				toolbar.CurrentPageAndCount = "9"; // out of range: the page stays
+				Assert.Equal("1/3", toolbar.CurrentPageAndCount);
+
+				toolbar.ZoomValue = "150%";
+				Assert.Equal(1.5, toolbar.ZoomDoubleValue, 3);
+				toolbar.ZoomIn.Execute(null);
+				Assert.True(toolbar.ZoomDoubleValue > 1.5);
+			}
+		}
+			[Fact]
+		public void ThumbnailsSidebarShowsAPageEachAndGoesToThePickedPage()
+		{
+			using (var rdf = SavedDocument("Page one", "Page two", "Page three"))
+			{
+				var viewer = Load(rdf);
+				var thumbnails = viewer.Sidebar.ThumbnailsPane;
+				for (var i = 0; i < 200 && thumbnails.Pages.Count != 3; i++)
+					Thread.Sleep(25);
+				Assert.Equal(3, thumbnails.Pages.Count);
+				Assert.NotNull(thumbnails.Pages[2].View);
+
+				thumbnails.CurrentPageIndex = 2;
+				Assert.Equal("3/3", viewer.Toolbar.CurrentPageAndCount);
+				var zoom = thumbnails.ZoomValue;
+				thumbnails.ZoomIn.Execute(null);
+				Assert.True(thumbnails.ZoomValue > zoom);
 			}
 		}
 	}
