@@ -290,7 +290,7 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.True((bool)pageExportType.GetProperty("Enabled").GetValue(image));
 			var pdf = Activator.CreateInstance(pageExportType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
 				new object[] { Enum.Parse(exportType, "Pdf"), false }, null);
-			Assert.False((bool)pageExportType.GetProperty("Enabled").GetValue(pdf)); // the page PDF export isn't built
+			Assert.True((bool)pageExportType.GetProperty("Enabled").GetValue(pdf)); // the page PDF export (118) is built too
 
 			var dir = Path.Combine(Path.GetTempPath(), "viewer-export-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
