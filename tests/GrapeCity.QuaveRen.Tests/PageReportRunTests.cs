@@ -126,6 +126,22 @@ namespace GrapeCity.QuaveRen.Tests
 </Report>";
 
 		[Fact]
+		public void ReportCombinerPlacesFileReportsAsSubreports()
+		{
+			// Reports opened by file name get the engine's default configuration provider when the combiner
+			// sets its resource locator; each becomes a subreport keyed by its path, a page break before the second.
+			var rdlx = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Data", "Orders.rdlx");
+			var combiner = new ReportsCore.Tools.ReportCombiner();
+			combiner.AddReport(new PageReport(new FileInfo(rdlx)));
+			combiner.AddReport(new PageReport(new FileInfo(rdlx)), new ReportsCore.Tools.LocationOptions { PageBreakBefore = true });
+			var items = combiner.BuildReport().Report.Body.ReportItems;
+			var subreports = items.OfType<PageReportModel.Subreport>().ToList();
+			Assert.Equal(2, subreports.Count);
+			Assert.All(subreports, s => Assert.Equal(new FileInfo(rdlx).FullName, s.ReportName));
+			Assert.Equal(3, items.Count);
+		}
+
+		[Fact]
 		public void ImageExportWritesEachPageAsAPngWithItsText()
 		{
 			using (var report = new PageReport(new StringReader(OneTextRdlx)))

@@ -80,7 +80,7 @@ namespace GrapeCity.QuaveRen.Configuration
             // The read permission covers only this one file, so the assert grants nothing beyond
             // loading it.
             AssertionHelper.ExecuteWithAssert(
-                new FileIOPermission(FileIOPermissionAccess.Read, AccessControlActions.View, configFile),
+                new FileIOPermission(FileIOPermissionAccess.Read, configFile),
             _ =>
             {
                 // Update configurationXml
