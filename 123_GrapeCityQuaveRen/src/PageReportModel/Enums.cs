@@ -123,7 +123,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 
 	/// <summary>The devices an item is shown on.</summary>
 	[System.Flags]
-	public enum TargetDeviceKind { None = 0, Screen = 1, Paper = 2, Export = 4, All = Screen | Paper | Export }
+	public enum TargetDeviceKind { None = 0, Screen = 1, Paper = 2, Export = 4, All = Screen | Paper | Export, Viewer = Screen, Printer = Paper }
 
 	/// <summary>What a slicer sets.</summary>
 	public enum SliceType { Default, Set, Value }

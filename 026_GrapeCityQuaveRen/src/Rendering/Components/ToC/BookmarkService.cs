@@ -38,6 +38,29 @@ namespace GrapeCity.QuaveRen.Rendering.Components.ToC
 			return null;
 		}
 
+		/// <summary>
+		/// The table of contents (the ".TOC" metadata) as a tree under an unnamed root; null when the
+		/// report has none. Pages are shifted by the start page number as in ResolvePageNumber.
+		/// </summary>
+		public TocTreeNode ExtractTocBookmarks()
+		{
+			var toc = _metadata[".TOC"] as IMetadataDictionary;
+			return toc == null ? null : AddKids(new TocTreeNode(string.Empty), toc);
+		}
+
+		private TocTreeNode AddKids(TocTreeNode node, IMetadataDictionary entries)
+		{
+			foreach (IMetadataDictionaryEntry entry in entries)
+			{
+				var page = entry.LayoutArea?.Page == null ? 0 : entry.LayoutArea.Page.PageNumber + (_startPageNumber - 1);
+				var kid = new TocTreeNode(entry.Name, page);
+				node.Kids.Add(kid);
+				if (entry is IMetadataDictionary children)
+					AddKids(kid, children);
+			}
+			return node;
+		}
+
 		private static IMetadataDictionaryEntry FindBookmark(IMetadataDictionary metadata, string bookmark)
 		{
 			// All bookmarks live in one child dictionary under a fixed key, created lazily on

@@ -463,26 +463,26 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
 
 			if (page.Header != null)
 			{
-				pageContext.BodyWriter.BeginTag("tr");
+				pageContext.BodyWriter.StartElement("tr");
 				pageSectionRenderer.RenderArea(pageContext, page.Header, new RenderInfo(RenderOptions.NoPositioning));
-				pageContext.BodyWriter.EndTag();
+				pageContext.BodyWriter.EndElement();
 			}
 
 			if (page.BodyArea != null)
 			{
-				pageContext.BodyWriter.BeginTag("tr");
+				pageContext.BodyWriter.StartElement("tr");
 				pageSectionRenderer.RenderArea(pageContext, page.BodyArea, new RenderInfo(RenderOptions.NoPositioning));
-				pageContext.BodyWriter.EndTag();
+				pageContext.BodyWriter.EndElement();
 			}
 
 			if (page.Footer != null)
 			{
-				pageContext.BodyWriter.BeginTag("tr");
+				pageContext.BodyWriter.StartElement("tr");
 				pageSectionRenderer.RenderArea(pageContext, page.Footer, new RenderInfo(RenderOptions.NoPositioning));
-				pageContext.BodyWriter.EndTag();
+				pageContext.BodyWriter.EndElement();
 			}
 
-			pageContext.BodyWriter.EndTag();
+			pageContext.BodyWriter.EndElement();
 
 			if (!string.IsNullOrEmpty(pageContext.EvaluationBanner.Text))
 			{
@@ -528,8 +528,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
 					// positions, so the margins and the area together give the full page size.
 					float pageAreaWidth = page.Width - margins.left - margins.right;
 					float pageAreaHeight = page.Height - margins.top - margins.bottom;
-					pageContext.BodyWriter.BeginTag("div");
-					pageContext.BodyWriter.WriteRawAttribute("style", "display:flex;");
+					pageContext.BodyWriter.StartElement("div");
+					pageContext.BodyWriter.AddAttribute("style", "display:flex;");
 
 					pageContext.WritePageWithMargins("div", pageAreaWidth.GetTranslatedLength(pageContext.MainContext.Units), pageAreaHeight.GetTranslatedLength(pageContext.MainContext.Units),
 						  margins.top.GetTranslatedLength(pageContext.MainContext.Units), margins.left.GetTranslatedLength(pageContext.MainContext.Units), margins.bottom.GetTranslatedLength(pageContext.MainContext.Units), margins.right.GetTranslatedLength(pageContext.MainContext.Units), divAttributes);
@@ -554,7 +554,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
 					// not left empty.
 					if (!ProcessILayoutArea(tocHeader.Children, pageContext))
 					{
-						pageContext.BodyWriter.Write(" ");
+						pageContext.BodyWriter.WriteRawContent(" ");
 					}
 
 					pageContext.EndBodyElement();
@@ -572,7 +572,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
 				{
 					if (!ProcessILayoutArea(tocPageBody.Children, pageContext))
 					{
-						pageContext.BodyWriter.Write(" ");
+						pageContext.BodyWriter.WriteRawContent(" ");
 					}
 
 					pageContext.EndBodyElement();
@@ -586,7 +586,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
 				{
 					if (!ProcessILayoutArea(tocFooter.Children, pageContext))
 					{
-						pageContext.BodyWriter.Write(" ");
+						pageContext.BodyWriter.WriteRawContent(" ");
 					}
 
 					pageContext.EndBodyElement();
@@ -624,7 +624,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
 			// the condition that opened it.
 			if (settings.Mode == RenderMode.Paginated && settings.IncludePageMargins)
 			{
-				pageContext.BodyWriter.EndTag();
+				pageContext.BodyWriter.EndElement();
 			}
 
 			if (!string.IsNullOrEmpty(pageContext.EvaluationBanner.Text))
@@ -661,7 +661,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
 			}
 
 			bool processed = false;
-			var tocLayoutAreas = children.Cast<ILayoutArea>().Where(x => !HtmlStyleHelper.ShouldSuppress(x));
+			var tocLayoutAreas = children.Cast<ILayoutArea>().Where(x => !HtmlStyleHelper.IsOverflowPlaceholder(x));
 			// Children are rendered in ascending ZIndex order, so later ones appear above earlier
 			// ones. Areas with no report item are treated as ZIndex 0.
 			foreach (var tocArea in tocLayoutAreas.OrderBy(x => x.ReportItem == null ? 0 : x.ReportItem.ZIndex))

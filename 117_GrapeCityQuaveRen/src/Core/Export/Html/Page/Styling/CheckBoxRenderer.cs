@@ -23,16 +23,16 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 		/// Adds extra padding on top of the base offsets to make room for the check;
 		/// GetBaseCheckBoxBounds gives the offsets without it.
 		/// </summary>
-		protected override void GetTranslatedReportItemOffsets(ILayoutArea layoutArea, out float translatedLeftOffset, out float translatedTopOffset,
+		protected override void GetPaddings(ILayoutArea layoutArea, out float translatedLeftOffset, out float translatedTopOffset,
 			out float translatedRightOffset, out float translatedBottomOffset)
 		{
-			base.GetTranslatedReportItemOffsets(layoutArea, out translatedLeftOffset, out translatedTopOffset, out translatedRightOffset, out translatedBottomOffset);
+			base.GetPaddings(layoutArea, out translatedLeftOffset, out translatedTopOffset, out translatedRightOffset, out translatedBottomOffset);
 			HtmlStyleHelper.GetCheckBoxExtraPadding(layoutArea, ref translatedLeftOffset, ref translatedTopOffset, ref translatedRightOffset, ref translatedBottomOffset);
 		}
 		protected void GetBaseCheckBoxBounds(ILayoutArea layoutArea, out float translatedLeftOffset, out float translatedTopOffset,
 			out float translatedRightOffset, out float translatedBottomOffset)
 		{
-			base.GetTranslatedReportItemOffsets(layoutArea, out translatedLeftOffset, out translatedTopOffset, out translatedRightOffset, out translatedBottomOffset);
+			base.GetPaddings(layoutArea, out translatedLeftOffset, out translatedTopOffset, out translatedRightOffset, out translatedBottomOffset);
 		}
 
 		protected override string GetHorizontalAlign(IStyle style, ITextItem p)

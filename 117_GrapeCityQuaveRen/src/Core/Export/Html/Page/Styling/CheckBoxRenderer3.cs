@@ -18,16 +18,16 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
         {
             ICheckBox checkBox = (ICheckBox) area.ReportItem;
 
-            context.BodyWriter.hw("img");
-            context.BodyWriter.hv("style", "display:inline-block;");
+            context.BodyWriter.StartElement("img");
+            context.BodyWriter.AddAttribute("style", "display:inline-block;");
 
-            context.BodyWriter.hv("src",
+            context.BodyWriter.AddAttribute("src",
                             "cid:" + (checkBox.Checked
                                           ? context.MainContext.ImageManager.GetImageSrc(context.MainContext.ImageManager.GetImageKey(new MemoryImage {Value = (new ImageInfo(new MemoryStream(MarkCheckedPicture), "image/png"))}, null, context))
                                           : context.MainContext.ImageManager.GetImageSrc(context.MainContext.ImageManager.GetImageKey(new MemoryImage {Value = (new ImageInfo(new MemoryStream(MarkNotCheckedPicture), "image/png"))}, null, context)))
                             );
 
-            context.BodyWriter.hx();
+            context.BodyWriter.EndElement();
         }
 
         private byte[] MarkCheckedPicture
@@ -67,45 +67,45 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             checkBoxArea = area;
 
             WriteAreaAttributes(documentBuilder, area, flags, "td", attributes);
-            documentBuilder.BodyWriter.ik("table", TableRenderer2.CreateTableAttributes(true));
-            documentBuilder.BodyWriter.hw("tr");
-            documentBuilder.BodyWriter.hw("td");
+            documentBuilder.BodyWriter.StartElementWithAttributes("table", TableRenderer2.CreateTableAttributes(true));
+            documentBuilder.BodyWriter.StartElement("tr");
+            documentBuilder.BodyWriter.StartElement("td");
 
             if (align == CheckAlignment.LeftTop || align == CheckAlignment.CenterTop || align == CheckAlignment.RightTop || align == CheckAlignment.Center || align == CheckAlignment.LeftMiddle)
             {
                 if (align == CheckAlignment.RightTop)
                 {
-                    documentBuilder.BodyWriter.hz("");
-                    documentBuilder.BodyWriter.hx();
-                    documentBuilder.BodyWriter.hw("td");
+                    documentBuilder.BodyWriter.WriteRawContent("");
+                    documentBuilder.BodyWriter.EndElement();
+                    documentBuilder.BodyWriter.StartElement("td");
                 }
 
                 RenderCheckMark(documentBuilder, area);
 
                 if (align == CheckAlignment.LeftTop)
                 {
-                    documentBuilder.BodyWriter.hx();
-                    documentBuilder.BodyWriter.hw("td");
-                    documentBuilder.BodyWriter.hz("");
+                    documentBuilder.BodyWriter.EndElement();
+                    documentBuilder.BodyWriter.StartElement("td");
+                    documentBuilder.BodyWriter.WriteRawContent("");
                 }
                 if (align == CheckAlignment.LeftTop || align == CheckAlignment.CenterTop || align == CheckAlignment.RightTop)
                 {
-                    documentBuilder.BodyWriter.hx();
-                    documentBuilder.BodyWriter.hx();
+                    documentBuilder.BodyWriter.EndElement();
+                    documentBuilder.BodyWriter.EndElement();
 
-                    documentBuilder.BodyWriter.hw("tr");
-                    documentBuilder.BodyWriter.hw("td");
+                    documentBuilder.BodyWriter.StartElement("tr");
+                    documentBuilder.BodyWriter.StartElement("td");
                 }
 
                 if (align == CheckAlignment.LeftTop)
                 {
-                    documentBuilder.BodyWriter.hz("");
-                    documentBuilder.BodyWriter.hx();
-                    documentBuilder.BodyWriter.hw("td");
+                    documentBuilder.BodyWriter.WriteRawContent("");
+                    documentBuilder.BodyWriter.EndElement();
+                    documentBuilder.BodyWriter.StartElement("td");
                 }
 
-                documentBuilder.BodyWriter.hx();
-                documentBuilder.BodyWriter.hw("td");
+                documentBuilder.BodyWriter.EndElement();
+                documentBuilder.BodyWriter.StartElement("td");
             }
         }
 
@@ -117,29 +117,29 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 
                 if (align == CheckAlignment.RightTop || align == CheckAlignment.RightMiddle || align == CheckAlignment.RightBottom)
                 {
-                    documentBuilder.BodyWriter.hx();
-                    documentBuilder.BodyWriter.hw("td");
+                    documentBuilder.BodyWriter.EndElement();
+                    documentBuilder.BodyWriter.StartElement("td");
                 }
 
                 if (align == CheckAlignment.RightTop || align == CheckAlignment.RightBottom)
                 {
-                    documentBuilder.BodyWriter.hz("");
+                    documentBuilder.BodyWriter.WriteRawContent("");
                 }
 
                 if (align == CheckAlignment.LeftBottom || align == CheckAlignment.CenterBottom || align == CheckAlignment.RightBottom)
                 {
-                    documentBuilder.BodyWriter.hx();
-                    documentBuilder.BodyWriter.hx();
+                    documentBuilder.BodyWriter.EndElement();
+                    documentBuilder.BodyWriter.EndElement();
 
-                    documentBuilder.BodyWriter.hw("tr");
-                    documentBuilder.BodyWriter.hw("td");
+                    documentBuilder.BodyWriter.StartElement("tr");
+                    documentBuilder.BodyWriter.StartElement("td");
                 }
 
                 if (align == CheckAlignment.RightBottom)
                 {
-                    documentBuilder.BodyWriter.hz("");
-                    documentBuilder.BodyWriter.hx();
-                    documentBuilder.BodyWriter.hw("td");
+                    documentBuilder.BodyWriter.WriteRawContent("");
+                    documentBuilder.BodyWriter.EndElement();
+                    documentBuilder.BodyWriter.StartElement("td");
                 }
 
                 if (align == CheckAlignment.RightMiddle || align == CheckAlignment.LeftBottom || align == CheckAlignment.CenterBottom || align == CheckAlignment.RightBottom)
@@ -149,16 +149,16 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 
                 if (align == CheckAlignment.LeftBottom)
                 {
-                    documentBuilder.BodyWriter.hx();
-                    documentBuilder.BodyWriter.hw("td");
-                    documentBuilder.BodyWriter.hz("");
+                    documentBuilder.BodyWriter.EndElement();
+                    documentBuilder.BodyWriter.StartElement("td");
+                    documentBuilder.BodyWriter.WriteRawContent("");
                 }
 
-                documentBuilder.BodyWriter.hx();
-                documentBuilder.BodyWriter.hx();
-                documentBuilder.BodyWriter.hx();
+                documentBuilder.BodyWriter.EndElement();
+                documentBuilder.BodyWriter.EndElement();
+                documentBuilder.BodyWriter.EndElement();
             }
-            documentBuilder.BodyWriter.hx();
+            documentBuilder.BodyWriter.EndElement();
         }
     }
 }

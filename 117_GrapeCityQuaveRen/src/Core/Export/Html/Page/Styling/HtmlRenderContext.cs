@@ -11,6 +11,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.ToC;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
+using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
 
 namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 {

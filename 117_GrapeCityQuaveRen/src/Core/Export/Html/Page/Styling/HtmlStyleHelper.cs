@@ -92,7 +92,7 @@ internal static class HtmlStyleHelper
       return string.IsNullOrEmpty(borderStyle) || BorderStyleNone.Equals(borderStyle, StringComparison.InvariantCultureIgnoreCase) || "Transparent".Equals(borderStyle, StringComparison.InvariantCultureIgnoreCase);
     }
 
-    public static string GetTranslatedLength(float length, Length.Unit units)
+    public static string GetTranslatedLength(this float length, Length.Unit units)
     {
       return Length.TwipsToString(length, units);
     }
@@ -215,6 +215,17 @@ internal static class HtmlStyleHelper
     }
 
     internal static bool IsZeroSize(ILayoutArea area) => IsZero(area.Width) && IsZero(area.Height);
+
+    /// <summary>
+    /// An overflow placeholder's area only marks where overflowing content goes; it draws nothing
+    /// itself. Written from its callers (the renderers filter children with it).
+    /// </summary>
+    internal static bool IsOverflowPlaceholder(ILayoutArea area) => area.ReportItem is IOverflowPlaceHolder;
+
+    /// <summary>
+    /// A child the renderers pass over: a hidden one (see <see cref="IsHidden"/>). Written from its callers.
+    /// </summary>
+    internal static bool ShouldSkipRendering(ILayoutArea area) => IsHidden(area);
 
     /// <summary>
     /// An empty side style falls back to the default style. Hidden styles count as zero width, and
@@ -557,7 +568,7 @@ internal static class HtmlStyleHelper
 
     private static bool IsZero(double value) => Math.Abs(value) < double.Epsilon;
 
-    public static string EncodeJsString(string value)
+    public static string EncodeJsString(this string value)
     {
       StringBuilder stringBuilder = new StringBuilder();
       stringBuilder.Append("\"");

@@ -18,15 +18,15 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             src = "cid:" + src;
             if (sizing == ImageSizing.Clip)
             {
-                context.BodyWriter.ih("style", String.Format("width:{0};height:{1};overflow:hidden;box-sizing:border-box;-moz-box-sizing:border-box;-webkit-box-sizing:border-box;", HtmlStyleHelper.GetTranslatedLength(area.Width, context.MainContext.Units),
+                context.BodyWriter.StartDiv("style", String.Format("width:{0};height:{1};overflow:hidden;box-sizing:border-box;-moz-box-sizing:border-box;-webkit-box-sizing:border-box;", HtmlStyleHelper.GetTranslatedLength(area.Width, context.MainContext.Units),
                                                                     HtmlStyleHelper.GetTranslatedLength(area.Height, context.MainContext.Units)));
             }
-            context.BodyWriter.hw("img");
-            context.BodyWriter.hv("src", src);
+            context.BodyWriter.StartElement("img");
+            context.BodyWriter.AddAttribute("src", src);
             var toolTip = area.ContentRange.Owner.ToolTip;
             if (!String.IsNullOrEmpty(toolTip))
             {
-                context.BodyWriter.hv("title", toolTip);
+                context.BodyWriter.AddAttribute("title", toolTip);
             }
             StringBuilder sb = new StringBuilder();
             if (sizing != ImageSizing.AutoSize && realSize.Width > 0 && realSize.Height > 0)
@@ -92,16 +92,16 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             }
             if (sb.Length > 0)
             {
-                context.BodyWriter.hv("style", sb.ToString());
+                context.BodyWriter.AddAttribute("style", sb.ToString());
             }
 
             if (makeNoBorder)
-                context.BodyWriter.hv("border", "0");
+                context.BodyWriter.AddAttribute("border", "0");
 
-            context.BodyWriter.hx();
+            context.BodyWriter.EndElement();
             if (sizing == ImageSizing.Clip)
             {
-                context.BodyWriter.hx();
+                context.BodyWriter.EndElement();
             }
         }
 
@@ -126,7 +126,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 
         protected override void CompleteImageRender(IPageContext context)
         {
-            context.BodyWriter.hx();
+            context.BodyWriter.EndElement();
         }
     }
 }

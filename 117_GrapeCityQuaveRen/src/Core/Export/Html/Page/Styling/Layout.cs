@@ -42,7 +42,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             if (rootItem.Children != null)
                 foreach (ILayoutArea child in rootItem.Children)
                 {
-                    if (HtmlStyleHelper.js(child))
+                    if (HtmlStyleHelper.ShouldSkipRendering(child))
                         continue;
 
                     ICollection<TableCell> positions = GetChildPositions(rootItem.Top, child, rows, columns);
@@ -58,7 +58,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             if (item.Children != null)
                 foreach (ILayoutArea child in item.Children)
                 {
-                    if (HtmlStyleHelper.js(child))
+                    if (HtmlStyleHelper.ShouldSkipRendering(child))
                         continue;
 
                     TableCell pos = CreateCell(parentTop, child, rows, columns);
@@ -75,7 +75,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             if (item.Children != null)
                 foreach (ILayoutArea child in item.Children)
                 {
-                    if (HtmlStyleHelper.js(child))
+                    if (HtmlStyleHelper.ShouldSkipRendering(child))
                         continue;
 
                     ICollection<float> childRows, childColumns;
@@ -176,7 +176,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 
             if ((criteria.Flags & RenderOptions.InTable) == 0)
             {
-                documentBuilder.BodyWriter.ik("td", TableRenderer2.CreateCellAttributes(criteria, true));
+                documentBuilder.BodyWriter.StartElementWithAttributes("td", TableRenderer2.CreateCellAttributes(criteria, true));
                 criteria = TableRenderer2.ResetSpans(criteria);
                 WriteAreaAttributes(documentBuilder, area, criteria, "table", TableRenderer2.CreateTableAttributes(false));
             }
@@ -184,14 +184,14 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             {
                 criteria = criteria.AddFlags(RenderOptions.NoPositioning | RenderOptions.NotShifted);
                 WriteAreaAttributes(documentBuilder, area, criteria, "td", TableRenderer2.CreateCellAttributes(criteria, false));
-                documentBuilder.BodyWriter.ik("table", TableRenderer2.CreateTableAttributes(true));
+                documentBuilder.BodyWriter.StartElementWithAttributes("table", TableRenderer2.CreateTableAttributes(true));
             }
 
             this.RenderColumnGroup(documentBuilder, columns);
             RenderRows(documentBuilder, cells, rows, columns);
 
-            documentBuilder.BodyWriter.hx();
-            documentBuilder.BodyWriter.hx();
+            documentBuilder.BodyWriter.EndElement();
+            documentBuilder.BodyWriter.EndElement();
         }
 
         internal static RenderInfo ResetSpans(RenderInfo criteria)
@@ -238,9 +238,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
         {
             List<TableCell> children = new List<TableCell>();
             if (rootItem.Children != null)
-                foreach (ILayoutArea child in rootItem.Children.Where(item => !HtmlStyleHelper.jt(item)))
+                foreach (ILayoutArea child in rootItem.Children.Where(item => !HtmlStyleHelper.IsOverflowPlaceholder(item)))
                 {
-                    if (HtmlStyleHelper.js(child))
+                    if (HtmlStyleHelper.ShouldSkipRendering(child))
                         continue;
 
                     TableCell pos = CreateCell(rootItem.Top, child, rows, columns);
@@ -275,7 +275,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             {
                 float height = rows[row + 1] - rows[row];
                 row++;
-                documentBuilder.BodyWriter.ii("tr", "style",
+                documentBuilder.BodyWriter.StartElementWithAttribute("tr", "style",
                                               string.Format(CultureInfo.InvariantCulture,
                                                 "height:{0};", HtmlStyleHelper.GetTranslatedLength(height, documentBuilder.MainContext.Units)));
                 foreach (TableCell cell in rowCells)
@@ -307,22 +307,22 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
                     }
                     col++;
                 }
-                documentBuilder.BodyWriter.hx();
+                documentBuilder.BodyWriter.EndElement();
             }
         }
 
         private static void RenderEmptyCell(IPageContext documentBuilder, string style, bool zeropx)
         {
-            documentBuilder.BodyWriter.hw("td");
-            documentBuilder.BodyWriter.hv("style", style);
+            documentBuilder.BodyWriter.StartElement("td");
+            documentBuilder.BodyWriter.AddAttribute("style", style);
             if (zeropx)
-                documentBuilder.BodyWriter.hz("");
-            documentBuilder.BodyWriter.hx();
+                documentBuilder.BodyWriter.WriteRawContent("");
+            documentBuilder.BodyWriter.EndElement();
         }
 
         private void RenderColumnGroup(IPageContext documentBuilder, IList<float> columns)
         {
-            documentBuilder.BodyWriter.hw("colgroup");
+            documentBuilder.BodyWriter.StartElement("colgroup");
             for (int i = 1; i < columns.Count; i++)
             {
                 float width = Round(columns[i] - columns[i - 1]);
@@ -330,10 +330,10 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
                 attributes.Add("width", HtmlStyleHelper.GetTranslatedLength(width, documentBuilder.MainContext.Units));
                 attributes.Add("align", "left");
                 attributes.Add("valign", "top");
-                documentBuilder.BodyWriter.ik("col", attributes);
-                documentBuilder.BodyWriter.hx();
+                documentBuilder.BodyWriter.StartElementWithAttributes("col", attributes);
+                documentBuilder.BodyWriter.EndElement();
             }
-            documentBuilder.BodyWriter.hx();
+            documentBuilder.BodyWriter.EndElement();
         }
 
         private void CalcRowsColumns(ILayoutArea reportItem, out IList<float> rows, out IList<float> columns)
@@ -364,7 +364,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             if (item.Children != null)
                 foreach (ILayoutArea child in item.Children)
                 {
-                    if (HtmlStyleHelper.js(child))
+                    if (HtmlStyleHelper.ShouldSkipRendering(child))
                         continue;
 
                     float posX = child.Left - item.Left;
@@ -435,7 +435,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 
         protected override void CloseArea(IPageContext context)
         {
-            context.BodyWriter.hx();
+            context.BodyWriter.EndElement();
         }
 
         protected override void ApplyAreaAttributes(ILayoutArea area, IPageContext context, RenderInfo info, System.Collections.Specialized.NameValueCollection attributes)

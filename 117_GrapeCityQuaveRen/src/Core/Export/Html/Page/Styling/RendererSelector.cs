@@ -1,9 +1,7 @@
 using GrapeCity.QuaveRen.Drawing;
-using GrapeCity.QuaveRen.Extensibility.Geometry;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Image;
 using GrapeCity.QuaveRen.Rendering.Text;
-using GrapeCity.QuaveRen.Rendering.Text.Renderers;
 using System.Collections.Specialized;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
@@ -12,9 +10,9 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Matrix;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix;
 using GrapeCity.QuaveRen.Layout;
-using GrapeCity.QuaveRen.PageReportModel.Enumerators;
 using IChart = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.IChart;
 using DVChart = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV.IChart;
+using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
 
 namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 {

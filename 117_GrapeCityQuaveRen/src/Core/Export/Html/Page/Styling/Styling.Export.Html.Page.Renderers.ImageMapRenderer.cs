@@ -14,9 +14,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
     using GrapeCity.QuaveRen.Extensibility.Rendering;
     using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
     using GrapeCity.QuaveRen.Rendering.Components;
-    using IMap = GrapeCity.QuaveRen.Extensibility.Rendering.Interactivity.IMap;
     using ImageMapArea = GrapeCity.QuaveRen.Extensibility.Rendering.Interactivity.ImageMapArea;
-    using ImageMapAreasTypes = GrapeCity.QuaveRen.Extensibility.Rendering.Interactivity.ImageMapAreasTypes;
     using LayoutAreaExtensions = GrapeCity.QuaveRen.Rendering.Components.LayoutAreaExtensionsPublic;
     using DV = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
     using ChartRenderer = GrapeCity.QuaveRen.Rendering.Components.DV.ChartRenderer;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Specialized;
-using aaj;
-using abk;
 using GrapeCity.QuaveRen.Core.Export.Html.Page.Renderers;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Rendering.Components;
@@ -44,7 +42,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             {
                 // Non-grid areas go to the fallback renderer unless the helper check says
                 // otherwise.
-                if (!HtmlStyleHelper.js(area))
+                if (!HtmlStyleHelper.ShouldSkipRendering(area))
                     FallbackRenderer.RenderArea(context, area, info);
 
                 return;

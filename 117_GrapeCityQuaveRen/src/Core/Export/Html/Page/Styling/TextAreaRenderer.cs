@@ -22,6 +22,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling {
 	using GrapeCity.QuaveRen.Rendering.Text;
 	using GrapeCity.QuaveRen.PageReportModel;
 	using GrapeCity.QuaveRen.Rendering.Tools;
+	using WrapMode = GrapeCity.QuaveRen.Drawing.WrapMode;
 
 	/// <summary>
 	/// Base for renderers that write one text layout area as HTML. Subclasses supply the enclosing
@@ -98,12 +99,12 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling {
 		/// </summary>
 		static protected WrapMode GetWrapMode( IStyle style ) {
 			if( style==null || string.IsNullOrEmpty( style.WrapMode ) )
-				return WrapMode.Word;
+				return WrapMode.WordWrap;
 			if( string.Equals( "charwrap", style.WrapMode, StringComparison.InvariantCultureIgnoreCase ) )
 				return WrapMode.CharWrap;
 			if( string.Equals( "nowrap", style.WrapMode, StringComparison.InvariantCultureIgnoreCase ) )
 				return WrapMode.NoWrap;
-			return WrapMode.Word;
+			return WrapMode.WordWrap;
 		}
 		virtual protected void RenderContent( IPageContext context, ILayoutArea layoutArea ) {
 		}

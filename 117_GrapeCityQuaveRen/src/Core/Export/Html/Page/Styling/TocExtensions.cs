@@ -1,10 +1,8 @@
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.ScalabilityCache;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components.ToC;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
-using GrapeCity.QuaveRen.Rendering.Page;
 
 namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 {
