@@ -1757,7 +1757,7 @@ namespace GrapeCity.QuaveRen
             }
             foreach (Parameter param in Parameters)
                 if (String.Compare(GetComponentName(component), param.Key, StringComparison.InvariantCultureIgnoreCase) == 0 &&
-                    component != param)
+                    component != param && !param.QueryCreated)
                     throw new Exception(String.Format(Resources.DuplicateComponentNameException, param.Key));
 
             foreach (Field field in CalculatedFields)

@@ -123,6 +123,26 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Contains("Customer 3", Texts(loaded.Document.Pages[0]));
 		}
 
+		// Job: a parameter named after a token of the data source's query, added after the query made
+		// its own (unsaved) parameter, is saved and loaded back; a parameter named as a text box is
+		// refused with the engine's message.
+		[Fact]
+		public void LayoutWithParameterSavesAndLoadsBack()
+		{
+			var report = MakeReport();
+			report.DataSource = new GrapeCity.QuaveRen.Data.OleDBDataSource { SQL = "SELECT * FROM Orders WHERE Region = '<%Region%>'" };
+			Assert.True(report.Parameters["Region"].QueryCreated);
+			report.Parameters.Add(new Parameter { Key = "Region", Type = Parameter.DataType.Boolean });
+			string rpx = SaveLayout(report);
+
+			var loaded = new SectionReport();
+			loaded.LoadLayout(XmlReader.Create(new StringReader(rpx)));
+			Assert.Equal(Parameter.DataType.Boolean, loaded.Parameters.Cast<Parameter>().Single().Type);
+
+			report.Parameters.Add(new Parameter { Key = "AmountBox" });
+			Assert.Equal("DuplicateComponentNameException", Assert.Throws<Exception>(() => SaveLayout(report)).Message);
+		}
+
 		// Job: a C# report script's Detail_Format changes a text box (the engine's references give
 		// the compiler warnings under Mono); a script that doesn't compile, or an unknown language,
 		// is reported as a script error.
