@@ -88,7 +88,7 @@ namespace GrapeCity.QuaveRen.VisualStudio
 		private static string[] oldFrameworks = new[] { "net46", "net461" };
 
 		private static readonly string webSiteUniqueGuid = "{E24C65DC-7377-472B-9ABA-BC803B73C61A}";
-		public static bool IsNewSdkStyle(Project project)
+		public static bool IsNewSdkStyle(this Project project)
 		{
 			IVsHierarchy hierarchy;
 			// A nonzero return means the project has no hierarchy here, so it is treated as not
@@ -107,7 +107,7 @@ namespace GrapeCity.QuaveRen.VisualStudio
 			return false;
 		}
 
-		public static bool IsNetcoreApp(Project project)
+		public static bool IsNetcoreApp(this Project project)
 		{
 			return false;
 		}

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Xml;
+using GrapeCity.QuaveRen.VisualStudio.Converter;
 
 namespace GrapeCity.QuaveRen.VisualStudio
 {

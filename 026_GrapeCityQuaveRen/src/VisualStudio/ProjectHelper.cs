@@ -115,7 +115,7 @@ namespace GrapeCity.QuaveRen.VisualStudio
 			}
 
             // The GAC copy wins; the copied file is loaded only when the GAC has none.
-            var assembly = ProjectReferenceHelper.LoadAssembly(referenceName) // loads GAC dependency
+            var assembly = ProjectReferenceHelper.LoadAssembly(referenceName, null) // loads GAC dependency
                 ?? ProjectReferenceHelper.LoadAssembly(referenceName, targetAssembly); // otherwise, load from bin
             if (assembly == null)
 				return null;

@@ -16,7 +16,6 @@ using GrapeCity.QuaveRen.VisualStudio.Dialogs;
 using Microsoft.VisualStudio.ComponentModelHost;
 using Project = EnvDTE.Project;
 using GrapeCity.QuaveRen.Web.Design;
-using GrapeCity.QuaveRen.VisualStudio.Utils;
 using VsWebSite;
 
 namespace GrapeCity.QuaveRen.VisualStudio.Converter
@@ -839,7 +838,7 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
                 }
                 // Saves the documents that conversion left dirty in the editor before the
                 // completion handlers run.
-                foreach (Document document in _dte.Documents)
+                foreach (EnvDTE.Document document in _dte.Documents)
                 {
                     if (!document.Saved)
                     {

@@ -6,7 +6,7 @@ using System.Windows.Forms.Design;
 using EnvDTE;
 using GrapeCity.QuaveRen.General;
 using GrapeCity.QuaveRen.Web.Design;
-using GrapeCity.QuaveRen.Web.Design.Packages;
+using static GrapeCity.QuaveRen.Web.Design.Packages;
 
 namespace GrapeCity.QuaveRen.VisualStudio.Converter
 {

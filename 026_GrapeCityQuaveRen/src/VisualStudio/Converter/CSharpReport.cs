@@ -9,6 +9,8 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
     using System.Text;
     using System.Text.RegularExpressions;
     using System.Windows.Forms.Design;
+    using DesignerHost = GrapeCity.QuaveRen.Design.DesignerHost.DesignerHost;
+    using DesignerSerializationManager = GrapeCity.QuaveRen.Design.DesignerHost.DesignerSerializationManager;
 
     /// <summary>
     /// Turns a legacy layout file into C# initialisation text by loading it into a designer host
@@ -182,7 +184,7 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
             options.BlankLinesBetweenMembers = false;
 
             CodeCompileUnit codeGenerator = new CodeCompileUnit();
-            CodeNamespace aRTempSpace = new CodeNamespace("ARTemp");
+            System.CodeDom.CodeNamespace aRTempSpace = new System.CodeDom.CodeNamespace("ARTemp");
             codeGenerator.Namespaces.Add(aRTempSpace);
             aRTempSpace.Types.Add(codeUnit);
 

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
+using DesignerHost = GrapeCity.QuaveRen.Design.DesignerHost.DesignerHost;
 
 namespace GrapeCity.QuaveRen.VisualStudio.Converter
 {

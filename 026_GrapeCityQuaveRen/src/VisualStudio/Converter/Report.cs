@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Design;
+using DesignerHost = GrapeCity.QuaveRen.Design.DesignerHost.DesignerHost;
 using System.ComponentModel.Design.Serialization;
 using System.Diagnostics;
 using System.IO;
@@ -20,7 +21,6 @@ using System.Xml;
 using EnvDTE;
 using EnvDTE80;
 using GrapeCity.QuaveRen.General;
-using GrapeCity.QuaveRen.VisualStudio.Development;
 using GrapeCity.QuaveRen.Web.Design;
 using VSLangProj;
 

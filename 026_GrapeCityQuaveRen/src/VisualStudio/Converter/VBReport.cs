@@ -12,6 +12,9 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
     using System.Text;
     using System.Text.RegularExpressions;
     using System.Windows.Forms.Design;
+    using DesignerHost = GrapeCity.QuaveRen.Design.DesignerHost.DesignerHost;
+    using DesignerSerializationManager = GrapeCity.QuaveRen.Design.DesignerHost.DesignerSerializationManager;
+    using ServiceContainer = GrapeCity.QuaveRen.ServiceContainer;
 
     /// <summary>
     /// Converts the code behind a legacy Visual Basic report layout: generates a fresh
@@ -114,7 +117,7 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
             #pragma warning restore 0618
             // The namespace is only a wrapper so the generator can emit a complete unit; just the
             // InitializeComponent body is kept afterwards.
-            var nameSpace = new CodeNamespace("ARTemp");
+            var nameSpace = new System.CodeDom.CodeNamespace("ARTemp");
             codeCompileUnit.Namespaces.Add(nameSpace);
             nameSpace.Types.Add(initializeComponent);
             var codeGenerator = new Microsoft.VisualBasic.VBCodeProvider().CreateGenerator();

@@ -51,6 +51,12 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
         {
         }
 
+        /// <summary>web.config is rewritten as XML by Modify, never as text.</summary>
+        protected override string ProcessContent(string content, string assemblyAlias)
+        {
+            return content;
+        }
+
         public override bool Modify(IConvertationContext context)
         {
             // Web application projects are checked through their references; web site projects
