@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
+using GrapeCity.QuaveRen.VisualStudio.Wizard;
 using GrapeCity.QuaveRen.Web.Design;
 using Moq;
 using Xunit;
@@ -54,6 +56,22 @@ public class ProjectSetupTests
             Assert.Equal("<% @ WebService Language=\"C#\" Class=\"GrapeCity.QuaveRen.Web.ReportService\" CodeBehind=\"QuaveRen.ReportService.asmx.cs\" %>",
                 project.Read("QuaveRen.ReportService.asmx").TrimEnd());
             Assert.Single(project.Items, i => i.Name == "QuaveRen.ReportService.asmx");
+        }
+    }
+
+    [Fact]
+    public void ReportServiceItemWizard_RegistersTheHandlerAndAddsTheServiceFile()
+    {
+        using (var project = new FakeProject())
+        {
+            project.AddFile("Web.config", "<configuration><system.web /></configuration>");
+            var item = project.AddFile("Reports.asmx", "");
+
+            new NewItemReportServiceWizard().ProjectItemFinishedGenerating(item);
+
+            var handler = XDocument.Parse(project.Read("Web.config")).Root.Element("system.webServer").Element("handlers").Elements("add").Single();
+            Assert.Equal("/api/reporting/*", (string)handler.Attribute("path"));
+            Assert.Contains("GrapeCity.QuaveRen.Web.ReportService", project.Read("QuaveRen.ReportService.asmx"));
         }
     }
 

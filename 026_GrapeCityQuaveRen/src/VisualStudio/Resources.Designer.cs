@@ -402,6 +402,12 @@ namespace GrapeCity.QuaveRen.VisualStudio {
             }
         }
 
+        internal static string NewItemReportServiceWizard_Error {
+            get {
+                return ResourceManager.GetString("NewItemReportServiceWizard_Error", resourceCulture);
+            }
+        }
+
         internal static string CouldNotGenerateInitializeComponent {
             get {
                 return ResourceManager.GetString("CouldNotGenerateInitializeComponent", resourceCulture);

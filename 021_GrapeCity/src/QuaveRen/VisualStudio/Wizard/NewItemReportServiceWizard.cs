@@ -30,7 +30,7 @@ namespace GrapeCity.QuaveRen.VisualStudio.Wizard
 				// Web configuration is fetched or created first, then edited, and the service
 				// entry is checked last.
 				ProjectHelper.GetOrAddNewWebConfig(project);
-                WebConfigEditor.EditConfig(project);
+                WebConfigEditor.EditConfig(project, typeof(NewItemReportServiceWizard).Assembly.GlobalAssemblyCache);
 			    ServiceInjector.EnsureServiceExists(project);
 			}
 			catch (Exception)
