@@ -24,7 +24,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Internal
             return isEnabled.Value;
         }
 
-        public static void Write(LicenseDataBase product)
+        public static void Write(GrapeCity.Common.Product product)
         {
             // The file name has one-second resolution, and File.CreateText overwrites, so two
             // writes in the same second keep only the last.

@@ -9,7 +9,7 @@ using System.Reflection;
 namespace GrapeCity.QuaveRen.Viewer.Wpf.Internal
 {
 	[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-	internal abstract class LicenseProviderBase2<TLicenseData> : System.ComponentModel.LicenseProvider where TLicenseData : LicenseDataBase, new()
+	internal abstract class LicenseProviderBase2<TLicenseData> : System.ComponentModel.LicenseProvider where TLicenseData : GrapeCity.Common.Product, new()
 	{
 		private static HashSet<string> _dependencies;
 		[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]

@@ -12,7 +12,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Internal
     /// Both caches are per thread, so every thread resolves its own design-time and run-time
     /// licence the first time it asks.
     /// </summary>
-    internal static class LicenseResolver<T> where T : LicenseDataBase, new()
+    internal static class LicenseResolver<T> where T : GrapeCity.Common.Product, new()
     {
         [ThreadStatic]
         private static LicenseValidator<T> _designTimeLicense = null;

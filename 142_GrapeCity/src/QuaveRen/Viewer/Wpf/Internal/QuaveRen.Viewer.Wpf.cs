@@ -10,7 +10,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Internal
     /// RSA signature, so nothing is cached between reads.
     /// </summary>
     internal class LicenseValidator<TProduct> : LicenseBase<TProduct>
-        where TProduct : LicenseDataBase, new()
+        where TProduct : GrapeCity.Common.Product, new()
     {
         private class LicenseData
         {

@@ -3,7 +3,7 @@ using Reflection = System.Reflection.Assembly;
 
 namespace GrapeCity.QuaveRen.Viewer.Wpf.Internal
 {
-    internal class QuaveRenProduct : LicenseDataBase
+    internal class QuaveRenProduct : GrapeCity.Common.Product
     {
         /// <summary>
         /// Only major.minor is kept, so builds and revisions of one release share a version and
