@@ -83,20 +83,20 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
 
             if (isWhenChildHasFocus)
             {
-                inputMap = spreadView.GetInputMapWhenChildHasFocus();
-                buildInInputMap = spreadView.GetInputMapBuildInWhenChildHasFocus();
+                inputMap = spreadView.Owner.GetInputMapWhenChildHasFocus();
+                buildInInputMap = spreadView.Owner.GetInputMapBuildInWhenChildHasFocus();
                 inputMapName = spreadName + "_InputMapWhenChildHasFocus";
             }
             else if (isWhenShapeHasFocus)
             {
-                inputMap = spreadView.GetInputMapWhenShapeHasFocus();
-                buildInInputMap = spreadView.GetInputMapBuildInWhenShapeHasFocus();
+                inputMap = spreadView.Owner.GetInputMapWhenShapeHasFocus();
+                buildInInputMap = spreadView.Owner.GetInputMapBuildInWhenShapeHasFocus();
                 inputMapName = spreadName + "_InputMapWhenShapeHasFocus";
             }
             else
             {
-                inputMap = spreadView.GetInputMap(imm, opm);
-                buildInInputMap = spreadView.GetInputMapBuildIn(SpreadView.SetInputMapOption.UpperLevel, imm, opm);
+                inputMap = spreadView.Owner.GetInputMap(imm, opm);
+                buildInInputMap = spreadView.Owner.GetInputMapBuildIn(SpreadView.SetInputMapOption.UpperLevel, imm, opm);
                 // Each mode pair gets its own variable. For example, "ralraNo1" with WhenFocused
                 // and Normal gives "ralraNo1_InputMapWhenFocusedNormal".
                 inputMapName = spreadName + "_InputMap" + imm.ToString() + opm.ToString();
@@ -538,10 +538,10 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
 
                 // The Default menu is assigned through the type's static member, so the generated
                 // code points to that shared instance.
-                if (spread.ContextMenuStrip == SpreadContextMenuStrip.Default)
+                if (spread.ContextMenuStrip == FarPoint.Win.Spread.Controls.SpreadContextMenuStrip.Default)
                 {
                     CodeExpression spreadRef = new CodePropertyReferenceExpression(spreadExpression, "ContextMenuStrip");
-                    CodePropertyReferenceExpression cre = new CodePropertyReferenceExpression(new CodeTypeReferenceExpression(new CodeTypeReference(typeof(FarPoint.Win.Spread.SpreadContextMenuStrip))), "Default");
+                    CodePropertyReferenceExpression cre = new CodePropertyReferenceExpression(new CodeTypeReferenceExpression(new CodeTypeReference(typeof(FarPoint.Win.Spread.Controls.SpreadContextMenuStrip))), "Default");
                     CodeAssignStatement cas = new CodeAssignStatement(spreadRef, cre);
                     statements.Add(cas);
                 }
@@ -705,7 +705,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
 
                     // The index is looked up in the root workbook's sheet list, and the generated
                     // calls address the sheet by that position.
-                    int sheetIndex = spreadView.Sheets.IndexOf(sheetView);
+                    int sheetIndex = spreadView.Owner.Sheets.IndexOf(sheetView);
 
                     if (viewportInfo != null)
                     {

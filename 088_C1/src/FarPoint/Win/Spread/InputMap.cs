@@ -21,16 +21,23 @@ namespace FarPoint.Win.Spread
             OnKeyRelease = onKeyRelease;
         }
 
+        /// <summary>A typed character (designer code writes a key map's character keys so).</summary>
+        public Keystroke(char keyChar)
+        {
+            KeyChar = keyChar;
+        }
+
         public Keys KeyCode { get; }
         public Keys Modifiers { get; }
         public bool OnKeyRelease { get; }
+        public char KeyChar { get; }
 
         public bool Equals(Keystroke other) =>
-            other != null && other.KeyCode == KeyCode && other.Modifiers == Modifiers && other.OnKeyRelease == OnKeyRelease;
+            other != null && other.KeyCode == KeyCode && other.Modifiers == Modifiers && other.OnKeyRelease == OnKeyRelease && other.KeyChar == KeyChar;
 
         public override bool Equals(object obj) => Equals(obj as Keystroke);
 
-        public override int GetHashCode() => (int)(KeyCode | Modifiers) ^ (OnKeyRelease ? 1 << 30 : 0);
+        public override int GetHashCode() => (int)(KeyCode | Modifiers) ^ (OnKeyRelease ? 1 << 30 : 0) ^ (KeyChar << 16);
     }
 
     /// <summary>Keys to the names of grid actions (SpreadActions); SpreadActions.None makes a key do nothing in the grid.</summary>
@@ -38,16 +45,25 @@ namespace FarPoint.Win.Spread
     {
         private readonly Dictionary<Keystroke, object> keys = new Dictionary<Keystroke, object>();
 
+        /// <summary>The map asked for the keys this one doesn't hold.</summary>
+        public InputMap Parent { get; set; }
+
+        /// <summary>The number of keys this map holds (its parent's left out).</summary>
+        public int Size => keys.Count;
+
+        /// <summary>The keys this map holds (its parent's left out).</summary>
+        public Keystroke[] Keys() => new List<Keystroke>(keys.Keys).ToArray();
+
         public void Put(Keystroke keystroke, object actionKey)
         {
             keys[keystroke] = actionKey;
         }
 
-        /// <summary>The action name the key is mapped to; null when the map does not hold the key.</summary>
+        /// <summary>The action name the key is mapped to, here or in the parent maps; null when none holds the key.</summary>
         public object Get(Keystroke keystroke)
         {
             object actionKey;
-            return keystroke != null && keys.TryGetValue(keystroke, out actionKey) ? actionKey : null;
+            return keystroke != null && keys.TryGetValue(keystroke, out actionKey) ? actionKey : Parent?.Get(keystroke);
         }
     }
 
@@ -76,6 +92,29 @@ namespace FarPoint.Win.Spread
         {
             inputMaps[new KeyValuePair<InputMapMode, OperationMode>(mode, operationMode)] = value;
         }
+
+        private InputMap inputMapWhenChildHasFocus = new InputMap();
+        private InputMap inputMapWhenShapeHasFocus = new InputMap();
+
+        /// <summary>The keys of a child control (a cell editor) the grid holds; the designer code keeps it.</summary>
+        public InputMap GetInputMapWhenChildHasFocus() => inputMapWhenChildHasFocus;
+
+        public void SetInputMapWhenChildHasFocus(InputMap value) => inputMapWhenChildHasFocus = value;
+
+        /// <summary>The keys of a selected shape; the designer code keeps it.</summary>
+        public InputMap GetInputMapWhenShapeHasFocus() => inputMapWhenShapeHasFocus;
+
+        public void SetInputMapWhenShapeHasFocus(InputMap value) => inputMapWhenShapeHasFocus = value;
+
+        /// <summary>
+        /// The map a new grid starts with, which designer code leaves out: the grid's own keys are handled by
+        /// the grid itself, so its maps start empty.
+        /// </summary>
+        public InputMap GetInputMapBuildIn(SpreadView.SetInputMapOption option, InputMapMode mode, OperationMode operationMode) => new InputMap();
+
+        public InputMap GetInputMapBuildInWhenChildHasFocus() => new InputMap();
+
+        public InputMap GetInputMapBuildInWhenShapeHasFocus() => new InputMap();
 
         /// <summary>The action name the current map gives the key, or null when it has none.</summary>
         private object MappedAction(InputMapMode mode, Keys keyData)

@@ -21,6 +21,22 @@ namespace FarPoint.Win.Spread
             return workbook;
         }
 
+        /// <summary>True when the workbook's calculation features differ from a new workbook's, so designer code sets them.</summary>
+        public bool ShouldSerializeCalFeatures() =>
+            AsWorkbook().WorkbookSet.CalculationEngine.CalcFeatures != SpreadWinFactory.CreateWorkbook().WorkbookSet.CalculationEngine.CalcFeatures;
+
+        /// <summary>
+        /// The grid's sheets go into designer code as code: it has no workbook resource (WorkbookData) to write
+        /// them to, so it is never serialized as a resource, nor is its workbook data.
+        /// </summary>
+        public bool ShouldSerializeAsResource() => false;
+
+        public bool SerializingWorkbookData => false;
+
+        /// <summary>Set by the designer's serializer while it reads the grid back from designer code.</summary>
+        [System.ComponentModel.Browsable(false), System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Hidden)]
+        public bool CodeDomDeserializing { get; set; }
+
         /// <summary>
         /// Protects the control's workbook (its structure) with the password, or takes the protection
         /// away when the password matches; false when the workbook refuses.

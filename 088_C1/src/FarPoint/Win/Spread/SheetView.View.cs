@@ -41,6 +41,9 @@ namespace FarPoint.Win.Spread
 
         public RalraNo RalraNo => Parent;
 
+        /// <summary>The grid views that show the sheet: the root view of the grid that holds it, or none.</summary>
+        public SpreadView[] ContainingViews => Parent != null ? new[] { Parent.GetRootWorkbook() } : new SpreadView[0];
+
         public PrintInfo PrintInfo
         {
             get { return printInfo ?? (printInfo = new PrintInfo()); }

@@ -62,6 +62,9 @@ namespace FarPoint.Win.Spread
 
         public RalraNo Owner { get; }
 
+        /// <summary>Which level of a map chain a built-in map is asked for.</summary>
+        public enum SetInputMapOption { UpperLevel }
+
         private UndoRedo.UndoManager undoManager;
 
         public UndoRedo.UndoManager UndoManager => undoManager ?? (undoManager = new UndoRedo.UndoManager(this));

@@ -5,5 +5,6 @@ namespace FarPoint.Win.Spread.DesignTime
     {
         public static string RalraNo_CodeStatementCollectionExpected => nameof(RalraNo_CodeStatementCollectionExpected);
         public static string RalraNo_CurrentObjectNotExist => nameof(RalraNo_CurrentObjectNotExist);
+        public static string RalraNo_RalraNoExpected => nameof(RalraNo_RalraNoExpected);
     }
 }

@@ -6,5 +6,7 @@ namespace FarPoint.Win.Spread.Controls
     /// </summary>
     public class SpreadContextMenuStrip : ContextMenuStripEx
     {
+        /// <summary>The menu grids share (designer code assigns it as this member).</summary>
+        public static SpreadContextMenuStrip Default { get; } = new SpreadContextMenuStrip();
     }
 }
