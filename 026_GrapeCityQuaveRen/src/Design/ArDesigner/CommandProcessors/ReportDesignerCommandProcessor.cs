@@ -26,6 +26,7 @@ using GrapeCity.QuaveRen.SectionReportModel;
 using Data = GrapeCity.QuaveRen.Data;
 using Rsm = GrapeCity.QuaveRen.SectionReportModel;
 using SectionType = GrapeCity.QuaveRen.Document.Section.SectionType;
+using FontStyle = System.Drawing.FontStyle;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.CommandProcessors
 {

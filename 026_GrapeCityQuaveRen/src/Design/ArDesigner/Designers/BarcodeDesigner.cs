@@ -11,6 +11,8 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.SectionReportModel;
+using MicroQRVersion = GrapeCity.QuaveRen.BarCodes.MicroQRVersion;
+using NumberConverterAuto = GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors.NumberConverterAuto;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 {

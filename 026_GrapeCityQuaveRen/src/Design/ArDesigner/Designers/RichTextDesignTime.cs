@@ -8,6 +8,7 @@ using System.Drawing;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using IRichEditDesignTarget = GrapeCity.QuaveRen.Controls.Design.IRichEditDesignTarget;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 {
@@ -17,7 +18,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 	/// surface and the editor, and Activate uses the first two.
 	/// </summary>
 	[ComVisible(false)]
-	internal class RichTextDesignTime : Controls.Design.IRichEditDesignTarget
+	internal class RichTextDesignTime : IRichEditDesignTarget
 	{
 		private const int WM_KEYDOWN = 0x0100;
 		private const int WM_KEYUP = 0x0101;
@@ -135,7 +136,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				_editor.Rtf = _arControl.RTF;
 			}
 			_type = type;
-			((Controls.Design.IRichEditDesignTarget)this).BackColor = _arControl.BackColor;
+			((IRichEditDesignTarget)this).BackColor = _arControl.BackColor;
 			_editor.SelectionColor = _arControl.ForeColor;
 			Rectangle controlBounds = _controlRect;
 			_editor.Multiline = _arControl.Multiline;
@@ -624,7 +625,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 		}
 
 		#region IRichEditDesignTarget Members
-		Color Controls.Design.IRichEditDesignTarget.BackColor
+		Color IRichEditDesignTarget.BackColor
 		{
 			get
 			{
@@ -637,7 +638,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				_editor.BackColor = value.A != 255 ? Color.White : value;
 			}
 		}
-		Color Controls.Design.IRichEditDesignTarget.ForeColor
+		Color IRichEditDesignTarget.ForeColor
 		{
 			get
 			{
@@ -648,7 +649,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				_editor.SelectionColor = value;
 			}
 		}
-		Font Controls.Design.IRichEditDesignTarget.SelectionFont
+		Font IRichEditDesignTarget.SelectionFont
 		{
 			get
 			{
@@ -659,7 +660,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				_editor.SelectionFont = value;
 			}
 		}
-		string Controls.Design.IRichEditDesignTarget.RTF
+		string IRichEditDesignTarget.RTF
 		{
 			get
 			{
@@ -670,7 +671,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				_editor.Rtf = value;
 			}
 		}
-		string Controls.Design.IRichEditDesignTarget.SelectedText
+		string IRichEditDesignTarget.SelectedText
 		{
 			get
 			{
@@ -681,7 +682,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				_editor.SelectedText = value;
 			}
 		}
-		Drawing.TextAlignment Controls.Design.IRichEditDesignTarget.SelectionAlignment
+		Drawing.TextAlignment IRichEditDesignTarget.SelectionAlignment
 		{
 			get
 			{
@@ -713,7 +714,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				}
 			}
 		}
-		bool Controls.Design.IRichEditDesignTarget.SelectionBullet
+		bool IRichEditDesignTarget.SelectionBullet
 		{
 			get
 			{
@@ -724,7 +725,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				_editor.SelectionBullet = value;
 			}
 		}
-		float Controls.Design.IRichEditDesignTarget.SelectionCharOffset
+		float IRichEditDesignTarget.SelectionCharOffset
 		{
 			get
 			{
@@ -737,7 +738,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				_editor.SelectionCharOffset = (int)(value * 72);
 			}
 		}
-		float Controls.Design.IRichEditDesignTarget.SelectionHangingIndent
+		float IRichEditDesignTarget.SelectionHangingIndent
 		{
 			get
 			{
@@ -748,7 +749,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				_editor.SelectionHangingIndent = (int)(value * 72);
 			}
 		}
-		float Controls.Design.IRichEditDesignTarget.SelectionIndent
+		float IRichEditDesignTarget.SelectionIndent
 		{
 			get
 			{
@@ -759,7 +760,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				_editor.SelectionIndent = (int)(value * 72);
 			}
 		}
-		float Controls.Design.IRichEditDesignTarget.SelectionRightIndent
+		float IRichEditDesignTarget.SelectionRightIndent
 		{
 			get
 			{
@@ -770,7 +771,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				_editor.SelectionRightIndent = (int)(value * 72);
 			}
 		}
-		int Controls.Design.IRichEditDesignTarget.SelectionStart
+		int IRichEditDesignTarget.SelectionStart
 		{
 			get
 			{
@@ -781,7 +782,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				_editor.SelectionStart = value;
 			}
 		}
-		Color Controls.Design.IRichEditDesignTarget.SelectionBackColor
+		Color IRichEditDesignTarget.SelectionBackColor
 		{
 			get
 			{
@@ -792,7 +793,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				_editor.SelectionBackColor = value.A != 255 ? Color.White : value;
 			}
 		}
-		int Controls.Design.IRichEditDesignTarget.SelectionLength
+		int IRichEditDesignTarget.SelectionLength
 		{
 			get
 			{
@@ -805,7 +806,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				_editor.SelectionLength = value;
 			}
 		}
-		bool Controls.Design.IRichEditDesignTarget.SelectionProtected
+		bool IRichEditDesignTarget.SelectionProtected
 		{
 			get
 			{
@@ -816,7 +817,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				_editor.SelectionProtected = value;
 			}
 		}
-		string Controls.Design.IRichEditDesignTarget.Text
+		string IRichEditDesignTarget.Text
 		{
 			get
 			{
@@ -827,7 +828,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				_editor.Text = value;
 			}
 		}
-		string Controls.Design.IRichEditDesignTarget.Html
+		string IRichEditDesignTarget.Html
 		{
 			get
 			{
@@ -838,13 +839,13 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				_editor.Text = value;
 			}
 		}
-		void Controls.Design.IRichEditDesignTarget.Clear()
+		void IRichEditDesignTarget.Clear()
 		{
 			if (_editor == null)
 				return;
 			_editor.Clear();
 		}
-		void Controls.Design.IRichEditDesignTarget.LoadFile(Stream stream, RichTextType type) 
+		void IRichEditDesignTarget.LoadFile(Stream stream, RichTextType type) 
 		{
 			if (_editor == null)
 				return;

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner;
 using SRM = GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.QuaveRen.Drawing;
 using System.Runtime.InteropServices;
+using FontStyle = System.Drawing.FontStyle;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 {

@@ -21,6 +21,8 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Design.ReportsLibrary;
 using GrapeCity.QuaveRen.Extensions;
 using GrapeCity.Viewer.Common;
+using Color = System.Drawing.Color;
+using Point = System.Drawing.Point;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 {

@@ -16,6 +16,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Themes;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using TextBox = System.Windows.Forms.TextBox;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {
