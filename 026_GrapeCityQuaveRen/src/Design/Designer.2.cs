@@ -31,6 +31,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.Enterprise.Logger;
 using GrapeCity.Licenses;
+using Action = System.Action;
 
 namespace GrapeCity.QuaveRen.Design
 {

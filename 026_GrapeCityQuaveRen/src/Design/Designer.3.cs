@@ -26,6 +26,7 @@ using GrapeCity.QuaveRen.Toolbar;
 using GrapeCity.QuaveRen.Viewer.Win;
 using GrapeCity.QuaveRen.Data;
 using GrapeCity.QuaveRen.PageReportModel;
+using Action = System.Action;
 
 namespace GrapeCity.QuaveRen.Design
 {

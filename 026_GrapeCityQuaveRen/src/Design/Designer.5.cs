@@ -17,6 +17,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.PageReportModel;
 using _DdrCommands = GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.DdrCommands;
 using _MenuCommands = GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner.ARMenuCommands;
+using Action = System.Action;
 
 
 namespace GrapeCity.QuaveRen.Design

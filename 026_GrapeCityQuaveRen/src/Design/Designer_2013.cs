@@ -57,6 +57,8 @@ using Microsoft.VisualStudio.ComponentModelHost;
 using Microsoft.Win32;
 using Design = GrapeCity.QuaveRen.Design.UI.Controls;
 using Size = System.Drawing.Size;
+using Action = System.Action;
+using Image = System.Drawing.Image;
 
 namespace GrapeCity.QuaveRen.Design {
 	public partial class Designer : UserControl, IUIService, ArDesigner.IARDesignerService

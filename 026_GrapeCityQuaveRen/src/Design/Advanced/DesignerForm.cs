@@ -22,6 +22,7 @@ using System.IO;
 using System.Resources;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using Button = System.Windows.Forms.Button;
 
 namespace GrapeCity.QuaveRen.Design.Advanced
 {

@@ -18,6 +18,7 @@ using GrapeCity.QuaveRen.Design.Services;
 using GrapeCity.QuaveRen.Design.Shell;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Viewer.Win.Theming;
+using Image = System.Drawing.Image;
 
 namespace GrapeCity.QuaveRen.Design.DesignerHost
 {

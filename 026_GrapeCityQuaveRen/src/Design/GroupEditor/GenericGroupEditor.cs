@@ -15,6 +15,7 @@ namespace GrapeCity.QuaveRen.Design.GroupEditor
 	using GrapeCity.QuaveRen.PageReportModel;
 	using GrapeCity.QuaveRen.Viewer.Win.Theming;
 	using GrapeCity.Enterprise.Data.DataEngine.Extensions;
+	using Action = System.Action;
 
 	/// <summary>
 	/// Class that handles basic user defined controls operations.

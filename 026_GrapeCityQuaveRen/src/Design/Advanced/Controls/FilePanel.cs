@@ -10,6 +10,7 @@ using System.ComponentModel;
 using GrapeCity.QuaveRen.PageReportModel;
 using System.Reflection;
 using GrapeCity.QuaveRen.Design;
+using Action = System.Action;
 
 namespace GrapeCity.QuaveRen.Design.Advanced.Controls
 {

@@ -4,6 +4,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.SectionReportModel;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 {

@@ -5,7 +5,7 @@ using System.ComponentModel.Design.Serialization;
 using System.Globalization;
 using System.Reflection;
 using DataDynamics.Globalization;
-using GrapeCity.QuaveRen.Design.ArDesigner.Designers.BarcodeDesigner;
+using static GrapeCity.QuaveRen.Design.ArDesigner.Designers.BarcodeDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.Resources;
 

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using System.Globalization;
 using System.Linq;
-using GrapeCity.QuaveRen.Design.ArDesigner.Designers.BarcodeDesigner;
+using static GrapeCity.QuaveRen.Design.ArDesigner.Designers.BarcodeDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.SectionReportModel;
 

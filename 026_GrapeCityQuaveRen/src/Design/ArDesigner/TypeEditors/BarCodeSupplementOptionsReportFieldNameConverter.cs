@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Design.Extensibility;
-using GrapeCity.QuaveRen.Design.ArDesigner.Designers.BarcodeDesigner;
+using static GrapeCity.QuaveRen.Design.ArDesigner.Designers.BarcodeDesigner;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors
 {

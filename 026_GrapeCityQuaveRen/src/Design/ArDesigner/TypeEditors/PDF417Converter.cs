@@ -3,7 +3,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Globalization;
 using GrapeCity.QuaveRen.BarCodes;
-using GrapeCity.QuaveRen.Design.ArDesigner.Designers.BarcodeDesigner;
+using static GrapeCity.QuaveRen.Design.ArDesigner.Designers.BarcodeDesigner;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors
 {

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using GrapeCity.QuaveRen.BarCodes;
-using GrapeCity.QuaveRen.Design.ArDesigner.Designers.BarcodeDesigner;
+using static GrapeCity.QuaveRen.Design.ArDesigner.Designers.BarcodeDesigner;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors
 {

@@ -17,7 +17,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.MenuCommands.LockUnlock;
 using GrapeCity.QuaveRen.Design.Resources;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ReportDesigner;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ReportDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FixedPage;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.QuaveRen.PageReportModel;

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.Decoration;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ReportDefinitionDesigner;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ReportDefinitionDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.SnapLines;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 

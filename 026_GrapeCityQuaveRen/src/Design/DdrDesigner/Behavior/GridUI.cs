@@ -23,6 +23,7 @@ using GrapeCity.QuaveRen.Extensions;
 using GrapeCity.Viewer.Common;
 using Color = System.Drawing.Color;
 using Point = System.Drawing.Point;
+using Size = System.Drawing.Size;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 {

@@ -6,6 +6,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 	using System.IO;
 	using GrapeCity.QuaveRen.Design.DdrDesigner.Data;
 	using GrapeCity.QuaveRen.PageReportModel;
+	using Image = System.Drawing.Image;
 
 	/// <summary>
 	/// Resolves report images at design time from database bytes, embedded base64 data, or an

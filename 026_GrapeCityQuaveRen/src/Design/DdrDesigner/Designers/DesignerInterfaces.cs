@@ -13,6 +13,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Point = System.Drawing.Point;
 using Size = System.Drawing.Size;
+using Image = System.Drawing.Image;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.QuaveRen.PageReportModel;
+using Action = System.Action;
 
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers

@@ -14,6 +14,7 @@ using DataSource = GrapeCity.QuaveRen.PageReportModel.DataSource;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
+using Container = System.ComponentModel.Container;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {

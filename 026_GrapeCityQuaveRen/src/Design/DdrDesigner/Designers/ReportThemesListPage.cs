@@ -17,7 +17,7 @@ using GrapeCity.QuaveRen.Design.Resources.CommonSmartPanel;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Themes;
 using GrapeCity.QuaveRen.ReportsCore.ReportObjectModel;
-using GrapeCity.QuaveRen.Design.Resources.ReportSmartPanel;
+using static GrapeCity.QuaveRen.Design.Resources.ReportSmartPanel;
 using System.IO;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers

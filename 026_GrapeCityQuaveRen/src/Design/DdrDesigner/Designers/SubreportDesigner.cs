@@ -6,7 +6,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 	using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 	using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 	using GrapeCity.QuaveRen.Design.Resources;
-	using GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
+	using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 	using GrapeCity.QuaveRen.PageReportModel;
 	using GrapeCity.QuaveRen.PageReportModel.Shadow;
 	using GrapeCity.Enterprise.Data.DataEngine.Expressions;

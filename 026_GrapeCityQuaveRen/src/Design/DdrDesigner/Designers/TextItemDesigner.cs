@@ -23,7 +23,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Editors;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Wizards;
 using GrapeCity.QuaveRen.Design.Extensibility.Design;
 using GrapeCity.QuaveRen.Design.Resources;
-using GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
+using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 using GrapeCity.QuaveRen.Design.Services;
 using GrapeCity.QuaveRen.Drawing.Gdi.Tools;
 using GrapeCity.QuaveRen.PageReportModel;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.LineDesigner;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.LineDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.SnapLines

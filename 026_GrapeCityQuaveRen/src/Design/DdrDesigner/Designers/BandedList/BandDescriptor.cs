@@ -4,7 +4,7 @@ using System.ComponentModel;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.QuaveRen.Design.Resources;
-using GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
+using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList

@@ -1,11 +1,11 @@
 using System.ComponentModel;
 using System.Drawing.Design;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Actions;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.ChartUI;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.ChartUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums;
-using GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
+using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;

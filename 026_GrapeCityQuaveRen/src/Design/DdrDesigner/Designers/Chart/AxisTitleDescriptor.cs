@@ -1,10 +1,10 @@
 using System;
 using System.ComponentModel;
 using System.Drawing.Design;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.ChartUI;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.ChartUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
-using GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
+using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;

@@ -25,7 +25,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Expressions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ToolWindows.RdlExpressionEditor;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Design.Resources.Common;
-using GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
+using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 using GrapeCity.QuaveRen.Design.VisualStudio.Framework;
 using GrapeCity.QuaveRen.Design.VisualStudio.ReportDesigners;
 using GrapeCity.QuaveRen.Extensibility.Data;

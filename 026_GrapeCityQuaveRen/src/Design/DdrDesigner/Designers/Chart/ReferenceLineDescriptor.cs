@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Drawing.Design;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Actions;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.ChartUI;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.ChartUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.PageReportModel;

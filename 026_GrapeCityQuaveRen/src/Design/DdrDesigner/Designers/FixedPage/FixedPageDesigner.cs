@@ -22,7 +22,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.QuaveRen.Design.DesignerHost;
-using GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
+using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 using GrapeCity.QuaveRen.Design.Utilities;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.ExpressionParsing;

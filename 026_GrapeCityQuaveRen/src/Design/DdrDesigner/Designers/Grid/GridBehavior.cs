@@ -16,7 +16,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FixedPage;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid.Toolbars;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid.Adorners.GridHeaderAdorner;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid.Adorners.GridHeaderAdorner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Errors;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Adorners;

@@ -17,6 +17,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using Action = System.Action;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid
 {

@@ -1,6 +1,6 @@
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.InputField
 {
-	using Resources.Ddr.Resources;
+	using static Resources.Ddr.Resources;
 	using System.ComponentModel;
 	using Tools;
 	using UITypeEditors;

@@ -1,9 +1,9 @@
 using System;
 using System.ComponentModel;
 using System.Drawing.Design;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.MapColorScalePages;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.SubitemPages;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.MapColorScalePages;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.SubitemPages;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;

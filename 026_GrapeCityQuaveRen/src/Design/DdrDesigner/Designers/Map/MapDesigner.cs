@@ -21,7 +21,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.Dialogs.MapAppearance;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.Dialogs.MapData;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.Esri;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.MapPages;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.MapPages;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;

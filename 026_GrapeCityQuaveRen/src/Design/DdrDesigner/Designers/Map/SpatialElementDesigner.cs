@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Map.Data.WellKnown;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using Action = System.Action;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 {

@@ -16,8 +16,8 @@ using MapTileLayerModel = GrapeCity.QuaveRen.PageReportModel.MapTile;
 using MapTileLayer = GrapeCity.QuaveRen.PageReportModel.MapTileLayer;
 using TileProviderInfo = GrapeCity.QuaveRen.Rendering.Components.Map.TileProviders.TileProviderInfo;
 using GrapeCity.QuaveRen.Configuration;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.TileLayerPages;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.LayerPages;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.TileLayerPages;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.LayerPages;
 using MapTileLayerStyle = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.MapTileStyle;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map

@@ -4,7 +4,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.ViewportPages;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.ViewportPages;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl;
 using Categories = GrapeCity.QuaveRen.Design.DdrDesigner.Services.Tools.Categories;

@@ -6,7 +6,7 @@ using System.ComponentModel;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Actions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
-using GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
+using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 using PageReportModel_Matrix = GrapeCity.QuaveRen.PageReportModel.Matrix;
 using MatrixColumnType = GrapeCity.QuaveRen.PageReportModel.MatrixColumn;

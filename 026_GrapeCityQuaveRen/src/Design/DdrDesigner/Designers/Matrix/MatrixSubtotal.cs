@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Actions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
-using GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
+using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix

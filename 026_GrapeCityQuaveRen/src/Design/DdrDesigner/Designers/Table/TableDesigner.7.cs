@@ -9,7 +9,7 @@ using System.Windows.Forms.Design;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Actions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.BorderStyles;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.BorderStyles;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;

@@ -24,7 +24,7 @@ using Grapecity.DataVisualization.Chart;
 using Grapecity.DataVisualization.ChartDesigner;
 using Table = GrapeCity.QuaveRen.PageReportModel.Table;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel;
-using GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
+using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table
 {

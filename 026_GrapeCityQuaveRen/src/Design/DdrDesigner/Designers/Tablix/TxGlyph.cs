@@ -10,6 +10,7 @@ using GrapeCity.Viewer.Common;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using Point = System.Drawing.Point;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
 {

@@ -10,7 +10,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.Decoration;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.LineEndPointDisplay;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FixedPage;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.LineDesigner;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.LineDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.PageReportModel;
 

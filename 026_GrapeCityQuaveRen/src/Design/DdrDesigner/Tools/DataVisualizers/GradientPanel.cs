@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Drawing.Design;
 using System.Globalization;
 using GrapeCity.QuaveRen.Chart.Graphics;
-using GrapeCity.QuaveRen.Chart.Graphics.Backdrop;
+using static GrapeCity.QuaveRen.Chart.Graphics.Backdrop;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.Resources;

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Drawing.Design;
 using GrapeCity.QuaveRen.Chart.Graphics;
-using GrapeCity.QuaveRen.Chart.Graphics.Backdrop;
+using static GrapeCity.QuaveRen.Chart.Graphics.Backdrop;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;

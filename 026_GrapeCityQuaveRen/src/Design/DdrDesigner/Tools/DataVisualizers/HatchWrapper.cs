@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.QuaveRen.Chart.Graphics.Backdrop;
+using static GrapeCity.QuaveRen.Chart.Graphics.Backdrop;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools.DataVisualizers

@@ -4,7 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing.Design;
 using System.Linq;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.StyleDesigner;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.StyleDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.ActionTypeEditor;
 using GrapeCity.QuaveRen.PageReportModel;

@@ -5,8 +5,9 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.ChartGalleryInfo;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.ChartGalleryInfo;
 using DdrResources = GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
+using Image = System.Drawing.Image;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 {

@@ -50,6 +50,7 @@ using MapTitle = GrapeCity.QuaveRen.PageReportModel.MapTitle;
 using MapVectorLayer = GrapeCity.QuaveRen.PageReportModel.MapVectorLayer;
 using MapViewport = GrapeCity.QuaveRen.Rendering.Components.Map.MapViewport;
 using Style = GrapeCity.QuaveRen.PageReportModel.Style;
+using Image = System.Drawing.Image;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.Components
 {

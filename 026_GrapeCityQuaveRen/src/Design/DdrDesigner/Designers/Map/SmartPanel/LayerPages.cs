@@ -29,6 +29,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
 	using StackLayoutManager = GrapeCity.QuaveRen.Design.Controls.StackLayoutManager;
 	using StackLayoutDirection = GrapeCity.QuaveRen.Design.Controls.StackLayoutDirection;
 	using SuspendLayoutTransaction = GrapeCity.QuaveRen.Design.Controls.SuspendLayoutTransaction;
+	using Action = System.Action;
 
 	internal static class LayerPages
 	{

@@ -9,7 +9,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.Decoration;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.SnapLines;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FixedPage;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.MapUi;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.MapUi;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Behavior.SnapLines;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
