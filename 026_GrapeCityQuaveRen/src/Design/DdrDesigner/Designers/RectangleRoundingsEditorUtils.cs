@@ -31,7 +31,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 		public static Length ToDesignCornerRadius(SmartPanelBehaviorService behaviorService, ReportItemDesigner designer, int radius)
 		{
 			Length min = designer.ComponentWidth < designer.ComponentHeight ? designer.ComponentWidth : designer.ComponentHeight;
-			Drawing.Rectangle rect = GetRectangleGlyphBounds(behaviorService);
+			System.Drawing.Rectangle rect = GetRectangleGlyphBounds(behaviorService);
 			float min2 = Math.Min(rect.Width, rect.Height);
 			return Length.FromTwips(radius / min2 * min.ToTwips(), GetOriginalUnit());
 		}
@@ -45,7 +45,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			float factor = Math.Min(designer.ReportItem.Width.ToTwips(), designer.ReportItem.Height.ToTwips());
 			// A zero-size item would divide by zero, so the factor falls back to 1.
 			factor = factor == 0 ? 1 : factor;
-			Drawing.Rectangle rect = GetRectangleGlyphBounds(behaviorService);
+			System.Drawing.Rectangle rect = GetRectangleGlyphBounds(behaviorService);
 			float min = Math.Min(rect.Width, rect.Height);
 
 			Length radius = designer.Evaluator.EvaluateAsLength(((IRoundedShapeDesigner)designer).RoundingRadius.Default);
@@ -65,45 +65,45 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 		/// Bottom handles sit HandleOffset below the glyph rectangle, right ones HandleOffset
 		/// inside its right edge.
 		/// </summary>
-		public static Drawing.Point GetGrabHandleOrigin(SmartPanelBehaviorService behaviorService, CornerType typeType)
+		public static System.Drawing.Point GetGrabHandleOrigin(SmartPanelBehaviorService behaviorService, CornerType typeType)
 		{
-			Drawing.Rectangle rect = GetRectangleGlyphBounds(behaviorService);
+			System.Drawing.Rectangle rect = GetRectangleGlyphBounds(behaviorService);
 
 			if (typeType == CornerType.All || typeType == CornerType.TopLeft)
 			{
-				return new Drawing.Point(HandleOffset, HandleOffset);
+				return new System.Drawing.Point(HandleOffset, HandleOffset);
 			}
 
 			if (typeType == CornerType.BottomLeft)
 			{
-				return new Drawing.Point(HandleOffset, rect.Y + rect.Height + HandleOffset);
+				return new System.Drawing.Point(HandleOffset, rect.Y + rect.Height + HandleOffset);
 			}
 
 			if (typeType == CornerType.TopRight)
 			{
-				return new Drawing.Point(rect.X + rect.Width - HandleOffset, HandleOffset);
+				return new System.Drawing.Point(rect.X + rect.Width - HandleOffset, HandleOffset);
 			}
 
 			if (typeType == CornerType.BottomRight)
 			{
-				return new Drawing.Point(rect.X + rect.Width - HandleOffset, rect.Y + rect.Height + HandleOffset);
+				return new System.Drawing.Point(rect.X + rect.Width - HandleOffset, rect.Y + rect.Height + HandleOffset);
 			}
 
-			return Drawing.Point.Empty;
+			return System.Drawing.Point.Empty;
 		}
 
 		/// <summary>
 		/// The area the handles move in: the adorner window bounds shrunk by one pixel, then by
 		/// HandleSize on each side and twice that top and bottom. Empty when there is no window.
 		/// </summary>
-		public static Drawing.Rectangle GetRectangleGlyphBounds(SmartPanelBehaviorService behaviorService)
+		public static System.Drawing.Rectangle GetRectangleGlyphBounds(SmartPanelBehaviorService behaviorService)
 		{
 			if (behaviorService == null || behaviorService.AdornerWindowControl == null)
 			{
-				return Drawing.Rectangle.Empty;
+				return System.Drawing.Rectangle.Empty;
 			}
 
-			Drawing.Rectangle rect = behaviorService.AdornerWindowControl.Bounds;
+			System.Drawing.Rectangle rect = behaviorService.AdornerWindowControl.Bounds;
 			rect.Width -= 1;
 			rect.Height -= 1;
 			rect.Inflate(-HandleSize, -(HandleSize * 2));
@@ -203,7 +203,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 		/// <summary>
 		/// Builds a diamond whose points lie at the midpoints of the bounds' sides.
 		/// </summary>
-		public static GraphicsPath CreateHandleGlyphBorder(Drawing.Rectangle bounds)
+		public static GraphicsPath CreateHandleGlyphBorder(System.Drawing.Rectangle bounds)
 		{
 			GraphicsPath gp = new GraphicsPath();
 			gp.StartFigure();

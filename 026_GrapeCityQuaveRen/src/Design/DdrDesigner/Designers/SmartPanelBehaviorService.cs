@@ -103,12 +103,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			_adornerWindow.Invalidate(true);
 		}
 
-		public void Invalidate(Drawing.Rectangle rect)
+		public void Invalidate(System.Drawing.Rectangle rect)
 		{
 			_adornerWindow.Invalidate(rect, true);
 		}
 
-		public void Invalidate(Drawing.Region region)
+		public void Invalidate(System.Drawing.Region region)
 		{
 			_adornerWindow.Invalidate(region, true);
 		}
@@ -157,7 +157,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				}
 			}
 
-			private static void DrawGlyphs(Drawing.Graphics graphics, SmartPanelAdorner adorner)
+			private static void DrawGlyphs(System.Drawing.Graphics graphics, SmartPanelAdorner adorner)
 			{
 				if (graphics == null || adorner == null)
 				{
@@ -207,7 +207,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				_lastClickedGlyph = null;
 				StopCapture();
 
-				var point = new Drawing.Point(mouseEventArgs.X, mouseEventArgs.Y);
+				var point = new System.Drawing.Point(mouseEventArgs.X, mouseEventArgs.Y);
 				Glyph activeGlyph;
 				Cursor hitCursor = HitTestAdorners(point, null, out activeGlyph, true);
 
@@ -222,12 +222,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				}
 
 				_lastClickedGlyph = activeGlyph;
-				activeGlyph.Behavior.OnMouseDown(activeGlyph, mouseEventArgs.Button, new Drawing.Point(mouseEventArgs.X, mouseEventArgs.Y));
+				activeGlyph.Behavior.OnMouseDown(activeGlyph, mouseEventArgs.Button, new System.Drawing.Point(mouseEventArgs.X, mouseEventArgs.Y));
 
 				// A double click still gets OnMouseDown first, then OnMouseDoubleClick.
 				if (mouseEventArgs.Clicks == 2)
 				{
-					activeGlyph.Behavior.OnMouseDoubleClick(activeGlyph, mouseEventArgs.Button, new Drawing.Point(mouseEventArgs.X, mouseEventArgs.Y));
+					activeGlyph.Behavior.OnMouseDoubleClick(activeGlyph, mouseEventArgs.Button, new System.Drawing.Point(mouseEventArgs.X, mouseEventArgs.Y));
 				}
 
 				Cursor = hitCursor;
@@ -271,7 +271,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			{
 				if (_lastClickedGlyph != null && _lastClickedGlyph.Behavior != null)
 				{
-					_lastClickedGlyph.Behavior.OnMouseMove(_lastClickedGlyph, mouseEventArgs.Button, new Drawing.Point(mouseEventArgs.X, mouseEventArgs.Y));
+					_lastClickedGlyph.Behavior.OnMouseMove(_lastClickedGlyph, mouseEventArgs.Button, new System.Drawing.Point(mouseEventArgs.X, mouseEventArgs.Y));
 					BehaviorService.Invalidate();
 				}
 			}
@@ -310,7 +310,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			/// <summary>
 			/// The first glyph that returns a cursor wins, in adorner order and then glyph order.
 			/// </summary>
-			private Cursor HitTestAdorners(Drawing.Point point, GlyphCollection skipGlyphs, out Glyph activeGlyph, bool useSelection)
+			private Cursor HitTestAdorners(System.Drawing.Point point, GlyphCollection skipGlyphs, out Glyph activeGlyph, bool useSelection)
 			{
 				activeGlyph = null;
 				if (BehaviorService.Adorners == null || BehaviorService.Adorners.Count == 0)
@@ -342,7 +342,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				return null;
 			}
 
-			private static Cursor HitTestGlyph(Glyph glyph, Drawing.Point point, bool useSelection)
+			private static Cursor HitTestGlyph(Glyph glyph, System.Drawing.Point point, bool useSelection)
 			{
 				if (glyph == null)
 				{
@@ -353,12 +353,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				return hitCursor;
 			}
 
-			private static bool IsGlyphCovered(Glyph glyph, GlyphCollection glyphs, Drawing.Point point)
+			private static bool IsGlyphCovered(Glyph glyph, GlyphCollection glyphs, System.Drawing.Point point)
 			{
 				return false;
 			}
 
-			private static void DumpStack(Drawing.Graphics graphics, Drawing.Rectangle bounds, Exception ex)
+			private static void DumpStack(System.Drawing.Graphics graphics, System.Drawing.Rectangle bounds, Exception ex)
 			{
 				using (var font = new Drawing.Font(Drawing.FontFamily.GenericSansSerif.Name, 8.0F))
 				{
