@@ -30,6 +30,7 @@ using toolbox = GrapeCity.QuaveRen.Design.Toolbox;
 using GrapeCity.QuaveRen.Toolbar;
 using GrapeCity.QuaveRen.Viewer.Win;
 using GrapeCity.QuaveRen.Viewer.Win.Theming;
+using FlagEnumUiEditor = GrapeCity.QuaveRen.Design.Win.FlagEnumUiEditor;
 
 namespace GrapeCity.QuaveRen.Design
 {

@@ -5,6 +5,7 @@ using GrapeCity.QuaveRen.SectionReportModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Parameter = GrapeCity.QuaveRen.SectionReportModel.Parameter;
 
 namespace GrapeCity.QuaveRen.Design.ParameterAdapters
 {
