@@ -2,6 +2,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Control
 using GrapeCity.QuaveRen.PageReportModel;
 using System;
 using System.ComponentModel;
+using Container = System.ComponentModel.Container;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 {
