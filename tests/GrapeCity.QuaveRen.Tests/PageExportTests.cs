@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Specialized;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Xml.Linq;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
@@ -68,6 +71,26 @@ namespace GrapeCity.QuaveRen.Tests
 			// PDF/A files may not take pages from other PDF files: the export refuses before the first page.
 			Assert.Throws<System.InvalidOperationException>(() => Export(new Export.Pdf.Page.PdfRenderingExtension(),
 				new NameValueCollection { { "Version", "PdfA2b" }, { "DocumentToAddBeforeReport", "cover.pdf" } }));
+		}
+
+		[Fact]
+		public void XmlExportWritesTheDataRegionsValuesByGroup()
+		{
+			var xml = XDocument.Load(new MemoryStream(Export(new Export.Xml.Page.XmlRenderingExtension(), new NameValueCollection())));
+
+			// the table, its group instances with the header values as attributes, each with its detail rows
+			var groups = xml.Root.Element("OrdersTable").Element("ByCustomer_Collection").Elements("ByCustomer").ToList();
+			Assert.Equal(new[] { "Alice", "Bob" }, groups.Select(g => (string)g.Attribute("CustomerBox")));
+			Assert.Equal(new[] { "10", "30" }, groups.Select(g => (string)g.Attribute("SumBox")));
+			Assert.Equal(new[] { "50", "10" }, groups[1].Descendants("Detail").Select(d => (string)d.Attribute("AmountBox")));
+			Assert.Null(groups[0].Descendants("Detail").Single().Attribute("LineBox")); // a constant text box is no data
+		}
+
+		[Fact]
+		public void XmlExportRefusesAFlagItCannotRead()
+		{
+			Assert.Throws<FormatException>(() => Export(new Export.Xml.Page.XmlRenderingExtension(),
+				new NameValueCollection { { "OutputTextboxConstantValues", "maybe" } }));
 		}
 	}
 }

@@ -23,6 +23,19 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		}
 
 		/// <summary>
+		/// Yields the items until the token is cancelled; the sequence then ends quietly (124's EnumerableExtension's).
+		/// </summary>
+		public static IEnumerable<T> WithCancellation<T>(this IEnumerable<T> items, CancellationToken token)
+		{
+			foreach (var item in items)
+			{
+				if (token.IsCancellationRequested)
+					yield break;
+				yield return item;
+			}
+		}
+
+		/// <summary>
 		/// Runs src on a worker thread and yields its items as they arrive. The worker stops after
 		/// the next item once the token is cancelled.
 		/// </summary>

@@ -6,7 +6,7 @@ using System.Threading;
 using System.Xml;
 using System.Xml.Xsl;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Core.Export.Text.Page.Data;
+using GrapeCity.QuaveRen.Export.Xml.Page;
 
 namespace GrapeCity.QuaveRen.Export.Text.Page
 {
@@ -38,9 +38,9 @@ namespace GrapeCity.QuaveRen.Export.Text.Page
 			settings = settings ?? new XmlExportSettings();
 			try
 			{
-				var xmlWriter = EnumerableExtensions.SetFormatting(new XmlTextWriter(writer), settings.Formatted);
+				var xmlWriter = Extensions.SetFormatting(new XmlTextWriter(writer), settings.Formatted);
 
-				var context = new XmlRenderContext(xmlWriter, settings, cancel);
+				var context = new XmlExportContext(xmlWriter, settings, cancel);
 
 				XslCompiledTransform xslTransform = null;
 				var useXsl = false;
@@ -55,7 +55,7 @@ namespace GrapeCity.QuaveRen.Export.Text.Page
 					// With a stylesheet, rendering goes to memory first and only the transformed
 					// result reaches the caller's writer, so no XML declaration is written here.
 					xmlWriter = new XmlTextWriter(new MemoryStream(), writer.Encoding);
-					context = new XmlRenderContext(xmlWriter, settings, cancel);
+					context = new XmlExportContext(xmlWriter, settings, cancel);
 				}
 				else
 				{
@@ -75,7 +75,7 @@ namespace GrapeCity.QuaveRen.Export.Text.Page
 				using (var xmlStream = new MemoryStream(ms.GetBuffer(), 0, (int)ms.Length))
 				using (var xmlReader = new XmlTextReader(xmlStream))
 				{
-					xmlWriter = EnumerableExtensions.SetFormatting(new XmlTextWriter(writer), settings.Formatted);
+					xmlWriter = Extensions.SetFormatting(new XmlTextWriter(writer), settings.Formatted);
 					xslTransform.Transform(xmlReader, xmlWriter);
 				}
 			}
@@ -84,7 +84,7 @@ namespace GrapeCity.QuaveRen.Export.Text.Page
 			}
 		}
 
-		internal static void RenderReport(XmlRenderContext context, IReport report, string dataElementName)
+		internal static void RenderReport(XmlExportContext context, IReport report, string dataElementName)
 		{
 			// A null name means the report's own DataElementName is used for the root element.
 			if (dataElementName == null)
@@ -104,28 +104,8 @@ namespace GrapeCity.QuaveRen.Export.Text.Page
 				context.Writer.WriteAttributeString("Name", report.Name);
 			}
 
-			var reportSections = ((ReportBase)report).ReportSections;
-			// Contents of ContentsOnly sections are rendered once before any section is walked,
-			// then again in the loop below with different flags.
-			foreach (var section in reportSections.Where(x => x.DataElementOutput == DataElementOutput.ContentsOnly))
-			{
-				context.RenderItems(((IReportItemContainer)section.Body).ReportItems, true, false);
-			}
-
-			foreach (var section in reportSections)
-			{
-				var dataElementOutput = section.DataElementOutput;
-				if (dataElementOutput == DataElementOutput.Output)
-				{
-					context.Writer.WriteStartElement(section.DataElementName);
-					context.RenderItems(((IReportItemContainer)section.Body).ReportItems, true, true);
-					context.Writer.WriteEndElement();
-				}
-				else if (dataElementOutput == DataElementOutput.ContentsOnly)
-				{
-					context.RenderItems(((IReportItemContainer)section.Body).ReportItems, false, true);
-				}
-			}
+			// The report's one body holds its items: attribute items first, then element items.
+			context.RenderChildren(report.Body.ReportItems);
 
 			context.Writer.WriteEndElement();
 			context.Writer.Flush();

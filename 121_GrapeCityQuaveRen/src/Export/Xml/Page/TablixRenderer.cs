@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix;
-using GrapeCity.QuaveRen.Rendering.Tools;
+using GrapeCity.QuaveRen.Core.Rendering.Charts;
 
 namespace GrapeCity.QuaveRen.Export.Xml.Page
 {

@@ -13,7 +13,7 @@ namespace GrapeCity.QuaveRen.Export.Xml.Page
 
       // An attribute is written only when the current render type is not Output; otherwise the
       // value is always written as an element.
-      if (elementStyle == DataElementStyle.Attribute && context.RenderType != DataElementOutput.Output)
+      if (elementStyle == DataElementStyle.AttributeNormal && context.RenderType != DataElementOutput.Output)
       {
         context.Writer.WriteAttributeString(textItem.DataElementName, value);
         return DataElementOutputResults.XmlAttribute | DataElementOutputResults.DynamicContent;

@@ -11,6 +11,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix;
 using GrapeCity.QuaveRen.Layout;
 using GrapeCity.QuaveRen.PageReportModel;
+using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
 
 namespace GrapeCity.QuaveRen.Export.Xml.Page {
     /// <summary>
@@ -36,8 +37,8 @@ namespace GrapeCity.QuaveRen.Export.Xml.Page {
             // Renderers are created once here and reused for every item of that kind throughout
             // the export.
             InitializeintrinsicRenderers();
-            // Starts as Output; RenderChildren switches it to NoOutput and then Auto, and leaves
-            // it at Auto.
+            // Starts as Output; RenderChildren switches it to NoOutput for the attribute items and
+            // back to Output for the element items, and leaves it at Output.
             RenderType = DataElementOutput.Output;
         }
 
@@ -62,6 +63,13 @@ namespace GrapeCity.QuaveRen.Export.Xml.Page {
 
         public DataElementOutput RenderType { get; private set; }
 
+        /// <summary>
+        /// A context on a scratch writer, where items may still be written as attributes (the renderers' hints).
+        /// </summary>
+        internal XmlExportContext ForHint(XmlWriter scratch) {
+            return new XmlExportContext(scratch, _xmlExportSettings, Cancel) { RenderType = DataElementOutput.NoOutput };
+        }
+
         public XmlWriter Writer => _writer;
 
         public XmlExportSettings XmlExportSettings => _xmlExportSettings;
@@ -73,7 +81,7 @@ namespace GrapeCity.QuaveRen.Export.Xml.Page {
         /// </summary>
         ReportItemXmlRenderer GetReportItemIntrinsicRenderer(IReportItem reportItem) {
             // Items hidden for the export target get the null renderer instead of null.
-            if (!LayersUtils.IsVisible(reportItem.TargetDevice, TargetDeviceKind.Export))
+            if (!LayersUtils.IsVisible((Extensibility.Rendering.Components.TargetDeviceKind)reportItem.TargetDevice, Extensibility.Rendering.Components.TargetDeviceKind.Export))
                 return _nullRenderer;
             ReportItemXmlRenderer itemRenderer = null;
             if (reportItem is ITextBox)
@@ -208,7 +216,7 @@ namespace GrapeCity.QuaveRen.Export.Xml.Page {
             var comparer = new TopDownLeftRightComparer();
 
             listReportItemsRenderingAsXmlAttribute.Sort(comparer);
-            // NoOutput while the attribute-only items are written, then Auto for the element
+            // NoOutput while the attribute-only items are written, then Output for the element
             // items.
             RenderType = DataElementOutput.NoOutput;
             foreach (IReportItem reportItem in listReportItemsRenderingAsXmlAttribute) {
@@ -219,7 +227,7 @@ namespace GrapeCity.QuaveRen.Export.Xml.Page {
             }
 
             listReportItemsRenderingAsXmlElement.Sort(comparer);
-            RenderType = DataElementOutput.Auto;
+            RenderType = DataElementOutput.Output;
             foreach (IReportItem reportItem in listReportItemsRenderingAsXmlElement) {
                 Cancel.ThrowIfCancellationRequested();
                 results |= RenderReportItem(reportItem);

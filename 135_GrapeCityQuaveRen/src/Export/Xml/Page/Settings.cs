@@ -270,7 +270,7 @@ namespace GrapeCity.QuaveRen.Export.Xml.Page
         /// <summary>
         /// Always tabular, whatever settings are applied.
         /// </summary>
-        internal PageReportModel.TargetDeviceKind Target => PageReportModel.TargetDeviceKind.Tabular;
+        internal PageReportModel.TargetDeviceKind Target => PageReportModel.TargetDeviceKind.Export;
 	    #endregion
 
 		/// <summary>
