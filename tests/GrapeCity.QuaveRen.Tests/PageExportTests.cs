@@ -92,5 +92,20 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Throws<FormatException>(() => Export(new Export.Xml.Page.XmlRenderingExtension(),
 				new NameValueCollection { { "OutputTextboxConstantValues", "maybe" } }));
 		}
+
+		[Fact]
+		public void CsvExportWritesARowADetailWithItsGroupsValues()
+		{
+			var csv = System.Text.Encoding.UTF8.GetString(Export(new Export.Text.Page.CsvRenderingExtension(),
+				new NameValueCollection { { "ColumnsDelimiter", ";" } }));
+			Assert.Equal("\uFEFFCustomerBox;SumBox;AmountBox\r\nAlice;10;20\r\nBob;30;50\r\nBob;30;10\r\n", csv);
+		}
+
+		[Fact]
+		public void CsvExportRefusesAQuotationModeItDoesNotKnow()
+		{
+			Assert.Throws<ArgumentException>(() => Export(new Export.Text.Page.CsvRenderingExtension(),
+				new NameValueCollection { { "QuotationMode", "Sometimes" } }));
+		}
 	}
 }

@@ -1,4 +1,4 @@
-using DataBuilder;
+using static GrapeCity.QuaveRen.Core.Export.Text.Page.Data.DataMemberBuilder;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,6 +10,11 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix;
 using GrapeCity.QuaveRen.PageReportModel;
 using DV = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 using Rendering = GrapeCity.QuaveRen.Extensibility.Rendering;
+using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
+using DataElementStyle = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementStyle;
+using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
+using MapVisibilityMode = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.MapVisibilityMode;
+using GrapeCity.QuaveRen.Export.Text.Page;
 
 namespace GrapeCity.QuaveRen.Core.Export.Text.Page.Data
 {
@@ -70,9 +75,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Text.Page.Data
 
 		private static IEnumerable<DataMember> Empty = Enumerable.Empty<DataMember>();
 
-		private static DataElementStyle Attribute = DataElementStyle.Attribute;
+		private static DataElementStyle Attribute = DataElementStyle.AttributeNormal;
 
-		private static DataElementStyle Element = DataElementStyle.Element;
+		private static DataElementStyle Element = DataElementStyle.ElementNormal;
 
 		/// <summary>
 		/// Get data set by list control.
@@ -310,33 +315,15 @@ namespace GrapeCity.QuaveRen.Core.Export.Text.Page.Data
 		/// <returns>Data set.</returns>
 		public static DataMember GetData(this IReport report, TargetDeviceKind target)
 		{
-			return DataMember.Object(report.DataElementName, GetReportData(((ReportBase)report).ReportSections, target));
-		}
-
-		private static IEnumerable<DataMember> GetReportData(IEnumerable<ReportSectionBase> e, TargetDeviceKind target)
-		{
-			return e.SelectMany(section => section.GetReportSectionData(target));
+			return DataMember.Object(report.DataElementName, GetReportData(report, target));
 		}
 
 		/// <summary>
-		/// Get data set by report sections.
+		/// Get data set by the report's body (the report's one section).
 		/// </summary>
-		/// <param name="section">Report section.</param>
-		/// <param name="target">Target device.</param>
-		/// <returns>Data set.</returns>
-		public static IEnumerable<DataMember> GetReportSectionData(this ReportSectionBase section, TargetDeviceKind target)
+		private static IEnumerable<DataMember> GetReportData(IReport report, TargetDeviceKind target)
 		{
-			switch (section.DataElementOutput)
-			{
-				case DataElementOutput.ContentsOnly:
-					return Body(section.Body, target);
-				// Output with an empty DataElementName falls to the default case, so the section
-				// and its whole body are left out, not just the wrapper.
-				case DataElementOutput.Output when !string.IsNullOrEmpty(section.DataElementName):
-					return new[] { DataMember.Object(section.DataElementName, Body(section.Body, target)) };
-				default:
-					return Enumerable.Empty<DataMember>();
-			}
+			return Body(report.Body, target);
 		}
 
 		private static IEnumerable<DataMember> Body(IBody e, TargetDeviceKind target)
@@ -458,13 +445,13 @@ namespace GrapeCity.QuaveRen.Core.Export.Text.Page.Data
 		private static DataMember Subreport(ISubreport e)
 		{
 			return e.Report != null
-				? DataMember.Object("Subreport", new[] {DataMember.Object("Report", GetReportData(((ReportBase)e.Report).ReportSections, TargetDeviceKind.All))})
+				? DataMember.Object("Subreport", new[] {DataMember.Object("Report", GetReportData(e.Report, TargetDeviceKind.All))})
 				: null;
 		}
 
 		private static DataMember List(IList e)
 		{
-			var members = e.Contents.Select(c => DataMember.Object(c.DataElementName, Body(c.ReportItems)));
+			var members = e.Contents.Select(c => DataMember.Object(((IReportItem)c).DataElementName, Body(c.ReportItems)));
 			return DataMember.Collection(e.DataElementName, members);
 		}
 
@@ -484,7 +471,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Text.Page.Data
 			return DataMember.Object(e.DataElementName, children);
 		}
 
-		private static IEnumerable<DataMember> DataGroupings(Rendering.DataGroupingCollection e)
+		private static IEnumerable<DataMember> DataGroupings(Extensibility.Rendering.DataGroupingCollection e)
 		{
 			if (e == null)
 			{
@@ -506,7 +493,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Text.Page.Data
 			}
 		}
 
-		private static IEnumerable<DataMember> Properties(Rendering.CustomPropertyCollection e)
+		private static IEnumerable<DataMember> Properties(Extensibility.Rendering.CustomPropertyCollection e)
 		{
 			if (e == null)
 			{
@@ -520,7 +507,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Text.Page.Data
 			}
 		}
 
-		private static IEnumerable<DataMember> Children(Rendering.DataMember e)
+		private static IEnumerable<DataMember> Children(Extensibility.Rendering.DataMember e)
 		{
 			// Custom properties come before nested groupings. With Output the member is wrapped,
 			// using "DataMember" when it has no name; otherwise its contents are lifted into the
@@ -709,7 +696,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Text.Page.Data
 			}
 
 			var row = tablix.Body.RowCollection[e.MemberCellIndex];
-			return TablixRowHierarchy(tablix.ColumnHierarchy.MemberCollection, member => GetCellData(row.Cells[member.MemberCellIndex], DataElementStyle.Attribute));
+			return TablixRowHierarchy(tablix.ColumnHierarchy.MemberCollection, member => GetCellData(row.Cells[member.MemberCellIndex], DataElementStyle.AttributeNormal));
 		}
 
 		private static IEnumerable<DataMember> GetCellData(DataElementStyle flag, ITablixMember e, Func<ITablixMember, IEnumerable<DataMember>> o, Func<IEnumerable<ITablixMember>, Func<ITablixMember, IEnumerable<DataMember>>, IEnumerable<DataMember>> os)
@@ -801,7 +788,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Text.Page.Data
 
 			// Any non-text item counts as element data, so it is hidden when attributes are being
 			// gathered and shown when element data is gathered.
-			return flag == DataElementStyle.Element;
+			return flag == DataElementStyle.ElementNormal;
 		}
 
 		private static IEnumerable<DataMember> TablixBody(ITablix e)
@@ -821,8 +808,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Text.Page.Data
 			var row = e.Body.RowCollection[member.MemberCellIndex];
 			return e.ColumnHierarchy.MemberCollection
 				.Select(column => TablixMember(column,
-					cell => GetCellData(row, cell, DataElementStyle.Element), // render body
-					cell => GetCellData(row, cell, DataElementStyle.Attribute))) // render attribute
+					cell => GetCellData(row, cell, DataElementStyle.ElementNormal), // render body
+					cell => GetCellData(row, cell, DataElementStyle.AttributeNormal))) // render attribute
 				.Where(child => child != null);
 		}
 
