@@ -107,5 +107,23 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Throws<ArgumentException>(() => Export(new Export.Text.Page.CsvRenderingExtension(),
 				new NameValueCollection { { "QuotationMode", "Sometimes" } }));
 		}
+
+		[Fact]
+		public void TextExportWritesEachPagesTextAtItsCharacterCell()
+		{
+			var text = System.Text.Encoding.UTF8.GetString(Export(new Export.Text.Page.TxtRenderingExtension(), new NameValueCollection { { "LineEnding", "\n" }, { "CharWidth", "6" }, { "CharHeight", "18" } }));
+
+			// a 6pt by 18pt character cell: the second column (2in) at character 24, a table row (0.25in) a line; one page
+			// a group, each beginning with the evaluation notice (unlicensed)
+			Assert.Equal("\uFEFFEvaluationNoticePro\nAlice                   10\nLine                    20\n"
+				+ "EvaluationNoticePro\nBob                     30\nLine                    50\nLine                    10\n", text);
+		}
+
+		[Fact]
+		public void TextExportRefusesACharacterSizeOfZero()
+		{
+			var e = Assert.Throws<Exception>(() => Export(new Export.Text.Page.TxtRenderingExtension(), new NameValueCollection { { "CharWidth", "0" } }));
+			Assert.Equal("Invalid_Size_Value_Exception", e.Message); // the export's texts are not in the sources: the key
+		}
 	}
 }

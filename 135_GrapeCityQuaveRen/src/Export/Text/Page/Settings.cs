@@ -13,6 +13,8 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Export.Text.Page
 {
+	using Resources = GrapeCity.QuaveRen.Export.Xml.DDR.AssemblyResources.Resources;
+
 	/// <summary>
 	/// Holds settings for fixed-page Text rendering extension.
 	/// </summary>
@@ -39,7 +41,7 @@ namespace GrapeCity.QuaveRen.Export.Text.Page
 		/// <summary/>
 		public Settings()
 		{
-			HorizontalPaddings = PaddingsType.None;
+			HorizontalPaddings = PaddingsType.Keep;
 			LineEnding = System.Environment.NewLine;
 		}
 
@@ -193,7 +195,7 @@ namespace GrapeCity.QuaveRen.Export.Text.Page
 		/// <summary>
 		/// Gets or sets the <see cref="PaddingsType"/> value, which determines a type of the paddings on horizontal calculation.
 		/// </summary>
-		[DefaultValue(PaddingsType.None)]
+		[DefaultValue(PaddingsType.Keep)]
 		[TypeConverter(typeof(HorizontalPaddingsConverter))]
 		[ResourceDescription("TxtRenderingExtension_Settings_HorizontalPaddings_Description")]
 		[ResourceName("TxtRenderingExtension_Settings_HorizontalPaddings_Name")]

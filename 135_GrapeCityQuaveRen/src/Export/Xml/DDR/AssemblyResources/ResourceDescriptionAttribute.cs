@@ -18,7 +18,7 @@ namespace GrapeCity.QuaveRen.Export.Xml.DDR.AssemblyResources
 			_resourceKey = resourceKey;
 		}
 
-		public override string Description => Resources.ResourceManager.GetString(_resourceKey) ?? _resourceKey;
+		public override string Description => Resources.ResourceManager.GetString(_resourceKey);
 	}
 
 	/// <summary>
@@ -34,6 +34,17 @@ namespace GrapeCity.QuaveRen.Export.Xml.DDR.AssemblyResources
 			_resourceKey = resourceKey;
 		}
 
-		public override string DisplayName => Resources.ResourceManager.GetString(_resourceKey) ?? _resourceKey;
+		public override string DisplayName => Resources.ResourceManager.GetString(_resourceKey);
+	}
+}
+
+namespace GrapeCity.QuaveRen.Export.Xml.DDR.AssemblyResources
+{
+	/// <summary>
+	/// Marks a setting whose value is no text to translate (the text export's line ending).
+	/// </summary>
+	[System.AttributeUsage(System.AttributeTargets.Property)]
+	internal sealed class NotLocalizableAttribute : System.Attribute
+	{
 	}
 }
