@@ -1,5 +1,6 @@
 using System.Collections.Specialized;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
@@ -68,6 +69,25 @@ namespace GrapeCity.QuaveRen.Tests
 			// PDF/A files may not take pages from other PDF files: the export refuses before the first page.
 			Assert.Throws<System.InvalidOperationException>(() => Export(new Export.Pdf.Page.PdfRenderingExtension(),
 				new NameValueCollection { { "Version", "PdfA2b" }, { "DocumentToAddBeforeReport", "cover.pdf" } }));
+		}
+
+		[Fact]
+		public void RdfExportLoadsBackAsASectionDocumentWithTheReportsPages()
+		{
+			var rdf = Export(new Export.Rdf.RdfRenderingExtension(), new NameValueCollection());
+
+			using (var document = new Document.SectionDocument())
+			{
+				document.Load(new MemoryStream(rdf));
+				Assert.Equal(2, document.Pages.Count); // one page a customer group
+				string Text(int i) => string.Join("|", document.Pages[i].CanvasItems.Cast<object>().Select(item =>
+					(item as Document.Section.DrawText)?.Text ?? (item as Document.Section.DrawText2)?.Text));
+				Assert.Contains("Alice", Text(0));
+				Assert.DoesNotContain("Bob", Text(0));
+				Assert.Contains("Bob", Text(1));
+				Assert.Contains("30", Text(1));
+				Assert.Contains("EvaluationNotice", Text(0)); // unlicensed: the pages carry the evaluation notice
+			}
 		}
 	}
 }

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Runtime.CompilerServices;
-using GrapeCity.QuaveRen.Document.Drawing;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Export.Rdf.Tools;
 using GrapeCity.QuaveRen.Extensibility.Layout;
@@ -13,10 +12,13 @@ using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.QuaveRen.ReportsCore.Tools;
-using Image = GrapeCity.QuaveRen.Document.Drawing.Image;
+using Page = GrapeCity.QuaveRen.Document.Section.Page;
 
 namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
 {
+  using Image = System.Drawing.Image;
+  using ImageSizing = GrapeCity.QuaveRen.Extensibility.Definition.Components.ImageSizing;
+
   /// <summary>
   /// Draws an image item inside its padding box, sized by the item's Sizing mode, then draws the
   /// border over it.
@@ -27,7 +29,7 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
 
     public override ControlType GetControlType()
     {
-      return ControlType.Image;
+      return ControlType.Picture;
     }
 
     public override void RenderContents(RdfRenderContext context, ILayoutArea area, Page page, RectangleF bounds)
@@ -48,7 +50,7 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
       }
 
       IStyle style = area.GetStyle();
-      IAction action = area.GetAction();
+      IAction action = image.Action;
 
       var paddingBounds = bounds;
       Utils.ApplyPadding(style, ref paddingBounds);
@@ -136,7 +138,7 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
           break;
       }
 
-      if (action != null && action.ActionType == ActionType.Hyperlink)
+      if (action != null && action.ActionType == ActionType.HyperLink)
       {
         page.DrawImage(img, left, top, imageSize.Width, imageSize.Height, action.HyperLink);
       }
@@ -158,7 +160,7 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
     /// Returns a drawable image shared through the cache by content hash, or null when no bytes are
     /// found.
     /// </summary>
-    private static Image GetDrawImageCopy(ILayoutArea area, IImage image, IImageRenderer renderer, ConditionalWeakTable<string, Image> imagesCache)
+    private static System.Drawing.Image GetDrawImageCopy(ILayoutArea area, IImage image, IImageRenderer renderer, ConditionalWeakTable<string, System.Drawing.Image> imagesCache)
     {
       var imageLocatorService = ((IServiceProvider)area.ReportItem).GetService(typeof(IImageLocatorService)) as IImageLocatorService;
       float width = area.Width;
@@ -212,7 +214,7 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
             return value;
           }
 
-          value = GetImageForArea(area, new ImageInfo(imgStream, mimeType), renderer, true);
+          value = Image.FromStream(imgStream);
           imagesCache.Add(hash, value);
           return value;
         }

@@ -2,7 +2,8 @@ using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Export.Rdf.Tools;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Rendering.Tools;
+using GrapeCity.QuaveRen.Rendering.Components;
+using Page = GrapeCity.QuaveRen.Document.Section.Page;
 using System;
 using System.Drawing;
 
@@ -31,8 +32,8 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
 
       var penStyle = Utils.GetPenStyle(style.DefaultBorderStyle);
 
-      // A None border style means nothing is drawn, and the colors on the page are left unchanged.
-      if (penStyle == PenStyles.None)
+      // A None (transparent) border style means nothing is drawn, and the colors on the page are left unchanged.
+      if (penStyle == PenStyles.Transparent)
       {
         return;
       }

@@ -2,7 +2,8 @@ using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Export.Rdf.Tools;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Rendering.Tools;
+using GrapeCity.QuaveRen.Rendering.Components;
+using Page = GrapeCity.QuaveRen.Document.Section.Page;
 using System.Drawing;
 
 namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
@@ -16,7 +17,7 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
 
     public override ControlType GetControlType()
     {
-      return ControlType.Rectangle;
+      return ControlType.Shape;
     }
 
     public override void RenderContents(RdfRenderContext context, ILayoutArea area, Page page, RectangleF bounds)

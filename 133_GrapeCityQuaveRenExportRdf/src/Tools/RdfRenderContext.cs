@@ -9,6 +9,10 @@ using System.Collections.Specialized;
 using System.Runtime.CompilerServices;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Drawing.Core;
+using GrapeCity.QuaveRen.Drawing;
+using GrapeCity.QuaveRen.Drawing.Gdi;
+using System.Linq;
+using TargetDeviceKind = GrapeCity.QuaveRen.Extensibility.Rendering.Components.TargetDeviceKind;
 
 namespace GrapeCity.QuaveRen.Export.Rdf.Tools
 {
@@ -27,13 +31,13 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Tools
         private GrapeCity.QuaveRen.Extensibility.Rendering.IImageLocatorService _imageLocator;
         private TargetDeviceKind _target;
 
-        public readonly ConditionalWeakTable<string, GrapeCity.QuaveRen.Document.Drawing.Image> ImagesCache =
-            new ConditionalWeakTable<string, GrapeCity.QuaveRen.Document.Drawing.Image>();
+        public readonly ConditionalWeakTable<string, System.Drawing.Image> ImagesCache =
+            new ConditionalWeakTable<string, System.Drawing.Image>();
         public RdfRenderContext(
             [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "0", Justification = "Part of assembly's contract")]
             GrapeCity.QuaveRen.Extensibility.Rendering.Components.IReport report,
             GrapeCity.QuaveRen.Drawing.ITextMetricsProvider metricsProvider,
-            GrapeCity.QuaveRen.Core.Document.Drawing.Gc.LineBreakingAlgorithm lineBreaking,
+            GrapeCity.QuaveRen.Drawing.Core.LineBreakingAlgorithm lineBreaking,
             NameValueCollection settings)
         {
             _report = report;
@@ -50,7 +54,7 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Tools
             // IsEval is set for the Standard, Pro and Ultimate levels alike; any other level
             // leaves it false.
             IsEval = report.LicenseLevel == LicenseLevel.Standard
-                || report.LicenseLevel == LicenseLevel.Pro
+                || report.LicenseLevel == LicenseLevel.Professional
                 || report.LicenseLevel == LicenseLevel.Ultimate;
             // With null settings, both ProfessionalEditionRequired and ExcelBorders stay false.
             if (settings != null)
@@ -58,15 +62,12 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Tools
                 ProfessionalEditionRequired = IsTrueString(settings[ProfessionalEditionName]);
                 ExcelBorders = IsTrueString(settings[ExcelBordersName]);
             }
-            _target = TargetDeviceKind.Package;
-            // Falls back to the global fonts when the report offers no IFontsFactory service, so
-            // the renderers factory always receives a font source.
-            var fontsf = ((IServiceProvider)report).GetService(typeof(IFontsFactory)) as IFontsFactory ??
-                GrapeCity.QuaveRen.GlobalFonts.Fonts;
-            RenderersFactory = new GrapeCity.QuaveRen.Rendering.RenriNoRenderersFactory(null, fontsf);
+            _target = TargetDeviceKind.Export;
+            // The GDI+ renderers give the text, image and chart renderers the RDF renderers ask for.
+            RenderersFactory = new GrapeCity.QuaveRen.Rendering.GdiRenderersFactory();
         }
 
-        public GrapeCity.QuaveRen.Core.Document.Drawing.Gc.LineBreakingAlgorithm LineBreaking { get; }
+        public GrapeCity.QuaveRen.Drawing.Core.LineBreakingAlgorithm LineBreaking { get; }
 
         /// <summary>
         /// Only the text "True", in any letter case, counts as true; null, empty, "1" or "yes" all
@@ -136,6 +137,8 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Tools
 
         internal TargetDeviceKind Target => _target;
 
+        internal GrapeCity.QuaveRen.Extensibility.Rendering.Components.IReport Report => _report;
+
         /// <summary>
         /// Restores the same defaults the constructor sets, so the next item starts from a white
         /// background, a transparent fore color and no font.
@@ -145,6 +148,24 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Tools
             Font = null;
             BackColor = System.Drawing.Color.White;
             ForeColor = System.Drawing.Color.Transparent;
+        }
+
+        /// <summary>
+        /// Breaks the text into the lines that fit the width of <paramref name="bounds"/> (inches)
+        /// in the context's current font, measured by the export's text metrics.
+        /// </summary>
+        public string[] FormatText(GrapeCity.QuaveRen.Document.Section.Page page, string text, System.Drawing.RectangleF bounds)
+        {
+            var font = Font;
+            if (font == null || string.IsNullOrEmpty(text))
+                return new[] { text ?? string.Empty };
+            var style = font.Style;
+            var fontInfo = new FontInfo(font.Name, font.Size,
+                (style & System.Drawing.FontStyle.Italic) != 0 ? "Italic" : "Normal",
+                (style & System.Drawing.FontStyle.Bold) != 0 ? "Bold" : "Normal",
+                (style & System.Drawing.FontStyle.Underline) != 0 ? "Underline" : (style & System.Drawing.FontStyle.Strikeout) != 0 ? "LineThrough" : "None");
+            return LineBreakingUtils.BreakLines(text, _metricsProvider, new StringFormatEx(), fontInfo,
+                new System.Drawing.SizeF(bounds.Width * 1440f, float.MaxValue)).Select(l => l.Text).ToArray();
         }
 
         public void Dispose()
@@ -159,7 +180,7 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Tools
     {
         public string Name { get; set; }
         public float Size { get; set; }
-        public GrapeCity.QuaveRen.Document.Drawing.FontStyle Style { get; set; }
-        public GrapeCity.QuaveRen.Document.Drawing.Font Font { get; set; }
+        public System.Drawing.FontStyle Style { get; set; }
+        public System.Drawing.Font Font { get; set; }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Internal.Framework;
 
 namespace GrapeCity.QuaveRen.Export.Rdf.Tools
 {
@@ -13,10 +12,6 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Tools
 		public RdfTargetDevice(IReport report, Settings settings)
 		{
 			_supportedFeatures = new Hashtable();
-			_supportedFeatures.Add(
-				Features.ExtDrawElements, new DeviceCapabilities(isDeviceAware : false));
-			_supportedFeatures.Add(
-				Features.FitPageWidthImages, new DeviceCapabilities(isDeviceAware : true));
 			Initialize(report, settings);
 		}
 
@@ -37,21 +32,18 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Tools
 				pageWidth, pageHeight, marginLeft, marginTop, marginRight, marginBottom);
 
 			// This entry exists only for paginated output; otherwise lookups fall through to the
-			// indexer's defaults.
-			_supportedFeatures.Add(Features.ImageExists, new DeviceCapabilities(true, cap));
+			// indexer's default (unsupported), and the report is laid out as one long page.
+			_supportedFeatures.Add(Features.FeaturePagination, new DeviceCapabilities(true, cap));
 		}
 
 		public DeviceCapabilities this[Features feature]
 		{
 			get 
 			{
-				// Registered features win; two external-resource features are reported supported,
-				// and everything else unsupported.
+				// Registered features win; everything else is unsupported.
 				if (_supportedFeatures.ContainsKey(feature))
 					return (DeviceCapabilities)_supportedFeatures[feature];
-				if (feature == Features.ImageExternalPath || feature == Features.ExternalResources)
-					return new DeviceCapabilities(true);
-				return new DeviceCapabilities(false);
+				return new DeviceCapabilities(false, null);
 			}
 		}
 	}

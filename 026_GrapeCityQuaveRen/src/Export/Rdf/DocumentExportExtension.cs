@@ -7,7 +7,7 @@ using GrapeCity.QuaveRen.Rendering.IO;
 
 namespace GrapeCity.QuaveRen.Export.Rdf
 {
-    public static class DocumentExportExtension
+    public static partial class DocumentExportExtension
     {
         public static SectionDocument RenderSectionDocument(this IReport report, NameValueCollection rdfRenderSettings)
         {

@@ -53,7 +53,7 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi.Tools
     /// <param name="fontName">Font family name.</param>
     /// <param name="fontStyle">FontStyle.</param>
     /// <returns>Sane FontStyle regarding of font family capabilities.</returns>
-    public static FontStyle ValidateStyle(string fontName, FontStyle fontStyle)
+    public static FontStyle ValidateStyle(this string fontName, FontStyle fontStyle)
     {
       FontFamily family;
       try

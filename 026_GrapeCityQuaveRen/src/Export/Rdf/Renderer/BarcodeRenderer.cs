@@ -15,6 +15,8 @@ using GrapeCity.QuaveRen.SectionReportModel;
 using PointF = System.Drawing.PointF;
 using RectangleF = System.Drawing.RectangleF;
 
+using Page = GrapeCity.QuaveRen.Document.Section.Page;
+
 namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
 {
     /// <summary>
@@ -71,24 +73,9 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
             }
             var innerBounds = bounds;
             Tools.Utils.ApplyPadding(style, ref innerBounds);
-            var direction = ((IBarcodeRdfRenderer)reportItem).Rotation;
-            var baseFont = ((IBarcodeRdfRenderer)reportItem).FontInfo.ToNative();
-            var alignment = ToTextAlign(((IBarcodeRdfRenderer)reportItem).CaptionAlignment);
-
-            Color color = System.Drawing.ColorTranslator.FromHtml(((IBarcodeRdfRenderer)reportItem).StyleEvaluator.Color);
-            // An empty foreground colour is replaced with Transparent before it is passed to the
-            // drawing device.
-            Color backcolor = color.IsEmpty ? Color.Transparent : color;
-
-            // A fresh drawing device is created for each rectangle the barcode asks for, and each
-            // one captures the same page and style settings.
-            Func<RectangleF, IDrawingDevice> getDevice =
-                b => new PageDrawingDevice((BarCodeStyle)((IBarcodeRdfRenderer)reportItem).Symbology, page, alignment, baseFont, backcolor, (Direction)direction, b);
-
-            // render barcode
-            ((IBarcodeRdfRenderer)reportItem).Render(getDevice, innerBounds,
-                // on error
-                (message, c1, c2, st) => RenderError(page, message, Color.Black, Color.Transparent, bounds, baseFont, direction, alignment));
+            // The barcode item draws itself on the page through the renderer interface it
+            // implements (IBarcodeRdfRenderer.Render(page, bounds)).
+            ((IBarcodeRdfRenderer)reportItem).Render(page, innerBounds);
 
             // clear the state
             context.Font = null;

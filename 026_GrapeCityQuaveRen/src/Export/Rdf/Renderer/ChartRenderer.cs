@@ -12,6 +12,8 @@ using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using RectangleF = System.Drawing.RectangleF;
 
+using Page = GrapeCity.QuaveRen.Document.Section.Page;
+
 namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
 {
     /// <summary>

@@ -1,10 +1,8 @@
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Export.Rdf.Renderer.Components;
-using GrapeCity.QuaveRen.Export.Rdf.Renderer.Section;
-using GrapeCity.QuaveRen.Export.Rdf.Renderer.SharedStyle;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Barcode;
 using GrapeCity.QuaveRen.Layout;
+using TargetDeviceKind = GrapeCity.QuaveRen.Extensibility.Rendering.Components.TargetDeviceKind;
 
 namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
 {
@@ -39,7 +37,7 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
         {
             // A null item skips the visibility check and, matching none of the type tests below,
             // falls through to the container renderer.
-            if(reportItem != null && !LayersUtils.IsVisible(reportItem.TargetDevice, target))
+            if(reportItem != null && !LayersUtils.IsVisible((TargetDeviceKind)reportItem.TargetDevice, target))
                 return _nullRenderer ?? (_nullRenderer = new NullRenderer());
             if (reportItem is ITextBox)
                 return _textBoxRenderer ?? (_textBoxRenderer = new TextBoxRenderer());
@@ -91,7 +89,7 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
         /// </summary>
         static internal TextBoxRenderer GetDelayedTextRenderer(IReportItem reportItem, TargetDeviceKind target)
         {
-            if (reportItem != null && !LayersUtils.IsVisible(reportItem.TargetDevice, target))
+            if (reportItem != null && !LayersUtils.IsVisible((TargetDeviceKind)reportItem.TargetDevice, target))
                 return _textBoxNullRenderer ?? (_textBoxNullRenderer = new TextBoxNullRenderer());
             // This instance is kept apart from the one GetReportItemRenderer returns for text
             // boxes, although both are TextBoxRenderer.

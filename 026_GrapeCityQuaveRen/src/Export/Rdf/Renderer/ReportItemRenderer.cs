@@ -13,6 +13,8 @@ using System;
 using System.Drawing;
 using System.Globalization;
 
+using Page = GrapeCity.QuaveRen.Document.Section.Page;
+
 namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
 {
 	internal abstract class ReportItemRenderer : IRdfRenderer
@@ -233,7 +235,7 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
 				imageData = imageLocatorService.GetImageData(area, true);
 			}
 
-			var srcImage = imageData?.Stream == null ? null : Image.FromStream(imageData.Stream);
+			var srcImage = imageData?.Stream == null ? null : System.Drawing.Image.FromStream(imageData.Stream);
 			if (srcImage == null)
 			{
 				return;
@@ -338,7 +340,7 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
 				repeatOption).Stream;
 		}
 
-		private Bitmap DrawNoRepeatImage(Image srcImage, int width, int height, float dpiX, float dpiY)
+		private Bitmap DrawNoRepeatImage(System.Drawing.Image srcImage, int width, int height, float dpiX, float dpiY)
 		{
 			var img = new Bitmap(width, height);
 			img.SetResolution(dpiX, dpiY);
@@ -349,7 +351,7 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
 			return img;
 		}
 
-		private Bitmap DrawRepeatXImage(Image srcImage, int width, int height, float dpiX, float dpiY)
+		private Bitmap DrawRepeatXImage(System.Drawing.Image srcImage, int width, int height, float dpiX, float dpiY)
 		{
 			var imgWidth = srcImage.Width;
 			var img = new Bitmap(width, height);
@@ -368,7 +370,7 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
 			return img;
 		}
 
-		private Bitmap DrawRepeatImage(Image srcImage, int width, int height, float dpiX, float dpiY)
+		private Bitmap DrawRepeatImage(System.Drawing.Image srcImage, int width, int height, float dpiX, float dpiY)
 		{
 			var imgWidth = srcImage.Width;
 			var imgHeight = srcImage.Height;
@@ -389,7 +391,7 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
 			return img;
 		}
 
-		private Bitmap DrawRepeatYImage(Image srcImage, int width, int height, float dpiX, float dpiY)
+		private Bitmap DrawRepeatYImage(System.Drawing.Image srcImage, int width, int height, float dpiX, float dpiY)
 		{
 			var imgHeight = srcImage.Height;
 			var img = new Bitmap(width, height);

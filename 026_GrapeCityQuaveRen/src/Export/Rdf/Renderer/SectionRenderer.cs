@@ -8,6 +8,8 @@ using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Image;
 using System.Drawing;
 
+using Page = GrapeCity.QuaveRen.Document.Section.Page;
+
 namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
 {
    internal class SectionRenderer : ContainerRenderer
@@ -73,8 +75,9 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
 
       private static bool NeedRenderSectionBackgroundImage(RdfRenderContext context, ILayoutArea section)
       {
-         // A located image with no stream has nothing to draw, so it counts as absent.
-         var image = context.ImageLocator.GetImageData(section, true);
+         // A located image with no stream has nothing to draw, so it counts as absent; so does
+         // a report without an image locator, as ReportItemRenderer takes it.
+         var image = context.ImageLocator?.GetImageData(section, true);
          return image != null && image.Stream != null;
       }
    }

@@ -7,6 +7,8 @@ using GrapeCity.QuaveRen.Rendering.Image;
 using System;
 using System.Drawing;
 
+using Page = GrapeCity.QuaveRen.Document.Section.Page;
+
 namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
 {
    /// <summary>
@@ -54,11 +56,11 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
          // Shape styles not listed here set the pen but draw nothing.
          switch (shape.ShapeStyle)
          {
-            case PageReportModel.ShapeStyle.Rectangle:
-            case PageReportModel.ShapeStyle.RoundedRectangle:
+            case ShapeStyle.Rectangle:
+            case ShapeStyle.RoundRect:
                RenderRoundRectangle(page, bounds, style, shape.RoundingRadius);
                break;
-            case PageReportModel.ShapeStyle.Ellipse:
+            case ShapeStyle.Ellipse:
                RectangleF eBounds = bounds;
 
                // Grows the ellipse by the border width on each side. For a 1 x 0.5 in box and a

@@ -7,6 +7,8 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
+using Page = GrapeCity.QuaveRen.Document.Section.Page;
+
 namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
 {
    /// <summary>

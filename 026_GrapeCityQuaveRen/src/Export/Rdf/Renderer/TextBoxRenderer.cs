@@ -1,5 +1,5 @@
 using GrapeCity.QuaveRen.Document.Section;
-using GrapeCity.QuaveRen.Document.Section.TabStopsItem;
+using static GrapeCity.QuaveRen.Document.Section.TabStopsItem;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Export.Rdf.Tools;
 using GrapeCity.QuaveRen.Extensibility.Layout;
@@ -12,6 +12,8 @@ using System;
 using System.Drawing;
 using System.Globalization;
 using System.Linq;
+
+using Page = GrapeCity.QuaveRen.Document.Section.Page;
 
 namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
 {
@@ -139,7 +141,7 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
          if (textbox.TabStops.Count != 0 || page.TabStops.Count() != 0)
          {
             // Positions arrive in twips, so 1440 becomes 1 inch.
-            page.TabStops = textbox.TabStops.Select(t => GrapeCity.QuaveRen.Document.Section.TabStopsItem.TabStop.Create(t.Position / TwipsPerInch, t.LeadingChar, (TabStopTypes)(byte)t.Type)).ToArray();
+            page.TabStops = textbox.TabStops.Select(t => GrapeCity.QuaveRen.Document.Section.TabStopsItem.TabStop.Create(t.Position.ToTwips() / TwipsPerInch, t.LeadingChar, (TabStopTypes)(byte)t.Type)).ToArray();
          }
 
          var actualContentRect = bounds;

@@ -10,6 +10,8 @@ using GrapeCity.QuaveRen.Drawing.Gdi;
 using GrapeCity.QuaveRen.Drawing.Gdi.Tools;
 using System.Linq;
 
+using TextJustify = GrapeCity.QuaveRen.Drawing.TextJustify;
+
 namespace GrapeCity.QuaveRen.Export.Rdf.Tools
 {
     /// <summary>
@@ -44,7 +46,7 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Tools
             return report == null ? null : new RdfTargetDevice(report, settings);
         }
 
-        internal static FontEx GetFont(IStyle style)
+        internal static FontEx GetFont(this IStyle style)
         {
             float size = GetFontSize(style.FontSize);
             System.Drawing.FontStyle fstyle = GetFontStyle(style.FontStyle, style.FontWeight, style.TextDecoration);
@@ -276,14 +278,14 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Tools
             bounds.Height = bounds.Height - paddingTop - paddingBottom;
         }
 
-        internal static System.Drawing.Color GetColor(string color)
+        internal static System.Drawing.Color GetColor(this string color)
         {
             // A null or empty colour string gives Transparent rather than Empty; the border and
             // background checks test for both.
             return string.IsNullOrEmpty(color) ? System.Drawing.Color.Transparent : color.ToColor();
         }
 
-        internal static GrapeCity.QuaveRen.Document.Section.PenStyles GetPenStyle(string penstyle)
+        internal static GrapeCity.QuaveRen.Document.Section.PenStyles GetPenStyle(this string penstyle)
         {
             if (string.IsNullOrEmpty(penstyle))
             {
@@ -311,14 +313,14 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Tools
             }
         }
 
-        internal static short GetPenWidth(Length length)
+        internal static short GetPenWidth(this Length length)
         {
             // The pen width is expressed in tenths of a twip-based unit. For example, 1 pt is 20
             // twips, which gives a width of 2. The cast truncates the fraction.
             return (short)(length.ToTwips() / 10.0f);
         }
 
-        internal static float GetRoundingRadius(Length radius)
+        internal static float GetRoundingRadius(this Length radius)
         {
             return radius.ToInches();
         }

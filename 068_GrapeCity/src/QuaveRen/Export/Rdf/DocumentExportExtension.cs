@@ -14,7 +14,7 @@ namespace GrapeCity.QuaveRen.Export.Rdf
 	/// We cannot change the IDocumentExport interface but can declare default implementation using extension methods.
 	/// </remarks>
 	/// </summary>
-	public static class DocumentExportExtension
+	public static partial class DocumentExportExtension
 	{
 		/// <summary>
 		/// This extension method allows to export the RDL report to file or stream using IDocumentExport filter.
