@@ -303,6 +303,21 @@ namespace GrapeCity.QuaveRen.Tests
 			}
 			Assert.NotEmpty(Directory.GetFiles(dir, "orders*"));
 		}
+
+		[Fact]
+		public void ExportDialogIsCreatedWithTheBuiltExportsForEachKindOfReport()
+		{
+			// The dialog keeps one list a kind of report (section, page CPL, page FPL) of its enabled entries.
+			using (var form = new Viewer.Win.Internal.Export.ExportForm(false))
+			{
+				string[] Entries(string list) => ((Array)typeof(Viewer.Win.Internal.Export.ExportForm).GetField(list, BindingFlags.Instance | BindingFlags.NonPublic)
+					.GetValue(form)).Cast<object>().Select(e => e.GetType().Name + ":" + e.GetType().GetProperty("ExportType").GetValue(e)).ToArray();
+				Assert.Contains("SectionExport:Image", Entries("_sectionExports")); // the section TIFF export, over the RDF export for reports
+				Assert.Contains("PageExport:Pdf", Entries("_cplExports"));
+				Assert.Contains("SectionExport:Image", Entries("_cplExports"));
+				Assert.Contains("PageExport:Image", Entries("_fplExports"));
+			}
+		}
 			/// <summary>
 		/// The viewer's view model over its application context, as the Viewer makes them, loading a saved document
 		/// through its Load command (what the Viewer's LoadDocument runs).

@@ -11,7 +11,6 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Document;
 using GrapeCity.QuaveRen.Export.Image.Unsafe.Section.Imaging;
 using GrapeCity.QuaveRen.Document.Section;
-using GrapeCity.QuaveRen.Document.Section.Page;
 using GrapeCity.QuaveRen.Rendering.IO;
 using GrapeCity.QuaveRen.Export.Rdf;
 using GrapeCity.QuaveRen.Document.Section.Document;
@@ -359,7 +358,7 @@ namespace GrapeCity.QuaveRen.Export.Image.Tiff.Section
                                              .Draw(frameGraphics, new RectangleF(new PointF(0, 0), pageSize),
                                                    System.Drawing.Text.TextRenderingHint.SingleBitPerPixelGridFit,
                                                    pageSizeInfo.ScaleFactorX, pageSizeInfo.ScaleFactorY,
-                                                   DrawOptions.DrawAll);
+                                                   GrapeCity.QuaveRen.Document.Section.Page.DrawOptions.DrawAll);
                     }
                     catch (Exception ex)
                     {
