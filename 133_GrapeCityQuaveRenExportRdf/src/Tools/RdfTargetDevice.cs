@@ -32,7 +32,7 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Tools
 				pageWidth, pageHeight, marginLeft, marginTop, marginRight, marginBottom);
 
 			// This entry exists only for paginated output; otherwise lookups fall through to the
-			// indexer's default (unsupported), and the report is laid out as one long page.
+			// indexer's default (unsupported), and the report is laid out without a page size.
 			_supportedFeatures.Add(Features.FeaturePagination, new DeviceCapabilities(true, cap));
 		}
 

@@ -7,7 +7,8 @@ namespace GrapeCity.QuaveRen.Export.Rdf
 	/// <summary>
 	/// The RDF export's settings, read by name from the rendering settings: <c>Pagination</c>
 	/// ("true" by default, as the export filters pass it) lays the report out on its pages; "false"
-	/// gives one long page. Written from its callers (RdfTargetDevice, Utils, RdfRenderingExtension).
+	/// lays it out without a page size (the layout's galley mode). Written from its callers
+	/// (RdfTargetDevice, Utils, RdfRenderingExtension).
 	/// </summary>
 	internal sealed class Settings
 	{
