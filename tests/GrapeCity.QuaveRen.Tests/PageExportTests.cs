@@ -125,5 +125,24 @@ namespace GrapeCity.QuaveRen.Tests
 			var e = Assert.Throws<Exception>(() => Export(new Export.Text.Page.TxtRenderingExtension(), new NameValueCollection { { "CharWidth", "0" } }));
 			Assert.Equal("Invalid_Size_Value_Exception", e.Message); // the export's texts are not in the sources: the key
 		}
+
+		[Fact]
+		public void RdfExportLoadsBackAsASectionDocumentWithTheReportsPages()
+		{
+			var rdf = Export(new Export.Rdf.RdfRenderingExtension(), new NameValueCollection());
+
+			using (var document = new Document.SectionDocument())
+			{
+				document.Load(new MemoryStream(rdf));
+				Assert.Equal(2, document.Pages.Count); // one page a customer group
+				string Text(int i) => string.Join("|", document.Pages[i].CanvasItems.Cast<object>().Select(item =>
+					(item as Document.Section.DrawText)?.Text ?? (item as Document.Section.DrawText2)?.Text));
+				Assert.Contains("Alice", Text(0));
+				Assert.DoesNotContain("Bob", Text(0));
+				Assert.Contains("Bob", Text(1));
+				Assert.Contains("30", Text(1));
+				Assert.Contains("EvaluationNotice", Text(0)); // unlicensed: the pages carry the evaluation notice
+			}
+		}
 	}
 }
