@@ -9,6 +9,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 		private readonly ILayoutTree layoutTree;
 		private readonly ITargetDevice targetDevice;
 		private readonly int lastPageLaidOut;
+		private readonly bool isLastInDocument;
 		#endregion
 
 		#region Constructors
@@ -18,8 +19,24 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 			this.layoutTree = layoutTree;
 			this.targetDevice = targetDevice;
 			this.lastPageLaidOut = lastPageLaidOut;
+			this.isLastInDocument = false;
+		}
+
+		public LayoutState(ILayoutTree layoutTree, ITargetDevice targetDevice, int lastPageLaidOut, bool isLastInDocument)
+			: this(layoutTree, targetDevice, lastPageLaidOut)
+		{
+			this.isLastInDocument = isLastInDocument;
 		}
 		#endregion
+		/// <summary>Whether the last page laid out is the document's last.</summary>
+		public bool IsLastInDocument
+		{
+			get
+			{
+				return isLastInDocument;
+			}
+		}
+
 		public ILayoutTree LayoutTree
 		{
 			get

@@ -18,6 +18,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 
 		public readonly Tooltip Tooltip;
 
+		/// <summary>
+		/// What the area reacts to: the layout gives toggle areas the id ".toggle" and sorting areas ".sorting";
+		/// every other area (actions, chart data points) answers the mouse.
+		/// </summary>
+		public InteractiveEventTypes EventType => Id == ".toggle" ? InteractiveEventTypes.Visibility : Id == ".sorting" ? InteractiveEventTypes.Sorting : InteractiveEventTypes.Mouse;
+
 		public InteractiveArea(string id, string stateName, RegionEx shape, IAction action, Tooltip tooltip = null)
 		{
 			Id = id;
@@ -37,5 +43,15 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			Region = shape;
 			Tooltip = tooltip;
 		}
+	}
+
+	/// <summary>
+	/// The kinds of interactive areas.
+	/// </summary>
+	public enum InteractiveEventTypes
+	{
+		Mouse,
+		Visibility,
+		Sorting
 	}
 }

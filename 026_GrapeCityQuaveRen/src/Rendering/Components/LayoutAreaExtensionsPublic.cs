@@ -44,6 +44,14 @@ namespace GrapeCity.QuaveRen.Rendering.Components
             return result;
         }
 
+        /// <summary>
+        /// Gets the action of the area's report item, or null.
+        /// </summary>
+        public static IAction GetAction(this ILayoutArea area)
+        {
+            return area.ReportItem?.Action;
+        }
+
         public static IStyle GetStyle(this ILayoutArea area)
         {
             if (area == null) return null;

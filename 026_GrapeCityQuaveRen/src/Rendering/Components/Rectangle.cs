@@ -17,8 +17,13 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 	/// Represents PageRectangle rendering component.
 	/// </summary>
 	/// <exclude/>
-	internal sealed class Rectangle : ShapeComponentBase, IRectangle
+	internal sealed class Rectangle : ShapeComponentBase, IScrollableRectangle
 	{
+		/// <summary>
+		/// Gets how the rectangle shows content beyond its bounds.
+		/// </summary>
+		public Overflow Overflow => RectangleDefinition.Overflow;
+
 		public Rectangle(ContainerProgram program, IDataScopeInternal dataScope)
 			: base(program, dataScope)
 		{
@@ -79,5 +84,13 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		/// Evaluated through the program for the current data scope on each read.
 		/// </summary>
 		public string PageName => MyProgram.PageName.Invoke(DataScope);
+	}
+
+	/// <summary>
+	/// A rectangle that can clip or scroll the content beyond its bounds.
+	/// </summary>
+	public interface IScrollableRectangle : IRectangle
+	{
+		Overflow Overflow { get; }
 	}
 }

@@ -10,6 +10,15 @@ namespace GrapeCity.QuaveRen.Rendering.GraphicalRenderers
 	public static class ReportItemExtensions
 	{
 		/// <summary>
+		/// Returns true if the item's Hidden expression reads content known only after the whole report
+		/// (such as page numbers), so its visibility is set once the report is done.
+		/// </summary>
+		internal static bool IsDelayedHidded(this IReportItem item)
+		{
+			return item is GrapeCity.QuaveRen.Core.Rendering.Charts.ExpressionItem expressionItem && expressionItem.Program.IsDelayedHidden;
+		}
+
+		/// <summary>
 		/// Returns true if Angle property is Vertical or VerticalBottomUp, false otherwise
 		/// </summary>
 		public static bool IsVerticalAngled(this ITextBox tb)

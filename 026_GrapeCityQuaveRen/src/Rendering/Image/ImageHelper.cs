@@ -55,6 +55,16 @@ namespace GrapeCity.QuaveRen.Rendering.Image
 			return String.Empty;
 		}
 
+		/// <summary>
+		/// Retrieves MIME type of an image from the first bytes of a stream; the stream is left after them.
+		/// </summary>
+		public static string GetMimeType(Stream imageData)
+		{
+			var header = new byte[MaxHeaderLength];
+			Array.Resize(ref header, imageData.Read(header, 0, header.Length));
+			return GetMimeType(header);
+		}
+
 		#endregion
 
 		/// <summary>

@@ -26,7 +26,7 @@ namespace GrapeCity.QuaveRen.Rendering.Tools
 					case RegionEx.EntityAction.Exclude:
 						switch (entity.Type)
 						{
-							case RegionEx.EntityType.Rect:
+							case RegionEx.EntityType.Rectangle:
 								compiledRegion.Exclude(entity.Rectangle);
 								break;
 							case RegionEx.EntityType.Region:
@@ -53,7 +53,7 @@ namespace GrapeCity.QuaveRen.Rendering.Tools
 					case RegionEx.EntityAction.Intersect:
 						switch (entity.Type)
 						{
-							case RegionEx.EntityType.Rect:
+							case RegionEx.EntityType.Rectangle:
 								compiledRegion.Intersect(entity.Rectangle);
 								break;
 							case RegionEx.EntityType.Region:
@@ -92,10 +92,10 @@ namespace GrapeCity.QuaveRen.Rendering.Tools
 								break;
 						}
 						break;
-					case RegionEx.EntityAction.Union:
+					case RegionEx.EntityAction.Include:
 						switch (entity.Type)
 						{
-							case RegionEx.EntityType.Rect:
+							case RegionEx.EntityType.Rectangle:
 								compiledRegion.Union(entity.Rectangle);
 								break;
 							case RegionEx.EntityType.Region:

@@ -113,5 +113,12 @@ namespace GrapeCity.QuaveRen.Rendering.Tools
 			var memFunc = new Func<Tuple<T1, T2, T3>, TResult>(p => func(p.Item1, p.Item2, p.Item3)).Memoize(threadSafe, new Tuple3Comparer<T1, T2, T3>());
 			return (p1, p2, p3) => memFunc(Tuple.Create(p1, p2, p3));
 		}
+
+		/// <summary>Memoizes the function only for the arguments that <paramref name="canCache"/> accepts; the others are computed each time.</summary>
+		public static Func<T1, T2, T3, TResult> Memoize<T1, T2, T3, TResult>(this Func<T1, T2, T3, TResult> func, bool threadSafe, Func<T1, T2, T3, bool> canCache)
+		{
+			var memFunc = func.Memoize(threadSafe);
+			return (p1, p2, p3) => canCache(p1, p2, p3) ? memFunc(p1, p2, p3) : func(p1, p2, p3);
+		}
 	}
 }

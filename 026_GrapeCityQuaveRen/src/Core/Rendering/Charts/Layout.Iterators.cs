@@ -111,7 +111,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         }
     }
 
-    internal sealed class GridArea : LayoutArea2, IGrid, ISpanCellMethodResolver, IItemCollection<ILayoutArea>
+    internal sealed class GridArea : LayoutArea2, IGrid, IGridColumns, ISpanCellMethodResolver, IItemCollection<ILayoutArea>
     {
         /// <summary>
         /// 1D array of IGridCell or ILayoutArea elements.
@@ -167,6 +167,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
         public int Rows { get; private set; }
         public int Columns { get; private set; }
+
+        /// <summary>
+        /// Each column's width, taken from the first cell in it that spans no other column.
+        /// </summary>
+        public IEnumerable<int> ColumnWidths => Enumerable.Range(0, Columns).Select(c => (int)(Enumerable.Range(0, Rows)
+            .Select(r => GetCellAt(r, c)).FirstOrDefault(cell => cell != null && cell.ColumnSpan == 1 && cell.Content != null)?.Content.Width ?? 0f));
                 
         public IGridCell GetCellAt(int row, int column)
         {

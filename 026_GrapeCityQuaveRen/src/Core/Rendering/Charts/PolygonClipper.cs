@@ -47,7 +47,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 			clipper.Subject = subject;
 			clipper.Clipper = clipshape;
-			PolygonSet clipped_path = clipper.Compute(operation == Operation.Intersect ? OperationType.Intersection : OperationType.Difference);
+			PolygonSet clipped_path = clipper.Compute(operation == Operation.Intersect ? OperationType.INTERSECTION : OperationType.DIFFERENCE);
 
 			// Each returned array is one path of the result, holes included, without marking which
 			// paths are holes.

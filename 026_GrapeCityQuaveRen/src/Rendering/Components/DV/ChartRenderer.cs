@@ -773,6 +773,27 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
 
         #region Interactivity
 
+        /// <summary>
+        /// Gets the interactive areas (data point links and tooltips) that rendering the chart put on its layout area.
+        /// </summary>
+        public static List<InteractiveArea> GetInteractiveAreas(IChart chart, ILayoutArea area)
+        {
+            return area?.InteractivityAreas?.ToList() ?? new List<InteractiveArea>();
+        }
+
+        /// <summary>
+        /// Writes the chart for a client-side chart as JSON: its options, as the chart renders them at its own size,
+        /// and the link of each interactive area by the area's id.
+        /// </summary>
+        public static void WriteData(IChart chart, System.IO.Stream stream, IDictionary<string, string> actionMap)
+        {
+            var bounds = new RectangleF(0, 0, chart.Width.ToTwips(), chart.Height.ToTwips());
+            var actions = string.Join(",", actionMap.Select(pair => System.Web.HttpUtility.JavaScriptStringEncode(pair.Key, true) + ":" + System.Web.HttpUtility.JavaScriptStringEncode(pair.Value, true)));
+            var writer = new System.IO.StreamWriter(stream, new System.Text.UTF8Encoding(false));
+            writer.Write("{\"options\":" + CreateDvOption(chart, bounds).ToJson() + ",\"actions\":{" + actions + "}}");
+            writer.Flush();
+        }
+
         private static void FillInteractivityMap(IChart iChart, IDvModel dvModel, InteractiveLayoutArea area, RectangleF bounds)
         {
             IList<InteractiveArea> list = area?.InteractivityAreas;

@@ -59,6 +59,17 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 	/// Represents rectangular item of the page with dimensions and relative position, 
 	/// which can contain nested sub-items.
 	/// </summary>
+	/// <summary>
+	/// A grid that tells the widths of its columns.
+	/// </summary>
+	public interface IGridColumns
+	{
+		/// <summary>
+		/// The width of each column in twips; 0 where no cell tells it.
+		/// </summary>
+		IEnumerable<int> ColumnWidths { get; }
+	}
+
 	public interface ILayoutArea
 	{
 		/// <summary>

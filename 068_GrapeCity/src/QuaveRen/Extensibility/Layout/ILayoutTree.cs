@@ -123,4 +123,14 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 		/// </summary>
 		string EvaluationMessage { get; }
 	}
+
+	/// <summary>
+	/// A report layout that also tells the colour and font of its evaluation message.
+	/// </summary>
+	public interface IReportLayoutExt : IReportLayout
+	{
+		Color EvaluationMessageColor { get; }
+
+		GrapeCity.QuaveRen.Drawing.FontInfo EvaluationMessageFont { get; }
+	}
 }

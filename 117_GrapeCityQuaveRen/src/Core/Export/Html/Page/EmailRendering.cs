@@ -88,7 +88,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
 			};
 			// The third argument turns on email mode in the HTML engine.
 			var htmlEngine = new HtmlRendering(_metricsProvider, _renderersFactory, true);
-			htmlEngine.Render(report, getStreamAndSave, cancel: cancel);
+			htmlEngine.Render(report, getStreamAndSave, null, cancel);
 			// When MailMessageOutput is false, _mailMessage is not touched, so MailMessage keeps
 			// whatever an earlier call on this instance produced, or null.
 			if (settings.MailMessageOutput)

@@ -14,6 +14,8 @@ using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components.ToC;
 using GrapeCity.QuaveRen.Rendering.Export;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using GrapeCity.QuaveRen.Core.Rendering.Charts;
+using GrapeCity.QuaveRen.Export.Excel.Page;
 
 namespace GrapeCity.QuaveRen.Core.Export.Html.Page
 {
@@ -309,11 +311,11 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
 			CancellationToken cancel,
 			bool forceToTheEnd = true)
 		{
-			// Without delayed styles, pages are forced ahead in the background, ten at a time,
-			// while earlier pages render. With delayed styles, every page in range is laid out
+			// Without delayed styles, pages are forced ahead in the background while earlier
+			// pages render. With delayed styles, every page in range is laid out
 			// first and collected into a list before any is rendered.
 			if (!report.HasDelayedStyle())
-				return PageRange(htmlSettings, pages, forceToTheEnd).ForceInBackground(cancel, 10);
+				return PageRange(htmlSettings, pages, forceToTheEnd).ForceInBackground(cancel);
 
 			var items = PageRange(htmlSettings, pages, forceToTheEnd).WithCancellation(cancel).ToList();
 			return items;
@@ -444,7 +446,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
 			if (emitStyles)
 			{
 				pageContext.MainContext.StyleManager.WriteStyles(report, pageContext.MainContext.StyleWriter, pageContext);
-				pageContext.MainContext.StyleWriter.Write(TableOfContentsRenderer.GetTocStyles());
+				pageContext.MainContext.StyleWriter.WriteRawContent(TableOfContentsRenderer.GetTocStyles());
 				pageContext.MainContext.CloseStyleWriter();
 			}
 
@@ -486,7 +488,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
 
 			if (!string.IsNullOrEmpty(pageContext.EvaluationBanner.Text))
 			{
-				var bounds = page.CalculateEvaluationBounds(pageContext.EvaluationBanner.Position, false);
+				var bounds = page.CalculateEvaluationBounds(false, pageContext.EvaluationBanner.Position);
 				// Mail banners are not offset by the height of earlier pages.
 				HtmlPageWriter.WriteEvaluationBanner(bounds.Left, bounds.Top, bounds.Width, pageContext, true);
 			}
@@ -629,7 +631,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
 
 			if (!string.IsNullOrEmpty(pageContext.EvaluationBanner.Text))
 			{
-				var bounds = page.CalculateEvaluationBounds(pageContext.EvaluationBanner.Position, false);
+				var bounds = page.CalculateEvaluationBounds(false, pageContext.EvaluationBanner.Position);
 				HtmlPageWriter.WriteEvaluationBanner(bounds.Left, bounds.Top + trackedHeight, bounds.Width, pageContext, false);
 			}
 			// Pages are stacked one after another, so each banner is offset by the total height of

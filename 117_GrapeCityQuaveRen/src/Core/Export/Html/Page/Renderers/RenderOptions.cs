@@ -6,6 +6,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Renderers
 	internal enum RenderOptions : ulong
 	{
 		None = 0,
+		Normal = None,
 		NoPadding = 1 << 8,
 		NestedTable = 1 << 9,
 		NoPositioning = 1 << 10,
@@ -14,6 +15,10 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Renderers
 		HideOverflow = 1 << 13,
 		HideOverflowStyle = 1 << 14,
 		ForceRelative = 1 << 15,
+		NoMargin = 1 << 16,
+		NoPagination = 1 << 17,
+		AsJsonString = 1 << 18,
+		NoRenderVisibility = 1 << 19,
 		NoBorders = 1 << 26,
 		NoBackground = 1 << 27,
 		DivFullSize = 1 << 28,

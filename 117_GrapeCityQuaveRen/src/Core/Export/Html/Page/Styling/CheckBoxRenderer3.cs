@@ -71,9 +71,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             documentBuilder.BodyWriter.StartElement("tr");
             documentBuilder.BodyWriter.StartElement("td");
 
-            if (align == CheckAlignment.LeftTop || align == CheckAlignment.CenterTop || align == CheckAlignment.RightTop || align == CheckAlignment.Center || align == CheckAlignment.LeftMiddle)
+            if (align == CheckAlignment.TopLeft || align == CheckAlignment.TopCenter || align == CheckAlignment.TopRight || align == CheckAlignment.MiddleCenter || align == CheckAlignment.MiddleLeft)
             {
-                if (align == CheckAlignment.RightTop)
+                if (align == CheckAlignment.TopRight)
                 {
                     documentBuilder.BodyWriter.WriteRawContent("");
                     documentBuilder.BodyWriter.EndElement();
@@ -82,13 +82,13 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 
                 RenderCheckMark(documentBuilder, area);
 
-                if (align == CheckAlignment.LeftTop)
+                if (align == CheckAlignment.TopLeft)
                 {
                     documentBuilder.BodyWriter.EndElement();
                     documentBuilder.BodyWriter.StartElement("td");
                     documentBuilder.BodyWriter.WriteRawContent("");
                 }
-                if (align == CheckAlignment.LeftTop || align == CheckAlignment.CenterTop || align == CheckAlignment.RightTop)
+                if (align == CheckAlignment.TopLeft || align == CheckAlignment.TopCenter || align == CheckAlignment.TopRight)
                 {
                     documentBuilder.BodyWriter.EndElement();
                     documentBuilder.BodyWriter.EndElement();
@@ -97,7 +97,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
                     documentBuilder.BodyWriter.StartElement("td");
                 }
 
-                if (align == CheckAlignment.LeftTop)
+                if (align == CheckAlignment.TopLeft)
                 {
                     documentBuilder.BodyWriter.WriteRawContent("");
                     documentBuilder.BodyWriter.EndElement();
@@ -115,18 +115,18 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             {
                 CheckAlignment align = (checkBoxArea.ReportItem as ICheckBox).CheckAlignment;
 
-                if (align == CheckAlignment.RightTop || align == CheckAlignment.RightMiddle || align == CheckAlignment.RightBottom)
+                if (align == CheckAlignment.TopRight || align == CheckAlignment.MiddleRight || align == CheckAlignment.BottomRight)
                 {
                     documentBuilder.BodyWriter.EndElement();
                     documentBuilder.BodyWriter.StartElement("td");
                 }
 
-                if (align == CheckAlignment.RightTop || align == CheckAlignment.RightBottom)
+                if (align == CheckAlignment.TopRight || align == CheckAlignment.BottomRight)
                 {
                     documentBuilder.BodyWriter.WriteRawContent("");
                 }
 
-                if (align == CheckAlignment.LeftBottom || align == CheckAlignment.CenterBottom || align == CheckAlignment.RightBottom)
+                if (align == CheckAlignment.BottomLeft || align == CheckAlignment.BottomCenter || align == CheckAlignment.BottomRight)
                 {
                     documentBuilder.BodyWriter.EndElement();
                     documentBuilder.BodyWriter.EndElement();
@@ -135,19 +135,19 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
                     documentBuilder.BodyWriter.StartElement("td");
                 }
 
-                if (align == CheckAlignment.RightBottom)
+                if (align == CheckAlignment.BottomRight)
                 {
                     documentBuilder.BodyWriter.WriteRawContent("");
                     documentBuilder.BodyWriter.EndElement();
                     documentBuilder.BodyWriter.StartElement("td");
                 }
 
-                if (align == CheckAlignment.RightMiddle || align == CheckAlignment.LeftBottom || align == CheckAlignment.CenterBottom || align == CheckAlignment.RightBottom)
+                if (align == CheckAlignment.MiddleRight || align == CheckAlignment.BottomLeft || align == CheckAlignment.BottomCenter || align == CheckAlignment.BottomRight)
                 {
                     RenderCheckMark(documentBuilder, checkBoxArea);
                 }
 
-                if (align == CheckAlignment.LeftBottom)
+                if (align == CheckAlignment.BottomLeft)
                 {
                     documentBuilder.BodyWriter.EndElement();
                     documentBuilder.BodyWriter.StartElement("td");

@@ -233,7 +233,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 
         public Length.Unit Units
         {
-            get { return Length.Unit.Pt; }
+            get { return Length.Unit.Points; }
         }
 
         public GrapeCity.QuaveRen.Core.Export.Html.Page.Styling.AreaRendererBase GetRenderer(ILayoutArea area)

@@ -609,14 +609,14 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 
 			switch (action.ActionType)
 			{
-				case ActionType.Hyperlink:
+				case ActionType.HyperLink:
 					return linkProvider.Hyperlink(action);
 				case ActionType.BookmarkLink:
 					// With no bookmark dictionary, the entry is null, and this provider then
 					// returns an empty string.
 					var dictionaryEntry = context.MainContext.BookmarkDictionary?[action.BookmarkLink];
 					return linkProvider.BookmarkLink(dictionaryEntry);
-				case ActionType.Drillthrough:
+				case ActionType.DrillThrough:
 					// Drillthrough links are produced only in web-viewer preview. Otherwise the
 					// method returns null and no link is written.
 					if (context.MainContext.HtmlSettings != null && context.MainContext.HtmlSettings.PreviewSettings.WebViewer)

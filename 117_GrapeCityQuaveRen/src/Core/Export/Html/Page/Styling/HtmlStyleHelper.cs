@@ -76,7 +76,7 @@ internal static class HtmlStyleHelper
     {
       IStyleExtended styleExtended = style as IStyleExtended;
       FontInfo fontInfo = styleExtended != null ? styleExtended.FontInfo : new FontInfo(style.FontFamily, style.FontSize.ToPoints(), style.FontStyle, style.FontWeight, style.TextDecoration);
-      return mainContext.MetricsProvider.GetFontMetrics(fontInfo).FontHeight;
+      return mainContext.MetricsProvider.GetFontMetrics(fontInfo).LineSpacing;
     }
 
     /// <summary>
@@ -125,9 +125,6 @@ internal static class HtmlStyleHelper
           break;
         case Length.Unit.Pica:
           value = Length.FromTwips(twips, unit).ToPica();
-          break;
-        case Length.Unit.Twips:
-          value = Length.FromTwips(twips, unit).ToTwips();
           break;
         default:
           throw new ArgumentOutOfRangeException(nameof (unit));
@@ -227,6 +224,11 @@ internal static class HtmlStyleHelper
     /// </summary>
     internal static bool ShouldSkipRendering(ILayoutArea area) => IsHidden(area);
 
+  /// <summary>
+  /// A table or tablix filling its cell draws its own background, so the cell draws none.
+  /// </summary>
+  internal static bool IsFullSizeTable(ILayoutArea area) => area.ReportItem is GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table.ITable || area.ReportItem is ITablix;
+
     /// <summary>
     /// An empty side style falls back to the default style. Hidden styles count as zero width, and
     /// an invalid width uses the default width.
@@ -269,27 +271,27 @@ internal static class HtmlStyleHelper
       CheckAlignment checkAlignment = reportItem.CheckAlignment;
       switch (checkAlignment)
       {
-        case CheckAlignment.LeftTop:
-        case CheckAlignment.LeftCenter:
-        case CheckAlignment.LeftBottom:
+        case CheckAlignment.TopLeft:
+        case CheckAlignment.MiddleLeft:
+        case CheckAlignment.BottomLeft:
           paddingLeft += CheckBoxImageSizeTwips + GetActualBorderWidth(style.LeftBorderStyle, style.LeftBorderWidth, style);
           break;
-        case CheckAlignment.RightTop:
-        case CheckAlignment.RightCenter:
-        case CheckAlignment.RightBottom:
+        case CheckAlignment.TopRight:
+        case CheckAlignment.MiddleRight:
+        case CheckAlignment.BottomRight:
           paddingRight += CheckBoxImageSizeTwips + GetActualBorderWidth(style.RightBorderStyle, style.RightBorderWidth, style);
           break;
       }
       switch (checkAlignment)
       {
-        case CheckAlignment.LeftBottom:
-        case CheckAlignment.CenterBottom:
-        case CheckAlignment.RightBottom:
+        case CheckAlignment.BottomLeft:
+        case CheckAlignment.BottomCenter:
+        case CheckAlignment.BottomRight:
           paddingBottom += CheckBoxImageSizeTwips + GetActualBorderWidth(style.BottomBorderStyle, style.BottomBorderWidth, style);
           break;
-        case CheckAlignment.LeftTop:
-        case CheckAlignment.CenterTop:
-        case CheckAlignment.RightTop:
+        case CheckAlignment.TopLeft:
+        case CheckAlignment.TopCenter:
+        case CheckAlignment.TopRight:
           paddingTop += CheckBoxImageSizeTwips + GetActualBorderWidth(style.TopBorderStyle, style.TopBorderWidth, style);
           break;
       }
@@ -640,7 +642,7 @@ internal static class HtmlStyleHelper
     internal static bool IsRightToLeft(ILayoutArea area)
     {
       if (area.ReportItem is ITablix reportItem)
-        return reportItem.LayoutDirection == TablixLayoutDirection.RightToLeft;
+        return reportItem.LayoutDirection == TablixLayoutDirection.RTL;
       return string.Equals(area.GetStyle()?.Direction, "rtl", StringComparison.InvariantCultureIgnoreCase);
     }
 

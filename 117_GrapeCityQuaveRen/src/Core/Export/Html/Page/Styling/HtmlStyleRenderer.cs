@@ -15,6 +15,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 	using GrapeCity.QuaveRen.PageReportModel;
 	using GrapeCity.QuaveRen.Rendering.Components;
 	using GrapeCity.QuaveRen.Rendering.Tools;
+	using GrapeCity.QuaveRen.ReportsCore.Tools;
 	using GrapeCity.QuaveRen;
 	using GrapeCity.QuaveRen.Extensibility.Rendering;
 	using static GrapeCity.QuaveRen.Core.Export.Html.Page.Styling.HtmlStyleHelper;
@@ -37,7 +38,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 		/// Results are cached only for styles marked static. Other styles are recomputed on every
 		/// call, because their values can change between items.
 		/// </summary>
-		public Func<IStyle, HtmlBorders> GetBorders = FuncExtensions.Memoize<IStyle, HtmlBorders>(
+		public Func<IStyle, HtmlBorders> GetBorders = GrapeCity.QuaveRen.Rendering.Tools.FuncExtensions.Memoize<IStyle, HtmlBorders>(
 			HtmlStyleHelper.GetBorders,
 			true,
 			default(IEqualityComparer<IStyle>),
@@ -73,12 +74,12 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 						string.Format(
 							CultureInfo.InvariantCulture,
 							"\r\n\tsize:{0} {1};\r\n\tmargin:{2} {3} {4} {5};\r\n",
-							GetTranslatedLength(width, units),
-							GetTranslatedLength(height, units),
-							settings.IncludePageMargins ? "0" : GetTranslatedLength(topMargin, units),
-							settings.IncludePageMargins ? "0" : GetTranslatedLength(rightMargin, units),
-							settings.IncludePageMargins ? "0" : GetTranslatedLength(bottomMargin, units),
-							settings.IncludePageMargins ? "0" : GetTranslatedLength(leftMargin, units)) + "}\r\n");
+							HtmlStyleHelper.GetTranslatedLength(width, units),
+							HtmlStyleHelper.GetTranslatedLength(height, units),
+							settings.IncludePageMargins ? "0" : HtmlStyleHelper.GetTranslatedLength(topMargin, units),
+							settings.IncludePageMargins ? "0" : HtmlStyleHelper.GetTranslatedLength(rightMargin, units),
+							settings.IncludePageMargins ? "0" : HtmlStyleHelper.GetTranslatedLength(bottomMargin, units),
+							settings.IncludePageMargins ? "0" : HtmlStyleHelper.GetTranslatedLength(leftMargin, units)) + "}\r\n");
 			}
 
 			// Only pages that went through GetStyleName have entries. A page with no registered
@@ -393,7 +394,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 		/// The cache key covers the style, the flags and the mapper. It is used only for static
 		/// styles, like GetBorders.
 		/// </summary>
-		private readonly Func<IStyle, StyleFlags, Func<string, string>, string> GetReportItemStyleMemoized = FuncExtensions.Memoize<IStyle, StyleFlags, Func<string, string>, string>(
+		private readonly Func<IStyle, StyleFlags, Func<string, string>, string> GetReportItemStyleMemoized = GrapeCity.QuaveRen.Rendering.Tools.FuncExtensions.Memoize<IStyle, StyleFlags, Func<string, string>, string>(
 			GetReportItemStyle,
 			true,
 			(s, f, fn) => s is IStyleExtended { IsStatic: true });
@@ -471,7 +472,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 			if (style == null)
 				return sb;
 
-			var fontMetricsProvider = context.MainContext.MetricsProvider as IFontNameResolver;
+			var fontMetricsProvider = context.MainContext.MetricsProvider;
 			Func<string, string> fontFamilyMapper = fontMetricsProvider != null ? (Func<string, string>)((fontFamily) => fontMetricsProvider.GetFontFamily(fontFamily)) : null;
 
 			// Word-wrap rules apply only to text items. Background rules are left out whenever the

@@ -16,7 +16,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             capabilities = new System.Collections.Hashtable();
             // With null settings, ProfessionalEdition is reported unsupported and the target
             // defaults to Viewer.
-            capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.ProfessionalEdition, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(settings?.ProfessionalEdition ?? false, null));
+            capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.ProfessionalEditionRequired, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(settings?.ProfessionalEdition ?? false, null));
             capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.TargetDevice, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(true, settings?.Target ?? GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind.Viewer));
         }
 
@@ -28,9 +28,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
                     return (GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities)capabilities[feature];
                 // PageHeaders and PageFooters without their own entry follow Pagination support.
                 // Every other missing feature is reported unsupported.
-                if ((feature == GrapeCity.QuaveRen.Extensibility.Layout.Features.PageHeaders || feature == GrapeCity.QuaveRen.Extensibility.Layout.Features.PageFooters)
-                    && capabilities.ContainsKey(GrapeCity.QuaveRen.Extensibility.Layout.Features.Pagination)
-                    && ((GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities)capabilities[GrapeCity.QuaveRen.Extensibility.Layout.Features.Pagination]).Supported)
+                if ((feature == GrapeCity.QuaveRen.Extensibility.Layout.Features.FeatureHeader || feature == GrapeCity.QuaveRen.Extensibility.Layout.Features.FeatureFooter)
+                    && capabilities.ContainsKey(GrapeCity.QuaveRen.Extensibility.Layout.Features.FeaturePagination)
+                    && ((GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities)capabilities[GrapeCity.QuaveRen.Extensibility.Layout.Features.FeaturePagination]).Supported)
                     return new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(true, null);
                 return new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(false, null);
             }
@@ -40,34 +40,33 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
         {
             // Hashtable.Add throws on a key that is already present, so SetPageInfo may run only
             // once per device.
-            capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.Interactivity, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(settings != null, null));
-            capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.PageHeaders, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(true, null));
-            capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.PageFooters, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(true, null));
+            capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.FeatureInteractivity, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(settings != null, null));
+            capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.FeatureHeader, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(true, null));
+            capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.FeatureFooter, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(true, null));
             // Client interactivity is offered only to the web viewer, and never in mail message
             // mode.
-            capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.ClientInteractivity, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(!isMailMessageMode && (settings?.PreviewSettings.WebViewer ?? false), null));
+            capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.FeatureInteractiveSortingToggling, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(!isMailMessageMode && (settings?.PreviewSettings.WebViewer ?? false), null));
 
             // Non-paginated output, null settings and mail mode leave no Pagination entry, so the
             // indexer reports it unsupported.
             if (!paginated || settings == null || isMailMessageMode)
             {
-                capabilities.Remove(GrapeCity.QuaveRen.Extensibility.Layout.Features.Pagination);
+                capabilities.Remove(GrapeCity.QuaveRen.Extensibility.Layout.Features.FeaturePagination);
                 return;
             }
 
             GrapeCity.QuaveRen.Extensibility.Layout.SupportedPageInfo pageInfo;
-            // Without page margins, the last four values are zero and margins are marked Ignore.
+            // Without page margins, the last four values are zero, so the layout applies none.
             // With margins, all six values are -1.
             if (!settings.IncludePageMargins)
             {
                 pageInfo = new GrapeCity.QuaveRen.Extensibility.Layout.SupportedPageInfo(-1, -1, 0, 0, 0, 0);
-                pageInfo.MarginsApplyMode = GrapeCity.QuaveRen.Extensibility.Layout.MarginsApplyMode.Ignore;
             }
             else
             {
                 pageInfo = new GrapeCity.QuaveRen.Extensibility.Layout.SupportedPageInfo(-1, -1, -1, -1, -1, -1);
             }
-            capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.Pagination, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(true, pageInfo));
+            capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.FeaturePagination, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(true, pageInfo));
         }
     }
 }

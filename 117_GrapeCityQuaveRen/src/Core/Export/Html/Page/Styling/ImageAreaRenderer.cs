@@ -93,7 +93,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 					// Delayed-hidden items and areas with a toggle action get an id from
 					// DeferredContents, so their content can be found again after the toggle; this
 					// happens only on an HtmlPage with deferred contents.
-					if (context is HtmlPage && context.MainContext.DeferredContents != null && (area.ReportItem.IsDelayedHidded() || area.InteractivityAreas != null && area.InteractivityAreas.Any(item => item.Action?.ActionType == ActionType.ToggleChildrenVisibility)))
+					if (context is HtmlPage && context.MainContext.DeferredContents != null && (area.ReportItem.IsDelayedHidded() || area.InteractivityAreas != null && area.InteractivityAreas.Any(item => item.EventType == GrapeCity.QuaveRen.Rendering.Components.InteractiveEventTypes.Visibility)))
 					attributes.Add("id", context.MainContext.DeferredContents.Add(area, info, context.PageNumber));
 					
 					// Attribute preparation must run before ApplyAreaAttributes, because that call

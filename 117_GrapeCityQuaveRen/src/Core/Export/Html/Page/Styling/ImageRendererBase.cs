@@ -66,7 +66,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 			// tells the renderer whether a link was actually written.
 			LinkRenderer.RenderLink(context, isLink =>
 			{
-				RenderImageContent(context, layoutArea, image, image.Sizing, realImageSize, imageSrc, isPartialImage, isLink, renderInfo.Flags.HasFlag(RenderOptions.InTable));
+				RenderImageContent(context, layoutArea, image, (ImageSizing)image.Sizing, realImageSize, imageSrc, isPartialImage, isLink, renderInfo.Flags.HasFlag(RenderOptions.InTable));
 			}, layoutArea.GetAction(), reportItem.Bookmark, null, null, null, false);
 
 			CompleteImageRender(context);

@@ -73,7 +73,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 			AreaRendererBase renderer = null;
 			// Items not visible on the target device are given the empty renderer before any type
 			// lookup happens.
-			if (!LayersUtils.IsVisible(item.TargetDevice, target))
+			if (!LayersUtils.IsVisible((GrapeCity.QuaveRen.Extensibility.Rendering.Components.TargetDeviceKind)item.TargetDevice, (GrapeCity.QuaveRen.Extensibility.Rendering.Components.TargetDeviceKind)target))
 				return _emptyRenderer;
 			if (item is ITextBox)
 				renderer = _renderers[typeof(ITextBox)] as AreaRendererBase;

@@ -50,7 +50,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
                                HtmlStyleHelper.GetTranslatedLength(location.Y, context.MainContext.Units),
                                HtmlStyleHelper.GetTranslatedLength(location.X, context.MainContext.Units));
 
-            var action = LayoutAreaExtensions.GetAction(area);
+            var action = GrapeCity.QuaveRen.Rendering.Components.LayoutAreaExtensionsPublic.GetAction(area);
             // No action, or ActionType.None, renders a bare img; otherwise the style moves onto
             // the link wrapper, so the inner img has none.
             if(action == null || action.ActionType == ActionType.None)

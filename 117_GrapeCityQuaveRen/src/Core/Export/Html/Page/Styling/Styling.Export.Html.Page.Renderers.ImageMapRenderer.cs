@@ -140,14 +140,14 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 
             switch (action.ActionType)
             {
-                case ActionType.Hyperlink:
+                case ActionType.HyperLink:
                     return linkProvider.Hyperlink(action);
-                case ActionType.Bookmark:
+                case ActionType.BookmarkLink:
                     // With no bookmark dictionary, the entry is null and BookmarkLink receives
                     // null. An unknown key depends on the dictionary's indexer.
                     var entry = context.MainContext.BookmarkDictionary?[action.BookmarkLink];
                     return linkProvider.BookmarkLink(entry);
-                case ActionType.Drillthrough:
+                case ActionType.DrillThrough:
                     return linkProvider.DrillthroughLink(action);
                 // Other action types give null, and BuildActionMap then drops the area.
                 default:

@@ -23,16 +23,16 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             if (layoutArea.Children != null && context.MainContext.ReportDrillthroughContext != null)
             {
                 // The subreport name is set only while its children render, so drill-through links
-                // built for them refer to this subreport; UnsetSubreport restores the outer
+                // built for them refer to this subreport; Pop restores the outer
                 // context afterwards.
-                context.MainContext.ReportDrillthroughContext.SetSubreport((layoutArea.ReportItem as GrapeCity.QuaveRen.Extensibility.Rendering.Components.ISubreport).Report.Name);
+                context.MainContext.ReportDrillthroughContext.Push((layoutArea.ReportItem as GrapeCity.QuaveRen.Extensibility.Rendering.Components.ISubreport).Report.Name);
                 foreach (var child in layoutArea.Children)
                     if (!HtmlStyleHelper.ShouldSkipRendering(child))
                     {
                         var rndr = context.MainContext.GetRenderer(child);
                         rndr?.RenderArea(context, child, RenderInfo.Empty);
                     }
-                context.MainContext.ReportDrillthroughContext.UnsetSubreport();
+                context.MainContext.ReportDrillthroughContext.Pop();
             }
             context.BodyWriter.EndElement();
         }

@@ -46,7 +46,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             }
             // Sticky classes and data attributes are written only in WebPage mode and only when at
             // least one row or column is frozen; other modes get a plain table.
-            if (context.MainContext.HtmlSettings != null && context.MainContext.HtmlSettings.Mode == HTMLMode.WebPage && (lastFrozenRowNumber > 0 || lastFrozenColumnNumber > 0))
+            if (context.MainContext.HtmlSettings != null && context.MainContext.HtmlSettings.Mode == RenderMode.Galley && (lastFrozenRowNumber > 0 || lastFrozenColumnNumber > 0))
             {
                 // Each class is appended with a leading space, so two frozen kinds give "
                 // sticky-header sticky-columns".
@@ -145,7 +145,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             {
                 // A hidden cell item, or one not visible on the current target device (export when
                 // no settings are given), still gets a cell but without borders or background.
-                if (cell.Content.ReportItem.Hidden || !LayersUtils.IsVisible(cell.Content.ReportItem.TargetDevice, context.MainContext.HtmlSettings?.Target ?? TargetDeviceKind.Export))
+                if (cell.Content.ReportItem.Hidden || !LayersUtils.IsVisible((GrapeCity.QuaveRen.Extensibility.Rendering.Components.TargetDeviceKind)cell.Content.ReportItem.TargetDevice, (GrapeCity.QuaveRen.Extensibility.Rendering.Components.TargetDeviceKind)(context.MainContext.HtmlSettings?.Target ?? PageReportModel.TargetDeviceKind.Export)))
                 {
                     cellOptions |= RenderOptions.NoBorders | RenderOptions.NoBackground;
                 }

@@ -83,7 +83,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 
             // Frozen counts and the border shift apply only in print mode. Otherwise they stay
             // zero and the origin stays at the area's corner.
-            if (context.MainContext.HtmlSettings != null && context.MainContext.HtmlSettings.Mode == HtmlExportMode.Print)
+            if (context.MainContext.HtmlSettings != null && context.MainContext.HtmlSettings.Mode == RenderMode.Paginated)
             {
                 frozenRows = HtmlStyleHelper.GetFrozenRowCount(area, info.Flags);
                 frozenColumns = HtmlStyleHelper.GetFrozenColumnCount(area, info.Flags);
@@ -92,10 +92,10 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
                 // Borders straddle the grid edge, so offsets are measured from the middle of the
                 // border line. A 40-twip left border moves the origin 20 twips right, and frozen
                 // cell offsets shrink by that much.
-                if (gridBorders.Styles.Left != HtmlExportProperties.BorderStyle.None)
+                if (gridBorders.Styles.Left != HtmlStyleHelper.BorderHtmlStyle.None)
                     left += gridBorders.Widths.Left / 2f;
 
-                if (gridBorders.Styles.Top != HtmlExportProperties.BorderStyle.None)
+                if (gridBorders.Styles.Top != HtmlStyleHelper.BorderHtmlStyle.None)
                     gridTop += gridBorders.Widths.Top / 2f;
 
                 // Frozen output and a repeated thead are exclusive. Border overflow is computed

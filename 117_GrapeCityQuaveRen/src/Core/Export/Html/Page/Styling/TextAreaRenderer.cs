@@ -22,6 +22,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling {
 	using GrapeCity.QuaveRen.Rendering.Text;
 	using GrapeCity.QuaveRen.PageReportModel;
 	using GrapeCity.QuaveRen.Rendering.Tools;
+	using GrapeCity.QuaveRen.ReportsCore.Tools;
 	using WrapMode = GrapeCity.QuaveRen.Drawing.WrapMode;
 
 	/// <summary>
@@ -76,8 +77,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling {
 						id = context?.MainContext.DeferredContents.Add( layoutArea, renderInfo, context.PageNumber );
 					}
 					else {
-						if( reportItem is ITextBox textBox ) {
-							if( (textBox.Characteristics & ItemCharacteristics.HasToggle)!=0 || reportItem.Action.ActionType==ActionType.Sort ) {
+						if( reportItem is ITextBox ) {
+							if( layoutArea.InteractivityAreas?.Any( area => area.EventType==InteractiveEventTypes.Visibility || area.EventType==InteractiveEventTypes.Sorting )==true ) {
 								id = context?.MainContext.DeferredContents.Add( layoutArea, renderInfo, context.PageNumber );
 							}
 						}
@@ -167,8 +168,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling {
 				var textAlign = GetHorizontalAlign(ownerStyle, textItem);
 				cssText =
 					string.Format( CultureInfo.InvariantCulture,
-						"width:{0:0.##}pt;height:{1:0.##}pt;transform:{2};transform-origin:left top;text-align:{3};", Length.FromTwips( conSize.Width, Length.Unit.TWIP ).ToPoints(),
-						Length.FromTwips( conSize.Height, Length.Unit.TWIP ).ToPoints(), transform, textAlign );
+						"width:{0:0.##}pt;height:{1:0.##}pt;transform:{2};transform-origin:left top;text-align:{3};", Length.FromTwips( conSize.Width, Length.Unit.Points ).ToPoints(),
+						Length.FromTwips( conSize.Height, Length.Unit.Points ).ToPoints(), transform, textAlign );
 			}
 			var isAlignStart = false;
 			// The alignment style is built only when no rotation CSS was produced. A rotated text
@@ -332,7 +333,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling {
 		const float ToggleTextLeftPadding = 135;
 
 		readonly static string ToggleTextLeftPaddingStyle =
-			string.Format( CultureInfo.InvariantCulture, "padding-left:{0}pt;", Length.FromTwips( ToggleTextLeftPadding, Length.Unit.TWIP ).ToPoints() );
+			string.Format( CultureInfo.InvariantCulture, "padding-left:{0}pt;", Length.FromTwips( ToggleTextLeftPadding, Length.Unit.Points ).ToPoints() );
 
 		/// <summary>
 		/// Returns the translate offsets that place a box rotated about its top-left corner inside
@@ -474,7 +475,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling {
 						// edge.
 						builder.AppendFormat( CultureInfo.InvariantCulture, "position:absolute;top:{0}%;transform:translateY(-{0}%) scaleX({1});transform-origin:{2};width:{3}pt;", offsetFactor,
 							scaleX.ToString( ".####", CultureInfo.InvariantCulture ), ownerStyle.Direction.Equals( "RTL", StringComparison.InvariantCultureIgnoreCase ) ? "right top" : "left top",
-							Length.FromTwips( slackWidth/scaleX, Length.Unit.TWIP ).ToPoints().ToString( ".##", CultureInfo.InvariantCulture ) );
+							Length.FromTwips( slackWidth/scaleX, Length.Unit.Points ).ToPoints().ToString( ".##", CultureInfo.InvariantCulture ) );
 					}
 				}
 				if( offsetFactor==0&&isScaled ) {
@@ -482,7 +483,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling {
 					var slackWidth = layoutArea.Width-pSumWidth;
 					builder.AppendFormat( CultureInfo.InvariantCulture, "transform:scaleX({0});transform-origin:{1};width:{2}pt;",
 						scaleX.ToString( ".####", CultureInfo.InvariantCulture ), ownerStyle.Direction.Equals( "RTL", StringComparison.InvariantCultureIgnoreCase ) ? "right top" : "left top",
-						Length.FromTwips( slackWidth/scaleX, Length.Unit.TWIP ).ToPoints().ToString( ".##", CultureInfo.InvariantCulture ) );
+						Length.FromTwips( slackWidth/scaleX, Length.Unit.Points ).ToPoints().ToString( ".##", CultureInfo.InvariantCulture ) );
 				}
 				// Scaled text without vertical offset already has its width set, so text-align is
 				// skipped there.
