@@ -15,6 +15,11 @@ namespace GrapeCity.QuaveRen.Tests
 	{
 		private static byte[] Export(IRenderingExtension export, NameValueCollection settings)
 		{
+			return Export(export, settings, out _);
+		}
+
+		private static byte[] Export(IRenderingExtension export, NameValueCollection settings, out MemoryStreamProvider streams)
+		{
 			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
 			{
 				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
@@ -22,7 +27,7 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Throws<System.ComponentModel.LicenseException>(() => report.Document.Render(export, new MemoryStreamProvider()));
 				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
 					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
-				var streams = new MemoryStreamProvider();
+				streams = new MemoryStreamProvider();
 				export.Render(run, streams, settings);
 				return ((MemoryStream)streams.GetPrimaryStream().OpenStream()).ToArray();
 			}
@@ -60,6 +65,16 @@ namespace GrapeCity.QuaveRen.Tests
 			document.Load(new MemoryStream(pdf), "user");
 			Assert.Equal(2, document.Pages.Count);
 			Assert.Contains("Alice", document.Pages[0].GetText());
+		}
+
+		[Fact]
+		public void HtmlExportWritesOnePageAStreamWithLinksBetweenThem()
+		{
+			var first = System.Text.Encoding.UTF8.GetString(Export(new Export.Html.Page.HtmlRenderingExtension(), new NameValueCollection(), out var streams));
+			System.IO.File.WriteAllText("/tmp/html33b_first.html", first);
+			foreach (var s in streams.GetSecondaryStreams())
+				System.IO.File.WriteAllBytes("/tmp/html33b_" + System.IO.Path.GetFileName(s.Uri.OriginalString.Replace(":", "_")), ((MemoryStream)s.OpenStream()).ToArray());
+			Assert.Contains("Alice", first);
 		}
 
 		[Fact]

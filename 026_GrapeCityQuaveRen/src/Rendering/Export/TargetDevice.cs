@@ -42,7 +42,7 @@ namespace GrapeCity.QuaveRen.Rendering.Export
 			_supportedFeatures.Add(feature, device);
 		}
 
-		private static SupportedPageInfo GetPageInfoFromReport(IReport report, bool includePageMargins)
+		internal static SupportedPageInfo GetPageInfoFromReport(IReport report, bool includePageMargins)
 		{
 			int width = (int)Math.Ceiling((double)report.PageWidth.ToTwips());
 			int height = (int)Math.Ceiling((double)report.PageHeight.ToTwips());

@@ -57,18 +57,16 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 			var settings = context.MainContext.HtmlSettings;
 			var units = context.MainContext.Units;
 			// The paper size is emulated only for paginated, non-streaming output. It is taken
-			// from the first report section's page, so later sections with other sizes don't
-			// change @page.
+			// from the report's page (its first section's), so later sections with other sizes
+			// don't change @page.
 			if (settings is { Mode: RenderMode.Paginated } && settings.PreviewSettings.StreamingEnabled == false)
 			{
-				var section = ((ReportBase)report).ReportSections[0].Page;
-
-				var width = section.PageWidth.ToTwips();
-				var height = section.PageHeight.ToTwips();
-				var topMargin = section.TopMargin.ToTwips();
-				var rightMargin = section.RightMargin.ToTwips();
-				var bottomMargin = section.BottomMargin.ToTwips();
-				var leftMargin = section.LeftMargin.ToTwips();
+				var width = report.PageWidth.ToTwips();
+				var height = report.PageHeight.ToTwips();
+				var topMargin = report.TopMargin.ToTwips();
+				var rightMargin = report.RightMargin.ToTwips();
+				var bottomMargin = report.BottomMargin.ToTwips();
+				var leftMargin = report.LeftMargin.ToTwips();
 
 				writer.WriteRawContent("@page{" +
 						string.Format(

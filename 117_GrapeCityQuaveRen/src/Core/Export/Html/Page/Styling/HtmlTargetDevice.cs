@@ -55,17 +55,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
                 return;
             }
 
-            GrapeCity.QuaveRen.Extensibility.Layout.SupportedPageInfo pageInfo;
-            // Without page margins, the last four values are zero, so the layout applies none.
-            // With margins, all six values are -1.
-            if (!settings.IncludePageMargins)
-            {
-                pageInfo = new GrapeCity.QuaveRen.Extensibility.Layout.SupportedPageInfo(-1, -1, 0, 0, 0, 0);
-            }
-            else
-            {
-                pageInfo = new GrapeCity.QuaveRen.Extensibility.Layout.SupportedPageInfo(-1, -1, -1, -1, -1, -1);
-            }
+            // The page size and margins are the report's; without page margins, the page is the
+            // printable area and the margins are zero, so the layout applies none.
+            var pageInfo = GrapeCity.QuaveRen.Rendering.Export.TargetDevice.GetPageInfoFromReport(report, settings.IncludePageMargins);
             capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.FeaturePagination, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(true, pageInfo));
         }
     }
