@@ -1,6 +1,7 @@
 using System.Collections.Specialized;
 using System.IO;
 using System.Reflection;
+using System.Text;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
@@ -18,9 +19,9 @@ namespace GrapeCity.QuaveRen.Tests
 			return Export(export, settings, out _);
 		}
 
-		private static byte[] Export(IRenderingExtension export, NameValueCollection settings, out MemoryStreamProvider streams)
+		private static byte[] Export(IRenderingExtension export, NameValueCollection settings, out MemoryStreamProvider streams, string rdlx = PageReportRunTests.Rdlx)
 		{
-			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
+			using (var report = new PageReport(new StringReader(rdlx)))
 			{
 				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
 				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
@@ -68,13 +69,45 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
-		public void HtmlExportWritesOnePageAStreamWithLinksBetweenThem()
+		public void HtmlExportWritesThePagesWithTheirLinksAndStyleSheet()
 		{
-			var first = System.Text.Encoding.UTF8.GetString(Export(new Export.Html.Page.HtmlRenderingExtension(), new NameValueCollection(), out var streams));
-			System.IO.File.WriteAllText("/tmp/html33b_first.html", first);
-			foreach (var s in streams.GetSecondaryStreams())
-				System.IO.File.WriteAllBytes("/tmp/html33b_" + System.IO.Path.GetFileName(s.Uri.OriginalString.Replace(":", "_")), ((MemoryStream)s.OpenStream()).ToArray());
-			Assert.Contains("Alice", first);
+			var html = Encoding.UTF8.GetString(Export(new Export.Html.Page.HtmlRenderingExtension(), new NameValueCollection(), out var streams,
+				PageReportRunTests.Rdlx.Replace("<Value>=Fields!Customer.Value</Value>",
+					"<Value>=Fields!Customer.Value</Value><Action><Hyperlink>=\"https://example.com/\" &amp; Fields!Customer.Value</Hyperlink></Action>")));
+
+			var pages = html.Split(new[] { "class=\"page\"" }, System.StringSplitOptions.None);
+			Assert.Equal(3, pages.Length); // one page a customer group
+			Assert.Contains("Alice", pages[1]);
+			Assert.DoesNotContain("Bob", pages[1]);
+			Assert.Contains("Bob", pages[2]);
+			Assert.Contains("href=\"https://example.com/Alice\"", pages[1]);
+			Assert.Contains("EvaluationNotice", html); // unlicensed: the pages carry the evaluation notice
+			var css = Assert.Single(streams.GetSecondaryStreams());
+			Assert.Equal("text/css", css.MimeType);
+			Assert.Contains("@import \"" + css.Uri.OriginalString + "\"", html);
+			Assert.Contains("size:612pt 792pt", Encoding.UTF8.GetString(((MemoryStream)css.OpenStream()).ToArray()));
+		}
+
+		[Fact]
+		public void HtmlExportPacksThePagesWithTheirStylesIntoOneMhtMessage()
+		{
+			var mht = Encoding.UTF8.GetString(Export(new Export.Html.Page.HtmlRenderingExtension(), new NameValueCollection { { "MhtOutput", "True" } }, out var streams));
+
+			Assert.Empty(streams.GetSecondaryStreams());
+			Assert.StartsWith("Content-Type: multipart/related", mht);
+			Assert.Contains("Content-Type: text/html", mht);
+			Assert.Contains("<style type=3D\"text/css\">", mht); // the styles go inline (quoted-printable), not into a sheet of their own
+			Assert.DoesNotContain("@import", mht);
+			Assert.Contains("Alice", mht);
+			Assert.Contains("Bob", mht);
+		}
+
+		[Fact]
+		public void HtmlExportRefusesASeparateStyleSheetWhenStreaming()
+		{
+			var error = Assert.Throws<System.Exception>(() => Export(new Export.Html.Page.HtmlRenderingExtension(),
+				new NameValueCollection { { "StyleStream", "True" }, { "StreamingEnabled", "True" } }));
+			Assert.Equal("setting StyleStream not supported for stream mode.", error.Message);
 		}
 
 		[Fact]
