@@ -19,8 +19,10 @@ namespace GrapeCity.QuaveRen.Export.Html.Page
 	/// MhtOutput set, all of them are packed into one web archive (MHT) as the primary stream.
 	/// Written from its callers.
 	/// </summary>
-	public sealed class HtmlRenderingExtension : IRenderingExtension
+	public sealed class HtmlRenderingExtension : IRenderingExtension, IConfigurable
 	{
+		private NameValueCollection _config;
+
 		/// <summary>
 		/// Renders the report as HTML (or MHT) into <paramref name="streams"/>.
 		/// </summary>
@@ -28,7 +30,9 @@ namespace GrapeCity.QuaveRen.Export.Html.Page
 		{
 			if (report == null) throw new ArgumentNullException(nameof(report));
 			if (streams == null) throw new ArgumentNullException(nameof(streams));
-			var htmlSettings = new HtmlSettings(settings);
+			// The copy is kept so that GetSupportedSettings reports the values of the last Render.
+			_config = new NameValueCollection(settings ?? new NameValueCollection());
+			var htmlSettings = new HtmlSettings(_config);
 			try
 			{
 				var rendering = new HtmlRendering(new TextMetricsProvider(new FontsFactory(true, null, null, true)), new GdiRenderersFactory(null));
@@ -80,6 +84,19 @@ namespace GrapeCity.QuaveRen.Export.Html.Page
 		void IRenderingExtension.Render(IReport report, StreamProvider streams)
 		{
 			Render(report, streams, new NameValueCollection());
+		}
+
+		public ISettings GetSupportedSettings()
+		{
+			return GetSupportedSettings(false);
+		}
+
+		/// <summary>
+		/// The HTML settings, filled from the configuration of the last Render.
+		/// </summary>
+		public ISettings GetSupportedSettings(bool fpl)
+		{
+			return new HtmlSettings(_config);
 		}
 	}
 }

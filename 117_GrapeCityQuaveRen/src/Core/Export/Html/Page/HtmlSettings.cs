@@ -1,5 +1,6 @@
 using System.Collections.Specialized;
 using System.ComponentModel;
+using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Tools;
 
@@ -8,7 +9,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
     /// <summary>
     /// Represents settings used by the HTML renderer.
     /// </summary>
-    public sealed class HtmlSettings
+    public sealed class HtmlSettings : ISettings
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="HtmlSettings"/> class getting default values for the settings.
@@ -130,5 +131,21 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
         /// Gets or sets the text added at the beginning of all classes names in the output.
         /// </summary>
         public string StylePrefix { get; set; }
+
+        /// <summary>
+        /// The settings by name, the preview settings' among them (as the viewers' export reads them).
+        /// </summary>
+        NameValueCollection ISettings.GetSettings()
+        {
+            var settings = new NameValueCollection();
+            settings.UpdateSettings(this);
+            settings.UpdateSettings(PreviewSettings);
+            return settings;
+        }
+
+        void ISettings.ApplySettings(NameValueCollection settings)
+        {
+            (settings ?? new NameValueCollection()).ApplyTo(this, true, true);
+        }
     }
 }
