@@ -25,7 +25,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Internal.Export
         Assembly assembly = Assembly.LoadWithPartialName("GrapeCity.QuaveRen.Export.Rdf");
         if (assembly == null)
         {
-          assembly = Assembly.Load(TypeInfo.GetAssemblyFullName("GrapeCity.QuaveRen.Export.Rdf"));
+          assembly = Assembly.Load(AssemblyNames2.GetAssemblyFullName("GrapeCity.QuaveRen.Export.Rdf"));
         }
 
         Type extensionType = assembly.GetType("GrapeCity.QuaveRen.Export.Rdf.RdfRenderingExtension", true, true);

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Core.Rendering.Live;
 
 namespace GrapeCity.QuaveRen.Viewer.Common.Internal
 {

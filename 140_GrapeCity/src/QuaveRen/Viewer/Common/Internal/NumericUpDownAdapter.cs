@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using GrapeCity.QuaveRen.Viewer.Win.Controls;
 
 namespace GrapeCity.QuaveRen.Viewer.Common.Internal
 {
