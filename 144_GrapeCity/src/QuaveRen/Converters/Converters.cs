@@ -321,7 +321,7 @@ namespace GrapeCity.QuaveRen.Converters
 		private static ViewType GetViewType( object parameter )
 		{
 			if ( parameter == null )
-				return (ViewType) -1;
+				return (ViewType) (-1);
 
 			try
 			{

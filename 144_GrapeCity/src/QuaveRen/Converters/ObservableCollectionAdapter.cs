@@ -7,6 +7,7 @@ using GrapeCity.Viewer.Common;
 
 namespace GrapeCity.QuaveRen.Converters
 {
+    using INotifyCollectionChanged = System.Collections.Specialized.INotifyCollectionChanged;
     /// <summary>
     /// Presents a viewer ObservableCollection through the standard .NET change interfaces so WPF
     /// bindings can track it.

@@ -3,13 +3,13 @@ using System.Windows;
 using System.Windows.Controls;
 using GrapeCity.QuaveRen.Viewer.Wpf.View.MultiPage;
 using GrapeCity.Viewer.Common.Implementation;
+using GrapeCity.Viewer.Common;
 using View = GrapeCity.QuaveRen.Viewer.Wpf.View;
 
 namespace GrapeCity.QuaveRen.Converters
 {
 	using System.Collections.ObjectModel;
 	using GrapeCity.QuaveRen.Viewer.Wpf.Converters;
-	using GrapeCity.Viewer.Common;
 
 	public class PagesCollectionConverter : AdapterConverter<INotificationCollection<GrapeCity.Viewer.Common.PageView>, ObservableCollection<IPageModel>>
 	{

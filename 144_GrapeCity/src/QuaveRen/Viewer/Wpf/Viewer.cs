@@ -25,7 +25,12 @@ using GrapeCity.Viewer.WinformsSpecific;
 
 namespace GrapeCity.QuaveRen.Viewer.Wpf
 {
-    [LicenseProvider(typeof(AR7WinViewerLicenseProvider))]
+    // The Open XML package's root namespace DocumentFormat would be found first.
+    using DocumentFormat = GrapeCity.Viewer.Common.DocumentFormat;
+    using IAction = GrapeCity.Viewer.Common.Model.Interactivity.IAction;
+    using DrillthroughAction = GrapeCity.Viewer.Common.Model.Interactivity.DrillthroughAction;
+    using Border = System.Windows.Controls.Border;
+    [LicenseProvider(typeof(QuaveRenViewerLicenseProvider))]
     [TemplatePart(Name = "Sidebar", Type = typeof(TabControl))]
     [TemplatePart(Name = "TocPanel", Type = typeof(TocPanel))]
     [TemplatePart(Name = "ThumbnailPanel", Type = typeof(ThumbnailPanel))]

@@ -10,6 +10,8 @@ using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.QuaveRen.Viewer.Wpf
 {
+	// The Open XML package's root namespace DocumentFormat would be found first.
+	using DocumentFormat = GrapeCity.Viewer.Common.DocumentFormat;
 	sealed class WpfApplicationContext:IApplicationContext
 	{
 		readonly ViewerModel _model;

@@ -1,11 +1,12 @@
 using System;
-using System.Collections.ObjectModel;
 using GrapeCity.QuaveRen.Viewer.Wpf.View;
+using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Implementation;
 using NotifyCollectionChangedAction = GrapeCity.Viewer.Common.NotifyCollectionChangedAction;
 
 namespace GrapeCity.QuaveRen.Viewer.Wpf.Converters
 {
+	using System.Collections.ObjectModel;
 	/// <summary>
 	/// A collection that mirrors a notification collection and converts each item with the given
 	/// function, taking the source item and its index.

@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using GrapeCity.Viewer.Common.ViewModel;
+using Border = System.Windows.Controls.Border;
 
 namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 {

@@ -14,6 +14,7 @@ using GrapeCity.Viewer.Common.ViewModel;
 using Point = System.Windows.Point;
 using Rect = System.Windows.Rect;
 using Size = System.Windows.Size;
+using Border = System.Windows.Controls.Border;
 
 namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 {
