@@ -2,10 +2,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using GrapeCity.Viewer.Common.ViewModel;
-using Border = System.Windows.Controls.Border;
 
 namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 {
+    using Border = System.Windows.Controls.Border;
     /// <summary>
     /// Multi-value parameter input with checkable options in a ListBox.
     /// </summary>

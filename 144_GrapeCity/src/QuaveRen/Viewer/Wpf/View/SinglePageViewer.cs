@@ -14,10 +14,10 @@ using GrapeCity.Viewer.Common.ViewModel;
 using Point = System.Windows.Point;
 using Rect = System.Windows.Rect;
 using Size = System.Windows.Size;
-using Border = System.Windows.Controls.Border;
 
 namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 {
+    using Border = System.Windows.Controls.Border;
     [TemplatePart(Name = SinglePageViewer.ZoomView, Type = typeof(ZoomView))]
     [TemplatePart(Name = SinglePageViewer.PageBorder, Type = typeof(Border))]
     [TemplatePart(Name = SinglePageViewer.HighlightPage, Type = typeof(ContentControl))]
