@@ -23,7 +23,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
 
 		public static WpfApplicationContext CreateViewerContext(ViewerModel model)
 		{
-			var container = new WpfServiceContainer();
+			var container = new Win.WindowsServiceContainer();
 			container.AddService<ICopySelectionService>(new ClipboardCopySelectionService());
 			container.AddService<ISearchService>(new DocumentSearchService());
 			container.AddService<IPrintService>(new WpfPrintService());
