@@ -30,6 +30,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
     using IAction = GrapeCity.Viewer.Common.Model.Interactivity.IAction;
     using DrillthroughAction = GrapeCity.Viewer.Common.Model.Interactivity.DrillthroughAction;
     using Border = System.Windows.Controls.Border;
+    using TocPanel = GrapeCity.QuaveRen.Viewer.Wpf.View.TocPanel;
     [LicenseProvider(typeof(QuaveRenViewerLicenseProvider))]
     [TemplatePart(Name = "Sidebar", Type = typeof(TabControl))]
     [TemplatePart(Name = "TocPanel", Type = typeof(TocPanel))]
