@@ -10,6 +10,8 @@ using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.QuaveRen.Viewer.Wpf
 {
+	// The Open XML package's root namespace DocumentFormat would be found first.
+	using DocumentFormat = GrapeCity.Viewer.Common.DocumentFormat;
 	sealed class WpfApplicationContext:IApplicationContext
 	{
 		readonly ViewerModel _model;
@@ -21,7 +23,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
 
 		public static WpfApplicationContext CreateViewerContext(ViewerModel model)
 		{
-			var container = new WpfServiceContainer();
+			var container = new Win.WindowsServiceContainer();
 			container.AddService<ICopySelectionService>(new ClipboardCopySelectionService());
 			container.AddService<ISearchService>(new DocumentSearchService());
 			container.AddService<IPrintService>(new WpfPrintService());

@@ -5,6 +5,7 @@ using GrapeCity.Viewer.Common.ViewModel;
 
 namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 {
+    using Border = System.Windows.Controls.Border;
     /// <summary>
     /// Multi-value parameter input with checkable options in a ListBox.
     /// </summary>

@@ -17,6 +17,7 @@ using Size = System.Windows.Size;
 
 namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 {
+    using Border = System.Windows.Controls.Border;
     [TemplatePart(Name = SinglePageViewer.ZoomView, Type = typeof(ZoomView))]
     [TemplatePart(Name = SinglePageViewer.PageBorder, Type = typeof(Border))]
     [TemplatePart(Name = SinglePageViewer.HighlightPage, Type = typeof(ContentControl))]
