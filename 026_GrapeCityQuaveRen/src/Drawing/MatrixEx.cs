@@ -93,5 +93,19 @@ namespace GrapeCity.QuaveRen.Drawing
 			return new PointF(x * matrix.M11 + y * matrix.M21 + matrix.M31,
 				x * matrix.M12 + y * matrix.M22 + matrix.M32);
 		}
+
+		/// <summary>
+		/// The bounds of a rectangle mapped through the matrix.
+		/// </summary>
+		public static RectangleF Apply(this Matrix3x2 matrix, RectangleF rect)
+		{
+			var points = new[] { new PointF(rect.Left, rect.Top), new PointF(rect.Right, rect.Top), new PointF(rect.Right, rect.Bottom), new PointF(rect.Left, rect.Bottom) };
+			matrix.TransformPoints(points);
+			float left = Math.Min(Math.Min(points[0].X, points[1].X), Math.Min(points[2].X, points[3].X));
+			float top = Math.Min(Math.Min(points[0].Y, points[1].Y), Math.Min(points[2].Y, points[3].Y));
+			float right = Math.Max(Math.Max(points[0].X, points[1].X), Math.Max(points[2].X, points[3].X));
+			float bottom = Math.Max(Math.Max(points[0].Y, points[1].Y), Math.Max(points[2].Y, points[3].Y));
+			return RectangleF.FromLTRB(left, top, right, bottom);
+		}
 	}
 }

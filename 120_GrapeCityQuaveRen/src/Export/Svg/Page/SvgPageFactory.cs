@@ -3,7 +3,6 @@ using GrapeCity.QuaveRen.Drawing.Core;
 using System;
 using System.Drawing;
 using System.IO;
-using GrapeCity.QuaveRen.Core.Export.Svg.Page.Interactivity;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Export.Svg;
 using GrapeCity.QuaveRen.Rendering.Export;
@@ -42,7 +41,7 @@ namespace GrapeCity.QuaveRen.Export.Svg.Page
 	public class SvgPageFactory
 	{
 		private readonly IFontsFactory _fonts;
-		private readonly GrapeCity.QuaveRen.Core.Export.Svg.Page.Interactivity.InteractivityRenderer _interactivityRenderer;
+		private readonly GrapeCity.QuaveRen.Core.Export.Svg.Internal.SvgInteractivityRenderer _interactivityRenderer;
 		private readonly GrapeCity.QuaveRen.Drawing.Core.ImageManager _images;
 		private readonly SvgPageFactorySettings _settings;
 
@@ -64,7 +63,7 @@ namespace GrapeCity.QuaveRen.Export.Svg.Page
 			SvgPageFactorySettings settings)
 		{
 			_fonts = fonts;
-			_interactivityRenderer = new GrapeCity.QuaveRen.Core.Export.Svg.Page.Interactivity.InteractivityRenderer(linkProvider);
+			_interactivityRenderer = new GrapeCity.QuaveRen.Core.Export.Svg.Internal.SvgInteractivityRenderer(linkProvider);
 			_images = imageManager;
 			_settings = settings;
 		}
@@ -89,18 +88,12 @@ namespace GrapeCity.QuaveRen.Export.Svg.Page
 		public SvgDocumentPage CreatePage(System.Drawing.SizeF size)
 		{
 			var sizeF = GrapeCity.QuaveRen.Drawing.Core.Canvas.Converter.ToSize(size, 96f);
-			var page = new GrapeCity.QuaveRen.Core.Export.Svg.Page.Interactivity.SvgPageContent(_settings.DrawTextAsPath, sizeF, (_fonts as GrapeCity.QuaveRen.Drawing.Core.IGlobalFontsProvider)?.GetFonts());
+			var page = new GrapeCity.QuaveRen.Core.Export.Svg.Internal.SvgPage(_settings.DrawTextAsPath, sizeF, (_fonts as GrapeCity.QuaveRen.Drawing.Core.IGlobalFontsProvider)?.GetFonts());
 
-			var settings = new GrapeCity.QuaveRen.Drawing.Core.GraphicsCanvas.CanvasSettings()
-			{
-				LineBreaking = _settings.LineBreakingAlgorithm,
-				ImageManager = _images,
-			};
-
-			var canvas = GrapeCity.QuaveRen.Core.Export.Svg.Page.Interactivity.SvgGraphicsCanvas.Create(
+			var canvas = GrapeCity.QuaveRen.Core.Export.Svg.Internal.SvgGraphicsCanvas.Create(
 				page,
 				_fonts,
-				settings,
+				_images,
 				new SvgInteractivity(page, _interactivityRenderer));
 
 			var p = new SvgDocumentPage(page, canvas, _interactivityRenderer);
@@ -120,10 +113,10 @@ namespace GrapeCity.QuaveRen.Export.Svg.Page
 	///</remarks>
 	public class SvgDocumentPage
 	{
-		readonly GrapeCity.QuaveRen.Core.Export.Svg.Page.Interactivity.SvgPageContent _page;
-		readonly GrapeCity.QuaveRen.Core.Export.Svg.Page.Interactivity.SvgGraphicsCanvas _svgGraphicsCanvas;
+		readonly GrapeCity.QuaveRen.Core.Export.Svg.Internal.SvgPage _page;
+		readonly GrapeCity.QuaveRen.Core.Export.Svg.Internal.SvgGraphicsCanvas _svgGraphicsCanvas;
 
-		internal SvgDocumentPage(GrapeCity.QuaveRen.Core.Export.Svg.Page.Interactivity.SvgPageContent page, GrapeCity.QuaveRen.Core.Export.Svg.Page.Interactivity.SvgGraphicsCanvas drawingCanvas, GrapeCity.QuaveRen.Core.Export.Svg.Page.Interactivity.InteractivityRenderer inter)
+		internal SvgDocumentPage(GrapeCity.QuaveRen.Core.Export.Svg.Internal.SvgPage page, GrapeCity.QuaveRen.Core.Export.Svg.Internal.SvgGraphicsCanvas drawingCanvas, GrapeCity.QuaveRen.Core.Export.Svg.Internal.SvgInteractivityRenderer inter)
 		{
 			_page = page;
 			_svgGraphicsCanvas = drawingCanvas;
@@ -151,10 +144,10 @@ namespace GrapeCity.QuaveRen.Export.Svg.Page
 	/// </summary>
 	public class SvgInteractivity : IInteractiveAreaRenderer
 	{
-		readonly GrapeCity.QuaveRen.Core.Export.Svg.Page.Interactivity.SvgPageContent _page;
-		readonly GrapeCity.QuaveRen.Core.Export.Svg.Page.Interactivity.InteractivityRenderer _renderer;
+		readonly GrapeCity.QuaveRen.Core.Export.Svg.Internal.SvgPage _page;
+		readonly GrapeCity.QuaveRen.Core.Export.Svg.Internal.SvgInteractivityRenderer _renderer;
 
-		internal SvgInteractivity(GrapeCity.QuaveRen.Core.Export.Svg.Page.Interactivity.SvgPageContent page, GrapeCity.QuaveRen.Core.Export.Svg.Page.Interactivity.InteractivityRenderer renderer)
+		internal SvgInteractivity(GrapeCity.QuaveRen.Core.Export.Svg.Internal.SvgPage page, GrapeCity.QuaveRen.Core.Export.Svg.Internal.SvgInteractivityRenderer renderer)
 		{
 			_page = page ?? throw new ArgumentNullException(nameof(page));
 			_renderer = renderer ?? throw new ArgumentNullException(nameof(renderer));
@@ -201,7 +194,7 @@ namespace GrapeCity.QuaveRen.Export.Svg.Page
 			if (_renderer == null)
 				return;
 
-			_renderer.RenderInteractiveArea(area.Region, area, _page);
+			_renderer.RenderInteractivityRegion(area.Region, area, _page);
 		}
 	}
 
@@ -243,9 +236,9 @@ namespace GrapeCity.QuaveRen.Export.Svg.Page
 			: this(graphicsFactory)
 		{
 			var fct = fonts ?? GrapeCity.QuaveRen.Drawing.Core.FontsFactory.Instance;
-			var textMetricsProvider = new GrapeCity.QuaveRen.Drawing.Core.TextMetricsProvider(fct, new GrapeCity.QuaveRen.Drawing.Core.TextMetricsProvider.TextSettings() { LineBreaking = GrapeCity.QuaveRen.Drawing.Core.LineBreakingAlgorithm.Default }); 
-			_imageRenderer = new GrapeCity.QuaveRen.Core.Export.Svg.Page.Interactivity.SvgImageRenderer(
-				fonts, _graphicsFactory, new SvgSettings { InteractivitySupport = InteractivityType.None }, converterService, LineBreakingAlgorithm.Default, textMetricsProvider);
+			var textMetricsProvider = new GrapeCity.QuaveRen.Drawing.Core.TextMetricsProvider(fct); 
+			_imageRenderer = new GrapeCity.QuaveRen.Export.Svg.Page.Internal.SvgRenderer(
+				fonts, _graphicsFactory, new Settings { InteractivitySupport = GrapeCity.QuaveRen.Rendering.Export.InteractivityType.None }, converterService, LineBreakingAlgorithm.Unicode, textMetricsProvider);
 		}
 
 		/// <summary>
@@ -259,14 +252,14 @@ namespace GrapeCity.QuaveRen.Export.Svg.Page
 		/// <param name="embeddedImage">true if the images should be encoded into Base64 and embedded in the SVG, false otherwise.</param>
 		/// <param name="settings">Represents a set of settings that control the export process</param>
 		[Obsolete("Please don't forget to specify word breaking")]
-		public SvgRenderersFactory(IFontsFactory fonts, IRenderersFactory graphicsFactory, bool embeddedImage, SvgSettings settings, GrapeCity.QuaveRen.Rendering.Image.IImageConverterService converterService = null)
+		public SvgRenderersFactory(IFontsFactory fonts, IRenderersFactory graphicsFactory, bool embeddedImage, Settings settings, GrapeCity.QuaveRen.Rendering.Image.IImageConverterService converterService = null)
 			: this(graphicsFactory)
 		{
 			var fct = fonts ?? GrapeCity.QuaveRen.Drawing.Core.FontsFactory.Instance;
-			var textMetricsProvider = new GrapeCity.QuaveRen.Drawing.Core.TextMetricsProvider(fct, new GrapeCity.QuaveRen.Drawing.Core.TextMetricsProvider.TextSettings() { LineBreaking = GrapeCity.QuaveRen.Drawing.Core.LineBreakingAlgorithm.Default });
-			_imageRenderer = new GrapeCity.QuaveRen.Core.Export.Svg.Page.Interactivity.SvgImageRenderer(
-				fonts, _graphicsFactory, settings ?? new SvgSettings() { InteractivitySupport = InteractivityType.None }, 
-				converterService, LineBreakingAlgorithm.Default, textMetricsProvider);
+			var textMetricsProvider = new GrapeCity.QuaveRen.Drawing.Core.TextMetricsProvider(fct);
+			_imageRenderer = new GrapeCity.QuaveRen.Export.Svg.Page.Internal.SvgRenderer(
+				fonts, _graphicsFactory, settings ?? new Settings() { InteractivitySupport = GrapeCity.QuaveRen.Rendering.Export.InteractivityType.None }, 
+				converterService, LineBreakingAlgorithm.Unicode, textMetricsProvider);
 		}
 
 		/// <summary>
@@ -278,10 +271,10 @@ namespace GrapeCity.QuaveRen.Export.Svg.Page
 		public SvgRenderersFactory(IFontsFactory fonts, IRenderersFactory renderers, ExportSettings settings) : this(renderers)
 		{
 			IFontsFactory fct = fonts ?? GrapeCity.QuaveRen.Drawing.Core.FontsFactory.Instance;
-			var textMetricsProvider = new GrapeCity.QuaveRen.Drawing.Core.TextMetricsProvider(fct, new GrapeCity.QuaveRen.Drawing.Core.TextMetricsProvider.TextSettings() { LineBreaking = settings.LineBreaking });
-			_imageRenderer = new GrapeCity.QuaveRen.Core.Export.Svg.Page.Interactivity.SvgImageRenderer(
+			var textMetricsProvider = new GrapeCity.QuaveRen.Drawing.Core.TextMetricsProvider(fct);
+			_imageRenderer = new GrapeCity.QuaveRen.Export.Svg.Page.Internal.SvgRenderer(
 				fonts, _graphicsFactory,
-				new SvgSettings { InteractivitySupport = InteractivityType.None, DrawTextAsPath = settings.DrawTextAsPath }, settings.ConverterService, settings.LineBreaking, textMetricsProvider);
+				new Settings { InteractivitySupport = GrapeCity.QuaveRen.Rendering.Export.InteractivityType.None, DrawTextAsPath = settings.DrawTextAsPath }, settings.ConverterService, settings.LineBreaking, textMetricsProvider);
 		}
 
 		/// <summary>

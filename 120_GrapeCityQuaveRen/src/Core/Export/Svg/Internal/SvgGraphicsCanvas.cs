@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Drawing.Core;
-using GrapeCity.QuaveRen.Drawing.Core.GraphicsCanvas;
 using GrapeCity.QuaveRen.Export.Svg.Page;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
@@ -20,14 +19,14 @@ namespace GrapeCity.QuaveRen.Core.Export.Svg.Internal
     /// Draws report content onto one SvgPage through a wrapped GraphicsCanvas and passes
     /// interactive areas on to the SvgInteractivity.
     /// </summary>
-    internal sealed class SvgGraphicsCanvas : DrawingCanvasBase, IReportDrawingCanvas, IDrawingCanvas, IInteractiveAreaRenderer
+    internal sealed class SvgGraphicsCanvas : DrawingCanvasBase, IDrawingCanvasEx, IDrawingCanvas, IInteractiveAreaRenderer
     {
         private readonly GcSvgGraphics _svgGraphics;
         private readonly SvgInteractivity _interactivity;
 
-        public static SvgGraphicsCanvas Create(SvgPage page, IFontsFactory fonts, CanvasSettings settings, SvgInteractivity interactivityRenderer)
+        public static SvgGraphicsCanvas Create(SvgPage page, IFontsFactory fonts, ImageManager images, SvgInteractivity interactivityRenderer)
         {
-            return new SvgGraphicsCanvas(page, new GraphicsCanvas(page.Graphics, fonts, settings), interactivityRenderer);
+            return new SvgGraphicsCanvas(page, new GraphicsCanvas(page.Graphics, images, fonts), interactivityRenderer);
         }
 
         private SvgGraphicsCanvas(SvgPage page, IDrawingCanvas graphicsCanvas, SvgInteractivity interactivity) : base(graphicsCanvas)

@@ -10,6 +10,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Export;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using IActionLinkProvider = GrapeCity.QuaveRen.Core.Export.Html.Page.IActionLinkProvider;
 using GrapeCity.Documents.Svg;
 
 namespace GrapeCity.QuaveRen.Core.Export.Svg.Internal
@@ -183,7 +184,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Svg.Internal
         /// </summary>
         public void UrlGoTo(SvgPage page, string link, RectangleF sourceArea, InteractivityType interactivityType)
         {
-            if (interactivityType == InteractivityType.NewWindow)
+            if (interactivityType == InteractivityType.BuiltinHyperlinks)
             {
                 RectangleF rect = sourceArea.ToRect(PixelsPerInch);
                 SvgElement areaElement = SvgInteractivityFactory
@@ -195,7 +196,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Svg.Internal
 
                 page.InteractivityElements.Add(anchorElement);
             }
-            else if (interactivityType == InteractivityType.SameWindow)
+            else if (interactivityType == InteractivityType.Links)
             {
                 _finishActions.Push(() =>
                 {

@@ -1,5 +1,6 @@
 using System.Drawing;
 using GrapeCity.QuaveRen.Core.Export.Svg.Internal.DocumentGenerator;
+using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Drawing.Core;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
@@ -21,9 +22,9 @@ namespace GrapeCity.QuaveRen.Export.Svg.Page.Internal
 		private readonly IImageConverterService _converterService;
 		private readonly LineBreakingAlgorithm _lineBreaking;
 		private readonly ITextMetricsProvider _textMetricsProvider;
-		private readonly SvgSettings _settings; 
+		private readonly Settings _settings; 
 
-		public SvgRenderer(IFontsFactory fonts, IRenderersFactory renderersFactory, SvgSettings settings, IImageConverterService converterService
+		public SvgRenderer(IFontsFactory fonts, IRenderersFactory renderersFactory, Settings settings, IImageConverterService converterService
 			, LineBreakingAlgorithm lineBreaking, ITextMetricsProvider textMetricsProvider)
 		{
 			_fonts = fonts;
@@ -73,7 +74,7 @@ namespace GrapeCity.QuaveRen.Export.Svg.Page.Internal
 			{
 				// Rendering has to finish inside the using block because the SVG is written only
 				// when the generator is disposed.
-				new ItemRenderer(area, svgGenerator).Render(TargetDeviceKind.Image, doContent, true, false);
+				new ItemRenderer(area, svgGenerator).Render(TargetDeviceKind.Screen, doContent, true, false);
 			}
 
 			// The result is copied into a new stream, so the returned stream starts at position

@@ -21,8 +21,8 @@ namespace GrapeCity.QuaveRen.Export.Svg.Page
 		{
 			CompressAttributes = true;
 			EmbedImages = true;
-			InteractivitySupport = Rendering.Export.InteractivityType.Interactive;
-			Target = TargetDeviceKind.Display;
+			InteractivitySupport = Rendering.Export.InteractivityType.InteractivityAreas;
+			Target = TargetDeviceKind.Screen;
 			PageSettings = new PageControllerSettings();
 		}
 
@@ -52,6 +52,10 @@ namespace GrapeCity.QuaveRen.Export.Svg.Page
 		[DefaultValue(null)]
 		public string Title { get; set; }
 
+		/// <summary>Gets or sets whether the text is drawn as path elements.</summary>
+		[DefaultValue(false)]
+		public bool DrawTextAsPath { get; set; }
+
 		/// <summary>
 		/// Gets or sets the value of whether the page margins are included in the rendering.
 		/// </summary>
@@ -60,7 +64,7 @@ namespace GrapeCity.QuaveRen.Export.Svg.Page
 
 		/// <summary>Gets or sets a parameter that determines whether interactive features are supported in output file.</summary>
 		/// <value>True if the document has interactive features like bookmark, drill through etc.; otherwise false.</value>
-		[DefaultValue(InteractivityType.Interactive)]
+		[DefaultValue(InteractivityType.InteractivityAreas)]
 		public InteractivityType InteractivitySupport { get; set; }
 
 		/// <summary>
@@ -72,7 +76,7 @@ namespace GrapeCity.QuaveRen.Export.Svg.Page
 		/// This setting is internal, so callers cannot set it through the public API; Render uses
 		/// it as the target device.
 		/// </summary>
-		[DefaultValue(TargetDeviceKind.Display)]
+		[DefaultValue(TargetDeviceKind.Screen)]
 		internal TargetDeviceKind Target { get; set; }
 
 		/// <summary>

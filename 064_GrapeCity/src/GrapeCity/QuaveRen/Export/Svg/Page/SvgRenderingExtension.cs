@@ -47,13 +47,19 @@ namespace GrapeCity.QuaveRen.Export.Svg.Page
 			var options = new Settings(settings);
 			// The generator is disposed after rendering so the output is finished even when
 			// rendering throws.
-			using (var generator = new SvgGenerator(streamProvider, new GrapeCity.QuaveRen.Rendering.GdiRenderersFactory(null),
-				options.InteractivitySupport, options.Title, options.EmbedImages, options.CompressAttributes, null,SmoothingMode.HighQuality))
+			// Each page is written as its own SVG document into a secondary stream named by the
+			// generator ("_page1", "_page2", ...).
+			var fonts = GrapeCity.QuaveRen.Drawing.Core.FontsFactory.Instance;
+			using (var generator = new GrapeCity.QuaveRen.Core.Export.Svg.Internal.DocumentGenerator.SvgMultiDocumentGenerator(
+				name => streamProvider.CreateSecondaryStream(name, "image/svg+xml", ".svg").OpenStream(),
+				new GrapeCity.QuaveRen.Rendering.GdiRenderersFactory(null),
+				new GrapeCity.QuaveRen.Core.Export.Svg.Internal.DocumentGenerator.SvgGeneratorSettings { InteractivityType = options.InteractivitySupport, DrawTextAsPath = options.DrawTextAsPath },
+				fonts, null, null, new GrapeCity.QuaveRen.Drawing.Core.TextMetricsProvider(fonts)))
 			{
 				var documentRenderer = new DocumentRenderer(report, generator);
 				// A fixed-page report is treated as paginated even when the page settings say
 				// otherwise.
-				documentRenderer.Render(options.Target, options.IncludePageMargins, options.PageSettings, null, EvalPosition.AfterIdle,
+				documentRenderer.Render(options.Target, options.IncludePageMargins, options.PageSettings, null, EvalPosition.Bottom,
 										new LayoutTreeKeeper
 										{
 											LayoutTree = layoutTree,

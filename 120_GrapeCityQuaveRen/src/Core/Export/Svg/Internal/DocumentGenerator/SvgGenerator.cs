@@ -8,7 +8,6 @@ using System.Runtime.Serialization;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Drawing.Core;
 using GrapeCity.QuaveRen.Drawing.Core.Canvas;
-using GrapeCity.QuaveRen.Drawing.Core.GraphicsCanvas;
 using GrapeCity.QuaveRen.Export.Svg.Page;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
@@ -35,7 +34,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Svg.Internal.DocumentGenerator
 		private readonly ImageManager _images;
 		private ITextMetricsProvider _metricsProvider;
 
-		public Action OnPageReady;
+		public System.Action OnPageReady;
 		protected readonly SvgGeneratorSettings Settings;
 		private readonly SvgInteractivityRenderer _interactivityRenderer;
 
@@ -57,7 +56,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Svg.Internal.DocumentGenerator
 		protected IDrawingCanvas CreateCanvas(int pageNumber)
 		{
 			var pageInfo = GetPageDocumentInfo(pageNumber);
-			return SvgGraphicsCanvas.Create(pageInfo, _fonts, new CanvasSettings { LineBreaking = Settings.LineBreaking, ImageManager = _images }
+			return SvgGraphicsCanvas.Create(pageInfo, _fonts, _images
 				, new SvgInteractivity(pageInfo, _interactivityRenderer));
 		}
 
@@ -155,7 +154,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Svg.Internal.DocumentGenerator
 
 			// In ActionsOnly mode a bookmark target becomes an SVG view element whose id comes
 			// from the link provider.
-			if (Settings.InteractivityType == InteractivityType.ActionsOnly)
+			if (Settings.InteractivityType == InteractivityType.Links)
 			{
 				var id = _linkProvider.BookmarkLinkTarget(key);
 				// A target id that already exists on the page, compared case-insensitively, is
@@ -182,7 +181,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Svg.Internal.DocumentGenerator
 			var sourcePageinfo = GetPageDocumentInfo(sourcePage);
 
 			// Outside ActionsOnly mode, bookmark jumps are produced only through AddBookmark.
-			if (Settings.InteractivityType == InteractivityType.ActionsOnly)
+			if (Settings.InteractivityType == InteractivityType.Links)
 			{
 				var href = _linkProvider.BookmarkLink(key, sourcePage);
 				var rect = Converter.ToRect(sourceArea, PixelsPerInch);
