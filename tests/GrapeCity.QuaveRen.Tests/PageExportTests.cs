@@ -192,5 +192,15 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Contains("EvaluationNotice", Text(0)); // unlicensed: the pages carry the evaluation notice
 			}
 		}
+
+		[Fact]
+		public void SvgExportIsRefusedByTheDocumentLibrarysLicenceCheckOnItsFirstPage()
+		{
+			// each page is an SVG document whose graphics apply the key the code holds, a placeholder, which the document
+			// library refuses: the export fails on its first page, as written
+			var e = Assert.ThrowsAny<Exception>(() => Export(new Export.Svg.Page.SvgRenderingExtension(), new NameValueCollection()));
+			Assert.Equal("GrapeCity.Documents.OpenType.LicenseException: Invalid license key.", e.GetType().FullName + ": " + e.Message);
+			Assert.Throws<ArgumentNullException>(() => new Export.Svg.Page.SvgRenderingExtension().Render(null, new MemoryStreamProvider(), null, null));
+		}
 	}
 }

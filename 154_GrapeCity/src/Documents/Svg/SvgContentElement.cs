@@ -42,6 +42,8 @@ namespace GrapeCity.Documents.Svg
       set { _content = value; }
     }
 
+    internal override void WriteElement(XmlWriter writer) => WriteContent(writer);
+
     internal override void WriteContent(XmlWriter writer)
     {
       // The node type chosen at construction decides the writer call, so CDATA stays CDATA and
