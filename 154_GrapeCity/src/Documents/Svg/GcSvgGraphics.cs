@@ -64,8 +64,11 @@ namespace GrapeCity.Documents.Svg
         /// <summary>Whether each character gets its own position (no effect on the raster image).</summary>
         public bool PreciseCharPositions { get; set; }
 
-        /// <summary>Whether images drawn are kept by the document instead of being copied (the bitmap copies them).</summary>
+        /// <summary>Whether images drawn are kept by the document instead of being copied (bitmaps are copied, as the drawing is replayed later).</summary>
         internal bool OwnImages { get; set; }
+
+        /// <summary>The drawing is replayed when the document is made: the images drawn are kept until then.</summary>
+        public override bool ImageCanBeDisposedAfterDrawing => false;
 
         /// <summary>A clip set on the graphics: made on the bitmap graphics when the drawing is replayed.</summary>
         internal sealed class cli : IClipRegion
@@ -243,7 +246,10 @@ namespace GrapeCity.Documents.Svg
         protected override void InternalRemoveClip(IClipRegion clipRegion) => m_Ops.Add(g => g.PopClip(((cli)clipRegion).Get(g)));
 
         protected override void InternalDrawImage(RectangleF dstRect, IImage image, float opacity)
-            => m_Ops.Add(g => g.DrawImage(image, dstRect, null, ImageAlign.StretchImage, opacity));
+        {
+            var kept = !OwnImages && image is GcBitmap bitmap ? bitmap.Clone() : image;
+            m_Ops.Add(g => g.DrawImage(kept, dstRect, null, ImageAlign.StretchImage, opacity));
+        }
 
         protected override void Dispose(bool disposing)
         {
