@@ -9,6 +9,7 @@ using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Viewer.Win.Rendering;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
+using GrapeCity.Viewer.Common.Model.Interactivity;
 using GrapeCity.Viewer.Common.ViewModel;
 using Xunit;
 using Color = System.Drawing.Color;
@@ -379,6 +380,93 @@ namespace GrapeCity.QuaveRen.Tests
 				var zoom = thumbnails.ZoomValue;
 				thumbnails.ZoomIn.Execute(null);
 				Assert.True(thumbnails.ZoomValue > zoom);
+			}
+		}
+
+		// The table of PageReportRunTests with its detail rows hidden until the group's customer box is toggled, and a sum box
+		// that drills through to Lines.rdlx with the customer as its parameter.
+		private static readonly string InteractiveRdlx = PageReportRunTests.Rdlx
+			.Replace("<Details><TableRows><TableRow>", "<Details><TableRows><TableRow><Visibility><Hidden>true</Hidden><ToggleItem>CustomerBox</ToggleItem></Visibility>")
+			.Replace("<Textbox Name=\"SumBox\">", "<Textbox Name=\"SumBox\"><Action><Drillthrough><ReportName>Lines</ReportName><Parameters><Parameter Name=\"Customer\"><Value>=Fields!Customer.Value</Value></Parameter></Parameters></Drillthrough></Action>");
+
+		private sealed class ErrorList : IErrorHandler
+		{
+			public readonly System.Collections.Generic.List<object> Errors = new System.Collections.Generic.List<object>();
+			public void HandleError(Exception exception) => Errors.Add(exception);
+			public void HandleError(ErrorInfo error) => Errors.Add(error);
+		}
+
+		/// <summary>
+		/// What the viewer's RDLX report model does on a run (RdlReport.LoadImpl), from the step behind the engine's licence
+		/// check: its page renderer lays the report out on screen with interactivity and the document model shows that tree.
+		/// </summary>
+		private static IInteractiveDocument ShowOnScreen(Document.PageDocument document)
+		{
+			var assembly = typeof(SectionDocument).Assembly;
+			var rendererType = assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Rdlx.GraphicsRenderingExtension", true);
+			var renderer = (Extensibility.Rendering.IRenderingExtension)Activator.CreateInstance(rendererType, true);
+			var settings = new System.Collections.Specialized.NameValueCollection { ["Target"] = "Screen", ["Interactivity"] = "true" };
+			Assert.Throws<System.ComponentModel.LicenseException>(() => document.Render(renderer, new Rendering.IO.MemoryStreamProvider(), settings));
+			var run = (Extensibility.Rendering.Components.IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+				null, new[] { typeof(bool), typeof(bool) }, null).Invoke(document, new object[] { false, false });
+			renderer.Render(run, new Rendering.IO.MemoryStreamProvider(), settings);
+			var modelType = assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Rdlx.RdlxDocumentModel", true);
+			var model = Activator.CreateInstance(modelType, document, renderer);
+			modelType.GetMethod("SetLayoutTree").Invoke(model, new[] { rendererType.GetProperty("LayoutTree").GetValue(renderer) });
+			return (IInteractiveDocument)model;
+		}
+
+		// Where the viewer's mouse behaviour finds an interactive area of the first page (the toggle image or an action).
+		private static HitTestInfoBase Find(IInteractiveDocument document, string areaId)
+		{
+			for (var y = 0f; y < 3f; y += 0.02f)
+				for (var x = 0f; x < 6f; x += 0.02f)
+				{
+					var hit = document.HitTest(0, x, y);
+					var ddr = hit.GetType().GetProperty("DdrHitTestInfo")?.GetValue(hit);
+					if (hit.AcceptsEvents && (string)ddr.GetType().GetProperty("InteractiveAreaId").GetValue(ddr) == areaId)
+						return hit;
+				}
+			throw new Xunit.Sdk.XunitException("no " + areaId + " area on the first page");
+		}
+
+		// The detail lines shown on the first page of the document model's layout tree.
+		private static int Lines(IInteractiveDocument document) =>
+			Count(((Extensibility.Layout.ILayoutTree)document.GetType().GetProperty("LayoutTree").GetValue(document))[0].BodyArea);
+
+		private static int Count(Extensibility.Layout.ILayoutArea area) =>
+			(area.ContentRange?.Owner is Extensibility.Rendering.Components.ITextBox box && box.Name == "LineBox" ? 1 : 0) + area.Children.Sum(Count);
+
+		[Fact]
+		public void ToggleShowsTheHiddenDetailsAndDrillThroughOpensTheTargetReportWithItsParameter()
+		{
+			var dir = Path.Combine(Path.GetTempPath(), "viewer-toggle-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			File.WriteAllText(Path.Combine(dir, "orders.csv"), "Customer,Amount\r\nAlice,10\r\nBob,25\r\nBob,5\r\n");
+			File.WriteAllText(Path.Combine(dir, "Orders.rdlx"), InteractiveRdlx);
+			File.WriteAllText(Path.Combine(dir, "Lines.rdlx"), RegionRdlx.Replace("Region", "Customer"));
+			using (var pageReport = new PageReport(new FileInfo(Path.Combine(dir, "Orders.rdlx"))))
+			{
+				pageReport.ConfigurationProvider = new HostConfiguration();
+				var errors = new ErrorList();
+				var shown = ShowOnScreen(pageReport.Document);
+				Assert.Equal(0, Lines(shown));
+
+				// toggle: the layout changes, and the viewer runs the report again (DocumentBehavior.OnMouseUp)
+				Assert.Equal(ChangeType.Relayout, shown.ProcessOnClick(Find(shown, ".toggle"), errors).ChangeType);
+				Assert.Equal(1, Lines(ShowOnScreen(pageReport.Document)));
+
+				// drill-through: a new report model for Lines.rdlx, its parameter taken from the clicked group
+				var drill = shown.ProcessOnClick(Find(shown, ".action"), errors);
+				Assert.Empty(errors.Errors);
+				var target = Assert.IsType<DrillthroughAction>(drill.Action).TargetReport;
+				var targetDocument = (Document.PageDocument)target.GetType().GetProperty("Document", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+				Assert.Equal("Alice", targetDocument.Parameters["Customer"].CurrentValue);
+
+				// a drill-through target that doesn't exist: the error handler is told, and the click does nothing
+				File.Delete(Path.Combine(dir, "Lines.rdlx"));
+				Assert.Equal(ChangeResult.Empty, shown.ProcessOnClick(Find(shown, ".action"), errors));
+				Assert.IsType<FileNotFoundException>(Assert.IsType<Exception>(Assert.Single(errors.Errors)).InnerException);
 			}
 		}
 	}

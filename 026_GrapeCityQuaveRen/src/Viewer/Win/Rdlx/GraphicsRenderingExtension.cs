@@ -286,7 +286,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
             if (report == null)
                 throw new ArgumentNullException(nameof(report));
 
-            var dev = new TargetDevice(config.Target, config.Interactivity ? InteractivityType.Links : InteractivityType.None, CreatePageInfo(report, config, isPaginated), isPaginated, config.ProfessionalEdition);
+            var dev = new TargetDevice(config.Target, config.Interactivity ? InteractivityType.InteractivityAreas : InteractivityType.None, CreatePageInfo(report, config, isPaginated), isPaginated, config.ProfessionalEdition);
             if (config.Header)
                 dev.AddFeature(Features.FeatureHeader, new DeviceCapabilities(false, null));
             if (config.Footer)
