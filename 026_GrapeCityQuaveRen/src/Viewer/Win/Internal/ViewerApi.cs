@@ -75,6 +75,20 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Internal
 			_viewerModel.Listen(m => m.HyperlinkUnderline, ApplyHyperlinkSettings);
 		}
 
+		/// <summary>
+		/// The WPF viewer's form: it hands in the level its licence gives (ViewerLicenseHelper). The API
+		/// reads no level: each report takes its own (PageReport.LicenseLevel), as for the Windows viewer.
+		/// </summary>
+		public ViewerApi(
+			ViewerModel viewerModel,
+			ViewerViewModel viewerViewModel,
+			IApplicationContext context,
+			Extensibility.Rendering.Components.LicenseLevel licenseLevel,
+			Action refreshToolbar)
+			: this(viewerModel, viewerViewModel, context, refreshToolbar)
+		{
+		}
+
 		public void Dispose()
 		{
 			UnsubscribeFromDocumentEvents(CurrentSectionDocument);

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Threading;
 using System.Windows;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.ViewModel;
@@ -12,6 +13,24 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
     public sealed class SearchPanel : SidebarPanel
     {
         private readonly DisposablesCollection _listeners;
+
+        internal SearchPanel(ViewerViewModel viewerViewModel, SynchronizationContext context)
+            : base(viewerViewModel)
+        {
+            // The view model's state is sent back to the dependency properties on the UI thread, as
+            // Sidebar does for its Width; the equality check stops the echo through OnVisible/OnEnabled.
+            _listeners = new DisposablesCollection();
+            _listeners.Add(ViewerViewModel.Sidebar.Listen(m => m.SearchPanelVisible, () =>
+            {
+                if (VisibleRuntime != Visible)
+                    context.Send(x => Visible = VisibleRuntime, null);
+            }));
+            _listeners.Add(ViewerViewModel.Sidebar.Listen(m => m.SearchPanelEnabled, () =>
+            {
+                if (EnabledRuntime != Enabled)
+                    context.Send(x => Enabled = EnabledRuntime, null);
+            }));
+        }
         /// <summary>
         /// Removes all listeners
         /// </summary>

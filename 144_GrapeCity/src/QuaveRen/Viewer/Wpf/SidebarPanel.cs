@@ -1,7 +1,9 @@
 using System;
 using System.ComponentModel;
+using System.Threading;
 using System.Windows;
 using GrapeCity.Viewer.Common;
+using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
 
 namespace GrapeCity.QuaveRen.Viewer.Wpf
@@ -90,6 +92,24 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
 		public static readonly DependencyProperty EnabledProperty = DependencyProperty.Register("Enabled", typeof(bool), typeof(ParametersPanel), new PropertyMetadata(false, OnEnabled));
 
 		readonly DisposablesCollection _listeners;
+
+		internal ParametersPanel(ViewerViewModel viewerViewModel, SynchronizationContext context)
+			: base(viewerViewModel)
+		{
+			// The view model's state is sent back to the dependency properties on the UI thread, as
+			// Sidebar does for its Width; the equality check stops the echo through OnVisible/OnEnabled.
+			_listeners = new DisposablesCollection();
+			_listeners.Add(ViewerViewModel.Sidebar.Listen(m => m.ParamsPanelVisible, () =>
+			{
+				if (VisibleRuntime != Visible)
+					context.Send(x => Visible = VisibleRuntime, null);
+			}));
+			_listeners.Add(ViewerViewModel.Sidebar.Listen(m => m.ParamsPanelEnabled, () =>
+			{
+				if (EnabledRuntime != Enabled)
+					context.Send(x => Enabled = EnabledRuntime, null);
+			}));
+		}
 
 		/// <summary>
 		/// Cleans up unmanaged resources.

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Threading;
 using System.Windows;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.ViewModel;
@@ -13,6 +14,24 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
     public sealed class ThumbnailsPanel : SidebarPanel
     {
         private readonly DisposablesCollection _listeners;
+
+        internal ThumbnailsPanel(ViewerViewModel viewerViewModel, SynchronizationContext context)
+            : base(viewerViewModel)
+        {
+            // The view model's state is sent back to the dependency properties on the UI thread, as
+            // Sidebar does for its Width; the equality check stops the echo through OnVisible/OnEnabled.
+            _listeners = new DisposablesCollection();
+            _listeners.Add(ViewerViewModel.Sidebar.Listen(m => m.ThumbnailPanelVisible, () =>
+            {
+                if (VisibleRuntime != Visible)
+                    context.Send(x => Visible = VisibleRuntime, null);
+            }));
+            _listeners.Add(ViewerViewModel.Sidebar.Listen(m => m.ThumbnailPanelEnabled, () =>
+            {
+                if (EnabledRuntime != Enabled)
+                    context.Send(x => Enabled = EnabledRuntime, null);
+            }));
+        }
 
         /// <summary>
         /// Removes all listeners

@@ -30,7 +30,6 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
     using IAction = GrapeCity.Viewer.Common.Model.Interactivity.IAction;
     using DrillthroughAction = GrapeCity.Viewer.Common.Model.Interactivity.DrillthroughAction;
     using Border = System.Windows.Controls.Border;
-    using TocPanel = GrapeCity.QuaveRen.Viewer.Wpf.View.TocPanel;
     [LicenseProvider(typeof(QuaveRenViewerLicenseProvider))]
     [TemplatePart(Name = "Sidebar", Type = typeof(TabControl))]
     [TemplatePart(Name = "TocPanel", Type = typeof(TocPanel))]
@@ -45,7 +44,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
     [DescriptionRes("Desc_Viewer")]
     [System.Drawing.ToolboxBitmap(typeof(WpfResources), "GrapeCity.QuaveRen.Viewer.Wpf.Viewer.bmp")]
     [ToolboxItem(true)]
-    public class Viewer : Control, IDisposable
+    public partial class Viewer : Control, IDisposable
     {
         #region Template Parts
 
@@ -528,11 +527,6 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
         public void LoadDocument(SectionDocument document)
         {
             _api.LoadDocument(document);
-        }
-
-        public void LoadDocument(GrapeCity.QuaveRen.ArsClient.RemoteReportDescriptor report)
-        {
-            _api.LoadDocument(report);
         }
 
         #region Export
