@@ -13,5 +13,7 @@ namespace GrapeCity.Common
         TrialExpired,
         DeploymentActivated,
         DeploymentExpired,
+        // 142's WPF licence validator gives an expired product licence this state.
+        NotActivated,
     }
 }
