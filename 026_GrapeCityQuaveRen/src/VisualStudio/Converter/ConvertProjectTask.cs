@@ -481,12 +481,12 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
 
             File.WriteAllLines(licxFileName, updatedEntries);
 
-            var viewerFullName = typeof(Viewer).AssemblyQualifiedName;
+            var viewerFullName = typeof(Viewer.Win.Viewer).AssemblyQualifiedName;
             // The viewer and PDF export entries are added only when no updated line equals their
             // full name exactly.
             if (!updatedEntries.Contains(viewerFullName))
-                LicensesLicxEditor.AddLicxEntry(project, licxFileName, typeof(Viewer).Assembly.GetName().Name,
-                    typeof(Viewer).AssemblyQualifiedName, true);
+                LicensesLicxEditor.AddLicxEntry(project, licxFileName, typeof(Viewer.Win.Viewer).Assembly.GetName().Name,
+                    typeof(Viewer.Win.Viewer).AssemblyQualifiedName, true);
             var pdfExportFullName = "GrapeCity.QuaveRen.Export.Pdf.Section.PdfExport, " + AssemblyNames3.GetAssemblyFullName(PdfExportAssemblyName);
             if (!updatedEntries.Contains(pdfExportFullName))
                 LicensesLicxEditor.AddLicxEntry(project, licxFileName, PdfExportAssemblyName,
