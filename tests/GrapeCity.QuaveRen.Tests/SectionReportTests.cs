@@ -21,7 +21,7 @@ namespace GrapeCity.QuaveRen.Tests
 	/// </summary>
 	public class SectionReportTests : IDisposable
 	{
-		private static DataTable Orders(int count)
+		internal static DataTable Orders(int count)
 		{
 			var table = new DataTable("Orders");
 			table.Columns.Add("Region", typeof(string));
@@ -37,7 +37,7 @@ namespace GrapeCity.QuaveRen.Tests
 			return report.Sections.Cast<Section>().First(section => section.Type == type);
 		}
 
-		private static SectionReport MakeReport()
+		internal static SectionReport MakeReport()
 		{
 			var report = new SectionReport();
 			report.Sections.Add(SectionType.Detail, "Detail");
@@ -66,7 +66,7 @@ namespace GrapeCity.QuaveRen.Tests
 		/// be installed, else libgdiplus measures taller lines than the engine's one-line box and
 		/// the text is broken after each character.
 		/// </summary>
-		private static void RunBehindLicenceCheck(SectionReport report)
+		internal static void RunBehindLicenceCheck(SectionReport report)
 		{
 			using (var font = new Font("Arial", 10f))
 				Assert.True(font.Name == "Arial" || font.Name == "Liberation Sans", "Arial or Liberation Sans is needed, found " + font.Name);

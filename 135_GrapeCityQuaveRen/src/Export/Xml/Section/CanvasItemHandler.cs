@@ -4,6 +4,7 @@ using DataDynamics.QuaveRen.Export.InternalC;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Document.Section.Document.Filters;
 using GrapeCity.QuaveRen.Core.Document;
+using GrapeCity.QuaveRen.Drawing;
 
 namespace GrapeCity.QuaveRen.Export.Xml.Section
 {
@@ -30,17 +31,17 @@ namespace GrapeCity.QuaveRen.Export.Xml.Section
 			{
 				switch ( item.Type )
 				{
-					case CanvasType.DrawNull:
+					case CanvasType.ResetContext:
 						context.Reset();
 						continue;
 					case CanvasType.IntersectClip:
 						var ic = item as IntersectClip;
 						context.IntersectClipRect( ic.Rectangle );
 						continue;
-					case CanvasType.SaveClip:
+					case CanvasType.PushClipRect:
 						context.PushClipRect();
 						continue;
-					case CanvasType.RestoreClip:
+					case CanvasType.PopClipRect:
 						context.PopClipRect();
 						continue;
 					case CanvasType.SelectFont:
@@ -49,7 +50,7 @@ namespace GrapeCity.QuaveRen.Export.Xml.Section
 						context.SelectFont( fontIndex );
 						continue;
 					case CanvasType.AlignLeft:
-						context.TextAlignment = TextAlignment.General;
+						context.TextAlignment = TextAlignment.Left;
 						continue;
 					case CanvasType.AlignRight:
 						context.TextAlignment = TextAlignment.Right;
@@ -57,7 +58,7 @@ namespace GrapeCity.QuaveRen.Export.Xml.Section
 					case CanvasType.AlignCenter:
 						context.TextAlignment = TextAlignment.Center;
 						continue;
-					case CanvasType.AlignJustified:
+					case CanvasType.AlignJustify:
 						context.TextAlignment = TextAlignment.Justify;
 						continue;
 					case CanvasType.AlignTop:
@@ -174,8 +175,8 @@ namespace GrapeCity.QuaveRen.Export.Xml.Section
 
 						continue;
 
-					case CanvasType.SectionEnd:
-						context.SectionType = SectionType.Document;
+					case CanvasType.SectionInfoEnd:
+						context.SectionType = SectionType.None;
 						context.SectionName = null;
 
 						continue;
@@ -187,12 +188,12 @@ namespace GrapeCity.QuaveRen.Export.Xml.Section
 						context.ControlType = ci.ControlType;
 						context.ControlName = ci.Name;
 						continue;
-						case CanvasType.ControlEnd:
+						case CanvasType.ControlInfoEnd:
 						context.ControlType = default( ControlType );
 						context.ControlName = null;
 						context.RightToLeft = false;
 						continue;
-					case CanvasType.RTL:
+					case CanvasType.RightToLeft:
 						var rtlItem = item as RTL;
 					if ( rtlItem == null )
 					  continue;
@@ -200,7 +201,7 @@ namespace GrapeCity.QuaveRen.Export.Xml.Section
 
 					continue;
 
-					case CanvasType.RTLEnd:
+					case CanvasType.LeftToRight:
 						var rtlItem2 = item as RTL;
 						if ( rtlItem2 != null )
 						{
@@ -209,7 +210,7 @@ namespace GrapeCity.QuaveRen.Export.Xml.Section
 
 						continue;
 					case CanvasType.DrawText2:
-					case CanvasType.Hyperlink:
+					case CanvasType.DrawTextLink:
 					case CanvasType.InputFieldCheckBox:
 					case CanvasType.InputFieldText:
 						string link = string.Empty;
@@ -246,17 +247,11 @@ namespace GrapeCity.QuaveRen.Export.Xml.Section
 							text = inputFieldTextItem.Text;
 						}
 
-						var targetBounds = bounds;
-						if ( context.IsClipActive )
+						// The built text layout has no clip band, so lines of partly clipped text
+						// are not trimmed to the visible part.
+						if ( context.IsClipActive && CanvasUtils.OutsideRect( context.ClipRect, bounds.X, bounds.Y, bounds.Width, bounds.Height ) )
 						{
-							if ( CanvasUtils.OutsideRect( context.ClipRect, bounds.X, bounds.Y, bounds.Width, bounds.Height ) )
-							{
-								continue;
-							}
-
-							// ClipStart and ClipHeight below are measured from this clipped part,
-							// so layout trims lines that fall outside the visible band.
-							targetBounds = RectangleF.Intersect( bounds, context.ClipRect );
+							continue;
 						}
 
 						var lineSpacingPt = 0f;
@@ -275,9 +270,7 @@ namespace GrapeCity.QuaveRen.Export.Xml.Section
 											  CharacterSpacing = context.CharacterSpacing,
 											  LineSpacing = context.LineSpacing,
 											  IsVertical = context.VerticalText,
-											  MultiLine = true,
-											  ClipStart = System.Math.Abs(targetBounds.Y - bounds.Y),
-											  ClipHeight = targetBounds.Height
+											  MultiLine = true
 											  };
 
 							// Width is divided by ScaleX so that line breaking uses the unscaled

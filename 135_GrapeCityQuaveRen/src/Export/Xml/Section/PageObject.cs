@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using GrapeCity.QuaveRen.Document.Section;
+using GrapeCity.QuaveRen.Drawing;
 
 namespace GrapeCity.QuaveRen.Export.Xml.Section
 {
@@ -56,7 +57,7 @@ namespace GrapeCity.QuaveRen.Export.Xml.Section
 			set;
 		}
 
-		public GrapeCity.QuaveRen.Document.Drawing.Font Font
+		public System.Drawing.Font Font
 		{
 			get;
 			set;
@@ -116,7 +117,7 @@ namespace GrapeCity.QuaveRen.Export.Xml.Section
 		}
 
 		/// <summary>
-		/// For General alignment, merges only if the gap left after the previous text is wider than
+		/// For Left alignment, merges only if the gap left after the previous text is wider than
 		/// one average character, or 150 twips when the previous text is empty; other alignments
 		/// always merge.
 		/// </summary>
@@ -124,7 +125,7 @@ namespace GrapeCity.QuaveRen.Export.Xml.Section
 		{
 			bool func = false;
 
-			if ( this.Alignment == TextAlignment.General )
+			if ( this.Alignment == TextAlignment.Left )
 			{
 				int nWidthOfPreviousTextLength;
 				if ( pPrevious.Length == 0 )

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using GrapeCity.QuaveRen.Document.Section;
-using GrapeCity.QuaveRen.Document.Section.Document.Filters;
+using DataDynamics.QuaveRen.Export.InternalC;
 using GrapeCity.QuaveRen.Core.Document.JaldaFen.Table;
 
 namespace GrapeCity.QuaveRen.Export.Xml.Section
@@ -29,7 +29,7 @@ namespace GrapeCity.QuaveRen.Export.Xml.Section
 
 					var newPageObjects = CanvasItemHandler.BuildPageObjects (
 						new CanvasItemHandler.CanvasItemHandlerContext(
-						FilteredDocumentFactory.ConvertToFilteredPage( cell.Page ),
+						CanvasUtils.ConvertToFilteredPage( cell.Page ),
 							locationOffset,
 							handlerContext.TextLayout ) );
 

@@ -878,7 +878,7 @@ namespace DataDynamics.QuaveRen.Export.InternalC
 		/// Padding is in points and the rectangle is in inches, so each side is divided by 72. For
 		/// example, 9 pt of padding is 0.125 in.
 		/// </summary>
-		private static RectangleF DeflateRect(RectangleF rect, PaddingEx padding)
+		internal static RectangleF DeflateRect(RectangleF rect, PaddingEx padding)
 		{
 			rect.X += padding.Left / 72f;
 			rect.Y += padding.Top / 72f;

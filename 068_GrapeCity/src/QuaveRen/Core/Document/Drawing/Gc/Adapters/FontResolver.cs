@@ -171,7 +171,9 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc.Adapters
 
         private GcText.Font FindFont(SystemDrawing.Font font)
         {
-            return FindFont(font.OriginalFontName, font.Bold, font.Italic);
+            // The family GDI+ gave for the name (a metric twin where the named font is not installed) is
+            // looked for next.
+            return FindFont(font.OriginalFontName, font.Bold, font.Italic) ?? FindFont(font.Name, font.Bold, font.Italic);
         }
 
         private GcText.Font FindFont(string originalFontName, bool bold, bool italic)

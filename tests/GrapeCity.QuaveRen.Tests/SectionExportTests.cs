@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Text;
+using GrapeCity.QuaveRen.Export;
+using GrapeCity.QuaveRen.Export.Xml.Section;
+using GrapeCity.QuaveRen.Rendering.Tools;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	/// <summary>
+	/// The section document exports (text, HTML) of a made-up section report run behind the licence check, as
+	/// SectionReportTests does; the exports are created as the viewer's export creates them, by name.
+	/// </summary>
+	public class SectionExportTests
+	{
+		private static SectionReport RunReport()
+		{
+			var report = SectionReportTests.MakeReport();
+			report.DataSource = SectionReportTests.Orders(60);
+			SectionReportTests.RunBehindLicenceCheck(report);
+			return report;
+		}
+
+		private static IDocumentExport ViewerExport(string exportType)
+		{
+			var assembly = typeof(SectionReport).Assembly;
+			var sectionExport = assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Internal.Export.SectionExport", true);
+			var type = assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Internal.Export.ExportType", true);
+			return (IDocumentExport)sectionExport.GetMethod("CreateExportFilter", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+				.Invoke(null, new[] { Enum.Parse(type, exportType) });
+		}
+
+		private static string[] Export(IDocumentExport export, SectionReport report, string pageRange)
+		{
+			using (var stream = new MemoryStream())
+			{
+				export.Export(report.Document, stream, pageRange);
+				stream.Position = 0;
+				return new StreamReader(stream).ReadToEnd().Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+			}
+		}
+
+		[Fact]
+		public void SectionReportToTextGivesLinesOfTheChosenPages()
+		{
+			var report = RunReport();
+			var export = ViewerExport("Xml");
+			Assert.IsType<TextExport>(export);
+
+			var lines = Export(export, report, null);
+			Assert.Contains("Orders by region", lines);
+			Assert.Contains("East", lines);
+			Assert.Contains("Customer 0 10", lines);
+			Assert.Contains("Customer 59 69", lines);
+			Assert.Equal(3, lines.Count(line => line.StartsWith("Page ")));
+			var notice = string.Join(" ", report.Document.Pages[0].EvaluationMessage);
+			Assert.False(string.IsNullOrEmpty(notice));
+			Assert.Equal(3, lines.Count(line => line.Contains(notice)));
+
+			lines = Export(export, report, "2");
+			Assert.Equal(new[] { "Page 2 of 3" }, lines.Where(line => line.StartsWith("Page ")));
+			Assert.DoesNotContain("Customer 0 10", lines);
+		}
+
+		[Fact]
+		public void EncodingTheSettingsCantReadIsRefused()
+		{
+			var settings = new NameValueCollection { { "Encoding", "no-such-encoding" } };
+			Assert.Throws<ArgumentException>(() => settings.ApplyTo(new TextExport(), false, false));
+			settings["Encoding"] = "utf-16";
+			Assert.Equal(Encoding.Unicode, settings.ApplyTo(new TextExport(), false, false).Encoding);
+		}
+	}
+}
