@@ -528,6 +528,11 @@ namespace GrapeCity.QuaveRen
 		}
 
 		/// <summary>
+		/// Assigns a font resolver which is applied to all embedded fonts used in the current report.
+		/// </summary>
+		public IFontResolver FontResolver { get; set; }
+
+		/// <summary>
 		/// Gets whether the pagereport has scopes, when interpreted against the global scope, that are assigned to a delayed content control.
 		/// </summary>
 		[EditorBrowsable(EditorBrowsableState.Never)]

@@ -19,7 +19,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints {
 	[SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods")]
 	internal static partial class ParameterBinder {
 		[SuppressMessage("", "CA1031: por que")]
-		public static IEnumerable<object> ConvertParameters(ReportParameterCollection parameters, ParameterCollection runtimeParameters) {
+		public static IEnumerable<object> ConvertParameters(this ReportParameterCollection parameters, ParameterCollection runtimeParameters) {
 			foreach (var descriptor in parameters) {
 				// A parameter depends on every runtime parameter that lists it among its
 				// dependents.
@@ -98,7 +98,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints {
 			}
 		}
 
-		public static bool ApplyParameters(ParameterCollection reportParameters, Dictionary<string, object[]> parameterValues)
+		public static bool ApplyParameters(this ParameterCollection reportParameters, Dictionary<string, object[]> parameterValues)
 		{
 			if (parameterValues != null)
 			{
@@ -166,7 +166,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints {
             }
         }
 
-		public static ParameterCollection GetDocumentParameters(Report report, RenderingConfiguration config) {
+		public static ParameterCollection GetDocumentParameters(this Report report, RenderingConfiguration config) {
 			return DataTreeBuilder.CreateReportParametersManager(report, null,
 					new DataTreeBuilderConfig {
 						DataProviders = new ProviderFactoryResolver(config.DataProviders)

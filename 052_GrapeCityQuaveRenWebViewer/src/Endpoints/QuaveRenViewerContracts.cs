@@ -41,7 +41,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
         /// onPageReady is a callback signalled as pages become ready, while getOutStream supplies a
         /// stream per output item.
         /// </summary>
-        void RenderHtmlView(object document, System.Func<GrapeCity.QuaveRen.Export.Html.Page.Core.HtmlStreamInfo, GrapeCity.QuaveRen.Export.Html.Page.Core.HtmlStream> getOutStream, ExportRequest settings, System.Action onPageReady);
+        void RenderHtmlView(object document, System.Func<GrapeCity.QuaveRen.Core.Export.Html.Page.HtmlStreamInfo, GrapeCity.QuaveRen.Core.Export.Html.Page.HtmlStream> getOutStream, ExportRequest settings, System.Action onPageReady);
         /// <summary>
         /// Rendering is given a stream buffer so the produced document can write its parts there.
         /// </summary>

@@ -17,7 +17,7 @@ using GrapeCity.QuaveRen.Document;
 using GrapeCity.QuaveRen.Drawing.Core;
 using GrapeCity.QuaveRen.Export.Excel.Page;
 using GrapeCity.QuaveRen.Export.Html.Page;
-using GrapeCity.QuaveRen.Export.Html.Page.Core;
+using GrapeCity.QuaveRen.Core.Export.Html.Page;
 using GrapeCity.QuaveRen.Export.Image.Page;
 using GrapeCity.QuaveRen.Export.Pdf.Page;
 using GrapeCity.QuaveRen.Export.Svg.Page;
@@ -273,7 +273,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
             
             // Only the first invalid parameter's message is reported, and rendering stops before
             // any data is gathered.
-            var errorMessage = documentParameters.FirstOrDefault(p => p.State != ParameterState.Valid)?.ErrorMessage;
+            var errorMessage = documentParameters.FirstOrDefault(p => p.State != ParameterState.HasValidValue)?.ErrorMessage;
             
             if (errorMessage != null)
                 throw new Exception(errorMessage);
@@ -314,8 +314,8 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
                 DataProviders = new ProviderFactoryResolver(_config.DataProviders) 
             };
 
-            var dataSnapshot = DataTreeBuilder.BuildData(rs, cancel, dataProvider: documentBuldConfig,
-                dataParameters: dataParameters, reportInformationService: reportInformationService,
+            var dataSnapshot = DataTreeBuilder.BuildData(rs, cancel, config: documentBuldConfig,
+                parameters: dataParameters, reportInfo: reportInformationService,
                 customContext: customExpressionsContext?.Context);
             // The snapshot is held weakly; once collected, it is reloaded from the ".data.json"
             // entry in the buffer, so that entry must be written before the weak reference can be
@@ -354,7 +354,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
                 DisplayType = report.CustomProperties?["DisplayType"]?.Value?.EvalConst()?.ToString(),
                 SizeType = report.CustomProperties?["SizeType"]?.Value?.EvalConst()?.ToString(),
                 ParametersView = report.CustomProperties?["ParametersView"]?.Value?.EvalConst()?.ToString(),
-                Type = report.IsFixedPageReport ? ReportKind.Paginated : ReportKind.NonPaginated,
+                Type = report.IsFixedPageReport ? ReportKind.Page : ReportKind.Rdl,
                 Exports = ReportServiceFactory.GetAvailableExports()
             };
             return info;
@@ -376,23 +376,23 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
                 PageSettings =
                 {
                     IncludeMargins = true,
-                    BottomMarginIn = (double?) report.BottomMargin.ToInches(),
-                    TopMarginIn = (double?) report.TopMargin.ToInches(),
-                    LeftMarginIn = (double?) report.LeftMargin.ToInches(),
-                    RightMarginIn = (double?) report.RightMargin.ToInches()
+                    BottomMarginIn = (double) report.BottomMargin.ToInches(),
+                    TopMarginIn = (double) report.TopMargin.ToInches(),
+                    LeftMarginIn = (double) report.LeftMargin.ToInches(),
+                    RightMarginIn = (double) report.RightMargin.ToInches()
                 }
             };
 
             // Auto orientation follows the report's paper orientation, and anything other than
             // Landscape becomes Portrait.
-            if (result.PageSettings.Orientation == PageOrientation.Auto)
+            if (result.PageSettings.Orientation == PageOrientation.Default)
                 result.PageSettings.Orientation = report.PaperOrientation == PaperOrientation.Landscape
                     ? PageOrientation.Landscape
                     : PageOrientation.Portrait;
 
             // An undefined paper size follows the current culture's region: metric regions get A4
             // and the others get Letter. If the region lookup throws, A4 is used.
-            if (result.PageSettings.PaperSize == PaperSizes.Undefined)
+            if (result.PageSettings.PaperSize == PaperSizes.Default)
             {
                 var isMetric = true;
                 try
@@ -407,7 +407,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
 
             // In AsDisplayed layout, reports that are not fixed-page are exported to a single
             // sheet.
-            if (result.LayoutMode == LayoutMode.AsDisplayed && !GrapeCity.QuaveRen.Rendering.Components.LayoutAreaExtensionsPublic.IsFixedPage(report))
+            if (result.LayoutMode == LayoutMode.Paginated && !GrapeCity.QuaveRen.Rendering.Components.LayoutAreaExtensionsPublic.IsFixedPage(report))
             {
                 result.MultiSheet = false;
             }

@@ -10,13 +10,14 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Document;
 
 using Report = GrapeCity.QuaveRen.PageReportModel.Report;
+using Action = System.Action;
 using GrapeCity.QuaveRen.Core.Export.Excel.Page;
 using GrapeCity.QuaveRen.Core.Export.Word.Page;
 using GrapeCity.QuaveRen.Core.Export.Word.Settings;
 using GrapeCity.QuaveRen.Core.Scripting;
 using GrapeCity.QuaveRen.Export.Excel.Page;
 using GrapeCity.QuaveRen.Export.Html.Page;
-using GrapeCity.QuaveRen.Export.Html.Page.Core;
+using GrapeCity.QuaveRen.Core.Export.Html.Page;
 using GrapeCity.QuaveRen.Export.Image.Page;
 using GrapeCity.QuaveRen.Export.Svg.Page;
 using GrapeCity.QuaveRen.Export.Word.Page;

@@ -8,7 +8,7 @@ using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Drawing.Core;
 using GrapeCity.QuaveRen.Export.Excel.Page;
 using GrapeCity.QuaveRen.Export.Html.Page;
-using GrapeCity.QuaveRen.Export.Html.Page.Core;
+using GrapeCity.QuaveRen.Core.Export.Html.Page;
 using GrapeCity.QuaveRen.Export.Image.Page;
 using GrapeCity.QuaveRen.Export.Svg.Page;
 using GrapeCity.QuaveRen.Export.Word.Page;
@@ -24,6 +24,8 @@ using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.QuaveRen.Aspnetcore.Viewer.Services;
 using GrapeCity.QuaveRen.Export.Text.Page;
 using GrapeCity.QuaveRen.PageReportModel;
+using GrapeCity.QuaveRen.Loader;
+using GrapeCity.QuaveRen.ReportsCore;
 
 namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
 {
@@ -36,7 +38,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
 #pragma warning restore 618
 		}
 
-		public static IRenderersFactory GetRenderersFactory(IFontsFactory fonts)
+		public static IRenderersFactory GetRenderersFactory(this IFontsFactory fonts)
 		{
 			return new BitmapRenderersFactory(fonts, null, GetImageConverter());
 		}
@@ -65,20 +67,20 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
                  ["Code"] = args =>
                 {
                   var lazyParameters = new Lazy<GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes.Parameters>(() => args.Parameters);
-                  return ReportCustomCodeBuilder.Build(args.Report, null, assemblyLoader, () => lazyParameters.Value);
+                  return ReportCustomCodeBuilder.Build(args.Report, null, assemblyLoader, lazyParameters);
                 }
             }, () => assemblyLoader.Dispose());
 		}
 
-		public static ExcelExport GetExcelExport(IFontsFactory fonts)
+		public static ExcelExport GetExcelExport(this IFontsFactory fonts)
 		{
 			return new ExcelExport(
 				GetTextMetricsProvider(fonts),
 				GetRenderersFactory(fonts),
-				System.Environment.OSVersion.Platform == PlatformID.Win32NT ? SpreadBuilder.EncryptedOpenXmlTools.Export : (Action<Stream,Stream,string>) null);
+				System.Environment.OSVersion.Platform == PlatformID.Win32NT ? global::GrapeCity.SpreadBuilder.EncryptedOpenXmlTools.Export : (Action<Stream,Stream,string>) null);
 		}
 
-		public static void EncryptDocx(Stream stream, WordSecurity securitySettings)
+		public static void EncryptDocx(this Stream stream, WordSecurity securitySettings)
 		{
             stream.Position = 0;
 			
@@ -94,7 +96,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
 			
             using (var ms = new MemoryStream())
             {
-                SpreadBuilder.EncryptedOpenXmlTools.Export(stream, ms, securitySettings.Password);
+                global::GrapeCity.SpreadBuilder.EncryptedOpenXmlTools.Export(stream, ms, securitySettings.Password);
 
                 stream.Position = 0;
                 ms.WriteTo(stream);

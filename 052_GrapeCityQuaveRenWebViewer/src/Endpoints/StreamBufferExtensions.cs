@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using GrapeCity.QuaveRen.Export.Html.Page;
-using GrapeCity.QuaveRen.Export.Html.Page.Core;
+using GrapeCity.QuaveRen.Core.Export.Html.Page;
 
 namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
 {

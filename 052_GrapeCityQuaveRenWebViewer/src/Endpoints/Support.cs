@@ -179,7 +179,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
         /// <param name="getOutStreamFn">A function that provides an output stream for each part of the document.</param>
         /// <param name="exportSettings">Export settings.</param>
         /// <param name="onPageRendered">An action to call when each page is partially rendered.</param>
-        public void RenderHtmlView(Document document, Func<Html.Page.Core.HtmlStreamInfo, Html.Page.Core.HtmlStream> getOutStreamFn, ExportRequest exportSettings, Action onPageRendered)
+        public void RenderHtmlView(Document document, Func<global::GrapeCity.QuaveRen.Core.Export.Html.Page.HtmlStreamInfo, global::GrapeCity.QuaveRen.Core.Export.Html.Page.HtmlStream> getOutStreamFn, ExportRequest exportSettings, Action onPageRendered)
         {
             // A non-null RawHtml setting, whatever its value, turns off paging, the per-page
             // callback and the bookmark table, so the export yields a single raw HTML stream.
@@ -239,7 +239,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
                 // empty table produces no file at all.
                 if (bookmarks.Kids.Count > 0)
                 {
-                    using (var outputStream = getOutStreamFn(new Html.Page.Core.HtmlStreamInfo(".toc.json", "application/json")).Stream)
+                    using (var outputStream = getOutStreamFn(new global::GrapeCity.QuaveRen.Core.Export.Html.Page.HtmlStreamInfo(".toc.json", "application/json")).Stream)
                     using (var writer = new Utf8JsonWriter(outputStream))
                     {
                         JsonSerializer.Serialize(writer, bookmarks);
@@ -250,13 +250,13 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
 
         class HtmlPageWriter : Html.IOutputHtml
         {
-            private readonly Func<Html.Page.Core.HtmlStreamInfo, Html.Page.Core.HtmlStream> getStream;
+            private readonly Func<global::GrapeCity.QuaveRen.Core.Export.Html.Page.HtmlStreamInfo, global::GrapeCity.QuaveRen.Core.Export.Html.Page.HtmlStream> getStream;
             public Action OnPageRendered = null;
             private int documentsWritten = 0;
             private int imagesWritten = 0;
             public readonly Dictionary<string, string> IdsToBookmarks = new Dictionary<string, string>();
 
-            public HtmlPageWriter(Func<Html.Page.Core.HtmlStreamInfo, Html.Page.Core.HtmlStream> getStream)
+            public HtmlPageWriter(Func<global::GrapeCity.QuaveRen.Core.Export.Html.Page.HtmlStreamInfo, global::GrapeCity.QuaveRen.Core.Export.Html.Page.HtmlStream> getStream)
             {
                 this.getStream = getStream;
             }
@@ -285,7 +285,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
                             var bytes = System.Text.Encoding.UTF8.GetBytes(str);
                             // Page files are numbered from 1 in output order, e.g. _page1.html,
                             // _page2.html, because the counter is pre-incremented.
-                            using (var stream = getStream(new Html.Page.Core.HtmlStreamInfo(string.Format("_page{0}.html", ++documentsWritten), "text/html")).Stream)
+                            using (var stream = getStream(new global::GrapeCity.QuaveRen.Core.Export.Html.Page.HtmlStreamInfo(string.Format("_page{0}.html", ++documentsWritten), "text/html")).Stream)
                             {
                                 stream.Write(bytes, 0, (int)bytes.Length);
                             }
@@ -302,7 +302,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
                             // returned name is what the exporter places in the page markup.
                             var fileName = (this.imagesWritten++).ToString() + (info.OutputKind == GrapeCity.QuaveRen.Export.Html.HtmlOutputKind.Image ? ".jpeg" : ".png");
                             var contentType = info.OutputKind == GrapeCity.QuaveRen.Export.Html.HtmlOutputKind.Image ? "image/jpeg" : "image/png";
-                            var streamInfo = new Html.Page.Core.HtmlStreamInfo(fileName, contentType);
+                            var streamInfo = new global::GrapeCity.QuaveRen.Core.Export.Html.Page.HtmlStreamInfo(fileName, contentType);
                             using (var stream = getStream(streamInfo).Stream)
                             {
                                 info.OutputStream.CopyTo(stream);

@@ -64,6 +64,11 @@ namespace GrapeCity.QuaveRen.Export.Image.Page
 
       public void Render(IReport report, Func<int, Stream> streamProvider, ImageRenderingSettings settings)
       {
+         Render(report, streamProvider, settings, System.Threading.CancellationToken.None);
+      }
+
+      public void Render(IReport report, Func<int, Stream> streamProvider, ImageRenderingSettings settings, System.Threading.CancellationToken cancel)
+      {
          if (report == null)
             throw new ArgumentNullException(nameof(report));
          if (streamProvider == null)
@@ -81,7 +86,7 @@ namespace GrapeCity.QuaveRen.Export.Image.Page
          // throws.
          try
          {
-            var renderer = new DocumentRenderer(report, generator);
+            var renderer = new DocumentRenderer(report, generator, cancel);
             // Fixed-page reports are always paginated, whatever the page settings say.
             renderer.Render(settings.Target, report.IsFixedPage() || settings.PageSettings.IsPaginated, settings.PageSettings, settings.Watermark, report.EvaluationPosition);
          }
