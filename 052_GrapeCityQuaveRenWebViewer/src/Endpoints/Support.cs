@@ -115,7 +115,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
             {
                 switch (type)
                 {
-                    case SectionParameter.DataType.DateTime:
+                    case SectionParameter.DataType.Date:
                         return Convert.ToDateTime(value, System.Globalization.CultureInfo.InvariantCulture);
                     case SectionParameter.DataType.Boolean:
                         {
@@ -144,7 +144,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
                     descriptor =>
                     {
                         var type =
-                            descriptor.Type == SectionParameter.DataType.DateTime
+                            descriptor.Type == SectionParameter.DataType.Date
                                 ? "DateTime"
                                 : descriptor.Type == SectionParameter.DataType.Boolean
                                     ? "Boolean"
