@@ -2,7 +2,7 @@ using System;
 using Microsoft.Owin;
 using Owin;
 using GrapeCity.QuaveRen.Aspnetcore.Viewer;
-using GrapeCity.QuaveRen.Web.Viewer.I;
+using GrapeCity.QuaveRen.Web.Viewer.Endpoints;
 using GrapeCity.QuaveRen.Aspnet.Viewer.Owin;
 
 namespace GrapeCity.QuaveRen.Aspnet.Viewer
@@ -26,7 +26,7 @@ namespace GrapeCity.QuaveRen.Aspnet.Viewer
 			configure?.Invoke(settings);
 			// Configuration is derived from the settings only after the caller's changes, so this
 			// must stay after the delegate call.
-			IViewerConfig configuration = settings.CreateConfiguration(new ConfigurationSource(), false);
+			ViewerContext configuration = settings.CreateConfiguration(new RenderTaskManager(), false);
 			OwinViewerBridge.Configure(builder, settings, configuration);
 			// Returns the same builder so further calls can be chained.
 			return builder;

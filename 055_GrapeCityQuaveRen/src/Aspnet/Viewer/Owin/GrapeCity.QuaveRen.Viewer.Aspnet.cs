@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using System.Web.Routing;
 using GrapeCity.QuaveRen.Aspnetcore.Viewer;
 using GrapeCity.QuaveRen.Aspnetcore.Viewer.Services;
-using GrapeCity.QuaveRen.Web.Viewer.I;
+using GrapeCity.QuaveRen.Web.Viewer.Endpoints;
 using Owin;
 using System.Text.Json;
 
@@ -15,23 +15,23 @@ namespace GrapeCity.QuaveRen.Aspnet.Viewer.Owin
     static internal partial class OwinViewerBridge
     {
         public static void Configure(IAppBuilder app, ReportingSettings settings,
-            IViewerConfig config)
+            ViewerContext config)
         {
             HandleRoute($"{settings.Prefix}/reports/{{reportId}}/info", async context =>
             {
-                var response = ReportViewerService.GetReportInfo((string)context.Get("reportId"), config);
+                var response = ReportEndpoints.GetReportInfo((string)context.Get("reportId"), config);
                 await response.WriteToOwin(context.Response);
             });
 
             HandleRoute($"{settings.Prefix}/reports/{{reportId}}/values", async context =>
             {
-                var response = ReportViewerService.GetParameterValues((string)context.Get("reportId"), config);
+                var response = ReportEndpoints.ReportParameterValues((string)context.Get("reportId"), await ParseBody<ReportEndpoints.ParameterValuesQuery>(context.Request), config);
                 await response.WriteToOwin(context.Response);
             });
 
             HandleRoute($"{settings.Prefix}/reports/{{reportId}}/render", async context =>
             {
-                var response = ReportViewerService.Render((string)context.Get("reportId"), await ParseBody<RenderSettings>(context.Request), config);
+                var response = ReportEndpoints.Render((string)context.Get("reportId"), await ParseBody<RenderSettings>(context.Request), config);
                 await response.WriteToOwin(context.Response);
             });
 
@@ -39,13 +39,13 @@ namespace GrapeCity.QuaveRen.Aspnet.Viewer.Owin
             // last segment tells them apart, so the parameter name does not matter for matching.
             HandleRoute($"{settings.Prefix}/reports/{{renderTaskId}}/progress", async context =>
             {
-                var response = ReportViewerService.Progress((IViewerKey<RenderTaskKey>)(string)context.Get("renderTaskId"), config);
+                var response = ReportEndpoints.Progress((TypedId<ExportTask>)(string)context.Get("renderTaskId"), config);
                 await response.WriteToOwin(context.Response);
             });
 
             HandleRoute($"{settings.Prefix}/reports/{{renderTaskId}}/cancel", async context =>
             {
-                var response = ReportViewerService.Cancel((IViewerKey<RenderTaskKey>)(string)context.Get("renderTaskId"), config);
+                var response = ReportEndpoints.Cancel((TypedId<ExportTask>)(string)context.Get("renderTaskId"), config);
                 await response.WriteToOwin(context.Response);
             });
 
@@ -54,7 +54,7 @@ namespace GrapeCity.QuaveRen.Aspnet.Viewer.Owin
                 // This is a plain substring check, so any Accept-Encoding value that contains
                 // "deflate" turns compression on. A missing header gives false.
                 var acceptDeflate = context.Request.Headers["Accept-Encoding"]?.Contains("deflate") ?? false;
-                var response = ReportViewerService.GetToc((IViewerKey<RenderTaskKey>)(string)context.Get("viewId"), config);
+                var response = ReportEndpoints.GetToc((TypedId<ExportTask>)(string)context.Get("viewId"), config);
                 await response.WriteToOwin(context.Response, acceptDeflate);
             });
 
@@ -63,63 +63,63 @@ namespace GrapeCity.QuaveRen.Aspnet.Viewer.Owin
             HandleRoute($"{settings.Prefix}/view/{{viewId}}/page/{{pageIndex:int}}", async context =>
             {
                 var acceptDeflate = context.Request.Headers["Accept-Encoding"]?.Contains("deflate") ?? false;
-                var response = ReportViewerService.GetPage((IViewerKey<RenderTaskKey>)(string)context.Get("viewId"), context.GetInt("pageIndex"), config);
+                var response = ReportEndpoints.GetPage((TypedId<ExportTask>)(string)context.Get("viewId"), context.GetInt("pageIndex"), config);
                 await response.WriteToOwin(context.Response, acceptDeflate);
             });
 
             HandleRoute($"{settings.Prefix}/view/{{viewId}}/page/{{pageIndex:int}}/delayed", async context =>
             {
                 var acceptDeflate = context.Request.Headers["Accept-Encoding"]?.Contains("deflate") ?? false;
-                var response = ReportViewerService.RenderedDelayed((IViewerKey<RenderTaskKey>)(string)context.Get("viewId"), context.GetInt("pageIndex"), config);
+                var response = ReportEndpoints.RenderedDelayed((TypedId<ExportTask>)(string)context.Get("viewId"), context.GetInt("pageIndex"), config);
                 await response.WriteToOwin(context.Response, acceptDeflate);
             });
 
             HandleRoute($"{settings.Prefix}/view/{{viewId}}/resource/{{resourceId}}", async context =>
             {
-                var response = ReportViewerService.Resource((IViewerKey<RenderTaskKey>)(string)context.Get("viewId"), (string)context.Get("resourceId"), config);
+                var response = ReportEndpoints.Resource((TypedId<ExportTask>)(string)context.Get("viewId"), (string)context.Get("resourceId"), config);
                 await response.WriteToOwin(context.Response);
             });
 
             HandleRoute($"{settings.Prefix}/reports/{{reportId}}/export/{{exportType}}", async context =>
             {
-                var response = ReportViewerService.ExportReport((string)context.Get("reportId"), (string)context.Get("exportType"), await ParseBody<RenderSettings> (context.Request), config);
+                var response = ReportEndpoints.ExportReport((string)context.Get("reportId"), (string)context.Get("exportType"), await ParseBody<RenderSettings> (context.Request), config);
                 await response.WriteToOwin(context.Response);
             });
 
             HandleRoute($"{settings.Prefix}/session/{{documentId}}/renderview", async context =>
             {
-                var response = ReportViewerService.RenderView((IViewerKey<DocumentKey>)(string)context.Get("documentId"), await ParseBody<RenderSettings> (context.Request), config);
+                var response = ReportEndpoints.RenderView((TypedId<DocumentTask>)(string)context.Get("documentId"), await ParseBody<RenderSettings> (context.Request), config);
                 await response.WriteToOwin(context.Response);
             });
 
             HandleRoute($"{settings.Prefix}/session/{{documentId}}/export/{{exportType}}", async context =>
             {
-                var response = ReportViewerService.ExportDocument((IViewerKey<DocumentKey>)(string)context.Get("documentId"), (string)context.Get("exportType"), config, await ParseBody<RenderSettings> (context.Request));
+                var response = ReportEndpoints.ExportDocument((TypedId<DocumentTask>)(string)context.Get("documentId"), (string)context.Get("exportType"), config, await ParseBody<RenderSettings> (context.Request));
                 await response.WriteToOwin(context.Response);
             });
 
             HandleRoute($"{settings.Prefix}/session/{{documentId}}/close", async context =>
             {
-                var response = ReportViewerService.ClearSession((IViewerKey<DocumentKey>)(string)context.Get("documentId"), config);
+                var response = ReportEndpoints.ClearSession((TypedId<DocumentTask>)(string)context.Get("documentId"), config);
                 await response.WriteToOwin(context.Response);
             });
 
             HandleRoute($"{settings.Prefix}/session/{{documentId}}/keepalive", async context =>
             {
-                var response = ReportViewerService.KeepAlive((IViewerKey<DocumentKey>)(string)context.Get("documentId"), config);
+                var response = ReportEndpoints.KeepAlive((TypedId<DocumentTask>)(string)context.Get("documentId"), config);
                 await response.WriteToOwin(context.Response);
             });
 
             HandleRoute($"{settings.Prefix}/export/{{exportId}}/{{reportId}}", async context =>
             {
-                var response = ReportViewerService.ExportResult((IViewerKey<RenderTaskKey>)(string)context.Get("exportId"), config);
+                var response = ReportEndpoints.ExportResult((TypedId<ExportTask>)(string)context.Get("exportId"), config);
                 await response.WriteToOwin(context.Response);
             });
 
             HandleRoute($"{settings.Prefix}/language", async context =>
             {
                 // When the browser sends no Accept-Language header, Language is returned as null.
-                await IViewerResponse.Ok(new { Language = context.Request.Headers.Get("Accept-Language") }).WriteToOwin(context.Response);
+                await HttpResult.Ok(new { Language = context.Request.Headers.Get("Accept-Language") }).WriteToOwin(context.Response);
             });
         }
 
@@ -162,16 +162,16 @@ namespace GrapeCity.QuaveRen.Aspnet.Viewer.Owin
                 var body = await rdr.ReadToEndAsync();
                 // An empty body is not valid JSON, so a request with no body makes the
                 // deserializer throw instead of returning default settings.
-                return JsonSerializer.Deserialize<T>(body, JsonOptionsHolder.JsonSerializerOptions);
+                return JsonSerializer.Deserialize<T>(body, JsonDefaults.JsonSerializerOptions);
             }
         }
 
-        private static Task WriteToOwin(this IViewerResponse response, Microsoft.Owin.IOwinResponse httpResponse)
+        private static Task WriteToOwin(this HttpResult response, Microsoft.Owin.IOwinResponse httpResponse)
         {
             // Responses written through this overload are never deflate-compressed.
             return response.WriteTo(new OwinResponseWrapper(httpResponse), false);
         }
-        private static Task WriteToOwin(this IViewerResponse response, Microsoft.Owin.IOwinResponse httpResponse, bool acceptDeflate)
+        private static Task WriteToOwin(this HttpResult response, Microsoft.Owin.IOwinResponse httpResponse, bool acceptDeflate)
         {
             return response.WriteTo(new OwinResponseWrapper(httpResponse), acceptDeflate);
         }

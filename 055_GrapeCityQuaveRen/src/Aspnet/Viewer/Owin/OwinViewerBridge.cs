@@ -3,18 +3,18 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Text.Json;
 using System.IO;
-using GrapeCity.QuaveRen.Web.Viewer.I;
-using ViewerHeaderDictionary = GrapeCity.QuaveRen.Web.Viewer.I.__n9c9f2ae96c0bbc0f4f78bd46;
+using GrapeCity.QuaveRen.Web.Viewer.Endpoints;
+using ViewerHeaderDictionary = GrapeCity.QuaveRen.Web.Viewer.Endpoints.IHeaderCollection;
 
 namespace GrapeCity.QuaveRen.Aspnet.Viewer.Owin
 {
-	static class OwinViewerBridge
+	static partial class OwinViewerBridge
 	{
 		/// <summary>
 		/// Forwards status, content type, body and writes straight to the wrapped OWIN response,
 		/// with no copy or buffering.
 		/// </summary>
-		private class OwinResponseWrapper : IResponseStream
+		private class OwinResponseWrapper : IHttpResponse
 		{
 			private readonly IOwinResponse httpResponse;
 			private ViewerHeaderDictionary headers;

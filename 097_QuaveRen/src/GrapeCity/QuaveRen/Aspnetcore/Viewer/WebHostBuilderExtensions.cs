@@ -1,6 +1,6 @@
 using GrapeCity.QuaveRen.Aspnetcore.Viewer.Endpoints;
 using GrapeCity.QuaveRen.Web.Viewer;
-using GrapeCity.QuaveRen.Web.Viewer.I;
+using GrapeCity.QuaveRen.Web.Viewer.Endpoints;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Routing;
@@ -38,7 +38,7 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Viewer
 			configure?.Invoke(settings);
 			// The false argument is passed as is; its meaning is defined by CreateConfiguration,
 			// not here.
-			var configuration = settings.CreateConfiguration(new ReportDradeVovider(), false);
+			var configuration = settings.CreateConfiguration(new RenderTaskManager(), false);
 			ViewerEndpoints.Configure(builder, settings, configuration);
 			return builder;
 		}
@@ -53,11 +53,11 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Viewer.Endpoints
 		/// Lets the viewer back end write to an ASP.NET Core response without depending on
 		/// HttpResponse; every member passes straight through to the wrapped response.
 		/// </summary>
-		private class HttpResponseAdapter : IResponseWriter
+		private class HttpResponseAdapter : IHttpResponse
 		{
 			private readonly HttpResponse httpResponse;
 
-			private IResponseHeaders responseHeaders;
+			private IHeaderCollection responseHeaders;
 
 			public HttpResponseAdapter(HttpResponse httpResponse)
 			{
@@ -83,7 +83,7 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Viewer.Endpoints
 				return httpResponse.WriteAsync(serializeObject);
 			}
 
-			public IResponseHeaders Headers
+			public IHeaderCollection Headers
 			{
 				get
 				{
@@ -99,7 +99,7 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Viewer.Endpoints
 			}
 		}
 
-		private class HeaderDictionaryAdapter : IResponseHeaders
+		private class HeaderDictionaryAdapter : IHeaderCollection
 		{
 			private readonly IHeaderDictionary httpResponseHeaders;
 
@@ -122,6 +122,8 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Viewer.Endpoints
 
 		private sealed partial class ParameterValuesHandler
 		{
+			internal ViewerContext config;
+
 			internal async Task ParameterValues(HttpContext context)
 			{
 				// The cast assumes the route template defines reportId; if the value is missing,
@@ -129,8 +131,8 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Viewer.Endpoints
 				var reportId = (string)context.GetRouteValue("reportId");
 				// The query is read from the request body, so this handler is meant for requests
 				// that carry a body.
-				var query = await ReadBodyAsync<ReportParametersHandler.ParameterValuesQuery>(context.Request);
-				await WriteToResponse(ReportParametersHandler.ReportParameterValues(reportId, query, config), context.Response);
+				var query = await ReadBodyAsync<ReportEndpoints.ParameterValuesQuery>(context.Request);
+				await WriteToResponse(ReportEndpoints.ReportParameterValues(reportId, query, config), context.Response);
 			}
 		}
 	}

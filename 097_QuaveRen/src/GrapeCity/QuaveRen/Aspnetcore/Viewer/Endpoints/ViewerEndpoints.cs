@@ -4,7 +4,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Routing;
 using Microsoft.Extensions.DependencyInjection;
 using GrapeCity.QuaveRen.Aspnetcore.Viewer;
-using GrapeCity.QuaveRen.Web.Viewer.I;
+using GrapeCity.QuaveRen.Web.Viewer.Endpoints;
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -13,7 +13,7 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Viewer.Endpoints
 {
 	internal static partial class ViewerEndpoints
 	{
-		public static void Configure(IApplicationBuilder app, ReportingSettings settings, __nbc4142b606ddbf000b649052 config)
+		public static void Configure(IApplicationBuilder app, ReportingSettings settings, ViewerContext config)
 		{
 			app.UseRouter(routes =>
 			{
@@ -22,62 +22,56 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Viewer.Endpoints
 				routes.DefaultHandler = new RouteHandler(httpContext => httpContext.Response.WriteAsync(string.Format("Verb =  {0} - Path = {1} - Route values - {2}", httpContext.Request.Method.ToUpperInvariant(), httpContext.Request.Path, string.Join(", ", httpContext.GetRouteData().Values))));
 				routes.MapGet(settings.Prefix + "/reports/{reportId}/info", async context =>
 				{
-					await __nbc07fdc0d074166add6118ab.GetReportInfo((string)context.GetRouteValue("reportId"), config).WriteToResponse(context.Response);
+					await ReportEndpoints.GetReportInfo((string)context.GetRouteValue("reportId"), config).WriteToResponse(context.Response);
 				});
-				// This route and /render go to the same Render call with the same arguments.
-				routes.MapPost(settings.Prefix + "/reports/{reportId}/values", async context =>
-				{
-					var reportId = (string)context.GetRouteValue("reportId");
-					var renderSettings = await ReadBodyAsync<RenderSettings>(context.Request);
-					await __nbc07fdc0d074166add6118ab.Render(reportId, renderSettings, config).WriteToResponse(context.Response);
-				});
+				routes.MapPost(settings.Prefix + "/reports/{reportId}/values", new ParameterValuesHandler { config = config }.ParameterValues);
 				routes.MapPost(settings.Prefix + "/reports/{reportId}/render", async context =>
 				{
 					var reportId = (string)context.GetRouteValue("reportId");
 					var renderSettings = await ReadBodyAsync<RenderSettings>(context.Request);
-					await __nbc07fdc0d074166add6118ab.Render(reportId, renderSettings, config).WriteToResponse(context.Response);
+					await ReportEndpoints.Render(reportId, renderSettings, config).WriteToResponse(context.Response);
 				});
 				routes.MapGet(settings.Prefix + "/reports/{renderTaskId}/progress", async context =>
 				{
 					// This route parses the task id with StrongId.Parse, while the other routes
 					// convert their id strings with an explicit cast.
-					await __nbc07fdc0d074166add6118ab.Progress(StrongId<ViewerIdKey>.Parse(context.GetRouteValue("renderTaskId").ToString()), config).WriteToResponse(context.Response);
+					await ReportEndpoints.Progress(TypedId<ExportTask>.Parse(context.GetRouteValue("renderTaskId").ToString()), config).WriteToResponse(context.Response);
 				});
 				routes.MapPost(settings.Prefix + "/reports/{renderTaskId}/cancel", async context =>
 				{
-					await __nbc07fdc0d074166add6118ab.Cancel((StrongId<ViewerIdKey>)(string)context.GetRouteValue("renderTaskId"), config).WriteToResponse(context.Response);
+					await ReportEndpoints.Cancel((TypedId<ExportTask>)(string)context.GetRouteValue("renderTaskId"), config).WriteToResponse(context.Response);
 				});
 				routes.MapGet(settings.Prefix + "/view/{viewId}/toc", async context =>
 				{
 					// The TOC and page responses may be deflate-compressed, depending on what the
 					// client's Accept-Encoding allows. Every other route always writes
 					// uncompressed.
-					await __nbc07fdc0d074166add6118ab.GetToc((StrongId<ViewerIdKey>)(string)context.GetRouteValue("viewId"), config).WriteToResponseCompressed(context.Response, AcceptsDeflate(context));
+					await ReportEndpoints.GetToc((TypedId<ExportTask>)(string)context.GetRouteValue("viewId"), config).WriteToResponseCompressed(context.Response, AcceptsDeflate(context));
 				});
 				routes.MapGet(settings.Prefix + "/view/{viewId}/page/{pageIndex:int}", async context =>
 				{
 					var viewId = (string)context.GetRouteValue("viewId");
 					var pageIndex = context.GetIntRouteValue("pageIndex");
-					await __nbc07fdc0d074166add6118ab.GetPage((StrongId<ViewerIdKey>)viewId, pageIndex, config).WriteToResponseCompressed(context.Response, AcceptsDeflate(context));
+					await ReportEndpoints.GetPage((TypedId<ExportTask>)viewId, pageIndex, config).WriteToResponseCompressed(context.Response, AcceptsDeflate(context));
 				});
 				routes.MapGet(settings.Prefix + "/view/{viewId}/page/{pageIndex:int}/delayed", async context =>
 				{
 					var viewId = (string)context.GetRouteValue("viewId");
 					var pageIndex = context.GetIntRouteValue("pageIndex");
-					await __nbc07fdc0d074166add6118ab.RenderedDelayed((StrongId<ViewerIdKey>)viewId, pageIndex, config).WriteToResponseCompressed(context.Response, AcceptsDeflate(context));
+					await ReportEndpoints.RenderedDelayed((TypedId<ExportTask>)viewId, pageIndex, config).WriteToResponseCompressed(context.Response, AcceptsDeflate(context));
 				});
 				routes.MapGet(settings.Prefix + "/view/{viewId}/resource/{resourceId}", async context =>
 				{
 					var viewId = (string)context.GetRouteValue("viewId");
 					var resourceId = (string)context.GetRouteValue("resourceId");
-					await __nbc07fdc0d074166add6118ab.Resource((StrongId<ViewerIdKey>)viewId, resourceId, config).WriteToResponse(context.Response);
+					await ReportEndpoints.Resource((TypedId<ExportTask>)viewId, resourceId, config).WriteToResponse(context.Response);
 				});
 				routes.MapPost(settings.Prefix + "/reports/{reportId}/export/{exportType}", async context =>
 				{
 					var reportId = (string)context.GetRouteValue("reportId");
 					var exportType = (string)context.GetRouteValue("exportType");
 					var renderSettings = await ReadBodyAsync<RenderSettings>(context.Request);
-					await __nbc07fdc0d074166add6118ab.ExportReport(reportId, exportType, renderSettings, config).WriteToResponse(context.Response);
+					await ReportEndpoints.ExportReport(reportId, exportType, renderSettings, config).WriteToResponse(context.Response);
 				});
 				routes.MapPost(settings.Prefix + "/session/{documentId}/renderview", async context =>
 				{
@@ -85,7 +79,7 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Viewer.Endpoints
 					var renderSettings = await ReadBodyAsync<RenderSettings>(context.Request);
 					// Document-session routes convert {documentId} to a DocumentIdKey id. View,
 					// task and export routes convert their ids to a ViewerIdKey id.
-					await __nbc07fdc0d074166add6118ab.RenderView((StrongId<DocumentIdKey>)documentId, renderSettings, config).WriteToResponse(context.Response);
+					await ReportEndpoints.RenderView((TypedId<DocumentTask>)documentId, renderSettings, config).WriteToResponse(context.Response);
 				});
 				routes.MapPost(settings.Prefix + "/session/{documentId}/export/{exportType}", async context =>
 				{
@@ -93,28 +87,28 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Viewer.Endpoints
 					var exportType = (string)context.GetRouteValue("exportType");
 					var renderSettings = await ReadBodyAsync<RenderSettings>(context.Request);
 					// Unlike ExportReport, ExportDocument takes config before renderSettings.
-					await __nbc07fdc0d074166add6118ab.ExportDocument((StrongId<DocumentIdKey>)documentId, exportType, config, renderSettings).WriteToResponse(context.Response);
+					await ReportEndpoints.ExportDocument((TypedId<DocumentTask>)documentId, exportType, config, renderSettings).WriteToResponse(context.Response);
 				});
 				routes.MapPost(settings.Prefix + "/session/{documentId}/close", async context =>
 				{
-					await __nbc07fdc0d074166add6118ab.ClearSession((StrongId<DocumentIdKey>)(string)context.GetRouteValue("documentId"), config).WriteToResponse(context.Response);
+					await ReportEndpoints.ClearSession((TypedId<DocumentTask>)(string)context.GetRouteValue("documentId"), config).WriteToResponse(context.Response);
 				});
 				routes.MapPost(settings.Prefix + "/session/{documentId}/keepalive", async context =>
 				{
-					await __nbc07fdc0d074166add6118ab.KeepAlive((StrongId<DocumentIdKey>)(string)context.GetRouteValue("documentId"), config).WriteToResponse(context.Response);
+					await ReportEndpoints.KeepAlive((TypedId<DocumentTask>)(string)context.GetRouteValue("documentId"), config).WriteToResponse(context.Response);
 				});
 				// Only {exportId} is passed on. The {reportId} segment is matched in the route but
 				// never read.
 				routes.MapGet(settings.Prefix + "/export/{exportId}/{reportId}", async context =>
 				{
-					await __nbc07fdc0d074166add6118ab.ExportResult((StrongId<ViewerIdKey>)(string)context.GetRouteValue("exportId"), config).WriteToResponse(context.Response);
+					await ReportEndpoints.ExportResult((TypedId<ExportTask>)(string)context.GetRouteValue("exportId"), config).WriteToResponse(context.Response);
 				});
 				routes.MapGet(settings.Prefix + "/language", async context =>
 				{
 					// The raw first Accept-Language value is returned unparsed, e.g.
 					// "en-US,en;q=0.9". It is an empty string when the header is absent.
 					var language = context.Request.Headers["Accept-Language"].Count > 0 ? context.Request.Headers["Accept-Language"][0] : "";
-					await ResponseFactory.Ok(new global::ValueResult<string>(language)).WriteToResponse(context.Response);
+					await HttpResult.Ok(new global::ValueResult<string>(language)).WriteToResponse(context.Response);
 				});
 			});
 		}
@@ -151,16 +145,16 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Viewer.Endpoints
 		private async static Task<T> ReadBodyAsync<T>(HttpRequest request)
 		{
 			using (var reader = new StreamReader(request.Body))
-				return System.Text.Json.JsonSerializer.Deserialize<T>(await reader.ReadToEndAsync(), __nb50c70715eb4c08cb9cacfe3.JsonSerializerOptions);
+				return System.Text.Json.JsonSerializer.Deserialize<T>(await reader.ReadToEndAsync(), JsonDefaults.JsonSerializerOptions);
 		}
 
-		private static Task WriteToResponse(this ResponseFactory response, HttpResponse httpResponse)
+		private static Task WriteToResponse(this HttpResult response, HttpResponse httpResponse)
 		{
 			// Passing false here means the response is always written without compression.
 			return response.WriteTo(new HttpResponseAdapter(httpResponse), false);
 		}
 
-		private static Task WriteToResponseCompressed(this ResponseFactory response, HttpResponse httpResponse, bool acceptDeflate)
+		private static Task WriteToResponseCompressed(this HttpResult response, HttpResponse httpResponse, bool acceptDeflate)
 		{
 			return response.WriteTo(new HttpResponseAdapter(httpResponse), acceptDeflate);
 		}
