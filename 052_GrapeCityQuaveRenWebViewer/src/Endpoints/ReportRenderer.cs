@@ -407,7 +407,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
 
             // In AsDisplayed layout, reports that are not fixed-page are exported to a single
             // sheet.
-            if (result.LayoutMode == LayoutMode.Paginated && !GrapeCity.QuaveRen.Rendering.Components.LayoutAreaExtensionsPublic.IsFixedPage(report))
+            if (result.LayoutMode == LayoutMode.Galley && !GrapeCity.QuaveRen.Rendering.Components.LayoutAreaExtensionsPublic.IsFixedPage(report))
             {
                 result.MultiSheet = false;
             }
