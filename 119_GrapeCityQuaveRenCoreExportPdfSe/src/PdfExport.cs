@@ -26,14 +26,17 @@ using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Structure;
 using GrapeCity.Documents.Text;
 using ImageFormat = GrapeCity.QuaveRen.Document.Drawing.Imaging.ImageFormat;
-using Page = GrapeCity.Documents.Pdf.Page;
-using DocumentPage = GrapeCity.QuaveRen.Core.Document.Page;
+using GrapeCity.QuaveRen.Core.Export.Pdf.Settings;
+using GrapeCity.QuaveRen.Drawing.Core;
+using DocumentPage = GrapeCity.QuaveRen.Document.Section.Page;
 using Font = GrapeCity.QuaveRen.Document.Drawing.Font;
-using FontStyle = GrapeCity.QuaveRen.Document.Drawing.FontStyle;
+using FontStyle = System.Drawing.FontStyle;
 using TextAlignment = GrapeCity.Documents.Text.TextAlignment;
 
 namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section
 {
+    using Page = GrapeCity.Documents.Pdf.Page;
+
     /// <summary>
     /// Pdf export.
     /// </summary>
@@ -198,9 +201,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section
                 doc.StructTreeRoot.RoleMap.Add("Page", "Part");
                 doc.StructTreeRoot.RoleMap.Add("Section", "Sect");
                 doc.StructTreeRoot.RoleMap.Add(ControlType.Label.ToString(), "Caption");
-                doc.StructTreeRoot.RoleMap.Add(ControlType.Graphic.ToString(), "Art");
-                doc.StructTreeRoot.RoleMap.Add(ControlType.TextBox.ToString(), "P");
-                doc.StructTreeRoot.RoleMap.Add(ControlType.CheckBox.ToString(), "P");
+                doc.StructTreeRoot.RoleMap.Add(ControlType.Shape.ToString(), "Art");
+                doc.StructTreeRoot.RoleMap.Add(ControlType.Textbox.ToString(), "P");
+                doc.StructTreeRoot.RoleMap.Add(ControlType.Checkbox.ToString(), "P");
             }
 
             var hasWatermark = HasWatermark(settings);
@@ -224,7 +227,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section
                 var pdfPage = doc.NewPage();
                 if (pdf20)
                 {
-                    pdfPage.AnnotationsTabsOrder = AnnotationsTabsOrder.WidgetsOrder;
+                    pdfPage.AnnotationsTabsOrder = AnnotationsTabsOrder.WidgetOrder;
                 }
 
                 pdfPage.Landscape = page.Orientation == PageOrientation.Landscape;
@@ -283,6 +286,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section
                         if (bookmarks == null)
                             return;
 
+
                         var strBookmark = link.Remove(0, "toc://".Length);
                         var bookmark = bookmarks
                             .Cast<Bookmark>()
@@ -297,8 +301,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section
                             bmKeys[bookmark] = namedDestination;
                         }
 
-                        Action<LinkAnnotation, string, string> addFunc = AddAndCopyLink;
-                        addFunc.Invoke(new LinkAnnotation(bounds, new DestinationRef(namedDestination))
+                        Action<LinkAnnotation, string, string> addRefFunc = AddAndCopyLink;
+                        addRefFunc.Invoke(new LinkAnnotation(bounds, new DestinationRef(namedDestination))
                         {
                             Flags = settings.Version == PdfVersion.Pdf11
                                 ? AnnotationFlags.None
@@ -583,7 +587,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section
                 TextAlignment = TextAlignment.Center,
                 MaxWidth = rectangleWatermark.Width,
                 MaxHeight = rectangleWatermark.Height,
-                FontFallbackScope = fontsCandidate.Count > 0 ? FontFallbackScope.GrapeCity : FontFallbackScope.System
+                FontFallbackScope = fontsCandidate.Count > 0 ? FontFallbackScope.FontCollectionOnly : FontFallbackScope.Default
             };
             layout.Append(watermark.Text, watermark.TextFormat);
             layout.PerformLayout(false);
@@ -719,9 +723,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section
             if (isTagged)
             {
                 // The tagged evaluation watermark is a TextBox element that covers the whole page.
-                watermark = CreateStructElement(pdfPage, ControlType.TextBox.ToString(), "Watermark" + pageIndex, new RectangleF(PointF.Empty, pdfPage.Size), "Watermark");
+                watermark = CreateStructElement(pdfPage, ControlType.Textbox.ToString(), "Watermark" + pageIndex, new RectangleF(PointF.Empty, pdfPage.Size), "Watermark");
                 pageStruct.Children.Add(watermark);
-                pdfPage.Graphics.BeginMarkedContent(new TagMcid(ControlType.TextBox.ToString(), mcid));
+                pdfPage.Graphics.BeginMarkedContent(new TagMcid(ControlType.Textbox.ToString(), mcid));
             }
 
             // The text is rotated -45 degrees about the page centre. The transform stays on the
@@ -805,7 +809,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section
                 // Picture controls take title and description from the first resourced item
                 // between the control marker and its end marker. Blank values keep the control
                 // name and type.
-                foreach (var controlItem in control.Page.CanvasItems.SkipWhile(i => i != control).TakeWhile(i => !(i is ControlInfoEnd)))
+                foreach (var controlItem in control.Page.CanvasItemsInternal.SkipWhile(i => i != control).TakeWhile(i => !(i is ControlInfoEnd)))
                 {
                     if (controlItem is ResourcedCanvasItem item)
                     {
@@ -962,8 +966,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section
                      settings.Version == PdfVersion.Pdf20)
             {
                 doc.ViewerPreferences.Duplex = settings.PrintPresets.DuplexMode == DuplexMode.Undefined
-                    ? Duplex.None
-                    : (settings.PrintPresets.DuplexMode == DuplexMode.DuplexFlipLongEdge ? Duplex.LongFlipped : Duplex.ShortFlipped);
+                    ? (Duplex?)null
+                    : (settings.PrintPresets.DuplexMode == DuplexMode.DuplexFlipLongEdge ? Duplex.DuplexFlipLongEdge : Duplex.DuplexFlipShortEdge);
                 // The NumberOfCopies enum value is used directly as the copy count.
                 doc.ViewerPreferences.NumCopies = (int)settings.PrintPresets.NumberOfCopies;
                 doc.ViewerPreferences.PrintScaling = settings.PrintPresets.PageScaling == PageScaling.None
@@ -1045,10 +1049,10 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section
             if ((displayMode & DisplayMode.FullScreen) != DisplayMode.None)
                 return PageMode.FullScreen;
             if ((displayMode & DisplayMode.Outlines) != DisplayMode.None)
-                return PageMode.Outlines;
+                return PageMode.UseOutlines;
             if ((displayMode & DisplayMode.Thumbs) != DisplayMode.None)
-                return PageMode.Thumbs;
-            return (displayMode & DisplayMode.None) != DisplayMode.None ? PageMode.None : PageMode.UseDocumentOutlines;
+                return PageMode.UseThumbs;
+            return (displayMode & DisplayMode.None) != DisplayMode.None ? PageMode.UseNone : PageMode.Automatic;
         }
 
         private static string GetPdfVersion(PdfVersion pdfVersion)
@@ -1103,28 +1107,28 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section
             switch (pdfVersion)
             {
                 case PdfVersion.PDFA1a:
-                    level = PdfAConformanceLevel.PdfA1A;
+                    level = PdfAConformanceLevel.PdfA1a;
                     break;
                 case PdfVersion.PDFA1b:
-                    level = PdfAConformanceLevel.PdfA1B;
+                    level = PdfAConformanceLevel.PdfA1b;
                     break;
                 case PdfVersion.PDFA2a:
-                    level = PdfAConformanceLevel.PdfA2A;
+                    level = PdfAConformanceLevel.PdfA2a;
                     break;
                 case PdfVersion.PDFA2b:
-                    level = PdfAConformanceLevel.PdfA2B;
+                    level = PdfAConformanceLevel.PdfA2b;
                     break;
                 case PdfVersion.PDFA2u:
-                    level = PdfAConformanceLevel.PdfA2U;
+                    level = PdfAConformanceLevel.PdfA2u;
                     break;
                 case PdfVersion.PDFA3a:
-                    level = PdfAConformanceLevel.PdfA3A;
+                    level = PdfAConformanceLevel.PdfA3a;
                     break;
                 case PdfVersion.PDFA3b:
-                    level = PdfAConformanceLevel.PdfA3B;
+                    level = PdfAConformanceLevel.PdfA3b;
                     break;
                 case PdfVersion.PDFA3u:
-                    level = PdfAConformanceLevel.PdfA3U;
+                    level = PdfAConformanceLevel.PdfA3u;
                     break;
                 // Plain PDF versions and PDF/UA carry no PDF/A level.
                 default:
@@ -1139,28 +1143,28 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section
             // Copying is allowed when either AllowCopy or AllowAccessibleReaders is set.
             return (permissions & PdfPermissions.AllowCopy) == PdfPermissions.None
                    && (permissions & PdfPermissions.AllowAccessibleReaders) == PdfPermissions.None ?
-                CopyContentPermissions.NoPermission : CopyContentPermissions.Allow;
+                CopyContentPermissions.Disabled : CopyContentPermissions.Enabled;
         }
 
         private static EditingPermissions GetEditingPermissions(PdfPermissions permissions)
         {
             // Each set flag adds one editing right. No flags gives EditingPermissions.None.
-            EditingPermissions edit = EditingPermissions.None;
+            EditingPermissions edit = EditingPermissions.Disabled;
             if ((permissions & PdfPermissions.AllowAssembly) != PdfPermissions.None)
                 edit |= EditingPermissions.AssembleDocument;
             if ((permissions & PdfPermissions.AllowFillIn) != PdfPermissions.None)
-                edit |= EditingPermissions.Fill;
+                edit |= EditingPermissions.FillFieldValues;
             if ((permissions & PdfPermissions.AllowModifyAnnotations) != PdfPermissions.None)
-                edit |= EditingPermissions.ModifyAnnotations;
+                edit |= EditingPermissions.CreateModifyAnnotationsFillFieldValues;
             if ((permissions & PdfPermissions.AllowModifyContents) != PdfPermissions.None)
-                edit |= EditingPermissions.ModifyContents;
+                edit |= EditingPermissions.CreateModifyFormFields;
             return edit;
         }
 
         private static PrintingPermissions GetPrintingPermissions(PdfPermissions permissions)
         {
             return (permissions & PdfPermissions.AllowPrint) == PdfPermissions.None ?
-                PrintingPermissions.NoPermission : PrintingPermissions.Allow;
+                PrintingPermissions.Disabled : PrintingPermissions.Enabled;
         }
 
         private static IEnumerable<string> ParseKeywords(string keywords)
@@ -1228,7 +1232,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section
                         {
                             AlignHorz = ConvertImageAlignment(stamp.ImageAlignment),
                             AlignVert = ImageAlignVert.Center,
-                            BestFit = true,
+                            StretchHorz = true,
+                            StretchVert = true,
+                            KeepAspectRatio = true,
                         });
                     }
                 }
@@ -1350,7 +1356,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section
                 hashAlgorithm = GrapeCity.Documents.Pdf.Security.OID.HashAlgorithms.SHA512;
             }
 
-            var pkcs7 = new Pkcs7SignatureBuilder(signingInfo.Certificate, Pkcs7SignatureBuilder.SignatureFormat.Detached, null)
+            var pkcs7 = new Pkcs7SignatureBuilder(signingInfo.Certificate, Pkcs7SignatureBuilder.SignatureFormat.adbe_pkcs7_detached, null)
             {
                 Format = signingInfo.SignatureFormat,
                 HashAlgorithm = hashAlgorithm
@@ -1363,7 +1369,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section
                 Reason = signingInfo.Reason ?? string.Empty,
                 TimeStamp = signingInfo.TimeStamp.ServerUrl == null ?
                     null :
-                    new TimeStamp(signingInfo.TimeStamp.ServerUrl.ToString(), signingInfo.TimeStamp.UserName ?? string.Empty, signingInfo.TimeStamp.Password ?? string.Empty, null),
+                    new TimeStamp(signingInfo.TimeStamp.ServerUrl.ToString(), signingInfo.TimeStamp.UserName ?? string.Empty, signingInfo.TimeStamp.Password ?? string.Empty, (GrapeCity.Documents.Pdf.Security.OID)null),
                 DocumentAccessPermissions = ConvertCertificationLevel(signingInfo.SignatureCertificationLevel),
                 SignatureBuilder = pkcs7,
                 SignatureAppearance = null
@@ -1393,9 +1399,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section
                 switch (permissions.GetValueOrDefault())
                 {
                     case CertificationLevel.FormFilling:
-                        return GrapeCity.Documents.Pdf.Security.AccessPermissions.Fill;
+                        return GrapeCity.Documents.Pdf.Security.AccessPermissions.FormFilling;
                     case CertificationLevel.FormFillingAnnotations:
-                        return GrapeCity.Documents.Pdf.Security.AccessPermissions.AnnotationsAndFill;
+                        return GrapeCity.Documents.Pdf.Security.AccessPermissions.FormFillingAndAnnotations;
                     case CertificationLevel.NoChangesAllowed:
                         return GrapeCity.Documents.Pdf.Security.AccessPermissions.NoChanges;
                 }

@@ -3,6 +3,8 @@ using System.Drawing;
 using System.Linq;
 using GrapeCity.QuaveRen.Core.Document.Drawing.Gc;
 using GrapeCity.QuaveRen.Document.Section;
+using TextAlignment = GrapeCity.QuaveRen.Drawing.TextAlignment;
+using GrapeCity.QuaveRen.Export.Pdf.Win.Tools;
 
 namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section.Forms
 {
@@ -68,9 +70,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section.Forms
 			field.Widgets.Add(item);
 		}
 
-		private GrapeCity.Documents.Pdf.Annotations.Border CreateScaledBorder(InputFieldItem inputField, GrapeCity.Documents.Pdf.EldeRaGraphics graphics)
+		private GrapeCity.Documents.Pdf.Border CreateScaledBorder(InputFieldItem inputField, GrapeCity.Documents.Pdf.EldeRaGraphics graphics)
 		{
-			GrapeCity.Documents.Pdf.Annotations.Border border = this.CreateBorder(inputField);
+			GrapeCity.Documents.Pdf.Border border = this.CreateBorder(inputField);
 			// Only the horizontal scale factor M11 is applied to the border width; under a 2x
 			// horizontal transform a 1 point border becomes 2 points.
 			border.Width = border.Width * graphics.Transform.M11;
@@ -101,7 +103,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section.Forms
 			widgetAnnotation2.DefaultAppearance.ForeColor = state.ForeColor;
 			// Only the first font the cache returns is used; when none is found the default
 			// appearance keeps the library font.
-			GrapeCity.Documents.Text.Font font = this.fontCache.GetFonts(state.Font).FirstOrDefault<GrapeCity.Documents.Text.Font>();
+			GrapeCity.Documents.Text.Font font = this.fontCache.GetFonts(state.Font.ToSection()).FirstOrDefault<GrapeCity.Documents.Text.Font>();
 			if (font != null)
 			{
 				widgetAnnotation2.DefaultAppearance.Font = font;
@@ -163,9 +165,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section.Forms
 			}
 		}
 
-		private GrapeCity.Documents.Pdf.Annotations.Border CreateBorder(InputFieldItem inputField)
+		private GrapeCity.Documents.Pdf.Border CreateBorder(InputFieldItem inputField)
 		{
-			return new GrapeCity.Documents.Pdf.Annotations.Border()
+			return new GrapeCity.Documents.Pdf.Border()
 			{
 				Color = inputField.BorderColor,
 				Width = inputField.BorderWidth,

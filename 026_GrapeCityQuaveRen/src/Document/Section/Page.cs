@@ -1160,6 +1160,30 @@ namespace GrapeCity.QuaveRen.Document.Section
 			return true;
 		}
 
+		/// <summary>
+		/// Hands the page's canvas items, then its evaluation items, to <paramref name="renderer"/> between BeginPage and
+		/// EndPage (the section PDF export draws a page so).
+		/// </summary>
+		public void Render(ICanvasItemRenderer renderer)
+		{
+			if(renderer == null)
+				throw new ArgumentNullException("renderer");
+			renderer.BeginPage(this);
+			foreach(CanvasItem canvasItem in CanvasItemsInternal)
+				renderer.Render(canvasItem);
+			if(IsEval)
+			{
+				if(_evaluationItems == null)
+					SetEvalItemsCollection();
+				foreach(CanvasItem evalItem in _evaluationItems)
+				{
+					evalItem.Page = this;
+					renderer.Render(evalItem);
+				}
+			}
+			renderer.EndPage();
+		}
+
 		internal void RenderEvalItems()
 		{
 			if(IsEval)

@@ -16,8 +16,9 @@ using GrapeCity.Documents.Svg;
 using GrapeCity.Documents.Text;
 using Page = GrapeCity.QuaveRen.Document.Section.Page;
 using Pen = GrapeCity.Documents.Drawing.Pen;
-using TextAlignment = GrapeCity.QuaveRen.Document.Section.TextAlignment;
-using VerticalTextAlignment = GrapeCity.QuaveRen.Document.Section.VerticalTextAlignment;
+using TextAlignment = GrapeCity.QuaveRen.Drawing.TextAlignment;
+using VerticalTextAlignment = GrapeCity.QuaveRen.Drawing.VerticalTextAlignment;
+using GrapeCity.QuaveRen.Drawing.Core;
 using GrapeCity.QuaveRen.Core.Document.Utility;
 
 namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc

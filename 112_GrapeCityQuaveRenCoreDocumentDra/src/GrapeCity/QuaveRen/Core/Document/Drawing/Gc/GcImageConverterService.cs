@@ -9,7 +9,7 @@ using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Text;
 using ImageFormat = GrapeCity.QuaveRen.Document.Drawing.Imaging.ImageFormat;
 using DocumentFont = GrapeCity.QuaveRen.Document.Drawing.Font;
-using DocumentFontStyle = GrapeCity.QuaveRen.Document.Drawing.FontStyle;
+using DocumentFontStyle = System.Drawing.FontStyle;
 
 namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
 {
