@@ -118,7 +118,7 @@ namespace GrapeCity.QuaveRen
 		/// drawn width steady on the device: a thickness value of 2 at PageScale 0.5 gives a width
 		/// of 4 page units.
 		/// </summary>
-		private static float GetBorderLineWidth(BorderLineStyle borderLineStyle, float pageScale)
+		internal static float GetBorderLineWidth(BorderLineStyle borderLineStyle, float pageScale)
 		{
 			return (int)m_btThickness[(int)borderLineStyle] / pageScale;
 		}

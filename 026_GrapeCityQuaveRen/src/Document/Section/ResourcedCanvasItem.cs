@@ -96,6 +96,27 @@ namespace GrapeCity.QuaveRen.Document.Section
 		}
 		/// <exclude />
 		[EditorBrowsable(EditorBrowsableState.Never)]
+		/// <summary>
+		/// The item's image in one of <paramref name="allowedFormats"/>: its own format when allowed, else converted to the
+		/// first (112's section renderer reads images so).
+		/// </summary>
+		public GrapeCity.QuaveRen.Core.Document.ImageData ConvertImageData(GrapeCity.QuaveRen.Document.Drawing.Imaging.ImageFormat[] allowedFormats, bool fixRotation)
+		{
+			RawImageResourceData data;
+			int innerKey;
+			if (!GetBinaryData(out data, out innerKey))
+				throw new InvalidOperationException("The item holds no image.");
+			var stream = new MemoryStream();
+			var bytes = data.Data as byte[];
+			if (bytes != null)
+				stream.Write(bytes, 0, bytes.Length);
+			else
+				using (var image = data.CreateImage())
+					image.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+			stream.Position = 0;
+			return new GrapeCity.QuaveRen.Core.Document.Drawing.Gc.GcImageConverterService(null).Convert(stream, allowedFormats, fixRotation);
+		}
+
 		public string Title { get; set; }
 		/// <exclude />
 		[EditorBrowsable(EditorBrowsableState.Never)]

@@ -16,6 +16,9 @@ namespace GrapeCity.QuaveRen.Core.Document
 
 		public VerticalTextAlignment VerticalAlignment;
 
+		/// <summary>The tab stops of the text (the section renderer sets them from its state).</summary>
+		public TabStopsItem.TabStop[] TabStops;
+
 		private PaddingEx _padding;
 
 		private TextJustify _textJustify;

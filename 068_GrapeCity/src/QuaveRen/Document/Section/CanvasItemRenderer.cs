@@ -35,6 +35,12 @@ namespace GrapeCity.QuaveRen.Document.Section
 			Page = null;
 		}
 
+		/// <summary>Starts again from the default state (a ResetContext item).</summary>
+		protected void Reset()
+		{
+			State = new RenderState();
+		}
+
 		public virtual void Render(CanvasItem item)
 		{
 			switch (item)

@@ -73,6 +73,8 @@ namespace GrapeCity.QuaveRen.Document.Section
         // Image and SVGImage are named by the PDF engine's image drawing (131 PsPage.DrawImage); nothing in the tree writes them.
         Image = 71,
         SVGImage = 72,
+        // 111's SVG item names the kind so.
+        SVG = SVGImage,
         // The input field items (111) are in no part's numbering; they follow the last value.
         InputFieldText = 73,
         InputFieldCheckBox = 74,

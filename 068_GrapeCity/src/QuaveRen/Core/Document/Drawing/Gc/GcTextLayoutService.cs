@@ -16,7 +16,7 @@ using ResourceStrings = GrapeCity.QuaveRen.Core.Document.Support.ResourceStrings
 
 namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
 {
-	public sealed class GcTextLayoutService : ITextLayoutService
+	public sealed partial class GcTextLayoutService : ITextLayoutService
 	{
 		internal static TextFormat CreateTextFormat(
 			Font font,

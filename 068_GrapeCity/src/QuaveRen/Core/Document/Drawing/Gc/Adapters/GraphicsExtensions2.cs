@@ -76,6 +76,14 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc.Adapters
             return GallaNix.DashStyle.Solid;
         }
 
+        /// <summary>The dash of an input field's border (the section PDF export's renderer; 112's
+        /// DrawingStyleExtensions holds the same for the later drawing layer).</summary>
+        public static GallaNix.DashStyle ToDashStyle(this InputBorderStyle self)
+        {
+            // An underline is solid, a double underline dashed; other styles are drawn solid.
+            return self == InputBorderStyle.UnderlineDouble ? GallaNix.DashStyle.Dash : GallaNix.DashStyle.Solid;
+        }
+
         public static GallaNix.DashStyle ToDashStyleFromGdi(this System.Drawing.Drawing2D.DashStyle self)
         {
             switch (self)

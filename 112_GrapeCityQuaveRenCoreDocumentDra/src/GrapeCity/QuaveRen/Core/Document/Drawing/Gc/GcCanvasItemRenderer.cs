@@ -10,6 +10,7 @@ using GrapeCity.QuaveRen.Document.Drawing.Imaging;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Core.Document.JaldaFen.Table;
 using GrapeCity.QuaveRen.Core.Document.Drawing.Gc.Gdi;
+using GrapeCity.QuaveRen.Core.Document.Drawing.Gc.Adapters;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Svg;
@@ -224,7 +225,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
             {
                 // Black and white images are stored as bi-level bitmaps, and the intermediate
                 // full-colour bitmap is disposed.
-                var returnImage = tempImage.ToBilevelBitmap(ColorChannel.Brightness, false, false);
+                var returnImage = tempImage.ToBilevelBitmap(ColorChannel.Blue, false, false);
                 tempImage.Dispose();                                    
                 return returnImage;
             }
@@ -261,7 +262,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
             else
             {
                 pen = new Pen(border.ColorOfEdges((int)borderEdge))
-                    {DashStyle = border.PenStyle((int)borderEdge).ToRenriNo()};
+                    {DashStyle = border.PenStyle((int)borderEdge).ToDashStyleFromGdi()};
             }
             // A width of zero or less falls back to the standard width for the line style;
             // otherwise the width is divided by the page scale.
@@ -286,8 +287,8 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
             var borderStyle = border.LineStyleOfEdges[(int)borderEdge];
             // Double line styles draw a second line 2 pen widths further out, lengthened by the
             // same amount at each end so that the corners meet.
-            if (borderStyle == QuaveRen.BorderLineStyle.DoubleLine ||
-                borderStyle == QuaveRen.BorderLineStyle.DoubleThinLine)
+            if (borderStyle == QuaveRen.BorderLineStyle.Double ||
+                borderStyle == QuaveRen.BorderLineStyle.ThickDouble)
             {
                 if ((int)borderEdge == (int)BorderEdges.Top)
                     X1.Y = X1.Y - 2 * pen.Width;
@@ -316,7 +317,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
             else
             {
                 pen = new Pen(border.ColorOfEdges((int)borderEdge));
-                pen.DashStyle = border.PenStyle((int)borderEdge).ToRenriNo();
+                pen.DashStyle = border.PenStyle((int)borderEdge).ToDashStyleFromGdi();
             }
             penWidth = penWidth <= 0f ? QuaveRen.Border.GetBorderLineWidth(border.LineStyleOfEdges[(int)borderEdge], pageScale) : penWidth / pageScale;
             pen.Width = ToDeviceThickness(penWidth);
@@ -335,8 +336,8 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
             Graphics.DrawLine(Y1.X, Y1.Y + endPointSpecifierY1, Y1.X, Y2.Y + endPointSpecifierY2, pen);
 
             var borderStyle = border.LineStyleOfEdges[(int)borderEdge];
-            if (borderStyle == QuaveRen.BorderLineStyle.DoubleLine ||
-                borderStyle == QuaveRen.BorderLineStyle.DoubleThinLine)
+            if (borderStyle == QuaveRen.BorderLineStyle.Double ||
+                borderStyle == QuaveRen.BorderLineStyle.ThickDouble)
             {
                 if (borderEdge == BorderEdges.Left)
                     Y1.X = Y1.X - 2 * pen.Width;
@@ -427,7 +428,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
                 case ClipRect cr:
                     switch (cr.Type)
                     {
-                        case CanvasType.ClipRect:
+                        case CanvasType.PushClipRect:
                         {
                             // Records how many clip regions were open, so the matching closing
                             // item pops exactly the regions pushed after it.
@@ -475,7 +476,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
                         // inward by 1.
                         var thickness = ToDeviceThickness(PenThickness);
                         bounds.Inflate(-thickness / 2, -thickness / 2);
-                        Graphics.DrawEllipse(bounds, State.ForeColor, thickness, State.PenStyle.ToRenriNo());
+                        Graphics.DrawEllipse(bounds, State.ForeColor, thickness, State.PenStyle.ToDashStyle());
                     }
                 }
                     break;
@@ -499,7 +500,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
                         {
                             var thickness = ToDeviceThickness(PenThickness);
                             bounds.Inflate(-thickness / 2, -thickness / 2);
-                            Graphics.DrawRectangle(bounds, State.ForeColor, thickness, State.PenStyle.ToRenriNo());
+                            Graphics.DrawRectangle(bounds, State.ForeColor, thickness, State.PenStyle.ToDashStyle());
                         }
                     }
                     else if (!State.BackStyleTransparent || !State.PenStyleTransparent)
@@ -535,7 +536,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
                         {
                             var thickness = ToDeviceThickness(PenThickness);
                             bounds.Inflate(-thickness / 2, -thickness / 2);
-                            Graphics.DrawRectangle(bounds, State.ForeColor, thickness, State.PenStyle.ToRenriNo());
+                            Graphics.DrawRectangle(bounds, State.ForeColor, thickness, State.PenStyle.ToDashStyle());
                         }
                     }
                     else if (!State.BackStyleTransparent || !State.PenStyleTransparent)
@@ -550,7 +551,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
                     if (!State.BackStyleTransparent)
                         Graphics.FillRectangle(bounds, State.BackColor);
                     if (!State.PenStyleTransparent)
-                        Graphics.DrawRectangle(bounds, State.ForeColor, ToDeviceThickness(PenThickness), State.PenStyle.ToRenriNo());
+                        Graphics.DrawRectangle(bounds, State.ForeColor, ToDeviceThickness(PenThickness), State.PenStyle.ToDashStyle());
                 }
                     break;
                 case ResourcedCanvasItem rci:
@@ -583,7 +584,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
                     }
 
                     // draw the image
-                    if (item.Type == CanvasType.Image || item.Type == CanvasType.ImageLink || item.Type == CanvasType.ImageLinkHlink)
+                    if (item.Type == CanvasType.JPEGLink || item.Type == CanvasType.PINGLink || item.Type == CanvasType.EnhMetaLink)
                     {
                         // Only these image types are cast to LinkItem; other image types never
                         // report a link.
@@ -602,7 +603,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
                     Graphics.DrawLine(start, end, new Pen(State.ForeColor)
                     {
                         Width = ToDeviceThickness(PenThickness),
-                        DashStyle = State.PenStyle.ToRenriNo(),
+                        DashStyle = State.PenStyle.ToDashStyle(),
                         LineCap = PenLineCap.Round
                     });
                 }
@@ -636,7 +637,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
                                 // The nested page takes the outer page's user preferences, such as
                                 // hyperlink settings, before its items are rendered.
                                 pageCell.Page.UserPreferences = Page.UserPreferences;
-                                if (!pageCell.Visible)
+                                if (!((ITableCell)pageCell).Visible)
                                     continue;
                                 var page = Page;
                                 var st = State.Clone();
@@ -674,7 +675,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
 
                             pen.Color = borderLine.Color;
                             pen.Width = borderLine.Thickness * xres;
-                            pen.DashStyle = borderLine.Style.ToRenriNo();
+                            pen.DashStyle = borderLine.Style.ToDashStyleFromGdi();
                             Graphics.DrawLine(ptStart, ptEnd, pen);
                         }
                     }
@@ -757,8 +758,8 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
                         linkBackColor = linkPreferences.HyperLinkBackColor;
                         if (linkPreferences.HyperLinkUnderline != State.Font.Underline)
                         {
-                            var fontStyle = QuaveRen.Document.Drawing.FontStyle.Underline | State.Font.Style;
-                            linkFont = new QuaveRen.Document.Drawing.Font(State.Font, fontStyle);
+                            var fontStyle = System.Drawing.FontStyle.Underline | State.Font.Style;
+                            linkFont = new System.Drawing.Font(State.Font, fontStyle);
                         }
                     }
 
@@ -886,7 +887,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
                 if (!State.BackStyleTransparent)
                     Graphics.FillPath(path, State.BackColor);
                 if (!State.PenStyleTransparent)
-                    Graphics.DrawPath(path, State.ForeColor, thickness, State.PenStyle.ToRenriNo());
+                    Graphics.DrawPath(path, State.ForeColor, thickness, State.PenStyle.ToDashStyle());
             }
         }
 
@@ -948,7 +949,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
             if (fonts != null && fonts.Count>0)
             {
                 document.FontCollection = fonts;
-                document.FontFallbackScope = FontFallbackScope.Custom;
+                document.FontFallbackScope = FontFallbackScope.FontCollectionOnly;
                 document.RestrictedFontLookup = true;
             }
 
@@ -973,7 +974,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
             if (State.BackColor != Color.Transparent && State.BackColor != Color.Empty)
                 Graphics.FillRectangle(bounds, State.BackColor);
 
-            if (inputFieldItem.BorderStyle != InputBorderStyle.NoBorder)
+            if (inputFieldItem.BorderStyle != InputBorderStyle.None)
             {
                 // The border width is in points and is converted to device units to inset the
                 // content, for example 1.5 pt at 96 dpi gives 2 units.
@@ -1036,7 +1037,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
             var pen = new Pen(State.ForeColor)
             {
                 Width = PenThickness,
-                DashStyle = State.PenStyle.ToRenriNo()
+                DashStyle = State.PenStyle.ToDashStyle()
             };
 
             Graphics.DrawLine(linePoint1, linePoint2, pen);
@@ -1045,7 +1046,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
 
         private void RenderInputBorder(InputFieldItem inputFieldItem, RectangleF bounds)
         {
-            if (inputFieldItem.BorderStyle != InputBorderStyle.NoBorder &&
+            if (inputFieldItem.BorderStyle != InputBorderStyle.None &&
                 inputFieldItem.BorderWidth != 0f &&
                 inputFieldItem.BorderColor != Color.Transparent &&
                 inputFieldItem.BorderColor != Color.Empty)
@@ -1053,7 +1054,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
                 var pen = new Pen(
                     inputFieldItem.BorderColor, inputFieldItem.BorderWidth / PointsPerInch * DeviceInfo.DpiX)
                 {
-                    DashStyle = inputFieldItem.BorderStyle.ToRenriNo()
+                    DashStyle = inputFieldItem.BorderStyle.ToDashStyle()
                 };
                 Graphics.DrawRectangle(bounds, pen);
             }
@@ -1185,7 +1186,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
                 var verAlign = State.VerticalTextAlignment;
                 var verPoint = verAlign == VerticalTextAlignment.Bottom
                     ? rect.Height - rotSize.Height
-                    : verAlign == VerticalTextAlignment.Center
+                    : verAlign == VerticalTextAlignment.Middle
                         ? (rect.Height - rotSize.Height) * 0.5f
                         : 0;
                 // now we should calculate the point we need to rotate TextLayout around
@@ -1293,7 +1294,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
             /// <summary>
             /// Without an underlying factory, no fonts are supplied and font fallback is off.
             /// </summary>
-            public FontFallbackScope Scope => _fontsFactory?.Scope ?? FontFallbackScope.Off;
+            public FontFallbackScope Scope => _fontsFactory?.Scope ?? FontFallbackScope.None;
         }
     }
 }
