@@ -313,6 +313,7 @@ namespace GrapeCity.QuaveRen.Tests
 				string[] Entries(string list) => ((Array)typeof(Viewer.Win.Internal.Export.ExportForm).GetField(list, BindingFlags.Instance | BindingFlags.NonPublic)
 					.GetValue(form)).Cast<object>().Select(e => e.GetType().Name + ":" + e.GetType().GetProperty("ExportType").GetValue(e)).ToArray();
 				Assert.Contains("SectionExport:Image", Entries("_sectionExports")); // the section TIFF export, over the RDF export for reports
+				Assert.Contains("SectionExport:Pdf", Entries("_sectionExports")); // the section PDF export
 				Assert.Contains("PageExport:Pdf", Entries("_cplExports"));
 				Assert.Contains("SectionExport:Image", Entries("_cplExports"));
 				Assert.Contains("PageExport:Image", Entries("_fplExports"));
