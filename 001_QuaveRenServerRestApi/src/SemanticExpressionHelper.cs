@@ -6,6 +6,7 @@ using QuaveRen.DataModel.SemanticModeling.Extensibility;
 using QuaveRen.Server.RestApi.DataContracts;
 using QuaveRen.Server.RestApi.Servicing;
 using QuaveRen.Server.Servicing;
+using IServiceProvider = QuaveRen.Server.Servicing.IServiceProvider;
 
 namespace QuaveRen.Server.RestApi
 {

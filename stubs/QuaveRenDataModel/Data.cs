@@ -10,9 +10,12 @@ using QuaveRen.DataModel.SemanticModeling.RelationalModel.Definition;
 
 namespace QuaveRen.DataModel.SemanticModeling.Data
 {
-    public enum CommandType { Text, StoredProcedure }
+    public enum CommandType { Text, StoredProcedure, TableDirect }
 
-    public enum SchemaType { Tables, NativeTables, StoredProcedures, Procedure, Function, ForeignKey }
+    public enum CommandBehavior { Default, SingleResult, SchemaOnly, SingleRow }
+
+    /// <summary>What a schema read returns; Model: the semantic model a semantic connection is over.</summary>
+    public enum SchemaType { Tables, NativeTables, StoredProcedures, Procedure, Function, ForeignKey, Model }
 
     /// <summary>Limits a schema read to one schema and object name (null: any).</summary>
     public class SchemaFilter
@@ -84,6 +87,14 @@ namespace QuaveRen.DataModel.SemanticModeling.Data
         IList<IDataParameter> Parameters { get; }
         IDataParameter CreateParameter();
         IDataReader ExecuteReader();
+        IDataReader ExecuteReader(CommandBehavior behavior);
+        void Cancel();
+    }
+
+    public interface IDbTransaction : IDisposable
+    {
+        void Commit();
+        void Rollback();
     }
 
     public interface IDataReader : IDisposable
@@ -94,6 +105,12 @@ namespace QuaveRen.DataModel.SemanticModeling.Data
         int FieldCount { get; }
         /// <summary>The columns of the current result.</summary>
         IEnumerable<object> GetSchema();
+        /// <summary>The column's index, or -1.</summary>
+        int GetOrdinal(string name);
+        Type GetFieldType(int ordinal);
+        /// <summary>The column's value, null for a database null.</summary>
+        object GetValue(int ordinal);
+        IDataReader GetData(int ordinal);
     }
 
     public interface IDbConnection : IDisposable
@@ -101,6 +118,8 @@ namespace QuaveRen.DataModel.SemanticModeling.Data
         void Open();
         void Close();
         IDbCommand CreateCommand();
+        /// <summary>Begins a transaction that the connection's commands run in until it ends.</summary>
+        IDbTransaction BeginTransaction();
         /// <summary>The database's tables, procedures or relations (TableItem, Procedure, ForeignKey items).</summary>
         IEnumerable<object> GetDataSourceSchema(SchemaType schemaType, SchemaFilter filter = null);
     }
@@ -140,6 +159,7 @@ namespace QuaveRen.DataModel.SemanticModeling.Data
             new DataProviderFactory("MYSQL", "MySql.Data.MySqlClient", new SyntaxProvider("`{0}`", "@{0}")),
             new DataProviderFactory("ORACLE", "Oracle.ManagedDataAccess.Client", new SyntaxProvider("\"{0}\"", ":{0}")),
             new DataProviderFactory("SQLITE", "System.Data.SQLite", new SyntaxProvider("\"{0}\"", "@{0}")),
+            new DataProviderFactory("SQLITE", "Mono.Data.Sqlite", new SyntaxProvider("\"{0}\"", "@{0}")),
         };
 
         public static IEnumerable<KeyValuePair<string, DataProviderFactory>> GetRegisteredProviderFactories()
@@ -200,7 +220,14 @@ namespace QuaveRen.DataModel.SemanticModeling.Data
         public void Close() => _connection.Close();
         public void Dispose() => _connection.Dispose();
 
-        public IDbCommand CreateCommand() => new DbCommandAdapter(_connection.CreateCommand()) { CommandTimeout = _commandTimeout };
+        public IDbCommand CreateCommand() => new DbCommandAdapter(_connection.CreateCommand(), this) { CommandTimeout = _commandTimeout };
+
+        /// <summary>The transaction begun last, while it is neither committed nor rolled back.</summary>
+        internal DbTransaction Transaction => _transaction?.Connection != null ? _transaction : null;
+
+        DbTransaction _transaction;
+
+        public IDbTransaction BeginTransaction() => new DbTransactionAdapter(_transaction = _connection.BeginTransaction());
 
         public IEnumerable<object> GetDataSourceSchema(SchemaType schemaType, SchemaFilter filter = null)
         {
@@ -258,10 +285,12 @@ namespace QuaveRen.DataModel.SemanticModeling.Data
     sealed class DbCommandAdapter : IDbCommand
     {
         readonly DbCommand _command;
+        readonly DbConnectionAdapter _connection;
 
-        public DbCommandAdapter(DbCommand command)
+        public DbCommandAdapter(DbCommand command, DbConnectionAdapter connection)
         {
             _command = command;
+            _connection = connection;
         }
 
         public string CommandText { get => _command.CommandText; set => _command.CommandText = value; }
@@ -277,8 +306,11 @@ namespace QuaveRen.DataModel.SemanticModeling.Data
 
         public IDataParameter CreateParameter() => new Parameter();
 
-        public IDataReader ExecuteReader()
+        public IDataReader ExecuteReader() => ExecuteReader(CommandBehavior.Default);
+
+        public IDataReader ExecuteReader(CommandBehavior behavior)
         {
+            _command.Transaction = _connection.Transaction;
             if (CommandTimeout.HasValue)
                 _command.CommandTimeout = CommandTimeout.Value;
             foreach (var parameter in Parameters)
@@ -288,8 +320,13 @@ namespace QuaveRen.DataModel.SemanticModeling.Data
                 dbParameter.Value = parameter.Value ?? DBNull.Value;
                 _command.Parameters.Add(dbParameter);
             }
-            return new DataReaderAdapter(_command.ExecuteReader());
+            return new DataReaderAdapter(_command.ExecuteReader(
+                behavior == CommandBehavior.SchemaOnly ? System.Data.CommandBehavior.SchemaOnly :
+                behavior == CommandBehavior.SingleRow ? System.Data.CommandBehavior.SingleRow :
+                behavior == CommandBehavior.SingleResult ? System.Data.CommandBehavior.SingleResult : System.Data.CommandBehavior.Default));
         }
+
+        public void Cancel() => _command.Cancel();
 
         public void Dispose() => _command.Dispose();
 
@@ -317,6 +354,25 @@ namespace QuaveRen.DataModel.SemanticModeling.Data
 
         public IEnumerable<object> GetSchema() => Enumerable.Range(0, _reader.FieldCount)
             .Select(i => new Column { Name = _reader.GetName(i), DataType = _reader.GetFieldType(i) }).ToArray();
+
+        public int GetOrdinal(string name) => Enumerable.Range(0, _reader.FieldCount).Where(i => _reader.GetName(i) == name).DefaultIfEmpty(-1).First();
+        public Type GetFieldType(int ordinal) => _reader.GetFieldType(ordinal);
+        public object GetValue(int ordinal) => _reader.IsDBNull(ordinal) ? null : _reader.GetValue(ordinal);
+        public IDataReader GetData(int ordinal) => new DataReaderAdapter(_reader.GetData(ordinal));
+    }
+
+    sealed class DbTransactionAdapter : IDbTransaction
+    {
+        readonly DbTransaction _transaction;
+
+        public DbTransactionAdapter(DbTransaction transaction)
+        {
+            _transaction = transaction;
+        }
+
+        public void Commit() => _transaction.Commit();
+        public void Rollback() => _transaction.Rollback();
+        public void Dispose() => _transaction.Dispose();
     }
 
     /// <summary>The .NET type of a database's type name.</summary>

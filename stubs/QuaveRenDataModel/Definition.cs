@@ -11,9 +11,10 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
 {
     using QuaveRen.DataModel.SemanticModeling;
 
-    public enum DataType { Null, String, Boolean, Bool = Boolean, Int, Integer = Int, Long, Int64 = Long, Float, Double, Decimal, Currency, DateTime, Binary, Image }
+    public enum DataType { Null, String, Boolean, Bool = Boolean, Int, Integer = Int, Long, Int64 = Long, Float, Double, Decimal, Currency, DateTime, Binary, Image, Undefined }
 
-    public enum Cardinality { One, ZeroOrOne, OneToOne, OneToMany, ManyToOne, Many }
+    /// <summary>A role's cardinality; Single or Multiple: whether a query parameter takes one value or a list.</summary>
+    public enum Cardinality { One, ZeroOrOne, OneToOne, OneToMany, ManyToOne, Many, Single, Multiple }
 
     public enum ValueSelection { None, ValueOnly, Entire }
 
@@ -226,7 +227,7 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         public Expression Value { get; set; }
         public Expression DefaultValue { get; set; }
         public string Prompt { get; set; }
-        public bool AllowNull { get; set; }
+        public bool? AllowNull { get; set; }
         public ValidValues ValidValues { get; set; }
     }
 
@@ -239,8 +240,8 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
 
         [JsonIgnore] public SemanticModel SemanticModel { get; internal set; }
         public FieldCollection Fields { get; }
-        public IEnumerable<Attribute> Attributes => Fields.OfType<Attribute>();
-        public IEnumerable<Role> Roles => Fields.OfType<Role>();
+        public FieldList<Attribute> Attributes => new FieldList<Attribute>(Fields.OfType<Attribute>());
+        public FieldList<Role> Roles => new FieldList<Role>(Fields.OfType<Role>());
         public List<EntityParameter> Parameters { get; } = new List<EntityParameter>();
         public List<AttributeReference> IdentifyingAttributes { get; } = new List<AttributeReference>();
         public List<AttributeReference> DefaultDetailAttributes { get; } = new List<AttributeReference>();
@@ -249,6 +250,14 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         public string CollectionName { get; set; }
         /// <summary>The filter that limits the rows a user sees, by an attribute of the user's values.</summary>
         public AttributeReference DefaultSecurityFilter { get; set; }
+    }
+
+    /// <summary>The attributes or the roles of an entity, as they are when asked for.</summary>
+    public class FieldList<T> : List<T> where T : Field
+    {
+        public FieldList(IEnumerable<T> fields) : base(fields) { }
+
+        public T Find(string name) => this.FirstOrDefault(f => f.Name == name);
     }
 
     /// <summary>The entities of a model; an entity added is the model's.</summary>
@@ -334,12 +343,14 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
 
     public class FunctionNode : ExpressionNode
     {
+        public FunctionNode() { }
+
         public FunctionNode(string functionName)
         {
             FunctionName = functionName;
         }
 
-        public string FunctionName { get; }
+        public string FunctionName { get; set; }
         public List<Expression> Arguments { get; } = new List<Expression>();
 
         public override string ToString() => FunctionName + "(" + string.Join(", ", Arguments.Select(a => a.Node?.ToString() ?? a.Name)) + ")";

@@ -175,6 +175,10 @@ namespace QuaveRen.DataModel.RelationalProvider.Generation.DataSourceViewTools
             public object this[int ordinal] => _reader[ordinal];
             public int FieldCount => _reader.FieldCount;
             public IEnumerable<object> GetSchema() => _reader.GetSchema();
+            public int GetOrdinal(string name) => _reader.GetOrdinal(name);
+            public Type GetFieldType(int ordinal) => _reader.GetFieldType(ordinal);
+            public object GetValue(int ordinal) => _reader.GetValue(ordinal);
+            public IDataReader GetData(int ordinal) => _reader.GetData(ordinal);
 
             public void Dispose()
             {

@@ -1,6 +1,6 @@
 namespace SemanticModelDataProvider.Aggregates
 {
-    using GrapeCity.Enterprise.Data.DataEngine;
+    using GrapeCity.Enterprise.Data.Expressions.Evaluation;
     using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
     using System;
     using System.Linq;
@@ -19,7 +19,7 @@ namespace SemanticModelDataProvider.Aggregates
         /// <returns>The aggregate created.</returns>
         internal static Aggregate CreateAggregate(AggregateFunction function, params object[] states)
         {
-            if (function == AggregateFunction.None)
+            if (function == AggregateFunction.Empty)
             {
                 throw new ArgumentException(SemanticModelDataProvider.FunctionIsNotAggregateMessage);
             }
@@ -33,7 +33,7 @@ namespace SemanticModelDataProvider.Aggregates
             // rejected first, while an empty one still reaches Aggregate.Create.
             Variant[] vState = states.Select(new Func<object, Variant>(Variant.FromObject)).ToArray();
 
-            // Only these five functions can be rebuilt from states; any other value besides None
+            // Only these five functions can be rebuilt from states; any other value besides Empty
             // fails here with the function named in the message.
             switch (function)
             {

@@ -40,11 +40,11 @@ namespace SemanticModelDataProvider.Aggregates
         /// <returns>The associated aggregate function</returns>
         public AggregateFunction GetAggregateFunction(string fieldName)
         {
-            // A field missing from the map is reported as None, so the reader returns its plain
+            // A field missing from the map is reported as Empty, so the reader returns its plain
             // value instead of building an aggregate.
             return this._attributeNameAggregateMap.ContainsKey(fieldName)
                 ? this._attributeNameAggregateMap[fieldName]
-                : AggregateFunction.None;
+                : AggregateFunction.Empty;
         }
     }
 }

@@ -126,7 +126,7 @@ namespace SemanticModelDataProvider.ModelDataProvider
 
             // Aggregated fields return an Aggregate built from their raw states, so the engine can
             // combine partial values. Other fields return the value itself.
-            return aggregateFunction == AggregateFunction.None
+            return aggregateFunction == AggregateFunction.Empty
                 ? this.GetValues(fieldName)
                 : AggregateFactory.CreateAggregate(aggregateFunction, this.GetStates(fieldName));
         }

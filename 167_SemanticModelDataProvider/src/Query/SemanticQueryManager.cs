@@ -137,7 +137,7 @@ namespace SemanticModelDataProvider.Query
 		/// Gets an <see cref="AggregateFunction"/> by its name.
 		/// </summary>
 		/// <param name="fieldName">The field name.</param>
-		/// <returns>Returns the aggregate function if exists; otherwise, <see cref="AggregateFunction.None"/>.</returns>
+		/// <returns>Returns the aggregate function if exists; otherwise, <see cref="AggregateFunction.Empty"/>.</returns>
 		public AggregateFunction GetAggregateFunction(string fieldName)
 		{
 			if (string.IsNullOrEmpty(fieldName))
@@ -145,8 +145,8 @@ namespace SemanticModelDataProvider.Query
 				throw new ArgumentNullException("fieldName");
 			}
 
-			// Returns None for names that are not aggregate or not in the query.
-			return this.aggregateFunctionMap.ContainsKey(fieldName) ? this.aggregateFunctionMap[fieldName] : AggregateFunction.None;
+			// Returns Empty for names that are not aggregate or not in the query.
+			return this.aggregateFunctionMap.ContainsKey(fieldName) ? this.aggregateFunctionMap[fieldName] : AggregateFunction.Empty;
 		}
 
 		/// <summary>
@@ -279,7 +279,7 @@ namespace SemanticModelDataProvider.Query
 		/// Gets an <see cref="AggregateFunction"/> by its attribute.
 		/// </summary>
 		/// <param name="attribute">The attribute.</param>
-		/// <returns>It <paramref name="attribute"/> is aggregated, corresponding aggregate function; otherwise, <see cref="AggregateFunction.None"/>.</returns>
+		/// <returns>It <paramref name="attribute"/> is aggregated, corresponding aggregate function; otherwise, <see cref="AggregateFunction.Empty"/>.</returns>
 		private AggregateFunction GetAggregateFunction(Attribute attribute)
 		{
 			if (attribute == null)
@@ -305,7 +305,7 @@ namespace SemanticModelDataProvider.Query
 				return AggregateFunctions.Parse(functionNode.FunctionName);
 			}
 
-			return AggregateFunction.None;
+			return AggregateFunction.Empty;
 		}
 
 		/// <summary>
@@ -790,7 +790,7 @@ namespace SemanticModelDataProvider.Query
 			var attribute = attributeReference.Attribute;
 			var expressionName = selectItem.FullName;
 
-			// Every selected attribute gets an entry in the aggregate map, None if it is not
+			// Every selected attribute gets an entry in the aggregate map, Empty if it is not
 			// aggregate. The first entry for a name wins.
 			this.AddAdditionalExpressionForAggregate(expressionName, attribute);
 
@@ -825,9 +825,9 @@ namespace SemanticModelDataProvider.Query
 
 			switch (function)
 			{
-				case AggregateFunction.Average:
+				case AggregateFunction.Avg:
 					this.AddToRelatedExpression(expressionName, attribute, AggregateFunction.Sum);
-					// An Average adds Sum and Count over the same source. For expression "Price",
+					// An Avg adds Sum and Count over the same source. For expression "Price",
 					// they are named "[Price (Related field Sum)]" and "[Price (Related field
 					// Count)]".
 					this.AddToRelatedExpression(expressionName, attribute, AggregateFunction.Count);
@@ -874,7 +874,7 @@ namespace SemanticModelDataProvider.Query
 				throw new ArgumentNullException("attribute");
 			}
 
-			if (function == AggregateFunction.None)
+			if (function == AggregateFunction.Empty)
 			{
 				throw new ArgumentException(Resources.FunctionIsNotAggregateMessage);
 			}

@@ -1,5 +1,3 @@
-using GrapeCity.QuaveRen.ReportsCore.Data.Cache;
-
 namespace GrapeCity.QuaveRen.ReportsCore.Data.DataProviders
 {
     public interface IDataSourceConnectionProvider
