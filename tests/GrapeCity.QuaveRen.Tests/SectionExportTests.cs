@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Text;
 using GrapeCity.QuaveRen.Export;
+using GrapeCity.QuaveRen.Export.Html;
+using GrapeCity.QuaveRen.Export.Html.Section;
 using GrapeCity.QuaveRen.Export.Xml.Section;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using Xunit;
@@ -63,6 +66,85 @@ namespace GrapeCity.QuaveRen.Tests
 			lines = Export(export, report, "2");
 			Assert.Equal(new[] { "Page 2 of 3" }, lines.Where(line => line.StartsWith("Page ")));
 			Assert.DoesNotContain("Customer 0 10", lines);
+		}
+
+		/// <summary>
+		/// Keeps what the HTML export hands over: each output's kind and text.
+		/// </summary>
+		private class Outputs : IOutputHtml
+		{
+			public readonly List<KeyValuePair<HtmlOutputKind, string>> Items = new List<KeyValuePair<HtmlOutputKind, string>>();
+			public bool Finished;
+
+			public string OutputHtmlData(HtmlOutputInfoArgs info)
+			{
+				Items.Add(new KeyValuePair<HtmlOutputKind, string>(info.OutputKind, new StreamReader(info.OutputStream).ReadToEnd()));
+				return "item" + Items.Count;
+			}
+
+			public void Finish()
+			{
+				Finished = true;
+			}
+
+			public string[] Pages => Items.Where(item => item.Key == HtmlOutputKind.HtmlPage).Select(item => item.Value).ToArray();
+		}
+
+		[Fact]
+		public void SectionReportToHtmlGivesPagesWithTheirTextsOfTheChosenPages()
+		{
+			var report = RunReport();
+			var export = ViewerExport("Html");
+			var html = Assert.IsType<HtmlExport>(export);
+			html.MultiPage = true;
+
+			var output = new Outputs();
+			export.Export(report.Document, output, null);
+			Assert.True(output.Finished);
+			Assert.Equal(3, output.Pages.Length);
+			Assert.All(output.Pages, page => Assert.Contains("Orders&nbsp;by&nbsp;region", page));
+			Assert.Contains("Customer&nbsp;0<", output.Pages[0]);
+			Assert.Contains("Customer&nbsp;59<", output.Pages[2]);
+			var notice = report.Document.Pages[0].EvaluationMessage.First(line => line.Length > 0);
+			Assert.All(output.Pages, page => Assert.Contains(System.Net.WebUtility.HtmlEncode(notice).Replace(" ", "&nbsp;"), page));
+
+			output = new Outputs();
+			export.Export(report.Document, output, "2");
+			var only = Assert.Single(output.Pages);
+			Assert.DoesNotContain("Customer&nbsp;0<", only);
+			Assert.Contains("Customer&nbsp;", only);
+
+			// One document of all pages unless each page is asked for apart.
+			html.MultiPage = false;
+			output = new Outputs();
+			export.Export(report.Document, output, "1-2");
+			Assert.Single(output.Pages);
+		}
+
+		[Fact]
+		public void SectionReportToMhtIsOneMessageWithThePages()
+		{
+			var report = RunReport();
+			using (var stream = new MemoryStream())
+			{
+				ViewerExport("Html").Export(report.Document, stream, "1");
+				// The page is the message's quoted-printable HTML part.
+				var message = System.Text.RegularExpressions.Regex.Replace(Encoding.UTF8.GetString(stream.ToArray()), "=\r?\n", "");
+				Assert.Contains("multipart/related", message);
+				Assert.Contains("Content-Type: text/html", message);
+				Assert.Contains("Orders&nbsp;by&nbsp;region", message);
+				Assert.Contains("Page&nbsp;1&nbsp;of&nbsp;3", message);
+				Assert.DoesNotContain("Page&nbsp;2&nbsp;of&nbsp;3", message);
+			}
+		}
+
+		[Fact]
+		public void SettingTheHtmlExportCantReadIsRefused()
+		{
+			var settings = new NameValueCollection { { "MultiPage", "sometimes" } };
+			Assert.Throws<FormatException>(() => settings.ApplyTo(new HtmlExport(), false, false));
+			settings["MultiPage"] = "true";
+			Assert.True(settings.ApplyTo(new HtmlExport(), false, false).MultiPage);
 		}
 
 		[Fact]

@@ -59,6 +59,21 @@ namespace GrapeCity.QuaveRen.Document.Section
 		/// <summary>
 		/// For internal use only.
 		/// </summary>
+		/// <summary>
+		/// The picture's data as a stream (JPEG, a metafile or PNG, as <see cref="CanvasItem.ImageToStream"/> saves it);
+		/// null when the resource holds none.
+		/// </summary>
+		internal MemoryStream GetImageStream()
+		{
+			using (var image = GetImage())
+			{
+				if (image?.Image == null)
+					return null;
+				var stream = ImageToStream(image.Image);
+				stream.Position = 0;
+				return stream;
+			}
+		}
 		public int InnerKey
 		{
 			get

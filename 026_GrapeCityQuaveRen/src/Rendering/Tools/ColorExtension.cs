@@ -76,5 +76,17 @@ namespace GrapeCity.QuaveRen.Rendering.Tools
         ? $"#{color.ToArgb():X8}"
         : $"#{color.R:X2}{color.G:X2}{color.B:X2}";
     }
+
+    /// <summary>
+    /// The colour as a CSS value: #RRGGBB when opaque, "transparent" when wholly transparent, rgba() otherwise.
+    /// </summary>
+    public static string ToHtml(this Color color)
+    {
+      if (color.A == 255)
+        return $"#{color.R:X2}{color.G:X2}{color.B:X2}";
+      if (color.A == 0)
+        return "transparent";
+      return string.Format(System.Globalization.CultureInfo.InvariantCulture, "rgba({0},{1},{2},{3:0.###})", color.R, color.G, color.B, color.A / 255f);
+    }
   }
 }

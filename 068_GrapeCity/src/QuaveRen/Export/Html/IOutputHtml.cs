@@ -28,7 +28,23 @@ namespace GrapeCity.QuaveRen.Export.Html
 		/// <summary>
 		/// Frameset HTML page.
 		/// </summary>
-		FramesetHtml
+		FramesetHtml,
+
+		/// <summary>
+		/// A page as SVG (read by the web viewer's MHT writer; the section HTML export writes none).
+		/// </summary>
+		SvgPage,
+
+		// The names the section HTML export's render strategy and the web viewers' output handlers use for the same
+		// outputs: a PNG picture (the web viewer's SvgImage, written as .png), a JPEG one (its Image), a page (Html,
+		// Document) and the bookmarks (Toc).
+		Png = ImagePng,
+		Jpeg = ImageJpg,
+		SvgImage = ImagePng,
+		Image = ImageJpg,
+		Html = HtmlPage,
+		Document = HtmlPage,
+		Toc = BookmarksHtml,
 	}
 
 	/// <summary>

@@ -277,6 +277,11 @@ namespace DataDynamics.QuaveRen.Export.InternalC
       set { _enableKinsoku = value; }
     }
 
+    /// <summary>
+    /// How justified text spreads (the section HTML export lays text out with it).
+    /// </summary>
+    public TextJustify TextJustify { get; set; }
+
     #endregion Properties 
 
     #region Methods
@@ -376,6 +381,9 @@ namespace DataDynamics.QuaveRen.Export.InternalC
       theObj.m_fLineSpacing = m_fLineSpacing;
       theObj.m_padding = m_padding;
       theObj.m_verticalText = m_verticalText;
+      theObj._scaleX = _scaleX;
+      theObj.m_bRightToLeft = m_bRightToLeft;
+      theObj.TextJustify = TextJustify;
       return theObj;
     }
 

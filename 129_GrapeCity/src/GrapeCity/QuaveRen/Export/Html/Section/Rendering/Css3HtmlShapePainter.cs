@@ -159,10 +159,10 @@ namespace GrapeCity.QuaveRen.Export.Html.Section.Rendering
             {
                 // Text boxes and checkboxes get padding in inches (two pens plus about 1px); other
                 // controls get px padding from the raw thickness.
-                if(roundRect.Style.ControlType == ControlType.TextBox ||
+                if(roundRect.Style.ControlType == ControlType.Textbox ||
                     roundRect.Style.ControlType ==
 
-                    ControlType.CheckBox)
+                    ControlType.Checkbox)
                 {
                     //Fix Inconsistent border thickness when converting to html report.
                     //value of 0.01032in would equal to 1px of 96dpi
@@ -218,8 +218,8 @@ namespace GrapeCity.QuaveRen.Export.Html.Section.Rendering
                     originalBounds.Width -= widthThickness;
                     originalBounds.Height -= heightThickness;
 
-                    if(roundRect.Style.ControlType == ControlType.TextBox ||
-                       roundRect.Style.ControlType == ControlType.CheckBox)
+                    if(roundRect.Style.ControlType == ControlType.Textbox ||
+                       roundRect.Style.ControlType == ControlType.Checkbox)
                     {
                         // Lets clicks pass through the frame drawn over a text box or checkbox.
                         writer.AddStyleAttribute(HtmlTextWriterStyle.PointerEvents, "none");
@@ -375,7 +375,7 @@ namespace GrapeCity.QuaveRen.Export.Html.Section.Rendering
 
             // A solid text box frame is drawn with a transparent solid border. This overrides the
             // colour and style written above, while the border still takes up its width.
-            if(roundRect.Style.ControlType == ControlType.TextBox)
+            if(roundRect.Style.ControlType == ControlType.Textbox)
             {
                 if(roundRect.Style.PenStyle == PenStyles.Solid)
                 {

@@ -6,16 +6,15 @@ using System.Drawing;
 using System.Globalization;
 using System.Xml.Linq;
 using DataDynamics.QuaveRen.Export.InternalC;
-using GrapeCity.QuaveRen.Aggregates;
 using GrapeCity.QuaveRen.Core.Document;
 using GrapeCity.QuaveRen.Core.Document.JaldaFen.Table;
 using GrapeCity.QuaveRen.Core.Rendering.Tools;
 using GrapeCity.QuaveRen.Document.Drawing;
+using GrapeCity.QuaveRen.Drawing;
+using GrapeCity.QuaveRen.ReportsCore.Tools;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Document.Section.Document.Filters;
 using GrapeCity.QuaveRen.Export.Html.Page;
-using GrapeCity.QuaveRen.Export.Html.Render;
-using GrapeCity.QuaveRen.Export.Html.Section.Fields;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Imaging;
 using TextLayoutParams = GrapeCity.QuaveRen.Core.Document.TextLayoutParams;
@@ -86,7 +85,7 @@ namespace GrapeCity.QuaveRen.Export.Html.Section.Rendering
 			// beyond them.
 			AddAbsolutePositionAttributes(piText.Bounds, piText.Style, piText.Style.TextAngle != 0);
 
-			Document.Drawing.Font font = piText.Style.Font;
+			var font = piText.Style.Font;
 
 			var fontName = font.Name.CssEncode();
 			// Font names with anything but letters, such as spaces or digits, are quoted so the
@@ -208,7 +207,7 @@ namespace GrapeCity.QuaveRen.Export.Html.Section.Rendering
 			{
 				// Spaces become non-breaking so runs of spaces keep their width instead of
 				// collapsing in HTML.
-				string s = HtmlUtils.HtmlEncode(lines[i]).Replace(" ", "&nbsp;");
+				string s = Core.Export.Html.Page.Styling.HtmlWriter.HtmlEncode(lines[i]).Replace(" ", "&nbsp;");
 				HtmlWriter.Write(s);
 				if (i < lines.Length - 1)
 				{
@@ -387,7 +386,7 @@ namespace GrapeCity.QuaveRen.Export.Html.Section.Rendering
 			doc.Root.SetAttributeValue("style", "position:absolute;top:0;left:0;");
 
 			// write it enclosed in the span tags
-			HtmlWriter.Write(doc.ToString(SaveOptions.None));
+			HtmlWriter.Write(doc.ToString(System.Xml.Linq.SaveOptions.None));
 			HtmlWriter.RenderEndTag(); // span
 			HtmlWriter.RenderEndTag(); // span
 		}

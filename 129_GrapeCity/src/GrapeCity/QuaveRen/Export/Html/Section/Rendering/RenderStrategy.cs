@@ -243,16 +243,16 @@ namespace GrapeCity.QuaveRen.Export.Html.Section.Rendering
 				return "0";
 			switch (value.Type)
 			{
-				case Core.Document.JaldaFen.Table.UnitType.Auto: return "0";
+				case UnitType.Auto: return "0";
 
-				case Core.Document.JaldaFen.Table.UnitType.Inch: return value.Value.ToString(ci) + "in";
+				case UnitType.Inches: return value.Value.ToString(ci) + "in";
 
-				case Core.Document.JaldaFen.Table.UnitType.Percentage: return value.Value.ToString(ci) + "%";
+				case UnitType.Percentage: return value.Value.ToString(ci) + "%";
 
-				case Core.Document.JaldaFen.Table.UnitType.Pixels: return value.Value.ToString(ci) + "px";
+				case UnitType.Pixel: return value.Value.ToString(ci) + "px";
 
 				// 1440 twips make an inch, e.g. 720 twips gives "0.5in".
-				case Core.Document.JaldaFen.Table.UnitType.Twips: return (value.Value / 1440.0f).ToString(ci) + "in";
+				case UnitType.Twips: return (value.Value / 1440.0f).ToString(ci) + "in";
 			}
 			return "";
 		}

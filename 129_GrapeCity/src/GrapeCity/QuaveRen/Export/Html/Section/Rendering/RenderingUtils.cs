@@ -1,4 +1,5 @@
 using GrapeCity.QuaveRen.Document.Section;
+using GrapeCity.QuaveRen.Drawing;
 
 namespace GrapeCity.QuaveRen.Export.Html.Section.Rendering
 {
@@ -15,7 +16,7 @@ namespace GrapeCity.QuaveRen.Export.Html.Section.Rendering
                     align = "center";
                     break;
 
-                case TextAlignment.Justified:
+                case TextAlignment.Justify:
                     align = "justify";
                     break;
 
