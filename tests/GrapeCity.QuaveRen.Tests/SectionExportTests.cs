@@ -122,6 +122,25 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void APictureIsHandedOverOnceAndEachPageNamesIt()
+		{
+			var report = SectionReportTests.MakeReport();
+			var picture = new System.Drawing.Bitmap(20, 10);
+			picture.SetResolution(96, 96);
+			var header = report.Sections.Cast<GrapeCity.QuaveRen.SectionReportModel.Section>().Single(section => section.Type == GrapeCity.QuaveRen.Document.Section.SectionType.PageHeader);
+			header.Controls.Add(new GrapeCity.QuaveRen.SectionReportModel.Picture { Name = "Logo", Image = picture, Location = new System.Drawing.PointF(4, 0), Size = new System.Drawing.SizeF(1, 0.2f) });
+			report.DataSource = SectionReportTests.Orders(60);
+			SectionReportTests.RunBehindLicenceCheck(report);
+
+			var output = new Outputs();
+			new HtmlExport { MultiPage = true }.Export(report.Document, output, null);
+			var image = Assert.Single(output.Items, item => item.Key == HtmlOutputKind.ImagePng);
+			var name = "item" + (output.Items.IndexOf(image) + 1);
+			Assert.Equal(3, output.Pages.Length);
+			Assert.All(output.Pages, page => Assert.Contains("<img src=\"" + name + "\"", page));
+		}
+
+		[Fact]
 		public void SectionReportToMhtIsOneMessageWithThePages()
 		{
 			var report = RunReport();

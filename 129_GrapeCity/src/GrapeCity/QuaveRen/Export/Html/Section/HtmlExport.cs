@@ -387,7 +387,7 @@ namespace GrapeCity.QuaveRen.Export.Html.Section
 			if (!context.IsClipActive)
 				return true;
 			var visible = RectangleF.Intersect(bounds, context.ClipRect);
-			if (visible.Width <= 0 && visible.Height <= 0)
+			if (visible.Width <= 0 || visible.Height <= 0)
 				return false;
 			bounds = visible;
 			return true;
