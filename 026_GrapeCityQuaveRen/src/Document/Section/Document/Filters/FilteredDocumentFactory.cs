@@ -33,14 +33,6 @@ namespace GrapeCity.QuaveRen.Document.Section.Document.Filters
         {
             return new IdentityFilteredDocument(document);
         }
-
-        /// <summary>
-        /// A page outside a document's pages (a table cell's contents) as a filtered page.
-        /// </summary>
-        public static IFilteredPage ConvertToFilteredPage(Page page)
-        {
-            return new IdentityFilteredPage(page);
-        }
     }
 
     internal class IdentityFilteredDocument : IFilteredDocument
@@ -78,11 +70,6 @@ namespace GrapeCity.QuaveRen.Document.Section.Document.Filters
         private Page _page;
         private readonly PagesCollection _pages;
         private readonly System.Guid _pageIdentifier;
-
-        internal IdentityFilteredPage(Page page)
-        {
-            _page = page;
-        }
 
         public IdentityFilteredPage(PagesCollection pages, System.Guid pageIdentifier)
         {

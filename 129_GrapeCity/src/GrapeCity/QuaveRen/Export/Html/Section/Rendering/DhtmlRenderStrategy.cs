@@ -571,7 +571,7 @@ namespace GrapeCity.QuaveRen.Export.Html.Section.Rendering
 			// them relative to the cell's div.
 			PointF offset = new PointF(cell.Bounds.Location.X * -1,
 									   cell.Bounds.Location.Y * -1);
-			PageItemCollection items = HtmlExport.PageItemsFromPage(FilteredDocumentFactory.ConvertToFilteredPage(pageCell.Page), RenderContext.ImageCache,
+			PageItemCollection items = HtmlExport.PageItemsFromPage(CanvasUtils.ConvertToFilteredPage(pageCell.Page), RenderContext.ImageCache,
 																	RenderContext.IncludePageMargins, RenderContext.TextLayoutService, RenderContext.Fonts, RenderContext.HtmlOutputter is OutputMht);
 			RenderPageItems(items, offset);
 			HtmlWriter.RenderEndTag(); // div
