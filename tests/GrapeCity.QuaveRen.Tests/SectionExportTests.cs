@@ -122,7 +122,7 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
-		public void APictureIsHandedOverOnceAndEachPageNamesIt()
+		public void APictureIsHandedOverOnceAndEachPageNamesItAlsoInFiles()
 		{
 			var report = SectionReportTests.MakeReport();
 			var picture = new System.Drawing.Bitmap(20, 10);
@@ -138,6 +138,23 @@ namespace GrapeCity.QuaveRen.Tests
 			var name = "item" + (output.Items.IndexOf(image) + 1);
 			Assert.Equal(3, output.Pages.Length);
 			Assert.All(output.Pages, page => Assert.Contains("<img src=\"" + name + "\"", page));
+
+			// To a file (the viewers' HTML export): the pages, the picture beside them.
+			var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			try
+			{
+				new HtmlExport().Export(report.Document, Path.Combine(folder, "orders.html"), "2-3");
+				Assert.Equal(new[] { "orders.html", "orders_1.png" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(file => file));
+				var html = File.ReadAllText(Path.Combine(folder, "orders.html"));
+				Assert.Contains("<img src=\"orders_1.png\"", html);
+				Assert.Contains("Page&nbsp;3&nbsp;of&nbsp;3", html);
+				Assert.DoesNotContain("Page&nbsp;1&nbsp;of&nbsp;3", html);
+			}
+			finally
+			{
+				Directory.Delete(folder, true);
+			}
 		}
 
 		[Fact]
