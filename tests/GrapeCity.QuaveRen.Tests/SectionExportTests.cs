@@ -158,6 +158,26 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void BookmarksAreListedAndAnchoredOnTheirPages()
+		{
+			var report = SectionReportTests.MakeReport();
+			var group = report.Sections.Cast<GrapeCity.QuaveRen.SectionReportModel.Section>().Single(section => section.Type == GrapeCity.QuaveRen.Document.Section.SectionType.GroupHeader);
+			group.Format += (sender, e) => group.AddBookmark(((GrapeCity.QuaveRen.SectionReportModel.TextBox)group.Controls["RegionBox"]).Text);
+			report.DataSource = SectionReportTests.Orders(60);
+			SectionReportTests.RunBehindLicenceCheck(report);
+
+			var output = new Outputs();
+			new HtmlExport { MultiPage = true }.Export(report.Document, output, null);
+			var toc = Assert.Single(output.Items, item => item.Key == HtmlOutputKind.BookmarksHtml).Value;
+			var links = System.Text.RegularExpressions.Regex.Matches(toc, "<li>\\s*<a href=\"#(.*?)\">(.*?)</a>\\s*</li>").Cast<System.Text.RegularExpressions.Match>().ToList();
+			Assert.Equal(new[] { "East", "West" }, links.Select(link => link.Groups[2].Value));
+			// East starts on the first page, West on the second.
+			Assert.Contains("id=\"" + links[0].Groups[1].Value + "\"", output.Pages[0]);
+			Assert.Contains("id=\"" + links[1].Groups[1].Value + "\"", output.Pages[1]);
+			Assert.DoesNotContain("id=\"" + links[1].Groups[1].Value + "\"", output.Pages[0]);
+		}
+
+		[Fact]
 		public void SectionReportToMhtIsOneMessageWithThePages()
 		{
 			var report = RunReport();
