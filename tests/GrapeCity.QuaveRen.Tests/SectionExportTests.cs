@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Text;
 using GrapeCity.QuaveRen.Export;
+using GrapeCity.QuaveRen.Export.Html;
+using GrapeCity.QuaveRen.Export.Html.Section;
 using GrapeCity.QuaveRen.Export.Xml.Section;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using Xunit;
@@ -63,6 +66,141 @@ namespace GrapeCity.QuaveRen.Tests
 			lines = Export(export, report, "2");
 			Assert.Equal(new[] { "Page 2 of 3" }, lines.Where(line => line.StartsWith("Page ")));
 			Assert.DoesNotContain("Customer 0 10", lines);
+		}
+
+		/// <summary>
+		/// Keeps what the HTML export hands over: each output's kind and text.
+		/// </summary>
+		private class Outputs : IOutputHtml
+		{
+			public readonly List<KeyValuePair<HtmlOutputKind, string>> Items = new List<KeyValuePair<HtmlOutputKind, string>>();
+			public bool Finished;
+
+			public string OutputHtmlData(HtmlOutputInfoArgs info)
+			{
+				Items.Add(new KeyValuePair<HtmlOutputKind, string>(info.OutputKind, new StreamReader(info.OutputStream).ReadToEnd()));
+				return "item" + Items.Count;
+			}
+
+			public void Finish()
+			{
+				Finished = true;
+			}
+
+			public string[] Pages => Items.Where(item => item.Key == HtmlOutputKind.HtmlPage).Select(item => item.Value).ToArray();
+		}
+
+		[Fact]
+		public void SectionReportToHtmlGivesPagesWithTheirTextsOfTheChosenPages()
+		{
+			var report = RunReport();
+			var export = ViewerExport("Html");
+			var html = Assert.IsType<HtmlExport>(export);
+			html.MultiPage = true;
+
+			var output = new Outputs();
+			export.Export(report.Document, output, null);
+			Assert.True(output.Finished);
+			Assert.Equal(3, output.Pages.Length);
+			Assert.All(output.Pages, page => Assert.Contains("Orders&nbsp;by&nbsp;region", page));
+			Assert.Contains("Customer&nbsp;0<", output.Pages[0]);
+			Assert.Contains("Customer&nbsp;59<", output.Pages[2]);
+			var notice = report.Document.Pages[0].EvaluationMessage.First(line => line.Length > 0);
+			Assert.All(output.Pages, page => Assert.Contains(System.Net.WebUtility.HtmlEncode(notice).Replace(" ", "&nbsp;"), page));
+
+			output = new Outputs();
+			export.Export(report.Document, output, "2");
+			var only = Assert.Single(output.Pages);
+			Assert.DoesNotContain("Customer&nbsp;0<", only);
+			Assert.Contains("Customer&nbsp;", only);
+
+			// One document of all pages unless each page is asked for apart.
+			html.MultiPage = false;
+			output = new Outputs();
+			export.Export(report.Document, output, "1-2");
+			Assert.Single(output.Pages);
+		}
+
+		[Fact]
+		public void APictureIsHandedOverOnceAndEachPageNamesItAlsoInFiles()
+		{
+			var report = SectionReportTests.MakeReport();
+			var picture = new System.Drawing.Bitmap(20, 10);
+			picture.SetResolution(96, 96);
+			var header = report.Sections.Cast<GrapeCity.QuaveRen.SectionReportModel.Section>().Single(section => section.Type == GrapeCity.QuaveRen.Document.Section.SectionType.PageHeader);
+			header.Controls.Add(new GrapeCity.QuaveRen.SectionReportModel.Picture { Name = "Logo", Image = picture, Location = new System.Drawing.PointF(4, 0), Size = new System.Drawing.SizeF(1, 0.2f) });
+			report.DataSource = SectionReportTests.Orders(60);
+			SectionReportTests.RunBehindLicenceCheck(report);
+
+			var output = new Outputs();
+			new HtmlExport { MultiPage = true }.Export(report.Document, output, null);
+			var image = Assert.Single(output.Items, item => item.Key == HtmlOutputKind.ImagePng);
+			var name = "item" + (output.Items.IndexOf(image) + 1);
+			Assert.Equal(3, output.Pages.Length);
+			Assert.All(output.Pages, page => Assert.Contains("<img src=\"" + name + "\"", page));
+
+			// To a file (the viewers' HTML export): the pages, the picture beside them.
+			var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			try
+			{
+				new HtmlExport().Export(report.Document, Path.Combine(folder, "orders.html"), "2-3");
+				Assert.Equal(new[] { "orders.html", "orders_1.png" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(file => file));
+				var html = File.ReadAllText(Path.Combine(folder, "orders.html"));
+				Assert.Contains("<img src=\"orders_1.png\"", html);
+				Assert.Contains("Page&nbsp;3&nbsp;of&nbsp;3", html);
+				Assert.DoesNotContain("Page&nbsp;1&nbsp;of&nbsp;3", html);
+			}
+			finally
+			{
+				Directory.Delete(folder, true);
+			}
+		}
+
+		[Fact]
+		public void BookmarksAreListedAndAnchoredOnTheirPages()
+		{
+			var report = SectionReportTests.MakeReport();
+			var group = report.Sections.Cast<GrapeCity.QuaveRen.SectionReportModel.Section>().Single(section => section.Type == GrapeCity.QuaveRen.Document.Section.SectionType.GroupHeader);
+			group.Format += (sender, e) => group.AddBookmark(((GrapeCity.QuaveRen.SectionReportModel.TextBox)group.Controls["RegionBox"]).Text);
+			report.DataSource = SectionReportTests.Orders(60);
+			SectionReportTests.RunBehindLicenceCheck(report);
+
+			var output = new Outputs();
+			new HtmlExport { MultiPage = true }.Export(report.Document, output, null);
+			var toc = Assert.Single(output.Items, item => item.Key == HtmlOutputKind.BookmarksHtml).Value;
+			var links = System.Text.RegularExpressions.Regex.Matches(toc, "<li>\\s*<a href=\"#(.*?)\">(.*?)</a>\\s*</li>").Cast<System.Text.RegularExpressions.Match>().ToList();
+			Assert.Equal(new[] { "East", "West" }, links.Select(link => link.Groups[2].Value));
+			// East starts on the first page, West on the second.
+			Assert.Contains("id=\"" + links[0].Groups[1].Value + "\"", output.Pages[0]);
+			Assert.Contains("id=\"" + links[1].Groups[1].Value + "\"", output.Pages[1]);
+			Assert.DoesNotContain("id=\"" + links[1].Groups[1].Value + "\"", output.Pages[0]);
+		}
+
+		[Fact]
+		public void SectionReportToMhtIsOneMessageWithThePages()
+		{
+			var report = RunReport();
+			using (var stream = new MemoryStream())
+			{
+				ViewerExport("Html").Export(report.Document, stream, "1");
+				// The page is the message's quoted-printable HTML part.
+				var message = System.Text.RegularExpressions.Regex.Replace(Encoding.UTF8.GetString(stream.ToArray()), "=\r?\n", "");
+				Assert.Contains("multipart/related", message);
+				Assert.Contains("Content-Type: text/html", message);
+				Assert.Contains("Orders&nbsp;by&nbsp;region", message);
+				Assert.Contains("Page&nbsp;1&nbsp;of&nbsp;3", message);
+				Assert.DoesNotContain("Page&nbsp;2&nbsp;of&nbsp;3", message);
+			}
+		}
+
+		[Fact]
+		public void SettingTheHtmlExportCantReadIsRefused()
+		{
+			var settings = new NameValueCollection { { "MultiPage", "sometimes" } };
+			Assert.Throws<FormatException>(() => settings.ApplyTo(new HtmlExport(), false, false));
+			settings["MultiPage"] = "true";
+			Assert.True(settings.ApplyTo(new HtmlExport(), false, false).MultiPage);
 		}
 
 		[Fact]
