@@ -660,19 +660,19 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                     if (val is CodeExpression)
                     {
                         // Add goes through the variable-based reference, while the field-based
-                        // reference is used only for the replaceable DefaultStyle assignment.
+                        // reference is used only for the replaceable DefaultTableStyle assignment.
                         CodeMethodInvokeExpression cmi = new CodeMethodInvokeExpression(tableStyleCollectionRef2, "Add", (CodeExpression)val);
                         statements.Add(new CodeExpressionStatement(cmi));
                     }
                 }
 
                 // Only a default style other than "TableStyleMedium2" is written out.
-                if (spread.TableStyleCollection.DefaultStyle != "TableStyleMedium2")
+                if (spread.TableStyleCollection.DefaultTableStyle != "TableStyleMedium2")
                 {
                     // The field-based form is written out. During deserialization,
                     // ReplaceCodeStatement swaps in the variable-based Substitution.
-                    ReplaceableCodeAssignStatement replaceableDefaultStyle = new ReplaceableCodeAssignStatement(new CodePropertyReferenceExpression(tableStyleCollectionRef, "DefaultStyle"), new CodePrimitiveExpression(spread.TableStyleCollection.DefaultStyle));
-                    replaceableDefaultStyle.Substitution = new CodeAssignStatement(new CodePropertyReferenceExpression(tableStyleCollectionRef2, "DefaultStyle"), new CodePrimitiveExpression(spread.TableStyleCollection.DefaultStyle));
+                    ReplaceableCodeAssignStatement replaceableDefaultStyle = new ReplaceableCodeAssignStatement(new CodePropertyReferenceExpression(tableStyleCollectionRef, "DefaultTableStyle"), new CodePrimitiveExpression(spread.TableStyleCollection.DefaultTableStyle));
+                    replaceableDefaultStyle.Substitution = new CodeAssignStatement(new CodePropertyReferenceExpression(tableStyleCollectionRef2, "DefaultTableStyle"), new CodePrimitiveExpression(spread.TableStyleCollection.DefaultTableStyle));
                     statements.Add(replaceableDefaultStyle);
                 }
             }

@@ -4,7 +4,7 @@ namespace GrapeCity.Spreadsheet
     /// An item of a named collection (KeyedCollection2: table styles, pivot fields): looked up by
     /// its name, copied when the collection is cloned and told when it is removed.
     /// </summary>
-    internal interface CopyableElement
+    public interface CopyableElement
     {
         string Name { get; }
 

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// Items keep insertion order, and each name maps to its current slot; every live item's name is
 /// unique under the chosen comparer.
 /// </summary>
-internal abstract class KeyedCollection2<T> where T: CopyableElement
+public abstract class KeyedCollection2<T> where T: CopyableElement
 {
     private T[] items;
     private Dictionary<string, int> indexByName;
@@ -70,6 +70,13 @@ internal abstract class KeyedCollection2<T> where T: CopyableElement
 
     public int Count =>
         this.count;
+
+    /// <summary>The items in their order (a designer's serializer writes them out).</summary>
+    public IEnumerator<T> GetEnumerator()
+    {
+        for (int i = 0; i < this.count; i++)
+            yield return this.items[i];
+    }
 
     public bool TryAdd(T item)
     {

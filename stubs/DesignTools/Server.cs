@@ -20,13 +20,14 @@ using Microsoft.DotNet.DesignTools.Services;
 
 namespace Microsoft.DotNet.DesignTools.Runtime.Infrastructure
 {
-    public sealed class DesignToolsServer : IObjectHandleResolver, INotificationService, IServiceProvider
+    public sealed partial class DesignToolsServer : IObjectHandleResolver, INotificationService, IServiceProvider
     {
         private readonly List<object> _objects = new List<object>();
         private readonly Dictionary<object, int> _handles = new Dictionary<object, int>(ReferenceEqualityComparer.Instance);
         private readonly Dictionary<string, Func<IRequestHandler>> _handlers = new Dictionary<string, Func<IRequestHandler>>();
         private readonly Dictionary<string, CollectionEditorFactory> _editorFactories = new Dictionary<string, CollectionEditorFactory>();
         private readonly IServiceProvider _services;
+        private readonly Assembly[] _assemblies;
 
         public class NamedMetadata
         {
@@ -41,7 +42,8 @@ namespace Microsoft.DotNet.DesignTools.Runtime.Infrastructure
         {
             Protocol = protocol;
             _services = services;
-            var container = new ContainerConfiguration().WithAssemblies(assemblies.Append(typeof(DesignToolsServer).Assembly).Distinct())
+            _assemblies = assemblies.ToArray();
+            var container = new ContainerConfiguration().WithAssemblies(_assemblies.Append(typeof(DesignToolsServer).Assembly).Distinct())
                 .WithExport(this).CreateContainer();
             foreach (var handler in container.GetExports<ExportFactory<IRequestHandler, NamedMetadata>>())
                 _handlers.Add(handler.Metadata.EndpointName, () => handler.CreateExport().Value);

@@ -50,6 +50,23 @@ namespace SpreadDesign.Tests
         }
 
         [Fact]
+        public void TheFormsSerializerWritesTheEditedSheets()
+        {
+            var (session, viewModel, spread, form) = Open();
+
+            session.Client.SendRequest<AddSheetItemResponse>(new AddSheetItemRequest(viewModel));
+            spread.Sheets[1].SheetName = "Budget";
+            session.Client.SendRequest<SheetCollectionOKClickResponse>(new SheetCollectionOKClickRequest(viewModel));
+            // the designer host sites the new sheet on the form
+            form.Add(spread.Sheets[1], "fpSpread1_Sheet2");
+
+            string code = session.Server.WriteDesignerCode(form, out _);
+
+            Assert.Contains("this.fpSpread1.Sheets.Add(this.fpSpread1_Sheet1);" + Environment.NewLine + "this.fpSpread1.Sheets.Add(this.fpSpread1_Sheet2);", code);
+            Assert.Contains("this.fpSpread1_Sheet2.SheetName = \"Budget\";", code);
+        }
+
+        [Fact]
         public void CancelTakesBackTheAddedSheets()
         {
             var (session, viewModel, spread, _) = Open();

@@ -7,7 +7,7 @@ using Xlsx = GrapeCity.Documents.Excel;
 
 namespace GrapeCity.Spreadsheet
 {
-    internal sealed partial class TableStyleCollection : KeyedCollection2<TableStyle>, ITableStyles
+    public sealed partial class TableStyleCollection : KeyedCollection2<TableStyle>, ITableStyles
     {
         internal const int TABLE_STYLE_LIGHT_COUNT = 21;
         internal const int TABLE_STYLE_MEDIUM_COUNT = 28;

@@ -16,11 +16,15 @@ namespace FarPoint.Win.Spread
     /// </summary>
     public class AlternatingRows : Collection<AlternatingRow>
     {
-        internal AlternatingRows()
+        internal AlternatingRows(SheetView parent)
         {
+            Parent = parent;
             Add(new AlternatingRow());
             Add(new AlternatingRow());
         }
+
+        /// <summary>The sheet whose rows take these styles.</summary>
+        public SheetView Parent { get; }
 
         internal AlternatingRow ForRow(int row) => Count == 0 ? null : this[row % Count];
     }
@@ -28,6 +32,8 @@ namespace FarPoint.Win.Spread
     public partial class SheetView
     {
         /// <summary>The styles the rows take in turn where a cell has no colour of its own.</summary>
-        public AlternatingRows AlternatingRows { get; } = new AlternatingRows();
+        public AlternatingRows AlternatingRows => alternatingRows ?? (alternatingRows = new AlternatingRows(this));
+
+        private AlternatingRows alternatingRows;
     }
 }

@@ -198,6 +198,8 @@ namespace FarPoint.Win.Spread
     {
         private readonly SheetView sheet;
         internal Rows(SheetView sheet) { this.sheet = sheet; }
+        /// <summary>The sheet that holds the rows (the column header's rows: that header).</summary>
+        public object Parent => sheet.HeaderOwner != null ? (object)sheet.HeaderOwner.ColumnHeader : sheet;
         public int Count { get => sheet.RowCount; set => sheet.RowCount = value; }
         public Row this[int index] => new Row(sheet, CheckIndex(index, sheet.RowCount));
         public Row this[int row, int row2] => new Row(sheet, CheckIndex(row, sheet.RowCount), CheckIndex(row2, sheet.RowCount));

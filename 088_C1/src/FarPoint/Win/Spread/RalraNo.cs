@@ -14,6 +14,7 @@ namespace FarPoint.Win.Spread
     /// lines, cell values, styles and spans, moves the active cell with the mouse and keys, and
     /// edits a cell in a text box (F2 or typing; Enter keeps, Escape drops).
     /// </summary>
+    [System.ComponentModel.Design.Serialization.DesignerSerializer("GrapeCity.Win.Spread.Design.Surface.Core.SpreadCodeDomSerializer, GrapeCity.Win.Spread.Design.Surface.Core", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
     public partial class RalraNo : Control
     {
         private const int RowHeaderWidth = 40;
@@ -28,6 +29,7 @@ namespace FarPoint.Win.Spread
             Sheets = new SheetViewCollection(this);
         }
 
+        [System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Content)]
         public SheetViewCollection Sheets { get; }
 
         private SpreadView rootWorkbook;

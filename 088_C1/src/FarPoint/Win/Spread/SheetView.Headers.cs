@@ -6,9 +6,23 @@ namespace FarPoint.Win.Spread
     /// <summary>The footer rows below a sheet's columns (their settings; the grid draws no footer).</summary>
     public class ColumnFooter
     {
+        internal ColumnFooter(SheetView owner) { SheetView = owner; }
+
+        public SheetView SheetView { get; }
+
         public bool Visible { get; set; }
 
         public StyleInfo DefaultStyle { get; } = new StyleInfo();
+    }
+
+    /// <summary>The cell over the row headers, left of the column headers (its settings; the grid paints it plain).</summary>
+    public class SheetCorner
+    {
+        internal SheetCorner(SheetView owner) { SheetView = owner; }
+
+        public SheetView SheetView { get; }
+
+        public StyleInfo DefaultStyle { get; set; } = new StyleInfo();
     }
 
     /// <summary>The filter row under the column headers (its settings; the grid draws no filter bar).</summary>
@@ -22,7 +36,11 @@ namespace FarPoint.Win.Spread
         private ColumnFooter columnFooter;
         private FilterBar filterBar;
 
-        public ColumnFooter ColumnFooter => columnFooter ?? (columnFooter = new ColumnFooter());
+        public ColumnFooter ColumnFooter => columnFooter ?? (columnFooter = new ColumnFooter(this));
+
+        private SheetCorner sheetCorner;
+
+        public SheetCorner SheetCorner => sheetCorner ?? (sheetCorner = new SheetCorner(this));
 
         public FilterBar FilterBar => filterBar ?? (filterBar = new FilterBar());
 

@@ -364,6 +364,8 @@ namespace FarPoint.Win.Spread
             headerCells = SheetView.CreateHeaderCells(owner);
         }
 
+        public SheetView SheetView => owner;
+
         internal SheetView Sheet
         {
             get { headerCells.SyncColumns(); return headerCells; }

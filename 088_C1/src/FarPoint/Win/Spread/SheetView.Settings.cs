@@ -76,6 +76,8 @@ namespace FarPoint.Win.Spread
         }
 
         public StyleInfo DefaultStyle { get; } = new StyleInfo();
+
+        public SheetView SheetView => owner;
     }
 
     public partial class SheetView

@@ -19,6 +19,26 @@ namespace FarPoint.Win.Spread
         /// <summary>The sheet's data model (its cells, made on first use).</summary>
         public BaseSheetDataModel Data => data ?? (data = new DefaultSheetDataModel(sheet));
 
+        public ISheetAxisModel RowAxis => new SheetRowAxisModel(sheet);
+
+        public ISheetStyleModel Style => new SheetStyleModel(sheet);
+
+        /// <summary>The column header's cells are a sheet of their own; its rows are the header's rows.</summary>
+        public ISheetDataModel ColumnHeaderData => sheet.ColumnHeader.Sheet.Models.Data;
+
+        public ISheetStyleModel ColumnHeaderStyle => sheet.ColumnHeader.Sheet.Models.Style;
+
+        public ISheetAxisModel ColumnHeaderRowAxis => sheet.ColumnHeader.Sheet.Models.RowAxis;
+
+        // The grid holds no cells, styles or rows of its own in the row header, the sheet corner and the column footer.
+        public ISheetDataModel RowHeaderData => null;
+        public ISheetStyleModel RowHeaderStyle => null;
+        public ISheetDataModel SheetCornerData => null;
+        public ISheetStyleModel SheetCornerStyle => null;
+        public ISheetDataModel ColumnFooterData => null;
+        public ISheetStyleModel ColumnFooterStyle => null;
+        public ISheetAxisModel ColumnFooterRowAxis => null;
+
         public IList<CellRange> Selection => Array.ConvertAll(sheet.GetSelections(), s => new CellRange(s.Row, s.Column, s.RowCount, s.ColumnCount));
 
         /// <summary>The grid moves the cells themselves when it sorts or moves, so no row keeps a view index of its own.</summary>

@@ -67,6 +67,6 @@ namespace FarPoint.Win.Spread
     public partial class RalraNo
     {
         /// <summary>The table styles of the control's workbook (AsWorkbook()): built-in and custom, and the default one.</summary>
-        internal GrapeCity.Spreadsheet.TableStyleCollection TableStyleCollection => (GrapeCity.Spreadsheet.TableStyleCollection)((Workbook)AsWorkbook()).TableStyles;
+        public GrapeCity.Spreadsheet.TableStyleCollection TableStyleCollection => (GrapeCity.Spreadsheet.TableStyleCollection)((Workbook)AsWorkbook()).TableStyles;
     }
 }

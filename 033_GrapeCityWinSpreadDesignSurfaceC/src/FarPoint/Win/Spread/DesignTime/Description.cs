@@ -4,5 +4,7 @@ namespace FarPoint.Win.Spread.DesignTime
     internal static class Description
     {
         public static string FormulaTextBoxDesignerActionList_AttachTo => nameof(FormulaTextBoxDesignerActionList_AttachTo);
+        public static string SerializationStatusDialog_Serializing => nameof(SerializationStatusDialog_Serializing);
+        public static string SerializationStatusDialog_Gatheringinformation => nameof(SerializationStatusDialog_Gatheringinformation);
     }
 }

@@ -19,8 +19,10 @@ namespace FarPoint.Win.Spread.Model
     }
 
     /// <summary>The cell data of a sheet as its data model gives it.</summary>
-    public abstract class BaseSheetDataModel
+    public abstract class BaseSheetDataModel : ISheetDataModel
     {
+        public abstract bool IsEmpty();
+
         public abstract string GetNote(int row, int column);
     }
 
@@ -28,7 +30,7 @@ namespace FarPoint.Win.Spread.Model
     /// The data model of a grid sheet: its cells' values, formulas and notes (grid cells hold no
     /// tag), searched for the next cell that holds something.
     /// </summary>
-    public class DefaultSheetDataModel : BaseSheetDataModel
+    public class DefaultSheetDataModel : BaseSheetDataModel, IExpressionSupport
     {
         private readonly SheetView sheet;
 
@@ -38,6 +40,11 @@ namespace FarPoint.Win.Spread.Model
         }
 
         public override string GetNote(int row, int column) => sheet.Find(row, column)?.Note;
+
+        public override bool IsEmpty() => sheet.NextCell(-1, -1, false, data => Holds(data, 0)) == -1;
+
+        /// <summary>The cell's formula; rows (column -1) hold none of their own.</summary>
+        public string GetFormula(int row, int column) => (column < 0 ? null : sheet.Find(row, column)?.Formula) ?? string.Empty;
 
         /// <summary>The first row after the given one with a cell that holds contents other than those excluded; -1 none.</summary>
         public int NextNonEmptyRow(int row, ExcludeContents exclude) => sheet.NextCell(row, -1, false, data => Holds(data, exclude));
