@@ -10,6 +10,7 @@ using Microsoft.DotNet.DesignTools.Serialization;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.DesignTime;
 using FarPoint.Win.Spread.Model;
+using ColumnHeader = FarPoint.Win.Spread.ColumnHeader;
 
 
 namespace GrapeCity.Win.Spread.Design.Surface.Core

@@ -8,6 +8,12 @@ namespace FarPoint.Win.Spread
     {
         private readonly SheetView sheet;
 
+        /// <summary>Set while a designer's serializer writes the cell's properties.</summary>
+        public bool IsInCodeDomSerialize { get; set; }
+
+        /// <summary>The cell's own parse format provider: the grid keeps none (its cells parse with the current culture).</summary>
+        public System.IFormatProvider ParseFormatInfo => null;
+
         internal Cell(SheetView sheet, int row, int column)
         {
             sheet.CheckCell(row, column);
@@ -124,6 +130,9 @@ namespace FarPoint.Win.Spread
 
         public Cell this[int row, int column] => new Cell(sheet, row, column);
 
+        /// <summary>The sheet that holds the cells (the column header's cells: that header).</summary>
+        public object Parent => sheet.HeaderOwner != null ? (object)sheet.HeaderOwner.ColumnHeader : sheet;
+
         public Cell Get(int row, int column) => this[row, column];
     }
 
@@ -216,6 +225,8 @@ namespace FarPoint.Win.Spread
     {
         private readonly SheetView sheet;
         internal Columns(SheetView sheet) { this.sheet = sheet; }
+        /// <summary>The sheet that holds the columns (the column header's columns: that header).</summary>
+        public object Parent => sheet.HeaderOwner != null ? (object)sheet.HeaderOwner.ColumnHeader : sheet;
         public int Count { get => sheet.ColumnCount; set => sheet.ColumnCount = value; }
         public Column this[int index] => new Column(sheet, Rows.CheckIndex(index, sheet.ColumnCount));
         public Column this[int column, int column2] => new Column(sheet, Rows.CheckIndex(column, sheet.ColumnCount), Rows.CheckIndex(column2, sheet.ColumnCount));

@@ -12,7 +12,13 @@ namespace FarPoint.Win.Spread
 
         public bool Visible { get; set; }
 
-        public StyleInfo DefaultStyle { get; } = new StyleInfo();
+        public StyleInfo DefaultStyle { get; set; } = new StyleInfo();
+    }
+
+    /// <summary>A cell of a column footer (the grid makes none: it has no footer cells).</summary>
+    public class CellFooter : Cell
+    {
+        internal CellFooter(SheetView sheet, int row, int column) : base(sheet, row, column) { }
     }
 
     /// <summary>The cell over the row headers, left of the column headers (its settings; the grid paints it plain).</summary>

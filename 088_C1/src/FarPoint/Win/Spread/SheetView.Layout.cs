@@ -391,7 +391,11 @@ namespace FarPoint.Win.Spread
         public Cells Cells => Sheet.Cells;
 
         /// <summary>The style of the header cells that set none of their own.</summary>
-        public StyleInfo DefaultStyle => Sheet.DefaultStyle;
+        public StyleInfo DefaultStyle
+        {
+            get { return Sheet.DefaultStyle; }
+            set { Sheet.DefaultStyle = value; }
+        }
 
         public Rows Rows => Sheet.Rows;
 

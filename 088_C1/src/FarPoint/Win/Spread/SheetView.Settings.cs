@@ -75,7 +75,7 @@ namespace FarPoint.Win.Spread
             set { owner.RowHeaderVisible = value; owner.Parent?.Invalidate(); }
         }
 
-        public StyleInfo DefaultStyle { get; } = new StyleInfo();
+        public StyleInfo DefaultStyle { get; set; } = new StyleInfo();
 
         public SheetView SheetView => owner;
     }

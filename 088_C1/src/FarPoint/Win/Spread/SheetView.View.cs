@@ -19,7 +19,12 @@ namespace FarPoint.Win.Spread
         /// <summary>The sheet's data model (its cells, made on first use).</summary>
         public BaseSheetDataModel Data => data ?? (data = new DefaultSheetDataModel(sheet));
 
-        public ISheetAxisModel RowAxis => new SheetRowAxisModel(sheet);
+        public ISheetAxisModel RowAxis => new SheetAxisModel(sheet, false);
+
+        public ISheetAxisModel ColumnAxis => new SheetAxisModel(sheet, true);
+
+        // The row header's columns hold no settings of their own.
+        public ISheetAxisModel RowHeaderColumnAxis => null;
 
         public ISheetStyleModel Style => new SheetStyleModel(sheet);
 
@@ -30,6 +35,10 @@ namespace FarPoint.Win.Spread
 
         public ISheetAxisModel ColumnHeaderRowAxis => sheet.ColumnHeader.Sheet.Models.RowAxis;
 
+        public ISheetSpanModel Span => new SheetSpanModel(sheet);
+
+        public ISheetSpanModel ColumnHeaderSpan => sheet.ColumnHeader.Sheet.Models.Span;
+
         // The grid holds no cells, styles or rows of its own in the row header, the sheet corner and the column footer.
         public ISheetDataModel RowHeaderData => null;
         public ISheetStyleModel RowHeaderStyle => null;
@@ -38,6 +47,9 @@ namespace FarPoint.Win.Spread
         public ISheetDataModel ColumnFooterData => null;
         public ISheetStyleModel ColumnFooterStyle => null;
         public ISheetAxisModel ColumnFooterRowAxis => null;
+        public ISheetSpanModel RowHeaderSpan => null;
+        public ISheetSpanModel SheetCornerSpan => null;
+        public ISheetSpanModel ColumnFooterSpan => null;
 
         public IList<CellRange> Selection => Array.ConvertAll(sheet.GetSelections(), s => new CellRange(s.Row, s.Column, s.RowCount, s.ColumnCount));
 

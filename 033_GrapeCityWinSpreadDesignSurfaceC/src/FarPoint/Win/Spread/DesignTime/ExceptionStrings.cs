@@ -8,5 +8,7 @@ namespace FarPoint.Win.Spread.DesignTime
         public static string RalraNo_RalraNoExpected => nameof(RalraNo_RalraNoExpected);
         public static string RalraNo_AlternatingRowsExpected => nameof(RalraNo_AlternatingRowsExpected);
         public static string RalraNo_SpreadRowsExpected => nameof(RalraNo_SpreadRowsExpected);
+        public static string RalraNo_ColumnsExpected => nameof(RalraNo_ColumnsExpected);
+        public static string RalraNo_CellCollectionExpected => nameof(RalraNo_CellCollectionExpected);
     }
 }

@@ -30,7 +30,7 @@ namespace FarPoint.Win.Spread.Model
     /// The data model of a grid sheet: its cells' values, formulas and notes (grid cells hold no
     /// tag), searched for the next cell that holds something.
     /// </summary>
-    public class DefaultSheetDataModel : BaseSheetDataModel, IExpressionSupport
+    public class DefaultSheetDataModel : BaseSheetDataModel, IExpressionSupport, IOptimizedEnumerationSupport2
     {
         private readonly SheetView sheet;
 
@@ -57,6 +57,10 @@ namespace FarPoint.Win.Spread.Model
 
         /// <summary>The nearest column before the given one (-1: the last column and before) in the row with such a cell; -1 none.</summary>
         public int PreviousNonEmptyColumnInRow(int row, int column, ExcludeContents exclude) => sheet.PreviousCell(row, column, true, data => Holds(data, exclude));
+
+        public int NextNonEmptyRow(int row) => NextNonEmptyRow(row, 0);
+
+        public int NextNonEmptyColumnInRow(int row, int column) => NextNonEmptyColumnInRow(row, column, 0);
 
         /// <summary>The cells that hold a note.</summary>
         public IOptimizedEnumerationSupport2 EnumNotes => new NoteEnumerator(sheet);
