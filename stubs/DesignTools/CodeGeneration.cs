@@ -31,7 +31,7 @@ namespace Microsoft.DotNet.DesignTools.Runtime.Infrastructure
             var statements = new CodeStatementCollection();
             using (manager.CreateSession())
             {
-                IDesignerSerializationManager m = manager;
+                IDesignerSerializationManager m = new SdkSerializationManager(manager, container);
                 m.Context.Append(locals);
                 m.AddSerializationProvider(new RoutingSerializationProvider(_assemblies));
                 foreach (IComponent component in container.Components)
@@ -98,6 +98,68 @@ namespace Microsoft.DotNet.DesignTools.Runtime.Infrastructure
             public SystemCodeDomSerializer(System.ComponentModel.Design.Serialization.CodeDomSerializer system) => _system = system;
             public override object Serialize(IDesignerSerializationManager manager, object value) => _system.Serialize(manager, value);
             public override object Deserialize(IDesignerSerializationManager manager, object codeObject) => _system.Deserialize(manager, codeObject);
+        }
+
+        /// <summary>
+        /// The serialization manager as the SDK's serializers see it: an SDK serializer that System.Design's ask for
+        /// (found by its [DesignerSerializer] name) comes wrapped so that it finds its expression context.
+        /// </summary>
+        private sealed class SdkSerializationManager : IDesignerSerializationManager
+        {
+            private readonly IDesignerSerializationManager _manager;
+            private readonly IContainer _container;
+            private readonly Dictionary<string, object> _named = new Dictionary<string, object>();
+
+            public SdkSerializationManager(IDesignerSerializationManager manager, IContainer container)
+            {
+                _manager = manager;
+                _container = container;
+            }
+
+            public object GetSerializer(Type objectType, Type serializerType)
+            {
+                object serializer = _manager.GetSerializer(objectType, serializerType);
+                return serializer is Serialization.CodeDomSerializer sdk && serializerType == typeof(System.ComponentModel.Design.Serialization.CodeDomSerializer)
+                    ? new SdkCodeDomSerializer(sdk) : serializer;
+            }
+
+            public ContextStack Context => _manager.Context;
+            public PropertyDescriptorCollection Properties => _manager.Properties;
+            public event ResolveNameEventHandler ResolveName { add => _manager.ResolveName += value; remove => _manager.ResolveName -= value; }
+            public event EventHandler SerializationComplete { add => _manager.SerializationComplete += value; remove => _manager.SerializationComplete -= value; }
+            public void AddSerializationProvider(IDesignerSerializationProvider provider) => _manager.AddSerializationProvider(provider);
+            public object CreateInstance(Type type, System.Collections.ICollection arguments, string name, bool addToContainer) => _manager.CreateInstance(type, arguments, name, addToContainer);
+            // Mono's manager looks names up in a designer host's container only: here the container is the form's.
+            public object GetInstance(string name) => _named.TryGetValue(name, out object value) ? value : _container.Components[name];
+            public string GetName(object value) => _manager.GetName(value);
+            public Type GetType(string typeName) => _manager.GetType(typeName);
+            public void RemoveSerializationProvider(IDesignerSerializationProvider provider) => _manager.RemoveSerializationProvider(provider);
+            public void ReportError(object errorInformation) => _manager.ReportError(errorInformation);
+            public void SetName(object instance, string name)
+            {
+                _manager.SetName(instance, name);
+                _named[name] = instance;
+            }
+            public object GetService(Type serviceType) => _manager.GetService(serviceType);
+        }
+
+        /// <summary>An SDK serializer asked for by System.Design's: it finds the expression it writes against under the SDK's context.</summary>
+        private sealed class SdkCodeDomSerializer : System.ComponentModel.Design.Serialization.CodeDomSerializer
+        {
+            private readonly Serialization.CodeDomSerializer _sdk;
+            public SdkCodeDomSerializer(Serialization.CodeDomSerializer sdk) => _sdk = sdk;
+
+            public override object Serialize(IDesignerSerializationManager manager, object value)
+            {
+                var context = manager.Context[typeof(ExpressionContext)] as ExpressionContext;
+                if (context == null)
+                    return _sdk.Serialize(manager, value);
+                manager.Context.Push(new Serialization.ExpressionContext(context.Expression, context.ExpressionType, context.Owner ?? value, context.PresetValue));
+                try { return _sdk.Serialize(manager, value); }
+                finally { manager.Context.Pop(); }
+            }
+
+            public override object Deserialize(IDesignerSerializationManager manager, object codeObject) => _sdk.Deserialize(manager, codeObject);
         }
 
         private sealed class RoutingSerializationProvider : IDesignerSerializationProvider

@@ -59,11 +59,21 @@ namespace SpreadDesign.Tests
             session.Client.SendRequest<SheetCollectionOKClickResponse>(new SheetCollectionOKClickRequest(viewModel));
             // the designer host sites the new sheet on the form
             form.Add(spread.Sheets[1], "fpSpread1_Sheet2");
+            SheetView budget = spread.Sheets[1];
+            budget.Cells[0, 0].Value = "Plan";
+            budget.Rows[2].Height = 30;
+            budget.Columns[1].Width = 90;
 
             string code = session.Server.WriteDesignerCode(form, out _);
 
             Assert.Contains("this.fpSpread1.Sheets.Add(this.fpSpread1_Sheet1);" + Environment.NewLine + "this.fpSpread1.Sheets.Add(this.fpSpread1_Sheet2);", code);
             Assert.Contains("this.fpSpread1_Sheet2.SheetName = \"Budget\";", code);
+            // the cells, rows and columns serializers write only what holds something of its own
+            Assert.Contains("this.fpSpread1_Sheet2.Cells.Get(0, 0).Value = \"Plan\";", code);
+            Assert.Contains("this.fpSpread1_Sheet2.Rows.Get(2).Height = 30F;", code);
+            Assert.Contains("this.fpSpread1_Sheet2.Columns.Get(1).Width = 90F;", code);
+            Assert.DoesNotContain("Rows.Get(1)", code);
+            Assert.DoesNotContain("fpSpread1_Sheet1.Cells.Get", code);
         }
 
         [Fact]

@@ -47,13 +47,15 @@ namespace FarPoint.Win.Spread
 
     public partial class Row
     {
-        /// <summary>Setting it colours each cell of the row.</summary>
+        /// <summary>Setting it colours each cell of the row (the default row: the sheet's default style).</summary>
         public Color BackColor
         {
             get { return Index < 0 ? sheet.DefaultStyle.BackColor : sheet.Cells[Index, 0].BackColor; }
             set
             {
-                for (int r = Index; r <= Index2; r++)
+                if (Index < 0)
+                    sheet.DefaultStyle.BackColor = value;
+                for (int r = Index; r <= Index2 && r >= 0; r++)
                     for (int c = 0; c < sheet.ColumnCount; c++)
                         sheet.Cells[r, c].BackColor = value;
             }
@@ -62,10 +64,12 @@ namespace FarPoint.Win.Spread
         /// <summary>Setting it sets the font of each cell of the row.</summary>
         public Font Font
         {
-            get { return sheet.Cells[Index, 0].Font; }
+            get { return Index < 0 ? sheet.DefaultStyle.Font : sheet.Cells[Index, 0].Font; }
             set
             {
-                for (int r = Index; r <= Index2; r++)
+                if (Index < 0)
+                    sheet.DefaultStyle.Font = value;
+                for (int r = Index; r <= Index2 && r >= 0; r++)
                     for (int c = 0; c < sheet.ColumnCount; c++)
                         sheet.Cells[r, c].Font = value;
             }
@@ -77,10 +81,12 @@ namespace FarPoint.Win.Spread
         /// <summary>Setting it sets the border of each cell of the row; reading gives the first cell's.</summary>
         public IBorder Border
         {
-            get { return sheet.Cells[Index, 0].Border; }
+            get { return Index < 0 ? sheet.DefaultStyle.Border : sheet.Cells[Index, 0].Border; }
             set
             {
-                for (int r = Index; r <= Index2; r++)
+                if (Index < 0)
+                    sheet.DefaultStyle.Border = value;
+                for (int r = Index; r <= Index2 && r >= 0; r++)
                     for (int c = 0; c < sheet.ColumnCount; c++)
                         sheet.Cells[r, c].Border = value;
             }
@@ -89,10 +95,12 @@ namespace FarPoint.Win.Spread
         /// <summary>Setting it gives each cell of the rows the cell type; reading gives the first cell's.</summary>
         public ICellType CellType
         {
-            get { return sheet.Cells[Index, 0].CellType; }
+            get { return Index < 0 ? sheet.DefaultStyle.CellType : sheet.Cells[Index, 0].CellType; }
             set
             {
-                for (int r = Index; r <= Index2; r++)
+                if (Index < 0)
+                    sheet.DefaultStyle.CellType = value;
+                for (int r = Index; r <= Index2 && r >= 0; r++)
                     for (int c = 0; c < sheet.ColumnCount; c++)
                         sheet.Cells[r, c].CellType = value;
             }
@@ -101,10 +109,12 @@ namespace FarPoint.Win.Spread
         /// <summary>Setting it locks (or unlocks) each cell of the rows; reading gives the first cell's.</summary>
         public bool Locked
         {
-            get { return sheet.Cells[Index, 0].Locked; }
+            get { return Index < 0 ? sheet.DefaultStyle.Locked : sheet.Cells[Index, 0].Locked; }
             set
             {
-                for (int r = Index; r <= Index2; r++)
+                if (Index < 0)
+                    sheet.DefaultStyle.Locked = value;
+                for (int r = Index; r <= Index2 && r >= 0; r++)
                     for (int c = 0; c < sheet.ColumnCount; c++)
                         sheet.Cells[r, c].Locked = value;
             }
@@ -113,8 +123,10 @@ namespace FarPoint.Win.Spread
 
     public partial class Rows
     {
-        /// <summary>The row that stands for rows with no height of their own.</summary>
-        public Row Default => new Row(sheet, -1);
+        private Row defaultRow;
+
+        /// <summary>The row that stands for rows with no height of their own (one object, which a designer's serializer writes against).</summary>
+        public Row Default => defaultRow ?? (defaultRow = new Row(sheet, -1));
 
         /// <summary>Removes rows; the rows below move up.</summary>
         public void Remove(int row, int count)
@@ -183,10 +195,12 @@ namespace FarPoint.Win.Spread
         /// <summary>Setting it locks (or unlocks) each cell of the columns; reading gives the first cell's.</summary>
         public bool Locked
         {
-            get { return sheet.Cells[0, Index].Locked; }
+            get { return Index < 0 ? sheet.DefaultStyle.Locked : sheet.Cells[0, Index].Locked; }
             set
             {
-                for (int c = Index; c <= Index2; c++)
+                if (Index < 0)
+                    sheet.DefaultStyle.Locked = value;
+                for (int c = System.Math.Max(Index, 0); c <= Index2; c++)
                     for (int r = 0; r < sheet.RowCount; r++)
                         sheet.Cells[r, c].Locked = value;
             }
@@ -199,7 +213,7 @@ namespace FarPoint.Win.Spread
             set
             {
                 sheet.Info(Index).Font = value;
-                for (int r = 0; r < sheet.RowCount; r++)
+                for (int r = 0; r < sheet.RowCount && Index >= 0; r++)
                     sheet.Cells[r, Index].Font = value;
             }
         }
@@ -207,10 +221,12 @@ namespace FarPoint.Win.Spread
         /// <summary>Setting it sets the border of each cell of the column; reading gives the first cell's.</summary>
         public IBorder Border
         {
-            get { return sheet.Cells[0, Index].Border; }
+            get { return Index < 0 ? sheet.DefaultStyle.Border : sheet.Cells[0, Index].Border; }
             set
             {
-                for (int r = 0; r < sheet.RowCount; r++)
+                if (Index < 0)
+                    sheet.DefaultStyle.Border = value;
+                for (int r = 0; r < sheet.RowCount && Index >= 0; r++)
                     sheet.Cells[r, Index].Border = value;
             }
         }
@@ -222,7 +238,7 @@ namespace FarPoint.Win.Spread
             set
             {
                 sheet.Info(Index).BackColor = value;
-                for (int r = 0; r < sheet.RowCount; r++)
+                for (int r = 0; r < sheet.RowCount && Index >= 0; r++)
                     sheet.Cells[r, Index].BackColor = value;
             }
         }
@@ -230,8 +246,10 @@ namespace FarPoint.Win.Spread
 
     public partial class Columns : IEnumerable
     {
-        /// <summary>The column that stands for columns with no width of their own.</summary>
-        public Column Default => new Column(sheet, -1);
+        private Column defaultColumn;
+
+        /// <summary>The column that stands for columns with no width of their own (one object, which a designer's serializer writes against).</summary>
+        public Column Default => defaultColumn ?? (defaultColumn = new Column(sheet, -1));
 
         public IEnumerator GetEnumerator()
         {

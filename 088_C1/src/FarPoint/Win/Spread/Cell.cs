@@ -9,6 +9,7 @@ namespace FarPoint.Win.Spread
         private readonly SheetView sheet;
 
         /// <summary>Set while a designer's serializer writes the cell's properties.</summary>
+        [System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Hidden)]
         public bool IsInCodeDomSerialize { get; set; }
 
         /// <summary>The cell's own parse format provider: the grid keeps none (its cells parse with the current culture).</summary>
@@ -119,6 +120,7 @@ namespace FarPoint.Win.Spread
     }
 
     /// <summary>The cells of a sheet by row and column.</summary>
+    [System.ComponentModel.Design.Serialization.DesignerSerializer("GrapeCity.Win.Spread.Design.Surface.Core.CellsCodeDomSerializer, GrapeCity.Win.Spread.Design.Surface.Core", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
     public partial class Cells
     {
         private readonly SheetView sheet;
@@ -203,6 +205,7 @@ namespace FarPoint.Win.Spread
         }
     }
 
+    [System.ComponentModel.Design.Serialization.DesignerSerializer("GrapeCity.Win.Spread.Design.Surface.Core.RowsCodeDomSerializer, GrapeCity.Win.Spread.Design.Surface.Core", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
     public partial class Rows
     {
         private readonly SheetView sheet;
@@ -221,6 +224,7 @@ namespace FarPoint.Win.Spread
         }
     }
 
+    [System.ComponentModel.Design.Serialization.DesignerSerializer("GrapeCity.Win.Spread.Design.Surface.Core.ColumnsCodeDomSerializer, GrapeCity.Win.Spread.Design.Surface.Core", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
     public partial class Columns
     {
         private readonly SheetView sheet;

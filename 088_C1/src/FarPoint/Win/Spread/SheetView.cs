@@ -78,10 +78,13 @@ namespace FarPoint.Win.Spread
             }
         }
 
+        [System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Content)]
         public Cells Cells { get; }
 
+        [System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Content)]
         public Rows Rows { get; }
 
+        [System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Content)]
         public Columns Columns { get; }
 
         /// <summary>Colours, font and alignment of cells that set none of their own, and the cell type of cells without one.</summary>
