@@ -8,6 +8,13 @@ namespace FarPoint.Win.Spread
     {
         private readonly SheetView sheet;
 
+        /// <summary>Set while a designer's serializer writes the cell's properties.</summary>
+        [System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Hidden)]
+        public bool IsInCodeDomSerialize { get; set; }
+
+        /// <summary>The cell's own parse format provider: the grid keeps none (its cells parse with the current culture).</summary>
+        public System.IFormatProvider ParseFormatInfo => null;
+
         internal Cell(SheetView sheet, int row, int column)
         {
             sheet.CheckCell(row, column);
@@ -113,6 +120,7 @@ namespace FarPoint.Win.Spread
     }
 
     /// <summary>The cells of a sheet by row and column.</summary>
+    [System.ComponentModel.Design.Serialization.DesignerSerializer("GrapeCity.Win.Spread.Design.Surface.Core.CellsCodeDomSerializer, GrapeCity.Win.Spread.Design.Surface.Core", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
     public partial class Cells
     {
         private readonly SheetView sheet;
@@ -123,6 +131,9 @@ namespace FarPoint.Win.Spread
         }
 
         public Cell this[int row, int column] => new Cell(sheet, row, column);
+
+        /// <summary>The sheet that holds the cells (the column header's cells: that header).</summary>
+        public object Parent => sheet.HeaderOwner != null ? (object)sheet.HeaderOwner.ColumnHeader : sheet;
 
         public Cell Get(int row, int column) => this[row, column];
     }
@@ -194,10 +205,13 @@ namespace FarPoint.Win.Spread
         }
     }
 
+    [System.ComponentModel.Design.Serialization.DesignerSerializer("GrapeCity.Win.Spread.Design.Surface.Core.RowsCodeDomSerializer, GrapeCity.Win.Spread.Design.Surface.Core", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
     public partial class Rows
     {
         private readonly SheetView sheet;
         internal Rows(SheetView sheet) { this.sheet = sheet; }
+        /// <summary>The sheet that holds the rows (the column header's rows: that header).</summary>
+        public object Parent => sheet.HeaderOwner != null ? (object)sheet.HeaderOwner.ColumnHeader : sheet;
         public int Count { get => sheet.RowCount; set => sheet.RowCount = value; }
         public Row this[int index] => new Row(sheet, CheckIndex(index, sheet.RowCount));
         public Row this[int row, int row2] => new Row(sheet, CheckIndex(row, sheet.RowCount), CheckIndex(row2, sheet.RowCount));
@@ -210,10 +224,13 @@ namespace FarPoint.Win.Spread
         }
     }
 
+    [System.ComponentModel.Design.Serialization.DesignerSerializer("GrapeCity.Win.Spread.Design.Surface.Core.ColumnsCodeDomSerializer, GrapeCity.Win.Spread.Design.Surface.Core", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
     public partial class Columns
     {
         private readonly SheetView sheet;
         internal Columns(SheetView sheet) { this.sheet = sheet; }
+        /// <summary>The sheet that holds the columns (the column header's columns: that header).</summary>
+        public object Parent => sheet.HeaderOwner != null ? (object)sheet.HeaderOwner.ColumnHeader : sheet;
         public int Count { get => sheet.ColumnCount; set => sheet.ColumnCount = value; }
         public Column this[int index] => new Column(sheet, Rows.CheckIndex(index, sheet.ColumnCount));
         public Column this[int column, int column2] => new Column(sheet, Rows.CheckIndex(column, sheet.ColumnCount), Rows.CheckIndex(column2, sheet.ColumnCount));
