@@ -65,45 +65,6 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc.Gdi
         }
     }
 
-    /// <summary>Tells an image's format from its first bytes.</summary>
-    internal static class ImageHelper
-    {
-        public static ImageFormat GetImageFormat(BinaryReader reader)
-        {
-            var head = reader.ReadBytes(44);
-            bool StartsWith(params byte[] signature)
-            {
-                if (head.Length < signature.Length)
-                    return false;
-                for (var i = 0; i < signature.Length; i++)
-                    if (head[i] != signature[i])
-                        return false;
-                return true;
-            }
-
-            if (StartsWith(0x89, 0x50, 0x4E, 0x47))
-                return ImageFormat.Png;
-            if (StartsWith(0xFF, 0xD8))
-                return ImageFormat.Jpeg;
-            if (StartsWith(0x47, 0x49, 0x46))
-                return ImageFormat.Gif;
-            if (StartsWith(0x42, 0x4D))
-                return ImageFormat.Bmp;
-            if (StartsWith(0x49, 0x49, 0x2A, 0x00) || StartsWith(0x4D, 0x4D, 0x00, 0x2A))
-                return ImageFormat.Tiff;
-            if (StartsWith(0xD7, 0xCD, 0xC6, 0x9A) || StartsWith(0x01, 0x00, 0x09, 0x00))
-                return ImageFormat.Wmf;
-            // an EMF header record (type 1) with the " EMF" signature at offset 40
-            if (StartsWith(0x01, 0x00, 0x00, 0x00) && head.Length >= 44 && head[40] == 0x20 && head[41] == 0x45 && head[42] == 0x4D && head[43] == 0x46)
-                return ImageFormat.Emf;
-            if (StartsWith(0x00, 0x00, 0x01, 0x00))
-                return ImageFormat.Icon;
-            if (StartsWith((byte)'<'))
-                return ImageFormat.Svg;
-            return ImageFormat.MemoryBmp;
-        }
-    }
-
     /// <summary>Metafiles drawn into PNG pictures through System.Drawing.</summary>
     internal static class MetafileImageExtensions
     {
@@ -114,7 +75,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc.Gdi
         public static Stream ConvertToPngIfMetafile(this Stream stream, Color background, FontProviderBase fonts)
         {
             var position = stream.Position;
-            if (!BitmapLoader.IsMetafile(ImageHelper.GetImageFormat(new BinaryReader(stream))))
+            if (!BitmapLoader.IsMetafile(Utility.ImageHelper.GetImageFormat(new BinaryReader(stream))))
             {
                 stream.Position = position;
                 return stream;
