@@ -25,7 +25,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Settings
         public bool UseMhtOutput;
 
 
-        [DefaultValue(TargetDeviceKind.Html)]
+        [DefaultValue(TargetDeviceKind.Export)]
         internal TargetDeviceKind Target;
 
         public WordExportSettings(NameValueCollection settings) : this()
@@ -64,7 +64,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Settings
 
         public WordExportSettings()
         {
-            this.Target = TargetDeviceKind.Html; // For compatibility because only Html targeting was available before
+            this.Target = TargetDeviceKind.Export; // the built TargetDeviceKind has no Html: export, as the other exports' settings
 
             this.DocumentCompatibilityVersion = DocumentCompatibilityVersion.Word2013;
             PageSettings = new WordPageSettings();

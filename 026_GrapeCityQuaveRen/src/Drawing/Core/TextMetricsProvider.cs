@@ -12,7 +12,7 @@ namespace GrapeCity.QuaveRen.Drawing.Core
 	/// <summary>
 	/// Provides text measurements using GrapeCity.Documents.Text.
 	/// </summary>
-	public sealed class TextMetricsProvider : ITextMetricsProvider
+	public sealed class TextMetricsProvider : ITextMetricsProvider, IFontNameResolver
 	{
 		private static readonly bool IsWindows = Environment.OSVersion.Platform == PlatformID.Win32NT;
 
@@ -174,5 +174,10 @@ namespace GrapeCity.QuaveRen.Drawing.Core
 				: "serif".Equals(fontName, StringComparison.InvariantCultureIgnoreCase) ? "adobe-times"
 				: fontName;
 		}
+
+		/// <summary>
+		/// The exports name a run's font by the family this provider maps it to.
+		/// </summary>
+		string IFontNameResolver.ResolveFontName(string fontFamily) => GetFontFamily(fontFamily);
 	}
 }

@@ -12,6 +12,7 @@ using System.Linq;
 using System.Xml;
 using Style = DocumentFormat.OpenXml.Wordprocessing.Style;
 using Color = DocumentFormat.OpenXml.Wordprocessing.Color;
+using BorderType = DocumentFormat.OpenXml.Wordprocessing.BorderType;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 {

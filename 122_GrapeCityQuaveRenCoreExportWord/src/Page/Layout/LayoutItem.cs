@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Rendering.Core.Shapes;
 using Length = GrapeCity.QuaveRen.PageReportModel.Length;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout

@@ -2,6 +2,7 @@ using System.IO;
 using System.Collections.Generic;
 
 using GrapeCity.QuaveRen.PageReportModel;
+using ImageSource = GrapeCity.QuaveRen.Extensibility.Rendering.Components.ImageSource;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 {

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using Border = DocumentFormat.OpenXml.Wordprocessing.Border;
+using TabStop = DocumentFormat.OpenXml.Wordprocessing.TabStop;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 {

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rendering.Core;
 using Length = GrapeCity.QuaveRen.PageReportModel.Length;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using GrapeCity.QuaveRen.Core.Rendering;
+using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using GrapeCity.QuaveRen.Rendering.Layout;
@@ -15,7 +17,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 	internal sealed class ReportSectionAdapter : ReportSectionBase
 	{
 		private readonly ReportDef _definition;
-		private readonly Body _body;
+		private readonly IBody _body;
 		private readonly IReportRenderingContext _context;
 		private readonly IDataScopeInternal _dataScope;
 
@@ -24,10 +26,24 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			_definition = definition;
 			// Here column settings come from the body definition, unlike sectioned reports, where
 			// they come from the page.
-			_body = new Body(definition.Body, context, dataScope, definition.Body.Columns, definition.Body.ColumnSpacing);
+			// The built body (026 RenderedBody) reads its columns from the body definition itself.
+			_body = new RenderedBody(definition.Body, context, dataScope);
 			_context = context;
 			_dataScope = dataScope;
-			Page = new PageAdapter(definition, definition.PageHeader != null ? new PageSection(context, definition.PageHeader, dataScope) : null, definition.PageFooter != null ? new PageSection(context, definition.PageFooter, dataScope) : null);
+			Page = new PageAdapter(definition, definition.PageHeader != null ? new PageSection2(context, definition.PageHeader, dataScope) : null, definition.PageFooter != null ? new PageSection2(context, definition.PageFooter, dataScope) : null, _body);
+		}
+
+		/// <summary>
+		/// The section of a report that already holds its body and page sections (the built
+		/// ReportRenderer), so both share them.
+		/// </summary>
+		internal ReportSectionAdapter(ReportDef definition, IReportRenderingContext context, IDataScopeInternal dataScope, IBody body, IPageSection pageHeader, IPageSection pageFooter)
+		{
+			_definition = definition;
+			_body = body;
+			_context = context;
+			_dataScope = dataScope;
+			Page = new PageAdapter(definition, pageHeader, pageFooter, body);
 		}
 
 		/// <summary>
@@ -36,7 +52,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		/// </summary>
 		internal ReportSectionAdapter Fork(RenderingContext renderingContext)
 		{
-			var dataScope = _dataScope.Fork(renderingContext);
+			var dataScope = ReportItemExtensions4.ForkDataScope(_dataScope, renderingContext);
 			return new ReportSectionAdapter(_definition, _context, dataScope);
 		}
 		public override IBody Body => _body;
@@ -50,6 +66,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		public override DataElementOutput DataElementOutput => DataElementOutput.ContentsOnly;
 		public override string DisplayName => Name;
 		public override bool Hidden => false;
+		public override IReadOnlyList<PageBase> Pages => new[] { Page };
+		public override string Label => null;
 	}
 
 	/// <summary>
@@ -62,12 +80,17 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		private static readonly GrapeCity.QuaveRen.PageReportModel.Length DefaultPageWidth = new GrapeCity.QuaveRen.PageReportModel.Length("8.5in");
 		private readonly ReportDef _definition;
 
-		public PageAdapter(ReportDef def, IPageSection header, IPageSection footer)
+		public PageAdapter(ReportDef def, IPageSection header, IPageSection footer, IBody body)
 		{
 			_definition = def;
 			PageHeader = header;
 			PageFooter = footer;
+			Body = body;
 		}
+
+		public override IBody Body { get; }
+		public override bool Hidden => false;
+		public override PaperOrientation PaperOrientation => _definition.PaperOrientation == GrapeCity.QuaveRen.PageReportModel.PaperOrientation.Landscape ? PaperOrientation.Landscape : PaperOrientation.Portrait;
 
 		public override IPageSection PageFooter { get; }
 		/// <summary>

@@ -27,6 +27,12 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
 		public abstract PageReportModel.Length TopMargin { get; }
 		public abstract PageReportModel.Length RightMargin { get; }
 		public abstract PageReportModel.Length BottomMargin { get; }
+		public abstract PaperOrientation PaperOrientation { get; }
+		/// <summary>
+		/// The body the page shows (a section's pages may each have their own).
+		/// </summary>
+		public abstract IBody Body { get; }
+		public abstract bool Hidden { get; }
 	}
 
 	/// <summary>
@@ -43,19 +49,27 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
 		public abstract DataElementOutput DataElementOutput { get; }
 		public abstract string DisplayName { get; }
 		public abstract bool Hidden { get; }
+		/// <summary>
+		/// The section's pages in order; the exports skip hidden ones.
+		/// </summary>
+		public abstract IReadOnlyList<PageBase> Pages { get; }
+		/// <summary>
+		/// Text a table of contents links to the section by; null when the section has none.
+		/// </summary>
+		public abstract string Label { get; }
 	}
 
 	/// <summary>
 	/// Running report as the layout engine sees it: its sections, viewer type, first page number
 	/// and licensing (written from its implementation and callers).
 	/// </summary>
-	internal abstract class ReportBase
+	internal abstract class ReportBase : GrapeCity.QuaveRen.Core.Rendering.Charts.RenderComponentBase
 	{
 		public abstract IReadOnlyList<ReportSectionBase> ReportSections { get; }
 		public abstract PageReportModel.ViewerType ViewerType { get; }
 		public abstract int StartPageNumber { get; }
 		public abstract LicenseLevel LicenseLevel { get; }
-		public EvalPosition EvaluationPosition { get; protected set; }
+		public virtual EvalPosition EvaluationPosition { get; set; }
 
 		public abstract string GetEvaluationMessage(bool pro);
 	}

@@ -153,7 +153,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// only the first parent is carried over, except for cell scopes and DataScope2, which keep
         /// every parent.
         /// </summary>
-        private static IDataScopeInternal ForkDataScope(IDataScopeInternal scope, RenderingContext renderingContext)
+        internal static IDataScopeInternal ForkDataScope(IDataScopeInternal scope, RenderingContext renderingContext)
         {
             var context = scope.EvaluationContext.Fork(renderingContext);
 

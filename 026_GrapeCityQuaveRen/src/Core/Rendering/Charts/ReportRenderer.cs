@@ -24,7 +24,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 	/// Rendering-side view of a page report. It wraps the definition, registers per-render services
 	/// and supplies page defaults, culture and license data.
 	/// </summary>
-	internal sealed class ReportRenderer : RenderComponentBase, IReport, IServiceProvider
+	internal sealed class ReportRenderer : ReportBase, IReport, IServiceProvider
 	{
 		public readonly PageReportModel.Report Definition;
 		public readonly ResourceLocator ResourceLocator;
@@ -111,7 +111,22 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			_pageHeader = Definition.PageHeader != null ? new PageSection2(renderingContext, Definition.PageHeader, dataScope) : null;
 			_pageFooter = Definition.PageFooter != null ? new PageSection2(renderingContext, Definition.PageFooter, dataScope) : null;
 			ConsumeContainerWhitespace = Definition.ConsumeContainerWhitespace;
+			// The one body with its page header and footer is the report's one section, as the
+			// sectioned exports walk it.
+			_sections = new ReportSectionBase[] { new ReportSectionAdapter(reportDef, renderingContext, dataScope, _body, _pageHeader, _pageFooter) };
 		}
+
+		private readonly ReportSectionBase[] _sections;
+
+		public override System.Collections.Generic.IReadOnlyList<ReportSectionBase> ReportSections => _sections;
+
+		public override PageReportModel.ViewerType ViewerType => PageReportModel.ViewerType.Pagination;
+
+		public override int StartPageNumber => Definition.StartPageNumber;
+
+		public override LicenseLevel LicenseLevel => ((IReport)this).LicenseLevel;
+
+		public override string GetEvaluationMessage(bool pro) => ((IReport)this).GetEvaluationMessage(pro);
 
 		/// <summary>
 		/// A report counts as fixed-page when any top-level body item is a FixedPage.
@@ -219,7 +234,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 		bool IReport.HasSharedDataSet => Definition.DataSets.Any(ds => ds.SharedDataSet != null);
 
-		public EvalPosition EvaluationPosition
+		public override EvalPosition EvaluationPosition
 		{
 			get { return _evaluationPosition; }
 			set { _evaluationPosition = value; }

@@ -104,8 +104,28 @@ namespace GrapeCity.QuaveRen.Export.Text.Page
 				context.Writer.WriteAttributeString("Name", report.Name);
 			}
 
-			// The report's one body holds its items: attribute items first, then element items.
-			context.RenderChildren(report.Body.ReportItems);
+			var reportSections = ((ReportBase)report).ReportSections;
+			// Contents of ContentsOnly sections are rendered once before any section is walked,
+			// then again in the loop below with different flags.
+			foreach (var section in reportSections.Where(x => x.DataElementOutput == DataElementOutput.ContentsOnly))
+			{
+				context.RenderChildren(((IReportItemContainer)section.Body).ReportItems, true, false);
+			}
+
+			foreach (var section in reportSections)
+			{
+				var dataElementOutput = section.DataElementOutput;
+				if (dataElementOutput == DataElementOutput.Output)
+				{
+					context.Writer.WriteStartElement(section.DataElementName);
+					context.RenderChildren(((IReportItemContainer)section.Body).ReportItems, true, true);
+					context.Writer.WriteEndElement();
+				}
+				else if (dataElementOutput == DataElementOutput.ContentsOnly)
+				{
+					context.RenderChildren(((IReportItemContainer)section.Body).ReportItems, false, true);
+				}
+			}
 
 			context.Writer.WriteEndElement();
 			context.Writer.Flush();

@@ -206,9 +206,10 @@ namespace GrapeCity.QuaveRen.Export.Xml.Page {
         /// <summary>
         /// Attribute items are rendered first because XmlWriter only accepts attributes while the
         /// start tag is still open. After any child element is written, attributes can no longer be
-        /// added. The result is the OR of every child's flags.
+        /// added. The result is the OR of every child's flags. A report's sections ask for the
+        /// attribute or the element items alone.
         /// </summary>
-        internal DataElementOutputResults RenderChildren(IEnumerable<IReportItem> children) {
+        internal DataElementOutputResults RenderChildren(IEnumerable<IReportItem> children, bool attributes = true, bool elements = true) {
             var listReportItemsRenderingAsXmlAttribute = new List<IReportItem>();
             var listReportItemsRenderingAsXmlElement = new List<IReportItem>();
             DataElementOutputResults results = DataElementOutputResults.NoContent;
@@ -219,7 +220,7 @@ namespace GrapeCity.QuaveRen.Export.Xml.Page {
             // NoOutput while the attribute-only items are written, then Output for the element
             // items.
             RenderType = DataElementOutput.NoOutput;
-            foreach (IReportItem reportItem in listReportItemsRenderingAsXmlAttribute) {
+            foreach (IReportItem reportItem in attributes ? listReportItemsRenderingAsXmlAttribute : new List<IReportItem>()) {
                 // Cancellation is checked before each item, so a large section can stop partway
                 // through.
                 Cancel.ThrowIfCancellationRequested();
@@ -228,7 +229,7 @@ namespace GrapeCity.QuaveRen.Export.Xml.Page {
 
             listReportItemsRenderingAsXmlElement.Sort(comparer);
             RenderType = DataElementOutput.Output;
-            foreach (IReportItem reportItem in listReportItemsRenderingAsXmlElement) {
+            foreach (IReportItem reportItem in elements ? listReportItemsRenderingAsXmlElement : new List<IReportItem>()) {
                 Cancel.ThrowIfCancellationRequested();
                 results |= RenderReportItem(reportItem);
             }

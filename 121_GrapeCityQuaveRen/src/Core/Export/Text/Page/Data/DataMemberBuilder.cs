@@ -315,15 +315,33 @@ namespace GrapeCity.QuaveRen.Core.Export.Text.Page.Data
 		/// <returns>Data set.</returns>
 		public static DataMember GetData(this IReport report, TargetDeviceKind target)
 		{
-			return DataMember.Object(report.DataElementName, GetReportData(report, target));
+			return DataMember.Object(report.DataElementName, GetReportData(((ReportBase)report).ReportSections, target));
+		}
+
+		private static IEnumerable<DataMember> GetReportData(IEnumerable<ReportSectionBase> e, TargetDeviceKind target)
+		{
+			return e.SelectMany(section => section.GetReportSectionData(target));
 		}
 
 		/// <summary>
-		/// Get data set by the report's body (the report's one section).
+		/// Get data set by report sections.
 		/// </summary>
-		private static IEnumerable<DataMember> GetReportData(IReport report, TargetDeviceKind target)
+		/// <param name="section">Report section.</param>
+		/// <param name="target">Target device.</param>
+		/// <returns>Data set.</returns>
+		public static IEnumerable<DataMember> GetReportSectionData(this ReportSectionBase section, TargetDeviceKind target)
 		{
-			return Body(report.Body, target);
+			switch (section.DataElementOutput)
+			{
+				case DataElementOutput.ContentsOnly:
+					return Body(section.Body, target);
+				// Output with an empty DataElementName falls to the default case, so the section
+				// and its whole body are left out, not just the wrapper.
+				case DataElementOutput.Output when !string.IsNullOrEmpty(section.DataElementName):
+					return new[] { DataMember.Object(section.DataElementName, Body(section.Body, target)) };
+				default:
+					return Enumerable.Empty<DataMember>();
+			}
 		}
 
 		private static IEnumerable<DataMember> Body(IBody e, TargetDeviceKind target)
@@ -445,7 +463,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Text.Page.Data
 		private static DataMember Subreport(ISubreport e)
 		{
 			return e.Report != null
-				? DataMember.Object("Subreport", new[] {DataMember.Object("Report", GetReportData(e.Report, TargetDeviceKind.All))})
+				? DataMember.Object("Subreport", new[] {DataMember.Object("Report", GetReportData(((ReportBase)e.Report).ReportSections, TargetDeviceKind.All))})
 				: null;
 		}
 

@@ -1,0 +1,22 @@
+namespace GrapeCity.QuaveRen.Core.Export.Word.Settings
+{
+	/// <summary>
+	/// Word version whose layout rules the document asks for (written from its callers).
+	/// </summary>
+	public enum DocumentCompatibilityVersion
+	{
+		Word2007,
+		Word2010,
+		Word2013
+	}
+
+	/// <summary>
+	/// Format of the Word export: an HTML-based document or an Open XML package (written from its
+	/// callers).
+	/// </summary>
+	public enum FileFormat
+	{
+		Html,
+		OOXML
+	}
+}
