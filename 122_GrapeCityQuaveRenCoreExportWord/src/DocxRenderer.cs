@@ -14,6 +14,7 @@ using Report = GrapeCity.QuaveRen.PageReportModel.Report;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word
 {
+	using Document = DocumentFormat.OpenXml.Wordprocessing.Document;
 	public static class DocxRenderer
 	{
 		public static void Render(IReport report, Stream stream, WordExportSettings wordSettings, IRenderersFactory renderersFactory)
@@ -60,7 +61,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word
 			{ }
 			// Runs only after the package is disposed, so it works on the finished bytes in the
 			// stream.
-			PostProcessing.Patch(stream);
+			TemplatesPatcher.Patch(stream);
 		}
 
 		private static WordprocessingDocument CreateDocument(Stream stream, bool macroEnabled)

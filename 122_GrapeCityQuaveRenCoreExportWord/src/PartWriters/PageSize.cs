@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Core.Export.Word.Extensions;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
 using DocumentFormat.OpenXml.Wordprocessing;

@@ -190,6 +190,11 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		/// The result keeps the requested unit. Unknown is measured in inches, so 2880 twips
 		/// becomes 2 with unit Unknown.
 		/// </summary>
+		/// <summary>
+		/// A length of the given twips, held in inches.
+		/// </summary>
+		public static Length FromTwips(float twips) => FromTwips(twips, Unit.Inches);
+
 		public static Length FromTwips(float twips, Unit target)
 		{
 			switch (target)

@@ -72,9 +72,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 			{
 				Band = band;
 				PageBreakAtEnd =
-					band.PageBreak == PageBreakLocation.End || band.PageBreak == PageBreakLocation.StartAndEnd;
+					band.PageBreak() == PageBreakLocation.End || band.PageBreak() == PageBreakLocation.StartAndEnd;
 				PageBreakAtStart =
-					band.PageBreak == PageBreakLocation.Start || band.PageBreak == PageBreakLocation.StartAndEnd;
+					band.PageBreak() == PageBreakLocation.Start || band.PageBreak() == PageBreakLocation.StartAndEnd;
 			}
 		}
 
@@ -105,9 +105,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 			foreach (var g in i)
 			{
 				bool pageBreakAtStart =
-					g.PageBreak == PageBreakLocation.Start ||
-					g.PageBreak == PageBreakLocation.StartAndEnd ||
-					g.PageBreak == PageBreakLocation.Between && !Equals(g, first);
+					g.PageBreak() == PageBreakLocation.Start ||
+					g.PageBreak() == PageBreakLocation.StartAndEnd ||
+					g.PageBreak() == PageBreakLocation.Between && !Equals(g, first);
 				var bands = GetGroupBands(g).GetEnumerator();
 				// A group that yields no bands stops the whole sequence, so no later group is
 				// emitted.
@@ -125,9 +125,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 					// break lands on its last band.
 					if (!bands.MoveNext())
 					{
-						if (g.PageBreak == PageBreakLocation.End ||
-							g.PageBreak == PageBreakLocation.StartAndEnd ||
-							g.PageBreak == PageBreakLocation.Between && !Equals(g, last))
+						if (g.PageBreak() == PageBreakLocation.End ||
+							g.PageBreak() == PageBreakLocation.StartAndEnd ||
+							g.PageBreak() == PageBreakLocation.Between && !Equals(g, last))
 						{
 							band.PageBreakAtEnd = true;
 						}

@@ -8,6 +8,7 @@ using DocumentSettingsPart = DocumentFormat.OpenXml.Packaging.DocumentSettingsPa
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 {
+	using Settings = DocumentFormat.OpenXml.Wordprocessing.Settings;
   internal static class CompatibilityWriter
   {
     /// <summary>

@@ -32,10 +32,10 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 					{
 						lastContent = content;
 						var row = listTable.AddRow(i.Height);
-						row.PageBreakAfter = content.PageBreak == PageBreakLocation.End || content.PageBreak == PageBreakLocation.StartAndEnd || content.PageBreak == PageBreakLocation.Between;
+						row.PageBreakAfter = content.PageBreak() == PageBreakLocation.End || content.PageBreak() == PageBreakLocation.StartAndEnd || content.PageBreak() == PageBreakLocation.Between;
 						// A Between break goes before every row but the first, so no break
 						// precedes the first visible row.
-						row.PageBreakBefore = content.PageBreak == PageBreakLocation.Start || content.PageBreak == PageBreakLocation.StartAndEnd || (content.PageBreak == PageBreakLocation.Between && !firstRow);
+						row.PageBreakBefore = content.PageBreak() == PageBreakLocation.Start || content.PageBreak() == PageBreakLocation.StartAndEnd || (content.PageBreak() == PageBreakLocation.Between && !firstRow);
 
 						var cellContent = PageLayout.LayoutAsFlow(content.ReportItems, cancellationToken);
 
@@ -65,7 +65,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 
 				// Only visible contents count here, so the trailing Between break is judged on the
 				// last shown row.
-				if (lastContent != null && lastContent.PageBreak == PageBreakLocation.Between)
+				if (lastContent != null && lastContent.PageBreak() == PageBreakLocation.Between)
 				{
 					// Workaround to match WPF renderer somehow.
 					listTable.Rows[listTable.RowCount - 1].PageBreakAfter = false;
@@ -200,8 +200,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 				// member, so it is relative to the first data row.
 				var memberSpan = (i.Children == null ? 0 : i.Children.Count) + GetMemberCellIndex(i);
 
-				if (i.PageBreak == PageBreakLocation.End || i.PageBreak == PageBreakLocation.Start ||
-					i.PageBreak == PageBreakLocation.StartAndEnd)
+				if (i.PageBreak() == PageBreakLocation.End || i.PageBreak() == PageBreakLocation.Start ||
+					i.PageBreak() == PageBreakLocation.StartAndEnd)
 				{
 					result.Add(memberSpan);
 				}

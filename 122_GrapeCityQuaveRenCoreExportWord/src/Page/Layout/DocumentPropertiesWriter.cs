@@ -21,7 +21,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 
       // Adds a new extended-properties part holding only the company name. This is called once per
       // package, because the relationship id is fixed.
-      ExtendedDradeVopertiesPart extendedPropertiesPart = wordDocument.AddNewPart<ExtendedDradeVopertiesPart>("rIdExtendedDradeVopertiesPart");
+      ExtendedFilePropertiesPart extendedPropertiesPart = wordDocument.AddNewPart<ExtendedFilePropertiesPart>("rIdExtendedFilePropertiesPart");
       DocumentFormat.OpenXml.ExtendedProperties.Properties properties = new DocumentFormat.OpenXml.ExtendedProperties.Properties();
       properties.Company = new DocumentFormat.OpenXml.ExtendedProperties.Company() { Text = wordSettings.CompanyName };
       extendedPropertiesPart.Properties = properties;

@@ -16,6 +16,8 @@ using BorderType = DocumentFormat.OpenXml.Wordprocessing.BorderType;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 {
+	using FontWeight = GrapeCity.QuaveRen.Drawing.FontWeight;
+	using FontStyle = GrapeCity.QuaveRen.Drawing.FontStyle;
 	internal static class DocumentWriter
 	{
 		private const string InheritedValue = "Inherit";
@@ -83,7 +85,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 			else if (!string.IsNullOrEmpty(reportStyle.Name)) style.BasedOn = new BasedOn { Val = DefaultStyleName };
 			if (reportStyle.HeadingLevel.ToString() != "0")
 				Do(reportStyle.HeadingLevel, value => style.StyleParagraphProperties.OutlineLevel = new OutlineLevel { Val = int.Parse(value) - 1 });
-			Do(reportStyle.FontFamily, value => style.StyleRunProperties.RunFonts = FontResolver.GetRunFonts(value, FontTypeHintValues.Default, fontNameResolver));
+			Do(reportStyle.FontFamily, value => style.StyleRunProperties.RunFonts = FontResolver.CreateRunFonts(value, FontTypeHintValues.Default, fontNameResolver));
 			// Word font sizes are in half-points, so a 10pt font is written as 20. Any fraction of
 			// a half-point is dropped by the cast.
 			Do(reportStyle.FontSize, value => style.StyleRunProperties.FontSize = new FontSize { Val = ((int)(new Length(value).ToPoints() * 2)).ToString(CultureInfo.InvariantCulture) });
@@ -216,7 +218,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 
 			style.StyleRunProperties = new StyleRunProperties
 			{
-				RunFonts = FontResolver.GetRunFonts(tocLevel.Style.FontFamily, FontTypeHintValues.Default, fontNameResolver),
+				RunFonts = FontResolver.CreateRunFonts(tocLevel.Style.FontFamily, FontTypeHintValues.Default, fontNameResolver),
 				FontSize = new FontSize { Val = tocLevel.Style.GetOoxmlFontSize() },
 				Color = new Color { Val = StyleConverter.HexColor(tocLevel.Style.Color) },
 				Bold = fontInfo.Weight >= FontWeight.SemiBold ? new Bold() : null,

@@ -7,15 +7,16 @@ using Length = GrapeCity.QuaveRen.PageReportModel.Length;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 {
+	using ParagraphProperties = DocumentFormat.OpenXml.Wordprocessing.ParagraphProperties;
 	internal static class TableItemRenderer
 	{
 		private const int TableMaxWidthInches = 22;
 
-		public static Func<LayoutItem, PageContext, IList<OpenXmlElement>> RenderContent = ItemRenderer.Render;
+		public static Func<LayoutItem2, PageContext, IList<OpenXmlElement>> RenderContent = ItemRenderer.Render;
 
 		private static readonly CellStyle EmptyStyle = new CellStyle(null);
 
-		public static List<OpenXmlElement> Render(LayoutItem layoutItem, PageContext context)
+		public static List<OpenXmlElement> Render(LayoutItem2 layoutItem, PageContext context)
 		{
 			var layoutTable = (LayoutTable)layoutItem;
 

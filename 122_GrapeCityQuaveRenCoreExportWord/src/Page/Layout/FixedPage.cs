@@ -16,9 +16,11 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using GrapeCity.QuaveRen.Core.Rendering.Charts;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 {
+	using TargetDeviceKind = GrapeCity.QuaveRen.Extensibility.Rendering.Components.TargetDeviceKind;
 	internal static class PageLayout
 	{
 		public const Length.Unit LayoutUnits = Length.Unit.Inch;
@@ -34,7 +36,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 		public static CanvasGroup LayoutAsFlow(IFixedPage fixedPage, CancellationToken cancel)
 		{
 			// Hidden pages are skipped. Each visible page is laid out on its own.
-			return new CanvasGroup( fixedPage.Contents.SelectMany( content => content.Pages.Where( page => !page.Hidden ) )
+			return new CanvasGroup( fixedPage.Contents.SelectMany( content => content.Pages.Where( page => !((IToggleReceiver)page).Hidden ) )
 								   .Select( page => LayoutAsFlow( page.ReportItems, cancel ) ), false );
 		}
 
@@ -45,7 +47,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 			return TableBuilder.CreateTable( CanvasMerger.MergeOverlappingCanvases( items ), width, height );
 		}
 
-		internal static IEnumerable<LayoutItem> LayoutGroups(IEnumerable<LayoutItem> items)
+		internal static IEnumerable<LayoutItem2> LayoutGroups(IEnumerable<LayoutItem2> items)
 		{
 			var groupedItems = GetGroupedItems( CanvasMerger.MergeOverlappingCanvases( items ), IsLinked );
 
@@ -58,7 +60,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 								.Select( each => each.Count != 1 ? TableBuilder.BuildGrid( each ) : each[0] );
 		}
 
-		private static bool IsLinked( LayoutItem first, LayoutItem second )
+		private static bool IsLinked( LayoutItem2 first, LayoutItem2 second )
 		{
 			// Ranges are half-open, so items that only touch are not linked. For example, an item
 			// with Top 1 and Bottom 2 and another with Top 2 end up in separate groups.
@@ -66,13 +68,13 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 				|| LayoutGeometry.InROpenInterval( first.Top, second.Top, LayoutGeometry.Bottom( second ) );
 		}
 
-		private static Dictionary<LayoutItem, int> GetGroupedItems( IList<LayoutItem> items, Func<LayoutItem, LayoutItem,bool> isLinked)
+		private static Dictionary<LayoutItem2, int> GetGroupedItems( IList<LayoutItem2> items, Func<LayoutItem2, LayoutItem2,bool> isLinked)
 		{
-			var groupedItems = new Dictionary<LayoutItem, int>();
+			var groupedItems = new Dictionary<LayoutItem2, int>();
 			// Ids start at 1. The counter also advances for items that were already grouped, so
 			// ids can have gaps. Only equality of ids is used.
 			var i = 1;
-			var itemQueue = new Queue<LayoutItem>( items );
+			var itemQueue = new Queue<LayoutItem2>( items );
 			while (itemQueue.Count > 0)
 			{
 				var item = itemQueue.Dequeue();
@@ -82,7 +84,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 			return groupedItems;
 		}
 
-		private static void FillGroupId( int groupId, IList<LayoutItem> items, LayoutItem item, Dictionary<LayoutItem, int> groupedItems, Func<LayoutItem,LayoutItem,bool> isLinked)
+		private static void FillGroupId( int groupId, IList<LayoutItem2> items, LayoutItem2 item, Dictionary<LayoutItem2, int> groupedItems, Func<LayoutItem2,LayoutItem2,bool> isLinked)
 		{
 			if (groupedItems.ContainsKey( item ))
 				return;
@@ -94,12 +96,12 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 				FillGroupId( groupId, items, linkedItem, groupedItems, isLinked );
 		}
 
-		internal static IEnumerable<LayoutItem> ToLayoutItems( IEnumerable<IReportItem> reportItems )
+		internal static IEnumerable<LayoutItem2> ToLayoutItems( IEnumerable<IReportItem> reportItems )
 		{
 			return EnumerateLayoutItems( reportItems, CancellationToken.None );
 		}
 
-		internal static IEnumerable<LayoutItem> EnumerateLayoutItems( IEnumerable<IReportItem> reportItems, CancellationToken cancel)
+		internal static IEnumerable<LayoutItem2> EnumerateLayoutItems( IEnumerable<IReportItem> reportItems, CancellationToken cancel)
 		{
 			// The sequence is lazy, so cancellation is checked while the caller enumerates it, not
 			// when this method is called.
@@ -125,10 +127,10 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 			}
 		}
 
-		private static LayoutItem ConvertWithoutBackground(IReportItem item, CancellationToken cancel, out bool isContent)
+		private static LayoutItem2 ConvertWithoutBackground(IReportItem item, CancellationToken cancel, out bool isContent)
 		{
 			isContent = false;
-			if( item.Hidden || !LayersUtils.IsVisible( item.TargetDevice, TargetDeviceKind.Export ))
+			if( item.Hidden || !LayersUtils.IsVisible( (TargetDeviceKind)item.TargetDevice, TargetDeviceKind.Export ))
 				return null;
 			// Lines and shapes other than rectangles are kept as canvases. Rectangles fall through
 			// to the rectangle converter.
@@ -158,7 +160,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 					return BandedListConverter.Convert(itemList, cancel);
 
 				case ITocList tocItem:
-					return TocListConverter.Convert(tocItem);
+					return TocListConverter.CreateLayout(tocItem);
 
 				case IList itemList:
 					return ListTableBuilder.CreateTable( itemList, cancel );
@@ -200,7 +202,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 				return ReportItemConverter.CreateElement( customReportItem );
 
 			if (item is IReportItemContainer container)
-				return ContainerConverter.Convert(item, container.ReportItems, cancel);
+				return ContainerConverter.Convert(container, cancel);
 
 			return new ItemWrapper( item );
 		}
@@ -226,7 +228,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 		}
 
 		readonly Func<PageContext, IReportItem, IRenderersFactory, SizeF, ImageInfo> PictureBytesFunc;
-		public LayoutItem FrontItem;
+		public LayoutItem2 FrontItem;
 
 		public readonly ImageSizing? Sizing;
 

@@ -9,10 +9,13 @@ using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using Paragraph = DocumentFormat.OpenXml.Wordprocessing.Paragraph;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 {
+	using PageSettings = GrapeCity.QuaveRen.Core.Export.Word.PartWriters.PageSize;
+	using ParagraphProperties = DocumentFormat.OpenXml.Wordprocessing.ParagraphProperties;
 
   internal static partial class MainDocumentWriter
   {
@@ -50,7 +53,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
           continue;
         // Only a non-empty label gets a bookmark id. The evaluation message is passed only when
         // the license level is not Full.
-        var sectionWriter = new PageContext(wordSettings, wordDocument.MainDocumentPart, report.LicenseLevel != LicenseLevel.Full ? report.GetEvaluationMessage(true) : null, rendersFactory, cancel, section.Label, string.IsNullOrEmpty(section.Label) ? null : bookmarkId, fontNameResolver: fontNameResolver);
+        var sectionWriter = new PageContext(wordSettings, wordDocument.MainDocumentPart, report.LicenseLevel != LicenseLevel.Professional && report.LicenseLevel != LicenseLevel.Ultimate ? report.GetEvaluationMessage(true) : null, rendersFactory, cancel, section.Label, string.IsNullOrEmpty(section.Label) ? null : bookmarkId, fontNameResolver: fontNameResolver);
         // isLast is based on the last section index, not the last visible section. If the final
         // section is hidden, no section is written as last, so every page's properties go on a
         // paragraph.
@@ -291,9 +294,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
               var tbox = textBoxes[codeIndex];
               // Only TOC text boxes whose value equals a section label are mapped to their
               // bookmark link. The first match wins, and later duplicates are ignored.
-              if (labels.Contains(tbox.Value) && !dict.ContainsKey(tbox.Value))
+              if (labels.Contains(tbox.Value as string) && !dict.ContainsKey(tbox.Value as string))
               {
-                dict.Add(tbox.Value, tbox.Action.BookmarkLink);
+                dict.Add(tbox.Value as string, tbox.Action.BookmarkLink);
               }
             }
           }

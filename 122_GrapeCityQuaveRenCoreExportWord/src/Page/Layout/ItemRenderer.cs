@@ -48,7 +48,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 			// Hidden items and items not meant for the export device yield no renderer and so no
 			// output.
 			if (reportItem == null || reportItem.Hidden
-			    || !LayersUtils.IsVisible(reportItem.TargetDevice, PageReportModel.TargetDeviceKind.Export))
+			    || !LayersUtils.IsVisible((G.TargetDeviceKind)reportItem.TargetDevice, G.TargetDeviceKind.Export))
 			{
 				return null;
 			}

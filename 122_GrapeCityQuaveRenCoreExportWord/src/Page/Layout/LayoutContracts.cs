@@ -20,7 +20,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 	/// A layout item with a style that output may override (written from its implementers and
 	/// callers).
 	/// </summary>
-	internal interface LayoutContainer
+	internal interface LayoutContainer : LayoutItem2
 	{
 		IStyle Style { get; }
 		MutableStyle OverrideStyle();

@@ -6,6 +6,7 @@ using System;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 {
+	using Rectangle = System.Drawing.Rectangle;
 	internal static class LineRenderer
 	{
 		const string StyleTemplate =

@@ -16,7 +16,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
     {
       // Without auto-merge, every column this cell spans forgets its last text box so a later row
       // cannot merge across it.
-      if (autoMerge == MergePolicy.None)
+      if (autoMerge == MergePolicy.Never)
       {
         for (int index = gridCellIndex; index < gridCellIndex + gridCell.ColumnSpan; index++)
           lastCells[index] = default;

@@ -19,26 +19,26 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
         internal static readonly Dictionary<NumberingStyle, NumberFormatValues> NumberingStylesMap =
             new Dictionary<NumberingStyle, NumberFormatValues>()
             {
-                { NumberingStyle.Arabic, NumberFormatValues.DecimalZero },
+                { NumberingStyle.DecimalLeadingZero, NumberFormatValues.DecimalZero },
                 { NumberingStyle.Decimal, NumberFormatValues.Decimal },
-                { NumberingStyle.LowerAlphabetic, NumberFormatValues.LowerLetter },
-                { NumberingStyle.UpperAlphabetic, NumberFormatValues.UpperLetter },
+                { NumberingStyle.LowerLatin, NumberFormatValues.LowerLetter },
+                { NumberingStyle.UpperLatin, NumberFormatValues.UpperLetter },
                 { NumberingStyle.LowerRoman, NumberFormatValues.LowerRoman },
                 { NumberingStyle.UpperRoman, NumberFormatValues.UpperRoman },
-                { NumberingStyle.CircleNumber, NumberFormatValues.DecimalEnclosedCircle },
-                { NumberingStyle.FullwidthIroha, NumberFormatValues.AiueoFullWidth },
-                { NumberingStyle.FullwidthIrohaArabic, NumberFormatValues.AiueoFullWidth },
-                { NumberingStyle.HalfwidthIroha, NumberFormatValues.Aiueo },
-                { NumberingStyle.ChineseCounting1, NumberFormatValues.IrohaFullWidth },
-                { NumberingStyle.ChineseCounting2, NumberFormatValues.IrohaFullWidth },
-                { NumberingStyle.Iroha, NumberFormatValues.Iroha },
+                { NumberingStyle.CircledNumber, NumberFormatValues.DecimalEnclosedCircle },
+                { NumberingStyle.Katakana, NumberFormatValues.AiueoFullWidth },
+                { NumberingStyle.KatakanaBrackets, NumberFormatValues.AiueoFullWidth },
+                { NumberingStyle.KatakanaLower, NumberFormatValues.Aiueo },
+                { NumberingStyle.KatakanaIroha, NumberFormatValues.IrohaFullWidth },
+                { NumberingStyle.KatakanaIrohaBrackets, NumberFormatValues.IrohaFullWidth },
+                { NumberingStyle.KatakanaIrohaLower, NumberFormatValues.Iroha },
             };
 
         internal static readonly Dictionary<NumberingStyle, string> NumberingLevelFormat =
             new Dictionary<NumberingStyle, string>()
             {
-                { NumberingStyle.FullwidthIrohaArabic, "(%{0})" },
-                { NumberingStyle.ChineseCounting2, "%{0})" }
+                { NumberingStyle.KatakanaBrackets, "(%{0})" },
+                { NumberingStyle.KatakanaIrohaBrackets, "%{0})" }
             };
 
         internal static void BuildNumbering(WordprocessingDocument document, IReport report, Report reportDefinition)

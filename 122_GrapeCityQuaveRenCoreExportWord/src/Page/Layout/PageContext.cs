@@ -13,6 +13,7 @@ using TabStop = DocumentFormat.OpenXml.Wordprocessing.TabStop;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 {
+	using Border = DocumentFormat.OpenXml.Wordprocessing.Border;
 	/// <summary>
 	/// Per-export rendering state shared by the writers of one Word part; Fork starts a context for
 	/// another part and carries over settings, license text, renderers, cancellation, section
@@ -156,6 +157,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 {
+	using Border = DocumentFormat.OpenXml.Wordprocessing.Border;
 	internal static class StyleConverter
 	{
 		public static JustificationValues GetJustification(string justification)
@@ -234,7 +236,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 		/// Returns six hex digits with no leading "#", for example "Red" becomes "FF0000"; alpha is
 		/// dropped, and null, empty or unparseable input comes back unchanged.
 		/// </summary>
-		public static string HexColor(string color)
+		public static string HexColor(this string color)
 		{
 			if (string.IsNullOrEmpty(color))
             {
@@ -374,7 +376,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 			return BorderValues.None;
 		}
 
-		public static TableVerticalAlignmentValues GetVerticalAlignment(string verticalAlign)
+		public static TableVerticalAlignmentValues GetVerticalAlignment(this string verticalAlign)
 		{
 			if (verticalAlign == "Top")
 			{
@@ -495,7 +497,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 		/// Borders come out in left, top, right, bottom order, and a side the style does not have
 		/// is skipped.
 		/// </summary>
-		public static IEnumerable<OpenXmlElement> GetBorders(IStyle style)
+		public static IEnumerable<OpenXmlElement> GetBorders(this IStyle style)
 		{
             if (style.HasLeftBorder())
                 yield return InitBorder<LeftBorder>(style.GetLeftBorderStyle(), style.GetLeftBorderColor(), style.GetLeftBorderWidth());
@@ -540,8 +542,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
             { GrapeCity.QuaveRen.PageReportModel.TextAlign.Justify.ToString(), JustificationValues.Both  },
             { GrapeCity.QuaveRen.PageReportModel.TextAlign.General.ToString(), JustificationValues.Both  },
             { GrapeCity.QuaveRen.PageReportModel.TextJustify.Distribute.ToString(), JustificationValues.Both},
-            { GrapeCity.QuaveRen.PageReportModel.TextJustify.InterLetter.ToString(), JustificationValues.Both},
-            { GrapeCity.QuaveRen.PageReportModel.TextJustify.InterWord.ToString(), JustificationValues.Distribute }
+            { GrapeCity.QuaveRen.PageReportModel.TextJustify.Auto.ToString(), JustificationValues.Both},
+            { GrapeCity.QuaveRen.PageReportModel.TextJustify.DistributeAllLines.ToString(), JustificationValues.Distribute }
         };
 
         private static readonly System.Collections.Concurrent.ConcurrentDictionary<string, string> ColorDictionary = new System.Collections.Concurrent.ConcurrentDictionary<string, string>();

@@ -5,6 +5,8 @@ using DocumentFormat.OpenXml.Wordprocessing;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 {
+	using Text = DocumentFormat.OpenXml.Wordprocessing.Text;
+	using ParagraphProperties = DocumentFormat.OpenXml.Wordprocessing.ParagraphProperties;
     internal static class ParagraphFactory
     {
         public static Paragraph LicenseBanner(string message)

@@ -25,6 +25,8 @@ using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 {
+	using Text = DocumentFormat.OpenXml.Wordprocessing.Text;
+	using ParagraphProperties = DocumentFormat.OpenXml.Wordprocessing.ParagraphProperties;
     internal static class ParagraphRenderer
     {
         internal const string PageNumberInstruction = " PAGE   \\* MERGEFORMAT ";
@@ -329,7 +331,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
             // Fonts are always written, whatever the style, through the context's name resolver.
             // This means context must not be null, even though Render allows a null context for
             // the compatibility check.
-            runProperties.RunFonts = FontResolver.GetOpenXmlFontFamily(args.itemStyle.FontFamily, FontTypeHintValues.Default, context.FontNameResolver);
+            runProperties.RunFonts = FontResolver.CreateRunFonts(args.itemStyle.FontFamily, FontTypeHintValues.Default, context.FontNameResolver);
 
             if (changedOnly.Invoke(() => args.itemStyle.FontWeight != args.style.FontWeight.ToString()))
                 runProperties.Bold = args.itemStyle.FontWeight == "Bold" ? new Bold() : null;
@@ -401,11 +403,11 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
             if (action != null)
             {
                 string hyperlink = null;
-                if (action.ActionType == ActionType.Hyperlink)
+                if (action.ActionType == ActionType.HyperLink)
                     hyperlink = CreateHyperlinkInstruction(action.HyperLink);
-                if (action.ActionType == ActionType.Bookmark)
+                if (action.ActionType == ActionType.BookmarkLink)
                     hyperlink = CreateBookmarkInstruction(action.BookmarkLink);
-                if (action.ActionType == ActionType.Bookmark || action.ActionType == ActionType.Hyperlink)
+                if (action.ActionType == ActionType.BookmarkLink || action.ActionType == ActionType.HyperLink)
                 {
                     // A bookmark action uses \l, so Word jumps within the document; a hyperlink
                     // action points to an outside target. Any other action type adds no field.

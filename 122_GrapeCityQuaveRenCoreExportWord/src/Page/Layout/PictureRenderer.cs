@@ -19,6 +19,8 @@ using Run = DocumentFormat.OpenXml.Wordprocessing.Run;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout;
 
+	using Anchor = DocumentFormat.OpenXml.Drawing.Wordprocessing.Anchor;
+	using ParagraphProperties = DocumentFormat.OpenXml.Wordprocessing.ParagraphProperties;
 internal static partial class PictureRenderer
 {
 	public static List<OpenXmlElement> RenderAsBackground(PictureItem picture, PageContext context)
@@ -176,13 +178,13 @@ internal static partial class PictureRenderer
 	private static void ApplyHyperlink(PageContext context, IAction action, global::DocumentFormat.OpenXml.Wordprocessing.Drawing drawing)
 	{
 		// Drillthrough actions have no target in a Word document, so they add no link.
-		if (action == null || action.ActionType == ActionType.None || action.ActionType == ActionType.Drillthrough)
+		if (action == null || action.ActionType == ActionType.None || action.ActionType == ActionType.DrillThrough)
 		{
 			return;
 		}
 		// Bookmark links become internal relative "#name" targets. Hyperlinks must be absolute
 		// URIs, or the Uri constructor throws.
-		HyperlinkRelationship hyperlinkRelationship = ((action.ActionType == ActionType.Hyperlink) ? context.CurrentPart.AddHyperlinkRelationship(new Uri(action.HyperLink, UriKind.Absolute), isExternal: true) : context.CurrentPart.AddHyperlinkRelationship(new Uri("#" + action.BookmarkLink, UriKind.Relative), isExternal: false));
+		HyperlinkRelationship hyperlinkRelationship = ((action.ActionType == ActionType.HyperLink) ? context.CurrentPart.AddHyperlinkRelationship(new Uri(action.HyperLink, UriKind.Absolute), isExternal: true) : context.CurrentPart.AddHyperlinkRelationship(new Uri("#" + action.BookmarkLink, UriKind.Relative), isExternal: false));
 		// This relies on the Inline or Anchor element being the drawing's first child, with its
 		// DocProperties present.
 		DocProperties firstChild = drawing.FirstChild.GetFirstChild<DocProperties>();

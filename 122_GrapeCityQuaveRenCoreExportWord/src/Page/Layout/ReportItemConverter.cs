@@ -132,7 +132,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 					}
                     return imageLocator.GetImageData(image, false);
                 }, 
-                image.Sizing, 
+                (PageReportModel.ImageSizing)image.Sizing, 
                 () => imageLocator.GetImageData(image, false)
             ) {
                 VerticalAlignment = image.VerticalAlignment,

@@ -31,7 +31,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 						{
 							return from c in page.Contents
 								   from p in c.Pages
-								   where !p.Hidden
+								   where !((IToggleReceiver)p).Hidden
 								   from r in p.ReportItems
 								   select r;
 						}

@@ -5,6 +5,7 @@ using G = GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 {
+	using PageSettings = GrapeCity.QuaveRen.Core.Export.Word.PartWriters.PageSize;
 	static class SectionRenderer
 	{
 		public static IEnumerable<OpenXmlElement> RenderSection(

@@ -72,7 +72,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 
 			// Any source other than a database, or an image already loaded, is used directly
 			// rather than going through the data visualizer path.
-			if (style.BackgroundImageSource != PageReportModel.ImageSource.Database || style.BackgroundImage != null)
+			if (style.BackgroundImageSource != G.ImageSource.Database || style.BackgroundImage != null)
 			{
 				var mimeType = style.BackgroundImageMimeType;
 				var imageStream = style.BackgroundImage;
@@ -110,10 +110,10 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 				return null;
 			}
 
-			// An unknown or missing repeat mode falls back to Clip.
+			// An unknown or missing repeat mode falls back to NoRepeat (drawn once, clipped).
 			var background = Enum.TryParse<BackgroundRepeatOption>(style.BackgroundRepeat, true, out var option)
 				? option
-				: BackgroundRepeatOption.Clip;
+				: BackgroundRepeatOption.NoRepeat;
 
 			ImageInfo image;
 			// Inside a table cell the background is sized to the parent container rather than to
@@ -180,7 +180,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 
 			var itemStyle = (G.IShape)item.ReportItem;
 
-			OpenXmlElement element = itemStyle.ShapeStyle == PageReportModel.ShapeStyle.Ellipse
+			OpenXmlElement element = itemStyle.ShapeStyle == G.ShapeStyle.Ellipse
 				? GetOvalElement(formatParams)
 				: IsRectangle(itemStyle)
 					? GetRectElement(formatParams)

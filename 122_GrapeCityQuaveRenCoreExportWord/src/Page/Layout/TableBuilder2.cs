@@ -30,7 +30,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
             }
             else
             {
-                var allRows = EnumerableExtension.WithCancellation(RowSources.GetTableRows(table), cancellationToken)
+                var allRows = GrapeCity.QuaveRen.Core.Rendering.Charts.EnumerableExtensions2.WithCancellation(RowSources.GetTableRows(table), cancellationToken)
                     .ToList();
 
                 var visibleRows = allRows.Where(entry => !(entry.Row as SRI.IToggleReceiver).Hidden)
@@ -96,12 +96,12 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
             // Spare space is the table width minus the widths of the visible columns. It is
             // negative when the columns overflow, and Fill columns then shrink.
             var space = new { freeSpace = table.Width.ToTwips() - table.Columns.Where(column => !(column as SRI.IToggleReceiver).Hidden).Select(column => column.Width.ToTwips()).Sum() };
-            var autoWidth = new { occupiedByAutoWidthColumns = table.Columns.Where(column => !(column as SRI.IToggleReceiver).Hidden).Where(column => column.AutoWidth == AutoWidth.Fill).Select(column => column.Width.ToTwips()).Sum() };
+            var autoWidth = new { occupiedByAutoWidthColumns = table.Columns.Where(column => !(column as SRI.IToggleReceiver).Hidden).Where(column => column.AutoWidth == AutoWidth.Proportional).Select(column => column.Width.ToTwips()).Sum() };
             return table.Columns.Where(column => !(column as SRI.IToggleReceiver).Hidden).Select(
                 column =>
             {
                 PageReportModel.Length width = column.Width;
-                if (column.AutoWidth == AutoWidth.No)
+                if (column.AutoWidth == AutoWidth.None)
                 {
                     return width;
                 }
@@ -425,9 +425,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
             internal static IEnumerable<RowEntry> GetDetailRows(SRT.ITableDetail detail, int index, int count)
             {
                 var rows = detail.Rows.Select(row => new RowEntry { Row = row }).ToList();
-                if (detail.PageBreak != SRI.PageBreakLocation.None)
+                if (detail.PageBreak() != SRI.PageBreakLocation.None)
                 {
-                    return ApplyPageBreaks(rows, detail.PageBreak, index, count);
+                    return ApplyPageBreaks(rows, detail.PageBreak(), index, count);
                 }
 
                 return rows;
@@ -473,9 +473,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
                     .SelectMany((detail, subIndex) => GetDetailRows(detail, subIndex, context.details.Count)) : new List<RowEntry>()))
                     .Union(group.Footer.Select(row => new RowEntry { Row = row })).ToList();
 
-                if (group.PageBreak != SRI.PageBreakLocation.None)
+                if (group.PageBreak() != SRI.PageBreakLocation.None)
                 {
-                    return ApplyPageBreaks(rows, group.PageBreak, index, count);
+                    return ApplyPageBreaks(rows, group.PageBreak(), index, count);
                 }
 
                 return rows;

@@ -205,12 +205,12 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 
 		static LayoutTable ChangeLayoutDirectionIfNeeded(global::GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix.ITablix i, LayoutTable matrix)
 		{
-			if (i.LayoutDirection == TablixLayoutDirection.LeftToRight)
+			if (i.LayoutDirection == TablixLayoutDirection.LTR)
 				return matrix;
 
 			// Mirrors the grid for right-to-left layout. With 3 columns, target column 0 takes
 			// source column 2.
-			var reversed = new LayoutTable(i, matrix.ColumnWidths.Reverse(), matrix.Rows.Select(_ => _.Height), true);
+			var reversed = new LayoutTable(i, matrix.ColumnWidths.AsEnumerable().Reverse(), matrix.Rows.Select(_ => _.Height), true);
 
 			for (int rowIndex = 0; rowIndex < matrix.RowCount; rowIndex++)
 			{

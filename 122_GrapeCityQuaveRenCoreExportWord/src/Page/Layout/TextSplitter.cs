@@ -7,6 +7,7 @@ using GrapeCity.QuaveRen.Core.Export.Word.Utils;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 {
+	using Text = DocumentFormat.OpenXml.Wordprocessing.Text;
     internal static class TextSplitter
     {
         private static CharType[] CharTypesMap;
@@ -74,7 +75,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
                 CharTypesMap[c] = CharType.EastAsian;
         }
 
-        public static IEnumerable<Run> SplitOoxmlText(string text, RunProperties props, bool preserveSpace = false)
+        public static IEnumerable<Run> SplitOoxmlText(this string text, RunProperties props, bool preserveSpace = false)
         {
             // Without RunFonts there is no hint to set, so the text stays in a single run with
             // cloned properties.

@@ -1,5 +1,6 @@
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 {
+	using ParagraphProperties = DocumentFormat.OpenXml.Wordprocessing.ParagraphProperties;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -41,6 +41,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
         public IDataScopeInternal DataScope { get; private set; }
 
+        public AutoWidth AutoWidth => column.AutoWidth;
+
         /// <summary>
         /// True when the column's Hidden expression holds, inverted when its toggle item has been
         /// clicked; a column with no Visibility is always shown.

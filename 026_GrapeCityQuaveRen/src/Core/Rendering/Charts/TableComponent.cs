@@ -15,13 +15,15 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		/// </summary>
 		private sealed class RenderedTableColumn : ITableColumn, IToggleReceiver
 		{
-			public RenderedTableColumn(Length width, bool hidden)
+			public RenderedTableColumn(Length width, bool hidden, GrapeCity.QuaveRen.PageReportModel.AutoWidth autoWidth = default)
 			{
 				Width = width;
+				AutoWidth = autoWidth;
 				Hidden = hidden;
 			}
 			public GrapeCity.QuaveRen.PageReportModel.Length Width { get; private set; }
 			public bool Hidden { get; private set; }
+			public GrapeCity.QuaveRen.PageReportModel.AutoWidth AutoWidth { get; }
 
 			public string ToggleItem => string.Empty;
 		}
@@ -35,7 +37,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				return;
 			Columns = item.TableColumns.Cast<GrapeCity.QuaveRen.PageReportModel.TableColumn>()
 				.Select(col => new { col, hidden = col.Visibility != null && EvalConst(col.Visibility.Hidden, false) })
-				.Select(p => new RenderedTableColumn(p.col.Width, p.hidden)).ToItemCollection<ITableColumn>();
+				.Select(p => new RenderedTableColumn(p.col.Width, p.hidden, p.col.AutoWidth)).ToItemCollection<ITableColumn>();
 		}
 
 		/// <summary>

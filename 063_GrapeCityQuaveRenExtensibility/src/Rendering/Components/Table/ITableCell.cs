@@ -43,5 +43,10 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table
         /// Gets the number of rows the cell spans (the table layout places spanning cells by it).
         /// </summary>
         int RowSpan { get; }
+
+        /// <summary>
+        /// How the cell merges with the cell above that shows the same value.
+        /// </summary>
+        GrapeCity.QuaveRen.PageReportModel.MergePolicy AutoMerge { get; }
     }
 }

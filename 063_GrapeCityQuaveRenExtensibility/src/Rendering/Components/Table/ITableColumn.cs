@@ -11,5 +11,10 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table
         /// Gets the column width.
         /// </summary>
         GrapeCity.QuaveRen.PageReportModel.Length Width { get; }
+
+        /// <summary>
+        /// Whether the column takes a share of the table's spare width.
+        /// </summary>
+        GrapeCity.QuaveRen.PageReportModel.AutoWidth AutoWidth { get; }
     }
 }

@@ -21,5 +21,10 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix
         /// Gets the output for the data element.
         /// </summary>
         DataElementOutput DataElementOutput { get; }
+
+        /// <summary>
+        /// How the cell merges with the cell above that shows the same value.
+        /// </summary>
+        GrapeCity.QuaveRen.PageReportModel.MergePolicy AutoMerge { get; }
     }
 }
