@@ -237,14 +237,15 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 				// Style does not work w/in tablerows,
 				// so this is the way to do it.
 				{
-					var firstParag = tableCell.ChildElements.First()
-						as Paragraph ?? tableCell.InsertAt(new Paragraph(), 0);
+					// The cell properties come first in the cell, so the first paragraph follows them.
+					var firstParag = tableCell.ChildElements.Skip(1).First()
+						as Paragraph ?? tableCell.InsertAt(new Paragraph(), 1);
 					// the reason i use .First, instead of LastOrDefault,
 					// is because the last element is always an empty paragraph
 					// created at the end of every content cell
 					if (firstParag.ParagraphProperties != null)
 						firstParag.ParagraphProperties
-							.AppendChild(new PageBreakBefore());
+							.PageBreakBefore = new PageBreakBefore();
 					else
 						// Add paragraph properties placeholder with page break
 						firstParag.ParagraphProperties = new ParagraphProperties(new PageBreakBefore());

@@ -60,19 +60,19 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
         }
 
         /// <summary>
-        /// This returns a Run rather than a Paragraph, so the caller must place it inside a
-        /// paragraph.
+        /// A paragraph holding one page break, placed between body blocks (the body's trailing one
+        /// is dropped by SectionRenderer).
         /// </summary>
         public static OpenXmlElement PageBreakParagraph()
         {
-            return
+            return new Paragraph(
                 new Run(new OpenXmlElement[]
                 {
                         new Break
                         {
                             Type = BreakValues.Page
                         }
-                });
+                }));
         }
     }
 }

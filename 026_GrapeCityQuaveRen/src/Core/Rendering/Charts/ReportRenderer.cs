@@ -100,6 +100,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			services.AddService(typeof(DocumentMapBookmarker), ((DocumentMapProvider) renderingContext.DocumentMapContext).Anchors);
 			services.AddService(typeof(IDocumentMapProvider), renderingContext.DocumentMapContext);
 			services.AddService(typeof(PageReportModel.DocumentMap), reportDef.DocumentMap);
+			services.AddService(typeof(PageReportModel.Report), reportDef);
 			services.AddService(typeof(IStyleSheetService), new StyleSheetService(reportDef, resourceLocator, services, renderingContext.ConstEvaluator));
 			// Cached once. A text layout service added later is still reached through the
 			// container fallback in GetService.
