@@ -82,6 +82,19 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void ASheetWhoseSettingsGiveNoPaperSizeTakesTheReportsPage()
+		{
+			// The report's page is the default 8.5 by 11 inches: Letter (Excel paper code 1), not the A4 of unset settings.
+			using (var doc = SpreadsheetDocument.Open(Export(new NameValueCollection()), false))
+			{
+				var sheet = doc.WorkbookPart.Workbook.Sheets.Elements<Sheet>().First();
+				Assert.Equal(1U, ((WorksheetPart)doc.WorkbookPart.GetPartById(sheet.Id)).Worksheet.GetFirstChild<PageSetup>().PaperSize.Value);
+			}
+			var workbook = new NPOI.HSSF.UserModel.HSSFWorkbook(Export(new NameValueCollection { { "FileFormat", "Xls" } }));
+			Assert.Equal(1, workbook.GetSheetAt(0).PrintSetup.PaperSize);
+		}
+
+		[Fact]
 		public void ASheetNameExcelRefusesIsAReportError()
 		{
 			foreach (var name in new[] { "Bad/Name", "'Quoted", new string('x', 32) })

@@ -13,8 +13,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR
 	/// </summary>
 	internal class BiffExcelRenderingContext : ExcelRenderingContext
 	{
-		public BiffExcelRenderingContext(ExcelExportSettings settings, ITextMetricsProvider metricsProvider, IRenderersFactory renderersFactory, IBookmarkService bookmarkService = null)
-			: base(settings, metricsProvider, renderersFactory, bookmarkService)
+		public BiffExcelRenderingContext(ExcelExportSettings settings, ITextMetricsProvider metricsProvider, IRenderersFactory renderersFactory, GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.PaperSizesProvider.PaperSizes paperSize, IBookmarkService bookmarkService = null)
+			: base(settings, metricsProvider, renderersFactory, paperSize, bookmarkService)
 		{
 			// The workbook is created and given its protection options inside the constructor, so
 			// it is ready before any page renders.

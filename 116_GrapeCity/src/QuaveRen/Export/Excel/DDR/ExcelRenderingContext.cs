@@ -16,7 +16,16 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR
 	{
 		private readonly FontInfo DefaultFont = new FontInfo("Arial", 10f);
 		public ExcelRenderingContext(ExcelExportSettings settings, ITextMetricsProvider metricsProvider, IRenderersFactory renderersFactory, IBookmarkService bookmarkService = null)
+			: this(settings, metricsProvider, renderersFactory, default(GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.PaperSizesProvider.PaperSizes), bookmarkService)
 		{
+		}
+
+		/// <summary>
+		/// The paper size is the report's, for sheets whose settings give none (Custom: none).
+		/// </summary>
+		public ExcelRenderingContext(ExcelExportSettings settings, ITextMetricsProvider metricsProvider, IRenderersFactory renderersFactory, GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.PaperSizesProvider.PaperSizes paperSize, IBookmarkService bookmarkService = null)
+		{
+			ReportPaperSize = (Page.PaperSizes)paperSize;
 			Settings = settings;
 			MetricsProvider = metricsProvider;
 			RenderersFactory = renderersFactory;
@@ -28,6 +37,11 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR
 		}
 
 		public ITextMetricsProvider MetricsProvider { get; }
+
+		/// <summary>
+		/// The report's paper by the same codes; Default when it is no standard size.
+		/// </summary>
+		public Page.PaperSizes ReportPaperSize { get; }
 		public float DefaultCharactersPerInch { get; }
 
 		public object Cache { get; set; }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal;
 using GrapeCity.QuaveRen.Export.Excel.DDR;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Core.BoundaryEngine;
 using GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers;
@@ -20,6 +21,7 @@ using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components.ToC;
 using GrapeCity.QuaveRen.Rendering.Export;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using PaperOrientation = GrapeCity.QuaveRen.Extensibility.Rendering.Components.PaperOrientation;
 
 namespace GrapeCity.QuaveRen.Export.Excel.Page
 {
@@ -81,13 +83,14 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 				enumerable = enumerable.WithProgress(progress, (ILayoutPage page) => new ProgressInfo(page.PageNumber, page.IsLastInDocument));
 			}
 			BookmarkService tocService = new BookmarkService(reportLayout.MetadataDictionary, report.StartPageNumber);
+			ValueTuple<PaperSizesProvider.PaperSizes, Length, Length> paperSize = ExcelExport.GetPaperSize(report);
 			// Every format other than Biff takes the Open XML path.
 			if (settings.OutputFormat != ExcelOutputFormat.Biff)
 			{
-				DDR.Core.OpenXml.ExcelExport.Export(new ExcelRenderingContext(settings, this._metricsProvider, this._renderersFactory, tocService), enumerable, evalSettings, stream, this._encryptionTool);
+				DDR.Core.OpenXml.ExcelExport.Export(new ExcelRenderingContext(settings, this._metricsProvider, this._renderersFactory, paperSize.Item1, tocService), enumerable, evalSettings, stream, this._encryptionTool);
 				return;
 			}
-			BiffExcelRenderingContext context = new BiffExcelRenderingContext(settings, this._metricsProvider, this._renderersFactory, tocService);
+			BiffExcelRenderingContext context = new BiffExcelRenderingContext(settings, this._metricsProvider, this._renderersFactory, paperSize.Item1, tocService);
 			// The name is only used to build the relative URI handed to SaveToStream; an empty
 			// report name falls back to "file.xls".
 			string text = (!string.IsNullOrEmpty(report.Name)) ? report.Name : "file.xls";
@@ -135,6 +138,62 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page
 			targetDevice.AddFeature(Features.FeatureResoluton, new DeviceCapabilities(true, new System.Drawing.SizeF(ExcelExport.DpiX, ExcelExport.DpiY)));
 			targetDevice.AddFeature(Features.CollapsibleRows, new DeviceCapabilities(settings.EnableToggles, null));
 			return targetDevice;
+		}
+
+		/// <summary>
+		/// Picks the largest width and height among the visible pages of visible sections, after
+		/// swapping for landscape. The report-level size is used only when no page is visible. For
+		/// example, an 8.5x11 in portrait page plus an 8.5x11 in landscape page gives 11x11 in.
+		/// </summary>
+		private static ValueTuple<PaperSizesProvider.PaperSizes, Length, Length> GetPaperSize(IReport report)
+		{
+			float width = report.PageWidth.ToTwips();
+			float height = report.PageHeight.ToTwips();
+			if (report.PaperOrientation == PaperOrientation.Landscape)
+			{
+				float swap = height;
+				height = width;
+				width = swap;
+			}
+			bool isFirstPage = true;
+			foreach (PageBase page in ((ReportBase)report).ReportSections.Where((ReportSectionBase s) => !s.Hidden).SelectMany((ReportSectionBase s) => s.Pages).Where((PageBase p) => !p.Hidden))
+			{
+				if (isFirstPage)
+				{
+					width = page.PageWidth.ToTwips();
+					height = page.PageHeight.ToTwips();
+					if (page.PaperOrientation == PaperOrientation.Landscape)
+					{
+						float swap = height;
+						height = width;
+						width = swap;
+					}
+					isFirstPage = false;
+				}
+				else
+				{
+					float pageWidth = page.PageWidth.ToTwips();
+					float pageHeight = page.PageHeight.ToTwips();
+					if (page.PaperOrientation == PaperOrientation.Landscape)
+					{
+						float swap = pageHeight;
+						pageHeight = pageWidth;
+						pageWidth = swap;
+					}
+					width = Math.Max(width, pageWidth);
+					height = Math.Max(height, pageHeight);
+				}
+			}
+			Length paperWidth = Length.FromTwips(width, Length.Unit.Inch);
+			Length paperHeight = Length.FromTwips(height, Length.Unit.Inch);
+			ValueTuple<PaperSizesProvider.PaperSizes, Length, Length> paperSize = PaperSizesProvider.GetAllSizes(paperWidth, paperHeight).FirstOrDefault<ValueTuple<PaperSizesProvider.PaperSizes, Length, Length>>();
+			// An all-default Custom result means no size matched, so the computed dimensions are
+			// returned with Custom instead.
+			if (paperSize.Item1 == PaperSizesProvider.PaperSizes.Custom && paperSize.Item2 == default(Length) && paperSize.Item3 == default(Length))
+			{
+				return new ValueTuple<PaperSizesProvider.PaperSizes, Length, Length>(PaperSizesProvider.PaperSizes.Custom, paperWidth, paperHeight);
+			}
+			return paperSize;
 		}
 
 		private static readonly float DpiX = 96f;

@@ -86,7 +86,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.BoundaryEngine
             ExcelWorksheet worksheet = context.Workbook.AddWorksheet(worksheetInfo.Name, worksheetInfo.StartPageNumber + 1);
             var pageSettings = settings.PageSettings;
             worksheet.PageSetup.PageOrientation = ConvertPageOrientation(pageSettings.Orientation);
-            worksheet.PageSetup.PaperSize = ConvertPaperSize(pageSettings.PaperSize);
+            worksheet.PageSetup.PaperSize = ConvertPaperSize(pageSettings.PaperSize == Page.PaperSizes.Default ? context.ReportPaperSize : pageSettings.PaperSize);
             // When margins are excluded, the worksheet keeps whatever margins the page setup
             // starts with.
             if (pageSettings.IncludeMargins)

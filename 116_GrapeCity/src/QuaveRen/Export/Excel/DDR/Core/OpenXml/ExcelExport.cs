@@ -107,7 +107,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.OpenXml
 				if ((exportSettings.SheetMode == SheetMode.PagePerSheet) || firstLayoutPage)
 				{
 					sheet = new ExcelWorksheet(workbook, exportSettings.PageSettings, rowSummaryBelow,
-						preferredSheetName);
+						preferredSheetName, excelRenderingContext.ReportPaperSize);
 				}
 
 				return sheet;

@@ -35,14 +35,14 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
         private static int _maxColumnsCount;
         private static int _maxRowsCount;
 
-        public ExcelWorksheet(IExcelWorkbook workbook, Page.ExcelPageSettings pageSettings = null, bool rowSummaryBelow = true, string preferredSheetName = "")
+        public ExcelWorksheet(IExcelWorkbook workbook, Page.ExcelPageSettings pageSettings = null, bool rowSummaryBelow = true, string preferredSheetName = "", Page.PaperSizes reportPaperSize = Page.PaperSizes.Default)
         {
             Workbook = workbook;
             // The workbook is handed this instance before any field below is set, so it must not
             // rely on RowSummaryBelow or PageSetup during AddWorksheet.
             Workbook.AddWorksheet(this, preferredSheetName);
             RowSummaryBelow = rowSummaryBelow;
-            PageSetup = new PageSetup(pageSettings);
+            PageSetup = new PageSetup(pageSettings, reportPaperSize);
             _maxRowsCount = WorksheetLimits.MaxRowsCount;
             _maxColumnsCount = WorksheetLimits.MaxColumnsCount;
         }

@@ -96,7 +96,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
     /// Null settings leave every property at its initializer default: portrait, A4, 1.5 margins and
     /// no explicit page order.
     /// </summary>
-    public PageSetup(ExcelPageSettings pageSettings)
+    public PageSetup(ExcelPageSettings pageSettings, PaperSizes reportPaperSize = PaperSizes.Default)
     {
       if (pageSettings == null)
       {
@@ -105,7 +105,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
       // Orientation and paper size always come from the settings; margins are copied only when the
       // settings ask for them, otherwise the 1.5 defaults stay.
       PageOrientation = ConvertPageOrientation(pageSettings.Orientation);
-      PaperSize = ConvertPaperSize(pageSettings.PaperSize);
+      // A sheet whose settings give no paper size takes the report's.
+      PaperSize = ConvertPaperSize(pageSettings.PaperSize == PaperSizes.Default ? reportPaperSize : pageSettings.PaperSize);
 
       if (pageSettings.IncludeMargins)
       {
