@@ -22,9 +22,15 @@ namespace GrapeCity.QuaveRen.Tests
 	// (two customer groups, a page break after each), with the fonts and name resolver the Word rendering extension passes.
 	public class WordExportTests
 	{
-		private static MemoryStream Export(WordExportSettings settings)
+		// The table report with a title text box above the table and a page header.
+		private static readonly string TitledRdlx = PageReportRunTests.Rdlx
+			.Replace("<Body><ReportItems>", @"<PageHeader><Height>0.5in</Height><ReportItems><Textbox Name=""HeaderBox""><Value>Orders by customer</Value><Height>0.25in</Height><Width>3in</Width></Textbox></ReportItems></PageHeader>
+  <Body><ReportItems><Textbox Name=""TitleBox""><Value>Order lines</Value><Height>0.25in</Height><Width>3in</Width></Textbox>")
+			.Replace("<Table Name=\"OrdersTable\">", "<Table Name=\"OrdersTable\"><Top>0.5in</Top>");
+
+		private static MemoryStream Export(WordExportSettings settings, string rdlx = null)
 		{
-			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
+			using (var report = new PageReport(new StringReader(rdlx ?? PageReportRunTests.Rdlx)))
 			{
 				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
 				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
@@ -60,6 +66,19 @@ namespace GrapeCity.QuaveRen.Tests
 				// Unlicensed, each page carries the evaluation notice (its text is not in the sources: the key).
 				Assert.Contains(doc.MainDocumentPart.HeaderParts.Select(h => h.Header.InnerText).Concat(doc.MainDocumentPart.FooterParts.Select(f => f.Footer.InnerText)),
 					t => t.StartsWith("EvaluationNotice", StringComparison.Ordinal));
+			}
+		}
+
+		[Fact]
+		public void TextBoxesBecomeParagraphsInTheBodyAndInThePageHeader()
+		{
+			using (var doc = WordprocessingDocument.Open(Export(new WordExportSettings(), TitledRdlx), false))
+			{
+				var body = doc.MainDocumentPart.Document.Body;
+				Assert.Contains(body.Elements<Paragraph>(), p => p.InnerText == "Order lines");
+				Assert.Contains("Alice", body.Descendants<Table>().Single().InnerText);
+				var header = doc.MainDocumentPart.GetPartById(body.Elements<SectionProperties>().Single().GetFirstChild<HeaderReference>().Id);
+				Assert.Contains(((HeaderPart)header).Header.Descendants<Paragraph>(), p => p.InnerText == "Orders by customer");
 			}
 		}
 
