@@ -51,9 +51,11 @@ namespace GrapeCity.QuaveRen.Tests
 		{
 			using (var doc = WordprocessingDocument.Open(Export(new WordExportSettings()), false))
 			{
+				// The parts are valid Word 2013 markup (cells start with their properties, paragraphs with theirs, the
+				// compatibility mode is a Word version), but for the export's own hex bookmark ids.
+				Assert.Empty(new OpenXmlValidator(DocumentFormat.OpenXml.FileFormatVersions.Office2013).Validate(doc)
+					.Where(e => !(e.Node is BookmarkStart || e.Node is BookmarkEnd)).Select(e => e.Description));
 				var table = doc.MainDocumentPart.Document.Body.Descendants<Table>().Single();
-				// The table is valid Word markup (each cell starts with its properties, a paragraph's properties in order).
-				Assert.Empty(new OpenXmlValidator(DocumentFormat.OpenXml.FileFormatVersions.Office2013).Validate(doc).Where(e => e.Node.Ancestors<Table>().Any()).Select(e => e.Description));
 				var rows = table.Elements<TableRow>().ToList();
 				Assert.Equal(new[] { "Alice|10", "Line|20", "Bob|30", "Line|50", "Line|10" },
 					rows.Select(r => string.Join("|", r.Elements<TableCell>().Select(c => c.InnerText))));
@@ -75,6 +77,8 @@ namespace GrapeCity.QuaveRen.Tests
 			using (var doc = WordprocessingDocument.Open(Export(new WordExportSettings(), TitledRdlx), false))
 			{
 				var body = doc.MainDocumentPart.Document.Body;
+				Assert.Empty(new OpenXmlValidator(DocumentFormat.OpenXml.FileFormatVersions.Office2013).Validate(doc)
+					.Where(e => !(e.Node is BookmarkStart || e.Node is BookmarkEnd)).Select(e => e.Description + " " + e.Path?.XPath));
 				Assert.Contains(body.Elements<Paragraph>(), p => p.InnerText == "Order lines");
 				Assert.Contains("Alice", body.Descendants<Table>().Single().InnerText);
 				var header = doc.MainDocumentPart.GetPartById(body.Elements<SectionProperties>().Single().GetFirstChild<HeaderReference>().Id);

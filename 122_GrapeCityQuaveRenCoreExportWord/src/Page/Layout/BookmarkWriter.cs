@@ -32,8 +32,11 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 			var bookmarkEnd = new D.BookmarkEnd() {Id = bookmarkId};
 
 			// The element must already have at least one child, otherwise FirstChild is null and
-			// this throws.
-			element.FirstChild.InsertBeforeSelf(bookmarkStart);
+			// this throws. A paragraph's properties stay its first child.
+			if (element.FirstChild is D.ParagraphProperties properties)
+				properties.InsertAfterSelf(bookmarkStart);
+			else
+				element.FirstChild.InsertBeforeSelf(bookmarkStart);
 			element.LastChild.InsertAfterSelf(bookmarkEnd);
 		}
 
