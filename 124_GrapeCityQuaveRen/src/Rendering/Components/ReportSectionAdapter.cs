@@ -26,7 +26,6 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			_definition = definition;
 			// Here column settings come from the body definition, unlike sectioned reports, where
 			// they come from the page.
-			// The built body (026 RenderedBody) reads its columns from the body definition itself.
 			_body = new RenderedBody(definition.Body, context, dataScope);
 			_context = context;
 			_dataScope = dataScope;
