@@ -12,7 +12,10 @@ namespace FarPoint.Win.Chart
     public enum ChartViewType
     {
         TwoDimensional,
-        ThreeDimensional
+        ThreeDimensional,
+        // the designers' names of the same views
+        View2D = TwoDimensional,
+        View3D = ThreeDimensional
     }
 
     /// <summary>
@@ -22,6 +25,12 @@ namespace FarPoint.Win.Chart
     public class ChartModel
     {
         public PlotAreaCollection PlotAreas { get; } = new PlotAreaCollection();
+
+        /// <summary>The legends of the chart.</summary>
+        public LegendAreaCollection LegendAreas { get; } = new LegendAreaCollection();
+
+        /// <summary>The titles and other text areas of the chart.</summary>
+        public LabelAreaCollection LabelAreas { get; } = new LabelAreaCollection();
 
         /// <summary>
         /// Reads the model from the reader's current element: each child element names a model class
@@ -71,6 +80,35 @@ namespace FarPoint.Win.Chart
 
     /// <summary>The plot areas of a chart model, in drawing order.</summary>
     public class PlotAreaCollection : List<PlotArea>
+    {
+    }
+
+    /// <summary>A box of the chart placed by its alignment (0 left or top, 1 right or bottom) in the chart.</summary>
+    public abstract class ChartArea
+    {
+        public float AlignmentX { get; set; }
+
+        public float AlignmentY { get; set; }
+    }
+
+    /// <summary>The legend: the names of the series beside their colours.</summary>
+    public class LegendArea : ChartArea
+    {
+    }
+
+    /// <summary>A text of the chart (its title); the text may come from cells (TextDataSource).</summary>
+    public class LabelArea : ChartArea
+    {
+        public string Text { get; set; }
+
+        public object TextDataSource { get; set; }
+    }
+
+    public class LegendAreaCollection : List<LegendArea>
+    {
+    }
+
+    public class LabelAreaCollection : List<LabelArea>
     {
     }
 }

@@ -28,6 +28,26 @@ namespace FarPoint.Win.Chart
     {
     }
 
+    /// <summary>Series of x/y/z values (3-D points, lines, surfaces).</summary>
+    public class XYZPlotArea : PlotArea
+    {
+    }
+
+    /// <summary>Series of angle/radius values.</summary>
+    public class PolarPlotArea : PlotArea
+    {
+    }
+
+    /// <summary>Treemap series.</summary>
+    public class TreemapPlotArea : PlotArea
+    {
+    }
+
+    /// <summary>Sunburst series.</summary>
+    public class SunburstPlotArea : PlotArea
+    {
+    }
+
     /// <summary>The series of a plot area or of a composite series.</summary>
     public class SeriesCollection : List<Series>
     {

@@ -12,7 +12,7 @@ namespace FarPoint.Win.Chart
     }
 
     /// <summary>The base of clustered and stacked series: the children and their number.</summary>
-    public abstract class CompositeSeries : Series, ICompositeSeries
+    public abstract class CompositeSeries : YSeries, ICompositeSeries
     {
         public SeriesCollection Series { get; } = new SeriesCollection();
 
@@ -20,19 +20,90 @@ namespace FarPoint.Win.Chart
         public int Count => Series.Count;
     }
 
-    public class BarSeries : Series
+    /// <summary>Series of values over categories, drawn in a Y plot area.</summary>
+    public abstract class YSeries : Series
     {
     }
 
-    public class LineSeries : Series
+    /// <summary>Series of x/y value pairs, drawn in an XY plot area.</summary>
+    public abstract class XYSeries : Series
     {
     }
 
-    public class PointSeries : Series
+    /// <summary>Series of x/y/z values, drawn in an XYZ plot area.</summary>
+    public abstract class XYZSeries : Series
     {
     }
 
-    public class AreaSeries : Series
+    /// <summary>Series of angle/radius values, drawn in a polar plot area.</summary>
+    public abstract class PolarSeries : Series
+    {
+    }
+
+    /// <summary>Series of values on spokes around a centre, drawn in a radar plot area.</summary>
+    public abstract class RadarSeries : Series
+    {
+    }
+
+    public class BarSeries : YSeries
+    {
+    }
+
+    public class LineSeries : YSeries
+    {
+    }
+
+    public class PointSeries : YSeries
+    {
+    }
+
+    public class AreaSeries : YSeries
+    {
+    }
+
+    /// <summary>Bars from a low to a high value in each category.</summary>
+    public class HighLowBarSeries : YSeries
+    {
+    }
+
+    /// <summary>An area between a low and a high line.</summary>
+    public class HighLowAreaSeries : YSeries
+    {
+    }
+
+    /// <summary>Stock prices: high, low and close in each category.</summary>
+    public class HighLowCloseSeries : YSeries
+    {
+    }
+
+    /// <summary>Stock prices: open, high, low and close in each category.</summary>
+    public class OpenHighLowCloseSeries : YSeries
+    {
+    }
+
+    /// <summary>Open, high, low and close drawn as candles.</summary>
+    public class CandlestickSeries : OpenHighLowCloseSeries
+    {
+    }
+
+    public class HistogramSeries : YSeries
+    {
+    }
+
+    /// <summary>A histogram with the sorted bars' running total as a line.</summary>
+    public class ParetoSeries : HistogramSeries
+    {
+    }
+
+    public class WaterfallSeries : YSeries
+    {
+    }
+
+    public class FunnelSeries : YSeries
+    {
+    }
+
+    public class BoxWhiskerSeries : YSeries
     {
     }
 
@@ -40,18 +111,62 @@ namespace FarPoint.Win.Chart
     {
     }
 
-    public class XYPointSeries : Series
+    public class SunburstSeries : Series
     {
     }
 
-    public class XYBubbleSeries : Series
+    public class TreemapSeries : Series
     {
     }
 
-    public class RadarLineSeries : Series
+    public class XYPointSeries : XYSeries
+    {
+    }
+
+    public class XYLineSeries : XYSeries
+    {
+    }
+
+    public class XYBubbleSeries : XYSeries
+    {
+    }
+
+    public class XYZPointSeries : XYZSeries
+    {
+    }
+
+    public class XYZLineSeries : XYZSeries
+    {
+    }
+
+    public class XYZSurfaceSeries : XYZSeries
+    {
+    }
+
+    public class PolarPointSeries : PolarSeries
+    {
+    }
+
+    public class PolarLineSeries : PolarSeries
+    {
+    }
+
+    public class PolarAreaSeries : PolarSeries
+    {
+    }
+
+    public class RadarPointSeries : RadarSeries
+    {
+    }
+
+    public class RadarLineSeries : RadarSeries
     {
         /// <summary>Whether the last point is joined back to the first.</summary>
         public bool CloseContour { get; set; }
+    }
+
+    public class RadarAreaSeries : RadarSeries
+    {
     }
 
     /// <summary>Bar series side by side in each category.</summary>
@@ -77,6 +192,11 @@ namespace FarPoint.Win.Chart
     public class StackedAreaSeries : CompositeSeries
     {
         public bool Percent { get; set; }
+    }
+
+    /// <summary>Box and whisker series side by side in each category.</summary>
+    public class ClusteredBoxWhiskerSeries : CompositeSeries
+    {
     }
 
     /// <summary>A series (and a point of it, or -1) selected in a chart, with the plot area and composite series holding it.</summary>

@@ -1,0 +1,66 @@
+using System.Linq;
+using FarPoint.Win.Chart;
+using FarPoint.Win.Chart.Design;
+using FarPoint.Win.Spread;
+using FarPoint.Win.Spread.Chart;
+using GrapeCity.Win.Spread.Protocol.Endpoints.PlotAreaCollection;
+using GrapeCity.Win.Spread.Protocol.Endpoints.SeriesCollection;
+using Microsoft.DotNet.DesignTools.Client.Editors;
+using Microsoft.DotNet.DesignTools.Client.Proxies;
+using Microsoft.DotNet.DesignTools.Protocol.Exceptions;
+using Xunit;
+
+namespace SpreadDesign.Tests
+{
+    /// <summary>The chart model's plot area and series dialogs (047) on a grid's chart: edits reach the model on OK only.</summary>
+    public class ChartEditorTests
+    {
+        private static ObjectProxy Open(DesignerSession session, string editor, object collection)
+            => (ObjectProxy)session.Client.SendRequest<OpenCollectionEditorResponse>(
+                new OpenCollectionEditorRequest(editor, session.Client.GetProxy(collection))).ViewModel;
+
+        [Fact]
+        public void ChartOverCellsTurnsIntoAPieAndItsModelHoldsTheSeries()
+        {
+            var session = new DesignerSession();
+            var sheet = new RalraNo(LegacyBehaviors.None).Sheets[0];
+            sheet.AddSelection(0, 0, 4, 3);
+            InsertChart.GetChartModel(ChartType.Line, out ChartModel lineModel, out ChartViewType viewType);
+            new SpreadChartInsertUndoAction(sheet, lineModel, viewType, null).PerformAction(null);
+            var chart = sheet.DrawingContainer.ContainedObjects.OfType<SpreadChart>().Single();
+            Assert.Equal(sheet.SheetName + "!$A$1:$C$4", chart.DataFormula);
+
+            // the plot area dialog: a pie plot area takes the place of the line chart's Y plot area
+            var plotAreas = Open(session, "FarPoint.Win.Chart.Design.PlotAreaCollectionEditor", chart.Model.PlotAreas);
+            session.Client.SendRequest<AddPlotAreaResponse>(new AddPlotAreaRequest(plotAreas, "PiePlotArea"));
+            session.Client.SendRequest<RemovePlotAreaResponse>(new RemovePlotAreaRequest(plotAreas, 0));
+            Assert.IsType<YPlotArea>(chart.Model.PlotAreas.Single());
+            session.Client.SendRequest<PlotAreaCollectionOKClickResponse>(new PlotAreaCollectionOKClickRequest(plotAreas));
+            var pie = Assert.IsType<PiePlotArea>(chart.Model.PlotAreas.Single());
+
+            // the series dialog on the pie plot area: two added, the second moved up, the first removed
+            var series = Open(session, "FarPoint.Win.Chart.Design.SeriesEditor", pie.Series);
+            session.Client.SendRequest<AddSeriesResponse>(new AddSeriesRequest(series, "PieSeries"));
+            var second = session.Client.SendRequest<AddSeriesResponse>(new AddSeriesRequest(series, "PieSeries")).Item;
+            session.Client.SendRequest<MoveUpSeriesResponse>(new MoveUpSeriesRequest(series, 1));
+            session.Client.SendRequest<RemoveSeriesResponse>(new RemoveSeriesRequest(series, 1));
+            Assert.Empty(pie.Series);
+            session.Client.SendRequest<SeriesCollectionOKClickResponse>(new SeriesCollectionOKClickRequest(series));
+
+            Assert.Same(session.Client.GetProxy(pie.Series.Single()), second.Series);
+            Assert.IsType<PieSeries>(chart.Model.PlotAreas[0].Series[0]);
+        }
+
+        [Fact]
+        public void UnknownSeriesKindIsRefused()
+        {
+            var session = new DesignerSession();
+            InsertChart.GetChartModel(ChartType.ClusteredColumn, out ChartModel model, out _);
+            var series = Open(session, "FarPoint.Win.Chart.Design.SeriesEditor", model.PlotAreas[0].Series);
+
+            // the dialog sends class names; the chart kinds' display names are the spread chart dialog's
+            Assert.Throws<RemoteRequestException>(() => session.Client.SendRequest<AddSeriesResponse>(new AddSeriesRequest(series, "Bar")));
+            Assert.IsType<ClusteredBarSeries>(model.PlotAreas[0].Series.Single());
+        }
+    }
+}
