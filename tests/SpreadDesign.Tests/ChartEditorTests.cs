@@ -1,8 +1,10 @@
+using System.Drawing;
 using System.Linq;
 using FarPoint.Win.Chart;
 using FarPoint.Win.Chart.Design;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Chart;
+using GrapeCity.Win.Spread.Protocol.Endpoints.FillCollection;
 using GrapeCity.Win.Spread.Protocol.Endpoints.PlotAreaCollection;
 using GrapeCity.Win.Spread.Protocol.Endpoints.SeriesCollection;
 using Microsoft.DotNet.DesignTools.Client.Editors;
@@ -61,6 +63,22 @@ namespace SpreadDesign.Tests
             // the dialog sends class names; the chart kinds' display names are the spread chart dialog's
             Assert.Throws<RemoteRequestException>(() => session.Client.SendRequest<AddSeriesResponse>(new AddSeriesRequest(series, "Bar")));
             Assert.IsType<ClusteredBarSeries>(model.PlotAreas[0].Series.Single());
+        }
+
+        [Fact]
+        public void FillDialogReplacesTheFillsOnOk()
+        {
+            var session = new DesignerSession();
+            var fills = new FillCollection { new NoFill() };
+            var viewModel = Open(session, "FarPoint.Win.Chart.Design.FillCollectionEditor", fills);
+
+            session.Client.SendRequest<AddFillResponse>(new AddFillRequest(viewModel, "SolidFill"));
+            session.Client.SendRequest<RemoveFillResponse>(new RemoveFillRequest(viewModel, 0));
+            Assert.IsType<NoFill>(fills.Single());
+            session.Client.SendRequest<FillCollectionOKClickResponse>(new FillCollectionOKClickRequest(viewModel));
+
+            // a new solid fill starts white
+            Assert.Equal(Color.White, Assert.IsType<SolidFill>(fills.Single()).Color);
         }
     }
 }

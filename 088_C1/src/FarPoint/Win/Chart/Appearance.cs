@@ -1,0 +1,203 @@
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace FarPoint.Win.Chart
+{
+    /// <summary>How an area of a chart is filled; the chart designers list fills by their class.</summary>
+    public class Fill
+    {
+    }
+
+    public class NoFill : Fill
+    {
+    }
+
+    public class SolidFill : Fill
+    {
+        public SolidFill(Color color)
+        {
+            Color = color;
+        }
+
+        public Color Color { get; set; }
+    }
+
+    /// <summary>A fill going from one colour to another.</summary>
+    public class GradientFill : Fill
+    {
+        public GradientFill(Color startColor, Color endColor)
+        {
+            StartColor = startColor;
+            EndColor = endColor;
+        }
+
+        public Color StartColor { get; set; }
+
+        public Color EndColor { get; set; }
+    }
+
+    public class ImageFill : Fill
+    {
+        public ImageFill(Image image)
+        {
+            Image = image;
+        }
+
+        public Image Image { get; set; }
+    }
+
+    /// <summary>How a line or an outline of a chart is drawn.</summary>
+    public class Line
+    {
+    }
+
+    public class NoLine : Line
+    {
+    }
+
+    public class SolidLine : Line
+    {
+        public SolidLine(Color color)
+            : this(color, 1f)
+        {
+        }
+
+        public SolidLine(Color color, float width)
+        {
+            Color = color;
+            Width = width;
+        }
+
+        public Color Color { get; set; }
+
+        public float Width { get; set; }
+    }
+
+    public enum MarkerShape
+    {
+        Square,
+        Circle,
+        Diamond,
+        Triangle
+    }
+
+    /// <summary>The mark drawn at each point of a series.</summary>
+    public class Marker
+    {
+    }
+
+    public class NoMarker : Marker
+    {
+    }
+
+    public class BuiltinMarker : Marker
+    {
+        public BuiltinMarker(MarkerShape shape, float size)
+        {
+            Shape = shape;
+            Size = size;
+        }
+
+        public MarkerShape Shape { get; set; }
+
+        public float Size { get; set; }
+    }
+
+    /// <summary>The raised edge of a 3-D bar or pie: its height and width in points.</summary>
+    public abstract class Bevel
+    {
+        public abstract float Height { get; }
+
+        public abstract float Width { get; }
+    }
+
+    public class NoBevel : Bevel
+    {
+        public override float Height => 0f;
+
+        public override float Width => 0f;
+    }
+
+    /// <summary>A rounded edge; six points high and wide unless given.</summary>
+    public class CircleBevel : Bevel
+    {
+        private readonly float height;
+        private readonly float width;
+
+        public CircleBevel()
+            : this(6f, 6f)
+        {
+        }
+
+        public CircleBevel(float width, float height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        public override float Height => height;
+
+        public override float Width => width;
+    }
+
+    /// <summary>A light of a 3-D plot area.</summary>
+    public abstract class Light
+    {
+    }
+
+    /// <summary>Light coming from one direction, as from far away.</summary>
+    public class DirectionalLight : Light
+    {
+    }
+
+    /// <summary>Light coming from a point.</summary>
+    public class PositionalLight : Light
+    {
+    }
+
+    /// <summary>A band drawn across a plot area between two values of an axis.</summary>
+    public class Stripe
+    {
+    }
+
+    /// <summary>A value axis of a plot area.</summary>
+    public class ValueAxis
+    {
+    }
+
+    public class FillCollection : List<Fill>
+    {
+    }
+
+    public class LineCollection : List<Line>
+    {
+    }
+
+    public class MarkerCollection : List<Marker>
+    {
+    }
+
+    public class BevelCollection : List<Bevel>
+    {
+    }
+
+    public class LightCollection : List<Light>
+    {
+    }
+
+    public class StripeCollection : List<Stripe>
+    {
+    }
+
+    public class ValueAxisCollection : List<ValueAxis>
+    {
+    }
+
+    public class DoubleCollection : List<double>
+    {
+    }
+
+    public class LineSeriesCollection : List<LineSeries>
+    {
+    }
+}
