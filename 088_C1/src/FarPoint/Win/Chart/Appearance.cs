@@ -22,18 +22,35 @@ namespace FarPoint.Win.Chart
         public Color Color { get; set; }
     }
 
+    /// <summary>The direction a gradient runs in.</summary>
+    public enum GradientStyle
+    {
+        Horizontal,
+        Vertical,
+        ForwardDiagonal,
+        BackwardDiagonal
+    }
+
     /// <summary>A fill going from one colour to another.</summary>
     public class GradientFill : Fill
     {
-        public GradientFill(Color startColor, Color endColor)
+        public GradientFill(Color color0, Color color1)
+            : this(color0, color1, GradientStyle.Horizontal)
         {
-            StartColor = startColor;
-            EndColor = endColor;
         }
 
-        public Color StartColor { get; set; }
+        public GradientFill(Color color0, Color color1, GradientStyle style)
+        {
+            Color0 = color0;
+            Color1 = color1;
+            Style = style;
+        }
 
-        public Color EndColor { get; set; }
+        public Color Color0 { get; set; }
+
+        public Color Color1 { get; set; }
+
+        public GradientStyle Style { get; set; }
     }
 
     public class ImageFill : Fill
@@ -165,8 +182,26 @@ namespace FarPoint.Win.Chart
     {
     }
 
+    /// <summary>A radius axis of a polar plot area.</summary>
+    public class PolarRadiusAxis
+    {
+    }
+
+    /// <summary>A value axis of a radar plot area.</summary>
+    public class RadarValueAxis
+    {
+    }
+
+    /// <summary>Fills by index; an entry may be null (automatic), as the designer code writes them.</summary>
     public class FillCollection : List<Fill>
     {
+        /// <summary>Sets the fill at the index, adding null entries up to it.</summary>
+        public void SetFill(int index, Fill fill)
+        {
+            while (Count <= index)
+                Add(null);
+            this[index] = fill;
+        }
     }
 
     public class LineCollection : List<Line>
@@ -190,6 +225,14 @@ namespace FarPoint.Win.Chart
     }
 
     public class ValueAxisCollection : List<ValueAxis>
+    {
+    }
+
+    public class PolarRadiusAxisCollection : List<PolarRadiusAxis>
+    {
+    }
+
+    public class RadarValueAxisCollection : List<RadarValueAxis>
     {
     }
 

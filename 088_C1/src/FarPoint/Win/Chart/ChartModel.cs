@@ -99,6 +99,18 @@ namespace FarPoint.Win.Chart
     /// <summary>A text of the chart (its title); the text may come from cells (TextDataSource).</summary>
     public class LabelArea : ChartArea
     {
+        public LabelArea()
+        {
+        }
+
+        /// <summary>A label area drawn over the plot area (true) or beside it.</summary>
+        public LabelArea(bool overlay)
+        {
+            Overlay = overlay;
+        }
+
+        public bool Overlay { get; set; }
+
         public string Text { get; set; }
 
         public object TextDataSource { get; set; }
