@@ -4,7 +4,7 @@ using VelneNo.Common;
 
 namespace VelneNo.Syntax
 {
-	public interface IOutlineRange : IRange
+	internal interface IOutlineRange : IRange
 	{
 		bool Visible{get;set;}
 		int Level{get;set;}
