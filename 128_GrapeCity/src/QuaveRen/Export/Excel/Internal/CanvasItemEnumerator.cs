@@ -18,7 +18,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
 
         [SuppressMessage("Microsoft.Design", "CA1065:DoNotRaiseExceptionsInUnexpectedLocations", Justification = "(Alex) this exception is expected to happen when the enumerator is used improperly. See MSDN.")]
         [SuppressMessage("Microsoft.Naming", "CA1720:IdentifiersShouldNotContainTypeNames", MessageId = "object", Justification = "(Alex) Naming this identifier type item would muddle the meaning.")]
-        public CanvasItem Current
+        public override CanvasItem Current
         {
             // Valid only after MoveNext has returned true; before the start or past the end it
             // throws.
@@ -30,7 +30,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
             get { return this.Current; }
         }
 
-        public System.Boolean MoveNext()
+        public override System.Boolean MoveNext()
         {
             m_index++;
             // Each move resets the look-ahead so the next PeekNext starts again just after
@@ -46,7 +46,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
         }
 
         [SuppressMessage("Microsoft.Naming", "CA1716:IdentifiersShouldNotMatchKeywords", MessageId = "Next", Justification = "(Alex) Current is already being implemented, so this should be OK.")]
-        public CanvasItem PeekNext()
+        public override CanvasItem PeekNext()
         {
             // Each call steps one further: the first returns the item after Current, the second
             // the one after that. It returns null at the end of the list.

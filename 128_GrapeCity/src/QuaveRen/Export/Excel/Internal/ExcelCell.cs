@@ -80,7 +80,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
                 {
                     this.cell.FillColor = this.style.BackColor;
                 }
-                ARDocDrawing.Font font = this.style.Font;
+                System.Drawing.Font font = this.style.Font;
                 if (font != null)
                 {
                     SetFontFromStyleToCellRange(this.cell, font);
@@ -108,13 +108,13 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
                 {
                     switch (style.TextAlignment)
                     {
-                        case ARDocSect.TextAlignment.Center:
+                        case GrapeCity.QuaveRen.Drawing.TextAlignment.Center:
                             this.cell.Alignment = ST.HorzAlignments.Center;
                             break;
-                        case ARDocSect.TextAlignment.Justify:
+                        case GrapeCity.QuaveRen.Drawing.TextAlignment.Justify:
                             this.cell.Alignment = ST.HorzAlignments.Justify;
                             break;
-                        case ARDocSect.TextAlignment.Left:
+                        case GrapeCity.QuaveRen.Drawing.TextAlignment.Left:
                             // Left is written only for rotated text; otherwise the sheet's default
                             // alignment is left in place.
                             if (cell.TextAngle != 0)
@@ -122,7 +122,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
                                 this.cell.Alignment = ST.HorzAlignments.Left;
                             }
                             break;
-                        case ARDocSect.TextAlignment.Right:
+                        case GrapeCity.QuaveRen.Drawing.TextAlignment.Right:
                             this.cell.Alignment = ST.HorzAlignments.Right;
                             break;
                     }
@@ -130,13 +130,13 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
 
                 switch (this.style.VerticalTextAlignment)
                 {
-                    case ARDocSect.VerticalTextAlignment.Top:
+                    case GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Top:
                         this.cell.VertAlignment = ST.VertAlignments.Top;
                         break;
-                    case ARDocSect.VerticalTextAlignment.Middle:
+                    case GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Middle:
                         this.cell.VertAlignment = ST.VertAlignments.Middle;
                         break;
-                    case ARDocSect.VerticalTextAlignment.Bottom:
+                    case GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Bottom:
                         // Bottom is written only for rotated text, as with Left above. Values
                         // outside the listed cases still get Bottom.
                         if (cell.TextAngle != 0)
@@ -155,7 +155,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
             return xlRow + this.rowSpanCount;
         }
 
-        internal static void SetFontFromStyleToCellRange(CellStyle cell, ARDocDrawing.Font font)
+        internal static void SetFontFromStyleToCellRange(CellStyle cell, System.Drawing.Font font)
         {
             if (cell == null || font == null)
                 return;

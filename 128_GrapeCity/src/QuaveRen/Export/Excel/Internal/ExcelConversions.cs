@@ -72,25 +72,25 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
 			}
 		}
 
-		internal static PaperKind PaperKindFromPage(Page page)
+		internal static System.Drawing.Printing.PaperKind PaperKindFromPage(GrapeCity.QuaveRen.Document.Section.Page page)
 		{
 			if (page.Orientation == PageOrientation.Landscape) {
 				// Only an upper bound is checked, so any page no larger than A4 plus the tolerance
 				// is treated as A4. For example, a landscape page of 11 by 8.5 inches counts as
 				// A4, not Letter.
 				if (page.Width - 11.69291 < 0.1f && page.Height - 8.26771 < 0.1f) {
-					return PaperKind.A4;
+					return System.Drawing.Printing.PaperKind.A4;
 				}
 
-				return PaperKind.Letter;
+				return System.Drawing.Printing.PaperKind.Letter;
 			}
 			else {
 				if (page.Width - 8.26771 < 0.1f && page.Height - 11.69291 < 0.1f) {
-					return PaperKind.A4;
+					return System.Drawing.Printing.PaperKind.A4;
 				}
 
 				// Every size that is not A4 falls back to Letter.
-				return PaperKind.Letter;
+				return System.Drawing.Printing.PaperKind.Letter;
 			}
 		}
 

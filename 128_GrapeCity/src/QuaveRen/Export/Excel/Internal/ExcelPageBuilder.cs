@@ -11,18 +11,21 @@ using GrapeCity.QuaveRen.Document.Drawing;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Document.Section.Document.Filters;
 using GrapeCity.QuaveRen.Export.Excel.Section;
+using FileFormat = GrapeCity.SpreadBuilder.FileFormat;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Svg;
 using GrapeCity.Documents.Text;
-using Font = GrapeCity.QuaveRen.Document.Drawing.Font;
-using FontStyle = GrapeCity.QuaveRen.Document.Drawing.FontStyle;
-using Image = GrapeCity.QuaveRen.Document.Drawing.Image;
+using Font = System.Drawing.Font;
+using FontStyle = System.Drawing.FontStyle;
+using Image = System.Drawing.Image;
+using GrapeCity.QuaveRen.Rendering.Image;
 using ImageFormat = GrapeCity.QuaveRen.Document.Drawing.Imaging.ImageFormat;
-using WrapMode = GrapeCity.QuaveRen.Document.Section.WrapMode;
+using WrapMode = GrapeCity.QuaveRen.Drawing.WrapMode;
 using GrapeCity.QuaveRen.Core.Document;
 using GrapeCity.QuaveRen.Core.Document.Drawing.Gc;
-using TextAlignment = GrapeCity.QuaveRen.Document.Section.TextAlignment;
+using TextAlignment = GrapeCity.QuaveRen.Drawing.TextAlignment;
+using VerticalTextAlignment = GrapeCity.QuaveRen.Drawing.VerticalTextAlignment;
 using GrapeCity.QuaveRen.Core.Drawing.Gc;
 using PaddingEx = GrapeCity.QuaveRen.PaddingEx;
 using GrapeCity.QuaveRen.Core.Document.JaldaFen.Table;
@@ -512,12 +515,12 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
           break;
 
         case CanvasType.CenterAlign:
-          _outputContext.TextAlignment = TextAlignment.Centered;
+          _outputContext.TextAlignment = TextAlignment.Center;
           _isDistributeAllLines = false;
           break;
 
         case CanvasType.JustifyAlign:
-          _outputContext.TextAlignment = TextAlignment.Justified;
+          _outputContext.TextAlignment = TextAlignment.Justify;
           _isDistributeAllLines = false;
           break;
 
@@ -1015,7 +1018,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
     private RectangleF RecoverBoundsWithFormat(RectangleF rectF, string text)
     {
       if (text.Equals(string.Empty) || _outputContext.ControlType != ControlType.TextBox || _outputContext.RightToLeft ||
-          _outputContext.VerticalText || ((_outputContext.TextAlignment == TextAlignment.Justified) && _isDistributeAllLines) || _textInfo == null)
+          _outputContext.VerticalText || ((_outputContext.TextAlignment == TextAlignment.Justify) && _isDistributeAllLines) || _textInfo == null)
       {
         return rectF;
       }
@@ -1298,7 +1301,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
           break;
 
         case CellAlignmentTypes.Center:
-          alignmentType = TextAlignment.Centered;
+          alignmentType = TextAlignment.Center;
           break;
         default:
           alignmentType = TextAlignment.Left;

@@ -1,10 +1,10 @@
 using System.Drawing;
-using GrapeCity.QuaveRen.Document.Drawing;
+using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Document.Section;
 
 namespace GrapeCity.QuaveRen.Export.Excel.Internal
 {
-	using Font = GrapeCity.QuaveRen.Document.Drawing.Font;
+	using Font = System.Drawing.Font;
 
 	internal struct ItemStyle
 	{

@@ -1,4 +1,5 @@
 using GrapeCity.QuaveRen.Export.Excel.Section;
+using FileFormat = GrapeCity.SpreadBuilder.FileFormat;
 
 namespace GrapeCity.QuaveRen.Export.Excel.Internal
 {

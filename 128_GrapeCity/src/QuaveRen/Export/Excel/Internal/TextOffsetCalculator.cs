@@ -17,7 +17,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
         /// and key text.Length is text after the last. Widths and the result share the unit of
         /// rectWidth.
         /// </summary>
-        public static float GetXOffsetForSkipCode(IDictionary<int, string> skipCodes, string text, ICore.Document.ITextLayoutService textService, ARDocSect.TextAlignment align, ARDocDrawing.Font font, float charSpaceWidth, float textWidth, float rectWidth)
+        public static float GetXOffsetForSkipCode(IDictionary<int, string> skipCodes, string text, ICore.Document.ITextLayoutService textService, GrapeCity.QuaveRen.Drawing.TextAlignment align, System.Drawing.Font font, float charSpaceWidth, float textWidth, float rectWidth)
         {
             var lfont = font;
             var xSkipStartOffset = 0f;
