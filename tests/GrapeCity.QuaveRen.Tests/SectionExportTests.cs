@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using GrapeCity.QuaveRen.Export;
+using GrapeCity.QuaveRen.Export.Word.Section;
 using GrapeCity.QuaveRen.Export.Xml.Section;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using Xunit;
@@ -63,6 +64,40 @@ namespace GrapeCity.QuaveRen.Tests
 			lines = Export(export, report, "2");
 			Assert.Equal(new[] { "Page 2 of 3" }, lines.Where(line => line.StartsWith("Page ")));
 			Assert.DoesNotContain("Customer 0 10", lines);
+		}
+
+		[Fact]
+		public void SectionReportToRtfGivesTheTextOfTheChosenPages()
+		{
+			var report = RunReport();
+			var export = ViewerExport("Word");
+			Assert.IsType<RtfExport>(export);
+
+			var lines = ReadRtf(export, report, null);
+			Assert.Contains("Orders by region", lines);
+			Assert.Contains("Customer 0\t10", lines);
+			Assert.Contains("Customer 59\t69", lines);
+			Assert.Equal(3, lines.Count(line => line.StartsWith("Page ")));
+			var notice = string.Join(" ", report.Document.Pages[0].EvaluationMessage);
+			Assert.Equal(3, lines.Count(line => line.Contains(notice)));
+
+			lines = ReadRtf(export, report, "2");
+			Assert.Equal(new[] { "Page 2 of 3" }, lines.Where(line => line.StartsWith("Page ")));
+			Assert.DoesNotContain("Customer 0\t10", lines);
+		}
+
+		/// <summary>
+		/// The written RTF read back by the Windows Forms rich text box: its lines, without the tabs that start them.
+		/// </summary>
+		private static string[] ReadRtf(IDocumentExport export, SectionReport report, string pageRange)
+		{
+			using (var stream = new MemoryStream())
+			using (var box = new System.Windows.Forms.RichTextBox())
+			{
+				export.Export(report.Document, stream, pageRange);
+				box.Rtf = Encoding.ASCII.GetString(stream.ToArray());
+				return box.Text.Split('\n').Select(line => line.TrimStart('\t').TrimEnd()).ToArray();
+			}
 		}
 
 		[Fact]
