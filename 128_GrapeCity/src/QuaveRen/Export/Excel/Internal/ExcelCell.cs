@@ -134,7 +134,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
                         this.cell.VertAlignment = ST.VertAlignments.Top;
                         break;
                     case GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Middle:
-                        this.cell.VertAlignment = ST.VertAlignments.Middle;
+                        this.cell.VertAlignment = ST.VertAlignments.Center;
                         break;
                     case GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Bottom:
                         // Bottom is written only for rotated text, as with Left above. Values
@@ -303,13 +303,13 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
             switch (lineStyle)
             {
                 case AR.BorderLineStyle.Dash:
-                    return ST.BorderLineStyle.Dash;
+                    return ST.BorderLineStyle.Dashed;
                 case AR.BorderLineStyle.DashDot:
-                    return ST.BorderLineStyle.Dashdot;
+                    return ST.BorderLineStyle.DashDot;
                 case AR.BorderLineStyle.DashDotDot:
                     return ST.BorderLineStyle.DashDotDot;
                 case AR.BorderLineStyle.Dot:
-                    return ST.BorderLineStyle.Dot;
+                    return ST.BorderLineStyle.Dotted;
                 case AR.BorderLineStyle.Double:
                     return ST.BorderLineStyle.Double;
                 case AR.BorderLineStyle.None:
@@ -321,13 +321,13 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
                 case AR.BorderLineStyle.ExtraThickSolid:
                     return ST.BorderLineStyle.Thick;
                 case AR.BorderLineStyle.ThickDash:
-                    return ST.BorderLineStyle.MediumDash;
+                    return ST.BorderLineStyle.MediumDashed;
                 case AR.BorderLineStyle.ThickDashDot:
                     return ST.BorderLineStyle.MediumDashDot;
                 case AR.BorderLineStyle.ThickDashDotDot:
                     return ST.BorderLineStyle.MediumDashDotDot;
                 case AR.BorderLineStyle.ThickDot:
-                    return ST.BorderLineStyle.Dot;
+                    return ST.BorderLineStyle.Dotted;
                 case AR.BorderLineStyle.ThickDouble:
                     return ST.BorderLineStyle.Double;
                 default:

@@ -63,7 +63,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
 				case PenStyles.DashDotDot:
 					return BorderLineStyle.DashDotDot;
 
-				case PenStyles.None:
+				case PenStyles.Transparent:
 					return BorderLineStyle.None;
 				// Any pen style not listed maps to a solid line, whereas the image mapping below
 				// maps unknown styles to none.
@@ -118,7 +118,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
 				case PenStyles.Dot:
 					return ImageLineStyle.Dot;
 				default:
-					return ImageLineStyle.None;
+					return ImageLineStyle.Null;
 			}
 		}
 		/// <summary>

@@ -30,6 +30,9 @@ using GrapeCity.QuaveRen.Core.Drawing.Gc;
 using PaddingEx = GrapeCity.QuaveRen.PaddingEx;
 using GrapeCity.QuaveRen.Core.Document.JaldaFen.Table;
 using GrapeCity.QuaveRen.Core.Rendering;
+using DataDynamics.QuaveRen.Export.InternalC;
+using CellAlignmentTypes = GrapeCity.QuaveRen.Document.Section.CellAlignmentTypes;
+using BarcodeReplaceFilter = GrapeCity.QuaveRen.Document.Section.Document.Filters.BarcodeReplaceFilter;
 
 namespace GrapeCity.QuaveRen.Export.Excel.Internal
 {
@@ -172,7 +175,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
     /// </summary>
     private void ProcessPageItems(ItemEnumeratorBase pObjects, IFontResolver fontResolver, CompatibilityModes compatibilityMode)
     {
-      BarcodeReplaceFilter barcodeReplace = new BarcodeReplaceFilter(_page, _fonts);
+      BarcodeReplaceFilter barcodeReplace = new BarcodeReplaceFilter(_page);
       while (pObjects.MoveNext())
       {
         var item = pObjects.Current;
@@ -195,13 +198,13 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
           case CanvasType.VerticalText:
             _outputContext.VerticalText = ((VerticalText)item).IsVerticalText;
             break;
-          case CanvasType.HyperlinkStart:
+          case CanvasType.TextInfo:
             _textInfo = (TextInfoItem)item;
             break;
-          case CanvasType.DistributeAllLines:
+          case CanvasType.JustifyDistributeAllLines:
             _isDistributeAllLines = true;
             break;
-          case CanvasType.ClearDistributeAllLines:
+          case CanvasType.JustifyDistribute:
             _isDistributeAllLines = false;
             break;
           case CanvasType.SetCharacterSpacing:
@@ -210,9 +213,9 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
           // A section or control boundary ends rich-text aggregation. The gathered lines go out as
           // one text cell. TrimStart drops the leading separator that AggregateTextItem puts
           // before the first piece.
-          case CanvasType.SectionStart:
+          case CanvasType.SectionInfo:
           case CanvasType.ControlInfoEnd:
-          case CanvasType.SectionEnd:
+          case CanvasType.SectionInfoEnd:
             if (_isRichTextProcessing)
             {
               ProcessTextItem(_rtbBounds, _rtbItemText.TrimStart('\n'), _rtbHyperLink, true, _pageItems);
@@ -234,25 +237,25 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
 
             switch (controlInfoItem.ControlType)
             {
-              case ControlType.PictureBox:
+              case ControlType.Picture:
                 ProcessPictureControl(pObjects);
                 break;
-              case ControlType.RichTextBox:
+              case ControlType.RichText:
                 // Rich text is only aggregated into one cell when cell merging is allowed.
                 // Otherwise its text items go through the normal per-item path.
                 _isRichTextProcessing = _exportSettings.CanUseCellMerging;
                 break;
-              case ControlType.ChartEx:
+              case ControlType.Chart:
                 // The chart's canvas items are merged into one image. BackColor items inside the
                 // chart are not applied to the context, so the chart's background does not change
                 // the page's drawing state.
-                var mergedChartItem = barcodeReplace.FilterCanvasItems((IEnumerator<CanvasItem>)pObjects, 192f, (ci) =>
+                var mergedChartItem = barcodeReplace.FilterCanvasItems((IEnumerator<CanvasItem>)pObjects, (ci) =>
                 {
                   if (ci.Type != CanvasType.BackColor)
                     ProcessContextItem(ci);
                 });
                 if (mergedChartItem != null)
-                    ProcessImageItem(mergedChartItem, controlInfoItem.Bounds, new ImageFormatInfo());
+                    ProcessImageItem(PngStream(mergedChartItem), controlInfoItem.Bounds, new ImageFormatInfo());
                 // Hyperlink info is cleared so it does not attach to text that follows the chart.
                 _textInfo = null;
                 break;
@@ -273,18 +276,15 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
             }
             ProcessBorder((BorderItem)item);
             break;
-          case CanvasType.Line:
+          case CanvasType.LineItem:
             ProcessLine((LineItem)item);
             break;
-          case CanvasType.SVG:
-            ProcessSvgItem(item);
-            break;
-          case CanvasType.Image:
-          case CanvasType.EmbeddedImage:
-          case CanvasType.PictureData:
-          case CanvasType.EmbeddedPictureData:
-          case CanvasType.ImageLink:
-          case CanvasType.EmbeddedImageLink:
+          case CanvasType.EnhMeta:
+          case CanvasType.JPEG:
+          case CanvasType.PING:
+          case CanvasType.EnhMetaLink:
+          case CanvasType.JPEGLink:
+          case CanvasType.PINGLink:
             ProcessImageItem(item);
             break;
           case CanvasType.DrawText:
@@ -300,36 +300,6 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
             }
             break;
 
-          case CanvasType.TextInput:
-          case CanvasType.CheckBoxInput:
-            // The field is emitted as a fill cell plus a text cell that carries a border built
-            // from the field's border color and style. A check box shows a check mark when checked
-            // and an empty string otherwise.
-            InputFieldItem iFldItem = item as InputFieldItem;
-            OriginalBoundsLayoutItem bitmapExportRange = new OriginalBoundsLayoutItem(iFldItem.Bounds, _outputContext, iFldItem.Bounds);
-            if (!ExcelDebugHelper.IsTweakSet(TweakFlags.IgnoreColors, _exportSettings.Tweak))
-            {
-              _pageItems.Add(bitmapExportRange);
-            }
-            Border border = new Border();
-            border.Color = iFldItem.BorderColor;
-            border.Style =
-              border.Style = (iFldItem.BorderStyle == InputBorderStyle.Dashed ? BorderLineStyle.Dash : BorderLineStyle.Solid);
-            _upcomingBorder = border;
-            InputFieldTextItem fieldTextItem = iFldItem as InputFieldTextItem;
-            if (fieldTextItem != null)
-            {
-              ProcessTextItem(iFldItem.Bounds, fieldTextItem.Text, string.Empty, true, _pageItems);
-              break;
-            }
-
-            InputFieldCheckBoxItem checkBoxItem = iFldItem as InputFieldCheckBoxItem;
-            if (checkBoxItem != null)
-            {
-              ProcessTextItem(iFldItem.Bounds, checkBoxItem.Checked ? "✔" : "", string.Empty, true, _pageItems);
-            }
-            break;
-
           case CanvasType.FillRect:
             FillRect frItem = item as FillRect;
             RectangleF bounds = frItem.Bounds;
@@ -337,7 +307,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
             // A fill lying wholly outside the clip is dropped.
             if (_outputContext.IsClipActive)
             {
-              if (!ClipHelper.ClipShapeBounds(ref bounds, _outputContext.ClipRect))
+              if (!CanvasUtils.ClipShapeBounds(ref bounds, _outputContext.ClipRect))
               {
                 break;
               }
@@ -355,7 +325,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
 
             if (_outputContext.IsClipActive)
             {
-              if (!ClipHelper.ClipShapeBounds(ref bounds, _outputContext.ClipRect))
+              if (!CanvasUtils.ClipShapeBounds(ref bounds, _outputContext.ClipRect))
               {
                 break;
               }
@@ -377,7 +347,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
             _pageItems.Add(rectItemRange);
             break;
 
-          case CanvasType.CustomShape:
+          case CanvasType.Table:
             // A table holding a pending border suppresses the Border item that follows.
             if(_upcomingBorder != null)
             {
@@ -433,16 +403,13 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
             border = (BorderItem)currentItem;
             _upcomingBorder = border.InternalBorder;
             break;
-          case CanvasType.Image:
-          case CanvasType.EmbeddedImage:
-          case CanvasType.PictureData:
-          case CanvasType.EmbeddedPictureData:
-          case CanvasType.ImageLink:
-          case CanvasType.EmbeddedImageLink:
+          case CanvasType.EnhMeta:
+          case CanvasType.JPEG:
+          case CanvasType.PING:
+          case CanvasType.EnhMetaLink:
+          case CanvasType.JPEGLink:
+          case CanvasType.PINGLink:
             image = currentItem;
-            break;
-          case CanvasType.SVG:
-            ProcessSvgItem(currentItem);
             break;
           case CanvasType.Rect:
             // A Rect inside a picture sets the outline drawn around the image, taken from the
@@ -478,7 +445,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
     {
       switch (canvasItem.Type)
       {
-        case CanvasType.Reset:
+        case CanvasType.ResetContext:
           _outputContext.Reset();
           break;
 
@@ -487,15 +454,15 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
           _outputContext.IntersectClipRect(intersectClip.Rectangle);
           break;
 
-        case CanvasType.PushClip:
+        case CanvasType.PushClipRect:
           _outputContext.PushClipRect();
           break;
 
-        case CanvasType.PopClip:
+        case CanvasType.PopClipRect:
           _outputContext.PopClipRect();
           break;
 
-        case CanvasType.SelectedFont:
+        case CanvasType.SelectFont:
           SelectFont selectedFont = canvasItem as SelectFont;
           _outputContext.SelectFont(selectedFont.FontIndex);
           // Font family name is resolved right after selection so later text measurement uses the
@@ -503,40 +470,40 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
           _outputContext.ResolveCurrentFontFamilyName();
           break;
 
-        case CanvasType.LeftAlign:
+        case CanvasType.AlignLeft:
           _outputContext.TextAlignment = TextAlignment.Left;
           // An explicit horizontal alignment ends distribute-all-lines mode.
           _isDistributeAllLines = false;
           break;
 
-        case CanvasType.RightAlign:
+        case CanvasType.AlignRight:
           _outputContext.TextAlignment = TextAlignment.Right;
           _isDistributeAllLines = false;
           break;
 
-        case CanvasType.CenterAlign:
+        case CanvasType.AlignCenter:
           _outputContext.TextAlignment = TextAlignment.Center;
           _isDistributeAllLines = false;
           break;
 
-        case CanvasType.JustifyAlign:
+        case CanvasType.AlignJustify:
           _outputContext.TextAlignment = TextAlignment.Justify;
           _isDistributeAllLines = false;
           break;
 
-        case CanvasType.TopAlign:
+        case CanvasType.AlignTop:
           _outputContext.VerticalTextAlignment = VerticalTextAlignment.Top;
           break;
 
-        case CanvasType.BottomAlign:
+        case CanvasType.AlignBottom:
           _outputContext.VerticalTextAlignment = VerticalTextAlignment.Bottom;
           break;
 
-        case CanvasType.MiddleAlign:
+        case CanvasType.AlignMiddle:
           _outputContext.VerticalTextAlignment = VerticalTextAlignment.Middle;
           break;
 
-        case CanvasType.PenThickness:
+        case CanvasType.PenWidth:
           PenWidth penWidth = (PenWidth)canvasItem;
           _outputContext.PenThickness = penWidth.PenThickness;
           break;
@@ -568,12 +535,12 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
         case CanvasType.BackStyleOpaque:
           _outputContext.BackStyleTransparent = false;
           break;
-        case CanvasType.RightToLeftStart:
+        case CanvasType.RightToLeft:
           RTL isRTL = canvasItem as RTL;
           if (isRTL != null)
             _outputContext.RightToLeft = true;
           break;
-        case CanvasType.RightToLeftEnd:
+        case CanvasType.LeftToRight:
           RTL isnotRTL = canvasItem as RTL;
           if (isnotRTL != null)
           {
@@ -656,7 +623,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
       {
         return true;
       }
-      if (ClipHelper.OutsideRect(clipRect, oBorder.Bounds.Left, oBorder.Bounds.Top, oBorder.Bounds.Width, oBorder.Bounds.Height))
+      if (CanvasUtils.OutsideRect(clipRect, oBorder.Bounds.Left, oBorder.Bounds.Top, oBorder.Bounds.Width, oBorder.Bounds.Height))
       {
         return false;
       }
@@ -707,7 +674,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
       if (_outputContext.IsClipActive)
       {
         LineItem newItem;
-        bool fClip = ClipHelper.ClipLine(_outputContext.ClipRect,
+        bool fClip = CanvasUtils.ClipLine(_outputContext.ClipRect,
                                             out newItem,
                                             item);
 
@@ -811,9 +778,9 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
       switch (controlType)
       {
         case ControlType.Label:
-        case ControlType.TextBox:
-        case ControlType.CheckBox:
-        case ControlType.RichTextBox:
+        case ControlType.Textbox:
+        case ControlType.Checkbox:
+        case ControlType.RichText:
         case ControlType.ReportInfo:
           GetOffsetFromBorder(border, out xMultiplier, out yMultiplier);
           return;
@@ -872,7 +839,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
       {
         var oldBounds = actualBounds;
         oldBounds.Inflate(xMultiplier / 72, yMultiplier / 72);
-        if (ClipHelper.AreBoundsClose(oldBounds, lastItem.OriginalBounds))
+        if (CanvasUtils.AreBoundsClose(oldBounds, lastItem.OriginalBounds))
         {
           backColor = lastItem.Style.BackColor;
           pageItems.Remove(lastItem);
@@ -921,9 +888,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
               EnableKinsoku = _outputContext.EnableKinsoku,
               TextAngle = (float)_outputContext.TextAngle,
               IsVertical = _outputContext.VerticalText,
-              MultiLine = true,
-              ClipStart = Math.Abs(clipRect.Y - actualBounds.Y),
-              ClipHeight = clipRect.Height
+              MultiLine = true
         });
 
         var strLines = layoutResult.Strings;
@@ -1017,7 +982,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
     /// </summary>
     private RectangleF RecoverBoundsWithFormat(RectangleF rectF, string text)
     {
-      if (text.Equals(string.Empty) || _outputContext.ControlType != ControlType.TextBox || _outputContext.RightToLeft ||
+      if (text.Equals(string.Empty) || _outputContext.ControlType != ControlType.Textbox || _outputContext.RightToLeft ||
           _outputContext.VerticalText || ((_outputContext.TextAlignment == TextAlignment.Justify) && _isDistributeAllLines) || _textInfo == null)
       {
         return rectF;
@@ -1083,42 +1048,6 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
       var charSpacingPixel = GetLogicalCharSpacingPixel(dpiX, characterSpacing);
       return charSpacingPixel / dpiX;
     }
-    /// <summary>
-    /// The SVG is drawn to a PNG at 96 dpi. Example: bounds of 2 x 1.5 inches give a 192 x 144
-    /// pixel bitmap. The size is rounded up, so partial pixels are kept.
-    /// </summary>
-    private void ProcessSvgItem(CanvasItem canvasItem)
-    {
-      MemoryStream mStreamOut = new MemoryStream();
-      var svg = (SVG)canvasItem;
-      var boundsSvg = new RectangleF(0, 0, svg.Bounds.Width * 96, svg.Bounds.Height * 96);
-      using (var bmp =
-        new GcBitmap((int)Math.Ceiling(boundsSvg.Width),
-          (int)Math.Ceiling(boundsSvg.Height),
-          false, 96, 96, false))
-      {
-        bmp.ApplyLicenseKey("<license-key>");
-        using (var gSvg = bmp.CreateGraphics(Color.Transparent))
-        using (var doc = GcSvgDocument.FromString(svg.SvgData))
-        {
-          // When the document supplies fonts, the SVG uses only that collection, so text does not
-          // resolve to other fonts on the machine.
-          var fonts = (_fonts as IDocumentGlobalFontsProvider)?.GetFonts();
-          if(fonts != null && fonts.Count > 0)
-          {
-            doc.FontCollection = fonts;
-            doc.FontFallbackScope = FontFallbackScope.LocalFontCollection;
-            doc.RestrictedFontLookup = true;
-          }
-          gSvg.DrawSvg(doc, boundsSvg);
-        }
-
-        bmp.SaveAsPng(mStreamOut);
-      }
-      // The stream is rewound so the image item reads it from the start.
-      mStreamOut.Position = 0;
-      ProcessImageItem(mStreamOut, svg.Bounds, new ImageFormatInfo());
-    }
     private void ProcessImageItem(CanvasItem canvasItem)
     {
       ProcessImageItem(canvasItem, new ImageFormatInfo());
@@ -1128,12 +1057,12 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
     {
       switch (canvasItem.Type)
       {
-        case CanvasType.Image:
-        case CanvasType.EmbeddedImage:
-        case CanvasType.PictureData:
-        case CanvasType.EmbeddedPictureData:
-        case CanvasType.ImageLink:
-        case CanvasType.EmbeddedImageLink:
+        case CanvasType.EnhMeta:
+        case CanvasType.JPEG:
+        case CanvasType.PING:
+        case CanvasType.EnhMetaLink:
+        case CanvasType.JPEGLink:
+        case CanvasType.PINGLink:
           var image = (ResourcedCanvasItem)canvasItem;
           // Only link image types carry a hyperlink. Other types get an empty string.
           imageFormat.Hyperlink = (canvasItem as LinkItem) is LinkItem br ? br.Link : string.Empty;
@@ -1142,7 +1071,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
           // nested table cells, reuse the stored stream.
           if (!_imagesData.TryGetValue(image.InnerKey, out imageData))
           {
-            imageData = image.ConvertImageData(new[] { ImageFormat.Png }, true).MemoryStream;
+            imageData = PngStream(image.GetImage().Image);
             _imagesData[image.InnerKey] = imageData;
           }
           ProcessImageItem(imageData, image.Bounds, imageFormat);
@@ -1168,16 +1097,16 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
       }
       if (_outputContext.IsClipActive && imageData != null)
       {
-        var image = Image.FromStream(imageData);
+        var image = System.Drawing.Image.FromStream(imageData);
         // Reading the image moves the stream, so it is rewound before the stream is reused for a
         // whole picture.
         imageData.Position = 0;
-        var clipResult = ClipHelper.ClipImage(ref image, ref bounds, _outputContext.ClipRect);
+        var clipResult = CanvasUtils.ClipImage(ref image, ref bounds, _outputContext.ClipRect);
         // The below will return the area of the outbounds that appear within the
         // Clip region.
         if (imageFormat.HasOutBounds)
         {
-          ClipHelper.ClipShapeBounds(ref bo, _outputContext.ClipRect);
+          CanvasUtils.ClipShapeBounds(ref bo, _outputContext.ClipRect);
           imageFormat.OutBounds = bo;
         }
         else
@@ -1187,11 +1116,11 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
 
         switch (clipResult)
         {
-          case ClipHelper.ClipResult.WholePicture:
+          case CanvasUtils.ClipResult.WholePicture:
             ip = new ImagePageItem(imageData, _outputContext, imageFormat);
             break;
-          case ClipHelper.ClipResult.Partial:
-            ip = new ImagePageItem(new MemoryStream(image.Data) { Position = 0 }, _outputContext, imageFormat);
+          case CanvasUtils.ClipResult.Partial:
+            ip = new ImagePageItem(PngStream(image), _outputContext, imageFormat);
             break;
         }
       }
@@ -1286,17 +1215,17 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
                                          _exportSettings.MinColumnWidth);
 
       PageItemCollection cellPageItems =
-        new ExcelPageBuilder(FilteredDocumentFactory.ConvertToFilteredPage(cell.Page), _textService, _imageConverterService, _fonts, exportSettings)
+        new ExcelPageBuilder(CanvasUtils.ConvertToFilteredPage(cell.Page), _textService, _imageConverterService, _fonts, exportSettings)
         { _imagesData = _imagesData }.ProcessPageItems(fontResolver, compatibilityMode);
       // Applying the Align attribute on only textbox
       var alignmentType = TextAlignment.Left;
       switch (cell.Attributes.Align)
       {
-        case CellAlignmentTypes.Left:
+        case CellAlignmentTypes.Near:
           alignmentType = TextAlignment.Left;
           break;
 
-        case CellAlignmentTypes.Right:
+        case CellAlignmentTypes.Far:
           alignmentType = TextAlignment.Right;
           break;
 
@@ -1378,14 +1307,14 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
     {
       switch (canvasItem.Type)
       {
-        case CanvasType.SectionStart:
+        case CanvasType.SectionInfo:
           SectionInfo section = canvasItem as SectionInfo;
           if (section != null)
           {
             _outputContext.SectionType = section.SectionType;
           }
           break;
-        case CanvasType.SectionEnd:
+        case CanvasType.SectionInfoEnd:
           _outputContext.SectionType = SectionType.None;
           _outputContext.SectionName = null;
           break;
@@ -1404,12 +1333,22 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
           }
           // ControlLocal after a control ends means later items get no border offset from
           // GetOffsetFromBorder.
-          _outputContext.ControlType = ControlType.ControlLocal;
+          _outputContext.ControlType = ControlType.None;
           _outputContext.ControlName = null;
           break;
         default:
           return;
       }
+    }
+    /// <summary>
+    /// The image as PNG, the stream at its start.
+    /// </summary>
+    private static MemoryStream PngStream(Image image)
+    {
+      var stream = new MemoryStream();
+      image.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+      stream.Position = 0;
+      return stream;
     }
     #endregion Private Methods
   }

@@ -31,7 +31,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
             imageInfo.AutoFill = false;
             imageInfo.AutoSize = true;
             imageInfo.FillPattern = imageFormat.HasBackColor;
-            imageInfo.LineStyle = SP.Imaging.ImageLineStyle.SolidLine;
+            imageInfo.LineStyle = SP.Imaging.ImageLineStyle.Solid;
             imageInfo.MoveWithCells = true;
             imageInfo.QuadrantIndex = SP.Imaging.ObjectDirection.MoveAndResize;
             // Bounds are in inches, so multiplying by 96 gives pixels: a 2.5 inch wide item

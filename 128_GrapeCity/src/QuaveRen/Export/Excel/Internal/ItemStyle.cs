@@ -90,8 +90,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
 		/// enum's zero value rather than Top, so it is not identical to Empty.
 		/// </summary>
 		public static readonly ItemStyle Empty = new ItemStyle(
-			Color.Empty, false, default(global::GrapeCity.QuaveRen.Document.Section.TextAlignment),
-			global::GrapeCity.QuaveRen.Document.Section.VerticalTextAlignment.Top, 0,
+			Color.Empty, false, default(global::GrapeCity.QuaveRen.Drawing.TextAlignment),
+			global::GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Top, 0,
 			Color.Empty, null, 0.0f, PaddingEx.Empty)
 			{
 				_hasStyle = false

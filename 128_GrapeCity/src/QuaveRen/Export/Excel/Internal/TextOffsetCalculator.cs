@@ -26,7 +26,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
                 var tmpSkip = skipCodes[0];
                 if (!string.IsNullOrEmpty(tmpSkip))
                 {
-                    xSkipStartOffset = textService.Layout(tmpSkip, lfont, rectWidth, new ICore.Document.TextLayoutParams(ARDocSect.TextAlignment.Left, ARDocSect.VerticalTextAlignment.Top, ARDocSect.TextJustify.Auto, ARDocSect.WrapMode.WordWrap, true, charSpaceWidth, 0f, false, 0f, false, true)).Size.Width;
+                    xSkipStartOffset = textService.Layout(tmpSkip, lfont, rectWidth, new ICore.Document.TextLayoutParams(GrapeCity.QuaveRen.Drawing.TextAlignment.Left, GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Top, GrapeCity.QuaveRen.Drawing.TextJustify.Auto, GrapeCity.QuaveRen.Drawing.WrapMode.WordWrap, true, charSpaceWidth, 0f, false, 0f, false, true)).Size.Width;
                 }
             }
             var xSkipEndOffset = 0f;
@@ -35,7 +35,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
                 var tmpSkip = skipCodes[text.Length];
                 if (!string.IsNullOrEmpty(tmpSkip))
                 {
-                    xSkipEndOffset = textService.Layout(tmpSkip, lfont, rectWidth, new ICore.Document.TextLayoutParams(ARDocSect.TextAlignment.Left, ARDocSect.VerticalTextAlignment.Top, ARDocSect.TextJustify.Auto, ARDocSect.WrapMode.WordWrap, true, charSpaceWidth, 0f, false, 0f, false, true)).Size.Width;
+                    xSkipEndOffset = textService.Layout(tmpSkip, lfont, rectWidth, new ICore.Document.TextLayoutParams(GrapeCity.QuaveRen.Drawing.TextAlignment.Left, GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Top, GrapeCity.QuaveRen.Drawing.TextJustify.Auto, GrapeCity.QuaveRen.Drawing.WrapMode.WordWrap, true, charSpaceWidth, 0f, false, 0f, false, true)).Size.Width;
                 }
             }
             // With nothing to skip at either end, the text is not shifted.
@@ -46,8 +46,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
             var xOffset = 0f;
             switch(align)
             {
-                case ARDocSect.TextAlignment.Left:
-                case ARDocSect.TextAlignment.Justify:
+                case GrapeCity.QuaveRen.Drawing.TextAlignment.Left:
+                case GrapeCity.QuaveRen.Drawing.TextAlignment.Justify:
                     // When the text and leading gap fit, the text shifts right by the gap.
                     // Otherwise it shifts only as far as keeps its right edge inside the
                     // rectangle.
@@ -60,7 +60,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
                         xOffset = rectWidth - textWidth;
                     }
                     break;
-                case ARDocSect.TextAlignment.Right:
+                case GrapeCity.QuaveRen.Drawing.TextAlignment.Right:
                     if (xSkipEndOffset + textWidth <= rectWidth)
                     {
                         // Right-aligned text moves left by the trailing gap, so a negative offset
@@ -72,7 +72,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
                         xOffset = textWidth - rectWidth;
                     }
                     break;
-                case ARDocSect.TextAlignment.Center:
+                case GrapeCity.QuaveRen.Drawing.TextAlignment.Center:
                     if (xSkipStartOffset + textWidth + xSkipEndOffset <= rectWidth)
                     {
                         // When both gaps fit, centred text moves by half their difference. A start

@@ -5,7 +5,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
 
     using SP = GrapeCity.SpreadBuilder;
     using GrapeCity.QuaveRen.Document.Section;
-    using GrapeCity.QuaveRen.Document.Drawing;
+    using GrapeCity.QuaveRen.Drawing;
 
     /// <summary>
     /// A text item written into one sheet cell, with an optional hyperlink, number format and hard
