@@ -159,6 +159,45 @@ namespace GrapeCity.SpreadBuilder
 
 		internal List<OBJImage> imagesList = new List<OBJImage>();
 
+		/// <summary>
+		/// Adds a PNG picture anchored from the cell (colL, rwT) with offsets (dxL, dyT) to the cell (colR, rwB) with
+		/// offsets (dxR, dyB) (1024 and 256 reach a cell's far edge), with the layout, outline and fill of
+		/// <paramref name="info"/> and its hyperlink. Written from its callers (the section Excel export's picture items).
+		/// </summary>
+		public void AddImage(byte[] imageData, ImageInfo info, Color lineColor, Color backColor, int colL, int dxL, int rwT, int dyT, int colR, int dxR, int rwB, int dyB, string hyperlink)
+		{
+			var image = Image.FromStream(new System.IO.MemoryStream(imageData));
+			var picture = new OBJImage(image, imageData, new SizeF(image.Width / image.HorizontalResolution, image.Height / image.VerticalResolution), MSOBLIPTYPE.msoblipPNG)
+			{
+				Top = info.Top,
+				Left = info.Left,
+				LineWidth = info.LineWidth,
+				DisplayWidth = info.DisplayWidth,
+				DisplayHeight = info.DisplayHeight,
+				CropFromTop = info.CropFromTop,
+				CropFromLeft = info.CropFromLeft,
+				CropFromRight = info.CropFromRight,
+				CropFromBottom = info.CropFromBottom,
+				AnchorType = AnchorType.TwoCellAnchor,
+				m_hyperlink = hyperlink,
+			};
+			picture.head.colL = colL;
+			picture.head.dxL = (short)dxL;
+			picture.head.rwT = rwT;
+			picture.head.dyT = (short)dyT;
+			picture.head.colR = colR;
+			picture.head.dxR = (short)dxR;
+			picture.head.rwB = rwB;
+			picture.head.dyB = (short)dyB;
+			picture.head.grbit.fMove = info.MoveWithCells;
+			picture.head.grbit.fAutoSize = info.AutoSize;
+			picture.tail.lns = (byte)info.LineStyle;
+			picture.tail.fls = (byte)(info.FillPattern ? 1 : 0);
+			picture.linecolorindex = this.OwnerBook.AddColor(lineColor);
+			picture.backcolorindex = this.OwnerBook.AddColor(backColor);
+			this.imagesList.Add(picture);
+		}
+
 		internal List<OBJ_line> m_linelist = new List<OBJ_line>();
 
 		internal List<int> m_hyperlinkrow = new List<int>();

@@ -7,6 +7,8 @@ using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Text;
 using GrapeCity.SpreadBuilder;
 using GrapeCity.SpreadBuilder.Cells;
+using Pen = GrapeCity.Documents.Drawing.Pen;
+using SolidBrush = GrapeCity.Documents.Drawing.SolidBrush;
 
 namespace GrapeCity.QuaveRen.Export.Excel.Internal
 {

@@ -1343,7 +1343,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
     /// <summary>
     /// The image as PNG, the stream at its start.
     /// </summary>
-    private static MemoryStream PngStream(Image image)
+    private static MemoryStream PngStream(System.Drawing.Image image)
     {
       var stream = new MemoryStream();
       image.Save(stream, System.Drawing.Imaging.ImageFormat.Png);

@@ -33,7 +33,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
             imageInfo.FillPattern = imageFormat.HasBackColor;
             imageInfo.LineStyle = SP.Imaging.ImageLineStyle.Solid;
             imageInfo.MoveWithCells = true;
-            imageInfo.QuadrantIndex = SP.Imaging.ObjectDirection.MoveAndResize;
+            imageInfo.QuadrantIndex = SP.Imaging.ObjectDirection.UpperLeftToLowerRight;
             // Bounds are in inches, so multiplying by 96 gives pixels: a 2.5 inch wide item
             // becomes 240.
             imageInfo.DisplayWidth = (int) ((Bounds.Width)*DefaultResolution);
@@ -72,8 +72,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
 
             if (this.border != null)
             {
-                imageInfo.Top += this.border.GetMargins(1).Top;
-                imageInfo.Left += this.border.GetMargins(1).Left;
+                imageInfo.Top += this.border.Margins.Top;
+                imageInfo.Left += this.border.Margins.Left;
             }
 
             // The end anchor offsets 1024 and 256 reach the far edge of the end column and row, so
