@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using GrapeCity.QuaveRen.Export;
+using GrapeCity.QuaveRen.Export.Excel.Section;
 using GrapeCity.QuaveRen.Export.Word.Section;
 using GrapeCity.QuaveRen.Export.Xml.Section;
 using GrapeCity.QuaveRen.Rendering.Tools;
@@ -84,6 +85,43 @@ namespace GrapeCity.QuaveRen.Tests
 			lines = ReadRtf(export, report, "2");
 			Assert.Equal(new[] { "Page 2 of 3" }, lines.Where(line => line.StartsWith("Page ")));
 			Assert.DoesNotContain("Customer 0\t10", lines);
+		}
+
+		[Fact]
+		public void SectionReportToXlsGivesTheTextOfTheChosenPagesInCells()
+		{
+			var report = RunReport();
+			var export = ViewerExport("Xls");
+			Assert.IsType<XlsExport>(export);
+
+			var cells = XlsCells(export, report, null);
+			Assert.Contains("Orders by region", cells);
+			Assert.Contains("Customer 0", cells);
+			Assert.Contains("Customer 59", cells);
+			Assert.Equal(3, cells.Count(text => text.StartsWith("Page ")));
+			var notice = string.Join(" ", report.Document.Pages[0].EvaluationMessage);
+			Assert.Equal(3, cells.Count(text => text.Replace("\r\n", " ").Replace("\n", " ") == notice));
+
+			cells = XlsCells(export, report, "2");
+			Assert.Equal(new[] { "Page 2 of 3" }, cells.Where(text => text.StartsWith("Page ")));
+			Assert.DoesNotContain("Customer 0", cells);
+		}
+
+		/// <summary>
+		/// The texts of the cells of the written workbook's one sheet, read back by NPOI.
+		/// </summary>
+		private static string[] XlsCells(IDocumentExport export, SectionReport report, string pageRange)
+		{
+			using (var stream = new MemoryStream())
+			{
+				export.Export(report.Document, stream, pageRange);
+				stream.Position = 0;
+				var workbook = new NPOI.HSSF.UserModel.HSSFWorkbook(stream);
+				Assert.Equal(1, workbook.NumberOfSheets);
+				var sheet = workbook.GetSheetAt(0);
+				return Enumerable.Range(sheet.FirstRowNum, sheet.LastRowNum - sheet.FirstRowNum + 1).Select(sheet.GetRow)
+					.Where(row => row != null).SelectMany(row => row.Cells).Select(cell => cell.ToString()).ToArray();
+			}
 		}
 
 		/// <summary>
