@@ -80,7 +80,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Section
 			foreach (var page in document.ConvertToFilteredDocument().FilterByPageRange(pageRange).Pages)
 			{
 				var items = ExcelPageBuilder.PageItemsFromPage(page, textLayout, null, null, options, images, null, CompatibilityModes.GDI);
-				pages.Add(items.Cast<LayoutItem>().Where(item => item.Bounds.Width > 0 && item.Bounds.Height > 0).ToList());
+				pages.Add(items.Cast<LayoutItem>().ToList());
 			}
 
 			var workbook = new Workbook { FileFormat = _fileFormat };
