@@ -7,6 +7,7 @@ using GrapeCity.QuaveRen.Export;
 using GrapeCity.QuaveRen.Export.Excel.Section;
 using GrapeCity.QuaveRen.Export.Word.Section;
 using GrapeCity.QuaveRen.Export.Xml.Section;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using Xunit;
 
@@ -107,14 +108,35 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.DoesNotContain("Customer 0", cells);
 		}
 
+		[Fact]
+		public void PageReportGoesToTheSectionXlsExportThroughRdf()
+		{
+			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
+			{
+				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
+				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
+				// Unlicensed, the page document refuses to render; the run starts behind that check, as ExcelExportTests does.
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				var cells = XlsCells(stream => new XlsExport().Export(run, stream));
+				Assert.Contains("Alice", cells);
+				Assert.Contains("Bob", cells);
+			}
+		}
+
 		/// <summary>
 		/// The texts of the cells of the written workbook's one sheet, read back by NPOI.
 		/// </summary>
 		private static string[] XlsCells(IDocumentExport export, SectionReport report, string pageRange)
 		{
+			return XlsCells(stream => export.Export(report.Document, stream, pageRange));
+		}
+
+		private static string[] XlsCells(Action<Stream> export)
+		{
 			using (var stream = new MemoryStream())
 			{
-				export.Export(report.Document, stream, pageRange);
+				export(stream);
 				stream.Position = 0;
 				var workbook = new NPOI.HSSF.UserModel.HSSFWorkbook(stream);
 				Assert.Equal(1, workbook.NumberOfSheets);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.Specialized;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
@@ -12,7 +11,6 @@ using GrapeCity.QuaveRen.Export.Excel.Internal;
 using GrapeCity.QuaveRen.Export.Html;
 using GrapeCity.QuaveRen.Export.Rdf;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Rendering.IO;
 using GrapeCity.SpreadBuilder;
 
 namespace GrapeCity.QuaveRen.Export.Excel.Section
@@ -176,12 +174,13 @@ namespace GrapeCity.QuaveRen.Export.Excel.Section
 			Export(document, filePath, null);
 		}
 
+		/// <summary>
+		/// A page report goes through the RDF export into a section document first, with the borders drawn for Excel
+		/// (<see cref="DocumentExportExtension"/>).
+		/// </summary>
 		public void Export(PageDocument document, string filePath, string pageRange)
 		{
-			if (filePath == null)
-				throw new ArgumentNullException(nameof(filePath));
-			using (var stream = new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite))
-				Export(document, stream, pageRange);
+			DocumentExportExtension.Export(this, document, filePath, pageRange);
 		}
 
 		public void Export(PageDocument document, Stream outputStream)
@@ -189,19 +188,9 @@ namespace GrapeCity.QuaveRen.Export.Excel.Section
 			Export(document, outputStream, null);
 		}
 
-		/// <summary>
-		/// A page report goes through the RDF export into a section document first.
-		/// </summary>
 		public void Export(PageDocument document, Stream outputStream, string pageRange)
 		{
-			var streamProvider = new MemoryStreamProvider();
-			document.Render(new RdfRenderingExtension(), streamProvider, new NameValueCollection());
-			using (var stream = streamProvider.GetPrimaryStream().OpenStream())
-			using (var sectionDocument = new SectionDocument())
-			{
-				sectionDocument.Load(stream);
-				Export(sectionDocument, outputStream, pageRange);
-			}
+			DocumentExportExtension.Export(this, document, outputStream, pageRange);
 		}
 
 		public void Export(IReport report, string filePath)
@@ -211,7 +200,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Section
 
 		public void Export(IReport report, string filePath, string pageRange)
 		{
-			Export(report.RenderSectionDocument(new NameValueCollection()), filePath, pageRange);
+			DocumentExportExtension.Export(this, report, filePath, pageRange);
 		}
 
 		public void Export(IReport report, Stream outputStream)
@@ -221,7 +210,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Section
 
 		public void Export(IReport report, Stream outputStream, string pageRange)
 		{
-			Export(report.RenderSectionDocument(new NameValueCollection()), outputStream, pageRange);
+			DocumentExportExtension.Export(this, report, outputStream, pageRange);
 		}
 
 		void IDocumentExport.Export(SectionDocument document, IOutputHtml outputHandler, string pageRange)
