@@ -7,7 +7,10 @@ using System.Text;
 using GrapeCity.QuaveRen.Export;
 using GrapeCity.QuaveRen.Export.Html;
 using GrapeCity.QuaveRen.Export.Html.Section;
+using GrapeCity.QuaveRen.Export.Excel.Section;
+using GrapeCity.QuaveRen.Export.Word.Section;
 using GrapeCity.QuaveRen.Export.Xml.Section;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using Xunit;
 
@@ -201,6 +204,98 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Throws<FormatException>(() => settings.ApplyTo(new HtmlExport(), false, false));
 			settings["MultiPage"] = "true";
 			Assert.True(settings.ApplyTo(new HtmlExport(), false, false).MultiPage);
+		}
+
+		[Fact]
+		public void SectionReportToRtfGivesTheTextOfTheChosenPages()
+		{
+			var report = RunReport();
+			var export = ViewerExport("Word");
+			Assert.IsType<RtfExport>(export);
+
+			var lines = ReadRtf(export, report, null);
+			Assert.Contains("Orders by region", lines);
+			Assert.Contains("Customer 0\t10", lines);
+			Assert.Contains("Customer 59\t69", lines);
+			Assert.Equal(3, lines.Count(line => line.StartsWith("Page ")));
+			var notice = string.Join(" ", report.Document.Pages[0].EvaluationMessage);
+			Assert.Equal(3, lines.Count(line => line.Contains(notice)));
+
+			lines = ReadRtf(export, report, "2");
+			Assert.Equal(new[] { "Page 2 of 3" }, lines.Where(line => line.StartsWith("Page ")));
+			Assert.DoesNotContain("Customer 0\t10", lines);
+		}
+
+		[Fact]
+		public void SectionReportToXlsGivesTheTextOfTheChosenPagesInCells()
+		{
+			var report = RunReport();
+			var export = ViewerExport("Xls");
+			Assert.IsType<XlsExport>(export);
+
+			var cells = XlsCells(export, report, null);
+			Assert.Contains("Orders by region", cells);
+			Assert.Contains("Customer 0", cells);
+			Assert.Contains("Customer 59", cells);
+			Assert.Equal(3, cells.Count(text => text.StartsWith("Page ")));
+			var notice = string.Join(" ", report.Document.Pages[0].EvaluationMessage);
+			Assert.Equal(3, cells.Count(text => text.Replace("\r\n", " ").Replace("\n", " ") == notice));
+
+			cells = XlsCells(export, report, "2");
+			Assert.Equal(new[] { "Page 2 of 3" }, cells.Where(text => text.StartsWith("Page ")));
+			Assert.DoesNotContain("Customer 0", cells);
+		}
+
+		[Fact]
+		public void PageReportGoesToTheSectionXlsExportThroughRdf()
+		{
+			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
+			{
+				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
+				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
+				// Unlicensed, the page document refuses to render; the run starts behind that check, as ExcelExportTests does.
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				var cells = XlsCells(stream => new XlsExport().Export(run, stream));
+				Assert.Contains("Alice", cells);
+				Assert.Contains("Bob", cells);
+			}
+		}
+
+		/// <summary>
+		/// The texts of the cells of the written workbook's one sheet, read back by NPOI.
+		/// </summary>
+		private static string[] XlsCells(IDocumentExport export, SectionReport report, string pageRange)
+		{
+			return XlsCells(stream => export.Export(report.Document, stream, pageRange));
+		}
+
+		private static string[] XlsCells(Action<Stream> export)
+		{
+			using (var stream = new MemoryStream())
+			{
+				export(stream);
+				stream.Position = 0;
+				var workbook = new NPOI.HSSF.UserModel.HSSFWorkbook(stream);
+				Assert.Equal(1, workbook.NumberOfSheets);
+				var sheet = workbook.GetSheetAt(0);
+				return Enumerable.Range(sheet.FirstRowNum, sheet.LastRowNum - sheet.FirstRowNum + 1).Select(sheet.GetRow)
+					.Where(row => row != null).SelectMany(row => row.Cells).Select(cell => cell.ToString()).ToArray();
+			}
+		}
+
+		/// <summary>
+		/// The written RTF read back by the Windows Forms rich text box: its lines, without the tabs that start them.
+		/// </summary>
+		private static string[] ReadRtf(IDocumentExport export, SectionReport report, string pageRange)
+		{
+			using (var stream = new MemoryStream())
+			using (var box = new System.Windows.Forms.RichTextBox())
+			{
+				export.Export(report.Document, stream, pageRange);
+				box.Rtf = Encoding.ASCII.GetString(stream.ToArray());
+				return box.Text.Split('\n').Select(line => line.TrimStart('\t').TrimEnd()).ToArray();
+			}
 		}
 
 		[Fact]
