@@ -19,7 +19,7 @@ using GrapeCity.Documents.Text;
 using Font = System.Drawing.Font;
 using FontStyle = System.Drawing.FontStyle;
 using Image = System.Drawing.Image;
-using GrapeCity.QuaveRen.Rendering.Image;
+using IImageConverterService = GrapeCity.QuaveRen.Core.Document.IImageConverterService;
 using ImageFormat = GrapeCity.QuaveRen.Document.Drawing.Imaging.ImageFormat;
 using WrapMode = GrapeCity.QuaveRen.Drawing.WrapMode;
 using GrapeCity.QuaveRen.Core.Document;
@@ -279,6 +279,9 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
           case CanvasType.LineItem:
             ProcessLine((LineItem)item);
             break;
+          case CanvasType.SVG:
+            ProcessSvgItem(item);
+            break;
           case CanvasType.EnhMeta:
           case CanvasType.JPEG:
           case CanvasType.PING:
@@ -297,6 +300,36 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
             else
             {
               ProcessTextItem(item);
+            }
+            break;
+
+          case CanvasType.InputFieldText:
+          case CanvasType.InputFieldCheckBox:
+            // The field is emitted as a fill cell plus a text cell that carries a border built
+            // from the field's border color and style. A check box shows a check mark when checked
+            // and an empty string otherwise.
+            InputFieldItem iFldItem = item as InputFieldItem;
+            OriginalBoundsLayoutItem bitmapExportRange = new OriginalBoundsLayoutItem(iFldItem.Bounds, _outputContext, iFldItem.Bounds);
+            if (!ExcelDebugHelper.IsTweakSet(TweakFlags.IgnoreColors, _exportSettings.Tweak))
+            {
+              _pageItems.Add(bitmapExportRange);
+            }
+            Border border = new Border();
+            border.Color = iFldItem.BorderColor;
+            border.Style =
+              border.Style = (iFldItem.BorderStyle == InputBorderStyle.Dashed ? BorderLineStyle.Dash : BorderLineStyle.Solid);
+            _upcomingBorder = border;
+            InputFieldTextItem fieldTextItem = iFldItem as InputFieldTextItem;
+            if (fieldTextItem != null)
+            {
+              ProcessTextItem(iFldItem.Bounds, fieldTextItem.Text, string.Empty, true, _pageItems);
+              break;
+            }
+
+            InputFieldCheckBoxItem checkBoxItem = iFldItem as InputFieldCheckBoxItem;
+            if (checkBoxItem != null)
+            {
+              ProcessTextItem(iFldItem.Bounds, checkBoxItem.Checked ? "✔" : "", string.Empty, true, _pageItems);
             }
             break;
 
@@ -410,6 +443,9 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
           case CanvasType.JPEGLink:
           case CanvasType.PINGLink:
             image = currentItem;
+            break;
+          case CanvasType.SVG:
+            ProcessSvgItem(currentItem);
             break;
           case CanvasType.Rect:
             // A Rect inside a picture sets the outline drawn around the image, taken from the
@@ -1047,6 +1083,42 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
     {
       var charSpacingPixel = GetLogicalCharSpacingPixel(dpiX, characterSpacing);
       return charSpacingPixel / dpiX;
+    }
+    /// <summary>
+    /// The SVG is drawn to a PNG at 96 dpi. Example: bounds of 2 x 1.5 inches give a 192 x 144
+    /// pixel bitmap. The size is rounded up, so partial pixels are kept.
+    /// </summary>
+    private void ProcessSvgItem(CanvasItem canvasItem)
+    {
+      MemoryStream mStreamOut = new MemoryStream();
+      var svg = (SVG)canvasItem;
+      var boundsSvg = new RectangleF(0, 0, svg.Bounds.Width * 96, svg.Bounds.Height * 96);
+      using (var bmp =
+        new GcBitmap((int)Math.Ceiling(boundsSvg.Width),
+          (int)Math.Ceiling(boundsSvg.Height),
+          false, 96, 96, false))
+      {
+        bmp.ApplyLicenseKey("<license-key>");
+        using (var gSvg = bmp.CreateGraphics(Color.Transparent))
+        using (var doc = GcSvgDocument.FromString(svg.SvgData))
+        {
+          // When the document supplies fonts, the SVG uses only that collection, so text does not
+          // resolve to other fonts on the machine.
+          var fonts = (_fonts as IDocumentGlobalFontsProvider)?.GetFonts();
+          if(fonts != null && fonts.Count > 0)
+          {
+            doc.FontCollection = fonts;
+            doc.FontFallbackScope = FontFallbackScope.FontCollectionOnly;
+            doc.RestrictedFontLookup = true;
+          }
+          gSvg.DrawSvg(doc, boundsSvg);
+        }
+
+        bmp.SaveAsPng(mStreamOut);
+      }
+      // The stream is rewound so the image item reads it from the start.
+      mStreamOut.Position = 0;
+      ProcessImageItem(mStreamOut, svg.Bounds, new ImageFormatInfo());
     }
     private void ProcessImageItem(CanvasItem canvasItem)
     {
