@@ -1,6 +1,4 @@
-using GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser.Irony.Parsing.Data;
-using GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser.Irony.Parsing.Grammar;
-using GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser.Irony.Parsing.Parser;
+using Irony.Parsing;
 using GrapeCity.QuaveRen.Design.Resources;
 
 namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser
@@ -16,19 +14,19 @@ namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser
 		/// </summary>
 		private string ComposeErrorMessage(ParseTree ast)
 		{
-			Irony.Utilities.LogMessage errMessage = ast.ParserMessages[0];
+			global::Irony.LogMessage errMessage = ast.ParserMessages[0];
             return string.Format(ParserResources.ErrAtLineColumn, errMessage.Location.Line, errMessage.Location.Column, errMessage);
 		}
 
-		Irony.Parsing.Grammar.Grammar _grammar;
+		Grammar _grammar;
 		LanguageData _language;
-		Irony.Parsing.Parser.Parser _parser;
+		Parser _parser;
 
-		public GrammarParser(Irony.Parsing.Grammar.Grammar grammar)
+		public GrammarParser(Grammar grammar)
 		{
 			_grammar = grammar;
 			_language = new LanguageData(_grammar);
-			_parser = new Irony.Parsing.Parser.Parser(_language);
+			_parser = new Parser(_language);
 		}
 
 		public ParseTree Parse(string data)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
-using GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser.Irony.Parsing.Parser;
+using Irony.Parsing;
 
 namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser
 {

@@ -1,4 +1,4 @@
-using GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser.Irony.Parsing.Grammar;
+using Irony.Parsing;
 using System;
 
 namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser;
 using GrapeCity.QuaveRen.Extensibility.Data.SchemaModel;
-using GrapeCity.QuaveRen.SqlParser;
 using Table = GrapeCity.QuaveRen.Extensibility.Data.SchemaModel.Table;
 
 namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.ViewModels
@@ -216,7 +215,7 @@ namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.ViewModels
 
 		public ColumnViewModel AddColumn(Expression expression)
 		{
-			return InsertProjection(new Projection(expression));
+			return InsertProjection(new Projection(expression, null));
 		}
 
 		private void AddColumnIfNotExist(Expression expression)

@@ -6,7 +6,6 @@ using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Extensibility.Data.SchemaModel;
 using GrapeCity.QuaveRen.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
-using GrapeCity.DataVisualization.Extensions;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.QuaveRen.Design.QueryDesignerImpl.SharpExpress;
 
@@ -168,7 +167,7 @@ namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.ViewModels
 			{
 				var tableRelation = Query.Tables().FirstOrDefault(t => t.Alias == qName[0]);
 				if (tableRelation != null)
-					return Schema.FindTableByQName(tableRelation.TableName);
+					return Schema.FindTableByQName(tableRelation.QualifiedName);
 			}
 
 			return Schema.FindTableByQName(qName);
@@ -330,7 +329,7 @@ namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.ViewModels
 		{
 		    if (Projection == null)
 		        return string.Empty;
-		    return expr.Match()
+		    return expr.Match<Expression, string>()
 				.When((QNameExpression qn) => qn.Name[qn.Name.Length - 1])
 				.When((WildcardExpression w) => "*")
 				.When((FunctionExpression f) => IsAggregateFunction(f) ? FormatExpression(((TupleExpression)f.Arguments).Expressions[0]) : f.Format(SqlParser.SqlDialect.MsSql))

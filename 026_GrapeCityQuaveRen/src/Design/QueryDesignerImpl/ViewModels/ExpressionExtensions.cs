@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser;
-using GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser.Column;
 
 namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.ViewModels
 {
@@ -348,7 +347,7 @@ namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.ViewModels
         /// Like SplitAnd/SplitOr, but accepts several operators at once and does not unwrap
         /// brackets.
         /// </summary>
-        public static IEnumerable<Expression> Decomposite(this Expression condition, ExpressionType[] exprOperator)
+        public static IEnumerable<Expression> Decomposite(this Expression condition, params ExpressionType[] exprOperator)
         {
             var binary = condition as BinaryExpression;
             if (binary != null && exprOperator.Contains(binary.NodeType))

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser;
-using GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser.Column;
 using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.ViewModels

@@ -24,7 +24,7 @@ namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.ViewModels
                 throw new ArgumentNullException("columns");
             Label = label;
             Cells =
-                new Viewer.Common.ObservableCollection<FilterCell>();
+                new GrapeCity.Viewer.Common.ObservableCollection<FilterCell>();
 
             // All cells share this callback, so grouping on any column moves non-aggregate
             // criteria in every cell of the row to HAVING.
@@ -69,7 +69,7 @@ namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.ViewModels
 
         public string Label { get; set; }
 
-        public Viewer.Common.ObservableCollection<FilterCell> Cells { get; private set; }
+        public GrapeCity.Viewer.Common.ObservableCollection<FilterCell> Cells { get; private set; }
 
         private void AddCell(ColumnViewModel column)
         {

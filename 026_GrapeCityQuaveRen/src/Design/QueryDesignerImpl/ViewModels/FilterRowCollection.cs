@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.Extensibility.Data.SchemaModel;
-using GrapeCity.QuaveRen.Design.Omni;
 using GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;

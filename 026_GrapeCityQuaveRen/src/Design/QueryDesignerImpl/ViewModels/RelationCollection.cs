@@ -12,7 +12,7 @@ namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.ViewModels
 		#region private fields
 		private readonly Query _query;
 		private readonly DataSchema _schema;
-		private readonly Viewer.Common.ObservableCollection<RelationViewModel> _list = new Viewer.Common.ObservableCollection<RelationViewModel>();
+		private readonly GrapeCity.Viewer.Common.ObservableCollection<RelationViewModel> _list = new GrapeCity.Viewer.Common.ObservableCollection<RelationViewModel>();
 		private readonly IDisposable _subscriptions;
 		#endregion
 
@@ -113,7 +113,7 @@ namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.ViewModels
 
 				// If no join condition can be built from the foreign keys, a cross join is used.
 				// The joinType argument is applied to the view model afterwards.
-				var join = new Join(left, relation, condition == null ? JoinType.CrossJoin : JoinType.InnerJoin, condition);
+				var join = new Join(left, relation, condition == null ? JoinType.Cross : JoinType.Inner, condition);
 				_query.From.Joins.Add(join);
 				newRel = new RelationViewModel(_query, _schema, join);
 				newRel.JoinType = joinType;

@@ -63,7 +63,7 @@ namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.ViewModels
     public IRelation Relation { get; private set; }
     public bool IsEnabled => Relation != null;
 
-    public string RelationType => Relation.IfNotNull(x => x.RelationType.ToString()) ?? string.Empty;
+    public string RelationType => Relation.IfNotNull<IRelation, string>(x => x.RelationType.ToString()) ?? string.Empty;
 
     [JsonIgnore]
     public TableRelation TableRelation => Relation as TableRelation ?? (Relation as Join)?.Right as TableRelation;
@@ -127,7 +127,7 @@ namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.ViewModels
 
     public string JoinType
     {
-      get { return (Relation as Join).IfNotNull(x => x.Type.ToString()); }
+      get { return (Relation as Join).IfNotNull<Join, string>(x => x.Type.ToString()); }
       set
       {
         var oldValue = JoinType;
