@@ -21,7 +21,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
-using GrapeCity.QuaveRen.Design.DdrDesigner.UI;
 using GrapeCity.QuaveRen.Design.Resources.Dashboard;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Drawing.Core;

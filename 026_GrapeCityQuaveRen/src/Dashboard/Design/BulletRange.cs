@@ -4,7 +4,6 @@ using System.ComponentModel.Design;
 using System.Drawing.Design;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Dashboard.Design.Properties;
-using GrapeCity.QuaveRen.Extensibility.Design;
 using GrapeCity.QuaveRen.Dashboard.Tools;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;

@@ -13,8 +13,6 @@ using GrapeCity.QuaveRen.Dashboard.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Interface;
-using GrapeCity.QuaveRen.Drawing.Imaging;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Dashboard;

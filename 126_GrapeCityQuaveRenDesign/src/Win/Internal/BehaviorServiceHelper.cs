@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Sets;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
 
 namespace GrapeCity.QuaveRen.Design.Win.Internal

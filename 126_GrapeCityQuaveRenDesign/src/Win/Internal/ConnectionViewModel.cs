@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using GrapeCity.QuaveRen.Design.DataBindingWizard.ViewModels;
 using GrapeCity.QuaveRen.Design.Resources;
-using GrapeCity.Enterprise.Data.SharedDataProvider.Connections;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 

@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.DataBindingWizard;
 using GrapeCity.QuaveRen.Rendering.Tools;
-using GrapeCity.QuaveRen.Design.DataBindingWizard.Controllers;
 using GrapeCity.QuaveRen.Win;
 
 namespace GrapeCity.QuaveRen.Design.Win.Internal

@@ -3,7 +3,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FixedPage;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rdl.Model;
 using System;
 using System.Collections;
 using System.Collections.Generic;

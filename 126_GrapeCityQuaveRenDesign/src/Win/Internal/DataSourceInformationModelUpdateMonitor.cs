@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Internal.ReportData;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Tools;
 

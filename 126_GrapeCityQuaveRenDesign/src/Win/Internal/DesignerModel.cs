@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GrapeCity.QuaveRen.QueryDesigner.Interfaces;
-using GrapeCity.QuaveRen.Design.Win.Internal.Controls.DataSetDesigner;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Viewer.Common.Model;
 

@@ -1,6 +1,6 @@
 namespace GrapeCity.QuaveRen.Design.Win.Internal
 {
-	internal static class ProductVersionInfo
+	internal static partial class ProductVersionInfo
 	{
 		public const string Version = "18.1.1.0";
 		/// <summary>

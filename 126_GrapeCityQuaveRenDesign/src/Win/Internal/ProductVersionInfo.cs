@@ -9,7 +9,7 @@ namespace GrapeCity.QuaveRen.Design.Win.Internal
 	/// Same values as ProductInfo, computed separately, so both classes must be changed together to
 	/// stay in step.
 	/// </summary>
-	internal static class ProductVersionInfo
+	internal static partial class ProductVersionInfo
 	{
 		public static int MajorVersion;
 		#region « dp_PRIVATE »

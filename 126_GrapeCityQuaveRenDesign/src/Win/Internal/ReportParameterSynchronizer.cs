@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.QueryDesigner.Implementation;
-using GrapeCity.QuaveRen.QueryDesigner.Implementation.SqlParser;
 using GrapeCity.Enterprise.Data.Expressions;
 using QueryParameterInfo = GrapeCity.QuaveRen.QueryDesigner.Implementation.QueryParameterInfo;
 namespace GrapeCity.QuaveRen.Design.Win.Internal

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.QueryDesigner.Implementation;
-using GrapeCity.QuaveRen.QueryDesigner.Implementation.SqlParser;
 using GrapeCity.QuaveRen.SectionReportModel;
 using QueryParameterInfo = GrapeCity.QuaveRen.QueryDesigner.Implementation.QueryParameterInfo;
 

@@ -1,6 +1,5 @@
 using VelneNo.Syntax;
 using VelneNo.Syntax.Parsers;
-using VelneNo.Syntax.Parsers.TreeNodes;
 
 namespace GrapeCity.QuaveRen.Design.Win.Internal
 {

@@ -1,7 +1,6 @@
 using System.Drawing;
 using VelneNo.Syntax;
 using VelneNo.Syntax.Parsers;
-using VelneNo.Syntax.Parsers.TreeNodes;
 
 namespace GrapeCity.QuaveRen.Design.Win.Internal
 {

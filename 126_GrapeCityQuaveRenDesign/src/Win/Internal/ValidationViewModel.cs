@@ -12,10 +12,7 @@ using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
-using GrapeCity.Enterprise.Data.Expressions.IL;
 using GrapeCity.Enterprise.Data.Expressions.Parser;
-using GrapeCity.Enterprise.Data.SharedDataProvider.Connections;
-using GrapeCity.Enterprise.Data.SharedDataProvider.Queries;
 
 namespace GrapeCity.QuaveRen.Design.Win.Internal
 {

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using GrapeCity.QuaveRen.Lic;
 using GrapeCity.Licenses;
 
 namespace GrapeCity.QuaveRen.Design.Win.Internal

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Lic;
 using System.ComponentModel;
 using GrapeCity.Licenses;
 

@@ -15,7 +15,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Behavior.SizeMove;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.MenuCommands.LockUnlock;
 using GrapeCity.QuaveRen.Design.Resources;
 using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ReportDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FixedPage;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GrapeCity.QuaveRen.Design.DdrDesigner.CommonForms;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior

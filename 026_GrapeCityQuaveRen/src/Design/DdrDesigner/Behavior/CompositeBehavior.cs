@@ -7,8 +7,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Dialogs;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ReportItems;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Extensibility;
 using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior

@@ -5,7 +5,6 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
     using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FixedPage;
     using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Behavior.SizeMove;
     using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data;
-    using GrapeCity.QuaveRen.Design.DdrDesigner.Services.HitTest;
     using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
     using GrapeCity.QuaveRen.PageReportModel;
     using System;

@@ -4,7 +4,6 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 	using System.Diagnostics;
 	using System.Drawing;
 	using System.IO;
-	using GrapeCity.QuaveRen.Design.DdrDesigner.Data;
 	using GrapeCity.QuaveRen.PageReportModel;
 	using Image = System.Drawing.Image;
 

@@ -4,7 +4,6 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 	using System.ComponentModel;
 	using System.Drawing.Printing;
 	using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
-	using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.PropertyGridWrappers;
 	using GrapeCity.QuaveRen.PageReportModel;
 
 	/// <summary>

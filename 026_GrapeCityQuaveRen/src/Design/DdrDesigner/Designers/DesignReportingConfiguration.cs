@@ -9,7 +9,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FormattedText;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.InputField;
-using GrapeCity.QuaveRen.Design.ToolboxItems;
 using GrapeCity.QuaveRen.Dashboard.Design;
 using GrapeCity.QuaveRen.ReportsCore.Configuration;
 using GrapeCity.QuaveRen.Rendering.Components.Map.TileProviders;

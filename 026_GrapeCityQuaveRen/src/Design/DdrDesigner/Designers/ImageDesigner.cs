@@ -20,7 +20,6 @@ using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Wizard;
 using Image = GrapeCity.QuaveRen.PageReportModel.Image;
 using ImageSizing = GrapeCity.QuaveRen.PageReportModel.ImageSizing;
 using DesignerActionHeaderItem = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionHeaderItem;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using EnvDTE;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using Microsoft.VisualStudio.Shell;
 

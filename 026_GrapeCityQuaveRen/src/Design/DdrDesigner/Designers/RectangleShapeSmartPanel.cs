@@ -5,10 +5,8 @@ using System.Xml.Serialization;
 using System.Xml.XPath;
 
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Extensibility;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Document.Section;
-using GrapeCity.QuaveRen.Layout.Document;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {

@@ -27,7 +27,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.QuaveRen.Design.ReportsLibrary.ReportPartConsumer;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Design.Services;
-using GrapeCity.QuaveRen.Design.Toolbox.Nullable;
 using GrapeCity.QuaveRen.Design.Tools;
 using GrapeCity.QuaveRen.Extensions;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers.Map.TileProviders;

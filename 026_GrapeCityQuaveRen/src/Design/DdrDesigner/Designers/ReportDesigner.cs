@@ -4,8 +4,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FixedPage;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Dialogs;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Debug;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.Preferences;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
@@ -35,8 +33,6 @@ using System.Globalization;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using GrapeCity.Enterprise.Data.EUD.Utils;
-using GrapeCity.QuaveRen.Export.Css.BrowserHost;
-using GrapeCity.QuaveRen.Export.Css.Widget;
 using GrapeCity.QuaveRen.Viewer.Win.Design;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers

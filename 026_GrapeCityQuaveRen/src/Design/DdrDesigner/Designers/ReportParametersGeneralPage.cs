@@ -8,7 +8,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.Resources;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Utilities;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {

@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Utilities;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;

@@ -2,9 +2,6 @@ using System.ComponentModel.Design;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.NamingService;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.SmartMenu;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.ToolboxService;
 using GrapeCity.QuaveRen.Design.Resources;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers

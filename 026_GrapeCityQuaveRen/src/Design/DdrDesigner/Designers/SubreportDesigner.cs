@@ -8,7 +8,6 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 	using GrapeCity.QuaveRen.Design.Resources;
 	using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 	using GrapeCity.QuaveRen.PageReportModel;
-	using GrapeCity.QuaveRen.PageReportModel.Shadow;
 	using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 	using System;
 	using System.Collections;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Diagnostics;
 using System.Diagnostics.Contracts;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Core.Resources;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using Microsoft.VisualStudio.Shell;
 

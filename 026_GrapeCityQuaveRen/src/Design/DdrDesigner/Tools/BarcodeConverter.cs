@@ -8,9 +8,7 @@ using System.Globalization;
 using System.Resources;
 
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Utility;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.Helpers;
 using DESIGN = GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;

@@ -3,14 +3,8 @@ using GrapeCity.QuaveRen.Design.DdrDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Editors;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
-using GrapeCity.QuaveRen.Rdl.Design.Init;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Utility;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.QuaveRen.Extensibility.Shared;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.ReportItems;
-using GrapeCity.QuaveRen.Design.UI.ErrorReporting;
-using GrapeCity.QuaveRen.Design.Internal;
 
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
@@ -18,8 +12,6 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
     using System.ComponentModel;
     using System.Drawing.Drawing2D;
     using System.Windows.Forms;
-    using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Imaging;
-    using Rdl.Themes.Colors;
 
     /// <summary>
     /// Holds the three-point scale settings as expressions so each value can be a constant or an

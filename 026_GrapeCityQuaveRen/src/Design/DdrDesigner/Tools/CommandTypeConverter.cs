@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 
-using GrapeCity.QuaveRen.Common.DdrDesigner.Utility;
-using GrapeCity.QuaveRen.Common.Utility;
 using GrapeCity.QuaveRen.Design.ReportExplorer;
 using GrapeCity.QuaveRen.PageReportModel;
 

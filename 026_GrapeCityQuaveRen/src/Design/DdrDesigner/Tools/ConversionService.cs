@@ -4,9 +4,7 @@ using System.Drawing;
 using System.Drawing.Design;
 using GrapeCity.QuaveRen.Drawing.Gdi;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
-using GrapeCity.QuaveRen.Design.DdrDesigner.ReportItems;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
-using GrapeCity.QuaveRen.Design.DdrDesigner.UI;
 using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Drawing.Design;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor;
-using GrapeCity.Enterprise.Data.Common;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 

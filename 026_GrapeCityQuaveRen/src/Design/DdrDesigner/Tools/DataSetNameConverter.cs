@@ -2,10 +2,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.ReportExplorer;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Common.DdrDesigner.Utility;
-using GrapeCity.QuaveRen.Common.Utility;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

@@ -1,10 +1,8 @@
 using System;
 using System.ComponentModel;
 
-using GrapeCity.QuaveRen.Common.DdrDesigner.Utility;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums;
-using GrapeCity.QuaveRen.Design.Properties;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;

@@ -10,7 +10,6 @@ using System.Windows.Forms.Design;
 using DataDynamics.Globalization;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Utility;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Themes;

@@ -1535,8 +1535,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Proxies;
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools {
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Design.Resources;
-using GrapeCity.QuaveRen.Globalization;
-using GrapeCity.QuaveRen.Expressions.UI;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 
 

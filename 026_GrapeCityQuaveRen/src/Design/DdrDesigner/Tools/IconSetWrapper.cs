@@ -1,6 +1,5 @@
 using System.ComponentModel;
 
-using GrapeCity.QuaveRen.Design.DdrDesigner.Controls;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 

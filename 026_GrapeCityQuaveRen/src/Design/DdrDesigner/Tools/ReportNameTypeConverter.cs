@@ -5,11 +5,7 @@ using System.Windows.Forms.Design;
 using System.ComponentModel.Design;
 
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Common.DdrDesigner.Utility;
-using GrapeCity.QuaveRen.Common.Utility;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.ReportExplorer;
-using GrapeCity.QuaveRen.Design.UI;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

@@ -1,16 +1,10 @@
 using GrapeCity.QuaveRen.Design.DdrDesigner.Actions;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Components;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Constants;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Editors;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Expressions;
-using GrapeCity.QuaveRen.Expressions.DataProvider;
-using GrapeCity.QuaveRen.Expressions.DataProvider.RuntimeExpressions;
-using GrapeCity.QuaveRen.Expressions.Parsing;
 using GrapeCity.QuaveRen.Extensibility.Data;
-using GrapeCity.QuaveRen.Utility.Reflection;
 using System;
 using System.Collections;
 using System.Collections.Generic;

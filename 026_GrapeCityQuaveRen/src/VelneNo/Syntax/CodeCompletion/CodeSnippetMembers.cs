@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using VelneNo.Common;
 using VelneNo.Syntax.Serialization;
 using GrapeCity.QuaveRen.Design.Editor;
-using GrapeCity.QuaveRen.Design.UI;
 namespace VelneNo.Syntax.CodeCompletion
 {
     /// <summary>

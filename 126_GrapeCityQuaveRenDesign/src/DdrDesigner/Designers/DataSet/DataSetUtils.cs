@@ -10,7 +10,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.QuaveRen.Design.Win.Internal;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rdl.Model;
 using GrapeCity.BI.Data.DataProviders.Csv;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet

@@ -1,6 +1,5 @@
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Resources;
 using System;
 using System.Collections;
 using System.Collections.Generic;

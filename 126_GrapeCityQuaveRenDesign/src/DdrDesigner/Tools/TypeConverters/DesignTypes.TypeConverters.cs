@@ -5,7 +5,6 @@ using System.ComponentModel.Design;
 using System.Globalization;
 using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rdl.Model;
 using GrapeCity.QuaveRen.Design.Win.Internal;
 using GrapeCity.Enterprise.Data.Expressions;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using VelneNo.Syntax;
 using VelneNo.Editor.TextSource;
-using VelneNo.Editor.Serialization;
 using System.IO;
 
 namespace VelneNo.Editor.CodeCompletion {

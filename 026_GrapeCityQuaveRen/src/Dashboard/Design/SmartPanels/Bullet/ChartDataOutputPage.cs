@@ -5,9 +5,6 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 	using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 	using GrapeCity.QuaveRen.Design.Resources.Dashboard;
 	using GrapeCity.QuaveRen.Design.Tools;
-	using GrapeCity.QuaveRen.Design.Tools.ParserServices;
-	using GrapeCity.QuaveRen.Design.Tools.ParserServices.Expressions;
-	using GrapeCity.QuaveRen.Design.Tools.ParserServices.Expressions.Parse;
 	using GrapeCity.QuaveRen.Drawing;
 	using GrapeCity.QuaveRen.Layout;
 	using GrapeCity.QuaveRen.PageReportModel;

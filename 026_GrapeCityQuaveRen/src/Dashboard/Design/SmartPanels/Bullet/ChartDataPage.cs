@@ -2,8 +2,6 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 {
 	using GrapeCity.QuaveRen.Design.Resources.Dashboard;
 	using GrapeCity.QuaveRen.Layout;
-	using GrapeCity.QuaveRen.PageReportModel.ReportItems;
-	using Controls;
 
 	/// <summary>
 	/// Page that binds the chart's Value and TargetValue to expression editors.

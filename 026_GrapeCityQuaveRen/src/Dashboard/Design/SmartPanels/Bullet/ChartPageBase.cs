@@ -4,7 +4,6 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 	using System.Windows.Forms.Layout;
 	using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 	using GrapeCity.QuaveRen.PageReportModel;
-	using GrapeCity.QuaveRen.PageReportModel.ReportItems;
 
 	/// <summary>
 	/// Base for the bullet chart's side-panel pages. It exposes the owning designer and the

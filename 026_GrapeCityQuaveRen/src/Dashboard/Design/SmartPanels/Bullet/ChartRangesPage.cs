@@ -6,7 +6,6 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 	using GrapeCity.QuaveRen.Design.Resources.Dashboard;
 	using GrapeCity.QuaveRen.Drawing;
 	using GrapeCity.QuaveRen.Layout;
-	using GrapeCity.QuaveRen.PageReportModel.ReportItems;
 	using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 	using GrapeCity.Enterprise.Data.Expressions;
 	using Controls;

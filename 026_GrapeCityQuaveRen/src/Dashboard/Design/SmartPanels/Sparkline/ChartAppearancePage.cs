@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using GrapeCity.QuaveRen.Dashboard.Design.Properties;
 using GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Controls;
 using GrapeCity.QuaveRen.Dashboard.Design.Tools;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Properties;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.Resources.Dashboard;
 using GrapeCity.QuaveRen.PageReportModel;

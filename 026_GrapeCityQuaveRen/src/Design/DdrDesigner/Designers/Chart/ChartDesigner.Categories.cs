@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Linq;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ChartControls;
 using GrapeCity.QuaveRen.PageReportModel;
 using Expression = GrapeCity.Enterprise.Data.DataEngine.Expressions;
 

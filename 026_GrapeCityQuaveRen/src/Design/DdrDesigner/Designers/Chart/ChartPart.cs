@@ -5,18 +5,14 @@ using System.ComponentModel.Design;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
-using GrapeCity.QuaveRen.Design.Behavior.ChartUI;
 using static GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.ChartUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.ActionLists;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor;
-using GrapeCity.QuaveRen.Design.DdrDesigner.PropertyDescriptors;
 using GrapeCity.QuaveRen.Design.DdrDesigner.PropertyDescriptors.Base;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Collections;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums;
 using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
-using GrapeCity.QuaveRen.LayoutSystem;
 using GrapeCity.QuaveRen.Rdl;
 using GrapeCity.QuaveRen.PageReportModel;
 

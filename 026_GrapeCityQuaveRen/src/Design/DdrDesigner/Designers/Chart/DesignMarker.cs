@@ -1,5 +1,4 @@
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Design.ComponentModel;
 
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart

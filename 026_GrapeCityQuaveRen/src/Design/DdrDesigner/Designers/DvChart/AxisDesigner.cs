@@ -8,7 +8,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.TypeConverters;
 using GrapeCity.QuaveRen.Design.Resources.Ddr;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;
-using GrapeCity.QuaveRen.PageReportModel.Types;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using System.ComponentModel;

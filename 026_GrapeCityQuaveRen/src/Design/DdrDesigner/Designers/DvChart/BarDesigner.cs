@@ -1,7 +1,6 @@
 using GrapeCity.QuaveRen.Design.Resources.Ddr;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;
-using GrapeCity.QuaveRen.PageReportModel.Types;
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Designers.Converters;
 using ResourceKey = GrapeCity.QuaveRen.Design.Resources.Ddr.Resources.ResourceKey;

@@ -1,13 +1,10 @@
 using System;
 using System.Drawing;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Behaviors.Providers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Utility;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Reporting.Chart.Model;
 using System.Diagnostics;
 using System.Windows.Forms;
 

@@ -2,8 +2,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.Data.DataVisualization;
-using GrapeCity.QuaveRen.Design.DdrDesigner.CoreDesigner.UITypeInterfaces;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Behavior;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData;

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Drawing;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Designers;
-using GrapeCity.QuaveRen.Expressions.Utils;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart

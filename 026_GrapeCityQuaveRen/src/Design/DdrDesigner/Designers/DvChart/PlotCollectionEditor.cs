@@ -3,7 +3,6 @@ using System.ComponentModel.Design;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Json;
 using GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 

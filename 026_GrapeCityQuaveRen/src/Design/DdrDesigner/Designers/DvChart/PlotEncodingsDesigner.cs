@@ -5,7 +5,6 @@ using System.Drawing.Design;
 using System.Linq;
 using System.Text.RegularExpressions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors;
-using GrapeCity.QuaveRen.Design.Extensibility;
 using GrapeCity.QuaveRen.Design.Resources.Ddr;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;

@@ -4,7 +4,6 @@ using System.Drawing.Design;
 using System.ComponentModel;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Adornments.Handles;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
 using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;

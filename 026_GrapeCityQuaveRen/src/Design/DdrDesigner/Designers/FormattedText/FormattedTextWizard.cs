@@ -4,15 +4,12 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.CustomReportItems;
-using GrapeCity.QuaveRen.Design.DdrDesigner.ReportItemCollections;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Views;
-using GrapeCity.QuaveRen.Design.Project;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 

@@ -10,11 +10,8 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Updates;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Views;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Design.DdrDesigner.ReportItemCollections;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FormattedText
 {

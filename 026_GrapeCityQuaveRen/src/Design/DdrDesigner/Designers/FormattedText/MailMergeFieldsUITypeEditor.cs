@@ -4,7 +4,6 @@ using System.ComponentModel;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.DdrDesigner.CustomReportItems;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
-using GrapeCity.QuaveRen.Design.DdrDesigner.ReportItemCollections;
 using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FormattedText

@@ -12,7 +12,6 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Common.Dialogs;
 using GrapeCity.QuaveRen.Rendering.Components;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.InputField

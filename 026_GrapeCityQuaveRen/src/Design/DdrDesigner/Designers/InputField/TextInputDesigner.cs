@@ -4,7 +4,6 @@ using System.Drawing.Design;
 using System.Runtime.InteropServices;
 using System.Windows.Forms.Design;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Converters;
 using GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors;
 using GrapeCity.QuaveRen.Design.Resources.Ddr;
 using GrapeCity.QuaveRen.Rendering;
@@ -13,7 +12,6 @@ using ResourceKey = GrapeCity.QuaveRen.Design.Resources.Ddr.Resources.ResourceKe
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Actions;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Glyphs;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.InputField
 {

@@ -9,7 +9,6 @@ using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.Subi
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.Resources;
-using GrapeCity.QuaveRen.Globalization;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl;
 

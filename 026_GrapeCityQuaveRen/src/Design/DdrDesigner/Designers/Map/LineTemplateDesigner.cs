@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Extensions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;

@@ -1,11 +1,8 @@
 using System.Drawing.Design;
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.Rdf.Map;
 using GrapeCity.QuaveRen.PageReportModel;
 using System.Windows.Forms.Design;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Drawing;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource;
-using GrapeCity.Enterprise.Data.DataEngine.Metadata;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 {

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.PropertyBag;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using System;
 using System.ComponentModel;

@@ -1,7 +1,5 @@
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.PropertyBag;
 using System.Linq;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.ExpressionSchema;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 {

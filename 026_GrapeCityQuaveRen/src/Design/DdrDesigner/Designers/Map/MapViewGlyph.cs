@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
-using GrapeCity.QuaveRen.Design.DdrDesigner.ReportExplorer;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;

@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Linq.Expressions;
-using GrapeCity.QuaveRen.Design.Model;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Core;
 using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.LayerPages;
 using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.PolygonLayerPages;
 using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages;

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Core;
 using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Core;
 using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map

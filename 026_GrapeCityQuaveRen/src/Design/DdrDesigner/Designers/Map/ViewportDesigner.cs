@@ -1,7 +1,5 @@
 using System.ComponentModel;
 using System.ComponentModel.Design;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Controls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.ViewportPages;

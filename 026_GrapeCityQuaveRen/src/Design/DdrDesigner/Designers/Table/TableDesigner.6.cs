@@ -22,7 +22,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner;
 using GrapeCity.QuaveRen.Drawing;
 using SizeF = System.Drawing.SizeF;
 using GrapeCity.QuaveRen.Rdl;
-using GrapeCity.QuaveRen.Rdl.Engine;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table
 {

@@ -4,7 +4,6 @@ using System.Runtime.Versioning;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Style;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Viewer.Common;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq.Expressions;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Extensions;
 using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix

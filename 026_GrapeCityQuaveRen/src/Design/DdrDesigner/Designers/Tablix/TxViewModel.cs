@@ -10,8 +10,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Commands;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.LayoutUndo;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix.Adorners;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix.Operations;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;

@@ -14,7 +14,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Themes;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;

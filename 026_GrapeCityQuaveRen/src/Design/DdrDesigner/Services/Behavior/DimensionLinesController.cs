@@ -7,7 +7,6 @@ using DataDynamics.Globalization;
 using GrapeCity.QuaveRen.Design.ArDesigner.DecorationLayer;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.Decoration;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.LineEndPointDisplay;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FixedPage;
 using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.LineDesigner;

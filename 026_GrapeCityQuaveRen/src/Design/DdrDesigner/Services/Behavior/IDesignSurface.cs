@@ -1,5 +1,4 @@
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.Enterprise.Data.DataEngine.Metadata;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Behavior
 {

@@ -7,10 +7,7 @@ using System.Text;
 
 using GrapeCity.QuaveRen.Common;
 using GrapeCity.QuaveRen.Design.ArDesigner;
-using GrapeCity.QuaveRen.Design.Code;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Dialogs.LocalizationStudio.ResourcesEditor;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Localization;
 using GrapeCity.QuaveRen.PageReportModel;
 using Resources = GrapeCity.QuaveRen.Design.DdrDesigner.Properties.Resources;
 

@@ -9,7 +9,6 @@ using Dbg = System.Diagnostics.Debug;
 using System.IO;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.PageReportModel.Extension;
 using GrapeCity.QuaveRen.Design.DesignerHost;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure

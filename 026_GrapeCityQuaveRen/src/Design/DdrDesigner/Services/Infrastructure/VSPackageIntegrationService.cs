@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using GrapeCity.QuaveRen.Design.Extensibility;
 using GrapeCity.QuaveRen.Rendering;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure

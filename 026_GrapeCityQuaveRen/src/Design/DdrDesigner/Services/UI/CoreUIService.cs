@@ -11,7 +11,6 @@ using GrapeCity.QuaveRen.Design.ArDesigner;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Editors;
-using GrapeCity.QuaveRen.Design.DdrDesigner.ReportItems;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 

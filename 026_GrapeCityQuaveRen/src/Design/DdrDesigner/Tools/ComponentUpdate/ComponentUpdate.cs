@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Diagnostics.Contracts;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Core.Resources;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FixedPage;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.PageReportModel;

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.Design.Forms;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
 using System;

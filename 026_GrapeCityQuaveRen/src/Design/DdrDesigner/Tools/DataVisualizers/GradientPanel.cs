@@ -9,9 +9,7 @@ using static GrapeCity.QuaveRen.Chart.Graphics.Backdrop;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.Resources;
-using GrapeCity.QuaveRen.Design.SceneModel;
 using GrapeCity.QuaveRen.Expressions;
-using GrapeCity.QuaveRen.Extensibility.Visualizers;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 

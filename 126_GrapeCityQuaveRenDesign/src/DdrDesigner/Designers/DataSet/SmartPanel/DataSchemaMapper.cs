@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.QuaveRen.QueryDesigner.Implementation.Data;
 using ExtensibilityDataRow = GrapeCity.QuaveRen.Extensibility.Data.DataRow;
 using DataSchemaModel = GrapeCity.QuaveRen.Extensibility.Data.SchemaModel;
 using QDSchemaModel = GrapeCity.QuaveRen.QueryDesigner.Implementation.Data.SchemaModel;

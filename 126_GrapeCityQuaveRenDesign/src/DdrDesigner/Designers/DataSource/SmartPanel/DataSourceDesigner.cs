@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using GrapeCity.QuaveRen.Core.Rendering;
-using GrapeCity.QuaveRen.Core.Rendering.Expressions;
 using GrapeCity.QuaveRen.Core.Rendering.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionBuilders.Base;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;

@@ -4,12 +4,10 @@ using System.ComponentModel.Design;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.Data.ConnectionStringBuilder;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.Resources;
-using GrapeCity.QuaveRen.Design.Utility;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 {

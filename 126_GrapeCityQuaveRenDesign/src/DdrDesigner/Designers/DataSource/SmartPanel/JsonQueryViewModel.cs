@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Helpers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;

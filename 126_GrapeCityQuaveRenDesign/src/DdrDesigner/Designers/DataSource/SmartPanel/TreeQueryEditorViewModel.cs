@@ -8,8 +8,6 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.JSON.Internal;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Send2Back;
 using GrapeCity.QuaveRen.Design.Win.Internal;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Extensibility.Data.SchemaModel;

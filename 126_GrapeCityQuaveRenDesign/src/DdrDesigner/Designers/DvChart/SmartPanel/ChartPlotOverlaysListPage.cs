@@ -7,10 +7,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.UI.WizardBuilder.SmartPanelBuilder;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.SmartPanelPages;
 using GrapeCity.QuaveRen.Design.Win.Internal;
-using GrapeCity.QuaveRen.Chart.Design.PropertiesDialog;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {

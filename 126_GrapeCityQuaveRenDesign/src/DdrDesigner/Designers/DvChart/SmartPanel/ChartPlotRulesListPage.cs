@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.Chart.Design;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;

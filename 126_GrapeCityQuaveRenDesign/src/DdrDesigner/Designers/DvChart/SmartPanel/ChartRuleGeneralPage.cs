@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.Chart.Design;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.Controls;

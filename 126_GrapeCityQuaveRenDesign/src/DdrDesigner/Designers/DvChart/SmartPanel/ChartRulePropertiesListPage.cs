@@ -4,10 +4,8 @@ using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DataWindowControls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.ToolboxHelper;
 using ComponentProperty = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.ComponentProperty;
 using Resources = GrapeCity.QuaveRen.Design.Resources.DvChartSmartPanel;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using GrapeCity.QuaveRen.AmendedSources.Components.DV;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.Resources;

@@ -8,7 +8,6 @@ using GrapeCity.QuaveRen.Design.Controls;
 using ControlContainer = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.DesignerActionContainer;
 using CommonControl = GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.Common.CommonControl;
 using SuspendLayoutTransaction = GrapeCity.QuaveRen.Design.Controls.SuspendLayoutTransaction;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Controls;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {

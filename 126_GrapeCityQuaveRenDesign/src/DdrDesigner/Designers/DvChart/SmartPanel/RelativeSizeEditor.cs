@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Utility;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GResources = GrapeCity.QuaveRen.Design.Resources;
 

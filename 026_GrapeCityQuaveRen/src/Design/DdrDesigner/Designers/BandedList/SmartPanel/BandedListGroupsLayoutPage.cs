@@ -7,12 +7,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel
 	using Resources;
 	using Services.Infrastructure;
 	using Services.UI.DesignerActionUI.Controls;
-	using ArrangementUI;
-	using Tools;
-	using Tools.GroupBy;
 	using ReportViewerWinForms.UI;
-	using ReportViewerWinForms.UI.Controls;
-	using ReportViewerWinForms.UI.Design;
 
 	/// <summary>
 	/// Grouping layout page of the SmartPanel control.

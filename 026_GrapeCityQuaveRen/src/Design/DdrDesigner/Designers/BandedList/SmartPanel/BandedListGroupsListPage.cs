@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.Resources;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel.BuildingBlock;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel.BuildingBlock;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel

@@ -1,5 +1,4 @@
 using GrapeCity.QuaveRen.Design.Controls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DesignerHelpers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 

@@ -1,5 +1,4 @@
 using GrapeCity.QuaveRen.Design.Controls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Controls;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.SmartPanel
 {

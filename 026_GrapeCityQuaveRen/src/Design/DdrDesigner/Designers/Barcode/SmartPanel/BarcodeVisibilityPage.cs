@@ -1,5 +1,4 @@
 using System;
-using GrapeCity.QuaveRen.Design.Drawing.Toolbox;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using System.Windows.Forms;

@@ -4,7 +4,6 @@ using GrapeCity.QuaveRen.Design;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Plugins.Binding;
 using GrapeCity.QuaveRen.Design.Resources;
 using System.Windows.Forms;
 using System.Collections;

@@ -3,7 +3,6 @@ using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using PageReportModel = GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Enums;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 

@@ -9,7 +9,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Control
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Controls;
 using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel

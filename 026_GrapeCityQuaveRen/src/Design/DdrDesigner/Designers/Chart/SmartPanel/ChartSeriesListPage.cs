@@ -9,7 +9,6 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 
 using GrapeCity.QuaveRen.Extensibility;
-using GrapeCity.QuaveRen.Extensibility.Design;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Design;
 using GrapeCity.QuaveRen.Design.Controls;
@@ -18,10 +17,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.Controls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Types;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Types.Expressions;
-using GrapeCity.QuaveRen.Types;
 
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel

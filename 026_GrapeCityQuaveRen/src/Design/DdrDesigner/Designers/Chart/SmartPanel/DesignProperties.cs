@@ -5,8 +5,6 @@ using System.Drawing.Design;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Controls.SmartPanel;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Controls;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 {

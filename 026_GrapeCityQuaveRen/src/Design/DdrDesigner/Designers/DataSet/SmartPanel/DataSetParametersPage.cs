@@ -8,7 +8,6 @@ using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DataWindowControls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DataWindowControls.Dialogs;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Extensibility.Data;
 using GrapeCity.QuaveRen.PageReportModel;

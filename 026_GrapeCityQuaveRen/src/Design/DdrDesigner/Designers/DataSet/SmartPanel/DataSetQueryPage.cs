@@ -28,13 +28,8 @@ using System.Threading.Tasks;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Data.SchemaModel;
 using GrapeCity.QuaveRen.Extensions;
-using GrapeCity.Enterprise.Data.DataEngine.Expressions.Visitors.Extensions;
 using DesignerResources = GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
-using GrapeCity.QuaveRen.Design.ExpressionBuilder.Data;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData.Created;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData.Predefined;
-using GrapeCity.Enterprise.Data.DataEngine.Expressions.Visitors.Common.Extensions;
 using GrapeCity.BI.Data.DataProviders;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel

@@ -5,12 +5,10 @@ using System.Globalization;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Utilities;
 using GrapeCity.QuaveRen.PageReportModel;
 using System.Resources;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.Resources;
-using GrapeCity.QuaveRen.Design.DdrDesigner.DesignToolboxSingleton;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 {

@@ -1,9 +1,6 @@
-using GrapeCity.QuaveRen.Design.DdrDesigner.CoreDesigner.Extensibility;
 using System.Data.Common;
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.DataEngineExtensions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Resources.Extensibility;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using Control = System.Windows.Forms.Control;
@@ -12,14 +9,9 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using System.ComponentModel.Design;
 using XmlDataSource = GrapeCity.QuaveRen.Data.XmlDataSource;
 using Json = GrapeCity.QuaveRen.Data.Json;
-using GrapeCity.QuaveRen.Design.DdrDesigner.CoreDesigner;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Browse;
 using T = GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls.T;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
-using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.Services;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.DataEngineExtensions.SchemaProviders;
 using GrapeCity.QuaveRen.Data;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Extensibility;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 {

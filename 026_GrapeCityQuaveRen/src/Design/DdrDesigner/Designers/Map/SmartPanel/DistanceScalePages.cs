@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.ContainerControls;
 using GrapeCity.QuaveRen.Design.Resources;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel

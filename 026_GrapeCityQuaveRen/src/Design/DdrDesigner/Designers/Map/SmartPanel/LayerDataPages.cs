@@ -7,18 +7,14 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Glyphs;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataFilters;
 using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using ExpressionResultType = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionResultType;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.Esri;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Extensions;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Rendering.Components.Map.Data.ESRI;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.PageReportModel;
 using System.Linq.Expressions;
-using GrapeCity.QuaveRen.Design.DdrDesigner.BoundControlDesigners;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
 {

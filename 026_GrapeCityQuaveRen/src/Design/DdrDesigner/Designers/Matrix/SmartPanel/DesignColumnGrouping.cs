@@ -1,5 +1,4 @@
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.PageReportModel.Drawing;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.PageReportModel.Drawing;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 {

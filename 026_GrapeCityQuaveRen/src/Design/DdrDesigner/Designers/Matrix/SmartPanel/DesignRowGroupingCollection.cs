@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.PageReportModel.Drawing;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 {

@@ -4,15 +4,12 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.Design.DdrDesigner.ReportItems;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.Controls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Base;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.ReportItemEditing;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 {

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.ReportItems;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel

@@ -1,6 +1,4 @@
 using System;
-using GrapeCity.QuaveRen.Design.DdrDesigner.ReportItems;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.ReportItemEditing;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 {

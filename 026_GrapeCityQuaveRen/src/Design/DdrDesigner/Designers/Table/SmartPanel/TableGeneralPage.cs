@@ -1,11 +1,8 @@
 using System;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.Design.Annotations;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Controls.Dialogs;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Controls.Editors;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;

@@ -7,18 +7,13 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DataWindowControls.ModesAwareControls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.QuaveRen.Design.Controls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel.WizardFramework;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel;
-using GrapeCity.QuaveRen.Design.Properties.Localization.DdrDesigner;
 using GrapeCity.QuaveRen.PageReportModel;
 using Res = GrapeCity.QuaveRen.Design.Resources;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.Groupper;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.Definition;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel
 {

@@ -12,11 +12,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Control
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
-using GrapeCity.QuaveRen.Design.Properties.Localization.DdrDesigner;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel.Wrappers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.Definition;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.Groupper;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel
 {

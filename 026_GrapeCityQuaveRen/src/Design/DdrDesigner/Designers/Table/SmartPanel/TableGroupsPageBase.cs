@@ -7,7 +7,6 @@ using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using System.ComponentModel.Design;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.DataOutput;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel
 {

@@ -6,7 +6,6 @@ using SR = GrapeCity.QuaveRen.Design.Controls.StackLayoutManager;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using System.ComponentModel.Design;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.DataOutput;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel
 {

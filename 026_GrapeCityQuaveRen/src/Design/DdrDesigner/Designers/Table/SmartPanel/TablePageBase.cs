@@ -8,7 +8,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using System.ComponentModel.Design;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel;
 using System.ComponentModel;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.DataOutput;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel
 {

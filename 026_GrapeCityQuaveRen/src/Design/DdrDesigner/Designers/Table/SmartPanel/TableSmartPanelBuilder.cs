@@ -3,9 +3,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Control
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Data;
-using GrapeCity.QuaveRen.PageReportModel.ExpressionParser;
 using GrapeCity.QuaveRen.Expressions;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.DataOutput;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix.Utils;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.QuaveRen.PageReportModel;
 

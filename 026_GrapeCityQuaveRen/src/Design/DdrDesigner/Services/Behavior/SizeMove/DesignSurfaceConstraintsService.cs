@@ -15,7 +15,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.ReportsLibrary;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rendering.GdiPlus;
 using System.ComponentModel;
 using System.Diagnostics;
 

@@ -1,10 +1,8 @@
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.SnapLines;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Drawing;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Shell;
 using System.Drawing;
 using System.Windows.Forms;
 

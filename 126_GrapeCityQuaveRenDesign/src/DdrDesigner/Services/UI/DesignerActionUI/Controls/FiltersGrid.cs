@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Design.Input;
 using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 using System;
 using System.Collections;
@@ -15,7 +14,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Design.Controls;
-using GrapeCity.QuaveRen.Design.Expressions;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.Design.ComponentModel.Design;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;

@@ -6,7 +6,6 @@ using System.Drawing.Design;
 using System.Linq;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Attributes.ReportItemAttribute;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls

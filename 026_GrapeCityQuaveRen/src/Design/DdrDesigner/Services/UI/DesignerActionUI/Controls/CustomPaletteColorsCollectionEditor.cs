@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.Design.Core;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Actions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Design;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 using Container = System.ComponentModel.Container;

@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.Controls;
-using GrapeCity.QuaveRen.Design.Data;
-using GrapeCity.QuaveRen.Design.DdrDesigner.DesignComponents;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.Designer;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.UserMessages;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
-using GrapeCity.QuaveRen.Design.Override;
 using GrapeCity.QuaveRen.Design.Resources;
 using Control = System.Windows.Forms.Control;
 

@@ -5,7 +5,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Proxies;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rendering.Formatters;
 using DataGridEx = GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls.DataGridEx;
 using DesignParameter = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Proxies.DesignParameter;
 using DesignParameterCollection = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Proxies.DesignParameterCollection;
