@@ -7,7 +7,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls.ThemeEditor
     using System.Windows.Forms;
     using QuaveRen.Expressions;
     using Properties;
-    using Rdl.Themes;
+    using GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 
     /// <summary>
     /// Grid editor for the constants of a theme.
@@ -52,7 +52,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls.ThemeEditor
         {
             try
             {
-                var expression = Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(value);
+                var expression = Enterprise.Data.Expressions.ExpressionInfo.FromString(value);
                 return expression.IsConstant;
             }
             catch
@@ -66,7 +66,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls.ThemeEditor
         {
             try
             {
-                var expressionToValidate = Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(value);
+                var expressionToValidate = Enterprise.Data.Expressions.ExpressionInfo.FromString(value);
 
                 // With no evaluator, any string that parses counts as valid.
                 return ExpressionEvaluator == null || ExpressionEvaluator.IsValid(expressionToValidate);

@@ -5,6 +5,8 @@ using System.Globalization;
 using System.Reflection;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.PageReportModel;
+using FontStyle = System.Drawing.FontStyle;
+using Length = GrapeCity.QuaveRen.Extensibility.Definition.Components.Length;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Controls.ThemeEditor
 {
@@ -104,7 +106,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls.ThemeEditor
         }
 
         [Browsable(false)]
-        internal GrapeCity.QuaveRen.Rdl.Themes.Font EditedFont
+        internal GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes.Font EditedFont
         {
             get
             {
@@ -150,7 +152,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls.ThemeEditor
 
         public void ResetIsDirtyState() { _isDirty = false; }
 
-        private GrapeCity.QuaveRen.Rdl.Themes.Font _font = new GrapeCity.QuaveRen.Rdl.Themes.Font();
+        private GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes.Font _font = new GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes.Font();
         private string _fontTitle;
 
         public FontEditor()
@@ -247,7 +249,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls.ThemeEditor
         /// Maps the theme's Style and Weight strings onto a GDI+ style. For example, Style "italic"
         /// with Weight "semibold" gives Bold | Italic. Any other Style gives no italic.
         /// </summary>
-        private static FontStyle ResolveFontStyle(GrapeCity.QuaveRen.Rdl.Themes.Font font)
+        private static FontStyle ResolveFontStyle(GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes.Font font)
         {
             FontStyle fontStyle = FontStyle.Regular;
             if (string.Equals(font.Style, DefaultFontStyle, StringComparison.InvariantCultureIgnoreCase))

@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using Themes = GrapeCity.QuaveRen.Rdl.Themes;
+using Themes = GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 using System.Reflection;
 using GrapeCity.QuaveRen.Viewer.Win.Properties;
 

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using GrapeCity.QuaveRen.PageReportModel;
-using Themes = GrapeCity.QuaveRen.Rdl.Themes;
+using Themes = GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 using GrapeCity.QuaveRen.Viewer.Win.Properties;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Controls.ThemeEditor
@@ -125,7 +125,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls.ThemeEditor
 		{
 			this.tabs = new System.Windows.Forms.TabControl();
 			this.tabPageColors = new System.Windows.Forms.TabPage();
-			this._colorsEditor = new GrapeCity.QuaveRen.Viewer.Win.Controls.ThemeEditor.ColorsEditor();
+			this._colorsEditor = new GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ThemeEditor.ColorsEditor();
 			this.tabPageFonts = new System.Windows.Forms.TabPage();
 			this._minorFontEditor = new GrapeCity.QuaveRen.Viewer.Win.Controls.ThemeEditor.FontEditor();
 			this._majorFontEditor = new GrapeCity.QuaveRen.Viewer.Win.Controls.ThemeEditor.FontEditor();
@@ -268,7 +268,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls.ThemeEditor
 		private IContainer components;
 		private System.Windows.Forms.TabControl tabs;
 		private TabPage tabPageColors;
-		private ColorsEditor _colorsEditor;
+		private GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ThemeEditor.ColorsEditor _colorsEditor;
 		private TabPage tabPageFonts;
 		FontEditor _minorFontEditor;
 		FontEditor _majorFontEditor;

@@ -1,7 +1,9 @@
 using System.IO;
 
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rdl.Themes;
+using GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
+using Length = GrapeCity.QuaveRen.Extensibility.Definition.Components.Length;
+using Image = GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes.Image;
 using GrapeCity.QuaveRen.Viewer.Win.Properties;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Controls.ThemeEditor
