@@ -21,5 +21,16 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportDa
 
 			return dataSource.ConnectionProperties;
 		}
+
+		/// <summary>
+		/// The connection a data source uses: a shared data source's (its reference loaded through the
+		/// resource locator) or its own.
+		/// </summary>
+		internal static ConnectionProperties GetConnectionProperties(this DataSource dataSource, ResourceLocator resourceLocator)
+		{
+			return string.IsNullOrEmpty(dataSource.DataSourceReference)
+				? dataSource.ConnectionProperties
+				: GetSharedDataSourceConnectionProperties(resourceLocator, dataSource.DataSourceReference);
+		}
 	}
 }

@@ -9,7 +9,6 @@ using System.Data.Common;
 using System.Diagnostics;
 using System.Linq;
 using GrapeCity.QuaveRen.Configuration;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Data;
@@ -24,8 +23,13 @@ using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.BI.Data.DataProviders.Json;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using DataTable = GrapeCity.QuaveRen.Extensibility.Data.DataTable;
 using IDataParameter = GrapeCity.QuaveRen.Extensibility.Data.IDataParameter;
+using CommandBehavior = System.Data.CommandBehavior;
+using CommandType = System.Data.CommandType;
+using IDataReader = System.Data.IDataReader;
+using DataParameter = GrapeCity.BI.Data.DataProviders.DataParameter;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData.DataSourceSchemaProvider
 {
