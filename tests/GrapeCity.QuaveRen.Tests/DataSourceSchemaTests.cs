@@ -11,7 +11,7 @@ using Xunit;
 namespace GrapeCity.QuaveRen.Tests
 {
 	/// <summary>
-	/// The page designer's data set fields (026 DdrDesigner LocalDataSourceSchemaProvider): a data set's
+	/// The page designer's data set fields (026 DdrDesigner SmartDataSourceSchemaProvider over the local one): a data set's
 	/// query is run for one row through the data source's provider, and its columns become the fields.
 	/// </summary>
 	public class DataSourceSchemaTests : IDisposable
@@ -41,7 +41,7 @@ namespace GrapeCity.QuaveRen.Tests
 		{
 			var engine = typeof(ResourceLocator).Assembly;
 			const string ns = "GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData.";
-			var provider = Activator.CreateInstance(engine.GetType(ns + "DataSourceSchemaProvider.LocalDataSourceSchemaProvider", true), new Services());
+			var provider = Activator.CreateInstance(engine.GetType(ns + "DataSourceSchemaProvider.SmartDataSourceSchemaProvider", true), new Services());
 			var credentials = Activator.CreateInstance(engine.GetType(ns + "Credentials", true));
 			var query = new Query { DataSourceName = dataSource.Name, CommandText = ExpressionInfo.FromString(commandText) };
 			var getSchema = provider.GetType().GetMethods().Single(m => m.Name == "GetSchema" && m.GetParameters().Length == 3 && m.GetParameters()[1].ParameterType == typeof(Query));
