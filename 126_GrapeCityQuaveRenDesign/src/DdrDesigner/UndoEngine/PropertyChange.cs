@@ -7,6 +7,7 @@ using System.Linq;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ToC;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.UndoEngine
 {

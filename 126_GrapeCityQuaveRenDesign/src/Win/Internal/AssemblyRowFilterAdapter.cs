@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Viewer.Common.Internal;
+using GrapeCity.QuaveRen.Viewer.Win.Controls;
 
 namespace GrapeCity.QuaveRen.Design.Win.Internal
 {

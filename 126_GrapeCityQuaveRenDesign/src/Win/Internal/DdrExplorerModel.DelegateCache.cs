@@ -3,6 +3,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using System;
 using System.Collections.Generic;
 using System.Xml;
+using GrapeCity.Enterprise.Data.DataEngine.DataProcessing.Preprocessing;
 
 namespace GrapeCity.QuaveRen.Design.Win.Internal
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Viewer.Common.Model;
+using GrapeCity.Viewer.Common;
 
 namespace GrapeCity.QuaveRen.Design.Win.Internal
 {

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Globalization;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.Win.Internal
 {

@@ -5,6 +5,7 @@ using GrapeCity.QuaveRen.Design.DataBindingWizard;
 using GrapeCity.QuaveRen.Design.DataBindingWizard.ViewModels;
 using GrapeCity.Viewer.Common;
 using Microsoft.Data.SqlClient;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.ReportParameters;
 
 namespace GrapeCity.QuaveRen.Design.Win.Internal
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using VelneNo.Common;
 
 namespace GrapeCity.QuaveRen.Design.Win.Internal
 {

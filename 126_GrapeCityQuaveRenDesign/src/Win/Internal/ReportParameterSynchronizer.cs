@@ -4,6 +4,7 @@ using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 using QueryParameterInfo = GrapeCity.QuaveRen.QueryDesigner.Implementation.QueryParameterInfo;
+using GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser;
 namespace GrapeCity.QuaveRen.Design.Win.Internal
 {
     internal class ReportParameterSynchronizer : ReportParameterSynchronizerBase

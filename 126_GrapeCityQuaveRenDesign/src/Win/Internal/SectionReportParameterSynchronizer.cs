@@ -3,6 +3,7 @@ using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.SectionReportModel;
 using QueryParameterInfo = GrapeCity.QuaveRen.QueryDesigner.Implementation.QueryParameterInfo;
+using GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser;
 
 namespace GrapeCity.QuaveRen.Design.Win.Internal
 {

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.DataBindingWizard.ViewModels;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Viewer.Common.Internal;
+using GrapeCity.QuaveRen.Viewer.Win.Controls;
 
 namespace GrapeCity.QuaveRen.Design.Win.Internal
 {

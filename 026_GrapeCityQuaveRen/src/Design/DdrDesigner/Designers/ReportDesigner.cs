@@ -34,6 +34,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using GrapeCity.Enterprise.Data.EUD.Utils;
 using GrapeCity.QuaveRen.Viewer.Win.Design;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {

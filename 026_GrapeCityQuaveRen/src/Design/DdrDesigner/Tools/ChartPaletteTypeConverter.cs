@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using GrapeCity.QuaveRen.ReportsCore.Tools;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

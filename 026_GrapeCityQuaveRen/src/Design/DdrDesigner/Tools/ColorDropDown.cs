@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors;
 using GrapeCity.QuaveRen.Rdl.Themes;
 using GrapeCity.QuaveRen.Viewer.Win.Theming;
 using DdrResources = GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

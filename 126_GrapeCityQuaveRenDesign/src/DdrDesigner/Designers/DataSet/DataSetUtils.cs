@@ -11,6 +11,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.QuaveRen.Design.Win.Internal;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.BI.Data.DataProviders.Csv;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet
 {

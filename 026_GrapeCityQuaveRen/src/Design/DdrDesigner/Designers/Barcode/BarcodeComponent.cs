@@ -12,6 +12,8 @@ using GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode;
+using GrapeCity.QuaveRen.SectionReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode
 {

@@ -4,6 +4,8 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Barcode;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode;
+using GrapeCity.QuaveRen.SectionReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode
 {

@@ -1,3 +1,4 @@
+using GrapeCity.Enterprise.Data.Expressions;
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.InputField
 {
 	using static Resources.Ddr.Resources;

@@ -27,6 +27,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Map.Data.WellKnown;
 using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.Dbf;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 {

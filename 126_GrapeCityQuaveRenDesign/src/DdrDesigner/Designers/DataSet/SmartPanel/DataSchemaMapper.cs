@@ -4,6 +4,7 @@ using System.Linq;
 using ExtensibilityDataRow = GrapeCity.QuaveRen.Extensibility.Data.DataRow;
 using DataSchemaModel = GrapeCity.QuaveRen.Extensibility.Data.SchemaModel;
 using QDSchemaModel = GrapeCity.QuaveRen.QueryDesigner.Implementation.Data.SchemaModel;
+using GrapeCity.QuaveRen.Extensibility.Data;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {

@@ -1,4 +1,5 @@
 using GrapeCity.QuaveRen.Viewer.Common.Internal;
+using GrapeCity.QuaveRen.Viewer.Win.Controls;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 {

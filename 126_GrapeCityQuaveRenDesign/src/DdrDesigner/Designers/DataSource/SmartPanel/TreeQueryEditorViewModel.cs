@@ -11,6 +11,8 @@ using System.Windows;
 using GrapeCity.QuaveRen.Design.Win.Internal;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Extensibility.Data.SchemaModel;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData;
+using GrapeCity.QuaveRen.Rdl.Surrogates;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 {

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Viewer.Win.Theming;
+using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 
 namespace GrapeCity.QuaveRen.Design.MelrolorDesigner.ReportViewerWinForms.UI.Controls
 {

@@ -1,4 +1,5 @@
 using System;
+using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 
 namespace GrapeCity.QuaveRen.Design.MelrolorDesigner.ReportViewerWinForms.UI.Controls
 {

@@ -1,3 +1,4 @@
+using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel
 {
 	using System;

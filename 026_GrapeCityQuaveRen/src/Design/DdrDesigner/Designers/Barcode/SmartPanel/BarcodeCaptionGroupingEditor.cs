@@ -2,6 +2,7 @@ using System;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode;
 using BarcodeResources = GrapeCity.QuaveRen.Design.Resources.BarcodeSmartPanel;
+using GrapeCity.QuaveRen.SectionReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.SmartPanel
 {

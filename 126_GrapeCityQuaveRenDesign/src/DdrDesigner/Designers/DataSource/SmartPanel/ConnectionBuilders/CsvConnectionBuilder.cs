@@ -3,6 +3,7 @@ using GrapeCity.QuaveRen.Design.Controls.CsvDataSourceEditor;
 using System;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionBuilders.Base;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionBuilders
 {

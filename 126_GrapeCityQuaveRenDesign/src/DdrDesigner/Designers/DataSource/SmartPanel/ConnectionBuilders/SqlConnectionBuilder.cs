@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.Conn
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.Enterprise.Data.Expressions;
 using Microsoft.Data.SqlClient;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionBuilders
 {

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.XmlA
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.BI.Data.DataProviders.Xml;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionBuilders
 {

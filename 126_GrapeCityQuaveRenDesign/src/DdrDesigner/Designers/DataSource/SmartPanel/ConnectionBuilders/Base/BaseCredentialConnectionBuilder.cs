@@ -4,6 +4,7 @@ using System.Data.Common;
 using System.Linq;
 using GrapeCity.QuaveRen.Core.Rendering;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionBuilders.Base
 {
