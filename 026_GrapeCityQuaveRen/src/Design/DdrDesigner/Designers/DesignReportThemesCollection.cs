@@ -5,7 +5,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rdl.Themes;
+using GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {

@@ -17,7 +17,8 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Control
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rdl.Themes;
+using Theme = GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes.Theme;
+using ThemeConstant = GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes.ThemeConstant;
 using DataSet = GrapeCity.QuaveRen.PageReportModel.DataSet;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors

@@ -8,7 +8,7 @@ using GrapeCity.QuaveRen.Design.ArDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors;
 using GrapeCity.QuaveRen.Extensions;
-using GrapeCity.QuaveRen.Rdl.Themes;
+using GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 using GrapeCity.QuaveRen.Rendering.Tools;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools

@@ -235,13 +235,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
         private readonly int _columns;
         private readonly int _rows;
 
-        private readonly Rendering.Components.Barcode.ErrorCorrectionLevel _errorCorrectionLevel;
+        private readonly ReportsCore.Rendering.Components.Barcode.ErrorCorrectionLevel _errorCorrectionLevel;
         private readonly Rendering.Components.Barcode.Pdf417Type _type;
 
         public DesignPdf417Options(
             int columns,
             int rows,
-            GrapeCity.QuaveRen.Rendering.Components.Barcode.ErrorCorrectionLevel errorCorrectionLevel,
+            GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode.ErrorCorrectionLevel errorCorrectionLevel,
             GrapeCity.QuaveRen.Rendering.Components.Barcode.Pdf417Type type
             )
         {
@@ -264,7 +264,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
         }
 
         [DescriptionRes("Desc_PDF417Options_ErrorLevel")]
-        public Rendering.Components.Barcode.ErrorCorrectionLevel ErrorCorrectionLevel
+        public ReportsCore.Rendering.Components.Barcode.ErrorCorrectionLevel ErrorCorrectionLevel
         {
             get { return _errorCorrectionLevel; }
         }
@@ -360,12 +360,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
         private readonly int connectionNumber;
         private readonly int version;
         private readonly Design.DdrDesigner.Designers.Barcode.ErrorLevel errorLevel;
-        private readonly Rendering.Components.Barcode.Mask mask;
+        private readonly ReportsCore.Rendering.Components.Barcode.Mask mask;
         private readonly Rendering.Components.Barcode.Model model;
         private readonly int encoding;
 
         public DesignQRCodeOptions(bool connection, int connectionNumber, int version, Design.DdrDesigner.Designers.Barcode.ErrorLevel errorLevel,
-                                Rendering.Components.Barcode.Mask mask, Rendering.Components.Barcode.Model model, int encoding) 
+                                ReportsCore.Rendering.Components.Barcode.Mask mask, Rendering.Components.Barcode.Model model, int encoding) 
         {
             this.connection = connection;
             this.connectionNumber = connectionNumber;
@@ -401,7 +401,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
         }
 
         [DescriptionRes("Desc_QRCodeOptions_Mask")]
-        public Rendering.Components.Barcode.Mask Mask
+        public ReportsCore.Rendering.Components.Barcode.Mask Mask
         {
             get { return mask; }
         }

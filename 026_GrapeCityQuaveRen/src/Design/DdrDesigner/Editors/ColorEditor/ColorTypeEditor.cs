@@ -9,7 +9,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using GrapeCity.QuaveRen.Expressions;
 using System.Collections.Generic;
-using GrapeCity.QuaveRen.Rdl.Themes;
+using GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix;

@@ -6,7 +6,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI
 	using System.Windows.Forms;
 	using System.ComponentModel;
 	using Design.Resources;
-	using GrapeCity.QuaveRen.Rdl.Themes;
+	using GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 	using ReportViewerWinForms.UI.Controls;
 
 	internal class ColorSelectionDialog : Form
