@@ -42,6 +42,7 @@ using ValidationEntry = GrapeCity.QuaveRen.PageReportModel.ValidationEntry;
 using ValidationContext = GrapeCity.QuaveRen.PageReportModel.ValidationContext;
 using Severity = GrapeCity.QuaveRen.PageReportModel.Severity;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace GrapeCity.QuaveRen.Dashboard.Design
 {

@@ -18,6 +18,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Text;
+using Image = System.Drawing.Image;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.DataBindingWizard.ViewModels;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Viewer.Common.Internal;
+using TextBox = System.Windows.Forms.TextBox;
 
 namespace GrapeCity.QuaveRen.Design.Win.Internal
 {

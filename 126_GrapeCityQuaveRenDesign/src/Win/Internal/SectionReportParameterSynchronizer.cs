@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.SectionReportModel;
 using QueryParameterInfo = GrapeCity.QuaveRen.QueryDesigner.Implementation.QueryParameterInfo;
 using GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser;
+using Parameter = GrapeCity.QuaveRen.SectionReportModel.Parameter;
 
 namespace GrapeCity.QuaveRen.Design.Win.Internal
 {

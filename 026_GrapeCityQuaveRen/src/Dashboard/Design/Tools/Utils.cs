@@ -14,6 +14,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.PageReportModel;
+using FontStyle = System.Drawing.FontStyle;
 
 namespace GrapeCity.QuaveRen.Dashboard.Design.Tools
 {

@@ -15,6 +15,8 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using CheckBox = GrapeCity.QuaveRen.PageReportModel.CheckBox;
+using DesignerActionItemCollection = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionItemCollection;
+using DesignerActionList = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionList;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {

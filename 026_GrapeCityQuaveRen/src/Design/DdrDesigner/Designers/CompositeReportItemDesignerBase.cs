@@ -1,3 +1,4 @@
+using DesignerActionItemCollection = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionItemCollection;
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
     using GrapeCity.QuaveRen.Design.DdrDesigner.Actions;

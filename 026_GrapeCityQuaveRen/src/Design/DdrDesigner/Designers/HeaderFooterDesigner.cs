@@ -10,6 +10,7 @@ using GrapeCity.QuaveRen.Design.Resources;
 using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 using Attribute = System.Attribute;
+using DesignerActionItemCollection = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionItemCollection;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {

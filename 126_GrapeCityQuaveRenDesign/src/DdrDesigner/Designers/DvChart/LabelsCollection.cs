@@ -11,6 +11,7 @@ using GrapeCity.QuaveRen.Rendering.Components.DV;
 using GrapeCity.Enterprise.Data.Expressions;
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Design.Win.Internal;
+using Plot = GrapeCity.QuaveRen.PageReportModel.DV.Plot;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 {

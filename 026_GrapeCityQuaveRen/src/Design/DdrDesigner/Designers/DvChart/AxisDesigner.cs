@@ -20,6 +20,7 @@ using System.Globalization;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Forms;
+using Axis = GrapeCity.QuaveRen.PageReportModel.DV.Axis;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 {

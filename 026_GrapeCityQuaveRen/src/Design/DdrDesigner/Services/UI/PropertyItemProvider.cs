@@ -5,6 +5,8 @@ using System.ComponentModel.Design;
 using System.Linq;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Actions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
+using DesignerActionListCollection = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionListCollection;
+using DesignerActionService = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionService;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI
 {
