@@ -2,8 +2,8 @@ namespace GrapeCity.QuaveRen.Dashboard.Tools {
     using System;
     using System.Collections.Generic;
     using System.Drawing;
-    using Design.DdrDesigner.Designers;
-    using Enterprise.Data.DataEngine.Expressions;
+    using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
+    using Enterprise.Data.Expressions;
     using PageReportModel;
 
     /// <summary>

@@ -52,7 +52,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
                 _bandedList.UpdateCustomReportItemAndNotify();
             }
         }
-        internal Enterprise.Data.DataEngine.Expressions.ExpressionInfo Hidden
+        internal GrapeCity.Enterprise.Data.Expressions.ExpressionInfo Hidden
         {
             get
             {

@@ -89,8 +89,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 			}
 
 			internal void SetAutoSize(
-				Enterprise.Data.DataEngine.Expressions.ExpressionInfo width,
-				Enterprise.Data.DataEngine.Expressions.ExpressionInfo height)
+				GrapeCity.Enterprise.Data.Expressions.ExpressionInfo width,
+				GrapeCity.Enterprise.Data.Expressions.ExpressionInfo height)
 			{
 				SetAutoSize(width, height, null);
 			}
@@ -100,9 +100,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 			/// overwritten; a null unit leaves the current unit.
 			/// </summary>
 			internal void SetAutoSize(
-				Enterprise.Data.DataEngine.Expressions.ExpressionInfo width,
-				Enterprise.Data.DataEngine.Expressions.ExpressionInfo height,
-				Enterprise.Data.DataEngine.Expressions.ExpressionInfo unit)
+				GrapeCity.Enterprise.Data.Expressions.ExpressionInfo width,
+				GrapeCity.Enterprise.Data.Expressions.ExpressionInfo height,
+				GrapeCity.Enterprise.Data.Expressions.ExpressionInfo unit)
 			{
 				if (Auto)
 				{

@@ -14,29 +14,29 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Component
         /// Each model label is wrapped eagerly; the list is a snapshot taken at construction time,
         /// and a null collection throws from Select.
         /// </summary>
-        public PlotLabelsCollection(Collection<PageReportModel.DV.CustomLabel> plots, Core.Rendering.IExpressionEvaluatorService evaluator)
+        public PlotLabelsCollection(Collection<PageReportModel.DV.CustomLabel> plots, GrapeCity.QuaveRen.Expressions.IExpressionEvaluatorService evaluator)
             : base(plots.Select(x => new PlotLabel(x, evaluator)).ToList<ICustomLabel>()) { }
     }
     class PlotPointersCollection : ItemCollection<IPointer>
     {
-        public PlotPointersCollection(Collection<PageReportModel.DV.Pointer> plots, Core.Rendering.IExpressionEvaluatorService evaluator)
+        public PlotPointersCollection(Collection<PageReportModel.DV.Pointer> plots, GrapeCity.QuaveRen.Expressions.IExpressionEvaluatorService evaluator)
             : base(plots.Select(x => new PlotPointer(x, evaluator)).ToList<IPointer>()) { }
     }
 
     class ActionPropertyCollection : ItemCollection<IRuleProperty>
     {
-        public ActionPropertyCollection(Collection<PageReportModel.DV.RuleProperty> actionProperties, Core.Rendering.IExpressionEvaluatorService evaluator)
+        public ActionPropertyCollection(Collection<PageReportModel.DV.RuleProperty> actionProperties, GrapeCity.QuaveRen.Expressions.IExpressionEvaluatorService evaluator)
             : base(actionProperties.Select(x => new RuleProperty(x, evaluator)).ToList<IRuleProperty>()) { }
     }
 
     class RuleProperty : IRuleProperty
     {
-        readonly Core.Rendering.IExpressionEvaluatorService _expressionEvaluator;
+        readonly GrapeCity.QuaveRen.Expressions.IExpressionEvaluatorService _expressionEvaluator;
         readonly PageReportModel.DV.RuleProperty _actionProp;
         /// <summary>
         /// Both arguments are required; null for either throws ArgumentNullException.
         /// </summary>
-        public RuleProperty(PageReportModel.DV.RuleProperty ruleProp, Core.Rendering.IExpressionEvaluatorService expressionEvaluator)
+        public RuleProperty(PageReportModel.DV.RuleProperty ruleProp, GrapeCity.QuaveRen.Expressions.IExpressionEvaluatorService expressionEvaluator)
         {
             _actionProp = ruleProp ?? throw new System.ArgumentNullException("ruleProp");
             _expressionEvaluator = expressionEvaluator ?? throw new System.ArgumentNullException("expressionEvaluator");
@@ -53,9 +53,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Component
 
     class Rule : IRule
     {
-        readonly Core.Rendering.IExpressionEvaluatorService _expressionEvaluator;
+        readonly GrapeCity.QuaveRen.Expressions.IExpressionEvaluatorService _expressionEvaluator;
         readonly PageReportModel.DV.Rule _rule;
-        public Rule(PageReportModel.DV.Rule rule, Core.Rendering.IExpressionEvaluatorService expressionEvaluator)
+        public Rule(PageReportModel.DV.Rule rule, GrapeCity.QuaveRen.Expressions.IExpressionEvaluatorService expressionEvaluator)
         {
             _rule = rule ?? throw new System.ArgumentNullException("rule");
             _expressionEvaluator = expressionEvaluator ?? throw new System.ArgumentNullException("expressionEvaluator");
@@ -72,9 +72,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Component
     class Overlay : IOverlay
     {
 
-        readonly Core.Rendering.IExpressionEvaluatorService _expressionEvaluator;
+        readonly GrapeCity.QuaveRen.Expressions.IExpressionEvaluatorService _expressionEvaluator;
         readonly PageReportModel.DV.Overlay _overlay;
-        public Overlay(PageReportModel.DV.Overlay overlay, Core.Rendering.IExpressionEvaluatorService expressionEvaluator)
+        public Overlay(PageReportModel.DV.Overlay overlay, GrapeCity.QuaveRen.Expressions.IExpressionEvaluatorService expressionEvaluator)
         {
             _overlay = overlay ?? throw new System.ArgumentNullException("overlay");
             _expressionEvaluator = expressionEvaluator ?? throw new System.ArgumentNullException("expressionEvaluator");
@@ -124,9 +124,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Component
 
     class PlotPointer : IPointer
     {
-        readonly Core.Rendering.IExpressionEvaluatorService _expressionEvaluator;
+        readonly GrapeCity.QuaveRen.Expressions.IExpressionEvaluatorService _expressionEvaluator;
         readonly PageReportModel.DV.Pointer _pointer;
-        public PlotPointer(PageReportModel.DV.Pointer pointer, Core.Rendering.IExpressionEvaluatorService expressionEvaluator)
+        public PlotPointer(PageReportModel.DV.Pointer pointer, GrapeCity.QuaveRen.Expressions.IExpressionEvaluatorService expressionEvaluator)
         {
             _pointer = pointer ?? throw new System.ArgumentNullException("pointer");
             _expressionEvaluator = expressionEvaluator ?? throw new System.ArgumentNullException("expressionEvaluator");
@@ -164,9 +164,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Component
 
     class PlotLabel : ICustomLabel
     {
-        readonly Core.Rendering.IExpressionEvaluatorService _expressionEvaluator;
+        readonly GrapeCity.QuaveRen.Expressions.IExpressionEvaluatorService _expressionEvaluator;
         readonly PageReportModel.DV.CustomLabel _label;
-        public PlotLabel(PageReportModel.DV.CustomLabel label, Core.Rendering.IExpressionEvaluatorService expressionEvaluator)
+        public PlotLabel(PageReportModel.DV.CustomLabel label, GrapeCity.QuaveRen.Expressions.IExpressionEvaluatorService expressionEvaluator)
         {
             _label = label ?? throw new System.ArgumentNullException("label");
             _expressionEvaluator = expressionEvaluator ?? throw new System.ArgumentNullException("expressionEvaluator");
@@ -196,7 +196,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Component
         /// <summary>
         /// Neither argument is null-checked here; a null plot fails on plot.Config.
         /// </summary>
-        public Plot(PageReportModel.DV.Plot plot, Core.Rendering.IExpressionEvaluatorService evaluatorService)
+        public Plot(PageReportModel.DV.Plot plot, GrapeCity.QuaveRen.Expressions.IExpressionEvaluatorService evaluatorService)
         {
             _plot = plot;
             Config = new PlotConfig(plot.Config, evaluatorService, plot.PlotChartType);
@@ -238,7 +238,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Component
             /// The connecting line and the text each get their own style wrapper, both using the
             /// same evaluator.
             /// </summary>
-            public TextConfig(PageReportModel.DV.TextConfig plotConfigText, Core.Rendering.IExpressionEvaluatorService evaluatorService)
+            public TextConfig(PageReportModel.DV.TextConfig plotConfigText, GrapeCity.QuaveRen.Expressions.IExpressionEvaluatorService evaluatorService)
             {
                 _plotConfigText = plotConfigText;
                 ConnectingLine = new DesignStyle(plotConfigText.ConnectingLine, evaluatorService);
@@ -267,7 +267,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Component
         /// Extension method that evaluates an expression to a length string, falling back to defVal
         /// (empty string by default).
         /// </summary>
-        public static string EvaluateLength(this Core.Rendering.IExpressionEvaluatorService evaluator, 
+        public static string EvaluateLength(this GrapeCity.QuaveRen.Expressions.IExpressionEvaluatorService evaluator, 
                                             Enterprise.Data.Expressions.ExpressionInfo exp,
                                             string defVal = "")
         {

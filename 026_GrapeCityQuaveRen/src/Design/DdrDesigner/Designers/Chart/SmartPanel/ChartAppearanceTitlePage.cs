@@ -64,7 +64,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 
 			[TypeConverter(typeof(StringExpressionInfoConverter))]
 			[Editor(typeof(ExpressionInfoUITypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
-			public Enterprise.Data.DataEngine.Expressions.ExpressionInfo Caption
+			public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo Caption
 			{
 				get
 				{

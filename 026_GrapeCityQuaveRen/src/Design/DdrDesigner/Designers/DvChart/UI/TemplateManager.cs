@@ -563,7 +563,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI
         #endregion
 
         #region Helpers for tempale
-        private static ValueAggregateEncoding CreateValueAggregateEncoding(DataEngine.Expressions.ExpressionInfo[] values)
+        private static ValueAggregateEncoding CreateValueAggregateEncoding(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo[] values)
         {
             var simple = new ValueAggregateEncoding()
             {
@@ -571,14 +571,14 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI
             };
             return simple;
         }
-        private static SimpleField CreateSimpleField(DataEngine.Expressions.ExpressionInfo[] values)
+        private static SimpleField CreateSimpleField(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo[] values)
         {
             var field = new SimpleField();
             values.ForEach(v => field.Value.Add(v));
             return field;
         }
 
-        private static ValueAggregateEncoding CreateValueAggregateEncoding(Dictionary<string, DataEngine.Expressions.ExpressionInfo> values)
+        private static ValueAggregateEncoding CreateValueAggregateEncoding(Dictionary<string, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo> values)
         {
             var complicates = new ValueAggregateEncoding()
             {
@@ -587,7 +587,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI
             return complicates;
         }
 
-        private static ComplexField CreateComplexField(Dictionary<string, DataEngine.Expressions.ExpressionInfo> val)
+        private static ComplexField CreateComplexField(Dictionary<string, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo> val)
         {
             var field = new ComplexField()
             {
@@ -602,7 +602,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI
         /// For example, with three bound expressions and minCount 2, the first two are kept; with
         /// one expression and minCount 4, one real entry and three padding entries are returned.
         /// </summary>
-        private static List<DataEngine.Expressions.ExpressionInfo> GetValues(ValueAggregateEncoding value, int minCount)
+        private static List<GrapeCity.Enterprise.Data.Expressions.ExpressionInfo> GetValues(ValueAggregateEncoding value, int minCount)
         {
             var expressions = value.GetExpressions();
             var result = new List<DataEngine.Expressions.ExpressionInfo>();
@@ -627,7 +627,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI
         /// these keys changes which bound field feeds each part of a Gantt or stock series. Counts
         /// other than 2, 3 and 4 get no branch here.
         /// </summary>
-        private static Dictionary<string, DataEngine.Expressions.ExpressionInfo> CreateComplexValues(List<DataEngine.Expressions.ExpressionInfo> fields, int minCount)
+        private static Dictionary<string, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo> CreateComplexValues(List<GrapeCity.Enterprise.Data.Expressions.ExpressionInfo> fields, int minCount)
         {
             Dictionary<string, DataEngine.Expressions.ExpressionInfo> values = null;
             if (minCount == 2)
