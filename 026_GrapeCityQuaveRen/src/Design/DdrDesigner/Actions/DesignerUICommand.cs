@@ -1,4 +1,5 @@
 using System;
+using GrapeCity.QuaveRen.Design.Win.Internal;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Actions
 {

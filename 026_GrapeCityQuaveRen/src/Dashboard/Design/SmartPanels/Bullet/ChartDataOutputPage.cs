@@ -1,3 +1,4 @@
+using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 {
 	using System;

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Diagnostics;
 using System.Linq;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Proxies
 {

@@ -2,6 +2,7 @@ using System;
 using GrapeCity.QuaveRen.Core.Rendering;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Expressions;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionBuilders.Base;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionBuilders
 {

@@ -2,6 +2,7 @@ using System.ComponentModel;
 
 using GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors;
 using GrapeCity.QuaveRen.Design.Resources;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.XmlAndJsonDataProvider
 {

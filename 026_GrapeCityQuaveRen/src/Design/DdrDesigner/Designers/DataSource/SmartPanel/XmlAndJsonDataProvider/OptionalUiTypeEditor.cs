@@ -4,6 +4,7 @@ using System.Linq;
 using System.Resources;
 using GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors;
 using GrapeCity.QuaveRen.Design.Resources;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.XmlAndJsonDataProvider
 {
