@@ -21,7 +21,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
-using GrapeCity.QuaveRen.Design.DdrDesigner.UI;
 using GrapeCity.QuaveRen.Design.Resources.Dashboard;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Drawing.Core;
@@ -43,6 +42,7 @@ using ValidationEntry = GrapeCity.QuaveRen.PageReportModel.ValidationEntry;
 using ValidationContext = GrapeCity.QuaveRen.PageReportModel.ValidationContext;
 using Severity = GrapeCity.QuaveRen.PageReportModel.Severity;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace GrapeCity.QuaveRen.Dashboard.Design
 {

@@ -2,10 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.QueryDesigner.Implementation;
-using GrapeCity.QuaveRen.QueryDesigner.Implementation.SqlParser;
 using GrapeCity.Enterprise.Data.Expressions;
 using QueryParameterInfo = GrapeCity.QuaveRen.QueryDesigner.Implementation.QueryParameterInfo;
+using GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser;
 namespace GrapeCity.QuaveRen.Design.Win.Internal
 {
     internal class ReportParameterSynchronizer : ReportParameterSynchronizerBase

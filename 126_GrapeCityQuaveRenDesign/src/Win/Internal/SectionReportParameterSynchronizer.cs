@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.QueryDesigner.Implementation;
-using GrapeCity.QuaveRen.QueryDesigner.Implementation.SqlParser;
 using GrapeCity.QuaveRen.SectionReportModel;
 using QueryParameterInfo = GrapeCity.QuaveRen.QueryDesigner.Implementation.QueryParameterInfo;
+using GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser;
+using Parameter = GrapeCity.QuaveRen.SectionReportModel.Parameter;
 
 namespace GrapeCity.QuaveRen.Design.Win.Internal
 {

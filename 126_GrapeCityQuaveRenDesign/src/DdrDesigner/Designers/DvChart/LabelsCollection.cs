@@ -4,15 +4,14 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Linq;
-using GrapeCity.QuaveRen.Design.DdrEditor;
 using GrapeCity.QuaveRen.Design.Resources.Ddr;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;
-using GrapeCity.QuaveRen.PageReportModel.Drawing;
 using GrapeCity.QuaveRen.Rendering.Components.DV;
 using GrapeCity.Enterprise.Data.Expressions;
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Design.Win.Internal;
+using Plot = GrapeCity.QuaveRen.PageReportModel.DV.Plot;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 {

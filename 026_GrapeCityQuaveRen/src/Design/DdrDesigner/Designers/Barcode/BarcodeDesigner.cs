@@ -12,18 +12,13 @@ using System.Text;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using GrapeCity.QuaveRen.Common;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Application.MRU;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Utility;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Actions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.Common;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.SmartPanel;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.CodeHost;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Utility.Xml;
 using GrapeCity.QuaveRen.Design.Resources;
 using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 using GrapeCity.QuaveRen.Design.Resources.Toolbox;
@@ -32,10 +27,9 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode;
 using GrapeCity.QuaveRen.Extensions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Barcode;
-using GrapeCity.QuaveRen.Rendering.Components.Common;
-using GrapeCity.Data.SqlDom;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.SectionReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode
 {

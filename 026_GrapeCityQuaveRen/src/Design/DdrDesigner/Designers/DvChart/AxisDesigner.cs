@@ -8,7 +8,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.TypeConverters;
 using GrapeCity.QuaveRen.Design.Resources.Ddr;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;
-using GrapeCity.QuaveRen.PageReportModel.Types;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using System.ComponentModel;
@@ -21,6 +20,7 @@ using System.Globalization;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Forms;
+using Axis = GrapeCity.QuaveRen.PageReportModel.DV.Axis;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 {

@@ -14,7 +14,6 @@ using GrapeCity.QuaveRen.Configuration;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.IntelliSense.Expression;
 using GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors;
 using GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.ActionTypeEditor;
 using GrapeCity.QuaveRen.Design.Resources;
@@ -25,10 +24,10 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Map.Data.Dbf;
 using GrapeCity.QuaveRen.Rendering.Components.Map.Data.ESRI;
 using GrapeCity.QuaveRen.Rendering.Components.Map.Data.WellKnown;
-using GrapeCity.QuaveRen.Rendering.Components.Map.WellKnown;
 using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.Dbf;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 {

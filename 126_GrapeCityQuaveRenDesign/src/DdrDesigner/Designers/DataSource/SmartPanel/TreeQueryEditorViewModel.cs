@@ -8,11 +8,11 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.JSON.Internal;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Send2Back;
 using GrapeCity.QuaveRen.Design.Win.Internal;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Extensibility.Data.SchemaModel;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData;
+using GrapeCity.QuaveRen.Rdl.Surrogates;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 {

@@ -1,3 +1,4 @@
+using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel
 {
 	using System;
@@ -7,12 +8,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel
 	using Resources;
 	using Services.Infrastructure;
 	using Services.UI.DesignerActionUI.Controls;
-	using ArrangementUI;
-	using Tools;
-	using Tools.GroupBy;
 	using ReportViewerWinForms.UI;
-	using ReportViewerWinForms.UI.Controls;
-	using ReportViewerWinForms.UI.Design;
 
 	/// <summary>
 	/// Grouping layout page of the SmartPanel control.

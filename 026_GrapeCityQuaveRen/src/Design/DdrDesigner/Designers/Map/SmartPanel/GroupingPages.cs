@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.ContainerControls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.VectorLayerDesigner.LayerDataDesigner;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
 {

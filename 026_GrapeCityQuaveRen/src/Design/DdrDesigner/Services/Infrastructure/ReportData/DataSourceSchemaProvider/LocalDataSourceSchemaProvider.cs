@@ -8,28 +8,28 @@ using System.Data;
 using System.Data.Common;
 using System.Diagnostics;
 using System.Linq;
-using GrapeCity.QuaveRen.Cached;
 using GrapeCity.QuaveRen.Configuration;
-using GrapeCity.QuaveRen.Conversion;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Data;
 using GrapeCity.QuaveRen.Extensions;
-using GrapeCity.QuaveRen.Input;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.QuaveRen.ReportsCore.Data;
 using GrapeCity.QuaveRen.ReportsCore.Data.DataProviders;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Extensibility.Data.SchemaModel;
-using GrapeCity.QuaveRen.ReportsCore.Preview;
 using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.BI.Data.DataProviders.Json;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using DataTable = GrapeCity.QuaveRen.Extensibility.Data.DataTable;
 using IDataParameter = GrapeCity.QuaveRen.Extensibility.Data.IDataParameter;
+using CommandBehavior = System.Data.CommandBehavior;
+using CommandType = System.Data.CommandType;
+using IDataReader = System.Data.IDataReader;
+using DataParameter = GrapeCity.BI.Data.DataProviders.DataParameter;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData.DataSourceSchemaProvider
 {
