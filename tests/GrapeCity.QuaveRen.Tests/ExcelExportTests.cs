@@ -224,5 +224,26 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Throws<System.ArgumentOutOfRangeException>(() => settings.Security.ProtectedBy = new string('p', 53));
 			Assert.Throws<System.ArgumentOutOfRangeException>(() => settings.Security.WritePassword = new string('p', 16));
 		}
+
+		[Fact]
+		public void TheDesignersTemplateGeneratorWritesTheBlankWorkbookToAStreamAndAFile()
+		{
+#pragma warning disable CS0618 // the designer's "Excel template" command still calls it
+			var generator = new Export.Excel.Page.ExcelTemplateGenerator.ExcelTemplateGenerator();
+			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
+			{
+				var output = new MemoryStream();
+				generator.GenerateTemplate(report, output);
+				var file = new FileInfo(Path.GetTempFileName());
+				generator.GenerateTemplate(report, file);
+#pragma warning restore CS0618
+				Assert.Equal(output.ToArray(), File.ReadAllBytes(file.FullName));
+				file.Delete();
+				output.Position = 0;
+				var workbook = new NPOI.HSSF.UserModel.HSSFWorkbook(output);
+				Assert.Equal(1, workbook.NumberOfSheets);
+				Assert.Null(workbook.GetSheetAt(0).GetRow(0));
+			}
+		}
 	}
 }
