@@ -24,15 +24,14 @@ namespace GrapeCity.QuaveRen.Win.Export
             _viewer = viewer;
         }
 
-        public void Export(IDocumentExport export, FileInfo file)
+        public void Export(IDocumentExportEx export, FileInfo file)
         {
             _viewer.Export(export, file);
         }
 
-        public void Export(IDocumentExport export, FileStream stream)
+        public void Export(IDocumentExportEx export, Stream stream)
         {
-            // The cast picks the Stream overload of the viewer's Export.
-            _viewer.Export(export, (Stream)stream);
+            _viewer.Export(export, stream);
         }
 
         public void Render(IRenderingExtension export,

@@ -1,4 +1,5 @@
 using GrapeCity.QuaveRen.Export.Html.Page.Tools;
+using HtmlUtils = GrapeCity.QuaveRen.Core.Export.Html.Page.Styling.HtmlStyleHelper;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using System.Linq;
 
