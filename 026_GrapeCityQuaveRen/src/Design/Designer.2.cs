@@ -18,18 +18,14 @@ using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
 using GrapeCity.QuaveRen.Design.DesignerHost;
-using GrapeCity.QuaveRen.Design.Localization;
-using GrapeCity.QuaveRen.Design.Properties;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Design.ReportsLibrary;
 using GrapeCity.QuaveRen.Design.Services;
 using GrapeCity.QuaveRen.Design.Toolbox;
-using GrapeCity.QuaveRen.Design.Toolbox.Nullable;
 using GrapeCity.QuaveRen.Extensibility;
 using GrapeCity.QuaveRen.Extensions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.SectionReportModel;
-using GrapeCity.Enterprise.Logger;
 using GrapeCity.Licenses;
 using Action = System.Action;
 

@@ -19,7 +19,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.ArDesigner.CommandProcessors;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.MenuCommands;
 using ResourceLocator = GrapeCity.QuaveRen.PageReportModel.ResourceLocator;
 
 namespace GrapeCity.QuaveRen.Design

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Runtime.InteropServices;
 using GrapeCity.QuaveRen.Design;
-using Microsoft.VisualStudio;
 
 namespace GrapeCity.QuaveRen.Design
 {

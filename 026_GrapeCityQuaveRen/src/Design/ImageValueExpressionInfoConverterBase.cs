@@ -9,7 +9,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rdl.Themes;
 
 namespace GrapeCity.QuaveRen.Design
 {

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Design.Controls.CustomControlsDesigners.Drawing;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;

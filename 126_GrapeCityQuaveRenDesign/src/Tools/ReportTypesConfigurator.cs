@@ -1,5 +1,4 @@
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
-using GrapeCity.QuaveRen.Document.Definition;
 using GrapeCity.QuaveRen.ReportsCore.Configuration;
 using System;
 using System.Collections.Generic;

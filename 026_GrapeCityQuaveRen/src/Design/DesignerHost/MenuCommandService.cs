@@ -15,7 +15,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Design.Services;
-using GrapeCity.QuaveRen.Design.Shell;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Viewer.Win.Theming;
 using Image = System.Drawing.Image;

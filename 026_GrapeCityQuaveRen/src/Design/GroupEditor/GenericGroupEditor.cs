@@ -10,7 +10,6 @@ namespace GrapeCity.QuaveRen.Design.GroupEditor
 	using System.Runtime.InteropServices;
 	using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 	using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix;
-	using GrapeCity.QuaveRen.Design.DdrDesigner.ReportExplorer;
 	using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 	using GrapeCity.QuaveRen.PageReportModel;
 	using GrapeCity.QuaveRen.Viewer.Win.Theming;

@@ -11,18 +11,13 @@ using System.Data.OleDb;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Extensibility;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix;
-using GrapeCity.QuaveRen.Design.Tablix.Resources;
-using GrapeCity.QuaveRen.Design.Tablix.ViewModel;
-using GrapeCity.QuaveRen.Design.Tablix.ViewModel.Selection;
 using GrapeCity.QuaveRen.Viewer.Win.Theming;
 using Res = GrapeCity.QuaveRen.Design.Resources.GroupEditorResources;
 using CRes = GrapeCity.QuaveRen.Design.Resources.CommonResources;
 using RCRes = GrapeCity.QuaveRen.Design.Resources.ReportControlResources;
 using TRes = GrapeCity.QuaveRen.Design.Tablix.Resources.TablixResources;
 using XRes = GrapeCity.QuaveRen.Design.Resources.XMLLinkedDataSourceResources;
-using GrapeCity.QuaveRen.Design.VSDesignSurface;
 
 namespace GrapeCity.QuaveRen.Design.GroupEditor
 {

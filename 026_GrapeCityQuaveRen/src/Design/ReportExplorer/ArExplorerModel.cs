@@ -17,7 +17,6 @@ using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Design.ArDesigner;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Design.ArDesigner.Dialogs;
-using GrapeCity.QuaveRen.Design.Properties;
 using GrapeCity.QuaveRen.SectionReportModel;
 
 namespace GrapeCity.QuaveRen.Design.ReportExplorer

@@ -8,9 +8,7 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
 	using System.Collections.Generic;
 	using GrapeCity.QuaveRen.Design.Resources;
 	using GrapeCity.QuaveRen.Viewer.Win.Theming;
-	using GrapeCity.QuaveRen.Design.UX.Hosts;
 	using GrapeCity.QuaveRen.Design.Services;
-	using GrapeCity.QuaveRen.Designer.Win.Services;
 
 	/// <summary>
 	/// Reports library is a control that allows to create a list of quaveren

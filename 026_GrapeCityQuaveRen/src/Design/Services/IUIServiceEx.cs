@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Microsoft.VisualStudio.Shell.Interop;
 
 namespace GrapeCity.QuaveRen.Design.Services
 {

@@ -1,8 +1,6 @@
 using System;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
-using GrapeCity.QuaveRen.Design.DesignSurfaceDesigner;
 using GrapeCity.QuaveRen.Configuration;
-using GrapeCity.QuaveRen.Rendering.Cores;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 

@@ -9,14 +9,11 @@ using System.Reflection;
 using System.Security;
 using System.Security.Permissions;
 using MivoVia;
-using GrapeCity.QuaveRen.AR.TypeConverters;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.Win.Internal;
-using GrapeCity.QuaveRen.Design.Win.Internal.Resources;
 using GrapeCity.QuaveRen.Document.Drawing;
 using GrapeCity.QuaveRen.Document.Drawing.Internal;
 using GrapeCity.QuaveRen.Export.Image;
-using GrapeCity.QuaveRen.Serialization.Ver7;
 using GrapeCity.QuaveRen.SectionReportModel;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.ComponentModel;
-using GrapeCity.QuaveRen.AR.TypeConverters;
 using GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.Win.Internal;

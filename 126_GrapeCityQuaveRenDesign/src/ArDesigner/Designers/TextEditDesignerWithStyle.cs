@@ -1,10 +1,4 @@
-using GrapeCity.QuaveRen.AR.TypeConverters;
-using GrapeCity.QuaveRen.Design.ArDesigner.EventsActionsUI;
-using GrapeCity.QuaveRen.Design.ArDesigner.FilterUI;
-using GrapeCity.QuaveRen.Design.ArDesigner.HsbRulerUI;
-using GrapeCity.QuaveRen.Design.ArDesigner.ReportUI;
 using GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.DataSource;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.Win.Internal;
 using GrapeCity.QuaveRen.SectionReportModel;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using System.Drawing.Design;
 using GrapeCity.QuaveRen.Design.Resources;
-using GrapeCity.QuaveRen.Design.Util;
 using GrapeCity.QuaveRen.Design.Win.Internal;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors

@@ -1,7 +1,6 @@
 using GrapeCity.QuaveRen.Design.ArDesigner.Dialogs;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Design.Win.Internal;
-using GrapeCity.QuaveRen.Design.Win.Internal.Interaction;
 using GrapeCity.QuaveRen.SectionReportModel;
 using System;
 using System.Collections.Generic;

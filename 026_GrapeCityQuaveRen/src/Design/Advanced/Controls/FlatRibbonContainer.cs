@@ -12,7 +12,6 @@ using GrapeCity.QuaveRen.Design;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
-using GrapeCity.QuaveRen.Design.Drawing;
 using GrapeCity.QuaveRen.Design.Win.Controls;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 

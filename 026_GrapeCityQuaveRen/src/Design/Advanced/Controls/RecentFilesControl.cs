@@ -6,7 +6,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.Viewer.Properties;
 
 namespace GrapeCity.QuaveRen.Design.Advanced.Controls
 {

@@ -9,9 +9,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
 	using GrapeCity.QuaveRen.Design.ArDesigner.DecorationLayer;
 	using GrapeCity.QuaveRen.Design.ArDesigner.DesignerSurface;
 	using GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems;
-	using GrapeCity.QuaveRen.Design.ArDesigner.Toolbox;
 	using GrapeCity.QuaveRen.Design.ArDesigner.Views;
-	using GrapeCity.QuaveRen.Design.Toolbox.Nullable;
 	using GrapeCity.QuaveRen.SectionReportModel;
 	using TextBox = GrapeCity.QuaveRen.SectionReportModel.TextBox;
 

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.ArDesigner.DecorationLayer;
 using GrapeCity.QuaveRen.Design.ArDesigner.DesignerSurface;
-using GrapeCity.QuaveRen.Design.ArDesigner.HitTestLayers;
 using GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner;

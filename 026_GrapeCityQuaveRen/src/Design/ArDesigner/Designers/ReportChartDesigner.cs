@@ -8,7 +8,6 @@ using GrapeCity.QuaveRen.Design.ArDesigner.Dialogs;
 using GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData;
-using GrapeCity.QuaveRen.Extensibility.AppTools;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;

@@ -21,7 +21,6 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
     using System.ComponentModel.Design;
     using GrapeCity.QuaveRen.Design.ReportsLibrary.ReportPartConsumer;
     using GrapeCity.QuaveRen.Design.Services;
-    using Toolbox.Nullable;
     using GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems;
     using Diagnostics = System.Diagnostics;
     using GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors;

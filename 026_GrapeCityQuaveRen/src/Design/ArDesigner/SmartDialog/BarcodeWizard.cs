@@ -5,8 +5,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.SmartPanel;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.Resources;
-using GrapeCity.QuaveRen.Design.Serialization;
-using GrapeCity.QuaveRen.Design.TypeKits.DescriptorContainer;
 using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.QuaveRen.Tools;
 using System;

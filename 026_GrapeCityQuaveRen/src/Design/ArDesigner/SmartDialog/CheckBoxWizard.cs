@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog.Editor;
 using GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog.Rectangle;
 using GrapeCity.QuaveRen.Design.ArDesigner.Designers;
-using GrapeCity.QuaveRen.Design.ArDesigner.Models;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;

@@ -1,6 +1,5 @@
 namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 {
-	using GrapeCity.QuaveRen.Design.ArDesigner.Controls;
 	using GrapeCity.QuaveRen.Design.ArDesigner.Designers;
 	using GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog.Editor;
 	using GrapeCity.QuaveRen.Design.Controls;

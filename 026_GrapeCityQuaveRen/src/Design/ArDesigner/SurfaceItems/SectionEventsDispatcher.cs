@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 
-using GrapeCity.QuaveRen.Design.ArDesigner.Annotations;
 using GrapeCity.QuaveRen.Design.ArDesigner.Behaviors;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 
-using GrapeCity.QuaveRen.Design.ArDesigner.Annotations;
 using GrapeCity.QuaveRen.Design.ArDesigner.Behaviors;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems

@@ -18,7 +18,6 @@ using GrapeCity.QuaveRen.Design.ArDesigner.Views;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Drawing.Gdi;
 using GrapeCity.QuaveRen.SectionReportModel;
-using Microsoft.VisualStudio.PlatformUI;
 using Color = System.Drawing.Color;
 using Control = System.Windows.Forms.Control;
 using Point = System.Drawing.Point;

@@ -7,11 +7,9 @@ using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.ArDesigner.Behaviors;
 using GrapeCity.QuaveRen.Design.ArDesigner.DecorationLayer;
 using GrapeCity.QuaveRen.Design.ArDesigner.Dialogs;
-using GrapeCity.QuaveRen.Design.ArDesigner.Extensions;
 using GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner;
 using GrapeCity.QuaveRen.Design.ArDesigner.SnapLines;
 using GrapeCity.QuaveRen.SectionReportModel;
-using GrapeCity.QuaveRen.SectionReportModel.Primitive;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems
 {

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using GrapeCity.QuaveRen.Design.Extensibility;
 using static GrapeCity.QuaveRen.Design.ArDesigner.Designers.BarcodeDesigner;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors

@@ -7,7 +7,6 @@ using DataDynamics.Globalization;
 using GrapeCity.QuaveRen.Controls;
 using GrapeCity.QuaveRen.Design.ArDesigner.Behaviors;
 using GrapeCity.QuaveRen.Design.ArDesigner.ControlItems;
-using GrapeCity.QuaveRen.Design.ArDesigner.Dialogs.DataBindingDialog;
 using GrapeCity.QuaveRen.Design.ArDesigner.DecorationLayer;
 using GrapeCity.QuaveRen.Design.ArDesigner.SnapLines;
 using GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems;

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Design.Extensibility;
 
 namespace GrapeCity.QuaveRen.Design.ReportsLibrary.ReportPartConsumer
 {

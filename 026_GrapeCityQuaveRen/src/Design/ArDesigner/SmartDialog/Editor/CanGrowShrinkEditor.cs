@@ -1,8 +1,6 @@
-using GrapeCity.QuaveRen.Common.Extentions;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.QuaveRen.DdrDesigner.Controls;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;

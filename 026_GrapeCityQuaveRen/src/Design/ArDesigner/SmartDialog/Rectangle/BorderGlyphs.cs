@@ -6,8 +6,6 @@ using GrapeCity.QuaveRen.Design.ArDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.SectionReportModel;
-using GrapeCity.QuaveRen.SectionReportModel.Support;
-using GrapeCity.QuaveRen.Design.DdrDesigner.ServiceInterfaces;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog.Rectangle
 {

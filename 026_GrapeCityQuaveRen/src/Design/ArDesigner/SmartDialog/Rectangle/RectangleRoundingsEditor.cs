@@ -7,16 +7,12 @@ using System.Linq;
 using System.Windows.Forms;
 using DataDynamics.Globalization;
 using GrapeCity.QuaveRen.Controls;
-using GrapeCity.QuaveRen.Design.ArDesigner.BondedObjects;
 using GrapeCity.QuaveRen.Design.ArDesigner.Designers;
-using GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog.Controls;
-using GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog.Designers;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
-using GrapeCity.QuaveRen.Design.DdrDesigner.UnitConversion;
 using GrapeCity.QuaveRen.Design.Resources;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog.Rectangle
