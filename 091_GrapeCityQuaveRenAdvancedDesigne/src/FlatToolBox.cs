@@ -8,7 +8,7 @@ using GrapeCity.QuaveRen.Design;
 using GrapeCity.QuaveRen.Design.GroupEditor;
 using GrapeCity.QuaveRen.Viewer.Win.Controls;
 
-namespace GrapeCity.QuaveRen.AdvancedDesigner.Controls
+namespace GrapeCity.QuaveRen.Design.Advanced.Controls
 {
     internal class FlatToolBox : UserControl
     {

@@ -4,7 +4,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace GrapeCity.QuaveRen.AdvancedDesigner.Controls
+namespace GrapeCity.QuaveRen.Design.Advanced.Controls
 {
     /// <summary>
     /// Represents the title bar of advanced designer.

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace GrapeCity.QuaveRen.AdvancedDesigner.Controls
+namespace GrapeCity.QuaveRen.Design.Advanced.Controls
 {
     public class TitleBarLabel : UserControl
     {

@@ -28,6 +28,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.Licenses;
 using Action = System.Action;
+using DesignerRes = GrapeCity.QuaveRen.Design.Resources.CommonResources;
 
 namespace GrapeCity.QuaveRen.Design
 {

@@ -13,13 +13,11 @@ using GrapeCity.Licenses;
 using System.IO;
 using System.Xml;
 using GrapeCity.QuaveRen.PageReportModel;
-using IDataSourceService = GrapeCity.QuaveRen.Design.Services.IDataSourceService;
-using ICredentialsService = GrapeCity.QuaveRen.Design.Services.ICredentialsService;
 using GrapeCity.QuaveRen.Design.DdrDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.ArDesigner.CommandProcessors;
-using ResourceLocator = GrapeCity.QuaveRen.PageReportModel.ResourceLocator;
+using ResourceLocator = GrapeCity.QuaveRen.ResourceLocator;
 
 namespace GrapeCity.QuaveRen.Design
 {

@@ -1,6 +1,7 @@
 using System;
 
 using GrapeCity.QuaveRen.SectionReportModel;
+using GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors;
 
 namespace GrapeCity.QuaveRen.Design
 {

@@ -25,6 +25,7 @@ using DataSet = GrapeCity.QuaveRen.PageReportModel.DataSet;
 using Container = GrapeCity.QuaveRen.PageReportModel.Container;
 using Rectangle = System.Drawing.Rectangle;
 using Image = System.Drawing.Image;
+using BackgroundRepeat = GrapeCity.QuaveRen.PageReportModel.BackgroundRepeat;
 
 using Behavior = GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
 using Designers = GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
@@ -524,7 +525,7 @@ namespace GrapeCity.QuaveRen.Design
 			return length > Length.Zero;
 		}
 
-		public static Tools.DesignSize EnsureSize( Tools.DesignSize size )
+		public static DdrDesigner.Tools.DesignSize EnsureSize( DdrDesigner.Tools.DesignSize size )
 		{
 			// Each dimension is rounded in its own original unit.
 			return new Tools.DesignSize( ToDisplayLength( size.Width ), ToDisplayLength( size.Height ) );

@@ -143,7 +143,7 @@ namespace GrapeCity.QuaveRen.Design
 		/// Follows the same one-FixedPage-in-the-body rule as IsFplReport before asking the host
 		/// for the designer.
 		/// </summary>
-		public static FixedPageDesigner GetFplDesigner(PageReportModel.Report report, DesignerHost host)
+		public static FixedPageDesigner GetFplDesigner(PageReportModel.Report report, ComponentModel.Design.IDesignerHost host)
 		{
 			if (host == null || report == null || report.Body == null)
 			{

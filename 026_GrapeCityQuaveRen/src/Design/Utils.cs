@@ -16,6 +16,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using Microsoft.CSharp;
 using DDesigner = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ReportDefinitionDesigner;
 using Region = System.Drawing.Region;
+using BorderStyle = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums.BorderStyle;
 
 namespace GrapeCity.QuaveRen.Design
 {

@@ -15,9 +15,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.QuaveRen.Viewer.Win.Theming;
 using Res = GrapeCity.QuaveRen.Design.Resources.GroupEditorResources;
 using CRes = GrapeCity.QuaveRen.Design.Resources.CommonResources;
-using RCRes = GrapeCity.QuaveRen.Design.Resources.ReportControlResources;
-using TRes = GrapeCity.QuaveRen.Design.Tablix.Resources.TablixResources;
-using XRes = GrapeCity.QuaveRen.Design.Resources.XMLLinkedDataSourceResources;
 
 namespace GrapeCity.QuaveRen.Design.GroupEditor
 {
