@@ -716,6 +716,8 @@ namespace GrapeCity.QuaveRen.Design
 				Load(stream, string.Empty);
 			}
 
+			public string ReportDisplayName { get; private set; }
+
 			/// <summary>
 			/// An empty docPath loads without a document location. A missing name falls back to the
 			/// default page report title.
@@ -723,6 +725,7 @@ namespace GrapeCity.QuaveRen.Design
 			private void Load(Stream stream, string docPath, string reportName = null)
 			{
 				_docPath = docPath;
+				ReportDisplayName = reportName;
 				var name = string.IsNullOrEmpty(reportName) ? Resources.CommonResources.PageReportDefaultTitle : reportName;
 				var loader = string.IsNullOrEmpty(docPath)
 					? new HostingDesignerLoader(_designer._hostingServiceContainer, name, stream)

@@ -15,7 +15,7 @@ namespace GrapeCity.QuaveRen.Design
     /// Tool window that lists the task items of one registered provider. Critical items are
     /// flagged, and activating an item navigates to it.
     /// </summary>
-    internal class TaskList : UserControl, ICoreTaskList
+    internal class TaskList : UserControl, ICoreTaskList, ICoreToolWindow
     {
         private bool _isSilentOutputMode;
         private IServiceProvider _serviceProvider;

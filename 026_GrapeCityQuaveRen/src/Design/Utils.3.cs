@@ -20,7 +20,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Image = GrapeCity.QuaveRen.PageReportModel.Image;
-using Themes = GrapeCity.QuaveRen.Rdl.Themes;
+using Themes = GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 namespace GrapeCity.QuaveRen.Design
 {
 	internal static partial class Utils

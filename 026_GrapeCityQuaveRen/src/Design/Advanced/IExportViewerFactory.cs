@@ -13,6 +13,6 @@ namespace GrapeCity.QuaveRen.Design.Advanced
 		/// </summary>
 		/// <param name="viewer">Source viewer instance.</param>
 		/// <returns>Viewer instance to create exported report.</returns>
-		IExportViewer CreateExportViewer(Viewer viewer);
+		IExportViewer CreateExportViewer(Viewer.Win.Viewer viewer);
 	}
 }

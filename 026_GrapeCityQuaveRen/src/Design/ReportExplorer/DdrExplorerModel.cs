@@ -42,7 +42,8 @@ using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using Image = System.Drawing.Image;
-using ThemeImage = GrapeCity.QuaveRen.Rdl.Themes.Image;
+using ThemeImage = GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes.Image;
+using DesignerActionUI = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 
 namespace GrapeCity.QuaveRen.Design.ReportExplorer
 {

@@ -6,6 +6,7 @@ using System.ComponentModel.Design;
 using System.Linq;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
 using MTypes = GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors;
+using DesignerActionUI = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 {

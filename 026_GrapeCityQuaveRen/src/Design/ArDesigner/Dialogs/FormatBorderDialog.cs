@@ -16,7 +16,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 	/// </summary>
 	internal enum FormatDialogBorderLineStyle : byte
 	{
-		Hidden = BorderLineStyle.Hidden,
+		Hidden = BorderLineStyle.None,
 		Solid = BorderLineStyle.Solid,
 		Dash = BorderLineStyle.Dash,
 		Dot = BorderLineStyle.Dot,

@@ -15,7 +15,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
     using System.Collections;
     using System.Linq;
     using System.Reflection;
-    using GrapeCity.QuaveRen.SectionReportModel.Resources;
+    using Resources = GrapeCity.QuaveRen.SectionReportModel.Resources;
     using GrapeCity.QuaveRen.Design.ArDesigner.CommandProcessors;
     using GrapeCity.QuaveRen.Design.ArDesigner.Designers;
     using System.ComponentModel.Design;

@@ -13,7 +13,7 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using System.Windows.Forms;
 using BarCodeStyle = GrapeCity.QuaveRen.SectionReportModel.BarCodeStyle;
-using RenderingBarCodeStyle = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode.BarCodeStyle;
+using RenderingBarCodeStyle = GrapeCity.QuaveRen.SectionReportModel.BarCodeStyle;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 {

@@ -28,7 +28,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems
 	/// This class is Active Report Designer Surface Item that represent Section
 	/// and provides all features for Section behavior in ActiveReport Designer.
 	/// </summary>
-	internal sealed partial class SectionSurface : SurfaceItemBase, Controls.Design.IARControlSite, ISectionItem, IDisposable
+	internal sealed partial class SectionSurface : SurfaceItemBase, GrapeCity.QuaveRen.Controls.Design.IARControlSite, ISectionItem, IDisposable
 	{
 		private readonly IInheritanceService _inheritanceService;
 		private GridView _gridView;
