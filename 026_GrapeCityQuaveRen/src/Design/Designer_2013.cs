@@ -28,7 +28,6 @@ using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.QuaveRen.Viewer.Win;
 using GrapeCity.Licenses;
 using Microsoft.Win32;
-using Design = GrapeCity.QuaveRen.Design.UI.Controls;
 using Size = System.Drawing.Size;
 using Action = System.Action;
 using Image = System.Drawing.Image;
@@ -36,7 +35,7 @@ using Image = System.Drawing.Image;
 namespace GrapeCity.QuaveRen.Design {
 	public partial class Designer : UserControl, IUIService, ArDesigner.IARDesignerService
 	{
-		private delegate ReportData.Credentials GetCredentialsDelegate(IServiceContainer serviceContainer, DataSource dataSource, IWin32Window owner, bool isRepeatedRequest);
+		private delegate DdrDesigner.Services.Infrastructure.ReportData.Credentials GetCredentialsDelegate(IServiceContainer serviceContainer, DataSource dataSource, IWin32Window owner, bool isRepeatedRequest);
 
 		internal sealed partial class ToolStripHandler : IDisposable
 		{
