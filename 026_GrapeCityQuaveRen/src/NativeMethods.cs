@@ -9,7 +9,7 @@ namespace GrapeCity.QuaveRen
     using System.Drawing.Printing;
     // This type is required for use in native methods.
 #pragma warning disable CS0618, CS0660, CS0661, CS1591, CS3019
-    internal sealed class NativeMethods
+    internal sealed partial class NativeMethods
     {
         // Types
         [StructLayout(LayoutKind.Sequential, Pack = 4)]

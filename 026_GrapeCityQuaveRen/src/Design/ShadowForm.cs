@@ -635,7 +635,7 @@ namespace GrapeCity.QuaveRen.Design
                 blend.AlphaFormat = NativeMethods.AC.SRC_ALPHA;
 
                 NativeMethods.UpdateLayeredWindow(
-                    Handle, screenDc, ref topPos, ref size, memDc, ref pointSource, 0, ref blend, NativeMethods.ULW.ALPHA);
+                    Handle, screenDc, ref topPos, size, memDc, ref pointSource, 0, ref blend, NativeMethods.ULW.ALPHA);
             }
             finally
             {
