@@ -132,6 +132,37 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("Transparent", converter.ConvertTo(null, CultureInfo.InvariantCulture, transparent, typeof(string), true));
 		}
 
+		/// <summary>The section designer's field list service, as its property grid asks for it.</summary>
+		private sealed class FieldListContext : ITypeDescriptorContext
+		{
+			private readonly object _provider;
+			public FieldListContext(object provider) { _provider = provider; }
+			public IContainer Container => null;
+			public object Instance => new GrapeCity.QuaveRen.SectionReportModel.TextBox();
+			public PropertyDescriptor PropertyDescriptor => null;
+			public object GetService(Type serviceType) => serviceType.IsInstanceOfType(_provider) ? _provider : null;
+			public bool OnComponentChanging() => true;
+			public void OnComponentChanged() { }
+		}
+
+		[Fact]
+		public void SectionFieldDropDownListsCalculatedFieldsAndParametersButNotForXmlData()
+		{
+			var report = new SectionReport();
+			report.CalculatedFields.Add(new GrapeCity.QuaveRen.Data.Field { Name = "Total", Formula = "1 + 1" });
+			report.Parameters.Add(new GrapeCity.QuaveRen.SectionReportModel.Parameter { Key = "Region" });
+			var context = new FieldListContext(new GrapeCity.QuaveRen.Design.ReportFieldListProvider(report));
+			var converter = (TypeConverter)Activator.CreateInstance(typeof(SectionReport).Assembly.GetType(
+				"GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors.ReportFieldNameConverter", true));
+
+			Assert.True(converter.GetStandardValuesSupported(context));
+			Assert.False(converter.GetStandardValuesExclusive(context));
+			Assert.Equal(new[] { "Total", "param:Region" }, converter.GetStandardValues(context).Cast<string>());
+
+			report.DataSource = new GrapeCity.QuaveRen.Data.XMLDataSource();
+			Assert.False(converter.GetStandardValuesSupported(context));
+		}
+
 		[Fact]
 		public void BooleanIsTrueOrFalseInAnyCase()
 		{
