@@ -61,8 +61,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
         #endregion //Properties
 
         #region Construction
-        public ArFlatExplorerModel(Control owner)
-            : base(owner)
+        public ArFlatExplorerModel()
 		{
         }
         #endregion //Construction
@@ -85,7 +84,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
         }
 
         /// <summary>
-        /// Controls are always deletable, parameters only while the Parameters node set is enabled,
+        /// Controls are always deletable, parameters only while they are modifiable,
         /// and fields only when they sit under the CalculatedFields node, so bound fields are never
         /// deletable.
         /// </summary>
@@ -94,7 +93,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
             // The null-conditional yields a null type for an untagged item, which InheritsFrom
             // receives as is.
             if (Utils.InheritsFrom(item.Tag?.GetType(), typeof(ARControl)) || 
-                (Utils.InheritsFrom(item.Tag?.GetType(), typeof(Parameter)) && EnabledNodes.HasFlag(ReportExplorerEnabledNodes.Parameters)) ||
+                (Utils.InheritsFrom(item.Tag?.GetType(), typeof(Parameter)) && ParametersModifiable) ||
                 (Utils.InheritsFrom(item.Tag?.GetType(), typeof(GrapeCity.QuaveRen.Data.Field)) && Roots.FirstOrDefault(root => RootTag.Fields.Equals(root.Tag)).Children.FirstOrDefault(root => RootTag.CalculatedFields.Equals(root.Tag)).Children.Contains(item)))
             {
                 return true;
