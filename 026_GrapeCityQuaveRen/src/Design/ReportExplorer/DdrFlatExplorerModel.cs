@@ -2,6 +2,7 @@ using System.Drawing;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.Resources.FlatExplorerImages;
 using GrapeCity.QuaveRen.PageReportModel;
+using Image = System.Drawing.Image;
 
 namespace GrapeCity.QuaveRen.Design.ReportExplorer
 {
