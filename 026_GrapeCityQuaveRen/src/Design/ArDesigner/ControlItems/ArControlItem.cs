@@ -14,7 +14,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ControlItems
 	/// Wraps one report control with the section it sits in, so the designer can move, resize and
 	/// compare it by the underlying control.
 	/// </summary>
-	internal class ArControlItem : IControlItem, IReportItem<ARControl>, IReportItem
+	internal class ArControlItem : IControlItem, IReportItem<ARControl>, IReportItem, IResizableControl
 	{
 		private readonly ARControl _arControl;
 
