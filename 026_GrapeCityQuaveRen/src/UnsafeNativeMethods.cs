@@ -5,7 +5,7 @@ using System.IO;
   
 namespace GrapeCity.QuaveRen  
 {  
-    internal static class UnsafeNativeMethods  
+    internal static partial class UnsafeNativeMethods  
     {  
         [DllImport("user32.dll", CharSet = CharSet.Auto)]  
         public static extern IntPtr SendMessage(HandleRef hWnd, int msg, int wParam, [In, Out, MarshalAs(UnmanagedType.LPStruct)] NativeMethods.CHARFORMATA lParam);  
