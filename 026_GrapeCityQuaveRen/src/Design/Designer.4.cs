@@ -13,14 +13,11 @@ using GrapeCity.Licenses;
 using System.IO;
 using System.Xml;
 using GrapeCity.QuaveRen.PageReportModel;
-using IDataSourceService = GrapeCity.QuaveRen.Design.Services.IDataSourceService;
-using ICredentialsService = GrapeCity.QuaveRen.Design.Services.ICredentialsService;
 using GrapeCity.QuaveRen.Design.DdrDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.ArDesigner.CommandProcessors;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.MenuCommands;
-using ResourceLocator = GrapeCity.QuaveRen.PageReportModel.ResourceLocator;
+using ResourceLocator = GrapeCity.QuaveRen.ResourceLocator;
 
 namespace GrapeCity.QuaveRen.Design
 {
@@ -719,6 +716,8 @@ namespace GrapeCity.QuaveRen.Design
 				Load(stream, string.Empty);
 			}
 
+			public string ReportDisplayName { get; private set; }
+
 			/// <summary>
 			/// An empty docPath loads without a document location. A missing name falls back to the
 			/// default page report title.
@@ -726,6 +725,7 @@ namespace GrapeCity.QuaveRen.Design
 			private void Load(Stream stream, string docPath, string reportName = null)
 			{
 				_docPath = docPath;
+				ReportDisplayName = reportName;
 				var name = string.IsNullOrEmpty(reportName) ? Resources.CommonResources.PageReportDefaultTitle : reportName;
 				var loader = string.IsNullOrEmpty(docPath)
 					? new HostingDesignerLoader(_designer._hostingServiceContainer, name, stream)

@@ -18,44 +18,16 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.Preferences;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData.DataSourceServices.SqlAzure;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData.Interfaces;
-using GrapeCity.QuaveRen.Design.DdrDesigner.UI.Windows.DataSchema;
-using GrapeCity.QuaveRen.Design.DdrDesigner.UI.Windows.DataSchema.Credentials;
-using GrapeCity.QuaveRen.Design.DdrDesigner.UI.Windows.DataSchema.TableConfiguration;
-using GrapeCity.QuaveRen.Design.DdrDesigner.UI.Windows.PropertyGrid;
-using GrapeCity.QuaveRen.Design.DdrDesigner.UI.Windows.TableAdapterDesigner;
-using GrapeCity.QuaveRen.Design.Localization;
-using GrapeCity.QuaveRen.Design.PageReportDesigner.DataVisualization.Controls.Design.WPFDesign;
-using GrapeCity.QuaveRen.Design.PageReportDesigner.DataVisualization.Controls.Design.WPFDesign.Config;
-using GrapeCity.QuaveRen.Design.PageReportDesigner.DataVisualization.Controls.Design.WPFDesign.CustomPropertyVisibility;
-using GrapeCity.QuaveRen.Design.PageReportDesigner.Reporting.Views.IProperties;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Design.Services;
 using GrapeCity.QuaveRen.Design.Theming;
-using GrapeCity.QuaveRen.Design.UI.Dialogs;
-using GrapeCity.QuaveRen.Design.VisualStudio.Common.PageReport.ReportExplorer;
-using GrapeCity.QuaveRen.Design.VisualStudio.Common.PageReport.ReportExplorer.Scripting;
-using GrapeCity.QuaveRen.Design.VSDesigner;
 using GrapeCity.QuaveRen.Export.Excel.Section;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.ExpressionCompiler;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.ProjectSystem;
-using GrapeCity.QuaveRen.Images;
-using GrapeCity.QuaveRen.Layout.Document.Platform;
-using GrapeCity.QuaveRen.Layout.Export.Excel;
-using GrapeCity.QuaveRen.Layout.Export.Pdf;
-using GrapeCity.QuaveRen.Layout.Export.Tiff;
-using GrapeCity.QuaveRen.Layout.Platform.CSharp;
-using GrapeCity.QuaveRen.Layout.Platform.VB;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.QuaveRen.Viewer.Win;
-using GrapeCity.QuaveRen.Viewer.Win.Pdf.Viewer;
 using GrapeCity.Licenses;
-using Microsoft.VisualStudio.ComponentModelHost;
 using Microsoft.Win32;
-using Design = GrapeCity.QuaveRen.Design.UI.Controls;
 using Size = System.Drawing.Size;
 using Action = System.Action;
 using Image = System.Drawing.Image;
@@ -63,7 +35,7 @@ using Image = System.Drawing.Image;
 namespace GrapeCity.QuaveRen.Design {
 	public partial class Designer : UserControl, IUIService, ArDesigner.IARDesignerService
 	{
-		private delegate ReportData.Credentials GetCredentialsDelegate(IServiceContainer serviceContainer, DataSource dataSource, IWin32Window owner, bool isRepeatedRequest);
+		private delegate DdrDesigner.Services.Infrastructure.ReportData.Credentials GetCredentialsDelegate(IServiceContainer serviceContainer, DataSource dataSource, IWin32Window owner, bool isRepeatedRequest);
 
 		internal sealed partial class ToolStripHandler : IDisposable
 		{

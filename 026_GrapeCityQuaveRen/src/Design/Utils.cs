@@ -8,16 +8,15 @@ using System.IO;
 using System.Linq;
 using DataDynamics.Globalization;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Forms;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.Enterprise.Data.DataEngine.Services;
 using Microsoft.CSharp;
 using DDesigner = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ReportDefinitionDesigner;
 using Region = System.Drawing.Region;
+using BorderStyle = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums.BorderStyle;
 
 namespace GrapeCity.QuaveRen.Design
 {

@@ -15,13 +15,12 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
     using System.Collections;
     using System.Linq;
     using System.Reflection;
-    using GrapeCity.QuaveRen.SectionReportModel.Resources;
+    using Resources = GrapeCity.QuaveRen.SectionReportModel.Resources;
     using GrapeCity.QuaveRen.Design.ArDesigner.CommandProcessors;
     using GrapeCity.QuaveRen.Design.ArDesigner.Designers;
     using System.ComponentModel.Design;
     using GrapeCity.QuaveRen.Design.ReportsLibrary.ReportPartConsumer;
     using GrapeCity.QuaveRen.Design.Services;
-    using Toolbox.Nullable;
     using GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems;
     using Diagnostics = System.Diagnostics;
     using GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors;

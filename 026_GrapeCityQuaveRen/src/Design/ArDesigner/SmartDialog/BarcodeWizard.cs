@@ -5,8 +5,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.SmartPanel;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.Resources;
-using GrapeCity.QuaveRen.Design.Serialization;
-using GrapeCity.QuaveRen.Design.TypeKits.DescriptorContainer;
 using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.QuaveRen.Tools;
 using System;
@@ -15,7 +13,7 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using System.Windows.Forms;
 using BarCodeStyle = GrapeCity.QuaveRen.SectionReportModel.BarCodeStyle;
-using RenderingBarCodeStyle = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode.BarCodeStyle;
+using RenderingBarCodeStyle = GrapeCity.QuaveRen.SectionReportModel.BarCodeStyle;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 {

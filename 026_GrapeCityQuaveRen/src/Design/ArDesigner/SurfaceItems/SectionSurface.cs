@@ -18,7 +18,6 @@ using GrapeCity.QuaveRen.Design.ArDesigner.Views;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Drawing.Gdi;
 using GrapeCity.QuaveRen.SectionReportModel;
-using Microsoft.VisualStudio.PlatformUI;
 using Color = System.Drawing.Color;
 using Control = System.Windows.Forms.Control;
 using Point = System.Drawing.Point;
@@ -29,7 +28,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems
 	/// This class is Active Report Designer Surface Item that represent Section
 	/// and provides all features for Section behavior in ActiveReport Designer.
 	/// </summary>
-	internal sealed partial class SectionSurface : SurfaceItemBase, Controls.Design.IARControlSite, ISectionItem, IDisposable
+	internal sealed partial class SectionSurface : SurfaceItemBase, GrapeCity.QuaveRen.Controls.Design.IARControlSite, ISectionItem, IDisposable
 	{
 		private readonly IInheritanceService _inheritanceService;
 		private GridView _gridView;
