@@ -1,9 +1,11 @@
 using System;
 using QuaveRen.Server.Documents;
+using QuaveRen.Server.RestApi.Data;
 using QuaveRen.Server.RestApi.Handlers;
 using QuaveRen.Server.RestApi.ModelEditor;
 using QuaveRen.Server.RestApi.Servicing;
 using QuaveRen.Server.Servicing;
+using QuaveRen.Server.Storage.Rest;
 using Owin;
 using Owin.Routing;
 using TeslaDb.Common;
@@ -94,7 +96,9 @@ namespace QuaveRen.Server.RestApi
 			container.Insert<IServiceProvider>(container);
 			container.Insert<IGeneratorFactory>(() => new GeneratorFactory());
 			container.Insert<IUserContextProvider>(() => new UserContextProvider(container));
-			container.Insert<IModelEditorServiceProvider>(() => new ModelEditorServiceProvider());
+			container.Insert<IModelEditorServiceProvider>(() => new ModelEditorServiceProvider(container.Get<IGeneratorFactory>(),
+				new RelationsDataSource(container.Get<IGeneratorFactory>(), container.Get<IUserContextProvider>),
+				new SemanticModelDataSource(), container.Get<IEvaluationService>()));
 			container.Insert<IJobFacade>(() => new JobFacade(container));
 			return container;
 		}

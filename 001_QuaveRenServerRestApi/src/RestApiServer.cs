@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using QuaveRen.Server.RestApi.Servicing;
+using QuaveRen.Server.Implementation;
 using QuaveRen.Server.Security;
 using QuaveRen.Server.Servicing;
 using QuaveRen.Server.RestApi.Handlers;

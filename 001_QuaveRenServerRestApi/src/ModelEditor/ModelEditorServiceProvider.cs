@@ -5,13 +5,13 @@ using QuaveRen.Server.Servicing;
 
 namespace QuaveRen.Server.RestApi.ModelEditor
 {
-	internal class ModelEditorServiceprovider : IModelEditorServiceProvider
+	internal class ModelEditorServiceProvider : IModelEditorServiceProvider
 	{
 		/// <summary>
 		/// All four services are required, and a null throws with the parameter's name. After
 		/// construction no property is null.
 		/// </summary>
-		public ModelEditorServiceprovider(IGeneratorFactory generatorFactory, IRelationsDataSource relationsDataSource, ISemanticModelDataSource semanticModelDataSource, IEvaluationService evaluationService)
+		public ModelEditorServiceProvider(IGeneratorFactory generatorFactory, IRelationsDataSource relationsDataSource, ISemanticModelDataSource semanticModelDataSource, IEvaluationService evaluationService)
 		{
 			if (generatorFactory == null)
 			{

@@ -1,6 +1,7 @@
 using QuaveRen.DataModel.SemanticModeling.Definition;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

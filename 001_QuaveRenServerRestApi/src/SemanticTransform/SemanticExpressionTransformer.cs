@@ -11,6 +11,7 @@ namespace QuaveRen.Server.RestApi.SemanticTransform
     using GrapeCity.BI.Data.Implementation.ExpressionsIntegration;
     using GrapeCity.Enterprise.Data.DataEngine;
     using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+    using GrapeCity.Enterprise.Data.Expressions;
     using DesignerSerialization = QuaveRen.DataModel.SemanticModeling.Serialization;
 
     /// <summary>

@@ -4,6 +4,7 @@ namespace QuaveRen.Server.RestApi.SemanticTransform {
   using System.Linq;
   using QuaveRen.DataModel.SemanticModeling.Definition;
   using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+  using GrapeCity.Enterprise.Data.Expressions;
   using GrapeCity.QuaveRen;
   using GrapeCity.QuaveRen.PageReportModel;
   using GrapeCity.QuaveRen.ReportsCore.Tools.ReportUpgrade;
