@@ -11,7 +11,7 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
 {
     using QuaveRen.DataModel.SemanticModeling;
 
-    public enum DataType { Null, String, Boolean, Bool = Boolean, Int, Integer = Int, Long, Int64 = Long, Float, Double, Decimal, Currency, DateTime, Binary, Image, Undefined }
+    public enum DataType { Null, String, Boolean, Bool = Boolean, Int, Integer = Int, Long, Int64 = Long, Float, Double, Decimal, Currency, DateTime, Binary, Image, Undefined, Unknown }
 
     /// <summary>A role's cardinality; Single or Multiple: whether a query parameter takes one value or a list.</summary>
     public enum Cardinality { One, ZeroOrOne, OneToOne, OneToMany, ManyToOne, Many, Single, Multiple }
@@ -329,12 +329,40 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         }
 
         public string Name { get; set; }
-        public ExpressionNode Node { get; set; }
+
+        /// <summary>The node gets this expression as its owner.</summary>
+        public ExpressionNode Node
+        {
+            get => _node;
+            set
+            {
+                _node = value;
+                if (value != null)
+                    value.Expression = this;
+            }
+        }
+
+        ExpressionNode _node;
         /// <summary>The roles followed from the expression's entity to the one it reads.</summary>
         public List<RolePathItem> Path { get; } = new List<RolePathItem>();
     }
 
-    public abstract class ExpressionNode { }
+    public abstract class ExpressionNode
+    {
+        /// <summary>The expression this node is the root of (its path tells which entity it reads).</summary>
+        public Expression Expression { get; internal set; }
+    }
+
+    /// <summary>Reads an entity itself (e.g. the rows counted), not one of its attributes.</summary>
+    public class EntityReferenceNode : ExpressionNode
+    {
+        public EntityReferenceNode(Entity entity)
+        {
+            Entity = entity;
+        }
+
+        public Entity Entity { get; }
+    }
 
     public class NullNode : ExpressionNode
     {

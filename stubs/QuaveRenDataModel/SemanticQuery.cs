@@ -24,6 +24,7 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         }
 
         public Parameter Parameter { get; }
+        public string ParameterName => Parameter.Name;
     }
 
     /// <summary>The rows a query reads: those of its base entity that pass the filter.</summary>
@@ -130,6 +131,8 @@ namespace QuaveRen.DataModel.SemanticModeling.Serialization
             {
                 case AttributeReferenceNode attribute:
                     return new XElement("AttributeRef", new XAttribute("Id", attribute.Attribute.Id));
+                case EntityReferenceNode entity:
+                    return new XElement("EntityRef", new XAttribute("Id", entity.Entity.Id));
                 case FunctionNode function:
                     return new XElement("Function", new XAttribute("Name", function.FunctionName), function.Arguments.Select(Write));
                 case ParameterReferenceNode parameter:
@@ -192,6 +195,8 @@ namespace QuaveRen.DataModel.SemanticModeling.Serialization
                         return null;
                     case "AttributeRef":
                         return new AttributeReferenceNode(Find<Attribute>((Guid)element.Attribute("Id")));
+                    case "EntityRef":
+                        return new EntityReferenceNode(Find<Entity>((Guid)element.Attribute("Id")));
                     case "Function":
                         var function = new FunctionNode((string)element.Attribute("Name"));
                         function.Arguments.AddRange(element.Elements("Expression").Select(Read));
