@@ -33,6 +33,14 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         public Entity BaseEntity { get; set; }
         public Guid BaseEntityId { get; set; }
         public Expression Filter { get; set; }
+        public List<Grouping> Groupings { get; } = new List<Grouping>();
+    }
+
+    /// <summary>An expression the rows are grouped by, with the details read beside it.</summary>
+    public class Grouping
+    {
+        public Expression Expression { get; set; }
+        public List<Expression> Details { get; } = new List<Expression>();
     }
 
     /// <summary>The expressions a query reads from its base entity's rows (grouped by the plain ones where some aggregate).</summary>
@@ -55,6 +63,23 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         public MeasureGroupCollection MeasureGroups { get; } = new MeasureGroupCollection();
         public List<Parameter> Parameters { get; } = new List<Parameter>();
         public bool EnableDrillthrough { get; set; }
+
+        /// <summary>The XML the query was read from without a model.</summary>
+        internal XElement Source { get; set; }
+
+        /// <summary>Finds the query's entities, attributes and roles in the model (InvalidDataException for an id it lacks).</summary>
+        public void SetSemanticModel(SemanticModel model)
+        {
+            var source = Source ?? SemanticQuerySerializationManager.Write(this);
+            var query = new SemanticQuerySerializationManager().Read(source.CreateReader(), model);
+            Hierarchies.Clear();
+            Hierarchies.AddRange(query.Hierarchies);
+            MeasureGroups.Clear();
+            MeasureGroups.AddRange(query.MeasureGroups);
+            Parameters.Clear();
+            Parameters.AddRange(query.Parameters);
+            Source = null;
+        }
     }
 }
 
@@ -74,15 +99,17 @@ namespace QuaveRen.DataModel.SemanticModeling.Serialization
     /// <summary>Writes a semantic query as XML and reads it back, its items found in a model by id.</summary>
     public class SemanticQuerySerializationManager
     {
-        public void Write(SemanticQuery query, XmlWriter writer)
+        public void Write(SemanticQuery query, XmlWriter writer) => Write(query).WriteTo(writer);
+
+        internal static XElement Write(SemanticQuery query)
         {
-            var root = new XElement("SemanticQuery", new XAttribute("EnableDrillthrough", query.EnableDrillthrough),
+            return new XElement("SemanticQuery", new XAttribute("EnableDrillthrough", query.EnableDrillthrough),
                 query.Parameters.Select(p => new XElement("Parameter", new XAttribute("Name", p.Name), new XAttribute("DataType", p.DataType),
                     new XAttribute("Nullable", p.Nullable), new XAttribute("Cardinality", p.Cardinality), p.Value == null ? null : Text(p.Value))),
                 query.Hierarchies.Select(h => new XElement("Hierarchy", new XAttribute("BaseEntityId", h.BaseEntityId),
-                    h.Filter == null ? null : new XElement("Filter", Write(h.Filter)))),
+                    h.Filter == null ? null : new XElement("Filter", Write(h.Filter)),
+                    h.Groupings.Select(g => new XElement("Grouping", Write(g.Expression), new XElement("Details", g.Details.Select(Write)))))),
                 query.MeasureGroups.Select(g => new XElement("MeasureGroup", new XAttribute("BaseEntityId", g.BaseEntityId), g.Measures.Select(Write))));
-            root.WriteTo(writer);
         }
 
         /// <summary>The query; with a model, its entities, attributes and roles found there (InvalidDataException for an id the model lacks).</summary>
@@ -109,7 +136,14 @@ namespace QuaveRen.DataModel.SemanticModeling.Serialization
             {
                 var id = (Guid)h.Attribute("BaseEntityId");
                 var filter = h.Element("Filter")?.Element("Expression");
-                query.Hierarchies.Add(new Hierarchy { BaseEntityId = id, BaseEntity = context.Find<Entity>(id), Filter = filter == null ? null : context.Read(filter) });
+                var hierarchy = new Hierarchy { BaseEntityId = id, BaseEntity = context.Find<Entity>(id), Filter = filter == null ? null : context.Read(filter) };
+                foreach (var g in h.Elements("Grouping"))
+                {
+                    var grouping = new Grouping { Expression = context.Read(g.Element("Expression")) };
+                    grouping.Details.AddRange(g.Elements("Details").Elements("Expression").Select(context.Read));
+                    hierarchy.Groupings.Add(grouping);
+                }
+                query.Hierarchies.Add(hierarchy);
             }
             foreach (var g in root.Elements("MeasureGroup"))
             {
@@ -118,6 +152,8 @@ namespace QuaveRen.DataModel.SemanticModeling.Serialization
                 group.Measures.AddRange(g.Elements("Expression").Select(context.Read));
                 query.MeasureGroups.Add(group);
             }
+            if (model == null)
+                query.Source = root;
             return query;
         }
 

@@ -13,6 +13,7 @@ namespace QuaveRen.Server.RestApi.SemanticTransform
     using GrapeCity.Enterprise.Data.DataEngine.Expressions;
     using GrapeCity.Enterprise.Data.Expressions;
     using DesignerSerialization = QuaveRen.DataModel.SemanticModeling.Serialization;
+    using Field = GrapeCity.QuaveRen.PageReportModel.Field;
 
     /// <summary>
     /// Rewrites a data set built on a semantic query into plain query text. Each region or report

@@ -8,6 +8,9 @@ namespace QuaveRen.Server.RestApi.SemanticTransform {
   using GrapeCity.QuaveRen;
   using GrapeCity.QuaveRen.PageReportModel;
   using GrapeCity.QuaveRen.ReportsCore.Tools.ReportUpgrade;
+  using GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade;
+  using DataSource = GrapeCity.QuaveRen.PageReportModel.DataSource;
+  using Grouping = GrapeCity.QuaveRen.PageReportModel.Grouping;
 
   internal static class SemanticReportTransformer {
     public class TransformContext {
@@ -63,7 +66,7 @@ namespace QuaveRen.Server.RestApi.SemanticTransform {
     public static void UpgradeSemanticReport(PageReport pageReport, SemanticModel model, string modelId, int modelVersion) {
       // Report items are converted before expressions are rewritten, so the rewrite works on the
       // converted item tree.
-      ReportItemsTransformer.Transform(pageReport);
+      ReportItemsTransformer.Transform(pageReport.Report);
       var modelInfo = new ModelInfo { Model = model, Id = modelId, Version = modelVersion };
       Transform(pageReport.Report, modelInfo, SemanticExpressionTransformer.InitToDesignerModel);
     }
