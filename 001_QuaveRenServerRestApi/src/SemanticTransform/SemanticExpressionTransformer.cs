@@ -11,7 +11,9 @@ namespace QuaveRen.Server.RestApi.SemanticTransform
     using GrapeCity.BI.Data.Implementation.ExpressionsIntegration;
     using GrapeCity.Enterprise.Data.DataEngine;
     using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+    using GrapeCity.Enterprise.Data.Expressions;
     using DesignerSerialization = QuaveRen.DataModel.SemanticModeling.Serialization;
+    using Field = GrapeCity.QuaveRen.PageReportModel.Field;
 
     /// <summary>
     /// Rewrites a data set built on a semantic query into plain query text. Each region or report
