@@ -63,8 +63,10 @@ namespace SpreadDesign.Tests
             budget.Cells[0, 0].Value = "Plan";
             budget.Rows[2].Height = 30;
             budget.Columns[1].Width = 90;
+            budget.NamedStyles.Add(new NamedStyle("Total") { BackColor = System.Drawing.Color.Gold });
+            budget.GroupInfos.Add(new GroupInfo { BackColor = System.Drawing.Color.Azure });
 
-            string code = session.Server.WriteDesignerCode(form, out _);
+            string code = session.Server.WriteDesignerCode(form, out var errors);
 
             Assert.Contains("this.fpSpread1.Sheets.Add(this.fpSpread1_Sheet1);" + Environment.NewLine + "this.fpSpread1.Sheets.Add(this.fpSpread1_Sheet2);", code);
             Assert.Contains("this.fpSpread1_Sheet2.SheetName = \"Budget\";", code);
@@ -74,6 +76,12 @@ namespace SpreadDesign.Tests
             Assert.Contains("this.fpSpread1_Sheet2.Columns.Get(1).Width = 90F;", code);
             Assert.DoesNotContain("Rows.Get(1)", code);
             Assert.DoesNotContain("fpSpread1_Sheet1.Cells.Get", code);
+            // the sheet's named styles and group infos go into its own collections
+            Assert.Contains("namedStyle1.Name = \"Total\";", code);
+            Assert.Contains("namedStyle1.BackColor = System.Drawing.Color.Gold;", code);
+            Assert.Contains("this.fpSpread1_Sheet2.NamedStyles.Add(namedStyle1);", code);
+            Assert.Contains("this.fpSpread1_Sheet2.GroupInfos.Add(groupInfo1);", code);
+            Assert.DoesNotContain(errors, e => e.ToString().Contains("NamedStyles") || e.ToString().Contains("GroupInfos"));
         }
 
         [Fact]

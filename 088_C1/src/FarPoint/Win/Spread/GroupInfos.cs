@@ -8,6 +8,7 @@ namespace FarPoint.Win.Spread
     }
 
     /// <summary>The looks of a sheet's grouping levels, the first for the outermost.</summary>
+    [System.ComponentModel.Design.Serialization.DesignerSerializer("GrapeCity.Win.Spread.Design.Surface.Core.GroupInfoCollectionCodeDomSerializer, GrapeCity.Win.Spread.Design.Surface.Core", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
     public class GroupInfoCollection : Collection<GroupInfo>
     {
     }
@@ -15,6 +16,7 @@ namespace FarPoint.Win.Spread
     public partial class SheetView
     {
         /// <summary>The looks of the sheet's grouping levels.</summary>
+        [System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Content)]
         public GroupInfoCollection GroupInfos { get; set; } = new GroupInfoCollection();
     }
 }

@@ -34,6 +34,7 @@ namespace FarPoint.Win.Spread
     public partial class SheetView
     {
         /// <summary>The styles the sheet's cells take by name.</summary>
+        [System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Content)]
         public NamedStyleCollection NamedStyles { get; set; } = new NamedStyleCollection();
     }
 
