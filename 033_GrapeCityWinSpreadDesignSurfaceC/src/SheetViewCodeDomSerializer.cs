@@ -10,7 +10,6 @@ using FarPoint.Win.Spread;
 using System.Windows.Forms;
 using FarPoint.Win.Spread.DesignTime;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.Model.Parser;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Win.Spread.Protocol;
@@ -21,6 +20,10 @@ using System.ComponentModel.Design;
 using FarPoint.Win.Spread.DrawingSpace;
 using CodeDomSerializer = Microsoft.DotNet.DesignTools.Serialization.CodeDomSerializer;
 using ExpressionContext = Microsoft.DotNet.DesignTools.Serialization.ExpressionContext;
+using ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle;
+using ConditionalFormatting = FarPoint.Win.Spread.ConditionalFormatting;
+using DataValidationManager = GrapeCity.Spreadsheet.DataValidations;
+using BaseDataValidator = GrapeCity.Spreadsheet.DataValidator;
 
 namespace GrapeCity.Win.Spread.Design.Surface.Core
 {
@@ -673,7 +676,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                             statementCollection.Insert(++j, new CodeAssignStatement(new CodePropertyReferenceExpression(targetObject, "NamedStyles"), new CodeObjectCreateExpression(typeof(NamedStyleCollection))));
                         }
 
-                        SheetView[] vws = sheetView.ContainingViews;
+                        SpreadView[] vws = sheetView.ContainingViews;
                         RalraNo fpsReferenceHandler = vws.Length != 0 ? vws[0].Owner : null;
                         bool crossSheetReference = false;
                         if (fpsReferenceHandler != null)
@@ -1023,7 +1026,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                             }
 
                         }
-                        foreach (StickyNoteCommentBase note in sheetView.NotesContainer.ContainedObjects)//get notes
+                        foreach (StickyNoteCommentBase note in sheetView.DrawingContainer.ContainedObjects)//get notes
                         {
                             int r = sheetView.GetNoteRowIndex(note);
                             int c = sheetView.GetNoteColumnIndex(note);

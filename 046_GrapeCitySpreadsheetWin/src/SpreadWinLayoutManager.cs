@@ -4,7 +4,7 @@ namespace GrapeCity.Spreadsheet.Win
     /// The layout (axes, breaks, filter, outlines) of a worksheet of the grid's workbook, made by
     /// the factory.
     /// </summary>
-    internal class SpreadWinLayoutManager : LayoutManager
+    public class SpreadWinLayoutManager : LayoutManager
     {
         internal SpreadWinLayoutManager(Worksheet worksheet, Factory factory)
             : base(worksheet, factory)

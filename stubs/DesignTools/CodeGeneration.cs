@@ -4,8 +4,8 @@
 // provider routes it, found by its full name in the server's assemblies, as the server's type resolution does);
 // other types get System.Design's own CodeDom serializers, but for a plain object (no component, no converter to an
 // expression), which Mono's System.Design serializes again and again without end: it is made in a local variable of
-// its own, with its properties set, before the components' statements (as the designer writes locals). The statements
-// come back as C#, the body of InitializeComponent.
+// its own, with its properties set, before the components' statements (as the designer writes locals). The components'
+// creations come first, as the designer orders them. The statements come back as C#, the body of InitializeComponent.
 using System;
 using System.CodeDom;
 using System.CodeDom.Compiler;
@@ -29,6 +29,7 @@ namespace Microsoft.DotNet.DesignTools.Runtime.Infrastructure
             var manager = new DesignerSerializationManager(new ContainerServices(container));
             var locals = new Locals();
             var statements = new CodeStatementCollection();
+            var creations = new CodeStatementCollection();
             using (manager.CreateSession())
             {
                 IDesignerSerializationManager m = new SdkSerializationManager(manager, container);
@@ -39,12 +40,24 @@ namespace Microsoft.DotNet.DesignTools.Runtime.Infrastructure
                     var serializer = (System.ComponentModel.Design.Serialization.CodeDomSerializer)m.GetSerializer(component.GetType(), typeof(System.ComponentModel.Design.Serialization.CodeDomSerializer))
                         ?? throw new InvalidOperationException($"No CodeDom serializer for {component.GetType()}.");
                     if (serializer.Serialize(m, component) is CodeStatementCollection result)
-                        statements.AddRange(result);
+                    {
+                        // The component's creation (this.name = new T()) goes before every component's settings, as the
+                        // designer writes it; a serializer that inserts settings at the top of the component's own
+                        // statements then still sets them on the created component.
+                        foreach (CodeStatement statement in result)
+                            if (statement is CodeAssignStatement assign && assign.Right is CodeObjectCreateExpression
+                                && assign.Left is CodeFieldReferenceExpression field && field.FieldName == m.GetName(component))
+                                creations.Add(statement);
+                            else
+                                statements.Add(statement);
+                    }
                 }
                 errors = manager.Errors.Cast<object>().ToList();
             }
             var code = new StringWriter();
             var generator = new CSharpCodeProvider();
+            foreach (CodeStatement statement in creations)
+                generator.GenerateCodeFromStatement(statement, code, new CodeGeneratorOptions());
             foreach (CodeStatement statement in locals.Statements)
                 generator.GenerateCodeFromStatement(statement, code, new CodeGeneratorOptions());
             foreach (CodeStatement statement in statements)

@@ -82,6 +82,12 @@ namespace SpreadDesign.Tests
             Assert.Contains("this.fpSpread1_Sheet2.NamedStyles.Add(namedStyle1);", code);
             Assert.Contains("this.fpSpread1_Sheet2.GroupInfos.Add(groupInfo1);", code);
             Assert.DoesNotContain(errors, e => e.ToString().Contains("NamedStyles") || e.ToString().Contains("GroupInfos"));
+            // the sheet's serializer: the created sheet is reset, its named styles start from a new collection, and its
+            // settings are written in R1C1, the sheet's A1 set back last
+            int reset = code.IndexOf("this.fpSpread1_Sheet2.Reset();"), fresh = code.IndexOf("this.fpSpread1_Sheet2.NamedStyles = new FarPoint.Win.Spread.NamedStyleCollection();");
+            Assert.True(code.IndexOf("this.fpSpread1_Sheet2 = new FarPoint.Win.Spread.SheetView();") < reset && reset < fresh && fresh < code.IndexOf("this.fpSpread1_Sheet2.NamedStyles.Add(namedStyle1);"));
+            Assert.DoesNotContain("this.fpSpread1_Sheet1.NamedStyles = new", code);
+            Assert.EndsWith("this.fpSpread1_Sheet2.ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle.A1;" + Environment.NewLine, code);
         }
 
         [Fact]

@@ -58,7 +58,7 @@ namespace GrapeCity.Spreadsheet.Conditional
             _deletedObjects = new IntervalBitmap();
         }
 
-        internal int Count
+        public int Count
         {
             get
             {
@@ -96,7 +96,7 @@ namespace GrapeCity.Spreadsheet.Conditional
         }
 
 
-        internal TObject GetObject(int index)
+        public TObject GetObject(int index)
         {
             for (int i = 0, count = _objLength; i < count; i++)
             {

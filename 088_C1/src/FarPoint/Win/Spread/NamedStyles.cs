@@ -36,6 +36,8 @@ namespace FarPoint.Win.Spread
         /// <summary>The styles the sheet's cells take by name.</summary>
         [System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Content)]
         public NamedStyleCollection NamedStyles { get; set; } = new NamedStyleCollection();
+
+        public bool ShouldSerializeNamedStyles() => NamedStyles.Count > 0;
     }
 
     public partial class Cell

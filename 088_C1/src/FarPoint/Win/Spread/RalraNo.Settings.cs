@@ -151,6 +151,9 @@ namespace FarPoint.Win.Spread
             }
         }
 
+        /// <summary>The sheets' formulas may refer to other sheets (as the worksheets' parsing context allows).</summary>
+        public bool EnableCrossSheetReference => true;
+
         /// <summary>The control's zoom: the active sheet's; set, every sheet takes it.</summary>
         public float ZoomFactor
         {

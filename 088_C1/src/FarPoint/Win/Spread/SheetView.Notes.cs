@@ -3,7 +3,7 @@ using System.Linq;
 namespace FarPoint.Win.Spread
 {
     /// <summary>How a cell's note shows: when the pointer rests on the cell, or all the time.</summary>
-    public enum NoteStyle { PopupNote, StickyNote }
+    public enum NoteStyle { PopupNote, StickyNote, PopupStickyNote }
 
     public partial class SheetView
     {
@@ -17,6 +17,11 @@ namespace FarPoint.Win.Spread
             CheckCell(row, column);
             return Find(row, column)?.Note;
         }
+
+        public NoteStyle GetNoteStyle(int row, int column) => Find(row, column)?.NoteStyle ?? NoteStyle.PopupNote;
+
+        /// <summary>The zoom the note's shape is drawn at: the sheet's.</summary>
+        public float GetNoteZoomFactor(DrawingSpace.Internal.StickyNoteCommentBase note) => ZoomFactor;
 
         /// <summary>Shows every note of the sheet all the time (sticky), or only on pointing (popup).</summary>
         public void ShowNotes(bool show)

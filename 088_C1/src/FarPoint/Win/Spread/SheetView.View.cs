@@ -37,6 +37,9 @@ namespace FarPoint.Win.Spread
 
         public ISheetSpanModel Span => new SheetSpanModel(sheet);
 
+        /// <summary>The rules the sheet's cells were given with their ranges.</summary>
+        public IConditionalFormattingModel ConditionalFormatting => sheet.conditionalFormattings;
+
         public ISheetSpanModel ColumnHeaderSpan => sheet.ColumnHeader.Sheet.Models.Span;
 
         // The grid holds no cells, styles or rows of its own in the row header, the sheet corner and the column footer.
@@ -75,6 +78,18 @@ namespace FarPoint.Win.Spread
 
         /// <summary>The grid views that show the sheet: the root view of the grid that holds it, or none.</summary>
         public SpreadView[] ContainingViews => Parent != null ? new[] { Parent.GetRootWorkbook() } : new SpreadView[0];
+
+        /// <summary>Set while the designer reads the sheet back from the form's code.</summary>
+        [System.ComponentModel.Browsable(false), System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Hidden)]
+        public bool CodeDomDeserializing { get; set; }
+
+        /// <summary>The settings the form's code assigns (1: AutoFilterMode, 2: SelectionPolicy), as the designer read them back.</summary>
+        [System.ComponentModel.Browsable(false), System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Hidden)]
+        public int PropertyCodeDomSetInt { get; set; }
+
+        /// <summary>The designer writes the sheet's tables as resources and leaves out its names, array formulas, rules and tables' settings.</summary>
+        [System.ComponentModel.Browsable(false), System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Hidden)]
+        public bool SerializeModels { get; set; }
 
         public PrintInfo PrintInfo
         {

@@ -1,3 +1,4 @@
+using System.Linq;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Win;
 
@@ -58,6 +59,52 @@ namespace FarPoint.Win.Spread
                 worksheet.Cells[row, column].Formula = "=" + data.Formula;
             else
                 worksheet.Cells[row, column].Value = data.Value;
+        }
+
+        /// <summary>The names of the sheet's own names: those referring to cells, or (formula) to a formula; null when there are none.</summary>
+        public System.Collections.IEnumerator GetCustomNameEnumerator(bool formula = false)
+        {
+            var names = new System.Collections.ArrayList();
+            foreach (IName name in AsWorksheet().Names.GetNames(FilterOptions.All, FilterScopes.Worksheet))
+                if ((name.RefersToRange() == null) == formula)
+                    names.Add(name.Name);
+            return names.Count == 0 ? null : names.GetEnumerator();
+        }
+
+        /// <summary>What the sheet's name refers to, in the sheet's reference style (R1C1 relative to the cell), or null.</summary>
+        public string GetCustomName(string name, int row, int column, bool formula = false)
+        {
+            IName found = AsWorksheet().Names.GetNames(FilterOptions.All, FilterScopes.Worksheet).FirstOrDefault(n => n.Name == name);
+            return found == null ? null : ReferenceStyle == Model.ReferenceStyle.R1C1 ? found.RefersToR1C1 : found.GetRefersTo(row, column);
+        }
+
+        public string GetCustomNameComment(string name, bool formula) => AsWorksheet().Names.GetNames(FilterOptions.All, FilterScopes.Worksheet).FirstOrDefault(n => n.Name == name)?.Comment;
+
+        /// <summary>Adds a name of the sheet referring to the value (read relative to the cell, in the sheet's reference style).</summary>
+        public void AddCustomName(string name, string value, int baseRow, int baseColumn, bool formula, string comment)
+            => AsWorksheet().Names.Add(name, value, comment, baseRow, baseColumn, ReferenceStyle != Model.ReferenceStyle.R1C1);
+
+        /// <summary>The ranges of the sheet's array formulas, or null when it has none.</summary>
+        public GrapeCity.CalcEngine.RangeReference[] GetAllFormulaArray(out int count)
+        {
+            var areas = new System.Collections.Generic.List<GrapeCity.CalcEngine.RangeReference>();
+            for (int row = 0; row < RowCount; row++)
+                for (int column = 0; column < ColumnCount; column++)
+                {
+                    if (AsWorksheet().Cells[row, column].HasArray && GetFormulaArray(row, column, out GrapeCity.CalcEngine.RangeReference area) != null && !areas.Contains(area))
+                        areas.Add(area);
+                }
+            count = areas.Count;
+            return count == 0 ? null : areas.ToArray();
+        }
+
+        /// <summary>The array formula the cell is in, in the sheet's reference style, and its range; null when it is in none.</summary>
+        public string GetFormulaArray(int row, int column, out GrapeCity.CalcEngine.RangeReference area)
+        {
+            IRange cell = AsWorksheet().Cells[row, column];
+            IRange array = cell.HasArray ? cell.CurrentArray : null;
+            area = array == null ? default : new GrapeCity.CalcEngine.RangeReference(array.Row, array.Column, array.Row + array.RowCount - 1, array.Column + array.ColumnCount - 1);
+            return array == null ? null : ReferenceStyle == Model.ReferenceStyle.R1C1 ? array.FormulaR1C1 : array.FormulaArray;
         }
     }
 }

@@ -17,6 +17,7 @@ namespace FarPoint.Win.Spread
     /// One sheet of the grid: its size, the cells' values, formulas, styles and cell types, the
     /// row heights and column widths, the spans and the active cell and selections.
     /// </summary>
+    [System.ComponentModel.Design.Serialization.DesignerSerializer("GrapeCity.Win.Spread.Design.Surface.Core.SheetViewCodeDomSerializer, GrapeCity.Win.Spread.Design.Surface.Core", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
     public partial class SheetView : System.ComponentModel.Component
     {
         internal sealed partial class CellData

@@ -44,6 +44,84 @@ namespace FarPoint.Win.Spread
         public StyleInfo TableHeaderRowStyle { get; set; }
 
         public StyleInfo TableTotalRowStyle { get; set; }
+
+        /// <summary>The names of the sheet's named styles the rows take instead (null: their own style).</summary>
+        public string TableDataRowStyleName { get; set; }
+
+        public string TableHeaderRowStyleName { get; set; }
+
+        public string TableTotalRowStyleName { get; set; }
+
+        public bool HeaderRowVisible
+        {
+            get { return ((ITable)table).ShowHeaders; }
+            set { ((ITable)table).ShowHeaders = value; }
+        }
+
+        public bool TotalRowVisible
+        {
+            get { return ((ITable)table).ShowTotals; }
+            set { ((ITable)table).ShowTotals = value; }
+        }
+
+        private TableViewColumnCollection columns;
+
+        /// <summary>The table's columns, left to right.</summary>
+        public TableViewColumnCollection TableColumns => columns ?? (columns = new TableViewColumnCollection(table));
+    }
+
+    /// <summary>A column of a table: its name, its formulas and the grid's own styles of its cells (kept, as the rows' are).</summary>
+    public class TableViewColumn
+    {
+        private readonly ITableColumn column;
+
+        internal TableViewColumn(ITableColumn column)
+        {
+            this.column = column;
+        }
+
+        public string Name
+        {
+            get { return column.Name; }
+            set { column.Name = value; }
+        }
+
+        /// <summary>The formula of the column's data cells (a calculated column), or null.</summary>
+        public string DataFormula => column.DataBodyRange != null && column.DataBodyRange[0, 0].HasFormula == true ? column.DataBodyRange[0, 0].Formula : null;
+
+        /// <summary>The total cell's formula, or null.</summary>
+        public string TotalFormula => column.Total != null && column.Total.HasFormula == true ? column.Total.Formula : null;
+
+        /// <summary>The total cell's text when it holds no formula, or null.</summary>
+        public string TotalLabel => column.Total != null && column.Total.HasFormula != true ? column.Total.Value as string : null;
+
+        public StyleInfo DataCellStyle { get; set; }
+
+        public string DataCellStyleName { get; set; }
+
+        public StyleInfo HeaderCellStyle { get; set; }
+
+        public string HeaderCellStyleName { get; set; }
+
+        public StyleInfo TotalCellStyle { get; set; }
+
+        public string TotalCellStyleName { get; set; }
+    }
+
+    /// <summary>A table's columns; a column keeps its styles while the table keeps it.</summary>
+    public class TableViewColumnCollection
+    {
+        private readonly Table table;
+        private readonly ConditionalWeakTable<ITableColumn, TableViewColumn> views = new ConditionalWeakTable<ITableColumn, TableViewColumn>();
+
+        internal TableViewColumnCollection(Table table)
+        {
+            this.table = table;
+        }
+
+        public int Count => ((ITable)table).TableColumns.Count;
+
+        public TableViewColumn this[int index] => views.GetValue(((ITable)table).TableColumns[index], c => new TableViewColumn(c));
     }
 
     public partial class SheetView
@@ -55,12 +133,17 @@ namespace FarPoint.Win.Spread
         /// <summary>The table the cell is in (the same view for the same table each time), or null.</summary>
         public TableView GetTable(int row, int column) => GetTableView(((Worksheet)AsWorksheet()).Tables.Find(row, column));
 
-        /// <summary>The sheet's tables in the worksheet's order. No caller shows what the flag means (the ribbon passes false); it is not used.</summary>
+        /// <summary>
+        /// The sheet's tables in the worksheet's order (an enumerator that can be reset, as the designer's serializer
+        /// does). No caller shows what the flag means (the ribbon passes false); it is not used.
+        /// </summary>
         public IEnumerator GetTableEnumerator(bool flag)
         {
             Tables tables = ((Worksheet)AsWorksheet()).Tables;
+            var views = new ArrayList();
             for (int index = 0; index < tables.Count; index++)
-                yield return GetTableView(tables[index]);
+                views.Add(GetTableView(tables[index]));
+            return views.GetEnumerator();
         }
     }
 

@@ -6,5 +6,6 @@ namespace FarPoint.Win.Spread.DesignTime
         public static string FormulaTextBoxDesignerActionList_AttachTo => nameof(FormulaTextBoxDesignerActionList_AttachTo);
         public static string SerializationStatusDialog_Serializing => nameof(SerializationStatusDialog_Serializing);
         public static string SerializationStatusDialog_Gatheringinformation => nameof(SerializationStatusDialog_Gatheringinformation);
+        public static string SerializationStatusDialog_Cancelled => nameof(SerializationStatusDialog_Cancelled);
     }
 }

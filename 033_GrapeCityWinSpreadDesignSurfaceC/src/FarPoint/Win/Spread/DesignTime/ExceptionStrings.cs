@@ -10,5 +10,6 @@ namespace FarPoint.Win.Spread.DesignTime
         public static string RalraNo_SpreadRowsExpected => nameof(RalraNo_SpreadRowsExpected);
         public static string RalraNo_ColumnsExpected => nameof(RalraNo_ColumnsExpected);
         public static string RalraNo_CellCollectionExpected => nameof(RalraNo_CellCollectionExpected);
+        public static string RalraNo_SheetViewExpected => nameof(RalraNo_SheetViewExpected);
     }
 }

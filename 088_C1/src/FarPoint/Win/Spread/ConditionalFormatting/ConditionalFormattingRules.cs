@@ -130,15 +130,58 @@ namespace FarPoint.Win.Spread
         public void AddTo(IFormatConditions conditions) => conditions.AddTop10();
     }
 
-    /// <summary>The cell ranges a rule is added over.</summary>
-    public class ConditionalFormatting
+    /// <summary>The cell ranges rules are added over, and the rules.</summary>
+    public class ConditionalFormatting : IEnumerable<IConditionalFormattingRule>
     {
+        private readonly List<IConditionalFormattingRule> rules = new List<IConditionalFormattingRule>();
+
         public ConditionalFormatting(IEnumerable<CellRange> ranges)
         {
             Ranges = ranges.ToArray();
         }
 
         public CellRange[] Ranges { get; }
+
+        public int Count => rules.Count;
+
+        public void Add(IConditionalFormattingRule rule) => rules.Add(rule);
+
+        public IEnumerator<IConditionalFormattingRule> GetEnumerator() => rules.GetEnumerator();
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    /// <summary>A sheet's rules with the ranges they were added over, in the order they were added (the worksheet's format conditions paint them).</summary>
+    public interface IConditionalFormattingModel : ICollection<ConditionalFormatting>
+    {
+    }
+
+    internal sealed class ConditionalFormattingModel : List<ConditionalFormatting>, IConditionalFormattingModel
+    {
+    }
+
+    public partial class SheetView
+    {
+        internal readonly ConditionalFormattingModel conditionalFormattings = new ConditionalFormattingModel();
+
+        /// <summary>Adds each rule over the ranges.</summary>
+        public void SetConditionalFormatting(CellRange[] ranges, IConditionalFormattingRule[] rules)
+        {
+            var formatting = new ConditionalFormatting(ranges);
+            foreach (IConditionalFormattingRule rule in rules)
+            {
+                foreach (CellRange range in ranges)
+                    rule.AddTo(ConditionalFormattingUtils.GetRange(this, range).FormatConditions);
+                formatting.Add(rule);
+            }
+            conditionalFormattings.Add(formatting);
+        }
+
+        public void ClearConditionalFormatings()
+        {
+            ((Worksheet)AsWorksheet()).FormatConditions.Clear();
+            conditionalFormattings.Clear();
+        }
     }
 
     /// <summary>Adds rules over ranges of the active sheet as undoable actions.</summary>
@@ -168,6 +211,7 @@ namespace FarPoint.Win.Spread
     {
         private readonly SheetView sheet;
         private FormatConditions saved;
+        private ConditionalFormatting[] savedFormattings;
 
         protected ConditionalFormattingUndoAction(SheetView sheet)
         {
@@ -183,6 +227,7 @@ namespace FarPoint.Win.Spread
             var worksheet = (Worksheet)sheet.AsWorksheet();
             saved = new FormatConditions(worksheet);
             worksheet.FormatConditions.CopyTo(saved, null, null);
+            savedFormattings = sheet.conditionalFormattings.ToArray();
             Change();
         }
 
@@ -194,6 +239,8 @@ namespace FarPoint.Win.Spread
             worksheet.FormatConditions.Clear();
             saved.CopyTo(worksheet.FormatConditions, null, null);
             saved = null;
+            sheet.conditionalFormattings.Clear();
+            sheet.conditionalFormattings.AddRange(savedFormattings);
             return true;
         }
     }
@@ -214,6 +261,7 @@ namespace FarPoint.Win.Spread
         {
             foreach (CellRange range in ranges)
                 rule.AddTo(ConditionalFormattingUtils.GetRange(Sheet, range).FormatConditions);
+            Sheet.conditionalFormattings.Add(new ConditionalFormatting(ranges) { rule });
         }
     }
 
@@ -231,10 +279,16 @@ namespace FarPoint.Win.Spread
         {
             var worksheet = (Worksheet)Sheet.AsWorksheet();
             if (ranges == null)
+            {
                 worksheet.FormatConditions.Clear();
+                Sheet.conditionalFormattings.Clear();
+            }
             else
+            {
                 foreach (CellRange range in ranges)
                     ConditionalFormattingUtils.GetRange(Sheet, range).FormatConditions.Delete();
+                Sheet.conditionalFormattings.RemoveAll(f => f.Ranges.Any(r => ranges.Any(c => c.Row == r.Row && c.Column == r.Column && c.RowCount == r.RowCount && c.ColumnCount == r.ColumnCount)));
+            }
         }
     }
 }

@@ -21,6 +21,9 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
         public int Count => ContainedObjects.Count;
 
+        /// <summary>Set while the designer renames sheets as it reads them back, so the shapes keep their places.</summary>
+        public bool IgnoreUpdateShapeLocation { get; set; }
+
         public int RowPane { get; set; }
 
         public int ColumnPane { get; set; }

@@ -103,7 +103,7 @@ namespace FarPoint.Win.Spread.Model
     }
 
     /// <summary>The grid sheet's cell styles and its default style (-1, -1); rows and columns hold none of their own.</summary>
-    internal sealed class SheetStyleModel : ISheetStyleModel, IOptimizedEnumerationSupport2
+    internal sealed partial class SheetStyleModel : ISheetStyleModel, IOptimizedEnumerationSupport2
     {
         private readonly SheetView sheet;
 

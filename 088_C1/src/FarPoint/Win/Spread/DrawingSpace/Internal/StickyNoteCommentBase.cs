@@ -8,5 +8,8 @@ namespace FarPoint.Win.Spread.DrawingSpace.Internal
 
         /// <summary>The column of the cell whose note the shape shows.</summary>
         public int Column { get; set; }
+
+        /// <summary>The point of the cell the note's shape points at, in the sheet's pixels.</summary>
+        public System.Drawing.Point AnchorPoint { get; set; }
     }
 }
