@@ -65,6 +65,8 @@ namespace SpreadDesign.Tests
             budget.Columns[1].Width = 90;
             budget.NamedStyles.Add(new NamedStyle("Total") { BackColor = System.Drawing.Color.Gold });
             budget.GroupInfos.Add(new GroupInfo { BackColor = System.Drawing.Color.Azure });
+            budget.VerticalGridLine = new GridLine(GridLineType.None);
+            budget.AsWorksheet().Cells[3, 0, 5, 0].EntireRow.Group();
 
             string code = session.Server.WriteDesignerCode(form, out var errors);
 
@@ -81,12 +83,14 @@ namespace SpreadDesign.Tests
             Assert.Contains("namedStyle1.BackColor = System.Drawing.Color.Gold;", code);
             Assert.Contains("this.fpSpread1_Sheet2.NamedStyles.Add(namedStyle1);", code);
             Assert.Contains("this.fpSpread1_Sheet2.GroupInfos.Add(groupInfo1);", code);
-            Assert.DoesNotContain(errors, e => e.ToString().Contains("NamedStyles") || e.ToString().Contains("GroupInfos"));
+            Assert.Empty(errors);
             // the sheet's serializer: the created sheet is reset, its named styles start from a new collection, and its
             // settings are written in R1C1, the sheet's A1 set back last
             int reset = code.IndexOf("this.fpSpread1_Sheet2.Reset();"), fresh = code.IndexOf("this.fpSpread1_Sheet2.NamedStyles = new FarPoint.Win.Spread.NamedStyleCollection();");
             Assert.True(code.IndexOf("this.fpSpread1_Sheet2 = new FarPoint.Win.Spread.SheetView();") < reset && reset < fresh && fresh < code.IndexOf("this.fpSpread1_Sheet2.NamedStyles.Add(namedStyle1);"));
             Assert.DoesNotContain("this.fpSpread1_Sheet1.NamedStyles = new", code);
+            Assert.Contains("this.fpSpread1_Sheet2.AddRangeGroup(3, 3, true);", code);
+            Assert.Contains("this.fpSpread1_Sheet2.VerticalGridLine = new FarPoint.Win.Spread.GridLine(FarPoint.Win.Spread.GridLineType.None, System.Drawing.Color.Empty, ", code);
             Assert.EndsWith("this.fpSpread1_Sheet2.ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle.A1;" + Environment.NewLine, code);
         }
 

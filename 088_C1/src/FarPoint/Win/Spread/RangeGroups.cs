@@ -49,6 +49,13 @@ namespace FarPoint.Win.Spread
             return rows ? layout?._rowOutline : layout?._columnOutline;
         }
 
+        /// <summary>Groups the rows (or columns) from the index on, one level deeper.</summary>
+        public void AddRangeGroup(int index, int count, bool rows)
+        {
+            IRange range = rows ? AsWorksheet().Cells[index, 0, index + count - 1, 0] : AsWorksheet().Cells[0, index, 0, index + count - 1];
+            (rows ? range.EntireRow : range.EntireColumn).Group();
+        }
+
         public int GetRangeGroupLevels(bool rows) => GetOutline(rows)?.MaxOutlineLevel ?? 0;
 
         public RangeGroupInfo[] GetRangeGroupInfo(int level, bool rows)

@@ -15,6 +15,7 @@ namespace FarPoint.Win.Spread
     public enum GridLineType { None, Flat, Raised, Lowered }
 
     /// <summary>The lines between cells in one direction; an empty Color paints in the sheet's GridLineColor.</summary>
+    [System.ComponentModel.TypeConverter(typeof(GridLineConverter))]
     public class GridLine
     {
         public GridLine(GridLineType type) : this(type, Color.Empty, SystemColors.ControlLightLight, SystemColors.ControlDark)
@@ -56,6 +57,22 @@ namespace FarPoint.Win.Spread
                 return;
             using (var pen = new Pen(Type == GridLineType.Raised ? ShadowColor : HighlightColor, Width))
                 g.DrawLine(pen, x1 + dx, y1 + dy, x2 + dx, y2 + dy);
+        }
+    }
+
+    /// <summary>Writes a grid line in the form's code as its constructor call (the line can't be changed, only replaced).</summary>
+    public class GridLineConverter : System.ComponentModel.TypeConverter
+    {
+        public override bool CanConvertTo(System.ComponentModel.ITypeDescriptorContext context, System.Type destinationType)
+            => destinationType == typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor) || base.CanConvertTo(context, destinationType);
+
+        public override object ConvertTo(System.ComponentModel.ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, System.Type destinationType)
+        {
+            if (destinationType == typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor) && value is GridLine line)
+                return new System.ComponentModel.Design.Serialization.InstanceDescriptor(
+                    typeof(GridLine).GetConstructor(new[] { typeof(GridLineType), typeof(Color), typeof(Color), typeof(Color), typeof(int) }),
+                    new object[] { line.Type, line.Color, line.HighlightColor, line.ShadowColor, line.Width });
+            return base.ConvertTo(context, culture, value, destinationType);
         }
     }
 
