@@ -56,6 +56,17 @@ namespace FarPoint.Win.Spread
             (rows ? range.EntireRow : range.EntireColumn).Group();
         }
 
+        /// <summary>Shows (expand) or hides the rows (or columns) of the group of the level (1 for the outermost) that holds the index.</summary>
+        public void ExpandRangeGroup(int level, int index, bool rows, bool expand)
+        {
+            foreach (RangeGroupInfo group in GetRangeGroupInfo(level, rows) ?? new RangeGroupInfo[0])
+                if (group.Start <= index && index <= group.End)
+                {
+                    IRange range = rows ? AsWorksheet().Cells[group.Start, 0, group.End, 0] : AsWorksheet().Cells[0, group.Start, 0, group.End];
+                    (rows ? range.EntireRow : range.EntireColumn).Hidden = !expand;
+                }
+        }
+
         public int GetRangeGroupLevels(bool rows) => GetOutline(rows)?.MaxOutlineLevel ?? 0;
 
         public RangeGroupInfo[] GetRangeGroupInfo(int level, bool rows)
