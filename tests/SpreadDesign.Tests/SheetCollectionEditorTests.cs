@@ -68,6 +68,7 @@ namespace SpreadDesign.Tests
             budget.VerticalGridLine = new GridLine(GridLineType.None);
             budget.AsWorksheet().Cells[3, 0, 5, 0].EntireRow.Group();
             budget.ExpandRangeGroup(1, 4, true, false);
+            budget.AddCustomName("Rate", "$B$2", 0, 0, false, "the rate");
 
             string code = session.Server.WriteDesignerCode(form, out var errors);
 
@@ -90,6 +91,7 @@ namespace SpreadDesign.Tests
             int reset = code.IndexOf("this.fpSpread1_Sheet2.Reset();"), fresh = code.IndexOf("this.fpSpread1_Sheet2.NamedStyles = new FarPoint.Win.Spread.NamedStyleCollection();");
             Assert.True(code.IndexOf("this.fpSpread1_Sheet2 = new FarPoint.Win.Spread.SheetView();") < reset && reset < fresh && fresh < code.IndexOf("this.fpSpread1_Sheet2.NamedStyles.Add(namedStyle1);"));
             Assert.DoesNotContain("this.fpSpread1_Sheet1.NamedStyles = new", code);
+            Assert.Contains("this.fpSpread1_Sheet2.AddCustomName(\"Rate\", \"Budget!R2C2\", 0, 0, false, \"the rate\");", code);
             Assert.Contains("this.fpSpread1_Sheet2.AddRangeGroup(3, 3, true);" + Environment.NewLine + "this.fpSpread1_Sheet2.ExpandRangeGroup(1, 5, true, false);", code);
             Assert.Contains("this.fpSpread1_Sheet2.VerticalGridLine = new FarPoint.Win.Spread.GridLine(FarPoint.Win.Spread.GridLineType.None, System.Drawing.Color.Empty, ", code);
             Assert.EndsWith("this.fpSpread1_Sheet2.ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle.A1;" + Environment.NewLine, code);
