@@ -69,6 +69,8 @@ namespace SpreadDesign.Tests
             budget.AsWorksheet().Cells[3, 0, 5, 0].EntireRow.Group();
             budget.ExpandRangeGroup(1, 4, true, false);
             budget.AddCustomName("Rate", "$B$2", 0, 0, false, "the rate");
+            budget.AddValidation(new[] { new FarPoint.Win.Spread.Model.CellRange(1, 1, 1, 1) }, GrapeCity.Spreadsheet.DataValidationType.WholeNumber,
+                GrapeCity.Spreadsheet.DataValidationOperator.Between, GrapeCity.Spreadsheet.DataValidationErrorStyle.Stop, "1", "10", true, true, true, null, null, true, "Rate", null);
 
             string code = session.Server.WriteDesignerCode(form, out var errors);
 
@@ -87,14 +89,18 @@ namespace SpreadDesign.Tests
             Assert.Contains("this.fpSpread1_Sheet2.GroupInfos.Add(groupInfo1);", code);
             Assert.Empty(errors);
             // the sheet's serializer: the created sheet is reset, its named styles start from a new collection, and its
-            // settings are written in R1C1, the sheet's A1 set back last
+            // settings are written in R1C1, the sheet's A1 set back
             int reset = code.IndexOf("this.fpSpread1_Sheet2.Reset();"), fresh = code.IndexOf("this.fpSpread1_Sheet2.NamedStyles = new FarPoint.Win.Spread.NamedStyleCollection();");
             Assert.True(code.IndexOf("this.fpSpread1_Sheet2 = new FarPoint.Win.Spread.SheetView();") < reset && reset < fresh && fresh < code.IndexOf("this.fpSpread1_Sheet2.NamedStyles.Add(namedStyle1);"));
             Assert.DoesNotContain("this.fpSpread1_Sheet1.NamedStyles = new", code);
             Assert.Contains("this.fpSpread1_Sheet2.AddCustomName(\"Rate\", \"Budget!R2C2\", 0, 0, false, \"the rate\");", code);
             Assert.Contains("this.fpSpread1_Sheet2.AddRangeGroup(3, 3, true);" + Environment.NewLine + "this.fpSpread1_Sheet2.ExpandRangeGroup(1, 5, true, false);", code);
             Assert.Contains("this.fpSpread1_Sheet2.VerticalGridLine = new FarPoint.Win.Spread.GridLine(FarPoint.Win.Spread.GridLineType.None, System.Drawing.Color.Empty, ", code);
-            Assert.EndsWith("this.fpSpread1_Sheet2.ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle.A1;" + Environment.NewLine, code);
+            // and, after it, the sheet's validations as their ranges and settings
+            Assert.EndsWith("this.fpSpread1_Sheet2.ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle.A1;" + Environment.NewLine
+                + "fpSpread1_Sheet2.AddValidation(new FarPoint.Win.Spread.Model.CellRange[] {" + Environment.NewLine
+                + "            new FarPoint.Win.Spread.Model.CellRange(1, 1, 1, 1)}, GrapeCity.Spreadsheet.DataValidationType.WholeNumber, "
+                + "GrapeCity.Spreadsheet.DataValidationOperator.Between, GrapeCity.Spreadsheet.DataValidationErrorStyle.Stop, \"1\", \"10\", true, true, true, null, null, true, \"Rate\", null);" + Environment.NewLine, code);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 namespace FarPoint.Win.Spread.Model
 {
     /// <summary>A block of cells: its first row and column and how many rows and columns it covers.</summary>
+    [System.ComponentModel.TypeConverter(typeof(CellRangeConverter))]
     public class CellRange
     {
         public CellRange(int row, int column, int rowCount, int columnCount)
@@ -48,6 +49,22 @@ namespace FarPoint.Win.Spread.Model
         public override string ToString()
         {
             return $"R{Row + 1}C{Column + 1}:R{Row + RowCount}C{Column + ColumnCount}";
+        }
+    }
+
+    /// <summary>Writes a block of cells in the form's code as its constructor call.</summary>
+    public class CellRangeConverter : System.ComponentModel.TypeConverter
+    {
+        public override bool CanConvertTo(System.ComponentModel.ITypeDescriptorContext context, System.Type destinationType)
+            => destinationType == typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor) || base.CanConvertTo(context, destinationType);
+
+        public override object ConvertTo(System.ComponentModel.ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, System.Type destinationType)
+        {
+            if (destinationType == typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor) && value is CellRange range)
+                return new System.ComponentModel.Design.Serialization.InstanceDescriptor(
+                    typeof(CellRange).GetConstructor(new[] { typeof(int), typeof(int), typeof(int), typeof(int) }),
+                    new object[] { range.Row, range.Column, range.RowCount, range.ColumnCount });
+            return base.ConvertTo(context, culture, value, destinationType);
         }
     }
 }
