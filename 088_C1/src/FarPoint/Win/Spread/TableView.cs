@@ -10,6 +10,7 @@ namespace FarPoint.Win.Spread
     /// A table of a sheet as the grid sees it. The table itself is held by the sheet's worksheet
     /// (SheetView.AsWorksheet()), as its conditional formats and sparklines are; the grid does not paint it.
     /// </summary>
+    [System.ComponentModel.Design.Serialization.DesignerSerializer("GrapeCity.Win.Spread.Design.Surface.Core.TableViewCodeDomSerializer, GrapeCity.Win.Spread.Design.Surface.Core", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
     public class TableView
     {
         private readonly Table table;
@@ -87,13 +88,25 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>The formula of the column's data cells (a calculated column), or null.</summary>
-        public string DataFormula => column.DataBodyRange != null && column.DataBodyRange[0, 0].HasFormula == true ? column.DataBodyRange[0, 0].Formula : null;
+        public string DataFormula
+        {
+            get { return column.DataBodyRange != null && column.DataBodyRange[0, 0].HasFormula == true ? column.DataBodyRange[0, 0].Formula : null; }
+            set { column.DataBodyRange.Formula = value; }
+        }
 
         /// <summary>The total cell's formula, or null.</summary>
-        public string TotalFormula => column.Total != null && column.Total.HasFormula == true ? column.Total.Formula : null;
+        public string TotalFormula
+        {
+            get { return column.Total != null && column.Total.HasFormula == true ? column.Total.Formula : null; }
+            set { column.Total.Formula = value; }
+        }
 
         /// <summary>The total cell's text when it holds no formula, or null.</summary>
-        public string TotalLabel => column.Total != null && column.Total.HasFormula != true ? column.Total.Value as string : null;
+        public string TotalLabel
+        {
+            get { return column.Total != null && column.Total.HasFormula != true ? column.Total.Value as string : null; }
+            set { column.Total.Value = value; }
+        }
 
         public StyleInfo DataCellStyle { get; set; }
 
@@ -122,6 +135,18 @@ namespace FarPoint.Win.Spread
         public int Count => ((ITable)table).TableColumns.Count;
 
         public TableViewColumn this[int index] => views.GetValue(((ITable)table).TableColumns[index], c => new TableViewColumn(c));
+
+        /// <summary>A column by its name, or null.</summary>
+        public TableViewColumn this[string name]
+        {
+            get
+            {
+                for (int index = 0; index < Count; index++)
+                    if (this[index].Name == name)
+                        return this[index];
+                return null;
+            }
+        }
     }
 
     public partial class SheetView
