@@ -25,7 +25,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page
 		{
 			get
 			{
-				return Resources.GetString(_resourceKey);
+				return AssemblyResources.Resources.GetString(_resourceKey);
 			}
 		}
 	}
@@ -178,7 +178,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page
 		private static string GetValueText(CultureInfo culture, object value)
 		{
 			var s = ((bool)value) ? bool.TrueString : bool.FalseString;
-			return Resources.StringsManager.GetString(s, culture) ?? s;
+			return AssemblyResources.Resources.StringsManager.GetString(s, culture) ?? s;
 		}
 
 		private object GetValue(CultureInfo culture, string text)

@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Drawing.Core;
 using GrapeCity.QuaveRen.Export.Word.Internal;
 using GrapeCity.QuaveRen.Export.Word.Page.AssemblyResources;
+using GrapeCity.QuaveRen.Export.Word.Page.Renderers;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.IO;
@@ -119,7 +120,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page
 						var provider = new MhtStreamProvider(documentName);
 						try
 						{
-							using (var renderer = new WordDocumentExporter(report, provider, documentSettings, new DocRenderersFactory(linebreaking), textMetrics))
+							using (var renderer = new WordRenderer(report, provider, documentSettings, new DocRenderersFactory(linebreaking), textMetrics))
 							{
 								renderer.Render(cancel);
 							}
@@ -134,7 +135,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page
 					}
 					else
 					{
-						using (var renderer = new WordDocumentExporter(report, streams, documentSettings, new DocRenderersFactory(linebreaking), textMetrics))
+						using (var renderer = new WordRenderer(report, streams, documentSettings, new DocRenderersFactory(linebreaking), textMetrics))
 						{
 							renderer.Render(cancel);
 						}
