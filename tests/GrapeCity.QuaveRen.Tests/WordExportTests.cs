@@ -1,15 +1,15 @@
 using System;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Validation;
 using DocumentFormat.OpenXml.Wordprocessing;
 using GrapeCity.QuaveRen.Core.Export.Word;
 using GrapeCity.QuaveRen.Core.Export.Word.Settings;
-using GrapeCity.QuaveRen.Drawing.Core;
+using GrapeCity.QuaveRen.Export.Word.Page;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.IO;
@@ -18,8 +18,9 @@ using Xunit;
 
 namespace GrapeCity.QuaveRen.Tests
 {
-	// The page report Word export: 122's DocxRenderer over the run report's one section, on PageReportRunTests' table
-	// (two customer groups, a page break after each), with the fonts and name resolver the Word rendering extension passes.
+	// The page report Word export: 134's WordRenderingExtension handed the run report as PageDocument.Render hands it, on
+	// PageReportRunTests' table (two customer groups, a page break after each): 122's DocxRenderer for .docx, the HTML
+	// Word writer for .doc.
 	public class WordExportTests
 	{
 		// The table report with a title text box above the table and a page header.
@@ -28,19 +29,34 @@ namespace GrapeCity.QuaveRen.Tests
   <Body><ReportItems><Textbox Name=""TitleBox""><Value>Order lines</Value><Height>0.25in</Height><Width>3in</Width></Textbox>")
 			.Replace("<Table Name=\"OrdersTable\">", "<Table Name=\"OrdersTable\"><Top>0.5in</Top>");
 
-		private static MemoryStream Export(WordExportSettings settings, string rdlx = null)
+		// The settings the Word rendering extension is handed: an Open XML package, plus the given names and values.
+		private static NameValueCollection Docx(params string[] namesAndValues)
+		{
+			var settings = new NameValueCollection { { "FileFormat", "OOXML" } };
+			for (var i = 0; i < namesAndValues.Length; i += 2)
+				settings.Add(namesAndValues[i], namesAndValues[i + 1]);
+			return settings;
+		}
+
+		private static MemoryStream Export(NameValueCollection settings, string rdlx = null)
 		{
 			using (var report = new PageReport(new StringReader(rdlx ?? PageReportRunTests.Rdlx)))
 			{
 				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
 				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
+				var word = new WordRenderingExtension();
 				// Unlicensed, Render is refused; the run starts behind that check, with the step Render takes next.
-				Assert.Throws<LicenseException>(() => report.Document.Render(new GrapeCity.QuaveRen.Export.Excel.Page.ExcelRenderingExtension(), new MemoryStreamProvider()));
+				Assert.Throws<LicenseException>(() => report.Document.Render(word, new MemoryStreamProvider(), settings));
 				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
 					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
-				var fonts = run.GetService(typeof(IFontsFactory)) as IFontsFactory ?? new FontsFactory(true, null, null, true);
+				var streams = new MemoryStreamProvider();
+				word.Render(run, streams, settings);
 				var output = new MemoryStream();
-				DocxRenderer.Render(run, output, settings, new GdiRenderersFactory(null), CancellationToken.None, new TextMetricsProvider(fonts));
+				using (var stream = streams.GetPrimaryStream().OpenStream())
+				{
+					stream.Position = 0;
+					stream.CopyTo(output);
+				}
 				output.Position = 0;
 				return output;
 			}
@@ -49,7 +65,7 @@ namespace GrapeCity.QuaveRen.Tests
 		[Fact]
 		public void PageReportToDocxWritesTheTableTextWithAPageBreakBeforeTheSecondGroup()
 		{
-			using (var doc = WordprocessingDocument.Open(Export(new WordExportSettings()), false))
+			using (var doc = WordprocessingDocument.Open(Export(Docx()), false))
 			{
 				// The parts are valid Word 2013 markup (cells start with their properties, paragraphs with theirs, the
 				// compatibility mode is a Word version), but for the export's own hex bookmark ids.
@@ -74,7 +90,7 @@ namespace GrapeCity.QuaveRen.Tests
 		[Fact]
 		public void TextBoxesBecomeParagraphsInTheBodyAndInThePageHeader()
 		{
-			using (var doc = WordprocessingDocument.Open(Export(new WordExportSettings(), TitledRdlx), false))
+			using (var doc = WordprocessingDocument.Open(Export(Docx(), TitledRdlx), false))
 			{
 				var body = doc.MainDocumentPart.Document.Body;
 				Assert.Empty(new OpenXmlValidator(DocumentFormat.OpenXml.FileFormatVersions.Office2013).Validate(doc)
@@ -89,10 +105,7 @@ namespace GrapeCity.QuaveRen.Tests
 		[Fact]
 		public void WordSecurityWritesTheWriteProtectionTheSettingsAskFor()
 		{
-			var settings = new WordExportSettings();
-			settings.SecuritySettings.WritePassword = "secret";
-			settings.SecuritySettings.ReadOnlyRecommended = true;
-			using (var doc = WordprocessingDocument.Open(Export(settings), false))
+			using (var doc = WordprocessingDocument.Open(Export(Docx("WritePassword", "secret", "ReadOnlyRecommended", "True")), false))
 			{
 				var protection = doc.MainDocumentPart.DocumentSettingsPart.Settings.GetFirstChild<WriteProtection>();
 				Assert.True(protection.Recommended.Value);
@@ -100,8 +113,33 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(64, Convert.FromBase64String(protection.HashValue.Value).Length);
 				Assert.Equal(16, Convert.FromBase64String(protection.SaltValue.Value).Length);
 			}
-			using (var doc = WordprocessingDocument.Open(Export(new WordExportSettings()), false))
+			using (var doc = WordprocessingDocument.Open(Export(Docx()), false))
 				Assert.Null(doc.MainDocumentPart.DocumentSettingsPart.Settings.GetFirstChild<WriteProtection>());
+		}
+
+		[Fact]
+		public void AnOpenPasswordEncryptsThePackage()
+		{
+			// The encrypted package stands in a compound file (its signature D0 CF 11 E0), which no longer opens as a package.
+			var output = Export(Docx("Password", "secret"));
+			Assert.Equal(new byte[] { 0xD0, 0xCF, 0x11, 0xE0 }, output.ToArray().Take(4));
+			Assert.ThrowsAny<Exception>(() => WordprocessingDocument.Open(output, false));
+		}
+
+		[Fact]
+		public void PageReportToDocWritesWordHtmlWithTheTableTextAndASectionPerPage()
+		{
+			// The default format: HTML that Word opens, the table's cells in a table, each report page a Word section.
+			var html = new StreamReader(Export(new NameValueCollection { { "Title", "Orders" } })).ReadToEnd();
+			Assert.StartsWith("<html xmlns:v=\"urn:schemas-microsoft-com:vml\"", html);
+			Assert.Contains("<meta name=\"ProgId\" content=\"Word.Document\" />", html);
+			Assert.Contains("<title>Orders</title>", html);
+			foreach (var text in new[] { "Alice", "Bob", "Line", "50" })
+				Assert.Contains(">" + text + "<", html);
+			Assert.Contains("<div class=\"Section2\">", html);
+			Assert.DoesNotContain("Section3", html);
+			Assert.Equal(1, html.Split(new[] { "mso-break-type:section-break" }, StringSplitOptions.None).Length - 1);
+			Assert.EndsWith("</html>", html.TrimEnd());
 		}
 
 		[Fact]

@@ -6,7 +6,7 @@ using GrapeCity.QuaveRen.Core.Export.Word;
 using GrapeCity.QuaveRen.Core.Export.Word.Settings;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Drawing.Core;
-using GrapeCity.QuaveRen.Export.Word.Internal;
+using GrapeCity.QuaveRen.Export.Image.Page;
 using GrapeCity.QuaveRen.Export.Word.Page.AssemblyResources;
 using GrapeCity.QuaveRen.Export.Word.Page.Renderers;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
@@ -61,11 +61,11 @@ namespace GrapeCity.QuaveRen.Export.Word.Page
 			// defaults.
 			if (report == null)
 			{
-				throw new System.ArgumentException(Resources.GetString(ResourceKey.ReportNullMessage), "report");
+				throw new System.ArgumentException(AssemblyResources.Resources.GetString(ResourceKey.ReportNullMessage), "report");
 			}
 			if (streams == null)
 			{
-				throw new System.ArgumentException(Resources.GetString(ResourceKey.StreamsNullMessage), "streams");
+				throw new System.ArgumentException(AssemblyResources.Resources.GetString(ResourceKey.StreamsNullMessage), "streams");
 			}
 			Settings reportSettings = new Settings();
 			if (settings != null)
@@ -78,11 +78,8 @@ namespace GrapeCity.QuaveRen.Export.Word.Page
 			{
 				// Uses the report's own font service when it has one, otherwise the global fonts,
 				// so line breaking matches the report's fonts.
-				var linebreaking = report.GetService(typeof(IFontsFactory)) as IFontsFactory ?? GlobalFonts.Fonts;
-				var textMetrics = new TextMetricsProvider(linebreaking, new TextMetricsProvider.TextSettings
-				{
-					LineBreaking = reportSettings.LineBreaking ?? report.GetLineBreaking()
-				});
+				var linebreaking = report.GetService(typeof(IFontsFactory)) as IFontsFactory ?? FontsFactory.Instance;
+				var textMetrics = new TextMetricsProvider(linebreaking);
 				if (documentSettings.IsDocx)
 				{
 					// A TOC that updates itself needs a macro, so the file is written as docm
@@ -95,7 +92,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page
 						// Settings object.
 						var wordSettings = new WordExportSettings(settings);
 						DocxRenderer.Render(report, primaryStream, wordSettings,
-							new DocRenderersFactory(linebreaking), cancel,
+							new BitmapRenderersFactory(linebreaking), cancel,
 							textMetrics);
 						// Runs while the primary stream is still open, because encryption rewrites
 						// that stream in place.
@@ -120,7 +117,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page
 						var provider = new MhtStreamProvider(documentName);
 						try
 						{
-							using (var renderer = new WordRenderer(report, provider, documentSettings, new DocRenderersFactory(linebreaking), textMetrics))
+							using (var renderer = new WordRenderer(report, provider, documentSettings, new BitmapRenderersFactory(linebreaking), textMetrics))
 							{
 								renderer.Render(cancel);
 							}
@@ -135,7 +132,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page
 					}
 					else
 					{
-						using (var renderer = new WordRenderer(report, streams, documentSettings, new DocRenderersFactory(linebreaking), textMetrics))
+						using (var renderer = new WordRenderer(report, streams, documentSettings, new BitmapRenderersFactory(linebreaking), textMetrics))
 						{
 							renderer.Render(cancel);
 						}

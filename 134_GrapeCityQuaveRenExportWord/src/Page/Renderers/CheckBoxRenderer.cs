@@ -172,12 +172,10 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Renderers
 			float marginLeft = layoutArea != null ? location.X : 0f;
 			float marginTop = layoutArea != null ? location.Y : 0f;
 
-			// The value is treated as twips throughout; the px unit only tags the length and does
-			// not change the number of inches.
-			var marginLeftLength = Length.FromTwips(marginLeft + offsetX, Length.Unit.px);
+			var marginLeftLength = Length.FromTwips(marginLeft + offsetX);
 			var marginLeftInches = marginLeftLength.ToInches();
 			styleBuilder.AppendFormat(CultureInfo.InvariantCulture, "margin-left:{0}in;", marginLeftInches);
-			var marginTopLength = Length.FromTwips(marginTop + offsetY, Length.Unit.px);
+			var marginTopLength = Length.FromTwips(marginTop + offsetY);
 			var marginTopInches = marginTopLength.ToInches();
 			styleBuilder.AppendFormat(CultureInfo.InvariantCulture, "margin-top:{0}in;", marginTopInches);
 
@@ -267,10 +265,10 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Renderers
 				// check occupies, so text does not overlap it.
 				ApplyExtraPaddings(ref paddingLeft, ref paddingTop, ref paddingRight, ref paddingBottom);
 				return string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}",
-					Length.FromTwips(paddingLeft, Length.Unit.pt),
-					Length.FromTwips(paddingTop, Length.Unit.pt),
-					Length.FromTwips(paddingRight, Length.Unit.pt),
-					Length.FromTwips(paddingBottom, Length.Unit.pt));
+					Length.FromTwips(paddingLeft, Length.Unit.Points),
+					Length.FromTwips(paddingTop, Length.Unit.Points),
+					Length.FromTwips(paddingRight, Length.Unit.Points),
+					Length.FromTwips(paddingBottom, Length.Unit.Points));
 			}
 		}
 

@@ -9,8 +9,9 @@ using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Export.Word.Page.Tools;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
-using FontStyle = GrapeCity.QuaveRen.Document.Drawing.FontStyle;
+using FontStyle = GrapeCity.QuaveRen.Drawing.FontStyleEx;
 using ArFontStyle = GrapeCity.QuaveRen.Drawing.FontStyle;
+using FontWeight = GrapeCity.QuaveRen.Drawing.FontWeight;
 
 namespace GrapeCity.QuaveRen.Export.Word.Page.Renderers
 {
@@ -330,7 +331,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Renderers
             {
                 switch (shape.ShapeStyle)
                 {
-                    case ShapeStyle.RoundRectangle:
+                    case ShapeStyle.RoundRect:
                         return ShapeTypeRoundRect;
                     case ShapeStyle.Ellipse:
                         return ShapeTypeEllipse;
@@ -645,7 +646,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Renderers
             //font
             builder.AppendFormat("color:{0};", Utils.GetCSSColor(style.Color));
             if (!string.IsNullOrEmpty(style.FontFamily))
-                builder.AppendFormat("font-family:{0};", GrapeCity.QuaveRen.Core.Rendering.Tools.StringExtensions.CssEncode(style.FontFamily));
+                builder.AppendFormat("font-family:{0};", GrapeCity.QuaveRen.ReportsCore.Tools.StringExtensions.CssEncode(style.FontFamily));
             // The FontSize and CharacterSpacing lengths are written using their own string form,
             // unit included.
             if (style.FontSize.ToPoints() != 0)

@@ -8,9 +8,8 @@ using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Layout;
 using GrapeCity.QuaveRen.PageReportModel;
+using TargetDeviceKind = GrapeCity.QuaveRen.Extensibility.Rendering.Components.TargetDeviceKind;
 using ILayoutAreaCollapsible = GrapeCity.QuaveRen.Extensibility.Layout.ILayoutAreaCollapsible;
-using PageRect = GrapeCity.QuaveRen.Rendering.Page.Rect;
-using PageSize = GrapeCity.QuaveRen.Rendering.Page.Size;
 
 namespace GrapeCity.QuaveRen.Export.Word.Page.Renderers
 {
@@ -133,7 +132,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Renderers
                 throw new NullReferenceException("spanResolver");
 
             var isCellBasedResolveMethod =
-                spanResolver.SpanResolveMethod == SpanCellResolveMethod.CellBased;
+                spanResolver.SpanResolveMethod == SpanCellResolveMethod.NullCell;
 
 
             // Find beginning of table
@@ -237,7 +236,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Renderers
 
                         // Cell styling is only written when the owner is visible on the current
                         // target device. The td itself is always emitted.
-                        if (LayersUtils.IsVisible(areaToRender.ContentRange.Owner.TargetDevice, context.Target))
+                        if (LayersUtils.IsVisible((TargetDeviceKind)areaToRender.ContentRange.Owner.TargetDevice, (TargetDeviceKind)context.Target))
                         {
                             _htmlWriter.WriteStyle(GetTableStyle(areaToRender, TableItem.Cell));
                         }
@@ -287,7 +286,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Renderers
             }
 
             _htmlWriter.WriteBeginTag("p"); 
-            if (LayersUtils.IsVisible(textbox.TargetDevice, context.Target))
+            if (LayersUtils.IsVisible((TargetDeviceKind)textbox.TargetDevice, (TargetDeviceKind)context.Target))
             {
                 var textValue = Utils.GetTextBoxValue(cellArea, context.RenderersFactory, context.BookmarkService);
                 var emptyTextBox = string.IsNullOrEmpty(textValue);

@@ -323,7 +323,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Renderers
 
                 // The evaluation notice sits outside the section div, after the page content, so
                 // it is not clipped by any section.
-                var evalPos = layoutPage.CalculateEvaluationBounds(masterReport.EvaluationPosition, true);
+                var evalPos = layoutPage.CalculateEvaluationBounds(true, masterReport.EvaluationPosition);
                 RenderEval(evalPos.Left, evalPos.Top, _layout.EvaluationMessage, htmlWriter);
                 // Renderers queue text boxes here that must be written after the page. The queue
                 // is cleared each page so entries never carry over to the next page.

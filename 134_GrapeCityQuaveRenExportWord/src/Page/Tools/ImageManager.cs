@@ -16,7 +16,6 @@ using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.QuaveRen.ReportsCore.Tools;
 using Resources = GrapeCity.QuaveRen.Export.Word.Page.AssemblyResources.Resources;
 using ResourceKey = GrapeCity.QuaveRen.Export.Word.Page.AssemblyResources.ResourceKey;
-using GrapeCity.QuaveRen.Rendering.Components.LayoutArea;
 
 namespace GrapeCity.QuaveRen.Export.Word.Page.Tools
 {
@@ -83,7 +82,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Tools
 						? result
 						: BackgroundRepeatOption.NoRepeat;
 
-				var fontsFactory = (((IServiceProvider)layoutArea.ReportItem).GetService(typeof(IFontsFactory)) as IFontsFactory) ?? GrapeCity.QuaveRen.GlobalFonts.Fonts;
+				var fontsFactory = (((IServiceProvider)layoutArea.ReportItem).GetService(typeof(IFontsFactory)) as IFontsFactory) ?? FontsFactory.Instance;
 
 				// The report item's declared size wins whenever either dimension is set; the
 				// laid-out area size is used only when both are undefined.
@@ -133,7 +132,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Tools
 			float extWidth = (width * dpiX) / 1440f;
 			float extHeight = (height * dpiY) / 1440f;
 
-			return dataVisualizer.GetImage((int)extWidth, (int)extHeight, dpiX, dpiY, repeatOption, (IFontsFactory)null);
+			return dataVisualizer.GetImage((int)extWidth, (int)extHeight, dpiX, dpiY, repeatOption);
 		}
 
 		public string GetResourceImageKey(string fileName, WordRendererContext context)
@@ -337,13 +336,13 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Tools
 			StreamInfo streamInfo = context.StreamProvider.CreateSecondaryStream(name, mimeType, GetFileExtension(mimeType));
 			if (streamInfo == null)
 			{
-				throw new InvalidOperationException(Resources.GetString(ResourceKey.StreamsNullMessage));
+				throw new InvalidOperationException(AssemblyResources.Resources.GetString(ResourceKey.StreamsNullMessage));
 			}
 
 			Stream stream = streamInfo.OpenStream();
 			if (stream == null || !stream.CanWrite)
 			{
-				throw new InvalidOperationException(Resources.GetString(ResourceKey.StreamsNullMessage));
+				throw new InvalidOperationException(AssemblyResources.Resources.GetString(ResourceKey.StreamsNullMessage));
 			}
 
 			try

@@ -1,22 +1,25 @@
 using System.Collections;
 using System.IO;
-using System.Web.UI;
+using System.Web;
 
 namespace GrapeCity.QuaveRen.Export.Word.Page.Tools
 {
 	/// <summary>
 	/// Writes the HTML that Word opens as a document (written from its callers): the html element
 	/// with the Office and VML namespaces, the head with Word's ProgId, VML shapes, bookmarks and
-	/// links. Attribute values are HTML-encoded; text is written as given.
+	/// links. A start tag stays open for attributes until content, another tag or an end follows;
+	/// attribute values are HTML-encoded, text is written as given.
 	/// </summary>
-	internal sealed class WordHtmlWriter : HtmlTextWriter
+	internal sealed class WordHtmlWriter
 	{
+		private readonly TextWriter _writer;
 		/// <summary>The tag last begun, which <see cref="WriteFullEndElement"/> ends.</summary>
 		private string _openTag;
+		private bool _tagOpen;
 
 		public WordHtmlWriter(TextWriter writer)
-			: base(writer, string.Empty)
 		{
+			_writer = writer;
 		}
 
 		public void StartHtmlDocument()
@@ -32,14 +35,16 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Tools
 
 		public void StartHead()
 		{
-			WriteFullBeginTag("head");
+			WriteBeginTag("head");
+			CloseTag();
 			WriteLine();
 			WriteLine(Constants.ProgIdMetaTag);
 		}
 
 		public void StartStyle()
 		{
-			WriteFullBeginTag("style");
+			WriteBeginTag("style");
+			CloseTag();
 			WriteLine();
 		}
 
@@ -49,15 +54,17 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Tools
 			WriteLine();
 		}
 
-		public override void WriteBeginTag(string tagName)
+		public void WriteBeginTag(string tagName)
 		{
+			CloseTag();
+			_writer.Write("<" + tagName);
 			_openTag = tagName;
-			base.WriteBeginTag(tagName);
+			_tagOpen = true;
 		}
 
-		public override void WriteAttribute(string name, string value)
+		public void WriteAttribute(string name, string value)
 		{
-			base.WriteAttribute(name, value, true);
+			_writer.Write(" " + name + "=\"" + HttpUtility.HtmlAttributeEncode(value) + "\"");
 		}
 
 		public void WriteStyle(string style)
@@ -65,23 +72,54 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Tools
 			WriteAttribute("style", style);
 		}
 
-		/// <summary>Ends the start tag begun, for content to follow.</summary>
+		/// <summary>Ends the start tag begun, if it is still open, for content to follow.</summary>
 		public void CloseTag()
 		{
-			Write(TagRightChar);
+			if (_tagOpen)
+			{
+				_writer.Write(">");
+				_tagOpen = false;
+			}
 		}
 
 		/// <summary>Ends the tag begun as an empty element.</summary>
 		public void EndTag()
 		{
-			Write(SelfClosingTagEnd);
+			if (_tagOpen)
+			{
+				_writer.Write(" />");
+				_tagOpen = false;
+			}
+		}
+
+		public void WriteEndTag(string tagName)
+		{
+			CloseTag();
+			_writer.Write("</" + tagName + ">");
 		}
 
 		/// <summary>Ends the tag begun and its element at once.</summary>
 		public void WriteFullEndElement()
 		{
-			Write(TagRightChar);
 			WriteEndTag(_openTag);
+		}
+
+		public void Write(string text)
+		{
+			CloseTag();
+			_writer.Write(text);
+		}
+
+		public void WriteLine()
+		{
+			CloseTag();
+			_writer.WriteLine();
+		}
+
+		public void WriteLine(string text)
+		{
+			CloseTag();
+			_writer.WriteLine(text);
 		}
 
 		public void WriteCharEntity(char c)
@@ -127,6 +165,17 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Tools
 		public void WriteEndShape()
 		{
 			WriteEndTag("v:shape");
+		}
+
+		public void Flush()
+		{
+			CloseTag();
+			_writer.Flush();
+		}
+
+		public void Close()
+		{
+			_writer.Close();
 		}
 	}
 }

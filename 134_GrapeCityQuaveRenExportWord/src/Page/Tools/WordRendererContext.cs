@@ -13,6 +13,7 @@ using GrapeCity.QuaveRen.Rendering.Components.ToC;
 using GrapeCity.QuaveRen.Export.Word.Page.Renderers;
 using GrapeCity.QuaveRen.Export.Word.Rdl;
 using GrapeCity.QuaveRen.PageReportModel;
+using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
 
 namespace GrapeCity.QuaveRen.Export.Word.Page.Tools
 {

@@ -20,7 +20,6 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Tools
 		public WordTargetDevice(Settings settings, IReport report)
 		{
 			_supportedFeatures = new Hashtable();
-			_supportedFeatures.Add(Features.SupportsMeasureText, new DeviceCapabilities(false));
 
 			Initialize(settings, report);
 		}
@@ -39,13 +38,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Tools
 					return (DeviceCapabilities)_supportedFeatures[feature];
 				}
 
-				if (feature == Features.FillPageWithDefaultBackgroundColor ||	// Should fill page background with default background color when explicit background is not specified
-				    feature == Features.SupportsStreaming)						// Should use streaming interface to report elements
-				{
-					return new DeviceCapabilities(true);
-				}
-
-				return new DeviceCapabilities(false);
+				return new DeviceCapabilities(false, null);
 			}
 		}
 
@@ -68,13 +61,11 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Tools
 			int bottomMargin = (int) report.BottomMargin.ToTwips();
 			var pageInfo = new SupportedPageInfo(pageWidth, pageHeight, leftMargin, topMargin, rightMargin,
 				bottomMargin);
-			_supportedFeatures.Add(Features.SupportsPageSettings, new DeviceCapabilities(true, pageInfo));
-
-			// The device does not support documents with multiple pages
-			_supportedFeatures.Add(Features.SupportsMultiplePages, new DeviceCapabilities(false));
+			_supportedFeatures.Add(Features.FeaturePagination, new DeviceCapabilities(true, pageInfo));
 
 			// The device supports rendering on DPI grid (resolution)
-			_supportedFeatures.Add(Features.SupportsDeviceDpi, new DeviceCapabilities(true, new SizeF(settings.DpiX, settings.DpiY)));
+			_supportedFeatures.Add(Features.FeatureResoluton, new DeviceCapabilities(true, new SizeF(settings.DpiX, settings.DpiY)));
+			_supportedFeatures.Add(Features.TargetDevice, new DeviceCapabilities(true, settings.Target));
 		}
 
 		#endregion
