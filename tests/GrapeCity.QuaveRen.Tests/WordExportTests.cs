@@ -129,17 +129,24 @@ namespace GrapeCity.QuaveRen.Tests
 		[Fact]
 		public void PageReportToDocWritesWordHtmlWithTheTableTextAndASectionPerPage()
 		{
-			// The default format: HTML that Word opens, the table's cells in a table, each report page a Word section.
-			var html = new StreamReader(Export(new NameValueCollection { { "Title", "Orders" } })).ReadToEnd();
+			// The default format: HTML that Word opens, text boxes as VML text boxes, the table's cells in a table, each
+			// report page a Word section.
+			var html = new StreamReader(Export(new NameValueCollection { { "Title", "Orders" } }, TitledRdlx.Replace("<PageHeader><Height>0.5in</Height>",
+				"<PageHeader><Height>0.5in</Height><PrintOnFirstPage>true</PrintOnFirstPage><PrintOnLastPage>true</PrintOnLastPage>"))).ReadToEnd();
 			Assert.StartsWith("<html xmlns:v=\"urn:schemas-microsoft-com:vml\"", html);
 			Assert.Contains("<meta name=\"ProgId\" content=\"Word.Document\" />", html);
 			Assert.Contains("<title>Orders</title>", html);
-			foreach (var text in new[] { "Alice", "Bob", "Line", "50" })
+			foreach (var text in new[] { "Order lines", "Orders by customer", "Alice", "Bob", "Line", "50" })
 				Assert.Contains(">" + text + "<", html);
+			Assert.Contains("<v:textbox", html);
 			Assert.Contains("<div class=\"Section2\">", html);
 			Assert.DoesNotContain("Section3", html);
 			Assert.Equal(1, html.Split(new[] { "mso-break-type:section-break" }, StringSplitOptions.None).Length - 1);
 			Assert.EndsWith("</html>", html.TrimEnd());
+			// As a web archive, the same HTML is one part of a MIME message.
+			var mht = new StreamReader(Export(new NameValueCollection { { "UseMhtOutput", "True" } })).ReadToEnd();
+			Assert.StartsWith("Content-Type: multipart/related", mht);
+			Assert.Contains("text/html", mht);
 		}
 
 		[Fact]
@@ -149,6 +156,8 @@ namespace GrapeCity.QuaveRen.Tests
 			var output = new MemoryStream();
 			Assert.Throws<ValidationException>(() => DocxRenderer.Render(null, output, settings, new GdiRenderersFactory(null)));
 			Assert.Equal(0, output.Length);
+			// The extension refuses a missing report before it writes.
+			Assert.Throws<ArgumentException>(() => new WordRenderingExtension().Render(null, new MemoryStreamProvider()));
 		}
 	}
 }

@@ -31,7 +31,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Rdl
 
 		public ReportItemRenderer GetRenderer(ILayoutArea area, TargetDeviceKind target)
 		{
-			var item = area.ContentRange?.Owner;
+			var item = area.ReportItem ?? area.ContentRange?.Owner;
 			if (item != null && !LayersUtils.IsVisible((Extensibility.Rendering.Components.TargetDeviceKind)item.TargetDevice, (Extensibility.Rendering.Components.TargetDeviceKind)target))
 			{
 				return null;

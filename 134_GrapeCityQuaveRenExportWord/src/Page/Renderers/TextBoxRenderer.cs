@@ -43,7 +43,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Renderers
 			_layoutArea = layoutArea;
 			_context = context;
 			_htmlWriter = context.WordHtmlWriter;
-			var item = GetReportItem(layoutArea);
+			var item = layoutArea.ReportItem ?? GetReportItem(layoutArea);
 			var style = layoutArea.GetStyle();
 
 			_htmlWriter.WriteBeginTag("v:rect");
@@ -135,7 +135,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Renderers
 		{
 			get
 			{
-				var item = GetReportItem(_layoutArea);
+				var item = _layoutArea.ReportItem ?? GetReportItem(_layoutArea);
 				return Utils.GetTextAlign(item.Style.TextAlign, item.Style.Direction, (item as ITextItem)?.Value);
 			}
 		}

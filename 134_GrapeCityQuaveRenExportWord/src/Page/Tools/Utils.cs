@@ -137,7 +137,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Tools
 		/// </summary>
 		public static string GetTextBoxValue(ILayoutArea area, IRenderersFactory renderers, BookmarkService bookmarks)
 		{
-			var item = area.ContentRange?.Owner;
+			var item = area.ReportItem ?? area.ContentRange?.Owner;
 			var renderer = item == null ? null : renderers.GetRenderer<ITextRenderer>(item);
 			if (renderer == null)
 			{

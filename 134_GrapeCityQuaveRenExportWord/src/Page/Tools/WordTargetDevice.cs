@@ -66,6 +66,9 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Tools
 			// The device supports rendering on DPI grid (resolution)
 			_supportedFeatures.Add(Features.FeatureResoluton, new DeviceCapabilities(true, new SizeF(settings.DpiX, settings.DpiY)));
 			_supportedFeatures.Add(Features.TargetDevice, new DeviceCapabilities(true, settings.Target));
+			// The page header and footer are laid out on each page.
+			_supportedFeatures.Add(Features.FeatureHeader, new DeviceCapabilities(true, null));
+			_supportedFeatures.Add(Features.FeatureFooter, new DeviceCapabilities(true, null));
 		}
 
 		#endregion
