@@ -132,13 +132,18 @@ namespace GrapeCity.QuaveRen.Tests
 			// The default format: HTML that Word opens, text boxes as VML text boxes, the table's cells in a table, each
 			// report page a Word section.
 			var html = new StreamReader(Export(new NameValueCollection { { "Title", "Orders" } }, TitledRdlx.Replace("<PageHeader><Height>0.5in</Height>",
-				"<PageHeader><Height>0.5in</Height><PrintOnFirstPage>true</PrintOnFirstPage><PrintOnLastPage>true</PrintOnLastPage>"))).ReadToEnd();
+				"<PageHeader><Height>0.5in</Height><PrintOnFirstPage>true</PrintOnFirstPage><PrintOnLastPage>true</PrintOnLastPage>")
+				.Replace("<Body><ReportItems>", @"<Body><ReportItems><CheckBox Name=""PaidBox""><Text>Paid</Text><Checked>true</Checked><Left>3.5in</Left><Height>0.25in</Height><Width>1in</Width></CheckBox>"))).ReadToEnd();
 			Assert.StartsWith("<html xmlns:v=\"urn:schemas-microsoft-com:vml\"", html);
 			Assert.Contains("<meta name=\"ProgId\" content=\"Word.Document\" />", html);
 			Assert.Contains("<title>Orders</title>", html);
 			foreach (var text in new[] { "Order lines", "Orders by customer", "Alice", "Bob", "Line", "50" })
 				Assert.Contains(">" + text + "<", html);
 			Assert.Contains("<v:textbox", html);
+			// A check box: its text, then its check image over the picture shape type written once before it.
+			Assert.Contains(">Paid<", html);
+			Assert.Contains("<v:shapetype id=\"_x0000_t75\"", html);
+			Assert.Contains("<v:imagedata src=", html);
 			Assert.Contains("<div class=\"Section2\">", html);
 			Assert.DoesNotContain("Section3", html);
 			Assert.Equal(1, html.Split(new[] { "mso-break-type:section-break" }, StringSplitOptions.None).Length - 1);
