@@ -19,7 +19,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page
 		public string Title { get; set; }
 		public string Author { get; set; } = UserName;
 		public string Categories { get; set; }
-		public string Generator { get; set; }
+		public string Generator { get; set; } = Tools.Constants.DDGenerator;
 		public string BaseUrl { get; set; }
 		public string PageWidth { get; set; }
 		public string PageHeight { get; set; }
