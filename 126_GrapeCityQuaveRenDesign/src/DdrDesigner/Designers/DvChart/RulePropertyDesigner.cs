@@ -181,23 +181,4 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
       return string.Format("RuleProperty{0}", EnumerableExtensions.IndexOf<object>(collection, value)+1);
     }
   }
-
-  /// <summary>
-  /// Pairs a key with a field item for lists; Caption is copied once at construction and does not
-  /// follow later changes to Value.
-  /// </summary>
-  internal class DictionaryItemWrapper
-  {
-    public string Key { get; set; } = string.Empty;
-    public FieldItem Value { get; set; }
-    public string Caption { get; set; }
-
-    public DictionaryItemWrapper(string key, FieldItem value)
-    {
-      Key = key;
-      Value = value;
-      // The value must not be null, or reading its caption throws.
-      Caption = Value.Caption;
-    }
-  }
 }
