@@ -15,6 +15,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet
 {
+    using DataSource = GrapeCity.QuaveRen.PageReportModel.DataSource;
     internal static class DataSetUtils
     {
         public const string DefaultDataSetNamePrefix = "DataSet";

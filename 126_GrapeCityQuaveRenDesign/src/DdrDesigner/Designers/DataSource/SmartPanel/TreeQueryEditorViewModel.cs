@@ -16,6 +16,7 @@ using GrapeCity.QuaveRen.Rdl.Surrogates;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 {
+    using Table = GrapeCity.QuaveRen.Extensibility.Data.SchemaModel.Table;
     internal class TreeQueryEditorViewModel : QueryEditorViewModelBase
     {
         private string _currentPath;

@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.Win.Internal;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {

@@ -8,6 +8,7 @@ using System;
 using System.Collections;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {

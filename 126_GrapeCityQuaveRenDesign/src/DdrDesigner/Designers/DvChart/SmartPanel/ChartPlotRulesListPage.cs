@@ -9,6 +9,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Control
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Design.Win.Internal;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {

@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using ComponentProperty = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.ComponentProperty;
 using Resources = GrapeCity.QuaveRen.Design.Resources.DvChartSmartPanel;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.QuaveRen.Design.Internal.Controls;
 using GrapeCity.QuaveRen.Design.Win.Internal;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 

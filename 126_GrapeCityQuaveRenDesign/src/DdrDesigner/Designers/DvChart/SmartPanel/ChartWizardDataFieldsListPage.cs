@@ -11,6 +11,7 @@ using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.Enterprise.Data.Expressions;
 using System.ComponentModel;
 using System.Linq;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {

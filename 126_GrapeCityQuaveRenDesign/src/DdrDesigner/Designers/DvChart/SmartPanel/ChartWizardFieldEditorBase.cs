@@ -5,6 +5,7 @@ using GrapeCity.QuaveRen.Rendering.Components.DV;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+    using Chart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
     /// <summary>
     /// Common base for chart wizard panels: holds the chart designer and its chart, and lets a
     /// subclass write its edits back through ApplyProperties.

@@ -12,8 +12,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
     using System.Linq;
     using System.Windows.Forms;
 
-    using IBaseDataSet = GrapeCity.QuaveRen.PageReportModel.IBaseDataSet;
     using Report = GrapeCity.QuaveRen.PageReportModel.Report;
+    using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel;
 
     internal class ChartWizardGeneralPage : ChartPageBase, GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.IChartWizardPage
     {

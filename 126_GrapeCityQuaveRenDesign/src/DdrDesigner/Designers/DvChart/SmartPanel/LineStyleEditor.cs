@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.Controls;
 
 using ControlContainer = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.DesignerActionContainer;
-using CommonControl = GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.Common.CommonControl;
 using SuspendLayoutTransaction = GrapeCity.QuaveRen.Design.Controls.SuspendLayoutTransaction;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
