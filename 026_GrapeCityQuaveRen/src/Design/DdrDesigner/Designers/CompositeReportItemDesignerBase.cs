@@ -1,6 +1,7 @@
 using DesignerActionItemCollection = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionItemCollection;
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+	using DesignerActionItemCollection = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionItemCollection;
     using GrapeCity.QuaveRen.Design.DdrDesigner.Actions;
     using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
     using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FixedPage;

@@ -134,7 +134,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             }
         }
 
-        private static void PopulateDataSets(IDataSourceSchemaCacheService schemaProvider, DataSetCollection dataSets, DataSource dataSource,
+        private static void PopulateDataSets(IDataSourceSchemaCacheService schemaProvider, DataSetCollection dataSets, PageReportModel.DataSource dataSource,
             EventHandler itemClickCallback, ToolStripItemCollection parent, IFieldSelectorDesigner fieldSelectorDesigner)
         {
             // A null source selects shared data sets; otherwise sets are matched on the exact,

@@ -19,7 +19,6 @@ using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
-using TypeEx = GrapeCity.Enterprise.Data.Common.TypeEx;
 // ReSharper disable once CheckNamespace
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
-using Microsoft.VisualStudio.Shell;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {

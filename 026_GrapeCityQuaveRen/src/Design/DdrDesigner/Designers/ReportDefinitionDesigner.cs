@@ -2188,7 +2188,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 
         internal ReportDefinitionDesignerView MainView => _mainView ?? (_mainView = new ReportDefinitionDesignerView(this));
 
-        internal Viewer ReportViewer => MainView.ReportViewer;
+        internal Viewer.Win.Viewer ReportViewer => MainView.ReportViewer;
 
         internal void ExitEditModeImmediately()
         {

@@ -12,7 +12,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.QuaveRen.Design.Resources;
 using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
-using GrapeCity.QuaveRen.Expressions.Definition.Values;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
@@ -32,12 +31,11 @@ using System.Drawing.Design;
 using System.Globalization;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using GrapeCity.Enterprise.Data.EUD.Utils;
-using GrapeCity.QuaveRen.Viewer.Win.Design;
 using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+	using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
 	[ToolboxItem(false)]
 	public sealed class ReportDesigner : IDesigner, IDesignerFilter, IComponent, IWizardProvider, IMarginsDesigner
 	{

@@ -142,7 +142,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
       return listPage;
     }
 
-    public DataSource GetDataSource(string dataSourceName)
+    public PageReportModel.DataSource GetDataSource(string dataSourceName)
     {
       // Names are compared ordinally and case-sensitively. The first match wins, and null means no
       // data source has that name.

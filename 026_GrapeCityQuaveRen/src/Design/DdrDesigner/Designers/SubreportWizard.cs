@@ -11,7 +11,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.PageReportModel;
-using Utils = GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls.Utils;
+using Utils = GrapeCity.QuaveRen.Design.Utils;
 using System.Collections.Generic;
 using System.Collections;
 using System.Collections.Specialized;

@@ -18,7 +18,6 @@ using Image = GrapeCity.QuaveRen.PageReportModel.Image;
 using GrapeCity.QuaveRen.Extensibility;
 using GrapeCity.QuaveRen.Extensions;
 using TextJustify = GrapeCity.QuaveRen.Drawing.TextJustify;
-using TextWrapMode = GrapeCity.QuaveRen.Drawing.TextWrapMode;
 using DesignerActionList = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionList;
 using DesignerActionItemCollection = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionItemCollection;
 using DesignerActionPropertyItem = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionPropertyItem;

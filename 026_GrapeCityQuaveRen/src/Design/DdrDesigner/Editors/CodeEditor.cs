@@ -24,7 +24,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors
     /// Edits a report's custom code. For a child report only the child part is shown, and the
     /// master part is put back in front of it on save.
     /// </summary>
-    internal sealed class CodeEditor : UserControl, ICodeEditor, Utils.IContextSelector, IColorableControl
+    internal sealed class CodeEditor : UserControl, ICodeEditor, ReportViewerWinForms.Utils.IContextSelector, IColorableControl
     {
         private SyntaxEdit _syntaxEditor;
         private TextSource _textSource;
@@ -305,7 +305,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors
 
         #endregion //ICodeEditor
 
-        Guid Utils.IContextSelector.UserContext => UserContexts.CodeUIContext;
+        Guid ReportViewerWinForms.Utils.IContextSelector.UserContext => UserContexts.CodeUIContext;
 
         /// <summary>
         /// Fetched once and cached. If the service is missing, the lookup runs again on each

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.Utils;
 using GrapeCity.QuaveRen.Data;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data;
-using Microsoft.VisualStudio.Shell;
 using System.ServiceModel.Channels;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms;
 

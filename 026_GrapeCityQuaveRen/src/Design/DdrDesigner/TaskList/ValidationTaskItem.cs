@@ -4,7 +4,6 @@ using System.ComponentModel.Design;
 using System.Diagnostics;
 using System.Diagnostics.Contracts;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
-using Microsoft.VisualStudio.Shell;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.TaskList
 {

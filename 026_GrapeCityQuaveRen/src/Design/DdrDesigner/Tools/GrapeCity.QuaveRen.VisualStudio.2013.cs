@@ -15,7 +15,6 @@ using global::GrapeCity.QuaveRen.PageReportModel;
 using global::GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using global::GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using global::GrapeCity.QuaveRen.Design.Resources;
-using global::GrapeCity.QuaveRen.Globalization;
 using global::GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using global::System;
 using global::System.Collections;
@@ -30,8 +29,6 @@ using global::GrapeCity.QuaveRen.Expressions;
 using global::GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using global::GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using global::GrapeCity.QuaveRen.Design.Resources;
-using global::GrapeCity.QuaveRen.Expressions.UI;
-using global::GrapeCity.QuaveRen.Globalization;
 using global::GrapeCity.Enterprise.Data.DataEngine.Expressions;
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

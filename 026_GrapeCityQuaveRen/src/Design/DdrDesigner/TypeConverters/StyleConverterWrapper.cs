@@ -4,7 +4,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using System;
 using System.ComponentModel;
 using System.Globalization;
-using Utils = GrapeCity.QuaveRen.PageReportModel.Utils;
+using Utils = GrapeCity.QuaveRen.Design.Utils;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.TypeConverters
 {

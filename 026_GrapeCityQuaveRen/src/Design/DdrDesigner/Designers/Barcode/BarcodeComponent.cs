@@ -14,6 +14,9 @@ using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode;
 using GrapeCity.QuaveRen.SectionReportModel;
+using BarCodeCaptionPosition = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode.BarCodeCaptionPosition;
+using Pdf417Type = GrapeCity.QuaveRen.Rendering.Components.Barcode.Pdf417Type;
+using Model = GrapeCity.QuaveRen.Rendering.Components.Barcode.Model;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode
 {

@@ -6,6 +6,9 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Barcode;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode;
 using GrapeCity.QuaveRen.SectionReportModel;
+using BarCodeCaptionPosition = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode.BarCodeCaptionPosition;
+using Pdf417Type = GrapeCity.QuaveRen.Rendering.Components.Barcode.Pdf417Type;
+using Model = GrapeCity.QuaveRen.Rendering.Components.Barcode.Model;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode
 {

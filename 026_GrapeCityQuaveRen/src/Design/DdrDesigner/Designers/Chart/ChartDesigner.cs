@@ -31,7 +31,6 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 using ChartType = GrapeCity.QuaveRen.PageReportModel.ChartType;
 using ChartSubtype = GrapeCity.QuaveRen.PageReportModel.ChartSubtype;
-using Series = GrapeCity.QuaveRen.PageReportModel.Series;
 using DesignerActionList = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionList;
 using DesignerActionItemCollection = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionItemCollection;
 using DesignerActionHeaderItem = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionHeaderItem;

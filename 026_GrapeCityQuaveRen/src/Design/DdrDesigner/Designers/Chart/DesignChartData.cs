@@ -8,7 +8,6 @@ using System.Linq;
 using Actions = GrapeCity.QuaveRen.Design.DdrDesigner.Actions;
 
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
-using Microsoft.VisualStudio.Shell;
 using PageReports = GrapeCity.QuaveRen.PageReportModel;
 using EnterpriseDataEngineDataEngineExpressions = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 

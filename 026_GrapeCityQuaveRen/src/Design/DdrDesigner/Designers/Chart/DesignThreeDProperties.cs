@@ -4,6 +4,7 @@ using System.Reflection;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 {
+	using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
 	/// <summary>
 	/// The design-time proxy object for the chart's ThreeDProperties object
 	/// </summary>

@@ -1,7 +1,6 @@
 using GrapeCity.QuaveRen.Design.DdrDesigner.Actions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.PageReportModel.DV;
-using Microsoft.VisualStudio;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,6 +13,7 @@ using DesignerActionList = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.Designe
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 {
+	using Chart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
 	/// <summary>
 	/// Defines designer actions for the Chart report item.
 	/// </summary>
@@ -130,21 +130,21 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 			}
 		}
 
-		[UICommand("5efc7975-14bc-11cf-9b2b-00aa00573819", (int)VSConstants.VSStd97CmdID.Copy, "UpdateCopyCutPasteStatus")]
+		[UICommand("5efc7975-14bc-11cf-9b2b-00aa00573819", 15, "UpdateCopyCutPasteStatus")]
 		private CommandStatus OnCopy(ICollection paramsIn, out ICollection paramsOut)
 		{
 			paramsOut = null;
 			return CommandStatus.NoError;
 		}
 
-		[UICommand("5efc7975-14bc-11cf-9b2b-00aa00573819", (int)VSConstants.VSStd97CmdID.Cut, "UpdateCopyCutPasteStatus")]
+		[UICommand("5efc7975-14bc-11cf-9b2b-00aa00573819", 16, "UpdateCopyCutPasteStatus")]
 		private CommandStatus OnCut(ICollection paramsIn, out ICollection paramsOut)
 		{
 			paramsOut = null;
 			return CommandStatus.NoError;
 		}
 
-		[UICommand("5efc7975-14bc-11cf-9b2b-00aa00573819", (int)VSConstants.VSStd97CmdID.Paste, "UpdateCopyCutPasteStatus")]
+		[UICommand("5efc7975-14bc-11cf-9b2b-00aa00573819", 26, "UpdateCopyCutPasteStatus")]
 		private CommandStatus OnPaste(ICollection paramsIn, out ICollection paramsOut)
 		{
 			paramsOut = null;
@@ -160,7 +160,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 			return new CommandState(true, false, false);
 		}
 
-		[UICommand("5efc7975-14bc-11cf-9b2b-00aa00573819", (int)VSConstants.VSStd97CmdID.Delete, "UpdateDeleteCommandStatus")]
+		[UICommand("5efc7975-14bc-11cf-9b2b-00aa00573819", 17, "UpdateDeleteCommandStatus")]
 		private CommandStatus OnDelete(ICollection paramsIn, out ICollection paramsOut)
 		{
 			paramsOut = null;

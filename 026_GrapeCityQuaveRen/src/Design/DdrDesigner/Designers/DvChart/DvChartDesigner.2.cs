@@ -6,7 +6,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Behavior;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.QuaveRen.PageReportModel;
-using Label = GrapeCity.QuaveRen.PageReportModel.Label;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 {

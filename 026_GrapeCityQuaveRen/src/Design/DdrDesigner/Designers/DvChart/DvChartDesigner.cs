@@ -24,6 +24,7 @@ using DdrResources = GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 {
+	using BarOption = GrapeCity.QuaveRen.PageReportModel.DV.BarOption;
 	/// <summary>
 	/// Provides the functionality for design-time QuaveRen chart controls.
 	/// </summary>

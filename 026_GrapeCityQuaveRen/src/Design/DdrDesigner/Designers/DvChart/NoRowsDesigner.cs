@@ -5,6 +5,7 @@ using GrapeCity.QuaveRen.PageReportModel.DV;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 {
+	using Chart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
     /// <summary>
     /// Shows the chart's no-data text, with its text styling taken from the chart's own Style.
     /// </summary>

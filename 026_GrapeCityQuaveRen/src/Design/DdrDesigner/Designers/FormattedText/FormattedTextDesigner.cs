@@ -30,7 +30,7 @@ using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
-using Utils = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Utils;
+using Utils = GrapeCity.QuaveRen.Design.Utils;
 using Image = System.Drawing.Image;
 using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using DesignerActionItemCollection = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionItemCollection;

@@ -24,6 +24,7 @@ using GrapeCity.QuaveRen.Design.Tools;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid
 {
+	using Cell = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid.Models.Cell;
 	internal class GridBehavior : DefaultControlBehavior
 	{
 		private GridViewModel _viewModel;

@@ -11,7 +11,6 @@ using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using Border = GrapeCity.QuaveRen.PageReportModel.Border;
-using SizeF = GrapeCity.QuaveRen.PageReportModel.SizeF;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 {

@@ -32,12 +32,12 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
-using Dbf = GrapeCity.QuaveRen.Rendering.Components.Map.Data.Dbf;
+using Dbf = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.Dbf;
 using GeoData = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.GeoData;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 {
-    using EsriData = GrapeCity.QuaveRen.Rendering.Components.Map.Data.ESRI;
+    using EsriData = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.ESRI;
     using WellKnown = GrapeCity.QuaveRen.Rendering.Components.Map.Data.WellKnown;
     using Map = GrapeCity.QuaveRen.PageReportModel.Map;
     using DesignerActionList = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionList;

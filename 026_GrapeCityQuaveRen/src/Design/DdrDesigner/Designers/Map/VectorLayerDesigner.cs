@@ -31,6 +31,7 @@ using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.Dbf;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 {
+	using DataSource = GrapeCity.QuaveRen.PageReportModel.DataSource;
     using Map = GrapeCity.QuaveRen.PageReportModel.Map;
 
     internal abstract class VectorLayerDesigner : LayerDesigner, IServiceProvider

@@ -5,7 +5,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.ViewportPages;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl;
-using Categories = GrapeCity.QuaveRen.Design.DdrDesigner.Services.Tools.Categories;
+using Categories = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Categories;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 {

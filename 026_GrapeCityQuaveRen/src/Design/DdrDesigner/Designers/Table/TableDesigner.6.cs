@@ -14,8 +14,6 @@ using System.Collections;
 using System.Collections.ObjectModel;
 using System.Linq;
 using DesignerActionList = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionList;
-using DesignResources = GrapeCity.QuaveRen.Design.DdrDesigner.Resources;
-using DisplayNameAttribute = GrapeCity.QuaveRen.Design.DdrDesigner.Attributes.DisplayNameAttribute;
 using Font = System.Drawing.Font;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner;

@@ -6,7 +6,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl;
-using Rectangle = GrapeCity.QuaveRen.PageReportModel.Rectangle;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
 {

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.Resources;
 using IServiceProvider = System.IServiceProvider;
-using Styles = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.StyleDesigner.Styles;
+using Styles = GrapeCity.QuaveRen.Design.Styles;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ToC
 {

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 
-using GrapeCity.QuaveRen.Common;
 using GrapeCity.QuaveRen.Design.ArDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.PageReportModel;

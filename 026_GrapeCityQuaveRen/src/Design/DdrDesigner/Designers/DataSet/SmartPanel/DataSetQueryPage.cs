@@ -23,7 +23,7 @@ using GrapeCity.QuaveRen.Design.QueryDesignerImpl;
 using System.Net;
 using System.Reflection;
 using GrapeCity.QuaveRen.Design.ParameterAdapters;
-using JsonQueryDesignerForm = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.JsonQueryDesignerForm;
+using JsonQueryDesignerForm = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.JsonQueryDesignerForm;
 using System.Threading.Tasks;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Data.SchemaModel;
@@ -34,6 +34,7 @@ using GrapeCity.BI.Data.DataProviders;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {
+	using DataSource = GrapeCity.QuaveRen.PageReportModel.DataSource;
   internal sealed class DataSetQueryPage : DataSetBasePageWithSchemaUpdate
   {
     private const int QueryEditorHeightFactor = 8;

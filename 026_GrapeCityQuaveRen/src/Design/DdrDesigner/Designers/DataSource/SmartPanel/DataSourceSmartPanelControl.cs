@@ -1,15 +1,9 @@
 using System.Data.Common;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
-using Microsoft.VisualStudio.Shell;
-using Microsoft.VisualStudio.Shell.Interop;
 using Control = System.Windows.Forms.Control;
-using StandardStrings = GrapeCity.QuaveRen.Design.DdrDesigner.CoreDesigner.Extensibility.StandardStrings;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using System.ComponentModel.Design;
-using XmlDataSource = GrapeCity.QuaveRen.Data.XmlDataSource;
-using Json = GrapeCity.QuaveRen.Data.Json;
-using T = GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls.T;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Data;
 

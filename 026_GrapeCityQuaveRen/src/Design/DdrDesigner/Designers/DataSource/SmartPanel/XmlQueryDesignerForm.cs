@@ -10,6 +10,7 @@ using Task = System.Threading.Tasks.Task;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 {
+	using Table = GrapeCity.QuaveRen.Extensibility.Data.SchemaModel.Table;
 	internal partial class XmlQueryDesignerForm : Form
 	{
 		DataSchema _schema;

@@ -12,6 +12,9 @@ using System.Linq;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Component
 {
+	using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
+	using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
+	using Chart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
 	internal class DesignTimeDvChart : IChart
 	{
 		private readonly Chart _chart;

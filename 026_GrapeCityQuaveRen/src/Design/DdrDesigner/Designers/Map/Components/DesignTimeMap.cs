@@ -54,6 +54,11 @@ using Image = System.Drawing.Image;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.Components
 {
+	using IMapImageLocator = GrapeCity.QuaveRen.Rendering.Components.Interfaces.IMapImageLocator;
+	using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
+	using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
+	using AntiAliasing = GrapeCity.QuaveRen.Extensibility.Rendering.Components.AntiAliasing;
+	using TextAntiAliasingQuality = GrapeCity.QuaveRen.Extensibility.Rendering.Components.TextAntiAliasingQuality;
 	/// <summary>
 	/// Renders an QuaveRen <see cref="PageReportModel.Map"/> element at design-time.
 	/// </summary>

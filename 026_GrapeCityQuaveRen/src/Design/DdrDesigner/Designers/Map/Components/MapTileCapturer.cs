@@ -9,6 +9,10 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.Components
 {
+	using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
+	using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
+	using AntiAliasing = GrapeCity.QuaveRen.Extensibility.Rendering.Components.AntiAliasing;
+	using TextAntiAliasingQuality = GrapeCity.QuaveRen.Extensibility.Rendering.Components.TextAntiAliasingQuality;
 	/// <summary>
 	/// Wraps a map so every tile fetched through its tile provider factory is reported to a
 	/// callback, and so extra tile layers can be appended. All other members pass straight through

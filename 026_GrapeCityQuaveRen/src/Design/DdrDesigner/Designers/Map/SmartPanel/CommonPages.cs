@@ -10,7 +10,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
-using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.ActionDesigner;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.ActionDesigner;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
 {

@@ -6,7 +6,7 @@ using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
-using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.VectorLayerDesigner.LayerDataDesigner;
+using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.VectorLayerDesigner.LayerDataDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel

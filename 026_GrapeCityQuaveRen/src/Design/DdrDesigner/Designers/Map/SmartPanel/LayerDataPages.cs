@@ -8,7 +8,7 @@ using System.Windows.Forms.Design;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
-using ExpressionResultType = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionResultType;
+using ExpressionResultType = GrapeCity.Enterprise.Data.Expressions.ExpressionResultType;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.Esri;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Rendering.Components.Map.Data.ESRI;

@@ -8,13 +8,10 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.Resources;
-using MapLineStyle = GrapeCity.QuaveRen.PageReportModel.MapLineStyle;
-using MapShowLabels = GrapeCity.QuaveRen.PageReportModel.MapShowLabels;
 using MapBindingFieldPair = GrapeCity.QuaveRen.PageReportModel.MapBindingFieldPair;
 using ValueType = System.ValueType;
-using DdrValueType = GrapeCity.QuaveRen.PageReportModel.ValueType;
 using Panel = System.Windows.Forms.Panel;
-using Styles = GrapeCity.QuaveRen.PageReportModel.Style.Styles;
+using Styles = GrapeCity.QuaveRen.Design.Styles;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
 {
