@@ -270,7 +270,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
         TypeConverter(typeof(Tools.StringExpressionInfoConverter)),
         Editor(typeof(Tools.ExpressionInfoUITypeEditor), typeof(UITypeEditor))
         ]
-        public Enterprise.ExpressionInfo SelectAllValue
+        public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo SelectAllValue
         {
             get { return _realReportParameter.SelectAllValue; }
             set

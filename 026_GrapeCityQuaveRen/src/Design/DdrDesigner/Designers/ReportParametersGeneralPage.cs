@@ -1,4 +1,5 @@
 using System;
+using Size = System.Drawing.Size;
 using System.ComponentModel;
 using System.Windows.Forms;
 

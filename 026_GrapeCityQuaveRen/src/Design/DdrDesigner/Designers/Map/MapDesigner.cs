@@ -50,7 +50,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
     /// Designer class for the Map component
     /// </summary>
     [ToolboxItem(false)]
-    public sealed class MapDesigner : GrapeCity.QuaveRen.Design.DdrDesigner.ReportItemDesigner, IComponentUpdateProvider, IDesignerWithNotify, IWizardProvider
+    public sealed class MapDesigner : GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ReportItemDesigner, IComponentUpdateProvider, IDesignerWithNotify, IWizardProvider
     {
         #region Private
 

@@ -8,7 +8,6 @@ using System.Text;
 using GrapeCity.QuaveRen.Design.ArDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.PageReportModel;
-using Resources = GrapeCity.QuaveRen.Design.DdrDesigner.Properties.Resources;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data
 {

@@ -2,6 +2,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.QuaveRen.Expressions;
+using Position = GrapeCity.QuaveRen.PageReportModel.Position;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Component
 {

@@ -2,6 +2,7 @@ using System;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 using GrapeCity.QuaveRen.Expressions;
+using ChartType = GrapeCity.QuaveRen.PageReportModel.ChartType;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Component

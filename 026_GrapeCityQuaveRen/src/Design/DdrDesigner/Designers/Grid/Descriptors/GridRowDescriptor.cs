@@ -9,11 +9,11 @@ using System.ComponentModel;
 using Control = System.Windows.Forms.Control;
 using Length = GrapeCity.QuaveRen.PageReportModel.Length;
 using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
-using Resources = GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 using ReportItemCollection = GrapeCity.QuaveRen.PageReportModel.ReportItemCollection;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid.Descriptors
 {
+	using Resources = GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 	internal sealed class GridRowDescriptor : GridRowColumn
 	{
 		private GridViewModel _viewModel;
