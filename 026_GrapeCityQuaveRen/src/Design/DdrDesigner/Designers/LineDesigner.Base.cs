@@ -717,7 +717,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 
             [SuppressMessage("Gendarme.Rules.Smells", "AvoidLongParameterListsRule",
                 Justification = "To much client program dependencies; needs refactoring.")]
-            [UICommand(StandardCommand.StandardGuid, (int)StandardCommand.Properties)]
+            [UICommand("5efc7975-14bc-11cf-9b2b-00aa00573819", 28)]
             private CommandStatus OnReportProperties(ICollection paramsIn, out ICollection paramsOut)
             {
                 var commandId = PeekExecutionContext() as CommandID;

@@ -22,7 +22,6 @@ using GrapeCity.QuaveRen.Design.Resources;
 using Button = GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls.ButtonEx;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using static GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.PropertyItemProvider;
-using MessageBox = GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls.MessageBoxEx;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

@@ -119,6 +119,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Component
 		public string StyleName { get; }
 
 		public TargetDeviceKind TargetDevice { get; }
+		public IRenderComponent Parent { get; set; }
+		public object GetRenderer(Type rendererType) => null;
 
 		#endregion
 

@@ -533,6 +533,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.Components
 			public string StyleName { get; private set; }
 
 			public TargetDeviceKind TargetDevice { get; private set; }
+			public IRenderComponent Parent { get; set; }
+			public object GetRenderer(Type rendererType) => null;
 
 			public bool KeepTogether => false;
 

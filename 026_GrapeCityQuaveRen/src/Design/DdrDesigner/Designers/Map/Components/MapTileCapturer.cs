@@ -55,6 +55,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.Components
 		/// Captured once in the constructor rather than read through, unlike the other members.
 		/// </summary>
 		public TargetDeviceKind TargetDevice { get; }
+		public IRenderComponent Parent { get { return _map.Parent; } set { _map.Parent = value; } }
+		public object GetRenderer(Type rendererType) => _map.GetRenderer(rendererType);
 		/// <summary>
 		/// Always false here, whatever the wrapped map says.
 		/// </summary>

@@ -6,9 +6,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Proxies;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.PageReportModel;
 using DataGridEx = GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls.DataGridEx;
-using DesignParameter = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Proxies.DesignParameter;
 using DesignParameterCollection = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Proxies.DesignParameterCollection;
-using ExpressionDialog = GrapeCity.QuaveRen.Design.DdrDesigner.Dialogs.ExpressionDialog;
 using EventArgs = System.EventArgs;
 using GrapeCity.QuaveRen.Design.Resources;
 
