@@ -14,6 +14,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using Container = System.ComponentModel.Container;
+using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
