@@ -14,6 +14,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using Container = System.ComponentModel.Container;
+using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
@@ -142,7 +143,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
       return listPage;
     }
 
-    public DataSource GetDataSource(string dataSourceName)
+    public PageReportModel.DataSource GetDataSource(string dataSourceName)
     {
       // Names are compared ordinally and case-sensitively. The first match wins, and null means no
       // data source has that name.

@@ -32,12 +32,12 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
-using Dbf = GrapeCity.QuaveRen.Rendering.Components.Map.Data.Dbf;
+using Dbf = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.Dbf;
 using GeoData = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.GeoData;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 {
-    using EsriData = GrapeCity.QuaveRen.Rendering.Components.Map.Data.ESRI;
+    using EsriData = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.ESRI;
     using WellKnown = GrapeCity.QuaveRen.Rendering.Components.Map.Data.WellKnown;
     using Map = GrapeCity.QuaveRen.PageReportModel.Map;
     using DesignerActionList = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionList;
@@ -50,7 +50,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
     /// Designer class for the Map component
     /// </summary>
     [ToolboxItem(false)]
-    public sealed class MapDesigner : GrapeCity.QuaveRen.Design.DdrDesigner.ReportItemDesigner, IComponentUpdateProvider, IDesignerWithNotify, IWizardProvider
+    public sealed class MapDesigner : GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ReportItemDesigner, IComponentUpdateProvider, IDesignerWithNotify, IWizardProvider
     {
         #region Private
 

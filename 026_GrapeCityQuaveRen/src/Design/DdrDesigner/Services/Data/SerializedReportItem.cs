@@ -5,11 +5,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 
-using GrapeCity.QuaveRen.Common;
 using GrapeCity.QuaveRen.Design.ArDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.PageReportModel;
-using Resources = GrapeCity.QuaveRen.Design.DdrDesigner.Properties.Resources;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data
 {

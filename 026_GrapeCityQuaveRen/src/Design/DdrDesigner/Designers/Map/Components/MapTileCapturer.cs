@@ -9,6 +9,10 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.Components
 {
+	using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
+	using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
+	using AntiAliasing = GrapeCity.QuaveRen.Extensibility.Rendering.Components.AntiAliasing;
+	using TextAntiAliasingQuality = GrapeCity.QuaveRen.Extensibility.Rendering.Components.TextAntiAliasingQuality;
 	/// <summary>
 	/// Wraps a map so every tile fetched through its tile provider factory is reported to a
 	/// callback, and so extra tile layers can be appended. All other members pass straight through
@@ -51,6 +55,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.Components
 		/// Captured once in the constructor rather than read through, unlike the other members.
 		/// </summary>
 		public TargetDeviceKind TargetDevice { get; }
+		public IRenderComponent Parent { get { return _map.Parent; } set { _map.Parent = value; } }
+		public object GetRenderer(Type rendererType) => _map.GetRenderer(rendererType);
 		/// <summary>
 		/// Always false here, whatever the wrapped map says.
 		/// </summary>
