@@ -389,8 +389,8 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
                 // The first HTML or SVG page becomes the primary part of the MHT package; every
                 // later page and every image is added as a secondary part.
                 var streamInfo = !isPrimaryCreated || streamProvider.GetPrimaryStream() != null
-                    ? streamProvider.CreateSecondaryStream(content: null, contentType: type, contentExtension: ext)
-                    : streamProvider.CreatePrimaryStream(contentType: type, contentExtension: ext);
+                    ? streamProvider.CreateSecondaryStream(relativeName: null, mimeType: type, suggestedFileExtension: ext)
+                    : streamProvider.CreatePrimaryStream(mimeType: type, suggestedFileExtension: ext);
 
                 using (var stream = streamInfo.OpenStream())
                 {
