@@ -3,8 +3,12 @@ using System.IO;
 using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Xml;
 using GrapeCity.QuaveRen.Aspnet.Viewer;
 using GrapeCity.QuaveRen.Aspnetcore.Viewer;
+using GrapeCity.QuaveRen;
+using GrapeCity.QuaveRen.Document.Section;
+using GrapeCity.QuaveRen.SectionReportModel;
 using Microsoft.AspNetCore.Hosting;
 using Xunit;
 
@@ -26,7 +30,16 @@ namespace Web.Tests
 
         readonly DirectoryInfo reports = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "viewer-" + Guid.NewGuid().ToString("N")));
 
-        public WebViewerHostTests() => File.WriteAllText(Path.Combine(reports.FullName, "Orders.rdlx"), Report);
+        public WebViewerHostTests()
+        {
+            File.WriteAllText(Path.Combine(reports.FullName, "Orders.rdlx"), Report);
+            // A section report with a parameter, saved as the engine saves its layouts.
+            var section = new SectionReport();
+            section.Sections.Add(SectionType.Detail, "Detail");
+            section.Parameters.Add(new Parameter { Key = "Region", DefaultValue = "West" });
+            using (var writer = XmlWriter.Create(Path.Combine(reports.FullName, "Regions.rpx")))
+                section.SaveLayout(writer);
+        }
 
         public void Dispose() => reports.Delete(true);
 
@@ -67,6 +80,13 @@ namespace Web.Tests
                 var result = client.GetAsync(api + "/export/" + location + "/Orders.rdlx").Result;
                 Assert.Equal(500, (int)result.StatusCode);
                 Assert.Contains("No license", result.Content.ReadAsStringAsync().Result);
+
+                // A section report opens through the section runner: its parameter, its default and a passed value.
+                Assert.Contains("\"paramName\":\"Region\"", client.GetStringAsync(api + "/reports/Regions.rpx/info").Result);
+                Assert.Contains("\"valueList\":[\"East\"]", Post("/reports/Regions.rpx/values", "{\"Values\":{\"Region\":[\"East\"]},\"Request\":[\"Region\"]}"));
+                var sectionRender = Post("/reports/Regions.rpx/render", "{\"Settings\":{},\"Parameters\":{}}");
+                Assert.Contains("\"status\":\"Failed\"", sectionRender);
+                Assert.Contains("\"errorCode\":\"NoLicense\"", sectionRender);
             }
         }
 
