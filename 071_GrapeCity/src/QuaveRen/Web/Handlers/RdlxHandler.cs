@@ -20,6 +20,7 @@ using GrapeCity.QuaveRen.Rendering.IO;
 using GrapeCity.QuaveRen.Export.Pdf.Page;
 using GrapeCity.QuaveRen.Export.Html.Page;
 using GrapeCity.QuaveRen.Export.Rdf;
+using GrapeCity.QuaveRen.ReportsCore.Configuration;
 
 namespace GrapeCity.QuaveRen.Web.Handlers
 {
@@ -84,7 +85,7 @@ namespace GrapeCity.QuaveRen.Web.Handlers
 				{
 					// With this setting on, PDF is produced by rendering to RDF first and
 					// exporting that through the section PDF exporter.
-					var usePdfExportFilter = ReportSettings.GetBooleanSetting( "UsePdfExportFilter" ) == true;
+					var usePdfExportFilter = ConfigurationHelper.GetConfigFlag( ConfigurationHelper.UsePdfExportFilterKey ) == true;
 					var format = ParseOutputFormatQueryString( context.Request );
 
 					IRenderingExtension extension = null;
@@ -116,7 +117,7 @@ namespace GrapeCity.QuaveRen.Web.Handlers
 							throw new Exception( "Unknown output format requested: " + format.ToString() );
 					}
 
-					var provider = new RenderOutputProvider();
+					var provider = new MemoryStreamProvider();
 					document.Render( extension, provider, renderingParameters );
 
 					// Rdf2 and the filtered PDF path both go through a SectionDocument; Rdf3 and
@@ -136,7 +137,7 @@ namespace GrapeCity.QuaveRen.Web.Handlers
 							}
 							else
 							{
-								SendRdfResponse( section, context, RdfFormat.Version2006 );
+								SendRdfResponse( section, context, RdfFormat.AR20 );
 							}
 						}
 					}
@@ -174,10 +175,7 @@ namespace GrapeCity.QuaveRen.Web.Handlers
 		{
 			// Default HTML settings are appended to the same collection that may already hold the
 			// edition flag.
-			foreach ( var setting in HtmlExportSettings.GetDefaultSettings( false ) )
-			{
-				parameters.Add( setting.Key, setting.Value );
-			}
+			parameters.Add( new HtmlRenderingExtension().GetSupportedSettings( false ).GetSettings() );
 
 			context.Response.ContentType = "text/html";
 			return new HtmlRenderingExtension();

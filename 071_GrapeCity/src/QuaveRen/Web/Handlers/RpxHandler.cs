@@ -89,10 +89,10 @@ namespace GrapeCity.QuaveRen.Web.Handlers
 							SendPDFResponse( rpt.Document, context );
 							break;
 						case OutputFormat.Rdf2:
-							SendRdfResponse( rpt.Document, context, RdfFormat.Version2006 );
+							SendRdfResponse( rpt.Document, context, RdfFormat.AR20 );
 							break;
 						case OutputFormat.Rdf3:
-							SendRdfResponse( rpt.Document, context, RdfFormat.Version2007 );
+							SendRdfResponse( rpt.Document, context, RdfFormat.ARNet );
 							break;
 						default:
 							throw new Exception( "Unknown output format requested: " + format.ToString() );

@@ -48,6 +48,12 @@ namespace GrapeCity.QuaveRen.Export.Html.Section
 		[DefaultValue(false)]
 		public bool IncludePageMargins { get; set; }
 
+		/// <summary>
+		/// Whether each HTML document has its html, head and body tags (else only the pages' markup).
+		/// </summary>
+		[DefaultValue(true)]
+		public bool IncludeHtmlHeader { get; set; } = true;
+
 		public void Export(SectionDocument document, string filePath)
 		{
 			Export(document, filePath, string.Empty);
@@ -108,13 +114,19 @@ namespace GrapeCity.QuaveRen.Export.Html.Section
 				{
 					var textWriter = new StreamWriter(stream, new UTF8Encoding(false), 1024, true);
 					context.HtmlWriter = new HtmlTextWriter(textWriter);
-					textWriter.Write("<!DOCTYPE html>\r\n");
-					BeginDocument(context.HtmlWriter, document.Name);
+					if (IncludeHtmlHeader)
+					{
+						textWriter.Write("<!DOCTYPE html>\r\n");
+						BeginDocument(context.HtmlWriter, document.Name);
+					}
 					do
 						WritePage(context, strategy, pages[i++]);
 					while (!MultiPage && i < pages.Count);
-					context.HtmlWriter.RenderEndTag(); // body
-					context.HtmlWriter.RenderEndTag(); // html
+					if (IncludeHtmlHeader)
+					{
+						context.HtmlWriter.RenderEndTag(); // body
+						context.HtmlWriter.RenderEndTag(); // html
+					}
 					context.HtmlWriter.Flush();
 					textWriter.Flush();
 					stream.Position = 0;
