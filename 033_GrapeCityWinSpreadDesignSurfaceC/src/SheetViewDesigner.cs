@@ -21,7 +21,6 @@ using Microsoft.DotNet.DesignTools.Undo;
 using GrapeCity.Win.Spread.Design.Surface.Core;
 using Description = FarPoint.Win.Spread.DesignTime.Description;
 using UndoEngine = Microsoft.DotNet.DesignTools.Undo.UndoEngine;
-using GrapeCity.Win.Spread.Design.Surface.Properties;
 
 namespace GrapeCity.Win.Spread.Design.Surface.Core {
     [System.Reflection.ObfuscationAttribute(Exclude = true)]

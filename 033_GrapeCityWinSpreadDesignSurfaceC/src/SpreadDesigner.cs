@@ -22,7 +22,6 @@ using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Chart;
 using FarPoint.Win.Spread.DesignTime;
 using FarPoint.Win.Spread.DrawingSpace;
-using FarPoint.Win.Spread.Design.Wizard;
 
 using EditorBrowsableState = System.ComponentModel.EditorBrowsableState;
 using DesignerTransaction = System.ComponentModel.Design.DesignerTransaction;
@@ -32,9 +31,7 @@ using UIUtility = FarPoint.Win.Spread.Design.UIUtility;
 using Microsoft.DotNet.DesignTools.Designers;
 using Microsoft.DotNet.DesignTools.Designers.Actions;
 using Microsoft.DotNet.DesignTools.Undo;
-using Microsoft.DotNet.DesignTools.Runtime.Diagnostics;
 using Microsoft.DotNet.DesignTools.Runtime.Infrastructure;
-using Microsoft.DotNet.DesignTools.Protocol.Serializers;
 
 namespace GrapeCity.Win.Spread.Design.Surface.Core
 {

@@ -14,6 +14,8 @@ namespace Microsoft.DotNet.DesignTools.Designers
         private Actions.DesignerActionListCollection _actionLists;
         public new virtual Actions.DesignerActionListCollection ActionLists => _actionLists ??= new Actions.DesignerActionListCollection();
         internal override Actions.DesignerActionListCollection SdkActionLists => ActionLists;
+        public new virtual System.Collections.Generic.IReadOnlyCollection<IComponent> AssociatedComponents => SystemAssociatedComponents;
+        internal override System.Collections.Generic.IReadOnlyCollection<IComponent> SdkAssociatedComponents => AssociatedComponents;
     }
 
     public class ControlDesigner : SdkActionListsControlDesigner
@@ -23,6 +25,8 @@ namespace Microsoft.DotNet.DesignTools.Designers
         public new bool AutoResizeHandles { get; set; }
         public new virtual Actions.DesignerActionListCollection ActionLists => _actionLists ??= new Actions.DesignerActionListCollection();
         internal override Actions.DesignerActionListCollection SdkActionLists => ActionLists;
+        public new virtual System.Collections.Generic.IReadOnlyCollection<IComponent> AssociatedComponents => SystemAssociatedComponents;
+        internal override System.Collections.Generic.IReadOnlyCollection<IComponent> SdkAssociatedComponents => AssociatedComponents;
     }
 
     /// <summary>System.Design reads the SDK designer's own action list collection through its own property.</summary>
@@ -30,6 +34,11 @@ namespace Microsoft.DotNet.DesignTools.Designers
     {
         public sealed override System.ComponentModel.Design.DesignerActionListCollection ActionLists => SdkActionLists;
         internal abstract Actions.DesignerActionListCollection SdkActionLists { get; }
+        /// <summary>The SDK designer's associated components (a read-only collection there), handed to System.Design.</summary>
+        public sealed override System.Collections.ICollection AssociatedComponents => new System.Collections.Generic.List<IComponent>(SdkAssociatedComponents);
+        internal abstract System.Collections.Generic.IReadOnlyCollection<IComponent> SdkAssociatedComponents { get; }
+        internal System.Collections.Generic.List<IComponent> SystemAssociatedComponents
+            => new System.Collections.Generic.List<IComponent>(System.Linq.Enumerable.OfType<IComponent>(base.AssociatedComponents));
     }
 
     /// <summary>System.Design reads the SDK designer's own action list collection through its own property.</summary>
@@ -37,6 +46,11 @@ namespace Microsoft.DotNet.DesignTools.Designers
     {
         public sealed override System.ComponentModel.Design.DesignerActionListCollection ActionLists => SdkActionLists;
         internal abstract Actions.DesignerActionListCollection SdkActionLists { get; }
+        /// <summary>The SDK designer's associated components (a read-only collection there), handed to System.Design.</summary>
+        public sealed override System.Collections.ICollection AssociatedComponents => new System.Collections.Generic.List<IComponent>(SdkAssociatedComponents);
+        internal abstract System.Collections.Generic.IReadOnlyCollection<IComponent> SdkAssociatedComponents { get; }
+        internal System.Collections.Generic.List<IComponent> SystemAssociatedComponents
+            => new System.Collections.Generic.List<IComponent>(System.Linq.Enumerable.OfType<IComponent>(base.AssociatedComponents));
     }
 }
 

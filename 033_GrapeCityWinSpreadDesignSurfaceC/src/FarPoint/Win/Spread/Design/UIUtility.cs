@@ -9,7 +9,6 @@ using Microsoft.DotNet.DesignTools.Services;
 namespace FarPoint.Win.Spread.Design
 {
     using GrapeCity.Win.Spread.Protocol.Notifications;
-    using FarPoint.Win.Spread.Design.Wizard;
 
     internal class UIUtility : ICustomUIService
     {
