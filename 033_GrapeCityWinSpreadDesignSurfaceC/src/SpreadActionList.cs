@@ -10,7 +10,6 @@ using Microsoft.DotNet.DesignTools.Designers.Actions;
 using ComponentChangedEventArgs = System.ComponentModel.Design.ComponentChangedEventArgs;
 using System.ComponentModel.Design.Serialization;
 using System.CodeDom;
-using System.Windows.Forms.Design.Behavior;
 using System.Drawing.Design;
 ///
 /// The action list associated with this designer, which
