@@ -17,6 +17,9 @@ using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.Graphics;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
 using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
+using ChartType = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.ChartType;
+using ChartSubtype = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.ChartSubtype;
+using Graphics = System.Drawing.Graphics;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {
@@ -91,7 +94,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
             _renderedImage = null;
         }
 
-        public void Render(Graphics graphics, Rectangle rectangle, Brush backBrush, ImageAttributes attributes)
+        public void Render(System.Drawing.Graphics graphics, Rectangle rectangle, Brush backBrush, ImageAttributes attributes)
         {
             graphics.FillRectangle(backBrush, rectangle);
             // Below 20 pixels on either side only the background fill is drawn; no bitmap is made
@@ -121,7 +124,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
             return _chartParts;
         }
 
-        private void RenderToGraphics(Rectangle rectangle, Graphics graphics, Brush backBrush)
+        private void RenderToGraphics(Rectangle rectangle, System.Drawing.Graphics graphics, Brush backBrush)
         {
             // The canvas works in points, while the rectangle arrives in device pixels, so the
             // rectangle is rescaled below.
@@ -278,6 +281,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
         {
             return ChangeResult.None;
         }
+
+        public IRenderComponent Parent { get; set; }
+        public object GetRenderer(Type rendererType) => null;
 
         #endregion IReportItem
 

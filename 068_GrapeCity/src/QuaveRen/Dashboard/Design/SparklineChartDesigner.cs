@@ -36,6 +36,9 @@ using GrapeCity.QuaveRen.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using ResourcesDesign = GrapeCity.QuaveRen.Design.Resources.Dashboard.Resources;
 using Trace = System.Diagnostics.Trace;
+using ParameterCollection = GrapeCity.QuaveRen.Dashboard.Design.Designers.Sparkline.ParameterCollection;
+using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
+using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
 using GrapeCity.QuaveRen.Dashboard.Design.Tools;
 
 namespace GrapeCity.QuaveRen.Dashboard.Design
@@ -177,7 +180,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design
 		[GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ShadowProperty("Filters", "A collection of filters to apply to the data region.")]
 		[Category("Data")]
 		[ResourceDescription("SparklineFiltersPropertyDescription")]
-		[Editor(typeof(FiltersTypeEditor<CustomReportItem>), typeof(UITypeEditor))]
+		[Editor(typeof(FilterCollectionEditor), typeof(UITypeEditor))]
 		internal List<Filter> Filters => ReportItem.CustomData.Filters.ToList();
 
 		[GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ShadowProperty("DataSetName", "The dataset to use for this data region.")]
@@ -629,6 +632,10 @@ namespace GrapeCity.QuaveRen.Dashboard.Design
 		#endregion
 
 		#region IReportItem
+
+		IRenderComponent IRenderComponent.Parent { get; set; }
+
+		object IReportItem.GetRenderer(Type rendererType) => null;
 
 		string IReportItem.Name
 		{

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System;
 using GrapeCity.QuaveRen.Design.Resources.Dashboard;
 using GrapeCity.QuaveRen.Dashboard.Design.Properties;
-using GrapeCity.QuaveRen.Dashboard.Design.Properties.CompoundType;
+using static GrapeCity.QuaveRen.Dashboard.Design.Properties.CompoundType;
 using GrapeCity.QuaveRen.Dashboard.Design.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.PageReportModel;

@@ -21,14 +21,14 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
     {
         #region Inner controls
 
-        private SmartPanels.Controls.TypedValueEditor _sparklineTypeEditor;
-        private SmartPanels.Controls.TypedValueEditor _markerColorEditor;
-        private SmartPanels.Controls.TypedValueEditor _lastPointEditor;
+        private TypedValueEditor _sparklineTypeEditor;
+        private TypedValueEditor _markerColorEditor;
+        private TypedValueEditor _lastPointEditor;
         private DesignLineStyleEditor _lineStyleEditor;
 
-        private SmartPanels.Controls.TypedValueEditor _baseFillColorEditor;
-        private SmartPanels.Controls.TypedValueEditor _maxColumnWidthEditor;
-        private SmartPanels.Controls.TypedValueEditor _wallRangeVisible;
+        private TypedValueEditor _baseFillColorEditor;
+        private TypedValueEditor _maxColumnWidthEditor;
+        private TypedValueEditor _wallRangeVisible;
         private RangeLimitsEditor _rangeLimits;
         private DesignFillStyleEditor _rangeBackdrop;
 
@@ -54,7 +54,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
         {
             using (new SuspendLayoutTransaction(this, true))
             {
-                _sparklineTypeEditor = new SmartPanels.Controls.TypedValueEditor(ServiceProvider,
+                _sparklineTypeEditor = new TypedValueEditor(ServiceProvider,
                     Resources.SparklineSmartPanelSparklineTypeLabel, Designer.ReportItem,
                     "SparklineType");
                 // Changing the type re-evaluates which editors apply.
@@ -62,14 +62,14 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
                 _sparklineTypeEditor.Margin = Padding.Empty;
                 Controls.Add(_sparklineTypeEditor);
 
-                _lastPointEditor = new SmartPanels.Controls.TypedValueEditor(ServiceProvider,
+                _lastPointEditor = new TypedValueEditor(ServiceProvider,
                     Resources.SparklineSmartPanelLastPointLabel, Designer.ReportItem,
                     "MarkerVisibility");
                 _lastPointEditor.ValueChanged += (sender, e) => UpdateLastPointVisibility();
                 _lastPointEditor.Margin = Padding.Empty;
                 Controls.Add(_lastPointEditor);
 
-                _markerColorEditor = new SmartPanels.Controls.TypedValueEditor(ServiceProvider,
+                _markerColorEditor = new TypedValueEditor(ServiceProvider,
                     Resources.SparklineSmartPanelMarkerColorLabel, Designer.ReportItem,
                     "MarkerColor");
                 // Indented one level to show that the marker color sits under the last-point
@@ -88,19 +88,19 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
                 // converter.
                 PropertyDescriptor fillColorProperty = fillStyleProperty.Converter.GetProperties(fillStyle)[
                     DesignFillStyle.FillColorPropertyName];
-                _baseFillColorEditor = new SmartPanels.Controls.TypedValueEditor(ServiceProvider,
+                _baseFillColorEditor = new TypedValueEditor(ServiceProvider,
                     Resources.FillStyleColor1Label,
                     ComponentProperty.Create(fillColorProperty, Designer.ReportItem));
                 _baseFillColorEditor.Margin = Padding.Empty;
                 Controls.Add(_baseFillColorEditor);
 
-                _maxColumnWidthEditor = new SmartPanels.Controls.TypedValueEditor(ServiceProvider,
+                _maxColumnWidthEditor = new TypedValueEditor(ServiceProvider,
                     Resources.SparklineSmartPanelMaxColumnWidthLabel, Designer.ReportItem,
                     "MaximumColumnWidth");
                 _maxColumnWidthEditor.Margin = Padding.Empty;
                 Controls.Add(_maxColumnWidthEditor);
 
-                _wallRangeVisible = new SmartPanels.Controls.TypedValueEditor(ServiceProvider,
+                _wallRangeVisible = new TypedValueEditor(ServiceProvider,
                     Resources.SparklineSmartPanelRangeVisibilityLabel, Designer.ReportItem,
                     "RangeVisibility");
                 _wallRangeVisible.ValueChanged += (sender, e) => UpdateWallRangeVisibility();
@@ -205,13 +205,13 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
                     PropertyDescriptor lowerBoundProperty = properties[SparklineRange.MinValuePropertyName];
                     PropertyDescriptor upperBoundProperty = properties[SparklineRange.MaxValuePropertyName];
 
-                    SmartPanels.Controls.TypedValueEditor lowerBoundEditor = new SmartPanels.Controls.TypedValueEditor
+                    TypedValueEditor lowerBoundEditor = new TypedValueEditor
                         (_serviceProvider, Resources.SparklineSmartPanelLowerBoundLabel,
                             ComponentProperty.Create(lowerBoundProperty, _reportItem));
                     lowerBoundEditor.Margin = Padding.Empty;
                     Controls.Add(lowerBoundEditor);
 
-                    SmartPanels.Controls.TypedValueEditor upperBoundEditor = new SmartPanels.Controls.TypedValueEditor
+                    TypedValueEditor upperBoundEditor = new TypedValueEditor
                         (_serviceProvider, Resources.SparklineSmartPanelUpperBoundLabel,
                             ComponentProperty.Create(upperBoundProperty, _reportItem));
                     upperBoundEditor.Margin = Padding.Empty;
