@@ -14,7 +14,7 @@ using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
-using ShapeStyle = GrapeCity.QuaveRen.PageReportModel.ShapeStyle;
+using ShapeStyle = GrapeCity.QuaveRen.Extensibility.Rendering.Components.ShapeStyle;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {

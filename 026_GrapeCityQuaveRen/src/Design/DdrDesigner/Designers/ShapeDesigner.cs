@@ -281,11 +281,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 		/// <summary>
 		/// False when the style expression doesn't evaluate to a known shape style name.
 		/// </summary>
-		internal bool IsEllipse => Enum.TryParse(Evaluator.EvaluateAsString(ShapeStyle), out GrapeCity.QuaveRen.PageReportModel.ShapeStyle style) &&
-			style == GrapeCity.QuaveRen.PageReportModel.ShapeStyle.Ellipse;
+		internal bool IsEllipse => Enum.TryParse(Evaluator.EvaluateAsString(ShapeStyle), out GrapeCity.QuaveRen.Extensibility.Rendering.Components.ShapeStyle style) &&
+			style == GrapeCity.QuaveRen.Extensibility.Rendering.Components.ShapeStyle.Ellipse;
 
-		internal bool IsRectangle => Enum.TryParse(Evaluator.EvaluateAsString(ShapeStyle), out GrapeCity.QuaveRen.PageReportModel.ShapeStyle style) &&
-			style == GrapeCity.QuaveRen.PageReportModel.ShapeStyle.Rectangle;
+		internal bool IsRectangle => Enum.TryParse(Evaluator.EvaluateAsString(ShapeStyle), out GrapeCity.QuaveRen.Extensibility.Rendering.Components.ShapeStyle style) &&
+			style == GrapeCity.QuaveRen.Extensibility.Rendering.Components.ShapeStyle.Rectangle;
 
 		#region Glyph
 

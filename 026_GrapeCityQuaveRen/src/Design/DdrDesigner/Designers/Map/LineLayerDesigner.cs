@@ -98,7 +98,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 			public LineTemplateDesigner LineTemplate { get; private set; }
 
 			[ExpressionBaseType(typeof(bool))]
-			[DefaultValue(typeof(ExpressionInfo), nameof(ExpressionInfo.False))]
+			[DefaultValue(typeof(ExpressionInfo), "False")]
 			public ExpressionInfo UseCustomLineTemplate
 			{
 				get => Component.UseCustomLineTemplate;
