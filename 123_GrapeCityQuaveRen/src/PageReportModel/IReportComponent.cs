@@ -47,19 +47,19 @@ namespace GrapeCity.QuaveRen.PageReportModel
 
 		IList<Filter> Filters { get; }
 
-		Query Query { get; }
+		Query Query { get; set; }
 
-		SharedDataSet SharedDataSet { get; }
+		SharedDataSet SharedDataSet { get; set; }
 
-		CaseSensitivity CaseSensitivity { get; }
+		CaseSensitivity CaseSensitivity { get; set; }
 
-		string Collation { get; }
+		string Collation { get; set; }
 
-		AccentSensitivity AccentSensitivity { get; }
+		AccentSensitivity AccentSensitivity { get; set; }
 
-		KanatypeSensitivity KanatypeSensitivity { get; }
+		KanatypeSensitivity KanatypeSensitivity { get; set; }
 
-		WidthSensitivity WidthSensitivity { get; }
+		WidthSensitivity WidthSensitivity { get; set; }
 	}
 
 	/// <summary>

@@ -13,7 +13,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.PageReportModel;
-using Evaluator=GrapeCity.QuaveRen.Design.Expression.Compiler.Evaluator;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {

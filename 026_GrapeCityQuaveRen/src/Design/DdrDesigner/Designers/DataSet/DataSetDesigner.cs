@@ -930,9 +930,14 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet
 				private set;
 			}
 
-			PageReportModel.FieldCollection PageReportModel.IBaseDataSet.Fields
+			PageReportModel.FieldCollection PageReportModel.IDataSet.Fields
 			{
 				get { return _dataSet.Fields; }
+			}
+
+			PageReportModel.ValidationEntry[] PageReportModel.IValidateable.Validate(PageReportModel.ValidationContext context)
+			{
+				return _dataSet.Validate(context);
 			}
 
 			public DesignFieldCollection Fields { get; private set; }

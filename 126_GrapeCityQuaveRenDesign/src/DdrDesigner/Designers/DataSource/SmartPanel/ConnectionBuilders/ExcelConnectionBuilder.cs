@@ -9,7 +9,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 	/// Holds the connection expression as given and returns it unchanged; no keys are parsed or
 	/// rebuilt, and no advanced properties are offered.
 	/// </summary>
-	internal sealed class ExcelConnectionBuilder : BaseCustomTypeDescriptor, IConnectionBuilder, IDisposable
+	internal sealed class ExcelConnectionBuilder : Base.BaseCustomTypeDescriptor, IConnectionBuilder, IDisposable
 	{
 		private ExpressionInfo _connectionString;
 
@@ -44,9 +44,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 			return _connectionString;
 		}
 
-		public override AdvancedPropertyInfo[] GetAdvancedProperties()
+		public override Base.AdvancedPropertyInfo[] GetAdvancedProperties()
 		{
-			return Array.Empty<AdvancedPropertyInfo>();
+			return Array.Empty<Base.AdvancedPropertyInfo>();
 		}
 
 		protected override void AdvancedConnectionPropertyValueChanged(object sender, EventArgs e)

@@ -9,7 +9,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 	/// Delegates parsing and rebuilding to a CustomExpressionConnectionStringBuilder; after Dispose
 	/// the builder is null and every member degrades quietly.
 	/// </summary>
-	internal sealed class ExpressionConnectionBuilder : BaseCustomTypeDescriptor, IConnectionBuilder, IDisposable
+	internal sealed class ExpressionConnectionBuilder : Base.BaseCustomTypeDescriptor, IConnectionBuilder, IDisposable
 	{
 		private ICustomConnectionStringBuilder _customConnectionStringBuilder;
 
