@@ -7,6 +7,8 @@ using System.Globalization;
 using System.Linq;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Drawing.Core;
+using GrapeCity.QuaveRen.Drawing.Gdi;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
@@ -23,6 +25,9 @@ using Graphics = System.Drawing.Graphics;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {
+	using Rectangle = System.Drawing.Rectangle;
+	using Image = System.Drawing.Image;
+
 	internal sealed class DesignTimeChart : IChart, IDataRegion, IOverflowItem, IReportItem, IRenderComponent, IServiceProvider, IDocumentMapItem, ISectionRegion, IPageRegion, IStaticItem
 	{
         private const int MIN_VISIBLE_CHART_SIZE = 20;
