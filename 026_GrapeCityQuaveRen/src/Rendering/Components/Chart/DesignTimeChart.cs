@@ -7,6 +7,8 @@ using System.Globalization;
 using System.Linq;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Drawing.Core;
+using GrapeCity.QuaveRen.Drawing.Gdi;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
@@ -17,9 +19,15 @@ using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.Graphics;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
 using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
+using ChartType = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.ChartType;
+using ChartSubtype = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.ChartSubtype;
+using Graphics = System.Drawing.Graphics;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {
+	using Rectangle = System.Drawing.Rectangle;
+	using Image = System.Drawing.Image;
+
 	internal sealed class DesignTimeChart : IChart, IDataRegion, IOverflowItem, IReportItem, IRenderComponent, IServiceProvider, IDocumentMapItem, ISectionRegion, IPageRegion, IStaticItem
 	{
         private const int MIN_VISIBLE_CHART_SIZE = 20;
@@ -91,7 +99,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
             _renderedImage = null;
         }
 
-        public void Render(Graphics graphics, Rectangle rectangle, Brush backBrush, ImageAttributes attributes)
+        public void Render(System.Drawing.Graphics graphics, Rectangle rectangle, Brush backBrush, ImageAttributes attributes)
         {
             graphics.FillRectangle(backBrush, rectangle);
             // Below 20 pixels on either side only the background fill is drawn; no bitmap is made
@@ -121,7 +129,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
             return _chartParts;
         }
 
-        private void RenderToGraphics(Rectangle rectangle, Graphics graphics, Brush backBrush)
+        private void RenderToGraphics(Rectangle rectangle, System.Drawing.Graphics graphics, Brush backBrush)
         {
             // The canvas works in points, while the rectangle arrives in device pixels, so the
             // rectangle is rescaled below.
@@ -278,6 +286,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
         {
             return ChangeResult.None;
         }
+
+        public IRenderComponent Parent { get; set; }
+        public object GetRenderer(Type rendererType) => null;
 
         #endregion IReportItem
 
