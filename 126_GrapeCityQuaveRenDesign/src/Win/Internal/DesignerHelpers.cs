@@ -13,6 +13,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using GrapeCity.Enterprise.Data.Expressions;
+using DataFieldInfo = GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField;
 
 namespace GrapeCity.QuaveRen.Design.Win.Internal
 {
