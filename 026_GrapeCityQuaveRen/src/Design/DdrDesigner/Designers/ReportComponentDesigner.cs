@@ -29,7 +29,7 @@ using DesignerActionListCollection = GrapeCity.QuaveRen.Design.DdrDesigner.Actio
 using DesignerActionList = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionList;
 using DesignerActionService = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionService;
 using DesignerActionItem = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionItem;
-using DesignerActionMethodItem = GrapeCity.QuaveRen.Design.Win.Internal.DesignerActionMethodItem;
+using DesignerActionMethodItem = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionMethodItem;
 using DesignerActionUIService = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUIService;
 
 using GrapeCity.QuaveRen.Design.ArDesigner;
