@@ -49,7 +49,7 @@ namespace GrapeCity.QuaveRen.Design.Win.Internal
     private void InitializeComponent()
     {
       this.AutoSize = false;
-      this.BorderStyle = BorderStyle.FixedSingle;
+      this.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
       this.Multiline = true;
     }
 
