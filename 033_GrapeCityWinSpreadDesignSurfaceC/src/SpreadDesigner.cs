@@ -211,7 +211,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                 bool ignore = host != null && host.InTransaction && host.TransactionDescription == "Reset_" + ((RalraNo)Component).Site.Name;
                 if (!ignore && !nrc)
                     RaiseComponentChanging(TypeDescriptor.GetProperties(ralraNo)["Sheets"]);
-                ralraNo.Sheets.Remove(e.Component as SheetView, true);
+                ralraNo.Sheets.Remove(e.Component as SheetView);
                 if (!ignore && !nrc)
                     RaiseComponentChanged(TypeDescriptor.GetProperties(ralraNo)["Sheets"], null, null);
 
@@ -1286,7 +1286,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                         openFileDialog.FileName.ToLower(CultureInfo.InvariantCulture).EndsWith(".xlsx"))
                     {
                         RaiseComponentChanging(null);
-                        ralraNo.OpenExcel(openFileDialog.FileName);
+                        ralraNo.OpenExcel(openFileDialog.FileName, FarPoint.Excel.ExcelOpenFlags.NoFlagsSet);
                         RaiseComponentChanged(null, null, null);
                     }
                     else if (openFileDialog.FileName.ToLower(CultureInfo.InvariantCulture).EndsWith(".xml") ||
@@ -1341,7 +1341,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                 }
                 else if (saveFileDialog.FilterIndex == 3)
                 {
-                    ralraNo.SaveExcel(saveFileDialog.FileName);
+                    ralraNo.SaveExcel(saveFileDialog.FileName, FarPoint.Excel.ExcelSaveFlags.NoFlagsSet);
                 }
             }
         }

@@ -31,7 +31,9 @@ namespace FarPoint.Win.Spread
         /// </summary>
         public bool ShouldSerializeAsResource() => false;
 
-        public bool SerializingWorkbookData => false;
+        /// <summary>Set by the designer while it raises a workbook change, so the serializer knows a snapshot is being taken.</summary>
+        [System.ComponentModel.Browsable(false), System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Hidden)]
+        public bool SerializingWorkbookData { get; set; }
 
         /// <summary>Set by the designer's serializer while it reads the grid back from designer code.</summary>
         [System.ComponentModel.Browsable(false), System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Hidden)]
