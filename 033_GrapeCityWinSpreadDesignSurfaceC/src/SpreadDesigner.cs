@@ -1406,7 +1406,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                 SheetView sheet = ralraNo.ActiveSheet;
                 // Chart rectangles are measured from the cell area, so the point is first moved
                 // past the row and column headers before it is tested.
-                point.Offset(-ralraNo.GetRootWorkbook().GetRowHeaderWidth(), -ralraNo.GetRootWorkbook().GetColumnHeaderHeight());
+                point.Offset(-ralraNo.GetRootWorkbook().GetViewportX(0), -ralraNo.GetRootWorkbook().GetViewportY(0));
                 SpreadChart chart = (SpreadChart)ralraNo.ActiveWindowlessObject;
                 Rectangle rect = chart.Rectangle;
                 float factor = 1.0f;
@@ -1547,7 +1547,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                     lastClickPoint = new Point(NativeMethods.Util.LOWORD((int)m.LParam),
                          NativeMethods.Util.HIWORD((int)m.LParam));
                     RalraNo ralraNo = (RalraNo)Control;
-                    lastHitTest = ralraNo.GetRootWorkbook().HitTest(lastClickPoint.X, lastClickPoint.Y);
+                    lastHitTest = ralraNo.HitTest(lastClickPoint.X, lastClickPoint.Y);
                     if (lastHitTest.Type == HitTestType.WindowlessObject)
                     {
                         SheetView sheet = ralraNo.ActiveSheet;
