@@ -334,7 +334,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core {
                             // than its OK button.
                             if (oes.sheetName != null && oes.sheetName != null) {
                                 RaiseComponentChanging(null);
-                                sheetView.OpenExcel(dlg.FileName, oes.sheetName);
+                                sheetView.OpenExcel(dlg.FileName, Array.IndexOf(sheetNames, oes.sheetName));
                                 RaiseComponentChanged(null, null, null);
                             }
                         }

@@ -177,6 +177,9 @@ namespace GrapeCity.Win.Spread.Tests
                     Assert.False(spread.IsExcelFile(text));
                     Assert.False(spread.OpenExcel(text, 0));
                     Assert.Equal(1, spread.Sheets.Count);
+                    // the names the designer's sheet picker offers; none from a file that is no workbook
+                    Assert.Equal(new[] { source.Sheets[0].SheetName, "Other" }, spread.ActiveSheet.GetExcelSheetNames(book));
+                    Assert.Empty(spread.ActiveSheet.GetExcelSheetNames(text));
 
                     Assert.True(spread.OpenExcel(book, 0));
                     Assert.Equal(2, spread.Sheets.Count);

@@ -98,6 +98,25 @@ namespace FarPoint.Win.Spread
             return true;
         }
 
+        /// <summary>The names of a workbook's worksheets, in order; none when it can't be read.</summary>
+        public static string[] SheetNames(string fileName)
+        {
+            IWorkbook book;
+            try
+            {
+                using (var file = File.OpenRead(fileName))
+                    book = WorkbookFactory.Create(file);
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || Unreadable(e))
+            {
+                return new string[0];
+            }
+            var names = new string[book.NumberOfSheets];
+            for (int i = 0; i < names.Length; i++)
+                names[i] = book.GetSheetName(i);
+            return names;
+        }
+
         /// <summary>Whether the file is a workbook NPOI reads (.xls or .xlsx).</summary>
         public static bool IsWorkbook(string fileName)
         {
@@ -190,6 +209,12 @@ namespace FarPoint.Win.Spread
         public bool OpenExcel(string fileName, int sheetIndex)
         {
             return ExcelFile.Open(this, fileName, sheetIndex);
+        }
+
+        /// <summary>The names of the worksheets of an .xls or .xlsx file, in order (for picking one to open); none when it can't be read.</summary>
+        public string[] GetExcelSheetNames(string fileName)
+        {
+            return ExcelFile.SheetNames(fileName);
         }
     }
 }
