@@ -415,7 +415,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
             RalraNo ralraNo = (RalraNo)Component;
             // The stored preference can be a string such as "True" from the registry, or the
             // default true; Convert.ToBoolean handles both.
-            bool autoLaunch = System.Convert.ToBoolean(ralraNo.GetDesignerSetting("Startup", "AutoLaunchDesigner", true));
+            bool autoLaunch = System.Convert.ToBoolean(GetDesignerSetting("Startup", "AutoLaunchDesigner", true));
 
             if (autoLaunch)
             {

@@ -199,6 +199,29 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void DataSourceFillsTheFirstSheet()
+        {
+            var table = new System.Data.DataTable();
+            table.Columns.Add("Name", typeof(string));
+            table.Columns.Add("Qty", typeof(int));
+            table.Rows.Add("bolt", 12);
+            table.Rows.Add("nut", 30);
+            using (var spread = new RalraNo(LegacyBehaviors.None))
+            {
+                spread.DataSource = table;
+                SheetView sheet = spread.Sheets[0];
+                Assert.Equal(2, sheet.RowCount);
+                Assert.Equal(2, sheet.ColumnCount);
+                Assert.Equal("Qty", sheet.GetColumnLabel(1));
+                Assert.Equal(30, sheet.GetValue(1, 1));
+                // dropping the source (as the designer does when its component is removed) keeps the cells
+                spread.DataSource = null;
+                Assert.Null(sheet.DataSource);
+                Assert.Equal("nut", sheet.GetValue(1, 0));
+            }
+        }
+
+        [Fact]
         public void TraceArrowsFollowFormulaReferences()
         {
             using (var spread = new RalraNo(LegacyBehaviors.None) { Size = new Size(400, 300) })

@@ -7,6 +7,7 @@ namespace FarPoint.Win.Spread.DesignTime
     internal static class RalraNoResource
     {
         public static ResourceManager SerializationStatusDialogString { get; } = new KeyResourceManager();
+        public static ResourceManager MessageStrings { get; } = new KeyResourceManager();
 
         private sealed class KeyResourceManager : ResourceManager
         {
