@@ -222,6 +222,30 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void TextFileWithRowHeadersLoadsAsSaved()
+        {
+            string file = System.IO.Path.GetTempFileName();
+            try
+            {
+                var source = new SheetView("Source") { RowCount = 2, ColumnCount = 2 };
+                source.SetRowLabel(1, "Total");
+                source.SetValue(1, 1, "9");
+                // the layout the sheet designer saves and opens: row headers first, custom headers only
+                Assert.True(source.SaveTextFile(file, TextFileFlags.LoadRowHeaders, FarPoint.Win.Spread.Model.IncludeHeaders.BothCustomOnly, null, "\t", null));
+                var sheet = new SheetView("Target");
+                Assert.True(sheet.LoadTextFile(file, TextFileFlags.LoadRowHeaders, FarPoint.Win.Spread.Model.IncludeHeaders.BothCustomOnly, null, "\t", null));
+                Assert.Equal(2, sheet.RowCount);
+                Assert.Equal(2, sheet.ColumnCount);
+                Assert.Equal("Total", sheet.GetRowLabel(1));
+                Assert.Equal("9", sheet.GetValue(1, 1));
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void TraceArrowsFollowFormulaReferences()
         {
             using (var spread = new RalraNo(LegacyBehaviors.None) { Size = new Size(400, 300) })

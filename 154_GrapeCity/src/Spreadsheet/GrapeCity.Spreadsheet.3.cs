@@ -1116,6 +1116,8 @@ namespace GrapeCity.Spreadsheet
         Drawing = 8,
         Macro = 9,
         MacroSheet = Macro,
+        // The sheet designer's kind (a sheet of the grid control, whose skin the designer leaves alone): the next free number.
+        Spread = 10,
     }
     internal enum XmlLoadOption
     {

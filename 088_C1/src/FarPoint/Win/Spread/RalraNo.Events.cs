@@ -27,7 +27,9 @@ namespace FarPoint.Win.Spread
         GCEditCellType = 8,
         EnableCellRangeBehavior = 16,
         ChartTab = 32,
-        ChartTabContextPopup = 64
+        ChartTabContextPopup = 64,
+        NotRecalcCell = 128,
+        SpreadLegacyDesign = 256
     }
 
     public enum TabStripPolicy { AsNeeded, Always, Never }
@@ -50,9 +52,9 @@ namespace FarPoint.Win.Spread
 
     public enum HitTestType { None, Viewport, ColumnHeader, RowHeader, Corner }
 
-    /// <summary>Text files: UseDataType reads numbers and dates as such; UnFormatted writes raw values.</summary>
+    /// <summary>Text files: UseDataType reads numbers and dates as such; UnFormatted writes raw values; LoadRowHeaders writes and reads each row's header label as the first value of its line.</summary>
     [Flags]
-    public enum TextFileFlags { None = 0, UseDataType = 1, UnFormatted = 2 }
+    public enum TextFileFlags { None = 0, UseDataType = 1, UnFormatted = 2, LoadRowHeaders = 4 }
 
     public delegate void CellClickEventHandler(object sender, CellClickEventArgs e);
 

@@ -226,17 +226,20 @@ namespace FarPoint.Win.Spread
             columnDelimiter = string.IsNullOrEmpty(columnDelimiter) ? "\t" : columnDelimiter;
             cellDelimiter = cellDelimiter ?? string.Empty;
             var text = new StringBuilder();
-            void Line(IEnumerable<string> values)
+            bool rowHeaders = (flags & TextFileFlags.LoadRowHeaders) != 0;
+            void Line(string rowHeader, IEnumerable<string> values)
             {
+                if (rowHeaders)
+                    values = new[] { rowHeader }.Concat(values);
                 text.Append(string.Join(columnDelimiter, values.Select(v => cellDelimiter + v + cellDelimiter))).Append(rowDelimiter);
             }
             bool visibleOnly = headers == IncludeHeaders.ColumnHeadersVisible || headers == IncludeHeaders.BothVisible;
             var columns = Enumerable.Range(0, columnCount).Where(c => !visibleOnly || IsColumnVisible(c)).ToList();
             if (headers != IncludeHeaders.None && headers != IncludeHeaders.RowHeadersCustomOnly && headers != IncludeHeaders.RowHeadersVisible)
                 for (int r = 0; r < ColumnHeader.RowCount; r++)
-                    Line(columns.Select(c => r == 0 ? GetColumnLabel(c) : ColumnHeader.Cells[r, c].Text));
+                    Line(string.Empty, columns.Select(c => r == 0 ? GetColumnLabel(c) : ColumnHeader.Cells[r, c].Text));
             for (int r = 0; r < rowCount; r++)
-                Line(columns.Select(c => (flags & TextFileFlags.UnFormatted) != 0 ? Convert.ToString(GetValue(r, c), CultureInfo.CurrentCulture) : GetText(r, c)));
+                Line(GetRowLabel(r), columns.Select(c => (flags & TextFileFlags.UnFormatted) != 0 ? Convert.ToString(GetValue(r, c), CultureInfo.CurrentCulture) : GetText(r, c)));
             File.WriteAllText(fileName, text.ToString(), Encoding.UTF8);
             return true;
         }
@@ -253,10 +256,20 @@ namespace FarPoint.Win.Spread
             string quote = string.IsNullOrEmpty(cellDelimiter) ? "\"" : cellDelimiter;
             string text = File.ReadAllText(fileName).Replace("\r\n", "\n");
             var rows = SplitText(text, rowDelimiter.Replace("\r\n", "\n"), columnDelimiter, quote);
+            var rowHeaders = new List<string>();
+            if ((flags & TextFileFlags.LoadRowHeaders) != 0)
+                foreach (List<string> row in rows)
+                {
+                    rowHeaders.Add(row.Count > 0 ? row[0] : string.Empty);
+                    if (row.Count > 0)
+                        row.RemoveAt(0);
+                }
             if (headers != IncludeHeaders.None && rows.Count > 0)
             {
                 List<string> header = rows[0];
                 rows.RemoveAt(0);
+                if (rowHeaders.Count > 0)
+                    rowHeaders.RemoveAt(0);
                 ColumnCount = header.Count;
                 for (int c = 0; c < header.Count; c++)
                     SetColumnLabel(c, header[c]);
@@ -265,6 +278,8 @@ namespace FarPoint.Win.Spread
             RowCount = rows.Count;
             ColumnCount = rows.Select(r => r.Count).DefaultIfEmpty(0).Max();
             var general = new GeneralCellType();
+            for (int r = 0; r < rowHeaders.Count; r++)
+                SetRowLabel(r, rowHeaders[r]);
             for (int r = 0; r < rows.Count; r++)
                 for (int c = 0; c < rows[r].Count; c++)
                     SetValue(r, c, (flags & TextFileFlags.UseDataType) != 0 ? general.Parse(rows[r][c]) : (object)rows[r][c]);
