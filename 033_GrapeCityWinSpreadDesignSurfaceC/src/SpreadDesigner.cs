@@ -211,7 +211,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                 bool ignore = host != null && host.InTransaction && host.TransactionDescription == "Reset_" + ((RalraNo)Component).Site.Name;
                 if (!ignore && !nrc)
                     RaiseComponentChanging(TypeDescriptor.GetProperties(ralraNo)["Sheets"]);
-                ralraNo.Sheets.Remove(e.Component as SheetView, true);
+                ralraNo.Sheets.Remove(e.Component as SheetView);
                 if (!ignore && !nrc)
                     RaiseComponentChanged(TypeDescriptor.GetProperties(ralraNo)["Sheets"], null, null);
 
@@ -415,7 +415,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
             RalraNo ralraNo = (RalraNo)Component;
             // The stored preference can be a string such as "True" from the registry, or the
             // default true; Convert.ToBoolean handles both.
-            bool autoLaunch = System.Convert.ToBoolean(ralraNo.GetDesignerSetting("Startup", "AutoLaunchDesigner", true));
+            bool autoLaunch = System.Convert.ToBoolean(GetDesignerSetting("Startup", "AutoLaunchDesigner", true));
 
             if (autoLaunch)
             {
@@ -1286,7 +1286,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                         openFileDialog.FileName.ToLower(CultureInfo.InvariantCulture).EndsWith(".xlsx"))
                     {
                         RaiseComponentChanging(null);
-                        ralraNo.OpenExcel(openFileDialog.FileName);
+                        ralraNo.OpenExcel(openFileDialog.FileName, FarPoint.Excel.ExcelOpenFlags.NoFlagsSet);
                         RaiseComponentChanged(null, null, null);
                     }
                     else if (openFileDialog.FileName.ToLower(CultureInfo.InvariantCulture).EndsWith(".xml") ||
@@ -1341,7 +1341,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                 }
                 else if (saveFileDialog.FilterIndex == 3)
                 {
-                    ralraNo.SaveExcel(saveFileDialog.FileName);
+                    ralraNo.SaveExcel(saveFileDialog.FileName, FarPoint.Excel.ExcelSaveFlags.NoFlagsSet);
                 }
             }
         }
@@ -1406,7 +1406,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                 SheetView sheet = ralraNo.ActiveSheet;
                 // Chart rectangles are measured from the cell area, so the point is first moved
                 // past the row and column headers before it is tested.
-                point.Offset(-ralraNo.GetRootWorkbook().GetRowHeaderWidth(), -ralraNo.GetRootWorkbook().GetColumnHeaderHeight());
+                point.Offset(-ralraNo.GetRootWorkbook().GetViewportX(0), -ralraNo.GetRootWorkbook().GetViewportY(0));
                 SpreadChart chart = (SpreadChart)ralraNo.ActiveWindowlessObject;
                 Rectangle rect = chart.Rectangle;
                 float factor = 1.0f;
@@ -1547,7 +1547,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                     lastClickPoint = new Point(NativeMethods.Util.LOWORD((int)m.LParam),
                          NativeMethods.Util.HIWORD((int)m.LParam));
                     RalraNo ralraNo = (RalraNo)Control;
-                    lastHitTest = ralraNo.GetRootWorkbook().HitTest(lastClickPoint.X, lastClickPoint.Y);
+                    lastHitTest = ralraNo.HitTest(lastClickPoint.X, lastClickPoint.Y);
                     if (lastHitTest.Type == HitTestType.WindowlessObject)
                     {
                         SheetView sheet = ralraNo.ActiveSheet;

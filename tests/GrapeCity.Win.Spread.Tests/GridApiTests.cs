@@ -177,6 +177,9 @@ namespace GrapeCity.Win.Spread.Tests
                     Assert.False(spread.IsExcelFile(text));
                     Assert.False(spread.OpenExcel(text, 0));
                     Assert.Equal(1, spread.Sheets.Count);
+                    // the names the designer's sheet picker offers; none from a file that is no workbook
+                    Assert.Equal(new[] { source.Sheets[0].SheetName, "Other" }, spread.ActiveSheet.GetExcelSheetNames(book));
+                    Assert.Empty(spread.ActiveSheet.GetExcelSheetNames(text));
 
                     Assert.True(spread.OpenExcel(book, 0));
                     Assert.Equal(2, spread.Sheets.Count);
@@ -192,6 +195,53 @@ namespace GrapeCity.Win.Spread.Tests
             {
                 System.IO.File.Delete(book);
                 System.IO.File.Delete(text);
+            }
+        }
+
+        [Fact]
+        public void DataSourceFillsTheFirstSheet()
+        {
+            var table = new System.Data.DataTable();
+            table.Columns.Add("Name", typeof(string));
+            table.Columns.Add("Qty", typeof(int));
+            table.Rows.Add("bolt", 12);
+            table.Rows.Add("nut", 30);
+            using (var spread = new RalraNo(LegacyBehaviors.None))
+            {
+                spread.DataSource = table;
+                SheetView sheet = spread.Sheets[0];
+                Assert.Equal(2, sheet.RowCount);
+                Assert.Equal(2, sheet.ColumnCount);
+                Assert.Equal("Qty", sheet.GetColumnLabel(1));
+                Assert.Equal(30, sheet.GetValue(1, 1));
+                // dropping the source (as the designer does when its component is removed) keeps the cells
+                spread.DataSource = null;
+                Assert.Null(sheet.DataSource);
+                Assert.Equal("nut", sheet.GetValue(1, 0));
+            }
+        }
+
+        [Fact]
+        public void TextFileWithRowHeadersLoadsAsSaved()
+        {
+            string file = System.IO.Path.GetTempFileName();
+            try
+            {
+                var source = new SheetView("Source") { RowCount = 2, ColumnCount = 2 };
+                source.SetRowLabel(1, "Total");
+                source.SetValue(1, 1, "9");
+                // the layout the sheet designer saves and opens: row headers first, custom headers only
+                Assert.True(source.SaveTextFile(file, TextFileFlags.LoadRowHeaders, FarPoint.Win.Spread.Model.IncludeHeaders.BothCustomOnly, null, "\t", null));
+                var sheet = new SheetView("Target");
+                Assert.True(sheet.LoadTextFile(file, TextFileFlags.LoadRowHeaders, FarPoint.Win.Spread.Model.IncludeHeaders.BothCustomOnly, null, "\t", null));
+                Assert.Equal(2, sheet.RowCount);
+                Assert.Equal(2, sheet.ColumnCount);
+                Assert.Equal("Total", sheet.GetRowLabel(1));
+                Assert.Equal("9", sheet.GetValue(1, 1));
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
             }
         }
 
