@@ -81,7 +81,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 		}
 	}
 
-	sealed class LabelsCollectionEditor : DesignCollectionEditor
+	sealed class LabelsCollectionEditor : GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.CollectionTypeEditor
 	{
 		public LabelsCollectionEditor(Type type)
 			: base(type)

@@ -137,7 +137,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 			};
 		}
 	}
-	internal sealed class TextAggregateEncodingCollectionEditor : GrapeCity.QuaveRen.Design.Win.Internal.aev
+	internal sealed class TextAggregateEncodingCollectionEditor : GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.CollectionTypeEditor
 	{
 		public TextAggregateEncodingCollectionEditor(Type type)
 			: base(type)
@@ -222,7 +222,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 			return new PointerDesigner(item, _parent, _plot);
 		}
 	}
-	internal sealed class PointerCollectionEditor : GrapeCity.QuaveRen.Design.Win.Internal.aev
+	internal sealed class PointerCollectionEditor : GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.CollectionTypeEditor
 	{
 		public PointerCollectionEditor(Type type)
 			: base(type)
@@ -334,7 +334,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 			return new RuleDesigner(item, _parent);
 		}
 	}
-	internal sealed class RuleCollectionEditor : GrapeCity.QuaveRen.Design.Win.Internal.aev
+	internal sealed class RuleCollectionEditor : GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.CollectionTypeEditor
 	{
 		public RuleCollectionEditor(Type type)
 			: base(type)

@@ -218,7 +218,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 		#endregion
 	}
 
-	internal sealed class OverlayCollectionEditor : CollectionEditorWrapper
+	internal sealed class OverlayCollectionEditor : GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.CollectionTypeEditor
 	{
 		public OverlayCollectionEditor(Type type)
 			: base(type)

@@ -165,7 +165,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
     }
   }
 
-  internal sealed class RulePropertyCollectionEditor : CollectionEditorBase
+  internal sealed class RulePropertyCollectionEditor : GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.CollectionTypeEditor
   {
     public RulePropertyCollectionEditor(System.Type type)
       : base(type)
