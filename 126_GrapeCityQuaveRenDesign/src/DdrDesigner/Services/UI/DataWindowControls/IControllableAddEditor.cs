@@ -7,4 +7,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DataWindowControls
 		/// </summary>
 		bool CanAdd();
 	}
+
+	/// <summary>
+	/// A sortable collection editor whose Add button is offered only while CanAdd allows it.
+	/// </summary>
+	internal interface ISortableCollectionWithControllableAddEditor : ISortableCollectionWithAddEditor, IControllableAddEditor
+	{
+	}
 }
