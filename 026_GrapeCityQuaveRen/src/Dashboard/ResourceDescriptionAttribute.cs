@@ -16,6 +16,6 @@ namespace GrapeCity.QuaveRen.Dashboard
 		/// Looked up on each read, so the text follows the current UI culture. A missing key gives
 		/// null.
 		/// </summary>
-		public override string Description => Design.Resources.Dashboard.Resources.ResourceManager.GetString(_resourceKey);
+		public override string Description => QuaveRen.Design.Resources.Dashboard.Resources.ResourceManager.GetString(_resourceKey);
 	}
 }

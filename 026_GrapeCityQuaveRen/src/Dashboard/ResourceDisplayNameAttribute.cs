@@ -17,6 +17,6 @@ namespace GrapeCity.QuaveRen.Dashboard
 		/// Looked up on each read, so the caption follows the current UI culture. A missing key
 		/// gives null.
 		/// </summary>
-		public override string DisplayName => Design.Resources.Dashboard.Resources.ResourceManager.GetString(_resourceKey);
+		public override string DisplayName => QuaveRen.Design.Resources.Dashboard.Resources.ResourceManager.GetString(_resourceKey);
 	}
 }

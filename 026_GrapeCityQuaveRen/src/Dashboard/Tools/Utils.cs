@@ -123,7 +123,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Tools {
                         // Owners that are not report items are skipped, because the message needs
                         // the item's type name and name.
                         if (reportItem != null) {
-                            var message = string.Format(Design.Resources.Dashboard.Resources.InvalidUsingPageNumberReference, propertyName, reportItem.GetType().Name, reportItem.Name);
+                            var message = string.Format(QuaveRen.Design.Resources.Dashboard.Resources.InvalidUsingPageNumberReference, propertyName, reportItem.GetType().Name, reportItem.Name);
                             entries.Add(new ValidationEntry(Severity.Error, message, new InvalidOperationException(message), ownerComponent));
                         }
                     }
