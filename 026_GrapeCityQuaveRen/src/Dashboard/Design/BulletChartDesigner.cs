@@ -43,13 +43,17 @@ using ValidationContext = GrapeCity.QuaveRen.PageReportModel.ValidationContext;
 using Severity = GrapeCity.QuaveRen.PageReportModel.Severity;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using Rectangle = System.Drawing.Rectangle;
+using GrapeCity.QuaveRen.Rendering.Components.Chart;
+using Length = GrapeCity.QuaveRen.PageReportModel.Length;
+using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
+using MouseButton = GrapeCity.QuaveRen.Extensibility.Rendering.Components.MouseButton;
 
 namespace GrapeCity.QuaveRen.Dashboard.Design
 {
   [ToolboxBitmap(typeof(Resources), "Resources.BulletToolboxIcon.bmp")]
   [DisplayName("Bullet")]
   [Guid("CB98665A-1FA1-41f6-B4BC-6805826C4291")]
-  internal sealed class BulletChartDesigner : ReportItemDesignerBase, IBulletChart, IWizardProvider, IValidateable
+  internal sealed class BulletChartDesigner : ReportItemDesignerBase, IBulletChart, IReportItem, IWizardProvider, IValidateable
   {
     private BulletRangeCollection _ranges;
     private SmartPanelPage SmartPanelTarget;
@@ -588,6 +592,40 @@ namespace GrapeCity.QuaveRen.Dashboard.Design
     string IReportItem.Name
     {
       get { return Name; }
+    }
+
+    // The renderer factory takes the chart as a report item (DrawGlyph). At design time the values
+    // come from the item's definition, with expressions evaluated by the designer's evaluator.
+    IRenderComponent IRenderComponent.Parent { get; set; }
+    IEnumerable<IRenderComponent> IRenderComponent.RenderComponents => new IRenderComponent[0];
+    object IServiceProvider.GetService(Type serviceType) => GetService(serviceType);
+    string IDocumentMapItem.Label => EvaluateStringExpression(ReportItem.Label);
+    object IReportItem.GetRenderer(Type rendererType) => null;
+    string IReportItem.DataElementName => string.IsNullOrEmpty(ReportItem.DataElementName) ? ReportItem.Name : ReportItem.DataElementName;
+    Extensibility.Rendering.Components.DataElementOutput IReportItem.DataElementOutput => RenderTools.ConvertRdlDataElementOutput(ReportItem.DataElementOutput, ReportItem);
+    Length IReportItem.Top => ReportItem.Top;
+    Length IReportItem.Left => ReportItem.Left;
+    Length IReportItem.Width => ReportItem.Width;
+    Length IReportItem.Height => ReportItem.Height;
+    string IReportItem.Bookmark => EvaluateStringExpression(ReportItem.Bookmark);
+    string IReportItem.ToolTip => EvaluateStringExpression(ReportItem.ToolTip);
+    int IReportItem.ZIndex => ReportItem.ZIndex;
+    IStyle IReportItem.Style => StubChartRenderer.CreateEvaluator().CreateStyleEvaluator(ReportItem.Style, Evaluator);
+    bool IReportItem.Hidden => false;
+    IAction IReportItem.Action => null;
+    string IReportItem.ToggleItem => ReportItem.Visibility.ToggleItem;
+    bool IReportItem.IsDynamicallyHidden => !ReportItem.Visibility.Hidden.IsConstant;
+    string IReportItem.StyleName => ReportItem.Style.StyleName;
+    TargetDeviceKind IReportItem.TargetDevice => PageReportModel.RomUtils.GetTargetDevice(ReportItem);
+    bool IReportItem.KeepTogether => ReportItem.KeepTogether;
+
+    void IReportItem.Initialize(IDataScope dataContext, Extensibility.Rendering.IPropertyBag properties)
+    {
+    }
+
+    ChangeResult IReportItem.OnClick(IReportItem reportItem, int xPosition, int yPosition, string imageMapId, MouseButton button)
+    {
+      return ChangeResult.None;
     }
 
   #endregion
