@@ -43,7 +43,6 @@ using ValidationContext = GrapeCity.QuaveRen.PageReportModel.ValidationContext;
 using Severity = GrapeCity.QuaveRen.PageReportModel.Severity;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using Rectangle = System.Drawing.Rectangle;
-using GrapeCity.QuaveRen.Rendering.Components.Chart;
 using Length = GrapeCity.QuaveRen.PageReportModel.Length;
 using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
 using MouseButton = GrapeCity.QuaveRen.Extensibility.Rendering.Components.MouseButton;
@@ -610,7 +609,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design
     string IReportItem.Bookmark => EvaluateStringExpression(ReportItem.Bookmark);
     string IReportItem.ToolTip => EvaluateStringExpression(ReportItem.ToolTip);
     int IReportItem.ZIndex => ReportItem.ZIndex;
-    IStyle IReportItem.Style => StubChartRenderer.CreateEvaluator().CreateStyleEvaluator(ReportItem.Style, Evaluator);
+    IStyle IReportItem.Style => new DesignStyle(ReportItem.Style, Evaluator);
     bool IReportItem.Hidden => false;
     IAction IReportItem.Action => null;
     string IReportItem.ToggleItem => ReportItem.Visibility.ToggleItem;
@@ -653,7 +652,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design
         matrix.Translate(newX - matrix.OffsetX, newY - matrix.OffsetY, MatrixOrder.Append);
         graphics.Transform = matrix;
 
-        GraphicsRenderContext renderContext = new GraphicsRenderContext(new TargetDevice(), GraphicsCanvasFactory.Create(graphics, null, null), new TextMetricsProvider(FontsFactory.Instance, true), RenderersFactory.Instance, null, null, true, true, true);
+        GraphicsRenderContext renderContext = new GraphicsRenderContext(new TargetDevice(), Drawing.Gdi.GraphicsCanvasFactory.Create(graphics, null), new TextMetricsProvider(FontsFactory.Instance, true), RenderersFactory.Instance, null, null, true, true, true);
 
         RenderersFactory.Instance.GetRenderer<IGraphicsRenderer>(this).Render(renderContext, new LayoutArea(this, rc));
       }

@@ -362,7 +362,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.Tools
         /// <summary>
         /// The list of available font names
         /// </summary>
-        public static ICollection NameList
+        public static StringCollection NameList
         {
             // Font names are loaded lazily on first access and then cached for the process
             // lifetime.

@@ -1,4 +1,7 @@
 using System;
+using TypedValueEditor = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.TypedValueEditor;
+using LayoutStyle = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.LayoutStyle;
+using ComponentProperty = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.ComponentProperty;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Controls;
 using GrapeCity.QuaveRen.Dashboard.Design.Properties;
@@ -42,7 +45,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
                 Controls.Add(valueStyleHeading);
 
                 var valueStyleAppearanceProps = new TypedValueEditor(
-                    ServiceProvider, Resources.LineStyleColorLabel, Designer.ReportItem, "ValueColor");
+                    ServiceProvider, LayoutStyle.LabelAbove, Resources.LineStyleColorLabel, Designer.ReportItem, "ValueColor");
                 valueStyleAppearanceProps.Margin = Utils.UpdateMarginByIndent(Padding.Empty, valueStyleAppearanceProps.ControlInfo, 1);
                 Controls.Add(valueStyleAppearanceProps);
 
@@ -87,7 +90,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
                     Controls.Add(targetStyleHeading);
 
                     var targetTypeDesigner = new TypedValueEditor(
-                        _serviceProvider, Resources.BulletChartSmartPanelTargetTypeCaption, _designer.ReportItem, "TargetShape");
+                        _serviceProvider, LayoutStyle.LabelAbove, Resources.BulletChartSmartPanelTargetTypeCaption, _designer.ReportItem, "TargetShape");
                     targetTypeDesigner.Margin = Utils.UpdateMarginByIndent(Padding.Empty, targetTypeDesigner.ControlInfo, 1);
                     Controls.Add(targetTypeDesigner);
 
@@ -98,12 +101,12 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
                     Controls.Add(targetStyleAppearacnePanel);
 
                     var targetLineColor = new TypedValueEditor(
-                        _serviceProvider, Resources.LineStyleColorLabel, ComponentProperty.Create(lineColorProp, _designer.ReportItem));
+                        _serviceProvider, LayoutStyle.LabelAbove, Resources.LineStyleColorLabel, ComponentProperty.Create(lineColorProp, _designer.ReportItem));
                     targetLineColor.Margin = Padding.Empty;
                     targetStyleAppearacnePanel.Controls.Add(targetLineColor);
 
                     var targetLineWidth = new TypedValueEditor(
-                        _serviceProvider, Resources.LineStyleWidthLabel, ComponentProperty.Create(lineWidthProp, _designer.ReportItem));
+                        _serviceProvider, LayoutStyle.LabelAbove, Resources.LineStyleWidthLabel, ComponentProperty.Create(lineWidthProp, _designer.ReportItem));
                     targetLineWidth.Margin = Padding.Empty;
                     targetStyleAppearacnePanel.Controls.Add(targetLineWidth);
                 } // Designer code: completed
@@ -143,7 +146,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
                     Controls.Add(ticksStyleHeading);
 
                     var tickMarksStyleDesigner = new TypedValueEditor(
-                        _serviceProvider, Resources.BulletChartSmartPanelTickmarkPositionCaption, _designer.ReportItem, "TickMarks");
+                        _serviceProvider, LayoutStyle.LabelAbove, Resources.BulletChartSmartPanelTickmarkPositionCaption, _designer.ReportItem, "TickMarks");
                     tickMarksStyleDesigner.Margin = Utils.UpdateMarginByIndent(Padding.Empty, tickMarksStyleDesigner.ControlInfo, 1);
                     Controls.Add(tickMarksStyleDesigner);
 
@@ -154,17 +157,17 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
                     Controls.Add(ticksStyleAppearacnePanel);
 
                     var ticksLineColor = new TypedValueEditor(
-                        _serviceProvider, Resources.LineStyleColorLabel, ComponentProperty.Create(lineColorProp, _designer.ReportItem));
+                        _serviceProvider, LayoutStyle.LabelAbove, Resources.LineStyleColorLabel, ComponentProperty.Create(lineColorProp, _designer.ReportItem));
                     ticksLineColor.Margin = Padding.Empty;
                     ticksStyleAppearacnePanel.Controls.Add(ticksLineColor);
 
                     var ticksLineWidth = new TypedValueEditor(
-                        _serviceProvider, Resources.LineStyleWidthLabel, ComponentProperty.Create(lineWidthProp, _designer.ReportItem));
+                        _serviceProvider, LayoutStyle.LabelAbove, Resources.LineStyleWidthLabel, ComponentProperty.Create(lineWidthProp, _designer.ReportItem));
                     ticksLineWidth.Margin = Padding.Empty;
                     ticksStyleAppearacnePanel.Controls.Add(ticksLineWidth);
 
                     var intervalEditor = new TypedValueEditor(
-                        _serviceProvider, Resources.BulletChartSmartPanelIntervalLabel, _designer.ReportItem, "Interval");
+                        _serviceProvider, LayoutStyle.LabelAbove, Resources.BulletChartSmartPanelIntervalLabel, _designer.ReportItem, "Interval");
                     intervalEditor.Margin = Utils.UpdateMarginByIndent(Padding.Empty, intervalEditor.ControlInfo, 1);
                     Controls.Add(intervalEditor);
                 } // Designer code: completed

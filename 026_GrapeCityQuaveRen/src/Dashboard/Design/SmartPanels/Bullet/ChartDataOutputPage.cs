@@ -76,7 +76,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 				using (new SuspendLayoutTransaction(this))
 				{
 					AutoSize = true;
-					nameEditor = new TypedValueEditor(_serviceProvider, Resources.ElementNameCaption, _designer.ReportItem, "DataElementName")
+					nameEditor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, Resources.ElementNameCaption, _designer.ReportItem, "DataElementName")
 					{
 						Dock = DockStyle.Top
 					};

@@ -1,6 +1,7 @@
 namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 {
 	using GrapeCity.QuaveRen.Design.Resources.Dashboard;
+	using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 	using GrapeCity.QuaveRen.Layout;
 
 	/// <summary>
@@ -21,10 +22,10 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 			using (new SuspendLayoutTransaction(this))
 			{
 				// The editors are added in this order, so Value appears above TargetValue.
-				TypedValueEditor valueEditor = new TypedValueEditor(ServiceProvider, Resources.BulletChartSmartPanelValueLabel, Designer.ReportItem, "Value");
+				TypedValueEditor valueEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, Resources.BulletChartSmartPanelValueLabel, Designer.ReportItem, "Value");
 				Controls.Add(valueEditor);
 
-				TypedValueEditor targetValueEditor = new TypedValueEditor(ServiceProvider, Resources.BulletChartSmartPanelTargetValueLabel, Designer.ReportItem, "TargetValue");
+				TypedValueEditor targetValueEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, Resources.BulletChartSmartPanelTargetValueLabel, Designer.ReportItem, "TargetValue");
 				Controls.Add(targetValueEditor);
 			}
 		}

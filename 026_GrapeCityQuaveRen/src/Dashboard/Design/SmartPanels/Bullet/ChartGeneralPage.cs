@@ -1,6 +1,7 @@
 namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 {
 	using System.Windows.Forms;
+	using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 	using GrapeCity.QuaveRen.Design.Resources.Dashboard;
 	using GrapeCity.QuaveRen.Layout;
 	using Controls;
@@ -28,7 +29,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 				editor.Dock = DockStyle.Fill;
 				Controls.Add(editor);
 
-				Controls.Add(new TypedValueEditor(ServiceProvider, Resources.BulletChartSmartPanelTooltipLabel, Designer.ReportItem, "ToolTip"));
+				Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, Resources.BulletChartSmartPanelTooltipLabel, Designer.ReportItem, "ToolTip"));
 			}
 		}
 

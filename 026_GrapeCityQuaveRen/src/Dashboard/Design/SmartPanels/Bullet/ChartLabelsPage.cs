@@ -62,14 +62,14 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 				{
 					AutoSize = true;
 
-					_labelsVisibilityEditor = new TypedValueEditor(_serviceProvider, Resources.BulletChartSmartPanelDisplayLabelsCaption, _designer.ReportItem, "ShowLabels")
+					_labelsVisibilityEditor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, Resources.BulletChartSmartPanelDisplayLabelsCaption, _designer.ReportItem, "ShowLabels")
 					{
 						Margin = Padding.Empty
 					};
 					_labelsVisibilityEditor.ValueChanged += (sender, args) => UpdateControlsVisibility();
 					Controls.Add(_labelsVisibilityEditor);
 
-					_labelFormatEditor = new TypedValueEditor(_serviceProvider, Resources.BulletChartSmartPanelLabelsFormatCaption, _designer.ReportItem, "LabelFormat");
+					_labelFormatEditor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, Resources.BulletChartSmartPanelLabelsFormatCaption, _designer.ReportItem, "LabelFormat");
 					_labelFormatEditor.Margin = Tools.Utils.UpdateMarginByIndent(Padding.Empty, _labelFormatEditor.ControlInfo, 1);
 					Controls.Add(_labelFormatEditor);
 

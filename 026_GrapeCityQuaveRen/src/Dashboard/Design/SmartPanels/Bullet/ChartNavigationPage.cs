@@ -1,6 +1,7 @@
 namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 {
 	using GrapeCity.QuaveRen.Design.Resources.Dashboard;
+	using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 	using GrapeCity.QuaveRen.Layout;
 	using Controls;
 
@@ -21,8 +22,8 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 		{
 			using (new SuspendLayoutTransaction(this, true))
 			{
-				Controls.Add(new TypedValueEditor(ServiceProvider, Resources.SparklineSmartPanelDocumentMapLabel, Designer.ReportItem, "Label"));
-				Controls.Add(new TypedValueEditor(ServiceProvider, Resources.SparklineSmartPanelBookmarkIDLabel, Designer.ReportItem, "Bookmark"));
+				Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, Resources.SparklineSmartPanelDocumentMapLabel, Designer.ReportItem, "Label"));
+				Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, Resources.SparklineSmartPanelBookmarkIDLabel, Designer.ReportItem, "Bookmark"));
 			}
 		}
 

@@ -31,6 +31,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 			{
 				var minEditor = new TypedValueEditor(
 					ServiceProvider,
+					LayoutStyle.LabelAbove,
 					Resources.BulletChartSmartPanelMinLabel,
 					Designer.ReportItem,
 					"WorstValue");
@@ -41,6 +42,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 
 				var maxEditor = new TypedValueEditor(
 					ServiceProvider,
+					LayoutStyle.LabelAbove,
 					Resources.BulletChartSmartPanelMaxLabel,
 					Designer.ReportItem,
 					"BestValue");
@@ -88,6 +90,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 
 					_range1Editor = new TypedValueEditor(
 						_serviceProvider,
+						LayoutStyle.LabelAbove,
 						Resources.BulletChartSmartPanelRange1Label,
 						_designer.ReportItem,
 						"Range1Boundary")
@@ -108,6 +111,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 
 					_range2Editor = new TypedValueEditor(
 						_serviceProvider,
+						LayoutStyle.LabelAbove,
 						Resources.BulletChartSmartPanelRange2Label,
 						_designer.ReportItem,
 						"Range2Boundary");

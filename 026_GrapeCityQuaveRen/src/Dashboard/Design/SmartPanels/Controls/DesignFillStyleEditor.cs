@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using System.ComponentModel;
 using System;
 using GrapeCity.QuaveRen.Design.Resources.Dashboard;
@@ -54,13 +55,13 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Controls
 				_fillLabel.Dock = DockStyle.Top;
 				_fillLabel.Text = Resources.FillStyleCaption;
 
-				var color1Editor = new TypedValueEditor(_serviceProvider, Resources.FillStyleColor1Label, ComponentProperty.Create(fillColorProperty, _reportItem));
+				var color1Editor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, Resources.FillStyleColor1Label, ComponentProperty.Create(fillColorProperty, _reportItem));
 				color1Editor.Margin = Utils.UpdateMarginByIndent(Padding.Empty, color1Editor.ControlInfo, 1);
 
-				var gradientStyle = new TypedValueEditor(_serviceProvider, Resources.FillStyleGradientStyleLabel, ComponentProperty.Create(gradientStyleProperty, _reportItem));
+				var gradientStyle = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, Resources.FillStyleGradientStyleLabel, ComponentProperty.Create(gradientStyleProperty, _reportItem));
 				gradientStyle.Margin = Utils.UpdateMarginByIndent(Padding.Empty, gradientStyle.ControlInfo, 1);
 
-				var color2Editor = new TypedValueEditor(_serviceProvider, Resources.FillStyleColor2Label, ComponentProperty.Create(gradientEndColorProperty, _reportItem));
+				var color2Editor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, Resources.FillStyleColor2Label, ComponentProperty.Create(gradientEndColorProperty, _reportItem));
 				color2Editor.Margin = Utils.UpdateMarginByIndent(Padding.Empty, color2Editor.ControlInfo, 1);
 
 				Controls.Add(_fillLabel);

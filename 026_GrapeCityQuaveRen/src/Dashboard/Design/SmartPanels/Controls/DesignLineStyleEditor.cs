@@ -1,4 +1,5 @@
 using System;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using System.ComponentModel;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.Controls;
@@ -85,12 +86,12 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Controls
 					var lineColorProperty = reportItemProperties[DesignLineStyle.LineColorPropertyName];
 					var lineWidthProperty = reportItemProperties[DesignLineStyle.LineWidthPropertyName];
 
-					var lineColorEditor = new TypedValueEditor(_serviceProvider, Resources.LineStyleColorLabel,
+					var lineColorEditor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, Resources.LineStyleColorLabel,
 						ComponentProperty.Create(lineColorProperty, _reportItem));
 					lineColorEditor.Margin = Padding.Empty;
 					Controls.Add(lineColorEditor);
 
-					var lineWidthEditor = new TypedValueEditor(_serviceProvider, Resources.LineStyleWidthLabel,
+					var lineWidthEditor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, Resources.LineStyleWidthLabel,
 						ComponentProperty.Create(lineWidthProperty, _reportItem));
 					lineWidthEditor.Margin = Padding.Empty;
 					Controls.Add(lineWidthEditor);

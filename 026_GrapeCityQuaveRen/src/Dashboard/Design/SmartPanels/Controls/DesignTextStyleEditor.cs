@@ -1,4 +1,5 @@
 using System;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
@@ -16,6 +17,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using Fonts = GrapeCity.QuaveRen.Dashboard.Design.Tools.Fonts;
+using FontStyle = System.Drawing.FontStyle;
 
 
 namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Controls
@@ -90,9 +92,9 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Controls
 			// early when the combo box is null.
 			PopulateFontFamily((ExpressionInfo)_familyProp.GetValue(_reportItem));
 
-			var sizeEditor = new TypedValueEditor(_serviceProvider, Resources.TextStyleSizeLabel, ComponentProperty.Create(sizeProp, _reportItem));
-			var styleEditor = new TypedValueEditor(_serviceProvider, Resources.TextStyleStyleLabel, ComponentProperty.Create(styleProp, _reportItem));
-			var colorEditor = new TypedValueEditor(_serviceProvider, Resources.TextStyleColorLabel, ComponentProperty.Create(colorProp, _reportItem));
+			var sizeEditor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, Resources.TextStyleSizeLabel, ComponentProperty.Create(sizeProp, _reportItem));
+			var styleEditor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, Resources.TextStyleStyleLabel, ComponentProperty.Create(styleProp, _reportItem));
+			var colorEditor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, Resources.TextStyleColorLabel, ComponentProperty.Create(colorProp, _reportItem));
 
 			// The index is [column, row]: family and style share the first column, with size and
 			// colour to their right.

@@ -55,6 +55,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
             using (new SuspendLayoutTransaction(this, true))
             {
                 _sparklineTypeEditor = new TypedValueEditor(ServiceProvider,
+                    LayoutStyle.LabelAbove,
                     Resources.SparklineSmartPanelSparklineTypeLabel, Designer.ReportItem,
                     "SparklineType");
                 // Changing the type re-evaluates which editors apply.
@@ -63,6 +64,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
                 Controls.Add(_sparklineTypeEditor);
 
                 _lastPointEditor = new TypedValueEditor(ServiceProvider,
+                    LayoutStyle.LabelAbove,
                     Resources.SparklineSmartPanelLastPointLabel, Designer.ReportItem,
                     "MarkerVisibility");
                 _lastPointEditor.ValueChanged += (sender, e) => UpdateLastPointVisibility();
@@ -70,6 +72,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
                 Controls.Add(_lastPointEditor);
 
                 _markerColorEditor = new TypedValueEditor(ServiceProvider,
+                    LayoutStyle.LabelAbove,
                     Resources.SparklineSmartPanelMarkerColorLabel, Designer.ReportItem,
                     "MarkerColor");
                 // Indented one level to show that the marker color sits under the last-point
@@ -89,18 +92,21 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
                 PropertyDescriptor fillColorProperty = fillStyleProperty.Converter.GetProperties(fillStyle)[
                     DesignFillStyle.FillColorPropertyName];
                 _baseFillColorEditor = new TypedValueEditor(ServiceProvider,
+                    LayoutStyle.LabelAbove,
                     Resources.FillStyleColor1Label,
                     ComponentProperty.Create(fillColorProperty, Designer.ReportItem));
                 _baseFillColorEditor.Margin = Padding.Empty;
                 Controls.Add(_baseFillColorEditor);
 
                 _maxColumnWidthEditor = new TypedValueEditor(ServiceProvider,
+                    LayoutStyle.LabelAbove,
                     Resources.SparklineSmartPanelMaxColumnWidthLabel, Designer.ReportItem,
                     "MaximumColumnWidth");
                 _maxColumnWidthEditor.Margin = Padding.Empty;
                 Controls.Add(_maxColumnWidthEditor);
 
                 _wallRangeVisible = new TypedValueEditor(ServiceProvider,
+                    LayoutStyle.LabelAbove,
                     Resources.SparklineSmartPanelRangeVisibilityLabel, Designer.ReportItem,
                     "RangeVisibility");
                 _wallRangeVisible.ValueChanged += (sender, e) => UpdateWallRangeVisibility();

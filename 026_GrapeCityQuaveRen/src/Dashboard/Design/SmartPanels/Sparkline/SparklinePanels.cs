@@ -73,7 +73,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
 			private void InitializeComponent() {
 				using (new SuspendLayoutTransaction(this)) {
 					AutoSize = true;
-					nameEditor = new TypedValueEditor(_serviceProvider, Resources.ElementNameCaption, _designer.ReportItem, "DataElementName") {
+					nameEditor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, Resources.ElementNameCaption, _designer.ReportItem, "DataElementName") {
 						Dock = DockStyle.Top
 					};
 					Controls.Add(nameEditor);
