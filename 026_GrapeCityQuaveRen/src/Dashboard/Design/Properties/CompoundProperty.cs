@@ -24,7 +24,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.Properties
 			_field = field;
 		}
 
-		public static CompoundProperty Create(string designerPropertyName, CompoundType field, Attribute[] attributes)
+		public static CompoundProperty Create(string designerPropertyName, CompoundType field, params Attribute[] attributes)
 		{
 			if (field == null) throw new ArgumentNullException("field");
 

@@ -51,7 +51,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.Properties
             string designerPropertyName,
             string customPropertyName,
             Type propertyType,
-            Attribute[] attributes)
+            params Attribute[] attributes)
         {
             return new CustomProperty(
                 designerPropertyName,

@@ -36,6 +36,7 @@ using GrapeCity.QuaveRen.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using ResourcesDesign = GrapeCity.QuaveRen.Design.Resources.Dashboard.Resources;
 using Trace = System.Diagnostics.Trace;
+using TextMetricsProvider = GrapeCity.QuaveRen.Drawing.Core.TextMetricsProvider;
 using ParameterCollection = GrapeCity.QuaveRen.Dashboard.Design.Designers.Sparkline.ParameterCollection;
 using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
 using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
@@ -394,7 +395,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design
 				graphics.Transform = matrix;
 
 				GraphicsRenderContext context = new GraphicsRenderContext(
-					new TargetDevice(), GraphicsCanvasFactory.Create(graphics, null, (IImageConverterService)null, DesignTimeFontFactory.Instance),
+					new TargetDevice(), GraphicsCanvasFactory.Create(graphics, null),
 					new TextMetricsProvider(DesignTimeFontFactory.Instance, true), RenderersFactory.Instance,
 					null, null, true, true, true);
 
@@ -1416,7 +1417,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design
 						{
 							return Rectangle.Empty;
 						}
-						var b = ChartUI.Designer.GetClientRectangle();
+						var b = GrapeCity.QuaveRen.Dashboard.Tools.Utils.GetClientRectangle(ChartUI.Designer);
 						var rect = new Rectangle(b.Left, b.Top, b.Width, ChartUI.DataAdornerHeight);
 						// This band is one adorner height tall and sits directly above the item's
 						// client area, outside the item itself.
@@ -1531,7 +1532,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design
 						{
 							return Rectangle.Empty;
 						}
-						var b = ChartUI.Designer.GetClientRectangle();
+						var b = GrapeCity.QuaveRen.Dashboard.Tools.Utils.GetClientRectangle(ChartUI.Designer);
 						var rect = new Rectangle(b.Left, b.Top, b.Width, ChartUI.DataAdornerHeight);
 						// This band is one adorner height tall and sits directly below the item's
 						// client area. The series glyph mirrors it above.
