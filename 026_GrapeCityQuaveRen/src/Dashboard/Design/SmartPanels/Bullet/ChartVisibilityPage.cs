@@ -1,6 +1,7 @@
 namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 {
 	using GrapeCity.QuaveRen.Design.Resources.Dashboard;
+	using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 	using GrapeCity.QuaveRen.Layout;
 	using Controls;
 
@@ -21,7 +22,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 		{
 			using (new SuspendLayoutTransaction(this, true))
 			{
-				Controls.Add(new VisibilityEditor(ServiceProvider, Designer.ReportItem));
+				Controls.Add(new VisibilityEditor(ServiceProvider, new GrapeCity.QuaveRen.Design.DdrDesigner.Tools.VisibilityWrapper(Designer.ReportItem.Visibility, Designer.ReportItem)));
 			}
 		}
 

@@ -212,13 +212,13 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
                     PropertyDescriptor upperBoundProperty = properties[SparklineRange.MaxValuePropertyName];
 
                     TypedValueEditor lowerBoundEditor = new TypedValueEditor
-                        (_serviceProvider, Resources.SparklineSmartPanelLowerBoundLabel,
+                        (_serviceProvider, LayoutStyle.LabelAbove, Resources.SparklineSmartPanelLowerBoundLabel,
                             ComponentProperty.Create(lowerBoundProperty, _reportItem));
                     lowerBoundEditor.Margin = Padding.Empty;
                     Controls.Add(lowerBoundEditor);
 
                     TypedValueEditor upperBoundEditor = new TypedValueEditor
-                        (_serviceProvider, Resources.SparklineSmartPanelUpperBoundLabel,
+                        (_serviceProvider, LayoutStyle.LabelAbove, Resources.SparklineSmartPanelUpperBoundLabel,
                             ComponentProperty.Create(upperBoundProperty, _reportItem));
                     upperBoundEditor.Margin = Padding.Empty;
                     Controls.Add(upperBoundEditor);

@@ -179,6 +179,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
 				this.Controls.Add(
 					new TypedValueEditor(
 						this.ServiceProvider,
+						LayoutStyle.LabelAbove,
 						Resources.SparklineSmartPanelSeriesValueLabel,
 						this.Designer.ReportItem,
 						"SeriesValue"));
@@ -229,6 +230,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
 				nameEditor.Dock = DockStyle.Fill;
 				this.Controls.Add(nameEditor);
 				this.Controls.Add(new TypedValueEditor(this.ServiceProvider,
+					LayoutStyle.LabelAbove,
 					Resources.SparklineSmartPanelTooltipLabel,
 					this.Designer.ReportItem,
 					"ToolTip") {
@@ -361,10 +363,12 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
 		private void InitializeControls() {
 			using (new SuspendLayoutTransaction(this, true)) {
 				this.Controls.Add(new TypedValueEditor(this.ServiceProvider,
+					LayoutStyle.LabelAbove,
 					Resources.SparklineSmartPanelDocumentMapLabel,
 					this.Designer.ReportItem,
 					"Label"));
 				this.Controls.Add(new TypedValueEditor(this.ServiceProvider,
+					LayoutStyle.LabelAbove,
 					Resources.SparklineSmartPanelBookmarkIDLabel,
 					this.Designer.ReportItem,
 					"Bookmark"));
@@ -533,7 +537,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
 		/// </summary>
 		private void InitializeControls() {
 			using (new SuspendLayoutTransaction(this, true)) {
-				Controls.Add(new VisibilityEditor(ServiceProvider, Designer.ReportItem));
+				Controls.Add(new VisibilityEditor(ServiceProvider, new GrapeCity.QuaveRen.Design.DdrDesigner.Tools.VisibilityWrapper(Designer.ReportItem.Visibility, Designer.ReportItem)));
 			}
 		}
 	}
