@@ -49,6 +49,7 @@ using MouseButton = GrapeCity.QuaveRen.Extensibility.Rendering.Components.MouseB
 
 namespace GrapeCity.QuaveRen.Dashboard.Design
 {
+  using Resources = GrapeCity.QuaveRen.Design.Resources.Dashboard.Resources;
   [ToolboxBitmap(typeof(Resources), "Resources.BulletToolboxIcon.bmp")]
   [DisplayName("Bullet")]
   [Guid("CB98665A-1FA1-41f6-B4BC-6805826C4291")]

@@ -18,6 +18,7 @@ using System.Windows.Forms.Design;
 
 namespace GrapeCity.QuaveRen.Dashboard.Design.Designers.Sparkline
 {
+	using Resources = GrapeCity.QuaveRen.Design.Resources.Dashboard.Resources;
 	internal sealed class FilterCollectionEditor : CollectionEditor
 	{
 		public FilterCollectionEditor(Type type) : base(type)

@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Bullet;
 
 namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 {
+    using Resources = GrapeCity.QuaveRen.Design.Resources.Dashboard.Resources;
     internal sealed partial class ChartAppearancePage
     {
         private void InitializeComponent()

@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Controls
 {
+	using Resources = GrapeCity.QuaveRen.Design.Resources.Dashboard.Resources;
 	/// <summary>
 	/// Fill section: a heading, then editors for the first colour, the gradient style and the
 	/// gradient end colour, in that vertical order.

@@ -13,6 +13,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Controls
 {
+	using Resources = GrapeCity.QuaveRen.Design.Resources.Dashboard.Resources;
 	internal class DesignLineStyleEditor : VerticalPanel
 	{
 		private readonly IServiceProvider _serviceProvider;

@@ -22,6 +22,7 @@ using FontStyle = System.Drawing.FontStyle;
 
 namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Controls
 {
+	using Resources = GrapeCity.QuaveRen.Design.Resources.Dashboard.Resources;
 	internal sealed class DesignTextStyleEditor : TableLayoutContainer
 	{
 		private readonly IServiceProvider _serviceProvider;

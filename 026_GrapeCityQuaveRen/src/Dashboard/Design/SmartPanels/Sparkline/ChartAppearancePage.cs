@@ -13,6 +13,7 @@ using Resources = GrapeCity.QuaveRen.Design.Resources.Dashboard.Resources;
 
 namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
 {
+    using Resources = GrapeCity.QuaveRen.Design.Resources.Dashboard.Resources;
     /// <summary>
     /// Appearance page of the sparkline smart panel. Which editors are shown depends on the
     /// sparkline type, and which are enabled depends on the marker and range toggles.

@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
 {
+	using Resources = GrapeCity.QuaveRen.Design.Resources.Dashboard.Resources;
 	/// <summary>
 	/// This class represents the smart panel data output page. This page contains controls to set the data presentation for the sparkline chart.
 	/// </summary>
