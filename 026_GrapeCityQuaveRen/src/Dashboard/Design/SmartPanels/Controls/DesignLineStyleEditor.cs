@@ -1,4 +1,5 @@
 using System;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using System.ComponentModel;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.Controls;
@@ -12,6 +13,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Controls
 {
+	using Resources = GrapeCity.QuaveRen.Design.Resources.Dashboard.Resources;
 	internal class DesignLineStyleEditor : VerticalPanel
 	{
 		private readonly IServiceProvider _serviceProvider;
@@ -85,12 +87,12 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Controls
 					var lineColorProperty = reportItemProperties[DesignLineStyle.LineColorPropertyName];
 					var lineWidthProperty = reportItemProperties[DesignLineStyle.LineWidthPropertyName];
 
-					var lineColorEditor = new TypedValueEditor(_serviceProvider, Resources.LineStyleColorLabel,
+					var lineColorEditor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, Resources.LineStyleColorLabel,
 						ComponentProperty.Create(lineColorProperty, _reportItem));
 					lineColorEditor.Margin = Padding.Empty;
 					Controls.Add(lineColorEditor);
 
-					var lineWidthEditor = new TypedValueEditor(_serviceProvider, Resources.LineStyleWidthLabel,
+					var lineWidthEditor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, Resources.LineStyleWidthLabel,
 						ComponentProperty.Create(lineWidthProperty, _reportItem));
 					lineWidthEditor.Margin = Padding.Empty;
 					Controls.Add(lineWidthEditor);

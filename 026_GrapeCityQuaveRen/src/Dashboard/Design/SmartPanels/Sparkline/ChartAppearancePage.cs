@@ -13,6 +13,7 @@ using Resources = GrapeCity.QuaveRen.Design.Resources.Dashboard.Resources;
 
 namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
 {
+    using Resources = GrapeCity.QuaveRen.Design.Resources.Dashboard.Resources;
     /// <summary>
     /// Appearance page of the sparkline smart panel. Which editors are shown depends on the
     /// sparkline type, and which are enabled depends on the marker and range toggles.
@@ -55,6 +56,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
             using (new SuspendLayoutTransaction(this, true))
             {
                 _sparklineTypeEditor = new TypedValueEditor(ServiceProvider,
+                    LayoutStyle.LabelAbove,
                     Resources.SparklineSmartPanelSparklineTypeLabel, Designer.ReportItem,
                     "SparklineType");
                 // Changing the type re-evaluates which editors apply.
@@ -63,6 +65,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
                 Controls.Add(_sparklineTypeEditor);
 
                 _lastPointEditor = new TypedValueEditor(ServiceProvider,
+                    LayoutStyle.LabelAbove,
                     Resources.SparklineSmartPanelLastPointLabel, Designer.ReportItem,
                     "MarkerVisibility");
                 _lastPointEditor.ValueChanged += (sender, e) => UpdateLastPointVisibility();
@@ -70,6 +73,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
                 Controls.Add(_lastPointEditor);
 
                 _markerColorEditor = new TypedValueEditor(ServiceProvider,
+                    LayoutStyle.LabelAbove,
                     Resources.SparklineSmartPanelMarkerColorLabel, Designer.ReportItem,
                     "MarkerColor");
                 // Indented one level to show that the marker color sits under the last-point
@@ -89,18 +93,21 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
                 PropertyDescriptor fillColorProperty = fillStyleProperty.Converter.GetProperties(fillStyle)[
                     DesignFillStyle.FillColorPropertyName];
                 _baseFillColorEditor = new TypedValueEditor(ServiceProvider,
+                    LayoutStyle.LabelAbove,
                     Resources.FillStyleColor1Label,
                     ComponentProperty.Create(fillColorProperty, Designer.ReportItem));
                 _baseFillColorEditor.Margin = Padding.Empty;
                 Controls.Add(_baseFillColorEditor);
 
                 _maxColumnWidthEditor = new TypedValueEditor(ServiceProvider,
+                    LayoutStyle.LabelAbove,
                     Resources.SparklineSmartPanelMaxColumnWidthLabel, Designer.ReportItem,
                     "MaximumColumnWidth");
                 _maxColumnWidthEditor.Margin = Padding.Empty;
                 Controls.Add(_maxColumnWidthEditor);
 
                 _wallRangeVisible = new TypedValueEditor(ServiceProvider,
+                    LayoutStyle.LabelAbove,
                     Resources.SparklineSmartPanelRangeVisibilityLabel, Designer.ReportItem,
                     "RangeVisibility");
                 _wallRangeVisible.ValueChanged += (sender, e) => UpdateWallRangeVisibility();
@@ -206,13 +213,13 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
                     PropertyDescriptor upperBoundProperty = properties[SparklineRange.MaxValuePropertyName];
 
                     TypedValueEditor lowerBoundEditor = new TypedValueEditor
-                        (_serviceProvider, Resources.SparklineSmartPanelLowerBoundLabel,
+                        (_serviceProvider, LayoutStyle.LabelAbove, Resources.SparklineSmartPanelLowerBoundLabel,
                             ComponentProperty.Create(lowerBoundProperty, _reportItem));
                     lowerBoundEditor.Margin = Padding.Empty;
                     Controls.Add(lowerBoundEditor);
 
                     TypedValueEditor upperBoundEditor = new TypedValueEditor
-                        (_serviceProvider, Resources.SparklineSmartPanelUpperBoundLabel,
+                        (_serviceProvider, LayoutStyle.LabelAbove, Resources.SparklineSmartPanelUpperBoundLabel,
                             ComponentProperty.Create(upperBoundProperty, _reportItem));
                     upperBoundEditor.Margin = Padding.Empty;
                     Controls.Add(upperBoundEditor);

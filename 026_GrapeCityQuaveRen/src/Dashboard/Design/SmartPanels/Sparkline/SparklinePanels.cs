@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
 {
+	using Resources = GrapeCity.QuaveRen.Design.Resources.Dashboard.Resources;
 	/// <summary>
 	/// This class represents the smart panel data output page. This page contains controls to set the data presentation for the sparkline chart.
 	/// </summary>
@@ -73,7 +74,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
 			private void InitializeComponent() {
 				using (new SuspendLayoutTransaction(this)) {
 					AutoSize = true;
-					nameEditor = new TypedValueEditor(_serviceProvider, Resources.ElementNameCaption, _designer.ReportItem, "DataElementName") {
+					nameEditor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, Resources.ElementNameCaption, _designer.ReportItem, "DataElementName") {
 						Dock = DockStyle.Top
 					};
 					Controls.Add(nameEditor);
@@ -179,6 +180,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
 				this.Controls.Add(
 					new TypedValueEditor(
 						this.ServiceProvider,
+						LayoutStyle.LabelAbove,
 						Resources.SparklineSmartPanelSeriesValueLabel,
 						this.Designer.ReportItem,
 						"SeriesValue"));
@@ -229,6 +231,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
 				nameEditor.Dock = DockStyle.Fill;
 				this.Controls.Add(nameEditor);
 				this.Controls.Add(new TypedValueEditor(this.ServiceProvider,
+					LayoutStyle.LabelAbove,
 					Resources.SparklineSmartPanelTooltipLabel,
 					this.Designer.ReportItem,
 					"ToolTip") {
@@ -361,10 +364,12 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
 		private void InitializeControls() {
 			using (new SuspendLayoutTransaction(this, true)) {
 				this.Controls.Add(new TypedValueEditor(this.ServiceProvider,
+					LayoutStyle.LabelAbove,
 					Resources.SparklineSmartPanelDocumentMapLabel,
 					this.Designer.ReportItem,
 					"Label"));
 				this.Controls.Add(new TypedValueEditor(this.ServiceProvider,
+					LayoutStyle.LabelAbove,
 					Resources.SparklineSmartPanelBookmarkIDLabel,
 					this.Designer.ReportItem,
 					"Bookmark"));
@@ -533,7 +538,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Sparkline
 		/// </summary>
 		private void InitializeControls() {
 			using (new SuspendLayoutTransaction(this, true)) {
-				Controls.Add(new VisibilityEditor(ServiceProvider, Designer.ReportItem));
+				Controls.Add(new VisibilityEditor(ServiceProvider, new GrapeCity.QuaveRen.Design.DdrDesigner.Tools.VisibilityWrapper(Designer.ReportItem.Visibility, Designer.ReportItem)));
 			}
 		}
 	}
