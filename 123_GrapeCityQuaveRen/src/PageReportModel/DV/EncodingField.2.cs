@@ -140,6 +140,12 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
         }
 
         private Dictionary<string, ExpressionInfo> _Subfields;
+        /// <summary>The field's named expressions; Items is rebuilt from them on its next read.</summary>
+        public Dictionary<string, ExpressionInfo> Subfields
+        {
+            get { return _Subfields; }
+            set { _Subfields = value; updateFieldItems = true; }
+        }
 
         private bool updateFieldItems;
 

@@ -5,6 +5,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Linq.Expressions;
+using AggregateEncoding = GrapeCity.QuaveRen.PageReportModel.DV.ValueAggregateEncoding.AggregateEncoding;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 {

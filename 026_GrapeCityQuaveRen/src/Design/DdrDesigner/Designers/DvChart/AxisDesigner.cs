@@ -24,6 +24,7 @@ using Axis = GrapeCity.QuaveRen.PageReportModel.DV.Axis;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 {
+    using Chart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
     /// <summary>
     /// Property grid proxy for a chart axis, grouping its settings into categories and attaching
     /// the converters and editors that check min and max and list the plots.

@@ -9,6 +9,8 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using CategoryEncoding = GrapeCity.QuaveRen.PageReportModel.DV.ValueAggregateEncoding.CategoryEncoding;
+using DetailEncoding = GrapeCity.QuaveRen.PageReportModel.DV.ValueAggregateEncoding.DetailEncoding;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 {
@@ -71,7 +73,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 						(ExpressionInfo)name
 					}
 				},
-				Group = _plotChartSubType == PlotChartSubtype.Stacked ? DetailEncoding.GroupType.Stacked : DetailEncoding.GroupType.None
+				Group = _plotChartSubType == PlotChartSubtype.Stacked ? DetailEncoding.GroupType.Stack : DetailEncoding.GroupType.None
 			};
 		}
 	}

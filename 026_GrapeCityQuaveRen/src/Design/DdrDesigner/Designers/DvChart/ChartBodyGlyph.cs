@@ -120,7 +120,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
             var factor = _designer.ConversionService.ScalingFactor;
             g.ScaleTransform(factor, factor);
             g.TwipsUnit();
-            var canvas = GrapeCity.QuaveRen.Rendering.GraphicsCanvasFactory.Create(g);
+            var canvas = GrapeCity.QuaveRen.Drawing.Gdi.GraphicsCanvasFactory.Create(g);
 
             // Twips per pixel at the bitmap's DPI, e.g. 15 at 96 DPI.
             var scaleX = 1440f / g.DpiX;

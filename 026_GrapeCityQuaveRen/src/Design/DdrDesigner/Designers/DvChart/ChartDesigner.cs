@@ -10,6 +10,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.TypeConverters;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.QuaveRen.Rdl;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
 
@@ -64,7 +65,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 
 				// Assumes at least four entries; a shorter list makes the indexing below throw.
 				string[] values = BaseExpandableConverter.GetValuesFromList(text, culture);
-				var fontStyle = EnumExpressionInfoConverter.CreateForEnum(typeof(Tools.Enums.FontStyle)).ConvertFrom(context, culture, values[0]) as ExpressionInfo;
+				var fontStyle = new EnumExpressionInfoConverter(typeof(Tools.Enums.FontStyle)).ConvertFrom(context, culture, values[0]) as ExpressionInfo;
 				var fontFamily = ExpressionInfo.FromString(values[1]);
 				// "Arial" is stored as "Inherit"; Update applies the same mapping again.
 				if (fontFamily?.ToString() == "Arial")
@@ -72,7 +73,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 					fontFamily = ExpressionInfo.FromString("Inherit");
 				}
 				var fontSize = new FontSizeExpressionInfoConverter().ConvertFrom(context, culture, values[2]) as ExpressionInfo;
-				var fontWeight = EnumExpressionInfoConverter.CreateForEnum(typeof(Tools.Enums.FontWeight)).ConvertFrom(context, culture, values[3]) as ExpressionInfo;
+				var fontWeight = new EnumExpressionInfoConverter(typeof(Tools.Enums.FontWeight)).ConvertFrom(context, culture, values[3]) as ExpressionInfo;
 				item.Update(fontStyle, fontFamily, fontSize, fontWeight);
 				return item;
 			}

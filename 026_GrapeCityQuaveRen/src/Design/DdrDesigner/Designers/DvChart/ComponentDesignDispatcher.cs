@@ -9,6 +9,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 {
+	using static GrapeCity.QuaveRen.Rendering.Components.DV.ExpressionInfoExtensions;
 	/// <summary>
 	/// Builds the text shown for aggregates, field maps and expression lists.
 	/// </summary>
@@ -22,7 +23,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 		/// </summary>
 		internal static string Format(this PageReportModel.DV.AggregateType aggregate, string v)
 		{
-			if (aggregate == PageReportModel.DV.AggregateType.Default)
+			if (aggregate == PageReportModel.DV.AggregateType.None)
 				return v;
 			return $"{aggregate}({v})";
 		}

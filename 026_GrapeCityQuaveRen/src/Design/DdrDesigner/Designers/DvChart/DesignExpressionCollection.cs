@@ -9,6 +9,7 @@ using System.ComponentModel.Design;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 {
+    using Chart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
     internal sealed class DesignExpressionCollection : DesignCollection<ExpressionInfo, ExpressionDesigner>
     {
         private readonly ExpressionInfoCollection _expressions;

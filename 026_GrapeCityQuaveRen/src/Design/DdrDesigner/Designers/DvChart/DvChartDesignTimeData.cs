@@ -4,13 +4,16 @@ using System.Dynamic;
 using System.Linq;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 using GrapeCity.QuaveRen.Rendering.Components.DV;
+using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using DetailEncoding = GrapeCity.QuaveRen.PageReportModel.DV.ValueAggregateEncoding.DetailEncoding;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 {
+	using static GrapeCity.QuaveRen.Rendering.Components.DV.ExpressionInfoExtensions;
 	/// <summary>
 	/// Builds placeholder rows for every plot of a chart so the designer can draw a preview without
 	/// a real data source.
@@ -155,37 +158,37 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 				var valuesResult = new List<ExpressionInfo>();
 				if (plot.Encodings.Values != null)
 				{
-					valuesResult.AddRange(plot.Encodings.Values.SelectMany(v=> v.GetExpressions()));
+					valuesResult.AddRange(plot.Encodings.Values.SelectMany(v=> v.GetFieldItems().Select(i => i.Value)));
 				}
 
 				var detailsResult = new List<ExpressionInfo>();
 				if (plot.Encodings.Details != null)
 				{
-					detailsResult.AddRange(plot.Encodings.Details.SelectMany(v => v.GetExpressions()));
+					detailsResult.AddRange(plot.Encodings.Details.SelectMany(v => v.GetFieldItems().Select(i => i.Value)));
 					sortingFields.AddRange(plot.Encodings.Details.Select(item => item.SortingField));
 				}
 
 				var categoriesResult = new List<ExpressionInfo>();
 				if (plot.Encodings.Category != null)
 				{
-					categoriesResult.AddRange(plot.Encodings.Category?.GetExpressions());
+					categoriesResult.AddRange(plot.Encodings.Category?.GetFieldItems().Select(i => i.Value));
 					sortingFields.Add(plot.Encodings.Category.SortingField);
 				}
 
 				var colorResult = new List<ExpressionInfo>();
 				if (plot.Encodings.Color != null)
 				{
-					colorResult.AddRange(plot.Encodings.Color?.GetExpressions());
+					colorResult.AddRange(plot.Encodings.Color?.GetFieldItems().Select(i => i.Value));
 				}
 				var shapeResult = new List<ExpressionInfo>();
 				if (plot.Encodings.Shape != null)
 				{
-					shapeResult.AddRange(plot.Encodings.Shape?.GetExpressions());
+					shapeResult.AddRange(plot.Encodings.Shape?.GetFieldItems().Select(i => i.Value));
 				}
 				var sizeResult = new List<ExpressionInfo>();
 				if (plot.Encodings.Size != null)
 				{
-					sizeResult.AddRange(plot.Encodings.Size?.GetExpressions());
+					sizeResult.AddRange(plot.Encodings.Size?.GetFieldItems().Select(i => i.Value));
 				}
 
 				var textResult = ChartRenderer.TemplateExpressions(plot.Config.Text.Template, plot.Encodings);

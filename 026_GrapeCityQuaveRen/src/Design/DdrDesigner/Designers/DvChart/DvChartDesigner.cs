@@ -282,12 +282,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 		{
 			var elementTypes = new List<TypeInfo>
 			{
-				new TypeInfo(CommonResources.Column, DdrResources.MakeTransparent(CommonResources.DvChartColumn), DvChartTemplateType.Column),
-				new TypeInfo(CommonResources.Bar, DdrResources.MakeTransparent(CommonResources.DvChartBar), DvChartTemplateType.Bar),
-				new TypeInfo(CommonResources.Line, DdrResources.MakeTransparent(CommonResources.DvChartLine), DvChartTemplateType.Line),
-				new TypeInfo(CommonResources.Area, DdrResources.MakeTransparent(CommonResources.DvChartArea), DvChartTemplateType.Area),
-				new TypeInfo(CommonResources.Pie, DdrResources.MakeTransparent(CommonResources.DvChartPie), DvChartTemplateType.Pie),
-				new TypeInfo(CommonResources.Scatter, DdrResources.MakeTransparent(CommonResources.DvChartScatter), DvChartTemplateType.Scatter),
+				new TypeInfo(CommonResources.Column, DdrResources.MakeTransparent(CommonResources.DvChartColumn), DvChartTemplateType.Column, null),
+				new TypeInfo(CommonResources.Bar, DdrResources.MakeTransparent(CommonResources.DvChartBar), DvChartTemplateType.Bar, null),
+				new TypeInfo(CommonResources.Line, DdrResources.MakeTransparent(CommonResources.DvChartLine), DvChartTemplateType.Line, null),
+				new TypeInfo(CommonResources.Area, DdrResources.MakeTransparent(CommonResources.DvChartArea), DvChartTemplateType.Area, null),
+				new TypeInfo(CommonResources.Pie, DdrResources.MakeTransparent(CommonResources.DvChartPie), DvChartTemplateType.Pie, null),
+				new TypeInfo(CommonResources.Scatter, DdrResources.MakeTransparent(CommonResources.DvChartScatter), DvChartTemplateType.Scatter, null),
 			};
 			return new TypeSelectorGlyph(this, Behavior, elementTypes);
 		}
@@ -364,10 +364,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 		{
 			LegendOption CreateLegend(LegendType type)
 			{
-				return new LegendOption
-				{
-					Type = type
-				}.SetDefault();
+				var legend = ReportItem.CreateLegend();
+				legend.Type = type;
+				return legend.SetDefault();
 			}
 
 			var currentLegends = GetLegends();
@@ -831,14 +830,14 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 			}
 		}
 
-		private GrapeCity.QuaveRen.PageReportModel.DV.DetailEncoding.GroupType GetGroupType(PlotChartSubtype subtype)
+		private GrapeCity.QuaveRen.PageReportModel.DV.ValueAggregateEncoding.DetailEncoding.GroupType GetGroupType(PlotChartSubtype subtype)
 		{
 			switch (subtype)
 			{
 				case PlotChartSubtype.Stacked:
-					return GrapeCity.QuaveRen.PageReportModel.DV.DetailEncoding.GroupType.Stack;
+					return GrapeCity.QuaveRen.PageReportModel.DV.ValueAggregateEncoding.DetailEncoding.GroupType.Stack;
 				default:
-					return GrapeCity.QuaveRen.PageReportModel.DV.DetailEncoding.GroupType.None;
+					return GrapeCity.QuaveRen.PageReportModel.DV.ValueAggregateEncoding.DetailEncoding.GroupType.None;
 			}
 		}
 
@@ -846,7 +845,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 		{
 			using (new ComponentUpdate(this.Component))
 			{
-				var detailEncoding = new DetailEncodingDesigner(new PageReportModel.DV.DetailEncoding
+				var detailEncoding = new DetailEncodingDesigner(new PageReportModel.DV.ValueAggregateEncoding.DetailEncoding
 				{
 					Group = GetGroupType(SelectedPlot.Component.PlotChartSubtype),
 					Field = new SimpleField { Value = new ExpressionInfoCollection { dataValue } }

@@ -9,6 +9,7 @@ using System.ComponentModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 {
+    using static GrapeCity.QuaveRen.Rendering.Components.DV.ExpressionInfoExtensions;
     internal sealed class ExpressionDesigner : ItemDesignerBase, IItemDesigner<ExpressionInfo>, IReportItemChild
     {
         private readonly ExpressionInfoCollection _expressions;

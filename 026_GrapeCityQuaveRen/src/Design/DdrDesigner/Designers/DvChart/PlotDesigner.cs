@@ -4,6 +4,7 @@ using System.Drawing.Design;
 using System.Linq;
 using System.Linq.Expressions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
+using GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Designers.Converters;
 using GrapeCity.QuaveRen.Design.Resources.Ddr;
 using GrapeCity.QuaveRen.PageReportModel;
@@ -11,6 +12,7 @@ using GrapeCity.QuaveRen.PageReportModel.DV;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 {
+	using Chart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
 	/// <summary>
 	/// PlotVisibilityConverter controls how this designer appears in the property grid.
 	/// </summary>

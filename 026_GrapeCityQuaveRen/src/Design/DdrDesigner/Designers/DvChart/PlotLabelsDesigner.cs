@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing.Design;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
+using GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors;
 using GrapeCity.QuaveRen.Design.Resources.Ddr;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 

@@ -10,7 +10,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 {
     internal sealed class StyleDesignerEx : ItemDesignerBase<Style>
     {
-        public StyleDesignerEx(Style style, Styles[] styleProperties)
+        public StyleDesignerEx(Style style, params Styles[] styleProperties)
             : base(style)
         {
 

@@ -14,6 +14,7 @@ using System.Linq.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 {
+    using Chart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
     [TypeConverter(typeof(ValueAggregateEncodingConverter))]
     internal class ValueAggregateEncodingDesigner : ItemDesignerBase<ValueAggregateEncoding>, IReportItemChild
     {

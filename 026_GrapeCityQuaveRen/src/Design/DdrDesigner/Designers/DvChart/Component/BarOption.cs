@@ -24,7 +24,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Component
 
 		public double? NeckHeight => _chartBar.NeckHeight;
 
-		public double Overlap => _chartBar.Overlap;
+		public double Overlap => _chartBar.Overlap ?? 0;
 
 		public double? TopWidth => _chartBar.TopWidth;
 

@@ -21,6 +21,24 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Component
 		private readonly ISite _site;
 		private IExpressionEvaluatorService _expressionEvaluatorService;
 
+		/// <summary>
+		/// Wraps the chart for the design-time renderer; expressions are evaluated by the evaluator the
+		/// chart's site offers.
+		/// </summary>
+		public DesignTimeDvChart(Chart chart, ISite site)
+		{
+			_chart = chart;
+			_site = site;
+			_expressionEvaluatorService = site?.GetService(typeof(IExpressionEvaluatorService)) as IExpressionEvaluatorService;
+			Style = new DdrDesigner.Designers.DesignStyle(chart.Style, _expressionEvaluatorService);
+			Bar = new BarOption(chart.Bar);
+			Footer = new HeaderFooterOption(chart.Footer, _expressionEvaluatorService);
+			Header = new HeaderFooterOption(chart.Header, _expressionEvaluatorService);
+			Legend = new GlobalLegend(chart.Legend, _expressionEvaluatorService);
+			PlotArea = new PlotArea(chart.PlotArea, _expressionEvaluatorService);
+			Plots = new PlotCollection(chart.Plots, _expressionEvaluatorService);
+		}
+
 		public object GetService(Type serviceType)
 		{
 			return _site.GetService(serviceType);

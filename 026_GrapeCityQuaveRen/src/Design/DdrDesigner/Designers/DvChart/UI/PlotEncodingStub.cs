@@ -4,6 +4,9 @@ using System.Collections.ObjectModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using CategoryEncoding = GrapeCity.QuaveRen.PageReportModel.DV.ValueAggregateEncoding.CategoryEncoding;
+using DetailEncoding = GrapeCity.QuaveRen.PageReportModel.DV.ValueAggregateEncoding.DetailEncoding;
+using AggregateEncoding = GrapeCity.QuaveRen.PageReportModel.DV.ValueAggregateEncoding.AggregateEncoding;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI
 {
@@ -26,10 +29,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI
         /// <param name="plot">Plot for which you want to stub.</param>
         public static PlotEncodings MakeStabEncodings(Plot plot)
         {
-            // Stacked subtypes group details by frame; every other subtype groups by union.
+            // Stacked subtypes stack the details; every other subtype leaves them ungrouped.
             var groupType = plot.PlotChartSubtype == PlotChartSubtype.Stacked
-                ? DetailEncoding.GroupType.Frame
-                : DetailEncoding.GroupType.Union;
+                ? DetailEncoding.GroupType.Stack
+                : DetailEncoding.GroupType.None;
             var result = new PlotEncodings();
             switch (plot.PlotChartType)
             {

@@ -1,9 +1,11 @@
+using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DataEngine = GrapeCity.Enterprise.Data.DataEngine;
+using DataEngine = GrapeCity.Enterprise.Data;
+using DetailEncoding = GrapeCity.QuaveRen.PageReportModel.DV.ValueAggregateEncoding.DetailEncoding;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI
 {
@@ -195,7 +197,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI
             // its default by ResetPlot before the next template.
             context.Plot.Config.Style.BorderStyle.Default = SolidBorderStyle;
             context.Plot.Config.Symbols = true;
-            context.Plot.Config.LineAspect = type == DvChartTemplateType.LineSmooth ? LineAspect.SmoothCurve : LineAspect.Default;
+            context.Plot.Config.LineAspect = type == DvChartTemplateType.LineSmooth ? LineAspect.Smooth : LineAspect.Default;
 
             context.AxisY.Scale = type == DvChartTemplateType.ColumnPercent ? ValueScaleType.Percentage : ValueScaleType.Linear;
         }
@@ -437,7 +439,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI
         /// </summary>
         private static Axis CreateAxis(string title, AxisType type, string plotName)
         {
-            var result = new Axis().SetDefault();
+            var result = new Axis(null).SetDefault();
             result.Type = type;
             result.Title = title;
             result.MajorTicks = TickMark.None;
@@ -604,7 +606,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI
         /// </summary>
         private static List<GrapeCity.Enterprise.Data.Expressions.ExpressionInfo> GetValues(ValueAggregateEncoding value, int minCount)
         {
-            var expressions = value.GetExpressions();
+            var expressions = value.GetFieldItems().Select(i => i.Value).ToArray();
             var result = new List<DataEngine.Expressions.ExpressionInfo>();
 
             for (int index = 0; index < minCount; index++)

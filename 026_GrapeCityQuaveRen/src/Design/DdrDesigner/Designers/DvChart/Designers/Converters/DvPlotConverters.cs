@@ -28,45 +28,45 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Designers.Conv
         /// </summary>
         private static readonly List<string> BarProperties = new List<string>
         {
-            nameof(PlotDesigner.Type),
+            "Type",
             nameof(PlotDesigner.Symbols),
-            nameof(PlotDesigner.InnerRadius),
-            nameof(PlotDesigner.Radial),
-            nameof(PlotDesigner.Sweep),
-            nameof(PlotDesigner.SwapAxes),
-            nameof(PlotDesigner.StartAngle),
-            nameof(PlotDesigner.LineAspect),
-            nameof(PlotDesigner.SymbolOpacity),
-            nameof(PlotDesigner.Shape),
-            nameof(PlotDesigner.Size)
+            "InnerRadius",
+            "Radial",
+            "Sweep",
+            "SwapAxes",
+            "StartAngle",
+            "LineAspect",
+            "SymbolOpacity",
+            "Shape",
+            "Size"
         };
 
         private static readonly List<string> AreaProperties = new List<string>
         {
-            nameof(PlotDesigner.Type),
+            "Type",
             nameof(PlotDesigner.Symbols),
-            nameof(PlotDesigner.InnerRadius),
-            nameof(PlotDesigner.Radial),
-            nameof(PlotDesigner.Sweep),
-            nameof(PlotDesigner.SwapAxes),
-            nameof(PlotDesigner.StartAngle),
-            nameof(PlotDesigner.Offset),
-            nameof(PlotDesigner.BarLines),
-            nameof(PlotDesigner.SymbolOpacity),
-            nameof(PlotDesigner.Shape),
-            nameof(PlotDesigner.Size)
+            "InnerRadius",
+            "Radial",
+            "Sweep",
+            "SwapAxes",
+            "StartAngle",
+            "Offset",
+            "BarLines",
+            "SymbolOpacity",
+            "Shape",
+            "Size"
         };
 
         private static readonly List<string> LineProperties = new List<string>
         {
-            nameof(PlotDesigner.Type),
-            nameof(PlotDesigner.InnerRadius),
-            nameof(PlotDesigner.Radial),
-            nameof(PlotDesigner.Sweep),
-            nameof(PlotDesigner.SwapAxes),
-            nameof(PlotDesigner.StartAngle),
-            nameof(PlotDesigner.Offset),
-            nameof(PlotDesigner.BarLines)
+            "Type",
+            "InnerRadius",
+            "Radial",
+            "Sweep",
+            "SwapAxes",
+            "StartAngle",
+            "Offset",
+            "BarLines"
         };
 
         /// <summary>
@@ -75,84 +75,84 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Designers.Conv
         /// </summary>
         private static readonly List<string> PieProperties = new List<string>
         {
-            nameof(PlotDesigner.Type),
+            "Type",
             nameof(PlotDesigner.Symbols),
-            nameof(PlotDesigner.SwapAxes),
-            nameof(PlotDesigner.LineAspect),
-            nameof(PlotDesigner.Radial),
-            nameof(PlotDesigner.BarLines),
-            nameof(PlotDesigner.SymbolOpacity),
-            nameof(PlotDesigner.Shape),
-            nameof(PlotDesigner.Size),
-            nameof(PlotDesigner.Category)
+            "SwapAxes",
+            "LineAspect",
+            "Radial",
+            "BarLines",
+            "SymbolOpacity",
+            "Shape",
+            "Size",
+            "Category"
         };
 
         private static readonly List<string> ScatterProperties = new List<string>
         {
-            nameof(PlotDesigner.Type),
-            nameof(PlotDesigner.InnerRadius),
-            nameof(PlotDesigner.Radial),
-            nameof(PlotDesigner.Sweep),
-            nameof(PlotDesigner.SwapAxes),
-            nameof(PlotDesigner.StartAngle),
-            nameof(PlotDesigner.LineAspect),
-            nameof(PlotDesigner.Offset),
-            nameof(PlotDesigner.BarLines),
-            nameof(PlotDesigner.Opacity),
-            nameof(PlotDesigner.Size)
+            "Type",
+            "InnerRadius",
+            "Radial",
+            "Sweep",
+            "SwapAxes",
+            "StartAngle",
+            "LineAspect",
+            "Offset",
+            "BarLines",
+            "Opacity",
+            "Size"
         };
 
         private static readonly List<string> BubbleProperties = new List<string>
         {
-            nameof(PlotDesigner.Type),
-            nameof(PlotDesigner.InnerRadius),
-            nameof(PlotDesigner.Radial),
-            nameof(PlotDesigner.Sweep),
-            nameof(PlotDesigner.SwapAxes),
-            nameof(PlotDesigner.StartAngle),
-            nameof(PlotDesigner.LineAspect),
-            nameof(PlotDesigner.Offset),
-            nameof(PlotDesigner.BarLines),
-            nameof(PlotDesigner.Opacity),
-            nameof(PlotDesigner.Shape)
+            "Type",
+            "InnerRadius",
+            "Radial",
+            "Sweep",
+            "SwapAxes",
+            "StartAngle",
+            "LineAspect",
+            "Offset",
+            "BarLines",
+            "Opacity",
+            "Shape"
         };
 
         private static readonly List<string> PyramidProperties = new List<string>
         {
-            nameof(PlotDesigner.Type),
+            "Type",
             nameof(PlotDesigner.Symbols),
-            nameof(PlotDesigner.InnerRadius),
-            nameof(PlotDesigner.Radial),
-            nameof(PlotDesigner.Sweep),
-            nameof(PlotDesigner.SwapAxes),
-            nameof(PlotDesigner.StartAngle),
-            nameof(PlotDesigner.LineAspect),
-            nameof(PlotDesigner.Offset),
-            nameof(PlotDesigner.BarLines),
-            nameof(PlotDesigner.SymbolOpacity),
-            nameof(PlotDesigner.Shape),
-            nameof(PlotDesigner.Size),
-            nameof(PlotDesigner.Category)
+            "InnerRadius",
+            "Radial",
+            "Sweep",
+            "SwapAxes",
+            "StartAngle",
+            "LineAspect",
+            "Offset",
+            "BarLines",
+            "SymbolOpacity",
+            "Shape",
+            "Size",
+            "Category"
         };
 
         private static readonly List<string> CandlestickProperties = new List<string>
         {
-            nameof(PlotDesigner.Type),
+            "Type",
             nameof(PlotDesigner.Symbols),
-            nameof(PlotDesigner.InnerRadius),
-            nameof(PlotDesigner.Radial),
-            nameof(PlotDesigner.Sweep),
-            nameof(PlotDesigner.SwapAxes),
-            nameof(PlotDesigner.StartAngle),
-            nameof(PlotDesigner.LineAspect),
-            nameof(PlotDesigner.Offset),
-            nameof(PlotDesigner.BarLines),
+            "InnerRadius",
+            "Radial",
+            "Sweep",
+            "SwapAxes",
+            "StartAngle",
+            "LineAspect",
+            "Offset",
+            "BarLines",
             nameof(PlotDesigner.Labels),
-            nameof(PlotDesigner.SymbolOpacity),
-            nameof(PlotDesigner.Shape),
-            nameof(PlotDesigner.Size),
-            nameof(PlotDesigner.Color),
-            nameof(PlotDesigner.Details)
+            "SymbolOpacity",
+            "Shape",
+            "Size",
+            "Color",
+            "Details"
         };
 
         /// <summary>
@@ -161,20 +161,20 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.Designers.Conv
         /// </summary>
         private static readonly List<string> PolarProperties = new List<string>
         {
-            nameof(PlotDesigner.Type),
+            "Type",
             nameof(PlotDesigner.Symbols),
-            nameof(PlotDesigner.Radial),
-            nameof(PlotDesigner.SwapAxes),
-            nameof(PlotDesigner.LineAspect),
-            nameof(PlotDesigner.SymbolOpacity),
-            nameof(PlotDesigner.Shape),
-            nameof(PlotDesigner.Size)
+            "Radial",
+            "SwapAxes",
+            "LineAspect",
+            "SymbolOpacity",
+            "Shape",
+            "Size"
         };
 
         /// <summary>
-        /// Matches by property name only, so a renamed PlotDesigner member must also change in the
-        /// lists; nameof keeps that checked at compile time. The result is a new collection and
-        /// allProperties is left unchanged.
+        /// Matches by property name only, so a renamed grid property must also change in the lists;
+        /// names the plot designer grabs from its config and encodings designers are written as text.
+        /// The result is a new collection and allProperties is left unchanged.
         /// </summary>
         private PropertyDescriptorCollection ExcludeProperties(PropertyDescriptorCollection allProperties, IEnumerable<string> propertiesToExclude)
         {
