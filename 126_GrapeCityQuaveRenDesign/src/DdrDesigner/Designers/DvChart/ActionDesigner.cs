@@ -19,14 +19,14 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 			BookmarkLink = ComponentProperty(m => m.BookmarkLink, Prefix, Categories.Common);
 			Hyperlink = ComponentProperty(m => m.Hyperlink, Prefix, Categories.Common);
 			Drillthrough = new DrillthroughDesigner(action.Drillthrough, parent);
-			DrillthroughProp = AddProperty(x => x.Drillthrough, Prefix, Categories.Common);
-			AddProperty(x => Type, Prefix);
+			DrillthroughProp = AddProperty(this, x => x.Drillthrough, Prefix, Categories.Common);
+			AddProperty(this, x => x.Type, Prefix);
 
 			// The first non-empty target decides the kind, checked as bookmark, then hyperlink,
 			// then drillthrough report name. If several are set, the earlier one wins, and if none
 			// is set the kind is None.
 			_type = !action.BookmarkLink.IsEmptyString ? ActionType.Bookmark :
-				!action.Hyperlink.IsEmptyString ? ActionType.URL :
+				!action.Hyperlink.IsEmptyString ? ActionType.Hyperlink :
 				!action.Drillthrough.ReportName.IsEmptyString ? ActionType.Drillthrough : ActionType.None;
 		}
 

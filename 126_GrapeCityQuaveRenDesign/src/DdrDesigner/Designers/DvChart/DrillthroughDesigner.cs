@@ -17,7 +17,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 			// The parameters designer is built over this drillthrough's own collection and the
 			// same parent report item.
 			Parameters = new ParameterCollectionDesigner(drillthrough.Parameters, parent);
-			AddProperty(x => x.Parameters, Categories.Common);
+			AddProperty(this, x => x.Parameters, Categories.Common);
 		}
 
 		public ReportItem Parent { get; }

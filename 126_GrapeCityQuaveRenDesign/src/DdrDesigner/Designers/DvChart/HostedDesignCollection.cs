@@ -101,7 +101,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 			// e.g. "chart.Items" with 3 designers gives "chart_Items3".
 			if (item.Site == null)
 			{
-				var host = this.Site.GetService(typeof(IDesignerHost)) as DesignerHost;
+				var host = this.Site.GetService(typeof(IDesignerHost)) as GrapeCity.QuaveRen.Design.DesignerHost.DesignerHost;
 				var name = this.Site.Name.Replace(".", "_") + _designers.Count.ToString(System.Globalization.CultureInfo.InvariantCulture);
 				host.Add(item as IComponent, name);
 			}

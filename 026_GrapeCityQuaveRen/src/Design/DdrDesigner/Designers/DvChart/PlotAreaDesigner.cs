@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using GrapeCity.QuaveRen.PageReportModel;
 using DvAxis = GrapeCity.QuaveRen.PageReportModel.DV.Axis;
-using DvChart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
+using DvChartModel = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
 using DvPlotArea = GrapeCity.QuaveRen.PageReportModel.DV.PlotArea;
 using LegendOption = GrapeCity.QuaveRen.PageReportModel.DV.LegendOption;
 
@@ -38,7 +38,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
             }
 
             // Axes are made by the chart so that they share its localization service.
-            protected override DvAxis CreateItem(System.Type type) => ((DvChart)_parent).CreateAxis().SetDefault();
+            protected override DvAxis CreateItem(System.Type type) => ((DvChartModel)_parent).CreateAxis().SetDefault();
 
             public override AxisDesigner CreateDesigner(DvAxis item) => new AxisDesigner(item, _parent);
         }
@@ -53,7 +53,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
                 Initialize(legends);
             }
 
-            protected override LegendOption CreateItem(System.Type type) => ((DvChart)_parent).CreateLegend().SetDefault();
+            protected override LegendOption CreateItem(System.Type type) => ((DvChartModel)_parent).CreateLegend().SetDefault();
 
             public override LegendDesigner CreateDesigner(LegendOption item) => new LegendDesigner(item);
         }

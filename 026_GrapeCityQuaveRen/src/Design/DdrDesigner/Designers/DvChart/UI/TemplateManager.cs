@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DataEngine = GrapeCity.Enterprise.Data;
+using Axis = GrapeCity.QuaveRen.PageReportModel.DV.Axis;
 using DetailEncoding = GrapeCity.QuaveRen.PageReportModel.DV.ValueAggregateEncoding.DetailEncoding;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI
