@@ -46,6 +46,33 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void DvChartValueBoundAsSubfieldsIsSavedAndLoaded()
+		{
+			var report = Load(File.ReadAllText(DataFile("Orders.rdlx")));
+			// The designer's candlestick template binds the plot's value as named subfields.
+			var plot = new PageReportModel.DV.Plot { Name = "Plot1", PlotChartType = PageReportModel.DV.PlotChartType.Candlestick }.SetDefault();
+			plot.Encodings.Values.Add(new PageReportModel.DV.ValueAggregateEncoding
+			{
+				Field = new PageReportModel.DV.ComplexField
+				{
+					Subfields = new System.Collections.Generic.Dictionary<string, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo>
+					{
+						["high"] = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("=Max(Fields!Amount.Value)"),
+						["low"] = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("=Min(Fields!Amount.Value)")
+					}
+				}
+			});
+			var chart = new PageReportModel.DV.Chart { Name = "Prices", DataSetName = "OrderLines" };
+			chart.Plots.Add(plot);
+			report.Body.ReportItems.Add(chart);
+
+			var again = Load(Save(report));
+			var field = (PageReportModel.DV.ComplexField)again.Body.ReportItems.OfType<PageReportModel.DV.Chart>().Single().Plots.Single().Encodings.Values.Single().Field;
+			Assert.Equal(new[] { "high", "low" }, field.Items.Keys);
+			Assert.Equal("=Min(Fields!Amount.Value)", field.Items["low"].Value.ToString());
+		}
+
+		[Fact]
 		public void ReportGoesThroughTheJsonDesignFormat()
 		{
 			var report = Load(File.ReadAllText(DataFile("Orders.rdlx")));

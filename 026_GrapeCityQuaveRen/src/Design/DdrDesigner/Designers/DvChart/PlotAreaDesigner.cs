@@ -13,15 +13,18 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
     /// Property grid proxy for the chart's plot area: its axes and its legends, each kept as a
     /// designer collection parallel to the model's list.
     /// </summary>
-    internal class PlotAreaDesigner : ItemDesignerBase<DvPlotArea>
+    internal class PlotAreaDesigner : ItemDesignerBase<DvPlotArea>, IReportItemChild
     {
         public PlotAreaDesigner(DvPlotArea component, ReportItem parent) : base(component)
         {
+            Parent = parent;
             Axes = new AxisDesignCollection(component.Axes, parent);
             Legends = new LegendDesignCollection(component.Legends, parent);
             this.AddProperty(this, x => x.Axes, new EditorAttribute(typeof(NamedCollectionTypeEditor), typeof(UITypeEditor)));
             this.AddProperty(this, x => x.Legends, new EditorAttribute(typeof(NamedCollectionTypeEditor), typeof(UITypeEditor)));
         }
+
+        public ReportItem Parent { get; }
 
         public AxisDesignCollection Axes { get; }
 
