@@ -14,6 +14,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
             Parent = parent;
             ComponentProperties(Categories.Config, x => x.InnerRadius, x => x.Radial, x => x.Sweep, x => x.StartAngle,
                 x => x.SwapAxes, x => x.Offset, x => x.BarLines, x => x.LineAspect, x => x.Opacity, x => x.SymbolOpacity);
+            // The plot's fill; the plot designer drops it again for line, bar and column plots.
+            GrabProperties(new StyleDesignerEx(component.Style, Styles.BackgroundColor));
         }
 
         public ReportItem Parent { get; }
