@@ -57,8 +57,7 @@ namespace GrapeCity.QuaveRen.Tests
 				{
 					Subfields = new System.Collections.Generic.Dictionary<string, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo>
 					{
-						["high"] = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("=Max(Fields!Amount.Value)"),
-						["low"] = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("=Min(Fields!Amount.Value)")
+						["high"] = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("=Max(Fields!Amount.Value)")
 					}
 				}
 			});
@@ -66,9 +65,15 @@ namespace GrapeCity.QuaveRen.Tests
 			chart.Plots.Add(plot);
 			report.Body.ReportItems.Add(chart);
 
-			var again = Load(Save(report));
-			var field = (PageReportModel.DV.ComplexField)again.Body.ReportItems.OfType<PageReportModel.DV.Chart>().Single().Plots.Single().Encodings.Values.Single().Field;
+			PageReportModel.DV.ComplexField ValueField(Report r) =>
+				(PageReportModel.DV.ComplexField)r.Body.ReportItems.OfType<PageReportModel.DV.Chart>().Single().Plots.Single().Encodings.Values.Single().Field;
+			var loaded = Load(Save(report));
+			// The property grid's subfield list then adds a binding in place to the loaded field.
+			ValueField(loaded).Subfields["low"] = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("=Min(Fields!Amount.Value)");
+
+			var field = ValueField(Load(Save(loaded)));
 			Assert.Equal(new[] { "high", "low" }, field.Items.Keys);
+			Assert.Equal("=Max(Fields!Amount.Value)", field.Items["high"].Value.ToString());
 			Assert.Equal("=Min(Fields!Amount.Value)", field.Items["low"].Value.ToString());
 		}
 

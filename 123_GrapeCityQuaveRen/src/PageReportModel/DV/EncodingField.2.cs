@@ -140,10 +140,20 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
         }
 
         private Dictionary<string, ExpressionInfo> _Subfields;
-        /// <summary>The field's named expressions; Items is rebuilt from them on its next read.</summary>
+        /// <summary>
+        /// The field's named expressions. Whoever takes the dictionary may change it in place, so
+        /// Items is rebuilt from it on its next read, each key keeping its caption; while Items
+        /// holds the field (as a loaded report's does), the dictionary is first taken from it.
+        /// </summary>
         public Dictionary<string, ExpressionInfo> Subfields
         {
-            get { return _Subfields; }
+            get
+            {
+                if (!updateFieldItems)
+                    _Subfields = _Items.ToDictionary(item => item.Key, item => item.Value.Value);
+                updateFieldItems = true;
+                return _Subfields;
+            }
             set { _Subfields = value; updateFieldItems = true; }
         }
 
@@ -154,7 +164,7 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
             var temp = new Dictionary<string, FieldItem>();
             foreach (var key in _Subfields.Keys)
             {
-                temp.Add(key, new FieldItem(_Subfields[key]));
+                temp.Add(key, new FieldItem(_Subfields[key], _Items.TryGetValue(key, out var item) ? item.Caption : string.Empty));
             }
             this._Items = temp;
         }
