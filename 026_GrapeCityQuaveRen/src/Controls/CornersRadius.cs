@@ -6,7 +6,7 @@ namespace GrapeCity.QuaveRen.Controls
 	/// </summary>
 	public struct CornersRadius
 	{
-		public CornersRadius(float radius) : this()
+		public CornersRadius(float? radius) : this()
 		{
 			Default = radius;
 		}

@@ -111,7 +111,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner
 					foreach (Field field in _report.CalculatedFields)
 						_host.Container.Add(field, field.Name);
 				}
-				rootName = sectionReport.Site.Name;
+				rootName = ((IComponent)sectionReport).Site.Name;
 				// A trailing backslash is needed so the Uri is treated as a directory, letting
 				// relative resources resolve inside it rather than beside it.
 				string currentDirectory = Directory.GetCurrentDirectory();

@@ -110,6 +110,11 @@ namespace GrapeCity.QuaveRen.Chart
 			return List.IndexOf(value);
 		}
 
+		public void Insert(int index, ChartArea value)
+		{
+			List.Insert(index, value);
+		}
+
 		public void Remove(ChartArea value)
 		{
 			if (List.Contains(value))

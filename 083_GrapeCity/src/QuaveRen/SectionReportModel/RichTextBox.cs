@@ -860,6 +860,33 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		}
 
 		#region Implementation
+		/// <summary>
+		/// Determines rich-text type based on file extension.
+		/// </summary>
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public static RichTextType DetectType(string fileName)
+		{
+			if (string.IsNullOrEmpty(fileName))
+			{
+				return RichTextType.Rtf;
+			}
+
+			// Only trailing whitespace is trimmed. Unknown or missing extensions are read as RTF.
+			var path = fileName.TrimEnd();
+			if (path.EndsWith(".html", StringComparison.InvariantCultureIgnoreCase)
+				|| path.EndsWith(".htm", StringComparison.InvariantCultureIgnoreCase))
+			{
+				return RichTextType.Html;
+			}
+
+			if (path.EndsWith(".txt", StringComparison.InvariantCultureIgnoreCase))
+			{
+				return RichTextType.Text;
+			}
+
+			return RichTextType.Rtf;
+		}
+
 		[DescriptionRes("Desc_RichTextBox_LoadFile")]
 		[Obsolete("This method has been deprecated. Please use Load(Stream stream, RichTextType type)")]
 		public void LoadFile(string fileName)

@@ -313,7 +313,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
 			if (type == null)
 				throw new Exception("Unknown control");
 
-			var defaultSizeAttribute = TypeDescriptor.GetAttributes(type)[typeof(Controls.Design.DefaultSizeAttribute)] as Controls.Design.DefaultSizeAttribute;
+			var defaultSizeAttribute = TypeDescriptor.GetAttributes(type)[typeof(QuaveRen.Controls.Design.DefaultSizeAttribute)] as QuaveRen.Controls.Design.DefaultSizeAttribute;
 			if (defaultSizeAttribute != null)
 				sz = defaultSizeAttribute.Size;
 
@@ -325,9 +325,9 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
 			return sz;
 		}
 
-		public static bool IsResize(HitTestPoints hitTest)
+		public static bool IsResize(this HitTestPoints hitTest)
 		{
-			return hitTest != HitTestPoints.HitNone && hitTest != HitTestPoints.HitMove;
+			return hitTest != HitTestPoints.HitNull && hitTest != HitTestPoints.HitMove;
 		}
 
 		public static Type GetToolboxItemType(ToolboxItem toolboxItem, IDesignerHost host)

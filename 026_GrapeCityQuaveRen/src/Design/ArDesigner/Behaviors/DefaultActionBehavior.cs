@@ -35,7 +35,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
 			e.Handled = true;
 			var surface = (SectionSurface)SurfaceItem;
 			var ctrl = HostControl;
-			if (_hitTest.HitPoint != HitTestPoints.HitNone && _hitTest.ControlItem != null)
+			if (_hitTest.HitPoint != HitTestPoints.HitNull && _hitTest.ControlItem != null)
 			{
 				var designerHost = this.DesignerHost;
                 var reportDesigner = designerHost.GetDesigner(designerHost.RootComponent) as ReportDesigner.ReportDesigner;

@@ -144,7 +144,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
 			tempControl.Bounds = RectangleF.Empty;
 			// Lines resize by their end point, other controls by the bottom-right corner.
 			_constraints.BeginMove(new[] { _activeSurface.GetControlView(controlItem) },
-								   _isLine ? HitTestPoints.EndPoint : HitTestPoints.Right | HitTestPoints.Bottom);
+								   _isLine ? HitTestPoints.HitPointEnd : HitTestPoints.HitRight | HitTestPoints.HitBottom);
 
 			Group.Capture(this, true);
 			_captured = true;
@@ -170,7 +170,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
 				}
 
 				var hostOffsetSize = new SizeF(SurfaceItem.LocalToReport(_ptEnd));
-				var options = (Control.ModifierKeys & Keys.Alt) == Keys.Alt ? MoveControlsOptions.IgnoreSnapToGrid : MoveControlsOptions.None;
+				var options = (Control.ModifierKeys & Keys.Alt) == Keys.Alt ? MoveControlsOptions.NoSnap : MoveControlsOptions.None;
 				var newHostOffsetSize = _constraints.MoveControls(hostOffsetSize, options);
 				if (!hostOffsetSize.Equals(newHostOffsetSize))
 				{

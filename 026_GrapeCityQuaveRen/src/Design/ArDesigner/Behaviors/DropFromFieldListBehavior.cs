@@ -91,10 +91,9 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
 			// Offset from the entry point, e.g. entry (1, 1) and current (2.5, 1.5) give a delta
 			// of (1.5, 0.5).
 			var delta = new SizeF(_ptEnd.X - _ptStart.X, _ptEnd.Y - _ptStart.Y);
-			// Holding Alt while dragging asks the container surface to reparent the preview into
-			// whatever it is over.
+			// Holding Alt while dragging turns snapping off, as when moving controls.
 			var options = (Control.ModifierKeys & Keys.Alt) == Keys.Alt ?
-				MoveControlsOptions.SetParent : MoveControlsOptions.Default;
+				MoveControlsOptions.NoSnap : MoveControlsOptions.None;
 			var parentDelta = HostControl.ContainerSurface.MoveControls(delta, options);
 
 			// MoveControls may snap or clamp the move; when it does, the drop point follows the

@@ -63,7 +63,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
 				var p = sectionSurface.LocalToReport(drgevent.Location + ControlOriginOffset);
 
 				var options = (Control.ModifierKeys & Keys.Alt) == Keys.Alt ?
-					MoveControlsOptions.SetParent : MoveControlsOptions.Default;
+					MoveControlsOptions.NoSnap : MoveControlsOptions.None;
 				var delta = HostControl.ContainerSurface.MoveControls(new SizeF(p), options);
 				// The adjusted move delta is kept as the drop position in report coordinates.
 				_targetPoint = (PointF)delta;

@@ -132,7 +132,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
 				var p = sectionSurface.LocalToReport(drgevent.Location + ControlOriginOffset);
 
 				var options = (Control.ModifierKeys & Keys.Alt) == Keys.Alt ?
-					MoveControlsOptions.SetParent : MoveControlsOptions.Default;
+					MoveControlsOptions.NoSnap : MoveControlsOptions.None;
 				var delta = HostControl.ContainerSurface.MoveControls(new SizeF(p), options);
 				_targetPoint = (PointF)delta;
 

@@ -403,8 +403,8 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
 				// Only the first dragged control gets line handles drawn; every control's
 				// decorations are offset by the same delta.
 				foreach (var decoration in _draggedControls.Select(item => new {item, firstControl = _draggedControls.First()})
-					.Select(b => new { b.item, decorationViewOptions = b.firstControl == b.item ? DecorationViewOptions.DrawHandlesForLine : DecorationViewOptions.None})
-					.Select(b => new {hmo = b, itemSurface = GetTargetSection(b.hmo.item)})
+					.Select(b => new { b.item, decorationViewOptions = b.firstControl == b.item ? DecorationViewOptions.All : DecorationViewOptions.None})
+					.Select(b => new {hmo = b, itemSurface = GetTargetSection(b.item)})
 					.Select(b => new {hmr = b, itemView = b.itemSurface.GetControlView(b.hmr.hmo.item)})
 					.SelectMany(b => b.itemView.GetDecorations(HitTestPoints.HitMove, delta, b.hmr.hmo.decorationViewOptions), (b, decoration) => decoration))
 				{
@@ -583,7 +583,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
 					sectionItem = GetTargetSection(control).GetControlItem(controlOriginal);
 				}
 
-				if (sectionItem != null && sectionItem.ReportItem != null && sectionItem.ReportItem.Site != null)
+				if (sectionItem != null && sectionItem.ReportItem != null && ((IComponent)sectionItem.ReportItem).Site != null)
 				{
 					var oldHeight = sectionItem.Bounds.Height;
 					sectionItem.UpdateBounds(HitTestPoints.HitMove, delta);

@@ -110,7 +110,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
                 _delta = new SizeF(newPoint) - new SizeF(_startPoint);
                 _delta = Normalize(_delta, _hitTestPoints);
                 // Holding Alt turns snap to grid off for this move.
-                var moveControlOptions = (Control.ModifierKeys & Keys.Alt) == Keys.Alt ? MoveControlsOptions.DisableSnapToGrid : MoveControlsOptions.None;
+                var moveControlOptions = (Control.ModifierKeys & Keys.Alt) == Keys.Alt ? MoveControlsOptions.NoSnap : MoveControlsOptions.None;
 
                 // The surface may shrink the delta to keep controls within limits or snapped; that
                 // reduced value is what gets drawn and later applied.
@@ -210,7 +210,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
                     {
                         // Controls no longer sited, for example removed during the drag, are
                         // skipped.
-                        if (control.ReportItem != null && control.ReportItem.Site != null)
+                        if (control.ReportItem != null && ((System.ComponentModel.IComponent)control.ReportItem).Site != null)
                             control.UpdateBounds(hitPoint, delta);
                     }
 
@@ -232,8 +232,8 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
                                         b.control,
                                         decorationViewOptions =
                                             (b.first == b.control
-                                            ? DecorationViewOptions.DrawAnchors
-                                            : DecorationViewOptions.DrawHandles)
+                                            ? DecorationViewOptions.All
+                                            : DecorationViewOptions.Boundaries)
                                     })
                 .Select(b =>
                                     new

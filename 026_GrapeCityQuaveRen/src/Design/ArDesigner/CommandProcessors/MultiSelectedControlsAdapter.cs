@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
 using ArDrawing = GrapeCity.QuaveRen.Drawing;
+using Fonts = GrapeCity.QuaveRen.Dashboard.Design.Tools.Fonts;
 using GrapeCity.QuaveRen.SectionReportModel;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.CommandProcessors

@@ -467,9 +467,9 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.CommandProcessors
             // moves the end point.
             if ((keyCode & Keys.Shift) != 0)
             {
-                if ((NativeMethods.GetKeyState(Keys.LShiftKey) & 0x0100) != 0)
+                if ((NativeMethods.GetKeyState((int)Keys.LShiftKey) & 0x0100) != 0)
                     hitTestPointsLine = HitTestPoints.HitPointStart;
-                else if ((NativeMethods.GetKeyState(Keys.RShiftKey) & 0x0100) != 0)
+                else if ((NativeMethods.GetKeyState((int)Keys.RShiftKey) & 0x0100) != 0)
                     hitTestPointsLine = HitTestPoints.HitPointEnd;
 
                 switch (keyCode & Keys.KeyCode)
@@ -506,7 +506,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.CommandProcessors
             // the two agree.
             var appliedDelta = _nudgeHelper.MoveControlsAndHighlight(delta, selectedControls,
                                                           isPrimaryLine ? hitTestPointsLine : hitTestPoints,
-                                                          snap ? MoveControlsOptions.ShowLinesOnlyWhenSnapping : MoveControlsOptions.None);
+                                                          snap ? MoveControlsOptions.NoSnap : MoveControlsOptions.None);
             Action<object> action = b =>
                                     {
                                         for (int i = 0; i < selectedControls.Count; i++)

@@ -387,7 +387,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.DesignerSurface
 
 		/// <summary>
 		/// Vertical-to-vertical pairs snap only within the same section surface, since Y values are
-		/// local to each surface. Types must match ignoring ObjectNameFlag, except that opposite
+		/// local to each surface. Types must match, except that opposite
 		/// bounds (left/right, top/bottom) may snap so controls can abut edge to edge.
 		/// </summary>
 		private static bool AreSnappable(SurfaceSnapPoint fixedPoint, SurfaceSnapPoint movingPoint)
@@ -402,7 +402,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.DesignerSurface
 
 			var movingSnapLineType = movingPoint.SnapLineType;
 			var fixedSnapLineType = fixedPoint.SnapLineType;
-			if (((int)movingSnapLineType & ~(int)SnapLineType.ObjectNameFlag) != ((int)fixedSnapLineType & ~(int)SnapLineType.ObjectNameFlag))
+			if (movingSnapLineType != fixedSnapLineType)
 			{
 				if (!(movingSnapLineType == SnapLineType.BoundLeft && fixedSnapLineType == SnapLineType.BoundRight)
 					&& !(movingSnapLineType == SnapLineType.BoundRight && fixedSnapLineType == SnapLineType.BoundLeft)

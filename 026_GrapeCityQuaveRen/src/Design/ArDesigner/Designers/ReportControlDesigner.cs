@@ -108,7 +108,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
                     new Attribute[]
                     {
                         BrowsableAttribute.Yes,
-                        new TypeConverterAttribute(typeof(TypeEditors.RoundingRadiusConverter)),
+                        new TypeConverterAttribute(typeof(TypeEditors.CornersRadiusConverterPercent)),
                         new DesignerSerializationVisibilityAttribute(DesignerSerializationVisibility.Visible)
                     });
             }

@@ -122,7 +122,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				return;
 			if (_richTextBox == null)
 				return;
-			if (_richTextBox.Site == null)
+			if (((IComponent)_richTextBox).Site == null)
 				return;
 
 			OpenFileDialog fileDlg = new OpenFileDialog();
@@ -150,7 +150,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 			}
 			else
 			{
-				IComponentChangeService changeService = _richTextBox.Site.GetService(typeof(IComponentChangeService)) as IComponentChangeService;
+				IComponentChangeService changeService = ((IComponent)_richTextBox).Site.GetService(typeof(IComponentChangeService)) as IComponentChangeService;
 
 				System.ComponentModel.PropertyDescriptor propRef = TypeDescriptor.GetProperties((object)_richTextBox)["RTF"];
 				System.ComponentModel.PropertyDescriptor propHTML = TypeDescriptor.GetProperties((object)_richTextBox)["Html"];
@@ -251,7 +251,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				richBox.SetTarget(_richTextBox, parent, GetBoundsInDevice());
 				// A non-empty Html opens in HTML mode, and anything else in RTF mode, including a
 				// null box.
-				RichTextType rtfType = _richTextBox == null || string.IsNullOrEmpty(_richTextBox.Html) ? RichTextType.RTF : RichTextType.Html;
+				RichTextType rtfType = _richTextBox == null || string.IsNullOrEmpty(_richTextBox.Html) ? RichTextType.Rtf : RichTextType.Html;
 				richBox.Activate(rtfType);
 				// These handlers stay attached until CloseDesigner or CloseImmediate removes them.
 				_designSurfaceView.OnZoomChanged += OnZoomChanged;

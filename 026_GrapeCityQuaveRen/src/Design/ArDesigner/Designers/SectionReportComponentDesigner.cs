@@ -2,6 +2,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using System;
 using System.ComponentModel.Design;
+using DesignerActionUIService = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUIService;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 {

@@ -15,6 +15,7 @@ using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.Viewer.Common.Model;
 using AppResources = GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 using PageDataSource = GrapeCity.QuaveRen.PageReportModel.DataSource;
+using TextBox = System.Windows.Forms.TextBox;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 {
@@ -1693,11 +1694,11 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 			IDesignerHost designerHost = null;
 			if (_chartControl != null)
 				designerHost =
-					_chartControl.Site.GetService(typeof(IDesignerHost)) as
+					((System.ComponentModel.IComponent)_chartControl).Site.GetService(typeof(IDesignerHost)) as
 						IDesignerHost;
 			else if (_sectionReport != null)
 				designerHost =
-					_sectionReport.Site.GetService(typeof (IDesignerHost)) as
+					((System.ComponentModel.IComponent)_sectionReport).Site.GetService(typeof (IDesignerHost)) as
 						IDesignerHost;
 
 			// Without a designer host the resolver is given a null service container.

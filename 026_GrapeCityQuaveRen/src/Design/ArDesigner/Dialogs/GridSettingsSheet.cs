@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using DataDynamics.Globalization;
 using GrapeCity.QuaveRen.Design.ArDesigner.Dialogs;
+using Properties = GrapeCity.QuaveRen.Design.ArDesigner.Dialogs;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 {
@@ -400,9 +401,9 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 				mode |= LayoutMode.SnapLines;
 			if( checkBoxDimLines.Checked )
 				mode |= LayoutMode.DimHelperLines;
-			// Bits inside AllLayout come only from the three check boxes. Bits outside AllLayout
+			// Bits of the three layout modes come only from the check boxes. Other bits
 			// are carried over from the current value.
-			DataDynamics.Globalization.Globals.LayoutMode = mode | ( DataDynamics.Globalization.Globals.LayoutMode & ~LayoutMode.AllLayout );
+			DataDynamics.Globalization.Globals.LayoutMode = mode | ( DataDynamics.Globalization.Globals.LayoutMode & ~(LayoutMode.SnapGrid | LayoutMode.SnapLines | LayoutMode.DimHelperLines) );
 			// A disabled check box always stores false, whatever its checked state.
 			DataDynamics.Globalization.Globals.DrawGrid = chkShowGrid.Enabled && chkShowGrid.Checked;
 			DataDynamics.Globalization.Globals.GridMode = radioButton1.Checked ? GridMode.Dots : GridMode.Lines;

@@ -79,7 +79,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 			InitializeComponent();
 			LocalizeComponent();
 
-            IDesignerHost designerHost = _report.Site.GetService(typeof(IDesignerHost)) as IDesignerHost;
+            IDesignerHost designerHost = ((IComponent)_report).Site.GetService(typeof(IDesignerHost)) as IDesignerHost;
             if (designerHost != null)
             {
                 IColorEditorService colorEditorService = designerHost.GetService(typeof(IColorEditorService)) as IColorEditorService;
@@ -741,7 +741,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 		/// </summary>
 		private void OverrideCheckedChanged(object sender, System.EventArgs e)
 		{
-			CheckBox cb = (CheckBox)sender;
+			var cb = (System.Windows.Forms.CheckBox)sender;
 			// Also runs when code ticks or clears the box, including while a style is loaded.
 			cb.Enabled = cb.Checked;
 

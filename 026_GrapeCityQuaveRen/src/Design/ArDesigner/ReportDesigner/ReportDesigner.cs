@@ -470,7 +470,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
                 {
                     // The name extender is added only when neither name extender is registered
                     // yet, so the grid never shows two Name properties.
-                    if (!Array.Exists(extenderList.GetExtenderProviders(), provider => provider is DesignerNameExtenderProvider || provider is NameExtenderProvider))
+                    if (!Array.Exists(extenderList.GetExtenderProviders(), provider => provider is DesignerNameExtenderProvider || provider.GetType().Name == "NameExtenderProvider"))
                     {
                         var provider = GetService(typeof(IExtenderProviderService)) as IExtenderProviderService;
                         if (provider != null)
@@ -1751,7 +1751,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
             get
             {
                 if (!(Component is SectionReport)) return -1;
-                SectionCollection sections = ((SectionReport)Component).Sections;
+                var sections = ((SectionReport)Component).Sections;
 
                 int sectionCount = sections.Count;
                 for (int i = 0; i < sectionCount; i++)

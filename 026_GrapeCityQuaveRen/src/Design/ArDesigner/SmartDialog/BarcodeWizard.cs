@@ -462,11 +462,11 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 				{
 					switch (Barcode.Style)
 					{
-						case BarCodeStyle.EAN13:
-						case BarCodeStyle.EAN8:
-						case BarCodeStyle.UPCA:
-						case BarCodeStyle.UPCE:
-						case BarCodeStyle.UPCK:
+						case BarCodeStyle.EAN_13:
+						case BarCodeStyle.EAN_8:
+						case BarCodeStyle.UPC_A:
+						case BarCodeStyle.UPC_E0:
+						case BarCodeStyle.UPC_E1:
 							return true;
 						default:
 							return false;
@@ -480,10 +480,10 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 				{
 					switch (Barcode.Style)
 					{
-						case BarCodeStyle.EAN8:
-						case BarCodeStyle.EAN13:
+						case BarCodeStyle.EAN_8:
+						case BarCodeStyle.EAN_13:
 							return BarcodeSmartPanel.EanSupplementOptions;
-						// The default branch is only reached for UPCA, UPCE and UPCK, because the
+						// The default branch is only reached for UPC-A, UPC-E0 and UPC-E1, because the
 						// editor is shown only for the five styles in HasSupplementOptions.
 						default:
 							return BarcodeSmartPanel.UpcSupplementOptions;

@@ -62,7 +62,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 				using (new SuspendLayoutTransaction(this, true))
 				{
 					Controls.Add(new NameVisibilityTagDataFieldEditor(ServiceProvider, ARControl));
-					Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.TextLabel, ARControl, nameof(ARControl.Text)));
+					Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.TextLabel, ARControl, nameof(SectionReportModel.CheckBox.Text)));
 					Controls.Add(new CheckEditor(ServiceProvider, ARControl));
 				}
 			}
@@ -127,7 +127,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 			{
 				using (new SuspendLayoutTransaction(this, true))
 				{
-					Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.SectionBasedBackgroundColorLabel, ARControl, nameof(ARControl.BackColor)));
+					Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.SectionBasedBackgroundColorLabel, ARControl, nameof(SectionReportModel.CheckBox.BackColor)));
 				}
 			}
 
@@ -143,7 +143,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 				{
 					// Without a font there is nothing to edit, so the page stays empty rather than
 					// failing.
-					var currentFont = ComponentProperty.Create(ARControl, nameof(ARControl.Font)).GetValue() as Font;
+					var currentFont = ComponentProperty.Create(ARControl, nameof(SectionReportModel.CheckBox.Font)).GetValue() as Font;
 					if (currentFont == null)
 						return;
 
@@ -169,7 +169,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 				using (new SuspendLayoutTransaction(this, true))
 				{
 					// The direct cast throws if the padding property returns null or another type.
-					var padding = (PaddingEx) ComponentProperty.Create(ARControl, nameof(ARControl.Padding)).GetValue();
+					var padding = (PaddingEx) ComponentProperty.Create(ARControl, nameof(SectionReportModel.CheckBox.Padding)).GetValue();
 
 					var alignmentHeadingLabel = new ControlGroupHeadingLabel(ServiceProvider);
 					alignmentHeadingLabel.Text = CommonSmartPanel.AlignmentGroupHeadingLabel;

@@ -96,8 +96,8 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 					// The number given to each container is its column count: three columns here
 					// hold the three column editors on one row.
 					var columnLayoutContainer = new SmartPanelControlWithColumn(ServiceProvider, Section, 3);
-					columnLayoutContainer.Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, DetailSmartPanel.ColumnCount, Section, nameof(Section.ColumnCount)));
-					columnLayoutContainer.Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, DetailSmartPanel.ColumnSpacing, Section, nameof(Section.ColumnSpacing)));
+					columnLayoutContainer.Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, DetailSmartPanel.ColumnCount, Section, nameof(Detail.ColumnCount)));
+					columnLayoutContainer.Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, DetailSmartPanel.ColumnSpacing, Section, nameof(Detail.ColumnSpacing)));
 					// This property and the ones below are named by string, so renaming them on
 					// the section will not fail the build.
 					columnLayoutContainer.Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, DetailSmartPanel.ColumnDirection, Section, "ColumnDirection"));

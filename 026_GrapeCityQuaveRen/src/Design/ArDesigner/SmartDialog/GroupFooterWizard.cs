@@ -79,19 +79,19 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 					// because it adds the repeat option.
 					var panel = new SmartPanelControlWithColumn(ServiceProvider, Section, 2);
 					panel.Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove,
-						CommonSmartPanel.NewPage, Section, nameof(Section.NewPage)));
+						CommonSmartPanel.NewPage, Section, nameof(SectionReportModel.GroupFooter.NewPage)));
 					panel.Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove,
-						GroupFooterSmartPanel.InsertNewColumn, Section, nameof(Section.NewColumn)));
+						GroupFooterSmartPanel.InsertNewColumn, Section, nameof(SectionReportModel.GroupFooter.NewColumn)));
 					Controls.Add(panel);
 
 					// Check-box style editors with no label are stacked below the column panel, in
 					// the order they are added.
 					Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel,
-						GroupFooterSmartPanel.KeepSectionOnSinglePage, Section, nameof(Section.KeepTogether)));
+						GroupFooterSmartPanel.KeepSectionOnSinglePage, Section, nameof(SectionReportModel.GroupFooter.KeepTogether)));
 					Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel,
-						GroupFooterSmartPanel.UseColumnLayout, Section, nameof(Section.ColumnLayout)));
+						GroupFooterSmartPanel.UseColumnLayout, Section, nameof(SectionReportModel.GroupFooter.ColumnLayout)));
 					Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel,
-						GroupFooterSmartPanel.PrintAtBottom, Section, nameof(Section.PrintAtBottom)));
+						GroupFooterSmartPanel.PrintAtBottom, Section, nameof(SectionReportModel.GroupFooter.PrintAtBottom)));
 					// The section height editor is added last, so it sits at the bottom of the
 					// page.
 					Controls.Add(new CanGrowShrinkEditor(ServiceProvider, Section, GroupFooterSmartPanel.SectionHeightLabel));

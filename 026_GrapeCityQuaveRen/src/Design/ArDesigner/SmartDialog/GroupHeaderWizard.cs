@@ -75,11 +75,11 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 					// that left-to-right order.
 					var panel = new SmartPanelControlWithColumn(ServiceProvider, Section, 3);
 					panel.Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove,
-						CommonSmartPanel.NewPage, Section, nameof(Section.NewPage)));
+						CommonSmartPanel.NewPage, Section, nameof(SectionReportModel.GroupHeader.NewPage)));
 					panel.Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove,
-						GroupHeaderSmartPanel.InsertNewColumn, Section, nameof(Section.NewColumn)));
+						GroupHeaderSmartPanel.InsertNewColumn, Section, nameof(SectionReportModel.GroupHeader.NewColumn)));
 					panel.Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove,
-						GroupHeaderSmartPanel.RepeatSection, Section, nameof(Section.RepeatStyle)));
+						GroupHeaderSmartPanel.RepeatSection, Section, nameof(SectionReportModel.GroupHeader.RepeatStyle)));
 					Controls.Add(panel);
 
 					Controls.Add(new LayoutEditor(ServiceProvider, Section));
@@ -107,15 +107,15 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 				public LayoutEditor(IServiceProvider provider, IComponent section) : base(provider, false)
 				{
 					_groupKeepTogetherEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove,
-						GroupHeaderSmartPanel.KeepSectionAndItsFooterOnSinglePage, section, nameof(ReportSection.GroupKeepTogether));
+						GroupHeaderSmartPanel.KeepSectionAndItsFooterOnSinglePage, section, nameof(SectionReportModel.GroupHeader.GroupKeepTogether));
 					_keepTogetherEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel,
-						GroupHeaderSmartPanel.KeepSectionOnSinglePage, section, nameof(ReportSection.KeepTogether));
+						GroupHeaderSmartPanel.KeepSectionOnSinglePage, section, nameof(SectionReportModel.GroupHeader.KeepTogether));
 					_columnGroupKeepTogetherEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel,
-						GroupHeaderSmartPanel.KeepSectionAndItsFooterOnSingleColumn, section, nameof(ReportSection.ColumnGroupKeepTogether));
+						GroupHeaderSmartPanel.KeepSectionAndItsFooterOnSingleColumn, section, nameof(SectionReportModel.GroupHeader.ColumnGroupKeepTogether));
 					_underlayNextEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel,
-						GroupHeaderSmartPanel.KeepSectionUnderNeathFollowingSection, section, nameof(ReportSection.UnderlayNext));
+						GroupHeaderSmartPanel.KeepSectionUnderNeathFollowingSection, section, nameof(SectionReportModel.GroupHeader.UnderlayNext));
 					_columnLayoutEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel,
-						GroupHeaderSmartPanel.UseColumnLayout, section, nameof(ReportSection.ColumnLayout));
+						GroupHeaderSmartPanel.UseColumnLayout, section, nameof(SectionReportModel.GroupHeader.ColumnLayout));
 
 					// The order in which controls are added has no effect on stacking;
 					// ArrangeItems alone sets each Top.

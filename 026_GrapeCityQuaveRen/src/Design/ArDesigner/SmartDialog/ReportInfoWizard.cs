@@ -26,7 +26,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 
 		public static IWizardNavigator CreateWizard(ReportControlDesigner designer)
 		{
-			var serviceProvider = designer.Control.Site;
+			var serviceProvider = ((System.ComponentModel.IComponent)designer.Control).Site;
 			var wizard = new WizardGroup(null, null, serviceProvider);
 
 			// Steps appear in the order they are added: general, appearance, font, format,

@@ -32,7 +32,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 		{
 			// The editors take their services from the control's site, so the control must already
 			// be sited in a designer when this is called.
-			var serviceProvider = designer.Control.Site;
+			var serviceProvider = ((System.ComponentModel.IComponent)designer.Control).Site;
 			var group = new WizardGroup(null, null, serviceProvider);
 
 			group.Steps.Add(new WizardStep(group,
@@ -79,8 +79,8 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 
 				public AutoReplaceFieldsMaxLengthEditor(IServiceProvider provider, ARControl arControl) : base(provider, false)
 				{
-					_maxLength = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, RichTextBoxSmartPanel.MaxLengthLabel, arControl, nameof(RichTextBoxControl.MaxLength));
-					_autoReplaceFields = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel, RichTextBoxSmartPanel.AutoReplaceFieldsText, arControl, nameof(RichTextBoxControl.AutoReplaceFields));
+					_maxLength = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, RichTextBoxSmartPanel.MaxLengthLabel, arControl, nameof(SectionReportModel.RichTextBox.MaxLength));
+					_autoReplaceFields = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel, RichTextBoxSmartPanel.AutoReplaceFieldsText, arControl, nameof(SectionReportModel.RichTextBox.AutoReplaceFields));
 
 					Controls.Add(_maxLength);
 					Controls.Add(_autoReplaceFields);
@@ -121,7 +121,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 			{
 				using (new SuspendLayoutTransaction(this, true))
 				{
-					Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.SectionBasedBackgroundColorLabel, ARControl, nameof(ARControl.BackColor)));
+					Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.SectionBasedBackgroundColorLabel, ARControl, nameof(SectionReportModel.RichTextBox.BackColor)));
 				}
 			}
 			public override Guid UserContext => SmartPanelHelpConstants.SRRichTextBoxSPAppearanceContext;
@@ -135,7 +135,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 				using (new SuspendLayoutTransaction(this, true))
 				{
 					_canGrowShrinkEditor = new CanGrowShrinkEditor(ServiceProvider, ARControl, RichTextBoxSmartPanel.RichTextBoxTextHeightGroupHeading);
-					_multiline = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel, CommonSmartPanel.Multiline, ARControl, nameof(RichTextBoxControl.Multiline));
+					_multiline = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel, CommonSmartPanel.Multiline, ARControl, nameof(SectionReportModel.RichTextBox.Multiline));
 
 					Controls.Add(_canGrowShrinkEditor);
 					Controls.Add(_multiline);

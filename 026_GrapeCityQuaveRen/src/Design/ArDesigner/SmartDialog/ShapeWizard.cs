@@ -83,7 +83,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 			{
 				using (new SuspendLayoutTransaction(this, true))
 				{
-					_styleEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, ShapeSmartPanel.ShapeType, ARControl, nameof(ShapeControl.Style));
+					_styleEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, ShapeSmartPanel.ShapeType, ARControl, nameof(Shape.Style));
 					Controls.Add(_styleEditor);
 					// The rounding editor only applies to rounded rectangles, so it has to follow
 					// changes to the shape style.

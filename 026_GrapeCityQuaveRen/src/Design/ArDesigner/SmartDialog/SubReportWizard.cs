@@ -29,7 +29,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 		{
 			// Needs the control to be sited, because that site is the service provider for every
 			// editor on the pages.
-			var serviceProvider = designer.Control.Site;
+			var serviceProvider = ((System.ComponentModel.IComponent)designer.Control).Site;
 			var group = new WizardGroup(null, null, serviceProvider);
 
 			group.Steps.Add(new WizardStep(group,
@@ -78,7 +78,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
 					LayoutStyle.LabelAbove,
 					SubreportSmartPanel.ReportNameLabel,
 					arControl,
-					nameof(SubReportControl.ReportName));
+					nameof(SubReport.ReportName));
 				// Adds one pixel of bottom padding to the editor; the container's height follows
 				// its Bottom edge.
 				_reportNameEditor.Padding += new Padding(0, 0, 0, 1);

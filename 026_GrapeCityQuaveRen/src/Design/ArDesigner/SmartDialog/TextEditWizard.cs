@@ -178,11 +178,11 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog
             {
                 using (new SuspendLayoutTransaction(this, true))
                 {
-                    Controls.Add(new FormatEditor(ServiceProvider, ARControl, autoLayout: true));
+                    Controls.Add(new FormatEditor(ServiceProvider, ARControl, showLineCharSpacing: true));
                     // The flag that tells a TextBox from other controls is passed on, so the
                     // grow/shrink editor can act on it.
                     Controls.Add(new CanGrowShrinkEditor(ServiceProvider, ARControl, CommonSmartPanel.TextBoxHeight, ARControl is GrapeCity.QuaveRen.SectionReportModel.TextBox, true));
-                    Controls.Add(new TextDirectionEditor(ServiceProvider, ARControl, autoLayout: true));
+                    Controls.Add(new TextDirectionEditor(ServiceProvider, ARControl, showVerticalText: true));
                 }
             }
 

@@ -95,11 +95,11 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SnapLines
 
 		internal SnapPoint(SnapLineType snapLineType, PointF reportPoint)
 		{
-			// The in-section flags are masked off before the type is classified. Only InSection or
-			// BoundRight then gives Horizontal, and every other type gives Vertical.
-			SnapLineType snapLineType1 = snapLineType & ~(SnapLineType.InSection | SnapLineType.__InSection);
+			// The section flag is masked off before the type is classified. Only BoundRight (or a
+			// section's right edge) then gives Horizontal, and every other type gives Vertical.
+			SnapLineType snapLineType1 = snapLineType & ~SnapLineType.__Section;
 
-			if (snapLineType1 == SnapLineType.InSection || snapLineType1 == SnapLineType.BoundRight)
+			if (snapLineType1 == SnapLineType.BoundRight)
 				this._snapDirection = SnapDirection.Horizontal;
 			else
 				this._snapDirection = SnapDirection.Vertical;

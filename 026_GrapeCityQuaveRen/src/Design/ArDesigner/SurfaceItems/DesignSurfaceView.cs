@@ -78,7 +78,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems
 				SetDesignerHost(host);
 			}
 
-			_eventsSink = new EventsSink(this);
+			_eventsSink = new EventsSink(this, null);
 			// Behaviours are added in this order, which is the order the group holds them. The
 			// nudge interceptor comes first and the default surface behaviour last, so the
 			// specific behaviours sit ahead of the fallback.
@@ -1116,7 +1116,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems
 			_designSurfaceItems = new List<IDesignSurfaceItem>();
 			if (_report != null)
 			{
-				foreach (var section in _report.Sections)
+				foreach (Section section in _report.Sections)
 				{
 					// Each section contributes a title followed by its body, in report order. Hit
 					// testing and layout depend on this pairing.
@@ -1770,7 +1770,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems
 						// Any X or Y difference above 0.000001 counts as a move combined with a
 						// resize. Otherwise the change is a pure resize.
 						var changeType = !(Math.Abs(oldRect.Location.X - newRect.Location.X) < 0.000001f) || !(Math.Abs(oldRect.Location.Y - newRect.Location.Y) < 0.000001f)
-							? LayoutChangeType.ControlSizeAndMove
+							? LayoutChangeType.ControlMove
 							: LayoutChangeType.ControlSize;
 						normalChange(b => ((ARControl)e.Component).Bounds = (RectangleF)e.OldValue, changeType);
 						break;
@@ -1944,12 +1944,12 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems
 			{
 				var secondSection = surface.GetComplementarySection();
 				var views = new List<SectionSurface>(GetSectionsBetween(surface, secondSection));
-				// Each view is labelled by its position: the first is Beginning, the last is End,
+				// Each view is labelled by its position: the first is Top, the last is Bottom,
 				// and those between are Middle. A span inside one section yields a single
-				// Beginning view.
+				// Top view.
 				for (var i = 0; i < views.Count; i++)
 				{
-					var vh = (i == 0 ? CrossControlViewPart.Beginning : i < views.Count - 1 ? CrossControlViewPart.Middle : CrossControlViewPart.End);
+					var vh = (i == 0 ? CrossControlViewPart.Top : i < views.Count - 1 ? CrossControlViewPart.Middle : CrossControlViewPart.Bottom);
 					if (cscControl is CrossSectionBoxControlItem)
 					{
 						yield return new CrossSectionBoxView(views[i], controlItem, vh);

@@ -87,7 +87,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems
 				// The grid is drawn at device scale while the transform is scaled down by the
 				// zoom; the last step undoes this scale.
 				graphics.ScaleTransform(1.0f / zoom, 1.0f / zoom);
-				if (gridMode == GridMode.Dotted)
+				if (gridMode == GridMode.Dots)
 				{
 					Image image = PrepareImage(zoom);
 					for (float x = 0; x < scaledX; x += Inches)

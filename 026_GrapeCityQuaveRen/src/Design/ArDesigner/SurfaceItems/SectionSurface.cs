@@ -17,10 +17,12 @@ using GrapeCity.QuaveRen.Design.ArDesigner.DecorationLayer;
 using GrapeCity.QuaveRen.Design.ArDesigner.Views;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Drawing.Gdi;
+using GrapeCity.QuaveRen.Extensions;
 using GrapeCity.QuaveRen.SectionReportModel;
 using Color = System.Drawing.Color;
 using Control = System.Windows.Forms.Control;
 using Point = System.Drawing.Point;
+using SafeGraphics = GrapeCity.QuaveRen.Drawing.Gdi.SafeGraphics;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems
 {
@@ -224,7 +226,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems
 			}
 			if (GlobalUserSettings.GetBool("DrawGrid", true))
 			{
-				var gridMode = (GridMode)GlobalUserSettings.GetInt32("GridMode", (int)GridMode.Solid);
+				var gridMode = (GridMode)GlobalUserSettings.GetInt32("GridMode", (int)GridMode.Lines);
 				Grid.Draw(graphics, gridMode);
 			}
 
@@ -441,7 +443,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems
 			{
 				var view = GetControlView(item);
 				HitTestPoints hit = converter(view);
-				if (hit != HitTestPoints.None)
+				if (hit != HitTestPoints.HitNull)
 				{
 					return new HitTestInfo(this, item, view, hit);
 				}
@@ -592,7 +594,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems
 			// added as a reference.
 			if (t.IsSubclassOf(typeof(Control)))
 			{
-				var component = host.CreateComponent<CustomControl>();
+				var component = (CustomControl)host.CreateComponent(typeof(CustomControl));
 				component.Type = t;
 				components = new IComponent[] { component };
 				if (packageService != null)

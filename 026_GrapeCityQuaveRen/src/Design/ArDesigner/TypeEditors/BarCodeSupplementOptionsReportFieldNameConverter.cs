@@ -22,7 +22,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors
 			var instance = context.Instance as DesignSupplementOptions;
 			if (instance?._barcode != null)
 			{
-				var site = instance._barcode.Site;
+				var site = ((IComponent)instance._barcode).Site;
 				if (site != null)
 				{
 					var rflProvider = site.GetService(typeof(IReportFieldListProvider)) as IReportFieldListProvider;
@@ -49,7 +49,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors
 			{
 				// Unlike GetStandardValuesSupported, this does not check Site for null before
 				// asking it for the service.
-				var rflProvider = instance._barcode.Site.GetService(typeof(IReportFieldListProvider)) as IReportFieldListProvider;
+				var rflProvider = ((IComponent)instance._barcode).Site.GetService(typeof(IReportFieldListProvider)) as IReportFieldListProvider;
 				if (rflProvider != null)
 				{
 					return new TypeConverter.StandardValuesCollection(rflProvider.RelationalFieldNames);
