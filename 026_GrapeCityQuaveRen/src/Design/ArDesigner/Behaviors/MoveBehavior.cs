@@ -405,7 +405,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
 				foreach (var decoration in _draggedControls.Select(item => new {item, firstControl = _draggedControls.First()})
 					.Select(b => new { b.item, decorationViewOptions = b.firstControl == b.item ? DecorationViewOptions.All : DecorationViewOptions.None})
 					.Select(b => new {hmo = b, itemSurface = GetTargetSection(b.item)})
-					.Select(b => new {hmr = b, itemView = b.itemSurface.GetControlView(b.hmr.hmo.item)})
+					.Select(b => new {hmr = b, itemView = b.itemSurface.GetControlView(b.hmo.item)})
 					.SelectMany(b => b.itemView.GetDecorations(HitTestPoints.HitMove, delta, b.hmr.hmo.decorationViewOptions), (b, decoration) => decoration))
 				{
 					_decorationLayer.Add(decoration);

@@ -1,10 +1,12 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using BorderEdges = GrapeCity.QuaveRen.Design.ArDesigner.Dialogs.FormatBorderDialog.BorderEdges;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 {
+	// Inside the namespace, so it is found before GrapeCity.QuaveRen.BorderEdges.
+	using BorderEdges = FormatBorderDialog.BorderEdges;
+
 	/// <summary>
 	/// Preview of the border dialog: a sample box whose four edges are drawn in the styles and
 	/// colours of m_borderContext (and its shadow). A click near an edge raises BorderClick with

@@ -12,7 +12,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 	/// Windows connection dialog (an OLE DB string) can be written again with only the keywords
 	/// another provider takes (SqlDbKeywords: those of the SQL Server client).
 	/// </summary>
-	internal sealed class ConnectionString
+	internal sealed partial class ConnectionString
 	{
 		private readonly DbConnectionStringBuilder _pairs;
 

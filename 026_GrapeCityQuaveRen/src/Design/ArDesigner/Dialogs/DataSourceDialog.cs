@@ -79,7 +79,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 		{
 			// Runs before any dialog is created, so the resource lookups in the constructors and
 			// InitializeComponent use the injected manager.
-			Tools.EmbeddedResourceManager.InjectTo(typeof(Resources));
+			global::GrapeCity.QuaveRen.Tools.EmbeddedResourceManager.InjectTo(typeof(Resources));
 		}
 
 		public DatasourceDialog(ChartControl chartControl, IUIService uiService, bool codeBased)
@@ -1596,7 +1596,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 							parameters = new GrapeCity.QuaveRen.Design.ParameterAdapters.ArParametersAdapter();
 							converter = new GrapeCity.QuaveRen.Design.ParameterAdapters.ChartParametersConverter(_chartControl);
 						}
-						var host1 = new GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel.QueryDesignerHostBuilder(data.DataSource, credentials, new GrapeCity.QuaveRen.Rendering.RenderingServiceProvider(), converter);
+						var host1 = new GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel.QueryDesignerHostBuilder(data.DataSource, credentials, new GrapeCity.QuaveRen.Rendering.RenderingServiceProvider(null), converter);
 						this.Cursor = Cursors.WaitCursor;
 						string validationResult;
 						// Outside code-based mode the schema check runs off the UI thread, so the
@@ -1619,7 +1619,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 							else
 							{
 								var host = (GrapeCity.QuaveRen.Design.QueryDesignerImpl.IQueryDesignerHostInternal)host1.Build();
-								var designer = typeof(GrapeCity.QuaveRen.Design.QueryDesignerImpl.QueryDesignerHttpHandler).Assembly;
+								var designer = typeof(GrapeCity.QuaveRen.Design.QueryDesignerHttpHandler).Assembly;
 								var qd = new GrapeCity.QuaveRen.Design.QueryDesignerImpl.QueryDesignerDialog(host, designer)
 								{
 									Query = (string)data.DataSet.Query.CommandText,

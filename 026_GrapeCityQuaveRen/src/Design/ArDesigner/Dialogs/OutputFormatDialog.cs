@@ -231,14 +231,14 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 					if(sample is IConvertible)
 					{
                         // Dates are formatted with the chosen culture and Calendar; other values
-                        // go through VbaFormat.
+                        // go through DDFormat, as the text box formats its value.
                         var currentCulture = Culture.SetCalendar(this.Calendar);
                         lblSample.Text = CultureInfoExtension.FormatJpDate(currentCulture, ((IConvertible)sample).ToDateTime(currentCulture), this.curFormat);
                     }
 				}
 				else
 				{
-					lblSample.Text = VbaFormat.Format(sample, this.curFormat);
+					lblSample.Text = DataDynamics.JaldaFen.DDFormat.Format(sample, this.curFormat);
 				}
 			}
 			catch (System.Exception)

@@ -68,7 +68,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 
 			this.report = report;
 
-			GrapeCity.QuaveRen.Document.Section.PageSettings settings = this.report.PageSettings;
+			GrapeCity.QuaveRen.PageSettings settings = this.report.PageSettings;
 
 			// preview
 			m_pagePreview = new MiniPagePreview();
@@ -855,12 +855,12 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 		/// </summary>
 		public bool Apply()
 		{
-			GrapeCity.QuaveRen.Document.Section.PageSettings s = this.report.PageSettings;
+			GrapeCity.QuaveRen.PageSettings s = this.report.PageSettings;
 			PropertyDescriptor prop = TypeDescriptor.GetProperties(typeof(SectionReport))["PageSettings"];
 			if(prop != null)
 			{
-				GrapeCity.QuaveRen.Document.Section.PageSettings ps =
-					new GrapeCity.QuaveRen.Document.Section.PageSettings();
+				GrapeCity.QuaveRen.PageSettings ps =
+					new GrapeCity.QuaveRen.PageSettings();
 				ps.Margins = this.report.PageSettings.Margins;
 				ps.MirrorMargins = this.report.PageSettings.MirrorMargins;
 				ps.Gutter = this.report.PageSettings.Gutter;

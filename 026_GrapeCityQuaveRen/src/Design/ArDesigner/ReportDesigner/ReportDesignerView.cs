@@ -119,9 +119,9 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
 			this.TabIndex = 2;
 			this.ResumeLayout();
 
-			// Both rulers share one unit, taken from the global design units: cm when it is Cm,
+			// Both rulers share one unit, taken from the global design units: cm when metric,
 			// inches otherwise.
-			_verticalRuler.Units = _horizontalRuler.Units = DataDynamics.Globalization.Globals.DesignUnits == Unit.Cm ? GrapeCity.QuaveRen.Units.cm : GrapeCity.QuaveRen.Units.inch;//初始化时，默认的单位设置
+			_verticalRuler.Units = _horizontalRuler.Units = DataDynamics.Globalization.Globals.DesignUnits == MeasurementUnits.Metric ? Units.Centimeters : Units.Inches;//初始化时，默认的单位设置
 
 			// DesignSurfaceView初始化
 			_host = _reportDesigner.Host;
@@ -772,8 +772,8 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
                 case "RulerUnits":
                     // The units are read again from DesignUnits, not from a ruler-specific
                     // setting.
-                    _verticalRuler.Units = _horizontalRuler.Units = DataDynamics.Globalization.Globals.DesignUnits == Unit.Cm ?
-                              GrapeCity.QuaveRen.Units.cm : GrapeCity.QuaveRen.Units.inch;
+                    _verticalRuler.Units = _horizontalRuler.Units = DataDynamics.Globalization.Globals.DesignUnits == MeasurementUnits.Metric ?
+                              Units.Centimeters : Units.Inches;
                     if (_designSurfaceView != null)
                         _designSurfaceView.Refresh();
                     break;

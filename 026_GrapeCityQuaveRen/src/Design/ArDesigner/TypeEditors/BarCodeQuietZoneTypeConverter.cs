@@ -157,7 +157,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors
 					CreatePropertyDescriptor(RightProp, CommonResources.DesignerRightQuietZoneDesc, DesignQuietZone.Default.Right),
 					CreatePropertyDescriptor(TopProp, CommonResources.DesignerTopQuietZoneDesc, DesignQuietZone.Default.Top),
 					CreatePropertyDescriptor(BottomProp, CommonResources.DesignerBottomQuietZoneDesc, DesignQuietZone.Default.Bottom)
-			}).Sort(LeftProp, RightProp, TopProp, BottomProp);
+			}).Sort(new[] { LeftProp, RightProp, TopProp, BottomProp });
 		}
 		
 		/// <summary>

@@ -7,6 +7,7 @@ using System.Linq;
 using static GrapeCity.QuaveRen.Design.ArDesigner.Designers.BarcodeDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.SectionReportModel;
+using DesignSupplementOptions = GrapeCity.QuaveRen.Design.ArDesigner.Designers.BarcodeDesigner.DesignSupplementOptions;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors
 {
