@@ -9,6 +9,7 @@ using System.Windows.Forms;
 
 using GrapeCity.QuaveRen.Document.Section;
 using DataDynamics.Globalization;
+using Globals = DataDynamics.Globalization.Globals;
 using GrapeCity.QuaveRen.Design.Resources;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
