@@ -37,18 +37,28 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 		}
 
 		/// <summary>
+		/// The prompt turned off: the grid settings' delete prompt option cleared (callers that
+		/// delete without asking set it for the time of their delete).
+		/// </summary>
+		public static bool DontDisplay
+		{
+			get { return !DataDynamics.Globalization.Globals.PromptUser; }
+			set { DataDynamics.Globalization.Globals.PromptUser = !value; }
+		}
+
+		/// <summary>
 		/// Returns true when the user answers No; with the prompt turned off it asks nothing and
 		/// returns false.
 		/// </summary>
-		public static bool CheckIfUserCancelledDeletion(string[] names)
+		public static bool CheckIfUserCancelledDeletion(params string[] names)
 		{
-			if (!DataDynamics.Globalization.Globals.PromptUser)
+			if (DontDisplay)
 				return false;
 			using (var prompt = new DeletePrompt(names))
 			{
 				var result = prompt.ShowDialog();
 				if (prompt._cbDontDisplay.Checked)
-					DataDynamics.Globalization.Globals.PromptUser = false;
+					DontDisplay = true;
 				return result != DialogResult.Yes;
 			}
 		}
