@@ -102,7 +102,12 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Editor
 		public void DeleteSelected() { if (CanDelete()) _text.SelectedText = string.Empty; }
 		public void SelectAll() => _text.SelectAll();
 		public void Indent() => _text.SelectedText = "\t" + _text.SelectedText.Replace("\n", "\n\t");
-		public void Outdent() => _text.SelectedText = _text.SelectedText.TrimStart('\t').Replace("\n\t", "\n");
+		public void Outdent()
+		{
+			// One tab off the start of each selected line.
+			var text = _text.SelectedText.Replace("\n\t", "\n");
+			_text.SelectedText = text.StartsWith("\t") ? text.Substring(1) : text;
+		}
 
 		/// <summary>The plain pane has no object and event lists.</summary>
 		public void SetComboBoxesVisibility(bool visible)
