@@ -17,6 +17,8 @@ namespace QuaveRen.Server.Security
         UserDescription GetUserDescription(string token);
         /// <summary>The custom values of the token's user, or null.</summary>
         UserContext GetUserContext(string token);
+        /// <summary>The administrator's custom values, asked without a token.</summary>
+        UserContext GetAdminContext();
         /// <summary>What the cached results of the token's user are kept apart by.</summary>
         string GetCacheKeySalt(string token);
     }

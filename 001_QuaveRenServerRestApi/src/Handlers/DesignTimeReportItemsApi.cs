@@ -1,0 +1,10 @@
+namespace QuaveRen.Server.RestApi.Handlers
+{
+	/// <summary>
+	/// The design-time report items' handler, as ApiBuilder registers it. No client or caller in
+	/// the tree names its routes, so it declares none (see the README).
+	/// </summary>
+	internal class DesignTimeReportItemsApi
+	{
+	}
+}
