@@ -17,7 +17,7 @@ namespace QuaveRen.Server.RestApi
 {
 	internal static class AuditImpl
 	{
-		public static void OnUpdateReport(IOwinContext ctx, IDocumentSession session, DocumentId id)
+		public static void OnUpdateReport(this IOwinContext ctx, IDocumentSession session, DocumentId id)
 		{
 			var source = GetAuditSource(ctx);
 			// Report updates are recorded only when the request is tagged as coming from the web
@@ -28,7 +28,7 @@ namespace QuaveRen.Server.RestApi
 					AuditActionType.ReportUpdated, ctx, session, id);
 		}
 
-		public static void OnUpload<T>(IOwinContext ctx, IDocumentSession session, DocumentId id) where T: Document
+		public static void OnUpload<T>(this IOwinContext ctx, IDocumentSession session, DocumentId id) where T: Document
 		{
 			AuditWithActionType<T>(
 				AuditActionType.ResourceUploaded, ctx, session, id);
@@ -40,7 +40,7 @@ namespace QuaveRen.Server.RestApi
 				AuditActionType.ResourceDeleted, ctx, session, id);
 		}
 
-		public static void OnOverwrite<T>(IOwinContext ctx, IDocumentSession session, DocumentId id) where T: Document
+		public static void OnOverwrite<T>(this IOwinContext ctx, IDocumentSession session, DocumentId id) where T: Document
 		{
 			AuditWithActionType<T>(
 				AuditActionType.ResourceOverwritten, ctx, session, id);
@@ -79,7 +79,7 @@ namespace QuaveRen.Server.RestApi
 			auditing.AuditRequestInfo(recordId, ctx.GetCurrentUser(), GetAuditSource(ctx), AuditActionType.ReportExported);
 		}
 
-		public static void OnDownload<T>(IOwinContext ctx, IDocumentSession session, DocumentId id, int? version = null) where T : Document
+		public static void OnDownload<T>(this IOwinContext ctx, IDocumentSession session, DocumentId id, int? version = null) where T : Document
 		{
 			// The version argument lets a download of an older revision be audited against that
 			// revision.
