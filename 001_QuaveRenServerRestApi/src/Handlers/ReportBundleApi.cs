@@ -12,11 +12,14 @@ using QuaveRen.Server.Storage;
 using Owin.Routing;
 using GrapeCity.QuaveRen;
 using GrapeCity.QuaveRen.Extensibility;
-using GrapeCity.QuaveRen.PageReportModel.Json;
+using GrapeCity.QuaveRen.Rdl.Json;
 using TeslaDb;
 using TeslaDb.Client;
 using TeslaDb.Common;
 using TeslaDb.Server;
+using ResourceLocator = GrapeCity.QuaveRen.ResourceLocator;
+using ResourceInfo = GrapeCity.QuaveRen.ResourceInfo;
+using Resource = GrapeCity.QuaveRen.Resource;
 
 namespace QuaveRen.Server.RestApi.Handlers
 {

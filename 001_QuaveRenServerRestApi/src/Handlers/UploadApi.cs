@@ -10,7 +10,7 @@ using QuaveRen.Server.Audits;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Owin.Routing;
-using GrapeCity.QuaveRen.PageReportModel.Json;
+using GrapeCity.QuaveRen.Rdl.Json;
 
 using QuaveRen.Server.Documents;
 using QuaveRen.Server.Storage;
