@@ -91,3 +91,28 @@ namespace QuaveRen.Server.Storage
         }
     }
 }
+
+namespace QuaveRen.Server.Storage
+{
+    /// <summary>The kinds of storage documents a report links to ("server:///kind/id").</summary>
+    public enum ResourceLinkType { Report, Theme, Stylesheet, Image }
+
+    /// <summary>A link of a report to a storage document: "server:///kind/id".</summary>
+    public struct ResourceLink
+    {
+        public bool IsValid { get; private set; }
+        public ResourceLinkType Type { get; private set; }
+        public string Id { get; private set; }
+
+        /// <summary>The link the address names; not valid when it isn't a "server:" address of a known kind.</summary>
+        public static ResourceLink Resolve(string address)
+        {
+            System.Uri uri;
+            ResourceLinkType type;
+            if (!System.Uri.TryCreate(address, System.UriKind.Absolute, out uri) || uri.Scheme != "server" || uri.Segments.Length != 3
+                || !System.Enum.TryParse(uri.Segments[1].Trim('/'), true, out type))
+                return new ResourceLink();
+            return new ResourceLink { IsValid = true, Type = type, Id = uri.Segments[2] };
+        }
+    }
+}
