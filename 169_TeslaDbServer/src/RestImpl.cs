@@ -376,7 +376,7 @@ namespace TeslaDb.Server
             ReadDocumentContentImpl(ctx, collectionName, idrev, null, null);
         }
 
-        public static void ReadDocumentContentImpl(IOwinContext ctx, string collectionName, string idrev, Func<IDocumentSession, IDocumentEnvelope<JObject>, Stream, Stream> processContentStream, Func<Type, JObject, string> getName)
+        public static void ReadDocumentContentImpl(this IOwinContext ctx, string collectionName, string idrev, Func<IDocumentSession, IDocumentEnvelope<JObject>, Stream, Stream> processContentStream, Func<Type, JObject, string> getName)
         {
             ctx.OpenDocumentSession<object>(session =>
                                     {

@@ -60,3 +60,11 @@ namespace QuaveRen.DataModel.SemanticModeling
         }
     }
 }
+
+namespace QuaveRen.DataModel.SemanticModeling.Serialization
+{
+    public class SemanticModelSerializationManager
+    {
+        public QuaveRen.DataModel.SemanticModeling.Definition.SemanticModel Read(Stream stream) => new SemanticModelDefinition(stream).Model;
+    }
+}

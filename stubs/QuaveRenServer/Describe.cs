@@ -7,7 +7,7 @@ using QuaveRen.Server.Extensions;
 
 namespace QuaveRen.Server.Validation.Describe
 {
-    public static class DescribeImpl
+    public static partial class DescribeImpl
     {
         static readonly Tuple<byte[], string>[] ImageSignatures =
         {

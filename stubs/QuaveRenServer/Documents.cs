@@ -38,6 +38,18 @@ namespace QuaveRen.Server.Documents
     public class Report : Document
     {
         public ReportType Type { get; set; }
+        public string Description { get; set; }
+        public int ModelVersion { get; set; }
+        public DocumentId ThemeId { get; set; }
+        public bool IsParametrized { get; set; }
+        public bool IsMaster { get; set; }
+        public string Orientation { get; set; }
+        public DocumentId MasterReportId { get; set; }
+        public DocumentId StyleSheetId { get; set; }
+        public DocumentId[] ImageIds { get; set; }
+        /// <summary>A code-based report's assembly (a resource) and its class there.</summary>
+        public string AssemblyResourceId { get; set; }
+        public string ClassName { get; set; }
         public bool HasEmbeddedDataSource { get; set; }
         public bool IsTemplate { get; set; }
         public bool IsCpl { get; set; }
@@ -47,24 +59,49 @@ namespace QuaveRen.Server.Documents
         public DocumentId[] DataSetIds { get; set; }
     }
 
+    /// <summary>
+    /// The kinds of report. The handlers name each kind in several ways: a semantic report (bound to
+    /// a model) Invoice or Semantic, a page report RDLE, Rdlx or PageReport, a section report Rpx,
+    /// a code-based report CodeBase or CodeBasedReport.
+    /// </summary>
     public enum ReportType
     {
         Invoice,
-        RDLE
+        RDLE,
+        Rpx,
+        CodeBase,
+        Semantic = Invoice,
+        ActiveReport = Invoice,
+        Rdlx = RDLE,
+        PageReport = RDLE,
+        CodeBasedReport = CodeBase
     }
 
 
     /// <summary>A semantic model.</summary>
     public class Model : Document
     {
+        /// <summary>The id the model file gives itself, which reports bind to.</summary>
+        public string Id { get; set; }
+        public string Description { get; set; }
     }
 
     public class ReportStyle : Document
     {
+        public string Description { get; set; }
+        /// <summary>The kinds of report item the style is for.</summary>
+        public string[] TargetTypes { get; set; }
     }
 
     public class Theme : Document
     {
+        public string Description { get; set; }
+    }
+
+    /// <summary>A style sheet for reports (.rdlx-styles); its content is the file.</summary>
+    public class StyleSheet : Document
+    {
+        public string Description { get; set; }
     }
 
     public class User : Document

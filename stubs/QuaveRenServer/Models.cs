@@ -17,6 +17,7 @@ namespace QuaveRen.Server.Documents
         /// <summary>The id of the model document.</summary>
         public string Id { get; set; }
         public string User { get; set; }
+        public string Description { get; set; }
     }
 }
 

@@ -72,6 +72,10 @@ namespace QuaveRen.Server.Remoting.Controller
         [OperationContract]
         PolicyQueryResult SelectPolicies(string token, PolicyQuery query);
 
+        /// <summary>Gives a new report the server's default cache policy.</summary>
+        [OperationContract]
+        void CreateCachePolicy(string token, string reportId, string userName);
+
         [OperationContract]
         void Unregister(AgentRegistration registration, QuaveRen.Server.Execution.AgentState state);
     }

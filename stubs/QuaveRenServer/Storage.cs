@@ -29,6 +29,17 @@ namespace QuaveRen.Server.Storage
         public static IDocumentEnvelope<UiSetting> UiSettings(this IDocumentSession session) => session.GetCollection<UiSetting>().Scan().FirstOrDefault();
         public static IDocumentCollection<Resource> Resources(this IDocumentSession session) => session.GetCollection<Resource>();
         public static IDocumentCollection<Image> Images(this IDocumentSession session) => session.GetCollection<Image>();
+        public static IDocumentCollection<Model> Models(this IDocumentSession session) => session.GetCollection<Model>();
+        public static IDocumentCollection<ReportStyle> Styles(this IDocumentSession session) => session.GetCollection<ReportStyle>();
+        public static IDocumentCollection<StyleSheet> StyleSheets(this IDocumentSession session) => session.GetCollection<StyleSheet>();
+
+        /// <summary>The model document whose model has this id (the id the reports bind to), or null.</summary>
+        public static IDocumentEnvelope<Model> FindModel(this IDocumentSession session, string modelId) =>
+            session.Models().Scan().FirstOrDefault(doc => doc.Value.Id == modelId);
+
+        /// <summary>The reports bound to the model of this id.</summary>
+        public static IDocumentEnvelope<Report>[] GetReportsByModelId(this IDocumentSession session, string modelId) =>
+            session.Reports().Scan().Where(doc => doc.Value.ModelId == modelId).ToArray();
 
         /// <summary>The documents of all collections, as the storage's document index lists them.</summary>
         public static DocumentIndex Documents(this IDocumentSession session) => new DocumentIndex(session);
@@ -95,7 +106,7 @@ namespace QuaveRen.Server.Storage
 namespace QuaveRen.Server.Storage
 {
     /// <summary>The kinds of storage documents a report links to ("server:///kind/id").</summary>
-    public enum ResourceLinkType { Report, Theme, Stylesheet, Image }
+    public enum ResourceLinkType { Report, Theme, Stylesheet, Image, DataSet, DataSource }
 
     /// <summary>A link of a report to a storage document: "server:///kind/id".</summary>
     public struct ResourceLink

@@ -100,7 +100,7 @@ namespace QuaveRen.Server.RestApi.Handlers
             DocumentId resourceId = ArsDocumentCollections.Resources(session).Add(resource, stream =>
             {
                 stream.Write(rawAssembly, 0, rawAssembly.Length);
-            }, "", DocumentStatus.Pending);
+            }, "", DocumentStatus.Hidden);
 
             CodeReportInfo[] reportInfos = assemblyInfo.Reports.ToArray();
             var serverReportNames = session.GetCollection<Report>().Scan().Select(r => r.Value.Name);

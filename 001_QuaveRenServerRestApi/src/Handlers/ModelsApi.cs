@@ -143,7 +143,7 @@ namespace QuaveRen.Server.RestApi.Handlers
                     Description = description ?? model.Value.Description
                 };
 
-                var cloneDocumentId = ArsDocumentCollections.Models(session).Add(model2, s => s.Write(data, 0, data.Length), comment, DocumentStatus.Active);
+                var cloneDocumentId = ArsDocumentCollections.Models(session).Add(model2, s => s.Write(data, 0, data.Length), comment, DocumentStatus.Ready);
                 // The returned document id may include a version, so it is parsed to get the bare
                 // DocumentId for the audit record.
                 var documentVersion1 = Tools.ParseVersion((string)cloneDocumentId, false);

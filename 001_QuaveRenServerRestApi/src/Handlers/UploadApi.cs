@@ -11,6 +11,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Owin.Routing;
 using GrapeCity.QuaveRen.Rdl.Json;
+using GrapeCity.QuaveRen.Rdl.Tools;
 
 using QuaveRen.Server.Documents;
 using QuaveRen.Server.Storage;
@@ -64,7 +65,7 @@ namespace QuaveRen.Server.RestApi.Handlers
                 Name = name;
                 Description = description;
                 Comment = comment;
-                Status = temporary ? DocumentStatus.Temporary : DocumentStatus.Persisted;
+                Status = temporary ? DocumentStatus.Hidden : DocumentStatus.Ready;
             }
         }
 
@@ -1087,7 +1088,7 @@ namespace QuaveRen.Server.RestApi.Handlers
         private static byte[] AdaptUploadReportContentJson(byte[] content, IDocumentSession session)
         {
             var pageReport = ReportJsonSerializer.Load(new MemoryStream(content));
-            return Encoding.UTF8.GetBytes(pageReport.ToRdlString());
+            return Encoding.UTF8.GetBytes(pageReport.ToRdlString(null));
         }
 
         private static byte[] AdaptDownloadReportContentJson(byte[] content, Report reportDocument, IDocumentSession session)
@@ -1145,7 +1146,7 @@ namespace QuaveRen.Server.RestApi.Handlers
         {
             using (var ms = new MemoryStream())
             {
-                ReportJsonSerializer.Save(pageReport, ms);
+                ReportJsonSerializer.Save(pageReport.Report, ms);
                 return ms.ToArray();
             }
         }

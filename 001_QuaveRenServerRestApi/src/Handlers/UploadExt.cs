@@ -34,7 +34,7 @@ namespace QuaveRen.Server.RestApi.Handlers
             this IDocumentSession store, T document, UploadApi.UploadSetting settings, string errorMessage)
             where T : Document
         {
-            if (settings.Status == DocumentStatus.Archived)
+            if (settings.Status == DocumentStatus.Hidden)
                 return null;
 
             var overwrite = settings.Overwrite;
