@@ -50,6 +50,37 @@ namespace QuaveRen.Server.Validation.Describe
             return new Model { Id = model.Id.ToString(), Name = model.Name };
         }
 
+        /// <summary>
+        /// The code-based reports of an assembly: its public classes that derive from a class
+        /// named SectionReport. A file that isn't an assembly has a fatal error.
+        /// </summary>
+        public static AssemblyInfo DescribeAssembly(byte[] content)
+        {
+            try
+            {
+                var assembly = System.Reflection.Assembly.Load(content);
+                return new AssemblyInfo
+                {
+                    Name = assembly.GetName().Name + ".dll",
+                    ValidationResult = ValidationResult.Success,
+                    Reports = assembly.GetExportedTypes().Where(t => !t.IsAbstract && IsSectionReport(t))
+                        .Select(t => new CodeReportInfo { Name = t.Name, ClassName = t.FullName, ValidationResult = ValidationResult.Success }).ToArray()
+                };
+            }
+            catch (BadImageFormatException e)
+            {
+                return new AssemblyInfo { ValidationResult = ValidationResult.FatalError(e.Message, "InvalidAssembly"), Reports = new CodeReportInfo[0] };
+            }
+        }
+
+        static bool IsSectionReport(Type type)
+        {
+            for (var baseType = type.BaseType; baseType != null; baseType = baseType.BaseType)
+                if (baseType.Name == "SectionReport")
+                    return true;
+            return false;
+        }
+
         /// <summary>The theme document of a theme file (root Theme).</summary>
         public static Theme DescribeTheme(byte[] content)
         {
@@ -57,6 +88,25 @@ namespace QuaveRen.Server.Validation.Describe
                 throw new ValidationException(ValidationResult.FatalError("The file is not a theme.", "InvalidTheme"));
             return new Theme();
         }
+    }
+}
+
+namespace QuaveRen.Server.Validation.Describe
+{
+    public sealed class AssemblyInfo
+    {
+        public string Name { get; set; }
+        public ValidationResult ValidationResult { get; set; }
+        public CodeReportInfo[] Reports { get; set; }
+    }
+
+    /// <summary>A code-based report class of an assembly.</summary>
+    public sealed class CodeReportInfo
+    {
+        public string Name { get; set; }
+        public string ClassName { get; set; }
+        public bool IsParametrized { get; set; }
+        public ValidationResult ValidationResult { get; set; }
     }
 }
 
