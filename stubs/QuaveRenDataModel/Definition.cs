@@ -11,7 +11,7 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
 {
     using QuaveRen.DataModel.SemanticModeling;
 
-    public enum DataType { Null, String, Boolean, Bool = Boolean, Int, Integer = Int, Long, Int64 = Long, Float, Double, Decimal, Currency, DateTime, Binary, Image, Undefined, Unknown }
+    public enum DataType { Null, String, Boolean, Bool = Boolean, Int, Integer = Int, Long, Int64 = Long, Float, Double, Decimal, Currency, DateTime, Binary, Image, Undefined, Unknown, None = Null }
 
     /// <summary>A role's cardinality; Single or Multiple: whether a query parameter takes one value or a list.</summary>
     public enum Cardinality { One, ZeroOrOne, OneToOne, OneToMany, ManyToOne, Many, Single, Multiple }
@@ -64,6 +64,10 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
 
         public RelationEnd RelationEnd { get; set; }
     }
+
+    public enum SortDirection { None, Ascending, Descending }
+    public enum AttributeContextualName { None }
+    public enum InstanceSelectionType { RecordOnly }
 
     public abstract class ModelItem
     {
@@ -137,6 +141,15 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
             Id = id;
             Name = name;
         }
+
+        /// <summary>Whether the attribute is offered only as a filter.</summary>
+        public bool IsFilter { get; set; }
+        public bool OmitSecurityFilters { get; set; }
+        public SortDirection SortDirection { get; set; }
+        public bool EnableDrillthrough { get; set; }
+        public AttributeContextualName ContextualName { get; set; }
+        /// <summary>The attribute that aggregates this one by default.</summary>
+        public Attribute DefaultAggregateAttribute { get; set; }
 
         public Alignment Alignment { get; set; }
         /// <summary>The culture the attribute's values are formatted in (null: the user's).</summary>
@@ -238,6 +251,20 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
             Fields = new FieldCollection(this);
         }
 
+        public Entity(Guid id, string name)
+            : this()
+        {
+            Id = id;
+            Name = name;
+        }
+
+        public InstanceSelectionType InstanceSelection { get; set; }
+        /// <summary>Whether the entity only looks values up for others.</summary>
+        public bool IsLookup { get; set; }
+        /// <summary>The entity this one inherits from, if any.</summary>
+        public Entity Inheritance { get; set; }
+        public bool DisjointInheritance { get; set; }
+
         [JsonIgnore] public SemanticModel SemanticModel { get; internal set; }
         public FieldCollection Fields { get; }
         public FieldList<Attribute> Attributes => new FieldList<Attribute>(Fields.OfType<Attribute>());
@@ -282,6 +309,13 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         public SemanticModel()
         {
             Entities = new EntityCollection(this);
+        }
+
+        public SemanticModel(Guid id, DataSourceView dataSourceView)
+            : this()
+        {
+            Id = id;
+            DataSourceView = dataSourceView;
         }
 
         public EntityCollection Entities { get; }

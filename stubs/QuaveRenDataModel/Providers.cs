@@ -48,6 +48,9 @@ namespace QuaveRen.DataModel.RelationalProvider
         public Binding CreateTableBinding(string name, string schema) => new TableBinding(new DbTableName(schema, name).ToString());
 
         public Binding CreateBinding(Table table) => CreateTableBinding(table.DbTableName, table.DbSchemaName);
+
+        /// <summary>A column's binding: its name in the view.</summary>
+        public Binding CreateBinding(Column column) => new ColumnBinding(column.Name);
     }
 
     /// <summary>Reads a whole view from a data source, and a table's data.</summary>

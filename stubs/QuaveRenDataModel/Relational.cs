@@ -49,6 +49,8 @@ namespace QuaveRen.DataModel.RelationalProvider.Definition
         /// <summary>The column's data type (the same as DataType).</summary>
         [JsonIgnore] public Type Type => DataType;
         public ColumnType ColumnType { get; set; }
+        public bool IsNullable { get; set; }
+        public string Description { get; set; }
         /// <summary>The name the column goes by as a model element.</summary>
         [JsonIgnore] public string ElementName => Name;
         [JsonIgnore] public Table Table { get; internal set; }
@@ -200,6 +202,15 @@ namespace QuaveRen.DataModel.RelationalProvider.Definition
         {
             Tables = new TableCollection(this);
         }
+
+        /// <summary>An empty view named as the data set.</summary>
+        public RelationalDataSourceView(System.Data.DataSet dataSet)
+            : this()
+        {
+            Name = dataSet.DataSetName;
+        }
+
+        public string Name { get; set; }
 
         public TableCollection Tables { get; }
         public RelationCollection Relations { get; } = new RelationCollection();

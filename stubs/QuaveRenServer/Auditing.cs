@@ -29,6 +29,9 @@ namespace QuaveRen.Server.Auditing
         public string ServerIp { get; set; }
     }
 
+    /// <summary>The context of an operation the server does itself (switching auditing).</summary>
+    public class ServiceOperationContext : RequestOperationContext { }
+
     public class AuditRecord
     {
         public string Id { get; set; }

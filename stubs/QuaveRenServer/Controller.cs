@@ -168,7 +168,7 @@ namespace QuaveRen.Server.Implementation
 {
     public class Job
     {
-        public Job(QuaveRen.Server.Execution.ITaskDefinition[] tasks)
+        public Job(params QuaveRen.Server.Execution.ITaskDefinition[] tasks)
         {
             Tasks = tasks;
         }

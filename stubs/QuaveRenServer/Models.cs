@@ -80,11 +80,45 @@ namespace QuaveRen.Server.Auditing
             _configuration = configuration;
         }
 
-        IDictionary<string, string> Settings => _configuration.Get(ConfigurationSection.Common);
+        IDictionary<string, string> _settings;
 
-        public bool IsTurnedOn => bool.TryParse(Settings.Get("Audit.IsTurnedOn"), out var on) && on;
-        public string DataProvider => Settings.Get("Audit.DataProvider");
-        public string ConnectionString => Settings.Get("Audit.ConnectionString");
-        public int ExpiresAfter => int.TryParse(Settings.Get("Audit.ExpiresAfter"), out var days) ? days : 0;
+        IDictionary<string, string> Settings => _settings ?? (_settings = _configuration.Get(ConfigurationSection.Common));
+
+        public bool IsTurnedOn
+        {
+            get => bool.TryParse(Settings.Get("Audit.IsTurnedOn"), out var on) && on;
+            set => Settings["Audit.IsTurnedOn"] = value.ToString();
+        }
+
+        public string DataProvider
+        {
+            get => Settings.Get("Audit.DataProvider");
+            set => Settings["Audit.DataProvider"] = value;
+        }
+
+        public string ConnectionString
+        {
+            get => Settings.Get("Audit.ConnectionString");
+            set => Settings["Audit.ConnectionString"] = value;
+        }
+
+        public int ExpiresAfter
+        {
+            get => int.TryParse(Settings.Get("Audit.ExpiresAfter"), out var days) ? days : 0;
+            set => Settings["Audit.ExpiresAfter"] = value.ToString();
+        }
+
+        /// <summary>The id of the controller's policy that cleans the audit database up.</summary>
+        public string CleanupPolicyId
+        {
+            get => Settings.Get("Audit.CleanupPolicyId");
+            set => Settings["Audit.CleanupPolicyId"] = value;
+        }
+
+        /// <summary>Writes the changed values back to the settings.</summary>
+        public void Save() => _configuration.Set(ConfigurationSection.Common, Settings);
     }
+
+    /// <summary>Removes the audit records older than the configuration keeps.</summary>
+    public class AuditDatabaseCleanupTask : QuaveRen.Server.Implementation.TaskDefinition { }
 }

@@ -144,8 +144,12 @@ namespace QuaveRen.Server.Scheduling
     /// <summary>A recurrence rule as the admin site sends it; the controller reads its values.</summary>
     public class RecurrenceRule
     {
+        public Frequency? Frequency { get; set; }
+        public int? Interval { get; set; }
         [JsonExtensionData] public IDictionary<string, JToken> Values { get; set; }
     }
+
+    public enum Frequency { Daily }
 
     public class CachePolicy
     {
@@ -193,7 +197,7 @@ namespace QuaveRen.Server.Scheduling
 
 namespace QuaveRen.Server.Remoting.Controller
 {
-    public enum PolicyType { Schedule, SubReport, Cache, Once }
+    public enum PolicyType { Schedule, SubReport, Cache, Once, Recurrent }
 
     public class Schedule
     {
