@@ -14,7 +14,7 @@ namespace QuaveRen.Server.RestApi
     {
         private const string NullSpecialValue = "(null)";
 
-        public static Expression NewLiteral(object value)
+        public static Expression NewLiteral(this object value)
         {
             return new Expression { Node = new LiteralNode { Value = value } };
         }
@@ -35,7 +35,7 @@ namespace QuaveRen.Server.RestApi
         /// Wraps a string-valued expression in the conversion function for the target type. String
         /// is returned unchanged, and any other type (for example Boolean) throws.
         /// </summary>
-        public static Expression CastStringToSemanticType(Expression right, DataType type)
+        public static Expression CastStringToSemanticType(this Expression right, DataType type)
         {
             switch (type)
             {
@@ -110,7 +110,7 @@ namespace QuaveRen.Server.RestApi
         /// NullNode. Any other special value becomes a per-user lookup, e.g. "UserContext.Region"
         /// becomes GetUserValue("Region") cast to the semantic type.
         /// </summary>
-        public static Expression ConvertValueToExpression(ValueContract value, DataType semanticType, System.Type parameterType, string parameterName, IServiceProvider serviceProvider)
+        public static Expression ConvertValueToExpression(this ValueContract value, DataType semanticType, System.Type parameterType, string parameterName, IServiceProvider serviceProvider)
         {
             if (!value.IsSpecial)
                 return NewLiteral(GetOrdinalValueFromParameterValue(value, parameterType, parameterName, serviceProvider));
@@ -135,7 +135,7 @@ namespace QuaveRen.Server.RestApi
         /// Returns null for a plain null value, and for a special value that does not contain
         /// "UserContext.". Only the latter kind is resolved against the current user's context.
         /// </summary>
-        public static object GetOrdinalValueFromParameterValue(ValueContract parameterValue, System.Type valueType, string parameterName, IServiceProvider serviceProvider)
+        public static object GetOrdinalValueFromParameterValue(this ValueContract parameterValue, System.Type valueType, string parameterName, IServiceProvider serviceProvider)
         {
             if (!parameterValue.IsSpecial && parameterValue.StringValue == null)
                 return null;

@@ -187,13 +187,13 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         public AttributeReference(Attribute attribute, params RolePathItem[] path)
         {
             Attribute = attribute;
-            Path = path;
+            Path = path.ToList();
         }
 
         public Attribute Attribute { get; set; }
         /// <summary>The entity the path starts from.</summary>
         public Entity Entity { get; set; }
-        public RolePathItem[] Path { get; set; }
+        public List<RolePathItem> Path { get; set; } = new List<RolePathItem>();
     }
 
     /// <summary>A step of a path: the role followed.</summary>
@@ -302,6 +302,9 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
             item.SemanticModel = _owner;
             base.InsertItem(index, item);
         }
+
+        /// <summary>The entity of the name, or null.</summary>
+        public Entity Find(string name) => this.FirstOrDefault(e => e.Name == name);
     }
 
     public class SemanticModel : ModelItem
@@ -468,6 +471,9 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         /// <summary>The provider's short name (SQLCLIENT, POSTGRESQL, SQLITE, ...).</summary>
         public string Provider { get; set; }
         public string ConnectionString { get; set; }
+
+        /// <summary>A copy of the data source's settings.</summary>
+        public DataSource Clone() => (DataSource)MemberwiseClone();
 
         /// <summary>A connection to the data source; throws InvalidOperationException when its provider isn't registered.</summary>
         public QuaveRen.DataModel.SemanticModeling.Data.IDbConnection CreateConnection() =>

@@ -404,3 +404,13 @@ namespace QuaveRen.DataModel.RelationalProvider.Generation.DataSourceViewTools
             ViewData.Execute(view, string.IsNullOrEmpty(Schema) ? Name : Schema + "." + Name, CommandType.StoredProcedure, Parameters, commandTimeout);
     }
 }
+
+namespace QuaveRen.DataModel.SemanticModeling.Extensibility.Generation
+{
+    /// <summary>A view or model could not be generated (e.g. the database failed).</summary>
+    [Serializable]
+    public class GenerationException : Exception
+    {
+        public GenerationException(string message, Exception innerException) : base(message, innerException) { }
+    }
+}

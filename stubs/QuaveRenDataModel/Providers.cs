@@ -61,15 +61,23 @@ namespace QuaveRen.DataModel.RelationalProvider
         {
             var view = new RelationalDataSourceView();
             view.DataSources.Add(dataSource);
-            if (units == null)
-                using (var connection = dataSource.CreateConnection())
-                {
-                    connection.Open();
-                    units = connection.GetDataSourceSchema(QuaveRen.DataModel.SemanticModeling.Data.SchemaType.Tables)
-                        .OfType<QuaveRen.DataModel.SemanticModeling.Data.TableItem>()
-                        .Select(t => new QuaveRen.DataModel.RelationalProvider.Generation.DataSourceViewTools.TableDescription(dataSource.Name, t.Name, t.Schema)).ToArray();
-                }
-            return new DataSourceViewGenerator { CommandTimeout = commandTimeout }.GenerateUnits(view, units);
+            try
+            {
+                if (units == null)
+                    using (var connection = dataSource.CreateConnection())
+                    {
+                        connection.Open();
+                        units = connection.GetDataSourceSchema(QuaveRen.DataModel.SemanticModeling.Data.SchemaType.Tables)
+                            .OfType<QuaveRen.DataModel.SemanticModeling.Data.TableItem>()
+                            .Select(t => new QuaveRen.DataModel.RelationalProvider.Generation.DataSourceViewTools.TableDescription(dataSource.Name, t.Name, t.Schema)).ToArray();
+                    }
+                return new DataSourceViewGenerator { CommandTimeout = commandTimeout }.GenerateUnits(view, units);
+            }
+            catch (System.Data.Common.DbException e)
+            {
+                // The database's own failure travels as the inner exception.
+                throw new QuaveRen.DataModel.SemanticModeling.Extensibility.Generation.GenerationException("The data source view could not be generated.", e);
+            }
         }
 
         /// <summary>The rows of a table of the view (or only its columns).</summary>

@@ -117,7 +117,11 @@ namespace QuaveRen.DataModel.RelationalProvider.Definition
     }
 
     /// <summary>A table made by a query, which the database doesn't hold.</summary>
-    public class LogicalTable : Table { }
+    public class LogicalTable : Table
+    {
+        /// <summary>The SQL the table is read by (its Query).</summary>
+        public string QueryText => Query;
+    }
 
     public class StoredProcedureTable : Table
     {

@@ -34,8 +34,8 @@ namespace QuaveRen.Server.Errors
         public static ValidationResult Success => new ValidationResult();
 
         public List<ValidationMessage> Messages { get; } = new List<ValidationMessage>();
-        public string[] Errors => Messages.Where(m => m.IsFatal).Select(m => m.Message).ToArray();
-        public string[] Warnings => Messages.Where(m => !m.IsFatal).Select(m => m.Message).ToArray();
+        public List<string> Errors => Messages.Where(m => m.IsFatal).Select(m => m.Message).ToList();
+        public List<string> Warnings => Messages.Where(m => !m.IsFatal).Select(m => m.Message).ToList();
         public ValidationMessage[] ErrorsInfo => Messages.Where(m => m.IsFatal).ToArray();
         public bool HasFatalErrors => Messages.Any(m => m.IsFatal);
 

@@ -162,6 +162,32 @@ namespace QuaveRen.Server.Validation
         }
     }
 
+    public static class ModelValidation
+    {
+        /// <summary>
+        /// Checks a model file: it must be readable and its entities named once each; an entity
+        /// without attributes is a warning. The user's values are what security filters read.
+        /// </summary>
+        public static ValidationResult ValidateModel(this byte[] data, Func<QuaveRen.Server.Security.UserContext> getUserContext)
+        {
+            SemanticModel model;
+            try
+            {
+                model = new SemanticModelDefinition(new MemoryStream(data)).Model;
+            }
+            catch (Exception e) when (e is Newtonsoft.Json.JsonException || e is InvalidDataException)
+            {
+                return ValidationResult.FatalError(e.Message, "InvalidModel");
+            }
+            var result = new ValidationResult();
+            foreach (var name in model.Entities.GroupBy(e => e.Name).Where(g => g.Count() > 1).Select(g => g.Key))
+                result.Messages.Add(new ValidationMessage { Message = "The entity name '" + name + "' is used more than once.", Code = "DuplicateEntityName", IsFatal = true });
+            foreach (var entity in model.Entities.Where(e => !e.Attributes.Any()))
+                result.Messages.Add(new ValidationMessage { Message = "The entity '" + entity.Name + "' has no attributes.", Code = "EntityWithoutAttributes" });
+            return result;
+        }
+    }
+
     public static class ReportUtility
     {
         /// <summary>The kinds of report item a style file's styles are for (their TargetType), each once.</summary>
