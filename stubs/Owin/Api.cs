@@ -251,8 +251,16 @@ namespace Owin.Routing
                 get
                 {
                     if (_text == null)
-                        using (var reader = new StreamReader(_ctx.Request.Body ?? Stream.Null, Encoding.UTF8, true, 4096, true))
+                    {
+                        // The body is kept, so a Stream parameter bound later still reads all of it.
+                        var bytes = new MemoryStream();
+                        (_ctx.Request.Body ?? Stream.Null).CopyTo(bytes);
+                        bytes.Position = 0;
+                        _ctx.Request.Body = bytes;
+                        using (var reader = new StreamReader(bytes, Encoding.UTF8, true, 4096, true))
                             _text = reader.ReadToEnd();
+                        bytes.Position = 0;
+                    }
                     return _text;
                 }
             }

@@ -79,6 +79,27 @@ namespace QuaveRen.Server.Remoting.Controller
         [OperationContract]
         void Unregister(AgentRegistration registration, QuaveRen.Server.Execution.AgentState state);
     }
+
+    /// <summary>
+    /// Stands in for the controller service, which commands the rendering agents and isn't here:
+    /// it holds no licence, so the licence check and every call that would start, schedule or
+    /// cache work refuse; no result is cached.
+    /// </summary>
+    public sealed class UnlicensedController : IControllerService
+    {
+        public Cache LookupCache(string key) => null;
+        public void CheckLicense() => throw Refused();
+        public QuaveRen.Server.Journal.JournalEntryHandle InsertJournalEntry(JournalEntry entry) => throw Refused();
+        public void DeleteJournalEntry(QuaveRen.Server.Journal.JournalEntryHandle handle) => throw Refused();
+        public Guid InsertPolicy(string token, Policy policy) => throw Refused();
+        public void UpdatePolicy(string token, Policy policy) => throw Refused();
+        public void DeletePolicy(string token, Guid policyId) => throw Refused();
+        public PolicyQueryResult SelectPolicies(string token, PolicyQuery query) => throw Refused();
+        public void CreateCachePolicy(string token, string reportId, string userName) => throw Refused();
+        public void Unregister(AgentRegistration registration, QuaveRen.Server.Execution.AgentState state) => throw Refused();
+
+        static Exception Refused() => QuaveRen.Server.Errors.ArsException.LicenseException("The report server holds no licence.");
+    }
 }
 
 namespace QuaveRen.Server.Remoting.Runner

@@ -378,8 +378,7 @@ namespace QuaveRen.Server
         /// <summary>The stream unpacked when it is gzipped, else the stream itself.</summary>
         public static Stream UnGzipIfGzipped(this Stream stream)
         {
-            var data = stream.ToByteArray();
-            return new MemoryStream(data.Length > 2 && data[0] == 0x1F && data[1] == 0x8B ? data.DecompressGZip() : data);
+            return new MemoryStream(stream.ToByteArray().DecompressGZip());
         }
     }
 }

@@ -443,8 +443,11 @@ namespace QuaveRen.Server
 {
     public static class CompressionExtensions
     {
+        /// <summary>The data unpacked when it is gzipped (uploads may come either way), else the data itself.</summary>
         public static byte[] DecompressGZip(this byte[] data)
         {
+            if (data.Length < 2 || data[0] != 0x1F || data[1] != 0x8B)
+                return data;
             using (var input = new GZipStream(new MemoryStream(data), CompressionMode.Decompress))
                 return input.ToByteArray();
         }

@@ -23,6 +23,22 @@ namespace QuaveRen.Server.Security
         string GetCacheKeySalt(string token);
     }
 
+    /// <summary>
+    /// Stands in for the server's sign-in (its security provider), which isn't here: it issues no
+    /// token and knows none, so only the store's administrator token, which the server resolves
+    /// itself, names a user; the administrator has no custom values.
+    /// </summary>
+    public sealed class NoSignInSecurityProvider : ISecurityProvider
+    {
+        public string CreateToken(string user, string password, string custom) => null;
+        public void DisposeToken(string token) { }
+        public bool ValidateToken(string token) => false;
+        public UserDescription GetUserDescription(string token) => null;
+        public UserContext GetUserContext(string token) => null;
+        public UserContext GetAdminContext() => new UserContext();
+        public string GetCacheKeySalt(string token) => null;
+    }
+
     public class UserDescription
     {
         public string FriendlyUserName { get; set; }
