@@ -95,7 +95,7 @@ namespace QuaveRen.Server.RestApi.Handlers
                 Name = UploadExt.GetUniqueName(session, Conventions.GetCollectionName<Resource>(), assemblyInfo.Name),
                 MimeType = "application/x-microsoft.net.object.binary"
             };
-            // The assembly is stored as Pending. It becomes Ready only when reports are created
+            // The assembly is stored hidden. It becomes Ready only when reports are created
             // from it.
             DocumentId resourceId = ArsDocumentCollections.Resources(session).Add(resource, stream =>
             {
