@@ -144,8 +144,12 @@ namespace QuaveRen.Server.Scheduling
     /// <summary>A recurrence rule as the admin site sends it; the controller reads its values.</summary>
     public class RecurrenceRule
     {
+        public Frequency? Frequency { get; set; }
+        public int? Interval { get; set; }
         [JsonExtensionData] public IDictionary<string, JToken> Values { get; set; }
     }
+
+    public enum Frequency { Daily }
 
     public class CachePolicy
     {
@@ -193,7 +197,7 @@ namespace QuaveRen.Server.Scheduling
 
 namespace QuaveRen.Server.Remoting.Controller
 {
-    public enum PolicyType { Schedule, SubReport, Cache, Once }
+    public enum PolicyType { Schedule, SubReport, Cache, Once, Recurrent }
 
     public class Schedule
     {
@@ -439,8 +443,11 @@ namespace QuaveRen.Server
 {
     public static class CompressionExtensions
     {
+        /// <summary>The data unpacked when it is gzipped (uploads may come either way), else the data itself.</summary>
         public static byte[] DecompressGZip(this byte[] data)
         {
+            if (data.Length < 2 || data[0] != 0x1F || data[1] != 0x8B)
+                return data;
             using (var input = new GZipStream(new MemoryStream(data), CompressionMode.Decompress))
                 return input.ToByteArray();
         }

@@ -95,12 +95,12 @@ namespace QuaveRen.Server.RestApi.Handlers
                 Name = UploadExt.GetUniqueName(session, Conventions.GetCollectionName<Resource>(), assemblyInfo.Name),
                 MimeType = "application/x-microsoft.net.object.binary"
             };
-            // The assembly is stored as Pending. It becomes Ready only when reports are created
+            // The assembly is stored hidden. It becomes Ready only when reports are created
             // from it.
             DocumentId resourceId = ArsDocumentCollections.Resources(session).Add(resource, stream =>
             {
                 stream.Write(rawAssembly, 0, rawAssembly.Length);
-            }, "", DocumentStatus.Pending);
+            }, "", DocumentStatus.Hidden);
 
             CodeReportInfo[] reportInfos = assemblyInfo.Reports.ToArray();
             var serverReportNames = session.GetCollection<Report>().Scan().Select(r => r.Value.Name);
