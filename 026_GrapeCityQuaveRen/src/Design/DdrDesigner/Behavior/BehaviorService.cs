@@ -22,6 +22,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.QuaveRen.PageReportModel;
 using IDesignerHost = System.ComponentModel.Design.IDesignerHost;
 using SelectionTypes = System.ComponentModel.Design.SelectionTypes;
+using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 {

@@ -14,6 +14,8 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.PageReportModel;
+using Action = System.Action;
+using Container = System.ComponentModel.Container;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 {

@@ -20,6 +20,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using Theme = GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes.Theme;
 using ThemeConstant = GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes.ThemeConstant;
 using DataSet = GrapeCity.QuaveRen.PageReportModel.DataSet;
+using DataRow = System.Data.DataRow;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors
 {

@@ -7,6 +7,8 @@ using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using FontStyle = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums.FontStyle;
+using FontWeight = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums.FontWeight;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

@@ -16,6 +16,8 @@ using GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using TextBox = System.Windows.Forms.TextBox;
+using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
+using FontWeight = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums.FontWeight;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {
@@ -1203,7 +1205,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
             // lblFontPreview
             // 
             lblFontPreview.BackColor = SystemColors.Window;
-            lblFontPreview.BorderStyle = BorderStyle.FixedSingle;
+            lblFontPreview.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             lblFontPreview.FlatStyle = FlatStyle.Flat;
             lblFontPreview.Location = new Point(13, 13);
             lblFontPreview.Name = "lblFontPreview";

@@ -15,6 +15,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 	using System.Drawing;
 	using System.Linq;
 	using System.Windows.Forms;
+	using DesignerActionService = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionService;
 
 	/// <summary>
 	/// Keeps the tab strip of a fixed-layout report in step with its pages: one tab per page, plus

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
 using System.Drawing.Drawing2D;
+using Matrix = GrapeCity.QuaveRen.PageReportModel.Matrix;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

@@ -18,6 +18,11 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using MatrixRow = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.MatrixRow;
+using MatrixColumn = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.MatrixColumn;
+using TableRow = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.TableRow;
+using TableColumn = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.TableColumn;
+using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor
 {

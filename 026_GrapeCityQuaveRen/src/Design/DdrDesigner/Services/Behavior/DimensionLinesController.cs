@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FixedPage;
 using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.LineDesigner;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.PageReportModel;
+using DecorationLayer = GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.Decoration.DecorationLayer;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Behavior
 {

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using Image = System.Drawing.Image;
+using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 {

@@ -8,6 +8,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
+using BorderStyle = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums.BorderStyle;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 {

@@ -23,6 +23,7 @@ using VelneNo.Editor;
 using VelneNo.Editor.TextSource;
 using LayerDesigner = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ReportDesigner.LayerDesigner;
 using Trace = System.Diagnostics.Trace;
+using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 {

@@ -7,6 +7,8 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Actions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using DesignerActionListCollection = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionListCollection;
 using DesignerActionService = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionService;
+using DesignerActionPropertyItem = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionPropertyItem;
+using DesignerActionList = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionList;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI
 {

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using GrapeCity.QuaveRen.Design.ArDesigner.DecorationLayer;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.Decoration;
+using Defaults = GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.Decoration.Defaults;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Behavior.Decoration
 {

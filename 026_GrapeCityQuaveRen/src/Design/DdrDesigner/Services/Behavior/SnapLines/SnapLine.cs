@@ -3,6 +3,7 @@ using System.Drawing;
 using GrapeCity.QuaveRen.Design.ArDesigner.DecorationLayer;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.Decoration;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.SnapLines;
+using Defaults = GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.Decoration.Defaults;
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Behavior.SnapLines
 {
 	internal sealed class SnapLine : IDecorationItem

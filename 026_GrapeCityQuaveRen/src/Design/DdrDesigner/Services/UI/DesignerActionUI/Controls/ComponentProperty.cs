@@ -106,6 +106,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
             return Create(component, propertyName, null, null);
         }
 
+        public static ComponentProperty Create(PropertyDescriptor property, object component)
+        {
+            return new ComponentProperty(property, component, null, null);
+        }
+
         [Obsolete("Use SetValue or GetValue instead of accessing the property descriptor directly. Alternatively, encapsulate the required property of the PropertyDescriptor on this class.")]
         public PropertyDescriptorEx Property 
         { 

@@ -15,6 +15,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
 using System.Collections.Generic;
 using System.Drawing.Design;
+using Container = System.ComponentModel.Container;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls
 {

@@ -14,6 +14,7 @@ using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using FontStyle = System.Drawing.FontStyle;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls
 {

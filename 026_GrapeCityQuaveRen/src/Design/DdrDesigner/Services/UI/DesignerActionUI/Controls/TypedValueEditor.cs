@@ -42,6 +42,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
 
 		private ITypeDescriptorContext _typeDescriptorContext;
 
+		/// <summary>The rendering info of the editor's label (its spacing gives the indent step).</summary>
+		public ReportViewerWinForms.UI.ControlInfo ControlInfo => _label.ControlInfo;
+
 		public TypedValueEditor(IServiceProvider serviceProvider,
 			LayoutStyle layoutStyle, string labelText, object component, string propertyName)
 			: this(serviceProvider, layoutStyle, labelText, component, propertyName, null)
