@@ -10,6 +10,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner
 		MenuText,
 		CommandName,
 		CanonicalName,
-		LocCanonicalName
+		LocCanonicalName,
+		/// <summary>The text of a command, as its button shows it (the resolver reads this name).</summary>
+		CommandText = ButtonText
 	}
 }

@@ -211,7 +211,9 @@ namespace GrapeCity.QuaveRen.PageReportModel
 	{
 		Text,
 		StoredProcedure,
-		TableDirect
+		TableDirect,
+		/// <summary>A JSON (or XML) data source's query: the designer offers only this type for them.</summary>
+		Json
 	}
 
 	public delegate void ReportItemCollectionEventHandler(object sender, ReportItemCollectionEventArgs e);

@@ -14,6 +14,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.PageReportModel;
+using DeletePrompt = GrapeCity.QuaveRen.Design.ArDesigner.Dialogs.DeletePrompt;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Actions
 {

@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using Fonts = GrapeCity.QuaveRen.Dashboard.Design.Tools.Fonts;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Actions
 {

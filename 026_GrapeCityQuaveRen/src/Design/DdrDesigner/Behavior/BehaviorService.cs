@@ -22,7 +22,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.QuaveRen.PageReportModel;
 using IDesignerHost = System.ComponentModel.Design.IDesignerHost;
 using SelectionTypes = System.ComponentModel.Design.SelectionTypes;
-using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 {
@@ -2056,7 +2055,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 				// A chart can own several glyphs, so all matches are gathered. The
 				// ControlBodyGlyph among them is preferred, and failing that the first one found.
 				// For any other component the first match wins.
-				bool isLegacyChart = component is Chart || component is GrapeCity.QuaveRen.PageReportModel.DV.Chart;
+				bool isLegacyChart = component is GrapeCity.QuaveRen.PageReportModel.Chart || component is GrapeCity.QuaveRen.PageReportModel.DV.Chart;
 				List<Glyph> adornerGlyphs = new List<Glyph>();
 
 				foreach (Adorner monitor in behaviorService.Adorners)

@@ -188,7 +188,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
             /// <summary>
             /// Subtotal cell of the CompositeReportItem
             /// </summary>
-            Subtotal = 7
+            Subtotal = 7,
+            /// <summary>
+            /// A cell the grid holds but does not decorate (no designer designates one so yet)
+            /// </summary>
+            Reserved = 8
         }
 
         /// <summary>

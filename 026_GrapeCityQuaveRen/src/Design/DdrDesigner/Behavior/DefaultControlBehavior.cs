@@ -1534,12 +1534,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 			{
 				// Sizing and moving on the same axis means the left edge, or the top edge, is
 				// being dragged. Sizing alone means the right or bottom edge.
-				hitTests |= ((capabilities & SizeMoveCapabilities.CanMoveHorizontally) == SizeMoveCapabilities.CanMoveHorizontally) ? HitTestPoints.HitSizeLeft : HitTestPoints.HitSizeRight;
+				hitTests |= ((capabilities & SizeMoveCapabilities.CanMoveHorizontally) == SizeMoveCapabilities.CanMoveHorizontally) ? HitTestPoints.HitLeft : HitTestPoints.HitRight;
 			}
 
 			if ((capabilities & SizeMoveCapabilities.CanSizeVertically) == SizeMoveCapabilities.CanSizeVertically)
 			{
-				hitTests |= ((capabilities & SizeMoveCapabilities.CanMoveVertically) == SizeMoveCapabilities.CanMoveVertically) ? HitTestPoints.HitSizeTop : HitTestPoints.HitSizeBottom;
+				hitTests |= ((capabilities & SizeMoveCapabilities.CanMoveVertically) == SizeMoveCapabilities.CanMoveVertically) ? HitTestPoints.HitTop : HitTestPoints.HitBottom;
 			}
 
 			return hitTests;

@@ -49,7 +49,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
             _behavior = behavior;
             // FixedSize behavior gets only the bottom handle, so only the height can be dragged;
             // every other behavior gets the right, bottom and bottom-right handles.
-            _fixedSizeHandles = new FixedSizeHandles(this, designer, behavior == FixedSizeGlyphBehavior.FixedSize ? FixedSizeHandles.GrabHandles.Bottom : FixedSizeHandles.GrabHandles.All, behaviorService.ConversionService);
+            _fixedSizeHandles = new FixedSizeHandles(this, designer, behavior == FixedSizeGlyphBehavior.AdjustOnlyHeight ? FixedSizeHandles.GrabHandles.Bottom : FixedSizeHandles.GrabHandles.All, behaviorService.ConversionService);
             // This can be null when the site does not provide the service. The update paths check
             // for null before raising change notifications.
             _componentChangeService = designer.Component.Site.GetService(typeof(IComponentChangeService)) as IComponentChangeService;
@@ -81,7 +81,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
             // For example, a fixed height of 3in with a top shift of 0.5in previews as 2.5in.
             // Width is forced to zero in FixedSize mode because that mode only tracks height.
             RenderingFixedSize = new DesignSize(
-                _behavior == FixedSizeGlyphBehavior.FixedSize ? Length.Zero : fixedSize.Width - componentLeftShift,
+                _behavior == FixedSizeGlyphBehavior.AdjustOnlyHeight ? Length.Zero : fixedSize.Width - componentLeftShift,
                 fixedSize.Height - componentTopShift);
         }
 
@@ -101,7 +101,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
             // A zero or negative dimension means no fixed extent and stays zero rather than being
             // shifted.
             var newFixedSizeBeforeResize = new DesignSize(
-                _behavior == FixedSizeGlyphBehavior.FixedSize || Utils.ApproxLessOrEquals(fixedSize.Width, Length.Zero) ? Length.Zero : fixedSize.Width - componentLeftShift,
+                _behavior == FixedSizeGlyphBehavior.AdjustOnlyHeight || Utils.ApproxLessOrEquals(fixedSize.Width, Length.Zero) ? Length.Zero : fixedSize.Width - componentLeftShift,
                 Utils.ApproxLessOrEquals(fixedSize.Height, Length.Zero) ? Length.Zero : fixedSize.Height - componentTopShift);
 
             // Each branch commits only the dimensions that actually got smaller. A dimension that
@@ -150,7 +150,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
             var renderedFixedSize = RenderingFixedSize.Value;
             RenderingFixedSize = null;
             var newFixedSize = new DesignSize(
-                _behavior == FixedSizeGlyphBehavior.FixedSize || Utils.ApproxLessOrEquals(renderedFixedSize.Width, Length.Zero) ? Length.Zero : renderedFixedSize.Width,
+                _behavior == FixedSizeGlyphBehavior.AdjustOnlyHeight || Utils.ApproxLessOrEquals(renderedFixedSize.Width, Length.Zero) ? Length.Zero : renderedFixedSize.Width,
                 Utils.ApproxLessOrEquals(renderedFixedSize.Height, Length.Zero) ? Length.Zero : renderedFixedSize.Height);
 
             // A negative shift means the component's origin moved left or up. The fixed extent

@@ -1426,7 +1426,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 								pe.Graphics.DrawImage(rowHeaderImage.Image, r);
 							}
 
-							if (rowHeaderImage.TextPosition != RowHeaderImage.CombineTextPosition.None &&
+							if (rowHeaderImage.TextPosition != RowHeaderImage.CombineTextPosition.NoText &&
 								rowHeaderImage.Text.Length > 0)
 							{
 								if (font == null)
@@ -3458,13 +3458,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 				var prevCell = grid.GetCellFromPoint(DragDrop.Location);
 				var newDropDirection = newCell != null
 					? grid.GridAdapter.GetDropInsertDirection(newCell, newLocation, default(Point))
-					: Cell.DropInsertDirection.None;
+					: Cell.DropInsertDirection.Default;
 				var oldDropDirection = prevCell != null
 					? grid.GridAdapter.GetDropInsertDirection(prevCell, DragDrop.Location, default(Point))
-					: Cell.DropInsertDirection.None;
+					: Cell.DropInsertDirection.Default;
 
 				// Clean up when visual hint has to be updated
-				if (oldDropDirection != Cell.DropInsertDirection.None && (!ReferenceEquals(prevCell, newCell) || newDropDirection != oldDropDirection))
+				if (oldDropDirection != Cell.DropInsertDirection.Default && (!ReferenceEquals(prevCell, newCell) || newDropDirection != oldDropDirection))
 				{
 					var cellBodyGlyph = prevCell.Designer.ControlGlyph as ControlBodyGlyph;
 					if (cellBodyGlyph != null) grid.designer.BehaviorService.Invalidate(cellBodyGlyph.GetSelectionFrameBounds());
@@ -3475,7 +3475,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 					return;
 				}
 
-				if (newDropDirection == Cell.DropInsertDirection.None)
+				if (newDropDirection == Cell.DropInsertDirection.Default)
 				{
 					return;
 				}

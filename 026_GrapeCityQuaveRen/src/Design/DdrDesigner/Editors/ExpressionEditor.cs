@@ -21,6 +21,7 @@ using Theme = GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes.Theme;
 using ThemeConstant = GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes.ThemeConstant;
 using DataSet = GrapeCity.QuaveRen.PageReportModel.DataSet;
 using DataRow = System.Data.DataRow;
+using ITheme = GrapeCity.QuaveRen.Expressions.ITheme;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors
 {
@@ -915,8 +916,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors
         {
             switch (field.Value.ResultType)
             {
-                case GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionResultType.Integer:
-                case GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionResultType.Float:
+                case GrapeCity.Enterprise.Data.Expressions.ExpressionResultType.Integer:
+                case GrapeCity.Enterprise.Data.Expressions.ExpressionResultType.Float:
                     return @"Sum";
             }
 

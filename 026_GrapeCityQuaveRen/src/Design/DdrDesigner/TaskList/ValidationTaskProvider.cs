@@ -195,7 +195,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.TaskList
       {
         return 1;
       }
-      if (severity == Severity.Info)
+      if (severity == Severity.Information)
       {
         return 2;
       }

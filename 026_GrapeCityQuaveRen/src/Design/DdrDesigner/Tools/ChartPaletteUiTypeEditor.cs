@@ -10,6 +10,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors;
 using GrapeCity.QuaveRen.Extensions;
 using GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using ITheme = GrapeCity.QuaveRen.Expressions.ITheme;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

@@ -126,9 +126,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			// Toolbar            
 			//            
 			_toolbar = new ToolbarEx(_serviceProvider, _themeManager);
-			_webColorButton = new ToolbarButton();
-			_customColorButton = new ToolbarButton();
-			_themeColorButton = new ToolbarButton();
+			_webColorButton = new ToolbarButton(_serviceProvider);
+			_customColorButton = new ToolbarButton(_serviceProvider);
+			_themeColorButton = new ToolbarButton(_serviceProvider);
 			//
 			// ColorListBox
 			//

@@ -46,7 +46,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 					if (query != null)
 					{
 						var designerHost = Utils.GetServiceFromTypeDescriptorContext(typeof(IDesignerHost), context) as IDesignerHost;
-						var dataSources = designerHost.GetReportFromServiceProvider().DataSources;
+						var dataSources = Utils.GetReportFromServiceProvider(designerHost).DataSources;
 						foreach (DataSource dataSource in dataSources)
 						{
 							// Data sources are matched to the query's data source name without

@@ -21,7 +21,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			var item = context.Instance as ReportItem;
 			// Text items, tablixes, charts and subreports offer NoOutput, Output and Auto. Maps
 			// offer everything except Auto. Any other item gets every enum value.
-			if (item is TextItem || item is Tablix || item is Chart || item is Subreport)
+			if (item is TextItem || item is Tablix || item is GrapeCity.QuaveRen.PageReportModel.Chart || item is Subreport)
 				return new StandardValuesCollection(new[] {
 					DataElementOutput.NoOutput,
 					DataElementOutput.Output,

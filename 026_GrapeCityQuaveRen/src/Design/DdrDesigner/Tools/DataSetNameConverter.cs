@@ -22,7 +22,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 				return new StandardValuesCollection(stringCollection);
 
 			var designerHost = Utils.GetServiceFromTypeDescriptorContext(typeof(IDesignerHost), context) as IDesignerHost;
-			var report = designerHost.GetReportFromServiceProvider();
+			var report = Utils.GetReportFromServiceProvider(designerHost);
 
 			// Names appear in the report's data set order.
 			foreach (var dataSet in report.DataSets)

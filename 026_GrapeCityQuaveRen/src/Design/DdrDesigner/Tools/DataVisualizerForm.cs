@@ -84,9 +84,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 		{
 			InitializeComponent();
 			cbVisualizerType.Items.Clear();
-			// StringsOnly offers only Color Scale; every other return type gets the remaining five
-			// types.
-			if (returnTypes == DataVisualizerReturnType.StringsOnly)
+			// A colour (a value given as text) offers only Color Scale; an image gets the remaining
+			// five types.
+			if (returnTypes == DataVisualizerReturnType.Color)
 			{
 				cbVisualizerType.Items.Add(ColorScale);
 			}

@@ -238,7 +238,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
         public static readonly DataElementOutput DetailDataElementOutput = DataElementOutput.Output;
         public static readonly DataElementOutput CellDataElementOutput = DataElementOutput.Output;
         public static readonly DataElementOutput DataInstanceElementOutput = DataElementOutput.Output;
-        public static readonly LayoutDirection LayoutDirection = LayoutDirection.Ltr;
+        public static readonly LayoutDirection LayoutDirection = LayoutDirection.LTR;
         public static readonly DataElementStyle DataElementStyleTextBox = DataElementStyle.Auto;
         /// <summary>
         /// Reports default to attribute-style data elements, while text boxes use Auto.

@@ -22,6 +22,8 @@ using GrapeCity.QuaveRen.Design.Resources;
 using Button = GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls.ButtonEx;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using static GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.PropertyItemProvider;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
+using GrapeCity.QuaveRen.Design.DdrDesigner.TypeConverters;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

@@ -17,6 +17,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 	/// </summary>
 	public class ExpressionInfoConverterBase : TypeConverter
 	{
+		/// <summary>The empty drop-down list, for a context that offers no values.</summary>
+		protected static readonly StandardValuesCollection EmptyValuesCollection = new StandardValuesCollection(new object[0]);
+
 		public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
 		{
 			return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);

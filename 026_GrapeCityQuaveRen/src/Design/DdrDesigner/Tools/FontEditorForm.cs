@@ -18,6 +18,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using TextBox = System.Windows.Forms.TextBox;
 using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
 using FontWeight = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums.FontWeight;
+using Fonts = GrapeCity.QuaveRen.Dashboard.Design.Tools.Fonts;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

@@ -407,7 +407,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Proxies;
 			}
 			set
 			{
-				this._realSortBy.SortExpression = (Enterprise.Data.DataEngine.Expressions.ExpressionInfo) Utils.ExpandShortenedText(value);
+				this._realSortBy.SortExpression = (Enterprise.Data.Expressions.ExpressionInfo) Utils.ExpandShortenedText(value);
 				this.RaiseItemChanged();
 			}
 		}
@@ -460,7 +460,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Proxies;
 			else
 			{
 				this._realSortBy.Direction = this._oldDirection;
-				this._realSortBy.SortExpression = Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(this._oldSortExpression);
+				this._realSortBy.SortExpression = Enterprise.Data.Expressions.ExpressionInfo.FromString(this._oldSortExpression);
 			}
 		}
 

@@ -167,17 +167,33 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			}
 		}
 
+		// The model keeps a group's page breaks as its PageBreak's location (StartAndEnd holds both).
+		private bool BreaksAt(BreakLocation location)
+		{
+			var pageBreak = _realGrouping.PageBreak;
+			return pageBreak != null && (pageBreak.BreakLocation == location || pageBreak.BreakLocation == BreakLocation.StartAndEnd);
+		}
+
+		private void SetBreaks(bool atStart, bool atEnd)
+		{
+			if (_realGrouping.PageBreak == null)
+				_realGrouping.PageBreak = new PageBreak();
+			_realGrouping.PageBreak.BreakLocation = atStart
+				? (atEnd ? BreakLocation.StartAndEnd : BreakLocation.Start)
+				: (atEnd ? BreakLocation.End : BreakLocation.None);
+		}
+
 		public bool PageBreakAtStart
 		{
 			get
 			{
-				return _realGrouping.PageBreakAtStart;
+				return BreaksAt(BreakLocation.Start);
 			}
 			set
 			{
-				if (_realGrouping.PageBreakAtStart == value)
+				if (BreaksAt(BreakLocation.Start) == value)
 					return;
-				_realGrouping.PageBreakAtStart = value;
+				SetBreaks(value, BreaksAt(BreakLocation.End));
 				RaiseComponentChanged();
 			}
 		}
@@ -186,13 +202,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 		{
 			get
 			{
-				return _realGrouping.PageBreakAtEnd;
+				return BreaksAt(BreakLocation.End);
 			}
 			set
 			{
-				if (_realGrouping.PageBreakAtEnd == value)
+				if (BreaksAt(BreakLocation.End) == value)
 					return;
-				_realGrouping.PageBreakAtEnd = value;
+				SetBreaks(BreaksAt(BreakLocation.Start), value);
 				RaiseComponentChanged();
 			}
 		}

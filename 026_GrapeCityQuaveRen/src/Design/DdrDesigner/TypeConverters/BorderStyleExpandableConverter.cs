@@ -90,10 +90,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.TypeConverters
 
                 // When no side is set, only the Default style is written, so the result reads as a
                 // single value.
-                if (borderStyle.Left.IsEmptyExpression() &&
-                    borderStyle.Right.IsEmptyExpression() &&
-                    borderStyle.Top.IsEmptyExpression() &&
-                    borderStyle.Bottom.IsEmptyExpression())
+                if (Design.Utils.IsEmptyExpression(borderStyle.Left) &&
+                    Design.Utils.IsEmptyExpression(borderStyle.Right) &&
+                    Design.Utils.IsEmptyExpression(borderStyle.Top) &&
+                    Design.Utils.IsEmptyExpression(borderStyle.Bottom))
                 {
                     return enumConverter.ConvertTo(context, culture, borderStyle.Default, destinationType);
                 }

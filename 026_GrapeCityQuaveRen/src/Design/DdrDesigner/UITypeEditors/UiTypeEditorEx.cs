@@ -41,7 +41,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors
 		}
 
 		/// <summary>The folder of the report being designed; null while the report has no file.</summary>
-		private static string ReportFolder(ITypeDescriptorContext context)
+		internal static string ReportFolder(ITypeDescriptorContext context)
 		{
 			var host = context.GetService(typeof(IDesignerHost)) as IDesignerHost;
 			var path = (host?.GetDesigner(host.RootComponent) as ReportDesigner)?.DocData?.Path;

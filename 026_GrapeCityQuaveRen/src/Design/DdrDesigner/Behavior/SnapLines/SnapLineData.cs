@@ -35,10 +35,14 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.SnapLines
 		BoundTop = 0x0004,
 		BoundBottom = 0x0008,
 		/// <summary>
-		/// The values are single bits, so several line types can be combined in one value. Bits
-		/// 0x20 and 0x40 are unused.
+		/// The values are single bits, so several line types can be combined in one value. Bit
+		/// 0x40 is unused.
 		/// </summary>
 		Control = 0x0010,
+		/// <summary>
+		/// Marks a centre line; it is combined with the bound the line runs along.
+		/// </summary>
+		CenterLine = 0x0020,
 		/// <summary>
 		/// A SnapLine that is defined for symbol container control (like Page) for auxiliary snapping.
 		/// </summary>

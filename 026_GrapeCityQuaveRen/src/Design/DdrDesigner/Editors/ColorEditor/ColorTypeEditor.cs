@@ -72,13 +72,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor
             // whose instances include no report item, table or matrix row or column, turns it off.
             // That decides whether a Color or an ExpressionInfo comes back.
             bool isExpression = true;
-            Enterprise.Data.DataEngine.Expressions.ExpressionInfo expressionForDVs = null;
+            Enterprise.Data.Expressions.ExpressionInfo expressionForDVs = null;
 
             if (context.PropertyDescriptor.PropertyType == typeof(BorderColorDesigner))
                 isBorder = true;
 
-            if (value is Enterprise.Data.DataEngine.Expressions.ExpressionInfo) {
-				expressionForDVs = value as Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+            if (value is Enterprise.Data.Expressions.ExpressionInfo) {
+				expressionForDVs = value as Enterprise.Data.Expressions.ExpressionInfo;
 			}
 			else if (value is BorderColorDesigner) {
 				expressionForDVs = ((BorderColorDesigner)value).Default;
@@ -87,7 +87,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor
 				// wrapped so one check covers both cases.
 				var instances = (context.Instance as IEnumerable<object>) ?? new[] { context.Instance };
 
-				isExpression = context.PropertyDescriptor.PropertyType == typeof(Enterprise.Data.DataEngine.Expressions.ExpressionInfo) || 
+				isExpression = context.PropertyDescriptor.PropertyType == typeof(Enterprise.Data.Expressions.ExpressionInfo) || 
 					instances.FirstOrDefault(c => c is ReportItem || c is TableColumn || c is TableRow || c is MatrixColumn || c is MatrixRow) != null;
             }
             else if (value is Color)
@@ -157,8 +157,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor
 							valueStr = valueStr.ToLower(CultureInfo.InvariantCulture);
 						}
 						if (isBorder)
-							return new BorderColorDesigner(Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(valueStr));
-						return Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(valueStr);
+							return new BorderColorDesigner(Enterprise.Data.Expressions.ExpressionInfo.FromString(valueStr));
+						return Enterprise.Data.Expressions.ExpressionInfo.FromString(valueStr);
 					}
 					case ColorDropDown.Choice.Expression: {
 							// The current value is shown as text. Cancel keeps the value, and OK
@@ -217,7 +217,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor
 			// Only ExpressionInfo and Color properties get a swatch; BorderColorDesigner
 			// properties do not.
 			var type = context.PropertyDescriptor.PropertyType;			
-			if (type == typeof(Enterprise.Data.DataEngine.Expressions.ExpressionInfo) || type == typeof(System.Drawing.Color)) {
+			if (type == typeof(Enterprise.Data.Expressions.ExpressionInfo) || type == typeof(System.Drawing.Color)) {
 				return true;
 			}
 			return false;
@@ -229,8 +229,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor
 		/// <param name="e"></param>
 		public override void PaintValue(PaintValueEventArgs e)
 		{
-			if (e.Value is Enterprise.Data.DataEngine.Expressions.ExpressionInfo) {
-				var expressionForColor = e.Value as Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+			if (e.Value is Enterprise.Data.Expressions.ExpressionInfo) {
+				var expressionForColor = e.Value as Enterprise.Data.Expressions.ExpressionInfo;
 				var expressionEvaluatorService = Utils.GetServiceFromTypeDescriptorContext(typeof(IExpressionEvaluatorService), e.Context) as IExpressionEvaluatorService;
 				if (expressionEvaluatorService != null && !Utils.IsEmptyExpression(expressionForColor)) {
 					string colorStr = (string)expressionEvaluatorService.Evaluate(expressionForColor);

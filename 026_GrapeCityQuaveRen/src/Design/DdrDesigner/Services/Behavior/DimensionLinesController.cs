@@ -125,11 +125,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Behavior
 			}
 			if (component is Body)
 			{
-				return new DesignSize(component.GetReportDefinition().Report.Width, ((Body)(component)).Height);
+				return new DesignSize(Utils.GetReportDefinition(component).Report.Width, ((Body)(component)).Height);
 			}
 			if (component is PageHeaderFooter)
 			{
-				return new DesignSize(component.GetReportDefinition().Report.Width, ((PageHeaderFooter)component).Height);
+				return new DesignSize(Utils.GetReportDefinition(component).Report.Width, ((PageHeaderFooter)component).Height);
 			}
 			// Unknown components get an empty size, so the parent rectangle is zero by zero.
 			return new DesignSize(Length.Empty, Length.Empty);

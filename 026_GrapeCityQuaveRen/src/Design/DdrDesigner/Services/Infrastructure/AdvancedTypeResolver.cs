@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using Image = System.Drawing.Image;
-using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 {
@@ -46,7 +45,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
         return FlatExplorerImages.TextBox;
       if (type == typeof(CheckBox))
         return FlatExplorerImages.CheckBox;
-      if (type == typeof(Chart))
+      if (type == typeof(GrapeCity.QuaveRen.PageReportModel.Chart))
         return FlatExplorerImages.Chart;
       // The DV chart is a separate type from the plain Chart and gets its own image.
       if (type == typeof(PageReportModel.DV.Chart))

@@ -23,7 +23,8 @@ using VelneNo.Editor;
 using VelneNo.Editor.TextSource;
 using LayerDesigner = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ReportDesigner.LayerDesigner;
 using Trace = System.Diagnostics.Trace;
-using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
+using Fonts = GrapeCity.QuaveRen.Dashboard.Design.Tools.Fonts;
+using DeletePrompt = GrapeCity.QuaveRen.Design.ArDesigner.Dialogs.DeletePrompt;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 {
@@ -49,10 +50,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 			new ContextMenuId(null, CommandConstants.MatrixStaticRowGroupUIContext, CommandConstants.MatrixStaticGroupContextMenu),
 			new ContextMenuId(null, CommandConstants.MatrixCellUIContext, CommandConstants.MatrixCellContextMenu),
 			new ContextMenuId(null, CommandConstants.MatrixCornerUIContext, CommandConstants.MatrixCellContextMenu),
-			new ContextMenuId(typeof(Chart), CommandConstants.ChartUIContext, CommandConstants.ChartContextMenu),
-			new ContextMenuId(typeof(Chart), CommandConstants.ChartDataAdornerUIContext, CommandConstants.ChartDataAdornerContextMenu),
-			new ContextMenuId(typeof(Chart), CommandConstants.ChartSeriesAdornerUIContext, CommandConstants.ChartSeriesAdornerContextMenu),
-			new ContextMenuId(typeof(Chart), CommandConstants.ChartCategoriesAdornerUIContext, CommandConstants.ChartCategoriesAdornerContextMenu),
+			new ContextMenuId(typeof(GrapeCity.QuaveRen.PageReportModel.Chart), CommandConstants.ChartUIContext, CommandConstants.ChartContextMenu),
+			new ContextMenuId(typeof(GrapeCity.QuaveRen.PageReportModel.Chart), CommandConstants.ChartDataAdornerUIContext, CommandConstants.ChartDataAdornerContextMenu),
+			new ContextMenuId(typeof(GrapeCity.QuaveRen.PageReportModel.Chart), CommandConstants.ChartSeriesAdornerUIContext, CommandConstants.ChartSeriesAdornerContextMenu),
+			new ContextMenuId(typeof(GrapeCity.QuaveRen.PageReportModel.Chart), CommandConstants.ChartCategoriesAdornerUIContext, CommandConstants.ChartCategoriesAdornerContextMenu),
 			new ContextMenuId(null, CommandConstants.BandedListUIContext, CommandConstants.BandedListContextMenu),
 			new ContextMenuId(null, CommandConstants.BarcodeUIContext, CommandConstants.BarcodeContextMenu),
 			new ContextMenuId(null, CommandConstants.ChartUIContext, CommandConstants.ChartContextMenu),
@@ -128,7 +129,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 					_excelSupported = true;
 					try
 					{
-						Assembly.Load(AssemblyNameResolver.GetAssemblyFullName("GrapeCity.QuaveRen.Export.Excel"));
+						Assembly.Load(AssemblyNames.GetAssemblyFullName("GrapeCity.QuaveRen.Export.Excel"));
 					}
 					catch (FileNotFoundException)
 					{

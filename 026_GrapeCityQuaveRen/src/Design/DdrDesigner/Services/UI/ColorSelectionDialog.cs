@@ -8,6 +8,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI
 	using Design.Resources;
 	using GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 	using ReportViewerWinForms.UI.Controls;
+	using ITheme = GrapeCity.QuaveRen.Expressions.ITheme;
 
 	internal class ColorSelectionDialog : Form
 	{

@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools.DataVisualizers
 {

@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using System.Globalization;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools.DataVisualizers
 {

@@ -11,6 +11,7 @@ using GrapeCity.QuaveRen.ReportsCore.Tools;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools.DataVisualizers
 {

@@ -14,6 +14,7 @@ using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.ReportsCore.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools.DataVisualizers
 {

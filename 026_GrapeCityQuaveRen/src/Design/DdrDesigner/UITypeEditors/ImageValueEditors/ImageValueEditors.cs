@@ -12,6 +12,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using ComponentDesigner=System.ComponentModel.Design;
 using ComponentModel=System.ComponentModel;
+using GrapeCity.QuaveRen.Design.DdrDesigner.TypeConverters;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.ImageValueEditors
 {
@@ -128,7 +129,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.ImageValueEditors
 
             if (designerHost != null)
             {
-                var reportItem = context.FindReportItem();
+                var reportItem = Design.Utils.GetSelectedComponent(context) as ReportItem;
 
                 if(reportItem != null)
                 {
@@ -180,7 +181,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.ImageValueEditors
                 if (gridItem != null)
                     return backgroundImageDesigner;
 
-                var reportItem = context.FindReportItem();
+                var reportItem = Design.Utils.GetSelectedComponent(context) as ReportItem;
                 if (reportItem is TextItem || reportItem is Shape || reportItem is Container)
                 {
                     var reportItemDesigner = designerHost != null ? designerHost.GetDesigner(reportItem) as ReportItemDesigner : null;

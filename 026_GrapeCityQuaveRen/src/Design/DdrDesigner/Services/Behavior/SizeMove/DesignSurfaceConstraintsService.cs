@@ -212,7 +212,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Behavior.SizeMove
 				HitTestPoints hitTestPoint = glyph.GetHitTestPoints(mouseLoc);
 				// A press on the body or border that shows the SizeAll cursor is treated as a move
 				// rather than a resize.
-				if (hitTestPoint == HitTestPoints.None || hitTestPoint == HitTestPoints.HitBorder)
+				if (hitTestPoint == HitTestPoints.HitNull || hitTestPoint == HitTestPoints.HitBorder)
 				{
 					if (glyph.GetHitTest(mouseLoc) == Cursors.SizeAll)
 						hitTestPoint = HitTestPoints.HitMove;

@@ -523,7 +523,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Behavior.SnapLines
 
         private IEnumerable<SnapPoint> GetSnapPoints(ISnapPointProvider glyph, HitTestPoints hitTestPoints)
         {
-            var snapPoints = hitTestPoints == HitTestPoints.None ? glyph.GetFixedPoints() : glyph.GetMovingPoints(hitTestPoints);
+            var snapPoints = hitTestPoints == HitTestPoints.HitNull ? glyph.GetFixedPoints() : glyph.GetMovingPoints(hitTestPoints);
 
             if (_isMultiSection && glyph is ISnapPointProviderExtended providerExt)
             {

@@ -644,7 +644,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI
 
 		public IToolbarExRenderer GetToolbarRenderer()
 		{
-			return new ToolbarExDefaultRenderer();
+			return new ToolbarExDefaultRenderer(_serviceProvider);
 		}
 
 		#endregion

@@ -48,11 +48,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
 
             if (_grid is ISortableCollectionWithAddEditor || _grid is INonSortableCollectionWithAddEditor)
             {
-                _btnAdd = new ToolbarButton { Image = CommonSmartPanel.Add, Text = CommonSmartPanel.AddButtonText, Alignment = LeftRightAlignment.Right };
+                _btnAdd = new ToolbarButton(ServiceProvider) { Image = CommonSmartPanel.Add, Text = CommonSmartPanel.AddButtonText, Alignment = LeftRightAlignment.Right };
                 _btnAdd.Control.AccessibleName = _grid is ISortableCollectionWithAddEditor ? CommonSmartPanel.ReportParameterAddBtnAccessibleName : CommonSmartPanel.AddButtonText;
             }
 
-            _btnRemove = new ToolbarButton
+            _btnRemove = new ToolbarButton(ServiceProvider)
             {
                 Alignment = LeftRightAlignment.Right,
                 Image = CommonSmartPanel.Remove,
@@ -65,7 +65,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
 
             if (_grid is ISortableCollectionEditor)
             {
-                _btnUp = new ToolbarButton
+                _btnUp = new ToolbarButton(ServiceProvider)
                 {
                     Alignment = LeftRightAlignment.Right,
                     Text = CommonSmartPanel.UpButtonText,
@@ -73,7 +73,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
                 };
                 _btnUp.Control.AccessibleName = CommonSmartPanel.UpButtonText;
 
-                _btnDown = new ToolbarButton
+                _btnDown = new ToolbarButton(ServiceProvider)
                 {
                     Alignment = LeftRightAlignment.Right,
                     Text = CommonSmartPanel.DownButtonText,

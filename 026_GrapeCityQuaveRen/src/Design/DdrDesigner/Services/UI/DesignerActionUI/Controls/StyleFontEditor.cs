@@ -15,6 +15,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using FontStyle = System.Drawing.FontStyle;
+using Fonts = GrapeCity.QuaveRen.Dashboard.Design.Tools.Fonts;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls
 {
