@@ -885,7 +885,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Actions
 			// When no visible area is reported, the size falls back to the component size.
 			if (containerSize.IsEmpty)
 				containerSize = GetContainerSize(glyph);
-			var delta = Paster.Paste(paste, primarySelectionIndex, containerSize, obs, new SizeF(min, min));
+			var delta = Paster.Paste(paste, primarySelectionIndex, containerSize, obs, new SizeF(min, min), 0f);
 			var dx = Length.FromTwips(delta.Width, designer.ComponentWidth.OriginalUnit);
 			var dy = Length.FromTwips(delta.Height, designer.ComponentHeight.OriginalUnit);
 

@@ -584,7 +584,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 				// Glyphs are set only when the surface's own items are dragged, as a clipboard
 				// GlyphCollection. For external data such as fields or toolbox items, Glyphs stays
 				// null.
-				if (dataObjectNavigator.ObjectCategory == DataObjectNavigator.Category.Clipboard && dataObjectNavigator.ObjectType == typeof(GlyphCollection))
+				if (dataObjectNavigator.ObjectCategory == DataObjectNavigator.Category.BLOB && dataObjectNavigator.ObjectType == typeof(GlyphCollection))
 				{
 					glyphs = dataObjectNavigator.GetObject() as GlyphCollection;
 				}

@@ -2194,10 +2194,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 			}
 
 			// actual for UserSort, UserFilter e.t.c. containing for cell elements
-			if (!designer.RaiseLayoutChanging(LayoutChangeType.ControlAdd, item.Name, item))
+			if (!designer.RaiseLayoutChanging(LayoutChangeType.ControlAdd, item.Name, item, null))
 				return false;
 
-			if (!designer.RaiseLayoutChanging(LayoutChangeType.ControlDelete, cell.Designer.ReportItem.Name))
+			if (!designer.RaiseLayoutChanging(LayoutChangeType.ControlDelete, cell.Designer.ReportItem.Name, null, null))
 				return false;
 
 			// The outgoing cell item is deselected first, so the selection never holds a component

@@ -11,6 +11,7 @@ using GrapeCity.QuaveRen.Extensions;
 using GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using ITheme = GrapeCity.QuaveRen.Expressions.ITheme;
+using ChartPaletteType = GrapeCity.QuaveRen.ReportsCore.Tools.ChartPaletteType;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

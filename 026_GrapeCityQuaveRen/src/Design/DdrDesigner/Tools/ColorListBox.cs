@@ -303,7 +303,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
                 itemColor = ColorTranslator.FromHtml(((string[])this.Items[e.Index])[0]);
                 // The theme caption is looked up from the item's position cast to BaseColor, so
                 // theme rows must be added in BaseColor order starting at index 0.
-                itemText = GetThemeColorName(((BaseColor)e.Index).ToString());
+                itemText = GetThemeColorName(((GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes.Colors.BaseColor)e.Index).ToString());
             }
             else if (this.Items[e.Index] != null)
             {

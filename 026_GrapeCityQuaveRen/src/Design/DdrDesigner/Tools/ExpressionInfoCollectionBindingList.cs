@@ -56,7 +56,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 
 		public int Add(ExpressionInfoWrapper expression)
 		{
-			_realCollection.Add(expression);
+			_realCollection.Add((ExpressionInfo)expression);
 			return List.Add(expression);
 		}
 
@@ -127,7 +127,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			get { return List[index] as ExpressionInfoWrapper; }
 			// Writing through List raises OnSetComplete, and the real collection is updated at the
 			// same index.
-			set { List[index] = value; _realCollection[index] = value; }
+			set { List[index] = value; _realCollection[index] = (ExpressionInfo)value; }
 		}
 
 		protected override void OnClear()
@@ -219,7 +219,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			// The new wrapper's index is the collection's count before the add. For example, with
 			// 3 items it gets index 2 + 1 = 3.
 			var expression = CreateDesignWrapper(ExpressionInfo.FromString(string.Empty), _realCollection.Count);
-			_realCollection.Add(expression);
+			_realCollection.Add((ExpressionInfo)expression);
 			List.Add(expression);
 			return expression;
 		}

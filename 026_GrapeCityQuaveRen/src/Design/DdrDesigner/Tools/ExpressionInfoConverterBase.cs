@@ -219,6 +219,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 	/// </summary>
 	public class LengthExpressionInfoConverter : ExpressionInfoConverterBase
 	{
+		/// <summary>The unit of a bare number when the property names none (a font size's "pt").</summary>
+		protected string _defaultUnit;
+
 		public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
 		{
 			return ConvertFrom(context, culture, value, false);
@@ -246,9 +249,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			if (!new PageReportModel.Length(lengthText).IsValid)
 			{
 				var unit = context?.PropertyDescriptor?.Attributes[typeof(DefaultLengthUnitAttribute)] as DefaultLengthUnitAttribute;
-				if (unit == null || string.IsNullOrEmpty(unit.DefaultUnit) || !new PageReportModel.Length(lengthText + unit.DefaultUnit).IsValid)
+				var defaultUnit = string.IsNullOrEmpty(unit?.DefaultUnit) ? _defaultUnit : unit.DefaultUnit;
+				if (string.IsNullOrEmpty(defaultUnit) || !new PageReportModel.Length(lengthText + defaultUnit).IsValid)
 					throw new ArgumentException(CommonResources.InvalidExpressionLength);
-				lengthText += unit.DefaultUnit;
+				lengthText += defaultUnit;
 			}
 			return ExpressionInfo.Parse(lengthText, ExpressionResultType.String);
 		}

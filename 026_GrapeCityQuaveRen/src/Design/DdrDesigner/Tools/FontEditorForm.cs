@@ -1059,7 +1059,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
                                 }
                                 else
                                 {
-                                    var style = (Style)GrapeCity.QuaveRen.Design.DdrDesigner.Utility.Utils.Clone(styleProperty.GetValue(reportElement));
+                                    var style = (Style)GrapeCity.QuaveRen.Design.Utils.Clone(styleProperty.GetValue(reportElement));
                                     // Font must be set on this designer before SetValue, because
                                     // the Style passed to SetValue is the one this designer wraps.
                                     var newStyleDesigner = new StyleDesigner(style, new Styles[] { Styles.Font }, false);

@@ -685,6 +685,17 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.TypeConverters
     /// </summary>
     internal class StyleColorExpressionInfoConverter : ColorExpressionInfoConverter
     {
+        /// <summary>
+        /// The palette's colours as the constant expressions the grid lists: a known colour by its
+        /// name, any other as "#RRGGBB".
+        /// </summary>
+        private static ExpressionInfo[] ConvertToExpressionInfo(System.Drawing.Color[] colors)
+        {
+            return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(colors, color => ExpressionInfo.Parse(
+                color.IsNamedColor ? color.Name : "#" + (color.ToArgb() & 0xFFFFFF).ToString("X6", System.Globalization.CultureInfo.InvariantCulture),
+                ExpressionResultType.String)));
+        }
+
         public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
         {
             // Reads context.PropertyDescriptor directly, so a null context or descriptor throws

@@ -129,9 +129,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor
 			var res = ColorDropDown.DropDown(this._winFormsEditorService, theme, ref colorColor, this._supportsTransparent, ref themeColorValue, provider, isExpression, isTextBox);
 
             switch (res) {
-					// On timeout the starting value comes back. For expression properties the
+					// When the drop-down closes without a choice the starting value comes back. For expression properties the
 					// border wrapper is rebuilt around the same expression.
-					case ColorDropDown.Choice.TimeOut:
+					case ColorDropDown.Choice.None:
 						if (isExpression) {
 							if (isBorder)
 								return new BorderColorDesigner(expressionForDVs);

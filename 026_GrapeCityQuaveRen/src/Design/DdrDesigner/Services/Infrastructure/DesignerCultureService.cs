@@ -18,7 +18,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 		private const int LOCALE_IMEASURE = 13;
 		private const uint LOCALE_IPAPERSIZE = 4106u;
 
-		private static readonly Size GridBoundaryHitTestSize = Behavior.ControlBodyGlyph.ThinSelectionFrameSize;
+		private static readonly Size GridBoundaryHitTestSize = DdrDesigner.Behavior.ControlBodyGlyph.ThinSelectionFrameSize;
 
 		private readonly Dictionary<Type, DesignSize> _preferableSizes = new Dictionary<Type, DesignSize>();
 		

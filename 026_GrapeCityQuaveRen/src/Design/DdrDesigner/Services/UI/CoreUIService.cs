@@ -96,7 +96,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI
 			{
 				if (textBoxDesigner.Controls[0] is TextBoxEditor textBoxEditor)
 				{
-					if (exitType == ExitType.Escape && textBoxEditor.ValidateValue(force))
+					if (exitType == ExitType.Cancel && textBoxEditor.ValidateValue(force))
 					{
 						textBoxDesigner.BehaviorService.Invalidate();
 						return false;

@@ -100,7 +100,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.ImageValueEditors
             // A visualizer result is always stored as a database image, with the MIME type fixed
             // to image/png and no background repeat.
             return SetImageValues(context, provider, ImageSource.Database, (ExpressionInfo)form.Expression,
-                       (ExpressionInfo)"image/png", (ExpressionInfo)BackgroundRepeat.NoRepeat.ToString()) ??
+                       (ExpressionInfo)"image/png", (ExpressionInfo)GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums.BackgroundRepeat.NoRepeat.ToString()) ??
                    converter.ConvertFromString(context, form.Expression);
         }
     }
@@ -212,7 +212,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.ImageValueEditors
 
             // For a background image, the type that is checked is its editable parent item, not
             // the designer object.
-            var parentItem = context.Instance is BackgroundImageDesigner ? context.GetEditableItem(serviceProvider) : null;
+            var parentItem = context.Instance is BackgroundImageDesigner ? (object)Design.Utils.GetSelectedComponent(context) : null;
             var reportItemType = (parentItem ?? context.Instance).GetType();
 
             return attr.AllowTypes.Any(type => reportItemType == type);

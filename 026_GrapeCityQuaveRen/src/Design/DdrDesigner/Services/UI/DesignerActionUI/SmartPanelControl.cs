@@ -17,7 +17,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI
 	internal class SmartPanelControl : Panel, IUserMessageProvider
 	{
 		#region Private Members
-		private readonly IServiceProvider _serviceProvider;
+		internal readonly IServiceProvider _serviceProvider;
 		private Container _componentsToDispose = null; //'initially null since we will use it later
 		private WizardGroup _wizardGroup = null;
 		private ListBoxEx _navigationPanel;
@@ -644,7 +644,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI
 
 		public IToolbarExRenderer GetToolbarRenderer()
 		{
-			return new ToolbarExDefaultRenderer(_serviceProvider);
+			return new ToolbarExDefaultRenderer(SmartPanel._serviceProvider);
 		}
 
 		#endregion

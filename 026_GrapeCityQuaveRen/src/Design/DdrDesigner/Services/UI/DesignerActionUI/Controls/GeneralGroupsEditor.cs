@@ -290,7 +290,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
 
 		private UserMessage Validate()
 		{
-			UserMessage userMessage = null;
+			UserMessage? userMessage = null;
 
 			if (_gridGroupExpressions != null && _gridGroupExpressions.Enabled)
 			{

@@ -141,7 +141,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
 		{
 
 			// An invalid identifier is rejected before any duplicate check.
-			if (name.IsValidCLRIdentifier() == false)
+			if (Design.Utils.IsValidCLRIdentifier(name) == false)
 			{
 			    return new UserMessage(MessageKind.Error,
 			                           string.Format(CommonResources.ErrorInvalidReportItemName, name),

@@ -92,7 +92,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
         private void InitializeComponents()
         {
             var toolbar = new CollectionToolbar(this, string.Empty, ServiceProvider);
-            SortingExpressionsListView = new ListViewEx(ServiceProvider) { MultiSelect = false, View = View.Details, BorderStyle = BorderStyle.None, FullRowSelect = true };
+            SortingExpressionsListView = new ListViewEx(ServiceProvider) { MultiSelect = false, View = View.Details, BorderStyle = System.Windows.Forms.BorderStyle.None, FullRowSelect = true };
             SortingExpressionsListView.Columns.Add(string.Empty);
             // Child editors are rebound on every selection change, including when the selection
             // becomes empty and the children are disabled.
@@ -113,7 +113,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
             SortingExpressionsListView.SmallImageList = imaegeList;
             SortingExpressionsListView.HeaderStyle = ColumnHeaderStyle.None;
             var sortingEditor = new AssociatedControlGroup(toolbar, SortingExpressionsListView, ServiceProvider);
-            sortingEditor.BorderStyle = BorderStyle.FixedSingle;
+            sortingEditor.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             // Bound to a throwaway DesignSorting until a row is selected; SetChildEnabledState
             // rebinds it to the selection.
             _expressionEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.Expression, new DesignSorting(), "SortExpression");
