@@ -38,7 +38,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Actions
     public override DesignerActionItemCollection GetSortedActionItems()
     {
       DesignerActionItemCollection actionItems = new DesignerActionItemCollection();
-      FormatActionList.InferCommandItems((object) this, actionItems);
+      InferCommandItems((object) this, actionItems);
       return actionItems;
     }
 

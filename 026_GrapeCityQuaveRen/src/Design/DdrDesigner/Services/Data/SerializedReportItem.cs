@@ -115,7 +115,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data
 			}
 			using (MemoryStream ms = new MemoryStream(Encoding.UTF8.GetBytes(_serializedData)))
 			{
-				return Utils.DeserializeReportComponentWithoutSiting(host, s, ms) as ReportItem;
+				return Utils.DeserializeReportComponentWithoutSiting(host, s, ms, null) as ReportItem;
 			}
 		}
 

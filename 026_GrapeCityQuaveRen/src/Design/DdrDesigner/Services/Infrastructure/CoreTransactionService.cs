@@ -98,6 +98,18 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 
 			#endregion
 
+			/// <summary>
+			/// Opens the host's own transaction under the same description; it carries the changes
+			/// and their undo unit, and is committed or cancelled with this one.
+			/// </summary>
+			public ReportDesignerTransaction(CoreTransactionService transactionService, string description, IComponent component)
+				: base(description)
+			{
+				this.transactionService = transactionService;
+				_component = component;
+				transaction = transactionService._host.CreateTransaction(description);
+			}
+
 			#region Overrides
 
 			protected override void OnCommit()
