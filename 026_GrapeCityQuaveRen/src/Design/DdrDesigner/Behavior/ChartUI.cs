@@ -1542,7 +1542,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
                     return;
                 if (partArea == null)
                     return;
-                if (partArea.Shape != ImageMapShape.Rectangle)
+                if (partArea.shape != ImageMapShape.Rectangle)
                     return;
                 float[] coordinates = partArea.Coordinates;
                 if (coordinates == null || coordinates.Length % 4 != 0)
@@ -1652,7 +1652,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
                     return;
                 if (partArea == null)
                     return;
-                if (partArea.Shape != ImageMapShape.Rectangle)
+                if (partArea.shape != ImageMapShape.Rectangle)
                     return;
                 float[] coordinates = partArea.Coordinates;
                 if (coordinates == null || coordinates.Length % 4 != 0)
@@ -1720,7 +1720,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
                     return;
                 if (partArea == null)
                     return;
-                if (partArea.Shape != ImageMapShape.Rectangle)
+                if (partArea.shape != ImageMapShape.Rectangle)
                     return;
                 float[] coordinates = partArea.Coordinates;
                 if (coordinates == null || coordinates.Length % 4 != 0)

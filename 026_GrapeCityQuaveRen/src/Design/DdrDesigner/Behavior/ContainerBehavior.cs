@@ -163,10 +163,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 
 				case MeasurementUnits.System:
 				{
-					LengthUnit lu = componentDesigner.ConversionService.DefaultLengthUnit;
+					Length.Unit lu = componentDesigner.ConversionService.DefaultLengthUnit;
 					switch(lu)
 					{
-						case LengthUnit.Inch:
+						case Length.Unit.Inches:
 							return new Length("0.01in");
 
 						default:

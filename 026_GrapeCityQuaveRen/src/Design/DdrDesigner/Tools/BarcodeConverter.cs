@@ -215,7 +215,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 		{
 			var columns = (int)propertyValues["Columns"];
 			var rows = (int)propertyValues["Rows"];
-			var level = (Rendering.Components.Barcode.ErrorCorrectionLevel)propertyValues["ErrorCorrectionLevel"];
+			var level = (GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode.ErrorCorrectionLevel)propertyValues["ErrorCorrectionLevel"];
 			var type = (Rendering.Components.Barcode.Pdf417Type)propertyValues["Type"];
 			return new DesignPdf417Options(columns, rows, level, type);
 		}
@@ -402,7 +402,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			var connectionNumber = (int)propertyValues["ConnectionNumber"];
 			var version = (int)propertyValues["Version"];
 			var level = (ErrorLevel)propertyValues["ErrorLevel"];
-			var mask = (Rendering.Components.Barcode.Mask)propertyValues["Mask"];
+			var mask = (GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode.Mask)propertyValues["Mask"];
 			var Model = (Rendering.Components.Barcode.Model)propertyValues["Model"];
 			int encoding = (int)propertyValues["Encoding"];
 			return new DesignQRCodeOptions(connection, connectionNumber, version, level, mask, Model, encoding);

@@ -1897,9 +1897,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 			_codeEditorCommandProcessor.Dispose();
 		}
 
+		/// <summary>
+		/// The code editor's undo and clipboard commands. The editor and its syntax engine (Editors/CodeEditor.cs,
+		/// VelneNo's SyntaxEdit) are left out of the build, so the editor a host registers is reached late-bound.
+		/// </summary>
 		internal sealed class CodeEditorCommandProcessor : IDisposable
 		{
-			private CodeEditor _codeEditor;
+			private dynamic _codeEditor;
 			private readonly IServiceProvider _serviceProvider;
 			private readonly ICommandsStatusService _commandsStatus;
 
@@ -1914,20 +1918,20 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 				_commandsStatus = _serviceProvider.GetService(typeof(ICommandsStatusService)) as ICommandsStatusService;
 			}
 
-			private CodeEditor Editor
+			private dynamic Editor
 			{
 				get
 				{
 					if (_codeEditor == null)
 					{
 						CoreUIService coreUIService = _serviceProvider.GetService(typeof(CoreUIService)) as CoreUIService;
-						_codeEditor = coreUIService?.GetCodeEditor() as CodeEditor;
+						_codeEditor = coreUIService?.GetCodeEditor();
 						if (_codeEditor != null)
 						{
 							// The handler is attached once, when the editor is first obtained.
 							// Clipboard command states are then refreshed as the selection
 							// changes.
-							_codeEditor.SyntaxEditor.Selection.SelectionChanged += SelectionOnSelectionChanged;
+							_codeEditor.SyntaxEditor.Selection.SelectionChanged += new EventHandler(SelectionOnSelectionChanged);
 						}
 					}
 
@@ -1952,17 +1956,17 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 				}
 			}
 
-			public bool CanCopy(ISelection selection)
+			public bool CanCopy(dynamic selection)
 			{
 				return selection != null && selection.SelectionLength != 0 && selection.CanCopy();
 			}
 
-			public bool CanCut(ISelection selection)
+			public bool CanCut(dynamic selection)
 			{
 				return selection != null && selection.SelectionLength != 0 && selection.CanCut();
 			}
 
-			public bool CanPaste(ISelection selection)
+			public bool CanPaste(dynamic selection)
 			{
 				// Paste is allowed when there is no selection.
 				return selection == null || selection.CanPaste();
@@ -1973,7 +1977,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 				bool enabled = false;
 				bool supported = true;
 
-				ISyntaxEdit editor = Editor?.SyntaxEditor;
+				dynamic editor = Editor?.SyntaxEditor;
 
 				if (editor != null)
 				{
@@ -2029,7 +2033,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 
 				// The field is read directly, so if Editor has never been queried through
 				// TestCommand, no command is handled.
-				ISyntaxEdit editor = _codeEditor?.SyntaxEditor;
+				dynamic editor = _codeEditor?.SyntaxEditor;
 
 				if (editor != null)
 				{
@@ -2037,7 +2041,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 					{
 						// VSConstants.VSStd97CmdID.Undo
 						case 43:
-							((IUndo)editor.Source).Undo();
+							editor.Source.Undo();
 							break;
 
 						// VSConstants.VSStd97CmdID.Redo
@@ -2093,7 +2097,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 					{
 						// The handler is detached so the disposed processor is no longer reachable
 						// from the editor.
-						_codeEditor.SyntaxEditor.Selection.SelectionChanged -= SelectionOnSelectionChanged;
+						_codeEditor.SyntaxEditor.Selection.SelectionChanged -= new EventHandler(SelectionOnSelectionChanged);
 					}
 
 					_codeEditor = null;

@@ -164,25 +164,20 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI
 		#region Code Editor
 
 		/// <summary>
-		/// The created editor is registered so later calls return the same one. promote false keeps
-		/// it in this container only. Without a container, each call creates a new editor.
+		/// The code editor the host registers; null without one. The designer's own editor
+		/// (Editors/CodeEditor.cs, on VelneNo's syntax engine, which is in no part) is left out of
+		/// the build, so none is created here; callers check for null.
 		/// </summary>
 		internal ICodeEditor GetCodeEditor()
 		{
-			ICodeEditor codeEditor = _serviceProvider.GetService(typeof(ICodeEditor)) as ICodeEditor;
-			if (codeEditor != null)
-				return codeEditor;
-			codeEditor = new CodeEditor(_serviceProvider);
-			if (_serviceContainer != null)
-				_serviceContainer.AddService(typeof(ICodeEditor), codeEditor, false);
-			return codeEditor;
+			return _serviceProvider.GetService(typeof(ICodeEditor)) as ICodeEditor;
 		}
 		internal bool IsCodeEditorCanFocus
 		{
 			get
 			{
-				// Needs the concrete CodeEditor type; any other ICodeEditor yields false.
-				var codeEditor = _serviceProvider.GetService(typeof(ICodeEditor)) as CodeEditor;
+				// The editor must be a control; any other ICodeEditor yields false.
+				var codeEditor = _serviceProvider.GetService(typeof(ICodeEditor)) as Control;
 				return codeEditor != null && codeEditor.Visible && codeEditor.CanFocus;
 			}
 		}

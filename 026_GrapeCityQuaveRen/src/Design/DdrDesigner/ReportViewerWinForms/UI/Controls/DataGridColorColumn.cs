@@ -128,7 +128,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
 
 				// The decorator adds an IWindowsFormsEditorService bound to this control without
 				// changing the item's own container.
-				var serviceContainerHostDecorator = new ServiceContainer(serviceContainer);
+				var serviceContainerHostDecorator = new System.ComponentModel.Design.ServiceContainer(serviceContainer);
 				serviceContainerHostDecorator.AddService(typeof(IWindowsFormsEditorService), new TypedValueEditControlFactory.UIEditorComboBoxControl.EditorService(this), false);
 
 				string err;

@@ -211,7 +211,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.Help
 				string name = attrNode.GetAttribute(attributeName);
 				string value = attrNode.GetAttribute(attributeValue);
 				var attribute = new ContextAttribute(
-					name == attributeTopic ? ContextAttributeUsage.Primary : ContextAttributeUsage.Service,
+					name == attributeTopic ? ContextAttributeUsage.UsageLookupF1 : ContextAttributeUsage.UsageFilter,
 					name,
 					value);
 				bag.Attributes.Add(attribute);
@@ -232,7 +232,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.Help
 				}
 
 				var subcontextBag = new CoreContextBag(GetGuidAttribute(subcontext));
-				foreach (var contextAttribute in bag.Attributes)
+				foreach (ContextAttribute contextAttribute in bag.Attributes)
 				{
 					subcontextBag.Attributes.Add(new ContextAttribute(contextAttribute));
 				}

@@ -21,7 +21,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.Utils;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
-using ReportDesigner = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ReportDesigner;
+using ReportDesigner = GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner.ReportDesigner;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI
 {
