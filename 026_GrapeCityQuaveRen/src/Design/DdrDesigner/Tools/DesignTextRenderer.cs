@@ -258,17 +258,17 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			var sf = new StringFormatEx
 			{
 				Trimming = StringTrimmingEx.Character,
-				LineAlignment = VertAlignToStringAlign(settings.VerticalAlignment),
+				LineAlignment = (GrapeCity.QuaveRen.Drawing.StringLineAlignmentEx)VertAlignToStringAlign(settings.VerticalAlignment),
 				Alignment = HorizAlignToStringAlign(settings.HorizontalAlignment),
 				LineSpacing = settings.LineSpacing,
 				CharacterSpacing = settings.CharacterSpacing,
-				TextJustify = settings.Justify,
+				TextJustify = (GrapeCity.QuaveRen.Drawing.TextJustify)settings.Justify,
 				IsJustified = settings.HorizontalAlignment == ComponentAlignment.Justify
 			};
 
-			// Clears the direction and AlignBottom flags before setting direction from the
-			// settings, so no default direction carries over.
-			sf.FormatFlags &= ~(StringFormatFlagsEx.AlignBottom | StringFormatFlagsEx.DirectionRightToLeft | StringFormatFlagsEx.DirectionVertical);
+			// Clears the direction flags before setting direction from the settings, so no
+			// default direction carries over.
+			sf.FormatFlags &= ~(StringFormatFlagsEx.DirectionRightToLeft | StringFormatFlagsEx.DirectionVertical);
 			if (settings.IsRightToLeft)
 				sf.FormatFlags |= StringFormatFlagsEx.DirectionRightToLeft;
 
@@ -276,9 +276,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 				sf.FormatFlags |= StringFormatFlagsEx.DirectionVertical;
 
 			// Any wrap mode other than CharWrap or NoWrap becomes WordWrap.
-			sf.WrapMode = settings.WrapMode == GrapeCity.QuaveRen.Drawing.WrapMode.CharWrap
+			sf.WrapMode = settings.WrapMode == GrapeCity.QuaveRen.PageReportModel.WrapMode.CharWrap
 							? GrapeCity.QuaveRen.Drawing.WrapMode.CharWrap
-							: settings.WrapMode == GrapeCity.QuaveRen.Drawing.WrapMode.NoWrap ? GrapeCity.QuaveRen.Drawing.WrapMode.NoWrap : GrapeCity.QuaveRen.Drawing.WrapMode.WordWrap;
+							: settings.WrapMode == GrapeCity.QuaveRen.PageReportModel.WrapMode.NoWrap ? GrapeCity.QuaveRen.Drawing.WrapMode.NoWrap : GrapeCity.QuaveRen.Drawing.WrapMode.WordWrap;
 
 			// Pixels to twips: at 96 DPI, 100 px * 1440 / 96 = 1500 twips.
 			var textTwips = new RectangleF(textBounds.Left * 1440 / graphics.DpiX,
@@ -289,7 +289,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			var gState = graphics.Save();
 			try
 			{
-				var canvas = GraphicsCanvasFactory.Create(graphics.TwipsUnit(), null, DesignTimeFontFactory.Instance);
+				var canvas = GrapeCity.QuaveRen.Drawing.Gdi.GraphicsCanvasFactory.Create(graphics.TwipsUnit());
 
 				var brush = canvas.CreateSolidBrush(settings.ForeColor);
 

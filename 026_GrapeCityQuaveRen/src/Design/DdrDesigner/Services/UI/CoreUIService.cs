@@ -82,8 +82,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI
 		}
 
 		/// <summary>
-		/// A null designer counts as already destroyed. Returns false only for Escape when
-		/// ValidateValue(force) returns true; the editor then stays and the view is only redrawn.
+		/// A null designer counts as already destroyed. Saving validates and writes the editor's
+		/// value (a cancel writes nothing); returns false only when ValidateValue(force) returns
+		/// true (an invalid value the user keeps editing): the editor then stays and the view is
+		/// only redrawn.
 		/// Otherwise a TextBoxEditor that is the single child is removed and the EUD service
 		/// notified.
 		/// </summary>
@@ -96,7 +98,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI
 			{
 				if (textBoxDesigner.Controls[0] is TextBoxEditor textBoxEditor)
 				{
-					if (exitType == ExitType.Cancel && textBoxEditor.ValidateValue(force))
+					if (exitType == ExitType.Save && textBoxEditor.ValidateValue(force))
 					{
 						textBoxDesigner.BehaviorService.Invalidate();
 						return false;
