@@ -70,8 +70,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 
 				// Style, weight and size go through their own converters. The family is taken as a
 				// plain expression string.
-				ExpressionInfo fontStyle = new EnumExpressionInfoConverter(typeof(FontStyle)).ConvertFrom(context, culture, values[0]) as ExpressionInfo;
-				ExpressionInfo fontWeight = new EnumExpressionInfoConverter(typeof(FontWeight)).ConvertFrom(context, culture, values[3]) as ExpressionInfo;
+				ExpressionInfo fontStyle = EnumExpressionInfoConverter.CreateForEnum(typeof(FontStyle)).ConvertFrom(context, culture, values[0]) as ExpressionInfo;
+				ExpressionInfo fontWeight = EnumExpressionInfoConverter.CreateForEnum(typeof(FontWeight)).ConvertFrom(context, culture, values[3]) as ExpressionInfo;
 				ExpressionInfo fontSize = new FontSizeExpressionInfoConverter().ConvertFrom(context, culture, values[2]) as ExpressionInfo;
 
 				return new FontDesigner(

@@ -143,6 +143,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 		{
 		}
 
+		/// <summary>The converter of the given enumeration.</summary>
+		public static EnumExpressionInfoConverter CreateForEnum(Type enumType)
+		{
+			return new EnumExpressionInfoConverter(enumType);
+		}
+
 		public EnumExpressionInfoConverter(Type enumType)
 		{
 			_enumType = enumType;

@@ -33,7 +33,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
 		/// <summary>
 		/// Gets the control info.
 		/// </summary>
-		public ControlInfo ControlInfo => _controlInfo;
+		public ButtonInfo ControlInfo => _controlInfo;
+
+		ControlInfo ILayoutControl.ControlInfo => _controlInfo;
 
 		/// <summary>
 		/// Gets or sets the number of indentions.
