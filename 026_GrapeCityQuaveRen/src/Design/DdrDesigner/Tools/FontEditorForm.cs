@@ -19,6 +19,7 @@ using TextBox = System.Windows.Forms.TextBox;
 using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
 using FontWeight = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums.FontWeight;
 using Fonts = GrapeCity.QuaveRen.Dashboard.Design.Tools.Fonts;
+using Globals = DataDynamics.Globalization.Globals;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {
