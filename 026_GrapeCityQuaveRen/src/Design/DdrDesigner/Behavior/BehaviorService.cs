@@ -2055,7 +2055,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 				// A chart can own several glyphs, so all matches are gathered. The
 				// ControlBodyGlyph among them is preferred, and failing that the first one found.
 				// For any other component the first match wins.
-				bool isLegacyChart = component is Chart || component is GrapeCity.QuaveRen.PageReportModel.DV.Chart;
+				bool isLegacyChart = component is GrapeCity.QuaveRen.PageReportModel.Chart || component is GrapeCity.QuaveRen.PageReportModel.DV.Chart;
 				List<Glyph> adornerGlyphs = new List<Glyph>();
 
 				foreach (Adorner monitor in behaviorService.Adorners)

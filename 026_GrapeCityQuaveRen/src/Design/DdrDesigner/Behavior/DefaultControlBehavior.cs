@@ -584,7 +584,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 				// Glyphs are set only when the surface's own items are dragged, as a clipboard
 				// GlyphCollection. For external data such as fields or toolbox items, Glyphs stays
 				// null.
-				if (dataObjectNavigator.ObjectCategory == DataObjectNavigator.Category.Clipboard && dataObjectNavigator.ObjectType == typeof(GlyphCollection))
+				if (dataObjectNavigator.ObjectCategory == DataObjectNavigator.Category.BLOB && dataObjectNavigator.ObjectType == typeof(GlyphCollection))
 				{
 					glyphs = dataObjectNavigator.GetObject() as GlyphCollection;
 				}
@@ -1534,12 +1534,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 			{
 				// Sizing and moving on the same axis means the left edge, or the top edge, is
 				// being dragged. Sizing alone means the right or bottom edge.
-				hitTests |= ((capabilities & SizeMoveCapabilities.CanMoveHorizontally) == SizeMoveCapabilities.CanMoveHorizontally) ? HitTestPoints.HitSizeLeft : HitTestPoints.HitSizeRight;
+				hitTests |= ((capabilities & SizeMoveCapabilities.CanMoveHorizontally) == SizeMoveCapabilities.CanMoveHorizontally) ? HitTestPoints.HitLeft : HitTestPoints.HitRight;
 			}
 
 			if ((capabilities & SizeMoveCapabilities.CanSizeVertically) == SizeMoveCapabilities.CanSizeVertically)
 			{
-				hitTests |= ((capabilities & SizeMoveCapabilities.CanMoveVertically) == SizeMoveCapabilities.CanMoveVertically) ? HitTestPoints.HitSizeTop : HitTestPoints.HitSizeBottom;
+				hitTests |= ((capabilities & SizeMoveCapabilities.CanMoveVertically) == SizeMoveCapabilities.CanMoveVertically) ? HitTestPoints.HitTop : HitTestPoints.HitBottom;
 			}
 
 			return hitTests;

@@ -7,6 +7,8 @@ using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using FontStyle = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums.FontStyle;
+using FontWeight = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums.FontWeight;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {
@@ -155,7 +157,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			// list with "pt" appended, so 10 becomes "10pt".
 			if (_standardValues == null)
 			{
-				var fontSizeList = GrapeCity.QuaveRen.Design.Properties.Fonts.SizeList;
+				var fontSizeList = GrapeCity.QuaveRen.Dashboard.Design.Tools.Fonts.SizeList;
 				object[] expressions = new object[(fontSizeList.Count + 2)];
 
 				expressions[0] = ConvertFromString("=Theme.Fonts!MajorFont.Size");

@@ -17,6 +17,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 	/// </summary>
 	public class ExpressionInfoConverterBase : TypeConverter
 	{
+		/// <summary>The empty drop-down list, for a context that offers no values.</summary>
+		protected static readonly StandardValuesCollection EmptyValuesCollection = new StandardValuesCollection(new object[0]);
+
 		public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
 		{
 			return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
@@ -140,6 +143,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 		{
 		}
 
+		/// <summary>The converter of the given enumeration.</summary>
+		public static EnumExpressionInfoConverter CreateForEnum(Type enumType)
+		{
+			return new EnumExpressionInfoConverter(enumType);
+		}
+
 		public EnumExpressionInfoConverter(Type enumType)
 		{
 			_enumType = enumType;
@@ -216,6 +225,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 	/// </summary>
 	public class LengthExpressionInfoConverter : ExpressionInfoConverterBase
 	{
+		/// <summary>The unit of a bare number when the property names none (a font size's "pt").</summary>
+		protected string _defaultUnit;
+
 		public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
 		{
 			return ConvertFrom(context, culture, value, false);
@@ -243,9 +255,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			if (!new PageReportModel.Length(lengthText).IsValid)
 			{
 				var unit = context?.PropertyDescriptor?.Attributes[typeof(DefaultLengthUnitAttribute)] as DefaultLengthUnitAttribute;
-				if (unit == null || string.IsNullOrEmpty(unit.DefaultUnit) || !new PageReportModel.Length(lengthText + unit.DefaultUnit).IsValid)
+				var defaultUnit = string.IsNullOrEmpty(unit?.DefaultUnit) ? _defaultUnit : unit.DefaultUnit;
+				if (string.IsNullOrEmpty(defaultUnit) || !new PageReportModel.Length(lengthText + defaultUnit).IsValid)
 					throw new ArgumentException(CommonResources.InvalidExpressionLength);
-				lengthText += unit.DefaultUnit;
+				lengthText += defaultUnit;
 			}
 			return ExpressionInfo.Parse(lengthText, ExpressionResultType.String);
 		}

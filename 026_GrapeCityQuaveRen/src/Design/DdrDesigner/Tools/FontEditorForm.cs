@@ -16,6 +16,10 @@ using GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using TextBox = System.Windows.Forms.TextBox;
+using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
+using FontWeight = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums.FontWeight;
+using Fonts = GrapeCity.QuaveRen.Dashboard.Design.Tools.Fonts;
+using Globals = DataDynamics.Globalization.Globals;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {
@@ -1056,7 +1060,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
                                 }
                                 else
                                 {
-                                    var style = (Style)GrapeCity.QuaveRen.Design.DdrDesigner.Utility.Utils.Clone(styleProperty.GetValue(reportElement));
+                                    var style = (Style)GrapeCity.QuaveRen.Design.Utils.Clone(styleProperty.GetValue(reportElement));
                                     // Font must be set on this designer before SetValue, because
                                     // the Style passed to SetValue is the one this designer wraps.
                                     var newStyleDesigner = new StyleDesigner(style, new Styles[] { Styles.Font }, false);
@@ -1203,7 +1207,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
             // lblFontPreview
             // 
             lblFontPreview.BackColor = SystemColors.Window;
-            lblFontPreview.BorderStyle = BorderStyle.FixedSingle;
+            lblFontPreview.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             lblFontPreview.FlatStyle = FlatStyle.Flat;
             lblFontPreview.Location = new Point(13, 13);
             lblFontPreview.Name = "lblFontPreview";

@@ -23,6 +23,8 @@ using VelneNo.Editor;
 using VelneNo.Editor.TextSource;
 using LayerDesigner = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ReportDesigner.LayerDesigner;
 using Trace = System.Diagnostics.Trace;
+using Fonts = GrapeCity.QuaveRen.Dashboard.Design.Tools.Fonts;
+using DeletePrompt = GrapeCity.QuaveRen.Design.ArDesigner.Dialogs.DeletePrompt;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 {
@@ -48,10 +50,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 			new ContextMenuId(null, CommandConstants.MatrixStaticRowGroupUIContext, CommandConstants.MatrixStaticGroupContextMenu),
 			new ContextMenuId(null, CommandConstants.MatrixCellUIContext, CommandConstants.MatrixCellContextMenu),
 			new ContextMenuId(null, CommandConstants.MatrixCornerUIContext, CommandConstants.MatrixCellContextMenu),
-			new ContextMenuId(typeof(Chart), CommandConstants.ChartUIContext, CommandConstants.ChartContextMenu),
-			new ContextMenuId(typeof(Chart), CommandConstants.ChartDataAdornerUIContext, CommandConstants.ChartDataAdornerContextMenu),
-			new ContextMenuId(typeof(Chart), CommandConstants.ChartSeriesAdornerUIContext, CommandConstants.ChartSeriesAdornerContextMenu),
-			new ContextMenuId(typeof(Chart), CommandConstants.ChartCategoriesAdornerUIContext, CommandConstants.ChartCategoriesAdornerContextMenu),
+			new ContextMenuId(typeof(GrapeCity.QuaveRen.PageReportModel.Chart), CommandConstants.ChartUIContext, CommandConstants.ChartContextMenu),
+			new ContextMenuId(typeof(GrapeCity.QuaveRen.PageReportModel.Chart), CommandConstants.ChartDataAdornerUIContext, CommandConstants.ChartDataAdornerContextMenu),
+			new ContextMenuId(typeof(GrapeCity.QuaveRen.PageReportModel.Chart), CommandConstants.ChartSeriesAdornerUIContext, CommandConstants.ChartSeriesAdornerContextMenu),
+			new ContextMenuId(typeof(GrapeCity.QuaveRen.PageReportModel.Chart), CommandConstants.ChartCategoriesAdornerUIContext, CommandConstants.ChartCategoriesAdornerContextMenu),
 			new ContextMenuId(null, CommandConstants.BandedListUIContext, CommandConstants.BandedListContextMenu),
 			new ContextMenuId(null, CommandConstants.BarcodeUIContext, CommandConstants.BarcodeContextMenu),
 			new ContextMenuId(null, CommandConstants.ChartUIContext, CommandConstants.ChartContextMenu),
@@ -127,7 +129,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 					_excelSupported = true;
 					try
 					{
-						Assembly.Load(AssemblyNameResolver.GetAssemblyFullName("GrapeCity.QuaveRen.Export.Excel"));
+						Assembly.Load(AssemblyNames.GetAssemblyFullName("GrapeCity.QuaveRen.Export.Excel"));
 					}
 					catch (FileNotFoundException)
 					{
@@ -1895,9 +1897,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 			_codeEditorCommandProcessor.Dispose();
 		}
 
+		/// <summary>
+		/// The code editor's undo and clipboard commands. The editor and its syntax engine (Editors/CodeEditor.cs,
+		/// VelneNo's SyntaxEdit) are left out of the build, so the editor a host registers is reached late-bound.
+		/// </summary>
 		internal sealed class CodeEditorCommandProcessor : IDisposable
 		{
-			private CodeEditor _codeEditor;
+			private dynamic _codeEditor;
 			private readonly IServiceProvider _serviceProvider;
 			private readonly ICommandsStatusService _commandsStatus;
 
@@ -1912,20 +1918,20 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 				_commandsStatus = _serviceProvider.GetService(typeof(ICommandsStatusService)) as ICommandsStatusService;
 			}
 
-			private CodeEditor Editor
+			private dynamic Editor
 			{
 				get
 				{
 					if (_codeEditor == null)
 					{
 						CoreUIService coreUIService = _serviceProvider.GetService(typeof(CoreUIService)) as CoreUIService;
-						_codeEditor = coreUIService?.GetCodeEditor() as CodeEditor;
+						_codeEditor = coreUIService?.GetCodeEditor();
 						if (_codeEditor != null)
 						{
 							// The handler is attached once, when the editor is first obtained.
 							// Clipboard command states are then refreshed as the selection
 							// changes.
-							_codeEditor.SyntaxEditor.Selection.SelectionChanged += SelectionOnSelectionChanged;
+							_codeEditor.SyntaxEditor.Selection.SelectionChanged += new EventHandler(SelectionOnSelectionChanged);
 						}
 					}
 
@@ -1950,17 +1956,17 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 				}
 			}
 
-			public bool CanCopy(ISelection selection)
+			public bool CanCopy(dynamic selection)
 			{
 				return selection != null && selection.SelectionLength != 0 && selection.CanCopy();
 			}
 
-			public bool CanCut(ISelection selection)
+			public bool CanCut(dynamic selection)
 			{
 				return selection != null && selection.SelectionLength != 0 && selection.CanCut();
 			}
 
-			public bool CanPaste(ISelection selection)
+			public bool CanPaste(dynamic selection)
 			{
 				// Paste is allowed when there is no selection.
 				return selection == null || selection.CanPaste();
@@ -1971,7 +1977,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 				bool enabled = false;
 				bool supported = true;
 
-				ISyntaxEdit editor = Editor?.SyntaxEditor;
+				dynamic editor = Editor?.SyntaxEditor;
 
 				if (editor != null)
 				{
@@ -2027,7 +2033,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 
 				// The field is read directly, so if Editor has never been queried through
 				// TestCommand, no command is handled.
-				ISyntaxEdit editor = _codeEditor?.SyntaxEditor;
+				dynamic editor = _codeEditor?.SyntaxEditor;
 
 				if (editor != null)
 				{
@@ -2035,7 +2041,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 					{
 						// VSConstants.VSStd97CmdID.Undo
 						case 43:
-							((IUndo)editor.Source).Undo();
+							editor.Source.Undo();
 							break;
 
 						// VSConstants.VSStd97CmdID.Redo
@@ -2091,7 +2097,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 					{
 						// The handler is detached so the disposed processor is no longer reachable
 						// from the editor.
-						_codeEditor.SyntaxEditor.Selection.SelectionChanged -= SelectionOnSelectionChanged;
+						_codeEditor.SyntaxEditor.Selection.SelectionChanged -= new EventHandler(SelectionOnSelectionChanged);
 					}
 
 					_codeEditor = null;

@@ -82,8 +82,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI
 		}
 
 		/// <summary>
-		/// A null designer counts as already destroyed. Returns false only for Escape when
-		/// ValidateValue(force) returns true; the editor then stays and the view is only redrawn.
+		/// A null designer counts as already destroyed. Saving validates and writes the editor's
+		/// value (a cancel writes nothing); returns false only when ValidateValue(force) returns
+		/// true (an invalid value the user keeps editing): the editor then stays and the view is
+		/// only redrawn.
 		/// Otherwise a TextBoxEditor that is the single child is removed and the EUD service
 		/// notified.
 		/// </summary>
@@ -96,7 +98,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI
 			{
 				if (textBoxDesigner.Controls[0] is TextBoxEditor textBoxEditor)
 				{
-					if (exitType == ExitType.Escape && textBoxEditor.ValidateValue(force))
+					if (exitType == ExitType.Save && textBoxEditor.ValidateValue(force))
 					{
 						textBoxDesigner.BehaviorService.Invalidate();
 						return false;
@@ -164,25 +166,20 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI
 		#region Code Editor
 
 		/// <summary>
-		/// The created editor is registered so later calls return the same one. promote false keeps
-		/// it in this container only. Without a container, each call creates a new editor.
+		/// The code editor the host registers; null without one. The designer's own editor
+		/// (Editors/CodeEditor.cs, on VelneNo's syntax engine, which is in no part) is left out of
+		/// the build, so none is created here; callers check for null.
 		/// </summary>
 		internal ICodeEditor GetCodeEditor()
 		{
-			ICodeEditor codeEditor = _serviceProvider.GetService(typeof(ICodeEditor)) as ICodeEditor;
-			if (codeEditor != null)
-				return codeEditor;
-			codeEditor = new CodeEditor(_serviceProvider);
-			if (_serviceContainer != null)
-				_serviceContainer.AddService(typeof(ICodeEditor), codeEditor, false);
-			return codeEditor;
+			return _serviceProvider.GetService(typeof(ICodeEditor)) as ICodeEditor;
 		}
 		internal bool IsCodeEditorCanFocus
 		{
 			get
 			{
-				// Needs the concrete CodeEditor type; any other ICodeEditor yields false.
-				var codeEditor = _serviceProvider.GetService(typeof(ICodeEditor)) as CodeEditor;
+				// The editor must be a control; any other ICodeEditor yields false.
+				var codeEditor = _serviceProvider.GetService(typeof(ICodeEditor)) as Control;
 				return codeEditor != null && codeEditor.Visible && codeEditor.CanFocus;
 			}
 		}

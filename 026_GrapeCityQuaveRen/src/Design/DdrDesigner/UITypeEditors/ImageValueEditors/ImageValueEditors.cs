@@ -12,6 +12,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using ComponentDesigner=System.ComponentModel.Design;
 using ComponentModel=System.ComponentModel;
+using GrapeCity.QuaveRen.Design.DdrDesigner.TypeConverters;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.ImageValueEditors
 {
@@ -99,7 +100,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.ImageValueEditors
             // A visualizer result is always stored as a database image, with the MIME type fixed
             // to image/png and no background repeat.
             return SetImageValues(context, provider, ImageSource.Database, (ExpressionInfo)form.Expression,
-                       (ExpressionInfo)"image/png", (ExpressionInfo)BackgroundRepeat.NoRepeat.ToString()) ??
+                       (ExpressionInfo)"image/png", (ExpressionInfo)GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums.BackgroundRepeat.NoRepeat.ToString()) ??
                    converter.ConvertFromString(context, form.Expression);
         }
     }
@@ -128,7 +129,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.ImageValueEditors
 
             if (designerHost != null)
             {
-                var reportItem = context.FindReportItem();
+                var reportItem = Design.Utils.GetSelectedComponent(context) as ReportItem;
 
                 if(reportItem != null)
                 {
@@ -180,7 +181,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.ImageValueEditors
                 if (gridItem != null)
                     return backgroundImageDesigner;
 
-                var reportItem = context.FindReportItem();
+                var reportItem = Design.Utils.GetSelectedComponent(context) as ReportItem;
                 if (reportItem is TextItem || reportItem is Shape || reportItem is Container)
                 {
                     var reportItemDesigner = designerHost != null ? designerHost.GetDesigner(reportItem) as ReportItemDesigner : null;
@@ -211,7 +212,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.ImageValueEditors
 
             // For a background image, the type that is checked is its editable parent item, not
             // the designer object.
-            var parentItem = context.Instance is BackgroundImageDesigner ? context.GetEditableItem(serviceProvider) : null;
+            var parentItem = context.Instance is BackgroundImageDesigner ? (object)Design.Utils.GetSelectedComponent(context) : null;
             var reportItemType = (parentItem ?? context.Instance).GetType();
 
             return attr.AllowTypes.Any(type => reportItemType == type);
