@@ -99,6 +99,12 @@ namespace GrapeCity.QuaveRen
 		[DllImport("user32.dll")]
 		public static extern bool PostMessage(IntPtr hWnd, int msg, int wParam, IntPtr lParam);
 
+		/// <summary>Shows a window without activating it (the designer's tooltips).</summary>
+		public const int SW_SHOWNOACTIVATE = 4;
+
+		[DllImport("user32.dll")]
+		public static extern bool ShowWindow(IntPtr hWnd, int nCmdShow);
+
 		[DllImport("user32.dll")]
 		public static extern IntPtr GetDC(IntPtr hWnd);
 
@@ -126,7 +132,7 @@ namespace GrapeCity.QuaveRen
 
 namespace GrapeCity.QuaveRen.Design
 {
-	/// <summary>The window messages the shadow window handles.</summary>
+	/// <summary>The window messages the shadow window and the designer's tooltips handle.</summary>
 	internal enum WM : uint
 	{
 		SIZING = 0x0214,
@@ -134,5 +140,14 @@ namespace GrapeCity.QuaveRen.Design
 		NCCALCSIZE = 0x0083,
 		NCHITTEST = 0x0084,
 		NCLBUTTONDBLCLK = 0x00A3,
+		// The keys and clicks that close the designer's tooltips (Design/Controls/TooltipForm, ErrorTooltipForm).
+		KEYFIRST = 0x0100,
+		KEYDOWN = 0x0100,
+		SYSKEYDOWN = 0x0104,
+		MOUSEFIRST = 0x0200,
+		LBUTTONDOWN = 0x0201,
+		RBUTTONDOWN = 0x0204,
+		MBUTTONDOWN = 0x0207,
+		MOUSEWHEEL = 0x020A,
 	}
 }

@@ -10,6 +10,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
+using ImageHelper = GrapeCity.QuaveRen.Design.Tools.ImageExtensions;
 
 namespace GrapeCity.QuaveRen.Design.Controls
 {

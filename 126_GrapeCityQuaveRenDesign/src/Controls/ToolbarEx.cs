@@ -7,6 +7,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DataWindowControls.Toolbar;
 using GrapeCity.QuaveRen.Viewer.Win.Theming;
 using GrapeCity.QuaveRen.Design.Win.Internal;
+using nr = GrapeCity.QuaveRen.Viewer.Win.Internal.u;
 
 
 namespace GrapeCity.QuaveRen.Design.Controls

@@ -92,9 +92,9 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
         {
             // The null-conditional yields a null type for an untagged item, which InheritsFrom
             // receives as is.
-            if (Utils.InheritsFrom(item.Tag?.GetType(), typeof(ARControl)) || 
-                (Utils.InheritsFrom(item.Tag?.GetType(), typeof(Parameter)) && ParametersModifiable) ||
-                (Utils.InheritsFrom(item.Tag?.GetType(), typeof(GrapeCity.QuaveRen.Data.Field)) && Roots.FirstOrDefault(root => RootTag.Fields.Equals(root.Tag)).Children.FirstOrDefault(root => RootTag.CalculatedFields.Equals(root.Tag)).Children.Contains(item)))
+            if (Wrapper.Utils.InheritsFrom(item.Tag?.GetType(), typeof(ARControl)) || 
+                (Wrapper.Utils.InheritsFrom(item.Tag?.GetType(), typeof(Parameter)) && ParametersModifiable) ||
+                (Wrapper.Utils.InheritsFrom(item.Tag?.GetType(), typeof(GrapeCity.QuaveRen.Data.Field)) && Roots.FirstOrDefault(root => RootTag.Fields.Equals(root.Tag)).Children.FirstOrDefault(root => RootTag.CalculatedFields.Equals(root.Tag)).Children.Contains(item)))
             {
                 return true;
             }

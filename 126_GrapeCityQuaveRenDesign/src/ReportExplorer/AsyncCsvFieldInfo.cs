@@ -23,7 +23,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
             CsvDataSource ds = null;
             // The lambda names ds only for the ConnectionString property; ds stays null and is
             // never dereferenced here.
-            _connectionString = Utils.GetPropertyValue<CsvDataSource, string>(dataSource, _ => ds.ConnectionString);
+            _connectionString = Wrapper.Utils.GetPropertyValue<CsvDataSource, string>(dataSource, _ => ds.ConnectionString);
 
 
             // With no resource locator, null is passed to Load.

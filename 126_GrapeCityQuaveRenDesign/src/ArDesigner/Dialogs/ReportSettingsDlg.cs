@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Design.Win.Internal;
 using GrapeCity.QuaveRen.Viewer.Win;
+using DpiHelper = GrapeCity.QuaveRen.Viewer.Win.Internal.u;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 {
@@ -296,9 +297,9 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 			_areSettingsChanged = false;
 			// A report with no site has no host, so there is no undo step and the style sheet
 			// receives a null change service.
-			var container = report?.Site?.Container;
+			var container = ((System.ComponentModel.IComponent)report)?.Site?.Container;
 			var designerHost = container as IDesignerHost;
-			var componentChangeService = designerHost?.GetService(typeof(IComponentChangeService)) as IComponentChangeService;
+			var dth = new DesignTimeHelper2(report);
 			// All Apply calls share one designer transaction. If any throws, Commit is skipped and
 			// disposing the uncommitted transaction cancels it.
 			var undo = designerHost?.CreateTransaction(CommonResources.UndoApplyReportSettings);
@@ -306,7 +307,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 			{
 				// A sheet that was never shown is still null and leaves its settings untouched.
 				if (m_pageSettingsSheet != null)
-					_areSettingsChanged |= m_pageSettingsSheet.Apply();
+					_areSettingsChanged |= m_pageSettingsSheet.Apply(dth);
 
 				if (m_gridSettingsSheet != null)
 					_areSettingsChanged |= m_gridSettingsSheet.Apply();
@@ -315,13 +316,13 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 					_areSettingsChanged |= m_printerSettingsSheet.Apply();
 
 				if (m_styleSettingsSheet != null)
-					_areSettingsChanged |= m_styleSettingsSheet.Apply(componentChangeService);
+					_areSettingsChanged |= m_styleSettingsSheet.Apply(dth);
 
 				undo?.Commit();
 			}
 			finally
 			{
-				undo?.Dispose();
+				((IDisposable)undo)?.Dispose();
 			}
 		}
 

@@ -5,6 +5,7 @@ using System.ComponentModel.Design.Serialization;
 using System.Drawing.Design;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Design.Win.Internal;
+using ViewSettings = DataDynamics.Globalization.Globals;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors
 {

@@ -1,6 +1,7 @@
 using GrapeCity.QuaveRen.Design.ArDesigner.Dialogs;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Design.Win.Internal;
+using ViewSettings = DataDynamics.Globalization.Globals;
 using GrapeCity.QuaveRen.SectionReportModel;
 using System;
 using System.Collections.Generic;

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Design.Win.Internal;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
+using ShortenedTextHelper = GrapeCity.QuaveRen.Design.Utils;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

@@ -17,5 +17,9 @@ namespace GrapeCity.Documents.Text
         /// No enabled font is used for fallback.
         /// </summary>
         None,
+        /// <summary>
+        /// Fallback is searched per document (the designer's fonts when the global set names no scope).
+        /// </summary>
+        PerDocumentFallback,
     }
 }

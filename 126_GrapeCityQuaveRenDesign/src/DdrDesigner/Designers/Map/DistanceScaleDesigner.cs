@@ -32,31 +32,31 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 			string wizardTitle = MapSmartPanel.MapDistanceScalePagesTitle;
 			var wizard = new WizardGroup(null, null, Site);
 
-			DesignerActionPage page = new GeneralPage(Site).Attach(this, true);
+			DesignerActionPage page = new GeneralPage(Site).Attach(this);
 			wizard.AddStep(page,
 				wizardTitle,
 				MapSmartPanel.StepGeneral,
 				MapSmartPanel.General_16);
 
-			page = new AppearancePage(Site).Attach(this, true);
+			page = new AppearancePage(Site).Attach(this);
 			wizard.AddStep(page,
 				wizardTitle,
 				MapSmartPanel.StepAppearance,
 				MapSmartPanel.Appearance_16);
 
-			page = new FontPage(Site).Attach(Style, true);
+			page = new FontPage(Site).Attach(Style);
 			wizard.AddStep(page,
 				wizardTitle,
 				MapSmartPanel.StepFont,
 				MapSmartPanel.Font_16);
 
-			page = new VisibilityPage(Site).Attach(this, true);
+			page = new VisibilityPage(Site).Attach(this);
 			wizard.AddStep(page,
 				wizardTitle,
 				MapSmartPanel.StepVisibility,
 				MapSmartPanel.Visibility_16);
 
-			page = new NavigationPage(Site).Attach(Action, true);
+			page = new NavigationPage(Site).Attach(Action);
 			wizard.AddStep(page,
 				wizardTitle,
 				MapSmartPanel.StepNavigation,

@@ -522,6 +522,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI
 			return (int)Math.Round(inchesY * _dpi.Y);
 		}
 
+		public int ScaleToCurrentDpiX(int widthAt96Pdi) => InchesToPixelsX(widthAt96Pdi / 96f);
+
+		public int ScaleToCurrentDpiY(int heightAt96Pdi) => InchesToPixelsY(heightAt96Pdi / 96f);
+
 		public float DpiX => _dpi.X;
 
 		public float DpiY => _dpi.Y;

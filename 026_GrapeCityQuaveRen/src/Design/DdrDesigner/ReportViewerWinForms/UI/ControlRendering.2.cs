@@ -45,6 +45,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI
 		/// </summary>
 		int InchesToPixelsX(float inchesX);
 		int InchesToPixelsY(float inchesY);
+		int ScaleToCurrentDpiX(int widthAt96Pdi);
+		int ScaleToCurrentDpiY(int heightAt96Pdi);
 		float DpiX { get; }
 		float DpiY { get; }
 		ControlColors Colors { get; }

@@ -176,6 +176,14 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI
         }
 
         /// <summary>
+        /// A width given at 96 dpi, in pixels of the current horizontal resolution.
+        /// </summary>
+        public int ScaleToCurrentDpiX(int widthAt96Pdi)
+        {
+            return InchesToPixelsX(widthAt96Pdi / 96f);
+        }
+
+        /// <summary>
         /// A height given at 96 dpi, in pixels of the current vertical resolution.
         /// </summary>
         public int ScaleToCurrentDpiY(int heightAt96Pdi)
