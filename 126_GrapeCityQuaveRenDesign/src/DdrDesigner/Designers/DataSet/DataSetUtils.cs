@@ -12,6 +12,9 @@ using GrapeCity.QuaveRen.Design.Win.Internal;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.BI.Data.DataProviders.Csv;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData;
+using IBaseDataSet = GrapeCity.QuaveRen.PageReportModel.IDataSet;
+using QuaveRenService = GrapeCity.QuaveRen.Design.ReportExplorer.DdrExplorerModel;
+using ReportDefinitionProperties = GrapeCity.QuaveRen.Design.Utils;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet
 {
@@ -24,8 +27,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet
         public static void AddFieldsInDataSetFromSchema(IServiceProvider serviceProvider,
             IDataSet dataSet, DataSource dataSource)
         {
-            var dataService = serviceProvider.GetService(typeof(IDataService)) as IDataService;
-            var schema = dataService?.GetSchema(dataSource, dataSet);
+            var dataService = serviceProvider.GetService(typeof(IDataSourceSchemaProvider)) as IDataSourceSchemaProvider;
+            var credentials = (serviceProvider.GetService(typeof(ICredentialsCacheService)) as ICredentialsCacheService)?.GetCredentials(dataSource) ?? new Credentials(null, null);
+            var schema = dataService?.GetSchema(dataSource, dataSet, credentials);
             var fields = GetFieldsFromSchema(schema?.Fields);
 
             foreach (var field in fields)
