@@ -76,7 +76,9 @@ namespace GrapeCity.QuaveRen.PageReportModel
 	public enum ChartType
 	{
 		Column, Bar, Line, Pie, Scatter, Bubble, Area, Doughnut, Stock, Candlestick, HighLowOpenClose, Funnel, Pyramid, Gantt,
-		Kagi, PointAndFigure, DotPlot, Gauge, Renko, ThreeLineBreak, HighLow
+		Kagi, PointAndFigure, DotPlot, Gauge, Renko, ThreeLineBreak, HighLow,
+		// a DV plot's financial series type, as the designer's overlay type list reads it
+		HighLowClose
 	}
 
 	/// <summary>The chart subtypes of the classic chart (Subtype).</summary>

@@ -6,7 +6,9 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
 	public enum PlotChartType
 	{
 		None, Custom, Column, Bar, Line, Area, Scatter, Bubble, Pie, Funnel, Pyramid, Gantt, Candlestick, HighLowOpenClose,
-		StockHighLow, StockOpenHighLowClose, HighLowClose, Boxplot, Violin, PolarColumn, PolarBar, RadarArea, RadarBubble, RadarLine, RadarScatter
+		StockHighLow, StockOpenHighLowClose, HighLowClose, Boxplot, Violin, PolarColumn, PolarBar, RadarArea, RadarBubble, RadarLine, RadarScatter,
+		// the financial and range plots the designer's overlay field list names (126 DdrDesigner/Tools/DesignTimeConverters.cs)
+		DateFinancial, Financial, XBar, Range, RangeBar, RangeArea, WindArrow
 	}
 
 	public enum PlotChartSubtype { None, Plain, Clustered, Stacked }

@@ -12,7 +12,6 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Design.Win.Internal;
-using GrapeCity.QuaveRen.Design.Tools;
 using ListViewItem = System.Windows.Forms.ListViewItem;
 using LayoutEventArgs = System.Windows.Forms.LayoutEventArgs;
 using ColumnHeaderStyle = System.Windows.Forms.ColumnHeaderStyle;
