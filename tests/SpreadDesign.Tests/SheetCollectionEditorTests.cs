@@ -104,6 +104,26 @@ namespace SpreadDesign.Tests
         }
 
         [Fact]
+        public void ASheetsTableIsWrittenAndItsCodeAddsItBack()
+        {
+            var (session, _, spread, form) = Open();
+            SheetView sheet = spread.Sheets[0];
+            sheet.Cells[0, 0].Value = "Item";
+            sheet.Cells[0, 1].Value = "Qty";
+            sheet.AsWorksheet().Tables.Add(0, 0, 2, 1, GrapeCity.Spreadsheet.YesNoGuess.Yes, null, "Stock");
+
+            string code = session.Server.WriteDesignerCode(form, out var errors);
+
+            Assert.Empty(errors);
+            Assert.Contains("fpSpread1_Sheet1.AddTable(new FarPoint.Win.Spread.TableView(\"Stock\", 0, 0, 3, 2, \"TableStyleMedium2\", true, false));", code);
+            // the written call makes the same table on another sheet
+            SheetView copy = new RalraNo(LegacyBehaviors.None).Sheets[0];
+            copy.AddTable(new TableView("Stock", 0, 0, 3, 2, "TableStyleMedium2", true, false));
+            Assert.Equal("Stock", copy.GetTable(2, 1).Name);
+            Assert.Equal("R2C1:R3C2", copy.GetTable(2, 1).DataRange.ToString());
+        }
+
+        [Fact]
         public void CancelTakesBackTheAddedSheets()
         {
             var (session, viewModel, spread, _) = Open();

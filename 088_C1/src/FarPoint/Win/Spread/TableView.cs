@@ -11,16 +11,71 @@ namespace FarPoint.Win.Spread
     /// (SheetView.AsWorksheet()), as its conditional formats and sparklines are; the grid does not paint it.
     /// </summary>
     [System.ComponentModel.Design.Serialization.DesignerSerializer("GrapeCity.Win.Spread.Design.Surface.Core.TableViewCodeDomSerializer, GrapeCity.Win.Spread.Design.Surface.Core", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
+    [System.ComponentModel.TypeConverter(typeof(TableViewConverter))]
     public class TableView
     {
-        private readonly Table table;
+        private Table table;
+
+        // A view made by its constructor (as the designer's code makes it) holds its settings until SheetView.AddTable makes its table.
+        private readonly string name;
+        private readonly CellRange range;
+        private string styleName;
+        private bool headerRowVisible = true, totalRowVisible;
+        private string[] columnNames;
 
         internal TableView(Table table)
         {
             this.table = table;
         }
 
-        public string Name => table.Name;
+        /// <summary>A table over the cells (its header row, data and total row) that SheetView.AddTable puts on a sheet.</summary>
+        public TableView(string name, int row, int column, int rowCount, int columnCount, string styleName, bool headerRowVisible, bool totalRowVisible)
+        {
+            this.name = name;
+            range = new CellRange(row, column, rowCount, columnCount);
+            this.styleName = styleName;
+            this.headerRowVisible = headerRowVisible;
+            this.totalRowVisible = totalRowVisible;
+        }
+
+        public string Name => table == null ? name : table.Name;
+
+        /// <summary>All the table's cells: header row, data and total row.</summary>
+        internal CellRange Range
+        {
+            get
+            {
+                if (table == null)
+                    return range;
+                IRange all = ((ITable)table).Range;
+                return new CellRange(all.Row, all.Column, all.RowCount, all.ColumnCount);
+            }
+        }
+
+        /// <summary>Makes the view's table on the worksheet with the settings the view holds.</summary>
+        internal Table Attach(Worksheet worksheet)
+        {
+            if (table != null)
+                throw new System.InvalidOperationException("The table is on a sheet already.");
+            table = (Table)((IWorksheet)worksheet).Tables.Add(range.Row, range.Column, range.Row + range.RowCount - 1, range.Column + range.ColumnCount - 1,
+                headerRowVisible ? YesNoGuess.Yes : YesNoGuess.No, string.IsNullOrEmpty(styleName) ? null : styleName, name);
+            TotalRowVisible = totalRowVisible;
+            if (columnNames != null)
+                SetColumnNames(columnNames);
+            return table;
+        }
+
+        /// <summary>Names the table's columns from the left (the names a table with no header row keeps).</summary>
+        public void SetColumnNames(string[] names)
+        {
+            if (table == null)
+            {
+                columnNames = names;
+                return;
+            }
+            for (int index = 0; index < names.Length && index < TableColumns.Count; index++)
+                TableColumns[index].Name = names[index];
+        }
 
         /// <summary>The table's cells below its header row and above its total row.</summary>
         public CellRange DataRange
@@ -35,8 +90,8 @@ namespace FarPoint.Win.Spread
         /// <summary>The name of the table style (empty: none).</summary>
         public string StyleName
         {
-            get { return ((ITable)table).TableStyleName; }
-            set { ((ITable)table).TableStyleName = value; }
+            get { return table == null ? styleName : ((ITable)table).TableStyleName; }
+            set { if (table == null) styleName = value; else ((ITable)table).TableStyleName = value; }
         }
 
         /// <summary>The grid's own styles of the table's rows (kept; the grid paints none of them).</summary>
@@ -55,14 +110,14 @@ namespace FarPoint.Win.Spread
 
         public bool HeaderRowVisible
         {
-            get { return ((ITable)table).ShowHeaders; }
-            set { ((ITable)table).ShowHeaders = value; }
+            get { return table == null ? headerRowVisible : ((ITable)table).ShowHeaders; }
+            set { if (table == null) headerRowVisible = value; else ((ITable)table).ShowHeaders = value; }
         }
 
         public bool TotalRowVisible
         {
-            get { return ((ITable)table).ShowTotals; }
-            set { ((ITable)table).ShowTotals = value; }
+            get { return table == null ? totalRowVisible : ((ITable)table).ShowTotals; }
+            set { if (table == null) totalRowVisible = value; else ((ITable)table).ShowTotals = value; }
         }
 
         private TableViewColumnCollection columns;
@@ -169,6 +224,33 @@ namespace FarPoint.Win.Spread
             for (int index = 0; index < tables.Count; index++)
                 views.Add(GetTableView(tables[index]));
             return views.GetEnumerator();
+        }
+
+        /// <summary>Puts the view's table (made by its constructor) on the sheet, as the designer's code does.</summary>
+        public void AddTable(TableView table)
+        {
+            if (table == null)
+                throw new System.ArgumentNullException(nameof(table));
+            tableViews.Add(table.Attach((Worksheet)AsWorksheet()), table);
+        }
+    }
+
+    /// <summary>Gives the designer's code the constructor of a table view: its name, cells, style and header and total rows.</summary>
+    public class TableViewConverter : System.ComponentModel.TypeConverter
+    {
+        public override bool CanConvertTo(System.ComponentModel.ITypeDescriptorContext context, System.Type destinationType)
+            => destinationType == typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor) || base.CanConvertTo(context, destinationType);
+
+        public override object ConvertTo(System.ComponentModel.ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, System.Type destinationType)
+        {
+            if (destinationType == typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor) && value is TableView view)
+            {
+                CellRange range = view.Range;
+                return new System.ComponentModel.Design.Serialization.InstanceDescriptor(
+                    typeof(TableView).GetConstructor(new[] { typeof(string), typeof(int), typeof(int), typeof(int), typeof(int), typeof(string), typeof(bool), typeof(bool) }),
+                    new object[] { view.Name, range.Row, range.Column, range.RowCount, range.ColumnCount, view.StyleName, view.HeaderRowVisible, view.TotalRowVisible });
+            }
+            return base.ConvertTo(context, culture, value, destinationType);
         }
     }
 
