@@ -31,10 +31,13 @@ namespace GrapeCity.Win.Spread.Tests
                 var chart = (SpreadChart)spread.ActiveWindowlessObject;
                 Assert.Equal(sheet.SheetName + "!$B$2:$C$4", chart.DataFormula);
                 Assert.Contains(chart, sheet.DrawingContainer.ContainedObjects.Cast<object>());
+                Assert.Same(chart, sheet.Charts.Single());
                 Assert.Same(sheet, chart.GetSheetView());
 
                 Assert.True(spread.UndoManager.Undo());
                 Assert.DoesNotContain(chart, sheet.DrawingContainer.ContainedObjects.Cast<object>());
+                Assert.Empty(sheet.Charts);
+                Assert.Null(chart.GetSheetView());
                 Assert.Null(spread.ActiveWindowlessObject);
             }
         }

@@ -143,6 +143,19 @@ namespace FarPoint.Win
         }
     }
 
+    /// <summary>Windowless elements (a sheet's shapes), found by name.</summary>
+    public class Elements : System.Collections.ArrayList
+    {
+        /// <summary>The element of the name, or null.</summary>
+        public ElementWindowless Find(string name)
+        {
+            foreach (object item in this)
+                if (item is ElementWindowless element && element.Name == name)
+                    return element;
+            return null;
+        }
+    }
+
     /// <summary>A control that holds windowless elements, one of which may be active (selected).</summary>
     public interface IWindowlessChildSupport
     {

@@ -50,7 +50,7 @@ namespace FarPoint.Win.Spread
 
     public enum HorizontalPosition { Left, Center, Right, Nearest }
 
-    public enum HitTestType { None, Viewport, ColumnHeader, RowHeader, Corner }
+    public enum HitTestType { None, Viewport, ColumnHeader, RowHeader, Corner, WindowlessObject }
 
     /// <summary>Text files: UseDataType reads numbers and dates as such; UnFormatted writes raw values; LoadRowHeaders writes and reads each row's header label as the first value of its line.</summary>
     [Flags]

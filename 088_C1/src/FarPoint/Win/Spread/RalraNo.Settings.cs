@@ -62,7 +62,8 @@ namespace FarPoint.Win.Spread
     /// <summary>How the grid scales its metrics; the wrapper's dialogs ask for the older scaling.</summary>
     public enum ScaleMode
     {
-        Legacy
+        Legacy,
+        Dpi
     }
 
     /// <summary>How the borders of neighbouring cells are drawn.</summary>

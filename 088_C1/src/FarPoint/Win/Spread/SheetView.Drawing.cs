@@ -10,6 +10,17 @@ namespace FarPoint.Win.Spread
         /// <summary>The sheet's drawing layer (its shapes), made on first use.</summary>
         public SpreadShapesContainer DrawingContainer => drawingContainer ?? (drawingContainer = new SpreadShapesContainer(this));
 
+        private FarPoint.Win.Spread.Chart.SpreadChartCollection charts;
+
+        /// <summary>The sheet's charts, made on first use.</summary>
+        public FarPoint.Win.Spread.Chart.SpreadChartCollection Charts => charts ?? (charts = new FarPoint.Win.Spread.Chart.SpreadChartCollection(this));
+
+        /// <summary>Set while a designer destroys the sheet's charts, so that a destroyed chart is not taken off the list it is walking.</summary>
+        public bool IgnoreRemoveChartFromSheetView { get; set; }
+
+        /// <summary>Set by the sheet's designer on a new or reset sheet (the grid reads it nowhere).</summary>
+        public bool Rename { get; set; }
+
         /// <summary>The shape the note of the cell is shown in on the sheet, or null when it is shown in none.</summary>
         public PSShape GetCellNoteInternal(int row, int column)
         {

@@ -124,7 +124,7 @@ namespace FarPoint.Win.Spread.Chart
 
     /// <summary>
     /// Inserting a chart: a new SpreadChart of the model over the sheet's selection (its data
-    /// formula), put into the sheet's drawing container and made the grid's active object.
+    /// formula), put among the sheet's charts (and into its drawing container) and made the grid's active object.
     /// </summary>
     public class SpreadChartInsertUndoAction : UndoAction
     {
@@ -148,13 +148,12 @@ namespace FarPoint.Win.Spread.Chart
                 return;
             chart = new SpreadChart(model, viewType);
             chart.DataFormula = DataFormulaOf(sheet);
-            chart.Sheet = sheet;
             if (contextMenu != null)
             {
                 chart.ContextMenuStrip = contextMenu;
                 contextMenu.Attach(chart);
             }
-            sheet.DrawingContainer.ContainedObjects.Add(chart);
+            sheet.Charts.Add(chart);
             if (sheet.Parent != null)
                 sheet.Parent.ActiveWindowlessObject = chart;
         }
@@ -163,11 +162,9 @@ namespace FarPoint.Win.Spread.Chart
         {
             if (chart == null)
                 return false;
-            sheet.DrawingContainer.ContainedObjects.Remove(chart);
+            sheet.Charts.Remove(chart);
             if (sheet.Parent != null && sheet.Parent.ActiveWindowlessObject == chart)
                 sheet.Parent.ActiveWindowlessObject = null;
-            chart.Sheet = null;
-            sheet.Parent?.Invalidate();
             return true;
         }
 

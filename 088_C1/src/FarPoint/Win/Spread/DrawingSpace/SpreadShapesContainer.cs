@@ -17,7 +17,10 @@ namespace FarPoint.Win.Spread.DrawingSpace
         }
 
         /// <summary>The shapes, the first at the back.</summary>
-        public ArrayList ContainedObjects { get; } = new ArrayList();
+        public Elements ContainedObjects { get; } = new Elements();
+
+        /// <summary>The control that shows the sheet's shapes (the designer sets it back after applying its dialog).</summary>
+        public System.Windows.Forms.Control Parent { get; set; }
 
         public int Count => ContainedObjects.Count;
 
