@@ -4,15 +4,15 @@ using System.Drawing;
 namespace FarPoint.Win.Chart
 {
     /// <summary>How an area of a chart is filled; the chart designers list fills by their class.</summary>
-    public class Fill
+    public partial class Fill
     {
     }
 
-    public class NoFill : Fill
+    public partial class NoFill : Fill
     {
     }
 
-    public class SolidFill : Fill
+    public partial class SolidFill : Fill
     {
         public SolidFill(Color color)
         {
@@ -32,7 +32,7 @@ namespace FarPoint.Win.Chart
     }
 
     /// <summary>A fill going from one colour to another.</summary>
-    public class GradientFill : Fill
+    public partial class GradientFill : Fill
     {
         public GradientFill(Color color0, Color color1)
             : this(color0, color1, GradientStyle.Horizontal)
@@ -53,7 +53,7 @@ namespace FarPoint.Win.Chart
         public GradientStyle Style { get; set; }
     }
 
-    public class ImageFill : Fill
+    public partial class ImageFill : Fill
     {
         public ImageFill(Image image)
         {
@@ -64,15 +64,15 @@ namespace FarPoint.Win.Chart
     }
 
     /// <summary>How a line or an outline of a chart is drawn.</summary>
-    public class Line
+    public partial class Line
     {
     }
 
-    public class NoLine : Line
+    public partial class NoLine : Line
     {
     }
 
-    public class SolidLine : Line
+    public partial class SolidLine : Line
     {
         public SolidLine(Color color)
             : this(color, 1f)
@@ -99,15 +99,15 @@ namespace FarPoint.Win.Chart
     }
 
     /// <summary>The mark drawn at each point of a series.</summary>
-    public class Marker
+    public partial class Marker
     {
     }
 
-    public class NoMarker : Marker
+    public partial class NoMarker : Marker
     {
     }
 
-    public class BuiltinMarker : Marker
+    public partial class BuiltinMarker : Marker
     {
         public BuiltinMarker(MarkerShape shape, float size)
         {
@@ -121,14 +121,14 @@ namespace FarPoint.Win.Chart
     }
 
     /// <summary>The raised edge of a 3-D bar or pie: its height and width in points.</summary>
-    public abstract class Bevel
+    public abstract partial class Bevel
     {
         public abstract float Height { get; }
 
         public abstract float Width { get; }
     }
 
-    public class NoBevel : Bevel
+    public partial class NoBevel : Bevel
     {
         public override float Height => 0f;
 
@@ -136,7 +136,7 @@ namespace FarPoint.Win.Chart
     }
 
     /// <summary>A rounded edge; six points high and wide unless given.</summary>
-    public class CircleBevel : Bevel
+    public partial class CircleBevel : Bevel
     {
         private readonly float height;
         private readonly float width;
@@ -158,42 +158,42 @@ namespace FarPoint.Win.Chart
     }
 
     /// <summary>A light of a 3-D plot area.</summary>
-    public abstract class Light
+    public abstract partial class Light
     {
     }
 
     /// <summary>Light coming from one direction, as from far away.</summary>
-    public class DirectionalLight : Light
+    public partial class DirectionalLight : Light
     {
     }
 
     /// <summary>Light coming from a point.</summary>
-    public class PositionalLight : Light
+    public partial class PositionalLight : Light
     {
     }
 
     /// <summary>A band drawn across a plot area between two values of an axis.</summary>
-    public class Stripe
+    public partial class Stripe
     {
     }
 
     /// <summary>A value axis of a plot area.</summary>
-    public class ValueAxis
+    public partial class ValueAxis
     {
     }
 
     /// <summary>A radius axis of a polar plot area.</summary>
-    public class PolarRadiusAxis
+    public partial class PolarRadiusAxis
     {
     }
 
     /// <summary>A value axis of a radar plot area.</summary>
-    public class RadarValueAxis
+    public partial class RadarValueAxis
     {
     }
 
     /// <summary>Fills by index; an entry may be null (automatic), as the designer code writes them.</summary>
-    public class FillCollection : List<Fill>
+    public partial class FillCollection : List<Fill>
     {
         /// <summary>Sets the fill at the index, adding null entries up to it.</summary>
         public void SetFill(int index, Fill fill)
@@ -204,43 +204,43 @@ namespace FarPoint.Win.Chart
         }
     }
 
-    public class LineCollection : List<Line>
+    public partial class LineCollection : List<Line>
     {
     }
 
-    public class MarkerCollection : List<Marker>
+    public partial class MarkerCollection : List<Marker>
     {
     }
 
-    public class BevelCollection : List<Bevel>
+    public partial class BevelCollection : List<Bevel>
     {
     }
 
-    public class LightCollection : List<Light>
+    public partial class LightCollection : List<Light>
     {
     }
 
-    public class StripeCollection : List<Stripe>
+    public partial class StripeCollection : List<Stripe>
     {
     }
 
-    public class ValueAxisCollection : List<ValueAxis>
+    public partial class ValueAxisCollection : List<ValueAxis>
     {
     }
 
-    public class PolarRadiusAxisCollection : List<PolarRadiusAxis>
+    public partial class PolarRadiusAxisCollection : List<PolarRadiusAxis>
     {
     }
 
-    public class RadarValueAxisCollection : List<RadarValueAxis>
+    public partial class RadarValueAxisCollection : List<RadarValueAxis>
     {
     }
 
-    public class DoubleCollection : List<double>
+    public partial class DoubleCollection : List<double>
     {
     }
 
-    public class LineSeriesCollection : List<LineSeries>
+    public partial class LineSeriesCollection : List<LineSeries>
     {
     }
 }

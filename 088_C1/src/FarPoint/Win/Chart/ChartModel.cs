@@ -22,7 +22,7 @@ namespace FarPoint.Win.Chart
     /// What a chart shows: its plot areas, each holding its series. The grid's charts (SpreadChart)
     /// and the insert-chart dialog exchange it; the model holds what they set and read, no drawing.
     /// </summary>
-    public class ChartModel
+    public partial class ChartModel
     {
         public PlotAreaCollection PlotAreas { get; } = new PlotAreaCollection();
 
@@ -79,12 +79,12 @@ namespace FarPoint.Win.Chart
     }
 
     /// <summary>The plot areas of a chart model, in drawing order.</summary>
-    public class PlotAreaCollection : List<PlotArea>
+    public partial class PlotAreaCollection : List<PlotArea>
     {
     }
 
     /// <summary>A box of the chart placed by its alignment (0 left or top, 1 right or bottom) in the chart.</summary>
-    public abstract class ChartArea
+    public abstract partial class ChartArea
     {
         public float AlignmentX { get; set; }
 
@@ -92,12 +92,12 @@ namespace FarPoint.Win.Chart
     }
 
     /// <summary>The legend: the names of the series beside their colours.</summary>
-    public class LegendArea : ChartArea
+    public partial class LegendArea : ChartArea
     {
     }
 
     /// <summary>A text of the chart (its title); the text may come from cells (TextDataSource).</summary>
-    public class LabelArea : ChartArea
+    public partial class LabelArea : ChartArea
     {
         public LabelArea()
         {
@@ -116,11 +116,11 @@ namespace FarPoint.Win.Chart
         public object TextDataSource { get; set; }
     }
 
-    public class LegendAreaCollection : List<LegendArea>
+    public partial class LegendAreaCollection : List<LegendArea>
     {
     }
 
-    public class LabelAreaCollection : List<LabelArea>
+    public partial class LabelAreaCollection : List<LabelArea>
     {
     }
 }
