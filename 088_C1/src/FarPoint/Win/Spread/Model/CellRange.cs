@@ -28,6 +28,8 @@ namespace FarPoint.Win.Spread.Model
             return row >= Row && row < Row + RowCount && column >= Column && column < Column + ColumnCount;
         }
 
+        public bool Intersects(int row, int column, int rowCount, int columnCount) => Intersects(new CellRange(row, column, rowCount, columnCount));
+
         public bool Intersects(CellRange other)
         {
             return other.Row < Row + RowCount && Row < other.Row + other.RowCount

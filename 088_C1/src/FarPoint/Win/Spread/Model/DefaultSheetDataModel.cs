@@ -30,7 +30,7 @@ namespace FarPoint.Win.Spread.Model
     /// The data model of a grid sheet: its cells' values, formulas and notes (grid cells hold no
     /// tag), searched for the next cell that holds something.
     /// </summary>
-    public class DefaultSheetDataModel : BaseSheetDataModel, IExpressionSupport, IOptimizedEnumerationSupport2
+    public class DefaultSheetDataModel : BaseSheetDataModel, IExpressionSupport, IOptimizedEnumerationSupport2, INameSupport
     {
         private readonly SheetView sheet;
 
@@ -38,6 +38,9 @@ namespace FarPoint.Win.Spread.Model
         {
             this.sheet = sheet;
         }
+
+        /// <summary>The sheet whose cells the model holds (references to the model name it).</summary>
+        internal SheetView Sheet => sheet;
 
         public override string GetNote(int row, int column) => sheet.Find(row, column)?.Note;
 
