@@ -80,15 +80,32 @@ namespace Microsoft.DotNet.DesignTools.Designers.Actions
     public class DesignerActionMethodItem : System.ComponentModel.Design.DesignerActionMethodItem
     {
         public DesignerActionMethodItem(System.ComponentModel.Design.DesignerActionList actionList, string memberName, string displayName)
-            : base(actionList, memberName, displayName) { }
+            : base(actionList, memberName, displayName) => _actionList = actionList;
         public DesignerActionMethodItem(System.ComponentModel.Design.DesignerActionList actionList, string memberName, string displayName, string category)
-            : base(actionList, memberName, displayName, category) { }
+            : base(actionList, memberName, displayName, category) => _actionList = actionList;
         public DesignerActionMethodItem(System.ComponentModel.Design.DesignerActionList actionList, string memberName, string displayName, string category, string description)
-            : base(actionList, memberName, displayName, category, description) { }
+            : base(actionList, memberName, displayName, category, description) => _actionList = actionList;
         public DesignerActionMethodItem(System.ComponentModel.Design.DesignerActionList actionList, string memberName, string displayName, string category, string description, bool includeAsDesignerVerb)
-            : base(actionList, memberName, displayName, category, description, includeAsDesignerVerb) { }
+            : base(actionList, memberName, displayName, category, description, includeAsDesignerVerb) => _actionList = actionList;
         public DesignerActionMethodItem(System.ComponentModel.Design.DesignerActionList actionList, string memberName, string displayName, bool includeAsDesignerVerb)
-            : base(actionList, memberName, displayName, includeAsDesignerVerb) { }
+            : base(actionList, memberName, displayName, includeAsDesignerVerb) => _actionList = actionList;
+
+        private System.ComponentModel.Design.DesignerActionList _actionList;
+
+        /// <summary>Calls the action list's method of the item's name, as the smart-tag panel does (Mono's System.Design doesn't).</summary>
+        public override void Invoke()
+        {
+            MethodInfo method = _actionList?.GetType().GetMethod(MemberName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)
+                ?? throw new InvalidOperationException("The action list has no method " + MemberName + ".");
+            try
+            {
+                method.Invoke(_actionList, null);
+            }
+            catch (TargetInvocationException e) when (e.InnerException != null)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            }
+        }
     }
 
     /// <summary>A property shown in a smart-tag panel (System.Design's own is sealed).</summary>

@@ -1,5 +1,9 @@
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Design;
 using System.Drawing;
 using System.Linq;
+using System.Windows.Forms;
 using FarPoint.Win.Chart;
 using FarPoint.Win.Chart.Design;
 using FarPoint.Win.Spread;
@@ -7,6 +11,7 @@ using FarPoint.Win.Spread.Chart;
 using GrapeCity.Win.Spread.Protocol.Endpoints.FillCollection;
 using GrapeCity.Win.Spread.Protocol.Endpoints.PlotAreaCollection;
 using GrapeCity.Win.Spread.Protocol.Endpoints.SeriesCollection;
+using GrapeCity.Win.Spread.Protocol.Endpoints.SpreadChartCollection;
 using Microsoft.DotNet.DesignTools.Client.Editors;
 using Microsoft.DotNet.DesignTools.Client.Proxies;
 using Microsoft.DotNet.DesignTools.Protocol.Exceptions;
@@ -51,6 +56,62 @@ namespace SpreadDesign.Tests
 
             Assert.Same(session.Client.GetProxy(pie.Series.Single()), second.Series);
             Assert.IsType<PieSeries>(chart.Model.PlotAreas[0].Series[0]);
+        }
+
+        [Fact]
+        public void SpreadChartEditorAddsAChartOverCellsAndItsSmartTagChangesItsType()
+        {
+            var session = new DesignerSession();
+            var form = new Container();
+            var spread = new RalraNo(LegacyBehaviors.None);
+            form.Add(spread, "fpSpread1");
+            form.Add(spread.Sheets[0], "fpSpread1_Sheet1");
+            SheetView sheet = spread.Sheets[0];
+            sheet.Cells[0, 1].Value = "North";
+            sheet.Cells[0, 2].Value = "South";
+            for (int row = 1; row <= 3; row++)
+            {
+                sheet.Cells[row, 0].Value = "Q" + row;
+                sheet.Cells[row, 1].Value = row * 10;
+                sheet.Cells[row, 2].Value = row;
+            }
+
+            // the spread chart dialog adds a bar chart; OK puts it on the sheet
+            var charts = Open(session, "FarPoint.Win.Spread.Design.SpreadChartCollectionEditor", sheet.Charts);
+            Assert.Equal("SpreadChart1", session.Client.SendRequest<AddSpreadChartResponse>(new AddSpreadChartRequest(charts, "Bar")).Item.Text);
+            Assert.Empty(sheet.Charts);
+            session.Client.SendRequest<SpreadChartCollectionOKClickResponse>(new SpreadChartCollectionOKClickRequest(charts));
+            var chart = sheet.Charts.Single();
+            Assert.Contains(chart, sheet.DrawingContainer.ContainedObjects.Cast<object>());
+
+            // over the cells: a series a column, named by the header row, its categories from the first column
+            chart.DataFormula = sheet.SheetName + "!$A$1:$C$4";
+            var bars = chart.Model.PlotAreas.Single().Series.Cast<BarSeries>().ToList();
+            Assert.Equal(new[] { "North", "South" }, bars.Select(bar => bar.SeriesName));
+            Assert.Equal(new double[] { 10, 20, 30 }, bars[0].Values);
+            Assert.Equal(new[] { "Q1", "Q2", "Q3" }, bars[1].CategoryNames);
+
+            // the chart's smart tag changes its type: the insert chart dialog's pie takes over the series and their cells
+            var designer = (IDesigner)Activator.CreateInstance(DesignerSession.ServerAssembly.GetType("GrapeCity.Win.Spread.Design.Surface.Core.SpreadChartDesigner"), true);
+            designer.Initialize(chart);
+            var changeType = ((ComponentDesigner)designer).ActionLists[0].GetSortedActionItems().OfType<DesignerActionMethodItem>().Single(item => item.MemberName == "OnChangeChartType");
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                var dialog = Application.OpenForms.OfType<InsertChart>().FirstOrDefault();
+                if (dialog == null || !dialog.Visible) return;
+                timer.Stop();
+                var list = dialog.Controls.OfType<ListBox>().Single();
+                list.SelectedItem = ChartType.Pie;
+                ((Button)dialog.AcceptButton).PerformClick();
+            };
+            timer.Start();
+            changeType.Invoke();
+            timer.Dispose();
+
+            var pies = chart.Model.PlotAreas.Single().Series.Cast<PieSeries>().ToList();
+            Assert.Equal(new double[] { 10, 20, 30 }, pies[0].Values);
+            Assert.Equal(new double[] { 1, 2, 3 }, pies[1].Values);
         }
 
         [Fact]

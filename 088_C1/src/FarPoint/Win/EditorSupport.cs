@@ -135,6 +135,9 @@ namespace FarPoint.Win
         /// <summary>The element's name on its sheet.</summary>
         public string Name { get; set; }
 
+        /// <summary>The control that shows the element, or null when it is shown by none.</summary>
+        public Control Parent { get; set; }
+
         /// <summary>The gray of the same brightness (ITU-R BT.601 weights), keeping the alpha.</summary>
         public static Color ToGrayscale(Color color)
         {

@@ -24,6 +24,9 @@ namespace FarPoint.Win.Spread
         {
             public static int LOWORD(int n) => (short)(n & 0xFFFF);
             public static int HIWORD(int n) => (short)((n >> 16) & 0xFFFF);
+
+            /// <summary>The cursor of a part that moves its window (the pivot field list's own image is not among the sources: the move cursor).</summary>
+            public static System.Windows.Forms.Cursor PivotTableFieldListCursor => System.Windows.Forms.Cursors.SizeAll;
         }
 
         [DllImport("user32.dll")]

@@ -141,20 +141,94 @@ namespace FarPoint.Win.Chart
         Pyramid
     }
 
-    /// <summary>Values of a series; their data source (a data field over cells) fills them, else they are set.</summary>
+    /// <summary>
+    /// Values of a series. A data source (a data field over cells: a list of values) fills them, again each time
+    /// it tells of a change (INotifyCollectionChanged); a value that is no number reads as NaN. Without one they are set.
+    /// </summary>
     public partial class DoubleCollection
     {
-        public object DataSource { get; set; }
+        private readonly DataSourceBinding binding;
+
+        public DoubleCollection()
+        {
+            binding = new DataSourceBinding(values =>
+            {
+                Clear();
+                foreach (object value in values)
+                    Add(value is IConvertible number && !(value is string) && !(value is DateTime) ? number.ToDouble(System.Globalization.CultureInfo.InvariantCulture) : double.NaN);
+            });
+        }
+
+        /// <summary>A collection holding the values (no data source).</summary>
+        public DoubleCollection(IEnumerable<double> values)
+            : this()
+        {
+            AddRange(values);
+        }
+
+        public object DataSource
+        {
+            get { return binding.Source; }
+            set { binding.Source = value; }
+        }
 
         public string DataField { get; set; }
     }
 
-    /// <summary>Texts of a series (category names); their data source fills them, else they are set.</summary>
+    /// <summary>Texts of a series (category names); a data source fills them as DoubleCollection's fills its values.</summary>
     public class StringCollection : List<string>
     {
-        public object DataSource { get; set; }
+        private readonly DataSourceBinding binding;
+
+        public StringCollection()
+        {
+            binding = new DataSourceBinding(values =>
+            {
+                Clear();
+                foreach (object value in values)
+                    Add(Convert.ToString(value, System.Globalization.CultureInfo.CurrentCulture));
+            });
+        }
+
+        public object DataSource
+        {
+            get { return binding.Source; }
+            set { binding.Source = value; }
+        }
 
         public string DataField { get; set; }
+    }
+
+    /// <summary>A collection's data source: the collection reads it when it is set and when it tells of a change.</summary>
+    internal sealed class DataSourceBinding
+    {
+        private readonly Action<IEnumerable> read;
+        private object source;
+
+        public DataSourceBinding(Action<IEnumerable> read)
+        {
+            this.read = read;
+        }
+
+        public object Source
+        {
+            get { return source; }
+            set
+            {
+                if (source is System.Collections.Specialized.INotifyCollectionChanged old)
+                    old.CollectionChanged -= OnChanged;
+                source = value;
+                if (value is System.Collections.Specialized.INotifyCollectionChanged notifying)
+                    notifying.CollectionChanged += OnChanged;
+                if (value is IEnumerable values && !(value is string))
+                    read(values);
+            }
+        }
+
+        private void OnChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+            read((IEnumerable)source);
+        }
     }
 
     public class DoubleCollectionCollection : List<DoubleCollection>

@@ -99,7 +99,7 @@ namespace FarPoint.Win.Chart
     {
     }
 
-    public partial class FunnelSeries : YSeries
+    public partial class FunnelSeries : BarSeries
     {
     }
 

@@ -65,11 +65,6 @@ namespace FarPoint.Win.Chart
         public float Overlap { get; set; }
     }
 
-    public partial class FunnelSeries
-    {
-        public DoubleCollection Values { get; } = new DoubleCollection();
-    }
-
     public partial class HighLowAreaSeries
     {
         public Line AreaBorder { get; set; }

@@ -18,6 +18,9 @@ namespace FarPoint.Win.Spread
         /// <summary>Set while a designer destroys the sheet's charts, so that a destroyed chart is not taken off the list it is walking.</summary>
         public bool IgnoreRemoveChartFromSheetView { get; set; }
 
+        /// <summary>Set while the sheet's cells change in bulk: the charts do not follow the cells until it is cleared.</summary>
+        public bool StopUpdatingChartDataSource { get; set; }
+
         /// <summary>Set by the sheet's designer on a new or reset sheet (the grid reads it nowhere).</summary>
         public bool Rename { get; set; }
 

@@ -289,10 +289,10 @@ namespace FarPoint.Win.Spread
 
         // row -1 is Rows.Default; a hidden column takes no room
         // sizes are kept as set (callers set fractions); painting and hit tests use whole pixels
-        internal int GetRowHeight(int row) => (int)Math.Round(GetRowSize(row));
+        public int GetRowHeight(int row) => (int)Math.Round(GetRowSize(row));
         internal float GetRowSize(int row) => rowHeights.TryGetValue(row, out float h) ? h : DefaultRowHeight;
         internal void SetRowHeight(int row, float height) { if (row < 0) DefaultRowHeight = Math.Max(0, height); else rowHeights[row] = Math.Max(0, height); }
-        internal int GetColumnWidth(int column) => (int)Math.Round(GetColumnSize(column));
+        public int GetColumnWidth(int column) => (int)Math.Round(GetColumnSize(column));
         internal float GetColumnSize(int column) => !IsColumnVisible(column) ? 0 : Owner.columnWidths.TryGetValue(column, out float w) ? w : Owner.DefaultColumnWidth;
         internal void SetColumnWidth(int column, float width) { if (column < 0) Owner.DefaultColumnWidth = Math.Max(0, width); else Owner.columnWidths[column] = Math.Max(0, width); }
 

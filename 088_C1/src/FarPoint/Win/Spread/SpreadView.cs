@@ -62,6 +62,21 @@ namespace FarPoint.Win.Spread
 
         public RalraNo Owner { get; }
 
+        /// <summary>The cells of the selected chart's data the view marks (kept; the grid paints no charts), or null.</summary>
+        public Chart.IIndicator ChartIndicator { get; private set; }
+
+        public void ShowChartIndicator(Chart.SpreadChart chart)
+        {
+            ChartIndicator = chart == null ? null : new Chart.ChartIndicatorAdapter(chart).CreateIndicator();
+            Owner.Invalidate();
+        }
+
+        public void HideChartIndicator()
+        {
+            ChartIndicator = null;
+            Owner.Invalidate();
+        }
+
         /// <summary>Which level of a map chain a built-in map is asked for.</summary>
         public enum SetInputMapOption { UpperLevel }
 

@@ -10,6 +10,8 @@ namespace FarPoint.Win.Spread.DesignTime
         public static string OpenFileTitle => nameof(OpenFileTitle);
         public static string SaveFileTitle => nameof(SaveFileTitle);
         public static string SheetViewDesigner_EditChart => nameof(SheetViewDesigner_EditChart);
+        public static string SpreadChartDesigner_QueryRenameContextMenuStrip => nameof(SpreadChartDesigner_QueryRenameContextMenuStrip);
+        public static string SpreadChartDesigner_RenameContextMenuStrip => nameof(SpreadChartDesigner_RenameContextMenuStrip);
         public static string SheetViewDesigner_QueryRenameCharts => nameof(SheetViewDesigner_QueryRenameCharts);
         public static string SheetViewDesigner_QueryRenameChartsContextMenuStrips => nameof(SheetViewDesigner_QueryRenameChartsContextMenuStrips);
         public static string SheetViewDesigner_RenameCharts => nameof(SheetViewDesigner_RenameCharts);

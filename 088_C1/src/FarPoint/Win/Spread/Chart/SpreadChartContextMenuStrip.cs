@@ -22,3 +22,15 @@ namespace FarPoint.Win.Spread.Chart
         }
     }
 }
+
+namespace FarPoint.Win.Spread.Chart
+{
+    /// <summary>Offers the chart context menus of the design surface for a chart's menu (System.ComponentModel's reference converter).</summary>
+    public class SpreadChartContextMenuStripTypeConverter : System.ComponentModel.ReferenceConverter
+    {
+        public SpreadChartContextMenuStripTypeConverter()
+            : base(typeof(SpreadChartContextMenuStrip))
+        {
+        }
+    }
+}

@@ -56,8 +56,8 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
         public bool Visible { get; set; } = true;
 
-        /// <summary>The control that shows the object, or null when it is shown by none.</summary>
-        public Control Parent { get; set; }
+        /// <summary>The objects the object holds (the sheet's drawing container: its shapes, the first at the back).</summary>
+        public Elements ContainedObjects { get; } = new Elements();
 
         public Rectangle Bounds
         {

@@ -7,7 +7,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
     /// The drawing layer of a sheet: its shapes from back to front, and the viewport (pane, its
     /// first and last cells, its offset in the control) that points are mapped against.
     /// </summary>
-    public class SpreadShapesContainer
+    public class SpreadShapesContainer : PSObject
     {
         private readonly SheetView sheet;
 
@@ -15,12 +15,6 @@ namespace FarPoint.Win.Spread.DrawingSpace
         {
             this.sheet = sheet;
         }
-
-        /// <summary>The shapes, the first at the back.</summary>
-        public Elements ContainedObjects { get; } = new Elements();
-
-        /// <summary>The control that shows the sheet's shapes (the designer sets it back after applying its dialog).</summary>
-        public System.Windows.Forms.Control Parent { get; set; }
 
         public int Count => ContainedObjects.Count;
 
