@@ -546,7 +546,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
     designerActionItemCollection.Add(new DesignerActionMethodItem(this, "RalraNoSkins", str, "autoFormat", str, false));
     // The named styles editor is offered only while the legacy Style behaviour flag is set on the
     // control.
-    if (theSpread != null && (theSpread.LegacyBehaviors & GrapeCity.Spreadsheet.LegacyBehaviors.Style) != 0)
+    if (theSpread != null && (theSpread.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.Style) != 0)
     {
         str = resMgr.GetString("namedStyles");
         designerActionItemCollection.Add(new DesignerActionMethodItem(this, "NamedStyles", str, "autoFormat", str, false));

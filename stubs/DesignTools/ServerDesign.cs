@@ -16,6 +16,37 @@ namespace Microsoft.DotNet.DesignTools.Designers
         internal override Actions.DesignerActionListCollection SdkActionLists => ActionLists;
         public new virtual System.Collections.Generic.IReadOnlyCollection<IComponent> AssociatedComponents => SystemAssociatedComponents;
         internal override System.Collections.Generic.IReadOnlyCollection<IComponent> SdkAssociatedComponents => AssociatedComponents;
+
+        /// <summary>Opens the editor of the component's property, as the property grid would (see PropertyEditing.Invoke).</summary>
+        public void InvokePropertyEditor(string propertyName) => PropertyEditing.Invoke(Component, propertyName, this);
+    }
+
+    /// <summary>Runs a property's UITypeEditor on the component in process, with the designer as its services (nothing without one).</summary>
+    internal static class PropertyEditing
+    {
+        public static void Invoke(IComponent component, string propertyName, System.ComponentModel.Design.ComponentDesigner designer)
+        {
+            PropertyDescriptor property = TypeDescriptor.GetProperties(component)[propertyName]
+                ?? throw new ArgumentException($"{component.GetType()} has no property {propertyName}.", nameof(propertyName));
+            if (!(property.GetEditor(typeof(System.Drawing.Design.UITypeEditor)) is System.Drawing.Design.UITypeEditor editor))
+                return;
+            var context = new Context(component, property, component.Site);
+            object value = editor.EditValue(context, context, property.GetValue(component));
+            if (!property.IsReadOnly)
+                property.SetValue(component, value);
+        }
+
+        private sealed class Context : ITypeDescriptorContext
+        {
+            private readonly ISite _site;
+            public Context(object instance, PropertyDescriptor property, ISite site) { Instance = instance; PropertyDescriptor = property; _site = site; }
+            public IContainer Container => _site?.Container;
+            public object Instance { get; }
+            public PropertyDescriptor PropertyDescriptor { get; }
+            public object GetService(Type serviceType) => _site?.GetService(serviceType);
+            public void OnComponentChanged() { }
+            public bool OnComponentChanging() => true;
+        }
     }
 
     public class ControlDesigner : SdkActionListsControlDesigner
@@ -27,6 +58,9 @@ namespace Microsoft.DotNet.DesignTools.Designers
         internal override Actions.DesignerActionListCollection SdkActionLists => ActionLists;
         public new virtual System.Collections.Generic.IReadOnlyCollection<IComponent> AssociatedComponents => SystemAssociatedComponents;
         internal override System.Collections.Generic.IReadOnlyCollection<IComponent> SdkAssociatedComponents => AssociatedComponents;
+
+        /// <summary>Opens the editor of the control's property, as the property grid would (see PropertyEditing.Invoke).</summary>
+        public void InvokePropertyEditor(string propertyName) => PropertyEditing.Invoke(Component, propertyName, this);
     }
 
     /// <summary>System.Design reads the SDK designer's own action list collection through its own property.</summary>
@@ -117,6 +151,15 @@ namespace Microsoft.DotNet.DesignTools.Designers.Actions
             : base(displayName, category, description) => MemberName = memberName;
 
         public string MemberName { get; }
+
+        /// <summary>The component whose property the item shows, when it is not the action list's own.</summary>
+        public IComponent RelatedComponent { get; set; }
+    }
+
+    /// <summary>A text in a smart-tag panel (System.Design's own, under the SDK's namespace).</summary>
+    public class DesignerActionTextItem : System.ComponentModel.Design.DesignerActionTextItem
+    {
+        public DesignerActionTextItem(string displayName, string category) : base(displayName, category) { }
     }
 
     /// <summary>A heading in a smart-tag panel (System.Design's own is sealed).</summary>
@@ -131,6 +174,10 @@ namespace Microsoft.DotNet.DesignTools.Designers.Actions
     {
         public event EventHandler<ComponentEventArgs> Refreshed;
         public void Refresh(IComponent component) => Refreshed?.Invoke(this, new ComponentEventArgs(component));
+
+        /// <summary>Raised when a component's smart-tag panel is to close (the client closes it).</summary>
+        public event EventHandler<ComponentEventArgs> Hidden;
+        public void HideUI(IComponent component) => Hidden?.Invoke(this, new ComponentEventArgs(component));
     }
 }
 

@@ -26,6 +26,18 @@ namespace FarPoint.Win.Spread
         /// <summary>Whether the cell editor takes the clipboard keys (cut, copy, paste).</summary>
         public bool AutoClipboard { get; set; } = true;
 
+        /// <summary>Whether the user may drag columns to other places (kept; the grid moves none by mouse).</summary>
+        public bool AllowColumnMove { get; set; }
+
+        /// <summary>Whether the user may drag rows to other places (kept; the grid moves none by mouse).</summary>
+        public bool AllowRowMove { get; set; }
+
+        /// <summary>Whether the user may zoom with the mouse wheel (kept; the grid zooms by its ZoomFactor only).</summary>
+        public bool AllowUserZoom { get; set; } = true;
+
+        /// <summary>Whether pasting into a larger selection repeats the clipboard to fill it (kept; the grid pastes once).</summary>
+        public bool ClipboardPasteToFill { get; set; }
+
         /// <summary>Whether the click that gives the grid focus also moves the active cell.</summary>
         public bool MoveActiveOnFocus { get; set; } = true;
 

@@ -9,6 +9,7 @@ namespace FarPoint.Win.Spread.DesignTime
         public static ResourceManager SerializationStatusDialogString { get; } = new KeyResourceManager();
         public static ResourceManager MessageStrings { get; } = new KeyResourceManager();
         public static ResourceManager OtherStrings { get; } = new KeyResourceManager();
+        public static ResourceManager SmartTags { get; } = new KeyResourceManager();
         public static ResourceManager Description { get; } = new KeyResourceManager();
 
         private sealed class KeyResourceManager : ResourceManager

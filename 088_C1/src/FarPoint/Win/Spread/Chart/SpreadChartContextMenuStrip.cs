@@ -6,6 +6,12 @@ namespace FarPoint.Win.Spread.Chart
     /// <summary>The context menu of a chart; it is attached to the chart it is shown for.</summary>
     public class SpreadChartContextMenuStrip : ContextMenuStripEx
     {
+        /// <summary>A menu a designer host makes for a chart; the chart it shows for is attached later.</summary>
+        public SpreadChartContextMenuStrip()
+            : this(null, null)
+        {
+        }
+
         public SpreadChartContextMenuStrip(SpreadChart chart, ToolStripRenderer renderer)
         {
             Chart = chart;
