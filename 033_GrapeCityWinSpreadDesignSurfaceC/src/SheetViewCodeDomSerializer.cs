@@ -1026,7 +1026,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                             }
 
                         }
-                        foreach (StickyNoteCommentBase note in sheetView.DrawingContainer.ContainedObjects)//get notes
+                        foreach (StickyNoteCommentBase note in System.Linq.Enumerable.OfType<StickyNoteCommentBase>(sheetView.DrawingContainer.ContainedObjects))//get notes (the container holds charts and shapes too)
                         {
                             int r = sheetView.GetNoteRowIndex(note);
                             int c = sheetView.GetNoteColumnIndex(note);

@@ -112,6 +112,28 @@ namespace SpreadDesign.Tests
             var pies = chart.Model.PlotAreas.Single().Series.Cast<PieSeries>().ToList();
             Assert.Equal(new double[] { 10, 20, 30 }, pies[0].Values);
             Assert.Equal(new double[] { 1, 2, 3 }, pies[1].Values);
+
+            // the form's code puts the chart (a component of the form, as the designer host sites it) on the sheet, with its cells
+            form.Add(chart, "fpSpread1_Sheet1_SpreadChart1");
+            string code = session.Server.WriteDesignerCode(form, out var errors);
+            Assert.Empty(errors);
+            Assert.Contains("this.fpSpread1_Sheet1.Charts.Add(this.fpSpread1_Sheet1_SpreadChart1);", code);
+            Assert.Contains("this.fpSpread1_Sheet1_SpreadChart1.DataFormula = \"Sheet1!$A$1:$C$4\";", code);
+        }
+
+        [Fact]
+        public void SpreadChartEditorRefusesAnUnknownChartKind()
+        {
+            var session = new DesignerSession();
+            var form = new Container();
+            var spread = new RalraNo(LegacyBehaviors.None);
+            form.Add(spread, "fpSpread1");
+            form.Add(spread.Sheets[0], "fpSpread1_Sheet1");
+            var charts = Open(session, "FarPoint.Win.Spread.Design.SpreadChartCollectionEditor", spread.Sheets[0].Charts);
+
+            Assert.Throws<RemoteRequestException>(() => session.Client.SendRequest<AddSpreadChartResponse>(new AddSpreadChartRequest(charts, "Doughnut")));
+            session.Client.SendRequest<SpreadChartCollectionOKClickResponse>(new SpreadChartCollectionOKClickRequest(charts));
+            Assert.Empty(spread.Sheets[0].Charts);
         }
 
         [Fact]

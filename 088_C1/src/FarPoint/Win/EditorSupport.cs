@@ -136,6 +136,7 @@ namespace FarPoint.Win
         public string Name { get; set; }
 
         /// <summary>The control that shows the element, or null when it is shown by none.</summary>
+        [System.ComponentModel.Browsable(false), System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Hidden)]
         public Control Parent { get; set; }
 
         /// <summary>The gray of the same brightness (ITU-R BT.601 weights), keeping the alpha.</summary>

@@ -13,15 +13,19 @@ namespace FarPoint.Win.Spread
         private FarPoint.Win.Spread.Chart.SpreadChartCollection charts;
 
         /// <summary>The sheet's charts, made on first use.</summary>
+        [System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Content)]
         public FarPoint.Win.Spread.Chart.SpreadChartCollection Charts => charts ?? (charts = new FarPoint.Win.Spread.Chart.SpreadChartCollection(this));
 
         /// <summary>Set while a designer destroys the sheet's charts, so that a destroyed chart is not taken off the list it is walking.</summary>
+        [System.ComponentModel.Browsable(false), System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Hidden)]
         public bool IgnoreRemoveChartFromSheetView { get; set; }
 
         /// <summary>Set while the sheet's cells change in bulk: the charts do not follow the cells until it is cleared.</summary>
+        [System.ComponentModel.Browsable(false), System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Hidden)]
         public bool StopUpdatingChartDataSource { get; set; }
 
         /// <summary>Set by the sheet's designer on a new or reset sheet (the grid reads it nowhere).</summary>
+        [System.ComponentModel.Browsable(false), System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Hidden)]
         public bool Rename { get; set; }
 
         /// <summary>The shape the note of the cell is shown in on the sheet, or null when it is shown in none.</summary>

@@ -15,6 +15,7 @@ namespace FarPoint.Win.Spread.Chart
     /// </summary>
     public class ChartShape : PSShape, IComponent
     {
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public ISite Site { get; set; }
 
         public event EventHandler Disposed;
@@ -54,6 +55,7 @@ namespace FarPoint.Win.Spread.Chart
     /// A chart on a sheet: a shape of the sheet's drawing container holding its chart model, view
     /// type and the cells its data comes from. The grid draws it as it draws its shapes.
     /// </summary>
+    [System.ComponentModel.Design.Serialization.DesignerSerializer("GrapeCity.Win.Spread.Design.Surface.Core.SpreadChartCodeDomSerializer, GrapeCity.Win.Spread.Design.Surface.Core", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
     public class SpreadChart : ChartShape
     {
         private Series lastModifiedSeries;
@@ -82,6 +84,7 @@ namespace FarPoint.Win.Spread.Chart
         public ChartDataSetting DataSetting { get; set; } = new ChartDataSetting();
 
         /// <summary>The chart's size on the sheet, in pixels.</summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public Size Size
         {
             get { return Bounds.Size; }
@@ -89,6 +92,7 @@ namespace FarPoint.Win.Spread.Chart
         }
 
         /// <summary>Set while the chart is changed in several steps: OnChanged tells nothing until it is cleared.</summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool IgnoreChanged { get; set; }
 
         /// <summary>Raised when the chart's model or data changed (OnChanged).</summary>
@@ -211,6 +215,7 @@ namespace FarPoint.Win.Spread.Chart
         }
 
         /// <summary>The chart's name on its sheet (the drawing object's name).</summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public string ChartName
         {
             get { return Name; }
@@ -224,6 +229,7 @@ namespace FarPoint.Win.Spread.Chart
         public string SheetName { get; set; }
 
         /// <summary>Set while the chart leaves one sheet for another, so that the designer does not destroy it as a chart of no sheet.</summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool IgnoreDestroyInDesignMode { get; set; }
 
         /// <summary>The chart's rectangle on the sheet, in sheet pixels.</summary>
@@ -295,6 +301,7 @@ namespace FarPoint.Win.Spread.Chart
         public ContextMenuStrip ContextMenuStrip { get; set; }
 
         /// <summary>The part of the chart selected (a SeriesInfo for a series), or null for the whole chart.</summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public object SelectedObject { get; set; }
 
         /// <summary>The sheet whose drawing container holds the chart; null before it is inserted.</summary>
