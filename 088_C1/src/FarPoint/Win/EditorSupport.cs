@@ -135,11 +135,28 @@ namespace FarPoint.Win
         /// <summary>The element's name on its sheet.</summary>
         public string Name { get; set; }
 
+        /// <summary>The control that shows the element, or null when it is shown by none.</summary>
+        [System.ComponentModel.Browsable(false), System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Hidden)]
+        public Control Parent { get; set; }
+
         /// <summary>The gray of the same brightness (ITU-R BT.601 weights), keeping the alpha.</summary>
         public static Color ToGrayscale(Color color)
         {
             int gray = (int)Math.Round(color.R * 0.299 + color.G * 0.587 + color.B * 0.114);
             return Color.FromArgb(color.A, gray, gray, gray);
+        }
+    }
+
+    /// <summary>Windowless elements (a sheet's shapes), found by name.</summary>
+    public class Elements : System.Collections.ArrayList
+    {
+        /// <summary>The element of the name, or null.</summary>
+        public ElementWindowless Find(string name)
+        {
+            foreach (object item in this)
+                if (item is ElementWindowless element && element.Name == name)
+                    return element;
+            return null;
         }
     }
 
