@@ -1,10 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Net.Http;
+using System.Threading;
 using System.Xml;
 using AspNetHost;
 using GrapeCity.QuaveRen;
 using GrapeCity.QuaveRen.Document.Section;
+using GrapeCity.QuaveRen.Web.Handlers;
 using Xunit;
 
 namespace Web.Tests
@@ -15,7 +19,12 @@ namespace Web.Tests
     /// </summary>
     public class ReportHandlerTests : IDisposable
     {
-        const string WebConfig = "<?xml version=\"1.0\"?>\n<configuration><system.web><httpHandlers>" +
+        // The keys a page's pictures are cached under end in ".ar" + major version + "Web" (GenCacheKey's form).
+        static readonly string CacheSuffix = WebCacheAccessHandler.GenCacheKey().Substring(Guid.Empty.ToString().Length);
+
+        const string WebConfig = "<?xml version=\"1.0\"?>\n<configuration>" +
+            "<appSettings><add key=\"QuaveRenWebFarmServerList\" value=\"{0}\" /></appSettings><system.web><httpHandlers>" +
+            "<add verb=\"*\" path=\"*{1}\" type=\"GrapeCity.QuaveRen.Web.Handlers.WebCacheAccessHandler, GrapeCity.QuaveRen.Web\" />" +
             "<add verb=\"*\" path=\"*.rpx\" type=\"GrapeCity.QuaveRen.Web.Handlers.RpxHandler, GrapeCity.QuaveRen.Web\" />" +
             "<add verb=\"*\" path=\"*.rdlx\" type=\"GrapeCity.QuaveRen.Web.Handlers.RdlxHandler, GrapeCity.QuaveRen.Web\" />" +
             "<add verb=\"*\" path=\"*.report\" type=\"GrapeCity.QuaveRen.Web.Handlers.CompiledReportHandler, GrapeCity.QuaveRen.Web\" />" +
@@ -28,30 +37,57 @@ namespace Web.Tests
         readonly string site = Path.Combine(Path.GetTempPath(), "handlers-" + Guid.NewGuid().ToString("N"));
         readonly SiteHost host;
         readonly HttpClient client;
+        // Another server of the web farm, named in the site's QuaveRenWebFarmServerList; it holds one picture.
+        readonly HttpListener farm = new HttpListener();
+        readonly List<string> farmRequests = new List<string>();
+        static readonly byte[] Picture = System.Text.Encoding.UTF8.GetBytes("<svg xmlns=\"http://www.w3.org/2000/svg\"/>");
 
         public ReportHandlerTests()
         {
             string bin = Directory.CreateDirectory(Path.Combine(site, "bin")).FullName;
             foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
                 File.Copy(file, Path.Combine(bin, Path.GetFileName(file)));
-            File.WriteAllText(Path.Combine(site, "Web.config"), WebConfig);
+            string farmServer = "127.0.0.1:" + FreePort();
+            File.WriteAllText(Path.Combine(site, "Web.config"), string.Format(WebConfig, farmServer, CacheSuffix));
+            farm.Prefixes.Add("http://" + farmServer + "/");
+            farm.Start();
+            new Thread(() =>
+            {
+                while (farm.IsListening)
+                {
+                    HttpListenerContext request;
+                    try { request = farm.GetContext(); }
+                    catch (Exception) { return; }
+                    lock (farmRequests) farmRequests.Add(request.Request.Url.PathAndQuery);
+                    if (request.Request.Url.AbsolutePath == "/picture.svg" + CacheSuffix)
+                        request.Response.OutputStream.Write(Picture, 0, Picture.Length);
+                    request.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
             File.WriteAllText(Path.Combine(site, "Orders.rdlx"), Report);
             var section = new SectionReport();
             section.Sections.Add(SectionType.Detail, "Detail");
             using (var writer = XmlWriter.Create(Path.Combine(site, "Regions.rpx")))
                 section.SaveLayout(writer);
 
-            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            probe.Start();
-            string url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/";
-            probe.Stop();
+            string url = "http://127.0.0.1:" + FreePort() + "/";
             host = SiteHost.Start(site, url);
             client = new HttpClient { BaseAddress = new Uri(url) };
+        }
+
+        static int FreePort()
+        {
+            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
         }
 
         public void Dispose()
         {
             host.Stop();
+            farm.Close();
             client.Dispose();
             try { Directory.Delete(site, true); }
             catch (IOException) { }
@@ -75,6 +111,30 @@ namespace Web.Tests
             var unknown = client.GetAsync("Missing.report").Result;
             Assert.Equal(500, (int)unknown.StatusCode);
             Assert.Contains("Failed to create the report of type Missing", unknown.Content.ReadAsStringAsync().Result);
+        }
+
+        [Fact]
+        public void CacheHandlerServesCachedPictures()
+        {
+            // Not in this server's cache, a picture is fetched from the farm's other servers, flagged so that they
+            // answer from their own cache only; an SVG picture goes out as such.
+            var picture = client.GetAsync("picture.svg" + CacheSuffix).Result;
+            Assert.Equal("image/svg+xml", picture.Content.Headers.ContentType.MediaType);
+            Assert.Equal(Picture, picture.Content.ReadAsByteArrayAsync().Result);
+            Assert.Equal(new[] { "/picture.svg" + CacheSuffix + "?WebFarmRequest=1" }, farmRequests);
+
+            // A key that no server holds, also asked for as "folder/file", is answered empty.
+            farmRequests.Clear();
+            var missing = client.GetAsync("missing.png" + CacheSuffix).Result;
+            Assert.Equal(200, (int)missing.StatusCode);
+            Assert.Empty(missing.Content.ReadAsByteArrayAsync().Result);
+            Assert.Equal(new[] { "/missing.png" + CacheSuffix + "?WebFarmRequest=1",
+                "/" + Path.GetFileName(site) + "/missing.png" + CacheSuffix + "?WebFarmRequest=1" }, farmRequests);
+
+            // A request of another farm server is answered from the local cache only, never passed on.
+            farmRequests.Clear();
+            Assert.Empty(client.GetByteArrayAsync("picture.svg" + CacheSuffix + "?WebFarmRequest=1").Result);
+            Assert.Empty(farmRequests);
         }
     }
 }

@@ -7,7 +7,9 @@ namespace GrapeCity.QuaveRen.Web.Handlers
 {
 	/// <summary>
 	/// Keeps the first HTML page of a section HTML export in <see cref="MainFileStream" /> and puts every other
-	/// output into the application cache under the name it returns (WebCacheAccessHandler serves such items).
+	/// output into the application cache under the name it returns, a key that ends in
+	/// <see cref="WebCacheAccessHandler.CacheKeySuffix" /> (web.config maps that extension to WebCacheAccessHandler,
+	/// which serves such items).
 	/// </summary>
 	internal sealed class HtmlCacheOutput : IOutputHtml
 	{
@@ -33,7 +35,7 @@ namespace GrapeCity.QuaveRen.Web.Handlers
 				return string.Empty;
 			}
 			string extension = info.OutputKind == HtmlOutputKind.ImagePng ? ".png" : info.OutputKind == HtmlOutputKind.ImageJpg ? ".jpg" : ".html";
-			string name = Guid.NewGuid().ToString("N") + extension;
+			string name = Guid.NewGuid().ToString("N") + extension + WebCacheAccessHandler.CacheKeySuffix;
 			_cache.Insert(name, content.ToArray(), null, Cache.NoAbsoluteExpiration, _slidingExpiration);
 			return name;
 		}

@@ -3,6 +3,7 @@ using System.IO;
 using System.Web;
 using System.Net;
 using System.Configuration;
+using GrapeCity.QuaveRen.Web.Internal;
 
 namespace GrapeCity.QuaveRen.Web.Handlers
 {
@@ -17,7 +18,7 @@ namespace GrapeCity.QuaveRen.Web.Handlers
 		/// The suffix embeds the assembly version, so keys made by one version are not recognized
 		/// by another.
 		/// </summary>
-		internal static string CacheKeySuffix = ".ar" + AssemblyConfig.Version + "Web";
+		internal static string CacheKeySuffix = ".ar" + AssemblyVersionInfo.MajorVersion + "Web";
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="WebCacheAccessHandler" /> class
