@@ -382,7 +382,7 @@ namespace GrapeCity.QuaveRen.Design
 
 			// Nothing happens when there is no primary selection or its site has no
 			// DesignerActionUIService.
-			var service = component.Site.GetService(typeof(DesignerActionUIService)) as DesignerActionUIService;
+			var service = component.Site.GetService(typeof(DdrDesigner.Services.UI.DesignerActionUIService)) as DdrDesigner.Services.UI.DesignerActionUIService;
 			service?.ShowUI(component);
 		}
 
@@ -421,8 +421,8 @@ namespace GrapeCity.QuaveRen.Design
 		internal virtual void InitToolbox()
 		{
 			var designer = _host.GetDesigner(_host.RootComponent);
-			if (designer is ReportDesigner)
-				((ReportDesigner)designer).InitializeToolbox(EnableOleObject);
+			if (designer is ArDesigner.ReportDesigner.ReportDesigner)
+				((ArDesigner.ReportDesigner.ReportDesigner)designer).InitializeToolbox(EnableOleObject);
 			else if (designer is ReportDefinitionDesigner)
 				((ReportDefinitionDesigner)designer).InitToolbox();
 		}

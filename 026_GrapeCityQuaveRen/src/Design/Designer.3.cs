@@ -39,7 +39,7 @@ namespace GrapeCity.QuaveRen.Design
 		{
 			_license = LicenseManager.Validate(typeof(Designer), this);
 			//make sure that viewer is also validated
-			var licVwr = LicenseManager.Validate(typeof(Viewer.Win.Viewer));
+			LicenseManager.Validate(typeof(Viewer.Win.Viewer));
 		}
 
 		#endregion Constructor (designer)
@@ -483,7 +483,7 @@ namespace GrapeCity.QuaveRen.Design
 				throw new NullReferenceException("object 'section' can't be null");
 			}
 
-			if (ReportType == DesignerReportType.SectionReport)
+			if (ReportType == DesignerReportType.Section)
 			{
 				return GetPointForSectionReport(section, point);
 			}
@@ -540,7 +540,7 @@ namespace GrapeCity.QuaveRen.Design
 		/// <returns>The report section that is under the point.</returns>
 		public object SectionAt(Point point)
 		{
-			if (ReportType == DesignerReportType.SectionReport)
+			if (ReportType == DesignerReportType.Section)
 			{
 				return SectionByPoint(point);
 			}
@@ -670,7 +670,7 @@ namespace GrapeCity.QuaveRen.Design
 			static Dictionary<DesignerAction, CommandID> __actionsMap;
 			static Dictionary<CommandID, DesignerAction> __reverseActionsMap;
 
-			private IServiceContainer HostingServiceContainer => _designer._hostingServiceContainer;
+			private ServiceContainer HostingServiceContainer => _designer._hostingServiceContainer;
 			private ArDesigner.ReportDesigner.ReportDesigner _reportDesigner;
 			public ArDesigner.ReportDesigner.ReportDesigner ReportDesigner => _reportDesigner;
 
@@ -756,7 +756,7 @@ namespace GrapeCity.QuaveRen.Design
 				_report.LocateCredentials += _designer.OnLocateCredentialsSection;
 
 				var commandService =
-					(IMenuCommandService)_report.Site.GetService(typeof(IMenuCommandService));
+					(IMenuCommandService)((IComponent)_report).Site.GetService(typeof(IMenuCommandService));
 
 				// The Properties command is created once per implementation object and added only
 				// when the command service does not already have it, so a reattach does not
@@ -822,7 +822,7 @@ namespace GrapeCity.QuaveRen.Design
 
 			public void NewReport(DesignerReportType reportType)
 			{
-				if (reportType != DesignerReportType.SectionReport)
+				if (reportType != DesignerReportType.Section)
 				{
 					throw new ArgumentException("Specified report type not supported");
 				}

@@ -698,7 +698,7 @@ namespace GrapeCity.QuaveRen.Design
 				{
 					throw new ArgumentException("Specified report type not supported");
 				}
-				var reportType1 = DesignerReportType.Page == reportType ? ReportType.Page : ReportType.Rdl;
+				var reportType1 = DesignerReportType.Page == reportType ? DdrDesigner.ReportType.Fpl : DdrDesigner.ReportType.Normal;
 				var loader = new HostingDesignerLoader(_designer._hostingServiceContainer, Resources.CommonResources.PageReportDefaultTitle, reportType1, string.Empty);
 				Load(loader);
 			}

@@ -542,9 +542,9 @@ namespace GrapeCity.QuaveRen.Design
                 if (ActiveTab != DesignerTab.Preview)
                     throw new InvalidOperationException("Report Viewer instance available only in preview mode");
                 var designer = _host.GetDesigner(_host.RootComponent);
-                if (designer is ReportDesigner.ReportDesigner)
+                if (designer is ArDesigner.ReportDesigner.ReportDesigner)
                 {
-                    return ((ReportDesigner.ReportDesigner)designer).ReportViewer;
+                    return ((ArDesigner.ReportDesigner.ReportDesigner)designer).ReportViewer;
                 }
                 if (designer is DdrDesigner.Designers.ReportDefinitionDesigner)
                 {
@@ -688,9 +688,8 @@ namespace GrapeCity.QuaveRen.Design
         public bool SnapGrid
         {
             get { return DataDynamics.Globalization.Globals.SnapGrid; }
-            // True selects SnapX and false selects SnapToGrid; the getter reads the separate
-            // SnapGrid flag.
-            set { DataDynamics.Globalization.Globals.LayoutMode = value ? LayoutMode.SnapX : LayoutMode.SnapToGrid; }
+            // Sets or clears the SnapGrid flag of the layout mode, which the getter reads.
+            set { DataDynamics.Globalization.Globals.LayoutMode = value ? DataDynamics.Globalization.Globals.LayoutMode | LayoutMode.SnapGrid : DataDynamics.Globalization.Globals.LayoutMode & ~LayoutMode.SnapGrid; }
         }
 
         [Category("Design")]

@@ -503,6 +503,10 @@ namespace GrapeCity.QuaveRen.Design
         /// PageHeader is set to 90 and MouseModeSelect to 95.
         /// </summary>
         StyleSheetEditor,
+        /// <summary>
+        /// Query a value of the designer (always enabled).
+        /// </summary>
+        QueryValue,
     }
     /// <summary>
     /// Defines the designer type for use by the DesignSurface class.
@@ -1181,6 +1185,10 @@ namespace GrapeCity.QuaveRen.Design
         /// Dimension lines will be shown during report layout.
         /// </summary>
         DimHelperLines = 4,
+        /// <summary>
+        /// All the layout characteristics above.
+        /// </summary>
+        AllLayout = SnapGrid | SnapLines | DimHelperLines,
     }
     /// <summary>
     /// Units of measurement that can be used by the designer and surface.

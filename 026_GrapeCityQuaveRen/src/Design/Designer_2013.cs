@@ -87,9 +87,9 @@ namespace GrapeCity.QuaveRen.Design {
 				object? value = null;
 				switch (tag)
 				{
-					case DesignerAction.FontName:
-					case DesignerAction.FontStyle:
-					case DesignerAction.FontSize:
+					case DesignerAction.FormatFontName:
+					case DesignerAction.FormatStyle:
+					case DesignerAction.FormatFontSize:
 					case DesignerAction.ZoomValue:
 						value = GetToolStripValue(item);
 						break;
@@ -186,7 +186,7 @@ namespace GrapeCity.QuaveRen.Design {
 				}
 				// Parents are visited deepest first (reversed flat order), so a nested drop-down's
 				// enabled state is settled before the drop-down that contains it is judged.
-				foreach (var dropDownItem in allItems.Reverse().OfType<ToolStripDropDownItem>().Where(i => i.HasDropDownItems))
+				foreach (var dropDownItem in Enumerable.Reverse(allItems).OfType<ToolStripDropDownItem>().Where(i => i.HasDropDownItems))
 				{
 					if (dropDownItem.DropDownItems.OfType<ToolStripItem>().Any())
 					{

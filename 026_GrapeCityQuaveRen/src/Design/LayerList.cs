@@ -124,13 +124,13 @@ namespace GrapeCity.QuaveRen.Design
             _collectionToolbar = new ToolbarEx(provider, themeManager);
             _collectionToolbar.AccessibleName = CommonSmartPanel.ToolbarName;
             _collectionToolbar.Enabled = false;
-            _btnNew = new ToolbarButton { Image = CommonSmartPanel.Add, Text = CommonSmartPanel.NewButtonText, Alignment = LeftRightAlignment.Left };
+            _btnNew = new ToolbarButton(provider) { Image = CommonSmartPanel.Add, Text = CommonSmartPanel.NewButtonText, Alignment = LeftRightAlignment.Left };
             _btnNew.Control.AccessibleName = CommonSmartPanel.NewButtonName;
-            _btnRemove = new ToolbarButton { Image = CommonSmartPanel.Remove, Text = CommonSmartPanel.RemoveButtonText, Alignment = LeftRightAlignment.Left };
+            _btnRemove = new ToolbarButton(provider) { Image = CommonSmartPanel.Remove, Text = CommonSmartPanel.RemoveButtonText, Alignment = LeftRightAlignment.Left };
             _btnRemove.Control.AccessibleName = CommonSmartPanel.RemoveButtonName;
-            _btnBringToFront = new ToolbarButton { Image = Images.CmdBringToFront, Text = CommonResources.cbBringToFront, Alignment = LeftRightAlignment.Left };
+            _btnBringToFront = new ToolbarButton(provider) { Image = Images.CmdBringToFront, Text = CommonResources.cbBringToFront, Alignment = LeftRightAlignment.Left };
             _btnBringToFront.Control.AccessibleName = CommonSmartPanel.BringToFrontButtonName;
-            _btnSendToBack = new ToolbarButton { Image = Images.CmdSendToBack, Text = CommonResources.cbSendToBack, Alignment = LeftRightAlignment.Left };
+            _btnSendToBack = new ToolbarButton(provider) { Image = Images.CmdSendToBack, Text = CommonResources.cbSendToBack, Alignment = LeftRightAlignment.Left };
             _btnSendToBack.Control.AccessibleName = CommonSmartPanel.SendToBackButtonName;
             _collectionToolbar.Items.Add(_btnNew);
             _collectionToolbar.Items.Add(_btnRemove);

@@ -279,7 +279,7 @@ namespace GrapeCity.QuaveRen.Design
 		{
 			_visible = _dataGrid.Visible;
 			// RDL reports skip active-layer syncing when the grid is shown or hidden.
-			if (_report == null || _designer == null || _designer.ReportType == ReportType.RDL) return;
+			if (_report == null || _designer == null || _designer.ReportType == DesignerReportType.Rdl) return;
 			SelectActiveLayer();
 
 			if (!DesignMode)

@@ -31,6 +31,8 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.SmartPanelUITypeEditors;
 
 namespace GrapeCity.QuaveRen.Design
 {
+	using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
+
 	/// <summary>
 	/// Maps a (component type, property name) pair to the design-time attributes the property grid
 	/// should see, such as converters, editors, default values and default length units. Lookups

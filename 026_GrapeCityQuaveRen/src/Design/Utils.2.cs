@@ -357,7 +357,7 @@ namespace GrapeCity.QuaveRen.Design
 			{
 				case BorderStyle.Dotted:
 					pen.DashStyle = DashStyle.Dot;
-					pen.DashCap = DashCap.Round;
+					pen.DashCap = System.Drawing.Drawing2D.DashCap.Round;
 					break;
 				case BorderStyle.Dashed:
 					pen.DashStyle = DashStyle.Dash;

@@ -27,6 +27,8 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 
 namespace GrapeCity.QuaveRen.Design
 {
+	using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
+
 	internal static partial class Utils
 	{
 		public static Guid GetUserContextForComponent(object selection, IDesignerHost host)

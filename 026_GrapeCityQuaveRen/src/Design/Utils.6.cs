@@ -16,6 +16,8 @@ using GrapeCity.QuaveRen.Rendering;
 
 namespace GrapeCity.QuaveRen.Design
 {
+	using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
+
     internal static partial class Utils
     {
         public static void SiteReportComponent(IDesignerHost designerHost, IComponent component)

@@ -33,6 +33,8 @@ using Tools = GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 
 namespace GrapeCity.QuaveRen.Design
 {
+	using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
+
 	internal static partial class Utils
 	{
 		

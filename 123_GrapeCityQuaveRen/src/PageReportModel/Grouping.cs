@@ -151,6 +151,27 @@ namespace GrapeCity.QuaveRen.PageReportModel
       set { _pageBreak = value; }
     }
 
+    /// <summary>Whether the group starts on a new page: the start side of PageBreak's location.</summary>
+    public bool PageBreakAtStart
+    {
+      get { return _pageBreak != null && (_pageBreak.BreakLocation == BreakLocation.Start || _pageBreak.BreakLocation == BreakLocation.StartAndEnd); }
+      set { SetBreakLocation(value, PageBreakAtEnd); }
+    }
+
+    /// <summary>Whether a page break follows the group: the end side of PageBreak's location.</summary>
+    public bool PageBreakAtEnd
+    {
+      get { return _pageBreak != null && (_pageBreak.BreakLocation == BreakLocation.End || _pageBreak.BreakLocation == BreakLocation.StartAndEnd); }
+      set { SetBreakLocation(PageBreakAtStart, value); }
+    }
+
+    private void SetBreakLocation(bool atStart, bool atEnd)
+    {
+      if (_pageBreak == null)
+        _pageBreak = new PageBreak();
+      _pageBreak.BreakLocation = atStart ? (atEnd ? BreakLocation.StartAndEnd : BreakLocation.Start) : (atEnd ? BreakLocation.End : BreakLocation.None);
+    }
+
     public ExpressionInfo PageName
     {
       get { return _pageName; }

@@ -322,7 +322,7 @@ namespace GrapeCity.QuaveRen.Design.DesignerHost
 				return false;
 			}
 			// Hidden for FPL reports and while the master itself is being edited.
-			return !(page.IsFplReport() || service.IsMaster);
+			return !(GrapeCity.QuaveRen.Design.Utils.IsFplReport(page) || service.IsMaster);
 		}
 
 		private void FillDdrMenu(

@@ -18,6 +18,9 @@ using PrField = GrapeCity.QuaveRen.PageReportModel.Field;
 
 namespace GrapeCity.QuaveRen.Design.ReportsLibrary
 {
+	using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
+	using Container = GrapeCity.QuaveRen.PageReportModel.Container;
+
 	/// <summary>
 	/// Collects reusable report elements from page and section reports into a tree under Root. Each
 	/// report becomes a child of Root, and each supported element becomes a child of that report

@@ -102,9 +102,9 @@ namespace GrapeCity.QuaveRen.Design.Resources {
             }
         }
 
-        internal static string Add {
+        internal static global::System.Drawing.Bitmap Add {
             get {
-                return ResourceManager.GetString("Add", resourceCulture);
+                return (global::System.Drawing.Bitmap)ResourceManager.GetObject("Add", resourceCulture);
             }
         }
 
@@ -360,9 +360,9 @@ namespace GrapeCity.QuaveRen.Design.Resources {
             }
         }
 
-        internal static string Down {
+        internal static global::System.Drawing.Bitmap Down {
             get {
-                return ResourceManager.GetString("Down", resourceCulture);
+                return (global::System.Drawing.Bitmap)ResourceManager.GetObject("Down", resourceCulture);
             }
         }
 
@@ -1014,9 +1014,9 @@ namespace GrapeCity.QuaveRen.Design.Resources {
             }
         }
 
-        internal static string Remove {
+        internal static global::System.Drawing.Bitmap Remove {
             get {
-                return ResourceManager.GetString("Remove", resourceCulture);
+                return (global::System.Drawing.Bitmap)ResourceManager.GetObject("Remove", resourceCulture);
             }
         }
 
@@ -1242,9 +1242,9 @@ namespace GrapeCity.QuaveRen.Design.Resources {
             }
         }
 
-        internal static string Up {
+        internal static global::System.Drawing.Bitmap Up {
             get {
-                return ResourceManager.GetString("Up", resourceCulture);
+                return (global::System.Drawing.Bitmap)ResourceManager.GetObject("Up", resourceCulture);
             }
         }
 
