@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.ComponentModel.Design;
+using System.ComponentModel.Design.Serialization;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -74,6 +75,35 @@ namespace GrapeCity.QuaveRen.Tests
 				var saved = (TextBox)loaded.Sections["Detail"].Controls["TextBox1"];
 				Assert.Equal("Customer", saved.DataField);
 				Assert.Equal(0.5f, saved.Location.X, 3);
+			}
+		}
+
+		/// <summary>
+		/// Copy and paste in the component tray: the serialization service the Designer registers for a section
+		/// report writes the selected tray component, and pasting reads it back into the host's container under a
+		/// new name with its property values.
+		/// </summary>
+		[Fact]
+		public void TrayComponentIsPastedUnderANewName()
+		{
+			var report = new SectionReport();
+			var host = NewHost();
+			using ((IDisposable)host)
+			{
+				host.Container.Add(report, report.Name);
+				var timer = new System.Windows.Forms.Timer { Interval = 250 };
+				host.Container.Add(timer, "timer1");
+				var service = (IDesignerSerializationService)Activator.CreateInstance(typeof(SectionReport).Assembly.GetType(
+					"GrapeCity.QuaveRen.Design.DesignerHost.DesignerSerializationService", true), host);
+				var data = service.Serialize(new object[] { timer });
+				service.GetType().GetProperty("CreateNewNames").SetValue(service, true);
+
+				var pasted = service.Deserialize(data).OfType<System.Windows.Forms.Timer>().Single();
+
+				Assert.NotSame(timer, pasted);
+				Assert.Equal(250, pasted.Interval);
+				Assert.Same(host.Container, pasted.Site.Container);
+				Assert.NotEqual("timer1", pasted.Site.Name);
 			}
 		}
 	}

@@ -352,7 +352,7 @@ namespace GrapeCity.QuaveRen.Design
 		/// With no designer service the default bool is returned, so every button ends up disabled.
 		/// </summary>
 		private bool QueryActionEnabled(DesignerAction action)
-			=> listBase.DesignerService.IfNotNull(x => x.QueryActionEnabled(action));
+			=> GrapeCity.Enterprise.Data.DataEngine.Extensions.FunctionalExtensions.IfNotNull(listBase.DesignerService, x => x.QueryActionEnabled(action));
 
 		#region FOR_TESTS_ONLY
 		/// <summary>

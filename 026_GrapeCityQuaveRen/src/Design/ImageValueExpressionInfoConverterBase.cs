@@ -78,7 +78,7 @@ namespace GrapeCity.QuaveRen.Design
                         }
                         return new StandardValuesCollection(items);
                     case ImageSource.Database:
-                        var themeService = Utils.GetServiceFromTypeDescriptorContext(typeof(ITheme), context) as ITheme;
+                        var themeService = Utils.GetServiceFromTypeDescriptorContext(typeof(Expressions.ITheme), context) as Expressions.ITheme;
                         // Without a theme or its images, only the data-field values are offered.
                         if (themeService == null || themeService.Theme == null || themeService.Theme.Images == null)
                         {
@@ -89,7 +89,7 @@ namespace GrapeCity.QuaveRen.Design
                         // array is sized for both lists.
                         var values = new object[themeService.Theme.Images.Count + dataBaseItems.Count];
                         var j = 0;
-                        foreach (Rdl.Themes.Image img in themeService.Theme.Images)
+                        foreach (Expressions.Remote.GlobalDataTypes.Image img in themeService.Theme.Images)
                         {
                             // Each theme image is offered as an expression selecting its
                             // ImageData, converted to the type this converter produces.

@@ -32,6 +32,9 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.SmartPanelUITypeEditors;
 namespace GrapeCity.QuaveRen.Design
 {
 	using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
+	using ErrorCorrectionLevel = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode.ErrorCorrectionLevel;
+	using Mask = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode.Mask;
+	using ShapeStyle = GrapeCity.QuaveRen.Extensibility.Rendering.Components.ShapeStyle;
 
 	/// <summary>
 	/// Maps a (component type, property name) pair to the design-time attributes the property grid

@@ -447,7 +447,7 @@ namespace GrapeCity.QuaveRen.Design
                 // New keys are collected first and added after the loop over the resources, so the
                 // collection is not modified while it is being read.
                 Dictionary<string, string> newResources = new Dictionary<string, string>();
-                Collection<KeyValuePair<string, string>> resources = resource.GetResourcesByItemName(oldItemName);
+                IEnumerable<KeyValuePair<string, string>> resources = resource.GetResourcesByItemName(oldItemName);
                 foreach (KeyValuePair<string, string> oldResource in resources)
                 {
                     string property = oldResource.Key;

@@ -530,7 +530,7 @@ namespace GrapeCity.QuaveRen.Design
 		public static DdrDesigner.Tools.DesignSize EnsureSize( DdrDesigner.Tools.DesignSize size )
 		{
 			// Each dimension is rounded in its own original unit.
-			return new Tools.DesignSize( ToDisplayLength( size.Width ), ToDisplayLength( size.Height ) );
+			return new DdrDesigner.Tools.DesignSize( ToDisplayLength( size.Width ), ToDisplayLength( size.Height ) );
 		}
 
         public static T Evaluate<T>(this IExpressionEvaluatorService evaluator, ExpressionInfo exp)

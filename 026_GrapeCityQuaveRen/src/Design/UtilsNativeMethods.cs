@@ -7,7 +7,8 @@ namespace GrapeCity.QuaveRen
 	/// <summary>
 	/// The declarations the designer's utilities (Design/Utils.3.cs, Utils.4.cs) and its rich text box
 	/// (Design/RichTextBoxFixed.cs) call: key and mouse input replay, window theme removal, the common
-	/// controls' version and the rich edit text messages. Windows only.
+	/// controls' version, the rich edit text messages and the list view's focus cue message
+	/// (Controls/ListViewWithoutFocusCues.cs). Windows only.
 	/// </summary>
 	internal sealed partial class NativeMethods
 	{
@@ -25,6 +26,9 @@ namespace GrapeCity.QuaveRen
 
 		[DllImport("user32.dll")]
 		public static extern uint SendInput(uint nInputs, ref INPUT64 pInputs, int cbSize);
+
+		[DllImport("user32.dll")]
+		public static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
 		[DllImport("uxtheme.dll", CharSet = CharSet.Unicode)]
 		public static extern int SetWindowTheme(IntPtr hWnd, string pszSubAppName, string pszSubIdList);

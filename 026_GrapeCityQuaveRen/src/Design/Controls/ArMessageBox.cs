@@ -36,6 +36,13 @@ namespace GrapeCity.QuaveRen.Design.Controls
 			AcceptButton = CancelButton = ok;
 		}
 
+		/// <summary>Shows the message with its details as a modal dialog of the owner.</summary>
+		public static DialogResult Show(IWin32Window owner, string details, string message, string caption, MessageBoxIcon icon)
+		{
+			using (var box = new ArMessageBox(details, message, caption, icon))
+				return box.ShowDialog(owner);
+		}
+
 		private static Icon GetIcon(MessageBoxIcon icon)
 		{
 			switch (icon)

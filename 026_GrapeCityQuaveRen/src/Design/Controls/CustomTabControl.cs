@@ -6,6 +6,8 @@ using System.Windows.Forms;
 
 namespace GrapeCity.QuaveRen.Design.Controls
 {
+	using TabAlignment = System.Windows.Forms.TabAlignment;
+
 	/// <summary>
 	/// Tab control that paints its tabs through a TabStyleProvider chosen by DisplayStyle (classic
 	/// tabs, or rounded buttons); with TabStyle.None it keeps the system's drawing. ActiveIndex is the

@@ -9,6 +9,8 @@ using System.Windows.Forms.VisualStyles;
 
 namespace GrapeCity.QuaveRen.Design.Controls
 {
+	using TabAlignment = System.Windows.Forms.TabAlignment;
+
     /// <summary>
     /// Draws tabs as rounded buttons separated by vertical lines. Its border path handles only Top
     /// and Bottom alignment.

@@ -8,6 +8,8 @@ using System.Windows.Forms.VisualStyles;
 
 namespace GrapeCity.QuaveRen.Design.Controls
 {
+	using TabAlignment = System.Windows.Forms.TabAlignment;
+
     /// <summary>
     /// Classic tabs. The selected tab is enlarged and unselected tabs are shrunk, so the selected
     /// tab stands out.

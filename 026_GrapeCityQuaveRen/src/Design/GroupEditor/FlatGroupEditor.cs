@@ -30,9 +30,9 @@ namespace GrapeCity.QuaveRen.Design.GroupEditor
 		{
 			var lineColor = Color.FromArgb(0xE0, 0xE0, 0xE0);
 			var flags = 
-				DeviceContextValues.DCX_WINDOW 
-				| DeviceContextValues.DCX_CACHE 
-				| DeviceContextValues.DCX_LOCKWINDOWUPDATE;
+				DeviceContextValues.Window 
+				| DeviceContextValues.Cache 
+				| DeviceContextValues.LockWindowUpdate;
 			var handle = Handle;
 			var regionHandle = IntPtr.Zero;
 			// Draws through a window DC from GetDCEx instead of e.Graphics, so the line is painted

@@ -1042,7 +1042,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 			// Data source types are compared by type name rather than by type identity.
 			if (_report.DataSource?.GetType().Name == typeof(CsvDataSource).Name)
 			{
-				_asyncFieldInfo = new AsyncCsvFieldInfo(_report.DataSource);
+				_asyncFieldInfo = new AsyncCsvFieldInfo(_report.DataSource, _report.ResourceLocator);
 				_asyncFieldInfo.ResultReady += OnCsvFieldsReady;
 			}
 			else if (_report.DataSource?.GetType().Name == typeof(XMLDataSource).Name)
@@ -1313,8 +1313,8 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 		{
 			switch (e.Type)
 			{
-				case LayoutChangeType.Loaded:
-				case LayoutChangeType.TabChange:
+				case LayoutChangeType.ReportLoad:
+				case LayoutChangeType.ReportClear:
 					{
 						UnsubscribeFromDesignerEvents();
 						// On load or tab change the report object may differ, so designer events

@@ -455,7 +455,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 
             var componentDesigner = designerHost.GetDesigner(component);
             Guid uiContext;
-            if (componentDesigner is ReportDesigner)
+            if (componentDesigner is DdrDesigner.Designers.ReportDesigner)
                 uiContext = CommandConstants.ReportUIContext;
             else
                 uiContext = (componentDesigner as ReportComponentDesigner)?.ControlGlyph.UIContext ?? CommandConstants.DefaultUIContext;
@@ -1087,7 +1087,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
         /// </summary>
         private IEnumerable<IExplorerItem> CreateEmbeddedImagesSubtree(Report report)
         {
-            var theme = GetService<ITheme>("Expected to have access to the Theme service").Theme;
+            var theme = GetService<Expressions.ITheme>("Expected to have access to the Theme service").Theme;
 
             var themeImageNodes = theme.Images.Select(img => CreateExplorerItem(img.Name,
                 NoItems,
@@ -1821,7 +1821,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
             if (component is Page)
             {
                 // The label comes from the page's position among its parent's components.
-                var index = ((IReportComponentContainer)component.Parent).Components.Cast<IReportComponent>().IndexOf(component);
+                var index = FunctionalExtensions.IndexOf(((IReportComponentContainer)component.Parent).Components.Cast<IReportComponent>(), component);
                 label = string.Format(CommonResources.PageNameFormat, index + 1);
                 image = PageNodeImage;
             }
@@ -1959,7 +1959,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 
         private void OpenSmartPanel()
         {
-            GetService<DesignerActionUIService>("Unable to retrieve DesignerActionUIService").ShowUI(new ReportExplorerWizardProvider(this));
+            GetService<DdrDesigner.Services.UI.DesignerActionUIService>("Unable to retrieve DesignerActionUIService").ShowUI(new ReportExplorerWizardProvider(this));
         }
 
         protected override void OnContentsVisibilityChanged()
@@ -2939,7 +2939,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
             {
                 if (_model.IsEmbeddedImageNodeSelected)
                 {
-                    var reportDesigner = _model.DesignerHost?.GetDesigner(_model.Report) as ReportDesigner;
+                    var reportDesigner = _model.DesignerHost?.GetDesigner(_model.Report) as DdrDesigner.Designers.ReportDesigner;
                     if (reportDesigner != null)
                     {
                         return ReportSmartPanelBuilder.BuildReportResourcesSmartPanel(reportDesigner);
@@ -2952,7 +2952,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
                     if (reportParameter == null)
                         return null;
 
-                    var reportDesigner = _model.DesignerHost?.GetDesigner(_model.Report) as ReportDesigner;
+                    var reportDesigner = _model.DesignerHost?.GetDesigner(_model.Report) as DdrDesigner.Designers.ReportDesigner;
                     if (reportDesigner != null)
                     {
                         return ReportSmartPanelBuilder.BuildReportParametersSmartPanel(reportDesigner, reportParameter);
@@ -2965,8 +2965,8 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
                     // in reference mode and not the embedded node.
                     var dataSource = _model.SharedDataSource ?? (DataSource)_model.SelectedItem.Tag;
                     var mode = _model.SharedDataSource != null
-                        ? DataSourceSmartPanelMode.DataSourceReference
-                        : DataSourceSmartPanelMode.Embedded;
+                        ? DataSourceSmartPanelMode.SharedDataSource
+                        : DataSourceSmartPanelMode.DataSource;
                     return DataSourceSmartPanelBuilder.BuildMainSmartPanel(_model.ServiceProvider, dataSource, mode);
                 }
 

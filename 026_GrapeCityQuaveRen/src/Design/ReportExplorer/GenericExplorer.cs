@@ -317,9 +317,8 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 			Predicate<TreeNode> pred = node => node.Tag == tag;
 			Func<TreeNode, IEnumerable<TreeNode>> iterator = node => node.Nodes.Cast<TreeNode>();
 
-			return treeView.Nodes
-				.Cast<TreeNode>()
-				.BreadthFindFirst(iterator, pred);
+			return FunctionalExtensions.BreadthFindFirst(treeView.Nodes
+				.Cast<TreeNode>(), iterator, pred);
 		}
 
 		private void ModelItemLabelChanged(IExplorerItem item)
@@ -551,9 +550,8 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 
 				Predicate<TreeNode> pred = node => node.Tag == modelSelectedItem;
 				Func<TreeNode, IEnumerable<TreeNode>> iterator = node => node.Nodes.Cast<TreeNode>();
-				var newSelectedNode = treeView.Nodes
-					.Cast<TreeNode>()
-					.BreadthFindFirst(iterator, pred);
+				var newSelectedNode = FunctionalExtensions.BreadthFindFirst(treeView.Nodes
+					.Cast<TreeNode>(), iterator, pred);
 				_ignoreSelectionChanged = true;
 				treeView.SelectedNode = newSelectedNode;
 				if (newSelectedNode != null)

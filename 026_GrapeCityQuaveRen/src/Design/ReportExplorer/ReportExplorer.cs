@@ -57,7 +57,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 			// The Add button only opens its drop-down. Its commands live on the menu items below.
 			tsddbAdd.Tag = null;
 
-			addDataSetToolStripMenuItem.Image = Ddr.Resources.MakeTransparent(CommonResources.dataSet);
+			addDataSetToolStripMenuItem.Image = Resources.Ddr.Resources.MakeTransparent(CommonResources.dataSet);
 			addDataSetToolStripMenuItem.ToolTipText = CommonResources.DataExplorerAddDataSet;
 			addDataSetToolStripMenuItem.Text = CommonResources.DataExplorerAddDataSet;
 			addDataSetToolStripMenuItem.Tag = DdrCommands.DataExplorerAddDataSet;
@@ -65,7 +65,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 			// item runs its command through its own Click handler.
 			addDataSetToolStripMenuItem.Click += (o, args) => { ExecuteCommand((CommandID)addDataSetToolStripMenuItem.Tag); };
 
-			addDataSourceToolStripMenuItem.Image = Ddr.Resources.MakeTransparent(CommonResources.CoreDataExplorerDataSource);
+			addDataSourceToolStripMenuItem.Image = Resources.Ddr.Resources.MakeTransparent(CommonResources.CoreDataExplorerDataSource);
 			addDataSourceToolStripMenuItem.ToolTipText = CommonResources.DataExplorerAddDataSource;
 			addDataSourceToolStripMenuItem.Text = CommonResources.DataExplorerAddDataSource;
 			addDataSourceToolStripMenuItem.Tag = DdrCommands.DataExplorerAddDataSource;

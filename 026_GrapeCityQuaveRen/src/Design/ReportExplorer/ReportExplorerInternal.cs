@@ -340,8 +340,8 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 				case DesignerReportType.Section:
 					result = CreateARModel();
 					break;
-				case DesignerReportType.RdlcSection:
-				case DesignerReportType.RdlSection:
+				case DesignerReportType.Page:
+				case DesignerReportType.Rdl:
 					result = CreateDDRModel();
 					break;
 				default:

@@ -37,7 +37,7 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
 			}
 		}
 
-		internal static Stream ToStream(string str)
+		internal static Stream ToStream(this string str)
 		{
 			var stream = new MemoryStream();
 			// The writer is left open because disposing it would also close the MemoryStream; the

@@ -196,7 +196,7 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
                 // Continuous page reports share the Page library, so both designer kinds map to
                 // the same filter.
                 case DesignerReportType.Page:
-                case DesignerReportType.PageContinuous:
+                case DesignerReportType.Rdl:
                     reportTypeFilter = ReportsLibraryReportType.Page;
                     break;
                 case DesignerReportType.Section:

@@ -20,6 +20,7 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
 {
 	using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
 	using Container = GrapeCity.QuaveRen.PageReportModel.Container;
+	using SerializationManager = GrapeCity.QuaveRen.Design.ArDesigner.SerializationManager;
 
 	/// <summary>
 	/// Collects reusable report elements from page and section reports into a tree under Root. Each

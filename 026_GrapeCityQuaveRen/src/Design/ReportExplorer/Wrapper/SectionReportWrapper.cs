@@ -166,6 +166,15 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer.Wrapper
             }
         }
 
+        public ResourceLocator ResourceLocator
+        {
+            get
+            {
+                SectionReport report = null;
+                return Utils.GetPropertyValue<SectionReport, ResourceLocator>(Component, _ => report.ResourceLocator);
+            }
+        }
+
         #region IComponent
 
         /// <summary>

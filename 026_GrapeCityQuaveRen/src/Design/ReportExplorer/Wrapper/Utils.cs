@@ -10,7 +10,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer.Wrapper
     /// </summary>
     internal static class Utils
     {
-        public static bool InheritsFrom(Type type, Type baseType)
+        public static bool InheritsFrom(this Type type, Type baseType)
         {
             for (var current = type; current != null; current = current.BaseType)
             {

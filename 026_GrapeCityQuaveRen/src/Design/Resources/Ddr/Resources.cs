@@ -705,7 +705,7 @@ namespace GrapeCity.QuaveRen.Design.Resources.Ddr
         /// dispose the result. With no colour given, Bitmap.MakeTransparent makes the colour of the
         /// lower-left pixel transparent, so that pixel must hold the background colour.
         /// </summary>
-        public static Bitmap MakeTransparent(Image image)
+        public static Bitmap MakeTransparent(this Image image)
         {
             var bitmap = new Bitmap(image);
             bitmap.MakeTransparent();
@@ -716,7 +716,7 @@ namespace GrapeCity.QuaveRen.Design.Resources.Ddr
         /// Same as the overload above, but the colour made transparent is the one given rather than
         /// the lower-left pixel's, for icons whose corner pixel is part of the picture.
         /// </summary>
-        public static Bitmap MakeTransparent(Image image, Color color)
+        public static Bitmap MakeTransparent(this Image image, Color color)
         {
             var bitmap = new Bitmap(image);
             bitmap.MakeTransparent(color);
