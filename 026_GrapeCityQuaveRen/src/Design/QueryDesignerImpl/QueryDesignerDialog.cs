@@ -12,7 +12,7 @@ namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl
 	{
 		static QueryDesignerDialog()
 		{
-			EmbeddedResourceManager.InjectTo(typeof (VQDResources));
+			global::GrapeCity.QuaveRen.Tools.EmbeddedResourceManager.InjectTo(typeof (VQDResources));
 		}
 
 		public QueryDesignerDialog(IQueryDesignerHost host)
