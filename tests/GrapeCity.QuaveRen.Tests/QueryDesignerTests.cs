@@ -96,5 +96,37 @@ namespace GrapeCity.QuaveRen.Tests
 			var error = Assert.Throws<TargetInvocationException>(() => Set(Cell(valid, "Total"), "Filter", "> and <"));
 			Assert.Equal("ErrAtLineColumn", error.InnerException.Message);
 		}
+
+		private sealed class SchemaHost : GrapeCity.QuaveRen.Design.QueryDesignerImpl.IQueryDesignerHost
+		{
+			public DataSchema Schema { get; } = QueryDesignerTests.Schema();
+			public GrapeCity.QuaveRen.Extensibility.Data.DataTable ExecuteQuery(string query, GrapeCity.QuaveRen.Extensibility.Data.IDataParameter[] parameters, int previewLimit) => null;
+			public string ValidateQuery(string query, GrapeCity.QuaveRen.Extensibility.Data.IDataParameter[] parameters) => null;
+		}
+
+		/// <summary>
+		/// The query designer dialog's service: the dialog's query is read into the designer; a change saved from
+		/// the designer is written back into the dialog's query and the dialog is asked to close with OK; cancel
+		/// goes back to the query as it was.
+		/// </summary>
+		[Fact]
+		public void DialogServiceSavesTheDesignersQuery()
+		{
+			var info = Activator.CreateInstance(Engine.GetType("GrapeCity.QuaveRen.Design.QueryDesignerImpl.QueryInfo", true));
+			Set(info, "Query", "SELECT o.Id FROM dbo.Orders o");
+			var service = Activator.CreateInstance(Engine.GetType("GrapeCity.QuaveRen.Design.QueryDesignerImpl.QueryDesignerService", true), new SchemaHost(), info);
+			var closed = (System.Windows.Forms.DialogResult?)null;
+			service.GetType().GetEvent("CloseDialogRequested").AddEventHandler(service, new Action<System.Windows.Forms.DialogResult>(r => closed = r));
+
+			var designer = Call(service, "GetViewModel");
+			Assert.Equal("select o.Id\r\nfrom dbo.Orders o", Get(designer, "Sql"));
+			Set(Cell(designer, "Id"), "Filter", "> 10");
+			Assert.Equal((int)System.Windows.Forms.DialogResult.OK, Call(service, "SaveQuery"));
+
+			Assert.Equal(System.Windows.Forms.DialogResult.OK, closed);
+			Assert.Equal("select o.Id\r\nfrom dbo.Orders o\r\nwhere o.Id > 10", Get(info, "Query"));
+			Set(info, "Query", "SELECT o.Total FROM dbo.Orders o");
+			Assert.Equal("select o.Total\r\nfrom dbo.Orders o", Get(Call(service, "Cancel"), "Sql"));
+		}
 	}
 }
