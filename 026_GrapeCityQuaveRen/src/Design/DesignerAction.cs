@@ -1154,6 +1154,30 @@ namespace GrapeCity.QuaveRen.Design
         /// The size of the report has been changed.
         /// </summary>
         ReportSize,
+        /// <summary>
+        /// A control was moved and resized at once.
+        /// </summary>
+        ControlSizeAndMove,
+        /// <summary>
+        /// A control's location was synchronized with its designer.
+        /// </summary>
+        ControlLocation,
+        /// <summary>
+        /// A control's size was synchronized with its designer.
+        /// </summary>
+        ControlResize,
+        /// <summary>
+        /// Controls were pasted.
+        /// </summary>
+        ControlPaste,
+        /// <summary>
+        /// The body section's width changed.
+        /// </summary>
+        BodySectionWidth,
+        /// <summary>
+        /// The body section's height changed.
+        /// </summary>
+        BodySectionHeight,
     }
     /// <summary>
     /// Delegate for the LayoutChanged event.

@@ -236,6 +236,12 @@ namespace GrapeCity.QuaveRen.Design.DesignerHost
 			(GetService(typeof(INameCreationService)) as INameCreationService)?.ValidateName(name);
 		}
 
+		/// <summary>A free name for a new component of the type (the fixed page designer names its place holders so).</summary>
+		internal string GetNewComponentName(Type type) => CreateName(type);
+
+		/// <summary>Set by the fixed page designer while it rebuilds its page glyphs and child locations.</summary>
+		internal bool PreventLayerNameChanges { get; set; }
+
 		private string CreateName(Type type)
 		{
 			if (GetService(typeof(INameCreationService)) is INameCreationService names)

@@ -102,6 +102,12 @@ namespace GrapeCity.QuaveRen.Design.Resources {
             }
         }
 
+        internal static string ConsumeWhiteSpace {
+            get {
+                return ResourceManager.GetString("ConsumeWhiteSpace", resourceCulture);
+            }
+        }
+
         internal static global::System.Drawing.Bitmap Add {
             get {
                 return (global::System.Drawing.Bitmap)ResourceManager.GetObject("Add", resourceCulture);
