@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.PageReportModel;
 
@@ -71,5 +72,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools.SmartPanelUITypeEditors
 	internal sealed class ReportReferencesUiTypeEditor : SmartPanelUiTypeEditor<Report>
 	{
 		public ReportReferencesUiTypeEditor() : base(DdrCommands.ReportReferences) { }
+	}
+
+	// DdrCommands.Parameters is the subreport's edit-parameters command (0xF01A), which opens its parameters page.
+	internal sealed class SubreportParametersUiTypeEditor : SmartPanelUiTypeEditor<SubreportDesigner>
+	{
+		public SubreportParametersUiTypeEditor() : base(DdrCommands.Parameters) { }
 	}
 }
