@@ -503,6 +503,10 @@ namespace GrapeCity.QuaveRen.Design
         /// PageHeader is set to 90 and MouseModeSelect to 95.
         /// </summary>
         StyleSheetEditor,
+        /// <summary>
+        /// Query a value of the designer (always enabled).
+        /// </summary>
+        QueryValue,
     }
     /// <summary>
     /// Defines the designer type for use by the DesignSurface class.
@@ -1150,6 +1154,30 @@ namespace GrapeCity.QuaveRen.Design
         /// The size of the report has been changed.
         /// </summary>
         ReportSize,
+        /// <summary>
+        /// A control was moved and resized at once.
+        /// </summary>
+        ControlSizeAndMove,
+        /// <summary>
+        /// A control's location was synchronized with its designer.
+        /// </summary>
+        ControlLocation,
+        /// <summary>
+        /// A control's size was synchronized with its designer.
+        /// </summary>
+        ControlResize,
+        /// <summary>
+        /// Controls were pasted.
+        /// </summary>
+        ControlPaste,
+        /// <summary>
+        /// The body section's width changed.
+        /// </summary>
+        BodySectionWidth,
+        /// <summary>
+        /// The body section's height changed.
+        /// </summary>
+        BodySectionHeight,
     }
     /// <summary>
     /// Delegate for the LayoutChanged event.
@@ -1181,6 +1209,10 @@ namespace GrapeCity.QuaveRen.Design
         /// Dimension lines will be shown during report layout.
         /// </summary>
         DimHelperLines = 4,
+        /// <summary>
+        /// All the layout characteristics above.
+        /// </summary>
+        AllLayout = SnapGrid | SnapLines | DimHelperLines,
     }
     /// <summary>
     /// Units of measurement that can be used by the designer and surface.

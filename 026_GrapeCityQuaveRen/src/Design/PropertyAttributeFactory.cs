@@ -31,6 +31,11 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.SmartPanelUITypeEditors;
 
 namespace GrapeCity.QuaveRen.Design
 {
+	using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
+	using ErrorCorrectionLevel = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode.ErrorCorrectionLevel;
+	using Mask = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode.Mask;
+	using ShapeStyle = GrapeCity.QuaveRen.Extensibility.Rendering.Components.ShapeStyle;
+
 	/// <summary>
 	/// Maps a (component type, property name) pair to the design-time attributes the property grid
 	/// should see, such as converters, editors, default values and default length units. Lookups

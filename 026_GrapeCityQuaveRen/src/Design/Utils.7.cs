@@ -33,6 +33,8 @@ using Tools = GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 
 namespace GrapeCity.QuaveRen.Design
 {
+	using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
+
 	internal static partial class Utils
 	{
 		
@@ -528,7 +530,7 @@ namespace GrapeCity.QuaveRen.Design
 		public static DdrDesigner.Tools.DesignSize EnsureSize( DdrDesigner.Tools.DesignSize size )
 		{
 			// Each dimension is rounded in its own original unit.
-			return new Tools.DesignSize( ToDisplayLength( size.Width ), ToDisplayLength( size.Height ) );
+			return new DdrDesigner.Tools.DesignSize( ToDisplayLength( size.Width ), ToDisplayLength( size.Height ) );
 		}
 
         public static T Evaluate<T>(this IExpressionEvaluatorService evaluator, ExpressionInfo exp)
