@@ -66,15 +66,4 @@ namespace GrapeCity.QuaveRen.ArsClient
             return ReportDefFromStream(stream, report.Type);
         }
     }
-
-    /// <summary>
-    /// Thrown when a requested report was not found on the server
-    /// </summary>
-    public class ArsReportNotFoundException : ArsException
-    {
-        public ArsReportNotFoundException()
-            : base(ArsErrors.ReportNotFound)
-        {
-        }
-    }
 }

@@ -8,6 +8,8 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using System.Xml.Linq;
+using Table = GrapeCity.QuaveRen.Extensibility.Data.SchemaModel.Table;
+using DataRow = GrapeCity.QuaveRen.Extensibility.Data.DataRow;
 
 namespace GrapeCity.QuaveRen.ArsClient
 {

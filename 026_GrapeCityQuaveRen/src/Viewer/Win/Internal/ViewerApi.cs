@@ -278,6 +278,23 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Internal
 			RefreshToolbar();
 		}
 
+		/// <summary>
+		/// Loads a report from the report server: the loader asks the server for the report's kind and
+		/// makes its model (page or section), which connects, reads its parameters and runs when shown.
+		/// </summary>
+		public void LoadDocument(ArsClient.RemoteReportDescriptor remoteReport)
+		{
+			UnsubscribeFromDocumentEvents(CurrentSectionDocument);
+			var cmd = _viewerViewModel.SetReport;
+			var loader = new Ars.ArsDocumentLoader(new QuaveRen.Internal.ArsClient.RemoteReport(remoteReport));
+			var report = loader.CreateReportModel(_context.Context, _viewerModel);
+			report.PreviewPages = PreviewPages <= 0 ? int.MaxValue : PreviewPages;
+			loader.Load(report);
+			if (cmd.CanExecute(report))
+				cmd.Execute(report);
+			RefreshToolbar();
+		}
+
 		private SectionDocument CurrentSectionDocument => (_viewerModel.Report as RdfDocumentReport)?.Document;
 
 		private void RefreshToolbar()

@@ -20,7 +20,7 @@ using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 {
     // ReSharper disable once InconsistentNaming
-    internal class GraphicsRenderingExtension : IImageRenderingExtension
+    internal class GraphicsRenderingExtension : IImageRenderingExtension, IRenderingExtensionInternal
     {
         /// <summary>
         /// A twip is 1/1440 inch, so 14400 twips at 96 dpi gives 960 pixels. Convert.ToInt32 rounds

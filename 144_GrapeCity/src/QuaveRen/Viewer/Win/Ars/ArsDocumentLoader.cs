@@ -78,7 +78,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Ars
                     _documentType = DocumentFormatFromReportType(doc.Type.ToString());
                 }
                 else {
-                    throw new InvalidOperationException(Viewer.Wpf.CommonViewerResource.ReportHasNoRequiredProperties);
+                    throw new InvalidOperationException(GrapeCity.QuaveRen.Viewer.Wpf.CommonViewerResource.ReportHasNoRequiredProperties);
                 }
             }
             catch (NotSupportedException ex) {

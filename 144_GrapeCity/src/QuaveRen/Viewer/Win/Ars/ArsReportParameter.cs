@@ -272,7 +272,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Ars
 			_parameterInfo = parameterInfo;
 			// Only the first server value is checked for marker strings. An empty Values list
 			// gives null, which is handled like Unspecified.
-			var s = _parameterInfo.Values.FirstOrDefault().IfNotNull(v => v.Value);
+			var s = _parameterInfo.Values.FirstOrDefault()?.Value;
 			bool selectAll = false;
 			bool selectAllCustom = false;
 			switch (s)
@@ -420,6 +420,11 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Ars
 		public bool AllowEmpty
 		{
 			get { return _parameterInfo.AllowBlank; }
+		}
+
+		public bool DefinesValidValues
+		{
+			get { return _parameterInfo.DefinesValidValues; }
 		}
 
 		public bool DateOnly

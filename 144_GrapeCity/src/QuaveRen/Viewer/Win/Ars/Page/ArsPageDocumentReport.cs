@@ -27,6 +27,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Ars.Page
         public IDrillthrough Drillthrough { get; set; }
     }
 
+    internal delegate ReportModelBase DrillthroughActionEventHandler(object sender, DrillthroughActionEventHandlerArgs args);
+
     internal sealed class ArsPageDocumentReport : ArsDocumentReport
     {
         /// <summary>
@@ -173,7 +175,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Ars.Page
         private class InternalLoader
         {
             private readonly ArsPageDocumentReport _reportModel;
-            private readonly ImageRenderingExtension _renderer;
+            private readonly GraphicsRenderingExtension _renderer;
             private readonly RunOptions _options;
             private readonly AsyncLoader _loader;
             private ArsPageDocumentModel _model;
@@ -186,7 +188,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Ars.Page
                 _options = options ?? RunOptions.CreateDefault();
 
                 _reportModel = reportModel;
-                _renderer = new ImageRenderingExtension();
+                _renderer = new GraphicsRenderingExtension();
                 _renderer.PageReady += OnPageReady;
                 _loader = new AsyncLoader();
             }

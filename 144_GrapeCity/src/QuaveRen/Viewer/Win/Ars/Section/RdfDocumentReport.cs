@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading;
+using GrapeCity.QuaveRen.ArsClient;
 using GrapeCity.QuaveRen.Document;
 using GrapeCity.QuaveRen.Viewer.Win.Rdf;
 using GrapeCity.Viewer.Common;
@@ -122,7 +123,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Ars.Section
 					_model.MaxPageSize = _maxPageSize;
 					_reportModel.RefreshBookmarks();
 					_reportModel.DocumentConsumer.ShowWaitMessage = false;
-					_reportModel.LoadState = cancelled ? LoadState.PartiallyLoaded : LoadState.FullyLoaded;
+					_reportModel.LoadState = cancelled ? LoadState.Cancelled : LoadState.Completed;
 					_model.PageCount = _model.TotalPageCount = _sectionDocument.Pages.Count;
 					Cleanup();
 				}, null);
