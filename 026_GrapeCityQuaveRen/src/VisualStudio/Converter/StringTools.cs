@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 
 namespace GrapeCity.QuaveRen.VisualStudio.Converter
@@ -31,6 +32,48 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
             }
             return version1;
 
+        }
+
+        /// <summary>
+        /// The index of the first character at or after start that is not white space, or -1.
+        /// </summary>
+        public static int IndexOfFirstNonWhiteSpace(this string text, int start)
+        {
+            for (var i = start; i < text.Length; i++)
+            {
+                if (!char.IsWhiteSpace(text[i]))
+                    return i;
+            }
+            return -1;
+        }
+
+        /// <summary>
+        /// The curly brace pairs of the block opened at braceStart, its own and the nested ones in the
+        /// order they open: each is the index just past its '{' and the length of the text up to its '}'.
+        /// Pairs still open where the text ends are left out.
+        /// </summary>
+        public static List<KeyValuePair<int, int>> GetCurlyBracePairs(this string text, int braceStart)
+        {
+            var starts = new List<int>();
+            var ends = new List<int>();
+            var open = new Stack<int>();
+            for (var i = braceStart; i < text.Length; i++)
+            {
+                if (text[i] == '{')
+                {
+                    open.Push(starts.Count);
+                    starts.Add(i + 1);
+                    ends.Add(-1);
+                }
+                else if (text[i] == '}' && open.Count > 0)
+                {
+                    ends[open.Pop()] = i;
+                    if (open.Count == 0)
+                        break;
+                }
+            }
+            return starts.Select((start, n) => new KeyValuePair<int, int>(start, ends[n] - start))
+                .Where((pair, n) => ends[n] != -1).ToList();
         }
     }
 
