@@ -336,6 +336,70 @@ namespace GrapeCity.QuaveRen.Tests
 			return viewer;
 		}
 
+		/// <summary>
+		/// A fake of the report server's REST API on 127.0.0.1, answering what the viewer's remote load asks for:
+		/// the token check, the user, the report found by name (a section report), its parameters (none) and
+		/// its render job, which gives the saved document. Each request's method and path are kept.
+		/// </summary>
+		private static System.Net.HttpListener FakeReportServer(byte[] rdf, System.Collections.Generic.List<string> requests, out string url)
+		{
+			var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			probe.Start();
+			url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/";
+			probe.Stop();
+			var listener = new System.Net.HttpListener();
+			listener.Prefixes.Add(url);
+			listener.Start();
+			new Thread(() =>
+			{
+				while (listener.IsListening)
+				{
+					System.Net.HttpListenerContext call;
+					try { call = listener.GetContext(); } catch (Exception) { return; }
+					var path = call.Request.Url.AbsolutePath;
+					lock (requests) requests.Add(call.Request.HttpMethod + " " + path + (call.Request.Headers["AuthToken"] == "token" ? "" : " (no token)"));
+					var body = path == "/api/reports/r1/jobs/render" ? rdf : System.Text.Encoding.UTF8.GetBytes(
+						path == "/api/accounts/check" ? "{\"Valid\":true}"
+						: path == "/api/user" ? "{\"Name\":\"viewer\",\"Roles\":[]}"
+						: path == "/api/reports" ? "[{\"_id\":\"r1\",\"Name\":\"Invoices\",\"Type\":\"SectionReport\",\"_version\":1,\"$metadata\":{\"Modified\":\"2024-01-01T00:00:00Z\",\"ModifiedBy\":\"viewer\"}}]"
+						: "[]");
+					call.Response.Headers.Add("X-ARS-Version", typeof(SectionDocument).Assembly.GetName().Version.ToString());
+					call.Response.ContentType = body == rdf ? "application/octet-stream" : "application/json";
+					call.Response.OutputStream.Write(body, 0, body.Length);
+					call.Response.Close();
+				}
+			}) { IsBackground = true }.Start();
+			return listener;
+		}
+
+		[Fact]
+		public void RemoteReportLoadsFromTheReportServerIntoTheViewer()
+		{
+			// The WPF viewer's LoadDocument(RemoteReportDescriptor) hands the report to its ViewerApi: the loader
+			// finds the report by name, makes the section report model, reads its parameters, and the view model
+			// runs it, which renders on the server and shows the document it sends.
+			var requests = new System.Collections.Generic.List<string>();
+			using (var rdf = SavedDocument("Page one", "Page two", "Page three"))
+			using (var server = FakeReportServer(rdf.ToArray(), requests, out var url))
+			{
+				var viewerModel = new ViewerModel();
+				var contextType = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.WindowsApplicationContext", true);
+				var context = (IApplicationContext)contextType.GetMethod("CreateViewerContext").Invoke(null, new object[] { viewerModel });
+				var api = Activator.CreateInstance(typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Internal.ViewerApi", true),
+					new object[] { viewerModel, new ViewerViewModel(context, viewerModel), context, (Action)(() => { }) });
+				api.GetType().GetMethod("LoadDocument", new[] { typeof(ArsClient.RemoteReportDescriptor) })
+					.Invoke(api, new object[] { new ArsClient.RemoteReportDescriptor { ReportServerUrl = url, AuthToken = "token", ReportName = "Invoices" } });
+				for (var i = 0; i < 200 && (viewerModel.Report.LoadState != LoadState.Completed || viewerModel.Document.PageCount != 3); i++)
+					Thread.Sleep(25);
+
+				Assert.Empty(viewerModel.Errors);
+				Assert.Equal(3, viewerModel.Document.PageCount);
+				Assert.Contains("GET /api/reports", requests);
+				Assert.Contains("GET /api/reports/r1/parameters", requests);
+				Assert.Equal("POST /api/reports/r1/jobs/render", requests.Last());
+			}
+		}
+
 		[Fact]
 		public void ToolbarPagesThroughTheDocumentAndZooms()
 		{

@@ -26,7 +26,8 @@ namespace GrapeCity.QuaveRen.ArsClient.Resources {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("GrapeCity.QuaveRen.ArsClient.Resources.ArsErrors", typeof(ArsErrors).Assembly);
+                    // The table's texts are not in the sources: each lookup gives its key.
+                    global::System.Resources.ResourceManager temp = new GrapeCity.QuaveRen.Rdl.AssemblyResources.KeyResourceManager("GrapeCity.QuaveRen.ArsClient.Resources.ArsErrors", typeof(ArsErrors).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
