@@ -310,14 +310,18 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
             var rdlxModel = documentModel as RdlxDocumentModel;
             if (rdlxModel != null)
             {
-                IDocumentPrintAdapter rdlxDocumentModelPrintAdapter = new RdlxDocumentModelPrintAdapter(rdlxModel, (RdlReport)reportModel);
+                // A page report from the report server shares the RDLX model; its page document is its own.
+                var arsReport = reportModel as Ars.Page.ArsPageDocumentReport;
+                IDocumentPrintAdapter rdlxDocumentModelPrintAdapter = arsReport != null
+                    ? (IDocumentPrintAdapter)new ArsDocumentModelPrintAdapter(rdlxModel, arsReport)
+                    : new RdlxDocumentModelPrintAdapter(rdlxModel, (RdlReport)reportModel);
 
                 if (!ValidatePrinterSettings(context, rdlxDocumentModelPrintAdapter, showPrintDialog))
                 {
                     return false;
                 }
 
-                var pageSettings = ((RdlReport)reportModel).PageSettings;
+                var pageSettings = arsReport != null ? arsReport.PageSettings : ((RdlReport)reportModel).PageSettings;
                 // An RDLX report's own orientation and paper size override the printer's before
                 // any dialog is shown.
                 ApplyReportPageSettingsToPrinter(rdlxDocumentModelPrintAdapter.Printer, pageSettings.Orientation == Orientation.Landscape, pageSettings.PaperSize);
