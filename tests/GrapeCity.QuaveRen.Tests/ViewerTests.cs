@@ -387,8 +387,8 @@ namespace GrapeCity.QuaveRen.Tests
 				var context = (IApplicationContext)contextType.GetMethod("CreateViewerContext").Invoke(null, new object[] { viewerModel });
 				var api = Activator.CreateInstance(typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Internal.ViewerApi", true),
 					new object[] { viewerModel, new ViewerViewModel(context, viewerModel), context, (Action)(() => { }) });
-				api.GetType().GetMethod("LoadDocument", new[] { typeof(ArsClient.RemoteReportDescriptor) })
-					.Invoke(api, new object[] { new ArsClient.RemoteReportDescriptor { ReportServerUrl = url, AuthToken = "token", ReportName = "Invoices" } });
+				var load = api.GetType().GetMethod("LoadDocument", new[] { typeof(ArsClient.RemoteReportDescriptor) });
+				load.Invoke(api, new object[] { new ArsClient.RemoteReportDescriptor { ReportServerUrl = url, AuthToken = "token", ReportName = "Invoices" } });
 				for (var i = 0; i < 200 && (viewerModel.Report.LoadState != LoadState.Completed || viewerModel.Document.PageCount != 3); i++)
 					Thread.Sleep(25);
 
@@ -397,6 +397,11 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Contains("GET /api/reports", requests);
 				Assert.Contains("GET /api/reports/r1/parameters", requests);
 				Assert.Equal("POST /api/reports/r1/jobs/render", requests.Last());
+
+				// A remote report with neither id, name nor data is refused once connected, before any report is asked for.
+				var refused = Assert.Throws<TargetInvocationException>(() => load.Invoke(api, new object[] { new ArsClient.RemoteReportDescriptor { ReportServerUrl = url, AuthToken = "token" } }));
+				Assert.Equal("ReportHasNoRequiredProperties", refused.InnerException.Message);
+				Assert.Equal("POST /api/reports/r1/jobs/render", requests.Last(r => r.Contains("/api/reports")));
 			}
 		}
 

@@ -26,7 +26,8 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("GrapeCity.QuaveRen.Viewer.Wpf.CommonViewerResource", typeof(CommonViewerResource).Assembly);
+                    // The table's texts are not in the sources: each lookup gives its key.
+                    global::System.Resources.ResourceManager temp = new GrapeCity.QuaveRen.Rdl.AssemblyResources.KeyResourceManager("GrapeCity.QuaveRen.Viewer.Wpf.CommonViewerResource", typeof(CommonViewerResource).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
