@@ -5,3 +5,4 @@ namespace Microsoft.DotNet.DesignTools.Client.Proxies.Members { internal static 
 namespace Microsoft.DotNet.DesignTools.Commands { internal static class NamespaceMarker { } }
 namespace Microsoft.DotNet.DesignTools.Utilities.Serializers { internal static class NamespaceMarker { } }
 namespace Microsoft.DotNet.DesignTools.Protocol.Notifications.Wrappers { internal static class NamespaceMarker { } }
+namespace Microsoft.DotNet.DesignTools.Protocol.PropertyGrid { internal static class NamespaceMarker { } }

@@ -426,3 +426,18 @@ int GetLocaleInfo(unsigned locale, unsigned type, char *data, int size)
 		data[i] = text[i];
 	return count;
 }
+
+/* user32's SetForegroundWindow and RedrawWindow, by which the chart designer's dialogs come to the front and
+   repaint (047's UIUtility; GrapeCity.Win.Spread.Design.Surface.Core.dll.config maps them): Mono's Windows
+   Forms activates and paints the form itself, so they only answer done. */
+int SetForegroundWindow(void *hwnd)
+{
+	(void)hwnd;
+	return 1;
+}
+
+int RedrawWindow(void *hwnd, void *update, void *region, unsigned int flags)
+{
+	(void)hwnd; (void)update; (void)region; (void)flags;
+	return 1;
+}

@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Linq;
+using System.Windows.Forms;
 using FarPoint.Win.Chart;
 using FarPoint.Win.Chart.Design;
 using FarPoint.Win.Spread;
@@ -7,6 +8,7 @@ using FarPoint.Win.Spread.Chart;
 using GrapeCity.Win.Spread.Protocol.Endpoints.FillCollection;
 using GrapeCity.Win.Spread.Protocol.Endpoints.PlotAreaCollection;
 using GrapeCity.Win.Spread.Protocol.Endpoints.SeriesCollection;
+using GrapeCity.Win.Spread.Protocol.EndPoints;
 using Microsoft.DotNet.DesignTools.Client.Editors;
 using Microsoft.DotNet.DesignTools.Client.Proxies;
 using Microsoft.DotNet.DesignTools.Protocol.Exceptions;
@@ -79,6 +81,30 @@ namespace SpreadDesign.Tests
 
             // a new solid fill starts white
             Assert.Equal(Color.White, Assert.IsType<SolidFill>(fills.Single()).Color);
+        }
+
+        [Fact]
+        public void LineDialogOnTheServerTurnsASolidLineIntoNoLine()
+        {
+            var session = new DesignerSession();
+
+            // the user picks "no line" and presses OK in the dialog the server shows
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == "LineDialog");
+                if (dialog == null || !dialog.Visible) return;
+                timer.Stop();
+                ((RadioButton)dialog.Controls.Find("radioButtonNoLine", true)[0]).Checked = true;
+                ((Button)dialog.AcceptButton).PerformClick();
+            };
+            timer.Start();
+            var response = session.Client.SendRequest<ShowLineEditorResponse>(
+                new ShowLineEditorRequest(session.Client.GetProxy(new SolidLine(Color.Red, 2f))));
+            timer.Dispose();
+
+            Assert.False(response.IsCancelled);
+            Assert.True(((ObjectProxy)response.Instance).Is(typeof(NoLine).FullName));
         }
     }
 }

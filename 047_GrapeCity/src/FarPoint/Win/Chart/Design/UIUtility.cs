@@ -51,8 +51,8 @@ namespace FarPoint.Win.Chart.Design
             return form.ShowDialog(component as IWin32Window);
         }
         /// <summary>
-        /// component.Site must be non-null both when the form is shown and when it closes, because
-        /// both handlers get the notification service through it.
+        /// The modal loop notifications go out through component.Site; the chart's Show*Editor handlers
+        /// pass no component (they edit a plain value), and then none is sent.
         /// </summary>
         private static void PepareForShowing(Form form, IComponent component, Action<Form> callBackWhenClosed)
         {
@@ -82,11 +82,11 @@ namespace FarPoint.Win.Chart.Design
                 form.Width = currentWidth + 1;
                 RedrawWindow(form.Handle, IntPtr.Zero, IntPtr.Zero, 0x1);
 
-                component.Site.GetRequiredService<INotificationService>().SendObjectNotification("FarPoint.Win.Spread.RalraNo/BeginModalMessageLoop", component, new BeginModalMessageLoopNotification.Data());
+                component?.Site?.GetRequiredService<INotificationService>().SendObjectNotification("FarPoint.Win.Spread.RalraNo/BeginModalMessageLoop", component, new BeginModalMessageLoopNotification.Data());
             };
             form.FormClosed += (sender, args) =>
             {
-                component.Site.GetRequiredService<INotificationService>().SendObjectNotification("FarPoint.Win.Spread.RalraNo/EndModalMessageLoop", component, new EndModalMessageLoopNotification.Data());
+                component?.Site?.GetRequiredService<INotificationService>().SendObjectNotification("FarPoint.Win.Spread.RalraNo/EndModalMessageLoop", component, new EndModalMessageLoopNotification.Data());
 
                 // Runs after the designer has been notified that the loop ended. A null callback
                 // is allowed.
