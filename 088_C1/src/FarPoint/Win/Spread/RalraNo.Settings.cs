@@ -120,6 +120,7 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>The version text the grid's about box shows; it is set by designers and read back.</summary>
+        [System.ComponentModel.Editor(typeof(AboutEditor), typeof(System.Drawing.Design.UITypeEditor))]
         public string About { get; set; }
 
         /// <summary>Whether the active cell is framed; None hides the frame.</summary>
