@@ -87,24 +87,60 @@ namespace SpreadDesign.Tests
         public void LineDialogOnTheServerTurnsASolidLineIntoNoLine()
         {
             var session = new DesignerSession();
-
             // the user picks "no line" and presses OK in the dialog the server shows
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += delegate
+            var response = WithDialog("LineDialog", dialog =>
             {
-                var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == "LineDialog");
-                if (dialog == null || !dialog.Visible) return;
-                timer.Stop();
                 ((RadioButton)dialog.Controls.Find("radioButtonNoLine", true)[0]).Checked = true;
                 ((Button)dialog.AcceptButton).PerformClick();
-            };
-            timer.Start();
-            var response = session.Client.SendRequest<ShowLineEditorResponse>(
-                new ShowLineEditorRequest(session.Client.GetProxy(new SolidLine(Color.Red, 2f))));
-            timer.Dispose();
+            }, () => session.Client.SendRequest<ShowLineEditorResponse>(
+                new ShowLineEditorRequest(session.Client.GetProxy(new SolidLine(Color.Red, 2f)))));
 
             Assert.False(response.IsCancelled);
             Assert.True(((ObjectProxy)response.Instance).Is(typeof(NoLine).FullName));
+        }
+        [Fact]
+        public void MarkerDialogOnTheServerMakesABuiltinMarker()
+        {
+            var session = new DesignerSession();
+            var response = WithDialog("MarkerDialog", dialog =>
+            {
+                ((RadioButton)dialog.Controls.Find("radioButtonBuiltinMarker", true)[0]).Checked = true;
+                ((NumericUpDown)dialog.Controls.Find("numericSize", true)[0]).Value = 9;
+                ((Button)dialog.AcceptButton).PerformClick();
+            }, () => session.Client.SendRequest<ShowMarkerEditorResponse>(new ShowMarkerEditorRequest(session.Client.GetProxy(new NoMarker()))));
+
+            Assert.False(response.IsCancelled);
+            Assert.True(((ObjectProxy)response.Instance).Is(typeof(BuiltinMarker).FullName));
+        }
+
+        [Fact]
+        public void BevelDialogCancelledSendsNoBevel()
+        {
+            var session = new DesignerSession();
+            var response = WithDialog("BevelDialog", dialog =>
+            {
+                ((RadioButton)dialog.Controls.Find("radioButtonNoBevel", true)[0]).Checked = true;
+                ((Button)dialog.CancelButton).PerformClick();
+            }, () => session.Client.SendRequest<ShowBevelEditorResponse>(new ShowBevelEditorRequest(session.Client.GetProxy(new CircleBevel()))));
+
+            Assert.True(response.IsCancelled);
+            Assert.Null(response.Instance);
+        }
+
+        /// <summary>Sends the request while the user works the named dialog that the server shows.</summary>
+        private static T WithDialog<T>(string dialogName, System.Action<Form> user, System.Func<T> send)
+        {
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == dialogName);
+                if (dialog == null || !dialog.Visible) return;
+                timer.Stop();
+                user(dialog);
+            };
+            timer.Start();
+            try { return send(); }
+            finally { timer.Dispose(); }
         }
     }
 }
