@@ -114,6 +114,20 @@ namespace SpreadDesign.Tests
         }
 
         [Fact]
+        public void FillDialogOnTheServerMakesAGradient()
+        {
+            var session = new DesignerSession();
+            var response = WithDialog("FillDialog", dialog =>
+            {
+                ((RadioButton)dialog.Controls.Find("radioButtonGradientFill", true)[0]).Checked = true;
+                ((Button)dialog.AcceptButton).PerformClick();
+            }, () => session.Client.SendRequest<ShowFillEditorResponse>(new ShowFillEditorRequest(session.Client.GetProxy(new NoFill()))));
+
+            Assert.False(response.IsCancelled);
+            Assert.True(((ObjectProxy)response.Instance).Is(typeof(GradientFill).FullName));
+        }
+
+        [Fact]
         public void BevelDialogCancelledSendsNoBevel()
         {
             var session = new DesignerSession();

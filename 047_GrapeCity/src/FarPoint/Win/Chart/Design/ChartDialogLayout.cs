@@ -1,10 +1,11 @@
 using System;
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace FarPoint.Win.Chart.Design
 {
 	/// <summary>
-	/// The layout of the chart designer's small value dialogs (BevelDialog, MarkerDialog; written with them): one column of
+	/// The layout of the chart designer's small value dialogs (BevelDialog, MarkerDialog, FillDialog; written with them): one column of
 	/// choices and labelled fields over OK and Cancel. OK runs the dialog's own handler; Cancel closes it.
 	/// </summary>
 	internal static class ChartDialogLayout
@@ -23,6 +24,21 @@ namespace FarPoint.Win.Chart.Design
 
 		public static NumericUpDown AddNumber(Form form, string name, string label, decimal minimum, decimal maximum)
 			=> AddField(form, label, new NumericUpDown { Name = name, Minimum = minimum, Maximum = maximum, DecimalPlaces = 2, Increment = 0.25m });
+
+		/// <summary>A button showing a colour; a click picks another in the colour dialog.</summary>
+		public static Button AddColor(Form form, string name, string label)
+		{
+			var button = AddField(form, label, new Button { Name = name, BackColor = Color.White, Width = 48 });
+			button.Click += delegate
+			{
+				using (var dialog = new ColorDialog { Color = button.BackColor, FullOpen = true })
+				{
+					if (dialog.ShowDialog(form) == DialogResult.OK)
+						button.BackColor = dialog.Color;
+				}
+			};
+			return button;
+		}
 
 		public static void AddButtons(Form form, string ok, string cancel, EventHandler okClick)
 		{
