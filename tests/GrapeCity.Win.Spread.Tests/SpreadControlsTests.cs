@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Controls;
 using Xunit;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 
-namespace FarPoint.Win.Spread.Controls
+namespace FarPoint.Win.Spread
 {
     /// <summary>
     /// The parts a grid scroll bar shows, in order, by name ("BackwardLineButton", "ThumbTrack", "ForwardLineButton" ...),
