@@ -33,6 +33,21 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void GeneralCellShowsAndReadsByItsOwnNumberFormat()
+        {
+            using (var spread = new RalraNo(LegacyBehaviors.None))
+            {
+                var format = (NumberFormatInfo)CultureInfo.InvariantCulture.NumberFormat.Clone();
+                format.NumberDecimalSeparator = "#";
+                SheetView sheet = spread.ActiveSheet;
+                sheet.Cells[0, 0].CellType = new GeneralCellType { NumberFormat = format };
+                sheet.Cells[0, 0].Text = "2#25";
+                Assert.Equal(2.25, sheet.Cells[0, 0].Value);
+                Assert.Equal("2#25", sheet.Cells[0, 0].Text);
+            }
+        }
+
+        [Fact]
         public void PercentCurrencyAndDateReadTheirText()
         {
             var culture = Thread.CurrentThread.CurrentCulture;

@@ -349,11 +349,6 @@ namespace FarPoint.Win.Spread
         }
     }
 
-    /// <summary>Shows a value with the current culture and reads text back as a number, date or text.</summary>
-    public class GeneralCellType : BaseCellType
-    {
-    }
-
     /// <summary>Style that cells fall back on.</summary>
     public class StyleInfo : GrapeCity.Spreadsheet.Win.BaseStyleInfo
     {

@@ -6,6 +6,7 @@ namespace FarPoint.Win.Spread.DesignTime
         public static string RalraNo_CodeStatementCollectionExpected => nameof(RalraNo_CodeStatementCollectionExpected);
         public static string RalraNo_CurrentObjectNotExist => nameof(RalraNo_CurrentObjectNotExist);
         public static string RalraNo_RalraNoExpected => nameof(RalraNo_RalraNoExpected);
+        public static string RalraNo_GeneralCellTypeExpected => nameof(RalraNo_GeneralCellTypeExpected);
         public static string RalraNo_AlternatingRowsExpected => nameof(RalraNo_AlternatingRowsExpected);
         public static string RalraNo_SpreadRowsExpected => nameof(RalraNo_SpreadRowsExpected);
         public static string RalraNo_ColumnsExpected => nameof(RalraNo_ColumnsExpected);
