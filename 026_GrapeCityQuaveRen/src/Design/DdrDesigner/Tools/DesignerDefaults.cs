@@ -191,6 +191,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
         public static readonly ExpressionInfo DefaultRoundingRadius = ExpressionInfo.FromString(string.Empty);
         public static readonly ExpressionInfo RoundingRadius = ExpressionInfo.FromString(string.Empty);
         public static readonly ExpressionInfo DefaultShapeStyle = ExpressionInfo.FromString("Rectangle");
+        public static readonly ExpressionInfo UprightInVerticalText = ExpressionInfo.FromString("None");
 
         #endregion Appearance
 

@@ -63,6 +63,24 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			return designAction.WrappedInstance;
 		}
 
+		/// <summary>
+		/// The kind of the action (the property grid's summary text), checked in the order the
+		/// renderer's interactivity map reads an action: hyperlink, bookmark, drillthrough report,
+		/// slice, apply parameters; None when nothing is set.
+		/// </summary>
+		public static DesignActionType GetActionType(GrapeCity.QuaveRen.PageReportModel.Action action)
+		{
+			if (action.Hyperlink != null && !action.Hyperlink.IsEmptyString)
+				return DesignActionType.Hyperlink;
+			if (action.BookmarkLink != null && !action.BookmarkLink.IsEmptyString)
+				return DesignActionType.Bookmark;
+			if (action.Drillthrough.ReportName != null && !action.Drillthrough.ReportName.IsEmptyString)
+				return DesignActionType.Drillthrough;
+			if (action.Slice != null)
+				return DesignActionType.Slice;
+			return action.ApplyParameters != null ? DesignActionType.ApplyParameters : DesignActionType.None;
+		}
+
 		private GrapeCity.QuaveRen.PageReportModel.Action WrappedInstance
 		{
 			get

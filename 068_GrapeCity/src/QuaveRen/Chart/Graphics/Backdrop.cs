@@ -24,7 +24,7 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
     [Serializable]
     [TypeConverter(typeof(Backdrop.Converter))]
     [Editor("GrapeCity.QuaveRen.Chart.Win.Editors.StyleEditor, GrapeCity.QuaveRen.Chart.Win, Version=15.0.1.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", typeof(UITypeEditor))]
-    public class Backdrop : DrawCustomizableItem, IDisposable
+    public partial class Backdrop : DrawCustomizableItem, IDisposable
     {
         #region Fields
 
