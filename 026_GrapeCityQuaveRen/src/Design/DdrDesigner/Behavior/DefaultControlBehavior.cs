@@ -1622,7 +1622,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 				// Update the current size to the designers in order to allow dimension lines helpers accurate display.
 				if (designer is IReportItemContainerDesigner containerDesigner && containerDesigner.Designers != null)
 				{
-					foreach (ReportComponentDesigner childDesigner in containerDesigner.Designers)
+					foreach (ReportItemDesigner childDesigner in containerDesigner.Designers)
 					{
 						// Validation is suppressed while each child writes its designer state
 						// back, so the child is not moved or rejected against the container's

@@ -45,7 +45,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 			LeftTop,
 			LeftBottom,
 			RightTop,
-			RightBottom
+			RightBottom,
+			// The table designer's names for its group rows' captions (TableDesigner.5.cs): under or over the group
+			// image, or in its top-left corner (LeftTop).
+			BelowImage,
+			AboveImage,
+			TopLeft = LeftTop
 		}
 	}
 }

@@ -123,11 +123,48 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 		public const int DvChartShapeAdornerContextMenu = 99;
 		public const int DvChartSizeAdornerContextMenu = 100;
 
+		// The banded list's own commands in the UI command set (GuidList.guidUICommandSetString); the numbers are
+		// those of 126's copy of the banded list designer (0xF017 is the resolver's icmdEditFilters).
+		public const int UIC_BandedListFilters = 61463;
+		public const int UIC_BandedListGroupHeader = 61473;
+		public const int UIC_BandedListGroupFooter = 61474;
+		public const int UIC_BandedListDesignerUpdate = 61475;
+
 		/// <summary>Commands whose label and number the resolver takes from this enumeration (their .vsct numbers are not in the sources).</summary>
 		internal enum Cmds
 		{
 			icmdTableDistributeRows,
 			icmdTableDistributeColumns
 		}
+	}
+
+	/// <summary>
+	/// The command sets the banded list designer's UI commands name: the standard command set (paste, z-order,
+	/// properties) and the reports UI command set that the other item designers and the resolver's
+	/// "guidReportsCmdSet" use.
+	/// </summary>
+	internal static class GuidList
+	{
+		public const string guidReportDesignerCmdSetString = "5efc7975-14bc-11cf-9b2b-00aa00573819";
+		public const string guidUICommandSetString = Guids.ReportsUICommandsGroupGuidString;
+	}
+
+	/// <summary>
+	/// The banded list designer's command numbers: the standard set's (as in <see cref="CommandResolver"/>'s
+	/// cmdid table and 126's copy of the designer) and the reports set's banded list commands (the resolver's
+	/// icmdBandedListHeader ... icmdDeleteBandedListGroup).
+	/// </summary>
+	internal enum CommandId
+	{
+		BringToFront = 11,
+		Paste = 26,
+		ResourceView = 28,
+		SendToBack = 33,
+		PageView = 397,
+		BandedListHeader = 348,
+		BandedListFooter = 349,
+		InsertGroup = 350,
+		EditGroup = 351,
+		DeleteGroup = 352
 	}
 }

@@ -12,7 +12,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportDa
         Valid,
         Invalid,
         NotSupported,
-        NoConnection
+        NoConnection,
+        // The credentials resolver's name for a valid data source.
+        Success = Valid
     }
 
     internal delegate void GetParametersEventHandler(object sender, GetParametersEventArgs args);
