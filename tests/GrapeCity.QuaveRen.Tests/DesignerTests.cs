@@ -172,5 +172,24 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("True", converter.ConvertToString(value));
 			Assert.Throws<ArgumentException>(() => converter.ConvertFrom(null, CultureInfo.InvariantCulture, "yes"));
 		}
+
+		/// <summary>The gradient data visualizer's type editor paints each gradient as a sample, white to black.</summary>
+		[Fact]
+		public void GradientEditorPaintsTheSampleOfTheGradientType()
+		{
+			var editor = new GrapeCity.QuaveRen.Chart.Graphics.Backdrop.GradientEditor();
+			Assert.True(editor.GetPaintValueSupported(null));
+			using (var bitmap = new System.Drawing.Bitmap(40, 10))
+			using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+			{
+				editor.PaintValue(new System.Drawing.Design.PaintValueEventArgs(null,
+					GrapeCity.QuaveRen.Chart.Graphics.GradientType.Horizontal, graphics, new System.Drawing.Rectangle(0, 0, 40, 10)));
+				Assert.True(bitmap.GetPixel(1, 5).R > 200);
+				Assert.True(bitmap.GetPixel(38, 5).R < 60);
+			}
+			// Without the property grid's editor service the value stays as it was.
+			Assert.Equal(GrapeCity.QuaveRen.Chart.Graphics.GradientType.Vertical,
+				editor.EditValue(null, null, GrapeCity.QuaveRen.Chart.Graphics.GradientType.Vertical));
+		}
 	}
 }
