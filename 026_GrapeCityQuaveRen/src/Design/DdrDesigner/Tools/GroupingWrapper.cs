@@ -253,7 +253,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 		/// <summary>
 		/// Unwraps to the underlying Grouping; a null wrapper throws NullReferenceException.
 		/// </summary>
-		public static explicit operator Grouping(GroupingWrapper grouping)
+		public static implicit operator Grouping(GroupingWrapper grouping)
 		{
 			return grouping._realGrouping;
 		}		
