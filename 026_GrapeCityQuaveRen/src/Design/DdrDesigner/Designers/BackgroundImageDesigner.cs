@@ -12,6 +12,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+	using Container = GrapeCity.QuaveRen.PageReportModel.Container;
 	internal sealed class BackgroundImageDesigner : ExpandableStyleDesigner, IBackgroundImage
 	{
 		private ImageSource _source;

@@ -20,6 +20,7 @@ using DesignerActionList = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.Designe
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+	using DesignerActionPropertyItem = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionPropertyItem;
 	using TextJustify = GrapeCity.QuaveRen.Drawing.TextJustify;
 	[ToolboxItem( false )]
 	public sealed class CheckBoxDesigner : TextItemDesigner

@@ -1,6 +1,7 @@
 using DesignerActionItemCollection = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionItemCollection;
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+	using DesignerActionPropertyItem = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionPropertyItem;
 	using DesignerActionItemCollection = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionItemCollection;
     using GrapeCity.QuaveRen.Design.DdrDesigner.Actions;
     using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;

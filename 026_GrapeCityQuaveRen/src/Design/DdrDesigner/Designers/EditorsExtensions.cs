@@ -8,7 +8,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
         /// Sets the indent level and returns the same container so calls can be chained in
         /// initializers.
         /// </summary>
-        public static T Indent<T>(this T containerControl, int indentions) where T : DesignerActionContainer
+        public static T Indent<T>(this T containerControl, int indentions = 1) where T : DesignerActionContainer
         {
             containerControl.Indentions = indentions;
             return containerControl;

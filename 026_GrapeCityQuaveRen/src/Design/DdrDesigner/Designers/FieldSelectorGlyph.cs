@@ -5,6 +5,7 @@ using GrapeCity.QuaveRen.Design.Resources;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+    using Ddr = GrapeCity.QuaveRen.Design.Resources.Ddr;
     internal abstract class FieldSelectorGlyph : ControlBodyGlyph
     {
         private const int ImagePadding = 1;

@@ -13,6 +13,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+    using Ddr = GrapeCity.QuaveRen.Design.Resources.Ddr;
     internal static class FieldSelectorHelper
     {
         /// <summary>
@@ -85,7 +86,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             }
             else
             {
-                foreach (DataSet dataSet in report.Report.DataSets)
+                foreach (PageReportModel.DataSet dataSet in report.Report.DataSets)
                 {
                     // Only the bound data set is listed; names are compared without case.
                     if (string.Compare(active, dataSet.Name, true, CultureInfo.InvariantCulture) != 0)
@@ -140,10 +141,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             // A null source selects shared data sets; otherwise sets are matched on the exact,
             // case-sensitive source name.
             var filter = dataSource == null 
-                ? new Func<DataSet, bool>(x => x.SharedDataSet != null) 
+                ? new Func<PageReportModel.DataSet, bool>(x => x.SharedDataSet != null) 
                 : (x => x.Query.DataSourceName == dataSource.Name);
             
-            foreach (var set in dataSets.OfType<DataSet>().Where(filter))
+            foreach (var set in dataSets.OfType<PageReportModel.DataSet>().Where(filter))
             {
                 var menuItem = new ToolStripMenuItem
                     {

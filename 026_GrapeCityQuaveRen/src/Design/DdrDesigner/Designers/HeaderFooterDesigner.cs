@@ -14,6 +14,8 @@ using DesignerActionItemCollection = GrapeCity.QuaveRen.Design.DdrDesigner.Actio
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+	using DesignerActionHeaderItem = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionHeaderItem;
+	using DesignerActionPropertyItem = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionPropertyItem;
 	/// <summary>
 	/// Represents an designer class for the Header ot Footer section.
 	/// </summary>

@@ -1125,4 +1125,22 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
       return String.Empty;
     }
   }
+  /// <summary>
+  /// Adds properties of the designer itself (the designer is their owner), as the map designers call them.
+  /// </summary>
+  internal static class ItemDesignerBaseExtensions
+  {
+    internal static ShadowProperty AddProperty<T>(this T designer, Expression<Func<T, object>> propertyExpression, params Attribute[] attributes) where T : ItemDesignerBase
+    {
+      return designer.AddProperty(designer, propertyExpression, attributes);
+    }
+
+    internal static void AddProperties<T>(this T designer, params Expression<Func<T, object>>[] properties) where T : ItemDesignerBase
+    {
+      foreach (var property in properties.Where(p => p != null))
+      {
+        designer.AddProperty(designer, property);
+      }
+    }
+  }
 }

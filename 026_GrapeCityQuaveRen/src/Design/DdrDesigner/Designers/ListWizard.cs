@@ -70,7 +70,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 					// still added.
 					if (!(ServiceProvider.GetService(typeof(PageReport)) is PageReport r &&
 					    r.Report?.Body != null &&
-					    r.Report.Body.ReportItems.Any(x => x is FixedPage)))
+					    r.Report.Body.ReportItems.Any(x => x is PageReportModel.FixedPage)))
 					{
 						var consumeWhitespaceEditor = new TypedValueEditor(ServiceProvider,
 							LayoutStyle.NoLabel, Res.ConsumeWhiteSpace, ReportItem, "ConsumeWhiteSpace");

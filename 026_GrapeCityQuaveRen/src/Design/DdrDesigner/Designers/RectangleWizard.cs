@@ -260,7 +260,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				var designer = ServiceProvider.GetService(typeof(PageReport)) as PageReport;
 				// Consume-whitespace is offered when the report body cannot be checked, or when it
 				// holds no FixedPage item.
-				if (designer == null || designer.Report == null || designer.Report.Body == null || !designer.Report.Body.ReportItems.Any(x => x is FixedPage))
+				if (designer == null || designer.Report == null || designer.Report.Body == null || !designer.Report.Body.ReportItems.Any(x => x is PageReportModel.FixedPage))
 				{
 					var consumeWhiteSpaceEditor = new TypedValueEditor(ServiceProvider,
 						LayoutStyle.NoLabel,

@@ -37,6 +37,8 @@ using PageReportModel = GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+    using DesignerActionService = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionService;
+    using DesignerActionUIService = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUIService;
     [ToolboxItemFilter("GrapeCity.QuaveRen.PageReportModel.ReportComponent", ToolboxItemFilterType.Custom)]
     [ToolboxItem(false)]
     public sealed class ReportDefinitionDesigner : Control, IRootDesigner, IReportDesignerFactory, IToolboxUser,

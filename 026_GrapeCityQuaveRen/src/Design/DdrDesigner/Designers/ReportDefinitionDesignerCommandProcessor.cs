@@ -21,6 +21,10 @@ using DdrD = GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+    using TableRow = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.TableRow;
+    using TableColumn = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.TableColumn;
+    using MatrixRow = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.MatrixRow;
+    using MatrixColumn = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.MatrixColumn;
     /// <summary>
     /// Report definition designer command processor.
     /// </summary>

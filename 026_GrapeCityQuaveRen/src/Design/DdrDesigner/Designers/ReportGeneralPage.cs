@@ -594,7 +594,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 
 				ComponentsToDispose.Add(new StackLayoutManager(this, ServiceProvider));
 
-				if (Report.Body == null || !Report.Body.ReportItems.Any(x => x is FixedPage))
+				if (Report.Body == null || !Report.Body.ReportItems.Any(x => x is PageReportModel.FixedPage))
 				{
 					var walkInOverFlowPanel = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel,
 						ReportSmartPanel.ConsumeWhiteSpace, Report, nameof(Report.ConsumeContainerWhitespace));

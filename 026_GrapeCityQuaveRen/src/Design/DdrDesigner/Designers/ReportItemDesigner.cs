@@ -125,7 +125,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 var topContainerOffset = 0;
                 var leftContainerOffset = 0;
 
-                if (parent.Component is FixedPage && ReportDesigner != null)
+                if (parent.Component is PageReportModel.FixedPage && ReportDesigner != null)
                 {
                     var margins = this.ReportDesigner.Margins;
                     topContainerOffset = ConversionService.ToDisplayHeight(margins.Top);
@@ -831,8 +831,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 }
 
                 if (reportItem.Parent is TableCell ||
-                    reportItem.Parent is Matrix ||
-                    reportItem.Parent is Tablix) //returns undefined > _zeroLength
+                    reportItem.Parent is PageReportModel.Matrix ||
+                    reportItem.Parent is PageReportModel.Tablix) //returns undefined > _zeroLength
                 {
                     return _zeroLength;
                 }
@@ -889,8 +889,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 }
 
                 if (reportItem.Parent is TableCell ||
-                    reportItem.Parent is Matrix ||
-                    reportItem.Parent is Tablix)
+                    reportItem.Parent is PageReportModel.Matrix ||
+                    reportItem.Parent is PageReportModel.Tablix)
                 {
                     //returns undefined > _zeroLength
                     return _zeroLength;

@@ -17,6 +17,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+	using BorderStyle = System.Windows.Forms.BorderStyle;
     internal class ReportParametersListPage : ReportParametersPageBase, ILayoutElement, ISortableCollectionWithAddEditor
     {
         #region Fields

@@ -147,7 +147,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
     {
       // Names are compared ordinally and case-sensitively. The first match wins, and null means no
       // data source has that name.
-      foreach (DataSource ds in Report.DataSources)
+      foreach (PageReportModel.DataSource ds in Report.DataSources)
       {
         if (ds.Name == dataSourceName)
           return ds;
@@ -160,7 +160,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
       // Clearing first keeps repeated calls from adding duplicates. Items follow the order of
       // Report.DataSets.
       target.Items.Clear();
-      foreach (DataSet set in Report.DataSets)
+      foreach (PageReportModel.DataSet set in Report.DataSets)
       {
         target.Items.Add(set.Name);
       }

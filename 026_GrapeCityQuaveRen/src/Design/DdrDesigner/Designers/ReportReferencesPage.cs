@@ -14,6 +14,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+	using BorderStyle = System.Windows.Forms.BorderStyle;
 	/// <summary>
 	/// Property page that stacks the assembly references editor above the code classes editor.
 	/// </summary>
@@ -75,7 +76,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			{
 				this.Controls.Clear();
 				this._collectionToolbar = new CollectionToolbar((INonSortableCollectionEditor)this, string.Empty, this.ServiceProvider);
-				this._openAssemblyButton = new ToolbarButton()
+				this._openAssemblyButton = new ToolbarButton(ServiceProvider)
 				{
 					Alignment = LeftRightAlignment.Left,
 					Text = CommonResources.Open,

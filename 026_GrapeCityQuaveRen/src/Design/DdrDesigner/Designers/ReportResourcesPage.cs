@@ -84,7 +84,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			private void InitializeComponent()
 			{
 				this.Controls.Clear();
-				this._openImageButton = new ToolbarButton()
+				this._openImageButton = new ToolbarButton(ServiceProvider)
 				{
 					Alignment = LeftRightAlignment.Left,
 					Text = CommonResources.Open,

@@ -21,6 +21,7 @@ using System.IO;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+	using BorderStyle = System.Windows.Forms.BorderStyle;
 	internal sealed class ReportThemesListPage : ReportPageBase, ISortableCollectionEditor, INonSortableCollectionEditor
 	{
 		private CollectionToolbar _collectionToolbar;
@@ -50,7 +51,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			_collectionToolbar = new CollectionToolbar((INonSortableCollectionEditor)this, ServiceProvider);
 			SuspendLayout();
 			Controls.Clear();
-			_newThemeButton = new ToolbarButton()
+			_newThemeButton = new ToolbarButton(ServiceProvider)
 			{
 				Alignment = LeftRightAlignment.Left,
 				Text = CommonResources.New,
@@ -58,14 +59,14 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				Enabled = !IsServerReport
 			};
 			_collectionToolbar.ItemCommand += CollectionToolbarItemCommand;
-			_openThemeButton = new ToolbarButton()
+			_openThemeButton = new ToolbarButton(ServiceProvider)
 			{
 				Alignment = LeftRightAlignment.Left,
 				Text = CommonResources.Open,
 				Image = Resources.Images.CmdOpen,
 				Enabled = !IsServerReport
 			};
-			_editThemeButton = new ToolbarButton()
+			_editThemeButton = new ToolbarButton(ServiceProvider)
 			{
 				Alignment = LeftRightAlignment.Left,
 				Text = CommonResources.Edit,

@@ -24,6 +24,7 @@ using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+	using TextAlign = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums.TextAlign;
 	internal class StyleDesigner : ItemDesignerBase
 	{
 		#region Fields

@@ -19,6 +19,7 @@ using System.Diagnostics;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+	using TextBox = System.Windows.Forms.TextBox;
 	internal class SubreportWizard
 	{
 		#region Wizard building
@@ -522,7 +523,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 
                     foreach (var dataSet in report.DataSets)
                     {
-                        foreach (var field in ((DataSet)dataSet).Fields)
+                        foreach (var field in ((PageReportModel.DataSet)dataSet).Fields)
                         {
                             // A field from every data set is listed, so fields with the same name
                             // in two data sets appear twice.

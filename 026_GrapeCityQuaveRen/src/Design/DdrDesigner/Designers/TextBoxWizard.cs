@@ -318,7 +318,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			{
 				using (new SuspendLayoutTransaction(this))
 				{
-					var fontEdit = new StyleFontEditor(ServiceProvider, designer.StyleDesigner, ReportItem);
+					var fontEdit = new Services.UI.DesignerActionUI.Controls.StyleFontEditor(ServiceProvider, designer.StyleDesigner, ReportItem);
 					fontEdit.Dock = DockStyle.Fill;
 					Controls.Add(fontEdit);
 				}

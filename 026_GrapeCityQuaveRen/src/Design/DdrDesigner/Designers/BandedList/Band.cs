@@ -11,7 +11,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
         /// only undefined or invalid heights.
         /// </summary>
         private static readonly Length DefaultHeight = Length.Zero;
-        private GrapeCity.Enterprise.Data.Expressions.ExpressionInfo _hidden = Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(Boolean.FalseString);
+        private GrapeCity.Enterprise.Data.Expressions.ExpressionInfo _hidden = Enterprise.Data.Expressions.ExpressionInfo.FromString(Boolean.FalseString);
         private string _toggleItem = string.Empty;
         private Length _height;
         private bool _pageBreakAtStart;
@@ -360,7 +360,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
                 {
                     if (reader.LocalName == "BackgroundColor")
                     {
-                        style.BackgroundColor = (Enterprise.Data.DataEngine.Expressions.ExpressionInfo)reader.ReadString();
+                        style.BackgroundColor = (Enterprise.Data.Expressions.ExpressionInfo)reader.ReadString();
                     }
                     else
                         System.Diagnostics.Trace.TraceWarning("Unexpected node for ReportItems: {0},", reader.LocalName);
@@ -382,7 +382,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
                     switch (reader.LocalName)
                     {
                         case "Hidden":
-                            Hidden = Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(reader.ReadString());
+                            Hidden = Enterprise.Data.Expressions.ExpressionInfo.FromString(reader.ReadString());
                             break;
                         case "ToggleItem":
                             ToggleItem = reader.ReadString();

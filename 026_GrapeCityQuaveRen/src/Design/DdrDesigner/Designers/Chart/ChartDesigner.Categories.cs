@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
-using Expression = GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using Expression = GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 {

@@ -602,7 +602,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 			}
 			while (hasFoundMatchYet);
 
-			return EnterpriseDataEngineDataEngineExpressions.Parse(labelText, GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionResultType.String);
+			return EnterpriseDataEngineDataEngineExpressions.Parse(labelText, GrapeCity.Enterprise.Data.Expressions.ExpressionResultType.String);
 		}
 
 		private void MoveSeriesGroupingStaticMember(int currentIndex, int newIndex)

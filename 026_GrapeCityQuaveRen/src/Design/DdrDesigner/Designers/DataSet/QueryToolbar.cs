@@ -60,7 +60,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet
         /// button can ever show.
         /// </summary>
         public QueryToolbar(IServiceProvider serviceProvider, bool designSupport)
-          : base(serviceProvider, (PageReport)null)
+          : base(serviceProvider, null)
         {
             this._designSupport = designSupport;
             this.InitializeComponent();
@@ -72,7 +72,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet
             this._waitImageItem = new ToolbarAnimatedImageItem();
             this._waitImageItem.Alignment = LeftRightAlignment.Right;
             this._waitImageItem.Visible = false;
-            this._designButton = new ToolbarButton()
+            this._designButton = new ToolbarButton(ServiceProvider)
             {
                 Image = Design.Resources.Ddr.Resources.MakeTransparent((Image)CommonResources.EditDataElement),
                 Text = Design.Resources.CommonResources.TipEditWithQueryDesigner,
@@ -80,14 +80,14 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet
                 Visible = this._designSupport
             };
             this._designButton.Control.AccessibleName = Design.Resources.CommonResources.QueryDesignerBtn_AccessibleName;
-            this._validateButton = new ToolbarButton()
+            this._validateButton = new ToolbarButton(ServiceProvider)
             {
                 Image = Design.Resources.Ddr.Resources.MakeTransparent((Image)CommonResources.validate),
                 Text = Design.Resources.CommonResources.ToolTipValidateDataSet,
                 Alignment = LeftRightAlignment.Right
             };
             this._validateButton.Control.AccessibleName = Design.Resources.CommonResources.QueryValidateBtn_AccessibleName;
-            this._buildExpressionButton = new ToolbarButton()
+            this._buildExpressionButton = new ToolbarButton(ServiceProvider)
             {
                 Image = Design.Resources.Ddr.Resources.MakeTransparent((Image)CommonResources.expressionEditor),
                 Text = Design.Resources.CommonResources.ToolTipExressionEditor,

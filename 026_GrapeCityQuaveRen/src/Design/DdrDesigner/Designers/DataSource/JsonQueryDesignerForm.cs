@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.Design.Resources;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource
 {
+    using BorderStyle = System.Windows.Forms.BorderStyle;
     internal partial class JsonQueryDesignerForm : Form
     {
         private readonly IDataSourceSchemaProvider _schemaProvider;

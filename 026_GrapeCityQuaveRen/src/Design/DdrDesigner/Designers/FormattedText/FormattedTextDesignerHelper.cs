@@ -21,6 +21,8 @@ using Image = System.Drawing.Image;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FormattedText
 {
+	using GraphicsState = System.Drawing.Drawing2D.GraphicsState;
+	using GraphicsCanvasFactory = GrapeCity.QuaveRen.Drawing.Gdi.GraphicsCanvasFactory;
 	/// <summary>
 	/// Contains rendering methods to be used by designer user controls.
 	/// </summary>

@@ -16,6 +16,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FormattedText
 {
+    using BorderStyle = System.Windows.Forms.BorderStyle;
     /// <summary>
     /// Lists the mail-merge fields of the custom report item, with a toolbar to add and delete, an
     /// encoding option and a child panel for the selected field.

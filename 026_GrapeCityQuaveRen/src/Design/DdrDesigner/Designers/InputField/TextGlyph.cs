@@ -1,5 +1,6 @@
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.InputField
 {
+	using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 	using System;
 	using System.Drawing;
 	using System.Drawing.Drawing2D;

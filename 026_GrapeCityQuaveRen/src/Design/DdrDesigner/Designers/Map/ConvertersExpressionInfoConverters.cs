@@ -19,6 +19,7 @@ using GrapeCity.QuaveRen.Extensions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 {
+    using MapVectorLayer = GrapeCity.QuaveRen.PageReportModel.MapVectorLayer;
     internal class MapVectorLayerListStringExpressionInfoConverter : StringExpressionInfoConverter
     {
         public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)

@@ -37,6 +37,10 @@ using GeoData = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.GeoDat
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 {
+    using MapCoordinateSystem = GrapeCity.QuaveRen.PageReportModel.MapCoordinateSystem;
+    using MapProjection = GrapeCity.QuaveRen.PageReportModel.MapProjection;
+    using BackgroundGradientType = GrapeCity.QuaveRen.PageReportModel.BackgroundGradientType;
+    using FontWeight = GrapeCity.QuaveRen.PageReportModel.FontWeight;
     using EsriData = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.ESRI;
     using WellKnown = GrapeCity.QuaveRen.Rendering.Components.Map.Data.WellKnown;
     using Map = GrapeCity.QuaveRen.PageReportModel.Map;

@@ -6,6 +6,7 @@ using System.ComponentModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 {
+    using FontPage = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.MapTitlePages.FontPage;
     [Editor(typeof(SmartPanelComponentEditor), typeof(ComponentEditor))]
     internal sealed class MapTitleDesigner : DockableSubItemDesigner, IItemDesigner<PageReportModel.MapTitle>, IWizardProvider
     {

@@ -20,6 +20,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 {
+    using VisibilityPage = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.LayerPages.VisibilityPage;
     [Editor(typeof(SmartPanelComponentEditor), typeof(ComponentEditor))]
     internal sealed class PointLayerDesigner : VectorLayerDesigner
     {

@@ -18,6 +18,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 {
+	using VisibilityPage = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel.LayerPages.VisibilityPage;
 	/// <summary>
 	/// Opens the smart panel wizard from CreateWizard when the layer is edited as a component.
 	/// </summary>

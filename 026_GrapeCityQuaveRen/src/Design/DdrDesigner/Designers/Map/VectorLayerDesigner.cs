@@ -31,6 +31,7 @@ using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.Dbf;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 {
+	using EsriDataDecoder = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.ESRI.EsriDataDecoder;
 	using DataSource = GrapeCity.QuaveRen.PageReportModel.DataSource;
     using Map = GrapeCity.QuaveRen.PageReportModel.Map;
 

@@ -31,6 +31,7 @@ using DesignerActionPropertyItem = GrapeCity.QuaveRen.Design.DdrDesigner.Actions
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix
 {
+    using IGlyph = GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.Glyph;
     /// <summary>
     /// Designer for the matrix report item.
     /// </summary>

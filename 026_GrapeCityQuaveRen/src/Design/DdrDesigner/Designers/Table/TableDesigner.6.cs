@@ -23,6 +23,7 @@ using GrapeCity.QuaveRen.Rdl;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table
 {
+	using DesignerActionUIService = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUIService;
 	/// <summary>
 	/// Designer for Table
 	/// </summary>

@@ -24,6 +24,7 @@ using Action = System.Action;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
 {
+	using TextBox = GrapeCity.QuaveRen.PageReportModel.TextBox;
 	/// <summary>
 	/// On-screen model of one tablix item: rows and columns in display order (header levels first,
 	/// then body), cells, empty header slots and groups, plus the current selection and editing

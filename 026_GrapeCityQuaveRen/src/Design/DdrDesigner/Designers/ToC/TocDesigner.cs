@@ -33,6 +33,8 @@ using StringFormatEx = GrapeCity.QuaveRen.Drawing.StringFormatEx;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ToC
 {
+	using GraphicsCanvasFactory = GrapeCity.QuaveRen.Drawing.Gdi.GraphicsCanvasFactory;
+	using WrapMode = GrapeCity.QuaveRen.Drawing.WrapMode;
 	[ToolboxItem(false)]
 	public sealed class TocDesigner : ReportItemDesigner, IDesignerWithNotify, IFixedSizeDesigner, IWizardProvider
 	{
@@ -326,7 +328,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ToC
 					var canvas = GraphicsCanvasFactory.Create(g);
 					FillRectangle(canvas, evaluator, _designer.Toc.Style, _designer.StyleSheetService, rectangle);
 
-					var documentMap = _designer.GetReportDefinition().IfNotNull(t => t.Report.DocumentMap) ?? new DocumentMap();
+					var documentMap = GrapeCity.QuaveRen.Rendering.Tools.FunctionalExtensions.IfNotNull(_designer.GetReportDefinition(), t => t.Report.DocumentMap) ?? new DocumentMap();
 
 					// Numbering starts at depth one. Each real level adds another "1", which gives
 					// the preview 1, 1.1, 1.1.1 and so on.
@@ -529,7 +531,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ToC
 				var stringFormat = StringFormatEx.GetGenericTypographic;
 				stringFormat.FormatFlags = StringFormatFlagsEx.FitBlackBox | StringFormatFlagsEx.MeasureTrailingSpaces;
 				stringFormat.Trimming = StringTrimmingEx.Word;
-				stringFormat.LineAlignment = StringAlignmentEx.Near;
+				stringFormat.LineAlignment = StringLineAlignmentEx.Near;
 				stringFormat.Alignment = GetHorizontalAlignment(evaluator, textAlign);
 				return stringFormat;
 			}

@@ -12,6 +12,7 @@ using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel
 {
+	using FixedPage = GrapeCity.QuaveRen.PageReportModel.FixedPage;
 	/// <summary>
 	/// Smart-panel page with the banded list's general options: name, new section, whitespace, page
 	/// breaks and header/footer settings. Some editors are shown only for certain report kinds.

@@ -13,6 +13,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel
 {
+	using Ddr = GrapeCity.QuaveRen.Design.Resources.Ddr;
 	[DesignerCategory("UserControl")]
 	internal sealed class BandedListGroupsGeneralPage : BandedListPageBase, ILayoutElement
     {

@@ -18,6 +18,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel
 {
+    using BorderStyle = System.Windows.Forms.BorderStyle;
     /// <summary>
     /// Smart-panel page listing the banded list's groups, with a toolbar to add, delete and reorder
     /// them and a child panel that edits the selected group.

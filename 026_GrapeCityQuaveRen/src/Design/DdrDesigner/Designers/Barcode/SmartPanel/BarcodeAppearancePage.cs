@@ -6,6 +6,7 @@ using Pages = GrapeCity.QuaveRen.Design.Resources.BarcodeSmartPanel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.SmartPanel
 {
+	using StyleFontEditor = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.StyleFontEditor;
 	internal sealed class BarcodeAppearancePage : BarcodePageBase
 	{
 		internal BarcodeAppearancePage(BarcodeDesigner designer)

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.SmartPanel
 {
+	using BarCodeStyle = GrapeCity.QuaveRen.SectionReportModel.BarCodeStyle;
 	/// <summary>
 	/// Side-panel page for the barcode's symbology and its settings. Option editors for each
 	/// symbology are built once and then added to or removed from Controls as the symbology
@@ -232,11 +233,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.SmartPanel
 			get
 			{
 				BarCodeStyle barCodeStyle = Designer.Symbology;
-				return barCodeStyle == BarCodeStyle.EAN13 ||
-							 barCodeStyle == BarCodeStyle.EAN8 ||
-							 barCodeStyle == BarCodeStyle.UPCA ||
-							 barCodeStyle == BarCodeStyle.UPCE0 ||
-							 barCodeStyle == BarCodeStyle.UPCE1;
+				return barCodeStyle == BarCodeStyle.EAN_13 ||
+							 barCodeStyle == BarCodeStyle.EAN_8 ||
+							 barCodeStyle == BarCodeStyle.UPC_A ||
+							 barCodeStyle == BarCodeStyle.UPC_E0 ||
+							 barCodeStyle == BarCodeStyle.UPC_E1;
 			}
 		}
 
@@ -248,8 +249,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.SmartPanel
 				// EAN13 and EAN8 get the EAN heading. Every other symbology gets the UPC heading,
 				// which is correct here because this text is only used for UPC symbologies when
 				// HasSupplementOptions is true.
-				return barCodeStyle == BarCodeStyle.EAN13
-					|| barCodeStyle == BarCodeStyle.EAN8
+				return barCodeStyle == BarCodeStyle.EAN_13
+					|| barCodeStyle == BarCodeStyle.EAN_8
 							 ? BarcodeSmartPanel.EanSupplementOptions
 							 : BarcodeSmartPanel.UpcSupplementOptions;
 			}

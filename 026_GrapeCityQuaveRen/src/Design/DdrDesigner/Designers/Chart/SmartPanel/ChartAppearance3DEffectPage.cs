@@ -10,6 +10,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 {
+	using TrackBarInfo = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.TrackBarInfo;
 	/// <summary>
 	/// Smart panel page that turns 3D rendering on or off and edits the chart's 3D settings.
 	/// </summary>

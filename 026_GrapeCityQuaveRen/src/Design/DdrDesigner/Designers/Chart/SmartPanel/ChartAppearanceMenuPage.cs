@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Design.Resources;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 {
+	using Image = System.Drawing.Image;
 	/// <summary>
 	/// Menu page listing the appearance sub-pages; picking an item jumps the step group to that
 	/// page.

@@ -9,6 +9,7 @@ using GrapeCity.QuaveRen.Design.Controls;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 {
+	using ChartPaletteType = GrapeCity.QuaveRen.ReportsCore.Tools.ChartPaletteType;
 	/// <summary>
 	/// Palette picker page; the custom colour editor is shown only while the chosen palette is of
 	/// custom type.

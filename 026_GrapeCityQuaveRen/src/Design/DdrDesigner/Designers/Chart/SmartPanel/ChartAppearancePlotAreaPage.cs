@@ -62,7 +62,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 		{
 			if (this.IsActive)
 			{
-				this._styleSeriesLineEditor.Visible = Chart.Subtype == ChartSubtype.Normal ||
+				this._styleSeriesLineEditor.Visible = Chart.Subtype == ChartSubtype.Plain ||
 													 Chart.Subtype == ChartSubtype.PercentStacked;
 			}
 		}

@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 {
+	using StyleFontEditor = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.StyleFontEditor;
 	internal class ChartAppearanceTitlePage : ChartPageBase
 	{
 		private TypedValueEditor _typedValueChartTitle;

@@ -25,7 +25,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 			using (new SuspendLayoutTransaction(this))
 			{
 				this.Controls.Clear();
-				if (this._axis == TargetAxis.XAxis)
+				if (this._axis == TargetAxis.X)
 				{
 					this._childPanel.WizardGroup = ChartSmartPanelBuilder.BuildXAxisChildSmartPanel(this.ChartDesigner);
 				}

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Design.Resources;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 {
+	using StyleFontEditor = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.StyleFontEditor;
 	/// <summary>
 	/// Page for an axis's label settings; the format and font editors are enabled only while labels
 	/// are shown.

@@ -11,6 +11,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 {
+	using StyleFontEditor = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.StyleFontEditor;
 	/// <summary>
 	/// Edits label settings and font of the selected series' first data point; with no usable
 	/// series it binds to throwaway objects so the editors stay populated.

@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 {
+	using BorderStyle = System.Windows.Forms.BorderStyle;
 	/// <summary>
 	/// Lists the chart's series groupings that have no static members, with add, delete and
 	/// reorder, and a child panel editing the selected grouping. The list shows only non-static

@@ -26,6 +26,7 @@ using Action = System.Action;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 {
+    using BorderStyle = System.Windows.Forms.BorderStyle;
     internal class ChartYAxesListPage : ChartAxisPageBase, ILayoutElement, ISortableCollectionWithAddEditor
     {
         private readonly DesignAxisCollection _axes;

@@ -16,6 +16,7 @@ using ComponentPropertyInternal =
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {
+    using BorderStyle = System.Windows.Forms.BorderStyle;
     internal sealed class DataSetParametersPage : DataSetBasePageWithSchemaUpdate, INonSortableCollectionWithAddEditor, ILayoutElement
     {
         private CollectionToolbar _toolbar;

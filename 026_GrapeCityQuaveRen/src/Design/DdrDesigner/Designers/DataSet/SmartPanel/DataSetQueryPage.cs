@@ -34,6 +34,8 @@ using GrapeCity.BI.Data.DataProviders;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {
+	using Action = System.Action;
+	using Query = GrapeCity.QuaveRen.PageReportModel.Query;
 	using DataSource = GrapeCity.QuaveRen.PageReportModel.DataSource;
   internal sealed class DataSetQueryPage : DataSetBasePageWithSchemaUpdate
   {

@@ -16,6 +16,8 @@ using FieldCollection = GrapeCity.QuaveRen.PageReportModel.FieldCollection;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {
+    using BorderStyle = System.Windows.Forms.BorderStyle;
+    using TextBox = System.Windows.Forms.TextBox;
     /// <summary>
     /// Smart-panel page that lists a data set's fields and edits the name and value of the selected
     /// one. Rows are rebuilt from Designer.Fields, so row i always matches field i.

@@ -54,6 +54,7 @@ using Image = System.Drawing.Image;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.Components
 {
+	using GraphicsCanvasFactory = GrapeCity.QuaveRen.Drawing.Gdi.GraphicsCanvasFactory;
 	using IMapImageLocator = GrapeCity.QuaveRen.Rendering.Components.Interfaces.IMapImageLocator;
 	using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
 	using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;

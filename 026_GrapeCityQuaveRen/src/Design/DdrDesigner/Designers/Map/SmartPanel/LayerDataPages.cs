@@ -18,6 +18,9 @@ using System.Linq.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
 {
+    using EsriDataDecoder = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.ESRI.EsriDataDecoder;
+    using EsriRecord = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.ESRI.EsriRecord;
+    using BorderStyle = System.Windows.Forms.BorderStyle;
   internal static class LayerDataPages
   {
     public class GeneralPage : ItemBasePage<VectorLayerDesigner>

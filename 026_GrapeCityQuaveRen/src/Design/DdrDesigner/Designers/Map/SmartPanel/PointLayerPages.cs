@@ -10,6 +10,7 @@ using Resources = GrapeCity.QuaveRen.Design.Resources.MapSmartPanel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
 {
+	using Resources = GrapeCity.QuaveRen.Design.Resources.MapSmartPanel;
 	/// <summary>
 	/// Smart-panel pages for the point layer's marker template, and the collection editor for its
 	/// marker rules.

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
 {
+	using Resources = GrapeCity.QuaveRen.Design.Resources.MapSmartPanel;
 	/// <summary>
 	/// Smart-panel pages for a polygon layer's template.
 	/// </summary>

@@ -5,6 +5,7 @@ using Resources = GrapeCity.QuaveRen.Design.Resources.MapSmartPanel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
 {
+	using Resources = GrapeCity.QuaveRen.Design.Resources.MapSmartPanel;
 	/// <summary>
 	/// Smart-panel pages for map subitems.
 	/// </summary>

@@ -7,6 +7,7 @@ using Resources = GrapeCity.QuaveRen.Design.Resources.MapSmartPanel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
 {
+	using Resources = GrapeCity.QuaveRen.Design.Resources.MapSmartPanel;
 	/// <summary>
 	/// Smart-panel pages for a tile layer.
 	/// </summary>
