@@ -146,7 +146,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 					_checkBoxDesigner.SetShadowProperty( "Checked", ExpressionInfo.FromString( expressionForm.Expression ) );
 				}
 
-				return GrapeCity.QuaveRen.Design.DdrDesigner.Tools.CommandStatus.NoError;
+				return GrapeCity.QuaveRen.Design.DdrDesigner.CommandStatus.NoError;
 			}
 		}
 

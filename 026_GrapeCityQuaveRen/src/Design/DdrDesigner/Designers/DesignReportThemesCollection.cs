@@ -9,6 +9,7 @@ using GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+    using ITheme = GrapeCity.QuaveRen.Expressions.ITheme;
     /// <summary>
     /// Mirrors the report's theme StringCollection as a bindable list. Every change is applied to
     /// both the inner list and the real collection, and real-collection changes are wrapped in

@@ -137,7 +137,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                         }
                         // Borders are drawn after the state is restored, so the padding clip set
                         // in ClipRectanglePadding does not cut them off.
-                        GrapeCity.QuaveRen.Design.DdrDesigner.Services.Utils.RenderBorders(pe.Graphics, Designer, colorMatrix != null ? colorMatrix.Matrix33 : 1f);
+                        GrapeCity.QuaveRen.Design.Utils.RenderBorders(pe.Graphics, Designer, colorMatrix != null ? colorMatrix.Matrix33 : 1f);
                     }
                 }
             }

@@ -21,6 +21,7 @@ using System.IO;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+	using ITheme = GrapeCity.QuaveRen.Expressions.ITheme;
 	using BorderStyle = System.Windows.Forms.BorderStyle;
 	internal sealed class ReportThemesListPage : ReportPageBase, ISortableCollectionEditor, INonSortableCollectionEditor
 	{

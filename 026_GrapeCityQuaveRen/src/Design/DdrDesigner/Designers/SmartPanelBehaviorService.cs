@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+	using Drawing = System.Drawing;
 	/// <summary>
 	/// Owns the overlay window that paints the corner handle glyphs and routes mouse input to their
 	/// behaviours.

@@ -24,6 +24,7 @@ using GrapeCity.QuaveRen.Design.Tools;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid
 {
+	using CellRange = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid.Models.CellRange;
 	using Cell = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid.Models.Cell;
 	internal class GridBehavior : DefaultControlBehavior
 	{

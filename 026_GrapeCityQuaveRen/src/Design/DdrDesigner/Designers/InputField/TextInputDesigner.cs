@@ -126,7 +126,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.InputField
         /// </summary>
         public override string GetValue()
         {
-            if (!GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Utils.IsEmptyExpression(Value))
+            if (!GrapeCity.QuaveRen.Design.Utils.IsEmptyExpression(Value))
             {
                 return Value.ToString();
             }

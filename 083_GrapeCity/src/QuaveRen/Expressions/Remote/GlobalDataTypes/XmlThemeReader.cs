@@ -27,6 +27,15 @@ namespace GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes
 			{ "HyperlinkFollowed", (c, v) => c.HyperlinkFollowed = v }
 		};
 
+		/// <summary>
+		/// Reads the theme file that <see cref="GrapeCity.QuaveRen.Rdl.Themes.XmlThemeWriter.WriteTheme(Theme, FileInfo)"/> wrote.
+		/// </summary>
+		public static Theme ReadTheme(FileInfo fileInfo)
+		{
+			using (var stream = fileInfo.OpenRead())
+				return new XmlThemeReader().ReadTheme(stream);
+		}
+
 		public Theme ReadTheme(Stream stream)
 		{
 			var document = new XmlDocument { XmlResolver = null };

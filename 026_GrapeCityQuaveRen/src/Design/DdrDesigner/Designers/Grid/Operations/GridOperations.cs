@@ -7,6 +7,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid.Operations
 {
+	using CellRange = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid.Models.CellRange;
 	/// <summary>
 	/// Editing steps for the grid: each one changes cells, spans, columns or rows, then refreshes
 	/// the view model and fixes the designer bounds.
