@@ -20,6 +20,7 @@ using GrapeCity.QuaveRen.Viewer.Win.Theming;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+    using TabAlignment = System.Windows.Forms.TabAlignment;
     internal sealed class ReportDefinitionDesignerView : UserControl, IColorableControl
     {
         private readonly ReportDefinitionDesigner _reportDefinitionDesigner;

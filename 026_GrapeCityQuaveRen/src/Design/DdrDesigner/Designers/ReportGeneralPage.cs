@@ -40,9 +40,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			private void InitializeComponent()
 			{
 				_editorLabel = new ControlGroupHeadingLabel(ServiceProvider);
-				_typedValueDrawGrid = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel, ReportSmartPanel.DrawGrid, Report, nameof(Report.DrawGrid));
-				_typedValueSnapToGrid = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel, ReportSmartPanel.SnapToGrid, Report, nameof(Report.SnapToGrid));
-				_typedValueGridSpacing = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, ReportSmartPanel.GridSpacing, Report, nameof(Report.GridSpacing));
+				_typedValueDrawGrid = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel, ReportSmartPanel.DrawGrid, Report, nameof(ReportDesigner.DrawGrid));
+				_typedValueSnapToGrid = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel, ReportSmartPanel.SnapToGrid, Report, nameof(ReportDesigner.SnapToGrid));
+				_typedValueGridSpacing = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, ReportSmartPanel.GridSpacing, Report, nameof(ReportDesigner.GridSpacing));
 
 				using (SuspendLayoutTransaction.Create(this))
 				{
@@ -472,7 +472,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				_labelRulerUnits = new LabelEx(ServiceProvider);
 				_comboRulerUnits = new ComboBoxEx(ServiceProvider);
 
-				_componentProperty = ComponentProperty.Create(Report, nameof(Report.RulerUnits));
+				_componentProperty = ComponentProperty.Create(Report, nameof(ReportDesigner.RulerUnits));
 
 				using (SuspendLayoutTransaction.Create(this))
 				{
@@ -496,7 +496,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				{
 					// Index 0 is inches and any other index is metric, matching the order the
 					// items were added.
-					var units = _comboRulerUnits.SelectedIndex == 0 ? MeasurementUnits.Inch : MeasurementUnits.Metric;
+					var units = _comboRulerUnits.SelectedIndex == 0 ? MeasurementUnits.Inches : MeasurementUnits.Metric;
 					SetShadowProperty("RulerUnits", units);
 				}
 			}

@@ -665,7 +665,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 
                 if (synchSize || synchLocation)
                 {
-                    LayoutChangeType changeType = synchSize ? LayoutChangeType.ControlResize : LayoutChangeType.ControlLocation;
+                    LayoutChangeType changeType = synchSize ? LayoutChangeType.ControlSize : LayoutChangeType.ControlMove;
 
                     // If a listener vetoes the layout change, the old value is written back
                     // through the descriptor and the designer is resynced to it, so the property

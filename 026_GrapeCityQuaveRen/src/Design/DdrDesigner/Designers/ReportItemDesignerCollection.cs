@@ -581,7 +581,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 if (itemDesigner != null)
                 {
                     itemDesigner.SynchronizeWithDesigner();
-                    RaiseLayoutChanged(moveOrCopy ? LayoutChangeType.ControlMove : LayoutChangeType.ControlPaste);
+                    RaiseLayoutChanged(moveOrCopy ? LayoutChangeType.ControlMove : LayoutChangeType.ControlAdd);
                 }
             }
 

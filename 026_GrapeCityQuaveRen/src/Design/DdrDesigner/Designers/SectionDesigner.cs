@@ -432,7 +432,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 							DesignSize newSize = (DesignSize)e.NewValue;
 							bool widthChanged = oldSize.Width != newSize.Width;
 							var propertyChangeType = (LayoutChangeType)
-													 (widthChanged ? LayoutChangeType.BodySectionWidth : LayoutChangeType.BodySectionHeight);
+													 (widthChanged ? LayoutChangeType.ReportSize : LayoutChangeType.SectionSize);
 							string propertyName = widthChanged ? null : InternalName;
 							Length oValue = widthChanged ? oldSize.Width : oldSize.Height;
 							Length nValue = widthChanged ? newSize.Width : newSize.Height;

@@ -893,7 +893,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
 		/// </summary>
 		private int GetBandIndex(Band band)
 		{
-			return GetBands().IndexOf(band);
+			return GrapeCity.QuaveRen.FunctionalExtensions.IndexOf(GetBands(), band);
 		}
 
 		internal int GetBandVerticalOffset(Band band)

@@ -145,7 +145,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.InputField
 					DesignPoint newPosition = ComponentLocation;
 
 					composite.Delete(this.ReportItem);
-					Utils.DestroyRecursively(Host, ReportItem, Utils.GetFplDesigner(this), true);
+					Utils.DestroyRecursively(Host, (PageReportModel.ReportItem)ReportItem, Utils.GetFplDesigner(this), true);
 
 					ReportItemDesigner newDesigner = CreateNewDesigner(type);
 					// Name, site name and data element name are carried over so references to this

@@ -182,7 +182,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table
                     // the new height comes from GridUI.OriginalHeight.
                     Behavior.GridUI.AdjustGridSizeForRows(_designer);
                     _designer.SetShadowProperty(
-                        nameof(ReportItemDesigner.ComponentSize),
+                        "ComponentSize",
                         new Tools.DesignSize(this._designer.ComponentWidth, adapter.GridUI.OriginalHeight));
                 }
                 finally

@@ -142,7 +142,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid.Descriptors
 						return; // Grid control manages its figures itself.
 					}
 
-					designer.SetShadowProperty(nameof(designer.ComponentSize), newDesignSize);
+					designer.SetShadowProperty("ComponentSize", newDesignSize);
 				}
 			}
 		}

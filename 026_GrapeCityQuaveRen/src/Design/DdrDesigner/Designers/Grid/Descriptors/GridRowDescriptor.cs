@@ -143,7 +143,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid.Descriptors
 					}
 
 					// Sync Component size with its wrapper's size
-					designer.SetShadowProperty(nameof(designer.ComponentSize), newDesignSize);
+					designer.SetShadowProperty("ComponentSize", newDesignSize);
 				}
 			}
 		}

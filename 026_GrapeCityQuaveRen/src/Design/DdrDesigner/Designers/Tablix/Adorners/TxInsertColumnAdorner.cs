@@ -65,7 +65,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix.Adorners
 				// Position -1 is mapped to column 0 with insert-left, so the Columns lookup never
 				// gets a negative index.
 				var position = _adorner.Position == -1 ? 0 : _adorner.Position;
-				var operationType = _adorner.Position == -1 ? TablixAddOperation.InsertColumnLeft : TablixAddOperation.InsertColumnRight;
+				var operationType = _adorner.Position == -1 ? TablixAddOperation.Before : TablixAddOperation.After;
 				var columns = new List<TxColumn> { _adorner.ViewModel.Columns[position] };
 				// The range spans every row of the one column, so group matching sees a
 				// full-height vertical strip.

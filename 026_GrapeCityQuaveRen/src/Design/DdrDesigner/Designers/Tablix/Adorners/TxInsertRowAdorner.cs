@@ -65,7 +65,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix.Adorners
 				// Position -1 is mapped to row 0 with insert-above, so the Rows lookup never gets
 				// a negative index.
 				var position = _adorner.Position == -1 ? 0 : _adorner.Position;
-				var operationType = _adorner.Position == -1 ? TablixAddOperation.InsertRowAbove : TablixAddOperation.InsertRowBelow;
+				var operationType = _adorner.Position == -1 ? TablixAddOperation.Before : TablixAddOperation.After;
 				var rows = new List<TxRow> { _adorner.ViewModel.Rows[position] };
 				// The range spans every column of the one row, so group matching sees a full-width
 				// horizontal strip.

@@ -162,7 +162,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix.Operations
 			{
 				throw new InvalidOperationException("Cannot insert adjacent node for root node.");
 			}
-			var index = parent.Children.IndexOf(target) + (before ? 0 : 1);
+			var index = GrapeCity.QuaveRen.FunctionalExtensions.IndexOf(parent.Children, target) + (before ? 0 : 1);
 			var main = generateMain(target);
 			var current = target;
 			var currentCopy = main;
@@ -491,7 +491,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix.Operations
 				colorNode.Children = new[] {target};
 				target.Color = null;
 				var children = parent.Children.ToArray();
-				children[children.IndexOf(target)] = colorNode;
+				children[GrapeCity.QuaveRen.FunctionalExtensions.IndexOf(children, target)] = colorNode;
 				parent.Children = children;
 				parent = colorNode;
 			}
@@ -590,7 +590,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix.Operations
 			// the marker instead of inside it.
 			var inPlaceOfParent = parent.Parent.Color != null && !Node.HasSize(parent.Parent);
 			var placeParent = inPlaceOfParent ? parent.Parent.Parent : parent.Parent;
-			var index = placeParent.Children.IndexOf(inPlaceOfParent ? parent.Parent : parent);
+			var index = GrapeCity.QuaveRen.FunctionalExtensions.IndexOf(placeParent.Children, inPlaceOfParent ? parent.Parent : parent);
 			var list = placeParent.Children.ToList();
 			if (before)
 			{
