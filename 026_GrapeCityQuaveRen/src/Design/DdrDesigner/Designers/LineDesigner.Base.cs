@@ -25,6 +25,8 @@ using ResourceKey = GrapeCity.QuaveRen.Design.Resources.Ddr.Resources.ResourceKe
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+    using IDesignSurfaceConstraintsService = GrapeCity.QuaveRen.Design.DdrDesigner.Services.Behavior.SizeMove.IDesignSurfaceConstraintsService;
+    using DecorationLayer = GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.Decoration.DecorationLayer;
     /// <summary>
     /// Designer for line report item. 
     /// </summary>

@@ -343,7 +343,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
 			{
 				var maxSize = innerLis.MaximalSize;
 				var componentMaxSize = new DesignSize(maxSize.Width, maxSize.Height);
-				size = size.RestrictAtMaxSize(componentMaxSize);
+				size = Utils.RestrictAtMaxSize(size, componentMaxSize);
 			}
 			
 			// The item fits only if clamping it to the list's MaximalSize leaves it the same size.
@@ -668,7 +668,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
 		{
 			if (glyph != null)
 			{
-				foreach (var group in _bandedListComponent.Groups)
+				foreach (Group group in _bandedListComponent.Groups)
 				{
 					if (group.Header == glyph.Band || group.Footer == glyph.Band)
 						return group;
@@ -3895,7 +3895,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
 			if (groups == null || groups.Count == 0)
 				return;
 
-			foreach (var group in groups)
+			foreach (Group group in groups)
 			{
 				ValidateBandExpressions(group.Header, entries);
 				ValidateBandExpressions(group.Footer, entries);

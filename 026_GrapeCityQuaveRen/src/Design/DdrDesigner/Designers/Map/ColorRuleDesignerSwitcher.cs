@@ -136,7 +136,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 			{
 				if (oldDesigner != null)
 				{
-					foreach (var property in oldDesigner.GetProperties())
+					foreach (PropertyDescriptor property in oldDesigner.GetProperties())
 					{
 						RemoveProperty(property.Name);
 					}

@@ -62,7 +62,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
             // stale entries.
             if (Image is not null)
             {
-                foreach (var propertyName in Image.GetProperties())
+                foreach (PropertyDescriptor propertyName in Image.GetProperties())
                 {
                     RemoveProperty(propertyName.Name);
                 }

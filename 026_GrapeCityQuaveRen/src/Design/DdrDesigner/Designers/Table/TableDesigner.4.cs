@@ -134,7 +134,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table
                 var combinedCells = new List<Cell>(cellSelection);
                 combinedCells.AddRange(colSelect);
                 combinedCells.AddRange(rowSelect);
-                tableRowSelect = combinedCells.Distinct().Where(c => c.Designer.ReportItem.IsDataRegionEx());
+                tableRowSelect = combinedCells.Distinct().Where(c => Utils.IsDataRegionEx(c.Designer.ReportItem));
             }
             return new GridSelection(cellSelection, rowSelection, columnSelection, tableRowSelect?.ToList());
         }
@@ -179,9 +179,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table
                 // applied. Any other set that touches the last row is ignored, and a set that
                 // stops before the last row is resized in either direction.
                 if (maxRowIndex == _rowHeights.Count - 1 && minRowIndex > 0 && heightIncrease.ToTwips() < 0)
-                    rowsIndex.ResizeColumnsRowsSet(heightIncrease, minRowSize, newMinRowSize, true, getItemFunc, getModifyableSize, IncreaseRowHeightInternal);
+                    Utils.ResizeColumnsRowsSet(rowsIndex, heightIncrease, minRowSize, newMinRowSize, true, getItemFunc, getModifyableSize, IncreaseRowHeightInternal);
                 else if (maxRowIndex < _rowHeights.Count - 1)
-                    rowsIndex.ResizeColumnsRowsSet(heightIncrease, minRowSize, newMinRowSize, false, getItemFunc, getModifyableSize, IncreaseRowHeightInternal);
+                    Utils.ResizeColumnsRowsSet(rowsIndex, heightIncrease, minRowSize, newMinRowSize, false, getItemFunc, getModifyableSize, IncreaseRowHeightInternal);
                 return;
             }
 
@@ -236,9 +236,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table
 	            // Same rule as for rows: a set that touches the last column is only allowed to
 	            // shrink, and only when it does not start at column 0.
 	            if (maxColumnIndex == _columnWidths.Count - 1 && minColumnIndex > 0 && widthIncrease.ToTwips() < 0)
-		            columnsIndex.ResizeColumnsRowsSet(widthIncrease, minColumnSize, newMinColumnSize, true, getItemFunc, getModifyableSize, IncreaseColumnsWidthInternal);
+		            Utils.ResizeColumnsRowsSet(columnsIndex, widthIncrease, minColumnSize, newMinColumnSize, true, getItemFunc, getModifyableSize, IncreaseColumnsWidthInternal);
 	            else if (maxColumnIndex < _columnWidths.Count - 1)
-		            columnsIndex.ResizeColumnsRowsSet(widthIncrease, minColumnSize, newMinColumnSize, false, getItemFunc, getModifyableSize, IncreaseColumnsWidthInternal);
+		            Utils.ResizeColumnsRowsSet(columnsIndex, widthIncrease, minColumnSize, newMinColumnSize, false, getItemFunc, getModifyableSize, IncreaseColumnsWidthInternal);
 	            return;
             }
 

@@ -392,7 +392,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table
 
 				var borderStyle = (BorderStyleElements) prms[1];
 				var widthValue =
-					BorderStyleHelper.ValidateWidth(borderStyle.Width
+					ValidateWidth(borderStyle.Width
 						);
 
 				SelectionShape selection;

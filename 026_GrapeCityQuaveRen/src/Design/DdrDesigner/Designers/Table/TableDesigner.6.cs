@@ -113,13 +113,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table
 				return rowIndexes.Select(x => designer.tableRows[x].Row).ToList().AsReadOnly();
 			}
 
-			ReadOnlyCollection<TableColumn> GetSelectedColumns()
+			ReadOnlyCollection<PageReportModel.TableColumn> GetSelectedColumns()
 			{
 				var columnIndexes = ((IGridUIAdapter)designer).GetSelection().Columns;
 				if (columnIndexes == null || columnIndexes.Length == 0 || columnIndexes.Length > designer.ReportItem.TableColumns.Count)
 				{
 					Trace.TraceError("Invalid column selection");
-					return Enumerable.Empty<TableColumn>().ToList().AsReadOnly();
+					return Enumerable.Empty<PageReportModel.TableColumn>().ToList().AsReadOnly();
 				}
 
 				return columnIndexes.Select(x => designer.ReportItem.TableColumns[x]).ToList().AsReadOnly();

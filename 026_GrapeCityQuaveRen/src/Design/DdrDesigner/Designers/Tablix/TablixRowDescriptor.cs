@@ -29,7 +29,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
             Disposed += (_, __) => _viewModel = null;
         }
 
-        public override ReportItem? Parent => _viewModel?.Designer?.Component;
+        public override ReportItem? Parent => _viewModel?.Designer?.Component as ReportItem;
 
         public override Control? Designer
         {

@@ -111,7 +111,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
 				var compositeDesigner = designer as CompositeReportItemDesignerBase;
 				if (compositeDesigner != null)
 				{
-					foreach (var g in compositeDesigner.ContainerGlyphs)
+					foreach (Glyph g in compositeDesigner.ContainerGlyphs)
 					{
 						BehaviorService.SendGlyphToBack(g, designer.ControlGlyph);
 					}

@@ -130,7 +130,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 			// Counts every grouping with that name, including static ones; the name being edited
 			// already counts once, so more than one means a duplicate.
 			int countOfGroupingsWithoutStaticMembers = 0;
-			foreach (var series in _allGroupings)
+			foreach (DesignSeriesGrouping series in _allGroupings)
 				if (series.Name == name)
 					countOfGroupingsWithoutStaticMembers++;
 

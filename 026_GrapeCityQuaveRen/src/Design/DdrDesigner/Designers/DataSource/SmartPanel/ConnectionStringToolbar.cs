@@ -74,7 +74,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 			//
 			// validateButton
 			//
-			_validateButton = new ToolbarButton
+			_validateButton = new ToolbarButton(ServiceProvider)
 			{
 				Image = GrapeCity.QuaveRen.Design.Resources.Ddr.Resources.MakeTransparent(CommonResources.validate),
 				Text = DataSourceSmartPanel.ToolTipValidateDataSource
@@ -85,7 +85,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 			//
 			// buildExpressionButton
 			//
-			_buildExpressionButton = new ToolbarButton
+			_buildExpressionButton = new ToolbarButton(ServiceProvider)
 			{
 				Image = GrapeCity.QuaveRen.Design.Resources.Ddr.Resources.MakeTransparent(CommonResources.expressionEditor),
 				Text = DataSourceSmartPanel.ToolTipExressionEditor,
@@ -97,7 +97,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 			//
 			//EditButton
 			//
-			_editButton = new ToolbarButton
+			_editButton = new ToolbarButton(ServiceProvider)
 			{
 				Text = DataSourceSmartPanel.BuidConnectionStringButton,
 				Image = GrapeCity.QuaveRen.Design.Resources.Ddr.Resources.MakeTransparent(CommonResources.EditDataElement),

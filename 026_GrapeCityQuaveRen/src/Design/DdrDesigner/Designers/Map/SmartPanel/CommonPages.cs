@@ -170,7 +170,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
 				/// </summary>
 				private static string GetString(ParameterDesigner itemDesigner)
 				{
-					return itemDesigner.NameProperty.GetValue(itemDesigner).IfNotNull(x => x.ToString());
+					return GrapeCity.Enterprise.Data.DataEngine.Extensions.FunctionalExtensions.IfNotNull(itemDesigner.NameProperty.GetValue(itemDesigner), x => x.ToString());
 				}
 			}
 

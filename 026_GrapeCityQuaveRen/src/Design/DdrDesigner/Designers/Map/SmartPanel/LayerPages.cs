@@ -20,6 +20,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
 {
+	using DesignerActionUI = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 	using StackLayoutManager = GrapeCity.QuaveRen.Design.Controls.StackLayoutManager;
 	using StackLayoutDirection = GrapeCity.QuaveRen.Design.Controls.StackLayoutDirection;
 	using SuspendLayoutTransaction = GrapeCity.QuaveRen.Design.Controls.SuspendLayoutTransaction;
@@ -868,11 +869,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
 				/// </summary>
 				private static string GetString(MapBucketDesigner itemDesigner)
 				{
-					var startValue = itemDesigner.StartValueProperty.GetValue(itemDesigner)
-						.IfNotNull(x => x.ToString());
+					var startValue = GrapeCity.Enterprise.Data.DataEngine.Extensions.FunctionalExtensions.IfNotNull(itemDesigner.StartValueProperty.GetValue(itemDesigner), x => x.ToString());
 
-					var endValue = itemDesigner.EndValueProperty.GetValue(itemDesigner)
-						.IfNotNull(x => x.ToString());
+					var endValue = GrapeCity.Enterprise.Data.DataEngine.Extensions.FunctionalExtensions.IfNotNull(itemDesigner.EndValueProperty.GetValue(itemDesigner), x => x.ToString());
 
 					return string.Format("{0}:{1}", startValue ?? string.Empty, endValue ?? string.Empty);
 				}

@@ -18,6 +18,30 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel
 
         #endregion
 
+        /// <summary>
+        /// The page follows the owner's selected group; until a group is selected it edits the
+        /// filters of an empty grouping.
+        /// </summary>
+        public TableGroupsFiltersPage(TableDesigner tableDesigner, TableGroupsPageBase owner)
+            : base(tableDesigner.Component.Site, new FiltersPropertyProvider
+            {
+                Owner = tableDesigner.Component,
+                Filters = new GroupingWrapper().Filters
+            })
+        {
+            _owner = owner;
+            _owner.SelectedTableGroupChanged += OnSelectedTableGroupChanged;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                _owner.SelectedTableGroupChanged -= OnSelectedTableGroupChanged;
+            }
+            base.Dispose(disposing);
+        }
+
         #region Private methods
 
         private void OnSelectedTableGroupChanged(object sender, EventArgs e)

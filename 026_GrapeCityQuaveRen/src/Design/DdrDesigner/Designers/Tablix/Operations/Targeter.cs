@@ -75,18 +75,18 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix.Operations
 				case AddOperation.OutsideAdjacentBefore:
 					if (!initialTarget.IsColored ()) {
 						return
-							initialTarget.FindClosestAncestorOrSelf (n => n.IsColored ())
-							.SingleOrDefault ()
-							.IfNotNull (n => initialTarget.IsOutermostDescendant (n, left: true));
+							GrapeCity.Enterprise.Data.DataEngine.Extensions.FunctionalExtensions.IfNotNull (initialTarget.FindClosestAncestorOrSelf (n => n.IsColored ())
+							.SingleOrDefault (),
+							n => initialTarget.IsOutermostDescendant (n, left: true));
 					} else {
 						return true;
 					}
 				case AddOperation.OutsideAdjacentAfter:
 					if (!initialTarget.IsColored ()) {
 						return
-							initialTarget.FindClosestAncestorOrSelf (n => n.IsColored ())
-							.SingleOrDefault ()
-							.IfNotNull (n => initialTarget.IsOutermostDescendant (n, left: false));
+							GrapeCity.Enterprise.Data.DataEngine.Extensions.FunctionalExtensions.IfNotNull (initialTarget.FindClosestAncestorOrSelf (n => n.IsColored ())
+							.SingleOrDefault (),
+							n => initialTarget.IsOutermostDescendant (n, left: false));
 					} else {
 						return true;
 					}

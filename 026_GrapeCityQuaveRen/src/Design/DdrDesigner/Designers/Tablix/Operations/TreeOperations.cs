@@ -251,7 +251,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix.Operations
 		/// <summary>
 		/// Treats lengths within one twip as equal, to absorb rounding when sizes are summed.
 		/// </summary>
-		public static bool AlmostEquals(Length l1, Length l2)
+		public static bool AlmostEquals(this Length l1, Length l2)
 		{
 			return Math.Abs(l1.ToTwips() - l2.ToTwips()) <= 1f;
 		}
