@@ -1159,7 +1159,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
         /// </summary>
         internal IARDesignerService EudService => _eudService ?? (_eudService = GetService(typeof(IARDesignerService)) as IARDesignerService);
         
-        internal virtual bool RaiseLayoutChanging(LayoutChangeType changeType, string name, object newValue, object oldValue)
+        internal virtual bool RaiseLayoutChanging(LayoutChangeType changeType, string name, object newValue = null, object oldValue = null)
         {
             // Defaults to allowed when no designer service is present; the service can veto
             // through the ref flag.

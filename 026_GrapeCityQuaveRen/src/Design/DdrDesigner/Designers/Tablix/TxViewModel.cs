@@ -1060,12 +1060,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
 				// cell that selection can map to.
 				if (member.Group == null)
 				{
-					EmptyCells.Add(new TxCell(column, row, Designer.Host) { RowSpan = 1, ColSpan = 1, Member = member, Area = isRowHeader ? Areas.RowHeader : Areas.ColumnHeader });
+					EmptyCells.Add(new TxCell(column, row, Designer.Host) { RowSpan = 1, ColSpan = 1, Member = member, Area = isRowHeader ? Areas.RowHierarchy : Areas.ColumnHierarchy });
 				}
 				return vSpan;
 			}
 
-			var txCell = new TxCell(column, row, Designer.Host) { RowSpan = isRowHeader ? vSpan : hSpan, ColSpan = isRowHeader ? hSpan : vSpan, Member = member, Area = isRowHeader ? Areas.RowHeader : Areas.ColumnHeader };
+			var txCell = new TxCell(column, row, Designer.Host) { RowSpan = isRowHeader ? vSpan : hSpan, ColSpan = isRowHeader ? hSpan : vSpan, Member = member, Area = isRowHeader ? Areas.RowHierarchy : Areas.ColumnHierarchy };
 
 			var cell = tablixMember.TablixHeader.CellContents.ReportItem;
 			txCell.Contents = tablixMember.TablixHeader.CellContents;

@@ -1,6 +1,7 @@
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel
 {
+	using GroupingWrapper = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.GroupingWrapper;
 	using System;
 	using System.Drawing;
 	using System.Windows.Forms;

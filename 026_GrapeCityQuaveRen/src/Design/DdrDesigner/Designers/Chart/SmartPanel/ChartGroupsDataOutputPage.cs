@@ -66,7 +66,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 				return;
 			if (_groupingWrapper == null)
 				return;
-			_listOwner.UpdateGrouping(_groupingWrapper);
+			_listOwner.UpdateGrouping((PageReportModel.Grouping)_groupingWrapper);
 		}
 
 		private void OnSelectedGroupingChanged(object sender, EventArgs e)
