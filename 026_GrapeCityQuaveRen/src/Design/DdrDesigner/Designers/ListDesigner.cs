@@ -115,7 +115,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			{
 				// The handler and glyph are only removed for FPL reports and only on explicit
 				// disposal.
-				if (disposing && Component.IsFplReport())
+				if (disposing && Utils.IsFplReport(Component))
 				{
 					NotificationService.SelectionChanged -= SelectionChangedHandler;
 					BehaviorService.RemoveGlyph(_fixedSizeGlyph);
@@ -230,7 +230,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 		public override CompositionCapabilities CanAccept(object data)
 		{
 			// A list never accepts data that holds a content placeholder.
-			if (GetDesignerHost().DataContainsContentPlaceHolder(data))
+			if (Utils.DataContainsContentPlaceHolder(GetDesignerHost(), data))
 			{
 				return new CompositionCapabilities(false);
 			}
@@ -259,7 +259,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			{
 				Utils.DestroyRecursively(Host, reportItem, null, true);
 				Host.Container.Add(reportItem, reportItem.Name);
-				Host.SiteReportComponent(reportItem);
+				Utils.SiteReportComponent(Host, reportItem);
 				// The parent link and type descriptor cache are reset after re-siting, so property
 				// grids see the item's current descriptors.
 				reportItem.Parent = ReportItem;

@@ -547,7 +547,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
             public PointLayerSpatialDataDesigner(PointLayerDesigner layerDesigner)
                 : base(layerDesigner)
             {
-                _pointsProperty = AddProperty(this, nameof(Points));
+                _pointsProperty = AddProperty(this, x => x.Points);
             }
 
             public PointLayerDesigner.PointsCollection Points => GetPointsCollection();
@@ -575,7 +575,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
                 // The geometry is stored as Base64-encoded well-known data produced by WkCoder.
                 var result = new MapPoint
                 {
-                    VectorData = WkCoder.ToBase64String(shape)
+                    VectorData = WkCoder.ToBase64String(shape, SpatialElementDesigner.ByteOrder)
                 };
                 result.MapFields.AddRange(fields);
                 return result;
@@ -621,7 +621,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
             public LineLayerSpatialDataDesigner(LineLayerDesigner layerDesigner)
                 : base(layerDesigner)
             {
-                _linesProperty = AddProperty(this, nameof(Lines));
+                _linesProperty = AddProperty(this, x => x.Lines);
             }
 
             public LineLayerDesigner.LinesCollection Lines => GetLinesCollection();
@@ -648,7 +648,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 
                 var result = new MapLine
                 {
-                    VectorData = WkCoder.ToBase64String(shape)
+                    VectorData = WkCoder.ToBase64String(shape, SpatialElementDesigner.ByteOrder)
                 };
                 result.MapFields.AddRange(fields);
                 return result;
@@ -688,7 +688,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
             public PolygonLayerSpatialDataDesigner(PolygonLayerDesigner layerDesigner)
                 : base(layerDesigner)
             {
-                _polygonsProperty = AddProperty(this, nameof(Polygons));
+                _polygonsProperty = AddProperty(this, x => x.Polygons);
             }
 
             public PolygonLayerDesigner.PolygonsCollection Polygons => GetPolygonsCollection();
@@ -713,7 +713,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 
                 var result = new MapPolygon
                 {
-                    VectorData = WkCoder.ToBase64String(shape)
+                    VectorData = WkCoder.ToBase64String(shape, SpatialElementDesigner.ByteOrder)
                 };
                 result.MapFields.AddRange(fields);
                 return result;
@@ -1672,7 +1672,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
                             var spatialFieldName = parentDesigner.EvaluateAsString(dataSetSpatialData.SpatialField);
                             if (parentDesigner.Site != null)
                             {
-                                var report = parentDesigner.Site.GetReportFromServiceProvider();
+                                var report = Utils.GetReportFromServiceProvider(parentDesigner.Site);
                                 if (report != null)
                                 {
                                     // Only the first data set with a matching name contributes

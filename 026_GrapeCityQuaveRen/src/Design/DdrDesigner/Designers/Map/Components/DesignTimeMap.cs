@@ -377,7 +377,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.Components
 				TileLanguage = evaluator.Evaluate(map.TileLanguage, CultureInfo.InvariantCulture.Name);
 				StyleName = (string)map.Style.StyleName;
 				Name = map.Name;
-				TargetDevice = map.GetTargetDevice();
+				TargetDevice = RomUtils.GetTargetDevice(map);
 			}
 
 			#region IMap
