@@ -648,7 +648,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
             this.AddProperty<Chart, Title>(copy, x => x.Title, new Attribute[] {
                 Categories.Appearance ,
                 BrowsableAttribute.No,
-				new DescriptionAttribute(ResourceKey.PropertyChartTitleDescription.GetString()), new DisplayNameAttribute(ResourceKey.PropertyChartTitle.GetString()),
+				new DescriptionAttribute(GetString(ResourceKey.PropertyChartTitleDescription)), new DisplayNameAttribute(GetString(ResourceKey.PropertyChartTitle)),
             });
             this.AddProperty<Chart, ValueCategoryAxis>(copy, x => x.CategoryAxis, new Attribute[] {
                 Categories.Appearance ,
@@ -827,7 +827,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
                 DesignSeriesGrouping foundDesignSeriesGrouping = null;
                 // Uses the last grouping that has static members. When there is none, a new empty
                 // grouping is appended to hold them.
-                foreach (var designSeriesGrouping in seriesGroupings)
+                foreach (DesignSeriesGrouping designSeriesGrouping in seriesGroupings)
                 {
                     if (designSeriesGrouping.StaticSeries != null && designSeriesGrouping.StaticSeries.Count > 0)
                     {
@@ -975,7 +975,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
             {
                 var designSeriesGroupings = SeriesGroupings;
                 DesignSeriesGrouping foundDesignSeriesGrouping = null;
-                foreach (var designSeriesGrouping in designSeriesGroupings)
+                foreach (DesignSeriesGrouping designSeriesGrouping in designSeriesGroupings)
                 {
                     if (designSeriesGrouping.StaticSeries != null && designSeriesGrouping.StaticSeries.Count > 0)
                     {
@@ -1121,7 +1121,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
             var result = new List<string>();
             if (SeriesGroupings != null)
             {
-                foreach (var designSeriesGrouping in SeriesGroupings)
+                foreach (DesignSeriesGrouping designSeriesGrouping in SeriesGroupings)
                 {
                     //Skip static series
                     if (designSeriesGrouping.StaticSeries != null && designSeriesGrouping.StaticSeries.Count > 0)
@@ -1185,7 +1185,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
             int i = 0;
             DesignDynamicCategoriesSeries result = null;
             //Skip series based on static members
-            foreach (var designSeriesGrouping in SeriesGroupings)
+            foreach (DesignSeriesGrouping designSeriesGrouping in SeriesGroupings)
             {
                 if (designSeriesGrouping.StaticSeries == null || designSeriesGrouping.StaticSeries.Count <= 0)
                 {
@@ -1230,7 +1230,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
         {
             if (item == null)
                 return -1;
-            foreach (var designSeriesGrouping in SeriesGroupings)
+            foreach (DesignSeriesGrouping designSeriesGrouping in SeriesGroupings)
             {
                 if ((designSeriesGrouping.DynamicSeries != null) && (designSeriesGrouping.DynamicSeries == item))
                     return SeriesGroupings.IndexOf(designSeriesGrouping);
