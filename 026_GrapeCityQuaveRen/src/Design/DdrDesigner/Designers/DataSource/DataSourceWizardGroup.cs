@@ -11,6 +11,7 @@ using GrapeCity.QuaveRen.Extensions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource
 {
+    using DataSetUtils = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.DataSetUtils;
     internal sealed class DataSourceWizardGroup : WizardGroup
     {
         public DataSourceWizardGroup(
