@@ -121,7 +121,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
         private static bool EnsureCredentialsArenvoZo(IDataSourceSchemaProvider schemaProvider, DataSource dataSource, Credentials credentials)
         {
             var validation = schemaProvider.ValidateDataSource(dataSource, credentials);
-            if (validation.Result != DataSourceValidationResult.Success)
+            if (validation.Result != DataSourceValidationResult.Valid)
             {
                 MessageBox.Show(validation.Message, Design.Resources.CommonResources.ErrorString, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;

@@ -324,7 +324,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
         return;
       }
 
-      var owner = ActiveForm ?? (Control)this;
+      var owner = Form.ActiveForm ?? (Control)this;
 
       try
       {
@@ -814,7 +814,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
         dbFields.ForEach(
           x =>
           {
-            var baseName = x.Name.SmartSplit().Last().Name;
+            var baseName = Utils.SmartSplit(x.Name).Last().Name;
             var fieldName = baseName;
             // find a name that's not in the dataset yet
             int i = 0;

@@ -88,7 +88,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
             foreach (DataSetDesigner.DesignFieldDesigner df in Designer.Fields)
             {
                 // The type column shows "@" for calculated fields and "==" for all other fields.
-                var fType = df.Component.FieldType == FieldTypes.Calculated ? "@" : "==";
+                var fType = df.Component.FieldType == DataSetDesigner.FieldType.CalculatedField ? "@" : "==";
                 var item = new ListViewItem(new[] { fType, df.Name, Delimiter, df.Value.ToString() });
                 _fieldsListView.Items.Add(item);
             }
