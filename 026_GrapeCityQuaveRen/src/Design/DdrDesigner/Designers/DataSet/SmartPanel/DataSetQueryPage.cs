@@ -198,7 +198,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
     private string GetDesignerTooltip()
     {
         var propertyService = ServiceProviderExtension.GetService<ResourceLocator>(ServiceProvider);
-        var queryProvider = DataSourceCommonExtensions.GetConnectionProperties(_dataSource, propertyService)?.DataProvider ?? string.Empty;
+        var queryProvider = RefereneDataSourceHelper.GetConnectionProperties(_dataSource, propertyService)?.DataProvider ?? string.Empty;
       if (string.Equals(queryProvider, "JSON", StringComparison.InvariantCultureIgnoreCase))
       {
         return Resources.CommonResources.TipEditWithJsonDesigner;
@@ -317,7 +317,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
       var propertyService = ServiceProviderExtension.GetService<ResourceLocator>(ServiceProvider);
         // XML is routed first because its designer works on a schema loaded up front and needs no
         // credentials prompt here.
-        var queryProvider = DataSourceCommonExtensions.GetConnectionProperties(DataSource, propertyService)?.DataProvider ?? "";
+        var queryProvider = RefereneDataSourceHelper.GetConnectionProperties(DataSource, propertyService)?.DataProvider ?? "";
       if (queryProvider == "XML")
       {
         OpenXmlQueryDesigner();
@@ -348,7 +348,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
           UpdateDataSetCommandTextFromUI();
         }));
 
-        var credentials = DataSourceExtensions.GetCredentials(DataSource, ServiceProvider, this);
+        var credentials = CredentialsResolver.GetCredentials(ServiceProvider, DataSource, this);
 
         if (queryProvider == "JSON")
         {
@@ -465,7 +465,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
     private void OpenXmlQueryDesigner()
     {
       var propertyService = ServiceProviderExtension.GetService<ResourceLocator>(ServiceProvider);
-      var connectionProperties = DataSourceCommonExtensions.GetConnectionProperties(DataSource, propertyService);
+      var connectionProperties = RefereneDataSourceHelper.GetConnectionProperties(DataSource, propertyService);
       // The XML schema can only be read from a fixed connect string; expression-based ones leave
       // the designer closed.
       if (connectionProperties == null || !connectionProperties.ConnectString.IsConstant)
@@ -489,7 +489,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
       DataSchema dataSchema;
       try
       {
-        dataSchema = _schemaProvider.GetSchema(DataSource, DataSourceExtensions.GetCredentials(DataSource, ServiceProvider, this));
+        dataSchema = _schemaProvider.GetSchema(DataSource, CredentialsResolver.GetCredentials(ServiceProvider, DataSource, this));
       }
       catch (XmlException)
       {
@@ -738,7 +738,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
 
       Cursor = Cursors.WaitCursor;
 
-      var credentials = DataSourceExtensions.GetCredentials(DataSource, ServiceProvider, this);
+      var credentials = CredentialsResolver.GetCredentials(ServiceProvider, DataSource, this);
 
       // Get SmartPanel parameters from the datasource, and update them with the query ones if needed
       var dataParams = _schemaProvider.GetParameters(DataSource, GetCurrentDataSetCopy(), credentials);
