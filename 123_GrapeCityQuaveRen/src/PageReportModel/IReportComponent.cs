@@ -69,7 +69,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 	{
 		bool IsMaster { get; }
 
-		string MasterReport { get; }
+		string MasterReport { get; set; }
 
 		void UpdateReports(Report masterReport, Report combinedReport);
 

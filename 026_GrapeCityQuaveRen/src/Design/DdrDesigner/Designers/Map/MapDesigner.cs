@@ -767,7 +767,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 
         internal void ChangeViewportCenter(MoveDirection direction)
         {
-            if (_designer.Viewport.View.ViewType != ViewportCenterSource.CustomView)
+            if (_designer.Viewport.View.ViewType != ViewType.Custom)
             {
                 return;
             }
