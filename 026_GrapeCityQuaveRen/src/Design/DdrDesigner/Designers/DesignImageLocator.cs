@@ -81,7 +81,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				// it is absent or yields no stream.
 				if (this.ResourceLocator != null)
 				{
-					var resource = this.ResourceLocator.GetResource(new ResourceInfo(valueName));
+					var resource = this.ResourceLocator.GetResource(new ResourceInfo(valueName, ResourceType.Image));
 					if (resource.Value != null)
 					{
 						return Image.FromStream(resource.Value);

@@ -14,6 +14,7 @@ using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.ActionDesigner;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
 {
+	using InitialVisibilityEditor = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.VisibilityEditor.InitialVisibilityEditor;
 	/// <summary>
 	/// Property pages shared by map sub-item designers; each nested page builds its editors from
 	/// the designer passed to InitializeControls.
