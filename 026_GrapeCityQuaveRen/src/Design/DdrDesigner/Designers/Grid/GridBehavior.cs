@@ -80,7 +80,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid
 			}
 			DragDropInfo newDragDrop = new DragDropInfo(this, glyph, e, false);
 			Cell cell = _viewModel.GetCellFromPoint(newDragDrop.Location);
-			if (cell == null || newDragDrop.Glyphs == null && !newDragDrop.CanContainerAccept(updateDragDropFlag: true))
+			if (cell == null || newDragDrop.Glyphs == null && !newDragDrop.CanContainerAccept(true))
 			{
 				e.Effect = DragDropEffects.None;
 				return;

@@ -37,7 +37,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel
 				var reportNameEditor = new ReportItemNameTooltipDataSetNameEditor(ServiceProvider, ReportItem);
 
 				var sectionEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel,
-					CommonSmartPanel.NewSectionGeneralTab, ReportItem, nameof(ReportItem.NewSection));
+					CommonSmartPanel.NewSectionGeneralTab, ReportItem, nameof(BandedListDesigner.NewSection));
 
 
 				Controls.Add(reportNameEditor);
