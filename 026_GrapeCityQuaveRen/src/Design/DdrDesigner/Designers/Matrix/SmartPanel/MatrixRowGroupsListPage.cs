@@ -321,7 +321,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 			try
 			{
 				DesignRowGrouping rowGroup = (DesignRowGrouping)(_listGroups.DataSource as DesignRowGroupingCollection)[_listGroups.SelectedIndex];
-				index = Matrix.RowGroupings.IndexOf((RowGrouping)rowGroup);
+				index = Matrix.RowGroupings.IndexOf((PageReportModel.RowGrouping)rowGroup);
 			}
 			catch { }
 
