@@ -163,7 +163,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
             // The view model is built after the inner designer, whose properties shadow this
             // designer's properties, and its first update is a full one that does not sync back.
             ViewModel = new TxViewModel(this);
-            ViewModel.Update(andSync: false, fullSync: true);
+            ViewModel.Update(false, true);
             // The action list reads the view model in its constructor, so it is added only once
             // the view model exists.
             ActionLists.Add(new TablixActionList(this));
@@ -261,7 +261,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
             InternalDesigner.Body.BodyRows.Add(bodyRow);
             // The view model is rebuilt from the new structure before the designer bounds are
             // fixed from it.
-            ViewModel.Update(andSync: false);
+            ViewModel.Update(false);
             FixDesignerBounds();
 
             // The size is read before Size is set, because setting Size can change ComponentSize.
@@ -442,7 +442,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
         public override void SynchronizeWithComponent()
         {
             base.SynchronizeWithComponent();
-            ViewModel.Update(andSync: false);
+            ViewModel.Update(false);
             FixDesignerBounds();
         }
 
@@ -744,7 +744,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
             if (cell == null)
                 return;
             AssignReportItemToCell(newInstance, cell);
-            ViewModel.Update(andSync: false);
+            ViewModel.Update(false);
 
             // When the replacement keeps the name, a change of this component is raised by hand so
             // listeners still see that the content changed.
@@ -1947,7 +1947,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
                 using (new ComponentUpdate(designer.Component))
                     serialized = SerializeSelected(true);
                 if (serialized)
-                    designer.ViewModel.Update(andSync: false);
+                    designer.ViewModel.Update(false);
                 return CommandStatus.NoError;
             }
 
@@ -1988,7 +1988,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
 
                 if (deserialized != null)
                 {
-                    designer.ViewModel.Update(andSync: false);
+                    designer.ViewModel.Update(false);
                     designer.SelectionService.SetSelectedComponents(new object[] { deserialized },
                         SelectionTypes.Replace);
                 }
@@ -2043,7 +2043,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
                         }
                     }
 
-                    designer.ViewModel.Update(andSync: false);
+                    designer.ViewModel.Update(false);
                 }
 
                 return CommandStatus.NoError;
