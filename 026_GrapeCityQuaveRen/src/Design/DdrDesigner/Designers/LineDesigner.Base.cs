@@ -726,8 +726,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 paramsOut = null;
                 // The nested if applies only to Properties and PropertiesWindow, and it always
                 // reports success.
-                if (commandId.ID == (int)StandardCommand.Properties ||
-                    commandId.ID == (int)StandardCommand.PropertiesWindow)
+                if (commandId.ID == StandardCommands.Properties.ID ||
+                    commandId.ID == StandardCommands.PropertiesWindow.ID)
                     if (Component != null && Component.Site != null)
                     {
                         var uiService = Component.Site.GetService(typeof(DesignerActionUIService)) as DesignerActionUIService;

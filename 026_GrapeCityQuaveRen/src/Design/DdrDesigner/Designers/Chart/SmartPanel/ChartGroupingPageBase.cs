@@ -131,8 +131,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 		public SortByCollection GetSortByCollection()
 		{
 			if(IsCategoryGrouping)
-				return SelectedCategoryGrouping.DynamicCategories.Sorting;
-			return SelectedSeriesGrouping.DynamicSeries.Sorting;
+				return (SortByCollection)SelectedCategoryGrouping.DynamicCategories.Sorting;
+			return (SortByCollection)SelectedSeriesGrouping.DynamicSeries.Sorting;
 		}
 
 		/// <summary>
