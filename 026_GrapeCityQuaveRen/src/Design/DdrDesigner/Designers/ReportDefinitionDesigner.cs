@@ -37,6 +37,7 @@ using PageReportModel = GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+    using ErrorMessageProvider = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.ErrorMessageProvider;
     using DesignerActionService = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionService;
     using DesignerActionUIService = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUIService;
     [ToolboxItemFilter("GrapeCity.QuaveRen.PageReportModel.ReportComponent", ToolboxItemFilterType.Custom)]
