@@ -12,6 +12,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {
+	using DataSourceSchemaProvider = GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData.DataSourceSchemaProvider;
 	/// <summary>
 	/// Builds a query designer host for one data source; only the SQL, OLEDB and ORACLE providers
 	/// are accepted, any other value makes the constructor throw.
