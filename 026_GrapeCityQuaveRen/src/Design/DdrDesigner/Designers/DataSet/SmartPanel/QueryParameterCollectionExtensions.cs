@@ -12,7 +12,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
 		/// </summary>
 		public static QueryParameterInfo[] ConvertToParametersInfo(this QueryParameterCollection parameters)
 		{
-			return parameters.OfType<QueryParameter>().Select(x => new QueryParameterInfo(x.Name)).ToArray();
+			return parameters.OfType<QueryParameter>().Select(x => new QueryParameterInfo(x.Name, null)).ToArray();
 		}
 	}
 }
