@@ -25,6 +25,8 @@ using ResourceKey = GrapeCity.QuaveRen.Design.Resources.Ddr.Resources.ResourceKe
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
+    using IDesignSurfaceConstraintsService = GrapeCity.QuaveRen.Design.DdrDesigner.Services.Behavior.SizeMove.IDesignSurfaceConstraintsService;
+    using DecorationLayer = GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.Decoration.DecorationLayer;
     /// <summary>
     /// Designer for line report item. 
     /// </summary>
@@ -724,8 +726,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 paramsOut = null;
                 // The nested if applies only to Properties and PropertiesWindow, and it always
                 // reports success.
-                if (commandId.ID == (int)StandardCommand.Properties ||
-                    commandId.ID == (int)StandardCommand.PropertiesWindow)
+                if (commandId.ID == StandardCommands.Properties.ID ||
+                    commandId.ID == StandardCommands.PropertiesWindow.ID)
                     if (Component != null && Component.Site != null)
                     {
                         var uiService = Component.Site.GetService(typeof(DesignerActionUIService)) as DesignerActionUIService;

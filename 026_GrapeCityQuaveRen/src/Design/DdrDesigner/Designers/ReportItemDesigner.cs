@@ -125,7 +125,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 var topContainerOffset = 0;
                 var leftContainerOffset = 0;
 
-                if (parent.Component is FixedPage && ReportDesigner != null)
+                if (parent.Component is PageReportModel.FixedPage && ReportDesigner != null)
                 {
                     var margins = this.ReportDesigner.Margins;
                     topContainerOffset = ConversionService.ToDisplayHeight(margins.Top);
@@ -665,7 +665,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 
                 if (synchSize || synchLocation)
                 {
-                    LayoutChangeType changeType = synchSize ? LayoutChangeType.ControlResize : LayoutChangeType.ControlLocation;
+                    LayoutChangeType changeType = synchSize ? LayoutChangeType.ControlSize : LayoutChangeType.ControlMove;
 
                     // If a listener vetoes the layout change, the old value is written back
                     // through the descriptor and the designer is resynced to it, so the property
@@ -831,8 +831,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 }
 
                 if (reportItem.Parent is TableCell ||
-                    reportItem.Parent is Matrix ||
-                    reportItem.Parent is Tablix) //returns undefined > _zeroLength
+                    reportItem.Parent is PageReportModel.Matrix ||
+                    reportItem.Parent is PageReportModel.Tablix) //returns undefined > _zeroLength
                 {
                     return _zeroLength;
                 }
@@ -889,8 +889,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 }
 
                 if (reportItem.Parent is TableCell ||
-                    reportItem.Parent is Matrix ||
-                    reportItem.Parent is Tablix)
+                    reportItem.Parent is PageReportModel.Matrix ||
+                    reportItem.Parent is PageReportModel.Tablix)
                 {
                     //returns undefined > _zeroLength
                     return _zeroLength;

@@ -12,6 +12,7 @@ using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel
 {
+	using FixedPage = GrapeCity.QuaveRen.PageReportModel.FixedPage;
 	/// <summary>
 	/// Smart-panel page with the banded list's general options: name, new section, whitespace, page
 	/// breaks and header/footer settings. Some editors are shown only for certain report kinds.
@@ -36,7 +37,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel
 				var reportNameEditor = new ReportItemNameTooltipDataSetNameEditor(ServiceProvider, ReportItem);
 
 				var sectionEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel,
-					CommonSmartPanel.NewSectionGeneralTab, ReportItem, nameof(ReportItem.NewSection));
+					CommonSmartPanel.NewSectionGeneralTab, ReportItem, nameof(BandedListDesigner.NewSection));
 
 
 				Controls.Add(reportNameEditor);

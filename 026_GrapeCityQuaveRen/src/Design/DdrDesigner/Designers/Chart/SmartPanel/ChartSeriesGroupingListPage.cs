@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 {
+	using BorderStyle = System.Windows.Forms.BorderStyle;
 	/// <summary>
 	/// Lists the chart's series groupings that have no static members, with add, delete and
 	/// reorder, and a child panel editing the selected grouping. The list shows only non-static
@@ -129,7 +130,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 			// Counts every grouping with that name, including static ones; the name being edited
 			// already counts once, so more than one means a duplicate.
 			int countOfGroupingsWithoutStaticMembers = 0;
-			foreach (var series in _allGroupings)
+			foreach (DesignSeriesGrouping series in _allGroupings)
 				if (series.Name == name)
 					countOfGroupingsWithoutStaticMembers++;
 

@@ -16,6 +16,8 @@ using FieldCollection = GrapeCity.QuaveRen.PageReportModel.FieldCollection;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {
+    using BorderStyle = System.Windows.Forms.BorderStyle;
+    using TextBox = System.Windows.Forms.TextBox;
     /// <summary>
     /// Smart-panel page that lists a data set's fields and edits the name and value of the selected
     /// one. Rows are rebuilt from Designer.Fields, so row i always matches field i.
@@ -86,7 +88,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
             foreach (DataSetDesigner.DesignFieldDesigner df in Designer.Fields)
             {
                 // The type column shows "@" for calculated fields and "==" for all other fields.
-                var fType = df.Component.FieldType == FieldTypes.Calculated ? "@" : "==";
+                var fType = df.Component.FieldType == DataSetDesigner.FieldType.CalculatedField ? "@" : "==";
                 var item = new ListViewItem(new[] { fType, df.Name, Delimiter, df.Value.ToString() });
                 _fieldsListView.Items.Add(item);
             }

@@ -14,6 +14,7 @@ using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.ActionDesigner;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
 {
+	using InitialVisibilityEditor = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.VisibilityEditor.InitialVisibilityEditor;
 	/// <summary>
 	/// Property pages shared by map sub-item designers; each nested page builds its editors from
 	/// the designer passed to InitializeControls.
@@ -170,7 +171,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
 				/// </summary>
 				private static string GetString(ParameterDesigner itemDesigner)
 				{
-					return itemDesigner.NameProperty.GetValue(itemDesigner).IfNotNull(x => x.ToString());
+					return GrapeCity.Enterprise.Data.DataEngine.Extensions.FunctionalExtensions.IfNotNull(itemDesigner.NameProperty.GetValue(itemDesigner), x => x.ToString());
 				}
 			}
 
