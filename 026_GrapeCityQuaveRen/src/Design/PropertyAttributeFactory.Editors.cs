@@ -79,4 +79,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools.SmartPanelUITypeEditors
 	{
 		public SubreportParametersUiTypeEditor() : base(DdrCommands.Parameters) { }
 	}
+
+	// The subreport's ReportName: the designer's Properties command opens its smart panel, whose general page names the report.
+	internal sealed class SubreportReportNameTypeEditor : SmartPanelUiTypeEditor<SubreportDesigner>
+	{
+		public SubreportReportNameTypeEditor() : base(DdrCommands.Properties) { }
+	}
 }

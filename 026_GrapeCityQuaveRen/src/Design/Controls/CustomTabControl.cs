@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
+using GrapeCity.QuaveRen.Viewer.Win.Theming;
 
 namespace GrapeCity.QuaveRen.Design.Controls
 {
@@ -13,7 +16,7 @@ namespace GrapeCity.QuaveRen.Design.Controls
 	/// tabs, or rounded buttons); with TabStyle.None it keeps the system's drawing. ActiveIndex is the
 	/// tab under the mouse pointer.
 	/// </summary>
-	internal class CustomTabControl : TabControl
+	internal class CustomTabControl : TabControl, IColorableControl
 	{
 		private TabStyle _displayStyle = TabStyle.Default;
 		private TabStyleProvider _styleProvider;
@@ -24,6 +27,14 @@ namespace GrapeCity.QuaveRen.Design.Controls
 			SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw | ControlStyles.UserPaint, true);
 			_styleProvider = TabStyleProvider.CreateProvider(this);
 		}
+
+		// A colourable child of the page designer's tab controller (FplTabController); its tabs take their
+		// style provider's colours, so it gives the theme no elements of its own.
+		public IEnumerable<ColorableElement> GetElements() => Enumerable.Empty<ColorableElement>();
+
+		public IEnumerable<IColorableControl> GetChildControls() => Enumerable.Empty<IColorableControl>();
+
+		public Action<IColorableControl> ReApplyColors { get; set; }
 
 		[DefaultValue(TabStyle.Default)]
 		public TabStyle DisplayStyle

@@ -183,6 +183,10 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 			}
 		}
 
+		// The page designer's explorer passes two flags more; what they change shows in no caller, so its updates
+		// queue as the others do.
+		protected void EnqueueUpdateAction(string key, Action action, bool flag1, bool flag2) => EnqueueUpdateAction(key, action);
+
 		protected void FlushActions()
 		{
 			KeyValuePair<string, Action>[] actions;
