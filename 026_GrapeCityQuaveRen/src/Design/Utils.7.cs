@@ -431,6 +431,17 @@ namespace GrapeCity.QuaveRen.Design
 		/// <param name="image">The specified image that must be drawn.</param>
 		/// <param name="repeatOption">The specified repeat option.</param>
 		/// <param name="backgroundBounds">The specified bounds to draw in.</param>
+		public static void FillBackground( Graphics graphics, Image image, DdrDesigner.Tools.Enums.BackgroundRepeat repeatOption, Rectangle backgroundBounds )
+		{
+			// The page designer parses the repeat option into its own enum: Repeat tiles both ways (the model's
+			// Default), NoRepeat draws one tile.
+			FillBackground(graphics, image,
+				repeatOption == DdrDesigner.Tools.Enums.BackgroundRepeat.Repeat ? BackgroundRepeat.Default
+				: repeatOption == DdrDesigner.Tools.Enums.BackgroundRepeat.RepeatX ? BackgroundRepeat.RepeatX
+				: repeatOption == DdrDesigner.Tools.Enums.BackgroundRepeat.RepeatY ? BackgroundRepeat.RepeatY : BackgroundRepeat.Clip,
+				backgroundBounds);
+		}
+
 		public static void FillBackground( Graphics graphics, Image image, BackgroundRepeat repeatOption, Rectangle backgroundBounds )
 		{
 			if (graphics == null)

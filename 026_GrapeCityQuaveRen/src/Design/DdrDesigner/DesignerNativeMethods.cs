@@ -56,6 +56,10 @@ namespace GrapeCity.QuaveRen
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]
 		public static extern IntPtr SendMessage(HandleRef hWnd, int msg, int wParam, ref PARAFORMAT2 lParam);
 
+		// The report definition designer hands a mouse message on to its sections panel.
+		[DllImport("user32.dll", CharSet = CharSet.Auto)]
+		public static extern IntPtr SendMessage(HandleRef hWnd, int msg, IntPtr wParam, IntPtr lParam);
+
 		[DllImport("user32.dll")]
 		public static extern short GetKeyState(int nVirtKey);
 

@@ -6,6 +6,24 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 	{
 		private static readonly string[] IntegratedKeywords = { "Integrated Security", "Trusted_Connection" };
 		private static readonly string[] UserKeywords = { "User ID", "UID", "User" };
+		private static readonly string[] PasswordKeywords = { "Password", "PWD" };
+
+		/// <summary>The user name the string carries (the page designer's credentials resolver), or empty.</summary>
+		public string UserName => Find(UserKeywords);
+
+		/// <summary>The password the string carries, or empty.</summary>
+		public string Password => Find(PasswordKeywords);
+
+		private string Find(string[] keys)
+		{
+			foreach (var key in keys)
+			{
+				object value;
+				if (_pairs.TryGetValue(key, out value))
+					return Convert.ToString(value);
+			}
+			return string.Empty;
+		}
 
 		/// <summary>
 		/// Whether the string carries its login, for the visual query designer's prompt: True with

@@ -36,6 +36,7 @@ using GrapeCity.QuaveRen.Expressions;
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
 	using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
+	using Globals = DataDynamics.Globalization.Globals;
 	[ToolboxItem(false)]
 	public sealed class ReportDesigner : IDesigner, IDesignerFilter, IComponent, IWizardProvider, IMarginsDesigner
 	{

@@ -262,7 +262,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 				Alignment = HorizAlignToStringAlign(settings.HorizontalAlignment),
 				LineSpacing = settings.LineSpacing,
 				CharacterSpacing = settings.CharacterSpacing,
-				TextJustify = (GrapeCity.QuaveRen.Drawing.TextJustify)settings.Justify,
+				TextJustify = settings.Justify,
 				IsJustified = settings.HorizontalAlignment == ComponentAlignment.Justify
 			};
 
@@ -276,9 +276,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 				sf.FormatFlags |= StringFormatFlagsEx.DirectionVertical;
 
 			// Any wrap mode other than CharWrap or NoWrap becomes WordWrap.
-			sf.WrapMode = settings.WrapMode == GrapeCity.QuaveRen.PageReportModel.WrapMode.CharWrap
+			sf.WrapMode = settings.WrapMode == GrapeCity.QuaveRen.Drawing.WrapMode.CharWrap
 							? GrapeCity.QuaveRen.Drawing.WrapMode.CharWrap
-							: settings.WrapMode == GrapeCity.QuaveRen.PageReportModel.WrapMode.NoWrap ? GrapeCity.QuaveRen.Drawing.WrapMode.NoWrap : GrapeCity.QuaveRen.Drawing.WrapMode.WordWrap;
+							: settings.WrapMode == GrapeCity.QuaveRen.Drawing.WrapMode.NoWrap ? GrapeCity.QuaveRen.Drawing.WrapMode.NoWrap : GrapeCity.QuaveRen.Drawing.WrapMode.WordWrap;
 
 			// Pixels to twips: at 96 DPI, 100 px * 1440 / 96 = 1500 twips.
 			var textTwips = new RectangleF(textBounds.Left * 1440 / graphics.DpiX,

@@ -7,8 +7,8 @@ using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
-using TextJustify = GrapeCity.QuaveRen.PageReportModel.TextJustify;
-using WrapMode = GrapeCity.QuaveRen.PageReportModel.WrapMode;
+using TextJustify = GrapeCity.QuaveRen.Drawing.TextJustify;
+using WrapMode = GrapeCity.QuaveRen.Drawing.WrapMode;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

@@ -261,7 +261,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table
 
 		public void Reset()
 		{
-			gridUI.Reset();
+			gridUI.Reset(true);
 		}
 		internal void DeleteGroups(int[] deleteIndexes)
 		{

@@ -5,6 +5,7 @@ using System;
 using System.Windows.Forms;
 using GrapeCity.Enterprise.Data.DataEngine;
 using CommonSmartPanel = GrapeCity.QuaveRen.Design.Resources.CommonSmartPanel;
+using ConnectionString = GrapeCity.QuaveRen.Design.ArDesigner.Dialogs.ConnectionString;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {
