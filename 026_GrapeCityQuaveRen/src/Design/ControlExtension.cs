@@ -30,9 +30,20 @@ namespace GrapeCity.QuaveRen.Design
 	/// </summary>
 	internal static class OpenFileDialogExtension
 	{
-		public static DialogResult ShowDialog(OpenFileDialog dialog, IWin32Window owner, string[] openAsItems, out int selectedIndex)
+		public static DialogResult ShowDialog(this OpenFileDialog dialog, IWin32Window owner, string[] openAsItems, out int selectedIndex)
 		{
 			selectedIndex = -1;
+			return dialog.ShowDialog(owner);
+		}
+
+		/// <summary>
+		/// The open dialog with a control of the caller's below the file list (the map designer's ESRI file choice
+		/// with its quality slider: MapDesigner.EmbedFromEsriFile, LayerDataPages). Hosting a control inside the
+		/// file dialog needs the same Windows customization interface; this shows the plain dialog, and the control
+		/// keeps its starting value, which the caller reads after OK.
+		/// </summary>
+		public static DialogResult ShowDialog(this OpenFileDialog dialog, IWin32Window owner, Control customControl)
+		{
 			return dialog.ShowDialog(owner);
 		}
 	}

@@ -362,9 +362,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
             private static bool IsCompatibleItemForSpatialDataEmbeding(IComponent item)
             {
                 var layer = item as VectorLayerDesigner;
-                // Only vector layers with spatial data of a known type can have their data
-                // embedded.
-                return layer != null && layer.SpatialData != null && layer.SpatialData.Type != VectorLayerDesigner.SpatialDataType.Unknown;
+                // Only vector layers whose spatial data comes from a source (a file, a data set or
+                // a data region) can have their data embedded; embedded data has nothing to copy.
+                return layer != null && layer.SpatialData != null && layer.SpatialData.Type != VectorLayerDesigner.SpatialDataDesigner.SpatialDataSourceType.Embedded;
             }
 
             public static bool IsDataSetSpatialFieldExpression(IComponent item)

@@ -700,7 +700,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 			ShowTemplateSelector = false;
 			// Only the first adorner holding the glyph loses it, so the glyph is assumed to be
 			// registered once.
-			foreach (var adorner in _designer.BehaviorService.Adorners)
+			foreach (Adorner adorner in _designer.BehaviorService.Adorners)
 			{
 				if (adorner.Glyphs.Contains(glyph))
 				{
