@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
@@ -89,18 +88,25 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 			_items.Clear();
 
 			var font = Control.DefaultFont;
-			var layers = _mapUi.Designer.Layers.ToList();
+			var layers = _mapUi.Designer.Layers.Where(x => x != null).ToList();
+			using (var textFormat = new StringFormat(StringFormatFlags.NoWrap) { LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter })
+			{
+				PaintItems(pe.Graphics, bounds, layers, font, textFormat);
+			}
+		}
+
+		private void PaintItems(Graphics graphics, Rectangle bounds, IList<LayerDesigner> layers, Font font, StringFormat textFormat)
+		{
 			var left = bounds.Left + Padding;
-			var textFormat = new StringFormat(StringFormatFlags.NoWrap) { LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter };
-			var label = layers.Count == 0 ? CommonResources.MapDesigner_LayersAdornerText : CommonResources.MapDesigner_LayersAdornerLeftItemsLabel;
-			var labelWidth = (int)Math.Ceiling(pe.Graphics.MeasureString(label ?? string.Empty, font).Width);
-			pe.Graphics.DrawString(label, font, SystemBrushes.GrayText, new Rectangle(left, bounds.Top, labelWidth, bounds.Height), textFormat);
+			var label = (layers.Count == 0 ? CommonResources.MapDesigner_LayersAdornerText : CommonResources.MapDesigner_LayersAdornerLeftItemsLabel) ?? string.Empty;
+			var labelWidth = (int)Math.Ceiling(graphics.MeasureString(label, font).Width);
+			graphics.DrawString(label, font, SystemBrushes.GrayText, new Rectangle(left, bounds.Top, labelWidth, bounds.Height), textFormat);
 			left += labelWidth + Padding;
 
 			foreach (var layer in layers)
 			{
 				var name = layer.Component.Name ?? string.Empty;
-				var width = IconSize + Padding + (int)Math.Ceiling(pe.Graphics.MeasureString(name, font).Width) + Padding;
+				var width = IconSize + Padding + (int)Math.Ceiling(graphics.MeasureString(name, font).Width) + Padding;
 				if (left + width > bounds.Right)
 				{
 					width = bounds.Right - left;
@@ -114,13 +120,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 				var icon = GetIcon(layer);
 				if (icon != null)
 				{
-					pe.Graphics.DrawImage(icon, new Rectangle(itemBounds.Left + 1, itemBounds.Top + (itemBounds.Height - IconSize) / 2, IconSize, IconSize));
+					graphics.DrawImage(icon, new Rectangle(itemBounds.Left + 1, itemBounds.Top + (itemBounds.Height - IconSize) / 2, IconSize, IconSize));
 				}
 				var textBounds = Rectangle.FromLTRB(itemBounds.Left + IconSize + Padding, itemBounds.Top, itemBounds.Right, itemBounds.Bottom);
-				pe.Graphics.DrawString(name, font, SystemBrushes.WindowText, textBounds, textFormat);
+				graphics.DrawString(name, font, SystemBrushes.WindowText, textBounds, textFormat);
 				if (ReferenceEquals(layer, _mapUi.SelectedItem))
 				{
-					pe.Graphics.DrawRectangle(SelectedPen, new Rectangle(itemBounds.Left, itemBounds.Top, itemBounds.Width - 1, itemBounds.Height - 1));
+					graphics.DrawRectangle(SelectedPen, new Rectangle(itemBounds.Left, itemBounds.Top, itemBounds.Width - 1, itemBounds.Height - 1));
 				}
 				left += width + Padding;
 			}
