@@ -57,7 +57,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
             _services = services;
             _expressionEvaluator = expressionContext;
             _styleEvaluatorFactory = StubChartRenderer.CreateEvaluator();
-            _textMetricsProvider = new TextMetricsProvider(FontsFactory.Instance, true);
+            _textMetricsProvider = new GrapeCity.QuaveRen.Drawing.Core.TextMetricsProvider(FontsFactory.Instance, true);
         }
 
         private IExpressionEvaluatorService ExpressionEvaluator => _expressionEvaluator;
@@ -115,7 +115,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
                 // positive sizes. The 32bpp ARGB format keeps transparency, so the attributes
                 // passed to DrawImage can act on alpha.
                 var chartImage = new Bitmap(rectangle.Width, rectangle.Height, PixelFormat.Format32bppArgb);
-                using (var chartGraphics = Graphics.FromImage(chartImage))
+                using (var chartGraphics = System.Drawing.Graphics.FromImage(chartImage))
                     RenderToGraphics(rectangle, chartGraphics, backBrush);
                 // The bitmap is cached even when drawing threw, so the error text stays on screen
                 // until the chart is invalidated.
@@ -133,7 +133,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
         {
             // The canvas works in points, while the rectangle arrives in device pixels, so the
             // rectangle is rescaled below.
-            var canvas = GraphicsCanvasFactory.Create(graphics, GraphicsUnit.Point, null);
+            var canvas = GraphicsCanvasFactory.Create(graphics, GraphicsUnit.Point);
 
             var initialCanvasSmoothing = canvas.SmoothingMode;
             try

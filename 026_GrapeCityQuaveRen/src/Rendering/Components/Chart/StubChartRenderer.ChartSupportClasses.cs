@@ -24,11 +24,17 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
     using GrapeCity.QuaveRen.Rendering.Text;
     using Color = System.Drawing.Color;
     using CoreSeriesPointStyleProvider = GrapeCity.QuaveRen.Core.Rendering.Charts.SeriesPointStyleProvider;
+    using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.Graphics;
+    using ChartType = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.ChartType;
+    using ChartSubtype = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.ChartSubtype;
+    using MarkerType = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.MarkerType;
+    using ImageSource = GrapeCity.QuaveRen.Extensibility.Rendering.Components.ImageSource;
+    using ExpressionInfoCollection = GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection;
+    using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 
     /// <summary>
     /// Static class that helps to render different charts.
     /// </summary>
-    [EditorBrowsable(EditorBrowsableState.Never)]
     public static partial class StubChartRenderer
     {
         #region Nested types
@@ -40,7 +46,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
         public sealed class ChartDataPointCollection : IChartDataPointCollection
         {
             private readonly IChart _chart;
-            private readonly Chart _chartDefinition;
+            private readonly PageReportModel.Chart _chartDefinition;
             private readonly IExpressionEvaluatorService _expressionEvaluator;
             private readonly IStyleEvaluatorFactory _styleEvaluatorFactory;
 
@@ -53,7 +59,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
             /// <param name="styleEvaluatorFactory">An instance of <see cref="IStyleEvaluatorFactory"/></param>
             public ChartDataPointCollection(
                 IChart chart, 
-                Chart chartDefinition, 
+                PageReportModel.Chart chartDefinition, 
                 IExpressionEvaluatorService expressionEvaluator,
                 IStyleEvaluatorFactory styleEvaluatorFactory)
             {
@@ -157,7 +163,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
         /// </summary>
         private sealed class DesignTimeCoreChartBuilder : ChartLayoutBuilder
         {
-            private readonly Chart _chartDefinition;
+            private readonly PageReportModel.Chart _chartDefinition;
             private readonly IExpressionEvaluatorService _expressionEvaluator;
             private readonly IStyleEvaluatorFactory _styleEvaluatorFactory;
             private readonly ITextLayoutService _textLayoutService;
@@ -175,7 +181,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
             /// <param name="textLayoutService">The textLayoutService.</param>
             public DesignTimeCoreChartBuilder(
                 IChart chart,
-                Chart chartDefinition,
+                PageReportModel.Chart chartDefinition,
                 IServiceProvider services,
                 DesignTimeChartData chartData,
                 IExpressionEvaluatorService evaluatorService,
@@ -198,7 +204,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
                 }
             }
 
-            public Chart ChartDefinition
+            public PageReportModel.Chart ChartDefinition
             {
                 get
                 {
@@ -231,7 +237,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
                 bool useSeparateSeriesForFirstValue = Chart.ThreeDProperties.Enabled;
                 // Values are sorted only for 3-D XY line and smooth-line plots. All other charts
                 // keep the random order.
-                bool orderValues = useSeparateSeriesForFirstValue && Chart.Type == ChartType.XYPlot && (Chart.Subtype == ChartSubtype.Line || Chart.Subtype == ChartSubtype.SmoothLine);
+                bool orderValues = useSeparateSeriesForFirstValue && Chart.Type == ChartType.Scatter && (Chart.Subtype == ChartSubtype.Line || Chart.Subtype == ChartSubtype.SmoothLine);
 
                 // The fixed seed of 1 makes the X values repeat identically on every redraw.
                 return new AxisXDataProvider(this.ChartData.PlainCategoryMembersCount, 1, orderValues);
@@ -247,7 +253,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
             {
                 // Financial chart types read from a shared table of min, open, close and max
                 // values instead of independent random series.
-                if (Chart.Type == ChartType.Candlestick || Chart.Type == ChartType.OHLC || Chart.Type == ChartType.PointAndFigure || Chart.Type == ChartType.Renko || Chart.Type == ChartType.ThreeLineBreak)
+                if (Chart.Type == ChartType.Stock || Chart.Type == ChartType.PointAndFigure || Chart.Type == ChartType.Renko || Chart.Type == ChartType.ThreeLineBreak)
                 {
                     return new FinancialSeriesDataProvider(this.ChartData.DataPointCategoryCount, valueIndex);
                 }
@@ -809,7 +815,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 
         private sealed class DesignTimeChartData : ChartDataBase
         {
-            private readonly Chart _chartDefinition;
+            private readonly PageReportModel.Chart _chartDefinition;
             private readonly IChart _designTimeChart;
             private int _seriesCount;
             private int _categoryCount;
@@ -818,7 +824,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
             private int _staticCategoriesCount;
             private int _categoriesPerStatic;
 
-            public DesignTimeChartData(Chart chartDefinition, IChart designTimeChart)
+            public DesignTimeChartData(PageReportModel.Chart chartDefinition, IChart designTimeChart)
             {
                 this._chartDefinition = chartDefinition;
                 this._designTimeChart = designTimeChart;
@@ -1544,7 +1550,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
             private readonly IStyleEvaluatorFactory _styleEvaluatorFactory;
 
             private readonly IChart _chart;
-            private readonly Chart _chartDefinition;
+            private readonly PageReportModel.Chart _chartDefinition;
             private readonly IExpressionEvaluatorService _expressionEvaluator;
             private readonly DataPoint _dataPointDefinition;
 
@@ -1555,11 +1561,11 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
             private IAction _action;
             private string _toolTip;
 
-            public ChartDataPoint(IChart chart, Chart chartDefinition, IExpressionEvaluatorService expressionEvaluator, IStyleEvaluatorFactory styleEvaluatorFactory)
+            public ChartDataPoint(IChart chart, PageReportModel.Chart chartDefinition, IExpressionEvaluatorService expressionEvaluator, IStyleEvaluatorFactory styleEvaluatorFactory)
                 : this(chart, chartDefinition, expressionEvaluator, styleEvaluatorFactory, new DataPoint())
             { }
 
-            public ChartDataPoint(IChart chart, Chart chartDefinition, IExpressionEvaluatorService expressionEvaluator, IStyleEvaluatorFactory styleEvaluatorFactory, DataPoint dataPointDefinition)
+            public ChartDataPoint(IChart chart, PageReportModel.Chart chartDefinition, IExpressionEvaluatorService expressionEvaluator, IStyleEvaluatorFactory styleEvaluatorFactory, DataPoint dataPointDefinition)
             {
                 this._chart = chart;
                 this._chartDefinition = chartDefinition;

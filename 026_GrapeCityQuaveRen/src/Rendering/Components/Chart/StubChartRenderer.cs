@@ -13,6 +13,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
     using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
     using GrapeCity.QuaveRen.Rendering.Text;
     using Point = System.Drawing.Point;
+    using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.Graphics;
 
     /// <summary>
     /// Static class that helps to render different charts.
@@ -56,12 +57,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
         /// <returns>
         /// Dictionary of the rendered chart parts and their positions.
         /// </returns>
-        public static IDictionary<string, ChartPartArea> Render(
+        internal static IDictionary<string, ChartPartArea> Render(
             IChart iChart,
             Rectangle outputRegion,
             float dpiX,
             float dpiY,
-            Chart chartDefinition,
+            PageReportModel.Chart chartDefinition,
             IServiceProvider services,
             IExpressionEvaluatorService expressionContext,
             IDrawingCanvas drawingCanvas,
