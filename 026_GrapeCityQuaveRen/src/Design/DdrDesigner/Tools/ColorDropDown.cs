@@ -462,6 +462,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			}
 		}
 		internal string Expression => _expression;
+		/// <summary>
+		/// Whether the custom colours page is the one shown: its picks report Choice.Color, as the lists' do.
+		/// </summary>
+		internal bool IsCustomPageShown => _colorPage == ColorPage.Custom;
 		internal enum Choice
 		{
 			None, Color, Expression, Theme, DataVisualizer

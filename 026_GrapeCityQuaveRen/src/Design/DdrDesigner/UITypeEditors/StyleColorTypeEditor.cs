@@ -29,4 +29,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors
 		{
 		}
 	}
+
+	/// <summary>
+	/// The style colour editor of the border colour property (the style designer's BorderColor): the same
+	/// drop-down without the transparent entry; the colour it picks becomes the border's default colour.
+	/// </summary>
+	internal sealed class StyleBorderColorTypeEditor : StyleColorTypeEditor
+	{
+	}
 }

@@ -109,7 +109,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI
 		/// </summary>
 		private void OnSelectedColorChanged(object sender, EventArgs e)
 		{
-			if (colorPanel.UserChoice == UserChoice.CustomColor)
+			if (colorPanel.IsCustomPageShown)
 			{
 				return;
 			}
