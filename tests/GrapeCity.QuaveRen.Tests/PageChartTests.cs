@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -92,6 +93,60 @@ namespace GrapeCity.QuaveRen.Tests
 									drawn++;
 						Assert.True(drawn > 500, "chart pixels drawn: " + drawn);
 					}
+				}
+			}
+		}
+
+		/// <summary>The designer's evaluator: constants only (a field has no value at design time).</summary>
+		private sealed class ConstantEvaluator : Expressions.IExpressionEvaluatorService
+		{
+			public object Evaluate(Enterprise.Data.Expressions.ExpressionInfo expression) => expression.IsConstant ? expression.Expression : null;
+			public bool IsValid(Enterprise.Data.Expressions.ExpressionInfo expression) => true;
+		}
+
+		/// <summary>The designer site's services the design-time chart reads: the report and its style sheet.</summary>
+		private sealed class DesignSite : IServiceProvider
+		{
+			private readonly PageReport _report;
+			private readonly Rendering.IStyleSheetService _styleSheets;
+
+			public DesignSite(PageReport report, Expressions.IExpressionEvaluatorService evaluator)
+			{
+				_report = report;
+				_styleSheets = new Rendering.StyleSheetService(report.Report, report.ResourceLocator, this, evaluator);
+			}
+
+			public object GetService(Type serviceType) =>
+				serviceType == typeof(PageReport) ? _report : serviceType == typeof(Rendering.IStyleSheetService) ? (object)_styleSheets : null;
+		}
+
+		[Fact]
+		public void ChartDesignerDrawsTheChartWithSampleDataAndRecordsItsParts()
+		{
+			using (var report = new PageReport(new StringReader(Rdlx)))
+			{
+				report.ResourceLocator = new MemoryLocator();
+				var definition = report.Report.Body.ReportItems.OfType<PageReportModel.Chart>().Single();
+				var evaluator = new ConstantEvaluator();
+				// As the chart designer makes it for the design surface (ChartDesigner.DesignTimeChart).
+				var type = typeof(PageReport).Assembly.GetType("GrapeCity.QuaveRen.Rendering.Components.Chart.DesignTimeChart", true);
+				var designTimeChart = Activator.CreateInstance(type, definition, new DesignSite(report, evaluator), evaluator);
+				using (var bitmap = new Bitmap(300, 200))
+				{
+					using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+						type.GetMethod("Render").Invoke(designTimeChart, new object[] { graphics, new Rectangle(0, 0, 300, 200), Brushes.White, null });
+					// The parts the chart surface hit-tests (ChartUI): filled only when drawing succeeded.
+					var parts = ((System.Collections.IDictionary)type.GetMethod("GetChartParts").Invoke(designTimeChart, null)).Keys.Cast<string>().ToList();
+					Assert.Contains(parts, p => p.StartsWith("PlotArea"));
+					var colours = 0;
+					for (var x = 0; x < bitmap.Width; x += 2)
+						for (var y = 0; y < bitmap.Height; y += 2)
+						{
+							var pixel = bitmap.GetPixel(x, y);
+							if (pixel.R != pixel.G || pixel.G != pixel.B)
+								colours++;
+						}
+					Assert.True(colours > 200, "sample series pixels drawn: " + colours);
 				}
 			}
 		}
