@@ -26,6 +26,7 @@ using Microsoft.VisualStudio.ComponentModelHost;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using IDebuggerEvents = Microsoft.VisualStudio.Shell.Interop.IVsDebuggerEvents;
+using SelectionContainer = Microsoft.VisualStudio.Shell.SelectionContainer;
 
 using MenuCommand = System.ComponentModel.Design.MenuCommand;
 
@@ -232,7 +233,7 @@ namespace GrapeCity.QuaveRen.VisualStudio
 				return;
 			}
 
-			Document activeDocument;
+			EnvDTE.Document activeDocument;
 			try
 			{
 				// DTE.ActiveDocument can throw ArgumentException while windows are switching. That
@@ -946,7 +947,7 @@ namespace GrapeCity.QuaveRen.VisualStudio
 			{
 				return;
 			}
-			string[] list = ReportDesigner.VsPackageIntegrationService.FontNames;
+			string[] list = Design.ArDesigner.ReportDesigner.VsPackageIntegrationService.FontNames;
 			if (list != null)
 			{
 				Marshal.GetNativeVariantForObject(list, args.OutValue);
@@ -990,7 +991,7 @@ namespace GrapeCity.QuaveRen.VisualStudio
 			{
 				return;
 			}
-			string[] list = ReportDesigner.VsPackageIntegrationService.FontSizeArray;
+			string[] list = Design.ArDesigner.ReportDesigner.VsPackageIntegrationService.FontSizeArray;
 			if (list != null)
 			{
 				Marshal.GetNativeVariantForObject(list, args.OutValue);
@@ -1052,7 +1053,7 @@ namespace GrapeCity.QuaveRen.VisualStudio
 			{
 				return;
 			}
-			string[] list = ReportDesigner.VsPackageIntegrationService.ZoomLevels;
+			string[] list = Design.ArDesigner.ReportDesigner.VsPackageIntegrationService.ZoomLevels;
 			if (list != null)
 			{
 				Marshal.GetNativeVariantForObject(list, args.OutValue);
@@ -1191,6 +1192,11 @@ namespace GrapeCity.QuaveRen.VisualStudio
 			// idle pass.
 			_vsUiShell?.UpdateCommandUI(immediateUpdate ? 1 : 0);
 		}
+
+		// Obsolete and not implemented in the interface.
+		void IPackageService.AddReference(IDesignerHost host, string name) { }
+		void IPackageService.AddWebReference(IDesignerHost host, string name) { }
+		void IPackageService.ExecuteCommand(string command) { }
 		#endregion IPackageService
 
 		#region ICodeDomPackageService
@@ -1418,7 +1424,7 @@ namespace GrapeCity.QuaveRen.VisualStudio
 			/// <summary>
 			/// .xml document or report .cs document
 			/// </summary>
-		    public readonly Document Document;
+		    public readonly EnvDTE.Document Document;
 			/// <summary>
 			/// .xml or .cs report component
 			/// </summary>
@@ -1447,7 +1453,7 @@ namespace GrapeCity.QuaveRen.VisualStudio
             /// The package is required only when a document is given. That lets the static Empty
             /// instance be built with two nulls and Kind NotOurs, leaving every other field null.
             /// </summary>
-            public ActiveDocumentDescription(ArVsPackage14 package, Document document)
+            public ActiveDocumentDescription(ArVsPackage14 package, EnvDTE.Document document)
 			{
 				Kind = ActiveDocumentKind.NotOurs;
 				Document = document;
@@ -1540,7 +1546,7 @@ namespace GrapeCity.QuaveRen.VisualStudio
 			/// Only the Designer logical view is looked up. When the document is open in another
 			/// view, or the lookup throws, the result is null and the description becomes NotOurs.
 			/// </summary>
-			private object GetDesignerDocumentView(Document document)
+			private object GetDesignerDocumentView(EnvDTE.Document document)
 			{
 				if (document == null || string.IsNullOrEmpty(document.FullName))
 				{
@@ -1723,6 +1729,17 @@ namespace GrapeCity.QuaveRen.VisualStudio
 		            return _selectionContainer ?? (_selectionContainer = new SelectionContainer(false, false));
 		        }
 		    }
+
+			/// <summary>
+			/// The group picked in the editor goes to the Properties window, as the explorer's selection does.
+			/// </summary>
+			private void OnSelectionChanged(GenericGroupEditor.GroupSelectionChangedEventArgs e)
+			{
+				SelectionContainer.SelectableObjects = GetFilteredComponents(_activeDocumentDesc);
+				SelectionContainer.SelectedObjects = e.SelectedMember == null ? new IComponent[0] : new[] { e.SelectedMember };
+				_trackSelection = _trackSelection ?? GetService(typeof(Microsoft.VisualStudio.Shell.Interop.ITrackSelection)) as Microsoft.VisualStudio.Shell.Interop.ITrackSelection;
+				_trackSelection?.OnSelectChange(SelectionContainer);
+			}
             
 			private IComponent[] GetFilteredComponents(ActiveDocumentDescription description)
 			{
@@ -1870,6 +1887,17 @@ namespace GrapeCity.QuaveRen.VisualStudio
 				{
 					return _selectionContainer ?? (_selectionContainer = new SelectionContainer(false, false));
 				}
+			}
+
+			/// <summary>
+			/// The layer picked in the list goes to the Properties window, as the explorer's selection does.
+			/// </summary>
+			private void OnLayerListSelectionChanged(LayerSelectionChangedEventArgs e)
+			{
+				SelectionContainer.SelectableObjects = GetFilteredComponents(_activeDocumentDesc);
+				SelectionContainer.SelectedObjects = e.SelectedLayer == null ? new IComponent[0] : new[] { e.SelectedLayer };
+				_trackSelection = _trackSelection ?? GetService(typeof(Microsoft.VisualStudio.Shell.Interop.ITrackSelection)) as Microsoft.VisualStudio.Shell.Interop.ITrackSelection;
+				_trackSelection?.OnSelectChange(SelectionContainer);
 			}
 
 			private IComponent[] GetFilteredComponents(ActiveDocumentDescription description)

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using EnvDTE;
 using GrapeCity.QuaveRen.Web.Design;
+using GrapeCity.QuaveRen.VisualStudio.Converter;
 
 namespace GrapeCity.QuaveRen.VisualStudio
 {

@@ -252,60 +252,6 @@ namespace GrapeCity.QuaveRen.Design.DesignerHost
 			return type.Name + number;
 		}
 
-		private sealed class DesignSite : ISite, IDictionaryService
-		{
-			private readonly DesignerHost _host;
-			private string _name;
-			private Hashtable _dictionary;
-
-			public DesignSite(DesignerHost host, IComponent component, string name)
-			{
-				_host = host;
-				Component = component;
-				_name = name;
-			}
-
-			public IComponent Component { get; }
-			public IContainer Container => _host;
-			public bool DesignMode => true;
-
-			public string Name
-			{
-				get => _name;
-				set
-				{
-					if (string.Equals(value, _name, StringComparison.Ordinal))
-						return;
-					if (!string.Equals(value, _name, StringComparison.OrdinalIgnoreCase))
-						_host.CheckName(value);
-					var oldName = _name;
-					_host.Sites.Remove(oldName);
-					_host.Sites[value] = this;
-					_name = value;
-					_host.ComponentRename?.Invoke(_host, new ComponentRenameEventArgs(Component, oldName, value));
-				}
-			}
-
-			public object GetService(Type serviceType) =>
-				serviceType == typeof(IDictionaryService) ? this : _host.GetService(serviceType);
-
-			public object GetKey(object value)
-			{
-				if (_dictionary != null)
-					foreach (DictionaryEntry entry in _dictionary)
-						if (Equals(entry.Value, value))
-							return entry.Key;
-				return null;
-			}
-
-			public object GetValue(object key) => _dictionary?[key];
-
-			public void SetValue(object key, object value)
-			{
-				(_dictionary ?? (_dictionary = new Hashtable()))[key] = value;
-			}
-		}
-
 		#endregion
 
 		#region IServiceContainer
@@ -329,6 +275,7 @@ namespace GrapeCity.QuaveRen.Design.DesignerHost
 		public event ComponentEventHandler ComponentRemoved;
 		public event ComponentEventHandler ComponentRemoving;
 		public event ComponentRenameEventHandler ComponentRename;
+		internal void OnComponentRename(ComponentRenameEventArgs e) => ComponentRename?.Invoke(this, e);
 
 		public void OnComponentChanged(object component, MemberDescriptor member, object oldValue, object newValue)
 		{
@@ -360,6 +307,69 @@ namespace GrapeCity.QuaveRen.Design.DesignerHost
 			foreach (var own in new[] { typeof(IDesignerHost), typeof(IDesignerLoaderHost), typeof(IContainer), typeof(IServiceContainer), typeof(IComponentChangeService) })
 				_services.RemoveService(own);
 			_services.Dispose();
+		}
+	}
+
+	/// <summary>
+	/// The site of a component in the designer host (the engine tells the designer's components by this type's full name).
+	/// </summary>
+	internal sealed class DesignSite : ISite, IDictionaryService
+	{
+		private readonly DesignerHost _host;
+		private string _name;
+		private Hashtable _dictionary;
+
+		public DesignSite(DesignerHost host, IComponent component, string name)
+		{
+			_host = host;
+			Component = component;
+			_name = name;
+		}
+
+		public IComponent Component { get; }
+		public IContainer Container => _host;
+		public bool DesignMode => true;
+
+		public string Name
+		{
+			get => _name;
+			set
+			{
+				if (string.Equals(value, _name, StringComparison.Ordinal))
+					return;
+				if (!string.Equals(value, _name, StringComparison.OrdinalIgnoreCase))
+					_host.CheckName(value);
+				_host.Sites.Remove(_name);
+				_host.Sites[value] = this;
+				SetName(value);
+			}
+		}
+
+		/// <summary>Renames the site whose key in the host's Sites the caller has already moved.</summary>
+		internal void SetName(string value)
+		{
+			var oldName = _name;
+			_name = value;
+			_host.OnComponentRename(new ComponentRenameEventArgs(Component, oldName, value));
+		}
+
+		public object GetService(Type serviceType) =>
+			serviceType == typeof(IDictionaryService) ? this : _host.GetService(serviceType);
+
+		public object GetKey(object value)
+		{
+			if (_dictionary != null)
+				foreach (DictionaryEntry entry in _dictionary)
+					if (Equals(entry.Value, value))
+						return entry.Key;
+			return null;
+		}
+
+		public object GetValue(object key) => _dictionary?[key];
+
+		public void SetValue(object key, object value)
+		{
+			(_dictionary ?? (_dictionary = new Hashtable()))[key] = value;
 		}
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using DesignerHost = GrapeCity.QuaveRen.Design.DesignerHost.DesignerHost;
+using DesignSite = GrapeCity.QuaveRen.Design.DesignerHost.DesignSite;
 
 namespace GrapeCity.QuaveRen.VisualStudio.Converter
 {

@@ -8,6 +8,7 @@ using System.IO;
 using System.Reflection;
 using System.Xml;
 using GrapeCity.QuaveRen.SectionReportModel;
+using DesignerSerializationManager = GrapeCity.QuaveRen.Design.DesignerHost.DesignerSerializationManager;
 
 namespace GrapeCity.QuaveRen.VisualStudio.Converter
 {
@@ -17,7 +18,7 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
 	/// does not support serializing services or components on the design surface.
 	/// </summary>
 	[System.Runtime.InteropServices.ComVisible(false)]
-	internal class ConverterDesignerLoader : DesignerLoader
+	internal class ConverterDesignerLoader : DesignerLoader, IServiceProvider
 	{
 		#region Class Members
 

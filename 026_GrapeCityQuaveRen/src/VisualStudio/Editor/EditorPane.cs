@@ -26,6 +26,7 @@ using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.TextManager.Interop;
 using IDataObject = Microsoft.VisualStudio.OLE.Interop.IDataObject;
 using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
+using SelectionContainer = Microsoft.VisualStudio.Shell.SelectionContainer;
 
 namespace GrapeCity.QuaveRen.VisualStudio.Editor
 {
@@ -253,7 +254,7 @@ namespace GrapeCity.QuaveRen.VisualStudio.Editor
 		/// </summary>
 		public void SetScriptTabActive(bool set)
 		{
-			var action = set ? DesignerAction.ShowReportScript : DesignerAction.ShowReportDesigner;
+			var action = set ? DesignerAction.EditScript : DesignerAction.EditDesigner;
 			ExecuteAction(action);
 		}
 
@@ -715,7 +716,7 @@ namespace GrapeCity.QuaveRen.VisualStudio.Editor
 					return originalComponents;
 
 				case DesignerReportType.Rdl:
-				case DesignerReportType.Rplx:
+				case DesignerReportType.Page:
 					// RDL-type reports are cast to PageReport so the package can hide components
 					// that cannot be selected in the properties window for this layout kind.
 					var isFpl = PropertyFilterImpl.IsFpl((PageReport)Report);
@@ -824,7 +825,7 @@ namespace GrapeCity.QuaveRen.VisualStudio.Editor
 						// Font and formatting commands from the standard group are reported as
 						// unknown, so the environment does not enable its own handlers for them;
 						// these commands come through the package's command set instead.
-						return VSConstants.OLECMDERR_E_UNKNOWNGROUP;
+						return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_UNKNOWNGROUP;
 					case VSConstants.VSStd97CmdID.MultiLevelRedo:
 					case VSConstants.VSStd97CmdID.MultiLevelUndo:
 					case VSConstants.VSStd97CmdID.MultiLevelUndoList:
@@ -846,7 +847,7 @@ namespace GrapeCity.QuaveRen.VisualStudio.Editor
 			var option = Designer.ReverseMap(new CommandID(pguidCmdGroup, (int)prgCmds[0].cmdID));
 
 			if (option == null)
-				return VSConstants.OLECMDERR_E_UNKNOWNGROUP;
+				return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_UNKNOWNGROUP;
 
 			// These are OLECMDF flag values: SUPPORTED 1, ENABLED 2, LATCHED 4, INVISIBLE 16.
 			uint probedStatus = 1; //OLECMDF_SUPPORTED
@@ -904,7 +905,7 @@ namespace GrapeCity.QuaveRen.VisualStudio.Editor
 			var option = Designer.ReverseMap(new CommandID(pguidCmdGroup, (int)nCmdID));
 
 			if (option == null)
-				return VSConstants.OLECMDERR_E_UNKNOWNGROUP;
+				return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_UNKNOWNGROUP;
 
 			ExecuteAction(option.Value);
 			return VSConstants.S_OK;
@@ -953,14 +954,14 @@ namespace GrapeCity.QuaveRen.VisualStudio.Editor
 									s => ExecuteAction(DesignerAction.FormatFontName, s));
 					break;
 				case cmdidFontNameList:
-					ProcessFillCommand(() => ReportDesigner.VsPackageIntegrationService.FontNames, vaOut);
+					ProcessFillCommand(() => Design.ArDesigner.ReportDesigner.VsPackageIntegrationService.FontNames, vaOut);
 					break;
 				case cmdidFontSize:
 					ProcessInOutCommand(vaIn, vaOut, () => (string)((IARDesignerService)this).QueryActionValue(DesignerAction.FormatFontSize),
 									s => ExecuteAction(DesignerAction.FormatFontSize, s));
 					break;
 				case cmdidFontSizeList:
-					ProcessFillCommand(() => ReportDesigner.VsPackageIntegrationService.FontSizeArray, vaOut);
+					ProcessFillCommand(() => Design.ArDesigner.ReportDesigner.VsPackageIntegrationService.FontSizeArray, vaOut);
 					break;
 				case cmdidStyle:
 					ProcessInOutCommand(vaIn, vaOut, () => (string)((IARDesignerService)this).QueryActionValue(DesignerAction.FormatStyle),
@@ -975,7 +976,7 @@ namespace GrapeCity.QuaveRen.VisualStudio.Editor
 									s => ExecuteAction(DesignerAction.ZoomValue, s));
 					break;
 				case cmdidZoomLevels:
-					ProcessFillCommand(() => ReportDesigner.VsPackageIntegrationService.ZoomLevels, vaOut);
+					ProcessFillCommand(() => Design.ArDesigner.ReportDesigner.VsPackageIntegrationService.ZoomLevels, vaOut);
 					break;
 				case cmdidLoadLayout:
 					((IARDesignerService)this).LoadLayout();
