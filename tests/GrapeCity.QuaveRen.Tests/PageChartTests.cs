@@ -46,7 +46,8 @@ namespace GrapeCity.QuaveRen.Tests
 		private sealed class MemoryLocator : ResourceLocator
 		{
 			public override Resource GetResource(ResourceInfo resourceInfo) =>
-				new Resource(resourceInfo.Name == "orders.csv" ? new MemoryStream(Encoding.UTF8.GetBytes("Customer,Amount\r\nAlice,10\r\nBob,25\r\nBob,5\r\n")) : null, null);
+				new Resource(resourceInfo.Name == "orders.csv" ? new MemoryStream(Encoding.UTF8.GetBytes("Customer,Amount\r\nAlice,10\r\nBob,25\r\nBob,5\r\n"))
+					: resourceInfo.Name == "costs.csv" ? new MemoryStream(Encoding.UTF8.GetBytes("Customer,Amount,Cost\r\nAlice,10,20\r\nBob,25,15\r\n")) : null, null);
 		}
 
 		private sealed class HostConfiguration : Configuration.IConfigurationProvider
@@ -57,10 +58,10 @@ namespace GrapeCity.QuaveRen.Tests
 		private static ILayoutArea FindChart(ILayoutArea area) =>
 			area.ContentRange?.Owner is IChart ? area : area.Children.Select(FindChart).FirstOrDefault(a => a != null);
 
-		[Fact]
-		public void PageChartIsLaidOutAndDrawnThroughTheGdiBackEnd()
+		/// <summary>Runs the report, lays it out and draws its chart through GDI+.</summary>
+		private static Bitmap DrawChart(string rdlx, out IChart chart)
 		{
-			using (var report = new PageReport(new StringReader(Rdlx)))
+			using (var report = new PageReport(new StringReader(rdlx)))
 			{
 				report.ConfigurationProvider = new HostConfiguration();
 				report.ResourceLocator = new MemoryLocator();
@@ -71,29 +72,54 @@ namespace GrapeCity.QuaveRen.Tests
 				using (var layout = LayoutEngineFactory.GetLayoutEngine().Layout(run, metrics, PageReportModel.TargetDeviceKind.Paper, InteractivityType.None))
 				{
 					var area = FindChart(layout.Pages.First().BodyArea);
-					var chart = (IChart)area.ContentRange.Owner;
-					Assert.Equal(2, chart.CategoriesCount); // Alice, Bob
-
-					using (var bitmap = new Bitmap(400, 200))
+					chart = (IChart)area.ContentRange.Owner;
+					var bitmap = new Bitmap(400, 200);
+					using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
 					{
-						using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
-						{
-							graphics.Clear(Color.White);
-							graphics.PageUnit = GraphicsUnit.Point;
-							graphics.PageScale = 0.05f; // twips
-							graphics.TranslateTransform(-area.Left, -area.Top);
-							var context = new GraphicsRenderContext(new TargetDevice(PageReportModel.TargetDeviceKind.Paper, InteractivityType.None, null, true, false),
-								GraphicsCanvasFactory.Create(graphics), metrics, RenderersFactory.Instance, null);
-							RenderersFactory.Instance.GetRenderer<IGraphicsRenderer>(chart).Render(context, area);
-						}
-						var drawn = 0;
-						for (var x = 0; x < bitmap.Width; x += 2)
-							for (var y = 0; y < bitmap.Height; y += 2)
-								if (bitmap.GetPixel(x, y).ToArgb() != Color.White.ToArgb())
-									drawn++;
-						Assert.True(drawn > 500, "chart pixels drawn: " + drawn);
+						graphics.Clear(Color.White);
+						graphics.PageUnit = GraphicsUnit.Point;
+						graphics.PageScale = 0.05f; // twips
+						graphics.TranslateTransform(-area.Left, -area.Top);
+						var context = new GraphicsRenderContext(new TargetDevice(PageReportModel.TargetDeviceKind.Paper, InteractivityType.None, null, true, false),
+							GraphicsCanvasFactory.Create(graphics), metrics, RenderersFactory.Instance, null);
+						RenderersFactory.Instance.GetRenderer<IGraphicsRenderer>(chart).Render(context, area);
 					}
+					return bitmap;
 				}
+			}
+		}
+
+		[Fact]
+		public void PageChartIsLaidOutAndDrawnThroughTheGdiBackEnd()
+		{
+			using (var bitmap = DrawChart(Rdlx, out var chart))
+			{
+				Assert.Equal(2, chart.CategoriesCount); // Alice, Bob
+				var drawn = 0;
+				for (var x = 0; x < bitmap.Width; x += 2)
+					for (var y = 0; y < bitmap.Height; y += 2)
+						if (bitmap.GetPixel(x, y).ToArgb() != Color.White.ToArgb())
+							drawn++;
+				Assert.True(drawn > 500, "chart pixels drawn: " + drawn);
+			}
+		}
+
+		[Fact]
+		public void PlainColumnChartDrawsItsSeriesSideBySide()
+		{
+			// Two series, Plain subtype (the model's default): each category's columns stand side by side, not stacked.
+			var rdlx = Rdlx.Replace("orders.csv", "costs.csv").Replace("Columns=Customer,Amount(Float)", "Columns=Customer,Amount(Float),Cost(Float)")
+				.Replace("</Fields>", @"<Field Name=""Cost""><DataField>Cost</DataField></Field></Fields>")
+				.Replace("</ChartSeries></ChartData>", @"</ChartSeries><ChartSeries><DataPoints><DataPoint><DataValues><DataValue><Value>=Sum(Fields!Cost.Value)</Value></DataValue></DataValues></DataPoint></DataPoints></ChartSeries></ChartData><Legend><Visible>false</Visible></Legend>");
+			using (var bitmap = DrawChart(rdlx, out _))
+			{
+				// The two series' fill colours: the commonest coloured (not grey) pixels.
+				var pixels = Enumerable.Range(0, bitmap.Width).SelectMany(x => Enumerable.Range(0, bitmap.Height).Select(y => new { x, c = bitmap.GetPixel(x, y) }))
+					.Where(p => p.c.R != p.c.G || p.c.G != p.c.B).ToList();
+				var fills = pixels.GroupBy(p => p.c.ToArgb()).OrderByDescending(g => g.Count()).Take(2).Select(g => g.Select(p => p.x).Distinct().ToList()).ToList();
+				Assert.Equal(2, fills.Count);
+				Assert.All(fills, columns => Assert.True(columns.Count > 10, "columns of a series: " + columns.Count));
+				Assert.Empty(fills[0].Intersect(fills[1]));
 			}
 		}
 

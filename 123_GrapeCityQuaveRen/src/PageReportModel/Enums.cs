@@ -72,17 +72,19 @@ namespace GrapeCity.QuaveRen.PageReportModel
 	/// <summary>How copies are collated when printed.</summary>
 	public enum CollateBy { None, Simple, Value, ValueIndex }
 
-	/// <summary>The chart types of the classic chart (Type).</summary>
+	/// <summary>The chart types of the classic chart (Type). The chart renderer casts it by number to the
+	/// rendering ChartType (Chart, ChartSeriesAdapter) and back (ChartLayoutBuilder): the shared members keep that
+	/// enum's order, the model's own ones follow.</summary>
 	public enum ChartType
 	{
-		Column, Bar, Line, Pie, Scatter, Bubble, Area, Doughnut, Stock, Candlestick, HighLowOpenClose, Funnel, Pyramid, Gantt,
-		Kagi, PointAndFigure, DotPlot, Gauge, Renko, ThreeLineBreak, HighLow,
+		Column, Bar, Line, Pie, Scatter, Bubble, Area, Doughnut, Stock, Funnel, Pyramid, ThreeLineBreak, Kagi, Renko,
+		PointAndFigure, Gantt, DotPlot, Candlestick, HighLowOpenClose, Gauge, HighLow,
 		// a DV plot's financial series type, as the designer's overlay type list reads it
 		HighLowClose
 	}
 
-	/// <summary>The chart subtypes of the classic chart (Subtype).</summary>
-	public enum ChartSubtype { Plain, Stacked, PercentStacked, Smooth, Exploded, Line, SmoothLine, HighLowClose, OpenHighLowClose, Candlestick }
+	/// <summary>The chart subtypes of the classic chart (Subtype), in the rendering ChartSubtype's order (cast by number).</summary>
+	public enum ChartSubtype { Stacked, PercentStacked, Plain, Smooth, Exploded, Line, SmoothLine, HighLowClose, OpenHighLowClose, Candlestick }
 
 	/// <summary>The palettes of the classic chart (Palette).</summary>
 	public enum ChartPalette { Default, EarthTones, Excel, GrayScale, Light, Pastel, SemiTransparent, Office, Custom }
