@@ -95,7 +95,15 @@ namespace GrapeCity.QuaveRen.Tools
         public override object GetObject(string name, CultureInfo culture)
         {
             var resourceManager = SatelliteAssemblyExists(culture) ? null : GetResourceManager(ref culture);
-            return resourceManager?.GetObject(name) ?? base.GetObject(name, culture);
+            try
+            {
+                return resourceManager?.GetObject(name) ?? base.GetObject(name, culture);
+            }
+            catch (MissingManifestResourceException)
+            {
+                // The table is not part of the sources, so an image reads as null (no picture).
+                return null;
+            }
         }
 
         /// <summary>
