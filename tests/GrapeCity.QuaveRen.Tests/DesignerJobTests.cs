@@ -1,9 +1,14 @@
+using System;
+using System.ComponentModel.Design;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design;
+using GrapeCity.QuaveRen.Document.Section;
+using GrapeCity.QuaveRen.SectionReportModel;
 using Xunit;
 
 namespace GrapeCity.QuaveRen.Tests
@@ -29,6 +34,44 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Null(flat.GetProperty("AddButtonIcon", flags).GetValue(null));
 			var images = typeof(Designer).Assembly.GetType("GrapeCity.QuaveRen.Design.Resources.Images", true);
 			Assert.Null(images.GetProperty("CmdAlignLeft", flags).GetValue(null));
+		}
+
+		/// <summary>
+		/// Behind the licence check, a .rpx opens as the section designer opens a file (its loader on the designer
+		/// host): the report is the host's root with its sections and controls; a malformed .rpx is refused with
+		/// the XML reader's exception (the engine adds no message of its own).
+		/// </summary>
+		[Fact]
+		public void RpxOpensThroughTheDesignerLoaderAndAMalformedOneIsRefused()
+		{
+			var asm = typeof(Designer).Assembly;
+			var dir = Path.Combine(Path.GetTempPath(), "desjob-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			var report = new SectionReport();
+			report.Sections.Add(SectionType.Detail, "Detail");
+			report.Sections["Detail"].Controls.Add(new SectionReportModel.TextBox { Name = "TextBox1", DataField = "Customer" });
+			report.Sections["Detail"].Controls.Add(new SectionReportModel.Label { Name = "Label1", Text = "Name" });
+			var good = Path.Combine(dir, "good.rpx");
+			report.SaveLayout(good);
+			var bad = Path.Combine(dir, "bad.rpx");
+			File.WriteAllText(bad, "<ActiveReportsLayout><Sections><Section");
+
+			IDesignerHost Open(string file)
+			{
+				var host = (IDesignerHost)Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.DesignerHost.DesignerHost", true), new object[] { null });
+				var loader = Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.EndUserDesignerLoader", true), file);
+				try { host.GetType().GetMethod("LoadDocument").Invoke(host, new[] { loader, null }); }
+				catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+				return host;
+			}
+
+			var opened = Open(good);
+			var root = Assert.IsType<SectionReport>(opened.RootComponent);
+			Assert.Equal("Customer", ((SectionReportModel.TextBox)root.Sections["Detail"].Controls["TextBox1"]).DataField);
+			Assert.Equal("Name", ((SectionReportModel.Label)root.Sections["Detail"].Controls["Label1"]).Text);
+
+			// The Designer's open command shows this exception's message through its UI service.
+			Assert.Throws<System.Xml.XmlException>(() => Open(bad));
 		}
 
 		/// <summary>
