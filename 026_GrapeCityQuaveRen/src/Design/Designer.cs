@@ -306,6 +306,11 @@ namespace GrapeCity.QuaveRen.Design
                 }
             }
 
+            // The designers, editors and converters that attributes name by the product's design assembly are built
+            // into this one: a request for that assembly is answered with this one.
+            AppDomain.CurrentDomain.AssemblyResolve -= ResolveDesignAssembly;
+            AppDomain.CurrentDomain.AssemblyResolve += ResolveDesignAssembly;
+
             // If the default parts path cannot be resolved, ReportPartsDirectory is left null, and
             // InitializeReportLibrary then skips loading.
             try
@@ -317,6 +322,9 @@ namespace GrapeCity.QuaveRen.Design
                 ReportPartsDirectory = null;
             }
         }
+
+        private static System.Reflection.Assembly ResolveDesignAssembly(object sender, ResolveEventArgs args) =>
+            args.Name.StartsWith("GrapeCity.QuaveRen.Design.Win,") ? typeof(Designer).Assembly : null;
 
         private static string GetPublicKeyToken(System.Reflection.Assembly assembly)
         {

@@ -23,6 +23,12 @@ namespace GrapeCity.QuaveRen.Tools
         public static void InjectTo(Type resourceDesignerType)
         {
             var flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
+            // A table that only derives another's members (SectionReportModel.Resources) reads through its base's manager.
+            if (resourceDesignerType.GetField("resourceMan", BindingFlags.Static | BindingFlags.NonPublic) == null && resourceDesignerType.BaseType != typeof(object))
+            {
+                InjectTo(resourceDesignerType.BaseType);
+                return;
+            }
             // Tries the designer-generated ResourceManager property first, then falls back to any
             // static property typed exactly as ResourceManager.
             var resourceManagerProperty = 
