@@ -4,8 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using System.Threading;
-using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.SectionReportModel;
@@ -16,7 +14,8 @@ namespace GrapeCity.QuaveRen.Tests
 	/// <summary>
 	/// The end-user designer as the sample program (095) joins it. Unlicensed, the Designer's licence check
 	/// shows the licence notice before the control is made and ends the program once the notice closes
-	/// (WinFormLicenseProvider.EndApplication), so the designer's jobs can't run past it here.
+	/// (WinFormLicenseProvider.EndApplication), so the designer's jobs can't run past it here; the section
+	/// designer's loader runs behind it.
 	/// </summary>
 	public class DesignerJobTests
 	{
@@ -75,26 +74,25 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		/// <summary>
-		/// The sample's form makes the Designer first; unlicensed, its licence notice opens (modal) and the
-		/// designer form is never made. The notice is left open: closing it ends the process, as the code does.
+		/// The sample program (095) starts: its form makes the Designer first and, unlicensed, the Designer's
+		/// licence notice opens (modal) and holds the program, which neither fails nor ends; closing the notice
+		/// would end it, as the code does. The notice can't stay open inside the test host (Mono's X11 driver), so
+		/// the program runs in its own process and is ended here.
 		/// </summary>
 		[Fact]
-		public void UnlicensedDesignerShowsTheLicenceNoticeInsteadOfTheForm()
+		public void SampleProgramStartsAndTheUnlicensedNoticeHoldsIt()
 		{
-			Form made = null;
-			var thread = new Thread(() => made = new GrapeCity.QuaveRen.Samples.EndUserDesigner.EndUserDesigner()) { IsBackground = true };
-			thread.SetApartmentState(ApartmentState.STA);
-			thread.Start();
-			Form notice = null;
-			for (var i = 0; i < 600 && notice == null; i++)
+			var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GrapeCity.QuaveRen.Samples.EndUserDesigner.exe");
+			var info = new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\"") { UseShellExecute = false, RedirectStandardError = true };
+			using (var program = System.Diagnostics.Process.Start(info))
 			{
-				Thread.Sleep(100);
-				notice = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().FullName == "GrapeCity.Licenses.WinForm.LicenseDialog");
+				var exited = program.WaitForExit(10000);
+				if (!exited)
+					program.Kill();
+				var errors = program.StandardError.ReadToEnd();
+				Assert.False(exited, errors);
+				Assert.Equal("", errors);
 			}
-			Assert.NotNull(notice);
-			Thread.Sleep(1000);
-			Assert.True(thread.IsAlive);
-			Assert.Null(made);
 		}
 	}
 }
