@@ -41,6 +41,14 @@ namespace GrapeCity.QuaveRen.Design
         static Designer()
         {
             GrapeCity.QuaveRen.Tools.EmbeddedResourceManager.InjectTo(typeof(CommonResources));
+            // The designer's other tables (texts and images) are not in the sources either: each table of the
+            // designer's namespaces reads through the same manager, so a text reads as its name, an image as null.
+            Type[] types;
+            try { types = typeof(Designer).Assembly.GetTypes(); }
+            catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types; }
+            GrapeCity.QuaveRen.Tools.EmbeddedResourceManager.InjectTo(types.Where(t => t != null && t.Namespace != null
+                && t.Namespace.StartsWith("GrapeCity.QuaveRen.Design") && t.GetField("resourceMan", System.Reflection.BindingFlags.Static
+                | System.Reflection.BindingFlags.NonPublic)?.FieldType == typeof(System.Resources.ResourceManager)).ToArray());
         }
 
         internal static DesignerReportType DefaultReportType
@@ -298,6 +306,11 @@ namespace GrapeCity.QuaveRen.Design
                 }
             }
 
+            // The designers, editors and converters that attributes name by the product's design assembly are built
+            // into this one: a request for that assembly is answered with this one.
+            AppDomain.CurrentDomain.AssemblyResolve -= ResolveDesignAssembly;
+            AppDomain.CurrentDomain.AssemblyResolve += ResolveDesignAssembly;
+
             // If the default parts path cannot be resolved, ReportPartsDirectory is left null, and
             // InitializeReportLibrary then skips loading.
             try
@@ -309,6 +322,9 @@ namespace GrapeCity.QuaveRen.Design
                 ReportPartsDirectory = null;
             }
         }
+
+        private static System.Reflection.Assembly ResolveDesignAssembly(object sender, ResolveEventArgs args) =>
+            args.Name.StartsWith("GrapeCity.QuaveRen.Design.Win,") ? typeof(Designer).Assembly : null;
 
         private static string GetPublicKeyToken(System.Reflection.Assembly assembly)
         {
