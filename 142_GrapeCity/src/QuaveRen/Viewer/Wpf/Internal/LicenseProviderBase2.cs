@@ -23,7 +23,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Internal
 		{
 			var a = new HashSet<string> {"System.Buffers", "System.Memory", "System.Numerics.Vectors", "System.Runtime.CompilerServices.Unsafe", "System.Threading.Tasks.Extensions"};
 			_dependencies = a;
-			ValueInjector.InjectTo(typeof(GrapeCity.QuaveRen.Licensing.Strings));
+			LocalizedResourceManager.InjectTo(typeof(GrapeCity.QuaveRen.Licensing.Strings));
 			AppDomain.CurrentDomain.AssemblyResolve += CurrentDomainOnAssemblyResolve;
 		}
 		
@@ -372,7 +372,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Internal
 				var entryAssembly = Assembly.GetEntryAssembly();
 				if (entryAssembly != null)
 				{
-					var publicKeyToken = AssemblyKeyHelper.GetPublicKeyToken(entryAssembly);
+					var publicKeyToken = AssemblyExtensions.GetPublicKeyToken(entryAssembly);
 					// The entry assembly name must match together with its public key token, so a
 					// same-named assembly with another key is not treated as a design host.
 					if (comparer.Equals("Blend", entryAssembly.GetName().Name) && comparer.Equals("31bf3856ad364e35", publicKeyToken))
@@ -487,7 +487,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Internal
 				{
 					return false;
 				}
-				var publicKeyToken = AssemblyKeyHelper.GetPublicKeyToken(entryAssembly);
+				var publicKeyToken = AssemblyExtensions.GetPublicKeyToken(entryAssembly);
 				var assemblyName = entryAssembly.GetName();
 				var name = assemblyName.Name;
 				var comparer = StringComparer.InvariantCultureIgnoreCase;
