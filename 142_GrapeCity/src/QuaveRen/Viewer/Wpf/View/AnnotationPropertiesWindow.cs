@@ -83,6 +83,12 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
       private readonly Annotation _annotation;
       private readonly PropertyDescriptorCollection _pdc;
 
+      public AnnotationDescriptor(Annotation annotation)
+      {
+        _annotation = annotation;
+        _pdc = FilterProperties(TypeDescriptor.GetProperties(annotation));
+      }
+
       [Category("Layout")]
       public float X
       {
