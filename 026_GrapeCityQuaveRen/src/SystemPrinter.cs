@@ -686,17 +686,17 @@ namespace GrapeCity.QuaveRen
     public sealed class TypeResolutionService : System.ComponentModel.Design.ITypeResolutionService  
     {  
         /// <summary>
-        /// Keys are AssemblyName instances, which compare by reference, so a lookup with a new
-        /// AssemblyName for an assembly that is already loaded will not find it.
+        /// Keys are the assemblies' full names, so a lookup with a new AssemblyName finds an assembly already referenced.
         /// </summary>
-        private readonly IDictionary<AssemblyName, System.Reflection.Assembly> _assemblies;  
+        private readonly IDictionary<string, System.Reflection.Assembly> _assemblies;  
   
         public TypeResolutionService()  
         {  
-            _assemblies = new Dictionary<AssemblyName, System.Reflection.Assembly>();  
+            _assemblies = new Dictionary<string, System.Reflection.Assembly>();  
             // Referenced assemblies whose names start with velneno, in any case, are left out by
-            // FilterAssemblies and never loaded.
-            var refencedAssemblies = FilterAssemblies(System.Reflection.Assembly.GetExecutingAssembly().GetReferencedAssemblies());  
+            // FilterAssemblies and never loaded. This assembly holds the report model the designer's parts referenced.
+            var refencedAssemblies = FilterAssemblies(System.Linq.Enumerable.Concat(System.Reflection.Assembly.GetExecutingAssembly().GetReferencedAssemblies(),
+                new[] { System.Reflection.Assembly.GetExecutingAssembly().GetName() }));  
             foreach (AssemblyName name in refencedAssemblies)  
             {  
                 try  
@@ -740,15 +740,15 @@ namespace GrapeCity.QuaveRen
             // it will lead to exception: System.IO.FileLoadException : Assembly with same  
             // name is already loaded  
               
-            if(!_assemblies.ContainsKey(name))  
-                _assemblies.Add(name, System.Reflection.Assembly.Load(name));  
+            if(!_assemblies.ContainsKey(name.FullName))  
+                _assemblies.Add(name.FullName, System.Reflection.Assembly.Load(name));  
         }  
   
         System.Reflection.Assembly System.ComponentModel.Design.ITypeResolutionService.GetAssembly(AssemblyName name, bool throwOnError)  
         {  
             System.Reflection.Assembly assembly;  
             // With throwOnError false, a missing assembly returns null.
-            if (!_assemblies.TryGetValue(name, out assembly) && throwOnError)  
+            if (!_assemblies.TryGetValue(name.FullName, out assembly) && throwOnError)  
                 throw new Exception("Assembly " + name.Name + " not found in referenced assemblies.");  
             return assembly;  
         }  

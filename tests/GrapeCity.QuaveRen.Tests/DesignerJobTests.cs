@@ -73,6 +73,66 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Throws<System.Xml.XmlException>(() => Open(bad));
 		}
 
+		private static IDesignerHost NewHost() => (IDesignerHost)Activator.CreateInstance(
+			typeof(Designer).Assembly.GetType("GrapeCity.QuaveRen.Design.DesignerHost.DesignerHost", true), new object[] { null });
+
+		private static void Load(IDesignerHost host, object loader)
+		{
+			try { host.GetType().GetMethod("LoadDocument").Invoke(host, new[] { loader, null }); }
+			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+		}
+
+		/// <summary>
+		/// A new section report, behind the licence checks: the loader makes the report with its sections, the
+		/// toolbox's tools create a text box and a label through the host into the detail section, a property set
+		/// through its descriptor in a transaction is undone and redone by the section designer's undo engine (set
+		/// up as its root designer does), and the saved .rpx opens again with both controls. (Mono's CodeDom component
+		/// serialization writes no value that equals the property's default, so a change away from a default isn't
+		/// undone there: the label starts with its name as its text.)
+		/// </summary>
+		[Fact]
+		public void NewSectionReportControlsUndoRedoSaveAndReopen()
+		{
+			var asm = typeof(Designer).Assembly;
+			var host = NewHost();
+			Load(host, Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.EndUserDesignerLoader", true)));
+			var report = Assert.IsType<SectionReport>(host.RootComponent);
+			((IServiceContainer)host).AddService(typeof(System.ComponentModel.Design.Serialization.ComponentSerializationService),
+				Activator.CreateInstance(Type.GetType("System.ComponentModel.Design.Serialization.CodeDomComponentSerializationService, System.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", true), host));
+			var engine = Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ArUndoEngineImpl", true), host);
+			var undo = (UndoManager)Activator.CreateInstance(typeof(UndoManager), BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { engine }, null);
+
+			var detail = report.Sections.Cast<Section>().Single(s => s is Detail);
+			SectionReportModel.Label label;
+			using (var transaction = host.CreateTransaction("Add controls"))
+			{
+				foreach (var type in new[] { typeof(SectionReportModel.TextBox), typeof(SectionReportModel.Label) })
+					detail.Controls.Add((ARControl)new System.Drawing.Design.ToolboxItem(type).CreateComponents(host).Single());
+				label = detail.Controls.OfType<SectionReportModel.Label>().Single();
+				label.Text = label.Name;
+				transaction.Commit();
+			}
+			using (var transaction = host.CreateTransaction("Text"))
+			{
+				System.ComponentModel.TypeDescriptor.GetProperties(label)["Text"].SetValue(label, "Customer");
+				transaction.Commit();
+			}
+			Assert.Equal(2, undo.UndoCount);
+			undo.Undo();
+			Assert.Equal("Label1", label.Text);
+			Assert.Equal(1, undo.RedoCount);
+			undo.Redo();
+			Assert.Equal("Customer", label.Text);
+
+			var file = Path.Combine(Path.GetTempPath(), "desjob-" + Guid.NewGuid().ToString("N") + ".rpx");
+			report.SaveLayout(file);
+			var opened = NewHost();
+			Load(opened, Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.EndUserDesignerLoader", true), file));
+			var controls = ((SectionReport)opened.RootComponent).Sections[detail.Name].Controls;
+			Assert.Single(controls.OfType<SectionReportModel.TextBox>());
+			Assert.Equal("Customer", controls.OfType<SectionReportModel.Label>().Single().Text);
+		}
+
 		/// <summary>
 		/// The sample program (095) starts: its form makes the Designer first and, unlicensed, the Designer's
 		/// licence notice opens (modal) and holds the program, which neither fails nor ends; closing the notice
