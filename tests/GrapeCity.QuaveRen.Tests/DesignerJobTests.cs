@@ -134,6 +134,45 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		/// <summary>
+		/// A new page report (.rdlx), behind the licence checks (the Designer's type set up, its tables in place and its
+		/// design assembly answered, as the Designer does once its check passed; the answer is withdrawn after, so that
+		/// no other test makes the section designer, which checks again): the page designer's loader makes the report on
+		/// the host from its template as the Designer does for DesignerReportType.Rdl, the report has its body, a change
+		/// made on the host reaches the file it saves, and the loader opens that file again.
+		/// </summary>
+		[Fact]
+		public void NewPageReportSavesAndReopens()
+		{
+			RuntimeHelpers.RunClassConstructor(typeof(Designer).TypeHandle);
+			var asm = typeof(Designer).Assembly;
+			var resolve = (ResolveEventHandler)Delegate.CreateDelegate(typeof(ResolveEventHandler),
+				typeof(Designer).GetMethod("ResolveDesignAssembly", BindingFlags.Static | BindingFlags.NonPublic));
+			AppDomain.CurrentDomain.AssemblyResolve += resolve;
+			try
+			{
+				var loaderType = asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.HostingDesignerLoader", true);
+				var normal = Enum.Parse(asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.ReportType", true), "Normal");
+				object Loader(params object[] args) => Activator.CreateInstance(loaderType, BindingFlags.Instance | BindingFlags.Public, null, args, null);
+				var host = NewHost();
+				var loader = Loader(new ServiceContainer(), "Report", normal, string.Empty);
+				Load(host, loader);
+				var report = Assert.IsType<PageReport>(host.RootComponent);
+				Assert.NotNull(report.Report.Body);
+				report.Report.Description = "Sales";
+				((IComponentChangeService)host).OnComponentChanged(report, null, null, null);
+
+				var file = Path.Combine(Path.GetTempPath(), "desjob-" + Guid.NewGuid().ToString("N") + ".rdlx");
+				Assert.True((bool)loaderType.GetMethod("Save", new[] { typeof(string) }).Invoke(loader, new object[] { file }));
+				var opened = NewHost();
+				Load(opened, Loader(new ServiceContainer(), Path.GetFileName(file), file));
+				var reopened = Assert.IsType<PageReport>(opened.RootComponent);
+				Assert.Equal("Sales", reopened.Report.Description);
+				Assert.NotNull(reopened.Report.Body);
+			}
+			finally { AppDomain.CurrentDomain.AssemblyResolve -= resolve; }
+		}
+
+		/// <summary>
 		/// The sample program (095) starts: its form makes the Designer first and, unlicensed, the Designer's
 		/// licence notice opens (modal) and holds the program, which neither fails nor ends; closing the notice
 		/// would end it, as the code does. The notice can't stay open inside the test host (Mono's X11 driver), so

@@ -47,8 +47,8 @@ namespace GrapeCity.QuaveRen.Design
             try { types = typeof(Designer).Assembly.GetTypes(); }
             catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types; }
             GrapeCity.QuaveRen.Tools.EmbeddedResourceManager.InjectTo(types.Where(t => t != null && t.Namespace != null
-                && t.Namespace.StartsWith("GrapeCity.QuaveRen.Design") && t.GetField("resourceMan", System.Reflection.BindingFlags.Static
-                | System.Reflection.BindingFlags.NonPublic)?.FieldType == typeof(System.Resources.ResourceManager)).ToArray());
+                && t.Namespace.StartsWith("GrapeCity.QuaveRen.Design") && t.GetFields(System.Reflection.BindingFlags.Static
+                | System.Reflection.BindingFlags.NonPublic).Any(f => f.FieldType == typeof(System.Resources.ResourceManager))).ToArray());
         }
 
         internal static DesignerReportType DefaultReportType

@@ -23,8 +23,11 @@ namespace GrapeCity.QuaveRen.Tools
         public static void InjectTo(Type resourceDesignerType)
         {
             var flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
+            // A hand-written table keeps its manager in a static field of another name (Ddr.Resources' stringsManager).
+            var field = resourceDesignerType.GetField("resourceMan", BindingFlags.Static | BindingFlags.NonPublic) ?? resourceDesignerType
+                .GetFields(BindingFlags.Static | BindingFlags.NonPublic).FirstOrDefault(x => x.FieldType == typeof(ResourceManager));
             // A table that only derives another's members (SectionReportModel.Resources) reads through its base's manager.
-            if (resourceDesignerType.GetField("resourceMan", BindingFlags.Static | BindingFlags.NonPublic) == null && resourceDesignerType.BaseType != typeof(object))
+            if (field == null && resourceDesignerType.BaseType != typeof(object))
             {
                 InjectTo(resourceDesignerType.BaseType);
                 return;
@@ -41,7 +44,6 @@ namespace GrapeCity.QuaveRen.Tools
 
             // The value is replaced through this backing field because the generated property is
             // read-only.
-            var field = resourceDesignerType.GetField("resourceMan", BindingFlags.Static | BindingFlags.NonPublic);
             if (field == null)
                 throw new ArgumentOutOfRangeException(nameof(resourceDesignerType),
                     $"Specified type '{resourceDesignerType.Name}' does not contain resourceMan private field");

@@ -16,6 +16,9 @@ namespace GrapeCity.QuaveRen.Design
 
 		private GlobalServices()
 		{
+			// The page designer's culture defaults (units, default report and item sizes) are read from here.
+			_services.AddService(typeof(DdrDesigner.Services.Infrastructure.DesignerCultureService),
+				new DdrDesigner.Services.Infrastructure.DesignerCultureService());
 		}
 
 		public object GetService(Type serviceType)

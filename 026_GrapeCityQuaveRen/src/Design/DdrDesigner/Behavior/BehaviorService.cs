@@ -1207,6 +1207,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 					createParams.Style |= 0x00010000; // WS_TABSTOP
 					createParams.Style = createParams.Style & ~(0x02000000 | 0x04000000); // WS_CLIPCHILDREN | WS_CLIPSIBLINGS
 					createParams.ExStyle |= 0x00000020; // WS_EX_TRANSPARENT
+					if (_owner == null) // Mono's Control constructor reads these before this one sets the owner
+						return createParams;
 					createParams.X = _owner.Left;
 					createParams.Y = _owner.Top;
 					createParams.Width = _owner.Width;
