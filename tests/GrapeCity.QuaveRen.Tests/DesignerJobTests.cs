@@ -173,6 +173,39 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		/// <summary>
+		/// The report explorer's section report model, behind the licence checks (made as ReportExplorer makes it, on
+		/// a new report in the host): Insert on the parameters node and on the calculated fields node adds a parameter
+		/// and a calculated field through the host in a transaction, and the saved .rpx holds both.
+		/// </summary>
+		[Fact]
+		public void ReportExplorerAddsAParameterAndACalculatedField()
+		{
+			RuntimeHelpers.RunClassConstructor(typeof(Designer).TypeHandle);
+			var asm = typeof(Designer).Assembly;
+			var host = NewHost();
+			Load(host, Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.EndUserDesignerLoader", true)));
+			var report = Assert.IsType<SectionReport>(host.RootComponent);
+			var model = Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ReportExplorer.ArExplorerModel", true));
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			model.GetType().GetProperty("Report").SetValue(model, Activator.CreateInstance(
+				asm.GetType("GrapeCity.QuaveRen.Design.ReportExplorer.Wrapper.SectionReportWrapper", true), report));
+			foreach (var root in new[] { "FOR_TEST_ONLY_ParameterRoot", "FOR_TEST_ONLY_CalculatedFieldsRoot" })
+			{
+				model.GetType().GetProperty("SelectedItem").SetValue(model, model.GetType().GetProperty(root, flags).GetValue(model));
+				model.GetType().GetMethod("ProcessKeyDown").Invoke(model, new object[] { System.Windows.Forms.Keys.Insert });
+			}
+			Assert.Single(report.Parameters);
+			Assert.Single(report.CalculatedFields);
+
+			var file = Path.Combine(Path.GetTempPath(), "desjob-" + Guid.NewGuid().ToString("N") + ".rpx");
+			report.SaveLayout(file);
+			var saved = new SectionReport();
+			saved.LoadLayout(file);
+			Assert.Equal(report.Parameters[0].Key, saved.Parameters[0].Key);
+			Assert.Equal(report.CalculatedFields[0].Name, saved.CalculatedFields[0].Name);
+		}
+
+		/// <summary>
 		/// The sample program (095) starts: its form makes the Designer first and, unlicensed, the Designer's
 		/// licence notice opens (modal) and holds the program, which neither fails nor ends; closing the notice
 		/// would end it, as the code does. The notice can't stay open inside the test host (Mono's X11 driver), so
