@@ -73,6 +73,138 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Throws<System.Xml.XmlException>(() => Open(bad));
 		}
 
+		private static IDesignerHost NewHost() => (IDesignerHost)Activator.CreateInstance(
+			typeof(Designer).Assembly.GetType("GrapeCity.QuaveRen.Design.DesignerHost.DesignerHost", true), new object[] { null });
+
+		private static void Load(IDesignerHost host, object loader)
+		{
+			try { host.GetType().GetMethod("LoadDocument").Invoke(host, new[] { loader, null }); }
+			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+		}
+
+		/// <summary>
+		/// A new section report, behind the licence checks: the loader makes the report with its sections, the
+		/// toolbox's tools create a text box and a label through the host into the detail section, a property set
+		/// through its descriptor in a transaction is undone and redone by the section designer's undo engine (set
+		/// up as its root designer does), and the saved .rpx opens again with both controls. (Mono's CodeDom component
+		/// serialization writes no value that equals the property's default, so a change away from a default isn't
+		/// undone there: the label starts with its name as its text.)
+		/// </summary>
+		[Fact]
+		public void NewSectionReportControlsUndoRedoSaveAndReopen()
+		{
+			var asm = typeof(Designer).Assembly;
+			var host = NewHost();
+			Load(host, Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.EndUserDesignerLoader", true)));
+			var report = Assert.IsType<SectionReport>(host.RootComponent);
+			((IServiceContainer)host).AddService(typeof(System.ComponentModel.Design.Serialization.ComponentSerializationService),
+				Activator.CreateInstance(Type.GetType("System.ComponentModel.Design.Serialization.CodeDomComponentSerializationService, System.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", true), host));
+			var engine = Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ArUndoEngineImpl", true), host);
+			var undo = (UndoManager)Activator.CreateInstance(typeof(UndoManager), BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { engine }, null);
+
+			var detail = report.Sections.Cast<Section>().Single(s => s is Detail);
+			SectionReportModel.Label label;
+			using (var transaction = host.CreateTransaction("Add controls"))
+			{
+				foreach (var type in new[] { typeof(SectionReportModel.TextBox), typeof(SectionReportModel.Label) })
+					detail.Controls.Add((ARControl)new System.Drawing.Design.ToolboxItem(type).CreateComponents(host).Single());
+				label = detail.Controls.OfType<SectionReportModel.Label>().Single();
+				label.Text = label.Name;
+				transaction.Commit();
+			}
+			using (var transaction = host.CreateTransaction("Text"))
+			{
+				System.ComponentModel.TypeDescriptor.GetProperties(label)["Text"].SetValue(label, "Customer");
+				transaction.Commit();
+			}
+			Assert.Equal(2, undo.UndoCount);
+			undo.Undo();
+			Assert.Equal("Label1", label.Text);
+			Assert.Equal(1, undo.RedoCount);
+			undo.Redo();
+			Assert.Equal("Customer", label.Text);
+
+			var file = Path.Combine(Path.GetTempPath(), "desjob-" + Guid.NewGuid().ToString("N") + ".rpx");
+			report.SaveLayout(file);
+			var opened = NewHost();
+			Load(opened, Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.EndUserDesignerLoader", true), file));
+			var controls = ((SectionReport)opened.RootComponent).Sections[detail.Name].Controls;
+			Assert.Single(controls.OfType<SectionReportModel.TextBox>());
+			Assert.Equal("Customer", controls.OfType<SectionReportModel.Label>().Single().Text);
+		}
+
+		/// <summary>
+		/// A new page report (.rdlx), behind the licence checks (the Designer's type set up, its tables in place and its
+		/// design assembly answered, as the Designer does once its check passed; the answer is withdrawn after, so that
+		/// no other test makes the section designer, which checks again): the page designer's loader makes the report on
+		/// the host from its template as the Designer does for DesignerReportType.Rdl, the report has its body, a change
+		/// made on the host reaches the file it saves, and the loader opens that file again.
+		/// </summary>
+		[Fact]
+		public void NewPageReportSavesAndReopens()
+		{
+			RuntimeHelpers.RunClassConstructor(typeof(Designer).TypeHandle);
+			var asm = typeof(Designer).Assembly;
+			var resolve = (ResolveEventHandler)Delegate.CreateDelegate(typeof(ResolveEventHandler),
+				typeof(Designer).GetMethod("ResolveDesignAssembly", BindingFlags.Static | BindingFlags.NonPublic));
+			AppDomain.CurrentDomain.AssemblyResolve += resolve;
+			try
+			{
+				var loaderType = asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.HostingDesignerLoader", true);
+				var normal = Enum.Parse(asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.ReportType", true), "Normal");
+				object Loader(params object[] args) => Activator.CreateInstance(loaderType, BindingFlags.Instance | BindingFlags.Public, null, args, null);
+				var host = NewHost();
+				var loader = Loader(new ServiceContainer(), "Report", normal, string.Empty);
+				Load(host, loader);
+				var report = Assert.IsType<PageReport>(host.RootComponent);
+				Assert.NotNull(report.Report.Body);
+				report.Report.Description = "Sales";
+				((IComponentChangeService)host).OnComponentChanged(report, null, null, null);
+
+				var file = Path.Combine(Path.GetTempPath(), "desjob-" + Guid.NewGuid().ToString("N") + ".rdlx");
+				Assert.True((bool)loaderType.GetMethod("Save", new[] { typeof(string) }).Invoke(loader, new object[] { file }));
+				var opened = NewHost();
+				Load(opened, Loader(new ServiceContainer(), Path.GetFileName(file), file));
+				var reopened = Assert.IsType<PageReport>(opened.RootComponent);
+				Assert.Equal("Sales", reopened.Report.Description);
+				Assert.NotNull(reopened.Report.Body);
+			}
+			finally { AppDomain.CurrentDomain.AssemblyResolve -= resolve; }
+		}
+
+		/// <summary>
+		/// The report explorer's section report model, behind the licence checks (made as ReportExplorer makes it, on
+		/// a new report in the host): Insert on the parameters node and on the calculated fields node adds a parameter
+		/// and a calculated field through the host in a transaction, and the saved .rpx holds both.
+		/// </summary>
+		[Fact]
+		public void ReportExplorerAddsAParameterAndACalculatedField()
+		{
+			RuntimeHelpers.RunClassConstructor(typeof(Designer).TypeHandle);
+			var asm = typeof(Designer).Assembly;
+			var host = NewHost();
+			Load(host, Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.EndUserDesignerLoader", true)));
+			var report = Assert.IsType<SectionReport>(host.RootComponent);
+			var model = Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ReportExplorer.ArExplorerModel", true));
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			model.GetType().GetProperty("Report").SetValue(model, Activator.CreateInstance(
+				asm.GetType("GrapeCity.QuaveRen.Design.ReportExplorer.Wrapper.SectionReportWrapper", true), report));
+			foreach (var root in new[] { "FOR_TEST_ONLY_ParameterRoot", "FOR_TEST_ONLY_CalculatedFieldsRoot" })
+			{
+				model.GetType().GetProperty("SelectedItem").SetValue(model, model.GetType().GetProperty(root, flags).GetValue(model));
+				model.GetType().GetMethod("ProcessKeyDown").Invoke(model, new object[] { System.Windows.Forms.Keys.Insert });
+			}
+			Assert.Single(report.Parameters);
+			Assert.Single(report.CalculatedFields);
+
+			var file = Path.Combine(Path.GetTempPath(), "desjob-" + Guid.NewGuid().ToString("N") + ".rpx");
+			report.SaveLayout(file);
+			var saved = new SectionReport();
+			saved.LoadLayout(file);
+			Assert.Equal(report.Parameters[0].Key, saved.Parameters[0].Key);
+			Assert.Equal(report.CalculatedFields[0].Name, saved.CalculatedFields[0].Name);
+		}
+
 		/// <summary>
 		/// The sample program (095) starts: its form makes the Designer first and, unlicensed, the Designer's
 		/// licence notice opens (modal) and holds the program, which neither fails nor ends; closing the notice
