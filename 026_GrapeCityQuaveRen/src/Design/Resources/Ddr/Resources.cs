@@ -17,9 +17,10 @@ namespace GrapeCity.QuaveRen.Design.Resources.Ddr
         /// <summary>
         /// The manager is created once from this type, so every lookup below reads the resources
         /// embedded under this class's full name; renaming or moving the class changes that name
-        /// and every lookup then falls back to the key.
+        /// and every lookup then falls back to the key. The table is not in the sources, so it reads through the
+        /// designer's manager: a text reads as its key.
         /// </summary>
-        private static readonly ResourceManager stringsManager = new ResourceManager(typeof (Resources));
+        private static readonly ResourceManager stringsManager = new GrapeCity.QuaveRen.Tools.EmbeddedResourceManager(typeof (Resources).FullName, typeof (Resources).Assembly);
 
         /// <summary>
         /// Read-only wrapper so all lookups go through one place; the field itself is built eagerly
@@ -707,6 +708,9 @@ namespace GrapeCity.QuaveRen.Design.Resources.Ddr
         /// </summary>
         public static Bitmap MakeTransparent(this Image image)
         {
+            // The image tables are not in the sources: a missing image stays no picture.
+            if (image == null)
+                return null;
             var bitmap = new Bitmap(image);
             bitmap.MakeTransparent();
             return bitmap;
@@ -718,6 +722,8 @@ namespace GrapeCity.QuaveRen.Design.Resources.Ddr
         /// </summary>
         public static Bitmap MakeTransparent(this Image image, Color color)
         {
+            if (image == null)
+                return null;
             var bitmap = new Bitmap(image);
             bitmap.MakeTransparent(color);
             return bitmap;

@@ -1,0 +1,116 @@
+using System;
+using System.Collections;
+using System.ComponentModel.Design;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.Expressions;
+using GrapeCity.QuaveRen.PageReportModel;
+using GrapeCity.QuaveRen.Rdl.Persistence;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	/// <summary>
+	/// The page designer's data dialogs (issue 32) behind the Designer's licence check: a report opened on the designer
+	/// host through the Designer's loader, whose schema service (SmartDataSourceSchemaProvider) the data set dialog's
+	/// query step checks a query with and takes the data set's fields from.
+	/// </summary>
+	public class DataDialogJobTests : IDisposable
+	{
+		private const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+		private static readonly Assembly Asm = typeof(PageReport).Assembly;
+		private const string Ns = "GrapeCity.QuaveRen.Design.DdrDesigner.";
+		private readonly string _folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+
+		public DataDialogJobTests()
+		{
+			// The Designer's type sets up its text and image tables (not in the sources) before a dialog opens.
+			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(GrapeCity.QuaveRen.Design.Designer).TypeHandle);
+			// Behind its licence check the Designer answers the design assembly that attributes name with its own.
+			var resolve = (ResolveEventHandler)Delegate.CreateDelegate(typeof(ResolveEventHandler),
+				typeof(GrapeCity.QuaveRen.Design.Designer).GetMethod("ResolveDesignAssembly", All));
+			AppDomain.CurrentDomain.AssemblyResolve -= resolve;
+			AppDomain.CurrentDomain.AssemblyResolve += resolve;
+			Directory.CreateDirectory(_folder);
+		}
+
+		public void Dispose() => Directory.Delete(_folder, true);
+
+		/// <summary>The designer's expression service as far as the dialog asks: constants evaluate to their text.</summary>
+		private sealed class Evaluator : IExpressionEvaluatorService
+		{
+			public object Evaluate(ExpressionInfo expression) => expression.IsConstant ? expression.Expression : null;
+			public bool IsValid(ExpressionInfo expression) => expression.Validate().IsValid;
+		}
+
+		private static object Call(object target, string name, params object[] args)
+		{
+			var method = target.GetType().GetMethods(All).First(m => m.Name == name && m.GetParameters().Length == args.Length);
+			try { return method.Invoke(target, args); }
+			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+		}
+
+		/// <summary>
+		/// The report with the data source opens in the designer host through the Designer's loader (a report opened
+		/// in the designer), which registers the designer's schema service (IDataSourceSchemaProvider) on the host.
+		/// </summary>
+		private static IDesignerHost Open(DataSource dataSource)
+		{
+			var rdlx = new Report();
+			rdlx.DataSources.Add(dataSource);
+			rdlx.DataSets.Add(new DataSet { Name = "DataSet1", Query = new Query { DataSourceName = dataSource.Name } });
+			var text = new MemoryStream();
+			using (var writer = System.Xml.XmlWriter.Create(text))
+				new PersistenceFilter(ReportComponentFactory.Instance, rdlx, new DefaultResourceLocator()).SerializeRoot(rdlx, writer);
+			text.Position = 0;
+			var services = new ServiceContainer();
+			services.AddService(typeof(ServiceContainer), services);
+			services.AddService(typeof(IExpressionEvaluatorService), new Evaluator());
+			var host = (IDesignerHost)Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DesignerHost.DesignerHost", true), new object[] { services });
+			Call(host, "LoadDocument", Activator.CreateInstance(Asm.GetType(Ns + "HostingDesignerLoader", true), services, "Report1", text), null);
+			return host;
+		}
+
+		private static object SchemaService(IDesignerHost host) =>
+			host.GetService(Asm.GetType(Ns + "Services.Infrastructure.ReportData.IDataSourceSchemaProvider", true));
+
+		private static object Invoke(object service, string name, params object[] args)
+		{
+			var method = service.GetType().GetMethods().Single(m => m.Name == name && m.GetParameters().Length == args.Length
+				&& m.GetParameters().Zip(args, (p, a) => p.ParameterType.IsInstanceOfType(a)).All(ok => ok));
+			return method.Invoke(service, args);
+		}
+
+		/// <summary>
+		/// A CSV data set in the designer: the data set dialog's query step checks its query through the schema service
+		/// the designer's loader registers, and its fields come from the provider's schema (the file's columns). A file
+		/// that isn't there is reported invalid, with the message the step shows.
+		/// </summary>
+		[Fact]
+		public void CsvDataSetIsCheckedAndTakesItsFieldsFromTheSchemaService()
+		{
+			var file = Path.Combine(_folder, "orders.csv");
+			File.WriteAllText(file, "Customer,Amount\r\nAlice,10\r\nBob,25\r\n");
+			var dataSource = new DataSource { Name = "Orders" };
+			dataSource.ConnectionProperties.DataProvider = "CSV";
+			dataSource.ConnectionProperties.ConnectString = ExpressionInfo.FromString("Path=" + file + ";ColumnsSeparator=,;RowsSeparator=\r\n;TextQualifier=\";HasHeaders=True");
+			var host = Open(dataSource);
+			var report = ((PageReport)host.RootComponent).Report;
+			var dataSet = report.DataSets.Cast<DataSet>().Single();
+			dataSource = report.DataSources.Cast<DataSource>().Single();
+			var service = SchemaService(host);
+			var credentials = Activator.CreateInstance(Asm.GetType(Ns + "Services.Infrastructure.ReportData.Credentials", true), "", "");
+
+			string Check() { var v = Invoke(service, "ValidateQuery", dataSource, (IDataSet)dataSet, credentials); return v.GetType().GetProperty("Result").GetValue(v) + ":" + v.GetType().GetProperty("Message").GetValue(v); }
+			Assert.Equal("Valid:", Check());
+			var view = Invoke(service, "GetSchema", dataSource, (IDataSet)dataSet, credentials);
+			Assert.Equal(new[] { "Customer", "Amount" }, ((IEnumerable)view.GetType().GetProperty("Fields").GetValue(view)).Cast<object>()
+				.Select(f => (string)f.GetType().GetProperty("Name").GetValue(f)));
+
+			dataSource.ConnectionProperties.ConnectString = ExpressionInfo.FromString("Path=" + Path.Combine(_folder, "missing.csv"));
+			Assert.StartsWith("Invalid:", Check());
+		}
+	}
+}
