@@ -708,6 +708,10 @@ namespace GrapeCity.QuaveRen
                     // some dlls is stored as fakes, but with valid metadata  
                     // so we can't ignore them  
                 }  
+                catch (System.IO.FileNotFoundException)
+                {
+                    // a reference this runtime doesn't hold (the WPF assemblies under Mono) is not offered
+                }
             }  
         }  
   

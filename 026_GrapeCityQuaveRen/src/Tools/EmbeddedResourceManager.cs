@@ -23,6 +23,12 @@ namespace GrapeCity.QuaveRen.Tools
         public static void InjectTo(Type resourceDesignerType)
         {
             var flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
+            // A table that only derives another's members (SectionReportModel.Resources) reads through its base's manager.
+            if (resourceDesignerType.GetField("resourceMan", BindingFlags.Static | BindingFlags.NonPublic) == null && resourceDesignerType.BaseType != typeof(object))
+            {
+                InjectTo(resourceDesignerType.BaseType);
+                return;
+            }
             // Tries the designer-generated ResourceManager property first, then falls back to any
             // static property typed exactly as ResourceManager.
             var resourceManagerProperty = 
@@ -95,7 +101,15 @@ namespace GrapeCity.QuaveRen.Tools
         public override object GetObject(string name, CultureInfo culture)
         {
             var resourceManager = SatelliteAssemblyExists(culture) ? null : GetResourceManager(ref culture);
-            return resourceManager?.GetObject(name) ?? base.GetObject(name, culture);
+            try
+            {
+                return resourceManager?.GetObject(name) ?? base.GetObject(name, culture);
+            }
+            catch (MissingManifestResourceException)
+            {
+                // The table is not part of the sources, so an image reads as null (no picture).
+                return null;
+            }
         }
 
         /// <summary>

@@ -73,9 +73,16 @@ namespace GrapeCity.QuaveRen
 		private static extern int MapWindowPoints(IntPtr hWndFrom, IntPtr hWndTo, [In, Out] Point[] lpPoints, int cPoints);
 
 		/// <summary>Maps the points from one window's client coordinates to another's; returns the mapped points.</summary>
+		/// Where user32 lacks it (Mono), the points go through the windows' controls (to the screen and back).
 		public static Point[] MapWindowPoints(IntPtr hWndFrom, IntPtr hWndTo, Point[] points)
 		{
-			MapWindowPoints(hWndFrom, hWndTo, points, points.Length);
+			try { MapWindowPoints(hWndFrom, hWndTo, points, points.Length); }
+			catch (EntryPointNotFoundException)
+			{
+				System.Windows.Forms.Control from = System.Windows.Forms.Control.FromHandle(hWndFrom), to = System.Windows.Forms.Control.FromHandle(hWndTo);
+				for (int i = 0; i < points.Length && from != null && to != null; i++)
+					points[i] = to.PointToClient(from.PointToScreen(points[i]));
+			}
 			return points;
 		}
 

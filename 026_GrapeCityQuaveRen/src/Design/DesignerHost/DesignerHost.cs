@@ -34,6 +34,7 @@ namespace GrapeCity.QuaveRen.Design.DesignerHost
 			_services.AddService(typeof(IContainer), this);
 			_services.AddService(typeof(IServiceContainer), this);
 			_services.AddService(typeof(IComponentChangeService), this);
+			_services.AddService(typeof(ISelectionService), new SelectionService(this));
 		}
 
 		/// <summary>The sites of the components, by name.</summary>

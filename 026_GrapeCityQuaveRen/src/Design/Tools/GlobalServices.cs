@@ -5,7 +5,7 @@ namespace GrapeCity.QuaveRen.Design
 {
 	/// <summary>
 	/// The designers' process-wide services (configuration provider and manager, type resolver),
-	/// shared by every designer instance. A service added under a type that is already registered
+	/// shared by every designer instance (the units and default sizes, the type resolver and the toolbox). A service added under a type that is already registered
 	/// keeps the existing one; ReplaceOrAddService swaps it.
 	/// </summary>
 	public sealed class GlobalServices : IServiceProvider
@@ -14,8 +14,12 @@ namespace GrapeCity.QuaveRen.Design
 
 		private readonly ServiceContainer _services = new ServiceContainer();
 
+		/// <summary>The designers' own services (units and default sizes, item types, toolbox) are there from the start.</summary>
 		private GlobalServices()
 		{
+			_services.AddService(typeof(DdrDesigner.Services.Infrastructure.DesignerCultureService), new DdrDesigner.Services.Infrastructure.DesignerCultureService());
+			_services.AddService(typeof(DdrDesigner.Services.Infrastructure.TypeResolver), new DdrDesigner.Services.Infrastructure.TypeResolver());
+			_services.AddService(typeof(DdrDesigner.Services.Infrastructure.CoreToolboxService), new DdrDesigner.Services.Infrastructure.CoreToolboxService());
 		}
 
 		public object GetService(Type serviceType)

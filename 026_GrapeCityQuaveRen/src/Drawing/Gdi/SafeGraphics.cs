@@ -51,6 +51,16 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 			}
 		}
 
+		/// <summary>A new bitmap has the screen's resolution (libgdiplus leaves it at 0: then the screen's is given to it).</summary>
+		private static Bitmap NewRefBitmap()
+		{
+			var bitmap = new Bitmap(1, 1);
+			if (bitmap.HorizontalResolution <= 0 || bitmap.VerticalResolution <= 0)
+				using (var screen = Graphics.FromHwnd(IntPtr.Zero))
+					bitmap.SetResolution(screen.DpiX, screen.DpiY);
+			return bitmap;
+		}
+
 		///<summary>
 		///Gets horizontal resolution.
 		///</summary>
@@ -59,7 +69,7 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 			get
 			{
 				if (__refBitmap == null)
-					__refBitmap = new Bitmap(1, 1);
+					__refBitmap = NewRefBitmap();
 				return __refBitmap.HorizontalResolution;
 			}
 		}
@@ -72,7 +82,7 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 			get
 			{
 				if (__refBitmap == null)
-					__refBitmap = new Bitmap(1, 1);
+					__refBitmap = NewRefBitmap();
 				return __refBitmap.VerticalResolution;
 			}
 		}

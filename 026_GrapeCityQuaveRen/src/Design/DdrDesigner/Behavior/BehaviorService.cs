@@ -1207,6 +1207,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 					createParams.Style |= 0x00010000; // WS_TABSTOP
 					createParams.Style = createParams.Style & ~(0x02000000 | 0x04000000); // WS_CLIPCHILDREN | WS_CLIPSIBLINGS
 					createParams.ExStyle |= 0x00000020; // WS_EX_TRANSPARENT
+					// The base constructor asks for the parameters (Mono) before the owner is set.
+					if (_owner == null)
+						return createParams;
 					createParams.X = _owner.Left;
 					createParams.Y = _owner.Top;
 					createParams.Width = _owner.Width;

@@ -17,9 +17,10 @@ namespace GrapeCity.QuaveRen.Design.Resources.Ddr
         /// <summary>
         /// The manager is created once from this type, so every lookup below reads the resources
         /// embedded under this class's full name; renaming or moving the class changes that name
-        /// and every lookup then falls back to the key.
+        /// and every lookup then falls back to the key. The table is not in the sources, so it reads through the
+        /// designer's manager: a text reads as its key.
         /// </summary>
-        private static readonly ResourceManager stringsManager = new ResourceManager(typeof (Resources));
+        private static readonly ResourceManager stringsManager = new GrapeCity.QuaveRen.Tools.EmbeddedResourceManager(typeof (Resources).FullName, typeof (Resources).Assembly);
 
         /// <summary>
         /// Read-only wrapper so all lookups go through one place; the field itself is built eagerly

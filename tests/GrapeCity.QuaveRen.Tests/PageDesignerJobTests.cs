@@ -1,0 +1,135 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.ComponentModel.Design.Serialization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GrapeCity.QuaveRen.Document;
+using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.PageReportModel;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	/// <summary>
+	/// The page report item designers (issue 32) on the design surface as the Designer hosts a page report: the
+	/// designer host (<c>DesignerHost</c>) loads the report through the Designer's loader (<c>HostingDesignerLoader</c>),
+	/// which makes the <c>PageReport</c> the root and sites the report's items with their designers.
+	/// </summary>
+	public class PageDesignerJobTests
+	{
+		private const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+		private static readonly Assembly Asm = typeof(PageReport).Assembly;
+
+		private static object Call(object target, string name, params object[] args)
+		{
+			var type = target as Type ?? target.GetType();
+			var method = type.GetMethods(All).First(m => m.Name == name && m.GetParameters().Length == args.Length
+				&& m.GetParameters().Zip(args, (p, a) => a == null || p.ParameterType.IsInstanceOfType(a) || p.ParameterType.IsByRef).All(ok => ok));
+			try { return method.Invoke(target is Type ? null : target, args); }
+			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+		}
+
+		private static object Get(object target, string name)
+		{
+			var type = target.GetType();
+			for (; type != null; type = type.BaseType)
+			{
+				var p = type.GetProperty(name, All | BindingFlags.DeclaredOnly);
+				if (p != null) return p.GetValue(target);
+				var f = type.GetField(name, All | BindingFlags.DeclaredOnly);
+				if (f != null) return f.GetValue(target);
+			}
+			throw new MissingMemberException(target.GetType().Name, name);
+		}
+
+		/// <summary>A new page report (RDL layout) opened in the host as the Designer's NewReport does.</summary>
+		private static IDesignerHost NewReport(out DesignerLoader loader)
+		{
+			// The Designer's type sets up its text and image tables (not in the sources) before it hosts a report.
+			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(GrapeCity.QuaveRen.Design.Designer).TypeHandle);
+			var services = new ServiceContainer();
+			services.AddService(typeof(ServiceContainer), services);
+			var host = (IDesignerHost)Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DesignerHost.DesignerHost", true), new object[] { services });
+			var reportType = Enum.Parse(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.ReportType", true), "Normal");
+			loader = (DesignerLoader)Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.HostingDesignerLoader", true),
+				All, null, new object[] { services, "Report1", reportType, string.Empty }, null);
+			Call(host, "LoadDocument", loader, null);
+			return host;
+		}
+
+		private static object Designer(IDesignerHost host, object component) => host.GetDesigner((IComponent)component);
+
+		/// <summary>Adds an item of the type to the report body through the body designer's item collection (a tool dropped on the body).</summary>
+		private static T AddToBody<T>(IDesignerHost host) where T : ReportItem
+		{
+			var body = ((PageReport)host.RootComponent).Report.Body;
+			return (T)Call(Get(Designer(host, body), "Designers"), "Add", typeof(T));
+		}
+
+		/// <summary>Runs a command of the designer's action list (the verbs the context menu and smart panel call).</summary>
+		private static object Command(object designer, string method, object paramsIn = null)
+		{
+			foreach (var list in (IEnumerable)Get(designer, "ActionLists"))
+				if (list.GetType().GetMethod(method, All) != null)
+					return Call(list, method, paramsIn, null);
+			throw new MissingMethodException(designer.GetType().Name, method);
+		}
+
+		private static void Select(IDesignerHost host, object component) =>
+			((ISelectionService)host.GetService(typeof(ISelectionService))).SetSelectedComponents(new[] { component }, SelectionTypes.Replace);
+
+		private static object Grid(object designer, string method, int index) =>
+			Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.IGridUIAdapter", true).GetMethod(method).Invoke(designer, new object[] { index });
+
+		private static string Save(DesignerLoader loader)
+		{
+			var stream = new MemoryStream();
+			Assert.True((bool)Call(loader, "Save", stream));
+			return System.Text.Encoding.UTF8.GetString(stream.ToArray());
+		}
+
+		/// <summary>
+		/// A table dropped on the body: a row inserted below the first and a column right of the first through the
+		/// table's commands, a group by a field through the group command and the group page's update, a detail
+		/// cell's expression set; the saved .rdlx holds them. A row command with no row selected is refused.
+		/// </summary>
+		[Fact]
+		public void TableIsAddedGroupedAndSaved()
+		{
+			var host = NewReport(out var loader);
+			var table = AddToBody<Table>(host);
+			var designer = Designer(host, table);
+			var rows = table.Details.TableRows.Count + table.Header.TableRows.Count + table.Footer.TableRows.Count;
+			var columns = table.TableColumns.Count;
+
+			Select(host, table);
+			Assert.Equal("Unknown error", Get(Command(designer, "OnInsertRowBelow"), "ErrorMessage"));
+			Assert.Equal(rows, table.Details.TableRows.Count + table.Header.TableRows.Count + table.Footer.TableRows.Count);
+
+			Select(host, Grid(designer, "GetComponentForRow", 0));
+			Command(designer, "OnInsertRowBelow");
+			Assert.Equal(rows + 1, table.Details.TableRows.Count + table.Header.TableRows.Count + table.Footer.TableRows.Count);
+			Select(host, Grid(designer, "GetComponentForColumn", 0));
+			Command(designer, "OnInsertColumnRight");
+			Assert.Equal(columns + 1, table.TableColumns.Count);
+
+			Command(designer, "OnInsertGroup", new[] { 0 });
+			var group = Assert.Single(table.TableGroups);
+			group.Grouping.GroupExpressions.Add(ExpressionInfo.Parse("=Fields!Country.Value"));
+
+			var cell = (TextBox)table.Details.TableRows[0].TableCells[0].ReportItems[0];
+			TypeDescriptor.GetProperties(cell)["Value"].SetValue(cell, ExpressionInfo.Parse("=Fields!Name.Value"));
+
+			var saved = Save(loader);
+			var loaded = new PageReport();
+			loaded.Load(new StringReader(saved));
+			var t = (Table)loaded.Report.Body.ReportItems[0];
+			Assert.Equal(columns + 1, t.TableColumns.Count);
+			Assert.Equal("=Fields!Country.Value", t.TableGroups[0].Grouping.GroupExpressions[0].ToString());
+			Assert.Equal("=Fields!Name.Value", ((TextBox)t.Details.TableRows[0].TableCells[0].ReportItems[0]).Value.ToString());
+		}
+	}
+}
