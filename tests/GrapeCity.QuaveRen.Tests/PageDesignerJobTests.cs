@@ -131,5 +131,47 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("=Fields!Country.Value", t.TableGroups[0].Grouping.GroupExpressions[0].ToString());
 			Assert.Equal("=Fields!Name.Value", ((TextBox)t.Details.TableRows[0].TableCells[0].ReportItems[0]).Value.ToString());
 		}
+
+		/// <summary>A data set of the report with the fields, as the data set dialog leaves it.</summary>
+		private static DataSet AddDataSet(IDesignerHost host, params string[] fields)
+		{
+			var dataSet = new DataSet { Name = "Sales" };
+			foreach (var field in fields)
+				dataSet.Fields.Add(new Field(field, field, null));
+			((PageReport)host.RootComponent).Report.DataSets.Add(dataSet);
+			return dataSet;
+		}
+
+		/// <summary>A field dragged from the report explorer: its data set with the field's schema entry (as the explorer model makes it).</summary>
+		private static object FieldDrag(IDesignerHost host, DataSet dataSet, string field, Type type)
+		{
+			var service = host.GetService(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data.IDataObjectService", true));
+			var category = Enum.Parse(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data.DataObjectNavigator+Category", true), "ReportData");
+			var schemaField = Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.ReportExplorer.DdrExplorerModel+SchemaFieldImp", true),
+				All, null, new object[] { dataSet, field, type }, null);
+			var navigator = Call(service, "CreateDataObjectNavigator", category, dataSet);
+			((IList)Get(navigator, "Nodes")).Add(Call(service, "CreateDataObjectNavigator", category, schemaField));
+			return navigator;
+		}
+
+		/// <summary>
+		/// A chart dropped on the body; a field dropped on its values makes a series of that field, one dropped on its
+		/// categories groups by it, and the chart is bound to the field's data set; the saved report holds them.
+		/// </summary>
+		[Fact]
+		public void ChartSeriesIsBoundToAField()
+		{
+			var host = NewReport(out var loader);
+			var dataSet = AddDataSet(host, "Region", "Amount");
+			var chart = AddToBody<GrapeCity.QuaveRen.PageReportModel.Chart>(host);
+			var designer = Designer(host, chart);
+
+			Call(designer, "AddDataToValues", FieldDrag(host, dataSet, "Amount", typeof(decimal)));
+			Call(designer, "AddDataToCategories", FieldDrag(host, dataSet, "Region", typeof(string)));
+
+			var saved = Save(loader);
+			Assert.True(saved.Contains("<Value>=Sum(Fields!Amount.Value)</Value>") && saved.Contains("<DataSetName>Sales</DataSetName>"), saved);
+			Assert.Contains("<GroupExpression>=Fields!Region.Value</GroupExpression>", saved);
+		}
 	}
 }

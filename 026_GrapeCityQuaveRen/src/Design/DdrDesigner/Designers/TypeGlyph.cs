@@ -215,9 +215,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 	{
 		public TypeInfo(string text, Image image, Enum type, Enum subtype)
 		{
-			_imageArea.Height = image.Height;
-			_imageArea.Width = image.Width;
-			_textArea.Width = image.Width + TypeSelectorInfo.RightAndLeftImageMargin * 2;
+			// An image the designer's tables don't hold (not in the sources) is no picture, of no size.
+			_imageArea.Height = image?.Height ?? 0;
+			_imageArea.Width = image?.Width ?? 0;
+			_textArea.Width = _imageArea.Width + TypeSelectorInfo.RightAndLeftImageMargin * 2;
 			Image = image;
 			Text = text;
 			Type = type;

@@ -708,6 +708,9 @@ namespace GrapeCity.QuaveRen.Design.Resources.Ddr
         /// </summary>
         public static Bitmap MakeTransparent(this Image image)
         {
+            // The image tables are not in the sources: a missing image stays no picture.
+            if (image == null)
+                return null;
             var bitmap = new Bitmap(image);
             bitmap.MakeTransparent();
             return bitmap;
@@ -719,6 +722,8 @@ namespace GrapeCity.QuaveRen.Design.Resources.Ddr
         /// </summary>
         public static Bitmap MakeTransparent(this Image image, Color color)
         {
+            if (image == null)
+                return null;
             var bitmap = new Bitmap(image);
             bitmap.MakeTransparent(color);
             return bitmap;
