@@ -173,5 +173,31 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.True(saved.Contains("<Value>=Sum(Fields!Amount.Value)</Value>") && saved.Contains("<DataSetName>Sales</DataSetName>"), saved);
 			Assert.Contains("<GroupExpression>=Fields!Region.Value</GroupExpression>", saved);
 		}
+
+		/// <summary>
+		/// A DV chart dropped on the body and its column template picked; fields dropped on its plot's values and categories bind them and the chart
+		/// to the field's data set; the saved report holds the value series and the data set (the category stays
+		/// out of the saved text though the model holds it: see the report of issue 32).
+		/// </summary>
+		[Fact]
+		public void DvChartPlotIsBoundToAField()
+		{
+			var host = NewReport(out var loader);
+			var dataSet = AddDataSet(host, "Region", "Amount");
+			var chart = AddToBody<GrapeCity.QuaveRen.PageReportModel.DV.Chart>(host);
+			var designer = Designer(host, chart);
+			// The new chart shows its type selector: a column chart is picked.
+			Call(designer, "SetTemplate", Enum.Parse(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.DvChartTemplateType", true), "Column"));
+
+			Call(designer, "AddDataToPlotValues", FieldDrag(host, dataSet, "Amount", typeof(decimal)));
+			Call(designer, "AddDataToPlotCategory", FieldDrag(host, dataSet, "Region", typeof(string)));
+
+			Assert.Equal("Sales", chart.DataSetName);
+			var plot = Assert.Single(chart.Plots);
+			Assert.Equal("=Fields!Region.Value", string.Join(",", plot.Encodings.Category.Field.Value.Select(v => v.ToString())));
+			var saved = Save(loader);
+			Assert.Contains("<FieldItem>=Fields!Amount.Value</FieldItem>", saved);
+			Assert.Contains("<DataSetName>Sales</DataSetName>", saved);
+		}
 	}
 }
