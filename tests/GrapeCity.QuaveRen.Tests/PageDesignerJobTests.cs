@@ -199,5 +199,32 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Contains("<FieldItem>=Fields!Amount.Value</FieldItem>", saved);
 			Assert.Contains("<DataSetName>Sales</DataSetName>", saved);
 		}
+
+		/// <summary>Sets a property as the property grid does (through the item's designer-filtered properties).</summary>
+		private static void SetProperty(object component, string name, object value)
+		{
+			var property = TypeDescriptor.GetProperties(component)[name];
+			Assert.NotNull(property);
+			property.SetValue(component, property.Converter.CanConvertFrom(typeof(string)) && value is string text ? property.Converter.ConvertFromInvariantString(text) : value);
+		}
+
+		/// <summary>A barcode dropped on the body (the barcode tool is the barcode designer's type), its value and bar ratio set as the property
+		/// grid sets them; saved. A ratio out of 2..3 is refused.</summary>
+		[Fact]
+		public void BarcodeIsAddedWithAProperty()
+		{
+			var host = NewReport(out var loader);
+			var barcodeTool = Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.BarcodeDesigner", true);
+			var body = ((PageReport)host.RootComponent).Report.Body;
+			var barcode = (CustomReportItem)Call(Get(Designer(host, body), "Designers"), "Add", barcodeTool);
+			Assert.Equal("Barcode", barcode.Type);
+			var component = Get(Designer(host, barcode), "BarcodeComponent");
+			SetProperty(component, "Value", ExpressionInfo.Parse("=Fields!Code.Value"));
+			SetProperty(component, "NWRatio", 2.5f);
+			Assert.Throws<ArgumentOutOfRangeException>(() => SetProperty(component, "NWRatio", 1.5f));
+
+			var saved = Save(loader);
+			Assert.True(saved.Contains("=Fields!Code.Value") && saved.Contains("<Name>dd:NWRatio</Name>"), saved);
+		}
 	}
 }
