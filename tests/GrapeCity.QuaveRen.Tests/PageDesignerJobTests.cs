@@ -200,6 +200,28 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Contains("<DataSetName>Sales</DataSetName>", saved);
 		}
 
+		/// <summary>
+		/// A tablix dropped on the body and a body cell's expression set; the saved .rdlx holds it. (Its row and column
+		/// commands act on the view model's selected cells, which a host selection doesn't reach here: see issue 32's report.)
+		/// </summary>
+		[Fact]
+		public void TablixCellExpressionIsSaved()
+		{
+			var host = NewReport(out var loader);
+			var tablix = AddToBody<Tablix>(host);
+			var designer = Designer(host, tablix);
+			var body = tablix.TablixBody;
+			int columns = body.TablixColumns.Count;
+
+			var cell = (TextBox)body.TablixRows[0].TablixCells[0].CellContents.ReportItem;
+			TypeDescriptor.GetProperties(cell)["Value"].SetValue(cell, ExpressionInfo.Parse("=Fields!Name.Value"));
+			var loaded = new PageReport();
+			loaded.Load(new StringReader(Save(loader)));
+			var t = (Tablix)loaded.Report.Body.ReportItems[0];
+			Assert.Equal(columns, t.TablixBody.TablixColumns.Count);
+			Assert.Equal("=Fields!Name.Value", ((TextBox)t.TablixBody.TablixRows[0].TablixCells[0].CellContents.ReportItem).Value.ToString());
+		}
+
 		/// <summary>Sets a property as the property grid does (through the item's designer-filtered properties).</summary>
 		private static void SetProperty(object component, string name, object value)
 		{
