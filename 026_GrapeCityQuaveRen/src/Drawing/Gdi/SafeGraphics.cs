@@ -93,7 +93,7 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 		public static Graphics CreateReferenceGraphics()
 		{
 			if (__refBitmap == null)
-				__refBitmap = new Bitmap(1, 1);
+				__refBitmap = NewRefBitmap();
 			return Graphics.FromImage(__refBitmap);
 		}
 
