@@ -29,14 +29,19 @@ namespace GrapeCity.QuaveRen.Tests
 			// The Designer's type sets up its text and image tables (not in the sources) before a dialog opens.
 			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(GrapeCity.QuaveRen.Design.Designer).TypeHandle);
 			// Behind its licence check the Designer answers the design assembly that attributes name with its own.
-			var resolve = (ResolveEventHandler)Delegate.CreateDelegate(typeof(ResolveEventHandler),
-				typeof(GrapeCity.QuaveRen.Design.Designer).GetMethod("ResolveDesignAssembly", All));
-			AppDomain.CurrentDomain.AssemblyResolve -= resolve;
-			AppDomain.CurrentDomain.AssemblyResolve += resolve;
+			// It is withdrawn after the test, so that no other test creates the section designer (its own licence check).
+			AppDomain.CurrentDomain.AssemblyResolve += _resolve;
 			Directory.CreateDirectory(_folder);
 		}
 
-		public void Dispose() => Directory.Delete(_folder, true);
+		private readonly ResolveEventHandler _resolve = (ResolveEventHandler)Delegate.CreateDelegate(typeof(ResolveEventHandler),
+			typeof(GrapeCity.QuaveRen.Design.Designer).GetMethod("ResolveDesignAssembly", All));
+
+		public void Dispose()
+		{
+			AppDomain.CurrentDomain.AssemblyResolve -= _resolve;
+			Directory.Delete(_folder, true);
+		}
 
 		/// <summary>The designer's expression service as far as the dialog asks: constants evaluate to their text.</summary>
 		private sealed class Evaluator : IExpressionEvaluatorService

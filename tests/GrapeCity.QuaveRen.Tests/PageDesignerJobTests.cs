@@ -1,0 +1,261 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.ComponentModel.Design.Serialization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GrapeCity.QuaveRen.Document;
+using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.PageReportModel;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	/// <summary>
+	/// The page report item designers (issue 32) on the design surface as the Designer hosts a page report: the
+	/// designer host (<c>DesignerHost</c>) loads the report through the Designer's loader (<c>HostingDesignerLoader</c>),
+	/// which makes the <c>PageReport</c> the root and sites the report's items with their designers.
+	/// </summary>
+	public class PageDesignerJobTests : IDisposable
+	{
+		private const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+		private static readonly Assembly Asm = typeof(PageReport).Assembly;
+
+		// Each job begins behind the Designer's licence check: the design assembly is answered as the Designer does
+		// once its check passed, and withdrawn after the test (so no other test creates the section designer).
+		private readonly ResolveEventHandler _resolve = (ResolveEventHandler)Delegate.CreateDelegate(typeof(ResolveEventHandler),
+			typeof(GrapeCity.QuaveRen.Design.Designer).GetMethod("ResolveDesignAssembly", BindingFlags.Static | BindingFlags.NonPublic));
+
+		public PageDesignerJobTests() => AppDomain.CurrentDomain.AssemblyResolve += _resolve;
+
+		public void Dispose() => AppDomain.CurrentDomain.AssemblyResolve -= _resolve;
+
+		private static object Call(object target, string name, params object[] args)
+		{
+			var type = target as Type ?? target.GetType();
+			var method = type.GetMethods(All).First(m => m.Name == name && m.GetParameters().Length == args.Length
+				&& m.GetParameters().Zip(args, (p, a) => a == null || p.ParameterType.IsInstanceOfType(a) || p.ParameterType.IsByRef).All(ok => ok));
+			try { return method.Invoke(target is Type ? null : target, args); }
+			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+		}
+
+		private static object Get(object target, string name)
+		{
+			var type = target.GetType();
+			for (; type != null; type = type.BaseType)
+			{
+				var p = type.GetProperty(name, All | BindingFlags.DeclaredOnly);
+				if (p != null) return p.GetValue(target);
+				var f = type.GetField(name, All | BindingFlags.DeclaredOnly);
+				if (f != null) return f.GetValue(target);
+			}
+			throw new MissingMemberException(target.GetType().Name, name);
+		}
+
+		/// <summary>A new page report (RDL layout) opened in the host as the Designer's NewReport does.</summary>
+		private static IDesignerHost NewReport(out DesignerLoader loader)
+		{
+			// The Designer's type sets up its text and image tables (not in the sources) before it hosts a report.
+			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(GrapeCity.QuaveRen.Design.Designer).TypeHandle);
+			var services = new ServiceContainer();
+			services.AddService(typeof(ServiceContainer), services);
+			var host = (IDesignerHost)Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DesignerHost.DesignerHost", true), new object[] { services });
+			var reportType = Enum.Parse(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.ReportType", true), "Normal");
+			loader = (DesignerLoader)Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.HostingDesignerLoader", true),
+				All, null, new object[] { services, "Report1", reportType, string.Empty }, null);
+			Call(host, "LoadDocument", loader, null);
+			return host;
+		}
+
+		private static object Designer(IDesignerHost host, object component) => host.GetDesigner((IComponent)component);
+
+		/// <summary>Adds an item of the type to the report body through the body designer's item collection (a tool dropped on the body).</summary>
+		private static T AddToBody<T>(IDesignerHost host) where T : ReportItem
+		{
+			var body = ((PageReport)host.RootComponent).Report.Body;
+			return (T)Call(Get(Designer(host, body), "Designers"), "Add", typeof(T));
+		}
+
+		/// <summary>Runs a command of the designer's action list (the verbs the context menu and smart panel call).</summary>
+		private static object Command(object designer, string method, object paramsIn = null)
+		{
+			foreach (var list in (IEnumerable)Get(designer, "ActionLists"))
+				if (list.GetType().GetMethod(method, All) != null)
+					return Call(list, method, paramsIn, null);
+			throw new MissingMethodException(designer.GetType().Name, method);
+		}
+
+		private static void Select(IDesignerHost host, object component) =>
+			((ISelectionService)host.GetService(typeof(ISelectionService))).SetSelectedComponents(new[] { component }, SelectionTypes.Replace);
+
+		private static object Grid(object designer, string method, int index) =>
+			Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.IGridUIAdapter", true).GetMethod(method).Invoke(designer, new object[] { index });
+
+		private static string Save(DesignerLoader loader)
+		{
+			var stream = new MemoryStream();
+			Assert.True((bool)Call(loader, "Save", stream));
+			return System.Text.Encoding.UTF8.GetString(stream.ToArray());
+		}
+
+		/// <summary>
+		/// A table dropped on the body: a row inserted below the first and a column right of the first through the
+		/// table's commands, a group by a field through the group command and the group page's update, a detail
+		/// cell's expression set; the saved .rdlx holds them. A row command with no row selected is refused.
+		/// </summary>
+		[Fact]
+		public void TableIsAddedGroupedAndSaved()
+		{
+			var host = NewReport(out var loader);
+			var table = AddToBody<Table>(host);
+			var designer = Designer(host, table);
+			var rows = table.Details.TableRows.Count + table.Header.TableRows.Count + table.Footer.TableRows.Count;
+			var columns = table.TableColumns.Count;
+
+			Select(host, table);
+			Assert.Equal("Unknown error", Get(Command(designer, "OnInsertRowBelow"), "ErrorMessage"));
+			Assert.Equal(rows, table.Details.TableRows.Count + table.Header.TableRows.Count + table.Footer.TableRows.Count);
+
+			Select(host, Grid(designer, "GetComponentForRow", 0));
+			Command(designer, "OnInsertRowBelow");
+			Assert.Equal(rows + 1, table.Details.TableRows.Count + table.Header.TableRows.Count + table.Footer.TableRows.Count);
+			Select(host, Grid(designer, "GetComponentForColumn", 0));
+			Command(designer, "OnInsertColumnRight");
+			Assert.Equal(columns + 1, table.TableColumns.Count);
+
+			Command(designer, "OnInsertGroup", new[] { 0 });
+			var group = Assert.Single(table.TableGroups);
+			group.Grouping.GroupExpressions.Add(ExpressionInfo.Parse("=Fields!Country.Value"));
+
+			var cell = (TextBox)table.Details.TableRows[0].TableCells[0].ReportItems[0];
+			TypeDescriptor.GetProperties(cell)["Value"].SetValue(cell, ExpressionInfo.Parse("=Fields!Name.Value"));
+
+			var saved = Save(loader);
+			var loaded = new PageReport();
+			loaded.Load(new StringReader(saved));
+			var t = (Table)loaded.Report.Body.ReportItems[0];
+			Assert.Equal(columns + 1, t.TableColumns.Count);
+			Assert.Equal("=Fields!Country.Value", t.TableGroups[0].Grouping.GroupExpressions[0].ToString());
+			Assert.Equal("=Fields!Name.Value", ((TextBox)t.Details.TableRows[0].TableCells[0].ReportItems[0]).Value.ToString());
+		}
+
+		/// <summary>A data set of the report with the fields, as the data set dialog leaves it.</summary>
+		private static DataSet AddDataSet(IDesignerHost host, params string[] fields)
+		{
+			var dataSet = new DataSet { Name = "Sales" };
+			foreach (var field in fields)
+				dataSet.Fields.Add(new Field(field, field, null));
+			((PageReport)host.RootComponent).Report.DataSets.Add(dataSet);
+			return dataSet;
+		}
+
+		/// <summary>A field dragged from the report explorer: its data set with the field's schema entry (as the explorer model makes it).</summary>
+		private static object FieldDrag(IDesignerHost host, DataSet dataSet, string field, Type type)
+		{
+			var service = host.GetService(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data.IDataObjectService", true));
+			var category = Enum.Parse(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data.DataObjectNavigator+Category", true), "ReportData");
+			var schemaField = Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.ReportExplorer.DdrExplorerModel+SchemaFieldImp", true),
+				All, null, new object[] { dataSet, field, type }, null);
+			var navigator = Call(service, "CreateDataObjectNavigator", category, dataSet);
+			((IList)Get(navigator, "Nodes")).Add(Call(service, "CreateDataObjectNavigator", category, schemaField));
+			return navigator;
+		}
+
+		/// <summary>
+		/// A chart dropped on the body; a field dropped on its values makes a series of that field, one dropped on its
+		/// categories groups by it, and the chart is bound to the field's data set; the saved report holds them.
+		/// </summary>
+		[Fact]
+		public void ChartSeriesIsBoundToAField()
+		{
+			var host = NewReport(out var loader);
+			var dataSet = AddDataSet(host, "Region", "Amount");
+			var chart = AddToBody<GrapeCity.QuaveRen.PageReportModel.Chart>(host);
+			var designer = Designer(host, chart);
+
+			Call(designer, "AddDataToValues", FieldDrag(host, dataSet, "Amount", typeof(decimal)));
+			Call(designer, "AddDataToCategories", FieldDrag(host, dataSet, "Region", typeof(string)));
+
+			var saved = Save(loader);
+			Assert.True(saved.Contains("<Value>=Sum(Fields!Amount.Value)</Value>") && saved.Contains("<DataSetName>Sales</DataSetName>"), saved);
+			Assert.Contains("<GroupExpression>=Fields!Region.Value</GroupExpression>", saved);
+		}
+
+		/// <summary>
+		/// A DV chart dropped on the body and its column template picked; fields dropped on its plot's values and categories bind them and the chart
+		/// to the field's data set; the saved report holds the value series and the data set (the category stays
+		/// out of the saved text though the model holds it: see the report of issue 32).
+		/// </summary>
+		[Fact]
+		public void DvChartPlotIsBoundToAField()
+		{
+			var host = NewReport(out var loader);
+			var dataSet = AddDataSet(host, "Region", "Amount");
+			var chart = AddToBody<GrapeCity.QuaveRen.PageReportModel.DV.Chart>(host);
+			var designer = Designer(host, chart);
+			// The new chart shows its type selector: a column chart is picked.
+			Call(designer, "SetTemplate", Enum.Parse(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.DvChartTemplateType", true), "Column"));
+
+			Call(designer, "AddDataToPlotValues", FieldDrag(host, dataSet, "Amount", typeof(decimal)));
+			Call(designer, "AddDataToPlotCategory", FieldDrag(host, dataSet, "Region", typeof(string)));
+
+			Assert.Equal("Sales", chart.DataSetName);
+			var plot = Assert.Single(chart.Plots);
+			Assert.Equal("=Fields!Region.Value", string.Join(",", plot.Encodings.Category.Field.Value.Select(v => v.ToString())));
+			var saved = Save(loader);
+			Assert.Contains("<FieldItem>=Fields!Amount.Value</FieldItem>", saved);
+			Assert.Contains("<DataSetName>Sales</DataSetName>", saved);
+		}
+
+		/// <summary>
+		/// A tablix dropped on the body and a body cell's expression set; the saved .rdlx holds it. (Its row and column
+		/// commands act on the view model's selected cells, which a host selection doesn't reach here: see issue 32's report.)
+		/// </summary>
+		[Fact]
+		public void TablixCellExpressionIsSaved()
+		{
+			var host = NewReport(out var loader);
+			var tablix = AddToBody<Tablix>(host);
+			var designer = Designer(host, tablix);
+			var body = tablix.TablixBody;
+			int columns = body.TablixColumns.Count;
+
+			var cell = (TextBox)body.TablixRows[0].TablixCells[0].CellContents.ReportItem;
+			TypeDescriptor.GetProperties(cell)["Value"].SetValue(cell, ExpressionInfo.Parse("=Fields!Name.Value"));
+			var loaded = new PageReport();
+			loaded.Load(new StringReader(Save(loader)));
+			var t = (Tablix)loaded.Report.Body.ReportItems[0];
+			Assert.Equal(columns, t.TablixBody.TablixColumns.Count);
+			Assert.Equal("=Fields!Name.Value", ((TextBox)t.TablixBody.TablixRows[0].TablixCells[0].CellContents.ReportItem).Value.ToString());
+		}
+
+		/// <summary>Sets a property as the property grid does (through the item's designer-filtered properties).</summary>
+		private static void SetProperty(object component, string name, object value)
+		{
+			var property = TypeDescriptor.GetProperties(component)[name];
+			Assert.NotNull(property);
+			property.SetValue(component, property.Converter.CanConvertFrom(typeof(string)) && value is string text ? property.Converter.ConvertFromInvariantString(text) : value);
+		}
+
+		/// <summary>A barcode dropped on the body (the barcode tool is the barcode designer's type), its value and bar ratio set as the property
+		/// grid sets them; saved. A ratio out of 2..3 is refused.</summary>
+		[Fact]
+		public void BarcodeIsAddedWithAProperty()
+		{
+			var host = NewReport(out var loader);
+			var barcodeTool = Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.BarcodeDesigner", true);
+			var body = ((PageReport)host.RootComponent).Report.Body;
+			var barcode = (CustomReportItem)Call(Get(Designer(host, body), "Designers"), "Add", barcodeTool);
+			Assert.Equal("Barcode", barcode.Type);
+			var component = Get(Designer(host, barcode), "BarcodeComponent");
+			SetProperty(component, "Value", ExpressionInfo.Parse("=Fields!Code.Value"));
+			SetProperty(component, "NWRatio", 2.5f);
+			Assert.Throws<ArgumentOutOfRangeException>(() => SetProperty(component, "NWRatio", 1.5f));
+
+			var saved = Save(loader);
+			Assert.True(saved.Contains("=Fields!Code.Value") && saved.Contains("<Name>dd:NWRatio</Name>"), saved);
+		}
+	}
+}
