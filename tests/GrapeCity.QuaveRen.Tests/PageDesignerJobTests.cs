@@ -257,5 +257,42 @@ namespace GrapeCity.QuaveRen.Tests
 			var saved = Save(loader);
 			Assert.True(saved.Contains("=Fields!Code.Value") && saved.Contains("<Name>dd:NWRatio</Name>"), saved);
 		}
+
+		/// <summary>A data visualizer (bullet or sparkline) dropped on the body by its designer's tool; a custom item of its type.</summary>
+		private static CustomReportItem AddDashboardItem(IDesignerHost host, string designer, string type)
+		{
+			var body = ((PageReport)host.RootComponent).Report.Body;
+			var item = (CustomReportItem)Call(Get(Designer(host, body), "Designers"), "Add", Asm.GetType("GrapeCity.QuaveRen.Dashboard.Design." + designer, true));
+			Assert.Equal(type, item.Type);
+			return item;
+		}
+
+		/// <summary>A bullet dropped on the body, its value and target set as the property grid sets them; saved under the bullet's keys.</summary>
+		[Fact]
+		public void BulletIsAddedWithAProperty()
+		{
+			var host = NewReport(out var loader);
+			var bullet = AddDashboardItem(host, "BulletChartDesigner", "Bullet");
+			SetProperty(bullet, "Value", ExpressionInfo.Parse("=Fields!Amount.Value"));
+			SetProperty(bullet, "TargetValue", ExpressionInfo.Parse("=100"));
+
+			var saved = Save(loader);
+			Assert.True(saved.Contains("<Name>bullet:Value</Name>") && saved.Contains("=Fields!Amount.Value")
+				&& saved.Contains("<Name>bullet:MarkerValue</Name>"), saved);
+		}
+
+		/// <summary>A sparkline dropped on the body, its type and series value set as the property grid sets them; saved under the sparkline's keys.</summary>
+		[Fact]
+		public void SparklineIsAddedWithAProperty()
+		{
+			var host = NewReport(out var loader);
+			var sparkline = AddDashboardItem(host, "SparklineChartDesigner", "Sparkline");
+			SetProperty(sparkline, "SparklineType", "Columns");
+			SetProperty(sparkline, "SeriesValue", ExpressionInfo.Parse("=Fields!Amount.Value"));
+
+			var saved = Save(loader);
+			Assert.True(saved.Contains("<Name>sparkline:Type</Name>") && saved.Contains("Columns")
+				&& saved.Contains("<Name>sparkline:Value</Name>") && saved.Contains("=Fields!Amount.Value"), saved);
+		}
 	}
 }

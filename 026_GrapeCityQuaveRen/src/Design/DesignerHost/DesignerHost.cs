@@ -14,7 +14,7 @@ namespace GrapeCity.QuaveRen.Design.DesignerHost
 	/// their designers, holds the design-time services (its own and those of the parent provider),
 	/// raises the component change events and groups changes in transactions.
 	/// </summary>
-	internal sealed class DesignerHost : IDesignerLoaderHost, IContainer, IServiceContainer, IComponentChangeService, IDisposable
+	internal sealed class DesignerHost : IDesignerLoaderHost, IContainer, IServiceContainer, IComponentChangeService, ITypeDescriptorFilterService, IDisposable
 	{
 		private readonly System.ComponentModel.Design.ServiceContainer _services;
 		private readonly Dictionary<IComponent, IDesigner> _designers = new Dictionary<IComponent, IDesigner>();
@@ -35,6 +35,7 @@ namespace GrapeCity.QuaveRen.Design.DesignerHost
 			_services.AddService(typeof(IServiceContainer), this);
 			_services.AddService(typeof(IComponentChangeService), this);
 			_services.AddService(typeof(ISelectionService), new SelectionService(this));
+			_services.AddService(typeof(ITypeDescriptorFilterService), this);
 		}
 
 		/// <summary>The sites of the components, by name.</summary>
@@ -292,6 +293,23 @@ namespace GrapeCity.QuaveRen.Design.DesignerHost
 
 		private void OnComponentAdding(IComponent component) => ComponentAdding?.Invoke(this, new ComponentEventArgs(component));
 		private void OnComponentAdded(IComponent component) => ComponentAdded?.Invoke(this, new ComponentEventArgs(component));
+
+		#endregion
+
+		#region ITypeDescriptorFilterService
+
+		// The grid and TypeDescriptor see a sited component's members as its designer filters them (the designers' shadow and custom properties).
+		public bool FilterAttributes(IComponent component, IDictionary attributes) => Filter(component, f => { f.PreFilterAttributes(attributes); f.PostFilterAttributes(attributes); });
+		public bool FilterProperties(IComponent component, IDictionary properties) => Filter(component, f => { f.PreFilterProperties(properties); f.PostFilterProperties(properties); });
+		public bool FilterEvents(IComponent component, IDictionary events) => Filter(component, f => { f.PreFilterEvents(events); f.PostFilterEvents(events); });
+
+		private bool Filter(IComponent component, Action<IDesignerFilter> filter)
+		{
+			var designer = GetDesigner(component);
+			if (designer is IDesignerFilter designerFilter)
+				filter(designerFilter);
+			return designer != null;
+		}
 
 		#endregion
 
