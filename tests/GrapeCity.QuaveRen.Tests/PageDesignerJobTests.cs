@@ -257,5 +257,16 @@ namespace GrapeCity.QuaveRen.Tests
 			var saved = Save(loader);
 			Assert.True(saved.Contains("=Fields!Code.Value") && saved.Contains("<Name>dd:NWRatio</Name>"), saved);
 		}
+
+		/// <summary>A map dropped on the body, its shadow intensity set as the property grid sets it (through the map designer's
+		/// shadowed properties); the saved .rdlx holds it.</summary>
+		[Fact]
+		public void MapIsAddedWithAProperty()
+		{
+			var host = NewReport(out var loader);
+			var map = AddToBody<Map>(host);
+			SetProperty(map, "ShadowIntensity", "40");
+			Assert.Contains("<ShadowIntensity>40</ShadowIntensity>", Save(loader));
+		}
 	}
 }

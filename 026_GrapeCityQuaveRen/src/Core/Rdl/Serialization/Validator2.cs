@@ -216,7 +216,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			// An empty constant is treated as unset, so it is never tested against the enum.
 			if (value.Length > 0)
 			{
-				ValidateEnum(value, type);
+				ValidateEnum((object)value, type);
 			}
 		}
 
