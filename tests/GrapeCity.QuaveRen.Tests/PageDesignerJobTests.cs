@@ -294,5 +294,16 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.True(saved.Contains("<Name>sparkline:Type</Name>") && saved.Contains("Columns")
 				&& saved.Contains("<Name>sparkline:Value</Name>") && saved.Contains("=Fields!Amount.Value"), saved);
 		}
+
+		/// <summary>A map dropped on the body, its shadow intensity set as the property grid sets it (through the map designer's
+		/// shadowed properties); the saved .rdlx holds it.</summary>
+		[Fact]
+		public void MapIsAddedWithAProperty()
+		{
+			var host = NewReport(out var loader);
+			var map = AddToBody<Map>(host);
+			SetProperty(map, "ShadowIntensity", "40");
+			Assert.Contains("<ShadowIntensity>40</ShadowIntensity>", Save(loader));
+		}
 	}
 }
