@@ -371,48 +371,6 @@ namespace QuaveRen.Server.RestApi.Handlers
             }
         }
 
-        private void InsertCleanupPolicy(AuditConfiguration auditConfig)
-        {
-            // A stored policy id means the daily cleanup is already scheduled; this keeps a second
-            // enable from adding a duplicate policy.
-            if (!string.IsNullOrEmpty(auditConfig.CleanupPolicyId))
-                return;
-
-            var p = new Policy
-            {
-                PolicyType = PolicyType.Recurrent,
-                Name = "Auditing database cleanup",
-                Schedule = new Schedule
-                {
-                    Enabled = true,
-                    RecurrenceSet = new RecurrenceSet
-                    {
-                        ExceptionDates = new DateTime[] { },
-                        ExceptionRules =  new RecurrenceRule[] { },
-                        RecurrenceDates = new DateTime[] { },
-                        RecurrenceRules = new RecurrenceRule[]
-                        {
-                            new RecurrenceRule
-                            {
-                                // Runs once every day, starting from today's local date.
-                                Frequency = Frequency.Daily,
-                                Interval = 1
-                            }
-                        },
-                        StartDate = DateTime.Now.Date
-                    }
-                },
-
-                JournalEntry = new JournalEntryTemplate
-                {
-                    Priority = JournalEntryPriority.Low,
-                    Job = new Job(new AuditDatabaseCleanupTask()).ToDataContract()
-                }
-            };
-
-            // The id is kept only in memory until the caller saves the configuration.
-            auditConfig.CleanupPolicyId = Controller.InsertPolicy(AuthToken, p).ToString();
-        }
 
         private void RemoveCleanupPolicy(AuditConfiguration auditConfig)
         {

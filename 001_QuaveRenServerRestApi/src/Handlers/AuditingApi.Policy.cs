@@ -8,6 +8,7 @@ using QuaveRen.Server.Scheduling;
 using QuaveRen.Server.Storage;
 using TeslaDb.Common;
 using DataSource = QuaveRen.DataModel.SemanticModeling.Definition.DataSource;
+using Job = QuaveRen.Server.Implementation.Job;
 
 namespace QuaveRen.Server.RestApi.Handlers
 {
@@ -28,16 +29,14 @@ namespace QuaveRen.Server.RestApi.Handlers
             return session.Models().Get(id);
         }
 
-        /// <summary>
-        /// Schedules the daily clean-up of the audit database, once: the policy's id is kept in the
-        /// configuration, which the caller saves.
-        /// </summary>
         private void InsertCleanupPolicy(AuditConfiguration auditConfig)
         {
+            // A stored policy id means the daily cleanup is already scheduled; this keeps a second
+            // enable from adding a duplicate policy.
             if (!string.IsNullOrEmpty(auditConfig.CleanupPolicyId))
                 return;
 
-            var policy = new Policy
+            var p = new Policy
             {
                 PolicyType = PolicyType.Recurrent,
                 Name = "Auditing database cleanup",
@@ -46,21 +45,31 @@ namespace QuaveRen.Server.RestApi.Handlers
                     Enabled = true,
                     RecurrenceSet = new RecurrenceSet
                     {
-                        ExceptionDates = new DateTime[0],
-                        ExceptionRules = new RecurrenceRule[0],
-                        RecurrenceDates = new DateTime[0],
-                        RecurrenceRules = new[] { new RecurrenceRule { Frequency = Frequency.Daily, Interval = 1 } },
+                        ExceptionDates = new DateTime[] { },
+                        ExceptionRules =  new RecurrenceRule[] { },
+                        RecurrenceDates = new DateTime[] { },
+                        RecurrenceRules = new RecurrenceRule[]
+                        {
+                            new RecurrenceRule
+                            {
+                                // Runs once every day, starting from today's local date.
+                                Frequency = Frequency.Daily,
+                                Interval = 1
+                            }
+                        },
                         StartDate = DateTime.Now.Date
                     }
                 },
+
                 JournalEntry = new JournalEntryTemplate
                 {
                     Priority = JournalEntryPriority.Low,
-                    Job = new Implementation.Job(new AuditDatabaseCleanupTask()).ToDataContract()
+                    Job = new Job(new AuditDatabaseCleanupTask()).ToDataContract()
                 }
             };
 
-            auditConfig.CleanupPolicyId = Controller.InsertPolicy(AuthToken, policy).ToString();
+            // The id is kept only in memory until the caller saves the configuration.
+            auditConfig.CleanupPolicyId = Controller.InsertPolicy(AuthToken, p).ToString();
         }
     }
 }
