@@ -23,13 +23,13 @@ namespace QuaveRen.Server.Validation.Describe
     public static partial class DescribeImpl
     {
         /// <summary>
-        /// The report document of a report file: a section report (root ActiveReportsLayout) or a
+        /// The report document of a report file: a section report (root QuaveRenLayout) or a
         /// page report (root Report), whether it has parameters, embedded data sources, a theme.
         /// </summary>
         public static Report DescribeReport(byte[] content, IDocumentSession session)
         {
             var root = ReportXml.Load(content);
-            if (root.Name.LocalName == "ActiveReportsLayout")
+            if (root.Name.LocalName == "QuaveRenLayout")
                 return new Report { Type = ReportType.Rpx };
             if (root.Name.LocalName != "Report")
                 throw new ValidationException(ValidationResult.FatalError("The file is not a report.", "InvalidReport"));
@@ -149,7 +149,7 @@ namespace QuaveRen.Server.Validation
                 try
                 {
                     var root = XElement.Load(content);
-                    if (_type == ResourceType.Report && root.Name.LocalName != "Report" && root.Name.LocalName != "ActiveReportsLayout"
+                    if (_type == ResourceType.Report && root.Name.LocalName != "Report" && root.Name.LocalName != "QuaveRenLayout"
                         || _type == ResourceType.Theme && root.Name.LocalName != "Theme")
                         return ValidationResult.FatalError("The file is not a " + _type.ToString().ToLowerInvariant() + ".", "Invalid" + _type);
                     return ValidationResult.Success;
