@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net.Http;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml;
 using GrapeCity.QuaveRen.Design;
@@ -9,7 +10,7 @@ namespace QuaveRen.Server.Designer.Win
 {
 	/// <summary>
 	/// The report designer window started from the report server: it opens the report the server
-	/// names (GET {endpoint}/api/reports/{id}/content, signed in with the AuthToken header), or a new
+	/// names (GET {endpoint}/api/reports/{id}/content, signed in with the AuthToken), or a new
 	/// report of the given type when no report id is given.
 	/// </summary>
 	public class EndUserDesigner : Form
@@ -42,6 +43,24 @@ namespace QuaveRen.Server.Designer.Win
 			return new Uri(parameters.Endpoint.TrimEnd('/') + "/api/reports/" + Uri.EscapeDataString(parameters.ReportId) + "/content");
 		}
 
+		/// <summary>
+		/// The report's content as the server sends it, asked for as the user the token names (the server reads
+		/// the token from its sign-in cookie); a status other than success throws HttpRequestException.
+		/// </summary>
+		public static async Task<Stream> ReadReportContentAsync(ArsQueryParameters parameters)
+		{
+			using (var client = new HttpClient(new HttpClientHandler { UseCookies = false }))
+			using (var request = new HttpRequestMessage(HttpMethod.Get, ReportContentUri(parameters)))
+			{
+				request.Headers.Add("Cookie", "AdminSiteAuthToken=" + parameters.AuthToken);
+				using (HttpResponseMessage response = await client.SendAsync(request))
+				{
+					response.EnsureSuccessStatusCode();
+					return new MemoryStream(await response.Content.ReadAsByteArrayAsync());
+				}
+			}
+		}
+
 		protected override async void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
@@ -52,18 +71,9 @@ namespace QuaveRen.Server.Designer.Win
 			}
 			try
 			{
-				using (var client = new HttpClient())
-				using (var request = new HttpRequestMessage(HttpMethod.Get, ReportContentUri(Parameters)))
-				{
-					request.Headers.Add("AuthToken", Parameters.AuthToken ?? string.Empty);
-					using (HttpResponseMessage response = await client.SendAsync(request))
-					{
-						response.EnsureSuccessStatusCode();
-						using (Stream content = await response.Content.ReadAsStreamAsync())
-						using (XmlReader reader = XmlReader.Create(content))
-							designer.LoadReport(reader, Parameters.ReportType, Parameters.ReportId);
-					}
-				}
+				using (Stream content = await ReadReportContentAsync(Parameters))
+				using (XmlReader reader = XmlReader.Create(content))
+					designer.LoadReport(reader, Parameters.ReportType, Parameters.ReportId);
 			}
 			catch (Exception ex) when (ex is HttpRequestException || ex is XmlException || ex is UriFormatException || ex is ArgumentNullException)
 			{
