@@ -53,7 +53,7 @@ namespace GrapeCity.QuaveRen.Tests
 			var good = Path.Combine(dir, "good.rpx");
 			report.SaveLayout(good);
 			var bad = Path.Combine(dir, "bad.rpx");
-			File.WriteAllText(bad, "<ActiveReportsLayout><Sections><Section");
+			File.WriteAllText(bad, "<QuaveRenLayout><Sections><Section");
 
 			IDesignerHost Open(string file)
 			{
