@@ -185,8 +185,7 @@ namespace GrapeCity.QuaveRen.Tests
 
 		/// <summary>
 		/// A DV chart dropped on the body and its column template picked; fields dropped on its plot's values and categories bind them and the chart
-		/// to the field's data set; the saved report holds the value series and the data set (the category stays
-		/// out of the saved text though the model holds it: see the report of issue 32).
+		/// to the field's data set; the saved report holds the value, the category and the data set, and reopens with them.
 		/// </summary>
 		[Fact]
 		public void DvChartPlotIsBoundToAField()
@@ -201,12 +200,16 @@ namespace GrapeCity.QuaveRen.Tests
 			Call(designer, "AddDataToPlotValues", FieldDrag(host, dataSet, "Amount", typeof(decimal)));
 			Call(designer, "AddDataToPlotCategory", FieldDrag(host, dataSet, "Region", typeof(string)));
 
-			Assert.Equal("Sales", chart.DataSetName);
-			var plot = Assert.Single(chart.Plots);
-			Assert.Equal("=Fields!Region.Value", string.Join(",", plot.Encodings.Category.Field.Value.Select(v => v.ToString())));
 			var saved = Save(loader);
 			Assert.Contains("<FieldItem>=Fields!Amount.Value</FieldItem>", saved);
-			Assert.Contains("<DataSetName>Sales</DataSetName>", saved);
+			Assert.Contains("<FieldItem>=Fields!Region.Value</FieldItem>", saved);
+			var loaded = new PageReport();
+			loaded.Load(new StringReader(saved));
+			var reopened = (GrapeCity.QuaveRen.PageReportModel.DV.Chart)loaded.Report.Body.ReportItems[0];
+			Assert.Equal("Sales", reopened.DataSetName);
+			var plot = Assert.Single(reopened.Plots);
+			Assert.Equal("=Fields!Amount.Value", Assert.Single(Assert.Single(plot.Encodings.Values).GetFieldItems()).Value.ToString());
+			Assert.Equal("=Fields!Region.Value", Assert.Single(plot.Encodings.Category.GetFieldItems()).Value.ToString());
 		}
 
 		/// <summary>

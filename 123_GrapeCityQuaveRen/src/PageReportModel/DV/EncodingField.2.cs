@@ -23,8 +23,8 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
         {
             get
             {
-                // When the expression list has gained or lost entries, the items are rebuilt from
-                // it first, so a Caption set on earlier items comes back empty.
+                // Once the expression list has been taken or has gained or lost entries, the items
+                // are rebuilt from it first; an item keeps its Caption while its expression stays.
                 if (updateFieldItems)
                     UpdateEncodingItems();
                 return _items;
@@ -38,10 +38,13 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
             }
         }
         private ExpressionInfoCollection _Values;
-        /// <summary>The field's expressions; Items is rebuilt from them on its next read.</summary>
+        /// <summary>
+        /// The field's expressions. Whoever takes the list may change it in place (the designer adds, sets and
+        /// clears its entries), so Items is rebuilt from it on its next read.
+        /// </summary>
         public ExpressionInfoCollection Value
         {
-            get { return _Values; }
+            get { updateFieldItems = true; return _Values; }
             set { _Values = value; updateFieldItems = true; }
         }
 
@@ -58,9 +61,7 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
         private void UpdateEncodingItems()
         {
             var temp = new Collection<FieldItem>();
-            // Each rebuilt item keeps only its expression; its Caption takes the default empty
-            // string.
-            foreach (var item in _Values.Select(x => new FieldItem(x)))
+            foreach (var item in _Values.Select((x, i) => new FieldItem(x, i < _items.Count && Equals(_items[i].Value, x) ? _items[i].Caption : string.Empty)))
                 temp.Add(item);
             this._items = temp;
 
@@ -72,8 +73,8 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
             foreach (var item in _items.Select(x => x.Value))
                 temp.Add(item);
             this._Values = temp;
-            // The handlers sit only on the collection built here, so the flag can turn on only
-            // after Items has been assigned once; the constructor's collection never sets it.
+            // The handlers sit only on the collection built here; the constructor's collection is
+            // reached only through Value, which sets the flag itself.
             _Values.ItemAdded += (arg1, arg2) => updateFieldItems = true;
             _Values.ItemRemoved += (arg1, arg2) => updateFieldItems = true;
         }
