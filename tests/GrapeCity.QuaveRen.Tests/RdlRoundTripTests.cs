@@ -78,6 +78,32 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void DvChartValueListEditedInPlaceIsSavedWithItsCaptions()
+		{
+			var report = Load(File.ReadAllText(DataFile("Orders.rdlx")));
+			var plot = new PageReportModel.DV.Plot { Name = "Plot1", PlotChartType = PageReportModel.DV.PlotChartType.Bar }.SetDefault();
+			var items = new System.Collections.ObjectModel.Collection<PageReportModel.DV.FieldItem>
+			{
+				new PageReportModel.DV.FieldItem(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("=Sum(Fields!Amount.Value)"), "Total"),
+				new PageReportModel.DV.FieldItem(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("Value1"), "Lines"),
+			};
+			plot.Encodings.Values.Add(new PageReportModel.DV.ValueAggregateEncoding { Field = new PageReportModel.DV.SimpleField { Items = items } });
+			var chart = new PageReportModel.DV.Chart { Name = "Sales", DataSetName = "OrderLines" };
+			chart.Plots.Add(plot);
+			report.Body.ReportItems.Add(chart);
+
+			PageReportModel.DV.SimpleField ValueField(Report r) =>
+				(PageReportModel.DV.SimpleField)r.Body.ReportItems.OfType<PageReportModel.DV.Chart>().Single().Plots.Single().Encodings.Values.Single().Field;
+			var loaded = Load(Save(report));
+			// The value's property grid sets an entry of the loaded field's expression list in place.
+			ValueField(loaded).Value[1] = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("=Count(Fields!Customer.Value)");
+
+			var saved = ValueField(Load(Save(loaded))).Items;
+			Assert.Equal(new[] { "=Sum(Fields!Amount.Value)", "=Count(Fields!Customer.Value)" }, saved.Select(i => i.Value.ToString()));
+			Assert.Equal("Total", saved[0].Caption);
+		}
+
+		[Fact]
 		public void ReportGoesThroughTheJsonDesignFormat()
 		{
 			var report = Load(File.ReadAllText(DataFile("Orders.rdlx")));
