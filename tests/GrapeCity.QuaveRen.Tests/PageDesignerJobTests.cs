@@ -32,7 +32,7 @@ namespace GrapeCity.QuaveRen.Tests
 
 		public void Dispose() => AppDomain.CurrentDomain.AssemblyResolve -= _resolve;
 
-		private static object Call(object target, string name, params object[] args)
+		internal static object Call(object target, string name, params object[] args)
 		{
 			var type = target as Type ?? target.GetType();
 			var method = type.GetMethods(All).First(m => m.Name == name && m.GetParameters().Length == args.Length
@@ -41,7 +41,7 @@ namespace GrapeCity.QuaveRen.Tests
 			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
 		}
 
-		private static object Get(object target, string name)
+		internal static object Get(object target, string name)
 		{
 			var type = target.GetType();
 			for (; type != null; type = type.BaseType)
@@ -55,7 +55,7 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		/// <summary>A new page report (RDL layout) opened in the host as the Designer's NewReport does.</summary>
-		private static IDesignerHost NewReport(out DesignerLoader loader)
+		internal static IDesignerHost NewReport(out DesignerLoader loader)
 		{
 			// The Designer's type sets up its text and image tables (not in the sources) before it hosts a report.
 			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(GrapeCity.QuaveRen.Design.Designer).TypeHandle);
@@ -72,7 +72,7 @@ namespace GrapeCity.QuaveRen.Tests
 		private static object Designer(IDesignerHost host, object component) => host.GetDesigner((IComponent)component);
 
 		/// <summary>Adds an item of the type to the report body through the body designer's item collection (a tool dropped on the body).</summary>
-		private static T AddToBody<T>(IDesignerHost host) where T : ReportItem
+		internal static T AddToBody<T>(IDesignerHost host) where T : ReportItem
 		{
 			var body = ((PageReport)host.RootComponent).Report.Body;
 			return (T)Call(Get(Designer(host, body), "Designers"), "Add", typeof(T));
@@ -87,7 +87,7 @@ namespace GrapeCity.QuaveRen.Tests
 			throw new MissingMethodException(designer.GetType().Name, method);
 		}
 
-		private static void Select(IDesignerHost host, object component) =>
+		internal static void Select(IDesignerHost host, object component) =>
 			((ISelectionService)host.GetService(typeof(ISelectionService))).SetSelectedComponents(new[] { component }, SelectionTypes.Replace);
 
 		private static object Grid(object designer, string method, int index) =>
@@ -142,7 +142,7 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		/// <summary>A data set of the report with the fields, as the data set dialog leaves it.</summary>
-		private static DataSet AddDataSet(IDesignerHost host, params string[] fields)
+		internal static DataSet AddDataSet(IDesignerHost host, params string[] fields)
 		{
 			var dataSet = new DataSet { Name = "Sales" };
 			foreach (var field in fields)

@@ -90,7 +90,8 @@ namespace GrapeCity.QuaveRen.Tools
             var resourceManager = SatelliteAssemblyExists(culture) ? null : GetResourceManager(ref culture);
             try
             {
-                return resourceManager?.GetString(name) ?? base.GetString(name, culture);
+                // A table in the sources only in part gives a text it lacks as its name too.
+                return resourceManager?.GetString(name) ?? base.GetString(name, culture) ?? name;
             }
             catch (MissingManifestResourceException)
             {

@@ -1,0 +1,138 @@
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.Drawing.Design;
+using System.Linq;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+using GrapeCity.QuaveRen.PageReportModel;
+using Xunit;
+using TextBox = GrapeCity.QuaveRen.PageReportModel.TextBox;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	/// <summary>
+	/// The page report expression editor (issue 32) as the property grid opens it: a text box's Value on a report opened
+	/// in the designer host (behind the Designer's licence check, as PageDesignerJobTests).
+	/// </summary>
+	public class ExpressionEditorJobTests : IDisposable
+	{
+		private readonly PageDesignerJobTests _behindLicence = new PageDesignerJobTests();
+
+		public void Dispose() => _behindLicence.Dispose();
+
+		/// <summary>
+		/// The property grid's row of the edited property: its drop-down lists the editor's actions (the expression
+		/// dialog first, picked), and its dialog service hands the dialog to the test instead of a modal loop.
+		/// </summary>
+		private sealed class GridRow : ITypeDescriptorContext, IWindowsFormsEditorService, IUIService
+		{
+			private readonly IDesignerHost _host;
+			public Func<Form, DialogResult> Dialog;
+			public GridRow(IDesignerHost host, object instance, string property)
+			{
+				_host = host; Instance = instance; PropertyDescriptor = TypeDescriptor.GetProperties(instance)[property];
+			}
+			public IContainer Container => _host.Container;
+			public object Instance { get; }
+			public PropertyDescriptor PropertyDescriptor { get; }
+			public bool OnComponentChanging() => true;
+			public void OnComponentChanged() { }
+			public object GetService(Type t) => t == typeof(IWindowsFormsEditorService) || t == typeof(IUIService) ? this : _host.GetService(t);
+			public void DropDownControl(Control control) => ((ListBox)control).SelectedIndex = 0;
+			public void CloseDropDown() { }
+			public DialogResult ShowDialog(Form dialog) => Dialog(dialog);
+			public System.Collections.IDictionary Styles => new System.Collections.Hashtable();
+			public bool CanShowComponentEditor(object component) => false;
+			public IWin32Window GetDialogOwnerWindow() => null;
+			public void SetUIDirty() { }
+			public bool ShowComponentEditor(object component, IWin32Window parent) => false;
+			public void ShowError(string message) => throw new InvalidOperationException(message);
+			public void ShowError(Exception ex) => throw ex;
+			public void ShowError(Exception ex, string message) => throw ex;
+			public void ShowMessage(string message) { }
+			public void ShowMessage(string message, string caption) { }
+			public DialogResult ShowMessage(string message, string caption, MessageBoxButtons buttons) => DialogResult.OK;
+			public bool ShowToolWindow(Guid toolWindow) => false;
+		}
+
+		private static TreeNode Node(TreeView tree, params string[] path)
+		{
+			var nodes = tree.Nodes;
+			TreeNode node = null;
+			foreach (var text in path)
+				nodes = (node = nodes.Cast<TreeNode>().Single(n => n.Text == text)).Nodes;
+			return node;
+		}
+
+		/// <summary>A node clicked in the editor's tree.</summary>
+		private static void Pick(TreeView tree, TreeNode node)
+		{
+			// Picking a node then shows its help in the help grid; a node without help hides the grid's rows, and
+			// Mono's grid refuses to hide its current row even with binding suspended (the code suspends it for
+			// that), after the editor has taken the node and set its buttons.
+			try { tree.SelectedNode = node; }
+			catch (InvalidOperationException e) when (e.StackTrace.Contains("PutRowValue")) { }
+		}
+
+		/// <summary>
+		/// A text box's Value edited through the property grid's editor: the expression dialog's tree lists the
+		/// report's parameter, the fields of the item's data set and the common functions; a category keeps the
+		/// buttons off, a picked function replaces the expression, a field is inserted at the caret, an operator
+		/// appended and a parameter double-clicked; OK gives the report item that expression. Cancel keeps the value.
+		/// </summary>
+		[Fact]
+		public void TreeListsFieldsParametersAndFunctionsAndPickedOnesMakeTheExpression()
+		{
+			var host = PageDesignerJobTests.NewReport(out _);
+			PageDesignerJobTests.AddDataSet(host, "Customer", "Amount");
+			((PageReport)host.RootComponent).Report.ReportParameters.Add(new ReportParameter { Name = "Region" });
+			var textBox = PageDesignerJobTests.AddToBody<TextBox>(host);
+			PageDesignerJobTests.Select(host, textBox);
+			var row = new GridRow(host, textBox, "Value");
+			var typeEditor = (UITypeEditor)row.PropertyDescriptor.GetEditor(typeof(UITypeEditor));
+			const string expected = "=Sum( Fields!Amount.Value )&Parameters!Region.Value";
+
+			row.Dialog = form =>
+			{
+				var editor = PageDesignerJobTests.Get(form, "expressionEditor");
+				var tree = (TreeView)PageDesignerJobTests.Get(editor, "tvFields");
+				// Shown (not modal) with its first node taken, as Mono's tree would otherwise pick it on focus and
+				// the help grid's refusal (see Pick) would abort the window.
+				tree.SelectedNode = tree.Nodes[0];
+				form.Show();
+				var text = (System.Windows.Forms.TextBox)PageDesignerJobTests.Get(editor, "tbExpression");
+				void Click(string button) => ((Button)PageDesignerJobTests.Get(editor, button)).PerformClick();
+				Assert.Equal(new[] { "Region" }, Node(tree, "Parameters").Nodes.Cast<TreeNode>().Select(n => n.Text));
+				Assert.Equal(new[] { "Customer", "Amount" }, Node(tree, "Fields (Sales)").Nodes.Cast<TreeNode>().Select(n => n.Text));
+
+				Pick(tree, Node(tree, "Common Functions", "Aggregate"));
+				Assert.False(((Control)PageDesignerJobTests.Get(editor, "btnReplace")).Enabled);
+				Pick(tree, Node(tree, "Common Functions", "Aggregate", "Sum"));
+				Assert.True(((Control)PageDesignerJobTests.Get(editor, "btnReplace")).Enabled);
+				Click("btnReplace");
+				Assert.Equal("=Sum()", text.Text);
+				text.SelectionStart = 5;
+				Pick(tree, Node(tree, "Fields (Sales)", "Amount"));
+				Click("btnInsert");
+				Pick(tree, Node(tree, "Operations", "Concatenation", "&"));
+				Click("btnAppend");
+				Pick(tree, Node(tree, "Parameters", "Region"));
+				PageDesignerJobTests.Call(editor, "tvFields_DoubleClick", null, EventArgs.Empty);
+				Assert.Equal(expected, form.GetType().GetProperty("Expression").GetValue(form));
+				form.Hide();
+				return DialogResult.OK;
+			};
+			var value = typeEditor.EditValue(row, row, textBox.Value);
+			row.PropertyDescriptor.SetValue(textBox, value);
+			Assert.Equal(expected, textBox.Value.ToString());
+
+			row.Dialog = form =>
+			{
+				form.GetType().GetProperty("Expression").SetValue(form, "=Globals!PageNumber");
+				return DialogResult.Cancel;
+			};
+			Assert.Same(value, typeEditor.EditValue(row, row, value));
+		}
+	}
+}
