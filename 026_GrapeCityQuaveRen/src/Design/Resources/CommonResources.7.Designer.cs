@@ -1008,7 +1008,8 @@ namespace GrapeCity.QuaveRen.Design.Resources {
         internal static int PropertyPreviewPagesDefaultValue {
             get {
                 object obj = ResourceManager.GetObject("PropertyPreviewPagesDefaultValue", resourceCulture);
-                return ((int)(obj));
+                // The table is not in the sources (a missing value reads as null): these three read as the values named above.
+                return obj != null ? ((int)(obj)) : 0;
             }
         }
         
@@ -1018,7 +1019,7 @@ namespace GrapeCity.QuaveRen.Design.Resources {
         internal static int PropertyPreviewPagesMaxValue {
             get {
                 object obj = ResourceManager.GetObject("PropertyPreviewPagesMaxValue", resourceCulture);
-                return ((int)(obj));
+                return obj != null ? ((int)(obj)) : 999;
             }
         }
         
@@ -1028,7 +1029,7 @@ namespace GrapeCity.QuaveRen.Design.Resources {
         internal static int PropertyPreviewPagesMinValue {
             get {
                 object obj = ResourceManager.GetObject("PropertyPreviewPagesMinValue", resourceCulture);
-                return ((int)(obj));
+                return obj != null ? ((int)(obj)) : 1;
             }
         }
         
