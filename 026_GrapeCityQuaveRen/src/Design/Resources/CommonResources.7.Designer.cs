@@ -1008,8 +1008,7 @@ namespace GrapeCity.QuaveRen.Design.Resources {
         internal static int PropertyPreviewPagesDefaultValue {
             get {
                 object obj = ResourceManager.GetObject("PropertyPreviewPagesDefaultValue", resourceCulture);
-                // The table is not in the sources (a missing value reads as null): these three read as the values named above.
-                return obj != null ? ((int)(obj)) : 0;
+                return ((int)(obj));
             }
         }
         
@@ -1019,7 +1018,7 @@ namespace GrapeCity.QuaveRen.Design.Resources {
         internal static int PropertyPreviewPagesMaxValue {
             get {
                 object obj = ResourceManager.GetObject("PropertyPreviewPagesMaxValue", resourceCulture);
-                return obj != null ? ((int)(obj)) : 999;
+                return ((int)(obj));
             }
         }
         
@@ -1029,7 +1028,7 @@ namespace GrapeCity.QuaveRen.Design.Resources {
         internal static int PropertyPreviewPagesMinValue {
             get {
                 object obj = ResourceManager.GetObject("PropertyPreviewPagesMinValue", resourceCulture);
-                return obj != null ? ((int)(obj)) : 1;
+                return ((int)(obj));
             }
         }
         
