@@ -73,10 +73,10 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Throws<System.Xml.XmlException>(() => Open(bad));
 		}
 
-		private static IDesignerHost NewHost() => (IDesignerHost)Activator.CreateInstance(
+		internal static IDesignerHost NewHost() => (IDesignerHost)Activator.CreateInstance(
 			typeof(Designer).Assembly.GetType("GrapeCity.QuaveRen.Design.DesignerHost.DesignerHost", true), new object[] { null });
 
-		private static void Load(IDesignerHost host, object loader)
+		internal static void Load(IDesignerHost host, object loader)
 		{
 			try { host.GetType().GetMethod("LoadDocument").Invoke(host, new[] { loader, null }); }
 			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }

@@ -1,0 +1,106 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using GrapeCity.QuaveRen.Design;
+using GrapeCity.QuaveRen.SectionReportModel;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	/// <summary>
+	/// A report's data source set in the designer, behind the Designer's licence checks (the Designer's type set up, its
+	/// tables in place): a section report takes a CSV data source from the section data source dialog (what the
+	/// designer's data source command and the detail section's data source icon open; the section report's wizard
+	/// command does nothing in the code and its explorer offers no add-data-source command), and the page report's
+	/// explorer adds one through its data source smart panel.
+	/// </summary>
+	public class WizardJobTests : IDisposable
+	{
+		private const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+		private static readonly Assembly Asm = typeof(Designer).Assembly;
+		private readonly string _folder = Path.Combine(Path.GetTempPath(), "wizjob-" + Guid.NewGuid().ToString("N"));
+		private readonly string _csv;
+
+		public WizardJobTests()
+		{
+			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Designer).TypeHandle);
+			Directory.CreateDirectory(_folder);
+			_csv = Path.Combine(_folder, "orders.csv");
+			File.WriteAllText(_csv, "Customer,Amount\r\nAlice,10\r\nBob,25\r\n");
+		}
+
+		public void Dispose() => Directory.Delete(_folder, true);
+
+		private static object Get(object target, string name)
+		{
+			for (var type = target.GetType(); type != null; type = type.BaseType)
+			{
+				var p = type.GetProperty(name, All | BindingFlags.DeclaredOnly);
+				if (p != null) return p.GetValue(target);
+				var f = type.GetField(name, All | BindingFlags.DeclaredOnly);
+				if (f != null) return f.GetValue(target);
+			}
+			throw new MissingMemberException(target.GetType().Name, name);
+		}
+
+		private static T Find<T>(Control parent, Func<Control, bool> match = null) where T : Control =>
+			parent.Controls.Cast<Control>().SelectMany(c => new[] { c as T }.Concat(new[] { Find<T>(c, match) }))
+				.FirstOrDefault(c => c != null && (match == null || match(c)));
+
+		/// <summary>
+		/// A new section report in the host: the data source dialog, made as the designer's data source command makes it,
+		/// takes a CSV connection string on its CSV page, and its OK gives a CSV data source, which the command sets on
+		/// the report through its descriptors. The report explorer then lists the file's columns as the bound fields,
+		/// and the saved .rpx holds the data source.
+		/// </summary>
+		[Fact]
+		public void SectionReportTakesACsvDataSourceFromTheDataSourceDialog()
+		{
+			var host = DesignerJobTests.NewHost();
+			DesignerJobTests.Load(host, Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.EndUserDesignerLoader", true)));
+			var report = Assert.IsType<SectionReport>(host.RootComponent);
+			var explorer = Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.ReportExplorer.ArExplorerModel", true));
+			explorer.GetType().GetProperty("Report").SetValue(explorer, Activator.CreateInstance(
+				Asm.GetType("GrapeCity.QuaveRen.Design.ReportExplorer.Wrapper.SectionReportWrapper", true), report));
+			var connection = new GrapeCity.BI.Data.DataProviders.Csv.CsvConnectionString { Path = _csv, ColumnsSeparator = ",", RowsSeparator = "\r\n", HasHeaders = true }.ToString();
+
+			object chosen;
+			using (var dialog = (Form)Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.Dialogs.DatasourceDialog", true),
+				All, null, new object[] { report, null, true }, null))
+			{
+				dialog.GetType().GetProperty("DataSource").SetValue(dialog, report.DataSource);
+				dialog.Show();
+				var tabs = (TabControl)Get(dialog, "_tabControl");
+				tabs.SelectedTab = (TabPage)Get(dialog, "csvPage");
+				Find<System.Windows.Forms.TextBox>(tabs.SelectedTab, c => c.Name == "_tbConnectionString").Text = connection;
+				((Button)Get(dialog, "bnOk")).PerformClick();
+				chosen = dialog.GetType().GetProperty("DataSource").GetValue(dialog);
+			}
+			using (var transaction = host.CreateTransaction("Data source"))
+			{
+				TypeDescriptor.GetProperties(report)["DataMember"].SetValue(report, null);
+				TypeDescriptor.GetProperties(report)["DataSource"].SetValue(report, chosen);
+				transaction.Commit();
+			}
+			Assert.Equal(connection, Assert.IsType<GrapeCity.QuaveRen.Data.CsvDataSource>(report.DataSource).ConnectionString);
+
+			var bound = Get(explorer, "FOR_TEST_ONLY_BoundFieldsRoot");
+			string[] Fields() => ((IEnumerable)Get(bound, "Children")).Cast<object>()
+				.SelectMany(root => ((IEnumerable)Get(root, "Children")).Cast<object>()).Select(f => (string)Get(f, "Label")).ToArray();
+			for (var i = 0; i < 100 && Fields().Length == 0; i++)
+				System.Threading.Thread.Sleep(100);
+			Assert.Equal(new[] { "Customer", "Amount" }, Fields());
+
+			var file = Path.Combine(_folder, "orders.rpx");
+			report.SaveLayout(file);
+			var saved = new SectionReport();
+			saved.LoadLayout(file);
+			Assert.Equal(connection, Assert.IsType<GrapeCity.QuaveRen.Data.CsvDataSource>(saved.DataSource).ConnectionString);
+		}
+	}
+}
