@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design;
+using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.SectionReportModel;
 using Xunit;
 
@@ -102,5 +103,89 @@ namespace GrapeCity.QuaveRen.Tests
 			saved.LoadLayout(file);
 			Assert.Equal(connection, Assert.IsType<GrapeCity.QuaveRen.Data.CsvDataSource>(saved.DataSource).ConnectionString);
 		}
+			/// <summary>The Designer's UI service as far as the smart panel asks: a dialog shows (not modal) and the test's step drives it.</summary>
+		private sealed class Ui : System.Windows.Forms.Design.IUIService
+		{
+			public Func<Form, DialogResult> Show;
+			public IDictionary Styles { get; } = new Hashtable();
+			public DialogResult ShowDialog(Form form) => Show(form);
+			public bool CanShowComponentEditor(object component) => false;
+			public IWin32Window GetDialogOwnerWindow() => null;
+			public void SetUIDirty() { }
+			public bool ShowComponentEditor(object component, IWin32Window parent) => false;
+			public void ShowError(string message) => throw new InvalidOperationException(message);
+			public void ShowError(Exception ex) => throw ex;
+			public void ShowError(Exception ex, string message) => throw new InvalidOperationException(message, ex);
+			public void ShowMessage(string message) { }
+			public void ShowMessage(string message, string caption) { }
+			public DialogResult ShowMessage(string message, string caption, MessageBoxButtons buttons) => DialogResult.OK;
+			public bool ShowToolWindow(Guid toolWindow) => false;
+		}
+
+		/// <summary>
+		/// A new page report in the host (its design assembly answered as the Designer does behind its licence check, and
+		/// withdrawn after, so that no other test makes the section designer): the report explorer's add-data-source
+		/// command adds a data source and opens its smart panel, where the CSV provider is chosen and a connection string
+		/// given; its OK commits the data source, which the saved report holds.
+		/// </summary>
+		[Fact]
+		public void PageExplorerAddsACsvDataSourceThroughItsSmartPanel()
+		{
+			var resolve = (ResolveEventHandler)Delegate.CreateDelegate(typeof(ResolveEventHandler), typeof(Designer).GetMethod("ResolveDesignAssembly", All));
+			AppDomain.CurrentDomain.AssemblyResolve += resolve;
+			try
+			{
+				var ui = new Ui();
+				var services = new ServiceContainer();
+				services.AddService(typeof(ServiceContainer), services);
+				services.AddService(typeof(System.Windows.Forms.Design.IUIService), ui);
+				var host = (IDesignerHost)Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DesignerHost.DesignerHost", true), new object[] { services });
+				var loader = Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.HostingDesignerLoader", true), All, null,
+					new object[] { services, "Report1", Enum.Parse(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.ReportType", true), "Normal"), string.Empty }, null);
+				DesignerJobTests.Load(host, loader);
+				var report = Assert.IsType<PageReport>(host.RootComponent).Report;
+
+				// The explorer as the Designer hands it the report (its Rebuild, which reaches the host through the Designer).
+				var explorer = Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.ReportExplorer.DdrExplorerModel", true));
+				explorer.GetType().GetProperty("ServiceProvider").SetValue(explorer, host.GetService(typeof(IServiceContainer)));
+				Get(explorer, "_structureRoot").GetType().GetProperty("Tag").SetValue(Get(explorer, "_structureRoot"), report);
+				host.TransactionClosed += (DesignerTransactionCloseEventHandler)Delegate.CreateDelegate(typeof(DesignerTransactionCloseEventHandler), explorer, "HostTransactionClosedHandler");
+				explorer.GetType().GetProperty("SelectedItem").SetValue(explorer, Get(explorer, "_dataSourcesRoot"));
+
+				var connection = "Path=" + _csv + ";ColumnsSeparator=,;RowsSeparator=\r\n;HasHeaders=True";
+				var accept = false;
+				ui.Show = form =>
+				{
+					form.Show();
+					var providers = (ComboBox)Get(Descendants(form).Single(c => c.GetType().Name == "DataSourceProviderTypeEditor"), "_comboProviderTypes");
+					providers.SelectedItem = providers.Items.Cast<object>().Single(i => (string)Get(i, "Id") == "CSV");
+					var page = Descendants(form).Single(c => c.GetType().Name == "DataSourceConnectionStringPage");
+					((Control)Get(page, "_textBoxConnectionString")).Text = connection;
+					page.GetType().GetMethod("OnConnectionStringValidated", All).Invoke(page, new object[] { null, EventArgs.Empty });
+					((Button)Get(form, accept ? "_acceptButton2" : "_cancelButton2")).PerformClick();
+					return form.DialogResult;
+				};
+				void AddDataSource() => explorer.GetType().GetMethod("AddDataSource", All).Invoke(explorer, null);
+
+				// Cancelled, the panel's data source is rolled back.
+				AddDataSource();
+				Assert.Empty(report.DataSources);
+				accept = true;
+				AddDataSource();
+				var added = Assert.Single(report.DataSources.Cast<DataSource>());
+				Assert.Same(added, Get(explorer.GetType().GetProperty("SelectedItem").GetValue(explorer), "Tag"));
+
+				var file = Path.Combine(_folder, "orders.rdlx");
+				Assert.True((bool)loader.GetType().GetMethod("Save", new[] { typeof(string) }).Invoke(loader, new object[] { file }));
+				var saved = new PageReport(new FileInfo(file)).Report.DataSources.Cast<DataSource>().Single();
+				Assert.Equal(added.Name, saved.Name);
+				Assert.Equal("CSV", saved.ConnectionProperties.DataProvider);
+				Assert.Equal(connection, saved.ConnectionProperties.ConnectString.ToString());
+			}
+			finally { AppDomain.CurrentDomain.AssemblyResolve -= resolve; }
+		}
+
+		private static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent) =>
+			parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 	}
 }

@@ -90,7 +90,8 @@ namespace GrapeCity.QuaveRen.Tools
             var resourceManager = SatelliteAssemblyExists(culture) ? null : GetResourceManager(ref culture);
             try
             {
-                return resourceManager?.GetString(name) ?? base.GetString(name, culture);
+                // A table that ships only some of its entries (the designer's images) gives a text back as its name too.
+                return resourceManager?.GetString(name) ?? base.GetString(name, culture) ?? name;
             }
             catch (MissingManifestResourceException)
             {
