@@ -165,7 +165,10 @@ namespace GrapeCity.QuaveRen.Tests
 					((Button)Get(form, accept ? "_acceptButton2" : "_cancelButton2")).PerformClick();
 					return form.DialogResult;
 				};
-				void AddDataSource() => explorer.GetType().GetMethod("AddDataSource", All).Invoke(explorer, null);
+				// The explorer's Add > Data Source runs this command on the host's menu command service.
+				explorer.GetType().GetMethod("RebuildCommandDispatch", All).Invoke(explorer, null);
+				var add = (CommandID)Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.DdrCommands", true).GetField("DataExplorerAddDataSource", All).GetValue(null);
+				void AddDataSource() => Assert.True(((IMenuCommandService)host.GetService(typeof(IMenuCommandService))).GlobalInvoke(add));
 
 				// Cancelled, the panel's data source is rolled back.
 				AddDataSource();

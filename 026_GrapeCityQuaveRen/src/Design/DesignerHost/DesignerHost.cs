@@ -35,6 +35,10 @@ namespace GrapeCity.QuaveRen.Design.DesignerHost
 			_services.AddService(typeof(IServiceContainer), this);
 			_services.AddService(typeof(IComponentChangeService), this);
 			_services.AddService(typeof(ISelectionService), new SelectionService(this));
+			// The designers' and the report explorer's commands register and run on the menu command service (a host
+			// program may give its own).
+			if (parentProvider?.GetService(typeof(IMenuCommandService)) == null)
+				_services.AddService(typeof(IMenuCommandService), new MenuCommandService(this));
 			_services.AddService(typeof(ITypeDescriptorFilterService), this);
 		}
 
