@@ -49,15 +49,14 @@ namespace GrapeCity.QuaveRen.Tests
 			throw new MissingMemberException(target.GetType().Name, name);
 		}
 
-		private static T Find<T>(Control parent, Func<Control, bool> match = null) where T : Control =>
-			parent.Controls.Cast<Control>().SelectMany(c => new[] { c as T }.Concat(new[] { Find<T>(c, match) }))
-				.FirstOrDefault(c => c != null && (match == null || match(c)));
+		private static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent) =>
+			parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
 		/// <summary>
 		/// A new section report in the host: the data source dialog, made as the designer's data source command makes it,
 		/// takes a CSV connection string on its CSV page, and its OK gives a CSV data source, which the command sets on
 		/// the report through its descriptors. The report explorer then lists the file's columns as the bound fields,
-		/// and the saved .rpx holds the data source.
+		/// the dialog opens again on that data source (its Unbound page gives none), and the saved .rpx holds it.
 		/// </summary>
 		[Fact]
 		public void SectionReportTakesACsvDataSourceFromTheDataSourceDialog()
@@ -70,18 +69,24 @@ namespace GrapeCity.QuaveRen.Tests
 				Asm.GetType("GrapeCity.QuaveRen.Design.ReportExplorer.Wrapper.SectionReportWrapper", true), report));
 			var connection = new GrapeCity.BI.Data.DataProviders.Csv.CsvConnectionString { Path = _csv, ColumnsSeparator = ",", RowsSeparator = "\r\n", HasHeaders = true }.ToString();
 
-			object chosen;
-			using (var dialog = (Form)Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.Dialogs.DatasourceDialog", true),
-				All, null, new object[] { report, null, true }, null))
+			// The dialog opens on the report's data source; the step picks a page and fills it, then OK is clicked.
+			object Choose(Action<TabControl> step)
 			{
-				dialog.GetType().GetProperty("DataSource").SetValue(dialog, report.DataSource);
-				dialog.Show();
-				var tabs = (TabControl)Get(dialog, "_tabControl");
-				tabs.SelectedTab = (TabPage)Get(dialog, "csvPage");
-				Find<System.Windows.Forms.TextBox>(tabs.SelectedTab, c => c.Name == "_tbConnectionString").Text = connection;
-				((Button)Get(dialog, "bnOk")).PerformClick();
-				chosen = dialog.GetType().GetProperty("DataSource").GetValue(dialog);
+				using (var dialog = (Form)Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.Dialogs.DatasourceDialog", true),
+					All, null, new object[] { report, null, true }, null))
+				{
+					dialog.GetType().GetProperty("DataSource").SetValue(dialog, report.DataSource);
+					dialog.Show();
+					step((TabControl)Get(dialog, "_tabControl"));
+					((Button)Get(dialog, "bnOk")).PerformClick();
+					return dialog.GetType().GetProperty("DataSource").GetValue(dialog);
+				}
 			}
+			var chosen = Choose(tabs =>
+			{
+				tabs.SelectedIndex = 4; // the CSV page
+				Descendants(tabs.SelectedTab).Single(c => c.Name == "_tbConnectionString").Text = connection;
+			});
 			using (var transaction = host.CreateTransaction("Data source"))
 			{
 				TypeDescriptor.GetProperties(report)["DataMember"].SetValue(report, null);
@@ -96,6 +101,12 @@ namespace GrapeCity.QuaveRen.Tests
 			for (var i = 0; i < 100 && Fields().Length == 0; i++)
 				System.Threading.Thread.Sleep(100);
 			Assert.Equal(new[] { "Customer", "Amount" }, Fields());
+			// Opened again, the dialog shows the CSV page with the connection string; its Unbound page gives no data source.
+			Assert.Null(Choose(tabs =>
+			{
+				Assert.Equal(connection, Descendants(tabs.SelectedTab).Single(c => c.Name == "_tbConnectionString").Text);
+				tabs.SelectedIndex = 5;
+			}));
 
 			var file = Path.Combine(_folder, "orders.rpx");
 			report.SaveLayout(file);
@@ -103,7 +114,8 @@ namespace GrapeCity.QuaveRen.Tests
 			saved.LoadLayout(file);
 			Assert.Equal(connection, Assert.IsType<GrapeCity.QuaveRen.Data.CsvDataSource>(saved.DataSource).ConnectionString);
 		}
-			/// <summary>The Designer's UI service as far as the smart panel asks: a dialog shows (not modal) and the test's step drives it.</summary>
+
+		/// <summary>The Designer's UI service as far as the smart panel asks: a dialog shows (not modal) and the test's step drives it.</summary>
 		private sealed class Ui : System.Windows.Forms.Design.IUIService
 		{
 			public Func<Form, DialogResult> Show;
@@ -187,8 +199,5 @@ namespace GrapeCity.QuaveRen.Tests
 			}
 			finally { AppDomain.CurrentDomain.AssemblyResolve -= resolve; }
 		}
-
-		private static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent) =>
-			parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 	}
 }
