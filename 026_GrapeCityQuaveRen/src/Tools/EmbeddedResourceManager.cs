@@ -90,7 +90,7 @@ namespace GrapeCity.QuaveRen.Tools
             var resourceManager = SatelliteAssemblyExists(culture) ? null : GetResourceManager(ref culture);
             try
             {
-                // A table in the sources only in part gives a text it lacks as its name too.
+                // A table that ships only some of its entries gives a text it lacks as its name too.
                 return resourceManager?.GetString(name) ?? base.GetString(name, culture) ?? name;
             }
             catch (MissingManifestResourceException)
