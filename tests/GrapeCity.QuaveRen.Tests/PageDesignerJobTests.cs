@@ -209,25 +209,53 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Contains("<DataSetName>Sales</DataSetName>", saved);
 		}
 
+		/// <summary>The enabled state of a tablix command (by its command number) as the command service asks it of the action list.</summary>
+		private static bool Enabled(object designer, int command)
+		{
+			var list = ((IEnumerable)Get(designer, "ActionLists")).Cast<object>().First(l => l.GetType().Name == "TablixActionList");
+			return (bool)Get(Call(list, "UpdateSelectedItemCommandStatus", command), "Enabled");
+		}
+
 		/// <summary>
-		/// A tablix dropped on the body and a body cell's expression set; the saved .rdlx holds it. (Its row and column
-		/// commands act on the view model's selected cells, which a host selection doesn't reach here: see issue 32's report.)
+		/// A tablix dropped on the body (a body cell in a row and a column group); its body cell selected through the
+		/// host, a row inserted below it and a column right of it inside their groups through the tablix's commands, a
+		/// parent row group added and a field dropped on the new group's header cell (which groups by it), the body
+		/// cell's expression set; the saved .rdlx holds them. With no cell selected the commands are disabled.
 		/// </summary>
 		[Fact]
-		public void TablixCellExpressionIsSaved()
+		public void TablixIsAddedGroupedAndSaved()
 		{
 			var host = NewReport(out var loader);
+			var dataSet = AddDataSet(host, "Country", "Name");
 			var tablix = AddToBody<Tablix>(host);
 			var designer = Designer(host, tablix);
 			var body = tablix.TablixBody;
-			int columns = body.TablixColumns.Count;
-
+			int rows = body.TablixRows.Count, columns = body.TablixColumns.Count;
 			var cell = (TextBox)body.TablixRows[0].TablixCells[0].CellContents.ReportItem;
+
+			Select(host, tablix);
+			Assert.False(Enabled(designer, 4100) || Enabled(designer, 4114) || Enabled(designer, 4121));
+
+			Select(host, cell);
+			Assert.True(Enabled(designer, 4100));
+			Command(designer, "OnRowsInsertInsideGroupBelow");
+			Assert.Equal(rows + 1, body.TablixRows.Count);
+			Command(designer, "OnColsInsertInsideGroupRight");
+			Assert.Equal(columns + 1, body.TablixColumns.Count);
+			Command(designer, "OnRowGroupAddParent");
+			var model = Get(designer, "ViewModel");
+			var header = ((IEnumerable)Get(model, "Cells")).Cast<object>().First(c => Get(c, "Area").ToString() == "RowHierarchy"
+				&& Get(c, "Member") != null && Get(Get(c, "Member"), "Group") != null && ((TablixMember)Get(Get(c, "Member"), "Component")).TablixMembers.Count > 0);
+			Assert.True((bool)Call(designer, "AssignDataToCell", FieldDrag(host, dataSet, "Country", typeof(string)), header));
 			TypeDescriptor.GetProperties(cell)["Value"].SetValue(cell, ExpressionInfo.Parse("=Fields!Name.Value"));
+
+			var saved = Save(loader);
 			var loaded = new PageReport();
-			loaded.Load(new StringReader(Save(loader)));
+			loaded.Load(new StringReader(saved));
 			var t = (Tablix)loaded.Report.Body.ReportItems[0];
-			Assert.Equal(columns, t.TablixBody.TablixColumns.Count);
+			Assert.Equal(rows + 1, t.TablixBody.TablixRows.Count);
+			Assert.Equal(columns + 1, t.TablixBody.TablixColumns.Count);
+			Assert.Contains("<GroupExpression>=Fields!Country.Value</GroupExpression>", saved);
 			Assert.Equal("=Fields!Name.Value", ((TextBox)t.TablixBody.TablixRows[0].TablixCells[0].CellContents.ReportItem).Value.ToString());
 		}
 

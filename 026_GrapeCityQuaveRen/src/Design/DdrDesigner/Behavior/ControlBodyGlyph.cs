@@ -479,7 +479,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 
 			private Rectangle MoveHandleRectangle
 			{
-				get { return new Rectangle(MoveHandleLocation, MoveHandleImage.Size); }
+				// The image tables are not in the sources: with no move handle image there is no handle.
+				get { return MoveHandleImage == null ? Rectangle.Empty : new Rectangle(MoveHandleLocation, MoveHandleImage.Size); }
 			}
 
 			public void Draw(Graphics graphics)
@@ -635,7 +636,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 			private void CalculateGeometry()
 			{
 				// The move handle is hidden while an in-place editor is open for this designer.
-				_showMoveHandle = controlGlyph.BehaviorService.CoreUIService.GetInPlaceEditor(controlGlyph.ComponentDesigner as ReportComponentDesigner) == null;
+				_showMoveHandle = MoveHandleImage != null && controlGlyph.BehaviorService.CoreUIService.GetInPlaceEditor(controlGlyph.ComponentDesigner as ReportComponentDesigner) == null;
 				InsideRect = controlGlyph.ClipBounds;
 				if (controlGlyph.ControlIsBound)
 				{

@@ -1631,12 +1631,25 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             // Keyed by display name, so a later registration with the same display name replaces
             // the earlier one.
             ShadowProperties[pd.DisplayName] = new ShadowProperty(pd, pd.DisplayName, false);
+            AddByName(pd);
         }
 
         protected void AddProperty<T, TValue>(T owner, Expression<Func<T, TValue>> expression, bool useTransaction, params Attribute[] attributes)
         {
             PropertyDescriptor pd = TypeDescriptorHelper.CreatePropertyDescriptor(owner, expression, attributes);
             ShadowProperties[pd.DisplayName] = new ShadowProperty(pd, pd.DisplayName, useTransaction);
+            AddByName(pd);
+        }
+
+        /// <summary>
+        /// The text tables are not in the sources, so a display name reads as its resource key (PropertyDataElementName),
+        /// not as the property's name its text holds (DataElementName): the callers that look a shadow property up by
+        /// that name (SetShadowProperty) find it under the name too, unless the name is taken.
+        /// </summary>
+        private void AddByName(PropertyDescriptor pd)
+        {
+            if (!ShadowProperties.Contains(pd.Name))
+                ShadowProperties[pd.Name] = ShadowProperties[pd.DisplayName];
         }
 
 
