@@ -117,5 +117,109 @@ namespace GrapeCity.QuaveRen.Tests
 			dataSource.ConnectionProperties.ConnectString = ExpressionInfo.FromString("Path=" + Path.Combine(_folder, "missing.csv"));
 			Assert.StartsWith("Invalid:", Check());
 		}
+
+		private static object Member(object target, string name)
+		{
+			for (var type = target.GetType(); type != null; type = type.BaseType)
+			{
+				var field = type.GetField(name, All);
+				if (field != null)
+					return field.GetValue(target);
+			}
+			throw new MissingFieldException(target.GetType().Name, name);
+		}
+
+		private static System.Collections.Generic.IEnumerable<object> Pages(object group) =>
+			((IEnumerable)group.GetType().GetProperty("Steps").GetValue(group)).Cast<object>().Select(s => s.GetType().GetProperty("Page").GetValue(s));
+
+		/// <summary>
+		/// The data source dialog (the explorer's smart panel for a data source) on the designer host: the provider is
+		/// picked in its list, the connection string typed on the connection string page, and OK (the wizard's Accept)
+		/// gives the data source's data set the fields of the provider's schema (here the CSV file's columns).
+		/// </summary>
+		[Fact]
+		public void CsvDataSourceDialogWritesProviderAndConnectionStringAndOkTakesTheFields()
+		{
+			var file = Path.Combine(_folder, "orders.csv");
+			File.WriteAllText(file, "Customer,Amount\r\nAlice,10\r\n");
+			var host = Open(new DataSource { Name = "Orders" });
+			var report = ((PageReport)host.RootComponent).Report;
+			var dataSource = report.DataSources.Cast<DataSource>().Single();
+			var modes = Asm.GetType(Ns + "Designers.DataSource.SmartPanel.DataSourceSmartPanelMode", true);
+			var group = Asm.GetType(Ns + "Designers.DataSource.SmartPanel.DataSourceSmartPanelBuilder", true).GetMethod("BuildMainSmartPanel")
+				.Invoke(null, new object[] { host, dataSource, Enum.Parse(modes, "DataSource") });
+			var general = Pages(group).First();
+
+			var providers = (System.Windows.Forms.ComboBox)Member(Member(general, "_dataSourceProviderTypeEditor"), "_comboProviderTypes");
+			providers.SelectedItem = providers.Items.Cast<object>().Single(i => (string)i.GetType().GetProperty("Id").GetValue(i) == "CSV");
+			Assert.Equal("CSV", dataSource.ConnectionProperties.DataProvider);
+
+			var page = Pages(Member(general, "_childPanel").GetType().GetProperty("WizardGroup").GetValue(Member(general, "_childPanel")))
+				.Single(p => p.GetType().Name == "DataSourceConnectionStringPage");
+			var text = "Path=" + file + ";ColumnsSeparator=,;RowsSeparator=\r\n;TextQualifier=\";HasHeaders=True";
+			((System.Windows.Forms.TextBox)Member(page, "_textBoxConnectionString")).Text = text;
+			Call(page, "OnConnectionStringValidated", page, EventArgs.Empty);
+			Assert.Equal(text, dataSource.ConnectionProperties.ConnectString.ToString());
+
+			Call(group, "Accept");
+			Assert.Equal(new[] { "Customer", "Amount" }, report.DataSets.Cast<DataSet>().Single().Fields.Cast<Field>().Select(f => f.Name));
+		}
+
+		/// <summary>
+		/// A SQL data source and its data set through the two dialogs: the data source dialog takes the ODBC provider
+		/// (of the code's provider list; here the SQLite ODBC driver) and its connection string; the data set dialog's
+		/// query step runs the query against the provider and its fields step takes the columns of the query's
+		/// schema, which OK leaves in the data set. A query the database refuses is reported and changes no field.
+		/// </summary>
+		[Fact]
+		public void SqlDataSetQueryRunsAgainstTheProviderAndTakesItsFields()
+		{
+			var database = Path.Combine(_folder, "shop.db");
+			var connectionString = "Driver=SQLite3;Database=" + database;
+			using (var connection = new System.Data.Odbc.OdbcConnection(connectionString))
+			{
+				connection.Open();
+				var command = connection.CreateCommand();
+				command.CommandText = "create table Orders (Customer text, Amount real, Placed text)";
+				command.ExecuteNonQuery();
+			}
+			var host = Open(new DataSource { Name = "Shop" });
+			var report = ((PageReport)host.RootComponent).Report;
+			var dataSource = report.DataSources.Cast<DataSource>().Single();
+			var modes = Asm.GetType(Ns + "Designers.DataSource.SmartPanel.DataSourceSmartPanelMode", true);
+			var sourceDialog = Asm.GetType(Ns + "Designers.DataSource.SmartPanel.DataSourceSmartPanelBuilder", true).GetMethod("BuildMainSmartPanel")
+				.Invoke(null, new object[] { host, dataSource, Enum.Parse(modes, "DataSource") });
+			var general = Pages(sourceDialog).First();
+			var providers = (System.Windows.Forms.ComboBox)Member(Member(general, "_dataSourceProviderTypeEditor"), "_comboProviderTypes");
+			providers.SelectedItem = providers.Items.Cast<object>().Single(i => (string)i.GetType().GetProperty("Id").GetValue(i) == "ODBC");
+			var page = Pages(Member(general, "_childPanel").GetType().GetProperty("WizardGroup").GetValue(Member(general, "_childPanel")))
+				.Single(p => p.GetType().Name == "DataSourceConnectionStringPage");
+			((System.Windows.Forms.TextBox)Member(page, "_textBoxConnectionString")).Text = connectionString;
+			Call(page, "OnConnectionStringValidated", page, EventArgs.Empty);
+			Call(sourceDialog, "Accept");
+			Assert.Equal("ODBC", dataSource.ConnectionProperties.DataProvider);
+			Assert.Equal(connectionString, dataSource.ConnectionProperties.ConnectString.ToString());
+
+			var dataSet = report.DataSets.Cast<DataSet>().Single();
+			var setDialog = Asm.GetType(Ns + "Designers.DataSet.SmartPanel.DataSetWizard", true).GetMethod("BuildDataSetWizard")
+				.Invoke(null, new object[] { host, dataSet, dataSource, report });
+			var panel = (System.Windows.Forms.Control)Activator.CreateInstance(Asm.GetType(Ns + "Services.UI.DesignerActionUI.SmartPanelControl", true), (IServiceProvider)host);
+			panel.GetType().GetProperty("WizardGroup").SetValue(panel, setDialog);
+			using (var form = new System.Windows.Forms.Form())
+			{
+				form.Controls.Add(panel);
+				form.Show();
+				var query = Pages(setDialog).Single(p => p.GetType().Name == "DataSetQueryPage");
+				var editor = (System.Windows.Forms.TextBox)Member(query, "_queryEditor");
+				editor.Text = "select Customer, Amount from Orders";
+				Call(query, "ValidateQueryAndGetSchema");
+				Call(query, "_queryEditor_Validated", editor, EventArgs.Empty);
+				editor.Text = "select Customer from Missing";
+				Call(query, "ValidateQueryAndGetSchema");
+				Call(setDialog, "Accept");
+			}
+			Assert.Equal("select Customer, Amount from Orders", dataSet.Query.CommandText.ToString());
+			Assert.Equal(new[] { "Customer", "Amount" }, dataSet.Fields.Cast<Field>().Select(f => f.Name));
+		}
 	}
 }

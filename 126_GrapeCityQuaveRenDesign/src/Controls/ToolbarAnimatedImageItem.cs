@@ -16,6 +16,9 @@ namespace GrapeCity.QuaveRen.Design.Controls
 		public ToolbarAnimatedImageItem()
 		{
 			_waitImage = Resources.CommonResources.wait;
+			// As in OnPaint, a missing image leaves the item empty and unanimated.
+			if (_waitImage == null)
+				return;
 			Bounds = new Rectangle(0, 0, _waitImage.Width, _waitImage.Height);
 			ImageAnimator.Animate(_waitImage, FrameChangedHandler);
 		}

@@ -46,7 +46,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				{typeof(Body), new Attribute[] {new DesignerAttribute(typeof(BodyDesigner), typeof(IDesigner)), new ToolboxItemAttribute(false) }},
 				{typeof(CustomReportItem), new Attribute[] {new DesignerAttribute(typeof(CustomReportItemDesigner), typeof(IDesigner)), new ToolboxItemAttribute(false) }},
 				{typeof(GrapeCity.QuaveRen.PageReportModel.FixedPage), new Attribute[] {new DesignerAttribute(typeof(FixedPageDesigner), typeof(IDesigner)), new ToolboxItemAttribute(false) }},
-				{typeof(Report), new Attribute[] {new DesignerAttribute(typeof(ReportDesigner), typeof(IDesigner)), new ToolboxItemAttribute(false) }}
+				{typeof(Report), new Attribute[] {new DesignerAttribute(typeof(ReportDesigner), typeof(IDesigner)), new ToolboxItemAttribute(false) }},
+				{typeof(GrapeCity.QuaveRen.PageReportModel.DataSet), new Attribute[] {new DesignerAttribute(typeof(DataSet.DataSetDesigner), typeof(IDesigner)), new ToolboxItemAttribute(false) }}
 			};		
 	}
 }

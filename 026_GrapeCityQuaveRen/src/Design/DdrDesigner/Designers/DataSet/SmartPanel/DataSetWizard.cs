@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
-using System.Runtime.CompilerServices;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
@@ -14,27 +13,20 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
 	/// </summary>
 	internal static class DataSetWizard
 	{
-		private static readonly ConditionalWeakTable<IComponent, DataSetDesigner> Designers = new ConditionalWeakTable<IComponent, DataSetDesigner>();
-
 		/// <summary>
-		/// The host's designer of the data set, or one created for it (once per data set) when the
-		/// host has none.
+		/// The host's designer of the data set. A data set of a loaded report is sited on the host
+		/// when its dialog first opens (as the report designer sites the data sets of a changed
+		/// list), and the host gives it its designer.
 		/// </summary>
 		public static DataSetDesigner EnsureDataSetDesigner(IServiceProvider serviceProvider, IDataSet dataSet)
 		{
 			var component = dataSet as IComponent;
-			if (component == null)
-				return null;
 			var host = serviceProvider?.GetService(typeof(IDesignerHost)) as IDesignerHost;
-			var designer = host?.GetDesigner(component) as DataSetDesigner;
-			if (designer != null)
-				return designer;
-			return Designers.GetValue(component, c =>
-			{
-				var created = new DataSetDesigner();
-				created.Initialize(c);
-				return created;
-			});
+			if (component == null || host == null)
+				return null;
+			if (component.Site == null)
+				host.Container.Add(component);
+			return host.GetDesigner(component) as DataSetDesigner;
 		}
 
 		/// <summary>
