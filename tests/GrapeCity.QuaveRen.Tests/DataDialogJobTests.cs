@@ -132,6 +132,13 @@ namespace GrapeCity.QuaveRen.Tests
 		private static System.Collections.Generic.IEnumerable<object> Pages(object group) =>
 			((IEnumerable)group.GetType().GetProperty("Steps").GetValue(group)).Cast<object>().Select(s => s.GetType().GetProperty("Page").GetValue(s));
 
+		/// <summary>What the dialog's OK button does (DesignerActionPanelHost.Dismiss): the wizard accepts, then its pages go.</summary>
+		private static void Ok(object wizard)
+		{
+			Call(wizard, "Accept");
+			((IDisposable)wizard).Dispose();
+		}
+
 		/// <summary>
 		/// The data source dialog (the explorer's smart panel for a data source) on the designer host: the provider is
 		/// picked in its list, the connection string typed on the connection string page, and OK (the wizard's Accept)
@@ -161,7 +168,7 @@ namespace GrapeCity.QuaveRen.Tests
 			Call(page, "OnConnectionStringValidated", page, EventArgs.Empty);
 			Assert.Equal(text, dataSource.ConnectionProperties.ConnectString.ToString());
 
-			Call(group, "Accept");
+			Ok(group);
 			Assert.Equal(new[] { "Customer", "Amount" }, report.DataSets.Cast<DataSet>().Single().Fields.Cast<Field>().Select(f => f.Name));
 		}
 
@@ -196,7 +203,7 @@ namespace GrapeCity.QuaveRen.Tests
 				.Single(p => p.GetType().Name == "DataSourceConnectionStringPage");
 			((System.Windows.Forms.TextBox)Member(page, "_textBoxConnectionString")).Text = connectionString;
 			Call(page, "OnConnectionStringValidated", page, EventArgs.Empty);
-			Call(sourceDialog, "Accept");
+			Ok(sourceDialog);
 			Assert.Equal("ODBC", dataSource.ConnectionProperties.DataProvider);
 			Assert.Equal(connectionString, dataSource.ConnectionProperties.ConnectString.ToString());
 
@@ -216,7 +223,7 @@ namespace GrapeCity.QuaveRen.Tests
 				Call(query, "_queryEditor_Validated", editor, EventArgs.Empty);
 				editor.Text = "select Customer from Missing";
 				Call(query, "ValidateQueryAndGetSchema");
-				Call(setDialog, "Accept");
+				Ok(setDialog);
 			}
 			Assert.Equal("select Customer, Amount from Orders", dataSet.Query.CommandText.ToString());
 			Assert.Equal(new[] { "Customer", "Amount" }, dataSet.Fields.Cast<Field>().Select(f => f.Name));
