@@ -15,7 +15,8 @@ namespace GrapeCity.QuaveRen.Tests
 	/// <summary>
 	/// The page designer's data dialogs (issue 32) behind the Designer's licence check: a report opened on the designer
 	/// host through the Designer's loader, whose schema service (SmartDataSourceSchemaProvider) the data set dialog's
-	/// query step checks a query with and takes the data set's fields from.
+	/// query step checks a query with and takes the data set's fields from; the data source and data set dialogs
+	/// driven as their controls and OK button drive them.
 	/// </summary>
 	public class DataDialogJobTests : IDisposable
 	{
@@ -132,6 +133,25 @@ namespace GrapeCity.QuaveRen.Tests
 		private static System.Collections.Generic.IEnumerable<object> Pages(object group) =>
 			((IEnumerable)group.GetType().GetProperty("Steps").GetValue(group)).Cast<object>().Select(s => s.GetType().GetProperty("Page").GetValue(s));
 
+		/// <summary>
+		/// The data source dialog (the explorer's smart panel for a data source) with the provider picked in its list and
+		/// the connection string typed on its connection string page.
+		/// </summary>
+		private static object SourceDialog(IDesignerHost host, DataSource dataSource, string provider, string connectionString)
+		{
+			var mode = Enum.Parse(Asm.GetType(Ns + "Designers.DataSource.SmartPanel.DataSourceSmartPanelMode", true), "DataSource");
+			var dialog = Asm.GetType(Ns + "Designers.DataSource.SmartPanel.DataSourceSmartPanelBuilder", true).GetMethod("BuildMainSmartPanel")
+				.Invoke(null, new object[] { host, dataSource, mode });
+			var general = Pages(dialog).First();
+			var providers = (System.Windows.Forms.ComboBox)Member(Member(general, "_dataSourceProviderTypeEditor"), "_comboProviderTypes");
+			providers.SelectedItem = providers.Items.Cast<object>().Single(i => (string)i.GetType().GetProperty("Id").GetValue(i) == provider);
+			var page = Pages(Member(general, "_childPanel").GetType().GetProperty("WizardGroup").GetValue(Member(general, "_childPanel")))
+				.Single(p => p.GetType().Name == "DataSourceConnectionStringPage");
+			((System.Windows.Forms.TextBox)Member(page, "_textBoxConnectionString")).Text = connectionString;
+			Call(page, "OnConnectionStringValidated", page, EventArgs.Empty);
+			return dialog;
+		}
+
 		/// <summary>What the dialog's OK button does (DesignerActionPanelHost.Dismiss): the wizard accepts, then its pages go.</summary>
 		private static void Ok(object wizard)
 		{
@@ -140,9 +160,8 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		/// <summary>
-		/// The data source dialog (the explorer's smart panel for a data source) on the designer host: the provider is
-		/// picked in its list, the connection string typed on the connection string page, and OK (the wizard's Accept)
-		/// gives the data source's data set the fields of the provider's schema (here the CSV file's columns).
+		/// The data source dialog on the designer host: the provider is picked in its list, the connection string typed
+		/// on the connection string page, and OK (the wizard's Accept) gives the data source's data set the fields of the provider's schema (here the CSV file's columns).
 		/// </summary>
 		[Fact]
 		public void CsvDataSourceDialogWritesProviderAndConnectionStringAndOkTakesTheFields()
@@ -152,23 +171,12 @@ namespace GrapeCity.QuaveRen.Tests
 			var host = Open(new DataSource { Name = "Orders" });
 			var report = ((PageReport)host.RootComponent).Report;
 			var dataSource = report.DataSources.Cast<DataSource>().Single();
-			var modes = Asm.GetType(Ns + "Designers.DataSource.SmartPanel.DataSourceSmartPanelMode", true);
-			var group = Asm.GetType(Ns + "Designers.DataSource.SmartPanel.DataSourceSmartPanelBuilder", true).GetMethod("BuildMainSmartPanel")
-				.Invoke(null, new object[] { host, dataSource, Enum.Parse(modes, "DataSource") });
-			var general = Pages(group).First();
-
-			var providers = (System.Windows.Forms.ComboBox)Member(Member(general, "_dataSourceProviderTypeEditor"), "_comboProviderTypes");
-			providers.SelectedItem = providers.Items.Cast<object>().Single(i => (string)i.GetType().GetProperty("Id").GetValue(i) == "CSV");
-			Assert.Equal("CSV", dataSource.ConnectionProperties.DataProvider);
-
-			var page = Pages(Member(general, "_childPanel").GetType().GetProperty("WizardGroup").GetValue(Member(general, "_childPanel")))
-				.Single(p => p.GetType().Name == "DataSourceConnectionStringPage");
 			var text = "Path=" + file + ";ColumnsSeparator=,;RowsSeparator=\r\n;TextQualifier=\";HasHeaders=True";
-			((System.Windows.Forms.TextBox)Member(page, "_textBoxConnectionString")).Text = text;
-			Call(page, "OnConnectionStringValidated", page, EventArgs.Empty);
+			var dialog = SourceDialog(host, dataSource, "CSV", text);
+			Assert.Equal("CSV", dataSource.ConnectionProperties.DataProvider);
 			Assert.Equal(text, dataSource.ConnectionProperties.ConnectString.ToString());
 
-			Ok(group);
+			Ok(dialog);
 			Assert.Equal(new[] { "Customer", "Amount" }, report.DataSets.Cast<DataSet>().Single().Fields.Cast<Field>().Select(f => f.Name));
 		}
 
@@ -176,7 +184,8 @@ namespace GrapeCity.QuaveRen.Tests
 		/// A SQL data source and its data set through the two dialogs: the data source dialog takes the ODBC provider
 		/// (of the code's provider list; here the SQLite ODBC driver) and its connection string; the data set dialog's
 		/// query step runs the query against the provider and its fields step takes the columns of the query's
-		/// schema, which OK leaves in the data set. A query the database refuses is reported and changes no field.
+		/// schema, which OK leaves in the data set with a parameter and a filter added on their steps. A query the
+		/// database refuses is reported and changes no field.
 		/// </summary>
 		[Fact]
 		public void SqlDataSetQueryRunsAgainstTheProviderAndTakesItsFields()
@@ -193,17 +202,7 @@ namespace GrapeCity.QuaveRen.Tests
 			var host = Open(new DataSource { Name = "Shop" });
 			var report = ((PageReport)host.RootComponent).Report;
 			var dataSource = report.DataSources.Cast<DataSource>().Single();
-			var modes = Asm.GetType(Ns + "Designers.DataSource.SmartPanel.DataSourceSmartPanelMode", true);
-			var sourceDialog = Asm.GetType(Ns + "Designers.DataSource.SmartPanel.DataSourceSmartPanelBuilder", true).GetMethod("BuildMainSmartPanel")
-				.Invoke(null, new object[] { host, dataSource, Enum.Parse(modes, "DataSource") });
-			var general = Pages(sourceDialog).First();
-			var providers = (System.Windows.Forms.ComboBox)Member(Member(general, "_dataSourceProviderTypeEditor"), "_comboProviderTypes");
-			providers.SelectedItem = providers.Items.Cast<object>().Single(i => (string)i.GetType().GetProperty("Id").GetValue(i) == "ODBC");
-			var page = Pages(Member(general, "_childPanel").GetType().GetProperty("WizardGroup").GetValue(Member(general, "_childPanel")))
-				.Single(p => p.GetType().Name == "DataSourceConnectionStringPage");
-			((System.Windows.Forms.TextBox)Member(page, "_textBoxConnectionString")).Text = connectionString;
-			Call(page, "OnConnectionStringValidated", page, EventArgs.Empty);
-			Ok(sourceDialog);
+			Ok(SourceDialog(host, dataSource, "ODBC", connectionString));
 			Assert.Equal("ODBC", dataSource.ConnectionProperties.DataProvider);
 			Assert.Equal(connectionString, dataSource.ConnectionProperties.ConnectString.ToString());
 
@@ -223,10 +222,14 @@ namespace GrapeCity.QuaveRen.Tests
 				Call(query, "_queryEditor_Validated", editor, EventArgs.Empty);
 				editor.Text = "select Customer from Missing";
 				Call(query, "ValidateQueryAndGetSchema");
+				Call(Pages(setDialog).Single(p => p.GetType().Name == "DataSetParametersPage"), "AddItem");
+				Call(Pages(setDialog).Single(p => p.GetType().Name == "DataSetFiltersPage"), "AddItem");
 				Ok(setDialog);
 			}
 			Assert.Equal("select Customer, Amount from Orders", dataSet.Query.CommandText.ToString());
 			Assert.Equal(new[] { "Customer", "Amount" }, dataSet.Fields.Cast<Field>().Select(f => f.Name));
+			Assert.Single(dataSet.Query.QueryParameters);
+			Assert.Single(dataSet.Filters);
 		}
 	}
 }
