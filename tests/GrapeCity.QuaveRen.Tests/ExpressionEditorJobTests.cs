@@ -65,16 +65,6 @@ namespace GrapeCity.QuaveRen.Tests
 			return node;
 		}
 
-		/// <summary>A node clicked in the editor's tree.</summary>
-		private static void Pick(TreeView tree, TreeNode node)
-		{
-			// Picking a node then shows its help in the help grid; a node without help hides the grid's rows, and
-			// Mono's grid refuses to hide its current row even with binding suspended (the code suspends it for
-			// that), after the editor has taken the node and set its buttons.
-			try { tree.SelectedNode = node; }
-			catch (InvalidOperationException e) when (e.StackTrace.Contains("PutRowValue")) { }
-		}
-
 		/// <summary>
 		/// A text box's Value edited through the property grid's editor: the expression dialog's tree lists the
 		/// report's parameter, the fields of the item's data set and the common functions; a category keeps the
@@ -97,27 +87,29 @@ namespace GrapeCity.QuaveRen.Tests
 			{
 				var editor = PageDesignerJobTests.Get(form, "expressionEditor");
 				var tree = (TreeView)PageDesignerJobTests.Get(editor, "tvFields");
-				// Shown (not modal) with its first node taken, as Mono's tree would otherwise pick it on focus and
-				// the help grid's refusal (see Pick) would abort the window.
-				tree.SelectedNode = tree.Nodes[0];
+				// Not modal (a modal loop can't be driven here); it must open, its tree taking its first node on focus.
 				form.Show();
+				Application.DoEvents();
+				Assert.True(form.Visible);
 				var text = (System.Windows.Forms.TextBox)PageDesignerJobTests.Get(editor, "tbExpression");
 				void Click(string button) => ((Button)PageDesignerJobTests.Get(editor, button)).PerformClick();
 				Assert.Equal(new[] { "Region" }, Node(tree, "Parameters").Nodes.Cast<TreeNode>().Select(n => n.Text));
 				Assert.Equal(new[] { "Customer", "Amount" }, Node(tree, "Fields (Sales)").Nodes.Cast<TreeNode>().Select(n => n.Text));
 
-				Pick(tree, Node(tree, "Common Functions", "Aggregate"));
+				tree.SelectedNode = Node(tree, "Common Functions", "Aggregate");
 				Assert.False(((Control)PageDesignerJobTests.Get(editor, "btnReplace")).Enabled);
-				Pick(tree, Node(tree, "Common Functions", "Aggregate", "Sum"));
+				tree.SelectedNode = Node(tree, "Common Functions", "Aggregate", "Sum");
 				Assert.True(((Control)PageDesignerJobTests.Get(editor, "btnReplace")).Enabled);
+				// No help text ships for it (README), so the help grid hides all its rows.
+				Assert.DoesNotContain(((DataGridView)PageDesignerJobTests.Get(editor, "exprHelp")).Rows.Cast<DataGridViewRow>(), r => r.Visible);
 				Click("btnReplace");
 				Assert.Equal("=Sum()", text.Text);
 				text.SelectionStart = 5;
-				Pick(tree, Node(tree, "Fields (Sales)", "Amount"));
+				tree.SelectedNode = Node(tree, "Fields (Sales)", "Amount");
 				Click("btnInsert");
-				Pick(tree, Node(tree, "Operations", "Concatenation", "&"));
+				tree.SelectedNode = Node(tree, "Operations", "Concatenation", "&");
 				Click("btnAppend");
-				Pick(tree, Node(tree, "Parameters", "Region"));
+				tree.SelectedNode = Node(tree, "Parameters", "Region");
 				PageDesignerJobTests.Call(editor, "tvFields_DoubleClick", null, EventArgs.Empty);
 				Assert.Equal(expected, form.GetType().GetProperty("Expression").GetValue(form));
 				form.Hide();

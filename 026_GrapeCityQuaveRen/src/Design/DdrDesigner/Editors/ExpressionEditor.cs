@@ -888,7 +888,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors
         /// The grid's currency manager is suspended around each change because a bound row at the
         /// current position cannot be hidden while binding is active. An empty value still writes
         /// the default text to the cell, but the row is hidden, so lookups that find no help entry
-        /// collapse the grid instead of showing blanks.
+        /// collapse the grid instead of showing blanks. Mono keeps the position while binding is
+        /// suspended and refuses to hide the row there, so the position first moves to the next row.
         /// </summary>
         private void PutRowValue(int rowNumber, string value)
         {
@@ -898,6 +899,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors
             if (string.IsNullOrEmpty(value))
             {
                 _exprHelperTable.Rows[rowNumber]["Value"] = _resources["DefaultHelperValue"];
+                if (cm.Position == rowNumber)
+                    cm.Position = (rowNumber + 1) % cm.Count;
                 exprHelp.Rows[rowNumber].Visible = false;
             }
             else
