@@ -5,13 +5,20 @@
 // the folders of the chosen features' components, replaces products of the same UpgradeCode and
 // records the product in the store ($MSI_STANDIN_STORE, else ~/.msi-standin) that msi.c reads.
 // No files are copied and no other custom action runs.
+// "/ca package dll action" runs one custom action of the setup (005's Custom.dll) as msiexec would
+// call it: on a session that WiX DTF opens on the package (Installer.OpenPackage, over msi.c), with
+// the PROPERTY=value pairs set (CustomActionData among them), "/mode Rollback,..." giving the run
+// modes and "/l log" the log; it prints the action's result and the properties it changed.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.RegularExpressions;
+using Microsoft.Deployment.WindowsInstaller;
 
 namespace MsiExec
 {
@@ -30,18 +37,22 @@ namespace MsiExec
 
         static int Main(string[] args)
         {
-            string action = null, package = null, log = null;
+            string action = null, package = null, log = null, dll = null, entry = null, modes = "";
             var commandLine = new Dictionary<string, string>();
             for (var i = 0; i < args.Length; i++)
             {
                 var arg = args[i];
                 if ((arg == "/i" || arg == "/x") && i + 1 < args.Length) { action = arg; package = args[++i]; }
+                else if (arg == "/ca" && i + 3 < args.Length) { action = arg; package = args[++i]; dll = args[++i]; entry = args[++i]; }
+                else if (arg == "/mode" && i + 1 < args.Length) modes = args[++i];
                 else if (arg.StartsWith("/l", StringComparison.OrdinalIgnoreCase) && i + 1 < args.Length) log = args[++i];
-                else if (arg.Contains("=")) commandLine[arg.Substring(0, arg.IndexOf('=')).ToUpperInvariant()] = arg.Substring(arg.IndexOf('=') + 1);
+                else if (arg.Contains("=")) commandLine[arg.Substring(0, arg.IndexOf('='))] = arg.Substring(arg.IndexOf('=') + 1);
                 else return InvalidCommandLine;
             }
             if (action == null)
                 return InvalidCommandLine;
+            if (action == "/ca")
+                return RunCustomAction(package, dll, entry, commandLine, modes, log);
 
             var lines = new List<string> { "=== Logging started: msiexec " + string.Join(" ", args) + " ===" };
             int result;
@@ -64,7 +75,7 @@ namespace MsiExec
         {
             var properties = Table(package, "Property").ToDictionary(r => r[0], r => r[1]);
             foreach (var p in commandLine)
-                properties[p.Key] = p.Value;
+                properties[p.Key.ToUpperInvariant()] = p.Value;
 
             var directories = Table(package, "Directory").ToDictionary(r => r[0]);
             Func<string, string> resolve = null;
@@ -132,6 +143,67 @@ namespace MsiExec
             File.Delete(file);
             log.Add("Product: " + productCode + " -- Removal completed successfully.");
             return 0;
+        }
+
+        [DllImport("libmsi-standin.so", CharSet = CharSet.Unicode)]
+        static extern uint StandInEnumProperties(int session, uint index, StringBuilder name, ref uint length);
+
+        static Dictionary<string, string> Properties(Session session)
+        {
+            var names = new List<string>();
+            var name = new StringBuilder(256);
+            for (uint i = 0, length = 256; StandInEnumProperties((int)session.Handle, i, name, ref length) == 0; i++, length = 256)
+                names.Add(name.ToString());
+            return names.ToDictionary(n => n, n => session[n]);
+        }
+
+        static int RunCustomAction(string package, string dll, string entry, Dictionary<string, string> commandLine, string modes, string log)
+        {
+            if (log != null)
+                Installer.EnableLog(InstallLogModes.Info, log);
+            Session session;
+            try
+            {
+                session = Installer.OpenPackage(package, true);
+            }
+            catch (InstallerException e)
+            {
+                Console.WriteLine("Cannot open package " + package + ": " + e.Message);
+                return PackageOpenFailed;
+            }
+            using (session)
+            {
+                foreach (var p in commandLine)
+                    session[p.Key] = p.Value;
+                foreach (var mode in modes.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                    session.SetMode((InstallRunMode)Enum.Parse(typeof(InstallRunMode), mode), true);
+                var method = Assembly.LoadFrom(dll).GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Public | BindingFlags.Static))
+                    .FirstOrDefault(m => m.Name == entry && m.IsDefined(typeof(CustomActionAttribute), false));
+                if (method == null)
+                {
+                    Console.WriteLine("No custom action " + entry + " in " + dll);
+                    return InvalidCommandLine;
+                }
+                var before = Properties(session);
+                ActionResult result;
+                try
+                {
+                    result = (ActionResult)method.Invoke(null, new object[] { session });
+                }
+                catch (TargetInvocationException e)
+                {
+                    // msiexec ends the action with error 1603 when it throws.
+                    Console.WriteLine("Action " + entry + " threw: " + e.InnerException);
+                    return 1603;
+                }
+                Console.WriteLine("Action " + entry + " returned " + result + ".");
+                var after = Properties(session);
+                foreach (var p in after.Where(p => !before.ContainsKey(p.Key) || before[p.Key] != p.Value).OrderBy(p => p.Key))
+                    Console.WriteLine("Property(S): " + p.Key + " = " + p.Value);
+                foreach (var p in before.Keys.Where(k => !after.ContainsKey(k)).OrderBy(k => k))
+                    Console.WriteLine("Property(S): " + p + " (removed)");
+                return result == ActionResult.Success ? 0 : 1603;
+            }
         }
 
         // The rows of one table of the package, as msiinfo exports it (three header lines).
