@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Xml.Linq;
+using System.Xml.XPath;
 using Xunit;
 
 // The setup's custom actions (Custom.dll), each run by the msiexec stand-in ("/ca") on a session
@@ -46,13 +48,34 @@ public class CustomActionJobTests
         }
     }
 
-    // msiexec /ca package Custom.dll action PROPERTY=value...: the action's result line and the properties it changed.
-    static string Run(string action, params string[] properties)
+    // A machine of the test's own: working folder, Mono's registry (registry/) and installed products (store/).
+    static string Machine()
     {
-        var args = "\"" + Bin("msiexec.exe") + "\" /ca \"" + Package.Value + "\" \"" + Bin("Custom.dll") + "\" " + action;
+        var dir = Path.Combine(Path.GetTempPath(), "machine-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(dir, "store"));
+        return dir;
+    }
+
+    // Mono keeps a registry key as a folder (lower case) with its values in values.xml.
+    static void RegistryKey(string machine, string key, string values)
+    {
+        var dir = Path.Combine(machine, "registry", "LocalMachine", key.ToLowerInvariant().Replace('\\', '/'));
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "values.xml"), "<values>" + values + "</values>");
+    }
+
+    // msiexec /ca package Custom.dll action PROPERTY=value... on the machine: the action's result line and the properties it changed.
+    static string Run(string machine, string action, params string[] properties)
+    {
+        // The action's files in a folder of their own where the test made one, else the test's.
+        var bin = Directory.Exists(Path.Combine(machine, "bin")) ? Path.Combine(machine, "bin") : AppDomain.CurrentDomain.BaseDirectory;
+        var args = "\"" + Path.Combine(bin, "msiexec.exe") + "\" /ca \"" + Package.Value + "\" \"" + Path.Combine(bin, "Custom.dll") + "\" " + action;
         foreach (var p in properties)
             args += " \"" + p + "\"";
-        var info = new ProcessStartInfo("mono", args) { UseShellExecute = false, RedirectStandardOutput = true };
+        var info = new ProcessStartInfo("mono", args) { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = machine };
+        info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(machine, "registry");
+        info.EnvironmentVariables["MSI_STANDIN_STORE"] = Path.Combine(machine, "store");
+        info.EnvironmentVariables["MONO_GAC_PREFIX"] = Path.Combine(machine, "gac");
         using (var p = Process.Start(info))
         {
             var output = p.StandardOutput.ReadToEnd();
@@ -73,26 +96,161 @@ public class CustomActionJobTests
     [Fact]
     public void PortChecksGiveSuccessValueForFreePortAndFailureValueForHeldOne()
     {
+        var m = Machine();
         var free = FreePort();
-        Assert.Contains("Property(S): PORT_OK = yes", Run("VerifyPortAvailability", "CustomActionData=" + free + ";PORT_OK;TCP;yes;no"));
-        Assert.Contains("Property(S): PORT_OK = open", Run("VerifyPortAccessibility", "CustomActionData=" + free + ";PORT_OK;open;closed"));
+        Assert.Contains("Property(S): PORT_OK = yes", Run(m, "VerifyPortAvailability", "CustomActionData=" + free + ";PORT_OK;TCP;yes;no"));
+        Assert.Contains("Property(S): PORT_OK = open", Run(m, "VerifyPortAccessibility", "CustomActionData=" + free + ";PORT_OK;open;closed"));
 
         var held = new TcpListener(IPAddress.Any, 0);
         held.Start();
         try
         {
             var port = ((IPEndPoint)held.LocalEndpoint).Port;
-            Assert.Contains("Property(S): PORT_OK = no", Run("VerifyPortAvailability", "CustomActionData=" + port + ";PORT_OK;TCP;yes;no"));
-            Assert.Contains("Property(S): PORT_OK = closed", Run("VerifyPortAccessibility", "CustomActionData=" + port + ";PORT_OK;open;closed"));
+            Assert.Contains("Property(S): PORT_OK = no", Run(m, "VerifyPortAvailability", "CustomActionData=" + port + ";PORT_OK;TCP;yes;no"));
+            Assert.Contains("Property(S): PORT_OK = closed", Run(m, "VerifyPortAccessibility", "CustomActionData=" + port + ";PORT_OK;open;closed"));
         }
         finally
         {
             held.Stop();
         }
 
-        var output = Run("VerifyPortAvailability", "CustomActionData=" + free + ";PORT_OK");
+        var output = Run(m, "VerifyPortAvailability", "CustomActionData=" + free + ";PORT_OK");
         Assert.Contains("Action VerifyPortAvailability failed to execute. System.IndexOutOfRangeException", output);
         Assert.Contains("Action VerifyPortAvailability returned Failure.", output);
         Assert.DoesNotContain("PORT_OK", output);
+    }
+
+    [Fact]
+    public void PropertyIsPushedToRegistryAndPoppedBackOnce()
+    {
+        var m = Machine();
+        Assert.Contains("returned Success.", Run(m, "PushPropertyToRegistry", @"CustomActionData=SOFTWARE\QuaveRen\Setup;SITE_PORT", "SITE_PORT=8123"));
+        Assert.Contains("<value name=\"SITE_PORT\"\ntype=\"string\">8123</value>", File.ReadAllText(Path.Combine(m, "registry/LocalMachine/software/quaveren/setup/values.xml")));
+
+        Assert.Contains("Property(S): SITE_PORT = 8123", Run(m, "PopPropertyFromRegistry", @"CustomActionData=SOFTWARE\QuaveRen\Setup;SITE_PORT"));
+        // Popped: the value is gone, so a second pop fails and leaves the property as it was.
+        var output = Run(m, "PopPropertyFromRegistry", @"CustomActionData=SOFTWARE\QuaveRen\Setup;SITE_PORT");
+        Assert.Contains("returned NotExecuted.", output);
+        Assert.DoesNotContain("Property(S)", output);
+        Assert.Contains("returned NotExecuted.", Run(m, "PushPropertyToRegistry", "CustomActionData=SOFTWARE"));
+    }
+
+    [Fact]
+    public void AddressesAreMadeFromThisHostsNameAndTheServersEndpoint()
+    {
+        var m = Machine();
+        var host = Dns.GetHostEntry(Dns.GetHostName()).HostName.Split('.')[0];
+        var output = Run(m, "InitializeBaseAddresses", "CustomActionData=STORAGE;CONTROLLER");
+        Assert.Contains("Property(S): STORAGE = net.tcp://" + host + ":4040/StorageService", output);
+        Assert.Contains("Property(S): CONTROLLER = net.tcp://" + host + ":4040/ControllerService", output);
+
+        output = Run(m, "InitializeAgentEndpoints", "CustomActionData=SERVER;REST;AGENT;DIAG;CTRL;MASTER",
+            "SERVER=<EndpointReference xmlns='http://www.w3.org/2005/08/addressing'><Address>net.tcp://localhost:4040/StorageService</Address></EndpointReference>");
+        Assert.Contains("Property(S): REST = http://localhost:42011/api", output);
+        Assert.Contains("Property(S): CTRL = net.tcp://localhost:4040/ControllerService", output);
+        Assert.Contains("Property(S): AGENT = net.tcp://" + host + ":5050/RunnerService", output);
+        Assert.Contains("Property(S): MASTER = akka.tcp://ARSSystem@localhost:2551/user/master", output);
+    }
+
+    [Fact]
+    public void ConfigsAreBackedUpPatchedAndKeepTheUsersSettings()
+    {
+        var m = Machine();
+        var name = Guid.NewGuid().ToString("N");
+        string host = Path.Combine(m, "host-" + name + ".config"), agent = Path.Combine(m, "agent-" + name + ".config"), web = Path.Combine(m, "web.config");
+        var old = "<configuration><appSettings><add key='Mine' value='42'/><add key='RunnerService.MemoryLimit' value='900'/></appSettings></configuration>";
+        var shipped = "<configuration><appSettings><add key='Shipped' value='1'/><add key='RunnerService.MemoryLimit' value='500'/></appSettings></configuration>";
+        File.WriteAllText(host, old);
+        File.WriteAllText(agent, old);
+        Assert.Contains("returned Success.", Run(m, "BackupHostConfig", "PatchToHostConfig=" + host));
+        Assert.Contains("returned Success.", Run(m, "BackupAgentConfig", "BackupAgentConfig=" + agent));
+        File.WriteAllText(host, shipped);
+        File.WriteAllText(agent, shipped);
+
+        Assert.Contains("returned Success.", Run(m, "PatchHostConfig", "CustomActionData=" + host));
+        Assert.Contains("returned Success.", Run(m, "PatchAgentConfig", "CustomActionData=" + agent));
+        var h = XDocument.Load(host);
+        Assert.Equal("42", h.XPathSelectElement("/configuration/appSettings/add[@key='Mine']").Attribute("value").Value);
+        Assert.Equal("900", h.XPathSelectElement("/configuration/appSettings/add[@key='RunnerService.MemoryLimit']").Attribute("value").Value);
+        Assert.NotNull(h.XPathSelectElement("/configuration/akka"));
+        // The agent keeps only its memory limit from the backup.
+        var a = XDocument.Load(agent);
+        Assert.Null(a.XPathSelectElement("/configuration/appSettings/add[@key='Mine']"));
+        Assert.Equal("900", a.XPathSelectElement("/configuration/appSettings/add[@key='RunnerService.MemoryLimit']").Attribute("value").Value);
+        Assert.False(File.Exists(Path.Combine(Path.GetTempPath(), Path.GetFileName(host))));
+
+        var config = "<configuration><connectionStrings /><system.web><httpRuntime maxRequestLength='10' /></system.web></configuration>";
+        File.WriteAllText(web, config);
+        Assert.Contains("returned Success.", Run(m, "PatchWebConfig", "CustomActionData=" + web + ";site"));
+        Assert.Equal(config, File.ReadAllText(web));
+        Assert.Contains("Failed to PatchWebConfig: System.FormatException", Run(m, "PatchWebConfig", "CustomActionData=" + web + ";site;maybe"));
+        Assert.Contains("returned Success.", Run(m, "PatchWebConfig", "CustomActionData=" + web + ";site;true"));
+        Assert.Equal("4096", XDocument.Load(web).XPathSelectElement("/configuration/system.web/httpRuntime").Attribute("maxRequestLength").Value);
+    }
+
+    [Fact]
+    public void UninstallEntryIsPointedAtCopiedSetupAndCleanedUp()
+    {
+        var m = Machine();
+        const string code = "{5B2C3D4E-1111-4A2B-8C3D-000000000001}";
+        RegistryKey(m, @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\" + code, "<value name='DisplayName' type='string'>QuaveRen Server</value>");
+        var setup = Path.Combine(m, "setup.exe");
+        File.WriteAllText(setup, "setup");
+        var location = Path.Combine(m, "installed");
+        Directory.CreateDirectory(location);
+        var data = "CustomActionData=PRODUCT_CODE=" + code + ";SETUP_EXE_PATH=" + setup + ";INSTALL_LOCATION=" + location;
+
+        Assert.Contains("returned Success.", Run(m, "CustomizeUninstall", data));
+        var local = Path.Combine(location, "Uninstall.exe");
+        Assert.Equal("setup", File.ReadAllText(local));
+        var values = File.ReadAllText(Path.Combine(m, "registry/LocalMachine/software/microsoft/windows/currentversion/uninstall", code.ToLowerInvariant(), "values.xml"));
+        Assert.Contains("&quot;" + local + "&quot; /x</value>", values);
+        Assert.Contains("<value name=\"DisplayIcon\"", values);
+
+        Assert.Contains("returned Success.", Run(m, "CleanupCustomizedUninstall", data));
+        Assert.False(File.Exists(local));
+        values = File.ReadAllText(Path.Combine(m, "registry/LocalMachine/software/microsoft/windows/currentversion/uninstall", code.ToLowerInvariant(), "values.xml"));
+        Assert.DoesNotContain("DisplayIcon", values);
+        Assert.Contains("ModifyPath", values);
+
+        // Without the product's uninstall entry nothing is changed.
+        Assert.Contains("Failed to open uninstall registry key", Run(m, "CustomizeUninstall", data.Replace("0001}", "0002}")));
+    }
+
+    [Fact]
+    public void NewtonsoftJsonSevenIsFoundOnlyInTheGac()
+    {
+        var m = Machine();
+        // Custom.dll alone, as DTF unpacks it: Mono would take an assembly beside it before the GAC's.
+        Directory.CreateDirectory(Path.Combine(m, "bin"));
+        foreach (var file in new[] { "msiexec.exe", "libmsi-standin.so", "Microsoft.Deployment.WindowsInstaller.dll", "Microsoft.Deployment.WindowsInstaller.dll.config", "Custom.dll" })
+            File.Copy(Bin(file), Path.Combine(m, "bin", file));
+        Assert.Contains("Property(S): IN_GAC = no", Run(m, "CheckNewtonsoftJsonInGac", "CustomActionData=IN_GAC"));
+        Exec("gacutil", "-i \"" + Bin(Path.Combine("gac", "Newtonsoft.Json.dll")) + "\" -root \"" + Path.Combine(m, "gac", "lib") + "\"", m);
+        Assert.Contains("Property(S): IN_GAC = yes", Run(m, "CheckNewtonsoftJsonInGac", "CustomActionData=IN_GAC"));
+    }
+
+    [Fact]
+    public void DiagnosticLogsFeatureAndComponentStates()
+    {
+        var m = Machine();
+        File.WriteAllText(Path.Combine(m, "store", "{5B2C3D4E-1111-4A2B-8C3D-000000000001}"), "[Product]\nUpgradeCode={74C19AFC-4A8A-42A6-BA8A-F6CE5E6CD581}\n[Features]\nServer=3\nAgentAlone=2\n");
+        var output = Run(m, "DiagnosticCustomAction", "ADDLOCAL=AgentAlone", "REMOVE=Server");
+        Assert.Contains("FEATURE fi.Name=Server fi.CurrentState=Local fi.RequestState=Absent", output);
+        Assert.Contains("FEATURE fi.Name=AgentAlone fi.CurrentState=Absent fi.RequestState=Local", output);
+        Assert.Contains("COMPONENT ci.Name=Agent ci.CurrentState=Absent ci.RequestState=Local", output);
+    }
+
+    [Fact]
+    public void ServiceRenameNeedsBothNamesAndGoesToSc()
+    {
+        var m = Machine();
+        var output = Run(m, "UpdateServiceName", "CustomActionData=ServiceName=QRS;ServiceDisplayName=");
+        Assert.Contains("ServiceDisplayName is not provided", output);
+        Assert.Contains("returned Failure.", output);
+        // sc.exe is a Windows host: its failure to start is logged and the rename doesn't stop the install.
+        output = Run(m, "UpdateServiceName", "CustomActionData=ServiceName=QRS;ServiceDisplayName=QuaveRen Server");
+        Assert.Contains("sc.exe config \"QRS\" DisplayName= \"QuaveRen Server\"", output);
+        Assert.Contains("returned Success.", output);
     }
 }
