@@ -480,11 +480,27 @@ unsigned MsiViewModify(unsigned handle, int mode, unsigned record)
     if (!from || (sscanf(from + 5, " `%255[^`]`", table) != 1 && sscanf(from + 5, " %255[A-Za-z0-9_.]", table) != 1))
         return ERROR_FUNCTION_FAILED;
     LibmsiRecord *names = libmsi_query_get_column_info(v->query, LIBMSI_COL_INFO_NAMES, NULL);
-    if (!names)
+    LibmsiRecord *types = libmsi_query_get_column_info(v->query, LIBMSI_COL_INFO_TYPES, NULL);
+    if (!names || !types)
         return ERROR_FUNCTION_FAILED;
+    /* As Windows Installer does, a number goes into a text column as its text, and text into a
+     * number column as its number. */
+    guint count = libmsi_record_get_field_count(names);
+    LibmsiRecord *row = libmsi_record_new(count);
+    for (guint i = 1; i <= count; i++) {
+        char *type = libmsi_record_get_string(types, i), *text = libmsi_record_get_string(rec, i);
+        if (libmsi_record_is_null(rec, i))
+            ;
+        else if (strchr("sSlL", type[0]))
+            libmsi_record_set_string(row, i, text);
+        else
+            libmsi_record_set_int(row, i, libmsi_record_get_int(rec, i));
+        g_free(text);
+        g_free(type);
+    }
     GString *sql = g_string_new(NULL), *values = g_string_new(NULL);
     g_string_printf(sql, "INSERT INTO `%s` (", table);
-    for (guint i = 1; i <= libmsi_record_get_field_count(names); i++) {
+    for (guint i = 1; i <= count; i++) {
         char *name = libmsi_record_get_string(names, i);
         g_string_append_printf(sql, "%s`%s`", i > 1 ? ", " : "", name);
         g_string_append(values, i > 1 ? ", ?" : "?");
@@ -492,9 +508,11 @@ unsigned MsiViewModify(unsigned handle, int mode, unsigned record)
     }
     g_string_append_printf(sql, ") VALUES (%s)%s", values->str, mode == 7 ? " TEMPORARY" : "");
     LibmsiQuery *insert = libmsi_query_new(v->db, sql->str, NULL);
-    gboolean done = insert && libmsi_query_execute(insert, rec, NULL);
+    gboolean done = insert && libmsi_query_execute(insert, row, NULL);
     if (insert)
         g_object_unref(insert);
+    g_object_unref(row);
+    g_object_unref(types);
     g_object_unref(names);
     g_string_free(values, TRUE);
     g_string_free(sql, TRUE);

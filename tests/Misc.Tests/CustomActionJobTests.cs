@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Xml.Linq;
@@ -252,5 +253,102 @@ public class CustomActionJobTests
         output = Run(m, "UpdateServiceName", "CustomActionData=ServiceName=QRS;ServiceDisplayName=QuaveRen Server");
         Assert.Contains("sc.exe config \"QRS\" DisplayName= \"QuaveRen Server\"", output);
         Assert.Contains("returned Success.", output);
+    }
+
+    // IIS 10 in the registry and the appcmd stand-in where the code looks: Mono gives the system folder as "",
+    // so inetsrv\appcmd.exe is taken from the working folder (Mono checks inetsrv/appcmd.exe and runs the
+    // file named with the backslash), with the sites file beside it: one site on port 80.
+    static string Iis(string m)
+    {
+        var www = Path.Combine(m, "www");
+        Directory.CreateDirectory(www);
+        Directory.CreateDirectory(Path.Combine(m, "inetsrv"));
+        File.Copy(Bin("appcmd.exe"), Path.Combine(m, "inetsrv", "appcmd.exe"));
+        // Under MONO_IOMAP .NET can't name that file: the shell does.
+        Exec("sh", "-c \"cp inetsrv/appcmd.exe 'inetsrv\\appcmd.exe' && chmod +x 'inetsrv\\appcmd.exe'\"", m);
+        RegistryKey(m, @"Software\Microsoft\InetStp", "<value name='MajorVersion' type='int'>10</value>");
+        File.WriteAllText(Path.Combine(m, "sites.xml"), @"<appcmd>
+  <SITE SITE.NAME='Default Web Site' SITE.ID='1'><site name='Default Web Site' id='1'><bindings><binding protocol='http' bindingInformation='*:80:' /></bindings>
+    <application path='/' applicationPool='DefaultAppPool'><virtualDirectory path='/' physicalPath='" + www + @"' /></application></site></SITE>
+  <APP APP.NAME='Default Web Site/' APPPOOL.NAME='DefaultAppPool' SITE.NAME='Default Web Site' path='/' />
+  <APPPOOL APPPOOL.NAME='DefaultAppPool'><add name='DefaultAppPool' /></APPPOOL>
+</appcmd>");
+        return www;
+    }
+
+    [Fact]
+    public void SitesAreListedCheckedAndAddressedThroughAppcmd()
+    {
+        var m = Machine();
+        var www = Iis(m);
+        Assert.Contains("Property(S): WEBSITE = Default Web Site", Run(m, "PopulateSites", "CustomActionData=WEBSITE"));
+        // Port 80 is bound by the site, so the default goes on to 8080.
+        Assert.Contains("Property(S): PORT = 8080", Run(m, "SetSitePortDefault", "CustomActionData=PORT"));
+        var output = Run(m, "InitializeSite", "CustomActionData=SID;SNAME;SPORT;SADDR;SHDR", "SID=1");
+        Assert.Contains("Property(S): SNAME = Default Web Site", output);
+        Assert.Contains("Property(S): SPORT = 80", output);
+        Assert.Contains("Unable to resolve site with id: 7.", Run(m, "InitializeSite", "CustomActionData=SID;SNAME;SPORT;SADDR;SHDR", "SID=7"));
+        Assert.Contains("Property(S): URL = http://localhost:80/Reports/", Run(m, "CreateSiteUrl", "CustomActionData=SNAME;SPORT;VDIR;1;URL", "SNAME=Default Web Site", "SPORT=9000", "VDIR=Reports"));
+        Assert.Contains("Property(S): RESULT = Valid", Run(m, "VerifySite", "CustomActionData=SNAME;SPORT;RESULT", "SNAME=QuaveRen", "SPORT=8090"));
+
+        output = Run(m, "VerifyVirtualDirectory", "CustomActionData=VDIR;SNAME;SID;RESULT", "VDIR=Reports", "SNAME=Default Web Site");
+        Assert.Contains("Property(S): RESULT = Valid", output);
+        Assert.Contains("Property(S): SID = 1", output);
+        output = Run(m, "VerifyVirtualDirectory", "CustomActionData=VDIR;SNAME;SID;RESULT", "VDIR=Reports", "SNAME=Nope");
+        Assert.Contains("Site with name 'Nope' not found in 'Default Web Site'.", output);
+        Assert.Contains("returned Failure.", output);
+
+        Assert.Contains("returned Success.", Run(m, "CreateCrossDomain", "CustomActionData=Default Web Site"));
+        Assert.True(File.Exists(Path.Combine(www, "crossdomain.xml")));
+    }
+
+    [Fact]
+    public void SiteIsCreatedWithVirtualDirectoryAndRemovedOnRollback()
+    {
+        var m = Machine();
+        Iis(m);
+        var site = new[] { "SITE_NAME=QuaveRen Site", "SITE_PORT=8095", "SiteRoot=" + m + "/site\\\\", "AR_WEBSITE_ACCOUNT=web", "AR_WEBSITE_PASSWORD=secret" };
+        Assert.Contains("returned Success.", Run(m, "CreateSite", site));
+        var sites = XDocument.Load(Path.Combine(m, "sites.xml"));
+        Assert.NotNull(sites.XPathSelectElement("//SITE[@SITE.NAME='QuaveRen Site']/site/bindings/binding[@bindingInformation='*:8095:']"));
+        Assert.NotNull(sites.XPathSelectElement("//SITE[@SITE.NAME='QuaveRen Site']//application[@applicationPool='AR_AppPool']/virtualDirectory[@physicalPath='" + m + "/site']"));
+        Assert.NotNull(sites.XPathSelectElement("//APPPOOL[@APPPOOL.NAME='AR_AppPool']/add[@processModel.userName='web']"));
+        Assert.Contains("APPCMD error: Cannot add duplicate site", Run(m, "CreateSite", site));
+
+        Assert.Contains("returned Success.", Run(m, "CreateVirtualDirectory", "SITE_NAME=QuaveRen Site", "VIRTUAL_DIRECTORY=Reports", "SiteRoot=" + m + "/reports", "CustomActionData=x"));
+        Assert.NotNull(XDocument.Load(Path.Combine(m, "sites.xml")).XPathSelectElement("//APP[@APP.NAME='QuaveRen Site/Reports']"));
+        // On rollback the names come from CustomActionData.
+        Assert.Contains("returned Success.", Run(m, "RemoveVirtualDirectory", "CustomActionData=QuaveRen Site;Reports", "/mode", "Rollback"));
+        Assert.Null(XDocument.Load(Path.Combine(m, "sites.xml")).XPathSelectElement("//APP[@APP.NAME='QuaveRen Site/Reports']"));
+
+        Assert.Contains("Removing site 'QuaveRen Site' on rollback.", Run(m, "RemoveSite", "CustomActionData=SITE_NAME=QuaveRen Site", "/mode", "Rollback"));
+        Assert.Null(XDocument.Load(Path.Combine(m, "sites.xml")).XPathSelectElement("//SITE[@SITE.NAME='QuaveRen Site']"));
+        Assert.Contains("returned NotExecuted.", Run(m, "RemoveSite", "CustomActionData=SITE_NAME=QuaveRen Site"));
+    }
+
+    [Fact]
+    public void SiteIsClearedForItsCabAndItsContentAndSamplesRemoved()
+    {
+        var m = Machine();
+        var site = Path.Combine(m, "Site");
+        Directory.CreateDirectory(Path.Combine(site, "Admin", "Scripts"));
+        Directory.CreateDirectory(Path.Combine(site, "Bin"));
+        Directory.CreateDirectory(Path.Combine(site, "App_Data"));
+        foreach (var file in new[] { "PasswordRecovery.aspx", "Old.aspx", "web.config", "Admin/Login.aspx", "site.cab", "cabarc.exe" })
+            File.WriteAllText(Path.Combine(site, file), "");
+
+        // The old pages go; cabarc's ".\\" target is an unfinished escape to Mono's command line parser,
+        // so extraction stops there and leaves the cab.
+        var output = Run(m, "ExtractSite", "CustomActionData=" + site);
+        Assert.Contains("Action ExtractSite failed to execute. System.ComponentModel.Win32Exception", output);
+        Assert.False(File.Exists(Path.Combine(site, "PasswordRecovery.aspx")));
+        Assert.False(File.Exists(Path.Combine(site, "Admin", "Login.aspx")));
+        Assert.False(Directory.Exists(Path.Combine(site, "Admin", "Scripts")));
+        Assert.True(File.Exists(Path.Combine(site, "site.cab")));
+
+        Assert.Contains("returned Success.", Run(m, "RemoveSiteContent", "CustomActionData=" + site));
+        Assert.Equal(new[] { "App_Data", "Bin", "web.config" }, Array.ConvertAll(Directory.GetFileSystemEntries(site), Path.GetFileName).OrderBy(n => n));
+        Assert.Contains("returned Success.", Run(m, "RemoveSamplesContent", "CustomActionData=" + site));
+        Assert.False(Directory.Exists(site));
     }
 }
