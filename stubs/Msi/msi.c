@@ -7,7 +7,7 @@
  * Packages (.msi files) are read for real with libmsi (msitools). Features carry no parent here.
  * Also the session that WiX DTF (Installer.OpenPackage, Session) hands to the setup's custom actions
  * (005_Custom): properties, modes, log messages, the active database with views and records, and
- * feature and component states; the msiexec stand-in runs an action on it with "/a".
+ * feature and component states; the msiexec stand-in runs an action on it with "/ca".
  */
 #include <glib.h>
 #include <libmsi.h>
