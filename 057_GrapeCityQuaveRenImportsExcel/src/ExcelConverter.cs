@@ -1121,12 +1121,14 @@ namespace GrapeCity.QuaveRen.Imports.Excel
 			{
 				using (var graphics = System.Drawing.Graphics.FromImage(image))
 				{
-					graphics.PageUnit = System.Drawing.GraphicsUnit.Inch;
+					// Measured in pixels and divided by the resolution: libgdiplus (Mono) measures
+					// in pixels whatever the page unit.
+					graphics.PageUnit = System.Drawing.GraphicsUnit.Pixel;
 					graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
 					using (System.Drawing.Font normalFont = GetNormalFont(workbookPart))
 					{
 						return (graphics.MeasureString(EncodedStrings.hi(27332), normalFont).Width -
-								graphics.MeasureString(EncodedStrings.hi(27337), normalFont).Width) * 72F;
+								graphics.MeasureString(EncodedStrings.hi(27337), normalFont).Width) * 72F / graphics.DpiX;
 					}
 				}
 			}
@@ -1136,7 +1138,7 @@ namespace GrapeCity.QuaveRen.Imports.Excel
 		{
 			string normalFontName = defaultFontFamily;
 			double normalFontSize = defaultFontSize;
-			CellStyle normalCellStyle = workbookPart.WorkbookStylesPart.Stylesheet.CellStyles.OfType<CellStyle>().FirstOrDefault(x => x.Name == EncodedStrings.hi(26679));
+			CellStyle normalCellStyle = workbookPart.WorkbookStylesPart.Stylesheet.CellStyles?.OfType<CellStyle>().FirstOrDefault(x => x.Name == EncodedStrings.hi(26679));
 			if (normalCellStyle != null)
 			{
 				var normalFormat = (CellFormat)workbookPart.WorkbookStylesPart.Stylesheet.CellFormats.ElementAt((int)normalCellStyle.FormatId.Value);
@@ -1161,11 +1163,13 @@ namespace GrapeCity.QuaveRen.Imports.Excel
 			{
 				using (var graphics = System.Drawing.Graphics.FromImage(image))
 				{
-					graphics.PageUnit = System.Drawing.GraphicsUnit.Inch;
+					// In pixels, divided by the resolution below (libgdiplus measures in pixels
+					// whatever the page unit).
+					graphics.PageUnit = System.Drawing.GraphicsUnit.Pixel;
 					graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
 					// Takes the widest digit, measured as the width of two copies minus one copy,
 					// so that fixed string padding cancels out.
-					double maxDigitWidth = EncodedStrings.hi(27317).Aggregate(0d, (current, c) => Math.Max(current, graphics.MeasureString(c + c.ToString(), font).Width - graphics.MeasureString(c.ToString(), font).Width));
+					double maxDigitWidth = EncodedStrings.hi(27317).Aggregate(0d, (current, c) => Math.Max(current, graphics.MeasureString(c + c.ToString(), font).Width - graphics.MeasureString(c.ToString(), font).Width)) / graphics.DpiX;
 					// The width is truncated to 1/255 of an inch.
 					maxDigitWidth = Math.Truncate(maxDigitWidth * 255) / 255;
 					// Turns a column width in character units into inches, rounded to hundredths.
@@ -1855,8 +1859,9 @@ namespace GrapeCity.QuaveRen.Imports.Excel
 				if (pageSetup.PaperSize != null)
 				{
 					// Looks the paper kind up among the installed printer's sizes, which are in
-					// hundredths of an inch, so ×1440/100 gives twips.
-					PaperSize paperSize = new PrinterSettings().PaperSizes.OfType<PaperSize>().FirstOrDefault(x => x.RawKind == pageSetup.PaperSize.Value);
+					// hundredths of an inch, so ×1440/100 gives twips. A printer that lists its
+					// sizes as custom ones (CUPS under Mono) is matched by the kind's name, e.g. "A4".
+					PaperSize paperSize = new PrinterSettings().PaperSizes.OfType<PaperSize>().FirstOrDefault(x => x.RawKind == pageSetup.PaperSize.Value || x.PaperName == ((PaperKind)pageSetup.PaperSize.Value).ToString());
 					if (paperSize != null)
 					{
 						report.PageHeight = Length.FromTwips(paperSize.Height * 1440f / 100f, Length.Unit.Inch);
