@@ -89,6 +89,9 @@ namespace FarPoint.Win.Spread
             PrintInfo info = sheet.PrintInfo;
             Graphics g = e.Graphics;
             float scale = Scale(info);
+            // hundredths of an inch drawn as points: Mono's printer surface clips a text's box in the wrong place in its Display unit
+            g.PageUnit = GraphicsUnit.Point;
+            g.ScaleTransform(0.72f, 0.72f);
             g.TranslateTransform(e.PageBounds.X + info.Margin.Left, e.PageBounds.Y + info.Margin.Top);
             g.ScaleTransform(scale, scale);
             int width = 0, height = 0;
