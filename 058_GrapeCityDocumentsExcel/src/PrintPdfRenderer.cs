@@ -19,7 +19,8 @@ namespace GrapeCity.Documents.Excel
             var printService = new gmh();
             printService.p = new PrinterSettings();
             printService.q = new System.Drawing.Printing.PageSettings();
-            printService.p.PrinterName = options.ActivePrinter;
+            // null is the default printer (Mono's settings would take it as a printer named "")
+            printService.p.PrinterName = options.ActivePrinter ?? printService.p.PrinterName;
             // A Copies value above short.MaxValue wraps when cast.
             printService.p.Copies = (short)options.Copies;
             printService.p.Collate = options.Collate;
