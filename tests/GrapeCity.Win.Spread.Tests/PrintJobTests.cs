@@ -60,13 +60,13 @@ namespace GrapeCity.Win.Spread.Tests
             return pages == null ? 0 : int.Parse(pages.Substring(6).Trim());
         }
 
-        /// <summary>100 rows of 20 pixels: an A4 page (11.69 in at 96 pixels an inch) holds 56 of them.</summary>
+        /// <summary>110 rows of 20 pixels: an A4 page (11.69 in at 96 pixels an inch) holds 56 of them, a Letter page 52.</summary>
         private static RalraNo Grid(string mark)
         {
             var spread = new RalraNo(LegacyBehaviors.None);
             SheetView sheet = spread.ActiveSheet;
-            sheet.RowCount = 100;
-            for (int r = 0; r < 100; r++)
+            sheet.RowCount = 110;
+            for (int r = 0; r < 110; r++)
                 sheet.SetValue(r, 0, "r" + r);
             sheet.SetValue(0, 1, mark);
             return spread;
@@ -86,7 +86,7 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Contains("r55", first);
             Assert.DoesNotContain("r56", first);
             Assert.Contains("r56", second);
-            Assert.Contains("r99", second);
+            Assert.Contains("r109", second);
         }
 
         [Fact]
@@ -105,9 +105,9 @@ namespace GrapeCity.Win.Spread.Tests
                 {
                     Assert.True(preview.Visible);
                     var document = (SheetPrintDocument)preview.Document;
-                    for (int i = 0; i < 50 && document.PageCount == 0; i++, Thread.Sleep(100))
+                    for (int i = 0; i < 100 && document.PageCount == 0; i++, Thread.Sleep(100))
                         Application.DoEvents();
-                    // paged on the printer's A4 paper as the printed job is
+                    // paged on the printer's A4 paper as the printed job is (Letter would give three pages)
                     Assert.Equal(2, document.PageCount);
                     preview.Close();
                 }
