@@ -9,7 +9,7 @@
    - user32's DrawTextExW, by which that library measures text (DT_CALCRECT): the rectangle of the text's
      lines in the selected font; drawing is not done here.
    - kernel32's GetCPInfoExW (below), for the code-page encoding provider, and GetUserDefaultLCID and
-     GetLocaleInfo (the paper size), for the .rpx importer's default page size.
+     GetLocaleInfo (the paper size), for the .rpx importer's and the report template wizards' default page size.
    GrapeCity.QuaveRen.dll.config and GrapeCity.Documents.dll.config map gdi32 to this library, the latter
    user32 too; System.Text.Encoding.CodePages.dll.config maps kernel32. */
 
