@@ -3,8 +3,10 @@ using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using EnvDTE;
+using Microsoft.VisualStudio.ComponentModelHost;
 using Moq;
 using Xunit;
 
@@ -18,15 +20,17 @@ using Xunit;
 /// </summary>
 public class ConverterJobTests
 {
+    private const string OldWebConfig = "<?xml version=\"1.0\"?><configuration><system.web><compilation targetFramework=\"4.0\" />"
+        + "<httpHandlers><add verb=\"*\" path=\"*.ar7\" type=\"DataDynamics.QuaveRen.Web.Handlers.RpxHandler, QuaveRen.Web\" />"
+        + "<add verb=\"*\" path=\"*.rpx\" type=\"GrapeCity.QuaveRen.Web.Handlers.RpxHandler, GrapeCity.QuaveRen.Web.v7, Version=7.0.0.0, Culture=neutral\" /></httpHandlers>"
+        + "</system.web></configuration>";
+
     private static readonly Assembly Package = typeof(GrapeCity.QuaveRen.VisualStudio.Wizard.NewItemReportServiceWizard).Assembly;
 
     [Fact]
     public void OldProjectGetsNewLicxEntriesAndWebConfig()
     {
-        using (var project = OldWebProject("<?xml version=\"1.0\"?><configuration><system.web><compilation targetFramework=\"4.0\" />"
-            + "<httpHandlers><add verb=\"*\" path=\"*.ar7\" type=\"DataDynamics.QuaveRen.Web.Handlers.RpxHandler, QuaveRen.Web\" />"
-            + "<add verb=\"*\" path=\"*.rpx\" type=\"GrapeCity.QuaveRen.Web.Handlers.RpxHandler, GrapeCity.QuaveRen.Web.v7, Version=7.0.0.0, Culture=neutral\" /></httpHandlers>"
-            + "</system.web></configuration>"))
+        using (var project = OldWebProject(OldWebConfig))
         {
             var ui = new Mock<IUIService>();
             var converter = NewConverter(project, ui);
@@ -76,6 +80,81 @@ public class ConverterJobTests
             Call(NewConverter(project, empty), "RunConverter");
             empty.Verify(u => u.ShowMessage("CONVERTERNOSOLUTION", "ARCONVERTER"), Times.Once());
             empty.VerifyNoOtherCalls();
+        }
+    }
+
+    /// <summary>
+    /// The package's Convert command, as its menu command runs it (ArVsPackage14.ConvertReport with
+    /// Visual Studio's DTE, UI service and component model, here over fake NuGet services): the
+    /// wizard lists the project's steps and opens; its OK converts web.config, licenses.licx and
+    /// both page reports' code, and its log is written beside the project once the message box
+    /// that ends the package update is closed.
+    /// </summary>
+    [Fact]
+    public void ConvertCommandOpensTheWizardWhoseOkConvertsTheProject()
+    {
+        using (var project = OldWebProject(OldWebConfig))
+        {
+            const string code = "<Report><Code>Function F() As DataDynamics.Reports.ReportObjectModel.Fields\nEnd Function</Code></Report>";
+            project.AddFile("Report1.rdlx", code);
+            project.AddFile("Report2.rdlx", code);
+            // NuGet's services (their interfaces are embedded in the package): each asked for gets a fake.
+            var model = new Mock<IComponentModel>();
+            model.Setup(m => m.GetService<It.IsAnyType>()).Returns(new InvocationFunc(call =>
+                ((Mock)Activator.CreateInstance(typeof(Mock<>).MakeGenericType(call.Method.GetGenericArguments()))).Object));
+            var listed = new System.Collections.Generic.List<string>();
+            var messageBoxes = 0;
+            var ui = new Mock<IUIService>();
+            ui.Setup(u => u.ShowDialog(It.IsAny<Form>())).Returns((Form wizard) =>
+            {
+                var ok = (Button)wizard.Controls.Find("_btnOK", true).Single();
+                var close = (Button)wizard.Controls.Find("_btnClose", true).Single();
+                var timer = new Timer { Interval = 50 };
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f != wizard && f.Visible).ToList())
+                    {
+                        messageBoxes++;
+                        box.Close();
+                    }
+                    if (ok.Enabled)
+                    {
+                        listed.AddRange(((ListBox)wizard.Controls.Find("listBox", true).Single()).Items.Cast<string>());
+                        ok.PerformClick();
+                    }
+                    else if (close.Enabled && File.Exists(Path.Combine(project.Dir, "UpgradeLog.txt")))
+                    {
+                        close.PerformClick();
+                    }
+                    else if (watch.Elapsed > TimeSpan.FromMinutes(1))
+                    {
+                        wizard.Close();
+                    }
+                };
+                timer.Start();
+                try
+                {
+                    return wizard.ShowDialog();
+                }
+                finally
+                {
+                    timer.Dispose();
+                }
+            });
+
+            Call(Activator.CreateInstance(Package.GetType("GrapeCity.QuaveRen.VisualStudio.ArVsPackage14", true)), "ConvertReport", project.Dte.Object, ui.Object, model.Object);
+
+            Assert.Equal(new[] { "MyWeb.csproj", "Report1.rdlx", "Report2.rdlx" }.Select(f => Path.Combine(project.Dir, f)), listed);
+            Assert.Equal(1, messageBoxes);
+            Assert.Contains("ItemUpdatedSuccessfully", project.Read("UpgradeLog.txt"));
+            Assert.Contains("GrapeCity.QuaveRen.Viewer.Win.Viewer, ", project.Read("licenses.licx"));
+            Assert.Contains("path=\"/api/reporting/*\"", project.Read("Web.config"));
+            foreach (var report in new[] { "Report1.rdlx", "Report2.rdlx" })
+            {
+                Assert.Contains("As GrapeCity.QuaveRen.PageReportModel.Fields", project.Read(report));
+            }
+            ui.Verify(u => u.ShowError(It.IsAny<Exception>(), It.IsAny<string>()), Times.Never());
         }
     }
 

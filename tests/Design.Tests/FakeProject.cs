@@ -35,6 +35,7 @@ internal sealed class FakeProject : IDisposable
         Enumerate(items, i => i.GetEnumerator(), () => Items);
         items.Setup(i => i.AddFromFile(It.IsAny<string>())).Returns((string path) => AddItem(path));
         items.Setup(i => i.AddFromTemplate(It.IsAny<string>(), It.IsAny<string>())).Throws(new FileNotFoundException("no item template"));
+        items.Setup(i => i.ContainingProject).Returns(Project.Object);
         var codeModel = new Mock<CodeModel>();
         codeModel.Setup(c => c.Language).Returns(language);
         Project.Setup(p => p.DTE).Returns(Dte.Object);
@@ -93,6 +94,7 @@ internal sealed class FakeProject : IDisposable
         item.Setup(i => i.Name).Returns(Path.GetFileName(path));
         item.Setup(i => i.Kind).Returns(EnvDTE.Constants.vsProjectItemKindPhysicalFile);
         item.Setup(i => i.get_FileNames(It.IsAny<short>())).Returns(path);
+        item.Setup(i => i.FileCount).Returns(1);
         item.Setup(i => i.Properties).Returns(Properties(("FullPath", path)));
         item.Setup(i => i.ProjectItems).Returns(childItems.Object);
         item.Setup(i => i.ContainingProject).Returns(Project.Object);
