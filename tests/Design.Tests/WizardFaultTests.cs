@@ -4,7 +4,7 @@ using System.Xml.Linq;
 using GrapeCity.QuaveRen.VisualStudio.Wizard;
 using Xunit;
 
-/// <summary>Issue 49: the page report item wizard and the package's Convert command.</summary>
+/// <summary>The report template wizards of Visual Studio's new item and new project dialogs (issue 49).</summary>
 public class WizardFaultTests
 {
     /// <summary>
@@ -32,6 +32,26 @@ public class WizardFaultTests
             Assert.Equal(metric ? "2.5cm" : "1in", (string)report.Element(ns + "LeftMargin"));
             Assert.NotNull(report.Element(ns + "Body").Element(ns + "ReportItems").Element(ns + "FixedPage"));
             Assert.Contains("GrapeCity.QuaveRen.PageReport, GrapeCity.QuaveRen", File.ReadAllText(Path.Combine(project.Dir, "Properties", "licenses.licx")));
+        }
+    }
+
+    /// <summary>The new-project wizard gives the project's top-level .rdlx files the default RDL layout and leaves other files.</summary>
+    [Fact]
+    public void RdlReportProjectWizard_WritesTheDefaultLayoutIntoTheProjectsReports()
+    {
+        using (var project = new FakeProject())
+        {
+            project.AddFile("Program.cs", "class Program {}");
+            project.AddFile("Report1.rdlx", "<Report />");
+
+            new NewProjectRdlReportApplicationWizard().ProjectFinishedGenerating(project.Project.Object);
+
+            var metric = System.Globalization.RegionInfo.CurrentRegion.IsMetric;
+            var report = XDocument.Parse(project.Read("Report1.rdlx")).Root;
+            var ns = report.Name.Namespace;
+            Assert.Equal(metric ? "16cm" : "6.5in", (string)report.Element(ns + "Width"));
+            Assert.Equal(metric ? "5cm" : "2in", (string)report.Element(ns + "Body").Element(ns + "Height"));
+            Assert.Equal("class Program {}", project.Read("Program.cs"));
         }
     }
 }
