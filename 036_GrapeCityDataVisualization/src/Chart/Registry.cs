@@ -112,7 +112,7 @@ namespace GrapeCity.DataVisualization.Chart{
             PluginCollection.defaultPluginCollection.register(NullValueTextInfoPolicyPlugin.defaultPlugin,false);
             PluginCollection.defaultPluginCollection.register(SjsLegendViewManagerPlugin.defaultPlugin,false);
             PluginCollection.defaultPluginCollection.register(TrendlineExpressionPlugin.defaultPlugin,false);
-#if FUNNEL_PIE_LAYOUTS // FunnelPlotLayout and PiePlotLayout stand in no part (their plug-in files wait in NotYetBuilt.props)
+#if FUNNEL_PIE_LAYOUTS // FunnelPlotLayout and PiePlotLayout stand in no part (their plug-in files are left out of the build)
             PluginCollection.defaultPluginCollection.register(FunnelPlotLayoutPlugin.defaultPlugin,false);
 #endif
 
