@@ -11,7 +11,7 @@
    - kernel32's GetCPInfoExW (below), for the code-page encoding provider, and GetUserDefaultLCID and
      GetLocaleInfo (the paper size), for the .rpx importer's default page size.
    GrapeCity.QuaveRen.dll.config and GrapeCity.Documents.dll.config map gdi32 to this library, the latter
-   user32 too; System.Text.Encoding.CodePages.dll.config maps kernel32. */
+   user32 too (the former only the viewer's user32 calls, below); System.Text.Encoding.CodePages.dll.config maps kernel32. */
 
 #include <dlfcn.h>
 #include <stdint.h>
@@ -440,4 +440,26 @@ int RedrawWindow(void *hwnd, void *update, void *region, unsigned int flags)
 {
 	(void)hwnd; (void)update; (void)region; (void)flags;
 	return 1;
+}
+
+/* user32's calls of the report viewer (026 Viewer/Win: NativeMethods, ScrollableView's scroll bars, the touch toolbar's
+   zoom box, the viewer's touch check; GrapeCity.QuaveRen.dll.config maps them): Mono's Windows Forms windows get no
+   gestures and have no native child windows, and there is no digitizer, so SetGestureConfig answers done, GetWindow
+   no window and GetSystemMetrics (SM_DIGITIZER) no touch input. */
+int SetGestureConfig(void *hwnd, unsigned int reserved, unsigned int count, void *configs, unsigned int size)
+{
+	(void)hwnd; (void)reserved; (void)count; (void)configs; (void)size;
+	return 1;
+}
+
+void *GetWindow(void *hwnd, unsigned int command)
+{
+	(void)hwnd; (void)command;
+	return 0;
+}
+
+int GetSystemMetrics(int index)
+{
+	(void)index;
+	return 0;
 }

@@ -27,7 +27,7 @@ namespace GrapeCity.QuaveRen.Tests
 	/// </summary>
 	public class ViewerTests
 	{
-		private static MemoryStream SavedDocument(params string[] pageTexts)
+		internal static MemoryStream SavedDocument(params string[] pageTexts)
 		{
 			var stream = new MemoryStream();
 			using (var document = new SectionDocument("viewer"))
@@ -470,12 +470,12 @@ namespace GrapeCity.QuaveRen.Tests
 		/// What the viewer's RDLX report model does on a run (RdlReport.LoadImpl), from the step behind the engine's licence
 		/// check: its page renderer lays the report out on screen with interactivity and the document model shows that tree.
 		/// </summary>
-		private static IInteractiveDocument ShowOnScreen(Document.PageDocument document)
+		internal static IInteractiveDocument ShowOnScreen(Document.PageDocument document)
 		{
 			var assembly = typeof(SectionDocument).Assembly;
 			var rendererType = assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Rdlx.GraphicsRenderingExtension", true);
 			var renderer = (Extensibility.Rendering.IRenderingExtension)Activator.CreateInstance(rendererType, true);
-			var settings = new System.Collections.Specialized.NameValueCollection { ["Target"] = "Screen", ["Interactivity"] = "true" };
+			var settings = new System.Collections.Specialized.NameValueCollection { ["Target"] = "Screen", ["Interactivity"] = "true", ["Pagination"] = "true" };
 			Assert.Throws<System.ComponentModel.LicenseException>(() => document.Render(renderer, new Rendering.IO.MemoryStreamProvider(), settings));
 			var run = (Extensibility.Rendering.Components.IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
 				null, new[] { typeof(bool), typeof(bool) }, null).Invoke(document, new object[] { false, false });

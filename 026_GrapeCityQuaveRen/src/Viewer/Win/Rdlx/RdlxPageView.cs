@@ -33,8 +33,10 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
             //we have device-dependent offset. We want to work with device-independent offset.
             float offsetX = (float)(transform.OffsetX / dpi.Width * RdlxPage.TwipsPerInch);
             float offsetY = (float)(transform.OffsetY / dpi.Height * RdlxPage.TwipsPerInch);
-            // Replaces the device offset with the twip offset and keeps the scale and rotation.
-            transform.Translate(offsetX - transform.OffsetX, offsetY - transform.OffsetY, System.Drawing.Drawing2D.MatrixOrder.Append);
+            // Replaces the device offset with the twip offset and keeps the scale and rotation. GDI+ scales the world offset
+            // by the page unit set in RenderPage; libgdiplus (Mono, Unix) applies it in device pixels, so it stays there.
+            if (System.Environment.OSVersion.Platform != System.PlatformID.Unix)
+                transform.Translate(offsetX - transform.OffsetX, offsetY - transform.OffsetY, System.Drawing.Drawing2D.MatrixOrder.Append);
             graphics.Transform = transform;
             _renderingExtension.RenderPage(graphics, _index, (TargetDeviceKind)Device);
             // Restores the caller's transform and state after drawing.
