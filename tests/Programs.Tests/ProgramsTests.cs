@@ -154,11 +154,42 @@ public class ProgramsTests
         Assert.Equal(new[] { pdf }, Directory.GetFiles(folder));
     }
 
+    [System.Runtime.InteropServices.DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(IntPtr name);
+    [System.Runtime.InteropServices.DllImport("libX11.so.6")] static extern byte XKeysymToKeycode(IntPtr display, IntPtr keysym);
+    [System.Runtime.InteropServices.DllImport("libX11.so.6")] static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, long[] xevent);
+    [System.Runtime.InteropServices.DllImport("libX11.so.6")] static extern int XFlush(IntPtr display);
+    [System.Runtime.InteropServices.DllImport("libX11.so.6")] static extern IntPtr XDefaultRootWindow(IntPtr display);
+    [System.Runtime.InteropServices.DllImport("libX11.so.6")] static extern int XQueryTree(IntPtr display, IntPtr window, out IntPtr root, out IntPtr parent, out IntPtr children, out int count);
+
     [Fact]
-    public void ReportViewer_UnlicensedViewerEndsTheProgramBeforeItsFormShows()
+    public void ReportViewer_UnlicensedViewerShowsTheLicenceNoticeAndItsOkEndsTheProgram()
     {
-        // The example's form would stay open 60 seconds; unlicensed, the viewer's licence provider ends the program
-        // as the viewer is made (exit code 0), before the form shows.
-        Assert.Equal(0, RunMono("ReportViewer.exe", "\"" + Path.Combine(NewDir(), "report.rdf") + "\" 60", 45000));
+        // The example's form would stay open 60 seconds; unlicensed, the viewer's licence provider shows its notice as the
+        // viewer is made, before the form shows, and ends the program (exit code 0) when the notice's OK (focused) is pressed.
+        // The engine's gdi32 stand-in beside the program answers the viewer's user32 calls: no native call fails on the way.
+        var info = new ProcessStartInfo("mono", "\"" + Bin("ReportViewer.exe") + "\" \"" + Path.Combine(NewDir(), "report.rdf") + "\" 60") { UseShellExecute = false, RedirectStandardOutput = true };
+        using (var p = Process.Start(info))
+        {
+            var output = p.StandardOutput.ReadToEndAsync(); // where Mono prints a failure of the notice
+            var display = XOpenDisplay(IntPtr.Zero);
+            for (int i = 0; i < 45 && !p.WaitForExit(1000); i++)
+            {
+                // Return, pressed and released, sent to the display's top windows (an XKeyEvent: type, display, window, keycode,
+                // same screen); Mono's Windows Forms hands a key to its focused control, the notice's OK.
+                XQueryTree(display, XDefaultRootWindow(display), out _, out _, out var children, out var count);
+                for (int w = 0; w < count; w++)
+                    foreach (var type in new long[] { 2, 3 })
+                    {
+                        var window = System.Runtime.InteropServices.Marshal.ReadIntPtr(children, w * IntPtr.Size);
+                        XSendEvent(display, window, false, IntPtr.Zero, new long[24] { type, 0, 0, (long)display, (long)window, 0, 0, 0, 0, 0, (long)XKeysymToKeycode(display, (IntPtr)0xff0d) << 32, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0 });
+                    }
+                XFlush(display);
+            }
+            var ended = p.HasExited;
+            if (!ended) p.Kill();
+            Assert.True(ended, "ReportViewer.exe did not end");
+            Assert.Equal(0, p.ExitCode);
+            Assert.DoesNotContain("Exception", output.Result);
+        }
     }
 }
