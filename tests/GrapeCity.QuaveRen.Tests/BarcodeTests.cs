@@ -51,7 +51,9 @@ namespace GrapeCity.QuaveRen.Tests
 				using (var g = Graphics.FromImage(bitmap))
 				{
 					g.Clear(Color.White);
-					report.Document.Pages[0].Draw(g, new RectangleF(0, 0, 8.5f, 11f));
+					// Drawn at its own size (scale 1 both ways): with a printer the page takes its paper (A4 is 11.69 in high).
+					var page = report.Document.Pages[0];
+					page.Draw(g, new RectangleF(0, 0, page.Width, page.Height));
 				}
 				return bitmap;
 			}

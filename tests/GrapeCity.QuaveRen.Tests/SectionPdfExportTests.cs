@@ -27,6 +27,7 @@ namespace GrapeCity.QuaveRen.Tests
 			for (int i = 0; i < 60; i++)
 				table.Rows.Add("Customer " + i);
 			var report = new SectionReport { DataSource = table };
+			report.PageSettings.PaperKind = System.Drawing.Printing.PaperKind.Letter; // 9 in between the margins: 30 rows a page, whatever the printer's paper
 			report.Sections.Add(SectionType.Detail, "Detail");
 			var detail = report.Sections[0];
 			detail.Height = 0.3f;
