@@ -31,7 +31,8 @@ namespace GrapeCity.QuaveRen.Extensibility
 			{
 				if (ReferenceEquals(resourceMan, null))
 				{
-					var manager = new ResourceManager("GrapeCity.QuaveRen.Extensibility.Resources", typeof(Resources).Assembly);
+					// The table (.resx) is not in the sources: a name reads as its key (e.g. the virtual printer's paper "Letter").
+					var manager = new GrapeCity.QuaveRen.Rdl.AssemblyResources.KeyResourceManager("GrapeCity.QuaveRen.Extensibility.Resources", typeof(Resources).Assembly);
 					resourceMan = manager;
 				}
 				return resourceMan;
