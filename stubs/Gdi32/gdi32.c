@@ -1,7 +1,8 @@
 /* Stand-in for the gdi32.dll functions that the report engine and the spreadsheet library call under
    Mono, which maps gdi32 to libgdiplus; libgdiplus does not export them.
-   - GetDeviceCaps: the report engine's GDI+ page drawing (GraphicsExtensions.IsPrinter). The device
-     contexts handed out are bitmaps and screens, so the technology is a raster display at 96 dpi;
+   - GetDeviceCaps: the report engine's GDI+ page drawing (GraphicsExtensions.IsPrinter). A Graphics'
+     device context under Mono is libgdiplus' graphics itself: one drawn onto a PostScript or PDF
+     surface (Mono's printing on CUPS) is a raster printer, any other a raster display at 96 dpi;
      other capabilities are not known here and read as 0.
    - The text measuring of the spreadsheet library (GrapeCity.Native.WindowsGraphics): memory device
      contexts, fonts and the text extents and metrics of the selected font. The fonts are measured
@@ -23,12 +24,38 @@
 #define LOGPIXELSY 90
 #define DPI 96
 
+#define DT_RASPRINTER 2
+#define DC_MAGIC 0x44432020
+#define CAIRO_SURFACE_TYPE_PDF 1
+#define CAIRO_SURFACE_TYPE_PS 2
+
+/* libgdiplus' graphics begins with its back end (0: cairo) and its cairo context. */
+typedef struct { int backend; void *ct; } GraphicsHead;
+
+static int IsPrinterGraphics(void *hdc)
+{
+	static void *(*target)(void *);
+	static int (*type)(void *);
+	GraphicsHead *head = hdc;
+	int surface;
+	if (hdc == NULL || *(int *)hdc == DC_MAGIC || head->backend != 0 || head->ct == NULL)
+		return 0;
+	if (type == NULL)
+	{
+		void *cairo = dlopen("libcairo.so.2", RTLD_LAZY);
+		if (cairo == NULL || (*(void **)&target = dlsym(cairo, "cairo_get_target")) == NULL
+			|| (*(void **)&type = dlsym(cairo, "cairo_surface_get_type")) == NULL)
+			return 0;
+	}
+	surface = type(target(head->ct));
+	return surface == CAIRO_SURFACE_TYPE_PS || surface == CAIRO_SURFACE_TYPE_PDF;
+}
+
 int GetDeviceCaps(void *hdc, int index)
 {
-	(void)hdc;
 	if (index == LOGPIXELSX || index == LOGPIXELSY)
 		return DPI;
-	return index == TECHNOLOGY ? DT_RASDISPLAY : 0;
+	return index == TECHNOLOGY ? (IsPrinterGraphics(hdc) ? DT_RASPRINTER : DT_RASDISPLAY) : 0;
 }
 
 typedef uint16_t WCHAR;
@@ -43,7 +70,6 @@ typedef struct {
 } TEXTMETRICA;
 
 #define FONT_MAGIC 0x464f4e54
-#define DC_MAGIC 0x44432020
 #define UNIT_PIXEL 2
 #define MEASURE_TRAILING_SPACES 0x800
 

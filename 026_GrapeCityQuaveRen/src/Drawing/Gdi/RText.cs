@@ -615,7 +615,7 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 			addLineAction();
 			currentLine.IsParaStart = true;
 
-			float fontHeight = font.GetHeight(cache.Graphics);
+			float fontHeight = GetFontHeight(cache, font);
 			int tabsCount = 0;
 			bool singleLineFilled = false;
 			while (curText < textLength)
@@ -1268,7 +1268,7 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 			var backColorBrush = new SolidBrush(BackColor);
 			Font txtFont = Font;
 
-			float charHeight = txtFont.GetHeight(cache.Graphics);
+			float charHeight = GetFontHeight(cache, txtFont);
 
 			float emHeight = txtFont.FontFamily.GetEmHeight(txtFont.Style);
 			float lineSpacing = txtFont.FontFamily.GetLineSpacing(txtFont.Style);
@@ -2278,6 +2278,9 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 		}
 
 		internal float GetEffectiveDpiX(GraphicsCache cache) => _printing ? PrintingDeviceXAndY : cache.DpiX;
+
+		// On a printer the line height is in hundredths of an inch too, whatever page unit its graphics has.
+		private float GetFontHeight(GraphicsCache cache, Font font) => _printing ? font.GetHeight(PrintingDeviceXAndY) : font.GetHeight(cache.Graphics);
 
 		internal float GetEffectiveDpiY(GraphicsCache cache) => _printing ? PrintingDeviceXAndY : cache.DpiY;
 

@@ -1,0 +1,129 @@
+using System;
+using System.Diagnostics;
+using System.Drawing.Printing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using GrapeCity.QuaveRen.Document;
+using GrapeCity.QuaveRen.Document.Section;
+using GrapeCity.QuaveRen.SectionReportModel;
+using GrapeCity.Viewer.Common;
+using GrapeCity.Viewer.Common.Model;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	using DocumentFormat = GrapeCity.Viewer.Common.DocumentFormat;
+
+	/// <summary>
+	/// Print jobs on the machine's printer, a CUPS PDF printer (.ci/run sets it up as the default): each job lands as a
+	/// PDF in ~/PDF, read back with pdftotext. Mono hands CUPS no job title (every job is "Untitled"), so a job's PDF is
+	/// found by a text only it holds. With no printer the jobs fail as the code does, and the tests say why.
+	/// </summary>
+	public class PrintJobTests
+	{
+		private static readonly string Spool = Path.Combine(Environment.GetEnvironmentVariable("HOME") ?? "/root", "PDF");
+
+		private static void RequirePrinter() =>
+			Assert.True(new PrinterSettings().IsValid, "no printer is installed: .ci/run sets up the CUPS PDF printer (cupsd running, queue PDF the default)");
+
+		private static string[] Printed() => Directory.Exists(Spool) ? Directory.GetFiles(Spool, "*.pdf") : new string[0];
+
+		/// <summary>The pages' texts of the PDF, not among <paramref name="before"/>, that holds <paramref name="marker"/>.</summary>
+		private static string[] PrintedPages(string[] before, string marker)
+		{
+			for (var i = 0; i < 120; i++)
+			{
+				foreach (var pdf in Printed().Except(before).Select(f => new FileInfo(f)))
+					{
+						var info = new ProcessStartInfo("pdftotext", "-layout \"" + pdf.FullName + "\" -") { UseShellExecute = false, RedirectStandardOutput = true };
+						string text;
+						using (var process = Process.Start(info))
+							text = process.StandardOutput.ReadToEnd();
+						if (text.Contains(marker))
+							return text.Split('\f').Where((page, index) => index < text.Split('\f').Length - 1).ToArray();
+					}
+				Thread.Sleep(250);
+			}
+			throw new Xunit.Sdk.XunitException("no PDF holding '" + marker + "' appeared in " + Spool + " within 30 s");
+		}
+
+		/// <summary>The 3-page section report of SectionReportTests (60 rows), its page header titled with the marker; 6 in wide, so a page fits A4 and Letter.</summary>
+		private static SectionDocument RunReport(string marker)
+		{
+			var report = SectionReportTests.MakeReport();
+			report.PrintWidth = 6f;
+			report.Sections.Cast<Section>().First(s => s.Type == SectionType.PageHeader).Controls.OfType<Label>().Single().Text = marker;
+			report.DataSource = SectionReportTests.Orders(60);
+			SectionReportTests.RunBehindLicenceCheck(report);
+			Assert.Equal(3, report.Document.Pages.Count);
+			return report.Document;
+		}
+
+		private static void AssertPage(string page, int number, int firstRow, int lastRow)
+		{
+			Assert.Contains("Page " + number + " of 3", page);
+			Assert.Contains("Customer " + firstRow + " ", page);
+			Assert.Contains("Customer " + lastRow + " ", page);
+			Assert.DoesNotContain("Customer " + (firstRow - 1) + " ", page);
+			Assert.DoesNotContain("Customer " + (lastRow + 1) + " ", page);
+		}
+
+		[Fact]
+		public void SectionDocumentPrintsEachPageWithItsRows()
+		{
+			// PrintExtension.Print(SectionDocument): the document's own Printer, no dialogs, on this thread.
+			RequirePrinter();
+			var marker = "Section print " + Guid.NewGuid().ToString("N").Substring(0, 8);
+			var document = RunReport(marker);
+			var before = Printed();
+			Assert.True(document.Print(false, false, false));
+
+			var pages = PrintedPages(before, marker);
+			Assert.Equal(3, pages.Length);
+			AssertPage(pages[0], 1, 0, 29);
+			Assert.Contains("West", pages[1]);
+			AssertPage(pages[2], 3, 59, 59);
+		}
+
+		[Fact]
+		public void ViewerPrintServicePrintsTheOpenDocumentAndAPageRange()
+		{
+			// The viewer's Print: its application context's IPrintService prints the viewer model's document (a saved
+			// section document opened in the viewer's RDF report model) through the document's Printer.
+			RequirePrinter();
+			var marker = "Viewer print " + Guid.NewGuid().ToString("N").Substring(0, 8);
+			var saved = new MemoryStream();
+			RunReport(marker).Save(saved);
+			saved.Position = 0;
+
+			var viewerModel = new ViewerModel();
+			var contextType = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.WindowsApplicationContext", true);
+			var context = (IApplicationContext)contextType.GetMethod("CreateViewerContext").Invoke(null, new object[] { viewerModel });
+			var report = context.CreateReport(DocumentFormat.Rdf);
+			report.Load(new StreamDocumentLoader(saved, DocumentFormat.Rdf));
+			viewerModel.Report = report;
+			report.Run.Execute(null);
+			for (var i = 0; i < 200 && (report.LoadState != LoadState.Completed || viewerModel.Document.PageCount != 3); i++)
+				Thread.Sleep(25);
+			var service = context.ServiceContainer.GetService<IPrintService>();
+
+			var before = Printed();
+			Assert.True(service.Print(viewerModel.Document, viewerModel.Report, context, false, false, false));
+			var pages = PrintedPages(before, marker);
+			Assert.Equal(3, pages.Length);
+			AssertPage(pages[1], 2, 30, 58);
+
+			// The print dialog's page range, set on the document's printer: only page 2 prints.
+			var printer = ((SectionDocument)viewerModel.Document.GetType().GetProperty("Document", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(viewerModel.Document)).Printer;
+			printer.PrinterSettings.PrintRange = PrintRange.SomePages;
+			printer.PrinterSettings.FromPage = 2;
+			printer.PrinterSettings.ToPage = 2;
+			before = Printed();
+			Assert.True(service.Print(viewerModel.Document, viewerModel.Report, context, false, false, false));
+			var range = PrintedPages(before, marker);
+			AssertPage(Assert.Single(range), 2, 30, 58);
+		}
+	}
+}
