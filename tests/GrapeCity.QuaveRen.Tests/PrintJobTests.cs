@@ -125,5 +125,64 @@ namespace GrapeCity.QuaveRen.Tests
 			var range = PrintedPages(before, marker);
 			AssertPage(Assert.Single(range), 2, 30, 58);
 		}
+
+		[Fact]
+		public void PageReportPrintsOnePageForEachReportPage()
+		{
+			// A table over CSV grouped by customer, a page break after each group: 2 pages. PrintExtension.Print(PageDocument)
+			// is refused unlicensed (the engine's Render); behind that check its next steps run: the page renderer lays the
+			// run out for paper, the RDLX document model holds the layout, and the viewer's print service prints it.
+			RequirePrinter();
+			var tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+			var dir = Path.Combine(Path.GetTempPath(), "print-rdlx-" + tag);
+			Directory.CreateDirectory(dir);
+			File.WriteAllText(Path.Combine(dir, "orders.csv"), "Customer,Amount\r\nAlice" + tag + ",10\r\nBob" + tag + ",25\r\nBob" + tag + ",5\r\n");
+			File.WriteAllText(Path.Combine(dir, "Orders.rdlx"), PageReportRunTests.Rdlx.Replace("<Width>6.5in</Width>", "<Width>6.5in</Width><PageWidth>8.5in</PageWidth><PageHeight>11in</PageHeight>"));
+			using (var pageReport = new PageReport(new FileInfo(Path.Combine(dir, "Orders.rdlx"))))
+			{
+				pageReport.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
+				var document = pageReport.Document;
+				Assert.Throws<System.ComponentModel.LicenseException>(() => document.Print(false, false, false));
+
+				var assembly = typeof(SectionDocument).Assembly;
+				var rendererType = assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Rdlx.GraphicsRenderingExtension", true);
+				var renderer = (Extensibility.Rendering.IRenderingExtension)Activator.CreateInstance(rendererType, true);
+				var settings = new System.Collections.Specialized.NameValueCollection { { "Target", "Paper" }, { "ImageType", "EMF" },
+					{ "ObtainLayoutOnly", "true" }, { "Interactivity", "true" }, { "PrintLayoutMode", "OneLogicalPageOnSinglePhysicalPage" }, { "Pagination", "on" } };
+				var run = (Extensibility.Rendering.Components.IReport)typeof(PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(document, new object[] { false, false });
+				renderer.Render(run, new Rendering.IO.MemoryStreamProvider(), settings);
+				var tree = (Extensibility.Layout.ILayoutTree)rendererType.GetProperty("LayoutTree").GetValue(renderer);
+				var model = (DocumentModel)Activator.CreateInstance(assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Rdlx.RdlxDocumentModel", true), document, renderer);
+				model.GetType().GetMethod("SetLayoutTree").Invoke(model, new object[] { tree });
+				model.PageCount = model.TotalPageCount = tree.PageCount;
+				var report = (ReportModelBase)Activator.CreateInstance(assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Rdlx.RdlReport", true), document, false);
+				var adapter = Activator.CreateInstance(assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Printing.RdlxDocumentModelPrintAdapter", true), model, report);
+				var print = assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Printing.PrintImpl", true).GetMethods(BindingFlags.Static | BindingFlags.NonPublic)
+					.Single(m => m.Name == "Print" && m.GetParameters().Length == 7);
+
+				var before = Printed();
+				Assert.True((bool)print.Invoke(null, new[] { adapter, false, false, false, false, false, null }));
+				var pages = PrintedPages(before, "Alice" + tag);
+				Assert.Equal(2, pages.Length);
+				Assert.Contains("Alice" + tag, pages[0]);
+				Assert.Contains("20", pages[0]);
+				Assert.DoesNotContain("Bob" + tag, pages[0]);
+				Assert.Contains("Bob" + tag, pages[1]);
+				Assert.Contains("30", pages[1]);
+			}
+		}
+
+		[Fact]
+		public void PageReportWithoutPageSizePrintsOnTheLocalesPaper()
+		{
+			// A report that names no page size: its printer gets the locale's default paper (Letter or A4), not 0 x 0,
+			// on which the printer's page tiling never ends.
+			using (var pageReport = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
+			{
+				var paper = pageReport.Document.Printer.PaperSize;
+				Assert.True(paper.Width >= 827 && paper.Height >= 1100, "paper " + paper);
+			}
+		}
 	}
 }

@@ -139,12 +139,6 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
                 if (ppea == null || ppea.Graphics == null)
                     return;
 
-                // Hundredths of an inch, as a printer's Display unit is, given as points scaled by
-                // 0.72: Mono's printer graphics (libgdiplus on a PostScript surface) scale clips in
-                // Display units by 0.72 a second time, which cuts away every line of text.
-                ppea.Graphics.PageUnit = GraphicsUnit.Point;
-                ppea.Graphics.ScaleTransform(0.72f, 0.72f);
-
                 if (_hardMarginX > 0 || _hardMarginY > 0)
                 {
                     float dx = _hardMarginX;

@@ -7,6 +7,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
 	using Document.Section;
 	using GrapeCity.Viewer.Common;
 	using GrapeCity.Viewer.Common.Model.PageSetup;
+	using GrapeCity.QuaveRen.Drawing.Gdi;
 
 	/// <summary>
 	/// Page view over a stored report page; the draw options fixed at creation decide whether page
@@ -66,7 +67,21 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
 		{
 			// Draws into a rectangle the size of the page from the origin with scale 1 on both
 			// axes, so any zoom must already be set on the graphics transform.
+			// A printer's hundredths of an inch (Display) are drawn as points scaled by 0.72: Mono's
+			// printer graphics (libgdiplus on a PostScript surface) scale clips in Display units by
+			// 0.72 a second time, which cuts away every line of text.
+			var unit = graphics.PageUnit;
+			var transform = graphics.Transform;
+			if (unit == GraphicsUnit.Display && graphics.IsPrinter())
+			{
+				var points = transform.Clone();
+				points.Scale(0.72f, 0.72f, MatrixOrder.Append);
+				graphics.PageUnit = GraphicsUnit.Point;
+				graphics.Transform = points;
+			}
 			_page.Draw(graphics, new RectangleF(PointF.Empty, _page.Size), TextRenderingHint.SystemDefault, 1, 1, _options);
+			graphics.PageUnit = unit;
+			graphics.Transform = transform;
 		}
 
 		public Orientation? Orientation
