@@ -164,13 +164,11 @@ namespace GrapeCity.QuaveRen.Tests
 				var before = Printed();
 				Assert.True((bool)print.Invoke(null, new[] { adapter, false, false, false, false, false, null }));
 				var pages = PrintedPages(before, "Alice" + tag);
-				// One sheet a report page, each with its group. Under Mono the table's other cells (sums, detail lines) are
-				// still lost on the printer's graphics (README: printing), so only the group's customer is read back.
+				// One sheet a report page, each with its group: the customer and its sum, then its lines (amount x 2).
 				Assert.Equal(2, pages.Length);
-				Assert.Contains("Alice" + tag, pages[0]);
+				Assert.Matches("Alice" + tag + @" +10\s[\s\S]*Line +20\s", pages[0]);
 				Assert.DoesNotContain("Bob" + tag, pages[0]);
-				Assert.Contains("Bob" + tag, pages[1]);
-				Assert.DoesNotContain("Alice" + tag, pages[1]);
+				Assert.Matches("Bob" + tag + @" +30\s[\s\S]*Line +50\s+Line +10\s", pages[1]);
 			}
 		}
 

@@ -269,7 +269,10 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gdi.Canvases
             var scaleX = 1f;
             var scaleY = 1f;
             var unitsPerInch = _twipsPerInch / TwipsPerUnit(state.Graphics);
-            state.Graphics.PageUnit = GraphicsUnit.Pixel;
+            // Off Windows a printer's graphics (libgdiplus on a PostScript surface) place text given
+            // in pixels as if in points: there the text is drawn in points.
+            var points = !GraphicsCanvasFactory.IsWindows && state.Graphics.IsPrinter();
+            state.Graphics.PageUnit = points ? GraphicsUnit.Point : GraphicsUnit.Pixel;
             state.Graphics.PageScale = 1f;
             // When the page is not already pixels at scale 1, scaleX and scaleY map one page unit
             // to pixels. In twips at scale 1 and 96 DPI, unitsPerInch is 1440 and scaleX is 96 * 1
@@ -277,8 +280,8 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gdi.Canvases
             // kept as they were.
             if (originalPageUnit != GraphicsUnit.Pixel || originalPageScale != 1f)
             {
-                scaleX = state.Graphics.DpiX * originalPageScale / unitsPerInch;
-                scaleY = state.Graphics.DpiY * originalPageScale / unitsPerInch;
+                scaleX = (points ? 72f : state.Graphics.DpiX) * originalPageScale / unitsPerInch;
+                scaleY = (points ? 72f : state.Graphics.DpiY) * originalPageScale / unitsPerInch;
                 var elements = originalTransform.Elements;
                 state.Graphics.Transform = new Matrix(elements[0], elements[1], elements[2], elements[3], elements[4] * scaleX, elements[5] * scaleY);
             }

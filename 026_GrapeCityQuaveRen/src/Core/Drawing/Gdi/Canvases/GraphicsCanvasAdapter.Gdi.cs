@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Linq;
 using System.Numerics;
 using GrapeCity.QuaveRen.Drawing;
+using GrapeCity.QuaveRen.Drawing.Gdi;
 
 namespace GrapeCity.QuaveRen.Core.Drawing.Gdi.Canvases
 {
@@ -17,31 +18,35 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gdi.Canvases
 		public DpiScaledCanvas(Graphics graphics)
 		{
 			var scale = graphics.PageScale;
+			// A printer's graphics here (libgdiplus on a PostScript surface) clip and place text
+			// right only in points, the surface's own unit: there the canvas works in points.
+			var points = graphics.IsPrinter();
+			var dpi = points ? 72f : graphics.DpiX;
 			// Converts the current page unit and scale into a pixels-per-unit factor. For example
 			// Millimeter at PageScale 1 and 96 DPI gives 96 / 25.4, about 3.78. Pixel, Display and
 			// World leave the page scale as it is.
 			switch (graphics.PageUnit)
 			{
 				case GraphicsUnit.Inch:
-					scale *= graphics.DpiX;
+					scale *= dpi;
 					break;
 
 				case GraphicsUnit.Point:
-					scale = scale * graphics.DpiX / 72;
+					scale = scale * dpi / 72;
 					break;
 
 				case GraphicsUnit.Millimeter:
-					scale = scale * graphics.DpiX / 25.4f;
+					scale = scale * dpi / 25.4f;
 					break;
 
 				case GraphicsUnit.Document:
-					scale = scale * graphics.DpiX / 300;
+					scale = scale * dpi / 300;
 					break;
 			}
 			// The graphics is switched to plain pixels, so every coordinate passed through this
 			// wrapper must be multiplied by _scale before it reaches _canvas.
 			graphics.PageScale = 1.0f;
-			graphics.PageUnit = GraphicsUnit.Pixel;
+			graphics.PageUnit = points ? GraphicsUnit.Point : GraphicsUnit.Pixel;
 
 			_canvas = new GdiCanvas(graphics);
 			_scale = scale;
