@@ -67,12 +67,12 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
 		{
 			// Draws into a rectangle the size of the page from the origin with scale 1 on both
 			// axes, so any zoom must already be set on the graphics transform.
-			// A printer's hundredths of an inch (Display) are drawn as points scaled by 0.72: Mono's
-			// printer graphics (libgdiplus on a PostScript surface) scale clips in Display units by
-			// 0.72 a second time, which cuts away every line of text.
+			// Off Windows a printer's hundredths of an inch (Display) are drawn as points scaled by
+			// 0.72: there the printer's graphics (libgdiplus on a PostScript surface) scale clips in
+			// Display units by 0.72 a second time, which cuts away every line of text.
 			var unit = graphics.PageUnit;
 			var transform = graphics.Transform;
-			if (unit == GraphicsUnit.Display && graphics.IsPrinter())
+			if (unit == GraphicsUnit.Display && !GraphicsCanvasFactory.IsWindows && graphics.IsPrinter())
 			{
 				var points = transform.Clone();
 				points.Scale(0.72f, 0.72f, MatrixOrder.Append);
