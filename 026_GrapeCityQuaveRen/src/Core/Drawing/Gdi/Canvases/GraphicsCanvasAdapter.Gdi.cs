@@ -42,6 +42,11 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gdi.Canvases
 				case GraphicsUnit.Document:
 					scale = scale * dpi / 300;
 					break;
+
+				// A printer's Display unit is a hundredth of an inch.
+				case GraphicsUnit.Display when points:
+					scale = scale * dpi / 100;
+					break;
 			}
 			// The graphics is switched to plain pixels, so every coordinate passed through this
 			// wrapper must be multiplied by _scale before it reaches _canvas.
