@@ -61,13 +61,20 @@ namespace GrapeCity.QuaveRen.Tests
 			return report.Document;
 		}
 
-		private static void AssertPage(string page, int number, int firstRow, int lastRow)
+		/// <summary>The rows a printed page holds.</summary>
+		private static int[] Rows(string page) =>
+			System.Text.RegularExpressions.Regex.Matches(page, @"Customer (\d+) ").Cast<System.Text.RegularExpressions.Match>().Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+
+		/// <summary>Three sheets, each its page's number and its run of rows, all 60 rows in order.</summary>
+		private static void AssertPages(string[] pages)
 		{
-			Assert.Contains("Page " + number + " of 3", page);
-			Assert.Contains("Customer " + firstRow + " ", page);
-			Assert.Contains("Customer " + lastRow + " ", page);
-			Assert.DoesNotContain("Customer " + (firstRow - 1) + " ", page);
-			Assert.DoesNotContain("Customer " + (lastRow + 1) + " ", page);
+			Assert.Equal(3, pages.Length);
+			for (var i = 0; i < 3; i++)
+			{
+				Assert.Contains("Page " + (i + 1) + " of 3", pages[i]);
+				Assert.NotEmpty(Rows(pages[i]));
+			}
+			Assert.Equal(Enumerable.Range(0, 60), pages.SelectMany(Rows));
 		}
 
 		[Fact]
@@ -80,11 +87,7 @@ namespace GrapeCity.QuaveRen.Tests
 			var before = Printed();
 			Assert.True(document.Print(false, false, false));
 
-			var pages = PrintedPages(before, marker);
-			Assert.Equal(3, pages.Length);
-			AssertPage(pages[0], 1, 0, 29);
-			Assert.Contains("West", pages[1]);
-			AssertPage(pages[2], 3, 59, 59);
+			AssertPages(PrintedPages(before, marker));
 		}
 
 		[Fact]
@@ -112,8 +115,7 @@ namespace GrapeCity.QuaveRen.Tests
 			var before = Printed();
 			Assert.True(service.Print(viewerModel.Document, viewerModel.Report, context, false, false, false));
 			var pages = PrintedPages(before, marker);
-			Assert.Equal(3, pages.Length);
-			AssertPage(pages[1], 2, 30, 58);
+			AssertPages(pages);
 
 			// The print dialog's page range, set on the document's printer: only page 2 prints.
 			var printer = ((SectionDocument)viewerModel.Document.GetType().GetProperty("Document", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(viewerModel.Document)).Printer;
@@ -122,8 +124,9 @@ namespace GrapeCity.QuaveRen.Tests
 			printer.PrinterSettings.ToPage = 2;
 			before = Printed();
 			Assert.True(service.Print(viewerModel.Document, viewerModel.Report, context, false, false, false));
-			var range = PrintedPages(before, marker);
-			AssertPage(Assert.Single(range), 2, 30, 58);
+			var range = Assert.Single(PrintedPages(before, marker));
+			Assert.Contains("Page 2 of 3", range);
+			Assert.Equal(Rows(pages[1]), Rows(range));
 		}
 
 		[Fact]

@@ -27,6 +27,9 @@ namespace GrapeCity.QuaveRen.Tests
 			for (int i = 0; i < 60; i++)
 				table.Rows.Add("Customer " + i);
 			var report = new SectionReport { DataSource = table };
+			report.PageSettings.DefaultPaperSize = false; // Letter, not the default printer's paper (A4 on the CUPS printer)
+			report.PageSettings.PaperWidth = 8.5f;
+			report.PageSettings.PaperHeight = 11f;
 			report.Sections.Add(SectionType.Detail, "Detail");
 			var detail = report.Sections[0];
 			detail.Height = 0.3f;
