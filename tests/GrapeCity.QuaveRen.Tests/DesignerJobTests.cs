@@ -208,24 +208,41 @@ namespace GrapeCity.QuaveRen.Tests
 		/// <summary>
 		/// The sample program (095) starts: its form makes the Designer first and, unlicensed, the Designer's
 		/// licence notice opens (modal) and holds the program, which neither fails nor ends; closing the notice
-		/// would end it, as the code does. The notice can't stay open inside the test host (Mono's X11 driver), so
-		/// the program runs in its own process and is ended here.
+		/// (Enter, the notice's OK button) ends it as the code does, with exit code 0 and nothing thrown. The notice
+		/// can't stay open inside the test host (Mono's X11 driver), so the program runs in its own process.
 		/// </summary>
 		[Fact]
-		public void SampleProgramStartsAndTheUnlicensedNoticeHoldsIt()
+		public void SampleProgramHeldByTheUnlicensedNoticeEndsCleanlyWhenItCloses()
 		{
 			var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GrapeCity.QuaveRen.Samples.EndUserDesigner.exe");
 			var info = new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\"") { UseShellExecute = false, RedirectStandardError = true };
 			using (var program = System.Diagnostics.Process.Start(info))
 			{
-				var exited = program.WaitForExit(10000);
-				if (!exited)
+				var held = !program.WaitForExit(10000);
+				if (held)
+				{
+					// The notice holds the X input focus: a key pressed on the display reaches it.
+					var display = XOpenDisplay(null);
+					var enter = XKeysymToKeycode(display, (UIntPtr)0xff0d);
+					XTestFakeKeyEvent(display, enter, true, UIntPtr.Zero);
+					XTestFakeKeyEvent(display, enter, false, UIntPtr.Zero);
+					XCloseDisplay(display);
+				}
+				var ended = program.WaitForExit(20000);
+				if (!ended)
 					program.Kill();
 				var errors = program.StandardError.ReadToEnd();
-				Assert.False(exited, errors);
+				Assert.True(held, errors);
+				Assert.True(ended, "The program did not end when its licence notice closed. " + errors);
 				// Mono's X11 driver may warn about the X locale; an exception is what must not show.
 				Assert.DoesNotContain("Exception", errors);
+				Assert.Equal(0, program.ExitCode);
 			}
 		}
+
+		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern IntPtr XOpenDisplay(string name);
+		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern byte XKeysymToKeycode(IntPtr display, UIntPtr keysym);
+		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern int XCloseDisplay(IntPtr display);
+		[System.Runtime.InteropServices.DllImport("libXtst.so.6")] private static extern int XTestFakeKeyEvent(IntPtr display, uint keycode, bool isPress, UIntPtr delay);
 	}
 }

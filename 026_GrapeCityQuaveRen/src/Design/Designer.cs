@@ -397,7 +397,8 @@ namespace GrapeCity.QuaveRen.Design
                 _selection = null;
             }
             base.Dispose(disposing);
-            Application.DoEvents();
+            if (disposing)
+                Application.DoEvents();
         }
 
         #endregion
