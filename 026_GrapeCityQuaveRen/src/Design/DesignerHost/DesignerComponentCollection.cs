@@ -33,9 +33,9 @@ namespace GrapeCity.QuaveRen.Design.DesignerHost
 				// A null or empty name returns the root component.
 				if (string.IsNullOrEmpty(name))
 					return _host.RootComponent;
-				// A missing name or a non-ISite entry yields null.
-				var site = _host.Sites[name] as ISite;
-				return site != null ? site.Component : null;
+				// A missing name yields null.
+				ISite site;
+				return _host.Sites.TryGetValue(name, out site) ? site.Component : null;
 			}
 		}
 

@@ -134,6 +134,11 @@ namespace GrapeCity.QuaveRen.Design.DesignerHost
 			{
 				OnComponentChanging(component, null);
 				Remove(component);
+				// A section report control destroyed here (the undo of its add) leaves its section too.
+				var control = component as SectionReportModel.ARControl;
+#pragma warning disable 618
+				control?.m_parentControls?.RemoveNoDestroy(control);
+#pragma warning restore 618
 				component.Dispose();
 				OnComponentChanged(component, null, null, null);
 				transaction.Commit();

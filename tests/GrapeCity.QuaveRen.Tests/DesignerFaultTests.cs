@@ -1,0 +1,55 @@
+using System;
+using System.ComponentModel.Design;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GrapeCity.QuaveRen.Design;
+using GrapeCity.QuaveRen.SectionReportModel;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	/// <summary>Faults found by use in the section designer and the section report (issue 49).</summary>
+	public class DesignerFaultTests
+	{
+		/// <summary>
+		/// A label dropped from the toolbox in a designer transaction (as the section surface adds it): the section designer's undo takes it off the
+		/// host and out of its section (and so out of the saved .rpx), and redo puts it back in both.
+		/// </summary>
+		[Fact]
+		public void UndoTakesAnAddedLabelOutOfItsSectionAndRedoPutsItBack()
+		{
+			var asm = typeof(Designer).Assembly;
+			var host = DesignerJobTests.NewHost();
+			DesignerJobTests.Load(host, Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.EndUserDesignerLoader", true)));
+			var report = Assert.IsType<SectionReport>(host.RootComponent);
+			((IServiceContainer)host).AddService(typeof(System.ComponentModel.Design.Serialization.ComponentSerializationService),
+				Activator.CreateInstance(Type.GetType("System.ComponentModel.Design.Serialization.CodeDomComponentSerializationService, System.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", true), host));
+			var engine = Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ArUndoEngineImpl", true), host);
+			var undo = (UndoManager)Activator.CreateInstance(typeof(UndoManager), BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { engine }, null);
+			var detail = report.Sections.Cast<Section>().Single(s => s is Detail);
+			// As the section surface drops a toolbox item: the add is one change of the section's Controls.
+			var changes = (IComponentChangeService)host;
+			var controls = System.ComponentModel.TypeDescriptor.GetProperties(detail)["Controls"];
+			using (var transaction = host.CreateTransaction("Add label"))
+			{
+				var added = new System.Drawing.Design.ToolboxItem(typeof(Label)).CreateComponents(host);
+				changes.OnComponentChanging(detail, controls);
+				detail.Controls.Add((ARControl)added.Single());
+				changes.OnComponentChanged(detail, controls, null, null);
+				transaction.Commit();
+			}
+			var name = detail.Controls.OfType<Label>().Single().Name;
+
+			undo.Undo();
+			Assert.Null(host.Container.Components[name]);
+			Assert.Empty(detail.Controls.OfType<Label>());
+			var file = Path.Combine(Path.GetTempPath(), "desfault-" + Guid.NewGuid().ToString("N") + ".rpx");
+			report.SaveLayout(file);
+			Assert.DoesNotContain(name, File.ReadAllText(file));
+
+			undo.Redo();
+			Assert.Same(host.Container.Components[name], detail.Controls.OfType<Label>().Single());
+		}
+	}
+}
