@@ -219,16 +219,21 @@ namespace GrapeCity.QuaveRen.Tests
 			using (var program = System.Diagnostics.Process.Start(info))
 			{
 				var held = !program.WaitForExit(10000);
-				if (held)
+				var display = XOpenDisplay(IntPtr.Zero);
+				for (var i = 0; held && i < 20 && !program.WaitForExit(1000); i++)
 				{
-					// The notice holds the X input focus: a key pressed on the display reaches it.
-					var display = XOpenDisplay(null);
-					var enter = XKeysymToKeycode(display, (UIntPtr)0xff0d);
-					XTestFakeKeyEvent(display, enter, true, UIntPtr.Zero);
-					XTestFakeKeyEvent(display, enter, false, UIntPtr.Zero);
-					XCloseDisplay(display);
+					// Return, pressed and released, sent to the display's top windows (an XKeyEvent: type, display, window,
+					// keycode, same screen); Mono's Windows Forms hands it to the focused control, the notice's OK.
+					XQueryTree(display, XDefaultRootWindow(display), out _, out _, out var children, out var count);
+					for (var w = 0; w < count; w++)
+						foreach (var type in new long[] { 2, 3 })
+						{
+							var window = System.Runtime.InteropServices.Marshal.ReadIntPtr(children, w * IntPtr.Size);
+							XSendEvent(display, window, false, IntPtr.Zero, new long[24] { type, 0, 0, (long)display, (long)window, 0, 0, 0, 0, 0, (long)XKeysymToKeycode(display, (IntPtr)0xff0d) << 32, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0 });
+						}
+					XFlush(display);
 				}
-				var ended = program.WaitForExit(20000);
+				var ended = program.HasExited;
 				if (!ended)
 					program.Kill();
 				var errors = program.StandardError.ReadToEnd();
@@ -240,9 +245,11 @@ namespace GrapeCity.QuaveRen.Tests
 			}
 		}
 
-		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern IntPtr XOpenDisplay(string name);
-		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern byte XKeysymToKeycode(IntPtr display, UIntPtr keysym);
-		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern int XCloseDisplay(IntPtr display);
-		[System.Runtime.InteropServices.DllImport("libXtst.so.6")] private static extern int XTestFakeKeyEvent(IntPtr display, uint keycode, bool isPress, UIntPtr delay);
+		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern IntPtr XOpenDisplay(IntPtr name);
+		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern byte XKeysymToKeycode(IntPtr display, IntPtr keysym);
+		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, long[] xevent);
+		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern int XFlush(IntPtr display);
+		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern IntPtr XDefaultRootWindow(IntPtr display);
+		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern int XQueryTree(IntPtr display, IntPtr window, out IntPtr root, out IntPtr parent, out IntPtr children, out int count);
 	}
 }
