@@ -51,5 +51,19 @@ namespace GrapeCity.QuaveRen.Tests
 			undo.Redo();
 			Assert.Same(host.Container.Components[name], detail.Controls.OfType<Label>().Single());
 		}
+
+		/// <summary>
+		/// An outside program (this test assembly: no friend of the engine, not signed with its key) that calls
+		/// RunAndSaveDocument unlicensed gets the licence error, and nothing is written.
+		/// </summary>
+		[Fact]
+		public void RunAndSaveDocumentRefusesAnUnlicensedOutsideCaller()
+		{
+			var report = new SectionReport();
+			report.Sections.Add(GrapeCity.QuaveRen.Document.Section.SectionType.Detail, "Detail");
+			var stream = new MemoryStream();
+			Assert.Throws<System.ComponentModel.LicenseException>(() => report.RunAndSaveDocument(stream));
+			Assert.Equal(0, stream.Length);
+		}
 	}
 }
