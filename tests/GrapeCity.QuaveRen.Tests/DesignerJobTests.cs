@@ -208,24 +208,48 @@ namespace GrapeCity.QuaveRen.Tests
 		/// <summary>
 		/// The sample program (095) starts: its form makes the Designer first and, unlicensed, the Designer's
 		/// licence notice opens (modal) and holds the program, which neither fails nor ends; closing the notice
-		/// would end it, as the code does. The notice can't stay open inside the test host (Mono's X11 driver), so
-		/// the program runs in its own process and is ended here.
+		/// (Enter, the notice's OK button) ends it as the code does, with exit code 0 and nothing thrown. The notice
+		/// can't stay open inside the test host (Mono's X11 driver), so the program runs in its own process.
 		/// </summary>
 		[Fact]
-		public void SampleProgramStartsAndTheUnlicensedNoticeHoldsIt()
+		public void SampleProgramHeldByTheUnlicensedNoticeEndsCleanlyWhenItCloses()
 		{
 			var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GrapeCity.QuaveRen.Samples.EndUserDesigner.exe");
 			var info = new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\"") { UseShellExecute = false, RedirectStandardError = true };
 			using (var program = System.Diagnostics.Process.Start(info))
 			{
-				var exited = program.WaitForExit(10000);
-				if (!exited)
+				var held = !program.WaitForExit(10000);
+				var display = XOpenDisplay(IntPtr.Zero);
+				for (var i = 0; held && i < 20 && !program.WaitForExit(1000); i++)
+				{
+					// Return, pressed and released, sent to the display's top windows (an XKeyEvent: type, display, window,
+					// keycode, same screen); Mono's Windows Forms hands it to the focused control, the notice's OK.
+					XQueryTree(display, XDefaultRootWindow(display), out _, out _, out var children, out var count);
+					for (var w = 0; w < count; w++)
+						foreach (var type in new long[] { 2, 3 })
+						{
+							var window = System.Runtime.InteropServices.Marshal.ReadIntPtr(children, w * IntPtr.Size);
+							XSendEvent(display, window, false, IntPtr.Zero, new long[24] { type, 0, 0, (long)display, (long)window, 0, 0, 0, 0, 0, (long)XKeysymToKeycode(display, (IntPtr)0xff0d) << 32, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0 });
+						}
+					XFlush(display);
+				}
+				var ended = program.HasExited;
+				if (!ended)
 					program.Kill();
 				var errors = program.StandardError.ReadToEnd();
-				Assert.False(exited, errors);
+				Assert.True(held, errors);
+				Assert.True(ended, "The program did not end when its licence notice closed. " + errors);
 				// Mono's X11 driver may warn about the X locale; an exception is what must not show.
 				Assert.DoesNotContain("Exception", errors);
+				Assert.Equal(0, program.ExitCode);
 			}
 		}
+
+		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern IntPtr XOpenDisplay(IntPtr name);
+		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern byte XKeysymToKeycode(IntPtr display, IntPtr keysym);
+		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, long[] xevent);
+		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern int XFlush(IntPtr display);
+		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern IntPtr XDefaultRootWindow(IntPtr display);
+		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern int XQueryTree(IntPtr display, IntPtr window, out IntPtr root, out IntPtr parent, out IntPtr children, out int count);
 	}
 }
