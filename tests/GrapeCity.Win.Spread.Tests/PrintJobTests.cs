@@ -1,7 +1,11 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.Drawing.Printing;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using FarPoint.Win.Spread;
@@ -90,6 +94,55 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void EveryPrintedPageIsDrawnAtTheFirstPagesPlaceAndSize()
+        {
+            string mark = "P" + new Random().Next(100000, 999999);
+            DateTime since = DateTime.UtcNow.AddSeconds(-1);
+            using (var spread = new RalraNo(LegacyBehaviors.None))
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.RowCount = 100;
+                sheet.ColumnCount = 10;
+                for (int r = 0; r < 100; r++)
+                    for (int c = 0; c < 10; c++)
+                        sheet.SetValue(r, c, r + c == 0 ? mark : "c" + r + "_" + c);
+                sheet.PrintInfo.Margin = new PrintMargin(50, 50, 50, 50, 0, 0);
+                Print(() => spread.PrintSheet(0));
+            }
+            string file = PrintedPdf(mark, since);
+            // the first word of each page (its first cell): xMin, yMin, xMax, yMax in points
+            string[] pages = Tool("pdftotext", "-bbox \"" + file + "\" -").Split(new[] { "<page " }, StringSplitOptions.None);
+            Assert.Equal(2, PageCount(file));
+            double[] First(int page)
+            {
+                Match word = Regex.Match(pages[page], "<word xMin=\"(.*?)\" yMin=\"(.*?)\" xMax=\".*?\" yMax=\"(.*?)\"");
+                return new[] { 1, 2, 3 }.Select(i => double.Parse(word.Groups[i].Value, CultureInfo.InvariantCulture)).ToArray();
+            }
+            double[] one = First(1);
+            for (int page = 2; page < pages.Length; page++)
+            {
+                double[] cell = First(page);
+                Assert.True(Math.Abs(cell[0] - one[0]) < 0.5 && Math.Abs(cell[1] - one[1]) < 0.5 && Math.Abs(cell[2] - cell[1] - (one[2] - one[1])) < 0.5,
+                    "page " + page + "'s first cell at (" + cell[0] + ", " + cell[1] + "), " + (cell[2] - cell[1]) + " pt high; page 1's at (" + one[0] + ", " + one[1] + "), " + (one[2] - one[1]));
+            }
+        }
+
+        /// <summary>The lines of text in a page image: the runs of pixel rows holding a dark pixel (the grid lines are light).</summary>
+        private static int TextLines(Bitmap image)
+        {
+            int lines = 0;
+            for (int y = 0, dark = 0, was = 0; y < image.Height; y++, was = dark, dark = 0)
+            {
+                for (int x = 0; x < image.Width && dark == 0; x++)
+                    if (image.GetPixel(x, y).GetBrightness() < 0.4f)
+                        dark = 1;
+                if (dark == 1 && was == 0)
+                    lines++;
+            }
+            return lines;
+        }
+
+        [Fact]
         public void ThePreviewDialogOpensOnThePrintersPages()
         {
             using (RalraNo spread = Grid("preview"))
@@ -109,6 +162,14 @@ namespace GrapeCity.Win.Spread.Tests
                         Application.DoEvents();
                     // paged on the printer's A4 paper as the printed job is (Letter would give three pages)
                     Assert.Equal(2, document.PageCount);
+                    // each page image (paged again as the dialog pages it) holds its rows' text in column A: 110 lines in all
+                    var images = new PreviewPrintController();
+                    document.PrintController = images;
+                    document.Print();
+                    int lines = 0;
+                    foreach (PreviewPageInfo page in images.GetPreviewPageInfo())
+                        lines += TextLines((Bitmap)page.Image);
+                    Assert.Equal(110, lines);
                     preview.Close();
                 }
             }

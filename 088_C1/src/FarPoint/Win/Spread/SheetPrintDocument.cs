@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Drawing.Printing;
 using FarPoint.Win.Spread.Model;
 
@@ -89,9 +90,15 @@ namespace FarPoint.Win.Spread
             PrintInfo info = sheet.PrintInfo;
             Graphics g = e.Graphics;
             float scale = Scale(info);
-            // hundredths of an inch drawn as points: Mono's printer surface clips a text's box in the wrong place in its Display unit
-            g.PageUnit = GraphicsUnit.Point;
-            g.ScaleTransform(0.72f, 0.72f);
+            // Mono hands one page's graphics on to the next: its unit, transform and clip are set back after the page
+            GraphicsState state = g.Save();
+            // hundredths of an inch drawn as points on a printer: Mono's printer surface clips a text's box in the wrong place
+            // in its Display unit, and its preview's bitmap clips a text's box in points
+            if (!PrintController.IsPreview)
+            {
+                g.PageUnit = GraphicsUnit.Point;
+                g.ScaleTransform(0.72f, 0.72f);
+            }
             g.TranslateTransform(e.PageBounds.X + info.Margin.Left, e.PageBounds.Y + info.Margin.Top);
             g.ScaleTransform(scale, scale);
             int width = 0, height = 0;
@@ -115,6 +122,7 @@ namespace FarPoint.Win.Spread
                     PaintCell(g, sheet, span.Row, span.Column, new Rectangle(sx, sy, w, h));
                 }
             }
+            g.Restore(state);
             e.HasMorePages = pageIndex < pages.Count;
         }
 
