@@ -175,8 +175,8 @@ internal class RunList<T0> : IEnumerable<TypedTextSpan<T0>>
     }
 
     /// <summary>
-    /// Every segment is re-applied through SetRegion on a cleared list, so runs end up re-split and
-    /// re-merged under the current rules.
+    /// Every segment is re-applied through SetRegion on a cleared list with rows and columns swapped,
+    /// as IntervalList.Rebuild does, so the runs then stand for rows and their segments for columns.
     /// </summary>
     public void Rebuild()
     {
@@ -186,7 +186,7 @@ internal class RunList<T0> : IEnumerable<TypedTextSpan<T0>>
         {
             foreach (TaggedSpan<T0> segment in run.Values)
             {
-                SetRegion(new CellRange4(segment.Start, run.Start, segment.Length, run.Length), segment.Tag);
+                SetRegion(new CellRange4(run.Start, segment.Start, run.Length, segment.Length), segment.Tag);
             }
         }
     }

@@ -18,12 +18,15 @@ namespace GrapeCity.Documents.Tests
             var workbook = new Workbook();
             workbook.Worksheets[0].Range["A1"].Value = "first";
             workbook.Worksheets.Add().Range["C5"].Value = "second";
+            // A sheet wider than it is tall: a 5-column header over 2 item rows.
+            workbook.Worksheets.Add().Range["A1:E3"].Value = new object[,] {
+                { "Code", "Name", "Unit", "Price", "Stock" }, { "P1", "Bolt", "pcs", 2.5, 10 }, { "P2", "Nut", "box", 4.25, 20 } };
             var options = new PrintOutOptions();
             var pages = new List<int>();
             options.PagePrinted += (s, e) => pages.Add(e.PageNumber);
             Exception refused = Record.Exception(() => workbook.PrintOut(options));
             Assert.False(refused is InvalidPrinterException, "No printer to print on (the CUPS PDF printer is set up by .ci/run): " + refused?.Message);
-            Assert.Equal(new[] { 1, 2 }, pages);
+            Assert.Equal(new[] { 1, 2, 3 }, pages);
             Assert.IsType<GrapeCity.Documents.OpenType.LicenseException>(refused);
             Assert.Equal("Invalid license key.", refused.Message);
         }

@@ -90,6 +90,25 @@ namespace GrapeCity.Documents.Tests
             Assert.Contains("Unlicensed copy", text);
         }
 
+        // PDF of a sheet wider than it is tall (a 5-column header over 2 item rows): every cell's text is on the page,
+        // read back with pdftotext.
+        [Fact]
+        public void WideSheetSavesAsPdf()
+        {
+            var workbook = new Workbook();
+            workbook.Worksheets[0].Range["A1:E3"].Value = new object[,] {
+                { "Code", "Name", "Unit", "Price", "Stock" }, { "P1", "Bolt", "pcs", 2.5, 10 }, { "P2", "Nut", "box", 4.25, 20 } };
+            string file = Path.GetTempFileName();
+            workbook.Save(file, SaveFileFormat.Pdf);
+            var info = new System.Diagnostics.ProcessStartInfo("pdftotext", "\"" + file + "\" -") { UseShellExecute = false, RedirectStandardOutput = true };
+            string text;
+            using (var tool = System.Diagnostics.Process.Start(info))
+                text = tool.StandardOutput.ReadToEnd();
+            File.Delete(file);
+            foreach (string cell in new[] { "Code", "Name", "Unit", "Price", "Stock", "P1", "Bolt", "pcs", "2.5", "10", "P2", "Nut", "box", "4.25", "20" })
+                Assert.Contains(cell, text);
+        }
+
         // A default formula (DefaultValue "=...") reads its relative references from its own cell,
         // as a plain formula does, and comes back from JSON (the sheet's defaultData).
         [Fact]
