@@ -103,7 +103,10 @@ namespace GrapeCity.Documents.Excel
         public EldeRaDocument n;
         public PrintScaling r;
 
-        public void i()
+        public void i() => this.PrintPages(this.RenderPage);
+
+        /// <summary>Prints the pages of n, each as renderPage gives its image, one a sheet.</summary>
+        internal void PrintPages(Func<int, System.Drawing.Image> renderPage)
         {
             int pageIndex = 0;
             using (var printDocument = new PrintDocument())
@@ -112,7 +115,7 @@ namespace GrapeCity.Documents.Excel
                 printDocument.DefaultPageSettings = this.q;
                 printDocument.PrintPage += (sender, e) =>
                 {
-                    using (System.Drawing.Image image = this.RenderPage(pageIndex))
+                    using (System.Drawing.Image image = renderPage(pageIndex))
                     {
                         // The graphics origin is the corner of the printable area.
                         System.Drawing.RectangleF bounds;
@@ -120,6 +123,8 @@ namespace GrapeCity.Documents.Excel
                         {
                             System.Drawing.RectangleF area = e.PageSettings.PrintableArea;
                             bounds = e.PageSettings.Landscape ? new System.Drawing.RectangleF(0, 0, area.Height, area.Width) : new System.Drawing.RectangleF(0, 0, area.Width, area.Height);
+                            // Mono gives no printable area (0 x 0): there the whole page is printable.
+                            if (bounds.IsEmpty) bounds = e.PageBounds;
                         }
                         else
                         {
