@@ -129,8 +129,10 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(Rows(pages[1]), Rows(range));
 		}
 
-		[Fact]
-		public void PageReportPrintsOnePageForEachReportPage()
+		[Theory]
+		[InlineData("<PageWidth>8.5in</PageWidth><PageHeight>11in</PageHeight>")]
+		[InlineData("")] // no page size: the printer's paper is the page the renderer lays out (8.5 x 11 in), not the locale's A4
+		public void PageReportPrintsOnePageForEachReportPage(string pageSize)
 		{
 			// A table over CSV grouped by customer, a page break after each group: 2 pages. PrintExtension.Print(PageDocument)
 			// is refused unlicensed (the engine's Render); behind that check its next steps run: the page renderer lays the
@@ -140,7 +142,7 @@ namespace GrapeCity.QuaveRen.Tests
 			var dir = Path.Combine(Path.GetTempPath(), "print-rdlx-" + tag);
 			Directory.CreateDirectory(dir);
 			File.WriteAllText(Path.Combine(dir, "orders.csv"), "Customer,Amount\r\nAlice" + tag + ",10\r\nBob" + tag + ",25\r\nBob" + tag + ",5\r\n");
-			File.WriteAllText(Path.Combine(dir, "Orders.rdlx"), PageReportRunTests.Rdlx.Replace("<Width>6.5in</Width>", "<Width>6.5in</Width><PageWidth>8.5in</PageWidth><PageHeight>11in</PageHeight>"));
+			File.WriteAllText(Path.Combine(dir, "Orders.rdlx"), PageReportRunTests.Rdlx.Replace("<Width>6.5in</Width>", "<Width>6.5in</Width>" + pageSize));
 			using (var pageReport = new PageReport(new FileInfo(Path.Combine(dir, "Orders.rdlx"))))
 			{
 				pageReport.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
@@ -172,18 +174,6 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Matches("Alice" + tag + @" +10\s[\s\S]*Line +20\s", pages[0]);
 				Assert.DoesNotContain("Bob" + tag, pages[0]);
 				Assert.Matches("Bob" + tag + @" +30\s[\s\S]*Line +50\s+Line +10\s", pages[1]);
-			}
-		}
-
-		[Fact]
-		public void PageReportWithoutPageSizePrintsOnTheLocalesPaper()
-		{
-			// A report that names no page size: its printer gets the locale's default paper (Letter or A4), not 0 x 0,
-			// on which the printer's page tiling never ends.
-			using (var pageReport = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
-			{
-				var paper = pageReport.Document.Printer.PaperSize;
-				Assert.True(paper.Width >= 827 && paper.Height >= 1100, "paper " + paper);
 			}
 		}
 	}

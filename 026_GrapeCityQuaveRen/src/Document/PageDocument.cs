@@ -543,10 +543,10 @@ namespace GrapeCity.QuaveRen.Document
 
                 // Report lengths are converted to hundredths of an inch, the unit PaperSize uses;
                 // for example 8.5 in is 12240 twips, which divided by 14.4 gives 850. A report that
-                // names no page size has the locale's default paper.
+                // names no page size is printed on the page it is laid out at (the renderer's default).
                 var report = _pageReport.Report;
-                var pageWidth = (int) Math.Round((report.PageWidth.IsUndefined ? Viewer.Win.Printing.PrintUtils.PageDefaultWidth : report.PageWidth).ToTwips() / LengthConversionExtensions.TWIPS_PER_HUNDREDTHS_OF_INCH);
-                var pageHeight = (int) Math.Round((report.PageHeight.IsUndefined ? Viewer.Win.Printing.PrintUtils.PageDefaultHeight : report.PageHeight).ToTwips() / LengthConversionExtensions.TWIPS_PER_HUNDREDTHS_OF_INCH);
+                var pageWidth = (int) Math.Round((report.PageWidth.IsUndefined ? Core.Rendering.Charts.ReportRenderer.PAGE_WIDTH_DEFAULT_VALUE : report.PageWidth).ToTwips() / LengthConversionExtensions.TWIPS_PER_HUNDREDTHS_OF_INCH);
+                var pageHeight = (int) Math.Round((report.PageHeight.IsUndefined ? Core.Rendering.Charts.ReportRenderer.PAGE_HEIGHT_DEFAULT_VALUE : report.PageHeight).ToTwips() / LengthConversionExtensions.TWIPS_PER_HUNDREDTHS_OF_INCH);
                 // Paper sizes are listed in portrait, so for landscape reports width and height
                 // are swapped back before matching; Landscape already tells the printer to rotate.
                 if (_pageReport.Report.PaperOrientation == PaperOrientation.Landscape)

@@ -52,8 +52,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		/// Undefined margins fall back to zero and undefined page size to 8.5in by 11in.
 		/// </summary>
 		private static readonly Length PAGE_MARGIN_DEFAULT_VALUE = Length.Zero;
-		private static readonly Length PAGE_WIDTH_DEFAULT_VALUE = new Length("8.5in");
-		private static readonly Length PAGE_HEIGHT_DEFAULT_VALUE = new Length("11in");
+		internal static readonly Length PAGE_WIDTH_DEFAULT_VALUE = new Length("8.5in");
+		internal static readonly Length PAGE_HEIGHT_DEFAULT_VALUE = new Length("11in");
 		private Func<bool, string> _messageGetter;
 		private string _trialMessageCache;
 		private string _proMessageCache;
