@@ -129,51 +129,97 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(Rows(pages[1]), Rows(range));
 		}
 
+		/// <summary>
+		/// PageReportRunTests' report (a table over CSV grouped by customer, a page break after each group), a page for each of
+		/// <paramref name="customers"/>. PrintExtension.Print(PageDocument) is refused unlicensed (the engine's Render); behind that
+		/// check the print's next steps run: the page renderer lays the run out for paper, the RDLX document model holds the layout,
+		/// beside the viewer's RdlReport.
+		/// </summary>
+		private static (DocumentModel model, ReportModelBase report) LayOutForPaper(string pageSize, string tag, params string[] customers)
+		{
+			var dir = Path.Combine(Path.GetTempPath(), "print-rdlx-" + tag);
+			Directory.CreateDirectory(dir);
+			File.WriteAllText(Path.Combine(dir, "orders.csv"), "Customer,Amount\r\n" + string.Concat(customers.Select(c => c + tag + ",10\r\n")));
+			File.WriteAllText(Path.Combine(dir, "Orders.rdlx"), PageReportRunTests.Rdlx.Replace("<Width>6.5in</Width>", "<Width>6.5in</Width>" + pageSize));
+			var pageReport = new PageReport(new FileInfo(Path.Combine(dir, "Orders.rdlx")));
+			pageReport.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
+			var document = pageReport.Document;
+			Assert.Throws<System.ComponentModel.LicenseException>(() => document.Print(false, false, false));
+
+			var assembly = typeof(SectionDocument).Assembly;
+			var rendererType = assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Rdlx.GraphicsRenderingExtension", true);
+			var renderer = (Extensibility.Rendering.IRenderingExtension)Activator.CreateInstance(rendererType, true);
+			var settings = new System.Collections.Specialized.NameValueCollection { { "Target", "Paper" }, { "ImageType", "EMF" },
+				{ "ObtainLayoutOnly", "true" }, { "Interactivity", "true" }, { "PrintLayoutMode", "OneLogicalPageOnSinglePhysicalPage" }, { "Pagination", "on" } };
+			var run = (Extensibility.Rendering.Components.IReport)typeof(PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+				null, new[] { typeof(bool), typeof(bool) }, null).Invoke(document, new object[] { false, false });
+			renderer.Render(run, new Rendering.IO.MemoryStreamProvider(), settings);
+			var tree = (Extensibility.Layout.ILayoutTree)rendererType.GetProperty("LayoutTree").GetValue(renderer);
+			var model = (DocumentModel)Activator.CreateInstance(assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Rdlx.RdlxDocumentModel", true), document, renderer);
+			model.GetType().GetMethod("SetLayoutTree").Invoke(model, new object[] { tree });
+			model.PageCount = model.TotalPageCount = tree.PageCount;
+			Assert.Equal(customers.Distinct().Count(), tree.PageCount);
+			var report = (ReportModelBase)Activator.CreateInstance(assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Rdlx.RdlReport", true), document, false);
+			return (model, report);
+		}
+
+		private static string Tag() => new string(Guid.NewGuid().ToString("N").Select(c => (char)('a' + c % 16)).Take(8).ToArray());
+
 		[Theory]
 		[InlineData("<PageWidth>8.5in</PageWidth><PageHeight>11in</PageHeight>")]
 		[InlineData("")] // no page size: the printer's paper is the page the renderer lays out (8.5 x 11 in), not the locale's A4
 		public void PageReportPrintsOnePageForEachReportPage(string pageSize)
 		{
-			// A table over CSV grouped by customer, a page break after each group: 2 pages. PrintExtension.Print(PageDocument)
-			// is refused unlicensed (the engine's Render); behind that check its next steps run: the page renderer lays the
-			// run out for paper, the RDLX document model holds the layout, and PrintImpl prints it on the document's Printer.
+			// The document's own print: PrintImpl prints the RDLX model on the document's Printer.
 			RequirePrinter();
-			var tag = new string(Guid.NewGuid().ToString("N").Select(c => (char)('a' + c % 16)).Take(8).ToArray());
-			var dir = Path.Combine(Path.GetTempPath(), "print-rdlx-" + tag);
-			Directory.CreateDirectory(dir);
-			File.WriteAllText(Path.Combine(dir, "orders.csv"), "Customer,Amount\r\nAlice" + tag + ",10\r\nBob" + tag + ",25\r\nBob" + tag + ",5\r\n");
-			File.WriteAllText(Path.Combine(dir, "Orders.rdlx"), PageReportRunTests.Rdlx.Replace("<Width>6.5in</Width>", "<Width>6.5in</Width>" + pageSize));
-			using (var pageReport = new PageReport(new FileInfo(Path.Combine(dir, "Orders.rdlx"))))
-			{
-				pageReport.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
-				var document = pageReport.Document;
-				Assert.Throws<System.ComponentModel.LicenseException>(() => document.Print(false, false, false));
+			var tag = Tag();
+			var (model, report) = LayOutForPaper(pageSize, tag, "Alice", "Bob", "Bob");
+			var adapter = Activator.CreateInstance(typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Printing.RdlxDocumentModelPrintAdapter", true), model, report);
+			var print = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Printing.PrintImpl", true).GetMethods(BindingFlags.Static | BindingFlags.NonPublic)
+				.Single(m => m.Name == "Print" && m.GetParameters().Length == 7);
 
-				var assembly = typeof(SectionDocument).Assembly;
-				var rendererType = assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Rdlx.GraphicsRenderingExtension", true);
-				var renderer = (Extensibility.Rendering.IRenderingExtension)Activator.CreateInstance(rendererType, true);
-				var settings = new System.Collections.Specialized.NameValueCollection { { "Target", "Paper" }, { "ImageType", "EMF" },
-					{ "ObtainLayoutOnly", "true" }, { "Interactivity", "true" }, { "PrintLayoutMode", "OneLogicalPageOnSinglePhysicalPage" }, { "Pagination", "on" } };
-				var run = (Extensibility.Rendering.Components.IReport)typeof(PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
-					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(document, new object[] { false, false });
-				renderer.Render(run, new Rendering.IO.MemoryStreamProvider(), settings);
-				var tree = (Extensibility.Layout.ILayoutTree)rendererType.GetProperty("LayoutTree").GetValue(renderer);
-				var model = (DocumentModel)Activator.CreateInstance(assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Rdlx.RdlxDocumentModel", true), document, renderer);
-				model.GetType().GetMethod("SetLayoutTree").Invoke(model, new object[] { tree });
-				model.PageCount = model.TotalPageCount = tree.PageCount;
-				var report = (ReportModelBase)Activator.CreateInstance(assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Rdlx.RdlReport", true), document, false);
-				var adapter = Activator.CreateInstance(assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Printing.RdlxDocumentModelPrintAdapter", true), model, report);
-				var print = assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Printing.PrintImpl", true).GetMethods(BindingFlags.Static | BindingFlags.NonPublic)
-					.Single(m => m.Name == "Print" && m.GetParameters().Length == 7);
+			var before = Printed();
+			Assert.True((bool)print.Invoke(null, new[] { adapter, false, false, false, false, false, null }));
+			var pages = PrintedPages(before, "Alice" + tag);
+			// One sheet a report page, each with its group: the customer and its sum, then its lines (amount x 2).
+			Assert.Equal(2, pages.Length);
+			Assert.Matches("Alice" + tag + @" +10\s[\s\S]*Line +20\s", pages[0]);
+			Assert.DoesNotContain("Bob" + tag, pages[0]);
+			Assert.Matches("Bob" + tag + @" +20\s[\s\S]*Line +20\s+Line +20\s", pages[1]);
+		}
+
+		[Theory]
+		[InlineData("<PageWidth>8.5in</PageWidth><PageHeight>11in</PageHeight>")]
+		[InlineData("")]
+		public void ViewerPrintServicePrintsAPageReportOnItsPageSize(string pageSize)
+		{
+			// The viewer's Print of an open page report: its IPrintService sets the report's paper (RdlReport's page settings) on
+			// the printer, then prints. Under an A4 locale (the C library's "C"), a report with no page size is laid out at 8.5 x 11 in
+			// all the same, and each page prints on one sheet.
+			RequirePrinter();
+			var paper = Environment.GetEnvironmentVariable("LC_PAPER");
+			Environment.SetEnvironmentVariable("LC_PAPER", "C");
+			try
+			{
+				var tag = Tag();
+				var customers = new[] { "Alice", "Bob", "Carol" };
+				var (model, report) = LayOutForPaper(pageSize, tag, customers);
+				var contextType = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.WindowsApplicationContext", true);
+				var context = (IApplicationContext)contextType.GetMethod("CreateViewerContext").Invoke(null, new object[] { new ViewerModel() });
+				var service = context.ServiceContainer.GetService<IPrintService>();
 
 				var before = Printed();
-				Assert.True((bool)print.Invoke(null, new[] { adapter, false, false, false, false, false, null }));
+				var printing = System.Threading.Tasks.Task.Run(() => service.Print(model, report, context, false, false, false));
+				Assert.True(printing.Wait(TimeSpan.FromSeconds(60)), "the print did not end within 60 s");
+				Assert.True(printing.Result);
 				var pages = PrintedPages(before, "Alice" + tag);
-				// One sheet a report page, each with its group: the customer and its sum, then its lines (amount x 2).
-				Assert.Equal(2, pages.Length);
-				Assert.Matches("Alice" + tag + @" +10\s[\s\S]*Line +20\s", pages[0]);
-				Assert.DoesNotContain("Bob" + tag, pages[0]);
-				Assert.Matches("Bob" + tag + @" +30\s[\s\S]*Line +50\s+Line +10\s", pages[1]);
+				Assert.Equal(3, pages.Length);
+				for (var i = 0; i < 3; i++)
+					Assert.Matches(customers[i] + tag + @" +10\s[\s\S]*Line +20\s", pages[i]);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("LC_PAPER", paper);
 			}
 		}
 	}

@@ -383,11 +383,11 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
                 height = tmpWidth;
             }
 
-            // A printer paper matches by name or by exact size in hundredths of an inch; the first
-            // match wins, and when none matches a custom size with the report's name is built
-            // instead.
+            // A printer paper matches by exact size in hundredths of an inch (a report's paper is named
+            // "Custom", and so may be the printer's own custom size of any size); the first match wins,
+            // and when none matches a custom size with the report's name is built instead.
             PaperSize psForPaperName = printer.DefaultPageSettings.PrinterSettings.PaperSizes.Cast<PaperSize>()
-                .FirstOrDefault(ps => ps.PaperName == paperSizeName || (ps.Width == width && ps.Height == height));
+                .FirstOrDefault(ps => ps.Width == width && ps.Height == height);
 
             printer.PaperSize = psForPaperName ?? new PaperSize(paperSizeName, width, height);
         }

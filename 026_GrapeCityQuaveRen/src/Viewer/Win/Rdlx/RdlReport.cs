@@ -565,12 +565,13 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
             {
                 get
                 {
+                    // A report that names no page size is laid out at the renderer's default page.
                     var width = _report.Report.PageWidth;
                     if (width.IsUndefined)
-                        width = PrintUtils.PageDefaultWidth;
+                        width = Core.Rendering.Charts.ReportRenderer.PAGE_WIDTH_DEFAULT_VALUE;
                     var height = _report.Report.PageHeight;
                     if (height.IsUndefined)
-                        height = PrintUtils.PageDefaultHeight;
+                        height = Core.Rendering.Charts.ReportRenderer.PAGE_HEIGHT_DEFAULT_VALUE;
                     return new PaperSize("Custom", PaperSizeUnit.US, new Size(width.ToInches(), height.ToInches()));
                 }
             }
