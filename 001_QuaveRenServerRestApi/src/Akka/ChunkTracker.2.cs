@@ -124,7 +124,7 @@ namespace QuaveRen.Server.RestApi.Akka
 					// waiting.
 					var chunk = !m.ChunkIndex.HasValue || currentState.ChunksAvailable <= m.ChunkIndex.Value 
 						? currentState.Chunks.LastOrDefault() 
-						: currentState.Chunks[m.ChunkIndex.Value];
+						: currentState.Chunks[m.ChunkIndex.Value] ?? currentState.Chunks.LastOrDefault();
 
 					Sender.Tell(new ChunkAvailableStopped(chunk.Index, key, chunk.Position, (int)chunk.Length));
 					return;
@@ -134,7 +134,7 @@ namespace QuaveRen.Server.RestApi.Akka
 				// subscription is kept.
 				if (m.ChunkIndex != null && currentState != null)
 				{
-					if (currentState.ChunksAvailable > m.ChunkIndex.Value)
+					if (currentState.ChunksAvailable > m.ChunkIndex.Value && currentState.Chunks[m.ChunkIndex.Value] != null)
 					{
 						var chunk = currentState.Chunks[m.ChunkIndex.Value];
 

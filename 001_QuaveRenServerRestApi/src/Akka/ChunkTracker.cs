@@ -104,7 +104,7 @@ namespace QuaveRen.Server.RestApi.Akka
                 {
                     var chunk = !m.ChunkIndex.HasValue || state.ChunksAvailable <= m.ChunkIndex.Value
                         ? state.Chunks.LastOrDefault()
-                        : state.Chunks[m.ChunkIndex.Value];
+                        : state.Chunks[m.ChunkIndex.Value] ?? state.Chunks.LastOrDefault();
                     Sender.Tell(new ChunkAvailableStopped(chunk.Index, key, chunk.Position, (int)chunk.Length));
                     return;
                 }
@@ -112,7 +112,7 @@ namespace QuaveRen.Server.RestApi.Akka
                 // The requested chunk is already present, so the reply is immediate.
                 if (m.ChunkIndex != null && state != null)
                 {
-                    if (state.ChunksAvailable > m.ChunkIndex)
+                    if (state.ChunksAvailable > m.ChunkIndex && state.Chunks[m.ChunkIndex.Value] != null)
                     {
                         var chunk = state.Chunks[m.ChunkIndex.Value];
                         Sender.Tell(new ChunkAvailable(chunk.Index, key, chunk.Position, (int)chunk.Length));
