@@ -277,7 +277,9 @@ namespace QuaveRen.Server.RestApi.Data
                         // Names are matched against column names and also against unique and
                         // foreign key constraint names, in which case the constraint's columns are
                         // added.
-                        columns.AddRange(table.Columns.Where(x => columnNames.Contains(x.DbColumnName)));
+                        columns.AddRange(columnNames
+                            .Select(n => table.Columns.FirstOrDefault(x => x.DbColumnName == n))
+                            .Where(x => x != null));
                         columns.AddRange(table.UniqueConstraints.Where(x => columnNames.Contains(x.DbConstraintName)).SelectMany(x => x.Columns));
                         columns.AddRange(table.ForeignKeyConstraints.Where(x => columnNames.Contains(x.DbConstraintName)).SelectMany(x => x.Columns));
                     }

@@ -208,9 +208,9 @@ namespace QuaveRen.Server.RestApi.Data
 						var columns = new List<Column>();
 						if (table != null) {
 							// Names are matched against column names and against unique and
-							// foreign key constraint names. The order follows the table's
-							// collections, not the key's pair order.
-							columns.AddRange(table.Columns.Where(x => columnNames.Contains(x.DbColumnName)));
+							// foreign key constraint names. Matched columns keep the key's pair
+							// order, so source and target columns stay aligned.
+							columns.AddRange(columnNames.Select(n => table.Columns.FirstOrDefault(x => x.DbColumnName == n)).Where(x => x != null));
 							columns.AddRange(table.UniqueConstraints.Where(x => columnNames.Contains(x.DbConstraintName)).SelectMany(x => x.Columns));
 							columns.AddRange(table.ForeignKeyConstraints.Where(x => columnNames.Contains(x.DbConstraintName)).SelectMany(x => x.Columns));
 						}
