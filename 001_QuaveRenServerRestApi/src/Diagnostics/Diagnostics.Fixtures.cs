@@ -392,16 +392,25 @@ namespace QuaveRen.Server.RestApi.Diagnostics
                     {
                         // install.log is looked for one level above the website folder. If it is
                         // absent, nothing is attached.
-                        string path = Path.Combine(websitePath, @"..\install.log");
-                        if (File.Exists(path))
+                        try
                         {
-                            string log = File.ReadAllText(path);
-                            // The whole log text is carried as the detail of an informational
-                            // item.
-                            children.Add(new DiagnosticTest(DiagnosticTestStatus.Informational, DiagMessage.Create("DiagnosticAttachedLogs"), new Detail(DiagMessage.Create(string.Empty, log))));
+                            string path = Path.Combine(websitePath, @"..\install.log");
+                            if (File.Exists(path))
+                            {
+                                string log = File.ReadAllText(path);
+                                // The whole log text is carried as the detail of an informational
+                                // item.
+                                children.Add(new DiagnosticTest(DiagnosticTestStatus.Informational, DiagMessage.Create("DiagnosticAttachedLogs"), new Detail(DiagMessage.Create(string.Empty, log))));
+                            }
                         }
-
-                        ((AutoResetEvent)eventHandle).Set();
+                        catch (Exception)
+                        {
+                            // A log that cannot be read is not attached.
+                        }
+                        finally
+                        {
+                            ((AutoResetEvent)eventHandle).Set();
+                        }
                     }
                     , handle);
 
