@@ -21,14 +21,25 @@ namespace QuaveRen.Server.RestApi.Diagnostics
 				{
 					// install.log is looked for one level above the website folder. If it is
 					// absent, nothing is added.
-					var installLogFile = Path.Combine(websitePath, @"..\install.log");
-					if (File.Exists(installLogFile))
+					try
 					{
-						var log = File.ReadAllText(installLogFile);
-						items.Add(new DiagnosticTest(DiagnosticTestStatus.Information, DiagMessage.Create("DiagnosticAttachedLogs"), new Detail(DiagMessage.Create("", log))));
+						var installLogFile = Path.Combine(websitePath, @"..\install.log");
+						if (File.Exists(installLogFile))
+						{
+							var log = File.ReadAllText(installLogFile);
+							items.Add(new DiagnosticTest(DiagnosticTestStatus.Information, DiagMessage.Create("DiagnosticAttachedLogs"), new Detail(DiagMessage.Create("", log))));
+						}
 					}
-
-					((AutoResetEvent)eventHandle).Set();
+					catch (IOException)
+					{
+					}
+					catch (System.UnauthorizedAccessException)
+					{
+					}
+					finally
+					{
+						((AutoResetEvent)eventHandle).Set();
+					}
 				}, waitHandle);
 
 				// This blocks until the worker signals, so the log item is in the collection
