@@ -35,10 +35,10 @@ namespace QuaveRen.Server.RestApi.Handlers
         /// Applies a patch to a permissions of the <typeparamref name="TDocument"/> collection from a JSON patch document.
         /// </summary>
         [HttpPatch, Route("/permissions")]
-        public virtual async void PatchPermission()
+        public virtual void PatchPermission()
         {
             string collectionName = Conventions.GetCollectionName<TDocument>();
-            await RestImpl.UpdateAcl(OwinContext, collectionName);
+            RestImpl.UpdateAcl(OwinContext, collectionName).GetAwaiter().GetResult();
         }
 
         /// <summary>

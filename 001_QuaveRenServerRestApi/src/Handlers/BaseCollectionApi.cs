@@ -30,10 +30,10 @@ namespace QuaveRen.Server.RestApi.Handlers
 
         [Route("/permissions")]
         [HttpPatch]
-        public virtual async void PatchPermission()
+        public virtual void PatchPermission()
         {
             var collectionName = Conventions.GetCollectionName<TDocument>();
-            await RestImpl.UpdateAcl(OwinContext, collectionName);
+            RestImpl.UpdateAcl(OwinContext, collectionName).GetAwaiter().GetResult();
         }
 
         [Route("/{id}")]
