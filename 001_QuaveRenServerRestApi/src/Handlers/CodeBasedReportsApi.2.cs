@@ -179,12 +179,20 @@ namespace QuaveRen.Server.RestApi.Handlers
                     // The existing report is looked up by the report's name, and the first match
                     // is replaced.
                     var existing = session.Reports().Find(r => r.Name == reportInfo.Name).FirstOrDefault();
-                    var existingContent = session.GetContent(existing);
+                    if (existing == null)
+                    {
+                        report.Name = session.GetUniqueName(Conventions.GetCollectionName<Report>(), reportInfo.Name);
+                        savedReportId = session.Reports().Add(report);
+                    }
+                    else
+                    {
+                        var existingContent = session.GetContent(existing);
 
-                    // The original name is kept on overwrite; new reports get a unique name
-                    // instead, e.g. a second copy gets a distinct name.
-                    report.Name = reportInfo.Name;
-                    savedReportId = session.Reports().Put(report, existing, existingContent.ToByteArray());
+                        // The original name is kept on overwrite; new reports get a unique name
+                        // instead, e.g. a second copy gets a distinct name.
+                        report.Name = reportInfo.Name;
+                        savedReportId = session.Reports().Put(report, existing, existingContent.ToByteArray());
+                    }
                 }
                 else
                 {

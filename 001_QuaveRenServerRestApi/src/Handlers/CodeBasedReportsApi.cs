@@ -169,9 +169,17 @@ namespace QuaveRen.Server.RestApi.Handlers
                 {
                     // Retrieve the existing document to overwrite
                     var existing = ArsDocumentCollections.Reports(session).Find(r => r.Name == reportInfo.Name).FirstOrDefault();
-                    var content = session.GetContent(existing);
-                    report.Name = reportInfo.Name;
-                    reportId = UploadExt.Put(ArsDocumentCollections.Reports(session), report, existing, content.ToByteArray(), null, DocumentStatus.Ready);
+                    if (existing == null)
+                    {
+                        report.Name = UploadExt.GetUniqueName(session, Conventions.GetCollectionName<Report>(), reportInfo.Name);
+                        reportId = ArsDocumentCollections.Reports(session).Add(report, null, null, DocumentStatus.Ready);
+                    }
+                    else
+                    {
+                        var content = session.GetContent(existing);
+                        report.Name = reportInfo.Name;
+                        reportId = UploadExt.Put(ArsDocumentCollections.Reports(session), report, existing, content.ToByteArray(), null, DocumentStatus.Ready);
+                    }
                 }
                 else
                 {
