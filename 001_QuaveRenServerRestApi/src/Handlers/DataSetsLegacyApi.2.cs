@@ -65,6 +65,7 @@ namespace QuaveRen.Server.RestApi.Handlers
         [Route("/validateQuery")]
         public NewJobResponse ValidateQuery(string query, string parameters, string userName, string password)
         {
+            EnsureAdminUser();
             ValidateQuery(query);
             ValidateParameters(parameters);
 
