@@ -219,6 +219,7 @@ namespace QuaveRen.Server.RestApi.Handlers {
             var tests = categories.SelectMany(a => a.Tests ?? Enumerable.Empty<DiagTest>()).ToArray();
             return new DiagCategory {
                 Name = name,
+                NameData = categories.Select(a => a.NameData).FirstOrDefault(d => d != null),
                 SubCategories = subItems.Length > 0 ? subItems : null,
                 Tests = tests.Length > 0 ? tests : null,
             };

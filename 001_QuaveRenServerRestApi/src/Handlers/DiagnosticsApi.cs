@@ -188,7 +188,8 @@ namespace QuaveRen.Server.RestApi.Handlers
 			// results become null rather than empty arrays.
 			var subCategories = categories.SelectMany(a => a.SubCategories ?? Enumerable.Empty<DiagCategory>()).GroupBy(a => a.Name, MergeCategory).ToArray();
 			var tests = categories.SelectMany(a => a.Tests ?? Enumerable.Empty<DiagTest>()).ToArray();
-			return new DiagCategory() { Name = name, SubCategories = subCategories.Length > 0 ? subCategories : null, Tests = tests.Length > 0 ? tests : null };
+			var nameData = categories.Select(a => a.NameData).FirstOrDefault(d => d != null);
+			return new DiagCategory() { Name = name, NameData = nameData, SubCategories = subCategories.Length > 0 ? subCategories : null, Tests = tests.Length > 0 ? tests : null };
 		}
 
 		private static DiagCategory ConvertCategoryItem(DiagnosticCategory category)
