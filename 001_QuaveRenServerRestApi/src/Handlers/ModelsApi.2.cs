@@ -220,24 +220,26 @@ namespace QuaveRen.Server.RestApi.Handlers
                         new ResourceProvider(new Object[] { semanticModel }));
                     foreach (var report in reports)
                     {
-                        var reportStream = session.GetContent(report);
-                        if (reportStream == null)
-                            continue;
+                        using (var reportStream = session.GetContent(report))
+                        {
+                            if (reportStream == null)
+                                continue;
 
-                        // Reports that fail with fatal errors keep their old model version and are
-                        // returned to the caller. An empty array means every report was moved.
-                        var result = validator.Validate(reportStream);
-                        if (result.HasFatalErrors)
-                        {
-                            responseData.Add(new ReportInfoContract() { Id = report.Id, Name = report.Value.Name });
-                        }
-                        else
-                        {
-                            report.Value.ModelVersion = model.Version;
-                            session.Update(report.Id, report.Value, comment);
-                            // Changes are applied per report, so a failure partway leaves the
-                            // earlier reports already updated.
-                            session.ApplyChanges();
+                            // Reports that fail with fatal errors keep their old model version and are
+                            // returned to the caller. An empty array means every report was moved.
+                            var result = validator.Validate(reportStream);
+                            if (result.HasFatalErrors)
+                            {
+                                responseData.Add(new ReportInfoContract() { Id = report.Id, Name = report.Value.Name });
+                            }
+                            else
+                            {
+                                report.Value.ModelVersion = model.Version;
+                                session.Update(report.Id, report.Value, comment);
+                                // Changes are applied per report, so a failure partway leaves the
+                                // earlier reports already updated.
+                                session.ApplyChanges();
+                            }
                         }
                     }
                     return responseData.ToArray();

@@ -254,6 +254,7 @@ namespace QuaveRen.Server.RestApi.Handlers
                         }
 
                         var validationResult = validator.Validate(content);
+                        content.Dispose();
                         if (validationResult.HasFatalErrors)
                         {
                             brokenReports.Add(new ReportInfoContract
