@@ -56,11 +56,11 @@ namespace QuaveRen.Server.RestApi.Handlers
             var agentDataSource = new AgentDataSource(ServiceProvider);
             var agents = agentDataSource.Select();
             // Only agents that are activated and report the exact status string "Connected" count;
-            // the check only proves at least one exists, and the job still targets the caller's
-            // agentIds rather than this filtered list.
+            // every requested agent must be among them, and the job targets the caller's
+            // agentIds in their given order.
             var connectedAgents = agents.Where(agent => agent.Activated == true && agent.ConnectionStatus == "Connected")
                                         .Select(x => new Guid(x.Id)).ToArray();
-            if (connectedAgents.Length == 0)
+            if (connectedAgents.Length == 0 || agentIds.Any(id => !connectedAgents.Contains(id)))
             {
                 throw new ArsException("NoActivateAgent", "Activated agent(s) not found");
             }
