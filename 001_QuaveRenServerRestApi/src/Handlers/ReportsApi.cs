@@ -331,13 +331,12 @@ namespace QuaveRen.Server.RestApi.Handlers
 			{
 				if (visited.Contains(r.Id))
 					return;
+				// The id is marked before recursing, so a subreport cycle inside the batch ends.
+				visited.Add(r.Id);
 				foreach (var m in masters[r.Id])
 					visit(m);
 				AuditImpl.OnDelete<Report>(OwinContext, session, r.Id);
 				collection.Remove(r.Id);
-				// The id is marked only after removal, so a subreport cycle inside the batch would
-				// recurse without end.
-				visited.Add(r.Id);
 			};
 			foreach (var r in reports)
 				visit(r);
