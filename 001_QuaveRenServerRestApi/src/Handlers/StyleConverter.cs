@@ -106,7 +106,8 @@ namespace QuaveRen.Server.RestApi.Handlers
 
             Footer = new CollectionStyle(getGroup("Footer"));
 
-            TableGroups = new TableGroupStyles(getGroup("TableGroups"));
+            var tableGroupsStyle = getGroup("TableGroups");
+            TableGroups = tableGroupsStyle == null ? null : new TableGroupStyles(tableGroupsStyle);
         }
     }
 
