@@ -307,11 +307,12 @@ namespace QuaveRen.Server.RestApi.Handlers
                                                        var tagsFilter = commonTags.Concat(assignedTags).ToList();
                                                        foreach (var reportId in ids)
                                                        {
-                                                           var report = session.GetCollection<Report>().Get((DocumentId)reportId);
-                                                           if (report == null)
+                                                           var isReportCollection = string.Equals(collection, Conventions.GetCollectionName<Report>(), StringComparison.OrdinalIgnoreCase);
+                                                           var report = isReportCollection ? session.GetCollection<Report>().Get((DocumentId)reportId) : null;
+                                                           if (isReportCollection && report == null)
                                                                throw new DocumentNotFoundException(collection, (DocumentId)reportId);
 
-                                                           var reportTags = session.GetDocumentTags(report.Id, CurrentUserRoleId).Select(tag => (string)tag).ToList();
+                                                           var reportTags = session.GetDocumentTags((DocumentId)reportId, CurrentUserRoleId).Select(tag => (string)tag).ToList();
                                                            var markedForRemove = reportTags.Where(tag => !tagsFilter.Contains(tag)).ToList();
                                                            var newTags = new List<string>(assignedTags.Concat(markedForRemove));
                                                            DocumentTagsHelpers.AssignTags(session, collection, reportId, newTags, CurrentUserRoleId, systemOnly);

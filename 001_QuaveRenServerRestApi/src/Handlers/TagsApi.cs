@@ -183,13 +183,14 @@ namespace QuaveRen.Server.RestApi.Handlers
                     var tagsFilter = commonTags.Concat(selectedTags).ToList();
                     foreach (var report in ids)
                     {
-                        var envelope = session.GetCollection<Report>().Get(report);
-                        if (envelope == null)
+                        var isReportCollection = string.Equals(collection, Conventions.GetCollectionName<Report>(), StringComparison.OrdinalIgnoreCase);
+                        var envelope = isReportCollection ? session.GetCollection<Report>().Get(report) : null;
+                        if (isReportCollection && envelope == null)
                         {
                             throw new DocumentNotFoundException(collection, report);
                         }
 
-                        var reportTags = session.GetDocumentTags(envelope.Id, CurrentUserRoleId)
+                        var reportTags = session.GetDocumentTags((DocumentId)report, CurrentUserRoleId)
                             .Select(tag => (string)tag).ToList()
                             .Where(tag => !tagsFilter.Contains(tag)).ToList();
 
