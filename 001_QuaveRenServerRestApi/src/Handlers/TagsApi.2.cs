@@ -135,6 +135,8 @@ namespace QuaveRen.Server.RestApi.Handlers
                                    var parentTag = newTag.Parent.IfNotNull(parentId => session.RunAsAdmin(s => s.Tags().Get((DocumentId)parentId)));
                                    if (newTag.Parent != null && parentTag == null)
                                        throw new InvalidRequestException("Parent tag does not exists");
+                                   if (parentTag != null && !parentTag.Value.IsSystem && parentTag.CreatedBy != session.GetCurrentUser().Name)
+                                       throw new InvalidRequestException("Parent tag does not exists");
 
                                    if (newTag.IsSystem)
                                    {

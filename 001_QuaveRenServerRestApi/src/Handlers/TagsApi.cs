@@ -261,6 +261,11 @@ namespace QuaveRen.Server.RestApi.Handlers
                 {
                     throw new InvalidRequestException("Parent tag does not exists");
                 }
+                if (parentTag != null && !parentTag.Value.IsSystem &&
+                    parentTag.CreatedBy != session.GetCurrentUser().Name)
+                {
+                    throw new InvalidRequestException("Parent tag does not exists");
+                }
                 if (newTag.IsSystem)
                 {
                     bool isAdmin = session.GetCurrentUser().Roles.Contains("Administrator");
