@@ -161,6 +161,7 @@ namespace QuaveRen.Server.RestApi
                         .ToDictionary(arg => arg.name, arg => arg.path);
                     context.Response.ContentType = "text/javascript";
                     context.Response.Write(data.ConvertToJson());
+                    return;
                 }
                 await next();
             });
