@@ -140,7 +140,7 @@ namespace QuaveRen.Server.RestApi.SemanticTransform
                     // Fields not produced by a grouping, detail or measure are kept as calculated
                     // fields, with their value expressions rewritten; names already added from the
                     // semantic query are skipped to avoid duplicates.
-                    IEnumerable<string> unprocessedFieldsNames = remainingFieldsNames.Except(processedFieldsNames);
+                    IEnumerable<string> unprocessedFieldsNames = remainingFieldsNames.Except(processedFieldsNames, StringComparer.OrdinalIgnoreCase);
                     var unprocessedFields = dataSet.Fields.Where(f => unprocessedFieldsNames.Contains(f.Name)).ToArray();
                     foreach (var unprocessedField in unprocessedFields)
                     {

@@ -155,7 +155,7 @@ namespace QuaveRen.Server.RestApi.SemanticTransform
                 fieldNames.ForEach(x => updatedDataSet.Fields.Add(new Field { Name = x, DataField = x }));
 
                 // recreate fields after applying semantic query
-                IEnumerable<string> unprocessedFieldsNames = dataSet.Fields.Select(f => f.Name).Except(semanticExpressions.Select(e => e.Key));
+                IEnumerable<string> unprocessedFieldsNames = dataSet.Fields.Select(f => f.Name).Except(semanticExpressions.Select(e => e.Key), StringComparer.OrdinalIgnoreCase);
                 foreach (var field in dataSet.Fields.Where(f => unprocessedFieldsNames.Contains(f.Name)).ToArray())
                 {
                     // to improve performance
