@@ -135,9 +135,10 @@ namespace QuaveRen.Server.RestApi.SemanticTransform
             }
 
             // Only these types are written with the invariant culture, e.g. the double 1.5 gives
-            // "1.5" whatever the server locale. Strings and any other type come out empty.
+            // "1.5" whatever the server locale. Any other type comes out empty.
             switch (dataType)
             {
+                case QuaveRen.DataModel.SemanticModeling.Definition.DataType.String:
                 case QuaveRen.DataModel.SemanticModeling.Definition.DataType.Boolean:
                 case QuaveRen.DataModel.SemanticModeling.Definition.DataType.Integer:
                 case QuaveRen.DataModel.SemanticModeling.Definition.DataType.Long:
