@@ -163,7 +163,7 @@ namespace QuaveRen.Server.RestApi
             if (errorInfo != null)
             {
                 var errorRedirect = context.Request.Query.Get("errorRedirect");
-                if (errorRedirect != null)
+                if (errorRedirect != null && IsSameHostRedirect(context, errorRedirect))
                 {
                     context.Response.Redirect(errorRedirect + "?errorCode=" + errorInfo.ErrorCode);
                 }
@@ -173,6 +173,19 @@ namespace QuaveRen.Server.RestApi
                     await context.WriteJson(errorInfo.ToJson());
                 }
             }
+        }
+
+        /// <summary>
+        /// A relative url, or an absolute http(s) one on the host of the current request.
+        /// </summary>
+        static bool IsSameHostRedirect(IOwinContext context, string url)
+        {
+            Uri target;
+            if (!Uri.TryCreate(url, UriKind.RelativeOrAbsolute, out target)) return false;
+            if (!target.IsAbsoluteUri)
+                return !url.StartsWith("//") && !url.StartsWith("/\\") && !url.StartsWith("\\");
+            return (target.Scheme == Uri.UriSchemeHttp || target.Scheme == Uri.UriSchemeHttps)
+                && string.Equals(target.Host, context.Request.Uri.Host, StringComparison.OrdinalIgnoreCase);
         }
 
         static ErrorInfo DefaultErrorHandler(Exception error)
