@@ -38,6 +38,7 @@ namespace QuaveRen.Server.RestApi.Servicing
         /// report that same count. An entry is removed only when the job result is found expired.
         /// </summary>
         private readonly static Dictionary<Guid, int> PageStopped = new Dictionary<Guid, int>();
+        private readonly static object PageStoppedLock = new object();
 
         public JobFacade(QuaveRen.Server.Servicing.IServiceProvider serviceContainer)
         {
@@ -194,8 +195,11 @@ namespace QuaveRen.Server.RestApi.Servicing
                 if (chunkInfo == null)
                 {
                     // The result is gone, so the recorded stop count is dropped before the error.
-                    if (PageStopped.ContainsKey(requestId))
-                        PageStopped.Remove(requestId);
+                    lock (PageStoppedLock)
+                    {
+                        if (PageStopped.ContainsKey(requestId))
+                            PageStopped.Remove(requestId);
+                    }
 
                     throw new ArsException("DocumentNotInCache", "Job result has expired");
                 }
@@ -236,10 +240,14 @@ namespace QuaveRen.Server.RestApi.Servicing
         /// </summary>
         private bool GetChunksIndex(Guid requestId, ref int chunkIndex)
         {
-            var exists = PageStopped.ContainsKey(requestId);
-            if (exists)
+            bool exists;
+            lock (PageStoppedLock)
             {
-                chunkIndex = PageStopped[requestId];
+                exists = PageStopped.ContainsKey(requestId);
+                if (exists)
+                {
+                    chunkIndex = PageStopped[requestId];
+                }
             }
             GetChunksIndexWithLimit(requestId, ref chunkIndex);
             return exists;
@@ -270,11 +278,14 @@ namespace QuaveRen.Server.RestApi.Servicing
 
         private int UpdateChunkIndex(Guid requestId, int chunkIndex)
         {
-            if (GetChunksIndex(requestId, ref chunkIndex))
-                chunkIndex = PageStopped[requestId];
-            else
-                PageStopped[requestId] = chunkIndex;
-            return chunkIndex;
+            lock (PageStoppedLock)
+            {
+                if (GetChunksIndex(requestId, ref chunkIndex))
+                    chunkIndex = PageStopped[requestId];
+                else
+                    PageStopped[requestId] = chunkIndex;
+                return chunkIndex;
+            }
         }
 
         /// <summary>
