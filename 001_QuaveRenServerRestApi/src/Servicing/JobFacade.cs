@@ -161,9 +161,12 @@ namespace QuaveRen.Server.RestApi.Servicing
                 {
                     // The stop record is dropped before the expiry error, so a re-run starts
                     // without a stale stop page.
-                    if (PageStopped.ContainsKey(requestId))
+                    lock (PageStopped)
                     {
-                        PageStopped.Remove(requestId);
+                        if (PageStopped.ContainsKey(requestId))
+                        {
+                            PageStopped.Remove(requestId);
+                        }
                     }
                     throw new ArsException("DocumentNotInCache", "Job result has expired");
                 }
@@ -201,10 +204,14 @@ namespace QuaveRen.Server.RestApi.Servicing
 
         private bool GetPageIndex(Guid requestId, ref int chunkIndex)
         {
-            bool stopCached = PageStopped.ContainsKey(requestId);
-            if (stopCached)
+            bool stopCached;
+            lock (PageStopped)
             {
-                chunkIndex = PageStopped[requestId];
+                stopCached = PageStopped.ContainsKey(requestId);
+                if (stopCached)
+                {
+                    chunkIndex = PageStopped[requestId];
+                }
             }
 
             GetPageIndexWithLimit(requestId, ref chunkIndex);
@@ -235,18 +242,21 @@ namespace QuaveRen.Server.RestApi.Servicing
         {
             // The first stopped report for a request records its page, and later reports return
             // the recorded page. The recorded page replaces the value GetPageIndex clamped.
-            if (GetPageIndex(requestId, ref chunkIndex))
+            lock (PageStopped)
             {
-                // This job is stopped already
-                // Check whether stop position is limited by previewPages 
-                chunkIndex = PageStopped[requestId];
-            }
-            else
-            {
-                // Animations in Viewer stop positioning the report at the end of the report.
-                // Due to some delay, positioning can occur after the rendering is complete and we get the NoMoreChunks status.
-                // To fix the issue we store the stopping page number in RAM, so that we can return it on NoMoreChunks.
-                PageStopped[requestId] = chunkIndex;
+                if (GetPageIndex(requestId, ref chunkIndex))
+                {
+                    // This job is stopped already
+                    // Check whether stop position is limited by previewPages 
+                    chunkIndex = PageStopped[requestId];
+                }
+                else
+                {
+                    // Animations in Viewer stop positioning the report at the end of the report.
+                    // Due to some delay, positioning can occur after the rendering is complete and we get the NoMoreChunks status.
+                    // To fix the issue we store the stopping page number in RAM, so that we can return it on NoMoreChunks.
+                    PageStopped[requestId] = chunkIndex;
+                }
             }
 
             return chunkIndex;
