@@ -23,17 +23,17 @@ namespace QuaveRen.Server.RestApi.SiteHandlers
             try
             {
                 const string acceptLanguageHeader = "Accept-Language";
-                const char delimiter = ';';
+                const char delimiter = ',';
                 const string defaultAcceptLanguage = "en";
-                // The header is split on ';' and each piece is cut at the first ',' and '-', so
-                // "fr-CH,fr;q=0.9" yields "fr" then "q=0.9". The order follows the header text,
+                // The header is split on ',' and each piece is cut at the first ';' and '-', so
+                // "fr-CH,fr;q=0.9" yields "fr" then "fr". The order follows the header text,
                 // not the q weights.
                 var languageList = (context.Request.Headers[acceptLanguageHeader] ?? "")
                         .Split(delimiter)
                         .Select(s =>
                         {
                             var value = s;
-                            value = value.ToLowerInvariant().Split(delimiter)[0];
+                            value = value.ToLowerInvariant().Split(';')[0].Trim();
                             value = value.Split(',')[0];
                             value = value.Split('-')[0];
                             return new {full = s, lang = value};
