@@ -161,7 +161,11 @@ namespace Bootstrapper
 			//copy other command line params
 			for (var i = 1; i < args.Length; i++)
 			{
-				cmdLine.Append(args[i]);
+				var arg = args[i];
+				var eq = arg.IndexOf('=');
+				if (eq > 0 && arg.IndexOf(' ') >= 0 && !arg.Substring(eq + 1).StartsWith("\""))
+					arg = arg.Substring(0, eq + 1) + "\"" + arg.Substring(eq + 1) + "\"";
+				cmdLine.Append(arg);
 				cmdLine.Append(" ");
 			}
 			//append SETUPEXEPATH property for silent setup
@@ -378,7 +382,7 @@ namespace Bootstrapper
 			// MsiEnumFeatures returns 259 (no more items) after the last feature. Only features in
 			// the Local state (3) are yielded, so absent or advertised features are never carried
 			// over.
-			while (MsiEnumFeatures(productCode, featuresIndex, featureName, parentFeatureName) != 259)
+			while (MsiEnumFeatures(productCode, featuresIndex, featureName, parentFeatureName) == 0)
 			{
 				// ReSharper disable once InvertIf
 				if (MsiQueryFeatureState(productCode, featureName.ToString()) == (int)InstallState.Local)

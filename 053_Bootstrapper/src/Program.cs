@@ -148,7 +148,11 @@ namespace Bootstrapper
 			sb.Append(" ");
 			for (int i = 1; i < args.Length; i++)
 			{
-				sb.Append(args[i]);
+				var arg = args[i];
+				var eq = arg.IndexOf('=');
+				if (eq > 0 && arg.IndexOf(' ') >= 0 && !arg.Substring(eq + 1).StartsWith("\""))
+					arg = arg.Substring(0, eq + 1) + "\"" + arg.Substring(eq + 1) + "\"";
+				sb.Append(arg);
 				sb.Append(" ");
 			}
 			sb.Append(string.Format("SETUPEXEPATH=\"{0}\" ", setupExePath));
@@ -377,7 +381,7 @@ namespace Bootstrapper
 			var parentFeature = new StringBuilder(256);
 			// 259 is ERROR_NO_MORE_ITEMS, which ends the enumeration. The method yields lazily, so
 			// these calls run only when the caller consumes the result.
-			for (var i = 0; MsiEnumFeatures(productCode, i, feature, parentFeature) != 259; i++)
+			for (var i = 0; MsiEnumFeatures(productCode, i, feature, parentFeature) == 0; i++)
 			{
 				// 3 is INSTALLSTATE_LOCAL; features that are absent or advertised are not
 				// reported.
