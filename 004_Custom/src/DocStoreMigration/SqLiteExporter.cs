@@ -762,13 +762,13 @@ namespace Custom.DocStoreMigration
                 JObject userData = new JObject();
                 try
                 {
-                    DoSecurityDbQuery(@"SELECT [Key], [Data] FROM [UserData]",
+                    DoSecurityDbQuery(@"SELECT [Key], [Data], [Username] FROM [UserData]",
                         r =>
                         {
                             string name = r.GetStringSafe(0);
-                            // Rows with an empty key are skipped, and for a repeated key only the
-                            // first row is kept.
-                            if (string.IsNullOrEmpty(name) || userData.Cast<JProperty>().Any(p => p.Name == name)) return;
+                            // Rows with an empty key or of another user are skipped, and for a
+                            // repeated key only the first row is kept.
+                            if (string.IsNullOrEmpty(name) || r.GetStringSafe(2) != userName || userData.Cast<JProperty>().Any(p => p.Name == name)) return;
 
                             userData.Add(new JProperty(name, r.GetValue(1)));
                         });

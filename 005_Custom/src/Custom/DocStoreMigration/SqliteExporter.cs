@@ -752,17 +752,16 @@ namespace Custom.DocStoreMigration
                     // whatever entries were added before the failure.
                     try
                     {
-                        // This query has no user filter, so every user receives the same UserData
-                        // built from all rows of the table. For duplicate keys, the first row read
-                        // wins.
+                        // Only the rows of this user are taken. For duplicate keys, the first row
+                        // read wins.
                         DoSecurityDbQuery(
-                            @"SELECT [Key], [Data] FROM [UserData]",
+                            @"SELECT [Key], [Data], [Username] FROM [UserData]",
                             r =>
                             {
                                 string name = r.GetStringSafe(0);
                                 // A key already added is skipped, so that JObject.Add does not
                                 // throw on a duplicate property name.
-                                if (string.IsNullOrEmpty(name) || userData.Cast<JProperty>().Any(p => p.Name == name))
+                                if (string.IsNullOrEmpty(name) || r.GetStringSafe(2) != userName || userData.Cast<JProperty>().Any(p => p.Name == name))
                                     return;
 
                                 userData.Add(new JProperty(name, r.GetValue(1)));
