@@ -160,7 +160,7 @@ namespace Custom
                 // in the pool.
                 AppCmdHost.ExecuteCommand("ADD", "APP",
                                           string.Format("/path:/{0}", vdirName), string.Format("/site.name:\"{0}\"", siteName),
-                                          string.Format("/physicalPath:\"{0}\"", siteRoot),
+                                          string.Format("/physicalPath:\"{0}\"", siteRoot.TrimEnd('\\')),
                                           string.Format("/applicationPool:\"{0}\"", appPoolName));
 
                 return ActionResult.Success;
@@ -209,9 +209,11 @@ namespace Custom
 
         public ActionResult ChangeSitePath(Action<string> logger, string siteName, string path)
         {
+            _logger = logger;
+
             try
             {
-                AppCmdHost.ExecuteCommand("SET", "SITE", string.Format("\"{0}\"/", siteName),
+                AppCmdHost.ExecuteCommand("SET", "VDIR", string.Format("\"{0}\"/", siteName),
                                       string.Format("/physicalPath:\"{0}\"", path));
 
                 return ActionResult.Success;
@@ -225,11 +227,14 @@ namespace Custom
 
         public ActionResult ChangeVdirPath(Action<string> logger, string siteName, string vdirName, string path)
         {
+            _logger = logger;
+
             try
             {
-                // Targets the application named "site/vdir" and changes only its physical path.
+                // Targets the root virtual directory of the application "site/vdir" and changes
+                // only its physical path.
                 var appName = siteName + "/" + vdirName;
-                AppCmdHost.ExecuteCommand("SET", "APP", string.Format("\"{0}\"/", appName),
+                AppCmdHost.ExecuteCommand("SET", "VDIR", string.Format("\"{0}\"/", appName),
                                       string.Format("/physicalPath:\"{0}\"", path));
 
                 return ActionResult.Success;
@@ -278,7 +283,7 @@ namespace Custom
             var appPools = appResult.Descendants("APPPOOL");
             if (appPools.Any(appPool => appPool.GetAttribute("APPPOOL.NAME") == appPoolName))
             {
-                ExecuteCommand("DELETE", "APPPOOL", appPoolName);
+                ExecuteCommand("DELETE", "APPPOOL", "\"" + appPoolName + "\"");
             }
         }
     }

@@ -130,7 +130,7 @@ namespace Custom
                     ExecuteCommand("ADD", "APP",
                                                 string.Format("/path:/{0}", vdirName),
                                                 string.Format("/site.name:\"{0}\"", siteName),
-                                                string.Format("/physicalPath:\"{0}\"", siteRoot),
+                                                string.Format("/physicalPath:\"{0}\"", siteRoot.TrimEnd('\\')),
                                                 string.Format("/applicationPool:\"{0}\"", poolname));
                     return ActionResult.Success;
                 }
@@ -199,7 +199,7 @@ namespace Custom
             // Deleting only when listed keeps removal from failing on a missing pool.
             if (response.Descendants("APPPOOL").Any(appPool => appPool.GetAttribute("APPPOOL.NAME") == appPoolName))
             {
-                ExecuteCommand("DELETE", "APPPOOL", appPoolName);   
+                ExecuteCommand("DELETE", "APPPOOL", "\"" + appPoolName + "\"");   
             }
         }
 
