@@ -62,9 +62,10 @@ namespace Custom
 							break;
 
 						case "UDP":
-							var udp = new UdpClient(new IPEndPoint(IPAddress.Broadcast, port));
+							var udp = new UdpClient(AddressFamily.InterNetwork);
 							udp.EnableBroadcast = true;
 							udp.ExclusiveAddressUse = true;
+							udp.Client.Bind(new IPEndPoint(IPAddress.Any, port));
 							udp.Close();
 							logResult = successValue;
 							break;
@@ -126,6 +127,7 @@ namespace Custom
 
 					var hostname = Dns.GetHostName();
 					var ipAddresses = Dns.GetHostAddresses(hostname);
+					var connected = false;
 					foreach (var ip in ipAddresses)
 					{
 						// IPv4 addresses are all tried; IPv6 only when routable.
@@ -140,6 +142,7 @@ namespace Custom
 							// Each connect waits for its own accept signal, since the event resets
 							// after every wait.
 							threadOne.WaitOne();
+							connected = true;
 						}
 						catch (SocketException ex)
 						{
@@ -149,7 +152,7 @@ namespace Custom
 					}
 
 					tcp.Stop();
-					logResult = successValue;
+					logResult = connected ? successValue : failureValue;
 				}
 				catch (Exception ex)
 				{
