@@ -101,7 +101,7 @@ namespace Custom
                     // Failed to read this Registry parameter. Do not allow blank passwords.
                 }
 
-                if (string.IsNullOrEmpty(password) && !allowBlankPasswords)
+                if (string.IsNullOrEmpty(password) && !allowBlankPasswords && accountProperty != "Predefined")
                 {
                     TopmostMessageBox.Show(
                         Resources.UserConfig_EmptyPassword,

@@ -90,7 +90,7 @@ namespace Custom
                     /* lets try the users management */
                 }
 
-                if (string.IsNullOrEmpty(userPassword) && !emptyPasswordAllowed)
+                if (string.IsNullOrEmpty(userPassword) && !emptyPasswordAllowed && useNewUser != "Predefined")
                 {
                     TopmostMessageBox.Show(Resources.UserConfig_EmptyPassword, Resources.QuaveRen9ServerInstaller);
                     session[validationProperty] = "Invalid";
