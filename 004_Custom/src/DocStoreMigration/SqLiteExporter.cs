@@ -301,7 +301,7 @@ namespace Custom.DocStoreMigration
                         new JProperty("ContentType", ContentTypeXml),
                         new JProperty("$data", data)
                     ),
-                    GetPermissions(_modelPermissions, modelId, createdBy).ToJArray()
+                    GetPermissions(_modelPermissions, modelId, modelCreatedBy).ToJArray()
                 );
                 record.WriteTo(writer);
             });

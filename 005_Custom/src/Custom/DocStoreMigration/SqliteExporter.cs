@@ -292,7 +292,7 @@ namespace Custom.DocStoreMigration
                             new JProperty("Name", name),
                             new JProperty("ContentType", ContentTypeXml),
                             new JProperty("$data", data)),
-                        permissions: GetPermissions(_modelPermissions, modelId, createdBy).ToJArray()
+                        permissions: GetPermissions(_modelPermissions, modelId, modelCreatedBy).ToJArray()
                     );
                     record.WriteTo(writer);
                 });
