@@ -38,6 +38,10 @@ namespace Custom
                 {
                     _isDomainController = false;
                 }
+                catch (ActiveDirectoryObjectNotFoundException)
+                {
+                    _isDomainController = false;
+                }
                 catch (AuthenticationException)
                 {
                     _isDomainController = false;
@@ -59,6 +63,10 @@ namespace Custom
                 {
                     // Empty rather than null, so a failed lookup is cached and not retried on
                     // every call.
+                    _domainName = string.Empty;
+                }
+                catch (ActiveDirectoryObjectNotFoundException)
+                {
                     _domainName = string.Empty;
                 }
                 catch (AuthenticationException)

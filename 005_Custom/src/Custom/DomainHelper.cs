@@ -22,9 +22,9 @@ namespace Custom
                 foreach (DomainController item in domains)
                 {
                     // Compares the short controller name with the NetBIOS machine name,
-                    // case-sensitively.
+                    // case-insensitively.
                     var name = item.Name.Split('.')[0];
-                    if (name != Environment.MachineName) continue;
+                    if (!string.Equals(name, Environment.MachineName, StringComparison.OrdinalIgnoreCase)) continue;
                     _isDomainController = true;
                     return _isDomainController.Value;
                 }
@@ -32,6 +32,10 @@ namespace Custom
                 _isDomainController = false;
             }
             catch (ActiveDirectoryOperationException)
+            {
+                _isDomainController = false;
+            }
+            catch (ActiveDirectoryObjectNotFoundException)
             {
                 _isDomainController = false;
             }
@@ -54,6 +58,10 @@ namespace Custom
                     _domainName = Domain.GetCurrentDomain().Name;
                 }
                 catch (ActiveDirectoryOperationException)
+                {
+                    _domainName = String.Empty;
+                }
+                catch (ActiveDirectoryObjectNotFoundException)
                 {
                     _domainName = String.Empty;
                 }
