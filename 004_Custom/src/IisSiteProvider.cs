@@ -27,11 +27,11 @@ namespace Custom
                 foreach (XElement site in appResult.Descendants("site").Where(s => s.Descendants("binding").Any(b => b.GetAttribute("protocol") == "http")))
                 {
                     // bindingInformation is "address:port:host", e.g. "*:8080:" splits into "*",
-                    // "8080" and "".
+                    // "8080" and ""; an IPv6 address keeps its own colons.
                     var str = site.Descendants("binding").First(b => b.GetAttribute("protocol") == "http").GetAttribute("bindingInformation").Split(':');
-                    string address = str[0];
-                    string port = str[1];
-                    string header = str[2];
+                    string address = string.Join(":", str.Take(str.Length - 2));
+                    string port = str[str.Length - 2];
+                    string header = str[str.Length - 1];
                     // First throws if a site has no root application or no root virtual directory.
                     XElement mainApp = site.Descendants("application").Where(a => a.GetAttribute("path") == "/").First();
                     XElement mainVDir = mainApp.Descendants("virtualDirectory").Where(v => v.GetAttribute("path") == "/").First();
@@ -69,7 +69,7 @@ namespace Custom
                 {
                     busyPorts.AddRange(site.Descendants("binding")
                         .Where(b => b.GetAttribute("protocol") == "http")
-                        .Select(binding => Convert.ToInt32(binding.GetAttribute("bindingInformation").Split(':')[1])));
+                        .Select(binding => Convert.ToInt32(binding.GetAttribute("bindingInformation").Split(':').Reverse().ElementAt(1))));
                 }
 
                 return busyPorts;

@@ -24,9 +24,9 @@ namespace Custom
                     // Binding information has the form ip:port:header, for example "*:80:" gives
                     // ip "*", port "80" and an empty header.
                     var bindings = site.Descendants("binding").First(b => b.GetAttribute("protocol") == "http").GetAttribute("bindingInformation").Split(':');
-                    var ip = bindings[0];
-                    var port = bindings[1];
-                    var header = bindings[2];
+                    var ip = string.Join(":", bindings.Take(bindings.Length - 2));
+                    var port = bindings[bindings.Length - 2];
+                    var header = bindings[bindings.Length - 1];
                     // First throws if the site has no root application or the root application has
                     // no root virtual directory.
                     var rootApplication = site.Descendants("application").Where(a => a.GetAttribute("path") == "/").First();
@@ -60,7 +60,7 @@ namespace Custom
                 {
                     // Every http binding of a site counts, so a site bound to 80 and 8080 adds
                     // both ports.
-                    ports.AddRange(site.Descendants("binding").Where(b => b.GetAttribute("protocol") == "http").Select(binding => Convert.ToInt32(binding.GetAttribute("bindingInformation").Split(':')[1])));
+                    ports.AddRange(site.Descendants("binding").Where(b => b.GetAttribute("protocol") == "http").Select(binding => Convert.ToInt32(binding.GetAttribute("bindingInformation").Split(':').Reverse().ElementAt(1))));
                 }
                 return ports;
             }
@@ -208,8 +208,8 @@ namespace Custom
             _logger = logger;
             try
             {
-                // Sets the physical path of the site's root application.
-                ExecuteCommand("SET", "SITE", string.Format("\"{0}\"/", siteName), string.Format("/physicalPath:\"{0}\"", path));
+                // Sets the physical path of the site's root virtual directory.
+                ExecuteCommand("SET", "VDIR", string.Format("\"{0}\"/", siteName), string.Format("/physicalPath:\"{0}\"", path));
 
                 return ActionResult.Success;
             }
@@ -227,8 +227,8 @@ namespace Custom
             {
                 var appName = siteName + "/" + vdirName;
 
-                // The application is addressed as "site/vdir/".
-                ExecuteCommand("SET", "APP", string.Format("\"{0}\"/", appName), string.Format("/physicalPath:\"{0}\"", path));
+                // The application's root virtual directory is addressed as "site/vdir/".
+                ExecuteCommand("SET", "VDIR", string.Format("\"{0}\"/", appName), string.Format("/physicalPath:\"{0}\"", path));
 
                 return ActionResult.Success;
             }
