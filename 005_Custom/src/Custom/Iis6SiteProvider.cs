@@ -48,6 +48,7 @@ namespace Custom
 				rootVd.Properties["AccessScript"][0] = true;
 				rootVd.Properties["AccessExecute"][0] = true;
 				rootVd.Properties["DefaultDoc"].Value = "Default.aspx,default.html,index.html";
+				rootVd.CommitChanges();
 				rootVd.Invoke("AppCreate", true);
 				rootVd.InvokeSet("AppFriendlyName", "Default Application");
 				rootVd.CommitChanges();
