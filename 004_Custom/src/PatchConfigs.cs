@@ -275,7 +275,7 @@ namespace Custom
 		{
 			// Remove previous "storage" entries
 			var elements = config
-				.XPathSelectElement("/configuration/connectionStrings")
+				.XPathSelectElements("/configuration/connectionStrings")
 				.Elements("add")
 				.Where(x => x.CheckAttribute("name") && object.Equals(x.GetAttribute("name"), "storage"));
 			// All storage entries are removed because AddOrReplace replaces only the first match;

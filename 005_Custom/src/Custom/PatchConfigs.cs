@@ -222,7 +222,9 @@ namespace Custom {
 		
 		private static void PatchConnectionStringsSection(XDocument config, XDocument source) {
 			//add before merge to remove default connection string from source
-			config.XPathSelectElement("/configuration/connectionStrings").Elements("add").Where(x=> x.CheckAttribute("name") && x.GetAttribute("name") == "storage").Remove();
+			var connectionStrings = config.XPathSelectElement("/configuration/connectionStrings");
+			if (connectionStrings != null)
+				connectionStrings.Elements("add").Where(x=> x.CheckAttribute("name") && x.GetAttribute("name") == "storage").Remove();
 			MergeSection(config, source, "/configuration/connectionStrings", "name");
 		}
 
