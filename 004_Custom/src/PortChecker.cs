@@ -113,14 +113,14 @@ namespace Custom
 
 					Action waiter = null;
 					waiter = () => {
-						// Re-arms the accept after each client. ObjectDisposedException ends the
-						// loop once Stop disposes the listener.
+						// Re-arms the accept after each client. ObjectDisposedException, or
+						// InvalidOperationException on a re-arm after Stop, ends the loop.
 						tcp.BeginAcceptTcpClient(ar => {
 							try{
 								tcp.EndAcceptTcpClient(ar);
 								threadOne.Set();
 								waiter();
-							}catch (ObjectDisposedException){}
+							}catch (ObjectDisposedException){}catch (InvalidOperationException){}
 						}, null);
 					};
 					waiter();

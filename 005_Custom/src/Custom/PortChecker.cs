@@ -47,9 +47,11 @@ namespace Custom {
 							result = valueOnSuccess;
 							break;
 						case "UDP":
-							UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Broadcast, port));
+							UdpClient udp = new UdpClient(AddressFamily.InterNetwork);
 							udp.EnableBroadcast = true;
 							udp.ExclusiveAddressUse = true;
+							udp.Client.Bind(new IPEndPoint(IPAddress.Any, port));
+							udp.Close();
 							result = valueOnSuccess;
 							break;
 						default:
@@ -89,14 +91,16 @@ namespace Custom {
 							try {
 								tcp.EndAcceptTcpClient(ar);
 								mre.Set();
-								// Disposal by Stop ends the accept chain through
-								// ObjectDisposedException, which is expected.
+								// Stop ends the accept chain through ObjectDisposedException, or
+								// InvalidOperationException on a re-arm after it, which is expected.
 								waiter();
 							} catch (ObjectDisposedException) {
+							} catch (InvalidOperationException) {
 							}
 						}, null);
 					};
 					waiter();
+					var accessible = false;
 					foreach (var ip in Dns.GetHostAddresses(Dns.GetHostName())) {
 						// Link-local, site-local and loopback IPv6 addresses are skipped.
 						if (ip.AddressFamily == AddressFamily.InterNetworkV6 && (ip.IsIPv6LinkLocal || ip.IsIPv6SiteLocal || IPAddress.IsLoopback(ip))) {
@@ -107,12 +111,13 @@ namespace Custom {
 							// Waits for the listener to accept this connection before the next
 							// address is tried.
 							mre.WaitOne();
+							accessible = true;
 						} catch (SocketException ex) {
 							session.Log(string.Format("Unexpected socket exception occurred: error code {0} {1}exception {2}", ex.ErrorCode, Environment.NewLine, ex));
 						}
 					}
 					tcp.Stop();
-					result = valueOnSuccess;
+					result = accessible ? valueOnSuccess : valueOnFailure;
 				} catch (Exception ex) {
 					session.Log("Exception occured: " + ex);
 					result = valueOnFailure;
