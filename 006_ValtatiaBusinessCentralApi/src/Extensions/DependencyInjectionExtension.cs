@@ -37,6 +37,7 @@ public static class DependencyInjectionExtension
         {
             // With Linear backoff the wait grows by Delay each attempt, so 5 seconds gives about
             // 5, 10, 15 seconds, varied by jitter.
+            if (options.HttpClientMaxRetries > 0)
             builder.AddRetry(new Microsoft.Extensions.Http.Resilience.HttpRetryStrategyOptions
             {
                 BackoffType = DelayBackoffType.Linear,
