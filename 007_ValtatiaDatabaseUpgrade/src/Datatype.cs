@@ -420,8 +420,8 @@ internal class DataType
                 new UpgradeTarget[1] { new UpgradeTarget("DECIMAL") }
             },
             {
-                "FLOAT",
-                new UpgradeTarget[1] { new UpgradeTarget("REAL") }
+                "REAL",
+                new UpgradeTarget[1] { new UpgradeTarget("FLOAT") }
             },
             {
                 "SMALLMONEY",
