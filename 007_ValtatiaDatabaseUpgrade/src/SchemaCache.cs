@@ -87,6 +87,7 @@ namespace Valtatia.DatabaseUpgrade
             sql = "SELECT c.[object_id], ic.[index_id], c.[name]" + Environment.NewLine +
                 "FROM sys.columns c" + Environment.NewLine +
                 "INNER JOIN sys.index_columns ic ON ic.[column_id] = c.[column_id] AND ic.[object_id] = c.[object_id]" + Environment.NewLine +
+                "WHERE ic.[is_included_column] = 0" + Environment.NewLine +
                 "ORDER BY c.[object_id], ic.[key_ordinal]";
 
             using (SqlCommand cmd = new SqlCommand(sql, conn, trans))
@@ -140,7 +141,7 @@ namespace Valtatia.DatabaseUpgrade
 
         private static ILookup<string, bool> GetChangeTracking(SqlConnection conn, SqlTransaction trans, int timeoutSecs)
         {
-            Dictionary<string, bool> dict = new Dictionary<string, bool>();
+            List<KeyValuePair<string, bool>> dict = new List<KeyValuePair<string, bool>>();
             // The LEFT JOIN keeps every user table, giving 1 when it appears in
             // sys.change_tracking_tables and 0 otherwise, so lookups for known tables always
             // return a value.
@@ -158,10 +159,9 @@ namespace Valtatia.DatabaseUpgrade
                     {
                         while (reader.Read())
                         {
-                            // Dictionary.Add throws on a duplicate name, which happens when two
-                            // schemas hold tables with the same name, because sys.tables is not
-                            // filtered by schema here.
-                            dict.Add(Convert.ToString(reader[0]), Convert.ToBoolean(reader[1]));
+                            // Same-named tables in two schemas each add an entry, because
+                            // sys.tables is not filtered by schema here; the lookup keeps both.
+                            dict.Add(new KeyValuePair<string, bool>(Convert.ToString(reader[0]), Convert.ToBoolean(reader[1])));
                         }
                     }
                     finally
@@ -170,14 +170,14 @@ namespace Valtatia.DatabaseUpgrade
                     }
                 }
             }
-            // Keys are lower-cased after the dictionary is built, so names that differ only in
+            // Keys are lower-cased after the list is built, so names that differ only in
             // case end up as several values under one key.
             return dict.ToLookup(x => x.Key.ToLower(), x => x.Value);
         }
 
         private static ILookup<string, bool> GetChangeDataCapture(SqlConnection conn, SqlTransaction trans, int timeoutSecs)
         {
-            Dictionary<string, bool> dict = new Dictionary<string, bool>();
+            List<KeyValuePair<string, bool>> dict = new List<KeyValuePair<string, bool>>();
             string sql = "SELECT t.[name], t.is_tracked_by_cdc" + Environment.NewLine +
                 "FROM sys.tables t" + Environment.NewLine +
                 "WHERE t.[is_ms_shipped] <> 1" + Environment.NewLine +
@@ -192,8 +192,8 @@ namespace Valtatia.DatabaseUpgrade
                         while (reader.Read())
                         {
                             // Same duplicate-name rule as for change tracking: same-named tables
-                            // in two schemas make Add throw.
-                            dict.Add(Convert.ToString(reader[0]), Convert.ToBoolean(reader[1]));
+                            // in two schemas each add an entry.
+                            dict.Add(new KeyValuePair<string, bool>(Convert.ToString(reader[0]), Convert.ToBoolean(reader[1])));
                         }
                     }
                     finally
