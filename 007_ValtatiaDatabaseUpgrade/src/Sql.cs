@@ -35,6 +35,11 @@ namespace Valtatia.DatabaseUpgrade
             // list2 (target columns) stay aligned position by position.
             foreach (Column column in destTable.Columns)
             {
+                // Timestamp columns are set by the server and cannot take an inserted value.
+                if (column.FieldType.Equals("timestamp", StringComparison.OrdinalIgnoreCase) || column.FieldType.Equals("rowversion", StringComparison.OrdinalIgnoreCase))
+                {
+                    continue;
+                }
                 if (dictionary.ContainsKey(column.FieldName))
                 {
                     Column column2 = dictionary[column.FieldName];
@@ -136,10 +141,6 @@ namespace Valtatia.DatabaseUpgrade
             {
                 str = str + " NOT NULL";
             }
-            if (column.IsIdentity)
-            {
-                str = str + " IDENTITY(1,1)";
-            }
             return (str + ";");
         }
 
@@ -177,8 +178,8 @@ namespace Valtatia.DatabaseUpgrade
         }
 
         /// <summary>
-        /// forceNullableColumns makes the listed columns NULL even when they are identity or not
-        /// nullable. This lets a table be created before its data is filled in.
+        /// forceNullableColumns makes the listed columns NULL even when they are not nullable;
+        /// identity columns stay NOT NULL. This lets a table be created before its data is filled in.
         /// </summary>
         public static string GenerateAddTable(Table table, bool includePrimaryKeys = true, string tableNameOverride = null, List<string> forceNullableColumns = null)
         {
@@ -202,8 +203,8 @@ namespace Valtatia.DatabaseUpgrade
                         str = str + "(" + Conversions.ToString(column.FieldTypeParam1.Value) + ")";
                     }
                 }
-                // An identity column is NOT NULL unless it is forced nullable.
-                if ((column.IsNullable && !column.IsIdentity) || (forceNullableColumns != null && forceNullableColumns.Contains(column.FieldName)))
+                // An identity column is always NOT NULL, even when it is listed as forced nullable.
+                if ((column.IsNullable || (forceNullableColumns != null && forceNullableColumns.Contains(column.FieldName))) && !column.IsIdentity)
                 {
                     str = str + " NULL";
                 }
