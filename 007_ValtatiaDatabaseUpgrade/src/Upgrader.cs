@@ -370,7 +370,7 @@ namespace Valtatia.DatabaseUpgrade
             foreach (ForeignKey localForeignKey in localTable.ForeignKeys)
             {
                 // It gets removed from localTable if it references a table or column that doesn't exist locally
-                newTable.ForeignKeys.Add(localForeignKey);
+                newTable.ForeignKeys.Add(localForeignKey.Clone());
             }
 
             // Handle adding foreign keys
@@ -407,9 +407,8 @@ namespace Valtatia.DatabaseUpgrade
                     {
                         if (localForeignKey.Name.Equals(requiredForeignKey.Name, StringComparison.OrdinalIgnoreCase))
                         {
-                            // CopyFrom updates the key object in place. That object may be the
-                            // same instance held by the caller's local table, so the local schema
-                            // sees the change too.
+                            // CopyFrom updates the key object in place. Local keys were copied
+                            // into the new table, so the caller's local table is not changed.
                             localForeignKey.CopyFrom(AdjustForeignKey(requiredForeignKey));
                             break;
                         }
@@ -696,7 +695,10 @@ namespace Valtatia.DatabaseUpgrade
 
             // 1. Drop all foreign keys from local table
             foreach (ForeignKey fk in localTable.ForeignKeys)
+            {
                 updateScript.Add(Sql.GenerateDropForeignKey(localTable, fk));
+                foreignKeyManager.RecordKeyDropped(localTable, fk);
+            }
 
             // 2. Drop all foreign keys to local table
             foreach (TableKeyPair pair in foreignKeyManager.GetKeysReferencingTable(localTable))
