@@ -18,10 +18,10 @@ namespace Valtatia.DatabaseUpgrade
         public string ViewSql;
 
         /// <summary>
-        /// The match is lazy and Singleline, so it stops at the first "AS" after CREATE VIEW, even
-        /// on a later line. A name or column list containing those letters cuts the body short.
+        /// The match is lazy and Singleline, so it stops at the first whole word "AS" after CREATE
+        /// VIEW, even on a later line. Letters inside a longer name do not end the header.
         /// </summary>
-        static readonly Regex __headerRegex = new Regex(@"CREATE\s+VIEW\s+.+?AS", RegexOptions.IgnoreCase | RegexOptions.Compiled | RegexOptions.Singleline);
+        static readonly Regex __headerRegex = new Regex(@"CREATE\s+VIEW\s+.+?\bAS\b", RegexOptions.IgnoreCase | RegexOptions.Compiled | RegexOptions.Singleline);
         static readonly char[] __viewTrimChars = { ' ', '\r', '\n', ';', '\t' };
 
         public View()
