@@ -15,7 +15,7 @@ namespace Valtatia.FormulaEval
 		/// invariant date separator, so "2020/01/31" and "31/01/2020" both parse.
 		/// </summary>
 		private static string[] ms_astrDateTimeFormats = { "yyyy/MM/dd", "yyyy/MM/dd HH:mm", "yyyy/MM/dd HH:mm:ss", "yyyy/MM/dd HH:mm tt", "yyyy/MM/dd HH:mm:ss tt", "dd/MM/yyyy", "dd/MM/yyyy HH:mm", "dd/MM/yyyy HH:mm:ss", "dd/MM/yyyy hh:mm tt", "dd/MM/yyyy hh:mm:ss tt" };
-		private static string[] ms_astrTimeSpanFormats = { "hh:mm", "hh:mm:ss", "d:hh:mm:ss" };
+		private static string[] ms_astrTimeSpanFormats = { @"hh\:mm", @"hh\:mm\:ss", @"d\:hh\:mm\:ss" };
 
 		private DataConverter()
 		{
@@ -159,7 +159,7 @@ namespace Valtatia.FormulaEval
 			new CMEntry(typeof(long), typeof(int), (o) => { return Convert.ToInt32(o); }),
 
 			new CMEntry(typeof(DateTime), typeof(string), (o) => { return ((DateTime) o).ToString("yyyy/MM/dd HH:mm:ss"); }),
-			new CMEntry(typeof(TimeSpan), typeof(string), (o) => { return ((TimeSpan) o).ToString("hh:mm:ss"); })
+			new CMEntry(typeof(TimeSpan), typeof(string), (o) => { return ((TimeSpan) o).ToString(@"hh\:mm\:ss"); })
 		};
 
 		/// <summary>
