@@ -178,10 +178,13 @@ namespace Valtatia.OAuth2.Core
         {
 
             // GetAuthForm returns null when neither WebView2 nor the legacy browser is allowed;
-            // the using accepts that, but the property assignments then throw
-            // NullReferenceException.
+            // the using accepts that, and null is then returned as for a cancelled login.
             using (AuthForm wvForm = GetAuthForm(WebView2ProfileFolder, sSize))
             {
+                if (wvForm == null)
+                {
+                    return null;
+                }
                 
                 wvForm.InitialUri = uInitialUri;
                 wvForm.RedirectUri = uRedirectUri;
@@ -210,6 +213,10 @@ namespace Valtatia.OAuth2.Core
 
             using (AuthForm wvForm = GetAuthForm(WebView2ProfileFolder, sSize))
             {
+                if (wvForm == null)
+                {
+                    return null;
+                }
 
                 wvForm.InitialUri = uInitialUri;
                 wvForm.RedirectUri = uRedirectUri;

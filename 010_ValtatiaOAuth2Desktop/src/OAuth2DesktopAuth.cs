@@ -206,6 +206,11 @@ namespace Valtatia.OAuth2.Desktop
             // it is also the parent passed to ShowDialog.
             using (var frm = GetAuthForm(WebView2ProfileFolder, sSize, wOwner is object, blnAllowIE))
             {
+                if (frm == null)
+                {
+                    return null;
+                }
+
                 frm.InitialUri = uInitialUri;
                 frm.RedirectUri = uRedirectUri;
                 // Any result other than OK, such as the user closing the window, gives null, which
