@@ -76,6 +76,8 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                 {
                     try
                     {
+                        iPILineCount = 0;
+
                         //Do not process PI Lines with an external line number already
                         SyncPurchaseInvoiceLineResult[] arrLines = syncPurchaseInvoiceResult.PurchaseInvoiceRequest.PurchaseInvoiceLines.ToArray().Where(x => String.IsNullOrWhiteSpace(x.OrderDetailsRow.ExternalLineNumber)).ToArray();
                         foreach (SyncPurchaseInvoiceLineResult syncPurchaseInvoiceLineResult in arrLines)
@@ -100,7 +102,6 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                                     continue;
                                 }
 
-                                iPILineCount += 1;
                                 // The line number returned by Business Central is stored on the
                                 // row. A non-blank value is what makes later runs skip this line.
                                 syncPurchaseInvoiceLineResult.OrderDetailsRow.ExternalLineNumber = result.Value.LineNumber.ToString();
@@ -111,6 +112,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                                 // Business Central but is not marked, so a later run will send it
                                 // again.
                                 await syncPurchaseInvoiceLineResult.OrderDetailsRow.SaveAsync(sqlConnection, (SqlTransaction)null);
+                                iPILineCount += 1;
                                 lstSuccesses.Add(new Success($"Purchase Invoice Line PCS Order ID: {syncPurchaseInvoiceLineResult.OrderDetailsRow.OrderID} Product ID: {syncPurchaseInvoiceLineResult.OrderDetailsRow.ProductCode}" +
                                                                       $" successfully created in BC the BC identifier {result.Value.LineNumber} has been stored in the OrderDetails table."));
                             }
@@ -136,8 +138,8 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                         }
 
                         // The counter is shared across orders and must be reset here, or successes
-                        // from one order would be added to the next order's total. If the order
-                        // block throws before this line, the outer catch skips the reset.
+                        // from one order would be added to the next order's total. It is also reset
+                        // at the start of each order, so an order that throws does not carry it over.
                         iPILineCount = 0;
                     }
                     catch (Exception)

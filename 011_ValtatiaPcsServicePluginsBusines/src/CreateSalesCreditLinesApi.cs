@@ -91,6 +91,8 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                 {
                     try
                     {
+                        intNumberOfLinesProcessed = 0;
+
                         // Only lines whose ExternalLineNumber is blank are sent, so a rerun skips
                         // lines that already came back with a number.
                         var salesCreditLineResponses = ((SyncSalesCreditLinesResult[])syncSalesCredits.SalesCreditCreateRequest.SalesCreditLines.Where(x => string.IsNullOrWhiteSpace(x.SalesCreditLineRow.ExternalLineNumber)).ToArray());
@@ -118,10 +120,6 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                                     continue;
                                 }
 
-                                // Counted before the save, so a line whose save throws still
-                                // counts as processed.
-                                intNumberOfLinesProcessed = System.Convert.ToInt32(intNumberOfLinesProcessed + 1);
-
                                 // The returned line number is written back before saving, so the
                                 // line is not sent again next time.
                                 syncSalesCreditLinesResult.SalesCreditLineRow.ExternalLineNumber = Conversions.ToString(salesCreditLineResult.Value.LineNumber);
@@ -129,6 +127,10 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                                 // A null transaction means each row save stands alone, not as part
                                 // of the credit.
                                 await syncSalesCreditLinesResult.SalesCreditLineRow.SaveAsync(conn, null);
+
+                                // Counted after the save, so a line whose save throws does not
+                                // count as processed.
+                                intNumberOfLinesProcessed = System.Convert.ToInt32(intNumberOfLinesProcessed + 1);
 
                                 successes.Add(new Success($"Sales Credit Line SMS Credit ID: {syncSalesCreditLinesResult.SalesCreditLineRow.CreditID} Product ID: {syncSalesCreditLinesResult.SalesCreditLineRow.ProductID}" +
                                     $" successfully created in BC the BC identifier {salesCreditLineResult.Value.LineNumber} has been stored in the OrdersDetails table."));
@@ -157,8 +159,8 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                                                $" successfully created in BC the BC identifier {syncSalesCredits.SalesCreditRow.ExternalCreditID} has been stored in the Order table."));
                         }
 
-                        // Reset for the next credit. If an exception skips this line, the count
-                        // carries over into the next credit's comparison.
+                        // Reset for the next credit. The count is also reset at the start of each
+                        // credit, so an exception that skips this line does not carry it over.
                         intNumberOfLinesProcessed = 0;
                     }
                     catch (Exception exc)

@@ -94,6 +94,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                     {
                         try
                         {
+                            processedlines = 0;
                             // Only lines with a blank ExternalLineNumber are sent. Lines stored on
                             // an earlier run are skipped, so a rerun resends only the lines that
                             // failed before.
@@ -119,12 +120,12 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                                         // exported.
                                         continue;
                                     }
-                                    processedlines = checked(processedlines + 1);
                                     // The line number is saved straight after each successful
                                     // post. If a later line fails, already created lines are still
                                     // not sent again.
                                     result3.OrderDetailsRow.ExternalLineNumber = Conversions.ToString(result4.Value.LineNumber);
                                     await result3.OrderDetailsRow.SaveAsync(connection, null);
+                                    processedlines = checked(processedlines + 1);
                                     successes.Add(new Success(string.Format("Sales Invoice Line SMS Order ID: {0} Product ID: {1}", result3.OrderDetailsRow.OrderID, result3.OrderDetailsRow.ProductID) + string.Format(" successfully created in BC the BC identifier {0} has been stored in the OrdersDetails table.", result4.Value.LineNumber)));
                                 }
                                 catch (Exception ex3)
