@@ -58,8 +58,8 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                 List<DbPcsOrder> ret = await LoadFromCommandListAsync(cmd);
                 foreach (DbPcsOrder item in ret)
                 {
-                    item.OrderLines = await DbPcsOrderDetail.LoadByOrderIDAsync(item.OrderID, connection, null);
-                    item.Supplier = await DbPcsSupplier.LoadByIDAsync(item.SupplierCode, connection, null);
+                    item.OrderLines = await DbPcsOrderDetail.LoadByOrderIDAsync(item.OrderID, connection, transaction);
+                    item.Supplier = await DbPcsSupplier.LoadByIDAsync(item.SupplierCode, connection, transaction);
                 }
                 return ret;
             }
