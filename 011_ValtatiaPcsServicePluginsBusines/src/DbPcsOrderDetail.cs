@@ -1804,7 +1804,7 @@ public class DbPcsOrderDetail : INotifyPropertyChanged
 		List<DbPcsOrderDetail> result = await LoadFromCommandListAsync(scCommand);
 		foreach (DbPcsOrderDetail item in result)
 		{
-			item.Product = await DbPcsProduct.LoadByIDAsync(item.ProductCode, scConnection);
+			item.Product = await DbPcsProduct.LoadByIDAsync(item.ProductCode, scConnection, stTransaction);
 		}
 		return result;
 	}
