@@ -1609,7 +1609,7 @@ public class DbSmsCreditLines : INotifyPropertyChanged
             {
                 // One query per line, run one after another; a SqlConnection runs one command at a
                 // time unless multiple active result sets are enabled.
-                line.Product = await DbSmsProduct.LoadByIDAsync(line.ProductID, scConnection);
+                line.Product = await DbSmsProduct.LoadByIDAsync(line.ProductID, scConnection, stTransaction);
             }
         }
         return lstRecords;
