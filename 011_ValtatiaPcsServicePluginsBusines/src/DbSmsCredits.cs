@@ -1687,10 +1687,10 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                     // Lines, customer and order are loaded one record at a time, so 50 credits
                     // cost 1 + 3 × 50 = 151 queries. The list reader is already closed when these
                     // run, so they can share the connection without multiple active result sets.
-                    oRecord.SalesCreditLines = await DbSmsCreditLines.GetSalesCreditsLinesByCreditID(scConnection, oRecord.CreditID, null);
+                    oRecord.SalesCreditLines = await DbSmsCreditLines.GetSalesCreditsLinesByCreditID(scConnection, oRecord.CreditID, stTransaction);
 
-                    oRecord.Customer = DbSmsCompany.LoadByID(oRecord.CompanyID, scConnection, null);
-                    oRecord.Order = DbSmsOrders.LoadByID(oRecord.OrderID, scConnection, null);
+                    oRecord.Customer = DbSmsCompany.LoadByID(oRecord.CompanyID, scConnection, stTransaction);
+                    oRecord.Order = DbSmsOrders.LoadByID(oRecord.OrderID, scConnection, stTransaction);
                 }
                 return oRecords;
             }
