@@ -102,8 +102,8 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                         DbSmsOrdersDetails dbSmsOrdersDetails2 = dbSmsOrdersDetails;
                         // Each line's product is loaded by its own query, one per line, after the
                         // reader is closed, so the connection is free again. The transaction is
-                        // not passed on here, only the connection.
-                        dbSmsOrdersDetails2.Product = await DbSmsProduct.LoadByIDAsync(dbSmsOrdersDetails.ProductID, connection, null);
+                        // passed on here together with the connection.
+                        dbSmsOrdersDetails2.Product = await DbSmsProduct.LoadByIDAsync(dbSmsOrdersDetails.ProductID, connection, transaction);
                     }
 
                     return list;
