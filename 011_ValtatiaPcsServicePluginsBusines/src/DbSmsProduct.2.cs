@@ -31,7 +31,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
         {
             // Reads every product through LoadAllAsync on the first connection; the PCS product
             // for each record is then read one at a time through the second connection.
-            var List = await LoadAllAsync( connection, null );
+            var List = await LoadAllAsync( connection, transaction );
 
             foreach ( var item in List )
             {
@@ -152,7 +152,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
         /// <returns>A dictionary of <see cref="DbSmsProduct"/> with the trimmed, lower-case <see cref="ProductPLUCode"/> as key.</returns>
         public static async Task<Dictionary<string, DbSmsProduct>> LoadAllAsDictionaryAsync( SqlConnection connection, SqlTransaction? transaction )
         {
-            var List = await LoadAllAsync( connection, null );
+            var List = await LoadAllAsync( connection, transaction );
             // The key is trimmed and lower-cased, so codes such as " AB1" and "ab1" map to the
             // same key and throw on the duplicate. Callers must normalise their lookup key the
             // same way. ToLower uses the current culture, so the keys can differ between machines
