@@ -158,8 +158,9 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
         }
 
         /// <summary>
-        /// Has no explicit name, so it binds only if the reply's key is exactly "MobilePhoneNo".
+        /// Bound to the reply's underscored "Mobile_Phone_No" key.
         /// </summary>
+        [JsonPropertyName("Mobile_Phone_No")]
         public string MobilePhoneNo
         {
             get
