@@ -18,6 +18,7 @@ using Error = FluentResults.Error;
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General;
 
 public class GetSalesOrdersApi<TImplementation, TInterface> : IGetSalesOrdersApi
+    where TImplementation : class
     
 {
     private readonly IBusinessCentralApi _businessCentralApi;
@@ -30,8 +31,8 @@ public class GetSalesOrdersApi<TImplementation, TInterface> : IGetSalesOrdersApi
     {
         _businessCentralApi = businessCentralApi;
         _deserializerOptions = new JsonSerializerOptions();
-        // The converter lets the serializer build TInterface from the reply; this class places no
-        // class constraint on TImplementation.
+        // The converter lets the serializer build TInterface from the reply; it requires
+        // TImplementation to be a class.
         _deserializerOptions.Converters.Add(new InterfaceConverterFactory<TImplementation, TInterface>());
         _mapper = mapper;
         // Needs the concrete UriBuilderService for SalesOrdersUri; another implementation fails
