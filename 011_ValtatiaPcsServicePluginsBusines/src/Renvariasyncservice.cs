@@ -178,8 +178,8 @@ public class RenvariaSyncService : IClientSyncService, ISalesOrdersSyncService, 
             }
             catch (Exception ex)
             {
-                scSmsTransaction.Rollback();
-                scSqlTransaction.Rollback();
+                try { scSmsTransaction.Rollback(); } catch (Exception) { }
+                try { scSqlTransaction.Rollback(); } catch (Exception) { }
                 lstErrors.Add(new Error($"Failed to import Order {smsOrder.OrderNo} For {smsOrder.Customer.CompanyName} Message: {ex.Message} \\n StackTrace: {ex.StackTrace}"));
             }
         }

@@ -490,8 +490,8 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
                             }
                             catch (Exception ex)
                             {
-                                tranOrderImport.Rollback();
-                                tranSmsImport.Rollback();
+                                try { tranOrderImport.Rollback(); } catch (Exception) { }
+                                try { tranSmsImport.Rollback(); } catch (Exception) { }
                                 // This message reads Company.CompanyName, so Company must be set
                                 // before anything in the try block can throw.
                                 lstErrors.Add(new Error(string.Format("Failed to import Order {0} For {1} Message: {2} \\n StackTrace: {3}", poPurchaseOrder.PurchaseOrderNumber, poPurchaseOrder.Company.CompanyName, ex.Message, ex.StackTrace)));
