@@ -118,9 +118,14 @@ Task parameters:
 
 				// Sync the products in db => need to have 3 lists: New, New then Posted, Existing.
 				var createRemoteProductsResult = await syncService.SyncProducts(dbService, getProductResult.Value, syncProductsConfig);
+				if (createRemoteProductsResult.IsFailed)
+				{
+					await notificationService.LogAndSendEmail(createRemoteProductsResult.Errors, createRemoteProductsResult.Successes, "Products Sync Task Results", pspServiceProvider);
+					return;
+				}
 
 				// Patch and create receive the same sync value and run in this order. Each one
-				// picks its own subset from that value. Neither call checks whether the sync step
+				// picks its own subset from that value. Neither runs if the sync step
 				// failed.
 				var patchRemoteProductsResult = await PatchProductsApi.PatchRemoteProducts(createRemoteProductsResult.Value, syncProductsConfig);
 				var createRemoteProductResult = await CreateProductsApi.CreateRemoteProducts(createRemoteProductsResult.Value, syncProductsConfig);
