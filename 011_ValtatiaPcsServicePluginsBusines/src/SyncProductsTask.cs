@@ -27,10 +27,20 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                 ISyncService syncService = AutofacProvider.ResolveDependency<ISyncService>();
 
                 TaskConfig taskConfig = AutofacProvider.ResolveDependency<TaskConfig>();
-                // The sync input is taken from productsResult.Value, so a failed fetch throws and
-                // is only logged below.
+                // The sync input is taken from productsResult.Value, so a failed fetch is reported
+                // in the notification and the remaining steps are not run.
                 var productsResult = await businessCentralApiService.GetProducts();
+                if (productsResult.IsFailed)
+                {
+                    await notificationService.LogAndSendEmail(productsResult.Errors, productsResult.Successes, "Products Sync Task Results", taskConfig.SendTo, pspServiceProvider, false);
+                    return;
+                }
                 var syncProductsResult = await syncService.SyncProducts(pluginDatabaseService, productsResult.Value);
+                if (syncProductsResult.IsFailed)
+                {
+                    await notificationService.LogAndSendEmail(syncProductsResult.Errors, syncProductsResult.Successes, "Products Sync Task Results", taskConfig.SendTo, pspServiceProvider, false);
+                    return;
+                }
                 var patchProductsResult = await businessCentralApiService.PatchRemoteProducts(syncProductsResult.Value);
                 // Patch and create both use the same sync output, so they run in this order after
                 // the sync.
@@ -39,9 +49,9 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                 var merged = Result.Merge(syncProductsResult, patchProductsResult, updateDescriptionResult);
                 await notificationService.LogAndSendEmail(merged.Errors, merged.Successes, "Products Sync Task Results", taskConfig.SendTo, pspServiceProvider, false);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                Log.LogError("caught!");
+                Log.LogError("caught! " + ex);
             }
         }
     }
