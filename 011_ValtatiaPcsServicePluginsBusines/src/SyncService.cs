@@ -291,7 +291,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                     {
                         bool blnIsProductModified = false;
                         DbSmsProduct dbSMSProduct = dicURBProductsById[product.Key];
-                        string strProdTypeOrder = MapUom(dbSMSProduct.ProductTypeOrder);
+                        string strProdTypeOrder = MapUom(smsProduct.ProductTypeOrder);
 
                         if (dbSMSProduct.ProductDescription != smsProduct.ProductDescription)
                         {
@@ -319,8 +319,8 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                             blnIsProductModified = true;
                         }
 
-                        // The unit of measure is compared after MapUom, so a remote "KILO" counts
-                        // as changed and is patched to "KG".
+                        // The local unit of measure is compared after MapUom, so a local "KILO"
+                        // is sent as "KG".
                         if (dbSMSProduct.ProductTypeOrder != strProdTypeOrder)
                         {
                             dbSMSProduct.ProductTypeOrder = strProdTypeOrder;
@@ -385,7 +385,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                             Type = cfgTaskConfig.ProductType,
                             Description = smsProduct.ProductDescription,
                             GTIN = smsProduct.ProductEANBarcode.ToString(),
-                            UnitCost = smsProduct.ProductCost.Value,
+                            UnitCost = smsProduct.ProductCost.GetValueOrDefault(),
                             UnitPrice = smsProduct.ProductPrice,
                             GenProdPostingGroup = !string.IsNullOrWhiteSpace(cfgTaskConfig.GenProdPostingGroup) ? cfgTaskConfig.GenProdPostingGroup : smsProduct.PcsProduct?.fldProductAccountingCode
                         }, smsProduct));
@@ -555,6 +555,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                             dbSupplier.fldSupplierTerms = supplier.Value.fldSupplierTerms;
                             dbSupplier.fldSupplierWeb = supplier.Value.fldSupplierWeb ?? " ";
                             dbSupplier.fldSupplierContact1 = supplier.Value.fldSupplierContact1 ?? " ";
+                            dbSupplier.fldSupplierActive = true;
 
                             await dbSupplier.SaveAsync(db);
                         }
