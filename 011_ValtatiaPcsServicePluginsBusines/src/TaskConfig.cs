@@ -617,7 +617,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 			Path = GetParamString(parameters, "Path");
 
 			// Accuracy digits
-			AccuracyDigits = GetNonRequiredParamInt(parameters, "AccuracyDigits").Value;
+			AccuracyDigits = GetNonRequiredParamInt(parameters, "AccuracyDigits") ?? AccuracyDigits;
 
 			// A single connection serves both employee lookups and is disposed even if a lookup
 			// throws. It is opened only after every URI and endpoint parameter has been read, so a
