@@ -31,12 +31,12 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                 {
                     {
                         var withBlock = order;
-                        withBlock.OrderLines = await DbSmsOrdersDetails.LoadByOrderIDAsync(order.OrderID, cn);
+                        withBlock.OrderLines = await DbSmsOrdersDetails.LoadByOrderIDAsync(order.OrderID, cn, tran);
                         // CompanyID.Value throws if an order has no company.
-                        withBlock.Customer = await DbSmsCompany.LoadByIDAsync(order.CompanyID.Value, cn);
+                        withBlock.Customer = await DbSmsCompany.LoadByIDAsync(order.CompanyID.Value, cn, tran);
                         // Must run after Customer is loaded, since the suburb comes from the
                         // customer's SuburbID.
-                        withBlock.Suburb = await DbSmsSuburb.LoadByIDAsync(order.Customer.SuburbID, cn);
+                        withBlock.Suburb = await DbSmsSuburb.LoadByIDAsync(order.Customer.SuburbID, cn, tran);
                     }
                 }
 
@@ -54,7 +54,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                 cmd.Parameters.Add("@EndDate", SqlDbType.DateTime2).Value = EndDate.Date;
                 var list = await LoadFromCommandListAsync(cmd);
                 // Orders whose CompanyID is not a key here are skipped and not exported.
-                var companies = await new DbSmsCompany().GetActiveBcCompaniesAsync(cn, null);
+                var companies = await new DbSmsCompany().GetActiveBcCompaniesAsync(cn, tran);
                 foreach (var row in list)
                 {
                     if (companies.ContainsKey(row.CompanyID.Value))

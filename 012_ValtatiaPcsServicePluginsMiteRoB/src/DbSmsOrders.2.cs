@@ -48,11 +48,11 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
 
         foreach (DbSmsOrders order in orders)
         {
-          // Lines and company are fetched with one query each per order and without the caller's
-          // transaction, so they read outside it.
-          order.OrderLines = await DbSmsOrdersDetails.LoadByOrderIDAsync(order.OrderID, connection, null).ConfigureAwait(false);
+          // Lines and company are fetched with one query each per order, within the caller's
+          // transaction.
+          order.OrderLines = await DbSmsOrdersDetails.LoadByOrderIDAsync(order.OrderID, connection, transaction).ConfigureAwait(false);
           // CompanyID.Value throws if an order has no company, which aborts the whole load.
-          order.Company = await DbSmsCompany.LoadByIDAsync(order.CompanyID.Value, connection, null).ConfigureAwait(false);
+          order.Company = await DbSmsCompany.LoadByIDAsync(order.CompanyID.Value, connection, transaction).ConfigureAwait(false);
           // Only the first order seen for an OrderNo is kept; later rows with the same number are
           // dropped, but their lines and company have already been loaded.
           if (!dictionary.ContainsKey(order.OrderNo))
@@ -91,7 +91,7 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
         List<DbSmsOrders> orders = await LoadFromCommandListAsync(command).ConfigureAwait(false);
 
         // Bulk-load the companies keyed by company ID in a single query.
-        Dictionary<int, DbSmsCompany> companyMap = await DbSmsCompany.LoadByIntegrationSystemCompanyIDAsync(connection, null).ConfigureAwait(false);
+        Dictionary<int, DbSmsCompany> companyMap = await DbSmsCompany.LoadByIntegrationSystemCompanyIDAsync(connection, transaction).ConfigureAwait(false);
 
         foreach (DbSmsOrders order in orders)
         {
