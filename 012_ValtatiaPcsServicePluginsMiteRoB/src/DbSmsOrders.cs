@@ -26,10 +26,11 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
 				int i = 0;
 				while (i <= num)
 				{
-					// The names are lowered here, but the lookups below use mixed-case names.
+					// The names are kept as the reader returns them, and the lookups below use
+					// mixed-case names.
 					// List.IndexOf compares strings exactly, so the case used here and the case
 					// used below decide which columns are found.
-					list.Add(drReader.GetName(i).ToLower());
+					list.Add(drReader.GetName(i));
 					checked
 					{
 						i++;
