@@ -236,7 +236,7 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
 				{
 					// Names are collected in reader order, so each list index equals the reader
 					// ordinal.
-					fields.Add(drReader.GetName(i).ToLower());
+					fields.Add(drReader.GetName(i));
 					i += 1;
 				}
 
