@@ -56,13 +56,13 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
         }
 
         /// <summary>
-        /// The parameter is the negation of the flag, so by default only rows with ProductInactive
+        /// The parameter is bound directly to the flag, so by default only rows with ProductInactive
         /// = 0 are returned. Passing true does not widen the filter to all rows; it returns only
         /// inactive ones.
         /// </summary>
         public static async Task<List<DbSmsProduct>> GetActiveProductsAsync(SqlConnection cn, SqlTransaction tr = null, bool blnIncludeInactive = false)
         {
-            using (var cmd = CreateSelect(new[] { "[ProductInactive] = @ProductInactive" }, new[] { CreateParam("@ProductInactive", SqlDbType.Bit, !blnIncludeInactive) }, null, cn, tr))
+            using (var cmd = CreateSelect(new[] { "[ProductInactive] = @ProductInactive" }, new[] { CreateParam("@ProductInactive", SqlDbType.Bit, blnIncludeInactive) }, null, cn, tr))
             {
                 return await LoadFromCommandListAsync(cmd);
             }
