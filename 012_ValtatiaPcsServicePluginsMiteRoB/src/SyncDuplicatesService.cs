@@ -70,10 +70,10 @@ public class SyncDuplicatesService : ISyncDuplicatesService
                             DbSmsOrders.DbSmsOrdersWrapper dbSmsOrdersWrapper = new DbSmsOrders.DbSmsOrdersWrapper(dbOrdersForPO);
                             // Lines are consumed in order. Earlier lines keep their full quantity.
                             // The first line that reaches the remaining outstanding quantity is
-                            // patched down to it, and the loop stops, so any later lines get no
-                            // patch. Example: outstanding 10 and lines 4, 4, 5. The first two
+                            // patched down to it, and any later lines are patched to zero.
+                            // Example: outstanding 10 and lines 4, 4, 5. The first two
                             // lines stay at 4 and 4, leaving 2 outstanding. The third line is
-                            // patched to 2, and no further lines are handled.
+                            // patched to 2, and any further lines are patched to 0.
                             if (outstandingDbQuantity <= bcReceivingLine.OrderedQty)
                             {
                                 if (!dicLinesToPatch.ContainsKey(dbSmsOrdersWrapper))
@@ -81,7 +81,7 @@ public class SyncDuplicatesService : ISyncDuplicatesService
                                 else
                                     dicLinesToPatch[dbSmsOrdersWrapper].Add(new PatchRetailReceivingLine() { LineNo = Conversions.ToString(bcReceivingLine.LineNo), OrderID = dbOrdersForPO.OrderID, DocumentNo = kvpLine.Key.RetailReceivingNumber, ItemNumber = dbOrderLine.Product.IntegrationSystemProductID, Quantity = outstandingDbQuantity });
                                 successes.Add(new Success($"SUCCESS PLU: {dbOrderLine.Product.ProductPLUCode} Document Number: {kvpLine.Key.RetailReceivingNumber} Line Number: {dbOrderLine.OrdersDetailOnlineLineID} BC ID: {dbOrderLine.Product.IntegrationSystemProductID} added for patch."));
-                                break;
+                                outstandingDbQuantity = 0;
                             }
                             else
                             {
