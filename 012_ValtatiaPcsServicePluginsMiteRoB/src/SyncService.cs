@@ -161,6 +161,7 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
             {
                 Result<int> result = AutofacProvider.ResolveDependency<IOverReceiptService>().CreateOverReceiptLines(dictionary, dictionary2, tdTaskData);
                 list2.AddRange(result.Successes.Cast<Success>());
+                list.AddRange(result.Errors.Cast<Error>());
             }
             // Drops the paired receiving line so the caller only gets the patch payloads.
             RequestDictionary<List<PatchRetailReceivingLine>> requestDictionary = new RequestDictionary<List<PatchRetailReceivingLine>>();
@@ -178,6 +179,7 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
             {
                 Result result2 = AutofacProvider.ResolveDependency<ISyncDuplicatesService>().SyncDuplicates(dicDuplicateRetailReceivingLines, requestDictionary, dictionary2, dicDbOrdersByPurchaseOrderNumber, tdTaskData);
                 list2.AddRange(result2.Successes.Cast<Success>());
+                list.AddRange(result2.Errors.Cast<Error>());
             }
             // Runs after SyncDuplicates, so patches queued there also get their URIs. Over-receipt
             // creates already carry a URI set when they were built.
