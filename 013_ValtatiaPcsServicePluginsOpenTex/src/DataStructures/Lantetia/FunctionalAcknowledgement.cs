@@ -31,7 +31,7 @@ namespace Valtatia.PcsServicePlugins.OpenText.DataStructures.Lantetia
 
         public override string ToString()
         {
-            var sb = new StringBuilder(@"UNA+.?'");
+            var sb = new StringBuilder(@"UNA:+.? '");
             // The sender and receiver addresses are written as they are, with no qualifier, unlike
             // the other outgoing documents.
             sb.Append($"UNB+UNOC:3+{_senderEdiAddress}+{_receiverEdiAddress}+{DateTime.Now:yyMMdd}:{DateTime.Now:HHmm}+{_interchangeReference}'");

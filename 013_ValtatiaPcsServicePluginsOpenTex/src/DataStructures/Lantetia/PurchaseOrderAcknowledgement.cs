@@ -81,7 +81,7 @@ namespace Valtatia.PcsServicePlugins.OpenText.DataStructures.Lantetia
 
         public override string ToString()
         {
-            var sb = new StringBuilder(@"UNA:+.?'");
+            var sb = new StringBuilder(@"UNA:+.? '");
             sb.Append($"UNB+UNOC:3+{SenderEdiAddress}:ZZ+{ReceiverEdiAddress}:ZZ+{DateTime.Now:ddMMyy}+{DateTime.Now:HHmm}+{InterchangeReference}");
 
             sb.Append(OpenTextConfig.IsTest ? "++++1'" : "+++++'");
