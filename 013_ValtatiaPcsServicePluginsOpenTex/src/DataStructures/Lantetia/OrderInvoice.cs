@@ -82,9 +82,9 @@ namespace Valtatia.PcsServicePlugins.OpenText.DataStructures.Lantetia
             sb.Append($"MOA+39:{orderTotals.OrderTotalIncGst:F4}'");
             sb.Append($"MOA+128:{orderTotals.OrderTotalExGst:F4}'");
             sb.Append($"MOA+369:{orderTotals.OrderTotalGst:F4}'");
-            // 14 counts the fixed segments from UNH through the last MOA together with UNT; every
+            // 15 counts the fixed segments from UNH through the last MOA together with UNT; every
             // line adds 9.
-            sb.Append($"UNT+{orderTotals.TotalLineSegments + 14}+{InterchangeReference}'");
+            sb.Append($"UNT+{orderTotals.TotalLineSegments + 15}+{InterchangeReference}'");
             sb.Append($"UNZ+1+{InterchangeReference}'");
 
             return sb.ToString();
