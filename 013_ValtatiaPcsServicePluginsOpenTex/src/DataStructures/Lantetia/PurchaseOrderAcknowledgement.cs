@@ -115,7 +115,7 @@ namespace Valtatia.PcsServicePlugins.OpenText.DataStructures.Lantetia
 
             // 15 is the fixed segment count from UNH through CNT+2 together with UNT; every line
             // adds 6.
-            sb.Append($"UNT+{totalLineSegments + 15}+{InterchangeReference}'");
+            sb.Append($"UNT+{totalLineSegments + 15}+{OrderId}'");
             sb.Append($"UNZ+1+{InterchangeReference}'");
 
             return sb.ToString();
