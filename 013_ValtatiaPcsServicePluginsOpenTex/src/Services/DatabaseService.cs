@@ -174,7 +174,7 @@ namespace Valtatia.PcsServicePlugins.OpenText.Services
             var cmd = "SELECT Count(fldConfigKey) FROM [Config]  WHERE [fldConfigKey] = @fldConfigKey";
             using var scCommand = new SqlCommand(cmd, sqlConnection);
             scCommand.Parameters.Add("@fldConfigKey", SqlDbType.NVarChar).Value = configKey;
-            scCommand.Parameters.Add("@fldConfigValue", SqlDbType.NVarChar).Value = configValue;
+            scCommand.Parameters.Add("@fldConfigValue", SqlDbType.NVarChar).Value = (object)configValue ?? DBNull.Value;
 
             // Both parameters were added before this count query, so the same command can be
             // reused below for either INSERT or UPDATE. The count query simply ignores
