@@ -82,7 +82,7 @@ namespace Valtatia.PcsServicePlugins.OpenText.Services.Lantetia
                     else if (line.StartsWith("DTM+" + DocumentDateCode))
                         interchange.OrderDate = ParseDtmSegment(elements);
 
-                    else if (line.StartsWith("DTM+" + RequestedOrderDeliveryDateCode))
+                    else if (line.StartsWith("DTM+" + RequestedOrderDeliveryDateCode + ":"))
                         interchange.DeliveryDate = ParseDtmSegment(elements);
 
                     else if (line.StartsWith("NAD+SU+"))
