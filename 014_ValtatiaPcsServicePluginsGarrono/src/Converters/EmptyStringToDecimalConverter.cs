@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 
@@ -22,8 +23,8 @@ namespace Valtatia.PcsServicePlugins.Garronor.Converters
             string strValue = reader.GetString();
             if (!string.IsNullOrWhiteSpace(strValue))
             {
-                // Uses the current culture, so "1,5" and "1.5" may parse differently per machine.
-                return Convert.ToDecimal(strValue);
+                // Uses the invariant culture, so a dot is the decimal separator on every machine.
+                return Convert.ToDecimal(strValue, CultureInfo.InvariantCulture);
             }
 
             return decimal.Zero;
