@@ -31,7 +31,7 @@ public class CustomerSyncService : ICustomerSyncService
         var result = results.Merge();
         // An empty download returns straight away, before any company is marked inactive. Without
         // this, every local company would be deactivated.
-        if (customers?.Count is 0) return result;
+        if (customers is null || customers.Count == 0) return result;
         errors.AddRange(result.Errors);
 
         var allCustomers = customers.SelectMany(response => response.Customers).ToList();
@@ -137,7 +137,7 @@ public class CustomerSyncService : ICustomerSyncService
             // Mark Customers in the SMS which are not updated as inactive.
             foreach (var customerUpdated in localCompaniesByCode)
             {
-                if (!remoteCustomersByCustomerCode.ContainsKey(customerUpdated.Key))
+                if (!result.IsFailed && !remoteCustomersByCustomerCode.ContainsKey(customerUpdated.Key))
                 {
                     customerUpdated.Value.CompanyInactive = true;
                     await customerUpdated.Value.SaveAsync(smsConnection, null);

@@ -41,9 +41,8 @@ public class CustomerSyncService : ICustomerSyncService
         var customerResponses = await _syrelixClient.DownloadCustomers(customerConfig);
         var downloadResult = customerResponses.customersResponse;
         var downloadResultError = customerResponses.errorResponses.Merge();
-        // Only an empty list returns early; a null list skips this check and throws at the
-        // SelectMany below.
-        if (downloadResult?.Count == 0)
+        // A failed (null) or empty download returns its errors straight away.
+        if (downloadResult is null || downloadResult.Count == 0)
         {
             return downloadResultError;
         }
