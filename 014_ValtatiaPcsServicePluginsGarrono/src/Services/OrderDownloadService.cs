@@ -295,6 +295,7 @@ namespace Valtatia.PcsServicePlugins.Garronor.Services
             List<IGrouping<string, OrdersResponseOrderDetail>> lastOccurrenceOrders = [];
             foreach (var order in orders)
             {
+                if (order.OrderDetails is null) continue;
                 lastOccurrenceOrders.AddRange(order.OrderDetails
                     .Where(x => x.ValidationResults.Count == 0)
                     .GroupBy(x => x.ItemCode)
