@@ -223,8 +223,8 @@ public class OrderImporter : IOrderImporter
             }
             catch (Exception ex)
             {
-                smsTransaction.Rollback();
-                pcsTransaction.Rollback();
+                try { smsTransaction.Rollback(); } catch (Exception) { }
+                try { pcsTransaction.Rollback(); } catch (Exception) { }
                 lstErrors.Add(new ExceptionalError($"Failed to import Order {ediInterchange.OrderNumber} For {ediInterchange.BuyerName}", ex));
             }
         }

@@ -150,10 +150,10 @@ namespace Valtatia.PcsServicePlugins.Garronor.Services
                             }
                             catch (Exception ex)
                             {
-                                // Any exception rolls back both databases for this order only; the
-                                // loop carries on with the next order.
-                                smsTransaction.Rollback();
-                                pcsTransaction.Rollback();
+                                // Any exception rolls back whatever is still open in both databases
+                                // for this order only; the loop carries on with the next order.
+                                try { smsTransaction.Rollback(); } catch (Exception) { }
+                                try { pcsTransaction.Rollback(); } catch (Exception) { }
                                 lstErrors.Add(new Error("Failed to import Order " + orderResponse.PurchaseOrderNumber + " For " + company?.CompanyName + " Message: " + ex.Message + " \\n StackTrace: " + ex.StackTrace));
                             }
                         }

@@ -85,8 +85,8 @@ public class ProductMatch
         }
         catch (Exception exception)
         {
-            smsTransaction.Rollback();
-            pcsTransaction.Rollback();
+            try { smsTransaction.Rollback(); } catch (Exception) { }
+            try { pcsTransaction.Rollback(); } catch (Exception) { }
 
             // Exceptions are logged and returned as a failed Result instead of being rethrown, so
             // callers must check the Result.

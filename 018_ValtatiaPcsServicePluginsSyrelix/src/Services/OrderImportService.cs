@@ -141,8 +141,8 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Services
                 }
                 catch (Exception ex)
                 {
-                    smsTransaction.Rollback();
-                    pcsTransaction.Rollback();
+                    try { smsTransaction.Rollback(); } catch (Exception) { }
+                    try { pcsTransaction.Rollback(); } catch (Exception) { }
 
                     lstErrors.Add(new Error("Failed to import Order " + orderResponse.PurchaseOrderNumber + " For " + dbCompany?.CompanyName + " Message: " + ex.Message + " \\n StackTrace: " + ex.StackTrace));
                 }
