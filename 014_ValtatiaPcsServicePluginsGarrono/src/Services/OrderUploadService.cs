@@ -44,8 +44,8 @@ namespace Valtatia.PcsServicePlugins.Garronor.Services
                 var result = await syrelixClient.UpdateOrders(salesOrderRequests.ValueOrDefault, orderConfig, sqlConnection);
                 // Conversion errors are merged into the upload result, so callers see both the
                 // rejected and the sent orders in one result.
-                result.Errors.AddRange(salesOrderRequests.Errors);
-                result.Successes.AddRange(salesOrderRequests.Successes);
+                result.WithErrors(salesOrderRequests.Errors);
+                result.WithSuccesses(salesOrderRequests.Successes);
                 return result;
             }
         }
