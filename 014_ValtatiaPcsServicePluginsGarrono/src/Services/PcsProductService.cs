@@ -226,11 +226,10 @@ namespace Valtatia.PcsServicePlugins.Garronor.Services
             // The active state follows the catalogue item each sync, so an item made inactive
             // there also becomes inactive here.
             pcsProduct.fldProductActive = match.GarronorProduct.IsActive();
-            // On update the weight basis is taken from the template. On create it is worked out
-            // from the catalogue unit of measure instead ("KG" in any case counts as weight based,
-            // and anything else does not), so the two paths can set different values for the same
-            // item.
-            pcsProduct.fldProductWeightBase = template.PcsProductWeightBased;
+            // As on create, the weight basis is worked out from the catalogue unit of measure
+            // ("KG" in any case counts as weight based, and anything else does not), so the two
+            // paths set the same value for the same item.
+            pcsProduct.fldProductWeightBase = match.GarronorProduct.UnitOfMeasure.Equals("KG", StringComparison.OrdinalIgnoreCase);
             pcsProduct.fldProductTareWeight = template.PcsProductTareWeight;
             pcsProduct.fldProductEnterPieces = false;
             pcsProduct.fldProductUseExpiry = true;
