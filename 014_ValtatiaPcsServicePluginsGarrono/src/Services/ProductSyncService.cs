@@ -124,7 +124,7 @@ namespace Valtatia.PcsServicePlugins.Garronor.Services
                             successes.Add(new Success("Missing PCS product additional created PLU: " + match.PcsProduct.fldProductCode));
                         }
 
-                        if (match.PcsExpiries == null || match.PcsExpiries.Count > 0)
+                        if (match.PcsExpiries == null || match.PcsExpiries.Count == 0)
                         {
                             match.PcsExpiries = _pcsProductService.CreatePcsExpiries(match, pcsTemplate);
                             successes.Add(new Success("Missing PCS product expiries created PLU: " + match.PcsProduct.fldProductCode));
