@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace Valtatia.PcsServicePlugins.Garronor.Services;
@@ -67,7 +68,7 @@ public class SerialisationService : ISerialisationService
             var list = Activator.CreateInstance(type);
             // Each comma-separated piece is parsed as one item, so "1,2,3" for List<int> gives
             // three items.
-            var stringList = value.Split(',').ToList();
+            var stringList = value.Length == 0 ? new List<string>() : value.Split(',').ToList();
             foreach (var stringItem in stringList)
             {
                 // dynamic lets Add be called on the List<T> without knowing T at compile time.
@@ -128,7 +129,7 @@ public class SerialisationService : ISerialisationService
 
         if (type == typeof(DateTime))
         {
-            return DateTime.Parse(value);
+            return DateTime.Parse(value, null, DateTimeStyles.RoundtripKind);
         }
         if (type == typeof(TimeSpan))
         {
@@ -195,7 +196,7 @@ public class SerialisationService : ISerialisationService
         }
         if (type == typeof(DateTime?))
         {
-            return string.IsNullOrEmpty(value) ? (DateTime?)null : DateTime.Parse(value);
+            return string.IsNullOrEmpty(value) ? (DateTime?)null : DateTime.Parse(value, null, DateTimeStyles.RoundtripKind);
         }
         if (type == typeof(TimeSpan?))
         {
