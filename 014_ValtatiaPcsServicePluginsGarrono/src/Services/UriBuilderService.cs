@@ -76,9 +76,9 @@ public class UriBuilderService : IUriBuilderService
             uriBuilder.Port = (int)orderConfig.Port;
         }
 
-        // Category values are joined with "&" after a single "categories=" key, so values A and B
-        // give "categories=A&B".
-        var categoryQueryFilter = "categories=" + string.Join("&", orderConfig.Categories.Values);
+        // Each category value gets its own "categories=" key, so values A and B
+        // give "categories=A&categories=B".
+        var categoryQueryFilter = "categories=" + string.Join("&categories=", orderConfig.Categories.Values);
 
         if (false == string.IsNullOrWhiteSpace(orderConfig.OrdersQueryString))
         {
