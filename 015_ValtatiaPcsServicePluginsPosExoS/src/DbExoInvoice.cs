@@ -1632,7 +1632,7 @@ namespace Valtatia.PcsServicePlugins.PosExoSaleExport
                 var lstFields = new List<string>();
                 for (int i = 0, loopTo = checked(drReader.FieldCount - 1); i <= loopTo; i++)
                 {
-                    lstFields.Add(drReader.GetName(i).ToLower());
+                    lstFields.Add(drReader.GetName(i).ToLowerInvariant());
                 }
                 this.FieldSEQNO = lstFields.IndexOf((strFieldPrefix ?? "") + "seqno");
                 this.FieldPOSTTIME = lstFields.IndexOf((strFieldPrefix ?? "") + "posttime");
