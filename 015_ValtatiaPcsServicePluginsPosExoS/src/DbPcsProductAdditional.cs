@@ -159,7 +159,7 @@ namespace Valtatia.PcsServicePlugins.PosExoSaleExport
         public DbPcsProductAdditional(SqlDataReader drReader, Ordinals oOrdinals)
         {
             if (oOrdinals.FieldProductAdditionalID > -1)
-                m_gProductAdditionalID = drReader[oOrdinals.FieldProductAdditionalID] is null ? default(Guid) : (Guid)drReader[oOrdinals.FieldProductAdditionalID];
+                m_gProductAdditionalID = drReader.IsDBNull(oOrdinals.FieldProductAdditionalID) ? default(Guid) : (Guid)drReader[oOrdinals.FieldProductAdditionalID];
             if (oOrdinals.FieldProductLogDateTime > -1)
                 m_dProductLogDateTime = drReader.IsDBNull(oOrdinals.FieldProductLogDateTime) ? (DateTime?)null : ms.ToDate(drReader[oOrdinals.FieldProductLogDateTime]);
             if (oOrdinals.FieldProductCode > -1)
