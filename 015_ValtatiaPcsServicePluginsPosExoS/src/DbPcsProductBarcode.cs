@@ -357,6 +357,7 @@ public class DbPcsProductBarcode
 			// IndexOf returns -1 when the prefixed name is absent. If two columns share a name,
 			// the first one wins. Reader names are lowercased, so they match whatever their case
 			// in the query.
+			strFieldPrefix = (strFieldPrefix ?? string.Empty).ToLower();
 			FieldfldProductCode = list.IndexOf((strFieldPrefix ?? string.Empty) + "fldproductcode");
 			FieldfldProductAltBarcodes = list.IndexOf((strFieldPrefix ?? string.Empty) + "fldproductaltbarcodes");
 			FieldfldProductAltSupplier = list.IndexOf((strFieldPrefix ?? string.Empty) + "fldproductaltsupplier");
