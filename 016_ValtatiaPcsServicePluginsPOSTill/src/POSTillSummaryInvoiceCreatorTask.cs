@@ -63,10 +63,14 @@ namespace Valtatia.PcsServicePlugins.POSTillSummaryInvoiceCreator
                 endDate = DateAndTime.Today;
             }
             var productMappings = new Dictionary<string, string>();
-            // Split on ';' keeps empty entries, so a trailing ';' yields an empty pair.
+            // Split on ';' keeps empty entries; an empty one, e.g. after a trailing ';', is skipped.
             var kvps = parameters["PaymentTypeProductCodes"].Split(';');
             for (var i = 0; i <= kvps.Length - 1; i++)
             {
+                if (string.IsNullOrWhiteSpace(kvps[i]))
+                {
+                    continue;
+                }
                 List<string> kvp = kvps[i].Split(new[] { '=' }, 2).Select(v => v.Trim()).ToList();
                 // Each pair is split only on the first '=', so a product code may itself contain
                 // '='. An entry without '=' throws on kvp[1], and a repeated payment type throws
@@ -211,7 +215,7 @@ namespace Valtatia.PcsServicePlugins.POSTillSummaryInvoiceCreator
                 logger.LogDebug("Sending email");
                 MailMessage message = new MailMessage();
                 // MailAddressCollection.Add accepts a comma-separated list of addresses.
-                message.To.Add(sendTo);
+                message.To.Add(sendTo.Replace(';', ','));
                 message.Subject = $"Till Summaries for {d:dd-MMM-yyyy}";
                 message.Body = result.ToString();
                 message.IsBodyHtml = false;
