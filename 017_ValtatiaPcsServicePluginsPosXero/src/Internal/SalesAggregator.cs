@@ -582,6 +582,13 @@ namespace Valtatia.PcsServicePlugins.PosXeroSalesUpload.Internal
           }
         }
 
+        // The collected payment remainder, rounded, goes onto the first payment line.
+        if (Math.Abs(roundingRemainder.RoundToWholeCents().IncTax) >= 0.0005M)
+        {
+          var firstPayment = docHeading.PaymentLines[0];
+          docHeading.PaymentLines[0] = new ResultInvoicePayment(firstPayment.Description, firstPayment.AccountCode, firstPayment.Total + roundingRemainder.RoundToWholeCents().IncTax);
+        }
+
         // Groups whose totals all fall under the threshold produce no invoice.
         if (docHeading.InvoiceLines.Count > 0 || docHeading.PaymentLines.Count > 0)
           retInvoices.Add(item.Key, docHeading);
