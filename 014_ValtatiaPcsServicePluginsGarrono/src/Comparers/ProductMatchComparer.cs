@@ -17,7 +17,7 @@ namespace Valtatia.PcsServicePlugins.Garronor.Comparers
             if (x is null || y is null) return false;
 
             // The products are equal if they have the same item code
-            return x.GarronorProduct.ItemCode == y.GarronorProduct.ItemCode;
+            return x.GarronorProduct?.ItemCode == y.GarronorProduct?.ItemCode;
         }
 
         public int GetHashCode(ProductMatch obj)

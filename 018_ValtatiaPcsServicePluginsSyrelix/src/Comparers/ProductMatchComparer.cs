@@ -23,8 +23,8 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Comparers
         return false;
       }
 
-      // A null SyrelixProduct on either side throws here, while GetHashCode tolerates it.
-      return x.SyrelixProduct.ItemCode == y.SyrelixProduct.ItemCode;
+      // A null SyrelixProduct counts as a null item code, matching GetHashCode.
+      return x.SyrelixProduct?.ItemCode == y.SyrelixProduct?.ItemCode;
     }
 
     public int GetHashCode(ProductMatch obj)
