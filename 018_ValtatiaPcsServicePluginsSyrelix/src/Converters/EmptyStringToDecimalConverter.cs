@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 
@@ -18,9 +19,9 @@ public class EmptyStringToDecimalConverter : JsonConverter<decimal>
         var value = reader.GetString();
         if (!String.IsNullOrWhiteSpace(value))
         {
-            // Parsing uses the current culture, so "1,5" and "1.5" can read differently on another
+            // Parsing uses the invariant culture, so "1.5" reads the same on every
             // locale.
-            return Convert.ToDecimal(value);
+            return Convert.ToDecimal(value, CultureInfo.InvariantCulture);
         }
 
         return Decimal.Zero;
