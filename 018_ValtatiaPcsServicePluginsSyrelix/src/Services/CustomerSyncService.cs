@@ -157,8 +157,9 @@ public class CustomerSyncService : ICustomerSyncService
             }
         }
 
-        // Deactivation runs even when some customers failed above, because it only compares codes
-        // against the downloaded set.
+        // Deactivation runs even when some customers failed to save above, because it only compares
+        // codes against the downloaded set; it is skipped when the download itself was incomplete.
+        if (!downloadResultError.IsFailed)
         foreach (var localCompany in localCompaniesByCode)
         {
             if (!remoteCustomersByCustomerCode.ContainsKey(localCompany.Key))
