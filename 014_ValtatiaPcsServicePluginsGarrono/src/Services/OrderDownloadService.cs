@@ -61,7 +61,8 @@ namespace Valtatia.PcsServicePlugins.Garronor.Services
             {
                 // Returned as a failure even when every order was simply already imported; the
                 // already-imported warnings are still attached.
-                return Result.Fail("No orders found to process.").WithSuccesses(orderImportedResult.Successes);
+                orderResults.Add(Result.Fail("No orders found to process.").WithSuccesses(orderImportedResult.Successes));
+                return orderResults.Merge();
             }
 
             // Keyed by product code and matched against each line's ItemCode.
@@ -76,7 +77,8 @@ namespace Valtatia.PcsServicePlugins.Garronor.Services
             var importOrderResult = await _orderImportService.ImportOrders(orders, pluginDatabaseService,orderConfig);
 
 
-            return HandleFinalResult(invalidOrders, invalidOrderLines, importOrderResult, orderImportedResult);
+            orderResults.Add(HandleFinalResult(invalidOrders, invalidOrderLines, importOrderResult, orderImportedResult));
+            return orderResults.Merge();
         }
 
         private bool IsMeatAccount(OrderResponse orderResponse )

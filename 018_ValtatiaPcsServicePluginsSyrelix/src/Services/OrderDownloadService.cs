@@ -57,7 +57,8 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Services
                 {
                     // The successes from the duplicate check are kept, so the report still says
                     // which orders were skipped.
-                    return new(Result.Ok().WithSuccess(new Success("After filtering there are no orders to process.")).WithSuccesses(orderImportedResult.Successes), null);
+                    orderResults.Add(Result.Ok().WithSuccess(new Success("After filtering there are no orders to process.")).WithSuccesses(orderImportedResult.Successes));
+                    return new(orderResults.Merge(), null);
                 }
                 Dictionary<string, DbSmsProduct> productsByPlu = await DbSmsProduct.GetByPluAsync(smsConnection);
                 // Validation only records results on the orders and lines; the removal steps below
@@ -82,7 +83,8 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Services
                 }
                 (Result importOrderResult, List<(int orderId, SMSOrder smsOrder)> orderDetailResults) = await _orderImportService.ImportOrders(orders, pluginDatabaseService, orderConfig);
 
-                return new(HandleFinalResult(invalidOrders, invalidOrderLines, importOrderResult, orderImportedResult), orderDetailResults);
+                orderResults.Add(HandleFinalResult(invalidOrders, invalidOrderLines, importOrderResult, orderImportedResult));
+                return new(orderResults.Merge(), orderDetailResults);
             }
         }
 
