@@ -44,14 +44,14 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Services
 
             var salesOrderRequests = CreateSalesOrderRequest(orders);
 
-            // salesOrderRequests is always Ok, so Value is safe even when some orders failed to
-            // build.
-            var result = await syrelixClient.UpdateOrders(salesOrderRequests.Value, orderConfig, sqlConnection);
+            // salesOrderRequests carries the valid requests even when some orders failed to
+            // build, so ValueOrDefault is read to get them.
+            var result = await syrelixClient.UpdateOrders(salesOrderRequests.ValueOrDefault, orderConfig, sqlConnection);
 
             // Build errors are merged into the client's result, so a failed build shows up as an
             // error without stopping the upload of the other orders.
-            result.Errors.AddRange(salesOrderRequests.Errors);
-            result.Successes.AddRange(salesOrderRequests.Successes);
+            result.WithErrors(salesOrderRequests.Errors);
+            result.WithSuccesses(salesOrderRequests.Successes);
             return result;
 
         }
