@@ -383,9 +383,6 @@ namespace Valtatia.PcsServicePlugins.Garronor.Services
             pcsProductAdditional.ProductPriority = template.PcsAdditionalPriority;
             pcsProductAdditional.ProductStarRating = template.PcsAdditionalStarRating;
             pcsProductAdditional.ProductIsContainer = template.PcsAdditionalIsContainer;
-            // This stamp is set to the time of the update, so after a sync it no longer holds the
-            // time the record was first made.
-            pcsProductAdditional.ProductCreated = DateTime.Now;
         }
 
         /// <summary>

@@ -331,8 +331,8 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Services
 
         /// <summary>
         /// Refreshes the additional row in place from the template and catalogue.
-        /// ProductDefaultLocationID is not assigned here, so the stored value stays. The log and
-        /// created timestamps are both set to the current local time.
+        /// ProductDefaultLocationID is not assigned here, so the stored value stays. The log
+        /// timestamp is set to the current local time, and the created timestamp keeps its stored value.
         /// </summary>
         public void UpdatePcsProductAdditional(ProductMatch match, PcsProductTemplate template, DbPcsProductAdditional pcsProductAdditional)
         {
@@ -367,7 +367,6 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Services
             pcsProductAdditional.ProductPriority = template.PcsAdditionalPriority;
             pcsProductAdditional.ProductStarRating = template.PcsAdditionalStarRating;
             pcsProductAdditional.ProductIsContainer = template.PcsAdditionalIsContainer;
-            pcsProductAdditional.ProductCreated = DateTime.Now;
         }
 
         public void UpdatePcsExpiries(ProductMatch match, PcsProductTemplate template, List<DbPcsProductExpiry> expiries)
