@@ -69,15 +69,16 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Services
 			if (barcode != null)
 			{
 				barcode = ExtractBarcode(barcode);
-				if (product == null && IsSearchMethodEnabled(ProductSearchMethod.Barcode))
+				bool barcodeParsed = long.TryParse(barcode, out long barcodeValue);
+				if (product == null && barcodeParsed && IsSearchMethodEnabled(ProductSearchMethod.Barcode))
 				{
-					// long.Parse throws on a non-numeric barcode, and on the empty string that
-					// ExtractBarcode returns for an empty input.
-					product = ProductByBarcode[long.Parse(barcode)].FirstOrDefault();
+					// A non-numeric barcode, or the empty string that ExtractBarcode returns for an
+					// empty input, skips the barcode searches.
+					product = ProductByBarcode[barcodeValue].FirstOrDefault();
 				}
-				if (product == null && IsSearchMethodEnabled(ProductSearchMethod.AdditionalBarcodes))
+				if (product == null && barcodeParsed && IsSearchMethodEnabled(ProductSearchMethod.AdditionalBarcodes))
 				{
-					product = ProductByAdditionalBarcode[long.Parse(barcode)].FirstOrDefault();
+					product = ProductByAdditionalBarcode[barcodeValue].FirstOrDefault();
 				}
 			}
 
