@@ -165,6 +165,8 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Services
             {
                 Log.LogInfo($"Updating {productMatchesToUpdate.Count} SyreLix products...");
 
+                var productsToUpdate = new List<ProductMatch>();
+
                 foreach (var p in productMatchesToUpdate)
                 {
                     try
@@ -173,6 +175,7 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Services
                         _pcsProductService.UpdatePcsProduct(p, pcsProductLocations.LocationsByString, productConfig, pcsTemplate, p.PcsProduct);
                         _pcsProductService.UpdatePcsProductAdditional(p, pcsTemplate, p.PcsProductAdditional);
                         _pcsProductService.UpdatePcsExpiries(p, pcsTemplate, p.PcsExpiries);
+                        productsToUpdate.Add(p);
                     }
                     catch (Exception ex)
                     {
@@ -180,9 +183,11 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Services
                     }
                 }
 
-                // The save result for updates is not checked, so update save failures do not stop
+                // Update save failures are reported as errors but do not stop
                 // creation or deactivation.
-                await ProductMatch.SavePcsSmsProductsAsync(productMatchesToUpdate, pluginDatabaseService);
+                Result updateSaveResult = await ProductMatch.SavePcsSmsProductsAsync(productsToUpdate, pluginDatabaseService);
+                if (updateSaveResult.IsFailed)
+                    errors.AddRange(updateSaveResult.Errors);
             }
 
             if (productsToCreate.Count > 0)
