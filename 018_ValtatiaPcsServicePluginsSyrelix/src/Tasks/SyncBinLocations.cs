@@ -36,7 +36,7 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Tasks
     [ScheduledTask2Param("Task Parameters", "MaxRetryAttempts", typeof(int), false, "The maximum number of retry attempts for failed HTTP requests. Defaults to 3.")]
     [ScheduledTask2Param("Task Parameters", "ResendDelaySeconds", typeof(int), false, "The delay in seconds before retrying a failed HTTP request. Defaults to 2 seconds.")]
     [ScheduledTask2Param("Task Parameters", "BinLocationEndpoint", typeof(string), true, "The API endpoint for downloading bin locations.")]
-    [ScheduledTask2Param("Task Parameters", "BinLocationQueryString", typeof(int), true, "The query string.")]
+    [ScheduledTask2Param("Task Parameters", "BinLocationQueryString", typeof(string), false, "The query string.")]
     [ScheduledTask2Param("Task Parameters", "EnablePayloadLogging", typeof(bool), false, " If this parameter is set to true then HTTP requests/responses will be logged defaults to false.")]
     public class SyncBinLocations : IScheduledTask2
     {
