@@ -456,14 +456,14 @@ namespace Valtatia.SMSOrders
             string resource = GetResourceTextFile("__RefreshTableFields_SqlTemplate.sql");
 
             StringBuilder SetClause = new StringBuilder();
-            foreach (PropertyInfo property in typeof(DbSmsCompany).GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.GetProperty | BindingFlags.SetProperty))
+            foreach (FieldInfo property in typeof(DbSmsCompany).GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
                 // Contains on a string array compares names with case-sensitive equality. An entry
-                // that matches no property name is dropped without error, so "companyname" matches
+                // that matches no field name is dropped without error, so "companyname" matches
                 // nothing.
                 if (columnNames.Contains(property.Name))
                 {
-                    // The column names in the SQL text come from the type's own property names;
+                    // The column names in the SQL text come from the type's own field names;
                     // the caller's strings only filter them. Matching CompanyName and StateID
                     // gives ",[CompanyName] = @CompanyName" and ",[StateID] = @StateID", each on
                     // its own line. The Remove below drops only the comma before the first one.
@@ -500,79 +500,79 @@ namespace Valtatia.SMSOrders
                             // A missing column makes the reader's indexer throw
                             // IndexOutOfRangeException. That exception is not caught by the filter
                             // below.
-                            typeof(DbSmsCompany).GetProperty("SuburbID").SetValue(this, dataReader["SuburbID"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyName").SetValue(this, dataReader["CompanyName"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyAddress").SetValue(this, dataReader["CompanyAddress"], null);
-                            typeof(DbSmsCompany).GetProperty("StateID").SetValue(this, dataReader["StateID"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyPricingLevel").SetValue(this, dataReader["CompanyPricingLevel"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyInactive").SetValue(this, dataReader["CompanyInactive"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyWebsite").SetValue(this, dataReader["CompanyWebsite"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyTruckRunNo").SetValue(this, dataReader["CompanyTruckRunNo"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyDeliveryPriority").SetValue(this, dataReader["CompanyDeliveryPriority"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyTerminalNo").SetValue(this, dataReader["CompanyTerminalNo"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyTypeID").SetValue(this, dataReader["CompanyTypeID"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyCode").SetValue(this, dataReader["CompanyCode"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyPostalAddress").SetValue(this, dataReader["CompanyPostalAddress"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyStatus").SetValue(this, dataReader["CompanyStatus"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyEditDate").SetValue(this, dataReader["CompanyEditDate"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyRebate").SetValue(this, dataReader["CompanyRebate"], null);
-                            typeof(DbSmsCompany).GetProperty("GroupID").SetValue(this, dataReader["GroupID"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyCreditDays").SetValue(this, dataReader["CompanyCreditDays"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyRequiresOrderNo").SetValue(this, dataReader["CompanyRequiresOrderNo"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyEmailAddress").SetValue(this, dataReader["CompanyEmailAddress"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyFax").SetValue(this, dataReader["CompanyFax"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyTel").SetValue(this, dataReader["CompanyTel"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyCustomText3").SetValue(this, dataReader["CompanyCustomText3"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyCustomText2").SetValue(this, dataReader["CompanyCustomText2"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyCustomText1").SetValue(this, dataReader["CompanyCustomText1"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyCustomText5").SetValue(this, dataReader["CompanyCustomText5"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyCustomText4").SetValue(this, dataReader["CompanyCustomText4"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyStandingOrderNoDate").SetValue(this, dataReader["CompanyStandingOrderNoDate"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyStandingOrderNo").SetValue(this, dataReader["CompanyStandingOrderNo"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyNote").SetValue(this, dataReader["CompanyNote"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyIsSynch").SetValue(this, dataReader["CompanyIsSynch"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyIsEnableCarton").SetValue(this, dataReader["CompanyIsEnableCarton"], null);
-                            typeof(DbSmsCompany).GetProperty("HQID").SetValue(this, dataReader["HQID"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyReferenceCode").SetValue(this, dataReader["CompanyReferenceCode"], null);
-                            typeof(DbSmsCompany).GetProperty("HooksOnLoan").SetValue(this, dataReader["HooksOnLoan"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyDiscount").SetValue(this, dataReader["CompanyDiscount"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyOrderNote").SetValue(this, dataReader["CompanyOrderNote"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanySalesNote").SetValue(this, dataReader["CompanySalesNote"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyEntity").SetValue(this, dataReader["CompanyEntity"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyPostcode").SetValue(this, dataReader["CompanyPostcode"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyContact").SetValue(this, dataReader["CompanyContact"], null);
-                            typeof(DbSmsCompany).GetProperty("CountryID").SetValue(this, dataReader["CountryID"], null);
-                            typeof(DbSmsCompany).GetProperty("ExcludeExport").SetValue(this, dataReader["ExcludeExport"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyNotifyBackOrder").SetValue(this, dataReader["CompanyNotifyBackOrder"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyReqCtnPacking").SetValue(this, dataReader["CompanyReqCtnPacking"], null);
-                            typeof(DbSmsCompany).GetProperty("SiteID").SetValue(this, dataReader["SiteID"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyModified").SetValue(this, dataReader["CompanyModified"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyEmailOnExport").SetValue(this, dataReader["CompanyEmailOnExport"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyMargin").SetValue(this, dataReader["CompanyMargin"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyExoAccNo").SetValue(this, dataReader["CompanyExoAccNo"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyConsumerKey").SetValue(this, dataReader["CompanyConsumerKey"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyConsumerSecret").SetValue(this, dataReader["CompanyConsumerSecret"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyABN").SetValue(this, dataReader["CompanyABN"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyEnableBatchLot").SetValue(this, dataReader["CompanyEnableBatchLot"], null);
-                            typeof(DbSmsCompany).GetProperty("FreightCompanyID").SetValue(this, dataReader["FreightCompanyID"], null);
-                            typeof(DbSmsCompany).GetProperty("VendorNo").SetValue(this, dataReader["VendorNo"], null);
-                            typeof(DbSmsCompany).GetProperty("VendorName").SetValue(this, dataReader["VendorName"], null);
-                            typeof(DbSmsCompany).GetProperty("SalesForceAccountSFID").SetValue(this, dataReader["SalesForceAccountSFID"], null);
-                            typeof(DbSmsCompany).GetProperty("SaleManager").SetValue(this, dataReader["SaleManager"], null);
-                            typeof(DbSmsCompany).GetProperty("ExcludeEmailInvoice").SetValue(this, dataReader["ExcludeEmailInvoice"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyCurrencyCode").SetValue(this, dataReader["CompanyCurrencyCode"], null);
-                            typeof(DbSmsCompany).GetProperty("IsDistributionCentre").SetValue(this, dataReader["IsDistributionCentre"], null);
-                            typeof(DbSmsCompany).GetProperty("PaymentTermID").SetValue(this, dataReader["PaymentTermID"], null);
-                            typeof(DbSmsCompany).GetProperty("IncotermID").SetValue(this, dataReader["IncotermID"], null);
-                            typeof(DbSmsCompany).GetProperty("MinDeliveryDays").SetValue(this, dataReader["MinDeliveryDays"], null);
-                            typeof(DbSmsCompany).GetProperty("IntegrationSystemCompanyID").SetValue(this, dataReader["IntegrationSystemCompanyID"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyExcludeReport").SetValue(this, dataReader["CompanyExcludeReport"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyDeliveryNote").SetValue(this, dataReader["CompanyDeliveryNote"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyShopKey").SetValue(this, dataReader["CompanyShopKey"], null);
-                            typeof(DbSmsCompany).GetProperty("CompanyOpeningTime").SetValue(this, dataReader["CompanyOpeningTime"], null);
-                            typeof(DbSmsCompany).GetProperty("FuelLevyMode").SetValue(this, dataReader["FuelLevyMode"], null);
-                            typeof(DbSmsCompany).GetProperty("FuelLevyCost").SetValue(this, dataReader["FuelLevyCost"], null);
-                            typeof(DbSmsCompany).GetProperty("IntegrationSystemCompanySource").SetValue(this, dataReader["IntegrationSystemCompanySource"], null);
+                            typeof(DbSmsCompany).GetField("SuburbID").SetValue(this, dataReader["SuburbID"]);
+                            typeof(DbSmsCompany).GetField("CompanyName").SetValue(this, dataReader["CompanyName"]);
+                            typeof(DbSmsCompany).GetField("CompanyAddress").SetValue(this, dataReader["CompanyAddress"]);
+                            typeof(DbSmsCompany).GetField("StateID").SetValue(this, dataReader["StateID"]);
+                            typeof(DbSmsCompany).GetField("CompanyPricingLevel").SetValue(this, dataReader["CompanyPricingLevel"]);
+                            typeof(DbSmsCompany).GetField("CompanyInactive").SetValue(this, dataReader["CompanyInactive"]);
+                            typeof(DbSmsCompany).GetField("CompanyWebsite").SetValue(this, dataReader["CompanyWebsite"]);
+                            typeof(DbSmsCompany).GetField("CompanyTruckRunNo").SetValue(this, dataReader["CompanyTruckRunNo"]);
+                            typeof(DbSmsCompany).GetField("CompanyDeliveryPriority").SetValue(this, dataReader["CompanyDeliveryPriority"]);
+                            typeof(DbSmsCompany).GetField("CompanyTerminalNo").SetValue(this, dataReader["CompanyTerminalNo"]);
+                            typeof(DbSmsCompany).GetField("CompanyTypeID").SetValue(this, dataReader["CompanyTypeID"]);
+                            typeof(DbSmsCompany).GetField("CompanyCode").SetValue(this, dataReader["CompanyCode"]);
+                            typeof(DbSmsCompany).GetField("CompanyPostalAddress").SetValue(this, dataReader["CompanyPostalAddress"]);
+                            typeof(DbSmsCompany).GetField("CompanyStatus").SetValue(this, dataReader["CompanyStatus"]);
+                            typeof(DbSmsCompany).GetField("CompanyEditDate").SetValue(this, dataReader["CompanyEditDate"]);
+                            typeof(DbSmsCompany).GetField("CompanyRebate").SetValue(this, dataReader["CompanyRebate"]);
+                            typeof(DbSmsCompany).GetField("GroupID").SetValue(this, dataReader["GroupID"]);
+                            typeof(DbSmsCompany).GetField("CompanyCreditDays").SetValue(this, dataReader["CompanyCreditDays"]);
+                            typeof(DbSmsCompany).GetField("CompanyRequiresOrderNo").SetValue(this, dataReader["CompanyRequiresOrderNo"]);
+                            typeof(DbSmsCompany).GetField("CompanyEmailAddress").SetValue(this, dataReader["CompanyEmailAddress"]);
+                            typeof(DbSmsCompany).GetField("CompanyFax").SetValue(this, dataReader["CompanyFax"]);
+                            typeof(DbSmsCompany).GetField("CompanyTel").SetValue(this, dataReader["CompanyTel"]);
+                            typeof(DbSmsCompany).GetField("CompanyCustomText3").SetValue(this, dataReader["CompanyCustomText3"]);
+                            typeof(DbSmsCompany).GetField("CompanyCustomText2").SetValue(this, dataReader["CompanyCustomText2"]);
+                            typeof(DbSmsCompany).GetField("CompanyCustomText1").SetValue(this, dataReader["CompanyCustomText1"]);
+                            typeof(DbSmsCompany).GetField("CompanyCustomText5").SetValue(this, dataReader["CompanyCustomText5"]);
+                            typeof(DbSmsCompany).GetField("CompanyCustomText4").SetValue(this, dataReader["CompanyCustomText4"]);
+                            typeof(DbSmsCompany).GetField("CompanyStandingOrderNoDate").SetValue(this, dataReader["CompanyStandingOrderNoDate"]);
+                            typeof(DbSmsCompany).GetField("CompanyStandingOrderNo").SetValue(this, dataReader["CompanyStandingOrderNo"]);
+                            typeof(DbSmsCompany).GetField("CompanyNote").SetValue(this, dataReader["CompanyNote"]);
+                            typeof(DbSmsCompany).GetField("CompanyIsSynch").SetValue(this, dataReader["CompanyIsSynch"]);
+                            typeof(DbSmsCompany).GetField("CompanyIsEnableCarton").SetValue(this, dataReader["CompanyIsEnableCarton"]);
+                            typeof(DbSmsCompany).GetField("HQID").SetValue(this, dataReader["HQID"]);
+                            typeof(DbSmsCompany).GetField("CompanyReferenceCode").SetValue(this, dataReader["CompanyReferenceCode"]);
+                            typeof(DbSmsCompany).GetField("HooksOnLoan").SetValue(this, dataReader["HooksOnLoan"]);
+                            typeof(DbSmsCompany).GetField("CompanyDiscount").SetValue(this, dataReader["CompanyDiscount"]);
+                            typeof(DbSmsCompany).GetField("CompanyOrderNote").SetValue(this, dataReader["CompanyOrderNote"]);
+                            typeof(DbSmsCompany).GetField("CompanySalesNote").SetValue(this, dataReader["CompanySalesNote"]);
+                            typeof(DbSmsCompany).GetField("CompanyEntity").SetValue(this, dataReader["CompanyEntity"]);
+                            typeof(DbSmsCompany).GetField("CompanyPostcode").SetValue(this, dataReader["CompanyPostcode"]);
+                            typeof(DbSmsCompany).GetField("CompanyContact").SetValue(this, dataReader["CompanyContact"]);
+                            typeof(DbSmsCompany).GetField("CountryID").SetValue(this, dataReader["CountryID"]);
+                            typeof(DbSmsCompany).GetField("ExcludeExport").SetValue(this, dataReader["ExcludeExport"]);
+                            typeof(DbSmsCompany).GetField("CompanyNotifyBackOrder").SetValue(this, dataReader["CompanyNotifyBackOrder"]);
+                            typeof(DbSmsCompany).GetField("CompanyReqCtnPacking").SetValue(this, dataReader["CompanyReqCtnPacking"]);
+                            typeof(DbSmsCompany).GetField("SiteID").SetValue(this, dataReader["SiteID"]);
+                            typeof(DbSmsCompany).GetField("CompanyModified").SetValue(this, dataReader["CompanyModified"]);
+                            typeof(DbSmsCompany).GetField("CompanyEmailOnExport").SetValue(this, dataReader["CompanyEmailOnExport"]);
+                            typeof(DbSmsCompany).GetField("CompanyMargin").SetValue(this, dataReader["CompanyMargin"]);
+                            typeof(DbSmsCompany).GetField("CompanyExoAccNo").SetValue(this, dataReader["CompanyExoAccNo"]);
+                            typeof(DbSmsCompany).GetField("CompanyConsumerKey").SetValue(this, dataReader["CompanyConsumerKey"]);
+                            typeof(DbSmsCompany).GetField("CompanyConsumerSecret").SetValue(this, dataReader["CompanyConsumerSecret"]);
+                            typeof(DbSmsCompany).GetField("CompanyABN").SetValue(this, dataReader["CompanyABN"]);
+                            typeof(DbSmsCompany).GetField("CompanyEnableBatchLot").SetValue(this, dataReader["CompanyEnableBatchLot"]);
+                            typeof(DbSmsCompany).GetField("FreightCompanyID").SetValue(this, dataReader["FreightCompanyID"]);
+                            typeof(DbSmsCompany).GetField("VendorNo").SetValue(this, dataReader["VendorNo"]);
+                            typeof(DbSmsCompany).GetField("VendorName").SetValue(this, dataReader["VendorName"]);
+                            typeof(DbSmsCompany).GetField("SalesForceAccountSFID").SetValue(this, dataReader["SalesForceAccountSFID"]);
+                            typeof(DbSmsCompany).GetField("SaleManager").SetValue(this, dataReader["SaleManager"]);
+                            typeof(DbSmsCompany).GetField("ExcludeEmailInvoice").SetValue(this, dataReader["ExcludeEmailInvoice"]);
+                            typeof(DbSmsCompany).GetField("CompanyCurrencyCode").SetValue(this, dataReader["CompanyCurrencyCode"]);
+                            typeof(DbSmsCompany).GetField("IsDistributionCentre").SetValue(this, dataReader["IsDistributionCentre"]);
+                            typeof(DbSmsCompany).GetField("PaymentTermID").SetValue(this, dataReader["PaymentTermID"]);
+                            typeof(DbSmsCompany).GetField("IncotermID").SetValue(this, dataReader["IncotermID"]);
+                            typeof(DbSmsCompany).GetField("MinDeliveryDays").SetValue(this, dataReader["MinDeliveryDays"]);
+                            typeof(DbSmsCompany).GetField("IntegrationSystemCompanyID").SetValue(this, dataReader["IntegrationSystemCompanyID"]);
+                            typeof(DbSmsCompany).GetField("CompanyExcludeReport").SetValue(this, dataReader["CompanyExcludeReport"]);
+                            typeof(DbSmsCompany).GetField("CompanyDeliveryNote").SetValue(this, dataReader["CompanyDeliveryNote"]);
+                            typeof(DbSmsCompany).GetField("CompanyShopKey").SetValue(this, dataReader["CompanyShopKey"]);
+                            typeof(DbSmsCompany).GetField("CompanyOpeningTime").SetValue(this, dataReader["CompanyOpeningTime"]);
+                            typeof(DbSmsCompany).GetField("FuelLevyMode").SetValue(this, dataReader["FuelLevyMode"]);
+                            typeof(DbSmsCompany).GetField("FuelLevyCost").SetValue(this, dataReader["FuelLevyCost"]);
+                            typeof(DbSmsCompany).GetField("IntegrationSystemCompanySource").SetValue(this, dataReader["IntegrationSystemCompanySource"]);
 
                             return true;
                         }
@@ -629,7 +629,7 @@ namespace Valtatia.SMSOrders
             // fixed. A DATETIME column keeps about 1/300 of a second, so the server rounds the
             // milliseconds, for example .001 to .000 and .002 to .003.
             columnValueSet.Add(this.CompanyEditDate == null ? "NULL" : "'" + this.CompanyEditDate.Value.ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture) + "'");
-            columnValueSet.Add(this.CompanyRebate == null ? "NULL" : this.CompanyRebate.ToString());
+            columnValueSet.Add(this.CompanyRebate == null ? "NULL" : this.CompanyRebate.Value.ToString(CultureInfo.InvariantCulture));
             columnValueSet.Add(this.GroupID == null ? "NULL" : this.GroupID.ToString());
             columnValueSet.Add(this.CompanyCreditDays == null ? "NULL" : "'" + this.CompanyCreditDays.Replace("'", "''") + "'");
             columnValueSet.Add(this.CompanyRequiresOrderNo == true ? "1" : "0");
@@ -649,7 +649,7 @@ namespace Valtatia.SMSOrders
             columnValueSet.Add(this.HQID == null ? "NULL" : this.HQID.ToString());
             columnValueSet.Add(this.CompanyReferenceCode == null ? "NULL" : "'" + this.CompanyReferenceCode.Replace("'", "''") + "'");
             columnValueSet.Add(this.HooksOnLoan == null ? "NULL" : this.HooksOnLoan.ToString());
-            columnValueSet.Add(this.CompanyDiscount == null ? "NULL" : this.CompanyDiscount.ToString());
+            columnValueSet.Add(this.CompanyDiscount == null ? "NULL" : this.CompanyDiscount.Value.ToString(CultureInfo.InvariantCulture));
             columnValueSet.Add(this.CompanyOrderNote == null ? "NULL" : "N'" + this.CompanyOrderNote.Replace("'", "''") + "'");
             columnValueSet.Add(this.CompanySalesNote == null ? "NULL" : "N'" + this.CompanySalesNote.Replace("'", "''") + "'");
             columnValueSet.Add(this.CompanyEntity == null ? "NULL" : "'" + this.CompanyEntity.Replace("'", "''") + "'");
@@ -664,7 +664,7 @@ namespace Valtatia.SMSOrders
             columnValueSet.Add(this.SiteID == null ? "NULL" : this.SiteID.ToString());
             columnValueSet.Add(this.CompanyModified == null ? "NULL" : "'" + this.CompanyModified.Value.ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture) + "'");
             columnValueSet.Add(this.CompanyEmailOnExport == true ? "1" : "0");
-            columnValueSet.Add(this.CompanyMargin == null ? "NULL" : this.CompanyMargin.ToString());
+            columnValueSet.Add(this.CompanyMargin == null ? "NULL" : this.CompanyMargin.Value.ToString(CultureInfo.InvariantCulture));
             columnValueSet.Add(this.CompanyExoAccNo == null ? "NULL" : "N'" + this.CompanyExoAccNo.Replace("'", "''") + "'");
             columnValueSet.Add(this.CompanyConsumerKey == null ? "NULL" : "N'" + this.CompanyConsumerKey.Replace("'", "''") + "'");
             columnValueSet.Add(this.CompanyConsumerSecret == null ? "NULL" : "N'" + this.CompanyConsumerSecret.Replace("'", "''") + "'");
@@ -687,7 +687,7 @@ namespace Valtatia.SMSOrders
             columnValueSet.Add(this.CompanyShopKey == null ? "NULL" : "'" + this.CompanyShopKey.Replace("'", "''") + "'");
             columnValueSet.Add(this.CompanyOpeningTime == null ? "NULL" : "'" + this.CompanyOpeningTime.Replace("'", "''") + "'");
             columnValueSet.Add(this.FuelLevyMode == null ? "NULL" : this.FuelLevyMode.ToString());
-            columnValueSet.Add(this.FuelLevyCost == null ? "NULL" : this.FuelLevyCost.ToString());
+            columnValueSet.Add(this.FuelLevyCost == null ? "NULL" : this.FuelLevyCost.Value.ToString(CultureInfo.InvariantCulture));
             columnValueSet.Add(this.IntegrationSystemCompanySource == null ? "NULL" : "'" + this.IntegrationSystemCompanySource.Replace("'", "''") + "'");
             // [__MODIFIED__] always gets 0 and is the last value, matching the last column in the
             // list below. In [#Source] this column is NOT NULL with no default, so the script must
