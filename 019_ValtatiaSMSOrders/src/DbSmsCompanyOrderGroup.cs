@@ -136,10 +136,10 @@ internal class DbSmsCompanyOrderGroup : INotifyPropertyChanged
         // Values are read by position, so the column order in CreateSelect's select list must stay
         // ID, source company, name, notes, active.
         object objID = drReader[0];
-        m_gCompanyOrderGroupID = (objID == null) ? default(Guid) : (Guid)objID;
+        m_gCompanyOrderGroupID = (objID == null || objID == DBNull.Value) ? default(Guid) : (Guid)objID;
         m_intSourceCompanyID = Conversions.ToInteger(drReader[1]);
-        m_strCompanyOrderGroupName = Conversions.ToString(drReader[2]);
-        m_strCompanyOrderGroupNotes = Conversions.ToString(drReader[3]);
+        m_strCompanyOrderGroupName = (drReader[2] == DBNull.Value) ? null : Conversions.ToString(drReader[2]);
+        m_strCompanyOrderGroupNotes = (drReader[3] == DBNull.Value) ? null : Conversions.ToString(drReader[3]);
         m_blnCompanyOrderGroupActive = Conversions.ToBoolean(drReader[4]);
     }
     public DbSmsCompanyOrderGroup(SqlDataReader drReader, Ordinals oOrdinals)
@@ -157,11 +157,11 @@ internal class DbSmsCompanyOrderGroup : INotifyPropertyChanged
         }
         if (oOrdinals.FieldCompanyOrderGroupName > -1)
         {
-            m_strCompanyOrderGroupName = Conversions.ToString(drReader[oOrdinals.FieldCompanyOrderGroupName]);
+            m_strCompanyOrderGroupName = (drReader[oOrdinals.FieldCompanyOrderGroupName] == DBNull.Value) ? null : Conversions.ToString(drReader[oOrdinals.FieldCompanyOrderGroupName]);
         }
         if (oOrdinals.FieldCompanyOrderGroupNotes > -1)
         {
-            m_strCompanyOrderGroupNotes = Conversions.ToString(drReader[oOrdinals.FieldCompanyOrderGroupNotes]);
+            m_strCompanyOrderGroupNotes = (drReader[oOrdinals.FieldCompanyOrderGroupNotes] == DBNull.Value) ? null : Conversions.ToString(drReader[oOrdinals.FieldCompanyOrderGroupNotes]);
         }
         if (oOrdinals.FieldCompanyOrderGroupActive > -1)
         {
@@ -180,8 +180,8 @@ internal class DbSmsCompanyOrderGroup : INotifyPropertyChanged
         // Parameters are set by position and must match the order they are added in CreateInsert.
         scCommand.Parameters[0].Value = m_gCompanyOrderGroupID;
         scCommand.Parameters[1].Value = m_intSourceCompanyID;
-        scCommand.Parameters[2].Value = m_strCompanyOrderGroupName;
-        scCommand.Parameters[3].Value = m_strCompanyOrderGroupNotes;
+        scCommand.Parameters[2].Value = (object)m_strCompanyOrderGroupName ?? DBNull.Value;
+        scCommand.Parameters[3].Value = (object)m_strCompanyOrderGroupNotes ?? DBNull.Value;
         scCommand.Parameters[4].Value = m_blnCompanyOrderGroupActive;
     }
     protected void SetParamsUpdate(SqlCommand scCommand)
@@ -190,8 +190,8 @@ internal class DbSmsCompanyOrderGroup : INotifyPropertyChanged
         // values in CreateUpdate's parameter order.
         scCommand.Parameters[0].Value = m_gCompanyOrderGroupID;
         scCommand.Parameters[1].Value = m_intSourceCompanyID;
-        scCommand.Parameters[2].Value = m_strCompanyOrderGroupName;
-        scCommand.Parameters[3].Value = m_strCompanyOrderGroupNotes;
+        scCommand.Parameters[2].Value = (object)m_strCompanyOrderGroupName ?? DBNull.Value;
+        scCommand.Parameters[3].Value = (object)m_strCompanyOrderGroupNotes ?? DBNull.Value;
         scCommand.Parameters[4].Value = m_blnCompanyOrderGroupActive;
     }
     protected void SetParamsDelete(SqlCommand scCommand)
