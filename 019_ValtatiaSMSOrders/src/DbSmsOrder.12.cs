@@ -166,11 +166,11 @@ internal partial class DbSmsOrder: INotifyPropertyChanged
                     srcTable.Rows.Add(DR);
                 }
 
-                bulkCopy = new SqlBulkCopy(connection);
+                bulkCopy = new SqlBulkCopy(connection, SqlBulkCopyOptions.Default, transaction);
                 {
                     var withBlock2 = bulkCopy;
                     withBlock2.DestinationTableName = "#SMSOrders_MergeSrc";
-                    withBlock2.ColumnMappings.Add("OrderID", "ORIG_OrderID");
+                    withBlock2.ColumnMappings.Add("ORIG_OrderID", "ORIG_OrderID");
                     await withBlock2.WriteToServerAsync(srcTable);
                 }
 
@@ -187,8 +187,11 @@ internal partial class DbSmsOrder: INotifyPropertyChanged
                     // The count is the number of rows affected as reported by the procedure.
                     deletedCount = await withBlock3.ExecuteNonQueryAsync();
                 }
-                objectList[0].m_blnIsNew = false;
-                objectList[0].m_blnIsDirty = false;
+                foreach (var o in objectList)
+                {
+                    o.m_blnIsNew = false;
+                    o.m_blnIsDirty = false;
+                }
             }
             catch (Exception err)
             {
@@ -196,7 +199,7 @@ internal partial class DbSmsOrder: INotifyPropertyChanged
             }
             finally
             {
-                if (errBulkCopy is not null || transaction is null)
+                if (errBulkCopy is null || transaction is null)
                     DbSmsOrder.DropSourceTempTable(connection, transaction);
             }
 
