@@ -837,7 +837,7 @@ namespace Valtatia.SMSOrders
             // atRecords order. For example, the third record uploaded gets index 2, and
             // ProcessMerge then updates atRecords[2]. The other column names must match
             // CreateBulkMergeTable, because the bulk copy maps columns by name.
-            string strSQL = "CREATE TABLE [#Source] ([ProductGroupID] INT, [ProductGroupDescription] VARCHAR(MAX), [ProductGroupActive] BIT, [ProductGroupDefault] BIT, [__RecordIndex__] BIGINT IDENTITY(0, 1), [" + BULK_MERGE_MODIFIED_FLAG_FIELD + "] BIT NOT NULL)";
+            string strSQL = "CREATE TABLE [#Source] ([ProductGroupID] INT, [ProductGroupDescription] NVARCHAR(MAX), [ProductGroupActive] BIT, [ProductGroupDefault] BIT, [__RecordIndex__] BIGINT IDENTITY(0, 1), [" + BULK_MERGE_MODIFIED_FLAG_FIELD + "] BIT NOT NULL)";
             using (var cmdCommand = new SqlCommand(strSQL, scConnection, stTransaction))
             {
                 cmdCommand.CommandTimeout = SQLTIMEOUT;
@@ -847,7 +847,7 @@ namespace Valtatia.SMSOrders
 
         protected async static Task CreateMergeSourceTempTableAsync(SqlConnection scConnection, SqlTransaction stTransaction)
         {
-            string strSQL = "CREATE TABLE [#Source] ([ProductGroupID] INT, [ProductGroupDescription] VARCHAR(MAX), [ProductGroupActive] BIT, [ProductGroupDefault] BIT, [__RecordIndex__] BIGINT IDENTITY(0, 1), [" + BULK_MERGE_MODIFIED_FLAG_FIELD + "] BIT NOT NULL)";
+            string strSQL = "CREATE TABLE [#Source] ([ProductGroupID] INT, [ProductGroupDescription] NVARCHAR(MAX), [ProductGroupActive] BIT, [ProductGroupDefault] BIT, [__RecordIndex__] BIGINT IDENTITY(0, 1), [" + BULK_MERGE_MODIFIED_FLAG_FIELD + "] BIT NOT NULL)";
             using (var cmdCommand = new SqlCommand(strSQL, scConnection, stTransaction))
             {
                 cmdCommand.CommandTimeout = SQLTIMEOUT;
