@@ -146,14 +146,14 @@ namespace Valtatia.SMSOrders {
             // @LineNumber. Reordering either side silently swaps values.
             scCommand.Parameters[0].Value = m_intOrderID;
             scCommand.Parameters[1].Value = m_intProductID;
-            scCommand.Parameters[2].Value = m_strLineNumber;
+            scCommand.Parameters[2].Value = (object)m_strLineNumber ?? DBNull.Value;
         }
 
         protected void SetParamsUpdate(SqlCommand scCommand) {
             scCommand.Parameters[0].Value = m_intSpotlessItemID;
             scCommand.Parameters[1].Value = m_intOrderID;
             scCommand.Parameters[2].Value = m_intProductID;
-            scCommand.Parameters[3].Value = m_strLineNumber;
+            scCommand.Parameters[3].Value = (object)m_strLineNumber ?? DBNull.Value;
         }
 
         protected void SetParamsDelete(SqlCommand scCommand) => scCommand.Parameters[0].Value = m_intSpotlessItemID;
