@@ -167,7 +167,7 @@ namespace Valtatia.SMSOrders
                 {
                     if (!orderItemsByProduct.ContainsKey(detail.ProductID))
                     {
-                        detailsToDelete.Add(detailsByProduct[detail.ProductID]);
+                        detailsToDelete.Add(detail);
                     }
                 }
 

@@ -229,7 +229,7 @@ namespace Valtatia.SMSOrders
                     if (!dicOrderItemsByProductID.ContainsKey(oldOrderDetail.ProductID))
                     {
                         // This product doesn't exist in the new order,  remove it
-                        lstRemove.Add(dicOrderDetailsByProductID[oldOrderDetail.ProductID]);
+                        lstRemove.Add(oldOrderDetail);
                     }
                 }
 
@@ -454,7 +454,7 @@ namespace Valtatia.SMSOrders
                     if (!dicOrderItemsByProductID.ContainsKey(oldOrderDetail.ProductID))
                     {
                         // This product doesn't exist in the new order,  remove it
-                        lstRemove.Add(dicOrderDetailsByProductID[oldOrderDetail.ProductID]);
+                        lstRemove.Add(oldOrderDetail);
                     }
                 }
 
