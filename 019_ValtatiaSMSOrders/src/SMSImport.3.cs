@@ -31,8 +31,10 @@ namespace Valtatia.SMSOrders
                     }
                     catch (Exception)
                     {
-                        secondTransaction.Rollback();
-                        firstTransaction.Rollback();
+                        if (secondTransaction.Connection != null)
+                            secondTransaction.Rollback();
+                        if (firstTransaction.Connection != null)
+                            firstTransaction.Rollback();
                         throw;
                     }
                 }
@@ -104,8 +106,10 @@ namespace Valtatia.SMSOrders
                     }
                     catch (Exception)
                     {
-                        secondTransaction.Rollback();
-                        firstTransaction.Rollback();
+                        if (secondTransaction.Connection != null)
+                            secondTransaction.Rollback();
+                        if (firstTransaction.Connection != null)
+                            firstTransaction.Rollback();
                         throw;
                     }
                 }
@@ -127,8 +131,10 @@ namespace Valtatia.SMSOrders
                     }
                     catch (Exception)
                     {
-                        secondTransaction.Rollback();
-                        firstTransaction.Rollback();
+                        if (secondTransaction.Connection != null)
+                            secondTransaction.Rollback();
+                        if (firstTransaction.Connection != null)
+                            firstTransaction.Rollback();
                         throw;
                     }
                 }
@@ -152,8 +158,10 @@ namespace Valtatia.SMSOrders
                     }
                     catch (Exception)
                     {
-                        secondTransaction.Rollback();
-                        firstTransaction.Rollback();
+                        if (secondTransaction.Connection != null)
+                            secondTransaction.Rollback();
+                        if (firstTransaction.Connection != null)
+                            firstTransaction.Rollback();
                         throw;
                     }
                 }

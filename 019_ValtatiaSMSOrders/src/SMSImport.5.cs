@@ -112,8 +112,10 @@ namespace Valtatia.SMSOrders
                     }
                     catch (Exception)
                     {
-                        integrationTrans.Rollback();
-                        trans.Rollback();
+                        if (integrationTrans.Connection != null)
+                            integrationTrans.Rollback();
+                        if (trans.Connection != null)
+                            trans.Rollback();
                         throw;
                     }
                 }

@@ -81,8 +81,10 @@ public partial class SMSImport
             }
             catch( Exception )
             {
-                server_transaction.Rollback();
-                caller_transaction.Rollback();
+                if( server_transaction.Connection != null )
+                    server_transaction.Rollback();
+                if( caller_transaction.Connection != null )
+                    caller_transaction.Rollback();
                 throw;
             }
             finally
@@ -119,8 +121,10 @@ public partial class SMSImport
                                 catch( Exception )
                                 {
 
-                                    server_transaction.Rollback();
-                                    caller_transaction.Rollback();
+                                    if( server_transaction.Connection != null )
+                                        server_transaction.Rollback();
+                                    if( caller_transaction.Connection != null )
+                                        caller_transaction.Rollback();
 
                                     throw;
                                 }

@@ -166,16 +166,18 @@ namespace Valtatia.SMSOrders
 				try
 				{
 					orderID = SMSImport.ImportSpotless(scSmsConnection, trnSMS, scPcsConnection, trnPCS, soOrder, strRequestPayloadID, strSpotlessBranchID, strMincomAxis);
-					// PCS commits before SMS; if the SMS commit then fails, the catch attempts a
-					// rollback of a PCS transaction that is already committed, which will itself
-					// throw.
+					// PCS commits before SMS; if the SMS commit then fails, the catch skips the
+					// PCS transaction that is already committed and rolls back only what is still
+					// open.
 					trnPCS.Commit();
 					trnSMS.Commit();
 				}
 				catch (Exception ex)
 				{
-					trnPCS.Rollback();
-					trnSMS.Rollback();
+					if (trnPCS.Connection != null)
+						trnPCS.Rollback();
+					if (trnSMS.Connection != null)
+						trnSMS.Rollback();
 
 					throw;
 				}
@@ -210,8 +212,10 @@ namespace Valtatia.SMSOrders
 				}
 				catch (Exception ex)
 				{
-					trnPCS.Rollback();
-					trnSMS.Rollback();
+					if (trnPCS.Connection != null)
+						trnPCS.Rollback();
+					if (trnSMS.Connection != null)
+						trnSMS.Rollback();
 
 					throw;
 				}
