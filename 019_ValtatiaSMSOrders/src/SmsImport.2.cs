@@ -504,7 +504,6 @@ namespace Valtatia.SMSOrders
                     }
                 }
                 // Create list of incoming products which don't exist in existing order
-                lstRemove.Clear();
                 foreach (var orderItem in lstOrderDetails)
                 {
                     if (!dicOrderDetailsByProductID.ContainsKey(orderItem.ProductID))
