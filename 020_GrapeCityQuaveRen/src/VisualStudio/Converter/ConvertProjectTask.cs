@@ -738,7 +738,7 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
 					var sectionSettingsNode = useNS ? doc.SelectSingleNode("//bs:configuration/bs:" + nameAttr.Value, nsManager) : doc.SelectSingleNode("//configuration/" + nameAttr.Value, nsManager);
 					if (sectionSettingsNode != null)
 					{
-						var newSectionSettingsNode = doc.CreateElement("QuaveRen11");
+						var newSectionSettingsNode = doc.CreateElement("QuaveRen11", sectionSettingsNode.NamespaceURI);
 						newSectionSettingsNode.InnerXml = sectionSettingsNode.InnerXml;
 						containerNode.InsertBefore(newSectionSettingsNode, sectionSettingsNode);
 						containerNode.RemoveChild(sectionSettingsNode);

@@ -936,8 +936,8 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
 							{
 								// The element is recreated with the new name in the same position,
 								// because XmlNode names cannot be changed in place. It is created
-								// without a namespace, even in a namespaced document.
-								var arChild = doc.CreateElement("QuaveRen12");
+								// in the old element's namespace.
+								var arChild = doc.CreateElement("QuaveRen12", confAllreports.NamespaceURI);
 								arChild.InnerXml = confAllreports.InnerXml;
 
 								// Insert new node.
