@@ -164,7 +164,7 @@ namespace GrapeCity.QuaveRen.Web.Design
             bool changed = false;
 
             string xmlNameSpace = xmlDocWebConfig.DocumentElement.NamespaceURI;
-            XmlNode xmlNodeQuaveRen = nameSpaceUsed ? xmlDocWebConfig.SelectSingleNode("//bs:configuration/" + serviceName, nsMgr) : xmlDocWebConfig.SelectSingleNode("//configuration/" + serviceName);
+            XmlNode xmlNodeQuaveRen = nameSpaceUsed ? xmlDocWebConfig.SelectSingleNode("//bs:configuration/bs:" + serviceName, nsMgr) : xmlDocWebConfig.SelectSingleNode("//configuration/" + serviceName);
             if (xmlNodeQuaveRen == null)
             {
                 xmlNodeQuaveRen = CreateQuaveRenNode(xmlDocWebConfig, nameSpaceUsed, nsMgr, xmlNameSpace, serviceName);
@@ -549,11 +549,10 @@ namespace GrapeCity.QuaveRen.Web.Design
         }
 
         /// <summary>
-        /// An "add" entry counts as present when its assembly attribute contains the short name
-        /// anywhere, using a case-sensitive comparison. The attribute is then overwritten with the
-        /// required full name. So an entry for another version of the same assembly is upgraded
-        /// rather than duplicated. If several short names occur in one value, the one enumerated
-        /// last decides the final value.
+        /// An "add" entry counts as present when the short name in its assembly attribute (the part
+        /// before the first comma) equals the required short name, using a case-sensitive
+        /// comparison. The attribute is then overwritten with the required full name. So an entry
+        /// for another version of the same assembly is upgraded rather than duplicated.
         /// </summary>
         private static void CheckAssemblyReferencesExists(XmlNode asmNode, IDictionary<string, string> referencesRequired, IDictionary<string, string> referencesDontExists)
         {
@@ -565,7 +564,7 @@ namespace GrapeCity.QuaveRen.Web.Design
                     // Check Grapecity for all versions and update all of them with the newest version
                     if (asmAttrib != null && asmAttrib.Value != null)
                     {
-                        foreach (var reference in referencesRequired.Where(reference => asmAttrib.Value.IndexOf(reference.Key, StringComparison.Ordinal) >= 0))
+                        foreach (var reference in referencesRequired.Where(reference => string.Equals(asmAttrib.Value.Split(',')[0].Trim(), reference.Key, StringComparison.Ordinal)))
                         {
                             referencesDontExists.Remove(reference.Key);
                             asmAttrib.Value = reference.Value;

@@ -572,8 +572,9 @@ namespace GrapeCity.QuaveRen.Web.Design
 		}
 
 		/// <summary>
-		/// Marks as present every required reference whose simple name occurs anywhere in an
-		/// existing assembly attribute, and rewrites that attribute to the required full name.
+		/// Marks as present every required reference whose simple name equals the part before the
+		/// first comma of an existing assembly attribute, and rewrites that attribute to the
+		/// required full name.
 		/// </summary>
 		static void CheckAssemblyReferencesExists(XmlNode asmNode, IDictionary< string, string > referencesRequired, IDictionary<string, string> referencesDontExists)
 		{
@@ -585,11 +586,7 @@ namespace GrapeCity.QuaveRen.Web.Design
 				if (asmAttrib == null || asmAttrib.Value == null)
 					continue;
 
-				// Substring matching means a longer name containing a shorter one also matches,
-				// e.g. "GrapeCity.QuaveRen.Web.v12" contains no "GrapeCity.QuaveRen.v12"
-				// but "GrapeCity.QuaveRen.Chart.v12"-style names are checked against every
-				// key.
-				foreach (KeyValuePair<string, string> reference in referencesRequired.Where(reference => asmAttrib.Value.IndexOf(reference.Key, StringComparison.Ordinal) >= 0))
+				foreach (KeyValuePair<string, string> reference in referencesRequired.Where(reference => string.Equals(asmAttrib.Value.Split(',')[0].Trim(), reference.Key, StringComparison.Ordinal)))
 				{
 					referencesDontExists.Remove(reference.Key);
 					asmAttrib.Value = reference.Value;
