@@ -443,7 +443,15 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
                     }
                     else
                     {
-                        convertableItem = CreateConvertableItem(item, GetProjectItemEncoding(item, _encodingToWrite));
+                        try
+                        {
+                            convertableItem = CreateConvertableItem(item, GetProjectItemEncoding(item, _encodingToWrite));
+                        }
+                        catch (IOException)
+                        {
+                            // This may occur if entry in project points to missing file
+                            convertableItem = null;
+                        }
                     }
 
                     if (convertableItem == null)
