@@ -19,10 +19,10 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
         protected override string ProcessContent(string content, string assemblyAlias)
         {
             int headPos = content.IndexOf("<head>", StringComparison.InvariantCultureIgnoreCase);
-            // Only a page that uses a WebViewer tag gets its head marked runat="server". A
-            // position of zero is skipped, so a file that starts with the head tag stays
-            // unchanged.
-            if (headPos > 0 && new Regex(@"<[^>]*:WebViewer\s").Match(content).Success)
+            // Only a page that uses a WebViewer tag (in full update also a WebReportViewer tag,
+            // renamed to WebViewer below) gets its head marked runat="server". A position of zero
+            // is skipped, so a file that starts with the head tag stays unchanged.
+            if (headPos > 0 && new Regex(ProcessingMode == ProcessingMode.FullUpdate ? @"<[^>]*:Web(?:Report)?Viewer\s" : @"<[^>]*:WebViewer\s").Match(content).Success)
             {
                 content = content.Remove(headPos, "<head>".Length);
                 content = content.Insert(headPos, "<head runat=\"server\">");

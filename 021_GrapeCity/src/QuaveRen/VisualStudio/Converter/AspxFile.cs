@@ -30,10 +30,11 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
 			// 1. Replacing 'runat=server' in head tag, which is required by the Viewer
 			var headeTagIndex = content.IndexOf( "<head>", StringComparison.InvariantCultureIgnoreCase );
 			// A "<head>" at index 0 is not changed, since only positive indexes pass; only the
-			// first plain "<head>" tag is rewritten, and only if a WebViewer tag is present.
+			// first plain "<head>" tag is rewritten, and only if a WebViewer tag is present (in
+			// full update also a WebReportViewer tag, which step 4 renames to WebViewer).
 			if ( headeTagIndex > 0 )
 			{
-				var addRunat = new Regex( @"<[^>]*:WebViewer\s" );
+				var addRunat = new Regex( ProcessingMode == ProcessingMode.FullUpdate ? @"<[^>]*:Web(?:Report)?Viewer\s" : @"<[^>]*:WebViewer\s" );
 				var addRunatMatch = addRunat.Match( content );
 				if ( addRunatMatch.Success )
 				{
