@@ -238,10 +238,10 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
             StringBuilder resultCode = new StringBuilder(code);
             if (baseNamePos != -1)
             {
-                // The short name is tried first, and the fully qualified name is only tried when
-                // the short name is absent from that point on.
+                // The short name is tried first, and the fully qualified name is tried when the
+                // short name is absent from that point on or is the tail of the qualified name.
                 int changePoint = code.IndexOf("ActiveReport", baseNamePos);
-                if (changePoint == -1)
+                if (changePoint == -1 || code.IndexOf("DataDynamics.QuaveRen.ActiveReport", baseNamePos) == changePoint - "DataDynamics.QuaveRen.".Length)
                 {
                     changePoint = code.IndexOf("DataDynamics.QuaveRen.ActiveReport", baseNamePos);
                     if (changePoint != -1)
@@ -415,9 +415,8 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
             code = code.Replace("[!output SAFE_CLASS_NAME]", filename);
             using (FileStream fs = new FileStream(newPath, FileMode.Create, FileAccess.Write, FileShare.Read))
             {
-                // BinaryWriter.Write(string) writes a length prefix before the characters, so the
-                // file does not begin with the code text.
-                using (BinaryWriter bw = new BinaryWriter(fs, encoding))
+                // The code text is written as is, with no length prefix.
+                using (StreamWriter bw = new StreamWriter(fs, encoding))
                 {
                     bw.Write(code);
                 }
@@ -440,16 +439,12 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
             do
             {
                 // Walking backwards stops at the statement before the handler. Reaching '{' first
-                // means the handler is the method's first statement, and an exception is thrown.
+                // means the handler is the method's first statement, so the text starts after it.
                 char x = oldCode[--locatePos];
-                if (x == ';')
+                if (x == ';' || x == '{')
                 {
                     startFrom = locatePos;
                     break;
-                }
-                if (x == '{')
-                {
-                    throw new Exception(@" reached the start of InitializeReport");
                 }
             } while (startFrom == -1);
 

@@ -230,11 +230,11 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
 			if(baseClassIndex != -1)			
 			{
 				// IndexOf for the short name also matches inside the qualified name, so the
-				// qualified branch below runs only when the short name is absent from that point
-				// on.
+				// qualified branch below runs when the short name is absent or is the tail of the
+				// qualified name.
 				int baseClassIndex2 = code.IndexOf("ActiveReport", baseClassIndex);
 
-				if(baseClassIndex2 == -1)
+				if(baseClassIndex2 == -1 || code.IndexOf("DataDynamics.QuaveRen.ActiveReport", baseClassIndex) == baseClassIndex2 - "DataDynamics.QuaveRen.".Length)
 				{
 					baseClassIndex2 = code.IndexOf("DataDynamics.QuaveRen.ActiveReport", baseClassIndex);
 					if(baseClassIndex2 != -1)
@@ -398,10 +398,9 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
 			//create file using encoding from the project
 			using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.Read))
 			{
-				using (BinaryWriter bw = new BinaryWriter(fs, encoding))
+				using (StreamWriter bw = new StreamWriter(fs, encoding))
 				{
-					// BinaryWriter.Write(string) prefixes the text with its length, so the file
-					// starts with length bytes before the code.
+					// The code text is written as is, with no length prefix.
 					bw.Write(code);
 				}
 			}
@@ -428,9 +427,10 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
 				}
 				else if(oldCode[iEventStart] == '{')
 				{
-					// Reaching '{' first means the hookup is the first statement, and this throws
-					// instead of returning.
-					throw new Exception(" reached the start of InitializeReport");
+					// Reaching '{' first means the hookup is the first statement, so the captured
+					// text starts right after the brace.
+					iEventEnd = iEventStart;
+					break;
 				}
 			}
 			while(iEventEnd == -1);
