@@ -484,10 +484,11 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
 					var codeParameter = parameter.Value;
 					var oldTypeName = codeParameter.Type.AsString;
 					var newTypeName = ConvertType(oldTypeName, processingMode);
+					var parameterName = codeParameter.Name;
 					function.RemoveParameter(parameter.Value);
 					// The parameter is added back at its original index so the signature order
 					// stays the same.
-					function.AddParameter(codeParameter.Name, assemblyAlias + newTypeName, parameter.Key);
+					function.AddParameter(parameterName, assemblyAlias + newTypeName, parameter.Key);
 				}
 				if (changeText)
 				{
