@@ -615,17 +615,17 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
 					// 4.5.1 for "12.0", and 4.5.2 for any other version.
 					if (project.DTE.Version == "11.0")
 					{
-						project.Properties.Item("TargetFrameworkMoniker").Value = 
+						foundProject.Properties.Item("TargetFrameworkMoniker").Value = 
 							new FrameworkName(".NETFramework", new Version(4, 5)).FullName;
 					}
 					else if (project.DTE.Version == "12.0")
 					{
-						project.Properties.Item("TargetFrameworkMoniker").Value =
+						foundProject.Properties.Item("TargetFrameworkMoniker").Value =
 							new FrameworkName(".NETFramework", new Version(4, 5, 1)).FullName;
 					}
 					else
 					{
-						project.Properties.Item("TargetFrameworkMoniker").Value =
+						foundProject.Properties.Item("TargetFrameworkMoniker").Value =
 							new FrameworkName(".NETFramework", new Version(4, 5, 2)).FullName;
 					}
 				}
