@@ -68,6 +68,8 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
 		catch (Exception e)
 		{
 			this._errors.Add(e.Message);
+			host.EndLoad(null, false, (ICollection)this._errors);
+			return;
 		}
 
 		string name = baseComponent.Site.Name;
