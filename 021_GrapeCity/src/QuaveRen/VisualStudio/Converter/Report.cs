@@ -1003,7 +1003,7 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
 
 			// GetBuffer returns the stream's underlying array, without copying it.
 			byte[] buffer = mms.GetBuffer();
-			int size = buffer.Length;
+			int size = (int)mms.Length;
 
 			if (size <= 0)
 				return String.Empty;
@@ -1036,7 +1036,7 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
 				// failure turns into an empty return value.
 				using (FileStream fs = new FileStream(filename, File.Exists(filename) ? FileMode.Truncate : FileMode.CreateNew, FileAccess.Write, FileShare.Read))
 				using (BinaryWriter writer = new BinaryWriter(fs, _encodingToWrite))
-					writer.Write(buffer);
+					writer.Write(buffer, 0, size);
 			}
 			catch (Exception)
 			{
