@@ -233,9 +233,8 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
                 if (match.Groups["BaseClass"].Success)
                 {
                     // Backing up three characters starts the search just before the base class
-                    // name, so the IndexOf below finds that occurrence. Any occurrence of
-                    // "ActiveReport" that follows, including the one inside the qualified name, is
-                    // the one replaced.
+                    // name, so the IndexOf below finds that occurrence. A qualified name is
+                    // replaced as a whole.
                     index = match.Groups["BaseClass"].Index - 3;
                 }
             }
@@ -243,7 +242,7 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
             var sb = new StringBuilder(code);
             if (index != -1)
             {
-                var f = code.IndexOf("ActiveReport", index);
+                var f = match.Groups["BaseClass"].Value.Length > "ActiveReport".Length ? -1 : code.IndexOf("ActiveReport", index);
                 if (f == -1)
                 {
                     f = code.IndexOf("DataDynamics.QuaveRen.ActiveReport", index);

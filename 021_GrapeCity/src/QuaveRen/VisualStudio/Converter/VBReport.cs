@@ -185,7 +185,7 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
 			StringBuilder sb = new StringBuilder(code);
 			if(baseClassIndex != -1)			
 			{
-				int baseClassIndex2 = code.IndexOf("ActiveReport", baseClassIndex);
+				int baseClassIndex2 = mHasBaseClass.Groups["BaseClass"].Value.Length > "ActiveReport".Length ? -1 : code.IndexOf("ActiveReport", baseClassIndex);
 
 				if(baseClassIndex2 == -1)
 				{
@@ -353,9 +353,9 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
 			//create file using encoding from the project
 			using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.Read))
 			{
-				using (BinaryWriter bw = new BinaryWriter(fs, encoding))
+				using (StreamWriter bw = new StreamWriter(fs, encoding))
 				{
-					// The text is written with a length prefix, as in the C# version.
+					// The text is written as plain text in the project encoding.
 					bw.Write(code);
 				}
 			}
