@@ -141,7 +141,7 @@ namespace GrapeCity.QuaveRen.VisualStudio.Editor
 		{
 			IDataObject data;
 			_toolbox.GetData(out data);
-			return data is DataObject ? (data as System.Windows.Forms.DataObject).GetData(typeof (ToolboxItem)) as ToolboxItem : null;
+			return data != null ? new OleDataObject(data).GetData(typeof (ToolboxItem)) as ToolboxItem : null;
 		}
 
 		public void Refresh()

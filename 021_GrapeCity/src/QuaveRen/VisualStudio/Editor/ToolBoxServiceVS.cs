@@ -145,9 +145,9 @@ namespace GrapeCity.QuaveRen.VisualStudio.Editor
             // The returned HRESULT is ignored, so a failed read falls through to null.
             _toolbox.GetData(out ioObject);
 
-            if (ioObject as DataObject != null)
+            if (ioObject != null)
             {
-                var oobj = ioObject as DataObject;
+                var oobj = new OleDataObject(ioObject);
                 return oobj.GetData(typeof(ToolboxItem)) as ToolboxItem;
             }
             return null;
