@@ -200,9 +200,8 @@ namespace GrapeCity.QuaveRen.VisualStudio
 					var templateFilePath = string.Empty;
 
 					var languageGuid = string.Empty;
-					// Without a code model this returns null, even for web sites that
-					// GetProjectLanguage would treat as C#.
-					if (project.CodeModel != null)
+					// A web site without a code model is treated as C# by GetProjectLanguage.
+					if (project.CodeModel != null || project.Kind.Equals("{E24C65DC-7377-472B-9ABA-BC803B73C61A}", StringComparison.InvariantCultureIgnoreCase))
 						languageGuid = ProjectHelper.GetProjectLanguage(project);
 					if (string.IsNullOrEmpty(languageGuid))
 					{

@@ -45,7 +45,7 @@ namespace GrapeCity.QuaveRen.VisualStudio
 		public static Assembly CopyAssembly(string targetDir, string referenceName, string referenceDll)
 		{
 			var refDir = GetReferencesPath();
-			if (referenceName.Equals("GrapeCity.QuaveRen.Interop64.v12"))
+			if (refDir != null && referenceName.Equals("GrapeCity.QuaveRen.Interop64.v12"))
 			{
 				refDir = Path.Combine(refDir, InteropX64Dir);
 			}
@@ -279,7 +279,7 @@ namespace GrapeCity.QuaveRen.VisualStudio
 					var templatePath = string.Empty;
 					var langauge = string.Empty;
 
-					if (project.CodeModel != null)
+					if (project.CodeModel != null || project.Kind.Equals("{E24C65DC-7377-472B-9ABA-BC803B73C61A}", StringComparison.InvariantCultureIgnoreCase))
 					{
 						langauge = GetProjectLanguage(project);
 					}
