@@ -189,7 +189,7 @@ namespace GrapeCity.QuaveRen.Web.Design
 			string ns = xmlDocWebConfig.DocumentElement.NamespaceURI;
 
 			XmlNode webService = nameSpaceUsed
-													 ? xmlDocWebConfig.SelectSingleNode("//bs:configuration/" + serviceName,
+													 ? xmlDocWebConfig.SelectSingleNode("//bs:configuration/bs:" + serviceName,
 																															nsMgr)
 													 : xmlDocWebConfig.SelectSingleNode("//configuration/" + serviceName);
 
