@@ -230,9 +230,9 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
             // tableLayoutPanel
             // 
             toolstripCollectionEditorResources.ApplyResources(tableLayoutPanel, "tableLayoutPanel");
-            // Column 0 gets a fixed absolute width, column 1 sizes to the move and remove buttons,
+            // Column 0 sizes to the list and add row, column 1 sizes to the move and remove buttons,
             // and column 2 takes all remaining width for the property grid.
-            tableLayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 4399F));
+            tableLayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.AutoSize));
             tableLayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
             tableLayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
             tableLayoutPanel.Controls.Add(addTableLayoutPanel, 0, 1);
