@@ -12,7 +12,7 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
         #region Override
         /// <summary>
         /// Unlike ProjectionEditor, this sends the instance being edited rather than the value. A
-        /// cancelled dialog returns null instead of the original value. If the instance has no
+        /// cancelled dialog returns the original value. If the instance has no
         /// scroll bar aspect, the value is passed back untouched.
         /// </summary>
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
@@ -22,7 +22,7 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
                 var response = scrollBarAspect.Client.SendRequest<ShowScrollBarButtonsEditorResponse>(
                     new ShowScrollBarButtonsEditorRequest(context.Instance));
 
-                return response.IsCancelled ? null : response.Instance;
+                return response.IsCancelled ? value : response.Instance;
             }
 
             return value;
