@@ -28,6 +28,10 @@ namespace GrapeCity.Win.Spread.RemoteClient
         /// that was already disabled.
         /// </summary>
         private List<MenuCommand> removedCommands;
+        /// <summary>
+        /// The component of the designer that last became the primary selection, shared by all instances.
+        /// </summary>
+        private static object selectedChart;
         public override void Initialize(IComponent component)
         {
             base.Initialize(component);
@@ -54,9 +58,10 @@ namespace GrapeCity.Win.Spread.RemoteClient
                 // Compares by reference with the designed component.
                 if (selectionService.PrimarySelection == this.Component)
                 {
+                    selectedChart = this.Component;
                     RemoveDisableMenuCommands(commandService);
                 }
-                else
+                else if (selectionService.PrimarySelection != selectedChart)
                 {
                     RestoreDisableMenuCommands(commandService);
                 }
