@@ -80,7 +80,7 @@ namespace C1.WPF.SpreadSheet.DorviRo
 				return MeshInfo.Empty;
 
 			double xv = 0;
-			double dxv = 1.0/(l - 1);
+			double dxv = 1.0/l;
 			for (int j = 0; j < l; j++)
 			{
 				// we mesh them in the reversed X order. 
@@ -108,7 +108,7 @@ namespace C1.WPF.SpreadSheet.DorviRo
 
 		/// <summary>
 		/// Points come in groups of four per block. Texture U is set from where each corner's X
-		/// falls between the block's xmin and xmax. With one group, dxv is infinite.
+		/// falls between the block's xmin and xmax, within the block's 1/l share of U (l groups).
 		/// </summary>
 		public static MeshInfo CreateMeshInfo4(AreaInfo ai, double r, bool inverted)
 		{
@@ -119,7 +119,7 @@ namespace C1.WPF.SpreadSheet.DorviRo
 			int l = pts.Length/4;
 			if (l < 1) return MeshInfo.Empty;
 			double xv = 0;
-			double dxv = 1.0/(l - 1);
+			double dxv = 1.0/l;
 			for (int j = 0; j < l; j++)
 			{
 				// we mesh them in the reversed X order. 
