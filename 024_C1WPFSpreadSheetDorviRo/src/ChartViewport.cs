@@ -85,8 +85,8 @@ namespace C1.WPF.SpreadSheet.DorviRo
 
         /// <summary>
         /// Replaces the trackball, restores the default camera and clears the scene. The owning
-        /// DorviRo is then forced to rebuild. Parent must be a DorviRo here, because cc is used
-        /// without a null check.
+        /// DorviRo is then forced to rebuild. The chart is taken from the chart view, because
+        /// Parent is the host canvas.
         /// </summary>
         public void Reset()
         {
@@ -104,10 +104,13 @@ namespace C1.WPF.SpreadSheet.DorviRo
             InitCamera();
             Children.Clear();
             Model.Children.Clear();
-            var cc = Parent as DorviRo;
+            var cc = (View != null && View.ChartView != null) ? View.ChartView.Chart : null;
             // Without forceRebuild the chart would repaint the cleared, empty scene.
-            cc.forceRebuild = true;
-            cc.InvalidateVisual();
+            if (cc != null)
+            {
+                cc.forceRebuild = true;
+                cc.InvalidateVisual();
+            }
         }
 
         protected override void OnVisualParentChanged(DependencyObject oldParent)
@@ -489,7 +492,7 @@ namespace C1.WPF.SpreadSheet.DorviRo
                             else
                                 sc = _scache[ds];
                         }
-                        if (o.DataIndex >= 0)
+                        if (sc != null && o.DataIndex >= 0)
                             sc[o.DataIndex] = o;
                         if (m != null)
                         {
