@@ -130,6 +130,8 @@ namespace C1.WPF.SpreadSheet.DorviRo
             Vector3D v1 = new Vector3D(0.0, 0.0, 1.0);
             double angle = Vector3D.AngleBetween(v1, _direction);
             Vector3D cross = Vector3D.CrossProduct(v1, _direction);
+            if (cross.LengthSquared == 0.0 && angle > 90.0)
+                cross = new Vector3D(1.0, 0.0, 0.0);
             RotateTransform3D rt3d = new RotateTransform3D(new AxisAngleRotation3D(cross, angle), _center);
             for (int i = 0; i < mesh.Positions.Count; i++)
                 mesh.Positions[i] = rt3d.Transform(mesh.Positions[i]);
