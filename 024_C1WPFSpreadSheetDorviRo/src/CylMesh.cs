@@ -24,10 +24,9 @@ namespace C1.WPF.SpreadSheet.DorviRo
 		{
 			MeshInfo meshInfo = new MeshInfo();
 
-			// Scales the segment count to the arc, e.g. 48 over 0..180 gives 24; an arc small
-			// enough to give 0 leaves empty arrays, and 1 makes the angle step below divide by
-			// zero.
-			nparts = (int)(nparts*(a1-a0)/360);
+			// Scales the segment count to the arc, e.g. 48 over 0..180 gives 24; at least 2 are
+			// kept so the angle step below has a non-zero divisor and the mesh is not empty.
+			nparts = Math.Max(2, (int)(nparts*(a1-a0)/360));
 
 			double height = size.Y;
 			double xRad = 0.5*size.X;
