@@ -124,7 +124,10 @@ namespace C1.WPF.SpreadSheet.DorviRo
         protected override void SetItem(int index, DataSeries item)
         {
             if (_data != null)
+            {
+                _data.RemoveSeries(this[index]);
                 _data.AddSeries(item);
+            }
 
             base.SetItem(index, item);
 
