@@ -96,8 +96,8 @@ namespace C1.WPF.SpreadSheet.DorviRo {
 				mesh.Positions.Add(new Point3D(xc1, yc1, piecenter.Z + h));
 
 				// The flat radial ends are added only once: the start side on the first facet, the
-				// end side on the last. When n is 2 the loop runs once with i == 0, so the else
-				// branch never runs and the end side is omitted.
+				// end side on the last. When n is 2 the loop runs once and that single facet gets
+				// both sides.
 				if (i == 0) {
 					// add first side
 					mesh.Positions.Add(new Point3D(xc1, yc1, piecenter.Z - h));
@@ -107,7 +107,8 @@ namespace C1.WPF.SpreadSheet.DorviRo {
 					mesh.Positions.Add(new Point3D(xc1, yc1, piecenter.Z + h));
 					mesh.Positions.Add(new Point3D(piecenter.X, piecenter.Y, piecenter.Z + h));
 					mesh.Positions.Add(new Point3D(piecenter.X, piecenter.Y, piecenter.Z - h));
-				} else if (i == n - 2) {
+				}
+				if (i == n - 2) {
 					// add last side
 					mesh.Positions.Add(new Point3D(xc2, yc2, piecenter.Z - h));
 					mesh.Positions.Add(new Point3D(piecenter.X, piecenter.Y, piecenter.Z - h));
@@ -245,8 +246,8 @@ namespace C1.WPF.SpreadSheet.DorviRo {
 				mesh.Positions.Add(new Point3D(xin1, yin1, piecenter.Z + h));
 				mesh.Positions.Add(new Point3D(xin2, yin2, piecenter.Z + h));
 
-				// As in the pie, the end side is skipped when n is 2 because only the i == 0
-				// branch runs.
+				// As in the pie, when n is 2 the single facet gets both the start and the end
+				// side.
 				if (i == 0) {
 					// add first side
 					mesh.Positions.Add(new Point3D(xc1, yc1, piecenter.Z - h));
@@ -256,7 +257,8 @@ namespace C1.WPF.SpreadSheet.DorviRo {
 					mesh.Positions.Add(new Point3D(xc1, yc1, piecenter.Z + h));
 					mesh.Positions.Add(new Point3D(xin1, yin1, piecenter.Z + h));
 					mesh.Positions.Add(new Point3D(xin1, yin1, piecenter.Z - h));
-				} else if (i == n - 2) {
+				}
+				if (i == n - 2) {
 					// add last side
 					mesh.Positions.Add(new Point3D(xc2, yc2, piecenter.Z - h));
 					mesh.Positions.Add(new Point3D(xin2, yin2, piecenter.Z - h));
@@ -411,8 +413,8 @@ namespace C1.WPF.SpreadSheet.DorviRo {
 					mesh.Normals.Add(-Point3D.Subtract(new Point3D(xc21, yc21, zc21), p2));
 
 					// End caps are fans to the tube centre, one triangle per 15-degree step,
-					// sharing the cross-product flat normal; with n == 2 only the start cap is
-					// made.
+					// sharing the cross-product flat normal; with n == 2 the single step makes
+					// both caps.
 					if (i == 0) {
 						// add first side
 						var p11 = new Point3D(xc11, yc11, zc11);
@@ -428,7 +430,8 @@ namespace C1.WPF.SpreadSheet.DorviRo {
 						mesh.Normals.Add(n1);
 						mesh.Normals.Add(n1);
 						mesh.Normals.Add(n1);
-					} else if (i == n - 2) {
+					}
+					if (i == n - 2) {
 						// add last side
 						var p12 = new Point3D(xc21, yc21, zc21);
 						var p22 = new Point3D(xc22, yc22, zc22);
