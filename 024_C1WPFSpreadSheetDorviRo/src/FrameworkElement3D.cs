@@ -359,6 +359,7 @@ namespace C1.WPF.SpreadSheet.DorviRo
             Transform3DGroup g = new Transform3DGroup();
             if (scale != null)
             {
+                g.Children.Add(scale);
                 // Shifts each axis by -center*(1-scale). For example, center X 10 with ScaleX 2
                 // gives a shift of +10, and ScaleX 1 gives no shift.
                 g.Children.Add(new TranslateTransform3D(
@@ -503,6 +504,7 @@ namespace C1.WPF.SpreadSheet.DorviRo
                             dm = dm.Clone();
                             dm.Brush = fill;
                             Material = dm;
+                            _autoMaterial = true;
                         }
                         else
                             dm.Brush = fill;
