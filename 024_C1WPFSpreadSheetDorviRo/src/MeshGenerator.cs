@@ -72,12 +72,12 @@ namespace C1.WPF.SpreadSheet.DorviRo
 				double z1 = location.Z + (firstPt.Y - bounds.Y)/bounds.Height*size.Z;
 
 				// first subset of two points: normal at first edge can be perpendicular at first half-point
-				normals[jv] = new Vector3D(firstnorm.X, y1, firstnorm.Y);
+				normals[jv] = new Vector3D(firstnorm.X, 0, firstnorm.Y);
 				// The previous edge point is repeated per part so side faces get their own
 				// normals, separate from the cap vertices.
 				texturecoords[jv] = new System.Windows.Point(tx, 1 - dr);
 				positions[jv++] = new Point3D(x0, y1, z0);
-				normals[jv] = new Vector3D(firstnorm.X, y2, firstnorm.Y);
+				normals[jv] = new Vector3D(firstnorm.X, 0, firstnorm.Y);
 				texturecoords[jv] = new System.Windows.Point(tx, dr);
 				positions[jv++] = new Point3D(x0, y2, z0);
 
@@ -90,10 +90,10 @@ namespace C1.WPF.SpreadSheet.DorviRo
 
 				System.Windows.Point normal = Utils.GetNormal(firstPnorm);
 				double tt = (k + 1.0)/nparts;
-				normals[jv] = new Vector3D(normal.X, y2, normal.Y);
+				normals[jv] = new Vector3D(normal.X, 0, normal.Y);
 				texturecoords[jv] = new System.Windows.Point(tt, dr1);
 				positions[jv++] = new Point3D(x1, y2, z1);
-				normals[jv] = new Vector3D(normal.X, y1, normal.Y);
+				normals[jv] = new Vector3D(normal.X, 0, normal.Y);
 				texturecoords[jv] = new System.Windows.Point(tt, 1 - dr1);
 				positions[jv++] = new Point3D(x1, y1, z1);
 
