@@ -392,7 +392,7 @@ namespace C1.WPF.SpreadSheet.DorviRo
 				{
                     var cam = new PerspectiveCamera();
                     cam.Position = new Point3D(0, -5, 5);
-					cam.LookDirection = new Vector3D(0, 0, 0);
+					cam.LookDirection = new Point3D(0, 0, 0) - cam.Position;
 					cam.FieldOfView = 45;
 					return cam;
 				}
