@@ -58,8 +58,8 @@ namespace C1.WPF.SpreadSheet.DorviRo
 		}
 
 		/// <summary>
-		/// Takes independent pairs; null, fewer than two, or an odd count give an empty mesh. A
-		/// single pair makes dxv infinite.
+		/// Takes independent pairs; null, fewer than two, or an odd count give an empty mesh. Each
+		/// pair advances U by 1/l, where l is the pair count.
 		/// </summary>
 		public static MeshInfo CreateMeshInfo2(Point3D[] pts, double thickness, double r)
 		{
@@ -68,7 +68,7 @@ namespace C1.WPF.SpreadSheet.DorviRo
 			MeshInfo merged = new MeshInfo();
 			int l = pts.Length/2;
 			double xv = 0;
-			double dxv = 1.0/(l - 1);
+			double dxv = 1.0/l;
 			for (int i = 0; i < l; i++)
 			{
 				// we mesh them in the reversed X order. 
