@@ -39,8 +39,6 @@ namespace C1.WPF.SpreadSheet.DorviRo
 				MeshInfo mi = this.MeshInfo;
 				if (!mi.IsEmpty)
 				{
-					if (!this.Transform.IsIdentity)
-						mi.Transform(this.Transform);
 					return mi.CreateMesh();
 				}
 				return null;
@@ -56,7 +54,11 @@ namespace C1.WPF.SpreadSheet.DorviRo
 				// An empty size means the shape was dropped by clipping, so no mesh is built and
 				// Geometry returns null.
 				if (_mi.IsEmpty && !_sz.IsEmpty)
+				{
 					_mi = CreateMeshInfo();
+					if (!this.Transform.IsIdentity)
+						_mi.Transform(this.Transform);
+				}
 				return _mi;
 			}
 		}
@@ -95,6 +97,7 @@ namespace C1.WPF.SpreadSheet.DorviRo
 			// geometry.
 			_loc = rc.Bounds.Location;
 			_sz = rc.Bounds.Size;
+			_mi.IsEmpty = true;
 
 			Renderer3D r3 = rc.Renderer as Renderer3D;
 
@@ -128,8 +131,8 @@ namespace C1.WPF.SpreadSheet.DorviRo
                 {
                     if (r3.Inverted)
                     {
-                        if (_loc.X + _sz.X >= orgn.Y && _loc.X < orgn.Y + vsz.Y)
-                            cr.X = orgn.Y + .5 * vsz.Y;
+                        if (_loc.X + _sz.X >= orgn.X && _loc.X < orgn.X + vsz.X)
+                            cr.X = orgn.X + .5 * vsz.X;
                     }
                     else
                     {
