@@ -266,7 +266,7 @@ namespace C1.WPF.SpreadSheet.DorviRo
             // lies along Z.
             var mesh = CylMesh.CreateMeshInfo(
                 new Point3D(cp.X - r, cp.Y - 0.5 * size.Z + r, cp.Z - r),
-                new Size3D(2 * r, size.X - 2.0 * r, 2 * r), 36, a0, a1, false);
+                new Size3D(2 * r, size.Z - 2.0 * r, 2 * r), 36, a0, a1, false);
             RotateTransform3D t = new RotateTransform3D(new AxisAngleRotation3D(new Vector3D(1, 0, 0), 90),
                 cp);
             mesh.Transform(t.Value);
