@@ -99,9 +99,8 @@ namespace GrapeCity.QuaveRen.BarCodes
         /// <returns>True if the same</returns>
         public override bool Equals(object obj)
         {
-            // Equality compares the string forms, so all ungrouped options are equal. A null obj
-            // throws.
-            if (obj.ToString() == this.ToString()) // compare string values
+            // Equality compares the string forms, so all ungrouped options are equal.
+            if (obj != null && obj.ToString() == this.ToString()) // compare string values
                 return true;
             return false;
         }
@@ -373,8 +372,8 @@ namespace GrapeCity.QuaveRen.BarCodes
         public override bool Equals(object obj)
         {
             // String comparison: options differing only in values that give the same text are
-            // equal. A null obj throws.
-            if (obj.ToString() == this.ToString()) // compare string values
+            // equal.
+            if (obj != null && obj.ToString() == this.ToString()) // compare string values
                 return true;
             return false;
         }

@@ -62,7 +62,7 @@ namespace GrapeCity.QuaveRen.BarCodes
 		{
 			// Equality compares the option strings, so objects that differ only in ways ToString
 			// does not write compare equal.
-			return obj.ToString() == ToString();
+			return obj != null && obj.ToString() == ToString();
 		}
 
 		/// <summary>

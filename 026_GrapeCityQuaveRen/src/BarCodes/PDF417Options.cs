@@ -71,7 +71,7 @@ namespace GrapeCity.QuaveRen.BarCodes
 		{
 			// Two options are equal when their option strings match, so two objects holding only
 			// default values compare equal because both produce an empty string.
-			return obj.ToString() == ToString();
+			return obj != null && obj.ToString() == ToString();
 		}
 
 		/// <summary>

@@ -77,7 +77,7 @@ namespace GrapeCity.QuaveRen.BarCodes
 		/// <returns>true - if the specified object is equal to the current object; otherwise, false.</returns>
 		public override bool Equals(object obj)
 		{
-			return obj.ToString() == ToString();
+			return obj != null && obj.ToString() == ToString();
 		}
 
 		/// <summary>

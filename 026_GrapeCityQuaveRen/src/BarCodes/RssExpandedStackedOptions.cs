@@ -40,7 +40,7 @@ namespace GrapeCity.QuaveRen.BarCodes
 		/// <returns>true - if the specified object is equal to the current object; otherwise, false.</returns>
 		public override bool Equals(object val)
 		{
-			return val.ToString() == ToString();
+			return val != null && val.ToString() == ToString();
 		}
 
 		/// <summary>
