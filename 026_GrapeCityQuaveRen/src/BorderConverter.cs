@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Collections.Generic;
 
 namespace GrapeCity.QuaveRen
 {
@@ -30,8 +31,9 @@ namespace GrapeCity.QuaveRen
 				Border b = new Border();
 				// Expected form is "Name=Value" pairs joined by commas, for example
 				// "TopStyle=Solid,TopColor=Red". Entries without exactly one '=' and unknown names
-				// are skipped, so an empty string yields a default Border.
-				string[] propList = ((string)value).Split(',');
+				// are skipped, so an empty string yields a default Border. Pieces without '=' that
+				// follow a color entry belong to that color's text (for example RGB components).
+				string[] propList = SplitEntries((string)value);
 				foreach (string prop in propList)
 				{
 					string[] t = prop.Split('=');
@@ -85,6 +87,20 @@ namespace GrapeCity.QuaveRen
 			}
 
 			return base.ConvertFrom(context, culture, value);
+		}
+
+		private static string[] SplitEntries(string text)
+		{
+			List<string> entries = new List<string>();
+			foreach (string part in text.Split(','))
+			{
+				if (entries.Count > 0 && part.IndexOf('=') < 0 && part.Trim().Length > 0
+					&& entries[entries.Count - 1].Split('=')[0].EndsWith("Color"))
+					entries[entries.Count - 1] += "," + part;
+				else
+					entries.Add(part);
+			}
+			return entries.ToArray();
 		}
 
 		public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
