@@ -280,7 +280,7 @@ namespace GrapeCity.QuaveRen.Chart
 				if (sc == null && e.Control is SharpGraph)
 					sc = GetDefaultContextMenu((SharpGraph)e.Control);
 				if (sc != null)
-					sc.Show(Form.ActiveForm, e.X, e.Y);
+					sc.Show(e.Control, e.X, e.Y);
 			}
 		}
 
