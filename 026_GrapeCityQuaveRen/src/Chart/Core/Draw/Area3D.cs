@@ -120,12 +120,12 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 					device.LastPlaneOy);
 
 				RectangleF planeBounds = new RectangleF(0, 0, (ShrinkRatio)*seriesStyle.Width, this.maxY - this.minY);
-				Backdrop backdrop = seriesStyle.Backdrop.GraphicsBackdrop;
+				Backdrop backdrop = seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : null;
                 // A centre gradient is replaced by a solid backdrop in its second colour; other
                 // backdrops are stretched to the plane's bounds.
-                if (backdrop.GraphicsBackdropStyle == BackdropStyle.Gradient && backdrop.Gradient == GradientStyle.Center)
+                if (backdrop != null && backdrop.GraphicsBackdropStyle == BackdropStyle.Gradient && backdrop.Gradient == GradientStyle.Center)
                     backdrop = new Backdrop(backdrop.GraphicsColor2);
-                else
+                else if (backdrop != null)
                     backdrop.FitToRectangle(planeBounds);
 				Graphics.Shapes.Rectangle side = new Graphics.Shapes.Rectangle(seriesStyle.Line, backdrop, 
 					0, 0, (ShrinkRatio)*seriesStyle.Width, endingPoint.Y - zeroPoint.Y);
@@ -149,10 +149,10 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 				// p1.
 				RectangleF planeBounds = new RectangleF(0, 0, Math.Abs(p2.X - p1.X),
 					(ShrinkRatio)*seriesStyle.Width);
-				Backdrop backdrop = seriesStyle.Backdrop.GraphicsBackdrop;
-                if (backdrop.GraphicsBackdropStyle == BackdropStyle.Gradient && backdrop.Gradient == GradientStyle.Center)
+				Backdrop backdrop = seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : null;
+                if (backdrop != null && backdrop.GraphicsBackdropStyle == BackdropStyle.Gradient && backdrop.Gradient == GradientStyle.Center)
                     backdrop = new Backdrop(backdrop.GraphicsColor2);
-                else
+                else if (backdrop != null)
                     backdrop.FitToRectangle(planeBounds);
 
 				Graphics.Shapes.Rectangle side = new Graphics.Shapes.Rectangle(seriesStyle.Line, backdrop,
