@@ -81,7 +81,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 
 			// Nothing is drawn for no items, an empty or inverted X range, or no series;
 			// precalculated data is still released.
-			if (_itemCount == 0  ||  Layer.AxisX.Max <= Layer.AxisX.Min  ||  _seriesCount == 0)
+			if (_itemCount <= 0  ||  Layer.AxisX.Max <= Layer.AxisX.Min  ||  _seriesCount == 0)
 			{
 				ReleasePrecalcData();
 				return;
@@ -95,7 +95,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 			int curDataSet = 0;
 			foreach (SeriesView seriesView in seriesCollection)
 			{
-				if (seriesView.Series == null || seriesView.Series.Count == 0) continue;
+				if (seriesView.Series == null || seriesView.Series.Count == 0) { ++curDataSet; continue; }
 
 				// The count is clamped to what this series holds past the first visible item, so
 				// shorter series are not indexed past their end.
