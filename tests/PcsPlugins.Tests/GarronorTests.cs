@@ -49,6 +49,9 @@ namespace PcsPlugins.Tests
             Assert.Equal(("G1", "Pork loin", true, (bool?)true, (decimal?)9.90m), (pmNew.PcsProduct.fldProductCode, pmNew.PcsProduct.fldProductDescription, pmNew.PcsProduct.fldProductActive, pmNew.PcsProduct.fldProductWeightBase, pmNew.PcsProduct.fldPriceRetailCost));
             Assert.Same(dppExisting, lstMatches.Single(m => m.GarronorProduct.ItemCode == "G2").PcsProduct);
             Assert.Equal(new[] { ("G1", 0L), ("G2", 2000000000123L) }, lstSms.Select(s => (s.ProductPLUCode, s.ProductEANBarcode)));
+
+            new PcsProductService().UpdatePcsProduct(lstMatches.Single(m => m.GarronorProduct.ItemCode == "G2"), new PcsProductTemplate(), dppExisting);
+            Assert.False(dppExisting.fldProductWeightBase);
         }
     }
 }

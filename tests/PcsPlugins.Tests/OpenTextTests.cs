@@ -99,6 +99,7 @@ namespace PcsPlugins.Tests
                 FluentResults.Result rRefused = await Client(dicParameters).SendEdiAsync(faAck, new UploadConfig(dicParameters));
 
                 string strBody = lstBodies.First();
+                Assert.StartsWith("UNA:+.? 'UNB+", strBody);
                 Assert.Contains($"UCI+1234+{BUYER}+{US}+8'", strBody);
                 Assert.EndsWith("UNZ+1+77'", strBody);
                 Assert.All(api.Requests, r => Assert.Equal(("upload", "EDI"), (r.Headers["actionrequest"], r.Headers["datatype"])));

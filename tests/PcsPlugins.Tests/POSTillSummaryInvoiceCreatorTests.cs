@@ -14,12 +14,14 @@ namespace PcsPlugins.Tests
             ["StartDateFormula"] = "Today() - NewTimeSpan(1, 0, 0, 0)", ["EndDateFormula"] = "", ["CompanyCode"] = "POS", ["PaymentTypeProductCodes"] = strMappings
         };
 
-        [Fact]
-        public async Task TillSummaryTaskEvaluatesItsDateFormulaAndReadsTheTakingsFromPcs()
+        [Theory]
+        [InlineData("CASH=P1; OVERUNDER=P2;SURCHARGE=P3")]
+        [InlineData("CASH=P1;OVERUNDER=P2;SURCHARGE=P3;")]
+        public async Task TillSummaryTaskEvaluatesItsDateFormulaAndReadsTheTakingsFromPcs(string strMappings)
         {
             using (TestHost host = new TestHost())
             {
-                Exception ex = await host.RunAsync(typeof(POSTillSummaryInvoiceCreatorTask).Assembly, "POSTillSummaryInvoiceCreatorTask", Parameters("CASH=P1; OVERUNDER=P2;SURCHARGE=P3"));
+                Exception ex = await host.RunAsync(typeof(POSTillSummaryInvoiceCreatorTask).Assembly, "POSTillSummaryInvoiceCreatorTask", Parameters(strMappings));
 
                 Assert.IsType<SqlException>(ex);
                 Assert.Contains("Starting POS Till Summary Invoice Creator Task", host.Output.ToString());
