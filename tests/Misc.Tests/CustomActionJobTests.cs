@@ -100,6 +100,7 @@ public class CustomActionJobTests
         var m = Machine();
         var free = FreePort();
         Assert.Contains("Property(S): PORT_OK = yes", Run(m, "VerifyPortAvailability", "CustomActionData=" + free + ";PORT_OK;TCP;yes;no"));
+        Assert.Contains("Property(S): PORT_OK = yes", Run(m, "VerifyPortAvailability", "CustomActionData=" + free + ";PORT_OK;UDP;yes;no"));
         Assert.Contains("Property(S): PORT_OK = open", Run(m, "VerifyPortAccessibility", "CustomActionData=" + free + ";PORT_OK;open;closed"));
 
         var held = new TcpListener(IPAddress.Any, 0);

@@ -30,6 +30,16 @@ public class CustomActionsTests
     }
 
     [Fact]
+    public void WebConfigWithoutConnectionStringsGetsTheShippedSection()
+    {
+        var config = XDocument.Parse("<configuration><appSettings /></configuration>");
+
+        PatchConfigs.PatchWebConfigInternal(config);
+
+        Assert.NotNull(config.XPathSelectElement("/configuration/connectionStrings"));
+    }
+
+    [Fact]
     public void WebConfigWithoutRootIsRefused()
     {
         var e = Assert.Throws<ApplicationException>(() => PatchConfigs.PatchWebConfigInternal(new XDocument()));

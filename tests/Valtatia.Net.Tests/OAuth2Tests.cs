@@ -88,5 +88,12 @@ namespace Valtatia.Net.Tests
             var ex = Assert.Throws<OAuth2Exception>(() => OAuth2ApiBase.WebAuthorizeComplete(new Uri("http://localhost/cb?error=access_denied&error_description=User+cancelled")));
             Assert.Equal("User cancelled", ex.Message);
         }
+
+        [Fact]
+        public void SignInWithoutAnAllowedBrowserGivesNoResponse()
+        {
+            // No WebView2 runtime here and the legacy browser is not allowed by default.
+            Assert.Null(new OAuth2Xero { ClientID = "cid", RedirectUri = "http://localhost/cb" }.Authorize());
+        }
     }
 }

@@ -101,6 +101,23 @@ namespace Valtatia.Net.Tests
         }
 
         [Fact]
+        public void RecreatedTableGetsItsForeignKeysBack()
+        {
+            const string Lines = @"<Database><Tables>
+  <Table name=""tblOrder""><Columns><Column name=""ID"" type=""int"" nullable=""False"" identity=""True"" /></Columns><PrimaryKeys><Key>ID</Key></PrimaryKeys></Table>
+  <Table name=""tblLine""><Columns><Column name=""ID"" type=""int"" nullable=""False"" identity=""False"" /><Column name=""OrderID"" type=""int"" nullable=""False"" identity=""False"" /></Columns>
+    <ForeignKeys><ForeignKey name=""FK_Line_Order"" referenced=""tblOrder""><Reference child=""OrderID"" referenced=""ID"" /></ForeignKey></ForeignKeys></Table>
+</Tables><Views /></Database>";
+            Database required = Schema.LoadSchemaFromString(Lines);
+            required.GetTable("tblLine").GetField("ID").IsIdentity = true;
+
+            string script = string.Join("\n", Schema.GenerateUpgradeScripts(Schema.LoadSchemaFromString(Lines), required));
+
+            Assert.Contains("DROP TABLE [tblLine];", script);
+            Assert.Contains("ALTER TABLE [tblLine] ADD CONSTRAINT [FK_Line_Order] FOREIGN KEY ([OrderID]) REFERENCES [tblOrder] ([ID])", script);
+        }
+
+        [Fact]
         public void DataCopyBetweenIncompatibleTypesThrows()
         {
             Table source = Schema.LoadSchemaFromString(Current).GetTable("tblOrder");
