@@ -88,5 +88,15 @@ namespace Server.Tests
             var unknown = Send(HttpMethod.Get, "/api/reports/" + id, "AdminSiteAuthToken=someone");
             Assert.Equal(HttpStatusCode.Unauthorized, unknown.StatusCode);
         }
+
+        [Fact]
+        public void ChangingTheAdministratorPermissionsIsRefused()
+        {
+            var id = (string)Json(Send(HttpMethod.Post, "/api/reports/content?name=Sales", Admin, new ByteArrayContent(Encoding.UTF8.GetBytes(Report))))["Id"];
+
+            var patch = Send(new HttpMethod("PATCH"), "/api/reports/permissions?id=" + id, Admin,
+                new StringContent("[{\"Role\":\"Administrator\",\"Operations\":\"Read\"}]", Encoding.UTF8, "application/json"));
+            Assert.Equal(HttpStatusCode.Forbidden, patch.StatusCode);
+        }
     }
 }
