@@ -52,6 +52,18 @@ public class ConverterJobTests
         }
     }
 
+    /// <summary>A project entry whose file is gone is left out of the list; the rest still converts.</summary>
+    [Fact]
+    public void EntryForMissingFileIsSkipped()
+    {
+        using (var project = OldWebProject(OldWebConfig))
+        {
+            project.AddFile("Gone.cs");
+            var items = (IList)Call(NewConverter(project, new Mock<IUIService>()), "GetProjectConvertionList", project.Project.Object);
+            Assert.Equal("ConvertProjectTask", items[0].GetType().Name);
+        }
+    }
+
     /// <summary>
     /// A web.config that isn't XML: its step fails and is reported (ShowError, OnFail) while the
     /// other steps still run; the completion, which reads it again, fails the run. An empty
