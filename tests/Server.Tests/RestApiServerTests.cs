@@ -5,6 +5,7 @@ using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
 using Newtonsoft.Json.Linq;
+using TeslaDb.Common;
 using TeslaDbHost;
 using Xunit;
 
@@ -23,6 +24,7 @@ namespace Server.Tests
             "<Body><ReportItems /></Body></Report>";
 
         readonly string _url;
+        readonly MemoryDocumentEngine _store = new MemoryDocumentEngine();
         readonly IDisposable _server;
         readonly HttpClient _client = new HttpClient(new HttpClientHandler { UseCookies = false });
 
@@ -33,7 +35,7 @@ namespace Server.Tests
             var port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             _url = "http://127.0.0.1:" + port;
-            _server = QuaveRenServerHost.Program.StartServer(port, new MemoryDocumentEngine());
+            _server = QuaveRenServerHost.Program.StartServer(port, _store);
         }
 
         public void Dispose()
@@ -97,6 +99,18 @@ namespace Server.Tests
             var patch = Send(new HttpMethod("PATCH"), "/api/reports/permissions?id=" + id, Admin,
                 new StringContent("[{\"Role\":\"Administrator\",\"Operations\":\"Read\"}]", Encoding.UTF8, "application/json"));
             Assert.Equal(HttpStatusCode.Forbidden, patch.StatusCode);
+        }
+
+        [Fact]
+        public void TwoReportsThatAreEachOthersSubreportsAreDeletedTogether()
+        {
+            var reports = _store.OpenSession(Users.LocalAdmin).GetCollection<QuaveRen.Server.Documents.Report>();
+            var a = reports.Add(new QuaveRen.Server.Documents.Report { Name = "A" });
+            var b = reports.Add(new QuaveRen.Server.Documents.Report { Name = "B", SubreportIds = new[] { a } });
+            reports.Update(a, new QuaveRen.Server.Documents.Report { Name = "A", SubreportIds = new[] { b } }, null, "");
+
+            Assert.Equal(HttpStatusCode.NoContent, Send(HttpMethod.Delete, "/api/reports?id=" + a + "," + b, Admin).StatusCode);
+            Assert.Equal(0, reports.Count);
         }
     }
 }
