@@ -162,6 +162,14 @@ namespace GrapeCity.QuaveRen.Tests
 			}
 		}
 
+		// Options compared with null (as a collection or a designer does) are unequal, not a crash.
+		[Fact]
+		public void BarcodeOptionsAreNotEqualToNull()
+		{
+			Assert.False(new BarCodes.MicroQRCodeOptions().Equals(null));
+			Assert.False(new BarCodes.QRCodeOptions().Equals(null));
+		}
+
 		private sealed class HostConfiguration : Configuration.IConfigurationProvider
 		{
 			public string Content => string.Empty;
