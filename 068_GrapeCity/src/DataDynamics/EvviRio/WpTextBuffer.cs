@@ -109,7 +109,7 @@ namespace DataDynamics.EvviRio
 				{
 					// The reverse search finds the last occurrence of the first character before
 					// pos and walks backwards from there.
-					int p=Array.LastIndexOf(_buffer,str[0],0,pos);
+					int p=Array.LastIndexOf(_buffer,str[0],pos,pos+1);
 					if (p == -1)
 					{
 						return -1;
@@ -117,7 +117,7 @@ namespace DataDynamics.EvviRio
 					pos=p;
 					int i=1;
 
-					for (;i<len && i+pos<len;i++)
+					for (;i<str.Length && i+pos<len;i++)
 					{
 						if (miscase)
 						{
@@ -135,7 +135,7 @@ namespace DataDynamics.EvviRio
 							break;
 						}
 					}
-					if (i == len)
+					if (i == str.Length)
 					{
 						if (wholeWord)
 						{
