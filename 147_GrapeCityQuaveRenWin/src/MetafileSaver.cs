@@ -20,6 +20,9 @@ namespace GrapeCity.QuaveRen.Win
 		[System.Runtime.InteropServices.DllImport("kernel32", EntryPoint = "GlobalUnlock", SetLastError = true)]
 		private static extern bool GlobalUnlockExtern(IntPtr hMem);
 
+		[System.Runtime.InteropServices.DllImport("gdi32", EntryPoint = "DeleteEnhMetaFile", SetLastError = true)]
+		private static extern bool DeleteEnhMetaFileExtern(IntPtr hemf);
+
 		/// <summary>
 		/// mappingMode goes straight to GetWinMetaFileBits. The returned array is a fresh copy that
 		/// the caller owns.
@@ -28,7 +31,7 @@ namespace GrapeCity.QuaveRen.Win
 		{
 			Bitmap tmpImage = null;
 			System.Drawing.Graphics tmpGraphics = null;
-			IntPtr hDC = IntPtr.Zero, hWmf = IntPtr.Zero;
+			IntPtr hDC = IntPtr.Zero, hWmf = IntPtr.Zero, hEmf = IntPtr.Zero;
 			Metafile fakeMetafile = null;
 
 			try
@@ -54,7 +57,7 @@ namespace GrapeCity.QuaveRen.Win
 				}
 
 				uint size = 0;
-				IntPtr hEmf = fakeMetafile.GetHenhmetafile();
+				hEmf = fakeMetafile.GetHenhmetafile();
 				// The first call, with no buffer, returns only the size that the second call
 				// needs.
 				size = GetWinMetaFileBitsExtern(hEmf, 0, IntPtr.Zero, mappingMode, hDC);
@@ -92,6 +95,10 @@ namespace GrapeCity.QuaveRen.Win
 					}
 					tmpGraphics?.Dispose();
 					tmpImage?.Dispose();
+					if (hEmf != IntPtr.Zero)
+					{
+						DeleteEnhMetaFileExtern(hEmf);
+					}
 				}
 				catch (Exception)
 				{

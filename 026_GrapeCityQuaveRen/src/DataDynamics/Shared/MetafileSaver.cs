@@ -26,6 +26,8 @@ namespace DataDynamics.Shared
 			int		fnMapMode,		 
 			IntPtr	hdcRef			
 			);
+		[DllImport("gdi32", EntryPoint = "DeleteEnhMetaFile", SetLastError=true)]
+		private static extern bool DeleteEnhMetaFileExtern(IntPtr hemf);
 		//http://msdn.microsoft.com/library/default.asp?url=/library/en-us/memory/base/globallock.asp
 		[DllImport("kernel32", EntryPoint = "GlobalLock", SetLastError=true)]
 		private static extern IntPtr GlobalLockExtern(
@@ -51,6 +53,7 @@ namespace DataDynamics.Shared
 			Graphics g = null;
 			IntPtr hdcScreen = IntPtr.Zero;
 			IntPtr hGlobal = IntPtr.Zero;
+			IntPtr metafileHandle = IntPtr.Zero;
 			Metafile mf = null;
 			try
 			{
@@ -74,7 +77,7 @@ namespace DataDynamics.Shared
 
 				uint bufferSize = 0;
 				// After GetHenhmetafile the Metafile object can no longer be used for drawing.
-				IntPtr metafileHandle = mf.GetHenhmetafile();
+				metafileHandle = mf.GetHenhmetafile();
 				//    Recovers the image to unmanaged memory.
 				bufferSize = GetWinMetaFileBitsExtern(metafileHandle, 0, IntPtr.Zero,
 					MappingModeTwips, hdcScreen );
@@ -110,6 +113,8 @@ namespace DataDynamics.Shared
 					}
 					if (mf != null)
 						mf.Dispose();
+					if (metafileHandle != IntPtr.Zero)
+						DeleteEnhMetaFileExtern(metafileHandle);
 				}
 				catch (Exception)
 				{
@@ -126,6 +131,7 @@ namespace DataDynamics.Shared
             Graphics g = null;
             IntPtr hdcScreen = IntPtr.Zero;
             IntPtr hGlobal = IntPtr.Zero;
+            IntPtr metafileHandle = IntPtr.Zero;
             Metafile mf = null;
             try
             {
@@ -144,7 +150,7 @@ namespace DataDynamics.Shared
                 }
 
                 uint bufferSize = 0;
-                IntPtr metafileHandle = mf.GetHenhmetafile();
+                metafileHandle = mf.GetHenhmetafile();
                 //    Recovers the image to unmanaged memory.
                 bufferSize = GetWinMetaFileBitsExtern(metafileHandle, 0, IntPtr.Zero,
 					mappingMode, hdcScreen);
@@ -174,6 +180,8 @@ namespace DataDynamics.Shared
                     }
                     if (mf != null)
                         mf.Dispose();
+                    if (metafileHandle != IntPtr.Zero)
+                        DeleteEnhMetaFileExtern(metafileHandle);
                 }
                 catch (Exception)
                 {

@@ -26,6 +26,10 @@ namespace DataDynamics.Shared
 		[DllImport("kernel32", EntryPoint = "GlobalUnlock", SetLastError=true)]
 		static extern bool GlobalUnlockExtern(IntPtr hMem);
 
+		//API to delete the enhanced metafile handle detached from the metafile object
+		[DllImport("gdi32", EntryPoint = "DeleteEnhMetaFile", SetLastError=true)]
+		static extern bool DeleteEnhMetaFileExtern(IntPtr hemf);
+
 		/// <summary>
 		/// UnamanagedWmfFromImage - this method converts GDI+ image to a binary
 		/// blob of a specified MappingMode.
@@ -40,6 +44,7 @@ namespace DataDynamics.Shared
 			System.Drawing.Graphics	bitmapGr = null;
 			IntPtr					graphHdc = IntPtr.Zero;
 			IntPtr					metaDataHandle = IntPtr.Zero;
+			IntPtr					henhMetaFile = IntPtr.Zero;
 			System.Drawing.Imaging.Metafile metaFile = null;
 
 			byte[] fileData = null;
@@ -71,7 +76,7 @@ namespace DataDynamics.Shared
 				// After this call the metafile object no longer owns the handle;
 				// GetWinMetaFileBits is then called twice, first with a zero-size buffer to get
 				// the required size and then to fill the buffer.
-				IntPtr henhMetaFile = metaFile.GetHenhmetafile();
+				henhMetaFile = metaFile.GetHenhmetafile();
 				bufferSize = GetWinMetaFileBitsExtern(henhMetaFile, 0, IntPtr.Zero, mappingMode, graphHdc); 
 
 				// A zero result means the conversion failed; the result is unsigned, so it can
@@ -113,6 +118,10 @@ namespace DataDynamics.Shared
 
 					if(bitmapGr != null) bitmapGr.Dispose();
 					if(bitmap != null) bitmap.Dispose();
+					if(henhMetaFile != IntPtr.Zero)
+					{
+						DeleteEnhMetaFileExtern(henhMetaFile);
+					}
 				}
 				catch (Exception){}
 			}

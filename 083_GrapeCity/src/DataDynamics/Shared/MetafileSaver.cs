@@ -30,6 +30,9 @@ namespace DataDynamics.Shared
         [DllImport("user32", EntryPoint = "GetDC", SetLastError = true)]
         private static extern IntPtr GetDCExtern(System.IntPtr hWnd);
 
+        [DllImport("gdi32", EntryPoint = "DeleteEnhMetaFile", SetLastError = true)]
+        private static extern bool DeleteEnhMetaFileExtern(IntPtr hemf);
+
 #pragma warning restore CA2101 // Specify marshaling for P/Invoke string arguments
         #endregion
 
@@ -98,6 +101,7 @@ namespace DataDynamics.Shared
             Graphics tempGraphics = null;
             IntPtr hdc = IntPtr.Zero;
             IntPtr dataBuffer = IntPtr.Zero;
+            IntPtr henhmetafile = IntPtr.Zero;
             Metafile metafile = null;
             try
             {
@@ -117,7 +121,7 @@ namespace DataDynamics.Shared
                 catch { }
 
                 uint bufferSize = 0;
-                IntPtr henhmetafile = metafile.GetHenhmetafile();
+                henhmetafile = metafile.GetHenhmetafile();
                 // The first call passes a null buffer and asks only for the needed size; the
                 // second call then fills a buffer of that size.
                 bufferSize = GetWinMetaFileBitsExtern(henhmetafile, 0, IntPtr.Zero, 6, hdc);
@@ -154,6 +158,8 @@ namespace DataDynamics.Shared
                     }
                     if (metafile != null)
                         metafile.Dispose();
+                    if (henhmetafile != IntPtr.Zero)
+                        DeleteEnhMetaFileExtern(henhmetafile);
                 }
                 catch (Exception)
                 {
@@ -170,6 +176,7 @@ namespace DataDynamics.Shared
             Graphics tempGraphics = null;
             IntPtr hdc = IntPtr.Zero;
             IntPtr dataBuffer = IntPtr.Zero;
+            IntPtr henhmetafile = IntPtr.Zero;
             Metafile metafile = null;
             try
             {
@@ -187,7 +194,7 @@ namespace DataDynamics.Shared
                 catch { }
 
                 uint bufferSize = 0;
-                IntPtr henhmetafile = metafile.GetHenhmetafile();
+                henhmetafile = metafile.GetHenhmetafile();
                 bufferSize = GetWinMetaFileBitsExtern(henhmetafile, 0, IntPtr.Zero, mappingMode, hdc);
                 if (bufferSize <= 0)
                     throw new ApplicationException("Error converting image to specialized metafile.");
@@ -218,6 +225,8 @@ namespace DataDynamics.Shared
                     }
                     if (metafile != null)
                         metafile.Dispose();
+                    if (henhmetafile != IntPtr.Zero)
+                        DeleteEnhMetaFileExtern(henhmetafile);
                 }
                 catch (Exception)
                 {

@@ -40,6 +40,8 @@ namespace GrapeCity.SpreadBuilder.Imaging
                 private static extern bool GlobalUnlockExtern(IntPtr hMem);
                 [DllImport("user32", EntryPoint = "GetDC", SetLastError = true)]
                 private static extern IntPtr GetDCExtern(IntPtr hWnd);
+                [DllImport("gdi32", EntryPoint = "DeleteEnhMetaFile", SetLastError = true)]
+                private static extern bool DeleteEnhMetaFileExtern(IntPtr hemf);
 
                 #endregion
 
@@ -94,6 +96,7 @@ namespace GrapeCity.SpreadBuilder.Imaging
                         Graphics graphics = null;
                         IntPtr referenceHDC = IntPtr.Zero;
                         IntPtr thisHDC = IntPtr.Zero;
+                        IntPtr hEMF = IntPtr.Zero;
                         Metafile file = null;
 
                         #region try..finally
@@ -120,7 +123,7 @@ namespace GrapeCity.SpreadBuilder.Imaging
 
                                 // The handle is valid only while the metafile is open, which is
                                 // why the metafile is disposed last in the finally block.
-                                IntPtr hEMF = file.GetHenhmetafile();
+                                hEMF = file.GetHenhmetafile();
 
                                 // get the size required
                                 emfSize = GetWinMetaFileBitsExtern(
@@ -179,6 +182,10 @@ namespace GrapeCity.SpreadBuilder.Imaging
                                         if (file != null)
                                         {
                                                 file.Dispose();
+                                        }
+                                        if (hEMF != IntPtr.Zero)
+                                        {
+                                                DeleteEnhMetaFileExtern(hEMF);
                                         }
                                 }
                                 

@@ -25,6 +25,9 @@ namespace GrapeCity.SpreadBuilder.Imaging
       [DllImport("user32", EntryPoint = "GetDC", SetLastError = true)]
       private static extern IntPtr GetDCExtern(IntPtr hWnd);
 
+      [DllImport("gdi32", EntryPoint = "DeleteEnhMetaFile", SetLastError = true)]
+      private static extern bool DeleteEnhMetaFileExtern(IntPtr hemf);
+
       /// <summary>
       /// The caller keeps ownership of aGraphics; its device context is only borrowed long enough
       /// to create the metafile.
@@ -63,6 +66,7 @@ namespace GrapeCity.SpreadBuilder.Imaging
          Graphics graphics = null;
          IntPtr zero = IntPtr.Zero;
          IntPtr destination = IntPtr.Zero;
+         IntPtr henhmetafile = IntPtr.Zero;
          Metafile metafile = null;
          try
          {
@@ -82,7 +86,7 @@ namespace GrapeCity.SpreadBuilder.Imaging
             {
             }
             uint winMetaFileBitsExtern = 0;
-            IntPtr henhmetafile = metafile.GetHenhmetafile();
+            henhmetafile = metafile.GetHenhmetafile();
             // First call with a zero buffer only asks for the required size; mapping mode 6 is
             // passed to both calls.
             winMetaFileBitsExtern = MetafileSaver.GetWinMetaFileBitsExtern(henhmetafile, 0, IntPtr.Zero, 6, zero);
@@ -122,6 +126,10 @@ namespace GrapeCity.SpreadBuilder.Imaging
                if (metafile != null)
                {
                   metafile.Dispose();
+               }
+               if (henhmetafile != IntPtr.Zero)
+               {
+                  MetafileSaver.DeleteEnhMetaFileExtern(henhmetafile);
                }
             }
             catch (Exception)

@@ -24,6 +24,9 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
         [DllImport("user32", EntryPoint = "GetDC", SetLastError = true)]
         private static extern IntPtr GetDC(IntPtr hwnd);
 
+        [DllImport("gdi32", EntryPoint = "DeleteEnhMetaFile", SetLastError = true)]
+        private static extern bool DeleteEnhMetaFile(IntPtr hemf);
+
         /// <summary>
         /// Returns a memory stream of an EMF of the input image
         /// </summary>
@@ -74,6 +77,7 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
             // acquired.
             IntPtr fakeGraphicsDC = IntPtr.Zero;
             IntPtr hemf = IntPtr.Zero;
+            IntPtr thisHemt = IntPtr.Zero;
             Metafile metafile = null;
             try
             {
@@ -96,7 +100,7 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
 
                 // Query the size of the WMF contents by passing IntPtr.Zero as the
                 // destination buffer. Returns the number of bytes required for the WMF contents.
-                IntPtr thisHemt = metafile.GetHenhmetafile();
+                thisHemt = metafile.GetHenhmetafile();
                 // The first call with a zero size and a null buffer only asks how many bytes the
                 // WMF needs.
                 size = GetWinMetaFileBits(thisHemt, 0, IntPtr.Zero, 6 /* MM_ANISOTROPIC */, fakeGraphicsDC);
@@ -138,6 +142,8 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
                     }
                     if (metafile != null)
                         metafile.Dispose();
+                    if (thisHemt != IntPtr.Zero)
+                        DeleteEnhMetaFile(thisHemt);
                 }
                 catch (Exception)
                 {
