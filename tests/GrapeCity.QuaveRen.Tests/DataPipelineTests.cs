@@ -98,5 +98,14 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(30.0, Convert.ToDouble(groups[1].Values[1]));
 			Assert.Equal(2L, Convert.ToInt64(groups[1].Values[2]));
 		}
+
+		[Fact]
+		public void PopulationVarianceOverManyRows()
+		{
+			var names = new System.Collections.Generic.Dictionary<string, int> { { "Amount", 0 } };
+			var records = System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 50000), i => new Record(i, names, new[] { Variant.FromObject(i % 2) }));
+
+			Assert.Equal(0.25, Convert.ToDouble(Evaluate(new RecordSet(records), "=VarP(Fields!Amount.Value)")), 6);
+		}
 	}
 }

@@ -625,7 +625,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Aggregates
 			if (count == 1)
 				return Variant.Null;
 
-			return (new Variant(count) * sumOfSquares - sum * sum) / new Variant(count * (count - 1));
+			return (new Variant(count) * sumOfSquares - sum * sum) / new Variant((long)count * (count - 1));
 		}
 
 		/// <summary>
@@ -640,7 +640,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Aggregates
 			if (count == 1)
 				return new Variant(0.0);
 
-			return (new Variant(count) * sumOfSquares - sum * sum) / new Variant(count * count);
+			return (new Variant(count) * sumOfSquares - sum * sum) / new Variant((long)count * count);
 		}
 
 		/// <summary>
