@@ -954,7 +954,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
                 // that tablix's parent.
                 ctx = GetLastTablixContext(ctx);
                 ctx = ctx.Parent;
-                if (ctx.Previous != null)
+                if (ctx != null)
                 {
                     foreach (var prevInd in data.Skip(3))
                     {

@@ -346,7 +346,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 				current = GetLastTablixContext(current);
 				current = current.Parent;
 
-				if (current.Previous != null)
+				if (current != null)
 				{
 					// The first three entries are the cell key (aggregate index, row distance,
 					// column distance). The rest are running-value indexes read from the previous
