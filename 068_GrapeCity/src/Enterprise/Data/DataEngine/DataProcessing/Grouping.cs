@@ -112,11 +112,11 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
          int rowNumber = 1;
          // GroupBy keeps groups in the order their keys first appear in the records.
          return ctx => ctx.Data.Records
-                          .Select(record => new
+                          .Select((record, i) => new
                           {
                              record,
                              context = new Eval.Context(
-                                record, ctx.ExpressionContext, rowNumber: rowNumber++),
+                                record, ctx.ExpressionContext, rowNumber: rowNumber + i),
                           })
                           .Select(a => new
                           {

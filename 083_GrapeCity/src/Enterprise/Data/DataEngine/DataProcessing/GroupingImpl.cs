@@ -63,13 +63,12 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 
 			var cc = EvalEx.MakeCompileContext(dataSet);
 			var fields = def.GroupExpressions.Select(e => Eval.Compile(e, cc)).ToArray();
-			// This counter is shared by every call of the returned function, so row numbers keep
-			// counting across calls rather than restarting at 1.
+			// Row numbers start at 1 for each call of the returned function.
 			var rowNumber = 1;
 			return ctx =>
 			{
 				return ctx.Data.Records
-					.Select(t => new {R = t, V = new Context(t, ctx.ExpressionContext, null, rowNumber++)})
+					.Select((t, i) => new {R = t, V = new Context(t, ctx.ExpressionContext, null, rowNumber + i)})
 					.Select(t => new {t.R, Vals = fields.Select(fn => fn(t.V)).ToArray()})
 					.GroupBy(t => t.Vals.Length == 1 ? t.Vals[0].ToObject() : new MultiKey(t.Vals))
 					.Select(t => new {K = t.Key, RR = t.Select(i => i.R)})

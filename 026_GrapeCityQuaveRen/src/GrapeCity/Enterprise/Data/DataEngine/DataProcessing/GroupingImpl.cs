@@ -36,15 +36,14 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
             Eval.CompileContext cc = EvalEx.MakeCompileContext(dataSet);
             Eval.EvalFn[] fields = def.GroupExpressions.Select(e => Eval.Compile(e, cc)).ToArray();
 
-            // The counter is captured by the returned function, so numbering continues across
-            // calls instead of restarting at 1 for each context.
+            // Row numbers start at 1 for each context.
             int rowNumber = 1;
             return new GroupFunc(ctx =>
             {
-                var withContexts = ctx.Data.Records.Select(r => new
+                var withContexts = ctx.Data.Records.Select((r, i) => new
                 {
                     record = r,
-                    context = new Eval.Context(r, ctx.ExpressionContext, null, rowNumber++)
+                    context = new Eval.Context(r, ctx.ExpressionContext, null, rowNumber + i)
                 });
 
                 var withVals = withContexts.Select(x => new
