@@ -91,7 +91,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 
         /// <summary>
         /// Follows each item's parent chain. If the chain reaches a key already visited on this
-        /// walk, the starting item's key is flagged. Keys walked before are put in done, so each
+        /// walk, the key of the item that closes the loop is flagged. Keys walked before are put in done, so each
         /// chain is followed at most once.
         /// </summary>
         static HashSet<TKey> FindLoops<TKey, T>(IEnumerable<Item<TKey, T>> items) where TKey : struct
@@ -112,7 +112,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
                 {
                     if (search.Contains(current.ParentKey))
                     {
-                        found.Add(item.Key);
+                        found.Add(current.Key);
                         break;
                     }
                     current = lookup[current.ParentKey.Value];

@@ -91,7 +91,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 
 		/// <summary>
 		/// Walks each item's parent chain until it reaches a missing parent, an already processed
-		/// key or a key seen in this walk. A repeat means a cycle, and the starting item is
+		/// key or a key seen in this walk. A repeat means a cycle, and the item that closes it is
 		/// recorded. ToDictionary throws on duplicate keys.
 		/// </summary>
 		private static HashSet<TKey> FindLoops<TKey, T>(IEnumerable<Item<TKey, T>> items)
@@ -109,7 +109,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 				{
 					if (chain.Contains(parent.ParentKey))
 					{
-						result.Add(t.Key);
+						result.Add(parent.Key);
 						break;
 					}
 					parent = lookup[parent.ParentKey.Value];

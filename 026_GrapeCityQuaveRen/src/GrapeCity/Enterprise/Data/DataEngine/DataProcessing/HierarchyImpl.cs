@@ -97,7 +97,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 
         /// <summary>
         /// Walks each row's parent chain; reaching a key already on the current path marks the
-        /// starting row as part of a loop. Keys already walked in an earlier row stop the walk
+        /// row that closes the loop. Keys already walked in an earlier row stop the walk
         /// early, so each chain is followed about once. Duplicate keys throw in ToDictionary.
         /// </summary>
         static HashSet<TKey> FindLoops<TKey, T>(IEnumerable<Item<TKey, T>> items) where TKey : struct
@@ -114,7 +114,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
                 {
                     if (path.Contains(it.ParentKey))
                     {
-                        res.Add(item.Key);
+                        res.Add(it.Key);
                         break;
                     }
                     it = dict[it.ParentKey.Value];
