@@ -41,13 +41,12 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 				while (iterator.MoveNext())
 				{
 					var current = iterator.Current;
-					if (current == member)
-						return index++;
 					map[current] = index++;
+					if (current == member)
+						return index - 1;
 				}
 
-				// Reached when member is not among the leaves, or when it was asked for a second
-				// time after being returned on the first match without being cached.
+				// Reached when member is not among the leaves.
 				throw new InvalidOperationException("Bad code path");
 			};
 		}
