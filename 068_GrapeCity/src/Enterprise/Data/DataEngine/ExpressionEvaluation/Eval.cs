@@ -209,7 +209,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 					if (record2 != null)
 					{
 						// First and Last evaluate the argument only against that single record.
-						return args[0](new Context(record2, ctx.App));
+						return args[0](new Context(record2, ctx.App, (ctx as Context)?.LookupStore));
 					}
 					return Variant.Null;
 				}
@@ -218,7 +218,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 					Record record = data.Records.LastOrDefault();
 					if (record != null)
 					{
-						return args[0](new Context(record, ctx.App));
+						return args[0](new Context(record, ctx.App, (ctx as Context)?.LookupStore));
 					}
 					return Variant.Null;
 				}
@@ -227,7 +227,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 					return Variant.FromObject(data.Records.Select((Record r) => new
 					{
 						r = r,
-						val = args[0](new Context(r, ctx.App))
+						val = args[0](new Context(r, ctx.App, (ctx as Context)?.LookupStore))
 					}).Where(a => !a.val.IsNull).Select(a => a.val)
 						.Select((Variant t) => t.ToObject())
 						.ToArray());
@@ -238,7 +238,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 					return Variant.FromObject(data.Records.Select((Record r) => new
 					{
 						r = r,
-						val = args[0](new Context(r, ctx.App))
+						val = args[0](new Context(r, ctx.App, (ctx as Context)?.LookupStore))
 					}).Where(a => !a.val.IsNull).Select(a => a.val)
 						.LongCount());
 				case AggregateFunction.Sum:
@@ -263,7 +263,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 							select new
 							{
 								record = record,
-								recordScope = new Context(record, context3, ctx.App)
+								recordScope = new Context(record, context3, ctx.App, context3?.LookupStore)
 							} into a
 							select arg.Invoke(a.recordScope))
 						{
@@ -294,7 +294,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 						select new
 						{
 							record = record,
-							recordScope = new Context(record, ctx.App)
+							recordScope = new Context(record, ctx.App, (ctx as Context)?.LookupStore)
 						} into a
 						select new
 						{

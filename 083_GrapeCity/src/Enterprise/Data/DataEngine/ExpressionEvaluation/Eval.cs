@@ -178,18 +178,18 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 						   case AggregateFunction.First:
 						   {
 							   var first = scope.Records.FirstOrDefault();
-							   return first != null ? args[0](new Context(first, ctx.App)) : Variant.Null;
+							   return first != null ? args[0](new Context(first, ctx.App, (ctx as Context)?.LookupStore)) : Variant.Null;
 						   }
 						   case AggregateFunction.Last:
 						   {
 							   var last = scope.Records.LastOrDefault();
-							   return last != null ? args[0](new Context(last, ctx.App)) : Variant.Null;
+							   return last != null ? args[0](new Context(last, ctx.App, (ctx as Context)?.LookupStore)) : Variant.Null;
 						   }
 						   case AggregateFunction.ToArray:
 							   // Null results are dropped from the array, so it can be shorter
 							   // than the number of records.
 							   return Variant.FromObject(scope.Records
-								   .Select(r => args[0](new Context(r, ctx.App)))
+								   .Select(r => args[0](new Context(r, ctx.App, (ctx as Context)?.LookupStore)))
 								   .Where(v => !v.IsNull)
 								   .Select(v => v.ToObject())
 								   .ToArray());
@@ -199,7 +199,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 							   return Variant.FromObject(scope.Records.Count());
 						   case AggregateFunction.Count:
 							   return Variant.FromObject(scope.Records
-								   .Select(r => args[0](new Context(r, ctx.App)))
+								   .Select(r => args[0](new Context(r, ctx.App, (ctx as Context)?.LookupStore)))
 								   .LongCount(v => !v.IsNull));
 						   case AggregateFunction.Sum:
 						   case AggregateFunction.Avg:
@@ -218,7 +218,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 							   {
 								   var singleAggregate = (ISingleArgumentAggregate)Aggregate.Create(fn);
 								   foreach (var record in dataScope.Records)
-									   singleAggregate.Accumulate(arg(new Context(record, context, ctx.App)));
+									   singleAggregate.Accumulate(arg(new Context(record, context, ctx.App, context?.LookupStore)));
 								   return singleAggregate.GetValue();
 							   };
 
@@ -244,7 +244,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 						   {
 							   var aggregate = Aggregate.Create(fn);
 							   foreach (var values in scope.Records
-								   .Select(r => new Context(r, ctx.App))
+								   .Select(r => new Context(r, ctx.App, (ctx as Context)?.LookupStore))
 								   .Select(c => args.Select(a => a(c)).ToArray()))
 								   aggregate.Accumulate(values);
 							   return aggregate.GetValue();

@@ -80,10 +80,10 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
                        Record record = dataScope.Records.FirstOrDefault();
                        if (record != null)
                        {
-                         var fieldCtx = new Context(record, ctx.App);
+                         var fieldCtx = new Context(record, ctx.App, (ctx as Context)?.LookupStore);
                          // Each record is evaluated in its own single-record context that carries
-                         // only the application context, so the argument sees that record's fields
-                         // and no parent cache or lookup store.
+                         // the application context and the lookup store, so the argument sees that
+                         // record's fields and no parent cache.
                          return args[0](fieldCtx);
                        }
                        return Variant.Null;
@@ -93,7 +93,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
                        Record record = dataScope.Records.LastOrDefault();
                        if (record != null)
                        {
-                         var fieldCtx = new Context(record, ctx.App);
+                         var fieldCtx = new Context(record, ctx.App, (ctx as Context)?.LookupStore);
                          return args[0](fieldCtx);
                        }
                        return Variant.Null;
@@ -101,7 +101,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
                    case AggregateFunction.ToArray:
                      return Variant.FromObject(dataScope.Records.Select(record =>
                      {
-                       var fieldCtx = new Context(record, ctx.App);
+                       var fieldCtx = new Context(record, ctx.App, (ctx as Context)?.LookupStore);
                        return new {record, val = args[0](fieldCtx)};
                      }).Where(b => !b.val.IsNull).Select(b => b.val).Select(t => t.ToObject()).ToArray());
                    case AggregateFunction.CountRows:
@@ -109,7 +109,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
                    case AggregateFunction.Count:
                      return Variant.FromObject(dataScope.Records.Select(record =>
                      {
-                       var fieldCtx = new Context(record, ctx.App);
+                       var fieldCtx = new Context(record, ctx.App, (ctx as Context)?.LookupStore);
                        return new { record, val = args[0](fieldCtx) };
                      }).Where(b => !b.val.IsNull).Select(b => b.val).LongCount());
                    case AggregateFunction.Sum:
@@ -135,7 +135,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
                                                                   // The record context links to the outer context, so
                                                                   // nested aggregates inside the argument can reach
                                                                   // its ParentContext cache.
-                                                                  var fieldCtx = new Context(record, context, ctx.App);
+                                                                  var fieldCtx = new Context(record, context, ctx.App, context?.LookupStore);
                                                                   return arg(fieldCtx);
                                                               }))
                                                               {
@@ -165,7 +165,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
                        Aggregate aggregate = Aggregate.Create(fn);
                        foreach (Variant[] vals in dataScope.Records.Select(record =>
                        {
-                         var recordContext = new Context(record, ctx.App);
+                         var recordContext = new Context(record, ctx.App, (ctx as Context)?.LookupStore);
                          return new
                                   {
                                     recordScope = record,
