@@ -82,10 +82,10 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions
 		/// </summary>
         public override string GenerateExpressionString()
 		{
-			// Only string constants flagged as expressions are quoted again; inner quotes are not
+			// Only string constants flagged as expressions are quoted again, with inner quotes
 			// doubled. Other values are formatted with the invariant culture, so 1.5 is always
 			// written as "1.5", and a null value is written as an empty string.
-			Expression = ( ResultType == ExpressionResultType.String && IsExpression ) ? "\"" + _constantResult?.ToString() + "\"" : ( _constantResult == null ? string.Empty : string.Format( CultureInfo.InvariantCulture, "{0}", _constantResult ));
+			Expression = ( ResultType == ExpressionResultType.String && IsExpression ) ? "\"" + _constantResult?.ToString()?.Replace( "\"", "\"\"" ).Replace( "“", "““" ).Replace( "”", "””" ) + "\"" : ( _constantResult == null ? string.Empty : string.Format( CultureInfo.InvariantCulture, "{0}", _constantResult ));
 			return Expression;
 		}
 
@@ -607,8 +607,10 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions
 				{
 					if ( hour > 12 )
 						return DateTimeResult.Fail;
-					// PM adds 12, so "3 PM" becomes 15; note that "12 PM" becomes 24, which makes
-					// the DateTime constructor throw, and "12 AM" stays 12.
+					// PM adds 12, so "3 PM" becomes 15; hour 12 is taken as 0 first, so "12 PM"
+					// stays 12 and "12 AM" becomes 0.
+					if ( hour == 12 )
+						hour = 0;
 					if ( p )
 						hour += 12;
 					index++;
@@ -695,6 +697,8 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions
 			{
 				if ( hour > 12 )
 					return DateTimeResult.Fail;
+				if ( hour == 12 )
+					hour = 0;
 				if ( p )
 					hour += 12;
 				index++;

@@ -97,9 +97,9 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions
         internal override string GenerateExpressionString()
         {
             // A string that belongs to an expression gets its quotes back; inner quote characters
-            // are not doubled.
+            // are doubled.
             if (ResultType == ExpressionResultType.String && IsExpression)
-                Expression = "\"" + _constantResult + "\"";
+                Expression = "\"" + _constantResult?.ToString()?.Replace("\"", "\"\"").Replace("“", "““").Replace("”", "””") + "\"";
             else
             {
                 // The invariant culture keeps the rendered text independent of the user's locale,
@@ -590,6 +590,8 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions
                     if (hour > 12)
                         return DateTimeResult.Fail;
 
+                    if (hour == 12)
+                        hour = 0;
                     if (pm)
                         hour += 12;
 
@@ -666,6 +668,8 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions
             {
                 if (hour > 12)
                     return DateTimeResult.Fail;
+                if (hour == 12)
+                    hour = 0;
                 if (pm)
                     hour += 12;
                 index++;
