@@ -54,6 +54,12 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.False(constant.IsExpression);
 			Assert.True(constant.IsValid());
 		}
+
+		[Fact]
+		public void NegatedFieldIsValid()
+		{
+			Assert.True(ExpressionInfo.Parse("=-Fields!Amount.Value").IsValid());
+		}
 	
 
 		[Fact]

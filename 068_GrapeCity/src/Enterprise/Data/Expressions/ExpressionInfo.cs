@@ -822,15 +822,15 @@ namespace GrapeCity.Enterprise.Data.Expressions
   {
    switch ( operatorType )
    {
-    // Unary plus and negation keep Integer and Float. Boolean becomes Integer, and String becomes
-    // Variant because its value is known only when it runs.
+    // Unary plus and negation keep Integer and Float. Boolean becomes Integer, and String or Variant
+    // becomes Variant because its value is known only when it runs.
     case OperatorType.UnaryPlus:
     case OperatorType.Negate:
      if ( rightResult == ExpressionResultType.Integer || rightResult == ExpressionResultType.Float )
       return rightResult;
      if ( rightResult == ExpressionResultType.Boolean )
       return ExpressionResultType.Integer;
-     if ( rightResult == ExpressionResultType.String )
+     if ( rightResult == ExpressionResultType.String || rightResult == ExpressionResultType.Variant )
       return ExpressionResultType.Variant;
      message = "Operand must be of type integer or float";
      leftOperandInError = false;

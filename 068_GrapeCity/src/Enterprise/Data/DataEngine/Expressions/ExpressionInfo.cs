@@ -593,7 +593,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions {
       if (expression is IntegerLiteral) {
         return new ConstantExpressionInfo(displayExpression,
           ((IntegerLiteral)expression).Literal,
-          ExpressionResultType.Boolean, true);
+          ExpressionResultType.Integer, true);
       }
 
       if (expression is DateLiteral) {
@@ -921,7 +921,8 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions {
           else if (rightResult == ExpressionResultType.Boolean) {
             return ExpressionResultType.Integer;
           }
-          else if (rightResult == ExpressionResultType.String) {
+          else if (rightResult == ExpressionResultType.String ||
+            rightResult == ExpressionResultType.Variant) {
             return ExpressionResultType.Variant;
           }
 

@@ -970,7 +970,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions
           {
             return ExpressionResultType.Integer;
           }
-          else if (rightResult == ExpressionResultType.String)
+          else if (rightResult == ExpressionResultType.String || rightResult == ExpressionResultType.Variant)
           {
             return ExpressionResultType.Variant;
           }
