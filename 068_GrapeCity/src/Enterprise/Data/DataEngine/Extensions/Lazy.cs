@@ -27,10 +27,12 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Extensions
         if (IsValueCreated)
           return _value;
 
-        // Inside the lock there is no second IsValueCreated check, so two threads that both pass
-        // the check above can each run the initializer.
+        // Inside the lock IsValueCreated is checked again, so only one of the threads that pass
+        // the check above runs the initializer.
         if (_threadSafe) {
           lock (_lockObj) {
+            if (IsValueCreated)
+              return _value;
             _value = _initializer();
             // Clearing the initializer only after it returns means that if it throws, the next
             // read tries again.

@@ -39,12 +39,14 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Extensions
                 if (this.IsValueCreated)
                     return _value;
 
-                // Inside the lock there is no second check of IsValueCreated. A thread that waited
-                // on the lock therefore runs the initializer again and overwrites _value.
+                // Inside the lock IsValueCreated is checked again, so a thread that waited on the
+                // lock returns the value the other thread created.
                 if (_threadSafe)
                 {
                     lock (_lockObj)
                     {
+                        if (IsValueCreated)
+                            return _value;
                         _value = _initializer();
                         _initializer = null;
                     }
