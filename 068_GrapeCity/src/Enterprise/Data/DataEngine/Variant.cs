@@ -1854,7 +1854,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine
 						case VariantType.Double:
 							return new Variant(a.Int64 / b.Double);
 						case VariantType.Float:
-							return new Variant(a.Int64 / b.Float);
+							return new Variant(a.Int64 / ToDouble(b.Float));
 						case VariantType.Decimal:
 							return new Variant((decimal) a.Int64 / b.Decimal);
 						case VariantType.String:
@@ -2549,6 +2549,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine
 				case VariantType.Date:
 					return !v.Date.Equals(new DateTime());
 				case VariantType.Object:
+				case VariantType.Array:
 					return v.Object != null;
 				default:
 					return false;

@@ -1971,7 +1971,7 @@ namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
 						case VariantType.Double:
 							return new Variant(a.Int64 / b.Double);
 						case VariantType.Float:
-							return new Variant(a.Int64 / b.Float);
+							return new Variant(a.Int64 / ToDouble(b.Float));
 						case VariantType.Decimal:
 							return new Variant(a.Int64 / b.Decimal);
 						case VariantType.String:
@@ -2603,8 +2603,8 @@ namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
 		}
 
 		/// <summary>
-		/// Truthiness: Null, zero, the zero date and TimeSpan.Zero are false. A non-null object is
-		/// true, and arrays fall to the final false.
+		/// Truthiness: Null, zero, the zero date and TimeSpan.Zero are false. A non-null object or
+		/// array is true.
 		/// </summary>
 		public static explicit operator bool(Variant v)
 		{
@@ -2647,6 +2647,7 @@ namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
 				case VariantType.Date:
 					return !Equals(v.Date, new DateTime());
 				case VariantType.Object:
+				case VariantType.Array:
 					return v.Object != null;
 			}
 			return false;
