@@ -103,5 +103,14 @@ namespace GrapeCity.QuaveRen.Tests
 		{
 			Assert.Null(ExpressionInfo.Parse("=1 +").EvalConst());
 		}
+
+		[Fact]
+		public void DateConstantAtTwelveOClockReadsAmAndPm()
+		{
+			var noon = (ConstantExpressionInfo)ExpressionInfo.Parse("#1/2/2020 12:30 PM#", ExpressionResultType.Variant);
+			var midnight = (ConstantExpressionInfo)ExpressionInfo.Parse("#1/2/2020 12:30 AM#", ExpressionResultType.Variant);
+			Assert.Equal(new System.DateTime(2020, 1, 2, 12, 30, 0), noon.Value);
+			Assert.Equal(new System.DateTime(2020, 1, 2, 0, 30, 0), midnight.Value);
+		}
 	}
 }

@@ -60,7 +60,7 @@ namespace GrapeCity.Enterprise.Data.Expressions
 			// "2" in quotes while a literal string value is written bare. Other values use the
 			// invariant culture, so 1.5 stays "1.5" in every locale.
 			Expression = ResultType == ExpressionResultType.String && IsExpression
-							 ? @"""" + _constantResult?.ToString() + @""""
+							 ? @"""" + _constantResult?.ToString().Replace("\"", "\"\"").Replace("“", "““").Replace("”", "””") + @""""
 							 : _constantResult == null ? "" : string.Format(CultureInfo.InvariantCulture, @"{0}", _constantResult);
 			return Expression;
 		}
@@ -527,8 +527,8 @@ namespace GrapeCity.Enterprise.Data.Expressions
 
 		/// <summary>
 		/// Accepts H or HH, then either AM/PM directly ("3pm") or ":MM" with optional ":SS" and an
-		/// optional AM/PM. With PM, 12 is added when hour is 12 or less, so "12pm" becomes hour 24
-		/// and is then rejected by the DateTime constructor.
+		/// optional AM/PM. With PM, 12 is added when hour is below 12, and with AM an hour of 12
+		/// becomes 0.
 		/// </summary>
 		static DateTimeResult IsTime(string s, ref int index, ref int hour, ref int minute, ref int second)
 		{
@@ -587,8 +587,10 @@ namespace GrapeCity.Enterprise.Data.Expressions
 					if (hour > 12)
 						return DateTimeResult.Fail;
 
-					if (hourIsPM)
+					if (hourIsPM && hour < 12)
 						hour += 12;
+					else if (!hourIsPM && hour == 12)
+						hour = 0;
 
 					++index;
 					if (index >= s.Length)
@@ -672,8 +674,10 @@ namespace GrapeCity.Enterprise.Data.Expressions
 			{
 				if (hour > 12)
 					return DateTimeResult.Fail;
-				if (hourIsPM)
+				if (hourIsPM && hour < 12)
 					hour += 12;
+				else if (!hourIsPM && hour == 12)
+					hour = 0;
 				++index;
 
 				return DateTimeResult.Success;
