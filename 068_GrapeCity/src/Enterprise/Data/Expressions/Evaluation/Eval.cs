@@ -175,7 +175,7 @@ namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
                 {
                     return Variant.FromObject(dt.ToString("d", culture));
                 }
-                return Variant.FromObject(dt.ToString("G"));
+                return Variant.FromObject(dt.ToString("G", culture));
             };
         }
 

@@ -290,8 +290,8 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 						   return Variant.FromObject(dt.ToString("d", culture));
 					   }
 					   // A value with both a date and a time is formatted with "G" under the
-					   // current thread culture, not the report culture.
-					   return Variant.FromObject(dt.ToString("G"));
+					   // same culture.
+					   return Variant.FromObject(dt.ToString("G", culture));
 				   };
 		}
 

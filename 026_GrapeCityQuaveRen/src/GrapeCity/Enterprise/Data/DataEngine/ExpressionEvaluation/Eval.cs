@@ -317,9 +317,8 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
         if (dt.TimeOfDay.Ticks == 0)
           return Variant.FromObject(dt.ToString("d", culture));
 
-        // Values with both a date and a time are formatted with the current thread culture, not
-        // the context culture.
-        return Variant.FromObject(dt.ToString("G"));
+        // Values with both a date and a time are formatted with the same culture.
+        return Variant.FromObject(dt.ToString("G", culture));
       };
     }
 
