@@ -430,7 +430,7 @@ namespace GrapeCity.Enterprise.Data.Expressions
 		public override int GetHashCode()
 		{
 			// Each part is combined with XOR, and null parts or arguments contribute zero.
-			return (MethodName != null ? MethodName.GetHashCode() : 0)
+			return (MethodName != null ? StringComparer.OrdinalIgnoreCase.GetHashCode(MethodName) : 0)
 				^ (Qualifier != null ? Qualifier.GetHashCode() : 0)
 				^ Arguments.Aggregate(0, (a, b) => a ^ (b != null ? b.GetHashCode() : 0));
 		}

@@ -254,7 +254,7 @@ public sealed class FunctionExpressionInfo : ExpressionInfo
 	{
 		// XOR ignores argument order, so f(a, b) and f(b, a) share a hash and are told apart only
 		// by Equals.
-		return (MethodName != null ? MethodName.GetHashCode() : 0) ^ (Qualifier != null ? Qualifier.GetHashCode() : 0) ^ Arguments.Aggregate(0, (a, b) => a ^ (b != null ? b.GetHashCode() : 0));
+		return (MethodName != null ? System.StringComparer.OrdinalIgnoreCase.GetHashCode(MethodName) : 0) ^ (Qualifier != null ? Qualifier.GetHashCode() : 0) ^ Arguments.Aggregate(0, (a, b) => a ^ (b != null ? b.GetHashCode() : 0));
 	}
 }
 
