@@ -903,12 +903,12 @@ namespace GrapeCity.Enterprise.Data.Expressions
     case OperatorType.Is:
      if ( leftResult != ExpressionResultType.String && leftResult != ExpressionResultType.Variant && leftResult != ExpressionResultType.VariantArray )
      {
-      string.Concat( message, string.Format( "'Is' requires operands that have reference types, but this operand has the value type '{0}'.", leftResult ) );
+      message = string.Concat( message, string.Format( "'Is' requires operands that have reference types, but this operand has the value type '{0}'.", leftResult ) );
       leftOperandInError = true;
      }
      if ( rightResult != ExpressionResultType.String && rightResult != ExpressionResultType.Variant && rightResult != ExpressionResultType.VariantArray )
      {
-      string.Concat( message, string.Format( "'Is' requires operands that have reference types, but this operand has the value type '{0}'.", rightResult ) );
+      message = string.Concat( message, string.Format( "'Is' requires operands that have reference types, but this operand has the value type '{0}'.", rightResult ) );
      }
 
      return ExpressionResultType.Boolean;

@@ -1028,7 +1028,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions {
               leftResult != ExpressionResultType.Variant &&
               leftResult != ExpressionResultType.VariantArray) {
 
-              string dummy = message + string.Format(CultureInfo.CurrentCulture,
+              message = message + string.Format(CultureInfo.CurrentCulture,
                   "'Is' requires operands that have reference types, but this operand has the value type '{0}'.",
                   leftResult);
 
@@ -1039,7 +1039,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions {
               rightResult != ExpressionResultType.Variant &&
               rightResult != ExpressionResultType.VariantArray) {
 
-              string dummy = message + string.Format(CultureInfo.CurrentCulture,
+              message = message + string.Format(CultureInfo.CurrentCulture,
                   "'Is' requires operands that have reference types, but this operand has the value type '{0}'.",
                   rightResult);
             }
