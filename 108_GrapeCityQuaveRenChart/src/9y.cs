@@ -215,9 +215,9 @@ namespace GrapeCity.QuaveRen.Chart
 				// fetched while loading.
 				doc.XmlResolver = null;
 				doc.Load(new StringReader(value));
-				// Only the first child of the document is read, so the string must hold the axis
-				// element as the root with nothing before it.
-				this.FromXml(doc.FirstChild, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+				// Only the root element of the document is read, so the string must hold the axis
+				// element as the root.
+				this.FromXml(doc.DocumentElement, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 			}
 		}
 

@@ -41,9 +41,9 @@ namespace GrapeCity.QuaveRen.Chart
 		{
 			XmlDocument doc = new XmlDocument();
 			doc.Load(new System.IO.StringReader(xml));
-			// Only the first child of the parsed document is read. Without a supplied context, a
+			// Only the root element of the parsed document is read. Without a supplied context, a
 			// from-XML context over this document is created.
-			FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 
 		static Axis()
@@ -304,7 +304,7 @@ namespace GrapeCity.QuaveRen.Chart
 		{
 			XmlDocument doc = new XmlDocument();
 			doc.Load(new System.IO.StringReader(xml));
-			FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 
 		/// <summary>

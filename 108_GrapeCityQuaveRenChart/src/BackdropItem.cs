@@ -188,10 +188,10 @@ namespace GrapeCity.QuaveRen.Chart
             // or DTDs named inside it.
             xdoc.XmlResolver = null;
             xdoc.Load(new StringReader(xml));
-            // Only the first child of the document is read, so the XML must start with the item's
-            // element and have no declaration or comment before it. Without a caller context, a
+            // Only the root element of the document is read; a declaration or comment before it
+            // is skipped. Without a caller context, a
             // fresh FromXml context is built around this document.
-            FromXml(xdoc.FirstChild, context ?? new GraphXmlSerializationContext(
+            FromXml(xdoc.DocumentElement, context ?? new GraphXmlSerializationContext(
                 GraphXmlSerializationContext.DirectionType.FromXml, xdoc, true, false));
         }
 

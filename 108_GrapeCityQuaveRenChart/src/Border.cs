@@ -128,7 +128,7 @@ namespace GrapeCity.QuaveRen.Chart
             // The same first-child rule applies as for the backdrop. Properties missing from the
             // XML keep the defaults from the parameterless constructor: a new line, weight 0 and
             // gray.
-            FromXml(xdoc.FirstChild, context
+            FromXml(xdoc.DocumentElement, context
                 ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml,
                 xdoc, true, false));
         }

@@ -79,9 +79,9 @@ namespace GrapeCity.QuaveRen.Chart
 			{
 				XmlDocument doc = new XmlDocument();
 				// Parses the whole string first, so malformed XML throws before any setting is
-				// changed. The first child of the document is taken as the root.
+				// changed. The root element of the document is read.
 				doc.Load(new StringReader(value));
-				FromXml(doc.FirstChild, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+				FromXml(doc.DocumentElement, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 			}
 		}
 
@@ -162,7 +162,7 @@ namespace GrapeCity.QuaveRen.Chart
 			doc.Load(new StringReader(xml));
 			// A caller-supplied context is used as given; otherwise a fresh FromXml context is
 			// built over this document.
-			FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 
 

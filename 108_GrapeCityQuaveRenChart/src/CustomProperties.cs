@@ -183,9 +183,9 @@ namespace GrapeCity.QuaveRen.Chart
 			// Disables external entity and DTD resolution while loading the string.
 			doc.XmlResolver = null;
 			doc.Load(new StringReader(xml));
-			// FirstChild is expected to be the properties element; a leading declaration or
-			// comment node would be read in its place.
-			ReadProperties(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			// The root element is expected to be the properties element; a leading declaration
+			// or comment node is skipped.
+			ReadProperties(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 
 		//#########################################	

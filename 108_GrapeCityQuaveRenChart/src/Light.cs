@@ -196,9 +196,8 @@ namespace GrapeCity.QuaveRen.Chart
 			doc.XmlResolver = null;
 			doc.Load(new StringReader(xml));
 			// The defaults from this() stay for any property the XML omits. Only the document's
-			// first child is read, so a leading XML declaration would be read in place of the
-			// element.
-			FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			// root element is read; a leading XML declaration is skipped.
+			FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 		#endregion
 

@@ -233,7 +233,7 @@ namespace GrapeCity.QuaveRen.Chart
 			XmlDocument doc = new XmlDocument();
 			doc.XmlResolver = null;
 			doc.Load(new StringReader(xml));
-			FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 		#endregion
 

@@ -122,7 +122,7 @@ namespace GrapeCity.QuaveRen.Chart
       document.Load((TextReader) new StringReader(xml));
       // A supplied context is used as given; otherwise a from-XML context over this document is
       // created.
-      this.FromXml(document.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, document, true, false));
+      this.FromXml(document.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, document, true, false));
     }
 
     [DefaultValue(0.0f)]

@@ -278,7 +278,7 @@ namespace GrapeCity.QuaveRen.Chart
 
         /// <summary>
         /// Chaining to this() sets the defaults first, so attributes missing from the XML keep
-        /// their default values. Only the document's first child node is read. When no context is
+        /// their default values. Only the document's root element is read. When no context is
         /// given, a FromXml context is built over the same document.
         /// </summary>
         public Projection(string xml, GraphXmlSerializationContext context) : this()
@@ -286,7 +286,7 @@ namespace GrapeCity.QuaveRen.Chart
             var doc = new XmlDocument();
             doc.Load(new StringReader(xml));
             // doc.Load throws on malformed XML before FromXml is reached.
-            FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+            FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
         }
 
         #endregion

@@ -109,9 +109,9 @@ namespace GrapeCity.QuaveRen.Chart
 		{
 			XmlDocument xmlDoc = new XmlDocument();
 			xmlDoc.Load(new StringReader(xml));
-			// Only the first child of the document is read. A caller-supplied context replaces the
+			// Only the root element of the document is read. A caller-supplied context replaces the
 			// default one, which includes data.
-			FromXml(xmlDoc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDoc, true, false));
+			FromXml(xmlDoc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDoc, true, false));
 		}
 
 		#region XML serialization support
@@ -138,7 +138,7 @@ namespace GrapeCity.QuaveRen.Chart
 			{
 				XmlDocument xmlDoc = new XmlDocument();
 				xmlDoc.Load(new StringReader(value));
-				FromXml(xmlDoc.FirstChild, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDoc, true, false));
+				FromXml(xmlDoc.DocumentElement, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDoc, true, false));
 			}
 		}
 		#endregion

@@ -132,14 +132,14 @@ namespace GrapeCity.QuaveRen.Chart
 
         public Tick(string xml) : this(xml, null) { }
         /// <summary>
-        /// Starts from the default values, then applies the XML from its first child node. If no
+        /// Starts from the default values, then applies the XML from its root element. If no
         /// context is given, a FromXml context is created.
         /// </summary>
         public Tick(string xml, GraphXmlSerializationContext context) : this()
         {
             XmlDocument document = new XmlDocument();
             document.Load(new StringReader(xml));
-            FromXml(document.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, document, true, false));
+            FromXml(document.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, document, true, false));
         }
         #endregion
         #region PROPERTIES

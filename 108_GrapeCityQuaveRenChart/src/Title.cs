@@ -119,7 +119,7 @@ namespace GrapeCity.QuaveRen.Chart
             doc.Load(new System.IO.StringReader(xml));
             // Runs after the default constructor, so properties missing from the XML keep their
             // defaults.
-            this.FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+            this.FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
         }
 
         #endregion constructor/destructor
@@ -197,8 +197,8 @@ namespace GrapeCity.QuaveRen.Chart
                 var doc = new XmlDocument();
                 doc.Load(new System.IO.StringReader(value));
                 // Deserializes into this existing instance rather than creating a new one; only
-                // the first node of the document is read.
-                FromXml(doc.FirstChild, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+                // the root element of the document is read.
+                FromXml(doc.DocumentElement, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
             }
         }
         #endregion public properties

@@ -99,7 +99,7 @@ namespace GrapeCity.QuaveRen.Chart
            
             XmlDocument doc = new XmlDocument();
             doc.Load(new System.IO.StringReader(xml));
-            this.FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+            this.FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
         }
 
 		#endregion Constructors and destructor

@@ -147,6 +147,15 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void AnnotationLineReadsXmlThatStartsWithADeclaration()
+		{
+			var line = new GrapeCity.QuaveRen.Chart.Annotations.AnnotationLine { StartPoint = new GrapeCity.QuaveRen.Chart.Graphics.Point2d(4, 7) };
+			var read = new GrapeCity.QuaveRen.Chart.Annotations.AnnotationLine("<?xml version=\"1.0\"?>" + line.ToXmlString());
+			Assert.Equal(4f, read.StartPoint.X);
+			Assert.Equal(7f, read.StartPoint.Y);
+		}
+
+		[Fact]
 		public void LegendShowsTheSeriesMarkerBesideThePlotArea()
 		{
 			var chart = NewBarChart(out _, new Legend());

@@ -35,7 +35,7 @@ namespace GrapeCity.QuaveRen.Chart
 			doc.Load( new StringReader( xml ) );
 			// A caller-supplied context is used when one is given. Otherwise a new FromXml context
 			// is built over the parsed document.
-			FromXml( doc.FirstChild, context ?? new GraphXmlSerializationContext( GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false ) );
+			FromXml( doc.DocumentElement, context ?? new GraphXmlSerializationContext( GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false ) );
 		}
 		#endregion
 

@@ -77,9 +77,9 @@ namespace GrapeCity.QuaveRen.Chart
 			{
 				XmlDocument doc = new XmlDocument();
 				doc.Load( new StringReader( value ) );
-				// Only the first child of the document is read, so the string must hold a single
+				// Only the root element of the document is read, so the string must hold a single
 				// root element.
-				FromXml( doc.FirstChild, new GraphXmlSerializationContext( GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false ) );
+				FromXml( doc.DocumentElement, new GraphXmlSerializationContext( GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false ) );
 			}
 		}
 

@@ -199,14 +199,13 @@ namespace GrapeCity.QuaveRen.Chart
 		public BackdropItem(string xml, GraphXmlSerializationContext context) : this()
 		{
 			System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
-			// Only the first child of the document is parsed. If the XML starts with a declaration
-			// or comment, that node is what FromXml receives. Malformed XML throws from Load
-			// before any field is changed.
+			// Only the root element of the document is parsed; a leading declaration or comment
+			// is skipped. Malformed XML throws from Load before any field is changed.
 			doc.Load(new StringReader(xml));
 			// When no context is passed, a fresh FromXml context is built around this document.
 			// Values from the XML overwrite the defaults already set by the parameterless
 			// constructor.
-			FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 		#endregion
 
@@ -505,7 +504,7 @@ namespace GrapeCity.QuaveRen.Chart
 			// The same first-child rule as in BackdropItem applies. Parsing runs after this() has
 			// set the default line, a zero shadow weight and a gray shadow.
 			doc.Load(new StringReader(xml));
-			FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 		#endregion
 

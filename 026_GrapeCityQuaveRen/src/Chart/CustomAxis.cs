@@ -55,7 +55,7 @@ namespace GrapeCity.QuaveRen.Chart
         {
             XmlDocument xmlDOM = new XmlDocument();
             xmlDOM.Load(new System.IO.StringReader(xml));
-            this.FromXml(xmlDOM.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDOM, true, false));
+            this.FromXml(xmlDOM.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDOM, true, false));
         }
 
 		#endregion
@@ -959,7 +959,7 @@ namespace GrapeCity.QuaveRen.Chart
         {
             XmlDocument xmlDOM = new XmlDocument();
             xmlDOM.Load(new System.IO.StringReader(xml));
-            this.FromXml(xmlDOM.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDOM, true, false));
+            this.FromXml(xmlDOM.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDOM, true, false));
         }
 
         #endregion

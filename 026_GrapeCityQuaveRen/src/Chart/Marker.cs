@@ -152,7 +152,7 @@ namespace GrapeCity.QuaveRen.Chart
             XmlDocument document = new XmlDocument();
             document.XmlResolver = null;
             document.Load(new System.IO.StringReader(xml));
-            FromXml(document.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, document, true, false));
+            FromXml(document.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, document, true, false));
         }
 
         #endregion

@@ -122,8 +122,8 @@ namespace GrapeCity.QuaveRen.Chart
 			XmlDocument doc = new XmlDocument();
 			doc.Load( new System.IO.StringReader( xml ) );
 			// Without a caller-supplied context, a fresh FromXml context is built over this
-			// document; only the first child node is read.
-			FromXml( doc.FirstChild, (context == null) ? (new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false)) : context);
+			// document; only the root element is read.
+			FromXml( doc.DocumentElement, (context == null) ? (new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false)) : context);
 		}
 
 		#endregion

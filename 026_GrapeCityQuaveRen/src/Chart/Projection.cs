@@ -122,7 +122,7 @@ namespace GrapeCity.QuaveRen.Chart
 		{
 			XmlDocument doc = new XmlDocument();
 			doc.Load( new System.IO.StringReader( xml ) );
-			FromXml( doc.FirstChild, (context == null) ? (new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false)) : context);
+			FromXml( doc.DocumentElement, (context == null) ? (new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false)) : context);
 		}
 
 		#endregion

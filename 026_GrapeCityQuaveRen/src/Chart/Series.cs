@@ -130,7 +130,7 @@ namespace GrapeCity.QuaveRen.Chart
 			// External DTDs and entities are not resolved while the XML loads.
 			doc.XmlResolver = null;
 			doc.Load(new System.IO.StringReader(xml));
-			FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 
 		[GraphXmlNonSerializable]
@@ -144,7 +144,7 @@ namespace GrapeCity.QuaveRen.Chart
 				XmlDocument doc = new XmlDocument();
 				doc.XmlResolver = null;
 				doc.Load(new System.IO.StringReader(value));
-				FromXml(doc.FirstChild, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+				FromXml(doc.DocumentElement, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 			}
 			get
 			{

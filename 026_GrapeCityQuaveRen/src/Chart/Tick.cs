@@ -95,7 +95,7 @@ namespace GrapeCity.QuaveRen.Chart
 			doc.Load(new StringReader(xml));
 			// Defaults come from this() first, so elements missing from the XML keep their default
 			// values.
-			this.FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml,doc,true,false));
+			this.FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml,doc,true,false));
 		}
 
 		#endregion // Constructors

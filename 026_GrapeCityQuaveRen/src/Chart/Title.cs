@@ -82,9 +82,9 @@ namespace GrapeCity.QuaveRen.Chart
             {
                 XmlDocument doc = new XmlDocument();
                 doc.Load(new StringReader(value));
-                // Only FirstChild is read, so a leading XML declaration or comment would be read
-                // instead of the title element.
-                this.FromXml(doc.FirstChild, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+                // Only the root element is read; a leading XML declaration or comment is
+                // skipped.
+                this.FromXml(doc.DocumentElement, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
             }
         }
 
@@ -122,7 +122,7 @@ namespace GrapeCity.QuaveRen.Chart
         {
             XmlDocument doc = new XmlDocument();
             doc.Load(new StringReader(xml));
-            this.FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+            this.FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
         }
         
 

@@ -109,9 +109,9 @@ namespace GrapeCity.QuaveRen.Chart
 		{
 			var xdoc = new XmlDocument();
 			xdoc.Load(new System.IO.StringReader(xml));
-			// Only the first node of the document is read, so the XML must start with the
-			// WallRange element.
-			this.FromXml(xdoc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xdoc, true, false));
+			// Only the root element of the document is read, so the XML must hold the
+			// WallRange element as its root.
+			this.FromXml(xdoc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xdoc, true, false));
 		}
 
 		#endregion // Initializing and disposing

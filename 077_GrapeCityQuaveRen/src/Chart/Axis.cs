@@ -60,7 +60,7 @@ namespace GrapeCity.QuaveRen.Chart
 						
 			doc.Load(new System.IO.StringReader(xml));
 
-			FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 
 		/// <summary>

@@ -126,7 +126,7 @@ namespace GrapeCity.QuaveRen.Chart
 						doc.Load(new System.IO.StringReader(value));
 						
 						FromXml(
-							doc.FirstChild,
+							doc.DocumentElement,
 							new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 					}
 				}

@@ -341,8 +341,8 @@ namespace GrapeCity.QuaveRen.Chart.Annotations
             // Without a context, a new one is created for reading from XML over this document.
             if (context == null)
                 context = new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false);
-            // Loading starts at the document's first node.
-            FromXml(doc.FirstChild, context);
+            // Loading starts at the document's root element.
+            FromXml(doc.DocumentElement, context);
         }
 		#endregion Ctors
 

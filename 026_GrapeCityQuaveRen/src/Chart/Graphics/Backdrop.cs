@@ -313,7 +313,7 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
 		{
 			XmlDocument doc = new XmlDocument();
 			doc.Load(new StringReader(xml));
-			this.FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			this.FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 
 		#endregion Constructors

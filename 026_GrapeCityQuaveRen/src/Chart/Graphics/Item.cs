@@ -159,7 +159,7 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
 
 		/// <summary>
 		/// Starts from the defaults (black, 1, Solid) and then applies whatever the XML supplies.
-		/// Only the document's first child node is read.
+		/// Only the document's root element is read.
 		/// </summary>
 		public Line(string xml, GraphXmlSerializationContext context)
 			: this()
@@ -167,7 +167,7 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
 			XmlDocument doc = new XmlDocument();
 			doc.Load(new System.IO.StringReader(xml));
 			// Without a context, a new one is built for reading from this document.
-			FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 
 		#endregion
@@ -411,7 +411,7 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
 		{
 			XmlDocument doc = new XmlDocument();
 			doc.Load(new System.IO.StringReader(xml));
-			FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 
 		#endregion

@@ -156,9 +156,9 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
             // With no resolver, external entities and DTDs referenced by the XML are not fetched.
             doc.XmlResolver = null;
             doc.Load(new System.IO.StringReader(xml));
-            // Only the document's first child is read; without a caller context a new from-XML
+            // Only the document's root element is read; without a caller context a new from-XML
             // context is built over this document.
-            FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+            FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
         }
 
         /// <summary>

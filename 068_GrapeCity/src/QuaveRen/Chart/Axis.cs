@@ -49,7 +49,7 @@ namespace GrapeCity.QuaveRen.Chart
 			var doc = new XmlDocument();
 			doc.Load( new StringReader( xml ) );
 			// With no context given, a fresh one is built that reads from this document.
-			FromXml( doc.FirstChild, context == null ? new GraphXmlSerializationContext( GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false ) : context );
+			FromXml( doc.DocumentElement, context == null ? new GraphXmlSerializationContext( GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false ) : context );
 		}
 
 		#region bugDesignTime

@@ -122,9 +122,9 @@ namespace GrapeCity.QuaveRen.Chart
 			{
 				XmlDocument doc = new XmlDocument();
 				doc.Load(new System.IO.StringReader(value));
-				// Only the first child node is read, so the string must start with the axis
-				// element itself and not with an XML declaration or a comment.
-				this.FromXml(doc.FirstChild, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+				// Only the root element is read; a leading XML declaration or comment is
+				// skipped.
+				this.FromXml(doc.DocumentElement, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 			}
 		}
 #		endregion

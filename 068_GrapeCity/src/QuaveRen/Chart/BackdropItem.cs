@@ -286,10 +286,9 @@ namespace GrapeCity.QuaveRen.Chart
             xd.Load(new System.IO.StringReader(xml));
 
             // When no context is passed, a read-direction context is built over the document just
-            // loaded, so references inside the XML resolve against it. Only the first child node
-            // is read, so the backdrop element must come first in the string, with no declaration
-            // or comment node ahead of it.
-            this.FromXml(xd.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xd, true, false));
+            // loaded, so references inside the XML resolve against it. Only the root element is
+            // read; a declaration or comment node ahead of it is skipped.
+            this.FromXml(xd.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xd, true, false));
 
         }
         #endregion

@@ -213,9 +213,9 @@ namespace GrapeCity.QuaveRen.Chart
 		{
 			var doc = new XmlDocument();
 			doc.Load(new StringReader(xml));
-			// Only the document's first child is read; when no context is given, one is built for
+			// Only the document's root element is read; when no context is given, one is built for
 			// the FromXml direction over this document.
-			this.FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			this.FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 		#endregion Ctors
 

@@ -62,11 +62,10 @@ namespace GrapeCity.QuaveRen.Chart
 			{
 				var xmlDocument = new System.Xml.XmlDocument();
 
-				// Only the document's first child is read. An XML declaration would become that
-				// first child.
+				// Only the document's root element is read; an XML declaration is skipped.
 				xmlDocument.Load(new System.IO.StringReader(value));
 				FromXml(
-						xmlDocument.FirstChild,
+						xmlDocument.DocumentElement,
 						new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDocument, true, false)
 					);
 			}
@@ -149,7 +148,7 @@ namespace GrapeCity.QuaveRen.Chart
 			var xmlDocument = new System.Xml.XmlDocument();
 			xmlDocument.Load(new System.IO.StringReader(xml));
 			// A null context gets a default FromXml context over the loaded document.
-			this.FromXml(xmlDocument.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDocument, true, false));
+			this.FromXml(xmlDocument.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDocument, true, false));
 		}
 
 		/// <summary>

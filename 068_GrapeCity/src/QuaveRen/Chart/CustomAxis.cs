@@ -61,7 +61,7 @@ namespace GrapeCity.QuaveRen.Chart
 		{
 			var doc = new XmlDocument();
 			doc.Load( new StringReader( xml ) );
-			FromXml( doc.FirstChild, context == null ? new GraphXmlSerializationContext( GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false ) : context );
+			FromXml( doc.DocumentElement, context == null ? new GraphXmlSerializationContext( GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false ) : context );
 		}
 
 		#region custom axis

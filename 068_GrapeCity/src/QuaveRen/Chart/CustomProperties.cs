@@ -80,9 +80,9 @@ namespace GrapeCity.QuaveRen.Chart
             doc.XmlResolver = null;
             doc.Load(new System.IO.StringReader(xml));
 
-            // Only the first child of the document is read, so a leading XML declaration or
-            // comment would be taken as the root and yield no properties.
-            XmlNode node = doc.FirstChild; // assume single root node
+            // Only the root element of the document is read; a leading XML declaration or
+            // comment is skipped.
+            XmlNode node = doc.DocumentElement; // assume single root node
             ReadFromXml(node, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
         }
 

@@ -93,10 +93,10 @@ namespace GrapeCity.QuaveRen.Chart
 		{
 			XmlDocument doc = new XmlDocument();
 			// With XmlResolver set to null, external DTDs and entities are not fetched while
-			// loading. Only the first child node is read.
+			// loading. Only the root element is read.
 			doc.XmlResolver = null;
 			doc.Load(new System.IO.StringReader(xml));
-			this.FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			this.FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 
 		/// <summary>

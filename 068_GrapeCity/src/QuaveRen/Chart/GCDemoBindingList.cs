@@ -390,8 +390,8 @@ namespace GrapeCity.QuaveRen.Chart {
           XmlDocument doc = new XmlDocument();
           doc.Load( new StringReader( xml ) );
           // Without a supplied context a reading context over this document is created; only the
-          // first child of the parsed XML is read as the point.
-          ReadFromXml( doc.FirstChild, context ?? new GraphXmlSerializationContext( GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false ) );
+          // root element of the parsed XML is read as the point.
+          ReadFromXml( doc.DocumentElement, context ?? new GraphXmlSerializationContext( GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false ) );
       }
 
       #endregion
@@ -904,7 +904,7 @@ namespace GrapeCity.QuaveRen.Chart {
       private void SetArrayFromXml(string xml, GraphXmlSerializationContext context) {
           System.Xml.XmlDocument doc = new XmlDocument();
           doc.Load( new System.IO.StringReader( xml ) );
-          FromXml( doc.FirstChild, context ?? new GraphXmlSerializationContext( GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false ) );
+          FromXml( doc.DocumentElement, context ?? new GraphXmlSerializationContext( GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false ) );
       }
       public DoubleArray(string xml, GraphXmlSerializationContext context)
           : this() {

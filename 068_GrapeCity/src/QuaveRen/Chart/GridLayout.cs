@@ -137,7 +137,7 @@ namespace GrapeCity.QuaveRen.Chart
 			// Without a caller-supplied context, loading uses a fresh FromXml context with
 			// component references enabled; StrictImport stays false, so bad child nodes are
 			// skipped rather than thrown.
-			FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 
 		#endregion

@@ -104,11 +104,11 @@ namespace GrapeCity.QuaveRen.Chart
     public LabelInfo(string xml, GraphXmlSerializationContext context)
       : this()
     {
-      // Only the first child of the parsed document is read, so the label element must be the
-      // document's first node; malformed XML throws from Load before any property changes.
+      // Only the root element of the parsed document is read, so the label element must be the
+      // document's root; malformed XML throws from Load before any property changes.
       var doc = new XmlDocument();
       doc.Load(new System.IO.StringReader(xml));
-      this.FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+      this.FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
     }
 
     /// <include file='doc\LabelInfo.uex' path='docs/doc[@for="LabelInfo.Border"]/*' />

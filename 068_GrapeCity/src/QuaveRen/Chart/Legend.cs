@@ -95,9 +95,9 @@ namespace GrapeCity.QuaveRen.Chart
       {
         XmlDocument doc = new XmlDocument();
         doc.Load(new System.IO.StringReader(value));
-        // Setting Xml reads only the first child node and changes only the properties present in
+        // Setting Xml reads only the root element and changes only the properties present in
         // it; it does not reset anything first.
-        FromXml(doc.FirstChild, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+        FromXml(doc.DocumentElement, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
       }
     }
 
@@ -136,7 +136,7 @@ namespace GrapeCity.QuaveRen.Chart
     {
       var doc = new XmlDocument();
       doc.Load(new System.IO.StringReader(xml));
-      this.FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+      this.FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
     }
 
     /// <include file='doc\Legend.uex' path='docs/doc[@for="Legend.Backdrop"]/*' />

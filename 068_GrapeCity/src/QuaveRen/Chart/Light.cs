@@ -53,7 +53,7 @@ namespace GrapeCity.QuaveRen.Chart
 		{
 			var doc = new XmlDocument();
 			doc.Load(new System.IO.StringReader(xml));
-			FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 
 		#endregion Constructors

@@ -182,9 +182,9 @@ namespace GrapeCity.QuaveRen.Chart
 			XmlDocument xmlDocument = new XmlDocument();
 			xmlDocument.XmlResolver = null;
 			xmlDocument.Load(new StringReader(xml));
-			// Only the first child node is read; without a supplied context a new from-XML context
+			// Only the root element is read; without a supplied context a new from-XML context
 			// over this document is created.
-			FromXml(xmlDocument.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDocument, true, false));
+			FromXml(xmlDocument.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDocument, true, false));
 		}
 
 		[LocalizedDescription("Description_Marker_Size")]

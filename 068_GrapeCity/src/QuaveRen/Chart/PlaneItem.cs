@@ -176,7 +176,7 @@ namespace GrapeCity.QuaveRen.Chart
 
 			// When no context is given, one for reading from this document is created so FromXml
 			// always has a context.
-			FromXml(xmlDoc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDoc, true, false));
+			FromXml(xmlDoc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDoc, true, false));
 		}
 
 		#endregion

@@ -140,7 +140,7 @@ namespace GrapeCity.QuaveRen.Chart
             xmlDoc.Load(new StringReader(xml));
             // Without a caller context, a FromXml context is built over this document. Defaults
             // from this() are already set, so anything the XML omits keeps its default value.
-            FromXml(xmlDoc.FirstChild, (context == null) 
+            FromXml(xmlDoc.DocumentElement, (context == null) 
                 ? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDoc, true, false) 
                 : context);
         }

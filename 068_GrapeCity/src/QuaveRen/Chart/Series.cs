@@ -95,7 +95,7 @@ namespace GrapeCity.QuaveRen.Chart
 			doc.XmlResolver = null;
 			doc.Load(new System.IO.StringReader(xml));
 			this.FromXml(
-				doc.FirstChild,
+				doc.DocumentElement,
 				context ?? new GraphXmlSerializationContext(
 				GraphXmlSerializationContext.DirectionType.FromXml,
 				doc, true, false));
@@ -137,7 +137,7 @@ namespace GrapeCity.QuaveRen.Chart
 				XmlDocument doc = new XmlDocument();
 				doc.XmlResolver = null;
 				doc.Load(new System.IO.StringReader(value));
-				this.FromXml(doc.FirstChild, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+				this.FromXml(doc.DocumentElement, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 			}
 		}
 

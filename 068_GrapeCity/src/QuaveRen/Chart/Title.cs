@@ -77,9 +77,9 @@ namespace GrapeCity.QuaveRen.Chart
             set
             {
                 XmlDocument document = new XmlDocument();
-                // Only the first node of the document is read; any content after it is ignored.
+                // Only the root element of the document is read.
                 document.Load(new StringReader(value));
-                FromXml(document.FirstChild, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, document, true, false));
+                FromXml(document.DocumentElement, new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, document, true, false));
             }
         }
 
@@ -105,7 +105,7 @@ namespace GrapeCity.QuaveRen.Chart
             document.Load(new StringReader(xml));
             // When no context is given, the constructor uses a from-XML context over the same
             // document.
-            FromXml(document.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, document, true, false));
+            FromXml(document.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, document, true, false));
         }
 
         [LocalizedCategory("Category_Title_TextItem")]

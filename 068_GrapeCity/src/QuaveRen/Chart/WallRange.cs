@@ -108,9 +108,9 @@ namespace GrapeCity.QuaveRen.Chart
             var xmlDoc = new XmlDocument();
             xmlDoc.Load(new System.IO.StringReader(xml));
 
-            // Only the document's first child is read. When no context is passed, a from-XML
+            // Only the document's root element is read. When no context is passed, a from-XML
             // context is created over this document.
-            this.FromXml(xmlDoc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDoc, true, false));
+            this.FromXml(xmlDoc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDoc, true, false));
         }
 
         /// <summary>

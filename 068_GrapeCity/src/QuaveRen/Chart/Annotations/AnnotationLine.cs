@@ -263,9 +263,9 @@ namespace GrapeCity.QuaveRen.Chart.Annotations
       // while loading.
       doc.XmlResolver = null;
       doc.Load(new StringReader(xml));
-      // The first child of the document must be the annotation element; a leading declaration or
-      // comment node would be passed instead.
-      FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(
+      // The document element must be the annotation element; a leading declaration or
+      // comment node is skipped.
+      FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(
         GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
     }
 

@@ -242,8 +242,8 @@ namespace GrapeCity.QuaveRen.Chart.Annotations
             XmlDocument doc = new XmlDocument();
             doc.Load(new StringReader(xml));
             // Without a caller context, a new FromXml context is built over this document. Parsing
-            // starts at the document's first child node.
-            this.FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+            // starts at the document's root element.
+            this.FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
         }
 
         internal override Rendering.ElementBase DrawCore(int token)

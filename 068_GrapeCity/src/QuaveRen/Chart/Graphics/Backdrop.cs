@@ -907,9 +907,9 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
 
             XmlDocument document = new XmlDocument();
             document.Load(new StringReader(xml));
-            // Only the document's first child node is read. If no context is given, a new one is
+            // Only the document's root element is read. If no context is given, a new one is
             // created for reading from XML.
-            FromXml(document.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, document, true, false));
+            FromXml(document.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, document, true, false));
 
         }
 

@@ -215,7 +215,7 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
 			XmlDocument doc = new XmlDocument();
 			doc.Load( new StringReader( xml ) );
 			// Without a caller context, a new one is made for reading from this document.
-			this.FromXml( doc.FirstChild, context ?? new GraphXmlSerializationContext( GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false ) );
+			this.FromXml( doc.DocumentElement, context ?? new GraphXmlSerializationContext( GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false ) );
 		}
 
 		#endregion

@@ -92,14 +92,14 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
 		public Point2d(string xml) : this(xml, null) { }
 
 		/// <summary>
-		/// Starts from (0, 0) through this(), then loads the first node of the parsed XML. If no
+		/// Starts from (0, 0) through this(), then loads the root element of the parsed XML. If no
 		/// context is given, a new FromXml context over the same document is created.
 		/// </summary>
 		public Point2d(string xml, GraphXmlSerializationContext context) : this()
 		{
 			XmlDocument doc = new XmlDocument();
 			doc.Load(new StringReader(xml));
-			this.FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			this.FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 
 		public override string ToString()
