@@ -113,7 +113,7 @@ namespace GrapeCity.QuaveRen.Chart
             XmlDocument doc = new XmlDocument();
             doc.Load(new StringReader(xml));
             // Without a caller context, a fresh context is created for reading from this document.
-            this.FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+            this.FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
         }
 
         /// <summary>

@@ -48,7 +48,7 @@ namespace GrapeCity.QuaveRen.Chart
 		}
 
 		/// <summary>
-		/// The first node of the parsed document is taken as the scroll element. Without a supplied
+		/// The root element of the parsed document is taken as the scroll element. Without a supplied
 		/// context, a fresh FromXml context bound to this document is created.
 		/// </summary>
 		public AxisScroll(String xml, GraphXmlSerializationContext context)
@@ -56,7 +56,7 @@ namespace GrapeCity.QuaveRen.Chart
 		{
 			XmlDocument doc = new XmlDocument();
 			doc.Load(new StringReader((string)xml));
-			FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true,false));
+			FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true,false));
 		}
 
 		/// <summary>
@@ -65,7 +65,7 @@ namespace GrapeCity.QuaveRen.Chart
 		public override object Clone()
 		{
 			AxisScroll cln = (AxisScroll)base.Clone();
-			scroll = null;
+			cln.scroll = null;
 			return cln;
 		}
 
