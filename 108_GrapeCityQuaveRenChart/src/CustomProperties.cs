@@ -127,7 +127,7 @@ namespace GrapeCity.QuaveRen.Chart
 			CustomProperties clone = (CustomProperties)base.Clone();
 			
 			clone._properties = new PropertyDescriptorCollection(new PropertyDescriptor[]{});
-			foreach (PropertyDescriptor pr in _properties)
+			foreach (PropertyDescriptor pr in GetProperties())
 			{
 				CustomPropertyDescriptor cpr = (CustomPropertyDescriptor)((CustomPropertyDescriptor) pr).Clone();
 				clone._properties.Add(cpr);
@@ -226,15 +226,14 @@ namespace GrapeCity.QuaveRen.Chart
 				{
 					// A type change swaps the old descriptor for a new one and carries the value
 					// over. A value that cannot be converted is dropped, leaving the new property
-					// null. Other conversion failures, such as FormatException or a validator
-					// rejection, still propagate.
+					// null. A validator rejection still propagates, and the old descriptor then
+					// stays in place.
 					PropertyDescriptorCollection col = new PropertyDescriptorCollection(new PropertyDescriptor[]{});
 					foreach(PropertyDescriptor ppp in _properties)
 					{
 						if (ppp != ept)
 							col.Add(ppp);
 					}
-					_properties = col;
 					// The old descriptor holds its own value, so reading it after removal from the
 					// collection still works.
 					object val = ept.GetValue(this);
@@ -258,7 +257,16 @@ namespace GrapeCity.QuaveRen.Chart
 						{
 							//ignore
 						}
+						catch (FormatException)
+						{
+							//ignore
+						}
+						catch (OverflowException)
+						{
+							//ignore
+						}
 					}
+					_properties = col;
 				}
 			}
 			_properties.Add(p);
@@ -495,8 +503,10 @@ namespace GrapeCity.QuaveRen.Chart
 			if (p != null)
 			{
 				// Two sets compare equal only when both are empty of non-null values; any set with
-				// a value is compared by reference through the base.
-				return (this.CountNotNullProperties() == 0 && p.CountNotNullProperties() == 0);
+				// a value is equal only to itself.
+				if (this.CountNotNullProperties() == 0)
+					return p.CountNotNullProperties() == 0;
+				return ReferenceEquals(this, p);
 			}
 
 			return base.Equals(obj);
@@ -553,7 +563,7 @@ namespace GrapeCity.QuaveRen.Chart
 					XmlValueSerializer.dtq(ref val, node, pd.PropertyType, c);
 					// List values that are not arrays have already been filled in place by dtq, so
 					// writing them back is skipped.
-					if (!(val is IList) || val.GetType().IsArray)
+					if (!(val is IList) || val.GetType().IsArray || !ReferenceEquals(val, this[name]))
 						this[name] = val;
 				}
 				else

@@ -210,6 +210,18 @@ namespace GrapeCity.QuaveRen.Tests
 			series.Points.DataBindXY(new object[] { "a", "b" }, new[] { 1.0, 2.0 });
 			Assert.Equal(2, series.Points.Count);
 		}
+
+		[Fact]
+		public void ChangingTheChartTypeRedefinesACustomPropertyOfAnotherType()
+		{
+			// Kagi takes the reversal amount as text, point and figure as a whole number: "3%" does
+			// not convert, so the property is kept with the new type and no value.
+			var series = new Series { Type = ChartType.Kagi };
+			series.Properties["ReversalAmount"] = "3%";
+			series.Type = ChartType.PointAndFigure;
+			Assert.Equal(typeof(int), series.Properties.GetProperties()["ReversalAmount"].PropertyType);
+			Assert.Null(series.Properties["ReversalAmount"]);
+		}
 	}
 
 	/// <summary>

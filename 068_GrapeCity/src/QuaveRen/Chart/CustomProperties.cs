@@ -105,7 +105,7 @@ namespace GrapeCity.QuaveRen.Chart
             // instances would share and change the same descriptors, which also hold the values.
             CustomProperties o = (CustomProperties)base.Clone();
             o._propertyDescriptors = new PropertyDescriptorCollection(new PropertyDescriptor[] { });
-            foreach (PropertyDescriptor pd in _propertyDescriptors)
+            foreach (PropertyDescriptor pd in GetPropertyDescriptorCollection())
             {
                 CustomPropertyDescriptor nPd = (CustomPropertyDescriptor)((CustomPropertyDescriptor)pd).Clone();
                 o._propertyDescriptors.Add(nPd);
@@ -195,7 +195,6 @@ namespace GrapeCity.QuaveRen.Chart
                         pdc.Add(pd);
                     }
                 }
-                _propertyDescriptors = pdc;
 
                 // At this point we need a value to redefine
                 object v = existing.GetValue(this);
@@ -210,10 +209,18 @@ namespace GrapeCity.QuaveRen.Chart
                         try
                         {
                             // The new validator can throw from SetValue here, and that exception
-                            // is not caught, which leaves the old descriptor already removed.
+                            // is not caught; the old descriptor is then still in place.
                             p.SetValue(this, Convert.ChangeType(v, propertyType, CultureInfo.InvariantCulture));
                         }
                         catch (InvalidCastException)
+                        {
+                            // we leave the new property with null value 
+                        }
+                        catch (FormatException)
+                        {
+                            // we leave the new property with null value 
+                        }
+                        catch (OverflowException)
                         {
                             // we leave the new property with null value 
                         }
@@ -221,6 +228,7 @@ namespace GrapeCity.QuaveRen.Chart
                 }
                 else
                     p.SetValue(this, null);
+                _propertyDescriptors = pdc;
             }
 
             // New descriptors are appended, so GetDefaultProperty returns the first property that
@@ -458,8 +466,7 @@ namespace GrapeCity.QuaveRen.Chart
 
         /// <summary>
         /// Two instances with no non-null values are equal even when they define different names.
-        /// Any instance holding a value is never equal to another CustomProperties, including
-        /// itself, since the base check is not reached. GetHashCode is not overridden to match.
+        /// Any instance holding a value is equal only to itself. GetHashCode is not overridden to match.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -468,7 +475,7 @@ namespace GrapeCity.QuaveRen.Chart
                 CustomProperties other = (CustomProperties)obj;
                 if (CountNotNullProperties() == 0)
                     return other.CountNotNullProperties() == 0;
-                return false;
+                return ReferenceEquals(this, other);
             }
             return base.Equals(obj);
         }
@@ -523,9 +530,9 @@ namespace GrapeCity.QuaveRen.Chart
                     // object in place.
                     object o = this[propertyName];
                     ChartSerializer.DeserializeFromXml(ref o, itemNode, pd.PropertyType, context);
-                    // A non-array list was filled in place through the reference above, so
-                    // assigning it again is not needed.
-                    if (o is IList && !o.GetType().IsArray)
+                    // A non-array list that was filled in place through the reference above does
+                    // not need assigning again.
+                    if (o is IList && !o.GetType().IsArray && ReferenceEquals(o, this[propertyName]))
                         continue;
                     this[propertyName] = o;
                     continue;
