@@ -380,6 +380,9 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 			// 
 			resources.ApplyResources(this.comboBoxBind5, "comboBoxBind5");
 			this.comboBoxBind5.Name = "comboBoxBind5";
+			this.comboBoxBind5.Validating += new System.ComponentModel.CancelEventHandler(this.comboBoxBind_Validating);
+			this.comboBoxBind5.SelectedIndexChanged += new System.EventHandler(this.comboBoxBind_Validated);
+			this.comboBoxBind5.Validated += new System.EventHandler(this.comboBoxBind_Validated);
 			// 
 			// labelBindValue5
 			// 
@@ -742,7 +745,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 				else
 				{
 					// When there is no chart area, the axis combos are left unchanged.
-					comboBoxLegend.SelectedIndex = 0;
+					comboBoxArea.SelectedIndex = 0;
 				}
 				if (currentItem.Legend != null)
 				{

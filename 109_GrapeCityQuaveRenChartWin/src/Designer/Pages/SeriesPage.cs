@@ -362,6 +362,9 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Pages
 			// 
 			resources.ApplyResources(this.comboBoxBind5, "comboBoxBind5");
 			this.comboBoxBind5.Name = "comboBoxBind5";
+			this.comboBoxBind5.SelectedIndexChanged += new System.EventHandler(this.comboBoxBind_Validated);
+			this.comboBoxBind5.Validating += new System.ComponentModel.CancelEventHandler(this.comboBoxBind_Validating);
+			this.comboBoxBind5.Validated += new System.EventHandler(this.comboBoxBind_Validated);
 			// 
 			// labelBindValue5
 			// 
@@ -697,9 +700,9 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Pages
 				}
 				else
 				{
-					// This legend assignment is always overwritten a few lines below. The legend
-					// combo is set from currentItem.Legend whether or not a chart area exists.
-					comboBoxLegend.SelectedIndex = 0;
+					// With no chart area the area combo shows its first entry. The legend combo is
+					// set from currentItem.Legend below whether or not a chart area exists.
+					comboBoxArea.SelectedIndex = 0;
 				}
 				if(currentItem.Legend!=null)
 					comboBoxLegend.SelectedItem = currentItem.Legend;

@@ -392,6 +392,9 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 			// 
 			resources.ApplyResources(this.comboBoxBind5, "comboBoxBind5");
 			this.comboBoxBind5.Name = "comboBoxBind5";
+			this.comboBoxBind5.Validating += new System.ComponentModel.CancelEventHandler(this.comboBoxBind_Validating);
+			this.comboBoxBind5.SelectedIndexChanged += new System.EventHandler(this.comboBoxBind_Validated);
+			this.comboBoxBind5.Validated += new System.EventHandler(this.comboBoxBind_Validated);
 			// 
 			// labelBindValue5
 			// 
@@ -723,7 +726,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 						this.comboBoxAxisY.SelectedItem = this.currentItem.AxisY;
 					else this.comboBoxAxisY.SelectedIndex = 0;
 				}
-				else this.comboBoxLegend.SelectedIndex = 0;
+				else this.comboBoxArea.SelectedIndex = 0;
 				if (this.currentItem.Legend != null)
 					this.comboBoxLegend.SelectedItem = this.currentItem.Legend;
 				else

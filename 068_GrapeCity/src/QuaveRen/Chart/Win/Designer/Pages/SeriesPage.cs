@@ -402,6 +402,9 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Pages
 			// 
 			resources.ApplyResources(this.comboBoxBind5, "comboBoxBind5");
 			this.comboBoxBind5.Name = "comboBoxBind5";
+			this.comboBoxBind5.Validating += new System.ComponentModel.CancelEventHandler(this.comboBoxBind_Validating);
+			this.comboBoxBind5.SelectedIndexChanged += new System.EventHandler(this.comboBoxBind_Validated);
+			this.comboBoxBind5.Validated += new System.EventHandler(this.comboBoxBind_Validated);
 			// 
 			// labelBindValue5
 			// 
@@ -756,7 +759,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Pages
 				}
 				else
 				{
-					comboBoxLegend.SelectedIndex = 0;
+					comboBoxArea.SelectedIndex = 0;
 				}
 
 				if (currentItem.Legend != null)
