@@ -65,7 +65,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
 			// currentArea and both panels must already be loaded from ctl before this line, or
 			// stale panel values would be written back.
 			this.tb3D.Checked = ctl.Projection.ProjectionType != GrapeCity.QuaveRen.Chart.Graphics.ProjectionType.Classic;
-			this.dropDownProjection.Enabled = this.tb3D.Checked;
+			this.projectionDropDownButton.Enabled = this.tb3D.Checked;
 		}
 		/// <summary>
 		/// Light settings are written on every store, whatever the projection mode.

@@ -59,7 +59,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 			this.tb3D.Checked = ctl.Projection.ProjectionType == GrapeCity.QuaveRen.Chart.Graphics.ProjectionType.Projective;
 			// Setting tb3D.Checked here raises CheckedChanged, which stores the toolbar state back
 			// into currentArea. currentArea is assigned first so that store has a target.
-			this.dropDownProjection.Enabled = this.tb3D.Checked;
+			this.projectionDropDownButton.Enabled = this.tb3D.Checked;
 		}
 
 		/// <summary>
