@@ -128,7 +128,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 		{
 			this.font = font;
 			bool tbVisible = (textAlignProperty != null && textObject != null);
-			if (textAlignDropDownButton.Visible != tbVisible)
+			if (textAlignDropDownButton.Available != tbVisible)
 			{
 				// Layout is redone only when visibility actually changes, so the strip reflows
 				// once.
@@ -136,7 +136,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 				textAlignDropDownButton.Visible = tbVisible;
 				ResumeLayout(true);
 			}
-			if (textAlignDropDownButton.Visible)
+			if (tbVisible)
 			{
 				this.textObject = textObject;
 				textAlignmentProperty = textAlignProperty;
@@ -191,7 +191,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 		/// </summary>
 		private void copyStyleFrom(FontInfo template)
 		{
-			if (template != null)
+			if (template != null && font != null)
 			{
 				font.Color = template.Color;
 				font.Angle = template.Angle;
@@ -400,6 +400,8 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 		/// </summary>
 		private void TbFontSize_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
+			if (font == null)
+				return;
 			// The old font is kept so it can be restored if the constructor throws, for example
 			// when the face does not support the requested style.
 			Font f = font.Font;
@@ -421,6 +423,8 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 
 		private void TbFontFace_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
+			if (font == null)
+				return;
 			Font f = font.Font;
 			try
 			{
@@ -442,6 +446,8 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 		/// </summary>
 		private void TbFontUnderline_CheckedChanged(object sender, System.EventArgs e)
 		{
+			if (font == null)
+				return;
 			Font f = font.Font;
 			try
 			{
@@ -462,6 +468,8 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 		/// </summary>
 		private void TbFontItalic_CheckedChanged(object sender, System.EventArgs e)
 		{
+			if (font == null)
+				return;
 			Font f = font.Font;
 			try
 			{
@@ -482,6 +490,8 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 		/// </summary>
 		private void TbFontBold_CheckedChanged(object sender, System.EventArgs e)
 		{
+			if (font == null)
+				return;
 			Font f = font.Font;
 			try
 			{
@@ -522,12 +532,16 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 		}
 		private void TextColor_Picked(object sender, ColorChangeArgs e)
 		{
+			if (font == null)
+				return;
 			font.Color = dropDownChooseTextColor.Color;
 			dropDownChooseStyle.OnObjectChanged();
 			toolBarFontStyle.Invalidate();
 		}
 		private void Angle_Picked(object sender, EventArgs e)
 		{
+			if (font == null)
+				return;
 			font.Angle = dropDownChooseAngle.Angle;
 			dropDownChooseStyle.OnObjectChanged();
 			toolBarFontStyle.Invalidate();

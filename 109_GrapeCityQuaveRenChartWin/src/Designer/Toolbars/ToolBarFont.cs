@@ -156,13 +156,13 @@ internal class ToolBarFont : UserControl, IDisplayedObjectEditor
 		}
 		// Layout is suspended and redone only when visibility actually flips, so repeated calls
 		// with the same kind of target cause no relayout.
-		if (((ToolStripItem)(object)textAlignDropDownButton).Visible != flag)
+		if (((ToolStripItem)(object)textAlignDropDownButton).Available != flag)
 		{
 			((Control)(object)this).SuspendLayout();
 			((ToolStripItem)(object)textAlignDropDownButton).Visible = flag;
 			((Control)(object)this).ResumeLayout(performLayout: true);
 		}
-		if (((ToolStripItem)(object)textAlignDropDownButton).Visible)
+		if (flag)
 		{
 			this.textObject = textObject;
 			textAlignmentProperty = textAlignProperty;
@@ -230,7 +230,7 @@ internal class ToolBarFont : UserControl, IDisplayedObjectEditor
 	/// </summary>
 	private void copyStyleFrom(FontInfo template)
 	{
-		if ((object)template != null)
+		if ((object)template != null && (object)this.font != null)
 		{
 			// Colour and angle are copied before the font is built, so they stay applied even if
 			// building the font fails and the old font is restored.
@@ -374,6 +374,10 @@ internal class ToolBarFont : UserControl, IDisplayedObjectEditor
 
 	private void TbFontSize_SelectedIndexChanged(object sender, EventArgs e)
 	{
+		if ((object)this.font == null)
+		{
+			return;
+		}
 		// Keep the old font so it can be put back if building the new one throws, leaving the
 		// edited object as it was.
 		GrapeCity.QuaveRen.Chart.Drawing.Font font = this.font.Font;
@@ -395,6 +399,10 @@ internal class ToolBarFont : UserControl, IDisplayedObjectEditor
 
 	private void TbFontFace_SelectedIndexChanged(object sender, EventArgs e)
 	{
+		if ((object)this.font == null)
+		{
+			return;
+		}
 		GrapeCity.QuaveRen.Chart.Drawing.Font font = this.font.Font;
 		try
 		{
@@ -413,6 +421,10 @@ internal class ToolBarFont : UserControl, IDisplayedObjectEditor
 
 	private void TbFontUnderline_CheckedChanged(object sender, EventArgs e)
 	{
+		if ((object)this.font == null)
+		{
+			return;
+		}
 		GrapeCity.QuaveRen.Chart.Drawing.Font font = this.font.Font;
 		try
 		{
@@ -431,6 +443,10 @@ internal class ToolBarFont : UserControl, IDisplayedObjectEditor
 
 	private void TbFontItalic_CheckedChanged(object sender, EventArgs e)
 	{
+		if ((object)this.font == null)
+		{
+			return;
+		}
 		GrapeCity.QuaveRen.Chart.Drawing.Font font = this.font.Font;
 		try
 		{
@@ -448,6 +464,10 @@ internal class ToolBarFont : UserControl, IDisplayedObjectEditor
 
 	private void TbFontBold_CheckedChanged(object sender, EventArgs e)
 	{
+		if ((object)this.font == null)
+		{
+			return;
+		}
 		GrapeCity.QuaveRen.Chart.Drawing.Font font = this.font.Font;
 		try
 		{
@@ -492,6 +512,10 @@ internal class ToolBarFont : UserControl, IDisplayedObjectEditor
 
 	private void TextColor_Picked(object sender, ColorEventArgs e)
 	{
+		if ((object)this.font == null)
+		{
+			return;
+		}
 		font.Color = dropDownChooseTextColor.Color;
 		dropDownChooseStyle.OnObjectChanged();
 		((Control)(object)toolBarFontStyle).Invalidate();
@@ -499,6 +523,10 @@ internal class ToolBarFont : UserControl, IDisplayedObjectEditor
 
 	private void Angle_Picked(object sender, EventArgs e)
 	{
+		if ((object)this.font == null)
+		{
+			return;
+		}
 		font.Angle = dropDownChooseAngle.Angle;
 		dropDownChooseStyle.OnObjectChanged();
 		((Control)(object)toolBarFontStyle).Invalidate();

@@ -132,13 +132,13 @@ namespace GrapeCity.QuaveRen.Chart.Designer {
 			bool isEnabled = (textAlignProperty != null) && (textObject != null);
 			// Layout is suspended and redone only when the visibility actually flips, not on every
 			// call.
-			if(textAlignDropDownButton.Visible != isEnabled)
+			if(textAlignDropDownButton.Available != isEnabled)
 			{
 				this.SuspendLayout();
 				textAlignDropDownButton.Visible = isEnabled; 
 				this.ResumeLayout(true);
 			}
-			if(textAlignDropDownButton.Visible )
+			if(isEnabled)
 			{
 				this.textObject = textObject;
 				this.textAlignmentProperty = textAlignProperty;
@@ -201,7 +201,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer {
 		/// </summary>
 		private void copyStyleFrom(FontInfo template)
 		{
-			if(template != null)
+			if(template != null && font != null)
 			{
 				font.Color = template.Color;
 				font.Angle = template.Angle;
@@ -406,6 +406,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer {
 
 		private void TbFontSize_SelectedIndexChanged(object sender, EventArgs e)
 		{
+			if(font == null){return;}
 			// Font is immutable, so each handler builds a new one. Only the edited attribute comes
 			// from the toolbar; name, size, unit, charset and the other style flags come from the
 			// current font.
@@ -429,6 +430,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer {
 
 		private void TbFontFace_SelectedIndexChanged(object sender, EventArgs e)
 		{
+			if(font == null){return;}
 			System.Drawing.Font oldFont = font.Font;
 					try
 					{
@@ -449,6 +451,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer {
 
 		private void TbFontUnderline_CheckedChanged(object sender, EventArgs e)
 		{
+			if(font == null){return;}
 			System.Drawing.Font oldFont = font.Font;
 					try
 					{
@@ -468,6 +471,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer {
 
 		private void TbFontItalic_CheckedChanged(object sender, EventArgs e)
 		{
+			if(font == null){return;}
 			System.Drawing.Font oldFont = font.Font;
 					try
 					{
@@ -486,6 +490,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer {
 
 		private void TbFontBold_CheckedChanged(object sender, EventArgs e)
 		{
+			if(font == null){return;}
 			System.Drawing.Font oldFont = font.Font;
 					try
 					{
@@ -531,6 +536,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer {
 
 		private void TextColor_Picked(object sender, ColorPickedEventArgs e)
 		{
+			if(font == null){return;}
 			font.Color = dropDownChooseTextColor.Color;
 			// Every edit is followed by OnObjectChanged so the style picker shows the modified
 			// object.
@@ -540,6 +546,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer {
 
 		private void Angle_Picked(object sender, EventArgs e)
 		{
+			if(font == null){return;}
 			font.Angle = dropDownChooseAngle.Angle;
 			this.dropDownChooseStyle.OnObjectChanged();
 			toolBarFontStyle.Invalidate();
