@@ -59,6 +59,8 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 
             dropDownChooseStyle.StyleChanged += new StyleChangeEvent(chooseStyle_StyleChanged);
             chooseStyleDropDownButton.DropDown = dropDownChooseStyle;
+            dropDownLineColor.Control.Picked += new ColorChangeEventHandler(LineColor_Picked);
+            lineColorDropDownButton.DropDown = dropDownLineColor;
 
             ImageList il = new ImageList();
             il.ImageSize = new Size(1, 16);

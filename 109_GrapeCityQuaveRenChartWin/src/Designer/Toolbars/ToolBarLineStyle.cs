@@ -60,6 +60,8 @@ internal class ToolBarLineStyle : UserControl, IDisplayedObjectEditor
 		tbarLineStyle.Renderer = new ToolBarRenderer();
 		dropDownChooseStyle.StyleChanged += chooseStyle_StyleChanged;
 		((ToolStripDropDownItem)chooseStyleDropDownButton).DropDown = dropDownChooseStyle;
+		dropDownLineColor.Control.Picked += LineColor_Picked;
+		((ToolStripDropDownItem)lineColorDropDownButton).DropDown = dropDownLineColor;
 		// The list holds no images. Only its 1×16 image size is handed to the strip.
 		ImageList imageList = new ImageList();
 		imageList.ImageSize = new Size(1, 16);

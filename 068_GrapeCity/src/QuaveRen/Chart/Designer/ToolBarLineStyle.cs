@@ -37,6 +37,8 @@ namespace GrapeCity.QuaveRen.Chart.Designer
       tbarLineStyle.Renderer = new VisualStudioToolStripExtender.VsToolStripRenderer();
       dropDownChooseStyle.StyleChanged += new ObjectValueChangedEventHandler(chooseStyle_StyleChanged);
       chooseStyleDropDownButton.DropDown = dropDownChooseStyle;
+      lineColorDropDownButton.DropDown = dropDownLineColor;
+      lineColorDropDownButton.DropDownClosed += new EventHandler(LineColor_Picked);
       ImageList chooseStyleButtonImages = new ImageList();
       chooseStyleButtonImages.ImageSize = new Size(1, 16);
       tbarLineStyle.ImageList = chooseStyleButtonImages;
@@ -103,7 +105,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer
       dropDownLineColor.Color = currentLine.Color;
       // Calls each handler directly, so the dependent state follows the new values whether or not
       // setting them raised an event.
-      foreach (ToolStripItem button in new [] 
+      foreach (ToolStripItem button in new ToolStripItem[] 
       {
         dropDownLineStyle, 
         dropDownLineWeight, 
