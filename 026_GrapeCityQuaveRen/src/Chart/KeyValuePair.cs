@@ -257,9 +257,9 @@ namespace GrapeCity.QuaveRen.Chart
         public void Validate(object value)
         {
             double v = Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
-            if (v < _min + _delta)
+            if (v < _min || (_delta != 0 && v == _min))
                 throw new ArgumentException("Value should be more " + (_delta == 0 ? "or equal " : "") + "then " + _min.ToString());
-            if (v > _max - _delta)
+            if (v > _max || (_delta != 0 && v == _max))
                 throw new ArgumentException("Value should be less " + (_delta == 0 ? "or equal " : "") + "then " + _max.ToString());
         }
 

@@ -117,17 +117,15 @@ namespace GrapeCity.QuaveRen.Chart {
           // "1,5" does not read as 1.5, and an unconvertible value throws FormatException or
           // InvalidCastException rather than ArgumentException.
           double val = Convert.ToDouble( value, System.Globalization.CultureInfo.InvariantCulture );
-          // With exclusive bounds Delta is double.Epsilon, the smallest positive double, so _min +
-          // _delta only differs from _min when _min is near zero; for min 0.0 it excludes 0
-          // itself, but for min 2.0 the sum rounds back to 2.0 and 2.0 passes.
-          if (val < _min + _delta) {
+          // With exclusive bounds Delta is nonzero and the boundary value itself is rejected; for
+          // min 2.0 the value 2.0 fails.
+          if (val < _min || (_delta != 0 && val == _min)) {
               // The extra phrase is appended only when Delta is zero, that is, only for inclusive
               // bounds, so the message differs between inclusive and exclusive validators.
               throw new ArgumentException( StringTable.GetString( 34792 ) + ( _delta == 0 ? StringTable.GetString( 34562 ) : string.Empty ) + StringTable.GetString( 34568 ) + _min.ToString() );
           }
-          // Same rounding applies at the top: _max - double.Epsilon equals _max for any _max away
-          // from zero, so an exclusive upper bound such as 10.0 still accepts 10.0.
-          if (val > _max - _delta) {
+          // The same applies at the top: an exclusive upper bound such as 10.0 rejects 10.0.
+          if (val > _max || (_delta != 0 && val == _max)) {
               throw new ArgumentException( StringTable.GetString( 34578 ) + ( _delta == 0 ? StringTable.GetString( 34562 ) : string.Empty ) + StringTable.GetString( 34568 ) + _max.ToString() );
           }
       }
@@ -157,7 +155,7 @@ namespace GrapeCity.QuaveRen.Chart {
               return 0;
            }
             
-           // For exclusive bounds the boundary is rejected only when it lies near zero, so one
+           // For exclusive bounds the boundary itself is rejected, so one
            // unit inward is tried; for min 0.0 and max 10.0 this yields 1.0.
            if (_min != double.MinValue) {
                double valMin = _min + 1;
@@ -1023,17 +1021,17 @@ namespace GrapeCity.QuaveRen.Chart {
             // CultureInfo parameter.
             MethodInfo toStringMethod = value.GetType().GetMethod(StringTable.GetString(34652), new Type[] { typeof(CultureInfo) });
             if (destinationType == typeof( string )) {
-                // String output always uses the invariant culture, ignoring the culture argument,
+                // String output uses the supplied culture, the same one ConvertFrom parses with,
                 // so displayed text parses back the same way.
-                return toStringMethod.Invoke(value, new object[] { CultureInfo.InvariantCulture });
+                return toStringMethod.Invoke(value, new object[] { culture });
             }
 
                 if (destinationType == typeof(InstanceDescriptor)) {
-                  object valString = toStringMethod.Invoke(value, new object[] {culture});
-                  // Designer code passes the text formatted in the given culture together with a
-                  // null format provider.
-                  return new InstanceDescriptor(typeof(DoubleArray).GetConstructor(new Type[] {typeof(string), typeof(IFormatProvider)}),
-                      new object[] { valString, null });
+                  object valString = toStringMethod.Invoke(value, new object[] {CultureInfo.InvariantCulture});
+                  // Designer code passes the text formatted in the invariant culture to the string
+                  // constructor, which parses it in the invariant culture.
+                  return new InstanceDescriptor(typeof(DoubleArray).GetConstructor(new Type[] {typeof(string)}),
+                      new object[] { valString });
                 }
 
             return base.ConvertTo( context, culture, value, destinationType );
