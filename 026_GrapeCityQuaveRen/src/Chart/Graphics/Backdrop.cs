@@ -1094,6 +1094,8 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
 			}
 			result.coreObj = null;
 			result.curGeneration = 0;
+			result.graphicsPicture = null;
+			result.needsToRecalcGraphicsValues = true;
 			return result;
 		}
 

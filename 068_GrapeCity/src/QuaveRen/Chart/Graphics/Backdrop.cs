@@ -1104,6 +1104,8 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
             }
             cloned._cachedSensitivePropertiesGroup = null;
             cloned.coordinationID = 0;
+            cloned.graphicsPicture = null;
+            cloned.needsToRecalcGraphicsValues = true;
             return cloned;
         }
 
