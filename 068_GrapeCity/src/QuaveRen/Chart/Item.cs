@@ -231,6 +231,7 @@ namespace GrapeCity.QuaveRen.Chart
 				{
 					// Marks every parent, not only the primary one, so shared items invalidate all
 					// their owners.
+					if ( _parents != null )
 					foreach ( object parent in _parents )
 					{
 						( (IGraphItem)parent ).IsDirty = true;
