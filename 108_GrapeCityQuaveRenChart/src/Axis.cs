@@ -913,7 +913,7 @@ namespace GrapeCity.QuaveRen.Chart
 	///  Class that is used to store parameter <see cref="Labels"/> of CustomAxis
 	/// </summary>
 	[Serializable]
-	[System.ComponentModel.Editor("GrapeCity.QuaveRen.Chart.Win.Editors.LabelsCollectionEditorGrapeCity.QuaveRen.Chart.Win, Version=18.0.4.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
+	[System.ComponentModel.Editor("GrapeCity.QuaveRen.Chart.Win.Editors.LabelsCollectionEditor, GrapeCity.QuaveRen.Chart.Win, Version=18.0.4.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 	public sealed class LabelsCollection : System.Collections.IList, IGraphItem, ICloneable
 	{
 		[NonSerialized]
@@ -1110,8 +1110,8 @@ namespace GrapeCity.QuaveRen.Chart
 		/// <param name="index">The zero-based index of the element to remove.</param>
 		public void RemoveAt(int index)
 		{
-			// Unlike Remove, this does not mark the collection dirty.
 			List.RemoveAt(index);
+			((IGraphItem)this).IsDirty = true;
 		}
 
 		private void OnInsertComplete(int index, object value)

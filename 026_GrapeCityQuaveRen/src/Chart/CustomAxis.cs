@@ -810,6 +810,7 @@ namespace GrapeCity.QuaveRen.Chart
         public void RemoveAt(int index)
         {
             List.RemoveAt(index);
+            ((IGraphItem)this).IsDirty = true;
         }
 
         private void OnInsert(int index, object value)

@@ -17,7 +17,7 @@ namespace GrapeCity.QuaveRen.Chart
 	/// </code>
 	/// </example>
 	[Serializable]
-	[Editor("GrapeCity.QuaveRen.Chart.Win.Editors.LabelsCollectionEditorGrapeCity.QuaveRen.Chart.Win, Version=15.0.1.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
+	[Editor("GrapeCity.QuaveRen.Chart.Win.Editors.LabelsCollectionEditor, GrapeCity.QuaveRen.Chart.Win, Version=15.0.1.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 	public sealed class LabelsCollection : IList, ICloneable, IGraphItem
 	{
 		/// <summary>
@@ -267,6 +267,7 @@ namespace GrapeCity.QuaveRen.Chart
 		public void RemoveAt(int index)
 		{
 			List.RemoveAt(index);
+			((IGraphItem)this).IsDirty = true;
 		}
 
 		/// <summary>
