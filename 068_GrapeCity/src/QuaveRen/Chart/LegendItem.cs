@@ -55,9 +55,9 @@ namespace GrapeCity.QuaveRen.Chart
 		{
 			var doc = new System.Xml.XmlDocument();
 			doc.Load(new System.IO.StringReader(xml));
-			// Only the document's first node is read. A null context is replaced by a read context
+			// Only the document's root element is read. A null context is replaced by a read context
 			// built on this document.
-			FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 
 		#endregion Constructors
