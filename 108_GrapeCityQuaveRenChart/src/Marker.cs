@@ -131,7 +131,7 @@ namespace GrapeCity.QuaveRen.Chart
 			// on the clone rebuilds.
 			res.Backdrop = (GrapeCity.QuaveRen.Chart.Graphics.Backdrop)backdrop.Clone();
 			res.Line = (GrapeCity.QuaveRen.Chart.Graphics.Line)line.Clone();
-			res.label = (LabelInfo)label.Clone();
+			res.Label = (LabelInfo)label.Clone();
 			res.res = null;
 			res.virtualPointIndex = 0;
 			return res;

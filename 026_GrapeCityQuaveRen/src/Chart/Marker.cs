@@ -39,16 +39,15 @@ namespace GrapeCity.QuaveRen.Chart
 
         /// <summary>
         /// Each sub-object is cloned and reattached through its setter, so the copy never shares
-        /// Backdrop or Line with the original. The label field is assigned directly, skipping
-        /// Label's AttachParent call. The cached core marker and generation are cleared so the copy
-        /// builds its own core object the first time it is used.
+        /// Backdrop, Line or Label with the original. The cached core marker and generation are
+        /// cleared so the copy builds its own core object the first time it is used.
         /// </summary>
         public override object Clone()
         {
             var clone = (Marker)base.Clone();
             clone.Backdrop = (Backdrop)backdrop.Clone();
             clone.Line = (Line)line.Clone();
-            clone.label = (LabelInfo)label.Clone();
+            clone.Label = (LabelInfo)label.Clone();
             clone.coreMarker = null;
             clone.curGeneration = 0;
             return clone;

@@ -119,7 +119,7 @@ namespace GrapeCity.QuaveRen.Chart
 			// marker, not the source.
 			obj.Backdrop = (Backdrop)backdrop.Clone();
 			obj.Line = (GrapeCity.QuaveRen.Chart.Graphics.Line)line.Clone();
-			obj.label = (LabelInfo)label.Clone();
+			obj.Label = (LabelInfo)label.Clone();
 			obj.fastItem = null;
 			obj.fastItemVersion = 0;
 			return obj;
