@@ -534,12 +534,12 @@ namespace GrapeCity.QuaveRen.Chart
             if (obj is Projection)
             {
                 Projection p = (Projection)obj;
-                // PerspectiveRatioPct is not compared, so two projections that differ only in
-                // perspective ratio are equal. Float Equals treats NaN as equal to NaN.
+                // Float Equals treats NaN as equal to NaN.
                 if (
                       ProjectionType.Equals(p.ProjectionType) &&
                       ProjectionDX.Equals(p.ProjectionDX) && ProjectionDY.Equals(p.ProjectionDY) &&
-                      VerticalRotation.Equals(p.VerticalRotation) && HorizontalRotation.Equals(p.HorizontalRotation)
+                      VerticalRotation.Equals(p.VerticalRotation) && HorizontalRotation.Equals(p.HorizontalRotation) &&
+                      PerspectiveRatioPct.Equals(p.PerspectiveRatioPct)
                    )
                 {
                     return true;

@@ -398,13 +398,12 @@ namespace GrapeCity.QuaveRen.Chart
             if (obj is Projection)
             {
                 Projection p = (Projection)obj;
-                // PerspectiveRatioPct is not compared, so projections that differ only in
-                // perspective count as equal.
                 return this.ProjectionType.Equals(p.ProjectionType) &&
                        this.ProjectionDX.Equals(p.ProjectionDX) &&
                        this.ProjectionDY.Equals(p.ProjectionDY) &&
                        this.VerticalRotation.Equals(p.VerticalRotation) &&
-                       this.HorizontalRotation.Equals(p.HorizontalRotation);
+                       this.HorizontalRotation.Equals(p.HorizontalRotation) &&
+                       this.PerspectiveRatioPct.Equals(p.PerspectiveRatioPct);
             }
             else
             {

@@ -432,13 +432,14 @@ namespace GrapeCity.QuaveRen.Chart
                 return base.Equals(obj);
             }
 
-            // Type, both offsets and both rotations are compared with float.Equals, which is
-            // exact.
+            // Type, both offsets, both rotations and the perspective ratio are compared with
+            // float.Equals, which is exact.
             return projection.ProjectionType.Equals(this.ProjectionType) &&
                 projection.ProjectionDX.Equals(this.ProjectionDX) &&
                 projection.ProjectionDY.Equals(this.ProjectionDY) &&
                 projection.VerticalRotation.Equals(this.VerticalRotation) &&
-                projection.HorizontalRotation.Equals(this.HorizontalRotation);
+                projection.HorizontalRotation.Equals(this.HorizontalRotation) &&
+                projection.PerspectiveRatioPct.Equals(this.PerspectiveRatioPct);
         }
 
 
