@@ -122,9 +122,6 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					LineStyle3 r  = style as LineStyle3;
 					if (r.Fill != null)
 					{
-						// line fill, as direct to rectangle
-						r.Fill.Backdrop.ede = true;
-
 						// my is the smallest Y and my1 the largest; startpos is the point with the
 						// largest Y, found scanning from the end so the first such index wins.
 						float my = Single.MaxValue;
@@ -157,14 +154,16 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 							xc[this.dhz - 1]-xc[0], my1-my);
 
 						// convert and stamp transformer						
-						r.Fill.Backdrop.ede = true;
- 						// The fill is fitted to the area's own bounding box, from the first to
- 						// last category and from my to my1.
- 						r.Fill.Backdrop.FitToRectangle (xc1);
-
 						Backdrop wd  = r.Fill.Backdrop;
  
-						if (wd != null )	renderer.FillPolygon (wd, pd);
+						if (wd != null )
+						{
+							wd.ede = true;
+							// The fill is fitted to the area's own bounding box, from the first to
+							// last category and from my to my1.
+							wd.FitToRectangle (xc1);
+							renderer.FillPolygon (wd, pd);
+						}
 					}
 				
 					if (r.Line != null)

@@ -48,12 +48,13 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 			// The gradient rectangle spans from the first to the last point in X; this assumes the
 			// fill path is ordered by X and is not empty.
 			System.Drawing.RectangleF rectangle = new System.Drawing.RectangleF(points[0].X, minY, points[fillPath.Count - 1].X - points[0].X, maxY - minY);
-			ss.Backdrop.GraphicsBackdrop.IsInvertedY = true;
-			ss.Backdrop.GraphicsBackdrop.FitToRectangle(rectangle);
-
 			Graphics.Backdrop backdrop = ss.Backdrop.GraphicsBackdrop;
 			if (backdrop != null)
+			{
+				backdrop.IsInvertedY = true;
+				backdrop.FitToRectangle(rectangle);
 				device.DrawPolygon(backdrop, points);
+			}
 
 			if (ss.BorderLine != null)
 				device.DrawPolyline(ss.BorderLine, points, true);

@@ -66,9 +66,6 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
                 var style = seriesView.Style as SeriesStyle;
                 if (style != null && style.Backdrop != null)
                 {
-                    // This changes the shared style backdrop, so the setting persists beyond this
-                    // draw.
-                    style.Backdrop.GraphicsBackdrop.IsInvertedY = true;
                     float ymin = float.MaxValue, ymax = float.MinValue;
                     int topIndex = -1;
                     // topIndex ends at the lowest index with the largest Y; the polygon is rotated
@@ -88,11 +85,15 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
                     // The fill rectangle spans from the first to the last category centre and the
                     // full vertical extent of the band.
                     var backdropRect = new RectangleF(categCenters[0], ymin, categCenters[_itemCount - 1] - categCenters[0], ymax - ymin);
-                    style.Backdrop.GraphicsBackdrop.IsInvertedY = true;
-                    style.Backdrop.GraphicsBackdrop.FitToRectangle(backdropRect);
                     var backdrop = style.Backdrop.GraphicsBackdrop;
                     if (backdrop != null)
+                    {
+                        // This changes the shared style backdrop, so the setting persists beyond
+                        // this draw.
+                        backdrop.IsInvertedY = true;
+                        backdrop.FitToRectangle(backdropRect);
                         device.DrawPolygon(backdrop, backdropPts);
+                    }
                 }
                 // The outline is drawn over the fill and closed.
                 if (style != null && style.Line != null)

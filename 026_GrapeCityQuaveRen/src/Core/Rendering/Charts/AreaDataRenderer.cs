@@ -75,8 +75,6 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 						if (shapeStyle != null && shapeStyle.Backdrop != null)
 						{
 							// Calculate layout based on points coordinates
-							shapeStyle.Backdrop.GraphicsBackdrop.IsLocked = true;
-
 							float minY = float.MaxValue;
 							float maxY = float.MinValue;
 							int maxIndex = -1;
@@ -103,13 +101,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 							// the shape rather than the whole plot.
 							RectangleF bounds = new RectangleF(centers[0], minY, centers[this.pointCount - 1] - centers[0], maxY - minY);
 
-							shapeStyle.Backdrop.GraphicsBackdrop.IsLocked = true;
-
-							shapeStyle.Backdrop.GraphicsBackdrop.FitToRectangle(bounds);
-
 							Backdrop2 backdrop = shapeStyle.Backdrop.GraphicsBackdrop;
 							if (backdrop != null)
 							{
+								backdrop.IsLocked = true;
+								backdrop.FitToRectangle(bounds);
 								device.FillPolygonStyled(backdrop, rotated);
 							}
 						}

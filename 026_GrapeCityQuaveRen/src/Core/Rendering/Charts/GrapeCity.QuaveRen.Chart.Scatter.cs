@@ -55,12 +55,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 											maxY - minY);
 					// Locks the backdrop before fitting it to the series bounds, so the gradient
 					// covers the whole area rather than each part.
-					bsd.GraphicsBackdrop.IsLocked = true;
-					bsd.GraphicsBackdrop.FitToRectangle(rc);
-
 					var gb = bsd.GraphicsBackdrop;
 					if (gb != null)
+					{
+						gb.IsLocked = true;
+						gb.FitToRectangle(rc);
 						device.FillPolygonStyled(gb, pntPoints);
+					}
 
 					var line = seriesStyle.BorderLine;
 					// Draw border if it exists.

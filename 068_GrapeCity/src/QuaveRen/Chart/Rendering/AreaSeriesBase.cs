@@ -70,14 +70,13 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					// segment.
 					var
 						bounds = new System.Drawing.RectangleF( polygon[0].X, minY, polygon[points.Count - 1].X - polygon[0].X, maxY - minY );
-					style.Fill.Backdrop.InvertedY = true;
-					style.Fill.Backdrop.FitToRectangle( bounds );
-
 					var
 						backdrop = style.Fill.Backdrop;
 
 					if (backdrop != null)
 					{
+						backdrop.InvertedY = true;
+						backdrop.FitToRectangle( bounds );
 						renderer.FillBackdrop( backdrop, polygon );
 					}
 

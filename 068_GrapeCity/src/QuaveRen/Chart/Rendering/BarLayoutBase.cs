@@ -294,8 +294,6 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				var style = series.Style as BorderStyle2;
 				if (style != null && style.Fill != null)
 				{
-					// This changes the style's own backdrop, not a copy.
-					style.Fill.Backdrop.InvertedY = true;
 					float top = float.MaxValue;
 					float bottom = float.MinValue;
 					int lowest = -1;
@@ -321,11 +319,14 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					// The fill is fitted to a box from the first to the last point position,
 					// spanning the band's vertical extent.
 					var bounds = new RectangleF(positions[0], top, positions[PointCount - 1] - positions[0], bottom - top);
-					style.Fill.Backdrop.InvertedY = true;
-					style.Fill.Backdrop.FitToRectangle(bounds);
 					var backdrop = style.Fill.Backdrop;
 					if (backdrop != null)
+					{
+						// This changes the style's own backdrop, not a copy.
+						backdrop.InvertedY = true;
+						backdrop.FitToRectangle(bounds);
 						renderer.FillBackdrop(backdrop, shifted);
+					}
 				}
 
 				// The border is stroked as a closed polyline on the unrotated vertices.

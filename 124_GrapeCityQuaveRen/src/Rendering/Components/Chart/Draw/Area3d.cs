@@ -52,14 +52,15 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
                     // point rightmost. For example, X from 100 to 900 with Y from 50 to 400 gives
                     // a rectangle at (100, 50), size 800 x 350.
                     var rectBounds = new RectangleF(pointArray[0].X, minY, pointArray[fillPath.Count - 1].X - pointArray[0].X, maxY - minY);
-                    // Sets the shared GraphicsBackdrop object itself, so the inverted Y and the
-                    // fitted rectangle persist on the style after this call.
-                    seriesStyle.Backdrop.GraphicsBackdrop.IsInvertedY = true;
-                    seriesStyle.Backdrop.GraphicsBackdrop.FitToRectangle(rectBounds);
-
                     Backdrop backdrop = seriesStyle.Backdrop.GraphicsBackdrop;
                     if (backdrop != null)
+                    {
+                        // Sets the shared GraphicsBackdrop object itself, so the inverted Y and
+                        // the fitted rectangle persist on the style after this call.
+                        backdrop.IsInvertedY = true;
+                        backdrop.FitToRectangle(rectBounds);
                         device.DrawPolygon(backdrop, pointArray);
+                    }
 
                     if (seriesStyle.BorderLine != null)
                         device.DrawPolyline(seriesStyle.BorderLine, pointArray, true);

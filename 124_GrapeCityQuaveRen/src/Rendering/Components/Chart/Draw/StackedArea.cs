@@ -79,7 +79,6 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 					SeriesStyle seriesStyle = seriesView.Style as SeriesStyle;
 					if( seriesStyle?.Backdrop != null )
 					{
-						seriesStyle.Backdrop.GraphicsBackdrop.IsInvertedY = true;
 						float minY = float.MaxValue, maxY = float.MinValue;
 						int maxIndex = -1;
 						// Finds the vertical extent of the outline and the index of its largest Y.
@@ -105,11 +104,13 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 						}
 
 						RectangleF backdropFrame = new RectangleF( xValues[0], minY, xValues[itemCount - 1] - xValues[0], maxY - minY );
-						seriesStyle.Backdrop.GraphicsBackdrop.IsInvertedY = true;
-						seriesStyle.Backdrop.GraphicsBackdrop.FitToRectangle( backdropFrame );
 						Backdrop backdrop = seriesStyle.Backdrop.GraphicsBackdrop;
 						if( backdrop != null )
+						{
+							backdrop.IsInvertedY = true;
+							backdrop.FitToRectangle( backdropFrame );
 							device.DrawPolygon( backdrop, pointsList );
+						}
 					}
 
 					var line = seriesStyle?.Line;

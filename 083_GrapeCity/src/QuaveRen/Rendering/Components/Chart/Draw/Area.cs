@@ -43,12 +43,14 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 				// fit backdrop to paths inscribing rect 
 				RectangleF r = new RectangleF(pts[0].X, minY, pts[fillPath.Count - 1].X - pts[0].X,
 					maxY - minY);
-				// IsInvertedY is set before fitting, so the fit uses the inverted Y direction.
-				ser.Backdrop.GraphicsBackdrop.IsInvertedY = true;
-				ser.Backdrop.GraphicsBackdrop.FitToRectangle(r);
 				Backdrop bd = ser.Backdrop.GraphicsBackdrop;
 				if(bd != null)
+				{
+					// IsInvertedY is set before fitting, so the fit uses the inverted Y direction.
+					bd.IsInvertedY = true;
+					bd.FitToRectangle(r);
 					device.DrawPolygon(bd, pts);
+				}
 
 				if(ser.BorderLine != null)					
 					device.DrawPolyline(ser.BorderLine, pts, true);

@@ -218,7 +218,6 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 					SeriesStyle style = seriesView.Style as SeriesStyle;
 					if (style != null && style.Backdrop != null)
 					{
-						style.Backdrop.GraphicsBackdrop.IsInvertedY = true;
 						float minY = float.MaxValue;
 						float maxY = float.MinValue;
 						int max = -1;
@@ -239,11 +238,13 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 						// fill rectangle is a bounds for backdrop fill lines
 						RectangleF fill = new RectangleF(itemX[0], minY, itemX[itemCount - 1] - itemX[0], maxY - minY);
 						
-						style.Backdrop.GraphicsBackdrop.IsInvertedY = true;
-						// Define backdrop fill lines parameters
-						style.Backdrop.GraphicsBackdrop.FitToRectangle(fill);
 						if (style.Backdrop.GraphicsBackdrop != null)
+						{
+							style.Backdrop.GraphicsBackdrop.IsInvertedY = true;
+							// Define backdrop fill lines parameters
+							style.Backdrop.GraphicsBackdrop.FitToRectangle(fill);
 							device.DrawPolygon(style.Backdrop.GraphicsBackdrop, back);
+						}
 					}
 
 					// Draw the line
