@@ -1044,6 +1044,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                     if (((tickValue < this.Maximum) && (this is AxisLabelLayout)) && ((tickValue - this.Minimum) > (0.5 * this.MajorTickSettings.Offset)))
                     {
                         tickValue -= this.MajorTickSettings.Offset;
+                        tickIndex--;
                     }
                     bool shifted = false;
                     // A one-character sample sets the row height used to offset every second label

@@ -1058,12 +1058,10 @@ namespace GrapeCity.QuaveRen.Chart.Core.Objects
 					break;
 			}
 
-			// Normalises the angle before the row lookup. IEEERemainder rounds to nearest, so 200
-			// reduces to -160 and -200 gives 360 - 160 = 200.
-			if (angle >= 360)
-				angle = (float)Math.IEEERemainder(angle, 360);
-			else if (angle < 0)
-				angle = (float)(360 - Math.IEEERemainder(-angle, 360));
+			// Normalises the angle into 0..360 before the row lookup; for example, 540 gives 180,
+			// -30 gives 330 and -270 gives 90.
+			if (angle >= 360 || angle < 0)
+				angle = (float)(((angle % 360d) + 360d) % 360d);
 
 			// Each 45° band splits into two rows: an exact multiple of 45 takes the even row,
 			// anything in between the odd row. Example: 90 gives row 4, 100 gives row 5, 359 gives

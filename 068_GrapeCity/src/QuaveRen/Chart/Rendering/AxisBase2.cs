@@ -1006,6 +1006,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 if (value < ScaleMax && this is FormattedAxis && value - ScaleMin > 0.5 * majorTicks.Offset)
                 {
                     value -= majorTicks.Offset;
+                    index--;
                 }
                 bool alternate = false;
                 // A sample string is measured to get one row height for staggered labels, so every
@@ -1092,19 +1093,11 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             }
             // The column is -1 for any anchor not in the switch. The four anchors set above always
             // map to 0..3, so the default case is not reached from this method.
-            if (angle >= 360f)
+            if (angle >= 360f || angle < 0f)
             {
-                // IEEERemainder can return a negative result; for example, 540 gives 180, but 600
-                // gives -120, which would make the row index below negative.
-                angle = (float)System.Math.IEEERemainder(angle, 360d);
-            }
-            else if (angle < 0f)
-            {
-                // Negative angles are folded into the positive range first; for example, -30 gives
-                // 360 - 30 = 330. IEEERemainder rounds to the nearest quotient, so the remainder
-                // of a value past 180 is negative, and it is only used here when that cannot
-                // happen for typical inputs.
-                angle = (float)(360d - System.Math.IEEERemainder(-angle, 360d));
+                // Angles outside 0..360 are folded into that range; for example, 540 gives 180,
+                // -30 gives 330 and -270 gives 90.
+                angle = (float)(((angle % 360d) + 360d) % 360d);
             }
             int row = (int)System.Math.Floor(angle / 45d);
             row = row * 2 + (System.Math.IEEERemainder(angle, 45d) == 0d ? 0 : 1);
