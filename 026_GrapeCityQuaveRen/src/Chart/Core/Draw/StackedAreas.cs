@@ -484,14 +484,14 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 
             for( int i = 0; i < count; i++ )
             {
-                // Row 0 is the world Y of value 0, and entry j+1 adds series j's mapped value on
-                // top of entry j. Negative values therefore stack downward from the previous top.
+                // Row 0 is the world Y of value 0, and entry j+1 maps the total of series 0..j.
+                // Negative values therefore stack downward from the previous top.
                 yValues[ i ][ 0 ] = axisY.ToWorldFromValue( 0 );
+                double total = 0;
                 for( int j = 0; j < numSeries; j++ )
                 {
-                    // This adds the world position of the value itself, not a difference of
-                    // positions. The sum only matches an axis where value 0 maps to world 0.
-                    yValues[ i ][ j + 1 ] = yValues[ i ][ j ] + axisY.ToWorldFromValue( data[ j, i ] );
+                    total += data[ j, i ];
+                    yValues[ i ][ j + 1 ] = axisY.ToWorldFromValue( total );
                     markerLayer.PutMarkerPosition( j, i, new PointF( xValues[ i ], yValues[ i ][ j + 1 ] ) );
                 }
 

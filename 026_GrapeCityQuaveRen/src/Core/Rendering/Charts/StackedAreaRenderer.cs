@@ -59,13 +59,14 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			for( int k = 0; k < pointCount; k++ )
 			{
 				virtCoordsY[ k ][ 0 ] = axisY.ToWorldFromValue( 0 );
+				double total = 0;
 
 				for( int j = 0; j < valuesCount; ++j )
 				{
-					// The world value of each series is added to the level below it, so every
-					// curve is cumulative. For example, with a baseline at 0 and values 2 and 3,
-					// the curves are 0, 2 and 5 in world units.
-					virtCoordsY[ k ][ j + 1 ] = virtCoordsY[ k ][ j ] + axisY.ToWorldFromValue( data[ j, k ] );
+					// Each series is added to the total below it, so every curve is cumulative.
+					// For example, values 2 and 3 give curves at the values 0, 2 and 5.
+					total += data[ j, k ];
+					virtCoordsY[ k ][ j + 1 ] = axisY.ToWorldFromValue( total );
 					PlaceMarker( j, k, new PointF( virtCoordsX[ k ], virtCoordsY[ k ][ j + 1 ] ) );
 				}
 

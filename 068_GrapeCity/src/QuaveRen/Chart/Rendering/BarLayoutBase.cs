@@ -48,7 +48,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 			var items = new ArrayList();
 
-			float low, high = low = (float) values[0];
+			float low, high = low = (float) values[first];
 			for (int index = 1; index < count; ++index) {
 				var value = (float) values[first + index];
 				Direction direction;
@@ -407,9 +407,11 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			for (int point = 0; point < count; ++point)
 			{
 				stacks[point][0] = scale.ValueToPosition(0);
+				double total = 0;
 				for (int seriesIndex = 0; seriesIndex < seriesCount; ++seriesIndex)
 				{
-					stacks[point][seriesIndex + 1] = stacks[point][seriesIndex] + scale.ValueToPosition(values[seriesIndex, point]);
+					total += values[seriesIndex, point];
+					stacks[point][seriesIndex + 1] = scale.ValueToPosition(total);
 					buffer.SetPoint(seriesIndex, point, new PointF(positions[point], stacks[point][seriesIndex + 1]));
 				}
 				// There is one segment per pair of adjacent points. The segment ending at point 1

@@ -72,11 +72,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 			{
 				// series stack is initially vertical, so X values = 0 for all series.
 				mainSidesPoints[i][0] = axisY.ToWorldFromValue( 0 );
+				double total = 0;
 				for( int svIndx = 0; svIndx < seriesViewCount; svIndx++ )
 				{
-					// World heights are added together. The sum is correct only while
-					// ToWorldFromValue is linear through zero at the baseline.
-					mainSidesPoints[i][svIndx + 1] = mainSidesPoints[i][svIndx] + axisY.ToWorldFromValue( data[svIndx, i] );
+					// The values are added together and the running total is mapped to world Y.
+					total += data[svIndx, i];
+					mainSidesPoints[i][svIndx + 1] = axisY.ToWorldFromValue( total );
 					putMarkerPosition( svIndx, i, new PointF( xValues[i], mainSidesPoints[i][svIndx + 1] ) );
 				}
 
