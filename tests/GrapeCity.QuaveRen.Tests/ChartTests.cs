@@ -185,6 +185,34 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void PyramidOfOneValueIsDrawn()
+		{
+			var chart = new SharpGraphCore();
+			var area = new ChartArea(true);
+			chart.ChartAreas.Add(area);
+			// Fixed axis ranges: a pyramid has no scale to work out.
+			foreach (var i in new[] { 0, 2 })
+			{
+				area.Axes[i].Min = 0;
+				area.Axes[i].Max = 1;
+				area.Axes[i].SmartLabels = false;
+			}
+			var series = new Series { Type = ChartType.Pyramid, ChartArea = area, AxisX = area.Axes[0], AxisY = area.Axes[2], Backdrop = new GrapeCity.QuaveRen.Chart.Graphics.Backdrop(BarColor) };
+			series.Points.AddY(4);
+			chart.Series.Add(series);
+			using (var bmp = new Bitmap(400, 300))
+			using (var g = System.Drawing.Graphics.FromImage(bmp))
+			{
+				g.Clear(Color.White);
+				chart.DrawContent(g, new Rectangle(0, 0, 400, 300));
+				// The one value is the whole pyramid, in the series colour across the middle.
+				var runs = BarRuns(bmp, 150);
+				Assert.Single(runs);
+				Assert.True(runs[0].To - runs[0].From > 100, "pyramid width " + (runs[0].To - runs[0].From));
+			}
+		}
+
+		[Fact]
 		public void ModelChecksRefuseBadValues()
 		{
 			var area = new ChartArea(true);

@@ -237,7 +237,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             }
             GrapeCity.QuaveRen.Chart.Graphics.TextAnchor anchor;
             System.Drawing.PointF position;
-            if (settings.ShowLabels) {
+            if (settings != null && settings.ShowLabels) {
                 System.Drawing.PointF[] points = new System.Drawing.PointF[2];
                 if (settings.LabelPlacement == GrapeCity.QuaveRen.Chart.Core.Objects.LabelsPlacement.Right) {
                     // (3 + bottomRatio) / 4 is the midpoint of the slanted right edge, which runs

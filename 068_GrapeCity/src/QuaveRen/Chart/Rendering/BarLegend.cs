@@ -48,7 +48,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
             float gap = 0f;
 
-            if (style != null)
+            if (style != null && count > 1)
             {
                 // gap is each space between segments as a fraction of total. BottomWidth is capped
                 // so the gaps fit. For example, count 5 and BottomWidth 10 give min(10, 95 / 4 =
@@ -139,7 +139,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
             PointF center;
 
-            if (style.ShowLabels)
+            if (style != null && style.ShowLabels)
             {
                 PointF[] points = new PointF[2];
 
