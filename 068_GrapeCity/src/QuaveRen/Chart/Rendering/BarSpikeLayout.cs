@@ -179,7 +179,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					bounds = new System.Drawing.RectangleF( x, y, width, height );
 
 				var
-					backdrop = style.Fill.Backdrop;
+					backdrop = style.Fill != null ? style.Fill.Backdrop : style.ShadowFill.Backdrop;
 
 				// A rectangular gradient is swapped for a solid fill in its second colour. Any
 				// other fill is fitted to the face bounds. The gradient case leaves the shared
@@ -214,7 +214,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					bounds = new System.Drawing.RectangleF( x, y, width, height );
 
 				var
-					backdrop = style.Fill.Backdrop;
+					backdrop = style.Fill != null ? style.Fill.Backdrop : style.ShadowFill.Backdrop;
 
 				if (backdrop.GraphicsBackdropStyle == GrapeCity.QuaveRen.Chart.Graphics.BackdropStyle.Gradient && (int)backdrop.Gradient == (int)GrapeCity.QuaveRen.Chart.Graphics.GradientType.Vertical)
 				{
