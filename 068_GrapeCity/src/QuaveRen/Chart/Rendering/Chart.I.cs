@@ -239,7 +239,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
       {
         foreach (DataSeries series in layer.IndexMap.GetSeries())
         {
-          if (series.FirstPoint.Count >= index)
+          if (series.FirstPoint.Count > index)
           {
             if (!series.FirstPoint.IsVisible(index))
             {
@@ -778,6 +778,8 @@ namespace GrapeCity.QuaveRen.Chart.Exchange
         bool flag = ((PropertyInfo) x).Name == StringTable.GetString(51426);
         if (flag && ((PropertyInfo) y).Name != StringTable.GetString(51426))
           return -1;
+        if (!flag && ((PropertyInfo) y).Name == StringTable.GetString(51426))
+          return 1;
         return ((PropertyInfo) x).Name.CompareTo(((PropertyInfo) y).Name);
       }
     }
