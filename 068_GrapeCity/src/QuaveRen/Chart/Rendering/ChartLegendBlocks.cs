@@ -874,7 +874,8 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					PointF center = new PointF(bounds.Left + markerSize.Width/2,bounds.Top + bounds.Height/2f);
 					for (int i=0;i<1;++i)
 					{
-						marker.Backdrop.Backdrop.InvertedY=false;
+						if (marker.Backdrop != null)
+							marker.Backdrop.Backdrop.InvertedY=false;
 						marker.Render(renderer,center,null);
 						center.X += markerSize.Width/2;
 					}
