@@ -33,7 +33,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
     {
       // The range is clipped to the visible scale and never starts below 0.
       minBar = Math.Max((int) this.Context.SourceSpace.ScaleMin, 0);
-      maxBar = Math.Min((int) this.Context.SourceSpace.ScaleMax - 1, a.FirstPoint.Count);
+      maxBar = Math.Min((int) this.Context.SourceSpace.ScaleMax - 1, a.FirstPoint.Count - 1);
     }
 
     /// <summary>
