@@ -318,10 +318,11 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 						0, 0, ppSize2, ppSize2, 0, 2 * (float)Math.PI, false);
 					break;
 				case DataPointMarker.MarkerType.Point:
-					// Point draws the outline colour as a filled disc, so it reads outline even
-					// when only a fill was set.
-					graph.DrawBackdropShape(null, new Backdrop(this.outline.Color), this.Center,
-						0, 0, ppSize2, ppSize2, 0, 2 * (float)Math.PI, true);
+					// Point draws the outline colour as a filled disc, so without an outline it
+					// draws nothing, even when a fill was set.
+					if (this.outline != null)
+						graph.DrawBackdropShape(null, new Backdrop(this.outline.Color), this.Center,
+							0, 0, ppSize2, ppSize2, 0, 2 * (float)Math.PI, true);
 					break;
 			}
 			if (markerPoints != null)

@@ -74,11 +74,12 @@ namespace GrapeCity.QuaveRen.Chart.Core.Objects
 
             // The fill is fitted to the square bounding box for every shape, so gradients and
             // images line up the same way whatever the marker type.
-            fillStyle.FitToRectangle(_rectVertices);
+            if (fillStyle != null)
+                fillStyle.FitToRectangle(_rectVertices);
 
             // Flips the triangle offsets so Triangle points up and InvTriangle points down
             // whichever way the Y axis runs.
-            if (!fillStyle.IsInvertedY)
+            if (fillStyle == null || !fillStyle.IsInvertedY)
                 middleY = -middleY;
 
             switch (Type)
@@ -120,9 +121,10 @@ namespace GrapeCity.QuaveRen.Chart.Core.Objects
                     d.DrawSector(lineStyle, fillStyle, Position, 0f, 0f, halfSize, halfSize, 0f, 2 * (float)Math.PI, false);
                     break;
                 case Marker.MarkerType.Point:
-                    // Point is filled in the line colour with no outline, so LineStyle must be set
-                    // for this type.
-                    d.DrawSector(null, new Backdrop(LineStyle.Color), Position, 0f, 0f, halfSize, halfSize, 0f, 2 * (float)Math.PI, true);
+                    // Point is filled in the line colour with no outline, so without a LineStyle
+                    // nothing is drawn for this type.
+                    if (LineStyle != null)
+                        d.DrawSector(null, new Backdrop(LineStyle.Color), Position, 0f, 0f, halfSize, halfSize, 0f, 2 * (float)Math.PI, true);
                     break;
             }
 

@@ -206,12 +206,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 							break;
 						}
 
-						// Point markers are filled with the line colour, so LineStyle must be set
-						// for this type.
+						// Point markers are filled with the line colour, so without a LineStyle
+						// nothing is drawn for this type.
 						case LegendMarker.MarkerType.Point:
 						{
-							d.FillRingStyled(null, new Backdrop2(LineStyle.Color), 
-								Position, 0, 0, iWeight, iWeight, 0, (float)Math.PI * 2, true);
+							if (LineStyle != null)
+								d.FillRingStyled(null, new Backdrop2(LineStyle.Color), 
+									Position, 0, 0, iWeight, iWeight, 0, (float)Math.PI * 2, true);
 							break;
 						}
 					}

@@ -111,10 +111,13 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				new PointF(this.Location.X + num4, this.Location.Y + num4),
 				new PointF(this.Location.X - num4, this.Location.Y + num4)
 			};
-			this.backdrop.FitToRectangle(array2);
+			if (this.backdrop != null)
+			{
+				this.backdrop.FitToRectangle(array2);
+			}
 			// Flips the triangle offset when the Y axis is not inverted, so Up still points upward
 			// on screen.
-			if (!this.backdrop.InvertedY)
+			if (this.backdrop == null || !this.backdrop.InvertedY)
 			{
 				num5 = -num5;
 			}
@@ -175,7 +178,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				break;
 			case LegendMarker.MarkerType.Point:
 				// A dot is filled solid in the outline colour rather than the backdrop.
-				renderer.FillGradientOval(null, new Backdrop(this.Outline.Color), this.Location, 0f, 0f, num4, num4, 0f, 6.28318548f, true);
+				if (this.outline != null)
+				{
+					renderer.FillGradientOval(null, new Backdrop(this.Outline.Color), this.Location, 0f, 0f, num4, num4, 0f, 6.28318548f, true);
+				}
 				break;
 			}
 			// Only the polygon shapes reach this point with points; circle, dot and cross have

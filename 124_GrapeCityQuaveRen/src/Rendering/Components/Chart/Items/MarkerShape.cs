@@ -183,10 +183,11 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 					d.DrawSector(this.lineStyle, this.fillStyle, this.Position, 0, 0, pr2, pr2, 0, 2 * (float)Math.PI, false);
 					break;
 				case Marker.MarkerType.Point:
-					// Point fills with the line colour and needs a line style; a null LineStyle
-					// here fails.
-					d.DrawSector(null, new Backdrop(LineStyle.Color), Position, 0, 0, pr2, pr2, 0, 2 * (float)Math.PI,
-						true);
+					// Point fills with the line colour and needs a line style; without one
+					// nothing is drawn.
+					if (LineStyle != null)
+						d.DrawSector(null, new Backdrop(LineStyle.Color), Position, 0, 0, pr2, pr2, 0, 2 * (float)Math.PI,
+							true);
 					break;
 			}
 

@@ -135,7 +135,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 					break;
 				case Marker.MarkerType.Point:
 					// Point is always filled with the line colour and needs a line style.
-					d.DrawSector(null, new Backdrop(LineStyle.Color), Position, 0, 0, s, s, 0, (float)(Math.PI * 2), true );
+					if (LineStyle != null)
+						d.DrawSector(null, new Backdrop(LineStyle.Color), Position, 0, 0, s, s, 0, (float)(Math.PI * 2), true );
 					break;
 			}
 			// Polygon shapes are filled first and outlined second, so the outline stays on top.
