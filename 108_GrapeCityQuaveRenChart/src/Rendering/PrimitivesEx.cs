@@ -838,7 +838,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		/// </summary>
 		private void AssignGradient(Polyline gp, int idx)
 		{
-			if (_backdrop.Style == BackdropStyle.Gradient)
+			if (_backdrop != null && _backdrop.Style == BackdropStyle.Gradient)
 			{
 				if (idx == 0 && _backdrop.Gradient == GradientType.Vertical)
 				{

@@ -298,6 +298,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         /// </summary>
         private void ApplyCapFill(FilledPolyline shape, int index)
         {
+            if (_backdrop == null) return;
             GrapeCity.QuaveRen.Chart.Graphics.BackdropStyle style = _backdrop.Style;
             switch (style)
             {
