@@ -151,7 +151,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 										};
 
 				BackdropElement background = (m_labelLineTop < m_labelLineBottom) ? m_dataLabel.Fill : m_dataLabel.Cap;
-				if ( background != null )
+				if ( background != null && background.Backdrop != null )
 				{
 					background.Backdrop.InvertedY = true;
 					RectangleF rc = new RectangleF( m_x - halfSect, Math.Min( m_labelLineBottom, m_labelLineTop ), m_dataLabel.Length, Math.Abs( m_labelLineTop - m_labelLineBottom ) );
