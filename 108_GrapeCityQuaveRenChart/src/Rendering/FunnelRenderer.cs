@@ -14,6 +14,8 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 		private float _bottom;
 
+		protected float _funnelTop;
+
 		/// <summary>Creates a new instance of the type.</summary>
 		public FunnelRenderer(SeriesLayer engine)
 			: base(engine)
@@ -95,6 +97,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			// turned into pixels only after the loop.
 			this._top = min * maxValue;
 			this._bottom = min2 * fullHeight;
+			this._funnelTop = center.Y;
 			float startY = 0;
 			// The last category is placed at startY 0, and each earlier category follows further
 			// along.
@@ -165,6 +168,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			float fullHeightPixels = height / fullHeight;
 			this._top = 0;
 			this._bottom = 0;
+			this._funnelTop = center.Y;
 			float startY = 0;
 			// Slice i spans values i and i + 1, so the last value never starts a slice of its own.
 			for (int i = nCategories - 2; i >= 0; --i)
@@ -404,7 +408,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				float y = _rect.Y;
 				float width = _rect.Width;
 				float height = _rect.Height;
-				float neckBottom = _funnel.CurrentInsetY;
+				float neckBottom = _funnel._funnelTop + _funnel.CurrentInsetY;
 				float neckWidth = _funnel.CurrentInsetX;
 				PointF[] points;
 				// The slice lies past the neck, so it is drawn as a trapezoid.

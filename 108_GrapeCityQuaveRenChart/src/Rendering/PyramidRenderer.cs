@@ -108,7 +108,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				float bottomRadius = _bottomWidth * _originRect.Width;
 				// A slice narrower than 1 px at both ends is not drawn.
 				if (topRadius < 1 && bottomRadius < 1) return;
-				float neckBottom = _funnel3D.CurrentInsetY;
+				float neckBottom = _funnel3D._funnelTop + _funnel3D.CurrentInsetY;
 				float neckRadius = System.Math.Max(_funnel3D.CurrentInsetX, MinNeckWidth);
 				// A zero bottom gives infinity here, so the slice counts as a funnel.
 				bool isFunnel = topRadius / bottomRadius >= 1;

@@ -20,6 +20,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 
 		private float neckWidthAbs = 0;
 		private float neckHeightAbs = 0;
+		protected float funnelTop = 0;
 
 		protected float NeckWidth
 		{
@@ -92,6 +93,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 			float realHeight = layerHeight/maxHeight;
 			neckWidthAbs = neckWidth*unitWidth;
 			neckHeightAbs = neckHeight*maxHeight;
+			funnelTop = center.Y;
 			float offset = 0;
 			// Points are laid from the last to the first, offset growing downward from the top.
 			for (i = count - 1; i >= 0; i--)
@@ -193,6 +195,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 			float realHeight = layerHeight/maxHeight;
 			neckWidthAbs = 0;	// we don't use these values for YIsWidth
 			neckHeightAbs = 0;	// we don't use these values for YIsWidth
+			funnelTop = center.Y;
 			float offset = 0;
 			// Each pass draws the segment between point i and point i+1, from the next-to-last
 			// pair up.
@@ -502,7 +505,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 				float y = bounds.Y;
 				float	width = bounds.Width;
 				float height = bounds.Height;
-				float neckHeight = funnel.NeckHeight;
+				float neckHeight = funnel.funnelTop + funnel.NeckHeight;
 				float neckWidth = funnel.NeckWidth;
 				PointF[] points;
 				// Neck height is compared with segment Y coordinates, so it must already be in the

@@ -135,7 +135,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 				if (sTop < 1 && sBottom < 1)
 					return;
 
-				float neckHeight = funnel.NeckHeight;
+				float neckHeight = funnel.funnelTop + funnel.NeckHeight;
                 float neckWidth = System.Math.Max(funnel.NeckWidth, MinNeckWidth); //neckWidth min = 0.1f
 
 				// The narrower end is always used as the top factor of the shape, so localFactor

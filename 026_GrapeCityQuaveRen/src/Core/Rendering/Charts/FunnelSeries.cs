@@ -82,7 +82,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				// that thin it is still drawn, as a point or apex.
 				if (pixTopWidth < 1f && pixBottomWidth < 1f)
 					return;
-				var neckHeight = funnel.NeckHeight;
+				var neckHeight = funnel.funnelTop + funnel.NeckHeight;
 				var neckWidth = funnel.NeckWidth;
 				// True when the slice narrows downward, or has equal ends. A zero bottom width
 				// makes the ratio infinity, which also counts as true.

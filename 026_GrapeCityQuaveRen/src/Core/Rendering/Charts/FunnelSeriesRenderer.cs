@@ -20,6 +20,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		/// </summary>
 		private float neckWidth, neckHeight;
 
+		protected float funnelTop;
+
 		protected float NeckWidth { get { return neckWidth; } }
 
 		protected float NeckHeight { get { return neckHeight; } }
@@ -77,6 +79,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			neckWidth = neckWidthPct * axisNormaizedMax;
 			// The neck height is in data units, a fraction of the total of all values.
 			neckHeight = neckHeightPct * scaleHeight;
+			funnelTop = center.Y;
 
 			//// Start drawing piramidal sections from bottom to top. Scaled layout.
 			float totalOffset = 0.0f;
@@ -197,6 +200,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			//// Margins are zero and, thus, do not need to be adjusted after scaling
 			neckWidth = 0f;
 			neckHeight = 0f;
+			funnelTop = center.Y;
 
 			//// Start outer loop with iitem one declining slope behind the one
 			//// that will be set up in the inner loop
@@ -498,7 +502,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				float y = bounds.Y;
 				float width = bounds.Width;
 				float height = bounds.Height;
-				float neckHeight = funnel.NeckHeight;
+				float neckHeight = funnel.funnelTop + funnel.NeckHeight;
 				float neckWidth = funnel.NeckWidth;
 				PointF[] points;
 				// A segment lies entirely beyond the neck, entirely within it, or crosses its

@@ -147,7 +147,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					return;
 				}
 
-				float bottom = this.owner.BottomInset;
+				float bottom = this.owner.m_funnelTop + this.owner.BottomInset;
 				float capWidth = Math.Max( this.owner.LeftInset, BarSeriesLayout.minimumWidth );
 
 				// The wider edge becomes the base of the shape. When upperWidth is zero the

@@ -13,6 +13,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 	{
 		private float m_topWidthPercent;
 		private float m_bottomWidthPercent;
+		protected float m_funnelTop;
 
 		public FunnelRenderer( ChartLayer series ) : base( series )
 		{
@@ -101,6 +102,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					// Funnel dimensions
 					m_topWidthPercent = percentTop * value;
 					m_bottomWidthPercent = percentBottom * heightAggr;
+					m_funnelTop = center.Y;
 
 					float percentTopPos = 0f;
 
@@ -194,6 +196,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					// Funnel dimensions
 					m_topWidthPercent = 0;
 					m_bottomWidthPercent = 0;
+					m_funnelTop = center.Y;
 
 					float percentTopPos = 0f;
 
@@ -442,7 +445,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				float top = m_rectangle.Y;
 				float width1 = m_rectangle.Width;
 				float height1 = m_rectangle.Height;
-				float height = m_series.BottomInset;
+				float height = m_series.m_funnelTop + m_series.BottomInset;
 				float width = m_series.LeftInset;
 
 				PointF[] points;
