@@ -122,7 +122,7 @@ namespace GrapeCity.QuaveRen.Chart.Tools
                     // If the satellite cannot be loaded, the check recurses up the parent chain.
                     // For a neutral culture it reports false, which stops at the invariant
                     // culture.
-                    exists = !cultureInfo.IsNeutralCulture && SatelliteAssemblyExists(cultureInfo.Parent);
+                    exists = !cultureInfo.IsNeutralCulture && !Equals(cultureInfo, CultureInfo.InvariantCulture) && SatelliteAssemblyExists(cultureInfo.Parent);
                 }
                 _customSatellitesPresence.TryAdd(GetCultureName(cultureInfo), exists);
             }

@@ -172,7 +172,8 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             }
             catch
             {
-                result = !culture.IsNeutralCulture && HasSatelliteResources(culture.Parent);
+                result = !culture.IsNeutralCulture && !culture.Equals(CultureInfo.InvariantCulture) &&
+                    HasSatelliteResources(culture.Parent);
             }
 
             // The result is cached per culture name; TryAdd keeps the first value if another
