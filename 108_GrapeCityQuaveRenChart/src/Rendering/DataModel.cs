@@ -523,7 +523,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 // start position
                 startX = order[0];
                 // start level
-                levelVal = (order[0]) - (System.Math.Floor((order[0] - y[1]) / _Size)) * _Size;
+                levelVal = (order[0]) - (System.Math.Floor((order[0] - y[0]) / _Size)) * _Size;
             }
             else
             {

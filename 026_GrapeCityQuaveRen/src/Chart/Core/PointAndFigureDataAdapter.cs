@@ -56,7 +56,7 @@ namespace GrapeCity.QuaveRen.Chart.Core
             {
                 curHi = highDataProvider[0];
                 // Snaps the first falling column's low to whole boxes below the first high.
-                curLo = curHi - Math.Floor((highDataProvider[0] - dataProvider[1]) / _boxSize) * _boxSize;
+                curLo = curHi - Math.Floor((highDataProvider[0] - dataProvider[0]) / _boxSize) * _boxSize;
             }
             else
             {

@@ -73,7 +73,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				end = test[0];
 				// The start is moved down by whole intervals only; for example an interval of 2
 				// and a gap of 5 moves it by 4.
-				start = end - Math.Floor( (test[0] - series[1]) / interval) * interval;
+				start = end - Math.Floor( (test[0] - series[0]) / interval) * interval;
 			}
 			else
 			{

@@ -472,9 +472,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
             if (!isUpswing)
             {
                 high = externalDataHigh[0];
-                // Snaps the starting column to whole boxes. With a high of 100, a next low of 93
+                // Snaps the starting column to whole boxes. With a high of 100, a first low of 93
                 // and a box of 2, the low becomes 100 - 3*2 = 94.
-                low = high - Math.Floor((externalDataHigh[0] - externalDataLow[1]) / _boxSize) * _boxSize;
+                low = high - Math.Floor((externalDataHigh[0] - externalDataLow[0]) / _boxSize) * _boxSize;
             }
             else
             {

@@ -830,7 +830,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
                 high = highProvider[0];
                 // Prices snap to whole boxes; for example high 100, low 95.5, box 2 gives 100 -
                 // floor(4.5/2)*2 = 96.
-                low = high - System.Math.Floor((highProvider[0] - lowProvider[1]) / _boxSize) * _boxSize;
+                low = high - System.Math.Floor((highProvider[0] - lowProvider[0]) / _boxSize) * _boxSize;
             }
             else
             {
