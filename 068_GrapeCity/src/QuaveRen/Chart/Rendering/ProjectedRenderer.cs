@@ -480,16 +480,16 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				pos = splitA + Math.PI * 2;
 			}
 
-			if(pos < splitB + Math.PI * 4)
+			if(pos < splitB + Math.PI * 2)
 			{
-				if(end <= splitB + Math.PI * 4)
+				if(end <= splitB + Math.PI * 2)
 				{
 					frontArcs.Add(new ArcSegment(arc, pos, end));
 					return;
 				}
 
-				frontArcs.Add(new ArcSegment(arc, pos, splitB + Math.PI * 4));
-				pos = splitB + Math.PI * 4;
+				frontArcs.Add(new ArcSegment(arc, pos, splitB + Math.PI * 2));
+				pos = splitB + Math.PI * 2;
 			}
 
 			if(pos < splitA + Math.PI * 4)
