@@ -128,7 +128,12 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 						}
 						num2++;
 					}
-					bool flag4 = this.ReadDigits(out num);
+					bool flag4 = this.ReadChar(out c, false);
+					if (flag4)
+					{
+						this.Unread();
+						flag4 = char.IsDigit(c) && this.ReadDigits(out num);
+					}
 					if (flag4)
 					{
 						// Example: "3.05" gives 3, one zero, then 5; 5 × 10^-(1+1) = 0.05, total
@@ -226,9 +231,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			bool flag = this.NextChar(out c);
 			if (!flag)
 			{
-				// At end of input this step-back moves the position back over the last character
-				// even though nothing was read.
-				this.Unread();
+				// At end of input nothing was read, so there is nothing to step back over.
 				return false;
 			}
 			bool flag2 = c != '"';
@@ -351,7 +354,6 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			bool flag = this.NextChar(out c);
 			if (!flag)
 			{
-				this.Unread();
 				return false;
 			}
 			bool flag2 = c != '{';
