@@ -346,9 +346,8 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					// subtracting half a page.
 					double num = ((e.UserPoint.X - this.scrollBar.Value) * (this.scrollBar.maximum - this.scrollBar.minimum)) / this.scrollBar.PageSize
 						+ this.scrollBar.minimum - this.scrollBar.PageSize / 2.0;
-					// Only the lower bound is enforced here; the upper end is left to later
-					// clamping.
-					num = Math.Max(this.scrollBar.minimum, num);
+					// The thumb is kept between minimum and maximum less one page.
+					num = Math.Max(this.scrollBar.minimum, Math.Min(num, this.scrollBar.maximum - this.scrollBar.PageSize));
 					// Snaps the result to the nearest multiple of StepSize counted from minimum,
 					// e.g. minimum 0, step 5, raw 12 gives 10.
 					double num2 = Math.IEEERemainder(num - this.scrollBar.minimum, this.scrollBar.StepSize);

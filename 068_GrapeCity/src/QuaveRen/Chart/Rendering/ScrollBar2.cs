@@ -97,7 +97,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					// Maps the pointer X into scroll units and centres the thumb on the pointer by
 					// taking half the thumb length off.
 					double offset = (point.X - scrollBar.Value) * (scrollBar.maximum - scrollBar.minimum) / scrollBar.ThumbLength + scrollBar.minimum - scrollBar.ThumbLength / 2;
-					double position = Math.Max(scrollBar.minimum, offset);
+					double position = Math.Max(scrollBar.minimum, Math.Min(offset, scrollBar.maximum - scrollBar.ThumbLength));
 					// Snaps to a multiple of Increment measured from minimum; IEEERemainder can
 					// return a negative remainder, and subtracting it rounds to the nearest step.
 					double remainder = Math.IEEERemainder(position - scrollBar.minimum, scrollBar.Increment);
