@@ -73,8 +73,11 @@ namespace GrapeCity.QuaveRen.Chart.Graphics.Shapes
 				var oxs = device.LastPlaneOx * _bounds.Width;
 				var oys = device.LastPlaneOy * _bounds.Height;
 				// The normal of the bar's face plane, scaled to length _depth; a zero-width or
-				// zero-height bar gives a zero vector and a division by zero.
-				var ozs = -(oxs ^ oys); ozs *= _depth / ozs.Length;
+				// zero-height bar takes the normal of the plane's own axes instead.
+				var ozs = -(oxs ^ oys);
+				if (ozs.Length == 0)
+					ozs = -(device.LastPlaneOx ^ device.LastPlaneOy);
+				ozs *= _depth / ozs.Length;
 				// The normal is flipped so the extrusion goes the same way in a left-handed world.
 				if (device.IsLeftHandWorld)
 				{

@@ -119,9 +119,11 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 // Cross product of the two front edges gives a vector normal to the front face; it
                 // is negated so the box extends away from the viewer along depth.
                 OrientationKind _height = -(_x ^ _y); // удлиннение вдоль глубины, перпендикуляное высоте и ширине, т.е. перпендикулярное фронтальной плоскости
+                if (_height.Length == 0)
+                    _height = -(_context.FirstEdge ^ _context.SecondEdge);
 
                 // Rescales the normal to exactly depth units. If Width or Height is zero the
-                // normal has zero length and this divides by zero.
+                // normal is taken from the context edges instead.
                 _height *= depth / _height.Length;
 
                 //учтем ориентацию контекста, если необходимо
