@@ -384,7 +384,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             foreach (DataSeries series in this.GetSeries())
             {
                 this.seriesCount++;
-                maxCount = System.Math.Max(maxCount, series.FirstPoint.Count);
+                maxCount = System.Math.Max(maxCount, series.FirstPoint != null ? series.FirstPoint.Count : 0);
             }
 
             if (this.seriesCount == 0)
