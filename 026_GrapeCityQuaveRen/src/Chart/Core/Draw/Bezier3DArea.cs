@@ -152,7 +152,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 
 
 				RectangleF r = new RectangleF( 0, 0, seriesStyle.Width, maxY - minY );
-				Backdrop bd = seriesStyle.Backdrop.GraphicsBackdrop;
+				Backdrop bd = seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop.GraphicsBackdrop;
 				// A right-diagonal gradient does not fit a side face, so it becomes a solid fill
 				// in its second color.
 				if ( bd.GraphicsBackdropStyle == BackdropStyle.Gradient  &&  bd.Gradient == GradientStyle.RightDiagonal )
@@ -185,7 +185,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 				RectangleF r = new RectangleF( 0, 0, Math.Abs( p2.X - p1.X ), 
 					seriesStyle.Width );
 
-				Backdrop bd = seriesStyle.Backdrop.GraphicsBackdrop;
+				Backdrop bd = seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop.GraphicsBackdrop;
 				if ( bd.GraphicsBackdropStyle == BackdropStyle.Gradient  &&  bd.Gradient == GradientStyle.RightDiagonal )
 				{
 					bd = new Backdrop( bd.GraphicsColor2 );

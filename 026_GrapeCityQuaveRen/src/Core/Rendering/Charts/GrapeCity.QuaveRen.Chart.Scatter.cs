@@ -206,7 +206,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					var rc = new RectangleF(left, top, shapeWidth, shapeHeight);
 
 					// Create gradient.
-					var backdrop = seriesStyle.Backdrop.GraphicsBackdrop;
+					var backdrop = seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop.GraphicsBackdrop;
 					// A left-right gradient has no meaning on a wall seen edge-on, so its second
 					// colour is used as a solid fill.
 					if (backdrop.EffectiveStyle == BackdropStyle.Gradient &&
@@ -235,7 +235,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					var backdrop = new Backdrop2();
 					// Works on a copy so fitting to this edge does not change the shared series
 					// backdrop.
-					backdrop.CopyFrom(seriesStyle.Backdrop.GraphicsBackdrop);
+					backdrop.CopyFrom(seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop.GraphicsBackdrop);
 
 					// Create gradient.
 					if (backdrop.EffectiveStyle == BackdropStyle.Gradient &&

@@ -90,7 +90,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
       {
         a.SetPoints(a.BasePoint + new OrientationKind(d.X, c.Y, 0.0f), -OrientationKind.kxe, OrientationKind.kxd);
         RectangleF barBound = new RectangleF(0.0f, 0.0f, b.Blur, this.maxY - this.minY);
-        Backdrop backdrop = b.Fill.babj;
+        Backdrop backdrop = b.Fill != null ? b.Fill.babj : b.ShadowFill.babj;
         // A gradient whose Gradient value is 0 becomes a solid fill of its second colour. Any
         // other backdrop is fitted to a bar of height maxY - minY.
         if (backdrop.GraphicsBackdropStyle == BackdropStyle.Gradient && backdrop.Gradient == 0)
@@ -109,7 +109,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
       {
         a.SetPoints(a.BasePoint + new OrientationKind(c.X, 0.0f, 0.0f), OrientationKind.kxc, -OrientationKind.kxe);
         RectangleF barBound = new RectangleF(0.0f, 0.0f, Math.Abs(d.X - c.X), b.Blur);
-        Backdrop backdrop = b.Fill.babj;
+        Backdrop backdrop = b.Fill != null ? b.Fill.babj : b.ShadowFill.babj;
         if (backdrop.GraphicsBackdropStyle == BackdropStyle.Gradient && backdrop.Gradient == 0)
           backdrop = new Backdrop(backdrop.GraphicsColor2);
         else

@@ -227,7 +227,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
                     -Vector3d.OrtZ,
                     Vector3d.OrtY);
                 var sideRect = new RectangleF(0, 0, ShrinkRatio * seriesStyle.Width, endingPoint.Y - zeroPoint.Y);
-                var cp = seriesStyle.Backdrop.GraphicsBackdrop;
+                var cp = seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop.GraphicsBackdrop;
                 // A LeftRight gradient would run across the depth of a wall, so a solid Color2 is
                 // used instead. In the other branch the shared backdrop object is refitted, not a
                 // copy.
@@ -254,7 +254,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
                 var cp = new Backdrop();
                 // The backdrop is copied so that fitting it to the floor does not change the
                 // style's shared backdrop.
-                cp.CopyFrom(seriesStyle.Backdrop.GraphicsBackdrop);
+                cp.CopyFrom(seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop.GraphicsBackdrop);
                 if (
                     cp.GraphicsBackdropStyle == BackdropStyle.Gradient &&
                     cp.Gradient == GradientType.LeftRight)
