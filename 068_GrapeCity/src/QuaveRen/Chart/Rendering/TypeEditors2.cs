@@ -16,8 +16,8 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
     }
 
     /// <summary>
-    /// Keeps only plain Axis items from the nearest axes collection, so subclasses of AxisBase that
-    /// are not Axis are left out. With no such ancestor it returns an empty array.
+    /// Keeps only items of ObjectType from the nearest axes collection, so subclasses of AxisBase that
+    /// are not of that type are left out. With no such ancestor it returns an empty array.
     /// </summary>
     protected override INamedComponent[] findAvailableComponents(
       IGraphItem startSearchItem )
@@ -30,7 +30,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
           System.Collections.ArrayList list = new System.Collections.ArrayList( );
           if ( axesCollection != null )
             foreach ( GrapeCity.QuaveRen.Chart.AxisBase axis in axesCollection )
-              if ( axis is GrapeCity.QuaveRen.Chart.Axis )
+              if ( ObjectType.IsInstanceOfType( axis ) )
                 list.Add( axis );
 
           INamedComponent[] names = new INamedComponent[list.Count];
