@@ -166,8 +166,14 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             savedPlaneOrigin = device.PlaneOrigin;
 
             float sum = 0;
+            int visibleCount = 0;
             foreach (SeriesView2 item in chartLayer.SeriesViews)
+            {
+                if (!item.Visible)
+                    continue;
                 sum += GetBarWidth(item);
+                visibleCount++;
+            }
 
             // If the bar widths add up to more than the layer depth, they are scaled to fit with
             // no spacing. Otherwise the leftover depth is split evenly into gaps.
@@ -181,7 +187,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             {
                 barWidth = 1;
                 // e.g. depth 10, 2 views with a sum of 4 give spacing 6 / 3 = 2.
-                barSpacing = dif / (chartLayer.SeriesViews.Count + 1);
+                barSpacing = dif / (visibleCount + 1);
             }
 
             currentPlaneOrigin = savedPlaneOrigin;

@@ -166,9 +166,14 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			basePoint = renderer.BasePoint;
 
 			float total = 0f;
+			int enabledCount = 0;
 			foreach (DataSeries series in Context.DataView)
 			{
-				total += GetSegmentWidth(series);
+				if (series.Enabled)
+				{
+					total += GetSegmentWidth(series);
+					enabledCount++;
+				}
 			}
 
 			// Slot widths that don't fit the category width are scaled down with no gaps;
@@ -183,7 +188,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			else
 			{
 				scale = 1f;
-				gap = free / (Context.DataView.Count + 1);
+				gap = free / (enabledCount + 1);
 			}
 
 			currentPoint = basePoint;
