@@ -184,7 +184,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		protected override void DrawPolyline(ChartRendererBase renderer, ChartItem item, PointF[] points, LineJoin join)
 		{
 			RibbonRenderer ribbon = item as RibbonRenderer;
-			if (points.Length > 1)
+			if (points.Length > 1 && ribbon != null)
 			{
 				ribbon.Points = points;
 				renderer.AddItem(ribbon);
