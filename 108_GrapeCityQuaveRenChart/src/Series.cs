@@ -2343,7 +2343,15 @@ namespace GrapeCity.QuaveRen.Chart
 
 		internal void ResetValueMembers()
 		{
+			string oldValue = _valueMemberX;
 			_valueMemberX = null;
+			if (oldValue != null)
+			{
+				NotifyOnAnyPropertyChange(null);
+				MarkBindDataDirty(!IsNullOrEmpty(oldValue));
+				NotifyOnAnyPropertyChange();
+				OnXYValueChanged(Strings.valueMemberX, oldValue, null);
+			}
 			ValueMembersY = null;
 		}
 

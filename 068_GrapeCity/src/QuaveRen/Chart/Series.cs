@@ -2415,9 +2415,17 @@ namespace GrapeCity.QuaveRen.Chart
 
         internal void ResetValueMembers()
         {
-            // The X member is cleared without the setter, so no notification and no rebind happen
-            // for it. The Y setter then does one rebind and notifies for both.
+            // The X member is cleared without the setter, so no validation runs for it; its
+            // rebind and notification are raised here. The Y setter then handles Y.
+            string oldValueX = this._valueMemberX;
             this._valueMemberX = null;
+            if (oldValueX != null)
+            {
+                NotifyOnAnyPropertyChange(null);
+                UpdateBindGeneration(!IsValueMemberYEmpty(oldValueX));
+                UpdateParentSeriesCollectionData();
+                OnValueChanged("ValueMemberX", oldValueX, null);
+            }
             this.ValueMembersY = null;
         }
 	#endregion // internal
