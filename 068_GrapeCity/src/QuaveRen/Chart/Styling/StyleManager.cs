@@ -100,7 +100,8 @@ namespace GrapeCity.QuaveRen.Chart.Styling
 
                                 IDictionaryEnumerator valuesEnum = ((Hashtable)rootEnum.Value).GetEnumerator();
                                 while (valuesEnum.MoveNext())
-                                    newReverseDictionary.Add(valuesEnum.Value, valuesEnum.Key);
+                                    if (!newReverseDictionary.ContainsKey(valuesEnum.Value))
+                                        newReverseDictionary.Add(valuesEnum.Value, valuesEnum.Key);
                             }
                         }
                         catch
@@ -108,6 +109,7 @@ namespace GrapeCity.QuaveRen.Chart.Styling
                             // Файл испорчен или записан неверно.
                             // Но в любом случае продолжаем работу.
                             dictionaries = null;
+                            reverseDictionaries.Clear();
                         }
                         finally
                         {
@@ -189,7 +191,8 @@ namespace GrapeCity.QuaveRen.Chart.Styling
             // Hashtable.Add throws on a duplicate name, so an existing name cannot be overwritten
             // here.
             hashtable.Add(name, obj);
-			rHashtable.Add(obj, name);
+			if (!rHashtable.ContainsKey(obj))
+				rHashtable.Add(obj, name);
 
 			Save();
         }
