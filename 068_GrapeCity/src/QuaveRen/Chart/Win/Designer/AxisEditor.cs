@@ -1083,7 +1083,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer
 
 			_currentAxis.Labels.Clear();
 			// Each line of the box becomes one label, replacing all existing labels.
-			_currentAxis.Labels.AddRange(txtLabels.Text.Split(new char []{'\n'}));
+			_currentAxis.Labels.AddRange(txtLabels.Text.Split(new string []{CRLF, "\n"}, StringSplitOptions.None));
 		}
 
 		private void cbLabelsVisible_CheckedChanged(object sender, System.EventArgs e)
