@@ -1094,11 +1094,22 @@ internal sealed class ChartDesignerForm : Form, ISGDesigner
   private void ToolBarButtonOpen_Click(object sender, System.EventArgs e)
   {
     graphControl.DoCommand(UICommand.Open);
-    // Decrementing first makes SwitchStep see a different index from currentStep, so it does not
-    // return early and the same step is rebuilt against the reopened chart. At step 0 currentStep
-    // becomes -1, so the deactivation branch is skipped.
-    currentStep--;
-    SwitchStep(currentStep + 1);
+    // The shown page is unhooked, the stored selections are cleared and currentStep is reset, so
+    // SwitchStep does not return early and the first step is rebuilt against the reopened chart.
+    if (currentStep >= 0)
+    {
+      IDesignerPage shown = stepData[currentStep].CollectionDetailsManager as IDesignerPage;
+      if (shown != null)
+      {
+        collectionEditor.ItemAdd -= new CollectionEditor.ItemAddEvent(shown.OnItemAddEvent);
+        collectionEditor.SelectionChange -= new CollectionEditor.SelectionChangeEvent(shown.OnSelectionChange);
+      }
+      stepData[currentStep].StepTitle.IsSelected = false;
+    }
+    foreach (WizardStepData step in stepData)
+      step.CurrentObject = null;
+    currentStep = -1;
+    SwitchStep(0);
   }
 
   private void ToolBarButtonSave_Click(object sender, System.EventArgs e)

@@ -1400,12 +1400,24 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer
 		private void ToolBarButtonOpen_Click(object sender, EventArgs e)
 		{
 			this.graphControl.DoCommand(UICommand.OpenXml);
-			// SwitchStep returns early when asked for the step already shown, so the index is
-			// lowered first to force a full rebuild of the first step after the XML load replaced
-			// the chart's collections. Without it, reopening on step 0 would keep the old item
-			// lists and the old selected object.
-			this.currentStep--; //to prevent SwitchStep returning due to currentStep == stepNo
-			this.SwitchStep(currentStep + 1);//Back to the First tab of Wizard
+			// SwitchStep returns early when asked for the step already shown, so the shown page is
+			// unhooked, the stored selections are cleared and the index is reset first to force a
+			// full rebuild of the first step after the XML load replaced the chart's collections.
+			// Without it, reopening on step 0 would keep the old item lists and the old selected object.
+			if (this.currentStep >= 0)
+			{
+				var shown = stepData[currentStep].Control as IDesignerItemHost;
+				if (shown != null)
+				{
+					collectionEditor.ItemAdd -= shown.OnItemAddEvent;
+					collectionEditor.SelectionChange -= shown.OnSelectionChange;
+				}
+				stepData[currentStep].StepTitle.IsSelected = false;
+			}
+			foreach (WizardStepData s in stepData)
+				s.CurrentObject = null;
+			this.currentStep = -1; //to prevent SwitchStep returning due to currentStep == stepNo
+			this.SwitchStep(0);//Back to the First tab of Wizard
 		}
 
 		private void ToolBarButtonSave_Click(object sender, EventArgs e)
