@@ -249,7 +249,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
 						// A property name not found on the series yields a null type, and no
 						// editor is created for it.
 						Type type = (p != null) ? p.PropertyType : null;
-						Control toolbarPropEditor = createPropertyEditor(type);
+						Control toolbarPropEditor = (type != null) ? createPropertyEditor(type) : null;
 						if (toolbarPropEditor != null)
 						{
 							CustomPropertyPane customPropertyPane = new CustomPropertyPane();

@@ -248,7 +248,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
                     // editor is created.
                     Type propType = (pd != null) ? pd.PropertyType : null;
 
-                    Control control = createPropertyEditor(propType);
+                    Control control = (propType != null) ? createPropertyEditor(propType) : null;
                     if (control != null)
                     {
                         var propertyEditor = new CustomPropertyPane();
