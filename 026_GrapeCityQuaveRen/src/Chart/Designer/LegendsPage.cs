@@ -582,6 +582,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 				nudMarginX.Enabled = nudMarginY.Enabled = currentItem.DockInsideArea;
 				nudMarginX.Value = currentItem.MarginX;
 				nudMarginY.Value = currentItem.MarginY;
+				nudRows.Minimum = nudColumns.Minimum = 0;
 				nudRows.Value = currentItem.GridLayout.Rows;
 				nudColumns.Value = currentItem.GridLayout.Columns;
 				// Rows of 0 means column style and Columns of 0 means row style. Rows=0 with
@@ -593,6 +594,9 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 					rbStyleRow.Checked = true;
 				else
 					rbStyleTable.Checked = true;
+				// A style kept from the previous legend runs no handler, so its minimum is set again.
+				nudRows.Minimum = rbStyleRow.Checked ? 1 : 0;
+				nudColumns.Minimum = rbStyleColumn.Checked ? 1 : 0;
 
 				checkBoxHeaderVisible.Checked = currentItem.Header.Visible;
 				textBoxHeader.Text = currentItem.Header.Text;
@@ -700,6 +704,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 		/// </summary>
 		private void rbStyleColumn_CheckedChanged(object sender, System.EventArgs e)
 		{
+			if (!rbStyleColumn.Checked) return;
 			nudColumns.Minimum = 1; 
 			nudRows.Minimum = 0; 
 			nudRows.Value = 0; 
@@ -719,6 +724,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 		/// </summary>
 		private void rbStyleRow_CheckedChanged(object sender, System.EventArgs e)
 		{
+			if (!rbStyleRow.Checked) return;
 			nudColumns.Minimum = 0; 
 			nudRows.Minimum = 1; 
 			nudColumns.Value = 0;

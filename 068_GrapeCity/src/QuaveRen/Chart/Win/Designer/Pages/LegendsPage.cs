@@ -564,6 +564,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Pages
 				nudMarginX.Value = _item.MarginX;
 				nudMarginY.Value = _item.MarginY;
 
+				nudRows.Minimum = nudColumns.Minimum = 0;
 				nudRows.Value = _item.GridLayout.Rows;
 				nudColumns.Value = _item.GridLayout.Columns;
 				if (_item.GridLayout.Rows == 0)
@@ -578,6 +579,9 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Pages
 				{
 					rbStyleTable.Checked = true;
 				}
+				// A style kept from the previous legend runs no handler, so its minimum is set again.
+				nudRows.Minimum = rbStyleRow.Checked ? 1 : 0;
+				nudColumns.Minimum = rbStyleColumn.Checked ? 1 : 0;
 
 				checkBoxHeaderVisible.Checked = _item.Header.Visible;
 				textBoxHeader.Text = _item.Header.Text;
@@ -672,6 +676,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Pages
 
 		private void rbStyleColumn_CheckedChanged(object sender, System.EventArgs e)
 		{
+			if (!rbStyleColumn.Checked) return;
 			nudColumns.Minimum = 1;
 			nudRows.Minimum = 0;
 			nudRows.Value = 0;
@@ -686,6 +691,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Pages
 
 		private void rbStyleRow_CheckedChanged(object sender, System.EventArgs e)
 		{
+			if (!rbStyleRow.Checked) return;
 			nudColumns.Minimum = 0;
 			nudRows.Minimum = 1;
 			nudColumns.Value = 0;
