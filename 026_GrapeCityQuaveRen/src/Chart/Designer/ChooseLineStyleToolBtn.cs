@@ -103,7 +103,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 		/// </summary>
 		public DashStyle GdiDashStyle
 		{
-			get { return (DashStyle) styleToDashStyleMap[lineStyle]; }
+			get { return (DashStyle) styleToDashStyleMap[LineStyle]; }
 		}
 
 		protected override void OnDropDownClosed(EventArgs e)

@@ -70,8 +70,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.ToolBtns
 
 		public DashStyle GdiDashStyle
 		{
-			// Uses the last style assigned through LineStyle, not the current selection.
-			get { return (DashStyle)styleToDashStyleMap[lineStyle]; }
+			get { return (DashStyle)styleToDashStyleMap[LineStyle]; }
 		}
 
 		protected override void OnDropDownClosed(EventArgs e)

@@ -403,9 +403,8 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 
 		public DashStyle GdiDashStyle
 		{
-			// This reads the stored lineStyle field, not the current selection. It also needs the
-			// map, which is filled only outside design time.
-			get { return (DashStyle)styleToDashStyleMap[this.lineStyle]; }
+			// This needs the map, which is filled only outside design time.
+			get { return (DashStyle)styleToDashStyleMap[LineStyle]; }
 		}
 
 

@@ -88,8 +88,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.ToolBtns
 			set 
 			{
 				SelectedItem = value;
-				// The field is kept as the fallback for when SelectedItem is null; GdiDashStyle
-				// reads only the field.
+				// The field is kept as the fallback for when SelectedItem is null.
 				lineStyle = value;
 			}
 		}
@@ -107,7 +106,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.ToolBtns
 		{
 			get 
 			{
-				return (DashStyle) styleToDashStyleMap[lineStyle];
+				return (DashStyle) styleToDashStyleMap[LineStyle];
 			}
 		}
 
