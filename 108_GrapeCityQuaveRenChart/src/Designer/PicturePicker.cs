@@ -141,7 +141,14 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 			DropDownHost host = this.Parent as DropDownHost;
 			if (this.openFileDialog.ShowDialog(host.HostOwner) == DialogResult.OK)
 			{
-				Image = Image.FromFile(this.openFileDialog.FileName);
+				// A file that cannot be read as an image keeps the current image.
+				try
+				{
+					Image = Image.FromFile(this.openFileDialog.FileName);
+				}
+				catch (Exception)
+				{
+				}
 			}
 			if (Picked != null)
 				Picked(this, null);

@@ -152,7 +152,14 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 			// The dialog is owned by the host's HostOwner rather than by this control.
 			if (DialogResult.OK == this.openFileDialog.ShowDialog(host.HostOwner))
 			{
-				this.Image = Image.FromFile(this.openFileDialog.FileName);
+				// A file that cannot be read as an image keeps the current image.
+				try
+				{
+					this.Image = Image.FromFile(this.openFileDialog.FileName);
+				}
+				catch (Exception)
+				{
+				}
 			}
 			// Picked is raised and the drop-down closes even when the dialog is cancelled.
 			if (this.Picked != null)

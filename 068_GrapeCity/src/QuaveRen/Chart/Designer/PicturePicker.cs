@@ -142,9 +142,16 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 
       if (DialogResult.OK == result)
       {
-        // create the image from the apppropriate source
-        Image newImage = Image.FromFile(openFileDialog.FileName);
-        Image = newImage;
+        // create the image from the apppropriate source; a file that cannot be read keeps
+        // the current image
+        try
+        {
+          Image newImage = Image.FromFile(openFileDialog.FileName);
+          Image = newImage;
+        }
+        catch (Exception)
+        {
+        }
       }
       // Picked is raised with null arguments even when the dialog was cancelled.
       if (null != Picked)

@@ -145,9 +145,15 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.ToolBtns
 			DialogResult dialogResult = openFileDialog.ShowDialog();
 			if (dialogResult == DialogResult.OK)
 			{
-				// Image.FromFile throws on a file it cannot read, and the exception leaves this
-				// handler.
-				Image = Image.FromFile(openFileDialog.FileName);
+				// Image.FromFile throws on a file it cannot read; the current image is then
+				// kept.
+				try
+				{
+					Image = Image.FromFile(openFileDialog.FileName);
+				}
+				catch (Exception)
+				{
+				}
 			}
 			// Picked is raised and the hosting drop-down closed even when the dialog was
 			// cancelled.
