@@ -94,7 +94,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
             // toolbar state into it. If the value is unchanged, no event fires and nothing is
             // written.
             tb3D.Checked = ctl.Projection.ProjectionType != GrapeCity.QuaveRen.Chart.Graphics.ProjectionType.Identical;
-            dropDownProjection.Enabled = tb3D.Checked;
+            projectionDropDownButton.Enabled = tb3D.Checked;
         }
 
         private void storeTo(ChartArea ctl)
