@@ -119,7 +119,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
             bool show = textObject != null && textAlignProperty != null;
             // Toggling visibility inside a suspended layout reflows the strip once, and only when
             // the alignment button actually changes state.
-            if ( textAlignDropDownButton.Visible != show )
+            if ( textAlignDropDownButton.Available != show )
             {
                 SuspendLayout();
                 textAlignDropDownButton.Visible = show;
@@ -128,7 +128,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
             // The alignment target and its property are kept only when both were supplied;
             // otherwise both are cleared so the alignment handler sees a null object and does
             // nothing.
-            if ( textAlignDropDownButton.Visible )
+            if ( show )
             {
                 this.textObject = textObject;
                 textAlignmentProperty = textAlignProperty;
@@ -196,7 +196,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
         /// </summary>
         private void copyStyleFrom( FontInfo template )
         {
-            if ( template != null )
+            if ( template != null && this.font != null )
             {
                 font.Color = template.Color;
                 font.Angle = template.Angle;
@@ -345,6 +345,8 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
 
         private void TbFontSize_SelectedIndexChanged( object sender, EventArgs e )
         {
+            if ( this.font == null )
+                return;
             // Every font handler follows the same pattern: keep the current font, build a
             // replacement that changes only one attribute, and restore the kept font if
             // construction throws.
@@ -375,6 +377,8 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
 
         private void TbFontFace_SelectedIndexChanged( object sender, EventArgs e )
         {
+            if ( this.font == null )
+                return;
             Font font = this.font.Font;
             try
             {
@@ -402,6 +406,8 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
 
         private void TbFontUnderline_CheckedChanged(object sender, System.EventArgs e)
         {
+            if ( this.font == null )
+                return;
             Font font = this.font.Font;
             try
             {
@@ -429,6 +435,8 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
 
         private void TbFontItalic_CheckedChanged(object sender, System.EventArgs e)
         {
+            if ( this.font == null )
+                return;
             Font font = this.font.Font;
             try
             {
@@ -456,6 +464,8 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
 
         private void TbFontBold_CheckedChanged(object sender, System.EventArgs e)
         {
+            if ( this.font == null )
+                return;
             Font font = this.font.Font;
             try
             {
@@ -511,6 +521,8 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
         {
             // The color is read from the picker, not from the event arguments, which lets this
             // handler run with null arguments.
+            if ( this.font == null )
+                return;
             this.font.Color = this.dropDownChooseTextColor.Color;
             dropDownChooseStyle.OnObjectChanged();
             toolBarFontStyle.Invalidate();
@@ -519,6 +531,8 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
         private void Angle_Picked( object sender, EventArgs e )
         {
             // The angle is read from the picker, so the handler does not depend on its arguments.
+            if ( this.font == null )
+                return;
             this.font.Angle = dropDownChooseAngle.Angle;
             dropDownChooseStyle.OnObjectChanged();
             toolBarFontStyle.Invalidate();
