@@ -30,7 +30,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
 		private GrapeCity.QuaveRen.Chart.Win.Designer.ToolBtns.ChooseLineWeightToolBtn dropDownLineWeight;
 		/// <summary>
 		/// These two are created at field initialization, before InitializeComponent. The color
-		/// button is never placed on the strip; only its Color value is read and written.
+		/// button is shown as the drop-down of the color toolbar button.
 		/// </summary>
 		private StylePickerToolBtn dropDownChooseStyle = new StylePickerToolBtn();
 		private ChooseColorToolBtn dropDownLineColor = new ChooseColorToolBtn();
@@ -74,6 +74,8 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
 
 			this.dropDownChooseStyle.StyleChanged += new ObjectEventHandler(this.chooseStyle_StyleChanged);
 			chooseStyleDropDownButton.DropDown = dropDownChooseStyle;
+			this.dropDownLineColor.Control.Picked += new ItemActionHandler(this.LineColor_Picked);
+			lineColorDropDownButton.DropDown = dropDownLineColor;
 
 			System.Windows.Forms.ImageList il = new System.Windows.Forms.ImageList();
 			il.ImageSize = new System.Drawing.Size(1, 16);
