@@ -301,19 +301,19 @@ namespace GrapeCity.QuaveRen.Chart.Win.Support
 
 			#region 两种颜色一样，矫正G方向为垂直
 
-			// This overwrites the field, so the mode stays Vertical even if the colours later
-			// differ.
+			// Only the mode used for this paint changes; the stored mode is kept.
+			LinearGradientMode paintMode = gradientMode;
 			if (startColor == endColor)
 			{
 				// If the gradient colors are the same, let's force the output image gradient to be vertical for 'speed' performance
-				gradientMode = LinearGradientMode.Vertical;
+				paintMode = LinearGradientMode.Vertical;
 			}
 			#endregion
 
 			#region 绘制背景
 			using (GraphicsPath borderPath = BuildBorderPath())
 			{
-				using (LinearGradientBrush gradientBrush = new LinearGradientBrush(paintBounds, startColor, endColor, gradientMode))
+				using (LinearGradientBrush gradientBrush = new LinearGradientBrush(paintBounds, startColor, endColor, paintMode))
 				{
 					e.Graphics.FillPath(gradientBrush, borderPath);
 				}
