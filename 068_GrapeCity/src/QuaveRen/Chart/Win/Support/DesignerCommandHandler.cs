@@ -96,8 +96,8 @@ namespace GrapeCity.QuaveRen.Chart.Win.Support
 		{
 			try
 			{
-				// Stays None when the host's UI service shows the wizard, because that result is
-				// not captured; only the fallback path returns the dialog's result.
+				// Holds the dialog's result from either the host's UI service or the fallback
+				// path.
 				DialogResult result = DialogResult.None;
 				using (var f = new WizardForm())
 				{
@@ -111,7 +111,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Support
 					{
 						var svc = host.GetService(typeof(System.Windows.Forms.Design.IUIService)) as System.Windows.Forms.Design.IUIService;
 						if (svc != null)
-							svc.ShowDialog(f);
+							result = svc.ShowDialog(f);
 					}
 					else
 						result = f.ShowDialog(m_Designer);
