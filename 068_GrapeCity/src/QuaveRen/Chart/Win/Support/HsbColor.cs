@@ -90,7 +90,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Support
         public int Hue
         {
             get => (int)color.GetHue();
-            set => color = FromHsb(value, color.GetSaturation(), color.GetBrightness());
+            set => color = FromHsb(value, Saturation, Brightness);
         }
 
         /// <summary>
@@ -102,13 +102,15 @@ namespace GrapeCity.QuaveRen.Chart.Win.Support
             // Numerator 2R-G-B is scaled by 510, twice the channel maximum, so x stays within
             // -1..1.
             float x = (2 * Red - Green - Blue) / 510.0f;
-            // Integer division by 255 happens before the square root, truncating the sum of
-            // products.
+            // The sum of products is scaled by 255 squared, so y is in the same units as x.
             float y = (float)Math.Sqrt(((Red - Green) * (Red - Green) +
-                (Red - Blue) * (Green - Blue)) / 255);
+                (Red - Blue) * (Green - Blue)) / 65025.0f);
+            if (y == 0)
+                return 0;
 
-            // Result is in radians, 0..π, not the 0..360 degrees of Hue.
-            return (float)Math.Acos(x / y);
+            // Result is in radians, 0..π, not the 0..360 degrees of Hue. The ratio is kept within
+            // -1..1, as float rounding can step past it when green equals blue.
+            return (float)Math.Acos(Math.Max(-1f, Math.Min(1f, x / y)));
         }
 
         /// <summary>
@@ -118,10 +120,10 @@ namespace GrapeCity.QuaveRen.Chart.Win.Support
         /// <returns>Значение яркости.</returns>
         public float GetWhiteness()
         {
-            // For pure white (255,255,255) this gives (255 - 255*255)/255 = -254, not a 0..1
+            // For pure white (255,255,255) this gives (255 - 255)/255 = 0, a 0..1
             // ratio.
-            return ((byte.MaxValue - (Red + Green + Blue) / 3.0f *
-                Math.Min(Red, Math.Min(Green, Blue))) / byte.MaxValue);
+            return ((byte.MaxValue -
+                Math.Min(Red, Math.Min(Green, Blue))) / (float)byte.MaxValue);
         }
 
         /// <summary>
@@ -150,9 +152,9 @@ namespace GrapeCity.QuaveRen.Chart.Win.Support
                 float min = Math.Min(Red, Math.Min(Green, Blue)) / (float)byte.MaxValue;
                 return ((max - min) / max);
             }
-            // The setter reads GetSaturation/GetBrightness (HSL values) yet feeds them to FromHsb
-            // as HSB, so a round trip through this property can shift the color.
-            set => color = FromHsb((int)color.GetHue(), value, color.GetBrightness());
+            // The setter keeps the current hue and HSB brightness and feeds them to FromHsb
+            // as HSB.
+            set => color = FromHsb((int)color.GetHue(), value, Brightness);
         }
 
         /// <summary>
@@ -162,7 +164,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Support
         {
             // The maximum channel over 255; e.g. (0,128,64) gives about 0.502.
             get => Math.Max(Red, Math.Max(Green, Blue)) / (float)byte.MaxValue;
-            set => color = FromHsb((int)color.GetHue(), color.GetSaturation(), value);
+            set => color = FromHsb((int)color.GetHue(), Saturation, value);
         }
 
         /// <summary>
