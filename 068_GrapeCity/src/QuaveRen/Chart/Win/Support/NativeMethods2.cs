@@ -14,9 +14,9 @@ namespace GrapeCity.QuaveRen.Chart.Win.Support
 
         public const int WmNcPaint = 133;
         public const int WmPrint = 792;
-        public const int WmParentNotify = 512;
+        public const int WmParentNotify = 528;
 
-        public const int WmNcMouseLeave = 675;
+        public const int WmNcMouseLeave = 674;
         #endregion
 
         /// <summary>
