@@ -509,9 +509,9 @@ namespace GrapeCity.QuaveRen.Chart.Win.Descriptors
 			// directions.
 			System.Windows.Forms.Screen screen = System.Windows.Forms.Screen.FromPoint(new System.Drawing.Point(anchorBounds.X, anchorBounds.Bottom));
 			System.Drawing.Rectangle clientBounds = base.RectangleToScreen(base.ClientRectangle);
-			int num = growsRight ? System.Math.Abs(screen.WorkingArea.Width - clientBounds.X) : System.Math.Abs(clientBounds.X + clientBounds.Width - screen.WorkingArea.X);
+			int num = growsRight ? System.Math.Abs(screen.WorkingArea.Right - clientBounds.X) : System.Math.Abs(clientBounds.X + clientBounds.Width - screen.WorkingArea.X);
 			maxFitSize.Width = (num - CellGap) / (CellSize + CellGap);
-			int num2 = growsDown ? System.Math.Abs(screen.WorkingArea.Height - clientBounds.Y) : System.Math.Abs(clientBounds.Bottom - screen.WorkingArea.Y);
+			int num2 = growsDown ? System.Math.Abs(screen.WorkingArea.Bottom - clientBounds.Y) : System.Math.Abs(clientBounds.Bottom - screen.WorkingArea.Y);
 			maxFitSize.Height = (num2 - labelHeight) / (CellSize + CellGap);
 			if (!maximumSize.IsEmpty)
 			{

@@ -488,14 +488,14 @@ namespace GrapeCity.QuaveRen.Chart.Win.Support
             int iHorzExpWidth, iVertExpHeight;
 
             if( expandRight == true )
-                iHorzExpWidth = Math.Abs( s.WorkingArea.Width - ownerControlScreenRect.Left );
+                iHorzExpWidth = Math.Abs( s.WorkingArea.Right - ownerControlScreenRect.Left );
             else
                 iHorzExpWidth = Math.Abs( ownerControlScreenRect.Left + ownerControlScreenRect.Width -
                                       s.WorkingArea.X );
             // Room in the growth direction turned into cells. With 500 pixels and the defaults:
             // (500-4)/24 = 20 columns.
             maxCells.Width = ( iHorzExpWidth - CellMargin )/( CellSize + CellMargin );
-            iVertExpHeight = expandDown == true ? Math.Abs( s.WorkingArea.Height - ownerControlScreenRect.Top ) :
+            iVertExpHeight = expandDown == true ? Math.Abs( s.WorkingArea.Bottom - ownerControlScreenRect.Top ) :
                                  Math.Abs( ownerControlScreenRect.Bottom - s.WorkingArea.Y );
 
             // The caption band is taken off the available height before dividing.
