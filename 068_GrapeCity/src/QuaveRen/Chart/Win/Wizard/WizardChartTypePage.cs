@@ -444,6 +444,8 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 			}
 
 			ChartTypeGroup filter = (ChartTypeGroup)((UiHelpers.TypedValueWrapper)this.comboBoxGroup.SelectedItem).Value;
+			bool wasSkipping = this.skipControlValidation;
+			this.skipControlValidation = true;
 			listBox.DataSource = ChartTypeInfo.GetByGroup(filter, is3D);
 			(listBox as ImageListBox).RecalcItemWidth(true);
 
@@ -464,6 +466,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 				else
 					listBox.ClearSelected();
 			}
+			this.skipControlValidation = wasSkipping;
 		}
 
 		private void listBoxChartType_DoubleClick(object sender, System.EventArgs e)
