@@ -262,7 +262,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
                 // Null when the preview's ParentHost is not a component.
                 currentDataSource = wizardForm.PreviewControl.ParentHost as IComponent;
 
-                buttonEditDataSource.Enabled = true;
+                buttonEditDataSource.Enabled = currentDataSource != null;
 
                 isFillingDataSourceCombo = false;
             }

@@ -255,7 +255,7 @@ namespace GrapeCity.QuaveRen.Chart.Wizard
 				comboBoxDataSource.Enabled = false;
 				comboBoxDataSource.Items.Add("SectionReport DataSource");
 				currentDataSource = wizardForm.PreviewControl.ParentHost as IComponent;
-				buttonEditDataSource.Enabled = true;
+				buttonEditDataSource.Enabled = currentDataSource != null;
 				isFillingDataSourceCombo = false;
 			}
 		}

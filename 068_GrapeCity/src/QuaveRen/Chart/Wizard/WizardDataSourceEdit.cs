@@ -268,7 +268,7 @@ namespace GrapeCity.QuaveRen.Chart.Wizard
 				// The preview's parent host becomes the data source; the combo holds one entry and
 				// is disabled, so the user cannot pick another source here.
 				currentDataSource = wizardForm.PreviewControl.ParentHost as System.ComponentModel.IComponent;
-				buttonEditDataSource.Enabled = true;
+				buttonEditDataSource.Enabled = currentDataSource != null;
 				isFillingDataSourceCombo = false;
 			}
 		}

@@ -283,9 +283,9 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 				isFillingDataSourceCombo = true;
 				comboBoxDataSource.Enabled = false;
 				comboBoxDataSource.Items.Add(ResourceLookup.LookupValue(28108));
-				// Null when the preview's host is not a component.
+				// Null when the preview's host is not a component; there is then nothing to edit.
 				currentDataSource = wizardForm.PreviewControl.ParentHost as IComponent;
-				buttonEditDataSource.Enabled = true;
+				buttonEditDataSource.Enabled = currentDataSource != null;
 				isFillingDataSourceCombo = false;
 			}
 		}
