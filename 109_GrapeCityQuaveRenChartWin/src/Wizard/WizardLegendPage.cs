@@ -413,18 +413,22 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 				// EnumItem compares by value. An alignment missing from the constructor's list
 				// leaves nothing selected.
 				this.comboBoxPosition.SelectedItem = new ChartUtilities.EnumItem(_legend.Alignment, typeof(Alignment));
+				this.checkBoxLegendInside.CheckedChanged -= new System.EventHandler( this.checkBoxLegendInside_CheckedChanged );
 				this.checkBoxLegendInside.Checked = _legend.DockInsideArea;
-				this.nudRows.Value = _legend.GridLayout.Rows;
-				this.nudColumns.Value = _legend.GridLayout.Columns;
+				this.checkBoxLegendInside.CheckedChanged += new System.EventHandler( this.checkBoxLegendInside_CheckedChanged );
+				int rows = _legend.GridLayout.Rows;
+				int columns = _legend.GridLayout.Columns;
 				// Columns wins over Rows when both are non-zero, so a legend with both set opens
-				// in column style, and the rows value is then reset to 0 by that radio handler.
-				// Only when both are 0 is table style chosen.
-				if(_legend.GridLayout.Columns != 0)
+				// in column style. The radio handler resets the counts, so the loaded counts are
+				// applied after it. Only when both are 0 is table style chosen.
+				if(columns != 0)
 					rbStyleColumn.Checked = true;
-				else if(_legend.GridLayout.Rows != 0)
+				else if(rows != 0)
 					rbStyleRow.Checked = true;
 				else
 					rbStyleTable.Checked = true;
+				this.nudRows.Value = rows;
+				this.nudColumns.Value = columns;
 			}
 		}
 

@@ -391,18 +391,22 @@ namespace GrapeCity.QuaveRen.Chart.Wizard
 				// This needs LocalizableListItem equality to match the items added in the
 				// constructor. Otherwise nothing is selected.
 				comboBoxPosition.SelectedItem = new LocalizableListItem( _legend.Alignment, typeof( Alignment ) );
+				checkBoxLegendInside.CheckedChanged -= new System.EventHandler( this.checkBoxLegendInside_CheckedChanged );
 				checkBoxLegendInside.Checked = _legend.DockInsideArea;
-				nudRows.Value = _legend.GridLayout.Rows;
-				nudColumns.Value = _legend.GridLayout.Columns;
+				checkBoxLegendInside.CheckedChanged += new System.EventHandler( this.checkBoxLegendInside_CheckedChanged );
+				int rows = _legend.GridLayout.Rows;
+				int columns = _legend.GridLayout.Columns;
 				// A nonzero column count wins over rows, so a legend with both set opens in column
-				// mode. Checking a style button runs its handler, which resets the counts it just
-				// loaded.
-				if ( _legend.GridLayout.Columns != 0)
+				// mode. Checking a style button runs its handler, which resets the counts, so the
+				// loaded counts are applied after it.
+				if ( columns != 0)
 					rbStyleColumn.Checked = true;
-				else if (_legend.GridLayout.Rows != 0)
+				else if (rows != 0)
 					rbStyleRow.Checked = true;
 				else
 					rbStyleTable.Checked = true;
+				nudRows.Value = rows;
+				nudColumns.Value = columns;
 
 			}
 		}

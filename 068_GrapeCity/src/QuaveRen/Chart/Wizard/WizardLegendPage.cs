@@ -38,7 +38,9 @@ namespace GrapeCity.QuaveRen.Chart.Wizard
 
 				checkBoxDisplayLegend.Checked = _legend.Visible;
 				comboBoxPosition.SelectedItem = new ObjectWithDescription( _legend.Alignment, typeof(Alignment) );
+				checkBoxLegendInside.CheckedChanged -= new System.EventHandler(this.checkBoxLegendInside_CheckedChanged);
 				checkBoxLegendInside.Checked = _legend.DockInsideArea;
+				checkBoxLegendInside.CheckedChanged += new System.EventHandler(this.checkBoxLegendInside_CheckedChanged);
 
 				nudRows.Value = _legend.GridLayout.Rows;
 				nudColumns.Value = _legend.GridLayout.Columns;

@@ -394,27 +394,31 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 				textBoxTitle.Text = _legend.Header.Text;
 				textBoxFooter.Text = _legend.Footer.Text;
 				
-				// Each assignment below fires its control's change handler, which writes the same
+				// Most assignments below fire their control's change handler, which writes the same
 				// value straight back to _legend.
 				checkBoxDisplayLegend.Checked = _legend.Visible;
 
 				// This selects an item only if the wrapper compares equal by value to the one
 				// added in the constructor; a fresh instance is never the same reference.
 				comboBoxPosition.SelectedItem = new UiHelpers.TypedValueWrapper(_legend.Alignment, typeof(Alignment));
+				checkBoxLegendInside.CheckedChanged -= new System.EventHandler( this.checkBoxLegendInside_CheckedChanged );
 				checkBoxLegendInside.Checked = _legend.DockInsideArea;
+				checkBoxLegendInside.CheckedChanged += new System.EventHandler( this.checkBoxLegendInside_CheckedChanged );
 
-				nudRows.Value = _legend.GridLayout.Rows;
-				nudColumns.Value = _legend.GridLayout.Columns;
+				int rows = _legend.GridLayout.Rows;
+				int columns = _legend.GridLayout.Columns;
 
 				// A non-zero column count wins over rows, and both zero means table. Checking a
-				// radio button runs its handler, which resets the counts loaded just above, for
-				// example Columns 3 becomes 1.
-				if (_legend.GridLayout.Columns != 0)
+				// radio button runs its handler, which resets the counts, so the loaded counts
+				// are applied after it.
+				if (columns != 0)
 					rbStyleColumn.Checked = true;
-				else if (_legend.GridLayout.Rows != 0)
+				else if (rows != 0)
 					rbStyleRow.Checked = true;
 				else
 					rbStyleTable.Checked = true;
+				nudRows.Value = rows;
+				nudColumns.Value = columns;
 			}
 		}
 
