@@ -595,6 +595,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 			if ( lastChartType == typeDesc.WizardType )
 				return;
 
+			cboSeriesChartType.Items.Clear();
 			foreach ( ChartDescriptor wst in ChartDescriptor.FilterDescriptors( typeDesc.IsAvailable, typeDesc.IsNonDoughnut, typeDesc.IsRecommended ) )
 				cboSeriesChartType.Items.Add( wst );
 
@@ -902,6 +903,8 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 				typeDesc.ApplyToSeries( currentSeries );
 
 				seriesConfig = currentSeries.ChartConfig;
+				BindingHelper.loadSeriesDataMembers( wizardForm.PreviewControl, seriesConfig, bindPanels );
+				membersChartType = currentSeries.Type;
 				BindingHelper.getSeriesDataMembers( seriesConfig, currentSeries, bindPanels );
 			}
 		}

@@ -724,7 +724,7 @@ namespace GrapeCity.QuaveRen.Chart.Wizard
 				if (seriesConfig.IsXY)
 					pt.XValue = val;
 				else
-					pt.XValue = (string)args.ProposedValue;
+					pt.XValue = Convert.ToString(args.ProposedValue);
 			}
 			else	//  Y
 			{
@@ -973,6 +973,8 @@ namespace GrapeCity.QuaveRen.Chart.Wizard
 				// before the binding panels are redrawn.
 				typeDesc.ApplyToSeries(currentSeries);
 				seriesConfig = currentSeries.ChartConfig;
+				Designer.DataUtil.PopulateDataMembers(wizardForm.PreviewControl, seriesConfig, bindPanels);
+				membersChartType = currentSeries.Type;
 
 				Designer.DataUtil.DisplayBindingData(seriesConfig, currentSeries, bindPanels);
 			}

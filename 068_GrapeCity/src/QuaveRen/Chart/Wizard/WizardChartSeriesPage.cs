@@ -239,6 +239,7 @@ namespace GrapeCity.QuaveRen.Chart.Wizard
 			if (lastChartType == typeDesc.Type)
 				return;
 
+			cboSeriesChartType.Items.Clear();
 			foreach( WizardChartTypeDescriptor desc in 
 				WizardChartTypeDescriptor.GetTypes(typeDesc.CatgAxis, typeDesc.IsAxisRequired, typeDesc.Is3D))
 			{
@@ -289,7 +290,7 @@ namespace GrapeCity.QuaveRen.Chart.Wizard
 			{
 				if (this.seriesConfig.IsXY)
 					point.XValue = value;
-				else point.XValue = (string)args.ProposedValue;
+				else point.XValue = Convert.ToString(args.ProposedValue);
 			}
 			else
 			{
@@ -515,6 +516,8 @@ namespace GrapeCity.QuaveRen.Chart.Wizard
 			// bindings are redisplayed.
 			desc.ApplyToSeries(this.currentSeries);
 			this.seriesConfig = this.currentSeries.ChartConfig;
+			GrapeCity.QuaveRen.VisualStudio.Internal.FormBindingPanel.PopulateDataMembers(this.wizardForm.PreviewControl, this.seriesConfig, this.bindPanels);
+			this.membersChartType = this.currentSeries.Type;
 			GrapeCity.QuaveRen.VisualStudio.Internal.FormBindingPanel.DisplayBindingData(this.seriesConfig, this.currentSeries, this.bindPanels);
 		}
 

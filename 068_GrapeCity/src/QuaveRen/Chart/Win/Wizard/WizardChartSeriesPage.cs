@@ -662,6 +662,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 			if ( this.lastChartType == typeDesc.WizardType)
 				return;
 
+			this.cboSeriesChartType.Items.Clear();
 			foreach ( ChartTypeInfo desc in ChartTypeInfo.GetByFlags( typeDesc.HasCategoryAxis, typeDesc.HasAxes, typeDesc.Is3D))
 				this.cboSeriesChartType.Items.Add( desc);
 
@@ -711,7 +712,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 				if ( seriesConfig.IsXY)
 					pt.XValue = value;
 				else 
-					pt.XValue = ( string)args.ProposedValue;
+					pt.XValue = Convert.ToString( args.ProposedValue);
 			}
 			else
 			{
@@ -933,6 +934,8 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 				ChartTypeInfo seriesDesc = (ChartTypeInfo)cboSeriesChartType.SelectedItem;
 				seriesDesc.ApplyTo(currentSeries);
 				seriesConfig = currentSeries.ChartConfig;			
+				DataBindingHelper.PopulateFieldComboBoxes( wizardForm.PreviewControl, seriesConfig, this.bindPanels);
+				this.membersChartType = currentSeries.Type;
 				DataBindingHelper.ConfigureSeriesLabels( seriesConfig, currentSeries, this.bindPanels);
 			}
 		}
