@@ -255,8 +255,11 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 
 		private void comboBoxGroup_SelectedIndexChanged(object sender, EventArgs e)
 		{
+			bool oldSkip = skipControlValidation;
+			skipControlValidation = true;
 			this.populateChartTypes(listBoxChartType, false);
 			this.populateChartTypes(listBoxChartType3D, true);
+			skipControlValidation = oldSkip;
 		}
 
 		private void populateChartTypes(ListBox listBox, bool is3D)

@@ -447,8 +447,11 @@ namespace GrapeCity.QuaveRen.Chart.Wizard
 		#region InternalOps
 		private void comboBoxGroup_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
+			bool oldSkip = skipControlValidation;
+			skipControlValidation = true;
 			populateChartTypes(listBoxChartType, false);
 			populateChartTypes(listBoxChartType3D, true);
+			skipControlValidation = oldSkip;
 		}
 
 		private void populateChartTypes(ListBox listBox, bool is3D)
