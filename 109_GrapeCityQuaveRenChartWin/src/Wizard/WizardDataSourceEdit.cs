@@ -143,7 +143,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 		private void buttonEditDataSource_Click(object sender, System.EventArgs e)
 		{   // we need to invoke the 5th verb as to be able to show only the dialog
 			System.ComponentModel.Design.IDesigner designer = wizardForm.DesignerHost.GetDesigner(currentDataSource);
-			if ((designer != null) && designer.Verbs.Count > 0)
+			if ((designer != null) && designer.Verbs.Count > 5)
 			{
 				designer.Verbs[5].Invoke();
 				wizardForm.OnDataSourceChanged(this);

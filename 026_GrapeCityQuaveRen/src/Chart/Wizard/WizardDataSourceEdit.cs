@@ -124,7 +124,7 @@ namespace GrapeCity.QuaveRen.Chart.Wizard
 		private void buttonEditDataSource_Click(object sender, EventArgs e)
 		{
 			System.ComponentModel.Design.IDesigner d = wizardForm.DesignerHost.GetDesigner(currentDataSource);
-			if (d!=null && d.Verbs.Count>0)
+			if (d!=null && d.Verbs.Count>5)
 			{
 				d.Verbs[5].Invoke();
 				wizardForm.OnDataSourceChanged(this);

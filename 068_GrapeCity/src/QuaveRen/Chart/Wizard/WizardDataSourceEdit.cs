@@ -144,9 +144,8 @@ namespace GrapeCity.QuaveRen.Chart.Wizard
 			IDesigner designer = wizardForm.DesignerHost.GetDesigner( currentDataSource);
 			if( designer == null)
 				return;
-			// Only an empty verb list is checked here, yet a fixed index is read next; fewer verbs
-			// than that would throw.
-			if( designer.Verbs.Count == 0)
+			// Fewer than six verbs return here, since the sixth verb is read next.
+			if( designer.Verbs.Count <= 5)
 				return;
 
 			designer.Verbs[5].Invoke();	// Show ADO.NET properties window
