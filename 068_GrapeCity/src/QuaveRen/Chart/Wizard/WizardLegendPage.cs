@@ -42,16 +42,20 @@ namespace GrapeCity.QuaveRen.Chart.Wizard
 				checkBoxLegendInside.Checked = _legend.DockInsideArea;
 				checkBoxLegendInside.CheckedChanged += new System.EventHandler(this.checkBoxLegendInside_CheckedChanged);
 
-				nudRows.Value = _legend.GridLayout.Rows;
-				nudColumns.Value = _legend.GridLayout.Columns;
+				int rows = _legend.GridLayout.Rows;
+				int columns = _legend.GridLayout.Columns;
 
 				// Columns take precedence over rows: 3 columns and 2 rows select the column style.
-				// Checking a radio button runs its handler, which resets both counts.
-				if ( _legend.GridLayout.Columns != 0 )
+				// Checking a radio button runs its handler, which resets both counts, so the
+				// stored counts are applied afterwards.
+				if ( columns != 0 )
 					rbStyleColumn.Checked = true;
-				else if ( _legend.GridLayout.Rows != 0 )
+				else if ( rows != 0 )
 					rbStyleRow.Checked = true;
 				else rbStyleTable.Checked = true;
+
+				nudRows.Value = rows;
+				nudColumns.Value = columns;
 			}
 		}
 
