@@ -344,10 +344,9 @@ namespace GrapeCity.QuaveRen.Controls.Design
 					culture = CultureInfo.CurrentCulture;
 				string sep = culture.TextInfo.ListSeparator + " ";
 
-				// Unlike PointFConverter, no culture is passed to the format, so the decimal mark
-				// comes from the current thread culture while the separator comes from the given
-				// culture.
-				return string.Format ("{0:0.##}{2}{1:0.##} in", size.Width, size.Height, sep);
+				// Like PointFConverter, the numbers are formatted with the culture that supplies the
+				// separator.
+				return string.Format (culture, "{0:0.##}{2}{1:0.##} in", size.Width, size.Height, sep);
 			}
 
 			if (destinationType == typeof(InstanceDescriptor) && value is SizeF)

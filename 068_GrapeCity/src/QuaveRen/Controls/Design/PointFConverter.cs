@@ -239,9 +239,8 @@ namespace GrapeCity.QuaveRen.Controls.Design
 				if (culture == null) culture = CultureInfo.CurrentCulture;
 				string sep = culture.TextInfo.ListSeparator + " ";
 
-				// No culture is passed to string.Format, so the numbers are formatted with the
-				// current culture even when another culture is given.
-				return string.Format("{0:0.##}{2}{1:0.##} in", size.Width, size.Height, sep);
+				// The numbers are formatted with the same culture that supplies the separator.
+				return string.Format(culture, "{0:0.##}{2}{1:0.##} in", size.Width, size.Height, sep);
 			}
 			if (destinationType == typeof(InstanceDescriptor) && value is SizeF)
 			{

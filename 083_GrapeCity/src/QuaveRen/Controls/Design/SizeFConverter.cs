@@ -116,7 +116,7 @@ namespace GrapeCity.QuaveRen.Controls.Design
 				// Text is "Width<sep> Height in" with up to two decimals. For example, (3, 0.5)
 				// with a "," separator gives "3, 0.5 in".
 				var separator = culture.TextInfo.ListSeparator + " ";
-				return string.Format("{0:0.##}{2}{1:0.##} in", pt.Width, pt.Height, separator);
+				return string.Format(culture, "{0:0.##}{2}{1:0.##} in", pt.Width, pt.Height, separator);
 			}
 			if (destinationType == typeof(InstanceDescriptor) && value is SizeF)
 			{
