@@ -91,7 +91,8 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support {
                             throw new NotSupportedException(ResourceStrings.ajjr(7060) + data.GetType().Name + ResourceStrings.ajjr(7076));
                     }
                     else reader = JsonSourceReader.CreateReader(dataSource, streamGetter);
-                    var j = JToken.Load(reader);
+                    JToken j;
+                    using(reader) j = JToken.Load(reader);
                     // Each selected token is cloned, so the rows do not share parents with the
                     // loaded document.
                     tokenEnumerator = j.SelectTokens(resultSelector).Select(t => t.DeepClone()).GetEnumerator();

@@ -51,7 +51,9 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
 			{
 				// Generating the schema reads the whole data source when the command is created,
 				// so a remote source is fetched here as well as when the reader runs.
-				string schema = JsonSchemaGenerator.GenerateSchemaFromReader(JsonSourceReader.CreateReader(dataSource, ResourceLocator), Formatting.Indented);
+				string schema;
+				using (var reader = JsonSourceReader.CreateReader(dataSource, ResourceLocator))
+					schema = JsonSchemaGenerator.GenerateSchemaFromReader(reader, Formatting.Indented);
 				schemaSource = new JsonSource(schema, parsedConnectionString.SchemaUri, parsedConnectionString.SchemaMethod, parsedConnectionString.SchemaHeaders, parsedConnectionString.SchemaBody);
 			}
 			return new JsonDbCommand(dataSource, schemaSource, ResourceLocator)

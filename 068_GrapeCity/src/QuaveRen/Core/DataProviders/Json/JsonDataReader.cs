@@ -128,7 +128,10 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Json
                 reader = JsonSourceReader.OpenReader(this.dataSource!, this.openStream!);
 
             // Trailing commas are accepted; other non-standard JSON still throws JsonException.
-            var jsonData = JsonDocument.Parse(reader.ReadToEnd(), new JsonDocumentOptions()
+            string json;
+            using (reader)
+                json = reader.ReadToEnd();
+            var jsonData = JsonDocument.Parse(json, new JsonDocumentOptions()
                 {AllowTrailingCommas = true}).RootElement;
             // Clone detaches the rows from the JsonDocument, which is not disposed here.
             this.rows = JsonExtensions.SelectTokens(jsonData.Clone(), this.jsonPath, false).GetEnumerator();

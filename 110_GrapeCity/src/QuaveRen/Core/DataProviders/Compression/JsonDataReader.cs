@@ -200,7 +200,9 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Compression
                 throw JsonDataProviderException.NoDataSourceLocated;
             }
 
-            var text = OpenReader(dataSource, resourceLocator, command.CommandTimeout).ReadToEnd();
+            string text;
+            using (var reader = OpenReader(dataSource, resourceLocator, command.CommandTimeout))
+                text = reader.ReadToEnd();
             if (string.IsNullOrEmpty(text))
             {
                 throw JsonDataProviderException.JsonSourceNotFound;
