@@ -227,10 +227,10 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support {
     internal sealed class JsonFieldSchema {
         public const string DefaultFieldName = "Field1";
         /// <summary>
-        /// The count comes from the field source, not from this schema's own dictionary, so fields
-        /// added through AddField are not included in it.
+        /// The count comes from this schema's own dictionary, so fields added through AddField are
+        /// included in it.
         /// </summary>
-        public int FieldCount => fieldSource.ColumnsByIndex.Count;
+        public int FieldCount => fields.Count;
         private readonly JsonFieldSource fieldSource;
         private readonly IDictionary<int, JsonField> fields = new Dictionary<int, JsonField>();
         private readonly IDictionary<string, int> fieldIndexes = new Dictionary<string, int>();

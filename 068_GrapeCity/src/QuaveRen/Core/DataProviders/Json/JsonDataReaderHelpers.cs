@@ -58,9 +58,9 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Json
         /// </summary>
         public int FieldCount
         {
-            // The count comes from the schema, so columns added later through AddColumn are not
+            // The count comes from the local copy, so columns added later through AddColumn are
             // counted.
-            get { return this.schema.RowsByIndex.Count; }
+            get { return this.columnsByIndex.Count; }
         }
 
         private readonly IDictionary<int, ColumnInfo> columnsByIndex = new Dictionary<int, ColumnInfo>();
