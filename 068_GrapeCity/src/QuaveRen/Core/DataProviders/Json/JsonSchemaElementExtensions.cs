@@ -90,12 +90,12 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Json
         private static IList<JsonSchemaElement> FindTillRelationalSign(JsonSchemaElement schema, string path)
         {
             var res = new List<JsonSchemaElement>();
-            if (schema == null)
+            if (schema == null || schema.Properties == null)
             {
                 return res;
             }
 
-            // Properties is assumed non-null here; a schema without properties throws.
+            // A schema without properties adds nothing.
             foreach (var element in schema.Properties)
             {
                 if (element.Key != path)
