@@ -131,5 +131,28 @@ namespace GrapeCity.QuaveRen.Tests
 			((IResourceLocatorEnabled)missing).ResourceLocator = name => File.Exists(Path.Combine(_folder, name)) ? File.OpenRead(Path.Combine(_folder, name)) : null;
 			Assert.Throws<JsonDataProviderException>(() => ReadAll(missing, "$[*]"));
 		}
+
+		// A schema definition may refer to one declared before it at the same level, here at the
+		// schema's root. The schema's keywords are numbered strings too (1416 type, 1423
+		// properties, 1432 items, 1438 definitions, 1450 a reference, 1457 its prefix), and 6484
+		// is the inline schema.
+		[Fact]
+		public void JsonSchemaDefinitionMayReferToAnotherDefinition()
+		{
+			var connection = JsonConnection("6484={\"1416\":\"array\",\"1438\":{\"name\":{\"1416\":\"string\"},\"person\":{\"1416\":\"object\",\"1423\":{\"first\":{\"1450\":\"1457name\"}}}},\"1432\":{\"1450\":\"1457person\"}};"
+				+ "6497=[{\"first\":\"Ann\"},{\"first\":\"Ben\"}]");
+			var names = new List<string>();
+			using (var command = connection.CreateCommand())
+			{
+				command.CommandText = "$[*]";
+				using (var reader = command.ExecuteReader())
+				{
+					int first = reader.GetOrdinal("first");
+					while (reader.Read())
+						names.Add(Convert.ToString(reader.GetValue(first)));
+				}
+			}
+			Assert.Equal(new[] { "Ann", "Ben" }, names);
+		}
 	}
 }

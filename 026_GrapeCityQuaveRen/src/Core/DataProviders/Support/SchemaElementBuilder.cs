@@ -35,10 +35,9 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
 				IEnumerable<JProperty> enumerable = descriptor.Definitions?.Properties() ?? Enumerable.Empty<JProperty>();
 				foreach (JProperty current in enumerable)
 				{
-					// Definitions are built with the outer definitions, not with the local
-					// dictionary, so one local definition cannot reference another at the same
-					// level.
-					dictionary[current.Name] = Build(current.Value as JObject, "", definitions);
+					// Definitions are built with the local dictionary, so one local definition can
+					// reference another declared before it at the same level.
+					dictionary[current.Name] = Build(current.Value as JObject, "", dictionary);
 				}
 			}
 			if (descriptor.Type == JsonSchemaElementType.Object)

@@ -65,7 +65,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Json
                     {
                         // Definitions are parsed with an empty name. ResolveReference rebases them
                         // onto the path where they are used.
-                        currentReference[childElement.Name] = ParseElement(childElement.Value, string.Empty, reference);
+                        currentReference[childElement.Name] = ParseElement(childElement.Value, string.Empty, currentReference);
                     }
                 }
             }
