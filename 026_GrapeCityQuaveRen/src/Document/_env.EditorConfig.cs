@@ -320,6 +320,8 @@ namespace GrapeCity.QuaveRen.Document
 						System.Net.NetworkAccess.Accept, dataPath);
 					perm.Demand();
 
+					if (AsynchronousLoadStates.Finish != loadState && null != request)
+						request.Abort();
 					request = new Section.DownLoadRequest();
 					request.DataAvailable += DataAvailableEvent;
 					request.DownloadError += DownloadErrorEvent;
@@ -548,7 +550,7 @@ namespace GrapeCity.QuaveRen.Document
 		{
 			if (-1 != searchCurrentPageIndex)
 			{
-				if (pages != null && pages.Count > 0)
+				if (pages != null && searchCurrentPageIndex < pages.Count)
 					pages[searchCurrentPageIndex].ClearTextSelection();
 				searchCurrentPageIndex = -1;
 				OnSearchResultChanged();

@@ -299,6 +299,8 @@ namespace GrapeCity.QuaveRen.Document
 						NetworkAccess.Accept, dataPath);
 					perms.Demand();
 
+					if (loadState != AsynchronousLoadStates.Finish && request != null)
+						request.Abort();
 					request = new Section.DownLoadRequest();
 					request.DataAvailable += new GrapeCity.QuaveRen.Document.Section.DataAvailableEventHandler(this.DataAvailableEvent);
 					request.DownloadError += new GrapeCity.QuaveRen.Document.Section.UrlErrorEventHandler(this.DownloadErrorEvent);
@@ -490,9 +492,8 @@ namespace GrapeCity.QuaveRen.Document
 			// SearchResultChanged only once.
 			if (-1 != searchCurrentPageIndex)
 			{
-				// The index is not checked against Count; a saved index beyond the current pages
-				// throws.
-				if (this.pages != null && this.pages.Count > 0)
+				// A saved index beyond the current pages is skipped.
+				if (this.pages != null && searchCurrentPageIndex < this.pages.Count)
 					this.pages[searchCurrentPageIndex].ClearTextSelection();
 				searchCurrentPageIndex = -1;
 				this.OnSearchResultChanged();

@@ -232,7 +232,7 @@ namespace GrapeCity.QuaveRen.Core.Document
             // -1 means there is no active search page to clear.
             if (-1 != searchCurrentPageIndex)
             {
-                if (this.PagesInternal != null && this.PagesInternal.Count > 0)
+                if (this.PagesInternal != null && this.searchCurrentPageIndex < this.PagesInternal.Count)
 	                ((Page) this.PagesInternal[this.searchCurrentPageIndex]).ClearTextSelection();
 
                 this.searchCurrentPageIndex = -1;
@@ -471,6 +471,8 @@ namespace GrapeCity.QuaveRen.Core.Document
         {
             try
             {
+                if (loadState != AsynchronousLoadStates.Finish && request != null)
+                    request.Abort();
                 request = new WebDownloader();
                 request.DataAvailable += delegate (object s, StreamCompletedEventArgs e)
                 {

@@ -150,7 +150,7 @@ namespace GrapeCity.QuaveRen.Core.Document
 			{
 				if(Pages != null)
 				{
-					if (Pages.Count > 0)
+					if (_searchCurrentPageIndex < Pages.Count)
 					{
 						Pages[_searchCurrentPageIndex].ClearTextSelection();
 					}
@@ -434,6 +434,8 @@ namespace GrapeCity.QuaveRen.Core.Document
 				reportPermission.AddPermission(NetworkAccess.Accept, dataPath);
 				reportPermission.Demand();
 
+				if (_loadState != ItemState.Completed && _downloader != null)
+					_downloader.Cancel();
 				_downloader = new UrlDownloader();
 
 				// initialize the downloaded and download error event handler
