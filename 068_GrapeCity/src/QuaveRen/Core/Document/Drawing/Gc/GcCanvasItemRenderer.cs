@@ -732,7 +732,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
 					{
 						text.MeasureTextHeight = false;
 						GcTextLayoutService.ApplyLayoutAdjustments(l, true);
-						text.Height = DeviceXToInches(Math.Max(l.ContentHeight, text.Height));
+						text.Height = Math.Max(DeviceXToInches(l.ContentHeight), text.Height);
 					}
 
 					l.MaxHeight = InchesToDeviceY(text.Height);

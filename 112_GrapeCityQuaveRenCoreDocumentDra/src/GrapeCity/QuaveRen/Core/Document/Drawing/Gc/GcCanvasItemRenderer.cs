@@ -730,7 +730,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
                     {
                         dt.MeasureTextHeight = false;
                         GcTextLayoutService.PerformLayout(textLayout, false);
-                        dt.Height = DeviceXToInches(Math.Max(textLayout.ContentHeight, dt.Height));
+                        dt.Height = Math.Max(DeviceXToInches(textLayout.ContentHeight), dt.Height);
                     }
                     textLayout.MaxHeight = InchesToDeviceY(dt.Height);
                     GcTextLayoutService.PerformLayout(textLayout, false);
