@@ -215,6 +215,7 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
 
 		private void RecalcLayout(System.Drawing.Graphics graphics)
 		{
+			_prevPrinting = false;
 			RecalcLayout(graphics, false);			
 		}
 

@@ -207,6 +207,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Annotations
 
         private void UpdatePath(Graphics graphics)
         {
+            _lastScaled = false;
             BuildPath(graphics, false);
         }
 
