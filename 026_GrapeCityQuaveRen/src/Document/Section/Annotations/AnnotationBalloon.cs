@@ -113,9 +113,12 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
                 _annotaionDPI.X = Globals.DotsPerInchX;
                 _annotaionDPI.Y = Globals.DotsPerInchY;
                 bounds = Utilities.InchesToDevice(this.Bounds);
+                // Render rebuilds this outline for its graphics on the next call.
+                _pathStale = true;
             }
             else
             {
+                _pathStale = false;
                 _annotaionDPI.X = gRef.DpiX;
                 _annotaionDPI.Y = gRef.DpiY;
                 bounds = Utilities.InchesToDevice(gRef, this.Bounds, printing);
@@ -399,7 +402,7 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
         {
             // The cached outline is in device pixels, so a DPI change or a switch between screen
             // and printer mapping forces a rebuild.
-            if (this._annotaionDPI.X != graphics.DpiX || this._annotaionDPI.Y != graphics.DpiY || this._path == null || this._prevPrinting != printing)
+            if (this._annotaionDPI.X != graphics.DpiX || this._annotaionDPI.Y != graphics.DpiY || this._path == null || this._prevPrinting != printing || this._pathStale)
             {
                 this._prevPrinting = printing;
                 RecalcLayout(graphics, printing);
@@ -488,6 +491,7 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
         private BallonQuadrant _ballonQuadrant;
         private RectangleF _textRectangle = RectangleF.Empty;
         private bool _prevPrinting;
+        private bool _pathStale;
         #endregion
     }
 }

@@ -25,6 +25,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Annotations
 
         private GraphicsPath _path;
         private bool _lastScaled;
+        private bool _pathStale;
         private RectangleF _textRect = RectangleF.Empty;
 
         public BalloonAnnotationRenderer(AnnotationBalloon annotation) : base(annotation)
@@ -34,9 +35,9 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Annotations
 
         private void OnAnnotationPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Rebuilds at default DPI. Paint rebuilds again when the graphics DPI or scaled flag
-            // differs.
+            // Rebuilds at default DPI. Paint rebuilds again for its graphics on the next call.
             BuildPath(null, false);
+            _pathStale = true;
         }
 
         /// <summary>
@@ -283,13 +284,15 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Annotations
 
         public override void Paint(Graphics graphics, PointF offset, bool scaled, bool selected)
         {
-            // Rebuilds when the DPI differs from the cached one, when no path exists, or when the
-            // scaled flag has changed.
+            // Rebuilds when the DPI differs from the cached one, when no path exists, when the
+            // scaled flag has changed, or after a property change.
             if (!(Scale.X == graphics.DpiX && Scale.Y == graphics.DpiY)
                 || _path == null
-                || _lastScaled != scaled)
+                || _lastScaled != scaled
+                || _pathStale)
             {
                 _lastScaled = scaled;
+                _pathStale = false;
                 BuildPath(graphics, scaled);
             }
 
