@@ -86,6 +86,9 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
 
 			if (_image == null)
 			{
+				RenderTextLayer(graphics, location, printing, evaluation);
+				if (_showBorder)
+					RenderBorderLayer(graphics, location, printing, evaluation);
 				return;
 			}
 

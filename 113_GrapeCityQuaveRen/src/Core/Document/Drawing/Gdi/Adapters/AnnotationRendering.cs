@@ -269,7 +269,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Adapters
 
 		/// <summary>
 		/// Painting order is background, clipped image, text, then the border, and the border is
-		/// drawn only when ShowBorder is set. A null BackgroundImage leaves only the background.
+		/// drawn only when ShowBorder is set. A null BackgroundImage leaves out only the image.
 		/// </summary>
 		public override void Render(Graphics graphics, PointF location, bool printing, bool evaluation)
 		{
@@ -282,6 +282,9 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Adapters
 
 			if (Annotation.BackgroundImage is null)
 			{
+				DrawText(graphics, location, printing, evaluation);
+				if (Annotation.ShowBorder)
+					DrawBorder(graphics, location, printing, evaluation);
 				return;
 			}
 

@@ -40,6 +40,9 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Annotations
 
             if (Annotation.BackgroundImage == null)
             {
+                DrawText(g, pt, isAnnotationGroup, printing);
+                if (Annotation.ShowBorder)
+                    DrawBorder(g, pt, isAnnotationGroup, printing);
                 return;
             }
 
