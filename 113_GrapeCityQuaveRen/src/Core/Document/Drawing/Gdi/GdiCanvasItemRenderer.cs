@@ -839,18 +839,18 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi
                             for (var i = 0; i < nRows; i++)
                             {
                                 var row = rows[i];
-                                foreach (PageCell cell in row.Cells)
+                                foreach (object cellObj in row.Cells)
                                 {
                                     // Cells take the parent page's preferences so hyperlink
                                     // settings apply inside tables too.
-                                    cell.Page.UserPreferences = this.Page.UserPreferences;
+                                    if (cellObj is PageCell cell) cell.Page.UserPreferences = this.Page.UserPreferences;
                                 }
                                 var cells = row.Cells;
                                 var nCells = cells.Count;
                                 for (var j = 0; j < nCells; j++)
                                 {
                                     var cell = cells[j] as PageCell;
-                                    if (cell.Visible)
+                                    if (cell != null && cell.Visible)
                                     {
                                         var parentPage = this.Page;
                                         var cellGraphicsState = Graphics.Save();
@@ -877,6 +877,8 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi
                                             Graphics.Restore(cellGraphicsState);
                                             BeginPage(parentPage);
                                             this.State = savedState;
+                                            penDirty = true;
+                                            brushDirty = true;
                                         }
                                     }
                                 }

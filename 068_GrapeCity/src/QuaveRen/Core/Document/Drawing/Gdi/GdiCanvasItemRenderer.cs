@@ -670,11 +670,11 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi
 					    for (int nRowCount = _Rows.Count, i = 0; i < nRowCount; i++)
 					    {
 						    GrapeCity.QuaveRen.Core.Document.JaldaFen.Table.Row _Row = _Rows[i];
-                            foreach (PageCell cell in _Row.Cells)
+                            foreach (object cellObj in _Row.Cells)
                             {
                                 // Cell pages take the parent page's user preferences, so hyperlink
                                 // settings apply inside cells as well.
-                                cell.Page.UserPreferences = Page.UserPreferences;
+                                if (cellObj is PageCell cell) cell.Page.UserPreferences = Page.UserPreferences;
                             }
 						    GrapeCity.QuaveRen.Core.Document.JaldaFen.Table.CellCollection _Cells = _Row.Cells;
 						    for (int nCellCount = _Cells.Count, j = 0; j < nCellCount; j++)
@@ -705,6 +705,8 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi
 							            _gdiCache.Graphics.Restore(saveCell);
 							            BeginPage(saveParentPage);
 							            State = saveRenderState;
+							            _invalidPen = true;
+							            _invalidBrush = true;
 							        }
 							    }
 							}
