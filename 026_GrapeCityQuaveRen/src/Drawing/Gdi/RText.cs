@@ -451,7 +451,7 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 			{
 				// With NoWrap, text is laid out on an unbounded width, so only the shrink loop
 				// limits the width.
-				FormatText(cache, fontToFit, _wrapMode != WrapMode.NoWrap ? docWidth : float.MaxValue, needSubtractPadding);
+				FormatText(cache, fontToFit, _wrapMode != WrapMode.NoWrap ? docWidth : float.MaxValue, false);
 				return m_outputSize;
 			}, initialFont, docWidth, docHeight, _wrapMode, _isMultiLine);
 		}
@@ -2161,13 +2161,12 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 			var updatedText = curPieceTextTrimmed;
 
 			var selection = lineDesc.Selection;
-			// The selection is moved by the leading indent, though the text drawn is only trimmed
-			// at the end.
+			// The text drawn is only trimmed at the end, so the selection keeps its start and is
+			// clamped to the trimmed length.
 			if (!selection.IsEmpty && updatedText != curPieceText)
 			{
-				selection = new SelectionRange(selection.Start + indentLength, selection.Length);
 				if (selection.End >= updatedText.Length)
-					selection = new SelectionRange(selection.Start, updatedText.Length - selection.Start);
+					selection = new SelectionRange(selection.Start, Math.Max(0, updatedText.Length - selection.Start));
 			}
 
 			StringFormat curFormat;

@@ -461,7 +461,7 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 			{
 				// In NoWrap mode the width is unlimited, so only the measured size decides whether
 				// the text fits; line breaks are never driven by the width.
-				FormatText(cache, fontToFit, _wrapMode != WrapMode.NoWrap ? docWidth : float.MaxValue, needSubtractPadding);
+				FormatText(cache, fontToFit, _wrapMode != WrapMode.NoWrap ? docWidth : float.MaxValue, false);
 				return m_outputSize;
 			}, initialFont, docWidth, docHeight, _wrapMode, _isMultiLine);
 		}
@@ -2190,13 +2190,12 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 
 			// selection should be adjusted to new length of text
 			var selection = lineDesc.Selection;
-			// The selection is shifted for leading spaces only when the text had trailing space
-			// trimmed, and is then clamped to the trimmed length.
+			// Leading spaces are still drawn, so the selection keeps its start and is clamped to
+			// the trimmed length when the text had trailing space trimmed.
 			if (!selection.IsEmpty && textWithoutEndSpaces != lineText)
 			{
-				selection = new SelectionRange(selection.Start + starSpacesCount, selection.Length);
 				if (selection.End >= textWithoutEndSpaces.Length)
-					selection = new SelectionRange(selection.Start, textWithoutEndSpaces.Length - selection.Start);
+					selection = new SelectionRange(selection.Start, Math.Max(0, textWithoutEndSpaces.Length - selection.Start));
 			}
 
 			var format = CharacterSpacing == 0.0f

@@ -877,7 +877,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Text
 			docHeight -= Padding.Vertical / PointsPerInch;
 
 			// NoWrap is measured on an unbounded width, so only shrinking makes it fit.
-			return ShrinkFontToFit(r => { FormatText(cache, r, _wrapMode != WrapMode.NoWrap ? docWidth : float.MaxValue, needSubtractPadding); return m_outputSize; },
+			return ShrinkFontToFit(r => { FormatText(cache, r, _wrapMode != WrapMode.NoWrap ? docWidth : float.MaxValue, false); return m_outputSize; },
 				initialFont, docWidth, docHeight, _wrapMode, _multiLine);
 		}
 
@@ -2385,18 +2385,18 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Text
 			var gg = cache.Graphics;
 			var lineText = line.GetText();
 			var trimmedLine = lineText.TrimStart();
-			// The leading whitespace length is added to the selection start so that it lines up
-			// with the text as drawn.
+			// The leading whitespace is drawn, so the selection start already lines up with the
+			// text as drawn.
 			int indent = lineText.Length - trimmedLine.Length;
 			trimmedLine = lineText.TrimEnd();
 			if (trimmedLine.Length == 0) return;
 			var trimmedSelection = line.Selection;
 			if (!trimmedSelection.IsEmpty && trimmedLine != lineText)
 			{
-				trimmedSelection = new SelectionRange(trimmedSelection.Start + indent, trimmedSelection.Length);
+				trimmedSelection = new SelectionRange(trimmedSelection.Start, trimmedSelection.Length);
 				if (trimmedSelection.End >= trimmedLine.Length)
 				{
-					trimmedSelection = new SelectionRange(trimmedSelection.Start,  trimmedLine.Length - trimmedSelection.Start);
+					trimmedSelection = new SelectionRange(trimmedSelection.Start,  Math.Max(0, trimmedLine.Length - trimmedSelection.Start));
 				}
 			}
 
