@@ -2610,11 +2610,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 				else
 				{
 					float tmpHeightHolder = this.Attributes.Height.CalculateValueY(this.Graphics, this.ContainersHeight);
-					if (tmpHeightHolder > this.layoutInfo.minContentHeightTable)
+					if (tmpHeightHolder > this.layoutInfo.minContentHeightTable + availableHeight)
 					{
-						// Height beyond the content is shared evenly across rows. For example, set
-						// height 12, content 8 and spacing 1 over 5 rows adds 1 to each row.
-						tmpCellSpacingHolder = (tmpHeightHolder - this.layoutInfo.minContentHeightTable + availableHeight) / this.layoutInfo.numberOfRows;
+						// Height beyond the content and spacing is shared evenly across rows. For
+						// example, set height 12, content 6 and spacing 1 over 5 rows adds 1 to each row.
+						tmpCellSpacingHolder = (tmpHeightHolder - this.layoutInfo.minContentHeightTable - availableHeight) / this.layoutInfo.numberOfRows;
 						for (i = 0; i < this.layoutInfo.numberOfRows; i++)
 						{
 							newLayoutRow = this.layoutRows[i];

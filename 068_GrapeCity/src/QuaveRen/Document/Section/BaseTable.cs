@@ -2711,12 +2711,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 				else
 				{
 					float tableHeight = Attributes.Height.CalculateValueY(Graphics, ContainersHeight);
-					if ((tableHeight) > (layoutInfo.minContentHeightTable))
+					if ((tableHeight) > (layoutInfo.minContentHeightTable + rowHeightTotal))
 					{
-						// The extra height divided across the rows includes rowHeightTotal, the
-						// spacing, which the fixed layout subtracts instead; rows therefore grow
-						// by the spacing as well.
-						divideValue = tableHeight - layoutInfo.minContentHeightTable + rowHeightTotal;
+						// The extra height divided across the rows leaves out rowHeightTotal, the
+						// spacing, as the fixed layout does.
+						divideValue = tableHeight - layoutInfo.minContentHeightTable - rowHeightTotal;
 						divideValue = divideValue / layoutInfo.numberOfRows;
 						for (int rowIdx = 0; rowIdx < layoutInfo.numberOfRows; rowIdx++)
 						{

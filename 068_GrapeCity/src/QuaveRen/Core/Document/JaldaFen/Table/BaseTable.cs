@@ -2199,13 +2199,13 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
                 }
                 else
                 {
-                    // A specified table height larger than the total row height is spread evenly
-                    // over the visible rows. A smaller one is ignored, so rows never shrink below
-                    // their content.
+                    // A specified table height larger than the total row height plus the row
+                    // spacing is spread evenly over the visible rows. A smaller one is ignored, so
+                    // rows never shrink below their content.
                     float tableHeight = Attributes.Height.ResolveVertical(deviceInfo.DpiY, AvailableHeight);
-                    if (tableHeight > layoutState.TotalRowHeight)
+                    if (tableHeight > layoutState.TotalRowHeight + rowSpacing)
                     {
-                        share = (tableHeight - layoutState.TotalRowHeight + rowSpacing) / layoutState.VisibleRowCount;
+                        share = (tableHeight - layoutState.TotalRowHeight - rowSpacing) / layoutState.VisibleRowCount;
                         for (int r = 0; r < layoutState.VisibleRowCount; r++)
                         {
                             LayoutRow layoutRow = layoutRows[r];
