@@ -13,6 +13,7 @@ namespace GrapeCity.QuaveRen
 	internal class ColumnCollection : CollectionBase
 	{
 		internal PropertyChangedEventHandler PropertyChanged;
+		private Column[] clearedColumns;
 		internal BaseTable table;
 
 		public ColumnCollection()
@@ -243,15 +244,24 @@ namespace GrapeCity.QuaveRen
 			if (PropertyChanged != null) PropertyChanged(this, new PropertyChangedEventArgs("Remove"));
 		}
 
+		protected override void OnClear()
+		{
+			clearedColumns = (Column[])InnerList.ToArray(typeof(Column));
+		}
+
 		/// <summary>
-		/// Runs after the list has been cleared, so this loop finds no columns and the table
-		/// receives no OnColumnRemoved calls for them.
+		/// Runs after the list has been cleared, so the columns kept in OnClear are unhooked and
+		/// reported to the table.
 		/// </summary>
 		protected override void OnClearComplete()
 		{
+			Column[] cleared = clearedColumns ?? new Column[0];
+			clearedColumns = null;
+			foreach (Column col in cleared)
+				col.PropertyChanged -= new PropertyChangedEventHandler(PropertyChangedHandler);
             if ((table != null) && !(table.runtime))
             {
-                foreach (Column col in List)
+                foreach (Column col in cleared)
                     table.OnColumnRemoved(col);
             }
 			if (PropertyChanged != null) PropertyChanged(this, new PropertyChangedEventArgs("Clear"));

@@ -17,6 +17,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 		/// the table's layout is not suspended.
 		/// </summary>
 		internal PropertyChangedEventHandler PropertyChanged;
+		private Column[] clearedColumns;
 
 		#region Properties
 
@@ -279,15 +280,26 @@ namespace GrapeCity.QuaveRen.Document.Section
 				this.PropertyChanged(this, new PropertyChangedEventArgs("Remove"));
 		}
 		/// <summary>
+		/// Keeps the columns, which are gone from the list by the time OnClearComplete runs.
+		/// </summary>
+		protected override void OnClear()
+		{
+			clearedColumns = (Column[])InnerList.ToArray(typeof(Column));
+		}
+		/// <summary>
 		///  Invoked after the ColumnCollection is cleared all child controls.
 		/// </summary>
 		protected override void OnClearComplete()
 		{
-			// CollectionBase calls this after the inner list has been emptied, so this loop finds
-			// no columns to report as removed.
+			// CollectionBase calls this after the inner list has been emptied, so the columns kept
+			// in OnClear are unhooked and reported as removed.
+			Column[] cleared = clearedColumns ?? new Column[0];
+			clearedColumns = null;
+			foreach (Column item in cleared)
+				item.PropertyChanged -= new PropertyChangedEventHandler(PropertyChangedHandler);
 			if ((this.Table != null) && !this.Table.RunTime)
 			{
-				foreach (Column item in List)
+				foreach (Column item in cleared)
 				{
 					Table.OnColumnRemoved(item);
 				}

@@ -15,6 +15,7 @@ namespace GrapeCity.QuaveRen.Document.Section
     {
         #region Fields
         internal PropertyChangedEventHandler PropertyChanged;
+        private Column[] clearedColumns;
         #endregion
 
         #region Constructors
@@ -360,13 +361,23 @@ namespace GrapeCity.QuaveRen.Document.Section
             }
         }
 
+        protected override void OnClear()
+        {
+            clearedColumns = (Column[])InnerList.ToArray(typeof(Column));
+        }
+
         protected override void OnClearComplete()
         {
+            // The list is already empty here, so the columns kept in OnClear are used.
+            Column[] cleared = clearedColumns ?? new Column[0];
+            clearedColumns = null;
+            foreach (Column c in cleared)
+                c.PropertyChanged -= new PropertyChangedEventHandler(PropertyChangedHandler);
             if (Table != null)
             {
                 if (!Table.RunTime)
                 {
-                    foreach (Column c in List)
+                    foreach (Column c in cleared)
                     {
                         Table.OnColumnRemoved(c);
                     }

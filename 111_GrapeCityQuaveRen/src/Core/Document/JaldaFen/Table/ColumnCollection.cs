@@ -17,6 +17,7 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 	public class ColumnCollection : CollectionBase
 	{
 		internal PropertyChangedEventHandler PropertyChanged;
+		private Column[] clearedColumns;
 
 		public ColumnCollection()
 		{
@@ -267,15 +268,24 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			}
 		}
 
+		protected override void OnClear()
+		{
+			clearedColumns = (Column[])InnerList.ToArray(typeof(Column));
+		}
+
 		/// <summary>
-		/// CollectionBase has already emptied the list by now, so this loop finds no columns to
-		/// report.
+		/// CollectionBase has already emptied the list by now, so the columns kept in OnClear are
+		/// unhooked and reported.
 		/// </summary>
 		protected override void OnClearComplete()
 		{
+			Column[] cleared = clearedColumns ?? new Column[0];
+			clearedColumns = null;
+			foreach (Column data in cleared)
+				data.PropertyChanged -= PropertyChangedHandler;
 			if (Table != null && !Table.RunTime)
 			{
-				foreach (Column data in List)
+				foreach (Column data in cleared)
 				{
 					Table.OnColumnRemoved(data);
 				}

@@ -18,6 +18,7 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
         /// </summary>
         internal PropertyChangedEventHandler PropertyChanged;
         private BaseTable parent;
+        private Column[] clearedColumns;
 
         /// <summary>
         /// Initializes a new instance of the ColumnCollection class.
@@ -315,17 +316,29 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
         }
 
         /// <summary>
+        /// Keeps the columns, which can no longer be accessed once the collection is cleared.
+        /// </summary>
+        protected override void OnClear()
+        {
+            clearedColumns = (Column[])this.InnerList.ToArray(typeof(Column));
+        }
+
+        /// <summary>
         /// Occurs once the collection has been cleared and the items cannot be accessed.
         /// </summary>
         protected override void OnClearComplete()
         {
+            Column[] cleared = clearedColumns ?? new Column[0];
+            clearedColumns = null;
+            foreach (Column col in cleared)
+                col.ChangedHandler -= new System.ComponentModel.PropertyChangedEventHandler(col_whenColumnChanged);
             if (parent != null)
             {
                 if (!this.parent.UseBorderLayout)
                 {
-                    // CollectionBase has already emptied the list when this runs, so this loop
-                    // finds no columns.
-                    foreach (Column col in this.List)
+                    // CollectionBase has already emptied the list when this runs, so the columns
+                    // captured in OnClear are reported instead.
+                    foreach (Column col in cleared)
                         this.parent.OnColumnRemoved(col);
                 }
             }
