@@ -324,7 +324,13 @@ namespace GrapeCity.QuaveRen.Document.Section
 		{
 			Column col = new Column();
 			if (attributes != null)
+			{
+				// The cloned attributes are wired to the copy and its table, so style changes on
+				// the copy are passed on to table cells.
 				col.attributes = attributes.Clone();
+				col.attributes.column = col;
+				col.attributes.table = table;
+			}
 			col.table = table;
 			// Setting Width switches the type back to inches unless the value is -1, so the cloned
 			// type always follows the value.

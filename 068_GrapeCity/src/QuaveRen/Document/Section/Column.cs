@@ -269,6 +269,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 			if (attributes != null)
 			{
 				col.attributes = attributes.Clone();
+				col.attributes.column = col;
+				col.attributes.table = table;
 			}
 			col.table = table;
 			// Setting Width after the copy resets the unit type to Inches, or to Auto for -1.

@@ -326,9 +326,11 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
             Column column = new Column();
             if (this.mAttributes != null)
             {
-                // The cloned attributes have no OwnerColumn and no OwnerTable, so style changes on
-                // the copy are not passed on to table cells.
+                // The cloned attributes are wired to the copy and its table, so style changes on
+                // the copy are passed on to table cells.
                 column.mAttributes = this.mAttributes.Clone();
+                column.mAttributes.OwnerColumn = column;
+                column.mAttributes.OwnerTable = this.mTable;
             }
             column.mTable = this.mTable;
             // Width is set again after the attribute clone; 0.5 stays Inches at 0.5, and -1 makes
