@@ -31,7 +31,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 
 		#region private Members
 		/// <summary>
-		/// Null until it is first read through Width; Clone assumes it is non-null.
+		/// Null until it is first read through Width; Clone copies it only when it exists.
 		/// </summary>
 		private NumericUnit width;
 		private Border border;
@@ -147,9 +147,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 					if (column != null && table != null)
 					{
 						int index = this.table.Columns.IndexOf(column);
-						// Covers every layout column except the last one, which never gets the new
-						// value.
-						if (index != -1 && index < this.table.LayoutColumns.Count - 1)
+						// Covers every layout column, the last one included.
+						if (index != -1 && index < this.table.LayoutColumns.Count)
 						{
 							LayoutColumn lc = this.table.LayoutColumns[index];
 							int count = lc.Count;
@@ -181,7 +180,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 					if (column != null && table != null)
 					{
 						int index = this.table.Columns.IndexOf(column);
-						if (index != -1 && index < this.table.LayoutColumns.Count - 1)
+						if (index != -1 && index < this.table.LayoutColumns.Count)
 						{
 							LayoutColumn lc = this.table.LayoutColumns[index];
 							int count = lc.Count;
@@ -213,7 +212,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 					if (column != null && table != null)
 					{
 						int index = this.table.Columns.IndexOf(column);
-						if (index != -1 && index < this.table.LayoutColumns.Count - 1)
+						if (index != -1 && index < this.table.LayoutColumns.Count)
 						{
 							LayoutColumn lc = this.table.LayoutColumns[index];
 							int count = lc.Count;
@@ -356,7 +355,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 				// clone's handler.
 				this.border.CopyTo(attrib.Border);
 			}
-			attrib.width = width.Clone();
+			if (width != null)
+				attrib.width = width.Clone();
 			return attrib;
 		}
 		#endregion

@@ -123,11 +123,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 					if (column != null && table != null)
 					{
 						// The change is pushed to the cells of the layout column at the same
-						// index. That only happens when the column is in the table and its index
-						// is below the last layout index. For example, with 4 layout columns, only
-						// indices 0 to 2 are updated.
+						// index. That only happens when the column is in the table and has a
+						// layout column. For example, with 4 layout columns, indices 0 to 3 are
+						// updated.
 						int colIdx = table.Columns.IndexOf(column);
-						if (colIdx != -1 && colIdx < table.LayoutColumns.Count - 1)
+						if (colIdx != -1 && colIdx < table.LayoutColumns.Count)
 						{
 							// Each cell's own attributes are overwritten, so cell-level colours
 							// set earlier are replaced.
@@ -163,9 +163,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 					if (column != null && table != null)
 					{
 						// This follows the same index rule as BackColor: the column must be
-						// present and its index must be below LayoutColumns.Count - 1.
+						// present and its index must be below LayoutColumns.Count.
 						int colIdx = table.Columns.IndexOf(column);
-						if (colIdx != -1 && colIdx < table.LayoutColumns.Count - 1)
+						if (colIdx != -1 && colIdx < table.LayoutColumns.Count)
 						{
 							fcb l = table.LayoutColumns[colIdx];
 							int count = l.Count;
@@ -201,7 +201,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 						// This follows the same index rule as BackColor. Only the reference is
 						// assigned, so the cells share this Font instance.
 						int colIdx = table.Columns.IndexOf(column);
-						if (colIdx != -1 && colIdx < table.LayoutColumns.Count - 1)
+						if (colIdx != -1 && colIdx < table.LayoutColumns.Count)
 						{
 							fcb l = table.LayoutColumns[colIdx];
 							int count = l.Count;
@@ -335,7 +335,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 			ColumnAttributes attributes = new ColumnAttributes();
 			if (border != null)
 				border.CopyTo(attributes.Border);
-			attributes.width = this.width.Clone();
+			if (this.width != null)
+				attributes.width = this.width.Clone();
 			return attributes;
 		}
 

@@ -162,9 +162,9 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 						if (table != null)
 						{
 							int nIndex = table.Columns.IndexOf(column);
-							// The last layout column is excluded. For example, with 4 layout
-							// columns only indexes 0 to 2 are updated.
-							if ((nIndex != -1) && (nIndex < table.LayoutColumns.Count - 1))
+							// Every layout column is included. For example, with 4 layout
+							// columns indexes 0 to 3 are updated.
+							if ((nIndex != -1) && (nIndex < table.LayoutColumns.Count))
 							{
 								int i, count;
 								LayoutColumn tableCells = table.LayoutColumns[nIndex];
@@ -200,7 +200,7 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 						if (table != null)
 						{
 							int nIndex = table.Columns.IndexOf(column);
-							if ((nIndex != -1) && (nIndex < table.LayoutColumns.Count - 1))
+							if ((nIndex != -1) && (nIndex < table.LayoutColumns.Count))
 							{
 								int i, count;
 								LayoutColumn tableCells = table.LayoutColumns[nIndex];
@@ -237,7 +237,7 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 						if (table != null)
 						{
 							int nIndex = table.Columns.IndexOf(column);
-							if ((nIndex != -1) && (nIndex < table.LayoutColumns.Count - 1))
+							if ((nIndex != -1) && (nIndex < table.LayoutColumns.Count))
 							{
 								int i, count;
 								LayoutColumn tableCells = table.LayoutColumns[nIndex];
@@ -421,9 +421,9 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 
 			if (border != null)
 				border.CopyTo(clone.Border);
-			// This assumes width already exists. Before Width has been read, width is null and
-			// this line throws.
-			clone.width = width.Clone();
+			// Width is copied only when it exists; before Width has been read it is null.
+			if (width != null)
+				clone.width = width.Clone();
 
 			return clone;
 		}

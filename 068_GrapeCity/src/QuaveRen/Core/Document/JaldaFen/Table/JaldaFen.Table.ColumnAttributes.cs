@@ -156,10 +156,10 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
                     if (this.OwnerColumn != null && this.OwnerTable != null)
                     {
                         int idx = this.OwnerTable.Columns.IndexOf(this.OwnerColumn);
-                        // Stops before the last layout: when idx equals ColumnLayouts.Count - 1,
-                        // the cells are not updated but listeners are still notified. For example,
-                        // with 4 layouts only indexes 0 to 2 are passed on.
-                        if (idx != -1 && idx < this.OwnerTable.ColumnLayouts.Count - 1)
+                        // Only an index that has a matching layout is passed on to the cells;
+                        // listeners are notified in either case. For example, with 4 layouts
+                        // indexes 0 to 3 are passed on.
+                        if (idx != -1 && idx < this.OwnerTable.ColumnLayouts.Count)
                         {
                             ColumnLayout coll = this.OwnerTable.ColumnLayouts[idx];
                             int count = coll.Count;
@@ -194,9 +194,9 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
                     if (this.OwnerColumn != null && this.OwnerTable != null)
                     {
                         int idx = this.OwnerTable.Columns.IndexOf(this.OwnerColumn);
-                        // The same range rule as BackColor applies: the last column layout is left
-                        // out of the update.
-                        if (idx != -1 && idx < this.OwnerTable.ColumnLayouts.Count - 1)
+                        // The same range rule as BackColor applies: every column layout, the last
+                        // included, is updated.
+                        if (idx != -1 && idx < this.OwnerTable.ColumnLayouts.Count)
                         {
                             ColumnLayout coll = this.OwnerTable.ColumnLayouts[idx];
                             int count = coll.Count;
@@ -232,7 +232,7 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
                         int idx = this.OwnerTable.Columns.IndexOf(this.OwnerColumn);
                         // The same range rule as BackColor applies; each cell gets the same Font
                         // instance, not a copy.
-                        if (idx != -1 && idx < this.OwnerTable.ColumnLayouts.Count - 1)
+                        if (idx != -1 && idx < this.OwnerTable.ColumnLayouts.Count)
                         {
                             ColumnLayout coll = this.OwnerTable.ColumnLayouts[idx];
                             int count = coll.Count;
@@ -398,9 +398,10 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
             {
                 this.mBorder.CopyTo(attrs.Border);
             }
-            // Throws if mWidth was never created, since Clone is called on null; reading Width
-            // beforehand creates it.
-            attrs.mWidth = this.mWidth.Clone();
+            // Width is copied only when it has been created; otherwise the copy creates its own
+            // on first read.
+            if (this.mWidth != null)
+                attrs.mWidth = this.mWidth.Clone();
             return attrs;
         }
 
