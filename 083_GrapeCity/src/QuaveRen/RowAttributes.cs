@@ -84,7 +84,11 @@ namespace GrapeCity.QuaveRen
 			{
 				if (height != value)
 				{
+					if (height != null)
+						height.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					height = value;
+					if (height != null)
+						height.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if (PropertyChanged != null)
 						PropertyChanged(this, new PropertyChangedEventArgs("Height"));
 				}
@@ -218,13 +222,13 @@ namespace GrapeCity.QuaveRen
 
 		public RowAttributes Clone()
 		{
-			// The constructor has already hooked a new height, but the cloned height replaces it
-			// without the handler, so its changes are not passed on.
+			// The cloned border and height go through the setters, so the handler moves to them
+			// and their changes are passed on.
 			RowAttributes obj =  new RowAttributes();
 			if (border != null)
-				obj.border = border.Clone();
+				obj.Border = border.Clone();
 			if (height != null)
-				obj.height = height.Clone();
+				obj.Height = height.Clone();
 			obj.foreColor = foreColor;
 			obj.backColor = backColor;
 			obj.font = font;

@@ -125,11 +125,15 @@ namespace GrapeCity.QuaveRen.Document.Section
 			}
 			set
             {
-				// Replacing the unit raises a change, but the new unit's own edits are not
-				// forwarded. Only the instance hooked in the constructor is.
+				// Replacing the unit raises a change, and the handler moves from the old unit to
+				// the new one, so the new unit's own edits are forwarded.
 				if ( height != value )
 				{
+					if ( height != null )
+						height.PropertyChanged -= new PropertyChangedEventHandler( OnPropertyChanged );
 					height = value;
+					if ( height != null )
+						height.PropertyChanged += new PropertyChangedEventHandler( OnPropertyChanged );
 					if ( PropertyChanged != null )
 					{
 						PropertyChanged(this, new PropertyChangedEventArgs("Height") );		
@@ -315,11 +319,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				// Border and height are copied so that the two objects can be edited apart. The
 				// font is still shared.
-				a.border = border.Clone();
+				a.Border = border.Clone();
 			}
 			if ( height != null )
 			{
-				a.height = height.Clone();
+				a.Height = height.Clone();
 			}
 			a.foreColor = foreColor;
 			a.backColor = backColor;

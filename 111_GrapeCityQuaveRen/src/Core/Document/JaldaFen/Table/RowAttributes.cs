@@ -49,7 +49,7 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 		public RowAttributes()
 		{
 			// Goes through the getter, so height is created here and the handler attaches to that
-			// instance. A later Height setter does not move the handler to the new object.
+			// instance. A later Height setter moves the handler to the new object.
 			Height.PropertyChanged += OnPropertyChanged;
 		}
 
@@ -123,7 +123,11 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			{
 				if(height != value)
 				{
+					if(height != null)
+						height.PropertyChanged -= OnPropertyChanged;
 					height = value;
+					if(height != null)
+						height.PropertyChanged += OnPropertyChanged;
 
 					if(PropertyChanged != null)
 					{
@@ -281,13 +285,13 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 		public RowAttributes Clone()
 		{
 			// Border and height are deep-copied, but the font object stays shared. The copy's
-			// border has no change handler attached.
+			// border and height get the copy's change handler.
 			RowAttributes c = new RowAttributes();
 			if (this.border != null)
-				c.border = this.border.Clone() ;
+				c.Border = this.border.Clone() ;
 
 			if(this.height != null)
-				c.height = this.height.Clone( );
+				c.Height = this.height.Clone( );
 
 			c.foreColor = this.foreColor;
 			c.backColor = this.backColor ;

@@ -78,15 +78,17 @@ public class RowAttributes: IDisposable
          }
       return m_height;
       }
-      // Setting the same instance again does nothing. The new unit does not get the
-      // Height_PropertyChanged handler, and the old one keeps it.
+      // Setting the same instance again does nothing. The Height_PropertyChanged handler
+      // moves from the old unit to the new one.
       set
 		{
 		NumericUnit oldvalue = m_height;
 		NumericUnit newvalue = value;
 		if ( ( object )oldvalue == ( object )newvalue ) return;
 
+		if ( oldvalue != null ) oldvalue.propertyChanged -= new PropertyChangedEventHandler( Height_PropertyChanged );
 		m_height = value;
+		if ( m_height != null ) m_height.propertyChanged += new PropertyChangedEventHandler( Height_PropertyChanged );
 
 		if ( attributesChanged != null )
 			{
@@ -244,8 +246,8 @@ public class RowAttributes: IDisposable
    public RowAttributes Clone()
       {
       RowAttributes attr = new RowAttributes();
-      if ( m_border != null ) attr.m_border = m_border.Clone();
-      if( m_height != null ) attr.m_height = m_height.Clone();
+      if ( m_border != null ) attr.Border = m_border.Clone();
+      if( m_height != null ) attr.Height = m_height.Clone();
       attr.m_foreColor = m_foreColor;
       attr.m_backColor = m_backColor;
       attr.m_font      = m_font;
