@@ -146,7 +146,11 @@ namespace GrapeCity.QuaveRen
 			{
 				if( cellSpacing != value )
 				{
+					if( cellSpacing != null )
+						cellSpacing.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					cellSpacing = value;
+					if( cellSpacing != null )
+						cellSpacing.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if( this.PropertyChanged != null )
 						this.PropertyChanged( this, new PropertyChangedEventArgs( "CellSpacing" ) );
 				}
@@ -163,7 +167,11 @@ namespace GrapeCity.QuaveRen
 			{
 				if( cellPadding != value )
 				{
+					if( cellPadding != null )
+						cellPadding.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					cellPadding = value;
+					if( cellPadding != null )
+						cellPadding.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if( this.PropertyChanged != null )
 						this.PropertyChanged( this, new PropertyChangedEventArgs( "CellPadding" ) );
 				}
@@ -242,7 +250,11 @@ namespace GrapeCity.QuaveRen
 			{
 				if( width!= value )
 				{
+					if( width != null )
+						width.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					width = value;
+					if( width != null )
+						width.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if( this.PropertyChanged != null )
 						this.PropertyChanged( this, new PropertyChangedEventArgs( "Width" ) );
 				}
@@ -259,7 +271,11 @@ namespace GrapeCity.QuaveRen
 			{
 				if( height != value )
 				{
+					if( height != null )
+						height.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					height = value;
+					if( height != null )
+						height.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if( this.PropertyChanged != null )
 						this.PropertyChanged( this, new PropertyChangedEventArgs( "Height" ) );
 				}

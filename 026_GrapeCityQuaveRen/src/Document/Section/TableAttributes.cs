@@ -120,7 +120,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if (cellSpacing != value)
 				{
+					if (cellSpacing != null)
+						cellSpacing.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					cellSpacing = value;
+					if (cellSpacing != null)
+						cellSpacing.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if (PropertyChanged != null) PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("CellSpacing"));
 				}
 			}
@@ -133,7 +137,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if (cellPadding != value)
 				{
+					if (cellPadding != null)
+						cellPadding.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					cellPadding = value;
+					if (cellPadding != null)
+						cellPadding.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if (PropertyChanged != null) PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("CellPadding"));
 				}
 			}
@@ -197,7 +205,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if (width != value)
 				{
+					if (width != null)
+						width.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					width = value;
+					if (width != null)
+						width.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if (PropertyChanged != null) PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Width"));
 				}
 			}
@@ -213,7 +225,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if (height != value)
 				{
+					if (height != null)
+						height.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					height = value;
+					if (height != null)
+						height.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if (PropertyChanged != null) PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Height"));
 				}
 			}

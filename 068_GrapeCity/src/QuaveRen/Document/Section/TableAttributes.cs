@@ -145,7 +145,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if(cellSpacing != value)
 				{
+					if (cellSpacing != null)
+						cellSpacing.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					cellSpacing = value;
+					if (cellSpacing != null)
+						cellSpacing.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if(PropertyChanged != null)
 						PropertyChanged(this, new PropertyChangedEventArgs("CellSpacing"));
 				}
@@ -159,7 +163,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if(cellPadding != value)
 				{
+					if (cellPadding != null)
+						cellPadding.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					cellPadding = value;
+					if (cellPadding != null)
+						cellPadding.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if(PropertyChanged != null)
 						PropertyChanged(this, new PropertyChangedEventArgs("CellPadding"));
 				}
@@ -227,7 +235,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if(width != value)
 				{
+					if (width != null)
+						width.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					width = value;
+					if (width != null)
+						width.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if(PropertyChanged != null)
 						PropertyChanged(this, new PropertyChangedEventArgs("Width"));
 				}
@@ -241,7 +253,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if(height != value)
 				{
+					if (height != null)
+						height.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					height = value;
+					if (height != null)
+						height.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if(PropertyChanged != null)
 						PropertyChanged(this, new PropertyChangedEventArgs("Height"));
 				}

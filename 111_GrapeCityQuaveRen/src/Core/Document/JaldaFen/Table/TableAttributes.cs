@@ -141,11 +141,15 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
             get { return cellSpacing; }
 			set
 			{
-				// Replacing the Spacing instance does not move the OnPropertyChanged subscription,
-				// so edits to the new instance are not forwarded; the old one stays subscribed.
+				// Replacing the Spacing instance moves the OnPropertyChanged subscription to the
+				// new instance.
 				if (cellSpacing != value)
 				{
+					if (cellSpacing != null)
+						cellSpacing.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					cellSpacing = value;	
+					if (cellSpacing != null)
+						cellSpacing.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if	(PropertyChanged != null)	
 						PropertyChanged(this, new PropertyChangedEventArgs("CellSpacing"));	
 				}
@@ -163,7 +167,11 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			{
 				if (cellPadding != value)
 				{	
+					if (cellPadding != null)
+						cellPadding.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					cellPadding = value;
+					if (cellPadding != null)
+						cellPadding.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if (PropertyChanged != null) 
 						PropertyChanged(this, new PropertyChangedEventArgs("CellPadding"));	
 				}
@@ -245,7 +253,11 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			{ 
 				if (width != value) 
 				{ 
+					if (width != null)
+						width.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					width = value; 
+					if (width != null)
+						width.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if (PropertyChanged != null) 
 						PropertyChanged(this, new PropertyChangedEventArgs("Width"));	
 				} 
@@ -296,7 +308,11 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			{ 
 				if (height != value)
 				{
+					if (height != null)
+						height.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					height = value; 
+					if (height != null)
+						height.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if (PropertyChanged != null)
 						PropertyChanged(this, new PropertyChangedEventArgs("Height"));
 				} 

@@ -29,7 +29,7 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 		internal TableAttributes(BaseTable table)
 		{
 			// Only this constructor subscribes to the child objects. With the parameterless
-			// constructor, changes inside spacing, padding, width and height are never passed on.
+			// constructor, changes inside the initial spacing, padding, width and height are never passed on.
 			this.table = table;
 
 			cellSpacing.PropertyChanged +=new PropertyChangedEventHandler(TableAttributesPropertyChanged);
@@ -168,12 +168,14 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			get{return cellSpacing;}
 			set
 			{
-				// Assigning a new Spacing does not move the subscription made in the constructor.
-				// Changes inside the new object are not forwarded, while the replaced object still
-				// forwards them.
+				// Assigning a new Spacing moves the handler from the replaced object to the new one.
 				if (cellSpacing != value)
 				{
+					if (cellSpacing != null)
+						cellSpacing.PropertyChanged -= new PropertyChangedEventHandler(TableAttributesPropertyChanged);
 					cellSpacing = value;
+					if (cellSpacing != null)
+						cellSpacing.PropertyChanged += new PropertyChangedEventHandler(TableAttributesPropertyChanged);
 					if(PropertyChangedHandler!=null) 
 						PropertyChangedHandler(this,new System.ComponentModel.PropertyChangedEventArgs("CellSpacing"));
 				}
@@ -190,7 +192,11 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			{
 				if (cellPadding != value)
 				{
+					if (cellPadding != null)
+						cellPadding.PropertyChanged -= new PropertyChangedEventHandler(TableAttributesPropertyChanged);
 					cellPadding = value;
+					if (cellPadding != null)
+						cellPadding.PropertyChanged += new PropertyChangedEventHandler(TableAttributesPropertyChanged);
 					if(PropertyChangedHandler!=null) 
 						PropertyChangedHandler(this,new System.ComponentModel.PropertyChangedEventArgs("CellPadding"));
 				}
@@ -273,7 +279,11 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			{
 				if (width != value)
 				{
+					if (width != null)
+						width.propertyChanged -= new PropertyChangedEventHandler(TableAttributesPropertyChanged);
 					width = value;
+					if (width != null)
+						width.propertyChanged += new PropertyChangedEventHandler(TableAttributesPropertyChanged);
 					if(PropertyChangedHandler!=null) 
 						PropertyChangedHandler(this,new System.ComponentModel.PropertyChangedEventArgs("Width"));
 				}
@@ -290,7 +300,11 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			{
 				if (height != value)
 				{
+					if (height != null)
+						height.propertyChanged -= new PropertyChangedEventHandler(TableAttributesPropertyChanged);
 					height = value;
+					if (height != null)
+						height.propertyChanged += new PropertyChangedEventHandler(TableAttributesPropertyChanged);
 					if (PropertyChangedHandler != null)
 						PropertyChangedHandler(this, new PropertyChangedEventArgs("Height"));
 				}
