@@ -418,6 +418,7 @@ namespace GrapeCity.QuaveRen
 			if (this.border != null)
 			{
 				attr.border = new Border();
+				attr.border.PropertyChanged += new PropertyChangedEventHandler(attr.OnPropertyChanged);
 				this.border.CopyTo(attr.border);
 			}
 			attr.colSpan = colSpan;

@@ -451,6 +451,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 			if (border != null)
 			{
 				attrib.border = new Border();
+				attrib.border.PropertyChanged += new PropertyChangedEventHandler(attrib.OnPropertyChanged);
 				border.CopyTo(attrib.border);
 			}
 			attrib.colSpan = colSpan;

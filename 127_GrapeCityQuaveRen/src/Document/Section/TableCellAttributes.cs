@@ -409,6 +409,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 			if (this.border != null)
 			{
 				cloned.border = new Border();
+				cloned.border.PropertyChanged += new PropertyChangedEventHandler(cloned.OnPropertyChanged);
 				// The clone gets its own Border, width, height and Font, so changing or disposing
 				// one copy does not affect the other.
 				this.border.CopyTo(cloned.border);

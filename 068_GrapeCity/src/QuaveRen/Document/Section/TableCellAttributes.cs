@@ -486,6 +486,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 			if (border != null)
 			{
 				clone.border = new Border();
+				clone.border.PropertyChanged += clone.OnPropertyChanged;
 				border.CopyTo(clone.border);
 			}
 			clone.colSpan = colSpan;

@@ -496,6 +496,7 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
             if (border != null)
             {
                 attrs.border = new Border();
+                attrs.border.PropertyChanged += new PropertyChangedEventHandler(attrs.OnPropertyChanged);
                 border.CopyTo(attrs.border);
             }
 

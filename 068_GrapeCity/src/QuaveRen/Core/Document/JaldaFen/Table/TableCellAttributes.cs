@@ -364,6 +364,7 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			if (_border != null)
 			{
 				cellAttributesNew._border = new Border();
+				cellAttributesNew._border.PropertyChanged += new PropertyChangedEventHandler(cellAttributesNew.HandlePropertyChanged);
 				Border.CopyTo(cellAttributesNew._border);
 			}
 			cellAttributesNew.colSpan = this.colSpan;
