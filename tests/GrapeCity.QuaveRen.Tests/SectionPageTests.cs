@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.IO;
+using GrapeCity.QuaveRen.Document;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Document.Section.Annotations;
 using Xunit;
@@ -101,6 +102,27 @@ namespace GrapeCity.QuaveRen.Tests
 						}
 					// The default red line, about 3 pixels thick, across the middle of the annotation.
 					Assert.True(red > 700, red.ToString());
+				}
+			}
+		}
+
+		[Fact]
+		public void PageBookmarkedBeforeItJoinsADocumentKeepsTheBookmark()
+		{
+			using (var stream = new MemoryStream())
+			{
+				using (var document = new SectionDocument())
+				{
+					var page = MakePage();
+					page.AddBookmark("Quarterly sales", 1f);
+					document.Pages.Add(page);
+					document.Save(stream);
+				}
+				stream.Position = 0;
+				using (var loaded = new SectionDocument())
+				{
+					loaded.Load(stream);
+					Assert.Equal(1, loaded.Pages[0].Bookmarks.Count);
 				}
 			}
 		}

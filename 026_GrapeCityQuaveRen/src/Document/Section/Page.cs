@@ -648,6 +648,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 		internal RectangleF CalculateBounds()
 		{
 			RectangleF rect = RectangleF.Empty;
+			bool hasBounds = false;
 			foreach(CanvasItem item in _canvasItems)
 			{
 				RectangleF itemBounds;
@@ -692,24 +693,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 					default:
 						continue;
 				}
-				// Left and top only ever move to larger item coordinates. Right and bottom are
-				// grown from the current left and top.
-				if(rect.X < itemBounds.X)
-				{
-					rect.X = itemBounds.X;
-				}
-				if(rect.Y < itemBounds.Y)
-				{
-					rect.Y = itemBounds.Y;
-				}
-				if(rect.Right < itemBounds.Right)
-				{
-					rect.Width = itemBounds.Right - rect.Left;
-				}
-				if(rect.Bottom < itemBounds.Bottom)
-				{
-					rect.Height = itemBounds.Bottom - rect.Top;
-				}
+				// Bounds start from the first item found and grow to enclose every later item.
+				rect = hasBounds ? RectangleF.Union(rect, itemBounds) : itemBounds;
+				hasBounds = true;
 			}
 			return rect;
 		}
@@ -1249,8 +1235,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 		{
 			Bookmark theBookmark = new Bookmark(strBookmark, offset);
 			int bookmarkIndex = _bookmarks.Add(theBookmark);
-			// This throws when the page is not in a collection, since _pages is then null.
-			_pages.TriggerBookmarkEvent(this);
+			// A page that is not in a collection has no _pages to notify.
+			_pages?.TriggerBookmarkEvent(this);
 			return bookmarkIndex;
 		}
 

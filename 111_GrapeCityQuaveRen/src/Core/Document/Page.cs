@@ -592,12 +592,12 @@ namespace GrapeCity.QuaveRen.Core.Document
         #endregion
 
         /// <summary>
-        /// The result grows from an empty rectangle at the origin, so X and Y only increase; the
-        /// union is not a true minimum bounds.
+        /// The result starts from the first item found and grows to enclose every later item.
         /// </summary>
         internal RectangleF CalculateBounds()
         {
             RectangleF empty = RectangleF.Empty;
+            bool hasBounds = false;
             foreach (CanvasItem canvasItem in _canvasItems!)
             {
                 RectangleF rectangleF;
@@ -642,14 +642,8 @@ namespace GrapeCity.QuaveRen.Core.Document
                     default:
                         continue;
                 }
-                if (empty.X < rectangleF.X)
-                    empty.X = rectangleF.X;
-                if (empty.Y < rectangleF.Y)
-                    empty.Y = rectangleF.Y;
-                if (empty.Right < rectangleF.Right)
-                    empty.Width = rectangleF.Right - empty.Left;
-                if (empty.Bottom < rectangleF.Bottom)
-                    empty.Height = rectangleF.Bottom - empty.Top;
+                empty = hasBounds ? RectangleF.Union(empty, rectangleF) : rectangleF;
+                hasBounds = true;
             }
             return empty;
         }
@@ -1028,7 +1022,7 @@ namespace GrapeCity.QuaveRen.Core.Document
         {
             Bookmark theBookmark = new Bookmark(strBookmark, offset);
             var i = _bookmarks.Add(theBookmark);
-            PagesInternal.TriggerBookmarkEvent(this);
+            PagesInternal?.TriggerBookmarkEvent(this);
             return i;
         }
         /// <summary>

@@ -644,6 +644,7 @@ namespace GrapeCity.QuaveRen.Core.Document
     internal RectangleF CalculateBounds()
     {
       RectangleF pageBounds = RectangleF.Empty;
+      bool hasBounds = false;
       foreach (CanvasItem ci in _canvasItems)
       {
         RectangleF bounds;
@@ -687,16 +688,9 @@ namespace GrapeCity.QuaveRen.Core.Document
             break;
           default: continue;
         }
-        // Bounds begin at an empty rectangle at the origin, and the left and top edges only move
-        // outward to the largest X and Y found.
-        if (pageBounds.X < bounds.X)
-          pageBounds.X = bounds.X;
-        if (pageBounds.Y < bounds.Y)
-          pageBounds.Y = bounds.Y;
-        if (pageBounds.Right < bounds.Right)
-          pageBounds.Width = bounds.Right - pageBounds.Left;
-        if (pageBounds.Bottom < bounds.Bottom)
-          pageBounds.Height = bounds.Bottom - pageBounds.Top;
+        // Bounds start from the first item found and grow to enclose every later item.
+        pageBounds = hasBounds ? RectangleF.Union(pageBounds, bounds) : bounds;
+        hasBounds = true;
       }
       return pageBounds;
     }
@@ -1056,7 +1050,7 @@ namespace GrapeCity.QuaveRen.Core.Document
       Bookmark newBookmark = new Bookmark(strBookmark, offset);
       int retval = _bookmarks.Add(newBookmark);
 
-      PagesInternal.TriggerBookmarkEvent(this);
+      PagesInternal?.TriggerBookmarkEvent(this);
 
       return retval;
     }
