@@ -44,6 +44,29 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void DocumentWithoutPagesLoadsFromItsAddress()
+		{
+			var file = Path.Combine(Path.GetTempPath(), "quaveren-empty-" + Guid.NewGuid().ToString("N") + ".rdf");
+			try
+			{
+				using (var document = new SectionDocument("empty"))
+					document.Save(file);
+				using (var loaded = new SectionDocument())
+				using (var completed = new System.Threading.ManualResetEventSlim())
+				{
+					loaded.LoadCompleted += (sender, e) => completed.Set();
+					loaded.LoadUrl = new Uri(file).AbsoluteUri;
+					Assert.True(completed.Wait(TimeSpan.FromSeconds(10)), "load completed");
+					Assert.Equal(0, loaded.Pages.Count);
+				}
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
+		[Fact]
 		public void StreamThatIsNoRdfIsRefused()
 		{
 			using (var stream = new MemoryStream(new byte[64]))

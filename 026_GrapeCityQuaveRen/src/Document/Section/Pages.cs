@@ -345,7 +345,9 @@ namespace GrapeCity.QuaveRen.Document.Section
                             theLoadState = AsynchronousLoadStates.PagesFontPool;
                             break;
                         case AsynchronousLoadStates.PagesFontPool:
-                            Fonts.Load(reader);
+                            // Save writes no fonts and no pages when the page count is zero.
+                            if (_asyncPagesCount != 0)
+                                Fonts.Load(reader);
                             theLoadState = AsynchronousLoadStates.PagesPassword;
                             break;
                         case AsynchronousLoadStates.PagesPassword:
@@ -375,7 +377,7 @@ namespace GrapeCity.QuaveRen.Document.Section
                                         throw new ApplicationException(GrapeCity.QuaveRen.Document.Section.Resources.ErrorPasswordsDoNotMatch);
                                 }
                             }
-                            theLoadState = AsynchronousLoadStates.PageSize;
+                            theLoadState = _asyncPagesCount != 0 ? AsynchronousLoadStates.PageSize : AsynchronousLoadStates.TocFlag;
                             break;
                         case AsynchronousLoadStates.PageSize:
                             if ((reader.BaseStream.Length - reader.BaseStream.Position) < 4 && !finished)

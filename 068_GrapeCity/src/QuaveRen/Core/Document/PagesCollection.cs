@@ -505,7 +505,10 @@ namespace GrapeCity.QuaveRen.Core.Document
                                 theLoadState = ItemState.ReadFonts;
                                 break;
                             case ItemState.ReadFonts: ////////////////////////// ReadFonts
-                                this.Fonts.ReadFonts(reader);
+                                if (this._asyncPagesCount != 0) // If page count is zero then do not read fonts
+                                {
+                                    this.Fonts.ReadFonts(reader);
+                                }
                                 theLoadState = ItemState.ReadPassword;
                                 break;
                             case ItemState.ReadPassword: ////////////////////////// ReadPassword
@@ -535,7 +538,7 @@ namespace GrapeCity.QuaveRen.Core.Document
                                         throw new ApplicationException(GrapeCity.QuaveRen.Core.Document.Resources.PasswordsDoNotMatch);
                                     }
                                 }
-                                theLoadState = ItemState.ReadPageSize;
+                                theLoadState = this._asyncPagesCount != 0 ? ItemState.ReadPageSize : ItemState.ReadTocFlag;
                                 break;
                             case ItemState.ReadPageSize:
                                 if ((reader.BaseStream.Length - reader.BaseStream.Position) < 4 && !finished)
