@@ -137,9 +137,12 @@ namespace GrapeCity.QuaveRen.Document.Section.ResourceStorage
         /// </summary>
         public void Remove(TKey key)
         {
-            if (_id2PosHash.ContainsKey(key))
+            lock (__readWriteLock)
             {
-                _id2PosHash.Remove(key);
+                if (_id2PosHash.ContainsKey(key))
+                {
+                    _id2PosHash.Remove(key);
+                }
             }
         }
 
@@ -160,9 +163,8 @@ namespace GrapeCity.QuaveRen.Document.Section.ResourceStorage
                     return 0;
                 }
 
-                // Seeking to the end returns the file length. This also moves the shared position,
-                // outside the lock.
-                return _stream.Seek(0, SeekOrigin.End);
+                // Length returns the file length without moving the shared position.
+                return _stream.Length;
             }
         }
 
