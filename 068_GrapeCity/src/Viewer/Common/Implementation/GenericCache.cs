@@ -106,9 +106,12 @@ namespace GrapeCity.Viewer.Common.Implementation
 
         public void Clear()
         {
-            // Clear takes no lock and raises no PurgeItem events, unlike PurgeAll.
-            _store.Clear();
-            _spaceUsed = 0;
+            // Clear takes the write lock and raises no PurgeItem events, unlike PurgeAll.
+            using (this.WithWriteLock())
+            {
+                _store.Clear();
+                _spaceUsed = 0;
+            }
         }
 
         private void RemoveItem(TKey k, bool purging)

@@ -156,8 +156,11 @@ namespace GrapeCity.Viewer.Common.Implementation
         /// </summary>
         public void Clear()
         {
-            _store.Clear();
-            _spaceUsed = 0;
+            using (WithWriteLock())
+            {
+                _store.Clear();
+                _spaceUsed = 0;
+            }
         }
 
         private void RemoveItem(TKey k, bool purging)

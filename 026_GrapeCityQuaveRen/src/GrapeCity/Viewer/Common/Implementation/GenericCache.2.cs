@@ -183,10 +183,13 @@ namespace GrapeCity.Viewer.Common.Implementation
         /// </summary>
         public void Clear()
         {
-            // This bypasses the lock and raises no PurgeItem events; use PurgeAll when handlers
+            // This takes the write lock and raises no PurgeItem events; use PurgeAll when handlers
             // must see each evicted node.
-            _store.Clear();
-            _spaceUsed = 0;
+            using (WithWriteLock())
+            {
+                _store.Clear();
+                _spaceUsed = 0;
+            }
         }
 
         private void RemoveItem(TKey k, bool purging)

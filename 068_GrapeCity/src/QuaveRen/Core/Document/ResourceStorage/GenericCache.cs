@@ -239,10 +239,13 @@ namespace GrapeCity.QuaveRen.Document.Section.ResourceStorage
 
     public void Clear()
     {
-      // Takes no lock, unlike the other mutating members.
-      _store.Clear();
+      // Takes the write lock, like the other mutating members.
+      using (WithWriteLock())
+      {
+        _store.Clear();
 
-      _cachePolicy.Clear();
+        _cachePolicy.Clear();
+      }
     }
 
     private void RemoveItem(TKey k, bool purging)
