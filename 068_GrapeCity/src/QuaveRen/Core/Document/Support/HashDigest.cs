@@ -584,7 +584,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Support
 
 			// Full 64-byte reads are hashed at once. The first shorter read, which may be 0 at end
 			// of stream, is left in buffer for padding.
-			while ((bytesCopied = inputStream.Read(buffer, 0, 64)) == 64)
+			while ((bytesCopied = ReadBlock(inputStream, buffer)) == 64)
 			{
 				context = func(context, buffer);
 				unchecked
@@ -601,6 +601,18 @@ namespace GrapeCity.QuaveRen.Core.Document.Support
 			}
 
 			return ProcessFinalBlock(context, bytesCopied, buffer, (ulong)totalBytesCopied, func);
+		}
+
+		/// <summary>
+		/// Reads until the 64-byte buffer is full or the stream ends, and returns the byte count.
+		/// </summary>
+		private static int ReadBlock(Stream inputStream, byte[] buffer)
+		{
+			int total = 0;
+			int read;
+			while (total < 64 && (read = inputStream.Read(buffer, total, 64 - total)) > 0)
+				total += read;
+			return total;
 		}
 
 		/// <summary>
