@@ -235,6 +235,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 				{
 					theState.DownloadError(theState, new UrlErrorEventArgs(e));
 				}
+				theState.m_theFinishedEvent.Set();
 			}
 		}
 
@@ -281,7 +282,25 @@ namespace GrapeCity.QuaveRen.Document.Section
 				{
 					theState.DownloadError(theState, new UrlErrorEventArgs(e));
 				}
+				theState.Release();
 			}
+			catch (IOException)
+			{
+				theState.Release();
+			}
+			catch (ObjectDisposedException)
+			{
+				theState.Release();
+			}
+		}
+
+		private void Release()
+		{
+			if (m_theResponseStream != null)
+				m_theResponseStream.Close();
+			if (m_theResponse != null)
+				m_theResponse.Close();
+			m_theFinishedEvent.Set();
 		}
 
 		private WebRequest m_theRequest;

@@ -190,6 +190,7 @@ namespace GrapeCity.QuaveRen.Core.Document.CanvasSerialization
 				{
 					localThis._downloadError(localThis, new UrlErrorEventArgs(e));
 				}
+				localThis._done.Set();
 			}
 		}
 
@@ -229,8 +230,7 @@ namespace GrapeCity.QuaveRen.Core.Document.CanvasSerialization
 						localThis._dataAvailable(localThis, new StreamCompletedEventArgs(localThis._data, true));
 					}
 					localThis._responseStream.Close();
-					// Wait returns here on normal completion; on a WebException the event is never
-					// set, so Wait only returns if Abort is called.
+					// Wait returns here on normal completion; on an error Release sets the event.
 					localThis._done.Set();
 					localThis._response = null;
 					localThis._responseStream = null;
@@ -243,7 +243,25 @@ namespace GrapeCity.QuaveRen.Core.Document.CanvasSerialization
 				{
 					localThis._downloadError(localThis, new UrlErrorEventArgs(e));
 				}
+				localThis.Release();
 			}
+			catch (IOException)
+			{
+				localThis.Release();
+			}
+			catch (ObjectDisposedException)
+			{
+				localThis.Release();
+			}
+		}
+
+		private void Release()
+		{
+			if (_responseStream != null)
+				_responseStream.Close();
+			if (_response != null)
+				_response.Close();
+			_done.Set();
 		}
 
     #endregion Others 

@@ -105,6 +105,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Support
 			{
 				if ( streamer.ErrorOccurred != null )
 					streamer.ErrorOccurred( streamer, new UrlErrorEventArgs( ew ) );
+				streamer.mre.Set();
 			}
 		}
 		private static void ReadCallback( IAsyncResult asynchronousResult )
@@ -147,7 +148,25 @@ namespace GrapeCity.QuaveRen.Core.Document.Support
 			{
 				if ( streamer.ErrorOccurred != null )
 					streamer.ErrorOccurred( streamer, new UrlErrorEventArgs( ew ) );
+				streamer.Release();
 			}
+			catch ( IOException )
+			{
+				streamer.Release();
+			}
+			catch ( ObjectDisposedException )
+			{
+				streamer.Release();
+			}
+		}
+
+		private void Release()
+		{
+			if ( this.stream != null )
+				this.stream.Close();
+			if ( this.response != null )
+				this.response.Close();
+			this.mre.Set();
 		}
 	}
 }
