@@ -1054,9 +1054,11 @@ namespace GrapeCity.QuaveRen.Document.Section
         {
             base.OnFetchItem(key, out value);
             WeakReference wr;
-            if (_alivePages.TryGetValue(key, out wr) && wr.IsAlive)
+            // The target is read once, so a collection between a check and the read cannot
+            // give null.
+            if (_alivePages.TryGetValue(key, out wr) && wr.Target is Page alive)
             {
-                value = (Page) wr.Target;
+                value = alive;
                 return;
             }
             if (_diskCache == null)

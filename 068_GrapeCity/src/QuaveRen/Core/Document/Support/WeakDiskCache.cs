@@ -101,9 +101,9 @@ namespace GrapeCity.QuaveRen.Core.Document.Support
 			if (_weakReferences.TryGetValue(key, out WeakReference weakReference))
 			{
 				// A collected target falls through to the disk read.
-				if (weakReference.IsAlive)
+				if (weakReference.Target is T target)
 				{
-					value = (T)weakReference.Target;
+					value = target;
 					return;
 				}
 			}
