@@ -127,10 +127,9 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 		public RectangleF ClipBounds => RectangleF.Empty;
 		public void IntersectClip(RectangleF rect) => _canvas.IntersectClip(Scale(rect));
 		/// <summary>
-		/// The clip uses the path's bounding rectangle, so the shape of the path does not limit the
-		/// clip.
+		/// The path is scaled as a whole, so the shape of the path limits the clip.
 		/// </summary>
-		public void IntersectClip(PathEx path) => _canvas.IntersectClip(Scale(path.GetBounds()));
+		public void IntersectClip(PathEx path) => _canvas.IntersectClip(Scale(path));
 
 		public void PushState() => _canvas.PushState();
 		public void PopState() => _canvas.PopState();

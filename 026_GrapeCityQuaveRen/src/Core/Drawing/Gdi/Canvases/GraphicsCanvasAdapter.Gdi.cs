@@ -179,9 +179,8 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gdi.Canvases
 
 		public void IntersectClip(PathEx path)
 		{
-			// Only the path's bounding box is used as the clip, so a non-rectangular path clips to
-			// its bounds.
-			_canvas.IntersectClip(_(path.GetBounds()));
+			// The path is scaled as a whole, so a non-rectangular path keeps its shape as the clip.
+			_canvas.IntersectClip(_(path));
 		}
 
 		public void PushState()

@@ -194,9 +194,8 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gdi.Adapters
 
         public void IntersectClip(PathEx path)
         {
-            // Only the bounding box of the path is used to clip, so a non-rectangular path clips
-            // to its enclosing rectangle.
-            _graphicsCanvas.IntersectClip(Scale(path.GetBounds()));
+            // The path is scaled as a whole, so a non-rectangular path keeps its shape as the clip.
+            _graphicsCanvas.IntersectClip(Scale(path));
         }
 
         public void PushState()
