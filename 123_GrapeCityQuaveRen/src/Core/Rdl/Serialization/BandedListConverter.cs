@@ -225,7 +225,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
       // Each group's data grouping becomes the parent of the next, so N groups produce a chain N
       // levels deep, with details added as the innermost level. For example, two groups give
       // Group1 > Group2 > Details.
-      foreach (var group in bandedList.Groups)
+      foreach (var group in bandedList.Groups ?? new Design.BandedListGroup[0])
       {
         dataGroupings = GetBandDataGrouingFrom(dataGroupings, group);
       }

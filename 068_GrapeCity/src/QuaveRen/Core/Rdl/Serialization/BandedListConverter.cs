@@ -241,7 +241,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             // Each group returns its child collection, so every later group nests inside the
             // previous one, e.g. groups A, B give A containing B containing the details.
             var groupings = data.DataRowGroupings;
-            foreach (var groupElement in bandedList.Groups)
+            foreach (var groupElement in bandedList.Groups ?? new BandedListGroup[0])
             {
                 groupings = groupings.AddBandedListGroup(groupElement);
             }
