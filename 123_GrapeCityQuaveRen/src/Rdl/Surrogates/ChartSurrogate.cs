@@ -842,7 +842,8 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
                 // This returns the reader to the element from any attribute before the inner loop
                 // reads the content.
                 reader.MoveToElement();
-                while (reader.Read())
+                var isEmptyProperty = reader.IsEmptyElement;
+                while (!isEmptyProperty && reader.Read())
                 {
                     xmlNodeType = reader.NodeType;
                     if (xmlNodeType != XmlNodeType.Element)

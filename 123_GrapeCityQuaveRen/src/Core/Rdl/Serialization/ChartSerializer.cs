@@ -802,7 +802,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 				}
 				// The last text node before </Property> wins. A property with no text keeps an
 				// empty-string value.
-				while (reader.Read())
+				bool isEmptyProperty = reader.IsEmptyElement;
+				while (!isEmptyProperty && reader.Read())
 				{
 					nodeType = reader.NodeType;
 					// This inner loop ends on any </Property> end tag. A nested Property element

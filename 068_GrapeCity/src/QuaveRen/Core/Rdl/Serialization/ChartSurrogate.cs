@@ -959,7 +959,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 						// loop reads the content.
 						reader.MoveToElement();
 					}
-					while (reader.Read())
+					var isEmptyProperty = reader.IsEmptyElement;
+					while (!isEmptyProperty && reader.Read())
 					{
 						if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == "Property")
 						{

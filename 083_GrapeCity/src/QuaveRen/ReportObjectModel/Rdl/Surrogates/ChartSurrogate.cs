@@ -1345,7 +1345,8 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
                             name = reader.GetAttribute("Name", Manager.GetNamespaceUri(NamespaceUriIdentifier.RdlExtension));
                             reader.MoveToElement();
                         }
-                        while (reader.Read())
+                        var isEmptyProperty = reader.IsEmptyElement;
+                        while (!isEmptyProperty && reader.Read())
                         {
                             if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == "Property")
                                 break;
