@@ -175,15 +175,16 @@ namespace GrapeCity.QuaveRen.Rdl.Json.Converters
 		/// </summary>
 		public ReportItemConverter()
 		{
-			_typeToName = new Dictionary<Type, TypeInfo>();
+			var typeToName = new Dictionary<Type, TypeInfo>();
 			foreach (var info in _nameToType)
 			{
 				var type = info.Value.WriteType;
-				if (!_typeToName.ContainsKey(type))
+				if (!typeToName.ContainsKey(type))
 				{
-					_typeToName.Add(type, info.Value);
+					typeToName.Add(type, info.Value);
 				}
 			}
+			_typeToName = typeToName;
 		}
 
 		/// <summary>

@@ -201,14 +201,15 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		/// </summary>
 		public ReportItemConverter()
 		{
-			_writingTypes = new Dictionary<Type, TypeInfo>();
+			var writingTypes = new Dictionary<Type, TypeInfo>();
 			foreach (var type in _readingTypes)
 			{
 				var newType = type.Value.WriteType;
-				if (_writingTypes.ContainsKey(newType))
+				if (writingTypes.ContainsKey(newType))
 					continue;
-				_writingTypes.Add(newType, type.Value);
+				writingTypes.Add(newType, type.Value);
 			}
+			_writingTypes = writingTypes;
 		}
 
 		public override ReportItem Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
