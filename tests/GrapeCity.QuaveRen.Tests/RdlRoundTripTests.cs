@@ -123,6 +123,18 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("N2", detail.Style.Format.ToString());
 		}
 
+		private const string BodyOnly = "<Report xmlns=\"http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition\"><Body><ReportItems>{0}</ReportItems><Height>1in</Height></Body><Width>6.5in</Width></Report>";
+
+		[Fact]
+		public void CustomItemKeepsAllItsUnknownElementsWhenSaved()
+		{
+			var report = Load(string.Format(BodyOnly, "<CustomReportItem Name=\"Gauge\"><Type>Gauge</Type><GaugeLabel>Speed</GaugeLabel><GaugeUnit>km/h</GaugeUnit></CustomReportItem>"));
+
+			var saved = Save(report);
+			Assert.Contains("Speed</GaugeLabel>", saved);
+			Assert.Contains("km/h</GaugeUnit>", saved);
+		}
+
 		[Theory]
 		[InlineData("<Document xmlns=\"http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition\" />", PersistenceException.ErrorCodes.UnrecognizedFileFormat)]
 		[InlineData("<Report><Width>1in</Width></Report>", PersistenceException.ErrorCodes.MissingNamespaceURI)]

@@ -119,6 +119,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                 itemCollection = (ReportItemCollection)this.Manager.Context.Pop();
             else
                 itemCollection = new ReportItemCollection();
+            if (reader.IsEmptyElement)
+                return null;
             while (reader.Read())
             {
                 string localName = reader.LocalName;
@@ -153,8 +155,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                 reader.Skip();
             }
             // Only the first item read is returned as the alternate item, even when several
-            // children were read.
-            return itemCollection[0];
+            // children were read; null is returned when none was read.
+            return itemCollection.Count > 0 ? itemCollection[0] : null;
         }
 
         private CustomData ReadCustomData(ReportXmlReader reader, CustomReportItem owner)
@@ -461,11 +463,12 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             // follows all modeled elements, whatever its position in the source.
             if (customReportItem.InnerXml != null && customReportItem.InnerXml.Length > 0)
             {
-                XmlTextReader innerXmlReader = new XmlTextReader(new StringReader(customReportItem.InnerXml));
+                XmlTextReader innerXmlReader = new XmlTextReader(customReportItem.InnerXml, XmlNodeType.Element, null);
                 // With no resolver, external references in the preserved markup are not fetched
                 // while it is replayed.
                 innerXmlReader.XmlResolver = null;
-                while (innerXmlReader.Read())
+                innerXmlReader.Read();
+                while (!innerXmlReader.EOF)
                     writer.WriteNode(innerXmlReader, true);
                 innerXmlReader.Close();
             }

@@ -103,6 +103,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 				_lItems = (ReportItemCollection)Manager2.Context.Pop();
 			else
 				_lItems = new ReportItemCollection();
+			if (reader.IsEmptyElement)
+				return null;
 
 			while (reader.Read())
 			{
@@ -125,14 +127,14 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 					case XmlNodeType.EndElement:
 						if ("AltReportItem" == localName)
 						{
-							return _lItems[0]; //the first one.
+							return _lItems.Count > 0 ? _lItems[0] : null; //the first one.
 						}
 						break;
 				}
 			}
 
-			// Throws if no item was read, because the collection is empty at index 0.
-			return _lItems[0];
+			// null is returned if no item was read.
+			return _lItems.Count > 0 ? _lItems[0] : null;
 		}
 
 		/// <summary>
@@ -460,11 +462,11 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			}
 			if (instance.InnerXml != null && instance.InnerXml.Length > 0)
 			{
-				System.Xml.XmlTextReader xReader = new System.Xml.XmlTextReader(new System.IO.StringReader(instance.InnerXml));
-				// WriteNode advances the reader itself, so the loop's Read steps over one node
-				// between copies; each top-level copied element is followed by whitespace or
-				// another sibling.
-				while (xReader.Read())
+				System.Xml.XmlTextReader xReader = new System.Xml.XmlTextReader(instance.InnerXml, XmlNodeType.Element, null);
+				// WriteNode advances the reader itself to the next sibling, so Read is called only
+				// once before the first copy.
+				xReader.Read();
+				while (!xReader.EOF)
 				{
 					writer.WriteNode(xReader, true);
 				}

@@ -129,6 +129,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			// untouched.
 			var reportItemCollection = count == 0 ? null : SurrogateContext.Context.Peek() as ReportItemCollection;
 			ReportItemCollection rics = reportItemCollection != null ? (ReportItemCollection)SurrogateContext.Context.Pop() : new ReportItemCollection();
+			if (reader.IsEmptyElement)
+				return null;
 
 			while (reader.Read())
 			{
@@ -165,8 +167,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			}
 
 			// Only the first item read is returned. If AltReportItem has no readable child,
-			// indexing an empty collection fails here.
-			return rics[0];
+			// null is returned.
+			return rics.Count > 0 ? rics[0] : null;
 		}
 
 		private CustomData ReadCustomData(XmlElementReader reader, CustomReportItem owner)
@@ -552,14 +554,15 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 
 			if (customReportItem.InnerXml != null && customReportItem.InnerXml.Length > 0)
 			{
-				var innerReader = new XmlTextReader(new StringReader(customReportItem.InnerXml));
+				var innerReader = new XmlTextReader(customReportItem.InnerXml, XmlNodeType.Element, null);
 				// With no resolver, external entities or DTDs in the stored XML are not fetched
 				// while it is replayed.
 				innerReader.XmlResolver = null;
 				// Each node copied from InnerXml goes out under the current element, after all the
 				// known elements. Unknown elements therefore move to the end when the file is
 				// saved.
-				while (innerReader.Read())
+				innerReader.Read();
+				while (!innerReader.EOF)
 					writer.WriteNode(innerReader, true);
 
 				innerReader.Close();
