@@ -22,7 +22,8 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
             {
                 if (reader.NodeType == XmlNodeType.Element)
                 {
-                    xtw.WriteNode(reader, true);
+                    while (reader.NodeType == XmlNodeType.Element)
+                        xtw.WriteNode(reader, true);
                     if (reader.NodeType == XmlNodeType.EndElement && ElementName == reader.LocalName)
                         break;
                 }

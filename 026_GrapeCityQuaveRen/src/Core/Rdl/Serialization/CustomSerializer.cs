@@ -23,7 +23,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			{
 				if (reader.NodeType == XmlNodeType.Element)
 				{
-					tw.WriteNode(reader, true);
+					while (reader.NodeType == XmlNodeType.Element)
+						tw.WriteNode(reader, true);
 					// WriteNode leaves the reader on the node after the copied subtree, which can
 					// already be the closing Custom tag, so it is checked here too.
 					if (reader.NodeType == XmlNodeType.EndElement && ElementName == reader.LocalName)

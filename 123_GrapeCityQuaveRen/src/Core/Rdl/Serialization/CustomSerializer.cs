@@ -30,9 +30,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 				}
 				else
 				{
-					// WriteNode leaves the reader after the copied element, so the following Read
-					// can step over a directly adjacent sibling element.
-					xWriter.WriteNode(reader, true);
+					// WriteNode leaves the reader after the copied element, so a directly adjacent
+					// sibling element is copied here too, before the following Read.
+					while (reader.NodeType == System.Xml.XmlNodeType.Element)
+						xWriter.WriteNode(reader, true);
 					if (reader.NodeType == System.Xml.XmlNodeType.EndElement && ElementName == reader.LocalName)
 					{
 						break;

@@ -23,7 +23,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 				{
 					// WriteNode copies the whole child subtree and leaves the reader past it, so
 					// the next test sees whatever follows that child.
-					xw.WriteNode(reader, true);
+					while (reader.NodeType == System.Xml.XmlNodeType.Element)
+						xw.WriteNode(reader, true);
 					if (reader.NodeType == XmlNodeType.EndElement && ElementName == reader.LocalName)
 						break;
 				}

@@ -35,7 +35,8 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
                 if (reader.NodeType == XmlNodeType.Element)
                 {
                     //Process the XML stream for each element.
-                    xw.WriteNode(reader, true);
+                    while (reader.NodeType == XmlNodeType.Element)
+                        xw.WriteNode(reader, true);
                     if (reader.NodeType == XmlNodeType.EndElement && ElementName == reader.LocalName)
                     {
                         break;
