@@ -72,13 +72,13 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 		protected override void WriteElement(XmlWriter writer, DefaultValue defaultValue)
 		{
 			// Nothing is written when there are no values and the dataset reference has empty
-			// name, label and value fields. This check dereferences DataSetReference, so it must
-			// be non-null whenever Values is empty.
+			// name, label and value fields, or no dataset reference at all.
 			if (defaultValue.Values == null ||
 			    (defaultValue.Values.Count == 0 &&
-			     defaultValue.DataSetReference.DataSetName.Length == 0 &&
-			     defaultValue.DataSetReference.LabelField.Length == 0 &&
-			     defaultValue.DataSetReference.ValueField.Length == 0))
+			     (defaultValue.DataSetReference == null ||
+			      defaultValue.DataSetReference.DataSetName.Length == 0 &&
+			      defaultValue.DataSetReference.LabelField.Length == 0 &&
+			      defaultValue.DataSetReference.ValueField.Length == 0)))
 				return;
 			writer.WriteStartElement(ElementName);
 			if (defaultValue.DataSetReference != null)

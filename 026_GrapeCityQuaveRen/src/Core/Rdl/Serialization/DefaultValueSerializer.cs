@@ -71,7 +71,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		{
 			// The && terms bind tighter than ||: the element is skipped when Values is null, or
 			// when there are no values and every DataSetReference field is empty.
-			if ( defaultValue.Values == null || defaultValue.Values.Count == 0 && defaultValue.DataSetReference.DataSetName.Length == 0 && defaultValue.DataSetReference.LabelField.Length == 0 && defaultValue.DataSetReference.ValueField.Length == 0 )
+			if ( defaultValue.Values == null || defaultValue.Values.Count == 0 && ( defaultValue.DataSetReference == null || defaultValue.DataSetReference.DataSetName.Length == 0 && defaultValue.DataSetReference.LabelField.Length == 0 && defaultValue.DataSetReference.ValueField.Length == 0 ) )
 			{
 				Manager.RegisterVerbose( "DefaultValues object passed in is either null or empty" );
 				return;

@@ -296,7 +296,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         {
             // Nothing is written when there are no values and the DataSetReference name, label
             // field and value field are all empty. A null Values collection also writes nothing.
-            if (b.Values == null || (((System.Collections.CollectionBase)(object)b.Values).Count == 0 && b.DataSetReference.DataSetName.Length == 0 && b.DataSetReference.LabelField.Length == 0 && b.DataSetReference.ValueField.Length == 0))
+            if (b.Values == null || (((System.Collections.CollectionBase)(object)b.Values).Count == 0 && (b.DataSetReference == null || (b.DataSetReference.DataSetName.Length == 0 && b.DataSetReference.LabelField.Length == 0 && b.DataSetReference.ValueField.Length == 0))))
             {
                 return;
             }

@@ -178,13 +178,14 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 
 		protected override void WriteDefaultValue(XmlWriter writer, DefaultValue defaultValue)
 		{
-			// DataSetReference is dereferenced without a null check whenever Values is non-null
-			// and empty, so it must exist in that case.
+			// A missing DataSetReference counts as empty whenever Values is non-null
+			// and empty.
 			if (defaultValue.Values == null
 				|| (defaultValue.Values.Count == 0
-					&& defaultValue.DataSetReference.DataSetName.Length == 0
+					&& (defaultValue.DataSetReference == null
+					|| (defaultValue.DataSetReference.DataSetName.Length == 0
 					&& defaultValue.DataSetReference.LabelField.Length == 0
-					&& defaultValue.DataSetReference.ValueField.Length == 0))
+					&& defaultValue.DataSetReference.ValueField.Length == 0))))
 			{
 				Context.RegisterVerbose("DefaultValues object passed in is either null or empty");
 				return;

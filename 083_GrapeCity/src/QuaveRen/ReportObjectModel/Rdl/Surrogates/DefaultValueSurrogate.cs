@@ -108,9 +108,10 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
 			// data set name, label field and value field.
 			if (defaultValue.Values == null
 				|| (defaultValue.Values.Count == 0 &&
+					(defaultValue.DataSetReference == null ||
 					defaultValue.DataSetReference.DataSetName.Length == 0 &&
 					defaultValue.DataSetReference.LabelField.Length == 0 &&
-					defaultValue.DataSetReference.ValueField.Length == 0))
+					defaultValue.DataSetReference.ValueField.Length == 0)))
 			{
 				Manager.RegisterVerbose("DefaultValues object passed in is either null or empty");
 				return;
