@@ -135,6 +135,19 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Contains("km/h</GaugeUnit>", saved);
 		}
 
+		[Fact]
+		public void MapMemberKeepsItsChildGroupWhenSavedAndLoaded()
+		{
+			var report = Load(string.Format(BodyOnly, "<Map Name=\"Sales\"><MapDataRegions><MapDataRegion Name=\"Region\"><DataSetName>OrderLines</DataSetName><MapMember>"
+				+ "<Group Name=\"Country\"><GroupExpressions><GroupExpression>=Fields!Customer.Value</GroupExpression></GroupExpressions></Group>"
+				+ "<MapMember><Group Name=\"City\"><GroupExpressions><GroupExpression>=Fields!Amount.Value</GroupExpression></GroupExpressions></Group></MapMember>"
+				+ "</MapMember></MapDataRegion></MapDataRegions></Map>"));
+
+			var member = Load(Save(report)).Body.ReportItems.OfType<Map>().Single().MapDataRegions.Single().MapMember;
+			Assert.Equal("Country", member.Group.Name);
+			Assert.Equal("City", member.ChildMember.Group.Name);
+		}
+
 		[Theory]
 		[InlineData("<Document xmlns=\"http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition\" />", PersistenceException.ErrorCodes.UnrecognizedFileFormat)]
 		[InlineData("<Report><Width>1in</Width></Report>", PersistenceException.ErrorCodes.MissingNamespaceURI)]

@@ -2068,14 +2068,14 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 		}
 
 		/// <summary>
-		/// Child members are written recursively with no wrapper element, so the chain is flattened
-		/// into sibling content of the outer MapMember.
+		/// Child members are written recursively, each in its own MapMember element inside its
+		/// parent.
 		/// </summary>
 		private void WriteMapMember(XmlWriter writer, MapMember mapMember)
 		{
 			Write(writer, mapMember.Group);
 			if (mapMember.ChildMember != null)
-				WriteMapMember(writer, mapMember.ChildMember);
+				Write(writer, mapMember.ChildMember, WriteMapMember);
 		}
 
 		/// <summary>

@@ -2111,8 +2111,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			WriteNonEmptyValue(writer, mapMember.Group);
 			if (mapMember.ChildMember != null)
 			{
-				// The child member's content is written straight after the parent's group.
-				Write_MapMember(writer, mapMember.ChildMember);
+				// The child member is written in its own MapMember element after the parent's group.
+				WriteElement(writer, mapMember.ChildMember, Write_MapMember);
 			}
 		}
 

@@ -101,15 +101,15 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             return true;
         }
         /// <summary>
-        /// Writes the member chain depth first; each child member's group follows its parent's
-        /// group.
+        /// Writes the member chain depth first; each child member is written in its own member
+        /// element after its parent's group.
         /// </summary>
         private void WriteMember(XmlWriter writer, MapMember mapMember)
         {
             WriteElement(writer, mapMember.Group);
             if (mapMember.ChildMember != null)
             {
-                WriteMember(writer, mapMember.ChildMember);
+                WriteObjectElement(writer, mapMember.ChildMember, WriteMember);
             }
         }
 

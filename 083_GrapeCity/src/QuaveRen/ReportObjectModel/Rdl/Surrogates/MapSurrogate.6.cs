@@ -88,12 +88,11 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
         #region Write methods
         private void WriteMapMember(XmlWriter writer, MapMember mapMember)
         {
-            // The group is written before the child member, and the child recursion adds no
-            // wrapper element of its own. Its group therefore follows this member's group at the
-            // same level, and the chain ends at the first null child.
+            // The group is written before the child member, and the child is written in its own
+            // MapMember element; the chain ends at the first null child.
             Write(writer, mapMember.Group);
             if (mapMember.ChildMember != null)
-                WriteMapMember(writer, mapMember.ChildMember);
+                Write(writer, mapMember.ChildMember, WriteMapMember);
         }
 
         #endregion
