@@ -75,8 +75,10 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 
             // Unknown children are skipped whole, so their contents cannot be mistaken for Name or
             // Value.
-            while (reader.Read())
+            bool skipped = false;
+            while (skipped || reader.Read())
             {
+                skipped = false;
                 string localName = reader.LocalName;
                 if (reader.NodeType == XmlNodeType.Element)
                 {
@@ -90,6 +92,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
                             break;
                         default:
                             reader.Skip();
+                            skipped = true;
                             break;
                     }
                 }

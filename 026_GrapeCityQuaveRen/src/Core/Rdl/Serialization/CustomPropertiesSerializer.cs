@@ -61,8 +61,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		{
 			String name = "";
 			String value = "";
-			while (reader.Read())
+			bool skipped = false;
+			while (skipped || reader.Read())
 			{
+				skipped = false;
 				String localName = reader.LocalName;
 				if (reader.NodeType == XmlNodeType.Element)
 				{
@@ -76,6 +78,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 							break;
 						default:
 							reader.Skip();
+							skipped = true;
 							break;
 					}
 				}

@@ -86,8 +86,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             // with no Name is dropped.
             string name = "";
             string expressionString = "";
-            while (reader.Read())
+            bool skipped = false;
+            while (skipped || reader.Read())
             {
+                skipped = false;
                 string localName = reader.LocalName;
                 if (reader.NodeType != XmlNodeType.Element)
                 {
@@ -115,8 +117,9 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                 }
 
                 // Unknown children are skipped with their whole subtree so their inner Name or
-                // Value tags are not misread.
+                // Value tags are not misread. Skip already moves to the next node.
                 reader.Skip();
+                skipped = true;
             }
 
             // A property without a name cannot be keyed, so it is left out of the collection and

@@ -262,9 +262,11 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		{
 			string definitionName = "";
 			string definitionValue = "";
+			bool skipped = false;
 
-			while (reader.Read())
+			while (skipped || reader.Read())
 			{
+				skipped = false;
 				string name = reader.LocalName;
 				if (reader.NodeType == XmlNodeType.Element)
 				{
@@ -278,6 +280,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 							break;
 						default:
 							reader.Skip();
+							skipped = true;
 							break;
 					}
 					continue;

@@ -108,9 +108,11 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
       // appears more than once, the last one wins.
       string name = "";
       string value = "";
+      bool skipped = false;
 
-      while (reader.Read())
+      while (skipped || reader.Read())
       {
+        skipped = false;
         string localName = reader.LocalName;
         if (reader.NodeType != XmlNodeType.Element)
         {
@@ -133,6 +135,7 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
             // Unknown children are skipped whole, so nested Name or Value elements inside them are
             // not taken as the property's own.
             reader.Skip();
+            skipped = true;
             break;
         }
       }
