@@ -252,7 +252,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                     group.Header = ((TableSerializer) s).ReadHeader(reader);
                     return true;
                 case "Sorting":
-                    group.Sorting.AddRange(s.ReadSurrogateNamed<SortByCollection>("Sorting", reader));
+                    group.Sorting.AddRange(s.ReadSurrogateNamed<SortByCollection>("Sorting", reader) ?? Enumerable.Empty<SortBy>());
                     return true;
                 case "Grouping":
                 case "Group":

@@ -269,7 +269,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 					tableGroup.Header = ((TableSerializer)serializer).ReadHeader(reader);
 					return true;
 				case "Sorting":
-					tableGroup.Sorting.AddRange(serializer.ReadItems<SortByCollection>("Sorting", reader));
+					tableGroup.Sorting.AddRange(serializer.ReadItems<SortByCollection>("Sorting", reader) ?? Enumerable.Empty<SortBy>());
 					return true;
 				case "Visibility":
 					tableGroup.Visibility = serializer.ReadChild<Visibility>(reader);
