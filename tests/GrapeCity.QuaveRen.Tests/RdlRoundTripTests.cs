@@ -136,6 +136,14 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void TextRunsOfLiteralAndExpressionBecomeOneExpression()
+		{
+			var report = Load(string.Format(BodyOnly, "<Textbox Name=\"Total\"><Paragraphs><Paragraph><TextRuns><TextRun><Value>Total: </Value></TextRun><TextRun><Value>=1+2</Value></TextRun></TextRuns></Paragraph></Paragraphs></Textbox>"));
+
+			Assert.Equal("=\"Total: \" & 1+2", report.Body.ReportItems.OfType<TextBox>().Single().Value.ToString());
+		}
+
+		[Fact]
 		public void MapMemberKeepsItsChildGroupWhenSavedAndLoaded()
 		{
 			var report = Load(string.Format(BodyOnly, "<Map Name=\"Sales\"><MapDataRegions><MapDataRegion Name=\"Region\"><DataSetName>OrderLines</DataSetName><MapMember>"

@@ -295,12 +295,13 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			}
 
 			// If any run value is an expression, every run is joined into a single expression. The
-			// leading '=' is stripped from each run and restored once at the front, runs are
-			// joined with " & ", and paragraphs are joined with a newline literal. For example,
-			// paragraphs ["=A","=B"] and ["=C"] give "=A & B & \"\n\" & C".
+			// leading '=' is stripped from each expression run and restored once at the front,
+			// literal runs are quoted, runs are joined with " & ", and paragraphs are joined with a
+			// newline literal. For example, paragraphs ["=A","=B"] and ["=C"] give
+			// "=A & B & \"\n\" & C".
 			if (values.Any(p => p.Any(s => s.StartsWith("="))))
 			{
-				textbox.Value = (ExpressionInfo)('=' + String.Join(" & \"\n\" & ", values.Select(p => String.Join(" & ", Array.ConvertAll(p, input => input.TrimStart('='))))
+				textbox.Value = (ExpressionInfo)('=' + String.Join(" & \"\n\" & ", values.Select(p => String.Join(" & ", Array.ConvertAll(p, input => input.StartsWith("=") ? input.TrimStart('=') : "\"" + input.Replace("\"", "\"\"") + "\""))))
 					.ToArray()));
 			}
 			else

@@ -218,13 +218,13 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
       // skipped.
       string[][] array = document.Root.Elements(this.DefaultNamespace + "Paragraph").Select<XElement, ParagraphRuns<XElement, XElement>>(new Func<XElement, ParagraphRuns<XElement, XElement>>(this.CreateParagraphRuns)).Where<ParagraphRuns<XElement, XElement>>((Func<ParagraphRuns<XElement, XElement>, bool>) (p => p.runs != null)).Select<ParagraphRuns<XElement, XElement>, ParagraphValues<ParagraphRuns<XElement, XElement>, IEnumerable<string>>>(new Func<ParagraphRuns<XElement, XElement>, ParagraphValues<ParagraphRuns<XElement, XElement>, IEnumerable<string>>>(this.CreateParagraphValues)).Select<ParagraphValues<ParagraphRuns<XElement, XElement>, IEnumerable<string>>, string[]>((Func<ParagraphValues<ParagraphRuns<XElement, XElement>, IEnumerable<string>>, string[]>) (p => p.values.ToArray<string>())).ToArray<string[]>();
       // With no paragraphs the value is empty. If any run is an expression, all runs are joined
-      // into one expression, for example runs "=A", "b" and "=C" in two paragraphs give "=A & b &
-      // \"\n\" & C". Literal runs are not quoted. Otherwise the text is concatenated, with
+      // into one expression, for example runs "=A", "b" and "=C" in two paragraphs give "=A &
+      // \"b\" & \"\n\" & C". Literal runs are quoted. Otherwise the text is concatenated, with
       // paragraphs separated by CRLF.
       if (array.Length == 0)
         b.Value = (ExpressionInfo) "";
       else if (((IEnumerable<string[]>) array).Any<string[]>((Func<string[], bool>) (lines => ((IEnumerable<string>) lines).Any<string>((Func<string, bool>) (l => l.StartsWith("="))))))
-        b.Value = (ExpressionInfo) ("=" + string.Join(" & \"\n\" & ", ((IEnumerable<string[]>) array).Select<string[], string>((Func<string[], string>) (lines => string.Join(" & ", Array.ConvertAll<string, string>(lines, (Converter<string, string>) (l => l.TrimStart('=')))))).ToArray<string>()));
+        b.Value = (ExpressionInfo) ("=" + string.Join(" & \"\n\" & ", ((IEnumerable<string[]>) array).Select<string[], string>((Func<string[], string>) (lines => string.Join(" & ", Array.ConvertAll<string, string>(lines, (Converter<string, string>) (l => l.StartsWith("=") ? l.TrimStart('=') : "\"" + l.Replace("\"", "\"\"") + "\""))))).ToArray<string>()));
       else
         b.Value = (ExpressionInfo) string.Join("\r\n", ((IEnumerable<string[]>) array).Select<string[], string>((Func<string[], string>) (l => string.Join("", l))).ToArray<string>());
       return GetRunAndParagraphStyles(document);

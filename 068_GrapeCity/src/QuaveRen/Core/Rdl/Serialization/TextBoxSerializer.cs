@@ -278,7 +278,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			else if (paraValues.Any(p => p.Any(s => s.StartsWith("="))))
 			{
 				textbox.Value = (ExpressionInfo)("=" + string.Join(" & \"\n\" & ",
-				                                  paraValues.Select(p => String.Join(" & ", Array.ConvertAll(p, input => input.TrimStart(new[] { '=' })))).ToArray()));
+				                                  paraValues.Select(p => String.Join(" & ", Array.ConvertAll(p, input => input.StartsWith("=") ? input.TrimStart(new[] { '=' }) : "\"" + input.Replace("\"", "\"\"") + "\""))).ToArray()));
 			}
 			else
 			{
