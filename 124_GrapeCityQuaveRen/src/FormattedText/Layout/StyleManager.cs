@@ -131,16 +131,14 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
                             elementFloat.IfNotNull(v => v.CssText).Equals("none") && firstChildFloat.IfNotNull(v => v.CssText).Equals("none") &&
                             firstChildClear.IfNotNull(v => v.CssText).Equals("none") && elementBorder.IfNotNull(v => v.CssText).Equals("none") &&
                             elementPading.IfNotNull(v => v.CssText).Equals("0") && elementHeight.IfNotNull(v => v.CssText).Equals("auto") &&
-                            elementMinHeight.IfNotNull(v => v.CssText).Equals("0"))
+                            elementMinHeight.IfNotNull(v => v.CssText).Equals("0") && elementMarginTop != null && firstChildMarginTop != null)
                         {
                             double elementMarginValue = elementMarginTop.GetFloatValue(elementMarginTop.PrimitiveType);
                             double firstChildMarginValue = firstChildMarginTop.GetFloatValue(firstChildMarginTop.PrimitiveType);
 
                             // Equal margins in the declared units collapse by dropping the child's
                             // margin, leaving the parent's in place. Unequal ones are compared in
-                            // their own units but the larger is written back in pixels, so 10px
-                            // against 1em keeps whichever number is larger, not whichever length
-                            // is larger.
+                            // pixels and the larger is written back in pixels.
                             if (elementMarginValue == firstChildMarginValue)
                             {
                                 firstChildElement.SetPropertyCssValues("margin-top", "0em");
@@ -151,7 +149,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
                                 // invariant culture, e.g. 12.5 becomes "12.50px" on any locale;
                                 // the child's top margin then becomes zero so it is not counted
                                 // twice.
-                                double marginMax = elementMarginValue > firstChildMarginValue ?
+                                double marginMax = elementMarginTop.GetFloatValue(CssPrimitiveType.Px) > firstChildMarginTop.GetFloatValue(CssPrimitiveType.Px) ?
                                     elementMarginTop.GetFloatValue(CssPrimitiveType.Px) : firstChildMarginTop.GetFloatValue(CssPrimitiveType.Px);
                                 element.SetPropertyCssValues("margin-top", marginMax.ToString("0.00", CultureInfo.InvariantCulture) + "px");
                                 firstChildElement.SetPropertyCssValues("margin-top", "0em");
@@ -190,7 +188,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
                             }
                             else
                             {
-                                double marginMax = elementMarginValue > lastChildMarginValue ?
+                                double marginMax = elementMarginBottom?.GetFloatValue(CssPrimitiveType.Px) > lastChildMarginBottom?.GetFloatValue(CssPrimitiveType.Px) ?
                                     elementMarginBottom.GetFloatValue(CssPrimitiveType.Px) : lastChildMarginBottom.GetFloatValue(CssPrimitiveType.Px);
                                 element.SetPropertyCssValues("margin-bottom", marginMax.ToString("0.00", CultureInfo.InvariantCulture) + "px");
                                 lastChildElement.SetPropertyCssValues("margin-bottom", "0em");
@@ -213,7 +211,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
                     {
                         if (!elementPosition.IfNotNull(v => v.CssText).Equals("absolute") && !nextSiblingPosition.IfNotNull(v => v.CssText).Equals("absolute") &&
                             elementFloat.IfNotNull(v => v.CssText).Equals("none") && nextSiblingFloat.IfNotNull(v => v.CssText).Equals("none") &&
-                            nextSiblingClear.IfNotNull(v => v.CssText).Equals("none"))
+                            nextSiblingClear.IfNotNull(v => v.CssText).Equals("none") && elementMarginBottom != null && nextSiblingMarginTop != null)
                         {
                             double elementMarginValue = elementMarginBottom.GetFloatValue(elementMarginBottom.PrimitiveType);
                             double nextSiblingmarginValue = nextSiblingMarginTop.GetFloatValue(nextSiblingMarginTop.PrimitiveType);
@@ -223,7 +221,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
                             }
                             else
                             {
-                                double margin = elementMarginValue > nextSiblingmarginValue ?
+                                double margin = elementMarginBottom.GetFloatValue(CssPrimitiveType.Px) > nextSiblingMarginTop.GetFloatValue(CssPrimitiveType.Px) ?
                                     elementMarginBottom.GetFloatValue(CssPrimitiveType.Px) : nextSiblingMarginTop.GetFloatValue(CssPrimitiveType.Px);
                                 element.SetPropertyCssValues("margin-bottom", "0em");
                                 nextSiblingElement.SetPropertyCssValues("margin-top", margin.ToString("0.00", CultureInfo.InvariantCulture) + "px");

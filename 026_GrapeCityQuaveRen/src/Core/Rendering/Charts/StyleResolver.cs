@@ -89,7 +89,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                                         {
                                             if (tmpHeight.IfNotNull(v => v.CssText).Equals("auto"))
                                             {
-                                                if (tmpMinHeight.IfNotNull(v => v.CssText).Equals("0"))
+                                                if (tmpMinHeight.IfNotNull(v => v.CssText).Equals("0") && currentMarginTop != null && firstchildTmpMarginTop != null)
                                                 {
                                                     // Each margin is read in its own unit, so this
                                                     // comparison is only meaningful when both margins
@@ -109,7 +109,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                                                         // invariant culture so a decimal comma never
                                                         // appears. For example, parent 10px and child 16px
                                                         // gives the parent "16.00px" and the child 0.
-                                                        double newMargintop = self > child ? currentMarginTop.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px) : firstchildTmpMarginTop.GetFloatValue(CssPrimitiveType.Px);
+                                                        double newMargintop = currentMarginTop.GetFloatValue(CssPrimitiveType.Px) > firstchildTmpMarginTop.GetFloatValue(CssPrimitiveType.Px) ? currentMarginTop.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px) : firstchildTmpMarginTop.GetFloatValue(CssPrimitiveType.Px);
                                                         element.SetPropertyCssValues("margin-top", newMargintop.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "px");
                                                         first.SetPropertyCssValues("margin-top", "0em");
                                                     }
@@ -163,7 +163,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                                                     }
                                                     else
                                                     {
-                                                        double newMarginbottom = self > child ? tmpMarginBottom.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px) : lastchildTmpMarginBottom.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px);
+                                                        double newMarginbottom = tmpMarginBottom.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px) > lastchildTmpMarginBottom.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px) ? tmpMarginBottom.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px) : lastchildTmpMarginBottom.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px);
                                                         element.SetPropertyCssValues("margin-bottom", newMarginbottom.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "px");
                                                         last.SetPropertyCssValues("margin-bottom", "0em");
                                                     }
@@ -187,7 +187,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 CssValue nextsiblingtmppos = nextsiblingstyle.GetPropertyCssValue("position");
                 CssValue nextsiblingtmpfloat = nextsiblingstyle.GetPropertyCssValue("float");
                 CssValue nextsiblingtmpclear = nextsiblingstyle.GetPropertyCssValue("clear");
-                if (!tmppos.IfNotNull(v => v.CssText).Equals("absolute") && !nextsiblingtmppos.IfNotNull(v => v.CssText).Equals("absolute") && tmpfloat.IfNotNull(v => v.CssText).Equals("none") && nextsiblingtmpfloat.IfNotNull(v => v.CssText).Equals("none") && nextsiblingtmpclear.IfNotNull(v => v.CssText).Equals("none"))
+                if (!tmppos.IfNotNull(v => v.CssText).Equals("absolute") && !nextsiblingtmppos.IfNotNull(v => v.CssText).Equals("absolute") && tmpfloat.IfNotNull(v => v.CssText).Equals("none") && nextsiblingtmpfloat.IfNotNull(v => v.CssText).Equals("none") && nextsiblingtmpclear.IfNotNull(v => v.CssText).Equals("none") && tmpMarginBottom != null && nextsiblingtmpmargintop != null)
                 {
                     double self = tmpMarginBottom.IfNotNull(v => v).GetFloatValue(tmpMarginBottom.IfNotNull(v => v.PrimitiveType));
                     double nextsibling = nextsiblingtmpmargintop.IfNotNull(v => v).GetFloatValue(nextsiblingtmpmargintop.IfNotNull(v => v.PrimitiveType));
@@ -202,7 +202,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                         // Unlike the parent-child cases, the winning margin moves to the next
                         // sibling's top. For example, a bottom margin of 20px and a sibling top
                         // margin of 12px give this element 0 and the sibling "20.00px".
-                        double newMarginbottom = self > nextsibling ? tmpMarginBottom.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px) : nextsiblingtmpmargintop.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px);
+                        double newMarginbottom = tmpMarginBottom.GetFloatValue(CssPrimitiveType.Px) > nextsiblingtmpmargintop.GetFloatValue(CssPrimitiveType.Px) ? tmpMarginBottom.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px) : nextsiblingtmpmargintop.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px);
                         element.SetPropertyCssValues("margin-bottom", "0em");
                         nextSiblingElement.SetPropertyCssValues("margin-top", newMarginbottom.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "px");
                     }

@@ -85,7 +85,8 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
                     parentBorder.IfNotNull(v => v.CssText).Equals("none") &&
                     parentPadding.IfNotNull(v => v.CssText).Equals("0") &&
                     parentComputedHeight.IfNotNull(v => v.CssText).Equals("auto") &&
-                    parentComputedMinHeight.IfNotNull(v => v.CssText).Equals("0")
+                    parentComputedMinHeight.IfNotNull(v => v.CssText).Equals("0") &&
+                    parentMarginTop != null && firstChildMarginTop != null
                     )
                 {
                     var parent = parentMarginTop;
@@ -105,7 +106,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
                         // Only the larger of the two margins survives, converted to pixels and
                         // written to the parent; e.g. parent 10px and child 1em at a 16px font
                         // give 16.00px on the parent and 0em on the child.
-                        double maxPixel = (parentval > childval) ? (parent.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px)) : (child.GetFloatValue(CssPrimitiveType.Px));
+                        double maxPixel = (parent.GetFloatValue(CssPrimitiveType.Px) > child.GetFloatValue(CssPrimitiveType.Px)) ? (parent.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px)) : (child.GetFloatValue(CssPrimitiveType.Px));
                         var marginTopDec = maxPixel;
                         // Formatted with the invariant culture so the decimal separator is always
                         // a dot, whatever the current thread culture is.
@@ -155,7 +156,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
                     }
                     else
                     {
-                        double maxPixel = (parentval > childval) ? (parentMarginBottom.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px)) : (lastChildMarginBottom.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px));
+                        double maxPixel = (parent.GetFloatValue(CssPrimitiveType.Px) > child.GetFloatValue(CssPrimitiveType.Px)) ? (parentMarginBottom.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px)) : (lastChildMarginBottom.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px));
                         var marginBottomDec = maxPixel;
                         element.SetPropertyCssValues("margin-bottom", marginBottomDec.ToString("0.00", CultureInfo.InvariantCulture) + "px");
                         ((CssXmlElement)lastChild).SetPropertyCssValues("margin-bottom", "0em");
@@ -182,7 +183,8 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
                     //also check for floats
                     divFloat.IfNotNull(v => v.CssText).Equals("none") &&
                     childFloat.IfNotNull(v => v.CssText).Equals("none") &&
-                    childClear.IfNotNull(v => v.CssText).Equals("none")
+                    childClear.IfNotNull(v => v.CssText).Equals("none") &&
+                    parentMarginBottom != null && siblingMarginTop != null
                     )
                 {
                     var parent = parentMarginBottom.IfNotNull(v => v);
@@ -200,7 +202,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
                         // The winning margin moves to the sibling's margin-top and the element's
                         // margin-bottom is cleared, so the gap between the two boxes becomes
                         // max(bottom, top); e.g. 8px and 20px leave a 20.00px gap instead of 28px.
-                        double maxPixel = (parentval > childval) ? (parentMarginBottom.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px)) : (siblingMarginTop.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px));
+                        double maxPixel = (parent.GetFloatValue(CssPrimitiveType.Px) > child.GetFloatValue(CssPrimitiveType.Px)) ? (parentMarginBottom.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px)) : (siblingMarginTop.IfNotNull(v => v).GetFloatValue(CssPrimitiveType.Px));
                         var marginBottomDec = maxPixel;
                         element.SetPropertyCssValues("margin-bottom", "0em");
                         ((CssXmlElement)nextSibling).SetPropertyCssValues("margin-top", marginBottomDec.ToString("0.00", CultureInfo.InvariantCulture) + "px");

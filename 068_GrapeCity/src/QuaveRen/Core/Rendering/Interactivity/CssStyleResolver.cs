@@ -100,7 +100,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 											// the parent can only accomodate one of the margin values
 											if (NullSafe.IfNotNull(parentHeight, v => v.CssText).Equals("auto"))
 											{
-												if (NullSafe.IfNotNull(parentMinHeight, v => v.CssText).Equals("0"))
+												if (NullSafe.IfNotNull(parentMinHeight, v => v.CssText).Equals("0") && firstChildMarginTop != null && parentMarginTop != null)
 												{
 													// Margins are compared in their own units, so 1em
 													// and 16px count as different even if they render
@@ -118,7 +118,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 														// The larger margin moves to the parent in px and
 														// the child's drops to zero; e.g. parent 3em, child
 														// 5em gives the child's 5em in px on the parent.
-														var largestMargin = parentMarginTopFloat > firstChildMarginTopFloat
+														var largestMargin = parentMarginTop.GetFloatValue(CssPrimitiveType.Px) > firstChildMarginTop.GetFloatValue(CssPrimitiveType.Px)
 															? NullSafe.IfNotNull(parentMarginTop, v => v).GetFloatValue(CssPrimitiveType.Px)
 															: firstChildMarginTop.GetFloatValue(CssPrimitiveType.Px);
 														element.SetPropertyCssValues("margin-top", largestMargin.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "px");
@@ -179,7 +179,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 													}
 													else
 													{
-														var largestMargin = parentMarginBottomFloat > lastChildMarginBottomFloat
+														var largestMargin = parentMarginBottom?.GetFloatValue(CssPrimitiveType.Px) > lastChildMarginBottom?.GetFloatValue(CssPrimitiveType.Px)
 															? NullSafe.IfNotNull(parentMarginBottom, v => v).GetFloatValue(CssPrimitiveType.Px)
 															: NullSafe.IfNotNull(lastChildMarginBottom, v => v).GetFloatValue(CssPrimitiveType.Px);
 														element.SetPropertyCssValues("margin-bottom", largestMargin.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "px");
@@ -210,9 +210,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 				if (
 					!NullSafe.IfNotNull(parentPosition, v => v.CssText).Equals("absolute") && !NullSafe.IfNotNull(siblingPosition, v => v.CssText).Equals("absolute") &&
 					NullSafe.IfNotNull(parentFloat, v => v.CssText).Equals("none") && NullSafe.IfNotNull(siblingFloat, v => v.CssText).Equals("none") &&
-					NullSafe.IfNotNull(siblingClear, v => v.CssText).Equals("none"))
+					NullSafe.IfNotNull(siblingClear, v => v.CssText).Equals("none") &&
+					parentMarginBottom != null && siblingMarginTop != null)
 				{
-					// Throws when either margin is not a numeric value.
 					var sourceMargin = NullSafe.IfNotNull(parentMarginBottom, v => v).GetFloatValue(NullSafe.IfNotNull(parentMarginBottom, v => v.PrimitiveType));
 					var targetMargin = NullSafe.IfNotNull(siblingMarginTop, v => v).GetFloatValue(NullSafe.IfNotNull(siblingMarginTop, v => v.PrimitiveType));
 					if (sourceMargin == targetMargin)
@@ -221,7 +221,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 					}
 					else
 					{
-						var largestMargin = sourceMargin > targetMargin
+						var largestMargin = NullSafe.IfNotNull(parentMarginBottom, v => v).GetFloatValue(CssPrimitiveType.Px) > NullSafe.IfNotNull(siblingMarginTop, v => v).GetFloatValue(CssPrimitiveType.Px)
 							? NullSafe.IfNotNull(parentMarginBottom, v => v).GetFloatValue(CssPrimitiveType.Px)
 							: NullSafe.IfNotNull(siblingMarginTop, v => v).GetFloatValue(CssPrimitiveType.Px);
 
