@@ -33,9 +33,9 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing.JsonConverters
             var dictionaryType = typeof(Dictionary<,>).MakeGenericType(typeof(string), typeToConvert.GenericTypeArguments[1]);
             var dictionaryValue = JsonSerializer.Deserialize(ref reader, dictionaryType, options);
 
-            // Only works when typeToConvert is Dictionary<TKey,TValue> itself; an interface type
-            // cannot be created and a subclass only passes the cast if it derives from it.
-            var dictionary = (Dictionary<TKey, TValue>)Activator.CreateInstance(typeToConvert);
+            // typeToConvert must implement IDictionary<TKey,TValue> and have a public
+            // parameterless constructor; an interface type cannot be created.
+            var dictionary = (IDictionary<TKey, TValue>)Activator.CreateInstance(typeToConvert);
 
             var enumerator = (System.Collections.IEnumerator)dictionaryType.GetMethod("GetEnumerator")
                 .Invoke(dictionaryValue, null);

@@ -23,9 +23,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
                 typeToConvert.GenericTypeArguments[1]
             });
             object obj = JsonSerializer.Deserialize(ref reader, makeGenericType, options);
-            // typeToConvert must be Dictionary<T0,T1> or derive from it and have a public
+            // typeToConvert must implement IDictionary<T0,T1> and have a public
             // parameterless constructor, otherwise the cast or the creation fails.
-            Dictionary<T0, T1> dictionary = (Dictionary<T0, T1>)Activator.CreateInstance(typeToConvert, BindingFlags.Instance | BindingFlags.Public, null, null, CultureInfo.CurrentCulture);
+            IDictionary<T0, T1> dictionary = (IDictionary<T0, T1>)Activator.CreateInstance(typeToConvert, BindingFlags.Instance | BindingFlags.Public, null, null, CultureInfo.CurrentCulture);
             IEnumerator enumerator = (IEnumerator)makeGenericType.GetMethod("GetEnumerator").Invoke(obj, null);
             MethodInfo method = typeof(T0).GetMethod("Parse", BindingFlags.Static | BindingFlags.Public, null, new Type[]
             {
