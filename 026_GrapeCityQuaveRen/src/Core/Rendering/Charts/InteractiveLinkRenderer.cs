@@ -142,9 +142,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				RectangleF targetArea = new RectangleF(target.LayoutArea.Left, target.LayoutArea.Top, target.LayoutArea.Width, target.LayoutArea.Height);
 				foreach (PageArea source in link.Value)
 				{
-					// Stored source pages were already remapped when recorded and are remapped
-					// again here.
-					int sourcePage = pageController.GetActualPageNumber(source.PageNumber, bookletPagesCount);
+					// Stored source pages were already remapped when recorded.
+					int sourcePage = source.PageNumber;
 					if (sourcePage > 0)
 						generator.AddBookmark(link.Key, sourcePage, source.Area, targetPage, targetArea);
 				}

@@ -160,7 +160,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 						RectangleF linkArea = new RectangleF(metadataDictionaryEntry.LayoutArea.Left, metadataDictionaryEntry.LayoutArea.Top, metadataDictionaryEntry.LayoutArea.Width, metadataDictionaryEntry.LayoutArea.Height);
 						foreach (InteractiveLinkRecorder.LinkTarget linkTarget in keyValuePair.Value)
 						{
-							int actualPageNumber2 = this._pageController.GetActualPageNumber(linkTarget.PageNumber, this._bookletPagesCount);
+							int actualPageNumber2 = linkTarget.PageNumber;
 							if (actualPageNumber2 > 0)
 							{
 								this._generator.AddBookmark(keyValuePair.Key, actualPageNumber2, linkTarget.Area, actualPageNumber, linkArea);
