@@ -59,6 +59,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 				// Entries are recomputed for every property. Only names that match a member of the
 				// current type are deserialized and collected.
 				PropertyEntry[] entries = GetEntries(type, null);
+				bool matched = false;
 				for (int i = 0; i < entries.Length; i++)
 				{
 					PropertyEntry entry = entries[i];
@@ -68,7 +69,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 					}
 					entry.Value = JsonSerializer.Deserialize(ref reader, entry.Type, options);
 					values.Add(entry);
+					matched = true;
 					break;
+				}
+				if (!matched)
+				{
+					reader.Skip();
 				}
 			}
 			return this.CreateInstance(type, values);
