@@ -60,6 +60,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			PageInfo = other.PageInfo;
 			PageSection = other.PageSection;
 			IncludeCollapsibleRows = other.IncludeCollapsibleRows;
+			TopMargin = other.TopMargin;
+			LeftMargin = other.LeftMargin;
 		}
 
 		RenderContext3(RenderContext3 other, bool isFpl, Func<int, bool> isLastPlace, Size<int>? size) : this(other)

@@ -97,6 +97,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
             PageInfo = other.PageInfo;
             PageSection = other.PageSection;
             IncludeCollapsibleRows = other.IncludeCollapsibleRows;
+            TopMargin = other.TopMargin;
+            LeftMargin = other.LeftMargin;
         }
 
         private RenderContext(RenderContext other, bool isFpl, Func<int, bool> isLastPlace, Size<int>? size)
