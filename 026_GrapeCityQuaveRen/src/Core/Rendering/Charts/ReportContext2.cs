@@ -351,12 +351,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			// style definition gets a separate program for each sheet style its dynamic name
 			// evaluates to. A static name keys on the empty string.
 			ReportContext2.StyleKey key = new ReportContext2.StyleKey(style, (style2 != null) ? style2.Name : string.Empty);
-			if (this.stylePrograms.TryGetValue(key, out styleProgram))
-			{
-				return styleProgram;
-			}
-			// Double-checked lookup. The unlocked TryGetValue is a fast path, and the recheck
-			// under syncRoot stops two threads from both adding the same key, which would make
+			// The lookup runs under syncRoot, so no thread reads the dictionary while another
+			// adds to it, and two threads cannot both add the same key, which would make
 			// Dictionary.Add throw.
 			lock (this.syncRoot)
 			{

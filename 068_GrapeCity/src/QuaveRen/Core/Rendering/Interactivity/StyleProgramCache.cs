@@ -50,9 +50,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
             // Styles without a dynamic name all use an empty external name, so they share one
             // entry per style.
             var key = new StyleCacheKey(style, externalStyle != null ? externalStyle.Name : string.Empty);
-            // The first lookup takes no lock. The lookup is repeated inside the lock, so only one
+            // The lookup runs inside the lock, so only one
             // thread builds and adds a program for a key.
-            if (!_programsCache.TryGetValue(key, out StyleProgram program))
+            StyleProgram program;
             {
                 lock (_lock)
                 {
