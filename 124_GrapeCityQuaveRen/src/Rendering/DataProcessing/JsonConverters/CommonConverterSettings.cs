@@ -98,6 +98,13 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing.JsonConverters
         {
             if(_constructorMaps.TryGetValue(type, out var value))
                 return value;
+            if (type.IsGenericType && !type.IsGenericTypeDefinition &&
+                _constructorMaps.TryGetValue(type.GetGenericTypeDefinition(), out var open))
+            {
+                var closed = (ConstructorInfo)MethodBase.GetMethodFromHandle(open.MethodHandle, type.TypeHandle);
+                _constructorMaps.TryAdd(type, closed);
+                return closed;
+            }
 
             var defaultInvoke = type.GetConstructors()
                 .FirstOrDefault(c => c.GetParameters().Count() == parametersCount);

@@ -109,23 +109,33 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
         /// </summary>
         public static ConstructorInfo GetConstructor(Type type, int parametersCount)
         {
-            if (constructors.TryGetValue(type, out var constructor))
+            lock (constructors)
             {
-                return constructor;
-            }
-            var ctor = type.GetConstructors().FirstOrDefault(c => c.GetParameters().Count() == parametersCount);
-            if (ctor != null)
-            {
-                // The static dictionary is written here without a lock, so concurrent first
-                // lookups can race.
-                constructors.Add(type, ctor);
-                return ctor;
-            }
+                if (constructors.TryGetValue(type, out var constructor))
+                {
+                    return constructor;
+                }
+                if (type.IsGenericType && !type.IsGenericTypeDefinition &&
+                    constructors.TryGetValue(type.GetGenericTypeDefinition(), out var open))
+                {
+                    var closed = (ConstructorInfo)MethodBase.GetMethodFromHandle(open.MethodHandle, type.TypeHandle);
+                    constructors.Add(type, closed);
+                    return closed;
+                }
+                var ctor = type.GetConstructors().FirstOrDefault(c => c.GetParameters().Count() == parametersCount);
+                if (ctor != null)
+                {
+                    // The static dictionary is written here under a lock, so concurrent first
+                    // lookups do not race.
+                    constructors.Add(type, ctor);
+                    return ctor;
+                }
 
-            // First throws when the type has no public constructor.
-            var first = type.GetConstructors().First();
-            constructors.Add(type, first);
-            return first;
+                // First throws when the type has no public constructor.
+                var first = type.GetConstructors().First();
+                constructors.Add(type, first);
+                return first;
+            }
         }
     }
 }
