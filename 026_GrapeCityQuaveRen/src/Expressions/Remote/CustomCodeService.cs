@@ -334,13 +334,15 @@ namespace GrapeCity.QuaveRen.Expressions.Remote
             refAssemblies.Add(new Uri(typeof(GlobalDataTypes.Parameter).Assembly.EscapedCodeBase).LocalPath); 
             refAssemblies.Add(new Uri(typeof(GlobalDataTypes.ReportProxy).Assembly.EscapedCodeBase).LocalPath);
             modules.ForEach(m => refAssemblies.Add(m.Location));
-            // Compilation happens outside the lock, so two threads may compile the same code and
-            // the second Add throws on the duplicate key; a failed compile caches null.
+            // Compilation happens outside the lock, so two threads may compile the same code; the
+            // second one then returns the first one's cached instance. A failed compile caches null.
             var instance = !string.IsNullOrEmpty(customCode.Code)
                 ? CompileInternal(customCode.Code, refAssemblies.ToArray())
                 : null;
             lock (lockObject)
             {
+                if (customCodeDictionary.TryGetValue(key, out var cached))
+                    return cached;
                 customCodeDictionary.Add(key, instance);
             }
             return instance;

@@ -194,7 +194,7 @@ namespace GrapeCity.QuaveRen.Core.Scripting.Hosting
 
 		private object CompileCode(CustomCode customCode, List<Assembly> modules)
 		{
-			var codeMd5 = CalculateMD5(customCode.Code);
+			var codeMd5 = CalculateMD5(customCode.Code ?? string.Empty);
 			lock(MutexClassProvider)
 			{
 				if(CodeClassCache.ContainsKey(codeMd5))
@@ -214,6 +214,8 @@ namespace GrapeCity.QuaveRen.Core.Scripting.Hosting
 
 			lock(MutexClassProvider)
 			{
+				if(CodeClassCache.TryGetValue(codeMd5, out var cached))
+					return cached;
 				CodeClassCache.Add(codeMd5, instance);
 			}
 			return instance;
