@@ -42,7 +42,7 @@ namespace GrapeCity.QuaveRen.Core.Scripting
 			else
 				results = Compile(provider, sourceCode, references);
 
-			if(results.Errors.Count > 0)
+			if(results.Errors.HasErrors)
 			{
 				var list = new List<CompilationResult>();
 				foreach(CompilerError err in results.Errors)
