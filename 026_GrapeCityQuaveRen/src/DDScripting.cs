@@ -389,13 +389,14 @@ namespace GrapeCity.QuaveRen
 			{
 				var cacheItem = (ScriptCacheItem)_scriptData;
 				cacheItem.Assembly = result;
+				int newIndex = __scriptCache.Count;
 				__scriptCache.Add(cacheItem);
 				lock (__scriptCacheHashtable)
 				{
 					var key = _scriptData.GetCompareString();
 					// A later entry with the same key overwrites the index, so only the newest
 					// assembly for that key is found.
-					__scriptCacheHashtable[key] = __scriptCache.IndexOf(cacheItem);
+					__scriptCacheHashtable[key] = newIndex;
 				}
 			}
 			foreach (var item in _scriptData.NamedItems)

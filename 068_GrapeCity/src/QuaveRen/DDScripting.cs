@@ -354,13 +354,14 @@ namespace GrapeCity.QuaveRen
             {
                 ScriptCacheItem cci = (ScriptCacheItem)_scriptData;
                 cci.Assembly = compiledAssembly;
+                int newIndex = __scriptCache.Count;
                 __scriptCache.Add(cci);
                 lock (__scriptCacheHashtable)
                 {
                     string sc_mir = _scriptData.GetCompareString();
                     // The key is overwritten on collision, and the old list entry stays in place
                     // but can no longer be reached through the table.
-                    __scriptCacheHashtable[sc_mir] = __scriptCache.IndexOf(cci);
+                    __scriptCacheHashtable[sc_mir] = newIndex;
                 }
             }
             #endregion
