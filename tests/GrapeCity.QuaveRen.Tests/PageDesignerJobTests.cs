@@ -326,6 +326,30 @@ namespace GrapeCity.QuaveRen.Tests
 				&& saved.Contains("<Name>sparkline:Value</Name>") && saved.Contains("=Fields!Amount.Value"), saved);
 		}
 
+		/// <summary>A sparkline's grouping picked on its data adorner (a click on its label there) and deleted with the sparkline's Delete:
+		/// the grouping goes, and Delete pressed again removes nothing more and doesn't fail.</summary>
+		[Fact]
+		public void SparklineGroupingIsDeletedFromItsAdorner()
+		{
+			var host = NewReport(out _);
+			var sparkline = AddDashboardItem(host, "SparklineChartDesigner", "Sparkline");
+			var designer = Designer(host, sparkline);
+			Call(designer, "AddGroupingExpression", ExpressionInfo.Parse("=Fields!Month.Value"), "Sales");
+			var ui = Get(designer, "_chartUI");
+			Call(ui, "AddDataAdorner");
+			// The groupings band, painted as the adorner window paints it (which lays out its labels), then clicked on its first label.
+			var glyph = ((IEnumerable)Get(Get(ui, "Adorner"), "Glyphs")).Cast<object>().Last();
+			using (var bitmap = new System.Drawing.Bitmap(400, 400))
+			using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+				Call(glyph, "Paint", new System.Windows.Forms.PaintEventArgs(graphics, new System.Drawing.Rectangle(0, 0, 400, 400)));
+			var bounds = (System.Drawing.Rectangle)Get(glyph, "Bounds");
+			Call(glyph, "SelectObjectAtPoint", new System.Drawing.Point(bounds.Left + 6, bounds.Top + 6));
+			var actions = ((IEnumerable)Get(designer, "ActionLists")).Cast<object>().Single(l => l.GetType().Name == "SparklineChartActionList");
+			Call(actions, "OnDelete", null, null);
+			Assert.Empty(sparkline.CustomData.DataRowGroupings[0].Grouping.GroupExpressions);
+			Call(actions, "OnDelete", null, null);
+		}
+
 		/// <summary>A map dropped on the body, its shadow intensity set as the property grid sets it (through the map designer's
 		/// shadowed properties); the saved .rdlx holds it.</summary>
 		[Fact]

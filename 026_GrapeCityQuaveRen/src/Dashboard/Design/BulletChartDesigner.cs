@@ -1318,16 +1318,12 @@ namespace GrapeCity.QuaveRen.Dashboard.Design
       {
         get
         {
-          // On first access the glyph is created and registered with the default adorner, and null
-          // is returned. Only later calls get the glyph itself, so callers must handle a null on
-          // the first call.
+          // On first access the glyph is created and registered with the default adorner; every
+          // call returns it.
           if (_controlGlyph == null)
           {
             _controlGlyph = new ChartControlGlyph(this);
             Designer.BehaviorService.AddToDefaultAdorner(_controlGlyph);
-            // Returning null here keeps the caller from adding the glyph a second time, since the
-            // behavior service already holds it.
-            return null;
           }
           return _controlGlyph;
         }

@@ -874,6 +874,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design
 					else
 					{
 						_designer.RemoveGroupingExpressionAt(selectedItem.SelectedIndex);
+						_designer._chartUI.SelectedItem = _designer.Component;
 					}
 				}
 				return CommandStatus.NoError;
@@ -1061,14 +1062,13 @@ namespace GrapeCity.QuaveRen.Dashboard.Design
 			{
 				get
 				{
-					// The first read only creates the glyph, registers it with the default adorner
-					// and returns null, so a caller gets the glyph only from the second read
-					// onward. Moving or comparing against this value on the first call sees null.
+					// The first read creates the glyph, registers it with the default adorner
+					// and returns it. Later reads return the same glyph.
 					if (_controlGlyph == null)
 					{
 						_controlGlyph = new ChartControlGlyph(this);
 						Designer.BehaviorService.AddToDefaultAdorner(_controlGlyph);
-						return null;
+						return _controlGlyph;
 					}
 					else
 					{
@@ -1090,7 +1090,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design
 				{
 					return selectedItem;
 				}
-				private set
+				set
 				{
 					// Setting the same selection again skips the redraw.
 					if (selectedItem == value)

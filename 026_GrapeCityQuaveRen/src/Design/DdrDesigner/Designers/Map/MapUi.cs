@@ -67,9 +67,6 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 					{
 						_templateSelectorGlyph = new MapTemplateSelectorGlyph(this);
 						_designer.BehaviorService.AddToDefaultAdorner(_templateSelectorGlyph);
-						// The first call only creates and registers the selector glyph and returns
-						// null; later calls return it.
-						return null;
 					}
 					return _templateSelectorGlyph;
 				}
