@@ -65,5 +65,24 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Throws<System.ComponentModel.LicenseException>(() => report.RunAndSaveDocument(stream));
 			Assert.Equal(0, stream.Length);
 		}
+
+		/// <summary>A font size of 0 typed in the font size box for the selected label is ignored as other sizes out of range are; the label keeps its font.</summary>
+		[Fact]
+		public void FontSizeZeroForTheSelectedControlsIsIgnored()
+		{
+			var asm = typeof(Designer).Assembly;
+			var host = DesignerJobTests.NewHost();
+			DesignerJobTests.Load(host, Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.EndUserDesignerLoader", true)));
+			var detail = ((SectionReport)host.RootComponent).Sections.Cast<Section>().Single(s => s is Detail);
+			var label = (Label)new System.Drawing.Design.ToolboxItem(typeof(Label)).CreateComponents(host).Single();
+			detail.Controls.Add(label);
+			var selection = (ISelectionService)host.GetService(typeof(ISelectionService));
+			selection.SetSelectedComponents(new[] { label });
+			// The font size box's command processor sets the size on the selection through this adapter.
+			var adapter = Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.CommandProcessors.MultiSelectedControlsAdapter", true), selection);
+			var size = label.Font.Size;
+			adapter.GetType().GetProperty("FontSize").SetValue(adapter, "0");
+			Assert.Equal(size, label.Font.Size);
+		}
 	}
 }

@@ -210,9 +210,9 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.CommandProcessors
                     return;
                 }
 
-                // Sizes below 0 or at 1000000 and above are ignored. A size of 0 passes this check
-                // and goes to the Font constructor.
-                if (size < 0 || size >= 1000000)
+                // Sizes of 0 and below or at 1000000 and above are ignored, since the Font
+                // constructor takes only a positive size.
+                if (size <= 0 || size >= 1000000)
                 {
                     return;
                 }

@@ -168,7 +168,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.CommandProcessors
 					return;
 				}
 				//TDC-1161 Report designer hangs with greate than 1000000 of font-size property in the Properties window
-				if (fSize < 0f || fSize >= 1000000f)
+				if (fSize <= 0f || fSize >= 1000000f)
 				{
 					return;
 				}
