@@ -1080,7 +1080,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 
 			public object Clone()
 			{
-				return new DesignCode49 { Group = Group, Grouping = Grouping };
+				return new DesignCode49 { Grouping = Grouping, Group = Group };
 			}
 
 			public DesignCode49()

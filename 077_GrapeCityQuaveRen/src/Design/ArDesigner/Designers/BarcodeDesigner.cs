@@ -1234,8 +1234,8 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				var clone = (DesignCode49)this;
 				return new DesignCode49
 				{
-					Group = clone.Group,
-					Grouping = clone.Grouping
+					Grouping = clone.Grouping,
+					Group = clone.Group
 				};
 			}
 

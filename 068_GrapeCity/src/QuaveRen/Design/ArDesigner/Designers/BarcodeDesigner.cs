@@ -818,8 +818,8 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 			{
 				return new DesignCode49
 				{
-					Group = Group,
-					Grouping = Grouping
+					Grouping = Grouping,
+					Group = Group
 				};
 			}
 
