@@ -100,13 +100,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Actions
         {
           return CommandStatus.NoError;
         }
-        // Unlike DoSetColor, the color name is passed as is, without conversion to the report
-        // color format.
+        // As in DoSetColor, the color is converted to the report color format.
+        string ddrColor = Utils.ToDdrColor(colorWithDialog);
         paramsIn = (ICollection) new string[1]
         {
-          colorWithDialog.Name
+          ddrColor
         };
-        paramsOut = CommandProcessorService.StringToOutputParams(colorWithDialog.Name);
+        paramsOut = CommandProcessorService.StringToOutputParams(ddrColor);
       }
       if (paramsIn == null)
       {

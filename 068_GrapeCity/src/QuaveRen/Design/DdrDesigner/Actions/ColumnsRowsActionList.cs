@@ -77,9 +77,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Actions
 				var color = GetColorWithDialog("BackgroundColor");
 				if (color.IsEmpty)
 					return CommandStatus.NoError;
-				// Unlike the text color path, this uses Color.Name rather than ToDdrColor, so the
-				// stored string can differ between the two.
-				string colorName = color.Name;
+				// Named colors keep their name; other colors are stored as an HTML hex string.
+				string colorName = color.IsNamedColor ? color.Name : ColorTranslator.ToHtml(color);
 				paramsIn = new[] { colorName };
 				paramsOut = CommandProcessorService.StringToOutputParams(colorName);
 			}
