@@ -104,7 +104,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 			if (colorMatrix != null)
 				ia.SetColorMatrix(colorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
 
-			var image = RenderChartToBitmap(this.Bounds, chart);
+			using var image = RenderChartToBitmap(this.Bounds, chart);
 
 			// The whole bitmap, measured in pixels, is stretched into Bounds; the optional colour
 			// matrix is applied here.

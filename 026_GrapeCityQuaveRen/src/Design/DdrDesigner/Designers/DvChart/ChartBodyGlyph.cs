@@ -106,8 +106,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
             {
                 ia.SetColorMatrix(colorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
             }
-            var bitmap = RenderChartToBitmap(Bounds, chart);            
-            graphics.DrawImage(bitmap, Bounds, 0, 0, bitmap.Width, bitmap.Height, GraphicsUnit.Pixel, ia);
+            using (var bitmap = RenderChartToBitmap(Bounds, chart))
+            {
+                graphics.DrawImage(bitmap, Bounds, 0, 0, bitmap.Width, bitmap.Height, GraphicsUnit.Pixel, ia);
+            }
         }
 
         private Bitmap RenderChartToBitmap(Rectangle bounds, IChart chart)

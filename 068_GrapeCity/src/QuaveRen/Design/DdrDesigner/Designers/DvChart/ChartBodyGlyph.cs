@@ -114,8 +114,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
             {
                 imageAttributes.SetColorMatrix(colorMatrix, System.Drawing.Imaging.ColorMatrixFlag.Default, System.Drawing.Imaging.ColorAdjustType.Bitmap);
             }
-            var chartImage = RenderChartToBitmap(Bounds, chart);
-            graphics.DrawImage(chartImage, Bounds, 0, 0, chartImage.Width, chartImage.Height, GraphicsUnit.Pixel, imageAttributes);
+            using (var chartImage = RenderChartToBitmap(Bounds, chart))
+            {
+                graphics.DrawImage(chartImage, Bounds, 0, 0, chartImage.Width, chartImage.Height, GraphicsUnit.Pixel, imageAttributes);
+            }
         }
 
         private Bitmap RenderChartToBitmap(Rectangle bounds, IChart chart)
