@@ -71,7 +71,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
         /// </summary>
         internal static EncodingField CreateEncodingField(PlotChartType type, ExpressionInfo field, int start)
         {
-            var result = CreateComplexValue(type, field, start);
+            EncodingField result = CreateComplexValue(type, field, start);
 
             if (result == null)
             {
